@@ -257,7 +257,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 if ((doc.DMSDocument != null && DMSManager.GetURI(doc.FileName).Equals(m_sFileName))
                     || doc.FileName.Equals(m_sFileName))
                 {
-                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
                     // A named destination wins over the raw page, type and params.
                     if (m_sNamedDest != null)
@@ -269,7 +269,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 }
                 else
                 {
-                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 
                     if (m_sNamedDest != null)
                     {

@@ -2644,7 +2644,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 			// relies on this.
 			if (afs == null)
 			{
-				afs = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionSubmitForm) as ActionSubmitForm;
+				afs = AAction.CreateAction(_doc, AAction.ActionTypeEnu.SubmitForm) as ActionSubmitForm;
 			}
 
 			// All fields included means no limiting list is needed.
@@ -2674,7 +2674,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 			// New hyperlinks pass through the DMS manager's URI formatting.
 			text = _dmsManager.FormatURIPath(text);
 
-			ActionURI uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionURI) as ActionURI;
+			ActionURI uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.URI) as ActionURI;
 			uriAction.Edit(text);
 			Action = uriAction;
 			return true;
@@ -2682,7 +2682,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 		public bool AddDMSAction(string pDMSPath)
 		{
-			ActionURI uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionURI) as ActionURI;
+			ActionURI uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.URI) as ActionURI;
 
 			string pPath = FilePath;
 			uriAction.EditDMS(pDMSPath, pPath);
@@ -2701,7 +2701,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 				return false;
 			}
 
-			ActionLaunch uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionLaunch) as ActionLaunch;
+			ActionLaunch uriAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
 
 			uriAction.Edit(FilePath, _launchWantsToBeRelative);
 			Action = uriAction;
@@ -2734,7 +2734,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 					if (IsPage)
 					{
-						ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToE) as ActionGoToE;
+						ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 
 						EditJumpToPageAction(page, actionGotoE);
 						Action = actionGotoE;
@@ -2748,7 +2748,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 						}
 						else
 						{
-							ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToE) as ActionGoToE;
+							ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 
 							actionGotoE.EditString(_doc, _docRemote, SelectedPlace.Value, IsRelativePath);
 							Action = actionGotoE;
@@ -2764,7 +2764,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 						else
 						{
 							Space space = SelectedSpace.Value;
-							ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToE) as ActionGoToE;
+							ActionGoToE actionGotoE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 
 							// A space is targeted by fitting its bounding box on its own page.
 							actionGotoE.EditFitR(_doc, _docRemote, space.Page, space.BBox, IsRelativePath);
@@ -2784,7 +2784,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 					//Go-To Remote format and no seperate package file.
 					if (IsPage)
 					{
-						actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToR) as ActionGoToR;
+						actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 
 						// IF we jump to place we don't need a page.
 						Page page = doc.DocCatalog.Pages[PageNumber - 1];
@@ -2800,7 +2800,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 						}
 						else
 						{
-							actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToR) as ActionGoToR;
+							actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							actionGotoR.EditString(doc, SelectedPlace.Value, IsRelativePath);
 						}
 					}
@@ -2814,7 +2814,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 						else
 						{
 							Space space = SelectedSpace.Value;
-							actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToR) as ActionGoToR;
+							actionGotoR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							actionGotoR.EditFitR(space.Page, space.BBox, IsRelativePath);
 						}
 					}
@@ -2834,7 +2834,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 				if (IsPage)
 				{
-					actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoTo) as ActionGoTo;
+					actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
 					// IF we jump to place we don't need a page.
 					Page page = doc.DocCatalog.Pages[PageNumber - 1];
@@ -2850,7 +2850,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 					}
 					else
 					{
-						actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoTo) as ActionGoTo;
+						actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
 						actionGoto.EditString(SelectedPlace.Value);
 					}
@@ -2865,7 +2865,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 					else
 					{
 						Space space = SelectedSpace.Value;
-						actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoTo) as ActionGoTo;
+						actionGoto = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
 						actionGoto.EditFitR(space.Page, space.BBox);
 					}
@@ -2903,14 +2903,14 @@ namespace Mirilix.Windows.Dialogs.Actions
 				// Support for snapshots to packages!
 				if (_docRemote.IsPackageAttachment || _doc.IsPackageAttachment)
 				{
-					ActionGoToE pActionGoToE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToE) as ActionGoToE;
+					ActionGoToE pActionGoToE = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 
 					pActionGoToE.EditFitR(_doc, _docRemote, page, _rectangle, IsRelativePath);
 					Action = pActionGoToE;
 				}
 				else
 				{
-					ActionGoToR pActionGoToR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoToR) as ActionGoToR;
+					ActionGoToR pActionGoToR = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 
 					pActionGoToR.EditFitR(page, _rectangle, IsRelativePath);
 					Action = pActionGoToR;
@@ -2920,7 +2920,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 			{
 				Page page = _doc.DocCatalog.Pages[_destPageIndex];
 
-				ActionGoTo pActionGoTo = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionGoTo) as ActionGoTo;
+				ActionGoTo pActionGoTo = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
 				pActionGoTo.EditFitR(page, _rectangle);
 				Action = pActionGoTo;
@@ -2934,7 +2934,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 			bool success = true;
 
 			ActionJavaScript actionJavascript =
-				 AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionJavaScript) as ActionJavaScript;
+				 AAction.CreateAction(_doc, AAction.ActionTypeEnu.JavaScript) as ActionJavaScript;
 
 			actionJavascript.EditJavaScriptCode(_strJavaScriptCode);
 			Action = actionJavascript;
@@ -2947,7 +2947,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 			bool success = true;
 
 			ActionResetForm actionResetForm =
-				 AAction.CreateAction(_doc, AAction.ActionTypeEnu.ActionResetForm) as ActionResetForm;
+				 AAction.CreateAction(_doc, AAction.ActionTypeEnu.ResetForm) as ActionResetForm;
 
 			// May pass null when the field dialog was never accepted.
 			actionResetForm.SetUnselectedFields(_unselectedFields);
@@ -3217,7 +3217,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 								switch (pDest.DesintationType)
 								{
-									case Destination.DestinationTypeEnu.DestFit:
+									case Destination.DestinationTypeEnu.Fit:
 										IsPage = true;
 										SetDestinationPage();
 										SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitPage);
@@ -3226,7 +3226,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 										break;
 									// A FitR rectangle for which FindSpace returns a space loads
 									// as a space jump. Any other rectangle loads as a snapshot.
-									case Destination.DestinationTypeEnu.DestFitR:
+									case Destination.DestinationTypeEnu.FitR:
 										_rectangle = pDest.Rectangle;
 										Space space = pDest.Page != null ? pDest.Page.FindSpace(_rectangle) : null;
 
@@ -3245,8 +3245,8 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 										loaded = true;
 										break;
-									case Destination.DestinationTypeEnu.DestFitB:
-									case Destination.DestinationTypeEnu.DestFitH:
+									case Destination.DestinationTypeEnu.FitB:
+									case Destination.DestinationTypeEnu.FitH:
 										IsPage = true;
 										SetDestinationPage();
 										SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitWidth);
@@ -3258,7 +3258,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 									// (Actual Size) or zoom 0 (Inherit Zoom). Any other XYZ
 									// destination leaves loaded false, and the dialog opens on the
 									// basic tab with nothing selected.
-									case Destination.DestinationTypeEnu.DestXYZ:
+									case Destination.DestinationTypeEnu.XYZ:
 										float[] pParams = pDest.Params;
 
 										float x = pParams[0];
@@ -3363,14 +3363,14 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 								switch (pDest.DesintationType)
 								{
-									case Destination.DestinationTypeEnu.DestFit:
+									case Destination.DestinationTypeEnu.Fit:
 										SetDestinationPage();
 										SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitPage);
 										IsPage = true;
 
 										loaded = true;
 										break;
-									case Destination.DestinationTypeEnu.DestFitR:
+									case Destination.DestinationTypeEnu.FitR:
 										_rectangle = pDest.Rectangle;
 										Space space = page != null ? page.FindSpace(_rectangle) : null;
 
@@ -3389,15 +3389,15 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 										loaded = true;
 										break;
-									case Destination.DestinationTypeEnu.DestFitB:
-									case Destination.DestinationTypeEnu.DestFitH:
+									case Destination.DestinationTypeEnu.FitB:
+									case Destination.DestinationTypeEnu.FitH:
 										SetDestinationPage();
 										IsPage = true;
 										SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitWidth);
 
 										loaded = true;
 										break;
-									case Destination.DestinationTypeEnu.DestXYZ:
+									case Destination.DestinationTypeEnu.XYZ:
 										float[] pParams = pDest.Params;
 
 										float x = pParams[0];
@@ -3566,8 +3566,8 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 						switch (actionGoto.DestinationType)
 						{
-							case Destination.DestinationTypeEnu.DestFit:
-							case Destination.DestinationTypeEnu.DestXYZ:
+							case Destination.DestinationTypeEnu.Fit:
+							case Destination.DestinationTypeEnu.XYZ:
 								IsJumpTo = true;
 								IsPage = true;
 								SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitPage);
@@ -3575,14 +3575,14 @@ namespace Mirilix.Windows.Dialogs.Actions
 								loaded = true;
 								break;
 
-							case Destination.DestinationTypeEnu.DestFitR:
+							case Destination.DestinationTypeEnu.FitR:
 								// Note: Snapshot or go to space doesn't apply to non document, it will be a named destination.
 								IsSnapShotView = true;
 								loaded = true;
 								break;
 
-							case Destination.DestinationTypeEnu.DestFitH:
-							case Destination.DestinationTypeEnu.DestFitB:
+							case Destination.DestinationTypeEnu.FitH:
+							case Destination.DestinationTypeEnu.FitB:
 								IsJumpTo = true;
 								IsPage = true;
 								SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitWidth);
@@ -3625,14 +3625,14 @@ namespace Mirilix.Windows.Dialogs.Actions
 						{
 							switch (actionGotoR.DestinationType)
 							{
-								case Destination.DestinationTypeEnu.DestFit:
+								case Destination.DestinationTypeEnu.Fit:
 									IsPage = true;
 									SetDestinationPage();
 									SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitPage);
 
 									loaded = true;
 									break;
-								case Destination.DestinationTypeEnu.DestFitR:
+								case Destination.DestinationTypeEnu.FitR:
 									float[] pParams = actionGotoR.Params;
 
 									// FitR parameters come as left, bottom, right, top. For
@@ -3665,15 +3665,15 @@ namespace Mirilix.Windows.Dialogs.Actions
 									loaded = true;
 									break;
 
-								case Destination.DestinationTypeEnu.DestFitB:
-								case Destination.DestinationTypeEnu.DestFitH:
+								case Destination.DestinationTypeEnu.FitB:
+								case Destination.DestinationTypeEnu.FitH:
 									IsPage = true;
 									SetDestinationPage();
 									SelectedScale = ScaleChoices.FirstOrDefault(e => e.Value == ScaleItem.ScaleItemEnum.FitWidth);
 
 									loaded = true;
 									break;
-								case Destination.DestinationTypeEnu.DestXYZ:
+								case Destination.DestinationTypeEnu.XYZ:
 									float[] f = actionGotoR.Params;
 
 									// Only exactly three parameters (x, y, zoom) are decoded.

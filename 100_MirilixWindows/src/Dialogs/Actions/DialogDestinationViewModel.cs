@@ -372,13 +372,13 @@ namespace Mirilix.Windows.Dialogs.Actions
                     Destination.DestinationTypeEnu menu = _action.Destination.DesintationType;
                     switch (menu)
                     {
-                        case Destination.DestinationTypeEnu.DESTINATION_TYPE_FIT:
+                        case Destination.DestinationTypeEnu.Fit:
                             this.JumpToPageChecked = true;
                             this.PageValue = GetDestinationPageIndex(_action.Destination);
                             this.SelectScaleItem(ScaleItem.ScaleItemEnum.FitPage);
                             foundIt = true;
                             break;
-                        case Destination.DestinationTypeEnu.DESTINATION_TYPE_FITR:
+                        case Destination.DestinationTypeEnu.FitR:
                             this.SnapshotViewChecked = true;
                             _pageIndex = _action.Destination.Page?.Index ?? 0;
                             float[] p_pParams = _action.Destination.Params;
@@ -396,16 +396,16 @@ namespace Mirilix.Windows.Dialogs.Actions
                             this.RefreshDisplay();
                             foundIt = true;
                             break;
-                        case Destination.DestinationTypeEnu.DESTINATION_TYPE_FITH:
+                        case Destination.DestinationTypeEnu.FitH:
                         // FitV is shown as Fit Width because the combo has no separate
                         // vertical-fit entry. Saving it again writes FitH.
-                        case Destination.DestinationTypeEnu.DESTINATION_TYPE_FITV:
+                        case Destination.DestinationTypeEnu.FitV:
                             this.JumpToPageChecked = true;
                             this.PageValue = GetDestinationPageIndex(_action.Destination);
                             this.SelectScaleItem(ScaleItem.ScaleItemEnum.FitWidth);
                             foundIt = true;
                             break;
-                        case Destination.DestinationTypeEnu.DESTINATION_TYPE_XYZ:
+                        case Destination.DestinationTypeEnu.XYZ:
                             // XYZ params are left, top and zoom, so at least 3 values are expected
                             // here.
                             float[] parms = _action.Destination.Params;
@@ -640,7 +640,7 @@ namespace Mirilix.Windows.Dialogs.Actions
         {
             // PageValue is 1-based, while the Pages list is 0-based.
             Page page = _doc.DocCatalog.Pages[PageValue - 1];
-            ActionGoTo action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ACTION_TYPE_GOTO) as ActionGoTo;
+            ActionGoTo action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
             EditJumpToPageAction(page, action);
             _action = action;
 
@@ -709,7 +709,7 @@ namespace Mirilix.Windows.Dialogs.Actions
             }
 
             Page page = _doc.DocCatalog.Pages[_pageIndex];
-            ActionGoTo action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.ACTION_TYPE_GOTO) as ActionGoTo;
+            ActionGoTo action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
             action.EditFitR(page, this._rectangle);
             _action = action;
 

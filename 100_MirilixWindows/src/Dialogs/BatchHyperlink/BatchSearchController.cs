@@ -654,7 +654,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                     alreadyLoaded = false;
                     doc = _dmsManager.Open(pPath, false, false, out var xishRes, pTempDocuments, false, true, true);
                     // A failed open returns without adding this file's share of progress.
-                    if (xishRes != Documents.DocumentOpenResultEnu.Succeed)
+                    if (xishRes != Documents.DocumentOpenResultEnu.Success)
                     {
                         return;
                     }
@@ -1759,7 +1759,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                         try
                         {
                             openDoc = _dmsManager.Open(filename, false, false, out var xishRes, null, false, true, true);
-                            if (xishRes != Documents.DocumentOpenResultEnu.Succeed)
+                            if (xishRes != Documents.DocumentOpenResultEnu.Success)
                             {
                                 continue;
                             }

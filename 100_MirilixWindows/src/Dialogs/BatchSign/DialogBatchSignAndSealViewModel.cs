@@ -1391,7 +1391,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// reason, appearance) are left unset.
 			if (!_digitalIdManager.Open())
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.OK, AlertIcons.Error);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.Ok, AlertIcons.Error);
 				return;
 			}
 			if (_digitalIdManager.Count == 0)
@@ -1535,7 +1535,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				{
 					if (pDigitalID.Certificate == null)
 					{
-						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseLogIn, AlertButtons.OK, AlertIcons.Information);
+						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseLogIn, AlertButtons.Ok, AlertIcons.Information);
 						return false;
 					}
 				}
@@ -1545,15 +1545,15 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// exists at all.
 					if (Redline.Core.DigitalIDManager.Count == 0)
 					{
-						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseCreateDigitalID, AlertButtons.OK, AlertIcons.Information);
+						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseCreateDigitalID, AlertButtons.Ok, AlertIcons.Information);
 						return false;
 					}
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
 				if (pIDType != DigitalSignatureDigitalIDType.CertificationWithOutSignature && pUseExistingSignature && !pIsSignatureChecked)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingSignature, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingSignature, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
 			}
@@ -1583,7 +1583,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				}
 				if (hasSignedField)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCannotCertifySignedDoc, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCannotCertifySignedDoc, AlertButtons.Ok, AlertIcons.Warning);
 					return false;
 				}
 			}
@@ -1612,7 +1612,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			if (IsDateEnabled && SelectedDatePlacement.Value == DigitalSignaturePlacement.ExistingField && SelectedDateFields.Count == 0)
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingDateField, AlertButtons.OK, AlertIcons.Information);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingDateField, AlertButtons.Ok, AlertIcons.Information);
 				return false;
 			}
 			return true;
@@ -1683,17 +1683,17 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			bool result = false;
 			if (pDigitalID == null)
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.OK, AlertIcons.Information);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.Ok, AlertIcons.Information);
 			}
 			else if (pDigitalID is DigitalIDManager.DigitalIDPFX digitalIDPFX)
 			{
 				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Unavailable)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.Ok, AlertIcons.Warning);
 				}
 				else if (!digitalIDPFX.Login(pPassword))
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.StrIncorrectPassword, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.StrIncorrectPassword, AlertButtons.Ok, AlertIcons.Information);
 				}
 				else
 				{
@@ -1716,7 +1716,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				DigitalIDManager.DigitalIDPFX digitalIDPFX = selectedDigitalId as DigitalIDManager.DigitalIDPFX;
 				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Unavailable)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.Ok, AlertIcons.Warning);
 					return;
 				}
 				IWin32Window parent = null;
@@ -1947,7 +1947,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						Seals.Remove(SelectedSeal);
 						message = string.Format(CoreLoc.Translated.ErrMsgOpenStampFileNotFound, SelectedSeal);
 						break;
-					case DocumentOpenResultEnu.InvalidPassword:
+					case DocumentOpenResultEnu.PasswordFailure:
 						message = string.Format(CoreLoc.Translated.ErrMsgOpenStampPasswordFailure, SelectedSeal);
 						break;
 					case DocumentOpenResultEnu.FileLocked:
@@ -1957,7 +1957,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					}
 					if (message != null)
 					{
-						DialogService.ShowAlert(Title, message, AlertButtons.OK, AlertIcons.Error);
+						DialogService.ShowAlert(Title, message, AlertButtons.Ok, AlertIcons.Error);
 					}
 					if (Seals.Count > 0)
 					{

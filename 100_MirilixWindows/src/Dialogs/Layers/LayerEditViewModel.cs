@@ -213,10 +213,10 @@ namespace Mirilix.Windows.Dialogs.Layers
                     switch (APreferences.Keg.LayerAddPagesPageRangeType)
                     {
                         case 0:
-                            _layerModel.SelectedFlags = PageRangeFlags.AllPages;
+                            _layerModel.SelectedFlags = PageRangeFlags.All;
                             break;
                         case 1:
-                            _layerModel.SelectedFlags = PageRangeFlags.CurrentPage;
+                            _layerModel.SelectedFlags = PageRangeFlags.Current;
                             break;
                         case 2:
                             _layerModel.SelectedFlags = PageRangeFlags.Custom;
@@ -270,10 +270,10 @@ namespace Mirilix.Windows.Dialogs.Layers
                     switch (APreferences.Keg.OverlayPagesPageRangeType)
                     {
                         case 0:
-                            _layerModel.SelectedFlags = PageRangeFlags.AllPages;
+                            _layerModel.SelectedFlags = PageRangeFlags.All;
                             break;
                         case 1:
-                            _layerModel.SelectedFlags = PageRangeFlags.CurrentPage;
+                            _layerModel.SelectedFlags = PageRangeFlags.Current;
                             break;
                         case 2:
                             _layerModel.SelectedFlags = PageRangeFlags.Custom;
@@ -427,7 +427,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                 // search for the drop down by flag value, DO NOT STORE THIS VALUE. It may be null and 'unavailable' 
                 // in this version if we were previously failing on the custom option. if we try to set the page range
                 // without first checking for null we would cause an exception setting it to null.
-                lFlag = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.AllPages);
+                lFlag = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.All);
 
                 if (lFlag != null)
                 {

@@ -348,7 +348,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 					{
 						if (!string.IsNullOrEmpty(failureMessage))
 						{
-							DialogService.ShowAlert(Title, failureMessage, AlertButtons.OK, AlertIcons.Error);
+							DialogService.ShowAlert(Title, failureMessage, AlertButtons.Ok, AlertIcons.Error);
 						}
 						// Stops the whole batch at the first document that fails or is cancelled;
 						// the outer finally still closes the report.

@@ -256,7 +256,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 
                 if (!string.IsNullOrEmpty(bookmarkText))
                 {
-                    ActionGoTo action = AAction.CreateAction(pDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                    ActionGoTo action = AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                     var box = page.CropBox;
                     switch (pScaleMode)
                     {

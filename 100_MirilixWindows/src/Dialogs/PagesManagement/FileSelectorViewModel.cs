@@ -100,7 +100,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         // is refused with a notice.
                         if (doc.Document.IsNew)
                         {
-                            DialogService.ShowAlert(null, CoreLoc.Translated.WarnStrBatchSummaryNewFiles, AlertButtons.OK, AlertIcons.Information);
+                            DialogService.ShowAlert(null, CoreLoc.Translated.WarnStrBatchSummaryNewFiles, AlertButtons.Ok, AlertIcons.Information);
                             return;
                         }
                     }
@@ -385,7 +385,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                             errorStr,
                             failedFolders.ToString()
                         );
-                        DialogService.ShowAlert(null, message, AlertButtons.OK, AlertIcons.Warning);
+                        DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
                     }
 
                     // The checkout state is read before AddFiles, because the add may check files
@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                 errorStr,
                                 failedFolders.ToString()
                             );
-                            DialogService.ShowAlert(null, message, AlertButtons.OK, AlertIcons.Warning);
+                            DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
                         }
 
                         this.AddFiles(filePaths.ToArray());
@@ -899,7 +899,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     initialLoadFilename = dmsFile[0].LocalFileName;
                     if (string.Compare(Path.GetExtension(initialLoadFilename), ".bcx", ignoreCase: true) != 0)
                     {
-                        DialogService.ShowAlert(null, CoreLoc.Translated.ErrStrPleaseChooseBCXFile, AlertButtons.OK, AlertIcons.Warning);
+                        DialogService.ShowAlert(null, CoreLoc.Translated.ErrStrPleaseChooseBCXFile, AlertButtons.Ok, AlertIcons.Warning);
                         return;
                     }
                     break;

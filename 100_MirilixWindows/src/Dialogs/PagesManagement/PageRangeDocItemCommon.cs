@@ -153,15 +153,15 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             if (pDoc != null)
             {
-                if ((_allowedPageRanges & PageRangeFlags.AllPages) == PageRangeFlags.AllPages)
-                    pageRangeOptions.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.AllPages, FullLabelFromPageRange(PageRangeFlags.AllPages)));
+                if ((_allowedPageRanges & PageRangeFlags.All) == PageRangeFlags.All)
+                    pageRangeOptions.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.All, FullLabelFromPageRange(PageRangeFlags.All)));
 
                 // A negative active page index means there is no current page, so that option is
                 // dropped from the allowed flags as well.
-                if (_activePageIndex > -1 && (_allowedPageRanges & PageRangeFlags.CurrentPage) == PageRangeFlags.CurrentPage)
-                    pageRangeOptions.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.CurrentPage, FullLabelFromPageRange(PageRangeFlags.CurrentPage)));
+                if (_activePageIndex > -1 && (_allowedPageRanges & PageRangeFlags.Current) == PageRangeFlags.Current)
+                    pageRangeOptions.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.Current, FullLabelFromPageRange(PageRangeFlags.Current)));
                 else //Remove CurrentPage option if _activePageIndex == -1 before MenuItems were generated
-                    _allowedPageRanges = _allowedPageRanges & (~PageRangeFlags.CurrentPage);
+                    _allowedPageRanges = _allowedPageRanges & (~PageRangeFlags.Current);
 
                 bool initialSelectionIsSet = false;
 
@@ -232,9 +232,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             switch (pFlags)
             {
-                case PageRangeFlags.AllPages:
+                case PageRangeFlags.All:
                     return simpleText + (m_oDoc?.DocCatalog?.Pages != null ? (" (1 - " + m_oDoc?.DocCatalog?.Pages?.Count + ")") : string.Empty);
-                case PageRangeFlags.CurrentPage:
+                case PageRangeFlags.Current:
                     var pageDescriptor = ActivePageIndex > -1 ? (" (" + (ActivePageIndex + 1) + ")") : string.Empty;
                     return simpleText + pageDescriptor;
                 case PageRangeFlags.Custom:

@@ -247,12 +247,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         public void ResetPageRangeChoices(bool pSetToCurrentView = false)
         {
             //This will remove all selected pages that are not able to be set to custom such as queries, optional content, etc.
-            PageRangeFlags cachedSelectedValue = SelectedPageRangeOption?.Value ?? PageRangeFlags.AllPages;
-            if (cachedSelectedValue == PageRangeFlags.CurrentPage ||
+            PageRangeFlags cachedSelectedValue = SelectedPageRangeOption?.Value ?? PageRangeFlags.All;
+            if (cachedSelectedValue == PageRangeFlags.Current ||
                 cachedSelectedValue == PageRangeFlags.Selection ||
                 cachedSelectedValue == PageRangeFlags.CurrentView)
             {
-                cachedSelectedValue = PageRangeFlags.AllPages;
+                cachedSelectedValue = PageRangeFlags.All;
             }
 
             _pageRangeChoices = null;
@@ -344,7 +344,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             else if (pPageRange.StartsWith(CoreLoc.Translated.StrAllPages) || pPageRange.StartsWith(CoreLoc.Translated.StrCurrentView))
             {
                 //This is so if this is called and the proper drop down isn't set the option is set to the first one
-                selectedOption = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.AllPages);
+                selectedOption = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.All);
                 if (selectedOption != null)
                 {
                     PageRange = selectedOption.DisplayValue; //this needs to be set here to correctly show user the updated, adjusted selection

@@ -431,11 +431,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.ActivePage));
 
             // Add selected pages option
-            if (CurrentDocItem.HasSelectedPages && (_allowedPageRanges & PageRangeFlags.SelectedPages) == PageRangeFlags.SelectedPages)
-                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.SelectedPages));
+            if (CurrentDocItem.HasSelectedPages && (_allowedPageRanges & PageRangeFlags.Selection) == PageRangeFlags.Selection)
+                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.Selection));
 
             // Add custom option
-            if ((_allowedPageRanges & PageRangeFlags.CustomPages) == PageRangeFlags.CustomPages)
+            if ((_allowedPageRanges & PageRangeFlags.Custom) == PageRangeFlags.Custom)
                 _pageRangeOptions.Add(CoreLoc.Translated.StrCustomRange);
 
             // Add odd pages
@@ -447,12 +447,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.Even));
 
             // Add first page
-            if ((_allowedPageRanges & PageRangeFlags.FirstPage) == PageRangeFlags.FirstPage)
-                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.FirstPage));
+            if ((_allowedPageRanges & PageRangeFlags.First) == PageRangeFlags.First)
+                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.First));
 
             // Add last page
-            if ((_allowedPageRanges & PageRangeFlags.LastPage) == PageRangeFlags.LastPage)
-                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.LastPage));
+            if ((_allowedPageRanges & PageRangeFlags.Last) == PageRangeFlags.Last)
+                _pageRangeOptions.Add(CurrentDocItem.FullLabelFromPageRange(PageRangeFlags.Last));
         }
 
         public string SelectedPageRange
@@ -494,12 +494,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 case PageRangeFlags.DocPages:
                 case PageRangeFlags.ActivePage:
-                case PageRangeFlags.SelectedPages:
-                case PageRangeFlags.CustomPages:
+                case PageRangeFlags.Selection:
+                case PageRangeFlags.Custom:
                 case PageRangeFlags.Odd:
                 case PageRangeFlags.Even:
-                case PageRangeFlags.FirstPage:
-                case PageRangeFlags.LastPage:
+                case PageRangeFlags.First:
+                case PageRangeFlags.Last:
                     _selectedPageRange = CurrentDocItem.GetFullTextForSelectedFlags();
                     break;
                 default:

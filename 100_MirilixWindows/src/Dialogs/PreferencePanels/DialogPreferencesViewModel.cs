@@ -284,7 +284,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 CoreLoc.Translated.StrYesRemoveServer
             };
             var message = string.Format(CoreLoc.Translated.StrNotBeAbleToAccessStudioOnServerX, selectedServer.Text);
-            var mbViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrRemoveServer, CoreLoc.Translated.StrRemoveServerFromTheList, message, AlertIcons.QuestionMark, false, buttons, null, CoreLoc.Translated.StrYesRemoveServer);
+            var mbViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrRemoveServer, CoreLoc.Translated.StrRemoveServerFromTheList, message, AlertIcons.Question, false, buttons, null, CoreLoc.Translated.StrYesRemoveServer);
             mbViewModel.DialogService.ShowModal(mbViewModel, null);
             // The result is matched against the localized button text, so both must come from the
             // same string.

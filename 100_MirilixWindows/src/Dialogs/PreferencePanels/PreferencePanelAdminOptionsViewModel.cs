@@ -272,7 +272,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void reset()
         {
-            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OKCancel, AlertIcons.Asterisk) == BBDialogResult.OK)
+            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 // The reset runs inside the shutdown handler, after the application has closed,
                 // and is followed by a relaunch. The handler is added only when none is
@@ -307,7 +307,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void restore()
         {
-            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OKCancel, AlertIcons.Asterisk) == BBDialogResult.OK)
+            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 if (openFileDialogSettingsRestore.ShowDialog() == DialogResult.OK)
                 {

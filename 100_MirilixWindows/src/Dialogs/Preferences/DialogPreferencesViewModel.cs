@@ -291,7 +291,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
                 if (ValidateSettings())
                 {
                     SaveSettings();
-                    RequestClose(BBDialogResult.Ok);
+                    RequestClose(BBDialogResult.OK);
                 }
             });
 
@@ -826,7 +826,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
         private void ImportFile()
         {
             var file = this.DialogService.ShowOpenFile(null, null, OPEN_FILE_FILTERS, false);
-            if (file.Result == BBDialogResult.Ok)
+            if (file.Result == BBDialogResult.OK)
             {
                 // Only the first selected path is imported.
                 PreferenceImportResultEnu result = Keg.Import(file.Paths.First());
@@ -858,7 +858,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
         private void ExportFile()
         {
             var file = this.DialogService.ShowSaveFile(null, REVU_PREFERENCES_FILENAME, OPEN_FILE_FILTERS);
-            if (file.Result == BBDialogResult.Ok)
+            if (file.Result == BBDialogResult.OK)
             {
                 // Panel edits are committed first so the exported file reflects what the dialog
                 // shows. These edits stay saved even if the dialog is later cancelled.

@@ -73,9 +73,9 @@ namespace Mirilix.Windows.Dialogs.Script
             var pi_document = m_oDocuments.Open(pFileName, out var result);
             switch (result)
             {
-                case Documents.DocumentOpenResultEnu.DocFileNotFound:
+                case Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found"); 
-                case Documents.DocumentOpenResultEnu.InvalidPassword:
+                case Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
             }
             m_oDocumentStack.Push(pi_document);
@@ -87,9 +87,9 @@ namespace Mirilix.Windows.Dialogs.Script
             var pi_document = m_oDocuments.Open(pFileName, pPassword, out var result);
             switch (result)
             {
-                case Documents.DocumentOpenResultEnu.DocFileNotFound:
+                case Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
-                case Documents.DocumentOpenResultEnu.InvalidPassword:
+                case Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
             }
             m_oDocumentStack.Push(pi_document);

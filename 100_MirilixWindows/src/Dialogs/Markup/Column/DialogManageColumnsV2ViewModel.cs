@@ -483,7 +483,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     /// </summary>
     private void ResetColumns()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrResetColumnDisplayOrder, CoreLoc.Translated.WarnStrResetColumnsBackToDefaultOrder, AlertButtons.OKCancel, AlertIcons.Information);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrResetColumnDisplayOrder, CoreLoc.Translated.WarnStrResetColumnsBackToDefaultOrder, AlertButtons.OkCancel, AlertIcons.Information);
         if (viewModel.DialogService.ShowModal(viewModel) != BBDialogResult.OK)
         {
             return;
@@ -677,7 +677,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     /// </summary>
     private void SaveToProfile()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrApplyColumnTemplate, CoreLoc.Translated.StrClickOKToApplyTheUserDefinedColumns, AlertButtons.OKCancel, AlertIcons.Question);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrApplyColumnTemplate, CoreLoc.Translated.StrClickOKToApplyTheUserDefinedColumns, AlertButtons.OkCancel, AlertIcons.Question);
         if (viewModel.DialogService.ShowModal(viewModel) == BBDialogResult.OK)
         {
             SaveChanges();
@@ -696,7 +696,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     private void DeleteFromProfile()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrClearColumnTemplate, CoreLoc.Translated.StrClickOkToRevertBackToUsingOnlyTheStandardColumns, AlertButtons.OKCancel, AlertIcons.Question);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrClearColumnTemplate, CoreLoc.Translated.StrClickOkToRevertBackToUsingOnlyTheStandardColumns, AlertButtons.OkCancel, AlertIcons.Question);
         if (viewModel.DialogService.ShowModal(viewModel) == BBDialogResult.OK)
         {
             Redline.Core.TempDocument.DocCatalog.ClearBSIColumns();

@@ -230,10 +230,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                     switch (APreferences.Keg.LayerAddPagesPageRangeType)
                     {
                         case 0:
-                            this.SelectedFlags = PageRangeFlags.AllPages;
+                            this.SelectedFlags = PageRangeFlags.All;
                             break;
                         case 1:
-                            this.SelectedFlags = PageRangeFlags.EvenPages;
+                            this.SelectedFlags = PageRangeFlags.Even;
                             break;
                         case 2:
                             this.SelectedFlags = PageRangeFlags.RandomPages;
@@ -290,10 +290,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                     switch (APreferences.Keg.OverlayPagesPageRangeType)
                     {
                         case 0:
-                            this.SelectedFlags = PageRangeFlags.AllPages;
+                            this.SelectedFlags = PageRangeFlags.All;
                             break;
                         case 1:
-                            this.SelectedFlags = PageRangeFlags.EvenPages;
+                            this.SelectedFlags = PageRangeFlags.Even;
                             break;
                         case 2:
                             this.SelectedFlags = PageRangeFlags.RandomPages;
