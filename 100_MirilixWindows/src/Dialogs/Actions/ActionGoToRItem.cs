@@ -88,6 +88,15 @@ namespace Mirilix.Windows.Dialogs.Actions
             }
         }
 
+        public ActionGoToRItem(string pFileName, bool pIsRelative, DestinationTypeEnu pDestination, int pPage, float[] pParams)
+        {
+            m_sFileName    = pFileName;
+            m_bIsRelative  = pIsRelative;
+            m_eDestination = pDestination;
+            m_iPage        = pPage;
+            m_oParams      = pParams;
+        }
+
         public ActionGoToRItem(XElement pXel)
             : base(pXel)
         {

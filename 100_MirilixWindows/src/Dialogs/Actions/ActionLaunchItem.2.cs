@@ -36,6 +36,12 @@ namespace Mirilix.Windows.Dialogs.Actions
             }
         }
 
+        public ActionLaunchItem(string pFileName, bool pIsRelative)
+        {
+            m_sFileName   = pFileName;
+            m_bIsRelative = pIsRelative;
+        }
+
         public ActionLaunchItem(XElement pXel)
             : base(pXel)
         {
