@@ -185,9 +185,9 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 			tsmi.DropDownItems.Add(tsmi2);
 
 			PageSetBEXFile pageSetBEXFile = null;
-			if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+			if (Redline.Core.DockTabs.IsLoaded("Sets"))
 			{
-				pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+				pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 			}
 
 			if (pageSetBEXFile != null)
@@ -341,7 +341,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
 				if (tsmi.Text == CoreLoc.Translated.StrCurrentSet)
 				{
-					PageSetBEXFile pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+					PageSetBEXFile pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 					batchController = new BatchSearchController(pageSetBEXFile, _dmsManager);
 					ShowManageLinks(batchController, false);
 					return;

@@ -249,12 +249,12 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         {
             // Saving needs the Sets tab to be loaded and of the page-set type. If it is not,
             // nothing is saved and false is returned.
-            if (!Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (!Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 return false;
             }
 
-            var setTab = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
+            var setTab = Redline.Core.DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
             if (setTab == null)
             {
                 return false;

@@ -152,7 +152,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				}
 			}
 
-			var dockTabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+			var dockTabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
 			// Tagging new pages in the open set applies only to Compare and only when that set has
 			// new pages.

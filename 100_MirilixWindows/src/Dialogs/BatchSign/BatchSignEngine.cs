@@ -38,6 +38,7 @@ using BBSize = Mirilix.Core.Graphics.BBSize;
 using FontRichText = DradeZa.Fonts.RichText.PDFRichText;
 using Mirilix.Framework.Dialogs;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

@@ -32,6 +32,7 @@ using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Framework.Support.Security;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

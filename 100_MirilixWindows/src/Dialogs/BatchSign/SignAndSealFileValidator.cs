@@ -4,6 +4,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using System.IO;
 using System.Text;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

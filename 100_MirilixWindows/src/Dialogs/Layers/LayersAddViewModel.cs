@@ -1640,7 +1640,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         private bool SetContainsInactiveDocument(DradeZa.Document pDocument)
         {
             bool contains = false;
-            var dock = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
+            var dock = Redline.Core.DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
             if (dock != null && dock.PageSetBEXFile != null)
             {
                 contains = dock.PageSetBEXFile.ContainsDocument(pDocument);

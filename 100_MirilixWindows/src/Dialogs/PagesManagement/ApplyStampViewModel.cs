@@ -1035,7 +1035,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             DocumentContext lpContext = Core.ActiveDocumentContext;
             if (lpContext != null)
             {
-                (Core.DockTabLookup["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
+                (Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
             }
         }
         #endregion

@@ -180,10 +180,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         private bool CanAddOpenSet()
         {
             // The Sets tab must be loaded, otherwise the lookup below has no page set to inspect.
-            if (Redline.Core == null || Redline.Core.DockTabLookup == null || Redline.Core.DockTabLookup.IsLoaded("Sets") == false)
+            if (Redline.Core == null || Redline.Core.DockTabs == null || Redline.Core.DockTabs.IsLoaded("Sets") == false)
                 return false;
 
-            var docket = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
+            var docket = Redline.Core.DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 
             // A missing tab or BEX file makes the null-conditional chain null, and null > 0 is
             // false, so the command stays disabled.

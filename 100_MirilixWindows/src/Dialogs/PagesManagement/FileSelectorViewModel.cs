@@ -598,9 +598,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             this.NewItems.Clear();
 
             PageSetBEXFile pageSetBEXFile = null;
-            if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
-                pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetBEXFile;
+                pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet)?.PageSetBEXFile;
             }
 
             // Without a loaded page set this behaves like a plain add.
@@ -728,12 +728,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private bool CanAddOpenSet()
         {
-            if (Redline.Core == null || Redline.Core.DockTabLookup == null || !Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core == null || Redline.Core.DockTabs == null || !Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 return false;
             }
 
-            var tabSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+            var tabSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
             if (tabSet?.PageSetBEXFile?.DocumentCount > 0)
             {
                 foreach (var tabDoc in tabSet.PageSetBEXFile.GetPageSetDocuments())

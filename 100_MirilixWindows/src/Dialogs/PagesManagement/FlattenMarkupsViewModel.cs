@@ -816,7 +816,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         // column formatting.
                         lookupHandler = (AnnotationMarkup pMarkup, string pKey, out string pColumnName, out string pMarkupData) =>
                         {                            
-                            (Redline.Core.DockTabLookup["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup).GetData(pMarkup, pKey, true, out pColumnName, out pMarkupData);
+                            (Redline.Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup).GetData(pMarkup, pKey, true, out pColumnName, out pMarkupData);
                         };
                     }
 

@@ -336,9 +336,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 DockTabPageSet sets = null;
                 // Opening in place from Sets is disabled while checking out and restored in the
                 // finally block even if checkout throws.
-                if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+                if (Redline.Core.DockTabs.IsLoaded("Sets"))
                 {
-                    sets = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                    sets = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 }
                 try
                 {

@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             {
                 // Throws if the "Studio" dock tab is absent or of another type, because the cast
                 // result is dereferenced without a check.
-                return (Redline.Core.DockTabLookup["Studio"] as Tabs.DockTabStudio).StudioPanel;
+                return (Redline.Core.DockTabs["Studio"] as Tabs.DockTabStudio).StudioPanel;
             }
         }
 

@@ -81,7 +81,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                     MarkForRedaction();
                     if (FeatureManager.GetBool(s, false))
                     {
-                        (Redline.Core.DockTabLookup["Properties"] as DockTabProperties)?.ShowTab();
+                        (Redline.Core.DockTabs["Properties"] as DockTabProperties)?.ShowTab();
                     }
                 },
                 Keys.Shift | Keys.R);
@@ -109,14 +109,14 @@ namespace Mirilix.Windows.Dialogs.Redaction
 
             // The Search tab may load after this manager, so the processor is hooked now or once
             // that tab reports it has loaded.
-            if (Redline.Core.DockTabLookup.IsLoaded("Search"))
+            if (Redline.Core.DockTabs.IsLoaded("Search"))
             {
-                var dockTabSearch = Redline.Core.DockTabLookup["Search"] as DockTabSearch2;
+                var dockTabSearch = Redline.Core.DockTabs["Search"] as DockTabSearch2;
                 m_oSearchProcessor = dockTabSearch.AddSearchProcessor(OnSearchProcess);
             }
             else
             {
-                Redline.Core.DockTabLookup.OnDockTabLoaded += DockTabs_OnDockTabLoaded;
+                Redline.Core.DockTabs.OnDockTabLoaded += DockTabs_OnDockTabLoaded;
             }
 
             //Interactions
@@ -212,7 +212,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
         /// </summary>
         internal void OnSearchProcess(DockTabSearch2.ProcessModeEnum pProcessMode)
         {
-            var dockTabSearch = Redline.Core.DockTabLookup["Search"] as DockTabSearch2;
+            var dockTabSearch = Redline.Core.DockTabs["Search"] as DockTabSearch2;
             if (pProcessMode == DockTabSearch2.ProcessModeEnum.Checked)
             {
                 if (!dockTabSearch.IsAnyChecked())

@@ -46,7 +46,7 @@ namespace Mirilix.Windows.Dialogs.Script
 
     	public override IAnnotationDimInfo GetActiveContextDimInfo()
     	{
-            return new AnnotationContextDimInfo(Redline.Core.DockTabLookup["Markups"] as DockTabMarkup, Redline.Core.ActiveDocumentContext);
+            return new AnnotationContextDimInfo(Redline.Core.DockTabs["Markups"] as DockTabMarkup, Redline.Core.ActiveDocumentContext);
     	}
 
         /// <summary>

@@ -539,7 +539,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				}
 				// If the target belongs to the open set, the replaced pages are flagged as new
 				// there.
-				DockTabPageSet dockTabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+				DockTabPageSet dockTabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 				if (dockTabPageSet.PageSetBEXFile != null && dockTabPageSet.PageSetBEXFile.ContainsDocument(pTargetDoc)) {
 					dockTabPageSet.PageSetBEXFile.FlagNewPages(pTargetPages.Select((int pageIndex) => pTargetDoc.DocCatalog.Pages[pageIndex]).ToList<Page>());
 				}

@@ -230,7 +230,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 			// Deletion is routed through the Acroforms dock tab; if that tab is missing, nothing
 			// is deleted.
-			var tab = Redline.Core.DockTabLookup["Acroforms"] as DockTabAcroforms;
+			var tab = Redline.Core.DockTabs["Acroforms"] as DockTabAcroforms;
 
 			if (tab == null)
 				return;
@@ -430,7 +430,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 		}
 
 		void Acroforms() {
-			((DockTabAcroforms)Redline.Core.DockTabLookup["Acroforms"]).ShowTab();
+			((DockTabAcroforms)Redline.Core.DockTabs["Acroforms"]).ShowTab();
 			_inputManager.SetCurrentInteraction("AddAcroformField");
 		}
 
