@@ -4202,67 +4202,67 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 				if (flags != -1)
 				{
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.Exclude) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.Exclude) != 0)
 					{
 						_submitFormOptions.Exclude = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.IncludeNoValueFields) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.IncludeNoValueFields) != 0)
 					{
 						_submitFormOptions.IncludeNoValueFields = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.ExportFormat) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.ExportFormat) != 0)
 					{
 						_submitFormOptions.ExportFormat = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.GetMethod) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.GetMethod) != 0)
 					{
 						_submitFormOptions.GetMethod = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.SubmitCoordinates) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.SubmitCoordinates) != 0)
 					{
 						_submitFormOptions.SubmitCoordinates = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.XFDF) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.XFDF) != 0)
 					{
 						_submitFormOptions.XFDF = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.IncludeAppendSave) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.IncludeAppendSave) != 0)
 					{
 						_submitFormOptions.IncludeAppendSave = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.IncludeAnnotations) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.IncludeAnnotations) != 0)
 					{
 						_submitFormOptions.IncludeAnnotations = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.SubmitPDF) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.SubmitPDF) != 0)
 					{
 						_submitFormOptions.SubmitPDF = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.CanonicalFormat) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.CanonicalFormat) != 0)
 					{
 						_submitFormOptions.CanonicalFormat = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.ExclNonUserAnnots) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.ExclNonUserAnnots) != 0)
 					{
 						_submitFormOptions.ExclNonUserAnnots = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.ExclFKey) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.ExclFKey) != 0)
 					{
 						_submitFormOptions.ExclFKey = true;
 					}
 
-					if ((flags & (int)ASubmitForm.SubmitFormFlags.EmbedForm) != 0)
+					if ((flags & (int)ActionSubmitForm.SubmitFlags.EmbedForm) != 0)
 					{
 						_submitFormOptions.EmbedForm = true;
 					}
