@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Mirilix.Studio.Data.EntityModel;
 
 namespace Mirilix.Windows.Dialogs
 {

@@ -387,7 +387,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     this.RequestClose(BBDialogResult.Cancel);
                     CleanUp(false, null);
                     DocumentOpenResultEnu lResult;
-                    Core.Documents.Open(fileName, out lResult, CancellationToken.None);
+                    Redline.Core.Documents.Open(fileName, out lResult, CancellationToken.None);
                 }
                 else
                 {
@@ -1032,10 +1032,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RebuildMarkupList()
         {
-            DocumentContext lpContext = Core.ActiveDocumentContext;
+            DocumentContext lpContext = Redline.Core.ActiveDocumentContext;
             if (lpContext != null)
             {
-                (Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
+                (Redline.Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
             }
         }
         #endregion

@@ -278,15 +278,15 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 // and is followed by a relaunch. The handler is added only when none is
                 // registered, so repeated requests do not queue duplicate work; the application is
                 // closed either way.
-                if (Mirilix.Revu.Application.OnRedlineShutdownIsEmpty())
+                if (Revu.Application.OnRedlineShutdownIsEmpty())
                 {
-                    Mirilix.Revu.Application.OnRedlineShutdown += () => {
+                    Revu.Application.OnRedlineShutdown += () => {
                         _adminManager.ResetRevuSettings();
                         _adminManager.RelaunchRevu();
                     };
                 }
 
-                Mirilix.Revu.Application.Close();
+                Revu.Application.Close();
             }
         }
 
@@ -311,9 +311,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             {
                 if (openFileDialogSettingsRestore.ShowDialog() == DialogResult.OK)
                 {
-                    if (Mirilix.Revu.Application.OnRedlineShutdownIsEmpty())
+                    if (Revu.Application.OnRedlineShutdownIsEmpty())
                     {
-                        Mirilix.Revu.Application.OnRedlineShutdown += () => {
+                        Revu.Application.OnRedlineShutdown += () => {
                             // The file name is read from the dialog when the handler runs at
                             // shutdown, not when it is registered.
                             _adminManager.RestoreRevuSettings(openFileDialogSettingsRestore.FileName);
@@ -321,7 +321,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                         };
                     }
 
-                    Mirilix.Revu.Application.Close();
+                    Revu.Application.Close();
                 }
             }
         }

@@ -4,7 +4,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities.Interfaces;
 using DradeZa;
-using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.RoomExtraction;

@@ -10,7 +10,7 @@ using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 using Mirilix.Framework.Tabs;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 

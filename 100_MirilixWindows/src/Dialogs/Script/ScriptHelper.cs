@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;

@@ -10,7 +10,7 @@ using Mirilix.Windows.Tools;
 using Mirilix.Windows.User;
 using DradeZa.Security;
 using Mirilix.Core.Entitlement;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;

@@ -2,7 +2,7 @@ using DradeZa;
 using Mirilix.Script;
 using Mirilix.Script.Commands;
 using System.Collections.Generic;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
