@@ -33,6 +33,7 @@ using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Framework.Support.Security;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
+using Constants = Mirilix.Framework.Constants;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

@@ -16,7 +16,7 @@ using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Core.Utilities.GUI;
 using System.IO;
 
-using static Mirilix.Core.Localization.CoreLoc.Translated;
+using static Mirilix.Core.Localization.Properties.Resources;
 using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.Tabs.PageSet;
 

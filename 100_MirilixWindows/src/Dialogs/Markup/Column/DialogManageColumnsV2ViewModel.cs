@@ -32,6 +32,7 @@ using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.Markup;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using TLColumn = Mirilix.Utilities.GUI.TreeListView.TLColumn;
 public class DialogManageColumnsV2ViewModel : WindowViewModel
 {
     public enum DialogManageColumnsTab

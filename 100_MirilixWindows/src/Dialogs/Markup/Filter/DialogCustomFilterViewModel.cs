@@ -17,6 +17,7 @@ using Mirilix.Windows.Tabs.Markup;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Framework.Tabs.Markup;
+using TLColumn = Mirilix.Utilities.GUI.TreeListView.TLColumn;
 namespace Mirilix.Windows.Dialogs.Markup.Filter;
 public class DialogCustomFilterViewModel : WindowViewModel
 {
