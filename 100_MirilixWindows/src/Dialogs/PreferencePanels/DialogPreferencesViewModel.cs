@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.GUI;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
@@ -11,7 +10,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Studio.Client.SDK.ServerManagement;
-using Mirilix.Windows.Dialogs.ConfigurationMigrations;
 using Mirilix.Windows.Dialogs.Preferences;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio;
@@ -25,9 +23,12 @@ using MessageBox = System.Windows.MessageBox;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// View model for the collaboration server panel. It wraps a StudioManageServersViewModel for
 	/// list editing and drives sign-in, sign-out and server switching through the shared
@@ -98,7 +99,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             {
                 // Throws if the "Studio" dock tab is absent or of another type, because the cast
                 // result is dereferenced without a check.
-                return (Redline.Core.DockTabLookup["Studio"] as Tabs.DockTabStudio).StudioPanel;
+                return (Redline.Core.DockTabs["Studio"] as Tabs.DockTabStudio).StudioPanel;
             }
         }
 
@@ -283,7 +284,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 CoreLoc.Translated.StrYesRemoveServer
             };
             var message = string.Format(CoreLoc.Translated.StrNotBeAbleToAccessStudioOnServerX, selectedServer.Text);
-            var mbViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrRemoveServer, CoreLoc.Translated.StrRemoveServerFromTheList, message, AlertIcons.QuestionMark, false, buttons, null, CoreLoc.Translated.StrYesRemoveServer);
+            var mbViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrRemoveServer, CoreLoc.Translated.StrRemoveServerFromTheList, message, AlertIcons.Question, false, buttons, null, CoreLoc.Translated.StrYesRemoveServer);
             mbViewModel.DialogService.ShowModal(mbViewModel, null);
             // The result is matched against the localized button text, so both must come from the
             // same string.

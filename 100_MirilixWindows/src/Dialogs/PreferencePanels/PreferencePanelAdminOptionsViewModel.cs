@@ -5,7 +5,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.UI;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Windows.Chromium;
 using Mirilix.Windows.Dialogs.MachineLicense;
@@ -19,6 +19,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Redline.Core;
+using Mirilix.Framework.Support.Preferences;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
@@ -270,21 +272,21 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void reset()
         {
-            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OKCancel, AlertIcons.Asterisk) == BBDialogResult.OK)
+            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 // The reset runs inside the shutdown handler, after the application has closed,
                 // and is followed by a relaunch. The handler is added only when none is
                 // registered, so repeated requests do not queue duplicate work; the application is
                 // closed either way.
-                if (Mirilix.Revu.Application.OnRedlineShutdownIsEmpty())
+                if (Revu.Application.OnRedlineShutdownIsEmpty())
                 {
-                    Mirilix.Revu.Application.OnRedlineShutdown += () => {
+                    Revu.Application.OnRedlineShutdown += () => {
                         _adminManager.ResetRevuSettings();
                         _adminManager.RelaunchRevu();
                     };
                 }
 
-                Mirilix.Revu.Application.Close();
+                Revu.Application.Close();
             }
         }
 
@@ -305,13 +307,13 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void restore()
         {
-            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OKCancel, AlertIcons.Asterisk) == BBDialogResult.OK)
+            if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu, CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 if (openFileDialogSettingsRestore.ShowDialog() == DialogResult.OK)
                 {
-                    if (Mirilix.Revu.Application.OnRedlineShutdownIsEmpty())
+                    if (Revu.Application.OnRedlineShutdownIsEmpty())
                     {
-                        Mirilix.Revu.Application.OnRedlineShutdown += () => {
+                        Revu.Application.OnRedlineShutdown += () => {
                             // The file name is read from the dialog when the handler runs at
                             // shutdown, not when it is registered.
                             _adminManager.RestoreRevuSettings(openFileDialogSettingsRestore.FileName);
@@ -319,7 +321,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                         };
                     }
 
-                    Mirilix.Revu.Application.Close();
+                    Revu.Application.Close();
                 }
             }
         }

@@ -10,18 +10,19 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.MarkupColumns;
-using Mirilix.Revu.ViewModel.Core.Preferences;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.Studio;
 using Redline.Core;
+using Mirilix.Framework.Support.Preferences;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.Preferences
 {
@@ -290,7 +291,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
                 if (ValidateSettings())
                 {
                     SaveSettings();
-                    RequestClose(BBDialogResult.Ok);
+                    RequestClose(BBDialogResult.OK);
                 }
             });
 
@@ -825,7 +826,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
         private void ImportFile()
         {
             var file = this.DialogService.ShowOpenFile(null, null, OPEN_FILE_FILTERS, false);
-            if (file.Result == BBDialogResult.Ok)
+            if (file.Result == BBDialogResult.OK)
             {
                 // Only the first selected path is imported.
                 PreferenceImportResultEnu result = Keg.Import(file.Paths.First());
@@ -857,7 +858,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
         private void ExportFile()
         {
             var file = this.DialogService.ShowSaveFile(null, REVU_PREFERENCES_FILENAME, OPEN_FILE_FILTERS);
-            if (file.Result == BBDialogResult.Ok)
+            if (file.Result == BBDialogResult.OK)
             {
                 // Panel edits are committed first so the exported file reflects what the dialog
                 // shows. These edits stay saved even if the dialog is later cancelled.

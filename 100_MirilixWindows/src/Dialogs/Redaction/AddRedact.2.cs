@@ -15,9 +15,12 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Select;
 using System.Collections.Generic;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Redaction
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Redaction tool. A dragged area or images found by a double-click become redact annotations,
     /// while a text selection is passed on to the shared "mark for redaction" feature.

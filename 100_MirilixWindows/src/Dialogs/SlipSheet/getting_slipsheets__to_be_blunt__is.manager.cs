@@ -22,15 +22,20 @@ using Mirilix.Windows.Tabs;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.OptionalContent;
 using DradeZa.Outlines;
 using DradeZa.Stamp;
 using DradeZa.Tags;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Framework.Tabs;
+using UniqueID = DradeZa.UniqueID;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class SlipSheetManager
 	{
 		private float m_fSetsDualProgressFactor
@@ -441,7 +446,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					string errorsMsg;
 					ApplyFlatten.ApplyFlattenMarkups(extractedDoc, extractedPages, SlipSheetManager.SLIPSHEET_ID, flattenMarkupOptions, flattenLayerOptions, flattenMarkupPopup, out errorsMsg, CancellationToken.None, true);
 					if (!string.IsNullOrEmpty(errorsMsg)) {
-						MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, errorsMsg, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.OK, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
+						MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, errorsMsg, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
 						viewModel.DialogService.ShowModal(viewModel, null);
 					}
 				}
@@ -523,7 +528,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					string flattenErrors;
 					ApplyFlatten.ApplyFlattenMarkups(pTargetDoc, pTargetPages, SlipSheetManager.SLIPSHEET_ID, flattenMarkupOptions, flattenLayerOptions, flattenMarkupPopup, out flattenErrors, CancellationToken.None, true);
 					if (!string.IsNullOrEmpty(flattenErrors)) {
-						MessageBoxViewModel viewModel2 = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.OK, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
+						MessageBoxViewModel viewModel2 = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
 						viewModel2.DialogService.ShowModal(viewModel2, null);
 					}
 					foreach (int flattenPageIndex2 in extractedPages) {
@@ -534,7 +539,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				}
 				// If the target belongs to the open set, the replaced pages are flagged as new
 				// there.
-				DockTabPageSet dockTabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+				DockTabPageSet dockTabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 				if (dockTabPageSet.PageSetBEXFile != null && dockTabPageSet.PageSetBEXFile.ContainsDocument(pTargetDoc)) {
 					dockTabPageSet.PageSetBEXFile.FlagNewPages(pTargetPages.Select((int pageIndex) => pTargetDoc.DocCatalog.Pages[pageIndex]).ToList<Page>());
 				}

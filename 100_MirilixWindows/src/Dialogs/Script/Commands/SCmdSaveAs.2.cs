@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Script;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows.Dialogs.Script.Commands
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Script command "SaveAs": opens the save-as flow for the script engine's active document in
     /// the format named by its one optional parameter.
