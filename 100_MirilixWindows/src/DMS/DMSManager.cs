@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using DradeZa;
-using Mirilix.Windows.DMS.DMSDialogs;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.DMSDialogs;
 using System.Windows.Forms;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.GUI;
@@ -9,7 +10,6 @@ using System.IO;
 using DradeZa.Util;
 using System.Windows;
 using Mirilix.Windows.DMS.WinFile;
-using DradeZa.ptx;
 using Mirilix.Windows.DMS.SharePoint;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.View.Input;
@@ -17,21 +17,24 @@ using DradeZa.Dependencies;
 using System.Linq;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities;
-using Mirilix.Windows.WPFExtension;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
 using System.Text.RegularExpressions;
-using Mirilix.Core.XFADynamicForms;
 using System.Threading;
 using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Framework;
-using Redline.WPF_Controls.Dialogs.Login;
 using Mirilix.Core.Framework.Extensions;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.DMS
 {
+    using Redline = Mirilix.Framework.Redline;
+    using DMSDialogs = Mirilix.Framework.DMS.DMSDialogs;
+    using Dependencies = Mirilix.Core.Utilities.Dependencies;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+    using StudioPathString = Mirilix.Core.Application.ViewModels.Studio.Utils.StudioPathString;
+
     public class DMSManager : IWinDMSManager, IDMSManager
     {
         // Instance
@@ -84,7 +87,7 @@ namespace Mirilix.Windows.DMS
 
         public IShowMessage MessageManager { get; }
 
-        private Utilities.Interfaces.IAnalytics Analytics => UtilitiesFactory.Worker.GetAnalytics();
+        private Mirilix.Core.Utilities.Interfaces.IAnalytics Analytics => UtilitiesFactory.Worker.GetAnalytics();
 
         private DMSManager(Documents pDocuments, InputManager pInputManager, IMainThreadInvoker pMainThreadInvoker, IShowMessage messageManager)
         {
@@ -1226,7 +1229,7 @@ namespace Mirilix.Windows.DMS
                             // pages are copied into a new document, and the collection is closed
                             // in the finally either way.
                             Document oDoc = pDocs.Open(sTempFileName, out oRes);
-                            if (oRes == Documents.DocumentOpenResultEnu.eSuccess)
+                            if (oRes == Documents.DocumentOpenResultEnu.Success)
                             {
                                 try
                                 {
@@ -1296,7 +1299,7 @@ namespace Mirilix.Windows.DMS
         {
             if (pDocument != null)
             {
-                DocumentContextCore oDocContext = Redline.Core.FindDocumentContext(pDocument);
+                DocumentContext oDocContext = Redline.Core.FindDocumentContext(pDocument);
                 // A document with no context yet is first activated as a new document. Otherwise
                 // only the active document switches.
                 if (oDocContext == null)
@@ -1577,7 +1580,7 @@ namespace Mirilix.Windows.DMS
                                     else
                                     {
                                         oDocument = oLocalFile.Document;
-                                        pOpenResult = Documents.DocumentOpenResultEnu.eSuccess;
+                                        pOpenResult = Documents.DocumentOpenResultEnu.Success;
                                     }
                                 }
                             }
@@ -1875,7 +1878,7 @@ namespace Mirilix.Windows.DMS
 
             if (oDMSDoc != null)
             {
-                pOpenResult = Documents.DocumentOpenResultEnu.eSuccess;
+                pOpenResult = Documents.DocumentOpenResultEnu.Success;
             }
 
             return oDMSDoc;

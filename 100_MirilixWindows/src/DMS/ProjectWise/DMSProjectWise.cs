@@ -22,9 +22,15 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.DMS.SharePoint;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.DMSDialogs;
+using Mirilix.Framework.DMS.ProjectWise;
+using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
 namespace Mirilix.Windows.DMS.ProjectWise
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Integration with the external document management client through its native libraries. The
     /// install folder and the loaded libraries are process-wide, so only one client version can be

@@ -23,15 +23,19 @@ using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.IO;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Windows.DMS.DMSDialogs;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.DMSDialogs;
+using Mirilix.Framework.DMS.SharePoint;
 using Mirilix.Windows.DMS.SharePoint.Cookies;
-using Mirilix.Windows.DMS.SharePoint.SoapSupport;
+using Mirilix.Framework.DMS.SharePoint.SoapSupport;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.View.Input;
-using DialogQuestion = Mirilix.Windows.Dialogs.DialogQuestion;
+using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// This class handles all communication with SharePoint and exposes base methods that may be called by derived classes.
   /// </summary>

@@ -6,6 +6,8 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {

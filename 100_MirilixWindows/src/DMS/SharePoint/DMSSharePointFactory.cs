@@ -3,6 +3,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {

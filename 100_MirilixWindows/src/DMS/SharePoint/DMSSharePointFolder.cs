@@ -3,6 +3,7 @@ namespace Mirilix.Windows.DMS.SharePoint
     using System;
     using System.Collections.Generic;
     using DradeZa.Util;
+    using Mirilix.Framework.DMS;
     using static Mirilix.Windows.DMS.SharePoint.DMSSharePoint;
 
     public class DMSSharePointFolder : ADMSFolder

@@ -24,9 +24,13 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using DriveItem = Microsoft.Graph.DriveItem;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using Dependencies = Mirilix.Core.Utilities.Dependencies;
+
     public class DMSSharepointGraphAPI : DMSSharePointCsom
     {
         GraphServiceClient _client;

@@ -15,11 +15,16 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using Preferences = DradeZa.APreferences;
 using DradeZa.Util;
-using Mirilix.Windows.DMS.DMSDialogs;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.DMSDialogs;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.DMS.SharePoint.SoapSupport;
 using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using Dependencies = Mirilix.Core.Utilities.Dependencies;
+
     public class DMSSharePointLegacy : DMSSharePoint
     {
         public DMSSharePointLegacy(InputManager inputManager, IWinDMSManager dmsManager) : base(inputManager, dmsManager)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DradeZa;
 using System.Threading.Tasks;
+using Mirilix.Framework.DMS;
 
 
 namespace Mirilix.Windows.DMS.WinFile

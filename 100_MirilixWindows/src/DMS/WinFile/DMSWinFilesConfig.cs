@@ -2,6 +2,7 @@ using System;
 
 using DradeZa;
 using Mirilix.UI;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile
 {

@@ -1,4 +1,5 @@
 using DradeZa;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Preferences;
 using Mirilix.Core.Localization;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile
 {

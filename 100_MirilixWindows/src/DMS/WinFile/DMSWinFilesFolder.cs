@@ -1,5 +1,6 @@
 using System.IO;
 using DradeZa;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile
 {
