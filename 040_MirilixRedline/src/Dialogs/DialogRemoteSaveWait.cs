@@ -10,6 +10,8 @@ using Microsoft.Ink;
 
 namespace Mirilix.Redline.Dialogs
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class DialogRemoteSaveWait : Dialog
 	{
 		private IContainer components;

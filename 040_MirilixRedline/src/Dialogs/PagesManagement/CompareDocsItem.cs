@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Mirilix.Framework.Dialogs.PagesManagement;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {

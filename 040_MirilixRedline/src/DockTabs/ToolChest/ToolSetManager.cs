@@ -10,6 +10,8 @@ using Mirilix.Redline.DockTabs;
 
 namespace Mirilix.Redline.DockTabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Persists the tool chest's toolset panels to the user settings XML and rebuilds them from it.
     /// Registers with the update manager as "ToolSetManager".

@@ -1,5 +1,3 @@
-using Mirilix.Core.ExtensionMethods;
-using Mirilix.Core.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interop;
 using DradeZa;
@@ -1397,7 +1395,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                 PDFUtil.Report.Err(ex);
             }
 
-            DMSState = m_bInitialized ? Mirilix.Windows.DMS.DMSState.initialized : Mirilix.Windows.DMS.DMSState.error;
+            DMSState = m_bInitialized ? Mirilix.Framework.DMS.DMSState.initialized : Mirilix.Framework.DMS.DMSState.error;
         }
 
         /// <summary>

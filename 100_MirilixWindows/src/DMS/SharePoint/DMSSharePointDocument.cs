@@ -11,6 +11,8 @@ using Mirilix.Framework.DMS.SharePoint;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Document backed by a team-site library file; the local copy sits at LocalFileName and the
     /// remote address is built from the configured site, the library folder and the local file

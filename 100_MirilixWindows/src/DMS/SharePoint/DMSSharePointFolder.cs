@@ -4,6 +4,7 @@ namespace Mirilix.Windows.DMS.SharePoint
     using System.Collections.Generic;
     using DradeZa.Util;
     using Mirilix.Framework.DMS;
+    using DMSDialogs = Mirilix.Framework.DMS.DMSDialogs;
     using static Mirilix.Windows.DMS.SharePoint.DMSSharePoint;
 
     public class DMSSharePointFolder : ADMSFolder

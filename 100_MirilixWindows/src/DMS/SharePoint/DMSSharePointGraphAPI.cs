@@ -30,6 +30,7 @@ using Mirilix.Framework.DMS.SharePoint;
 namespace Mirilix.Windows.DMS.SharePoint
 {
     using Dependencies = Mirilix.Core.Utilities.Dependencies;
+    using DMSDialogs = Mirilix.Framework.DMS.DMSDialogs;
 
     public class DMSSharepointGraphAPI : DMSSharePointCsom
     {

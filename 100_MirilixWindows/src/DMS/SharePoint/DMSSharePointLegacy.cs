@@ -23,6 +23,7 @@ using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using Redline = Mirilix.Framework.Redline;
     using Dependencies = Mirilix.Core.Utilities.Dependencies;
 
     public class DMSSharePointLegacy : DMSSharePoint

@@ -1,7 +1,6 @@
 using System;
 
 using DradeZa;
-using Mirilix.UI;
 using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile

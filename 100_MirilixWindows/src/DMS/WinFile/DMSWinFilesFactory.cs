@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DradeZa;
-using Mirilix.Preferences;
 using Mirilix.Core.Localization;
 using Mirilix.Framework.DMS;
 

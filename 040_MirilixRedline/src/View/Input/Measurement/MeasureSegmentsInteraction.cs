@@ -6,11 +6,12 @@ using DradeZa.Annotations;
 using DradeZa.Measurement;
 using DradeZa.Util;
 using Mirilix.Redline.View.Input.Select;
-using Mirilix.Redline.View.Input.Snap;
 using Mirilix.Redline.DockTabs;
 
 namespace Mirilix.Redline.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public abstract class MeasureSegmentsInteraction : SelectPolyOrRectangle
     {
         private DockTabMeasure2 m_oMeasureTab;

@@ -14,7 +14,10 @@ namespace Mirilix.Framework.DMS.SharePoint
 		SP_2007 = 1,
 		SP_2010 = 2,
 		SP_2013 = 3,
+		SP_2016 = 4,
+		SP_2019 = 5,
+		SP_ONLINE = 6,
 		//This is to help know when the Document DLL is out of date and give appropriate error messages
-		SP_FUTURE = 4,
+		SP_FUTURE = 7,
 	}
 }
