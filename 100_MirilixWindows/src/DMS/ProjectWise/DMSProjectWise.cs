@@ -1,5 +1,3 @@
-using Mirilix.Core.ExtensionMethods;
-using Mirilix.Core.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interop;
 using DradeZa;
@@ -22,9 +20,15 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.DMS.SharePoint;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.DMSDialogs;
+using Mirilix.Framework.DMS.ProjectWise;
+using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
 namespace Mirilix.Windows.DMS.ProjectWise
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Integration with the external document management client through its native libraries. The
     /// install folder and the loaded libraries are process-wide, so only one client version can be
@@ -1391,7 +1395,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                 PDFUtil.Report.Err(ex);
             }
 
-            DMSState = m_bInitialized ? Mirilix.Windows.DMS.DMSState.initialized : Mirilix.Windows.DMS.DMSState.error;
+            DMSState = m_bInitialized ? Mirilix.Framework.DMS.DMSState.initialized : Mirilix.Framework.DMS.DMSState.error;
         }
 
         /// <summary>
