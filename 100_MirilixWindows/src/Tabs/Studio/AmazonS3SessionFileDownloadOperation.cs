@@ -3,7 +3,6 @@ using System.IO;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.NetworkExceptions;
 using DradeZa.Remote;
 using DradeZa.Util;
 

@@ -3,10 +3,8 @@ using System.IO;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.NetworkExceptions;
 using DradeZa.Util;
 using DradeZa.Remote;
-using Mirilix.Utilities.IO;
 
 using Amazon.S3;
 using Amazon.S3.Model;

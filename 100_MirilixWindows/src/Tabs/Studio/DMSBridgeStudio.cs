@@ -15,7 +15,6 @@ using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Responses;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
@@ -24,6 +23,7 @@ using DocumentType = DradeZa.DocComponents.AStudioProjectDocComponent.DocType;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge
 	{
 		private static DMSBridgeStudio _singleton;

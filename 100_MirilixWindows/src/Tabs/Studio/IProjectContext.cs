@@ -2,13 +2,11 @@ using System;
 using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.CollectionViewModels;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.DataTransferObjects;
-using Mirilix.Studio.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.ViewControllers;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
 

@@ -2,7 +2,6 @@ using DradeZa;
 using DradeZa.Remote;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Windows.Tabs.Studio.ContextMenus.Session;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;

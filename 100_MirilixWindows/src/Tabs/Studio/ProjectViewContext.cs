@@ -10,35 +10,29 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.EventArguments;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using Mirilix.Utilities.GUI.TreeListView.Model.Abstractions;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
 using Mirilix.Utilities.GUI;
 using Mirilix.Windows.Tabs.Studio.Utilities.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Views.Components;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using DradeZa;
-using Mirilix.Framework.Redline.Core.EventArguments;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Utilities.GUI.Wizard;
 using Mirilix.Windows.Tabs.Studio.Wizard;
 using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Utilities.GUI.Wizard.Events;
 using Mirilix.Windows.Tabs.Studio.Utilities.Exceptions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.Events;
-using Mirilix.Utilities.Synchronization.Concurrency;
 using System.IO;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Properties;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline.Core.EventArguements;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Views.Support;
 using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
@@ -51,6 +45,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Observer;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using static Mirilix.Framework.Redline;
     public class ProjectViewContext : IProjectViewContext, IView<IProjectViewController>, IView, IProjectItemTLNodeRepository, ITLNodeRepository<int, TLNode>, IProjectItemTLNodeFactory
     {
         public const Keys CopyShortCut = Keys.C | Keys.Control;

@@ -12,6 +12,7 @@ using Mirilix.Utilities.Collaboration;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using Redline = Mirilix.Framework.Redline;
     public class RecordControl : UserControl
     {
         public static readonly int ICON_OFFSET = FormsUtil.ScaleUIHiRes(22);

@@ -4,7 +4,6 @@ namespace Mirilix.Windows.Tabs.Studio
     using System.Drawing;
     using System.Windows.Forms;
     using System.Xml;
-    using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
     /// <summary>
     /// Session record view with a chat entry box. Messages starting with "roll" are replaced by

@@ -25,7 +25,6 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.IO;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;

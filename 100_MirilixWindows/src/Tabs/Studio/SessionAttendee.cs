@@ -12,13 +12,13 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// One attendee row in the session panel. It is refreshed from key/value data sent by the
 	/// session, and its static members keep the user's custom status list in preferences.

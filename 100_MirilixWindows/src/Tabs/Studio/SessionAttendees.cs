@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using static Mirilix.Framework.Redline;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -8,18 +9,11 @@ namespace Mirilix.Windows.Tabs.Studio
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using System.Xml;
-    using Mirilix.Framework.AppServices.Eternity;
-    using Mirilix.Framework.AppServices.Studio;
     using Mirilix.Framework.Dialogs;
-    using Mirilix.Framework.Redline;
-    using Mirilix.Framework.Services;
     using Mirilix.Framework.View;
     using DradeZa;
     using DradeZa.Util;
-    using Mirilix.Studio.Utilities.Client.Entities;
     using Mirilix.Utilities.GUI.Support;
-    using Mirilix.Windows.Core.Support;
-    using Mirilix.Windows.Library;
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Support;
     using Mirilix.Windows.Tabs.FileManager;

@@ -26,6 +26,7 @@ using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// A list row for one shared file in a live session. It wraps a StudioRemoteDocument and owns
     /// the views, markups and sequences that are downloaded alongside it. CompareTo orders rows by

@@ -14,10 +14,10 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Recents;
 using Mirilix.Windows.Tabs.FileManager;
 using DradeZa.Util;
-using Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// Collapsible "Documents" section of a session panel. It holds the session's documents, keeps
 	/// them in sync with the server, sorts them and draws them as rows.

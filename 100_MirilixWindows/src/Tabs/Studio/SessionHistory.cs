@@ -13,7 +13,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities.Interop;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Models;
@@ -22,6 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	public class SessionHistory : ASessionPanel
 	{
 		#region constants

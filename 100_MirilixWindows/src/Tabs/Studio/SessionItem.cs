@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	public class SessionItem : RecentItem
 	{
 		public static Image ICON_SESSION_Y;

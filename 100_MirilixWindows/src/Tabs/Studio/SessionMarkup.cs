@@ -6,12 +6,8 @@ using System.ServiceModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using Mirilix.Services;
 using Mirilix.Utilities;
 using DradeZa.Util;
-using Mirilix.Framework.Redline;
-using Mirilix.Windows.ComboBox;
-using Mirilix.Framework.ProcessGuard;
 using Mirilix.Registration;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Models;
@@ -19,6 +15,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// Client-side wrapper for one remote markup. It downloads the markup file and its attached
 	/// resources into a local cache, keeps track of status, and reports progress.

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using DradeZa.Remote;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities;
-using DradeZa.Drawing;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs.Studio.Models;

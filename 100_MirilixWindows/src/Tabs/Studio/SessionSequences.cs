@@ -15,6 +15,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// Keeps the current user's markup numbering sequences in step with the session copy of one
 	/// document, keyed by user ID as text.

@@ -8,10 +8,7 @@ using DradeZa.Remote;
 using DradeZa.Util;
 
 using Mirilix.Windows.Tabs.Studio.Extensions;
-using Mirilix.Studio.Data.SessionObjects;
 
-using Mirilix.Framework.Registration;
-using Mirilix.Studio.Registration;
 #endregion References
 
 namespace Mirilix.Windows.Tabs.Studio

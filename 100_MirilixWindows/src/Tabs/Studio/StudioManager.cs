@@ -65,6 +65,7 @@ using PreferencesAlias = DradeZa.APreferences;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager
     {
         /// <summary>
@@ -141,6 +142,25 @@ namespace Mirilix.Windows.Tabs.Studio
         };
 
         public static StudioManager Instance => _instance.Value;
+
+        public static Mirilix.Studio.Client.IStudioClient Client => Mirilix.Studio.Client.StudioManager.Client;
+
+        public static ICredentialsProvider Credentials => Mirilix.Studio.Client.StudioManager.Credentials;
+
+        public static IStudioCacheService StudioCacheService => Mirilix.Studio.Client.StudioManager.StudioCacheService;
+
+        public static IHostnameProvider HostnameProvider => Mirilix.Studio.Client.StudioManager.HostnameProvider;
+
+        public static IUserCodeProvider UserCodeProvider => Mirilix.Studio.Client.StudioManager.UserCodeProvider;
+
+        public static ISidToEmailMappingService EmailMap => Mirilix.Studio.Client.StudioManager.EmailMap;
+
+        public static IPendingChangesCacheService PendingChangesCacheService => Mirilix.Studio.Client.StudioManager.PendingChangesCacheService;
+
+        public static void ChangeServers(string pNewServerURL, bool pLogin, bool pForce = false)
+        {
+            Mirilix.Studio.Client.StudioManager.ChangeServers(pNewServerURL, pLogin, pForce);
+        }
 
         public StudioViewModel StudioViewModel => _studioViewModel.Value;
 

@@ -8,9 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using DradeZa.Util;
 using DradeZa;
-using Mirilix.Core.Util;
-using Mirilix.Framework.PDF;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Frame;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
@@ -32,9 +29,9 @@ using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
 using Mirilix.Framework.Dialogs;
 using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
-using Core = Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// This class controls the floating tab UI for Mirilix Studio.
     /// </summary>

@@ -5,18 +5,13 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.Tabs.Browser;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Studio.Client;
 
-using Mirilix.Framework.Redline;
-using Mirilix.Framework.Redline.Forms.PageImportDialogs;
 using Mirilix.Utilities;
 using GUI = Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.GUI.Controls;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.DocumentListComponents;
 using Mirilix.Utilities.GUI;
 using Mirilix.Studio;
 using Mirilix.Windows.Tabs.FileManager;
@@ -24,6 +19,7 @@ using Mirilix.Windows.Tabs.Studio;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// One chat or event row in a session panel. Layout data (Lines, Rectangle, LabelWidth) stays
 	/// unset until CalculateLabel runs.

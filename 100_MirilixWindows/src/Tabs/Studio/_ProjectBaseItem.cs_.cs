@@ -3,7 +3,6 @@ using System.Drawing;
 using Mirilix.NORTEVEX;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.ComponentModel;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
