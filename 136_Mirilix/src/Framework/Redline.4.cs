@@ -264,6 +264,11 @@ namespace Mirilix.Framework
         public virtual IWin32Window ParentWindow => this._container.ParentWindow;
 
         /// <summary>
+        /// Gets the parent redline window as a control (null when it is not one).
+        /// </summary>
+        public Control ParentControl => this.ParentWindow as Control;
+
+        /// <summary>
         /// Gets a flag that indicates whether the container's parent window has a valid handle.
         /// </summary>
         public bool ParentWindowHasValidHandle => this._container.ParentWindow is Control lParent && lParent.IsHandleCreated;

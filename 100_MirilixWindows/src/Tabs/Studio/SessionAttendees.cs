@@ -621,7 +621,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // Check Buttons first
             for (int i = 0; i < m_oButtons.Count; i++)
             {
-                if (m_oButtons[i].HandleClick(pParent, pEventArgs, 0))
+                if (m_oButtons[i].Click(pParent, pEventArgs, 0))
                 {
                     return;
                 }
@@ -686,7 +686,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
             foreach (ItemButton button in this.m_oButtons)
             {
-                if (button.CheckMouseOverChanged(pParent, pt))
+                if (button.CheckOverChanged(pParent, pt))
                     invalidate = true;
             }
 

@@ -376,7 +376,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			int n;
 			for (n = 0; n < m_oButtons.Count; n++)
 			{
-				if (m_oButtons[n].CheckMouseClick(sSouce, e, 0))
+				if (m_oButtons[n].CheckMouseUp(sSouce, e, 0))
 				{
 					return;
 				}
@@ -439,7 +439,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			//Check so see if they are over a button
 			foreach (var button in m_oButtons)
 			{
-				if (button.CheckMouseOverChanged(sSource, lPt))
+				if (button.CheckOverChanged(sSource, lPt))
 				{
 					lRepaint = true;
 				}

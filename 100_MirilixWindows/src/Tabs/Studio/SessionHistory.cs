@@ -598,7 +598,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				return;
 
 			for (int i = 0; i < m_oButtons.Count; ++i)
-				if (m_oButtons[i].OnMouseDown(pParent, pArgs, 0/* offset */ ) == true)
+				if (m_oButtons[i].Click(pParent, pArgs, 0/* offset */ ) == true)
 					break;
 		}
 
@@ -611,7 +611,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				mouseloc = new Point(-10, int.MinValue);
 
 			foreach( ItemButton button in m_oButtons )
-				if (button.OnMouseMove(pParent, mouseloc))
+				if (button.CheckOverChanged(pParent, mouseloc))
 					hover = true;
 
 			// invalidate parent

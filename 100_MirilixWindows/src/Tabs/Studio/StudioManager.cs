@@ -143,24 +143,19 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public static StudioManager Instance => _instance.Value;
 
-        public static Mirilix.Studio.Client.IStudioClient Client => Mirilix.Studio.Client.StudioManager.Client;
+        public static Models.Abstractions.IStudioClient Client => Models.StudioContainer.Instance.ResolveStudioClient();
 
-        public static ICredentialsProvider Credentials => Mirilix.Studio.Client.StudioManager.Credentials;
+        public static bool IsClientLoaded => Models.StudioContainer.Instance.IsClientLoaded;
 
-        public static IStudioCacheService StudioCacheService => Mirilix.Studio.Client.StudioManager.StudioCacheService;
+        public static Mirilix.Studio.Client.ICredentialsProvider Credentials => Models.StudioContainer.Instance.ResolveCredentialsProvider();
 
-        public static IHostnameProvider HostnameProvider => Mirilix.Studio.Client.StudioManager.HostnameProvider;
+        public static IStudioCacheService StudioCacheService => Models.StudioContainer.Instance.ResolveStudioCacheService();
 
-        public static IUserCodeProvider UserCodeProvider => Mirilix.Studio.Client.StudioManager.UserCodeProvider;
+        public static Mirilix.Studio.Client.Cache.IHostnameProvider HostnameProvider => Models.StudioContainer.Instance.ResolveHostnameProvider();
 
-        public static ISidToEmailMappingService EmailMap => Mirilix.Studio.Client.StudioManager.EmailMap;
+        public static IUserCodeProvider UserCodeProvider => Models.StudioContainer.Instance.ResolveUserCodeProvider();
 
-        public static IPendingChangesCacheService PendingChangesCacheService => Mirilix.Studio.Client.StudioManager.PendingChangesCacheService;
-
-        public static void ChangeServers(string pNewServerURL, bool pLogin, bool pForce = false)
-        {
-            Mirilix.Studio.Client.StudioManager.ChangeServers(pNewServerURL, pLogin, pForce);
-        }
+        public static IPendingChangesCacheService PendingChangesCacheService => Models.StudioContainer.Instance.ResolvePendingChangesCacheService();
 
         public StudioViewModel StudioViewModel => _studioViewModel.Value;
 

@@ -1007,7 +1007,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 foreach (ItemButton button in sessionItemButtons)
                 {
-                    if (button.HandleMouseDown(parentPanel, pMouseEvent, pOffset))
+                    if (button.Click(parentPanel, pMouseEvent, pOffset))
                     {
                         return;
                     }
@@ -1018,7 +1018,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 foreach (ItemButton button in projectItemButtons)
                 {
-                    if (button.HandleMouseDown(parentPanel, pMouseEvent, pOffset))
+                    if (button.Click(parentPanel, pMouseEvent, pOffset))
                     {
                         return;
                     }
@@ -1148,7 +1148,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 foreach (ItemButton button in sessionItemButtons)
                 {
                     // check if buttons need to redraw for mouse over effects
-                    if (button.HandleMouseMove(pPreviewContainer, ptMousePosition))
+                    if (button.CheckOverChanged(pPreviewContainer, ptMousePosition))
                     {
                         bRedraw = true;
                     }
@@ -1160,7 +1160,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 foreach (ItemButton button in projectItemButtons)
                 {
                     // check if buttons need to redraw for mouse over effects
-                    if (button.HandleMouseMove(pPreviewContainer, ptMousePosition))
+                    if (button.CheckOverChanged(pPreviewContainer, ptMousePosition))
                     {
                         bRedraw = true;
                     }
