@@ -10,6 +10,7 @@ using Amazon.S3;
 using Amazon.S3.Model;
 using Amazon.Runtime;
 using System.Threading;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

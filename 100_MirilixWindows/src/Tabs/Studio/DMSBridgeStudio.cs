@@ -20,9 +20,12 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 using DocumentType = DradeZa.DocComponents.AStudioProjectDocComponent.DocType;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
 	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge
 	{
@@ -239,9 +242,9 @@ namespace Mirilix.Windows.Tabs.Studio
 			// Remote documents save through SaveAs with progress reporting. Local ones save as a
 			// temp file and report no progress.
 			if (pdfDoc.IsRemote) {
-				isSaved = pdfDoc.SaveAs (filePath, PreferenceKeg.DocumentSaveMode, progressId);
+				isSaved = pdfDoc.SaveAs (filePath, DradeZa.APreferences.Keg.DocumentSaveMode, progressId);
 			} else {
-				isSaved = pdfDoc.SaveAsTempFile(filePath, PreferenceKeg.DocumentSaveMode);
+				isSaved = pdfDoc.SaveAsTempFile(filePath, DradeZa.APreferences.Keg.DocumentSaveMode);
 			}
 			if (!isSaved) {
 				throw new InvalidOperationException(string.Format(Resources.StrCouldNotSaveFile, filePath));
@@ -277,9 +280,9 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 			bool isSaved = false;
 			if (pdfDoc.IsRemote) {
-				isSaved = pdfDoc.SaveAs (sWorkingCopyPath, PreferenceKeg.DocumentSaveMode, progressId);
+				isSaved = pdfDoc.SaveAs (sWorkingCopyPath, DradeZa.APreferences.Keg.DocumentSaveMode, progressId);
 			} else {
-				isSaved = pdfDoc.SaveAsTempFile(sWorkingCopyPath, PreferenceKeg.DocumentSaveMode);
+				isSaved = pdfDoc.SaveAsTempFile(sWorkingCopyPath, DradeZa.APreferences.Keg.DocumentSaveMode);
 			}
 			if (!isSaved) {
 				throw new InvalidOperationException(string.Format(Resources.StrCouldNotSaveFile, sWorkingCopyPath));

@@ -6,9 +6,13 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
+using DradeZa.Dependencies.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     /// <summary>
     /// A managed document backed by a studio project file; its DocumentState decides the local
     /// path, whether it can be edited and which check-out operations apply.

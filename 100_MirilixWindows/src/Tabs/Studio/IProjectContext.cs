@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.DataTransferObjects;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -4,6 +4,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Controllers;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -9,9 +9,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     /// <summary>
     /// A shared review session: its documents, attendees, permissions and history, along with the
     /// panel drawing and mouse handling for its entry in the session list.

@@ -4,9 +4,11 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using System;
 using System.Windows.Forms;
+using Mirilix.Studio.Data;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using AlertResponse = Mirilix.Studio.Client.StudioServiceReference.AlertResponse;
     /// <summary>
     /// Contract for the collaboration web service: session documents, project files with check-in
     /// and check-out and revisions, permissions, groups, chat and alerts.

@@ -1,3 +1,4 @@
+using Mirilix.Studio.Client;
 namespace Mirilix.Windows.Tabs.Studio
 {
     using Mirilix.Windows.Tabs.Studio;

@@ -1,3 +1,4 @@
+using Mirilix.Studio.Client;
 namespace Mirilix.Windows.Tabs.Studio
 {
     public class StudioClient : Mirilix.Windows.Tabs.Studio.IStudioClient

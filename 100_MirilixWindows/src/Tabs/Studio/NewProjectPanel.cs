@@ -7,6 +7,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.UI;
 using Mirilix.Utilities.GUI;
+using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

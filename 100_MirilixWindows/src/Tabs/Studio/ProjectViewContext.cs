@@ -42,9 +42,23 @@ using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Models.Observer;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.Controllers;
+using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+    using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
+    using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
+    using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
+    using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
+    using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
+    using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+    using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;
+    using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     using static Mirilix.Framework.Redline;
     public class ProjectViewContext : IProjectViewContext, IView<IProjectViewController>, IView, IProjectItemTLNodeRepository, ITLNodeRepository<int, TLNode>, IProjectItemTLNodeFactory
     {
@@ -2341,7 +2355,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             IWorkflow openFileWorkflow = new OpenFileWorkflow( StudioManager.Client.ActiveProject,
                                                                 targetFile,
-                                                                DradeZa.PreferenceKeg.DMSProjectsCheckoutOnOpen );
+                                                                DradeZa.APreferences.Keg.DMSProjectsCheckoutOnOpen );
             openFileWorkflow = new SafeWorkflowContext( openFileWorkflow );
             openFileWorkflow.Execute();
         }

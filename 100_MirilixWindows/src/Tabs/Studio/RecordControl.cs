@@ -9,6 +9,8 @@ using System.Text;
 using Mirilix.Framework;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Collaboration;
+using DradeZa;
+using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -1,3 +1,4 @@
+using DradeZa;
 namespace Mirilix.Windows.Tabs.Studio
 {
     using System;

@@ -36,9 +36,15 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.View.Input.Add;
 using CCommands = Mirilix.Utilities.Collaboration.CCommands;
 using CErrorCodes = Mirilix.Utilities.Collaboration.CErrorCodes;
+using DradeZa.PDFGraphics3D.Scene;
+using Mirilix.Core.Utilities.IO;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using PermissionSetting = Mirilix.Utilities.Collaboration.PermissionSetting;
+    using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
+    using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
     public class Session : ISession
     {
@@ -2235,7 +2241,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// </summary>
         private void AlertFlashEvent(StudioEventArgs.AlertEventArgs pArgs)
         {
-            if (PreferenceKeg.SessionEnableFlash && !m_oFlashTimer.Enabled)
+            if (DradeZa.APreferences.Keg.SessionEnableFlash && !m_oFlashTimer.Enabled)
             {
                 DockTabStudio studioTab = Redline.Core.DockTabs["Studio"] as DockTabStudio;
                 studioTab.Alert();
@@ -2262,7 +2268,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
 
             Invalidate();
-            if (alertsEnded || !PreferenceKeg.SessionEnableFlash)
+            if (alertsEnded || !DradeZa.APreferences.Keg.SessionEnableFlash)
             {
                 m_oFlashTimer.Enabled = false;
                 m_bFlash = false;
@@ -2776,7 +2782,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 email = " (" + email + ")";
             }
-            string link = "https://" + PreferenceKeg.StudioURL + "/join.html?ID=" + m_sSessionID;
+            string link = "https://" + DradeZa.APreferences.Keg.StudioURL + "/join.html?ID=" + m_sSessionID;
 
             string sessionInfo = string.Format(Resources.StrStudioSessionInviteMessage, m_sAttendeeName, email, m_sSessionName, m_sSessionID, link);
 

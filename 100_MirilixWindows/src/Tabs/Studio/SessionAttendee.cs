@@ -90,7 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 				}
 
-				PreferenceKeg.SessionStatuses = joined;
+				DradeZa.APreferences.Keg.SessionStatuses = joined;
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		/// </summary>
 		public static List<String> SessionStatusesCache(bool pIncludeDefaults, bool pIncludeCustomize)
 		{
-			String statuses = PreferenceKeg.SessionStatuses;
+			String statuses = DradeZa.APreferences.Keg.SessionStatuses;
 
 			List<String> result = new List<string>();
 			if (!String.IsNullOrEmpty(statuses))
@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 				}
 
-				PreferenceKeg.SessionStatuses = joined;
+				DradeZa.APreferences.Keg.SessionStatuses = joined;
 				return true;
 			}
 
@@ -406,7 +406,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				if (pAlert)
 				{
 					m_oSessionAttendees.Alert();
-					if (PreferenceKeg.SessionEnableSounds)
+					if (DradeZa.APreferences.Keg.SessionEnableSounds)
 					{
 						if (m_bOnLine)
 							CSounds.Play(CSounds.SoundEnum.ON_LINE);

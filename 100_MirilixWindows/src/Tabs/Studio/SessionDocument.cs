@@ -23,6 +23,7 @@ using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -1080,7 +1081,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 if (document2 != null)
                 {
                     while (!flag && !this.remoteDocument.Document.SaveAs(pFilePath, new HashSet<string>(pUserSet),
-                        PreferenceKeg.DocumentSaveMode, (documentContext != null) ? documentContext.DocumentCanvas.ProgressID : -1))
+                        DradeZa.APreferences.Keg.DocumentSaveMode, (documentContext != null) ? documentContext.DocumentCanvas.ProgressID : -1))
                     {
                         Core.DoErrorMessage(string.Format(Windows.Properties.Resources.StrCouldNotSaveFile, pFilePath));
                         bool flag2 = true;

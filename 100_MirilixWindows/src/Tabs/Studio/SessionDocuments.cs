@@ -14,6 +14,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Recents;
 using Mirilix.Windows.Tabs.FileManager;
 using DradeZa.Util;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -44,7 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			// The sort order is stored as an int preference and cast back, so an unknown value
 			// falls into the name sort in CompareSessionDocumetsBySortSetting.
-			sortOrder = (RecentFileSortType)PreferenceKeg.SessionFileSortOrder;
+			sortOrder = (RecentFileSortType)DradeZa.APreferences.Keg.SessionFileSortOrder;
 
 			documents = new List<ISessionDocument>();
 
@@ -529,7 +530,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 					else
 					{
-						dialog.InitialDirectory = PreferenceKeg.InitialOpenDirectory;
+						dialog.InitialDirectory = DradeZa.APreferences.Keg.InitialOpenDirectory;
 					}
 
 					if (!string.IsNullOrEmpty(pFilePath) && System.IO.File.Exists(pFilePath))
@@ -561,7 +562,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							wasOk = AddDocuments(dialog.FileNames);
 						}
 
-						PreferenceKeg.InitialOpenDirectory = System.IO.Path.GetDirectoryName(dialog.FileName);
+						DradeZa.APreferences.Keg.InitialOpenDirectory = System.IO.Path.GetDirectoryName(dialog.FileName);
 					}
 					break;
 			}
@@ -1000,7 +1001,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		void ChangeSortOption(RecentFileSortType pType)
 		{
 			sortOrder = pType;
-			PreferenceKeg.SessionFileSortOrder = (int)sortOrder;
+			DradeZa.APreferences.Keg.SessionFileSortOrder = (int)sortOrder;
 			// Opens the section so the newly sorted list is visible.
 			m_bOpen = true;
 			BuildSortButton();

@@ -454,11 +454,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				// The sound plays only for chat entries; the alert and flash happen for every
 				// entry type from others.
-				if (PreferenceKeg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
+				if (DradeZa.APreferences.Keg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
 					CSounds.Play(CSounds.SoundEnum.IM);
 				Alert();
 
-				if (PreferenceKeg.SessionEnableFlash)
+				if (DradeZa.APreferences.Keg.SessionEnableFlash)
 				{
 					Form form = Revu.Application.FindForm();
 					if (form != null)

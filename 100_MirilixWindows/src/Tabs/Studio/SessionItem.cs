@@ -430,7 +430,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				text = " (" + text + ")";
 			}
-			string text2 = "https://" + PreferenceKeg.StudioURL + "/join.html?ID=" + sessionId;
+			string text2 = "https://" + DradeZa.APreferences.Keg.StudioURL + "/join.html?ID=" + sessionId;
 			string text3 = string.Format(Resources.StrStudioSessionInviteMessage, userName, text, sessionName, sessionId, text2);
 			Clipboard.SetText(text3);
 		}

@@ -1,3 +1,5 @@
+using DradeZa.DocObject;
+using Mirilix.Windows.Tabs.Studio.Sessions;
 namespace Mirilix.Windows.Tabs.Studio {
     using System;
     using System.Collections.Generic;

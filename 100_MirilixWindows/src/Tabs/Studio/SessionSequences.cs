@@ -12,6 +12,7 @@ using DradeZa.Annotations;
 using System.ServiceModel;
 
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

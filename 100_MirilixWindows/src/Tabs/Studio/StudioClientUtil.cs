@@ -67,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public static string GetURL()
         {
             // Always HTTPS, with the host taken from the preference setting.
-            return String.Format("https://{0}", PreferenceKeg.StudioURL);
+            return String.Format("https://{0}", DradeZa.APreferences.Keg.StudioURL);
         }
 
         #endregion Static Methods

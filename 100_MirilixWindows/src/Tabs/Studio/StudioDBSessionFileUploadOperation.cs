@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using DradeZa.Util;
 using DradeZa;
 using DradeZa.Remote;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -62,9 +62,16 @@ using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Revu;
 
 using PreferencesAlias = DradeZa.APreferences;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Utilities.Cryptography;
+using Mirilix.Windows;
+using Mirilix.Windows.Tabs.Studio.Models;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using DMSManager = Mirilix.Windows.DMS.DMSManager;
     using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager
     {

@@ -29,8 +29,11 @@ using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
 using Mirilix.Framework.Dialogs;
 using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     using static Mirilix.Framework.Redline;
     /// <summary>
     /// This class controls the floating tab UI for Mirilix Studio.
@@ -1065,13 +1068,13 @@ namespace Mirilix.Windows.Tabs.Studio {
             bool retValue = true;
 
             // Check to see if the auto is enable
-            retValue = retValue && PreferenceKeg.SessionRememberPassword;
+            retValue = retValue && DradeZa.APreferences.Keg.SessionRememberPassword;
 
             // Ensure user has an email.
-            retValue = retValue && !string.IsNullOrEmpty(PreferenceKeg.SessionUserEmail);
+            retValue = retValue && !string.IsNullOrEmpty(DradeZa.APreferences.Keg.SessionUserEmail);
             
             // Make sure the user has a password
-            retValue = retValue && !string.IsNullOrEmpty(PreferenceKeg.SessionUserPassword);
+            retValue = retValue && !string.IsNullOrEmpty(DradeZa.APreferences.Keg.SessionUserPassword);
             
             return retValue;
         }
@@ -1431,7 +1434,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private bool LocalShouldShowPreview(IBaseItem pBaseItem) {
             // Previews are only for local session documents and project items, and only when the
             // user preference allows them. Everything else gets a plain path tip.
-            if (!PreferenceKeg.RecentFileShowPreview) {
+            if (!DradeZa.APreferences.Keg.RecentFileShowPreview) {
                 return false;
             }
 
@@ -1504,7 +1507,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 return;
             }
 
-            string studioUrl = PreferenceKeg.StudioURL;
+            string studioUrl = DradeZa.APreferences.Keg.StudioURL;
             using ( DialogQuestion dlg = new DialogQuestion() ) {
                 string message = string.Format( Resources.ErrStrCouldNotReachXAtThisTime, studioUrl );
                 dlg.SetupQuestion(Resources.StrWorkOffline, message, DialogQuestion.DialogQuestionEnum.YesNo);
@@ -1717,7 +1720,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         /// Create a new session with the default session preferences.
         /// </summary>
         public void CreateNewSession() {
-            CreateNewSession( Resources.StrSession, PreferenceKeg.SessionEmailNotification, PreferenceKeg.SessionAttendeeLoginPasswordRequired, PreferenceKeg.SessionAttendeeSave, PreferenceKeg.SessionAttendeePrint, PreferenceKeg.SessionAttendeeMarkup, PreferenceKeg.SessionAttendeeAddDocuments, new List<string>() );
+            CreateNewSession( Resources.StrSession, DradeZa.APreferences.Keg.SessionEmailNotification, DradeZa.APreferences.Keg.SessionAttendeeLoginPasswordRequired, DradeZa.APreferences.Keg.SessionAttendeeSave, DradeZa.APreferences.Keg.SessionAttendeePrint, DradeZa.APreferences.Keg.SessionAttendeeMarkup, DradeZa.APreferences.Keg.SessionAttendeeAddDocuments, new List<string>() );
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Framework.Support.DialogShowAgain;
+using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio {
     using static Mirilix.Framework.Redline;

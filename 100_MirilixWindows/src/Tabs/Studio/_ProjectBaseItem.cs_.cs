@@ -65,7 +65,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             get
             {
-                if (DradeZa.PreferenceKeg.RecentFileShowPreview)
+                if (DradeZa.APreferences.Keg.RecentFileShowPreview)
                 {
                     return StudioManager.Client.ActiveProject.GetActiveCopyPathFor(ProjectFile);
                 }
