@@ -93,7 +93,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // Sets the state to Revision, which makes RefreshCheckedOutFlag, Closed and the
             // check-out operations return early for this document.
             ProjectFile = pProjectFile;
-            DocumentState = AStudioProjectDocComponent.DocType.Revision;
+            DocumentState = AStudioProjectDocComponent.DocType.RevisionCopy;
             m_nRevision = pRevision;
         }
 
@@ -210,7 +210,7 @@ namespace Mirilix.Windows.Tabs.Studio
         protected override void RefreshCheckedOutFlag()
         {
             // A revision has a fixed checked-in state and is never refreshed from the server.
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return;
             }
@@ -272,7 +272,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public override bool Closed()
         {
             //this is a scenario we don't care about
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return false;
             }
@@ -311,7 +311,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -327,7 +327,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -343,7 +343,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
 
                 default:
@@ -374,7 +374,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -390,7 +390,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -405,7 +405,7 @@ namespace Mirilix.Windows.Tabs.Studio
             //this is a scenario we don't care about
             switch (DocumentState)
             {
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -433,7 +433,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
 
                 default:
@@ -461,7 +461,7 @@ namespace Mirilix.Windows.Tabs.Studio
             //this is a scenario we don't care about
             switch (DocumentState)
             {
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return;
                 default:
                     break;
@@ -551,7 +551,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Revisions get their own component factory; every other state uses the standard
             // project file factory.
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return new StudioProjectFileDocRevisionComponentFactory();
             }

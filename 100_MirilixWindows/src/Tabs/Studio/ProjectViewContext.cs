@@ -2267,7 +2267,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 dialogQuestion.SetupQuestion(
                     Resources.StrDeleteFilesAndFolders,
                     string.Format( Resources.StrAreYouSureYouWantToDelete, targetFolder.Name ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2303,7 +2303,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, FoldersReverse.Count ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2327,7 +2327,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, targetItems.Count() ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2480,7 +2480,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 dialogQuestion.SetupQuestion(
                     Resources.StrDeleteFilesAndFolders,
                     string.Format( Resources.StrAreYouSureYouWantToDelete, targetFile.Name ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2547,7 +2547,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, targetFiles.Count() ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {

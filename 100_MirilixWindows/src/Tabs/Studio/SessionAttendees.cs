@@ -745,7 +745,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             DialogInvite dialogInvite = new DialogInvite();
             if(dialogInvite.Initialize() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
-                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Ok, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
         }
 
 

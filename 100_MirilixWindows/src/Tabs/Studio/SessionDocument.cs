@@ -153,9 +153,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     case ARemoteDocument.StatusEnum.Ready:
                     case ARemoteDocument.StatusEnum.IsOpening:
-                    case ARemoteDocument.StatusEnum.IsOpen:
-                    case ARemoteDocument.StatusEnum.IsClosing:
-                    case ARemoteDocument.StatusEnum.IsClosed:
+                    case ARemoteDocument.StatusEnum.Open:
+                    case ARemoteDocument.StatusEnum.Closing:
+                    case ARemoteDocument.StatusEnum.Closed:
                         return true;
                     default:
                         return false;
@@ -181,7 +181,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     case ARemoteDocument.StatusEnum.Ready:
                         return Windows.Properties.Resources.StrReady;
-                    case ARemoteDocument.StatusEnum.WaitingDownload:
+                    case ARemoteDocument.StatusEnum.DownloadRequired:
                         return Windows.Properties.Resources.StrWaitingDownload;
                     case ARemoteDocument.StatusEnum.Downloading:
                         switch (this.downloadingStage)
@@ -199,23 +199,23 @@ namespace Mirilix.Windows.Tabs.Studio
                             default:
                                 return string.Empty;
                         }
-                    case ARemoteDocument.StatusEnum.IsOpen:
+                    case ARemoteDocument.StatusEnum.Open:
                         return Windows.Properties.Resources.StrOpen;
-                    case ARemoteDocument.StatusEnum.IsClosed:
+                    case ARemoteDocument.StatusEnum.Closed:
                         return Windows.Properties.Resources.StrClosed;
                     case ARemoteDocument.StatusEnum.DownloadFailed:
                         return Windows.Properties.Resources.StrDownloadFailed;
-                    case ARemoteDocument.StatusEnum.DownloadCanceled:
+                    case ARemoteDocument.StatusEnum.DownloadCancelled:
                         return Windows.Properties.Resources.StrDownloadCanceled;
-                    case ARemoteDocument.StatusEnum.PasswordFailed:
+                    case ARemoteDocument.StatusEnum.FailedPassword:
                         return Windows.Properties.Resources.StrPasswordFailed;
-                    case ARemoteDocument.StatusEnum.UploadCanceled:
+                    case ARemoteDocument.StatusEnum.UploadCancelled:
                         return Windows.Properties.Resources.StrUploadCanceled;
                     case ARemoteDocument.StatusEnum.UploadFailed:
                         return Windows.Properties.Resources.StrUploadFailed;
                     case ARemoteDocument.StatusEnum.Uploading:
                         return Windows.Properties.Resources.StrUploading;
-                    case ARemoteDocument.StatusEnum.WaitingUpload:
+                    case ARemoteDocument.StatusEnum.UploadRequired:
                         return Windows.Properties.Resources.StrWaitingUpload;
                     case ARemoteDocument.StatusEnum.Pending:
                         return string.Format("{0}...", Windows.Properties.Resources.StrPending);
@@ -271,7 +271,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     case ARemoteDocument.StatusEnum.Ready:
                         return this.FileName;
-                    case ARemoteDocument.StatusEnum.WaitingDownload:
+                    case ARemoteDocument.StatusEnum.DownloadRequired:
                         return this.FileName + " - " + Windows.Properties.Resources.StrWaitingDownload;
                     case ARemoteDocument.StatusEnum.Downloading:
                         switch (this.downloadingStage)
@@ -289,23 +289,23 @@ namespace Mirilix.Windows.Tabs.Studio
                             default:
                                 return base.FullPath;
                         }
-                    case ARemoteDocument.StatusEnum.IsOpen:
+                    case ARemoteDocument.StatusEnum.Open:
                         return this.FileName;
-                    case ARemoteDocument.StatusEnum.IsClosed:
+                    case ARemoteDocument.StatusEnum.Closed:
                         return this.FileName;
                     case ARemoteDocument.StatusEnum.DownloadFailed:
                         return this.FileName + " - " + Windows.Properties.Resources.StrDownloadFailed;
-                    case ARemoteDocument.StatusEnum.DownloadCanceled:
+                    case ARemoteDocument.StatusEnum.DownloadCancelled:
                         return this.FileName + " - " + Windows.Properties.Resources.StrDownloadCanceled;
-                    case ARemoteDocument.StatusEnum.PasswordFailed:
+                    case ARemoteDocument.StatusEnum.FailedPassword:
                         return this.FileName + " - " + Windows.Properties.Resources.StrPasswordFailed;
-                    case ARemoteDocument.StatusEnum.UploadCanceled:
+                    case ARemoteDocument.StatusEnum.UploadCancelled:
                         return this.FileName + " - " + Windows.Properties.Resources.StrUploadCanceled;
                     case ARemoteDocument.StatusEnum.UploadFailed:
                         return this.FileName + " - " + Windows.Properties.Resources.StrUploadFailed;
                     case ARemoteDocument.StatusEnum.Uploading:
                         return this.FileName + " - " + Windows.Properties.Resources.StrUploading;
-                    case ARemoteDocument.StatusEnum.WaitingUpload:
+                    case ARemoteDocument.StatusEnum.UploadRequired:
                         return this.FileName + " - " + Windows.Properties.Resources.StrWaitingUpload;
                     case ARemoteDocument.StatusEnum.Pending:
                         return string.Format("{0} - {1}", this.FileName, Windows.Properties.Resources.StrPending);
@@ -469,15 +469,15 @@ namespace Mirilix.Windows.Tabs.Studio
                 Color color = foreColor;
                 switch (this.remoteDocument.Status)
                 {
-                    case ARemoteDocument.StatusEnum.WaitingUpload:
+                    case ARemoteDocument.StatusEnum.UploadRequired:
                     case ARemoteDocument.StatusEnum.Uploading:
-                    case ARemoteDocument.StatusEnum.WaitingDownload:
+                    case ARemoteDocument.StatusEnum.DownloadRequired:
                     case ARemoteDocument.StatusEnum.Pending:
                         color = Color.Gray;
                         break;
-                    case ARemoteDocument.StatusEnum.UploadCanceled:
+                    case ARemoteDocument.StatusEnum.UploadCancelled:
                     case ARemoteDocument.StatusEnum.UploadFailed:
-                    case ARemoteDocument.StatusEnum.DownloadCanceled:
+                    case ARemoteDocument.StatusEnum.DownloadCancelled:
                     case ARemoteDocument.StatusEnum.DownloadFailed:
                         color = Color.DarkRed;
                         break;
@@ -519,7 +519,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     DiaglogMsgType = DialogMessage.DialogMessageEnum.Error,
                 };
                 dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text,
-                                     DialogQuestion.DialogQuestionEnum.YesNo);
+                                     DialogQuestion.DialogQuestionEnum.Yes_No);
                 dialog.FocusCancel = true;
                 // The dialog is reused for the second question about a local copy. Cancel at
                 // either question, or in the save dialog, aborts the delete before anything is
@@ -528,7 +528,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     return false;
                 dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Question;
                 text = string.Format(Windows.Properties.Resources.StrWouldYouLikeToSaveALocalCopy, FileName);
-                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.YesNoCancel);
+                dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
                 DialogResult dialogResult = dialog.ShowDialog(Core.ParentControl);
                 if (dialogResult == DialogResult.Cancel)
                     return false;
@@ -787,7 +787,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
                             this.remoteDocument.Status = ARemoteDocument.StatusEnum.DownloadFailed;
                         }
-                        returnVal = (this.remoteDocument.Status == ARemoteDocument.StatusEnum.IsOpen);
+                        returnVal = (this.remoteDocument.Status == ARemoteDocument.StatusEnum.Open);
                         
                     }
                     
@@ -796,7 +796,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
             catch (OperationCanceledException)
             {
-                this.remoteDocument.Status = ARemoteDocument.StatusEnum.DownloadCanceled;
+                this.remoteDocument.Status = ARemoteDocument.StatusEnum.DownloadCancelled;
                 returnVal = false;
             }
             catch (AmazonS3Exception exception)
@@ -841,14 +841,14 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (this.remoteDocument.Status)
             {
                 case ARemoteDocument.StatusEnum.Ready:
-                case ARemoteDocument.StatusEnum.WaitingDownload:
+                case ARemoteDocument.StatusEnum.DownloadRequired:
                 case ARemoteDocument.StatusEnum.DownloadFailed:
-                case ARemoteDocument.StatusEnum.DownloadCanceled:
-                case ARemoteDocument.StatusEnum.IsClosed:
-                case ARemoteDocument.StatusEnum.PasswordFailed:
+                case ARemoteDocument.StatusEnum.DownloadCancelled:
+                case ARemoteDocument.StatusEnum.Closed:
+                case ARemoteDocument.StatusEnum.FailedPassword:
                     this.sessionDocuments.Session.ForceDownload(this, null, null, false);
                     break;
-                case ARemoteDocument.StatusEnum.IsOpen:
+                case ARemoteDocument.StatusEnum.Open:
                     Core.ActivateDocument(this.remoteDocument.Document, true);
                     Core.RefreshDocument();
                     break;
@@ -870,7 +870,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 this.remoteDocument.Document.Documents.Close(this.remoteDocument.Document, false);
             }
-            this.remoteDocument.Status = ARemoteDocument.StatusEnum.IsClosed;
+            this.remoteDocument.Status = ARemoteDocument.StatusEnum.Closed;
         }
         public void OnDocClose()
         {
@@ -882,7 +882,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// </summary>
         public void OnDocClosed()
         {
-            this.remoteDocument.Status = ARemoteDocument.StatusEnum.IsClosed;
+            this.remoteDocument.Status = ARemoteDocument.StatusEnum.Closed;
             this.sessionMarkups.OnDocClosed();
         }
 
@@ -898,24 +898,24 @@ namespace Mirilix.Windows.Tabs.Studio
                 case ARemoteDocument.StatusEnum.Pending:
                     return;
                 case ARemoteDocument.StatusEnum.Ready:
-                case ARemoteDocument.StatusEnum.IsClosed:
-                case ARemoteDocument.StatusEnum.PasswordFailed:
+                case ARemoteDocument.StatusEnum.Closed:
+                case ARemoteDocument.StatusEnum.FailedPassword:
                     toolstripItems.Add(new ToolStripMenuItem(Windows.Properties.Resources.StrOpen, RecentItemFile.ICON_PDF, MenuItemOpenDoc));
                     toolstripItems.Add(new ToolStripSeparator());
                     break;
-                case ARemoteDocument.StatusEnum.WaitingDownload:
-                case ARemoteDocument.StatusEnum.DownloadCanceled:
+                case ARemoteDocument.StatusEnum.DownloadRequired:
+                case ARemoteDocument.StatusEnum.DownloadCancelled:
                 case ARemoteDocument.StatusEnum.DownloadFailed:
                     toolstripItems.Add(new ToolStripMenuItem(Windows.Properties.Resources.StrOpen, RecentItemFile.ICON_PDF, MenuItemOpenDoc));
                     toolstripItems.Add(new ToolStripMenuItem(Windows.Properties.Resources.StrRetryDownload, null, this.MenuItemRetryDownload));
                     toolstripItems.Add(new ToolStripSeparator());
                     break;
-                case ARemoteDocument.StatusEnum.IsOpen:
+                case ARemoteDocument.StatusEnum.Open:
                     toolstripItems.Add(new ToolStripMenuItem(Windows.Properties.Resources.StrClose, RecentItemFile.ICON_PDF, this.MenuItemClose));
                     toolstripItems.Add(new ToolStripSeparator());
                     break;
-                case ARemoteDocument.StatusEnum.WaitingUpload:
-                case ARemoteDocument.StatusEnum.UploadCanceled:
+                case ARemoteDocument.StatusEnum.UploadRequired:
+                case ARemoteDocument.StatusEnum.UploadCancelled:
                 case ARemoteDocument.StatusEnum.UploadFailed:
                     toolstripItems.Add(new ToolStripMenuItem(Windows.Properties.Resources.StrRetryUpload, null, this.MenuItemRetryUpload));
                     toolstripItems.Add(new ToolStripSeparator());
@@ -960,7 +960,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             string text = string.Format(Windows.Properties.Resources.StrAreYouSureReplaceFile, FileName);
             var dialogQuestion = new DialogQuestion();
-            dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrReplaceFileInSession, text, DialogQuestion.DialogQuestionEnum.YesNo);
+            dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrReplaceFileInSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
             if (dialogQuestion.ShowDialog(Core.ParentControl) != DialogResult.Yes)
                 return;
             // The replacement is re-uploaded from the document's original source location.
@@ -1092,7 +1092,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             {
                                 var dialogQuestion = new DialogQuestion();
                                 dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrMarkupsWillBeLost,
-                                    Windows.Properties.Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.YesNo);
+                                    Windows.Properties.Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.Yes_No);
                                 if (dialogQuestion.ShowDialog(Core.ParentControl) == DialogResult.Yes)
                                 {
                                     flag2 = false;
@@ -1158,7 +1158,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 var dialogQuestion = new DialogQuestion();
                                 dialogQuestion.SetupQuestion(Windows.Properties.Resources.StrMarkupsWillBeLost,
                                     Windows.Properties.Resources.StrCancelingSaveWillLoseSessionMarkups, 
-                                    DialogQuestion.DialogQuestionEnum.YesNo);
+                                    DialogQuestion.DialogQuestionEnum.Yes_No);
                                 if (dialogQuestion.ShowDialog(Core.ParentControl) == DialogResult.Yes)
                                 {
                                     flag5 = false;

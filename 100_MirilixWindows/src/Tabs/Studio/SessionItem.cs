@@ -350,7 +350,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				if (status == 2)
 				{
 					Mirilix.Framework.Dialogs.DialogQuestion dialogQuestion = new Mirilix.Framework.Dialogs.DialogQuestion();
-					dialogQuestion.SetupQuestion(Resources.StrInactiveSession, Resources.StrSessionIsInactiveRenewQuestion, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.YesNo);
+					dialogQuestion.SetupQuestion(Resources.StrInactiveSession, Resources.StrSessionIsInactiveRenewQuestion, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
 					if (dialogQuestion.ShowDialog(Core.ParentControl) != DialogResult.Yes)
 					{
 						return;
@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		private void RemoveFromList(object a, EventArgs b)
 		{
-			DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OKCancel, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warning, string.Format(Resources.StrAreYouSureYouWantToRemoveX, sessionName), "StudioRemoveFromList");
+			DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK_Cancel, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warning, string.Format(Resources.StrAreYouSureYouWantToRemoveX, sessionName), "StudioRemoveFromList");
 			if (dialogResult == DialogResult.OK)
 			{
 				(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.ForgetSession(this);

@@ -254,7 +254,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             private set {
                 // No mode switch is made while the application is closing, because the child
                 // controls may already be torn down.
-                if ( Core.Core != null && Core.Core.Closing )
+                if ( Core != null && Core.Closing )
                     return;
 
                 if (_DisplayContext != value) {
@@ -360,8 +360,8 @@ namespace Mirilix.Windows.Tabs.Studio {
             MouseWheel += OnStudioMouseWheel;
 
             // Listen to Core Events
-            if ( Core.Core != null )
-                Core.Core.OnColorUpdate += UpdateGlobalColors;
+            if ( Core != null )
+                Core.OnColorUpdate += UpdateGlobalColors;
 
             UpdateGlobalColors();
 
@@ -1510,7 +1510,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             string studioUrl = DradeZa.APreferences.Keg.StudioURL;
             using ( DialogQuestion dlg = new DialogQuestion() ) {
                 string message = string.Format( Resources.ErrStrCouldNotReachXAtThisTime, studioUrl );
-                dlg.SetupQuestion(Resources.StrWorkOffline, message, DialogQuestion.DialogQuestionEnum.YesNo);
+                dlg.SetupQuestion(Resources.StrWorkOffline, message, DialogQuestion.DialogQuestionEnum.Yes_No);
                 DialogResult dr = dlg.ShowDialog( Core.ParentControl );
                 switch ( dr ) {
                     case DialogResult.Yes:
@@ -1689,7 +1689,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // so send the normal false and just call to
                 // go offline if available
                 DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(
-                    DialogQuestion.DialogQuestionEnum.OKCancel,
+                    DialogQuestion.DialogQuestionEnum.OK_Cancel,
                     DialogMessage.DialogMessageEnum.Information,
                     string.Format("\r\n{0}", Resources.StrWouldYouLikeToWorkOffline),
                     "SwitchToOfflineMode");
@@ -1742,7 +1742,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 // A session is created only for a registered process that is signed in online. A
                 // cancelled dialog refreshes the recent list.
-                if (Core.Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn) {
+                if (Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn) {
                     using (DialogCreateSession dlg = new DialogCreateSession(pSessionName, pNotifications, pRestrictAttendees, pSaveAs, pPrint, pMarkup, pAddDoc, pFiles)) {
                         if (dlg.ShowDialog(Core.ParentControl) == DialogResult.Cancel) {
                             StudioRecentSection.InvalidateCurrentRecentSection();
@@ -1969,7 +1969,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 // The project is joined right after it is created. Validation is unhooked before
                 // the dialog is disposed.
-                if ( Core.Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn ) {
+                if ( Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn ) {
                     using ( DialogSpecifyText dlg = new DialogSpecifyText( Resources.StrNewProject, Resources.StrName ) ) {
                         dlg.ValidateInputEvent += Validations.ValidateProjectName;
                         if ( dlg.ShowDialog( Core.ParentControl ) == DialogResult.OK ) {

@@ -394,7 +394,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private void removeProjectFromList(object sender, EventArgs args)
         {
             var result = DialogShowAgainManager.ShowDialog(
-                DialogQuestion.DialogQuestionEnum.OKCancel,
+                DialogQuestion.DialogQuestionEnum.OK_Cancel,
                 DialogMessage.DialogMessageEnum.Warning,
                 string.Format(Resources.StrAreYouSureYouWantToRemoveX, Project.Name),
                 "StudioRemoveFromList"
@@ -440,7 +440,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 dialog.SetupQuestion(
                     Resources.StrDelete,
                     instruction,
-                    DialogQuestion.DialogQuestionEnum.YesNo
+                    DialogQuestion.DialogQuestionEnum.Yes_No
                     );
 
                 DialogResult result = dialog.ShowDialog(Revu.Application);
