@@ -71,6 +71,14 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IAlternateAuthenticator = Mirilix.Core.Utilities.Authenticators.IAlternateAuthenticator;
+    using ICredentialsProvider = Mirilix.Studio.Client.Authentication.ICredentialsProvider;
+    using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+    using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
+    using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
+    using ServerConfig = Mirilix.Core.Application.ServerConfig;
+    using ServerList = Mirilix.Core.Application.ServerList;
+    using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
     using DMSManager = Mirilix.Windows.DMS.DMSManager;
     using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager
