@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DradeZa;
 using DradeZa.DocComponents;
 using DradeZa.DocumentManagementSystems;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio.Dialogs;

@@ -1,4 +1,3 @@
-using DradeZa.DocObject;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 namespace Mirilix.Windows.Tabs.Studio {
     using System;
@@ -8,10 +7,10 @@ namespace Mirilix.Windows.Tabs.Studio {
     using System.Linq;
     using System.Text;
 
-    using Mirilix.Framework.View.DocumentContext;
+    using static Mirilix.Framework.View.DocumentContext;
     using DradeZa.Actions;
     using DradeZa.Annotations;
-    using DradeZa.DocObject;
+    using static DradeZa.DocObject;
     using DradeZa.Fonts.Cache.FontItem;
     using DradeZa.PDFGraphics;
     using Mirilix.Windows.Properties;

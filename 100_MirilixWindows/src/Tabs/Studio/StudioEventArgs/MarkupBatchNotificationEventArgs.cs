@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Utilities.Collaboration.CCommands;
+using static Mirilix.Utilities.Collaboration.CCommands;
 
 namespace Mirilix.Windows.Tabs.Studio.StudioEventArgs
 {
