@@ -93,7 +93,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				if (StudioManager.Client.InProject) {
 					IProjectFolder projectFolder = null;
 					try {
-						projectFolder = StudioManager.Client.ActiveProject.LoadProjectFolderByPath(pathString.ProjectPath);
+						projectFolder = StudioManager.Client.ActiveProject.LoadProjectFolderByPath(pathString.ProjectPartialPath);
 						if (projectFolder == null) {
 							// Default the root folder for the project
 							projectFolder = StudioManager.Client.ActiveProject.FindFolderByID(0);
@@ -174,7 +174,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						string fullPath = StudioPathString.Combine(folderPath, fileName);
                         StudioPathString pathString = StudioPathString.FromString(fullPath);
 
-						IProjectFile existingFileForThisFilePath = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+						IProjectFile existingFileForThisFilePath = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 						// A file that is already open cannot be replaced or inserted over, since
 						// its working copy is in use.
 						if (existingFileForThisFilePath != null && existingFileForThisFilePath.IsOpen) {
@@ -338,7 +338,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 			PDF.Document returnDocument = null;
 			if (StudioManager.Client.InProject) {
-				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 				if (projectFile == null) {
 					dore = DocumentOpenResultEnu.FileNotFound;
 					return null;
@@ -521,7 +521,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				}
 
 				if (StudioManager.Client.InProject) {
-					IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+					IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 					if (projectFile != null) {
 						var openFileWorkflow = new OpenFileWorkflow(StudioManager.Client.ActiveProject, projectFile, pCheckout);
 						IWorkflow workflow = new SafeWorkflowContext(openFileWorkflow);
@@ -631,7 +631,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 
 			if (StudioManager.Client.InProject) {
-				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 				if (projectFile == null) {
 					return null;
 				}

@@ -32,6 +32,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     using static Mirilix.Framework.Redline;
