@@ -839,16 +839,16 @@ namespace Mirilix.Windows.Tabs.Studio
                     // The remaining actions share DoFileTransition, and any unlisted action
                     // returns false.
                     return OpenFileTranstion(pFileTransitionArgs);
-                case ProjectFileAction.CheckOut:
+                case ProjectFileAction.Checkout:
                     transition = new ActiveCheckoutFileTransition(_dmsManager, Logger);
                     break;
                 case ProjectFileAction.EditOffline:
                     transition = new ActiveEditOfflineFileTransition(_dmsManager, Logger);
                     break;
-                case ProjectFileAction.UndoCheckOut:
+                case ProjectFileAction.UndoCheckout:
                     transition = new ActiveUndoCheckoutFileTransition(_dmsManager, Logger);
                     break;
-                case ProjectFileAction.CheckIn:
+                case ProjectFileAction.Checkin:
                     transition = new ActiveCheckinFileTransition(Logger);
                     break;
                 case ProjectFileAction.OpenProjectCopy:
@@ -857,11 +857,11 @@ namespace Mirilix.Windows.Tabs.Studio
                 case ProjectFileAction.RevertChanges:
                     transition = new ActiveRevertChangesFileTransition(Logger);
                     break;
-                case ProjectFileAction.Replace:
+                case ProjectFileAction.ReplaceFile:
                     return ReplaceFileTransition(pFileTransitionArgs);
                 case ProjectFileAction.OpenRevision:
                     return OpenFileRevisionTransition(pFileTransitionArgs);
-                case ProjectFileAction.Sync:
+                case ProjectFileAction.SyncFile:
                     return SyncFileTransition(pFileTransitionArgs);
                 case ProjectFileAction.RefreshDms:
                     // Blocks the caller until the refresh task has finished.
