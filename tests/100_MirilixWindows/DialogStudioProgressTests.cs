@@ -1,0 +1,36 @@
+extern alias revu100;
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using revu100::Mirilix.Windows.Tabs.Studio.Dialogs;
+using Xunit;
+
+namespace Mirilix.Tests.Part100
+{
+    /// <summary>
+    /// Collaboration work run under the progress dialog (DialogStudioProgress.RunProgress).
+    /// </summary>
+    public class DialogStudioProgressTests
+    {
+        [Fact]
+        public void Work_that_outlasts_the_delay_shows_the_dialog_which_closes_by_itself_when_the_work_ends()
+        {
+            int workerThread = -1;
+            DialogResult result = DialogStudioProgress.RunProgress("Connecting", true, () =>
+            {
+                workerThread = Thread.CurrentThread.ManagedThreadId;
+                Thread.Sleep(400);
+            }, 50);
+
+            Assert.Equal(DialogResult.OK, result);
+            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workerThread);
+        }
+
+        [Fact]
+        public void An_error_of_the_work_is_thrown_to_the_caller()
+        {
+            Assert.Throws<InvalidOperationException>(() =>
+                DialogStudioProgress.RunProgress("Joining", false, () => { throw new InvalidOperationException("refused"); }, 2000));
+        }
+    }
+}
