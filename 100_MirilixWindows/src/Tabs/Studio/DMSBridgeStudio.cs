@@ -138,7 +138,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			return result;
 		}
 
-		public override DialogResult SaveAsDlg(PDF.Document pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, out ADMSDocument pDMSDocument)
+		public override DialogResult SaveAsDlg(DradeZa.Document pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, out ADMSDocument pDMSDocument)
 		{
 			if (!StudioManager.Client.SignedIn && !Login ()) {
 				pDMSDocument = null;
@@ -199,7 +199,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 		}
 
-        private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, PDF.Document pdfDoc, out ADMSDocument doc)
+        private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
         {
 			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
 			// A pending change blocks the overwrite. Writing over it would discard edits that have
@@ -267,7 +267,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		/// it into the chosen folder. For example, a target of "…/Plans/A.pdf" gives the working
 		/// copy "&lt;temp&gt;/A.pdf".
 		/// </summary>
-		private DialogResult InsertProjectFile(IProjectContext project, IProjectFolder projectFolder, StudioPathString studioPathString, PDF.Document pdfDoc, out ADMSDocument doc)
+		private DialogResult InsertProjectFile(IProjectContext project, IProjectFolder projectFolder, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
 		{
             string sFileName = System.IO.Path.GetFileName(studioPathString.ToString());
             string sTempFolder = pdfDoc.GetTempFolder();
@@ -319,7 +319,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 		}
 
-		public override PDF.Document OpenFile(string pFilePath, bool pCheckOut, out DocumentOpenResultEnu dore)
+		public override DradeZa.Document OpenFile(string pFilePath, bool pCheckOut, out DocumentOpenResultEnu dore)
 		{
 			StudioPathString pathString = StudioPathString.FromString(pFilePath);
 			if (!StudioManager.Client.SignedIn && !Login ()) {
@@ -336,7 +336,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				return null;
 			}
 
-			PDF.Document returnDocument = null;
+			DradeZa.Document returnDocument = null;
 			if (StudioManager.Client.InProject) {
 				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 				if (projectFile == null) {
@@ -381,7 +381,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			DocumentOpenResultEnu openResult;
             // The check is done by actually opening the file without checking it out. Any document
             // that opens counts as a project document.
-            PDF.Document document = OpenFile(pFilePath, false, out openResult);
+            DradeZa.Document document = OpenFile(pFilePath, false, out openResult);
 			if (document != null) {
 				return document.DMSDocument;
 			}
@@ -391,7 +391,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public override ADMSDocument CheckOut(string pDMSFilePath)
         {
 			DocumentOpenResultEnu openResult;
-            PDF.Document document = OpenFile(pDMSFilePath, true, out openResult);
+            DradeZa.Document document = OpenFile(pDMSFilePath, true, out openResult);
             if (document != null)
             {
                 return document.DMSDocument;

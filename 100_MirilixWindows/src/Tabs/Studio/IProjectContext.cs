@@ -53,7 +53,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         void DiscardChanges(ProjectFile targetFile);
 
-        void Close(ProjectFile targetFile, PDF.Document pDocument);
+        void Close(ProjectFile targetFile, DradeZa.Document pDocument);
 
         /// <summary>
         /// Accepts the IProjectFile interface, unlike the other members, which take the concrete

@@ -16,8 +16,8 @@ namespace Mirilix.Windows.Tabs.Studio {
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
-    using Font = PDF.Fonts.Cache.FontItem.PDFFontItem;
-    using Page = PDF.Page;
+    using Font = DradeZa.Fonts.Cache.FontItem.PDFFontItem;
+    using Page = DradeZa.Page;
     using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
@@ -142,7 +142,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         /// <summary>
         /// The landscape report document.
         /// </summary>
-        private PDF.Document doc;
+        private DradeZa.Document doc;
 
         /// <summary>
         /// The current page index in the report document.

@@ -86,7 +86,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (mRemoteDocument.Status == StudioRemoteDocument.StatusEnum.Downloaded && Download())
 			{			
 				mRemoteDocument.ApplySequences();
-				PDF.Document doc = mRemoteDocument.Document;
+				DradeZa.Document doc = mRemoteDocument.Document;
 				
 				
 				foreach (Page page in doc.DocCatalog.Pages)

@@ -204,7 +204,7 @@ namespace Mirilix.Windows.Tabs.Studio.Controllers
         {
             // Any open document showing this file is closed first, so no viewer stays bound to a
             // server file that no longer exists.
-            List<PDF.Document> openDocs = Framework.Redline.Core.GetDocuments();
+            List<DradeZa.Document> openDocs = Framework.Redline.Core.GetDocuments();
             foreach (var doc in openDocs)
             {
                 // Stays null for documents that are not project documents, because the cast or
