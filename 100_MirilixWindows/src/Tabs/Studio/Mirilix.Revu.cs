@@ -33,7 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public event System.EventHandler<Mirilix.Windows.Tabs.Studio.UnloadingActiveProjectEventArgs> UnloadingActiveProjectEvent;
         public event System.EventHandler<Mirilix.Windows.Tabs.Studio.Updated2DContextIn3DViewEventArgs> Updated2DContextIn3DViewEvent;
         private Mirilix.Windows.Tabs.Studio.StudioClientMode mode;
-        private Mirilix.Studio.Client.SignalRClient signalRClient;
+        private Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR.SignalRClient signalRClient;
         private int userToken;
         private int userID;
         private string lastError;
@@ -497,7 +497,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
             // 30000 is passed to the client constructor together with the host name. Its meaning
             // is defined by SignalRClient.
-            signalRClient = new Mirilix.Studio.Client.SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000);
+            signalRClient = new Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR.SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000);
             signalRClient.Error += new System.Action<System.Exception>(_ConnectionErrorHandler);
             signalRClient.Reconnected += new System.Action(_ReconnectedHandler);
         }
@@ -1154,7 +1154,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // Any current session is closed locally without notifying the server or offering a
             // cancel, before the new one is created.
             LeaveSession(true, false);
-            Mirilix.Studio.Client.StudioServiceReference.SessionData session = null;
+            Mirilix.Studio.Data.SessionData session = null;
             try
             {
                 // Only V1 sessions carry a permission bitmask. Later versions send null and manage
@@ -1881,7 +1881,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 return;
             }
-            Mirilix.Studio.Client.StudioServiceReference.SessionData session;
+            Mirilix.Studio.Data.SessionData session;
             int errorCode = 0;
             try
             {
@@ -2916,7 +2916,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 _Chat(Mirilix.Core.Utilities.Collaboration.CCommands.ChatTypeEnum.Alert, null, message, null);
             }
         }
-        private void _SendAlert(Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionAttendee[] attendees, Mirilix.Windows.Tabs.Studio.OrganizationUnit[] groups, System.Collections.Generic.IEnumerable<Mirilix.Studio.Client.StudioServiceReference.AlertSubject> alertData, string chatMessage, string pageLabel, System.Collections.Generic.List<string> chatTextData = null)
+        private void _SendAlert(Mirilix.Windows.Tabs.Studio.Sessions.IStudioSessionAttendee[] attendees, Mirilix.Windows.Tabs.Studio.OrganizationUnit[] groups, System.Collections.Generic.IEnumerable<Mirilix.Studio.Data.AlertSubject> alertData, string chatMessage, string pageLabel, System.Collections.Generic.List<string> chatTextData = null)
         {
             if (ActiveSession == null)
             {
@@ -3071,15 +3071,15 @@ namespace Mirilix.Windows.Tabs.Studio
             }
             foreach (alertSubject subject in subjects)
             {
-                System.Collections.Generic.List<Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData> data = new System.Collections.Generic.List<Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData>();
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "DocumentName", Value = subject.Markup.GetDocumentFileName() });
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "MarkupComment", Value = subject.Markup.GetCommentText() });
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "MarkupStatus", Value = subject.Markup.GetLatestStatusText() });
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "MarkupSpace", Value = subject.Markup.GetSpace() });
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "MarkupLayer", Value = subject.Markup.GetLayerName() });
-                data.Add(new Mirilix.Studio.Client.StudioServiceReference.AlertSubjectData() { Key = "PageLabel", Value = subject.Markup.Page.PageLabel() });
-                Mirilix.Studio.Client.StudioServiceReference.AlertSubject alert = new Mirilix.Studio.Client.StudioServiceReference.AlertSubject() { Type = subject.Type, Value = subject.ID, Data = data.ToArray() };
-                System.Collections.Generic.List<Mirilix.Studio.Client.StudioServiceReference.AlertSubject> alerts = new System.Collections.Generic.List<Mirilix.Studio.Client.StudioServiceReference.AlertSubject>() { alert };
+                System.Collections.Generic.List<Mirilix.Studio.Data.AlertSubjectData> data = new System.Collections.Generic.List<Mirilix.Studio.Data.AlertSubjectData>();
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "DocumentName", Value = subject.Markup.GetDocumentFileName() });
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "MarkupComment", Value = subject.Markup.GetCommentText() });
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "MarkupStatus", Value = subject.Markup.GetLatestStatusText() });
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "MarkupSpace", Value = subject.Markup.GetSpace() });
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "MarkupLayer", Value = subject.Markup.GetLayerName() });
+                data.Add(new Mirilix.Studio.Data.AlertSubjectData() { Key = "PageLabel", Value = subject.Markup.Page.PageLabel() });
+                Mirilix.Studio.Data.AlertSubject alert = new Mirilix.Studio.Data.AlertSubject() { Type = subject.Type, Value = subject.ID, Data = data.ToArray() };
+                System.Collections.Generic.List<Mirilix.Studio.Data.AlertSubject> alerts = new System.Collections.Generic.List<Mirilix.Studio.Data.AlertSubject>() { alert };
                 // A subject that produced no chat text, because it had no recipients, is not sent.
                 if (chatTexts.ContainsKey(subject.ID))
                 {
