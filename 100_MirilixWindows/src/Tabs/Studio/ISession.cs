@@ -2,7 +2,6 @@ using DradeZa;
 using DradeZa.Remote;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Windows.Tabs.Studio.ContextMenus.Session;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
@@ -10,9 +9,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     /// <summary>
     /// A shared review session: its documents, attendees, permissions and history, along with the
     /// panel drawing and mouse handling for its entry in the session list.

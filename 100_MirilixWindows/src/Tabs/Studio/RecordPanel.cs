@@ -1,10 +1,10 @@
+using DradeZa;
 namespace Mirilix.Windows.Tabs.Studio
 {
     using System;
     using System.Drawing;
     using System.Windows.Forms;
     using System.Xml;
-    using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
     /// <summary>
     /// Session record view with a chat entry box. Messages starting with "roll" are replaced by

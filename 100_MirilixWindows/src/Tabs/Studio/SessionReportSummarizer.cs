@@ -1,3 +1,4 @@
+using Mirilix.Windows.Tabs.Studio.Sessions;
 namespace Mirilix.Windows.Tabs.Studio {
     using System;
     using System.Collections.Generic;
@@ -6,17 +7,17 @@ namespace Mirilix.Windows.Tabs.Studio {
     using System.Linq;
     using System.Text;
 
-    using Mirilix.Framework.View.DocumentContext;
+    using static Mirilix.Framework.View.DocumentContext;
     using DradeZa.Actions;
     using DradeZa.Annotations;
-    using DradeZa.DocObject;
+    using static DradeZa.DocObject;
     using DradeZa.Fonts.Cache.FontItem;
     using DradeZa.PDFGraphics;
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
-    using Font = PDF.Fonts.Cache.FontItem.PDFFontItem;
-    using Page = PDF.Page;
+    using Font = DradeZa.Fonts.Cache.FontItem.PDFFontItem;
+    using Page = DradeZa.Page;
     using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
@@ -141,7 +142,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         /// <summary>
         /// The landscape report document.
         /// </summary>
-        private PDF.Document doc;
+        private DradeZa.Document doc;
 
         /// <summary>
         /// The current page index in the report document.

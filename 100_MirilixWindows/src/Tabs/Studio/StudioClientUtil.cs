@@ -8,10 +8,7 @@ using DradeZa.Remote;
 using DradeZa.Util;
 
 using Mirilix.Windows.Tabs.Studio.Extensions;
-using Mirilix.Studio.Data.SessionObjects;
 
-using Mirilix.Framework.Registration;
-using Mirilix.Studio.Registration;
 #endregion References
 
 namespace Mirilix.Windows.Tabs.Studio
@@ -70,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public static string GetURL()
         {
             // Always HTTPS, with the host taken from the preference setting.
-            return String.Format("https://{0}", PreferenceKeg.StudioURL);
+            return String.Format("https://{0}", DradeZa.APreferences.Keg.StudioURL);
         }
 
         #endregion Static Methods

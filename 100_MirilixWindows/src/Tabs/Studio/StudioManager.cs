@@ -62,9 +62,25 @@ using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Revu;
 
 using PreferencesAlias = DradeZa.APreferences;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Utilities.Cryptography;
+using Mirilix.Windows;
+using Mirilix.Windows.Tabs.Studio.Models;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IAlternateAuthenticator = Mirilix.Core.Utilities.Authenticators.IAlternateAuthenticator;
+    using ICredentialsProvider = Mirilix.Studio.Client.Authentication.ICredentialsProvider;
+    using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+    using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
+    using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
+    using ServerConfig = Mirilix.Core.Application.ServerConfig;
+    using ServerList = Mirilix.Core.Application.ServerList;
+    using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
+    using DMSManager = Mirilix.Windows.DMS.DMSManager;
+    using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager
     {
         /// <summary>
@@ -141,6 +157,20 @@ namespace Mirilix.Windows.Tabs.Studio
         };
 
         public static StudioManager Instance => _instance.Value;
+
+        public static Models.Abstractions.IStudioClient Client => Models.StudioContainer.Instance.ResolveStudioClient();
+
+        public static bool IsClientLoaded => Models.StudioContainer.Instance.IsClientLoaded;
+
+        public static Mirilix.Studio.Client.ICredentialsProvider Credentials => Models.StudioContainer.Instance.ResolveCredentialsProvider();
+
+        public static IStudioCacheService StudioCacheService => Models.StudioContainer.Instance.ResolveStudioCacheService();
+
+        public static Mirilix.Studio.Client.Cache.IHostnameProvider HostnameProvider => Models.StudioContainer.Instance.ResolveHostnameProvider();
+
+        public static IUserCodeProvider UserCodeProvider => Models.StudioContainer.Instance.ResolveUserCodeProvider();
+
+        public static IPendingChangesCacheService PendingChangesCacheService => Models.StudioContainer.Instance.ResolvePendingChangesCacheService();
 
         public StudioViewModel StudioViewModel => _studioViewModel.Value;
 
@@ -809,16 +839,16 @@ namespace Mirilix.Windows.Tabs.Studio
                     // The remaining actions share DoFileTransition, and any unlisted action
                     // returns false.
                     return OpenFileTranstion(pFileTransitionArgs);
-                case ProjectFileAction.CheckOut:
+                case ProjectFileAction.Checkout:
                     transition = new ActiveCheckoutFileTransition(_dmsManager, Logger);
                     break;
                 case ProjectFileAction.EditOffline:
                     transition = new ActiveEditOfflineFileTransition(_dmsManager, Logger);
                     break;
-                case ProjectFileAction.UndoCheckOut:
+                case ProjectFileAction.UndoCheckout:
                     transition = new ActiveUndoCheckoutFileTransition(_dmsManager, Logger);
                     break;
-                case ProjectFileAction.CheckIn:
+                case ProjectFileAction.Checkin:
                     transition = new ActiveCheckinFileTransition(Logger);
                     break;
                 case ProjectFileAction.OpenProjectCopy:
@@ -827,11 +857,11 @@ namespace Mirilix.Windows.Tabs.Studio
                 case ProjectFileAction.RevertChanges:
                     transition = new ActiveRevertChangesFileTransition(Logger);
                     break;
-                case ProjectFileAction.Replace:
+                case ProjectFileAction.ReplaceFile:
                     return ReplaceFileTransition(pFileTransitionArgs);
                 case ProjectFileAction.OpenRevision:
                     return OpenFileRevisionTransition(pFileTransitionArgs);
-                case ProjectFileAction.Sync:
+                case ProjectFileAction.SyncFile:
                     return SyncFileTransition(pFileTransitionArgs);
                 case ProjectFileAction.RefreshDms:
                     // Blocks the caller until the refresh task has finished.
