@@ -9,7 +9,7 @@ using System.IO;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Cache.Utilities;

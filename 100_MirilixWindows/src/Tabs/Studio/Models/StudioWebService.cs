@@ -13,6 +13,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Properties;
+using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
@@ -245,8 +246,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				// Wrong credentials (12001) are reported as a bad login (12002), so the caller
 				// sees one code for a failed sign-in.
-				if (error == CErrorCodes.ERROR_INVALID_USERNAME_AND_PASSWORD)	//12001
-					error = CErrorCodes.ERROR_BAD_LOGIN;						//12002
+				if (error == CErrorCodes.ERROR_C_NOUSER)	//12001
+					error = CErrorCodes.ERROR_C_NOMATCH;						//12002
 				else if (!CErrorCodes.IsValidErrorCode(error))
 					throw new StudioException(error, GetErrorMessage(error));
 
@@ -327,19 +328,19 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// ErrorCode 12011 should never be generated.
 				// Either: studioDataService has failed to refresh the user token internally.
 				// Or: a manual GetUserToken when UserToken is still valid.
-				if (error == CErrorCodes.ERROR_INVALID_USER_TOKEN)
+				if (error == CErrorCodes.ERROR_C_USER_INVALID_TOKEN)
 				{
 					// Get a new user token
 					UserToken = serviceClient.GetUserToken(out error, _credentialsProvider.Email, _credentialsProvider.Password);
 
 					// If we still can't authenticate, throw an exception
-					if(error == CErrorCodes.ERROR_INVALID_USER_TOKEN)
+					if(error == CErrorCodes.ERROR_C_USER_INVALID_TOKEN)
 						throw new StudioException(error);
 
 					// Retry the operation
 					error = pOperation(serviceClient);
 				}
-				else if (error == CErrorCodes.ERROR_AUTHENTICATION_FAILED) // 12004
+				else if (error == CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED) // 12004
 				{
 					// A failed authentication is not retried, because new credentials would be
 					// needed.
@@ -354,10 +355,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// StudioException. Any other code caught here ends the call without an exception.
 				switch (exception.ErrorCode)
 				{
-					case CErrorCodes.ERROR_AUTHENTICATION_FAILED:
+					case CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED:
 						throw;
 
-					case CErrorCodes.ERROR_INVALID_USER_TOKEN:
+					case CErrorCodes.ERROR_C_USER_INVALID_TOKEN:
 						throw;
 				}
 			}
@@ -1924,7 +1925,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				// Unlike the string getters above, these typed getters throw for any code other
 				// than success that reaches this point.
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -1965,7 +1966,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				ProcessRequest(t);
 
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2005,7 +2006,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2043,7 +2044,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2081,7 +2082,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2120,7 +2121,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2160,7 +2161,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2191,7 +2192,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2223,7 +2224,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2254,7 +2255,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2285,7 +2286,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2316,7 +2317,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2346,7 +2347,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2385,7 +2386,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2423,7 +2424,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2458,7 +2459,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2488,7 +2489,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2517,7 +2518,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2549,7 +2550,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2579,7 +2580,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2610,7 +2611,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2644,7 +2645,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -2682,7 +2683,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2717,7 +2718,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2751,7 +2752,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 						// invalid-token error, the whole lambda runs again, so the project is
 						// created a second time.
 						projectID = dsc.CreateProject(out error, UserToken, pProjectName, 0, true, 2);
-						if (error == CErrorCodes.ERROR_SUCCESS)
+						if (error == CErrorCodes.Success)
 						{
 							// Runs only when creation succeeded. The permission error then becomes
 							// the operation's result, so a project can exist even when this method
@@ -2765,7 +2766,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2799,7 +2800,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2833,7 +2834,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2868,7 +2869,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -2911,7 +2912,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2949,7 +2950,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2986,7 +2987,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3023,7 +3024,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3060,7 +3061,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				ProcessRequest(t);
 
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3102,7 +3103,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3137,7 +3138,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3170,7 +3171,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3210,7 +3211,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3248,7 +3249,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3283,7 +3284,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3320,7 +3321,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3358,7 +3359,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3395,7 +3396,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3425,7 +3426,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3458,7 +3459,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3492,7 +3493,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3530,7 +3531,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 ProcessRequest(t);
 
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3565,7 +3566,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3596,7 +3597,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3626,7 +3627,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3663,7 +3664,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3705,7 +3706,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3744,7 +3745,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3783,7 +3784,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3822,7 +3823,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3855,7 +3856,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3885,7 +3886,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3915,7 +3916,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3943,7 +3944,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3973,7 +3974,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4003,7 +4004,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4033,7 +4034,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4063,7 +4064,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4094,7 +4095,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4132,7 +4133,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4170,7 +4171,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4206,7 +4207,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4236,7 +4237,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4268,7 +4269,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4300,7 +4301,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4333,7 +4334,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -4371,7 +4372,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -4399,7 +4400,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4430,7 +4431,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4462,7 +4463,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4494,7 +4495,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4532,7 +4533,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4556,7 +4557,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4586,7 +4587,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4621,7 +4622,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4655,7 +4656,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4690,7 +4691,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4720,7 +4721,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4748,7 +4749,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4778,7 +4779,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4807,7 +4808,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4835,7 +4836,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4867,7 +4868,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4900,7 +4901,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4932,7 +4933,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4958,7 +4959,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4995,7 +4996,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5025,7 +5026,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5083,7 +5084,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5122,7 +5123,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5152,7 +5153,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5184,7 +5185,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5216,7 +5217,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5248,7 +5249,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5280,7 +5281,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5312,7 +5313,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5345,7 +5346,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }

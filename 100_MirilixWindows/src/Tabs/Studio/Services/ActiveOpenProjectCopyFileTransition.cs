@@ -4,9 +4,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using System.Diagnostics;
 
     using DradeZa;
-    using DradeZa.DocComponents;
+    using Mirilix.Framework.DocComponents;
     using DradeZa.Documents;
-    using DradeZa.DocumentManagementSystems;
+    using Mirilix.Framework.DMS;
     using Mirilix.Windows.Tabs.Studio.Models;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Models.Transitions;

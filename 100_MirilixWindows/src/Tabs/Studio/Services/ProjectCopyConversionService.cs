@@ -4,8 +4,8 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using DradeZa;
-using DradeZa.DocumentManagementSystems;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 
 
 namespace Mirilix.Windows.Tabs.Studio.Services

@@ -1,6 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
-    using DradeZa.DocumentManagementSystems;
+    using Mirilix.Framework.DMS;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Cache;
     using System;

@@ -1,5 +1,5 @@
 using System;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 

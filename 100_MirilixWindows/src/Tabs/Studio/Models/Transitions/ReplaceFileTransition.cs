@@ -1,4 +1,4 @@
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 

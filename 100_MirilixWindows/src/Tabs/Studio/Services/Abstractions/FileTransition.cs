@@ -1,8 +1,8 @@
 using System;
 using Mirilix;
 using DradeZa;
-using DradeZa.DocumentManagementSystems;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;

@@ -1,4 +1,4 @@
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {

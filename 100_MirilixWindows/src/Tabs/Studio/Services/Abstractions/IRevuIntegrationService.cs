@@ -1,5 +1,5 @@
 using DradeZa;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DMS;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions

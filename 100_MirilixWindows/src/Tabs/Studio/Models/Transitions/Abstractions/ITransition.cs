@@ -1,5 +1,5 @@
-using DradeZa.DocComponents;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
 {

@@ -1,4 +1,4 @@
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
@@ -45,7 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
-    using DradeZa.DocComponents;
+    using Mirilix.Framework.DocComponents;
     using Abstractions;
 
     public class SyncTransition : Transition
