@@ -4,7 +4,9 @@ using System.Drawing.Design;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Revu.Windows.Plugins.Lib.Controls.PropertyGridExtensions;
+using Mirilix.Studio.Client.DataTransferObjects;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using ProjectPermissionType = Mirilix.Studio.Client.SDK.Data.ProjectPermissionType;
 using Mirilix.Windows;
 
 namespace Mirilix.Windows.Tabs.Studio.DataTransferObjects;

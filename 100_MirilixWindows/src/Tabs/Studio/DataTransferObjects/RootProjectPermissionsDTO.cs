@@ -1,5 +1,7 @@
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Revu.Windows.Plugins.Lib.Controls.PropertyGridExtensions;
+using Mirilix.Studio.Client.DataTransferObjects;
+using RootPermissionSetting = Mirilix.Studio.Client.RootPermissionSetting;
+using ProjectPermissionType = Mirilix.Studio.Client.SDK.Data.ProjectPermissionType;
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;

@@ -2,6 +2,9 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Mirilix.Studio.Client.DataTransferObjects;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 namespace Mirilix.Windows.Tabs.Studio.DataTransferObjects
 {

@@ -27,6 +27,8 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System.Text;
 using Application = Revu.Application;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermissionType;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -14,6 +14,8 @@ using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Properties;
 using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
+using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
