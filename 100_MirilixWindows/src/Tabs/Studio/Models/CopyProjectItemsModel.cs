@@ -11,6 +11,8 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// A task that wraps all the details of copying a collection of Studio project items.
     /// </summary>

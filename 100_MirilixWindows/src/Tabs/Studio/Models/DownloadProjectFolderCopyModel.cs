@@ -16,6 +16,8 @@ using Mirilix.Windows.Utilities.Studio;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Model used to copy a project folder from within Mirilix Studio
     /// to a folder on a local or networked file system recursively

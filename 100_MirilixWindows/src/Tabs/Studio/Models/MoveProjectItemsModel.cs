@@ -6,6 +6,8 @@ using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     public class MoveProjectItemsModel : AbstractSingleProgressTask
     {
         public MoveProjectItemsModel(IProjectContext projectContext,

@@ -6,6 +6,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Downloads a project file if needed and makes it the active document, reporting download
     /// progress and honouring cancel.

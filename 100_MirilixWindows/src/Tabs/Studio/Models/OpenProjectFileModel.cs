@@ -12,6 +12,8 @@ using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Downloads a project file when needed and then either opens it or brings the already open
     /// copy to the front.

@@ -20,6 +20,8 @@ using System.Diagnostics;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Opens one revision of a project file: a copy that is already loaded is activated, otherwise
     /// the revision is downloaded and opened.

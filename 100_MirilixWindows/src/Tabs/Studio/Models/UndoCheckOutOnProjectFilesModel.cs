@@ -10,6 +10,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     ///     Task that undoes checkout on a set of <see cref="IStudioProjectFile" />
     /// </summary>

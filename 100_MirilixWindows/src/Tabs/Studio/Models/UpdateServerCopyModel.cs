@@ -8,6 +8,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     ///     Model of the task to update the server copy for a <see cref="IStudioProjectFile" />
     /// </summary>

@@ -10,6 +10,8 @@ using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     ///     Task that upload a set of given files to a specified <see cref="IStudioProjectFolder" />
     /// </summary>

@@ -17,6 +17,8 @@ using Mirilix.Windows.Utilities.Studio;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Model class for uploading folder to existing project folder
     /// </summary>

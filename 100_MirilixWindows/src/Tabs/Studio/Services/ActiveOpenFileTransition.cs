@@ -11,6 +11,8 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
     /// opening sequence.

@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using System;
     using System.Diagnostics;
 

@@ -14,6 +14,8 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
 	public class ActiveSyncFileTransition : FileTransition, ISyncFileTransition
 	{
 		public ActiveSyncFileTransition(IProjectContext pProjectContext) : base(pProjectContext) { }

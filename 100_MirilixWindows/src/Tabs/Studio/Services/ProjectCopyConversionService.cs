@@ -10,6 +10,8 @@ using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
 	public class ProjectCopyConversionService : IProjectCopyConversionService
 	{
 		private readonly IProjectContext m_oContext;
