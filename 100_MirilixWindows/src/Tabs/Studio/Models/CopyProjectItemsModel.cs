@@ -8,6 +8,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
@@ -130,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     // The message shows the source name, not the renamed one that failed the
                     // check.
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, currentFile.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, currentFile.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));
@@ -259,7 +260,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 if (!NameLengthSpec.IsSpecifiedBy(uniqueName))
                 {
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));
@@ -328,7 +329,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // The same length rule applies at every depth.
                 if (!NameLengthSpec.IsSpecifiedBy(uniqueName))
                 {
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));

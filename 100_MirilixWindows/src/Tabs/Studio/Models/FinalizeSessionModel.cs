@@ -19,6 +19,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
     using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
     using Mirilix.Windows.Tabs.Studio.Sessions.Services;
+    using Mirilix.Core.Localization;
     using DradeZa.Remote;
 
     public class FinalizeSessionModel : AbstractLoggableTask
@@ -246,7 +247,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.CancelToken.ThrowIfCancellationRequested();
             if (this.reportOptions.Enabled)
             {
-                this.RaiseBottomMessageUpdatedEvent(Mirilix.Windows.Properties.Resources.StrGeneratingReportFormatEllipses, Path.GetFileName(this.reportOptions.FullPath));
+                this.RaiseBottomMessageUpdatedEvent(CoreLoc.Translated.StrGeneratingReportFormatEllipses, Path.GetFileName(this.reportOptions.FullPath));
 
                 SessionReportGenerator generator = new SessionReportGenerator(this.session);
                 generator.CreateReport(this.reportOptions, this.reportOptions.TempPath, container);
@@ -454,7 +455,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     // points to a project file, so finalization stops.
                     if (string.IsNullOrEmpty(projectId) || id == -1)
                     {
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrTheSessionDocumentXHasBeenDisconnectedFromItsSourceStudioProjectDocument, target.Name));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrTheSessionDocumentXHasBeenDisconnectedFromItsSourceStudioProjectDocument, target.Name));
                     }
 
                     // Look up the project item behind the session document.
@@ -470,14 +471,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     var activeAttendeeEmail = this.session.ActiveAttendee.Email.ToLower();
                     if (lockedByEmail != activeAttendeeEmail)
                     {
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToAcquireLockForX, studioPath.ToString()));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToAcquireLockForX, studioPath.ToString()));
                     }
 
                     // Ok this is the messy bit, checking whether we are in the project or not - this isn't very pleasant but is required here to that we are not
                     // replacing documents which don't belong to us.
                     if (!this.studioClient.InProject)
                     {
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrPleaseJoinProjectXAndTryAgain, projectId));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrPleaseJoinProjectXAndTryAgain, projectId));
                     }
 
                     if (!this.studioClient.ActivelyInProject(projectId))
@@ -492,7 +493,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     if (projectContext.HasPendingChange(projectFile))
                     {
                         // We don't want to step on anyone's toes.
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrTheProjectFileXHasAPendingChange, projectFile.Name));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrTheProjectFileXHasAPendingChange, projectFile.Name));
                     }
 
                     var fileSystem = projectContext.GetFileSystem();
@@ -597,23 +598,23 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // branch.
                 if (mustNotExist)
                 {
-                    throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrCannotFinalizeBecauseTheFileXAlreadyExists, path));
+                    throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrCannotFinalizeBecauseTheFileXAlreadyExists, path));
                 }
 
                 FileInfo info = new FileInfo(path);
                 if (info.Attributes.HasFlag(FileAttributes.Device))
                 {
-                    throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyFileXBecauseItPointsToADevice, path));
+                    throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyFileXBecauseItPointsToADevice, path));
                 }
 
                 if (info.Attributes.HasFlag(FileAttributes.Directory))
                 {
-                    throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyFileXBecauseItPoitnsToADirectory, path));
+                    throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyFileXBecauseItPoitnsToADirectory, path));
                 }
 
                 if (info.Attributes.HasFlag(FileAttributes.Directory))
                 {
-                    throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyFileXBecauseItIsReadOnly, path));
+                    throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyFileXBecauseItIsReadOnly, path));
                 }
 
                 // An existing file alone is not enough. Its folder must also accept a new file.
@@ -636,7 +637,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
             catch
             {
-                throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyThatTheDirectoryXWasAvailableForWriting, directory));
+                throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyThatTheDirectoryXWasAvailableForWriting, directory));
             }
 
             this.VerifyDirectoryIsWritable(directory);
@@ -671,7 +672,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
             catch
             {
-                throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyThatTheDirectoryXWasAvailableForWriting, directory));
+                throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyThatTheDirectoryXWasAvailableForWriting, directory));
             }
         }
 
@@ -721,7 +722,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                             }
                             catch (Exception ex)
                             {
-                                var msg = string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToPrepareXForFinalization, targetSourcePath);
+                                var msg = string.Format(CoreLoc.Translated.ErrFailedToPrepareXForFinalization, targetSourcePath);
                                 var topMsg = ex.Message;
                                 var finalMsg = string.Format("{0} {1}", msg, topMsg);
 
@@ -748,7 +749,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     {
                         // If checkout fails, the whole move stops here. Documents already replaced
                         // earlier in this loop stay replaced.
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToCheckOutX, targetSourcePath));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToCheckOutX, targetSourcePath));
                     }
 
                     // Tick
@@ -794,7 +795,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     if (projectContext.IsOpen(projectFile))
                     {
                         var uri = projectContext.GetURIFor(projectFile);
-                        var msg = string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToPrepareXForFinalization, uri);
+                        var msg = string.Format(CoreLoc.Translated.ErrFailedToPrepareXForFinalization, uri);
                         var closeMsg = Mirilix.Windows.Properties.Resources.StrPleaseCloseTheFileAndTryAgain;
                         var finalMsg = string.Format("{0} {1}", msg, closeMsg);
 
@@ -963,7 +964,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                     if (!refDocOpenResult)
                     {
-                        throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToOpenXForProcessing, target.FileName));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToOpenXForProcessing, target.FileName));
                     }
 
                     Application.DoEvents();
@@ -1417,7 +1418,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // If we are still not in the project, then throw the error.
                 if (this.studioClient.InProject && !this.studioClient.ActivelyInProject(sessionProjectId))
                 {
-                    throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrPleaseJoinProjectXAndTryAgain, sessionProjectId));
+                    throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrPleaseJoinProjectXAndTryAgain, sessionProjectId));
                 }
             }
         }
@@ -1666,7 +1667,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         // Verify that the transfer happened correctly
                         if (!transfer.Verify(document))
                         {
-                            throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyThatXYDownloadedCorrectly, document.FileName, document.DocumentID));
+                            throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyThatXYDownloadedCorrectly, document.FileName, document.DocumentID));
                         }
                     }
 
@@ -1721,7 +1722,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         // Verify that the transfer happened correctly
                         if (!transfer.Verify(markup))
                         {
-                            throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyThatMarkupXDownloadedCorrectly, markup.MarkupID));
+                            throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyThatMarkupXDownloadedCorrectly, markup.MarkupID));
                         }
                     }
 
@@ -1779,7 +1780,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         // Verify that the transfer happened correctly
                         if (!transfer.Verify(resource))
                         {
-                            throw new InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrFailedToVerifyThatMarkupResourceXDownloadedCorrectly, resource.ResourceID));
+                            throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrFailedToVerifyThatMarkupResourceXDownloadedCorrectly, resource.ResourceID));
                         }
                     }
 

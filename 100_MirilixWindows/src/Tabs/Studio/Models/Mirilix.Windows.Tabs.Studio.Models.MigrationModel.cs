@@ -4,6 +4,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
+    using Mirilix.Core.Localization;
     using static Mirilix.Core.Utilities.Collaboration.StudioUtilitiesCommon;
     using static Mirilix.Studio.Client.StudioUtilities;
     using static System.Math;
@@ -48,7 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public override string CancelTitle => Resources.StrCancelMigration;
 
         /// <inheritdoc/>
-        public override string CancelQuestion => Resources.WarnStrByChoosingNotToMigratePendingChangesMayBeLost;
+        public override string CancelQuestion => CoreLoc.Translated.WarnStrByChoosingNotToMigratePendingChangesMayBeLost;
         #endregion Properties
 
         #region Methods

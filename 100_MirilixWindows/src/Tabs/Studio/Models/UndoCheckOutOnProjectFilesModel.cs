@@ -7,6 +7,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
@@ -138,7 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     // is rethrown with its original stack.
                     if (mRevokeCheckout && e.ErrorCode == 22004)
                     {
-                        throw new InvalidOperationException(string.Format(Resources.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
                     }
                     // Any failure stops the whole batch, and files processed earlier stay undone.
                     throw;

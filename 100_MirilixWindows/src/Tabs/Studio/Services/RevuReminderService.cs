@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Properties;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
@@ -95,7 +96,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void ReplaceFilePrompt()
         {
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, CoreLoc.Translated.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
