@@ -4,6 +4,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System.Threading;
 
     using Mirilix.Studio.Client;
+    using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
     /// <summary>
     /// Base for work run with Execute: success or failure is reported through events, Signal is set

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models;
 

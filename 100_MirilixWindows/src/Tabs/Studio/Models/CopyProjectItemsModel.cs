@@ -9,6 +9,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -21,6 +21,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Windows.Tabs.Studio.Sessions.Services;
     using Mirilix.Core.Localization;
     using DradeZa.Remote;
+    using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+    using Mirilix.Windows.Tabs.Studio.Services;
+    using Mirilix.Windows.Tabs.Studio.Sessions;
 
     public class FinalizeSessionModel : AbstractLoggableTask
     {

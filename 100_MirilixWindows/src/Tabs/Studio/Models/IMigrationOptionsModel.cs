@@ -2,6 +2,7 @@ using System;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
 using System.Collections.Generic;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

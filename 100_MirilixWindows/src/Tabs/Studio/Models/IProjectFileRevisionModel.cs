@@ -1,5 +1,6 @@
 using Mirilix.Studio.Client;
 using System;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

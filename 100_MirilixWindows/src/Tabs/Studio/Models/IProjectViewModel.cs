@@ -1,4 +1,5 @@
 using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Windows.Tabs.Studio.Models.States;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -8,6 +8,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
     using static Mirilix.Core.Utilities.Collaboration.StudioUtilitiesCommon;
 
     /// <summary>

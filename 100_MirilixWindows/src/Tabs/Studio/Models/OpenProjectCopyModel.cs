@@ -3,6 +3,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
+using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

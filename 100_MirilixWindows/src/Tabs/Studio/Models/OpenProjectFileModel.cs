@@ -9,6 +9,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -17,6 +17,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Services;
 using System.Diagnostics;
+using Mirilix.Utilities.Cryptography;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -26,6 +26,7 @@ using Mirilix.Studio.Client.JWT;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System.Text;
+using Mirilix.Windows.Tabs.Studio.Projects.PendingChanges;
 using Application = Revu.Application;
 using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermissionType;

@@ -6,6 +6,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -8,6 +8,9 @@ using Mirilix.Tellatro.ViewModel.Core.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client;
+using Mirilix.Revu.ViewModel.Core.Studio;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -8,6 +8,7 @@ using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

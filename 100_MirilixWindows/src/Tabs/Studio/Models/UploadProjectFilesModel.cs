@@ -7,6 +7,7 @@ using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

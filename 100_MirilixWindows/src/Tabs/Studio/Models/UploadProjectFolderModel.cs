@@ -14,6 +14,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Utilities.Studio;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

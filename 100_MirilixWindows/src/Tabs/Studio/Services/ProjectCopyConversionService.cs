@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
+using Mirilix.Studio.Client;
 
 
 namespace Mirilix.Windows.Tabs.Studio.Services

@@ -14,6 +14,10 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Core.SharedUtilities;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Dispatch = System.Windows.Threading.Dispatcher;
 
 namespace Mirilix.Windows.Tabs.Studio.Services

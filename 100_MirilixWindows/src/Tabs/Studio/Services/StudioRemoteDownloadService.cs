@@ -7,6 +7,8 @@ using Mirilix.Utilities.Strings;
 using Mirilix.Utilities.IO;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Core.Utilities.IO;
+using Mirilix.Windows.Tabs.Studio.Transfers;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {

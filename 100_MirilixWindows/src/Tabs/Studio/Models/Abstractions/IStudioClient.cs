@@ -5,6 +5,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
     using System;
     using System.Collections.Generic;
+    using DradeZa;
 
     /// <summary>
     /// Entry point for online collaboration, covering sign-in, live sessions, projects and groups.
