@@ -9,13 +9,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     public class DefaultHostnameProvider : IHostnameProvider
     {
         /// <summary>
-        /// Gets the Studio hostname specified in <see cref="PreferenceKeg.StudioURL"/>.
+        /// Gets the Studio hostname specified in <see cref="APreferences.Keg.StudioURL"/>.
         /// </summary>
         public string Hostname
         {
             // This is read on every access, so a changed preference takes effect without
             // recreating the provider.
-            get { return PreferenceKeg.StudioURL; }
+            get { return APreferences.Keg.StudioURL; }
         }
     }
 }

@@ -153,7 +153,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// The invitation text uses the signed-in account's email and the project's public ID;
 			// it replaces the clipboard contents.
-			var projectUrl = "https://" + PreferenceKeg.StudioURL + "/join.html?ProjectID=" + PublicID;
+			var projectUrl = "https://" + APreferences.Keg.StudioURL + "/join.html?ProjectID=" + PublicID;
 			var builder = new StringBuilder();
 
 			builder.AppendLine(string.Format(Resources.StrYouHaveBeenInvitedByXToJoinAMirilixStudioProject, StudioManager.Credentials.Email));
@@ -1666,7 +1666,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public String GetWorkingCopyPathFor(IProjectFile targetFile)
 		{
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
-			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, Email);
 			// A pending change keeps its own ID and name. The working copy path follows those, not
 			// the file's current name, so a renamed file still finds its edited copy.
 			if (item != null)
@@ -1678,7 +1678,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// Both local copies are keyed by a per-server, per-user code, so different accounts
 			// never share files on disk.
-			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, Email);
 			return StudioPathUtil.ProjectCopyPath(userCode, targetFile.ID, targetFile.Name);
 		}
 

@@ -63,7 +63,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		public string TempFilePath()
 			{
-				var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, StudioManager.Credentials.Email);
+				var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, StudioManager.Credentials.Email);
 				return StudioPathUtil.TempFilePath(userCode, GUID);
 			}
 

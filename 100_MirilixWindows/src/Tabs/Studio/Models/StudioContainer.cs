@@ -319,7 +319,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 // The email and password are read from preferences once. Later preference changes
                 // are ignored until ReleaseCredentialsProvider.
-                mCredentialsProvider = new Mirilix.Studio.Client.DefaultCredentialsProvider(PreferenceKeg.SessionUserEmail, PreferenceKeg.SessionUserPassword);
+                mCredentialsProvider = new Mirilix.Studio.Client.DefaultCredentialsProvider(APreferences.Keg.SessionUserEmail, APreferences.Keg.SessionUserPassword);
             }
             return mCredentialsProvider;
         }

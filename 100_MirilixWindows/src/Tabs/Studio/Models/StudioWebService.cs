@@ -208,7 +208,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			_defaultWcfBinding.Security.Message.EstablishSecurityContext = true;
 
 			//Add wcf bindings
-			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + PreferenceKeg.StudioURL +
+			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + APreferences.Keg.StudioURL +
 					"/RevuDataConnector/RevuDataConnector.DataService.svc");
 
 			// Gets data on a per-session level.
@@ -290,7 +290,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			
 			
 			#region WCF Configuration
-			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + PreferenceKeg.StudioURL +
+			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + APreferences.Keg.StudioURL +
 					"/RevuDataConnector/RevuDataConnector.DataService.svc");
 
 			// Gets data on a per-session level.

@@ -6,7 +6,7 @@ using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Windows.DMS;
