@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Mirilix.ClientFramework;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Illuminate;
-using Mirilix.Illuminate.AOP;
-using Mirilix.Illuminate.Data;
-using Mirilix.Illuminate.Exceptions;
-using Mirilix.Illuminate.Resources;
-using Mirilix.Illuminate.Threading;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Utilities.Studio;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -24,6 +24,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services;
     using Mirilix.Windows.Tabs.Studio.Sessions;
+    using IDocumentBuilder = Mirilix.Windows.Tabs.Studio.Sessions.Finalization.IDocumentBuilder;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
     public class FinalizeSessionModel : AbstractLoggableTask
     {

@@ -22,7 +22,6 @@ using Revu;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
-using Mirilix.Studio.Client.JWT;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System.Text;

@@ -8,7 +8,6 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Utilities.IO;
 using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio.Models

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mirilix.Windows.Tabs.Studio.Models.States;
-using Mirilix.Tellatro.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Tellatro.ViewModel.Core.Studio;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client;

@@ -2,7 +2,6 @@ using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Net.Abstractions;
 using System;
 using System.Threading.Tasks;
 

@@ -3,17 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Mirilix.ClientFramework;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Illuminate;
-using Mirilix.Illuminate.AOP;
-using Mirilix.Illuminate.Data;
-using Mirilix.Illuminate.Exceptions;
-using Mirilix.Illuminate.Threading;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Utilities.Studio;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models

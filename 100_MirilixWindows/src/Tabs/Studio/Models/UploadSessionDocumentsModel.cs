@@ -1,5 +1,4 @@
 using Amazon.S3;
-using Mirilix.Common.Extensions;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Transfers;

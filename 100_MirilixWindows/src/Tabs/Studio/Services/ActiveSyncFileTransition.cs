@@ -6,7 +6,6 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using DradeZa;
-using DradeZa.MeasurementEngine.Types;
 using DradeZa.PDFTypes;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;

@@ -3,8 +3,6 @@ using System.ServiceModel;
 using DradeZa;
 using DradeZa.Remote;
 using ICSharpCode.SharpZipLib.Zip;
-using Mirilix.Utilities.Strings;
-using Mirilix.Utilities.IO;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Core.Utilities.IO;
