@@ -18,6 +18,8 @@ using File = System.IO.File;
 
 namespace Mirilix.Windows.Tabs.Studio.Models;
 
+using Redline = Mirilix.Framework.Redline;
+
 /// <summary>
 /// Downloads a set of project files into the local project cache, optionally checking each out, and
 /// undoes the checkouts it recorded if anything throws.

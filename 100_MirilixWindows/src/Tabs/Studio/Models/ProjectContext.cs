@@ -13,7 +13,7 @@ using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Cache.Utilities;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Extensions;
@@ -32,6 +32,7 @@ using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermis
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class ProjectContext : IProjectContext
 	{
 		public event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;
@@ -103,7 +104,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// Only documents backed by a studio project document are considered. A match requires
 			// the same file ID and the requested document type.
-			var allStudioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
+			var allStudioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
 			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.ID == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
 		}
 
@@ -572,10 +573,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public bool Leave()
 		{
 			// Nothing is done while the application itself is shutting down.
-			if (Core.Closing)
+			if (Redline.Core.Closing)
 				return false;
 
-			var studioDocuments = Core.Documents.Where(d => (d.DMSDocument is DMSStudioProjectDocument)).ToList();
+			var studioDocuments = Redline.Core.Documents.Where(d => (d.DMSDocument is DMSStudioProjectDocument)).ToList();
 			// Documents are closed only if the user accepts closing all of them. ProjectLeftEvent
 			// is raised even when some fail to close, and the return value reports whether all of
 			// them did.
@@ -583,7 +584,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				foreach (var studioDocument in studioDocuments)
 				{
-					Core.Documents.Close(studioDocument, false);
+					Redline.Core.Documents.Close(studioDocument, false);
 				}
 
 				this.Raise(ProjectLeftEvent, new ProjectLeftEventArgs(this));
@@ -594,7 +595,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		public void SaveChangesAndLeaveAbruptly()
 		{
-			if (Core.Closing)
+			if (Redline.Core.Closing)
 				return;
 
 			//since leaving the project will close documents, which may raise dispose events,
@@ -605,7 +606,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				return;
 			}
 
-			var studioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
+			var studioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
 			var projectFiles = studioDocuments.Select(d => d.DMSDocument as DMSStudioProjectDocument).Select(p => p.ProjectFile).ToList();
 
 			foreach (var projectFile in projectFiles)
@@ -631,7 +632,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					// SkipClose is set before Close so that the normal close handling is bypassed
 					// for an abrupt leave.
 					docToBeClosed.SkipClose = true;
-					Core.Documents.Close(docToBeClosed.Document, false);
+					Redline.Core.Documents.Close(docToBeClosed.Document, false);
 				}
 			}
 		}

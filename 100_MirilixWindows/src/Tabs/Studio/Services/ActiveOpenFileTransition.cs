@@ -11,6 +11,7 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>

@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using System;
     using System.Diagnostics;
@@ -59,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             if (sourceDocument != null)
             {
-                Core.ActivateDocument(sourceDocument.Document);
+                Redline.Core.ActivateDocument(sourceDocument.Document);
                 return;
             }
 
@@ -83,7 +84,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             string projectCopyPath = this.m_oProjectContext.GetProjectCopyPathFor(pToken.ProjectFile);
 
-            Document doc = Core.Documents.Open(
+            Document doc = Redline.Core.Documents.Open(
                     projectCopyPath, 
                     false, 
                     out resultCode, 
@@ -95,7 +96,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             if (doc != null)
             {
                 this.m_oProjectContext.Open(pToken.ProjectFile);
-                Core.ActivateDocument(
+                Redline.Core.ActivateDocument(
                 doc, 
                 true);
             }

@@ -3,7 +3,6 @@ using Mirilix;
 using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Extensions;

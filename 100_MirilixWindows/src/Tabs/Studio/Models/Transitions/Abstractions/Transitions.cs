@@ -47,6 +47,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
     using Mirilix.Framework.DocComponents;
     using Abstractions;
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
 
     public class SyncTransition : Transition
     {
