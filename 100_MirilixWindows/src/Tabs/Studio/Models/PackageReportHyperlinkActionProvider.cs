@@ -14,13 +14,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     {
         #region Fields
 
-        private readonly Dictionary<string, PDF.FileAttachment> _MFileAttachmentMap;
+        private readonly Dictionary<string, DradeZa.FileAttachment> _MFileAttachmentMap;
 
         #endregion Fields
 
         #region Constructors
 
-        public PackageReportHyperlinkActionProvider(Dictionary<string, PDF.FileAttachment> pFileAttachmentMap)
+        public PackageReportHyperlinkActionProvider(Dictionary<string, DradeZa.FileAttachment> pFileAttachmentMap)
         {
             _MFileAttachmentMap = pFileAttachmentMap;
         }
@@ -29,14 +29,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         #region Public methods
 
-        public AAction CreateAction(SessionReportOptions pOptions, PDF.Document pSourceDoc, string pDestDocumentID, string pDestPagePosition)
+        public AAction CreateAction(SessionReportOptions pOptions, DradeZa.Document pSourceDoc, string pDestDocumentID, string pDestPagePosition)
         {
-            PDF.FileAttachment attachment;
+            DradeZa.FileAttachment attachment;
             // An unknown document ID yields null.
             if (_MFileAttachmentMap.TryGetValue(pDestDocumentID, out attachment))
             {
                 // The attachment is opened on every call.
-                PDF.Document attachedDoc = attachment.OpenDocument();
+                DradeZa.Document attachedDoc = attachment.OpenDocument();
 
                 if (!string.IsNullOrEmpty(pDestPagePosition))
                 {
@@ -48,7 +48,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 else
                 {
                     // With no position, an embedded GoTo to page 0 of the attachment is made.
-                    PDF.Actions.ActionGoToE action = PDF.Actions.AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+                    DradeZa.Actions.ActionGoToE action = DradeZa.Actions.AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
                     action.EditFit(pSourceDoc, attachedDoc, 0, false);
                     return action;
                 }
