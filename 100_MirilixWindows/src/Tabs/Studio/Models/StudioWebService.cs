@@ -19,6 +19,8 @@ using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+
 	/// <summary>
 	/// Facade over the Studio data service. Each public call checks that a data service exists,
 	/// wraps the remote call in a lambda that returns the service error code, and runs it through
@@ -615,7 +617,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				Func<IStudioDataService, int> t =
 					dsc =>
 					{
-						error = dsc.UploadFileFinalize(pKey);
+						dsc.UploadFileFinalize(out error, pKey);
 						return error;
 					};
 				#endregion
@@ -1017,7 +1019,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 						// Returns the markup ID, and the sort key through out. Both stay -1 if the
 						// service does not set them.
 						markupID = dsc.UploadMarkup(out sortKey, out error, UserToken, pSessionID, pDocumentID, pBlob, pPageNumber, pSize,
-							pCRC, pType, pMarkupID);
+							pCRC, pType, pMarkupID, null, null);
 						return error;
 					};
 				#endregion
@@ -1066,7 +1068,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					dsc =>
 					{
 						key = dsc.UploadMarkupStart(out error, UserToken, pSessionID, pDocumentID, 
-							pPageNumber, pSize, pCRC, pType, pMarkupID);
+							pPageNumber, pSize, pCRC, pType, pMarkupID, null, null);
 
 						return error;
 					};
