@@ -2,7 +2,6 @@ using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Net.Abstractions;
 using System;
 using System.Threading.Tasks;
 
@@ -319,7 +318,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 // The email and password are read from preferences once. Later preference changes
                 // are ignored until ReleaseCredentialsProvider.
-                mCredentialsProvider = new Mirilix.Studio.Client.DefaultCredentialsProvider(PreferenceKeg.SessionUserEmail, PreferenceKeg.SessionUserPassword);
+                mCredentialsProvider = new Mirilix.Studio.Client.DefaultCredentialsProvider(APreferences.Keg.SessionUserEmail, APreferences.Keg.SessionUserPassword);
             }
             return mCredentialsProvider;
         }

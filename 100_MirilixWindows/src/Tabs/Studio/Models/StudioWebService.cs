@@ -13,9 +13,14 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Properties;
+using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
+using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+
 	/// <summary>
 	/// Facade over the Studio data service. Each public call checks that a data service exists,
 	/// wraps the remote call in a lambda that returns the service error code, and runs it through
@@ -205,7 +210,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			_defaultWcfBinding.Security.Message.EstablishSecurityContext = true;
 
 			//Add wcf bindings
-			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + PreferenceKeg.StudioURL +
+			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + APreferences.Keg.StudioURL +
 					"/RevuDataConnector/RevuDataConnector.DataService.svc");
 
 			// Gets data on a per-session level.
@@ -245,8 +250,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				// Wrong credentials (12001) are reported as a bad login (12002), so the caller
 				// sees one code for a failed sign-in.
-				if (error == CErrorCodes.ERROR_INVALID_USERNAME_AND_PASSWORD)	//12001
-					error = CErrorCodes.ERROR_BAD_LOGIN;						//12002
+				if (error == CErrorCodes.ERROR_C_NOUSER)	//12001
+					error = CErrorCodes.ERROR_C_NOMATCH;						//12002
 				else if (!CErrorCodes.IsValidErrorCode(error))
 					throw new StudioException(error, GetErrorMessage(error));
 
@@ -287,7 +292,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			
 			
 			#region WCF Configuration
-			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + PreferenceKeg.StudioURL +
+			var dsEndpointAddress = new System.ServiceModel.EndpointAddress("https://" + APreferences.Keg.StudioURL +
 					"/RevuDataConnector/RevuDataConnector.DataService.svc");
 
 			// Gets data on a per-session level.
@@ -327,19 +332,19 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// ErrorCode 12011 should never be generated.
 				// Either: studioDataService has failed to refresh the user token internally.
 				// Or: a manual GetUserToken when UserToken is still valid.
-				if (error == CErrorCodes.ERROR_INVALID_USER_TOKEN)
+				if (error == CErrorCodes.ERROR_C_USER_INVALID_TOKEN)
 				{
 					// Get a new user token
 					UserToken = serviceClient.GetUserToken(out error, _credentialsProvider.Email, _credentialsProvider.Password);
 
 					// If we still can't authenticate, throw an exception
-					if(error == CErrorCodes.ERROR_INVALID_USER_TOKEN)
+					if(error == CErrorCodes.ERROR_C_USER_INVALID_TOKEN)
 						throw new StudioException(error);
 
 					// Retry the operation
 					error = pOperation(serviceClient);
 				}
-				else if (error == CErrorCodes.ERROR_AUTHENTICATION_FAILED) // 12004
+				else if (error == CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED) // 12004
 				{
 					// A failed authentication is not retried, because new credentials would be
 					// needed.
@@ -354,10 +359,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// StudioException. Any other code caught here ends the call without an exception.
 				switch (exception.ErrorCode)
 				{
-					case CErrorCodes.ERROR_AUTHENTICATION_FAILED:
+					case CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED:
 						throw;
 
-					case CErrorCodes.ERROR_INVALID_USER_TOKEN:
+					case CErrorCodes.ERROR_C_USER_INVALID_TOKEN:
 						throw;
 				}
 			}
@@ -612,7 +617,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				Func<IStudioDataService, int> t =
 					dsc =>
 					{
-						error = dsc.UploadFileFinalize(pKey);
+						dsc.UploadFileFinalize(out error, pKey);
 						return error;
 					};
 				#endregion
@@ -1014,7 +1019,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 						// Returns the markup ID, and the sort key through out. Both stay -1 if the
 						// service does not set them.
 						markupID = dsc.UploadMarkup(out sortKey, out error, UserToken, pSessionID, pDocumentID, pBlob, pPageNumber, pSize,
-							pCRC, pType, pMarkupID);
+							pCRC, pType, pMarkupID, null, null);
 						return error;
 					};
 				#endregion
@@ -1063,7 +1068,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					dsc =>
 					{
 						key = dsc.UploadMarkupStart(out error, UserToken, pSessionID, pDocumentID, 
-							pPageNumber, pSize, pCRC, pType, pMarkupID);
+							pPageNumber, pSize, pCRC, pType, pMarkupID, null, null);
 
 						return error;
 					};
@@ -1924,7 +1929,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				// Unlike the string getters above, these typed getters throw for any code other
 				// than success that reaches this point.
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -1965,7 +1970,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				ProcessRequest(t);
 
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2005,7 +2010,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2043,7 +2048,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2081,7 +2086,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2120,7 +2125,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2160,7 +2165,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2191,7 +2196,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2223,7 +2228,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2254,7 +2259,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2285,7 +2290,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2316,7 +2321,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2346,7 +2351,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2385,7 +2390,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2423,7 +2428,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2458,7 +2463,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2488,7 +2493,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2517,7 +2522,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2549,7 +2554,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2579,7 +2584,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2610,7 +2615,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2644,7 +2649,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -2682,7 +2687,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2717,7 +2722,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2751,7 +2756,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 						// invalid-token error, the whole lambda runs again, so the project is
 						// created a second time.
 						projectID = dsc.CreateProject(out error, UserToken, pProjectName, 0, true, 2);
-						if (error == CErrorCodes.ERROR_SUCCESS)
+						if (error == CErrorCodes.Success)
 						{
 							// Runs only when creation succeeded. The permission error then becomes
 							// the operation's result, so a project can exist even when this method
@@ -2765,7 +2770,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2799,7 +2804,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2833,7 +2838,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2868,7 +2873,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -2911,7 +2916,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2949,7 +2954,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -2986,7 +2991,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3023,7 +3028,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3060,7 +3065,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				ProcessRequest(t);
 
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3102,7 +3107,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3137,7 +3142,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3170,7 +3175,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3210,7 +3215,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3248,7 +3253,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3283,7 +3288,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3320,7 +3325,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3358,7 +3363,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3395,7 +3400,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3425,7 +3430,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3458,7 +3463,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3492,7 +3497,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3530,7 +3535,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 ProcessRequest(t);
 
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3565,7 +3570,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3596,7 +3601,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3626,7 +3631,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3663,7 +3668,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3705,7 +3710,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3744,7 +3749,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3783,7 +3788,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3822,7 +3827,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3855,7 +3860,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -3885,7 +3890,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3915,7 +3920,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3943,7 +3948,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -3973,7 +3978,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4003,7 +4008,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4033,7 +4038,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4063,7 +4068,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4094,7 +4099,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4132,7 +4137,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4170,7 +4175,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4206,7 +4211,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4236,7 +4241,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4268,7 +4273,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4300,7 +4305,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4333,7 +4338,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -4371,7 +4376,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -4399,7 +4404,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4430,7 +4435,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4462,7 +4467,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4494,7 +4499,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4532,7 +4537,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4556,7 +4561,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4586,7 +4591,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4621,7 +4626,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4655,7 +4660,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4690,7 +4695,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4720,7 +4725,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4748,7 +4753,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4778,7 +4783,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4807,7 +4812,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4835,7 +4840,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4867,7 +4872,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4900,7 +4905,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4932,7 +4937,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4958,7 +4963,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -4995,7 +5000,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5025,7 +5030,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5083,7 +5088,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5122,7 +5127,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5152,7 +5157,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5184,7 +5189,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				ProcessRequest(t);
 
-				if (error != CErrorCodes.ERROR_SUCCESS)
+				if (error != CErrorCodes.Success)
 				{
 					throw new StudioException(error);
 				}
@@ -5216,7 +5221,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5248,7 +5253,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5280,7 +5285,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5312,7 +5317,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }
@@ -5345,7 +5350,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 ProcessRequest(t);
 
-                if (error != CErrorCodes.ERROR_SUCCESS)
+                if (error != CErrorCodes.Success)
                 {
                     throw new StudioException(error);
                 }

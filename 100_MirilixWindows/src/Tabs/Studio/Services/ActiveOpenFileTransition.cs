@@ -11,6 +11,9 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
     /// opening sequence.

@@ -6,7 +6,7 @@ using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Windows.DMS;
@@ -14,10 +14,15 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Core.SharedUtilities;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Dispatch = System.Windows.Threading.Dispatcher;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Service to abstract away code dependent on Redline or Revu.
     /// </summary>
