@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using Mirilix.Windows.Collections;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache.Metadata;
-using Mirilix.Studio.Client.Localization;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Views;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Localization;
 using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Views;
 using JetBrains.Annotations;

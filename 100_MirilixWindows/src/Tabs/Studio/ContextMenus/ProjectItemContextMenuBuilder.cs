@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {

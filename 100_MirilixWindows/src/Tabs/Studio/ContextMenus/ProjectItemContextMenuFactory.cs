@@ -1,3 +1,4 @@
+using Mirilix.Windows.Tabs.Studio.Specifications;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
     using Mirilix.Studio.Client;

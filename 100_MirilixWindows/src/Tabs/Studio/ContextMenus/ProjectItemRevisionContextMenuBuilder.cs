@@ -2,6 +2,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Windows.UI.WinForms.Controls;
 using System;
 using System.Windows.Forms;
+using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {

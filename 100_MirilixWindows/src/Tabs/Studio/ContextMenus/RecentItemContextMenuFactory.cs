@@ -1,6 +1,5 @@
 using Mirilix.Core.Application.ViewModels.Studio;
 using DradeZa;
-using Mirilix.Revu.ViewModel.Core.Interfaces.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {

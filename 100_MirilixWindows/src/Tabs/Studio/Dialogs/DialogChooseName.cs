@@ -1,17 +1,15 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Studio.UX;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Services;
-using Mirilix.Studio.Client.Services.Data;
 using Mirilix.Windows.Dependencies;
-using Mirilix.Studio.PDF;
 using Mirilix.Framework;
 using Mirilix.Windows.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
     public class DialogChooseName : Dialog
     {
         private System.ComponentModel.IContainer components;

@@ -22,9 +22,11 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using System.Collections.Specialized;
 using Mirilix.Core.Utilities.Studio.Log;
 using System.Windows.Threading;
+using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class DialogCreateSessionWpfViewModel : WindowViewModel
 	{
 		private DateTime _sessionExpirationDate;

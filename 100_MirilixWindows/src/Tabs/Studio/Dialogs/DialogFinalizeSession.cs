@@ -26,6 +26,9 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using DocComponentDocType = Mirilix.Framework.DocComponents.AStudioProjectDocComponent.DocType;
+using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+using IStudioProjectFileSystem = Mirilix.Studio.Client.IStudioProjectFileSystem;
+using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

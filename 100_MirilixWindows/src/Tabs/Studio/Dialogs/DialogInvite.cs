@@ -10,13 +10,12 @@ using Mirilix.Studio.Client;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
-using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
-using Redline = Mirilix.Framework.Redline;
+using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+  using Redline = Mirilix.Framework.Redline;
   /// <summary>
   /// Dialog for inviting attendees by email to the active session. Invitees live only as item texts
   /// in listViewInvitees; the session host is never allowed into that list.

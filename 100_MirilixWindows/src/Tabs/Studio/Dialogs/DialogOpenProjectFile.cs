@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.SDK.Files;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.DMS;

@@ -8,9 +8,8 @@ using Mirilix.Utilities;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
-using Mirilix.Windows.Tabs.Studio.Views.Controls;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

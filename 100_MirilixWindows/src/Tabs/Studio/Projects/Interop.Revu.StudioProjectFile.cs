@@ -11,6 +11,11 @@ using Mirilix.Studio.Data.ResponseObjects;
 using System;
 using System.IO;
 using System.Linq;
+using IStudioProject = Mirilix.Studio.Client.IStudioProject;
+using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+using IStudioProjectFolder = Mirilix.Studio.Client.IStudioProjectFolder;
+using IStudioProjectItem = Mirilix.Studio.Client.IStudioProjectItem;
+using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
 
     /// <summary>
     /// One file in a shared project. Its sync state and open-readiness are cached in flags and must

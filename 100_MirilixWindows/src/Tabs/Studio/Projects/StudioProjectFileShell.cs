@@ -5,7 +5,6 @@ using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
-using Mirilix.Studio.Client.SDK.Probes;
 using PDFScript;
 using PDFScript.PDF;
 using PDFScript.Windows.UI;
@@ -15,11 +14,7 @@ using System.Windows.Controls;
 
 using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.FileSystem;
-using Mirilix.Revu.ViewModel.Core.Studio.Delta;
 using Mirilix.Core.Utilities;
-using Mirilix.Revu.ViewModel.Core.Studio.Decorators;
-using Mirilix.Core.Localization.Studio;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects
 {

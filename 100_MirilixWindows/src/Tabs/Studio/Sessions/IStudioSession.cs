@@ -11,7 +11,6 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using System.Windows.Forms;
 using Mirilix.Studio.Client;
-using Mirilix.Windows.Diagnostics;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {

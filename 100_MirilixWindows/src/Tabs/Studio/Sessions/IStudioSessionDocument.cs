@@ -4,24 +4,19 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using Mirilix.Core.Networking;
 using Mirilix.Core.PDF;
 using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.StudioServiceReference;
-using Mirilix.Windows.Diagnostics;
 using Mirilix.Windows.Tabs.FileManager;
-using Mirilix.Windows.Tabs.PDF;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Transfers;
 using Mirilix.Windows.Tabs.Studio.Views;
 using DradeZa.Remote;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Windows.Services;
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using Mirilix.Windows.Tabs.Studio.Transfers.Progress;
 using Mirilix.Windows.Controls;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions

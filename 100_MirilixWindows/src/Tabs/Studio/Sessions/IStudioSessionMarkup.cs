@@ -7,7 +7,6 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Studio.Data;
 using Mirilix.Windows.Controls;
-using Mirilix.Windows.Diagnostics;
 using System;
 using System.Collections.Generic;
 

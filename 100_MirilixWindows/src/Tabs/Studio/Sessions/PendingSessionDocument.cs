@@ -9,6 +9,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using Newtonsoft.Json;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Client;
-using Mirilix.Windows.Diagnostics;
 using Mirilix.Studio.Client.StudioServiceReference;
 
-using Mirilix.Windows.Tabs.Studio.Sessions.Transfers;
 using Mirilix.Windows.Controls;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions

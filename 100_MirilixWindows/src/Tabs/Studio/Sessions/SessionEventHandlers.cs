@@ -21,11 +21,11 @@ using DradeZa.Util;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.To.Use;
 using Mirilix.Windows.View.Input.Add;
 using Newtonsoft.Json;
 using MarkupNotifyTypeEnum = Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum;
 using MarkupNotifyBatchTypeEnum = Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyBatchTypeEnum;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 // ReSharper disable InconsistentNaming
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions

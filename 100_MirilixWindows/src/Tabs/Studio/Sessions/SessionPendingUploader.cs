@@ -6,16 +6,12 @@ using Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Redline;
-using Mirilix.Localization;
 using DradeZa;
 using Mirilix.Properties;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Cache.Services;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Windows.Extentions;
-using Mirilix.Windows.Forms;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.PropertyControls;
 using Mirilix.Windows.Tabs.Studio;
 using System;
 using System.Collections;
@@ -28,6 +24,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class SessionPendingUploader
 	{
 		private Dictionary<int, int> pendingIDMap;

@@ -18,6 +18,8 @@ using Mirilix.Studio.Client.Cache.Services;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views;
+using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
+using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {

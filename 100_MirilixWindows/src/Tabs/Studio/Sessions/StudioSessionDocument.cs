@@ -27,9 +27,11 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Transfers;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using static Mirilix.Framework.Redline;
 	public class StudioSessionDocument : BaseItem, IStudioSessionDocument, IBaseItem, IComparable
 	{
 		public const string KEY_ID = "ID";

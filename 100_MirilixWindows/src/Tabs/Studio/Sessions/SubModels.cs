@@ -10,11 +10,11 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Data.ResponseObjects;
 using Newtonsoft.Json;
-using Redline = Mirilix.Framework.Redline;
 using Resources = Mirilix.Windows.Properties.Resources;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using Redline = Mirilix.Framework.Redline;
     [DataContract]
     public class PendingMarkupBatch : PendingItem
     {

@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Views.Components;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Modal busy dialog for one background task; it only becomes visible if the task is still
 	/// running after a caller-given delay.

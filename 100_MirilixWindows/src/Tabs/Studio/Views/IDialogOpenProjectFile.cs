@@ -1,3 +1,4 @@
+using Mirilix.Framework.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using System.Collections.Generic;

@@ -15,7 +15,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Preview;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;

@@ -17,6 +17,7 @@ using ItemButton = Mirilix.Windows.Tabs.FileManager.ItemButton;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using Redline = Mirilix.Framework.Redline;
     public class SessionHistoryPanel : ASessionPanel
     {
         private readonly TextItemButton m_oNotificationsButton;

@@ -5,6 +5,9 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Newtonsoft.Json;
+using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
+using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
+using RootSessionPermissionsDTO = Mirilix.Studio.Client.RootSessionPermissionsDTO;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {

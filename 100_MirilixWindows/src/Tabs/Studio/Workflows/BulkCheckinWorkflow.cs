@@ -15,6 +15,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Views;
+using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

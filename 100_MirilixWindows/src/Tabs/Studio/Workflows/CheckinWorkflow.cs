@@ -18,9 +18,11 @@ using Mirilix.Framework.DocComponents;
 
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Utilities;
+using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using static Mirilix.Framework.Redline;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Checks a single project file in. Execute runs readiness checks, the comment prompt, saving

@@ -16,6 +16,7 @@ using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Checks out one or more project files as a single batch.

@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Mirilix.Windows.Tabs.Studio.Specifications;
     /// <summary>
     /// Represents a workflow responsible for opening project document copies.
     /// </summary>

@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Mirilix.Windows.Tabs.Studio.Specifications;
     /// <summary>
     /// Represents a workflow responsible for reverting changes made to a project document.
     /// </summary>

@@ -1,6 +1,7 @@
 using System;
 
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

@@ -5,6 +5,7 @@ using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 using Rp = Mirilix.Windows.Properties.Resources;
+using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

@@ -11,6 +11,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using DradeZa;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Framework.DocComponents;
+using Mirilix.Redline.Dialogs;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

@@ -41,9 +41,16 @@ using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Core.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
 using DradeZa.Util;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Studio.API.Model;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 {
+    using StudioPathString = Mirilix.Framework.DMS.StudioPathString;
+    using IStudioPathString = Mirilix.Framework.DMS.IStudioPathString;
+    using Redline = Mirilix.Framework.Redline;
     public  class DMSStudioProject : ADMS
     {
         #region Fields

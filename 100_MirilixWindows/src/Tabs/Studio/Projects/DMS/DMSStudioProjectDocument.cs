@@ -21,6 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.View.Studio.Projects;
 using Mirilix.Windows.ViewModel.Studio.Projects;
 using InputManager = Mirilix.Windows.View.Input.InputManager;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 {

@@ -5,6 +5,8 @@ using Mirilix.Studio.Client;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Dispatch = System.Windows.Threading.Dispatcher;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {

@@ -5,10 +5,11 @@ using Mirilix.Utilities;
 using DradeZa;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Windows.Peddie.Redline;
 using Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {

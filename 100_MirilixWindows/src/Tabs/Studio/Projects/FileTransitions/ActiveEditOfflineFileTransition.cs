@@ -12,9 +12,12 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Dispatch = System.Windows.Threading.Dispatcher;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using Redline = Mirilix.Framework.Redline;
     public class ActiveEditOfflineFileTransition : FileTransition
     {
         private Documents _documents;

@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Revu.UI.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
-using Mirilix.Core.Windows;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Core.Logger;

@@ -1,3 +1,4 @@
+using Mirilix.Windows.Tabs.Studio.Models;
 namespace Mirilix.Windows.Tabs.Studio.Projects.PendingChanges
 {
     using Mirilix.Studio.Client;

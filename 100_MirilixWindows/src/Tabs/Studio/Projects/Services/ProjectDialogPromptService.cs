@@ -6,11 +6,12 @@ using DradeZa;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Peddie.Redline;
 using Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Framework.DMS;
 using Application = Mirilix.Windows.Revu.Application;
+using Mirilix.Redline.Dialogs;
+using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {

@@ -1,6 +1,7 @@
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {

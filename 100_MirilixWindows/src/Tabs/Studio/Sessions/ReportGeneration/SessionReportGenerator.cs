@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 {
+    using static Mirilix.Framework.Redline;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;

@@ -1,5 +1,6 @@
 using Mirilix.Studio.Client.Projects.PendingChanges;
 using Mirilix.Utilities.GUI.TreeListView;
+using Mirilix.Windows.Tabs.Studio.Views.Components.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {

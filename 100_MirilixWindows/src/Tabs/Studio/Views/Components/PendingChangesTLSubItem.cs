@@ -6,7 +6,6 @@ using Mirilix.Framework;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Projects.PendingChanges;
-using Mirilix.Utilities.Extensions;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Resolution;
 using Mirilix.Utilities.GUI.Support;

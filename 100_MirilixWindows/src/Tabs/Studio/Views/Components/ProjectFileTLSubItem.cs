@@ -2,6 +2,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {
+  using Redline = Mirilix.Framework.Redline;
   using System.Drawing;
   using Mirilix.Framework;
   using Mirilix.Studio.Client;

@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {
+  using Redline = Mirilix.Framework.Redline;
   using System.Drawing;
   using Mirilix.Framework;
   using Mirilix.Studio.Client;

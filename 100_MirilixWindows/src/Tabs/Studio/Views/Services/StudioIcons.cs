@@ -1,8 +1,5 @@
 using Mirilix.Framework;
-using Mirilix.Framework.SmartViews.Services;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Rogue.DAL;
-using Mirilix.Studio.UX;
 using System;
 using System.Drawing;
 using Mirilix.Windows.Properties;
