@@ -23,6 +23,9 @@ using System.Collections.Specialized;
 using Mirilix.Core.Utilities.Studio.Log;
 using System.Windows.Threading;
 using Mirilix.Windows.Tabs.Studio.Models;
+using RESTPermissionSetting = Mirilix.Studio.API.Model.RESTPermissionSetting;
+using SessionPrivileges = Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

@@ -18,6 +18,8 @@ using System.Threading.Tasks;
 using System.Linq;
 using Mirilix.Studio.Client.Cache;
 using MarkupNotifyTypeEnum = Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum;
+using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+using MarkupResource = Mirilix.Studio.Data.ResponseObjects.MarkupResource;
 
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions

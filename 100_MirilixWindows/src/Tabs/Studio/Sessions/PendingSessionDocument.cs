@@ -102,7 +102,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						{
 							//Ask the user if they want to SaveAs the document
 							var dialog = new DialogQuestion();
-							dialog.SetupQuestion(Properties.Resources.StrPermissionDenied, String.Format(Properties.Resources.StrCantUploadDocumentsPermissionDenied, this.Document.Name), DialogQuestion.DialogQuestionEnum.YesNo);
+							dialog.SetupQuestion(Properties.Resources.StrPermissionDenied, String.Format(Properties.Resources.StrCantUploadDocumentsPermissionDenied, this.Document.Name), DialogQuestion.DialogQuestionEnum.Yes_No);
 							dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
 							if (dialog.ShowDialog(Mirilix.Framework.Redline.Core.ParentWindow) == DialogResult.Yes)
 							{

@@ -21,6 +21,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {

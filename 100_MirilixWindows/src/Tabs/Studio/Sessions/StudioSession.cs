@@ -20,6 +20,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views;
 using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
 using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
+using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
@@ -338,7 +339,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// If the user declines, the session stays open and false is returned. On confirm,
 				// downloads are cancelled without resetting the token, and uploading stops before
 				// closing.
-				if (Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.Question, Resources.StrPendingActivityConfirmation, view) != DialogResult.OK)
+				if (Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Question, Resources.StrPendingActivityConfirmation, view) != DialogResult.OK)
 				{
 					return false;
 				}

@@ -28,6 +28,7 @@ using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Transfers;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
@@ -134,7 +135,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				StudioRemoteDocument.TransferStatusEnum transferStatus = TransferStatus;
 				// True for active downloads and for any upload state, including canceled or failed
 				// uploads, but not for failed or canceled downloads.
-				if (transferStatus != StudioRemoteDocument.TransferStatusEnum.Downloading && transferStatus != StudioRemoteDocument.TransferStatusEnum.UploadCanceled && transferStatus != StudioRemoteDocument.TransferStatusEnum.UploadFailed && transferStatus != StudioRemoteDocument.TransferStatusEnum.Uploading)
+				if (transferStatus != StudioRemoteDocument.TransferStatusEnum.Downloading && transferStatus != StudioRemoteDocument.TransferStatusEnum.UploadCancelled && transferStatus != StudioRemoteDocument.TransferStatusEnum.UploadFailed && transferStatus != StudioRemoteDocument.TransferStatusEnum.Uploading)
 				{
 					return transferStatus == StudioRemoteDocument.TransferStatusEnum.WaitingUpload;
 				}
@@ -227,7 +228,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				stringBuilder.Append(" - ");
 				switch (m_remoteDocument.TransferStatus)
 				{
-				case StudioRemoteDocument.TransferStatusEnum.DownloadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 					stringBuilder.Append(Resources.StrDownloadCanceled);
 					break;
 				case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
@@ -256,7 +257,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						break;
 					}
 					break;
-				case StudioRemoteDocument.TransferStatusEnum.UploadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.UploadCancelled:
 					stringBuilder.Append(Resources.StrUploadCanceled);
 					break;
 				case StudioRemoteDocument.TransferStatusEnum.UploadFailed:
@@ -348,7 +349,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					return FileName;
 				case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
 					return FileName + " - " + Resources.StrDownloadFailed;
-				case StudioRemoteDocument.TransferStatusEnum.DownloadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 					return FileName + " - " + Resources.StrDownloadCanceled;
 				case StudioRemoteDocument.TransferStatusEnum.Downloading:
 					switch (m_downloadingStage)
@@ -367,7 +368,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					break;
 				case StudioRemoteDocument.TransferStatusEnum.WaitingDownload:
 					return FileName + " - " + Resources.StrWaitingDownload;
-				case StudioRemoteDocument.TransferStatusEnum.UploadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.UploadCancelled:
 					return FileName + " - " + Resources.StrUploadCanceled;
 				case StudioRemoteDocument.TransferStatusEnum.UploadFailed:
 					return FileName + " - " + Resources.StrUploadFailed;
@@ -583,9 +584,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				Color foreColor2 = foreColor;
 				switch (m_remoteDocument.TransferStatus)
 				{
-				case StudioRemoteDocument.TransferStatusEnum.UploadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.UploadCancelled:
 				case StudioRemoteDocument.TransferStatusEnum.UploadFailed:
-				case StudioRemoteDocument.TransferStatusEnum.DownloadCanceled:
+				case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 				case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
 					foreColor2 = Color.DarkRed;
 					break;
@@ -630,7 +631,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				string text = string.Format(Resources.StrAreYouSureRemoveFileFromSession, FileName);
 				DialogQuestion dialogQuestion = new DialogQuestion();
 				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
-				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.YesNo);
+				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
 				dialogQuestion.FocusCancel = true;
 				if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) != DialogResult.Yes)
 				{
@@ -844,7 +845,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			}
 			catch (OperationCanceledException)
 			{
-				m_remoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCanceled;
+				m_remoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCancelled;
 				m_remoteDocument.OpenStatus = StudioRemoteDocument.OpenStatusEnum.Closed;
 				return false;
 			}
@@ -1075,12 +1076,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			switch (m_remoteDocument.TransferStatus)
 			{
 			case StudioRemoteDocument.TransferStatusEnum.WaitingDownload:
-			case StudioRemoteDocument.TransferStatusEnum.DownloadCanceled:
+			case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 			case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
 				list.Add(new ToolStripMenuItem(Resources.StrRetryDownload, null, new EventHandler(MenuItemRetryDownload)));
 				break;
 			case StudioRemoteDocument.TransferStatusEnum.WaitingUpload:
-			case StudioRemoteDocument.TransferStatusEnum.UploadCanceled:
+			case StudioRemoteDocument.TransferStatusEnum.UploadCancelled:
 			case StudioRemoteDocument.TransferStatusEnum.UploadFailed:
 				list.Add(new ToolStripMenuItem(Resources.StrRetryUpload, null, new EventHandler(MenuItemRetryUpload)));
 				break;
@@ -1131,7 +1132,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			string text = string.Format(Resources.StrAreYouSureReplaceFile, FileName);
 			DialogQuestion dialogQuestion = new DialogQuestion();
-			dialogQuestion.SetupQuestion(Resources.StrReplaceFileInSession, text, DialogQuestion.DialogQuestionEnum.YesNo);
+			dialogQuestion.SetupQuestion(Resources.StrReplaceFileInSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
 			if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) == DialogResult.Yes)
 			{
 				m_sessionDocuments.AddFileToSession(m_remoteDocument.SourceLocation, true);
@@ -1280,7 +1281,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 							if (string.IsNullOrEmpty(text))
 							{
 								DialogQuestion dialogQuestion = new DialogQuestion();
-								dialogQuestion.SetupQuestion(Resources.StrMarkupsWillBeLost, Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.YesNo);
+								dialogQuestion.SetupQuestion(Resources.StrMarkupsWillBeLost, Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.Yes_No);
 								if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) == DialogResult.Yes)
 								{
 									flag4 = false;
@@ -1342,7 +1343,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 							if (string.IsNullOrEmpty(text2))
 							{
 								DialogQuestion dialogQuestion = new DialogQuestion();
-								dialogQuestion.SetupQuestion(Resources.StrMarkupsWillBeLost, Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.YesNo);
+								dialogQuestion.SetupQuestion(Resources.StrMarkupsWillBeLost, Resources.StrCancelingSaveWillLoseSessionMarkups, DialogQuestion.DialogQuestionEnum.Yes_No);
 								if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) == DialogResult.Yes)
 								{
 									flag4 = false;

@@ -25,6 +25,8 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Studio.Client.SDK.Sessions;
+using static Mirilix.Windows.Tabs.Studio.StudioClientUtil;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 #endregion
 

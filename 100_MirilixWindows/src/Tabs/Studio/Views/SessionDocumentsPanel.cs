@@ -17,6 +17,7 @@ using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
+using static Mirilix.Windows.Tabs.Studio.StudioClientUtil;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {

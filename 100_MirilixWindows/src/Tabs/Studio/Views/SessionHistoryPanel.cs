@@ -14,6 +14,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ItemButton = Mirilix.Windows.Tabs.FileManager.ItemButton;
+using static Mirilix.Windows.Tabs.Studio.StudioClientUtil;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {

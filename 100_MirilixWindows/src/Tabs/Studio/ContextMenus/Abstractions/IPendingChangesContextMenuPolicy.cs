@@ -1,5 +1,6 @@
 using Mirilix.Windows.Tabs.Studio.Models;
 using System.Collections.Generic;
+using PendingChangeItem = Mirilix.Studio.Client.PendingChangeItem;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions
 {

@@ -3,6 +3,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.Finalization
 {
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
     public interface IStudioRemoteFactory
     {
         StudioRemoteDocument CreateDocument(FileProperty response);

@@ -5,6 +5,9 @@ using DradeZa;
 using DradeZa.Remote;
 using DradeZa.Util;
 using System;
+using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+using MarkupResource = Mirilix.Studio.Data.ResponseObjects.MarkupResource;
+using Sequence = Mirilix.Studio.Data.ResponseObjects.Sequence;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.Finalization
 {
