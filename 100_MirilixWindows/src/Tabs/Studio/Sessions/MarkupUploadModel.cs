@@ -119,9 +119,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// A null session markup means the server has no copy yet, so the upload is announced
 			// as a create.
 			notifyType = pSessionMarkup == null
-				? MarkupNotifyTypeEnum.Create
+				? MarkupNotifyTypeEnum.Add
 				: MarkupNotifyTypeEnum.Update;
-			if (notifyType == MarkupNotifyTypeEnum.Create)
+			if (notifyType == MarkupNotifyTypeEnum.Add)
 			{
 				PromptString = Properties.Resources.StrAdd + ' ' + m_markup.DisplayText;
 				// This null check comes after DisplayText has already been read, so a null pMarkup
@@ -560,7 +560,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			// The create/update decision is made again here from the ID, so a pending item that
 			// has already been uploaded is announced as an update.
-			notifyType = m.MarkupID < 0 ? MarkupNotifyTypeEnum.Create : MarkupNotifyTypeEnum.Update;
+			notifyType = m.MarkupID < 0 ? MarkupNotifyTypeEnum.Add : MarkupNotifyTypeEnum.Update;
 			m_oldID = m.MarkupID;
 			// -1 is the "no sort key" marker from BuildData, sent as null so the server assigns
 			// one.

@@ -622,7 +622,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					Annotation annotation = item.Annotation;
 					switch (item.ItemType)
 					{
-						case BatchAnnotationManager.AnnEventEnum.Added:
+						case BatchAnnotationManager.AnnEventEnum.Add:
 							MarkupUploadModel tempChangeInfo = AddMarkup(annotation);
 							if ((tempChangeInfo != null) && tempChangeInfo.UploadRequired)
 							{
@@ -634,9 +634,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 								annotations.Add(annotation);
 							}
 							break;
-						case BatchAnnotationManager.AnnEventEnum.Updated:
+						case BatchAnnotationManager.AnnEventEnum.Update:
 							// Suppress update of single update followed by zorder (such as T request for edit)
-							if ((prevItem != null) && (prevItem.ItemType == BatchAnnotationManager.AnnEventEnum.Added) &&
+							if ((prevItem != null) && (prevItem.ItemType == BatchAnnotationManager.AnnEventEnum.Add) &&
 								ReferenceEquals(prevItem.Annotation, item.Annotation))
 							{
 								// The skipped item still becomes prevItem, because the assignment
@@ -655,7 +655,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 								annotations.Add(annotation);
 							}
 							break;
-						case BatchAnnotationManager.AnnEventEnum.Removed:
+						case BatchAnnotationManager.AnnEventEnum.Delete:
 							// Same rule inside a batch: removing the tool-added annotation
 							// suppresses the batch chat.
 							if (ReferenceEquals(mLastAnnotationAddedByTool, annotation))
@@ -671,7 +671,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 								annotations.Remove(annotation);
 							}
 							break;
-						case BatchAnnotationManager.AnnEventEnum.ParentUpdated:
+						case BatchAnnotationManager.AnnEventEnum.UpdateParent:
 							SendMarkup(tempIStudioSessionDocument, annotation);
 							// Push 3D model change
 							if (annotation is AnnotationMarkup)
@@ -1191,7 +1191,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			List<AStudioRemoteBatchItem> updateList;
 			switch (e.NotifyType)
 			{
-				case MarkupNotifyBatchTypeEnum.Start:
+				case MarkupNotifyBatchTypeEnum.Begin:
 					// A second Start for an open key keeps the existing list, so items already
 					// collected are not lost.
 					if (!mBatchArgs.TryGetValue(key, out updateList)) // not an error (shouldn't happen anyway, event sent once)
@@ -1199,7 +1199,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						mBatchArgs[key] = new List<AStudioRemoteBatchItem>();
 					}
 					break;
-				case MarkupNotifyBatchTypeEnum.Process:
+				case MarkupNotifyBatchTypeEnum.End:
 					// Process with no matching Start does nothing. The key is removed before the
 					// items are enqueued, so later notifications for this pair are applied
 					// directly again.

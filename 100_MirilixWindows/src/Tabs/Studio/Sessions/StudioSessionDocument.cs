@@ -221,7 +221,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				case StudioRemoteDocument.OpenStatusEnum.Closed:
 					stringBuilder.Append(Resources.StrClosed);
 					break;
-				case StudioRemoteDocument.OpenStatusEnum.PasswordFailed:
+				case StudioRemoteDocument.OpenStatusEnum.FailedPassword:
 					stringBuilder.Append(Resources.StrPasswordFailed);
 					break;
 				}
@@ -339,7 +339,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			get
 			{
-				if (m_remoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.PasswordFailed)
+				if (m_remoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.FailedPassword)
 				{
 					return FileName + " - " + Resources.StrPasswordFailed;
 				}
