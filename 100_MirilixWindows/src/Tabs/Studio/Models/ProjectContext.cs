@@ -33,6 +33,7 @@ using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermis
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
 	using Redline = Mirilix.Framework.Redline;
+
 	public class ProjectContext : IProjectContext
 	{
 		public event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;

@@ -13,6 +13,7 @@ using Mirilix.Core.Utilities.IO;
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
 	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
 	public class ProjectFile : IProjectFile, IProjectItem
 	{
 		private bool _checkAvailabilityOfProjectCopyFile;

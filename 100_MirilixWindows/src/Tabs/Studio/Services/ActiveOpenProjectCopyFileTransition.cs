@@ -1,13 +1,11 @@
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-    using Redline = Mirilix.Framework.Redline;
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using System;
     using System.Diagnostics;
 
     using DradeZa;
     using Mirilix.Framework.DocComponents;
-    using DradeZa.Documents;
+    using static DradeZa.Documents;
     using Mirilix.Framework.DMS;
     using Mirilix.Windows.Tabs.Studio.Models;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
@@ -15,6 +13,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Specifications;
+    using Redline = Mirilix.Framework.Redline;
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>
     /// Opens the read-only project copy of a file, replacing the local copy from a downloaded temp

@@ -23,6 +23,7 @@ using Dispatch = System.Windows.Threading.Dispatcher;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Service to abstract away code dependent on Redline or Revu.
     /// </summary>

@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
     /// <summary>
     /// Transition concept used to determine the state information of a document being
     /// opened from the project
