@@ -6,7 +6,6 @@ using System.Threading;
 using Mirilix.Windows.Properties;
 
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Tabs.Studio.Specifications;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 
