@@ -26,6 +26,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Windows.Tabs.Studio.Sessions;
     using IDocumentBuilder = Mirilix.Windows.Tabs.Studio.Sessions.Finalization.IDocumentBuilder;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;
 
     public class FinalizeSessionModel : AbstractLoggableTask
     {
