@@ -313,7 +313,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 StatusComboBox.Visible = false;
                                 ChatPanel.Visible = false;
 
-                                StudioRecentSection.InvalidateCurrentRecentSection();
+                                StudioRecentSection.UpdateProjectsAndSession();
 
                                 ActiveProjectView.Hide();
                             }
@@ -504,7 +504,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private void StudioPanel_MouseUp(object sender, MouseEventArgs e) {
             switch ( _DisplayContext ) {
                 case SessionDisplayEnum.Recents:
-                    StudioRecentSection.HandleMouseClick( e, vScrollBar.Value );
+                    StudioRecentSection.HandleMouseDown( e, vScrollBar.Value );
                     break;
 
                 case SessionDisplayEnum.InSession:
@@ -570,7 +570,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 case SessionDisplayEnum.Recents:
                     if ( e.KeyData == Keys.F5 ) {
-                        StudioRecentSection.InvalidateCurrentRecentSection();
+                        StudioRecentSection.UpdateProjectsAndSession();
                         return;
                     }
                     break;
@@ -859,7 +859,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 switch ( _DisplayContext ) {
                     case SessionDisplayEnum.Recents:
-                        StudioRecentSection.Hover(this, e, vScrollBar.Value);
+                        StudioRecentSection.HandleMouseMove(this, e, vScrollBar.Value);
 
                         // The press point is Point.Empty when no button is down, because OnMouseUp
                         // resets it. The constructor seeds it off-panel at (-100, 0) instead, so
@@ -871,7 +871,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                             int dist = Math.Abs(_StudioSizerMouseDown.X - e.X) + Math.Abs(_StudioSizerMouseDown.Y - e.Y);
                             if (dist > 10) {
                                 _StudioSizerMouseDown = Point.Empty;
-                                StudioRecentSection.StartDrag(this, e, vScrollBar.Value);
+                                StudioRecentSection.HandleDrag(this, e, vScrollBar.Value);
                             }
                         }
 
@@ -936,7 +936,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 switch ( _DisplayContext ) {
                     case SessionDisplayEnum.Recents:
-                        StudioRecentSection.HandleMouseHover(e, this, _StudioMouseMoveLast, vScrollBar.Value);
+                        StudioRecentSection.ShowToolTips(e, this, _StudioMouseMoveLast, vScrollBar.Value);
                         break;
                     case SessionDisplayEnum.InSession:
                         if ( StudioManager.Client.InSession ) {
@@ -1141,7 +1141,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 return;
             }
 
-            StudioRecentSection.InvalidateCurrentRecentSection();
+            StudioRecentSection.UpdateProjectsAndSession();
         }
 
         private void OnSignOut() {
@@ -1166,7 +1166,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                     Invalidate();
 
-                    StudioRecentSection.InvalidateCurrentRecentSection();
+                    StudioRecentSection.UpdateProjectsAndSession();
                 }
 
                 if ( ActiveProjectView != null ) {
@@ -1180,7 +1180,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             try {
                 XmlNode node;
 
-                StudioRecentSection.ReadNode(pFloatPanelNode.SelectSingleNode("Studio"));
+                StudioRecentSection.LoadXML(pFloatPanelNode.SelectSingleNode("Studio"));
 
                 node = pFloatPanelNode.SelectSingleNode("AttendeesPercent");
                 // A missing or unparsable value keeps the default of 0.25. PDFUtil.NFI is used
@@ -1224,7 +1224,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         internal void WriteFloatNodes( XmlTextWriter pUserSettingsXml)
         {
             pUserSettingsXml.WriteStartElement("Studio");
-            StudioRecentSection.WriteNodes(pUserSettingsXml);
+            StudioRecentSection.SaveXML(pUserSettingsXml);
             pUserSettingsXml.WriteEndElement();
 
             pUserSettingsXml.WriteElementString("AttendeesPercent", _BaselineAttendeesPercent.ToString(PDFUtil.NFI));
@@ -1746,7 +1746,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 if (Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn) {
                     using (DialogCreateSession dlg = new DialogCreateSession(pSessionName, pNotifications, pRestrictAttendees, pSaveAs, pPrint, pMarkup, pAddDoc, pFiles)) {
                         if (dlg.ShowDialog(Core.ParentControl) == DialogResult.Cancel) {
-                            StudioRecentSection.InvalidateCurrentRecentSection();
+                            StudioRecentSection.UpdateProjectsAndSession();
                         }
                     }
                 }
