@@ -2287,7 +2287,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     administratorMessageDialog.Statement = message;
                     return;
                 }
-                administratorMessageDialog = new Mirilix.Framework.Dialogs.DialogMessage(Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Information, message);
+                administratorMessageDialog = new Mirilix.Framework.Dialogs.DialogMessage(Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Msg, message);
                 administratorMessageDialog.Text = Mirilix.Utilities.Brand.BrandManager.CompanyNameShort + " " + Mirilix.Windows.Properties.Resources.StrStudio;
                 // ShowDialog blocks here. Re-posted messages still run through the message loop
                 // and reach the branch above until the dialog closes.

@@ -329,7 +329,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     {
                         Core.DialogShowAgainManager.ShowDialog(
                             DialogQuestion.DialogQuestionEnum.RECIPIENTS_CANT_BE_EMAILED_OUTSIDE_MIRILIX_REVU,
-                            DialogMessage.DialogMessageEnum.INFORMATION,
+                            DialogMessage.DialogMessageEnum.Msg,
                             Resources.StrInvitationsHaveBeenSent,
                             "ProjectInvitationDialogResponse" );
                     }

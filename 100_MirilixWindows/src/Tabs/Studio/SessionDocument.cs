@@ -516,7 +516,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 string text = string.Format(Windows.Properties.Resources.StrAreYouSureRemoveFileFromSession, FileName);
                 var dialog = new DialogQuestion()
                 {
-                    DiaglogMsgType = DialogMessage.DialogMessageEnum.Error,
+                    DiaglogMsgType = DialogMessage.DialogMessageEnum.Err,
                 };
                 dialog.SetupQuestion(Windows.Properties.Resources.StrRemoveFileFromSession, text,
                                      DialogQuestion.DialogQuestionEnum.Yes_No);

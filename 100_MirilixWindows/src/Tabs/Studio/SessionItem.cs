@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		private void RemoveFromList(object a, EventArgs b)
 		{
-			DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK_Cancel, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warning, string.Format(Resources.StrAreYouSureYouWantToRemoveX, sessionName), "StudioRemoveFromList");
+			DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK_Cancel, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warn, string.Format(Resources.StrAreYouSureYouWantToRemoveX, sessionName), "StudioRemoveFromList");
 			if (dialogResult == DialogResult.OK)
 			{
 				(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.ForgetSession(this);

@@ -1691,7 +1691,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // go offline if available
                 DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(
                     DialogQuestion.DialogQuestionEnum.OK_Cancel,
-                    DialogMessage.DialogMessageEnum.Information,
+                    DialogMessage.DialogMessageEnum.Msg,
                     string.Format("\r\n{0}", Resources.StrWouldYouLikeToWorkOffline),
                     "SwitchToOfflineMode");
 

@@ -395,7 +395,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         {
             var result = DialogShowAgainManager.ShowDialog(
                 DialogQuestion.DialogQuestionEnum.OK_Cancel,
-                DialogMessage.DialogMessageEnum.Warning,
+                DialogMessage.DialogMessageEnum.Warn,
                 string.Format(Resources.StrAreYouSureYouWantToRemoveX, Project.Name),
                 "StudioRemoveFromList"
                 );
