@@ -35,7 +35,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // state on the server, so it never shows as checked out.
             if (documentState == AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly)
             {
-                return new DMSStudioProjectDocument(pProjectFile, DMSProxy.DMSProxyStudio, ADMSCheckoutState.CheckedIn, documentState, false);
+                return new DMSStudioProjectDocument(pProjectFile, DMSProxy.DMSProxyStudio, ADMSCheckoutState.None, documentState, false);
             }
 
             // Any other state takes its checked-out flag from the project file state, with
@@ -88,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <param name="pLocalPath"></param>
         /// <param name="pRevision"></param>
         DMSStudioProjectDocument(IProjectFile pProjectFile, ADMS pDMS, string pLocalPath, int pRevision)
-            : base(pDMS, ADMSCheckoutState.CheckedIn, pLocalPath, false)
+            : base(pDMS, ADMSCheckoutState.None, pLocalPath, false)
         {
             // Sets the state to Revision, which makes RefreshCheckedOutFlag, Closed and the
             // check-out operations return early for this document.
@@ -226,14 +226,14 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (ProjectFile.State)
             {
                 case ProjectFileState.Available:
-                    SetCheckedOutState(ADMSCheckoutState.CheckedIn);
+                    SetCheckedOutState(ADMSCheckoutState.None);
                     break;
                 case ProjectFileState.CheckedOutByMe:
-                    SetCheckedOutState(ADMSCheckoutState.CheckedOutToMe);
+                    SetCheckedOutState(ADMSCheckoutState.ToMe);
                     break;
                 case ProjectFileState.CheckedOut:
                 case ProjectFileState.InSession:
-                    SetCheckedOutState(ADMSCheckoutState.CheckedOutToOther);
+                    SetCheckedOutState(ADMSCheckoutState.NotMe);
                     break;
             }
 
@@ -250,7 +250,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 //anyway we are a project copy don't show this as checked out.
                 if (IsProjectCopy)
                 {
-                    return ADMSCheckoutState.CheckedIn;
+                    return ADMSCheckoutState.None;
                 }
 
                 return base.CachedCheckedOutState;
@@ -261,7 +261,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 //anyway we are a project copy don't show this as checked out.
                 if (IsProjectCopy)
                 {
-                    base.CachedCheckedOutState = ADMSCheckoutState.CheckedIn;
+                    base.CachedCheckedOutState = ADMSCheckoutState.None;
                     return;
                 }
 

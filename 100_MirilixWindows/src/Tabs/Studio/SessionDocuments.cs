@@ -673,7 +673,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							Documents.DocumentOpenResultEnu lResult;
 
 							lNewDoc = lDocuments.Open(f, out lResult);
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 
 						var lFileInfo = new System.IO.FileInfo(f);
@@ -776,7 +776,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 							lNewDoc = lDocuments.Open(lDoc.LocalFileName, false, out lResult, false, lDoc);
 
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 						else
 						{
