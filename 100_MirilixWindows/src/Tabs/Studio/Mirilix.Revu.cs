@@ -1128,7 +1128,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Permissions are passed as 0 because V2 sessions do not use the V1 permission
             // bitmask. CreateSessionAndJoin sends null for anything other than V1.
-            int errorCode = CreateSessionAndJoin(pSessionName, pRestrictAttendees, 0, pSessionEmailNotifications, Mirilix.Core.Utilities.Collaboration.StudioServerVersions.V2);
+            int errorCode = CreateSessionAndJoin(pSessionName, pRestrictAttendees, 0, pSessionEmailNotifications, Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version2_0);
             if (errorCode != 0)
             {
                 lastError = Mirilix.Core.Utilities.Collaboration.CErrorCodes.Lookup(errorCode);
@@ -1160,7 +1160,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // Only V1 sessions carry a permission bitmask. Later versions send null and manage
                 // permissions separately.
                 System.Nullable<int> permissions = null;
-                if (pVersion == Mirilix.Core.Utilities.Collaboration.StudioServerVersions.V1)
+                if (pVersion == Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version1_0)
                 {
                     permissions = pSessionPermissions;
                 }
@@ -1888,7 +1888,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 System.Nullable<bool> emailNotifications = null;
                 // Permissions are sent only for V1 sessions. Email notifications are always null,
                 // which leaves the server's setting unchanged.
-                System.Nullable<int> permissions = ActiveSession.Version != Mirilix.Core.Utilities.Collaboration.StudioServerVersions.V1 ? null : pPermissions;
+                System.Nullable<int> permissions = ActiveSession.Version != Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version1_0 ? null : pPermissions;
                 session = studioWebService.UpdateSession(ActiveSession.SessionID, pSessionName, pRestrictAttendees, emailNotifications, permissions);
             }
             catch (Mirilix.Core.Utilities.Collaboration.StudioException ex)

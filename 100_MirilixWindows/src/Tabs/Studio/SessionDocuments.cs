@@ -81,11 +81,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			// and on v2 it depends on the AddDocuments privilege. Any other server version shows
 			// it whenever Reader is off.
 			bool lShowButton = !Revu.Application.Reader;
-			if (m_oSession.Version == StudioServerVersions.v1)
+			if (m_oSession.Version == StudioServerVersions.Version1_0)
 			{
 				lShowButton = lShowButton && m_oSession.HostOfSession; //Only show if you are the host
 			}
-			else if (m_oSession.Version == StudioServerVersions.v2)
+			else if (m_oSession.Version == StudioServerVersions.Version2_0)
 			{
 				lShowButton = lShowButton && m_oSession.Privileges.AddDocuments; //Only show if you have priviledges
 			}
