@@ -2,8 +2,9 @@ namespace Mirilix.Windows.Tabs.ToolChest {
   /// <summary>
   /// Selects which view a tool chest item is shown in.
   /// </summary>
-  internal enum ToolChestItemDisplayMode {
+  public enum ToolChestItemDisplayMode {
     drawing,
     properties,
+    addInstance,
   }
 }
