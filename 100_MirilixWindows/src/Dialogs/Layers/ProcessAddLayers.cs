@@ -21,6 +21,7 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Core.Localization;
 using UniqueID = DradeZa.UniqueID;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -16,13 +16,14 @@ using Mirilix.Windows.Support;
 
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
-using static Mirilix.Windows.Support.DialogQuestion;
-using static Mirilix.Windows.Support.DialogMessage;
+using static Mirilix.Framework.Dialogs.DialogQuestion;
+using static Mirilix.Framework.Dialogs.DialogMessage;
 using Mirilix.Core.Framework;
 using Mirilix.Windows.DMS;
 using Mirilix.Core.Utilities.Extensions;
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Revu.ViewModel.Core;
+using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

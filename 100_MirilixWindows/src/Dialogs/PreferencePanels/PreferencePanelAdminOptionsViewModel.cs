@@ -21,6 +21,7 @@ using System.Windows.Forms;
 using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using VersionUtil = Mirilix.Core.SharedUtilities.VersionUtil;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

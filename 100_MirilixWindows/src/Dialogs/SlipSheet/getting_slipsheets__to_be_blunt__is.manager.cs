@@ -32,6 +32,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Framework.Tabs;
 using UniqueID = DradeZa.UniqueID;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;
