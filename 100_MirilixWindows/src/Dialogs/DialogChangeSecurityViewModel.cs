@@ -851,7 +851,7 @@ namespace Mirilix.Windows.Dialogs
             if (pDoc.SecurityEnabled && pDoc.SecurityOwnerPasswordSet && pDoc.SecurityOwnerPasswordEntered == null)
             {
                 DialogInputBox form = new DialogInputBox(CoreLoc.Translated.StrPasswordRequired, $"{System.IO.Path.GetFileName(pDoc.FileName)} {CoreLoc.Translated.StrEnterOwnerPasswordToChangeSecurity.Replace("\\n", "\r\n")}", $"{CoreLoc.Translated.StrPassword}{CoreLoc.Regional.StrColon}", true);
-                form.Image = Mirilix.Windows.Dialog.DialogBoxImageEnu.Warning;
+                form.Image = Mirilix.Framework.Dialogs.Dialog.DialogBoxImageEnu.Warning;
                 // A wrong password shows an error here, but the outcome is decided below by
                 // whether the owner password is now known, so cancelling the prompt and a failed
                 // attempt both end in rejection.

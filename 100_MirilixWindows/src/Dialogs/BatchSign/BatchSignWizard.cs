@@ -10,7 +10,7 @@ using Mirilix.Revu.ViewModel.Core.BatchSign;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchSign

@@ -10,10 +10,10 @@ using Mirilix.Tellatro.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using System.Collections.Generic;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
@@ -97,7 +97,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
 
             // Hit-tests annotations under the cursor in PDF space, so the base class can pick the
             // cursor for whatever annotation is found.
-            Annotation overAnnotation = lActivePage.Annotations.ProcessTrigger(new PDF.Actions.TriggerItem(pDocumentCanvas.ScreenToPDF((BBPointF)e.Location.ToBB()), PDF.Actions.TriggerItem.TriggerItemEnu.MouseMove, e.ToBB(), false), dc.Rotation, dc.Scale * Redline.BaseScaleX, dc.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, null);
+            Annotation overAnnotation = lActivePage.Annotations.ProcessTrigger(new DradeZa.Actions.TriggerItem(pDocumentCanvas.ScreenToPDF((BBPointF)e.Location.ToBB()), DradeZa.Actions.TriggerItem.TriggerItemEnu.MouseMove, e.ToBB(), false), dc.Rotation, dc.Scale * Redline.BaseScaleX, dc.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, null);
             base.MouseMove(pDocumentCanvas, e, overAnnotation);
         }
 

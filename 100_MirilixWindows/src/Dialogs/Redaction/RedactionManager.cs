@@ -11,7 +11,7 @@ using Mirilix.Windows.Tools;
 using Mirilix.Windows.User;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Entitlement;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
-using Redline = Mirilix.Windows.User.Redline;
+using Redline = Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Windows.UI.WinForms.Controls;

@@ -19,7 +19,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
-using DialogResult = Mirilix.Revu.ViewModel.Core.DialogResult;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {

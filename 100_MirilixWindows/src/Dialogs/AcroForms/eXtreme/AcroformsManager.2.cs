@@ -6,7 +6,7 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Dock.eXtreme;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.User;
 using Mirilix.Windows.UI.WinForms.Controls;

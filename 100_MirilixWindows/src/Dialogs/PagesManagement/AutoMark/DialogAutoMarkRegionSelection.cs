@@ -10,7 +10,7 @@ using DradeZa.Forms.XFA;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Support;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 
 namespace Mirilix.Windows.Dialogs.PagesManagement.AutoMark
