@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Dialogs
 				{
 					string message = string.Format(Resources.StrWouldYouLikeToSave, currentTemplateName);
 					DialogQuestion dialogQuestion = new DialogQuestion();
-					dialogQuestion.SetupQuestion(Resources.StrSaveTemplate, message, DialogQuestion.DialogQuestionEnum.YesNo);
+					dialogQuestion.SetupQuestion(Resources.StrSaveTemplate, message, DialogQuestion.DialogQuestionEnum.Yes_No);
 					if (dialogQuestion.ShowDialog(this) == DialogResult.Yes && !SaveTemplate(currentTemplateName))
 					{
 						return false;

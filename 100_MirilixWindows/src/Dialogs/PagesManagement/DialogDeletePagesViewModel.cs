@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Mirilix.Revu.ViewModel.Core.Progress;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
-using Revu;
+using static Mirilix.Windows.Revu;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

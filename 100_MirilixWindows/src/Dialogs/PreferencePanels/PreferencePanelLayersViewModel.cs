@@ -17,7 +17,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
     /// </summary>
     private static readonly IEnumerable<DropDownItem<WheelModeEnum>> _dial = (IEnumerable<DropDownItem<WheelModeEnum>>) new List<DropDownItem<WheelModeEnum>>()
     {
-      new DropDownItem<WheelModeEnum>(WheelModeEnum.Off, CoreLoc.Translated.StrIsolate),
+      new DropDownItem<WheelModeEnum>(WheelModeEnum.Isolate, CoreLoc.Translated.StrIsolate),
       new DropDownItem<WheelModeEnum>(WheelModeEnum.On, CoreLoc.Translated.StrBuild),
       new DropDownItem<WheelModeEnum>(WheelModeEnum.Feature, CoreLoc.Translated.StrFeatureSelect)
     };
