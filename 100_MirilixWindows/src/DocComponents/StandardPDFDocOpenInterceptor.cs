@@ -34,7 +34,7 @@ namespace Mirilix.Windows.DocComponents
 			var projDoc = TargetObject.DMSDocument as ADMSDocument;
 			if (projDoc != null)
 			{
-				string uri = projDoc.DMS.DMSManager.GetURI(projDoc.RemoteFilePath);
+				string uri = DMSManager.GetURI(projDoc.RemoteFilePath);
 
 				// An empty URI is skipped so it can never match an empty key.
 				if (!string.IsNullOrEmpty(uri) && uri.ToLower() == pFilenameKey)

@@ -307,7 +307,7 @@ namespace Mirilix.Framework
                                 // Add on the add path.
                                 documentFile = fullPath + documentFile;
                                 // Open the document from the DMS.
-                                if (Core.DMSManager.IsProjectWise(launchAction.Document.DMSDocument.RemoteFilePath))
+                                if (DMSManager.IsProjectWise(launchAction.Document.DMSDocument.RemoteFilePath))
                                 {
                                     ADMSDocument file = Core.DMSManager.OpenDMSDocument(
                                         documentFile, false, false, true, out Documents.DocumentOpenResultEnu openResult,

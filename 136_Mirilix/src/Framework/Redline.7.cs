@@ -24,7 +24,7 @@ using Mirilix.Core.Utilities.MediaFoundation;
 
 namespace Mirilix.Framework
 {
-    public partial class Redline
+    public partial class Redline : Mirilix.Windows.IShowMessage
     {
         #region Redline R&R
 

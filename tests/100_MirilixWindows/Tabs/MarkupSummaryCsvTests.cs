@@ -8,6 +8,7 @@ using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Util.Report;
 using Mirilix.Core.Application.MarkupList;
+using Mirilix.Windows;
 using Mirilix.Windows.PDF.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using revu100::Mirilix.Windows;

@@ -13,6 +13,10 @@ using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.DMS.SharePoint;
 using Mirilix.Core.Utilities;
 using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
+using System.Threading;
+using System.Threading.Tasks;
+using DradeZa.Dependencies;
+using Mirilix.Windows.DMS;
 
 namespace Mirilix.Framework.DMS
 { 
@@ -22,7 +26,7 @@ namespace Mirilix.Framework.DMS
     public delegate void HandlerADMSDocument(ADMSDocument pDMSDocument);
     public delegate void HandlerADMSDocumentBool(ADMSDocument pDMSDocument, bool pUndoAction);
       
-    public class DMSManager
+    public class DMSManager : IWinDMSManager
     {
         private delegate ADMSDocument HandlerOpenDMSDocumentWithCancel(string pFilePath, bool pHyperlink, bool pCheckDMSFile, bool pAllowAddNew, out DocumentOpenResultEnu pOpenResult, out bool pUserCancelled, bool pSkipFileCheck, bool pOpenOnBackgroundFileUpdateThread, int pFlags);
         private delegate List<ADMSDocument> HandlerOpenMultipleDMSDocuments(List<string> pFilePaths, out List<string> pCleanFilePaths, out bool pUserCancelled, bool pCheckout, bool pCheckDMSFile, bool pAllowAddNew, bool pSkipFileCheck);
@@ -497,7 +501,7 @@ namespace Mirilix.Framework.DMS
             if (pDoc != null && pDoc.DMSDocument != null && mValidateDoc)
             {
                 // Studio Session project file checking
-                if (Redline.Core.DMSManager.IsStudioProject(pDoc.FileName))
+                if (DMSManager.IsStudioProject(pDoc.FileName))
                 {
                     ADMSConfig item = (pDoc.DMSDocument as ADMSDocument).DMS.DMSConfig;
                     // The flag is set only for the duration of Closed() and is always reset to
@@ -2288,7 +2292,7 @@ namespace Mirilix.Framework.DMS
             return false;
         }
 
-        internal string ConvertFilePathToSiteAlias(string pFilePath)
+        public string GetSiteMatchFileName(string pFilePath)
         {
             bool lPartial;
             ADMSConfig lMatchitem;
@@ -2339,7 +2343,7 @@ namespace Mirilix.Framework.DMS
             
         }
 
-        public string GetURI(string pFilePath)
+        public static string GetURI(string pFilePath)
         {
             if (pFilePath != null && pFilePath.Length > 3)
             {
@@ -2408,12 +2412,12 @@ namespace Mirilix.Framework.DMS
             return pFilePath;
         }
 
-        public bool IsStudioProject(string pFileName)
+        public static bool IsStudioProject(string pFileName)
         {
             return StudioPathString.Validate(pFileName);
         }
 
-        public bool IsProjectWise(string pFileName)
+        public static bool IsProjectWise(string pFileName)
         {
             if (pFileName != null)
             {
@@ -2423,7 +2427,7 @@ namespace Mirilix.Framework.DMS
             return false;
         }
 
-        public bool IsSharePoint (string pFileName)
+        public static bool IsSharePoint (string pFileName)
         {
             if (pFileName != null)
             {
@@ -2433,7 +2437,7 @@ namespace Mirilix.Framework.DMS
             return false;
          }
 
-        public bool IsSharePointVersionHistory(string pFileName)
+        public static bool IsSharePointVersionHistory(string pFileName)
         {
             return(pFileName.ToLower().Contains("_vti_history"));
         }
@@ -2828,6 +2832,106 @@ namespace Mirilix.Framework.DMS
             {
                 return pPath;
             }
+        }
+
+        #endregion
+
+        #region Document-store contract of the main program
+
+        public bool IsFileSelectedFromBrowserOrExplorer { get; set; }
+
+        public Mirilix.Windows.IShowMessage MessageManager
+        {
+            get { return Redline.Core; }
+        }
+
+        Task IWinDMSManager.Delete(ADMSConfig pADMSItem)
+        {
+            Delete(pADMSItem);
+            return Task.FromResult(true);
+        }
+
+        IDocumentSource IWinDMSManager.CheckOutToSession(string pDMSFilePath)
+        {
+            return CheckOutToSession(pDMSFilePath);
+        }
+
+        Document IWinDMSManager.Open(string pFilePath, bool pHyperlink, bool pCheckDMSFile, out DocumentOpenResultEnu pOpenResult, Documents pOverrideDocuments, bool pOpenOverridePrompt, bool pReuseCoreDocuments, bool pActivateDocument, CancellationToken pCancellationToken)
+        {
+            return Open(pFilePath, pHyperlink, pCheckDMSFile, out pOpenResult, pOverrideDocuments, pOpenOverridePrompt);
+        }
+
+        DialogResult IWinDMSManager.OpenFilesDialog(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, bool pUseActive, bool pFilterProjects, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, string pCustomExtension, bool pIsBatchOpen)
+        {
+            return OpenFilesDialog(pInitialDirectory, pReadOnly, pMultiSelect, pUseActive, pFilterProjects, pDMSFileFilter, out pDMSDocumentList, pCustomExtension);
+        }
+
+        DialogResult IWinDMSManager.SaveAsDialog(IWin32Window pOwner, IDMSSaveable pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFilter, out ADMSDocument pDMSDocument, string pCustomExtension)
+        {
+            return SaveAsDialog(pOwner, pDocument as Document, pFileName, pPromptOverwrite, pUseDocumentNameForOverwrite, pUseActive, pDMSFilter, out pDMSDocument);
+        }
+
+        DialogResult IWinDMSManager.SaveAsDialog(IDMSSaveable pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFileFilter, out ADMSDocument pDMSDocument, string pCustomExtension)
+        {
+            return SaveAsDialog(pDocument as Document, pFileName, pPromptOverwrite, pUseDocumentNameForOverwrite, pUseActive, pDMSFileFilter, out pDMSDocument);
+        }
+
+        public DialogResult SelectFoldersDialog(IWin32Window pOwner, ADMSFolder pInitialDMSFolder, bool pAllowWorkingOffline, string pTitle, out List<ADMSFolder> pDMSFolderList)
+        {
+            try
+            {
+                ParentWindow = pOwner;
+                return SelectFoldersDialog(pInitialDMSFolder, pAllowWorkingOffline, pTitle, out pDMSFolderList);
+            }
+            finally
+            {
+                ParentWindow = null;
+            }
+        }
+
+        /// <summary>
+        /// The sites' folder dialogs pick one folder each, so the list holds the folder chosen, or
+        /// is empty when none was.
+        /// </summary>
+        public DialogResult SelectFoldersDialog(ADMSFolder pInitialDMSFolder, bool pAllowWorkingOffline, string pTitle, out List<ADMSFolder> pDMSFolderList)
+        {
+            pDMSFolderList = new List<ADMSFolder>();
+
+            ADMSFolder lDMSFolder;
+            DialogResult lResult = SelectFolderDialog(pInitialDMSFolder, pAllowWorkingOffline, pTitle, out lDMSFolder);
+            if (lDMSFolder != null)
+            {
+                pDMSFolderList.Add(lDMSFolder);
+            }
+
+            return lResult;
+        }
+
+        /// <summary>
+        /// Checks the basename of the given filename and determines if it's a GUID subfolder name.
+        /// Raw database row and file names look like D%7b10D8AD9B-98AB-4586-8B6E-E8177F912612%7d or encoded
+        /// as D{10D8AD9B-98AB-4586-8B6E-E8177F912612}.pdf.
+        /// </summary>
+        public bool IsGUIDBaseFileName(string pFileName, out string pGuidString)
+        {
+            pGuidString = null;
+            string lBaseName = System.IO.Path.GetFileName(pFileName);
+
+            // 38 char DMS-encoded GUID file name.
+            if (lBaseName.StartsWith("D%7b") && lBaseName.EndsWith("%7d"))
+            {
+                pGuidString = lBaseName.Substring(4, lBaseName.Length - 7);
+                return true;
+            }
+
+            // 37 char file system file name.
+            if (lBaseName.StartsWith("D{") && lBaseName.EndsWith("}"))
+            {
+                pGuidString = lBaseName.Substring(2, lBaseName.Length - 3);
+                return true;
+            }
+
+            return false;
         }
 
         #endregion

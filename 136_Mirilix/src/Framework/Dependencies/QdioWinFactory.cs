@@ -66,7 +66,7 @@ namespace Mirilix.Framework.Dependencies
 		/// </summary>
 		public override string CleanseFilenameForLookup(string pFilename)
 		{
-			if (DMSManager.Get().IsProjectWise(pFilename))
+			if (DMSManager.IsProjectWise(pFilename))
 			{
 				pFilename = DMSManager.Get().GetDisplayFilePath(pFilename);
 				// If resolution fails, null is returned so that the base cleansing never runs on

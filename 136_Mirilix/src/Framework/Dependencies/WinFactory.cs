@@ -107,7 +107,7 @@ namespace Mirilix.Framework.Dependencies
 				// For such paths the lookup key is the lower-cased display path with its extension
 				// removed unless it is .pdf. For example, "Plan.DWG" becomes "plan" and "Plan.PDF"
 				// becomes "plan.pdf". A null display path returns null.
-				if (DMSManager.Get().IsProjectWise(pFilename))
+				if (DMSManager.IsProjectWise(pFilename))
 				{
 					pFilename = DMSManager.Get().GetDisplayFilePath(pFilename);
 					if (pFilename == null)

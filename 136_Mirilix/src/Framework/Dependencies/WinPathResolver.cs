@@ -44,8 +44,8 @@ namespace Mirilix.Framework.Dependencies
                 {
                     return pTargetPath;
                 }
-                Uri sourceDir = new Uri(Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
-                Uri destDir = new Uri(Redline.Core.DMSManager.GetURI(pTargetPath));
+                Uri sourceDir = new Uri(DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
+                Uri destDir = new Uri(DMSManager.GetURI(pTargetPath));
 
                 // This can be URI encoded like file:/// .. so we want to UnEscapeDataString it
                 Uri relativeUri = sourceDir.MakeRelativeUri(destDir);
@@ -68,7 +68,7 @@ namespace Mirilix.Framework.Dependencies
                     // Only local targets are made relative; ProjectWise targets stay absolute. The
                     // order of the checks guards against a null Redline.Core before DMSManager is
                     // used.
-                    if ((Redline.Core == null) || (Redline.Core.DMSManager.IsProjectWise(pTargetPath) == false))
+                    if ((Redline.Core == null) || (DMSManager.IsProjectWise(pTargetPath) == false))
                     {
                         // Make sure source document path has been set and we aren't
                         // running old code in memory that doesn't setr ewdaction path
@@ -120,16 +120,16 @@ namespace Mirilix.Framework.Dependencies
             {
                 // This assumes DMSDocument is not null whenever the path is relative; a local
                 // document with a relative path would throw here.
-                if (Redline.Core.DMSManager.IsProjectWise(pDocument.DMSDocument.RemoteFilePath))
+                if (DMSManager.IsProjectWise(pDocument.DMSDocument.RemoteFilePath))
                 {
                     // Remote PW document have a filename only portion
-                    string projectWiseDir = Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
+                    string projectWiseDir = DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
                     projectWiseDir = projectWiseDir.Substring(0, projectWiseDir.Length - pDocument.DMSDocument.FileNameOnly.Length);
                     dest = projectWiseDir + dest;
                 }
                 else
                 {
-                    Uri sourceDir = new Uri(Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
+                    Uri sourceDir = new Uri(DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
                     Uri relPath = new Uri(dest, UriKind.Relative);
                     // Joining with a base Uri drops the source's last segment, so "x/c.pdf"
                     // against ".../a/b.pdf" resolves to ".../a/x/c.pdf".
@@ -158,7 +158,7 @@ namespace Mirilix.Framework.Dependencies
                 pIsRelative = IsRelative(pTargetPath);
                 if (pIsRelative == true)
                 {
-                    Uri sourceDir = new Uri(Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
+                    Uri sourceDir = new Uri(DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
                     Uri relPath = new Uri(pTargetPath, UriKind.Relative);
                     Uri destPath = new Uri(sourceDir, relPath);
                     dest = WebUtil.BBUrlDecode(destPath.AbsoluteUri);
@@ -210,7 +210,7 @@ namespace Mirilix.Framework.Dependencies
                 // For remote documents the file spec must be the repository URI rather than the
                 // local cache file, so the URI flag is forced on.
                 pIsURI = true;
-                return Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
+                return DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
             }
             return pDocument.EventualFileName;
         }
@@ -226,7 +226,7 @@ namespace Mirilix.Framework.Dependencies
         {
             if (pDocument.DMSDocument != null)
             {
-                return Redline.Core.DMSManager.GetURI(pPath);
+                return DMSManager.GetURI(pPath);
             }
             return pPath;
         }
@@ -266,7 +266,7 @@ namespace Mirilix.Framework.Dependencies
                         // remote name is not read as a fragment and a literal "%" is not read as
                         // an escape. The order matters: "%" must go first so the "%23" just
                         // written is not escaped again.
-                        Uri remoteUri = new Uri(Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath).Replace("%", "%25").Replace("#", "%23"));
+                        Uri remoteUri = new Uri(DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath).Replace("%", "%25").Replace("#", "%23"));
 
                         Uri relativeUri = new Uri(sourcePath, UriKind.Relative);
                         Uri launchDestPath = new Uri(remoteUri, relativeUri);
@@ -421,8 +421,8 @@ namespace Mirilix.Framework.Dependencies
                 pSupportsGoToR = true;
                 if (pRelativeRequested)
                 {
-                    Uri sourceUri = new Uri(dmsMgr.GetURI(pSourceFileName));
-                    Uri destUri = new Uri(dmsMgr.GetURI(pTargetFileName));
+                    Uri sourceUri = new Uri(DMSManager.GetURI(pSourceFileName));
+                    Uri destUri = new Uri(DMSManager.GetURI(pTargetFileName));
 
                     // Identical URIs give an empty relative path, so the bare file name is
                     // returned as the relative link.
@@ -443,7 +443,7 @@ namespace Mirilix.Framework.Dependencies
                 {
                     // Not using relative path
                     pIsRelative = false;
-                    return (dmsMgr.GetURI(pTargetFileName));
+                    return (DMSManager.GetURI(pTargetFileName));
                 }
             }
 
@@ -502,7 +502,7 @@ namespace Mirilix.Framework.Dependencies
             if (destDMS != null)
             {
                 // the destination is a ADMS
-                return dmsMgr.GetURI(pTargetFileName);
+                return DMSManager.GetURI(pTargetFileName);
             }
             // This is a plain relative path in apps which don't support GoToR for the relative file path case
             // The Dest is stil a file file, the source is where the mixed use case happens
@@ -543,11 +543,11 @@ namespace Mirilix.Framework.Dependencies
                 // return the open remote path
                 if (String.Compare(sourceUri.Scheme, "pw", StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
-                    return dmsMgr.GetURI(pDocument.DMSDocument.RemoteFilePath);
+                    return DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
                 }
                 else if (String.Compare(sourceUri.Scheme, "sp", StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
-                    return dmsMgr.GetURI(pDocument.DMSDocument.RemoteFilePath);
+                    return DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
                 }
             }
             else
@@ -556,7 +556,7 @@ namespace Mirilix.Framework.Dependencies
                 if (pDocument.FullFileName.StartsWith("pw:\\\\", StringComparison.InvariantCultureIgnoreCase) && 
                     Uri.TryCreate(pDocument.FullFileName.Replace("pw:\\\\", "pw:"), UriKind.RelativeOrAbsolute, out sourceUri))
                 {
-                    return dmsMgr.GetURI(pDocument.DMSDocument.RemoteFilePath);
+                    return DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath);
                 }
             }
             return pDocument.FullFileName;
@@ -657,7 +657,7 @@ namespace Mirilix.Framework.Dependencies
                     // as the souce
                     if (destUri.IsAbsoluteUri == false && !destPath.StartsWith("www.", StringComparison.OrdinalIgnoreCase))
                     {
-                        var url = new Uri(Redline.Core.DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
+                        var url = new Uri(DMSManager.GetURI(pDocument.DMSDocument.RemoteFilePath));
 
                         // The destination is a relative URI, so we'll append it to the source to create a
                         // fully formed URI.

@@ -590,7 +590,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             }
             #endregion Clean up prefix key
 
-            if (Redline.Core.DMSManager.IsSharePointVersionHistory(pSite))
+            if (DMSManager.IsSharePointVersionHistory(pSite))
             {
                 // no authentication if it's a save to SharePoint version history
                 oRetVal = Redline.Core.DMSManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);

@@ -142,7 +142,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // m_sSite ends with '/', so only paths under the whole site segment match.
                 if (pFilePath.StartsWith(m_sSite, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (Redline.Core.DMSManager.IsSharePointVersionHistory(pFilePath))
+                    if (DMSManager.IsSharePointVersionHistory(pFilePath))
                     {
                         // A version-history path matches only when the part before "_vti_history"
                         // equals the site exactly.

@@ -443,7 +443,7 @@ namespace Mirilix.Framework.Support.Search
                 }
                 else if (Redline.Core.DMSManager.IsADMS(pFilename))
                 {
-                    files.Add(Redline.Core.DMSManager.GetURI(pFilename));
+                    files.Add(DMSManager.GetURI(pFilename));
                 }
                 else // Found some of the path.
                 {
@@ -459,7 +459,7 @@ namespace Mirilix.Framework.Support.Search
 
                             case BatchSearchLocation.LocationType.DMSFile:
                                 if (bsl.Path.EndsWith(pFilename, StringComparison.OrdinalIgnoreCase))
-                                    files.Add(Redline.Core.DMSManager.GetURI(bsl.DMSDocument.RemoteFilePath));
+                                    files.Add(DMSManager.GetURI(bsl.DMSDocument.RemoteFilePath));
                                 break;
 
                             case BatchSearchLocation.LocationType.DMSFolder:
@@ -472,7 +472,7 @@ namespace Mirilix.Framework.Support.Search
                                 foreach (var admsDoc in currAdmsDocs)
                                 {
                                     if (admsDoc.RemoteFilePathDisplay.EndsWith(pFilename, StringComparison.OrdinalIgnoreCase))
-                                        files.Add(Redline.Core.DMSManager.GetURI(admsDoc.RemoteFilePath));
+                                        files.Add(DMSManager.GetURI(admsDoc.RemoteFilePath));
                                 }
 
                                 break;

@@ -47,7 +47,7 @@ namespace Mirilix.Framework.Support.Search
         public override AAction BuildAction(Page pPage, bool pRelative)
         {
             // A link to the document it sits in gives no action, matched by DMS URI or file name.
-            if (pPage.Document.DMSDocument != null && Redline.Core.DMSManager.GetURI(pPage.Document.DMSDocument.RemoteFilePath) == FullPathDestination)
+            if (pPage.Document.DMSDocument != null && Mirilix.Framework.DMS.DMSManager.GetURI(pPage.Document.DMSDocument.RemoteFilePath) == FullPathDestination)
                 return null;
 
             if (pPage.Document.FullFileName == FullPathDestination)
@@ -95,7 +95,7 @@ namespace Mirilix.Framework.Support.Search
 
         public override AAction BuildAction(Page pSourcePage, bool pRelative)
         {
-            if (pSourcePage.Document.FullFileName == FullPathDestination || (pSourcePage.Document.DMSDocument != null && Redline.Core.DMSManager.GetURI(pSourcePage.Document.DMSDocument.RemoteFilePath) == FullPathDestination))
+            if (pSourcePage.Document.FullFileName == FullPathDestination || (pSourcePage.Document.DMSDocument != null && Mirilix.Framework.DMS.DMSManager.GetURI(pSourcePage.Document.DMSDocument.RemoteFilePath) == FullPathDestination))
             {
                 // A link to the same page, or to an index out of range, gives no action.
                 if (pSourcePage.Index == PageIndex)

@@ -171,7 +171,7 @@ namespace Mirilix.Framework.Support.Search
             if (this.document.DMSDocument == null)
                 return this.document.BaseFileName;
             else
-                return Redline.Core.DMSManager.GetURI(this.document.DMSDocument.RemoteFilePath);
+                return DMSManager.GetURI(this.document.DMSDocument.RemoteFilePath);
         }
 
         private bool WillCheckout()

@@ -874,7 +874,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
                if( Redline.Core.DMSManager.IsADMS( fileName ) )
                {
-                  bool isSharepoint = Redline.Core.DMSManager.IsSharePoint( fileName );
+                  bool isSharepoint = DMSManager.IsSharePoint( fileName );
 
                   try
                   {
@@ -896,7 +896,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         break;
                      }
 
-                     if( Redline.Core.DMSManager.IsStudioProject( fileName ) )
+                     if( DMSManager.IsStudioProject( fileName ) )
                      {
                         downloaded++;
 
@@ -2632,7 +2632,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
       internal bool HasStudioDocuments()
       {
-         if( mDMSDocument != null && Redline.Core.DMSManager.IsStudioProject( mDMSDocument.RemoteFilePath ) )
+         if( mDMSDocument != null && DMSManager.IsStudioProject( mDMSDocument.RemoteFilePath ) )
             return true;
 
          foreach( PageSetDocument psd in mPageSetDocuments )
@@ -2694,7 +2694,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                foreach( PageSetDocument psd in mPageSetDocuments )
                {
-                  if( pFileName.Equals( Redline.Core.DMSManager.GetURI( psd.FileName ), StringComparison.OrdinalIgnoreCase ) )
+                  if( pFileName.Equals( DMSManager.GetURI( psd.FileName ), StringComparison.OrdinalIgnoreCase ) )
                      return psd.GetDocument( pAllowTemp, pIgnoreCacheFlag, pFlags );
                }
             }
@@ -3049,7 +3049,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                      // both before and after the Category and Page elements, so either reading
                      // finds it.
                      string fileName = mVersion >= PAGESET_VERSION_VALUE_2_0 ? fileNode.LastChild.Value : fileNode.FirstChild.Value;
-                     if( mUseRelativePaths && !Redline.Core.DMSManager.IsProjectWise( fileName ) )
+                     if( mUseRelativePaths && !DMSManager.IsProjectWise( fileName ) )
                      {
                         if( mDMSDocument != null )
                         {
@@ -3058,14 +3058,14 @@ namespace Mirilix.Framework.Tabs.PageSet
                               // On a hyperlink DMS, a relative entry is resolved against the set's
                               // own server URI and then URL-decoded. SharePoint paths get the
                               // factory prefix put back.
-                              Uri fileUri = new Uri( Redline.Core.DMSManager.GetURI( fileName ), UriKind.RelativeOrAbsolute );
+                              Uri fileUri = new Uri( DMSManager.GetURI( fileName ), UriKind.RelativeOrAbsolute );
                               if( !fileUri.IsAbsoluteUri )
                               {
-                                 Uri baseUri = new Uri( Redline.Core.DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
+                                 Uri baseUri = new Uri( DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
                                  Uri relativeUri = new Uri( fileName, UriKind.Relative );
                                  Uri absoluteUri = new Uri( baseUri, relativeUri );
                                  fileName = WebUtil.BBUrlDecode( absoluteUri.AbsoluteUri );
-                                 if( Redline.Core.DMSManager.IsSharePoint( mDMSDocument.RemoteFilePath ) )
+                                 if( DMSManager.IsSharePoint( mDMSDocument.RemoteFilePath ) )
                                     fileName = mDMSDocument.DMS.DMSConfig.DMSFactory.Prefix + fileName;
                               }
                            }
@@ -3077,7 +3077,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                               // For local sets, relative entries are resolved against the folder
                               // of the set file. If resolution throws, the stored value is kept.
                               string directory = Path.GetDirectoryName( mFileName );
-                              if( !Redline.Core.DMSManager.IsProjectWise( fileName ) )
+                              if( !DMSManager.IsProjectWise( fileName ) )
                                  fileName = Win32Util.GetFullPath( directory, fileName );
                            }
                            catch
@@ -3423,8 +3423,8 @@ namespace Mirilix.Framework.Tabs.PageSet
                // only when relative paths are enabled.
                if( mUseRelativePaths && mDMSDocument != null && psd.FileName.Contains( mDMSDocument.DMS.SourcePath ) && IsHyperlinkDMS( psd.FileName ) )
                {
-                  Uri baseUri = new Uri( Redline.Core.DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
-                  Uri relativeUri = baseUri.MakeRelativeUri( new Uri( Redline.Core.DMSManager.GetURI( fileName ) ) );
+                  Uri baseUri = new Uri( DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
+                  Uri relativeUri = baseUri.MakeRelativeUri( new Uri( DMSManager.GetURI( fileName ) ) );
                   fileName = WebUtil.BBUrlDecode( relativeUri.ToString() );
                }
             }
@@ -4852,12 +4852,12 @@ namespace Mirilix.Framework.Tabs.PageSet
       {
          if( !string.IsNullOrEmpty( mFileName ) )
          {
-            if( Redline.Core.DMSManager.IsADMS( pFileName ) && !Redline.Core.DMSManager.IsProjectWise( pFileName ) )
+            if( Redline.Core.DMSManager.IsADMS( pFileName ) && !DMSManager.IsProjectWise( pFileName ) )
             {
                if( mDMSDocument != null && mDMSDocument.DMS.HyperlinkMode != DMSHyperlinkMode.None )
                {
-                  Uri baseUri = new Uri( Redline.Core.DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
-                  Uri relativeUri = baseUri.MakeRelativeUri( new Uri( Redline.Core.DMSManager.GetURI( pFileName ) ) );
+                  Uri baseUri = new Uri( DMSManager.GetURI( mDMSDocument.RemoteFilePath ) );
+                  Uri relativeUri = baseUri.MakeRelativeUri( new Uri( DMSManager.GetURI( pFileName ) ) );
                   pFileName = WebUtil.BBUrlDecode( relativeUri.ToString() );
                }
             }

@@ -430,7 +430,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     // DMS copy is downloaded.
                                     Redline.Core.Documents.Close(m_Document);
 
-                                    bool bIsSP = Redline.Core.DMSManager.IsSharePoint(m_FileName);
+                                    bool bIsSP = DMSManager.IsSharePoint(m_FileName);
 
                                     ADMSDocument oDMSDocument = Redline.Core.DMSManager.OpenDMSDocument("/dmsreadonly:" + m_FileName, false, false,
                                                                                                         true, out oResult, bIsSP, false, pFlags);
@@ -681,7 +681,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
         internal bool IsStudioProject()
         {
-            return Redline.Core.DMSManager.IsStudioProject(m_FileName);
+            return DMSManager.IsStudioProject(m_FileName);
         }
 
         internal bool IsOpen()

@@ -131,7 +131,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 				{
 					foreach(ADMSDocument pFile in pFiles)
 					{
-						string pURI = Redline.Core.DMSManager.GetURI(pFile.RemoteFilePath);
+						string pURI = DMSManager.GetURI(pFile.RemoteFilePath);
 						AddLocation(pURI);
 					}
 					SyncUI();
@@ -164,7 +164,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			{
 				case DialogResult.OK:
 					{
-						string pURI = Redline.Core.DMSManager.GetURI(pFolder.Path);
+						string pURI = DMSManager.GetURI(pFolder.Path);
 						AddLocation(pURI);
 					}
 					break;
