@@ -72,6 +72,8 @@ namespace Microsoft.Ink
     public static class PacketProperty
     {
         public static readonly Guid NormalPressure = new Guid("7307502d-f9f4-4e18-b3f2-2ce1b1a3610c");
+        public static readonly Guid X = new Guid("598a6a8f-52c0-4ba0-93af-af357411a561");
+        public static readonly Guid Y = new Guid("b53f9f75-04e0-4498-a7ee-c30dbb5a9011");
     }
 
     public class Tablet
@@ -79,6 +81,12 @@ namespace Microsoft.Ink
         public string PlugAndPlayId { get; } = string.Empty;
         public TabletHardwareCapabilities HardwareCapabilities { get; }
         public bool IsPacketPropertySupported(Guid g) { return false; }
+
+        /// <summary>The range and resolution of a packet property the tablet supports; none is supported here.</summary>
+        public TabletPropertyMetrics GetPropertyMetrics(Guid g)
+        {
+            throw new ArgumentException("The tablet does not support this packet property.", nameof(g));
+        }
     }
 
     /// <summary>The tablets attached to the machine: none here.</summary>
@@ -93,6 +101,11 @@ namespace Microsoft.Ink
     public class Recognizer
     {
         public short[] Languages { get; } = new short[0];
+
+        public RecognizerContext CreateRecognizerContext()
+        {
+            return new RecognizerContext();
+        }
     }
 
     /// <summary>The handwriting recognizers installed: none here.</summary>

@@ -85,6 +85,7 @@ namespace Microsoft.Ink
     {
         internal RecognitionResult(string topString) { TopString = topString; }
         public string TopString { get; }
+        public RecognitionConfidence TopConfidence { get; internal set; } = RecognitionConfidence.Poor;
     }
 
     /// <summary>Recognizes handwriting in strokes. No recognizer is installed: every call fails.</summary>
@@ -96,6 +97,17 @@ namespace Microsoft.Ink
         {
             status = RecognitionStatus.ProcessFailed;
             return null;
+        }
+
+        /// <summary>Raised when a background recognition ends, with its result and the caller's custom data.</summary>
+        public event RecognizerContextRecognitionWithAlternatesEventHandler RecognitionWithAlternates;
+
+        /// <summary>Recognizes the strokes and reports the result through RecognitionWithAlternates.</summary>
+        public void BackgroundRecognizeWithAlternates(object customData)
+        {
+            RecognitionStatus status;
+            RecognitionResult result = Recognize(out status);
+            RecognitionWithAlternates?.Invoke(this, new RecognizerContextRecognitionWithAlternatesEventArgs(result, status, customData));
         }
 
         public void Dispose() { }

@@ -21,6 +21,9 @@ namespace Mirilix.Core.Utilities.Interop
         public const uint TPM_RETURNCMD = 0x0100;
         public const uint MONITOR_DEFAULTTONEAREST = 2;
         public const int MONITORINFOF_PRIMARY = 1;
+        public const uint PEN_FLAG_BARREL = 0x00000001;
+        public const uint PEN_FLAG_INVERTED = 0x00000002;
+        private const int HIMETRIC_PER_INCH = 2540;
 
         public enum SW
         {
@@ -112,6 +115,13 @@ namespace Mirilix.Core.Utilities.Interop
                 this.cx = cx;
                 this.cy = cy;
             }
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        public struct SIZEL
+        {
+            public int cx;
+            public int cy;
         }
 
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -206,6 +216,18 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool GetPointerFramePenInfoHistory(uint pointerId, ref uint entriesCount, ref uint pointerCount, IntPtr penInfo);
+
+        /// <summary>
+        /// A size in screen pixels as HIMETRIC units (0.01 mm), at the screen's resolution (ATL's helper of the same name).
+        /// </summary>
+        public static void AtlPixelToHiMetric(ref SIZEL lpSizeInPix, out SIZEL lpSizeInHiMetric)
+        {
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            {
+                lpSizeInHiMetric.cx = (int)Math.Round(lpSizeInPix.cx * (double)HIMETRIC_PER_INCH / g.DpiX);
+                lpSizeInHiMetric.cy = (int)Math.Round(lpSizeInPix.cy * (double)HIMETRIC_PER_INCH / g.DpiY);
+            }
+        }
 
         /// <summary>The rotation angle, in radians, that a GID_ROTATE gesture's ullArguments holds (winuser.h's macro).</summary>
         public static float GID_ROTATE_ANGLE_FROM_ARGUMENT(ulong arg)

@@ -1,7 +1,9 @@
+using Microsoft.StylusInput;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Microsoft.StylusInput.PluginData;
 using Microsoft.Ink;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;

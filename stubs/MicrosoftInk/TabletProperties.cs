@@ -1,0 +1,82 @@
+// Stand-in for the packet-property, recognition and gesture types of Microsoft.Ink (the Tablet PC API), which no
+// package serves. Plain data types, as the program's pen plugin and clipboard build them.
+using System;
+using System.Collections.ObjectModel;
+
+namespace Microsoft.Ink
+{
+    public enum TabletPropertyMetricUnit
+    {
+        Default,
+        Inches,
+        Centimeters,
+        Degrees,
+        Radians,
+        Seconds,
+        Pounds,
+        Grams
+    }
+
+    /// <summary>The range, unit and resolution of one packet property.</summary>
+    public struct TabletPropertyMetrics
+    {
+        public int Minimum;
+        public int Maximum;
+        public TabletPropertyMetricUnit Units;
+        public float Resolution;
+    }
+
+    public class TabletPropertyDescription
+    {
+        public TabletPropertyDescription(Guid propertyGuid, TabletPropertyMetrics propertyMetrics)
+        {
+            PacketPropertyGuid = propertyGuid;
+            TabletPropertyMetrics = propertyMetrics;
+        }
+
+        public Guid PacketPropertyGuid { get; }
+        public TabletPropertyMetrics TabletPropertyMetrics { get; }
+    }
+
+    /// <summary>The packet properties of strokes, in packet order.</summary>
+    public class TabletPropertyDescriptionCollection : Collection<TabletPropertyDescription>
+    {
+    }
+
+    public enum RecognitionConfidence
+    {
+        Strong,
+        Intermediate,
+        Poor
+    }
+
+    public enum SystemGesture
+    {
+        Tap = 16,
+        DoubleTap = 17,
+        RightTap = 18,
+        Drag = 19,
+        RightDrag = 20,
+        HoldEnter = 21,
+        HoldLeave = 22,
+        HoverEnter = 23,
+        HoverLeave = 24,
+        Flick = 31
+    }
+
+    public class RecognizerContextRecognitionWithAlternatesEventArgs : EventArgs
+    {
+        public RecognizerContextRecognitionWithAlternatesEventArgs(RecognitionResult result, RecognitionStatus status, object customData)
+        {
+            Result = result;
+            RecognitionStatus = status;
+            CustomData = customData;
+        }
+
+        public RecognitionResult Result { get; }
+        public RecognitionStatus RecognitionStatus { get; }
+        public object CustomData { get; }
+    }
+
+    public delegate void RecognizerContextRecognitionWithAlternatesEventHandler(object sender, RecognizerContextRecognitionWithAlternatesEventArgs e);
+}
