@@ -22,6 +22,7 @@ using DradeZa;
 
 namespace Mirilix.Windows.View.NavBar
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// A navbar specific to the PDF Package tab.
 	/// </summary>

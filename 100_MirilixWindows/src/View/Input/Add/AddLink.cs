@@ -9,7 +9,6 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.Security;
 using Mirilix.Windows.Dialogs.Actions;
-using Revu;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
@@ -20,6 +19,7 @@ using Mirilix.Windows;
 using Mirilix.Windows.View;
 namespace Mirilix.Windows.View.Input.Add
 {
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// Input mode that creates link annotations from a dragged region, an image under a
     /// double-click or a text selection, and edits the action of existing area links.

@@ -14,6 +14,7 @@ using DradeZa.Security;
 using DradeZa.Util;
 
 using static Mirilix.Windows.UI.Themes.BBTheme;
+using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Framework.Support.Units;

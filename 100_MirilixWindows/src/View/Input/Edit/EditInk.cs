@@ -207,7 +207,7 @@ public class EditInk : EditRectangle
             return;
 
         annotation.MoveControlPoint(pControlPoint, pPdfPoint);
-        Redline.Core.DoViewRefresh(documentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
+        ((IRefreshView)Redline.Core).DoViewRefresh(documentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
     }
 
     #region Painting

@@ -27,7 +27,6 @@ using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
-using Revu;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

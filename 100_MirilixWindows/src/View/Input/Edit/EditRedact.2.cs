@@ -97,7 +97,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 return;
 
             (pControlPoint.Annotation as AnnotationRedact).MoveControlPoint(pControlPoint, aPDFPoint);
-            Redline.Core.DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         #endregion

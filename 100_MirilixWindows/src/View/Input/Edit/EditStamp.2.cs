@@ -121,7 +121,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // The array this builds is discarded.
             aDocumentContext.ActiveAnnotations.ToArray();
             BatchAnnotationManager.End(aDocumentContext.Document);
-            Redline.Core.DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         private BBRectangleF CreateInvalidRect()
@@ -166,7 +166,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // commit.
             m_oCachedScreenPoint = BBPointF.Empty;
             m_oRect = BBRectangleF.Empty;
-            Redline.Core.DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(aDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         #endregion

@@ -93,14 +93,14 @@ namespace Mirilix.Windows.View.Input.Edit
 
             InitPage();
 
-            Redline.Core.DoViewRefresh(Redline.Core.ActiveDocument, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(Redline.Core.ActiveDocument, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         public override void Reset()
         {
             m_oCursorUpdateTimer.Enabled = false;
             base.Reset();
-            Redline.Core.DoViewRefresh(Redline.Core.ActiveDocument, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(Redline.Core.ActiveDocument, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         public override void OnDocumentContextSwitch(DocumentContext pDocumentContext)
@@ -340,7 +340,7 @@ namespace Mirilix.Windows.View.Input.Edit
             if (DocumentCanvas.MustResetPenPlugins)
                 Revu.Application.ResetPenPlugins(true);
 
-            Redline.Core.DoViewRefresh(aDocument, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(aDocument, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         public bool OverGadget

@@ -237,7 +237,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			}
 			if ((InputManager.CurrentInteraction.Key == "Measure.Count") && (this.m_oPDFCenters.Count > 0))
 			{
-				Redline.Core.DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
+				((IRefreshView)Redline.Core).DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
 			}
 		}
 
@@ -250,7 +250,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			if ((this.m_oPDFCenters.Count > 0) && _measurementCreationContext.MakeAnnotation)
 			{
 				this.CreateCount();
-				Redline.Core.DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
+				((IRefreshView)Redline.Core).DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
 			}
 
 			m_oResumeCount = null;
@@ -617,7 +617,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				try
 				{
 					this.Reset();
-					Redline.Core.DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
+					((IRefreshView)Redline.Core).DoViewRefresh(Redline.Core.ActiveDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
 				}
 				finally
 				{
@@ -841,7 +841,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			}
 			else
 			{
-				Redline.Core.DoViewRefresh(oCanvas.DocumentContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
+				((IRefreshView)Redline.Core).DoViewRefresh(oCanvas.DocumentContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
 			}
 
 			UpdateInteractionData();

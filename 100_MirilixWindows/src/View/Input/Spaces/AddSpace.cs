@@ -130,7 +130,7 @@ namespace Mirilix.Windows.View.Input.Spaces
             base.Init();
             m_sLastSpace = null;
             Revu.Application.ResetActiveAnnotation();
-            Redline.Core.DoViewRefresh(ActiveDocumentCanvas?.DocumentContext?.Document, GraphicsUtil.RefreshFlags.None);
+            ((IRefreshView)Redline.Core).DoViewRefresh(ActiveDocumentCanvas?.DocumentContext?.Document, GraphicsUtil.RefreshFlags.None);
         }
 
         protected override List<List<PolyPointItem>> AlternateCrossTestShapes
