@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Support
             else
             {
                 //Rich Text editing
-                Mirilix.Windows.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Windows.Support.Annotations.RichText.RichTextEditor;
+                Mirilix.Framework.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Framework.Support.Annotations.RichText.RichTextEditor;
                 if (richTextEditor != null)
                 {
                     pCanCopy = richTextEditor.CanCopy;
@@ -277,7 +277,7 @@ namespace Mirilix.Windows.Support
                 }
 
                 // Rich Text Editing
-                Mirilix.Windows.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Windows.Support.Annotations.RichText.RichTextEditor;
+                Mirilix.Framework.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Framework.Support.Annotations.RichText.RichTextEditor;
                 if (richTextEditor != null)
                 {
                     return richTextEditor.Copy();
@@ -658,7 +658,7 @@ namespace Mirilix.Windows.Support
             }
 
             // Rich Text Editing
-            Mirilix.Windows.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Windows.Support.Annotations.RichText.RichTextEditor;
+            Mirilix.Framework.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Framework.Support.Annotations.RichText.RichTextEditor;
             if (richTextEditor != null)
             {
                 richTextEditor.DeleteSelection();
@@ -832,10 +832,10 @@ namespace Mirilix.Windows.Support
                     }
                     return false;
                 }
-                else if (Redline.Core.EditTextManager.ActiveEditor is Mirilix.Windows.Support.Annotations.RichText.RichTextEditor && Redline.Core.ActiveDocumentCanvas.Focused)
+                else if (Redline.Core.EditTextManager.ActiveEditor is Mirilix.Framework.Support.Annotations.RichText.RichTextEditor && Redline.Core.ActiveDocumentCanvas.Focused)
                 {
                     // Rich Text Editing
-                    Mirilix.Windows.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Windows.Support.Annotations.RichText.RichTextEditor;
+                    Mirilix.Framework.Support.Annotations.RichText.RichTextEditor richTextEditor = Redline.Core.EditTextManager.ActiveEditor as Mirilix.Framework.Support.Annotations.RichText.RichTextEditor;
                     if (!pAdd) return richTextEditor.CanPaste;
                     return richTextEditor.Paste(false);
                 }
@@ -1194,7 +1194,7 @@ namespace Mirilix.Windows.Support
                                     Redline.Core.BatchAnnotationManager.End(pPage.Document, string.Format(CoreLoc.Translated.StrAddX, pPastedFreeText.DisplayText), AnnotationImages.GetImageName(pPastedFreeText));
                                 }
 
-                                if (!(_inputManager.CurrentInteraction is Mirilix.Windows.View.Input.Select.SelectText))
+                                if (!(_inputManager.CurrentInteraction is Mirilix.Framework.View.Input.Select.SelectText))
                                 {
                                     pDocumentCanvasContext.ActiveAnnotation = pPastedFreeText;
                                 }

@@ -92,6 +92,27 @@ namespace Mirilix.Framework.Support.DialogShowAgain
             return false;
         }
 
+        /// <summary>
+        /// Reports whether the prompt is to be shown again; an unknown key counts as shown again and
+        /// returns false.
+        /// </summary>
+        public bool TryGetSavedDialogCheckState(String pKey, out bool pShowAgainState)
+        {
+            pShowAgainState = true;
+            ShowAgainItem item = null;
+            if (_showAgainIndex.TryGetValue(pKey, out item))
+            {
+                pShowAgainState = item.ShowAgain;
+                return true;
+            }
+            return false;
+        }
+
+        public void SetShowAgainState(String pKey, bool pShowAgain, DialogResult pDialogResult)
+        {
+            _showAgainIndex[pKey] = new ShowAgainItem(pShowAgain, pDialogResult);
+        }
+
         public DialogResult ShowDialog(DialogQuestion.DialogQuestionEnum pButtons, DialogMessage.DialogMessageEnum pType, String pMsg, String pKey)
         {
             return ShowDialog( pButtons, pType, null, Redline.Core.Container.Title, pMsg, pKey, false );
