@@ -48,6 +48,8 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DradeZa.OptionalContent;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 
 namespace Mirilix.Windows
 {
@@ -381,7 +383,7 @@ namespace Mirilix.Windows
                 // Application.DoEvents is polled every 50 ms so the UI keeps handling input while
                 // this method waits. Because of this, other commands can run re-entrantly during
                 // the wait.
-                while (getPDFLine.Status == GetStatusEnu.NotSet)
+                while (getPDFLine.Status == GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);

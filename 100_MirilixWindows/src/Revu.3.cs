@@ -40,6 +40,8 @@ using Mirilix.Framework.Dialogs.Markup.Summary;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {
@@ -329,7 +331,7 @@ namespace Mirilix.Windows
             {
                 // The transaction opens before the dialog, so whatever the dialog adds is
                 // committed or canceled as one step.
-                oDoc.TransactionStart(CoreLoc.Translated.StrAddDestination, DocTransRebuildEnum.NoRebuild, null);
+                oDoc.TransactionStart(CoreLoc.Translated.StrAddDestination, DocTransRebuildEnum.none, null);
                 bSuccess = DialogDestination.GetDestination(oDoc, out sDestName, _messageManager);
             }
             finally

@@ -1,37 +1,15 @@
 extern alias AlignmentTypes;
 
-using AlignmentTypes.Mirilix.AutoAlignment;
 using Mirilix.Admin;
-using Mirilix.Common.Connectivity;
 using Mirilix.Core;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.RecentsDB;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.XFA;
-using Mirilix.Manageable.File;
-using Mirilix.Manageable.File.Attachment;
-using Mirilix.Manageable.File.Metadata;
-using Mirilix.Manageable.File.Metadata.FileMetadata;
-using Mirilix.Manageable.File.Metadata.FileMetadata.Fields;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Attachments;
-using DradeZa.Content;
-using DradeZa.ContentObjects;
-using DradeZa.Fields;
-using DradeZa.MIP;
-using DradeZa.Markups;
-using DradeZa.Markups.CreateTools;
-using DradeZa.Profiles;
 using DradeZa.XFA;
-using Mirilix.Resources;
-using Mirilix.Revu.ProfileProviders;
-using Mirilix.Revu.ProfileProviders.DefaultProvider;
-using Mirilix.Revu.ProfileProviders.DefaultProvider.Annotations;
-using Mirilix.Revu.ProfileProviders.DefaultProvider.Properties;
-using Mirilix.Rex;
 using Mirilix.Studio;
 using System;
 using System.Collections.Concurrent;
@@ -127,7 +105,7 @@ namespace Mirilix.Windows.Entitlement
                     return _entitlementService.IsFeatureEnabled("ContentManagement.FileAttachments");
                 // Free text that is not a typewriter falls through to the final return true.
                 case AnnotationFreeText ft:
-                    if (ft.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Typewriter)
+                    if (ft.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)
                     {
                         return _entitlementService.IsFeatureEnabled("Markup.Typewriter");
                     }

@@ -22,6 +22,7 @@ using Mirilix.Utilities.DirectShow;
 using DradeZa;
 using Mirilix.Windows.Tools;
 using DradeZa.Util;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.Menu
 {
@@ -556,7 +557,7 @@ namespace Mirilix.Windows.Menu
 			mButtonTabs.OnKeyPressExtra += OnTabsKeyPress;
 
 			bool lReader = Revu.Application.Reader;
-			Control lToolStripContainerRef = Revu.Application.RevuControl.jcb.TopToolStripPanel;
+			Control lToolStripContainerRef = Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel;
 
 			mButtonTabs.AttachGradientControls(mButtonTabs, lToolStripContainerRef);
 			mButtonBar.AttachGradientControls(mButtonTabs, lToolStripContainerRef);

@@ -33,6 +33,8 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows.Recents
 {
@@ -164,7 +166,7 @@ namespace Mirilix.Windows.Recents
             bool sFirstLoad = this.m_bLoadComplete;
             this.m_bLoadComplete = true;
 
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
 
             this.UpdateRecentFileList();
 
@@ -204,9 +206,9 @@ namespace Mirilix.Windows.Recents
 			// show recent files is on.
 			if (APreferences.Keg.StartupShowRecentFilesOnOpen && Redline.Core.Documents.Count == 0)
 			{
-				DockTabFileManager sFileManagerTab = Redline.Core.DockTabLookup["File Manager"] as DockTabFileManager;
-				var WillHideSets = Redline.Core.DockTabLookup.WillHideOtherTab("File Manager", "Sets", out DockTab sOtherSetsTab);
-				var WillHideStudio = Redline.Core.DockTabLookup.WillHideOtherTab("File Manager", "Studio", out DockTab sOtherStudioTab);
+				DockTabFileManager sFileManagerTab = Redline.Core.DockTabs["File Manager"] as DockTabFileManager;
+				var WillHideSets = Redline.Core.DockTabs.WillHideOtherTab("File Manager", "Sets", out DockTab sOtherSetsTab);
+				var WillHideStudio = Redline.Core.DockTabs.WillHideOtherTab("File Manager", "Studio", out DockTab sOtherStudioTab);
 
 				var sOtherPageSetTab = sOtherSetsTab as DockTabPageSet;
 				bool sOpenedSet = sOtherPageSetTab?.HasPageSetBEXFile() == true;
@@ -311,7 +313,7 @@ namespace Mirilix.Windows.Recents
          // through the invoker because this event can arrive outside the UI thread.
          AddOrUpdateRecentFileItemForDocument(pDocument, true, true);
          Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
       }
 
       private void Documents_OnDocOpened(Document pDocument)
@@ -353,7 +355,7 @@ namespace Mirilix.Windows.Recents
 			   // Recorded as a save, not an open, so the open count is not increased.
 			   AddOrUpdateRecentFileItemForDocument(pDocument, false, true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
       #endregion
@@ -372,7 +374,7 @@ namespace Mirilix.Windows.Recents
          {
             AddRecentFileItem(pPageSetBEXFile.DMSRemoteFileName, pPageSetBEXFile.DMSFileName, false, pOnOpen: true, pUpdateMenu: true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
 
@@ -386,7 +388,7 @@ namespace Mirilix.Windows.Recents
          {
             AddRecentFileItem(pPageSetBEXFile.DMSRemoteFileName, pPageSetBEXFile.DMSFileName, false, pOnOpen: false, pUpdateMenu: true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
       #endregion
@@ -679,7 +681,7 @@ namespace Mirilix.Windows.Recents
                RecentFilesDb sRFDB = Revu.Application.RecentFilesDb;
                // Reads every entry (-1) and deletes only those with an exactly matching path and
                // name that have no temp path, leaving DMS-linked rows in place.
-               foreach (RecentFileDbItem sItem in sRFDB.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.LastAccess).Where(it => it.Path == sPath && it.FileName == sFile))
+               foreach (RecentFileDbItem sItem in sRFDB.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate).Where(it => it.Path == sPath && it.FileName == sFile))
                {
                   if (String.IsNullOrEmpty(sItem.LocalTmpPath))
                   {
@@ -719,7 +721,7 @@ namespace Mirilix.Windows.Recents
                else
                {
                   // Get the recent files from the database.
-                  List<RecentFileDbItem> sAllItems = sRFDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                  List<RecentFileDbItem> sAllItems = sRFDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
 
                   sItems = new List<RecentItem>();
                   foreach (RecentFileDbItem sItem in sAllItems)
@@ -777,7 +779,7 @@ namespace Mirilix.Windows.Recents
          var outSnapshotData = new List<String>();
          if (APreferences.Keg.RecentFileEnable == true)
          {
-            var sFileList = Revu.Application.RecentFilesDb.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.LastAccess);
+            var sFileList = Revu.Application.RecentFilesDb.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate);
 
             foreach (RecentFileDbItem sItem in sFileList)
             {
@@ -830,7 +832,7 @@ namespace Mirilix.Windows.Recents
                      pRefreshed = true;
                      this.m_eRIFileSort = RecentFileSortType.byDate;
 
-                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
 
                      sItems = new List<RecentItem>();
 
@@ -851,7 +853,7 @@ namespace Mirilix.Windows.Recents
                      pRefreshed = true;
                      this.m_eRIFileSort = RecentFileSortType.byFolder;
 
-                     List<RecentFileDbItem> sRDB = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                     List<RecentFileDbItem> sRDB = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
                      List<RecentItemFile> sALL = new List<RecentItemFile>();
                      foreach (RecentFileDbItem sItem in sRDB)
                      {
@@ -902,7 +904,7 @@ namespace Mirilix.Windows.Recents
                      this.m_eRIFileSort = RecentFileSortType.byCount;
 
                      // This view uses the same maximum count but orders by access count.
-                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.AccessCount);
+                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByAccessCount);
 
                      sItems = new List<RecentItem>();
                      foreach (RecentFileDbItem sItem in sALL)
@@ -1060,7 +1062,7 @@ namespace Mirilix.Windows.Recents
             {
                case RecentFileSortType.byDate:
                   // Sorting by date lists pinned files flat, ordered by the date they were pinned.
-                  sItems.AddRange(sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.PinnedDate).Select(item => new RecentItemPinnedFile(item, _messageManager, _dmsManager)).ToArray());
+                  sItems.AddRange(sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.ByDate).Select(item => new RecentItemPinnedFile(item, _messageManager, _dmsManager)).ToArray());
                   break;
                case RecentFileSortType.byFolder:
                case RecentFileSortType.byCount:
@@ -1070,7 +1072,7 @@ namespace Mirilix.Windows.Recents
                      PinnedFileOrFolderDbItem sPinnedFolder = null;
                      RecentItemFolder sCI = null;
 
-                     foreach (PinnedFileOrFolderDbItem sItem in pCategory ? sFRDB.GetFilesPinnedInCategories() : sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.FileName))
+                     foreach (PinnedFileOrFolderDbItem sItem in pCategory ? sFRDB.GetFilesPinnedInCategories() : sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.ByAlphabeticalOrder))
                      {
                         // A new group starts whenever the pinned folder reference changes, so the
                         // database must return files already grouped by folder.
@@ -1136,7 +1138,7 @@ namespace Mirilix.Windows.Recents
       {
          try
          {
-				(Redline.Core.DockTabLookup["File Manager"] as DockTabFileManager).ResetPreviewForOpen(pRecentItem.FullPath);
+				(Redline.Core.DockTabs["File Manager"] as DockTabFileManager).ResetPreviewForOpen(pRecentItem.FullPath);
 				var rawPath = pRecentItem.FullPath;
 				var displayPath = pRecentItem.FullPathSimple;
 
@@ -1148,7 +1150,7 @@ namespace Mirilix.Windows.Recents
 				if (!String.IsNullOrEmpty(displayPath) && System.IO.Path.GetExtension(displayPath).ToLower() == ".bex")
 				{
 					bool sRetVal = false;
-					DockTabPageSet sPageSetDock = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+					DockTabPageSet sPageSetDock = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
 					if (sPageSetDock == null) return false;
 
@@ -1373,7 +1375,7 @@ namespace Mirilix.Windows.Recents
             {
                m_oRIPinnedFolder = null;
             }
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
 
             return true;
          }
@@ -1523,7 +1525,7 @@ namespace Mirilix.Windows.Recents
                   this.m_oRIList = null;
                }
 
-               Redline.Core.DockTabLookup["File Manager"].Refresh();
+               Redline.Core.DockTabs["File Manager"].Refresh();
             }
             catch (Exception sErr)
             {

@@ -1,19 +1,12 @@
 using DradeZa;
 using DradeZa.Actions;
 using Mirilix.Core.Localization;
-using Mirilix.Core.PDF.Annotations.Forms;
-using Mirilix.Core.Types;
-using Mirilix.RevuToWPF.Extensions;
-using Mirilix.RevuToWPF.ExtensionMethods;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.UI.WPF.Controls;
-using Mirilix.Windows.Annotations.AcroForms;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Mirilix.Windows.Dialogs.Admin;
-using Mirilix.Core.PDF.Annotations;
 using Mirilix.Windows.JavaScript;
 using Mirilix.Core.Application.Rendering;
 using BBFontFamily = Mirilix.Core.Types.BBFontFamily;
@@ -21,6 +14,8 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Dialogs.AcroForms
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogDocumentJavascript : BBWindow
     {
         Dictionary<string, ActionJavaScript> _codes;

@@ -9,12 +9,14 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.BatchSign;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Dialogs.Stamp;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Units;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Runs the file step and then the placement step, and Retry on the second goes back to the
     /// first.

@@ -2,7 +2,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Types.Core.Interfaces;
@@ -13,10 +13,13 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using Mirilix.Framework.Dialogs;
 #endregion
 
 namespace Mirilix.Windows.Dialogs.CompareDocuments
 {
+    using Redline = Mirilix.Framework.Redline;
+
     internal class ComparisonSettingsManager : WeakPropertyChangedNotifier, IComparisonSettingsManager, IUserSettings
     {
         #region Members

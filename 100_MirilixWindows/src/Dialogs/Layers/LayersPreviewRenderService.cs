@@ -9,17 +9,15 @@ using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.Core.XFA_Forms.Elements.Fields;
 using DradeZa;
-using DradeZa.Content;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Rendering.Tags;
 using DradeZa.PDFTypes;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using DrawParams = DradeZa.PDFGraphics.DrawParams;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -11,27 +11,22 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.DMS;
-using Mirilix.Drawing;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Stamp;
 using DradeZa.Util;
-using DradeZa.Wrappers.Nucleus;
-using Mirilix.Revu.ViewModel.Core._Abstracts;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
-using Mirilix.Revu.ViewModel.Core.GUI.Files;
-using Mirilix.Revu.ViewModel.Core.Stamps;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.View;
 using Redline.Core;
-using Redline.Core.GUI;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog model for stamping the chosen pages of one or more documents with a stamp file from
     /// the watched stamp folder. It keeps position, rotation, scale, opacity, blend mode, anchor
@@ -392,7 +387,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     this.RequestClose(BBDialogResult.Cancel);
                     CleanUp(false, null);
                     DocumentOpenResultEnu lResult;
-                    Core.Documents.Open(fileName, out lResult, CancellationToken.None);
+                    Redline.Core.Documents.Open(fileName, out lResult, CancellationToken.None);
                 }
                 else
                 {
@@ -525,9 +520,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RefreshStampFolder()
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
-                Core.GetInvoker().BeginInvoke(new StampCollectionChangeHandler(this.RefreshStampFolder));
+                Redline.Core.GetInvoker().BeginInvoke(new StampCollectionChangeHandler(this.RefreshStampFolder));
             }
             else
             {
@@ -813,9 +808,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
                 var pFileName = SelectedStamp == e.OldName ? System.IO.Path.GetFileName(e.FullPath) : SelectedStamp;
                 _loading = true;
-                if (Core.GetInvoker().InvokeRequired)
+                if (Redline.Core.GetInvoker().InvokeRequired)
                 {
-                    Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
+                    Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
                 }
                 else
                 {
@@ -840,9 +835,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void FileRenameHelper(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
             }
             else
             {
@@ -886,11 +881,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         private void AdjustStampList(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
                 // Notifications come back on a worker thread which messes with the UI referencing the observablecollection.
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(AdjustStampList), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(AdjustStampList), pFileName);
             }
             else
             {
@@ -927,11 +922,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RemoveStamp(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
                 // Notifications come back on a worker thread which messes with the UI referencing the observablecollection.
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(RemoveStamp), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(RemoveStamp), pFileName);
             }
             else
             {
@@ -1029,7 +1024,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             var lDocsAffected = FileSelectorViewModel.DocItems.Select(prdi => prdi.Document);
             ((IRefreshView)Core).DoViewRefresh(lDocsAffected);
             // Update the Redline markup list
-            Core.GetInvoker().Invoke(new Handler(RebuildMarkupList));
+            Redline.Core.GetInvoker().Invoke(new Handler(RebuildMarkupList));
         }
 
         /// <summary>
@@ -1037,10 +1032,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RebuildMarkupList()
         {
-            DocumentContext lpContext = Core.ActiveDocumentContext;
+            DocumentContext lpContext = Redline.Core.ActiveDocumentContext;
             if (lpContext != null)
             {
-                (Core.DockTabLookup["Markups"] as Mirilix.Windows.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
+                (Redline.Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
             }
         }
         #endregion

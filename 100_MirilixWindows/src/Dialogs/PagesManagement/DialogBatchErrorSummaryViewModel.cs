@@ -8,12 +8,13 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.DMS.DMSManager;
+using static Mirilix.Windows.DMS.DMSManager;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -11,15 +11,10 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Localization.Regional.NumberHandlers;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Batch;
-using DradeZa.MIP;
 using DradeZa.OptionalContent;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Commands;
-using Mirilix.Revu.ViewModel.Core.Commands.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows;
 using Mirilix.Windows.DMS;
@@ -27,9 +22,13 @@ using Mirilix.Windows.Dialogs.Apply;
 using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
 using Mirilix.Windows.View;
 using Mirilix.Types.Core.Enums;
+using Mirilix.Framework.Dialogs;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the batch flatten dialog, which also drives unflatten through ShowUnflatten.
     /// The same OK path does both jobs, and _flattening selects which one runs. Options are loaded
@@ -817,7 +816,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         // column formatting.
                         lookupHandler = (AnnotationMarkup pMarkup, string pKey, out string pColumnName, out string pMarkupData) =>
                         {                            
-                            (Redline.Core.DockTabLookup["Markups"] as Tabs.DockTabMarkup).GetData(pMarkup, pKey, true, out pColumnName, out pMarkupData);
+                            (Redline.Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup).GetData(pMarkup, pKey, true, out pColumnName, out pMarkupData);
                         };
                     }
 

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
@@ -19,6 +19,8 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Interfaces;
+using DradeZa.Security;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Script
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using DradeZa;
 using DradeZa.DocComponents;
 using DradeZa.DocumentManagementSystems;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
@@ -15,15 +15,18 @@ using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Responses;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 using DocumentType = DradeZa.DocComponents.AStudioProjectDocComponent.DocType;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
+	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge
 	{
 		private static DMSBridgeStudio _singleton;
@@ -90,7 +93,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				if (StudioManager.Client.InProject) {
 					IProjectFolder projectFolder = null;
 					try {
-						projectFolder = StudioManager.Client.ActiveProject.LoadProjectFolderByPath(pathString.ProjectPath);
+						projectFolder = StudioManager.Client.ActiveProject.LoadProjectFolderByPath(pathString.ProjectPartialPath);
 						if (projectFolder == null) {
 							// Default the root folder for the project
 							projectFolder = StudioManager.Client.ActiveProject.FindFolderByID(0);
@@ -135,7 +138,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			return result;
 		}
 
-		public override DialogResult SaveAsDlg(PDF.Document pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, out ADMSDocument pDMSDocument)
+		public override DialogResult SaveAsDlg(DradeZa.Document pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, out ADMSDocument pDMSDocument)
 		{
 			if (!StudioManager.Client.SignedIn && !Login ()) {
 				pDMSDocument = null;
@@ -171,7 +174,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						string fullPath = StudioPathString.Combine(folderPath, fileName);
                         StudioPathString pathString = StudioPathString.FromString(fullPath);
 
-						IProjectFile existingFileForThisFilePath = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+						IProjectFile existingFileForThisFilePath = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 						// A file that is already open cannot be replaced or inserted over, since
 						// its working copy is in use.
 						if (existingFileForThisFilePath != null && existingFileForThisFilePath.IsOpen) {
@@ -196,7 +199,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 		}
 
-        private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, PDF.Document pdfDoc, out ADMSDocument doc)
+        private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
         {
 			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
 			// A pending change blocks the overwrite. Writing over it would discard edits that have
@@ -239,9 +242,9 @@ namespace Mirilix.Windows.Tabs.Studio
 			// Remote documents save through SaveAs with progress reporting. Local ones save as a
 			// temp file and report no progress.
 			if (pdfDoc.IsRemote) {
-				isSaved = pdfDoc.SaveAs (filePath, PreferenceKeg.DocumentSaveMode, progressId);
+				isSaved = pdfDoc.SaveAs (filePath, DradeZa.APreferences.Keg.DocumentSaveMode, progressId);
 			} else {
-				isSaved = pdfDoc.SaveAsTempFile(filePath, PreferenceKeg.DocumentSaveMode);
+				isSaved = pdfDoc.SaveAsTempFile(filePath, DradeZa.APreferences.Keg.DocumentSaveMode);
 			}
 			if (!isSaved) {
 				throw new InvalidOperationException(string.Format(Resources.StrCouldNotSaveFile, filePath));
@@ -264,7 +267,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		/// it into the chosen folder. For example, a target of "…/Plans/A.pdf" gives the working
 		/// copy "&lt;temp&gt;/A.pdf".
 		/// </summary>
-		private DialogResult InsertProjectFile(IProjectContext project, IProjectFolder projectFolder, StudioPathString studioPathString, PDF.Document pdfDoc, out ADMSDocument doc)
+		private DialogResult InsertProjectFile(IProjectContext project, IProjectFolder projectFolder, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
 		{
             string sFileName = System.IO.Path.GetFileName(studioPathString.ToString());
             string sTempFolder = pdfDoc.GetTempFolder();
@@ -277,9 +280,9 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 			bool isSaved = false;
 			if (pdfDoc.IsRemote) {
-				isSaved = pdfDoc.SaveAs (sWorkingCopyPath, PreferenceKeg.DocumentSaveMode, progressId);
+				isSaved = pdfDoc.SaveAs (sWorkingCopyPath, DradeZa.APreferences.Keg.DocumentSaveMode, progressId);
 			} else {
-				isSaved = pdfDoc.SaveAsTempFile(sWorkingCopyPath, PreferenceKeg.DocumentSaveMode);
+				isSaved = pdfDoc.SaveAsTempFile(sWorkingCopyPath, DradeZa.APreferences.Keg.DocumentSaveMode);
 			}
 			if (!isSaved) {
 				throw new InvalidOperationException(string.Format(Resources.StrCouldNotSaveFile, sWorkingCopyPath));
@@ -316,7 +319,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 		}
 
-		public override PDF.Document OpenFile(string pFilePath, bool pCheckOut, out DocumentOpenResultEnu dore)
+		public override DradeZa.Document OpenFile(string pFilePath, bool pCheckOut, out DocumentOpenResultEnu dore)
 		{
 			StudioPathString pathString = StudioPathString.FromString(pFilePath);
 			if (!StudioManager.Client.SignedIn && !Login ()) {
@@ -333,9 +336,9 @@ namespace Mirilix.Windows.Tabs.Studio
 				return null;
 			}
 
-			PDF.Document returnDocument = null;
+			DradeZa.Document returnDocument = null;
 			if (StudioManager.Client.InProject) {
-				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 				if (projectFile == null) {
 					dore = DocumentOpenResultEnu.FileNotFound;
 					return null;
@@ -378,7 +381,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			DocumentOpenResultEnu openResult;
             // The check is done by actually opening the file without checking it out. Any document
             // that opens counts as a project document.
-            PDF.Document document = OpenFile(pFilePath, false, out openResult);
+            DradeZa.Document document = OpenFile(pFilePath, false, out openResult);
 			if (document != null) {
 				return document.DMSDocument;
 			}
@@ -388,7 +391,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public override ADMSDocument CheckOut(string pDMSFilePath)
         {
 			DocumentOpenResultEnu openResult;
-            PDF.Document document = OpenFile(pDMSFilePath, true, out openResult);
+            DradeZa.Document document = OpenFile(pDMSFilePath, true, out openResult);
             if (document != null)
             {
                 return document.DMSDocument;
@@ -518,7 +521,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				}
 
 				if (StudioManager.Client.InProject) {
-					IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+					IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 					if (projectFile != null) {
 						var openFileWorkflow = new OpenFileWorkflow(StudioManager.Client.ActiveProject, projectFile, pCheckout);
 						IWorkflow workflow = new SafeWorkflowContext(openFileWorkflow);
@@ -628,7 +631,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 
 			if (StudioManager.Client.InProject) {
-				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPath);
+				IProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByPath(pathString.ProjectPartialPath);
 				if (projectFile == null) {
 					return null;
 				}

@@ -6,9 +6,13 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
+using DradeZa.Dependencies.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     /// <summary>
     /// A managed document backed by a studio project file; its DocumentState decides the local
     /// path, whether it can be edited and which check-out operations apply.
@@ -89,7 +93,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // Sets the state to Revision, which makes RefreshCheckedOutFlag, Closed and the
             // check-out operations return early for this document.
             ProjectFile = pProjectFile;
-            DocumentState = AStudioProjectDocComponent.DocType.Revision;
+            DocumentState = AStudioProjectDocComponent.DocType.RevisionCopy;
             m_nRevision = pRevision;
         }
 
@@ -206,7 +210,7 @@ namespace Mirilix.Windows.Tabs.Studio
         protected override void RefreshCheckedOutFlag()
         {
             // A revision has a fixed checked-in state and is never refreshed from the server.
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return;
             }
@@ -268,7 +272,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public override bool Closed()
         {
             //this is a scenario we don't care about
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return false;
             }
@@ -307,7 +311,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -323,7 +327,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -339,7 +343,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
 
                 default:
@@ -370,7 +374,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -386,7 +390,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -401,7 +405,7 @@ namespace Mirilix.Windows.Tabs.Studio
             //this is a scenario we don't care about
             switch (DocumentState)
             {
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
                 default:
                     break;
@@ -429,7 +433,7 @@ namespace Mirilix.Windows.Tabs.Studio
             switch (DocumentState)
             {
                 case AStudioProjectDocComponent.DocType.MarkupProjectCopyReadonly:
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return false;
 
                 default:
@@ -457,7 +461,7 @@ namespace Mirilix.Windows.Tabs.Studio
             //this is a scenario we don't care about
             switch (DocumentState)
             {
-                case AStudioProjectDocComponent.DocType.Revision:
+                case AStudioProjectDocComponent.DocType.RevisionCopy:
                     return;
                 default:
                     break;
@@ -547,7 +551,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Revisions get their own component factory; every other state uses the standard
             // project file factory.
-            if (DocumentState == AStudioProjectDocComponent.DocType.Revision)
+            if (DocumentState == AStudioProjectDocComponent.DocType.RevisionCopy)
             {
                 return new StudioProjectFileDocRevisionComponentFactory();
             }

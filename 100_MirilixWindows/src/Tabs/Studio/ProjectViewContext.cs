@@ -10,35 +10,29 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.EventArguments;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using Mirilix.Utilities.GUI.TreeListView.Model.Abstractions;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
 using Mirilix.Utilities.GUI;
 using Mirilix.Windows.Tabs.Studio.Utilities.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Views.Components;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using DradeZa;
-using Mirilix.Framework.Redline.Core.EventArguments;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Utilities.GUI.Wizard;
 using Mirilix.Windows.Tabs.Studio.Wizard;
 using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Utilities.GUI.Wizard.Events;
 using Mirilix.Windows.Tabs.Studio.Utilities.Exceptions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.Events;
-using Mirilix.Utilities.Synchronization.Concurrency;
 using System.IO;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Properties;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline.Core.EventArguements;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 using Mirilix.Windows.Tabs.Studio.Views.Support;
 using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
@@ -48,9 +42,24 @@ using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Models.Observer;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.Controllers;
+using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+    using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
+    using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
+    using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
+    using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
+    using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
+    using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+    using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;
+    using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
+    using static Mirilix.Framework.Redline;
     public class ProjectViewContext : IProjectViewContext, IView<IProjectViewController>, IView, IProjectItemTLNodeRepository, ITLNodeRepository<int, TLNode>, IProjectItemTLNodeFactory
     {
         public const Keys CopyShortCut = Keys.C | Keys.Control;
@@ -2258,7 +2267,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 dialogQuestion.SetupQuestion(
                     Resources.StrDeleteFilesAndFolders,
                     string.Format( Resources.StrAreYouSureYouWantToDelete, targetFolder.Name ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2294,7 +2303,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, FoldersReverse.Count ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2318,7 +2327,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, targetItems.Count() ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2346,7 +2355,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             IWorkflow openFileWorkflow = new OpenFileWorkflow( StudioManager.Client.ActiveProject,
                                                                 targetFile,
-                                                                DradeZa.PreferenceKeg.DMSProjectsCheckoutOnOpen );
+                                                                DradeZa.APreferences.Keg.DMSProjectsCheckoutOnOpen );
             openFileWorkflow = new SafeWorkflowContext( openFileWorkflow );
             openFileWorkflow.Execute();
         }
@@ -2471,7 +2480,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 dialogQuestion.SetupQuestion(
                     Resources.StrDeleteFilesAndFolders,
                     string.Format( Resources.StrAreYouSureYouWantToDelete, targetFile.Name ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {
@@ -2538,7 +2547,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     Resources.StrDeleteFilesAndFolders,
                     string.Format(
                         Resources.StrAreYouSureYouWantToDeleteItems, targetFiles.Count() ),
-                    DialogQuestion.DialogQuestionEnum.YES_NO );
+                    DialogQuestion.DialogQuestionEnum.Yes_No );
 
                 if (dialogQuestion.ShowDialog( Revu.Application ) == DialogResult.Yes)
                 {

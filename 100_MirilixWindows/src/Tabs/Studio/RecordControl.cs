@@ -9,9 +9,12 @@ using System.Text;
 using Mirilix.Framework;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Collaboration;
+using DradeZa;
+using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using Redline = Mirilix.Framework.Redline;
     public class RecordControl : UserControl
     {
         public static readonly int ICON_OFFSET = FormsUtil.ScaleUIHiRes(22);

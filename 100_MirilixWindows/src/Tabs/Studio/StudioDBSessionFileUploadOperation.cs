@@ -3,11 +3,10 @@ using System.IO;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.NetworkExceptions;
 using DradeZa.Util;
 using DradeZa;
-using Mirilix.Utilities.IO;
 using DradeZa.Remote;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -10,6 +10,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -1007,7 +1008,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 foreach (ItemButton button in sessionItemButtons)
                 {
-                    if (button.HandleMouseDown(parentPanel, pMouseEvent, pOffset))
+                    if (button.Click(parentPanel, pMouseEvent, pOffset))
                     {
                         return;
                     }
@@ -1018,7 +1019,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 foreach (ItemButton button in projectItemButtons)
                 {
-                    if (button.HandleMouseDown(parentPanel, pMouseEvent, pOffset))
+                    if (button.Click(parentPanel, pMouseEvent, pOffset))
                     {
                         return;
                     }
@@ -1148,7 +1149,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 foreach (ItemButton button in sessionItemButtons)
                 {
                     // check if buttons need to redraw for mouse over effects
-                    if (button.HandleMouseMove(pPreviewContainer, ptMousePosition))
+                    if (button.CheckOverChanged(pPreviewContainer, ptMousePosition))
                     {
                         bRedraw = true;
                     }
@@ -1160,7 +1161,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 foreach (ItemButton button in projectItemButtons)
                 {
                     // check if buttons need to redraw for mouse over effects
-                    if (button.HandleMouseMove(pPreviewContainer, ptMousePosition))
+                    if (button.CheckOverChanged(pPreviewContainer, ptMousePosition))
                     {
                         bRedraw = true;
                     }

@@ -8,54 +8,27 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Framework.Support.DialogShowAgain;
+using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using static Mirilix.Framework.Redline;
     using Mirilix.Framework;
-    using Mirilix.Framework.Collections;
     using Mirilix.Framework.Dialogs;
-    using Mirilix.Framework.EventArguments;
-    using Mirilix.Framework.GUI.Helpers;
-    using Mirilix.Framework.GUI.ToolStrip;
-    using Mirilix.Framework.Interface;
-    using Mirilix.Framework.Redline;
-    using Mirilix.Framework.Redline.Comparison;
-    using Mirilix.Framework.Redline.Core;
-    using Mirilix.Framework.Redline.Core.Configuration;
-    using Mirilix.Framework.Redline.Core.Configuration.ModifierValues;
-    using Mirilix.Framework.Redline.Core.Configuration.Pane;
-    using Mirilix.Framework.Redline.EventArguments;
-    using Mirilix.Framework.Redline.Markup;
     using DradeZa;
     using Mirilix.Revu;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Cache;
     using Mirilix.Studio.Client.Cache.Exceptions;
-    using Mirilix.Studio.Client.CPAgent;
-    using Mirilix.Studio.Client.DataManagers;
-    using Mirilix.Studio.Client.DataManagers.BatchFileManagers;
-    using Mirilix.Studio.Client.JSONResponseObjects;
-    using Mirilix.Studio.Client.WebAPI;
     using Mirilix.Studio.Data.ResponseObjects;
     using Mirilix.Studio.Services;
     using Mirilix.Utilities;
     using Mirilix.Utilities.Collaboration;
-    using Mirilix.Utilities.GUI.Checkbox;
-    using Mirilix.Utilities.GUI.Helpers;
     using Mirilix.Utilities.GUI.Support;
-    using Mirilix.Utilities.Revu.Compare;
-    using Mirilix.Windows.Helpers;
-    using Mirilix.Windows.Helpers.Drawing;
-    using Mirilix.Windows.Helpers.Search;
-    using Mirilix.Windows.Helpers.Studio;
-    using Mirilix.Windows.Helpers.Support;
-    using Mirilix.Windows.Helpers.UIExtensionPoints;
-    using Mirilix.Windows.Interfaces;
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Tabs.FileManager;
     using Mirilix.Windows.Tabs.Studio.Dialogs;
     using Mirilix.Windows.Tabs.Studio.Models;
-    using Mirilix.Windows.Tabs.Studio.Models.Enums;
-    using Mirilix.Windows.Tabs.Studio.Tips;
     using Braincase.GanttChart;
     using BBUtil = Mirilix.Windows.Helpers.Support.Util;
 
@@ -421,7 +394,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private void removeProjectFromList(object sender, EventArgs args)
         {
             var result = DialogShowAgainManager.ShowDialog(
-                DialogQuestion.DialogQuestionEnum.OKCancel,
+                DialogQuestion.DialogQuestionEnum.OK_Cancel,
                 DialogMessage.DialogMessageEnum.Warning,
                 string.Format(Resources.StrAreYouSureYouWantToRemoveX, Project.Name),
                 "StudioRemoveFromList"
@@ -467,7 +440,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 dialog.SetupQuestion(
                     Resources.StrDelete,
                     instruction,
-                    DialogQuestion.DialogQuestionEnum.YesNo
+                    DialogQuestion.DialogQuestionEnum.Yes_No
                     );
 
                 DialogResult result = dialog.ShowDialog(Revu.Application);

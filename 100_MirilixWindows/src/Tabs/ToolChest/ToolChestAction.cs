@@ -11,6 +11,8 @@ using ToolChest2 = Mirilix.Windows.Tabs.ToolChest2;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One tool chest action. ID names the stored action. InstanceID names its copy inside a
     /// document. Active is true while that copy is known to exist in the current document.
@@ -305,7 +307,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             xelFlag = pXel.Element("ID"); 
             m_sID = xelFlag != null ? xelFlag.Value : null; 
             m_oActionItem = Mirilix.Windows.Dialogs.Actions.AActionItem.FromXml(pXel); 
-            Mirilix.Windows.View.DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
+            DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
             if (documentContext != null)
             {
                 UpdateDocument(documentContext);
@@ -324,7 +326,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             lXNode = pNode.SelectSingleNode("ID"); 
             m_sID = lXNode != null && lXNode.FirstChild != null ? lXNode.FirstChild.Value : null; 
             m_oActionItem = Mirilix.Windows.Dialogs.Actions.AActionItem.FromXml(pNode); 
-            Mirilix.Windows.View.DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
+            DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
             if (documentContext != null)
             {
                 UpdateDocument(documentContext);
@@ -351,7 +353,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
         /// is. A null document or catalog also returns without a Reset. A null context falls
         /// through to Reset.
         /// </summary>
-        internal bool UpdateDocument(Mirilix.Windows.View.DocumentContext pDocumentContext) 
+        internal bool UpdateDocument(DocumentContext pDocumentContext) 
         { 
             bool oldActive = Active; 
             if (!m_bEnabled) 

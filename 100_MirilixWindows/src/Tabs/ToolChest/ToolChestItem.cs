@@ -31,9 +31,13 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
     internal class ToolChestItem : IToolSetItemModel
     {
         #region Variables
@@ -1153,7 +1157,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             }
             if (m_oCopyItem != null)
             {
-                if (Redline.Core.DockTabLookup["Tool Chest Classic"] is DockTabToolChest tabToolChest)
+                if (Redline.Core.DockTabs["Tool Chest Classic"] is DockTabToolChest tabToolChest)
                 {
                     tabToolChest.RipOutAnnotationFromLookupTable(m_oCopyItem.Annotations, false);
                 }

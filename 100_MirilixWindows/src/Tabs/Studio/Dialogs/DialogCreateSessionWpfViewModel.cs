@@ -22,9 +22,14 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using System.Collections.Specialized;
 using Mirilix.Core.Utilities.Studio.Log;
 using System.Windows.Threading;
+using Mirilix.Windows.Tabs.Studio.Models;
+using RESTPermissionSetting = Mirilix.Studio.API.Model.RESTPermissionSetting;
+using SessionPrivileges = Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class DialogCreateSessionWpfViewModel : WindowViewModel
 	{
 		private DateTime _sessionExpirationDate;

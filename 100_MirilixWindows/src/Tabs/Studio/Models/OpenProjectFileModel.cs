@@ -9,9 +9,12 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Downloads a project file when needed and then either opens it or brings the already open
     /// copy to the front.

@@ -4,12 +4,15 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using DradeZa;
-using DradeZa.DocumentManagementSystems;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Studio.Client;
 
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
 	public class ProjectCopyConversionService : IProjectCopyConversionService
 	{
 		private readonly IProjectContext m_oContext;

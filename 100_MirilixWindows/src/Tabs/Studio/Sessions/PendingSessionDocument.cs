@@ -9,6 +9,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using Newtonsoft.Json;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
@@ -101,7 +102,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						{
 							//Ask the user if they want to SaveAs the document
 							var dialog = new DialogQuestion();
-							dialog.SetupQuestion(Properties.Resources.StrPermissionDenied, String.Format(Properties.Resources.StrCantUploadDocumentsPermissionDenied, this.Document.Name), DialogQuestion.DialogQuestionEnum.YesNo);
+							dialog.SetupQuestion(Properties.Resources.StrPermissionDenied, String.Format(Properties.Resources.StrCantUploadDocumentsPermissionDenied, this.Document.Name), DialogQuestion.DialogQuestionEnum.Yes_No);
 							dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
 							if (dialog.ShowDialog(Mirilix.Framework.Redline.Core.ParentWindow) == DialogResult.Yes)
 							{

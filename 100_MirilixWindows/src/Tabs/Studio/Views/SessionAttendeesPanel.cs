@@ -15,7 +15,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Preview;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
@@ -26,6 +25,8 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Studio.Client.SDK.Sessions;
+using static Mirilix.Windows.Tabs.Studio.StudioClientUtil;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 #endregion
 

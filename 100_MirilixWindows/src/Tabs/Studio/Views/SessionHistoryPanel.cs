@@ -14,9 +14,11 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ItemButton = Mirilix.Windows.Tabs.FileManager.ItemButton;
+using static Mirilix.Windows.Tabs.Studio.StudioClientUtil;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using Redline = Mirilix.Framework.Redline;
     public class SessionHistoryPanel : ASessionPanel
     {
         private readonly TextItemButton m_oNotificationsButton;
