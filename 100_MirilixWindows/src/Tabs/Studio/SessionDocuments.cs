@@ -81,11 +81,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			// and on v2 it depends on the AddDocuments privilege. Any other server version shows
 			// it whenever Reader is off.
 			bool lShowButton = !Revu.Application.Reader;
-			if (m_oSession.Version == StudioServerVersions.v1)
+			if (m_oSession.Version == StudioServerVersions.Version1_0)
 			{
 				lShowButton = lShowButton && m_oSession.HostOfSession; //Only show if you are the host
 			}
-			else if (m_oSession.Version == StudioServerVersions.v2)
+			else if (m_oSession.Version == StudioServerVersions.Version2_0)
 			{
 				lShowButton = lShowButton && m_oSession.Privileges.AddDocuments; //Only show if you have priviledges
 			}
@@ -673,7 +673,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							Documents.DocumentOpenResultEnu lResult;
 
 							lNewDoc = lDocuments.Open(f, out lResult);
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 
 						var lFileInfo = new System.IO.FileInfo(f);
@@ -776,7 +776,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 							lNewDoc = lDocuments.Open(lDoc.LocalFileName, false, out lResult, false, lDoc);
 
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 						else
 						{
