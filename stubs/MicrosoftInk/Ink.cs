@@ -32,6 +32,20 @@ namespace Microsoft.Ink
 
         public void DeleteStrokes() { m_strokes.Clear(); }
 
+        public void DeleteStroke(Stroke stroke) { m_strokes.Remove(stroke); }
+
+        /// <summary>The smallest rectangle around all strokes (empty without strokes).</summary>
+        public Rectangle GetBoundingBox(BoundingBoxMode mode)
+        {
+            Rectangle bounds = Rectangle.Empty;
+            foreach (Stroke stroke in m_strokes)
+            {
+                Rectangle strokeBounds = stroke.GetBoundingBox(mode);
+                bounds = bounds.IsEmpty ? strokeBounds : Rectangle.Union(bounds, strokeBounds);
+            }
+            return bounds;
+        }
+
         public void Dispose() { }
     }
 
@@ -40,6 +54,27 @@ namespace Microsoft.Ink
         private readonly Point[] m_points;
 
         internal Stroke(Point[] points) { m_points = points; }
+
+        public DrawingAttributes DrawingAttributes { get; set; } = new DrawingAttributes();
+
+        /// <summary>The stroke's points, a copy.</summary>
+        public Point[] GetPoints() { return (Point[])m_points.Clone(); }
+
+        /// <summary>The smallest rectangle around the stroke's points (the Bezier points of this stroke lie on its
+        /// polyline, so every mode gives the same rectangle).</summary>
+        public Rectangle GetBoundingBox(BoundingBoxMode mode)
+        {
+            if (m_points.Length == 0) return Rectangle.Empty;
+            int left = int.MaxValue, top = int.MaxValue, right = int.MinValue, bottom = int.MinValue;
+            foreach (Point p in m_points)
+            {
+                left = Math.Min(left, p.X);
+                top = Math.Min(top, p.Y);
+                right = Math.Max(right, p.X);
+                bottom = Math.Max(bottom, p.Y);
+            }
+            return Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
+        }
 
         /// <summary>Cubic Bezier control points (3n+1) of the stroke: each polyline segment becomes one
         /// cubic whose inner control points lie at a third and two thirds of the segment.</summary>

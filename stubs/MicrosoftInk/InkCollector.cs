@@ -21,6 +21,11 @@ namespace Microsoft.Ink
         public bool AntiAliased { get; set; }
         public bool IgnorePressure { get; set; }
         public bool FitToCurve { get; set; }
+        public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
+        /// <summary>The pen width in HIMETRIC units (0.01 mm).</summary>
+        public float Width { get; set; } = 53f;
+        public RasterOperation RasterOperation { get; set; } = RasterOperation.CopyPen;
+        public PenTip PenTip { get; set; } = PenTip.Ball;
     }
 
     public class InkCollectorStrokeEventArgs : EventArgs
@@ -70,6 +75,8 @@ namespace Microsoft.Ink
         public int Count { get { return m_strokes.Count; } }
         internal void AddRange(Strokes strokes) { m_strokes.AddRange(strokes.m_strokes); }
         internal void Clear() { m_strokes.Clear(); }
+        internal void Remove(Stroke stroke) { m_strokes.Remove(stroke); }
+        public Stroke this[int index] { get { return m_strokes[index]; } }
         public IEnumerator<Stroke> GetEnumerator() { return m_strokes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }

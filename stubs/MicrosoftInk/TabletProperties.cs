@@ -43,6 +43,42 @@ namespace Microsoft.Ink
     {
     }
 
+    /// <summary>How a stroke's pixels combine with the background (the Windows raster operations R2_*).</summary>
+    public enum RasterOperation
+    {
+        Black = 1,
+        NotMergePen = 2,
+        MaskNotPen = 3,
+        NotCopyPen = 4,
+        MaskPenNot = 5,
+        Not = 6,
+        XOrPen = 7,
+        NotMaskPen = 8,
+        MaskPen = 9,
+        NotXOrPen = 10,
+        NoOperation = 11,
+        MergeNotPen = 12,
+        CopyPen = 13,
+        MergePenNot = 14,
+        MergePen = 15,
+        White = 16
+    }
+
+    public enum PenTip
+    {
+        Ball = 0,
+        Rectangle = 1
+    }
+
+    public enum BoundingBoxMode
+    {
+        Default = 0,
+        NoCurveFit = 1,
+        CurveFit = 2,
+        PointsOnly = 3,
+        Union = 4
+    }
+
     public enum RecognitionConfidence
     {
         Strong,
