@@ -21,6 +21,8 @@ using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
+using AnnEventEnum = Mirilix.Framework.Support.Annotations.AnnEventEnum;
+using AnnEventItem = Mirilix.Framework.Support.Annotations.AnnEventItem;
 
 namespace Mirilix.Windows.Support;
 using Redline = Mirilix.Framework.Redline;

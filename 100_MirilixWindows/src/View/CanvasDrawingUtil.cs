@@ -13,6 +13,8 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.View.Input;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.View.Input.Add;
+using Mirilix.Framework;
+using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 
 namespace Mirilix.Windows.View
 {

@@ -33,6 +33,7 @@ using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.NavBar;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.View {
     using Redline = Mirilix.Framework.Redline;

@@ -25,11 +25,15 @@ using Mirilix.Core.Utilities;
 using Mirilix.Utilities;
 
 using ICSharpCode.SharpZipLib.Zip;
+using HelpUtil = Mirilix.Utilities.HelpUtil;
+using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
+using Win32Util = Mirilix.Utilities.Win32Util;
 
 #endregion
 
 namespace Mirilix.Windows.View.DocumentTab.WebTab
 {
+    using Redline = Mirilix.Framework.Redline;
   /// <summary>
   /// Shows the start page.
   /// </summary>

@@ -22,9 +22,11 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.View.NavBar;
 using Microsoft.Win32;
+using Mirilix.Redline.View.DocumentTab.WebTab;
 
 namespace Mirilix.Windows.View.DocumentTab.WebTab
 {
+    using Redline = Mirilix.Framework.Redline;
     [ComVisible(true)]
     [PermissionSet(SecurityAction.Demand, Name="FullTrust")]
     public partial class WebPanel : UserControl

@@ -41,6 +41,8 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Printing;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
+using ImageCapturedFromCamera = Mirilix.Framework.View.MarkupButtons.PhotoPreview.ImageCapturedFromCamera;
 
 #endregion Namespaces
 

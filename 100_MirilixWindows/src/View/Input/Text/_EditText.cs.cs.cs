@@ -54,6 +54,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.Dock;
 using static Mirilix.Framework.Support.Annotations.RichText.RichTextStore;
 using Mirilix.Framework.Support.SpellCheck;
+using PageLayoutEnum = DradeZa.PageLayoutEnum;
 
 namespace Mirilix.Windows.View.Input.Text
 {
