@@ -76,6 +76,13 @@ namespace Microsoft.Ink
         internal void AddRange(Strokes strokes) { m_strokes.AddRange(strokes.m_strokes); }
         internal void Clear() { m_strokes.Clear(); }
         internal void Remove(Stroke stroke) { m_strokes.Remove(stroke); }
+        internal void Add(Stroke stroke) { m_strokes.Add(stroke); }
+
+        /// <summary>Moves, scales or rotates every stroke's points by the matrix (HIMETRIC space).</summary>
+        public void Transform(System.Drawing.Drawing2D.Matrix inkTransform)
+        {
+            foreach (Stroke stroke in m_strokes) stroke.Transform(inkTransform);
+        }
         public Stroke this[int index] { get { return m_strokes[index]; } }
         public IEnumerator<Stroke> GetEnumerator() { return m_strokes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }

@@ -79,6 +79,19 @@ namespace Microsoft.Ink
         Union = 4
     }
 
+    /// <summary>A part of a stroke as a range of indices along it (-1: the stroke's own start or end).</summary>
+    public struct StrokeIntersection
+    {
+        public StrokeIntersection(float beginIndex, float endIndex)
+        {
+            BeginIndex = beginIndex;
+            EndIndex = endIndex;
+        }
+
+        public float BeginIndex { get; set; }
+        public float EndIndex { get; set; }
+    }
+
     public enum RecognitionConfidence
     {
         Strong,
