@@ -34,6 +34,7 @@ using Mirilix.Windows.View.NavBar;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Redline.Support.Preferences;
+using Handler = DradeZa.Handler;
 
 namespace Mirilix.Windows.View {
     using Redline = Mirilix.Framework.Redline;
