@@ -21,6 +21,11 @@ namespace Microsoft.Ink
         public bool AntiAliased { get; set; }
         public bool IgnorePressure { get; set; }
         public bool FitToCurve { get; set; }
+        public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
+        /// <summary>The pen width in HIMETRIC units (0.01 mm).</summary>
+        public float Width { get; set; } = 53f;
+        public RasterOperation RasterOperation { get; set; } = RasterOperation.CopyPen;
+        public PenTip PenTip { get; set; } = PenTip.Ball;
     }
 
     public class InkCollectorStrokeEventArgs : EventArgs
@@ -70,6 +75,15 @@ namespace Microsoft.Ink
         public int Count { get { return m_strokes.Count; } }
         internal void AddRange(Strokes strokes) { m_strokes.AddRange(strokes.m_strokes); }
         internal void Clear() { m_strokes.Clear(); }
+        internal void Remove(Stroke stroke) { m_strokes.Remove(stroke); }
+        internal void Add(Stroke stroke) { m_strokes.Add(stroke); }
+
+        /// <summary>Moves, scales or rotates every stroke's points by the matrix (HIMETRIC space).</summary>
+        public void Transform(System.Drawing.Drawing2D.Matrix inkTransform)
+        {
+            foreach (Stroke stroke in m_strokes) stroke.Transform(inkTransform);
+        }
+        public Stroke this[int index] { get { return m_strokes[index]; } }
         public IEnumerator<Stroke> GetEnumerator() { return m_strokes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -85,6 +99,7 @@ namespace Microsoft.Ink
     {
         internal RecognitionResult(string topString) { TopString = topString; }
         public string TopString { get; }
+        public RecognitionConfidence TopConfidence { get; internal set; } = RecognitionConfidence.Poor;
     }
 
     /// <summary>Recognizes handwriting in strokes. No recognizer is installed: every call fails.</summary>
@@ -96,6 +111,17 @@ namespace Microsoft.Ink
         {
             status = RecognitionStatus.ProcessFailed;
             return null;
+        }
+
+        /// <summary>Raised when a background recognition ends, with its result and the caller's custom data.</summary>
+        public event RecognizerContextRecognitionWithAlternatesEventHandler RecognitionWithAlternates;
+
+        /// <summary>Recognizes the strokes and reports the result through RecognitionWithAlternates.</summary>
+        public void BackgroundRecognizeWithAlternates(object customData)
+        {
+            RecognitionStatus status;
+            RecognitionResult result = Recognize(out status);
+            RecognitionWithAlternates?.Invoke(this, new RecognizerContextRecognitionWithAlternatesEventArgs(result, status, customData));
         }
 
         public void Dispose() { }

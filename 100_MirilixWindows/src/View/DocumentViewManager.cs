@@ -33,6 +33,8 @@ using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.NavBar;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Redline.Support.Preferences;
+using Handler = DradeZa.Handler;
 
 namespace Mirilix.Windows.View {
     using Redline = Mirilix.Framework.Redline;
