@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Studio.Client
 {
@@ -8,5 +9,23 @@ namespace Mirilix.Studio.Client
     /// </summary>
     public interface IProjectFileToken : IDisposable
     {
+        /// <summary>
+        /// The project file node the token holds.
+        /// </summary>
+        IProjectFileNode ProjectFile { get; }
+
+        /// <summary>
+        /// Whether the local copy must be refreshed from the held temp files before the operation.
+        /// </summary>
+        bool UpdateRequired { get; }
+
+        string TempFilePath { get; }
+
+        /// <summary>
+        /// The second temp file the operation was given (a conflicted or rogue-edited copy), or null.
+        /// </summary>
+        string AltTempFilePath { get; }
+
+        bool WasRogueEdit { get; }
     }
 }

@@ -263,6 +263,14 @@ namespace Mirilix.Windows.Tabs.Studio
 		protected DateTime					m_oContextMenuClosed;
 		protected List<ItemButton>			m_oButtons;
 		protected bool						m_bSelected;
+		protected bool						m_bMouseOverHeader;
+		protected bool						m_bMousePressedOnHeader;
+
+		/// <summary>
+		/// The part of the title bar left of the title buttons, where a click opens or closes the
+		/// panel; set each time the title is drawn.
+		/// </summary>
+		protected Rectangle					TitleFillRect;
 
 		DateTime							m_AlertTime;
 		bool								m_bAlerted;

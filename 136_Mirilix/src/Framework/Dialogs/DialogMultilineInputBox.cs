@@ -236,6 +236,14 @@ namespace Mirilix.Framework.Dialogs
         }
 
         /// <summary>
+        /// The text box the value is typed in, for callers that attach completion to it.
+        /// </summary>
+        public TextBox TextBox
+        {
+            get { return textBoxInput; }
+        }
+
+        /// <summary>
         /// Get/set whether the typed text shows as password characters.
         /// </summary>
         public bool UseSystemPasswordChar

@@ -12,6 +12,7 @@ using JetBrains.Annotations;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 	/// <summary>
 	/// Builds the context menu for the pending changes selected in the list; which items appear
 	/// depends on the selection count, conflict state and client mode, and the policy then decides

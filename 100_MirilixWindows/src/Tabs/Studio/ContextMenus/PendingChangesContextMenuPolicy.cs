@@ -9,6 +9,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     public class PendingChangesContextMenuPolicy : IPendingChangesContextMenuPolicy
     {
         private readonly IProjectContext projectContext;

@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using JetBrains.Annotations;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 	/// <summary>
 	/// Builds the project-level menu: sessions and check-out review, a separator, then refresh.
 	/// </summary>

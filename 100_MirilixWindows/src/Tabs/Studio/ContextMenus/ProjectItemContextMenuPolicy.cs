@@ -9,6 +9,7 @@ using System.IO;
 using Mirilix.Studio.Client;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     public class ProjectItemContextMenuPolicy : IProjectItemContextMenuPolicy
     {
         #region Dependencies

@@ -32,6 +32,7 @@ using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Redline = Mirilix.Framework.Redline;
     public class DialogFinalizeSession : Dialog
     {
@@ -379,7 +380,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // otherwise the dialog stays open and nothing is finalized.
             if (!string.IsNullOrEmpty(projectID) && !EnsureInProject(projectID))
             {
-                Redline.Core.DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
+                Redline.Core.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -402,10 +403,10 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     var documentPath = Path.Combine(savePath, sd.FileName);
                     // Any document already open at the target path is closed without saving first,
                     // so SaveAs does not hit a locked or stale file.
-                    var openPDFList = Redline.Core.DMSManager.Documents.Where(doc => doc.LocalFileName == documentPath).ToList();
+                    var openPDFList = Redline.Core.Documents.Where(doc => doc.LocalFileName == documentPath).ToList();
                     foreach (Document openPDF in openPDFList)
                     {
-                        Redline.Core.DMSManager.Documents.Close(openPDF, false);
+                        Redline.Core.Documents.Close(openPDF, false);
                     }
 
                     // A single failed save throws, which stops the loop and keeps the session on
@@ -494,7 +495,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // active.
             if (!string.IsNullOrEmpty(projectID) && !EnsureInProject(projectID) && StudioManager.Client.ActiveProject.PublicID != projectID)
             {
-                Redline.Core.DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
+                Redline.Core.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -558,7 +559,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                     if (dmsDoc != null && dmsDoc.Document != null)
                                     {
                                         //close the document before attempting to save it as to prevent file locking issues
-                                        Redline.Core.DMSManager.Documents.Close(dmsDoc.Document, false);
+                                        Redline.Core.Documents.Close(dmsDoc.Document, false);
                                     }
 
                                     //save the file in the working directory (overwriting the file)
@@ -629,7 +630,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                             // The working copy is reopened with an UndoCheckedOutFile DMS document
                             // attached, so the file is tied back to its project entry instead of
                             // opening as a plain local file.
-                            var newDoc = Redline.Core.DMSManager.Documents.Open(workingCopyPath, false, ref openResult, true, dmsDoc);
+                            var newDoc = Redline.Core.Documents.Open(workingCopyPath, false, ref openResult, true, dmsDoc);
                             if ((openResult == DradeZa.Documents.DocumentOpenResultEnu.Success) && (newDoc != null))
                             {
                                 // If the open call attached a different DMS document, that one is
@@ -644,7 +645,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                                 if (checkBoxCloseFiles.Checked)
                                 {
-                                    Redline.Core.DMSManager.Documents.Close(newDoc, false);
+                                    Redline.Core.Documents.Close(newDoc, false);
                                 }
                             }
                             // Each reopened file lets queued UI messages run, so the window keeps
@@ -770,14 +771,14 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 {
                     if (string.IsNullOrEmpty(savePath))
                     {
-                        Redline.Core.DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFilesNotSet);
+                        Redline.Core.DoErrorMessage(Resources.StrPathToSavePDFFilesNotSet);
                         DialogResult = DialogResult.None;
                         return;
                     }
 
                     if (!Directory.Exists(savePath))
                     {
-                        Redline.Core.DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFileNotExist);
+                        Redline.Core.DoErrorMessage(Resources.StrPathToSavePDFFileNotExist);
                         DialogResult = DialogResult.None;
                         return;
                     }
@@ -821,7 +822,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     // warning that unsaved changes in them will be replaced.
                     foreach (IStudioSessionDocument sd in session.SessionDocuments)
                     {
-                        if ((doc = Redline.Core.DMSManager.Documents[sd.SourcePath]) != null)
+                        if ((doc = Redline.Core.Documents[sd.SourcePath]) != null)
                         {
                             openFileList.Add(doc);
                             dirtyOpenDoc |= doc.IsDirty;
@@ -857,7 +858,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                             }
                             foreach (Document file in openFileList)
                             {
-                                Redline.Core.DMSManager.Documents.Close(file, false);
+                                Redline.Core.Documents.Close(file, false);
                             }
                         }
                         FinalizeOverwrite();

@@ -13,6 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Creates a dialog for inviting someone to a studio project.

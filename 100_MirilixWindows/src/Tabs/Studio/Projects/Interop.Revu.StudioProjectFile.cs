@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Projects
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client.Cache;
     using Mirilix.Studio.Data;

@@ -53,20 +53,20 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       {
         // A presence change can add or remove follow buttons, and it flashes the attendee list.
         case nameof( StudioSessionAttendee.Online ):
-          DockTabStudio tabStudio = (DockTabStudio)Redline.Core.DockTabLookup["Studio"];
+          DockTabStudio tabStudio = (DockTabStudio)Redline.Core.DockTabs["Studio"];
           tabStudio.StudioPanel.SessionAttendeesPanel.UpdateItemButtons();
           tabStudio.StudioPanel.SessionView.FlashAttendees();
           break;
 
         case nameof( StudioSessionAttendee.LatestActivity ):
-          ((DockTabStudio)Redline.Core.DockTabLookup["Studio"]).StudioPanel.Invalidate();
+          ((DockTabStudio)Redline.Core.DockTabs["Studio"]).StudioPanel.Invalidate();
           break;
 
         // "NameStatus" is matched as a literal, not through nameof, so renaming the private
         // property does not affect this case.
         case "NameStatus":
-          ((DockTabStudio)Redline.Core.DockTabLookup["Studio"]).StudioPanel.SessionAttendeesPanel.UpdateItemButtons();
-          ((DockTabStudio)Redline.Core.DockTabLookup["Studio"]).StudioPanel.Invalidate();
+          ((DockTabStudio)Redline.Core.DockTabs["Studio"]).StudioPanel.SessionAttendeesPanel.UpdateItemButtons();
+          ((DockTabStudio)Redline.Core.DockTabs["Studio"]).StudioPanel.Invalidate();
           break;
       }
     }
@@ -107,7 +107,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     /// <summary>
     /// True only when the Markups tab exists and is currently filtered by this attendee's name.
     /// </summary>
-    private bool IsFiltered => Redline.Core.DockTabLookup["Markups"] is DockTabMarkup markups && markups.IsFilteredByAuthor(_attendee.Name);
+    private bool IsFiltered => Redline.Core.DockTabs["Markups"] is DockTabMarkup markups && markups.IsFilteredByAuthor(_attendee.Name);
     private string NameStatus => !string.IsNullOrEmpty(_attendee.StatusMessage) ? _attendee.Name + " - " + _attendee.StatusMessage : _attendee.Name;
 
     public override int Draw( Graphics pGraphics, Font pFont, Font pFontBold, int pOffset, int pRowHeight, Rectangle pDrawRect )
@@ -443,7 +443,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       var docContext = Redline.Core.ActiveDocumentContext;
       if ( docContext != null )
       {
-        var markups = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+        var markups = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
         markups?.FilterByAuthorToggle(_attendee.Name);
       }
     }

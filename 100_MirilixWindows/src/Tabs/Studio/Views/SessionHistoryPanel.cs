@@ -104,7 +104,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                                 // posts do not.
                                 if (!item.CreatedByMe)
                                 {
-                                    (Redline.Core.DockTabLookup["Studio"] as DockTabStudio)?.StudioPanel.SessionView.FlashChat();
+                                    (Redline.Core.DockTabs["Studio"] as DockTabStudio)?.StudioPanel.SessionView.FlashChat();
                                 }
                             }
                         }
@@ -296,7 +296,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 m_oRecordAlertPanel.recordPanel.SetLoading(true, false);
                 m_oRecordAlertPanel.recordPanel.Refresh();
             }
-            (Redline.Core.DockTabLookup["Studio"] as DockTabStudio).StudioPanel.Refresh();
+            (Redline.Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.Refresh();
         }
 
         public int Draw(Graphics pGraphics, StudioPanel pParent, int pOffset, Rectangle pDrawRect)

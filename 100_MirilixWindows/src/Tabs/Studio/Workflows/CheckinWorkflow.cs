@@ -22,6 +22,7 @@ using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstraction
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using static Mirilix.Framework.Redline;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>

@@ -16,6 +16,7 @@ using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>

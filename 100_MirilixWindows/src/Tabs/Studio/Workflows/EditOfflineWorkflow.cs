@@ -9,6 +9,7 @@ using Mirilix.Studio.Client.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     /// <summary>
     /// Switches one project file to offline editing after warning the user about possible
     /// conflicts.

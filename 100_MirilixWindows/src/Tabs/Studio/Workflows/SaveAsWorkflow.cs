@@ -9,6 +9,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     /// <summary>
     /// Represents a workflow responsible for providing Save As functionality.
     /// </summary>

@@ -552,7 +552,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
         {
             if (!StudioManager.Instance.StudioViewModel.Online)
             {
-                var DockTabStudio = Redline.Core.DockTabLookup["Studio"] as DockTabStudio;
+                var DockTabStudio = Redline.Core.DockTabs["Studio"] as DockTabStudio;
                 var studioPanel = DockTabStudio.StudioPanel;
                 StudioManager.WaitToFinishAsyncTask(studioPanel.SignInOnline());
             }

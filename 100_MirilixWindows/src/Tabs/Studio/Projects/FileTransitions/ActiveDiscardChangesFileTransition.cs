@@ -13,6 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Discards local changes to a project file, closing any open working copy first and refreshing

@@ -5,6 +5,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     /// <summary>
     /// An embedded <see cref="TLNode"/> that stores project items.
     /// </summary>
