@@ -20,6 +20,8 @@ using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
 using Mirilix.Framework;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows
 {
@@ -54,13 +56,13 @@ namespace Mirilix.Windows
       inputManager.RegisterInteraction("AddImageFromCopy", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
       inputManager.RegisterInteraction("AddText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddNote(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // AddFreeText serves four keys that differ only in the free-text type passed.
-      inputManager.RegisterInteraction("AddFreeText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Regular)));
-      inputManager.RegisterInteraction("AddTypewriter", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Typewriter)));
-      inputManager.RegisterInteraction("AddCallout", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Callout)));
-      inputManager.RegisterInteraction("AddFlag", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Flag)));
+      inputManager.RegisterInteraction("AddFreeText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.None)));
+      inputManager.RegisterInteraction("AddTypewriter", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)));
+      inputManager.RegisterInteraction("AddCallout", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)));
+      inputManager.RegisterInteraction("AddFlag", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag)));
       // AddLine serves Line, Arrow and LeaderLine, which differ only in line type.
-      inputManager.RegisterInteraction("AddLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Line)));
-      inputManager.RegisterInteraction("AddArrow", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Arrow)));
+      inputManager.RegisterInteraction("AddLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.None)));
+      inputManager.RegisterInteraction("AddArrow", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LineArrow)));
       inputManager.RegisterInteraction("AddLeaderLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LeaderLine)));
       // AddPoly serves AddPolyLine, AddPolygon and AddCloud further down, which differ only in
       // poly type.
@@ -131,7 +133,7 @@ namespace Mirilix.Windows
       inputManager.RegisterInteraction("Measure.Polylength", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasurePolylength(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Three keys build MeasureRadius. CenterRadius passes Radius, Features.Measure3PointRadius
       // passes ThreePoint, and MeasureRadius passes no type argument at all.
-      inputManager.RegisterInteraction("Measure.CenterRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.Radius))));
+      inputManager.RegisterInteraction("Measure.CenterRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.Center))));
       inputManager.RegisterInteraction("Features.Measure3PointRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.ThreePoint))));
       inputManager.RegisterInteraction("MeasureRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Count is the only measurement mode that also receives the active scale model, which

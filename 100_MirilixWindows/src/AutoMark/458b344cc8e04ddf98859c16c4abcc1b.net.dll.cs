@@ -15,39 +15,28 @@ using System.Windows.Forms;
 using Mirilix.Admin;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Application.Rendering.VisualSearch.Image;
-using Mirilix.Core.Extension;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
-using Mirilix.Core.RecentsDb.Extension;
-using Mirilix.Core.Settings;
-using Mirilix.Core.Settings.Provider;
 using Mirilix.Core.XFA;
-using Mirilix.Core.XFA.Data;
 using Mirilix.FeatureFlags.Core;
 using ZenneTra;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.TextCommand;
-using DradeZa.IO.Abstract;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Tags;
-using DradeZa.UI.ViewModels;
 using DradeZa.Util;
-using DradeZa.Views;
-using Mirilix.Revu.Localization;
-using Mirilix.Revu.UI.Windows;
 using Mirilix.Studio.API;
 using Mirilix.Studio.API.Client;
-using Mirilix.Studio.DataAccess;
-using Mirilix.Studio.DataAccess.DataModel;
-using Mirilix.Studio.DataAccess.DTO;
 using Redline;
 
 namespace Mirilix.Windows.AutoMark
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class AutomarkUtil
 	{
 		public class RegionManager

@@ -12,6 +12,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.ProjectWise;
+using Mirilix.Framework.DMS.SharePoint;
+using DMSProjectWise = Mirilix.Windows.DMS.ProjectWise.DMSProjectWise;
+using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows.Dialogs
 {

@@ -38,9 +38,16 @@ using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Framework.Printing;
 
 namespace Mirilix.Windows.Printing
 {
+    using Redline = Mirilix.Framework.Redline;
+    using WinPreferences = Mirilix.Framework.Dependencies.WinPreferences;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+    using PageSize = Mirilix.Core.Application.Rendering.PDFPrinting.PageSize;
+    using UniqueID = DradeZa.UniqueID;
+
     /// <summary>
     /// View model for the print dialog. User edits go through the property setters into
     /// _currentPrintSetup unless _updating is set. RefreshDisplay copies the setup back into the
@@ -136,13 +143,13 @@ namespace Mirilix.Windows.Printing
         /// </summary>
         private static readonly IEnumerable<DropDownItem<PageScalingEnum>> _pageScalingOptions = new List<DropDownItem<PageScalingEnum>>
         {
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.none, CoreLoc.Translated.StrNone8),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.fitToPaper, CoreLoc.Translated.PDFPrintSetupTypeFitToPaper),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.shrinkLargePages, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImages),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.customScale, CoreLoc.Translated.PDFPrintSetupTypeCustomScale),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.fitToMargins, CoreLoc.Translated.PDFPrintSetupTypeFitToMargins),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.shrinkLargePagesMargins, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImagesMargins),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.multiplePagesPerSheet, CoreLoc.Translated.PDFPrintSetupTypeMultiplePagesPerSheet)
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.None, CoreLoc.Translated.StrNone8),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.FitToPaper, CoreLoc.Translated.PDFPrintSetupTypeFitToPaper),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.ShrinkLargeImages, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImages),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.CustomScalePages, CoreLoc.Translated.PDFPrintSetupTypeCustomScale),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.FitToMargins, CoreLoc.Translated.PDFPrintSetupTypeFitToMargins),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.ShrinkLargeImagesToMargins, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImagesMargins),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.MultiplePagesPerSheet, CoreLoc.Translated.PDFPrintSetupTypeMultiplePagesPerSheet)
         };
 
         private static readonly IEnumerable<DropDownItem<PrintContentEnum>> _printContentOptions = new List<DropDownItem<PrintContentEnum>>
@@ -154,30 +161,30 @@ namespace Mirilix.Windows.Printing
 
         private static readonly IEnumerable<DropDownItem<PrintRotationTypes>> _rotateModes = new List<DropDownItem<PrintRotationTypes>>
         {
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate270, CoreLoc.Regional.Str901),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Zero, CoreLoc.Regional.StrZero),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate90, CoreLoc.Regional.Str90),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate180, CoreLoc.Regional.Str180),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotateClockwise, CoreLoc.Translated.StrAutoRotate901),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotateCounterClockwise, CoreLoc.Translated.StrAutoRotate90)
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._270, CoreLoc.Regional.Str901),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._0, CoreLoc.Regional.StrZero),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._90, CoreLoc.Regional.Str90),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._180, CoreLoc.Regional.Str180),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto90, CoreLoc.Translated.StrAutoRotate901),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto270, CoreLoc.Translated.StrAutoRotate90)
         };
 
         private static readonly IEnumerable<DropDownItem<PagesPerSheetEnum>> _pagesPerSheetOptions = new List<DropDownItem<PagesPerSheetEnum>>
         {
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Two, "2"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Three, "3"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Four, "4"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Five, "5"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Six, "6"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Eight, "8"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Nine, "9"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Ten, "10"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Twelve, "12"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Fifteen, "15"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Sixteen, "16"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Twenty, "20"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.TwentyFour, "24"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.ThirtyTwo, "32"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num2, "2"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num3, "3"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num4, "4"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num5, "5"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num6, "6"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num8, "8"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num9, "9"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num10, "10"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num12, "12"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num15, "15"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num16, "16"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num20, "20"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num24, "24"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num32, "32"),
             new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Custom, CoreLoc.Translated.StrActionFormatCustom)
         };
 
@@ -273,7 +280,7 @@ namespace Mirilix.Windows.Printing
                 // CheckAndNotifyIfPrinterAvailable later refuses jobs aimed at it.
                 if (string.IsNullOrEmpty(installedPrinter))
                 {
-                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.OK, AlertIcons.Error);
+                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.Ok, AlertIcons.Error);
                     try
                     {
                         AdminManager.LaunchAdmin(null, false, false, false);
@@ -333,7 +340,7 @@ namespace Mirilix.Windows.Printing
             InitDialogProgress();
             // An item opened with selected pages keeps that selection; any other starts with the
             // saved range preference.
-            if (CurrentDocItem != null && !CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.SelectedPages))
+            if (CurrentDocItem != null && !CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Selection))
             {
                 CurrentDocItem.SelectedFlags = WinPreferences.Keg.PrintPageRange;
             }
@@ -674,7 +681,7 @@ namespace Mirilix.Windows.Printing
                             {
                                 // On OutOfMemoryException, the shown selection reverts, but the
                                 // paper list and per-printer preferences below are still reloaded.
-                                base.DialogService.ShowAlert(CoreLoc.Translated.StrPrinterSetup, CoreLoc.Translated.StrInsufficientMemoryToLoadSelectedPrinter, AlertButtons.OK, AlertIcons.Error);
+                                base.DialogService.ShowAlert(CoreLoc.Translated.StrPrinterSetup, CoreLoc.Translated.StrInsufficientMemoryToLoadSelectedPrinter, AlertButtons.Ok, AlertIcons.Error);
                                 _selectedPrinter = previousPrinter;
                                 RaisePropertyChanged("SelectedPrinter");
                             }
@@ -800,11 +807,11 @@ namespace Mirilix.Windows.Printing
                         else if (pagesDiffer)
                         {
                             _showSimplePagesGroupBoxLabel = true;
-                            if (firstFlags == PageRangeFlags.AllPages)
+                            if (firstFlags == PageRangeFlags.All)
                             {
                                 _selectedPrintingPageRange = CoreLoc.Translated.StrAllPages;
                             }
-                            else if (firstFlags == PageRangeFlags.CustomRange)
+                            else if (firstFlags == PageRangeFlags.Custom)
                             {
                                 _selectedPrintingPageRange = CoreLoc.Translated.StrCustomRange;
                             }
@@ -1037,23 +1044,23 @@ namespace Mirilix.Windows.Printing
                     // off.
                     switch (_selectedRotation.Value)
                     {
-                        case PrintRotationTypes.Rotate90:
+                        case PrintRotationTypes._90:
                             _currentPrintSetup.RotateBy = 90;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.Rotate180:
+                        case PrintRotationTypes._180:
                             _currentPrintSetup.RotateBy = 180;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.Rotate270:
+                        case PrintRotationTypes._270:
                             _currentPrintSetup.RotateBy = 270;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.AutoRotateClockwise:
-                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Clockwise;
+                        case PrintRotationTypes.Auto90:
+                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotate90;
                             break;
-                        case PrintRotationTypes.AutoRotateCounterClockwise:
-                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.CounterClockwise;
+                        case PrintRotationTypes.Auto270:
+                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90;
                             break;
                         default:
                             _currentPrintSetup.RotateBy = 0;
@@ -1097,7 +1104,7 @@ namespace Mirilix.Windows.Printing
 
         public bool CustomScaleEnabled
         {
-            get { return SelectedScalingOption.Value == PageScalingEnum.customScale; }
+            get { return SelectedScalingOption.Value == PageScalingEnum.CustomScalePages; }
         }
 
         public decimal CustomScale
@@ -1189,7 +1196,7 @@ namespace Mirilix.Windows.Printing
 
         public bool MultiplePagesPerSheet
         {
-            get { return SelectedScalingOption.Value == PageScalingEnum.multiplePagesPerSheet; }
+            get { return SelectedScalingOption.Value == PageScalingEnum.MultiplePagesPerSheet; }
         }
 
         public bool PageGridEditable
@@ -1501,7 +1508,7 @@ namespace Mirilix.Windows.Printing
         {
             if (CurrentDocItem.PreviewPageIndex > 0)
             {
-                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                 {
                     int pagesPerSheet = _currentPrintSetup.GetPagesPerSheetCount();
                     // With several pages per sheet, navigation steps a sheet at a time, clamped at
@@ -1521,7 +1528,7 @@ namespace Mirilix.Windows.Printing
         {
             if (CurrentDocItem.PreviewPageIndex < CurrentDocItem.Pages.Count - 1)
             {
-                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                 {
                     int pagesPerSheet = _currentPrintSetup.GetPagesPerSheetCount();
                     // Example: position 1 with 4 per sheet and 6 pages goes to 5, clamped to the
@@ -1601,9 +1608,9 @@ namespace Mirilix.Windows.Printing
             {
                 // Selected pages and custom ranges belong to one document, so they are saved as
                 // All pages.
-                if (CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.SelectedPages) || CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.CustomRange))
+                if (CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Selection) || CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Custom))
                 {
-                    WinPreferences.Keg.PrintPageRange = PageRangeFlags.AllPages;
+                    WinPreferences.Keg.PrintPageRange = PageRangeFlags.All;
                     return;
                 }
                 WinPreferences.Keg.PrintPageRange = CurrentDocItem.SelectedFlags;
@@ -1677,7 +1684,7 @@ namespace Mirilix.Windows.Printing
                 // printing; the dialog stays open.
                 if (FileSelectorViewModel.DocItems.Any(d => d.Document.HasSecurity) && !PDFPrintSetup.IsSecurePrintingAllowd(_currentPrintSetup.PrinterName))
                 {
-                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrMsgSecureDocumentsCannotBePrinted, AlertButtons.OK, AlertIcons.Error);
+                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrMsgSecureDocumentsCannotBePrinted, AlertButtons.Ok, AlertIcons.Error);
                     return;
                 }
                 ApplySettings(arg);
@@ -1836,7 +1843,7 @@ namespace Mirilix.Windows.Printing
             if (!string.IsNullOrEmpty(pJSPrintParams.PrinterName))
             {
                 // Only silent runs check printer availability first.
-                if (pJSPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.Silent && !CheckAndNotifyIfPrinterAvailable(pJSPrintParams.PrinterName))
+                if (pJSPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.silent && !CheckAndNotifyIfPrinterAvailable(pJSPrintParams.PrinterName))
                 {
                     return BBDialogResult.Abort;
                 }
@@ -1850,17 +1857,17 @@ namespace Mirilix.Windows.Printing
                     // Script page numbers are zero-based and the range text is one-based:
                     // FirstPage 0 and LastPage 4 give "1-5".
                     CurrentDocItem.CustomSelectedPagesText = (pJSPrintParams.FirstPage + 1).ToString() + "-" + (pJSPrintParams.LastPage + 1).ToString();
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CustomRange;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Custom;
                 }
                 else
                 {
                     CurrentDocItem.PreviewPageIndex = pJSPrintParams.FirstPage;
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CurrentPage;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Current;
                 }
             }
             else
             {
-                CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                CurrentDocItem.SelectedFlags = PageRangeFlags.All;
             }
             if (pJSPrintParams.ReversePages)
             {
@@ -1872,7 +1879,7 @@ namespace Mirilix.Windows.Printing
                 _currentPrintSetup.PrintEngineType = PrintEngineEnum.Image;
             }
             JSPrintParams.ColorOverridesEnum colorOverride = pJSPrintParams.ColorOverride;
-            if (colorOverride == JSPrintParams.ColorOverridesEnum.Gray || colorOverride == JSPrintParams.ColorOverridesEnum.Mono)
+            if (colorOverride == JSPrintParams.ColorOverridesEnum.gray || colorOverride == JSPrintParams.ColorOverridesEnum.mono)
             {
                 _currentPrintSetup.DimPageContent = true;
             }
@@ -1885,30 +1892,30 @@ namespace Mirilix.Windows.Printing
             // shrinking large pages, and anything else prints unscaled.
             switch (pJSPrintParams.PageHandling)
             {
-                case JSPrintParams.HandlingEnum.Fit:
-                case JSPrintParams.HandlingEnum.TileAll:
-                case JSPrintParams.HandlingEnum.TileLarge:
-                case JSPrintParams.HandlingEnum.NUp:
-                case JSPrintParams.HandlingEnum.Booklet:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.fitToPaper;
+                case JSPrintParams.HandlingEnum.fit:
+                case JSPrintParams.HandlingEnum.tileAll:
+                case JSPrintParams.HandlingEnum.tileLarge:
+                case JSPrintParams.HandlingEnum.nUp:
+                case JSPrintParams.HandlingEnum.booklet:
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper;
                     break;
-                case JSPrintParams.HandlingEnum.Shrink:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.shrinkLargePages;
+                case JSPrintParams.HandlingEnum.shrink:
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
                     break;
                 default:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.none;
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.None;
                     break;
             }
             switch (pJSPrintParams.PageSubset)
             {
-                case JSPrintParams.SubsetsEnum.Even:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.EvenPages;
+                case JSPrintParams.SubsetsEnum.even:
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Even;
                     break;
-                case JSPrintParams.SubsetsEnum.Odd:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.OddPages;
+                case JSPrintParams.SubsetsEnum.odd:
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Odd;
                     break;
                 default:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.All;
                     break;
             }
             // Offsets are applied only when several pages per sheet is off, matching
@@ -1921,7 +1928,7 @@ namespace Mirilix.Windows.Printing
             }
             try
             {
-                if (pJSPrintParams.Interactive != JSPrintParams.InteractionLevelEnum.Silent)
+                if (pJSPrintParams.Interactive != JSPrintParams.InteractionLevelEnum.silent)
                 {
                     return ShowDialogWithRetryLoop();
                 }
@@ -1956,21 +1963,21 @@ namespace Mirilix.Windows.Printing
                 {
                     CurrentDocItem.PreviewPageIndex = pnStart;
                     CurrentDocItem.CustomSelectedPagesText = (pnStart + 1).ToString() + "-" + (pnEnd + 1).ToString();
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CustomRange;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Custom;
                 }
                 else
                 {
                     CurrentDocItem.PreviewPageIndex = pnStart;
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CurrentPage;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Current;
                 }
             }
             else
             {
-                CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                CurrentDocItem.SelectedFlags = PageRangeFlags.All;
             }
             if (pbShrinkToFit)
             {
-                _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.shrinkLargePages;
+                _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
             }
             PrintEngineEnum previousEngine = _currentPrintSetup.PrintEngineType;
             if (pbPrintAsImage)
@@ -2011,7 +2018,7 @@ namespace Mirilix.Windows.Printing
             // after its install failed. Names are compared ordinally, so case matters.
             if (string.CompareOrdinal(brandPrinter, pDesiredPrinterName) == 0)
             {
-                base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
             return true;
@@ -2059,7 +2066,7 @@ namespace Mirilix.Windows.Printing
             {
                 // On any other failure, each installed printer is tried in name order and the
                 // first one that loads is kept.
-                base.DialogService.ShowAlert(Title, CoreLoc.Translated.StrDefaultPrinterCouldNotBeInit, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Translated.StrDefaultPrinterCouldNotBeInit, AlertButtons.Ok, AlertIcons.Error);
                 PDFUtil.Report.Err(ex);
                 System.Drawing.Printing.PrinterSettings.StringCollection installed = System.Drawing.Printing.PrinterSettings.InstalledPrinters;
                 List<string> printerNames = new List<string>();
@@ -2080,7 +2087,7 @@ namespace Mirilix.Windows.Printing
                     {
                     }
                 }
-                base.DialogService.ShowAlert(Title, CoreLoc.Regional.StrNoPrintersWhereFound, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Regional.StrNoPrintersWhereFound, AlertButtons.Ok, AlertIcons.Error);
                 // With no usable printer, the dialog is cancelled.
                 OnCancelExecute(null);
             }
@@ -2414,24 +2421,24 @@ namespace Mirilix.Windows.Printing
                         switch ((_currentPrintSetup.RotateBy + 360) % 360)
                         {
                             case 0:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Zero);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._0);
                                 break;
                             case 90:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate90);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._90);
                                 break;
                             case 180:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate180);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._180);
                                 break;
                             case 270:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate270);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._270);
                                 break;
                         }
                         break;
-                    case PDFPrintSetup.AutoRotationEnum.Clockwise:
-                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.AutoRotateClockwise);
+                    case PDFPrintSetup.AutoRotationEnum.AutoRotate90:
+                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto90);
                         break;
-                    case PDFPrintSetup.AutoRotationEnum.CounterClockwise:
-                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.AutoRotateCounterClockwise);
+                    case PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90:
+                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto270);
                         break;
                 }
                 Centered = _currentPrintSetup.Center;
@@ -2455,7 +2462,7 @@ namespace Mirilix.Windows.Printing
                 PDFUtil.Report.Err(ex, message);
                 UtilitiesFactory.Worker?.GetAnalytics()?.HandledException(ex, null);
                 message = string.Format(CoreLoc.Translated.StrPrinterCommunicationError, printerName);
-                MessageBoxViewModel messageBox = new MessageBoxViewModel(CoreLoc.Translated.strError, message, AlertButtons.OK, AlertIcons.Error, false, null, BBDialogResult.OK);
+                MessageBoxViewModel messageBox = new MessageBoxViewModel(CoreLoc.Translated.strError, message, AlertButtons.Ok, AlertIcons.Error, false, null, BBDialogResult.OK);
                 ((ViewModel)messageBox).DialogService.ShowModal(messageBox, null);
             }
             catch (Exception ex)
@@ -2586,7 +2593,7 @@ namespace Mirilix.Windows.Printing
                     Rectangle clipRect = new Rectangle(0, 0, imageSize.Width, imageSize.Height);
                     int multiPageCount = 1;
                     int firstPageIndex = Math.Max(pageList.IndexOf(copyPage.Index), 0);
-                    if (copyPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                    if (copyPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                     {
                         int pagesPerSheet = copyPrintSetup.GetPagesPerSheetCount();
                         int pagePosition = pageList.IndexOf(copyPage.Index);
@@ -2866,7 +2873,7 @@ namespace Mirilix.Windows.Printing
                         }
                         catch (Exception)
                         {
-                            base.DialogService.ShowAlert(Title, outputPath + " " + CoreLoc.Translated.StrIsLockedByAnotherProgramUnableToSave, AlertButtons.OK, AlertIcons.Error);
+                            base.DialogService.ShowAlert(Title, outputPath + " " + CoreLoc.Translated.StrIsLockedByAnotherProgramUnableToSave, AlertButtons.Ok, AlertIcons.Error);
                         }
                     }
                     printSetup.PrintToFileJobName = outputPath;

@@ -29,6 +29,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support;
 using Mirilix.Framework.Support.Preferences;
 using Mirilix.Redline;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.Profiles
 {
@@ -1102,7 +1103,7 @@ namespace Mirilix.Windows.Profiles
             {
                 // This assumes a "Tool Chest" tab is registered. If the lookup gives no
                 // DockTabToolChest, the cast yields null and SyncNow throws.
-                var dockTool = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+                var dockTool = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 
                 dockTool.SyncNow();
             }

@@ -10,7 +10,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Threading;
-using Mirilix.Core.Utilities.WebUtil;
+using static Mirilix.Core.Utilities.WebUtil;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Fonts;
 using DradeZa;
@@ -42,9 +42,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Windows.Dock.ADockTabs;
 using Mirilix.Windows.UI.Controls;
+using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Studio.Data.Authentication;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows.Support
 {
+	using Redline = Mirilix.Framework.Redline;
 	public partial class NamedUserTokenCache : INamedUserTokenCache
 	{
 		#region Constants

@@ -11,9 +11,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
     public class PhotoPreviewModelEx : PhotoPreviewModel
     {
         private readonly IEntitlementService _entitlementService;

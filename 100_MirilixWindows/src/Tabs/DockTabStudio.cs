@@ -2,9 +2,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Revu.ViewModel.Core.Studio;
-using Mirilix.Windows.Logging;
 using Mirilix.Windows.Tabs.Studio;
-using Mirilix.Windows.View.Settings;
 using Mirilix.Windows.Dock;
 
 namespace Mirilix.Windows.Tabs
@@ -31,7 +29,7 @@ namespace Mirilix.Windows.Tabs
             DockStudioViewModel = dockTabStudioView?.DataContext as DockTabStudioViewModel;
         }
 
-        private void DockTabStudio_OnOpen(Dock.DockTab pDockTab)
+        private void DockTabStudio_OnOpen(Mirilix.Framework.Dock.DockTab pDockTab)
         {
             if (DockStudioViewModel != null)
             {

@@ -6,7 +6,6 @@ using Mirilix.Core.Utilities.UI.Support;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Measurements;
-using SelviDex.Toolchest.Extensions;
 using Mirilix.Windows.Popover;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI;
@@ -21,6 +20,9 @@ using Mirilix.Windows.Entitlement;
 
 namespace Mirilix.Windows.Tools
 {
+  using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// Maintains the state of Tool selections within Revu in sync with the toolbar and tool menu.
   /// </summary>

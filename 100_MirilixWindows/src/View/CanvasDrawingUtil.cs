@@ -8,7 +8,7 @@ using DradeZa.Forms;
 using Redline.Core;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.Util.GraphicUtil;
+using static DradeZa.Util.GraphicUtil;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.View.Input;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
@@ -621,7 +621,7 @@ namespace Mirilix.Windows.View
 									}
 								}
 								break;
-							case ControlPoint.TypeEnum.Group:
+							case ControlPoint.TypeEnum.GROUP:
 								brush = _brushControlPointGroup;
 								showOutline = false;
 								break;
@@ -827,7 +827,7 @@ namespace Mirilix.Windows.View
 						}
 					}
 					break;
-				case ControlPoint.TypeEnum.Group:
+				case ControlPoint.TypeEnum.GROUP:
 					brush = _brushControlPointGroupOver;
 					showOutline = false;
 					break;

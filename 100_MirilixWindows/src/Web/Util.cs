@@ -16,12 +16,13 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
-using Mirilix.Windows.Helpers;
 using Mirilix.Core.Framework;
 using System.Diagnostics;
 
 namespace Mirilix.Windows.Web
 {
+    using Redline = Mirilix.Framework.Redline;
+
     internal static class Util
     {
         internal static String GetHostNameFromUrl(string url)

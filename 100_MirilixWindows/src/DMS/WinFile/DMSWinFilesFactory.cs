@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DradeZa;
-using Mirilix.Preferences;
 using Mirilix.Core.Localization;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DMS.WinFile
 {

@@ -13,6 +13,8 @@ using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Editable go-to item for a page in this or another file; CreateAction picks a local GoTo when
     /// the path matches the active document, otherwise a remote GoToR.
@@ -84,6 +86,15 @@ namespace Mirilix.Windows.Dialogs.Actions
                 m_iPage   = destination.Page?.Index ?? -1;
                 m_oParams = destination.Params;
             }
+        }
+
+        public ActionGoToRItem(string pFileName, bool pIsRelative, DestinationTypeEnu pDestination, int pPage, float[] pParams)
+        {
+            m_sFileName    = pFileName;
+            m_bIsRelative  = pIsRelative;
+            m_eDestination = pDestination;
+            m_iPage        = pPage;
+            m_oParams      = pParams;
         }
 
         public ActionGoToRItem(XElement pXel)
@@ -255,7 +266,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 if ((doc.DMSDocument != null && DMSManager.GetURI(doc.FileName).Equals(m_sFileName))
                     || doc.FileName.Equals(m_sFileName))
                 {
-                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
                     // A named destination wins over the raw page, type and params.
                     if (m_sNamedDest != null)
@@ -267,7 +278,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 }
                 else
                 {
-                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                    var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 
                     if (m_sNamedDest != null)
                     {

@@ -8,7 +8,7 @@ using System.Xml;
 using System.IO;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
@@ -17,14 +17,17 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Support.Search;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.View.Enum;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Get;
-using Mirilix.Windows.Dialogs.ViewModels;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class BatchHyperlinkManager : IUserSettings
 	{
 		readonly Core.Utilities.Interfaces.IAnalytics _analytics;
@@ -182,9 +185,9 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 			tsmi.DropDownItems.Add(tsmi2);
 
 			PageSetBEXFile pageSetBEXFile = null;
-			if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+			if (Redline.Core.DockTabs.IsLoaded("Sets"))
 			{
-				pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+				pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 			}
 
 			if (pageSetBEXFile != null)
@@ -338,7 +341,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
 				if (tsmi.Text == CoreLoc.Translated.StrCurrentSet)
 				{
-					PageSetBEXFile pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+					PageSetBEXFile pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 					batchController = new BatchSearchController(pageSetBEXFile, _dmsManager);
 					ShowManageLinks(batchController, false);
 					return;

@@ -13,9 +13,13 @@ using Mirilix.Windows.Dialogs.SlipSheet;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs;
 using System;
+using Mirilix.Framework.Tabs;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Drives the batch match wizard: step one, optional region selection, step two, summary, then
 	/// closing both document sets.
@@ -148,7 +152,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				}
 			}
 
-			var dockTabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+			var dockTabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
 			// Tagging new pages in the open set applies only to Compare and only when that set has
 			// new pages.

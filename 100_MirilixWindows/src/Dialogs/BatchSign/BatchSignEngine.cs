@@ -5,18 +5,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using Mirilix.Core.Application;
-using Mirilix.Core.Application.Signing;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Localization.INT;
 using Mirilix.Core.Logger;
-using Mirilix.Core.RecentsDb.Utils;
-using Mirilix.Core.SimpleModels;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.FeatureFlags.Core.Enums;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Documents.Support;
@@ -26,11 +21,7 @@ using DradeZa.Forms;
 using DradeZa.Forms.Signature;
 using DradeZa.Signature;
 using DradeZa.Stamp;
-using DradeZa.Structure;
 using DradeZa.Util;
-using DradeZa.Utils;
-using Mirilix.Revu.Support;
-using Mirilix.Revu.View;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.BatchSign;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -38,7 +29,6 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.DocumentView;
 
 using AcroFormField = DradeZa.Forms.AcroFormField;
 using ActionDateFormat = DradeZa.Forms.ActionFormatDate;
@@ -46,9 +36,14 @@ using Annotation = DradeZa.Annotations.Annotation;
 using DradeZa.Fonts.RichText.Elements;
 using BBSize = Mirilix.Core.Graphics.BBSize;
 using FontRichText = DradeZa.Fonts.RichText.PDFRichText;
+using Mirilix.Framework.Dialogs;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class BatchSignEngine
 	{
 		private int _totalItems;
@@ -759,7 +754,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
 		private void ShowRevokedSignatureError()
 		{
-			var vm = new MessageBoxViewModel(CoreLoc.Translated.StrDigitalSignatures, null, CoreLoc.Translated.ErrStrSignatureCertRevoked, AlertIcons.Error, false, AlertButtons.OK.ToDialogResults());
+			var vm = new MessageBoxViewModel(CoreLoc.Translated.StrDigitalSignatures, null, CoreLoc.Translated.ErrStrSignatureCertRevoked, AlertIcons.Error, false, AlertButtons.Ok.ToDialogResults());
 			vm.DialogService.ShowModal(vm);
 		}
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Windows.Forms;
-using Mirilix.Core.Database;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -19,26 +18,27 @@ using Mirilix.Core.ViewModel.BatchSign;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
-using DradeZa.Interop;
 using DradeZa.Script;
 using DradeZa.Util;
-using Mirilix.Revu.Model.Core.Interface;
-using Mirilix.Revu.Model.Core.Service;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.BatchSign;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.Dialogs.Signatures;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Framework.Support.Security;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
+using Constants = Mirilix.Framework.Constants;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	internal class DialogBatchSignAndSealViewModel : WindowViewModel
 	{
 		public class SignatureFieldItem
@@ -1393,7 +1393,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// reason, appearance) are left unset.
 			if (!_digitalIdManager.Open())
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.OK, AlertIcons.Error);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.Ok, AlertIcons.Error);
 				return;
 			}
 			if (_digitalIdManager.Count == 0)
@@ -1537,7 +1537,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				{
 					if (pDigitalID.Certificate == null)
 					{
-						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseLogIn, AlertButtons.OK, AlertIcons.Information);
+						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseLogIn, AlertButtons.Ok, AlertIcons.Information);
 						return false;
 					}
 				}
@@ -1547,15 +1547,15 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// exists at all.
 					if (Redline.Core.DigitalIDManager.Count == 0)
 					{
-						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseCreateDigitalID, AlertButtons.OK, AlertIcons.Information);
+						DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseCreateDigitalID, AlertButtons.Ok, AlertIcons.Information);
 						return false;
 					}
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
 				if (pIDType != DigitalSignatureDigitalIDType.CertificationWithOutSignature && pUseExistingSignature && !pIsSignatureChecked)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingSignature, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingSignature, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
 			}
@@ -1585,7 +1585,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				}
 				if (hasSignedField)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCannotCertifySignedDoc, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCannotCertifySignedDoc, AlertButtons.Ok, AlertIcons.Warning);
 					return false;
 				}
 			}
@@ -1614,7 +1614,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			if (IsDateEnabled && SelectedDatePlacement.Value == DigitalSignaturePlacement.ExistingField && SelectedDateFields.Count == 0)
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingDateField, AlertButtons.OK, AlertIcons.Information);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingDateField, AlertButtons.Ok, AlertIcons.Information);
 				return false;
 			}
 			return true;
@@ -1685,17 +1685,17 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			bool result = false;
 			if (pDigitalID == null)
 			{
-				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.OK, AlertIcons.Information);
+				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.Ok, AlertIcons.Information);
 			}
 			else if (pDigitalID is DigitalIDManager.DigitalIDPFX digitalIDPFX)
 			{
 				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Unavailable)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.Ok, AlertIcons.Warning);
 				}
 				else if (!digitalIDPFX.Login(pPassword))
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.StrIncorrectPassword, AlertButtons.OK, AlertIcons.Information);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.StrIncorrectPassword, AlertButtons.Ok, AlertIcons.Information);
 				}
 				else
 				{
@@ -1718,7 +1718,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				DigitalIDManager.DigitalIDPFX digitalIDPFX = selectedDigitalId as DigitalIDManager.DigitalIDPFX;
 				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Unavailable)
 				{
-					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.OK, AlertIcons.Warning);
+					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrDigitalIDUnavailable, AlertButtons.Ok, AlertIcons.Warning);
 					return;
 				}
 				IWin32Window parent = null;
@@ -1949,7 +1949,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						Seals.Remove(SelectedSeal);
 						message = string.Format(CoreLoc.Translated.ErrMsgOpenStampFileNotFound, SelectedSeal);
 						break;
-					case DocumentOpenResultEnu.InvalidPassword:
+					case DocumentOpenResultEnu.PasswordFailure:
 						message = string.Format(CoreLoc.Translated.ErrMsgOpenStampPasswordFailure, SelectedSeal);
 						break;
 					case DocumentOpenResultEnu.FileLocked:
@@ -1959,7 +1959,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					}
 					if (message != null)
 					{
-						DialogService.ShowAlert(Title, message, AlertButtons.OK, AlertIcons.Error);
+						DialogService.ShowAlert(Title, message, AlertButtons.Ok, AlertIcons.Error);
 					}
 					if (Seals.Count > 0)
 					{

@@ -12,24 +12,23 @@ using DradeZa;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix.Core.Application.BatchSummary;
-using Mirilix.Core.Application.Enums;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Services;
-using Mirilix.Revu.ViewModel.Core.ViewModels;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Extensions;
 using Mirilix.Windows.View.Input;
 using IAnalytics = Mirilix.Core.Utilities.Interfaces.IAnalytics;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.BatchSummary
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class BatchSummaryViewModel : WindowViewModel, IDisposable
     {
         #region Fields
@@ -288,7 +287,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
 
         public void ShowAlert(string pMessage = null)
         {
-            DialogService.ShowAlert(Title, pMessage, AlertButtons.OK, AlertIcons.Warning);
+            DialogService.ShowAlert(Title, pMessage, AlertButtons.Ok, AlertIcons.Warning);
         }
 
         #endregion
@@ -895,13 +894,13 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
                 if (tempCols.Count != config.Columns.Count)
                 {
                     config.Columns = tempCols;
-                    DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithAnEarlierVersionOfRevuWarning, AlertButtons.OK, AlertIcons.Information);
+                    DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithAnEarlierVersionOfRevuWarning, AlertButtons.Ok, AlertIcons.Information);
                 }
             }
 
             if (config.Version > 3)
             {
-                DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithALaterVersionOfRevuWarning, AlertButtons.OK, AlertIcons.Information);
+                DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithALaterVersionOfRevuWarning, AlertButtons.Ok, AlertIcons.Information);
             }
 
             config.Version = 3;

@@ -11,7 +11,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Windows.Support;
 
 using Mirilix.Types.Core;
@@ -26,6 +26,8 @@ using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Labels each page in the range with its bookmark title or with the text found in a chosen
     /// region, then rebuilds the markups whose labels show the "Page" column.

@@ -1,4 +1,3 @@
-using Mirilix.Core.DataManagement;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -12,20 +11,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Revu.ViewModel.Core;
 using System.Windows.Input;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities.GUI;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Extensions;
 using Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Adds one top-level outline entry per chosen page, titled by page label or by region text,
     /// inside one undoable transaction per document.
@@ -255,7 +256,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 
                 if (!string.IsNullOrEmpty(bookmarkText))
                 {
-                    ActionGoTo action = AAction.CreateAction(pDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                    ActionGoTo action = AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                     var box = page.CropBox;
                     switch (pScaleMode)
                     {

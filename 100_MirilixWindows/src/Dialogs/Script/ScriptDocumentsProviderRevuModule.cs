@@ -6,15 +6,18 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.Tabs;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Framework;
-using DradeZa.Markups;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
+using Mirilix.Framework.Tabs;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Supplies documents to a script engine run inside the application, tracking which document
     /// each script step acts on.
@@ -43,14 +46,14 @@ namespace Mirilix.Windows.Dialogs.Script
 
     	public override IAnnotationDimInfo GetActiveContextDimInfo()
     	{
-            return new AnnotationContextDimInfo(Redline.Core.DockTabLookup["Markups"] as DockTabMarkup, Redline.Core.ActiveDocumentContext);
+            return new AnnotationContextDimInfo(Redline.Core.DockTabs["Markups"] as DockTabMarkup, Redline.Core.ActiveDocumentContext);
     	}
 
         /// <summary>
         /// The new document is made the application's active document before being pushed, so the
         /// UI and the script agree on what is active.
         /// </summary>
-        public override Document New(float pWidth, float pHeight, int pPageCount, PDF.Page.PageStyleEnum pPageStyle)
+        public override Document New(float pWidth, float pHeight, int pPageCount, DradeZa.Page.PageStyleEnum pPageStyle)
         {
             var document = m_oDocuments.CreateNewDocument();
 
@@ -70,9 +73,9 @@ namespace Mirilix.Windows.Dialogs.Script
             var pi_document = m_oDocuments.Open(pFileName, out var result);
             switch (result)
             {
-                case Documents.DocumentOpenResultEnu.DocFileNotFound:
+                case Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found"); 
-                case Documents.DocumentOpenResultEnu.InvalidPassword:
+                case Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
             }
             m_oDocumentStack.Push(pi_document);
@@ -84,9 +87,9 @@ namespace Mirilix.Windows.Dialogs.Script
             var pi_document = m_oDocuments.Open(pFileName, pPassword, out var result);
             switch (result)
             {
-                case Documents.DocumentOpenResultEnu.DocFileNotFound:
+                case Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
-                case Documents.DocumentOpenResultEnu.InvalidPassword:
+                case Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
             }
             m_oDocumentStack.Push(pi_document);

@@ -4,7 +4,6 @@ using System.Drawing;
 using Redline = Mirilix.Windows.User.Redline;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.View;
 using Mirilix.Windows.UI.WinForms.Controls;
 using System.Xml.Linq;
 using System.Xml;
@@ -15,6 +14,8 @@ using System.Drawing.Imaging;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One saved script with its name, icon and flags, plus the toolbar button and menu item that
     /// run it.

@@ -10,7 +10,7 @@ using Mirilix.Windows.Tools;
 using Mirilix.Windows.User;
 using DradeZa.Security;
 using Mirilix.Core.Entitlement;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -23,10 +23,13 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Framework.User;
 
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Wires the script features, menus, extra script commands and dialog into the application, and
     /// owns the ScriptHelper.

@@ -18,7 +18,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
 using DradeZa.PDFGraphics.Rendering;
@@ -31,9 +31,13 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.View;
 using Newtonsoft.Json;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Tabs.Search
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class SearchManager
     {
         #region Delegates
@@ -759,7 +763,7 @@ namespace Mirilix.Windows.Tabs.Search
                         // false. The set's own closing is disabled while the search runs.
                         case SearchModeItem.SearchModeEnum.CurrentSet:
                             m_bAllowClose = false;
-                            pageSetBexFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+                            pageSetBexFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
                             pageSetBexFile.CanCloseDocuments = false;
                             try
                             {
@@ -1573,7 +1577,7 @@ namespace Mirilix.Windows.Tabs.Search
         {
             if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
             {
-                DockTabPageSet oTab = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                DockTabPageSet oTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 PageSetBEXFile oPageSetBexFile = oTab.PageSetBEXFile;
                 if (oPageSetBexFile != null)
                 {

@@ -2,13 +2,12 @@ using System;
 using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.CollectionViewModels;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.DataTransferObjects;
-using Mirilix.Studio.Projects;
+using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -54,7 +53,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         void DiscardChanges(ProjectFile targetFile);
 
-        void Close(ProjectFile targetFile, PDF.Document pDocument);
+        void Close(ProjectFile targetFile, DradeZa.Document pDocument);
 
         /// <summary>
         /// Accepts the IProjectFile interface, unlike the other members, which take the concrete

@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using static Mirilix.Framework.Redline;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -8,18 +9,11 @@ namespace Mirilix.Windows.Tabs.Studio
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using System.Xml;
-    using Mirilix.Framework.AppServices.Eternity;
-    using Mirilix.Framework.AppServices.Studio;
     using Mirilix.Framework.Dialogs;
-    using Mirilix.Framework.Redline;
-    using Mirilix.Framework.Services;
     using Mirilix.Framework.View;
     using DradeZa;
     using DradeZa.Util;
-    using Mirilix.Studio.Utilities.Client.Entities;
     using Mirilix.Utilities.GUI.Support;
-    using Mirilix.Windows.Core.Support;
-    using Mirilix.Windows.Library;
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Support;
     using Mirilix.Windows.Tabs.FileManager;
@@ -627,7 +621,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // Check Buttons first
             for (int i = 0; i < m_oButtons.Count; i++)
             {
-                if (m_oButtons[i].HandleClick(pParent, pEventArgs, 0))
+                if (m_oButtons[i].Click(pParent, pEventArgs, 0))
                 {
                     return;
                 }
@@ -692,7 +686,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
             foreach (ItemButton button in this.m_oButtons)
             {
-                if (button.CheckMouseOverChanged(pParent, pt))
+                if (button.CheckOverChanged(pParent, pt))
                     invalidate = true;
             }
 
@@ -751,7 +745,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             DialogInvite dialogInvite = new DialogInvite();
             if(dialogInvite.Initialize() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
-                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Ok, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
         }
 
 

@@ -14,10 +14,11 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Recents;
 using Mirilix.Windows.Tabs.FileManager;
 using DradeZa.Util;
-using Mirilix.Framework.Redline;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// Collapsible "Documents" section of a session panel. It holds the session's documents, keeps
 	/// them in sync with the server, sorts them and draws them as rows.
@@ -44,7 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			// The sort order is stored as an int preference and cast back, so an unknown value
 			// falls into the name sort in CompareSessionDocumetsBySortSetting.
-			sortOrder = (RecentFileSortType)PreferenceKeg.SessionFileSortOrder;
+			sortOrder = (RecentFileSortType)DradeZa.APreferences.Keg.SessionFileSortOrder;
 
 			documents = new List<ISessionDocument>();
 
@@ -80,11 +81,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			// and on v2 it depends on the AddDocuments privilege. Any other server version shows
 			// it whenever Reader is off.
 			bool lShowButton = !Revu.Application.Reader;
-			if (m_oSession.Version == StudioServerVersions.v1)
+			if (m_oSession.Version == StudioServerVersions.Version1_0)
 			{
 				lShowButton = lShowButton && m_oSession.HostOfSession; //Only show if you are the host
 			}
-			else if (m_oSession.Version == StudioServerVersions.v2)
+			else if (m_oSession.Version == StudioServerVersions.Version2_0)
 			{
 				lShowButton = lShowButton && m_oSession.Privileges.AddDocuments; //Only show if you have priviledges
 			}
@@ -376,7 +377,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			int n;
 			for (n = 0; n < m_oButtons.Count; n++)
 			{
-				if (m_oButtons[n].CheckMouseClick(sSouce, e, 0))
+				if (m_oButtons[n].CheckMouseUp(sSouce, e, 0))
 				{
 					return;
 				}
@@ -439,7 +440,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			//Check so see if they are over a button
 			foreach (var button in m_oButtons)
 			{
-				if (button.CheckMouseOverChanged(sSource, lPt))
+				if (button.CheckOverChanged(sSource, lPt))
 				{
 					lRepaint = true;
 				}
@@ -529,7 +530,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 					else
 					{
-						dialog.InitialDirectory = PreferenceKeg.InitialOpenDirectory;
+						dialog.InitialDirectory = DradeZa.APreferences.Keg.InitialOpenDirectory;
 					}
 
 					if (!string.IsNullOrEmpty(pFilePath) && System.IO.File.Exists(pFilePath))
@@ -561,7 +562,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							wasOk = AddDocuments(dialog.FileNames);
 						}
 
-						PreferenceKeg.InitialOpenDirectory = System.IO.Path.GetDirectoryName(dialog.FileName);
+						DradeZa.APreferences.Keg.InitialOpenDirectory = System.IO.Path.GetDirectoryName(dialog.FileName);
 					}
 					break;
 			}
@@ -672,7 +673,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							Documents.DocumentOpenResultEnu lResult;
 
 							lNewDoc = lDocuments.Open(f, out lResult);
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 
 						var lFileInfo = new System.IO.FileInfo(f);
@@ -775,7 +776,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 							lNewDoc = lDocuments.Open(lDoc.LocalFileName, false, out lResult, false, lDoc);
 
-							if (lResult != Documents.DocumentOpenResultEnu.kOpenDocumentResult_Succeeded) { continue; }
+							if (lResult != Documents.DocumentOpenResultEnu.Success) { continue; }
 						}
 						else
 						{
@@ -1000,7 +1001,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		void ChangeSortOption(RecentFileSortType pType)
 		{
 			sortOrder = pType;
-			PreferenceKeg.SessionFileSortOrder = (int)sortOrder;
+			DradeZa.APreferences.Keg.SessionFileSortOrder = (int)sortOrder;
 			// Opens the section so the newly sorted list is visible.
 			m_bOpen = true;
 			BuildSortButton();

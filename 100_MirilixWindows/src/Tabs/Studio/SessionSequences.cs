@@ -12,9 +12,11 @@ using DradeZa.Annotations;
 using System.ServiceModel;
 
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// Keeps the current user's markup numbering sequences in step with the session copy of one
 	/// document, keyed by user ID as text.
@@ -84,7 +86,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (mRemoteDocument.Status == StudioRemoteDocument.StatusEnum.Downloaded && Download())
 			{			
 				mRemoteDocument.ApplySequences();
-				PDF.Document doc = mRemoteDocument.Document;
+				DradeZa.Document doc = mRemoteDocument.Document;
 				
 				
 				foreach (Page page in doc.DocCatalog.Pages)

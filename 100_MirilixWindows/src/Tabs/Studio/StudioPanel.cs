@@ -8,9 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using DradeZa.Util;
 using DradeZa;
-using Mirilix.Core.Util;
-using Mirilix.Framework.PDF;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Frame;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
@@ -32,9 +29,13 @@ using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
 using Mirilix.Framework.Dialogs;
 using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
-using Core = Mirilix.Framework.Redline.Core;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
+    using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
+    using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// This class controls the floating tab UI for Mirilix Studio.
     /// </summary>
@@ -254,7 +255,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             private set {
                 // No mode switch is made while the application is closing, because the child
                 // controls may already be torn down.
-                if ( Core.Core != null && Core.Core.Closing )
+                if ( Core != null && Core.Closing )
                     return;
 
                 if (_DisplayContext != value) {
@@ -312,7 +313,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 StatusComboBox.Visible = false;
                                 ChatPanel.Visible = false;
 
-                                StudioRecentSection.InvalidateCurrentRecentSection();
+                                StudioRecentSection.UpdateProjectsAndSession();
 
                                 ActiveProjectView.Hide();
                             }
@@ -360,8 +361,8 @@ namespace Mirilix.Windows.Tabs.Studio {
             MouseWheel += OnStudioMouseWheel;
 
             // Listen to Core Events
-            if ( Core.Core != null )
-                Core.Core.OnColorUpdate += UpdateGlobalColors;
+            if ( Core != null )
+                Core.OnColorUpdate += UpdateGlobalColors;
 
             UpdateGlobalColors();
 
@@ -503,7 +504,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private void StudioPanel_MouseUp(object sender, MouseEventArgs e) {
             switch ( _DisplayContext ) {
                 case SessionDisplayEnum.Recents:
-                    StudioRecentSection.HandleMouseClick( e, vScrollBar.Value );
+                    StudioRecentSection.HandleMouseDown( e, vScrollBar.Value );
                     break;
 
                 case SessionDisplayEnum.InSession:
@@ -569,7 +570,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 case SessionDisplayEnum.Recents:
                     if ( e.KeyData == Keys.F5 ) {
-                        StudioRecentSection.InvalidateCurrentRecentSection();
+                        StudioRecentSection.UpdateProjectsAndSession();
                         return;
                     }
                     break;
@@ -858,7 +859,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 switch ( _DisplayContext ) {
                     case SessionDisplayEnum.Recents:
-                        StudioRecentSection.Hover(this, e, vScrollBar.Value);
+                        StudioRecentSection.HandleMouseMove(this, e, vScrollBar.Value);
 
                         // The press point is Point.Empty when no button is down, because OnMouseUp
                         // resets it. The constructor seeds it off-panel at (-100, 0) instead, so
@@ -870,7 +871,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                             int dist = Math.Abs(_StudioSizerMouseDown.X - e.X) + Math.Abs(_StudioSizerMouseDown.Y - e.Y);
                             if (dist > 10) {
                                 _StudioSizerMouseDown = Point.Empty;
-                                StudioRecentSection.StartDrag(this, e, vScrollBar.Value);
+                                StudioRecentSection.HandleDrag(this, e, vScrollBar.Value);
                             }
                         }
 
@@ -935,7 +936,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 switch ( _DisplayContext ) {
                     case SessionDisplayEnum.Recents:
-                        StudioRecentSection.HandleMouseHover(e, this, _StudioMouseMoveLast, vScrollBar.Value);
+                        StudioRecentSection.ShowToolTips(e, this, _StudioMouseMoveLast, vScrollBar.Value);
                         break;
                     case SessionDisplayEnum.InSession:
                         if ( StudioManager.Client.InSession ) {
@@ -1068,13 +1069,13 @@ namespace Mirilix.Windows.Tabs.Studio {
             bool retValue = true;
 
             // Check to see if the auto is enable
-            retValue = retValue && PreferenceKeg.SessionRememberPassword;
+            retValue = retValue && DradeZa.APreferences.Keg.SessionRememberPassword;
 
             // Ensure user has an email.
-            retValue = retValue && !string.IsNullOrEmpty(PreferenceKeg.SessionUserEmail);
+            retValue = retValue && !string.IsNullOrEmpty(DradeZa.APreferences.Keg.SessionUserEmail);
             
             // Make sure the user has a password
-            retValue = retValue && !string.IsNullOrEmpty(PreferenceKeg.SessionUserPassword);
+            retValue = retValue && !string.IsNullOrEmpty(DradeZa.APreferences.Keg.SessionUserPassword);
             
             return retValue;
         }
@@ -1140,7 +1141,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 return;
             }
 
-            StudioRecentSection.InvalidateCurrentRecentSection();
+            StudioRecentSection.UpdateProjectsAndSession();
         }
 
         private void OnSignOut() {
@@ -1165,7 +1166,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                     Invalidate();
 
-                    StudioRecentSection.InvalidateCurrentRecentSection();
+                    StudioRecentSection.UpdateProjectsAndSession();
                 }
 
                 if ( ActiveProjectView != null ) {
@@ -1179,7 +1180,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             try {
                 XmlNode node;
 
-                StudioRecentSection.ReadNode(pFloatPanelNode.SelectSingleNode("Studio"));
+                StudioRecentSection.LoadXML(pFloatPanelNode.SelectSingleNode("Studio"));
 
                 node = pFloatPanelNode.SelectSingleNode("AttendeesPercent");
                 // A missing or unparsable value keeps the default of 0.25. PDFUtil.NFI is used
@@ -1223,7 +1224,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         internal void WriteFloatNodes( XmlTextWriter pUserSettingsXml)
         {
             pUserSettingsXml.WriteStartElement("Studio");
-            StudioRecentSection.WriteNodes(pUserSettingsXml);
+            StudioRecentSection.SaveXML(pUserSettingsXml);
             pUserSettingsXml.WriteEndElement();
 
             pUserSettingsXml.WriteElementString("AttendeesPercent", _BaselineAttendeesPercent.ToString(PDFUtil.NFI));
@@ -1434,7 +1435,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private bool LocalShouldShowPreview(IBaseItem pBaseItem) {
             // Previews are only for local session documents and project items, and only when the
             // user preference allows them. Everything else gets a plain path tip.
-            if (!PreferenceKeg.RecentFileShowPreview) {
+            if (!DradeZa.APreferences.Keg.RecentFileShowPreview) {
                 return false;
             }
 
@@ -1507,10 +1508,10 @@ namespace Mirilix.Windows.Tabs.Studio {
                 return;
             }
 
-            string studioUrl = PreferenceKeg.StudioURL;
+            string studioUrl = DradeZa.APreferences.Keg.StudioURL;
             using ( DialogQuestion dlg = new DialogQuestion() ) {
                 string message = string.Format( Resources.ErrStrCouldNotReachXAtThisTime, studioUrl );
-                dlg.SetupQuestion(Resources.StrWorkOffline, message, DialogQuestion.DialogQuestionEnum.YesNo);
+                dlg.SetupQuestion(Resources.StrWorkOffline, message, DialogQuestion.DialogQuestionEnum.Yes_No);
                 DialogResult dr = dlg.ShowDialog( Core.ParentControl );
                 switch ( dr ) {
                     case DialogResult.Yes:
@@ -1689,8 +1690,8 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // so send the normal false and just call to
                 // go offline if available
                 DialogResult dialogResult = Core.DialogShowAgainManager.ShowDialog(
-                    DialogQuestion.DialogQuestionEnum.OKCancel,
-                    DialogMessage.DialogMessageEnum.Information,
+                    DialogQuestion.DialogQuestionEnum.OK_Cancel,
+                    DialogMessage.DialogMessageEnum.Msg,
                     string.Format("\r\n{0}", Resources.StrWouldYouLikeToWorkOffline),
                     "SwitchToOfflineMode");
 
@@ -1720,7 +1721,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         /// Create a new session with the default session preferences.
         /// </summary>
         public void CreateNewSession() {
-            CreateNewSession( Resources.StrSession, PreferenceKeg.SessionEmailNotification, PreferenceKeg.SessionAttendeeLoginPasswordRequired, PreferenceKeg.SessionAttendeeSave, PreferenceKeg.SessionAttendeePrint, PreferenceKeg.SessionAttendeeMarkup, PreferenceKeg.SessionAttendeeAddDocuments, new List<string>() );
+            CreateNewSession( Resources.StrSession, DradeZa.APreferences.Keg.SessionEmailNotification, DradeZa.APreferences.Keg.SessionAttendeeLoginPasswordRequired, DradeZa.APreferences.Keg.SessionAttendeeSave, DradeZa.APreferences.Keg.SessionAttendeePrint, DradeZa.APreferences.Keg.SessionAttendeeMarkup, DradeZa.APreferences.Keg.SessionAttendeeAddDocuments, new List<string>() );
         }
 
         /// <summary>
@@ -1742,10 +1743,10 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 // A session is created only for a registered process that is signed in online. A
                 // cancelled dialog refreshes the recent list.
-                if (Core.Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn) {
+                if (Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn) {
                     using (DialogCreateSession dlg = new DialogCreateSession(pSessionName, pNotifications, pRestrictAttendees, pSaveAs, pPrint, pMarkup, pAddDoc, pFiles)) {
                         if (dlg.ShowDialog(Core.ParentControl) == DialogResult.Cancel) {
-                            StudioRecentSection.InvalidateCurrentRecentSection();
+                            StudioRecentSection.UpdateProjectsAndSession();
                         }
                     }
                 }
@@ -1969,7 +1970,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
                 // The project is joined right after it is created. Validation is unhooked before
                 // the dialog is disposed.
-                if ( Core.Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn ) {
+                if ( Core.ProcessIsRegistered() && StudioManager.Client.Mode == StudioClientMode.OnlineMode && StudioManager.Client.SignedIn ) {
                     using ( DialogSpecifyText dlg = new DialogSpecifyText( Resources.StrNewProject, Resources.StrName ) ) {
                         dlg.ValidateInputEvent += Validations.ValidateProjectName;
                         if ( dlg.ShowDialog( Core.ParentControl ) == DialogResult.OK ) {

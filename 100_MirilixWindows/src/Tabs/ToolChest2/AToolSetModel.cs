@@ -5,7 +5,7 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Dialogs.ToolSet;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.ToolChest;
-using Mirilix.Windows.Tabs.ToolChest.ToolChestView;
+using static Mirilix.Windows.Tabs.ToolChest.ToolChestView;
 using Mirilix.Windows.Tabs.ToolChest2.BTA;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.UI.Themes.Interfaces;
@@ -25,9 +25,13 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Forms;
 using System.Windows.Input;
+using Mirilix.Framework.Support;
+using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+    using Redline = Mirilix.Framework.Redline;
+
     // An individual collection of markup items
     public abstract class AToolSetModel : Mirilix.Core.Utilities.Eventing.Weak.WeakPropertyChangedNotifier, IToolSetModel
     {
@@ -357,7 +361,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                 {
                     src = this.Title;
                 }
-                return Convert.ToBase64String(Mirilix.Core.Utilities.Cryptography.BBMD5.ComputeHash(DradeZa.Util.PDFUtil.StrToByte(src)));
+                return Convert.ToBase64String(Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(DradeZa.Util.PDFUtil.StrToByte(src)));
             }
         }
 
@@ -751,7 +755,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             if (pToolSetItems?.Count > 0)
             {
-                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrDeleteToolSetItems, Core.Localization.CoreLoc.Translated.StrAreYouSureToolSetItems, Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
+                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrDeleteToolSetItems, Core.Localization.CoreLoc.Translated.StrAreYouSureToolSetItems, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
 
                 if (_toolSetManager?.DockTabToolChestViewModel?.DialogService.ShowModal(alert) == Core.Utilities.GUI.BBDialogResult.Yes)
                 {
@@ -1257,9 +1261,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                     return false;
                 }
 
-                var scale = new PDF.Measurement.MeasureDefinition(unitA, unitB, ((decimal)valueA).ToString(), ((decimal)valueB).ToString(), pPrecision);
+                var scale = new DradeZa.Measurement.MeasureDefinition(unitA, unitB, ((decimal)valueA).ToString(), ((decimal)valueB).ToString(), pPrecision);
 
-                return PDF.Measurement.Measure.PopulateMeasure(pMeasure, scale, null, null, null, null);
+                return DradeZa.Measurement.Measure.PopulateMeasure(pMeasure, scale, null, null, null, null);
             }
             return false;
         }
@@ -1268,7 +1272,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             var units = pTarget ? Types.Core.Measurements.MeasureUnitHelper.TargetMeasureUnits : Types.Core.Measurements.MeasureUnitHelper.BaseMeasureUnits;
 
-            return PDF.Measurement.MeasureParser.TryParseMeasureText(units, pMeasureText, out pValue, out pUnit);
+            return DradeZa.Measurement.MeasureParser.TryParseMeasureText(units, pMeasureText, out pValue, out pUnit);
         }
 
         #region Item Utilities
@@ -1502,11 +1506,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         /// Any parse failure, including a value float cannot read, returns false with a null scale
         /// rather than throwing.
         /// </summary>
-        private bool TryGetScaleFromMeasure(PDF.Measurement.Measure measure, out Mirilix.Types.Core.Measurements.Scale scale)
+        private bool TryGetScaleFromMeasure(DradeZa.Measurement.Measure measure, out Mirilix.Types.Core.Measurements.Scale scale)
         {
             try
             {
-                PDF.Measurement.MeasureParser.ParseMeasure(measure, out var baseUnit, out var targetUnit, out var baseValue, out var targetValue, out var ratioBaseUnit, out var ratioTargetUnit, out var ratioBaseValue, out var ratioTargetValue, out var precision, out var specialBaseUnit, out var specialRatioBaseUnit, out var specialTargetUnit);
+                DradeZa.Measurement.MeasureParser.ParseMeasure(measure, out var baseUnit, out var targetUnit, out var baseValue, out var targetValue, out var ratioBaseUnit, out var ratioTargetUnit, out var ratioBaseValue, out var ratioTargetValue, out var precision, out var specialBaseUnit, out var specialRatioBaseUnit, out var specialTargetUnit);
                 scale = new Types.Core.Measurements.Scale(float.Parse(baseValue), baseUnit, float.Parse(targetValue), targetUnit, false);
 
                 return true;
@@ -1823,7 +1827,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             var inputManager = Redline.Core.InputManager;
             var documentContextModel = Redline.Core.RevuContextModel.ActiveDocumentContextModel;
 
-            var scaleWindowViewModel = new Revu.ViewModel.Core.Measurements.ToolSetScaleViewModel(pMeasure, Title) { CanCalibrate = documentContextModel != null };
+            var scaleWindowViewModel = new Mirilix.Revu.ViewModel.Core.Measurements.ToolSetScaleViewModel(pMeasure, Title) { CanCalibrate = documentContextModel != null };
 
             var helper = new Mirilix.Windows.Helpers.ToolSetScale2Helper(
                 new Mirilix.Windows.Helpers.CalibrationHelper(inputManager),
@@ -1891,7 +1895,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             if (_toolSetItems?.Count > 0)
             {
-                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrClearRecents, Core.Localization.CoreLoc.Translated.StrAreYouSureClearRecents, Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
+                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrClearRecents, Core.Localization.CoreLoc.Translated.StrAreYouSureClearRecents, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
                 if (_toolSetManager?.DockTabToolChestViewModel?.DialogService.ShowModal(alert) == Core.Utilities.GUI.BBDialogResult.Yes)
                 {
                     try

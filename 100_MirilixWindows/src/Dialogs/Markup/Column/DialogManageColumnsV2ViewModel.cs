@@ -28,6 +28,11 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Markup;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 namespace Mirilix.Windows.Dialogs.Markup.Column;
+using Redline = Mirilix.Framework.Redline;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.Markup;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using TLColumn = Mirilix.Utilities.GUI.TreeListView.TLColumn;
 public class DialogManageColumnsV2ViewModel : WindowViewModel
 {
     public enum DialogManageColumnsTab
@@ -52,7 +57,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     private readonly IEntitlementService _entitlementService;
 
-    private PDF.Document _doc;
+    private DradeZa.Document _doc;
 
     private bool _reordered;
 
@@ -338,7 +343,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     public RelayCommand<object> SendToBottomDisplayCommand { get; }
 
-    public DialogManageColumnsV2ViewModel(DockTabMarkup pDockTabMarkup, PDF.Document pDoc, IAnalytics pAnalytics, IEntitlementService entitlementService, IShowMessage messageManager)
+    public DialogManageColumnsV2ViewModel(DockTabMarkup pDockTabMarkup, DradeZa.Document pDoc, IAnalytics pAnalytics, IEntitlementService entitlementService, IShowMessage messageManager)
     {
         DockTabMarkup = pDockTabMarkup;
         SelectedTab = DialogManageColumnsTab.DisplayOrder;
@@ -479,7 +484,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     /// </summary>
     private void ResetColumns()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrResetColumnDisplayOrder, CoreLoc.Translated.WarnStrResetColumnsBackToDefaultOrder, AlertButtons.OKCancel, AlertIcons.Information);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrResetColumnDisplayOrder, CoreLoc.Translated.WarnStrResetColumnsBackToDefaultOrder, AlertButtons.OkCancel, AlertIcons.Information);
         if (viewModel.DialogService.ShowModal(viewModel) != BBDialogResult.OK)
         {
             return;
@@ -673,7 +678,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     /// </summary>
     private void SaveToProfile()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrApplyColumnTemplate, CoreLoc.Translated.StrClickOKToApplyTheUserDefinedColumns, AlertButtons.OKCancel, AlertIcons.Question);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrApplyColumnTemplate, CoreLoc.Translated.StrClickOKToApplyTheUserDefinedColumns, AlertButtons.OkCancel, AlertIcons.Question);
         if (viewModel.DialogService.ShowModal(viewModel) == BBDialogResult.OK)
         {
             SaveChanges();
@@ -692,7 +697,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     private void DeleteFromProfile()
     {
-        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrClearColumnTemplate, CoreLoc.Translated.StrClickOkToRevertBackToUsingOnlyTheStandardColumns, AlertButtons.OKCancel, AlertIcons.Question);
+        MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrClearColumnTemplate, CoreLoc.Translated.StrClickOkToRevertBackToUsingOnlyTheStandardColumns, AlertButtons.OkCancel, AlertIcons.Question);
         if (viewModel.DialogService.ShowModal(viewModel) == BBDialogResult.OK)
         {
             Redline.Core.TempDocument.DocCatalog.ClearBSIColumns();
@@ -758,7 +763,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     private List<string> CreateColumnValueList(int pColIndex)
     {
         List<string> list = new List<string>();
-        foreach (PDF.Page page in _doc.DocCatalog.Pages)
+        foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
         {
             page.Annotations.Load(pAutoClean: false, pAutoSync: true);
             foreach (Annotation annotation in page.Annotations)
@@ -1180,7 +1185,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             }
             bsiColumns.SortColumnItems();
             bool flag = false;
-            foreach (PDF.Page page in _doc.DocCatalog.Pages)
+            foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
             {
                 page.Annotations.Load(pAutoClean: false, pAutoSync: true);
                 foreach (Annotation annotation in page.Annotations)

@@ -2,7 +2,7 @@ using DradeZa;
 using Mirilix.Script;
 using Mirilix.Script.Commands;
 using System.Collections.Generic;
-using Revu = Mirilix.Windows.User.Revu;
+using Revu = Mirilix.Windows.Revu;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
@@ -10,6 +10,8 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Dialogs.Script.Commands
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Script command that saves the active document to a flattened temporary PDF and opens an
     /// email window with it attached.

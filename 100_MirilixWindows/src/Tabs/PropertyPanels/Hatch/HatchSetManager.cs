@@ -20,15 +20,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Windows.UI.Controls;
-using Mirilix.Windows.UI.Controls.Buttons;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.UI.Support;
 using System.Windows.Forms;
 using System.Drawing;
 using Mirilix.Windows.UI.Themes;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Holds the user's ordered list of hatch sets, saves and loads them with the user settings,
     /// and enumerates them in list order. It also builds the hatch set menu and fills the hatch
@@ -172,7 +175,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                 m_oHatchSetMenu.DropDownItems.Add(m_oManage);
             }
 
-            if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties dtp)
+            if (Redline.Core.DockTabs["Properties"] is DockTabProperties dtp)
             {
                 dtp.ResetHatchState();
             }
@@ -191,7 +194,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                 // Toggles only visibility. The set stays in the list and is still saved.
                 set.Hidden = !set.Hidden;
                 mi.Checked = !set.Hidden;
-                if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties dtp)
+                if (Redline.Core.DockTabs["Properties"] is DockTabProperties dtp)
                 {
                     dtp.ResetHatchState();
                 }

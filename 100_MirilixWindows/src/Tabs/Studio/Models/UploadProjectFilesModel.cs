@@ -5,11 +5,13 @@ using System.Linq;
 using System.Threading;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Specifications;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     ///     Task that upload a set of given files to a specified <see cref="IStudioProjectFolder" />
     /// </summary>

@@ -4,15 +4,17 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using System.Diagnostics;
 
     using DradeZa;
-    using DradeZa.DocComponents;
-    using DradeZa.Documents;
-    using DradeZa.DocumentManagementSystems;
+    using Mirilix.Framework.DocComponents;
+    using static DradeZa.Documents;
+    using Mirilix.Framework.DMS;
     using Mirilix.Windows.Tabs.Studio.Models;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Models.Transitions;
     using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Specifications;
+    using Redline = Mirilix.Framework.Redline;
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>
     /// Opens the read-only project copy of a file, replacing the local copy from a downloaded temp
@@ -58,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             if (sourceDocument != null)
             {
-                Core.ActivateDocument(sourceDocument.Document);
+                Redline.Core.ActivateDocument(sourceDocument.Document);
                 return;
             }
 
@@ -82,7 +84,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             string projectCopyPath = this.m_oProjectContext.GetProjectCopyPathFor(pToken.ProjectFile);
 
-            Document doc = Core.Documents.Open(
+            Document doc = Redline.Core.Documents.Open(
                     projectCopyPath, 
                     false, 
                     out resultCode, 
@@ -94,7 +96,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             if (doc != null)
             {
                 this.m_oProjectContext.Open(pToken.ProjectFile);
-                Core.ActivateDocument(
+                Redline.Core.ActivateDocument(
                 doc, 
                 true);
             }

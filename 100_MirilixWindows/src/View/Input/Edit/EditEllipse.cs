@@ -12,9 +12,11 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditEllipse : EditMarkup
     {
         Core.Graphics.BBRectangleF m_oRect;
@@ -166,7 +168,7 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 // Corner handles are squared against the opposite corner; stretch handles grow the
                 // shape about its centre instead.
-                if (pControlPoint.BallType != ControlPoint.TypeEnum.STRETCHER)
+                if (pControlPoint.BallType != ControlPoint.TypeEnum.Stretch)
                 {
                     // Apply the shift point
                     BBPointF pScreenPdfPoint = oCanvas.ScreenToPDF(pScreenPoint);
@@ -230,7 +232,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             if (pControlPoint.Annotation is AnnotationMeasureDiameter || this.SHIFTDown)
             {
-                if (pControlPoint.BallType != ControlPoint.TypeEnum.STRETCHER)
+                if (pControlPoint.BallType != ControlPoint.TypeEnum.Stretch)
                 {
                     // Apply the shift point
                     BBPointF pScreenPdfPoint = oCanvas.ScreenToPDF(pScreenPoint);

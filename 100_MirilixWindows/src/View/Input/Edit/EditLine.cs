@@ -18,9 +18,12 @@ using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
 	using PDF = DradeZa;
 	public class EditLine : EditMarkup
 	{

@@ -18,9 +18,14 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using Mirilix.Core.Localization;
 using System.Drawing;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using DradeZa.PDFGraphics;
+using Mirilix.Core.Application.Rendering;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditMeasureCount : EditCount
     {
         private BBPointF m_oPDFPoint;

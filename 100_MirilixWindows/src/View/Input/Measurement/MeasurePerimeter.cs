@@ -26,9 +26,13 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
     public class MeasurePerimeter : MeasureSegmentsInteraction, IAddAnnotation
     {
         #region fields
