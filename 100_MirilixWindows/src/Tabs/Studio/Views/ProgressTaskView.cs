@@ -50,6 +50,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			this.AddRows(this.panelMain);
 			this.Controls.Add(this.panelMain);
 			this.CancelButton = this.buttonCancel;
+			// The window exists from here on, so the task's events can be posted to the thread
+			// that built the dialog before it is shown.
+			this.CreateHandle();
 
 			AbstractSingleProgressTask model = controller.Model;
 			model.BottomMessageUpdatedEvent += (sender, args) => this.OnUI(() => this.labelBottomMessage.Text = args.Message);
@@ -92,13 +95,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 		}
 
 		/// <summary>
-		/// Model events come from the task's thread; controls are touched on the main thread only.
+		/// Model events come from the task's thread; controls are touched only on the thread that
+		/// built the dialog (posted to its window, run by the message loop or ShowDialog's pumping).
 		/// </summary>
 		protected void OnUI(Action action)
 		{
-			if (Redline.Core.GetInvoker().InvokeRequired)
+			if (this.InvokeRequired)
 			{
-				Redline.Core.GetInvoker().BeginInvoke(action);
+				this.BeginInvoke(action);
 				return;
 			}
 			action();
@@ -146,6 +150,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 					global::System.Windows.Forms.Application.DoEvents();
 					return base.DialogResult;
 				}
+			}
+			if (model.Signal.WaitOne(0))
+			{
+				global::System.Windows.Forms.Application.DoEvents();
+				return base.DialogResult;
 			}
 			return base.ShowDialog(owner);
 		}
