@@ -11,6 +11,7 @@ using Sequence = Mirilix.Studio.Data.ResponseObjects.Sequence;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.Finalization
 {
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
     /// <summary>
     /// Factory for creating various studio remotes
     /// </summary>
