@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	/// <summary>
 	/// Defines a markup that has been made locally but not uploaded.
 	/// </summary>

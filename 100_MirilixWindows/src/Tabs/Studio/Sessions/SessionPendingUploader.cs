@@ -2,10 +2,10 @@ using Mirilix;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Properties;
 using Mirilix.Studio.Client.Cache;
@@ -25,6 +25,7 @@ using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using Redline = Mirilix.Framework.Redline;
 	public class SessionPendingUploader
 	{

@@ -24,6 +24,7 @@ using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using Redline = Mirilix.Framework.Redline;
 
 	public class StudioSession : IStudioSession

@@ -32,6 +32,7 @@ using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
 	using static Mirilix.Framework.Redline;
 	public class StudioSessionDocument : BaseItem, IStudioSessionDocument, IBaseItem, IComparable

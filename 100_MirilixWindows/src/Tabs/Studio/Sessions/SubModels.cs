@@ -14,6 +14,7 @@ using Resources = Mirilix.Windows.Properties.Resources;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
     using Redline = Mirilix.Framework.Redline;
     [DataContract]
     public class PendingMarkupBatch : PendingItem
