@@ -13,7 +13,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Studio.Client;

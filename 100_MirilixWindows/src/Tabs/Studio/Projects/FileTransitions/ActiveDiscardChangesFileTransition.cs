@@ -5,7 +5,7 @@ using Mirilix.Utilities;
 using DradeZa;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Windows.Revu;
+using static Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
