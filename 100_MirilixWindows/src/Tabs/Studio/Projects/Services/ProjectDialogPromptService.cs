@@ -6,9 +6,10 @@ using DradeZa;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Dialogs;
-using static Mirilix.Windows.Revu;
+using Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Framework.DMS;
+using Application = Mirilix.Windows.Revu.Application;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
 
