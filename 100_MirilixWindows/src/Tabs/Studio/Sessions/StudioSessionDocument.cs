@@ -13,7 +13,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
@@ -32,6 +32,8 @@ using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
 	using static Mirilix.Framework.Redline;
 	public class StudioSessionDocument : BaseItem, IStudioSessionDocument, IBaseItem, IComparable
 	{

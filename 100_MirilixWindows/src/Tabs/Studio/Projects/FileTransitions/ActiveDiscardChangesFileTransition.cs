@@ -5,7 +5,7 @@ using Mirilix.Utilities;
 using DradeZa;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Windows.Revu;
+using static Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
@@ -13,6 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Discards local changes to a project file, closing any open working copy first and refreshing
