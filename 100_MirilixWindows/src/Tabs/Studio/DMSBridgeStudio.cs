@@ -22,9 +22,11 @@ using Mirilix.Studio.Client;
 using DocumentType = DradeZa.DocComponents.AStudioProjectDocComponent.DocType;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 	using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
 	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge

@@ -46,9 +46,12 @@ using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
     using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
     using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;

@@ -42,6 +42,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using PermissionSetting = Mirilix.Utilities.Collaboration.PermissionSetting;
     using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;

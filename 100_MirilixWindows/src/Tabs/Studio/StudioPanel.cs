@@ -32,6 +32,8 @@ using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;

@@ -1,6 +1,7 @@
 namespace Mirilix.Windows.Tabs.Studio.Controllers
 {
     using Mirilix.Windows.Tabs.Studio.Models;
+    using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
     /// <summary>
     /// Provides capabilities and scaffolding for a Model-View-Controller (MVC) architecture.

@@ -13,7 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 
     /// <summary>
     /// Downloads a project file when needed and then either opens it or brings the already open

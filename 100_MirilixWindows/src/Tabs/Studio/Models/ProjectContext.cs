@@ -28,10 +28,13 @@ using System.Text;
 using Mirilix.Windows.Tabs.Studio.Projects.PendingChanges;
 using Application = Revu.Application;
 using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
-using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermissionType;
+using ProjectPermissionType = Mirilix.Utilities.Collaboration.ProjectPermissionType;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 	using Redline = Mirilix.Framework.Redline;
 
 	public class ProjectContext : IProjectContext

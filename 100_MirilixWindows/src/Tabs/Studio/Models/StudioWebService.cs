@@ -19,6 +19,7 @@ using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IUserAgentProvider;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 	/// <summary>

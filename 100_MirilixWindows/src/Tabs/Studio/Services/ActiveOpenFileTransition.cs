@@ -12,7 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile

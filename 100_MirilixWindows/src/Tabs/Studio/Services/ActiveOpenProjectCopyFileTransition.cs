@@ -14,7 +14,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
     /// <summary>
     /// Opens the read-only project copy of a file, replacing the local copy from a downloaded temp

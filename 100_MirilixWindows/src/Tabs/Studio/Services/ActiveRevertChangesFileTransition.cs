@@ -7,7 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile

@@ -13,7 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 
 	public class ActiveSyncFileTransition : FileTransition, ISyncFileTransition
 	{

@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 #endregion
 

@@ -11,7 +11,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 
 	public class ProjectCopyConversionService : IProjectCopyConversionService
 	{

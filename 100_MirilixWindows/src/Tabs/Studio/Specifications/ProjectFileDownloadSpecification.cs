@@ -3,6 +3,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Specifications {
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     /// <summary>
     /// A file needs downloading only when the server supports opening revisions and its local
     /// project copy calls for it.

@@ -12,6 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
 {   
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Downloads one 3D view of a session document to a local file, in a single call or as a
     /// chunked server-side transfer depending on the view size.

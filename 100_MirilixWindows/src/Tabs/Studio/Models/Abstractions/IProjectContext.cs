@@ -10,6 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
+    using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
     /// <summary>
     /// Combines project metadata, local path lookup and the in-memory item tree, so one context

@@ -2,6 +2,7 @@ using System;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {

@@ -1,4 +1,5 @@
 using Mirilix.Framework.DMS;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {

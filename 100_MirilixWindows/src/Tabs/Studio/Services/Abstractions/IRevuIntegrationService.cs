@@ -1,6 +1,7 @@
 using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {

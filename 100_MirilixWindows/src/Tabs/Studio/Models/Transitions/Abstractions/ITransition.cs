@@ -1,5 +1,6 @@
 using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.DMS;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
 {
