@@ -23,7 +23,6 @@ using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Utilities.GUI.Wizard;
 using Mirilix.Windows.Tabs.Studio.Wizard;
-using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Utilities.Exceptions;
@@ -50,6 +49,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IContextMenuFactory = Mirilix.Windows.Tabs.Studio.ContextMenus.IContextMenuFactory;
     using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;

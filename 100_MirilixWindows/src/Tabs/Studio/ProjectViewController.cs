@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     /// <summary>
     /// Thin wrapper over IProjectContext. Delete methods refresh the affected parent folders
     /// afterwards so the view shows the new contents.

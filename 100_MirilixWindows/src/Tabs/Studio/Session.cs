@@ -35,15 +35,16 @@ using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.View.Input.Add;
 using CCommands = Mirilix.Utilities.Collaboration.CCommands;
-using CErrorCodes = Mirilix.Utilities.Collaboration.CErrorCodes;
+using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
 using DradeZa.PDFGraphics3D.Scene;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
-    using PermissionSetting = Mirilix.Utilities.Collaboration.PermissionSetting;
+    using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
     using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;

@@ -21,6 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using ChatEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ChatEventArgs;
 	using static Mirilix.Framework.Redline;
 	public class SessionHistory : ASessionPanel
 	{

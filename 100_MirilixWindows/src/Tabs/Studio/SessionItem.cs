@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using SessionType = Mirilix.Studio.Client.SessionType;
 	using static Mirilix.Framework.Redline;
 	public class SessionItem : RecentItem
 	{

@@ -3,6 +3,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Controllers
 {
+    using Project = Mirilix.Studio.Data.ResponseObjects.Project;
     public interface IMigrationOptionsController : IController<IMigrationOptionsModel>
     {
         void LoadProjects();

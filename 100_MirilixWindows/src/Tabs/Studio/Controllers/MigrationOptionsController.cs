@@ -14,6 +14,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Studio.Controllers
 {
+	using Project = Mirilix.Studio.Data.ResponseObjects.Project;
 	/// <summary>
 	/// Thin controller. Checking a project in the view schedules it for migration on the model, and
 	/// unchecking unschedules it.

@@ -33,6 +33,17 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IProjectItemRepository = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectItemRepository;
+	using ProjectStatisticsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.ProjectStatisticsDTO;
+	using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+	using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
+	using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;
+	using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
+	using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
+	using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
+	using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
+	using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
+	using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 	using Redline = Mirilix.Framework.Redline;

@@ -13,6 +13,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+	using BatchUpdatedProjectFileEventArgs = Mirilix.Studio.Client.BatchUpdatedProjectFileEventArgs;
 	/// <summary>
 	/// Turns open working copies of batch-updated files into project copies, on the UI thread.
 	/// </summary>
@@ -55,14 +57,14 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 		bool IsSyncableWorkingCloneDocument( DMSStudioProjectDocument pDocument )
 		{
 			if( pDocument == null ) return false;
-			return (pDocument.DocumentState == DradeZa.DocComponents.AStudioProjectDocComponent.DocType.Live && pDocument.ProjectFile.State == ProjectFileState.CheckedOutByMe);
+			return (pDocument.DocumentState == Mirilix.Framework.DocComponents.AStudioProjectDocComponent.DocType.Live && pDocument.ProjectFile.State == ProjectFileState.CheckedOutByMe);
 		}
 
 		public void ConvertToProjectCopy( DMSStudioProjectDocument dmsDocument )
 		{
 			// The open Document object is kept; only its DMS document is replaced with a
 			// project-copy one for the same project file.
-			var newDms = DMSStudioProjectDocument.FromProjectFile( dmsDocument.ProjectFile, DradeZa.DocComponents.AStudioProjectDocComponent.DocType.ProjectCopy );
+			var newDms = DMSStudioProjectDocument.FromProjectFile( dmsDocument.ProjectFile, Mirilix.Framework.DocComponents.AStudioProjectDocComponent.DocType.ProjectCopy );
 			var doc = dmsDocument.Document;
 			doc.SetDMSDocument( newDms );
 		}

@@ -1,6 +1,15 @@
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
-    using DradeZa.DocComponents;
+    using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+    using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
+    using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;
+    using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
+    using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
+    using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
+    using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
+    using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
+    using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+    using Mirilix.Framework.DocComponents;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Data.ResponseObjects;
     using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
@@ -130,7 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         /// The document argument is passed alongside the file so that the same file can be closed
         /// from a specific open document.
         /// </summary>
-        void Close(IProjectFile targetFile, PDF.Document pDocument);
+        void Close(IProjectFile targetFile, DradeZa.Document pDocument);
 
         void CheckoutFileToSession(IProjectFile pProjectFile, string pSessionID);
 

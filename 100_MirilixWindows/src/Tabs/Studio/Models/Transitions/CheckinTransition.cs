@@ -14,7 +14,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
         }
 
-        public override Services.DMSStudioProjectDocument SourceWorkingCopy()
+        public override Projects.DMS.DMSStudioProjectDocument SourceWorkingCopy()
         {
             // Only a document open in checkout state can be checked in. If none is open, null is
             // returned.

@@ -19,11 +19,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             get { return AStudioProjectDocComponent.DocType.Checkout; }
         }
 
-        public override Services.DMSStudioProjectDocument SourceWorkingCopy()
+        public override Projects.DMS.DMSStudioProjectDocument SourceWorkingCopy()
         {
             // The Studio copy is preferred, and the local copy is only used when no Studio copy is
             // open. The result is null when neither is open.
-            Services.DMSStudioProjectDocument pDocument = m_oProjectContext.GetOpenDocumentFor(
+            Projects.DMS.DMSStudioProjectDocument pDocument = m_oProjectContext.GetOpenDocumentFor(
                 m_oProjectFile, AStudioProjectDocComponent.DocType.Studio);
 
             if (pDocument == null)
