@@ -16,6 +16,7 @@ using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
     /// <summary>
     /// Holds the markups of one session document. Access goes through m_oMarkups for order and
     /// m_oMarkupMap for lookup by ID, each guarded by locking the collection itself. Per-user

@@ -1424,6 +1424,17 @@ namespace Mirilix.Windows.Tabs.Studio {
             return vScrollBar.Visible ? vScrollBar.Width : 0;
         }
 
+        /// <summary>
+        /// Width taken by the visible vertical scroll bar, or 0 when it is hidden.
+        /// </summary>
+        public int ScrollWidth {
+            get { return ProjectXOffset(); }
+        }
+
+        public void HideToolTip() {
+            HelpTip.Hide(this);
+        }
+
         internal Point GetRecentFileMouseOverPoint(RecentItem pRecentItem) {
             if (pRecentItem != null) {
                 return pRecentItem.GetToolTipShowPoint(vScrollBar.Value);

@@ -20,6 +20,8 @@ using Mirilix.Windows.Tabs.Studio.Exceptions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
+    using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using Redline = Mirilix.Framework.Redline;
 
     public class StudioClient : Models.Abstractions.IStudioClient
@@ -519,7 +521,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // The port and chat timeout come from the configuration statics. Those are only
             // refreshed after login, so the first connection uses whatever values they hold at
             // that time.
-            _socket = new CClient(PreferenceKeg.StudioURL, StudioClientUtil.PORT, StudioClientUtil.CHAT_TIMEOUT);
+            _socket = new CClient(DradeZa.APreferences.Keg.StudioURL, StudioClientUtil.PORT, StudioClientUtil.CHAT_TIMEOUT);
             _socket.DisconnectedEvent += Connection_Lost;
             _socket.RegisterCommand("EC", Udp_Response_ChatEvent);
             _socket.RegisterCommand("EAU", Socket_AttendeeUpdated);
@@ -1092,8 +1094,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                             if (!MigrationLogPathExists())
                             {
                                 Mirilix.Studio.Client.StudioServiceReference.IDataService client =
-                                    Migrator.GetStudioWebServiceClient(Migrator.BuildStudioWebServiceURL(PreferenceKeg.StudioURL));
-                                var projectsAndFiles = Migrator.GetProjectFilesToMigrate(client, PreferenceKeg.StudioURL,
+                                    Migrator.GetStudioWebServiceClient(Migrator.BuildStudioWebServiceURL(DradeZa.APreferences.Keg.StudioURL));
+                                var projectsAndFiles = Migrator.GetProjectFilesToMigrate(client, DradeZa.APreferences.Keg.StudioURL,
                                                                                          _credentialsProvider.Email,
                                                                                          _streetTalkWebService.
                                                                                              UserToken);
@@ -1101,7 +1103,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                 {
                                     Dialogs.MigrationWizardDialog dlgWiz =
                                         new Dialogs.MigrationWizardDialog(
-                                            PreferenceKeg.StudioURL,
+                                            DradeZa.APreferences.Keg.StudioURL,
                                             _credentialsProvider.Email,
                                             _streetTalkWebService.UserToken,
                                             projectsAndFiles);
@@ -1113,7 +1115,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                     // We don't have any projects to migrate so log the migration.
                                     Migrator.LogMigration(new Dialogs.Pages.Migration { MigrationDate = DateTime.UtcNow },
                                                           StudioManager.UserCodeProvider.GetUserCodeFor(
-                                                              PreferenceKeg.StudioURL, _credentialsProvider.Email));
+                                                              DradeZa.APreferences.Keg.StudioURL, _credentialsProvider.Email));
                                 }
                             }
                         }
@@ -1146,7 +1148,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         private bool MigrationLogPathExists()
         {
-            int userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, _credentialsProvider.Email);
+            int userCode = StudioManager.UserCodeProvider.GetUserCodeFor(DradeZa.APreferences.Keg.StudioURL, _credentialsProvider.Email);
             return System.IO.File.Exists(StudioPathUtil.MigrationLogPath(userCode));
         }
 
@@ -1365,7 +1367,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             Mode = StudioClientMode.LoggedOffMode;
             ClearSignInFlag();
-            if (!PreferenceKeg.SessionRememberPassword)
+            if (!DradeZa.APreferences.Keg.SessionRememberPassword)
             {
                 _credentialsProvider.ClearPassword();
             }
@@ -1408,7 +1410,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {"MN", pSessionName},
                 {"MRA", pRestrictAttendees.ToString()},
                 {"MEN", pSessionEmailNotifications.ToString()},
-                {"MVER", (Int32)StudioServerVersions.Version_2_0 + String.Empty}
+                {"MVER", (Int32)StudioServerVersions.Version2_0 + String.Empty}
             };
 
             Dictionary<string, string> response = _socket.SendWaitForResponse(_socket.Socket,
@@ -1439,7 +1441,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             bool sessionRestrictAttendees = CCommands.GetBool(response, "MRA", false);
             bool sessionEmailNotifications = CCommands.GetBool(response, "MEN", false);
             string locationType = CCommands.GetString(response, "MLOC", String.Empty);
-            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version_1_0);
+            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version1_0);
             DateTime sessionCreationDateTime = CCommands.GetDate(response, "TS");
 
             StorageLocationType locationTypeValue = StorageLocationType.AmazonS3Cloud;
@@ -1498,7 +1500,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             };
             switch (pVersion)
             {
-                case StudioServerVersions.Version_1_0:
+                case StudioServerVersions.Version1_0:
                     commandParams["MP"] = pSessionPermissions.ToString();
                     break;
             }
@@ -1528,7 +1530,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             bool sessionRestrictAttendees = CCommands.GetBool(response, "MRA", false);
             bool sessionEmailNotifications = CCommands.GetBool(response, "MEN", false);
             string locationType = CCommands.GetString(response, "MLOC", String.Empty);
-            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version_1_0);
+            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version1_0);
             DateTime sessionCreationDateTime = CCommands.GetDate(response, "TS");
 
             StorageLocationType locationTypeValue;
@@ -1609,7 +1611,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             bool sessionEmailNotifications = CCommands.GetBool(response, "MEN", false);
             bool sessionIsHost = CCommands.GetBool(response, "UIH", false);
             string locationType = CCommands.GetString(response, "MLOC", String.Empty);
-            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version_1_0);
+            int version = CCommands.GetInt(response, "MVER", (int)StudioServerVersions.Version1_0);
             DateTime sessionCreationDateTime = CCommands.GetDate(response, "TS");
 
             StorageLocationType locationTypeValue;
@@ -2362,7 +2364,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 };
                 // MP is only sent for version 1 sessions. Version 2 sessions reload their
                 // privileges from the server after the update instead.
-                if (ActiveSession.Version == StudioServerVersions.Version_1_0)
+                if (ActiveSession.Version == StudioServerVersions.Version1_0)
                 {
                     commandParams["MP"] = pPermissions.ToString();
                 }
@@ -2387,10 +2389,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 ActiveSession.SessionName = pSessionName;
                 switch (ActiveSession.Version)
                 {
-                    case StudioServerVersions.Version_1_0:
+                    case StudioServerVersions.Version1_0:
                         ActiveSession.Permissions = pPermissions;
                         break;
-                    case StudioServerVersions.Version_2_0:
+                    case StudioServerVersions.Version2_0:
                         ActiveSession.RefreshSessionPrivileges();
                         break;
                 }

@@ -81,7 +81,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 // Closing is queued through the invoker rather than run inline, so it happens
                 // after the current call returns.
                 Redline.Core.GetInvoker().BeginInvoke(
-                                new Action<PDF.Document, bool, bool, bool>(dmsDocument.Document.Documents.Close),
+                                new Action<DradeZa.Document, bool, bool, bool>(dmsDocument.Document.Documents.Close),
                                 dmsDocument.Document, false, false, false );
             }
         }
@@ -94,7 +94,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             }
         }
 
-        public void ActivateDocument(PDF.Document document)
+        public void ActivateDocument(DradeZa.Document document)
         {
             var docs = document.Documents;
             // An inactive document must go through ActivateNewDocument; an already active one only
@@ -277,7 +277,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         /// <summary>
         /// Returns -1 when the document has no context or canvas, which is passed on to Save.
         /// </summary>
-        public int GetProgressIDFor(PDF.Document pDocument)
+        public int GetProgressIDFor(DradeZa.Document pDocument)
         {
             var documentContext = Revu.Application.FindDocumentContext(pDocument);
             var progressID = -1;
@@ -291,7 +291,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             
         }        
 
-        public bool AutoSave(IEnumerable<PDF.Document> documents)
+        public bool AutoSave(IEnumerable<DradeZa.Document> documents)
         {
             var ret = true;
             foreach (var doc in documents)

@@ -25,7 +25,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
         private readonly IStudioWebService _studioWebService;
         private readonly IStudioSession _session;
-        private readonly PDF.Remote.StudioRemoteView _studioRemoteView;
+        private readonly DradeZa.Remote.StudioRemoteView _studioRemoteView;
         private CancellationToken? _cancelToken;
 
         #endregion
@@ -33,7 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         #region "​ Construction "
 
         public SessionViewDownloadOperation(IStudioWebService pStudioWebService, IStudioSession pSession,
-                                            PDF.Remote.StudioRemoteView pStudioRemoteView)
+                                            DradeZa.Remote.StudioRemoteView pStudioRemoteView)
         {                
             _studioWebService = pStudioWebService;
             _session = pSession;

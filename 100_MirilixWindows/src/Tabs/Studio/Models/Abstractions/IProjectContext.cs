@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
+    using IPendingChangesService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IPendingChangesService;
     using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
     using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
     using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;

@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         void Clear();
 
-        void ChatMarkups(string pMessage, HashSet<PDF.Annotations.Annotation> pMarkups);
+        void ChatMarkups(string pMessage, HashSet<DradeZa.Annotations.Annotation> pMarkups);
 
         void ChatDocument(string pMessage, string pDocumentID);
 

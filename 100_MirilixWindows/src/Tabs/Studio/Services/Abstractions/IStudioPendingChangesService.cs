@@ -5,6 +5,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using PendingChangeItem = Mirilix.Studio.Client.PendingChangeItem;
     /// <summary>
     /// Where a new pending change takes its CRC from; crcOverride is only relevant for OVERRIDE.
     /// </summary>
