@@ -46,6 +46,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -2645,7 +2646,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     case CErrorCodes.DOCUMENT_IS_CHECKED_OUT_TO_A_DIFFERENT_USER:
                         Core.DoErrorMessage(
                             string.Format(
-                                Properties.Resources.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser,
+                                CoreLoc.Translated.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser,
                                 targetFile.Name,
                                 publicSessionID ) );
                         break;
@@ -3024,7 +3025,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (!isValid)
                     {
                         Core.DoErrorMessage(
-                            string.Format( Properties.Resources.ErrStrCannotMoveFileIntoFolder,
+                            string.Format( CoreLoc.Translated.ErrStrCannotMoveFileIntoFolder,
                                                   projectFile.Name,
                                                   pTargetFolder.Name ) );
                         return;
@@ -3039,7 +3040,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                     if (!isValid)
                     {
-                        Core.DoErrorMessage( string.Format( Resources.ErrStrCannotMoveFolderIntoFolder, projectFolder.Name, pTargetFolder.Name ) );
+                        Core.DoErrorMessage( string.Format( CoreLoc.Translated.ErrStrCannotMoveFolderIntoFolder, projectFolder.Name, pTargetFolder.Name ) );
                         return;
                     }
                 }

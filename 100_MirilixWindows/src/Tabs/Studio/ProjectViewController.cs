@@ -3,6 +3,7 @@ using System.Linq;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -53,7 +54,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // parent is not refreshed.
                 if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
                 {
-                    throw new System.InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, parentFolder.Name));
+                    throw new System.InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, parentFolder.Name));
                 }
                 else
                 {
@@ -83,7 +84,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             // The first checked-out folder ends the loop. Folders already deleted
                             // stay deleted, and the finally block still refreshes every parent.
-                            throw new System.NotSupportedException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
+                            throw new System.NotSupportedException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
                         }
                         else
                         {
@@ -132,7 +133,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     {
                         if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
                         {
-                            throw new System.NotSupportedException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
+                            throw new System.NotSupportedException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
                         }
                         else
                         {

@@ -39,6 +39,7 @@ using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
 using DradeZa.PDFGraphics3D.Scene;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -1676,7 +1677,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (pMarkupID == -1)
                     {
                         pAnnotation.CancelAdd();
-                        MessageBox.Show(Resources.ErrFailedToUploadMarkup, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(CoreLoc.Translated.ErrFailedToUploadMarkup, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         throw new Exception("The markup failed to upload." +
                                             (pResult != 0
                                                  ? String.Format(" Error: {0}", CErrorCodes.Lookup(pResult))
@@ -1922,7 +1923,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (pResourceID == -1)
                     {
                         pAnnotation.CancelAdd();
-                        MessageBox.Show(Resources.ErrFailedToUploadMarkupResource, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(CoreLoc.Translated.ErrFailedToUploadMarkupResource, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         throw new Exception("The markup resource failed to upload." +
                                             (result != 0
                                                  ? String.Format(" Error: {0}", CErrorCodes.Lookup(result))

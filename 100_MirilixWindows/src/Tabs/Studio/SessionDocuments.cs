@@ -15,6 +15,7 @@ using Mirilix.Windows.Recents;
 using Mirilix.Windows.Tabs.FileManager;
 using DradeZa.Util;
 using Mirilix.Framework.DMS;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -683,7 +684,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						{
 							string lActualFileSizeString = StudioClientUtil.FormatByteSize(lFileSize);
 							string lFileSizeLimitString = StudioClientUtil.FormatByteSize(StudioClientUtil.FILE_SIZE_LIMIT);
-							Core.DoErrorMessage(string.Format(Properties.Resources.ErrStudioFileLimitExceeded, System.IO.Path.GetFileName(lNewDoc.FileName), lActualFileSizeString, lFileSizeLimitString));
+							Core.DoErrorMessage(string.Format(CoreLoc.Translated.ErrStudioFileLimitExceeded, System.IO.Path.GetFileName(lNewDoc.FileName), lActualFileSizeString, lFileSizeLimitString));
 							continue;
 						}
 
@@ -790,7 +791,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						{
 							string lActualFileSizeString = StudioClientUtil.FormatByteSize(lFileSize);
 							string lFileSizeLimitString = StudioClientUtil.FormatByteSize(StudioClientUtil.FILE_SIZE_LIMIT);
-							Core.DoErrorMessage(string.Format(Properties.Resources.ErrStudioFileLimitExceeded, System.IO.Path.GetFileName(lNewDoc.FileName), lActualFileSizeString, lFileSizeLimitString));
+							Core.DoErrorMessage(string.Format(CoreLoc.Translated.ErrStudioFileLimitExceeded, System.IO.Path.GetFileName(lNewDoc.FileName), lActualFileSizeString, lFileSizeLimitString));
 							continue;
 						}
 

@@ -30,6 +30,7 @@ using Mirilix.Framework.Dialogs;
 using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio {
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
@@ -2157,7 +2158,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 return;
 
                             } else {
-                                Core.DoErrorMessage(Resources.ErrStrUnableToFindAProjectOrSessionByThatID);
+                                Core.DoErrorMessage(CoreLoc.Translated.ErrStrUnableToFindAProjectOrSessionByThatID);
                             }
                         }
                     }

@@ -582,7 +582,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 // The arrow is drawn in its collapsed state when the preview is hidden. The title
                 // text starts after the rectangle the arrow returns.
-                Rectangle buttonArrowRect = DrawingUtil.DrawCollapseButton(pGraphics, sessionItemsHeaderRect, !SessionPreviewVisible, DrawingUtil.DrawingJustificationEnu.RIGHT);
+                Rectangle buttonArrowRect = DrawingUtil.DrawCollapseButton(pGraphics, sessionItemsHeaderRect, !SessionPreviewVisible, DrawingUtil.DrawingJustificationEnu.Right);
 
                 //draw header text
                 Rectangle textRect = Rectangle.Empty;
@@ -699,7 +699,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
             if (pDrawRect.IntersectsWith(this.projectItemsHeaderRect))
             {
-                Rectangle buttonArrowRect = DrawingUtil.DrawCollapseButton(pGraphics, this.projectItemsHeaderRect, !ProjectPreviewVisible, DrawingUtil.DrawingJustificationEnu.RIGHT);
+                Rectangle buttonArrowRect = DrawingUtil.DrawCollapseButton(pGraphics, this.projectItemsHeaderRect, !ProjectPreviewVisible, DrawingUtil.DrawingJustificationEnu.Right);
 
                 //draw header text
                 Rectangle textRect = Rectangle.Empty;
