@@ -92,7 +92,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					{
 						foreach (int MarkupID in m_MarkupIDs)
 						{
-							if (oSessionDoc.SessionMarkups.IsMarkupValid(MarkupID))
+							if (oSessionDoc.SessionMarkups.IsMarkupRegistered(MarkupID))
 							{
 								return false;
 							}
@@ -152,7 +152,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							// Only once the markup list is downloaded can a missing markup be
 							// treated as deleted; before that, no icon is returned so the entry
 							// can be redrawn later.
-							if (oSessionDoc.SessionMarkups.Downloaded && !oSessionDoc.SessionMarkups.IsMarkupValid(MarkupID))
+							if (oSessionDoc.SessionMarkups.Downloaded && !oSessionDoc.SessionMarkups.IsMarkupRegistered(MarkupID))
 							{
 								return Properties.Resources.delete_gray;
 							}
@@ -179,7 +179,7 @@ namespace Mirilix.Windows.Tabs.Studio
 									oMarkups.Add(oMarkup);
 								}
 							}
-							else if (oSessionDoc.SessionMarkups.IsMarkupValid(MarkupID))
+							else if (oSessionDoc.SessionMarkups.IsMarkupRegistered(MarkupID))
 							{
 								bAllMarkupsInvalid = false;
 							}

@@ -2428,7 +2428,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
 
             m_oAttendees.MouseUp(pParentPanel, e, pAttendeesOffset);
-            m_oDocuments.MouseUp(pParentPanel, e, pDocumentsOffset);
+            m_oDocuments.CheckMouseUp(pParentPanel, e, pDocumentsOffset);
             m_oHistory.MouseUp(pParentPanel, e);
         }
 
@@ -2436,9 +2436,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (m_bActive)
             {
-                m_oAttendees.MouseMove(pPanel, e, pAttendeesOffset);
-                m_oDocuments.MouseMove(pPanel, e, pDocumentsOffset);
-                m_oHistory.MouseMove(pPanel, e);
+                m_oAttendees.SessionPanelOnMouseMove(pPanel, e, pAttendeesOffset);
+                m_oDocuments.CheckMouseOverChanged(pPanel, e, pDocumentsOffset);
+                m_oHistory.OnMouseMove(pPanel, e);
             }
         }
 
@@ -2497,9 +2497,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (m_bActive)
             {
-                m_oAttendees.MouseHover(pPanel, e, pMousePosition, pAttendeesOffset);
-                m_oDocuments.MouseHover(pPanel, e, pMousePosition, pDocumentsOffset);
-                m_oHistory.MouseHover(pPanel, e, pMousePosition);
+                m_oAttendees.SessionPanelOnMouseHover(pPanel, e, pMousePosition, pAttendeesOffset);
+                m_oDocuments.ShowToolTip(pPanel, e, pMousePosition, pDocumentsOffset);
+                m_oHistory.OnMouseHover(pPanel, e, pMousePosition);
             }
         }
 

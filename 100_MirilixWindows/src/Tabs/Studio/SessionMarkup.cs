@@ -59,7 +59,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			// Registers itself with the owning collection while still in the constructor, so
 			// MarkupID must already be readable from the new remote markup.
 			m_oRemoteMarkup = new DradeZa.Remote.StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, pData);
-			m_oSessionMarkups.AddMarkupEntry(MarkupID, this);
+			m_oSessionMarkups.RegisterMarkup(MarkupID, this);
 		}
 
 		#endregion

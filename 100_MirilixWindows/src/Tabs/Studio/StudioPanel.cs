@@ -33,6 +33,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
@@ -412,7 +413,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 if (StudioManager.Client.ActiveSession != null) {
                     // The chat panel is handed to the new session's history so messages render
                     // into this panel.
-                    StudioManager.Client.ActiveSession.SessionHistory.SetChatPanel(ChatPanel);
+                    StudioManager.Client.ActiveSession.SessionHistory.Init(ChatPanel);
                 }
             }
         }
@@ -468,7 +469,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                         } else if ( arrDocRect.Contains( pt ) ) {
                             targetScroller = vScrollBarDocuments;
                         } else if ( arrHisRect.Contains( pt ) ) {
-                            ChatPanel.DoMouseWheel( sender, e );
+                            ChatPanel.SessionPanelOnMouseWheel( sender, e );
                         }
 
                         break;
@@ -1202,7 +1203,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // shown again.
                 ShowWelcomeScreen = node != null ? bool.Parse(node.FirstChild.Value) : true;
 
-                ChatPanel.ReadNode(pFloatPanelNode.SelectSingleNode("Record"));
+                ChatPanel.Read(pFloatPanelNode.SelectSingleNode("Record"));
 
                 node = pFloatPanelNode.SelectSingleNode("StudioPendingChangesHeightFactorRelativeToParent");
                 if (node != null)
@@ -1235,7 +1236,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             pUserSettingsXml.WriteElementString(KEY_WELCOME_2010, ShowWelcomeScreen.ToString());
 
             pUserSettingsXml.WriteStartElement("Record");
-            ChatPanel.WriteNodes(pUserSettingsXml);
+            ChatPanel.Save(pUserSettingsXml);
             pUserSettingsXml.WriteEndElement();
 
             pUserSettingsXml.WriteElementString("StudioPendingChangesHeightFactorRelativeToParent", PendingChangesHeightFactorRelativeToParent.ToString(PDFUtil.NFI));
@@ -2139,7 +2140,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                             using (DialogChooseName dlgChooseName = new DialogChooseName()) {
                                                 dlgChooseName.Init(newName);
                                                 if (dlgChooseName.ShowDialog(Core.ParentControl) == DialogResult.OK)
-                                                    newName = dlgChooseName.CurrentName;
+                                                    newName = dlgChooseName.iName;
                                                 else
                                                     return;
                                             }
@@ -2214,7 +2215,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 using (DialogChooseName dlgChooseName = new DialogChooseName()) {
                                     dlgChooseName.Init(newName);
                                     if (dlgChooseName.ShowDialog(Core.ParentControl) == DialogResult.OK)
-                                        newName = dlgChooseName.CurrentName;
+                                        newName = dlgChooseName.iName;
                                     else
                                         return false;
                                 }
