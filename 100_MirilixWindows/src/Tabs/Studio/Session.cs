@@ -1322,7 +1322,7 @@ namespace Mirilix.Windows.Tabs.Studio
             ISessionDocument pSessionDocument = m_oDocuments.FindSessionDocument(pDocumentID);
             if (pSessionDocument != null)
             {
-                pSessionDocument.SessionSequences.DownloadSequences();
+                pSessionDocument.SessionSequences.Download();
             }
         }
 

@@ -731,7 +731,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 pCancellationToken.ThrowIfCancellationRequested();
                                 this.downloadingStage = DownloadingStage.Sequences;
                                 this.sessionDocuments.Session.Invalidate();
-                                this.sessionSequences.DownloadSequences();
+                                this.sessionSequences.Download();
                                 pCancellationToken.ThrowIfCancellationRequested();
                                 this.downloadingStage = DownloadingStage.GettingMarkups;
                                 this.sessionDocuments.Session.Invalidate();
