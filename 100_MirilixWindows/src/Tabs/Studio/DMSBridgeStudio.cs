@@ -201,7 +201,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
         {
-			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
+			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPartialPath);
 			// A pending change blocks the overwrite. Writing over it would discard edits that have
 			// not reached the server.
 			if (project.HasPendingChange(projectFile)) {
@@ -295,7 +295,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 			// The upload dialog returns no result. Looking the file up by its path is how success
 			// is detected, and a missing file is treated as a cancel.
-			IProjectFile newProjectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
+			IProjectFile newProjectFile = project.LoadProjectFileByPath(studioPathString.ProjectPartialPath);
 			if (newProjectFile == null) {
 				throw new OperationCanceledException ();
 			} else {
