@@ -23,7 +23,6 @@ using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Utilities.GUI.Wizard;
 using Mirilix.Windows.Tabs.Studio.Wizard;
-using DradeZa.DocComponents;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.Utilities.Exceptions;
@@ -46,9 +45,14 @@ using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using IContextMenuFactory = Mirilix.Windows.Tabs.Studio.ContextMenus.IContextMenuFactory;
+    using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
     using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
     using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
@@ -2642,7 +2646,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     case CErrorCodes.DOCUMENT_IS_CHECKED_OUT_TO_A_DIFFERENT_USER:
                         Core.DoErrorMessage(
                             string.Format(
-                                Properties.Resources.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser,
+                                CoreLoc.Translated.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser,
                                 targetFile.Name,
                                 publicSessionID ) );
                         break;
@@ -3021,7 +3025,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (!isValid)
                     {
                         Core.DoErrorMessage(
-                            string.Format( Properties.Resources.ErrStrCannotMoveFileIntoFolder,
+                            string.Format( CoreLoc.Translated.ErrStrCannotMoveFileIntoFolder,
                                                   projectFile.Name,
                                                   pTargetFolder.Name ) );
                         return;
@@ -3036,7 +3040,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                     if (!isValid)
                     {
-                        Core.DoErrorMessage( string.Format( Resources.ErrStrCannotMoveFolderIntoFolder, projectFolder.Name, pTargetFolder.Name ) );
+                        Core.DoErrorMessage( string.Format( CoreLoc.Translated.ErrStrCannotMoveFolderIntoFolder, projectFolder.Name, pTargetFolder.Name ) );
                         return;
                     }
                 }

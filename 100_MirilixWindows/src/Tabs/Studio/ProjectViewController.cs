@@ -3,9 +3,11 @@ using System.Linq;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     /// <summary>
     /// Thin wrapper over IProjectContext. Delete methods refresh the affected parent folders
     /// afterwards so the view shows the new contents.
@@ -52,7 +54,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // parent is not refreshed.
                 if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
                 {
-                    throw new System.InvalidOperationException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, parentFolder.Name));
+                    throw new System.InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, parentFolder.Name));
                 }
                 else
                 {
@@ -82,7 +84,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             // The first checked-out folder ends the loop. Folders already deleted
                             // stay deleted, and the finally block still refreshes every parent.
-                            throw new System.NotSupportedException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
+                            throw new System.NotSupportedException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
                         }
                         else
                         {
@@ -131,7 +133,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     {
                         if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
                         {
-                            throw new System.NotSupportedException(string.Format(Mirilix.Windows.Properties.Resources.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
+                            throw new System.NotSupportedException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
                         }
                         else
                         {

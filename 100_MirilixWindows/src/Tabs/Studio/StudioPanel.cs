@@ -30,8 +30,12 @@ using Mirilix.Framework.Dialogs;
 using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio {
+    using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
     using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
@@ -409,7 +413,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 if (StudioManager.Client.ActiveSession != null) {
                     // The chat panel is handed to the new session's history so messages render
                     // into this panel.
-                    StudioManager.Client.ActiveSession.SessionHistory.SetChatPanel(ChatPanel);
+                    StudioManager.Client.ActiveSession.SessionHistory.Init(ChatPanel);
                 }
             }
         }
@@ -465,7 +469,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                         } else if ( arrDocRect.Contains( pt ) ) {
                             targetScroller = vScrollBarDocuments;
                         } else if ( arrHisRect.Contains( pt ) ) {
-                            ChatPanel.DoMouseWheel( sender, e );
+                            ChatPanel.SessionPanelOnMouseWheel( sender, e );
                         }
 
                         break;
@@ -1199,7 +1203,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                 // shown again.
                 ShowWelcomeScreen = node != null ? bool.Parse(node.FirstChild.Value) : true;
 
-                ChatPanel.ReadNode(pFloatPanelNode.SelectSingleNode("Record"));
+                ChatPanel.Read(pFloatPanelNode.SelectSingleNode("Record"));
 
                 node = pFloatPanelNode.SelectSingleNode("StudioPendingChangesHeightFactorRelativeToParent");
                 if (node != null)
@@ -1232,7 +1236,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             pUserSettingsXml.WriteElementString(KEY_WELCOME_2010, ShowWelcomeScreen.ToString());
 
             pUserSettingsXml.WriteStartElement("Record");
-            ChatPanel.WriteNodes(pUserSettingsXml);
+            ChatPanel.Save(pUserSettingsXml);
             pUserSettingsXml.WriteEndElement();
 
             pUserSettingsXml.WriteElementString("StudioPendingChangesHeightFactorRelativeToParent", PendingChangesHeightFactorRelativeToParent.ToString(PDFUtil.NFI));
@@ -1420,6 +1424,17 @@ namespace Mirilix.Windows.Tabs.Studio {
 
         internal int ProjectXOffset() {
             return vScrollBar.Visible ? vScrollBar.Width : 0;
+        }
+
+        /// <summary>
+        /// Width taken by the visible vertical scroll bar, or 0 when it is hidden.
+        /// </summary>
+        public int ScrollWidth {
+            get { return ProjectXOffset(); }
+        }
+
+        public void HideToolTip() {
+            HelpTip.Hide(this);
         }
 
         internal Point GetRecentFileMouseOverPoint(RecentItem pRecentItem) {
@@ -2125,7 +2140,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                             using (DialogChooseName dlgChooseName = new DialogChooseName()) {
                                                 dlgChooseName.Init(newName);
                                                 if (dlgChooseName.ShowDialog(Core.ParentControl) == DialogResult.OK)
-                                                    newName = dlgChooseName.CurrentName;
+                                                    newName = dlgChooseName.iName;
                                                 else
                                                     return;
                                             }
@@ -2144,7 +2159,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 return;
 
                             } else {
-                                Core.DoErrorMessage(Resources.ErrStrUnableToFindAProjectOrSessionByThatID);
+                                Core.DoErrorMessage(CoreLoc.Translated.ErrStrUnableToFindAProjectOrSessionByThatID);
                             }
                         }
                     }
@@ -2200,7 +2215,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 using (DialogChooseName dlgChooseName = new DialogChooseName()) {
                                     dlgChooseName.Init(newName);
                                     if (dlgChooseName.ShowDialog(Core.ParentControl) == DialogResult.OK)
-                                        newName = dlgChooseName.CurrentName;
+                                        newName = dlgChooseName.iName;
                                     else
                                         return false;
                                 }
