@@ -16,6 +16,10 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
+    using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+    using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
   public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
   {
     public override NorraReltrip BuildToolStrip()

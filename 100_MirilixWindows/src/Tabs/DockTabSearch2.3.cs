@@ -36,6 +36,9 @@ using Mirilix.Windows.MVVM;
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Mirilix.Framework.Dock;
+	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
 	{
 		/// <summary>

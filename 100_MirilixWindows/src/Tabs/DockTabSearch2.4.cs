@@ -40,6 +40,9 @@ using PDFTextSelectionMetricList = System.Collections.Generic.List<DradeZa.Fonts
 
 namespace Mirilix.Windows.Tabs
 {
+	using Mirilix.Framework.Dock;
+	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+	using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
 	using Redline = Mirilix.Framework.Redline;
 
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer

@@ -44,6 +44,9 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
+    using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
     /// <remarks>
     /// Communicate with the SearchManager for multi-file searching.
     /// </remarks>
@@ -107,6 +110,7 @@ namespace Mirilix.Windows.Tabs
         private readonly IAnalytics _analytics;
         private readonly IWinDMSManager _dmsManager;
         private readonly IEntitlementService _entitlementService;
+        private InputManager _inputManager => Redline.Core.InputManager;
 
         #endregion
 

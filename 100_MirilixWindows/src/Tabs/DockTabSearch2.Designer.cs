@@ -7,6 +7,7 @@ using Mirilix.Windows.UI.Themes;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Mirilix.Framework.Dock;
     public partial class DockTabSearch2 : Mirilix.Windows.Dock.DockTab, ICollapsePanelContainer
     {
         private void InitializeComponent()

@@ -19,7 +19,7 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.Search;
-using Mirilix.Windows.Tabs.Search.SearchManager;
+using static Mirilix.Windows.Tabs.Search.SearchManager;
 using Mirilix.Windows.View;
 
 using DradeZa.Fonts.TextData.SearchResult;
@@ -28,6 +28,9 @@ using Mirilix.Windows.Tabs.Studio;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using Mirilix.Framework.Dock;
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {
         #region Events

@@ -38,6 +38,8 @@ using Revu.Util;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
     /// <summary>
     /// Dock tab for tool chest
     /// </summary>

@@ -24,6 +24,8 @@ using Mirilix.Windows.TwipDialog;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
     public partial class DockTabToolChest : DockTab
     {
         #region SelectItem Implementation

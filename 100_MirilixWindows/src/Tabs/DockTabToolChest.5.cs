@@ -30,6 +30,8 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Mirilix.Framework.Dock;
 	public partial class DockTabToolChest : DockTab
 	{
 		#region Events

@@ -2,6 +2,8 @@ using Mirilix.Core.Utilities.Shapes;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
     using System;
     using System.Collections.Generic;
     using System.Drawing;

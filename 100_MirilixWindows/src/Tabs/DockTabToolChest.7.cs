@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Mirilix.Framework.Dock;
     public partial class DockTabToolChest : DockTab
     {
         /// <summary>

@@ -6,6 +6,7 @@ using Mirilix.Windows.UI.ShellTabControl;
 using Mirilix.Windows.UI.WinForms.BBForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 namespace Mirilix.Windows.Tabs;
+using Mirilix.Framework.Dock;
 public partial class DockTabToolChest : DockTab
 {
     private void InitializeComponent()

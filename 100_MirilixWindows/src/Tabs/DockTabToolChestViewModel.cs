@@ -72,7 +72,6 @@ using Mirilix.Windows.View.Input.Edit;
 using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Redline.DockTabs.ToolChest;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;

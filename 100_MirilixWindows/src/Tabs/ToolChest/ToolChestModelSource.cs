@@ -25,6 +25,7 @@ using Mirilix.Windows.Support.Annotations;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Exposes tool chest markups as annotation models from a separate document set kept apart from
 	/// the open documents.

@@ -26,7 +26,6 @@ using System.Windows.Data;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Mirilix.Framework.Support;
-using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {

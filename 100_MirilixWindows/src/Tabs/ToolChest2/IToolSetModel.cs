@@ -7,6 +7,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2
     /// </summary>
     public interface IToolSetModel
     {
+        /// <summary>
+        /// The file the set is kept in; it names the set in the tool set manager's top level.
+        /// </summary>
+        string FilePath { get; }
+
         bool AskForLock();
 
         void SetDirty();

@@ -8,7 +8,6 @@ using Mirilix.Windows.ToolChest.File;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {

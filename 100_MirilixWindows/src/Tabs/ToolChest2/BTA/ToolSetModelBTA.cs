@@ -18,7 +18,6 @@ using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input;
 using Revu;
-using Mirilix.Redline.DockTabs.ToolChest;
 using Mirilix.Windows;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA

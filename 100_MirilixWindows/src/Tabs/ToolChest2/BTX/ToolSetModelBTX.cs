@@ -1,7 +1,7 @@
 using System;
 using DradeZa.Measurement;
 using Mirilix.Framework.View.Input;
-using Mirilix.Redline.DockTabs.ToolChest;
+using Mirilix.Windows.Tabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTX
 {

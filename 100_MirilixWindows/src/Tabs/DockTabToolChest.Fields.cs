@@ -1,0 +1,144 @@
+using Mirilix.Core.Entitlement;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.Interfaces;
+using Mirilix.Windows.DMS;
+using Mirilix.Windows.Tabs.ToolChest;
+using Mirilix.Windows.UI.WinForms.Controls;
+using Mirilix.Windows.View.Input;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Xml;
+using System.Xml.Linq;
+using BBPoint = Mirilix.Core.Graphics.BBPoint;
+
+namespace Mirilix.Windows.Tabs
+{
+    public partial class DockTabToolChest
+    {
+        /// <summary>
+        /// The slider runs from 0 to ITEM_SIZE_RANGE and the item size is the slider value plus
+        /// ITEM_SIZE_RANGE, so sizes run from ITEM_SIZE_MIN to ITEM_SIZE_MAX; the designer's
+        /// slider value of 16 gives DEFAULT_ITEM_SIZE.
+        /// </summary>
+        private const int ITEM_SIZE_RANGE = 16;
+        private const int ITEM_SIZE_MIN = ITEM_SIZE_RANGE;
+        private const int ITEM_SIZE_MAX = 2 * ITEM_SIZE_RANGE;
+        private const int DEFAULT_ITEM_SIZE = 2 * ITEM_SIZE_RANGE;
+
+        /// <summary>
+        /// The height of the band at the top and bottom edge in which a drag scrolls the palette.
+        /// </summary>
+        private const int SCROLL_DMZ = 25;
+
+        /// <summary>
+        /// The refresh timer's interval, and the factor by which a typed number is shifted when a
+        /// second digit follows (1 then 2 gives 12).
+        /// </summary>
+        private const int TOOLCHEST_REFRESH_INTERVAL = 10;
+
+        public const string CATEGORY_TOOLSETS = "ToolSets";
+
+        internal static Font DETAIL_FONT;
+        internal static Font DETAIL_HEADER_FONT;
+        internal static Font TITLE_FONT;
+        internal static Brush TITLE_BOX_BRUSH;
+
+        private System.ComponentModel.IContainer components;
+
+        private BBContextMenuStrip _contextMenuStrip;
+        private NorraReltripMenuItem _duplicateNorraReltripMenuItem;
+        private NorraReltripMenuItem _changeColorsNorraReltripMenuItem;
+        private NorraReltripMenuItem _paintFormatNorraReltripMenuItem;
+        private NorraReltripSeparator _toolStripMenuItemSeparator3;
+        private NorraReltripMenuItem _sequenceNorraReltripMenuItem;
+        private NorraReltripMenuItem _defineSequenceNorraReltripMenuItem;
+        private NorraReltripMenuItem _resetSequenceNorraReltripMenuItem;
+        private NorraReltripMenuItem _enabledSequenceNorraReltripMenuItem;
+        private NorraReltripSeparator _toolStripMenuItemSeparator2;
+        private NorraReltripMenuItem _rebuildSequencesInDocumentNorraReltripMenuItem;
+        private NorraReltripMenuItem _actionNorraReltripMenuItem;
+        private NorraReltripMenuItem _defineActionNorraReltripMenuItem;
+        private NorraReltripMenuItem _enabledActionNorraReltripMenuItem;
+        private NorraReltripMenuItem _setLayerNorraReltripMenuItem;
+        private NorraReltripSeparator _toolStripMenuItemSeparator4;
+        private NorraReltripMenuItem _deleteNorraReltripMenuItem;
+        private NorraReltripSeparator _toolStripMenuItemSeparator;
+        private NorraReltripMenuItem _propertiesOnlyNorraReltripMenuItem;
+        private NorraReltripMenuItem _drawingModeNorraReltripMenuItem;
+        private NorraReltripSeparator _toolStripSeparator1;
+        private NorraReltripMenuItem _addToNorraReltripMenuItem;
+        private NorraReltripMenuItem _createCountStripMenuItem;
+        private NorraReltripWithSpring _toolStripMyTools;
+        private NorraReltripDropDownButton _mainToolChestDropDownButton;
+        private VScrollBar vScrollBar;
+        private BBContextMenuStrip _contextMenuStripHeader;
+        private NorraReltripMenuItem _toolStripMenuItemLockToolSet;
+        private NorraReltripMenuItem _toolStripMenuItemSaveToolSet;
+        private NorraReltripMenuItem _toolStripMenuItemCancelToolSetChanges;
+        private BBPanel _bbPanelSlider;
+        private BBSlider _bbSliderSize;
+        private BBPictureBox _pictureBoxIncrSize;
+        private BBPictureBox _pictureBoxDecrSize;
+
+        private NorraReltripTextBox _searchBox;
+        private NorraReltripButton _clearSearch;
+        private NorraReltripSeparator m_oViewMenuSeparator;
+        private NorraReltripMenuItem m_oViewMenuManage;
+        private NorraReltripMenuItem m_oViewMenuShowCloudToolsetOptIn;
+        private TextBox m_oTextBoxEditLabel;
+        private ToolTip m_oToolTip;
+        private System.Windows.Forms.Timer m_oToolChestScrollTimer;
+        private System.Timers.Timer m_oMyToolsLoadTimer;
+
+        private readonly InputManager _inputManager;
+        private readonly IWinDMSManager _dmsManager;
+        private readonly IShowMessage _messageManager;
+        private readonly IAnalytics _analytics;
+        private readonly IEntitlementService _entitlementService;
+
+        private readonly List<ToolChestView> m_oToolChestViews = new List<ToolChestView>();
+        private readonly List<ToolChestColumn> m_oColumns = new List<ToolChestColumn>();
+        private readonly ToolChestLookupTable _lookupTbl = new ToolChestLookupTable();
+        private readonly object m_oLookupSyncRoot = new object();
+        private readonly Stopwatch _mousePressedStopwatch = new Stopwatch();
+        private ToolChestModelSource _modelSource;
+        private ToolChestViewRecent m_oViewRecentTools;
+        private XmlNode m_oMyToolsNode;
+        private XElement m_oMyToolsXel;
+
+        private ToolChestItem m_oToolChestItemEdit;
+        private ToolChestItem _toolChestItemHover;
+        private ToolChestItem m_oToolTipTCI;
+        private ItemButton m_oToolTipItemButton;
+        private ToolChestView _lastRadialView;
+        private int _lastRadialNum = -1;
+        private bool _lastTcvCollapsed;
+
+        private BBPoint m_oDownPosition = BBPoint.Empty;
+        private BBPoint m_oMovePosition = BBPoint.Empty;
+        private BBPoint m_oDragIconTo = BBPoint.Empty;
+        private bool m_bDragInside;
+        private int m_iAutoScollBy;
+        private int m_iScrollPosition;
+        private int m_iItemSize = DEFAULT_ITEM_SIZE;
+        private int m_iHeaderHeight;
+        private int m_iLastNum;
+        private DateTime m_dLastTime = DateTime.MinValue;
+        private bool m_bCachedScrollVisable;
+        private bool m_bUpdating;
+        private bool m_bToolTipResetButton;
+        private bool m_bContextMenuActive;
+        private bool m_bContextSubMenuOpened;
+        private bool m_bPropertiesJustSelected;
+        private bool m_bInitializedCategory;
+
+        /// <summary>
+        /// How often the palette has offered to upload a tool set to the cloud; saved with the
+        /// user settings.
+        /// </summary>
+        public int UploadToCloudCount { get; set; }
+    }
+}
