@@ -16,10 +16,11 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs
 {
-    using Redline = Mirilix.Framework.Redline;
-    using Mirilix.Framework.Dock;
-    using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
-    using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
+  using Redline = Mirilix.Framework.Redline;
+  using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;
+  using Mirilix.Framework.Dock;
+  using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+  using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
   public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
   {
     public override NorraReltrip BuildToolStrip()
@@ -207,9 +208,9 @@ namespace Mirilix.Windows.Tabs
 
         // check if BEX is in use
         bool bIsBEXInUse = false;
-        if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+        if (Redline.Core.DockTabs.IsLoaded("Sets"))
         {
-          DockTabPageSet pdstSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+          DockTabPageSet pdstSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
           bIsBEXInUse = (pdstSet.PageSetBEXFile != null);
         }
 

@@ -21,7 +21,6 @@ using Mirilix.Core.Utilities.UI;
 using Mirilix.FeatureFlags.Core;
 
 using DradeZa;
-using DradeZa.ActionHandlers;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Fonts.TextData.SearchResult;
@@ -32,10 +31,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.DocumentObject;
-using Mirilix.Windows.Tabs.Document;
 using Mirilix.Windows.Tabs.Search;
-using Mirilix.Windows.Tabs.PageLabel;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;

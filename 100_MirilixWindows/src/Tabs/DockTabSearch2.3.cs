@@ -6,7 +6,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Core.Application.Matching;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.Rendering.VisualSearch;
 using Mirilix.Core.Localization;
@@ -17,8 +16,6 @@ using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
-using DradeZa.Preferences;
-using DradeZa.Settings;
 using DradeZa.Util;
 
 using Mirilix.Windows.Dock;
@@ -32,11 +29,11 @@ using Mirilix.Windows.Controls;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.Actions;
-using Mirilix.Windows.MVVM;
 
 namespace Mirilix.Windows.Tabs
 {
 	using Redline = Mirilix.Framework.Redline;
+	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 	using Mirilix.Framework.Dock;
 	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer

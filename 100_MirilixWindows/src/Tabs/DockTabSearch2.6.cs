@@ -14,24 +14,17 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Controls.Support;
-using Mirilix.Windows.UI.WinForms.Controls.Support;
-using Mirilix.Windows.UI.WinForms.Support;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Integration.Studio;
 using Mirilix.Windows.Tabs.Search;
-using Mirilix.Windows.Tabs.Search.ViewModels;
 using Mirilix.Core.Framework.Support.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Fonts;
-using DradeZa.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Core.Application.Rendering.VisualSearch;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Logging;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
@@ -46,6 +39,7 @@ namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
     using Mirilix.Framework.Dock;
+    using TLView = Mirilix.Utilities.GUI.TreeListView.TLView;
     using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
     /// <remarks>
     /// Communicate with the SearchManager for multi-file searching.

@@ -8,6 +8,7 @@ using Mirilix.Windows.UI.Themes;
 namespace Mirilix.Windows.Tabs
 {
     using Mirilix.Framework.Dock;
+    using TLView = Mirilix.Utilities.GUI.TreeListView.TLView;
     public partial class DockTabSearch2 : Mirilix.Windows.Dock.DockTab, ICollapsePanelContainer
     {
         private void InitializeComponent()

@@ -12,11 +12,9 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Fields;
 using DradeZa.Legend;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using Mirilix.Revu.Core.Redline.PDF;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.DMS;
@@ -26,13 +24,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Support;
-using Mirilix.Windows.View.Support.MouseInput;
 using Core.Localization;
-using Revu.Core.Brand;
-using Revu.Core.Localization;
-using Revu.Core.Support;
-using Revu.Util;
 
 #endregion
 

@@ -2,25 +2,16 @@ using System.Drawing;
 using System.Windows.Forms;
 using System;
 using System.Collections.Generic;
-using Mirilix.Core.Drawing;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
-using DradeZa.Markup;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Actions;
-using Mirilix.Windows.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Interactive.Edit;
-using Mirilix.Windows.View.Input.Display;
-using Mirilix.Windows.View.ADiscipline;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Collaborate;
 using Mirilix.Windows.View.Input.Add;
 using DradeZa.Annotations;
-using Mirilix.Windows.TwipDialog;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -362,7 +353,7 @@ namespace Mirilix.Windows.Tabs
 
                 // The cast result is used without a null check. This assumes a Properties tab is
                 // always registered under that key.
-                DockTabProperties dock = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                DockTabProperties dock = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                 dock.RefreshDisplay();
             }
 

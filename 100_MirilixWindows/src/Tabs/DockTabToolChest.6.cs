@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Shapes;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -19,8 +18,6 @@ namespace Mirilix.Windows.Tabs
     using DradeZa.Annotations;
     using DradeZa.Measurement;
     using DradeZa.Util;
-    using Mirilix.Revu.Application.Commands.PDF;
-    using Mirilix.Revu.Application.Models;
     using Mirilix.Revu.Model;
     using Mirilix.Revu.Model.Core.Measurements;
     using Mirilix.Types.Core.Measurements;
@@ -28,13 +25,11 @@ namespace Mirilix.Windows.Tabs
     using Mirilix.Windows.Dialogs;
     using Mirilix.Windows.Dialogs.ToolSet;
     using Mirilix.Windows.Dock;
-    using Mirilix.Windows.Feature.MarkupStandards;
     using Mirilix.Windows.Support;
     using Mirilix.Windows.Support.Annotations.RichText;
     using Mirilix.Windows.Tabs.FileManager;
     using Mirilix.Windows.Tabs.ToolChest;
     using Mirilix.Windows.UI.WinForms.Controls;
-    using Mirilix.Windows.UI.WinForms.Controls.Tabs;
     using Mirilix.Windows.View;
     using Mirilix.Windows.View.Input;
 
@@ -733,7 +728,7 @@ namespace Mirilix.Windows.Tabs
 
         private void NorraReltripButtonProperties_Click(object sender, EventArgs e)
         {
-            if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties oTab)
+            if (Redline.Core.DockTabs["Properties"] is DockTabProperties oTab)
                 oTab.ShowTab();
         }
 

@@ -1,9 +1,5 @@
-using Mirilix.Core.Defines.Events;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.ToolChest;
-using Mirilix.Windows.UI.ShellTabControl;
-using Mirilix.Windows.UI.WinForms.BBForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 namespace Mirilix.Windows.Tabs;
 using Mirilix.Framework.Dock;

@@ -2,6 +2,7 @@ using Mirilix.Core.Entitlement;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Windows.DMS;
+using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View.Input;

@@ -7,7 +7,7 @@ using System.Drawing.Drawing2D;
 
 using DradeZa;
 using Mirilix.Windows.View;
-using Mirilix.Windows.Support.Frame;
+using Mirilix.Framework.Support.Frame;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms;

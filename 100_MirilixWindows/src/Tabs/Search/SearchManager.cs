@@ -1575,7 +1575,7 @@ namespace Mirilix.Windows.Tabs.Search
 
         void UpdatePageSetCanCloseDocuments(bool pCanCloseDocuments)
         {
-            if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 DockTabPageSet oTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 PageSetBEXFile oPageSetBexFile = oTab.PageSetBEXFile;

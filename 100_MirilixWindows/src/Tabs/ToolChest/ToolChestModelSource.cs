@@ -2,30 +2,16 @@ using Mirilix.Core.Framework.Support.Annotations;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Barcodes;
-using DradeZa.ColorSpaces;
-using DradeZa.Contents;
-using DradeZa.DocumentDefinitions;
-using DradeZa.Encryption;
-using DradeZa.Graphics.Canvases.Graphics;
-using DradeZa.Graphics.Canvases.Renderers;
-using DradeZa.Lists;
-using DradeZa.Markups;
-using DradeZa.Relationships;
-using DradeZa.Structures;
-using DradeZa.XAPFramework;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels;
-using Mirilix.Script.Collector;
-using Mirilix.Script.Collector.Fields;
-using Mirilix.Script.Collector.Types;
 using Mirilix.Windows.Support.Annotations;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
 	using Redline = Mirilix.Framework.Redline;
+	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 	/// <summary>
 	/// Exposes tool chest markups as annotation models from a separate document set kept apart from
 	/// the open documents.

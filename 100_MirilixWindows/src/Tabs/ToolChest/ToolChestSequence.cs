@@ -1,5 +1,4 @@
 using Mirilix.FeatureFlags.Core;
-using Mirilix.FeatureFlags.ToolChest;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;

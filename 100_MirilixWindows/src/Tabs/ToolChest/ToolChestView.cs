@@ -25,7 +25,6 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.MIP;
     using DradeZa;
     using DradeZa.Annotations;
-    using DradeZa.Bookmarks;
     using DradeZa.Legend;
     using DradeZa.Remote;
     using DradeZa.Util;
@@ -42,9 +41,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Windows.UI.Utilities;
     using Mirilix.Windows.UI.WinForms.Controls;
     using Mirilix.Windows.View;
-    using Mirilix.Windows.View.CAD;
     using Mirilix.Windows.View.Input;
-    using Mirilix.Windows.View.Utilities;
     using Mirilix.Revu.Model.Core;
     using DradeZa.Measurement;
     using Mirilix.Types.Core.Measurements;
@@ -344,7 +341,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             m_oScaleButton = new ItemButton("ToolChestScale", CoreLoc.Translated.StrSetScale, new MouseEventScorllHandler(OnScaleClick));
             // The upload button has no image or handler. It stays hidden until the spinner or a
             // failure state shows it.
-            m_oUploadToCloudButton = new ItemButton(null, null, null) { Visible = false };
+            m_oUploadToCloudButton = new ItemButton((string)null, null, null) { Visible = false };
             _spinner = new ProgressSpinner();
             // At 100 ms the spinner advances ten times a second.
             _timerUploading = new System.Timers.Timer

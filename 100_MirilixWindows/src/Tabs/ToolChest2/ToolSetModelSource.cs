@@ -1,9 +1,6 @@
 using System;
 using DradeZa;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Tellatro.Model.PDF.Core.DocumentModels;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Tellatro.Model.Core.ApplicationModel;
 using Mirilix.Core.Utilities;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;

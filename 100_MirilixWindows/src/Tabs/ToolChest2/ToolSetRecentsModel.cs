@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using Mirilix.Windows.ToolChest.File;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input.Edit;

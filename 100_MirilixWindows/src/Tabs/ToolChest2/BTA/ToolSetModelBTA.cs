@@ -17,7 +17,6 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input;
-using Revu;
 using Mirilix.Windows;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA

@@ -246,7 +246,7 @@ namespace Mirilix.Core.Utilities.UI.Support
         /// </summary>
         /// <param name="pSize"></param>
         /// <returns></returns>
-        public static int ScaleUIHiRes(int pSize)
+        public static int ScaleUIHiRes(this int pSize)
         {
             // The scaled value is truncated. Example: 20 at factor 1.5 gives 30, and 15 gives 22.
             return (int)((float)pSize * ScaleFactorHiRes);
