@@ -24,7 +24,6 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Core.Localization;
 
 #endregion
 
@@ -32,6 +31,7 @@ namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
     using Mirilix.Framework.Dock;
+    using Mirilix.Framework.Dialogs;
     /// <summary>
     /// Dock tab for tool chest
     /// </summary>

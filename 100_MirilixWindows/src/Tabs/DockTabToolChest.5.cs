@@ -29,6 +29,7 @@ namespace Mirilix.Windows.Tabs
 {
 	using Redline = Mirilix.Framework.Redline;
 	using Mirilix.Framework.Dock;
+	using Mirilix.Framework.Dialogs;
 	public partial class DockTabToolChest : DockTab
 	{
 		#region Events

@@ -3,6 +3,9 @@ namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
     using Mirilix.Framework.Dock;
+    using Mirilix.Framework.Dialogs;
+    using Mirilix.Framework.Support.Annotations.RichText;
+    using AnnotationProperty = DradeZa.Annotations.AnnotationPropertyEnu;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -344,8 +347,8 @@ namespace Mirilix.Windows.Tabs
                 ToolChestItem toolChestItem = this.SelectedItem;
                 BBCopyItem bbCopyItem = toolChestItem.CopyItem;
 
-                PDF.Document pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
-                PDF.Page page = pDFDocument.DocCatalog.Pages[0];
+                DradeZa.Document pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
+                DradeZa.Page page = pDFDocument.DocCatalog.Pages[0];
                 var createdAnnotations = new System.Collections.Generic.List<Annotation>();
                 bbCopyItem.PasteItem(page, null, BBPointF.Empty, false, false, out createdAnnotations);
 
@@ -648,7 +651,7 @@ namespace Mirilix.Windows.Tabs
                 var oAnnotation = tci.PrimaryAnnotation;
                 if (oAnnotation != null)
                 {
-                    PDF.OptionalContent.IOCGroup oLayer = oAnnotation.GetOptionalContentGroup();
+                    DradeZa.OptionalContent.IOCGroup oLayer = oAnnotation.GetOptionalContentGroup();
                     if (oLayer != null)
                     {
                         oDialog.Value = oLayer.ToString();

@@ -1,5 +1,6 @@
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.FileManager;
@@ -100,7 +101,7 @@ namespace Mirilix.Windows.Tabs
         private readonly IAnalytics _analytics;
         private readonly IEntitlementService _entitlementService;
 
-        private readonly List<ToolChestView> m_oToolChestViews = new List<ToolChestView>();
+        private List<ToolChestView> m_oToolChestViews = new List<ToolChestView>();
         private readonly List<ToolChestColumn> m_oColumns = new List<ToolChestColumn>();
         private readonly ToolChestLookupTable _lookupTbl = new ToolChestLookupTable();
         private readonly object m_oLookupSyncRoot = new object();
@@ -141,5 +142,40 @@ namespace Mirilix.Windows.Tabs
         /// user settings.
         /// </summary>
         public int UploadToCloudCount { get; set; }
+
+        public event Action<ToolChestView> ToolsetAdded;
+        public event Action<ToolChestView> ToolsetRemoved;
+
+        private void DoToolsetAdded(ToolChestView pToolChestView)
+        {
+            ToolsetAdded?.Invoke(pToolChestView);
+        }
+
+        private void DoToolsetRemoved(ToolChestView pToolChestView)
+        {
+            ToolsetRemoved?.Invoke(pToolChestView);
+        }
+
+        /// <summary>
+        /// Outside initialization My Tools and Recents are not logged; during initialization every
+        /// set is.
+        /// </summary>
+        private void LogAnalyticsToolsetLoaded(ToolChestView pToolChestView, bool pInitialization)
+        {
+            if (!pInitialization && pToolChestView.IsMyToolsOrRecents)
+            {
+                return;
+            }
+
+            _analytics?.EventTrack(AnalyticsCategory.ToolSetBeta, pToolChestView.ViewSymbol ? "SymbolsModeLoaded" : "DetailsModeLoaded");
+        }
+
+        /// <summary>
+        /// Posted after a context menu's action has run, so the menu counts as active until then.
+        /// </summary>
+        private void ResetContextMenuActive()
+        {
+            m_bContextMenuActive = false;
+        }
     }
 }

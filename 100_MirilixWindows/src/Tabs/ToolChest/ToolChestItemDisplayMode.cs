@@ -6,5 +6,6 @@ namespace Mirilix.Windows.Tabs.ToolChest {
     drawing,
     properties,
     addInstance,
+    no,
   }
 }

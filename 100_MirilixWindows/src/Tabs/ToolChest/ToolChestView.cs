@@ -53,6 +53,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Redline = Mirilix.Framework.Redline;
     using Constants = Mirilix.Framework.Constants;
     using MeasureParser = DradeZa.Measurement.MeasureParser;
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
     /// <summary>
     /// Collapsable tool set which contains tools that can be drawn on the screen and edited(Color, fill, width, height) and can be persisted to an XML file and reloaded.
@@ -598,16 +599,16 @@ namespace Mirilix.Windows.Tabs.ToolChest
                     {
                         case BBFileAccessResult.NoLockRequired:
                             break;
-                        case BBFileAccessResult.DirectoryNotFound:
+                        case BBFileAccessResult.DirNotFound:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatDirectoryNotFound, m_sPath));
                             return false;
-                        case BBFileAccessResult.AccessDenied:
+                        case BBFileAccessResult.FileAccessDeny:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatAccessDenied, m_sTitle));
                             return false;
                         case BBFileAccessResult.Shared:
                             _messageManager.DoErrorMessage(String.Format(this.ReadOnlyErrorMessage, m_sTitle));
                             return false;
-                        case BBFileAccessResult.Unknown:
+                        case BBFileAccessResult.UnknownAccess:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatUnknownAccess, m_sTitle));
                             return false;
                     }
@@ -2175,7 +2176,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             // when they are shown.
             int lButtonWidth = m_oOverflowButton.Width + ItemButton.DEFAULT_BUTTON_SIZE;
             
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 // When docked on the right, the header starts after the overflow button, which is
                 // drawn at the panel's left edge.
@@ -2222,7 +2223,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             
             int lSelectArea = m_oHeaderBox.Width;
             int lOverflow = 0;
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 m_oOverflowButton.ImageName = "LeftArrow";
                 if (m_bCollapsed)
@@ -2438,7 +2439,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             // otherwise.
             BBRectangle lFlyoutBox = pFlyoutFromHeader ? m_oHeaderBox : m_oIconBox;
             Point lPoint = new Point(lFlyoutBox.Right, lFlyoutBox.Top);
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 Rectangle lRectangle = Revu.Application.DockContainer.RectangleToScreen(Revu.Application.DockContainer.Bounds);
                 // When docked on the right, the flyout opens one flyout width to the left of the
