@@ -31,5 +31,9 @@ namespace Mirilix.FeatureFlags.Core
         IETClickTracking,
 
         CacheIssues,
+
+        ToolbarManagerRefactor,
+        ToolSetHasImages,
+        ToolChestMigration,
     }
 }

@@ -1820,7 +1820,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             }
             else
             {
-                pMeasure = Revu.Model.Core.Measurements.DefaultPresetScales.DefaultScale;
+                pMeasure = Mirilix.Revu.Model.Core.Measurements.DefaultPresetScales.DefaultScale;
             }
             var analytics = _toolSetManager.Analytics;
             var inputManager = Redline.Core.InputManager;
