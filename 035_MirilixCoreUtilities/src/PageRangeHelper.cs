@@ -9,7 +9,7 @@ namespace Mirilix.Core.Utilities
     /// </summary>
     public static class PageRangeHelper
     {
-        public static string ParsePageListToRanges(IList<int> pPages, string pPrefix, string pSuffix)
+        public static string ParsePageListToRanges(IList<int> pPages, string pPrefix = null, string pSuffix = null)
         {
             // Copies the input so the caller's list is never read after the call starts.
             pPages = new List<int>(pPages);
