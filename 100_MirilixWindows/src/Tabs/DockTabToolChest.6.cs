@@ -1,7 +1,11 @@
-using Mirilix.Core.Utilities.Shapes;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Mirilix.Framework.Dock;
+    using Mirilix.Framework.Dialogs;
+    using Mirilix.Framework.Support.Annotations.RichText;
+    using AnnotationProperty = DradeZa.Annotations.AnnotationPropertyEnu;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -17,8 +21,6 @@ namespace Mirilix.Windows.Tabs
     using DradeZa.Annotations;
     using DradeZa.Measurement;
     using DradeZa.Util;
-    using Mirilix.Revu.Application.Commands.PDF;
-    using Mirilix.Revu.Application.Models;
     using Mirilix.Revu.Model;
     using Mirilix.Revu.Model.Core.Measurements;
     using Mirilix.Types.Core.Measurements;
@@ -26,13 +28,11 @@ namespace Mirilix.Windows.Tabs
     using Mirilix.Windows.Dialogs;
     using Mirilix.Windows.Dialogs.ToolSet;
     using Mirilix.Windows.Dock;
-    using Mirilix.Windows.Feature.MarkupStandards;
     using Mirilix.Windows.Support;
     using Mirilix.Windows.Support.Annotations.RichText;
     using Mirilix.Windows.Tabs.FileManager;
     using Mirilix.Windows.Tabs.ToolChest;
     using Mirilix.Windows.UI.WinForms.Controls;
-    using Mirilix.Windows.UI.WinForms.Controls.Tabs;
     using Mirilix.Windows.View;
     using Mirilix.Windows.View.Input;
 
@@ -347,8 +347,8 @@ namespace Mirilix.Windows.Tabs
                 ToolChestItem toolChestItem = this.SelectedItem;
                 BBCopyItem bbCopyItem = toolChestItem.CopyItem;
 
-                PDF.Document pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
-                PDF.Page page = pDFDocument.DocCatalog.Pages[0];
+                DradeZa.Document pDFDocument = Redline.Core.Documents.CreateTempDocument("temp.pdf");
+                DradeZa.Page page = pDFDocument.DocCatalog.Pages[0];
                 var createdAnnotations = new System.Collections.Generic.List<Annotation>();
                 bbCopyItem.PasteItem(page, null, BBPointF.Empty, false, false, out createdAnnotations);
 
@@ -651,7 +651,7 @@ namespace Mirilix.Windows.Tabs
                 var oAnnotation = tci.PrimaryAnnotation;
                 if (oAnnotation != null)
                 {
-                    PDF.OptionalContent.IOCGroup oLayer = oAnnotation.GetOptionalContentGroup();
+                    DradeZa.OptionalContent.IOCGroup oLayer = oAnnotation.GetOptionalContentGroup();
                     if (oLayer != null)
                     {
                         oDialog.Value = oLayer.ToString();
@@ -731,7 +731,7 @@ namespace Mirilix.Windows.Tabs
 
         private void NorraReltripButtonProperties_Click(object sender, EventArgs e)
         {
-            if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties oTab)
+            if (Redline.Core.DockTabs["Properties"] is DockTabProperties oTab)
                 oTab.ShowTab();
         }
 

@@ -25,7 +25,6 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.MIP;
     using DradeZa;
     using DradeZa.Annotations;
-    using DradeZa.Bookmarks;
     using DradeZa.Legend;
     using DradeZa.Remote;
     using DradeZa.Util;
@@ -42,9 +41,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Windows.UI.Utilities;
     using Mirilix.Windows.UI.WinForms.Controls;
     using Mirilix.Windows.View;
-    using Mirilix.Windows.View.CAD;
     using Mirilix.Windows.View.Input;
-    using Mirilix.Windows.View.Utilities;
     using Mirilix.Revu.Model.Core;
     using DradeZa.Measurement;
     using Mirilix.Types.Core.Measurements;
@@ -56,6 +53,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Redline = Mirilix.Framework.Redline;
     using Constants = Mirilix.Framework.Constants;
     using MeasureParser = DradeZa.Measurement.MeasureParser;
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
     /// <summary>
     /// Collapsable tool set which contains tools that can be drawn on the screen and edited(Color, fill, width, height) and can be persisted to an XML file and reloaded.
@@ -344,7 +342,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             m_oScaleButton = new ItemButton("ToolChestScale", CoreLoc.Translated.StrSetScale, new MouseEventScorllHandler(OnScaleClick));
             // The upload button has no image or handler. It stays hidden until the spinner or a
             // failure state shows it.
-            m_oUploadToCloudButton = new ItemButton(null, null, null) { Visible = false };
+            m_oUploadToCloudButton = new ItemButton((string)null, null, null) { Visible = false };
             _spinner = new ProgressSpinner();
             // At 100 ms the spinner advances ten times a second.
             _timerUploading = new System.Timers.Timer
@@ -601,16 +599,16 @@ namespace Mirilix.Windows.Tabs.ToolChest
                     {
                         case BBFileAccessResult.NoLockRequired:
                             break;
-                        case BBFileAccessResult.DirectoryNotFound:
+                        case BBFileAccessResult.DirNotFound:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatDirectoryNotFound, m_sPath));
                             return false;
-                        case BBFileAccessResult.AccessDenied:
+                        case BBFileAccessResult.FileAccessDeny:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatAccessDenied, m_sTitle));
                             return false;
                         case BBFileAccessResult.Shared:
                             _messageManager.DoErrorMessage(String.Format(this.ReadOnlyErrorMessage, m_sTitle));
                             return false;
-                        case BBFileAccessResult.Unknown:
+                        case BBFileAccessResult.UnknownAccess:
                             _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.StrFormatUnknownAccess, m_sTitle));
                             return false;
                     }
@@ -2178,7 +2176,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             // when they are shown.
             int lButtonWidth = m_oOverflowButton.Width + ItemButton.DEFAULT_BUTTON_SIZE;
             
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 // When docked on the right, the header starts after the overflow button, which is
                 // drawn at the panel's left edge.
@@ -2225,7 +2223,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             
             int lSelectArea = m_oHeaderBox.Width;
             int lOverflow = 0;
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 m_oOverflowButton.ImageName = "LeftArrow";
                 if (m_bCollapsed)
@@ -2441,7 +2439,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             // otherwise.
             BBRectangle lFlyoutBox = pFlyoutFromHeader ? m_oHeaderBox : m_oIconBox;
             Point lPoint = new Point(lFlyoutBox.Right, lFlyoutBox.Top);
-            if (m_oDockTabToolChest.DockSide == Dock.DockSideEnu.Right)
+            if (m_oDockTabToolChest.DockSide == DockSideEnu.Right)
             {
                 Rectangle lRectangle = Revu.Application.DockContainer.RectangleToScreen(Revu.Application.DockContainer.Bounds);
                 // When docked on the right, the flyout opens one flyout width to the left of the

@@ -26,7 +26,6 @@ using System.Windows.Data;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Mirilix.Framework.Support;
-using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
@@ -1821,7 +1820,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             }
             else
             {
-                pMeasure = Revu.Model.Core.Measurements.DefaultPresetScales.DefaultScale;
+                pMeasure = Mirilix.Revu.Model.Core.Measurements.DefaultPresetScales.DefaultScale;
             }
             var analytics = _toolSetManager.Analytics;
             var inputManager = Redline.Core.InputManager;

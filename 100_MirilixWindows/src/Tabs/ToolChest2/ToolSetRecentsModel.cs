@@ -4,11 +4,9 @@ using System.Linq;
 using System.Windows.Input;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using Mirilix.Windows.ToolChest.File;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
