@@ -20,6 +20,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.XFA;
 using Mirilix.FeatureFlags.Core;
+using Mirilix.Windows.Dialogs.PagesManagement.AutoMark;
 using ZenneTra;
 using DradeZa;
 using DradeZa.Dependencies;

@@ -10,6 +10,7 @@ using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.UI.Support;
+using Mirilix.Framework.User;
 using Mirilix.Revu.Model.Core.KeyboardShortcuts;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
@@ -189,9 +190,9 @@ namespace Mirilix.Windows.User
           }
 
           displayString.Append(featureDisplayValue);
-          var toolMenuItem = new ToolStripMenuItem(displayString.ToString(), currentFeature.Image)
+          var toolMenuItem = new ToolStripMenuItem(displayString.ToString(), currentFeature.ActiveIcon)
             {
-              Enabled = currentFeature.IsEnabled(),
+              Enabled = currentFeature.Enabled,
               Tag = currentFeature,
             };
 
@@ -248,7 +249,7 @@ namespace Mirilix.Windows.User
             List<KeyValuePair<string, string>> properties = new List<KeyValuePair<string, string>>
                 {
                     new KeyValuePair<string, string>("evName", "FindToolsAndCommandsExecuteFeature"),
-                    new KeyValuePair<string, string>("FeatureName", feature.Key),
+                    new KeyValuePair<string, string>("FeatureName", feature.ID),
                 };
 
             _analytics.EventTrack(AnalyticsCategory.FindToolsAndCommands, properties);
@@ -301,7 +302,7 @@ namespace Mirilix.Windows.User
           List<KeyValuePair<string, string>> properties = new List<KeyValuePair<string, string>>
                     {
                         new KeyValuePair<string, string>("evName", "FindToolsAndCommandsExecuteFeature"),
-                        new KeyValuePair<string, string>("FeatureName", feature.Key),
+                        new KeyValuePair<string, string>("FeatureName", feature.ID),
                     };
 
           _analytics.EventTrack(AnalyticsCategory.FindToolsAndCommands, properties);
