@@ -528,7 +528,7 @@ namespace Mirilix.Windows
                 {
                     if (!pSilent)
                     {
-                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedToolSet);
+                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyImportedToolSet);
                         oDialog.ShowDialog(this.ParentWindow);
                     }
                 }
@@ -552,7 +552,7 @@ namespace Mirilix.Windows
                 {
                     if (!pSilent)
                     {
-                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedHatchSet);
+                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyImportedHatchSet);
                         oDialog.ShowDialog(this.ParentWindow);
                     }
                 }
@@ -579,7 +579,7 @@ namespace Mirilix.Windows
                 {
                     if (!pSilent)
                     {
-                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedLineStyleSet);
+                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyImportedLineStyleSet);
                         oDialog.ShowDialog(this.ParentWindow);
                     }
                 }
@@ -617,7 +617,7 @@ namespace Mirilix.Windows
                 {
                     if (!pSilent)
                     {
-                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyAddedToolSet);
+                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyAddedToolSet);
                         oDialog.ShowDialog(this.ParentWindow);
                     }
                 }
@@ -644,7 +644,7 @@ namespace Mirilix.Windows
                 this.m_oHatchSetManager.AddSet(pPath, false);
                 if (!pSilent)
                 {
-                    DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyAddedHatchSet);
+                    DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyAddedHatchSet);
                     oDialog.ShowDialog(this.ParentWindow);
                 }
                 this.m_oHatchSetManager.RefreshDisplay();
@@ -669,7 +669,7 @@ namespace Mirilix.Windows
                 this.m_oLineSetManager.AddSet(pPath, false);
                 if (!pSilent)
                 {
-                    DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyAddedLineStyleSet);
+                    DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyAddedLineStyleSet);
                     oDialog.ShowDialog(this.ParentWindow);
                 }
                 this.m_oLineSetManager.RefreshDisplay();
@@ -715,7 +715,7 @@ namespace Mirilix.Windows
                 {
                     if (!pSilent)
                     {
-                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedProfile);
+                        DialogMessage oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrSuccessfullyImportedProfile);
                         oDialog.ShowDialog(this.ParentWindow);
                     }
                 }

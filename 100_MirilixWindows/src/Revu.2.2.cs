@@ -64,6 +64,17 @@ namespace Mirilix.Windows
         IParentForm,
         IPhotoPreviewModelFactory
     {
+        // The file types the program opens besides PDF, by their (lower-case) extensions.
+        private const string IFC = ".ifc";
+        private const string U3D = ".u3d";
+        private const string PLN = ".pln";
+        private const string BAXExtension = ".bax";
+        private const string BEXExtension = ".bex";
+        private const string BTXExtension = ".btx";
+        private const string BPXExtension = ".bpx";
+        private const string BHXExtension = ".bhx";
+        private const string BLXExtension = ".blx";
+
         /// <summary>
         /// Opens, Prints, Delete or Create files.
         /// </summary>

@@ -879,7 +879,7 @@ namespace Mirilix.Windows
                             
                             // A PDF that failed to open through the document management sites
                             // falls through and is downloaded as a plain URL below.
-                            if(openResult == DradeZa.Documents.DocumentOpenResultEnu.OK)
+                            if(openResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
                                 return true;
                         }
                         else
@@ -908,7 +908,7 @@ namespace Mirilix.Windows
                             DradeZa.Documents.DocumentOpenResultEnu openResult;
                             DMSManager.Open(pUrl, true, true, out openResult, null /* documents */, false, true);
 
-                            if (openResult == DradeZa.Documents.DocumentOpenResultEnu.OK)
+                            if (openResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
                                 return true;
                         }
                         else

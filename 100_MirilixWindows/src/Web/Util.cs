@@ -301,7 +301,7 @@ namespace Mirilix.Windows.Web
         /// <summary>
         /// Like PrepareOpenOrCreateFile, this is marshalled to the main thread. The "SP:" prefix
         /// plus the decoded URL is the path handed to the DMS manager, and only
-        /// DocumentOpenResultEnu.Ok counts as success.
+        /// DocumentOpenResultEnu.Success counts as success.
         /// </summary>
         private static bool PrepareOpenSharePointFile(string url, IWinDMSManager dmsManager)
         {
@@ -313,7 +313,7 @@ namespace Mirilix.Windows.Web
                 DradeZa.Documents.DocumentOpenResultEnu result;
                 dmsManager.Open(file, true, true, out result);
 
-                if (result == DradeZa.Documents.DocumentOpenResultEnu.Ok)
+                if (result == DradeZa.Documents.DocumentOpenResultEnu.Success)
                 {
                     return true;
                 }
