@@ -203,13 +203,13 @@ namespace Mirilix.Windows
                 }
 
                 DockTabs["File Manager"].Refresh();
-                (DockTabs["Bookmarks"] as Tabs.DockTabBookmarks).RefreshDisplay();
-                (DockTabs["Layers"] as Tabs.DockTabLayers).RefreshDisplay();
+                (DockTabs["Bookmarks"] as Mirilix.Framework.Tabs.DockTabBookmarks).RefreshDisplay();
+                (DockTabs["Layers"] as Mirilix.Framework.Tabs.DockTabLayers).RefreshDisplay();
                 (DockTabs["Properties"] as Tabs.DockTabProperties).LoadFileProperties(ActiveDocument);
                 (DockTabs["Properties"] as Tabs.DockTabProperties).RefreshDisplay();                
                 // Signatures and Stitching are refreshed only when they are already loaded.
                 if (DockTabs.IsLoaded("Signatures"))
-                    (DockTabs["Signatures"] as Tabs.DockTabSignatures).RefreshDocument(pDocument);
+                    (DockTabs["Signatures"] as Mirilix.Framework.Tabs.DockTabSignatures).RefreshDocument(pDocument);
 
                 if (DockTabs.IsLoaded("Stitching"))
                     (DockTabs["Stitching"] as Tabs.DockTabStitching).RefreshDocument(pDocument);

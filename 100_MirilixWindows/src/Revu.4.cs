@@ -187,7 +187,7 @@ namespace Mirilix.Windows
 							// rejected with a warning.
 							if (!getPDFPoints.PointsUnique())
 							{
-								DialogShowAgainManager.ShowDialog(Mirilix.Windows.Dialogs.DialogQuestion.DialogQuestionEnum.OK, Mirilix.Windows.Dialogs.DialogMessage.DialogMessageEnum.Warn, Mirilix.Core.Localization.CoreLoc.Translated.WarnAlignPoints, "OverlayAlignPointsWarningMsg");
+								DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warn, Mirilix.Core.Localization.CoreLoc.Translated.WarnAlignPoints, "OverlayAlignPointsWarningMsg");
 								pPage = null;
 								pPoints = null;
 								result = false;

@@ -44,6 +44,8 @@ using Mirilix.Framework.Dialogs;
 using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
+using Mirilix.Core.Localization;
+using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows
 {
@@ -114,7 +116,7 @@ namespace Mirilix.Windows
             User32.DisableProcessWindowsGhosting();
 
             m_oRecentFilesDb = new RecentFilesDb(new BBMutex(RecentFilesDb.RecentFilesMutexKey, true), UtilitiesFactory.Worker.CreateFileSourceFactory());
-            PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
+            Mirilix.Framework.Support.Preferences.PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
 
             // Disable Auto-Hide until everything is loaded
             m_oRevuControl.CachedFullScreen = false;

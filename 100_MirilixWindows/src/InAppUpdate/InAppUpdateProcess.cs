@@ -128,7 +128,7 @@ namespace Mirilix.Windows.InAppUpdate
                 multipleInstanceMutexLockState = multipleInstanceMutex.WaitOneTimed();
                 // Only the holder of the shared update mutex may continue. Any other state means
                 // another instance is updating, so this call silently does nothing.
-                if (multipleInstanceMutexLockState != MutexState.Signaled)
+                if (multipleInstanceMutexLockState != MutexState.Locked)
                     return;
 
                 // A menu request ignores a pending "remind me later"; startup and OCR calls honour
@@ -169,7 +169,7 @@ namespace Mirilix.Windows.InAppUpdate
             {
                 // The mutex is released only when this call acquired it. Releasing a mutex that
                 // isn't owned would throw.
-                if (multipleInstanceMutexLockState == MutexState.Signaled)
+                if (multipleInstanceMutexLockState == MutexState.Locked)
                 {
                     multipleInstanceMutex?.ReleaseMutex();
                 }

@@ -249,7 +249,7 @@ namespace Mirilix.Windows.Menu
                     {
                         // Addresses, subject and body are URL-path-encoded here and decoded by
                         // BBUrlDecode in LoadEmailTemplateFromFilePath. Keep the two sides paired.
-                        writer.WriteElementString("to", to.BBUrlPathEncode());
+                        writer.WriteElementString("to", WebUtil.BBUrlPathEncode(to));
                     }
                 }
 
@@ -258,7 +258,7 @@ namespace Mirilix.Windows.Menu
                 {
                     foreach (string cc in ccEmails)
                     {
-                        writer.WriteElementString("cc", cc.BBUrlPathEncode());
+                        writer.WriteElementString("cc", WebUtil.BBUrlPathEncode(cc));
                     }
                 }
 
@@ -267,7 +267,7 @@ namespace Mirilix.Windows.Menu
                 {
                     foreach (string bcc in bccEmails)
                     {
-                        writer.WriteElementString("bcc", bcc.BBUrlPathEncode());
+                        writer.WriteElementString("bcc", WebUtil.BBUrlPathEncode(bcc));
                     }
                 }
 
@@ -275,13 +275,13 @@ namespace Mirilix.Windows.Menu
                 if (!string.IsNullOrEmpty(emailTemplateModel.Subject))
                 {
                     // An empty subject or body is not written, and it loads back as null.
-                    writer.WriteElementString("subject", emailTemplateModel.Subject.BBUrlPathEncode());
+                    writer.WriteElementString("subject", WebUtil.BBUrlPathEncode(emailTemplateModel.Subject));
                 }
 
                 //body
                 if (!string.IsNullOrEmpty(emailTemplateModel.Message))
                 {
-                    writer.WriteElementString("body", emailTemplateModel.Message.BBUrlPathEncode());
+                    writer.WriteElementString("body", WebUtil.BBUrlPathEncode(emailTemplateModel.Message));
                 }
 
                 writer.WriteEndElement();
@@ -512,7 +512,7 @@ namespace Mirilix.Windows.Menu
             // attachment and with untranslated subject and body.
             if (et != null)
             {
-                PDF.Document doc = null;
+                DradeZa.Document doc = null;
                 List<int> selectedPages = null;
                 DocumentContext dc = Redline.Core.ActiveDocumentContext;
 
@@ -550,7 +550,7 @@ namespace Mirilix.Windows.Menu
                         {
                             DynamicTextTranslater.SetCustomFields(doc.DocumentInfo.GetBuiltAllInInfo());
                         }
-                        DynamicTextTranslater.SetUserOverride(PDF.APreferences.Keg.UserName);
+                        DynamicTextTranslater.SetUserOverride(DradeZa.APreferences.Keg.UserName);
 
                         // An empty subject or body is passed on unchanged, without translation.
                         if (!string.IsNullOrEmpty(emailSubject))   { emailSubject = DynamicTextTranslater.Translate(emailSubject, fileName, fileFullPath); }

@@ -32,7 +32,7 @@ using static Mirilix.FeatureFlags.Core.FeatureFlagsCollection;
 using static DradeZa.APreferences;
 using static DradeZa.Util.PDFUtil;
 using static Mirilix.Windows.View.ReferenceCounters;
-using static Mirilix.Windows.Dock.ADockTabs;
+using static Mirilix.Framework.Dock.ADockTabs;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Windows.Dock;
 using Mirilix.Core.Entitlement;

@@ -1319,7 +1319,7 @@ namespace Mirilix.Windows.Recents
 					// is the object RemoveItem handles.
 					switch (sItem.PinnedFolder.Type)
 					{
-						case PinnedItemType.FixedFolder: this.RemoveItem(this.IsFilePinnedFolder(pRecentItem) as RecentItem); break;
+						case PinnedItemType.Folder: this.RemoveItem(this.IsFilePinnedFolder(pRecentItem) as RecentItem); break;
 						case PinnedItemType.Category:
 							RecentItem sRIF = this.IsFilePinnedCategory(sItem.PinnedFolder.Path, pRecentItem) as RecentItem;
 							if (sRIF != null)
@@ -1349,7 +1349,7 @@ namespace Mirilix.Windows.Recents
          {
             // An empty category name pins the file to its own folder; otherwise the category name
             // is used as the folder key.
-            PinnedItemType sType = String.IsNullOrEmpty(pCategoryName) ? PinnedItemType.FixedFolder : PinnedItemType.Category;
+            PinnedItemType sType = String.IsNullOrEmpty(pCategoryName) ? PinnedItemType.Folder : PinnedItemType.Category;
             String sPath = String.IsNullOrEmpty(pCategoryName) ? pPath : pCategoryName;
 
             RecentFilesDb sRFDB = Revu.Application.RecentFilesDb;
@@ -1400,7 +1400,7 @@ namespace Mirilix.Windows.Recents
 
                Cursor sCursor = Revu.Application.RevuControl.Cursor;
                Revu.Application.RevuControl.Cursor = Cursors.WaitCursor;
-               sRFDB.ClearPinnedItems(pCategory ? PinnedItemType.Category : PinnedItemType.FixedFolder);
+               sRFDB.ClearPinnedItems(pCategory ? PinnedItemType.Category : PinnedItemType.Folder);
                Revu.Application.RevuControl.Cursor = sCursor;
 
                if (pCategory)
@@ -1470,13 +1470,13 @@ namespace Mirilix.Windows.Recents
                      case PinnedItemType.Category:
                         this.m_oRIPinnedCategory = null;
                         break;
-                     case PinnedItemType.FixedFolder:
+                     case PinnedItemType.Folder:
                         this.m_oRIPinnedFolder = null;
                         break;
-                     case PinnedItemType.FileInCategory:
+                     case PinnedItemType.File:
                         // For a file in a category, the type of its parent decides which cache is
                         // stale.
-                        if (sRIPF.PinnedFile.PinnedFolder.Type == PinnedItemType.FixedFolder)
+                        if (sRIPF.PinnedFile.PinnedFolder.Type == PinnedItemType.Folder)
                         {
                            this.m_oRIPinnedFolder = null;
                         }
@@ -1494,7 +1494,7 @@ namespace Mirilix.Windows.Recents
                   // has each of its files deleted one by one.
                   if (sRIF.PinnedFolder != null)
                   {
-                     if (sRFDB.Delete(sRIF.PinnedFolder) == PinnedItemType.FixedFolder)
+                     if (sRFDB.Delete(sRIF.PinnedFolder) == PinnedItemType.Folder)
                      {
                         this.m_oRIPinnedFolder = null;
                      }

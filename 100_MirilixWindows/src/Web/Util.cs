@@ -374,7 +374,7 @@ namespace Mirilix.Windows.Web
                             ? DownloadResultType.Success
                             : DownloadResultType.Failure));
 
-                    progressbar.RequestCloseAsync(BBDialogResult.Ok);
+                    progressbar.RequestCloseAsync(BBDialogResult.OK);
                 };
 
             // When the user cancels progress, then any currently running download is aborted.

@@ -15,7 +15,7 @@ using Mirilix.Windows.Profiles;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Core.Utilities.Interfaces;
 using System.Windows.Interop;
-using Report = DradeZa.Util.PDFUtil.Report;
+using static DradeZa.Util.PDFUtil;
 using Mirilix.Utilities.JSON;
 using Mirilix.Redline.Support.Preferences;
 

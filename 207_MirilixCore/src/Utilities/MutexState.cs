@@ -20,6 +20,9 @@ namespace Mirilix.Core.Utilities
         /// <summary>
         /// Returned when the lock could not be obtained at all.
         /// </summary>
-        Failed      = 0x03      // Failed - app-level lock failed, was a rogue thread that might not even joined
+        Failed      = 0x03,     // Failed - app-level lock failed, was a rogue thread that might not even joined
+
+        // Not yet tried
+        Uninitialized = 0x04    // Uninitialized - the state a caller holds before its first wait
     }
 }

@@ -122,6 +122,11 @@ namespace Mirilix.Utilities.JSON
             get { return mObjects[pKey]; }
         }
 
+        public bool ContainsKey( string pKey )
+        {
+            return mObjects.ContainsKey( pKey );
+        }
+
         public bool TryGetObject( string pKey, out JSONBase pObj )
         {
             return mObjects.TryGetValue( pKey, out pObj );
