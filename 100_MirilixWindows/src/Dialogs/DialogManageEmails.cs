@@ -2,7 +2,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities.GUI;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Support.EmailTemplatesManager;
+using static Mirilix.Windows.Support.EmailTemplatesManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Dialogs
 				{
 					string message = string.Format(Resources.StrWouldYouLikeToSave, currentTemplateName);
 					DialogQuestion dialogQuestion = new DialogQuestion();
-					dialogQuestion.SetupQuestion(Resources.StrSaveTemplate, message, DialogQuestion.DialogQuestionEnum.YesNo);
+					dialogQuestion.SetupQuestion(Resources.StrSaveTemplate, message, DialogQuestion.DialogQuestionEnum.Yes_No);
 					if (dialogQuestion.ShowDialog(this) == DialogResult.Yes && !SaveTemplate(currentTemplateName))
 					{
 						return false;

@@ -30,16 +30,12 @@ using DradeZa.Measurement;
 using DradeZa.OptionalContent;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using Mirilix.Revu.Extensions;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentView.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.ToolChest.Compatibility;
 using Mirilix.Revu.Model.Core.Measurements;
-using Mirilix.Revu.Service.Actions;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Values;
 using SelviDex.Toolchest;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
@@ -69,17 +65,20 @@ using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded;
 using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded.Extensions;
 using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded.Extensions.Array;
 using Mirilix.Windows.Tabs.PropertyPanels;
-using Mirilix.Windows.Tabs.PropertyPanels.Multi;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Tools.TakeOff;
 using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Redline.DockTabs.ToolChest;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+    using MeasureParser = DradeZa.Measurement.MeasureParser;
+    using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 
     public class DockTabToolChestViewModel : ViewModel, IUserSettings, IWheelControl, IDockTabDataContext
     {
@@ -1935,7 +1934,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     SetInteractiveMode(selectedItem);
 
-                    DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                    DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                     d.RefreshDisplay();
                     d.LightRefresh();
                 }
@@ -1965,7 +1964,7 @@ namespace Mirilix.Windows.Tabs
                     {
                         InputManager.SetDefaultInteraction();
                     }
-                    DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                    DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                     d.RefreshDisplay();
                     d.LightRefresh();
                 }
@@ -1996,7 +1995,7 @@ namespace Mirilix.Windows.Tabs
                     Redline.Core.TempAnnotation = null;
                 }
 
-                DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                 d.RefreshDisplay();
                 d.LightRefresh();
             }

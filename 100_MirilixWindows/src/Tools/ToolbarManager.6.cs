@@ -25,10 +25,14 @@ using Mirilix.Core.Entitlement;
 using System.Diagnostics.CodeAnalysis;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering.BB3D;
+using Mirilix.Framework.Dialogs;
 
 
 namespace Mirilix.Windows.Tools
 {
+    using Constants = Mirilix.Framework.Constants;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// This class is a singleton used to manage toolbar items in a RevuDocument window.
     /// </summary>
@@ -212,7 +216,7 @@ namespace Mirilix.Windows.Tools
                 string sForcedPageLabel = "";
                 bool bFileNameForced = false;
 
-                Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabLookup[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
                 // Inside a page set, the index, total and label come from the set rather than from
                 // the document's own pages.
                 if (oPageSetPage != null && oPageSetPage.IsInPageSet(oDocument))
@@ -358,7 +362,7 @@ namespace Mirilix.Windows.Tools
                     DocumentContext oDocContext = Redline.Core.ActiveDocumentContext;
                     if (oDocContext != null)
                     {
-                        Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabLookup[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                        Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
                         if (oPageSetPage != null)
                         {
                             if (oPageSetPage.IsInPageSet(oDocContext.Document))

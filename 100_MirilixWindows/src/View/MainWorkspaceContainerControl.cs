@@ -16,7 +16,7 @@ using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.UI;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Forms;
@@ -25,6 +25,7 @@ using DradeZa.OptionalContent;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Windows.Dependencies;
+using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PageSet;
@@ -33,15 +34,22 @@ using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PackageTab;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
+using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.NavBar;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Windows.DMS;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
     public sealed class MainWorkspaceContainerControl : UserControl, IEnumerable<WorkspaceControl>, IViewContainer, IUserResizeListener
     {
         #region Member Variables

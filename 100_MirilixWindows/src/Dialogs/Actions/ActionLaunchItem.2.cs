@@ -8,6 +8,8 @@ using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Editable item for launching a file; the path is kept absolute and made relative to the
     /// active document again when the action is built.
@@ -32,6 +34,12 @@ namespace Mirilix.Windows.Dialogs.Actions
                 if (dir != null && dir != "")
                     m_sFileName = Win32Util.GetFullPath(dir, m_sFileName);
             }
+        }
+
+        public ActionLaunchItem(string pFileName, bool pIsRelative)
+        {
+            m_sFileName   = pFileName;
+            m_bIsRelative = pIsRelative;
         }
 
         public ActionLaunchItem(XElement pXel)

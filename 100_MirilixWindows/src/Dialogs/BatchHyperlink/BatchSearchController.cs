@@ -1,6 +1,5 @@
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Application.Utilities;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
@@ -13,15 +12,11 @@ using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
-using DradeZa.FormFields;
 using DradeZa.OptionalContent;
-using DradeZa.StickyNotes;
 using DradeZa.Util;
-using Mirilix.Windows.AutoMark.AutomarkUtil;
-using Mirilix.Windows.Controls.SideTabPanel.ShowGrid;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
-using Mirilix.Windows.OptionalContent;
 using Mirilix.Windows.Support.Search;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.Tabs.Search;
@@ -32,9 +27,19 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Search;
+using Mirilix.Framework.Tabs.PageSet;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class BatchSearchController
     {
         private readonly PageSetBEXFile m_oPageSetBEXFile;
@@ -93,7 +98,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         /// <summary>
         /// The page the sample text is on.
         /// </summary>
-        public PDF.Page AutomarkPage { get; private set; }
+        public DradeZa.Page AutomarkPage { get; private set; }
 
         /// <summary>
         /// All the documents that have been opened to search.
@@ -244,12 +249,12 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         {
             // Saving needs the Sets tab to be loaded and of the page-set type. If it is not,
             // nothing is saved and false is returned.
-            if (!Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (!Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 return false;
             }
 
-            var setTab = Redline.Core.DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+            var setTab = Redline.Core.DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
             if (setTab == null)
             {
                 return false;
@@ -649,7 +654,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                     alreadyLoaded = false;
                     doc = _dmsManager.Open(pPath, false, false, out var xishRes, pTempDocuments, false, true, true);
                     // A failed open returns without adding this file's share of progress.
-                    if (xishRes != Documents.DocumentOpenResultEnu.Succeed)
+                    if (xishRes != Documents.DocumentOpenResultEnu.Success)
                     {
                         return;
                     }
@@ -1255,7 +1260,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                             var (result,rect, _, _,didQuads,_) = annotationSet;
                             var pagNum = result.Page;
                             pagNum.Annotations.Load();
-                            var square = pagNum.Annotations.Add(PDF.Annotations.AnnotationTypeEnu.Square) as AnnotationSquare;
+                            var square = pagNum.Annotations.Add(DradeZa.Annotations.AnnotationTypeEnu.Square) as AnnotationSquare;
                             var defaultMarkup =
                                 Revu.Application.DefaultsManager.GetDefaultAnnotation(
                                     "AddInkHighlight") as AnnotationMarkup;
@@ -1296,7 +1301,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                         var defaultHyperlinkAnnotation =
                                 Revu.Application.DefaultsManager.GetDefaultAnnotation(
                                     "AddLink") as AnnotationHyperlink;
-                        var hyperlink = pagNum.Annotations.Add(PDF.Annotations.AnnotationTypeEnu.Link, defaultHyperlinkAnnotation) as AnnotationHyperlink;
+                        var hyperlink = pagNum.Annotations.Add(DradeZa.Annotations.AnnotationTypeEnu.Link, defaultHyperlinkAnnotation) as AnnotationHyperlink;
                         // Without a stored default link style, the new link gets a zero border so
                         // it is invisible unless highlighting sets a style below.
                         if (defaultHyperlinkAnnotation == null)
@@ -1754,7 +1759,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                         try
                         {
                             openDoc = _dmsManager.Open(filename, false, false, out var xishRes, null, false, true, true);
-                            if (xishRes != Documents.DocumentOpenResultEnu.Succeed)
+                            if (xishRes != Documents.DocumentOpenResultEnu.Success)
                             {
                                 continue;
                             }

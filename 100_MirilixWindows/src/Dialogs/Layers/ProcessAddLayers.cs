@@ -9,25 +9,24 @@ using Mirilix.Fonts;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using System.Diagnostics;
-using Mirilix.Svc.Document.Comparison;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Annotations;
-using DradeZa.Content.Filters;
 using DradeZa.Document.PageTransitions;
-using DradeZa.Docutrain.Dialog.Controls.ReportBlocks;
-using DradeZa.HybridCloud;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFUtil;
 using Mirilix.Preview;
-using Mirilix.Windows.Dialogs.ImPrint;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Core.Localization;
+using UniqueID = DradeZa.UniqueID;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// Builds one document from a target layer plus stacked add layers, recolouring and unflattening
   /// pages on the way, then saves or activates the result.

@@ -11,21 +11,24 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Windows.Support;
 
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
-using static Mirilix.Windows.Support.DialogQuestion;
-using static Mirilix.Windows.Support.DialogMessage;
+using static Mirilix.Framework.Dialogs.DialogQuestion;
+using static Mirilix.Framework.Dialogs.DialogMessage;
 using Mirilix.Core.Framework;
 using Mirilix.Windows.DMS;
 using Mirilix.Core.Utilities.Extensions;
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Revu.ViewModel.Core;
+using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Labels each page in the range with its bookmark title or with the text found in a chosen
     /// region, then rebuilds the markups whose labels show the "Page" column.

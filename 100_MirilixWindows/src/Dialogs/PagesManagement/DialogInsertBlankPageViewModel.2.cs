@@ -14,9 +14,7 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.Dialogs.CachedFile;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Content.Thumbnails.ViewModel;
 using Redline.Core;
 using System;
 using System.Collections.Generic;
@@ -28,9 +26,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using ViewPage = DradeZa.Page;
+using Mirilix.Framework.Dialogs;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Drives the insert-page dialog for both a new document and insertion into an open one. Page
     /// size is held internally in points and shown in the selected unit.

@@ -22,7 +22,6 @@ using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
@@ -32,9 +31,17 @@ using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.View;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class FileSelectorViewModel : ViewModel, IFileSelectorViewModel
     {
         #region - Constants/Fields -
@@ -93,7 +100,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         // is refused with a notice.
                         if (doc.Document.IsNew)
                         {
-                            DialogService.ShowAlert(null, CoreLoc.Translated.WarnStrBatchSummaryNewFiles, AlertButtons.OK, AlertIcons.Information);
+                            DialogService.ShowAlert(null, CoreLoc.Translated.WarnStrBatchSummaryNewFiles, AlertButtons.Ok, AlertIcons.Information);
                             return;
                         }
                     }
@@ -378,7 +385,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                             errorStr,
                             failedFolders.ToString()
                         );
-                        DialogService.ShowAlert(null, message, AlertButtons.OK, AlertIcons.Warning);
+                        DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
                     }
 
                     // The checkout state is read before AddFiles, because the add may check files
@@ -435,7 +442,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                 errorStr,
                                 failedFolders.ToString()
                             );
-                            DialogService.ShowAlert(null, message, AlertButtons.OK, AlertIcons.Warning);
+                            DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
                         }
 
                         this.AddFiles(filePaths.ToArray());
@@ -591,9 +598,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             this.NewItems.Clear();
 
             PageSetBEXFile pageSetBEXFile = null;
-            if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
-                pageSetBEXFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetBEXFile;
+                pageSetBEXFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet)?.PageSetBEXFile;
             }
 
             // Without a loaded page set this behaves like a plain add.
@@ -721,12 +728,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private bool CanAddOpenSet()
         {
-            if (Redline.Core == null || Redline.Core.DockTabLookup == null || !Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core == null || Redline.Core.DockTabs == null || !Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 return false;
             }
 
-            var tabSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+            var tabSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
             if (tabSet?.PageSetBEXFile?.DocumentCount > 0)
             {
                 foreach (var tabDoc in tabSet.PageSetBEXFile.GetPageSetDocuments())
@@ -892,7 +899,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     initialLoadFilename = dmsFile[0].LocalFileName;
                     if (string.Compare(Path.GetExtension(initialLoadFilename), ".bcx", ignoreCase: true) != 0)
                     {
-                        DialogService.ShowAlert(null, CoreLoc.Translated.ErrStrPleaseChooseBCXFile, AlertButtons.OK, AlertIcons.Warning);
+                        DialogService.ShowAlert(null, CoreLoc.Translated.ErrStrPleaseChooseBCXFile, AlertButtons.Ok, AlertIcons.Warning);
                         return;
                     }
                     break;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Mirilix.Core;
-using Mirilix.Core.Globalization;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
@@ -20,10 +19,11 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
-using DialogResult = Mirilix.Revu.ViewModel.Core.DialogResult;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// A view model mirrored towards revu's ToolSetManageDlg
     /// </summary>

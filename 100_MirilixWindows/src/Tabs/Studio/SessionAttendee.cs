@@ -12,13 +12,13 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	/// <summary>
 	/// One attendee row in the session panel. It is refreshed from key/value data sent by the
 	/// session, and its static members keep the user's custom status list in preferences.
@@ -90,7 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 				}
 
-				PreferenceKeg.SessionStatuses = joined;
+				DradeZa.APreferences.Keg.SessionStatuses = joined;
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		/// </summary>
 		public static List<String> SessionStatusesCache(bool pIncludeDefaults, bool pIncludeCustomize)
 		{
-			String statuses = PreferenceKeg.SessionStatuses;
+			String statuses = DradeZa.APreferences.Keg.SessionStatuses;
 
 			List<String> result = new List<string>();
 			if (!String.IsNullOrEmpty(statuses))
@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					}
 				}
 
-				PreferenceKeg.SessionStatuses = joined;
+				DradeZa.APreferences.Keg.SessionStatuses = joined;
 				return true;
 			}
 
@@ -406,7 +406,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				if (pAlert)
 				{
 					m_oSessionAttendees.Alert();
-					if (PreferenceKeg.SessionEnableSounds)
+					if (DradeZa.APreferences.Keg.SessionEnableSounds)
 					{
 						if (m_bOnLine)
 							CSounds.Play(CSounds.SoundEnum.ON_LINE);

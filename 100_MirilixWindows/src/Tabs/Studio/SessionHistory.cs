@@ -13,7 +13,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities.Interop;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Models;
@@ -22,6 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using static Mirilix.Framework.Redline;
 	public class SessionHistory : ASessionPanel
 	{
 		#region constants
@@ -454,11 +454,11 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				// The sound plays only for chat entries; the alert and flash happen for every
 				// entry type from others.
-				if (PreferenceKeg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
+				if (DradeZa.APreferences.Keg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
 					CSounds.Play(CSounds.SoundEnum.IM);
 				Alert();
 
-				if (PreferenceKeg.SessionEnableFlash)
+				if (DradeZa.APreferences.Keg.SessionEnableFlash)
 				{
 					Form form = Revu.Application.FindForm();
 					if (form != null)
@@ -598,7 +598,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				return;
 
 			for (int i = 0; i < m_oButtons.Count; ++i)
-				if (m_oButtons[i].OnMouseDown(pParent, pArgs, 0/* offset */ ) == true)
+				if (m_oButtons[i].Click(pParent, pArgs, 0/* offset */ ) == true)
 					break;
 		}
 
@@ -611,7 +611,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				mouseloc = new Point(-10, int.MinValue);
 
 			foreach( ItemButton button in m_oButtons )
-				if (button.OnMouseMove(pParent, mouseloc))
+				if (button.CheckOverChanged(pParent, mouseloc))
 					hover = true;
 
 			// invalidate parent

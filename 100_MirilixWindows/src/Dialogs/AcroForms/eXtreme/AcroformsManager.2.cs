@@ -6,14 +6,13 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Dock.eXtreme;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.User;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add.Acroforms;
-using Mirilix.Windows.View.Input.Edit.Acroforms;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -27,8 +26,12 @@ using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using DradeZa.Security;
 using DradeZa.Annotations;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
+	using Redline = Mirilix.Framework.Redline;
 
 	public class AcroformsManager {
 		#region Constants
@@ -227,7 +230,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 			// Deletion is routed through the Acroforms dock tab; if that tab is missing, nothing
 			// is deleted.
-			var tab = Redline.Core.DockTabLookup["Acroforms"] as DockTabAcroforms;
+			var tab = Redline.Core.DockTabs["Acroforms"] as DockTabAcroforms;
 
 			if (tab == null)
 				return;
@@ -320,7 +323,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 				pProgress.Message = y.Item2;
 			};
 			try {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ProcessStarted");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ProcessStarted");
 				var options = new FormDetectionOptions();
 				// A FormDetectionOptions.json in the preference folder overrides the default
 				// detection options.
@@ -351,7 +354,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 				}
 			}
 			catch (Exception e) {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
 				invoker.Invoke(() => PDFUtil.Report.Err(e));
 			}
 
@@ -396,7 +399,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 				if (!hasText) {
 					var dialog = new DialogQuestion();
-					var productName = Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+					var productName = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
 					var message = string.Format(CoreLoc.Translated.StrNoTextOCRPrompt, Path.GetFileName(doc.LocalFileName));
 					dialog.SetupQuestion(productName, message, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
 
@@ -412,7 +415,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 			}
 			catch (Exception ex) {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
 				PDFUtil.Report.Err(ex);
 			}
 
@@ -427,7 +430,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 		}
 
 		void Acroforms() {
-			((DockTabAcroforms)Redline.Core.DockTabLookup["Acroforms"]).ShowTab();
+			((DockTabAcroforms)Redline.Core.DockTabs["Acroforms"]).ShowTab();
 			_inputManager.SetCurrentInteraction("AddAcroformField");
 		}
 

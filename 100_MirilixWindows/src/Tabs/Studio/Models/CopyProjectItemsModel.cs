@@ -6,11 +6,14 @@ using System.Threading;
 using Mirilix.Windows.Properties;
 
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// A task that wraps all the details of copying a collection of Studio project items.
     /// </summary>
@@ -128,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     // The message shows the source name, not the renamed one that failed the
                     // check.
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, currentFile.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, currentFile.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));
@@ -257,7 +260,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 if (!NameLengthSpec.IsSpecifiedBy(uniqueName))
                 {
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));
@@ -326,7 +329,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // The same length rule applies at every depth.
                 if (!NameLengthSpec.IsSpecifiedBy(uniqueName))
                 {
-                    throw new NotSupportedException(String.Format(Resources.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
+                    throw new NotSupportedException(String.Format(CoreLoc.Translated.ErrStrUnableToCopyXBecauseTheDestinationNameIsTooLong, file.Name));
                 }
 
                 RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrCopyingDot3X, uniqueName));

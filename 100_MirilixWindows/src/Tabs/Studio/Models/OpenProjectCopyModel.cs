@@ -3,9 +3,12 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
+using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Downloads a project file if needed and makes it the active document, reporting download
     /// progress and honouring cancel.

@@ -17,9 +17,12 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Services;
 using System.Diagnostics;
+using Mirilix.Utilities.Cryptography;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     /// Opens one revision of a project file: a copy that is already loaded is activated, otherwise
     /// the revision is downloaded and opened.

@@ -9,11 +9,11 @@ using System.IO;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Cache.Utilities;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Extensions;
@@ -22,14 +22,18 @@ using Revu;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
-using Mirilix.Studio.Client.JWT;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System.Text;
+using Mirilix.Windows.Tabs.Studio.Projects.PendingChanges;
 using Application = Revu.Application;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermissionType;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class ProjectContext : IProjectContext
 	{
 		public event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;
@@ -101,7 +105,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// Only documents backed by a studio project document are considered. A match requires
 			// the same file ID and the requested document type.
-			var allStudioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
+			var allStudioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
 			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.ID == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
 		}
 
@@ -150,7 +154,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// The invitation text uses the signed-in account's email and the project's public ID;
 			// it replaces the clipboard contents.
-			var projectUrl = "https://" + PreferenceKeg.StudioURL + "/join.html?ProjectID=" + PublicID;
+			var projectUrl = "https://" + APreferences.Keg.StudioURL + "/join.html?ProjectID=" + PublicID;
 			var builder = new StringBuilder();
 
 			builder.AppendLine(string.Format(Resources.StrYouHaveBeenInvitedByXToJoinAMirilixStudioProject, StudioManager.Credentials.Email));
@@ -570,10 +574,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public bool Leave()
 		{
 			// Nothing is done while the application itself is shutting down.
-			if (Core.Closing)
+			if (Redline.Core.Closing)
 				return false;
 
-			var studioDocuments = Core.Documents.Where(d => (d.DMSDocument is DMSStudioProjectDocument)).ToList();
+			var studioDocuments = Redline.Core.Documents.Where(d => (d.DMSDocument is DMSStudioProjectDocument)).ToList();
 			// Documents are closed only if the user accepts closing all of them. ProjectLeftEvent
 			// is raised even when some fail to close, and the return value reports whether all of
 			// them did.
@@ -581,7 +585,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				foreach (var studioDocument in studioDocuments)
 				{
-					Core.Documents.Close(studioDocument, false);
+					Redline.Core.Documents.Close(studioDocument, false);
 				}
 
 				this.Raise(ProjectLeftEvent, new ProjectLeftEventArgs(this));
@@ -592,7 +596,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		public void SaveChangesAndLeaveAbruptly()
 		{
-			if (Core.Closing)
+			if (Redline.Core.Closing)
 				return;
 
 			//since leaving the project will close documents, which may raise dispose events,
@@ -603,7 +607,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				return;
 			}
 
-			var studioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
+			var studioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
 			var projectFiles = studioDocuments.Select(d => d.DMSDocument as DMSStudioProjectDocument).Select(p => p.ProjectFile).ToList();
 
 			foreach (var projectFile in projectFiles)
@@ -629,7 +633,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					// SkipClose is set before Close so that the normal close handling is bypassed
 					// for an abrupt leave.
 					docToBeClosed.SkipClose = true;
-					Core.Documents.Close(docToBeClosed.Document, false);
+					Redline.Core.Documents.Close(docToBeClosed.Document, false);
 				}
 			}
 		}
@@ -1663,7 +1667,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public String GetWorkingCopyPathFor(IProjectFile targetFile)
 		{
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
-			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, Email);
 			// A pending change keeps its own ID and name. The working copy path follows those, not
 			// the file's current name, so a renamed file still finds its edited copy.
 			if (item != null)
@@ -1675,7 +1679,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			// Both local copies are keyed by a per-server, per-user code, so different accounts
 			// never share files on disk.
-			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, Email);
 			return StudioPathUtil.ProjectCopyPath(userCode, targetFile.ID, targetFile.Name);
 		}
 

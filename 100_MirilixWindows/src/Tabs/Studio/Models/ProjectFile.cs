@@ -8,10 +8,12 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Utilities.IO;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
 	public class ProjectFile : IProjectFile, IProjectItem
 	{
 		private bool _checkAvailabilityOfProjectCopyFile;
@@ -62,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		public string TempFilePath()
 			{
-				var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, StudioManager.Credentials.Email);
+				var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(APreferences.Keg.StudioURL, StudioManager.Credentials.Email);
 				return StudioPathUtil.TempFilePath(userCode, GUID);
 			}
 

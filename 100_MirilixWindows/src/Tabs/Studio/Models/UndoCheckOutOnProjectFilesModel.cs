@@ -7,9 +7,13 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
+using Mirilix.Core.Localization;
+using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+
     /// <summary>
     ///     Task that undoes checkout on a set of <see cref="IStudioProjectFile" />
     /// </summary>
@@ -136,7 +140,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     // is rethrown with its original stack.
                     if (mRevokeCheckout && e.ErrorCode == 22004)
                     {
-                        throw new InvalidOperationException(string.Format(Resources.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
+                        throw new InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrUnableToRevokeCheckoutForXBecauseItIsNotCurrentlyLockedForEdit, projectFile.Name));
                     }
                     // Any failure stops the whole batch, and files processed earlier stay undone.
                     throw;

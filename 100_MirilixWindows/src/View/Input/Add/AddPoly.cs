@@ -21,6 +21,7 @@ using Mirilix.Windows.UI.Utilities;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Drawing tool that turns a clicked point list into a polyline, polygon, cloud or Cloud9
     /// markup on the active page, chosen by the poly type given at construction.
@@ -244,14 +245,14 @@ namespace Mirilix.Windows.View.Input.Add
                     }
                     break;
                 case PolyTypeEnum.Cloud:
-                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud))
+                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.PolygonCloud))
                     {
                         tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud, null) as AnnotationPolygon;
                         cleaned = true;
                     }
                     break;
                 case PolyTypeEnum.Cloud9:
-                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud9))
+                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.PolygonCloud9))
                     {
                         tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud9, null) as AnnotationPolygon;
                         cleaned = true;

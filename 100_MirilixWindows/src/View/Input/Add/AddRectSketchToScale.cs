@@ -16,9 +16,11 @@ using Mirilix.Windows.UI.Utilities;
 using System;
 using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Sketch-to-scale tool: a dragged rectangle becomes a four-corner area measurement, after the
     /// page scale is checked or set.

@@ -25,9 +25,12 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class MeasureAngle : MeasureSegmentsInteraction, IAddAnnotation
 	{
 		private enum MeasureDataDisplayCase

@@ -27,9 +27,12 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using WinExtentions = Mirilix.Windows.Support.WinExtentions;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	using PDF = DradeZa;
 	public class MeasureArea : MeasureSegmentsInteraction, IAddAnnotation
 	{

@@ -36,11 +36,14 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using Mirilix.Framework.Support.Annotations;
 
 #endregion
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Measure Count interaction mode.
 	/// </summary>

@@ -50,9 +50,14 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Text;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Dock;
+using static Mirilix.Framework.Support.Annotations.RichText.RichTextStore;
+using Mirilix.Framework.Support.SpellCheck;
 
 namespace Mirilix.Windows.View.Input.Text
 {
+    using Redline = Mirilix.Framework.Redline;
   using PDF = DradeZa;
   /// <summary>
   /// This class represents the single text editing tool

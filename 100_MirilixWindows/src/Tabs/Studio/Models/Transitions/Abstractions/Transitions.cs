@@ -1,4 +1,4 @@
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
@@ -45,8 +45,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
-    using DradeZa.DocComponents;
+    using Mirilix.Framework.DocComponents;
     using Abstractions;
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
 
     public class SyncTransition : Transition
     {
