@@ -639,7 +639,7 @@ namespace Mirilix.Windows
 
             if (hasLoadingDocument)
             {
-                Mirilix.Windows.Dialogs.DialogMessage msg = new Mirilix.Windows.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Warn, CoreLoc.Translated.StrSavingFileCanNotCloseAtThisTime);
+                Mirilix.Framework.Dialogs.DialogMessage msg = new Mirilix.Framework.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Warn, CoreLoc.Translated.StrSavingFileCanNotCloseAtThisTime);
                 msg.ShowDialog(this.ParentWindow);
 
                 return false;

@@ -178,7 +178,7 @@ namespace Mirilix.Windows.Menu
 			Redline.Core.PreferenceManager.Register("Bar", this, false);
 			Redline.Core.PreferenceManager.OnLoaded += OnPreferencesLoaded;
 			Redline.Core.InputManager.MouseDownEvent += OnInputMouseDown;
-			Revu.Application.ᐁ().OnUpdated += UpdateSecurityPolicies;
+			Revu.Application.DocSecurityPolicyManager.OnUpdated += UpdateSecurityPolicies;
 			Redline.Core.OnFullScreenToggle += HandleFullScreenToggle;
 			Mirilix.Framework.Redline.Core.OnFullScreenInitialLoad += HandleFullScreenInitialLoad;
 		}
@@ -212,7 +212,7 @@ namespace Mirilix.Windows.Menu
 			//update the document security policies
 			if (mSecurityDropDown == null) return;
 
-			List<string> lSecurityPolicies = Revu.Application.ᐁ().DocSecurityPolicyNames;
+			List<string> lSecurityPolicies = Revu.Application.DocSecurityPolicyManager.DocSecurityPolicyNames;
 			// A blank first name is dropped. Blank names elsewhere in the list are kept.
 			if(lSecurityPolicies.Count > 0 && String.IsNullOrEmpty(lSecurityPolicies[0])) lSecurityPolicies.RemoveAt(0);
 
@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Menu
 			{
 				lMenuItem = new ToolStripMenuItem(lSecurityPolicy);
 				lMenuItem.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
-				lMenuItem.Click += Revu.Application.ᐁ().OnSetSecurity;
+				lMenuItem.Click += Revu.Application.DocSecurityPolicyManager.OnSetSecurity;
 				mSecurityDropDown.Items.Add(lMenuItem);
 			}
 		}

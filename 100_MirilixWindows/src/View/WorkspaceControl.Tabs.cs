@@ -304,6 +304,7 @@ namespace Mirilix.Windows.View
         {
             _tabHeaders.Insert(Math.Min(Math.Max(pIndex, 0), _tabHeaders.Count), pTabHeader);
             _panelHeader.Controls.Add(pTabHeader);
+            pTabHeader.WorkspaceControl = this;
             InvalidateHeaders();
         }
 
@@ -349,6 +350,7 @@ namespace Mirilix.Windows.View
             _panelHeader.Controls.Remove(pTabHeader);
             _tabHeaders.Remove(pTabHeader);
             _tabHeadersActivated.Remove(pTabHeader);
+            pTabHeader.WorkspaceControl = null;
 
             if (wasActive)
             {
