@@ -117,6 +117,7 @@ namespace Mirilix.Windows
 
             m_oRecentFilesDb = new RecentFilesDb(new BBMutex(RecentFilesDb.RecentFilesMutexKey, true), UtilitiesFactory.Worker.CreateFileSourceFactory());
             Mirilix.Framework.Support.Preferences.PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
+            NamedUserTokenCache = new Support.NamedUserTokenCache(UtilitiesFactory.Worker.GetLogger(), EntitlementService);
 
             // Disable Auto-Hide until everything is loaded
             m_oRevuControl.CachedFullScreen = false;
@@ -175,7 +176,7 @@ namespace Mirilix.Windows
             // state in sync across instances.
             MultiRevuManager.RegisterCommand("RefreshUser", (s, dict) =>
             {
-                Redline.Core.NamedUserTokenCache.Refresh();
+                NamedUserTokenCache.Refresh();
             });
 
             // A machine-license cache refresh from another instance is handled by re-raising the
@@ -199,6 +200,11 @@ namespace Mirilix.Windows
         /// gets the main revu application window (FormRedline)
         /// </summary>
         private FormRedline MainWindow => (RevuControl.Parent as FormRedline);
+
+        /// <summary>
+        /// The signed-in user's tokens; built with Revu, before its managers, which sign in through it.
+        /// </summary>
+        public INamedUserTokenCache NamedUserTokenCache { get; }
 
         #endregion
 
