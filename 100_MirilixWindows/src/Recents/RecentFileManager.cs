@@ -1232,7 +1232,7 @@ namespace Mirilix.Windows.Recents
 					}
 
 					//Checks if the path is a studio project
-					if (DMSManager.IsStudioProject(DMSManager.DMSStringDecodeHex(rawPath)) && _entitlementService.IsFeatureEnabled("Collaboration.StudioAccess") == false)
+					if (DMSManager.Get().IsStudioProject(DMSManager.DMSStringDecodeHex(rawPath)) && _entitlementService.IsFeatureEnabled("Collaboration.StudioAccess") == false)
 					{
 						_messageManager.DoErrorMessage(CoreLoc.Translated.StrYouMustBeSignedInToRevuToAccessThisResource);
 						return false;

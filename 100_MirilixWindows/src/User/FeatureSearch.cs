@@ -11,6 +11,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Framework.User;
+using Mirilix.Utilities.GUI;
 using Mirilix.Revu.Model.Core.KeyboardShortcuts;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
