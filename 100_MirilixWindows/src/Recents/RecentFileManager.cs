@@ -596,7 +596,7 @@ namespace Mirilix.Windows.Recents
 
                // SharePoint and Studio paths use '/' as the separator, so they are split at the
                // last slash; a path with no slash becomes a file name with an empty folder.
-               if (DMSManager.IsSharePoint(pFilePath))
+               if (DMSManager.Get().IsSharePoint(pFilePath))
                {
                   int sLastSlash = pFilePath.LastIndexOf("/");
                   if (sLastSlash == -1)
