@@ -78,6 +78,7 @@ using Path = System.IO.Path;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Windows.Printing;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows

@@ -93,6 +93,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.ReduceFileSize;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline.Support.Preferences;
+using Mirilix.Redline.DockTabs.ToolChest;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 

@@ -76,6 +76,9 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Windows.Utilities.UI.DropDown;
 using Mirilix.Windows.Recents;
+using Mirilix.Redline.DockTabs.ToolChest;
+using Mirilix.Windows.Dialogs.CompareDocuments;
+using Mirilix.Windows.Dialogs.DocumentSecurity;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows

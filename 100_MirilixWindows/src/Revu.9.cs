@@ -20,6 +20,7 @@ using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
 using Mirilix.Framework;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Redline.DockTabs.ToolChest;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 

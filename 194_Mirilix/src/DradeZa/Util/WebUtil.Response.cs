@@ -30,6 +30,25 @@ namespace Mirilix.Core.Utilities
             /// <summary>FTP answers carry no media type or length.</summary>
             public bool IsFTP => WebResponse is FtpWebResponse;
 
+            /// <summary>
+            /// The headers the server answered with, by name (case-insensitive); empty without a response.
+            /// </summary>
+            public Dictionary<string, string> RequestedHeaders
+            {
+                get
+                {
+                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    if (WebResponse != null)
+                    {
+                        foreach (string key in WebResponse.Headers.AllKeys)
+                        {
+                            headers[key] = WebResponse.Headers[key];
+                        }
+                    }
+                    return headers;
+                }
+            }
+
             /// <summary>The content type without its parameters (e.g. "; charset=..."), or null.</summary>
             public string MediaType
             {
