@@ -272,7 +272,7 @@ namespace Mirilix.Windows.Profiles
                         Load();
                     }
 
-                    Mirilix.Windows.Dock.DockSlider.FullScreen = value;
+                    Mirilix.Framework.Dock.DockSlider.FullScreen = value;
 
                     Redline.Core.DoFullScreenToggle(value);
                     RefreshProfileCombo();
@@ -1543,7 +1543,7 @@ namespace Mirilix.Windows.Profiles
             // Boolean.Parse throws on any value other than "True" or "False", in either case.
             m_bFullScreen = (profXE != null) ? Boolean.Parse(profXE.Value) : false;
 
-            Mirilix.Windows.Dock.DockSlider.FullScreen = m_bFullScreen;
+            Mirilix.Framework.Dock.DockSlider.FullScreen = m_bFullScreen;
             Redline.Core.DoFullScreenInitialLoad(m_bFullScreen);
 
             if (activeProfile == null)
