@@ -254,13 +254,13 @@ namespace Mirilix.Windows
 							{
 								// Keeps the current scale but switches the fit mode to Width
 								// before jumping to the vertical position.
-								rDocContext.SetScale(rDocContext.Scale, Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Width, false);
+								rDocContext.SetScale(rDocContext.Scale, Mirilix.Framework.View.ZoomFitEnu.Width, false);
 								rDocContext.SetPage(pDestination.Page.Index, rRelative, true, -1f, true);
 							}
 							else
 							{
 								rDocContext.SetPage(pDestination.Page.Index, false);
-								rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Width);
+								rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Width);
 							}
 
 						}
@@ -281,7 +281,7 @@ namespace Mirilix.Windows
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitV:
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBV:
 						rDocContext.SetPage(pDestination.Page.Index, false);
-						rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Height);
+						rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Height);
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.XYZ:
 						float[] rXYZParams = pDestination.Params;
@@ -324,7 +324,7 @@ namespace Mirilix.Windows
 							// current scale and gets a light canvas refresh after the jump.
 							if (rNewScale > 0.0f)
 							{
-								rDocContext.SetScale(rNewScale, Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Custom, false);
+								rDocContext.SetScale(rNewScale, Mirilix.Framework.View.ZoomFitEnu.Custom, false);
 							}
 							rDocContext.SetPage(pDestination.Page.Index, rOffset, true, rNewScale, true);
 							if (rNewScale <= 0.0f)
@@ -394,13 +394,13 @@ namespace Mirilix.Windows
 
 							if (rValidY)	// Go, but no zoom change
 							{
-								rDocContext.SetScale(rDocContext.Scale, Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Width, false);
+								rDocContext.SetScale(rDocContext.Scale, Mirilix.Framework.View.ZoomFitEnu.Width, false);
 								rDocContext.SetPage(pPage.Index, rRelative, true, -1f, true);
 							}
 							else
 							{
 								rDocContext.SetPage(pPage.Index, false);
-								rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Width);
+								rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Width);
 							}
 						}
 						break;
@@ -417,7 +417,7 @@ namespace Mirilix.Windows
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitV:
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBV:
 						rDocContext.SetPage(pPage.Index, false);
-						rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Height);
+						rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Height);
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.XYZ:
 						float[] rXYZParams = pDestination.Params;
@@ -457,7 +457,7 @@ namespace Mirilix.Windows
 
 							if (rNewScale > 0.0f)
 							{
-								rDocContext.SetScale(rNewScale, Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Custom, false);
+								rDocContext.SetScale(rNewScale, Mirilix.Framework.View.ZoomFitEnu.Custom, false);
 							}
 							rDocContext.SetPage(pPage.Index, rOffset, true, rNewScale, true);
 							if (rNewScale <= 0.0f)
@@ -499,13 +499,13 @@ namespace Mirilix.Windows
 
 				// Inside a page set the target page is activated as a set item; otherwise the
 				// plain destination is used.
-				if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+				if (DockTabs["Sets"] is Mirilix.Framework.Tabs.DockTabPageSet)
 				{
-					Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+					Mirilix.Framework.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 					if (rPageSetControl.IsInPageSet(pAction.Document))
 					{
 						DradeZa.Actions.Destination rDest = ((pAction as DradeZa.Actions.ActionGoTo).Destination);
-						Mirilix.Windows.Tabs.PageSet.PageSetItem rPageSetItem = rPageSetControl.PageSetBEXFile.GetPageSetItem(rDest.Page, true);
+						Mirilix.Framework.Tabs.PageSet.PageSetItem rPageSetItem = rPageSetControl.PageSetBEXFile.GetPageSetItem(rDest.Page, true);
 						if (rPageSetItem != null)
 						{
 							rPageSetControl.PageSetBEXFile.ActivatePageSetItem(rPageSetItem);
@@ -533,9 +533,9 @@ namespace Mirilix.Windows
 				{
 					bool rHandled = false;
 
-					if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+					if (DockTabs["Sets"] is Mirilix.Framework.Tabs.DockTabPageSet)
 					{
-						Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+						Mirilix.Framework.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 						if (rPageSetControl != null)
 						{
 							if (rPageSetControl.IsInPageSet(pAction.Document) || rPageSetControl.IsInPageSet(rGoToRAction.RemoteDocument))
@@ -549,7 +549,7 @@ namespace Mirilix.Windows
 								if (rDoc != null)
 								{
 									rGoToRAction.RemoteDocument = rDoc;
-									Mirilix.Windows.Tabs.PageSet.PageSetItem rPageSetItem = rPageSetControl.PageSetBEXFile != null ?
+									Mirilix.Framework.Tabs.PageSet.PageSetItem rPageSetItem = rPageSetControl.PageSetBEXFile != null ?
 										rPageSetControl.PageSetBEXFile.GetPageSetItem(rGoToRAction.RemoteDestination.Page, true) : null;
 									if (rPageSetItem != null)
 									{
@@ -575,7 +575,7 @@ namespace Mirilix.Windows
 							{
 								if (rGoToRAction.IsRelative && rGoToRAction.Document.DMSDocument != null)
 								{
-									rRemoteFileName = ((rGoToRAction.Document.DMSDocument) as Mirilix.Windows.DMS.ADMSDocument).DMS.BuildFullPath(rRemoteFileName);
+									rRemoteFileName = ((rGoToRAction.Document.DMSDocument) as Mirilix.Framework.DMS.ADMSDocument).DMS.BuildFullPath(rRemoteFileName);
 								}
 
 								DradeZa.Documents.DocumentOpenResultEnu rOpenResult;
@@ -669,9 +669,9 @@ namespace Mirilix.Windows
 				bool rRefreshDisplay = false;
 
 				bool rLaunchHandled = false;
-				if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+				if (DockTabs["Sets"] is Mirilix.Framework.Tabs.DockTabPageSet)
 				{
-					Mirilix.Windows.Tabs.DockTabPageSet rPageSet = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+					Mirilix.Framework.Tabs.DockTabPageSet rPageSet = DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 
 					if (pAction is DradeZa.Actions.ActionLaunch)
 					{
@@ -689,7 +689,7 @@ namespace Mirilix.Windows
 									rRemotePreFix = rRemotePreFix.Substring(0, rRemotePreFix.Length - rLength);
 									rFile = rRemotePreFix + rFile;
 
-									if (Mirilix.Windows.DMS.DMSManager.IsProjectWise(rLaunchAction.Document.DMSDocument.RemoteFilePath))
+									if (Mirilix.Framework.DMS.DMSManager.Get().IsProjectWise(rLaunchAction.Document.DMSDocument.RemoteFilePath))
 									{
 										DradeZa.Documents.DocumentOpenResultEnu rResult;
 										var rOpenDoc = DMSManager.OpenDMSDocument(rFile, checkIfRegistered: false, logIsRegistrationAttempted: false, trackInRecent: true,

@@ -732,7 +732,7 @@ namespace Mirilix.Windows.InAppUpdate
             
             if (availableFreeSpace < requiredDiskSpace)
             {
-                Dependencies.UtilitiesFactory.Worker.GetAnalytics()?.EventTrack(
+                Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetAnalytics()?.EventTrack(
                     Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "NotEnoughDiskSpace");
                 suceeded = false;
                 // Binary gigabytes: 1971601408 bytes / 1073741824 = 1.84.
