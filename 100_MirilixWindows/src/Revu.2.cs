@@ -48,6 +48,7 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DradeZa.OptionalContent;
+using Mirilix.Redline.Dialogs;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 
@@ -639,7 +640,7 @@ namespace Mirilix.Windows
 
             if (hasLoadingDocument)
             {
-                Mirilix.Windows.Dialogs.DialogMessage msg = new Mirilix.Windows.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Warn, CoreLoc.Translated.StrSavingFileCanNotCloseAtThisTime);
+                Mirilix.Framework.Dialogs.DialogMessage msg = new Mirilix.Framework.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Warn, CoreLoc.Translated.StrSavingFileCanNotCloseAtThisTime);
                 msg.ShowDialog(this.ParentWindow);
 
                 return false;

@@ -44,6 +44,8 @@ using Mirilix.Framework.Dialogs;
 using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
+using Mirilix.Core.Localization;
+using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows
 {
@@ -114,7 +116,8 @@ namespace Mirilix.Windows
             User32.DisableProcessWindowsGhosting();
 
             m_oRecentFilesDb = new RecentFilesDb(new BBMutex(RecentFilesDb.RecentFilesMutexKey, true), UtilitiesFactory.Worker.CreateFileSourceFactory());
-            PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
+            Mirilix.Framework.Support.Preferences.PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
+            NamedUserTokenCache = new Support.NamedUserTokenCache(UtilitiesFactory.Worker.GetLogger(), EntitlementService);
 
             // Disable Auto-Hide until everything is loaded
             m_oRevuControl.CachedFullScreen = false;
@@ -173,7 +176,7 @@ namespace Mirilix.Windows
             // state in sync across instances.
             MultiRevuManager.RegisterCommand("RefreshUser", (s, dict) =>
             {
-                Redline.Core.NamedUserTokenCache.Refresh();
+                NamedUserTokenCache.Refresh();
             });
 
             // A machine-license cache refresh from another instance is handled by re-raising the
@@ -197,6 +200,11 @@ namespace Mirilix.Windows
         /// gets the main revu application window (FormRedline)
         /// </summary>
         private FormRedline MainWindow => (RevuControl.Parent as FormRedline);
+
+        /// <summary>
+        /// The signed-in user's tokens; built with Revu, before its managers, which sign in through it.
+        /// </summary>
+        public INamedUserTokenCache NamedUserTokenCache { get; }
 
         #endregion
 
