@@ -36,7 +36,10 @@ namespace DradeZa
             FileLocked,
             FileNotAccessible,
             Exception,
-            l_Unknown
+            l_Unknown,
+            Failed,
+            ProjectIDMismatch,
+            UserCanceled
         }
 
         public enum SelectFileFilter

@@ -69,7 +69,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private Button buttonSavePath = null;
         private TextBox textBoxSavePath = null;
         private Button buttonReport = null;
-        private BufferedListView listViewIncludeMarkups = null;
+        private Mirilix.Core.Utilities.UI.ListViewNF listViewIncludeMarkups = null;
         private ColumnHeader columnHeaderName = null;
         private ColumnHeader columnHeaderEmail = null;
         private RadioButton radioButtonNoSave = null;
@@ -905,7 +905,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(DialogFinalizeSession));
             labelSession = new System.Windows.Forms.Label();
             groupBoxIncludeMarkups = new System.Windows.Forms.GroupBox();
-            listViewIncludeMarkups = new Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView();
+            listViewIncludeMarkups = new Mirilix.Core.Utilities.UI.ListViewNF();
             columnHeaderName = new System.Windows.Forms.ColumnHeader();
             columnHeaderEmail = new System.Windows.Forms.ColumnHeader();
             groupBoxSaveOptions = new System.Windows.Forms.GroupBox();

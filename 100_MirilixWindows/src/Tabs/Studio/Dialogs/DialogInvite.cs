@@ -547,7 +547,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
       this.buttonAdd = new System.Windows.Forms.Button();
       this.buttonEmailTemplates = new System.Windows.Forms.Button();
       this.buttonAddressBook = new System.Windows.Forms.Button();
-      this.listViewInvitees = new Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView();
+      this.listViewInvitees = new Mirilix.Core.Utilities.UI.ListViewNF();
       this.columnHeaderEmail = new System.Windows.Forms.ColumnHeader();
       this.labelNoteLimit = new System.Windows.Forms.Label();
       this.groupBoxMessage = new System.Windows.Forms.GroupBox();
@@ -741,7 +741,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
     private Button buttonAdd;
     private Button buttonEmailTemplates;
     private Button buttonAddressBook;
-    private BufferedListView listViewInvitees;
+    private Mirilix.Core.Utilities.UI.ListViewNF listViewInvitees;
     private ColumnHeader columnHeaderEmail;
     private Label labelNoteLimit;
     private GroupBox groupBoxMessage;

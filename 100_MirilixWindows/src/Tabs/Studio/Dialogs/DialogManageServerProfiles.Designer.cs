@@ -22,7 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 			this.moveUpButton = new System.Windows.Forms.Button();
 			this.buttonAdd = new System.Windows.Forms.Button();
 			this.sortButton = new System.Windows.Forms.Button();
-			this.ServersList = new Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView();
+			this.ServersList = new Mirilix.Core.Utilities.UI.ListViewNF();
 			this.ServerColumnHeader = new System.Windows.Forms.ColumnHeader();
 			this.EmailColumnHeader = new System.Windows.Forms.ColumnHeader();
 			this.PasswordColumnHeader = new System.Windows.Forms.ColumnHeader();
@@ -178,7 +178,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 		private System.Windows.Forms.Button moveUpButton;
 		private System.Windows.Forms.Button buttonAdd;
 		private System.Windows.Forms.Button sortButton;
-		private Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView ServersList;
+		private Mirilix.Core.Utilities.UI.ListViewNF ServersList;
 		private System.Windows.Forms.ColumnHeader ServerColumnHeader;
 		private System.Windows.Forms.ColumnHeader EmailColumnHeader;
 		private System.Windows.Forms.ColumnHeader PasswordColumnHeader;

@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private System.Windows.Forms.Button buttonDelete;
         private System.Windows.Forms.Button buttonAdd;
         private System.Windows.Forms.Button buttonAddressBook;
-        private BufferedListView listViewInvitees;
+        private Mirilix.Core.Utilities.UI.ListViewNF listViewInvitees;
         private System.Windows.Forms.ColumnHeader columnHeaderEmail;
         private System.Windows.Forms.GroupBox groupBoxMessage;
         private System.Windows.Forms.TextBox textBoxMessage;
@@ -475,7 +475,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             this.buttonDelete = new System.Windows.Forms.Button();
             this.buttonAdd = new System.Windows.Forms.Button();
             this.buttonAddressBook = new System.Windows.Forms.Button();
-            this.listViewInvitees = new BufferedListView();
+            this.listViewInvitees = new Mirilix.Core.Utilities.UI.ListViewNF();
             this.columnHeaderEmail = new System.Windows.Forms.ColumnHeader();
             this.groupBoxMessage = new System.Windows.Forms.GroupBox();
             this.textBoxMessage = new System.Windows.Forms.TextBox();

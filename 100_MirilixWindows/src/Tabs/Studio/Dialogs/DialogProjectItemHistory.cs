@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
     public class DialogProjectItemHistory : Dialog
     {
         private IContainer components;
-        private BufferedListView m_lv;
+        private Mirilix.Core.Utilities.UI.ListViewNF m_lv;
         private List<ProjectItemHistoryDTO> _records;
 
         public List<ProjectItemHistoryDTO> Records
@@ -73,7 +73,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( DialogProjectItemHistory ) );
-            this.m_lv = new BufferedListView();
+            this.m_lv = new Mirilix.Core.Utilities.UI.ListViewNF();
             this.SuspendLayout();
             // 
             // buttonOK

@@ -15,12 +15,10 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.Util;
-using Mirilix.Studio.Client.SDK.Sessions.Actions;
-using Mirilix.Windows.Core;
-using Redline;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+  using Redline = Mirilix.Framework.Redline;
   /// <summary>
   /// Attendee row in the session panel. It draws presence, name with status, and latest activity,
   /// and it owns the follow button and the context menu.

@@ -10,7 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MigrationOptionsView));
             this.labelMessage = new System.Windows.Forms.Label();
-            this.bufferedListViewProjects = new Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView();
+            this.bufferedListViewProjects = new Mirilix.Core.Utilities.UI.ListViewNF();
             this.columnHeaderProjectID = new System.Windows.Forms.ColumnHeader();
             this.columnHeaderProjectName = new System.Windows.Forms.ColumnHeader();
             this.buttonSkip = new System.Windows.Forms.Button();
@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         #endregion
 
-        private Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView bufferedListViewProjects;
+        private Mirilix.Core.Utilities.UI.ListViewNF bufferedListViewProjects;
         private System.Windows.Forms.ColumnHeader columnHeaderProjectName;
         private System.Windows.Forms.Label labelMessage;
         private System.Windows.Forms.ColumnHeader columnHeaderProjectID;

@@ -186,6 +186,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
         private readonly IProjectContext _projectContext;
         private readonly IStudioProjectFile _projectFile;
+        private IRevuReminderService _reminderService;
 
         #endregion Fields
     }

@@ -19,6 +19,15 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
         void Checkout(IProjectFileToken pToken);
     }
 
+    public interface IDiscardChangesFileTransition : IFileTransition
+    {
+        /// <summary>
+        /// Drops the local changes of the token's file, closing its open working copy first and
+        /// refreshing it afterwards.
+        /// </summary>
+        void UpdateActiveDocument(IProjectFileToken pToken);
+    }
+
     public interface IEditOfflineFileTransition : IFileTransition
     {
         void EditOffline(IProjectFileToken pToken);
