@@ -731,7 +731,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             {
                 using (DialogQuestion dlgQuestion = new DialogQuestion())
                 {
-                    dlgQuestion.SetupQuestion(Resources.StrAttendeesConnected, Resources.StrAttendeesAreConnectedDoYouWishToContinue, DialogQuestion.DialogQuestionEnum.StyleYesNoCancel);
+                    dlgQuestion.SetupQuestion(Resources.StrAttendeesConnected, Resources.StrAttendeesAreConnectedDoYouWishToContinue, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
                     switch (dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm))
                     {
                         case DialogResult.Cancel:
@@ -802,7 +802,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 else if (radioButtonNoSave.Checked)
                 {
                     DialogQuestion dlgQuestion = new DialogQuestion();
-                    dlgQuestion.SetupQuestion(Resources.StrPDFFilesWillBeDiscarded, Resources.StrAreYouSureDeleteSession, DialogQuestion.DialogQuestionEnum.StyleYesNo);
+                    dlgQuestion.SetupQuestion(Resources.StrPDFFilesWillBeDiscarded, Resources.StrAreYouSureDeleteSession, DialogQuestion.DialogQuestionEnum.Yes_No);
                     DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {
@@ -837,7 +837,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     }
 
                     DialogQuestion dlgQuestion = new DialogQuestion();
-                    dlgQuestion.SetupQuestion(Resources.StrOverwriteLocalPDF, bodyText, DialogQuestion.DialogQuestionEnum.StyleYesNo);
+                    dlgQuestion.SetupQuestion(Resources.StrOverwriteLocalPDF, bodyText, DialogQuestion.DialogQuestionEnum.Yes_No);
                     DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {

@@ -615,7 +615,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                         dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Message_Geneirc;
                         dialog.SetupQuestion(Mirilix.Windows.Properties.Resources.StrPermissionDenied,
                             string.Format(Mirilix.Properties.Resources.StrMarkupUploadPermissionDenied, doc.Name),
-                            DialogQuestion.DialogQuestionEnum.QuestionYesNo);
+                            DialogQuestion.DialogQuestionEnum.Yes_No);
                         if (dialog.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
                         {
                             var save = new SaveFileDialog

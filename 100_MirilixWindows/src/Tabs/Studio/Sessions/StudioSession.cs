@@ -20,6 +20,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views;
 using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
 using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
+using StudioSessionRestrictedAttendee = Mirilix.Studio.Client.StudioSessionRestrictedAttendee;
 using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions

@@ -17,7 +17,6 @@ using static DradeZa.Documents;
 using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.WCF;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows;
@@ -641,7 +640,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				}
 				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Question;
 				text = string.Format(Resources.StrWouldYouLikeToSaveALocalCopy, FileName);
-				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.YesNoCancel);
+				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
 				DialogResult dialogResult = ((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm);
 				if (dialogResult == DialogResult.Cancel)
 				{

@@ -1,5 +1,5 @@
 using Mirilix.Windows.Tabs.Studio.Controllers;
-using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Windows.Tabs.Studio.Models;
 using System.Collections.Generic;
 
 namespace Mirilix.Windows.Tabs.Studio.Views

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using Redline = Mirilix.Framework.Redline;
+    using Project = Mirilix.Windows.Tabs.Studio.Models.Project;
     public partial class MigrationOptionsView : Dialog, IMigrationOptionsView
     {
         private readonly IMigrationOptionsModel model;
@@ -169,7 +170,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             using (var dialog = new DialogQuestion())
             {
                 dialog.SetupQuestion(Resources.StrCancelMigration, Resources.WarnStrByChoosingNotToMigratePendingChangesMayBeLost,
-                    DialogQuestion.DialogQuestionEnum.YesNo);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 var result = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
 
@@ -193,7 +194,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             using (var dialog = new DialogQuestion())
             {
                 dialog.SetupQuestion(Resources.StrSkipMigration, Resources.StrAreYouSureYouWantToSkipMigration,
-                    DialogQuestion.DialogQuestionEnum.YesNo);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 var result = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
 

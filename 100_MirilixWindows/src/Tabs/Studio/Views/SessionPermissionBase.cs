@@ -7,6 +7,8 @@ using Mirilix.Windows.Tabs.Studio.Sessions;
 using Newtonsoft.Json;
 using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
 using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using StudioSessionRestrictedAttendee = Mirilix.Studio.Client.StudioSessionRestrictedAttendee;
 using RootSessionPermissionsDTO = Mirilix.Studio.Client.RootSessionPermissionsDTO;
 
 namespace Mirilix.Windows.Tabs.Studio.Views

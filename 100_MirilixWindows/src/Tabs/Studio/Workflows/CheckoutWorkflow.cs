@@ -19,6 +19,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
+    using IProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.IProjectDialogPromptService;
     /// <summary>
     /// Checks out one or more project files as a single batch.
     /// </summary>

@@ -18,13 +18,12 @@ using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
-using Mirilix.Windows.View.Studio.Projects;
-using Mirilix.Windows.ViewModel.Studio.Projects;
 using InputManager = Mirilix.Windows.View.Input.InputManager;
 using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 {
+	using ProjectFileState = Mirilix.Studio.Client.SDK.Projects.ProjectFileState;
 	public class DMSStudioProjectDocument : ADMSDocument, IStudioProjectDocumentSource
 	{
 		public enum DocType

@@ -7,12 +7,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Application.ViewModels;
-using Mirilix.Studio.Client.Notifications;
-using Mirilix.Studio.Agent.Framework.Studio;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Studio.Client;
-using Mirilix.Windows.Tabs.Studio.Services.Progress;
-using Mirilix.Studio.Client.SDK.Versions;
 using Mirilix.Core.Application;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions

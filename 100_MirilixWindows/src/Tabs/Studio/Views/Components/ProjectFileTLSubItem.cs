@@ -6,7 +6,6 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
   using System.Drawing;
   using Mirilix.Framework;
   using Mirilix.Studio.Client;
-  using Mirilix.Utilities.Extensions;
   using Mirilix.Utilities.GUI;
   using Mirilix.Utilities.GUI.Resolution;
   using Mirilix.Utilities.GUI.Support;

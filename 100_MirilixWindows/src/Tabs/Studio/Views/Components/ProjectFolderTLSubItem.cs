@@ -10,7 +10,6 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
   using Mirilix.Utilities.GUI.TreeListView;
   using Mirilix.Windows.PDF.Dependencies;
   using Mirilix.Windows.Tabs.Studio.Views.Services;
-  using Mirilix.Utilities.Extensions;
   using System.Windows.Forms;
   using Resources = Mirilix.Windows.Properties.Resources;
   
