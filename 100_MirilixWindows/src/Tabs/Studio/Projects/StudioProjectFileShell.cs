@@ -5,9 +5,6 @@ using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
-using PDFScript;
-using PDFScript.PDF;
-using PDFScript.Windows.UI;
 
 using System.IO;
 using System.Windows.Controls;

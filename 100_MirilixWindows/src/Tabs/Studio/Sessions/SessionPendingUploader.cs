@@ -654,8 +654,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     }
                     // The document is marked local and, if it is open, reopened so that it shows
                     // its state without the rejected markups.
-                    doc.TransferStatus = PDF.Remote.StudioRemoteDocument.TransferStatusEnum.Local;
-                    if (doc.OpenStatus == PDF.Remote.StudioRemoteDocument.OpenStatusEnum.Opened)
+                    doc.TransferStatus = DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Local;
+                    if (doc.OpenStatus == DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Open)
                     {
                         doc.Close();
                         this.Session.SessionDocuments.OpenDocument(doc, null, null);

@@ -17,6 +17,7 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
     using Redline = Mirilix.Framework.Redline;
     public class ActiveEditOfflineFileTransition : FileTransition
     {

@@ -13,6 +13,7 @@ using Mirilix.Core.Application;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
     /// <summary>
     /// Describes a contract for a file transition.
     /// </summary>

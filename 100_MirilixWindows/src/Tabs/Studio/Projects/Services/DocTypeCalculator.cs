@@ -5,6 +5,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
     public class DocTypeCalculator : IDocTypeCalculator
     {
         /// <summary>

@@ -3,6 +3,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
     /// <summary>
     /// Describes a contract for determining the <see cref="DMSStudioProjectDocument.DocType"/> of a <see cref="IProjectFileNode"/>.
     /// </summary>

@@ -6,7 +6,7 @@ using DradeZa;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Revu;
+using static Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Framework.DMS;
 using Application = Mirilix.Windows.Revu.Application;
