@@ -69,7 +69,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private Button buttonSavePath = null;
         private TextBox textBoxSavePath = null;
         private Button buttonReport = null;
-        private BufferedListView listViewIncludeMarkups = null;
+        private Mirilix.Core.Utilities.UI.ListViewNF listViewIncludeMarkups = null;
         private ColumnHeader columnHeaderName = null;
         private ColumnHeader columnHeaderEmail = null;
         private RadioButton radioButtonNoSave = null;
@@ -731,7 +731,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             {
                 using (DialogQuestion dlgQuestion = new DialogQuestion())
                 {
-                    dlgQuestion.SetupQuestion(Resources.StrAttendeesConnected, Resources.StrAttendeesAreConnectedDoYouWishToContinue, DialogQuestion.DialogQuestionEnum.StyleYesNoCancel);
+                    dlgQuestion.SetupQuestion(Resources.StrAttendeesConnected, Resources.StrAttendeesAreConnectedDoYouWishToContinue, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
                     switch (dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm))
                     {
                         case DialogResult.Cancel:
@@ -802,7 +802,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 else if (radioButtonNoSave.Checked)
                 {
                     DialogQuestion dlgQuestion = new DialogQuestion();
-                    dlgQuestion.SetupQuestion(Resources.StrPDFFilesWillBeDiscarded, Resources.StrAreYouSureDeleteSession, DialogQuestion.DialogQuestionEnum.StyleYesNo);
+                    dlgQuestion.SetupQuestion(Resources.StrPDFFilesWillBeDiscarded, Resources.StrAreYouSureDeleteSession, DialogQuestion.DialogQuestionEnum.Yes_No);
                     DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {
@@ -837,7 +837,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     }
 
                     DialogQuestion dlgQuestion = new DialogQuestion();
-                    dlgQuestion.SetupQuestion(Resources.StrOverwriteLocalPDF, bodyText, DialogQuestion.DialogQuestionEnum.StyleYesNo);
+                    dlgQuestion.SetupQuestion(Resources.StrOverwriteLocalPDF, bodyText, DialogQuestion.DialogQuestionEnum.Yes_No);
                     DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {
@@ -905,7 +905,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(DialogFinalizeSession));
             labelSession = new System.Windows.Forms.Label();
             groupBoxIncludeMarkups = new System.Windows.Forms.GroupBox();
-            listViewIncludeMarkups = new Mirilix.Windows.Tabs.Studio.Views.Controls.BufferedListView();
+            listViewIncludeMarkups = new Mirilix.Core.Utilities.UI.ListViewNF();
             columnHeaderName = new System.Windows.Forms.ColumnHeader();
             columnHeaderEmail = new System.Windows.Forms.ColumnHeader();
             groupBoxSaveOptions = new System.Windows.Forms.GroupBox();

@@ -615,7 +615,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                         dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Message_Geneirc;
                         dialog.SetupQuestion(Mirilix.Windows.Properties.Resources.StrPermissionDenied,
                             string.Format(Mirilix.Properties.Resources.StrMarkupUploadPermissionDenied, doc.Name),
-                            DialogQuestion.DialogQuestionEnum.QuestionYesNo);
+                            DialogQuestion.DialogQuestionEnum.Yes_No);
                         if (dialog.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
                         {
                             var save = new SaveFileDialog
@@ -654,8 +654,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     }
                     // The document is marked local and, if it is open, reopened so that it shows
                     // its state without the rejected markups.
-                    doc.TransferStatus = PDF.Remote.StudioRemoteDocument.TransferStatusEnum.Local;
-                    if (doc.OpenStatus == PDF.Remote.StudioRemoteDocument.OpenStatusEnum.Opened)
+                    doc.TransferStatus = DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Local;
+                    if (doc.OpenStatus == DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Open)
                     {
                         doc.Close();
                         this.Session.SessionDocuments.OpenDocument(doc, null, null);
