@@ -23,6 +23,26 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// nothing found to sign
         /// </summary>
-        NothingFoundToSign
+        NothingFoundToSign,
+
+        /// <summary>
+        /// exception encountered
+        /// </summary>
+        ExceptionEncountered,
+
+        /// <summary>
+        /// the certified seal's signature failed
+        /// </summary>
+        CertifiedSealSigError,
+
+        /// <summary>
+        /// applying changes failed
+        /// </summary>
+        ApplyingChanges,
+
+        /// <summary>
+        /// did not apply
+        /// </summary>
+        DidNotApply
     }
 }

@@ -18,6 +18,11 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Certified Invisible
         /// </summary>
-        CertifyInvisible
+        CertifyInvisible,
+
+        /// <summary>
+        /// Appearance only, no digital ID
+        /// </summary>
+        AppearanceOnly
     }
 }

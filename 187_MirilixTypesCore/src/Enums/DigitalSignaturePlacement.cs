@@ -13,6 +13,16 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Existing
         /// </summary>
-        Existing
+        Existing,
+
+        /// <summary>
+        /// After the seal's date
+        /// </summary>
+        AfterSealDate,
+
+        /// <summary>
+        /// Before the seal's date
+        /// </summary>
+        BeforeSealDate
     }
 }

@@ -28,6 +28,11 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Cert Doc MDP - Fill Form Fields and Markups
         /// </summary>
-        CertDocMDPFillFormFieldsAndMarkup
+        CertDocMDPFillFormFieldsAndMarkup,
+
+        /// <summary>
+        /// Invalid: nothing signed
+        /// </summary>
+        Invalid
     }
 }

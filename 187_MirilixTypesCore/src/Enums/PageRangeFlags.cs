@@ -72,6 +72,18 @@ namespace Mirilix.Types.Core.Enums
         // Markup page sets named by the engine's header/footer settings; compared only
         VisibleMarkups = 1 << 11,
         AllMarkups = 1 << 12,
-        SummarizedWithMarkups = 1 << 13
+        SummarizedWithMarkups = 1 << 13,
+        ActivePage = 1 << 14,
+        RandomPages = 1 << 15,
+        DocPages = 1 << 16,
+        List = 1 << 17,
+        Left = 1 << 18,
+        Right = 1 << 19,
+        Left_DoNotSplit = 1 << 20,
+        Right_DoNotSplit = 1 << 21,
+        Selected = 1 << 22,
+        Drawings = 1 << 23,
+        Crossover = 1 << 24,
+        Area = 1 << 25
     }
 }

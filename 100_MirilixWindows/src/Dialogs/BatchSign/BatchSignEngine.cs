@@ -205,7 +205,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			// Standard is tracked as a plain signature. Every other valid type is tracked as
 			// certified.
-			if (pResult.SignatureApplied == DigitalSignatureType.Standard)
+			if (pResult.SignatureApplied == DigitalSignatureType.DigitalSignature)
 			{
 				Analytics.EventTrack(AnalyticsCategory.BatchTool, "SignatureApplied");
 			}
@@ -544,7 +544,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			catch
 			{
 			}
-			return BatchSignErrorCode.GeneralError;
+			return BatchSignErrorCode.UnspecifiedError;
 		}
 
 		private BatchSignErrorCode ApplyDate(Page pPage, BBPoint pPosition)
@@ -669,7 +669,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				// document.
 				doc.TransactionCancel(true);
 			}
-			return BatchSignErrorCode.GeneralError;
+			return BatchSignErrorCode.UnspecifiedError;
 		}
 
 		private AFontItem FindFontItem(string pFamilyName)
@@ -742,12 +742,12 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						doc.TransactionCancel(true);
 						return false;
 					});
-					return success ? BatchSignErrorCode.Success : BatchSignErrorCode.GeneralError;
+					return success ? BatchSignErrorCode.Success : BatchSignErrorCode.UnspecifiedError;
 				}
 			}
 			catch
 			{
-				return BatchSignErrorCode.GeneralError;
+				return BatchSignErrorCode.UnspecifiedError;
 			}
 			return BatchSignErrorCode.Success;
 		}

@@ -58,10 +58,10 @@ namespace Mirilix.Windows.Dialogs.BatchSign
                 _errRoot.SignErrors.Add(signErr1);
                 retval = true;
             }
-            if (pErrorList.Any(p => p.Value == BatchSignErrorCode.CertificationNotAllowed))
+            if (pErrorList.Any(p => p.Value == BatchSignErrorCode.CertificationDoesntAllow))
             {
                 var signErr1 = new BatchSignSummaryList(CoreLoc.Translated.ErrCertificationNotAllowed);
-                foreach (var item in pErrorList.Where(p => p.Value == BatchSignErrorCode.CertificationNotAllowed))
+                foreach (var item in pErrorList.Where(p => p.Value == BatchSignErrorCode.CertificationDoesntAllow))
                 {
                     var toAdd = new BatchSignSummaryList(item.Key.ShortFileName);
                     signErr1.SignErrors.Add(toAdd);

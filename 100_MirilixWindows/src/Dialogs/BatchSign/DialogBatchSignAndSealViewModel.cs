@@ -87,15 +87,15 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
 		public static ICollection<DropDownItem<DigitalSignatureDigitalIDType>> SignatureTypes { get; } = new Collection<DropDownItem<DigitalSignatureDigitalIDType>>
 		{
-			new DropDownItem<DigitalSignatureDigitalIDType>(DigitalSignatureDigitalIDType.UseDigitalID, CoreLoc.Translated.StrAddDigitalSignature),
-			new DropDownItem<DigitalSignatureDigitalIDType>(DigitalSignatureDigitalIDType.CertificationWithOutSignature, CoreLoc.Translated.StrCertifyDocumentInvisible)
+			new DropDownItem<DigitalSignatureDigitalIDType>(DigitalSignatureDigitalIDType.DigitalSignature, CoreLoc.Translated.StrAddDigitalSignature),
+			new DropDownItem<DigitalSignatureDigitalIDType>(DigitalSignatureDigitalIDType.CertifyInvisible, CoreLoc.Translated.StrCertifyDocumentInvisible)
 		};
 
 		private static readonly ICollection<DropDownItem<DigitalSignaturePermittedChanges>> _permittedChanges = new List<DropDownItem<DigitalSignaturePermittedChanges>>
 		{
-			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.NoneAllowed, CoreLoc.Translated.StrNoChangesAllowed),
-			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.FillInForms, CoreLoc.Translated.StrFillInFormsSignatures),
-			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.Markups, CoreLoc.Translated.StrMarkupsFormsSignatures)
+			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.NoChanges, CoreLoc.Translated.StrNoChangesAllowed),
+			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.FormsSignatures, CoreLoc.Translated.StrFillInFormsSignatures),
+			new DropDownItem<DigitalSignaturePermittedChanges>(DigitalSignaturePermittedChanges.MarkupsFormsSignatures, CoreLoc.Translated.StrMarkupsFormsSignatures)
 		};
 
 		public static ICollection<string> Reasons { get; } = new Collection<string>
@@ -111,13 +111,13 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		private static readonly IList<DropDownItem<DigitalSignaturePlacement>> _signaturePlacements = new List<DropDownItem<DigitalSignaturePlacement>>
 		{
 			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.Manual, CoreLoc.Translated.StrManualPlacement),
-			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.ExistingField, CoreLoc.Translated.StrExistingSignatureField)
+			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.Existing, CoreLoc.Translated.StrExistingSignatureField)
 		};
 
 		public static ICollection<DropDownItem<DigitalSignaturePlacement>> DatePlacements { get; } = new List<DropDownItem<DigitalSignaturePlacement>>
 		{
 			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.Manual, CoreLoc.Translated.StrManualPlacement),
-			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.ExistingField, CoreLoc.Translated.StrExistingDateField)
+			new DropDownItem<DigitalSignaturePlacement>(DigitalSignaturePlacement.Existing, CoreLoc.Translated.StrExistingDateField)
 		};
 
 		#region Commands
@@ -327,7 +327,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// allowing form fill-in.
 					switch (value.Value)
 					{
-					case DigitalSignatureDigitalIDType.UseDigitalID:
+					case DigitalSignatureDigitalIDType.DigitalSignature:
 						if (!IsSignatureAppearancesEnabled || SelectedSignatureAppearance == null)
 						{
 							if (SignatureAppearances.Count > 0)
@@ -348,13 +348,13 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 							IsSignaturePlacementEnabled = true;
 						}
 						break;
-					case DigitalSignatureDigitalIDType.CertificationWithOutSignature:
+					case DigitalSignatureDigitalIDType.CertifyInvisible:
 						IsSignatureAppearancesEnabled = false;
 						IsSignaturePlacementEnabled = false;
 						PermittedChangesEnabled = true;
 						if (SelectedPermittedChanges == null)
 						{
-							SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.FillInForms);
+							SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.FormsSignatures);
 						}
 						SignatureFieldsEnabled = false;
 						break;
@@ -564,7 +564,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				if (_selectedSignatureAppearance != value)
 				{
 					_selectedSignatureAppearance = value;
-					if (!IsSignatureEnabled || value == null || SelectedSignatureType.Value == DigitalSignatureDigitalIDType.CertificationWithOutSignature)
+					if (!IsSignatureEnabled || value == null || SelectedSignatureType.Value == DigitalSignatureDigitalIDType.CertifyInvisible)
 					{
 						Previewer.ClearSignatureAppearance();
 					}
@@ -641,7 +641,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 							Previewer.UnlockSignatureFromExisting();
 							SignatureFieldsEnabled = false;
 							break;
-						case DigitalSignaturePlacement.ExistingField:
+						case DigitalSignaturePlacement.Existing:
 							SignatureFieldsEnabled = true;
 							// Assumes a preview item is loaded; a null _currentPreviewItem would
 							// throw here.
@@ -772,7 +772,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 							FlattenDate = _settings.FlattenDate;
 						}
 						break;
-					case DigitalSignaturePlacement.ExistingField:
+					case DigitalSignaturePlacement.Existing:
 						Previewer.LockDateToExisting(_currentPreviewItem.Pages[SelectedPageIndex], SelectedDateFields);
 						DateFieldsEnabled = true;
 						// Dates written into existing fields are never flattened.
@@ -793,7 +793,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Reset)
 			{
 				DropDownItem<DigitalSignaturePlacement> selectedDatePlacement = SelectedDatePlacement;
-				if (selectedDatePlacement != null && selectedDatePlacement.Value == DigitalSignaturePlacement.ExistingField)
+				if (selectedDatePlacement != null && selectedDatePlacement.Value == DigitalSignaturePlacement.Existing)
 				{
 					Previewer.LockDateToExisting(_currentPreviewItem.Pages[SelectedPageIndex], SelectedDateFields);
 				}
@@ -805,7 +805,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Reset)
 			{
 				DropDownItem<DigitalSignaturePlacement> selectedSignaturePlacement = SelectedSignaturePlacement;
-				if (selectedSignaturePlacement != null && selectedSignaturePlacement.Value == DigitalSignaturePlacement.ExistingField)
+				if (selectedSignaturePlacement != null && selectedSignaturePlacement.Value == DigitalSignaturePlacement.Existing)
 				{
 					Previewer.LockSignatureToExisting(_currentPreviewItem.Pages[SelectedPageIndex], SelectedSignatureFields);
 				}
@@ -1378,9 +1378,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			}
 			// NoSignature is not in SignatureTypes, so it maps to UseDigitalID with signing turned
 			// off.
-			if (_settings.DigitalIDType == DigitalSignatureDigitalIDType.NoSignature)
+			if (_settings.DigitalIDType == DigitalSignatureDigitalIDType.None)
 			{
-				SelectedSignatureType = SignatureTypes.FirstOrDefault((DropDownItem<DigitalSignatureDigitalIDType> i) => i.Value == DigitalSignatureDigitalIDType.UseDigitalID);
+				SelectedSignatureType = SignatureTypes.FirstOrDefault((DropDownItem<DigitalSignatureDigitalIDType> i) => i.Value == DigitalSignatureDigitalIDType.DigitalSignature);
 				IsSignatureEnabled = false;
 			}
 			else
@@ -1429,14 +1429,14 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// SelectedPermittedChanges as it is.
 			switch (_settings.DigitalSignatureType)
 			{
-			case DigitalSignatureType.CertificationNoChanges:
-				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.NoneAllowed);
+			case DigitalSignatureType.CertDocMDPNoChangesAllowed:
+				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.NoChanges);
 				break;
-			case DigitalSignatureType.CertificationFormFill:
-				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.FillInForms);
+			case DigitalSignatureType.CertDocMDPFillFormFields:
+				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.FormsSignatures);
 				break;
-			case DigitalSignatureType.CertificationMarkupsFormFill:
-				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.Markups);
+			case DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup:
+				SelectedPermittedChanges = PermittedChanges.FirstOrDefault((DropDownItem<DigitalSignaturePermittedChanges> i) => i.Value == DigitalSignaturePermittedChanges.MarkupsFormsSignatures);
 				break;
 			}
 			SelectedReason = _settings.Reason;
@@ -1553,13 +1553,13 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectDigitalID, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
-				if (pIDType != DigitalSignatureDigitalIDType.CertificationWithOutSignature && pUseExistingSignature && !pIsSignatureChecked)
+				if (pIDType != DigitalSignatureDigitalIDType.CertifyInvisible && pUseExistingSignature && !pIsSignatureChecked)
 				{
 					DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingSignature, AlertButtons.Ok, AlertIcons.Information);
 					return false;
 				}
 			}
-			if (pIsSignatureEnabled && pIDType == DigitalSignatureDigitalIDType.CertificationWithOutSignature)
+			if (pIsSignatureEnabled && pIDType == DigitalSignatureDigitalIDType.CertifyInvisible)
 			{
 				bool hasSignedField = false;
 				foreach (BatchSignPreviewItem item in _stateModel.PreviewItems)
@@ -1602,7 +1602,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				return false;
 			}
-			bool isValid = ValidateUseDigitalID(SelectedSignatureType.Value, SelectedDigitalId, SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.ExistingField, SelectedSignatureFields.Count > 0, IsSignatureEnabled);
+			bool isValid = ValidateUseDigitalID(SelectedSignatureType.Value, SelectedDigitalId, SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Existing, SelectedSignatureFields.Count > 0, IsSignatureEnabled);
 			if (isValid)
 			{
 				OnPageSave();
@@ -1612,7 +1612,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
 		private bool ValidateDate()
 		{
-			if (IsDateEnabled && SelectedDatePlacement.Value == DigitalSignaturePlacement.ExistingField && SelectedDateFields.Count == 0)
+			if (IsDateEnabled && SelectedDatePlacement.Value == DigitalSignaturePlacement.Existing && SelectedDateFields.Count == 0)
 			{
 				DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrPleaseSelectExistingDateField, AlertButtons.Ok, AlertIcons.Information);
 				return false;
@@ -1625,9 +1625,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			_settings.DigitalIDType = SelectedSignatureType.Value;
 			// Plain signing is stored as Certification; the certification type is derived from the
 			// permitted-changes choice.
-			if (SelectedSignatureType.Value == DigitalSignatureDigitalIDType.UseDigitalID)
+			if (SelectedSignatureType.Value == DigitalSignatureDigitalIDType.DigitalSignature)
 			{
-				_settings.DigitalSignatureType = DigitalSignatureType.Certification;
+				_settings.DigitalSignatureType = DigitalSignatureType.DigitalSignature;
 			}
 			else
 			{
@@ -1635,14 +1635,14 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				// sets a permitted-changes value.
 				switch (SelectedPermittedChanges.Value)
 				{
-				case DigitalSignaturePermittedChanges.NoneAllowed:
-					_settings.DigitalSignatureType = DigitalSignatureType.CertificationNoChanges;
+				case DigitalSignaturePermittedChanges.NoChanges:
+					_settings.DigitalSignatureType = DigitalSignatureType.CertDocMDPNoChangesAllowed;
 					break;
-				case DigitalSignaturePermittedChanges.FillInForms:
-					_settings.DigitalSignatureType = DigitalSignatureType.CertificationFormFill;
+				case DigitalSignaturePermittedChanges.FormsSignatures:
+					_settings.DigitalSignatureType = DigitalSignatureType.CertDocMDPFillFormFields;
 					break;
-				case DigitalSignaturePermittedChanges.Markups:
-					_settings.DigitalSignatureType = DigitalSignatureType.CertificationMarkupsFormFill;
+				case DigitalSignaturePermittedChanges.MarkupsFormsSignatures:
+					_settings.DigitalSignatureType = DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup;
 					break;
 				}
 			}
@@ -1874,7 +1874,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				CheckDocumentPermissions();
 				Previewer.SetPreviewBitmap(page);
 				Previewer.SetSealControlPosition((BBPointF)_currentPreviewItem.SealPos);
-				if (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.ExistingField)
+				if (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Existing)
 				{
 					Previewer.LockSignatureToExisting(page, SelectedSignatureFields);
 				}
@@ -1882,7 +1882,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				{
 					Previewer.SetSignatureControlPosition((BBPointF)_currentPreviewItem.SignaturePos);
 				}
-				if (SelectedDatePlacement.Value == DigitalSignaturePlacement.ExistingField)
+				if (SelectedDatePlacement.Value == DigitalSignaturePlacement.Existing)
 				{
 					Previewer.LockDateToExisting(page, SelectedDateFields);
 				}
@@ -1906,7 +1906,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// The control is frozen when placement is manual, or when it is an existing field and
 			// at least one field is chosen; only an existing-field placement with no fields left
 			// lets it move.
-			bool isControlFrozen = SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Manual || (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.ExistingField && SelectedSignatureFields.Count > 0);
+			bool isControlFrozen = SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Manual || (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Existing && SelectedSignatureFields.Count > 0);
 			BBSize bBSize = SelectedSignatureAppearance.CropSize(_signatureSize);
 			// Re-centres the control after cropping. For example, a 200x100 size cropped to 160x80
 			// shifts it by (20, 10).
@@ -1915,7 +1915,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				Previewer.AdjustSignatureControlPosition(new BBPointF((_signatureSize.Width - bBSize.Width) / 2f, (_signatureSize.Height - bBSize.Height) / 2f));
 			}
 			Previewer.SetSignatureAppearance(SelectedSignatureAppearance, bBSize, certificate, ContactInfo, Location, SelectedReason, isControlFrozen);
-			if (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.ExistingField && _currentPreviewItem != null)
+			if (SelectedSignaturePlacement?.Value == DigitalSignaturePlacement.Existing && _currentPreviewItem != null)
 			{
 				Previewer.LockSignatureToExisting(_currentPreviewItem.Pages[SelectedPageIndex], SelectedSignatureFields);
 			}
@@ -2046,7 +2046,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			Page page = _currentPreviewItem.Pages[SelectedPageIndex];
 			if (AllowsExisting(page))
 			{
-				if (SignatureFields.Count > 0 && SelectedSignatureType.Value != DigitalSignatureDigitalIDType.CertificationWithOutSignature)
+				if (SignatureFields.Count > 0 && SelectedSignatureType.Value != DigitalSignatureDigitalIDType.CertifyInvisible)
 				{
 					IsSignaturePlacementEnabled = true;
 				}
@@ -2103,7 +2103,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				if (pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification)
 				{
-					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertificationMarkupsFormFill)
+					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						allowed = false;
 					}
@@ -2139,7 +2139,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				if (pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification)
 				{
-					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertificationFormFill && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertificationMarkupsFormFill)
+					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFields && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						allowed = false;
 					}

@@ -67,7 +67,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
                 // permission, and other certified types are rejected.
                 if (pDoc.DocCatalog.PermsDocMDP != null && pDoc.DocCatalog.PermsDocMDP.IsCertification)
                 {
-                    if (pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.NoChangesAllowed &&
+                    if (pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPNoChangesAllowed &&
                         pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.FormFillAndSignExisting)
                     {
                         sign = false;

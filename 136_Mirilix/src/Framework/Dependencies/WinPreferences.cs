@@ -1,4 +1,5 @@
 using DradeZa;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Framework.Dependencies
 {
@@ -22,6 +23,61 @@ namespace Mirilix.Framework.Dependencies
 
 		// Private Static Vars
 			private static TabTruncationEnum sTabTruncation;
+
+		#region Enums
+		/// <summary>
+		/// How the Page Set tool labels its items.
+		/// </summary>
+		public enum ShowEnum
+		{
+			FileNameAndPageLabel,
+			PageLabelOnly,
+			FileNameOnly,
+			SheetNameAndSheetNumber,
+			SheetNumberOnly,
+			SheetNameOnly,
+		}
+
+		/// <summary>
+		/// Keys of the tag generators that derive a tag from the sheet number.
+		/// </summary>
+		public static class TagGeneratorsEnum
+		{
+			public const string RevisionNumber = "SheetNumber-from-RevisionNumber";
+			public const string Discipline     = "SheetNumber-from-Discipline";
+			public const string SheetType      = "SheetNumber-from-SheetType";
+		}
+
+		/// <summary>
+		/// Persisted as an int through PageSetCategoriesDefaultMode.
+		/// </summary>
+		public enum CategoriesEnum
+		{
+			Off,
+			Manual,
+			Auto,
+		}
+
+		/// <summary>
+		/// Persisted as an int through PageSetOpenDocumentOption.
+		/// </summary>
+		public enum OpenDocumentsEnum
+		{
+			OpenInPlace,
+			NewTab,
+			NewTabInFront,
+		}
+
+		/// <summary>
+		/// Persisted as an int through PageSetOpenDocumentEditOption.
+		/// </summary>
+		public enum OpenEditedDocumentsEnum
+		{
+			NewTab,
+			NewTabInFront
+		}
+		#endregion
+
 
 		#region Initialize Cache
 		/// <summary>
@@ -75,6 +131,58 @@ namespace Mirilix.Framework.Dependencies
 		{
 			get { return Get("PageSet.ShowPageLabel", PageSetShowPageLabel_Default); }
 			set { Set("PageSet.ShowPageLabel", value); }
+		}
+
+		/// <summary>
+		/// Indicates whether or not to show the sheet name in the Page Set tool.
+		/// </summary>
+		public bool PageSetShowSheetName_Default
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// The value for the Show Sheet Name option
+		/// </summary>
+		public bool PageSetShowSheetName
+		{
+			get { return Get("PageSet.ShowSheetName", PageSetShowSheetName_Default); }
+			set { Set("PageSet.ShowSheetName", value); }
+		}
+
+		/// <summary>
+		/// Indicates whether or not to show the sheet number in the Page Set tool.
+		/// </summary>
+		public bool PageSetShowSheetNumber_Default
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// The value for the Show Sheet Number option
+		/// </summary>
+		public bool PageSetShowSheetNumber
+		{
+			get { return Get("PageSet.ShowSheetNumber", PageSetShowSheetNumber_Default); }
+			set { Set("PageSet.ShowSheetNumber", value); }
+		}
+
+		/// <summary>
+		/// Indicates whether or not the Page Set tool sorts by tag.
+		/// </summary>
+		public bool PageSetSortByTag
+		{
+			get { return Get("PageSet.SortByTag", true); }
+			set { Set("PageSet.SortByTag", value); }
+		}
+
+		/// <summary>
+		/// Indicates whether or not the Page Set tool stacks the pages of multi-page documents.
+		/// </summary>
+		public bool PageSetStackMultiPageDocs
+		{
+			get { return Get("PageSet.StackMultiPageDocs", false); }
+			set { Set("PageSet.StackMultiPageDocs", value); }
 		}
 
 		/// <summary>
@@ -202,54 +310,54 @@ namespace Mirilix.Framework.Dependencies
 		/// <summary>
 		/// Indicates what the default sorting method is in the Page Set Tool
 		/// </summary>
-		public int PageSetDefaultSortBy_Default
+		public PageSetBEXFile.PageSortBy PageSetDefaultSortBy_Default
 		{
-			get { return 1; }
+			get { return PageSetBEXFile.PageSortBy.FileNamePageLabel; }
 		}
 
 		/// <summary>
 		/// The default value for sort by in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultSortBy
+		public PageSetBEXFile.PageSortBy PageSetDefaultSortBy
 		{
 			// Stored and returned as a plain int with no range check here. The same holds for the
 			// other int options in this class.
-			get { return Get("PageSet.DefaultSortBy", PageSetDefaultSortBy_Default); }
-			set { Set("PageSet.DefaultSortBy", value); }
+			get { return (PageSetBEXFile.PageSortBy)Get("PageSet.DefaultSortBy", (int)PageSetDefaultSortBy_Default); }
+			set { Set("PageSet.DefaultSortBy", (int)value); }
 		}
 
 		/// <summary>
 		/// Indicates what the default sort order is in the Page Set Tool
 		/// </summary>
-		public int PageSetDefaultSortOrder_Default
+		public PageSetBEXFile.PageSortType PageSetDefaultSortOrder_Default
 		{
-			get { return 3; }
+			get { return PageSetBEXFile.PageSortType.NumericAscending; }
 		}
 
 		/// <summary>
 		/// The default value for sort order in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultSortOrder
+		public PageSetBEXFile.PageSortType PageSetDefaultSortOrder
 		{
-			get { return Get("PageSet.DefaultSortOrder", PageSetDefaultSortOrder_Default); }
-			set { Set("PageSet.DefaultSortOrder", value); }
+			get { return (PageSetBEXFile.PageSortType)Get("PageSet.DefaultSortOrder", (int)PageSetDefaultSortOrder_Default); }
+			set { Set("PageSet.DefaultSortOrder", (int)value); }
 		}
 
 		/// <summary>
 		/// The default value for the addendum field to inspect
 		/// </summary>
-		public int PageSetDefaultAddendumField_Default
+		public PageSetBEXFile.AddendumFieldType PageSetDefaultAddendumField_Default
 		{
-			get{ return 0; }
+			get { return PageSetBEXFile.AddendumFieldType.FileName; }
 		}
 
 		/// <summary>
 		/// The addendum field to inspect in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultAddendumField
+		public PageSetBEXFile.AddendumFieldType PageSetDefaultAddendumField
 		{
-			get { return Get("PageSet.DefaultAddendumField", PageSetDefaultAddendumField_Default); }
-			set { Set("PageSet.DefaultAddendumField", value); }
+			get { return (PageSetBEXFile.AddendumFieldType)Get("PageSet.DefaultAddendumField", (int)PageSetDefaultAddendumField_Default); }
+			set { Set("PageSet.DefaultAddendumField", (int)value); }
 		}
 
 		/// <summary>
@@ -306,86 +414,86 @@ namespace Mirilix.Framework.Dependencies
 		/// <summary>
 		/// Indicates what the default previous revision action is in the Page Set Tool
 		/// </summary>
-		public int PageSetDefaultPreviousRevisionAction_Default
+		public PageSetBEXFile.PreviousRevisionAction PageSetDefaultPreviousRevisionAction_Default
 		{
-			get { return 3; }
+			get { return PageSetBEXFile.PreviousRevisionAction.CrossOut; }
 		}
 
 		/// <summary>
 		/// The default value for previous revision action in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultPreviousRevisionAction
+		public PageSetBEXFile.PreviousRevisionAction PageSetDefaultPreviousRevisionAction
 		{
-			get { return Get("PageSet.DefaultPreviousRevisionAction", PageSetDefaultPreviousRevisionAction_Default); }
-			set { Set("PageSet.DefaultPreviousRevisionAction", value); }
+			get { return (PageSetBEXFile.PreviousRevisionAction)Get("PageSet.DefaultPreviousRevisionAction", (int)PageSetDefaultPreviousRevisionAction_Default); }
+			set { Set("PageSet.DefaultPreviousRevisionAction", (int)value); }
 		}
 
 		/// <summary>
 		/// Indicates what the default addendum action is in the Page Set Tool
 		/// </summary>
-		public int PageSetDefaultAddendumAction_Default
+		public PageSetBEXFile.AddendumAction PageSetDefaultAddendumAction_Default
 		{
-			get { return 2; }
+			get { return PageSetBEXFile.AddendumAction.Stack; }
 		}
 
 		/// <summary>
 		/// The default value for addendum action in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultAddendumAction
+		public PageSetBEXFile.AddendumAction PageSetDefaultAddendumAction
 		{
-			get { return Get("PageSet.DefaultAddendumAction", PageSetDefaultAddendumAction_Default); }
-			set { Set("PageSet.DefaultAddendumAction", value); }
+			get { return (PageSetBEXFile.AddendumAction)Get("PageSet.DefaultAddendumAction", (int)PageSetDefaultAddendumAction_Default); }
+			set { Set("PageSet.DefaultAddendumAction", (int)value); }
 		}
 
 		/// <summary>
 		/// Indicates what the default revision options are in the Page Set Tool
 		/// </summary>
-		public int PageSetDefaultRevisionFilter_Default
+		public PageSetBEXFile.RevisionFilter PageSetDefaultRevisionFilter_Default
 		{
-			get { return 0; }
+			get { return PageSetBEXFile.RevisionFilter.Auto; }
 		}
 
 		/// <summary>
 		/// The default value for revision options in the Page Set tool.
 		/// </summary>
-		public int PageSetDefaultRevisionFilter
+		public PageSetBEXFile.RevisionFilter PageSetDefaultRevisionFilter
 		{
-			get { return Get("PageSet.DefaultRevisionFilter", PageSetDefaultRevisionFilter_Default); }
-			set { Set("PageSet.DefaultRevisionFilter", value); }
+			get { return (PageSetBEXFile.RevisionFilter)Get("PageSet.DefaultRevisionFilter", (int)PageSetDefaultRevisionFilter_Default); }
+			set { Set("PageSet.DefaultRevisionFilter", (int)value); }
 		}
 
 		/// <summary>
 		/// The default open document option in Page Set Tool
 		/// </summary>
-		public int PageSetOpenDocumentOption_Default
+		public OpenDocumentsEnum PageSetOpenDocumentOption_Default
 		{
-			get { return 0; }
+			get { return OpenDocumentsEnum.OpenInPlace; }
 		}
 
 		/// <summary>
 		/// The open document option in Page Set Tool
 		/// </summary>
-		public int PageSetOpenDocumentOption
+		public OpenDocumentsEnum PageSetOpenDocumentOption
 		{
-			get { return Get("PageSet.OpenDocumentOption", PageSetOpenDocumentOption_Default); }
-			set { Set("PageSet.OpenDocumentOption", value); }
+			get { return (OpenDocumentsEnum)Get("PageSet.OpenDocumentOption", (int)PageSetOpenDocumentOption_Default); }
+			set { Set("PageSet.OpenDocumentOption", (int)value); }
 		}
 
 		/// <summary>
 		/// The default value for open document edit option in the Page Set tool.
 		/// </summary>
-		public int PageSetOpenDocumentEditOption_Default
+		public OpenEditedDocumentsEnum PageSetOpenDocumentEditOption_Default
 		{
-			get { return 0; }
+			get { return OpenEditedDocumentsEnum.NewTab; }
 		}
 
 		/// <summary>
 		/// The default for open document edit option in the Page Set tool.
 		/// </summary>
-		public int PageSetOpenDocumentEditOption
+		public OpenEditedDocumentsEnum PageSetOpenDocumentEditOption
 		{
-			get { return Get("PageSet.OpenDocumentEditOption", PageSetOpenDocumentEditOption_Default); }
-			set { Set("PageSet.OpenDocumentEditOption", value); }
+			get { return (OpenEditedDocumentsEnum)Get("PageSet.OpenDocumentEditOption", (int)PageSetOpenDocumentEditOption_Default); }
+			set { Set("PageSet.OpenDocumentEditOption", (int)value); }
 		}
 
 		/// <summary>
@@ -403,6 +511,23 @@ namespace Mirilix.Framework.Dependencies
 		{
 			get { return Get("PageSet.ShowPageThumbnail", PageSetShowPageThumbnail_Default); }
 			set { Set("PageSet.ShowPageThumbnail", value); }
+		}
+
+		/// <summary>
+		/// The default value for Show Preview of PDF in the Page Set tool.
+		/// </summary>
+		public bool PageSetShowPreviewOfPDF_Default
+		{
+			get { return true; }
+		}
+
+		/// <summary>
+		/// The value for Show Preview of PDF in the Page Set tool.
+		/// </summary>
+		public bool PageSetShowPreviewOfPDF
+		{
+			get { return Get("PageSet.ShowPreviewOfPDF", PageSetShowPreviewOfPDF_Default); }
+			set { Set("PageSet.ShowPreviewOfPDF", value); }
 		}
 
 		/// <summary>
@@ -429,18 +554,35 @@ namespace Mirilix.Framework.Dependencies
 		/// <summary>
 		/// The default value for the Page Set Categories mode
 		/// </summary>
-		public int PageSetCategoriesDefaultMode_Default
+		public CategoriesEnum PageSetCategoriesDefaultMode_Default
 		{
-			get { return 2; }
+			get { return CategoriesEnum.Auto; }
 		}
 
 		/// <summary>
 		/// The categories mode in the Page Set Categories tool
 		/// </summary>
-		public int PageSetCategoriesDefaultMode
+		public CategoriesEnum PageSetCategoriesDefaultMode
 		{
-			get { return Get("PageSetCategories.DefaultMode", PageSetCategoriesDefaultMode_Default); }
-			set { Set("PageSetCategories.DefaultMode", value); }
+			get { return (CategoriesEnum)Get("PageSetCategories.DefaultMode", (int)PageSetCategoriesDefaultMode_Default); }
+			set { Set("PageSetCategories.DefaultMode", (int)value); }
+		}
+
+		/// <summary>
+		/// The default value for how the Page Set Categories tool assigns pages to categories
+		/// </summary>
+		public PageSetBEXFile.CategorizeBy PageSetCategoriesDefaultCategorizeBy_Default
+		{
+			get { return PageSetBEXFile.CategorizeBy.TagDrawingNumber; }
+		}
+
+		/// <summary>
+		/// How the Page Set Categories tool assigns pages to categories
+		/// </summary>
+		public PageSetBEXFile.CategorizeBy PageSetCategoriesDefaultCategorizeBy
+		{
+			get { return (PageSetBEXFile.CategorizeBy)Get("PageSetCategories.DefaultCategorizeBy", (int)PageSetCategoriesDefaultCategorizeBy_Default); }
+			set { Set("PageSetCategories.DefaultCategorizeBy", (int)value); }
 		}
 
 		/// <summary>

@@ -31,7 +31,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // label as it is.
             if (comboBoxAddendum.Items.Count > 0)
             {
-                switch (Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetDefaultAddendumAction)
+                switch ((int)Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetDefaultAddendumAction)
                 {
                     case 0:
                         comboBoxAddendum.Items[0] = "<" + Resources.StrDefault + " : " + Resources.StrNone + ">";
@@ -49,7 +49,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             if (comboBoxPreviousRevistion.Items.Count > 0)
             {
-                switch (Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetDefaultPreviousRevisionAction)
+                switch ((int)Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetDefaultPreviousRevisionAction)
                 {
                     case 0:
                         comboBoxPreviousRevistion.Items[0] = "<" + Resources.StrDefault + " : " + Resources.StrNone + ">";

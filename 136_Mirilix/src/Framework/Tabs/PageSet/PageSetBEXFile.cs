@@ -5152,6 +5152,13 @@ namespace Mirilix.Framework.Tabs.PageSet
       {
          FileName = 0,
          PageLabel = 1,
+         SheetNumberRevisionNumber = 2,
+      }
+
+      public enum CategorizeBy
+      {
+         FileName = 0,
+         TagDrawingNumber = 1,
       }
 
       public enum CategoryType

@@ -9,6 +9,7 @@ using System.Xml;
 
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Collections;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities.Redline;
 using Mirilix.Fonts;
@@ -17,7 +18,7 @@ using Mirilix.Properties;
 namespace Mirilix.Framework.Tabs.PageSet
 {
 	// this class is a project to host all utility functions shared between the page set tab and page set manager.
-	class PageSetUtilities
+	public class PageSetUtilities
 	{
 		// add templates into the combobox, list and preserve the selected template
 		public static void AddTemplatesToComboBox(ComboBox pComboBox)
@@ -49,6 +50,22 @@ namespace Mirilix.Framework.Tabs.PageSet
 				selectedTemplate = Mirilix.Properties.Resources.StrDefaultCategoryTemplate;
 			}
 			pComboBox.SelectedItem = selectedTemplate;
+		}
+
+		// lists the display names of the categories templates; null when there is no templates folder
+		public static List<string> GetTemplates()
+		{
+			string folderPath = Path.Combine(PreferenceCan.PREFERENCE_LOCATION_PATH, "Categories");
+			if (!Directory.Exists(folderPath))
+			{
+				return null;
+			}
+			List<string> templateList = new List<string>();
+			foreach (string filePath in Directory.GetFiles(folderPath, "*.xml"))
+			{
+				templateList.Add(GetDisplayTemplateName(Path.GetFileNameWithoutExtension(filePath)));
+			}
+			return templateList;
 		}
 
 		// returns the display name of the template where the name 'default' is replaced with the localized string
@@ -209,6 +226,29 @@ namespace Mirilix.Framework.Tabs.PageSet
 				categoryList.Add(filter);
 			}
 			return categoryList;
+		}
+
+		// convert the datatable into a list of categories
+		public static List<SetsCategoryModel> CategoriesToCategoriesList(DataTable pDataTable)
+		{
+			List<SetsCategoryModel> categoryList = new List<SetsCategoryModel>();
+			foreach (DataRow row in pDataTable.Rows)
+			{
+				string category = row.ItemArray[0] == DBNull.Value ? string.Empty : (string)row.ItemArray[0];
+				string filter = row.ItemArray[1] == DBNull.Value ? string.Empty : (string)row.ItemArray[1];
+				categoryList.Add(new SetsCategoryModel(category, filter));
+			}
+			return categoryList;
+		}
+
+		// are the categories modified?
+		public static bool IsCategoriesModified(RangeObservableCollection<SetsCategoryModel> pCategories, List<SetsCategoryModel> pOriginalCategories)
+		{
+			if (pOriginalCategories == null)
+			{
+				return false;
+			}
+			return !pCategories.SequenceEqual(pOriginalCategories);
 		}
 
 		// is the categoryfile modified?

@@ -104,7 +104,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             // Any stored value other than 1 or 2, including negatives, shows the first entry, so
             // an out-of-range preference becomes 0 on the next save.
-            switch (WinPreferences.Keg.PageSetOpenDocumentOption)
+            switch ((int)WinPreferences.Keg.PageSetOpenDocumentOption)
             {
                 default:
                     comboBoxOpenDocument.SelectedIndex = 0;
@@ -118,7 +118,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             }
 
             // Only 1 maps to the second entry; every other value falls back to the first.
-            switch (WinPreferences.Keg.PageSetOpenDocumentEditOption)
+            switch ((int)WinPreferences.Keg.PageSetOpenDocumentEditOption)
             {
                 default:
                     comboBoxOpenDocumentWhenEdited.SelectedIndex = 0;
@@ -190,7 +190,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             #region Templates
 
             // Throws ArgumentOutOfRangeException if the stored mode is outside the three entries.
-            comboBoxDefaultMode.SelectedIndex = WinPreferences.Keg.PageSetCategoriesDefaultMode;
+            comboBoxDefaultMode.SelectedIndex = (int)WinPreferences.Keg.PageSetCategoriesDefaultMode;
 
             PageSetUtilities.AddTemplatesToComboBox(comboBoxDefaultTemplate);
             // If the stored name is not in the list, SelectedItem stays unset, and a later save
@@ -215,8 +215,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         public override void SaveSettings()
         {
             #region Open Document
-            WinPreferences.Keg.PageSetOpenDocumentOption = comboBoxOpenDocument.SelectedIndex;
-            WinPreferences.Keg.PageSetOpenDocumentEditOption = comboBoxOpenDocumentWhenEdited.SelectedIndex;
+            WinPreferences.Keg.PageSetOpenDocumentOption = (WinPreferences.OpenDocumentsEnum)comboBoxOpenDocument.SelectedIndex;
+            WinPreferences.Keg.PageSetOpenDocumentEditOption = (WinPreferences.OpenEditedDocumentsEnum)comboBoxOpenDocumentWhenEdited.SelectedIndex;
             WinPreferences.Keg.PageSetDefaultUseRelativePaths = checkBoxUseRelativePaths.Checked;
             WinPreferences.Keg.PageSetDefaultShowPaths = checkBoxShowPaths.Checked;
             // Must stay the reverse of the mapping in LoadSettings. With index -1 nothing matches
@@ -241,13 +241,13 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             #region Order
             // The index is stored as the enum value; see LoadSettings for the ordering this
             // depends on.
-            WinPreferences.Keg.PageSetDefaultSortBy = comboBoxSortBy.SelectedIndex;
-            WinPreferences.Keg.PageSetDefaultSortOrder = comboBoxSortType.SelectedIndex;
+            WinPreferences.Keg.PageSetDefaultSortBy = (PageSetBEXFile.PageSortBy)comboBoxSortBy.SelectedIndex;
+            WinPreferences.Keg.PageSetDefaultSortOrder = (PageSetBEXFile.PageSortType)comboBoxSortType.SelectedIndex;
             #endregion Order
 
             #region Templates
 
-            WinPreferences.Keg.PageSetCategoriesDefaultMode = comboBoxDefaultMode.SelectedIndex;
+            WinPreferences.Keg.PageSetCategoriesDefaultMode = (WinPreferences.CategoriesEnum)comboBoxDefaultMode.SelectedIndex;
 
             string strTemplateName = GetTemplateNameFromComboBox();
             WinPreferences.Keg.PageSetCategoriesDefaultTemplate = strTemplateName;

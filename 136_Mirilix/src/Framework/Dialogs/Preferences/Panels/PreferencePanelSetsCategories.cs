@@ -136,12 +136,12 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
     {
       // Settings are written as combo indices, so each index must equal the underlying enum value
       // that LoadSettings casts back.
-      WinPreferences.Keg.PageSetDefaultAddendumField = comboBoxAddendumField.SelectedIndex;
+      WinPreferences.Keg.PageSetDefaultAddendumField = (PageSetBEXFile.AddendumFieldType)comboBoxAddendumField.SelectedIndex;
       WinPreferences.Keg.PageSetDefaultAddendumKey = textBoxAddendumKey.Text;
       WinPreferences.Keg.PageSetDefaultAutoRevisionFilter = WinPreferences.Keg.PageSetDefaultAutoRevisionFilter;
-      WinPreferences.Keg.PageSetDefaultPreviousRevisionAction = comboBoxPreviousRevistion.SelectedIndex;
-      WinPreferences.Keg.PageSetDefaultAddendumAction = comboBoxAddendum.SelectedIndex;
-      WinPreferences.Keg.PageSetDefaultRevisionFilter = comboBoxRevisionFilter.SelectedIndex;
+      WinPreferences.Keg.PageSetDefaultPreviousRevisionAction = (PageSetBEXFile.PreviousRevisionAction)comboBoxPreviousRevistion.SelectedIndex;
+      WinPreferences.Keg.PageSetDefaultAddendumAction = (PageSetBEXFile.AddendumAction)comboBoxAddendum.SelectedIndex;
+      WinPreferences.Keg.PageSetDefaultRevisionFilter = (PageSetBEXFile.RevisionFilter)comboBoxRevisionFilter.SelectedIndex;
       WinPreferences.Keg.PageSetDefaultCopyMarkups = checkBoxCopyMarkups.Checked;
       WinPreferences.Keg.PageSetDefaultUnflattenMarkups = checkBoxUnflattenMarkups.Checked;
       WinPreferences.Keg.PageSetDefaultFlattenMarkups = checkBoxFlattenMarkups.Checked;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.Windows.Dialogs.PreferencePanels
+namespace Mirilix.Framework.Tabs.PageSet
 {
     /// <summary>
     /// One row of a sets category template: the category's name and the filter that puts a
