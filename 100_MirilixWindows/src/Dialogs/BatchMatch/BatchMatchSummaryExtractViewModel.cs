@@ -18,9 +18,16 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Support;
 using RevuCorePDF.Internal;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
+    using Redline = Mirilix.Framework.Redline;
+    using UniqueID = DradeZa.UniqueID;
+
     /// <summary>
     /// List entry for an unmatched revised page; the display text is formatted once at
     /// construction, so later label changes on the item are not reflected.

@@ -2,6 +2,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 {
     using System;
     using Mirilix.Windows.Dialogs.CompareDocuments;
+    using Mirilix.Redline.Dialogs.PagesManagement;
 
     /// <summary>
     /// One row pairing a current-revision page with a revised page. Rows sort by the match type;

@@ -23,13 +23,15 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.CompareDocuments;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.DMS.DMSDocumentPrivilege;
-using Mirilix.Windows.DMS.Dialogs.DMSWorkspace.Views;
-using Mirilix.Windows.Dialogs.BatchMatch.BatchMatchSetup;
-using Mirilix.Windows.Dialogs.Bookmarks;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using Mirilix.Windows.Dialogs.OverlayPages;
 using Mirilix.Windows.Tabs;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Framework.Dialogs;
+using Redline = Mirilix.Framework.Redline;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 public partial class BatchMatchManager
 {

@@ -7,21 +7,27 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Forms.Signature;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Framework.Dialogs;
 
 #pragma warning disable 1591
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+    using UniqueID = DradeZa.UniqueID;
+
     /// <summary>
     /// View model for the extract pages dialog. It collects target paths, then runs the extraction
     /// inside a progress dialog and stores the chosen options as preferences.
@@ -161,7 +167,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             if (tmpDoc.SecurityEnabled)
             {
                 if (DialogService.ShowAlert(Title, CoreLoc.Translated.StrPagesExtractedFromASecureFileWillLoseThereSecuritySettings,
-                    AlertButtons.OKCancel, AlertIcons.Question) == BBDialogResult.Cancel)
+                    AlertButtons.OkCancel, AlertIcons.Question) == BBDialogResult.Cancel)
                 {
                     return;
                 }
@@ -175,7 +181,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // asks for confirmation above.
             if (certificate?.IsCertification == true)
             {
-                DialogService.ShowAlert(Title, CoreLoc.Translated.ErrExtractWithCertificates, AlertButtons.OK, AlertIcons.Error);
+                DialogService.ShowAlert(Title, CoreLoc.Translated.ErrExtractWithCertificates, AlertButtons.Ok, AlertIcons.Error);
                 return;
             }
 
@@ -183,7 +189,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // left behind.
             if (DeletePages && lPageArr.Count >= tmpDoc.DocCatalog.Pages.Count)
             {
-                DialogService.ShowAlert(Title, CoreLoc.Translated.StrCanNotDeleteAllPages, AlertButtons.OK, AlertIcons.Error);
+                DialogService.ShowAlert(Title, CoreLoc.Translated.StrCanNotDeleteAllPages, AlertButtons.Ok, AlertIcons.Error);
                 return;
             }
 
@@ -368,7 +374,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         if (remoteFile != null && !(remoteFile.IsAvailable(false)))
                         {
                             DialogService.ShowAlert(Path.GetFileName(file), CoreLoc.Translated.ErrStrFileExistsAndIsLocked,
-                                                             AlertButtons.OK, AlertIcons.Error);
+                                                             AlertButtons.Ok, AlertIcons.Error);
                             return;
                         }
                     }
@@ -550,7 +556,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             if (tmp.IsReadOnly)
             {
                 DialogService.ShowAlert(Path.GetFileName(pFileName), CoreLoc.Translated.StrErrFileIsReadOnly,
-                                                     AlertButtons.OK, AlertIcons.Error);
+                                                     AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
 
@@ -561,7 +567,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 if (pFileName == currDoc.FullFileName)
                 {
                     string StrErrFileXIsOpen = string.Format(CoreLoc.Translated.StrErrFileIsOpen, Path.GetFileName(pFileName));
-                    DialogService.ShowAlert(Title, StrErrFileXIsOpen, AlertButtons.OK, AlertIcons.Error);
+                    DialogService.ShowAlert(Title, StrErrFileXIsOpen, AlertButtons.Ok, AlertIcons.Error);
                     return false;
                 }
             }
@@ -575,7 +581,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             catch
             {
                 DialogService.ShowAlert(Path.GetFileName(pFileName),
-                    CoreLoc.Translated.ErrStrFileXIsCurrentlyLockedByAnotherProcess, AlertButtons.OK, AlertIcons.Error);
+                    CoreLoc.Translated.ErrStrFileXIsCurrentlyLockedByAnotherProcess, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
             finally
@@ -608,7 +614,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     catch (PDFFileFormateException f)
                     {
                         PDFUtil.Report.Err(f);
-                        DialogService.ShowAlert(Title, f.Message, AlertButtons.OK, AlertIcons.Error); 
+                        DialogService.ShowAlert(Title, f.Message, AlertButtons.Ok, AlertIcons.Error); 
                     }
                 }
             }

@@ -163,7 +163,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private void reset()
         {
             if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu,
-                CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.Ok)
+                CoreLoc.Translated.StrRevuMustCloseForReset, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 // The handler is added only when no shutdown handler is registered yet, so
                 // pressing Reset twice does not queue a second reset and relaunch.
@@ -205,7 +205,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private void restore()
         {
             if (DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu,
-                CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.Ok)
+                CoreLoc.Translated.StrRevuMustCloseForRestore, AlertButtons.OkCancel, AlertIcons.Information) == BBDialogResult.OK)
             {
                 if (openFileDialogSettingsRestore.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {

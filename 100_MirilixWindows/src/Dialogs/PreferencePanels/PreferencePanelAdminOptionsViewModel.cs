@@ -20,6 +20,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
+using Mirilix.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using VersionUtil = Mirilix.Core.SharedUtilities.VersionUtil;
 

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.PDFTypes;
-using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Studio.Client;
 using static DradeZa.APreferences;

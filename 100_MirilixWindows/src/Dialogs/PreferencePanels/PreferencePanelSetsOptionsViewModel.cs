@@ -4,6 +4,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core;
 using static Mirilix.Framework.Dependencies.WinPreferences;
 using Mirilix.Windows.Tabs.PageSet;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

@@ -157,7 +157,7 @@ namespace Mirilix.Windows.Dialogs.Script
             if (!_entitlementService.IsFeatureEnabled("Automation.Scripting"))
             {
                 pErrorMsg = CoreLoc.Translated.PleaseUpgradeScriptEditor;
-                var upgradeMessage = new MessageBoxViewModel(CoreLoc.Translated.PleaseUpgrade, pErrorMsg, AlertButtons.Ok, AlertIcons.Information, false, null, BBDialogResult.Ok);
+                var upgradeMessage = new MessageBoxViewModel(CoreLoc.Translated.PleaseUpgrade, pErrorMsg, AlertButtons.Ok, AlertIcons.Information, false, null, BBDialogResult.OK);
                 upgradeMessage.DialogService.ShowModal(upgradeMessage);
                 return true;
             }

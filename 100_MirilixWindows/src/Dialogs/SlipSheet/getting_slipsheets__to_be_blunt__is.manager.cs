@@ -447,7 +447,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					string errorsMsg;
 					ApplyFlatten.ApplyFlattenMarkups(extractedDoc, extractedPages, SlipSheetManager.SLIPSHEET_ID, flattenMarkupOptions, flattenLayerOptions, flattenMarkupPopup, out errorsMsg, CancellationToken.None, true);
 					if (!string.IsNullOrEmpty(errorsMsg)) {
-						MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, errorsMsg, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
+						MessageBoxViewModel viewModel = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, errorsMsg, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.OK);
 						viewModel.DialogService.ShowModal(viewModel, null);
 					}
 				}
@@ -529,7 +529,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					string flattenErrors;
 					ApplyFlatten.ApplyFlattenMarkups(pTargetDoc, pTargetPages, SlipSheetManager.SLIPSHEET_ID, flattenMarkupOptions, flattenLayerOptions, flattenMarkupPopup, out flattenErrors, CancellationToken.None, true);
 					if (!string.IsNullOrEmpty(flattenErrors)) {
-						MessageBoxViewModel viewModel2 = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.DialogOK);
+						MessageBoxViewModel viewModel2 = new MessageBoxViewModel(CoreLoc.Translated.StrBatchSlipsheetPages, flattenErrors, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning, false, null, BBDialogResult.OK);
 						viewModel2.DialogService.ShowModal(viewModel2, null);
 					}
 					foreach (int flattenPageIndex2 in extractedPages) {

@@ -20,6 +20,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.Tabs.ToolChest2.BTA;
 using Mirilix.Framework.Dialogs;
+using CsvReader = Mirilix.Framework.Support.Search.BatchSearchData.CsvReader;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {

@@ -19,6 +19,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
+using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {

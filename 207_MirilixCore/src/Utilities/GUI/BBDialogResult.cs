@@ -15,5 +15,8 @@ public enum BBDialogResult
     Finish = 8, // compared by the engine (Document, file-locked prompt); no WinForms DialogResult has 8
     Error = 9, // a dialog that failed to give an answer (the scale picker is shown again); no WinForms DialogResult has 9
     Custom1 = 10, // the scale picker closed for custom scale input
-    Custom2 = 11 // the scale picker closed for calibration
+    Custom2 = 11, // the scale picker closed for calibration
+    CloseSubDialog = 12,
+    Help = 13,
+    RequestedNonDMSFile = 14
 }

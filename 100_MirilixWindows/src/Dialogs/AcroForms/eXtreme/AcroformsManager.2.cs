@@ -29,6 +29,7 @@ using DradeZa.Annotations;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.User;
+using Mirilix.Windows.View.Input.Edit;
 
 namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 	using Redline = Mirilix.Framework.Redline;

@@ -234,7 +234,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column
             // Closing through this command returns Canceled without calling SaveChanges. The
             // caller's dictionary keeps only whatever the children wrote before, and none of the
             // writes from OnOkExecute.
-            CleanupClosingCommand = new RelayCommand<object>(e => this.RequestClose(BBDialogResult.Canceled), null);
+            CleanupClosingCommand = new RelayCommand<object>(e => this.RequestClose(BBDialogResult.Cancel), null);
 
             _entitlementService = entitlementService ?? throw new ArgumentNullException(nameof(entitlementService));
             // Formula stays in the list when the feature is enabled or when the column being

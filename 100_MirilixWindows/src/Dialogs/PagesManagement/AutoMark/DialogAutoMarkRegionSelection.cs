@@ -10,6 +10,7 @@ using DradeZa.Forms.XFA;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Support;
+using Mirilix.Windows.AutoMark;
 using static Mirilix.Framework.Redline;
 
 
