@@ -33,7 +33,7 @@ using Mirilix.Windows.View;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSManager = Mirilix.Framework.DMS.DMSManager;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {

@@ -293,7 +293,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
 				if (tsmi.Text == CoreLoc.Translated.StrOpen)
 				{
-					DialogResult result = _dmsManager.OpenFilesDialog(Preferences.Keg.InitialOpenDirectory, true, false, false, false, DMSFileFilterType.All, out var documents, "", false);
+					DialogResult result = _dmsManager.OpenFilesDialog(APreferences.Keg.InitialOpenDirectory, true, false, false, false, DMSFileFilterType.All, out var documents, "", false);
 					switch (result)
 					{
 						case DialogResult.OK:

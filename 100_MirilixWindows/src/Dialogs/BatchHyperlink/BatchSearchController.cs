@@ -33,7 +33,7 @@ using Mirilix.Framework.Support.Search;
 using Mirilix.Framework.Tabs.PageSet;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
-using DMSManager = Mirilix.Framework.DMS.DMSManager;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink

@@ -27,6 +27,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 {
     using Redline = Mirilix.Framework.Redline;
     using UniqueID = DradeZa.UniqueID;
+    using DMSManager = Mirilix.Windows.DMS.DMSManager;
 
     /// <summary>
     /// List entry for an unmatched revised page; the display text is formatted once at

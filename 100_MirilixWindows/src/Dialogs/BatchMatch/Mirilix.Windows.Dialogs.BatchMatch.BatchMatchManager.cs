@@ -47,7 +47,7 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 
-using DMSManager = Mirilix.Framework.DMS.DMSManager;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 using ViewModel = Mirilix.Revu.ViewModel.Core.ViewModel;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;

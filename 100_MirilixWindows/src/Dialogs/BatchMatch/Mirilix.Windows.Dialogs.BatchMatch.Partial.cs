@@ -32,6 +32,7 @@ using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 
 public partial class BatchMatchManager
 {

@@ -10,7 +10,6 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using static Mirilix.Types.Core.Enums.ResultCode;
 using System.Collections.Concurrent;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Framework.Support.Security;

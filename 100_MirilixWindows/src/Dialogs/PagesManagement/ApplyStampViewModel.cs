@@ -21,7 +21,6 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.View;
-using Redline.Core;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -20,7 +20,6 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Utilities.GUI;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Extensions;
-using Redline;
 using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement

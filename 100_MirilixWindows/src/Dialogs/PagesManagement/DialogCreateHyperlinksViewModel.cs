@@ -10,7 +10,6 @@ using DradeZa.Util;
 using System.Windows.Forms;
 using DradeZa.Annotations;
 using Mirilix.Revu.ViewModel.Core;
-using Redline;
 using System.Windows;
 using System.Threading;
 using Mirilix.Core.Utilities;

@@ -44,7 +44,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         private DialogProgressViewModel m_oDialogProgress;
 
         private List<string> m_oOutFiles;
-        private PDF.Document m_oLastDoc;
+        private DradeZa.Document m_oLastDoc;
         private ADMSDocument m_oDMSDocument;
         private ADMSFolder m_oDMSFolder;
         private bool m_bSuccess;
@@ -93,7 +93,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// <param name="pActivePage">The active page.</param>
         /// <param name="pSelectedPages">The selected pages.</param>
         /// <param name="dmsManager">DMS Manager</param>
-        public DialogExtractPagesViewModel(PDF.Document pActiveDocument, int pActivePage, List<int> pSelectedPages, IWinDMSManager dmsManager)
+        public DialogExtractPagesViewModel(DradeZa.Document pActiveDocument, int pActivePage, List<int> pSelectedPages, IWinDMSManager dmsManager)
         {
             _dmsManager = dmsManager;
             m_oDMSDocument = null;
@@ -162,7 +162,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             m_bUpdateHyperLinksRelativePath = UpdateHyperLinksRelativePath;
             m_bOverwriteExistingFiles = OverwriteExistingFiles;
 
-            PDF.Document tmpDoc = CurrentPageRangeViewModel.CurrentDocItem.Document;
+            DradeZa.Document tmpDoc = CurrentPageRangeViewModel.CurrentDocItem.Document;
             String currfile = null;
             if (tmpDoc.SecurityEnabled)
             {
@@ -433,7 +433,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// <param name="pDialogProgress"></param>
         private void ProcessExtraction(DialogProgressViewModel pDialogProgress)
         {
-            PDF.Document tmpDoc = CurrentPageRangeViewModel.CurrentDocItem.Document;
+            DradeZa.Document tmpDoc = CurrentPageRangeViewModel.CurrentDocItem.Document;
             List<int> lPageArr = CurrentPageRangeViewModel.GetPagesList();
 
             if (DeletePages)
@@ -562,7 +562,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             // Fails if the target is open in the editor. The match is an exact string comparison
             // of full paths.
-            foreach (PDF.Document currDoc in Redline.Core.Documents)
+            foreach (DradeZa.Document currDoc in Redline.Core.Documents)
             {
                 if (pFileName == currDoc.FullFileName)
                 {

@@ -3,12 +3,10 @@ using System.Windows;
 
 using Mirilix.Revu.ViewModel.Core;
 using DradeZa;
-using Redline;
 
 using Mirilix.Core.Localization;
 using System.Windows.Controls;
 
-using Redline.Core;
 
 using Mirilix.Windows.View;
 using Mirilix.Core.Utilities.GUI;

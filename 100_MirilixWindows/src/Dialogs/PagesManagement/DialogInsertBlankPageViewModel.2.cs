@@ -15,7 +15,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.View;
-using Redline.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

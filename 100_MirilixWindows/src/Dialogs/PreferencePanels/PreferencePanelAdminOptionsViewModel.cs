@@ -18,7 +18,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
 using Mirilix.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;

@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.UI;
 using System.Windows.Forms;
 using Mirilix.Admin.Library;
 using DradeZa;
-using Redline.Core;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 
 #endregion

@@ -20,7 +20,6 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.Studio;
-using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
