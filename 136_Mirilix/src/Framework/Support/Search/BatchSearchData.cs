@@ -121,6 +121,12 @@ namespace Mirilix.Framework.Support.Search
             set { _sPageSet = value; }
         }
 
+        public decimal LineWidth { get; set; }
+
+        public int BorderStyle { get; set; }
+
+        public bool FlattenLinks { get; set; }
+
         public BatchSearchData()
         {
             SearchLocations = new SortableBindingList<BatchSearchLocation>();
@@ -128,6 +134,9 @@ namespace Mirilix.Framework.Support.Search
             UseRelativePaths = true;
             HighlightLinks = false;
             HighlightColor = Color.Yellow;
+            LineWidth = 1;
+            BorderStyle = 0;
+            FlattenLinks = false;
 
             // Maps each display string to a HyperlinkBehaviorEnum value for a bound list control.
             HyperlinkBehaviorTypeList = new Dictionary<string, int>();
@@ -173,6 +182,9 @@ namespace Mirilix.Framework.Support.Search
             data.WholeWordsOnly = WholeWordsOnly;
             data.HighlightColor = HighlightColor;
             data.HighlightLinks = HighlightLinks;
+            data.LineWidth = LineWidth;
+            data.BorderStyle = BorderStyle;
+            data.FlattenLinks = FlattenLinks;
             return data;
         }
 
@@ -614,6 +626,18 @@ namespace Mirilix.Framework.Support.Search
             if (highlightListNode != null)
                 HighlightColor = Color.FromArgb(int.Parse(highlightListNode.FirstChild.Value));
 
+            XmlNode linkStyleNode = rootElement.SelectSingleNode("LineWidth");
+            if (linkStyleNode != null)
+                LineWidth = decimal.Parse(linkStyleNode.FirstChild.Value);
+
+            linkStyleNode = rootElement.SelectSingleNode("BorderStyle");
+            if (linkStyleNode != null)
+                BorderStyle = int.Parse(linkStyleNode.FirstChild.Value);
+
+            linkStyleNode = rootElement.SelectSingleNode("FlattenHyperlinks");
+            if (linkStyleNode != null)
+                FlattenLinks = bool.Parse(linkStyleNode.FirstChild.Value);
+
             XmlNode caseSensitiveNode = rootElement.SelectSingleNode("CaseSensitive");
             if (caseSensitiveNode != null)
                 CaseSensitive = bool.Parse(caseSensitiveNode.FirstChild.Value);
@@ -691,6 +715,9 @@ namespace Mirilix.Framework.Support.Search
             // Bool.ToString gives True or False, which bool.Parse in ReadXml accepts.
             writer.WriteElementString("HighlightHyperlinks", HighlightLinks.ToString());
             writer.WriteElementString("HighlightColor", HighlightColor.ToArgb().ToString());
+            writer.WriteElementString("LineWidth", LineWidth.ToString());
+            writer.WriteElementString("BorderStyle", BorderStyle.ToString());
+            writer.WriteElementString("FlattenHyperlinks", FlattenLinks.ToString());
 
             writer.WriteElementString("CaseSensitive", CaseSensitive.ToString());
             writer.WriteElementString("WholeWordsOnly", WholeWordsOnly.ToString());
