@@ -21,5 +21,109 @@ public enum RefreshFlags
     /// <summary>
     /// Only repaint the view from what it already holds (a form field's text typed), rendering nothing again.
     /// </summary>
-    OnlyRefreshView = 1 << 4
+    OnlyRefreshView = 1 << 4,
+    /// <summary>
+    /// Rebuild the changed markups' appearances before drawing them (a markup's points or shape edited).
+    /// </summary>
+    RebuildAnnotations = 1 << 5,
+    /// <summary>
+    /// Refresh every view that shows the document, not only the active one (a split or undocked view too).
+    /// </summary>
+    AllViews = 1 << 6,
+    /// <summary>
+    /// Invalidate the views so they repaint on their next paint instead of at once.
+    /// </summary>
+    Invalidate = 1 << 7,
+    /// <summary>
+    /// A markup was placed: redraw it without updating the markup list.
+    /// </summary>
+    MarkupNoUpdate = 1 << 8,
+    /// <summary>
+    /// Redraw the area a markup covers (after a markup was moved, sized or scaled).
+    /// </summary>
+    MarkupArea = 1 << 9,
+    /// <summary>
+    /// Redraw what the views display (a form field placed).
+    /// </summary>
+    Display = 1 << 10,
+    /// <summary>
+    /// Redraw without rendering the markup being edited again (the text box being typed in draws itself).
+    /// </summary>
+    RenderExempt = 1 << 11,
+    /// <summary>
+    /// Repaint the view's window.
+    /// </summary>
+    RefreshWindow = 1 << 12,
+    /// <summary>
+    /// Render the page thumbnails again.
+    /// </summary>
+    RefreshThumb = 1 << 13,
+    /// <summary>
+    /// Invalidate the overlay drawn over the pages (popups, edit boxes).
+    /// </summary>
+    OverlayInvalidate = 1 << 14,
+    /// <summary>
+    /// Redraw the view's interface drawn over the pages (handles, selection, tool feedback).
+    /// </summary>
+    UI = 1 << 15,
+    /// <summary>
+    /// Render the document's pages again.
+    /// </summary>
+    RefreshPages = 1 << 16,
+    /// <summary>
+    /// Refresh the views whatever their zoom.
+    /// </summary>
+    Refresh100 = 1 << 17,
+    /// <summary>
+    /// Refresh the views.
+    /// </summary>
+    Refresh = 1 << 18,
+    /// <summary>
+    /// Draw the views again.
+    /// </summary>
+    Redraw = 1 << 19,
+    /// <summary>
+    /// Recalculate what a page holds (its spaces or measurement totals) before redrawing.
+    /// </summary>
+    RecalculateContent = 1 << 20,
+    /// <summary>
+    /// Render the pages again (ink added by the tablet).
+    /// </summary>
+    RENDERING = 1 << 21,
+    /// <summary>
+    /// A markup's properties and its content changed: update both before redrawing.
+    /// </summary>
+    PropertiesAndContentChanged = 1 << 22,
+    /// <summary>
+    /// Render the pages again in parts as they come (a large image placed or cropped).
+    /// </summary>
+    Piecemeal = 1 << 23,
+    /// <summary>
+    /// Markups were added or replaced: take the new ones into the drawing.
+    /// </summary>
+    NewAnnotations = 1 << 24,
+    /// <summary>
+    /// Draw the view's buffer again (what the tools draw over the pages).
+    /// </summary>
+    DrawBuffer = 1 << 25,
+    /// <summary>
+    /// The whole document changed: refresh everything that shows it.
+    /// </summary>
+    Document = 1 << 26,
+    /// <summary>
+    /// Refresh the document views only, not the panels.
+    /// </summary>
+    CanvasesOnly = 1 << 27,
+    /// <summary>
+    /// Text on the pages changed: refresh the views and what searches found.
+    /// </summary>
+    BrowserSearch = 1 << 28,
+    /// <summary>
+    /// Stamps of the page changed (viewports, scales): redraw them.
+    /// </summary>
+    BBStamps = 1 << 29,
+    /// <summary>
+    /// Every refresh above.
+    /// </summary>
+    All = PageContent | PDF | Viewport | OnlyRefreshView | RebuildAnnotations | AllViews | Invalidate | MarkupNoUpdate | MarkupArea | Display | RenderExempt | RefreshWindow | RefreshThumb | OverlayInvalidate | UI | RefreshPages | Refresh100 | Refresh | Redraw | RecalculateContent | RENDERING | PropertiesAndContentChanged | Piecemeal | NewAnnotations | DrawBuffer | Document | CanvasesOnly | BrowserSearch | BBStamps
 }

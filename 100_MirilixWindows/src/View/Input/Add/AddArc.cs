@@ -17,6 +17,7 @@ using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.View;
 
 using Revu = Mirilix.Windows.Application.Revu;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {
@@ -167,7 +168,7 @@ namespace Mirilix.Windows.View.Input.Add
             // The new arc copies the temporary annotation's properties, so style changes made in
             // the properties panel carry over.
             var lArc = lContext.ActivePage.Annotations.Add(
-                    AnnotationTypeEnu.AnnotationArc,
+                    AnnotationTypeEnu.Arc,
                     Redline.Core.TempAnnotation as AnnotationArc
                 ) as AnnotationArc;
 
@@ -424,7 +425,7 @@ namespace Mirilix.Windows.View.Input.Add
             if(CheckCleanTempAnnotation<AnnotationArc>())
             {
                 Redline.Core.TempAnnotation = 
-                    Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.AnnotationArc, null) as AnnotationArc;
+                    Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Arc, null) as AnnotationArc;
                 if (Redline.Core.TempAnnotation != null)
                 {
                     Redline.Core.TempAnnotation.Rebuild();

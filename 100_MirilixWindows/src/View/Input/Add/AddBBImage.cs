@@ -43,6 +43,7 @@ using Mirilix.Framework.Printing;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
 using ImageCapturedFromCamera = Mirilix.Framework.View.MarkupButtons.PhotoPreview.ImageCapturedFromCamera;
+using Mirilix.Windows.Helpers;
 
 #endregion Namespaces
 

@@ -12,6 +12,7 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support.Annotations;
 using System.Windows.Media;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {
@@ -321,7 +322,7 @@ namespace Mirilix.Windows.View.Input.Add
          else
          {
             docContext.ActiveAnnotation = cir;
-            Redline.Core.DoViewRefresh(docContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshThumb);
+            ((IRefreshView)Redline.Core).DoViewRefresh(docContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshThumb);
          }
 
          // Only the drag path records line-style analytics; the centre/radius path does not.
@@ -364,7 +365,7 @@ namespace Mirilix.Windows.View.Input.Add
          else
          {
             docContext.ActiveAnnotation = cir;
-            Redline.Core.DoViewRefresh(docContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshThumb);
+            ((IRefreshView)Redline.Core).DoViewRefresh(docContext.Document, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshThumb);
          }
       }
 

@@ -161,7 +161,7 @@ namespace Mirilix.Windows.View.Input.Add
                 var pts = GraphicUtil.ConvertEllipseToBezierPolyPoints(pRectangle);
                 // The temp annotation's Measure is passed in, so the new area uses the scale shown
                 // while drawing. Reset must come after this call, because it clears that state.
-                AnnotationMeasureArea anno = m_oMeasureAreaInteraction.CreateAreaMeasurement(pts, PolygonMeasureIntentEnum.EllipseToScale, Rotation, ((AnnotationMarkup)Redline.Core.TempAnnotation).Measure);
+                AnnotationMeasureArea anno = m_oMeasureAreaInteraction.CreateAreaMeasurement(pts, PolygonMeasureIntentEnum.SketchToScaleEllipse, Rotation, ((AnnotationMarkup)Redline.Core.TempAnnotation).Measure);
                 Reset();
 
                 var scaleWasUpdated = false;
@@ -247,7 +247,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         public void BuildTempAnnotation()
         {
-            m_oMeasureAreaInteraction.BuildTempAnnotation(PolygonMeasureIntentEnum.EllipseToScale);
+            m_oMeasureAreaInteraction.BuildTempAnnotation(PolygonMeasureIntentEnum.SketchToScaleEllipse);
         }
 
         /// <summary>

@@ -27,6 +27,7 @@ using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Framework.View.Input.Select;
 using RectangleF=Mirilix.Core.Graphics.BBRectangleF;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {

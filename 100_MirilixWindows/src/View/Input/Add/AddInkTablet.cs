@@ -405,7 +405,7 @@ namespace Mirilix.Windows.View.Input.Add
                         }
                         break;
                     }
-                case WinPreferencesBase.InkCursorEnum.NoIndicator:
+                case WinPreferencesBase.InkCursorEnum.None:
                     {
                         m_oCursorUpdateTimer.Enabled = false;
                         if (InputManager.MouseOverDocCanvas)
@@ -440,7 +440,7 @@ namespace Mirilix.Windows.View.Input.Add
                         return m_bHighLight ? CursorManager.Highlighter : CursorManager.Pen;
                     case WinPreferencesBase.InkCursorEnum.Dynamic:
                         return m_oDynamicCursor;
-                    case WinPreferencesBase.InkCursorEnum.NoIndicator:
+                    case WinPreferencesBase.InkCursorEnum.None:
                         return Cursors.Default;
                 }
                 return m_bHighLight ? CursorManager.Highlighter : CursorManager.Pen;
@@ -643,7 +643,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 Revu.Application.DefaultsManager.SetDefaultAnnotation(lNewInk, true);
             }
-            Redline.Core.DoViewRefresh(lDocumentContext.Document, GraphicsUtil.RefreshFlags.RENDERING);
+            ((IRefreshView)Redline.Core).DoViewRefresh(lDocumentContext.Document, GraphicsUtil.RefreshFlags.RENDERING);
 
             // Recognize text with an active Pen Plugin
             if (WinPreferencesBase.Keg.PenAutoRecongnizeText && !m_bHighLight)

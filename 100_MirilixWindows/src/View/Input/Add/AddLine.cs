@@ -26,6 +26,7 @@ using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {
@@ -400,7 +401,7 @@ namespace Mirilix.Windows.View.Input.Add
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Line, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
 			case AnnotationLine.LineTypeEnum.LineDimension:
-				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Dimension, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
+				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.LineDimension, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
 			case AnnotationLine.LineTypeEnum.LineArrow:
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Arrow, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
@@ -445,7 +446,7 @@ namespace Mirilix.Windows.View.Input.Add
 			else
 			{
 				documentContext.ActiveAnnotation = annotationLine;
-				Redline.Core.DoViewRefresh(documentContext.Document, GraphicsUtil.RefreshFlags.PropertiesAndContentChanged);
+				((IRefreshView)Redline.Core).DoViewRefresh(documentContext.Document, GraphicsUtil.RefreshFlags.PropertiesAndContentChanged);
 			}
 			AnalyticsHelpers.TrackLineStyle(Revu.Application.LineSetManager.MatchStyleItem2(annotationLine), annotationLine, "AddMarkupWithLineStyle");
 		}
@@ -643,7 +644,7 @@ namespace Mirilix.Windows.View.Input.Add
 			switch (m_eLineType)
 			{
 			case AnnotationLine.LineTypeEnum.LineDimension:
-				pType = AnnotationTypeEnu.Dimension;
+				pType = AnnotationTypeEnu.LineDimension;
 				annotationLine = page.Annotations.Add(pType) as AnnotationLine;
 				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Alignment, HorizontalAlignmentEnum.Center);
 				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);

@@ -18,6 +18,7 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -17,6 +17,7 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -17,6 +17,7 @@ using Mirilix.Core.Logger;
 using DradeZa;
 using DradeZa.Measurement;
 using Mirilix.Windows.View.Input;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
 {

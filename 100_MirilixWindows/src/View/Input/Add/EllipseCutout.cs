@@ -123,7 +123,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             //If there's an area there, we want a dialog, but we don't really care about the returned area
             EllipseCutout_OnSelectPolygon(m_oAnnArea, rect);
-            Redline.Core.DoViewRefresh(context.Document, GraphicsUtil.RefreshFlags.Invalidate);
+            ((IRefreshView)Redline.Core).DoViewRefresh(context.Document, GraphicsUtil.RefreshFlags.Invalidate);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace Mirilix.Windows.View.Input.Add
             // Runs on success and on error, clearing the hovered area and the cache, because the
             // cutout changed the area's shape.
             Reset();
-            Redline.Core.DoViewRefresh(pAnnotationMeasureArea.Document, GraphicsUtil.RefreshFlags.Invalidate);
+            ((IRefreshView)Redline.Core).DoViewRefresh(pAnnotationMeasureArea.Document, GraphicsUtil.RefreshFlags.Invalidate);
         }
 
         public override void MouseDownLeft(MouseEventArgs e, Annotation pAnnotation)
@@ -305,7 +305,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             bool isMid = m_oAnnArea == _lastSelectedAnnotation && PDFTempPoint != BBPointF.Empty;
 
-            if (!isMid && m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.Volume)
+            if (!isMid && m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureVolume)
             {
                 return MeasureDataDisplayCase.PotentialVolumeHover;
             }
@@ -313,7 +313,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 return MeasureDataDisplayCase.PotentialAreaHover;
             }
-            else if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.Volume)
+            else if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureVolume)
             {
                 return MeasureDataDisplayCase.MidVolumeSelection;
             }

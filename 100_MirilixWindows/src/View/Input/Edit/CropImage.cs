@@ -426,7 +426,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         finally
                             {
                             BatchAnnotationManager.End( m_oAnnImage.Document );
-                            Redline.Core.DoViewRefresh( m_oAnnImage.Document, GraphicsUtil.RefreshFlags.Piecemeal );
+                            ((IRefreshView)Redline.Core).DoViewRefresh( m_oAnnImage.Document, GraphicsUtil.RefreshFlags.Piecemeal );
                             }
                         }
                     }

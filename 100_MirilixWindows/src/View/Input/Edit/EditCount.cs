@@ -137,7 +137,7 @@ namespace Mirilix.Windows.View.Input.Edit
             finally
             {
                 BatchAnnotationManager.End(oContext.Document);
-                Redline.Core.DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.RefreshWindow);
+                ((IRefreshView)Redline.Core).DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.RefreshWindow);
             }
         }
 

@@ -260,7 +260,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                         m_oCachedScreenPoint = BBPointF.Empty;
                         m_oRect = BBRectangleF.Empty;
-                        Redline.Core.DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.RefreshWindow);
+                        ((IRefreshView)Redline.Core).DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.RefreshWindow);
                         return;
                     }
                 }
@@ -281,7 +281,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // outline.
             m_oCachedScreenPoint = BBPointF.Empty;
             m_oRect = BBRectangleF.Empty;
-            Redline.Core.DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.RefreshAnnotation);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oContext.Document, GraphicsUtil.RefreshFlags.Annotations);
         }
 
         public override void PaintControlPoint(APDFGraphics pGraphics, ControlPoint pControlPoint)

@@ -106,7 +106,7 @@ namespace Mirilix.Windows.View.Input.Edit  {
                 return;
             }
             pControlPoint.Annotation.MoveControlPoint(pControlPoint, oPoint);
-            Redline.Core.DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.Refresh100);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.Refresh100);
         }
 
         /// <summary>

@@ -670,13 +670,13 @@ public class EditFreeTextBox : EditMarkup
         // used.
         switch (m_oAnnotationFreeText.Shape)
         {
-            case FreeTextShapeEnu.circle:
+            case FreeTextShapeEnu.Circle:
                 result = result.GetBoundingCircle();
                 break;
-            case FreeTextShapeEnu.triangle:
+            case FreeTextShapeEnu.Triangle:
                 result = result.GetBoundingTriangle(true).FindBoundingBoxPoints();
                 break;
-            case FreeTextShapeEnu.hexagon:
+            case FreeTextShapeEnu.Hexagon:
                 result = result.GetBoundingHexagon().FindBoundingBoxPoints();
                 break;
             default:
@@ -1077,10 +1077,10 @@ public class EditFreeTextBox : EditMarkup
                                     {
                                         switch (m_oAnnotationFreeText.Shape)
                                         {
-                                            case FreeTextShapeEnu.rectangle:
+                                            case FreeTextShapeEnu.Rectangle:
                                                 pdfPath.AddRectangle(screenRect);
                                                 break;
-                                            case FreeTextShapeEnu.circle:
+                                            case FreeTextShapeEnu.Circle:
                                                 BBRectangleF circle = GraphicUtil.GetBoundingCircle(screenRect);
                                                 pdfPath.AddEllipse(circle);
 
@@ -1097,7 +1097,7 @@ public class EditFreeTextBox : EditMarkup
                                                     end = GraphicUtil.GetLineIndent(end, center, radius - radLen1);
                                                 }
                                                 break;
-                                            case FreeTextShapeEnu.triangle:
+                                            case FreeTextShapeEnu.Triangle:
                                                 BBPointF[] triangle = GraphicUtil.GetBoundingTriangle(screenRect, false);
                                                 pdfPath.AddLines(triangle);
                                                 pdfPath.CloseFigure();
@@ -1118,7 +1118,7 @@ public class EditFreeTextBox : EditMarkup
                                                 }
 
                                                 break;
-                                            case FreeTextShapeEnu.hexagon:
+                                            case FreeTextShapeEnu.Hexagon:
                                                 BBPointF[] hex = GraphicUtil.GetBoundingHexagon(screenRect);
                                                 pdfPath.AddLines(hex);
                                                 pdfPath.CloseFigure();

@@ -216,7 +216,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				UnitsManager.Reset(ActiveDocumentCanvas);
 
 				// Refresh
-				((IRefreshView)Redline.Core).DoViewRefresh(oDoc, GraphicsUtil.RefreshFlags.Repaint);
+				((IRefreshView)Redline.Core).DoViewRefresh(oDoc, GraphicsUtil.RefreshFlags.OnlyRefreshView);
 			}
 			else
 				base.MouseUpLeft(e, pAnnotation);
@@ -343,7 +343,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // Reset clears the cached points so the next drag reads its start values from the
             // annotation again.
             Reset();
-            ((IRefreshView)Redline.Core).DoViewRefresh(oDocumentContext.Document, GraphicsUtil.RefreshFlags.Repaint);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oDocumentContext.Document, GraphicsUtil.RefreshFlags.OnlyRefreshView);
         }
 
 		/// <summary>

@@ -235,7 +235,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 InputManager.PopInteraction();
                 UnitsManager.Reset(ActiveDocumentCanvas);
 
-                ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.RepaintOnly);
+                ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.OnlyRefreshView);
             }
             else
             {
@@ -264,7 +264,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // without stale points.
             m_oCtrlPointPDFDict.Clear();
 
-            ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.RepaintOnly);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.OnlyRefreshView);
         }
 
         public override void MouseMoveLeft(MouseEventArgs e, Annotation pAnnotation)
@@ -360,7 +360,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     oEditAnn.Rebuild();
                 }
             }
-            ((IRefreshView)Redline.Core).DoViewRefresh(oMeasureCount.Document, GraphicsUtil.RefreshFlags.RepaintOnly);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oMeasureCount.Document, GraphicsUtil.RefreshFlags.OnlyRefreshView);
             m_oCtrlPointPDFDict.Clear();
         }
 

@@ -225,7 +225,7 @@ namespace Mirilix.Windows.View.Input.Edit
       // Pops the caption-drag interaction; the view refresh then removes the drag preview.
       InputManager.PopInteraction();
       UnitsManager.Reset(ActiveDocumentCanvas);
-      Redline.Core.DoViewRefresh(oDocument, GraphicsUtil.RefreshFlags.Refresh);
+      ((IRefreshView)Redline.Core).DoViewRefresh(oDocument, GraphicsUtil.RefreshFlags.Refresh);
     }
 
     #endregion // IAnnotationInteraction

@@ -318,7 +318,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				MouseUpControlPointGroup (pControlPoint, pScreenPoint);
 			}
 			Reset ();
-			Redline.Core.DoViewRefresh (oDocumentContext.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+			((IRefreshView)Redline.Core).DoViewRefresh (oDocumentContext.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 
 		}
 
@@ -951,7 +951,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				finally
 				{
 					BatchAnnotationManager.End (pPolygon.Document);
-					Redline.Core.DoViewRefresh (pPolygon.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+					((IRefreshView)Redline.Core).DoViewRefresh (pPolygon.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 				}
 			}
 			else
@@ -1013,7 +1013,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				{
 					BatchAnnotationManager.End (pControlPoint.Annotation.Document);
 				}
-				Redline.Core.DoViewRefresh (pControlPoint.Annotation.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+				((IRefreshView)Redline.Core).DoViewRefresh (pControlPoint.Annotation.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 			}
 		}
 
@@ -1144,7 +1144,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			finally
 			{
 				// The refresh runs even when nothing changed, and even when oDoc is still null.
-				Redline.Core.DoViewRefresh (oDoc, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+				((IRefreshView)Redline.Core).DoViewRefresh (oDoc, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 			}
 			return false;
 		}
@@ -1584,7 +1584,7 @@ namespace Mirilix.Windows.View.Input.Edit
 						pAnnPoly.ReformatMeasure ();
 						pAnnPoly.UpdateCloud9Friend ();
 						pAnnPoly.Rebuild ();
-						Redline.Core.DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+						((IRefreshView)Redline.Core).DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 						return true;
 					}
 				}
@@ -1673,7 +1673,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				}
 
 				pAnnPoly.Rebuild ();
-				Redline.Core.DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+				((IRefreshView)Redline.Core).DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 
 				return true;
 			}
@@ -1791,7 +1791,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			pAnnPoly.RemoveSegmentTextOffset (pRealIndex, true);
 			pAnnPoly.UpdateCloud9Friend ();
 			pAnnPoly.Rebuild ();
-			Redline.Core.DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+			((IRefreshView)Redline.Core).DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 		}
 
 		internal bool ConvertPoint (AnnotationPolyBase pAnnPoly, ControlPoint pControlPoint)
@@ -1856,7 +1856,7 @@ namespace Mirilix.Windows.View.Input.Edit
 					pAnnPoly.ReformatMeasure ();
 					pAnnPoly.UpdateCloud9Friend ();
 					pAnnPoly.Rebuild ();
-					Redline.Core.DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
+					((IRefreshView)Redline.Core).DoViewRefresh (pAnnPoly.Document, GraphicsUtil.RefreshFlags.RebuildAnnotations);
 					return true;
 				}
 			}

@@ -448,14 +448,14 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             if (m_oAnnArea != _lastSelectedAnnotation || pdfVerts.Count == 0)
             {
-                if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.Volume)
+                if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureVolume)
                 {
                     return MeasureDataDisplayCase.PotentialVolumeHover;
                 }
                 return MeasureDataDisplayCase.PotentialAreaHover;
             }
 
-            if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.Volume)
+            if (m_oAnnArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureVolume)
             {
                 if (m_eFloatMode == PolyFloatModeEnum.Line)
                 {

@@ -187,7 +187,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 				m_iActiveCorner = -1;
 				m_bMoving = false;
-				Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.BBStamps);
+				((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.BBStamps);
 			}
 			else
 			{

@@ -27,6 +27,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Redline.View.Input.Measurement;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -321,7 +322,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				BBPointF pPoint = m_oPDFVerts[0].Point;
 				if (makeAnnotation)
 				{
-					annotationMeasureAngle = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.AnnotMeasureAngle, Redline.Core.TempAnnotation as AnnotationMeasureAngle) as AnnotationMeasureAngle;
+					annotationMeasureAngle = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.MeasureAngle, Redline.Core.TempAnnotation as AnnotationMeasureAngle) as AnnotationMeasureAngle;
 					annotationMeasureAngle.Points = pPDFPoints;
 					if (_measurementCreationContext.UseSubject && !string.IsNullOrEmpty(_measurementCreationContext.Subject?.Trim()))
 					{
@@ -475,7 +476,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			bool flag = false;
 			if (CheckCleanTempAnnotation<AnnotationMeasureAngle>())
 			{
-				AnnotationMeasureAngle annotationMeasureAngle = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.AnnotMeasureAngle, null) as AnnotationMeasureAngle;
+				AnnotationMeasureAngle annotationMeasureAngle = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureAngle, null) as AnnotationMeasureAngle;
 				Redline.Core.TempAnnotation = annotationMeasureAngle;
 				if (annotationMeasureAngle != null)
 				{

@@ -29,6 +29,7 @@ using Mirilix.Framework.View.Input.Select;
 using WinExtentions = Mirilix.Windows.Support.WinExtentions;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Redline.View.Input.Measurement;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -192,7 +193,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			{
 				return null;
 			}
-			AnnotationMeasureArea annotationMeasureArea = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.kAnnotMeasureArea, Redline.Core.TempAnnotation as AnnotationMeasureArea) as AnnotationMeasureArea;
+			AnnotationMeasureArea annotationMeasureArea = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.MeasureArea, Redline.Core.TempAnnotation as AnnotationMeasureArea) as AnnotationMeasureArea;
 			annotationMeasureArea.Points = pPDFPoints;
 			if (measureToUse != null)
 			{
@@ -257,21 +258,21 @@ namespace Mirilix.Windows.View.Input.Measurement
 			string action = null;
 			switch (pArea.MeasureIntent)
 			{
-			case PolygonMeasureIntentEnum.kAreaMeasurement:
+			case PolygonMeasureIntentEnum.MeasureArea:
 				analyticsCategory = AnalyticsCategory.kMarkupAreaCircled;
 				break;
-			case PolygonMeasureIntentEnum.kVolumeMeasurement:
+			case PolygonMeasureIntentEnum.MeasureVolume:
 				analyticsCategory = AnalyticsCategory.kMarkupVolume;
 				break;
-			case PolygonMeasureIntentEnum.kSketchToScaleEllipseMeasurement:
+			case PolygonMeasureIntentEnum.SketchToScaleEllipse:
 				analyticsCategory = AnalyticsCategory.kEditSetScaleToMarkup;
 				action = "EllipseAdded";
 				break;
-			case PolygonMeasureIntentEnum.kSketchToScalePolygonMeasurement:
+			case PolygonMeasureIntentEnum.SketchToScalePolygon:
 				analyticsCategory = AnalyticsCategory.kEditSetScaleToMarkup;
 				action = "PolygonAdded";
 				break;
-			case PolygonMeasureIntentEnum.kSketchToScaleRectangleMeasurement:
+			case PolygonMeasureIntentEnum.SketchToScaleRectangle:
 				analyticsCategory = AnalyticsCategory.kEditSetScaleToMarkup;
 				action = "RectangleAdded";
 				break;
@@ -695,7 +696,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					measure?.ClearYFormat();
 					measure?.Rebuild();
 				}
-				AnnotationMeasureArea area = CreateAreaMeasurement(pPDFPoints, _isVolume ? PolygonMeasureIntentEnum.kVolumeMeasurement : PolygonMeasureIntentEnum.kAreaMeasurement, 0f, measure, pHideCaption: false, allowMeasureTabSubjAndLabel: false);
+				AnnotationMeasureArea area = CreateAreaMeasurement(pPDFPoints, _isVolume ? PolygonMeasureIntentEnum.MeasureVolume : PolygonMeasureIntentEnum.MeasureArea, 0f, measure, pHideCaption: false, allowMeasureTabSubjAndLabel: false);
 				if (area == null)
 				{
 					// CreateAreaMeasurement returns null when no annotation is being made. The
@@ -1042,7 +1043,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			bool flag = false;
 			if (CheckCleanTempAnnotation<AnnotationMeasureArea>())
 			{
-				AnnotationMeasureArea annotationMeasureArea = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.kAnnotMeasureArea, null) as AnnotationMeasureArea;
+				AnnotationMeasureArea annotationMeasureArea = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, null) as AnnotationMeasureArea;
 				// The en-US culture defaults to pitch/run slope entry, and all other cultures use
 				// slope.
 				annotationMeasureArea.SlopeType = ((Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.PitchRun : SlopeTypeEnum.Slope);
@@ -1050,31 +1051,31 @@ namespace Mirilix.Windows.View.Input.Measurement
 				annotationMeasureArea.ShowLabel = true;
 				switch (pIntent)
 				{
-				case PolygonMeasureIntentEnum.kAreaMeasurement:
+				case PolygonMeasureIntentEnum.MeasureArea:
 					if (_isVolume)
 					{
-						annotationMeasureArea.MeasureIntent = PolygonMeasureIntentEnum.kVolumeMeasurement;
+						annotationMeasureArea.MeasureIntent = PolygonMeasureIntentEnum.MeasureVolume;
 						annotationMeasureArea.Subject = AnnotationPolygon.MEASUREMENT_VOLUME;
 					}
 					else
 					{
-						annotationMeasureArea.MeasureIntent = PolygonMeasureIntentEnum.kAreaMeasurement;
+						annotationMeasureArea.MeasureIntent = PolygonMeasureIntentEnum.MeasureArea;
 						annotationMeasureArea.Subject = AnnotationPolygon.MEASUREMENT_AREA;
 					}
 					break;
-				case PolygonMeasureIntentEnum.kSketchToScaleEllipseMeasurement:
+				case PolygonMeasureIntentEnum.SketchToScaleEllipse:
 					annotationMeasureArea.MeasureIntent = pIntent;
 					annotationMeasureArea.Subject = CoreLoc.Translated.StrFeatureEllipseSketchToScale;
 					annotationMeasureArea.Caption = false;
 					annotationMeasureArea.Color = BBColor.BB_ORANGE;
 					break;
-				case PolygonMeasureIntentEnum.kSketchToScalePolygonMeasurement:
+				case PolygonMeasureIntentEnum.SketchToScalePolygon:
 					annotationMeasureArea.MeasureIntent = pIntent;
 					annotationMeasureArea.Subject = CoreLoc.Translated.StrFeaturePolygonSketchToScale;
 					annotationMeasureArea.Caption = false;
 					annotationMeasureArea.Color = BBColor.BB_ORANGE;
 					break;
-				case PolygonMeasureIntentEnum.kSketchToScaleRectangleMeasurement:
+				case PolygonMeasureIntentEnum.SketchToScaleRectangle:
 					annotationMeasureArea.MeasureIntent = pIntent;
 					annotationMeasureArea.Subject = CoreLoc.Translated.StrFeatureRectangleSketchToScale;
 					annotationMeasureArea.Caption = false;
@@ -1103,7 +1104,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				annotationMeasureArea.Rebuild();
 				// The configured annotation is added again as the template for TempAnnotation, and
 				// the original is then deleted from the temp page. Only the copy is kept.
-				Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.kAnnotMeasureArea, annotationMeasureArea);
+				Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, annotationMeasureArea);
 				flag = true;
 				Redline.Core.TempPage.Annotations.Delete(annotationMeasureArea);
 			}
@@ -1134,7 +1135,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 		public void BuildTempAnnotation()
 		{
-			BuildTempAnnotation(PolygonMeasureIntentEnum.kAreaMeasurement);
+			BuildTempAnnotation(PolygonMeasureIntentEnum.MeasureArea);
 		}
 
 		public bool ShowTempAnnotationInProperties => true;

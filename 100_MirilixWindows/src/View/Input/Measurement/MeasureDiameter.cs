@@ -18,6 +18,7 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -217,7 +218,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             // once the markup exists.
             Reset();
             docCtx.ActiveAnnotation = annotation;
-            Redline.Core.DoViewRefresh(annotation.Document, GraphicsUtil.RefreshFlags.Content);
+            ((IRefreshView)Redline.Core).DoViewRefresh(annotation.Document, GraphicsUtil.RefreshFlags.PageContent);
 
             // Analytics are recorded last, after the markup is fully built and shown.
             this.CreateMeasureRadiusLogAnalytics(annotation);

@@ -33,6 +33,7 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.Support.Annotations;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -364,7 +365,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                             annotation.Measure = clone;
                             annotation.ReformatMeasure();
                             annotation.Rebuild();
-                            ((IRefreshView)Redline.Core).DoViewRefresh(annotation.Document, GraphicsUtil.RefreshFlags.DocumentContent);
+                            ((IRefreshView)Redline.Core).DoViewRefresh(annotation.Document, GraphicsUtil.RefreshFlags.PDF);
                         }
 
                         var hasAnnotation = _measurementCreationContext.MakeAnnotation;
@@ -673,7 +674,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             docContext.ActiveAnnotation = tempAnnotation;
             
-            ((IRefreshView)Redline.Core).DoViewRefresh(tempAnnotation.Document, GraphicsUtil.RefreshFlags.DocumentContent);
+            ((IRefreshView)Redline.Core).DoViewRefresh(tempAnnotation.Document, GraphicsUtil.RefreshFlags.PDF);
 
             CreateMeasureLengthLogAnalytics(tempAnnotation);
         }

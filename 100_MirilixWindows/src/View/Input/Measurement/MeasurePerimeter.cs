@@ -29,6 +29,7 @@ using Mirilix.Framework.Support.Units;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Redline.View.Input.Measurement;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -58,7 +59,7 @@ namespace Mirilix.Windows.View.Input.Measurement
         {
             _dataDisplay = new MeasureInteractionDisplay(displayType);
             Reset();
-            _annotationType = AnnotationTypeEnu.PERIMETER;
+            _annotationType = AnnotationTypeEnu.MeasurePerimeter;
             _annotationMeasurePerimeterResume = null;
         }
 
@@ -221,7 +222,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             Reset();
 
             ctxt.ActiveAnnotation = ann;
-            ((IRefreshView)Redline.Core).DoViewRefresh(ann.Document, GraphicsUtil.RefreshFlags.all);
+            ((IRefreshView)Redline.Core).DoViewRefresh(ann.Document, GraphicsUtil.RefreshFlags.All);
 
             // Analytics
 
@@ -242,7 +243,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             {
                 // Polylength annotations are always logged under the arc length category; other
                 // perimeters split by intent into measurement or plain polyline.
-                category = (pPerimeterAnn.MeasureIntent == PolylineMeasureIntentEnum.Measurement)
+                category = (pPerimeterAnn.MeasureIntent == PolylineMeasureIntentEnum.MeasurePerimeter)
                     ? AnalyticsCategory.MarkupMeasurePerimeter
                     : AnalyticsCategory.MarkupMeasurePolyline;
             }
@@ -599,7 +600,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 // the refresh still needs the annotation's document.
                 var docResume = _annotationMeasurePerimeterResume.Document;
                 Reset();
-                ((IRefreshView)Redline.Core).DoViewRefresh(docResume, GraphicsUtil.RefreshFlags.all);
+                ((IRefreshView)Redline.Core).DoViewRefresh(docResume, GraphicsUtil.RefreshFlags.All);
                 _annotationMeasurePerimeterResume = null;
 
                 InputManager.SetDefaultInteraction();
@@ -612,7 +613,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 try
                 {
                     SetTempMeasure();
-                    var perimeter = CreatePerimeterMeasurement(pPDFPoints, PolylineMeasureIntentEnum.Measurement,
+                    var perimeter = CreatePerimeterMeasurement(pPDFPoints, PolylineMeasureIntentEnum.MeasurePerimeter,
                         (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure, false);
                     if (perimeter == null)
                     {
@@ -675,7 +676,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                         perimeter.Measure = ms;
                         perimeter.ReformatMeasure(false, false);
                         perimeter.Rebuild();
-                        ((IRefreshView)Redline.Core).DoViewRefresh(perimeter.Document, GraphicsUtil.RefreshFlags.all);
+                        ((IRefreshView)Redline.Core).DoViewRefresh(perimeter.Document, GraphicsUtil.RefreshFlags.All);
                     }
 
                     // The batch is kept either when an annotation was made or when only the scale
@@ -905,7 +906,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
         public void BuildTempAnnotation()
         {
-            BuildTempAnnotation(PolylineMeasureIntentEnum.Measurement);
+            BuildTempAnnotation(PolylineMeasureIntentEnum.MeasurePerimeter);
         }
 
         public bool ShowTempAnnotationInProperties

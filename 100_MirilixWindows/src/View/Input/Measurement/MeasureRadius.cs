@@ -28,6 +28,7 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.Support.Annotations;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

@@ -376,7 +376,7 @@ namespace Mirilix.Windows.View.Input.Spaces
             }
 
             Reset();
-            Redline.Core.DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.RecalculateContent);
+            ((IRefreshView)Redline.Core).DoViewRefresh(oDocContext.Document, GraphicsUtil.RefreshFlags.RecalculateContent);
 
             // Complete only when a space was created; a cancelled prompt leaves Cancelled.
             m_eStatus = (NewSpace != null) ? GetStatusEnu.Complete : GetStatusEnu.Cancelled;

@@ -17,6 +17,7 @@ using Mirilix.Core.Application.Rendering;
 using SkiaSharp.Views.Desktop;
 using SkiaSharp;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 #endregion
 
@@ -138,8 +139,8 @@ namespace Mirilix.Windows.View.Input.Tablet
 
 			_inputManager = inputManager;
 
-			Redline.Core.OnBeforeDocumentContextPageSwitch += new Mirilix.Core.Application.HandlerDocumentContext(m_oRedline_OnBeforeDocumentContextPageSwitch);
-			Redline.Core.OnBeforeDocumentContextSwitch += new Mirilix.Core.Application.HandlerDocumentContext2(m_oRedline_OnBeforeDocumentContextSwitch);
+			Redline.Core.OnBeforeDocumentContextPageSwitch += new HandlerDocumentContext(m_oRedline_OnBeforeDocumentContextPageSwitch);
+			Redline.Core.OnBeforeDocumentContextSwitch += new HandlerDocumentContext2(m_oRedline_OnBeforeDocumentContextSwitch);
 		}
 		#endregion
 

@@ -250,7 +250,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                         oAnno.Edit();
                         oAnno.Contents = sText;
                         oAnno.Rebuild();
-                        Redline.Core.DoViewRefresh(oAnno.Document, GraphicsUtil.RefreshFlags.BrowserSearch);
+                        ((IRefreshView)Redline.Core).DoViewRefresh(oAnno.Document, GraphicsUtil.RefreshFlags.BrowserSearch);
                     }
                 }
             }
@@ -574,7 +574,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                 
                 switch (WinPreferencesBase.Keg.TabletEraseMode)
                 {
-                        case PenEraseModeEnu.Strokes:
+                        case PenEraseModeEnu.Stroke:
                         bEraseSucceed = EraseStrokes(
                             pEraseItem, pt, pDeletedStrokes);
                         break;

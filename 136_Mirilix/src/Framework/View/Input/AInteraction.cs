@@ -57,6 +57,20 @@ namespace Mirilix.Framework.View.Input
 
 		protected DocumentCanvas ActiveDocumentCanvas { get { return Redline.Core.ActiveDocumentCanvas; } }
 
+		/// <summary>
+		/// The shared temporary annotation the tools draw their preview with (held by the program core).
+		/// </summary>
+		protected Annotation TempAnnotation
+		{
+			get { return Redline.Core.TempAnnotation; }
+			set { Redline.Core.TempAnnotation = value; }
+		}
+
+		/// <summary>
+		/// The page of the temporary document that temporary annotations are placed on.
+		/// </summary>
+		protected Page TempPage { get { return Redline.Core.TempPage; } }
+
 		public abstract bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags);
 
 		public AInteraction(string pKey)
@@ -1649,5 +1663,25 @@ namespace Mirilix.Framework.View.Input
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Returns false and keeps the temp annotation when it is already of the requested type.
+		/// Otherwise it removes any existing temp annotation from its page and returns true,
+		/// including when there was none.
+		/// </summary>
+		protected bool CheckCleanTempAnnotation<AnnotationType>()
+		{
+			Annotation tempAnnotation = Redline.Core.TempAnnotation;
+			if (tempAnnotation is AnnotationType)
+			{
+				return false;
+			}
+			if (tempAnnotation != null)
+			{
+				tempAnnotation.Page.Annotations.Delete(tempAnnotation);
+				Redline.Core.TempAnnotation = null;
+			}
+			return true;
+		}
 	}
 }

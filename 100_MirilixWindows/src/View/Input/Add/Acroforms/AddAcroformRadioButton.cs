@@ -118,7 +118,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             // Unlike the other field tools, the interaction is not popped here, whatever
             // StickyInterractionMode is.
             doc.ActiveAnnotation = fieldWidget;
-            Redline.Core.DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Display);
+            ((IRefreshView)Redline.Core).DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Display);
         }
 
         public override string Message

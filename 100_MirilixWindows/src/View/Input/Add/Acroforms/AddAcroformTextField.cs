@@ -120,7 +120,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
                 this.InputManager.PopInteraction();
             }
 
-            Redline.Core.DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Display);
+            ((IRefreshView)Redline.Core).DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Display);
         }
 
         public override string Message

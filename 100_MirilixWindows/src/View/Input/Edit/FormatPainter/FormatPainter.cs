@@ -17,6 +17,7 @@ using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using SMath = System.Math;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 #endregion
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter
@@ -271,7 +272,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 					{
 						BatchAnnotationManager.End(context.Document);
 					}
-					Redline.Core.DoViewRefresh(context.Document, GraphicsUtil.RefreshFlags.Content);
+					((IRefreshView)Redline.Core).DoViewRefresh(context.Document, GraphicsUtil.RefreshFlags.PageContent);
 				}
 			}
 		}
@@ -348,7 +349,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 						{
 							BatchAnnotationManager.End(page.Document);
 						}
-						Redline.Core.DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Content);
+						((IRefreshView)Redline.Core).DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.PageContent);
 					}
 				}
 			}
@@ -385,7 +386,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 				{
 					BatchAnnotationManager.End(markup.Document);
 				}
-				Redline.Core.DoViewRefresh(markup.Document, GraphicsUtil.RefreshFlags.Content);
+				((IRefreshView)Redline.Core).DoViewRefresh(markup.Document, GraphicsUtil.RefreshFlags.PageContent);
 			}
 			return true;
 		}
@@ -919,7 +920,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 				// Regular, italic, bold and bold-italic variants are all resolved from the sampled
 				// family up front, so each target can pick the one that matches its own style.
 				const Standard14.FontStyleEnu
-					regular = Standard14.FontStyleEnu.Regular,
+					regular = Standard14.FontStyleEnu.None,
 					italic = Standard14.FontStyleEnu.Italic,
 					bold = Standard14.FontStyleEnu.Bold,
 					bolditalic = Standard14.FontStyleEnu.Bold | Standard14.FontStyleEnu.Italic;

@@ -142,9 +142,23 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 			
 		}
 
+		public bool GetLineStart(out LineEndEnum lineStart, out float? lineStartScale)
+		{
+			lineStart = default(LineEndEnum);
+			lineStartScale = null;
+			return false;
+		}
+
 		public void SetLineStart(LineEndEnum? lineStart, float? lineScale, bool lineScaleMismatch)
 		{
 			
+		}
+
+		public bool GetLineEnd(out LineEndEnum lineEnd, out float? lineEndScale)
+		{
+			lineEnd = default(LineEndEnum);
+			lineEndScale = null;
+			return false;
 		}
 
 		public void SetLineEnd(LineEndEnum? lineEnd, float? LineScale, bool lineScaleMismatch)

@@ -6,6 +6,7 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 {

@@ -6,12 +6,15 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText.Elements;
+using DradeZa.Fonts.RichText;
 using static DradeZa.Fonts.RichText.PDFRichText;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Line;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter;
 
@@ -33,7 +36,7 @@ internal class MarkupPainter : IPainter
 
 	public void AddToColorCaches(ColorCaches caches, bool allowTransparent)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineColor))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Color))
 		{
 			if (_markup is AnnotationFreeText)
 			{
@@ -44,21 +47,21 @@ internal class MarkupPainter : IPainter
 				ColorCaches.AddColor(caches.ColorCache, _markup.Color, allowTransparent);
 			}
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FillColor))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ColorFill))
 		{
 			ColorCaches.AddColor(caches.FillCache, _markup.InteriorColor, allowTransparent);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextColor))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ColorFont))
 		{
 			ColorCaches.AddColor(caches.TextCache, _markup.RichText.DefaultColor, allowTransparent);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEndTermination) && _markup is AnnotationFreeText)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEnd) && _markup is AnnotationFreeText)
 		{
 			ColorCaches.AddColor(caches.LineEndCache, ((AnnotationFreeText)_markup).LineEndColor, allowTransparent);
 		}
 		// Hatch colour is collected only when a hatch name is set, so shapes with no hatch don't
 		// add a colour to the cache.
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Hatch) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase && !string.IsNullOrEmpty(annotationShapeBase.HatchName))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.HatchPattern) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase && !string.IsNullOrEmpty(annotationShapeBase.HatchName))
 		{
 			ColorCaches.AddColor(caches.HatchCache, annotationShapeBase.HatchColor, allowTransparent);
 		}
@@ -66,7 +69,7 @@ internal class MarkupPainter : IPainter
 
 	public void ApplyColor(PrimaryColors primaryColors, bool allowTransparent)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineColor))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Color))
 		{
 			if (_markup is AnnotationFreeText)
 			{
@@ -83,15 +86,15 @@ internal class MarkupPainter : IPainter
 				_markup.Color = primaryColors.Color.Value;
 			}
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FillColor) && primaryColors.Fill.HasValue && PrimaryColors.CheckTransparent(_markup.InteriorColor, allowTransparent))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ColorFill) && primaryColors.Fill.HasValue && PrimaryColors.CheckTransparent(_markup.InteriorColor, allowTransparent))
 		{
 			_markup.InteriorColor = primaryColors.Fill.Value;
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextColor) && primaryColors.Text.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ColorFont) && primaryColors.Text.HasValue)
 		{
-			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Color, primaryColors.Text.Value);
+			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, primaryColors.Text.Value);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEndTermination) && _markup is AnnotationFreeText && primaryColors.LineEnd.HasValue && PrimaryColors.CheckTransparent(((AnnotationFreeText)_markup).LineEndColor, allowTransparent))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEnd) && _markup is AnnotationFreeText && primaryColors.LineEnd.HasValue && PrimaryColors.CheckTransparent(((AnnotationFreeText)_markup).LineEndColor, allowTransparent))
 		{
 			((AnnotationFreeText)_markup).LineEndColor = primaryColors.LineEnd.Value;
 		}
@@ -160,7 +163,7 @@ internal class MarkupPainter : IPainter
 
 	public float? GetFillOpacity()
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FillOpacity))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.OpacityFill))
 		{
 			// The value defaults to 1 (fully opaque) for supporting markups that are neither
 			// shapes nor free text.
@@ -180,7 +183,7 @@ internal class MarkupPainter : IPainter
 
 	public void SetOpacity(float? opacity, float? fillOpacity)
 	{
-		if (fillOpacity.HasValue && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FillOpacity))
+		if (fillOpacity.HasValue && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.OpacityFill))
 		{
 			if (_markup is AnnotationShapeBase)
 			{
@@ -213,17 +216,17 @@ internal class MarkupPainter : IPainter
 		{
 			// A null item gives a null style, which passes both checks and reaches SetLineStyle
 			// through lineStyleItem.LineStyle.
-			LineStyle lineStyle = lineStyleItem?.LineStyle;
+			Mirilix.Types.Core.Interfaces.ILineStyle lineStyle = lineStyleItem?.LineStyle;
 			if (!(lineStyle is LineStyleBuiltIn lineStyleBuiltIn))
 			{
 				// Custom styles need the LineStyleBCE flag, and built-in line effects need the
 				// LineEffects flag. If the flag is missing, the markup keeps its current style.
-				if (lineStyle is LineStyleCustom && !_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStyleBCE))
+				if (lineStyle is LineStyleCustom && !_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStyleCustom))
 				{
 					return;
 				}
 			}
-			else if (lineStyleBuiltIn.IsLineEffect && !_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEffects))
+			else if (lineStyleBuiltIn.IsLineEffect && !_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEffect))
 			{
 				return;
 			}
@@ -233,7 +236,7 @@ internal class MarkupPainter : IPainter
 
 	public HatchPattern GetHatchPattern(out bool supportsHatchPatterns, out float? hatchScale)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Hatch) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.HatchPattern) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase)
 		{
 			supportsHatchPatterns = true;
 			hatchScale = annotationShapeBase.HatchScale;
@@ -249,7 +252,7 @@ internal class MarkupPainter : IPainter
 
 	public void SetHatchPattern(HatchPattern hatchPattern, float? hatchScale, bool hatchScaleMismatch, BBColor? hatchColor)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Hatch) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.HatchPattern) && _markup is AnnotationShapeBase { SupportsHatchPatterns: not false } annotationShapeBase)
 		{
 			// A null pattern clears any hatch, so painting from a markup with no hatch removes the
 			// target's hatch.
@@ -272,9 +275,32 @@ internal class MarkupPainter : IPainter
 		}
 	}
 
+	public bool GetLineStart(out LineEndEnum lineStart, out float? lineStartScale)
+	{
+		lineStart = default(LineEndEnum);
+		lineStartScale = null;
+		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStart))
+		{
+			return false;
+		}
+		if (_markup is AnnotationLine)
+		{
+			lineStart = ((AnnotationLine)_markup).StartLine;
+			lineStartScale = ((AnnotationLine)_markup).StartLineScale;
+			return true;
+		}
+		if (_markup is AnnotationPolyline)
+		{
+			lineStart = ((AnnotationPolyline)_markup).StartLine;
+			lineStartScale = ((AnnotationPolyline)_markup).StartLineScale;
+			return true;
+		}
+		return false;
+	}
+
 	public void SetLineStart(LineEndEnum? lineStart, float? lineScale, bool lineScaleMismatch)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStartTermination))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStart))
 		{
 			// lineStart.Value throws if lineStart is null, so callers must supply a value whenever
 			// the markup supports start terminations.
@@ -303,9 +329,38 @@ internal class MarkupPainter : IPainter
 		}
 	}
 
+	public bool GetLineEnd(out LineEndEnum lineEnd, out float? lineEndScale)
+	{
+		lineEnd = default(LineEndEnum);
+		lineEndScale = null;
+		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEnd))
+		{
+			return false;
+		}
+		if (_markup is AnnotationLine)
+		{
+			lineEnd = ((AnnotationLine)_markup).EndLine;
+			lineEndScale = ((AnnotationLine)_markup).EndLineScale;
+			return true;
+		}
+		if (_markup is AnnotationPolyline)
+		{
+			lineEnd = ((AnnotationPolyline)_markup).EndLine;
+			lineEndScale = ((AnnotationPolyline)_markup).EndLineScale;
+			return true;
+		}
+		if (_markup is AnnotationFreeText)
+		{
+			lineEnd = ((AnnotationFreeText)_markup).LineEnd;
+			lineEndScale = ((AnnotationFreeText)_markup).LineEndScale;
+			return true;
+		}
+		return false;
+	}
+
 	public void SetLineEnd(LineEndEnum? lineEnd, float? lineScale, bool lineScaleMismatch)
 	{
-		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEndTermination))
+		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineEnd))
 		{
 			return;
 		}
@@ -343,7 +398,7 @@ internal class MarkupPainter : IPainter
 
 	public void PopulateFontProperties(FontProperties properties)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontSettings))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Font))
 		{
 			if (properties.FamilyItem.CanRegisterValue)
 			{
@@ -376,7 +431,7 @@ internal class MarkupPainter : IPainter
 			}
 		}
 		bool autosizeText = false;
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoSize))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize))
 		{
 			AnnotationFreeText annotationFreeText = _markup as AnnotationFreeText;
 			if (annotationFreeText != null)
@@ -394,7 +449,7 @@ internal class MarkupPainter : IPainter
 				properties.AutoFontSize.RegisterValue(true);
 			}
 		}
-		else if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextSize))
+		else if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontSize))
 		{
 			if (properties.Style.FontSize.CanRegisterValue)
 			{
@@ -405,12 +460,12 @@ internal class MarkupPainter : IPainter
 			// markup still gives a defined autosize value.
 			properties.AutoFontSize.ForceValue(false);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextAlignment) && properties.FontAlignment.CanRegisterValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontAlignment) && properties.FontAlignment.CanRegisterValue)
 		{
 			HorizontalAlignmentEnum defaultJustification = _markup.RichText.DefaultJustification;
 			properties.FontAlignment.RegisterValue(defaultJustification);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextVAlignment) && properties.FontVAlignment.CanRegisterValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontVAlignment) && properties.FontVAlignment.CanRegisterValue)
 		{
 			VerticalAlignmentEnum vJustification = _markup.RichText.Body.VJustification;
 			properties.FontVAlignment.RegisterValue(vJustification);
@@ -426,7 +481,7 @@ internal class MarkupPainter : IPainter
 			}
 			properties.TextMargin.RegisterValue(value6);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextLineHeight) && properties.LineHeight.CanRegisterValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineHeight) && properties.LineHeight.CanRegisterValue)
 		{
 			float defaultLineHeight = _markup.RichText.DefaultLineHeight;
 			properties.LineHeight.RegisterValue(defaultLineHeight);
@@ -435,7 +490,7 @@ internal class MarkupPainter : IPainter
 
 	public void SetFontProperties(FontProperties properties, Dictionary<Standard14.FontStyleEnu, AFontItem> fontItems)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontSettings))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Font))
 		{
 			// The new style is built from the current default style, and SetStyle is called only
 			// when it differs, so unchanged styles are not written back.
@@ -449,7 +504,7 @@ internal class MarkupPainter : IPainter
 			// stays as it is.
 			if (properties.FamilyItem.HasValue && fontItems.TryGetValue(fontStyle, out var value))
 			{
-				_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontItem, value);
+				_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, value);
 			}
 			if (properties.Style.Underline.HasValue)
 			{
@@ -462,19 +517,19 @@ internal class MarkupPainter : IPainter
 		}
 		// This cast assumes only AnnotationFreeText reports the AutoSize flag; any other type
 		// would give null here.
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoSize) && properties.AutoFontSize.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize) && properties.AutoFontSize.HasValue)
 		{
 			(_markup as AnnotationFreeText).AutosizeText = properties.AutoFontSize.Value;
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextSize) && properties.Style.FontSize.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontSize) && properties.Style.FontSize.HasValue)
 		{
 			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, properties.Style.FontSize.Value);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextAlignment) && properties.FontAlignment.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontAlignment) && properties.FontAlignment.HasValue)
 		{
-			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Alignment, properties.FontAlignment.Value);
+			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, properties.FontAlignment.Value);
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextVAlignment) && properties.FontVAlignment.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontVAlignment) && properties.FontVAlignment.HasValue)
 		{
 			_markup.RichText.Body.VJustification = properties.FontVAlignment.Value;
 		}
@@ -482,7 +537,7 @@ internal class MarkupPainter : IPainter
 		{
 			_markup.RichText.Body.Margin = properties.TextMargin.Value;
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextLineHeight) && properties.LineHeight.HasValue)
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineHeight) && properties.LineHeight.HasValue)
 		{
 			_markup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, properties.LineHeight.Value);
 		}
@@ -490,7 +545,7 @@ internal class MarkupPainter : IPainter
 
 	public bool? GetHighlight()
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Highlight))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.BlendMode))
 		{
 			bool value = false;
 			if (_markup is AnnotationShapeBase)
@@ -514,7 +569,7 @@ internal class MarkupPainter : IPainter
 
 	public void SetHighlight(bool highlight)
 	{
-		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Highlight))
+		if (!_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.BlendMode))
 		{
 			return;
 		}
@@ -540,7 +595,7 @@ internal class MarkupPainter : IPainter
 	public void PopulateMeasurementProperties(MeasurementProperties properties)
 	{
 		AnnotationMeasureArea annotationMeasureArea = _markup as AnnotationMeasureArea;
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.MeasurementCaption))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption))
 		{
 			bool? flag = null;
 			// These type checks are not exclusive, so if a markup matches more than one type, the
@@ -587,7 +642,7 @@ internal class MarkupPainter : IPainter
 				}
 			}
 		}
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.MeasurementOverlayCaption))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowAllMeasurements))
 		{
 			bool? flag2 = null;
 			if (annotationMeasureArea != null)
@@ -672,7 +727,7 @@ internal class MarkupPainter : IPainter
 		AnnotationMeasureArea annotationMeasureArea = _markup as AnnotationMeasureArea;
 		// A value is applied only when it is present and no mismatch was recorded, so conflicting
 		// sources leave this markup unchanged.
-		if (properties.showCaption.HasValue && !properties.showCaptionMismatch && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.MeasurementCaption))
+		if (properties.showCaption.HasValue && !properties.showCaptionMismatch && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption))
 		{
 			AnnotationLine annotationLine = _markup as AnnotationLine;
 			if (annotationLine != null)
@@ -704,7 +759,7 @@ internal class MarkupPainter : IPainter
 				annotationMeasureDiameter.Caption = properties.showCaption.Value;
 			}
 		}
-		if (properties.showAllMeasurements.HasValue && !properties.showAllMeasurementsMismatch && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.MeasurementOverlayCaption))
+		if (properties.showAllMeasurements.HasValue && !properties.showAllMeasurementsMismatch && _markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowAllMeasurements))
 		{
 			if (annotationMeasureArea != null)
 			{
@@ -743,7 +798,7 @@ internal class MarkupPainter : IPainter
 
 	public bool GetTextShape(out FreeTextShapeEnu? shape)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Shape))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextShape))
 		{
 			// This assumes only AnnotationFreeText reports the Shape flag.
 			shape = (_markup as AnnotationFreeText).Shape;
@@ -755,7 +810,7 @@ internal class MarkupPainter : IPainter
 
 	public void SetTextShape(FreeTextShapeEnu shape)
 	{
-		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Shape))
+		if (_markup.SupportedProperties.HasFlag(AnnotationPropertyEnu.TextShape))
 		{
 			(_markup as AnnotationFreeText).Shape = shape;
 		}

@@ -31,6 +31,17 @@ namespace Mirilix.Framework.View.Input.Select
 
 		private bool m_bIsComplete;
 
+		/// <summary>
+		/// When it is not empty, the invalidation box also covers this point and the raw mouse
+		/// position, not only the snapped one.
+		/// </summary>
+		protected BBPointF m_oTotalSegmentLengthEndPoint = BBPointF.Empty;
+
+		/// <summary>
+		/// The area of a label a subclass draws beside the shape; repainted with the shape.
+		/// </summary>
+		protected BBRectangleF _textRect = BBRectangleF.Empty;
+
 		protected enum PolyDragModeEnum
 		{
 			Rectangle,
@@ -65,6 +76,9 @@ namespace Mirilix.Framework.View.Input.Select
 		protected void SkipNextMouseMove()
 		{
 			m_bSkipNextMouseMove = true;
+			// An empty value makes SetScreenMousePoint fall back to the snapped mouse point for
+			// its invalidation box.
+			m_oTotalSegmentLengthEndPoint = BBPointF.Empty;
 		}
 
 		public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
@@ -132,6 +146,11 @@ namespace Mirilix.Framework.View.Input.Select
 		{
 			get { return true; }
 		}
+
+		/// <summary>
+		/// Whether a double click ends the shape.
+		/// </summary>
+		protected virtual bool CanDoubleClickToEnd => true;
 
 		protected virtual bool AllowClickClosed
 		{
@@ -336,6 +355,26 @@ namespace Mirilix.Framework.View.Input.Select
 
 				region.Union(rect.ToGDI());
 
+				if (!m_oTotalSegmentLengthEndPoint.IsEmpty)
+				{
+					rect = GraphicUtil.FindBoundingBoxPoints(new[]
+					{
+						m_oTotalSegmentLengthEndPoint,
+						pValue
+					});
+					rect.Inflate(inflator, inflator);
+					region.Union(rect.ToGDI());
+				}
+
+				// The text area set by a subclass is repainted too, so labels that move with the
+				// shape do not leave traces.
+				if (_textRect != BBRectangleF.Empty)
+				{
+					rect = _textRect;
+					rect.Inflate(inflator, inflator);
+					region.Union(rect.ToGDI());
+				}
+
 				documentCanvas.Invalidate(region);
 			}
 		}
@@ -476,6 +515,7 @@ namespace Mirilix.Framework.View.Input.Select
 			Redline.Core.UnitsManager.ClearAdditionalSnapPoints();
 
 			IsComplete = false;
+			_textRect = BBRectangleF.Empty;
 			base.Reset();
 		}
 
@@ -647,7 +687,7 @@ namespace Mirilix.Framework.View.Input.Select
 					// IF Adding a straight line vertex
 					if (!FilterLastPoint(PDFMousePoint))
 					{
-						if (pClicks == 2)
+						if (pClicks == 2 && CanDoubleClickToEnd)
 						{
 							// A double-click finishes an unclosed shape with at least 2 vertices,
 							// or a closed shape with at least 3. Two plain straight vertices
@@ -1703,11 +1743,20 @@ namespace Mirilix.Framework.View.Input.Select
 			}
 
 			m_eFloatMode = PolyFloatModeEnum.None;
+			SelectPolygon(ClonePDFVerts());
+		}
+
+		/// <summary>
+		/// Takes the finished shape (a copy of the vertices). The base raises OnSelectPolygon;
+		/// tools that act on the shape themselves override it.
+		/// </summary>
+		protected virtual void SelectPolygon(List<PolyPointItem> pPoints)
+		{
 			if (OnSelectPolygon != null)
 			{
 				// Subscribers get clones, so changes they make cannot reach m_oPDFVerts, which is
 				// reused by the next Reset or drag.
-				OnSelectPolygon(ClonePDFVerts());
+				OnSelectPolygon(pPoints);
 			}
 		}
 
@@ -2258,6 +2307,47 @@ namespace Mirilix.Framework.View.Input.Select
 		protected virtual bool AllowCrossTouching
 		{
 			get { return false; }
+		}
+
+		/// <summary>
+		/// Adds a closed screen-space figure to pGp, joining the last point back to the first. One
+		/// point or none adds nothing. A segment becomes a Bezier when either end has a handle, and
+		/// the missing control point falls back to its end point.
+		/// </summary>
+		protected static void UpdateGraphicsPathFromPoints(List<PolyPointItem> pPoints, DocumentCanvas pDocumentCanvas, IPDFGraphicsPath pGp)
+		{
+			if (pPoints.Count <= 1)
+			{
+				return;
+			}
+
+			for (int i = 0; i < pPoints.Count; i++)
+			{
+				PolyPointItem poly1 = pPoints[i];
+				PolyPointItem poly2 = pPoints[(i + 1) % pPoints.Count];
+
+				BBPointF p1 = pDocumentCanvas.PDFToScreen(poly1.Point);
+				BBPointF p2 = pDocumentCanvas.PDFToScreen(poly2.Point);
+
+				BBPointF c1 = p1;
+				BBPointF c2 = p2;
+				bool bHasControlPoint1 = poly1.HasControlPointNext;
+				if (bHasControlPoint1)
+					c1 = pDocumentCanvas.PDFToScreen(poly1.ControlPointNext);
+				bool bHasControlPoint2 = poly2.HasControlPointPrev;
+				if (bHasControlPoint2)
+					c2 = pDocumentCanvas.PDFToScreen(poly2.ControlPointPrev);
+
+				if (bHasControlPoint1 || bHasControlPoint2)
+				{
+					pGp.AddBezier(p1, c1, c2, p2);
+				}
+				else
+				{
+					pGp.AddLine(p1, p2);
+				}
+			}
+			pGp.CloseFigure();
 		}
 	}
 }
