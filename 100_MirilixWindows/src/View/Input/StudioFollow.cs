@@ -12,6 +12,7 @@ using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Windows.View.Input
 {

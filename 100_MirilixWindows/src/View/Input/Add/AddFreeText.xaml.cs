@@ -967,8 +967,8 @@ namespace Mirilix.Windows.View.Input.Add
                             lAnnotationTemp.Color = BBColor.Transparent;
                             lAnnotationTemp.BorderWidth = 0;
                             lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, 12f);
-                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontItem, lDefaultFontBold);
-                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FGColor, BBColor.Black);
+                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, lDefaultFontBold);
+                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Black);
                             lAnnotationTemp.RichText.Body.Margin = lfBorderPadding;
                             break;
                         }
@@ -979,8 +979,8 @@ namespace Mirilix.Windows.View.Input.Add
                             lAnnotationTemp.LineColor = BBColor.Black;
                             lAnnotationTemp.Color = BBTheme.Theme.RedColor.ToBBColor();
                             lAnnotationTemp.BorderWidth = 0;
-                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FGColor, BBColor.White);
-                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontItem, lDefaultFontNonBold);
+                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.White);
+                            lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, lDefaultFontNonBold);
                             lAnnotationTemp.Opacity = 1.0f;
                             lAnnotationTemp.OpacityFill = 0.60f;
                             break;
@@ -997,8 +997,8 @@ namespace Mirilix.Windows.View.Input.Add
                     lAnnotationTemp.Color = BBColor.Transparent;
                     lAnnotationTemp.BorderWidth = 0;
                     lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, 12f);
-                    lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontItem, lDefaultFontNonBold);
-                    lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FGColor, BBColor.Red);
+                    lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, lDefaultFontNonBold);
+                    lAnnotationTemp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
                     lAnnotationTemp.RichText.Body.Margin = lfBorderPadding;
                 }
 

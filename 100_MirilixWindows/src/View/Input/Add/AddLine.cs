@@ -27,6 +27,7 @@ using Mirilix.Windows.View.Input.Edit;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Windows.Helpers;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Windows.View.Input.Add
 {
@@ -290,7 +291,7 @@ namespace Mirilix.Windows.View.Input.Add
 			}
 		}
 
-		protected virtual PDFGraphicsTypes.PDFDashStyle DashStyle => PDFGraphicsTypes.PDFDashStyle.PDFDashStyleSolid;
+		protected virtual PDFGraphicsTypes.PDFDashStyle DashStyle => PDFGraphicsTypes.PDFDashStyle.Solid;
 
 		public bool ShowTempAnnotationInProperties => true;
 
@@ -646,7 +647,7 @@ namespace Mirilix.Windows.View.Input.Add
 			case AnnotationLine.LineTypeEnum.LineDimension:
 				pType = AnnotationTypeEnu.LineDimension;
 				annotationLine = page.Annotations.Add(pType) as AnnotationLine;
-				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Alignment, HorizontalAlignmentEnum.Center);
+				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
 				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
 				annotationLine.Caption = true;
 				annotationLine.BorderWidth = 1f;

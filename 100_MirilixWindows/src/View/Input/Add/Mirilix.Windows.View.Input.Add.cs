@@ -727,7 +727,7 @@ namespace Mirilix.Windows.View.Input.Add
 				BatchAnnotationManager.Begin(documentContext.Document, "", documentContext.GetPagePosition());
 				// The temporary annotation serves as the template for the new note's properties.
 				annotationText = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Text, Redline.Core.TempAnnotation as AnnotationText) as AnnotationText;
-				annotationText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontFamily, Revu.Application.AnnotationPropertyManager.LookupBestFontForCurrentLocale());
+				annotationText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, Revu.Application.AnnotationPropertyManager.LookupBestFontForCurrentLocale());
 				annotationText.PointF = pMousePoint;
 				annotationText.Rebuild();
 				// With dynamic defaults on, the placed note becomes the new default for later

@@ -26,7 +26,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
-using WinExtentions = Mirilix.Windows.Support.WinExtentions;
+using WinExtentions = Mirilix.WinExtentions;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Redline.View.Input.Measurement;
 using Mirilix.Windows.Helpers;

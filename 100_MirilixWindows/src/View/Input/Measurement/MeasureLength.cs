@@ -716,8 +716,8 @@ namespace Mirilix.Windows.View.Input.Measurement
                     ? SlopeTypeEnum.Pitch : SlopeTypeEnum.DecimalPoint;
 
                 //Sets Measurement Text Alignment and Default Color(Red) For All New Measurement Annots
-                newAnnot.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.Halignmt, HorizontalAlignmentEnum.Center);
-                newAnnot.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.Color, BBColor.Red);
+                newAnnot.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
+                newAnnot.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
                 newAnnot.Caption = true;
                 newAnnot.BorderWidth = 1;
                 newAnnot.Color = BBColor.Red;

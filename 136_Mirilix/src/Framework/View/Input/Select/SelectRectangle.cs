@@ -72,8 +72,8 @@ namespace Mirilix.Framework.View.Input.Select
             // Only the PDF-space rectangle is stored. The screen value is recomputed on each read,
             // so it stays correct after zoom or scroll, but each read also runs two coordinate
             // conversions.
-            get { return PDFToScreenRectangle(m_BBPDFEmptyRectangle); }
-            set { m_BBPDFEmptyRectangle = ScreenToPDFRectangle(value); }
+            get { return PDFToScreenRectangle(m_oPDFRectangle); }
+            set { m_oPDFRectangle = ScreenToPDFRectangle(value); }
         }
 
         /// <summary>
@@ -881,7 +881,7 @@ namespace Mirilix.Framework.View.Input.Select
         {
             get
             {
-                return m_BBPDFEmptyRectangle.Width == 0 && m_BBPDFEmptyRectangle.Height == 0;
+                return m_oPDFRectangle.Width == 0 && m_oPDFRectangle.Height == 0;
             }
         }
 
@@ -896,7 +896,7 @@ namespace Mirilix.Framework.View.Input.Select
 			m_BBPDFTempPoint = pPDFMousePosition;
 			// Start, temp point and rectangle begin as the same point, so the first move produces
 			// a rectangle measured from the press.
-			m_BBPDFEmptyRectangle = new BBRectangleF(pPDFMousePosition, new BBSizeF(0, 0));
+			m_oPDFRectangle = new BBRectangleF(pPDFMousePosition, new BBSizeF(0, 0));
         }
 
         private void InitEmptyRectangle()
@@ -906,7 +906,7 @@ namespace Mirilix.Framework.View.Input.Select
             float y = ActiveDocumentCanvas.DocumentContext.ActivePage.MediaBox.Y;
             m_BBPDFMousePosition = new BBPointF(x, y);
             m_BBPDFTempPoint = new BBPointF(x, y);
-            m_BBPDFEmptyRectangle = new BBRectangleF(x, y, 0, 0);
+            m_oPDFRectangle = new BBRectangleF(x, y, 0, 0);
         }
 
 		/// <summary>
@@ -1273,7 +1273,7 @@ namespace Mirilix.Framework.View.Input.Select
         // PDF Points.
 		private BBPointF m_BBPDFMousePosition;			// Starting mouse position in PDF points.  Not to change during a move operation.
 		private BBPointF m_BBPDFTempPoint;				// Current temp point in PDF points.  May change during a move operation.
-		private BBRectangleF m_BBPDFEmptyRectangle;	// Current rectangle in PDF points.  May change during a move operation.
+		protected BBRectangleF m_oPDFRectangle;	// Current rectangle in PDF points.  May change during a move operation.
         
         // Flags common to most interactions inheriting from this class.
         protected bool m_bCenterMode;
