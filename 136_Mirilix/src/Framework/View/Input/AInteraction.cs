@@ -71,6 +71,11 @@ namespace Mirilix.Framework.View.Input
 		/// </summary>
 		protected Page TempPage { get { return Redline.Core.TempPage; } }
 
+		/// <summary>
+		/// The usage tracking the program registers.
+		/// </summary>
+		protected Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics => Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetAnalytics();
+
 		public abstract bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags);
 
 		public AInteraction(string pKey)
