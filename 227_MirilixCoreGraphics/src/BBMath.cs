@@ -29,7 +29,7 @@ namespace Mirilix.Core.Graphics {
 			return Math.Abs(a - b) <= epsilon;
 		}
 		
-		public static bool IsZero(float value) {
+		public static bool IsZero(this float value) {
 			return Math.Abs(value) <= EPSILON;
 		}
 		
@@ -65,7 +65,7 @@ namespace Mirilix.Core.Graphics {
 		}
 		
 		/// <summary>True when a and b are within EPSILON.</summary>
-		public static bool CompareFloat(float a, float b) {
+		public static bool CompareFloat(this float a, float b) {
 			return Equals(a, b);
 		}
 		

@@ -228,7 +228,7 @@ namespace DradeZa.Util
 		/// p2. A negative indent moves toward p2. Example: p1 (0,0), p2 (10,0), indent 3 gives
 		/// (-3,0). A zero-length line returns p1.
 		/// </summary>
-		public static BBPointF GetLineIndent(BBPointF p1, BBPointF p2, float pIndent)
+		public static BBPointF GetLineIndent(this BBPointF p1, BBPointF p2, float pIndent)
 		{
 			float x = (p2.X - p1.X);
 			float y = (p2.Y - p1.Y);
@@ -469,7 +469,7 @@ namespace DradeZa.Util
 			return intersectArea / rect1Size >= pPercentage;
 		}
 
-		public static BBPointF MidPoint(BBPointF p1, BBPointF p2)
+		public static BBPointF MidPoint(this BBPointF p1, BBPointF p2)
 		{
 			return new BBPointF((p1.X + p2.X) / 2f, (p1.Y + p2.Y) / 2f);
 		}
@@ -484,7 +484,7 @@ namespace DradeZa.Util
 			float y = p1.Y - p2.Y;
 			return x * x + y * y;
 		}
-		public static float LineLength(BBPointF p1, BBPointF p2)
+		public static float LineLength(this BBPointF p1, BBPointF p2)
 		{
 			float x = p1.X - p2.X;
 			float y = p1.Y - p2.Y;
@@ -1486,7 +1486,7 @@ namespace DradeZa.Util
 			return BBMath.Compare(pSize1.Width, pSize2.Width) == 0 && BBMath.Compare(pSize1.Height, pSize2.Height) == 0;
 		}
 
-		public static bool CompareWidthOrHeight(BBPointF pPoint1, BBPointF pPoint2)
+		public static bool CompareWidthOrHeight(this BBPointF pPoint1, BBPointF pPoint2)
 		{
 			return BBMath.Compare(pPoint1.X, pPoint2.X) == 0 || BBMath.Compare(pPoint1.Y, pPoint2.Y) == 0;
 		}
@@ -1747,7 +1747,7 @@ namespace DradeZa.Util
 						};
 		}
 
-		public static BBPointF FindCenter(BBRectangleF pRectangle)
+		public static BBPointF FindCenter(this BBRectangleF pRectangle)
 		{
 			return new BBPointF(pRectangle.X + (pRectangle.Width / 2), pRectangle.Y + (pRectangle.Height / 2));
 		}
@@ -2096,7 +2096,7 @@ namespace DradeZa.Util
 			}
 		}
 
-		public static List<BBPointF> FlattenCurve(List<PolyPointItem> pPoints, CurveToleranceQuality pQuality)
+		public static List<BBPointF> FlattenCurve(this List<PolyPointItem> pPoints, CurveToleranceQuality pQuality)
 		{
 			return FlattenCurve(pPoints, pQuality, true);
 		}
@@ -2108,7 +2108,7 @@ namespace DradeZa.Util
 
 		[SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames"),
 		SuppressMessage("Microsoft.Usage", "CA2241:ProvideCorrectArgumentsToFormattingMethods")]
-		public static List<BBPointF> FlattenCurve(List<PolyPointItem> pPoints, CurveToleranceQuality pQuality, bool pClose)
+		public static List<BBPointF> FlattenCurve(this List<PolyPointItem> pPoints, CurveToleranceQuality pQuality, bool pClose)
 		{
 			return GraphicUtil.FlattenCurve(pPoints, pQuality, pClose, 0, pPoints.Count);
 		}
