@@ -11,6 +11,8 @@ using Mirilix.Utilities.JSON;
 
 namespace Mirilix.Windows.Support
 {
+    using PDF = DradeZa;
+
     /// <summary>
     /// State is held in static fields filled by LoadManifest, so TryDetect and TryTranslate build
     /// their URLs from whatever the last successful load set.

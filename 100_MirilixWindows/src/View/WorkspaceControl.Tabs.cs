@@ -303,6 +303,7 @@ namespace Mirilix.Windows.View
         private void InsertTabHeader(AWorkspaceTabHeaderControl pTabHeader, int pIndex)
         {
             _tabHeaders.Insert(Math.Min(Math.Max(pIndex, 0), _tabHeaders.Count), pTabHeader);
+            pTabHeader.WorkspaceControl = this;
             _panelHeader.Controls.Add(pTabHeader);
             InvalidateHeaders();
         }
@@ -349,6 +350,8 @@ namespace Mirilix.Windows.View
             _panelHeader.Controls.Remove(pTabHeader);
             _tabHeaders.Remove(pTabHeader);
             _tabHeadersActivated.Remove(pTabHeader);
+            if (pTabHeader.WorkspaceControl == this)
+                pTabHeader.WorkspaceControl = null;
 
             if (wasActive)
             {

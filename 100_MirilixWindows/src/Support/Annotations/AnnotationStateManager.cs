@@ -27,6 +27,7 @@ using Mirilix.Core.Framework.DocumentView;
 namespace Mirilix.Windows.Support.Annotations
 {
     using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
     internal class AnnotationStateManager : IUserSettings
     {
         private List<System.Windows.Forms.ToolStripItem> m_oParentItems;

@@ -39,6 +39,11 @@ namespace Mirilix.Framework.Dialogs
             /// Message
             /// </summary>
             Msg,
+
+            /// <summary>
+            /// Question (the message image is the question mark)
+            /// </summary>
+            Question,
         };
 
         private Dialog.DialogBoxImageEnu _image;
@@ -284,6 +289,7 @@ namespace Mirilix.Framework.Dialogs
                         break;
 
                     case DialogMessageEnum.Msg:
+                    case DialogMessageEnum.Question:
                         Text = this.GetTitle();
                         Image = Dialog.DialogBoxImageEnu.Message;
                         break;

@@ -75,6 +75,22 @@ namespace Mirilix.Core.Utilities.Interop
         public static extern void GetSystemInfo(out SYSTEM_INFO lpSystemInfo);
 
         [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern IntPtr GlobalAlloc(uint uFlags, UIntPtr dwBytes);
+
+        /// <summary>Allocates a global memory block of the given size (the clipboard's data blocks).</summary>
+        public static IntPtr GlobalAlloc(uint uFlags, uint dwBytes)
+        {
+            return GlobalAlloc(uFlags, new UIntPtr(dwBytes));
+        }
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern IntPtr GlobalLock(IntPtr hMem);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GlobalUnlock(IntPtr hMem);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
         public static extern int GetProcessAffinityMask(IntPtr hProcess, out IntPtr lpProcessAffinityMask, out IntPtr lpSystemAffinityMask);
 
         /// <summary>Fills a SYSTEMTIME with the fields of the given DateTime, as they stand.</summary>

@@ -43,6 +43,11 @@ namespace Mirilix.Windows.View.DocumentTab.PDFTab
             get { return _documentContext.Document; }
         }
 
+        public override bool CanSplit
+        {
+            get { return true; }
+        }
+
         public ProgressModeEnu ProgressMode
         {
             get { return _progressMode; }

@@ -19,7 +19,7 @@ using Mirilix.Framework;
 using Mirilix.Utilities.Redline;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
 using Mirilix.Utilities;

@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Interop;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using DradeZa;

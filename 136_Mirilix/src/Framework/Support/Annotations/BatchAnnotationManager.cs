@@ -110,6 +110,11 @@ namespace Mirilix.Framework.Support.Annotations
 			return this.m_queingMap.ContainsKey(pDoc);
 		}
 
+		public void Begin(Document pDoc, string pTransaction)
+		{
+			this.Begin(pDoc, pTransaction, null);
+		}
+
 		public void Begin(Document pDoc, string pTransaction, DocumentContext.PagePosition pPagePos)
 		{
 			this.Begin(pDoc, pTransaction, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
