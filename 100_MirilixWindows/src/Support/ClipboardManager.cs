@@ -91,7 +91,7 @@ namespace Mirilix.Windows.Support
             //Events
             if (Redline.Core != null)
             {
-                Redline.Core.OnDocumentContextPageSwitch += new Core.Application.HandlerDocumentContext(DocumentContextPageSwitch);
+                Redline.Core.OnDocumentContextPageSwitch += new HandlerDocumentContext(DocumentContextPageSwitch);
             }
         }
 
@@ -1170,15 +1170,15 @@ namespace Mirilix.Windows.Support
                                 try
                                 {
                                     Annotation pDefault = Revu.Application.DefaultsManager.GetDefaultAnnotation("AddFreeText");
-                                    pPastedFreeText = pPage.Annotations.Add(AnnotationTypeEnu.ANNOT_FREETEXT, pDefault) as AnnotationFreeText;
+                                    pPastedFreeText = pPage.Annotations.Add(AnnotationTypeEnu.FreeText, pDefault) as AnnotationFreeText;
                                     if (pDefault == null)
                                     {
                                         pPastedFreeText.LineColor = BBColor.Red;
                                         pPastedFreeText.Color = BBColor.Transparent;
                                         pPastedFreeText.BorderWidth = 0f;
-                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Style_Size, 12f);
-                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Style_Font, Revu.Application.AnnotationPropertyManager.LookupStandard("Helvetica"));
-                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Style_Color, BBColor.Red);
+                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, 12f);
+                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, Revu.Application.AnnotationPropertyManager.LookupStandard("Helvetica"));
+                                        pPastedFreeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
                                         pPastedFreeText.SetSubject();
                                     }
 
@@ -1377,7 +1377,7 @@ namespace Mirilix.Windows.Support
             if (pDocumentContext != null)
             {
                 Annotation pDefault = Revu.Application.DefaultsManager.GetDefaultAnnotation("AddImage");
-                pPasted = pDocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.ANNOT_BBIMAGE, pDefault);
+                pPasted = pDocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.BBImage, pDefault);
                 AnnotationBBImage image = pPasted as AnnotationBBImage;
                 if (pDefault == null)
                 {
@@ -1460,7 +1460,7 @@ namespace Mirilix.Windows.Support
             float pScale = pContext.Scale;
 
             BBPointF pScreenPoint = pDocCanvas.PDFToScreen(pPoint);
-            AnnotationInk pInk = pPage.Annotations.Add(AnnotationTypeEnu.ANNOT_INK, null) as AnnotationInk;
+            AnnotationInk pInk = pPage.Annotations.Add(AnnotationTypeEnu.Ink, null) as AnnotationInk;
             pInk.Color = pColor.ToBBColor();
             pInk.BorderWidth = pWidth / 38.1f;
             if (pRasterOperation == RasterOperation.MaskPen)

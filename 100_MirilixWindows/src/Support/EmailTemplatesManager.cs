@@ -18,7 +18,7 @@ using DradeZa;
 
 namespace Mirilix.Windows.Support
 {
-    using Core = Mirilix.Framework.Redline.Core;
+    using static Mirilix.Framework.Redline;
 
     /// <summary>
     /// Owns the e-mail toolbar split button and the high-level dropdown, keeps the template folder

@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Support
         private void Documents_OnAnnotationAddTransactionEnd(Annotation pAnnotation)
         {
             //if the doc is partially loaded we will get a bunch of stuffs here we don't want 
-            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.add))
+            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.Add))
             {
                 this.LaunchRefreshThread();
             }
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Support
 
         private void Documents_OnAnnotationDeleteTransactionEnd(Annotation pAnnotation)
         {
-            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.remove))
+            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.Delete))
             {
                 this.LaunchRefreshThread();
             }
@@ -139,7 +139,7 @@ namespace Mirilix.Windows.Support
 
         private void Documents_OnAnnotationUpdateTransactionEnd(Annotation pAnnotation)
         {
-            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.update))
+            if (!pAnnotation.Document.IsTemp && !_redline.BatchAnnotationManager.IsInBatch(pAnnotation as AnnotationMarkup, AnnEventEnum.Update))
             {
                 this.LaunchRefreshThread();
             }
@@ -441,12 +441,12 @@ namespace Mirilix.Windows.Support
             else
             {
                 string range = string.Empty;
-                PageRangeFlags flag = PageRangeFlags.all;
+                PageRangeFlags flag = PageRangeFlags.All;
                 string[] splits = pPageRange.Split(BbLiveLinkItem.BB_LINK_PROPERTY_DELIMITER);
                 flag = (PageRangeFlags) int.Parse(splits[0]);
                 range = splits[1];
                 // When the flag is all, the page list stays empty.
-                if (flag != PageRangeFlags.all)
+                if (flag != PageRangeFlags.All)
                 {
                     bool valid;
                     rangeList = PDFUtil.ParsePageRangestoList(pDoc, range, out valid);
@@ -786,18 +786,18 @@ namespace Mirilix.Windows.Support
             if (pColumn is MarkupListUserDefinedColumnDefinition)
             {
                 bool isPercentage = false;
-                if (pColumn.ColumnType == MarkupListColumnType.checkbox)
+                if (pColumn.ColumnType == MarkupListColumnType.CheckBox)
                 {
                     // Only "Checked", in any case, becomes true; every other value becomes false.
                     return (string.Compare(pRawData, "Checked", true) == 0);
                 }
-                else if (pColumn.ColumnType == MarkupListColumnType.numeric)
+                else if (pColumn.ColumnType == MarkupListColumnType.Number)
                 {
                     string txt = pRawData;
                     MarkupListUserDefinedColumnDefinition num = pColumn as MarkupListUserDefinedColumnDefinition;
                     if (num != null)
                     {
-                        if (num.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percent)
+                        if (num.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage)
                         {
                             isPercentage = true;
                             // Percent values are stored as fractions, so "25%" becomes 0.25.
@@ -821,7 +821,7 @@ namespace Mirilix.Windows.Support
                 }
             }
 
-            if (pColumn.ColumnType == MarkupListColumnType.color)
+            if (pColumn.ColumnType == MarkupListColumnType.Color)
             {
                 try
                 {

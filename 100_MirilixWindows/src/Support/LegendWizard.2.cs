@@ -764,7 +764,7 @@ public class LegendWizard
                         }
 
                         break;
-                    case AnnEventEnum.Remove:
+                    case AnnEventEnum.Delete:
                         // Deleting legend markup stamps
                         if (markup is AnnotationBRXStamp legendStampAnnot1 && legendStampAnnot1.IsMarkupLegend)
                         {
@@ -1038,7 +1038,7 @@ public class LegendWizard
         // made on the temp page and dropped after copying, so it never lands in a real document.
         if (Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLegend") is not AnnotationBRXStamp stamp)
         {
-            stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.kMarkupStamp) as AnnotationBRXStamp;
+            stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp) as AnnotationBRXStamp;
             stamp.Subject = CoreLoc.Translated.StrFeatureMarkupLegend;
             stamp.Rebuild();
         }
@@ -1086,7 +1086,7 @@ public class LegendWizard
 
         if (Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLegend") is not AnnotationBRXStamp stamp)
         {
-            stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.kMarkupStamp) as AnnotationBRXStamp;
+            stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp) as AnnotationBRXStamp;
             stamp.Subject = CoreLoc.Translated.StrFeatureMarkupLegend;
             stamp.Rebuild();
         }

@@ -201,7 +201,7 @@ namespace Mirilix.Windows.View
         {
             get
             {
-                return Utilities.GUI.Support.ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
+                return Mirilix.Utilities.GUI.Support.ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
             }
         }
 
@@ -209,7 +209,7 @@ namespace Mirilix.Windows.View
         {
             get
             {
-                return Utilities.GUI.Support.ColorUtil.BB_COLOR_TABLE.ControlLightLight;
+                return Mirilix.Utilities.GUI.Support.ColorUtil.BB_COLOR_TABLE.ControlLightLight;
             }
         }
 

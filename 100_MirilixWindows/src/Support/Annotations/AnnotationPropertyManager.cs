@@ -38,6 +38,7 @@ using Mirilix.Redline.Support.Annotations.DropDown;
 namespace Mirilix.Windows.Support.Annotations
 {
     using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
     public class AnnotationPropertyManager
     {
         #region Enums
@@ -1517,7 +1518,7 @@ namespace Mirilix.Windows.Support.Annotations
                     if (((long)oMarkUp.SupportedProperties & (long)AnnotationPropertyEnu.FontColor) == (long)AnnotationPropertyEnu.FontColor)
                     {
                         oMarkUp.Edit();
-                        oMarkUp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontColor, oNewColor);
+                        oMarkUp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, oNewColor);
                         oMarkUp.Rebuild();
                     }
                 }
@@ -2220,7 +2221,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null && !oMarkup.RichTextForceCenterJustify && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationTextAlignment) == (long)AnnotationPropertyEnu.AnnotationTextAlignment)
                 {
                     oMarkup.Edit();
-                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.JustificationHoriz, eFontAlignment);
+                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, eFontAlignment);
                     oMarkup.Rebuild();
                 }
             }
@@ -2252,7 +2253,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
                 {
                     oMarkup.Edit();
-                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontUnderline, bFontUnderline);
+                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Underline, bFontUnderline);
                     oMarkup.Rebuild();
                 }
             }
@@ -2268,7 +2269,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
                 {
                     oMarkup.Edit();
-                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStrike, bFontUnderline);
+                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.StrikeThrough, bFontUnderline);
                     oMarkup.Rebuild();
                 }
             }
@@ -2284,7 +2285,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
                 {
                     oMarkup.Edit();
-                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSub, bFontSubscript);
+                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Subscript, bFontSubscript);
                     oMarkup.Rebuild();
                 }
             }
@@ -2300,7 +2301,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
                 {
                     oMarkup.Edit();
-                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSuper, bFontSuperscript);
+                    oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Superscript, bFontSuperscript);
                     oMarkup.Rebuild();
                 }
             }
@@ -3045,8 +3046,8 @@ namespace Mirilix.Windows.Support.Annotations
 
                 // R19: Case 108744 - Added Triangle (reverse arrow)
                 pComboBox.Items.Add(new LineEndItem(LineEndEnum.Triangle, pStart));
-                pComboBox.Items.Add(new LineEndItem(LineEndEnum.ReverseOpenArrow, pStart));
-                pComboBox.Items.Add(new LineEndItem(LineEndEnum.ReverseClosedArrow, pStart));
+                pComboBox.Items.Add(new LineEndItem(LineEndEnum.ROpenArrow, pStart));
+                pComboBox.Items.Add(new LineEndItem(LineEndEnum.RClosedArrow, pStart));
                 pComboBox.Items.Add(new LineEndItem(LineEndEnum.Slash, pStart));
             }
         }
@@ -3230,8 +3231,8 @@ namespace Mirilix.Windows.Support.Annotations
             pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.Circle, pStart));
             pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.Square, pStart));
             pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.Triangle, pStart));
-            pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.ReverseOpenArrow, pStart));
-            pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.ReverseClosedArrow, pStart));
+            pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.ROpenArrow, pStart));
+            pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.RClosedArrow, pStart));
             pDropDown.Add(new LineEndItem(Types.Core.Enums.LineEndEnum.Slash, pStart));
         }
 

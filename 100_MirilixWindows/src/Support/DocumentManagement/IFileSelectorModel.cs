@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DradeZa;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Support.DocumentManagement
 {

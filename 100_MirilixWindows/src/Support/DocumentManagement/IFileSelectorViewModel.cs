@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities.Collections;
 using DradeZa;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Support.DocumentManagement
 {

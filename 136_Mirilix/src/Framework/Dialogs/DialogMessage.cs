@@ -423,6 +423,28 @@ namespace Mirilix.Framework.Dialogs
             set { this.buttonCancel.Text = value; }
         }
 
+        /// <summary>
+        /// The text on the OK button.
+        /// </summary>
+        public string OKButtonText
+        {
+            get { return this.buttonOK.Text; }
+            set { this.buttonOK.Text = value; }
+        }
+
+        /// <summary>
+        /// Set to true to focus the cancel button and make it the Enter button, so that pressing Enter declines.
+        /// </summary>
+        public bool FocusCancel
+        {
+            get { return this.AcceptButton == this.buttonCancel; }
+            set
+            {
+                this.AcceptButton = value ? this.buttonCancel : this.buttonOK;
+                this.ActiveControl = value ? this.buttonCancel : this.buttonOK;
+            }
+        }
+
 
         /// <summary>
         /// Set to true to enable retry/cancel button.

@@ -10,7 +10,6 @@ using Mirilix.Framework;
 using System.IO;
 using Mirilix.Framework.View;
 using System.Drawing;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Framework.DMS;
 using Mirilix.Windows.Properties;

@@ -684,7 +684,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             if (!string.IsNullOrEmpty(mQuickTips))
             {
               DocumentOpenResultEnu openResult = default(DocumentOpenResultEnu);
-              Redline.Core.Documents.Open(mQuickTips, ref openResult);
+              Redline.Core.Documents.Open(mQuickTips, out openResult);
             }
           }
           else if (sUrlString.EndsWith("userguide"))
@@ -692,7 +692,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             if (!string.IsNullOrEmpty(UserGuidePath))
             {
               DocumentOpenResultEnu openResult = default(DocumentOpenResultEnu);
-              Redline.Core.Documents.Open(UserGuidePath, ref openResult);
+              Redline.Core.Documents.Open(UserGuidePath, out openResult);
             }
           }
           else if (sUrlString.EndsWith("tutorial"))
@@ -701,7 +701,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             {
               string sUrl = Path.Combine(mTutorialPath, Path.GetFileName(Path.GetDirectoryName(e.Url.OriginalString)));
               DocumentOpenResultEnu openResult = default(DocumentOpenResultEnu);
-              Redline.Core.Documents.Open(sUrl, ref openResult);
+              Redline.Core.Documents.Open(sUrl, out openResult);
             }
           }
           else
