@@ -11,7 +11,7 @@ using System.Drawing.Drawing2D;
 
 namespace Microsoft.Ink
 {
-    public class Ink : IDisposable
+    public partial class Ink : IDisposable
     {
         public Stroke CreateStroke(Point[] points)
         {

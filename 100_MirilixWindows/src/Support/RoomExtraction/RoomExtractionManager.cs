@@ -726,10 +726,10 @@ namespace Mirilix.Windows.Support.RoomExtraction
                 case PDFPixelFormat.Format8bppIndexed: // greyscale
                     return 1;
 
-                case PDFPixelFormat.Format24bppRGB: // RGB
+                case PDFPixelFormat.Format24bppRgb: // RGB
                     return 3;
 
-                case PDFPixelFormat.Format32bppARGB: // ARGB
+                case PDFPixelFormat.Format32bppArgb: // ARGB
                     return 4;
 
                 case PDFPixelFormat.Format16bppRGB555: // Invalid for our purposes
@@ -753,7 +753,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
                 return new PDFBitmap(
                     (int)((page.Width / 72f) * dpi),
                     (int)((page.Height / 72f) * dpi),
-                    PDFPixelFormat.Format32bppARGB);
+                    PDFPixelFormat.Format32bppArgb);
             }
             catch (Exception)
             {

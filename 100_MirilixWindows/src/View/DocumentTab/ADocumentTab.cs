@@ -545,7 +545,7 @@ namespace Mirilix.Windows.View.DocumentTab
                 string prefixText = this.m_sText.Substring(0, this.m_sText.Length - 1);
                 switch (this.TabTruncation)
                 {
-                        case TabTruncationEnum.Beginning:
+                        case TabTruncationEnum.Start:
                             // ellipses appear at beginning of text - we want the tab name shown instead of the root folder ( pdf version for instance)
                             DrawingUtil.DrawTextStartEllipses(g, oTextFont, prefixText, textRect, foreColor, TextFormatFlags.NoPrefix);
                         break;
@@ -562,7 +562,7 @@ namespace Mirilix.Windows.View.DocumentTab
                 Size textSize = new Size(nTextWidth - nImageOffset, this.m_oTextSize.Height);
                 switch (this.TabTruncation)
                 {
-                    case TabTruncationEnum.Beginning:
+                    case TabTruncationEnum.Start:
                         // ellipses appear at beginning of text - we want the tab name shown instead of the root folder ( pdf version for instance)
                         DrawingUtil.DrawTextStartEllipses(g, oTextFont, m_sText, new Rectangle(new Point(nImageOffset + leadingOffset, (this.Height - textSize.Height) / 2), textSize), foreColor, TextFormatFlags.NoPrefix);
                         break;

@@ -135,7 +135,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         /// </summary>
         protected override TabTruncationEnum TabTruncation
         {
-            get { return TabTruncationEnum.TruncateEnd; }
+            get { return TabTruncationEnum.End; }
         }
 
         #endregion
