@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Mirilix.Core;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering.VisualSearch;
-using Mirilix.Core.Framework.DocumentView.Types;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
@@ -21,14 +20,10 @@ using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
 using DradeZa.Security;
 using DradeZa.Util;
-using Mirilix.Revu.Apricot;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces;
-using Mirilix.Revu.Model.PDF.Core.Util;
-using Mirilix.Revu.Studio.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Dialogs.Search;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.Search;
 using Mirilix.Windows.UI.WinForms.Controls;
@@ -40,6 +35,9 @@ using PDFTextSelectionMetricList = System.Collections.Generic.List<DradeZa.Fonts
 
 namespace Mirilix.Windows.Tabs
 {
+	using Mirilix.Framework.Dock;
+	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+	using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
 	using Redline = Mirilix.Framework.Redline;
 
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer

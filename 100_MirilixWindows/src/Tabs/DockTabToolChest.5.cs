@@ -17,11 +17,8 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.FileManager;
-using Mirilix.Windows.Tabs.PropertyPanels.Multi;
-using Mirilix.Windows.View.Input.Action;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View;
-using Mirilix.Windows.XamlWrappers.Element;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.Util;
@@ -30,6 +27,9 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Mirilix.Framework.Dock;
+	using Mirilix.Framework.Dialogs;
 	public partial class DockTabToolChest : DockTab
 	{
 		#region Events

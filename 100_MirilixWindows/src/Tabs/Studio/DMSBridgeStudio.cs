@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using DradeZa;
-using DradeZa.DocComponents;
-using DradeZa.DocumentManagementSystems;
 using static DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs;
@@ -19,12 +17,14 @@ using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
-using DocumentType = DradeZa.DocComponents.AStudioProjectDocComponent.DocType;
+using DocumentType = Mirilix.Framework.DocComponents.AStudioProjectDocComponent.DocType;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 	using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
 	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge
@@ -201,7 +201,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         private DialogResult OverwriteProjectFile(IProjectContext project, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
         {
-			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
+			IProjectFile projectFile = project.LoadProjectFileByPath(studioPathString.ProjectPartialPath);
 			// A pending change blocks the overwrite. Writing over it would discard edits that have
 			// not reached the server.
 			if (project.HasPendingChange(projectFile)) {
@@ -295,7 +295,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 			// The upload dialog returns no result. Looking the file up by its path is how success
 			// is detected, and a missing file is treated as a cancel.
-			IProjectFile newProjectFile = project.LoadProjectFileByPath(studioPathString.ProjectPath);
+			IProjectFile newProjectFile = project.LoadProjectFileByPath(studioPathString.ProjectPartialPath);
 			if (newProjectFile == null) {
 				throw new OperationCanceledException ();
 			} else {

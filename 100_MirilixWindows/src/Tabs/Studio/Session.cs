@@ -35,14 +35,17 @@ using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.View.Input.Add;
 using CCommands = Mirilix.Utilities.Collaboration.CCommands;
-using CErrorCodes = Mirilix.Utilities.Collaboration.CErrorCodes;
+using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
 using DradeZa.PDFGraphics3D.Scene;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
-    using PermissionSetting = Mirilix.Utilities.Collaboration.PermissionSetting;
+    using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
     using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
@@ -1319,7 +1322,7 @@ namespace Mirilix.Windows.Tabs.Studio
             ISessionDocument pSessionDocument = m_oDocuments.FindSessionDocument(pDocumentID);
             if (pSessionDocument != null)
             {
-                pSessionDocument.SessionSequences.DownloadSequences();
+                pSessionDocument.SessionSequences.Download();
             }
         }
 
@@ -1674,7 +1677,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (pMarkupID == -1)
                     {
                         pAnnotation.CancelAdd();
-                        MessageBox.Show(Resources.ErrFailedToUploadMarkup, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(CoreLoc.Translated.ErrFailedToUploadMarkup, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         throw new Exception("The markup failed to upload." +
                                             (pResult != 0
                                                  ? String.Format(" Error: {0}", CErrorCodes.Lookup(pResult))
@@ -1920,7 +1923,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     if (pResourceID == -1)
                     {
                         pAnnotation.CancelAdd();
-                        MessageBox.Show(Resources.ErrFailedToUploadMarkupResource, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(CoreLoc.Translated.ErrFailedToUploadMarkupResource, Resources.StrError, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         throw new Exception("The markup resource failed to upload." +
                                             (result != 0
                                                  ? String.Format(" Error: {0}", CErrorCodes.Lookup(result))
@@ -2425,7 +2428,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
 
             m_oAttendees.MouseUp(pParentPanel, e, pAttendeesOffset);
-            m_oDocuments.MouseUp(pParentPanel, e, pDocumentsOffset);
+            m_oDocuments.CheckMouseUp(pParentPanel, e, pDocumentsOffset);
             m_oHistory.MouseUp(pParentPanel, e);
         }
 
@@ -2433,9 +2436,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (m_bActive)
             {
-                m_oAttendees.MouseMove(pPanel, e, pAttendeesOffset);
-                m_oDocuments.MouseMove(pPanel, e, pDocumentsOffset);
-                m_oHistory.MouseMove(pPanel, e);
+                m_oAttendees.SessionPanelOnMouseMove(pPanel, e, pAttendeesOffset);
+                m_oDocuments.CheckMouseOverChanged(pPanel, e, pDocumentsOffset);
+                m_oHistory.OnMouseMove(pPanel, e);
             }
         }
 
@@ -2494,9 +2497,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (m_bActive)
             {
-                m_oAttendees.MouseHover(pPanel, e, pMousePosition, pAttendeesOffset);
-                m_oDocuments.MouseHover(pPanel, e, pMousePosition, pDocumentsOffset);
-                m_oHistory.MouseHover(pPanel, e, pMousePosition);
+                m_oAttendees.SessionPanelOnMouseHover(pPanel, e, pMousePosition, pAttendeesOffset);
+                m_oDocuments.ShowToolTip(pPanel, e, pMousePosition, pDocumentsOffset);
+                m_oHistory.OnMouseHover(pPanel, e, pMousePosition);
             }
         }
 

@@ -3,13 +3,14 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.View.DocumentTab
 {
     /// <summary>
-    /// The base of the tab headers a WorkspaceControl shows in its header panel: one header per open document
-    /// view, package or Studio dashboard.
+    /// The base of a workspace's tab headers (a PDF document, a package, a web page, a Studio dashboard): the tab
+    /// strip of a WorkspaceControl holds them. The workspace that holds a header sets itself as its WorkspaceControl
+    /// while the header is in its strip.
     /// </summary>
     public abstract class AWorkspaceTabHeaderControl : UserControl
     {
         /// <summary>
-        /// The workspace that holds the tab; null while no workspace holds it.
+        /// The workspace whose tab strip holds this header; null while the header is in none.
         /// </summary>
         public WorkspaceControl WorkspaceControl { get; internal set; }
 
@@ -27,12 +28,18 @@ namespace Mirilix.Windows.View.DocumentTab
         public bool IsViewMode { get; private set; }
 
         /// <summary>
-        /// Gives the focus to the tab's content: by default the document view of its workspace.
+        /// Gives the keyboard focus to what the tab shows, in its workspace; a header in no workspace takes it itself.
         /// </summary>
         public virtual void DoFocus()
         {
             if (WorkspaceControl != null)
-                WorkspaceControl.DocumentView.Focus();
+            {
+                WorkspaceControl.Focus();
+            }
+            else
+            {
+                Focus();
+            }
         }
 
         public virtual void SetViewMode(bool isViewMode)
@@ -42,7 +49,7 @@ namespace Mirilix.Windows.View.DocumentTab
         }
 
         /// <summary>
-        /// Releases a closed tab: it no longer belongs to a workspace.
+        /// Releases a header its workspace closed for good (not one that moves to another workspace).
         /// </summary>
         public virtual void Cleanup()
         {

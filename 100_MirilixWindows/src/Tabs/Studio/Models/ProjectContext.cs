@@ -28,10 +28,25 @@ using System.Text;
 using Mirilix.Windows.Tabs.Studio.Projects.PendingChanges;
 using Application = Revu.Application;
 using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
-using ProjectPermissionType = Mirilix.Core.Utilities.Collaboration.ProjectPermissionType;
+using ProjectPermissionType = Mirilix.Utilities.Collaboration.ProjectPermissionType;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using IPendingChangesService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IPendingChangesService;
+	using IProjectItemRepository = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectItemRepository;
+	using ProjectStatisticsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.ProjectStatisticsDTO;
+	using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+	using UpdatedProjectEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectEventArgs;
+	using UndoCheckOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UndoCheckOutFileEventArgs;
+	using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
+	using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
+	using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
+	using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
+	using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
+	using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 	using Redline = Mirilix.Framework.Redline;
 
 	public class ProjectContext : IProjectContext

@@ -12,6 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
 {   
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Downloads one 3D view of a session document to a local file, in a single call or as a
     /// chunked server-side transfer depending on the view size.
@@ -24,7 +25,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
         private readonly IStudioWebService _studioWebService;
         private readonly IStudioSession _session;
-        private readonly PDF.Remote.StudioRemoteView _studioRemoteView;
+        private readonly DradeZa.Remote.StudioRemoteView _studioRemoteView;
         private CancellationToken? _cancelToken;
 
         #endregion
@@ -32,7 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         #region "​ Construction "
 
         public SessionViewDownloadOperation(IStudioWebService pStudioWebService, IStudioSession pSession,
-                                            PDF.Remote.StudioRemoteView pStudioRemoteView)
+                                            DradeZa.Remote.StudioRemoteView pStudioRemoteView)
         {                
             _studioWebService = pStudioWebService;
             _session = pSession;
