@@ -1,7 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
@@ -33,7 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         public string GetURIFor(IProjectItem targetItem)
         {
-            return new StudioPathString(DradeZa.PreferenceKeg.StudioURL, m_Project.PublicID, targetItem.Path).ToString();
+            return new StudioPathString(DradeZa.APreferences.Keg.StudioURL, m_Project.PublicID, targetItem.Path).ToString();
         }
 
         public bool IsEmpty()
