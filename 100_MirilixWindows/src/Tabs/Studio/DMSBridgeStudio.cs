@@ -25,6 +25,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio
 {
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using ProjectFileClosingEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosingEventArgs;
 	using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
 	using static Mirilix.Framework.Redline;
 	public class DMSBridgeStudio : ADMSBridge

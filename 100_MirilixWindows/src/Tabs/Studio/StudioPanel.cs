@@ -36,6 +36,8 @@ namespace Mirilix.Windows.Tabs.Studio {
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using ProjectJoinedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectJoinedEventArgs;
+    using ProjectLeftEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectLeftEventArgs;
     using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
