@@ -53,7 +53,6 @@ using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Tabs.Studio.Auth;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PDFTab;

@@ -15,7 +15,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Exceptions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;

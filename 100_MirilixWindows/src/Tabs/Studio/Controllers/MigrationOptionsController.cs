@@ -1,11 +1,7 @@
-using Mirilix.Language;
 using DradeZa.APreferences;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Data.Exceptions;
-using Mirilix.Studio.Data.RequestObjects;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;

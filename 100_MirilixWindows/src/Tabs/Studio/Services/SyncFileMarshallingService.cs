@@ -1,4 +1,3 @@
-using Mirilix.Utilities.Diagnostics;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
