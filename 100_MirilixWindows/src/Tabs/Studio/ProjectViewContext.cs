@@ -48,7 +48,6 @@ namespace Mirilix.Windows.Tabs.Studio
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
     using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
-    using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
     using RenamedFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFolderEventArgs;
     using RemovedFolderFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFolderFromHierarchyEventArgs;
     using EditOfflineRequestedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.EditOfflineRequestedEventArgs;
@@ -1516,11 +1515,11 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
-        private void OnUpdatedProjectFileEvent( UpdatedProjectFileEventArgs args )
+        private void OnUpdatedProjectFileEvent( StudioEventArgs.UpdatedProjectFileEventArgs args )
         {
             if (Revu.Application.InvokeRequired)
             {
-                Revu.Application.BeginInvoke( new Action<UpdatedProjectFileEventArgs>( OnUpdatedProjectFileEvent ), new object[] { args } );
+                Revu.Application.BeginInvoke( new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( OnUpdatedProjectFileEvent ), new object[] { args } );
             }
             else
             {
@@ -2748,7 +2747,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 // indiv file update comes from comments, batches of files happen on other actions
                 // need both events since some smaller file update can happen across several clients at the same time. 
-                ProjectContext.UpdatedProjectFileEvent += new Action<UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
+                ProjectContext.UpdatedProjectFileEvent += new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
                 ProjectContext.BatchUpdatedProjectFileEvent += new Action<BatchUpdatedProjectFileEventArgs>( this.OnBatchUpdatedProjectFileEvent );
 
                 ProjectContext.UpdatedProjectFolderEvent += new Action<UpdatedProjectFolderEventArgs>( this.OnUpdatedProjectFolderEvent );
@@ -2800,7 +2799,7 @@ namespace Mirilix.Windows.Tabs.Studio
             ProjectContext.ProjectFileClosedEvent -= new Action<ProjectFileClosedEventArgs>( Client_ProjectFileClosedEvent );
             ProjectContext.UpdatedProjectEvent -= new Action<UpdatedProjectEventArgs>( this.OnClientUpdatedProjectEvent );
             ProjectContext.BatchUpdatedProjectFileEvent -= new Action<BatchUpdatedProjectFileEventArgs>( this.OnBatchUpdatedProjectFileEvent );
-            ProjectContext.UpdatedProjectFileEvent -= new Action<UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
+            ProjectContext.UpdatedProjectFileEvent -= new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
             ProjectContext.UpdatedProjectFolderEvent -= new Action<UpdatedProjectFolderEventArgs>( this.OnUpdatedProjectFolderEvent );
 
             ProjectContext.PendingChangesService.CreatedPendingChangeEvent -= new Action<PendingChangeItem>( m_oPendingChangesList_CreatedPendingChangeEvent );

@@ -232,11 +232,11 @@ namespace Mirilix.Windows.Tabs.Studio
             // Any other version leaves Privileges null.
             switch (Version)
             {
-                case StudioServerVersions.Original:
+                case StudioServerVersions.Version1_0:
                     Privileges = new SessionPrivilegesDTO();
                     Permissions = pPermissions.Value;
                     break;
-                case StudioServerVersions.MirilixCollaboration_1:
+                case StudioServerVersions.Version2_0:
                     Privileges = RefreshSessionPrivilegesTask();
                     break;
                 default:
@@ -445,7 +445,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 pView.SetRemoteID(viewID);
                 pView.RemoteAddSuccess = true;
 
-                StudioManager.Client.Notify3DView(new On3DViewNotifyEventArgs(pUserID, pSessionID, pDocumentID, pPageIndex, pAnnotationID, viewID, pBlob.Length));
+                StudioManager.Client.Notify3DView(new Models.On3DViewNotifyEventArgs(pUserID, pSessionID, pDocumentID, pPageIndex, pAnnotationID, viewID, pBlob.Length));
             }
             catch (Exception ex)
             {
@@ -485,7 +485,7 @@ namespace Mirilix.Windows.Tabs.Studio
             return viewID;
         }
 
-        private void StudioClient_On3DViewNotify(On3DViewNotifyEventArgs pArgs)
+        private void StudioClient_On3DViewNotify(Models.On3DViewNotifyEventArgs pArgs)
         {
             try
             {
@@ -2213,10 +2213,10 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             switch (Version)
             {
-                case StudioServerVersions.Original:
+                case StudioServerVersions.Version1_0:
                     Permissions = pArgs.Permissions;
                     break;
-                case StudioServerVersions.MirilixCollaboration_1:
+                case StudioServerVersions.Version2_0:
                     Privileges = RefreshSessionPrivilegesTask();
                     break;
             }
@@ -2242,7 +2242,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// Starts flashing only when flashing is enabled and the timer is not already running.
         /// Alerts that repeat during a flash do not restart it.
         /// </summary>
-        private void AlertFlashEvent(StudioEventArgs.AlertEventArgs pArgs)
+        private void AlertFlashEvent(AlertEventArgs pArgs)
         {
             if (DradeZa.APreferences.Keg.SessionEnableFlash && !m_oFlashTimer.Enabled)
             {

@@ -14,7 +14,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
-	using BatchUpdatedProjectFileEventArgs = Mirilix.Studio.Client.BatchUpdatedProjectFileEventArgs;
+	using BatchUpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchUpdatedProjectFileEventArgs;
 	/// <summary>
 	/// Turns open working copies of batch-updated files into project copies, on the UI thread.
 	/// </summary>
