@@ -2721,8 +2721,8 @@ namespace Mirilix.Windows.Tabs.Studio
                 this.Controller = new ProjectViewController( ProjectContext );
 
                 // Clean up from the last visit if there was one.
-                this.m_DocumentHierarchy.ClearManualNodes( repaint: false );
-                this.m_oPendingChangesList.ClearManualNodes( repaint: false );
+                this.m_DocumentHierarchy.ClearManualNodes( pInvalidate: false );
+                this.m_oPendingChangesList.ClearManualNodes( pInvalidate: false );
                 Reset();
 
                 ProjectContext.EditOfflineRequestedEvent += new Action<EditOfflineRequestedEventArgs>( Client_EditOfflineRequestedEvent );

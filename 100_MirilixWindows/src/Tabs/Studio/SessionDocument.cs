@@ -12,7 +12,6 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.DocumentManagementSystems;
 using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Utilities;

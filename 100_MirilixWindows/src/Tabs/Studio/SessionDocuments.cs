@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using DradeZa;
-using DradeZa.DocumentManagementSystems;
 using DradeZa.Remote;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities.GUI.Support;
