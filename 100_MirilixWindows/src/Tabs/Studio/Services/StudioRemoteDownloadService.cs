@@ -10,7 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Transfers;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-	public class StudioRemoteDownloadService : IStudioRemoteDownloadService
+	public class StudioRemoteDownloadService : IStudioRemoteDownloadService, Sessions.Services.IStudioRemoteDownloadService
 	{
 		private readonly ISession m_oSession;
 		private readonly IStudioWebService m_oWebService;
