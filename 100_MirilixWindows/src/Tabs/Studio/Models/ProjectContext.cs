@@ -64,6 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using AddedFileToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.AddedFileToHierarchyEventArgs;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using RestrictedUserStatus = Mirilix.Core.Utilities.Collaboration.RestrictedUserStatus;
 	using Redline = Mirilix.Framework.Redline;
 
 	public class ProjectContext : IProjectContext
@@ -1426,16 +1427,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				switch (userAccessSetting.Status)
 				{
-					case RestrictedUserStatus.Allowed:
+					case RestrictedUserStatus.Allow:
 						user.Access = RestrictedStatusEnum.Allow;
 						break;
-					case RestrictedUserStatus.Denied:
+					case RestrictedUserStatus.Deny:
 						user.Access = RestrictedStatusEnum.Deny;
 						break;
 					case RestrictedUserStatus.Pending:
 						user.Access = RestrictedStatusEnum.Pending;
 						break;
-					case RestrictedUserStatus.UserNotFound:
+					case RestrictedUserStatus.Unknown:
 						user.Access = RestrictedStatusEnum.NOT_FOUND;
 						break;
 				}
@@ -1645,7 +1646,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
 			if (item == null)
 				return false;
-			return item.State == PendingChangeState.Rogue;
+			return item.State == PendingChangeState.RogueEdit;
 		}
 
 		public Boolean HasConflictFor(IProjectFile targetFile)
@@ -1661,7 +1662,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
 			if (item == null)
 				return false;
-			return item.State == PendingChangeState.Compliant;
+			return item.State == PendingChangeState.CompliantEdit;
 		}
 
 		public void StartDetectingConflicts()
