@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 oUploadOperation = new AmazonS3SessionFileUploadOperation(Session.StudioWebService, Session.SessionID, sLocalFileName,
                     sTargetFilePath, 60, 86400, 500);
             }
-            else if (Session.StorageLocation == StorageLocationType.StudioServer)
+            else if (Session.StorageLocation == StorageLocationType.StudioServerDB)
             {
                 oUploadOperation = new StudioDBSessionFileUploadOperation(doc, Session.SessionID, sLocalFileName,
                     sTargetFilePath, Session.StudioWebService, Session.Active);

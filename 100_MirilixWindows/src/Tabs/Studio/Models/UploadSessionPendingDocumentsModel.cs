@@ -197,7 +197,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			ISessionDocumentUploadOperation op = null;
 			if( Session.StorageLocation == StorageLocationType.AmazonS3Cloud )
 				op = new AmazonS3SessionFileUploadOperation(Session.StudioWebService, Session.SessionID, fileName, path, 60, 86400, 500);
-			else if (Session.StorageLocation == StorageLocationType.StudioDB)
+			else if (Session.StorageLocation == StorageLocationType.StudioServerDB)
 				op = new StudioDBSessionFileUploadOperation(Session.SessionID, fileName, path, Session.StudioWebService, CancelToken);
 
 			return op;

@@ -39,7 +39,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 					target.Size // This is the approximate size before we know the actual document size
 				);
 			}
-			else if (m_oSession.StorageLocation == StorageLocationType.DatabaseContainer)
+			else if (m_oSession.StorageLocation == StorageLocationType.StudioServerDB)
 			{
 				_download = new StudioDBSessionFileDownloadOperation(target, m_oWebService, m_oSession);
 			}
