@@ -7,13 +7,11 @@ using System.Windows.Forms;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
-using Mirilix.Windows.Tabs.Studio.EventArguments;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
 using Mirilix.Utilities.GUI;
-using Mirilix.Windows.Tabs.Studio.Utilities.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Views.Components;
@@ -22,25 +20,19 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Utilities.GUI.Wizard;
-using Mirilix.Windows.Tabs.Studio.Wizard;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Windows.Tabs.Studio.Utilities.Exceptions;
 using Mirilix.Windows.Tabs.Studio.Models;
-using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.Events;
 using System.IO;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Properties;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Workflows;
-using Mirilix.Windows.Tabs.Studio.Views.Support;
 using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Workflows.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
-using Mirilix.Windows.Tabs.Studio.Models.Observer;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Controllers;
@@ -53,7 +45,20 @@ namespace Mirilix.Windows.Tabs.Studio
     using IContextMenuFactory = Mirilix.Windows.Tabs.Studio.ContextMenus.IContextMenuFactory;
     using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+    using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
+    using RenamedFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFolderEventArgs;
+    using RemovedFolderFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFolderFromHierarchyEventArgs;
+    using EditOfflineRequestedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.EditOfflineRequestedEventArgs;
+    using CheckedOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckedOutFileEventArgs;
+    using CheckedInFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckedInFileEventArgs;
+    using BatchUpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchUpdatedProjectFileEventArgs;
+    using BatchRemovedFolderFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchRemovedFolderFromHierarchyEventArgs;
+    using BatchRemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchRemovedFileFromHierarchyEventArgs;
+    using BatchAddedFileToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchAddedFileToHierarchyEventArgs;
+    using AddedFolderToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.AddedFolderToHierarchyEventArgs;
+    using AddedFileToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.AddedFileToHierarchyEventArgs;
     using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
     using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
     using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
@@ -1510,11 +1515,11 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
-        private void OnUpdatedProjectFileEvent( UpdatedProjectFileEventArgs args )
+        private void OnUpdatedProjectFileEvent( StudioEventArgs.UpdatedProjectFileEventArgs args )
         {
             if (Revu.Application.InvokeRequired)
             {
-                Revu.Application.BeginInvoke( new Action<UpdatedProjectFileEventArgs>( OnUpdatedProjectFileEvent ), new object[] { args } );
+                Revu.Application.BeginInvoke( new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( OnUpdatedProjectFileEvent ), new object[] { args } );
             }
             else
             {
@@ -2716,8 +2721,8 @@ namespace Mirilix.Windows.Tabs.Studio
                 this.Controller = new ProjectViewController( ProjectContext );
 
                 // Clean up from the last visit if there was one.
-                this.m_DocumentHierarchy.ClearManualNodes( repaint: false );
-                this.m_oPendingChangesList.ClearManualNodes( repaint: false );
+                this.m_DocumentHierarchy.ClearManualNodes( pInvalidate: false );
+                this.m_oPendingChangesList.ClearManualNodes( pInvalidate: false );
                 Reset();
 
                 ProjectContext.EditOfflineRequestedEvent += new Action<EditOfflineRequestedEventArgs>( Client_EditOfflineRequestedEvent );
@@ -2742,7 +2747,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 // indiv file update comes from comments, batches of files happen on other actions
                 // need both events since some smaller file update can happen across several clients at the same time. 
-                ProjectContext.UpdatedProjectFileEvent += new Action<UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
+                ProjectContext.UpdatedProjectFileEvent += new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
                 ProjectContext.BatchUpdatedProjectFileEvent += new Action<BatchUpdatedProjectFileEventArgs>( this.OnBatchUpdatedProjectFileEvent );
 
                 ProjectContext.UpdatedProjectFolderEvent += new Action<UpdatedProjectFolderEventArgs>( this.OnUpdatedProjectFolderEvent );
@@ -2794,7 +2799,7 @@ namespace Mirilix.Windows.Tabs.Studio
             ProjectContext.ProjectFileClosedEvent -= new Action<ProjectFileClosedEventArgs>( Client_ProjectFileClosedEvent );
             ProjectContext.UpdatedProjectEvent -= new Action<UpdatedProjectEventArgs>( this.OnClientUpdatedProjectEvent );
             ProjectContext.BatchUpdatedProjectFileEvent -= new Action<BatchUpdatedProjectFileEventArgs>( this.OnBatchUpdatedProjectFileEvent );
-            ProjectContext.UpdatedProjectFileEvent -= new Action<UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
+            ProjectContext.UpdatedProjectFileEvent -= new Action<StudioEventArgs.UpdatedProjectFileEventArgs>( this.OnUpdatedProjectFileEvent );
             ProjectContext.UpdatedProjectFolderEvent -= new Action<UpdatedProjectFolderEventArgs>( this.OnUpdatedProjectFolderEvent );
 
             ProjectContext.PendingChangesService.CreatedPendingChangeEvent -= new Action<PendingChangeItem>( m_oPendingChangesList_CreatedPendingChangeEvent );

@@ -15,7 +15,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Exceptions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
@@ -36,6 +35,8 @@ namespace Mirilix.Windows.Tabs.Studio {
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using ProjectJoinedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectJoinedEventArgs;
+    using ProjectLeftEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectLeftEventArgs;
     using SessionAttendeeAccess = Mirilix.Studio.Client.SDK.Sessions.ServerState.SessionServerState.AttendeeAccess;
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
