@@ -15,6 +15,19 @@ namespace Mirilix.Windows.View.DocumentTab
         public WorkspaceControl WorkspaceControl { get; internal set; }
 
         /// <summary>
+        /// True when the tab's content can be shown in a second pane of a split.
+        /// </summary>
+        public virtual bool CanSplit
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// True while the program runs as a viewer (no editing).
+        /// </summary>
+        public bool IsViewMode { get; private set; }
+
+        /// <summary>
         /// Gives the keyboard focus to what the tab shows, in its workspace; a header in no workspace takes it itself.
         /// </summary>
         public virtual void DoFocus()
@@ -27,6 +40,12 @@ namespace Mirilix.Windows.View.DocumentTab
             {
                 Focus();
             }
+        }
+
+        public virtual void SetViewMode(bool isViewMode)
+        {
+            IsViewMode = isViewMode;
+            Invalidate();
         }
 
         /// <summary>

@@ -39,6 +39,11 @@ namespace Mirilix.Framework.Dialogs
             /// Message
             /// </summary>
             Msg,
+
+            /// <summary>
+            /// Question (the message image is the question mark)
+            /// </summary>
+            Question,
         };
 
         private Dialog.DialogBoxImageEnu _image;
@@ -284,6 +289,7 @@ namespace Mirilix.Framework.Dialogs
                         break;
 
                     case DialogMessageEnum.Msg:
+                    case DialogMessageEnum.Question:
                         Text = this.GetTitle();
                         Image = Dialog.DialogBoxImageEnu.Message;
                         break;
@@ -415,6 +421,28 @@ namespace Mirilix.Framework.Dialogs
         {
             get { return this.buttonCancel.Text; }
             set { this.buttonCancel.Text = value; }
+        }
+
+        /// <summary>
+        /// The text on the OK button.
+        /// </summary>
+        public string OKButtonText
+        {
+            get { return this.buttonOK.Text; }
+            set { this.buttonOK.Text = value; }
+        }
+
+        /// <summary>
+        /// Set to true to focus the cancel button and make it the Enter button, so that pressing Enter declines.
+        /// </summary>
+        public bool FocusCancel
+        {
+            get { return this.AcceptButton == this.buttonCancel; }
+            set
+            {
+                this.AcceptButton = value ? this.buttonCancel : this.buttonOK;
+                this.ActiveControl = value ? this.buttonCancel : this.buttonOK;
+            }
         }
 
 

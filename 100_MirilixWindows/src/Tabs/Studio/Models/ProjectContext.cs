@@ -45,8 +45,26 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
 	using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
 	using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
+	using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
+	using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
+	using RenamedFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFolderEventArgs;
+	using RemovedFolderFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFolderFromHierarchyEventArgs;
+	using ProjectLeftEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectLeftEventArgs;
+	using ProjectJoinedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectJoinedEventArgs;
+	using ProjectFileClosingEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosingEventArgs;
+	using EditOfflineRequestedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.EditOfflineRequestedEventArgs;
+	using DiscardChangesRequestedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.DiscardChangesRequestedEventArgs;
+	using CheckedOutFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckedOutFileEventArgs;
+	using CheckedInFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckedInFileEventArgs;
+	using BatchUpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchUpdatedProjectFileEventArgs;
+	using BatchRemovedFolderFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchRemovedFolderFromHierarchyEventArgs;
+	using BatchRemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchRemovedFileFromHierarchyEventArgs;
+	using BatchAddedFileToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchAddedFileToHierarchyEventArgs;
+	using AddedFolderToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.AddedFolderToHierarchyEventArgs;
+	using AddedFileToHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.AddedFileToHierarchyEventArgs;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using RestrictedUserStatus = Mirilix.Core.Utilities.Collaboration.RestrictedUserStatus;
 	using Redline = Mirilix.Framework.Redline;
 
 	public class ProjectContext : IProjectContext
@@ -1409,16 +1427,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				switch (userAccessSetting.Status)
 				{
-					case RestrictedUserStatus.Allowed:
+					case RestrictedUserStatus.Allow:
 						user.Access = RestrictedStatusEnum.Allow;
 						break;
-					case RestrictedUserStatus.Denied:
+					case RestrictedUserStatus.Deny:
 						user.Access = RestrictedStatusEnum.Deny;
 						break;
 					case RestrictedUserStatus.Pending:
 						user.Access = RestrictedStatusEnum.Pending;
 						break;
-					case RestrictedUserStatus.UserNotFound:
+					case RestrictedUserStatus.Unknown:
 						user.Access = RestrictedStatusEnum.NOT_FOUND;
 						break;
 				}
@@ -1628,7 +1646,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
 			if (item == null)
 				return false;
-			return item.State == PendingChangeState.Rogue;
+			return item.State == PendingChangeState.RogueEdit;
 		}
 
 		public Boolean HasConflictFor(IProjectFile targetFile)
@@ -1644,7 +1662,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			var item = PendingChangesService.GetPendingChange(targetFile.ID);
 			if (item == null)
 				return false;
-			return item.State == PendingChangeState.Compliant;
+			return item.State == PendingChangeState.CompliantEdit;
 		}
 
 		public void StartDetectingConflicts()
