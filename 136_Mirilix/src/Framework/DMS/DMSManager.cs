@@ -2449,19 +2449,7 @@ namespace Mirilix.Framework.DMS
         /// </summary>
         public bool SiteNeedsXLConversion(string pFilePath, out string pGuid)
         {
-            pGuid = null;
-            string lBaseName = Path.GetFileName(pFilePath);
-            if (lBaseName.StartsWith("D%7b") && lBaseName.EndsWith("%7d"))
-            {
-                pGuid = lBaseName.Substring(4, lBaseName.Length - 7);
-                return true;
-            }
-            if (lBaseName.StartsWith("D{") && lBaseName.EndsWith("}"))
-            {
-                pGuid = lBaseName.Substring(2, lBaseName.Length - 3);
-                return true;
-            }
-            return false;
+            return ExtractPathFromProject(pFilePath, out pGuid);
         }
 
         /// <summary>
@@ -2471,22 +2459,7 @@ namespace Mirilix.Framework.DMS
         /// </summary>
         public bool TryGetDocumentGuid(string pFileName, out string pGuid)
         {
-            pGuid = null;
-            string lName = System.IO.Path.GetFileName(pFileName);
-
-            if (lName.StartsWith("D%7b") && lName.EndsWith("%7d"))
-            {
-                pGuid = lName.Substring(4, lName.Length - 7);
-                return true;
-            }
-
-            if (lName.StartsWith("D{") && lName.EndsWith("}"))
-            {
-                pGuid = lName.Substring(2, lName.Length - 3);
-                return true;
-            }
-
-            return false;
+            return ExtractPathFromProject(pFileName, out pGuid);
         }
 
         public bool SiteNameExits(ADMSFactory pDMSFactory, string pNewSite, ADMSConfig pDMSItem)
@@ -2914,24 +2887,7 @@ namespace Mirilix.Framework.DMS
         /// </summary>
         public bool IsGUIDBaseFileName(string pFileName, out string pGuidString)
         {
-            pGuidString = null;
-            string lBaseName = System.IO.Path.GetFileName(pFileName);
-
-            // 38 char DMS-encoded GUID file name.
-            if (lBaseName.StartsWith("D%7b") && lBaseName.EndsWith("%7d"))
-            {
-                pGuidString = lBaseName.Substring(4, lBaseName.Length - 7);
-                return true;
-            }
-
-            // 37 char file system file name.
-            if (lBaseName.StartsWith("D{") && lBaseName.EndsWith("}"))
-            {
-                pGuidString = lBaseName.Substring(2, lBaseName.Length - 3);
-                return true;
-            }
-
-            return false;
+            return ExtractPathFromProject(pFileName, out pGuidString);
         }
 
         #endregion

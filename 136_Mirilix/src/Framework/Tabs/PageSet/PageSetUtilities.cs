@@ -29,20 +29,16 @@ namespace Mirilix.Framework.Tabs.PageSet
 			string selectedTemplate = pComboBox.SelectedItem as string;
 			pComboBox.Items.Clear();
 			
-			string folderPath = Path.Combine(PreferenceCan.PREFERENCE_LOCATION_PATH, "Categories");
 			// A missing Categories folder leaves the combo box empty.
-			if (!Directory.Exists(folderPath))
+			List<string> templates = GetTemplates();
+			if (templates == null)
 			{
 				return;
 			}
-			string[] fileList = Directory.GetFiles(folderPath, "*.xml");
-			string displayName;
-			foreach (string filePath in fileList)
+			// The file name is shown through its display name, so the default template appears
+			// under its localized label. GetTemplateName maps it back.
+			foreach (string displayName in templates)
 			{
-				displayName = Path.GetFileNameWithoutExtension(filePath);
-				// The file name is shown through its display name, so the default template appears
-				// under its localized label. GetTemplateName maps it back.
-				displayName= GetDisplayTemplateName(displayName);
 				pComboBox.Items.Add(displayName);
 			}
 			if (string.IsNullOrEmpty(selectedTemplate))
