@@ -174,6 +174,85 @@ namespace Mirilix.Core.Utilities.Dependencies
 
         // The feature search box tracks its searches and picks under the first; the dock tab menu tracks hiding a tab under the second.
         FindToolsAndCommands,
-        Action
+        Action,
+
+        // The main program's windows track under these: the markup tool strip and its menu (AnnotationToolStrip,
+        // AnnotationToolMenu, AnnotationManager), the tool chest (General_Interaction_Metrics, Revu, Tools, ToolChestChat,
+        // ToolChestStamping, ToolSetBeta, Legends, Markup, Redline_Addin_ToolChest), the pop-over (PopOver), the update notes
+        // (InAppUpdate), workflows and the file manager's projects (Workflow, MyProjects), the themes and full screen
+        // crosshairs (Wpf, RevuUI), dynamic XFA forms (XFA), the form editor (FormEditor), the search tab (Search, SearchTool,
+        // VisualSearch) and the quantity takeoff setting (QuantityTakeoffSetting).
+        AnnotationToolStrip,
+        AnnotationToolMenu,
+        AnnotationManager,
+        General_Interaction_Metrics,
+        Revu,
+        Tools,
+        ToolChestChat,
+        ToolChestStamping,
+        ToolSetBeta,
+        Legends,
+        Markup,
+        Redline_Addin_ToolChest,
+        PopOver,
+        InAppUpdate,
+        Workflow,
+        MyProjects,
+        Wpf,
+        RevuUI,
+        XFA,
+        FormEditor,
+        Search,
+        SearchTool,
+        VisualSearch,
+        QuantityTakeoffSetting,
+
+        // Overlays and layers (OverlayPages, Overlay, AddLayerRemakeLayersPages, DocDisplay), batch jobs (BatchTool,
+        // Application), blank page inserts (INSERT_BLANK_PAGE), the clipboard (Copy, Delete), state tags (TeamStateTag),
+        // dynamic fill (DynamicFill) and the subscription token cache (SubscriptionServices) are tracked under these.
+        OverlayPages,
+        Overlay,
+        AddLayerRemakeLayersPages,
+        DocDisplay,
+        BatchTool,
+        Application,
+        INSERT_BLANK_PAGE,
+        Copy,
+        Delete,
+        TeamStateTag,
+        DynamicFill,
+        SubscriptionServices,
+
+        // The measurement and markup interactions track under these; MeasureArea names its events after the k* ones
+        // ("AutofillWithkMarkupAreaCircled"), kNone meaning no event.
+        Measure,
+        Measurements,
+        MeasureTool,
+        MeasuringTools,
+        SetScale,
+        PageScale,
+        MarkupMeasurePolyline,
+        MarkupMeasurePerimeter,
+        MarkupMeasureArcLength,
+        PreferencesGeneral,
+        MeasurementSubjectLabelPreference,
+        DrawMarkup,
+        Canvas,
+        Editing,
+        Annotation,
+        TimeBasedContent,
+        UserActions,
+        kNone,
+        kMarkupAreaCircled,
+        kMarkupVolume,
+        kEditSetScale,
+        kEditSetScaleToMarkup,
+        kEditCutout,
+
+        // The collaboration sessions track meeting sessions made or changed (MeetingSessionCreateUpdate), joins (Join)
+        // and the attendees' subscription reminders (Subscription) under these.
+        MeetingSessionCreateUpdate,
+        Join,
+        Subscription
     }
 }
