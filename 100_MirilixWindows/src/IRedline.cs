@@ -11,15 +11,24 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.AutoComplete;
-using Mirilix.Windows.Support.DialogShowAgain;
-using Mirilix.Windows.Support.PageMan;
-using Mirilix.Windows.Support.Security;
-using Mirilix.Windows.Support.SpellCheck;
+using Mirilix.Framework.Support.DialogShowAgain;
+using Mirilix.Framework.Support.PageMan;
+using Mirilix.Framework.Support.Security;
+using Mirilix.Framework.Support.SpellCheck;
 using Mirilix.Windows.Support.Undo;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.User;
 using Mirilix.Windows.View;
+using Mirilix.Framework;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Support;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Support.AutoComplete;
+using Mirilix.Framework.Support.Undo;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Framework.User;
+using DradeZa.JavaScript;
 using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
 namespace Mirilix.Windows
@@ -103,7 +112,7 @@ namespace Mirilix.Windows
 
 		ADockTabs DockTabs { get; }
 
-		Mirilix.Windows.View.Input.InputManager InputManager { get; }
+		Mirilix.Framework.View.Input.InputManager InputManager { get; }
 
 		FeatureManager FeatureManager { get; }
 

@@ -50,6 +50,8 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using Mirilix.Redline.Support.Defaults;
+using Mirilix.Redline.Support.Templates;
 
 namespace Mirilix.Windows
 {

@@ -30,10 +30,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Unity.Core.PDF;
-using Mirilix.Unity.Core.PDF.AttachedFiles;
-using Mirilix.Unity.Core.PDF.Displayable;
-using Mirilix.Unity.Core.PDF.Stamps;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.BatchHyperlink;
@@ -75,7 +71,6 @@ using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.ExternalTab;
 using Mirilix.Windows.View.DocumentTab.StudioTab.SplitProject;
 using Mirilix.Windows.View.DocumentTab.WebTab;
-using Mirilix.Windows.View.Workspace;
 using _System = System;
 using Mirilix.MIP.ProtectionHandler;
 using Mirilix.Core.Application;
@@ -83,7 +78,6 @@ using Mirilix.Core.Application.ViewModels.Studio;
 using System.Collections.Concurrent;
 
 using Microsoft.Ink;
-using Mirilix.Unity.Core.PDF.Markups;
 using System.Collections.Immutable;
 using Microsoft.Win32;
 using Mirilix.Windows.View.DocumentTab.StudioTab.ProjectListControl;
@@ -96,6 +90,8 @@ using Mirilix.Redline.Support.Preferences;
 using Mirilix.Redline.DockTabs.ToolChest;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using Mirilix.Redline.Support.Defaults;
+using Mirilix.Redline.Support.Templates;
 
 //
 // Revu.cs

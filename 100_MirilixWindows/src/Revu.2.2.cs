@@ -54,6 +54,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows
 {

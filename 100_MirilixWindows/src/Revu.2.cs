@@ -51,12 +51,13 @@ using DradeZa.OptionalContent;
 using Mirilix.Redline.Dialogs;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
 
-    public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
+    public partial class Revu : Mirilix.Framework.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region User Commands
 

@@ -69,7 +69,7 @@ namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
 
-	public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
+	public partial class Revu : Mirilix.Framework.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		#region Functions
 		/// <summary>

@@ -42,6 +42,7 @@ using Mirilix.Revu.Model.Core.ApplicationModel;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using Mirilix.Windows.View.Banner;
 
 namespace Mirilix.Windows
 {

@@ -23,8 +23,6 @@ using DradeZa.Spaces;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.PDF.Core;
-using Mirilix.Revu.Model.PDF.Exceptions;
-using Mirilix.Revu.Model.PDF.FDF;
 using Mirilix.Revu.ViewModel.Core;
 using SelviDex.Toolchest;
 using Mirilix.Studio.Client;
@@ -56,7 +54,7 @@ namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
 
-	public partial class Revu : Mirilix.Windows.Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
+	public partial class Revu : Mirilix.Framework.Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		/// <summary>
 		/// Brings the item's document and preview page to the front, lets the user draw a region,

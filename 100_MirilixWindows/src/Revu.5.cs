@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Logger;
 
 using Mirilix.Core.Entitlement;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows
 {
@@ -689,7 +690,7 @@ namespace Mirilix.Windows
 									rRemotePreFix = rRemotePreFix.Substring(0, rRemotePreFix.Length - rLength);
 									rFile = rRemotePreFix + rFile;
 
-									if (Mirilix.Framework.DMS.DMSManager.Get().IsProjectWise(rLaunchAction.Document.DMSDocument.RemoteFilePath))
+									if (Mirilix.Framework.DMS.DMSManager.IsProjectWise(rLaunchAction.Document.DMSDocument.RemoteFilePath))
 									{
 										DradeZa.Documents.DocumentOpenResultEnu rResult;
 										var rOpenDoc = DMSManager.OpenDMSDocument(rFile, checkIfRegistered: false, logIsRegistrationAttempted: false, trackInRecent: true,

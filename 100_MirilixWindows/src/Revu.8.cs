@@ -80,6 +80,8 @@ using Mirilix.Redline.DockTabs.ToolChest;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using Mirilix.Windows.Dialogs.DocumentSecurity;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using Mirilix.Redline.Support.Defaults;
+using Mirilix.Redline.Support.Templates;
 
 namespace Mirilix.Windows
 {

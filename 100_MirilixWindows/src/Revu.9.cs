@@ -23,6 +23,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline.DockTabs.ToolChest;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
+using Mirilix.Redline.View.Input.Select;
 
 namespace Mirilix.Windows
 {

@@ -33,6 +33,7 @@ using DradeZa.Util;
 using Mirilix.Studio.API;
 using Mirilix.Studio.API.Client;
 using Redline;
+using Mirilix.Framework;
 
 namespace Mirilix.Windows.AutoMark
 {

@@ -110,7 +110,7 @@ namespace Mirilix.Windows.Dependencies
         {
             //The reason for the DMSManager#IsProjectWise is because this is called in (DocumentOpenProgress) in redline
             //specifically, associated with a URI.
-            if (DMSManager.Get().IsProjectWise(pFilename))
+            if (DMSManager.IsProjectWise(pFilename))
             {
                 pFilename = DMSManager.Get().GetSiteMatchFileName(pFilename);
                 if (pFilename == null)

@@ -12,7 +12,9 @@ using System.Xml.Linq;
 
 namespace Mirilix.Windows.Popover
 {
-    public class PopoverViewModel : Revu.ViewModel.Core.WindowViewModel, IUserSettings
+    using Redline = Mirilix.Framework.Redline;
+
+    public class PopoverViewModel : Mirilix.Revu.ViewModel.Core.WindowViewModel, IUserSettings
     {
         private Dictionary<string, bool> m_oShownHash;
 

@@ -35,6 +35,7 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
+using StudioPathString = Mirilix.Core.Application.ViewModels.Studio.Utils.StudioPathString;
 
 namespace Mirilix.Windows.Recents
 {
@@ -596,7 +597,7 @@ namespace Mirilix.Windows.Recents
 
                // SharePoint and Studio paths use '/' as the separator, so they are split at the
                // last slash; a path with no slash becomes a file name with an empty folder.
-               if (DMSManager.Get().IsSharePoint(pFilePath))
+               if (DMSManager.IsSharePoint(pFilePath))
                {
                   int sLastSlash = pFilePath.LastIndexOf("/");
                   if (sLastSlash == -1)
@@ -1232,7 +1233,7 @@ namespace Mirilix.Windows.Recents
 					}
 
 					//Checks if the path is a studio project
-					if (DMSManager.Get().IsStudioProject(DMSManager.DMSStringDecodeHex(rawPath)) && _entitlementService.IsFeatureEnabled("Collaboration.StudioAccess") == false)
+					if (DMSManager.IsStudioProject(DMSManager.DMSStringDecodeHex(rawPath)) && _entitlementService.IsFeatureEnabled("Collaboration.StudioAccess") == false)
 					{
 						_messageManager.DoErrorMessage(CoreLoc.Translated.StrYouMustBeSignedInToRevuToAccessThisResource);
 						return false;

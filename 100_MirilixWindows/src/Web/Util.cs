@@ -5,7 +5,6 @@ using System.Web;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.PDF.GUI;
 using Mirilix.Windows.Dialogs;
 using DradeZa;
 using DradeZa.Util;
@@ -18,6 +17,7 @@ using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Core.Framework;
 using System.Diagnostics;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.Web
 {

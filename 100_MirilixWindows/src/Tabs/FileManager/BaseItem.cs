@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Windows.DMS;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.Themes.Interfaces;
+using Mirilix.Windows.UI.Utilities;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
@@ -70,6 +73,11 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         public Rectangle Bounds => m_rBounds;
 
+        /// <summary>
+        /// The current theme, read on each access.
+        /// </summary>
+        protected ITheme Theme => BBTheme.Theme;
+
         public void AddButton(ItemButton pItemButton)
         {
             m_oButtons.Add(pItemButton);
@@ -102,6 +110,24 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         public virtual void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)
         {
+        }
+
+        /// <summary>
+        /// Tints the row's bounds with the theme's focus colour: lightly while the mouse is over it or its context menu
+        /// is open, more while it is selected. A row in neither state is left as drawn.
+        /// </summary>
+        protected void DrawBackgroundFill(Graphics pGraphics)
+        {
+            bool hot = m_bMouseOver || m_oContextMenu != null;
+            double opacity;
+            if (m_bSelected)
+                opacity = hot ? Theme.SelectedHoverOpacity : Theme.SelectedOpacity;
+            else if (hot)
+                opacity = Theme.HoverOpacity;
+            else
+                return;
+            using (SolidBrush brush = new SolidBrush(ExtendedGraphics.CalculateColorBlend(Theme.UIBackgroundColor, Theme.ItemFocusedColor, opacity)))
+                pGraphics.FillRectangle(brush, m_rBounds);
         }
 
         /// <summary>

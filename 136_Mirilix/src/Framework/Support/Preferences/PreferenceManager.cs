@@ -69,6 +69,14 @@ namespace Mirilix.Framework.Support.Preferences
             return true;
         }
 
+        /// <summary>
+        /// RegisterLocalLast for settings that read their record as an XElement.
+        /// </summary>
+        public bool RegisterLocalLast(string pKey, Mirilix.Types.Core.Interfaces.IUserSettings pUserSettings)
+        {
+            return RegisterLocalLast(pKey, new ElementUserSettings(pUserSettings));
+        }
+
         public bool Register(string pKey, IUserSettings pUserSettings, bool pLocal)
         {
             if (mLoaded)
@@ -88,6 +96,38 @@ namespace Mirilix.Framework.Support.Preferences
                 return OnRemoteRegister(pKey, pUserSettings);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Registers settings that read their record as an XElement and write it through an XmlWriter;
+        /// they load and save with the others. Without pLocal they are not local.
+        /// </summary>
+        public bool Register(string pKey, Mirilix.Types.Core.Interfaces.IUserSettings pUserSettings, bool pLocal = false)
+        {
+            return Register(pKey, new ElementUserSettings(pUserSettings), pLocal);
+        }
+
+        /// <summary>
+        /// Hands the record node to the settings as an XElement.
+        /// </summary>
+        private class ElementUserSettings : IUserSettings
+        {
+            private readonly Mirilix.Types.Core.Interfaces.IUserSettings mUserSettings;
+
+            public ElementUserSettings(Mirilix.Types.Core.Interfaces.IUserSettings pUserSettings)
+            {
+                mUserSettings = pUserSettings;
+            }
+
+            public void LoadUserSettings(XmlNode pXmlNode)
+            {
+                mUserSettings.LoadUserSettings(pXmlNode == null ? null : System.Xml.Linq.XElement.Load(new XmlNodeReader(pXmlNode)));
+            }
+
+            public void SaveUserSettings(XmlTextWriter pXmlTextWriter)
+            {
+                mUserSettings.SaveUserSettings(pXmlTextWriter);
+            }
         }
 
         #region Deploy Methods
