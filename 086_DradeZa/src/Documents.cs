@@ -28,6 +28,11 @@ namespace DradeZa
     /// </summary>
     public partial class Documents : IEnumerable<Document>
     {
+        /// <summary>
+        /// The (lower-case) extension of the documents the engine opens and saves.
+        /// </summary>
+        public const string DefaultExtension = ".pdf";
+
         public enum DocumentOpenResultEnu
         {
             Success,

@@ -75,6 +75,7 @@ namespace Mirilix.Windows
         private const string BPXExtension = ".bpx";
         private const string BHXExtension = ".bhx";
         private const string BLXExtension = ".blx";
+        private const string StudioSessionTypeFileExtension = ".studio";
 
         /// <summary>
         /// Opens, Prints, Delete or Create files.

@@ -174,6 +174,13 @@ namespace Mirilix.Windows
     public RevuControl RevuControl => this.m_oRevuControl;
 
     /// <summary>
+    /// Shows the wait cursor over the main control, until ResetCursorToDefault.
+    /// </summary>
+    public void WaitCursor() => this.m_oRevuControl.WaitCursor();
+
+    public void ResetCursorToDefault() => this.m_oRevuControl.ResetCursorToDefault();
+
+    /// <summary>
     /// Applies the layout written by SaveUserSettings. The four bars (MenuBar, StatusBar,
     /// NavigationBar, DynamicPropertiesBar) change only when their element is present. FullScreen,
     /// AutoHidePanelAccess, AutoHideTabs and ShowHoverBar are always applied, with a missing

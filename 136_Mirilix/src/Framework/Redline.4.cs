@@ -36,6 +36,14 @@ namespace Mirilix.Framework
             remove { this.eex -= value; }
         }
 
+        /// <summary>
+        /// Whether nothing listens to OnRedlineShutdown (yet).
+        /// </summary>
+        public bool OnRedlineShutdownIsEmpty()
+        {
+            return this.eex == null;
+        }
+
         public event Handler OnColorUpdate
         {
             add { this.eey += value; }
