@@ -68,6 +68,7 @@ namespace Mirilix.Windows
         // The file types the program opens besides PDF, by their (lower-case) extensions.
         private const string IFC = ".ifc";
         private const string U3D = ".u3d";
+        private const string PRC = ".prc";
         private const string PLN = ".pln";
         private const string BAXExtension = ".bax";
         private const string BEXExtension = ".bex";
@@ -736,7 +737,7 @@ namespace Mirilix.Windows
             {
                 // Batch compare runs a modal wizard; the two analytics events bracket the time the
                 // wizard is open.
-                DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.PagesManagement.BatchOperationEnu.Compare, _messageManager, DMSManager);
+                DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.Compare, _messageManager, DMSManager);
                 Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.BatchCompare, "BatchCompare", "Open");
                 dlg.DoBatchMatchWizard();
                 Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.BatchCompare, "BatchCompare", "Close");
@@ -799,7 +800,7 @@ namespace Mirilix.Windows
             if (!InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;           
 
-            DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.PagesManagement.BatchOperationEnu.Overlay, _messageManager, DMSManager);
+            DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.Overlay, _messageManager, DMSManager);
             dlg.DoBatchMatchWizard();
             
         }

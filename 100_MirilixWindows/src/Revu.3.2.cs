@@ -601,7 +601,7 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			var bpmbm = new DialogBatchPageMatchBaseModel(BatchOperationEnu.SlipSheet, _messageManager, DMSManager);
+			var bpmbm = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.SlipSheet, _messageManager, DMSManager);
 
 			bpmbm.DoBatchMatchWizard();
 		}

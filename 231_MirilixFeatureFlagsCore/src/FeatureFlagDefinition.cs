@@ -35,5 +35,14 @@ namespace Mirilix.FeatureFlags.Core
         ToolbarManagerRefactor,
         ToolSetHasImages,
         ToolChestMigration,
+
+        // The main program reads these: the tool chest's flags (number keys go to the tool set view model, the tool
+        // chest's properties mode, its selected tool set item, the tool set multi-select interactions) and the menu's
+        // classic compare item, shown beside the intelligent compare.
+        ToolChestEnabled,
+        OpenNewToolChest,
+        ToolSetUpdate,
+        ToolSetMultiSelect,
+        IntelligentCompare,
     }
 }
