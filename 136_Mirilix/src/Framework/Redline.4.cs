@@ -195,6 +195,33 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Refreshes the features' display (their enabled and checked states) once the main window exists.
+        /// </summary>
+        public void RefreshFeatures()
+        {
+            if (this.ParentWindowHasValidHandle)
+            {
+                this.mFeatures.RefreshDisplay();
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the markups tab's list for the document context, the active one when none is given. Nothing is
+        /// rebuilt while the tab is not loaded.
+        /// </summary>
+        public void RebuildMarkupList(DocumentContext pDocumentContext = null)
+        {
+            if (pDocumentContext == null)
+            {
+                pDocumentContext = this.ActiveDocumentContext;
+            }
+            if (Core.DockTabs.IsLoaded("Markups"))
+            {
+                (Core.DockTabs["Markups"] as DockTabMarkup)?.RebuildMarkupList(pDocumentContext);
+            }
+        }
+
+        /// <summary>
         /// Toggles the Snap To Grid property and Refreshes the Display.
         /// </summary>
         public void ToggleSnapToGrid()

@@ -264,6 +264,33 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Refreshes every document view. As the refreshes above, each canvas is refreshed in full, which covers
+        /// whatever the flags ask for.
+        /// </summary>
+        public void DoViewRefreshAllViews(Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags)
+        {
+            if (_bClosing || this.Suspended == true)
+            {
+                return;
+            }
+            IMainThreadInvoker te = GetInvoker();
+            if (te.InvokeRequired == true)
+            {
+                te.Invoke(new Action<Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags>(DoViewRefreshAllViews), pFlags);
+                return;
+            }
+            foreach (Mirilix.Framework.View.DocumentView temp in _container.DocumentViews)
+            {
+                if (eez != null)
+                {
+                    eez(temp);
+                }
+                temp.DocumentCanvas.Refresh(true);
+            }
+            RefreshDisplay();
+        }
+
+        /// <summary>
         /// Signal widgets that wish to know when a document view is refreshed.
         /// </summary>
         public void DoViewRefresh(Document pDocument)
