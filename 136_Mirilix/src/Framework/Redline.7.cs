@@ -522,6 +522,15 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Signal the widgets that wish to know when the active page changed (OnDocumentContextPageSwitch), for the
+        /// active document context: after a job that changed the pages of the open documents.
+        /// </summary>
+        public void DoDocumentContextPageSwitch()
+        {
+            OnPageActiveChanged(this.ActiveDocumentContext);
+        }
+
+        /// <summary>
         /// Signal the widgets that wish to know when the selected markups changed (OnAnnotationsSwitch).
         /// </summary>
         internal void OnSelectionAnnotationsChanged(List<Annotation> pAnnotations)

@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using Mirilix.Core.RecentsDb;
 
 using System.IO;
