@@ -996,6 +996,18 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Signal widgets that wish to know when a document's custom markup columns changed
+        /// (OnDocumentCustomColumnsUpdated).
+        /// </summary>
+        public void DoDocumentCustomColumnsUpdated(Document pDocument)
+        {
+            if (egs != null)
+            {
+                egs(pDocument);
+            }
+        }
+
+        /// <summary>
         /// Signal widgets that wish to know when a document is dirty.
         /// </summary>
         internal void DoDocumentDirty(Document pDocument)
