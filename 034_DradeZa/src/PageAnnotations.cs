@@ -138,6 +138,14 @@ namespace DradeZa
 		#endregion
 
 		/// <summary>
+		/// Loads the annotations of the page without rebuilding the annots array.
+		/// </summary>
+		public void Load()
+		{
+			Load(false);
+		}
+
+		/// <summary>
 		/// Loads the annotations of the page.
 		/// </summary>
 		/// <param name="pAnnotsRebuild">if set to <c>true</c> the annots array is rebuilt.</param>

@@ -3069,6 +3069,14 @@ namespace DradeZa
             set => _isStudio = value;
         }
 
+        /// <summary>
+        /// Saves without reporting progress.
+        /// </summary>
+        public bool Save(SaveTypeEnum pSaveType)
+        {
+            return Save(pSaveType, -1);
+        }
+
         public bool Save(SaveTypeEnum pSaveType, int pProgressID)
         {
             if (m_bIsBusy || this.IsOpenShared)

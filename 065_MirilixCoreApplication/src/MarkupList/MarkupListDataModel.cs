@@ -2060,7 +2060,8 @@ namespace Mirilix.Core.Application.MarkupList
             XML = 1,
             PDF = 2,
             Print = 3,
-            XMLTOBBCLOUD = 4
+            XMLTOBBCLOUD = 4,
+            XLSX = 5
         }
 
         /// <summary>

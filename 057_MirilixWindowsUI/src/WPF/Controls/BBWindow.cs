@@ -154,6 +154,32 @@ namespace Mirilix.Windows.UI.WPF.Controls
         }
 
         /// <summary>
+        /// Shows the window modally over a native owner window (a WinForms form's handle).
+        /// </summary>
+        public bool? ShowDialog(IntPtr pOwner)
+        {
+            new WindowInteropHelper(this).Owner = pOwner;
+            return ShowDialog();
+        }
+
+        /// <summary>
+        /// Shows the window modally over a WinForms owner; without one it shows unowned.
+        /// </summary>
+        public bool? ShowDialog(System.Windows.Forms.IWin32Window pOwner)
+        {
+            return ShowDialog(pOwner?.Handle ?? IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// Shows the window modally over another WPF window.
+        /// </summary>
+        public bool? ShowDialog(Window pOwner)
+        {
+            Owner = pOwner;
+            return ShowDialog();
+        }
+
+        /// <summary>
         /// The handler is removed here, paired with the subscription in the constructor.
         /// </summary>
         protected override void OnClosed(EventArgs e)

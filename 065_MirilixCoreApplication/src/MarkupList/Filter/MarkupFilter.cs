@@ -526,6 +526,28 @@ namespace Mirilix.Core.Application.MarkupList.Filter
         }
 
         /// <summary>
+        /// A condition's value as the filter set stores it: the text, and in pValueType the number of its kind.
+        /// </summary>
+        public static string SerializeFilterValue(object pValue, out int pValueType)
+        {
+            pValueType = (int)GetFilterType(pValue);
+            return SerializeObjectValue(pValue);
+        }
+
+        /// <summary>
+        /// Reads back a value that SerializeFilterValue wrote; an unknown kind gives null.
+        /// </summary>
+        public static object DeserializeFilterValue(int pValueType, string pValue)
+        {
+            if (pValue == null || !Enum.IsDefined(typeof(FilterValueType), pValueType))
+            {
+                return null;
+            }
+
+            return DeserializeObjectValue((FilterValueType)pValueType, pValue);
+        }
+
+        /// <summary>
         /// Measurement and slope values are stored as JSON. All other values use ToString, which
         /// follows the current culture, as do the matching Parse calls below.
         /// </summary>

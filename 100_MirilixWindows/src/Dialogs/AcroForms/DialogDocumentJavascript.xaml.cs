@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Mirilix.Windows.JavaScript;
 using Mirilix.Core.Application.Rendering;
-using BBFontFamily = Mirilix.Core.Types.BBFontFamily;
 using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Dialogs.AcroForms

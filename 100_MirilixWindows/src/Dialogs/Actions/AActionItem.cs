@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 return new ActionGoToRItem(actionGoToR, pRemoteDoc);
 
             if (pAction is ActionGoTo actionGoTo)
-                return new ActionGoToRItem(actionGoTo);
+                return new ActionGoToItem(actionGoTo);
 
             if (pAction is ActionLaunch actionLaunch)
                 return new ActionLaunchItem(actionLaunch);

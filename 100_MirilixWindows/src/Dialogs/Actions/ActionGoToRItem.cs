@@ -8,6 +8,7 @@ using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Util;
 using Mirilix.Windows.DMS;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using static DradeZa.Actions.Destination;
 using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 

@@ -33,7 +33,7 @@ using Mirilix.Windows.View;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
@@ -2205,7 +2205,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 				// pSuccess stays false, and the old action is restored below.
 				try
 				{
-					_doc.TransactionStart(CoreLoc.Translated.StrEditHyperlinkAction, DocTransRebuildEnum.DocTransAnnots, null);
+					_doc.TransactionStart(CoreLoc.Translated.StrEditHyperlinkAction, DocTransRebuildEnum.annot, null);
 
 					if (IsHyperlink)
 					{

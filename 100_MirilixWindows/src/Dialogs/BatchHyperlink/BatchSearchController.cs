@@ -32,8 +32,8 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Search;
 using Mirilix.Framework.Tabs.PageSet;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink

@@ -27,7 +27,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 {
     using Redline = Mirilix.Framework.Redline;
     using UniqueID = DradeZa.UniqueID;
-    using DMSManager = Mirilix.Windows.DMS.DMSManager;
+    using DMSManager = Mirilix.Framework.DMS.DMSManager;
 
     /// <summary>
     /// List entry for an unmatched revised page; the display text is formatted once at

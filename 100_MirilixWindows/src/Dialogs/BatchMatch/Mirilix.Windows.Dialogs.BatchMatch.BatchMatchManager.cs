@@ -47,11 +47,11 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using ViewModel = Mirilix.Revu.ViewModel.Core.ViewModel;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 using UniqueID = DradeZa.UniqueID;
 
 public partial class BatchMatchManager

@@ -32,7 +32,7 @@ using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 
 public partial class BatchMatchManager
 {
@@ -1367,7 +1367,7 @@ public partial class BatchMatchManager
         else
         {
             ActionGoToR zActionGoToR = (
-                AAction.CreateAction(m_oReportDoc, AAction.ActionTypeEnu.GoToR) as ActionGoToR);
+                AAction.CreateAction(m_oReportDoc, AAction.ActionTypeEnu.GotoR) as ActionGoToR);
 
             //We have a slightly different lookup method for ActiveAndInactive docs
             if (DMSManager.IsProjectWise(pTarget))

@@ -324,11 +324,11 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// the user's Personal folder using their current name.
 					if (doc.IsNew || string.IsNullOrEmpty(Path.GetDirectoryName(doc.FullFileName)))
 					{
-						doc.SaveAs(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), doc.FullFileName), Document.SaveTypeEnum.Full, -1);
+						doc.SaveAs(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), doc.FullFileName), Document.SaveTypeEnum.Publish, -1);
 					}
 					else
 					{
-						doc.Save(Document.SaveTypeEnum.Full, -1);
+						doc.Save(Document.SaveTypeEnum.Publish, -1);
 					}
 				});
 			}
@@ -491,7 +491,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				FlattenSignatures = false,
 				FlattenFlag = true,
 				SelectedAnnots = selectedAnnsList,
-				MarkupSet = FlattenMarkupOptions.MarkupSetEnum.SelectedMarkups
+				MarkupSet = FlattenMarkupOptions.MarkupSetEnum.Selected
 			};
 			pPage.FlattenMarkups(flattenOptions, true, -1, false, null);
 		}
@@ -515,7 +515,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				sealSize = new BBSizeF(_seal.StampWidth, _seal.StampHeight);
 			}
 
-			const AnchorPosition anchorPosition = AnchorPosition.TopLeft;
+			const AnchorPosition anchorPosition = AnchorPosition.UpperLeft;
 			const int rotation = 0;
 			const float horizScaling = 1;
 			const float vertScaling = 1;
@@ -569,7 +569,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 							textField.Widget.SetFontSizeRaw(_settingsModel.FontSize);
 							textField.Widget.SetTextColor(_settingsModel.DateColor);
 							textField.Justification = HorizontalAlignmentEnum.Center;
-							textField.RichText.Body.VJustification = VerticalAlignmentEnum.Center;
+							textField.RichText.Body.VJustification = VerticalAlignmentEnum.Middle;
 							textField.SetValue(DateTime.Now.ToString(_settingsModel.DateFormat));
 							var fieldFormatAction = textField.ActionFieldFormat;
 							var fieldKeyStrokeAction = textField.ActionFieldKeyStroke;
@@ -643,8 +643,8 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						ann.RichText.SetStyle(FontRichText.RichTextStyleSetEnu.Font, FindFontItem(_settingsModel.FontFamily));
 						ann.RichText.SetStyle(FontRichText.RichTextStyleSetEnu.FontSize, _settingsModel.FontSize);
 						ann.RichText.SetStyle(FontRichText.RichTextStyleSetEnu.TextColor, _settingsModel.DateColor);
-						ann.RichText.SetStyle(FontRichText.RichTextStyleSetEnu.HorzJustify, HorizontalAlignmentEnum.Center);
-						ann.RichText.Body.VJustification = VerticalAlignmentEnum.Center;
+						ann.RichText.SetStyle(FontRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
+						ann.RichText.Body.VJustification = VerticalAlignmentEnum.Middle;
 						ann.UpdateContentsFromRichText(DateTime.Now.ToString(_settingsModel.DateFormat));
 						// Autosize is suspended so the fixed rectangle from the settings is kept.
 						ann.SuspendAutosize();
@@ -777,7 +777,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				var f = pDoc.DocCatalog.CreateAcroForm();
 				f.CancelValidation();
 
-				var sigField = f.AddField(FormFieldTypeEnu.DigSignature, pPage) as AcroFormFieldSignature;
+				var sigField = f.AddField(FormFieldTypeEnu.Signature, pPage) as AcroFormFieldSignature;
 				if (sigField != null)
 				{
 					var pWidget = sigField.Widget;

@@ -49,7 +49,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
                 if (dlgResult != BBDialogResult.OK)
                 {
                     // On cancel, documents opened for the batch are closed without saving.
-                    vmBatchSignFilesPage.FilesViewModel.Close(false, null, Document.SaveTypeEnum.SaveFull);
+                    vmBatchSignFilesPage.FilesViewModel.Close(false, null, Document.SaveTypeEnum.Publish);
                     return BBDialogResult.Cancel;
                 }
 

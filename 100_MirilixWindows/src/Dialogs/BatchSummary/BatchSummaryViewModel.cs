@@ -843,7 +843,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
             if (pMultiDocColumn != null)
             {
                 // Only color sample data supplies a swatch color. All other columns use white.
-                color = pMultiDocColumn.SampleData is MarkupColorDataItem ? ((MarkupColorDataItem) pMultiDocColumn.SampleData).Data : BBColor.White;
+                color = pMultiDocColumn.SampleData is MarkupColorDataItem ? ((MarkupColorDataItem) pMultiDocColumn.SampleData).Color : BBColor.White;
             }
 
             // Columns without sample data show the localized empty string. SortChoices relies on

@@ -57,7 +57,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
         {
             m_sName = null;
             m_bDirty = false;
-            m_eEncryptionLevel = EncryptionLevelEnum.AES_128_Bit;
+            m_eEncryptionLevel = EncryptionLevelEnum.AES128;
             m_bHasOpenPassword = false;
             m_sOpenPassword = "";
             m_bHasMasterPassword = false;

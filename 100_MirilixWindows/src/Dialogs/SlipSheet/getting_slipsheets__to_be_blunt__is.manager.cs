@@ -264,7 +264,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 									}
 								}
 								if (!hasTransaction) {
-									DocumentTransaction transaction = doc.TransactionStart(CoreLoc.Translated.StrFeatureBatchSlipsheetPages, DocTransRebuildEnum.Thumbnail, null);
+									DocumentTransaction transaction = doc.TransactionStart(CoreLoc.Translated.StrFeatureBatchSlipsheetPages, DocTransRebuildEnum.Thumbnails, null);
 									transactions.Add(transaction);
 								}
 							}
@@ -643,7 +643,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					pDestDoc.DocCatalog.Pages.ReplaceContent(pReplacePages, pSrcDoc, pInsertPages, pProgressID, out hasMarkups);
 					if (hasMarkups) {
 						Redline.Core.GetInvoker().Invoke(new Handler(delegate {
-							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnail, UndoStatusEnum.Other, null);
+							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnails, UndoStatusEnum.Other, null);
 						}), new object[0]);
 					}
 					result = true;

@@ -35,6 +35,26 @@ namespace Mirilix.Framework.DMS
         public abstract bool AutomatedUpdateCheckout(int pProgressID, string pComments);
         public abstract bool AutomatedReleaseCheckoutNotModified(int pProgressID);
 
+        public bool CheckInCommentDlg()
+        {
+            return CheckInCommentDlg(-1);
+        }
+
+        public bool FinalizeSaveAs(bool pCheckSameDoc)
+        {
+            return FinalizeSaveAs(pCheckSameDoc, -1);
+        }
+
+        public bool AutomatedCheckout()
+        {
+            return AutomatedCheckout(-1);
+        }
+
+        public bool AutomatedReleaseCheckoutNotModified()
+        {
+            return AutomatedReleaseCheckoutNotModified(-1);
+        }
+
         public abstract void ShowProperties();
 
         public abstract string RemoteFileName { get; }

@@ -1031,7 +1031,7 @@ namespace Mirilix.Core.Utilities
         /// </summary>
         /// <param name="pUrl">URL to unescape</param>
         /// <returns>Unescaped URL name</returns>
-        public static String BBUrlDecode(string pUrl)
+        public static String BBUrlDecode(this string pUrl)
         {
             return BBUrlDecode(pUrl, false);
         }

@@ -28,10 +28,10 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
         public static HelpSCmd BuildHelp()
         {
             var pi_result = new HelpSCmd(NAME, CMD_TYPE, "Launches an Email window with the active document attached.");
-            pi_result.AddParam("pTo", SCmdParamType.Text, true, "",
+            pi_result.AddParam("pTo", SCmdParamType.String, true, "",
                 "Email address of recipient, use ';' to delimit multiple addresses");
-            pi_result.AddParam("pSubject", SCmdParamType.Text, true, "", "Email subject");
-            pi_result.AddParam("pBody", SCmdParamType.Text, true, "", "Email body");
+            pi_result.AddParam("pSubject", SCmdParamType.String, true, "", "Email subject");
+            pi_result.AddParam("pBody", SCmdParamType.String, true, "", "Email body");
 
             pi_result.AddExample(SCmdExampleType.Execute, "Email()");
             pi_result.AddExample(SCmdExampleType.Execute, $"Email(\"{CoreLoc.Regional.SupportEmail}\")");
