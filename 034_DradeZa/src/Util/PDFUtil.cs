@@ -617,6 +617,18 @@ namespace DradeZa.Util
 			}
 		}
 
+		/// <summary>
+		/// Reports a state that should not occur, and stops in the debugger when one is attached.
+		/// </summary>
+		public void DebugBreak(string pSubCatDir, string pMessage)
+		{
+			ReportMessage(MsgTypeEnu.Warning, pSubCatDir, pMessage);
+			if (System.Diagnostics.Debugger.IsAttached)
+			{
+				System.Diagnostics.Debugger.Break();
+			}
+		}
+
 		public void DebugExtended(string pSubCatDir, string pMessage)
 		{
 			if (m_bDebugMode && m_bIsExtendedDebuggingOn)

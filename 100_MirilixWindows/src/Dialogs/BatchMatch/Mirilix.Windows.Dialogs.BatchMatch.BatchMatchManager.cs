@@ -379,7 +379,7 @@ public partial class BatchMatchManager
     /// </summary>
     public void ToggleSetsDocumentCloseBehavior(bool pCanClose, BatchOperationEnu pBatchOperation)
     {
-        var psf = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+        var psf = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
         if (psf == null || psf.PageSetBEXFile == null)
             return;
         psf.PageSetBEXFile.CanCloseDocuments = pCanClose;

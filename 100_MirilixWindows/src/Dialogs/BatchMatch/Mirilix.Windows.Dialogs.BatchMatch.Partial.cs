@@ -751,7 +751,7 @@ public partial class BatchMatchManager
                 bool zOpenCommandSuccess = false;
                 // A report already shown in the Sets tab is activated there rather than opened a
                 // second time.
-                var zFactory = Redline.Core.DockTabLookup["Sets"];
+                var zFactory = Redline.Core.DockTabs["Sets"];
                 //If the final output of summary is handled by the sets display...might as well not
                 //re-open something thats already there
                 if (zFactory is DockTabPageSet pageSetDock && pageSetDock.PageSetBEXFile != null)

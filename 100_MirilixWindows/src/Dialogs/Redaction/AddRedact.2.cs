@@ -6,7 +6,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.Security;
-using Mirilix.Tellatro.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
+using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Support.Annotations;
@@ -156,8 +156,8 @@ namespace Mirilix.Windows.Dialogs.Redaction
 
                     // With dynamic defaults on, each new redaction becomes the default for later
                     // annotations.
-                    if (Tellatro.Application.DynamicDefault)
-                        Tellatro.Application.DefaultsManager.SetDefaultAnnotation(rect, true);
+                    if (Revu.Application.DynamicDefault)
+                        Revu.Application.DefaultsManager.SetDefaultAnnotation(rect, true);
                 }
             }
             finally
