@@ -47,11 +47,11 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using ViewModel = Mirilix.Revu.ViewModel.Core.ViewModel;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 using UniqueID = DradeZa.UniqueID;
 
 public partial class BatchMatchManager
@@ -379,7 +379,7 @@ public partial class BatchMatchManager
     /// </summary>
     public void ToggleSetsDocumentCloseBehavior(bool pCanClose, BatchOperationEnu pBatchOperation)
     {
-        var psf = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+        var psf = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
         if (psf == null || psf.PageSetBEXFile == null)
             return;
         psf.PageSetBEXFile.CanCloseDocuments = pCanClose;

@@ -32,7 +32,7 @@ using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.Dialogs;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 
 public partial class BatchMatchManager
 {
@@ -751,7 +751,7 @@ public partial class BatchMatchManager
                 bool zOpenCommandSuccess = false;
                 // A report already shown in the Sets tab is activated there rather than opened a
                 // second time.
-                var zFactory = Redline.Core.DockTabLookup["Sets"];
+                var zFactory = Redline.Core.DockTabs["Sets"];
                 //If the final output of summary is handled by the sets display...might as well not
                 //re-open something thats already there
                 if (zFactory is DockTabPageSet pageSetDock && pageSetDock.PageSetBEXFile != null)
@@ -1367,7 +1367,7 @@ public partial class BatchMatchManager
         else
         {
             ActionGoToR zActionGoToR = (
-                AAction.CreateAction(m_oReportDoc, AAction.ActionTypeEnu.GoToR) as ActionGoToR);
+                AAction.CreateAction(m_oReportDoc, AAction.ActionTypeEnu.GotoR) as ActionGoToR);
 
             //We have a slightly different lookup method for ActiveAndInactive docs
             if (DMSManager.IsProjectWise(pTarget))
