@@ -23,6 +23,8 @@ using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstraction
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+    using StudioClientUtil = Mirilix.Studio.Client.StudioClientUtil;
     using static Mirilix.Framework.Redline;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>

@@ -17,6 +17,8 @@ using Mirilix.Studio.Client.Utilities;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+    using StudioPathString = Mirilix.Framework.DMS.StudioPathString;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
     using IProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.IProjectDialogPromptService;

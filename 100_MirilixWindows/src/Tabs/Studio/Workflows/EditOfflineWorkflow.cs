@@ -10,6 +10,7 @@ using Mirilix.Studio.Client.Projects;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
     /// <summary>
     /// Switches one project file to offline editing after warning the user about possible
     /// conflicts.

@@ -11,6 +11,7 @@ using DradeZa;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
     /// <summary>
     /// Opens a project file, optionally checking it out, through a progress dialog.
     /// </summary>

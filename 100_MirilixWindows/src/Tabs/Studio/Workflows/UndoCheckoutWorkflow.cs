@@ -19,6 +19,7 @@ using Mirilix.Windows.Tabs.Studio.Projects;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Workflow that undoes or revokes the checkout of one or more project files, optionally

@@ -16,6 +16,8 @@ using Mirilix.Redline.Dialogs;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+    using StudioClientUtil = Mirilix.Studio.Client.StudioClientUtil;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Workflow that uploads a file's working copy to the server. It first offers to save a dirty
