@@ -522,7 +522,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 			{
 				string err = string.Format(CoreLoc.Translated.StrInvalidSessionOrProjectName, "\"" + SessionName + "\"");
 				var msgBox = new MessageBoxViewModel(CoreLoc.Regional.StrMirilixStudio, CoreLoc.Translated.ErrStrTheChosenNameContainsInvalidCharacters,
-								err, AlertButtons.OK, AlertIcons.Warning, false);
+								err, AlertButtons.Ok, AlertIcons.Warning, false);
 
 				DialogService.ShowModal(msgBox);
 				return false;
@@ -541,7 +541,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
 				switch (perm.Type)
 				{
-					case SessionPrivileges.SessionPermissionType.SaveAsPDFGlobal:
+					case SessionPrivileges.SessionPermissionType.SaveCopy:
 						newValue = SaveAs ? RESTPermissionSetting.Allow : RESTPermissionSetting.Deny;
 						break;
 					case SessionPrivileges.SessionPermissionType.Markup:
@@ -550,10 +550,10 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 					case SessionPrivileges.SessionPermissionType.MarkupAlert:
 						newValue = MarkupAlert ? RESTPermissionSetting.Allow : RESTPermissionSetting.Deny;
 						break;
-					case SessionPrivileges.SessionPermissionType.PrintGlobal:
+					case SessionPrivileges.SessionPermissionType.PrintCopy:
 						newValue = Print ? RESTPermissionSetting.Allow : RESTPermissionSetting.Deny;
 						break;
-					case SessionPrivileges.SessionPermissionType.AddDocument:
+					case SessionPrivileges.SessionPermissionType.AddDocuments:
 						newValue = AddDocuments ? RESTPermissionSetting.Allow : RESTPermissionSetting.Deny;
 						break;
 				}
