@@ -145,6 +145,21 @@ namespace Mirilix.Windows.Tabs.FileManager
         }
 
         /// <summary>
+        /// A press over one of the buttons marks that button pressed; returns whether a button
+        /// took the press.
+        /// </summary>
+        public virtual bool CheckMouseDown(object sender, MouseEventArgs e, int pScrollOffset)
+        {
+            IItemPreviewContainer panel = sender as IItemPreviewContainer;
+            foreach (ItemButton button in m_oButtons)
+            {
+                if (button.CheckMouseDown(panel, e, pScrollOffset))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Returns true when the mouse moved onto or off the row or one of its buttons.
         /// </summary>
         public virtual bool CheckMouseOverChanged(IItemPreviewContainer pPanel, Point pMousePosition, int pScrollOffset)
