@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Studio.Client;
 
@@ -252,6 +253,7 @@ namespace Mirilix.Windows.Tabs.Studio
 	public abstract class ASessionPanel
 	{
 		protected ISession					m_oSession;
+		protected readonly StudioSessionViewModel	_viewModel;
 		protected bool						m_bOpen;
 		protected int						m_iHeight;
 		protected int						m_iOpenHeight;
@@ -327,6 +329,16 @@ namespace Mirilix.Windows.Tabs.Studio
 				m_iHeight		= value;
 				m_iOpenHeight	= value;
 			}
+		}
+
+		/// <summary>
+		/// For the panels that read their session through the session view model; they have no
+		/// ISession of their own.
+		/// </summary>
+		public ASessionPanel(StudioSessionViewModel pViewModel)
+			: this((ISession)null)
+		{
+			_viewModel			= pViewModel;
 		}
 
 		public ASessionPanel(ISession pSession)
