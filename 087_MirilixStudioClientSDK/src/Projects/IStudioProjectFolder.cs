@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// </summary>
 		Task Paste(string fileName, StudioProjectFileInfo copiedFileInfo, CancellationToken cancelToken, bool copyIfLocal);
 		Task Rename(string name);
-		Task GetContents(bool recursive);
+		Task GetContents(bool recursive = false);
 		Task<bool> ContainsFile(IStudioProjectFile file);
 		Task<bool> ContainsFolder(IStudioProjectFolder folder);
 		/// <summary>

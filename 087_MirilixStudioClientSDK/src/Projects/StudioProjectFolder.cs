@@ -124,7 +124,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// <summary>
 		/// Reads the folder's children from the server; with recursive set, the whole subtree.
 		/// </summary>
-		public async Task GetContents(bool recursive)
+		public async Task GetContents(bool recursive = false)
 		{
 			var contents = await OnlineConnection.GetFolderContents(Info.Id, recursive);
 			AddContents(this, contents, recursive);

@@ -103,7 +103,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 							//Ask the user if they want to SaveAs the document
 							var dialog = new DialogQuestion();
 							dialog.SetupQuestion(Properties.Resources.StrPermissionDenied, String.Format(Properties.Resources.StrCantUploadDocumentsPermissionDenied, this.Document.Name), DialogQuestion.DialogQuestionEnum.Yes_No);
-							dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
+							dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
 							if (dialog.ShowDialog(Mirilix.Framework.Redline.Core.ParentWindow) == DialogResult.Yes)
 							{
 								var saveFileDialog = new SaveFileDialog() { DefaultExt = ".pdf", FileName = this.Document.Name, OverwritePrompt = true, Filter = Properties.Resources.StrFilterPDF };

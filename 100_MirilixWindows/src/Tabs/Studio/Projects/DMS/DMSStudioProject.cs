@@ -1888,14 +1888,14 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
             if (projectFileNodes.Count() > 1)
             {
                 //display a batch progress view
-                using (var progressTask = new DualProgressTaskView(downloadFile, _messageManager, _dmsManager))
+                using (var progressTask = new DualProgressTaskView(downloadFile))
                 {
                     progressTask.ShowDialog(_dmsManager.ParentForm, progressDelay);
                 }
             }
             else
             {
-                using (var progressTask = new ProgressTaskView(downloadFile, _messageManager, _dmsManager))
+                using (var progressTask = new ProgressTaskView(downloadFile))
                 {
                     progressTask.ShowDialog(_dmsManager.ParentForm, progressDelay);
                 }

@@ -18,7 +18,6 @@ using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
-using InputManager = Mirilix.Windows.View.Input.InputManager;
 using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
