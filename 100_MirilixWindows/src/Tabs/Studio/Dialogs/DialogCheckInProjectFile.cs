@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Mirilix.Core.Localization;
 using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
@@ -89,7 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             labelComment.AutoSize = true;
             labelComment.Location = new Point(12, 42);
             labelComment.Name = "labelComment";
-            labelComment.Text = Properties.Resources.StrComment;
+            labelComment.Text = CoreLoc.Translated.StrComment;
             textBoxComment.Location = new Point(12, 62);
             textBoxComment.Name = "textBoxComment";
             textBoxComment.Multiline = true;
