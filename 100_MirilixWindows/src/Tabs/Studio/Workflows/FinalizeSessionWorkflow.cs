@@ -14,6 +14,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;
     /// <summary>
     /// Ends a live review session. It removes the users, optionally produces documents and a
     /// report, deletes the session, and rolls back on the server if any step fails.
