@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+	using AlertSubject = Mirilix.Studio.Client.AlertSubject;
 	/// <summary>
 	/// Defines the arguments to create an alert, to be used with PendingAlert.
 	/// </summary>
