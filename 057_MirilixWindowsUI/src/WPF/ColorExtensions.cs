@@ -1,5 +1,5 @@
 // Color.ToWPF(): turns a theme's System.Drawing.Color into a System.Windows.Media.Color (for the theme
-// converters, ItemsControlBehaviors and 100's tool chest).
+// converters, ItemsControlBehaviors and 100's tool chest); ToGDI() the way back (the WinForms colour pickers).
 namespace Mirilix.Windows.UI.WPF
 {
     public static class ColorExtensions
@@ -7,6 +7,11 @@ namespace Mirilix.Windows.UI.WPF
         public static System.Windows.Media.Color ToWPF(this System.Drawing.Color color)
         {
             return System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        public static System.Drawing.Color ToGDI(this System.Windows.Media.Color color)
+        {
+            return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
         }
     }
 }

@@ -276,6 +276,24 @@ namespace Mirilix.Windows.Tabs
 		}
 
 		/// <summary>
+		/// Recreates the checked or selected search results as a count measurement styled as a
+		/// tool chest's count markup (the search actions' count list).
+		/// </summary>
+		internal void CreateCountMeasure(AnnotationMeasureCount pToolChestCountAnnot, bool pChecked)
+		{
+			if (pChecked && !IsAnyChecked())
+				return;
+
+			m_sCountData = pToolChestCountAnnot?.GetData();
+
+			ProcessAnnotateSearchResults( pChecked ? ProcessModeEnum.Checked : ProcessModeEnum.Selected, BeginProcessCount, EndProcessCount, ProcessCount, ValidateDocumentComment, CoreLoc.Translated.StrCount, "MeasureCount", out _);
+
+			m_sCountData = null;
+
+			_searchActionsView.Close(ToolStripDropDownCloseReason.ItemClicked);
+		}
+
+		/// <summary>
 		/// This method is the event handler for when the Replace Checked text button is clicked
 		/// </summary>
 		/// <param name="sender"></param>

@@ -39,6 +39,7 @@ namespace Mirilix.Windows.Tabs
 	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 	using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
 	using Redline = Mirilix.Framework.Redline;
+	using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
 	{

@@ -70,6 +70,7 @@ namespace Mirilix.Windows.Tools
 	using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
 	using Constants = Mirilix.Framework.Constants;
 	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+	using MeasureCountStyleEnum = Mirilix.Types.Core.Enums.MeasureCountStyleEnum;
 
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.

@@ -29,6 +29,19 @@ namespace Mirilix.Windows.View
             return new AnnotationContextDimInfo(pDocumentContext.Document);
         }
 
+        /// <summary>
+        /// The dim info of a document, or null when there is no document or dimming is off
+        /// (Annotation.FORCE_NODIMMING).
+        /// </summary>
+        public static AnnotationContextDimInfo CreateIfActive(Document pDocument)
+        {
+            if (pDocument == null || Annotation.FORCE_NODIMMING)
+            {
+                return null;
+            }
+            return new AnnotationContextDimInfo(pDocument);
+        }
+
         public bool AnnotationIsDimmed(Annotation pAnnotation)
         {
             return pAnnotation.Document == m_oDocument && (pAnnotation.Filtered || pAnnotation.Moving) && !Annotation.FORCE_NODIMMING;

@@ -65,7 +65,7 @@ namespace Mirilix.Windows.Tabs.Search
                 o => _searchDocSecurityFlags.CanComment && _searchContainsTextResult);
 
             //count measure commands
-            ApplyDefaultCountCheckMark = new RelayCommand<object>(o => CreateCountMeasure(Types.Core.Enums.MeasureCountStyleEnum.CheckMark),o => _searchDocSecurityFlags.CanComment);
+            ApplyDefaultCountCheckMark = new RelayCommand<object>(o => CreateCountMeasure(Types.Core.Enums.MeasureCountStyleEnum.Checkmark),o => _searchDocSecurityFlags.CanComment);
             ApplyDefaultCountTriangle = new RelayCommand<object>(o => CreateCountMeasure(Types.Core.Enums.MeasureCountStyleEnum.Triangle),o => _searchDocSecurityFlags.CanComment);
             ApplyDefaultCountSquare = new RelayCommand<object>(o => CreateCountMeasure(Types.Core.Enums.MeasureCountStyleEnum.Square),o => _searchDocSecurityFlags.CanComment);
             ApplyDefaultCountCircle = new RelayCommand<object>(o => CreateCountMeasure(Types.Core.Enums.MeasureCountStyleEnum.Circle),o => _searchDocSecurityFlags.CanComment);
