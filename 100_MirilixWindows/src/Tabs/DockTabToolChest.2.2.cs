@@ -347,7 +347,7 @@ namespace Mirilix.Windows.Tabs
 
         #region Protected Function
 
-        protected override void UpdateColors()
+        protected override void OnColorUpdate()
         {
             DETAIL_FONT = Theme.FontFactory.CreateBodyFont();
             Font = DETAIL_FONT;
@@ -360,7 +360,7 @@ namespace Mirilix.Windows.Tabs
             ROW_TITLE_WIDTH = (int)(FormsUtil.ScaleFactorHiRes * 90F);
             // Alpha 153 of 255 gives about 60% opacity over the theme's black colour.
             TITLE_BOX_BRUSH = new SolidBrush(System.Drawing.Color.FromArgb(153, Theme.BlackColor));
-            base.UpdateColors();
+            base.OnColorUpdate();
         }
 
         #endregion

@@ -5,6 +5,9 @@ using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.ToolChest;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.Themes.Interfaces;
+using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View.Input;
 using System;
@@ -42,6 +45,52 @@ namespace Mirilix.Windows.Tabs
         private const int TOOLCHEST_REFRESH_INTERVAL = 10;
 
         public const string CATEGORY_TOOLSETS = "ToolSets";
+
+        /// <summary>
+        /// The theme the tab's own fonts and title box follow (the application's).
+        /// </summary>
+        protected ITheme Theme
+        {
+            get { return BBTheme.Theme; }
+        }
+
+        /// <summary>
+        /// The theme the tool chest's items are drawn in, the light theme whatever the application's
+        /// (as the view model's ToolSetItemTheme).
+        /// </summary>
+        public ITheme ChestItemTheme
+        {
+            get { return BBTheme.LightTheme; }
+        }
+
+        /// <summary>
+        /// The item states' fills: the items' focus colour over their background at the theme's
+        /// opacity for the state.
+        /// </summary>
+        public Color ItemHoveringColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.HoverOpacity); }
+        }
+
+        public Color ItemSelectedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedOpacity); }
+        }
+
+        public Color ItemPressedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.PressedOpacity); }
+        }
+
+        public Color ItemSelectedHoverColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedHoverOpacity); }
+        }
+
+        public Color ItemSelectedPressedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedPressedOpacity); }
+        }
 
         internal static Font DETAIL_FONT;
         internal static Font DETAIL_HEADER_FONT;

@@ -261,7 +261,7 @@ namespace Mirilix.Windows.Tools
 							(anItem as ToolbarItemCustom).IsOnHoverBar = false;
 					if (pIsUltra)
 					{
-						var hrrm = Properties.Resources.ResourceManager as Mirilix.Core.Utilities.UI.Support.HighResResourceManager;
+						var hrrm = Properties.Resources.ResourceManager as Mirilix.Core.Utilities.HighResResourceManager;
 						if (hrrm is not null)
 						{
 							var ultrabitmap = (toolStripItem.Image as System.Drawing.Bitmap);
@@ -353,7 +353,7 @@ namespace Mirilix.Windows.Tools
 			m_oItemIndicies = null;
 		}
 
-		public event PDF.Handler OnRebuild;
+		public event DradeZa.Handler OnRebuild;
 
 		internal void Rebuild(string pText, AToolbarItem[] pItems, bool[] pVisible)
 		{

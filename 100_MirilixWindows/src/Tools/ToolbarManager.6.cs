@@ -19,7 +19,7 @@ using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Application;
 using DradeZa;
-using DradeZa.Page;
+using static DradeZa.Page;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Entitlement;
 using System.Diagnostics.CodeAnalysis;
@@ -216,13 +216,13 @@ namespace Mirilix.Windows.Tools
                 string sForcedPageLabel = "";
                 bool bFileNameForced = false;
 
-                Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                Mirilix.Framework.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Framework.Tabs.DockTabPageSet;
                 // Inside a page set, the index, total and label come from the set rather than from
                 // the document's own pages.
                 if (oPageSetPage != null && oPageSetPage.IsInPageSet(oDocument))
                 {
-                    Mirilix.Windows.Tabs.PageSet.PageSetBEXFile pageSet = oPageSetPage.PageSetBEXFile;
-                    Mirilix.Windows.Tabs.PageSet.PageSetItem pageSetItem = pageSet.GetPageSetItem(oActiveDocumentContext.ActivePage, true);
+                    Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pageSet = oPageSetPage.PageSetBEXFile;
+                    Mirilix.Framework.Tabs.PageSet.PageSetItem pageSetItem = pageSet.GetPageSetItem(oActiveDocumentContext.ActivePage, true);
                     if (pageSetItem != null)
                     {
                         bFileNameForced = true;
@@ -362,16 +362,16 @@ namespace Mirilix.Windows.Tools
                     DocumentContext oDocContext = Redline.Core.ActiveDocumentContext;
                     if (oDocContext != null)
                     {
-                        Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                        Mirilix.Framework.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Framework.Tabs.DockTabPageSet;
                         if (oPageSetPage != null)
                         {
                             if (oPageSetPage.IsInPageSet(oDocContext.Document))
                             {
-                                Mirilix.Windows.Tabs.PageSet.PageSetBEXFile pageSet = oPageSetPage.PageSetBEXFile;
+                                Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pageSet = oPageSetPage.PageSetBEXFile;
 
                                 // The typed text is first matched as a file name and then as the
                                 // full displayed label. The first match wins.
-                                Mirilix.Windows.Tabs.PageSet.PageSetItem pageSetItem = pageSet.GetPageSetItemForFileName(m_oTextBoxPage.Text, true);
+                                Mirilix.Framework.Tabs.PageSet.PageSetItem pageSetItem = pageSet.GetPageSetItemForFileName(m_oTextBoxPage.Text, true);
 
                                 if (pageSetItem != null)
                                 {

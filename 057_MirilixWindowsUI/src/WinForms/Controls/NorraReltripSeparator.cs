@@ -27,6 +27,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		/// </summary>
 		public bool IsMarkupModeOnly { get; set; }
 
+		/// <summary>
+		/// Marks a separator as active in its menu, as the items beside it are marked.
+		/// </summary>
+		public bool IsActive { get; set; } = true;
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			if (_theme == null)
