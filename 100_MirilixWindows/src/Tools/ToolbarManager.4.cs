@@ -28,7 +28,6 @@ using Mirilix.Windows.UI.WinForms.Controls.Interfaces;
 using Mirilix.Windows.View;
 using Mirilix.Windows.Popover;
 
-using static Mirilix.Core.Localization.CoreLoc.Translated;
 using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tools
@@ -101,10 +100,10 @@ namespace Mirilix.Windows.Tools
                 "25%",
                 zoomOut,
                 zoomIn,
-                StrActualSize,
-                StrFitPage,
-                StrFitWidth});
-            InitializeItem(CATEGORY_VIEW, m_oComboBoxScale, KEY_COMBO_SCALE, StrScale, ViewModePolicy.ShowAll);
+                CoreLoc.Translated.StrActualSize,
+                CoreLoc.Translated.StrFitPage,
+                CoreLoc.Translated.StrFitWidth});
+            InitializeItem(CATEGORY_VIEW, m_oComboBoxScale, KEY_COMBO_SCALE, CoreLoc.Translated.StrScale, ViewModePolicy.ShowAll);
 
             InitializeItem(CATEGORY_VIEW, "Document.RotateCounterclockwise");
             InitializeItem(CATEGORY_VIEW, "Document.RotateClockwise");
@@ -128,14 +127,14 @@ namespace Mirilix.Windows.Tools
             InitializeItem(CATEGORY_VIEW, "Zoom.Out");
 
             //Profile Dropdown
-            m_oProfilesDropDownButton = new NorraReltripDropDownButton(StrProfiles, "Profile", string.Empty);
+            m_oProfilesDropDownButton = new NorraReltripDropDownButton(CoreLoc.Translated.StrProfiles, "Profile", string.Empty);
             // The dropdown images use the application-wide image scaling size.
             m_oProfilesDropDownButton.DropDown.ImageScalingSize = FormsUtil.ImageScalingSize;
 
-            InitializeItem(CATEGORY_VIEW, m_oProfilesDropDownButton, KEY_SPLIT_BUTTON_PROFILES, StrProfiles, ViewModePolicy.ShowAll);
+            InitializeItem(CATEGORY_VIEW, m_oProfilesDropDownButton, KEY_SPLIT_BUTTON_PROFILES, CoreLoc.Translated.StrProfiles, ViewModePolicy.ShowAll);
 
             //Dimmer
-            string sDimmerLabel = StrDimmer + string.Format(" ({0}+F5)", Constants.KeyCtrl);
+            string sDimmerLabel = CoreLoc.Translated.StrDimmer + string.Format(" ({0}+F5)", Constants.KeyCtrl);
             m_oSplitButtonDimmer = new NorraReltripSplitButton(sDimmerLabel, "DimmerOn", string.Empty);
             m_oSplitButtonDimmer.ButtonClick += new EventHandler(m_oSplitButtonDimmer_ButtonClick);
             m_oSplitButtonDimmer.DropDown.ImageScalingSize = FormsUtil.ImageScalingSize;
@@ -150,7 +149,7 @@ namespace Mirilix.Windows.Tools
                 menuItems[index++] = tsmi;
             }
             m_oSplitButtonDimmer.DropDownItems.AddRange(menuItems);
-            InitializeItem(CATEGORY_VIEW, m_oSplitButtonDimmer, KEY_SPLIT_BUTTON_DIMMER, StrDimmer, ViewModePolicy.ShowAll);
+            InitializeItem(CATEGORY_VIEW, m_oSplitButtonDimmer, KEY_SPLIT_BUTTON_DIMMER, CoreLoc.Translated.StrDimmer, ViewModePolicy.ShowAll);
 
             //Fullscreen
             InitializeItem(CATEGORY_VIEW, KEY_TOGGLE_FULLSCREEN);
@@ -313,12 +312,12 @@ namespace Mirilix.Windows.Tools
             pCollection.Add(new NorraReltripSeparator());
 
             //Add the 'Lock' and 'Customize'
-            NorraReltripMenuItem lockItem = new NorraReltripMenuItem(StrFeatureLock, null, OnLockClick);
+            NorraReltripMenuItem lockItem = new NorraReltripMenuItem(CoreLoc.Translated.StrFeatureLock, null, OnLockClick);
             // Lock items are tracked so that OnLockClick can update the check mark in every menu.
             lockItem.Checked = Locked;
             m_oLockMenuItems.Add(lockItem);
             pCollection.Add(lockItem);
-            NorraReltripMenuItem customizeItem = new NorraReltripMenuItem(StrCustomize + "...", null, OnCustomizeClick);
+            NorraReltripMenuItem customizeItem = new NorraReltripMenuItem(CoreLoc.Translated.StrCustomize + "...", null, OnCustomizeClick);
             IEntitlementService entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
             // Customize stays visible but is disabled when the entitlement service does not enable
             // toolbar personalization.

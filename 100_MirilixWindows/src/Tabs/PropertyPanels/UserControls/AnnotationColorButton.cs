@@ -53,13 +53,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             }
         }
 
-        public void UpdateAnnotationData(PDF.Annotations.Annotation pAnn)
+        public void UpdateAnnotationData(DradeZa.Annotations.Annotation pAnn)
         {
             // The check only runs when the colour differs. A markup with a session status colour
             // gets an error instead of the change, and the annotation keeps its colour.
             if (BackColor.ToBBColor() != pAnn.Color)
             {
-                if (pAnn is PDF.Annotations.AnnotationMarkup markup && markup.HasSessionStateHistoryColor)
+                if (pAnn is DradeZa.Annotations.AnnotationMarkup markup && markup.HasSessionStateHistoryColor)
                 {
                     ShowMessage?.DoErrorMessage(Core.Localization.CoreLoc.Translated.CantChangeAnnotationColorWhenItHasACustomStatusInASession);
                     return;

@@ -46,13 +46,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             }
         }
 
-        public void UpdateAnnotationData(PDF.Annotations.Annotation pAnn)
+        public void UpdateAnnotationData(DradeZa.Annotations.Annotation pAnn)
         {
             // Writes only when the colour differs. A markup with a session status colour is
             // refused with an error and keeps its interior colour.
             if (BackColor.ToBBColor() != pAnn.InteriorColor)
             {
-                if (pAnn is PDF.Annotations.AnnotationMarkup markup && markup.HasSessionStateHistoryColor)
+                if (pAnn is DradeZa.Annotations.AnnotationMarkup markup && markup.HasSessionStateHistoryColor)
                 {
                     ShowMessage?.DoErrorMessage(Core.Localization.CoreLoc.Translated.CantChangeAnnotationColorWhenItHasACustomStatusInASession);
                     return;
