@@ -57,7 +57,7 @@ namespace Mirilix.Windows.Tabs
 
 				foreach (BBPointF pCenter in m_oActiveCountHash[pPage])
 				{
-					AnnotationMeasureCount pNewAnno = pPage.Annotations.Add(AnnotationTypeEnu.typeMeasureCount, null) as AnnotationMeasureCount;
+					AnnotationMeasureCount pNewAnno = pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null) as AnnotationMeasureCount;
 					if (pCountData != null) pNewAnno?.SetData(pCountData, false, false);
 					if (pNewAnno == null) continue;
 					pNewAnno.Center = pCenter;
@@ -340,7 +340,7 @@ namespace Mirilix.Windows.Tabs
 				}
 			}
 
-			((IRefreshView)Redline.Core).DoViewRefresh(pProcessDocuments, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.ALL);
+			((IRefreshView)Redline.Core).DoViewRefresh(pProcessDocuments, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.All);
 			#endregion PrePopulation and initial checks (verifying you can do the job)
 
 			#region Warnings when done

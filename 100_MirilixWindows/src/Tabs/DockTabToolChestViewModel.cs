@@ -2149,7 +2149,7 @@ namespace Mirilix.Windows.Tabs
 
                 case "EditFreeTextContent":
                     AnnotationFreeText freeText = InputManager.CurrentInputAnnotation as AnnotationFreeText;
-                    if (freeText != null && freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Typewriter)
+                    if (freeText != null && freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)
                     {
                         isFreeText = true;
                     }
@@ -2187,13 +2187,13 @@ namespace Mirilix.Windows.Tabs
             String freeTextKey = null;
             switch (itemFreeText.FreeTextType)
             {
-                case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                     freeTextKey = "AddCallout";
                     break;
-                case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                     freeTextKey = "AddTypewriter";
                     break;
-                case AnnotationFreeText.FreeTextTypeEnu.Flag:
+                case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                     freeTextKey = "AddFlag";
                     break;
                 case AnnotationFreeText.FreeTextTypeEnu.FreeText:

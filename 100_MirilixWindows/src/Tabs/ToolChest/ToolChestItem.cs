@@ -603,7 +603,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                             pGraphics.SmoothingMode = tempSmoothing;
                         });
 
-                        using (APDFGraphics gr = APDFGraphics.FromImage(new PDFBitmapGDI(bmp), APDFGraphicsType.None, 1f))
+                        using (APDFGraphics gr = APDFGraphics.FromImage(new PDFBitmapGDI(bmp), APDFGraphicsType.Normal, 1f))
                         {
                             // Images from AnnotationImages may be shared, so each one is locked
                             // while it is drawn.
@@ -673,8 +673,8 @@ namespace Mirilix.Windows.Tabs.ToolChest
                     // it and the tool icon in the bottom-right corner.
                     if (this.PrimaryAnnotation is AnnotationMeasureCount)
                     {
-                        var newBmp = new PDFBitmapGDI(box.Width, box.Height, PDFPixelFormat.Format32bitARGB);
-                        using (APDFGraphics pdfGraphics = APDFGraphics.FromImage(newBmp, APDFGraphicsType.None, 1f))
+                        var newBmp = new PDFBitmapGDI(box.Width, box.Height, PDFPixelFormat.Format32bppArgb);
+                        using (APDFGraphics pdfGraphics = APDFGraphics.FromImage(newBmp, APDFGraphicsType.Normal, 1f))
                         {
                             pdfGraphics.DrawRenderSurface(new PDFBitmapGDI(bmp),
                                 (newBmp.Width - bmp.Width) / 2,

@@ -38,12 +38,12 @@ namespace Mirilix.Windows.Tabs.ToolChest
         {
             m_oToolSetItemModel = pToolSetItemModel;
             m_bEnabled = true;
-            m_eStyle = SequenceStyle.Arabic;
+            m_eStyle = SequenceStyle.Number;
             m_sPrefix = string.Empty;
             m_sSuffix = string.Empty;
             m_iStart = 1;
             m_iIncrement = 1;
-            m_eResetMode = SequenceResetModeEnum.DocumentOnly;
+            m_eResetMode = SequenceResetModeEnum.Document;
             m_bRenumber = true;
             m_sID = null;
             m_oDisplayCopyItem = null;
@@ -306,7 +306,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             }
             else
             {
-                m_eResetMode = SequenceResetModeEnum.DocumentOnly;
+                m_eResetMode = SequenceResetModeEnum.Document;
             }
 
 			XElement oRenumber = pXel.Element("Renumber");
@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             }
             else
             {
-                m_eResetMode = SequenceResetModeEnum.DocumentOnly;
+                m_eResetMode = SequenceResetModeEnum.Document;
             }
 
 			XmlNode oRenumber = pNode.SelectSingleNode("Renumber");
@@ -519,7 +519,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
 			// Page-only numbering is looked up per page. This path reports false even if the page
 			// lookup changes Active.
-			if (m_eResetMode == SequenceResetModeEnum.PageOnly)
+			if (m_eResetMode == SequenceResetModeEnum.Page)
 			{
 				UpdatePage(pDocumentContext);
 				return false;
@@ -564,7 +564,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 return;
             }
 
-            if (m_eResetMode == SequenceResetModeEnum.DocumentOnly)
+            if (m_eResetMode == SequenceResetModeEnum.Document)
             {
                 return;
             }

@@ -158,7 +158,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 								{
 							Mirilix.Types.Core.SequenceStyle.RomanSmall => "RomanSmall",
 							Mirilix.Types.Core.SequenceStyle.LetterSmall => "LetterSmall",
-							Mirilix.Types.Core.SequenceStyle.Numbers => "Number",
+							Mirilix.Types.Core.SequenceStyle.Number => "Number",
 							Mirilix.Types.Core.SequenceStyle.RomanBig => "RomanBig",
 							Mirilix.Types.Core.SequenceStyle.LetterBig => "LetterBig",
 							Mirilix.Types.Core.SequenceStyle.None => "None",
@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 			}
 			if (value == "Number")
 			{
-				return Mirilix.Types.Core.SequenceStyle.Numbers;
+				return Mirilix.Types.Core.SequenceStyle.Number;
 			}
 			if (value == "RomanBig")
 			{

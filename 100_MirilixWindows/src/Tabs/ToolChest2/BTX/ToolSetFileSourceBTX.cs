@@ -1157,7 +1157,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
                     {
                         case BBFileAccessResult.Success:
                             break;
-                        case BBFileAccessResult.DirectoryNotFound:
+                        case BBFileAccessResult.DirNotFound:
                             _toolSet.ToolSetManager.MessageManager?.DoErrorMessage(string.Format(CoreLoc.Translated.StrFormatDirectoryNotFound, _toolSet.FilePath));
                             return false;
                         case BBFileAccessResult.Fail:
