@@ -55,6 +55,9 @@ namespace Mirilix.Windows.Tabs
     using AnnEventEnum = Mirilix.Framework.Support.Annotations.AnnEventEnum;
     using ICollapsePanelContainer = Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer;
     using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+    using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
+    using TLSubItemTextbox = Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox;
+    using TLSubItemCheckbox = Mirilix.Utilities.GUI.TreeListView.TLSubItemCheckbox;
 
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {

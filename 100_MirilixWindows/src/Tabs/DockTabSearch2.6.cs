@@ -41,6 +41,7 @@ namespace Mirilix.Windows.Tabs
     using Mirilix.Framework.Dock;
     using TLView = Mirilix.Utilities.GUI.TreeListView.TLView;
     using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+    using TLColumn = Mirilix.Utilities.GUI.TreeListView.TLColumn;
     /// <remarks>
     /// Communicate with the SearchManager for multi-file searching.
     /// </remarks>
