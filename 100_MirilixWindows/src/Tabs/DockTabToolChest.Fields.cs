@@ -226,5 +226,56 @@ namespace Mirilix.Windows.Tabs
         {
             m_bContextMenuActive = false;
         }
+
+        /// <summary>
+        /// True while an item's properties-mode interaction is being switched, and while a free text
+        /// item is placed or edited in sticky fashion (as the view model's IsPropertiesMode).
+        /// </summary>
+        public bool IsPropertiesMode
+        {
+            get { return m_bPropertiesJustSelected || IsFreeTextSticky(); }
+        }
+
+        /// <summary>
+        /// True when the current mode keeps placing the selected free text item, by the same rules
+        /// as the view model's: typewriter placing and typewriter content editing count without
+        /// sticky mode, the other free text modes only in it, and an item in addInstance mode never.
+        /// </summary>
+        private bool IsFreeTextSticky()
+        {
+            string currentKey = _inputManager.CurrentInteraction.Key;
+            bool isFreeText = currentKey == "AddTypewriter"
+                || (currentKey == "EditFreeTextContent" && (_inputManager.CurrentInputAnnotation as DradeZa.Annotations.AnnotationFreeText)?.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter);
+            if (!isFreeText && !_inputManager.StickyInterractionMode)
+            {
+                return false;
+            }
+
+            ToolChestItem item = SelectedItem;
+            if (item == null || item.DisplayMode == ToolChestItemDisplayMode.addInstance)
+            {
+                return false;
+            }
+            if (!(item.PrimaryAnnotation is DradeZa.Annotations.AnnotationFreeText itemFreeText))
+            {
+                return false;
+            }
+            if (currentKey == "EditFreeTextContent")
+            {
+                return true;
+            }
+
+            switch (itemFreeText.FreeTextType)
+            {
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
+                    return currentKey == "AddCallout";
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
+                    return currentKey == "AddTypewriter";
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
+                    return currentKey == "AddFlag";
+                default:
+                    return currentKey == "AddFreeText";
+            }
+        }
     }
 }
