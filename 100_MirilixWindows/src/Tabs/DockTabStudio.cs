@@ -7,6 +7,8 @@ using Mirilix.Windows.Dock;
 
 namespace Mirilix.Windows.Tabs
 {
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+
     /// <summary>
     /// Hosts the WPF DockTabStudioView; exposes its StudioPanel and view model so the dock can
     /// forward open events and user settings.
