@@ -486,6 +486,15 @@ namespace Mirilix.Windows.Tabs
         }
 
         /// <summary>
+        /// Keeps the tool strip over the results' parent node row, indented three tree levels, when
+        /// the list scrolls.
+        /// </summary>
+        private void toolStrip_OnVorHScroll()
+        {
+            toolStrip.Location = new Point(_parentNode.Rectangle.X + tlView.StandardTreeOffset * 3, _parentNode.Rectangle.Y);
+        }
+
+        /// <summary>
         /// Refreshes only when a document context is active; otherwise the panel keeps the display
         /// it already has.
         /// </summary>

@@ -621,7 +621,7 @@ namespace Mirilix.Windows.Tools
 				{
 					string sFileName = System.IO.Path.GetFileName(sStampName);
 
-					Documents.DocumentOpenResultEnu eOpenResult = Documents.DocumentOpenResultEnu.Unknown;
+					Documents.DocumentOpenResultEnu eOpenResult = Documents.DocumentOpenResultEnu.l_Unknown;
 					// We need to first see if the document is password protected
 					// before copying it into the stamp folder.
 					try
@@ -631,7 +631,7 @@ namespace Mirilix.Windows.Tools
 						Document oDoc = oDocs.Open(sStampName, true, out eOpenResult, null, default(CancellationToken), true);
 						if (oDoc == null || eOpenResult != Documents.DocumentOpenResultEnu.Success)
 						{
-							if (eOpenResult == Documents.DocumentOpenResultEnu.LoadPasswordFail)
+							if (eOpenResult == Documents.DocumentOpenResultEnu.PasswordFailure)
 							{
 								bProtected = true;
 								PDFUtil.Report.Err("Import Stamps", string.Format(CoreLoc.Translated.ErrStrStampFileProtected, sFileName));

@@ -897,7 +897,7 @@ namespace Mirilix.Windows.Tabs.Search
                                     oDoc = oResultDoc.OpenDocument(out oResult);
                                     // Any open result other than success skips the file silently.
                                     // Its entry stays in m_oResults with no results.
-                                    if (oResult != DocumentOpenResultEnu.OpenSucceeded)
+                                    if (oResult != DocumentOpenResultEnu.Success)
                                     {
                                         continue;
                                     }
