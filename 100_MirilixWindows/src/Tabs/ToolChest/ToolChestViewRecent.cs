@@ -21,6 +21,8 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+
     public class ToolChestViewRecent : ToolChestView
     {
         ToolChestRow m_oTCRRecents;
