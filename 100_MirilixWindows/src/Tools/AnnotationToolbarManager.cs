@@ -71,6 +71,7 @@ namespace Mirilix.Windows.Tools
 	using Constants = Mirilix.Framework.Constants;
 	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 	using MeasureCountStyleEnum = Mirilix.Types.Core.Enums.MeasureCountStyleEnum;
+	using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.AnnotationRenderServiceRequest;
 
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.
