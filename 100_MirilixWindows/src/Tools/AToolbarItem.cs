@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Util;
@@ -38,6 +40,15 @@ namespace Mirilix.Windows.Tools
         }
 
         internal virtual string Text { get; set; }
+
+        /// <summary>
+        /// The items built from this entry, by toolbar; an entry that keeps no record of the items it
+        /// builds lists none.
+        /// </summary>
+        internal virtual IEnumerable<KeyValuePair<Toolbar, ToolStripItem>> TItems
+        {
+            get { return Enumerable.Empty<KeyValuePair<Toolbar, ToolStripItem>>(); }
+        }
 
         internal AToolbarItem(string pCategory, string pKey)
         {

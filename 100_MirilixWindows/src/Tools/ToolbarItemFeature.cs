@@ -78,6 +78,11 @@ namespace Mirilix.Windows.Tools
            get { return m_oFeature.Image; }
        }
         public string ImageName { get { return m_oFeature.ImageName; } }
+
+       internal override IEnumerable<KeyValuePair<Toolbar, ToolStripItem>> TItems
+       {
+           get { return m_oItems ?? new Dictionary<Toolbar, ToolStripItem>(); }
+       }
        #endregion
 
 
