@@ -3000,7 +3000,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 // column.
                 m_oColumns[2].Draw(g, pToolChestItem.SelectBox.ToGDI(), pOffset, CoreLoc.Translated.StrUnsupportedTool, this.Theme);
             }
-            else if (!pAnnMarkup.IsMeasure || pToolChestItem.DisplayMode == MeasureDisplayEnu.NotShown)
+            else if (!pAnnMarkup.IsMeasure || pToolChestItem.DisplayMode == ToolChestItemDisplayMode.drawing)
             {
                 if (pToolChestItem.EditDetail != ToolChestItemEditDetailsEnum.Comment)
                 {
