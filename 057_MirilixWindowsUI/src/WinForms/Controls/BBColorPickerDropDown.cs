@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Drawing;
-using UIElement = System.Windows.UIElement;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.UI.WPF.Controls;
 
+using UIElement = System.Windows.UIElement;
 using WPFColor = System.Windows.Media.Color;
 
 namespace Mirilix.Windows.UI.WinForms.Controls
