@@ -39,6 +39,7 @@ namespace Mirilix.Windows.Tabs
 	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 	using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
 	using Redline = Mirilix.Framework.Redline;
+	using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
 	{
@@ -56,7 +57,7 @@ namespace Mirilix.Windows.Tabs
 
 				foreach (BBPointF pCenter in m_oActiveCountHash[pPage])
 				{
-					AnnotationMeasureCount pNewAnno = pPage.Annotations.Add(AnnotationTypeEnu.typeMeasureCount, null) as AnnotationMeasureCount;
+					AnnotationMeasureCount pNewAnno = pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null) as AnnotationMeasureCount;
 					if (pCountData != null) pNewAnno?.SetData(pCountData, false, false);
 					if (pNewAnno == null) continue;
 					pNewAnno.Center = pCenter;
@@ -339,7 +340,7 @@ namespace Mirilix.Windows.Tabs
 				}
 			}
 
-			((IRefreshView)Redline.Core).DoViewRefresh(pProcessDocuments, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.ALL);
+			((IRefreshView)Redline.Core).DoViewRefresh(pProcessDocuments, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.All);
 			#endregion PrePopulation and initial checks (verifying you can do the job)
 
 			#region Warnings when done

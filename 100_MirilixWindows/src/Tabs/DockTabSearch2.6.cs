@@ -41,6 +41,7 @@ namespace Mirilix.Windows.Tabs
     using Mirilix.Framework.Dock;
     using TLView = Mirilix.Utilities.GUI.TreeListView.TLView;
     using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+    using TLColumn = Mirilix.Utilities.GUI.TreeListView.TLColumn;
     /// <remarks>
     /// Communicate with the SearchManager for multi-file searching.
     /// </remarks>
@@ -482,6 +483,15 @@ namespace Mirilix.Windows.Tabs
         void Instance_SignOutEvent(object sender, EventArgs e)
         {
             ClearResults();
+        }
+
+        /// <summary>
+        /// Keeps the tool strip over the results' parent node row, indented three tree levels, when
+        /// the list scrolls.
+        /// </summary>
+        private void toolStrip_OnVorHScroll()
+        {
+            toolStrip.Location = new Point(_parentNode.Rectangle.X + tlView.StandardTreeOffset * 3, _parentNode.Rectangle.Y);
         }
 
         /// <summary>

@@ -5,6 +5,9 @@ using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.ToolChest;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.Themes.Interfaces;
+using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View.Input;
 using System;
@@ -42,6 +45,52 @@ namespace Mirilix.Windows.Tabs
         private const int TOOLCHEST_REFRESH_INTERVAL = 10;
 
         public const string CATEGORY_TOOLSETS = "ToolSets";
+
+        /// <summary>
+        /// The theme the tab's own fonts and title box follow (the application's).
+        /// </summary>
+        protected ITheme Theme
+        {
+            get { return BBTheme.Theme; }
+        }
+
+        /// <summary>
+        /// The theme the tool chest's items are drawn in, the light theme whatever the application's
+        /// (as the view model's ToolSetItemTheme).
+        /// </summary>
+        public ITheme ChestItemTheme
+        {
+            get { return BBTheme.LightTheme; }
+        }
+
+        /// <summary>
+        /// The item states' fills: the items' focus colour over their background at the theme's
+        /// opacity for the state.
+        /// </summary>
+        public Color ItemHoveringColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.HoverOpacity); }
+        }
+
+        public Color ItemSelectedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedOpacity); }
+        }
+
+        public Color ItemPressedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.PressedOpacity); }
+        }
+
+        public Color ItemSelectedHoverColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedHoverOpacity); }
+        }
+
+        public Color ItemSelectedPressedColor
+        {
+            get { return ChestItemTheme.UIBackgroundColor.CalculateColorBlend(ChestItemTheme.ItemFocusedColor, ChestItemTheme.SelectedPressedOpacity); }
+        }
 
         internal static Font DETAIL_FONT;
         internal static Font DETAIL_HEADER_FONT;
@@ -176,6 +225,57 @@ namespace Mirilix.Windows.Tabs
         private void ResetContextMenuActive()
         {
             m_bContextMenuActive = false;
+        }
+
+        /// <summary>
+        /// True while an item's properties-mode interaction is being switched, and while a free text
+        /// item is placed or edited in sticky fashion (as the view model's IsPropertiesMode).
+        /// </summary>
+        public bool IsPropertiesMode
+        {
+            get { return m_bPropertiesJustSelected || IsFreeTextSticky(); }
+        }
+
+        /// <summary>
+        /// True when the current mode keeps placing the selected free text item, by the same rules
+        /// as the view model's: typewriter placing and typewriter content editing count without
+        /// sticky mode, the other free text modes only in it, and an item in addInstance mode never.
+        /// </summary>
+        private bool IsFreeTextSticky()
+        {
+            string currentKey = _inputManager.CurrentInteraction.Key;
+            bool isFreeText = currentKey == "AddTypewriter"
+                || (currentKey == "EditFreeTextContent" && (_inputManager.CurrentInputAnnotation as DradeZa.Annotations.AnnotationFreeText)?.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter);
+            if (!isFreeText && !_inputManager.StickyInterractionMode)
+            {
+                return false;
+            }
+
+            ToolChestItem item = SelectedItem;
+            if (item == null || item.DisplayMode == ToolChestItemDisplayMode.addInstance)
+            {
+                return false;
+            }
+            if (!(item.PrimaryAnnotation is DradeZa.Annotations.AnnotationFreeText itemFreeText))
+            {
+                return false;
+            }
+            if (currentKey == "EditFreeTextContent")
+            {
+                return true;
+            }
+
+            switch (itemFreeText.FreeTextType)
+            {
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
+                    return currentKey == "AddCallout";
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
+                    return currentKey == "AddTypewriter";
+                case DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
+                    return currentKey == "AddFlag";
+                default:
+                    return currentKey == "AddFreeText";
+            }
         }
     }
 }

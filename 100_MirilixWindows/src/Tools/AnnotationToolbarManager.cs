@@ -70,6 +70,8 @@ namespace Mirilix.Windows.Tools
 	using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
 	using Constants = Mirilix.Framework.Constants;
 	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+	using MeasureCountStyleEnum = Mirilix.Types.Core.Enums.MeasureCountStyleEnum;
+	using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.AnnotationRenderServiceRequest;
 
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.
@@ -620,7 +622,7 @@ namespace Mirilix.Windows.Tools
 				{
 					string sFileName = System.IO.Path.GetFileName(sStampName);
 
-					Documents.DocumentOpenResultEnu eOpenResult = Documents.DocumentOpenResultEnu.Unknown;
+					Documents.DocumentOpenResultEnu eOpenResult = Documents.DocumentOpenResultEnu.l_Unknown;
 					// We need to first see if the document is password protected
 					// before copying it into the stamp folder.
 					try
@@ -630,7 +632,7 @@ namespace Mirilix.Windows.Tools
 						Document oDoc = oDocs.Open(sStampName, true, out eOpenResult, null, default(CancellationToken), true);
 						if (oDoc == null || eOpenResult != Documents.DocumentOpenResultEnu.Success)
 						{
-							if (eOpenResult == Documents.DocumentOpenResultEnu.LoadPasswordFail)
+							if (eOpenResult == Documents.DocumentOpenResultEnu.PasswordFailure)
 							{
 								bProtected = true;
 								PDFUtil.Report.Err("Import Stamps", string.Format(CoreLoc.Translated.ErrStrStampFileProtected, sFileName));
