@@ -36,7 +36,10 @@ namespace Mirilix.Core.Application.MarkupList.Filter
             DateIsNot = 101,
             BeforeDate = 102,
             AfterDate = 103,
-            HasDate = 104
+            HasDate = 104,
+
+            // No date: the range of None, which stands for DateTime.MinValue
+            Blank = None
         }
 
         protected MarkupFilterTestEnum m_eTest;

@@ -1020,7 +1020,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     selectedPages = null;
                 }
-                return new PageRangeDocItemWPF(pDoc, _allowedPageRanges, null, -1, pPageList: selectedPages);
+                return new PageRangeDocItemWPF(pDoc, _allowedPageRanges, null, -1, pCustomPages: selectedPages);
             }
             else
             {

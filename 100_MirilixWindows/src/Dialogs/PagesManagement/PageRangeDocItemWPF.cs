@@ -18,6 +18,8 @@ using Mirilix.Windows.Support.DocumentManagement;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// WPF view model that wraps a PageRangeDocItemCommon. It keeps display text, the page-range
     /// string and the selected drop-down option in step, and raises change notices for the preview.
@@ -50,7 +52,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         #region Construction / Dispose
         
-        public PageRangeDocItemWPF(Document pDoc, PageRangeFlags pAllowedPageRanges, List<Int32> pSelectedPages, Int32 pActivePage, Boolean pShowFolderPath = true, Boolean pOoverridePageRangeFlgFiltering = false, Boolean pIgnoreInvalidPages = true)
+        public PageRangeDocItemWPF(Document pDoc, PageRangeFlags pAllowedPageRanges, List<Int32> pSelectedPages = null, Int32 pActivePage = -1, Boolean pShowFolderPath = true, Boolean pOoverridePageRangeFlgFiltering = false, Boolean pIgnoreInvalidPages = true)
         {
             _overridePageRangeFlgFiltering = pOoverridePageRangeFlgFiltering;
             _docItem = new PageRangeDocItemCommon(pDoc, pAllowedPageRanges, pSelectedPages, pActivePage, pShowFolderPath, null, false, pIgnoreInvalidPages);
@@ -231,7 +233,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     // This will get the hidden options for a Page in Multiselection that is not the current document (thus not available in Redline)
                     // OR if this is not for a Redline multiselection the page ranges doc will indicate an override of page range flags filtering
                     // If this dll isn't loaded the document context will be null as well
-                    if (InMultiselection || (!_overridePageRangeFlgFiltering && RevuComponents.Redline.Core?.FindDocumentContext(_docItem.Document) == null))
+                    if (InMultiselection || (!_overridePageRangeFlgFiltering && Redline.Core?.FindDocumentContext(_docItem.Document) == null))
                         _pageRangeChoices = _docItem.PageRangeOptionsDropDown.PageRangeDropDownOptionsExcludingActiveDocOptions;
                     else
                         _pageRangeChoices = _docItem.PageRangeOptionsDropDown.PageRangeDropDownOptions;

@@ -81,10 +81,10 @@ public class DialogCustomFilterViewModel : WindowViewModel
         _filterValues = new RangeObservableCollection<FilterViewModel>(pItems);
         if (pColumn is MarkupListUserDefinedColumnDefinition markupListUserDefinedColumnDefinition)
         {
-            _columnKey = ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.BSI_COLUMN_ITEM_TYPE_SIMPLE_TEXT) ? "UserText" : 
-                ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.BSI_COLUMN_ITEM_TYPE_CHOICE) ? "UserChoice" :
-                    ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.BSI_COLUMN_ITEM_TYPE_DATE) ? "UserDate" :
-                        ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.BSI_COLUMN_ITEM_TYPE_FORMULA || markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.BSI_COLUMN_ITEM_TYPE_NUMBER) ? "UserNumber" : null))));
+            _columnKey = ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.Text) ? "UserText" : 
+                ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.Choice) ? "UserChoice" :
+                    ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.Date) ? "UserDate" :
+                        ((markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.Formula || markupListUserDefinedColumnDefinition.BSIColumnType == BSIColumnItem.BSIColumnItemType.Number) ? "UserNumber" : null))));
         }
         else
         {
@@ -366,7 +366,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
             FilterCondition.DateRangeEnum.DateIsNot => new FilterCondition(MarkupFilterTestEnum.NotEquals, pCondition.Date1!.Value),
             FilterCondition.DateRangeEnum.BeforeDate => new FilterCondition(MarkupFilterTestEnum.LessThanOrEqual, pCondition.Date1!.Value),
             FilterCondition.DateRangeEnum.AfterDate => new FilterCondition(MarkupFilterTestEnum.GreaterThanOrEqual, pCondition.Date1!.Value),
-            FilterCondition.DateRangeEnum.BLANK => new FilterCondition(MarkupFilterTestEnum.Equals, DateTime.MinValue),
+            FilterCondition.DateRangeEnum.Blank => new FilterCondition(MarkupFilterTestEnum.Equals, DateTime.MinValue),
             FilterCondition.DateRangeEnum.HasDate => new FilterCondition(MarkupFilterTestEnum.GreaterThan, DateTime.MinValue),
             _ => new FilterCondition(MarkupFilterTestEnum.GreaterThanOrEqual, customFilterRuleDateRange.Filter),
         };
@@ -431,7 +431,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
                     SlopeTypeValues = new List<CustomFilterSlopeTypeValue>
                     {
                         new CustomFilterSlopeTypeValue(Mirilix.Types.Core.Enums.SlopeTypeEnum.Pitch, CoreLoc.Translated.StrPitch),
-                        new CustomFilterSlopeTypeValue(Mirilix.Types.Core.Enums.SlopeTypeEnum.Angle, CoreLoc.Translated.StrDegree),
+                        new CustomFilterSlopeTypeValue(Mirilix.Types.Core.Enums.SlopeTypeEnum.Degree, CoreLoc.Translated.StrDegree),
                         new CustomFilterSlopeTypeValue(Mirilix.Types.Core.Enums.SlopeTypeEnum.Grade, CoreLoc.Translated.StrGrade)
                     };
                     return CreateFilterRulesNumber(CustomFilterControl.Slope);
@@ -504,7 +504,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
         // Blank and "has date" choices appear only for user-defined date columns.
         if (_columnKey == "UserDate")
         {
-            list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.BLANK, CoreLoc.Translated.FilterBlank, CustomFilterControl.Empty));
+            list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Blank, CoreLoc.Translated.FilterBlank, CustomFilterControl.Empty));
             list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.HasDate, CoreLoc.Translated.FilterHasDate, CustomFilterControl.Empty));
         }
         list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Today, CoreLoc.Translated.StrToday, CustomFilterControl.Empty));
@@ -582,7 +582,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
                             // DateTime case, or it would load as an IS/AFTER date.
                             if (filterCondition.Value is DateTime dateTime && dateTime == DateTime.MinValue)
                             {
-                                customFilterCondition.SelectRule((filterCondition.Test == MarkupFilterTestEnum.GreaterThan) ? FilterCondition.DateRangeEnum.HasDate : FilterCondition.DateRangeEnum.BLANK);
+                                customFilterCondition.SelectRule((filterCondition.Test == MarkupFilterTestEnum.GreaterThan) ? FilterCondition.DateRangeEnum.HasDate : FilterCondition.DateRangeEnum.Blank);
                                 break;
                             }
                             if (filterCondition.Value is DateTime date)
