@@ -19,7 +19,10 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
-using Redline.Core;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using UniqueID = DradeZa.UniqueID;
+using SplitItem = Mirilix.Framework.Redline.SplitItem;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,9 +87,9 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 		{
 			// The static progress event is unsubscribed on close as well, because Init subscribed
 			// to it for the lifetime of the dialog.
-			Documents.OnProgressDoc -= this.ProgressDoc;
+			Redline.Core.Documents.OnProgressDoc -= this.ProgressDoc;
 
-			this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.Incremental);
+			this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.IncrimentalUpdate);
 			this.RequestClose(BBDialogResult.Cancel);
 		});
 	}
@@ -102,9 +105,9 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 	/// <param name="arg">Unknown argument.</param>
 	protected override void OnCancelExecute(object? arg)
 	{
-		Documents.OnProgressDoc -= this.ProgressDoc;
+		Redline.Core.Documents.OnProgressDoc -= this.ProgressDoc;
 
-		this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.Incremental);
+		this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.IncrimentalUpdate);
 
 		base.OnCancelExecute(arg);
 	}
@@ -549,7 +552,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 			this._dialogProgress.OnProgressCancel += this.ProgressCancel;
 
 			// Set progress tracker
-			Documents.OnProgressDoc += this.ProgressDoc;
+			Redline.Core.Documents.OnProgressDoc += this.ProgressDoc;
 
 			// Read preferences
 			this._splitBy = APreferences.Keg.SplitDocSplitBy;
@@ -647,7 +650,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 	{
 		pDialogProgress.OnProgressProcess -= this.ProcessSplit;
 		pDialogProgress.OnProgressCancel -= this.ProgressCancel;
-		Documents.OnProgressDoc -= this.ProgressDoc;
+		Redline.Core.Documents.OnProgressDoc -= this.ProgressDoc;
 	}
 
 	private void ProgressDoc(Document pDocument, float pProgress, int pProgressID)
@@ -855,7 +858,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 		// dialog stays open.
 		if (this._DMSFolder is not null && this._DMSFolder.DMS.WorkingOffline)
 		{
-			this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrSplitingDocumentsWorkingOffLine, AlertButtons.OK, AlertIcons.Warning);
+			this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrSplitingDocumentsWorkingOffLine, AlertButtons.Ok, AlertIcons.Warning);
 
 			this.FinishSplitProcessing(false, false, null);
 
@@ -900,7 +903,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 					if (DMSFolderForSubFolder is null)
 					{
 						var subDirDMSFolderCreationErrorMessage = string.Format(CoreLoc.Translated.ErrCreatingDMSSubFolder, subFolderName, this._DMSFolder.Path);
-						this.DialogService.ShowAlert(this.Title, subDirDMSFolderCreationErrorMessage, AlertButtons.OK, AlertIcons.Warning);
+						this.DialogService.ShowAlert(this.Title, subDirDMSFolderCreationErrorMessage, AlertButtons.Ok, AlertIcons.Warning);
 						this.FinishSplitProcessing(false, false, dmsCheckInToken);
 						return;
 					}
@@ -1064,7 +1067,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 						{
 							string pKeyValues = string.Format(CoreLoc.Translated.StrCannotCheckOutFileForEdits, fullPath);
 
-							var userResult = this.DialogService.ShowAlert(this.Title, pKeyValues, AlertButtons.OKCancel, AlertIcons.Question);
+							var userResult = this.DialogService.ShowAlert(this.Title, pKeyValues, AlertButtons.OkCancel, AlertIcons.Question);
 
 							if (userResult == BBDialogResult.OK)
 							{
@@ -1129,7 +1132,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 			}
 
 			// Notify user that we will invalidate one or more document certifications, offer option to proceed.
-			if (hasCertifiedWhileNotExtractingAllPages && this.DialogService.ShowAlert(CoreLoc.Translated.MsgClearSignatures, CoreLoc.Translated.MsgClearSignatureQuestion, AlertButtons.OKCancel, AlertIcons.Question) != BBDialogResult.OK)
+			if (hasCertifiedWhileNotExtractingAllPages && this.DialogService.ShowAlert(CoreLoc.Translated.MsgClearSignatures, CoreLoc.Translated.MsgClearSignatureQuestion, AlertButtons.OkCancel, AlertIcons.Question) != BBDialogResult.OK)
 			{
 				this.FinishSplitProcessing(false, false, dmsCheckInToken);
 				return;
@@ -1148,7 +1151,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 
 			if (filterInvalidFileNameCharacters)
 			{
-				DialogShowAgainManager.ShowDialog(
+				Redline.Core.DialogShowAgainManager.ShowDialog(
 					DialogQuestion.DialogQuestionEnum.OK, 
 					DialogMessage.DialogMessageEnum.Warn, 
 					CoreLoc.Translated.StrSplitDocumentComplete, 
@@ -1174,11 +1177,11 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 			// says.
 			if (this._userCancel)
 			{
-				this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.Incremental);
+				this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.IncrimentalUpdate);
 			}
 			else
 			{
-				this.FilesViewModel.Close(pSaveDocs, pCheckInToken, Document.SaveTypeEnum.Incremental);
+				this.FilesViewModel.Close(pSaveDocs, pCheckInToken, Document.SaveTypeEnum.IncrimentalUpdate);
 			}
 
 			this.RequestClose(pSaveDocs ? BBDialogResult.OK : BBDialogResult.Cancel);
