@@ -257,7 +257,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     _stampPositionX = value;
                     RaisePropertyChanged(nameof(StampPositionX));
-                    _stampX = UnitsManager.ConvertUnitsToPoints((float) _stampPositionX);
+                    _stampX = Redline.Core.UnitsManager.ConvertUnitsToPoints((float) _stampPositionX);
                 }
             }
         }
@@ -273,7 +273,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     _stampPositionY = value;
                     RaisePropertyChanged(nameof(StampPositionY));
                     // The same conversion as the X setter, giving _stampY in points.
-                    _stampY = UnitsManager.ConvertUnitsToPoints((float) _stampPositionY);
+                    _stampY = Redline.Core.UnitsManager.ConvertUnitsToPoints((float) _stampPositionY);
                 }
             }
         }
@@ -728,7 +728,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             float lValue = pValue;
             if (pConvertToPoints)
             {
-                lValue = UnitsManager.ConvertUnitsToPoints(pValue);
+                lValue = Redline.Core.UnitsManager.ConvertUnitsToPoints(pValue);
                 if (pIsX)
                 {
                     _stampX = lValue;
@@ -738,7 +738,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     _stampY = lValue;
                 }
             }
-            lValue = UnitsManager.ConvertPointsToUnits(pValue);
+            lValue = Redline.Core.UnitsManager.ConvertPointsToUnits(pValue);
             if (pIsX)
             {
                 StampPositionX = (decimal)lValue;

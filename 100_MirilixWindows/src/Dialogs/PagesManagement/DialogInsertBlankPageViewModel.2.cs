@@ -296,16 +296,16 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 if (PageOrientationLandscape)
                 {
-                    return UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageHeight);
+                    return Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageHeight);
                 }
 
-                return UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageWidth);
+                return Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageWidth);
             }
             // Only PageWidth is raised. In landscape the setter writes to the height field, and
             // the binding still shows the right value.
             set
             {
-                var inPoints = UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, value);
+                var inPoints = Redline.Core.UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, value);
 
                 if (PageOrientationLandscape)
                 {
@@ -326,15 +326,15 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 if (PageOrientationLandscape)
                 {
-                    return UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageWidth);
+                    return Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageWidth);
                 }
 
-                return UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageHeight);
+                return Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, _selectedPageHeight);
             }
 
             set
             {
-                var inPoints = UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, value);
+                var inPoints = Redline.Core.UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, value);
 
                 if (PageOrientationLandscape)
                 {
@@ -357,8 +357,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         {
             get
             {
-                 var converted  = UnitsManager.ConvertUnitsToPoints(UnitsEnu.INCH, MIN_PAGE_LENGTH_INCH);
-                 return Convert.ToDecimal(UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, converted));
+                 var converted  = Redline.Core.UnitsManager.ConvertUnitsToPoints(UnitsEnu.Inches, MIN_PAGE_LENGTH_INCH);
+                 return Convert.ToDecimal(Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, converted));
             }
         }
 
@@ -366,8 +366,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         {
             get
             {
-                var converted = UnitsManager.ConvertUnitsToPoints(UnitsEnu.INCH, MAX_PAGE_LENGTH_INCH);
-                return Convert.ToDecimal(UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, converted));
+                var converted = Redline.Core.UnitsManager.ConvertUnitsToPoints(UnitsEnu.Inches, MAX_PAGE_LENGTH_INCH);
+                return Convert.ToDecimal(Redline.Core.UnitsManager.ConvertPointsToUnits(LengthUnitSelected.Unit, converted));
             }
         }
 
@@ -394,8 +394,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
                 // The displayed value is converted back to points and then to inches, because
                 // ApplyInsert*Pages expects inches. For example, 612 pt / 72 = 8.5.
-                float pageWidth = UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, this.PageWidth) / Constants.PointsPerInch;
-                float pageHeight = UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, this.PageHeight) / Constants.PointsPerInch;
+                float pageWidth = Redline.Core.UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, this.PageWidth) / Constants.PointsPerInch;
+                float pageHeight = Redline.Core.UnitsManager.ConvertUnitsToPoints(LengthUnitSelected.Unit, this.PageHeight) / Constants.PointsPerInch;
 
                 // The "*" prefix marks the transaction name for the new-document case.
                 // TransactionEnd is in finally so the document is never left with an open
@@ -687,11 +687,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 || templateName.Contains("Executive") || templateName.Contains("Ledger")
                 || templateName.Contains("Tabloid"))
             {
-                SetLengthUnit(UnitsEnu.INCH);
+                SetLengthUnit(UnitsEnu.Inches);
             }
             else if (templateName.Contains("MM"))
             {
-                SetLengthUnit(UnitsEnu.MM);
+                SetLengthUnit(UnitsEnu.Millimeters);
             }
         }
 
