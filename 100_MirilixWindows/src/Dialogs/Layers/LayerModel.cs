@@ -142,7 +142,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     this._offsetHorizontalStart = DocumentLayerItem.OffsetHorizontalStartEnum.Center;
                     // If the active page index is past the end of the document, the selection is
                     // cleared so that later page lookups by ActivePageIndex do not fail.
-                    if (this.Document != null && this.Document.DocCatalog.Pages.Count <= this.DocItem.ActivePageIndex)
+                    if (this.Document != null && this.Document.DocCatalog.Pages.Count <= this.ActivePageIndex)
                     {
                         this.DocItem.UpdateSelection(string.Empty, true);
                     }
@@ -561,7 +561,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         {
             if (this.ScaleType == DocumentLayerItem.ScaleTypeEnum.RelativeToTarget)
             {
-                Page basePage = this.Document.DocCatalog.Pages[this.DocItem.ActivePageIndex];
+                Page basePage = this.Document.DocCatalog.Pages[this.ActivePageIndex];
                 float xScaleFactor = pPageWidth / basePage.Width;
                 float yScaleFactor = pPageHeight / basePage.Height;
                 // The smaller ratio is used, so the page fits within the base page on both axes.
@@ -602,7 +602,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                         break;
                     case DocumentLayerItem.ScaleTypeEnum.RelativeToTarget:
                         {
-                            Page basePage = this.Document.DocCatalog.Pages[this.DocItem.ActivePageIndex];
+                            Page basePage = this.Document.DocCatalog.Pages[this.ActivePageIndex];
                             float xScale = pPageWidth / basePage.Width;
                             float yScale = pPageHeight / basePage.Height;
                             if (xScale > yScale)

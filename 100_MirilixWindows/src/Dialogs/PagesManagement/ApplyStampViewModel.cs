@@ -21,6 +21,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.View;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -19,6 +19,7 @@ using DradeZa.Util;
 using Mirilix.Core.Utilities.Dependencies;
 using System.IO;
 using UniqueID = DradeZa.UniqueID;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

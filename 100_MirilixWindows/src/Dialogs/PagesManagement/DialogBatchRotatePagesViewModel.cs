@@ -11,6 +11,7 @@ using Mirilix.Windows.DMS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -36,7 +36,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
-using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -24,6 +24,7 @@ using Mirilix.Windows.View;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Framework.Dialogs;
 using UniqueID = DradeZa.UniqueID;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

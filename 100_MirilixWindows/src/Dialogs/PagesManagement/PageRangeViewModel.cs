@@ -14,6 +14,7 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs;
 using Mirilix.Framework.Dialogs.PagesManagement;
 using Mirilix.Framework.Tabs;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -28,11 +28,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
   {
     private static readonly IEnumerable<DropDownItem<RecentFileMaxDaysEnum>> _recentMaxDays = (IEnumerable<DropDownItem<RecentFileMaxDaysEnum>>) new List<DropDownItem<RecentFileMaxDaysEnum>>()
     {
-      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Days30, CoreLoc.Translated.Str30Days),
-      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Days60, CoreLoc.Translated.Str60Days),
-      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Days90, CoreLoc.Translated.Str90Days),
-      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Days120, CoreLoc.Translated.Str120Days),
-      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Days365, CoreLoc.Translated.Str1Year),
+      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum._30Days, CoreLoc.Translated.Str30Days),
+      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum._60Days, CoreLoc.Translated.Str60Days),
+      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum._90Days, CoreLoc.Translated.Str90Days),
+      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum._120Days, CoreLoc.Translated.Str120Days),
+      new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum._365Days, CoreLoc.Translated.Str1Year),
       new DropDownItem<RecentFileMaxDaysEnum>(RecentFileMaxDaysEnum.Forever, CoreLoc.Translated.StrForever)
     };
     /// <summary>

@@ -45,8 +45,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       private static readonly
          IEnumerable<DropDownItem<EdgeSensitivityEnum>> _edgeSensitivity = new List<DropDownItem<EdgeSensitivityEnum>>
          {
-            new DropDownItem<EdgeSensitivityEnum>(EdgeSensitivityEnum.CellNeighborhood4, CoreLoc.Translated.StrCameraResLow),
-            new DropDownItem<EdgeSensitivityEnum>(EdgeSensitivityEnum.LocalStatistics,   CoreLoc.Translated.StrCameraResHigh)
+            new DropDownItem<EdgeSensitivityEnum>(EdgeSensitivityEnum.Low, CoreLoc.Translated.StrCameraResLow),
+            new DropDownItem<EdgeSensitivityEnum>(EdgeSensitivityEnum.High,   CoreLoc.Translated.StrCameraResHigh)
          };
 
       public bool AutomaticallySplitCountMeasurementsBySpace { get; set; }
@@ -168,8 +168,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
          // True maps to the CellNeighborhood4 item. UpdateSettings inverts this exact mapping, so
          // a load followed by a save keeps the stored flag unchanged.
          EdgeSensitivityEnum sensitivity = _rexSettings.Use8CellNeighborhood ?
-             EdgeSensitivityEnum.CellNeighborhood4 :
-             EdgeSensitivityEnum.LocalStatistics;
+             EdgeSensitivityEnum.Low :
+             EdgeSensitivityEnum.High;
 
          SelectedEdgeSensitivity = EdgeSensitivity.SingleOrDefault(x => x.Value == sensitivity);
       }
@@ -213,7 +213,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
          _rexSettings.WallColor = BoundaryColor.ToBBColor();
          _rexSettings.FloorToolScale = GetToolScaleFromBBNumericUpDownValue(FillSize);
          _rexSettings.WallToolScale = GetToolScaleFromBBNumericUpDownValue(BoundarySize);
-         _rexSettings.Use8CellNeighborhood = (SelectedEdgeSensitivity.Value == EdgeSensitivityEnum.CellNeighborhood4);
+         _rexSettings.Use8CellNeighborhood = (SelectedEdgeSensitivity.Value == EdgeSensitivityEnum.Low);
          _rexSettings.FillSpeed = GetFillSpeed(FillSpeed);
 
          // Changes made to _rexSettings go nowhere until this call writes them to the preference

@@ -6,6 +6,10 @@ using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using PresentationTransitionEnum = DradeZa.APreferences.PresentationTransitionEnum;
+    using PresentationDirectionEnum = DradeZa.APreferences.PresentationDirectionEnum;
+    using PresentationMouseEnum = DradeZa.APreferences.PresentationMouseEnum;
+
     public class PreferencePanelPresentationViewModel : WindowViewModel
     {
         /// <summary>
@@ -16,17 +20,17 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
            new List<DropDownItem<PresentationTransitionEnum>>
                                     {
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.None,  CoreLoc.Translated.StrBlendModeNone),
-                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Blinds,CoreLoc.Translated.StrBlinds),
+                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Blind,CoreLoc.Translated.StrBlinds),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Box,CoreLoc.Translated.StrBox),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Comb,CoreLoc.Translated.StrComb),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Cover,CoreLoc.Translated.StrCover),
-                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Dissolve,CoreLoc.Translated.StrDissolve),
+                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Desolve,CoreLoc.Translated.StrDissolve),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Fade,CoreLoc.Translated.StrFade),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Glitter,CoreLoc.Translated.StrGlitter),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Push,CoreLoc.Translated.StrPush),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Random,CoreLoc.Translated.StrRandom),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Replace,CoreLoc.Translated.StrReplace),
-                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.SplitScreen,CoreLoc.Translated.StrFeatureSplitPoly),
+                                        new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Split,CoreLoc.Translated.StrFeatureSplitPoly),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Uncover,CoreLoc.Translated.StrUncover),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.Wipe,CoreLoc.Translated.StrWipe),
                                         new DropDownItem<PresentationTransitionEnum>(PresentationTransitionEnum.ZoomIn,CoreLoc.Translated.StrFeatureZoomIn),
@@ -50,7 +54,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                         new List<DropDownItem<PresentationDirectionEnum>>
                                 {
                                         new DropDownItem<PresentationDirectionEnum>(PresentationDirectionEnum.Horizontal,CoreLoc.Translated.StrDirectionHorizontal),
-                                        new DropDownItem<PresentationDirectionEnum>(PresentationDirectionEnum.Vertical,CoreLoc.Translated.StrDirectionVertical)
+                                        new DropDownItem<PresentationDirectionEnum>(PresentationDirectionEnum.Veritical,CoreLoc.Translated.StrDirectionVertical)
                                 };
 
         private readonly List<DropDownItem<PresentationDirectionEnum>> _directionsInOut =
@@ -99,9 +103,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private readonly List<DropDownItem<PresentationMouseEnum>> _mouseCursorItems =
                                new List<DropDownItem<PresentationMouseEnum>>
                                            {
-                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.AlwaysVisible,CoreLoc.Translated.StrAlwaysVisible),
-                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.AlwaysHide,CoreLoc.Translated.StrAlwaysHide),
-                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.HideAfterDelay, CoreLoc.Translated.StrHideAfterDelay)
+                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.Show,CoreLoc.Translated.StrAlwaysVisible),
+                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.Hide,CoreLoc.Translated.StrAlwaysHide),
+                                                        new DropDownItem<PresentationMouseEnum>(PresentationMouseEnum.DelayHide, CoreLoc.Translated.StrHideAfterDelay)
                                            };
 
         /// <summary>
@@ -231,7 +235,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         {
             switch (PageTransitionSelectedItem.Value)
             {
-                case PresentationTransitionEnum.Blinds:
+                case PresentationTransitionEnum.Blind:
                 case PresentationTransitionEnum.Comb:
                     // The same list instances are handed out each time. The reference comparison
                     // in the DirectionItems setter then raises a change notification only when the
@@ -245,7 +249,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     DirectionEnabled = true;
                     break;
                 
-                case PresentationTransitionEnum.SplitScreen:
+                case PresentationTransitionEnum.Split:
                     DirectionItems = _directionsHorizontalVerticalInOut;
                     DirectionEnabled = true;
                     break;

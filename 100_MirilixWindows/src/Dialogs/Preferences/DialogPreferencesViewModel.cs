@@ -25,6 +25,8 @@ using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.Preferences
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the preferences dialog. It owns one view model per panel, maps panels to
     /// groups and tab positions, and handles search navigation, validation, saving, and XML import
@@ -768,7 +770,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // The group is stored as its member name, and DefaultSelectTab parses it back the next
             // time the dialog opens. Renaming a PreferencePanelGroup member therefore loses the
             // remembered group.
-            PreferenceKegManager.ActivePanel = SelectedPanelGroup.ToString();
+            Redline.Core.PreferenceKegManager.ActivePanel = SelectedPanelGroup.ToString();
         }
 
         /// <summary>
@@ -832,16 +834,16 @@ namespace Mirilix.Windows.Dialogs.Preferences
                 // A result value not listed here falls through with no message.
                 switch (result)
                 {
-                    case PreferenceImportResultEnu.Sucess:
+                    case PreferenceImportResultEnu.Success:
                         // Only a successful import rebuilds the panels. After a version mismatch
                         // or a failure, the panels keep whatever the user has edited so far.
                         ReloadSettings();
                         break;
-                    case PreferenceImportResultEnu.WrongVersion:
+                    case PreferenceImportResultEnu.ErrorNewVersion:
                         this.DialogService.ShowAlert(UtilitiesFactory.Worker.GetBrand().ProductNameShortFormal, CoreLoc.Translated.ErrStrErrorImportingPreferencesWrongVersion, AlertButtons.Ok,
                                                      AlertIcons.Error);
                         break;
-                    case PreferenceImportResultEnu.Failure:
+                    case PreferenceImportResultEnu.ErrorException:
                         this.DialogService.ShowAlert(UtilitiesFactory.Worker.GetBrand().ProductNameShortFormal, CoreLoc.Translated.ErrStrExceptionImportingPreferences, AlertButtons.Ok,
                                                      AlertIcons.Error);
                         break;
@@ -876,8 +878,8 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // Enum.IsDefined with a string matches member names exactly, case included. A stored
             // name that differs in case, or that belonged to a renamed member, falls back to
             // General. ActivePanel holds the group name written by SaveSettings.
-            PreferencePanelGroup panelGroup = Enum.IsDefined(typeof(PreferencePanelGroup), PreferenceKegManager.ActivePanel)
-                ? ((PreferencePanelGroup)Enum.Parse(typeof(PreferencePanelGroup), PreferenceKegManager.ActivePanel))
+            PreferencePanelGroup panelGroup = Enum.IsDefined(typeof(PreferencePanelGroup), Redline.Core.PreferenceKegManager.ActivePanel)
+                ? ((PreferencePanelGroup)Enum.Parse(typeof(PreferencePanelGroup), Redline.Core.PreferenceKegManager.ActivePanel))
                 : PreferencePanelGroup.General;
             // Setting the group also fills SelectedPanels and starts on tab 0.
             SelectedPanelGroup = panelGroup;
