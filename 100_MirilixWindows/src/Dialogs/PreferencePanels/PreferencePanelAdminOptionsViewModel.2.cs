@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using Mirilix.Admin.Library;
 using DradeZa;
 using DradeZa.Util;
-using Redline.Core;
+using VersionUtil = Mirilix.Core.SharedUtilities.VersionUtil;
 using System.Diagnostics;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 
@@ -20,6 +20,8 @@ using Mirilix.Windows.Dialogs.PreferencePanels;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class PreferencePanelAdminOptionsViewModel : WindowViewModel
     {
         #region Fields
@@ -196,7 +198,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             if (saveFileDialogSettingsBackup.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 // We have to flush out everything in preferences and save it to registry/xml before backing it up.
-                PreferenceManager.Save();
+                Redline.Core.PreferenceManager.Save();
 
                 _adminManager.BackupRevuSettings(saveFileDialogSettingsBackup.FileName);
             }
