@@ -26,6 +26,7 @@ using Mirilix.Framework.Dialogs;
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
     using Redline = Mirilix.Framework.Redline;
+    using SplitItem = Mirilix.Framework.Redline.SplitItem;
     using UniqueID = DradeZa.UniqueID;
 
     /// <summary>
@@ -221,7 +222,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     case BBDialogResult.OK:
                         dir = m_oDMSFolder.Path;
                         break;
-                    case BBDialogResult.ClosedForOtherReason:
+                    case BBDialogResult.Retry:
                         var oPaths=DialogService.ShowOpenFolder(null, dir, false);
                         if (oPaths.Result == BBDialogResult.Cancel)
                         {
@@ -284,7 +285,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                     break;
                                 case BBDialogResult.Cancel:
                                     return;
-                                case BBDialogResult.YesAll:
+                                case BBDialogResult.Ignore:
                                     SkipDialogQuestion = true;
                                     break;
                             }
@@ -324,7 +325,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                             m_oDMSFolder = m_oDMSDocument.GetDMSFolder();
                         }
                         break;
-                    case BBDialogResult.ClosedForOtherReason: 
+                    case BBDialogResult.Retry: 
                         var oFilters = new[] {new FileDialogFilter(CoreLoc.Translated.StrPDFFiles, CoreLoc.Regional.StrPDFSuffix) };
                         SaveFileClosedEventArgs tmpEventArgs = null;
                         try
