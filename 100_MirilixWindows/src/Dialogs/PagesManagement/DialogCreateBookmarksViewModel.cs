@@ -193,7 +193,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 var document = pageRangeDocItem.Document;
                 var pages = pageRangeDocItem.Pages;
 
-                document.TransactionStart(CoreLoc.Translated.StrCreateBookmarks, DocTransRebuildEnum.BookmarkList);
+                document.TransactionStart(CoreLoc.Translated.StrCreateBookmarks, DocTransRebuildEnum.Bookmarks);
 
                 try
                 {

@@ -441,7 +441,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 // Deleting pages changes the source, so it runs inside a transaction that is
                 // committed on success and rolled back otherwise, including on an exception.
-                tmpDoc.TransactionStart(CoreLoc.Translated.StrExtractPages, DocTransRebuildEnum.None, null);
+                tmpDoc.TransactionStart(CoreLoc.Translated.StrExtractPages, DocTransRebuildEnum.none, null);
                 try
                 {
                     m_bSuccess = false;

@@ -525,7 +525,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 this.MarkupSet = this._flattenMarkupOptions.MarkupSet;
                 // SelectMarkups needs markups selected in the active document. Without them the
                 // saved choice would match nothing, so All is used.
-                if (this.MarkupSet == FlattenMarkupOptions.MarkupSetEnum.SelectMarkups && !activeAnnots)
+                if (this.MarkupSet == FlattenMarkupOptions.MarkupSetEnum.Selected && !activeAnnots)
                 {
                     this.MarkupSet = FlattenMarkupOptions.MarkupSetEnum.All;
                 }
@@ -695,7 +695,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             this._flattenMarkupOptions.MakeRecoverable = this.AllowMarkupRecovery;
 
             this._flattenMarkupOptions.MarkupSet = this.MarkupSet;
-            if (this.MarkupSet == FlattenMarkupOptions.MarkupSetEnum.SelectMarkups)
+            if (this.MarkupSet == FlattenMarkupOptions.MarkupSetEnum.Selected)
             {
                 // Captured at run time from the active document, which may differ from the one the
                 // dialog was opened for.

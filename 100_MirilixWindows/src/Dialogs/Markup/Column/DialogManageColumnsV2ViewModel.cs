@@ -601,7 +601,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                         // The transaction is ended in finally, even if loading throws.
                         try
                         {
-                            _doc.TransactionStart(CoreLoc.Translated.StrImportUserDefinedColumns, DocTransRebuildEnum.NoRebuild);
+                            _doc.TransactionStart(CoreLoc.Translated.StrImportUserDefinedColumns, DocTransRebuildEnum.none);
                             BSIColumns bSIColumns = _doc.DocCatalog.BSIColumns;
                             if (bSIColumns == null)
                             {
