@@ -184,7 +184,14 @@ namespace DradeZa.Annotations
             Vertex,
             MoveArrow,
             // handle of a group of markups
-            GROUP
+            GROUP,
+            // handles the newer editors read: a curve vertex's anchor, a side's middle, the handle
+            // that adds a vertex, an arc's radius, and the point of a markup being created
+            Anchor,
+            Middle,
+            ADD,
+            Radius,
+            Creating
         }
 
         public enum CursorTypeEnum : byte

@@ -173,7 +173,7 @@ namespace Mirilix.Windows.View.Input
                 // Alpha 192 of 255 keeps the background about three quarters opaque so the page
                 // shows through.
                 PDFGraphicsTypes.IPDFBrush fillBrush = pGraphics.CreateBrush(BBColor.FromArgb(192, SystemColors.ControlDarkDark.ToBBColor()));
-                pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 PDFGraphicsTypes.IPDFGraphicsPath path = pGraphics.CreateGraphicsPathRoundedRectangle(textBackground, TEXT_MARGIN);
                 pGraphics.FillPath(fillBrush, path);
                 path.Dispose();

@@ -187,7 +187,7 @@ namespace Mirilix.Windows.View.Input.Add
 
                     // The graphics state is saved so the dash, colour and width set below do not
                     // reach later drawing.
-                    pGraphics.PushGS(GSCloneEnum.All);
+                    pGraphics.PushGS(GSCloneEnum.Full);
 
                     pGraphics.StrokeColor = G.BBColor.BB_BLUE10;
                     pGraphics.StrokeWidth = fScaleLineWidth;

@@ -35,7 +35,7 @@ namespace Mirilix.Windows.View.Input.Add
     public class AddFreeText : SelectRectangle, IAddAnnotation
     {
         public AddFreeText(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, String pKey, AnnotationFreeText.FreeTextTypeEnu pFreeTextType)
-            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud, false)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9, false)
         {
             m_eFreeTextType = pFreeTextType;
 
@@ -100,7 +100,7 @@ namespace Mirilix.Windows.View.Input.Add
                 return;
             }
 
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
             {
                 //
                 //Starting Rectangle detemination
@@ -135,7 +135,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // in this case our edit box will actually extend outside of the render containers since our font
                 // size is the same as the PDF.  once we fix the bounds checking, we can remove this and just use the
                 // standard inflation.
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
                     return FormsUtil.ScaleUIHiRes(32);
                 }
@@ -151,7 +151,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // For callouts the repaint area also has to cover the leader points and the
                 // relocated text box, which both lie outside the dragged rectangle.
                 Mirilix.Core.Graphics.BBRectangle lUpdateRect = base.InvalidRectangle;
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
                     DocumentCanvas lDocumentCanvas = ActiveDocumentCanvas;
 
@@ -452,7 +452,7 @@ namespace Mirilix.Windows.View.Input.Add
 
                 if (lFreeText != null)
                 {
-                    if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                    if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                     {
                         // Do not remove this.  last time we tried to draw the leg with a different pen width, this caused various attempts to work around the IPDFgraphics pen width as it actually seems to 
                         // handle windows in PDF space, but that's not how the rest of the LC code works.
@@ -561,7 +561,7 @@ namespace Mirilix.Windows.View.Input.Add
                         {
                             return CoreLoc.Translated.StrAddCalloutMsg;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.CalloutCloud:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                         {
                             return CoreLoc.Translated.StrAddCloud9CalloutMsg;
                         }
@@ -620,7 +620,7 @@ namespace Mirilix.Windows.View.Input.Add
                         {
                             return CursorManager.Callout;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.CalloutCloud:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                         {
                             return CursorManager.Callout;
                         }
@@ -822,11 +822,11 @@ namespace Mirilix.Windows.View.Input.Add
             // The selection arrives in screen coordinates. It is snapped in PDF space before it is
             // used as the box rectangle.
             pRect = this.UnitsManager.GetSnapRectanglePDF(lDocCanvas, lDocCanvas.ScreenToPDF(pRect));
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
             {
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
-                    lFreeText = lDocCanvas.DocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.CloudCallout,
+                    lFreeText = lDocCanvas.DocumentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Cloud9Callout,
                         Redline.Core.TempAnnotation as AnnotationFreeText) as AnnotationFreeText;
                 }
                 else
@@ -867,7 +867,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         public override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint, out PDFVectorDataSnapAngle pSnapAngle)
         {
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
             {
                 float lDeltaX = pPoint.X - pStartPoint.X;
                 float lDeltaY = pPoint.Y - pStartPoint.Y;
@@ -892,26 +892,26 @@ namespace Mirilix.Windows.View.Input.Add
 
                 if ((lDeltaX > 0) && (lDeltaY > 0)) // Down and right
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.Diag135;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                     // The averaged delta puts the point on the diagonal. For example, dx=10 and
                     // dy=20 give 15, which becomes (+15,+15).
                     lDeltaMove = (lDeltaX + lDeltaY) / 2;
                 }
                 else if ((lDeltaX < 0) && (lDeltaY > 0)) // Up And Right
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.Diag45;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                     lDeltaMove = (-lDeltaX + lDeltaY) / 2;
                     return new BBPointF(pStartPoint.X - lDeltaMove, pStartPoint.Y + lDeltaMove);
                 }
                 else if ((lDeltaX > 0) && (lDeltaY < 0)) // Down And Left
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.Diag45;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                     lDeltaMove = (lDeltaX - lDeltaY) / 2;
                     return new BBPointF(pStartPoint.X + lDeltaMove, pStartPoint.Y - lDeltaMove);
                 }
                 else // Up and Left
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.Diag135;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                     lDeltaMove = (lDeltaX + lDeltaY) / 2;
                 }
                 //move the point to the snap angle location
@@ -953,9 +953,9 @@ namespace Mirilix.Windows.View.Input.Add
                             lAnnotationTemp.LineEnd = LineEndEnum.OpenArrow;
                             break;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.CalloutCloud:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                         {
-                            lType = AnnotationTypeEnu.CloudCallout;
+                            lType = AnnotationTypeEnu.Cloud9Callout;
                             lAnnotationTemp = Redline.Core.TempPage.Annotations.Add(lType) as AnnotationFreeText;
                             lAnnotationTemp.LineEnd = LineEndEnum.Cloud;
                             break;
@@ -991,7 +991,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // or border set above for these three types.
                 if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.None ||
                     m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout ||
-                    m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                    m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
                     lAnnotationTemp.LineColor = BBColor.Red;
                     lAnnotationTemp.Color = BBColor.Transparent;
@@ -1091,7 +1091,7 @@ namespace Mirilix.Windows.View.Input.Add
             pAnn.RectangleF = pRect;
 
             //If text is a callout then we should rebuild the callout since we adjusted the rectangle
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
             {
                 pAnn.ReanchorCallout();
             }
@@ -1109,7 +1109,7 @@ namespace Mirilix.Windows.View.Input.Add
             }
 
             // the default cloud brush is actually on the cloud brush
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud && Revu.Application.DynamicDefault)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 && Revu.Application.DynamicDefault)
             {
                 // The temp annotation list is reversed so the cloud's default is stored against
                 // the companion cloud annotation. It is reversed back afterwards to restore the
@@ -1149,7 +1149,7 @@ namespace Mirilix.Windows.View.Input.Add
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                             lEditRichText.SetReturnInterractionMode("AddCallout");
                             break;
-                        case AnnotationFreeText.FreeTextTypeEnu.CalloutCloud:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                             lEditRichText.SetReturnInterractionMode("AddCloud9Callout");
                             break;
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:

@@ -21,6 +21,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 namespace Mirilix.Windows.View.Input.Add
 {
     using Redline = Mirilix.Framework.Redline;
+    using ApplicationModel = Mirilix.Revu.Model.Core.ApplicationModel;
     // Replaces AddInk to add tablet support. It is also used for highlighting with tablets.
     // It is different from other interactions in that it commits annotations and uses
     // a different cursor.

@@ -398,7 +398,7 @@ namespace Mirilix.Windows.View.Input.Add
 			AnnotationLine annotationLine = null;
 			switch (m_eLineType)
 			{
-			case AnnotationLine.LineTypeEnum.Line:
+			case AnnotationLine.LineTypeEnum.None:
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Line, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
 			case AnnotationLine.LineTypeEnum.LineDimension:
@@ -577,7 +577,7 @@ namespace Mirilix.Windows.View.Input.Add
 			IPDFBrush brush = pGraphics.CreateBrush(FillColor);
 			switch (m_eLineType)
 			{
-			case AnnotationLine.LineTypeEnum.Line:
+			case AnnotationLine.LineTypeEnum.None:
 				// With a null line type, none of the cases draw anything. Pen and brush are still
 				// disposed.
 				pGraphics.DrawLine(iPDFPen, ScreenStartPoint, ScreenTempPoint);

@@ -269,7 +269,7 @@ namespace Mirilix.Windows.View.Input.Add
             documentContext.ShowBanner = true;
             documentContext.DocumentView.DocumentCanvas.LightRefresh(true);
         }
-        public override void OnBeforeDocumentContextSwitch(IDocumentContextCore pDocumentContextOld, IDocumentContextCore pDocumentContextNew)
+        public override void OnBeforeDocumentContextSwitch(DocumentContext pDocumentContextOld, DocumentContext pDocumentContextNew)
         {
             base.OnBeforeDocumentContextSwitch(pDocumentContextOld, pDocumentContextNew);
             DocumentContext newDC = pDocumentContextNew as DocumentContext;

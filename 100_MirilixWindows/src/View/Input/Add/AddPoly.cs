@@ -164,7 +164,7 @@ namespace Mirilix.Windows.View.Input.Add
                     anno = (context.ActivePage.Annotations.Add(AnnotationTypeEnu.Cloud, TempAnnotation as AnnotationPolygon)) as AnnotationPolygon;
                     break;
                 case PolyTypeEnum.Cloud9:
-                    anno = (context.ActivePage.Annotations.Add(AnnotationTypeEnu.Cloud9, TempAnnotation as AnnotationPolygon)) as AnnotationPolygon;
+                    anno = (context.ActivePage.Annotations.Add(AnnotationTypeEnu.Cloud9Cloud, TempAnnotation as AnnotationPolygon)) as AnnotationPolygon;
                     break;
             }
 
@@ -255,7 +255,7 @@ namespace Mirilix.Windows.View.Input.Add
                 case PolyTypeEnum.Cloud9:
                     if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.PolygonCloud9))
                     {
-                        tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud9, null) as AnnotationPolygon;
+                        tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud9Cloud, null) as AnnotationPolygon;
                         cleaned = true;
                     }
                     break;

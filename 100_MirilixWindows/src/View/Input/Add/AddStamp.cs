@@ -260,7 +260,7 @@ namespace Mirilix.Windows.View.Input.Add
                 return;
             }
 
-            var pStamp = context.ActivePage.Annotations.Add(AnnotationTypeEnu.BRXStamp, Redline.Core.TempAnnotation as AnnotationBRXStamp) as AnnotationBRXStamp;
+            var pStamp = context.ActivePage.Annotations.Add(AnnotationTypeEnu.Stamp, Redline.Core.TempAnnotation as AnnotationBRXStamp) as AnnotationBRXStamp;
             pStamp.RectangleF = pRectangle;
 
             // In sticky mode the file name is set from ActiveStamp on every placement, so repeated
@@ -326,7 +326,7 @@ namespace Mirilix.Windows.View.Input.Add
             // rebuilt straight away so it holds a valid state.
             if (CheckCleanTempAnnotation<AnnotationBRXStamp>())
             {
-                Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.BRXStamp, null);
+                Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp, null);
                 Redline.Core.TempAnnotation.Rebuild();
             }
             

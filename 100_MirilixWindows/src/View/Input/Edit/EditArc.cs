@@ -76,9 +76,9 @@ namespace Mirilix.Windows.View.Input.Edit
         public override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint, out DradeZa.Measurement.Vector.PDFVectorDataSnapAngle pSnapAngle)
         {
 
-            // Snap45 is returned unchanged when there is no active annotation; every other path
-            // overwrites it with Snap180 or Snap270.
-            pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Snap45;
+            // Degree45 is returned unchanged when there is no active annotation; every other path
+            // overwrites it with Degree45 or DegreeMinus45.
+            pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45;
 
             // Only the first active annotation sets the rotation used for snapping, so at least
             // one entry must be present.
@@ -125,15 +125,15 @@ namespace Mirilix.Windows.View.Input.Edit
                 {
                     // and Y is more negative
                     fY = -fMin;
-                    // Equal signs on X and Y report Snap180 and opposite signs report Snap270, so
+                    // Equal signs on X and Y report Degree45 and opposite signs report DegreeMinus45, so
                     // the angle shows which diagonal was taken, not its direction.
-                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Snap180;
+                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45;
                 }
                 else
                 {
                     // and Y is more positive
                     fY = fMin;
-                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Snap270;
+                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45;
                 }
             }
             else
@@ -145,13 +145,13 @@ namespace Mirilix.Windows.View.Input.Edit
                 {
                     // and Y is more negative
                     fY = -fMin;
-                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Snap270;
+                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45;
                 }
                 else
                 {
                     // and Y is more positive
                     fY = fMin;
-                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Snap180;
+                    pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45;
                 }
             }
 
@@ -447,7 +447,7 @@ namespace Mirilix.Windows.View.Input.Edit
                             BBPointF pPointFC2 = pActiveView.PDFToScreen(annArc.ThroughTheAAMatrix(p3));
                             BBPointF pPointFE = pActiveView.PDFToScreen(annArc.ThroughTheAAMatrix(p4));
 
-                            pGraphics.DrawBezier(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.Dark),
+                            pGraphics.DrawBezier(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.DarkGray),
                                 last.X, last.Y, pPointFC1.X, pPointFC1.Y, pPointFC2.X, pPointFC2.Y, pPointFE.X, pPointFE.Y);
 
                             last = pPointFE;
@@ -506,7 +506,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         p1 => { last = p1; },
                         (p2, p3, p4) =>
                         {
-                            pGraphics.DrawBezier(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.Dark),
+                            pGraphics.DrawBezier(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.DarkGray),
                                 last.X, last.Y, p2.X, p2.Y, p3.X, p3.Y, p4.X, p4.Y);
                             last = p4;
                         }
@@ -516,8 +516,8 @@ namespace Mirilix.Windows.View.Input.Edit
                         annArc.HasHatchPattern)
                     {
                         // center
-                        pGraphics.DrawLine(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.Dark), pPointC, arcBuilder.Start);
-                        pGraphics.DrawLine(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.Dark), pPointC, arcBuilder.End);
+                        pGraphics.DrawLine(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.DarkGray), pPointC, arcBuilder.Start);
+                        pGraphics.DrawLine(pGraphics.CreatePen(PDF.PDFGraphics.Rendering.PDFColors.DarkGray), pPointC, arcBuilder.End);
                     }
                 }
             }

@@ -297,7 +297,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // while the text box is in the isTemp doc and give them a pass
             if (pAnnotation2.Document.IsTemp || inputManager.CurrentInteraction.Key == "AddCloud9Callout")
             {
-                isFriendlyPolygon = pAnnPolygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.Normal;
+                isFriendlyPolygon = pAnnPolygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.None;
             }
             else
             {

@@ -42,7 +42,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
         public override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint, out PDFVectorDataSnapAngle pSnapAngle)
         {
-            pSnapAngle = PDFVectorDataSnapAngle.Angle0;
+            pSnapAngle = PDFVectorDataSnapAngle.Degree0;
             
             Annotation pAnnotation = m_oActiveAnnotations[0];
             if (pAnnotation == null)
@@ -58,7 +58,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // from the start becomes (12, -12).
             float iMin = Math.Min(Math.Abs(iTempWidth), Math.Abs(iTempHeight));
 
-            // Same-sign offsets report Angle90 and opposite-sign offsets Angle180, so the snap
+            // Same-sign offsets report Degree45 and opposite-sign offsets DegreeMinus45, so the snap
             // runs along the matching diagonal of the drag.
             if (iTempWidth < 0)
             {
@@ -66,12 +66,12 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (iTempHeight < 0)
                 {
                     iTempHeight = -iMin;
-                    pSnapAngle = PDFVectorDataSnapAngle.Angle90;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
                 else
                 {
                     iTempHeight = iMin;
-                    pSnapAngle = PDFVectorDataSnapAngle.Angle180;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
             }
             else
@@ -80,12 +80,12 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (iTempHeight < 0)
                 {
                     iTempHeight = -iMin;
-                    pSnapAngle = PDFVectorDataSnapAngle.Angle180;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
                 else
                 {
                     iTempHeight = iMin;
-                    pSnapAngle = PDFVectorDataSnapAngle.Angle90;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
             }
 

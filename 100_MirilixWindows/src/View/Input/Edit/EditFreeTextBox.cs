@@ -147,7 +147,7 @@ public class EditFreeTextBox : EditMarkup
         {
             // Partial move only for a straight callout selected alone, or a cloud9 selected alone
             // or in a pair; otherwise the base class moves the selection.
-            if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1 ||
+            if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout && m_oActiveAnnotations.Count == 1 ||
                 m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                 (
                     m_oActiveAnnotations.Count == 2 ||
@@ -302,7 +302,7 @@ public class EditFreeTextBox : EditMarkup
 
         if (isPartialMove)
         {
-            bool validStraightCallout = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1;
+            bool validStraightCallout = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout && m_oActiveAnnotations.Count == 1;
             bool validCloud9 = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                 (m_oActiveAnnotations.Count == 2 || m_oActiveAnnotations.Count == 1);
             if (validStraightCallout || validCloud9)
@@ -412,7 +412,7 @@ public class EditFreeTextBox : EditMarkup
             // Straight-callout special case only applies when exactly one annotation is active.
             AnnotationFreeText oFreeText = (m_oActiveAnnotations != null && m_oActiveAnnotations.Count == 1) ? m_oActiveAnnotations[0] as AnnotationFreeText : null;
 
-            if (oFreeText != null && oFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout)
+            if (oFreeText != null && oFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
             {
                 // A whole-callout move (CTRL or ALT) acts as a multi-select move through the base
                 // class.
@@ -880,7 +880,7 @@ public class EditFreeTextBox : EditMarkup
 
                 // PushGS/PopGS keep the text transform and clip from leaking into the leg drawing
                 // below.
-                pGraphics.PushGS(GSCloneEnum.TextState);
+                pGraphics.PushGS(GSCloneEnum.FullwText);
 
                 using (IPDFBrush pdfBrush = pGraphics.CreateBrush(fillColor))
                 {
@@ -1046,7 +1046,7 @@ public class EditFreeTextBox : EditMarkup
         {
             if (m_oAnnotationFreeText is not null)
             {
-                if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1 ||
+                if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout && m_oActiveAnnotations.Count == 1 ||
                     (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                     (
                         m_oActiveAnnotations.Count == 2 ||

@@ -529,7 +529,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                 PDFSmoothingMode psmOld = pGraphics.SmoothingMode;
                 PDFPixelOffsetMode ppomOld = pGraphics.PixelOffsetMode;
-                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias8x8;
+                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 pGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
                 int iLength = (int)(iTextSize / 2.4);

@@ -95,12 +95,12 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (y < 0)
                 {
                     y = -minVal; //minus sign forces output to be the negative of the input
-                    pSnapAngle = PDFVectorDataSnapAngle.EndPt315;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
                 else
                 {
                     y = minVal;
-                    pSnapAngle = PDFVectorDataSnapAngle.EndPt225;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
             }
             else
@@ -109,12 +109,12 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (y < 0)
                 {
                     y = -minVal; //minus sign forces output to be the negative of the input
-                    pSnapAngle = PDFVectorDataSnapAngle.EndPt225;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
                 else
                 {
                     y = minVal;
-                    pSnapAngle = PDFVectorDataSnapAngle.EndPt315;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
             }
 

@@ -20,6 +20,7 @@ using Mirilix.Framework.Support.Annotations;
 namespace Mirilix.Windows.View.Input.Edit
 {
     using Redline = Mirilix.Framework.Redline;
+    using ApplicationModel = Mirilix.Revu.Model.Core.ApplicationModel;
     /// <summary>
     /// Stylus eraser for ink annotations. The pen plugin erases into cached items, and the changes
     /// are written back to the annotations when the stylus lifts.

@@ -90,7 +90,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 var message = new MessageBoxViewModel(
                     CoreLoc.Translated.StrApplyScaleToViewport,
                                             CoreLoc.Translated.StrSelectRegionToDefineViewport,
-                                            AlertButtons.OK,
+                                            AlertButtons.Ok,
                                             AlertIcons.None,
                                             showDoNotShowAgainButton: true,
                                             image: "AddViewportImage",

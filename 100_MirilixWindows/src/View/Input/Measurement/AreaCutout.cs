@@ -421,7 +421,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					for (int i = 0; i < oPoints.Count; i++)
 						SelectPolyOrRectangle.UpdateGraphicsPathFromPoints(oPoints[i], pDocumentCanvas, oPath);
-					oPath.FillMode = PDFFillMode.Default;
+					oPath.FillMode = PDFFillMode.Alternate;
 
 					pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Zero), oPath);
 					oPath.Dispose();

@@ -49,7 +49,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 		public Calibrate(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, String pKey,
 			IMeasurementCreationContextModel pCreationContextModel)
-			: base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, PDF.Annotations.AnnotationLine.LineTypeEnum.Normal)
+			: base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, PDF.Annotations.AnnotationLine.LineTypeEnum.None)
 		{
 			_measurementCreationContext = pCreationContextModel;
 		}
@@ -151,14 +151,14 @@ namespace Mirilix.Windows.View.Input.Measurement
 
 		#endregion AddMeasurement Members
 
-		protected internal override bool SHIFTDown
+		protected override bool SHIFTDown
 		{
 			// XOR makes the orthogonal snap setting invert SHIFT: with snapping on, holding SHIFT
 			// draws freely.
 			get { return base.SHIFTDown ^ _measurementCreationContext.SnapOrthogonal; }
 		}
 
-		protected internal override void OnSHIFTUp()
+		protected override void OnSHIFTUp()
 		{
 
 			if (!m_bCalibrateDialogShowing)

@@ -162,7 +162,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					// One transaction wraps the corner change and the measure refresh, so an undo
 					// reverts both together.
-					doc.TransactionStart(CoreLoc.Translated.StrEditViewport, DocTransRebuildEnum.PageOnly);
+					doc.TransactionStart(CoreLoc.Translated.StrEditViewport, DocTransRebuildEnum.page);
 
 					viewPort.LowerLeftCorner = new BBPointF(r.X, r.Y);
 					viewPort.UpperRightCorner = new BBPointF(r.X + r.Width, r.Y + r.Height);
@@ -370,7 +370,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			BBPointF ll = pDocumentCanvas.PDFToScreen(viewPort.LowerLeftCorner);
 			BBPointF ur = pDocumentCanvas.PDFToScreen(viewPort.UpperRightCorner);
 
-			pGraphics.PushGS(PDF.PDFGraphics.GSCloneEnum.Colors | PDF.PDFGraphics.GSCloneEnum.Transformation);
+			pGraphics.PushGS(PDF.PDFGraphics.GSCloneEnum.Full);
 			IPDFGraphicsPath rectPath = pGraphics.CreateGraphicsPath();
 			rectPath.AddLine(ll.X, ll.Y, ur.X, ll.Y);
 			rectPath.AddLine(ur.X, ll.Y, ur.X, ur.Y);
@@ -396,7 +396,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			pGraphics.TranslateTransform(x, y);
 			pGraphics.ScaleTransform(fontSize, fontSize);
 
-			FontRenderer.DrawString(pGraphics, pGraphics.CreateBrush(PDFColors.DevicePen), new FontMappedString(viewPort.Name ?? string.Empty, fontCache), fontSize);
+			FontRenderer.DrawString(pGraphics, pGraphics.CreateBrush(PDFColors.Black), new FontMappedString(viewPort.Name ?? string.Empty, fontCache), fontSize);
 			// The offset is in the scaled space (units of fontSize), so 1.15 moves down about 1.15
 			// lines for the ratio text.
 			pGraphics.TranslateTransform(0, 1.15f);
@@ -422,7 +422,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				}
 			}
 
-			FontRenderer.DrawString(pGraphics, pGraphics.CreateBrush(PDFColors.DevicePen), new FontMappedString(displayRatio ?? string.Empty, fontCache), fontSize);
+			FontRenderer.DrawString(pGraphics, pGraphics.CreateBrush(PDFColors.Black), new FontMappedString(displayRatio ?? string.Empty, fontCache), fontSize);
 			// The graphics state is popped before the handles are drawn, so they are neither
 			// clipped to the rectangle nor scaled by the text transform.
 			pGraphics.PopGS();
@@ -436,7 +436,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			if (m_iActiveCorner >= 0 || m_bMoving)
 			{
 				BBRectangleF r = GetActivePDFRectangle();
-				pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.DevicePen), pDocumentCanvas.PDFToScreen(r));
+				pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), pDocumentCanvas.PDFToScreen(r));
 			}
 		}
 

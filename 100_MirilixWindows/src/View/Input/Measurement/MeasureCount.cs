@@ -282,7 +282,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 		/// </summary>
 		/// <param name="pDocumentContextOld"></param>
 		/// <param name="pDocumentContextNew"></param>
-		public override void OnBeforeDocumentContextSwitch(IDocumentContextCore pDocumentContextOld, IDocumentContextCore pDocumentContextNew)
+		public override void OnBeforeDocumentContextSwitch(DocumentContext pDocumentContextOld, DocumentContext pDocumentContextNew)
 		{
 			// Cache so we don't clear it by restoring.
 			var temp = this.m_oCachedTempAnnotation;

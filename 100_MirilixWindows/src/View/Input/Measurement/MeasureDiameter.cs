@@ -171,7 +171,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             // The new markup is added to the live page, using the temp annotation as its template.
             // The cast result is used without a null check.
-            var annotation = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.MeasureCircle,
+            var annotation = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.MeasureDiameter,
                 Redline.Core.TempAnnotation as AnnotationMeasureDiameter) as AnnotationMeasureDiameter;
             // Center and size come from the PDF points the same way as the screen preview, so the
             // stored circle matches what was drawn.
@@ -283,7 +283,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             // TempAnnotation, and the original is then deleted from the temp page.
             if (CheckCleanTempAnnotation<AnnotationMeasureDiameter>())
             {
-                var creationAnnot = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureCircle,
+                var creationAnnot = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureDiameter,
                     (Annotation)null) as AnnotationMeasureDiameter;
 
                 if (creationAnnot != null)
@@ -313,7 +313,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     creationAnnot.Rebuild();
                 }
                 
-                Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureCircle, creationAnnot);
+                Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureDiameter, creationAnnot);
                 ApplyAnnotationValuesChanged = true;
 
                 Redline.Core.TempPage.Annotations.Delete(creationAnnot, false);

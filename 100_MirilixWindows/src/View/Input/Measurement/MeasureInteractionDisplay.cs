@@ -106,6 +106,16 @@ namespace Mirilix.Windows.View.Input.Measurement
             _dataDisplay?.UpdateLabels(index);
         }
 
+        public void UpdateLabels(MeasurementDisplayModeEnum mode)
+        {
+            UpdateLabels((int)mode);
+        }
+
+        public void UpdateLabels(MeasurementViewLabels labels)
+        {
+            UpdateLabels((int)labels);
+        }
+
         public void UpdateData(params string[] data)
         {
             _dataDisplay?.UpdateData(data);

@@ -46,7 +46,7 @@ namespace Mirilix.Windows.View.Input.Measurement
         }
 
         private ArcTracker                        m_oArcTracker;
-        private RadiusTypeEnum                    _radiusType = RadiusTypeEnum.Radius;
+        private RadiusTypeEnum                    _radiusType = RadiusTypeEnum.Center;
         private float _angle;
         private RadiusTypeEnum?                   _forcedRadiusType;
         private readonly IMeasurementCreationContextModel _measurementsCreationContext;
@@ -185,7 +185,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     newAnnotation = Redline.Core.ActivePage.Annotations.Add(AnnotationTypeEnu.MeasureRadius, (Redline.Core.TempAnnotation as AnnotationMeasureRadius)) as AnnotationMeasureRadius;
                     newAnnotation.Angle = _angle;
 
-                    if (_radiusType == RadiusTypeEnum.Radius)
+                    if (_radiusType == RadiusTypeEnum.Center)
                     {
                         newAnnotation.SetRadius(pCenter, pRadius, pAngle1, pAngle2);
                     }
@@ -432,7 +432,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     break;
                 case MeasureDataDisplayCase.SelectWithScale:
                     {
-                        if (_radiusType == RadiusTypeEnum.Radius)
+                        if (_radiusType == RadiusTypeEnum.Center)
                         {
                             switch (m_oArcTracker.Status)
                             {
@@ -501,7 +501,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     // This case exists so there is no gap in shown values on mode switch
                     // mode switch will refresh the screen and reset the m_oArcTracker before 
                     // a new Paint() update can occur
-                    if (_radiusType == RadiusTypeEnum.Radius)
+                    if (_radiusType == RadiusTypeEnum.Center)
                     {
 
                         var pStart = m_oArcTracker.Point1;
@@ -640,7 +640,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 case RadiusTypeEnum.Diameter:
                     scale = revuContext.ActiveScaleModel.FindScaleAt(revuContext.ActiveDocumentContextModel.ActivePageModel, m_oArcTracker.Point1);
                     break;
-                case RadiusTypeEnum.Radius:
+                case RadiusTypeEnum.Center:
                     // For a radius, the scale needs the arc centre. While TryGetMetrics fails, for
                     // example before enough points exist, scale stays null and the formats are
                     // cleared.
@@ -709,7 +709,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
                 // It's vital we swap over to the TempAnnotation's measure after it's created and before we
                 // re-render the snap annotation as the measurement needs drawn with the page scale.
-                if (_radiusType == RadiusTypeEnum.Radius)
+                if (_radiusType == RadiusTypeEnum.Center)
                 {
                     switch (m_oArcTracker.Status)
                     {

@@ -94,7 +94,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			BBPointF bBPointF = new BBPointF(pScreenPoint.X - num2 / 2f, pScreenPoint.Y + (float)(num / 2));
 			pGraphics.TranslateTransform(bBPointF.X, bBPointF.Y);
 			pGraphics.ScaleTransform((float)num, (float)num);
-			BBRectangleF result = FontRenderer.DrawString(pGraphics, font, pGraphics.CreateBrush(PDFColors.Foreground), pText, num);
+			BBRectangleF result = FontRenderer.DrawString(pGraphics, font, pGraphics.CreateBrush(PDFColors.Black), pText, num);
 			pGraphics.ResetTransform();
 			return result;
 		}
@@ -197,7 +197,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			// After scaling by font size, offsets are in em units: minus half the text width in
 			// ems centres the string on the anchor, and -0.1 lifts it slightly off the line.
 			pGraphics.TranslateTransform((0f - (pTextWidth / (float)pFontSize)) / 2f, -0.1f);
-			FontRenderer.DrawString(pGraphics, pFont, pGraphics.CreateBrush(PDFColors.Foreground), pText, pFontSize);
+			FontRenderer.DrawString(pGraphics, pFont, pGraphics.CreateBrush(PDFColors.Black), pText, pFontSize);
 			// Resets the transform so the next draw call starts from an untransformed state. Both
 			// labels depend on this.
 			pGraphics.ResetTransform();

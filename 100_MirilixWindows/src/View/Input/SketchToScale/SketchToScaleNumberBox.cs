@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Core.Application;
 using Mirilix.Types.Core.Measurements;
@@ -67,6 +68,36 @@ namespace Mirilix.Windows.View.Input.SketchToScale
          }
       }
       public string Key { get; set; }
+
+      /// <summary>
+      /// The unit typed after the number, or null when none was.
+      /// </summary>
+      public MeasureUnit Unit
+      {
+         get { return _value.Unit; }
+      }
+
+      /// <summary>
+      /// The units a value may be typed in, their names after the number; with pKeepValue the
+      /// number shown stays, otherwise the box starts again from zero.
+      /// </summary>
+      public void SetUnits(List<MeasureUnit> pUnits, bool pKeepValue)
+      {
+         float value = NumericValue;
+         bool isFootAndInch = IsFootAndInch;
+         _parser = new MeasureParser(pUnits, DecimalPrecision);
+         _parser.IsFootAndInch = isFootAndInch;
+         _value = _parser.DefaultValue;
+         NumericValue = pKeepValue ? value : 0.0f;
+      }
+
+      /// <summary>
+      /// Takes the text as the value when it parses.
+      /// </summary>
+      public bool ApplyText()
+      {
+         return ValidateText(Text);
+      }
 
       public virtual void SetVisible(bool pVisible)
       {

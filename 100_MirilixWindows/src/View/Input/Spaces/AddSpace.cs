@@ -479,7 +479,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                 // inside with room to spare. A path identical to the space leaves nothing, so it
                 // is not nested in it. A leftover no more than 1 unit wide or tall, such as a
                 // 0.5-wide strip, is ignored.
-                Polygon polyClippedShape = polyShape.ClipX(polyPath, PolygonClipModeEnu.Difference, false);
+                Polygon polyClippedShape = polyShape.ClipX(polyPath, PolygonClipModeEnu.AMinusB, false);
                 if (polyClippedShape != null)
                 {
                     BBRectangleF bounds = polyClippedShape.GetBounds();
@@ -555,7 +555,7 @@ namespace Mirilix.Windows.View.Input.Spaces
             }
         }
 
-        public override void OnBeforeDocumentContextSwitch(Core.Framework.DocumentView.IDocumentContextCore pDocumentContextOld, Core.Framework.DocumentView.IDocumentContextCore pDocumentContextNew)
+        public override void OnBeforeDocumentContextSwitch(DocumentContext pDocumentContextOld, DocumentContext pDocumentContextNew)
         {
             if (!m_bAllowDocumentSwitching)
             {

@@ -929,7 +929,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                     {
                         if (data.Stylus.Inverted)
                         {
-                            _inputManager.SetCurrentInteraction(Revu.Model.Core.ApplicationModel.InteractionKeys.EraseInk);
+                            _inputManager.SetCurrentInteraction(InteractionKeys.EraseInk);
                             m_bFlippedToErase = true;
                             m_eCachedMode = eCurrent;
                         }
@@ -1017,7 +1017,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                         {
                             if ((pPenInfo.penFlags & User32.PEN_FLAG_INVERTED) != 0)
                             {
-                                _inputManager.SetCurrentInteraction(Revu.Model.Core.ApplicationModel.InteractionKeys.EraseInk);
+                                _inputManager.SetCurrentInteraction(InteractionKeys.EraseInk);
                                 m_bFlippedToErase = true;
                                 m_eCachedMode = eCurrent;
                             }

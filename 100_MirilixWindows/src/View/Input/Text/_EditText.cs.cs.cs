@@ -867,7 +867,7 @@ namespace Mirilix.Windows.View.Input.Text
       this.FinalizePage();
     }
 
-    public override void OnBeforeDocumentContextSwitch(IDocumentContextCore pDocumentContextOld, IDocumentContextCore pDocumentContextNew)
+    public override void OnBeforeDocumentContextSwitch(DocumentContext pDocumentContextOld, DocumentContext pDocumentContextNew)
     {
       this.FinalizePage();
 
@@ -1192,7 +1192,7 @@ namespace Mirilix.Windows.View.Input.Text
       if (m_oEditPage != null)
       {
         DocumentContext oDocumentContext = this.ActiveDocumentCanvas.DocumentContext;
-        m_oEditPage.Document.TransactionStart(CoreLoc.Translated.StrEditText, DocTransRebuildEnum.Page, oDocumentContext != null ? oDocumentContext.GetPagePosition() : null);
+        m_oEditPage.Document.TransactionStart(CoreLoc.Translated.StrEditText, DocTransRebuildEnum.page, oDocumentContext != null ? oDocumentContext.GetPagePosition() : null);
 
         if (!m_bUserCancel)
         {
@@ -1386,7 +1386,7 @@ namespace Mirilix.Windows.View.Input.Text
                 // return and becomes the new cursor node.
                 if (i == bufferLength - 1)
                 {
-                  prev2.SpecialType = PDFTextChar.SpecialCharTypeEnu.LineReturn;
+                  prev2.SpecialType = PDFTextChar.SpecialCharTypeEnu.EndOfLine;
                   last = prev2;
                 }
               }
@@ -2643,7 +2643,7 @@ namespace Mirilix.Windows.View.Input.Text
           {
             if (oLastInsert != null)
             {
-              oLastInsert.SpecialType |= PDFTextChar.SpecialCharTypeEnu.LineReturn;
+              oLastInsert.SpecialType |= PDFTextChar.SpecialCharTypeEnu.EndOfLine;
             }
           }
           //we don't bother with phantom chars anymore, we simply want to stay above here.
@@ -2771,16 +2771,16 @@ namespace Mirilix.Windows.View.Input.Text
       // searches the invariant set.
       switch (pLanguage)
       {
-        case LanguageID.JapaneseJapan:
+        case LanguageID.Japanese:
           oCurrentFontLanguage = FontLanguageEnu.Japanese;
           break;
-        case LanguageID.KoreanKorea:
+        case LanguageID.Korean:
           oCurrentFontLanguage = FontLanguageEnu.Korean;
           break;
-        case LanguageID.ChinesePRC:
+        case LanguageID.ChineseSimplified:
           oCurrentFontLanguage = FontLanguageEnu.ChineseCN;
           break;
-        case LanguageID.ChineseTaiwan:
+        case LanguageID.ChineseTraditional:
           oCurrentFontLanguage = FontLanguageEnu.ChineseTW;
           break;
       }

@@ -107,6 +107,7 @@ public class InputManager
     private Page tooltipPage;
     private bool spaceDown = false;
     private bool shiftDown = false;
+    private bool shiftLock = false;
     private bool ctrlDown = false;
     private bool altDown = false;
     private bool mouseOverDocCanvas = false;
@@ -1265,10 +1266,33 @@ public class InputManager
     }
 
     /// <summary>
+    /// Gets whether shift is locked down.
+    /// </summary>
+    public bool GetSHIFTLock()
+    {
+        return shiftLock;
+    }
+
+    /// <summary>
+    /// Locks shift down, or releases the lock and shift with it.
+    /// </summary>
+    public void SetSHIFTLock(bool pValue)
+    {
+        shiftLock = pValue;
+
+        if (!shiftLock)
+            SetSHIFTDown(false);
+    }
+
+    /// <summary>
     /// Sets whether shift is down. Returns true if the state has changed
     /// </summary>
     public bool SetSHIFTDown(bool pValue)
     {
+        // While shift is locked a release is taken as handled; SetSHIFTLock(false) releases it.
+        if (!pValue && shiftLock)
+            return true;
+
         var interAction = CurrentInteraction;
         if (interAction.InterceptShift)
         {

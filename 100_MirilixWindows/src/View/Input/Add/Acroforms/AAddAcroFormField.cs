@@ -6,9 +6,12 @@ using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using System.Windows.Forms;
+using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Base class for modes that add AcroForm fields. Selection and editing are limited to widgets
     /// whose field allows editing and whose document permits that kind of field.
@@ -21,6 +24,20 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
         }
 
         protected override string EditMode => "EditAcroformField";
+
+        /// <summary>
+        /// After a field is placed: outside sticky mode the tool ends, and the canvas's document
+        /// is redrawn.
+        /// </summary>
+        protected void DoPostAddingAnnotation(DocumentCanvas pCanvas)
+        {
+            if (!InputManager.StickyInterractionMode)
+            {
+                InputManager.PopInteraction();
+            }
+
+            ((IRefreshView)Redline.Core).DoViewRefresh(pCanvas.DocumentContext.Document, GraphicsUtil.RefreshFlags.Display);
+        }
         public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
         {
             // A null flags object denies the mode.
