@@ -16,7 +16,7 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.View;
 
-using Revu = Mirilix.Windows.Application.Revu;
+using Revu = Mirilix.Windows.Revu;
 using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.View.Input.Add
@@ -26,7 +26,7 @@ namespace Mirilix.Windows.View.Input.Add
     /// <summary>
     /// Arc add interaction
     /// </summary>
-    public class AddArc : SelectRectangle, Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add.IAddAnnotation
+    public class AddArc : SelectRectangle, Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add.IAddAnnotation
     {
 		/// <summary>
         /// Object that helps track 3-point arc

@@ -639,7 +639,7 @@ namespace Mirilix.Windows.View.Input.Add
 			{
 				return;
 			}
-			PDFPage page = Redline.Core.TempPage;
+			Page page = Redline.Core.TempPage;
 			AnnotationTypeEnu pType;
 			AnnotationLine annotationLine;
 			switch (m_eLineType)

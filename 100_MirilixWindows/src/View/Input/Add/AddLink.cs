@@ -170,7 +170,7 @@ namespace Mirilix.Windows.View.Input.Add
             DocumentContext documentContext = canvas.DocumentContext;
             if (documentContext == null) return;
 
-            PDF.Page page = documentContext.ActivePage;
+            Page page = documentContext.ActivePage;
             BBRectangleF pdfRectangle = canvas.ScreenToPDF(pRectangle);
             // If the temp annotation already has an action, the dialog is skipped and the new link
             // takes its settings from that template.

@@ -36,7 +36,7 @@ namespace Mirilix.Windows.View.Input.Add
             // Area creation and the preview are delegated to the registered Measure.Area
             // interaction.
             _measureAreaInteraction = InputManager.GetInteraction("Measure.Area") as MeasureArea;
-            IInteraction curInteraction = InputManager.CurrentInteraction;
+            AInteraction curInteraction = InputManager.CurrentInteraction;
             Reset();
             OnSelectRectangle += new SelectRectangle.SelectRectangleHandler(AddRectSketchToScale_OnSelectRectangle);
         }

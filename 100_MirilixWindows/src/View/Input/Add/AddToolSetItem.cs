@@ -489,8 +489,8 @@ namespace Mirilix.Windows.View.Input.Add
                 var pasteSize = pasteItem.ComputeSize();
                 if (pasteSize > studioRemoteDoc.MarkupSizeLimit)
                 {
-                    var pasteSizeStr = Studio.Client.SDK.ServerConfiguration.FormatByteSize(pasteSize);
-                    var limitSizeStr = Studio.Client.SDK.ServerConfiguration.FormatByteSize(studioRemoteDoc.MarkupSizeLimit.Value);
+                    var pasteSizeStr = Mirilix.Studio.Client.SDK.ServerConfiguration.FormatByteSize(pasteSize);
+                    var limitSizeStr = Mirilix.Studio.Client.SDK.ServerConfiguration.FormatByteSize(studioRemoteDoc.MarkupSizeLimit.Value);
                     _messageManager.DoErrorMessage(string.Format(CoreLoc.Translated.ErrStudioMarkupLimitExceeded, pasteSizeStr, limitSizeStr));
                     InputManager.SetDefaultInteraction();
                     return;

@@ -146,7 +146,7 @@ public class EditLeaderLineRichTextContent : AEditRichText
         get { return 4.5f; }
     }
 
-    public override PDF.Fonts.RichText.PDFRichText RichText
+    public override DradeZa.Fonts.RichText.PDFRichText RichText
     {
         get { return m_oAnnotationLine.RichText; }
     }

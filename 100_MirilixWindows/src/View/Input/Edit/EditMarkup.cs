@@ -45,6 +45,7 @@ using Application = Revu.Application;
 namespace Mirilix.Windows.View.Input.Edit
 {
     using Redline = Mirilix.Framework.Redline;
+    using PagePosition = Mirilix.Framework.View.DocumentContext.PagePosition;
     public class EditMarkup : AInteraction, RulerHighlight, IPDFDragCutoutPoints
     {
 

@@ -24,6 +24,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 namespace Mirilix.Windows.View.Input.Edit
 {
 	using Redline = Mirilix.Framework.Redline;
+	using PagePosition = Mirilix.Framework.View.DocumentContext.PagePosition;
 	using PDF = DradeZa;
 	public class EditPoly : EditMarkup
 	{

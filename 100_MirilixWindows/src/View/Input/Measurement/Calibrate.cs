@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Redline = Mirilix.Windows.View.Support.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;

@@ -59,6 +59,8 @@ using PageLayoutEnum = DradeZa.PageLayoutEnum;
 namespace Mirilix.Windows.View.Input.Text
 {
     using Redline = Mirilix.Framework.Redline;
+    using UniqueID = DradeZa.UniqueID;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
   using PDF = DradeZa;
   /// <summary>
   /// This class represents the single text editing tool
@@ -569,7 +571,7 @@ namespace Mirilix.Windows.View.Input.Text
 
       // Each instance takes the next id from the shared counter. The text store tells editors
       // apart by this id.
-      m_iID = Support.EditTextManager.ID_COUNTER++;
+      m_iID = Mirilix.Framework.Support.EditTextManager.ID_COUNTER++;
 
       m_oPropertyCache = new Dictionary<TextPropertyEnum, object>();
       m_oSpellingWords = new System.Collections.Generic.List<SpellChecker.PDFTextDataSpellingWord>();

@@ -193,6 +193,15 @@ namespace Mirilix.Framework.View.Input
 		}
 
 		/// <summary>
+		/// Called when this interaction is about to become the current one, with the key of the
+		/// interaction it follows; endCurrentChain tells that the chain of interactions that came
+		/// before is ended.
+		/// </summary>
+		public virtual void BeginInteractionChain(string previousKey, bool endCurrentChain)
+		{
+		}
+
+		/// <summary>
 		/// Clears the pan anchor, the pending right press and the last snap-grid point. Subclasses
 		/// that override this should call the base so a stale anchor does not cause a jump on the
 		/// next pan.

@@ -1884,6 +1884,17 @@ public class InputManager
     /// <param name="pPush">Whether or not to push the interaction on the stack. If false, clears the stack.</param>
     public void SetCurrentInteraction(string pKey, bool pPush)
     {
+        SetCurrentInteraction(pKey, pPush, false);
+    }
+
+    /// <summary>
+    /// Sets the current interaction by key.
+    /// </summary>
+    /// <param name="pKey">A string key to identify this interaction with.</param>
+    /// <param name="pPush">Whether or not to push the interaction on the stack. If false, clears the stack.</param>
+    /// <param name="clearChainedInteraction">Whether the chain of interactions before this one ends.</param>
+    public void SetCurrentInteraction(string pKey, bool pPush, bool clearChainedInteraction)
+    {
         try
         {
             if (!Redline.Core.IsRedlineLoadComplete)
@@ -1891,6 +1902,7 @@ public class InputManager
 
             var interAction = GetInteraction(pKey);
             var oldInteraction = CurrentInteraction;
+            interAction.BeginInteractionChain(oldInteraction.Key, clearChainedInteraction);
 
             var ctxDoc = Redline.Core.ActiveDocument;
             var docSec = DradeZa.Security.DocSecurityFlags.SECURITY_FLAGS_NONE;

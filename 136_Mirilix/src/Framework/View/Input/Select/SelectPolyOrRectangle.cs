@@ -1025,7 +1025,7 @@ namespace Mirilix.Framework.View.Input.Select
 			}
 		}
 
-		protected bool DoCloseInteraction()
+		protected virtual bool DoCloseInteraction()
 		{
 			IsComplete = true;
 			if (PointCountRequired < 0)

@@ -411,7 +411,7 @@ namespace Mirilix.Framework.View.Input.Select
 
 		/// <value>Invalid rectangle for this interaction: the rounded bounding rectangle, inflated
 		/// unless it is dimensionless and dimensionless rectangles are allowed.</value>
-        protected BBRectangle InvalidRectangle
+        protected virtual BBRectangle InvalidRectangle
         {
             get {
                 BBRectangle rectangle = BBRectangle.Round(this.BoundingRectangle);
