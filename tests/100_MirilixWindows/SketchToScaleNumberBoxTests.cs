@@ -2,6 +2,7 @@ extern alias revu100;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Types.Core.Measurements;
+using System.Linq;
 using revu100::Mirilix.Windows.Controls.MeasureInput;
 using revu100::Mirilix.Windows.View.Input.SketchToScale;
 using Xunit;
@@ -112,5 +113,34 @@ namespace Mirilix.Tests.Part100
                 Assert.Equal(3.5f, box.NumericValue);
             }
         }
-    }
+    
+        /// <summary>
+        /// A length typed with another unit than the field shows makes that unit the field's
+        /// unit; a plain number keeps the shown one.
+        /// </summary>
+        [Fact]
+        public void ALengthTypedInAnotherUnitBecomesTheFieldsUnit()
+        {
+            var interaction = new Interaction();
+            var changes = new List<string>();
+            using (var input = new SketchToScaleInput())
+            {
+                input.NumberBox.Interaction = interaction;
+                input.NumberBox.SetUnits(MeasureUnitHelper.TargetMeasureUnits, false);
+                input.UnitChanged = (unit, horz, value) => { changes.Add(unit + " " + value); return value; };
+
+                input.NumberBox.Text = "4";
+                Assert.True(input.NumberBox.ApplyText());
+                input.NumberBox.EndUserInput();
+                Assert.Empty(changes);
+
+                MeasureUnit other = MeasureUnitHelper.TargetMeasureUnits.First(u => !u.IsFootAndInch && u.ToString() != "in");
+                input.NumberBox.Text = "2.5 " + other;
+                Assert.True(input.NumberBox.ApplyText());
+                input.NumberBox.EndUserInput();
+                Assert.Equal(new[] { other + " 2.5" }, changes);
+                Assert.Same(other, input.NumberBox.Unit);
+            }
+        }
+}
 }
