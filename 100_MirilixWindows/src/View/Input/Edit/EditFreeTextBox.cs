@@ -686,12 +686,12 @@ public class EditFreeTextBox : EditMarkup
         // Since free text annotation can have multiple legs, covering the shape is not enough.
         foreach (var joint in _tempLegs.Joints)
         {
-            var jointRect = new[] { joint.EndPoint, joint.KneePoint }.FindBoundingBoxPoints();
+            var jointRect = GraphicUtil.FindBoundingBoxPoints(joint.EndPoint, joint.KneePoint);
             result = BBRectangleF.Union(result, jointRect);
 
             foreach(var leader in _tempLegs.Leaders.Where(x=>x.Side == joint.Side))
             {
-                var leaderRect = new[] { joint.KneePoint, leader.StartPoint}.FindBoundingBoxPoints();
+                var leaderRect = GraphicUtil.FindBoundingBoxPoints(joint.KneePoint, leader.StartPoint);
                 result = BBRectangleF.Union(result, leaderRect);
             }
         }

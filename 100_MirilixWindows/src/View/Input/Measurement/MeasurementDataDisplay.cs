@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -19,9 +18,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 
         private readonly InputManager m_oInputManager;
         private readonly string[][] m_aLabelSets;
-        private readonly BBLabel m_lblHeader;
-        private readonly List<BBLabel> m_listNames = new List<BBLabel>();
-        private readonly List<BBLabel> m_listValues = new List<BBLabel>();
+        private readonly Label m_lblHeader;
+        private readonly List<Label> m_listNames = new List<Label>();
+        private readonly List<Label> m_listValues = new List<Label>();
         private DocumentCanvas m_oCanvas;
         private int m_iLabelSet;
 
@@ -36,7 +35,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 BackColor = BBTheme.Theme.RecessedUIColor;
             }
 
-            m_lblHeader = new BBLabel();
+            m_lblHeader = new Label();
             m_lblHeader.AutoSize = true;
             m_lblHeader.Text = pHeader ?? string.Empty;
             m_lblHeader.Font = new Font(m_lblHeader.Font, FontStyle.Bold);
@@ -49,8 +48,8 @@ namespace Mirilix.Windows.View.Input.Measurement
             }
             for (int i = 0; i < rows; i++)
             {
-                var name = new BBLabel { AutoSize = true };
-                var value = new BBLabel { AutoSize = true };
+                var name = new Label { AutoSize = true };
+                var value = new Label { AutoSize = true };
                 m_listNames.Add(name);
                 m_listValues.Add(value);
                 Controls.Add(name);
