@@ -530,7 +530,7 @@ namespace Mirilix.Windows.View.Input
 		   
 		public bool Paint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics, IPDFPen pPen)
 		{
-			IPDFPen oPointPen = pGraphics.CreatePen(PDFColors.magenta);
+			IPDFPen oPointPen = pGraphics.CreatePen(PDFColors.Magenta);
 			
 			switch(m_eRadiusType)
 			{

@@ -494,7 +494,7 @@ namespace Mirilix.Windows.View.Input.Add
                         {
                             // A borderless free text would otherwise preview invisibly, so a red
                             // outline is drawn in its place.
-                            pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.red), lDocumentCanvas.PDFToScreen(lRect));
+                            pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Red), lDocumentCanvas.PDFToScreen(lRect));
                         }
 
                         // Draw line end for the first and second point
@@ -878,12 +878,12 @@ namespace Mirilix.Windows.View.Input.Add
 
                 if (lAbsRatio < 0.5f) // Lock to vertical line
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.LockedVert;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree90;
                     return new BBPointF(pStartPoint.X, pPoint.Y);
                 }
                 else if (lAbsRatio > 2f) // Lock to horizonal line
                 {
-                    pSnapAngle = PDFVectorDataSnapAngle.LockedHorz;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree0;
                     return new BBPointF(pPoint.X, pStartPoint.Y);
                 }
 

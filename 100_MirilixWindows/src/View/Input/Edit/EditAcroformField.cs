@@ -3,9 +3,7 @@ using Mirilix.Windows.View.Input.Add;
 using DradeZa;
 using Mirilix.Framework.View.Input;
 using DradeZa.Annotations;
-using Mirilix.Framework.Redline.Annotations;
 using DradeZa.Forms;
-using Mirilix.Framework.Redline.Core;
 using DradeZa.Security;
 
 namespace Mirilix.Windows.View.Input.Edit

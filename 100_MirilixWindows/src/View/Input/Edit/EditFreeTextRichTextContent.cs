@@ -80,7 +80,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     {
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                             return CursorManager.Callout;
-                        case AnnotationFreeText.FreeTextTypeEnu.CloudCallout:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                             return CursorManager.CloudPlus;
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                             return CursorManager.Typewriter;

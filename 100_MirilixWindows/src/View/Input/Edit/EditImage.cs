@@ -98,7 +98,7 @@ public class EditImage : EditRectangle
     public override PdfPoint GetShiftPoint(PdfPoint pPoint, PdfPoint pStartPoint,
         out PDFVectorDataSnapAngle pSnapAngle)
     {
-        pSnapAngle = PDFVectorDataSnapAngle.ZERO;
+        pSnapAngle = PDFVectorDataSnapAngle.Degree0;
         return GetShiftPoint(pPoint, pStartPoint);
     }
 
@@ -162,7 +162,7 @@ public class EditImage : EditRectangle
                 var canvas = ActiveDocumentCanvas;
                 canvas.SetupGraphicsForAnnotationRotation(pGraphics, annotation, oppoCP);
                 var rect = canvas.SetupRectangleForPageRotation(pGraphics, annotation.Page, m_oRect);
-                pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColor.Selection), rect);
+                pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColor.BB_SELECT), rect);
 
                 using (var brush = pGraphics.CreateBrush(annotation.InteriorColor))
                     pGraphics.FillRectangle(brush, rect);

@@ -654,7 +654,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                     // The full view is refreshed only once, on the first move frame.
                     if (!m_bMoving)
-                        ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentContext.Document);
+                        Redline.Core.DoViewRefresh(pDocumentContext.Document);
 
                     m_bMoving = true;
 

@@ -237,7 +237,7 @@ namespace Mirilix.Windows.View.Input.Edit
             // starts from a clean state.
             aWorkspaceControl.PenPlugin.ClearDeletedStrokes();
 
-            DocumentView aDocView = aWorkspaceControl.DocumentCanvas;
+            DocumentView aDocView = aWorkspaceControl.DocumentView;
             DocumentContext aDocContext = aDocView.DocumentContext;
             Document aDocument = aDocContext.Document;
 

@@ -84,7 +84,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             // The hint dialog depends on the saved state stored under the "AddViewport" key, and
             // the same key is written back below.
-            DialogShowAgainManager.TryGetSavedDialogCheckState(key, out showPrompt);
+            Redline.Core.DialogShowAgainManager.TryGetSavedDialogCheckState(key, out showPrompt);
             if (showPrompt)
             {
                 var message = new MessageBoxViewModel(
@@ -100,7 +100,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 // other result leaves the saved state unchanged.
                 if (message.DialogService.ShowModal(message) == BBDialogResult.OK)
                 {
-                    DialogShowAgainManager.SetShowAgainState(key, !(message.IsDoNotShowAgainChecked));
+                    Redline.Core.DialogShowAgainManager.SetShowAgainState(key, !(message.IsDoNotShowAgainChecked));
                 }
             }
         }

@@ -461,7 +461,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 {
                     return MeasureDataDisplayCase.MidVolumePolygonSelection;
                 }
-                else if (m_eDragMode == DragMode.Rectangle)
+                else if (m_eDragMode == PolyDragModeEnum.Rectangle)
                 {
                     return MeasureDataDisplayCase.MidVolumeRectangleSelection;
                 }
@@ -472,7 +472,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 {
                     return MeasureDataDisplayCase.MidAreaPolygonSelection;
                 }
-                else if (m_eDragMode == DragMode.Rectangle)
+                else if (m_eDragMode == PolyDragModeEnum.Rectangle)
                 {
                     return MeasureDataDisplayCase.MidAreaRectangleSelection;
                 }

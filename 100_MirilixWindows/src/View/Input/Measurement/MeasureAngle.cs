@@ -360,7 +360,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					// can still show the new markup's value.
 					Reset();
 					documentContext.ActiveAnnotation = annotationMeasureAngle;
-					((IRefreshView)Redline.Core).DoViewRefresh(annotationMeasureAngle.Document);
+					Redline.Core.DoViewRefresh(annotationMeasureAngle.Document);
 					AnalyticsHelpers.TrackLineStyle(Revu.Application.LineSetManager.MatchStyleItem2(annotationMeasureAngle), annotationMeasureAngle, "AddMarkupWithLineStyle");
 				}
 				bool pChanged = false;
@@ -401,7 +401,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					}
 					annotationMeasureAngle.ReformatMeasure(false, rebuildAppearance: false);
 					annotationMeasureAngle.Rebuild();
-					((IRefreshView)Redline.Core).DoViewRefresh(annotationMeasureAngle.Document);
+					Redline.Core.DoViewRefresh(annotationMeasureAngle.Document);
 				}
 				// With no markup and no scale change there is nothing to undo, so the empty batch
 				// is cancelled instead of leaving a blank undo step.

@@ -195,9 +195,9 @@ namespace Mirilix.Windows.View.Input.Measurement
                     measure,
                     xFormat,
                     yFormat,
-                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits),
-                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits),
-                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.VolumeMeasureUnit, MeasureUnitHelper.VolumeMeasureUnits));
+                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.Measure.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits),
+                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.Measure.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits),
+                    MeasureUnitHelper.FindMatchingUnit(commentForMeasure.Measure.VolumeMeasureUnit, MeasureUnitHelper.VolumeMeasureUnits));
                 measure.Rebuild();
 
                 annotation.Measure = new Measure(Redline.Core.ActiveDocument, measure);

@@ -161,12 +161,12 @@ namespace Mirilix.Windows.View.Input.Tablet
 		#endregion
 
 		#region " Event Handlers "
-		void m_oRedline_OnBeforeDocumentContextPageSwitch(IDocumentContextCore pDocumentContext)
+		void m_oRedline_OnBeforeDocumentContextPageSwitch(DocumentContext pDocumentContext)
 		{
 			ProcessPageCommit(pDocumentContext as DocumentContext);
 		}
 
-		void m_oRedline_OnBeforeDocumentContextSwitch(IDocumentContextCore pOldDocumentContext, IDocumentContextCore pNewDocumentContext)
+		void m_oRedline_OnBeforeDocumentContextSwitch(DocumentContext pOldDocumentContext, DocumentContext pNewDocumentContext)
 		{
 			ProcessPageCommit(pOldDocumentContext as DocumentContext);
 		}

@@ -113,6 +113,14 @@ namespace Mirilix.Framework.Support.DialogShowAgain
             _showAgainIndex[pKey] = new ShowAgainItem(pShowAgain, pDialogResult);
         }
 
+        /// <summary>
+        /// Keeps the show-again choice of a dialog that was closed with OK.
+        /// </summary>
+        public void SetShowAgainState(String pKey, bool pShowAgain)
+        {
+            SetShowAgainState(pKey, pShowAgain, DialogResult.OK);
+        }
+
         public DialogResult ShowDialog(DialogQuestion.DialogQuestionEnum pButtons, DialogMessage.DialogMessageEnum pType, String pMsg, String pKey)
         {
             return ShowDialog( pButtons, pType, null, Redline.Core.Container.Title, pMsg, pKey, false );

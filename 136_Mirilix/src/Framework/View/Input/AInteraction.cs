@@ -193,6 +193,20 @@ namespace Mirilix.Framework.View.Input
 		}
 
 		/// <summary>
+		/// The four corners of a dragged rectangle, going round from (x1, y1).
+		/// </summary>
+		protected List<BBPointF> GetDraggedPoints(float x1, float y1, float x2, float y2)
+		{
+			return new List<BBPointF>
+			{
+				new BBPointF(x1, y1),
+				new BBPointF(x1, y2),
+				new BBPointF(x2, y2),
+				new BBPointF(x2, y1)
+			};
+		}
+
+		/// <summary>
 		/// Called when this interaction is about to become the current one, with the key of the
 		/// interaction it follows; endCurrentChain tells that the chain of interactions that came
 		/// before is ended.

@@ -1266,6 +1266,25 @@ public class InputManager
     }
 
     /// <summary>
+    /// Makes the cutout of the annotation that the PDF point falls in the context's selected
+    /// cutout; a point in none leaves the selection as it is.
+    /// </summary>
+    public static void SetSelectedCutoutIndex(Annotation pAnnotation, BBPointF pdfPoint, DocumentContext pDc)
+    {
+        if (pAnnotation == null || pAnnotation.CutoutRegions == null)
+            return;
+
+        for (int i = 0; i < pAnnotation.CutoutRegions.Count; ++i)
+        {
+            if (pAnnotation.CutoutRegions[i].HitTest(pdfPoint))
+            {
+                pDc.SelectedCutoutIndex = i;
+                return;
+            }
+        }
+    }
+
+    /// <summary>
     /// Gets whether shift is locked down.
     /// </summary>
     public bool GetSHIFTLock()
