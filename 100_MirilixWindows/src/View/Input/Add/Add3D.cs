@@ -116,7 +116,7 @@ namespace Mirilix.Windows.View.Input.Add
                     // The batch is opened before the dialog so every change the dialog makes is
                     // grouped; the finally block always closes it, committing only when the dialog
                     // returned OK and cancelling on any other result or exception.
-                    BatchAnnotationManager.Begin(lAnnotation3D.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(Core.Application.Annotations.BatchAnnotationManagerBase.BatchRebuildType), pPDFTabInfo.GetPagePosition(), false);
+                    BatchAnnotationManager.Begin(lAnnotation3D.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(BatchAnnotationManager.BatchRebuildType), pPDFTabInfo.GetPagePosition(), false);
                     using (var lDialog = new Dialog3DAddContent(_messageManager, this.InputManager))
                     {
                         if (lDialog.Init(lAnnotation3D.Scene))
@@ -183,7 +183,7 @@ namespace Mirilix.Windows.View.Input.Add
             var lPdfRect = lActiveDocumentCanvas.ScreenToPDF(pRectangle);
             var lSuccess = false;
 
-            BatchAnnotationManager.Begin(lContext.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(Core.Application.Annotations.BatchAnnotationManagerBase.BatchRebuildType), lContext.GetPagePosition(), false);
+            BatchAnnotationManager.Begin(lContext.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(BatchAnnotationManager.BatchRebuildType), lContext.GetPagePosition(), false);
             try
             {
                 using (var lDialog = new Dialog3DAddContent(_messageManager, this.InputManager))

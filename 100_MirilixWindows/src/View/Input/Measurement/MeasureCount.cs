@@ -113,7 +113,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				var distanceUnit = MeasureUnitHelper.FindMatchingUnit(tempMeasure.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits);
 				var areaUnit = MeasureUnitHelper.FindMatchingUnit(tempMeasure?.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits) ?? MeasureUnitHelper.DefaultAreaUnit;
 				var volumeUnit = MeasureUnitHelper.FindMatchingUnit(tempMeasure?.VolumeMeasureUnit, MeasureUnitHelper.VolumeMeasureUnits) ?? MeasureUnitHelper.DefaultVolumeUnit;
-				tempMeasure.PopulateMeasure(xMeasureDefinition, yMeasureDefinition, distanceUnit, areaUnit, volumeUnit);
+				Measure.PopulateMeasure(tempMeasure, xMeasureDefinition, yMeasureDefinition, distanceUnit, areaUnit, volumeUnit);
 				tempMeasure.Rebuild();
 				Redline.Core.TempAnnotation.Rebuild();
 			}
@@ -795,7 +795,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			var areaUnit = MeasureUnitHelper.FindMatchingUnit(sourceMeasure?.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits) ?? MeasureUnitHelper.DefaultAreaUnit;
 			var volumeUnit = MeasureUnitHelper.FindMatchingUnit(sourceMeasure?.VolumeMeasureUnit, MeasureUnitHelper.VolumeMeasureUnits) ?? MeasureUnitHelper.DefaultVolumeUnit;
 
-			newMeasure.PopulateMeasure(xDefinition, yDefinition, distanceUnit, areaUnit, volumeUnit);
+			Measure.PopulateMeasure(newMeasure, xDefinition, yDefinition, distanceUnit, areaUnit, volumeUnit);
 			newMeasure.Rebuild();
 
 			(Redline.Core.TempAnnotation as AnnotationMarkup).Measure = newMeasure;
@@ -1016,7 +1016,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// once a point is placed.
 				var defaultDefinition = MeasureParser.MeasureDefinitionFromScale(DefaultPresetScales.DefaultScale,
 					MeasureUnitHelper.DefaultPrecision);
-				uMeasure.PopulateMeasure(defaultDefinition, null, null, MeasureUnitHelper.DefaultAreaUnit, MeasureUnitHelper.DefaultVolumeUnit);
+				Measure.PopulateMeasure(uMeasure, defaultDefinition, null, null, MeasureUnitHelper.DefaultAreaUnit, MeasureUnitHelper.DefaultVolumeUnit);
 				uMeasure.Rebuild();
 
 				newCount.Measure = uMeasure;
