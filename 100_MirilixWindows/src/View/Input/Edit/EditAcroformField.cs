@@ -28,14 +28,14 @@ namespace Mirilix.Windows.View.Input.Edit
 
         public override bool SnapToMarkupOverride
         {
-            get { return PreferenceKeg.SnapToForm; }
+            get { return APreferences.Keg.SnapToForm; }
         }
 
         public override SnapData.SnapTypeEnum SnapToMarkupType
         {
             get
             {
-                return SnapData.SnapTypeEnum.Area;
+                return SnapData.SnapTypeEnum.Form;
             }
         }
         

@@ -28,6 +28,7 @@ using DradeZa.Dependencies;
 namespace Mirilix.Windows.View.Input.Measurement
 {
     using Redline = Mirilix.Framework.Redline;
+    using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
     public class AreaCutout : SelectPolyOrRectangle
 	{
@@ -423,7 +424,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 						SelectPolyOrRectangle.UpdateGraphicsPathFromPoints(oPoints[i], pDocumentCanvas, oPath);
 					oPath.FillMode = PDFFillMode.Alternate;
 
-					pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Zero), oPath);
+					pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Transparent), oPath);
 					oPath.Dispose();
 				}
 			}

@@ -651,7 +651,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                     //recalculate all the things
                     var screenrecta = dc.PDFToScreen(m_oMouseDownSpacePrimary.BBox);
 
-                    var screenSnapPoint = screenpointup;
+                    var screenSnapPoint = (BBPointF)screenpointup;
 
                     // Custom snap strategy that snaps only to the edge of bounding box we picked.
                     var snapStart = dc.PDFToScreen(m_oMouseDownPDFPoint);

@@ -451,6 +451,22 @@ namespace Mirilix.Framework.View.Input
     /// Length counts characters of the raw data. Resources add their global sizes only when
     /// requested and when a name list exists.
     /// </summary>
+    /// <summary>
+    /// The item is placed at the paste point itself, with no offset from it.
+    /// </summary>
+    public void ClearOffset()
+    {
+      this.m_oOffset = PointF.Empty;
+    }
+
+    /// <summary>
+    /// The annotation's data as copied.
+    /// </summary>
+    public string getData()
+    {
+      return this.m_sData;
+    }
+
     internal long GetLength(bool bIncludeResources)
     {
       long length = (long) this.m_sData.Length;

@@ -11,6 +11,9 @@ namespace Mirilix.Framework.View.Input {
 
     public PanZoomInteraction(string pKey) : base(pKey) { }
 
+    public PanZoomInteraction(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+        : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey) { }
+
     /// <summary>
     /// Security validation
     /// </summary>
