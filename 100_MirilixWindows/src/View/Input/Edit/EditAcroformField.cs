@@ -5,6 +5,8 @@ using Mirilix.Framework.View.Input;
 using DradeZa.Annotations;
 using DradeZa.Forms;
 using DradeZa.Security;
+using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
@@ -20,8 +22,8 @@ namespace Mirilix.Windows.View.Input.Edit
         /// </summary>
         protected string m_sPreviousAddMode = string.Empty;
 
-        public EditAcroformField(string pKey)
-            : base(pKey)
+        public EditAcroformField(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         { }
 
         #region AddInteraction Virtual Overrides
