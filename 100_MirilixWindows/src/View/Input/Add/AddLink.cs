@@ -170,7 +170,7 @@ namespace Mirilix.Windows.View.Input.Add
             DocumentContext documentContext = canvas.DocumentContext;
             if (documentContext == null) return;
 
-            PDF.Page page = documentContext.ActivePage;
+            Page page = documentContext.ActivePage;
             BBRectangleF pdfRectangle = canvas.ScreenToPDF(pRectangle);
             // If the temp annotation already has an action, the dialog is skipped and the new link
             // takes its settings from that template.
@@ -269,7 +269,7 @@ namespace Mirilix.Windows.View.Input.Add
             documentContext.ShowBanner = true;
             documentContext.DocumentView.DocumentCanvas.LightRefresh(true);
         }
-        public override void OnBeforeDocumentContextSwitch(IDocumentContextCore pDocumentContextOld, IDocumentContextCore pDocumentContextNew)
+        public override void OnBeforeDocumentContextSwitch(DocumentContext pDocumentContextOld, DocumentContext pDocumentContextNew)
         {
             base.OnBeforeDocumentContextSwitch(pDocumentContextOld, pDocumentContextNew);
             DocumentContext newDC = pDocumentContextNew as DocumentContext;

@@ -3,10 +3,10 @@ using Mirilix.Windows.View.Input.Add;
 using DradeZa;
 using Mirilix.Framework.View.Input;
 using DradeZa.Annotations;
-using Mirilix.Framework.Redline.Annotations;
 using DradeZa.Forms;
-using Mirilix.Framework.Redline.Core;
 using DradeZa.Security;
+using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
@@ -22,22 +22,22 @@ namespace Mirilix.Windows.View.Input.Edit
         /// </summary>
         protected string m_sPreviousAddMode = string.Empty;
 
-        public EditAcroformField(string pKey)
-            : base(pKey)
+        public EditAcroformField(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         { }
 
         #region AddInteraction Virtual Overrides
 
         public override bool SnapToMarkupOverride
         {
-            get { return PreferenceKeg.SnapToForm; }
+            get { return APreferences.Keg.SnapToForm; }
         }
 
         public override SnapData.SnapTypeEnum SnapToMarkupType
         {
             get
             {
-                return SnapData.SnapTypeEnum.Area;
+                return SnapData.SnapTypeEnum.Form;
             }
         }
         

@@ -80,7 +80,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     {
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                             return CursorManager.Callout;
-                        case AnnotationFreeText.FreeTextTypeEnu.CloudCallout:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                             return CursorManager.CloudPlus;
                         case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                             return CursorManager.Typewriter;
@@ -529,7 +529,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                 PDFSmoothingMode psmOld = pGraphics.SmoothingMode;
                 PDFPixelOffsetMode ppomOld = pGraphics.PixelOffsetMode;
-                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias8x8;
+                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 pGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
                 int iLength = (int)(iTextSize / 2.4);

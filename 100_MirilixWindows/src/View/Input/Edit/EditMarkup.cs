@@ -45,6 +45,7 @@ using Application = Revu.Application;
 namespace Mirilix.Windows.View.Input.Edit
 {
     using Redline = Mirilix.Framework.Redline;
+    using PagePosition = Mirilix.Framework.View.DocumentContext.PagePosition;
     public class EditMarkup : AInteraction, RulerHighlight, IPDFDragCutoutPoints
     {
 
@@ -653,7 +654,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                     // The full view is refreshed only once, on the first move frame.
                     if (!m_bMoving)
-                        ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentContext.Document);
+                        Redline.Core.DoViewRefresh(pDocumentContext.Document);
 
                     m_bMoving = true;
 

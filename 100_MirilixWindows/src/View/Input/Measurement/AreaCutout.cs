@@ -28,6 +28,7 @@ using DradeZa.Dependencies;
 namespace Mirilix.Windows.View.Input.Measurement
 {
     using Redline = Mirilix.Framework.Redline;
+    using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
     public class AreaCutout : SelectPolyOrRectangle
 	{
@@ -421,9 +422,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					for (int i = 0; i < oPoints.Count; i++)
 						SelectPolyOrRectangle.UpdateGraphicsPathFromPoints(oPoints[i], pDocumentCanvas, oPath);
-					oPath.FillMode = PDFFillMode.Default;
+					oPath.FillMode = PDFFillMode.Alternate;
 
-					pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Zero), oPath);
+					pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Transparent), oPath);
 					oPath.Dispose();
 				}
 			}
@@ -461,7 +462,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 {
                     return MeasureDataDisplayCase.MidVolumePolygonSelection;
                 }
-                else if (m_eDragMode == DragMode.Rectangle)
+                else if (m_eDragMode == PolyDragModeEnum.Rectangle)
                 {
                     return MeasureDataDisplayCase.MidVolumeRectangleSelection;
                 }
@@ -472,7 +473,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 {
                     return MeasureDataDisplayCase.MidAreaPolygonSelection;
                 }
-                else if (m_eDragMode == DragMode.Rectangle)
+                else if (m_eDragMode == PolyDragModeEnum.Rectangle)
                 {
                     return MeasureDataDisplayCase.MidAreaRectangleSelection;
                 }

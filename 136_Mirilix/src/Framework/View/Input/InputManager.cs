@@ -107,6 +107,7 @@ public class InputManager
     private Page tooltipPage;
     private bool spaceDown = false;
     private bool shiftDown = false;
+    private bool shiftLock = false;
     private bool ctrlDown = false;
     private bool altDown = false;
     private bool mouseOverDocCanvas = false;
@@ -1265,10 +1266,52 @@ public class InputManager
     }
 
     /// <summary>
+    /// Makes the cutout of the annotation that the PDF point falls in the context's selected
+    /// cutout; a point in none leaves the selection as it is.
+    /// </summary>
+    public static void SetSelectedCutoutIndex(Annotation pAnnotation, BBPointF pdfPoint, DocumentContext pDc)
+    {
+        if (pAnnotation == null || pAnnotation.CutoutRegions == null)
+            return;
+
+        for (int i = 0; i < pAnnotation.CutoutRegions.Count; ++i)
+        {
+            if (pAnnotation.CutoutRegions[i].HitTest(pdfPoint))
+            {
+                pDc.SelectedCutoutIndex = i;
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Gets whether shift is locked down.
+    /// </summary>
+    public bool GetSHIFTLock()
+    {
+        return shiftLock;
+    }
+
+    /// <summary>
+    /// Locks shift down, or releases the lock and shift with it.
+    /// </summary>
+    public void SetSHIFTLock(bool pValue)
+    {
+        shiftLock = pValue;
+
+        if (!shiftLock)
+            SetSHIFTDown(false);
+    }
+
+    /// <summary>
     /// Sets whether shift is down. Returns true if the state has changed
     /// </summary>
     public bool SetSHIFTDown(bool pValue)
     {
+        // While shift is locked a release is taken as handled; SetSHIFTLock(false) releases it.
+        if (!pValue && shiftLock)
+            return true;
+
         var interAction = CurrentInteraction;
         if (interAction.InterceptShift)
         {
@@ -1860,6 +1903,17 @@ public class InputManager
     /// <param name="pPush">Whether or not to push the interaction on the stack. If false, clears the stack.</param>
     public void SetCurrentInteraction(string pKey, bool pPush)
     {
+        SetCurrentInteraction(pKey, pPush, false);
+    }
+
+    /// <summary>
+    /// Sets the current interaction by key.
+    /// </summary>
+    /// <param name="pKey">A string key to identify this interaction with.</param>
+    /// <param name="pPush">Whether or not to push the interaction on the stack. If false, clears the stack.</param>
+    /// <param name="clearChainedInteraction">Whether the chain of interactions before this one ends.</param>
+    public void SetCurrentInteraction(string pKey, bool pPush, bool clearChainedInteraction)
+    {
         try
         {
             if (!Redline.Core.IsRedlineLoadComplete)
@@ -1867,6 +1921,7 @@ public class InputManager
 
             var interAction = GetInteraction(pKey);
             var oldInteraction = CurrentInteraction;
+            interAction.BeginInteractionChain(oldInteraction.Key, clearChainedInteraction);
 
             var ctxDoc = Redline.Core.ActiveDocument;
             var docSec = DradeZa.Security.DocSecurityFlags.SECURITY_FLAGS_NONE;
