@@ -22,6 +22,9 @@ namespace Mirilix.Studio.API.Model
         // The same level as the permission checks name it: the folder has no permission of its own
         Missing = 5,
         // What the Web API's folder permission updates send for a folder whose level is cleared: no level, as UnSet
-        None = 0
+        None = 0,
+        // The context-menu policy's names: adding files needs write, moving items out of a folder needs delete as well
+        WRITE = 3,
+        MANAGE = 4
     }
 }

@@ -17,5 +17,11 @@ namespace Mirilix.Studio.Client
         /// </summary>
         Boolean HasRememberedPassword { get; }
         StudioCredentialType RequestedAuthMode { get; set; }
+        void UpdateCredentials(String pEmail, String pPassword);
+        /// <summary>
+        /// Forgets the password only; the e-mail stays for the next sign-in.
+        /// </summary>
+        void ClearPassword();
+        void Clear();
     }
 }

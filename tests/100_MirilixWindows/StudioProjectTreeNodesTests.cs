@@ -6,7 +6,6 @@ using Mirilix.Utilities.GUI.TreeListView;
 using revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using revu100::Mirilix.Windows.Tabs.Studio.Views;
 using Xunit;
-using IProjectItemRepository = Mirilix.Studio.Client.IProjectItemRepository;
 
 namespace Mirilix.Tests.Part100
 {

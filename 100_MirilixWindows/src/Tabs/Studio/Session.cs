@@ -373,7 +373,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     string pCursorPosition = p2.X.ToString() + "|" + p2.Y.ToString();
                     string pThreeDPosition = pAnnotation.CurrentView.Get3DPosition();
 
-                    StudioManager.Client.NotifyView3DUpdate2D(new OnView3DUpdate2D(pUserID, pSessionID, pDocumentID,
+                    StudioManager.Client.NotifyView3DUpdate2D(new Updated2DContextIn3DViewEventArgs(pUserID, pSessionID, pDocumentID,
                         pPageIndex, pAnnotationID, pViewID, pViewRemoteViewID, pPagePosition, pThreeDPosition, pCursorPosition, pShow2DMode));
                 }
             }
@@ -525,7 +525,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
-        private void StudioClient_OnView3DUpdate2DNotify(OnView3DUpdate2D pArgs)
+        private void StudioClient_OnView3DUpdate2DNotify(Updated2DContextIn3DViewEventArgs pArgs)
         {
             try
             {

@@ -409,9 +409,9 @@ namespace Mirilix.Windows.Tabs.Studio
 					if (DradeZa.APreferences.Keg.SessionEnableSounds)
 					{
 						if (m_bOnLine)
-							CSounds.Play(CSounds.SoundEnum.ON_LINE);
+							CSounds.Play(CSounds.SoundEnum.Join);
 						else
-							CSounds.Play(CSounds.SoundEnum.OFF_LINE);
+							CSounds.Play(CSounds.SoundEnum.Leave);
 					}
 				}
 			}

@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 string strQ = string.Format(Resources.StrFollowRequestQuestion, sa.Name);
                 var dialog = new Mirilix.Framework.Dialogs.DialogQuestion();
-                dialog.SetupQuestion(Resources.StrFollowUser, strQ, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Question);
+                dialog.SetupQuestion(Resources.StrFollowUser, strQ, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 // The question is built before the check, but it is only shown when the requester
                 // is not already being followed.
@@ -745,7 +745,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             DialogInvite dialogInvite = new DialogInvite();
             if(dialogInvite.Initialize() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
-                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
         }
 
 

@@ -1,4 +1,3 @@
-extern alias StudioEvents;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,7 +5,7 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
-using StudioEvents::Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
@@ -456,7 +455,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				// The sound plays only for chat entries; the alert and flash happen for every
 				// entry type from others.
 				if (DradeZa.APreferences.Keg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
-					CSounds.Play(CSounds.SoundEnum.IM);
+					CSounds.Play(CSounds.SoundEnum.Chat);
 				Alert();
 
 				if (DradeZa.APreferences.Keg.SessionEnableFlash)

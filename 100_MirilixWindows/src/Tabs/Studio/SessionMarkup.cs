@@ -150,7 +150,7 @@ namespace Mirilix.Windows.Tabs.Studio
 								string rtn = oWebService.DownloadMarkupStart(oSession.SessionID, oSessionDoc.DocumentID, MarkupID);
 								if (string.IsNullOrEmpty(rtn))
 								{
-									m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+									m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 									return;
 								}
 								else
@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Tabs.Studio
 											aryMarkupData = oWebService.DownloadMarkupChunk(rtn, StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref position, out DataCombinedSize);
 											if (DataCombinedSize != 0)
 											{
-												m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+												m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 												return;
 											}
 											if (aryMarkupData != null)
@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Tabs.Studio
 											}
 										}
 
-										m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+										m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 										bSuccessful = true;
 									}
 									finally
@@ -200,11 +200,11 @@ namespace Mirilix.Windows.Tabs.Studio
 								aryMarkupData = oWebService.DownloadMarkup(oSession.SessionID, oSessionDoc.DocumentID, m_oRemoteMarkup.MarkupID);
 								if (aryMarkupData == null)
 								{
-									m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+									m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 									return;
 								}
 								oStream.Write(aryMarkupData, 0, aryMarkupData.Length);
-								m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+								m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 								bSuccessful = true;
 							}
 						}
@@ -217,12 +217,12 @@ namespace Mirilix.Windows.Tabs.Studio
 						}
 					}
 				}
-				m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+				m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 			}
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
-				m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+				m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 			}
 		}
 
@@ -242,7 +242,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						&& oInfo.LastWriteTimeUtc >= m_oRemoteMarkup.Modified
 						&& checkStudioCRC())
 					{
-						m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+						m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 						return false;
 					}
 					else
@@ -436,7 +436,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							&& oInfo.LastWriteTimeUtc >= pMarkupResource.Modified
 							&& pMarkupResource.CheckCRC())
 						{
-							m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+							m_oRemoteMarkup.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 							if (StudioContainer.Instance.ResourceProgressEnabled)
 								oSessionDoc.ProgressMarkupDownloadAdd((int)oInfo.Length);
 							return true;
@@ -461,7 +461,7 @@ namespace Mirilix.Windows.Tabs.Studio
 								string rtn = oWebService.DownloadMarkupResourceStart(oSession.SessionID, m_oRemoteMarkup.MarkupID, pMarkupResource.ResourceID);
 								if (string.IsNullOrEmpty(rtn))
 								{
-									pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+									pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 									return false;
 								}
 								else
@@ -475,7 +475,7 @@ namespace Mirilix.Windows.Tabs.Studio
 											aryData = oWebService.DownloadMarkupResourceChunk(rtn, StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD, ref position, out dCombinedSize);
 											if (dCombinedSize != 0)
 											{
-												pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+												pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 												return false;
 											}
 											if (aryData != null)
@@ -493,7 +493,7 @@ namespace Mirilix.Windows.Tabs.Studio
 											}
 										}
 
-										pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+										pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 										bSuccessful = true;
 									}
 									finally
@@ -507,7 +507,7 @@ namespace Mirilix.Windows.Tabs.Studio
 								aryData = oWebService.DownloadMarkupResource(oSession.SessionID, m_oRemoteMarkup.MarkupID, pMarkupResource.ResourceID);
 								if (aryData == null)
 								{
-									pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+									pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 									return false;
 								}
 								oStream.Write(aryData, 0, aryData.Length);
@@ -516,7 +516,7 @@ namespace Mirilix.Windows.Tabs.Studio
 								if (StudioContainer.Instance.ResourceProgressEnabled)
 									oSessionDoc.ProgressMarkupDownloadAdd((int)aryData.Length);
 								oRecordControl.MarkupProgress(m_oRemoteMarkup.MarkupID, progress);
-								pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+								pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 								bSuccessful = true;
 							}
 						}
@@ -529,13 +529,13 @@ namespace Mirilix.Windows.Tabs.Studio
 						}
 					}
 				}
-				pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Available;
+				pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.Ready;
 				return true;
 			}
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
-				pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.NotAvailable;
+				pMarkupResource.Status = DradeZa.Remote.StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
 				return false;
 			}
 		}

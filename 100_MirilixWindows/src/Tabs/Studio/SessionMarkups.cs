@@ -286,7 +286,7 @@ namespace Mirilix.Windows.Tabs.Studio
             // When the session is no longer connected, the batch is dropped without being applied.
             if (m_oSessionDocument.Status == StudioRemoteDocument.StatusEnum.Connected)
             {
-                Session.ISession pSession = m_oSessionDocument.SessionDocuments.Session;
+                ISession pSession = m_oSessionDocument.SessionDocuments.Session;
                 IStudioClient client = StudioManager.Client;
                 Windows.Tabs.Studio.Models.Abstractions.IStudioWebService studioWebServiceClient = client.StudioWebService;
               
@@ -484,7 +484,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 switch (ISessionMarkup.RemoteMarkup.Status)
                 {
-                    case StudioRemoteMarkup.MarkupStatusEnum.Complete:
+                    case StudioRemoteMarkup.MarkupStatusEnum.Ready:
                         return ISessionMarkup;
                     case StudioRemoteMarkup.MarkupStatusEnum.Downloaded:
                     case StudioRemoteMarkup.MarkupStatusEnum.Downloading:
@@ -545,7 +545,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             try
             {
-                Session.ISession pSession = m_oSessionDocument.SessionDocuments.Session;
+                ISession pSession = m_oSessionDocument.SessionDocuments.Session;
                 IStudioClient client = StudioManager.Client;
                 Windows.Tabs.Studio.Models.Abstractions.IStudioWebService studioWebServiceClient = client.StudioWebService;
                 String markupXml = null;

@@ -1810,7 +1810,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		#endregion
 
-		public void RestoreRevision(Abstractions.IProjectFileRevision pRevision)
+		public void RestoreRevision(Mirilix.Studio.Client.IProjectFileRevision pRevision)
 		{
 			studioWebService.RestoreProjectFileVersion(PublicID, pRevision.ID, pRevision.RevisionID);
 		}

@@ -10,6 +10,10 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using DisplayKey = Mirilix.Studio.Client.DisplayKey;
+    using IProjectItemRepository = Mirilix.Studio.Client.IProjectItemRepository;
+    using ProjectItemOperationType = Mirilix.Core.Utilities.Collaboration.ProjectItemOperationType;
+
     /// <summary>
     /// One history entry of a project file; all file properties come from the wrapped file and only
     /// revision data differs per entry.
@@ -50,13 +54,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // States other than the three listed leave the display key at its default value.
             switch (pPendingChange.State)
             {
-                case PendingChangeState.Compliant:
+                case PendingChangeState.CompliantEdit:
                     this._MDisplayKey = DisplayKey.Compliant;
                     break;
                 case PendingChangeState.Conflict:
                     this._MDisplayKey = DisplayKey.Conflict;
                     break;
-                case PendingChangeState.Rogue:
+                case PendingChangeState.RogueEdit:
                     this._MDisplayKey = DisplayKey.Rogue;
                     break;
                 default:
@@ -89,9 +93,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             switch (pOperationType)
             {
-                case (ProjectItemOperationType.Added):
+                case (ProjectItemOperationType.Add):
                     return ProjectItemHistoryRecordType.Added;
-                case (ProjectItemOperationType.CheckedIn):
+                case (ProjectItemOperationType.CheckIn):
                     return ProjectItemHistoryRecordType.CheckedIn;
                 case (ProjectItemOperationType.Copy):
                     return ProjectItemHistoryRecordType.Copy;

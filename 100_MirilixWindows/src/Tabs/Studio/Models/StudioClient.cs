@@ -48,7 +48,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public event HandlerInt OnSequencesNotify = null;
         public event HandlerInt OnFollowRequest = null;
         public event Action<On3DViewNotifyEventArgs> On3DViewNotify = null;
-        public event Action<OnView3DUpdate2D> OnView3DUpdate2DNotify = null;
+        public event Action<Updated2DContextIn3DViewEventArgs> OnView3DUpdate2DNotify = null;
         public event Action<StudioClientMode> SignInEvent = null;
         public event Action SignOutEvent = null;
         public event Action<string> LeaveSessionEvent = null;
@@ -1766,17 +1766,17 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         #region Chat
         public void Chat(string pMessage)
         {
-            ChatInternal(CCommands.ChatTypeEnum.ChatType_General, null, pMessage, null);
+            ChatInternal(CCommands.ChatTypeEnum.Chat, null, pMessage, null);
         }
 
         public void ChatMarkups(string pMessage, HashSet<Annotation> pMarkups)
         {
-            ChatInternal(CCommands.ChatTypeEnum.ChatType_Markup, null, pMessage, pMarkups);
+            ChatInternal(CCommands.ChatTypeEnum.Markup, null, pMessage, pMarkups);
         }
 
         public void ChatDocument(string pMessage, string pDocumentID)
         {
-            ChatInternal(CCommands.ChatTypeEnum.ChatType_Document, pDocumentID, pMessage, null);
+            ChatInternal(CCommands.ChatTypeEnum.Document, pDocumentID, pMessage, null);
         }
 
         private void ChatInternal(CCommands.ChatTypeEnum pChatType, string pDocumentID, string pMessage, HashSet<Annotation> pMarkups)
@@ -2542,7 +2542,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
         }
 
-        public void NotifyView3DUpdate2D(OnView3DUpdate2D pArgs)
+        public void NotifyView3DUpdate2D(Updated2DContextIn3DViewEventArgs pArgs)
         {
             int token;
             if (CanPerformAccountSocketOperation(out token))
@@ -2568,7 +2568,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         public void NotifyMarkupBatchBegin(int pDocumentID)
         {
-            RaiseMarkupBatch(CCommands.MarkupNotifyBatchTypeEnum.Batch_Begin, pDocumentID);
+            RaiseMarkupBatch(CCommands.MarkupNotifyBatchTypeEnum.Begin, pDocumentID);
         }
 
         /// <summary>
@@ -2576,7 +2576,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         public void NotifyMarkupBatchEnd(int pDocumentID, bool pCancelled)
         {
-            RaiseMarkupBatch(CCommands.MarkupNotifyBatchTypeEnum.Batch_End, pDocumentID);
+            RaiseMarkupBatch(CCommands.MarkupNotifyBatchTypeEnum.End, pDocumentID);
         }
         #endregion
 
@@ -2861,10 +2861,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             switch (attendeeBootType)
             {
-                case CCommands.AttendeeBootTypeEnum.Boot_SessionFinalized:
+                case CCommands.AttendeeBootTypeEnum.Finalize:
                     Redline.Core.DoMessage(Properties.Resources.StrSessionHostHasFinalized);
                     break;
-                case CCommands.AttendeeBootTypeEnum.Boot_DuplicateLogin:
+                case CCommands.AttendeeBootTypeEnum.DuplicateLogin:
                     Redline.Core.DoMessage(Properties.Resources.StrStudioDuplicateLoginMessage);
                     break;
             }
@@ -2932,7 +2932,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 }
                 else
                 {
-                    _studioServerMessageModal = new DialogMessage(DialogMessage.DialogMessageEnum.DMbtnOK, message);
+                    _studioServerMessageModal = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, message);
                     _studioServerMessageModal.Text = BrandManager.CompanyNameShort + " " + Properties.Resources.StrStudio;
                     _studioServerMessageModal.ShowDialog(Revu.Application);
                     _studioServerMessageModal = null;
@@ -3166,7 +3166,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             if (OnView3DUpdate2DNotify != null)
             {
-                OnView3DUpdate2DNotify(new OnView3DUpdate2D(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view2DXRefID, view3DID, 
+                OnView3DUpdate2DNotify(new Updated2DContextIn3DViewEventArgs(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view2DXRefID, view3DID, 
                                                             pagePositionData, threeDPositionData, cursorPosition, show2DMarkupMode));
             }
         }

@@ -8,6 +8,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
     using Mirilix.Core.Utilities.Dependencies;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
     using Mirilix.Studio.API.Client.Model;
+    using Mirilix.Studio.API.Model;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Specifications;
 
@@ -37,7 +38,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             Boolean isAllowed = EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles");
             isAllowed = isAllowed && targetFolder.CanWrite && targetFolder.CanUpload && targetFolder.ViewModel.Project.Permissions.CanAddItem();
             isAllowed = isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFolder, RESTProjectFolderPermissionLevel.WRITE);
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Upload);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.UploadProjectFile);
 
             return isAllowed;
         }
@@ -49,8 +50,8 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             isAllowed = isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFolder, RESTProjectFolderPermissionLevel.WRITE);
             // Uploading a folder creates folders on the server, so the new-folder feature is
             // required alongside upload.
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.FileMenuCommand_NewFolder);
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Upload);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CreateProjectFolder);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.UploadProjectFile);
 
             return isAllowed;
         }
@@ -74,7 +75,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             isAllowed &= selected.First().CanWrite;
 
             isAllowed = EntitlementService.IsFeatureEnabled("Collaboration.AddSessionFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.WRITE);
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_AddToExistingSession);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.SendProjectFileToExistingSession);
 
             return isAllowed;
         }
@@ -94,7 +95,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
             // A new session needs both the session-creation and the add-session-files entitlement.
             isAllowed = EntitlementService.IsFeatureEnabled("Collaboration.CreateProjectsSessions") && EntitlementService.IsFeatureEnabled("Collaboration.AddSessionFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.WRITE);
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_AddToNewSession);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.SendProjectFileToNewSession);
 
             return isAllowed;
         }
@@ -115,7 +116,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             isAllowed &= selected.All(f => f.ProjectFile.GetWorkingCopyPath().ConfigureAwait(false).GetAwaiter().GetResult() != null);
             isAllowed &= selected.All(f => !f.IsInConflict);
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.CheckInCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_CheckIn);
+            return EntitlementService.IsFeatureEnabled("Collaboration.CheckInCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CheckinProjectFile);
         }
 
         public Boolean CheckOut(IEnumerable<IProjectFileNode> targetFiles)
@@ -142,7 +143,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             isAllowed &= selected.All(f => f.CanWrite);
             isAllowed &= Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.WRITE);
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.CheckInCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_CheckOut);
+            return EntitlementService.IsFeatureEnabled("Collaboration.CheckInCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CheckoutProjectFile);
         }
 
         public Boolean Copy(IEnumerable<IProjectItemNode> targetItems)
@@ -164,7 +165,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             // this step.
             isAllowed &= selectedFiles.All(p => !p.IsOpen && !p.IsInConflict);
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Copy);
+            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CopyProjectItem);
         }
 
         public Boolean Cut(IEnumerable<IProjectItemNode> targetItems)
@@ -188,7 +189,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
             // Moving needs MANAGE on the folders, not just WRITE, because the items leave their
             // current folder.
-            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Cut);
+            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.CutProjectItem);
         }
 
         public Boolean Delete(IEnumerable<IProjectItemNode> targetItems)
@@ -210,22 +211,22 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
             // Deletion is gated on the same add-files entitlement as uploading; there is no
             // separate delete entitlement.
-            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Delete);
+            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(selected, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.DeleteProjectItem);
         }
 
         public Boolean DownloadCopy(IProjectFolderNode targetFolder)
         {
-            return StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_DownloadCopy);
+            return StudioManager.Instance.IsFeatureSupported(Feature.DownloadProjectFile);
         }
 
         public Boolean DownloadCopy(IProjectFileNode targetFile)
         {
-            return StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_DownloadCopy);
+            return StudioManager.Instance.IsFeatureSupported(Feature.DownloadProjectFile);
         }
 
         public Boolean JoinSession(IProjectFileNode targetFile)
         {
-            return targetFile.InSession && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_JoinSession);
+            return targetFile.InSession && StudioManager.Instance.IsFeatureSupported(Feature.JoinSession);
         }
 
         public Boolean NewFolder(IProjectFolderNode targetFolder)
@@ -233,7 +234,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             Boolean isAllowed = EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles");
             isAllowed = isAllowed && targetFolder.CanWrite && targetFolder.CanUpload && targetFolder.ViewModel.Project.Permissions.CanAddItem();
             isAllowed = isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFolder, RESTProjectFolderPermissionLevel.WRITE);
-            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.FileMenuCommand_NewFolder);
+            isAllowed = isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CreateProjectFolder);
             // Repeats the CanAddItem test already made above; the result is unchanged.
             isAllowed = isAllowed && targetFolder.ViewModel.Project.Permissions.CanAddItem();
 
@@ -248,7 +249,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
                 return false;
             }
 
-            return StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Open);
+            return StudioManager.Instance.IsFeatureSupported(Feature.OpenProjectFile);
         }
 
         public Boolean Rename(IProjectItemNode targetItem)
@@ -274,7 +275,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
                 isAllowed &= !file.ViewModel.PendingChanges.Contains(file);
             }
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetItem, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Rename);
+            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetItem, RESTProjectFolderPermissionLevel.MANAGE) && StudioManager.Instance.IsFeatureSupported(Feature.RenameProjectItem);
         }
 
         public Boolean ReplaceFile(IProjectFileNode targetFile)
@@ -285,7 +286,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             // Delete and Rename, which require that it has none.
             isAllowed &= targetFile.CanWrite && targetFile.ViewModel.PendingChanges.Contains(targetFile);
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFile, RESTProjectFolderPermissionLevel.WRITE) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_ReplaceFile);
+            return EntitlementService.IsFeatureEnabled("Collaboration.AddProjectFiles") && isAllowed && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFile, RESTProjectFolderPermissionLevel.WRITE) && StudioManager.Instance.IsFeatureSupported(Feature.ReplaceFile);
         }
 
         public Boolean RevokeCheckOut(IProjectFileNode targetFile)
@@ -295,30 +296,30 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             Boolean isAllowed = targetFile.IsCheckedOut() || targetFile.InSession;
             isAllowed &= !targetFile.IsInConflict && targetFile.CanRevokeCheckout;
 
-            return EntitlementService.IsFeatureEnabled("Collaboration.RevokeCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_RevokeCheckout);
+            return EntitlementService.IsFeatureEnabled("Collaboration.RevokeCheckOut") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.RevokeCheckoutOnProjectFile);
         }
 
         public Boolean ShowCheckOutReview(IProjectFolderNode targetFolder)
         {
             // Shows the check-out review for any folder where the project lets the user revoke
             // check-outs; no file state is involved.
-            return targetFolder.ViewModel.Project.Permissions.CanRevokeCheckout() && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_RevokeCheckout);
+            return targetFolder.ViewModel.Project.Permissions.CanRevokeCheckout() && StudioManager.Instance.IsFeatureSupported(Feature.RevokeCheckoutOnProjectFile);
         }
 
         public Boolean ShowHistory(IProjectFileNode targetFile)
         {
-            return StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_History);
+            return StudioManager.Instance.IsFeatureSupported(Feature.ViewProjectFileVersionHistory);
         }
 
         public Boolean ShareLink(IProjectFileNode targetFile)
         {
             // Sets cannot be shared by link.
-            return !targetFile.IsSet && targetFile.ViewModel.Project.Permissions.CanShareItems() && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_ShareLink);
+            return !targetFile.IsSet && targetFile.ViewModel.Project.Permissions.CanShareItems() && StudioManager.Instance.IsFeatureSupported(Feature.ShareLink);
         }
 
         public Boolean ShowProperties(IProjectItemNode targetItem)
         {
-            return StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Properties);
+            return StudioManager.Instance.IsFeatureSupported(Feature.ViewProjectItemProperties);
         }
 
         public Boolean UndoCheckOut(IEnumerable<IProjectFileNode> targetFiles)
@@ -334,7 +335,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
             // No entitlement is checked here; only the user's own non-conflicted check-outs
             // qualify.
-            return isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_CheckOut);
+            return isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CheckoutProjectFile);
         }
 
         public Boolean UpdateServerCopy(IEnumerable<IProjectFileNode> targetFiles)
@@ -355,21 +356,21 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
 
             // Gated on the check-out server feature, the same flag UndoCheckOut tests, rather than
             // a flag of its own.
-            return EntitlementService.IsFeatureEnabled("Collaboration.UpdateServerCopy") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_CheckOut);
+            return EntitlementService.IsFeatureEnabled("Collaboration.UpdateServerCopy") && isAllowed && StudioManager.Instance.IsFeatureSupported(Feature.CheckoutProjectFile);
         }
 
         public Boolean Refresh(IProjectFolderNode targetFolder)
         {
             // The menu offers refresh only for a folder whose Id is the default zero, and never
             // for any folder with a real server id.
-            return targetFolder.Id == default(Int32) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Refresh);
+            return targetFolder.Id == default(Int32) && StudioManager.Instance.IsFeatureSupported(Feature.RefreshProject);
         }
 
         public Boolean ShowSessions(IProjectFolderNode targetFolder)
         {
             // Offered only when the folder's server info id is zero; Value throws if that id is
             // null, so the info must carry an id.
-            return targetFolder.ProjectFolder.Info.Id.Value == 0 && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_JoinSession);
+            return targetFolder.ProjectFolder.Info.Id.Value == 0 && StudioManager.Instance.IsFeatureSupported(Feature.JoinSession);
         }
 
         public Boolean EditOffline(IProjectFileNode targetFile)
@@ -386,7 +387,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             // A file whose project copy is already ready to open passes without the download-copy
             // feature; otherwise the server must support downloading a copy, because one has to be
             // fetched first.
-            return isAllowed && (projectCopyFileOpenReadySpecification.IsSpecifiedBy(targetFile) || StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_DownloadCopy)) && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFile, RESTProjectFolderPermissionLevel.WRITE) && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_EditOffline);
+            return isAllowed && (projectCopyFileOpenReadySpecification.IsSpecifiedBy(targetFile) || StudioManager.Instance.IsFeatureSupported(Feature.DownloadProjectFile)) && Mirilix.Revu.ViewModel.Core.Studio.Documents.CheckFolderPermissions.Check(targetFile, RESTProjectFolderPermissionLevel.WRITE) && StudioManager.Instance.IsFeatureSupported(Feature.EditOffline);
         }
 
         public Boolean OpenProjectCopy(IEnumerable<IProjectFileNode> targetFiles)
@@ -404,7 +405,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
                 p =>
                 (p.IsCheckedOutByMe || p.IsRogueEdit || p.IsInConflict) &&
                 p.ViewModel.PendingChanges.Contains(p))
-                   && StudioManager.Instance.IsFeatureSupported(Feature.ProjectExplorerCommand_Open);
+                   && StudioManager.Instance.IsFeatureSupported(Feature.OpenProjectFile);
         }
 
         public Boolean RevertChanges(IEnumerable<IProjectFileNode> targetFiles)

@@ -7,11 +7,13 @@ using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using BatchUpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchUpdatedProjectFileEventArgs;
 
 	public class ProjectCopyConversionService : IProjectCopyConversionService
 	{
@@ -62,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 			var _documentState = dmsDocument.DocumentState;
 
-			return _documentState == AStudioProjectDocComponent.DocType.StudioLocalCopy &&
+			return _documentState == AStudioProjectDocComponent.DocType.WorkingCopy &&
 				dmsDocument.ProjectFile.State == ProjectFileState.CheckedOutByMe;
 
 		}
@@ -72,7 +74,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 		public void ConvertToProjectCopy(DMSStudioProjectDocument dmsDocument)
 		{
 			DMSStudioProjectDocument _newDmsDoc = DMSStudioProjectDocument.FromProjectFile(dmsDocument.ProjectFile,
-				AStudioProjectDocComponent.DocType.StudioProjectCopy);
+				AStudioProjectDocComponent.DocType.ProjectCopy);
 			DradeZa.Document _docToConvert = dmsDocument.Document;
 			_docToConvert.SetDMSDocument(_newDmsDoc);
 		}

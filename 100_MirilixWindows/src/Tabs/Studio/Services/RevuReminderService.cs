@@ -27,7 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
             // The final string is the key DialogShowAgainManager uses for this prompt's "don't
             // show again" choice.
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToRevokeCheckout, "StudioRevokeCheckoutPrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrAreYouSureYouWantToRevokeCheckout, "StudioRevokeCheckoutPrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -38,7 +38,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void UndoCheckoutPrompt()
         {
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToUndoTheCheckout, "StudioUndoCheckoutPrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrAreYouSureYouWantToUndoTheCheckout, "StudioUndoCheckoutPrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -58,7 +58,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         public void PotentialConflictsPrompt()
         {
             // This prompt is shown with YesNo buttons, but only a Cancel result sets the flag.
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.YesNo, Resources.WarnStrAreYouSureYouWantToEditOffline, "StudioEditOffline");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrAreYouSureYouWantToEditOffline, "StudioEditOffline");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -77,7 +77,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void RevertChangesPrompt()
         {
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -96,7 +96,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void ReplaceFilePrompt()
         {
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, CoreLoc.Translated.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Warn, CoreLoc.Translated.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         public bool PromptForDismissal()
         {
             // Only OK counts as consent. Cancel or any other result returns false.
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.StrAreYouSureYouWantToDismissTheAlert, "StudioDismissAlert");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Question, Resources.StrAreYouSureYouWantToDismissTheAlert, "StudioDismissAlert");
             if (result == DialogResult.OK)
             {
                 return true;
@@ -130,7 +130,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             // Uses the same show-again key as RevertChangesPrompt, so suppressing one prompt may
             // also affect the other. It is shown under the DiscardChanges question type rather
             // than Studio.
-            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.DiscardChanges, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Warn, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
             switch (result)
             {
                 case DialogResult.Cancel:

@@ -12,6 +12,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
     using DownloadEventArgs = Mirilix.Windows.Tabs.Studio.DownloadEventArgs;
     using UploadEventArgs = Mirilix.Windows.Tabs.Studio.UploadEventArgs;
+    using CheckInEventArgs = Mirilix.Windows.Tabs.Studio.CheckInEventArgs;
+    using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
+    using OrganizationUnit = Mirilix.Windows.Tabs.Studio.OrganizationUnit;
     using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
     using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
     using RenamedFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFolderEventArgs;

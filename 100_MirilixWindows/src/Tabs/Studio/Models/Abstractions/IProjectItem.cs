@@ -2,7 +2,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
     using Mirilix.Studio.Client.Cache;
     using System;
-    using IProjectItemRepository = Mirilix.Studio.Client.IProjectItemRepository;
 
     /// <summary>
     /// Common base for files and folders in the project tree.

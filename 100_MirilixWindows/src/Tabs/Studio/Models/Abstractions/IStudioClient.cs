@@ -50,7 +50,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         event Action<StudioClientMode> SignInEvent;
 
-        event Action<OnView3DUpdate2D> OnView3DUpdate2DNotify;
+        event Action<Updated2DContextIn3DViewEventArgs> OnView3DUpdate2DNotify;
 
         event Action<On3DViewNotifyEventArgs> On3DViewNotify;
 
@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         void RefreshDocuments();
 
-        void NotifyView3DUpdate2D(OnView3DUpdate2D pArgs);
+        void NotifyView3DUpdate2D(Updated2DContextIn3DViewEventArgs pArgs);
 
         void NotifySequences(int pDocumentID);
 

@@ -18,12 +18,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // Only a document open in checkout state can be checked in. If none is open, null is
             // returned.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.Checkout);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy);
         }
 
         public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.Studio; }
+            get { return AStudioProjectDocComponent.DocType.OriginalCopy; }
         }
 
         public override string TargetWorkingCopyPath

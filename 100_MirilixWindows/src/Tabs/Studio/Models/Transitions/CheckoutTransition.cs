@@ -16,7 +16,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 
         public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.Checkout; }
+            get { return AStudioProjectDocComponent.DocType.WorkingCopy; }
         }
 
         public override Projects.DMS.DMSStudioProjectDocument SourceWorkingCopy()
@@ -24,11 +24,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             // The Studio copy is preferred, and the local copy is only used when no Studio copy is
             // open. The result is null when neither is open.
             Projects.DMS.DMSStudioProjectDocument pDocument = m_oProjectContext.GetOpenDocumentFor(
-                m_oProjectFile, AStudioProjectDocComponent.DocType.Studio);
+                m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy);
 
             if (pDocument == null)
             {
-                pDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.LocalCopy);
+                pDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.RogueEdit);
             }
 
             return pDocument;

@@ -34,7 +34,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             {
                 // When conflicted files are opened, it becomes read-only
                 if (m_oProjectContext.HasConflictFor(m_oProjectFile))
-                    return AStudioProjectDocComponent.DocType.CONFLICT;
+                    return AStudioProjectDocComponent.DocType.ConflictedEdit;
 
                 switch (m_oProjectFile.State)
                 {
@@ -42,18 +42,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
                         // A rogue edit changes the result only when the file is Available; the
                         // checked-out and in-session states always open read-only.
                         if (m_oProjectContext.HasRogueEdit(m_oProjectFile))
-                            return AStudioProjectDocComponent.DocType.ROGUE;
+                            return AStudioProjectDocComponent.DocType.RogueEdit;
 
-                        return AStudioProjectDocComponent.DocType.READONLY;
+                        return AStudioProjectDocComponent.DocType.OriginalCopy;
 
                     case ProjectFileState.CheckedOut:
-                        return AStudioProjectDocComponent.DocType.READONLY;
+                        return AStudioProjectDocComponent.DocType.OriginalCopy;
 
                     case ProjectFileState.InSession:
-                        return AStudioProjectDocComponent.DocType.READONLY;
+                        return AStudioProjectDocComponent.DocType.OriginalCopy;
 
                     case ProjectFileState.CheckedOutByMe:
-                        return AStudioProjectDocComponent.DocType.PRIVATE;
+                        return AStudioProjectDocComponent.DocType.WorkingCopy;
 
                     default:
                         // Any state not listed here throws, so adding a ProjectFileState value
@@ -72,10 +72,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // The open copies are tried in the order READONLY, PRIVATE, CONFLICT, ROGUE; the first
             // one found is the source, and the result is null if none is open.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.READONLY) ??
-                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.PRIVATE) ??
-                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.CONFLICT) ??
-                (DMSStudioProjectDocument) m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.ROGUE);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy) ??
+                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy) ??
+                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.ConflictedEdit) ??
+                (DMSStudioProjectDocument) m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.RogueEdit);
         }
 
         /// <summary>

@@ -31,8 +31,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             {
                 // The same rule as revert: a rogue edit keeps ROGUE, otherwise PRIVATE.
                 return m_oProjectContext.HasRogueEdit(m_oProjectFile) ?
-                    AStudioProjectDocComponent.DocType.ROGUE :
-                    AStudioProjectDocComponent.DocType.PRIVATE;
+                    AStudioProjectDocComponent.DocType.RogueEdit :
+                    AStudioProjectDocComponent.DocType.WorkingCopy;
             }
         }
 
@@ -45,8 +45,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // The private copy is preferred over the rogue one; a read-only or conflict copy is
             // never the source.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.PRIVATE) ??
-                (DMSStudioProjectDocument)m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.ROGUE);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy) ??
+                (DMSStudioProjectDocument)m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.RogueEdit);
         }
 
         /// <summary>

@@ -32,8 +32,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
                 // Existing rogue edits are kept as ROGUE; otherwise the reverted copy becomes
                 // PRIVATE.
                 return m_oProjectContext.HasRogueEdit(m_oProjectFile) ?
-                    AStudioProjectDocComponent.DocType.ROGUE :
-                    AStudioProjectDocComponent.DocType.PRIVATE;
+                    AStudioProjectDocComponent.DocType.RogueEdit :
+                    AStudioProjectDocComponent.DocType.WorkingCopy;
             }
         }
 
@@ -46,8 +46,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // The private copy comes before the rogue one, and the result is null if neither is
             // open.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.PRIVATE) ??
-                (DMSStudioProjectDocument) m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.ROGUE);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy) ??
+                (DMSStudioProjectDocument) m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.RogueEdit);
         }
 
         /// <summary>

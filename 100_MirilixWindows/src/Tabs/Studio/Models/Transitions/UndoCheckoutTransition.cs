@@ -28,7 +28,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
         {
             // Undoing a checkout always yields a read-only copy, whatever the previous state.
-            get { return (AStudioProjectDocComponent.DocType.READONLY); }
+            get { return (AStudioProjectDocComponent.DocType.OriginalCopy); }
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // The private copy is tried before the read-only one; the result is null if neither is
             // open.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.PRIVATE) ??
-                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.READONLY);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy) ??
+                m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy);
         }
 
         /// <summary>

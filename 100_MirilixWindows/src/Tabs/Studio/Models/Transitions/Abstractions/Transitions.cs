@@ -34,12 +34,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
 
         public AStudioProjectDocComponent.DocType TargetProjectCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.eProjectCopy; }
+            get { return AStudioProjectDocComponent.DocType.ProjectCopy; }
         }
 
         public DMSStudioProjectDocument SourceProjectCopy()
         {
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eProjectCopy);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.ProjectCopy);
         }
     }
 }
@@ -72,13 +72,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
                 }
 
                 // Sync to the default
-                return AStudioProjectDocComponent.DocType.eRevuDefault;
+                return AStudioProjectDocComponent.DocType.OriginalCopy;
             }
         }
 
         public override DMSStudioProjectDocument SourceWorkingCopy()
         {
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eRevuDefault);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy);
         }
 
         public override string TargetWorkingCopyPath
@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 
         public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.eRogueEdit; }
+            get { return AStudioProjectDocComponent.DocType.RogueEdit; }
         }
 
         public override DMSStudioProjectDocument SourceWorkingCopy()
@@ -107,13 +107,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             // Prefers a document open in the default state. An already open offline edit is used
             // only when no default document is open, so a repeated request still finds its source.
             DMSStudioProjectDocument defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
-                AStudioProjectDocComponent.DocType.eRevuDefault);
+                AStudioProjectDocComponent.DocType.OriginalCopy);
 
             // We may have a rogue edit open when another edit offline was requested
             if (defaultSource == null)
             {
                 defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
-                    AStudioProjectDocComponent.DocType.eRogueEdit);
+                    AStudioProjectDocComponent.DocType.RogueEdit);
             }
 
             return defaultSource;
@@ -138,7 +138,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
                 // A conflict takes priority over every file state.
                 if (m_oProjectContext.HasConflictFor(m_oProjectFile))
                 {
-                    return AStudioProjectDocComponent.DocType.eSTUDIOConflict;
+                    return AStudioProjectDocComponent.DocType.ConflictedEdit;
                 }
 
                 // Only an Available file may come back as an offline edit; a file checked out by
@@ -148,18 +148,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
                     case ProjectFileState.Available:
                         if (m_oProjectContext.HasRogueEdit(m_oProjectFile))
                         {
-                            return AStudioProjectDocComponent.DocType.eRogueEdit;
+                            return AStudioProjectDocComponent.DocType.RogueEdit;
                         }
                         else
                         {
-                            return AStudioProjectDocComponent.DocType.eRevuDefault;
+                            return AStudioProjectDocComponent.DocType.OriginalCopy;
                         }
                     case ProjectFileState.CheckedOut:
-                        return AStudioProjectDocComponent.DocType.eRevuDefault;
+                        return AStudioProjectDocComponent.DocType.OriginalCopy;
                     case ProjectFileState.InSession:
-                        return AStudioProjectDocComponent.DocType.eRevuDefault;
+                        return AStudioProjectDocComponent.DocType.OriginalCopy;
                     case ProjectFileState.CheckedOutByMe:
-                        return AStudioProjectDocComponent.DocType.eSTUDIOCopy;
+                        return AStudioProjectDocComponent.DocType.WorkingCopy;
                     default:
                         throw new System.NotSupportedException();
                 }
@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 
         public override DMSStudioProjectDocument SourceWorkingCopy()
         {
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eRevuDefault);
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy);
         }
 
         public override string TargetWorkingCopyPath
