@@ -5,6 +5,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using System.Drawing;
     using System.Windows.Forms;
     using System.Xml;
+    using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
     /// <summary>
     /// Session record view with a chat entry box. Messages starting with "roll" are replaced by

@@ -591,7 +591,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if(m_oDocuments != null && m_oDocuments.Count > 0)
             {
-                m_oDocuments.Documents_OnDocClose(pDoc);
+                m_oDocuments.oFormDocument_DocClose(pDoc);
             }
         }
 
@@ -599,7 +599,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if(m_oDocuments != null && m_oDocuments.Count > 0)
             {
-                m_oDocuments.Documents_OnDocClosed(pDoc);
+                m_oDocuments.oFormDocument_OnDocClosed(pDoc);
             }
         }
 
@@ -2427,9 +2427,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 return;
             }
 
-            m_oAttendees.MouseUp(pParentPanel, e, pAttendeesOffset);
+            m_oAttendees.SessionPanelOnMouseDown(pParentPanel, e, pAttendeesOffset);
             m_oDocuments.CheckMouseUp(pParentPanel, e, pDocumentsOffset);
-            m_oHistory.MouseUp(pParentPanel, e);
+            m_oHistory.OnMouseDown(pParentPanel, e);
         }
 
         public void MouseMove(StudioPanel pPanel, MouseEventArgs e, int pAttendeesOffset, int pDocumentsOffset)
@@ -2762,9 +2762,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 StudioManager.Client.SessionUpdateEvent -= StudioClient_OnSessionUpdate;
                 StudioManager.Client.OnView3DUpdate2DNotify -= StudioClient_OnView3DUpdate2DNotify;
 
-                m_oAttendees.Close();
+                m_oAttendees.Dispose();
                 m_oDocuments.Close();
-                m_oHistory.Close();
+                m_oHistory.Release();
 
                 foreach (ASessionPanel panel in m_oPanels)
                 {

@@ -659,6 +659,12 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
+        internal bool MouseOnSizer(Point pMousePosition)
+        {
+            // The attendees come first and are never resized by dragging their title.
+            return false;
+        }
+
         internal void SessionPanelOnMouseMove(StudioPanel pParent, MouseEventArgs pEventArgs, int pHScrollOffset)
         {
             // do not pass move checks if the context menu is up

@@ -411,6 +411,14 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 		}
 
+		/// <summary>
+		/// The sizer is a band of 3 pixels either side of the title's top edge.
+		/// </summary>
+		internal bool MouseOnSizer(Point pMousePosition)
+		{
+			return Math.Abs(pMousePosition.Y - TitleRect.Top) < 4;
+		}
+
 		internal void CheckMouseOverChanged(StudioPanel sSource, MouseEventArgs e, int ScrollOffset)
 		{
 			if (m_oContextMenu != null)
@@ -871,6 +879,18 @@ namespace Mirilix.Windows.Tabs.Studio
 		}
 
 		#region Refresh controls
+
+		/// <summary>
+		/// Drops the document's row; the document itself is left as it is.
+		/// </summary>
+		internal void RemoveDocument(ISessionDocument pDocument)
+		{
+			for (int i = documents.Count - 1; i >= 0; i--)
+			{
+				if (documents[i].DocumentID == pDocument.DocumentID)
+					documents.RemoveAt(i);
+			}
+		}
 
 		internal void CloseSessionDocument(ISessionDocument pDocument)
 		{

@@ -602,6 +602,14 @@ namespace Mirilix.Windows.Tabs.Studio
 					break;
 		}
 
+		/// <summary>
+		/// The sizer is a band within 4 scaled pixels of the title's top edge.
+		/// </summary>
+		internal bool MouseOnSizer(Point pMousePosition)
+		{
+			return Math.Abs(pMousePosition.Y - TitleRect.Top) < FormsUtil.ScaleUIHiRes(4);
+		}
+
 		internal void OnMouseMove(StudioPanel pParent, MouseEventArgs pArgs)
 		{
 			// No invalidation if already outside
