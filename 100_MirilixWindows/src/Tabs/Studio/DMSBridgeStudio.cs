@@ -271,7 +271,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		private DialogResult InsertProjectFile(IProjectContext project, IProjectFolder projectFolder, StudioPathString studioPathString, DradeZa.Document pdfDoc, out ADMSDocument doc)
 		{
             string sFileName = System.IO.Path.GetFileName(studioPathString.ToString());
-            string sTempFolder = pdfDoc.GetTempFolder();
+            string sTempFolder = pdfDoc.GetTempFolder(true);
             string sWorkingCopyPath = System.IO.Path.Combine(sTempFolder, sFileName);
 
 			var context = Revu.Application.FindDocumentContext(pdfDoc);

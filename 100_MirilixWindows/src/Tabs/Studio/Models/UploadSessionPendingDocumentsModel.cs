@@ -133,14 +133,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			        if (upload.Upload(stream, crc, stream.Length) && upload.DocumentID > 0)
 			        {
 			            file.DocumentID = upload.DocumentID;
-			            file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Completed;
+			            file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Ready;
 
 			            //refresh the cloud icon in the session page viewer
 			            session.SessionView.Invalidate();
 			        }
 			        else
 			        {
-			            file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Idle;
+			            file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 			            return false;
 			        }
 			    }
@@ -162,7 +162,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				// The document is reset to Idle so it can be retried, and the cancellation is
 				// passed on.
-				file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Idle;
+				file.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 				throw;
 			}
 			catch (StudioException e)
