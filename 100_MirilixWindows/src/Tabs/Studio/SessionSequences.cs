@@ -127,7 +127,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			try
 			{
-				StudioSessionDocuments   remoteSeq = mSessionDocument.SessionDocuments;
+				SessionDocuments   remoteSeq = mSessionDocument.SessionDocuments;
 				ISession session = remoteSeq.Session;
 				IStudioClient client = StudioManager.Client;
 				IStudioWebService webservice = client.StudioWebService;
