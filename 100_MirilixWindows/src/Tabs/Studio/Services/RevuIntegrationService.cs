@@ -23,6 +23,7 @@ using Dispatch = System.Windows.Threading.Dispatcher;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using Redline = Mirilix.Framework.Redline;
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
     /// <summary>
     /// Service to abstract away code dependent on Redline or Revu.
@@ -107,6 +108,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             {
                 Redline.Core.ActivateDocument(document);
             }
+        }
+
+        public void SetDefaultInteraction()
+        {
+            Redline.Core.InputManager.SetDefaultInteraction();
         }
 
         #region Cache
