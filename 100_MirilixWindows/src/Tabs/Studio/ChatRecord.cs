@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlServerCe;
 using System.Drawing;
 using System.Linq;
 using DradeZa.Util;

@@ -58,7 +58,6 @@ using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
 
-using Revu;
 
 using PreferencesAlias = DradeZa.APreferences;
 using Mirilix.Framework.DMS;

@@ -18,7 +18,6 @@ using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Services;
-using Revu;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
@@ -26,7 +25,6 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System.Text;
 using Mirilix.Windows.Tabs.Studio.Projects.PendingChanges;
-using Application = Revu.Application;
 using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 using ProjectPermissionType = Mirilix.Utilities.Collaboration.ProjectPermissionType;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
@@ -614,7 +612,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			// Documents are closed only if the user accepts closing all of them. ProjectLeftEvent
 			// is raised even when some fail to close, and the return value reports whether all of
 			// them did.
-			if (Application.CheckClosingFiles(false, studioDocuments) == true)
+			if (Revu.Application.CheckClosingFiles(false, studioDocuments) == true)
 			{
 				foreach (var studioDocument in studioDocuments)
 				{
@@ -634,9 +632,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 			//since leaving the project will close documents, which may raise dispose events,
 			//note this needs to be on the main thread due to the fact that we are affecting documents
-			if (Application.InvokeRequired)
+			if (Revu.Application.InvokeRequired)
 			{
-				Application.Invoke(((Action)delegate { SaveChangesAndLeaveAbruptly(); }));
+				Revu.Application.Invoke(((Action)delegate { SaveChangesAndLeaveAbruptly(); }));
 				return;
 			}
 
