@@ -301,7 +301,7 @@ namespace Mirilix.Windows.Tabs.Studio
             m_bSwitchingViews = true;
 
             int iNewFolloweeID = 0;
-            short iResult = StudioManager.Client.SetFollowee(pFolloweeID, out iNewFolloweeID);
+            int iResult = StudioManager.Client.SetFollowee(pFolloweeID, out iNewFolloweeID);
 
             if (iResult == 0)
             {
