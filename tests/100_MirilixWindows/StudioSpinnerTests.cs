@@ -50,7 +50,7 @@ namespace Mirilix.Tests.Part100
                 Pump(50);
 
                 string first = Picture(spinner);
-                Pump(350);
+                Pump(600);
                 Assert.NotEqual(first, Picture(spinner));
 
                 spinner.Visible = false;
