@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 string strQ = string.Format(Resources.StrFollowRequestQuestion, sa.Name);
                 var dialog = new Mirilix.Framework.Dialogs.DialogQuestion();
-                dialog.SetupQuestion(Resources.StrFollowUser, strQ, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Question);
+                dialog.SetupQuestion(Resources.StrFollowUser, strQ, Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 // The question is built before the check, but it is only shown when the requester
                 // is not already being followed.
@@ -301,7 +301,7 @@ namespace Mirilix.Windows.Tabs.Studio
             m_bSwitchingViews = true;
 
             int iNewFolloweeID = 0;
-            short iResult = StudioManager.Client.SetFollowee(pFolloweeID, out iNewFolloweeID);
+            int iResult = StudioManager.Client.SetFollowee(pFolloweeID, out iNewFolloweeID);
 
             if (iResult == 0)
             {
@@ -659,6 +659,12 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
+        internal bool MouseOnSizer(Point pMousePosition)
+        {
+            // The attendees come first and are never resized by dragging their title.
+            return false;
+        }
+
         internal void SessionPanelOnMouseMove(StudioPanel pParent, MouseEventArgs pEventArgs, int pHScrollOffset)
         {
             // do not pass move checks if the context menu is up
@@ -745,7 +751,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             DialogInvite dialogInvite = new DialogInvite();
             if(dialogInvite.Initialize() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
-                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Notification, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+                Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
         }
 
 
