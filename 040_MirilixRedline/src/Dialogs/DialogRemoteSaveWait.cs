@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Redline.DockTabs;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.Properties;
 using Microsoft.Ink;
 

@@ -3,6 +3,8 @@ using System.Xml;
 
 namespace Mirilix.Redline.View
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public partial class MainFocusControl : UserControl, IRedlineControl
 	{
         Redline m_RL;

@@ -708,7 +708,7 @@ namespace Mirilix.Windows.Support
                         }
                     }
 
-                    ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentCanvasContext.Document, GraphicsUtil.RefreshFlags.ANNOTATIONS);
+                    ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentCanvasContext.Document, GraphicsUtil.RefreshFlags.Annotations);
                     return;
                 }
                 
@@ -793,7 +793,7 @@ namespace Mirilix.Windows.Support
             {
                 if (PasteItem(true, pPoint, false, pTestForPageSwitch))
                 {
-                    ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentContext.Document, GraphicsUtil.RefreshFlags.ANNOTATIONS);
+                    ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentContext.Document, GraphicsUtil.RefreshFlags.Annotations);
                 }
             }
         }

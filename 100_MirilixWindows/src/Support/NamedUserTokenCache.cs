@@ -124,7 +124,7 @@ namespace Mirilix.Windows.Support
 		public string EndPoint
 		{
 			// return the DefaultUrl from the hostname provider if available
-			get { return ((_hostnameProvider as DiscoveryHostnameProviderAsync)?.DefaultUrl ?? PDFPreferences.Get.DefaultStudioUrl); }
+			get { return ((_hostnameProvider as DiscoveryHostnameProviderAsync)?.DefaultUrl ?? APreferences.Keg.DefaultStudioUrl); }
 		}
 
 		public string CloudToolSetServerEndpoint
@@ -567,7 +567,7 @@ namespace Mirilix.Windows.Support
 					BBAuthenticator = _authenticator,
 					HasInputValidation = true,
 					UseHierarchicalPathFix = true,
-					StudioSettings = PDFPreferences.Get
+					StudioSettings = APreferences.Keg
 				};
 
 				var userAgent = GetUserAgent();
@@ -745,15 +745,15 @@ namespace Mirilix.Windows.Support
 				var environment = ReleaseEnvironmentEnum.Prod;
 
 				// Precedence is Dev, then QA, then Stage, otherwise Prod.
-				if (PDFPreferences.Get.UseDevGDS)
+				if (APreferences.Keg.UseDevGDS)
 				{
 					environment = ReleaseEnvironmentEnum.LocalDev;
 				}
-				else if (PDFPreferences.Get.UseQaGDS)
+				else if (APreferences.Keg.UseQaGDS)
 				{
 					environment = ReleaseEnvironmentEnum.LocalQA;
 				}
-				else if (PDFPreferences.Get.UseStageGDS)
+				else if (APreferences.Keg.UseStageGDS)
 				{
 					environment = ReleaseEnvironmentEnum.Stage;
 				}
@@ -1056,7 +1056,7 @@ namespace Mirilix.Windows.Support
 					// The registry language is changed, and the dialog shown, only for a supported
 					// language with sync enabled that differs from the current one.
 					if (LocalizationUtilCore.SupportedLanguages.Keys.Contains(userLang) &&
-						PDFPreferences.Get.SyncLanguage &&
+						APreferences.Keg.SyncLanguage &&
 						userLang != GenericRegistryValues.LangShortCodeSettingInReg)
 					{
 						GenericRegistryValues.LangShortCodeSettingInReg = userLang;

@@ -5,7 +5,6 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Forms;
-using Redline.Core;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using static DradeZa.Util.GraphicUtil;
@@ -18,6 +17,8 @@ using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 
 namespace Mirilix.Windows.View
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Utilities for drawing control points and buttons.
 	/// </summary>
@@ -165,7 +166,7 @@ namespace Mirilix.Windows.View
 
 			// Example: a 612 by 792 point page with 36 point spacing gives 17 horizontal and 22
 			// vertical blocks; drawn 850 pixels wide, each block is 50 pixels.
-			float measureBlockSize = UnitsManager.GridSpacingInPoints;
+			float measureBlockSize = Redline.Core.UnitsManager.GridSpacingInPoints;
 			float xGridBlocks = pageWidth / measureBlockSize;
 			float yGridBlocks = pageHeight / measureBlockSize;
 

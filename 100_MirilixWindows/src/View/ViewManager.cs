@@ -20,7 +20,7 @@ namespace Mirilix.Windows.View
 	using DradeZa;
 	using DradeZa.Annotations;
     using DradeZa.Util;
-    using Mirilix.Windows.PDF.Util;
+    using Mirilix.Core.Utilities.Interop;
     using Mirilix.Utilities;
     using Mirilix.Windows.Properties;
 
@@ -581,7 +581,7 @@ namespace Mirilix.Windows.View
 					{
 						ADocumentTab tab = e.Data.GetData(type) as ADocumentTab;
 						// Dragging a tab over its own manager's view is not a valid drop.
-						if (tab.GetViewManager() != this)
+						if (tab.ViewManager != this)
 						{
 							if (!CanTabDetach(tab))
 							{
@@ -1302,7 +1302,7 @@ namespace Mirilix.Windows.View
             if (pDocumentTab != null)
             {
                 // Is it the same manager?
-                if (pDocumentTab.GetViewManager() == this)
+                if (pDocumentTab.ViewManager == this)
                 {
                     // Is the tab already visible?
                     if (this.mTabsVisible.Contains(pDocumentTab))
@@ -1347,7 +1347,7 @@ namespace Mirilix.Windows.View
                     // A tab coming from another manager is removed there without activation,
                     // cleanup or unsplit, so its state survives the move; it is then appended to
                     // mTabsAll here and activated.
-                    ViewManager sourceManager = pDocumentTab.GetViewManager();
+                    ViewManager sourceManager = pDocumentTab.ViewManager;
                     sourceManager.RemoveDocumentTab(pDocumentTab, true, false, false);
                     Revu.Application.DockContainer.DocumentViewManager.SetActiveViewManager(this);
 
@@ -1673,8 +1673,8 @@ namespace Mirilix.Windows.View
         {
             // Refuses to move the last tab out of the only manager. Also refuses when this manager
             // already shows the same document or already holds the tab.
-            DocumentViewManager dvm = pTab.GetViewManager().ViewParent as DocumentViewManager;
-            if (dvm != null && dvm.GetViewManagerCount(dvm) == 1 && pTab.GetViewManager().DocumentCount <= 1)
+            DocumentViewManager dvm = pTab.ViewManager.ViewParent as DocumentViewManager;
+            if (dvm != null && dvm.GetViewManagerCount(dvm) == 1 && pTab.ViewManager.DocumentCount <= 1)
             {
                 //Not even an original tab to split with 
                 return false;
@@ -2005,14 +2005,14 @@ namespace Mirilix.Windows.View
                 int accuW = width;
                 for (i = 0; i < this.mTabsAll.Count; ++i)
                 {
-                    if (this.mTabsAll[i].GetPreferredWidth() >= accuW)
+                    if (this.mTabsAll[i].VisibleSize >= accuW)
                     {
                         break;
                     }
 
                     this.mTabsAll[i].Visible = true;
                     this.mTabsVisible.Add(this.mTabsAll[i]);
-                    accuW -= this.mTabsAll[i].GetPreferredWidth();
+                    accuW -= this.mTabsAll[i].VisibleSize;
                 }
             }
 
@@ -2032,7 +2032,7 @@ namespace Mirilix.Windows.View
 
             foreach (ADocumentTab tab in this.mTabsVisible)
             {
-                prefWidth += tab.GetPreferredWidth();
+                prefWidth += tab.VisibleSize;
             }
 
             if (this.mTabsVisible.Count > 1)
@@ -2056,7 +2056,7 @@ namespace Mirilix.Windows.View
                     }
                     tab.Visible = false;
                     this.mTabsVisible.RemoveAt(r);
-                    prefWidth -= tab.GetPreferredWidth();
+                    prefWidth -= tab.VisibleSize;
                     removed = true;
                 }
             }
@@ -2085,7 +2085,7 @@ namespace Mirilix.Windows.View
                     //
                     // Space is guaranteed once a tab can fit until the first tab that
                     // can't, everybody underneath it is hidden. ( a tab cannot fit )
-                    if (!bhidden && this.mTabsAll[r].GetPreferredWidth() < spaceUnit)
+                    if (!bhidden && this.mTabsAll[r].VisibleSize < spaceUnit)
                     {
                         this.mTabsAll[r].Visible = true;
 
@@ -2123,7 +2123,7 @@ namespace Mirilix.Windows.View
                             this.mTabsVisible.Add(this.mTabsAll[r]);
                         }
 
-                        spaceUnit -= this.mTabsAll[r].GetPreferredWidth();
+                        spaceUnit -= this.mTabsAll[r].VisibleSize;
                     }
                     else
                     {
@@ -2140,8 +2140,8 @@ namespace Mirilix.Windows.View
             int maxWidthTotal = 0;
             foreach (ADocumentTab tab in this.mTabsVisible)
             {
-                visibleWidth += tab.GetPreferredWidth();
-                maxWidthTotal += tab.GetMaximumWidth();
+                visibleWidth += tab.VisibleSize;
+                maxWidthTotal += tab.FullSize;
             }
             
             if (this.mTabsVisible.Count > 0)
@@ -2167,9 +2167,9 @@ namespace Mirilix.Windows.View
                     {
                         if (!settingFromPreferredTabs.Contains(tab))
                         {
-                            if (tab.GetMaximumWidth() < (tab.GetPreferredWidth() + splitWidth))
+                            if (tab.FullSize < (tab.VisibleSize + splitWidth))
                             {
-                                visibleWidth += (tab.GetMaximumWidth() - tab.GetPreferredWidth());
+                                visibleWidth += (tab.FullSize - tab.VisibleSize);
                                 settingFromPreferredTabs.Add(tab);
                             }
                         }
@@ -2196,15 +2196,15 @@ namespace Mirilix.Windows.View
                     // its maximum and the leftover space stays empty.
                     if (width > maxWidthTotal) //special case all visible tabs fit at their maximum width
                     {
-                        tab.SetTabWidth(tab.GetMaximumWidth());
+                        tab.Resize(tab.FullSize);
                     }
                     else if (settingFromPreferredTabs.Contains(tab) )
                     {
-                        tab.SetTabWidth(tab.GetMaximumWidth());
+                        tab.Resize(tab.FullSize);
                     }
                     else
                     {
-                        tab.SetTabWidth(tab.GetPreferredWidth() + splitWidth);
+                        tab.Resize(tab.VisibleSize + splitWidth);
                     }
 
                     if (!tab.Visible)
@@ -2478,7 +2478,7 @@ namespace Mirilix.Windows.View
                 if (valid)
                 {
                     ADocumentTab tab = e.Data.GetData(type) as ADocumentTab;
-                    if (tab.GetViewManager() != this && !CanTabDetach(tab))
+                    if (tab.ViewManager != this && !CanTabDetach(tab))
                     {
                         e.Effect = DragDropEffects.None;
                         return;
@@ -2618,7 +2618,7 @@ namespace Mirilix.Windows.View
             ADocumentTab initalHoverTab = pData as ADocumentTab;
             if (initalHoverTab != null)
             {
-                if (initalHoverTab.GetViewManager() != this)
+                if (initalHoverTab.ViewManager != this)
                 {
                     if (!CanTabDetach(initalHoverTab))
                     {

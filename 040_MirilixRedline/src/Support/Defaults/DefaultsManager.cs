@@ -9,6 +9,8 @@ using Mirilix.Redline.Support.Defaults;
 
 namespace Mirilix.Redline.Support.Defaults
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DefaultsManager : IRedlineControl
     {
         #region 'DefaultAnnotationItem' of class 'DefaultsManager'

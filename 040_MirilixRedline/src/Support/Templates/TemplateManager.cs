@@ -10,6 +10,7 @@ namespace Mirilix.Redline.Support.Templates
 	using System.IO;
 	using System.Windows.Forms;
 	using System.Xml;
+	using Redline = Mirilix.Framework.Redline;
 
 	/// <summary>
 	/// Support class for managing attachment templates

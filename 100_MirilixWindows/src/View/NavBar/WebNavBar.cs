@@ -147,7 +147,7 @@ namespace Mirilix.Windows.View.NavBar
 					// what the user is typing.
 					if (!toolStripComboBoxAddress.Focused)
 					{
-						toolStripComboBoxAddress.Text = currentWebDocumentTab.ActiveUrl;
+						toolStripComboBoxAddress.Text = currentWebDocumentTab.PageURL;
 					}
 					return;
 				}
@@ -172,7 +172,7 @@ namespace Mirilix.Windows.View.NavBar
 		/// </summary>
 		public void webFavoritesManager_OnWebFavoriteLaunched(string pFavorite)
 		{
-			currentWebDocumentTab.ActiveUrl = pFavorite;
+			currentWebDocumentTab.Navigate(pFavorite);
 		}
 
 		/// <summary>
@@ -306,12 +306,12 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void toolStripMenuItemHomeAdd_Click(object sender, System.EventArgs e)
 		{
-			Mirilix.Windows.Revu.Application.WebFavoritesManager.AddCustomHomePage(currentWebDocumentTab.Title, currentWebDocumentTab.ActiveUrl, currentWebDocumentTab.ActiveFaviconKey, true);
+			Mirilix.Windows.Revu.Application.WebFavoritesManager.AddCustomHomePage(currentWebDocumentTab.PageTitle, currentWebDocumentTab.PageURL, currentWebDocumentTab.ActiveFaviconKey, true);
 		}
 
 		private void toolStripMenuItemAdd_Click(object sender, System.EventArgs e)
 		{
-			Mirilix.Windows.Revu.Application.WebFavoritesManager.AddWebFavorite(currentWebDocumentTab.Title, currentWebDocumentTab.ActiveUrl, currentWebDocumentTab.ActiveFaviconKey);
+			Mirilix.Windows.Revu.Application.WebFavoritesManager.AddWebFavorite(currentWebDocumentTab.PageTitle, currentWebDocumentTab.PageURL, currentWebDocumentTab.ActiveFaviconKey);
 		}
 
 		private void toolStripMenuItemEdit_Click(object sender, System.EventArgs e)
@@ -339,7 +339,7 @@ namespace Mirilix.Windows.View.NavBar
 					}
 				}
 				// The URL of a saved entry is held in its tooltip text.
-				currentWebDocumentTab.ActiveUrl = toolStripMenuItem.ToolTipText;
+				currentWebDocumentTab.Navigate(toolStripMenuItem.ToolTipText);
 			}
 			catch (System.Exception ex)
 			{
@@ -380,12 +380,12 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void toolStripButtonBack_Click(object sender, System.EventArgs e)
 		{
-			currentWebDocumentTab.Back();
+			currentWebDocumentTab.GoBack();
 		}
 
 		private void toolStripButtonForward_Click(object sender, System.EventArgs e)
 		{
-			currentWebDocumentTab.Forward();
+			currentWebDocumentTab.GoForward();
 		}
 
 		private void toolStripSplitButtonHome_ButtonClick(object sender, System.EventArgs e)
@@ -398,11 +398,11 @@ namespace Mirilix.Windows.View.NavBar
 				{
 					if (IsCustomHomePageSelected())
 					{
-						currentWebDocumentTab.ActiveUrl = currentWebDocumentTab.CustomHomePage;
+						currentWebDocumentTab.Navigate(currentWebDocumentTab.CustomHomePage);
 					}
 					else
 					{
-						currentWebDocumentTab.Home();
+						currentWebDocumentTab.GoHome();
 					}
 				}
 			}
@@ -416,7 +416,7 @@ namespace Mirilix.Windows.View.NavBar
 		{
 			if (!bSkipUpdatingUrl)
 			{
-				currentWebDocumentTab.ActiveUrl = toolStripComboBoxAddress.Text;
+				currentWebDocumentTab.Navigate(toolStripComboBoxAddress.Text);
 			}
 		}
 
@@ -438,7 +438,7 @@ namespace Mirilix.Windows.View.NavBar
 				// Stops the Enter key from reaching the combo box as a keystroke after it has been
 				// handled here.
 				e.SuppressKeyPress = true;
-				currentWebDocumentTab.ActiveUrl = toolStripComboBoxAddress.Text;
+				currentWebDocumentTab.Navigate(toolStripComboBoxAddress.Text);
 				TryAddUrlToItems();
 				currentWebDocumentTab.DoFocus();
 			}
@@ -450,18 +450,18 @@ namespace Mirilix.Windows.View.NavBar
 			// through ShowCancel and ShowRefresh, which keep the icon in step with it.
 			if (bRefreshing)
 			{
-				currentWebDocumentTab.StopLoading();
+				currentWebDocumentTab.Stop();
 			}
 			else
 			{
-				currentWebDocumentTab.ActiveUrl = toolStripComboBoxAddress.Text;
+				currentWebDocumentTab.Navigate(toolStripComboBoxAddress.Text);
 				TryAddUrlToItems();
 			}
 		}
 
 		private void toolStripButtonFind_Click(object sender, System.EventArgs e)
 		{
-			currentWebDocumentTab.ShowFindBar();
+			currentWebDocumentTab.Find();
 		}
 
 		private void toolStripSwitch_Click(object sender, System.EventArgs e)
