@@ -1753,7 +1753,7 @@ namespace Mirilix.Windows.View {
 
                 //Apply the position once the tab has opened, or right away
                 if (viewManager.IsLoading() && viewManager.ActiveTab != docTab) {
-                    viewManager.SetWillOpenHandler(delegate(DocumentContext pDocumentContext) {
+                    viewManager.SetActivationHandler(delegate(DocumentContext pDocumentContext) {
                         pPagePosition.ApplyPosition(pFollowing);
                     });
                 } else {
@@ -2039,8 +2039,8 @@ namespace Mirilix.Windows.View {
             }
 
             cActiveViewManager = pViewManager;
-            previousViewManager.RefreshActiveState();
-            cActiveViewManager.RefreshActiveState();
+            previousViewManager.UpdateTabStates();
+            cActiveViewManager.UpdateTabStates();
 
             ADocumentTab activeTab = cActiveViewManager.ActiveTab;
             if (activeTab != null) {
@@ -2288,7 +2288,7 @@ namespace Mirilix.Windows.View {
                 s.BeginRefresh();
 
                 //Set the zoomtype before we actually open so that the cache can be mapped properly
-                viewManager.SetWillOpenHandler(s.ProcessZoomOpen);
+                viewManager.SetActivationHandler(s.ProcessZoomOpen);
 
                 bool selected = ActivateExistingDocumentTab(pDocument);
                 // The order is: reuse by page-set rules first, then replace in place, and only
@@ -2320,7 +2320,7 @@ namespace Mirilix.Windows.View {
                     // place.
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
                         try {
-                            cActiveViewManager.SuspendVisuals();
+                            cActiveViewManager.SuspendHeaderLayout();
                             int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                             Close(prevTab);
@@ -2334,7 +2334,7 @@ namespace Mirilix.Windows.View {
                         } finally {
                             // Visuals are resumed in finally, so both the success path and the
                             // failure path resume them.
-                            cActiveViewManager.ResumeVisuals();
+                            cActiveViewManager.ResumeHeaderLayout();
                         }
                         return true;
                     }
@@ -2367,7 +2367,7 @@ namespace Mirilix.Windows.View {
                             switch (pageSetOpenDocumentOption) {
                                 case 0:
                                     try {
-                                        cActiveViewManager.SuspendVisuals();
+                                        cActiveViewManager.SuspendHeaderLayout();
                                         int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                                         // The new tab is inserted before the old one is closed, so
@@ -2380,7 +2380,7 @@ namespace Mirilix.Windows.View {
                                     } catch (Exception) {
                                         return false;
                                     } finally {
-                                        cActiveViewManager.ResumeVisuals();
+                                        cActiveViewManager.ResumeHeaderLayout();
                                     }
                                     return true;
 

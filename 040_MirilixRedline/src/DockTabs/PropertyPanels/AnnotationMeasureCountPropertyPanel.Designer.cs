@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.Utilities.GUI.Support.ColorUtil;
+using static Mirilix.Utilities.GUI.Support.ColorUtil;
 using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Mirilix.Utilities.GUI.Support.FormsUtil;
+using static Mirilix.Utilities.GUI.Support.FormsUtil;
 
 using Mirilix.Redline;
 using Mirilix.Redline.Support;
 using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using DradeZa.Annotations;
-using DradeZa.Commands;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Type1;

@@ -17,7 +17,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.ViewModel.Core.AnalyticsHelpers;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.RichText;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Measurement;
@@ -1515,7 +1514,7 @@ namespace Mirilix.Windows.Support.Annotations
                 var oMarkUp = oAnnotation as AnnotationMarkup;
                 if (oMarkUp != null)
                 {
-                    if (((long)oMarkUp.SupportedProperties & (long)AnnotationPropertyEnu.FontColor) == (long)AnnotationPropertyEnu.FontColor)
+                    if (((long)oMarkUp.SupportedProperties & (long)AnnotationPropertyEnu.ColorFont) == (long)AnnotationPropertyEnu.ColorFont)
                     {
                         oMarkUp.Edit();
                         oMarkUp.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, oNewColor);
@@ -1795,7 +1794,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.BorderStyle) == (long)AnnotationPropertyEnu.BorderStyle)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.LineStyle) == (long)AnnotationPropertyEnu.LineStyle)
                 {
                     oMarkup.Edit();
 
@@ -1822,7 +1821,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.BorderStyle) == (long)AnnotationPropertyEnu.BorderStyle)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.LineStyle) == (long)AnnotationPropertyEnu.LineStyle)
                 {
                     oMarkup.Edit();
 
@@ -1840,7 +1839,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.BorderStyle) == (long)AnnotationPropertyEnu.BorderStyle)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.LineStyle) == (long)AnnotationPropertyEnu.LineStyle)
                 {
                     oMarkup.Edit();
 
@@ -2000,7 +1999,7 @@ namespace Mirilix.Windows.Support.Annotations
             var oNewHatchPatern = pProvider.HatchPattern;
             foreach (var oAnnotation in pAnnotations)
             {
-                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationAppearance) == (long)AnnotationPropertyEnu.AnnotationAppearance)
+                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.HatchPattern) == (long)AnnotationPropertyEnu.HatchPattern)
                 {
                     var oShape = oAnnotation as AnnotationShapeBase;
                     if (oShape != null &&
@@ -2026,7 +2025,7 @@ namespace Mirilix.Windows.Support.Annotations
             BBColor oNewColor = pProvider.HatchColor.ToBBColor();
             foreach (var oAnnotation in pAnnotations)
             {
-                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationAppearance) == (long)AnnotationPropertyEnu.AnnotationAppearance)
+                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.HatchColor) == (long)AnnotationPropertyEnu.HatchColor)
                 {
                     var oMarkup = oAnnotation as AnnotationShapeBase;
                     if (oMarkup != null &&
@@ -2075,7 +2074,7 @@ namespace Mirilix.Windows.Support.Annotations
             float fNewScale = pProvider.HatchScale;
             foreach (var oAnnotation in pAnnotations)
             {
-                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationAppearance) == (long)AnnotationPropertyEnu.AnnotationAppearance)
+                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.HatchScale) == (long)AnnotationPropertyEnu.HatchScale)
                 {
                     var oMarkup = oAnnotation as AnnotationShapeBase;
                     if (oMarkup != null &&
@@ -2128,7 +2127,7 @@ namespace Mirilix.Windows.Support.Annotations
                 foreach (var oAnnotation in pAnnotations)
                 {
                     var oMarkup = oAnnotation as AnnotationMarkup;
-                    if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                    if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Font) == (long)AnnotationPropertyEnu.Font)
                     {
                         oMarkup.Edit();
                         oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, oFontItem);
@@ -2144,7 +2143,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Font) == (long)AnnotationPropertyEnu.Font)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStyle, eFontStyle);
@@ -2162,7 +2161,7 @@ namespace Mirilix.Windows.Support.Annotations
                 if (oMarkup != null)
                 {
                     // Free text with autosize on keeps its font size, since autosize sets it.
-                    if (oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AnnotationTextAllownWrap) &&
+                    if (oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize) &&
                         ((oMarkup as AnnotationFreeText).AutosizeText))
                     {
                         // Do not update the font size for an annotation that can autosize and has autosize turned on
@@ -2196,7 +2195,7 @@ namespace Mirilix.Windows.Support.Annotations
                 var oMarkup = oAnnotation as AnnotationMarkup;
                 if (oMarkup != null)
                 {
-                    if (oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AnnotationTextAllownWrap))
+                    if (oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize))
                     {
                         var pFreetext = oMarkup as AnnotationFreeText;
                         if (pFreetext.AutosizeText != autosizeFreeText)
@@ -2218,7 +2217,7 @@ namespace Mirilix.Windows.Support.Annotations
                 var oMarkup = oAnnotation as AnnotationMarkup;
 
                 // Markups forced to centre justification ignore horizontal alignment.
-                if (oMarkup != null && !oMarkup.RichTextForceCenterJustify && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationTextAlignment) == (long)AnnotationPropertyEnu.AnnotationTextAlignment)
+                if (oMarkup != null && !oMarkup.RichTextForceCenterJustify && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.FontAlignment) == (long)AnnotationPropertyEnu.FontAlignment)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, eFontAlignment);
@@ -2234,7 +2233,7 @@ namespace Mirilix.Windows.Support.Annotations
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
 
-                if (oMarkup != null && oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AnnotationTextVerticalAlignment))
+                if (oMarkup != null && oMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontVAlignment))
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.Body.VJustification = eFontAlignment;
@@ -2250,7 +2249,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.FontUnderline) == (long)AnnotationPropertyEnu.FontUnderline)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Underline, bFontUnderline);
@@ -2266,7 +2265,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.FontStrikeThrough) == (long)AnnotationPropertyEnu.FontStrikeThrough)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.StrikeThrough, bFontUnderline);
@@ -2282,7 +2281,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Font) == (long)AnnotationPropertyEnu.Font)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Subscript, bFontSubscript);
@@ -2298,7 +2297,7 @@ namespace Mirilix.Windows.Support.Annotations
             foreach (var oAnnotation in pAnnotations)
             {
                 var oMarkup = oAnnotation as AnnotationMarkup;
-                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.AnnotationText) == (long)AnnotationPropertyEnu.AnnotationText)
+                if (oMarkup != null && ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Font) == (long)AnnotationPropertyEnu.Font)
                 {
                     oMarkup.Edit();
                     oMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Superscript, bFontSuperscript);
@@ -2346,7 +2345,7 @@ namespace Mirilix.Windows.Support.Annotations
                     {
                         continue;
                     }
-                    if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.Layout) == (long)AnnotationPropertyEnu.Layout || oAnnotation.IsGroupedParent)
+                    if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.LayoutLocation) == (long)AnnotationPropertyEnu.LayoutLocation || oAnnotation.IsGroupedParent)
                     {
                         var loc = oAnnotation.LayoutLocation;
                         if (!BBMath.Equals(fNewLocation, loc.X))
@@ -2372,7 +2371,7 @@ namespace Mirilix.Windows.Support.Annotations
                         continue;
                     }
 
-                    if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.Layout) == (long)AnnotationPropertyEnu.Layout || oAnnotation.IsGroupedParent)
+                    if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.LayoutLocation) == (long)AnnotationPropertyEnu.LayoutLocation || oAnnotation.IsGroupedParent)
                     {
                         var oLocation = oAnnotation.LayoutLocation;
                         if (!BBMath.Equals(fNewLocation, oLocation.Y))
@@ -2404,7 +2403,7 @@ namespace Mirilix.Windows.Support.Annotations
                     continue;
                 }
 
-                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.Layout) == (long)AnnotationPropertyEnu.Layout || oAnnotation.IsGroupedParent)
+                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.LayoutSize) == (long)AnnotationPropertyEnu.LayoutSize || oAnnotation.IsGroupedParent)
                 {
                     if (oAnnotation.IsGroupedParent)
                     {
@@ -2450,7 +2449,7 @@ namespace Mirilix.Windows.Support.Annotations
                     continue;
                 }
 
-                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.Layout) == (long)AnnotationPropertyEnu.Layout || oAnnotation.IsGroupedParent)
+                if (((long)oAnnotation.SupportedProperties & (long)AnnotationPropertyEnu.LayoutSize) == (long)AnnotationPropertyEnu.LayoutSize || oAnnotation.IsGroupedParent)
                 {
                     if (oAnnotation.IsGroupedParent)
                     {
@@ -2745,7 +2744,7 @@ namespace Mirilix.Windows.Support.Annotations
             {
                 AnnotationMarkup oMarkup = pPrimary as AnnotationMarkup;
                 if (oMarkup != null &&
-                    ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.EditLabel) == (long)AnnotationPropertyEnu.EditLabel &&
+                    ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Label) == (long)AnnotationPropertyEnu.Label &&
                     oMarkup.Label != sNewLabel)
                 {
                     oMarkup.Edit();
@@ -2760,7 +2759,7 @@ namespace Mirilix.Windows.Support.Annotations
                 {
                     var oMarkup = oAnnotation as AnnotationMarkup;
                     if (oMarkup != null &&
-                        ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.EditLabel) == (long)AnnotationPropertyEnu.EditLabel &&
+                        ((long)oMarkup.SupportedProperties & (long)AnnotationPropertyEnu.Label) == (long)AnnotationPropertyEnu.Label &&
                         oMarkup.Label != sNewLabel)
                     {
                         oMarkup.Edit();
@@ -2910,7 +2909,7 @@ namespace Mirilix.Windows.Support.Annotations
                 AnnotationLine pLine = oAnnotation as AnnotationLine;
                 // Each markup matches at most one type; continue stops the later checks once one
                 // was updated.
-                if ((pLine != null) && (pLine.SupportedProperties.HasFlag(AnnotationPropertyEnu.Caption)) && (pLine.Caption != bShowCaption))
+                if ((pLine != null) && (pLine.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption)) && (pLine.Caption != bShowCaption))
                 {
                     pLine.Edit();
                     pLine.Caption = bShowCaption;

@@ -58,17 +58,40 @@ namespace Mirilix.Windows.Support.RoomExtraction
         }
 
         //=================================
-        public Point ScreenPointToRexPoint(PointF pScreenPoint, DocumentContext pDocumentContext)
+        public PointF ScreenPointToRexPoint(PointF pScreenPoint, DocumentContext pDocumentContext)
         {
             BBPointF pdf = pDocumentContext.DocumentCanvas.ScreenToPDF(new BBPointF(pScreenPoint.X, pScreenPoint.Y));
-            PointF rex = PdfPointToRexPoint(pdf);
+            return PdfPointToRexPoint(pdf);
+        }
+
+        /// <summary>
+        /// The image pixel under a screen point.
+        /// </summary>
+        public Point ScreenPointToRexPoint(Point pScreenPoint, DocumentContext pDocumentContext)
+        {
+            PointF rex = ScreenPointToRexPoint((PointF)pScreenPoint, pDocumentContext);
             return new Point((int)Math.Floor(rex.X), (int)Math.Floor(rex.Y));
+        }
+
+        /// <summary>
+        /// The image point under a screen point, or null when the point lies off the image.
+        /// </summary>
+        public PointF? ScreenPointToClippedRexPoint(PointF pScreenPoint, DocumentContext pDocumentContext)
+        {
+            PointF rex = ScreenPointToRexPoint(pScreenPoint, pDocumentContext);
+
+            if (rex.X < 0 || rex.Y < 0 || rex.X >= Width || rex.Y >= Height)
+            {
+                return null;
+            }
+
+            return rex;
         }
 
         /// <summary>
         /// The image pixel under a screen point, or null when the point lies off the image.
         /// </summary>
-        public Point? ScreenPointToClippedRexPoint(PointF pScreenPoint, DocumentContext pDocumentContext)
+        public Point? ScreenPointToClippedRexPoint(Point pScreenPoint, DocumentContext pDocumentContext)
         {
             Point rex = ScreenPointToRexPoint(pScreenPoint, pDocumentContext);
 

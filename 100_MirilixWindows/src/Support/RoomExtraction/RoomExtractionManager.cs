@@ -964,7 +964,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
                 switch (value)
                 {
                     case RexToolType.WallLine:
-                    case RexToolType.Floor:
+                    case RexToolType.Extract:
                         // Only the first non-room interaction is remembered. Switching between the
                         // wall and floor tools does not overwrite it, because it is cleared only
                         // on exit.

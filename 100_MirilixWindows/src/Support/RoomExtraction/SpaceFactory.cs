@@ -23,6 +23,9 @@ using Mirilix.Windows.View.Input.Spaces;
 
 namespace Mirilix.Windows.Support.RoomExtraction;
 
+using PDF = DradeZa;
+using Redline = Mirilix.Framework.Redline;
+
 /// <summary>
 ///     Factory for 'Space' items in the Room Extraction tool
 /// </summary>

@@ -426,7 +426,7 @@ namespace Mirilix.Windows.View.DocumentTab
             // Clear the tab header control background, but don't clear it twice when
             // printing or smoothing will fail on repaint (aka flicker).
             if (!bPrinting)
-                g.Clear(m_oViewManager.TabHeaderBkgrdColor);
+                g.Clear(m_oViewManager.MAT_PanelBackColor);
 
             // Rectangle to hold background and border
             Rectangle oRectTab
@@ -594,7 +594,7 @@ namespace Mirilix.Windows.View.DocumentTab
             // Draw Triangle over tabs during drag and drop
             if (m_oViewManager != null && m_oViewManager.DragInsertIndex >= 0)
             {
-                List<ADocumentTab> tabList = m_oViewManager.Tabs;
+                List<ADocumentTab> tabList = m_oViewManager.TabsVisible;
                 // Draw triangle to either the left or right of the tab
                 if (m_oViewManager.DragInsertIndex < tabList.Count)
                 {
@@ -675,7 +675,7 @@ namespace Mirilix.Windows.View.DocumentTab
 
             // m_oViewManager is used here without a null check, so an orphaned tab that receives a
             // mouse-down will throw.
-            m_oViewManager.OnTabClick(sender, e);
+            m_oViewManager.OnTabHeaderMouseDown(sender, e);
 
             this.MouseDownExtented(e);
         }

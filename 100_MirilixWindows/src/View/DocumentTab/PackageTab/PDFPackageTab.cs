@@ -79,7 +79,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
     {
       // The panel must be the selected tab before focus moves, so that the view manager shows the
       // right canvas when this tab becomes active.
-      m_oViewManager.CurSelectedTab = PdfPanel;
+      m_oViewManager.AddControl(PdfPanel);
       // An undocked view owns its own form, so focus goes to that form's ActiveControl; a docked
       // tab sets it on the main control instead.
       var packageView = m_oViewManager.ViewParent as FormUndockedView;
@@ -95,12 +95,12 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
 
     internal override void ProcessDeactivate()
     {
-      m_oViewManager.RemovePanelFromActiveCanvas(PdfPanel);
+      m_oViewManager.RemoveControl(PdfPanel);
     }
 
     internal override void ProcessClose()
     {
-      m_oViewManager.RemovePanelFromActiveCanvas((Control)PdfPanel);
+      m_oViewManager.RemoveControl((Control)PdfPanel);
     }
 
     internal override void Cleanup()

@@ -117,7 +117,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                     return;
             }
             //bug 3164 -- fine if we have the same view manager but dif tabs
-            manager.SetActiveManager(m_oViewManager);
+            manager.ActivateViewManager(m_oViewManager);
         }
         #endregion
 
@@ -203,7 +203,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         {
             // The panel is removed on both close and deactivate. ProcessActivate adds it back each
             // time the tab is shown.
-            m_oViewManager.Remove(m_oWebPanel);
+            m_oViewManager.RemoveControl(m_oWebPanel);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             // The panel is added before focus is set, so the active control belongs to the view
             // being shown. An undocked view takes focus on its own form, otherwise the main
             // control does.
-            m_oViewManager.Add(m_oWebPanel);
+            m_oViewManager.AddControl(m_oWebPanel);
 
             FormUndockedView form = m_oViewManager.ViewParent as FormUndockedView;
             if (form != null)
@@ -232,7 +232,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         /// </summary>
         internal override void ProcessDeactivate()
         {
-            m_oViewManager.Remove(m_oWebPanel);
+            m_oViewManager.RemoveControl(m_oWebPanel);
         }
 
         /// <summary>
@@ -609,7 +609,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             // needed and the tab is selected there.
             foreach ( ViewManager viewManager in Revu.Application.DockContainer.DocumentViewManager )
             {
-                if ( viewManager.TabList.Contains( this ) )
+                if ( viewManager.TabsAll.Contains( this ) )
                 {
                     if ( viewManager != Revu.Application.ActiveViewManager )
                     {

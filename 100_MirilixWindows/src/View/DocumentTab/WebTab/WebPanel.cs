@@ -448,14 +448,14 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 // finished.
                 ViewManager oViewManagerGetPDF = Revu.Application.ActiveViewManager;
                 GetOnlinePDF(e.Url.OriginalString, true, true);
-                oViewManagerGetPDF.RemoveTab(m_aParentTab, true, true, false);
+                oViewManagerGetPDF.RemoveDocumentTab(m_aParentTab, true, true, false);
                 return;
             }
             else if(IsUnsupportedPdfLink(sUrlLowered))
             {
                 PDFUtil.Report.Err("Unable to download PDF from " + sUrlLowered);
                 ViewManager oViewManagerRemoveTab = Revu.Application.ActiveViewManager;
-                oViewManagerRemoveTab.RemoveTab(m_aParentTab, true, true, false);
+                oViewManagerRemoveTab.RemoveDocumentTab(m_aParentTab, true, true, false);
             }
 
             // A handler is added for each completed document. This is what feeds sImageSrc for the
@@ -641,7 +641,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 try
                 {
                     ViewManager oViewManager = Revu.Application.ActiveViewManager;
-                    oViewManager.RemoveTab(m_aParentTab, true, true, false);
+                    oViewManager.RemoveDocumentTab(m_aParentTab, true, true, false);
                 }
                 catch (Exception ex)
                 {
