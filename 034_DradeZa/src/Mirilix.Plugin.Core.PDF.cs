@@ -148,6 +148,7 @@ namespace DradeZa
     public delegate void HandlerRemoteDocumentProgress(BFXRemoteDocument pDocument, float pProgress, int pProgressID);
     public delegate void HandlerRemotePackage(BFXRemoteDocumentPackage pRemotePackage);
     public delegate bool HandlerRetBool();
+    public delegate System.Threading.Tasks.Task<bool> HandlerRetBoolAsync();
     public delegate float HandlerRetFloat();
     public delegate Measure HandlerRetMeasure();
     public delegate string HandlerRetString();

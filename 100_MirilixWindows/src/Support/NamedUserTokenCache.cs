@@ -50,6 +50,7 @@ using Mirilix.Redline;
 namespace Mirilix.Windows.Support
 {
 	using Redline = Mirilix.Framework.Redline;
+	using PDF = DradeZa;
 	public partial class NamedUserTokenCache : INamedUserTokenCache
 	{
 		#region Constants
@@ -742,20 +743,20 @@ namespace Mirilix.Windows.Support
 					return;
 				}
 
-				var environment = ReleaseEnvironmentEnum.Prod;
+				var environment = ReleaseEnvironmentEnum.Production;
 
 				// Precedence is Dev, then QA, then Stage, otherwise Prod.
 				if (APreferences.Keg.UseDevGDS)
 				{
-					environment = ReleaseEnvironmentEnum.LocalDev;
+					environment = ReleaseEnvironmentEnum.Development;
 				}
 				else if (APreferences.Keg.UseQaGDS)
 				{
-					environment = ReleaseEnvironmentEnum.LocalQA;
+					environment = ReleaseEnvironmentEnum.Test;
 				}
 				else if (APreferences.Keg.UseStageGDS)
 				{
-					environment = ReleaseEnvironmentEnum.Stage;
+					environment = ReleaseEnvironmentEnum.Staging;
 				}
 
 				// The fetch runs off the caller's thread, and _cloudFlagsLock serializes fetches.
@@ -913,7 +914,7 @@ namespace Mirilix.Windows.Support
 			return message =>
 			{
 				// Error is 3 and Critical is 4
-				if (message.Level == StudioLogLevels.Error || message.Level == StudioLogLevels.Critical)
+				if (message.Level == StudioLogLevels.Error || message.Level == StudioLogLevels.Fatal)
 				{
 					// Error and Critical go to Err. Everything else goes to the extended debug
 					// log.

@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Support
                 // copy leaves the document unchanged.
                 if ((result == DialogResult.OK) && CopyPages(pActiveDocument, pSelectedPages))
                 {
-                    pActiveDocument.TransactionStart(CoreLoc.Translated.StrCutPagesTitle, DocTransRebuildEnum.FULL);
+                    pActiveDocument.TransactionStart(CoreLoc.Translated.StrCutPagesTitle, DocTransRebuildEnum.Rebuild);
                     try
                     {
                         pActiveDocument.DocCatalog.Pages.Delete(pSelectedPages, false, out _);
@@ -201,7 +201,7 @@ namespace Mirilix.Windows.Support
                     {
                         Document sourceDoc = docRepo.Open(pFileName, out _);
                         pPageCount = sourceDoc.DocCatalog.Pages.Count;
-                        pActiveDocument.TransactionStart(pTransaction, DocTransRebuildEnum.FULL);
+                        pActiveDocument.TransactionStart(pTransaction, DocTransRebuildEnum.Rebuild);
                         // Pages go after pPageIndex, so index 0 pastes them as the second page.
                         pActiveDocument.DocCatalog.Pages.Insert(pPageIndex + 1, sourceDoc, false, false, false, true, false);
 

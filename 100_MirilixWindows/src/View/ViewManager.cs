@@ -20,7 +20,7 @@ namespace Mirilix.Windows.View
 	using DradeZa;
 	using DradeZa.Annotations;
     using DradeZa.Util;
-    using Mirilix.Core.Utilities.Interop;
+    using User32 = Mirilix.Core.Utilities.Interop.User32;
     using Mirilix.Utilities;
     using Mirilix.Windows.Properties;
 
@@ -411,7 +411,7 @@ namespace Mirilix.Windows.View
 	        int pageNumber = docContext.ActivePageIndex + 1;
 
             // Ends any text edit in progress before the page insert starts.
-            IInteractionTool intr = Redline.Core.InputManager.CurrentInteraction;
+            AInteraction intr = Redline.Core.InputManager.CurrentInteraction;
             if (intr is EditText)
             {
                 Redline.Core.InputManager.SetDefaultInteraction(false);
@@ -749,15 +749,15 @@ namespace Mirilix.Windows.View
             
             if (pGoHome)
             {
-                webTab.AddWebPageHome();
+                webTab.GoHome();
             }
             else if (pPostData != null)
             {
-                webTab.AddWebPageWithPOSTData(pURL, pPostData, pContentType);
+                webTab.Navigate(pURL, pPostData, pContentType);
             }
             else
             {
-                webTab.AddWebPage(pURL);
+                webTab.Navigate(pURL);
             }
 
             this.mPanelTabs.Controls.Add(webTab);
@@ -1240,7 +1240,7 @@ namespace Mirilix.Windows.View
                     // the source's DocumentContext, and the source tab stays where it is.
                     PDFDocumentTab pdfDocTab = new PDFDocumentTab();
                     pdfDocTab.SetViewManager(this);
-                    pdfDocTab.CloneShareDocumentContext(pdfTab.DocumentContext);
+                    pdfDocTab.SetDocumentContext(pdfTab.DocumentContext);
                     toImport = pdfDocTab;
                 }
             }

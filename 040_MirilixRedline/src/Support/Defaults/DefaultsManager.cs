@@ -4,7 +4,6 @@ using System.Xml;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.Annotations;
-using Mirilix.Redline.View.DocumentTab.PDFTab.Markup;
 using Mirilix.Redline.Support.Defaults;
 
 namespace Mirilix.Redline.Support.Defaults
@@ -203,10 +202,10 @@ namespace Mirilix.Redline.Support.Defaults
                 case "DradeZa.Annotations.AnnotationArc": return InteractionModeEnu.AddArc;
                 case "DradeZa.Annotations.AnnotationFreeText": switch ((pAnnotation as AnnotationFreeText).FreeTextType)
                     {
-                        case AnnotationFreeText.FreeTextTypeEnu.Text: return InteractionModeEnu.AddFreeText;
-                        case AnnotationFreeText.FreeTextTypeEnu.Callout: return InteractionModeEnu.AddCallout;
-                        case AnnotationFreeText.FreeTextTypeEnu.Typewriter: return InteractionModeEnu.AddTypewriter;
-                        case AnnotationFreeText.FreeTextTypeEnu.Flag: return InteractionModeEnu.AddFlag;
+                        case AnnotationFreeText.FreeTextTypeEnu.None: return InteractionModeEnu.AddFreeText;
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout: return InteractionModeEnu.AddCallout;
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter: return InteractionModeEnu.AddTypewriter;
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag: return InteractionModeEnu.AddFlag;
                         default: return InteractionModeEnu.AddFreeText;
                     }
                 case "DradeZa.Annotations.AnnotationHyperlink": return InteractionModeEnu.AddLink;
@@ -214,9 +213,9 @@ namespace Mirilix.Redline.Support.Defaults
                 case "DradeZa.Annotations.AnnotationLine":
                     switch ((pAnnotation as AnnotationLine).LineType)
                     {
-                        case AnnotationLine.LineTypeEnum.Straight: return InteractionModeEnu.AddLine;
-                        case AnnotationLine.LineTypeEnum.Arrow: return InteractionModeEnu.AddArrow;
-                        case AnnotationLine.LineTypeEnum.LeaderLine:
+                        case AnnotationLine.LineTypeEnum.None: return InteractionModeEnu.AddLine;
+                        case AnnotationLine.LineTypeEnum.LineArrow: return InteractionModeEnu.AddArrow;
+                        case AnnotationLine.LineTypeEnum.LineDimension:
                             if ((pAnnotation as AnnotationLine).IsMeasure == true)
                             {
                                 return InteractionModeEnu.MeasureLength;
@@ -227,8 +226,8 @@ namespace Mirilix.Redline.Support.Defaults
                             }
                         default: return InteractionModeEnu.AddLine;
                     }
-                case "DradeZa.Annotations.AnnotationPolygon": return ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud) ? InteractionModeEnu.AddCloud : InteractionModeEnu.AddPolygon;
-                case "DradeZa.Annotations.AnnotationMeasureArea": return ((pAnnotation as AnnotationMeasureArea).MeasureIntent == PolygonMeasureIntentEnum.PolyArea) ? InteractionModeEnu.MeasureArea : InteractionModeEnu.MeasureVolume;
+                case "DradeZa.Annotations.AnnotationPolygon": return ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud) ? InteractionModeEnu.AddCloud : InteractionModeEnu.AddPolygon;
+                case "DradeZa.Annotations.AnnotationMeasureArea": return ((pAnnotation as AnnotationMeasureArea).MeasureIntent == PolygonMeasureIntentEnum.MeasureArea) ? InteractionModeEnu.MeasureArea : InteractionModeEnu.MeasureVolume;
                 case "DradeZa.Annotations.AnnotationMeasureCount": return InteractionModeEnu.MeasureCount;
                 case "DradeZa.Annotations.AnnotationPolyline": return InteractionModeEnu.AddPolyLine;
                 case "DradeZa.Annotations.AnnotationMeasurePerimeter": return InteractionModeEnu.MeasurePerimeter;
@@ -239,7 +238,7 @@ namespace Mirilix.Redline.Support.Defaults
                 case "DradeZa.Annotations.AnnotationRedact": return InteractionModeEnu.AddRedact;
                 case "DradeZa.Annotations.AnnotationBRXStamp": return InteractionModeEnu.AddStamp;
                 case "DradeZa.Annotations.AnnotationFileAttachment": return InteractionModeEnu.AddFileAttachment;
-                case "DradeZa.Annotations.AnnotationUnderline": return (((pAnnotation as AnnotationUnderline).Mode == AnnotationUnderline.UnderlineModeEnum.Line) ? InteractionModeEnu.AddUnderline : InteractionModeEnu.AddSquiggly);
+                case "DradeZa.Annotations.AnnotationUnderline": return (((pAnnotation as AnnotationUnderline).Mode == AnnotationUnderline.UnderlineModeEnum.Underline) ? InteractionModeEnu.AddUnderline : InteractionModeEnu.AddSquiggly);
                 case "DradeZa.Annotations.AnnotationStrikeOut": return InteractionModeEnu.AddStrikeOut;
                 case "DradeZa.Annotations.AnnotationCaret": return InteractionModeEnu.ReviewText;
                 default: return InteractionModeEnu.PanZoom;

@@ -261,6 +261,22 @@ namespace Mirilix.Framework.View
 			get { return m_pDocumentCanvas; }
 		}
 
+		/// <summary>
+		/// Brings a markup into view on the canvas that shows this context.
+		/// </summary>
+		public void JumpToMarkup(Annotation pAnnotation)
+		{
+			m_pDocumentCanvas?.JumpToMarkup(pAnnotation);
+		}
+
+		/// <summary>
+		/// Brings a rectangle of a page into view on the canvas that shows this context.
+		/// </summary>
+		public void JumpToRectangle(Page pPage, BBRectangleF pRectangle, bool pCenter, bool pRefresh)
+		{
+			m_pDocumentCanvas?.JumpToRectangle(pPage, pRectangle, pCenter, pRefresh);
+		}
+
 		public bool Opened
 		{
 			get { return m_boolOpened; }

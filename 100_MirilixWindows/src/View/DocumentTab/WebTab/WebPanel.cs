@@ -394,7 +394,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 }
                 else
                 {
-                    GetWebNavBar().ShowLoadingButtons();
+                    GetWebNavBar().ShowCancel();
                     m_aParentTab.ResetProgress();
                 }
             }
@@ -428,7 +428,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             ViewManager oViewManager = Revu.Application.ActiveViewManager;
             oViewManager.BB3DUpdate();
             
-            GetWebNavBar().ShowDefaultButtons();
+            GetWebNavBar().ShowRefresh();
             GetWebNavBar().RefreshDisplay();
 
             if (bNewItem == true)
@@ -1057,6 +1057,26 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             }
         }
         
+        private void copyImageToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                byte[] imageBytes = ReadOnlineFileToBytes(GetImageLinkTarget());
+                if (imageBytes != null)
+                {
+                    using (MemoryStream imageStream = new MemoryStream(imageBytes))
+                    using (Bitmap image = new Bitmap(imageStream))
+                    {
+                        CopyBitmapToClipboard(image);
+                    }
+                }
+            }
+            catch(Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
+        }
+
         private void CopyBitmapToClipboard(Bitmap pBitmap)
         {
             // Only 32bpp ARGB bitmaps take the manual header path, which keeps the alpha channel.
