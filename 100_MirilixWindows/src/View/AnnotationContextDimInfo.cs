@@ -29,6 +29,20 @@ namespace Mirilix.Windows.View
             return new AnnotationContextDimInfo(pDocumentContext.Document);
         }
 
+        /// <summary>
+        /// The dim info of a document while it is the document of the active context (so a print
+        /// or search render dims what the view dims), or null when another document is active.
+        /// </summary>
+        public static AnnotationContextDimInfo CreateIfActive(Document pDocument)
+        {
+            DocumentContext activeContext = Mirilix.Framework.Redline.Core?.ActiveDocumentContext;
+            if (pDocument == null || activeContext == null || activeContext.Document != pDocument)
+            {
+                return null;
+            }
+            return CreateFromContext(activeContext);
+        }
+
         public bool AnnotationIsDimmed(Annotation pAnnotation)
         {
             return pAnnotation.Document == m_oDocument && (pAnnotation.Filtered || pAnnotation.Moving) && !Annotation.FORCE_NODIMMING;

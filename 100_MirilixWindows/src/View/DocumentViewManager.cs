@@ -2608,7 +2608,7 @@ namespace Mirilix.Windows.View {
                 foreach (var doc in viewManager.TabsAll) {
                     var pdfDoc = doc as PDFDocumentTab;
                     if (pdfDoc != null && pdfDoc.Document == pDocument) {
-                        pdfDoc.RefreshTitle(pDocument.IsDirty, false);
+                        pdfDoc.UpdateDocTitle(pDocument.IsDirty, false);
                     }
                 }
             }

@@ -1005,6 +1005,11 @@ namespace Mirilix.Windows.View
 
         public Control MainFocusControl { get; }
 
+        /// <summary>
+        /// How many workspace containers are undocked into windows of their own.
+        /// </summary>
+        public int GetUndockedContainerCount => _undockedContainers.Count;
+
         public void ToggleSplitOrientation()
         {
             if (!ActiveWorkspaceControl.IsSplit)

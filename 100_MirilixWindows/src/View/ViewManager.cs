@@ -137,7 +137,7 @@ namespace Mirilix.Windows.View
             }
 
             //Flags Header
-            mFlagsHeader.AttachDockableViewEvents(mDocumentView.FlagsView, this);
+            mFlagsHeader.Initialize(mDocumentView.FlagsView, this);
 
             //Flags View Extension
             if (Revu.Application != null && !Revu.Application.Reader)
@@ -1488,7 +1488,7 @@ namespace Mirilix.Windows.View
                         // Hide the Flags View if we switch to a tab that doesn't support it.
                         //
                         this.mDocumentView.UpdateFlagsVisible(valueContext);
-                        this.mFlagsHeader.UpdateForContext();
+                        this.mFlagsHeader.OnResizeFlagsView();
 
                         // this will Resize() the WHOLE tab list, need to call this before
                         // changing the active document, because if the active document is changed while it is 

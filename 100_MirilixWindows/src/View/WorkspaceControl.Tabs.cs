@@ -466,6 +466,29 @@ namespace Mirilix.Windows.View
         }
 
         /// <summary>
+        /// Turns the stylus on or off for the current tool; off also leaves the plugin's pen mode.
+        /// </summary>
+        public void HandleRealTimeStylus(bool pEnable)
+        {
+            PenPlugin.Enabled = pEnable;
+            if (!pEnable)
+            {
+                PenPlugin.Mode = APenPlugin.PenStylusModeEnu.None;
+            }
+        }
+
+        /// <summary>
+        /// Drops the pen plugin (a tablet preference it was made from changed), so a new one is
+        /// made for the canvas, with the stylus on or off for the current tool.
+        /// </summary>
+        public void ResetPenPlugin(bool pEnable)
+        {
+            _penPlugin?.Dispose();
+            _penPlugin = null;
+            HandleRealTimeStylus(pEnable);
+        }
+
+        /// <summary>
         /// Releases the tabs and the pen plugin when the workspace closes.
         /// </summary>
         public void Destroy()

@@ -34,6 +34,7 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.RoomExtraction;
 using RexLibrary;
 using PolyPointItem = DradeZa.Annotations.PolyPointItem;
+using PathPoint = DradeZa.Util.Clipping.VertexPathType;
 using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Support.RoomExtraction
@@ -1129,8 +1130,8 @@ namespace Mirilix.Windows.Support.RoomExtraction
                     CoreLoc.Translated.StrScaleNotSetOnPage,
                     CoreLoc.Translated.WarnStrThisActionRequiresAScale,
                     Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
-                    Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warn,
-                    false, null, BBDialogResult.OK);
+                    Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Warning,
+                    false, null, Mirilix.Core.Utilities.GUI.BBDialogResult.OK);
 
                 messageVM.DialogService.ShowModal(messageVM);
             }

@@ -277,6 +277,14 @@ namespace Mirilix.Framework.View
 			m_pDocumentCanvas?.JumpToRectangle(pPage, pRectangle, pCenter, pRefresh);
 		}
 
+		/// <summary>
+		/// Zooms this context's view onto a rectangle given in screen coordinates.
+		/// </summary>
+		public void ZoomToRectangle(BBRectangleF pScreenRectangle)
+		{
+			m_pDocumentCanvas?.ZoomToRectangle(pScreenRectangle, this);
+		}
+
 		public bool Opened
 		{
 			get { return m_boolOpened; }

@@ -1,7 +1,6 @@
 namespace Mirilix.Redline.Support.Annotations.DropDown
 {
 	using DradeZa;
-	using DradeZa.Annots;
 	using Mirilix.Redline;
 	using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 	using Mirilix.Redline.View;

@@ -327,14 +327,14 @@ namespace Mirilix.Windows.View.DocumentTab.PDFTab
 
         protected override void PaintExtented(Graphics g, bool pActive)
         {
-            var tabButtonBackgroundMode = ButtonBackgroundMode.NotPushed;
+            var tabButtonBackgroundMode = ButtonBackgroundMode.None;
             if (m_oContextMenu != null)
             {
-                tabButtonBackgroundMode = ButtonBackgroundMode.Pushed;
+                tabButtonBackgroundMode = ButtonBackgroundMode.Active;
             }
             else if (m_bMouseOverButton)
             {
-                tabButtonBackgroundMode = ButtonBackgroundMode.Hot;
+                tabButtonBackgroundMode = ButtonBackgroundMode.Selected;
             }
 
             // The badge is shifted left by 6 scaled pixels. Badge bitmaps are loaded once on first

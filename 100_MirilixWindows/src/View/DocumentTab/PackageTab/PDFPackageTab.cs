@@ -268,14 +268,14 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
 
     protected override void PaintExtented(Graphics g, bool pActive)
     {
-      ButtonBackgroundMode oTabBackground = ButtonBackgroundMode.NotPushed;
+      ButtonBackgroundMode oTabBackground = ButtonBackgroundMode.None;
       if (m_oContextMenu != null)
       {
-        oTabBackground = ButtonBackgroundMode.Pushed;
+        oTabBackground = ButtonBackgroundMode.Active;
       }
       else if (m_bMouseOverButton)
       {
-        oTabBackground = ButtonBackgroundMode.Hot;
+        oTabBackground = ButtonBackgroundMode.Selected;
       }
 
       // Only a document-management document gets a badge. For any other document the button area
