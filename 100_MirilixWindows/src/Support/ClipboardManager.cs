@@ -333,13 +333,13 @@ namespace Mirilix.Windows.Support
 
                     foreach (Annotation copyAnnot in pAnnots)
                     {
-                        GetDataFlgs pFlags = GetDataFlgs.GDF_DEFAULT;
-                        if (pIncludeCustomData) pFlags |= GetDataFlgs.GDF_INCLUDE_CUSTOM_DATA;
-                        if (pForExport) pFlags |= GetDataFlgs.GDF_FOR_EXPORT;
+                        GetDataFlgs pFlags = GetDataFlgs.None;
+                        if (pIncludeCustomData) pFlags |= GetDataFlgs.IncludeCustomData;
+                        if (pForExport) pFlags |= GetDataFlgs.ForExport;
 
                         if (pForCut)
                         {
-                            pFlags |= GetDataFlgs.GDF_FOR_CUT;
+                            pFlags |= GetDataFlgs.ForCut;
                         }
 
                         if (pDocumentCanvasContext.SelectedCutoutIndex >= 0)
