@@ -1472,7 +1472,7 @@ namespace DradeZa.Util
 		{
 			return BBMath.Compare(pPoint1.X, pPoint2.X, pEpsilon) == 0 && BBMath.Compare(pPoint1.Y, pPoint2.Y, pEpsilon) == 0;
 		}
-		public static bool ComparePoints(BBPointF pPoint1, BBPointF pPoint2)
+		public static bool ComparePoints(this BBPointF pPoint1, BBPointF pPoint2)
 		{
 			return BBMath.Compare(pPoint1.X, pPoint2.X) == 0 && BBMath.Compare(pPoint1.Y, pPoint2.Y) == 0;
 		}
@@ -1752,7 +1752,7 @@ namespace DradeZa.Util
 			return new BBPointF(pRectangle.X + (pRectangle.Width / 2), pRectangle.Y + (pRectangle.Height / 2));
 		}
 
-		public static BBPoint FindCenter(BBRectangle pRectangle)
+		public static BBPoint FindCenter(this BBRectangle pRectangle)
 		{
 			return new BBPoint(pRectangle.X + (pRectangle.Width / 2), pRectangle.Y + (pRectangle.Height / 2));
 		}

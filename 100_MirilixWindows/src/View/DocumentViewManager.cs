@@ -1585,7 +1585,7 @@ namespace Mirilix.Windows.View {
                     BalanceSplit(container.Panel2, ref pCount);
                 } else if (c is ViewManager) {
                     ViewManager viewManager = c as ViewManager;
-                    viewManager.DocumentCanvas.ZoomFit(ZoomFitEnu.EntirePage);
+                    viewManager.DocumentCanvas.ZoomFit(ZoomFitEnu.Page);
                 }
             }
         }

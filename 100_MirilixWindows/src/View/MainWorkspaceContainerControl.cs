@@ -2225,7 +2225,7 @@ namespace Mirilix.Windows.View
                 if (pdfTabHeader != null)
                 {
                     pdfTabHeader.DocumentContext.SynchronizeWith(source, mode);
-                    workspaceControl.DocumentCanvas.DoViewRefresh(GraphicsUtil.RefreshFlags.Markup);
+                    workspaceControl.DocumentCanvas.DoViewRefresh(GraphicsUtil.RefreshFlags.Annotations);
                 }
             }
         }
@@ -3028,7 +3028,7 @@ namespace Mirilix.Windows.View
                                     finally
                                     {
                                         document.TransactionEnd();
-                                        ((IRefreshView)Redline.Core).DoViewRefresh(document, Core.Utilities.GraphicsUtil.RefreshFlags.Markup);
+                                        ((IRefreshView)Redline.Core).DoViewRefresh(document, Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
                                     }
                                 }
                             }

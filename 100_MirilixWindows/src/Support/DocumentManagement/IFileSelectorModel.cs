@@ -19,6 +19,6 @@ namespace Mirilix.Windows.Support.DocumentManagement
         /// By default nothing is saved; if saving, the type is incremental and there is no check-in
         /// token.
         /// </summary>
-        void RemoveSelectedDocument(Document pDoc, List<Document> pCheckedOutForThis, bool pSave = false, Document.SaveTypeEnum pSaveType = Document.SaveTypeEnum.IncrementalSave, DMSCheckInToken pCheckInToken = null);
+        void RemoveSelectedDocument(Document pDoc, List<Document> pCheckedOutForThis, bool pSave = false, Document.SaveTypeEnum pSaveType = Document.SaveTypeEnum.IncrimentalUpdate, DMSCheckInToken pCheckInToken = null);
     }
 }

@@ -13,7 +13,7 @@ namespace Mirilix.Windows.Support.DocumentManagement
         void AddOpenSet();
         void AddFolder(bool pIncludeSubfolders);
         DMSCheckInToken PromptForCheckInMessage();
-        void Close(bool pSaveFiles, DMSCheckInToken pCheckInToken = null, Document.SaveTypeEnum pSaveType = Document.SaveTypeEnum.IncrementalSave);
+        void Close(bool pSaveFiles, DMSCheckInToken pCheckInToken = null, Document.SaveTypeEnum pSaveType = Document.SaveTypeEnum.IncrimentalUpdate);
         /// <summary>
         /// pShowAgainKey identifies the stored choice to show this prompt again or not.
         /// </summary>

@@ -384,17 +384,17 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnDocumentPropertiesClick(object sender, EventArgs e)
 		{
-			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.General);
+			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.general);
 		}
 
 		private void OnSecurityButtonClick(object sender, EventArgs e)
 		{
-			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.DocumentSecurity);
+			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.security);
 		}
 
 		private void OnDocumentSecurityClick(object sender, EventArgs e)
 		{
-			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.DocumentSecurity);
+			Core.ShowDocumentProperties(DialogDocumentPropertiesTab.security);
 		}
 
 		private void OnChangePermissionsClick(object sender, EventArgs e)

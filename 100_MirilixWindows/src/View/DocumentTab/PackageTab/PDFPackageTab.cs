@@ -389,7 +389,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         // Passing true asks for the checkout state; a checked-out document gets check-in, update
         // and undo entries. ProjectWise files label the undo entry differently but run the same
         // handler.
-        if (dms.GetCheckoutState(true) == ADMSCheckoutState.CheckedOut)
+        if (dms.GetCheckoutState(true) == ADMSCheckoutState.ToMe)
         {
           menuItems.Add(new ToolStripMenuItem(Resources.StrCheckin, Resources.dms_check_in, new EventHandler(context_checkin)));
           menuItems.Add(new ToolStripMenuItem(Resources.StrUpdateServerCopy, Resources.dms_update_server_copy, new EventHandler(context_updateServerCopy)));
