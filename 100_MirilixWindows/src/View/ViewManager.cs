@@ -769,8 +769,8 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                ((ADocumentTab)webTab).PrepareTab();
-                ((ADocumentTab)webTab).UpdateTabHeader();
+                ((ADocumentTab)webTab).UpdateTextSize();
+                ((ADocumentTab)webTab).UpdateLayout();
                 RefreshHeader();
             }
             return webTab;
@@ -1259,8 +1259,8 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                toImport.PrepareTab();
-                toImport.UpdateTabHeader();
+                toImport.UpdateTextSize();
+                toImport.UpdateLayout();
                 RefreshHeader();
             }
         }
@@ -1474,8 +1474,8 @@ namespace Mirilix.Windows.View
 
                         if (this.mActiveTab != null)
                         {
-                            this.mActiveTab.PrepareTab();
-                            this.mActiveTab.UpdateTabHeader();
+                            this.mActiveTab.UpdateTextSize();
+                            this.mActiveTab.UpdateLayout();
                             // Moves the tab to the end of mTabsActivated, so the last entry is
                             // always the most recently activated tab. GetRecentActivatedTab
                             // depends on this.

@@ -137,7 +137,7 @@ namespace Mirilix.Windows.View.NavBar
 
 			this.documentViewManager = Revu.Application.DockContainer.DocumentViewManager;
 			// This handler is attached for the life of the navbar and is not detached in Dispose.
-			Revu.Application.ᐁ().OnUpdated += this.OnSecurityPoliciesUpdated;
+			Revu.Application.DocSecurityPolicyManager.OnUpdated += this.OnSecurityPoliciesUpdated;
 		}
 		#endregion Constructors
 
@@ -231,7 +231,7 @@ namespace Mirilix.Windows.View.NavBar
 
 				// selectedRows.Count is read before the null test below, so that test never
 				// protects these two lines.
-				List<FARow> selectedRows = packageTab.ᐂ();
+				List<FARow> selectedRows = packageTab.SelectedItems;
 				bool hasSelection = (selectedRows.Count > 0);
 				bool isSingleFolder = ((selectedRows.Count == 1) && selectedRows[0].IsPackageFolder);
 				bool canEdit = document.DocSecurityFlags.CanEdit;
@@ -256,8 +256,8 @@ namespace Mirilix.Windows.View.NavBar
 				this.toolStripButtonSaveFileAs.Enabled = hasFileAttachment;
 				// Remove needs both a selection and edit rights; Add needs only edit rights.
 				this.toolStripButtonRemoveFile.Enabled = ((!hasSelection) ? false : canEdit);
-				this.toolStripButtonSmallerPreview.Enabled = packageTab.ᐁ().CanDoSmallerPreview;
-				this.toolStripButtonLargerPreview.Enabled = packageTab.ᐁ().CanDoLargerPreview;
+				this.toolStripButtonSmallerPreview.Enabled = packageTab.PdfPanel.CanDoSmallerPreview;
+				this.toolStripButtonLargerPreview.Enabled = packageTab.PdfPanel.CanDoLargerPreview;
 				// Returning here skips the disable-all block, which is only for when no package
 				// tab is active.
 				return;
@@ -344,7 +344,7 @@ namespace Mirilix.Windows.View.NavBar
 				return;
 			}
 
-			List<string> policyNames = Revu.Application.ᐁ().DocSecurityPolicyNames;
+			List<string> policyNames = Revu.Application.DocSecurityPolicyManager.DocSecurityPolicyNames;
 			// A leading empty name is dropped so it does not become a blank menu item; this
 			// mutates the list returned by the application.
 			if ((policyNames.Count > 0) && String.IsNullOrEmpty(policyNames[0]))
@@ -372,7 +372,7 @@ namespace Mirilix.Windows.View.NavBar
 				ToolStripMenuItem policyItem = new ToolStripMenuItem(policyName);
 				policyItem.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
 				// Every policy item shares one handler, which receives the clicked item as sender.
-				policyItem.Click += Revu.Application.ᐁ().OnSetSecurity;
+				policyItem.Click += Revu.Application.DocSecurityPolicyManager.OnSetSecurity;
 				securityButton.DropDownItems.Add(policyItem);
 			}
 		}
@@ -407,7 +407,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().OpenRows();
+				packageTab.PdfPanel.OpenRows();
 			}
 		}
 
@@ -416,7 +416,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().SaveFileAttachments();
+				packageTab.PdfPanel.SaveFileAttachments();
 			}
 		}
 
@@ -426,7 +426,7 @@ namespace Mirilix.Windows.View.NavBar
 			if (packageTab != null)
 			{
 				// An empty path array is passed rather than a list of files.
-				packageTab.ᐁ().AddFileAttachments(new string[] { });
+				packageTab.PdfPanel.AddFileAttachments(new string[] { });
 			}
 		}
 
@@ -435,7 +435,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().AddExistingFolder();
+				packageTab.PdfPanel.AddExistingFolder();
 			}
 		}
 
@@ -444,7 +444,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().CreateNewFolder();
+				packageTab.PdfPanel.CreateNewFolder();
 			}
 		}
 
@@ -453,7 +453,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().RemoveRows();
+				packageTab.PdfPanel.RemoveRows();
 			}
 		}
 
@@ -462,7 +462,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().LargerPreview();
+				packageTab.PdfPanel.LargerPreview();
 			}
 		}
 
@@ -471,7 +471,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().SmallerPreview();
+				packageTab.PdfPanel.SmallerPreview();
 			}
 		}
 
@@ -480,7 +480,7 @@ namespace Mirilix.Windows.View.NavBar
 			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
 			if (packageTab != null)
 			{
-				packageTab.ᐁ().Home();
+				packageTab.PdfPanel.Home();
 			}
 		}
 

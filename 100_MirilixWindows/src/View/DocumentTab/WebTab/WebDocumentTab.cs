@@ -21,6 +21,14 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
 
         private string m_strCustomHomePage;
 
+        /// <summary>
+        /// Sets the home page this tab goes to instead of the browser's own (empty for none).
+        /// </summary>
+        internal void SetCustomHomePage(string pCustomHomePage)
+        {
+            m_strCustomHomePage = pCustomHomePage;
+        }
+
         private System.ComponentModel.IContainer components;
 
         #region Constructor/Destructor
