@@ -206,7 +206,7 @@ public class LegendWizard
         // opened and closed.
         if (modifiedLegends.Any())
         {
-            Redline.Core.DoViewRefresh(doc, RefreshFlags.AllPagesNoUi);
+            ((IRefreshView)Redline.Core).DoViewRefresh(doc, RefreshFlags.RefreshPages);
         }
     }
 
@@ -1154,7 +1154,7 @@ public class LegendWizard
             }
             Redline.Core.BatchAnnotationManager.End(doc);
 
-            Redline.Core.DoViewRefresh(doc, RefreshFlags.AllPagesNoUi);
+            ((IRefreshView)Redline.Core).DoViewRefresh(doc, RefreshFlags.RefreshPages);
         }
 
         void existingLegendHandler(object sender, EventArgs args)
@@ -1198,7 +1198,7 @@ public class LegendWizard
             }
             Redline.Core.BatchAnnotationManager.End(doc);
 
-            Redline.Core.DoViewRefresh(doc, RefreshFlags.AllPagesNoUi);
+            ((IRefreshView)Redline.Core).DoViewRefresh(doc, RefreshFlags.RefreshPages);
         }
 
         void newLegend(object sender, EventArgs args)
@@ -1344,7 +1344,7 @@ public class LegendWizard
                 Redline.Core.BatchAnnotationManager.End(doc);
                 // The refresh targets the document of any affected legend; they all track the
                 // active page's document.
-                Redline.Core.DoViewRefresh(affectedLegends.First().Stamp.Document, RefreshFlags.AllPagesNoUi);
+                ((IRefreshView)Redline.Core).DoViewRefresh(affectedLegends.First().Stamp.Document, RefreshFlags.RefreshPages);
             }
         }
 
@@ -1398,14 +1398,14 @@ public class LegendWizard
                 }
 
                 Redline.Core.BatchAnnotationManager.End(doc);
-                Redline.Core.DoViewRefresh(legend.Stamp.Document, RefreshFlags.AllPagesNoUi);
+                ((IRefreshView)Redline.Core).DoViewRefresh(legend.Stamp.Document, RefreshFlags.RefreshPages);
             }
         }
 
         void newLegend(object sender, EventArgs args)
         {
             this.CreateLegend(page, markups);
-            Redline.Core.DoViewRefresh(doc, RefreshFlags.AllPagesNoUi);
+            ((IRefreshView)Redline.Core).DoViewRefresh(doc, RefreshFlags.RefreshPages);
         }
 
         legendMenuItem.DropDownItems.AddRange(this.BuildAddToContextMenuDropDown(noneHander, existingLegendHandler, newLegend, CheckState));
@@ -1459,7 +1459,7 @@ public class LegendWizard
     {
         if (canEdit)
         {
-            Redline.Core.DoViewRefresh(markupLegend.Stamp.Document, RefreshFlags.AllPagesNoUi);
+            ((IRefreshView)Redline.Core).DoViewRefresh(markupLegend.Stamp.Document, RefreshFlags.RefreshPages);
         }
     }
 
@@ -1476,7 +1476,7 @@ public class LegendWizard
             message,
             key));
 
-        Redline.Core.DoViewRefresh(markupLegend.Stamp.Document, RefreshFlags.AllPagesNoUi);
+        ((IRefreshView)Redline.Core).DoViewRefresh(markupLegend.Stamp.Document, RefreshFlags.RefreshPages);
     }
 
     /// <summary>
