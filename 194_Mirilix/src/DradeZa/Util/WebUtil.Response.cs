@@ -91,9 +91,25 @@ namespace Mirilix.Core.Utilities
         /// </summary>
         public static bool TryReadURL(string pURL, int pTimeOut, int pRetryCount, out Response pResponse)
         {
+            return TryReadURL(pURL, pTimeOut, pRetryCount, false, null, out pResponse);
+        }
+
+        /// <summary>
+        /// As above; pThrowException makes a failed read throw instead of returning false.
+        /// </summary>
+        public static bool TryReadURL(string pURL, int pTimeOut, int pRetryCount, bool pThrowException, out Response pResponse)
+        {
+            return TryReadURL(pURL, pTimeOut, pRetryCount, pThrowException, null, out pResponse);
+        }
+
+        /// <summary>
+        /// As above, sending pReferer as the request's referer.
+        /// </summary>
+        public static bool TryReadURL(string pURL, int pTimeOut, int pRetryCount, bool pThrowException, string pReferer, out Response pResponse)
+        {
             WebResponse oWebResponse;
             Stream oStream;
-            bool bSuccess = TryReadURL(pURL, pTimeOut, pRetryCount, out oWebResponse, out oStream);
+            bool bSuccess = TryReadURL(pURL, pTimeOut, pRetryCount, pThrowException, pReferer, out oWebResponse, out oStream);
             HttpWebResponse oHttp = oWebResponse as HttpWebResponse;
             pResponse = new Response
             {
