@@ -2315,7 +2315,7 @@ namespace Mirilix.Windows.View {
                 // lose its edits.
                 if (prevDoc != null && !prevDoc.IsClosed && !prevDoc.IsDirty) {
                     //We don't want to replace a Microsoft Access document tab
-                    IDMSDocument dmsDocPrev = prevDoc.DMSDocument;
+                    DradeZa.Dependencies.IDocumentSource dmsDocPrev = prevDoc.DMSDocument;
                     // A document-management document that can be edited is never replaced in
                     // place.
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
@@ -2356,10 +2356,10 @@ namespace Mirilix.Windows.View {
 
                 if (prevDoc != null && !prevDoc.IsClosed && !prevDoc.IsDirty) {
                     //We don't want to replace a Microsoft Access document tab
-                    IDMSDocument dmsDocPrev = prevDoc.DMSDocument;
+                    DradeZa.Dependencies.IDocumentSource dmsDocPrev = prevDoc.DMSDocument;
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
                         if (pageSetTab.IsInPageSet(prevDoc)) {
-                            int pageSetOpenDocumentOption = WinPreferences.Keg.PageSetOpenDocumentOption;
+                            int pageSetOpenDocumentOption = (int)WinPreferences.Keg.PageSetOpenDocumentOption;
                             // The preference selects what happens when a page-set document is
                             // opened over another page-set document. 0 replaces the active tab in
                             // place, 1 appends a tab, 2 inserts at the front, and any other value
@@ -2401,7 +2401,7 @@ namespace Mirilix.Windows.View {
 
                 // When the active tab cannot be replaced, the edit option chooses between
                 // appending (0) and inserting at the front (1). Other values return false.
-                switch (WinPreferences.Keg.PageSetOpenDocumentEditOption) {
+                switch ((int)WinPreferences.Keg.PageSetOpenDocumentEditOption) {
                     case 0:
                         cActiveViewManager.AddDocumentTab(pDocument);
                         return true;
