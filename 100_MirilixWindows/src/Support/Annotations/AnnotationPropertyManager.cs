@@ -2476,7 +2476,7 @@ namespace Mirilix.Windows.Support.Annotations
 
         private void UpdateCountStyle(List<Annotation> pAnnotations, IAnnotationPropertyProvider pProvider, Annotation pPrimary)
         {
-            MeasureCountStyleEnum eCountStyle = pProvider.CountStyle;
+            MeasureCountStyleEnum eCountStyle = (MeasureCountStyleEnum)pProvider.CountStyle;
             string customData = (pProvider as AnnotationMeasureCountPropertyPanel).CountCustomData;
             PerformUpdateCountStyle(pAnnotations, eCountStyle, customData, pPrimary);
         }
