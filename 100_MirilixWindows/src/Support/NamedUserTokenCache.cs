@@ -50,6 +50,7 @@ using Mirilix.Redline;
 namespace Mirilix.Windows.Support
 {
 	using Redline = Mirilix.Framework.Redline;
+	using PDF = DradeZa;
 	public partial class NamedUserTokenCache : INamedUserTokenCache
 	{
 		#region Constants
@@ -124,7 +125,7 @@ namespace Mirilix.Windows.Support
 		public string EndPoint
 		{
 			// return the DefaultUrl from the hostname provider if available
-			get { return ((_hostnameProvider as DiscoveryHostnameProviderAsync)?.DefaultUrl ?? PDFPreferences.Get.DefaultStudioUrl); }
+			get { return ((_hostnameProvider as DiscoveryHostnameProviderAsync)?.DefaultUrl ?? APreferences.Keg.DefaultStudioUrl); }
 		}
 
 		public string CloudToolSetServerEndpoint
@@ -567,7 +568,7 @@ namespace Mirilix.Windows.Support
 					BBAuthenticator = _authenticator,
 					HasInputValidation = true,
 					UseHierarchicalPathFix = true,
-					StudioSettings = PDFPreferences.Get
+					StudioSettings = APreferences.Keg
 				};
 
 				var userAgent = GetUserAgent();
@@ -742,20 +743,20 @@ namespace Mirilix.Windows.Support
 					return;
 				}
 
-				var environment = ReleaseEnvironmentEnum.Prod;
+				var environment = ReleaseEnvironmentEnum.Production;
 
 				// Precedence is Dev, then QA, then Stage, otherwise Prod.
-				if (PDFPreferences.Get.UseDevGDS)
+				if (APreferences.Keg.UseDevGDS)
 				{
-					environment = ReleaseEnvironmentEnum.LocalDev;
+					environment = ReleaseEnvironmentEnum.Development;
 				}
-				else if (PDFPreferences.Get.UseQaGDS)
+				else if (APreferences.Keg.UseQaGDS)
 				{
-					environment = ReleaseEnvironmentEnum.LocalQA;
+					environment = ReleaseEnvironmentEnum.Test;
 				}
-				else if (PDFPreferences.Get.UseStageGDS)
+				else if (APreferences.Keg.UseStageGDS)
 				{
-					environment = ReleaseEnvironmentEnum.Stage;
+					environment = ReleaseEnvironmentEnum.Staging;
 				}
 
 				// The fetch runs off the caller's thread, and _cloudFlagsLock serializes fetches.
@@ -913,7 +914,7 @@ namespace Mirilix.Windows.Support
 			return message =>
 			{
 				// Error is 3 and Critical is 4
-				if (message.Level == StudioLogLevels.Error || message.Level == StudioLogLevels.Critical)
+				if (message.Level == StudioLogLevels.Error || message.Level == StudioLogLevels.Fatal)
 				{
 					// Error and Critical go to Err. Everything else goes to the extended debug
 					// log.
@@ -1056,7 +1057,7 @@ namespace Mirilix.Windows.Support
 					// The registry language is changed, and the dialog shown, only for a supported
 					// language with sync enabled that differs from the current one.
 					if (LocalizationUtilCore.SupportedLanguages.Keys.Contains(userLang) &&
-						PDFPreferences.Get.SyncLanguage &&
+						APreferences.Keg.SyncLanguage &&
 						userLang != GenericRegistryValues.LangShortCodeSettingInReg)
 					{
 						GenericRegistryValues.LangShortCodeSettingInReg = userLang;

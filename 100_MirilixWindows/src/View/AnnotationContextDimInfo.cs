@@ -30,16 +30,17 @@ namespace Mirilix.Windows.View
         }
 
         /// <summary>
-        /// The dim info of a document, or null when there is no document or dimming is off
-        /// (Annotation.FORCE_NODIMMING).
+        /// The dim info of a document while it is the document of the active context (so a print
+        /// or search render dims what the view dims), or null when another document is active.
         /// </summary>
         public static AnnotationContextDimInfo CreateIfActive(Document pDocument)
         {
-            if (pDocument == null || Annotation.FORCE_NODIMMING)
+            DocumentContext activeContext = Mirilix.Framework.Redline.Core?.ActiveDocumentContext;
+            if (pDocument == null || activeContext == null || activeContext.Document != pDocument)
             {
                 return null;
             }
-            return new AnnotationContextDimInfo(pDocument);
+            return CreateFromContext(activeContext);
         }
 
         public bool AnnotationIsDimmed(Annotation pAnnotation)

@@ -1585,7 +1585,7 @@ namespace Mirilix.Windows.View {
                     BalanceSplit(container.Panel2, ref pCount);
                 } else if (c is ViewManager) {
                     ViewManager viewManager = c as ViewManager;
-                    viewManager.DocumentCanvas.ZoomFit(ZoomFitEnu.EntirePage);
+                    viewManager.DocumentCanvas.ZoomFit(ZoomFitEnu.Page);
                 }
             }
         }
@@ -1753,7 +1753,7 @@ namespace Mirilix.Windows.View {
 
                 //Apply the position once the tab has opened, or right away
                 if (viewManager.IsLoading() && viewManager.ActiveTab != docTab) {
-                    viewManager.SetWillOpenHandler(delegate(DocumentContext pDocumentContext) {
+                    viewManager.SetActivationHandler(delegate(DocumentContext pDocumentContext) {
                         pPagePosition.ApplyPosition(pFollowing);
                     });
                 } else {
@@ -2039,8 +2039,8 @@ namespace Mirilix.Windows.View {
             }
 
             cActiveViewManager = pViewManager;
-            previousViewManager.RefreshActiveState();
-            cActiveViewManager.RefreshActiveState();
+            previousViewManager.UpdateTabStates();
+            cActiveViewManager.UpdateTabStates();
 
             ADocumentTab activeTab = cActiveViewManager.ActiveTab;
             if (activeTab != null) {
@@ -2288,7 +2288,7 @@ namespace Mirilix.Windows.View {
                 s.BeginRefresh();
 
                 //Set the zoomtype before we actually open so that the cache can be mapped properly
-                viewManager.SetWillOpenHandler(s.ProcessZoomOpen);
+                viewManager.SetActivationHandler(s.ProcessZoomOpen);
 
                 bool selected = ActivateExistingDocumentTab(pDocument);
                 // The order is: reuse by page-set rules first, then replace in place, and only
@@ -2315,12 +2315,12 @@ namespace Mirilix.Windows.View {
                 // lose its edits.
                 if (prevDoc != null && !prevDoc.IsClosed && !prevDoc.IsDirty) {
                     //We don't want to replace a Microsoft Access document tab
-                    IDMSDocument dmsDocPrev = prevDoc.DMSDocument;
+                    DradeZa.Dependencies.IDocumentSource dmsDocPrev = prevDoc.DMSDocument;
                     // A document-management document that can be edited is never replaced in
                     // place.
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
                         try {
-                            cActiveViewManager.SuspendVisuals();
+                            cActiveViewManager.SuspendHeaderLayout();
                             int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                             Close(prevTab);
@@ -2334,7 +2334,7 @@ namespace Mirilix.Windows.View {
                         } finally {
                             // Visuals are resumed in finally, so both the success path and the
                             // failure path resume them.
-                            cActiveViewManager.ResumeVisuals();
+                            cActiveViewManager.ResumeHeaderLayout();
                         }
                         return true;
                     }
@@ -2356,10 +2356,10 @@ namespace Mirilix.Windows.View {
 
                 if (prevDoc != null && !prevDoc.IsClosed && !prevDoc.IsDirty) {
                     //We don't want to replace a Microsoft Access document tab
-                    IDMSDocument dmsDocPrev = prevDoc.DMSDocument;
+                    DradeZa.Dependencies.IDocumentSource dmsDocPrev = prevDoc.DMSDocument;
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
                         if (pageSetTab.IsInPageSet(prevDoc)) {
-                            int pageSetOpenDocumentOption = WinPreferences.Keg.PageSetOpenDocumentOption;
+                            int pageSetOpenDocumentOption = (int)WinPreferences.Keg.PageSetOpenDocumentOption;
                             // The preference selects what happens when a page-set document is
                             // opened over another page-set document. 0 replaces the active tab in
                             // place, 1 appends a tab, 2 inserts at the front, and any other value
@@ -2367,7 +2367,7 @@ namespace Mirilix.Windows.View {
                             switch (pageSetOpenDocumentOption) {
                                 case 0:
                                     try {
-                                        cActiveViewManager.SuspendVisuals();
+                                        cActiveViewManager.SuspendHeaderLayout();
                                         int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                                         // The new tab is inserted before the old one is closed, so
@@ -2380,7 +2380,7 @@ namespace Mirilix.Windows.View {
                                     } catch (Exception) {
                                         return false;
                                     } finally {
-                                        cActiveViewManager.ResumeVisuals();
+                                        cActiveViewManager.ResumeHeaderLayout();
                                     }
                                     return true;
 
@@ -2401,7 +2401,7 @@ namespace Mirilix.Windows.View {
 
                 // When the active tab cannot be replaced, the edit option chooses between
                 // appending (0) and inserting at the front (1). Other values return false.
-                switch (WinPreferences.Keg.PageSetOpenDocumentEditOption) {
+                switch ((int)WinPreferences.Keg.PageSetOpenDocumentEditOption) {
                     case 0:
                         cActiveViewManager.AddDocumentTab(pDocument);
                         return true;
@@ -2608,7 +2608,7 @@ namespace Mirilix.Windows.View {
                 foreach (var doc in viewManager.TabsAll) {
                     var pdfDoc = doc as PDFDocumentTab;
                     if (pdfDoc != null && pdfDoc.Document == pDocument) {
-                        pdfDoc.RefreshTitle(pDocument.IsDirty, false);
+                        pdfDoc.UpdateDocTitle(pDocument.IsDirty, false);
                     }
                 }
             }

@@ -1005,6 +1005,11 @@ namespace Mirilix.Windows.View
 
         public Control MainFocusControl { get; }
 
+        /// <summary>
+        /// How many workspace containers are undocked into windows of their own.
+        /// </summary>
+        public int GetUndockedContainerCount => _undockedContainers.Count;
+
         public void ToggleSplitOrientation()
         {
             if (!ActiveWorkspaceControl.IsSplit)
@@ -2220,7 +2225,7 @@ namespace Mirilix.Windows.View
                 if (pdfTabHeader != null)
                 {
                     pdfTabHeader.DocumentContext.SynchronizeWith(source, mode);
-                    workspaceControl.DocumentCanvas.DoViewRefresh(GraphicsUtil.RefreshFlags.Markup);
+                    workspaceControl.DocumentCanvas.DoViewRefresh(GraphicsUtil.RefreshFlags.Annotations);
                 }
             }
         }
@@ -3023,7 +3028,7 @@ namespace Mirilix.Windows.View
                                     finally
                                     {
                                         document.TransactionEnd();
-                                        ((IRefreshView)Redline.Core).DoViewRefresh(document, Core.Utilities.GraphicsUtil.RefreshFlags.Markup);
+                                        ((IRefreshView)Redline.Core).DoViewRefresh(document, Core.Utilities.GraphicsUtil.RefreshFlags.Annotations);
                                     }
                                 }
                             }

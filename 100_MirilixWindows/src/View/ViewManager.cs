@@ -20,7 +20,7 @@ namespace Mirilix.Windows.View
 	using DradeZa;
 	using DradeZa.Annotations;
     using DradeZa.Util;
-    using Mirilix.Windows.PDF.Util;
+    using User32 = Mirilix.Core.Utilities.Interop.User32;
     using Mirilix.Utilities;
     using Mirilix.Windows.Properties;
 
@@ -137,7 +137,7 @@ namespace Mirilix.Windows.View
             }
 
             //Flags Header
-            mFlagsHeader.AttachDockableViewEvents(mDocumentView.FlagsView, this);
+            mFlagsHeader.Initialize(mDocumentView.FlagsView, this);
 
             //Flags View Extension
             if (Revu.Application != null && !Revu.Application.Reader)
@@ -411,7 +411,7 @@ namespace Mirilix.Windows.View
 	        int pageNumber = docContext.ActivePageIndex + 1;
 
             // Ends any text edit in progress before the page insert starts.
-            IInteractionTool intr = Redline.Core.InputManager.CurrentInteraction;
+            AInteraction intr = Redline.Core.InputManager.CurrentInteraction;
             if (intr is EditText)
             {
                 Redline.Core.InputManager.SetDefaultInteraction(false);
@@ -581,7 +581,7 @@ namespace Mirilix.Windows.View
 					{
 						ADocumentTab tab = e.Data.GetData(type) as ADocumentTab;
 						// Dragging a tab over its own manager's view is not a valid drop.
-						if (tab.GetViewManager() != this)
+						if (tab.ViewManager != this)
 						{
 							if (!CanTabDetach(tab))
 							{
@@ -749,15 +749,15 @@ namespace Mirilix.Windows.View
             
             if (pGoHome)
             {
-                webTab.AddWebPageHome();
+                webTab.GoHome();
             }
             else if (pPostData != null)
             {
-                webTab.AddWebPageWithPOSTData(pURL, pPostData, pContentType);
+                webTab.Navigate(pURL, pPostData, pContentType);
             }
             else
             {
-                webTab.AddWebPage(pURL);
+                webTab.Navigate(pURL);
             }
 
             this.mPanelTabs.Controls.Add(webTab);
@@ -769,8 +769,8 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                ((ADocumentTab)webTab).PrepareTab();
-                ((ADocumentTab)webTab).UpdateTabHeader();
+                ((ADocumentTab)webTab).UpdateTextSize();
+                ((ADocumentTab)webTab).UpdateLayout();
                 RefreshHeader();
             }
             return webTab;
@@ -1240,7 +1240,7 @@ namespace Mirilix.Windows.View
                     // the source's DocumentContext, and the source tab stays where it is.
                     PDFDocumentTab pdfDocTab = new PDFDocumentTab();
                     pdfDocTab.SetViewManager(this);
-                    pdfDocTab.CloneShareDocumentContext(pdfTab.DocumentContext);
+                    pdfDocTab.SetDocumentContext(pdfTab.DocumentContext);
                     toImport = pdfDocTab;
                 }
             }
@@ -1259,8 +1259,8 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                toImport.PrepareTab();
-                toImport.UpdateTabHeader();
+                toImport.UpdateTextSize();
+                toImport.UpdateLayout();
                 RefreshHeader();
             }
         }
@@ -1302,7 +1302,7 @@ namespace Mirilix.Windows.View
             if (pDocumentTab != null)
             {
                 // Is it the same manager?
-                if (pDocumentTab.GetViewManager() == this)
+                if (pDocumentTab.ViewManager == this)
                 {
                     // Is the tab already visible?
                     if (this.mTabsVisible.Contains(pDocumentTab))
@@ -1347,7 +1347,7 @@ namespace Mirilix.Windows.View
                     // A tab coming from another manager is removed there without activation,
                     // cleanup or unsplit, so its state survives the move; it is then appended to
                     // mTabsAll here and activated.
-                    ViewManager sourceManager = pDocumentTab.GetViewManager();
+                    ViewManager sourceManager = pDocumentTab.ViewManager;
                     sourceManager.RemoveDocumentTab(pDocumentTab, true, false, false);
                     Revu.Application.DockContainer.DocumentViewManager.SetActiveViewManager(this);
 
@@ -1474,8 +1474,8 @@ namespace Mirilix.Windows.View
 
                         if (this.mActiveTab != null)
                         {
-                            this.mActiveTab.PrepareTab();
-                            this.mActiveTab.UpdateTabHeader();
+                            this.mActiveTab.UpdateTextSize();
+                            this.mActiveTab.UpdateLayout();
                             // Moves the tab to the end of mTabsActivated, so the last entry is
                             // always the most recently activated tab. GetRecentActivatedTab
                             // depends on this.
@@ -1488,7 +1488,7 @@ namespace Mirilix.Windows.View
                         // Hide the Flags View if we switch to a tab that doesn't support it.
                         //
                         this.mDocumentView.UpdateFlagsVisible(valueContext);
-                        this.mFlagsHeader.UpdateForContext();
+                        this.mFlagsHeader.OnResizeFlagsView();
 
                         // this will Resize() the WHOLE tab list, need to call this before
                         // changing the active document, because if the active document is changed while it is 
@@ -1673,8 +1673,8 @@ namespace Mirilix.Windows.View
         {
             // Refuses to move the last tab out of the only manager. Also refuses when this manager
             // already shows the same document or already holds the tab.
-            DocumentViewManager dvm = pTab.GetViewManager().ViewParent as DocumentViewManager;
-            if (dvm != null && dvm.GetViewManagerCount(dvm) == 1 && pTab.GetViewManager().DocumentCount <= 1)
+            DocumentViewManager dvm = pTab.ViewManager.ViewParent as DocumentViewManager;
+            if (dvm != null && dvm.GetViewManagerCount(dvm) == 1 && pTab.ViewManager.DocumentCount <= 1)
             {
                 //Not even an original tab to split with 
                 return false;
@@ -2005,14 +2005,14 @@ namespace Mirilix.Windows.View
                 int accuW = width;
                 for (i = 0; i < this.mTabsAll.Count; ++i)
                 {
-                    if (this.mTabsAll[i].GetPreferredWidth() >= accuW)
+                    if (this.mTabsAll[i].VisibleSize >= accuW)
                     {
                         break;
                     }
 
                     this.mTabsAll[i].Visible = true;
                     this.mTabsVisible.Add(this.mTabsAll[i]);
-                    accuW -= this.mTabsAll[i].GetPreferredWidth();
+                    accuW -= this.mTabsAll[i].VisibleSize;
                 }
             }
 
@@ -2032,7 +2032,7 @@ namespace Mirilix.Windows.View
 
             foreach (ADocumentTab tab in this.mTabsVisible)
             {
-                prefWidth += tab.GetPreferredWidth();
+                prefWidth += tab.VisibleSize;
             }
 
             if (this.mTabsVisible.Count > 1)
@@ -2056,7 +2056,7 @@ namespace Mirilix.Windows.View
                     }
                     tab.Visible = false;
                     this.mTabsVisible.RemoveAt(r);
-                    prefWidth -= tab.GetPreferredWidth();
+                    prefWidth -= tab.VisibleSize;
                     removed = true;
                 }
             }
@@ -2085,7 +2085,7 @@ namespace Mirilix.Windows.View
                     //
                     // Space is guaranteed once a tab can fit until the first tab that
                     // can't, everybody underneath it is hidden. ( a tab cannot fit )
-                    if (!bhidden && this.mTabsAll[r].GetPreferredWidth() < spaceUnit)
+                    if (!bhidden && this.mTabsAll[r].VisibleSize < spaceUnit)
                     {
                         this.mTabsAll[r].Visible = true;
 
@@ -2123,7 +2123,7 @@ namespace Mirilix.Windows.View
                             this.mTabsVisible.Add(this.mTabsAll[r]);
                         }
 
-                        spaceUnit -= this.mTabsAll[r].GetPreferredWidth();
+                        spaceUnit -= this.mTabsAll[r].VisibleSize;
                     }
                     else
                     {
@@ -2140,8 +2140,8 @@ namespace Mirilix.Windows.View
             int maxWidthTotal = 0;
             foreach (ADocumentTab tab in this.mTabsVisible)
             {
-                visibleWidth += tab.GetPreferredWidth();
-                maxWidthTotal += tab.GetMaximumWidth();
+                visibleWidth += tab.VisibleSize;
+                maxWidthTotal += tab.FullSize;
             }
             
             if (this.mTabsVisible.Count > 0)
@@ -2167,9 +2167,9 @@ namespace Mirilix.Windows.View
                     {
                         if (!settingFromPreferredTabs.Contains(tab))
                         {
-                            if (tab.GetMaximumWidth() < (tab.GetPreferredWidth() + splitWidth))
+                            if (tab.FullSize < (tab.VisibleSize + splitWidth))
                             {
-                                visibleWidth += (tab.GetMaximumWidth() - tab.GetPreferredWidth());
+                                visibleWidth += (tab.FullSize - tab.VisibleSize);
                                 settingFromPreferredTabs.Add(tab);
                             }
                         }
@@ -2196,15 +2196,15 @@ namespace Mirilix.Windows.View
                     // its maximum and the leftover space stays empty.
                     if (width > maxWidthTotal) //special case all visible tabs fit at their maximum width
                     {
-                        tab.SetTabWidth(tab.GetMaximumWidth());
+                        tab.Resize(tab.FullSize);
                     }
                     else if (settingFromPreferredTabs.Contains(tab) )
                     {
-                        tab.SetTabWidth(tab.GetMaximumWidth());
+                        tab.Resize(tab.FullSize);
                     }
                     else
                     {
-                        tab.SetTabWidth(tab.GetPreferredWidth() + splitWidth);
+                        tab.Resize(tab.VisibleSize + splitWidth);
                     }
 
                     if (!tab.Visible)
@@ -2478,7 +2478,7 @@ namespace Mirilix.Windows.View
                 if (valid)
                 {
                     ADocumentTab tab = e.Data.GetData(type) as ADocumentTab;
-                    if (tab.GetViewManager() != this && !CanTabDetach(tab))
+                    if (tab.ViewManager != this && !CanTabDetach(tab))
                     {
                         e.Effect = DragDropEffects.None;
                         return;
@@ -2618,7 +2618,7 @@ namespace Mirilix.Windows.View
             ADocumentTab initalHoverTab = pData as ADocumentTab;
             if (initalHoverTab != null)
             {
-                if (initalHoverTab.GetViewManager() != this)
+                if (initalHoverTab.ViewManager != this)
                 {
                     if (!CanTabDetach(initalHoverTab))
                     {

@@ -79,7 +79,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
     {
       // The panel must be the selected tab before focus moves, so that the view manager shows the
       // right canvas when this tab becomes active.
-      m_oViewManager.CurSelectedTab = PdfPanel;
+      m_oViewManager.AddControl(PdfPanel);
       // An undocked view owns its own form, so focus goes to that form's ActiveControl; a docked
       // tab sets it on the main control instead.
       var packageView = m_oViewManager.ViewParent as FormUndockedView;
@@ -95,12 +95,12 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
 
     internal override void ProcessDeactivate()
     {
-      m_oViewManager.RemovePanelFromActiveCanvas(PdfPanel);
+      m_oViewManager.RemoveControl(PdfPanel);
     }
 
     internal override void ProcessClose()
     {
-      m_oViewManager.RemovePanelFromActiveCanvas((Control)PdfPanel);
+      m_oViewManager.RemoveControl((Control)PdfPanel);
     }
 
     internal override void Cleanup()
@@ -268,14 +268,14 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
 
     protected override void PaintExtented(Graphics g, bool pActive)
     {
-      ButtonBackgroundMode oTabBackground = ButtonBackgroundMode.NotPushed;
+      ButtonBackgroundMode oTabBackground = ButtonBackgroundMode.None;
       if (m_oContextMenu != null)
       {
-        oTabBackground = ButtonBackgroundMode.Pushed;
+        oTabBackground = ButtonBackgroundMode.Active;
       }
       else if (m_bMouseOverButton)
       {
-        oTabBackground = ButtonBackgroundMode.Hot;
+        oTabBackground = ButtonBackgroundMode.Selected;
       }
 
       // Only a document-management document gets a badge. For any other document the button area
@@ -389,7 +389,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         // Passing true asks for the checkout state; a checked-out document gets check-in, update
         // and undo entries. ProjectWise files label the undo entry differently but run the same
         // handler.
-        if (dms.GetCheckoutState(true) == ADMSCheckoutState.CheckedOut)
+        if (dms.GetCheckoutState(true) == ADMSCheckoutState.ToMe)
         {
           menuItems.Add(new ToolStripMenuItem(Resources.StrCheckin, Resources.dms_check_in, new EventHandler(context_checkin)));
           menuItems.Add(new ToolStripMenuItem(Resources.StrUpdateServerCopy, Resources.dms_update_server_copy, new EventHandler(context_updateServerCopy)));

@@ -394,7 +394,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 }
                 else
                 {
-                    GetWebNavBar().ShowLoadingButtons();
+                    GetWebNavBar().ShowCancel();
                     m_aParentTab.ResetProgress();
                 }
             }
@@ -428,7 +428,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             ViewManager oViewManager = Revu.Application.ActiveViewManager;
             oViewManager.BB3DUpdate();
             
-            GetWebNavBar().ShowDefaultButtons();
+            GetWebNavBar().ShowRefresh();
             GetWebNavBar().RefreshDisplay();
 
             if (bNewItem == true)
@@ -448,14 +448,14 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 // finished.
                 ViewManager oViewManagerGetPDF = Revu.Application.ActiveViewManager;
                 GetOnlinePDF(e.Url.OriginalString, true, true);
-                oViewManagerGetPDF.RemoveTab(m_aParentTab, true, true, false);
+                oViewManagerGetPDF.RemoveDocumentTab(m_aParentTab, true, true, false);
                 return;
             }
             else if(IsUnsupportedPdfLink(sUrlLowered))
             {
                 PDFUtil.Report.Err("Unable to download PDF from " + sUrlLowered);
                 ViewManager oViewManagerRemoveTab = Revu.Application.ActiveViewManager;
-                oViewManagerRemoveTab.RemoveTab(m_aParentTab, true, true, false);
+                oViewManagerRemoveTab.RemoveDocumentTab(m_aParentTab, true, true, false);
             }
 
             // A handler is added for each completed document. This is what feeds sImageSrc for the
@@ -641,7 +641,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                 try
                 {
                     ViewManager oViewManager = Revu.Application.ActiveViewManager;
-                    oViewManager.RemoveTab(m_aParentTab, true, true, false);
+                    oViewManager.RemoveDocumentTab(m_aParentTab, true, true, false);
                 }
                 catch (Exception ex)
                 {
@@ -1057,6 +1057,26 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             }
         }
         
+        private void copyImageToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                byte[] imageBytes = ReadOnlineFileToBytes(GetImageLinkTarget());
+                if (imageBytes != null)
+                {
+                    using (MemoryStream imageStream = new MemoryStream(imageBytes))
+                    using (Bitmap image = new Bitmap(imageStream))
+                    {
+                        CopyBitmapToClipboard(image);
+                    }
+                }
+            }
+            catch(Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
+        }
+
         private void CopyBitmapToClipboard(Bitmap pBitmap)
         {
             // Only 32bpp ARGB bitmaps take the manual header path, which keeps the alpha channel.
