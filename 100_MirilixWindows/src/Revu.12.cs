@@ -414,6 +414,15 @@ namespace Mirilix.Windows
         public MainWorkspaceContainerControl MainWorkspaceContainerControl { get { return m_oRevuControl.MainWorkspaceContainerControl; } }
 
         /// <summary>
+        /// The e-mail templates (names, templates and their management dialog), made on first use.
+        /// </summary>
+        public EmailTemplatesManager Instance
+        {
+            get { return m_oEmailTemplatesManager ?? (m_oEmailTemplatesManager = new EmailTemplatesManager()); }
+        }
+        private EmailTemplatesManager m_oEmailTemplatesManager;
+
+        /// <summary>
         /// Opens a new tab at the Mirilix Web page.
         /// </summary>
         public void NewWebTab()

@@ -1120,6 +1120,16 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Rebuilds the thumbnails of the active document (after its pages were relabelled).
+        /// </summary>
+        public void RefreshDockTabThumbnails()
+        {
+            DocumentContext activeDocumentContext = this.ActiveDocumentContext;
+            if (activeDocumentContext != null)
+                RebuildThumbnails(activeDocumentContext.Document);
+        }
+
+        /// <summary>
         /// Rebuilds the layers tab when the given document is the active one and redraws its
         /// views, since layer states decide what is drawn.
         /// </summary>

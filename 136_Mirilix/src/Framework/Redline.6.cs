@@ -1027,6 +1027,7 @@ namespace Mirilix.Framework
                 {
                     _tmpAnnots.Add(value);
                 }
+                OnTempAnnotationSwitch?.Invoke();
             }
         }
         /// <summary>
@@ -1035,8 +1036,13 @@ namespace Mirilix.Framework
         public List<Annotation> TempAnnotations
         {
             get { return _tmpAnnots;}
-            set { _tmpAnnots = value; }
+            set { _tmpAnnots = value; OnTempAnnotationSwitch?.Invoke(); }
         } private List<Annotation> _tmpAnnots;
+
+        /// <summary>
+        /// Raised when the temporary annotation(s) passed around to the tools are replaced.
+        /// </summary>
+        public event Handler OnTempAnnotationSwitch;
 
 
         #endregion
