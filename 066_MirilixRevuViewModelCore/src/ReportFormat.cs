@@ -31,6 +31,26 @@ namespace Mirilix.Revu.ViewModel.Core
     /// <summary>
     /// Extended Markup Language which can be consumed directly into the cloud service.
     /// </summary>
-    XMLTOBBCLOUD = 1 << 4
+    XMLTOBBCLOUD = 1 << 4,
+
+    /// <summary>
+    /// The spaces cover sheet of a markup summary
+    /// </summary>
+    Spaces = 1 << 5,
+
+    /// <summary>
+    /// Excel workbook
+    /// </summary>
+    Excel = 1 << 6,
+
+    /// <summary>
+    /// Web page
+    /// </summary>
+    HTML = 1 << 7,
+
+    /// <summary>
+    /// The outputs of a markup summary
+    /// </summary>
+    MarkupList = CSV | XML | PDF | PRINT | Excel | Spaces
   }
 }

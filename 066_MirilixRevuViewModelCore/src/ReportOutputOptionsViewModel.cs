@@ -13,7 +13,7 @@ namespace Mirilix.Revu.ViewModel.Core
 
 		/// <summary>
 		/// Only formats whose flag bits are all set in pAllowedFormats are offered, always in the
-		/// fixed order CSV, XML, XML to cloud, PDF, Print. Zero allowed formats gives an empty
+		/// fixed order CSV, XML, XML to cloud, PDF, Excel, Print. Zero allowed formats gives an empty
 		/// list.
 		/// </summary>
 		public ReportOutputOptionsViewModel(ReportFormat pAllowedFormats)
@@ -28,6 +28,8 @@ namespace Mirilix.Revu.ViewModel.Core
 					CoreLoc.Regional.StrXMLToBBCloud));
 			if ((pAllowedFormats & ReportFormat.PDF) == ReportFormat.PDF)
 				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PDF, CoreLoc.Regional.StrFeaturePDF));
+			if ((pAllowedFormats & ReportFormat.Excel) == ReportFormat.Excel)
+				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.Excel, CoreLoc.Regional.StrExcel));
 			if ((pAllowedFormats & ReportFormat.PRINT) == ReportFormat.PRINT)
 				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PRINT, CoreLoc.Translated.StrFeaturePrint));
 

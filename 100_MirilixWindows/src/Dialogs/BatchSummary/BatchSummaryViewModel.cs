@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
             {
                 if (_entitlementService.IsFeatureEnabled("Export.GenerateSummary"))
                 {
-                    outputs |= ReportFormat.Studio;
+                    outputs |= ReportFormat.XMLTOBBCLOUD;
                 }
             }
             
