@@ -24,7 +24,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
 
         public BatchMatchStepTwoViewModel(BatchMatchManager pBatchMatchManager, BatchMatchTypeEnu pMatchType,
-            bool pSetsMode, DialogBatchPageMatchBaseViewModel pStepOneVM)
+            bool pSetsMode, DialogBatchPageMatchBaseViewModel pStepOneVM = null)
         {
             _batchMatchManager = pBatchMatchManager;
             _stepOneVM = pStepOneVM;
