@@ -150,6 +150,18 @@ namespace DradeZa
             }
         }
 
+        /// <summary>The active document at pIndex, in the order the documents became active.</summary>
+        public Document this[int pIndex]
+        {
+            get
+            {
+                lock (m_oSyncRoot)
+                {
+                    return m_oActiveDocuments[pIndex];
+                }
+            }
+        }
+
         public IEnumerator<Document> GetEnumerator()
         {
             lock (m_oSyncRoot)

@@ -1330,16 +1330,16 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                             {
                                 case STYLE_SOLID_INDEX: //Solid
                                     hyperlink.BorderStyle = Annotation.BorderStyleEnu.Solid;
-                                    hyperlink.BorderWidth = Data.LineWidth;
+                                    hyperlink.BorderWidth = (float)Data.LineWidth;
                                     break;
                                 case STYLE_DASHED_INDEX: //Dashed
                                     hyperlink.BorderStyle = Annotation.BorderStyleEnu.Dashed;
-                                    hyperlink.BorderWidth = Data.LineWidth;
+                                    hyperlink.BorderWidth = (float)Data.LineWidth;
                                     hyperlink.BorderPattern = new float[] { 3 };
                                     break;
                                 case STYLE_UNDERLINE_INDEX: //Underline
                                     hyperlink.BorderStyle = Annotation.BorderStyleEnu.Underline;
-                                    hyperlink.BorderWidth = Data.LineWidth;
+                                    hyperlink.BorderWidth = (float)Data.LineWidth;
                                     break;
                                 case STYLE_FILL_INDEX: //Fill
                                     hyperlink.BorderStyle = Annotation.BorderStyleEnu.Fill;

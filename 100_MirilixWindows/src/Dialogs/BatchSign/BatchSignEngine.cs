@@ -606,8 +606,8 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// converted to page space for each rotation. For example, at rotation 0 with a
 					// page height of 792, a Y of 100 and a date height of 20, the result is y =
 					// 792 - (100 + 20) = 672.
-					var x = pPosition.X;
-					var y = pPosition.Y;
+					float x = pPosition.X;
+					float y = pPosition.Y;
 					var width = _settingsModel.DateSize.Width;
 					var height = _settingsModel.DateSize.Height;
 					// At 90 and 270 degrees the width and height are swapped because the
@@ -783,8 +783,8 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					var pWidget = sigField.Widget;
 					pWidget.Edit();
 
-					var x = pPosition.X;
-					var y = pPosition.Y;
+					float x = pPosition.X;
+					float y = pPosition.Y;
 					var width = pSize.Width;
 					var height = pSize.Height;
 					// This uses the same top-left to page-space conversion as ApplyDate, with the
