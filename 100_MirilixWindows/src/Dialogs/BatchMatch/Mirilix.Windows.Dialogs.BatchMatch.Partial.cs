@@ -513,7 +513,7 @@ public partial class BatchMatchManager
             // pt becomes 8.5×11 in.
             m_oReportDoc.DocCatalog.Pages.Insert(0,
                 ReportWidth / 72, ReportHeight / 72,
-                1, Page.PageStyleEnum.None, null, ImageTypeEnum.None);
+                1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
             m_oReportPage = m_oReportDoc.DocCatalog.Pages[0];
 
             // 54 pt is 0.75 in. The bottom margin grows to 72 pt (1 in) to leave room for the
@@ -1335,7 +1335,7 @@ public partial class BatchMatchManager
         int insertIndex = m_oReportPage.Index + 1;
         this.m_oReportDoc.DocCatalog.Pages.Insert(insertIndex, 
             ReportWidth / 72, ReportHeight / 72, 1, 
-            Page.PageStyleEnum.None, null, ImageTypeEnum.None);
+            Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
         this.m_oReportPage = this.m_oReportDoc.DocCatalog.Pages[insertIndex];
         this.m_oPCB = new PDFContentBuilder();
         this.m_oReportPage.ReuseFont(this.m_oFont, out this.m_oFontResource);

@@ -387,14 +387,14 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
         /// </summary>
         private float ConvertFromInches(float pValue, UnitsEnu pToUnit)
         {
-            float points = UnitConverter.ConvertUnitsToPoints(UnitsEnu.PDF, pValue);
+            float points = UnitConverter.ConvertUnitsToPoints(UnitsEnu.Inches, pValue);
             return UnitConverter.ConvertPointsToUnits(pToUnit, points);
         }
 
         private float ConvertToInches(float pValue, UnitsEnu pFromUnit)
         {
             float points = UnitConverter.ConvertUnitsToPoints(pFromUnit, pValue);
-            return UnitConverter.ConvertPointsToUnits(UnitsEnu.PDF, points);
+            return UnitConverter.ConvertPointsToUnits(UnitsEnu.Inches, points);
         }
 
         public float PageMargin
