@@ -478,7 +478,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
                                 var color = BBColor.ToColorString(mu.Color);
                                 var shape = FreeTextShapeEnu.Circle;
                                 if (mu is AnnotationSquare)
-                                    shape = FreeTextShapeEnu.Square;
+                                    shape = FreeTextShapeEnu.Rectangle;
                                 else if (mu is AnnotationCircle)
                                     shape = FreeTextShapeEnu.Circle;
                                 else if (mu is AnnotationPolygon polygon)
