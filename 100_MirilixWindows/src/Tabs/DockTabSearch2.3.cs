@@ -523,7 +523,7 @@ namespace Mirilix.Windows.Tabs
                         int destPageIndex = oldDest.Page != null ? oldDest.Page.Index : -1;
                         if (destPageIndex >= 0)
                         {
-                            ActionGoToR newGoTo = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                            ActionGoToR newGoTo = AAction.CreateAction(doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							
                             newGoTo.EditRaw(destPageIndex, oldDest.Document, m_bCachedIsRelative, oldDest.DesintationType, oldDest.Params);
                             overrideedaction = newGoTo;
@@ -548,7 +548,7 @@ namespace Mirilix.Windows.Tabs
                         int destPageIndex = oldDest.Page?.Index ?? -1;
                         if (destPageIndex >= 0)
                         {
-                            ActionGoToR newGoToR = AAction.CreateAction(doc, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                            ActionGoToR newGoToR = AAction.CreateAction(doc, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 	                        if (newGoToR != null)
 	                        {
 	                            newGoToR.EditRaw(destPageIndex, oldDest.Document, m_bCachedIsRelative, oldDest.DesintationType, oldDest.Params);

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using BBLocStr = Mirilix.Core.Localization.CoreLoc.Translated;
+using Mirilix.Core.Localization;
 
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.Rendering.VisualSearch;
@@ -63,7 +63,7 @@ namespace Mirilix.Windows.Tabs
             {
                 if (pSearchResult.Page.Disposed)
                 {
-                    _messageManager.DoWarningMessage(BBLocStr.StrCouldNotSelectSearchResultsBecauseThePageNoLongerExists);
+                    _messageManager.DoWarningMessage(CoreLoc.Translated.StrCouldNotSelectSearchResultsBecauseThePageNoLongerExists);
                     return;
                 }
                 if (pSearchResult is PDFTextResult oTextResult)
@@ -257,18 +257,18 @@ namespace Mirilix.Windows.Tabs
             // button.
             if ((bText && string.IsNullOrEmpty(textBoxSearchTerms.Text)) || (!bText && m_oVisualSearchPage == null))
             {
-                _messageManager.DoErrorMessage(BBLocStr.ErrStrNoSearchTermsDefined);
+                _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrNoSearchTermsDefined);
                 return;
             }
 
             toolStripCheckBox.Checked = false;
-            toolStripCheckBox.ToolTipText = BBLocStr.StrFeatureSelectAll;
+            toolStripCheckBox.ToolTipText = CoreLoc.Translated.StrFeatureSelectAll;
 
             SearchModeItem.SearchModeEnum eMode = ((SearchInItem)comboBoxSearchIn.SelectedItem).Mode;
 
             if (eMode == SearchModeItem.SearchModeEnum.Folder && !Directory.Exists(textBoxFolder.Text))
             {
-                _messageManager.DoErrorMessage(String.Format(BBLocStr.ErrStrCouldNotFindFolder, textBoxFolder.Text));
+                _messageManager.DoErrorMessage(String.Format(CoreLoc.Translated.ErrStrCouldNotFindFolder, textBoxFolder.Text));
                 return;
             }
 
@@ -356,7 +356,7 @@ namespace Mirilix.Windows.Tabs
                 }
 
                 // The button becomes the cancel button until the search finishes.
-                buttonSearch.Text = BBLocStr.StrCancel;
+                buttonSearch.Text = CoreLoc.Translated.StrCancel;
                 resultCollapsePanel.Collapsed = false;
             }
         }

@@ -202,7 +202,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 			}
 		}
 
-		internal override bool AskForLock()
+		public override bool AskForLock()
 		{
 			if(m_bIsCached)
 			{
@@ -735,7 +735,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 		/// Edits are only recorded on a loaded set. If the sync root is busy, the call returns
 		/// without marking anything.
 		/// </summary>
-		internal override void SetDirty()
+		public override void SetDirty()
 		{
 			if (!Monitor.TryEnter(m_oSyncRoot))
 			{

@@ -18,7 +18,47 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Interfaces
         /// <summary>
         /// Only Shows in View Mode
         /// </summary>
-        ViewModeOnly
+        ViewModeOnly,
+
+        /// <summary>
+        /// A toolbar item registered for every mode (the toolbar manager's default)
+        /// </summary>
+        ShowAll,
+
+        /// <summary>
+        /// A toolbar item registered like ShowAll, for the web view
+        /// </summary>
+        WebOnly,
+
+        /// <summary>
+        /// Shows; unlike AlwaysShow, View Mode may change it
+        /// </summary>
+        Show,
+
+        /// <summary>
+        /// Shows and stays enabled in every mode (the document split buttons' default)
+        /// </summary>
+        AlwaysShow,
+
+        /// <summary>
+        /// Shown only where the customer's preferences place it (tool set flyouts)
+        /// </summary>
+        CustomerPreferencesOnly,
+
+        /// <summary>
+        /// Shows, restricted when the panel switches into View Mode
+        /// </summary>
+        ShowRestricted,
+
+        /// <summary>
+        /// Shows in the light (reduced) user interface too
+        /// </summary>
+        Light,
+
+        /// <summary>
+        /// Only available while editing
+        /// </summary>
+        EditMode
     }
 
     public interface IViewModeToggleable

@@ -6,7 +6,6 @@ using Mirilix.Windows.View.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Licensing.Client.Provider;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 {
@@ -282,24 +281,24 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 		{
 			switch (d)
 			{
-			case DradeZa.Actions.Destination.DestinationTypeEnu.PageNode:
-				return FitType.fit;
+			case DradeZa.Actions.Destination.DestinationTypeEnu.Fit:
+				return FitType.Fit;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.XYZ:
-				return FitType.xyz;
+				return FitType.Xyz;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitR:
-				return FitType.fitr;
+				return FitType.FitR;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitH:
-				return FitType.fith;
+				return FitType.FitH;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitV:
-				return FitType.fitv;
+				return FitType.FitV;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitBH:
-				return FitType.fitbh;
+				return FitType.FitBh;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitBV:
-				return FitType.fitbv;
+				return FitType.FitBv;
 			case DradeZa.Actions.Destination.DestinationTypeEnu.FitB:
-				return FitType.fitb;
+				return FitType.FitB;
 			default:
-				return FitType.xyz;
+				return FitType.Xyz;
 			}
 		}
 
@@ -375,21 +374,21 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 		{
 			switch (fitType)
 			{
-			case FitType.fit:
-				return DradeZa.Actions.Destination.DestinationTypeEnu.PageNode;
-			case FitType.fith:
+			case FitType.Fit:
+				return DradeZa.Actions.Destination.DestinationTypeEnu.Fit;
+			case FitType.FitH:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitH;
-			case FitType.fitv:
+			case FitType.FitV:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitV;
-			case FitType.fitr:
+			case FitType.FitR:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitR;
-			case FitType.fitb:
+			case FitType.FitB:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitB;
-			case FitType.fitbh:
+			case FitType.FitBh:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitBH;
-			case FitType.fitbv:
+			case FitType.FitBv:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.FitBV;
-			case FitType.xyz:
+			case FitType.Xyz:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.XYZ;
 			default:
 				return DradeZa.Actions.Destination.DestinationTypeEnu.XYZ;

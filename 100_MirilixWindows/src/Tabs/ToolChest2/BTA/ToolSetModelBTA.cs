@@ -12,6 +12,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
 using SelviDex.Toolchest;
+using SDK = SelviDex;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Tabs.ToolChest;
@@ -413,7 +414,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
                         {
                             // Waits until the stored set reports a change made elsewhere.
                             var status = await handle.Changed().WithCancellation(_cancelRefresh.Token);
-                            if (_handle != null && status == ChangeEvent.modified)
+                            if (_handle != null && status == ChangeEvent.Remote)
                             {
                                 var invoker = Redline.Core.GetInvoker();
                                 // The reload runs on the invoker, and with the same handle, so it
