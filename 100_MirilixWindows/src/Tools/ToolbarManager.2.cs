@@ -205,13 +205,13 @@ public partial class ToolbarManager : MenuAndToolbarManager
 		InitializeItem(CATEGORY_DOCUMENT, "Document.RotatePages");
 		// When the flag is off, this key is never registered, so anything that looks it up in
 		// Items finds no entry for it. The same applies to "Document.Stitch" below.
-		if (FeatureFlagsCollection.Current[FeatureFlagDefinition.CompareClassic])
+		if (FeatureFlagsCollection.Current[FeatureFlagDefinition.CompareDocumentsClassic])
 		{
 			InitializeItem(CATEGORY_DOCUMENT, "Document.CompareClassic");
 		}
 		InitializeItem(CATEGORY_DOCUMENT, "Document.Compare");
 		InitializeItem(CATEGORY_DOCUMENT, "Document.OverlayPages");
-		if (FeatureFlagsCollection.Current[FeatureFlagDefinition.StitchPDFs])
+		if (FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuStitching])
 		{
 			InitializeItem(CATEGORY_DOCUMENT, "Document.Stitch");
 		}
