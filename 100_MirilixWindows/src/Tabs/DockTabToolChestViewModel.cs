@@ -2196,7 +2196,7 @@ namespace Mirilix.Windows.Tabs
                 case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                     freeTextKey = "AddFlag";
                     break;
-                case AnnotationFreeText.FreeTextTypeEnu.FreeText:
+                case AnnotationFreeText.FreeTextTypeEnu.None:
                 default:
                     freeTextKey = "AddFreeText";
                     break;
