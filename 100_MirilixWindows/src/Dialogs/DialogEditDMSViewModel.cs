@@ -5,7 +5,6 @@ using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.DMS.ProjectWise;
 using Mirilix.Windows.DMS.SharePoint;
 using System;
 using System.Collections.Generic;
@@ -15,8 +14,8 @@ using System.Windows.Input;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DMS.ProjectWise;
 using Mirilix.Framework.DMS.SharePoint;
-using DMSProjectWise = Mirilix.Windows.DMS.ProjectWise.DMSProjectWise;
-using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
+using DMSProjectWise = Mirilix.Framework.DMS.ProjectWise.DMSProjectWise;
+using DMSSharePointFactory = Mirilix.Framework.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows.Dialogs
 {
@@ -572,7 +571,7 @@ namespace Mirilix.Windows.Dialogs
                         // saved without it.
                         _DMSConfig.RebuildDMS();
                         DMSState status = _DMSConfig.DMSState;
-                        if (status == DMSState.LoggedIn || status == DMSState.NotLoggedIn)
+                        if (status == DMSState.loggedIn || status == DMSState.loggedOut)
                         {
                             _DMSConfig.Initialize();
                         }

@@ -152,7 +152,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       this._tempSharePointAdvancedTestIfSharePoint = APreferences.Keg.DMSAdvancedTestIfSharePointPath;
       this._tempSharePointCacheFilesLocally = APreferences.Keg.DMSCacheSharePointFiles;
       this._tempSharePointUseExistingCookies = APreferences.Keg.DMSSharePointUseExistingCookies;
-      this._tempSharePointDefaultAuthMode = APreferences.Keg.DMSSharePointNewConnectionAuthMode;
+      this._tempSharePointDefaultAuthMode = (DMSSharePointConfig.SharePointAuthMode)APreferences.Keg.DMSSharePointNewConnectionAuthMode;
       // The manager's items are reset before copying, and studio-project connections are filtered
       // out so this panel only lists and edits the other kinds of connection.
       this._dmsManager.ResetADMSItems();
@@ -368,7 +368,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       APreferences.Keg.DMSAdvancedTestIfSharePointPath = this._tempSharePointAdvancedTestIfSharePoint;
       APreferences.Keg.DMSCacheSharePointFiles = this._tempSharePointCacheFilesLocally;
       APreferences.Keg.DMSSharePointUseExistingCookies = this._tempSharePointUseExistingCookies;
-      APreferences.Keg.DMSSharePointNewConnectionAuthMode = this._tempSharePointDefaultAuthMode;
+      APreferences.Keg.DMSSharePointNewConnectionAuthMode = (APreferences.PreferenceSharePointAuthMode)this._tempSharePointDefaultAuthMode;
     }
 
     public bool EnableRecents

@@ -38,6 +38,7 @@ namespace Mirilix.Framework.DMS
         protected bool m_bClaimsSupported;
         protected bool m_bCheckoutOnOpen;
         protected bool m_bCheckoutOnOpenFromHyperlinks;
+        protected int m_iAuthentication;
 
         /// <summary>
         /// Created lazily by the DMS property. Null means no connection has been made yet, which
@@ -89,6 +90,7 @@ namespace Mirilix.Framework.DMS
             // written for it.
             if (m_iIndex > -1)
             {
+                m_iAuthentication = APreferences.Keg.DMSItemAuthenticationGet(m_iIndex);
                 LoadData();
                 Refresh();
             }
@@ -102,6 +104,7 @@ namespace Mirilix.Framework.DMS
         {
             if (m_iIndex > -1)
             {
+                APreferences.Keg.DMSItemAuthenticationSet(m_iIndex, m_iAuthentication);
                 SaveData();
             }
         }
@@ -304,6 +307,29 @@ namespace Mirilix.Framework.DMS
             {
                 m_oDMS.Uninitialize();
             }
+        }
+
+        /// <summary>
+        /// Drops the connection object, closing it first, so the next use creates it anew from the
+        /// current settings.
+        /// </summary>
+        public void RebuildDMS()
+        {
+            if (m_oDMS != null)
+            {
+                m_oDMS.Uninitialize();
+                m_oDMS = null;
+            }
+            this.DMS.ToString();
+        }
+
+        /// <summary>
+        /// The login mode of the connection (a DMSProjectWise.Authentication value for ProjectWise).
+        /// </summary>
+        public int Authentication
+        {
+            get { return m_iAuthentication; }
+            set { m_iAuthentication = value; }
         }
 
         public bool ToolbarIntegrationOnly

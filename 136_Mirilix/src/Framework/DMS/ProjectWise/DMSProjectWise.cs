@@ -28,9 +28,24 @@ namespace Mirilix.Framework.DMS.ProjectWise
     /// </summary>
     public class DMSProjectWise : ADMS
     {
+        /// <summary>
+        /// Despite [Flags], these are plain numbers: STS (3) equals NATIVE | WINDOWS. Compare them
+        /// with ==.
+        /// </summary>
+        [Flags]
+        public enum Authentication
+        {
+            AALOGIN_AUTH_MODE_UNDEFINED = 0x0,
+            AALOGIN_AUTH_MODE_NATIVE = 0x1,
+            AALOGIN_AUTH_MODE_WINDOWS = 0x2,
+            AALOGIN_AUTH_MODE_STS = 0x3,
+            AALOGIN_AUTH_MODE_OIDC = 0x4,
+        }
+
         #region Constants
         public const string REG_PROJECTWISE_V8I = "ProjectWise v8i";
         public const string REG_PROJECTWISE_XM = "ProjectWise XM";
+        public const string REG_PROJECTWISE_V2023 = "ProjectWise 2023";
         /// <summary>
         /// This prefix marks a path as belonging to this DMS. Code that strips it removes exactly 3
         /// characters, so the prefix length must stay 3.

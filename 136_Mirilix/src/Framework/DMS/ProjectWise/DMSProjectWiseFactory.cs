@@ -89,6 +89,11 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
         public override string Prefix { get { return ("PW:"); } }
         public override string RegKey { get { return (m_sFactoryKey); } }
+
+        /// <summary>
+        /// True for the factory of ProjectWise 2023 or later, whose logins take an authentication mode.
+        /// </summary>
+        public bool Is2023OrAfter { get { return m_sFactoryKey == DMSProjectWise.REG_PROJECTWISE_V2023; } }
         public override string DisplayName
         { 
             get {

@@ -3,11 +3,41 @@ using System.Text;
 
 using Mirilix;
 using DradeZa;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {
     public class DMSSharePointConfig : ADMSConfig
     {
+        /// <summary>
+        /// Stored per connection as its integer value, in this order.
+        /// </summary>
+        public enum SharePointAuthMode
+        {
+            Legacy = 0,
+            CSOM = 1,
+            AzureAD = 2
+        }
+
+        public static readonly SharePointAuthMode[] SupportedAuthModes =
+        {
+            SharePointAuthMode.Legacy,
+            SharePointAuthMode.CSOM,
+            SharePointAuthMode.AzureAD
+        };
+
+        private SharePointAuthMode m_eAuthMode = DefaultAuthMode;
+        private string m_sAuthorityHost;
+        private bool m_bUseGraphAPI = true;
+        private bool m_bUseRevertChangesForUndoCheckout;
+        private bool m_bOverrideClientId;
+        private string m_sClientIdOverride;
+        private bool m_bOverrideTenantId;
+        private string m_sTenantIdOverride;
+        private bool m_bRememberMe = true;
+
+        public event EventHandler DMSStateChanged;
+
         public DMSSharePointConfig(int pIndex, ADMSFactory pFactory, bool pLoadFromPreferences)
            : base(pIndex, pFactory, pLoadFromPreferences)
         {
@@ -34,6 +64,16 @@ namespace Mirilix.Framework.DMS.SharePoint
             m_bClaimsSupported = APreferences.Keg.DMSItemClaimsSupportedGet(m_iIndex);
             m_bCheckoutOnOpen = APreferences.Keg.DMSItemCheckoutOnOpenGet(m_iIndex);
             m_bCheckoutOnOpenFromHyperlinks = APreferences.Keg.DMSItemCheckoutOnOpenFromHyperlinksGet(m_iIndex);
+            int? authMode = APreferences.Keg.DMSSharePointAuthModeGet(m_iIndex);
+            m_eAuthMode = authMode.HasValue ? (SharePointAuthMode)authMode.Value : DefaultAuthMode;
+            m_sAuthorityHost = APreferences.Keg.DMSSharePointAuthorityHostGet(m_iIndex);
+            m_bUseGraphAPI = APreferences.Keg.DMSSharePointUseGraphAPIGet(m_iIndex);
+            m_bUseRevertChangesForUndoCheckout = APreferences.Keg.DMSSharePointUseRevertChangesForUndoCheckoutGet(m_iIndex);
+            m_bOverrideClientId = APreferences.Keg.DMSSharePointOverrideClientIdGet(m_iIndex);
+            m_sClientIdOverride = APreferences.Keg.DMSSharePointClientIdOverrideGet(m_iIndex);
+            m_bOverrideTenantId = APreferences.Keg.DMSSharePointOverrideTenantIdGet(m_iIndex);
+            m_sTenantIdOverride = APreferences.Keg.DMSSharePointTenantIdOverrideGet(m_iIndex);
+            m_bRememberMe = APreferences.Keg.DMSSharePointRememberMeGet(m_iIndex);
         }
         public override void SaveData()
         {
@@ -53,6 +93,102 @@ namespace Mirilix.Framework.DMS.SharePoint
             APreferences.Keg.DMSItemClaimsSupportedSet(m_iIndex, m_bClaimsSupported);
             APreferences.Keg.DMSItemCheckoutOnOpenSet(m_iIndex, m_bCheckoutOnOpen);
             APreferences.Keg.DMSItemCheckoutOnOpenFromHyperlinksSet(m_iIndex, m_bCheckoutOnOpenFromHyperlinks);
+            APreferences.Keg.DMSSharePointAuthModeSet(m_iIndex, (int)m_eAuthMode);
+            APreferences.Keg.DMSSharePointAuthorityHostSet(m_iIndex, m_sAuthorityHost);
+            APreferences.Keg.DMSSharePointUseGraphAPISet(m_iIndex, m_bUseGraphAPI);
+            APreferences.Keg.DMSSharePointUseRevertChangesForUndoCheckoutSet(m_iIndex, m_bUseRevertChangesForUndoCheckout);
+            APreferences.Keg.DMSSharePointOverrideClientIdSet(m_iIndex, m_bOverrideClientId);
+            APreferences.Keg.DMSSharePointClientIdOverrideSet(m_iIndex, m_sClientIdOverride);
+            APreferences.Keg.DMSSharePointOverrideTenantIdSet(m_iIndex, m_bOverrideTenantId);
+            APreferences.Keg.DMSSharePointTenantIdOverrideSet(m_iIndex, m_sTenantIdOverride);
+            APreferences.Keg.DMSSharePointRememberMeSet(m_iIndex, m_bRememberMe);
+        }
+
+        /// <summary>
+        /// The mode a new connection starts with, as the preferences keep it.
+        /// </summary>
+        public static SharePointAuthMode DefaultAuthMode
+        {
+            get { return (SharePointAuthMode)(int)APreferences.Keg.DMSSharePointNewConnectionAuthMode; }
+        }
+
+        public static string AuthModeToString(SharePointAuthMode pAuthMode)
+        {
+            switch (pAuthMode)
+            {
+                case SharePointAuthMode.Legacy:
+                    return CoreLoc.Translated.StrLegacyAuthentication;
+                case SharePointAuthMode.CSOM:
+                    return CoreLoc.Translated.SharePointModernAuthentication;
+                case SharePointAuthMode.AzureAD:
+                    return CoreLoc.Translated.StrAzureIdentityAuthentication;
+                default:
+                    return pAuthMode.ToString();
+            }
+        }
+
+        public SharePointAuthMode AuthMode
+        {
+            get { return m_eAuthMode; }
+            set { m_eAuthMode = value; }
+        }
+
+        public string AuthorityHost
+        {
+            get { return m_sAuthorityHost; }
+            set { m_sAuthorityHost = value; }
+        }
+
+        public bool UseGraphAPI
+        {
+            get { return m_bUseGraphAPI; }
+            set { m_bUseGraphAPI = value; }
+        }
+
+        public bool UseRevertChangesForUndoCheckout
+        {
+            get { return m_bUseRevertChangesForUndoCheckout; }
+            set { m_bUseRevertChangesForUndoCheckout = value; }
+        }
+
+        public bool OverrideClientId
+        {
+            get { return m_bOverrideClientId; }
+            set { m_bOverrideClientId = value; }
+        }
+
+        public string ClientIdOverride
+        {
+            get { return m_sClientIdOverride; }
+            set { m_sClientIdOverride = value; }
+        }
+
+        public bool OverrideTenantId
+        {
+            get { return m_bOverrideTenantId; }
+            set { m_bOverrideTenantId = value; }
+        }
+
+        public string TenantIdOverride
+        {
+            get { return m_sTenantIdOverride; }
+            set { m_sTenantIdOverride = value; }
+        }
+
+        public bool RememberMe
+        {
+            get { return m_bRememberMe; }
+            set { m_bRememberMe = value; }
+        }
+
+        /// <summary>
+        /// Refreshes the list entry and tells listeners that the connection's state changed (after
+        /// a login or logout made outside the connection's own list).
+        /// </summary>
+        public void InvokeDMSStateChanged()
+        {
+            Refresh();
+            DMSStateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public override string DisplayName
