@@ -40,16 +40,16 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       /// </summary>
       private static readonly IEnumerable<DropDownItem<DragBehaviorForShapesEnum>> _dragBehaviorForShapes = new List<DropDownItem<DragBehaviorForShapesEnum>>
       {
-         new DropDownItem<DragBehaviorForShapesEnum>(DragBehaviorForShapesEnum.Rectangle, CoreLoc.Translated.StrDragRectangle),
-         new DropDownItem<DragBehaviorForShapesEnum>(DragBehaviorForShapesEnum.Curve,     CoreLoc.Translated.StrDragCurves)
+         new DropDownItem<DragBehaviorForShapesEnum>(DragBehaviorForShapesEnum.DragRectangle, CoreLoc.Translated.StrDragRectangle),
+         new DropDownItem<DragBehaviorForShapesEnum>(DragBehaviorForShapesEnum.DragCurves,    CoreLoc.Translated.StrDragCurves)
       };
       private static readonly IEnumerable<DropDownItem<ImageTypeEnum>>  _defaultImageEncoding = new List<DropDownItem<ImageTypeEnum>>
       {
-         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.Undetermined, CoreLoc.Translated.StrAutoSelect),
-         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.FlateDCTDecode, CoreLoc.Regional.StrFieldZip),
-         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.DCTDecode, CoreLoc.Regional.StrJpeg),
-         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.JPXDecode, CoreLoc.Regional.StrJpeg2000),
-         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.CCITTFaxDecode, CoreLoc.Regional.StrCCITTG41)
+         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.None, CoreLoc.Translated.StrAutoSelect),
+         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.Bitmap_ZIP, CoreLoc.Regional.StrFieldZip),
+         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.JPEG, CoreLoc.Regional.StrJpeg),
+         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.JPEG2000, CoreLoc.Regional.StrJpeg2000),
+         new DropDownItem<ImageTypeEnum>(ImageTypeEnum.BitmapMono, CoreLoc.Regional.StrCCITTG41)
       };
       /// <summary>
       /// Values are kept as strings so the localized "screen" entry can sit in the same list as the
