@@ -71,7 +71,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 			CleanupClosingCommand = new RelayCommand<object>((e) =>
 			{
 				FileSelectorViewModel.Close(false);
-				RequestClose(CANCEL);
+				RequestClose(Cancel);
 			});
 
 			//init the progress dialog
@@ -261,7 +261,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 			if (!string.IsNullOrEmpty(_repairPDFReportFileName))
 				if (DialogService.ShowAlert(Title,CoreLoc.Translated.StrRepairPDFReportQuestion,
-					AlertButtons.YesNo, AlertIcons.Question) == YES)
+					AlertButtons.YesNo, AlertIcons.Question) == Yes)
 					System.Diagnostics.Process.Start(_repairPDFReportFileName);
 
 

@@ -6,12 +6,9 @@ using System.Threading.Tasks;
 using Mirilix;
 using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
-using DradeZa.EventArgs;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.ObjectModel;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.FileOperations.Projects.Download;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Windows.DMS;
@@ -28,7 +25,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// Forwards fixed settings to the base selector; batch load/save buttons are hidden because
         /// the paired save and load go through SaveDualBatch and LoadDualBatch.
         /// </summary>
-        public DualFileSelectorViewModel(PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", PDF.Documents pTempDocuments = null, bool pEditFiles = true) :
+        public DualFileSelectorViewModel(PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", Documents pTempDocuments = null, bool pEditFiles = true) :
             base(null, 0, null, pAllowedPageRanges, pBatchOperation, dmsManager, pWindowTitle, pTempDocuments, null, pEditFiles, wpfBasedUI: false, allowRestrictedTasks: false)
         {
             ShowLoadBatch = false;
@@ -68,7 +65,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// A document counts as added if it is already in this list or the sibling, by reference or
         /// by local path ignoring case. The same-filename error flag is set only by the last check.
         /// </summary>
-        internal override bool DocumentAlreadyAdded(PDF.Document pDoc, out bool pShowSameFilenameError)
+        internal override bool DocumentAlreadyAdded(Document pDoc, out bool pShowSameFilenameError)
         {
             pShowSameFilenameError = false;
             bool alreadyAdded = false;
@@ -125,7 +122,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         protected override void DisplayDuplicateFileAddError()
         {
             this.DialogService.ShowAlert(this._windowTitle, Core.Localization.CoreLoc.Translated.ErrStrBatchMatchDuplicateFilename,
-                                                AlertButtons.OK, AlertIcons.Warning);
+                                                AlertButtons.Ok, AlertIcons.Warning);
         }
 
         /// <summary>

@@ -200,7 +200,7 @@ namespace Mirilix.Framework.DMS
             return pNewSite;
         }
 
-        internal virtual string GetBlankSiteErrorMessage()
+        public virtual string GetBlankSiteErrorMessage()
         {
             return "";
         }

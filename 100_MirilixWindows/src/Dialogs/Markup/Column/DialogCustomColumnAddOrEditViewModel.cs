@@ -148,9 +148,9 @@ namespace Mirilix.Windows.Dialogs.Markup.Column
             {
                 switch (m_eStyle)
                 {
-                    case BSIColumnItemDate.BSIColumnItemDateDefaultStyle.NoDefault:
+                    case BSIColumnItemDate.BSIColumnItemDateDefaultStyle.None:
                         return CoreLoc.Translated.StrBlendModeNone;
-                    case BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Today:
+                    case BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Current:
                         return CoreLoc.Translated.StrCurrent;
                     case BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom:
                         return CoreLoc.Translated.StrCustom;

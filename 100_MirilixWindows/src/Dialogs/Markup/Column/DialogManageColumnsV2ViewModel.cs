@@ -1305,7 +1305,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             {
                 default:
                     continue;
-                case BSIColumnItem.BSIColumnItemType.Numeric:
+                case BSIColumnItem.BSIColumnItemType.Number:
                 case BSIColumnItem.BSIColumnItemType.Formula:
                 case BSIColumnItem.BSIColumnItemType.NumericRollup:
                     break;

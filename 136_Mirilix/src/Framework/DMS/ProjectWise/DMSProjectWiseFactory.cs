@@ -195,7 +195,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             return (null);
         }
 
-        internal override string GetBlankSiteErrorMessage()
+        public override string GetBlankSiteErrorMessage()
         {
             return (Mirilix.Properties.Resources.ErrMsgEnterProjectWiseDataSource);
         }

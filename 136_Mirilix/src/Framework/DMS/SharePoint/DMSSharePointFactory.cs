@@ -104,7 +104,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             return (pNewSite);
         }
 
-        internal override string GetBlankSiteErrorMessage()
+        public override string GetBlankSiteErrorMessage()
         {
             return (Properties.Resources.ErrMsgEnterSharePointSite);
         }
