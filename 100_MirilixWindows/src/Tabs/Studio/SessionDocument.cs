@@ -873,7 +873,7 @@ namespace Mirilix.Windows.Tabs.Studio
         }
         public void OnDocClose()
         {
-            this.sessionMarkups.OnDocClose();
+            this.sessionMarkups.InitPreRemote();
         }
         /// <summary>
         /// The status is updated before the markups are told. This order matters for any handler
@@ -882,7 +882,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public void OnDocClosed()
         {
             this.remoteDocument.Status = ARemoteDocument.StatusEnum.Closed;
-            this.sessionMarkups.OnDocClosed();
+            this.sessionMarkups.InitPostRemote();
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using ServerConfig = Mirilix.Core.Application.ServerConfig;
     using ServerList = Mirilix.Core.Application.ServerList;
     using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
-    using DMSManager = Mirilix.Windows.DMS.DMSManager;
+    using DMSManager = Mirilix.Framework.DMS.DMSManager;
     using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager
     {
@@ -712,7 +712,7 @@ namespace Mirilix.Windows.Tabs.Studio
             return ((DMSStudioProjectDocument)pDocument.DMSDocument).ProjectFile;
         }
 
-        private static Mirilix.Core.Utilities.Authenticators.AAuthenticator.Settings ReadOpenIDSettings()
+        private static Mirilix.Core.Application.Authenticators.OpenIDAuthenticator.Settings ReadOpenIDSettings()
         {
             // Both the client id and the secret must be present in the registry; if either is
             // missing, the result is null.
@@ -724,7 +724,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (secret == null)
                 return null;
 
-            return new AAuthenticator.Settings { ClientId = clientId, Secret = secret };
+            return new Mirilix.Core.Application.Authenticators.OpenIDAuthenticator.Settings { ClientId = clientId, Secret = secret };
         }
 
         /// <summary>

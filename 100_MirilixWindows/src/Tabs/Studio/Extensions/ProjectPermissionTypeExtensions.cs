@@ -1,5 +1,7 @@
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
+using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+using RootPermissionSetting = Mirilix.Studio.Client.RootPermissionSetting;
 
 namespace Mirilix.Windows.Tabs.Studio.Extensions
 {

@@ -139,6 +139,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             }
         }
 
+        void IRevuIntegrationService.ClearThumbnailCache(string pProjectCopyPath, string pWorkingCopyPath)
+        {
+            ClearThumbnailCache(pProjectCopyPath, pWorkingCopyPath);
+        }
+
         private static string CachePath
         {
             get

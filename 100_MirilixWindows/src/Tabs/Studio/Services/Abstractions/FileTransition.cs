@@ -10,6 +10,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Template for moving a file's open documents into new states. Subclasses supply the
     /// transition and the tab-specific work.
@@ -139,7 +141,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 
             if (workingCopyOpened || conflictingOpened)
             {
-                InputManager.SetDefaultInteraction(false);
+                Redline.Core.InputManager.SetDefaultInteraction(false);
             }
         }
 
@@ -176,7 +178,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
             }
             else
             {
-                return InputManager.ActiveDocument;
+                return Redline.Core.ActiveDocument;
             }
         }
 
