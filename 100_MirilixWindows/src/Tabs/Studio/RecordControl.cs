@@ -387,7 +387,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (lItemMarkup != null)
             {
                 // Force start
-                if (lItemMarkup.ProgressState == ProgessStateEnum.Init)
+                if (lItemMarkup.ProgressState == ProgessStateEnum.None)
                 {
                     MarkupProgressBegin(pMarkupID);
                 }
@@ -509,7 +509,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                     // Only the new item is laid out, placed at the current content end, which
                     // avoids a full relayout when the number column keeps its width.
-                    lItem.ᐁ(this, lBounds, mContentHeight);
+                    lItem.CalculateLabel(this, lBounds, mContentHeight);
                     mContentHeight += lItem.Rectangle.Height;
 
                     mContentHeight += RecordControl.ITEM_SPACE;
@@ -951,7 +951,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 if (IsItemVisible(lItem))
                 {
-                    lItem.ᐁ(this, lBounds, mContentHeight);
+                    lItem.CalculateLabel(this, lBounds, mContentHeight);
                     mContentHeight += lItem.Rectangle.Height;
                     mContentHeight += RecordControl.ITEM_SPACE;
                 }

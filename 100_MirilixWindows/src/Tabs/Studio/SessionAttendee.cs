@@ -459,7 +459,7 @@ namespace Mirilix.Windows.Tabs.Studio
 					case 0:
 						if (m_bOnLine)
 						{
-							ItemButton followButton = new ItemButton(Resources.follow_16x16, Resources.StrFollowUser, OnFollowButtonClick);
+							ItemButton followButton = new ItemButton(Resources.studio_follow, Resources.StrFollowUser, OnFollowButtonClick);
 							AddButton(followButton);
 						}
 						break;
@@ -485,7 +485,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						case 0:
 							if (onLineCount > 0)
 							{
-								ItemButton followMeButton = new ItemButton(Resources.follow_16x16, Resources.StrRequestAttendeesFollowMe, OnFollowMeButtonClick);
+								ItemButton followMeButton = new ItemButton(Resources.studio_follow, Resources.StrRequestAttendeesFollowMe, OnFollowMeButtonClick);
 								AddButton(followMeButton);
 							}
 							break;
@@ -560,10 +560,10 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		private bool RequestFollowMe()
 		{
-			// If this attendee is following someone, ᐄ is called on the attendee list before the
+			// If this attendee is following someone, following is ended on the attendee list before the
 			// follow-me request is sent.
 			if (IsFollowing())
-				m_oSessionAttendees.ᐄ();
+				m_oSessionAttendees.DoFollowing();
 			StudioManager.Client.FollowMe();
 			return true;
 		}
@@ -792,7 +792,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (m_oButtons != null && m_oButtons.Count > 0)
 			{
 				m_oButtons[0].Checked = false;
-				m_oButtons[0].ᐁ(null, Point.Empty);
+				m_oButtons[0].CheckOverChanged(null, Point.Empty);
 			}
 			m_oSessionAttendees.Session.Invalidate();
 		}

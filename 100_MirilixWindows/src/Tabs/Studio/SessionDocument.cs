@@ -980,7 +980,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (this.m_oButtons != null && this.m_oButtons.Count > 0)
             {
                 this.m_oButtons[0].Checked = false;
-                this.m_oButtons[0].UpdateHover((IItemPreviewContainer)null, Point.Empty);
+                this.m_oButtons[0].CheckOverChanged((IItemPreviewContainer)null, Point.Empty);
             }
             this.sessionDocuments.Session.Invalidate();
         }
