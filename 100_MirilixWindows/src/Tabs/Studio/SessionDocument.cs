@@ -873,7 +873,7 @@ namespace Mirilix.Windows.Tabs.Studio
         }
         public void OnDocClose()
         {
-            this.sessionMarkups.OnDocClose();
+            this.sessionMarkups.InitPreRemote();
         }
         /// <summary>
         /// The status is updated before the markups are told. This order matters for any handler
@@ -882,7 +882,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public void OnDocClosed()
         {
             this.remoteDocument.Status = ARemoteDocument.StatusEnum.Closed;
-            this.sessionMarkups.OnDocClosed();
+            this.sessionMarkups.InitPostRemote();
         }
 
         /// <summary>
@@ -980,7 +980,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (this.m_oButtons != null && this.m_oButtons.Count > 0)
             {
                 this.m_oButtons[0].Checked = false;
-                this.m_oButtons[0].UpdateHover((IItemPreviewContainer)null, Point.Empty);
+                this.m_oButtons[0].CheckOverChanged((IItemPreviewContainer)null, Point.Empty);
             }
             this.sessionDocuments.Session.Invalidate();
         }
