@@ -93,14 +93,8 @@ namespace Mirilix.Windows.Support.RoomExtraction
         /// </summary>
         public Point? ScreenPointToClippedRexPoint(Point pScreenPoint, DocumentContext pDocumentContext)
         {
-            Point rex = ScreenPointToRexPoint(pScreenPoint, pDocumentContext);
-
-            if (rex.X < 0 || rex.Y < 0 || rex.X >= Width || rex.Y >= Height)
-            {
-                return null;
-            }
-
-            return rex;
+            PointF? rex = ScreenPointToClippedRexPoint((PointF)pScreenPoint, pDocumentContext);
+            return rex.HasValue ? new Point((int)Math.Floor(rex.Value.X), (int)Math.Floor(rex.Value.Y)) : (Point?)null;
         }
 
         //=================================

@@ -46,7 +46,8 @@ namespace Mirilix.Windows.Support.RoomExtraction
         }
 
         /// <summary>
-        /// The factory of an output type, its drop-down built into the given button.
+        /// The factory of an output type, its drop-down built into the given button. Only the
+        /// space output has a factory: the polygon and measurement outputs have none, and throw.
         /// </summary>
         public static RexOutputFactory CreateFactory(RoomExtractionManager pManager, RexOutputType pType, ToolStripDropDownItem pItem)
         {

@@ -1,14 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
 using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using Mirilix.Core.RecentsDb;
+using Mirilix.Core.Localization;
+using Mirilix.Windows.UI.WinForms.Controls;
 
 using System.IO;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// A RecenItem object represents a single RecentItem inside the fileManager
     /// </summary>
@@ -92,6 +99,64 @@ namespace Mirilix.Windows.Tabs.FileManager
             // Passing a null bool leaves the reopen option to LoadRecent.
             Revu.Application.RecentFileManager.LoadRecent(this, default(bool?));
         }
-        
+
+        /// <summary>
+        /// A file row: the icon indented as a file, then the simple name up to pTextRight, bold while the file is open.
+        /// </summary>
+        protected void DrawFile(Graphics pGraphics, Font pFont, Font pFontBold, int pOffset, int pRowHeight, int pTextRight)
+        {
+            DrawBackgroundFill(pGraphics);
+
+            Size lIconSize = FormsUtil.ImageScalingSize;
+            int lIconX = FILE_INDENT + FormsUtil.ScaleUIHiRes(16);
+            pGraphics.DrawImage(RecentItemFile.ICON_PDF, new Rectangle(new Point(lIconX, pOffset + (pRowHeight - lIconSize.Height) / 2), lIconSize));
+
+            int lTextX = lIconX + lIconSize.Width + FormsUtil.ScaleUIHiRes(2);
+            int lTextWidth = pTextRight - lTextX - FormsUtil.ScaleUIHiRes(4);
+            if (lTextWidth > 0)
+            {
+                Font lFont = Redline.Core.Documents[FullPath] != null ? pFontBold : pFont;
+                const TextFormatFlags lFlags = TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter
+                                               | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
+                TextRenderer.DrawText(pGraphics, NameSimple, lFont, new Rectangle(lTextX, m_rBounds.Y, lTextWidth, m_rBounds.Height), Theme.PrimaryTextColor, lFlags);
+            }
+        }
+
+        /// <summary>
+        /// The menu of a file row: open the file again, or take it off the list.
+        /// </summary>
+        public override void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)
+        {
+            List<ToolStripItem> lMenuItems = new List<ToolStripItem>();
+            lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrOpen, "Open", MenuItemOpen));
+            lMenuItems.Add(new NorraReltripSeparator());
+            lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrRemoveFromList, "Delete", MenuItemRemove));
+
+            m_oContextMenu = new BBContextMenuStrip();
+            m_oContextMenu.Items.AddRange(lMenuItems.ToArray());
+            m_oContextMenu.Closed += ContextMenu_Closed;
+            m_oContextMenu.Show(sender as Control, new Point(e.X, m_rBounds.Bottom - pScrollOffset));
+        }
+
+        protected void ContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
+        {
+            m_oContextMenu = null;
+            m_oContextMenuClosed = DateTime.Now;
+            Redline.Core.DockTabs["File Manager"].Refresh();
+        }
+
+        private void MenuItemOpen(object sender, EventArgs e)
+        {
+            OnMouseSelect(sender, null);
+        }
+
+        /// <summary>
+        /// Takes the row off the list; a pinned file, folder or category is unpinned, a group of recent files loses its
+        /// files.
+        /// </summary>
+        protected void MenuItemRemove(object sender, EventArgs e)
+        {
+            Revu.Application.RecentFileManager.RemoveItem(this);
+        }
     }
 }

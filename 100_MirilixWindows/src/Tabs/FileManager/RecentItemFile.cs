@@ -1,18 +1,10 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
-using System.Windows.Forms;
-using Mirilix.Core.Localization;
 using Mirilix.Core.RecentsDb;
-using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
-    using Redline = Mirilix.Framework.Redline;
-
     /// <summary>
     /// A row of the file manager's recent files: one file of the recent files database. Its name is drawn bold while
     /// the file is open; a left click opens it again, a right click offers to open it or take it off the list.
@@ -55,22 +47,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             m_rBounds = new Rectangle(0, pOffset, pDrawRect.Width, pRowHeight);
             if (pDrawRect.IntersectsWith(m_rBounds))
             {
-                DrawBackgroundFill(pGraphics);
-
-                Image lIcon = ICON_PDF;
-                Size lIconSize = FormsUtil.ImageScalingSize;
-                int lIconX = FILE_INDENT + FormsUtil.ScaleUIHiRes(16);
-                pGraphics.DrawImage(lIcon, new Rectangle(new Point(lIconX, pOffset + (pRowHeight - lIconSize.Height) / 2), lIconSize));
-
-                int lTextX = lIconX + lIconSize.Width + FormsUtil.ScaleUIHiRes(2);
-                int lTextWidth = m_rBounds.Width - lTextX - FormsUtil.ScaleUIHiRes(4) - m_oButtons.Count * ItemButton.BUTTON_H_OFFSET;
-                if (lTextWidth > 0)
-                {
-                    Font lFont = Redline.Core.Documents[FullPath] != null ? pFontBold : pFont;
-                    const TextFormatFlags lFlags = TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter
-                                                   | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding;
-                    TextRenderer.DrawText(pGraphics, NameSimple, lFont, new Rectangle(lTextX, m_rBounds.Y, lTextWidth, m_rBounds.Height), Theme.PrimaryTextColor, lFlags);
-                }
+                DrawFile(pGraphics, pFont, pFontBold, pOffset, pRowHeight, m_rBounds.Width - m_oButtons.Count * ItemButton.BUTTON_H_OFFSET);
 
                 if (m_bMouseOver || m_oContextMenu != null)
                 {
@@ -81,36 +58,6 @@ namespace Mirilix.Windows.Tabs.FileManager
                 }
             }
             return pRowHeight;
-        }
-
-        public override void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)
-        {
-            List<ToolStripItem> lMenuItems = new List<ToolStripItem>();
-            lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrOpen, "Open", MenuItemOpen));
-            lMenuItems.Add(new NorraReltripSeparator());
-            lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrRemoveFromList, "Delete", MenuItemRemove));
-
-            m_oContextMenu = new BBContextMenuStrip();
-            m_oContextMenu.Items.AddRange(lMenuItems.ToArray());
-            m_oContextMenu.Closed += ContextMenu_Closed;
-            m_oContextMenu.Show(sender as Control, new Point(e.X, m_rBounds.Bottom - pScrollOffset));
-        }
-
-        private void ContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
-        {
-            m_oContextMenu = null;
-            m_oContextMenuClosed = DateTime.Now;
-            Redline.Core.DockTabs["File Manager"].Refresh();
-        }
-
-        private void MenuItemOpen(object sender, EventArgs e)
-        {
-            Revu.Application.RecentFileManager.LoadRecent(this, default(bool?));
-        }
-
-        private void MenuItemRemove(object sender, EventArgs e)
-        {
-            Revu.Application.RecentFileManager.RemoveItem(this);
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Mirilix.Windows.Tabs.FileManager
     /// </summary>
     public class RecentItemFolder : RecentItem
     {
-        private readonly PinnedFileOrFolderDbItem m_oPinnedFolder;
         private readonly string m_sPath;
         private readonly bool m_bCategory;
         private bool m_bOpen;
@@ -39,9 +38,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public RecentItemFolder(PinnedFileOrFolderDbItem pPinnedFolder, bool pCategory, IShowMessage pMessageManager, IWinDMSManager pDMSManager)
             : this(pPinnedFolder?.Path, pCategory, pMessageManager, pDMSManager)
         {
-            m_oPinnedFolder = pPinnedFolder;
             m_oDbItem = pPinnedFolder;
-            m_bOpen = pPinnedFolder == null || !pPinnedFolder.IsClosed;
         }
 
         /// <summary>
@@ -49,7 +46,15 @@ namespace Mirilix.Windows.Tabs.FileManager
         /// </summary>
         public PinnedFileOrFolderDbItem PinnedFolder
         {
-            get { return m_oPinnedFolder; }
+            get { return m_oDbItem as PinnedFileOrFolderDbItem; }
+        }
+
+        /// <summary>
+        /// A pinned group's open state is its database item's; a group of recent files keeps its own.
+        /// </summary>
+        private bool IsOpen
+        {
+            get { return PinnedFolder != null ? !PinnedFolder.IsClosed : m_bOpen; }
         }
 
         /// <summary>
@@ -100,7 +105,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             {
                 DrawBackgroundFill(pGraphics);
 
-                Rectangle lCollapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !m_bOpen, DrawingJustificationEnu.Left);
+                Rectangle lCollapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !IsOpen, DrawingJustificationEnu.Left);
 
                 Size lIconSize = FormsUtil.ImageScalingSize;
                 int lIconX = lCollapseRect.Right + FormsUtil.ScaleUIHiRes(5);
@@ -117,7 +122,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             }
 
             int lHeight = pRowHeight;
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -130,7 +135,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override bool CheckMouseOverChanged(IItemPreviewContainer pPanel, Point pMousePosition, int pScrollOffset)
         {
             bool lUpdate = false;
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -143,7 +148,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override bool MouseDrag(Control pControl, MouseEventArgs e, int pScrollOffset)
         {
             bool lStartDrag = false;
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -155,7 +160,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         public override void ShowToolTip(IItemPreviewContainer pPanel, Point pMousePosition, int pScrollOffset, bool pClearActivate)
         {
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -176,7 +181,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 switch (e.Button)
                 {
                     case MouseButtons.Left:
-                        SetOpen(!m_bOpen);
+                        SetOpen(!IsOpen);
                         return true;
                     case MouseButtons.Right:
                         ShowContextMenu(sender, e, pScrollOffset);
@@ -184,7 +189,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 }
                 return false;
             }
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -200,7 +205,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)
         {
             List<ToolStripItem> lMenuItems = new List<ToolStripItem>();
-            if (m_bOpen)
+            if (IsOpen)
             {
                 lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrCollapse, "Collapse", MenuItemCollapse));
             }
@@ -220,7 +225,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override void CloseContextMenus()
         {
             base.CloseContextMenus();
-            if (m_bOpen)
+            if (IsOpen)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -231,18 +236,14 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         private void SetOpen(bool pOpen)
         {
-            m_bOpen = pOpen;
-            if (m_oPinnedFolder != null)
+            if (PinnedFolder != null)
             {
-                m_oPinnedFolder.IsClosed = !pOpen;
+                PinnedFolder.IsClosed = !pOpen;
             }
-        }
-
-        private void ContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
-        {
-            m_oContextMenu = null;
-            m_oContextMenuClosed = DateTime.Now;
-            Redline.Core.DockTabs["File Manager"].Refresh();
+            else
+            {
+                m_bOpen = pOpen;
+            }
         }
 
         private void MenuItemCollapse(object sender, EventArgs e)
@@ -255,14 +256,6 @@ namespace Mirilix.Windows.Tabs.FileManager
         {
             SetOpen(true);
             Redline.Core.DockTabs["File Manager"].Refresh();
-        }
-
-        /// <summary>
-        /// Unpins a pinned folder or category; takes the files of a recent files group off the list.
-        /// </summary>
-        private void MenuItemRemove(object sender, EventArgs e)
-        {
-            Revu.Application.RecentFileManager.RemoveItem(this);
         }
     }
 }

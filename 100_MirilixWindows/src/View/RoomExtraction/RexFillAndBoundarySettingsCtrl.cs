@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Support.RoomExtraction;
 using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.View.RoomExtraction
 {
@@ -21,9 +22,9 @@ namespace Mirilix.Windows.View.RoomExtraction
 		private const int SPEED_STEP = 10;
 
 		private readonly TableLayoutPanel _layout;
-		private readonly Button _fillColor;
+		private readonly BBColorPickerButton _fillColor;
 		private readonly NumericUpDown _fillSize;
-		private readonly Button _boundaryColor;
+		private readonly BBColorPickerButton _boundaryColor;
 		private readonly NumericUpDown _boundarySize;
 		private readonly TrackBar _fillSpeed;
 
@@ -44,9 +45,9 @@ namespace Mirilix.Windows.View.RoomExtraction
 			_layout.ColumnCount = 4;
 			_layout.Dock = DockStyle.Fill;
 
-			_fillColor = CreateColorButton(OnFillColorClick);
+			_fillColor = CreateColorButton(OnFillColorChanged);
 			_fillSize = CreateSizeBox();
-			_boundaryColor = CreateColorButton(OnBoundaryColorClick);
+			_boundaryColor = CreateColorButton(OnBoundaryColorChanged);
 			_boundarySize = CreateSizeBox();
 
 			_fillSpeed = new TrackBar();
@@ -117,39 +118,21 @@ namespace Mirilix.Windows.View.RoomExtraction
 			SettingsChanged?.Invoke(this, EventArgs.Empty);
 		}
 
-		private void OnFillColorClick(object sender, EventArgs e)
+		private void OnFillColorChanged(Color pColor)
 		{
-			if (_settings != null && PickColor(_fillColor))
+			if (_settings != null)
 			{
-				_settings.FloorColor = _fillColor.BackColor.ToBBColor();
+				_settings.FloorColor = pColor.ToBBColor();
 				SettingsChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
-		private void OnBoundaryColorClick(object sender, EventArgs e)
+		private void OnBoundaryColorChanged(Color pColor)
 		{
-			if (_settings != null && PickColor(_boundaryColor))
+			if (_settings != null)
 			{
-				_settings.WallColor = _boundaryColor.BackColor.ToBBColor();
+				_settings.WallColor = pColor.ToBBColor();
 				SettingsChanged?.Invoke(this, EventArgs.Empty);
-			}
-		}
-
-		/// <summary>
-		/// Lets the user pick a colour for the button; true when one was picked.
-		/// </summary>
-		private bool PickColor(Button pButton)
-		{
-			using (ColorDialog dialog = new ColorDialog())
-			{
-				dialog.Color = pButton.BackColor;
-				dialog.FullOpen = true;
-				if (dialog.ShowDialog(FindForm()) != DialogResult.OK)
-				{
-					return false;
-				}
-				pButton.BackColor = dialog.Color;
-				return true;
 			}
 		}
 
@@ -171,12 +154,11 @@ namespace Mirilix.Windows.View.RoomExtraction
 			return label;
 		}
 
-		private Button CreateColorButton(EventHandler pClick)
+		private BBColorPickerButton CreateColorButton(ColorChangeDelegate pChanged)
 		{
-			Button button = new Button();
-			button.FlatStyle = FlatStyle.Flat;
+			BBColorPickerButton button = new BBColorPickerButton();
 			button.Size = new Size(32, 20);
-			button.Click += pClick;
+			button.SelectedColorChanged += pChanged;
 			return button;
 		}
 

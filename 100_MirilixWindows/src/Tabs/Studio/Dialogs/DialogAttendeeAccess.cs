@@ -54,15 +54,21 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         {
             if (pSession == null || !pSession.HostOfSession)
                 return;
-            if (pSession.GetRestrictedUsers().Any(user => user.Access == RestrictedStatusEnum.Pending))
-                ShowAttendeeAccess(pSession);
+            List<RestrictedUser> users = pSession.GetRestrictedUsers().ToList();
+            if (users.Any(user => user.Access == RestrictedStatusEnum.Pending))
+                ShowAttendeeAccess(users);
         }
 
         public static void ShowAttendeeAccess(ISession pSession)
         {
             if (pSession == null || !pSession.HostOfSession)
                 return;
-            using (DialogAttendeeAccess dialog = new DialogAttendeeAccess(pSession.GetRestrictedUsers()))
+            ShowAttendeeAccess(pSession.GetRestrictedUsers());
+        }
+
+        private static void ShowAttendeeAccess(IEnumerable<RestrictedUser> pUsers)
+        {
+            using (DialogAttendeeAccess dialog = new DialogAttendeeAccess(pUsers))
             {
                 if (dialog.ShowDialog(Redline.Core.ParentControl) != DialogResult.OK)
                     return;

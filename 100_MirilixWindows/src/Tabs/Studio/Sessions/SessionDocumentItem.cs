@@ -72,19 +72,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             m_rBounds = new Rectangle(pDrawRect.X, pOffset, pDrawRect.Width, pRowHeight);
             if (pDrawRect.IntersectsWith(m_rBounds))
             {
-                Color background = BBTheme.Theme.UIBackgroundColor;
-                if (m_bMouseOver || m_oContextMenu != null)
-                {
-                    background = ExtendedGraphics.CalculateColorBlend(background, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.HoverOpacity);
-                    using (SolidBrush brush = new SolidBrush(background))
-                        pGraphics.FillRectangle(brush, m_rBounds);
-                }
-                else if (m_bSelected)
-                {
-                    background = ExtendedGraphics.CalculateColorBlend(background, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.SelectedOpacity);
-                    using (SolidBrush brush = new SolidBrush(background))
-                        pGraphics.FillRectangle(brush, m_rBounds);
-                }
+                DrawBackgroundFill(pGraphics);
 
                 Size imageSize = FormsUtil.ImageScalingSizeSmall;
                 if (IsPending)
@@ -93,7 +81,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 }
 
                 Color textColor = IsPending
-                    ? ExtendedGraphics.CalculateColorBlend(background, BBTheme.Theme.PrimaryTextColor, BBTheme.Theme.DisabledTextOpacity)
+                    ? ExtendedGraphics.CalculateColorBlend(BBTheme.Theme.UIBackgroundColor, BBTheme.Theme.PrimaryTextColor, BBTheme.Theme.DisabledTextOpacity)
                     : BBTheme.Theme.PrimaryTextColor;
                 int textLeft = pDrawRect.X + padding + imageSize.Width + padding;
                 Rectangle textRect = new Rectangle(textLeft, pOffset, pDrawRect.Right - textLeft - padding, pRowHeight);
