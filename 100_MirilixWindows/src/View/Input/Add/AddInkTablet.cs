@@ -270,7 +270,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             // Only the dynamic cursor needs polling, because it is rebuilt from the pen plugin's
             // state every 100 ms.
-            if (WinPreferencesBase.Keg.TabletInkCursor == WinPreferencesBase.InkCursorEnum.Dynamic)
+            if (WinPreferencesBase.Keg.TabletInkCursor == WinPreferencesBase.InkCursorEnum.TabletPC)
             {
                 m_oCursorUpdateTimer.Enabled = true;
             }
@@ -372,13 +372,13 @@ namespace Mirilix.Windows.View.Input.Add
 
             switch (WinPreferencesBase.Keg.TabletInkCursor)
             {
-                case WinPreferencesBase.InkCursorEnum.CrosshairPlusIndicator:
+                case WinPreferencesBase.InkCursorEnum.Default:
                     {
                         m_oCursorUpdateTimer.Enabled = false;
                         InputManager.SetDocumentViewCursor(Cursor);
                         break;
                     }
-                case WinPreferencesBase.InkCursorEnum.Dynamic:
+                case WinPreferencesBase.InkCursorEnum.TabletPC:
                     {
                         // The dynamic cursor is only rebuilt while the mouse is over a document
                         // canvas, and only when the plugin marks it dirty.
@@ -437,9 +437,9 @@ namespace Mirilix.Windows.View.Input.Add
                 }
                 switch (WinPreferencesBase.Keg.TabletInkCursor)
                 {
-                    case WinPreferencesBase.InkCursorEnum.CrosshairPlusIndicator:
+                    case WinPreferencesBase.InkCursorEnum.Default:
                         return m_bHighLight ? CursorManager.Highlighter : CursorManager.Pen;
-                    case WinPreferencesBase.InkCursorEnum.Dynamic:
+                    case WinPreferencesBase.InkCursorEnum.TabletPC:
                         return m_oDynamicCursor;
                     case WinPreferencesBase.InkCursorEnum.None:
                         return Cursors.Default;

@@ -239,7 +239,7 @@ namespace Mirilix.Windows.View.Input.Add
                 case PolyTypeEnum.Polygon:
                     // A polygon temp is kept only if its PolygonType also matches, because
                     // polygons and both cloud types share the AnnotationPolygon class.
-                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Regular))
+                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.None))
                     {
                         tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Polygon, null) as AnnotationPolygon;
                         cleaned = true;

@@ -933,7 +933,7 @@ public class EditFreeTextBox : EditMarkup
                 var richText = oAnnot.RichText;
                 if(richText is not null)
                 {
-                    richText.Render(pGraphics, tempRotation, ARTRenderer.RenderModeEnu.NotSet, ARTRenderer.DisplayModeEnu.NotSet);
+                    richText.Render(pGraphics, tempRotation, ARTRenderer.RenderModeEnu.Normal, ARTRenderer.DisplayModeEnu.FreeText);
                 }
 
                 pGraphics.PopGS();

@@ -216,7 +216,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (m_bTypeWriter)
                 {
                     BBRectangleF rNewRect = m_oAnnotationFreeText.RectangleF;
-                    BBSizeF sNewTextPreferred = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Proportional, false);
+                    BBSizeF sNewTextPreferred = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LineReturnsOnly, false);
                     float fWidth = sNewTextPreferred.Width;
                     float fHeight = sNewTextPreferred.Height;
 
@@ -303,7 +303,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 //  usually english, I just handled it here, special-casing FreeText.
                 if (m_bTypeWriter)
                 {
-                    BBSizeF sNewPreferred = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Proportional, false);
+                    BBSizeF sNewPreferred = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LineReturnsOnly, false);
                     if (!sNewPreferred.IsEmpty)
                     {
                         float fWidth = sNewPreferred.Width;
@@ -342,7 +342,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     if (!m_oAnnotationFreeText.AutosizeText)
                     {
                         // Only going to bump up height - we only grow width in single line mode
-                        float fNewHeight = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Wrap).Height;
+                        float fNewHeight = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal).Height;
                         if (fNewHeight > fScaleFactor)
                         {
                             switch (m_oAnnotationFreeText.Page.Rotate % 360)
@@ -402,14 +402,14 @@ namespace Mirilix.Windows.View.Input.Edit
         {
             get
             {
-                return ARTRenderer.DisplayModeEnu.Typeset;
+                return ARTRenderer.DisplayModeEnu.FreeText;
             }
         }
         public override ARTRenderer.WordWrapModeEnu WordWrapMode
         {
             get
             {
-                return (m_bTypeWriter) ? ARTRenderer.WordWrapModeEnu.Proportional : ARTRenderer.WordWrapModeEnu.Wrap;
+                return (m_bTypeWriter) ? ARTRenderer.WordWrapModeEnu.LineReturnsOnly : ARTRenderer.WordWrapModeEnu.Normal;
             }
         }
 

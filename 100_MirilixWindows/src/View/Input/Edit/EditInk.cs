@@ -217,7 +217,7 @@ public class EditInk : EditRectangle
         lock (m_oPathSyncRoot)
         {
             if (m_oTempPath != null)
-                pGraphics.DrawPath(pGraphics.CreatePen(PDFColor.Selection), m_oTempPath);
+                pGraphics.DrawPath(pGraphics.CreatePen(PDFColor.BB_SELECT), m_oTempPath);
         }
     }
 

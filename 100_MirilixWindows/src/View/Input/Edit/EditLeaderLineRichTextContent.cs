@@ -117,7 +117,7 @@ public class EditLeaderLineRichTextContent : AEditRichText
                 return Rectangle.Empty;
 
             PdfPoint center = m_oAnnotationLine.CaptionPosition;
-            Size size = m_oRichTextEditor!.GetPreferredSize(ARTRenderer.WordWrapModeEnu.SINGLE_WORD_WRAP);
+            Size size = m_oRichTextEditor!.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
             float height = size.Height;
             float width = size.Width;
 
@@ -187,11 +187,11 @@ public class EditLeaderLineRichTextContent : AEditRichText
 
     public override ARTRenderer.DisplayModeEnu DisplayMode
     {
-        get { return ARTRenderer.DisplayModeEnu.AERIAL; }
+        get { return ARTRenderer.DisplayModeEnu.LeaderLine; }
     }
 
     public override ARTRenderer.WordWrapModeEnu WordWrapMode
     {
-        get { return ARTRenderer.WordWrapModeEnu.SINGLE_WORD_WRAP; }
+        get { return ARTRenderer.WordWrapModeEnu.LineReturnsOnly; }
     }
 }

@@ -115,11 +115,11 @@ namespace Mirilix.Windows.View.Input.Edit
                             // sized on one line without any clipping or wrapping.
                             BBRectangleF oRect = new BBRectangleF(float.MinValue, float.MinValue, float.MaxValue, float.MaxValue);
                             DeviceRTRenderer oRenderer = new DeviceRTRenderer(m_oCaptionAnnLine.RichText, oRect,
-                                ARTRenderer.DisplayModeEnu.Real,
-                                ARTRenderer.WordWrapModeEnu.NoWordWrap);
+                                ARTRenderer.DisplayModeEnu.LeaderLine,
+                                ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
                             // Caption size is captured once at mouse down and reused by
                             // GetTextRect, IsTextOnLine and Paint for the whole drag.
-                            m_oCaptionSize = oRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.NoWordWrap);
+                            m_oCaptionSize = oRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
 
                             BBPointF oMarkupTextPos = m_oCaptionAnnLine.ThroughTheAAMatrix(m_oCaptionAnnLine.CaptionPosition);
                             // Offset from the caption's anchor to the grab point, both in PDF
@@ -420,7 +420,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     pGraphics.MultiplyTransform(transMatrix);
 
                     BBRectangleF oRect = new BBRectangleF(0, 0, m_oCaptionSize.Width, m_oCaptionSize.Height);
-                    oMovingRichText.Render(pGraphics, oRect, ARTRenderer.RenderModeEnu.PrintProductionQuality, ARTRenderer.DisplayModeEnu.Real);
+                    oMovingRichText.Render(pGraphics, oRect, ARTRenderer.RenderModeEnu.Normal, ARTRenderer.DisplayModeEnu.LeaderLine);
                 }
 
                 // Reset the transform

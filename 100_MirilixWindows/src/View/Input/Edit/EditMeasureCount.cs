@@ -104,7 +104,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         var oRenderer = new DeviceRTRenderer(
                             m_oDragRichText,
                             oWordWrapRect,
-                            ARTRenderer.DisplayModeEnu.FormattingCodes,
+                            ARTRenderer.DisplayModeEnu.LeaderLine,
                             ARTRenderer.WordWrapModeEnu.Normal);
                         m_oCaptionSize = oRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 
@@ -474,8 +474,8 @@ namespace Mirilix.Windows.View.Input.Edit
                     m_oDragRichText.Render(
                         pGraphics,
                         wordWrapRect,
-                        ARTRenderer.RenderModeEnu.Full,
-                        ARTRenderer.DisplayModeEnu.FormattingCodes);
+                        ARTRenderer.RenderModeEnu.Normal,
+                        ARTRenderer.DisplayModeEnu.LeaderLine);
 
                     //move captions in other masurements in a group:
                     foreach (AnnotationMeasureCount oTempCaptionAnn in passedDocContext.ActiveSubGroup)
@@ -515,8 +515,8 @@ namespace Mirilix.Windows.View.Input.Edit
                             m_oDragRichText.Render(
                                 pGraphics,
                                 wordWrapRect,
-                                ARTRenderer.RenderModeEnu.Full,
-                                ARTRenderer.DisplayModeEnu.FormattingCodes);
+                                ARTRenderer.RenderModeEnu.Normal,
+                                ARTRenderer.DisplayModeEnu.LeaderLine);
                         }
                     }
                 }

@@ -2094,13 +2094,13 @@ namespace Mirilix.Windows.View.Input.Edit
 
 			if (mouseRichText != null)
 			{
-				mouseRichText.Render (pGraphics, oRect, ARTRenderer.RenderModeEnu.Rectangle, ARTRenderer.DisplayModeEnu.Annotation);
+				mouseRichText.Render (pGraphics, oRect, ARTRenderer.RenderModeEnu.Normal, ARTRenderer.DisplayModeEnu.LeaderLine);
 			}
 		}
 
 		protected void UpdateCaptionSize(PDFTextData pPDFTextData, PDFRichText pRichText)
 		{
-			// The layout box is effectively unbounded, so the Fit size reflects the text alone.
+			// The layout box is effectively unbounded, so the line-returns-only size reflects the text alone.
 			// The caption size is the largest width and height over all the dragged segments.
 			BBRectangleF rect = new BBRectangleF(float.MinValue, float.MinValue, float.MaxValue, float.MaxValue);
 			m_oCaptionSize = BBSizeF.Empty;
@@ -2111,8 +2111,8 @@ namespace Mirilix.Windows.View.Input.Edit
 				string mouseUnits = string.Empty;
 				MeasurementHelpers.UpdateMouseText(pPDFTextData, segmentInfo.Item2, pRichText, ref mouseRichText, ref mouseUnits);
 
-				DeviceRTRenderer renderer = new DeviceRTRenderer(mouseRichText, rect, DradeZa.Fonts.RichText.Renderers.ARTRenderer.DisplayModeEnu.Annotation, DradeZa.Fonts.RichText.Renderers.ARTRenderer.WordWrapModeEnu.Fit);
-				BBSizeF size = renderer.GetPreferredSize(DradeZa.Fonts.RichText.Renderers.ARTRenderer.WordWrapModeEnu.Fit);
+				DeviceRTRenderer renderer = new DeviceRTRenderer(mouseRichText, rect, DradeZa.Fonts.RichText.Renderers.ARTRenderer.DisplayModeEnu.LeaderLine, DradeZa.Fonts.RichText.Renderers.ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
+				BBSizeF size = renderer.GetPreferredSize(DradeZa.Fonts.RichText.Renderers.ARTRenderer.WordWrapModeEnu.LineReturnsOnly);
 
 				m_oCaptionSize.Width = Math.Max(m_oCaptionSize.Width, size.Width);
 				m_oCaptionSize.Height = Math.Max(m_oCaptionSize.Height, size.Height);

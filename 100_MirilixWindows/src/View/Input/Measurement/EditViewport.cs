@@ -376,7 +376,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			rectPath.AddLine(ur.X, ll.Y, ur.X, ur.Y);
 			rectPath.AddLine(ur.X, ur.Y, ll.X, ur.Y);
 			rectPath.AddLine(ll.X, ur.Y, ll.X, ll.Y);
-			pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.DevicePaper), rectPath);
+			pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.White), rectPath);
 
 			if (!viewOnly)
 			{

@@ -803,7 +803,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					SelectPolyOrRectangle.UpdateGraphicsPathFromPoints(cutoutPoint, pDocumentCanvas, pDFGraphicsPath);
 				}
-				pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.kLtGray), pDFGraphicsPath);
+				pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.LightGray), pDFGraphicsPath);
 				pDFGraphicsPath.Dispose();
 			}
 		}

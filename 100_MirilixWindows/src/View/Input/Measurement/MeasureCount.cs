@@ -326,7 +326,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				}
 
 				string statDataString = null;
-				var chosenStyle = MeasureCountStyleEnum.DefaultCount;
+				var chosenStyle = MeasureCountStyleEnum.Checkmark;
 				if (this.m_oResumeCount != null)
 				{
 					// Resuming a count, so get the style settings from the annotation.
