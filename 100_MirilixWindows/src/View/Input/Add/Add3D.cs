@@ -191,8 +191,8 @@ namespace Mirilix.Windows.View.Input.Add
                     // When the clipboard holds 3D data with view data, its background, render
                     // mode, lighting and views seed the new annotation; otherwise the dialog
                     // starts from defaults.
-                    if (Core.Utilities.Redline.U3DClipboardUtil.CanPasteU3D() && Core.Utilities.Redline.U3DClipboardUtil.GetPasteU3DData()
-                        is Core.Utilities.Redline.U3DClipboardUtil.U3DClipboardDataWithViewData clipboard)
+                    if (Mirilix.Windows.Utilities.Redline.U3DClipboardUtil.CanPasteU3D() && Mirilix.Windows.Utilities.Redline.U3DClipboardUtil.GetPasteU3DData()
+                        is Mirilix.Windows.Utilities.Redline.U3DClipboardUtil.U3DClipboardDataWithViewData clipboard)
                     {
                         if (lDialog.Init(lContext.Document, lPage.Index, Dialog3DAddContent.Dialog3DType.NewAnnotation, lPdfRect, string.Empty,
                             clipboard.BackgroundColor, clipboard.RenderMode, clipboard.LightingScheme, clipboard.ViewDict))

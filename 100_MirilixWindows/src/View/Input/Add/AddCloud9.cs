@@ -244,7 +244,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                // Success assumes the callout annotation was set; the undo entry is named after the
                // callout text and image.
-               BatchAnnotationManager.End(m_oDocument, string.Format(CoreLoc.Translated.StrAddX, m_oCalloutAnnot.DisplayText), Mirilix.Windows.Support.Annotations.AnnotationImages.GetImageName(m_oCalloutAnnot));
+               BatchAnnotationManager.End(m_oDocument, string.Format(CoreLoc.Translated.StrAddX, m_oCalloutAnnot.DisplayText), Mirilix.Framework.Support.Annotations.AnnotationImages.GetImage(m_oCalloutAnnot));
             }
             else
             {

@@ -192,7 +192,7 @@ namespace Mirilix.Windows.View.Input.Add
                     BatchAnnotationManager.End(
                         curDoc,
                         anno != null ? string.Format(CoreLoc.Translated.StrAddX, anno.DisplayText) : CoreLoc.Translated.StrSetPageScale,
-                        AnnotationImages.GetImageName(anno) ?? string.Empty);
+                        AnnotationImages.GetImage(anno));
                 }
                 else
                 {

@@ -171,7 +171,7 @@ namespace Mirilix.Windows.View.Input.Add
 				finally
 				{
 					if (flag)
-						this.BatchAnnotationManager.End(documentContext.Document, string.Format(CoreLoc.Translated.StrAddX, ((Annotation)fileAttachment).DisplayText), AnnotationImages.GetImageName((Annotation)fileAttachment, false));
+						this.BatchAnnotationManager.End(documentContext.Document, string.Format(CoreLoc.Translated.StrAddX, ((Annotation)fileAttachment).DisplayText), AnnotationImages.GetImage((Annotation)fileAttachment));
 					else
 						this.BatchAnnotationManager.Cancel(documentContext.Document);
 				}

@@ -105,7 +105,7 @@ namespace Mirilix.Windows.View.Input.Add
                 else if (anno != null || scaleEdited)
                 {
                     BatchAnnotationManager.End(curDoc, (anno != null) ? string.Format(CoreLoc.Translated.StrAddX, anno.DisplayText) : CoreLoc.Translated.StrSetPageScale,
-                        AnnotationImages.GetImageName(anno) ?? string.Empty);
+                        AnnotationImages.GetImage(anno));
                 }
                 else
                 {

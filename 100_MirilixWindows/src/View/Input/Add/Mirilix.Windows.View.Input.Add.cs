@@ -740,7 +740,7 @@ namespace Mirilix.Windows.View.Input.Add
 			}
 			finally
 			{
-				BatchAnnotationManager.End(documentContext.Document, string.Format(CoreLoc.Translated.StrAddX, annotationText.DisplayText), AnnotationImages.GetImageName(annotationText));
+				BatchAnnotationManager.End(documentContext.Document, string.Format(CoreLoc.Translated.StrAddX, annotationText.DisplayText), AnnotationImages.GetImage(annotationText));
 			}
 			// Set after the batch ends, so the note is committed before it becomes the active
 			// annotation.

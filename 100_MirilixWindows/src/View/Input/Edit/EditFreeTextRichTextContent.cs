@@ -562,7 +562,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     for (int i = 0; i < pLength; i++)
                         pGraphics.DrawLine(p, pTip.X - i - 0.1F, pTip.Y - i, pTip.X + i, pTip.Y - i);
                     break;
-                case TriangleDirectionEnu.RightAngle:
+                case TriangleDirectionEnu.DownRight:
                     for (int i = 0; i < pLength; i++)
                         pGraphics.DrawLine(p, pTip.X - i, pTip.Y, pTip.X - i, pTip.Y - (pLength - 1) + i - 0.1F);
                     break;

@@ -1604,7 +1604,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         BaseScale = Redline.BaseScaleX,
                                         DrawInPageSpace = true,
                                         DrawParams = new DradeZa.PDFGraphics.DrawParams { DocRotation = nRotation, DrawPage = false },
-                                        RequestType = RenderRequestType.ForceImmediately
+                                        RequestType = RenderRequestType.Markups
                                     };
                                     Application.RenderService.ProcessAnnotationRenderRequestImmediately(pRequest);
                                 }

@@ -415,7 +415,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         Scale = fPDFToScreenScale,
                         BaseScale = Redline.BaseScaleX,
                         DrawParams = new DrawParams { DrawPage = false, DocRotation = iDisplayRotation },
-                        RequestType = RenderRequestType.Normal,
+                        RequestType = RenderRequestType.Markups,
                     };
                     Revu.Application.RenderService.ProcessAnnotationRenderRequestImmediately(request);
                 }

@@ -13,15 +13,17 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.Support.Annotations;
 using Mirilix.Windows.View.Input.Tablet;
 
-using Keg = DradeZa.WinPreferencesBase.Keg;
+using static DradeZa.WinPreferencesBase;
 using PenEraseModeEnu = DradeZa.WinPreferencesBase.PenEraseModeEnu;
 using Timer = System.Windows.Forms.Timer;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
     using Redline = Mirilix.Framework.Redline;
+    using ApplicationModel = Mirilix.Revu.Model.Core.ApplicationModel;
     /// <summary>
     /// Eraser Tool for removing ink annotations from a document.
     /// </summary>
@@ -391,7 +393,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				}
 				finally
 				{
-					BatchAnnotationManager.End(oDocument, CoreLoc.Translated.StrErase, AnnotationImages.GetImageName(AnnotationTypeEnu.FreeformInk));
+					BatchAnnotationManager.End(oDocument, CoreLoc.Translated.StrErase, AnnotationImages.GetImage(AnnotationTypeEnu.Ink));
 				}
 			}
             if (DocumentCanvas.MustResetPenPlugins)

@@ -411,7 +411,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					{
 						annotationMeasureAngle.EditReformatMeasureRebuild();
 					}
-					BatchAnnotationManager.End(currentDocument, (annotationMeasureAngle != null) ? string.Format(CoreLoc.Translated.StrAddX, annotationMeasureAngle.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImageName(annotationMeasureAngle) ?? string.Empty);
+					BatchAnnotationManager.End(currentDocument, (annotationMeasureAngle != null) ? string.Format(CoreLoc.Translated.StrAddX, annotationMeasureAngle.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImage(annotationMeasureAngle));
 				}
 				else
 				{

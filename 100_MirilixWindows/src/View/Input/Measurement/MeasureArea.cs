@@ -749,7 +749,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					{
 						area.EditReformatMeasureRebuild();
 					}
-					BatchAnnotationManager.End(curDoc, (area != null) ? string.Format(CoreLoc.Translated.StrAddX, area.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImageName(area) ?? string.Empty);
+					BatchAnnotationManager.End(curDoc, (area != null) ? string.Format(CoreLoc.Translated.StrAddX, area.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImage(area));
 					return;
 				}
 				BatchAnnotationManager.Cancel(curDoc);
@@ -1044,9 +1044,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 			if (CheckCleanTempAnnotation<AnnotationMeasureArea>())
 			{
 				AnnotationMeasureArea annotationMeasureArea = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, null) as AnnotationMeasureArea;
-				// The en-US culture defaults to pitch/run slope entry, and all other cultures use
-				// slope.
-				annotationMeasureArea.SlopeType = ((Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.PitchRun : SlopeTypeEnum.Slope);
+				// The en-US culture defaults to pitch/run slope entry, and all other cultures use the
+				// grade.
+				annotationMeasureArea.SlopeType = ((Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Pitch : SlopeTypeEnum.Grade);
 				annotationMeasureArea.Caption = true;
 				annotationMeasureArea.ShowLabel = true;
 				switch (pIntent)

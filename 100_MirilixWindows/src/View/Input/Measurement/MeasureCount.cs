@@ -472,7 +472,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// subject is empty if failure came before it was read.
 				this.BatchAnnotationManager.End(oDocument, string.Format(CoreLoc.Translated.StrAddX,
 					sSubject),
-					AnnotationImages.GetImageName(oCount));
+					AnnotationImages.GetImage(oCount));
 				Redline.Core.RebuildMarkupList();
 			}
 
@@ -965,7 +965,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					// The scale will be applied beyond the transform for the buffer cache, so we need to unscale this.
 					var tempRequest = new Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest()
                                         {
-                                            RequestType = Mirilix.Core.Application.Rendering.RenderRequestType.ForGraphics,
+                                            RequestType = Mirilix.Core.Application.Rendering.RenderRequestType.Markups,
                                             Annotation = (this.m_oCachedTempAnnotation as AnnotationMeasureCount),
                                             Graphics = pGraphics,
                                             Scale = scale,

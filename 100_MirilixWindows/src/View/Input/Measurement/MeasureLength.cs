@@ -381,7 +381,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                             
                             BatchAnnotationManager.End(curDoc,
                                 annotation != null ? string.Format(CoreLoc.Translated.StrAddX, annotation.DisplayText) : CoreLoc.Translated.StrSetPageScale,
-                                AnnotationImages.GetImageName(annotation) ?? string.Empty);
+                                AnnotationImages.GetImage(annotation));
                         }
                         else
                         {
@@ -713,7 +713,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
                 // use the decimal point when running in a decimal-point locale. Use plain value when in fractional locale.            
                 newAnnot.SlopeType = Application.CurrentCulture.Name == "en-US"
-                    ? SlopeTypeEnum.Pitch : SlopeTypeEnum.DecimalPoint;
+                    ? SlopeTypeEnum.Pitch : SlopeTypeEnum.Grade;
 
                 //Sets Measurement Text Alignment and Default Color(Red) For All New Measurement Annots
                 newAnnot.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);

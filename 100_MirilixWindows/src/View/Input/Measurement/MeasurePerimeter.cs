@@ -694,7 +694,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                             perimeter != null
                             ? string.Format(CoreLoc.Translated.StrAddX, perimeter.DisplayText)
                             : CoreLoc.Translated.StrSetPageScale,
-                            AnnotationImages.GetImageName(perimeter, false) ?? string.Empty);
+                            AnnotationImages.GetImage(perimeter));
                     }
                     else
                     {
@@ -823,9 +823,9 @@ namespace Mirilix.Windows.View.Input.Measurement
                 {
                     ammp.Caption = true;
                     ammp.ShowLabel = true;
-                    if (pIntent == PolylineMeasureIntentEnum.Line)
+                    if (pIntent == PolylineMeasureIntentEnum.PolylineSketchToScale)
                     {
-                        ammp.MeasureIntent = PolylineMeasureIntentEnum.Line;
+                        ammp.MeasureIntent = PolylineMeasureIntentEnum.PolylineSketchToScale;
                         ammp.Subject = CoreLoc.Translated.StrFeaturePolylineSketchToScale;
                         ammp.Caption = false;
                         ammp.Color = BBColor.BB_ORANGE;

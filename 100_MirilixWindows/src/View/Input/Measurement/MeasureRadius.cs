@@ -353,7 +353,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                         newAnnotation != null
                             ? string.Format(CoreLoc.Translated.StrAddX, newAnnotation.DisplayText)
                             : CoreLoc.Translated.StrSetPageScale,
-                        AnnotationImages.GetImageName(newAnnotation, false) ?? string.Empty);
+                        AnnotationImages.GetImage(newAnnotation));
                 }
                 else
                 {

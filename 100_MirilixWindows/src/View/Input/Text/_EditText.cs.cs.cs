@@ -2768,7 +2768,7 @@ namespace Mirilix.Windows.View.Input.Text
     {
       var oSelectedCommands = GetSelectedCommands();
       var oFonts = oSelectedCommands.Select(command => command.FontItem);
-      var oCurrentFontLanguage = FontLanguageEnu.Invariant;
+      var oCurrentFontLanguage = FontLanguageEnu.Unknown;
       // Only these four input languages pick a language-specific font. Every other language
       // searches the invariant set.
       switch (pLanguage)
@@ -2780,10 +2780,10 @@ namespace Mirilix.Windows.View.Input.Text
           oCurrentFontLanguage = FontLanguageEnu.Korean;
           break;
         case LanguageID.ChineseSimplified:
-          oCurrentFontLanguage = FontLanguageEnu.ChineseCN;
+          oCurrentFontLanguage = FontLanguageEnu.ChineseSimplified;
           break;
         case LanguageID.ChineseTraditional:
-          oCurrentFontLanguage = FontLanguageEnu.ChineseTW;
+          oCurrentFontLanguage = FontLanguageEnu.ChineseTraditional;
           break;
       }
 
