@@ -696,7 +696,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 var primaryMarkup = GetPrimaryMarkup(markup);
 
-                if (primaryMarkup.IsMarkupLegend())
+                if (DradeZa.Legend.MarkupLegend.IsMarkupLegend(primaryMarkup))
                 {
                     MarkupLegend.GiveUniqueNameID(primaryMarkup as AnnotationBRXStamp);
                 }

@@ -671,13 +671,13 @@ public class EditFreeTextBox : EditMarkup
         switch (m_oAnnotationFreeText.Shape)
         {
             case FreeTextShapeEnu.Circle:
-                result = result.GetBoundingCircle();
+                result = GraphicUtil.GetBoundingCircle(result);
                 break;
             case FreeTextShapeEnu.Triangle:
-                result = result.GetBoundingTriangle(true).FindBoundingBoxPoints();
+                result = GraphicUtil.FindBoundingBoxPoints(GraphicUtil.GetBoundingTriangle(result, true));
                 break;
             case FreeTextShapeEnu.Hexagon:
-                result = result.GetBoundingHexagon().FindBoundingBoxPoints();
+                result = GraphicUtil.FindBoundingBoxPoints(GraphicUtil.GetBoundingHexagon(result));
                 break;
             default:
                 break;

@@ -77,7 +77,7 @@ public class EditImage : EditRectangle
 
             var position = canvas.PDFToScreen(m_oAnnotationBBImage.Rect);
             gifAnimationBox.Location = DrawPoint.Round(position.Location.ToGDI());
-            gifAnimationBox.Size = position.Size.ToSize().ToGDI();
+            gifAnimationBox.Size = position.Size.ToGDI().ToSize();
             gifAnimationBox.SizeMode = PictureBoxSizeMode.StretchImage;
             canvas.Controls.Add(gifAnimationBox);
         }

@@ -1635,7 +1635,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         }
                                     }
                                     else
-                                        p = pDocumentContext.GetAnnotationRect(oAnnotation).RectangleFToPointFArray();
+                                        p = GraphicUtil.RectangleFToPointFArray(pDocumentContext.GetAnnotationRect(oAnnotation));
 
                                     // The selection outline is left out while the cutout cannot be
                                     // pasted at the current spot.
