@@ -196,10 +196,10 @@ namespace Mirilix.Windows.View.Input.Add
             if (curPage != null && documentContext != null)
             {
                 BBMouseEventArgs pageMouseArgs = e.ToBB();
-                TriggerItem triggerItem = new TriggerItem(point, TriggerItem.TriggerItemEnu.MouseDown, pageMouseArgs);
+                TriggerItem triggerItem = new TriggerItem(point, TriggerItem.TriggerItemEnu.MouseDown, pageMouseArgs, false);
                 Annotation foundAnnotation = curPage.Annotations.ProcessTrigger(triggerItem, documentContext.Rotation,
                     documentContext.Scale * Redline.BaseScaleX, documentContext.Scale * Redline.BaseScaleY,
-                    Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown);
+                    Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, documentContext.SelectedInGroupAnnotations);
 
                 // When a field is hit, the event is fully handled here and does not reach the
                 // selection logic below. Click counts other than 1 or 2 do nothing.
@@ -246,10 +246,10 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 BBPointF point2 = documentCanvas.ScreenToPDF(point.ToBB());
                 BBMouseEventArgs e2 = new BBMouseEventArgs(BBMouseButtons.Left, 1, point.X, point.Y, 0);
-                TriggerItem triggerItem2 = new TriggerItem(point2, TriggerItem.TriggerItemEnu.MouseDown, e2);
+                TriggerItem triggerItem2 = new TriggerItem(point2, TriggerItem.TriggerItemEnu.MouseDown, e2, false);
                 Annotation annotation = documentContext.ActivePage.Annotations.ProcessTrigger(
                     triggerItem2, documentContext.Rotation, documentContext.Scale * Redline.BaseScaleX,
-                    documentContext.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown);
+                    documentContext.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, documentContext.SelectedInGroupAnnotations);
                 if (annotation != null)
                 {
                     documentContext.ProcessMultiSelectAnnotation(annotation);
@@ -322,10 +322,10 @@ namespace Mirilix.Windows.View.Input.Add
                 if (curPage != null && documentContext != null)
                 {
                     BBMouseEventArgs pageMouseArgs = e.ToBB();
-                    TriggerItem triggerItem = new TriggerItem(point, TriggerItem.TriggerItemEnu.MouseMove, pageMouseArgs);
+                    TriggerItem triggerItem = new TriggerItem(point, TriggerItem.TriggerItemEnu.MouseMove, pageMouseArgs, false);
                     foundAnnotation = curPage.Annotations.ProcessTrigger(triggerItem, documentContext.Rotation,
                         documentContext.Scale*Redline.BaseScaleX, documentContext.Scale*Redline.BaseScaleY,
-                        Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown);
+                        Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, documentContext.SelectedInGroupAnnotations);
                     if (ValidateFieldType(foundAnnotation) && AllowSelect(foundAnnotation))
                     {
                         UnitsManager.Reset(pDocumentCanvas);

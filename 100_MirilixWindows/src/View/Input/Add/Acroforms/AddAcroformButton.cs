@@ -95,7 +95,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 					aw.Rebuild();
 					// SetData copies the preview's data, so the placed rectangle is set again
 					// right after.
-					dispWidget.SetData(aw.GetData(false));
+					dispWidget.SetData(aw.GetData(false), false, false);
 					dispWidget.RectangleF = rectangleContent;
 
 					dispWidget.Orientation = page.Rotate;  // default to pages rotation

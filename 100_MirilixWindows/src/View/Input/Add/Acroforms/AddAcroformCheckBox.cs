@@ -87,7 +87,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				if (Redline.Core.TempAnnotation is AnnotationWidget aw)
 				{
 					// if this is a temp annotation we need to clean up some stuff
-					dispWidget.SetData(aw.GetData(false));
+					dispWidget.SetData(aw.GetData(false), false, false);
 					dispWidget.ExportValue = "Yes";
 					// The placed rectangle is reapplied after SetData, replacing whatever the
 					// preview data carries.

@@ -88,7 +88,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				{
 					// if this is a temp annotation we need to clean up some stuff
 					aw.Rebuild();
-					dispWidget.SetData(aw.GetData(false));
+					dispWidget.SetData(aw.GetData(false), false, false);
 					// SetData brings the preview's data, so the placed rectangle is set again.
 					dispWidget.RectangleF = rectangleContent;
 

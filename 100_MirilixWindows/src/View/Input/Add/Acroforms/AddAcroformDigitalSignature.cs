@@ -92,7 +92,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				{
 					// if this is a temp annotation we need to clean up some stuff
 					tw.Rebuild();
-					dispWidget.SetData(tw.GetData(false));
+					dispWidget.SetData(tw.GetData(false), false, false);
 					// The placed rectangle replaces the one carried in the preview's data.
 					dispWidget.RectangleF = rectangleContent;
 
