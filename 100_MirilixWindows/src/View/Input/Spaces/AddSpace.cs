@@ -342,7 +342,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                     {
                         foreach (Space child in oParent)
                         {
-                            if (child != oNewSpace && child.InsideOfSpace(oNewSpace))
+                            if (child != oNewSpace && child.InsideOfSpace(oNewSpace, 0, 0))
                             {
                                 reparentList.Add(child);
                             }
@@ -352,7 +352,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                     {
                         foreach (Space space in pgPage.Spaces)
                         {
-                            if (space != oNewSpace && space.InsideOfSpace(oNewSpace))
+                            if (space != oNewSpace && space.InsideOfSpace(oNewSpace, 0, 0))
                             {
                                 reparentList.Add(space);
                             }
