@@ -1166,7 +1166,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                                                 BBPointF pNewPosition = new BBPointF(oRectF.X - fMoveAmtX, oRectF.Y - fMoveAmtY);
 
-                                                oAnnotation.MoveTo(pNewPosition, bMultiSelect);
+                                                oAnnotation.MoveTo(pNewPosition, bMultiSelect, true);
                                             }
 
                                             AnnotationMarkup pMarkup = oAnnotation as AnnotationMarkup;

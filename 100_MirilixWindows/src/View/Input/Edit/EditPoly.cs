@@ -329,7 +329,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			{
 				if (pControlPoint is ControlPointHandleBar)
 				{
-					ann.MoveControlPointHandleBar (pControlPoint as ControlPointHandleBar, pdfPoint);
+					ann.MoveControlPointHandleBar (pControlPoint as ControlPointHandleBar, pdfPoint, true);
 				}
 				else
 				{
