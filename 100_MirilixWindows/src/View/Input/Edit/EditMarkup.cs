@@ -40,6 +40,7 @@ using MouseButtons = System.Windows.Forms.MouseButtons;
 using PointF = System.Drawing.PointF;
 using Region = System.Drawing.Region;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest;
 using Application = Revu.Application;
 
 namespace Mirilix.Windows.View.Input.Edit

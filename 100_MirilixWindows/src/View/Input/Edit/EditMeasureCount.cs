@@ -22,6 +22,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Application.Rendering;
+using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
