@@ -199,7 +199,7 @@ namespace Mirilix.Windows.View.Input.Add
             m_iActivePageIndex = pDocumentContext.ActivePageIndex;
             // The batch records the document and page it started on, so CheckInteraction can
             // detect a switch away from them.
-            BatchAnnotationManager.Begin(m_oDocument, CoreLoc.Translated.StrAddCloud9, false, Mirilix.Core.Application.Annotations.BatchAnnotationManagerBase.BatchRebuildType.Invalid, pDocumentContext.GetPagePosition());
+            BatchAnnotationManager.Begin(m_oDocument, CoreLoc.Translated.StrAddCloud9, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pDocumentContext.GetPagePosition());
             m_bInTransaction = true;
          }
       }

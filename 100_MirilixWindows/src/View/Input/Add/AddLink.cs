@@ -103,7 +103,7 @@ namespace Mirilix.Windows.View.Input.Add
             // cancelled, so closing the dialog leaves no empty undo step.
             try
             {
-                BatchAnnotationManager.Begin(annot.Document, CoreLoc.Translated.StrEditHyperlinkAction, false, BatchAnnotationManagerBase.BatchRebuildType.None, pPDFTabInfo.GetPagePosition());
+                BatchAnnotationManager.Begin(annot.Document, CoreLoc.Translated.StrEditHyperlinkAction, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPDFTabInfo.GetPagePosition());
                 var existingAction = annot.ActionClick;
                 updatedAction = ActionsViewModel.GetAction(annot.Document, existingAction, _messageManager);
                 // Returning here still runs the finally block, which cancels the batch, and skips
@@ -176,7 +176,7 @@ namespace Mirilix.Windows.View.Input.Add
             // takes its settings from that template.
             AAction existingAction = (Core.TempAnnotation as AnnotationHyperlink)?.ActionClick;
 
-            BatchAnnotationManager.Begin(documentContext.Document, CoreLoc.Translated.StrAddHyperlink, false, BatchAnnotationManagerBase.BatchRebuildType.None, documentContext.GetPagePosition());
+            BatchAnnotationManager.Begin(documentContext.Document, CoreLoc.Translated.StrAddHyperlink, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, documentContext.GetPagePosition());
             try
             {
                 AnnotationHyperlink tempAnnot = Core.TempAnnotation as AnnotationHyperlink;
