@@ -317,11 +317,11 @@ namespace Mirilix.Windows.View.Input.Measurement
 			{
 				Analytics.EventTrack(analyticsCategory, "SlopeValueApplied");
 			}
-			if ((pArea.MeasurementTypes & MeasurementType.MeasurementTypeRectangleWidth) != 0)
+			if ((pArea.MeasurementTypes & (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Width) != 0)
 			{
 				Analytics.EventTrack(analyticsCategory, "ShowWidthCaptionApplied");
 			}
-			if ((pArea.MeasurementTypes & MeasurementType.MeasurementTypeRectangleHeight) != 0)
+			if ((pArea.MeasurementTypes & (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Height) != 0)
 			{
 				Analytics.EventTrack(analyticsCategory, "ShowHeightCaptionApplied");
 			}
