@@ -56,7 +56,7 @@ namespace Mirilix.Windows.View.Input.Add
          // The cloud adder must not switch to the default tool when the polygon completes, because
          // the callout step still has to follow.
          m_oCloudAdder.SwitchToDefaultInteractionOnSelectPolygon = false;
-         m_oCalloutAdder = new AddFreeText(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Left);
+         m_oCalloutAdder = new AddFreeText(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9);
 
          m_oCloudAdder.OnBeforeAddAnnotation += new Handler(CloudAdder_OnBeforeAddAnnotation);
          m_oCloudAdder.OnAddAnnotation += new HandlerAnnotation(CloudAdder_OnAddAnnotation);

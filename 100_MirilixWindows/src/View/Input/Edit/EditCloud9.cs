@@ -283,7 +283,7 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 // New pairs in a temporary document have no friend link yet, so a free text of the
                 // AddCloudCallout type is accepted instead.
-                isFriendlyFreeText = pAnnFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.AddCloudCallout;
+                isFriendlyFreeText = pAnnFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9;
             }
             else
             {

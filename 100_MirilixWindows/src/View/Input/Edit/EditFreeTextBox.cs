@@ -76,7 +76,7 @@ public class EditFreeTextBox : EditMarkup
     /// <returns>True if the user has enough permissions.</returns>
     public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
     {
-        if (pDocSecurityFlags.IsNull())
+        if (pDocSecurityFlags == null)
         {
             return false;
         }

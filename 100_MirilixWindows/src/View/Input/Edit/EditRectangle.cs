@@ -74,7 +74,7 @@ namespace Mirilix.Windows.View.Input.Edit
         /// </summary>
         public override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint, out PDFVectorDataSnapAngle pSnapAngle)
         {
-            pSnapAngle = PDFVectorDataSnapAngle.Normal;
+            pSnapAngle = PDFVectorDataSnapAngle.None;
             Annotation annotBeingEdited = m_oActiveAnnotations[0];
             if (annotBeingEdited == null) return pPoint;
 
