@@ -56,7 +56,7 @@ namespace Mirilix.Windows.View.Input.Add
          // The cloud adder must not switch to the default tool when the polygon completes, because
          // the callout step still has to follow.
          m_oCloudAdder.SwitchToDefaultInteractionOnSelectPolygon = false;
-         m_oCalloutAdder = new AddFreeText(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Left);
+         m_oCalloutAdder = new AddFreeText(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9);
 
          m_oCloudAdder.OnBeforeAddAnnotation += new Handler(CloudAdder_OnBeforeAddAnnotation);
          m_oCloudAdder.OnAddAnnotation += new HandlerAnnotation(CloudAdder_OnAddAnnotation);
@@ -199,7 +199,7 @@ namespace Mirilix.Windows.View.Input.Add
             m_iActivePageIndex = pDocumentContext.ActivePageIndex;
             // The batch records the document and page it started on, so CheckInteraction can
             // detect a switch away from them.
-            BatchAnnotationManager.Begin(m_oDocument, CoreLoc.Translated.StrAddCloud9, false, Mirilix.Core.Application.Annotations.BatchAnnotationManagerBase.BatchRebuildType.Invalid, pDocumentContext.GetPagePosition());
+            BatchAnnotationManager.Begin(m_oDocument, CoreLoc.Translated.StrAddCloud9, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pDocumentContext.GetPagePosition());
             m_bInTransaction = true;
          }
       }
@@ -244,7 +244,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                // Success assumes the callout annotation was set; the undo entry is named after the
                // callout text and image.
-               BatchAnnotationManager.End(m_oDocument, string.Format(CoreLoc.Translated.StrAddX, m_oCalloutAnnot.DisplayText), Mirilix.Windows.Support.Annotations.AnnotationImages.GetImageName(m_oCalloutAnnot));
+               BatchAnnotationManager.End(m_oDocument, string.Format(CoreLoc.Translated.StrAddX, m_oCalloutAnnot.DisplayText), Mirilix.Framework.Support.Annotations.AnnotationImages.GetImage(m_oCalloutAnnot));
             }
             else
             {
