@@ -76,7 +76,7 @@ public class EditFreeTextBox : EditMarkup
     /// <returns>True if the user has enough permissions.</returns>
     public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
     {
-        if (pDocSecurityFlags.IsNull())
+        if (pDocSecurityFlags == null)
         {
             return false;
         }
@@ -671,13 +671,13 @@ public class EditFreeTextBox : EditMarkup
         switch (m_oAnnotationFreeText.Shape)
         {
             case FreeTextShapeEnu.Circle:
-                result = result.GetBoundingCircle();
+                result = GraphicUtil.GetBoundingCircle(result);
                 break;
             case FreeTextShapeEnu.Triangle:
-                result = result.GetBoundingTriangle(true).FindBoundingBoxPoints();
+                result = GraphicUtil.FindBoundingBoxPoints(GraphicUtil.GetBoundingTriangle(result, true));
                 break;
             case FreeTextShapeEnu.Hexagon:
-                result = result.GetBoundingHexagon().FindBoundingBoxPoints();
+                result = GraphicUtil.FindBoundingBoxPoints(GraphicUtil.GetBoundingHexagon(result));
                 break;
             default:
                 break;
@@ -933,7 +933,7 @@ public class EditFreeTextBox : EditMarkup
                 var richText = oAnnot.RichText;
                 if(richText is not null)
                 {
-                    richText.Render(pGraphics, tempRotation, ARTRenderer.RenderModeEnu.NotSet, ARTRenderer.DisplayModeEnu.NotSet);
+                    richText.Render(pGraphics, tempRotation, ARTRenderer.RenderModeEnu.Normal, ARTRenderer.DisplayModeEnu.FreeText);
                 }
 
                 pGraphics.PopGS();

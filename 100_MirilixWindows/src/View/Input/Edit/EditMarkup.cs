@@ -40,6 +40,7 @@ using MouseButtons = System.Windows.Forms.MouseButtons;
 using PointF = System.Drawing.PointF;
 using Region = System.Drawing.Region;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest;
 using Application = Revu.Application;
 
 namespace Mirilix.Windows.View.Input.Edit
@@ -1166,7 +1167,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                                                 BBPointF pNewPosition = new BBPointF(oRectF.X - fMoveAmtX, oRectF.Y - fMoveAmtY);
 
-                                                oAnnotation.MoveTo(pNewPosition, bMultiSelect);
+                                                oAnnotation.MoveTo(pNewPosition, bMultiSelect, true);
                                             }
 
                                             AnnotationMarkup pMarkup = oAnnotation as AnnotationMarkup;
@@ -1604,7 +1605,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         BaseScale = Redline.BaseScaleX,
                                         DrawInPageSpace = true,
                                         DrawParams = new DradeZa.PDFGraphics.DrawParams { DocRotation = nRotation, DrawPage = false },
-                                        RequestType = RenderRequestType.ForceImmediately
+                                        RequestType = RenderRequestType.Markups
                                     };
                                     Application.RenderService.ProcessAnnotationRenderRequestImmediately(pRequest);
                                 }
@@ -1635,7 +1636,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         }
                                     }
                                     else
-                                        p = pDocumentContext.GetAnnotationRect(oAnnotation).RectangleFToPointFArray();
+                                        p = GraphicUtil.RectangleFToPointFArray(pDocumentContext.GetAnnotationRect(oAnnotation));
 
                                     // The selection outline is left out while the cutout cannot be
                                     // pasted at the current spot.

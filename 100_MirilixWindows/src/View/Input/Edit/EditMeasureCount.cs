@@ -22,6 +22,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Application.Rendering;
+using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
@@ -104,7 +105,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         var oRenderer = new DeviceRTRenderer(
                             m_oDragRichText,
                             oWordWrapRect,
-                            ARTRenderer.DisplayModeEnu.FormattingCodes,
+                            ARTRenderer.DisplayModeEnu.LeaderLine,
                             ARTRenderer.WordWrapModeEnu.Normal);
                         m_oCaptionSize = oRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 
@@ -415,7 +416,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         Scale = fPDFToScreenScale,
                         BaseScale = Redline.BaseScaleX,
                         DrawParams = new DrawParams { DrawPage = false, DocRotation = iDisplayRotation },
-                        RequestType = RenderRequestType.Normal,
+                        RequestType = RenderRequestType.Markups,
                     };
                     Revu.Application.RenderService.ProcessAnnotationRenderRequestImmediately(request);
                 }
@@ -474,8 +475,8 @@ namespace Mirilix.Windows.View.Input.Edit
                     m_oDragRichText.Render(
                         pGraphics,
                         wordWrapRect,
-                        ARTRenderer.RenderModeEnu.Full,
-                        ARTRenderer.DisplayModeEnu.FormattingCodes);
+                        ARTRenderer.RenderModeEnu.Normal,
+                        ARTRenderer.DisplayModeEnu.LeaderLine);
 
                     //move captions in other masurements in a group:
                     foreach (AnnotationMeasureCount oTempCaptionAnn in passedDocContext.ActiveSubGroup)
@@ -515,8 +516,8 @@ namespace Mirilix.Windows.View.Input.Edit
                             m_oDragRichText.Render(
                                 pGraphics,
                                 wordWrapRect,
-                                ARTRenderer.RenderModeEnu.Full,
-                                ARTRenderer.DisplayModeEnu.FormattingCodes);
+                                ARTRenderer.RenderModeEnu.Normal,
+                                ARTRenderer.DisplayModeEnu.LeaderLine);
                         }
                     }
                 }

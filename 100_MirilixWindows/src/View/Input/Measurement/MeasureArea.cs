@@ -317,11 +317,11 @@ namespace Mirilix.Windows.View.Input.Measurement
 			{
 				Analytics.EventTrack(analyticsCategory, "SlopeValueApplied");
 			}
-			if ((pArea.MeasurementTypes & MeasurementType.MeasurementTypeRectangleWidth) != 0)
+			if ((pArea.MeasurementTypes & (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Width) != 0)
 			{
 				Analytics.EventTrack(analyticsCategory, "ShowWidthCaptionApplied");
 			}
-			if ((pArea.MeasurementTypes & MeasurementType.MeasurementTypeRectangleHeight) != 0)
+			if ((pArea.MeasurementTypes & (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Height) != 0)
 			{
 				Analytics.EventTrack(analyticsCategory, "ShowHeightCaptionApplied");
 			}
@@ -749,7 +749,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					{
 						area.EditReformatMeasureRebuild();
 					}
-					BatchAnnotationManager.End(curDoc, (area != null) ? string.Format(CoreLoc.Translated.StrAddX, area.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImageName(area) ?? string.Empty);
+					BatchAnnotationManager.End(curDoc, (area != null) ? string.Format(CoreLoc.Translated.StrAddX, area.DisplayText) : CoreLoc.Translated.StrSetPageScale, AnnotationImages.GetImage(area));
 					return;
 				}
 				BatchAnnotationManager.Cancel(curDoc);
@@ -803,7 +803,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					SelectPolyOrRectangle.UpdateGraphicsPathFromPoints(cutoutPoint, pDocumentCanvas, pDFGraphicsPath);
 				}
-				pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.kLtGray), pDFGraphicsPath);
+				pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.LightGray), pDFGraphicsPath);
 				pDFGraphicsPath.Dispose();
 			}
 		}
@@ -1044,9 +1044,9 @@ namespace Mirilix.Windows.View.Input.Measurement
 			if (CheckCleanTempAnnotation<AnnotationMeasureArea>())
 			{
 				AnnotationMeasureArea annotationMeasureArea = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.MeasureArea, null) as AnnotationMeasureArea;
-				// The en-US culture defaults to pitch/run slope entry, and all other cultures use
-				// slope.
-				annotationMeasureArea.SlopeType = ((Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.PitchRun : SlopeTypeEnum.Slope);
+				// The en-US culture defaults to pitch/run slope entry, and all other cultures use the
+				// grade.
+				annotationMeasureArea.SlopeType = ((Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Pitch : SlopeTypeEnum.Grade);
 				annotationMeasureArea.Caption = true;
 				annotationMeasureArea.ShowLabel = true;
 				switch (pIntent)
