@@ -38,6 +38,7 @@ namespace Mirilix.Redline
         private string[] m_sCommandLine;
         private bool m_bCommandLineEnabled;
         private global::RemoteArguments m_oRemoteArguments;
+        private readonly Timer m_oCommandLineTimer;
 
         #endregion Member Variables
 
@@ -56,6 +57,10 @@ namespace Mirilix.Redline
             m_sCommandLine = pArgs;
             m_oPendingCommandLines = new List<string[]>();
             m_bCommandLineEnabled = false;
+
+            m_oCommandLineTimer = new Timer();
+            m_oCommandLineTimer.Interval = 500;
+            m_oCommandLineTimer.Tick += CommandLineTimer_Tick;
 
             if (IsPrimary)
             {
@@ -90,11 +95,6 @@ namespace Mirilix.Redline
         public static bool IsWebViewWebTabEnabled => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuWebViewWebTab];
 
         public static bool IsWebViewSignInEnabled => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuSignInWebView];
-
-        /// <summary>
-        /// The e-mail of the signed-in user, null while nobody is signed in.
-        /// </summary>
-        public string ActiveUser { get; private set; }
 
         /// <summary>
         /// Where the signed-in user manages the subscription, as the discovery service gives it.
@@ -142,11 +142,11 @@ namespace Mirilix.Redline
                 BeginInvoke(new Action<INamedUserTokenCache>(UpdateActiveUser), pNamedUserTokenCache);
                 return;
             }
-            ActiveUser = pNamedUserTokenCache != null && pNamedUserTokenCache.SignInStatus == NamedUserSignInStatus.SignedIn
+            string lActiveUser = pNamedUserTokenCache != null && pNamedUserTokenCache.SignInStatus == NamedUserSignInStatus.SignedIn
                 ? pNamedUserTokenCache.Email
                 : null;
             string lProduct = UtilitiesFactory.Worker.GetBrand().ProductNameShort;
-            Text = string.IsNullOrEmpty(ActiveUser) ? lProduct : lProduct + " - " + ActiveUser;
+            Text = string.IsNullOrEmpty(lActiveUser) ? lProduct : lProduct + " - " + lActiveUser;
         }
 
         public void SetMirilixSubscriptionURL(string pURL)
@@ -168,7 +168,8 @@ namespace Mirilix.Redline
         /// "/s" makes the rest silent and "/p" prints the files; "/bpxdir:", "/bpxactive:", "/bpximport:", "/btxadd:",
         /// "/btximport:", "/bhxadd:" and "/bhximport:" set the profile folder, activate or import a profile, add or import
         /// a tool set or a hatch set; profile, tool set and hatch set files are imported, and every other argument is a
-        /// file Revu opens or creates.
+        /// file Revu opens or creates. A launch's own command line that prints, imports, adds or sets the profile folder
+        /// closes the window half a second later, unless a later launch's command line comes first.
         /// </summary>
         private void ProcessCommandLine(string[] pArgs, bool pRemote)
         {
@@ -176,6 +177,8 @@ namespace Mirilix.Redline
             {
                 return;
             }
+            bool lAttemptActivation = m_oCommandLineTimer.Enabled;
+            m_oCommandLineTimer.Stop();
             if (WindowState == FormWindowState.Minimized)
             {
                 WindowState = FormWindowState.Normal;
@@ -199,6 +202,7 @@ namespace Mirilix.Redline
                 if (lArg == "/p")
                 {
                     lPrint = true;
+                    lAttemptActivation = true;
                     continue;
                 }
                 try
@@ -211,24 +215,30 @@ namespace Mirilix.Redline
                         {
                             case "/bpxdir":
                                 m_oRevu.SetProfileDirectory(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                             case "/bpxactive":
                                 m_oRevu.ActivateProfile(lValue, lSilent);
                                 break;
                             case "/bpximport":
                                 m_oRevu.ImportProfile(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                             case "/btxadd":
                                 m_oRevu.AddToolSet(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                             case "/btximport":
                                 m_oRevu.ImportToolSet(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                             case "/bhxadd":
                                 m_oRevu.AddHatchSet(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                             case "/bhximport":
                                 m_oRevu.ImportHatchSet(lValue, lSilent);
+                                lAttemptActivation = true;
                                 break;
                         }
                         continue;
@@ -237,12 +247,15 @@ namespace Mirilix.Redline
                     {
                         case ".bpx":
                             m_oRevu.ImportProfile(lArgument, lSilent);
+                            lAttemptActivation = true;
                             break;
                         case ".btx":
                             m_oRevu.ImportToolSet(lArgument, lSilent);
+                            lAttemptActivation = true;
                             break;
                         case ".bhx":
                             m_oRevu.ImportHatchSet(lArgument, lSilent);
+                            lAttemptActivation = true;
                             break;
                         default:
                             lFiles.Add(lArgument);
@@ -259,6 +272,16 @@ namespace Mirilix.Redline
             {
                 m_oRevu.ProcessOpenOrCreateFiles(lFiles.ToArray(), lPrint, null, null, true);
             }
+            if (lAttemptActivation && !pRemote)
+            {
+                m_oCommandLineTimer.Start();
+            }
+        }
+
+        private void CommandLineTimer_Tick(object sender, EventArgs e)
+        {
+            m_oCommandLineTimer.Stop();
+            Close();
         }
 
         /// <summary>

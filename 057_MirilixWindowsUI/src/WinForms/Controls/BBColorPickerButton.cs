@@ -31,8 +31,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         }
 
         /// <summary>
-        /// The palette the picker offers, or null for the full picker; a change of kind makes a new
-        /// picker.
+        /// The palette the picker offers, or null for the full picker; a change makes a new picker.
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -42,7 +41,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             set
             {
                 _colorSource = value;
-                if (_dropDown != null && _dropDown.HasCustomPalette != (value != null))
+                if (_dropDown != null)
                 {
                     FreeDropDown();
                 }

@@ -128,7 +128,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         {
             if (disposing)
             {
-                ColorPicker.ColorChanged -= ColorPicker_ColorChanged;
+                // ColorChanged stays hooked: the eye dropper closes the drop-down, and Show disposes it
+                // on close, before the sampled colour arrives.
                 ColorPicker.CloseRequested -= ColorPicker_CloseRequested;
                 ColorPicker.BeforeEyeDropperGetColor -= ColorPicker_CloseRequested;
                 ColorPicker.ShowAdvancedChangedEvent -= ColorPicker_ShowAdvancedChanged;

@@ -137,14 +137,8 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
         {
             _batchMatchManager.InitBatchMatchManager(CurrentFilesViewModel.DocItems.ToList(), RevisedFilesViewModel.DocItems.ToList(), _selectedMatchType.Value);
 
-            if (!_batchMatchManager.DoMatch(out string errorMsg))
-            {
-                if (!string.IsNullOrEmpty(errorMsg))
-                {
-                    DialogService.ShowAlert(Title, errorMsg, AlertButtons.Ok, AlertIcons.Warning);
-                }
+            if (!_batchMatchManager.ManageProgress())
                 return;
-            }
 
             base.OnOkExecute(arg);
         }

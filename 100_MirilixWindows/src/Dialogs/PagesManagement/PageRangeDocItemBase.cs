@@ -334,12 +334,14 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         {
             string text = pPageRangeText == null ? String.Empty : pPageRangeText.Trim();
 
-            List<Int32> pages = PDFUtil.ParsePageRangestoList(m_oDoc, text);
+            List<Int32> pages = new List<Int32>();
             bool invalid = false;
             foreach (string part in text.Split(','))
             {
-                if (part.Trim().Length > 0 && PDFUtil.ParsePageRangestoList(m_oDoc, part).Count == 0)
+                List<Int32> partPages = PDFUtil.ParsePageRangestoList(m_oDoc, part);
+                if (part.Trim().Length > 0 && partPages.Count == 0)
                     invalid = true;
+                pages.AddRange(partPages);
             }
             _invalidPages = invalid;
 
@@ -362,15 +364,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         public Int32 CurrentPageIndex
         {
-            get
-            {
-                int count = Pages.Count;
-                if (_currentPageIndex >= count)
-                    _currentPageIndex = count - 1;
-                if (_currentPageIndex < 0)
-                    _currentPageIndex = 0;
-                return _currentPageIndex;
-            }
+            get { return ClampCurrentPageIndex(Pages.Count); }
             set
             {
                 int count = Pages.Count;
@@ -385,7 +379,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         public Page CurrentPage
         {
-            get { return PageAt(CurrentPageIndex); }
+            get
+            {
+                List<Int32> pages = Pages;
+                return PageAt(pages, ClampCurrentPageIndex(pages.Count));
+            }
         }
 
         /// <summary>
@@ -395,16 +393,24 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         public Page PreviewPage
         {
-            get { return PageAt(PreviewPageIndex); }
+            get { return PageAt(Pages, PreviewPageIndex); }
         }
 
-        private Page PageAt(Int32 pIndex)
+        private Int32 ClampCurrentPageIndex(Int32 pCount)
         {
-            List<Int32> pages = Pages;
-            if (pIndex < 0 || pIndex >= pages.Count)
+            if (_currentPageIndex >= pCount)
+                _currentPageIndex = pCount - 1;
+            if (_currentPageIndex < 0)
+                _currentPageIndex = 0;
+            return _currentPageIndex;
+        }
+
+        private Page PageAt(List<Int32> pPages, Int32 pIndex)
+        {
+            if (pIndex < 0 || pIndex >= pPages.Count)
                 return null;
 
-            int pageIndex = pages[pIndex];
+            int pageIndex = pPages[pIndex];
             if (pageIndex < 0 || pageIndex >= m_oDoc.DocCatalog.Pages.Count)
                 return null;
 

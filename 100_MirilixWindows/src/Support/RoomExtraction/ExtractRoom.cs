@@ -18,7 +18,6 @@ namespace Mirilix.Windows.Support.RoomExtraction
     /// </summary>
     public class ExtractRoom : AInteraction, IRoomExtractionInteraction
     {
-        private Point _mouseLocation;
         private BBRectangleF _toolRect;
         private BBColor _color;
 
@@ -94,15 +93,13 @@ namespace Mirilix.Windows.Support.RoomExtraction
         /// </summary>
         private void UpdateToolRect(Point pLocation)
         {
-            _mouseLocation = pLocation;
-
             if (RoomExtractor == null || ActiveDocumentCanvas == null)
             {
                 return;
             }
 
             var oldRect = _toolRect;
-            _toolRect = RoomExtractor.GetFloorToolRect(_mouseLocation);
+            _toolRect = RoomExtractor.GetFloorToolRect(pLocation);
             ActiveDocumentCanvas.Invalidate(Rectangle.Ceiling(RectangleF.Union(oldRect.ToGDI(), _toolRect.ToGDI())));
         }
     }

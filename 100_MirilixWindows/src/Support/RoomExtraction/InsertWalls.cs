@@ -131,7 +131,9 @@ namespace Mirilix.Windows.Support.RoomExtraction
 
             var oldRect = _toolRect;
             _toolRect = RoomExtractor.GetWallToolRect(pLocation);
-            ActiveDocumentCanvas.Invalidate(Rectangle.Ceiling(RectangleF.Union(oldRect.ToGDI(), _toolRect.ToGDI())));
+            // While a stroke is drawn, MouseMoveLeft repaints the whole canvas.
+            if (_strokePoints.Count == 0)
+                ActiveDocumentCanvas.Invalidate(Rectangle.Ceiling(RectangleF.Union(oldRect.ToGDI(), _toolRect.ToGDI())));
         }
     }
 }

@@ -182,8 +182,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
         }
 
         /// <summary>
-        /// Joins this row with the next by AND. Ticking it unticks OR; the brackets of the rows
-        /// are then redrawn (not while the dialog loads a saved filter).
+        /// Joins this row with the next by AND. Ticking it unticks OR.
         /// </summary>
         public bool? IsAndChecked
         {
@@ -197,7 +196,6 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
                         _isOrChecked = false;
                     RaisePropertyChanged(nameof(IsAndChecked));
                     RaisePropertyChanged(nameof(IsOrChecked));
-                    UpdateGrouping();
                 }
             }
         }
@@ -217,7 +215,6 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
                         _isAndChecked = false;
                     RaisePropertyChanged(nameof(IsOrChecked));
                     RaisePropertyChanged(nameof(IsAndChecked));
-                    UpdateGrouping();
                 }
             }
         }
@@ -265,12 +262,6 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
                     RaisePropertyChanged(nameof(IsRemoveEnabled));
                 }
             }
-        }
-
-        private void UpdateGrouping()
-        {
-            if (!_parent.Loading && _parent.Items.Contains(this))
-                _parent.UpdateFilterGrouping(this);
         }
 
         /// <summary>

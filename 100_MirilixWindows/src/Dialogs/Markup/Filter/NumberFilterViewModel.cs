@@ -1,32 +1,15 @@
-using System;
-using System.Globalization;
 using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Windows.Dialogs.Markup.Filter
 {
     /// <summary>
-    /// A number value of a column. Without a display text the number is shown in the unit and
-    /// precision given, or as it is, followed by the suffix.
+    /// A number value of a column, shown by its display text.
     /// </summary>
     public class NumberFilterViewModel : FilterViewModel
     {
         public NumberFilterViewModel(object pFilterValue, string pDisplayText, MeasureUnit pUnit, APrecision pPrecision, string pSuffix, bool forceReadOnly)
-            : base(pFilterValue, pDisplayText ?? FormatNumber(pFilterValue, pUnit, pPrecision, pSuffix), forceReadOnly)
+            : base(pFilterValue, pDisplayText, forceReadOnly)
         {
-        }
-
-        private static string FormatNumber(object pValue, MeasureUnit pUnit, APrecision pPrecision, string pSuffix)
-        {
-            if (pValue == null)
-                return null;
-
-            string text;
-            if (pUnit != null && pValue is IConvertible)
-                text = pUnit.Format(Convert.ToSingle(pValue, CultureInfo.CurrentCulture), (pPrecision ?? pUnit.Precision).Precision, false);
-            else
-                text = Convert.ToString(pValue, CultureInfo.CurrentCulture);
-
-            return pSuffix == null ? text : text + pSuffix;
         }
     }
 }
