@@ -65,8 +65,8 @@ namespace Mirilix.Windows.Tabs.Measurement
         }
 
         /// <summary>
-        /// A measurement at a point lies in a viewport when a viewport of the page with a scale
-        /// covers the point.
+        /// A measurement at a point lies in a viewport when the viewport the measure tools take at
+        /// that point (Page.ViewPortAtPoint) has a scale.
         /// </summary>
         private class MeasurementInViewportAtPoint : ICheckMeasurementInViewport
         {
@@ -81,23 +81,7 @@ namespace Mirilix.Windows.Tabs.Measurement
 
             public bool IsMeasurementInViewportOnActivePage()
             {
-                if (_page == null)
-                {
-                    return false;
-                }
-
-                foreach (ViewPort viewport in _page.ViewPorts)
-                {
-                    BBPointF lowerLeft = viewport.LowerLeftCorner;
-                    BBPointF upperRight = viewport.UpperRightCorner;
-                    if (viewport.Measure != null &&
-                        _point.X >= System.Math.Min(lowerLeft.X, upperRight.X) && _point.X <= System.Math.Max(lowerLeft.X, upperRight.X) &&
-                        _point.Y >= System.Math.Min(lowerLeft.Y, upperRight.Y) && _point.Y <= System.Math.Max(lowerLeft.Y, upperRight.Y))
-                    {
-                        return true;
-                    }
-                }
-                return false;
+                return _page?.ViewPortAtPoint(_point)?.Measure != null;
             }
         }
     }
