@@ -1878,7 +1878,7 @@ namespace Mirilix.Windows.Dialogs
         {
             bool bResult = false;
 
-            DockTabPageSet oDockTabPSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+            DockTabPageSet oDockTabPSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
             if (oDockTabPSet != null && oDockTabPSet.PageSetBEXFile != null)
             {
                 bResult = oDockTabPSet.PageSetBEXFile.ContainsDocument(pDocument);

@@ -425,9 +425,9 @@ namespace Mirilix.Windows.Dock
                     dockTab.AttachHeader(tabHeader);
                 }
 
-                if (Redline.Core.DockTabLookup != null)
+                if (Redline.Core.DockTabs != null)
                 {
-                    Redline.Core.DockTabLookup.DoDockTabLoaded(dockTab);
+                    Redline.Core.DockTabs.DoDockTabLoaded(dockTab);
                 }
 
                 dockTab.OnOpen += m_oDockTab_OnOpen;

@@ -45,7 +45,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
         /// refresher, active data and message manager at once.
         /// </summary>
         public DynamicPropertiesToolbarControlFactory(Revu pRevu)
-            : this(pRevu.FeatureManager, pRevu, pRevu.EditTextManager, pRevu, pRevu.RevuContextModel, pRevu, pRevu.DMSManager, pRevu.DockTabLookup, pRevu.DefaultsManager, pRevu.ShowDocumentProperties, pRevu.ParentWindow)
+            : this(pRevu.FeatureManager, pRevu, pRevu.EditTextManager, pRevu, pRevu.RevuContextModel, pRevu, pRevu.DMSManager, pRevu.DockTabs, pRevu.DefaultsManager, pRevu.ShowDocumentProperties, pRevu.ParentWindow)
         {
         }
 

@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Support
             pCanDelete = false;
             if (Revu.Application.GetFocusedControl() is ThumbnailTableView)
             {
-                DockTabThumbnails thumbnailsDockTab = Redline.Core.DockTabLookup["Thumbnails"] as DockTabThumbnails;
+                DockTabThumbnails thumbnailsDockTab = Redline.Core.DockTabs["Thumbnails"] as DockTabThumbnails;
                 if (thumbnailsDockTab != null)
                 {
                     thumbnailsDockTab.CanCopyItem(out pCanCopy, out pCanCut, out pCanDelete);
@@ -824,7 +824,7 @@ namespace Mirilix.Windows.Support
             {
                 if (Revu.Application.GetFocusedControl() is ThumbnailTableView)
                 {
-                    DockTabThumbnails thumbnailsDockTab = Redline.Core.DockTabLookup["Thumbnails"] as DockTabThumbnails;
+                    DockTabThumbnails thumbnailsDockTab = Redline.Core.DockTabs["Thumbnails"] as DockTabThumbnails;
                     if (thumbnailsDockTab != null)
                     {
                         if (pAdd) return thumbnailsDockTab.PastePages();

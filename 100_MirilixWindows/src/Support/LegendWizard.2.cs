@@ -47,7 +47,7 @@ public class LegendWizard
             AnnotationManager.NofityAutomaticLegendRebuildOnLoad += ShowLegendRebuildAlertDialog;
 
             // listen for toolchest tools being added or removed.
-            var toolChestTab = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            var toolChestTab = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
             // Recents views are skipped, so using a tool never changes a legend.
             foreach (var tcv in toolChestTab.ToolChestViews)
             {
@@ -124,7 +124,7 @@ public class LegendWizard
     private readonly IAnalytics _analytics;
     private readonly InputManager _inputManager;
 
-    private DockTabMarkup DockTabMarkup => Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+    private DockTabMarkup DockTabMarkup => Redline.Core.DockTabs["Markups"] as DockTabMarkup;
 
     #region Toolset methods
 
@@ -247,7 +247,7 @@ public class LegendWizard
     public bool AllowAsLegendKey(MarkupLegend legend, LegendKey potentialKey)
     {
         // With no Tool Chest tab there are no toolsets, so no key can be allowed.
-        if (!(Redline.Core.DockTabLookup["Tool Chest"] is DockTabToolChest toolChest))
+        if (!(Redline.Core.DockTabs["Tool Chest"] is DockTabToolChest toolChest))
         {
             return false;
         }
@@ -873,7 +873,7 @@ public class LegendWizard
         {
             // This assumes the Tool Chest tab exists; the cast result is used directly. A bound
             // name with no matching toolset is skipped.
-            var toolset = (Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).ToolChestViews.FirstOrDefault(tcv => tcv.Title == toolsetName);
+            var toolset = (Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).ToolChestViews.FirstOrDefault(tcv => tcv.Title == toolsetName);
 
             if (toolset != null)
             {
@@ -903,7 +903,7 @@ public class LegendWizard
             return modifiedLegends;
         }
 
-        var toolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+        var toolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
         foreach (var toolsetName in legend.BoundToolsetNames)
         {
             var toolset = toolChest.FindToolChestView(toolsetName);

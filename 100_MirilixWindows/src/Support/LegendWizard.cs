@@ -98,7 +98,7 @@ namespace Mirilix.Windows.Support
         }
         else
         {
-          var toolchest = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+          var toolchest = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
           foreach (var toolchestView in toolchest.ToolChestViews)
           {
             if (!toolchestView.IsRecents)
@@ -134,7 +134,7 @@ namespace Mirilix.Windows.Support
     /// Looked up on each access. It is null when no Markups tab is registered, and callers check
     /// for that.
     /// </summary>
-    private DockTabMarkup DockTabMarkup => Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+    private DockTabMarkup DockTabMarkup => Redline.Core.DockTabs["Markups"] as DockTabMarkup;
 
     private void CreateLegendItemsForNewToolChestItem(ToolChestItem toolChestItem)
     {
@@ -332,7 +332,7 @@ namespace Mirilix.Windows.Support
       }
       else
       {
-        DockTabToolChest tc = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+        DockTabToolChest tc = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
         if (tc == null)
           return false;
 
@@ -893,7 +893,7 @@ namespace Mirilix.Windows.Support
         }
         else
         {
-          DockTabToolChest tc = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+          DockTabToolChest tc = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
           var toolsetView = tc.ToolChestViews.FirstOrDefault(tcv => tcv.Title == toolsetName);
           if (toolsetView != null)
           {
@@ -947,7 +947,7 @@ namespace Mirilix.Windows.Support
       }
       else
       {
-        DockTabToolChest tc = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+        DockTabToolChest tc = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
         foreach (var title in legend.BoundToolsetNames)
         {
           var toolset = tc.FindToolChestView(title);

@@ -226,7 +226,7 @@ namespace Mirilix.Windows.Support
 				studioVM.IsStudioOrgAdminEnabled = StudioAccess == StudioAccessType.Enabled;
 			}
 
-			var studioTab = Redline.Core.DockTabLookup.FirstOrDefault(x => x.Key == "Studio");
+			var studioTab = Redline.Core.DockTabs.FirstOrDefault(x => x.Key == "Studio");
 			if (studioTab != null)
 			{
 				var studioFeature = Redline.Core.FeatureManager[studioTab.FeatureKey];
@@ -254,7 +254,7 @@ namespace Mirilix.Windows.Support
 
 		private void ProfileManager_ActiveProfileChanged(object sender, EventArgs e)
 		{
-			var studioTab = Redline.Core.DockTabLookup.FirstOrDefault(x => x.Key == "Studio");
+			var studioTab = Redline.Core.DockTabs.FirstOrDefault(x => x.Key == "Studio");
 			if ((studioTab != null) && (StudioAccess == StudioAccessType.OrgDisabled))
 			{
 				studioTab.GetDockTab()?.HideTab();

@@ -3376,7 +3376,7 @@ namespace Mirilix.Windows.Tabs
                         Redline.Core.RefreshDisplay();
                         // The markups panel shows layer names too, and it is repainted so it
                         // reflects the rename.
-                        DockTabMarkup markup = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+                        DockTabMarkup markup = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
                         if (markup != null)
                         {
                             markup.TLView.Invalidate();

@@ -509,7 +509,7 @@ namespace Mirilix.Windows.Tabs
         {
             if (TLView.SelectedNodes != null && TLView.SelectedNodes.Any())
             {
-                DockTabSpacesOld dto = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+                DockTabSpacesOld dto = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
                 if(dto != null && HasSelectedSpaces(dto))
                 {
                     ClearSelectedSpaces(dto);

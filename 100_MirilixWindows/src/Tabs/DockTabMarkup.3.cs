@@ -758,7 +758,7 @@ namespace Mirilix.Windows.Tabs
                             Annotation pAnnot = Redline.Core.ActiveDocumentContext.ActiveAnnotation;
                             if (pAnnot == null || pAnnot.ReadOnly || pAnnot.Locked)
                                 return;
-                            DockTabLayers layer = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+                            DockTabLayers layer = Redline.Core.DockTabs["Layers"] as DockTabLayers;
                             if (layer != null)
                             {
                                 Layers.LayersDropDown dd = layer.BuildContextMenuDropDown(24);

@@ -219,7 +219,7 @@ namespace Mirilix.Windows.Tabs
 						if (ann1 == null || ann1.ReadOnly || ann1.Locked)
 							return;
 
-						if (!(DockTabLookup["Layers"] is DockTabLayers layerTab))
+						if (!(DockTabs["Layers"] is DockTabLayers layerTab))
 							break;
 
 						var dropDown = layerTab.BuildContextMenuDropDown(24);

@@ -868,7 +868,7 @@ namespace Mirilix.Windows.Tabs
 										manualStitchCount++;
 										AlignSnapshots(snapshot1, snapshot2, current);
 										await dpvm.Hide();
-										DockTabStitching dockTabStitching = Redline.Core.DockTabLookup["Stitching"] as DockTabStitching;
+										DockTabStitching dockTabStitching = Redline.Core.DockTabs["Stitching"] as DockTabStitching;
 										dockTabStitching.ManualStitchingLine = snapshot2.Matchlines[current2.Subject];
 										_manualMatchline1 = current;
 										_manuallyPlacingSnapshot1 = snapshot1;

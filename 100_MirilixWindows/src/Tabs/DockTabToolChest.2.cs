@@ -800,7 +800,7 @@ namespace Mirilix.Windows.Tabs
 
         private void NorraReltripButtonProperties_Click(object sender, EventArgs e)
         {
-            DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+            DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
             if (d != null)
             {
                 d.ShowTab();

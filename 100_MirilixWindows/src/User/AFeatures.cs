@@ -279,7 +279,7 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(MarkupHide, CoreLoc.Translated.StrHideMarkups, "HideMarkups",
                 delegate(System.Object sender, System.EventArgs e)
                 {
-                    var tab = this.Revu.DockTabLookup["Markups"] as DockTabMarkup;
+                    var tab = this.Revu.DockTabs["Markups"] as DockTabMarkup;
                     if (tab != null)
                         tab.ToggleMarkups();
                 });
@@ -303,19 +303,19 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(PageSetAddFiles, CoreLoc.Translated.StrPageSetAddFiles, "SetsAddFiles", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetAddFiles();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetAddFiles();
                 });
 
             this.FeatureManager.Register(PageSetRemoveFiles, CoreLoc.Translated.StrPageSetRemoveFiles, String.Empty, false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetRemoveFiles();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetRemoveFiles();
                 });
 
             this.FeatureManager.Register(PageSetClose, CoreLoc.Translated.StrPageSetClose, "SetsClose",
                 delegate(System.Object sender, System.EventArgs e)
                 {
-                    var dockTab = this.Revu.DockTabLookup["Sets"] as DockTabPageSet;
+                    var dockTab = this.Revu.DockTabs["Sets"] as DockTabPageSet;
                     if (dockTab != null)
                         dockTab.PageSetClose(false);
                 });
@@ -323,19 +323,19 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(PageSetModify, CoreLoc.Translated.StrModifySet, "SetsModifySingular", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetEdit();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetEdit();
                 });
 
             this.FeatureManager.Register(PageSetNew, CoreLoc.Translated.StrNewSet, "SetsNew", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetNew();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetNew();
                 });
 
             this.FeatureManager.Register(PageSetOpen, CoreLoc.Translated.StrPageSetOpen, "SetsOpen",
                 delegate(System.Object sender, System.EventArgs e)
                 {
-                    var dockTab = this.Revu.DockTabLookup["Sets"] as DockTabPageSet;
+                    var dockTab = this.Revu.DockTabs["Sets"] as DockTabPageSet;
                     if (dockTab != null)
                         dockTab.PageSetOpen();
                 });
@@ -343,7 +343,7 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(PageSetPrint, CoreLoc.Translated.StrPageSetPrint, "SetsPrint",
                 delegate(System.Object sender, System.EventArgs e)
                 {
-                    var dockTab = this.Revu.DockTabLookup["Sets"] as DockTabPageSet;
+                    var dockTab = this.Revu.DockTabs["Sets"] as DockTabPageSet;
                     if (dockTab != null)
                         dockTab.PageSetPrint();
                 });
@@ -351,19 +351,19 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(PageSetSave, CoreLoc.Translated.StrPageSetSave, "SetsSave", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetSave();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetSave();
                 });
 
             this.FeatureManager.Register(PageSetSaveAs, CoreLoc.Translated.StrPageSetSaveAs, "SetsSaveAs", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetSaveAs();
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetSaveAs();
                 });
 
             this.FeatureManager.Register(PageSetTogglePageThumbnails, CoreLoc.Translated.StrSetsToggleThumbnails, "SetsToggleView",
                 delegate(System.Object sender, System.EventArgs e)
                 {
-                    var dockTab = this.Revu.DockTabLookup["Sets"] as DockTabPageSet;
+                    var dockTab = this.Revu.DockTabs["Sets"] as DockTabPageSet;
                     if (dockTab != null)
                         dockTab.PageSetToggleThumbnails();
                 });
@@ -371,7 +371,7 @@ namespace Mirilix.Windows.User
             this.FeatureManager.Register(PageSetEditTags, CoreLoc.Translated.StrSetsEditTags, "EditTags", false,
                 delegate(object s, EventArgs e)
                 {
-                    (this.Revu.DockTabLookup["Sets"] as DockTabPageSet)?.PageSetEditTags(null, null, null);
+                    (this.Revu.DockTabs["Sets"] as DockTabPageSet)?.PageSetEditTags(null, null, null);
                 });
 
             #endregion
@@ -841,7 +841,7 @@ namespace Mirilix.Windows.User
             #region Space
 
             this.FeatureManager.Register(SpaceHighlight, CoreLoc.Translated.StrFeatureHighlightSpaces, "SpacesHighlight",
-                (sender, args) => (this.Revu.DockTabLookup["Spaces"] as DockTabSpacesOld)?.ToggleHighlight());
+                (sender, args) => (this.Revu.DockTabs["Spaces"] as DockTabSpacesOld)?.ToggleHighlight());
 
             #endregion
         }
@@ -991,7 +991,7 @@ namespace Mirilix.Windows.User
             bool aNextAllowed = aCurrentPage < (aDocPageCount - 1);
             bool aFirstPageAllowed = aPreviousAllowed;
             bool aLastPageAllowed = aNextAllowed;
-            DockTabPageSet aPageSetDock = this.Revu.DockTabLookup["Sets"] as DockTabPageSet;
+            DockTabPageSet aPageSetDock = this.Revu.DockTabs["Sets"] as DockTabPageSet;
             // Inside a page set, Next and Previous follow the visible items of the set instead of
             // page indexes.
             if (aDocCtx != null && aPageSetDock != null && aPageSetDock.IsInPageSet(aDocCtx.Document))

@@ -195,10 +195,10 @@ namespace Mirilix.Windows.User
 			bool hasSearchResults = false;
 			// The search tab is queried only once loaded; checking IsLoaded first avoids creating
 			// the tab just to read its results.
-			if (this.Revu.DockTabLookup.IsLoaded(Search))
+			if (this.Revu.DockTabs.IsLoaded(Search))
 			{
 				DockTabSearch2 pDockTabSearch =
-					this.Revu.DockTabLookup[Search] as DockTabSearch2;
+					this.Revu.DockTabs[Search] as DockTabSearch2;
 				hasSearchResults = pDockTabSearch.HasResults;
 			}
 
@@ -472,7 +472,7 @@ namespace Mirilix.Windows.User
 					List<int> selectedPages = null;
 
 					DockTabThumbnails tabThumbnails =
-						this.Revu.DockTabLookup["Thumbnails"]
+						this.Revu.DockTabs["Thumbnails"]
 						as DockTabThumbnails;
 
 					// Thumbnail selection takes priority; when the panel is missing or returns no
@@ -513,7 +513,7 @@ namespace Mirilix.Windows.User
 
 			BBPointF pPoint = this.GetPDFPoint(sender);
 
-			var DockTabFlags = Redline.Core.DockTabLookup["Flags"] as DockTabFlags;
+			var DockTabFlags = Redline.Core.DockTabs["Flags"] as DockTabFlags;
 			if (DockTabFlags != null && DockTabFlags.IsActive() == false)
 			{
 				DockTabFlags.ShowTab();

@@ -547,9 +547,9 @@ namespace Mirilix.Windows.User
             fm[MarkupFlatten].CanEnable = groupEnable && flags.CanEdit && !has3D && canFlatten && docNotMipDoc;
 
             DockTabToolChest tool_chest_tab = null;
-            if (this.Revu.DockTabLookup.IsLoaded("Tool Chest"))
+            if (this.Revu.DockTabs.IsLoaded("Tool Chest"))
             {
-                tool_chest_tab = this.Revu.DockTabLookup["Tool Chest"] as DockTabToolChest;
+                tool_chest_tab = this.Revu.DockTabs["Tool Chest"] as DockTabToolChest;
             }
 
             // Format painter is available when a Tool Chest item is selected, or when one
@@ -568,9 +568,9 @@ namespace Mirilix.Windows.User
             fm[MarkupUngroup].Visible = selectedCnt > 1 && onlyGroup && !hasCount;
 
             DockTabMarkup markup_tab = null;
-            if (this.Revu.DockTabLookup.IsLoaded("Markups"))
+            if (this.Revu.DockTabs.IsLoaded("Markups"))
             {
-                markup_tab = this.Revu.DockTabLookup["Markups"] as DockTabMarkup;
+                markup_tab = this.Revu.DockTabs["Markups"] as DockTabMarkup;
             }
 
             bool removeGroup = false;
@@ -890,9 +890,9 @@ namespace Mirilix.Windows.User
             DigitalSignature signature = null;
 
             DockTabSignatures sigManTab = null;
-            if (this.Revu.DockTabLookup.IsLoaded("Signatures"))
+            if (this.Revu.DockTabs.IsLoaded("Signatures"))
             {
-                sigManTab = this.Revu.DockTabLookup["Signatures"] as DockTabSignatures;
+                sigManTab = this.Revu.DockTabs["Signatures"] as DockTabSignatures;
             }
 
             // When the certificate view in the Signatures panel has focus, the document's DocMDP

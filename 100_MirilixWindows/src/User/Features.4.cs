@@ -39,7 +39,7 @@ namespace Mirilix.Windows.User
             if (dc is null)
                 return;
 
-            var dtm = Revu.DockTabLookup["Markups"] as Tabs.DockTabMarkup;
+            var dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
 
             //This is the right click actions being performed from the Markups window.
             if (dtm.TLView.SelectedNodes.Count > 0)
@@ -195,7 +195,7 @@ namespace Mirilix.Windows.User
             if (dc is null)
                 return;
 
-            var dtm = Revu.DockTabLookup["Markups"] as Tabs.DockTabMarkup;
+            var dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
 
             //This is the right click actions being performed from the Markups window.
             if (dtm.TLView.SelectedNodes.Count > 0)
@@ -705,7 +705,7 @@ namespace Mirilix.Windows.User
             List<Annotation> actAnnots = dc.ActiveAnnotations;
             if (actAnnots.Count == 0) return;
 
-            Tabs.DockTabMarkup dtm = Revu.DockTabLookup["Markups"] as Tabs.DockTabMarkup;
+            Tabs.DockTabMarkup dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
             try
             {
                 List<Annotation> groupedCounts = new List<Annotation>();
@@ -809,7 +809,7 @@ namespace Mirilix.Windows.User
 
             if (item is not null)
             {
-                (Revu.DockTabLookup["Tool Chest"] as Tabs.DockTabToolChest).SequenceResume(item, markup);
+                (Revu.DockTabs["Tool Chest"] as Tabs.DockTabToolChest).SequenceResume(item, markup);
             }
         }
 

@@ -48,7 +48,7 @@ namespace Mirilix.Windows.User
 
       FeatureManager.Register(MeasureTool, CoreLoc.Translated.StrFeatureMeasureTool, "Measure", false, delegate
       {
-        DockTab tab = this.Revu.DockTabLookup["Measurements"];
+        DockTab tab = this.Revu.DockTabs["Measurements"];
 
             // This reopens whichever measurement tool was used last, including one reached through
             // Shift+M. The tab is shown after the interaction is set.

@@ -142,7 +142,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(AppClosedFilesOpen, HelpResources.StrFeatureAppClosedFilesOpen, delegate
 			{
-				(Revu.DockTabLookup["File Manager"] as DockTabFileManager)?.ApplicationCloseOpenFiles();
+				(Revu.DockTabs["File Manager"] as DockTabFileManager)?.ApplicationCloseOpenFiles();
 			}, Keys.O | Keys.Control | Keys.Alt);
 
 			FeatureManager.Register(ContactTechnicalSupport, HelpResources.StrFeatureContactTechnicalSupport, delegate
@@ -536,7 +536,7 @@ namespace Mirilix.Windows.User
 				// Search feeds the search panel with the selection, cut to MaxSearchStringLength.
 				// Otherwise it uses the hot word. Nothing is searched when both are empty, but the
 				// panel is still shown and focused.
-				var obj = Revu.DockTabLookup[Search];
+				var obj = Revu.DockTabs[Search];
 				if (obj is DockTabSearch2 tabSearch)
 				{
 					tabSearch.ShowTab();
@@ -574,7 +574,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(PageSetSearch, HelpResources.StrPageSetSearch, "SetsSearch", delegate
 			{
-				var obj = Revu.DockTabLookup["Sets"];
+				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
 					dockTabPageSet.PageSetSearch();
@@ -583,7 +583,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(PageSetArchiveCombine, HelpResources.StrPageSetArchiveCombine, null, delegate
 			{
-				var obj = Revu.DockTabLookup["Sets"];
+				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
 					dockTabPageSet.PageSetArchiveCombine();
@@ -592,7 +592,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(PageSetArchivePackage, HelpResources.StrNewPackage, null, delegate
 			{
-				var obj = Revu.DockTabLookup["Sets"];
+				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
 					dockTabPageSet.PageSetArchivePackage();
@@ -601,7 +601,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(PageSetCreateDrawingLog, HelpResources.StrExportDrawingLog, null, delegate
 			{
-				var obj = Revu.DockTabLookup["Sets"];
+				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
 					dockTabPageSet.PageSetCreateDrawingLog();
@@ -639,7 +639,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(ShowMarkupsTab, HelpResources.StrFeatureShowMarkupsTab, "MarkupsList", delegate
 			{
-				var obj = Revu.DockTabLookup["Markups"];
+				var obj = Revu.DockTabs["Markups"];
 				if (obj != null)
 				{
 					obj.ShowTab();
@@ -648,7 +648,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(ShowPropertiesTab, HelpResources.StrEditFieldProperties, "Settings", delegate
 			{
-				var obj = Revu.DockTabLookup["Properties"];
+				var obj = Revu.DockTabs["Properties"];
 				if (obj != null)
 				{
 					obj.ShowTab();
@@ -658,7 +658,7 @@ namespace Mirilix.Windows.User
 			FeatureManager.Register(ShowBFXTab, HelpResources.StrFeatureRemoteFilesBFX, "BFX",
 				delegate
 				{
-					(Revu.DockTabLookup["File Manager"] as DockTabFileManager)?.ShowTabBFX();
+					(Revu.DockTabs["File Manager"] as DockTabFileManager)?.ShowTabBFX();
 				}, Keys.K | Keys.Alt);
 
 			FeatureManager.Register(SpellCheck, HelpResources.StrFeatureCheckSpellingInMarkups, "Spelling", false,

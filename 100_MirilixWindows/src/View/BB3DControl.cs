@@ -843,7 +843,7 @@ namespace Mirilix.Windows.View
         #region Context Menus, Tooltips & Hover
         public void ShowContextMenu(System.Drawing.Point pPoint, SceneNode pPart, BBVector3 pIntersection)
         {
-            (Redline.Core.DockTabLookup["3D Model tree"] as DockTabModelTable).ShowBB3DControlContextMenu(this, pPoint, pPart, pIntersection);
+            (Redline.Core.DockTabs["3D Model tree"] as DockTabModelTable).ShowBB3DControlContextMenu(this, pPoint, pPart, pIntersection);
         }
 
         /// <summary>
@@ -915,7 +915,7 @@ namespace Mirilix.Windows.View
             if (ContextMenuStrip != null)
                 ContextMenuStrip.Close();
 
-            var tab = Redline.Core.DockTabLookup["3D Model tree"] as DockTabModelTable;
+            var tab = Redline.Core.DockTabs["3D Model tree"] as DockTabModelTable;
 
             if (tab != null)
                 tab.CloseBB3DControlContextMenu();
@@ -1250,7 +1250,7 @@ namespace Mirilix.Windows.View
             {
                 if (_sceneDataContext.Apply3DPosition(p3DPosition, pAnimate))
                 {
-                    var tab = Redline.Core.DockTabLookup["3D Model tree"] as DockTabModelTable;
+                    var tab = Redline.Core.DockTabs["3D Model tree"] as DockTabModelTable;
                     tab.RefreshDisplay();
                 }
             }
@@ -2469,7 +2469,7 @@ namespace Mirilix.Windows.View
 
         private void ShowSelectedModelNode(SceneNode pPart, IEnumerable<SceneNode> pSelectedParts)
         {
-            DockTabModelTable dockTab = Redline.Core.DockTabLookup["3D Model tree"] as DockTabModelTable;
+            DockTabModelTable dockTab = Redline.Core.DockTabs["3D Model tree"] as DockTabModelTable;
 
             if (dockTab != null)
                 dockTab.ShowSelectedModelNode(pPart, pSelectedParts);

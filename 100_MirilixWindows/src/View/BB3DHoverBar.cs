@@ -607,7 +607,7 @@ namespace Mirilix.Windows.View
             // The Options drop-down, with the markup indicator and hide-toolbar entries, is added
             // only when the model tree dock tab exists. Without it the strip ends at the transform
             // button.
-            if (Redline.Core.DockTabLookup["3D Model tree"] != null)
+            if (Redline.Core.DockTabs["3D Model tree"] != null)
             {
                 var toolStripOptions = new List<ToolStripItem>();
                 toolStripOptions.Add(m_oToolStripMenuItemMarkupIndicator);

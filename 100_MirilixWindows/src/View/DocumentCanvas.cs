@@ -182,7 +182,7 @@ namespace Mirilix.Windows.View
                 filterInfo = null;
                 _documentContext = value;
 
-                DockTabMarkup dockBinding = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+                DockTabMarkup dockBinding = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
                 filterInfo = dockBinding.GetMarkupFilterInfo(this.DocumentContext);
 
                 if (filterInfo != null)
@@ -1328,7 +1328,7 @@ namespace Mirilix.Windows.View
                 // again after a rebuild, because rebuilt annotations do not keep that flag.
                 foreach (var annotation in document.Annotations.GetWithRemote())
                 {
-                    DockTabMarkup dockBinding = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+                    DockTabMarkup dockBinding = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
                     filterInfo = dockBinding.GetMarkupFilterInfo(this.DocumentContext);
 
                     if (filterInfo.IsNameIDHidden(annotation.NameID))
@@ -3419,7 +3419,7 @@ namespace Mirilix.Windows.View
             // included.
             int hiddenAnnotCount = p.Annotations.AnnotationsWithRemote.Count(a => !(a is AnnotationWidget) && a.TempHidden);
 
-            DockTabMarkup dockBinding = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+            DockTabMarkup dockBinding = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
             if (dockBinding == null)
                 return;
 

@@ -1796,7 +1796,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                                 if (dmsDocument != null && string.Compare(Path.GetExtension(dmsDocument.LocalFileName), ".bex", StringComparison.OrdinalIgnoreCase) == 0)
                                 {
                                     // Of possible .bex file in PW, lets open it as Set.
-                                    DockTabPageSet dtp_set = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                                    DockTabPageSet dtp_set = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
                                     if (dtp_set != null)
                                     {

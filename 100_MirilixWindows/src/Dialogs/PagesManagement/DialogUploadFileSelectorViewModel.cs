@@ -142,12 +142,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 		private bool CanAddOpenSet()
 		{
 			// Requires the Sets tab to be loaded, since the set is read from that tab.
-			if(Redline.Core == null || Redline.Core.DockTabLookup == null || !Redline.Core.DockTabLookup.IsLoaded("Sets"))
+			if(Redline.Core == null || Redline.Core.DockTabs == null || !Redline.Core.DockTabs.IsLoaded("Sets"))
 			{
 				return false;
 			}
 
-			var setTab = Redline.Core.DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+			var setTab = Redline.Core.DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
 			if(setTab?.PageSetBEXFile?.DocumentCount > 0)
 			{
 				// Check for non-existant files and returned true on the first one (if any)

@@ -425,7 +425,7 @@ namespace Mirilix.Windows.Support.Annotations
 
 			if (refreshFlags)
 			{
-				DockTabFlags flags = Redline.Core.DockTabLookup["Flags"] as DockTabFlags;
+				DockTabFlags flags = Redline.Core.DockTabs["Flags"] as DockTabFlags;
 				flags?.FlagsView.Update();
 			}
 		}
@@ -505,7 +505,7 @@ namespace Mirilix.Windows.Support.Annotations
 		/// <param name="pAnnotation"></param>
 		private void UpdateFlags(Annotation pAnnotation)
 		{
-			DockTabFlags flags = Redline.Core.DockTabLookup["Flags"] as DockTabFlags;
+			DockTabFlags flags = Redline.Core.DockTabs["Flags"] as DockTabFlags;
 			if (flags != null)
 			{
 				AnnotationFreeText anno = pAnnotation as AnnotationFreeText;

@@ -866,7 +866,7 @@ namespace Mirilix.Windows.Support.Annotations
         /// </summary>
         public void RefreshAnnotationPropertyPanel()
         {
-            DockTabProperties pDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+            DockTabProperties pDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
             if (pDockTabProperties != null)
             {
                 AnnotationPropertyPanel pAnnotationPropertyPanel = pDockTabProperties.ActiveAnnotationPropertyPanel;

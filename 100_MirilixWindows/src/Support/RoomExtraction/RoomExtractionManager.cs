@@ -296,7 +296,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
         {
             get
             {
-                if (_redline.DockTabLookup["Markups"] is DockTabMarkup markupsDockTab)
+                if (_redline.DockTabs["Markups"] is DockTabMarkup markupsDockTab)
                 {
                     return markupsDockTab.HasHiddenAllMarkups;
                 }

@@ -35,9 +35,9 @@ namespace Mirilix.Windows.Support.Search
 
 			// Membership in the loaded page set is checked only when the caller did not already
 			// flag it.
-			if (!pIsInSet && Redline.Core.DockTabLookup.IsLoaded("Sets"))
+			if (!pIsInSet && Redline.Core.DockTabs.IsLoaded("Sets"))
 			{
-				var pageSetBEX = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+				var pageSetBEX = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 				if (pageSetBEX != null)
 				{
 					m_bIsInSet = pageSetBEX.ContainsDocument(pDocument);

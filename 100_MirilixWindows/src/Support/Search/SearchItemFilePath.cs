@@ -93,9 +93,9 @@ namespace Mirilix.Windows.Support.Search
 				}
 				else
 				{
-					if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+					if (Redline.Core.DockTabs.IsLoaded("Sets"))
 					{
-						var pageSetBEX = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+						var pageSetBEX = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
 						if (pageSetBEX != null)
 						{
 							m_bIsInSet = pageSetBEX.ContainsDocument(m_oDocument);

@@ -393,7 +393,7 @@ namespace Mirilix.Windows.Support.Text
                     // placed at the copy's rectangle.
                     Redline.Core.GetInvoker().Invoke(new Action(() =>
                     {
-                        var markupTab = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+                        var markupTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
                         copiedPage.Annotations.Load(false, true);
                         foreach (var ann in copiedPage.Annotations)
                         {

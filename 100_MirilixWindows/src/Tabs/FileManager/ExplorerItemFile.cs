@@ -436,7 +436,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             }
             // The File Manager tab is repainted so the pin icon reflects any pin change made from
             // the menu.
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
         }
 
         void ButtonOnPinFolder(object sender, EventArgs e)

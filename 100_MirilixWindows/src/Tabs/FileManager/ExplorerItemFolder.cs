@@ -282,7 +282,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             // Clearing the menu lets Draw hide the hover buttons again after the panel is
             // refreshed.
             m_oContextMenu = null;
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
         }
 
         public override void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)

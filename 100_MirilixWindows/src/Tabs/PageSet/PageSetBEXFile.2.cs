@@ -739,7 +739,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                 m_oLastRebuildPageSetListTime = DateTime.UtcNow;
         }
 
-        private DockTabPageSet DockTab => Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+        private DockTabPageSet DockTab => Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
         internal void DoTagging(List<PageSetItem> items = null)
         {

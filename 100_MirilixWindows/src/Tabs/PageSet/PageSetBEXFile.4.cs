@@ -816,7 +816,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                     {
                         // Open-in-place is turned off while the item is activated, then turned
                         // back on, so activation stays in the set tab.
-                        DockTabPageSet? tabSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                        DockTabPageSet? tabSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                         if (tabSet != null)
                         {
                             tabSet.DisableOpenInPlace = true;
@@ -942,7 +942,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                 // from opening.
                 try
                 {
-                    DockTabPageSet? tabSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                    DockTabPageSet? tabSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                     if (tabSet != null && !tabSet.IsShown)
                     {
                         tabSet.ShowTab(DockSideEnu.Left, true);

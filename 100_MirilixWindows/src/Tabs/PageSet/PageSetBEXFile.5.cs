@@ -231,7 +231,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                     m_bVersionError = true;
                 }
 
-                var pageSetDock = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                var pageSetDock = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
                 // In the future.. we may have to check to see if the set file
                 // was created in a previous version. If so, we may need to show

@@ -497,7 +497,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                                         if (Redline.Core.ActiveDocumentContext != null)
                                                         {
                                                             DockTabMarkup dockTab =
-                                                                Redline.Core.DockTabLookup["Markups"]
+                                                                Redline.Core.DockTabs["Markups"]
                                                             as DockTabMarkup;
                                                             if (dockTab != null)
                                                             {
@@ -806,7 +806,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
             // The page set tab's own document is checked before the open documents and wins on a
             // match.
-            var pageSetTab = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+            var pageSetTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
             if (pageSetTab != null)
             {
                 var pageSetDocument = pageSetTab.PageSetDMSDocument as DMSStudioProjectDocument;
@@ -882,7 +882,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 return false;
 
             dmsDocument.RefreshCheckOutState();
-            Redline.Core.GetInvoker().BeginInvoke(new Action(Redline.Core.DockTabLookup["File Manager"].Refresh));
+            Redline.Core.GetInvoker().BeginInvoke(new Action(Redline.Core.DockTabs["File Manager"].Refresh));
             return true;
         }
 

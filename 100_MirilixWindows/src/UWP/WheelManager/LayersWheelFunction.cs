@@ -23,13 +23,13 @@ namespace Mirilix.Windows.UWP.WheelManager
         {
             // Relies on the lookup holding a DockTabLayers under "Layers"; otherwise the cast
             // gives null and the call throws.
-            DockTabLayers layersTab = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+            DockTabLayers layersTab = Redline.Core.DockTabs["Layers"] as DockTabLayers;
             layersTab.WheelPress();
         }
 
         public override void RotationChanged(RadialController sender, RadialControllerRotationChangedEventArgs args)
         {
-            DockTabLayers layersTab = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+            DockTabLayers layersTab = Redline.Core.DockTabs["Layers"] as DockTabLayers;
             // A zero delta counts as counterclockwise and selects the previous layer.
             if (args.RotationDeltaInDegrees > 0)
             {

@@ -14,11 +14,11 @@ namespace Mirilix.Windows.UWP.WheelManager
             // the flag again and drives the matching chest.
             if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.RevuUnifiedToolChest])
             {
-                _activeTab = Redline.Core.DockTabLookup["Tool Chest"];
+                _activeTab = Redline.Core.DockTabs["Tool Chest"];
             }
             else
             {
-                _activeTab = Redline.Core.DockTabLookup["Tool Chest Classic"];
+                _activeTab = Redline.Core.DockTabs["Tool Chest Classic"];
             }
 
             // The tab is shown and made the active tab in its dock before the item is reselected.
@@ -36,7 +36,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             }
             else
             {
-                (Redline.Core.DockTabLookup["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest).ReselectItem();
+                (Redline.Core.DockTabs["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest).ReselectItem();
             }
         }
 
@@ -48,7 +48,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             }
             else
             {
-                (Redline.Core.DockTabLookup["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest).SelectNextSection();
+                (Redline.Core.DockTabs["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest).SelectNextSection();
             }
         }
 
@@ -70,7 +70,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             }
             else
             {
-                Mirilix.Windows.Tabs.DockTabToolChest dockTabToolChest = (Redline.Core.DockTabLookup["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest);
+                Mirilix.Windows.Tabs.DockTabToolChest dockTabToolChest = (Redline.Core.DockTabs["Tool Chest Classic"] as Mirilix.Windows.Tabs.DockTabToolChest);
 
                 if (args.RotationDeltaInDegrees > 0)
                 {

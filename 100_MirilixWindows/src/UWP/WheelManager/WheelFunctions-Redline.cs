@@ -288,26 +288,26 @@ namespace Mirilix.Windows.UWP.WheelManager
             base(controller, onScreen, screenPos, screenBounds, defaultResolution)
         {
             // The tab is shown and made active before the current item is reselected.
-            _activeTab = Redline.Core.DockTabLookup["Tool Chest"];
+            _activeTab = Redline.Core.DockTabs["Tool Chest"];
 
             _activeTab.ShowTab();
             _activeTab.DockParent.ActiveTab = _activeTab;
 
             controller.UseAutomaticHapticFeedback = true;
             controller.RotationResolutionInDegrees = _defaultResolution;
-            (Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).ReselectItem();
+            (Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).ReselectItem();
         }
 
         public override void ButtonClicked(RadialController sender, RadialControllerButtonClickedEventArgs args)
         {
-            (Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectNextSection();
+            (Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectNextSection();
         }
 
         public override void RotationChanged(RadialController sender, RadialControllerRotationChangedEventArgs args)
         {
             // Only a positive delta moves to the next item. Zero and negative deltas move to the
             // previous one.
-            DockTabToolChest toolArchive = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            DockTabToolChest toolArchive = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
             if (args.RotationDeltaInDegrees > 0)
                 toolArchive.SelectNextItem();
             else

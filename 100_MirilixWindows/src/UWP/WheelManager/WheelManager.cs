@@ -253,11 +253,11 @@ namespace Mirilix.Windows.UWP.WheelManager
 
         /// <summary>
         /// Returns the first loaded, active dock tab whose client area holds the screen point,
-        /// searching in DockTabLookup order. Returns null if none match.
+        /// searching in DockTabs order. Returns null if none match.
         /// </summary>
         private DockTab FindDockTabFromPoint(System.Drawing.Point pScreenPoint)
         {
-            foreach (DockTabItem presenter in Redline.Core.DockTabLookup)
+            foreach (DockTabItem presenter in Redline.Core.DockTabs)
             {
                 if (presenter.IsLoaded)
                 {

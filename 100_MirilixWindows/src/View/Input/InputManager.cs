@@ -724,7 +724,7 @@ namespace Mirilix.Windows.View.Input
 								}
 								else
 								{
-									DockTabToolChest oTab = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+									DockTabToolChest oTab = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 									if (oTab != null)
 									{
 										AnnotationMarkup pMarkup = dc.ActiveAnnotation as AnnotationMarkup;

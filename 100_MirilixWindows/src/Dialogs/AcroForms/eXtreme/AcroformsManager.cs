@@ -285,7 +285,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme
 
             // Deletion goes through the Acroforms dock tab; if the lookup is not a
             // DockTabAcroforms, nothing is deleted.
-            var dockTab = Redline.Core.DockTabLookup["Acroforms"] as DockTabAcroforms;
+            var dockTab = Redline.Core.DockTabs["Acroforms"] as DockTabAcroforms;
             if (dockTab == null)
             {
                 return;
@@ -510,7 +510,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme
 
         private void Acroforms()
         {
-            ((Redline.Core.DockTabLookup["Acroforms"] as DockTabAcroforms)).ShowTab();
+            ((Redline.Core.DockTabs["Acroforms"] as DockTabAcroforms)).ShowTab();
             _inputManager.SetCurrentInteraction("AddAcroformField");
         }
 

@@ -61,7 +61,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             ShowEyeDropper = true;
             ColorSource = ColorSources.Text;
 
-            var docTabs = Redline.Core?.DockTabLookup;
+            var docTabs = Redline.Core?.DockTabs;
             Debug.Assert( docTabs != null );
             // Registered as a focus stealer with the edit text manager, so that using the picker
             // does not end the text editing session.
@@ -90,7 +90,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             else
                 FontControls.UpdateAnnotationRichText( PDFRichText.RichTextStyleSetEnu.TextColor, color.ToBBColor() );
 
-            ( Redline.Core.DockTabLookup[ "Markups" ] as DockTabMarkup )?.ProcessAnnotationUpdate( this.PropertyPanel.ActiveAnnotation );
+            ( Redline.Core.DockTabs[ "Markups" ] as DockTabMarkup )?.ProcessAnnotationUpdate( this.PropertyPanel.ActiveAnnotation );
         }
 
 		public void RefreshDisplay()

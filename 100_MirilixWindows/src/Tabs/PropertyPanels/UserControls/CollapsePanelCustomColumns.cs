@@ -589,7 +589,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             {
                 if (!bIsTempDoc)
                 {
-                    (Redline.Core.DockTabLookup["Markups"] as DockTabMarkup).ApplyDefaultColumns(m_oDoc);
+                    (Redline.Core.DockTabs["Markups"] as DockTabMarkup).ApplyDefaultColumns(m_oDoc);
                     Redline.Core.BatchAnnotationManager.Begin(m_oDoc, CoreLoc.Translated.StrEditCustomColumn);
                 }
 

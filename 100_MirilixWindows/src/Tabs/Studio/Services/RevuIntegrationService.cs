@@ -71,7 +71,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 {
                     Revu.Application.RefreshDMSStatus(dmsDocument.Document);
                 }
-                Redline.Core.DockTabLookup["File Manager"].Refresh();
+                Redline.Core.DockTabs["File Manager"].Refresh();
             }
         }
 
@@ -257,7 +257,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             if (Path.GetExtension(pDmsDocument.LocalFileName).ToLower() == ".bex")
             {
-                var pps = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                var pps = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 if (pps == null)
                 {
                     return false;

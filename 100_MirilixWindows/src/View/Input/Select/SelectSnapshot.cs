@@ -679,7 +679,7 @@
                       // tab and the live canvas.
                       Redline.Core.GetInvoker().Invoke((Action)(() =>
                       {
-                          DockTabMarkup markupsTab = Redline.Core.DockTabLookup["Markups"] as DockTabMarkup;
+                          DockTabMarkup markupsTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
                           page.Annotations.Load(false, true);
                           foreach (Annotation annotation in page.Annotations)
                           {
