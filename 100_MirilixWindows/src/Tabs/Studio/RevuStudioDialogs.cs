@@ -198,7 +198,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public Tuple<string, bool> ShowSessionDocumentRequestServerCheckinDialog(string documentPath, Action CancelAction)
         {
             Dialogs.DialogCheckInProjectFile dlgCheckIn = new Dialogs.DialogCheckInProjectFile();
-            dlgCheckIn.Text = Properties.Resources.StrCheckin;
+            dlgCheckIn.Text = Properties.Resources.StrCheckIn;
             dlgCheckIn.ProjectFilePath = documentPath;
             dlgCheckIn.IsMajorMinorVisible = Mirilix.Studio.Client.StudioClientUtil.MajorMinorVersionsEnabled;
             dlgCheckIn.IsMajorText = Properties.Resources.StrMajor;

@@ -18,7 +18,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 
         public ToolStripItem CheckIn(EventHandler clickEventHandler)
         {
-            return AddToCurrentGroup(new ToolStripMenuItem(Resources.StrCheckin, StudioIcons.CheckIn, clickEventHandler));
+            return AddToCurrentGroup(new ToolStripMenuItem(Resources.StrCheckIn, StudioIcons.CheckIn, clickEventHandler));
         }
 
         public ToolStripItem DiscardChanges(EventHandler clickEventHandler)

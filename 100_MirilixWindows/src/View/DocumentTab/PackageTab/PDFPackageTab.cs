@@ -391,7 +391,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         // handler.
         if (dms.GetCheckoutState(true) == ADMSCheckoutState.ToMe)
         {
-          menuItems.Add(new ToolStripMenuItem(Resources.StrCheckin, Resources.dms_check_in, new EventHandler(context_checkin)));
+          menuItems.Add(new ToolStripMenuItem(Resources.StrCheckIn, Resources.dms_check_in, new EventHandler(context_checkin)));
           menuItems.Add(new ToolStripMenuItem(Resources.StrUpdateServerCopy, Resources.dms_update_server_copy, new EventHandler(context_updateServerCopy)));
 
           if (DMSManager.IsProjectWise(m_oDocument.FileName)) {

@@ -90,7 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 
                                                       if (migratedFile != null)
                                                       {
-                                                          logTextBox.Text += string.Format("{0}:  {1} {2}\r\n", migratedFile.Success ? Windows.Properties.Resources.StrSUCCESS : Windows.Properties.Resources.StrFAILURE, Windows.Properties.Resources.StrMigrated, uri);
+                                                          logTextBox.Text += string.Format("{0}:  {1} {2}\r\n", migratedFile.Success ? Windows.Properties.Resources.StrSuccessCaps : Windows.Properties.Resources.StrFAILURE, Windows.Properties.Resources.StrMigrated, uri);
                                                       }                                                      
                                                       progressBar1.PerformStep();
                                                   }));
