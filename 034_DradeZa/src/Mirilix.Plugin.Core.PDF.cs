@@ -940,7 +940,10 @@ namespace DradeZa.Annotations
 		TextSquigly,
 		TextStrikeOut,
 		TextUnderline,
-		TypeWriter
+		TypeWriter,
+		// The search tab's squiggly and strikethrough text markups, named after their icons.
+		TextSquiggly,
+		TextStrikeout
     }
     
     /// <summary>

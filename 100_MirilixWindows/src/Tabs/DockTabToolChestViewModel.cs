@@ -2621,7 +2621,7 @@ namespace Mirilix.Windows.Tabs
                 page.FlattenMarkups(options, true, viewId, false, null);
 
                 //create stamp
-                AnnotationBRXStamp stamp = page.Annotations.Add(AnnotationTypeEnu.BRXStamp, null) as AnnotationBRXStamp;
+                AnnotationBRXStamp stamp = page.Annotations.Add(AnnotationTypeEnu.Stamp, null) as AnnotationBRXStamp;
                 stamp.Snapshot = true;
 
                 //export page

@@ -453,7 +453,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                 {
                     case DocumentLayerItem.DLIType.OverlayBase:
                         {
-                            return GraphicsUtil.BlendModeEnum.SourceOver;
+                            return GraphicsUtil.BlendModeEnum.Normal;
                         }
                     case DocumentLayerItem.DLIType.Target:
                     case DocumentLayerItem.DLIType.OverlayNormal:

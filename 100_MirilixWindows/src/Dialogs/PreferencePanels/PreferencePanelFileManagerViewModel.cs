@@ -184,7 +184,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       sharePointPreferences.DefaultAuthMode = this._tempSharePointDefaultAuthMode;
       // Only an Accept result copies the dialog's values back into the staged fields; any other
       // result discards the edits.
-      if (sharePointPreferences.DialogService.ShowModal((IViewModel) sharePointPreferences, (object) null) != Mirilix.Core.Utilities.GUI.BBDialogResult.Accept)
+      if (sharePointPreferences.DialogService.ShowModal((IViewModel) sharePointPreferences, (object) null) != Mirilix.Core.Utilities.GUI.BBDialogResult.OK)
         return;
       this._tempSharePointPromptForCheckin = sharePointPreferences.PromptCheckinComments;
       this._tempSharePointUseDefaultCredentials = sharePointPreferences.UseDefaultCredentials;
@@ -212,7 +212,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       // The current list count is passed to Add, so a new connection is placed after the existing
       // entries.
       editDmsViewModel.Add(this.DMSConfigs.Count, null, null);
-      if (editDmsViewModel.DialogService.ShowModal((IViewModel) editDmsViewModel, (object) null) != Mirilix.Core.Utilities.GUI.BBDialogResult.Accept)
+      if (editDmsViewModel.DialogService.ShowModal((IViewModel) editDmsViewModel, (object) null) != Mirilix.Core.Utilities.GUI.BBDialogResult.OK)
         return;
       // The new connection is added to the manager and to the visible list only after Accept; a
       // cancelled dialog adds nothing.

@@ -226,7 +226,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// null, and HostOnly, HostOrFullControl and SessionUpdatedEvent would then throw.
 			switch(Version)
 			{
-				case StudioServerVersions.Version1:
+				case StudioServerVersions.Version1_0:
 
 					// For Version1, permissions passed in are written to the cache keyed by
 					// session and user email. Otherwise they are read back from it, so a rejoin
@@ -245,7 +245,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					// pPermissions.Value is read with no fallback.
 					SessionPermissions = new V1SessionPermissions(this, pHostOfSession, pPermissions.Value);
 					break;
-				case StudioServerVersions.Version2:
+				case StudioServerVersions.Version2_0:
 					SessionPermissions = new V2SessionPermissions(this, pHostOfSession);
 					break;
 			}

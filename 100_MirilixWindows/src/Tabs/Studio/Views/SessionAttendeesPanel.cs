@@ -382,7 +382,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             // On cancel the selection is left as it was, so the user can retry without
             // re-checking.
-            if (vm.DialogService.ShowModal(vm, this) != BBDialogResult.Positive)
+            if (vm.DialogService.ShowModal(vm, this) != BBDialogResult.OK)
             {
                 analyticEvent.Add("status", "cancelled");
                 analyticEvent.Finalize(_logger?.Analytics);

@@ -402,7 +402,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         filters.ShowDocument = args.FilterValue;
                     }
                     break;
-                case ChatType.MarkUp:
+                case ChatType.Markup:
                     m_oChatFilters.ShowMarkup = args.FilterValue;
                     if (filters != null)
                     {

@@ -368,7 +368,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							// been read.
 							if (!string.IsNullOrEmpty(num) && !decimal.TryParse(num, out temp))
 							{
-								var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrInvalidNumber, num), AlertButtons.OK, AlertIcons.Error);
+								var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrInvalidNumber, num), AlertButtons.Ok, AlertIcons.Error);
 								msg.DialogService.ShowModal(msg);
 								return;
 							}
@@ -377,7 +377,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							// occurrence is kept, and a warning is shown for each later one.
 							if (knownTexts.Contains(text))
 							{
-								var err = new MessageBoxViewModel(CoreLoc.strWarning, string.Format(CoreLoc.WarnStrChoiceItemDuplicateImport, text), AlertButtons.OK, AlertIcons.Warning);
+								var err = new MessageBoxViewModel(CoreLoc.strWarning, string.Format(CoreLoc.WarnStrChoiceItemDuplicateImport, text), AlertButtons.Ok, AlertIcons.Warning);
 								err.DialogService.ShowModal(err);
 								continue;
 							}
@@ -401,7 +401,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 				{
 					PDFUtil.Report.Err(err);
 
-					var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrImportError, Path.GetFileName(ofd.FileName)), AlertButtons.OK, AlertIcons.Error);
+					var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrImportError, Path.GetFileName(ofd.FileName)), AlertButtons.Ok, AlertIcons.Error);
 					msg.DialogService.ShowModal(msg);
 				}
 			}

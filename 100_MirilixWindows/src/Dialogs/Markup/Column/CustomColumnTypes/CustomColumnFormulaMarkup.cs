@@ -186,7 +186,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
                     {
                         var tMsg = new MessageBoxViewModel(CoreLoc.Translated.strError,
                            CoreLoc.Translated.StrExpressionUndefined,
-                            AlertButtons.OK, AlertIcons.Error, false, default, BBDialogResult.Okay);
+                            AlertButtons.Ok, AlertIcons.Error, false, default, BBDialogResult.OK);
                         tMsg.DialogService.ShowModal(tMsg);
                         return false;
                     }
@@ -200,7 +200,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
             catch (System.Exception ex)
             {
                 var tMsg = new MessageBoxViewModel(CoreLoc.Translated.strError, ex.Message,
-                    AlertButtons.OK, AlertIcons.Error, false, default, BBDialogResult.Okay);
+                    AlertButtons.Ok, AlertIcons.Error, false, default, BBDialogResult.OK);
                 tMsg.DialogService.ShowModal(tMsg);
                 return false;
             }

@@ -46,10 +46,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 // runs.
                 switch (pOptions.ReportType)
                 {
-                    case ReportTypeEnum.Summary:
+                    case ReportTypeEnum.SummaryOnly:
                         CreateStandardReport(pOptions, pFullPath);
                         break;
-                    case ReportTypeEnum.Combined:
+                    case ReportTypeEnum.CombineFiles:
                         CreateCombinedReport(pOptions, pFullPath, container);
                         break;
                     case ReportTypeEnum.Package:
