@@ -940,10 +940,7 @@ namespace DradeZa.Annotations
 		TextSquigly,
 		TextStrikeOut,
 		TextUnderline,
-		TypeWriter,
-		// The search tab's squiggly and strikethrough text markups, named after their icons.
-		TextSquiggly,
-		TextStrikeout
+		TypeWriter
     }
     
     /// <summary>

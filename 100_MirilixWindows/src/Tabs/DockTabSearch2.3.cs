@@ -231,7 +231,7 @@ namespace Mirilix.Windows.Tabs
 			if (pChecked && !IsAnyChecked())
 				return;
 
-			ProcessAnnotateSearchResults( pChecked ? ProcessModeEnum.Checked : ProcessModeEnum.Selected, ProcessSquiggly, ValidateDocumentComment, CoreLoc.Translated.StrAddSquiggly, nameof(AnnotationTypeEnu.TextSquiggly), out _);
+			ProcessAnnotateSearchResults( pChecked ? ProcessModeEnum.Checked : ProcessModeEnum.Selected, ProcessSquiggly, ValidateDocumentComment, CoreLoc.Translated.StrAddSquiggly, "TextSquiggly", out _);
 
 			_searchActionsView.Close(ToolStripDropDownCloseReason.ItemClicked);
 		}
@@ -245,7 +245,7 @@ namespace Mirilix.Windows.Tabs
 			if (pChecked && !IsAnyChecked())
 				return;
 
-			ProcessAnnotateSearchResults( pChecked ? ProcessModeEnum.Checked : ProcessModeEnum.Selected, ProcessStrikeOut, ValidateDocumentComment, CoreLoc.Translated.StrAddStrikethrough, nameof(AnnotationTypeEnu.TextStrikeout), out _);
+			ProcessAnnotateSearchResults( pChecked ? ProcessModeEnum.Checked : ProcessModeEnum.Selected, ProcessStrikeOut, ValidateDocumentComment, CoreLoc.Translated.StrAddStrikethrough, "TextStrikeout", out _);
 
 			_searchActionsView.Close(ToolStripDropDownCloseReason.ItemClicked);
 		}
@@ -669,13 +669,13 @@ namespace Mirilix.Windows.Tabs
 		private void ProcessSquiggly(APDFSearchResult pSearchResult, List<PDFTextSelectionMetric> pMetrics, BBRectangleF pRect, bool pIsNewDoc)
 		{
 			var tempMarkup = Revu.Application.DefaultsManager.GetDefaultAnnotation("AddSquiggly") as AnnotationMarkup;
-			ProcessTextMarkup(pSearchResult as PDFTextResult, pMetrics, AnnotationTypeEnu.TextSquiggly, tempMarkup);
+			ProcessTextMarkup(pSearchResult as PDFTextResult, pMetrics, AnnotationTypeEnu.TextSquigly, tempMarkup);
 		}
 
 		private void ProcessStrikeOut(APDFSearchResult pSearchResult, List<PDFTextSelectionMetric> pMetrics, BBRectangleF pRect, bool pIsNewDoc)
 		{
 			var tempMarkup = Revu.Application.DefaultsManager.GetDefaultAnnotation("AddStrikeOut") as AnnotationMarkup;
-			ProcessTextMarkup(pSearchResult as PDFTextResult, pMetrics, AnnotationTypeEnu.TextStrikeout, tempMarkup);
+			ProcessTextMarkup(pSearchResult as PDFTextResult, pMetrics, AnnotationTypeEnu.TextStrikeOut, tempMarkup);
 		}
 
 		private void ProcessTextMarkup(PDFTextResult pSearchResult, List<PDFTextSelectionMetric> pMetrics, AnnotationTypeEnu pAnnotationType, AnnotationMarkup pTempAnnotation)
