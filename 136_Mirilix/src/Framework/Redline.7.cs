@@ -264,30 +264,11 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
-        /// Refreshes every document view. As the refreshes above, each canvas is refreshed in full, which covers
-        /// whatever the flags ask for.
+        /// Refreshes every document view: the flags' refresh is DoViewRefresh's full one of each view.
         /// </summary>
         public void DoViewRefreshAllViews(Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags)
         {
-            if (_bClosing || this.Suspended == true)
-            {
-                return;
-            }
-            IMainThreadInvoker te = GetInvoker();
-            if (te.InvokeRequired == true)
-            {
-                te.Invoke(new Action<Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags>(DoViewRefreshAllViews), pFlags);
-                return;
-            }
-            foreach (Mirilix.Framework.View.DocumentView temp in _container.DocumentViews)
-            {
-                if (eez != null)
-                {
-                    eez(temp);
-                }
-                temp.DocumentCanvas.Refresh(true);
-            }
-            RefreshDisplay();
+            DoViewRefresh();
         }
 
         /// <summary>
