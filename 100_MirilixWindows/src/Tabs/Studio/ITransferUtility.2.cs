@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -74,7 +74,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
     using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
     using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
-    using ServerConfig = Mirilix.Core.Application.ServerConfig;
+    using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;
     using ServerList = Mirilix.Core.Application.ServerList;
     using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
     using DMSManager = Mirilix.Framework.DMS.DMSManager;

@@ -10,6 +10,7 @@ using Mirilix.Framework;
 
 namespace Mirilix.Windows.Tabs.Studio.Controllers
 {
+    using StudioErrors = Mirilix.Studio.Client.SDK.StudioErrors;
     /// <summary>
     /// Represents a Project View controller.
     /// </summary>

@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using System.Threading;
 
     using Mirilix.Studio.Client;

@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>

@@ -21,6 +21,7 @@ using Mirilix.Utilities.Cryptography;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>

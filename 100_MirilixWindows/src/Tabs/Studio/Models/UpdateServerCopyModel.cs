@@ -8,6 +8,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>

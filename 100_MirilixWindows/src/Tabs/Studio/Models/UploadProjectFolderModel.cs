@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 
     /// <summary>

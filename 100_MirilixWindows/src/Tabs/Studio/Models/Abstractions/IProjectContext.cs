@@ -10,9 +10,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
     using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
     using FinalizeProjectSessionFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.FinalizeProjectSessionFileEventArgs;
-    using DownloadEventArgs = Mirilix.Windows.Tabs.Studio.DownloadEventArgs;
-    using UploadEventArgs = Mirilix.Windows.Tabs.Studio.UploadEventArgs;
-    using CheckInEventArgs = Mirilix.Windows.Tabs.Studio.CheckInEventArgs;
+    using DownloadEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.DownloadEventArgs;
+    using UploadEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UploadEventArgs;
+    using CheckInEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs;
     using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
     using OrganizationUnit = Mirilix.Windows.Tabs.Studio.OrganizationUnit;
     using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
