@@ -440,7 +440,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				{
 					DockTabStudio studioTab = Core.DockTabs["Studio"] as DockTabStudio;
 					if (studioTab != null)
-						studioTab.StudioPanel.ᐄ(m_strStatusMessage);
+						studioTab.StudioPanel.SafeUpdateStatusBox(m_strStatusMessage);
 				}
 			}
 		}

@@ -687,7 +687,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 m_bSelected = overTitle;
                 invalidate = true;
 
-                pParent.SelectionChanged(this, m_bSelected);
+                ((IItemPreviewContainer)pParent).SelectionChanged(this, m_bSelected);
             }
 
             foreach (ItemButton button in this.m_oButtons)

@@ -454,7 +454,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			// The session is opened or joined first, and then finalized through the Studio panel.
 			lme();
-			(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.ᐔ();
+			(Core.DockTabs["Studio"] as DockTabStudio).StudioPanel.FinalizeSession();
 		}
 
 		private void internal_ContextMenu_Closed(object a, ToolStripDropDownClosedEventArgs b)
@@ -470,7 +470,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (m_oButtons != null && m_oButtons.Count > 0)
 			{
 				m_oButtons[0].Checked = false;
-				m_oButtons[0].ᐁ((IItemPreviewContainer)null, Point.Empty);
+				m_oButtons[0].CheckOverChanged((IItemPreviewContainer)null, Point.Empty);
 			}
 			Core.DockTabs["File Manager"].Refresh();
 		}

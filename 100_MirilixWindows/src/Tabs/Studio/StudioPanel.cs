@@ -1818,7 +1818,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             }
         }
 
-        internal void StudioSignOutMenuPreShow() {
+        internal void FinalizeSession() {
             // Finalizing needs registration and an active session. When rollback is enabled,
             // finalizing runs through a workflow, and its config is disposed even if the workflow
             // throws.
