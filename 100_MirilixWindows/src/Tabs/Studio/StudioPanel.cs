@@ -110,7 +110,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             get { return ChatPanel; }
         }
 
-        public ProjectViewContext ActiveProjectView { get; private set; }
+        public Views.ProjectViewContext ActiveProjectView { get; private set; }
         
         #region Public methods
 
@@ -391,7 +391,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             // changes.
             _FontBold = new Font(Font, FontStyle.Bold);
 
-            ActiveProjectView = new ProjectViewContext(this);
+            ActiveProjectView = new Views.ProjectViewContext(this);
         }
 
         #endregion Constructors
