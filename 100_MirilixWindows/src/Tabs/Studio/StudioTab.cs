@@ -29,8 +29,6 @@ namespace Mirilix.Windows.Tabs.Studio {
     using Mirilix.Windows.Tabs.FileManager;
     using Mirilix.Windows.Tabs.Studio.Dialogs;
     using Mirilix.Windows.Tabs.Studio.Models;
-    using Braincase.GanttChart;
-    using BBUtil = Mirilix.Windows.Helpers.Support.Util;
 
     public class ProjectFileCheckoutReview
     {
@@ -393,7 +391,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
         private void removeProjectFromList(object sender, EventArgs args)
         {
-            var result = DialogShowAgainManager.ShowDialog(
+            var result = Core.DialogShowAgainManager.ShowDialog(
                 DialogQuestion.DialogQuestionEnum.OK_Cancel,
                 DialogMessage.DialogMessageEnum.Warn,
                 string.Format(Resources.StrAreYouSureYouWantToRemoveX, Project.Name),
@@ -510,7 +508,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
             // Owners and full-control users get Delete. Other users get Remove From List only when
             // forgetting is enabled. The two items never appear together.
-            if (this.Project.Type == ProjectOwnership.OwnerProject || this.Project.Privileges.FullControl)
+            if (this.Project.Type == ProjectType.Created || this.Project.Privileges.FullControl)
             {
                 items.Add(new ToolStripSeparator());
                 items.Add(new ToolStripMenuItem(Resources.StrDelete, null, new EventHandler(deleteProject)));
@@ -554,7 +552,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             if (this.m_oButtons != null && this.m_oButtons.Count > 0)
             {
                 m_oButtons[0].Checked = false;
-                m_oButtons[0].MouseLeave(null, Point.Empty);
+                m_oButtons[0].CheckOverChanged(null, Point.Empty);
             }
 
             ((Control)Core.DockTabs["File Manager"]).Refresh();
