@@ -471,7 +471,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 case CCommands.ChatTypeEnum.Attendee:
                     lItem = new RecordItemAttendee(pSession, pTimeStamp, pUserID, pChatID, pMessage);
                     break;
-                case CCommands.ChatTypeEnum.Regular:
+                case CCommands.ChatTypeEnum.Chat:
                 default:
                     lItem = new RecordItemChat(pSession, pTimeStamp, pUserID, pChatID, pMessage, pDocumentID, pPagePosition, p3DPosition);
                     break;

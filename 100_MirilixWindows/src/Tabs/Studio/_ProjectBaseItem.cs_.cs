@@ -1,6 +1,5 @@
 using Mirilix.Windows.Tabs.FileManager;
 using System.Drawing;
-using Mirilix.NORTEVEX;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 

@@ -5,6 +5,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     /// <summary>
     /// Sends e-mail invitations to all the specified email addresses.
     /// </summary>

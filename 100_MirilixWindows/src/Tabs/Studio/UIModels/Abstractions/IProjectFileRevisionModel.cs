@@ -5,6 +5,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
 {
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     /// <summary>
     /// Revision list for a file. RevisionRefreshEvent is raised when the list changes, and opening
     /// or restoring a revision acts on the given entry.
