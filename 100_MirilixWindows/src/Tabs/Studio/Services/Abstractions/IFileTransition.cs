@@ -3,6 +3,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
     /// <summary>
     /// Common base of file transitions; refreshes the active document for a token.
     /// </summary>

@@ -3,6 +3,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
     /// <summary>
     /// Asks the user to pick a replacement file and throws if they cancel.
     /// </summary>

@@ -3,6 +3,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
     /// <summary>
     /// Downloads if necessary during a sync.
     /// </summary>

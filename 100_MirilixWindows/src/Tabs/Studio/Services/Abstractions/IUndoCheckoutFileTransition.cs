@@ -3,6 +3,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
     /// <summary>
     /// Undoes the checkout of a file.
     /// </summary>
