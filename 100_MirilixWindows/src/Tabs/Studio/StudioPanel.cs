@@ -30,6 +30,7 @@ using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.UI.Themes;
 
 namespace Mirilix.Windows.Tabs.Studio {
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
@@ -63,6 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         private bool ShowWelcomeScreen;
         private readonly Timer MouseLeaveTimer;
         private readonly Font _FontBold;
+        private readonly Font _FontMenu;
         private bool _Populating;
         private float _PendingChangeBaselineHeightPercentRelativeToParent;
 
@@ -94,6 +96,10 @@ namespace Mirilix.Windows.Tabs.Studio {
         
         public Font FontBold {
             get { return _FontBold; }
+        }
+
+        public Font FontMenu {
+            get { return _FontMenu; }
         }
 
         internal IStudioWebService StudioWebService
@@ -390,6 +396,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             // Derived from the panel font at construction time, so it does not follow later font
             // changes.
             _FontBold = new Font(Font, FontStyle.Bold);
+            _FontMenu = BBTheme.Theme.FontFactory.CreateMenuFont();
 
             ActiveProjectView = new ProjectViewContext(this);
         }

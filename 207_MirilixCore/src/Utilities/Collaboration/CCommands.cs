@@ -240,7 +240,8 @@ namespace Mirilix.Core.Utilities.Collaboration
             Add,
             Update,
             Delete,
-            ParentUpdate
+            ParentUpdate,
+            ZorderUpdate
         }
 
         public enum MarkupNotifyBatchTypeEnum

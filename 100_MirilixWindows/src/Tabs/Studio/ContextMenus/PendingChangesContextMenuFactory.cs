@@ -13,6 +13,8 @@ using JetBrains.Annotations;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
 	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+	using StudioPathString = Mirilix.Framework.DMS.StudioPathString;
+	using IPendingChangesContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IPendingChangesContextMenuPolicy;
 	/// <summary>
 	/// Builds the context menu for the pending changes selected in the list; which items appear
 	/// depends on the selection count, conflict state and client mode, and the policy then decides
@@ -86,9 +88,9 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 			{
 				// With a conflict in any mode other than Online or Offline, no items are added for
 				// the change.
-				if (StudioManager.Client.Mode == StudioClientMode.Online)
+				if (StudioManager.Client.Mode == StudioClientMode.OnlineMode)
 					AddOnlineConflictMenuItemsForSingleSelection(targetChange);
-				else if (StudioManager.Client.Mode == StudioClientMode.Offline)
+				else if (StudioManager.Client.Mode == StudioClientMode.OfflineMode)
 					AddOfflineConflictMenuItemsForSingleSelection(targetChange);
 			}
 			else AddNonConflictMenuItemsForSingleSelection(targetChange);
@@ -150,7 +152,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 			{
 				// Any mode other than Online is treated as offline here, unlike the
 				// single-selection path, which handles only the two named modes.
-				if (StudioManager.Client.Mode == StudioClientMode.Online)
+				if (StudioManager.Client.Mode == StudioClientMode.OnlineMode)
 					AddOnlineConflictMenuItemsForMultipleSelection(_pendingChanges);
 				else AddOfflineConflictMenuItemsForMultipleSelection(_pendingChanges);
 			}

@@ -9,6 +9,13 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
+    using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
+    using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IStudioProjectItem = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectItem;
+    using IStudioProjectFile = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile;
+    using IStudioProjectFolder = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFolder;
+    using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
 
     /// <summary>
     /// Turns one selection into a list of menu entries. Each entry is added only when the policy
@@ -163,13 +170,13 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
             // States not listed here add no entries, so such a file gets an empty menu.
             switch (projectFile.State)
             {
-                case ProjectFileState.CheckedIn:
+                case ProjectFileState.Available:
                     this.ProjectFileIsCheckedIn(projectFile);
                     break;
-                case ProjectFileState.CheckedOutByOther:
+                case ProjectFileState.CheckedOut:
                     this.ProjectFileIsCheckedOutByOther(projectFile);
                     break;
-                case ProjectFileState.CheckedOut:
+                case ProjectFileState.CheckedOutByMe:
                     this.ProjectFileIsCheckedOut(projectFile);
                     break;
                 case ProjectFileState.InSession:

@@ -334,5 +334,10 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 Revu.Application.RevuControl.ResetCursorToDefault();
             }
         }
+
+        public void DisplayError(Exception exception)
+        {
+            Redline.Core.DoErrorMessage(exception.Message);
+        }
     }
 }

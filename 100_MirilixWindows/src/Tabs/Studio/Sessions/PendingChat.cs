@@ -140,7 +140,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 				// Chat reports failure as false instead of throwing, and that maps to an offered
 				// retry.
-				if (!this.StudioManager.Client.Chat(this))
+				if (!StudioManager.Client.Chat(this))
 					return PendingUploadResult.Failed_Offer_Retry;
 
 				return PendingUploadResult.Success;

@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Windows.Tabs.Studio.Models;
 using System.Runtime.Serialization;
@@ -143,6 +145,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             }
         }
 
+        /// <summary>
+        /// The task that uploads this item; each kind of item gives its own.
+        /// </summary>
+        public virtual Task<PendingUploadResult> GetUploadTask(CancellationToken cancelToken)
+        {
+            throw new NotSupportedException();
+        }
+
         public virtual void Initialize(SessionPendingUploader uploader)
         {
             Uploader = uploader;
@@ -159,6 +169,15 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         public virtual int[] GetMarkupIDDependencies()
         {
             return null;
+        }
+
+        /// <summary>
+        /// Replaces a markup ID that is no longer pending with its server ID; returns the number of
+        /// dependencies left.
+        /// </summary>
+        public virtual int RemoveMarkupIDDependency(int markupID)
+        {
+            throw new NotSupportedException();
         }
     }
 }

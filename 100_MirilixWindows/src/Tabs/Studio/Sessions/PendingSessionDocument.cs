@@ -139,7 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					Uploader.Cache.AddDocument(this.Session.SessionID, this.Document);
 
 					//Request a document refresh.
-					this.StudioManager.Client.SendDocumentRefresh(this.Uploader.Session.SessionID);
+					StudioManager.Client.SendDocumentRefresh(this.Uploader.Session.SessionID);
 					return PendingUploadResult.Success;
 				}
                 // Error code 16000 offers Save As, and 30000 retries silently. Any other failure
@@ -216,7 +216,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			return new Task<PendingUploadResult>(() =>
 			{
 				//Delete the document
-				IStudioClient client = this.StudioManager.Client;
+				IStudioClient client = StudioManager.Client;
 				// A result of 0 means the file was deleted. Any other value is treated as an error
 				// code.
 				int delResult = client.StudioWebService.DeleteFileByID(this.Uploader.Session.SessionID, this.DocumentID);

@@ -12,6 +12,7 @@ using Mirilix.Windows.UI.Utilities;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
     using Redline = Mirilix.Framework.Redline;
+    using StudioSessionDocument = Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocument;
 
     /// <summary>
     /// A row of the session documents panel: the name of one session document, grayed while its

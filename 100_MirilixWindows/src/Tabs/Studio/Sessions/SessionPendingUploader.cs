@@ -612,7 +612,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     if (session.SessionPermissions.Privileges.SaveAs)
                     {
                         DialogQuestion dialog = new DialogQuestion();
-                        dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Message_Geneirc;
+                        dialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Msg;
                         dialog.SetupQuestion(Mirilix.Windows.Properties.Resources.StrPermissionDenied,
                             string.Format(Mirilix.Properties.Resources.StrMarkupUploadPermissionDenied, doc.Name),
                             DialogQuestion.DialogQuestionEnum.Yes_No);

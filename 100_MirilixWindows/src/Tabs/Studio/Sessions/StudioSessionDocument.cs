@@ -631,7 +631,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			{
 				string text = string.Format(Resources.StrAreYouSureRemoveFileFromSession, FileName);
 				DialogQuestion dialogQuestion = new DialogQuestion();
-				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
+				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
 				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
 				dialogQuestion.FocusCancel = true;
 				if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) != DialogResult.Yes)

@@ -256,7 +256,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 // deletion queued as a retry, and other sessions are notified only after success.
                 if (success == 0)
                 {
-                    studioClient.NotifyMarkup(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.DELETE,
+                    studioClient.NotifyMarkup(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Delete,
                                        markup.MarkupID, documentID, markup.PageNumber, markup.Size, markup.CRC,
                                        markup.Type, markup.ResourceCount, markup.SortKey, Session.SessionID);
                     return PendingUploadResult.Success;

@@ -11,6 +11,8 @@ using Mirilix.Windows.Tabs.Studio.Views.Components;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
 	using Redline = Mirilix.Framework.Redline;
+	using FailedEventArgs = Mirilix.Studio.Client.FailedEventArgs;
+	using MessageUpdatedEventArgs = Mirilix.Studio.Client.MessageUpdatedEventArgs;
 	/// <summary>
 	/// Modal busy dialog for one background task; it only becomes visible if the task is still
 	/// running after a caller-given delay.

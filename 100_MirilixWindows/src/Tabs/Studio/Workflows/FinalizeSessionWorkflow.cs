@@ -15,6 +15,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Ends a live review session. It removes the users, optionally produces documents and a
     /// report, deletes the session, and rolls back on the server if any step fails.
@@ -119,7 +120,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
             using (var view = new LoggableTaskView(model))
             {
-                var dialogResult = view.ShowDialog(DMSManager.ParentForm);
+                var dialogResult = view.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm);
 
                 // Cancel becomes an OperationCanceledException, so Execute rolls back. Abort
                 // throws only if the task recorded a failure, and any other result falls through.

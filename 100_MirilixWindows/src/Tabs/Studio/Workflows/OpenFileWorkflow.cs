@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             {
                 // The progress view is hidden when the file's IsSet flag is true.
                 view.IsVisible = !(this.projectFile.IsSet);
-                view.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                view.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
         

@@ -1,6 +1,6 @@
 using System;
 
-using Cnp = DradeZa.APreferences.Keg;
+using Cnp = DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
@@ -100,7 +100,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
         {
             // Now, open the project file for editing
             var model = new OpenProjectFileModel(_projectContext, (IStudioProjectFile)_revision,
-                            Cnp.DMSProjectsCheckoutOnOpen, true);
+                            Cnp.Keg.DMSProjectsCheckoutOnOpen, true);
             // The third argument passes the checkout-on-open preference.
             using (ProgressTaskView dialog = new ProgressTaskView(model))
             {

@@ -29,5 +29,27 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
         /// Both paths are passed so that the thumbnails of both copies of one file can be cleared.
         /// </summary>
         void ClearThumbnailCache(string pProjectCopyPath, string pWorkingCopyPath);
+
+        /// <summary>
+        /// Opens a page set file of the document; returns false if it is none or does not open.
+        /// </summary>
+        bool OpenBexFile(ADMSDocument dmsDocument);
+
+        /// <summary>
+        /// Saves all the given documents; returns false if saving fails.
+        /// </summary>
+        bool AutoSave(System.Collections.Generic.IEnumerable<Document> documents);
+
+        /// <summary>
+        /// Pair each call with DisplayDefaultCursor, or the wait cursor stays on.
+        /// </summary>
+        void DisplayWaitCursor();
+
+        void DisplayDefaultCursor();
+
+        /// <summary>
+        /// Shows the message of an error that ended a workflow.
+        /// </summary>
+        void DisplayError(System.Exception exception);
     }
 }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Mirilix.Framework;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache.Metadata;
+using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Studio.Client.Projects.PendingChanges;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Resolution;

@@ -3,6 +3,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
   using Redline = Mirilix.Framework.Redline;
   using System.Drawing;
   using Mirilix.Framework;
+  using Mirilix.Core.Utilities.Extensions;
   using Mirilix.Studio.Client;
   using Mirilix.Utilities.GUI;
   using Mirilix.Utilities.GUI.Resolution;

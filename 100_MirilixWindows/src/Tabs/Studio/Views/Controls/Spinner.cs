@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Windows.Support;
@@ -24,6 +25,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Controls
             m_oTimer.Interval = TICK_INTERVAL;
             m_oTimer.Tick += new EventHandler(Timer_Tick);
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
+        }
+
+        public Spinner(IContainer container)
+            : this()
+        {
+            container.Add(this);
         }
 
         private void Timer_Tick(object sender, EventArgs e)
