@@ -14,6 +14,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+  using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
   /// <summary>
   /// A live review session, giving access to its attendees, documents, history, permissions and
   /// transfers.

@@ -25,6 +25,7 @@ using MarkupResource = Mirilix.Studio.Data.ResponseObjects.MarkupResource;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
 	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 	/// <summary>
 	/// Prepares one annotation for upload to a review session. It compresses and CRCs the markup,
 	/// writes the local cache file and queues the new or changed resources. The work itself happens

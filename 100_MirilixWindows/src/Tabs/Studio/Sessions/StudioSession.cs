@@ -27,6 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
 	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using Redline = Mirilix.Framework.Redline;
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 	public class StudioSession : IStudioSession
 	{

@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 // Ending the transaction and saving sit in finally, so a summary that fails
                 // partway is still saved to pFullPath before the exception goes on.
                 reportDoc.TransactionEnd();
-                reportDoc.SaveAs(pFullPath, Core.Preferences.DocumentSaveMode);
+                reportDoc.SaveAs(pFullPath, APreferences.Keg.DocumentSaveMode);
             }
         }
 
@@ -141,7 +141,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             // The temp file is named after the summary document, so its name inside the package is
             // the report name and not a random temp name.
             var tempFile = Path.Combine(Path.GetTempPath(), Path.GetFileName(summaryDoc.FileName));
-            summaryDoc.SaveAs(tempFile, Core.Preferences.DocumentSaveMode);
+            summaryDoc.SaveAs(tempFile, APreferences.Keg.DocumentSaveMode);
             summaryDoc.Documents.Close(summaryDoc, false);
             var attachment = package.DocCatalog.AddFileAttachment(tempFile);
             // From here on, edits go to the attachment inside the package, not to the temp file,
@@ -159,7 +159,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 
             File.Delete(tempFile);
 
-            package.SaveAs(pFullPath, Core.Preferences.DocumentSaveMode);
+            package.SaveAs(pFullPath, APreferences.Keg.DocumentSaveMode);
         }
 
         private void CreateCombinedReport(
@@ -232,7 +232,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 reportDoc.TransactionEnd();
             }
 
-            reportDoc.SaveAs(pFullPath, Core.Preferences.DocumentSaveMode);
+            reportDoc.SaveAs(pFullPath, APreferences.Keg.DocumentSaveMode);
         }
 
         private bool TryOpenPdfForDocument(

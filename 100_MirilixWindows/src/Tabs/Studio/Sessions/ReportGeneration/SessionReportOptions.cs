@@ -66,14 +66,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 			// and any other value leaves ReportType at the enum's zero value.
 			switch (APreferences.Keg.StudioSessionReportReportType_Default)
 			{
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Minutes:
-					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Minutes;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.SummaryOnly:
+					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.SummaryOnly;
 					break;
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Actions:
-					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Actions;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.Package:
+					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Package;
 					break;
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Items:
-					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Items;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.CombineFiles:
+					result.ReportType = Mirilix.Studio.Client.ReportTypeEnum.CombineFiles;
 					break;
 			}
 
@@ -157,14 +157,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 			// throwing.
 			switch (APreferences.Keg.StudioSessionReportReportType)
 			{
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Minutes:
-					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Minutes;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.SummaryOnly:
+					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.SummaryOnly;
 					break;
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Actions:
-					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Actions;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.Package:
+					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Package;
 					break;
-				case (int)Mirilix.Studio.Client.ReportTypeEnum.Items:
-					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.Items;
+				case (int)Mirilix.Studio.Client.ReportTypeEnum.CombineFiles:
+					opt.ReportType = Mirilix.Studio.Client.ReportTypeEnum.CombineFiles;
 					break;
 			}
 
