@@ -57,6 +57,12 @@ namespace Mirilix.Framework.DMS
 
         public abstract void ShowProperties();
 
+        /// <summary>
+        /// Set when the document was checked out as one of a batch of files opened together, so the
+        /// batch can release it again.
+        /// </summary>
+        public bool IsBatchCheckout { get; set; }
+
         public abstract string RemoteFileName { get; }
         public abstract string RemoteFilePath { get; }
         public abstract string LocalFileName { get; }

@@ -254,7 +254,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 				                ParentFolderID = 0,
 				                Session = null,
 				                Size = 0,
-				                State = ProjectFileState.Normal,
+				                State = ProjectFileState.Available,
 				                StorageLocation = StorageLocationType.Project,
 				                Path = path.ProjectPartialPath,
 				                VersionNumber = "1.0"

@@ -531,7 +531,7 @@ using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
                 if (isLocked)
                 {
                     // A lock with no owner email counts as checked out to another user.
-                    state = (currentUserIsTheOwner ? ProjectFileState.CheckedOutToCurrentUser : ProjectFileState.CheckedOutToOtherUser);
+                    state = (currentUserIsTheOwner ? ProjectFileState.CheckedOutByMe : ProjectFileState.CheckedOut);
                 }
                 else
                 {

@@ -234,7 +234,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             {
                 //Allowed to revoke if all of the files are CheckedOutByOthers or LocalCheckout
                 var validStates = new HashSet<ProjectFileState>();
-                validStates.Add(ProjectFileState.CheckedOutByOthers);
+                validStates.Add(ProjectFileState.CheckedOut);
                 validStates.Add(ProjectFileState.LocalCheckout);
 
                 isAllowed = true;
@@ -246,7 +246,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             { 
                 isAllowed = true;
                 isAllowed = isAllowed && _projectFiles.Any();
-                isAllowed = isAllowed && _projectFiles.All(a => (a.State == ProjectFileState.CheckedOut));
+                isAllowed = isAllowed && _projectFiles.All(a => (a.State == ProjectFileState.CheckedOutByMe));
             }
             return isAllowed;
         }

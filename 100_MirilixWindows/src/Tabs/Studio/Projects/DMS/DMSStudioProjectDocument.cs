@@ -217,7 +217,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			{
 			default:
 				return;
-			case ProjectFileState.Shared:
+			case ProjectFileState.Available:
 				if (ProjectFile.IsRogueEdit)
 				{
 					SetCachedCheckedOutState(ADMSCheckoutState.Rogue);
@@ -227,11 +227,11 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 					SetCachedCheckedOutState(ADMSCheckoutState.None);
 				}
 				return;
-			case ProjectFileState.CheckedOut:
+			case ProjectFileState.CheckedOutByMe:
 				SetCachedCheckedOutState(ADMSCheckoutState.ToMe);
 				return;
 			case ProjectFileState.Conflict:
-			case ProjectFileState.CheckedOutByOther:
+			case ProjectFileState.CheckedOut:
 				break;
 			}
 			// Reached for Conflict and CheckedOutByOther status; both map to NotMe.
@@ -367,7 +367,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			RefreshCheckOutState();
 			if (num)
 			{
-				_dmsManager.DoUpdatedLocalFile(this, pNewDocumentState: false);
+				_dmsManager.DoUpdatedLocalFile(this, false);
 				IsBatchCheckout = pIsBatchOpen;
 			}
 			return num;
@@ -415,7 +415,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			RefreshCheckOutState();
 			if (flag)
 			{
-				_dmsManager.DoUpdatedLocalFile(this, pNewDocumentState: true);
+				_dmsManager.DoUpdatedLocalFile(this, true);
 			}
 			return flag;
 		}
@@ -429,7 +429,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			}
 			_inputManager.SetDefaultInteraction();
 			_dmsManager.DoBeforeCheckIn(this);
-			bool result = DMSStudioProject.Instance.UpdateCheckOut(ProjectFile, pPrompt: true, null, pAsMajor: false);
+			bool result = DMSStudioProject.Instance.UpdateCheckOut(ProjectFile, pShowCommentDialog: true, null, pIsMajor: false);
 			RefreshCheckOutState();
 			return result;
 		}
@@ -443,7 +443,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			}
 			_inputManager.SetDefaultInteraction();
 			_dmsManager.DoBeforeCheckIn(this);
-			bool result = DMSStudioProject.Instance.UpdateCheckOut(ProjectFile, pPrompt: false, pComments, pIsMajor);
+			bool result = DMSStudioProject.Instance.UpdateCheckOut(ProjectFile, pShowCommentDialog: false, pComments, pIsMajor);
 			RefreshCheckOutState();
 			return result;
 		}
@@ -602,11 +602,11 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			bool flag = studioProjectViewModel.PendingChanges.Any((IProjectFileNode p) => p.Id == ProjectFile.Id);
 			if (!flag)
 			{
-				flag = ProjectFile.ProjectFile.Info.Status == ProjectFileState.CheckedOut;
+				flag = ProjectFile.ProjectFile.Info.Status == ProjectFileState.CheckedOutByMe;
 			}
 			if (flag)
 			{
-				_dmsManager.DoUpdatedLocalFile(this, pNewDocumentState: false);
+				_dmsManager.DoUpdatedLocalFile(this, false);
 			}
 			return flag;
 		}

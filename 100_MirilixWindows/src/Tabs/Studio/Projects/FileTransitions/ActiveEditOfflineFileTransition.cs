@@ -23,11 +23,13 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
     {
         private Documents _documents;
         private readonly IWinDMSManager _dmsManager;
+        private readonly InputManager _inputManager;
 
         public ActiveEditOfflineFileTransition(IWinDMSManager dmsManager, IStudioLogger pLogger)
             : base(pLogger.GetSubsystemLogger("ActiveEditOfflineFileTransition"))
         {
             _dmsManager = dmsManager;
+            _inputManager = Redline.Core.InputManager;
         }
 
         /// <summary>

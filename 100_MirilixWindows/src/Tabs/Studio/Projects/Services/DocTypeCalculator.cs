@@ -21,7 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 
             switch (pProjectFile.ProjectFile.Info.Status)
             {
-                case ProjectFileState.OriginalFile:
+                case ProjectFileState.Available:
                     {
                         // An original-status file edited without a checkout is treated as a rogue
                         // edit.
@@ -35,12 +35,12 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
                         }
                     }
                 // Files held by someone else open as the read-only original copy.
-                case ProjectFileState.CheckedOutByOther:
+                case ProjectFileState.CheckedOut:
                 case ProjectFileState.CheckedOutByOfflineUser:
                     {
                         return DMSStudioProjectDocument.DocType.OriginalCopy;
                     }
-                case ProjectFileState.CheckedOutByUser:
+                case ProjectFileState.CheckedOutByMe:
                     {
                         return DMSStudioProjectDocument.DocType.WorkingCopy;
                     }

@@ -14,16 +14,16 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
         {
             switch (pProjectFile.ProjectFile.Info.Status)
             {
-                case ProjectFileState.CheckedOutByOther:
+                case ProjectFileState.CheckedOut:
                 case ProjectFileState.CheckedOutByOfflineUser:
                     {
                         return ADMSCheckoutState.NotMe;
                     }
-                case ProjectFileState.CheckedOutByUser:
+                case ProjectFileState.CheckedOutByMe:
                     {
                         return ADMSCheckoutState.ToMe;
                     }
-                case ProjectFileState.OriginalFile:
+                case ProjectFileState.Available:
                 default:
                     {
                         return ADMSCheckoutState.None;

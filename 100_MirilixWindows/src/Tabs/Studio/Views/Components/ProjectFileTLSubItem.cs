@@ -134,7 +134,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
         }
         switch (m_projectFile.State)
         {
-          case ProjectFileState.CheckedIn:
+          case ProjectFileState.Available:
             // For checked-in files the order sets priority: offline edit, then compliant edit,
             // then open-file lock.
             if (m_projectContext.HasRogueEdit(m_projectFile))
@@ -154,10 +154,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
           case ProjectFileState.CheckedOut:
             return StudioIcons.CheckedOut;
 
-          case ProjectFileState.CheckedOutToMe:
+          case ProjectFileState.CheckedOutByMe:
             return StudioIcons.CheckedOutToMe;
 
-          case ProjectFileState.CheckedOutToSession:
+          case ProjectFileState.InSession:
             return StudioIcons.CheckedOutToSession;
         }
         // Other states fall through to the empty icon, so the caller never receives null.
