@@ -1354,6 +1354,20 @@ namespace DradeZa.Util
 			return sb.ToString();
 		}
 
+		public static string FormatPercent(float pPecent)
+		{
+			StringBuilder lBuilder = new StringBuilder();
+
+			// Zero gives an empty string. Otherwise the value is rounded to the nearest even
+			// integer on ties, so 12.6 gives "13 %" and 12.5 gives "12 %".
+			if (pPecent != 0)
+			{
+				lBuilder.AppendFormat("{0:D} %", (int)Math.Round(pPecent));
+			}
+
+			return lBuilder.ToString();
+		}
+
 		#endregion Static Functions
 
 		public static string GetFileNameFormat(string pBaseFileName, string pPageNumberFormat, List<int> pPages, int pCurrentIndex)

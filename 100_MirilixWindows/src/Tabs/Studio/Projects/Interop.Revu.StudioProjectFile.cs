@@ -367,7 +367,7 @@ using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
         public SyncState ClearSyncState(IProjectItemRepository search)
         {
             // Resets only the local copy. Unlike toggle, nothing is written to the cache service.
-            _SyncState = SyncState.None;
+            _SyncState = SyncState.Passive;
             _HasCacheValue = true;
             _HasComputeCacheValue = false;
 

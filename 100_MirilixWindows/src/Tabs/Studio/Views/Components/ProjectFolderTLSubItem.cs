@@ -189,7 +189,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
             {
               return this.OverlayedSyncOverlay;
             }
-          case Mirilix.Studio.Client.Cache.SyncState.Undefined:
+          case Mirilix.Studio.Client.Cache.SyncState.Passive:
             {
               Mirilix.Studio.Client.Cache.SyncState actualSyncState = m_projectFolder.ComputeSyncState(m_projectContext);
 
