@@ -324,7 +324,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				IStudioSessionDocument tempIStudioSessionDocument = Studio.SessionDocuments.FindSessionDocument(e.DocumentID);
 				Document document = tempIStudioSessionDocument.Document;
 				Page page = document.DocCatalog.Pages[e.PageIndex];
-				Annotation3D markup = page.FindAnnotation(annot => annot is Annotation3D && (annot as Annotation3D).ID == e.AnnotationID) as Annotation3D;
+				Annotation3D markup = page.Annotations.Find(annot => annot is Annotation3D && (annot as Annotation3D).ID == e.AnnotationID) as Annotation3D;
 				View3D view = null;
 				// A remote ID of 0 means the sender's view had not yet been confirmed by the
 				// server, so the match is by local view ID instead.

@@ -1201,7 +1201,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				return;
 			}
 			int id = int.Parse(p3DPosition.Substring(0, num));
-			Annotation3D annotation3D = activePage.FindAnnotation(id) as Annotation3D;
+			Annotation3D annotation3D = activePage.Annotations.Find(id) as Annotation3D;
 			if (annotation3D != null)
 			{
 				BB3DControl bB3DControl = documentContext.DocumentCanvas.Get3DControl(annotation3D);
