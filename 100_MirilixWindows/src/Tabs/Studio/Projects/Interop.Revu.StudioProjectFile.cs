@@ -367,7 +367,7 @@ using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
         public SyncState ClearSyncState(IProjectItemRepository search)
         {
             // Resets only the local copy. Unlike toggle, nothing is written to the cache service.
-            _SyncState = SyncState.None;
+            _SyncState = SyncState.Passive;
             _HasCacheValue = true;
             _HasComputeCacheValue = false;
 
@@ -531,7 +531,7 @@ using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
                 if (isLocked)
                 {
                     // A lock with no owner email counts as checked out to another user.
-                    state = (currentUserIsTheOwner ? ProjectFileState.CheckedOutToCurrentUser : ProjectFileState.CheckedOutToOtherUser);
+                    state = (currentUserIsTheOwner ? ProjectFileState.CheckedOutByMe : ProjectFileState.CheckedOut);
                 }
                 else
                 {

@@ -631,7 +631,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			{
 				string text = string.Format(Resources.StrAreYouSureRemoveFileFromSession, FileName);
 				DialogQuestion dialogQuestion = new DialogQuestion();
-				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Warning;
+				((DialogMessage)dialogQuestion).DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
 				dialogQuestion.SetupQuestion(Resources.StrRemoveFileFromSession, text, DialogQuestion.DialogQuestionEnum.Yes_No);
 				dialogQuestion.FocusCancel = true;
 				if (((Form)dialogQuestion).ShowDialog(Core.DMSManager.ParentForm) != DialogResult.Yes)
@@ -1201,7 +1201,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				return;
 			}
 			int id = int.Parse(p3DPosition.Substring(0, num));
-			Annotation3D annotation3D = activePage.FindAnnotation(id) as Annotation3D;
+			Annotation3D annotation3D = activePage.Annotations.Find(id) as Annotation3D;
 			if (annotation3D != null)
 			{
 				BB3DControl bB3DControl = documentContext.DocumentCanvas.Get3DControl(annotation3D);

@@ -3,6 +3,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
   using Redline = Mirilix.Framework.Redline;
   using System.Drawing;
   using Mirilix.Framework;
+  using Mirilix.Core.Utilities.Extensions;
   using Mirilix.Studio.Client;
   using Mirilix.Utilities.GUI;
   using Mirilix.Utilities.GUI.Resolution;
@@ -188,7 +189,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
             {
               return this.OverlayedSyncOverlay;
             }
-          case Mirilix.Studio.Client.Cache.SyncState.Undefined:
+          case Mirilix.Studio.Client.Cache.SyncState.Passive:
             {
               Mirilix.Studio.Client.Cache.SyncState actualSyncState = m_projectFolder.ComputeSyncState(m_projectContext);
 
