@@ -12,7 +12,6 @@ using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Windows.UI.WPF.Controls;
-using Redline.Core;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.Dialogs;

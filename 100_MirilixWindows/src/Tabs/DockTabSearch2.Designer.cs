@@ -9,7 +9,7 @@ namespace Mirilix.Windows.Tabs
 {
     using Mirilix.Framework.Dock;
     using TLView = Mirilix.Utilities.GUI.TreeListView.TLView;
-    public partial class DockTabSearch2 : Mirilix.Windows.Dock.DockTab, ICollapsePanelContainer
+    public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {
         private void InitializeComponent()
         {

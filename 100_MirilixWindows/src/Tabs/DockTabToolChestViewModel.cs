@@ -197,7 +197,7 @@ namespace Mirilix.Windows.Tabs
             // Created once and reused; every call returns the same instance.
             if (_recentsModel == null)
             {
-                _recentsModel = new ToolSetRecentsModel(_toolSetManager, CoreLoc.Translated.StrRecents);
+                _recentsModel = new ToolSetRecentsModel(_toolSetManager, CoreLoc.Translated.StrRecents, false, false);
             }
 
             return _recentsModel;
@@ -1067,7 +1067,7 @@ namespace Mirilix.Windows.Tabs
                     {
                         pToolSet.FilePath = newPath;
                     }
-                    pToolSet.SaveToFile(false);
+                    pToolSet.SaveToFile(false, false);
                     return true;
                 }
             }

@@ -2,19 +2,20 @@ using System;
 using System.IO;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Redline.Properties;
-using Mirilix.Redline.Util;
 using System.Text;
 using System.Xml;
 using DradeZa.Util;
 using Mirilix.Utilities;
+using Mirilix.Windows;
+using Mirilix.Windows.Tabs.ToolChest2;
 
 namespace Mirilix.Redline.DockTabs.ToolChest {
 	/// <summary> Handles locking a tool set for multiple user support </summary>
 	public class ToolSetLock {
 
-		private Redline m_oRedline;
+		private IShowMessage m_oMessageManager;
 		private BBFileAccessEnum m_eFileAccess;
-		private ToolChestView m_oToolChestView;
+		private IToolSetModel m_oToolChestView;
 
 		// Tool set lock file path and name
 		private string m_sLockName;
@@ -24,8 +25,8 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 		private string m_sLockComputerName;
 
 		/// <summary> Constructor for the tool set Lock </summary>
-		public ToolSetLock( Redline pRedline, ToolChestView pToolChestView ) {
-			m_oRedline = pRedline;
+		public ToolSetLock( IToolSetModel pToolChestView, IShowMessage pMessageManager ) {
+			m_oMessageManager = pMessageManager;
 			m_oToolChestView = pToolChestView;
 
 			// Set the name of the lock path
@@ -53,13 +54,13 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 
 				switch( m_eFileAccess ) {
 
-					case BBFileAccessEnum.None:
+					case BBFileAccessEnum.FileAccessDeny:
 						return false;
 
-					case BBFileAccessEnum.ReadOnly:
+					case BBFileAccessEnum.FileReadOnly:
 						// A read-only lock file is still read after the warning, so its owner can
 						// be shown. This warning ignores pShowErrors.
-						m_oRedline.Prompt.ShowDialog( DialogMessage.DialogMessageEnum.Warn, "'" + m_sLockName + "' " + Resources.Warn_FileReadOnlyCheckLock.Replace( "\\n", "\r\n" ), "ToolSetLockReadonly", false );
+						m_oMessageManager.DoWarningMessage( "'" + m_sLockName + "' " + Resources.Warn_FileReadOnlyCheckLock.Replace( "\\n", "\r\n" ) );
 						break;
 
 					case BBFileAccessEnum.Corrupted:
@@ -84,7 +85,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 				if( oXmlDocNode == null ) {
 
 					if( pShowErrors ) {
-						m_oRedline.DoErrorMessage( string.Format( Resources.Err_InvalidToolSetLockFile, m_sLockName ) );
+						m_oMessageManager.DoErrorMessage( string.Format( Resources.Err_InvalidToolSetLockFile, m_sLockName ) );
 					}
 
 					return false;
@@ -116,7 +117,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 			} catch( Exception e ) {
 
 				if( pShowErrors ) {
-					m_oRedline.DoErrorMessage( string.Format( Resources.Err_InvalidToolSetLockFile, m_sLockName ) );
+					m_oMessageManager.DoErrorMessage( string.Format( Resources.Err_InvalidToolSetLockFile, m_sLockName ) );
 				}
 
 				PDFUtil.Report.Err( e, "Error loading lock file: " + m_sLockName );
@@ -155,7 +156,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 
 					// Someone else has the lock.
 					if( m_sLockUserName != null && m_sLockComputerName != null ) {
-						m_oRedline.DoErrorMessage( string.Format( Resources.Err_ToolSetAlreadyLockedBy, m_oToolChestView.Title, m_sLockUserName, m_sLockComputerName ) );
+						m_oMessageManager.DoErrorMessage( string.Format( Resources.Err_ToolSetAlreadyLockedBy, m_oToolChestView.Title, m_sLockUserName, m_sLockComputerName ) );
 					}
 
 					return false;
@@ -167,23 +168,23 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 				// Check the file access
 				switch( m_eFileAccess ) {
 
-					case BBFileAccessEnum.ReadOnly: {
-						m_oRedline.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockReadOnly );
+					case BBFileAccessEnum.FileReadOnly: {
+						m_oMessageManager.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockReadOnly );
 						return false;
 					}
 
 					case BBFileAccessEnum.OutOfSpace: {
-						m_oRedline.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockOutOfSpace );
+						m_oMessageManager.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockOutOfSpace );
 						return false;
 					}
 
 					case BBFileAccessEnum.Corrupted: {
-						m_oRedline.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockCorrupted );
+						m_oMessageManager.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockCorrupted );
 						return false;
 					}
 
-					case BBFileAccessEnum.NotExist: {
-						m_oRedline.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockDoesNotExist );
+					case BBFileAccessEnum.DirNotFound: {
+						m_oMessageManager.DoErrorMessage( "'" + m_sLockName + "' " + Resources.Err_FileLockDoesNotExist );
 						return false;
 					}
 				}
@@ -218,7 +219,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 				return true;
 
 			} catch( Exception e ) {
-				m_oRedline.DoErrorMessage( e.Message + "\r\n" + Resources.Err_PermissionsOnFileOrFolder + " '" + m_sLockName + "'." );
+				m_oMessageManager.DoErrorMessage( e.Message + "\r\n" + Resources.Err_PermissionsOnFileOrFolder + " '" + m_sLockName + "'." );
 				PDFUtil.Report.Err( e, "Error Saving Tool Set Lock File: " + m_sLockName );
 				return false;
 			}
@@ -245,7 +246,7 @@ namespace Mirilix.Redline.DockTabs.ToolChest {
 					return false;
 				}
 
-				m_oRedline.DoErrorMessage( string.Format( Resources.Err_ToolSetNotLockedBy, m_oToolChestView.Title, m_sLockUserName, m_sLockComputerName ).Replace( "\\n", "\r\n" ) );
+				m_oMessageManager.DoErrorMessage( string.Format( Resources.Err_ToolSetNotLockedBy, m_oToolChestView.Title, m_sLockUserName, m_sLockComputerName ).Replace( "\\n", "\r\n" ) );
 				return false;
 
 			} catch( Exception e ) {

@@ -47,6 +47,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Types.Core.Measurements;
     using System.IO;
     using Mirilix.Windows.Tabs.ToolChest2;
+    using ToolSetLock = Mirilix.Redline.DockTabs.ToolChest.ToolSetLock;
     using Mirilix.Core.Application;
     using Mirilix.Revu.Model.Core.Interfaces;
     using Mirilix.Framework.Dialogs;

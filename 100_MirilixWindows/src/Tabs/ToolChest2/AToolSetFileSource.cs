@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Mirilix.Windows.Tabs.ToolChest;
+using Mirilix.Windows.Tabs.ToolChest2.BTA;
+using Mirilix.Windows.Tabs.ToolChest2.BTX;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
@@ -16,6 +18,32 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         /// The extension a new tool set file gets when its model has no file source yet.
         /// </summary>
         public static string DefaultExtation => ".btx";
+
+        /// <summary>
+        /// The model of a tool set by its path: a cloud (BTA) set is named by its document id, any
+        /// other path is a .btx file's.
+        /// </summary>
+        public static AToolSetModel CreateToolSet(ToolSetManager pToolSetManager, string pTitle, string pPath, ToolSetParams pParams)
+        {
+            if (Guid.TryParse(pPath, out _))
+            {
+                return new ToolSetModelBTA(pToolSetManager, pTitle, pPath, pParams);
+            }
+            return new ToolSetModelBTX(pToolSetManager, pTitle, pPath, pParams);
+        }
+
+        /// <summary>
+        /// The file source a tool set model loads and saves through, made new when
+        /// <paramref name="pNewToolset"/> is set (the set has never been written).
+        /// </summary>
+        public static AToolSetFileSource Create(AToolSetModel pToolSet, bool pNewToolset)
+        {
+            if (pToolSet is ToolSetModelBTA)
+            {
+                return new ToolSetFileSourceBTA(pToolSet, pNewToolset);
+            }
+            return new ToolSetFileSourceBTX(pToolSet, pNewToolset);
+        }
 
         /// <summary>
         /// A tool set kept on a network share: a UNC path, or a path on a mapped network drive.

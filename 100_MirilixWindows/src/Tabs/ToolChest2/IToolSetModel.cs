@@ -12,6 +12,13 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         /// </summary>
         string FilePath { get; }
 
+        /// <summary>
+        /// The file's full path (a relative FilePath resolved); its lock file lies beside it.
+        /// </summary>
+        string FullPath { get; }
+
+        string Title { get; }
+
         bool AskForLock();
 
         void SetDirty();

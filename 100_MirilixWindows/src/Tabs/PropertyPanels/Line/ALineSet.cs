@@ -1,5 +1,6 @@
 using Mirilix.Core.Localization;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
@@ -11,11 +12,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
     /// <summary>
     /// Base of a line style set: its styles, and whether the set is hidden from the style lists.
     /// </summary>
-    public abstract class ALineSet
+    public abstract class ALineSet : IEnumerable<ILineStyle>
     {
         public enum LineSetTypeEnum
         {
-            Custom
+            Custom,
+            Standard
         }
 
         private const String KEY_HIDDEN = "Hidden";
@@ -67,6 +69,16 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
         protected internal virtual void Save(XmlWriter pXmlTextWriter)
         {
             pXmlTextWriter.WriteElementString(KEY_HIDDEN, m_bHidden.ToString());
+        }
+
+        public IEnumerator<ILineStyle> GetEnumerator()
+        {
+            return m_oStyles.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return m_oStyles.GetEnumerator();
         }
 
         /// <summary>

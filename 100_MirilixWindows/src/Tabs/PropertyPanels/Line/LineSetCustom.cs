@@ -3,6 +3,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.Util;
 using Mirilix.Windows.Support;
+using Mirilix.Framework.Support;
 using System;
 using System.IO;
 using System.Text;

@@ -26,6 +26,7 @@ using DradeZa.Measurement;
 using System.Threading.Tasks;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support;
+using ToolSetLock = Mirilix.Redline.DockTabs.ToolChest.ToolSetLock;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTX
 {
