@@ -57,6 +57,17 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         }
 
         /// <summary>
+        /// Shows the columns in the given order (the columns dialog's); columns it leaves out keep
+        /// their place after the given ones.
+        /// </summary>
+        public void SetColumnOrder(IList<ToolSetColumnModel> pColumns)
+        {
+            List<ToolSetColumnModel> ordered = pColumns.Where(c => ToolSetColumns.Contains(c)).Distinct().ToList();
+            ordered.AddRange(ToolSetColumns.Where(c => !ordered.Contains(c)));
+            ToolSetColumns = ordered;
+        }
+
+        /// <summary>
         /// Reads the order and visibility SaveUserSetting writes; columns the settings do not name
         /// keep their place after the named ones.
         /// </summary>
