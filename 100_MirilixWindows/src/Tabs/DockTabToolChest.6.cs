@@ -29,7 +29,6 @@ namespace Mirilix.Windows.Tabs
     using Mirilix.Windows.Dialogs.ToolSet;
     using Mirilix.Windows.Dock;
     using Mirilix.Windows.Support;
-    using Mirilix.Windows.Support.Annotations.RichText;
     using Mirilix.Windows.Tabs.FileManager;
     using Mirilix.Windows.Tabs.ToolChest;
     using Mirilix.Windows.UI.WinForms.Controls;

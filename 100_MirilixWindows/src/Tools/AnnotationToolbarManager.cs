@@ -29,7 +29,6 @@ using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
-using Mirilix.Windows.Support.Annotations.RichText;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;

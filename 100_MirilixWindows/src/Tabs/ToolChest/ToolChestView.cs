@@ -22,7 +22,6 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Core.Utilities.IO;
     using Mirilix.Core.Utilities.UI.Support;
     using Mirilix.Core.XFA;
-    using Mirilix.MIP;
     using DradeZa;
     using DradeZa.Annotations;
     using DradeZa.Legend;

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Columns;

@@ -17,7 +17,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 	/// We probably can go straight into the model for any non-redline tool sets,
 	/// but the view model for the toolset is built using the Annotation class.
 	/// </summary>
-	class ToolSetModelSource : Tellatro.Model.Core.Interfaces.DocumentModels.IAnnotationModelSource
+	class ToolSetModelSource : Mirilix.Revu.Model.Core.Interfaces.DocumentModels.IAnnotationModelSource
 	{
 		private ToolSetItemLookupTable _table;
 		private PDFDocumentsCollection _docsModel;
@@ -35,7 +35,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 				return null;
 
 			var docm = _docsModel.Find(anno.Document);
-			foreach (Tellatro.Model.Core.Interfaces.DocumentModels.IPageModel page in docm.Pages)
+			foreach (Mirilix.Revu.Model.Core.Interfaces.DocumentModels.IPageModel page in docm.Pages)
 			{
 				IAnnotationModel model = page.Annotations.Find(anno.Key);
 				if (null != model)
@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 					// other type passes no flags.
 					var refreshType = GraphicsUtil.RefreshFlags.None;
 
-					if (refreshRequiredEventArgs.RefreshType == Mirilix.Tellatro.Model.Core.ApplicationModel.RefreshTypeEnum.Thumbnail)
+					if (refreshRequiredEventArgs.RefreshType == Mirilix.Revu.Model.Core.ApplicationModel.RefreshTypeEnum.Thumbnail)
 					{
 						refreshType = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.ResetOnNextRender | Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.UpdateIfImmediate;
 					}
