@@ -107,7 +107,7 @@ namespace Mirilix.Windows.Tabs
 				// own members. Otherwise one group holds every count on the page.
 				if (DradeZa.APreferences.Keg.SplitCountBySpace)
 				{
-					countGroups = countAnnos.GroupBy(AnnotationExtensions.GetSpace).Select(g => g.ToList()).ToList();
+					countGroups = countAnnos.GroupBy(a => (a as AnnotationMarkup)?.GetSpace()).Select(g => g.ToList()).ToList();
 				}
 				else
 				{

@@ -15,6 +15,8 @@ using DradeZa;
 
 namespace Mirilix.Windows.Tabs.Search
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Backs the search panel's action menu. Each command acts on either the checked results or the
     /// selected ones, depending on CheckedOrSelected. Whether a command is enabled depends on the
