@@ -50,6 +50,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
             {
                 return m_bHidden;
             }
+            set
+            {
+                m_bHidden = value;
+            }
         }
 
         public abstract Boolean Load();
