@@ -277,5 +277,32 @@ namespace Mirilix.Windows.Tabs
                     return currentKey == "AddFreeText";
             }
         }
+
+        /// <summary>
+        /// Brings the tool chest item of an updated markup in line with it (its copy, offsets and
+        /// drawing) and makes a sequence's display copy again; nothing is done while an add or a
+        /// batch is being handled.
+        /// </summary>
+        private void SyncToolChestItemWithAnnotation(DradeZa.Annotations.Annotation pAnnotation)
+        {
+            if (pAnnotation == null || m_bUpdating)
+            {
+                return;
+            }
+            try
+            {
+                m_bUpdating = true;
+                ToolChestItem item = UpdateItem(pAnnotation);
+                if (item?.Sequence != null)
+                {
+                    item.Sequence.ClearDisplayCopyItem();
+                    item.Sequence.UpdateTempAnnotation();
+                }
+            }
+            finally
+            {
+                m_bUpdating = false;
+            }
+        }
     }
 }
