@@ -22,7 +22,6 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Core.Utilities.IO;
     using Mirilix.Core.Utilities.UI.Support;
     using Mirilix.Core.XFA;
-    using Mirilix.MIP;
     using DradeZa;
     using DradeZa.Annotations;
     using DradeZa.Legend;
@@ -47,6 +46,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Types.Core.Measurements;
     using System.IO;
     using Mirilix.Windows.Tabs.ToolChest2;
+    using ToolSetLock = Mirilix.Redline.DockTabs.ToolChest.ToolSetLock;
     using Mirilix.Core.Application;
     using Mirilix.Revu.Model.Core.Interfaces;
     using Mirilix.Framework.Dialogs;
