@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             }
 		}
 
-		private void OnServerListUpdated(object sender, Studio.Client.SDK.Providers.ServerListUpdatedEventArgs e)
+		private void OnServerListUpdated(object sender, Mirilix.Studio.Client.SDK.Providers.ServerListUpdatedEventArgs e)
 		{
 			UpdateServerList();
 		}
@@ -743,7 +743,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 				return true;
 			}
 
-			var validator = new Studio.Client.Specifications.ServerHostnameSpecification();
+			var validator = new Mirilix.Studio.Client.Specifications.ServerHostnameSpecification();
 			var hostname = Server;
 			// Despite the name isUnique, this requires a valid hostname that already exists in the
 			// list with exact case.
@@ -781,7 +781,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             get;
             set;
         }
-        public Studio.Client.SDK.ServerManagement.ServerConfig ServerConfig
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig ServerConfig
         {
             get;
             set;
@@ -813,7 +813,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         /// Creates a new ServerConfigItem and sets all the properties from the copier
         /// </summary>
         /// <param name="pServerConfig"></param>
-        public ServerConfigItem(Studio.Client.SDK.ServerManagement.ServerConfig pServerConfig)
+        public ServerConfigItem(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pServerConfig)
         {
             ServerURL = pServerConfig.ServerUrl;
             Email = pServerConfig.ServerEmail;
