@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             {
                 // This assumes TagFactory.Get returns a factory for every Type, or the getter
                 // throws.
-                TagBase factory = TagFactory.Get(Type);
+                TagFactory factory = TagFactory.Get(Type);
                 return factory.PrettyTypeName;
             }
         }

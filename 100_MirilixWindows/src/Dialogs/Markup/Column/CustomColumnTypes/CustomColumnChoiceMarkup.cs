@@ -1,8 +1,7 @@
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Eventing.Weak;
-using Mirilix.Windows.Dialogs.Markup.Column.Panels.Choice;
-using Mirilix.Windows.Forms.BSIColumnDlgs;
+using Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,8 +15,7 @@ using DradeZa.Columns;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.UI.Controls.Menu;
-using CoreLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CoreLoc = Mirilix.Core.Localization.CoreLoc;
 using PDFUtil = DradeZa.Util.PDFUtil;
 
 namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
@@ -174,7 +172,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 			// must assign it again.
 			if (!pData.TryGetValue("Format", out _format))
 			{ 
-				_format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.General.ToString();
+				_format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.Normal.ToString();
 			}
 
 			if (!pData.TryGetValue("Precision", out _precision))
@@ -184,7 +182,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 
 			if (!pData.TryGetValue("Currency", out _currency))
 			{
-				_currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.US.ToString();
+				_currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.Dollar.ToString();
 			}
 		}
 	
@@ -335,7 +333,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 		public void ImportChoiceColumns()
 		{
 			var ofd = new OpenFileDialog();
-			ofd.Filter = CoreLoc.StrFilterCSV;
+			ofd.Filter = CoreLoc.Translated.StrFilterCSV;
 			if (ofd.ShowDialog() == DialogResult.OK)
 			{
 				try
@@ -368,7 +366,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							// been read.
 							if (!string.IsNullOrEmpty(num) && !decimal.TryParse(num, out temp))
 							{
-								var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrInvalidNumber, num), AlertButtons.Ok, AlertIcons.Error);
+								var msg = new MessageBoxViewModel(CoreLoc.Translated.strError, string.Format(CoreLoc.Translated.ErrStrInvalidNumber, num), AlertButtons.Ok, AlertIcons.Error);
 								msg.DialogService.ShowModal(msg);
 								return;
 							}
@@ -377,7 +375,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 							// occurrence is kept, and a warning is shown for each later one.
 							if (knownTexts.Contains(text))
 							{
-								var err = new MessageBoxViewModel(CoreLoc.strWarning, string.Format(CoreLoc.WarnStrChoiceItemDuplicateImport, text), AlertButtons.Ok, AlertIcons.Warning);
+								var err = new MessageBoxViewModel(CoreLoc.Translated.strWarning, string.Format(CoreLoc.Translated.WarnStrChoiceItemDuplicateImport, text), AlertButtons.Ok, AlertIcons.Warning);
 								err.DialogService.ShowModal(err);
 								continue;
 							}
@@ -401,7 +399,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 				{
 					PDFUtil.Report.Err(err);
 
-					var msg = new MessageBoxViewModel(CoreLoc.strError, string.Format(CoreLoc.ErrStrImportError, Path.GetFileName(ofd.FileName)), AlertButtons.Ok, AlertIcons.Error);
+					var msg = new MessageBoxViewModel(CoreLoc.Translated.strError, string.Format(CoreLoc.Translated.ErrStrImportError, Path.GetFileName(ofd.FileName)), AlertButtons.Ok, AlertIcons.Error);
 					msg.DialogService.ShowModal(msg);
 				}
 			}

@@ -6,7 +6,7 @@ using DradeZa.Columns;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Core.Utilities;
-using CoreLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CoreLoc = Mirilix.Core.Localization.CoreLoc;
 
 namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 {
@@ -23,8 +23,8 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 		/// </summary>
 		public readonly IEnumerable<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>> _allDefaultDateOptions = new List<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>>()
 		{
-			new DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>(new DialogCustomColumnAddOrEditViewModel.DefaultStyleItem(BSIColumnItemDate.BSIColumnItemDateDefaultStyle.LastAccess)),
-			new DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>(new DialogCustomColumnAddOrEditViewModel.DefaultStyleItem(BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Today)),
+			new DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>(new DialogCustomColumnAddOrEditViewModel.DefaultStyleItem(BSIColumnItemDate.BSIColumnItemDateDefaultStyle.None)),
+			new DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>(new DialogCustomColumnAddOrEditViewModel.DefaultStyleItem(BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Current)),
 			new DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>(new DialogCustomColumnAddOrEditViewModel.DefaultStyleItem(BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom))
 		};
 		private IEnumerable<DropDownItem<string>> _dateFormatOptions;
@@ -170,7 +170,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 			// GetAllDateTimePatterns includes it. First throws otherwise.
 			this._selectedDateFormatOption = this._dateFormatOptions.First<DropDownItem<string>>((Func<DropDownItem<string>, bool>)(x => x.Value == LocalizationUtil.CurrentLanguage.CultureInfo.DateTimeFormat.ShortDatePattern));
 			this._defaultDateOptions = (IEnumerable<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>>)this._allDefaultDateOptions;
-			this._selectedDefaultDateOption = this._defaultDateOptions.First<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>>((Func<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>, bool>)(x => x.Value.Style == BSIColumnItemDate.BSIColumnItemDateDefaultStyle.LastAccess));
+			this._selectedDefaultDateOption = this._defaultDateOptions.First<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>>((Func<DropDownItem<DialogCustomColumnAddOrEditViewModel.DefaultStyleItem>, bool>)(x => x.Value.Style == BSIColumnItemDate.BSIColumnItemDateDefaultStyle.None));
 			// These are the defaults (short date, LastAccess, now). LoadData then replaces
 			// whatever the dictionary holds.
 			this._customDate = DateTime.Now;
@@ -188,7 +188,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 			// display text is then not rendered again.
 			if (pData.TryGetValue("Format", out str1))
 				this._selectedDateFormatOption = this._dateFormatOptions.FirstOrDefault<DropDownItem<string>>((Func<DropDownItem<string>, bool>)(x => x.Value == str1));
-			BSIColumnItemDate.BSIColumnItemDateDefaultStyle defaultStyle = BSIColumnItemDate.BSIColumnItemDateDefaultStyle.LastAccess;
+			BSIColumnItemDate.BSIColumnItemDateDefaultStyle defaultStyle = BSIColumnItemDate.BSIColumnItemDateDefaultStyle.None;
 			string str2;
 			if (pData.TryGetValue("DefaultStyle", out str2))
 				defaultStyle = BSIColumnItemDate.ParseDefaultStyle(str2);
@@ -255,9 +255,9 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 			// fixed list.
 			return LocalizationUtil.CurrentLanguage.CultureInfo.DateTimeFormat.GetAllDateTimePatterns().Union<string>((IEnumerable<string>)new List<string>()
 			{
-				CoreLoc.StrMd,
-				CoreLoc.StrMdyy,
-				CoreLoc.StrMdyyyy,
+				CoreLoc.Translated.StrMd,
+				CoreLoc.Translated.StrMdyy,
+				CoreLoc.Translated.StrMdyyyy,
 				Core.Localization.CoreLoc.Regional.StrMMddyy,
 				Core.Localization.CoreLoc.Regional.StrMMddyyyy,
 				Core.Localization.CoreLoc.Regional.StrDMyy,
@@ -270,7 +270,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 				Core.Localization.CoreLoc.Regional.StrDddMMMMDYyyy,
 				Core.Localization.CoreLoc.Regional.StrDdddMMMMDYyyy,
 				Core.Localization.CoreLoc.Regional.StrMMddyyyyHmmTt,
-				CoreLoc.StrDdMMyyyyHHmm,
+				CoreLoc.Translated.StrDdMMyyyyHHmm,
 				Core.Localization.CoreLoc.Regional.StrYyyyM,
 				Core.Localization.CoreLoc.Regional.StrYyyyMM,
 				Core.Localization.CoreLoc.Regional.StrYyyyMd,

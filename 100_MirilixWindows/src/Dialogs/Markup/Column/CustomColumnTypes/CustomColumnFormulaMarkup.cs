@@ -5,7 +5,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
-using DradeZa.Columns.BSIColumnItemNumeric;
+using DradeZa.Columns;
+using static DradeZa.Columns.BSIColumnItemNumeric;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -18,8 +19,8 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
         private readonly List<FormulaColumnAlias> _formulaColumns;
         private readonly List<DropDownItem<BSIColumnItemNumberFormat>> _allFormulaFormatOptions = new List<DropDownItem<BSIColumnItemNumberFormat>>()
         {
-            new DropDownItem<BSIColumnItemNumberFormat>(BSIColumnItemNumberFormat.Number),
-            new DropDownItem<BSIColumnItemNumberFormat>(BSIColumnItemNumberFormat.Percent),
+            new DropDownItem<BSIColumnItemNumberFormat>(BSIColumnItemNumberFormat.Normal),
+            new DropDownItem<BSIColumnItemNumberFormat>(BSIColumnItemNumberFormat.Percentage),
             new DropDownItem<BSIColumnItemNumberFormat>(BSIColumnItemNumberFormat.Currency)
         }; 
 
