@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
@@ -404,7 +405,7 @@ namespace Mirilix.Windows.Dialogs
            string sName = (PresetNamesIndex != 0) ? PresetNames[PresetNamesIndex] : "";
             bool bAdded;
             string sAddedName;
-            if (m_oDocSecurityPolicyManager.SaveItem((Window)null, sName, out bAdded, out sAddedName))
+            if (m_oDocSecurityPolicyManager.SaveItem((IWin32Window)null, sName, out bAdded, out sAddedName))
             {
                 // Only a newly added preset is appended and selected; overwriting an existing one
                 // keeps the list as it is.

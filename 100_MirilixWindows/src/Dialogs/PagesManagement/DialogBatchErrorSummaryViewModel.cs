@@ -167,7 +167,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         }
                     case DialogResult.Retry:
                         {
-                            SaveFileClosedEventArgs e = await DialogService.ShowSaveFileAsync(CoreLoc.Translated.StrSaveFileAs, filter: CSV_FILE_FILTER);
+                            SaveFileClosedEventArgs e = await DialogService.ShowSaveFileAsync(CoreLoc.Translated.StrSaveFileAs, pFilters: CSV_FILE_FILTER);
                             if (e.Result == BBDialogResult.OK)
                             {
                                 ExportSummary(e.Path);

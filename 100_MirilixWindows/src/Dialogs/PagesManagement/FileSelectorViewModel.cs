@@ -490,7 +490,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     break;
 
                 case BBDialogResult.Retry:
-                    OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, APreferences.Keg.InitialOpenDirectory, PDF_FILE_FILTER, multiselect: true);
+                    OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, APreferences.Keg.InitialOpenDirectory, PDF_FILE_FILTER, pIsMultiSelect: true);
                     if (args.Result == BBDialogResult.OK)
                     {
                         this.AddFiles(args.Paths);
