@@ -1,0 +1,18 @@
+using Mirilix.Windows.UI.WPF.Controls;
+
+namespace Mirilix.Windows.Dialogs.BatchSummary
+{
+    /// <summary>
+    /// Interaction logic for DialogBatchSummary.xaml
+    /// </summary>
+    public partial class DialogBatchSummary : BBWindow
+    {
+        /// <summary>
+        /// All content and bindings come from the XAML; the view model is the data context.
+        /// </summary>
+        public DialogBatchSummary()
+        {
+            InitializeComponent();
+        }
+    }
+}
