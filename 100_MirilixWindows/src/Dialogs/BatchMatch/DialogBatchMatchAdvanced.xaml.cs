@@ -1,0 +1,18 @@
+using Mirilix.Windows.UI.WPF.Controls;
+
+namespace Mirilix.Windows.Dialogs.BatchMatch
+{
+    /// <summary>
+    /// Interaction logic for DialogBatchMatchAdvanced.xaml
+    /// </summary>
+    public partial class DialogBatchMatchAdvanced : BBWindow
+    {
+        /// <summary>
+        /// All content and bindings come from the XAML; the view model is the data context.
+        /// </summary>
+        public DialogBatchMatchAdvanced()
+        {
+            InitializeComponent();
+        }
+    }
+}
