@@ -21,9 +21,12 @@ namespace Mirilix.Core.Localization
         public string StrStackMultiPageDocuments => Resources.StrStackMultiPageDocuments;
         public string StrStackRevisionsByColon => Resources.StrStackRevisionsByColon;
         public string StrStampPreviousRevisionsAsSuperseded => Resources.StrStampPreviousRevisionsAsSuperseded;
+        public string StrStampPreviousSupercededQuestion => Resources.StrStampPreviousSupercededQuestion;
         public string StrStampsColon => Resources.StrStampsColon;
         public string StrStart => Resources.StrStart;
         public string StrStudioSignIn => Resources.StrStudioSignIn;
+        public string StrSummaryOptions => Resources.StrSummaryOptions;
+        public string StrSuperseded => Resources.StrSuperseded;
         public string StrSupportColon => Resources.StrSupportColon;
         #endregion Dialogs
     }

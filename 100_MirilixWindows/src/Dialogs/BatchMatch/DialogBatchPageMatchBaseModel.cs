@@ -98,8 +98,8 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 						revisedDocHasChanged = currentDocHasChanged = false;
 					}
 
-					_stepOneVM.CurrentFilesViewModel.Close(currentDocHasChanged, checkinToken: _stepOneVM.CheckinToken);
-					_stepOneVM.RevisedFilesViewModel.Close(revisedDocHasChanged, checkinToken: _stepOneVM.CheckinToken);
+					_stepOneVM.CurrentFilesViewModel.Close(currentDocHasChanged, pCheckInToken: _stepOneVM.CheckinToken);
+					_stepOneVM.RevisedFilesViewModel.Close(revisedDocHasChanged, pCheckInToken: _stepOneVM.CheckinToken);
 
 					_batchMatchManager.Cleanup();
 					_batchMatchManager.ToggleSetsDocumentCloseBehavior(true, _batchOperation);

@@ -23,6 +23,7 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.CompareDocuments;
 using Mirilix.Windows.DMS;
+using Mirilix.Windows.Dialogs.Bookmarks;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using Mirilix.Windows.Dialogs.OverlayPages;
 using Mirilix.Windows.Tabs;
@@ -33,6 +34,7 @@ using Mirilix.Framework.Dialogs;
 using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DMSManager = Mirilix.Framework.DMS.DMSManager;
+using StudioPathString = Mirilix.Framework.DMS.StudioPathString;
 
 public partial class BatchMatchManager
 {

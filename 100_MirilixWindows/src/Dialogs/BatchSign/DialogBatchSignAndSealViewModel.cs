@@ -21,7 +21,6 @@ using DradeZa.Dependencies;
 using static DradeZa.Documents;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
-using DradeZa.Script;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.BatchSign;
@@ -34,6 +33,7 @@ using Mirilix.Framework.Support.Security;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 using Constants = Mirilix.Framework.Constants;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
