@@ -275,8 +275,8 @@ namespace Mirilix.Windows.Support
             var doc = context != null ? context.Document : null;
             bool hasDoc = doc != null;
 
-            ViewManager mgr = Revu.Application.ActiveViewManager;
-            PDFPackageTab ptab = mgr.ActiveTab as PDFPackageTab;
+            WorkspaceControl mgr = Revu.Application.ActiveWorkspaceControl;
+            PDFPackageTabHeaderControl ptab = mgr.ActiveTabHeader as PDFPackageTabHeaderControl;
             bool flag;
 
             // A local document in a package tab can always be e-mailed; otherwise the document

@@ -26,10 +26,16 @@ using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Windows.View.Input.Select;
 using Mirilix.FeatureFlags.Core;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Annotations;
+using AnnEventEnum = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventEnum;
+using AnnEventItem = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 
 namespace Mirilix.Windows.Support
 {
+  using Redline = Mirilix.Framework.Redline;
 
   public class LegendWizard
   {
@@ -200,7 +206,7 @@ namespace Mirilix.Windows.Support
 
       if (linkedLegendsToUpdate.Any())
       {
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       }
     }
 
@@ -263,7 +269,7 @@ namespace Mirilix.Windows.Support
 
       if (linkedLegendsToUpdate.Any())
       {
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       }
     }
 
@@ -776,7 +782,7 @@ namespace Mirilix.Windows.Support
               }
 
               break;
-            case AnnEventEnum.Remove:
+            case AnnEventEnum.Delete:
               if (markup is AnnotationBRXStamp stamp1 && stamp1.IsMarkupLegend)
               {
                 MarkupLegend legend = stamp1.Document.LegendCollection.RemoveLegend(stamp1.NameID);
@@ -800,8 +806,7 @@ namespace Mirilix.Windows.Support
               }
 
               break;
-            case AnnEventEnum.Change:
-            case AnnEventEnum.Transform:
+            case AnnEventEnum.Update:
               // If no legend is registered under the stamp's NameID, control falls through and the
               // stamp is treated as an ordinary markup. activeDocumentColumnsChanged is still set
               // in that case.
@@ -1061,7 +1066,7 @@ namespace Mirilix.Windows.Support
 
       if (Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLegend") is not AnnotationBRXStamp stamp)
       {
-        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.BRXStamp, null) as AnnotationBRXStamp;
+        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp, null) as AnnotationBRXStamp;
         stamp.Subject = CoreLoc.Translated.StrFeatureMarkupLegend;
         stamp.Rebuild();
       }
@@ -1097,7 +1102,7 @@ namespace Mirilix.Windows.Support
       
       if (Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLegend") is not AnnotationBRXStamp stamp)
       {
-        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.BRXStamp, null) as AnnotationBRXStamp;
+        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp, null) as AnnotationBRXStamp;
         stamp.Subject = CoreLoc.Translated.StrFeatureMarkupLegend;
         stamp.Rebuild();
       }
@@ -1136,7 +1141,7 @@ namespace Mirilix.Windows.Support
 
       if (Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLegend") is not AnnotationBRXStamp stamp)
       {
-        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.BRXStamp, null) as AnnotationBRXStamp;
+        stamp = Redline.Core.TempPage.Annotations.Add(AnnotationTypeEnu.Stamp, null) as AnnotationBRXStamp;
         stamp.Subject = CoreLoc.Translated.StrFeatureMarkupLegend;
         stamp.Rebuild();
       }
@@ -1205,7 +1210,7 @@ namespace Mirilix.Windows.Support
           }
         }
         Redline.Core.BatchAnnotationManager.End(doc);
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       });
 
       var legendClickHandler = new EventHandler((sender, args) =>
@@ -1247,7 +1252,7 @@ namespace Mirilix.Windows.Support
           }
         }
         Redline.Core.BatchAnnotationManager.End(doc);
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       });
 
       var createClickHandler = new EventHandler((sender, args) =>
@@ -1299,7 +1304,7 @@ namespace Mirilix.Windows.Support
           }
         }
         Redline.Core.BatchAnnotationManager.End(doc);
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       });
 
       var legendClickHandler = new EventHandler((sender, args) =>
@@ -1338,7 +1343,7 @@ namespace Mirilix.Windows.Support
           }
         }
         Redline.Core.BatchAnnotationManager.End(doc);
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       });
 
       var createClickHandler = new EventHandler((sender, args) =>
@@ -1515,7 +1520,7 @@ namespace Mirilix.Windows.Support
 
           Redline.Core.BatchAnnotationManager.End(doc);
           // The refresh targets the document of the first modified legend.
-          Redline.Core.DoViewRefresh(modifiedLegends.First().Stamp.Document, GraphicsUtil.RefreshFlags.All);
+          ((IRefreshView)Redline.Core).DoViewRefresh(modifiedLegends.First().Stamp.Document, GraphicsUtil.RefreshFlags.All);
         }
       });
 
@@ -1566,14 +1571,14 @@ namespace Mirilix.Windows.Support
           }
 
           Redline.Core.BatchAnnotationManager.End(doc);
-          Redline.Core.DoViewRefresh(legend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
+          ((IRefreshView)Redline.Core).DoViewRefresh(legend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
         }
       });
 
       var createClickHandler = new EventHandler((object sender, EventArgs args) =>
       {
         CreateLegend(activePage, markups);
-        Redline.Core.DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.All);
       });
 
       legendMenuItem.DropDownItems.AddRange(BuildAddToContextMenuDropDown(noneClickHandler, legendClickHandler, createClickHandler, checkStateFunc));
@@ -1652,7 +1657,7 @@ namespace Mirilix.Windows.Support
     {
       if (canEdit)
       {
-        Redline.Core.DoViewRefresh(markupLegend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
+        ((IRefreshView)Redline.Core).DoViewRefresh(markupLegend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
       }
     }
 
@@ -1668,7 +1673,7 @@ namespace Mirilix.Windows.Support
       Redline.Core.GetInvoker().Invoke(() =>
       Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, message, key));
 
-      Redline.Core.DoViewRefresh(markupLegend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
+      ((IRefreshView)Redline.Core).DoViewRefresh(markupLegend.Stamp.Document, GraphicsUtil.RefreshFlags.All);
     }
 
     /// <summary>
