@@ -40,7 +40,6 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Windows.Dock.ADockTabs;
 using Mirilix.Windows.UI.Controls;
 using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
 using Mirilix.Framework.Dependencies;
@@ -295,7 +294,7 @@ namespace Mirilix.Windows.Support
 				return false;
 			}
 
-			var releaseSeatResult = await _entitlementService.ReleaseSeat(pLogout: false);
+			var releaseSeatResult = await _entitlementService.ReleaseSeat(pNotifyEntitlementChanged: false);
 			// A failed release still signs out for the Unpaid or None packages. Any other failure
 			// keeps the user signed in.
 			if (releaseSeatResult.Success || _entitlementService.ProductPackageName?.Equals("Unpaid") == true || _entitlementService.ProductPackageName?.Equals("None") == true)
@@ -635,7 +634,7 @@ namespace Mirilix.Windows.Support
 				CloudRegionMappings cloudRegionMappings = await UtilitiesFactory.Worker.GetGlobalDiscoveryService().GetCloudRegionMappings();
 				// Order of preference: the saved region, then the culture's country mapping, then
 				// the "Default" mapping. If none resolves, no region is marked default.
-				string defaultTokenRegion = WinPreferences.Get.RevuSignInRegionDefault ?? string.Empty;
+				string defaultTokenRegion = WinPreferences.Keg.RevuSignInRegionDefault ?? string.Empty;
 				if (string.IsNullOrEmpty(defaultTokenRegion))
 				{
 					var userCulture = Thread.CurrentThread.CurrentCulture;
@@ -795,7 +794,7 @@ namespace Mirilix.Windows.Support
 		private async Task<Tuple<string, string>> GetAccessTokenAndIdTokenCallback()
 		{
 			IHostnameProvider hostnameProvider = null;
-			var allowRedirects = WinPreferences.Get.RevuSignInAllowRedirects;
+			var allowRedirects = WinPreferences.Keg.RevuSignInAllowRedirects;
 
 			var regionConfigList = await BuildRegionConfigList();
 			var tokenResult = await _authenticator.GetUserTokenAndEmail(hostnameProvider, regionConfigList, true, false, true, allowRedirects, null, false, false, false);
@@ -849,7 +848,7 @@ namespace Mirilix.Windows.Support
 						// loses its DefaultRegion flag.
 						if (environment.Equals(region.TokenRegion))
 						{
-							WinPreferences.Get.RevuSignInRegionDefault = environment;
+							WinPreferences.Keg.RevuSignInRegionDefault = environment;
 							_regionConfig = region;
 							_regionConfig.DefaultRegion = true;
 							_hostnameProvider = await _regionConfig.GetHostnameProvider();
