@@ -39,7 +39,7 @@ namespace Mirilix.Windows.Support
                 _checksum           = 0;
 
                 //Register this setting handler in the preference setting manager to handle the process of serializing our settings.
-                PreferenceManager.Register("Eula", this, true);
+                Redline.Core.PreferenceManager.Register("Eula", this, true);
             }
 
         #endregion

@@ -21,6 +21,9 @@ using DradeZa.Columns;
 
 namespace Mirilix.Windows.Support
 {
+    using AnnEventEnum = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventEnum;
+    using AnnEventItem = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem;
+
     public class ExcelLiveLinkManager
     {
         private const int REFRESH_INTERVAL = 500;

@@ -323,7 +323,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
                 // The interaction active before the first tool switch is restored, with pan/zoom
                 // as the fallback. This only happens while a room-extraction interaction is
                 // current.
-                _ = InputManager.SetCurrentInteraction(_oldInteraction != null ? _oldInteraction.Key : "PanZoom"); //back to corresponding tool
+                InputManager.SetCurrentInteraction(_oldInteraction != null ? _oldInteraction.Key : "PanZoom"); //back to corresponding tool
             }
         }
 
@@ -970,7 +970,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
                         // wall and floor tools does not overwrite it, because it is cleared only
                         // on exit.
                         _oldInteraction = _oldInteraction == null ? InputManager.CurrentInteraction : _oldInteraction;
-                        _ = InputManager.SetCurrentInteraction(value == RexToolType.WallLine ? "InsertWalls" : "Measure.DynamicFill");
+                        InputManager.SetCurrentInteraction(value == RexToolType.WallLine ? "InsertWalls" : "Measure.DynamicFill");
                         break;
 
                     case RexToolType.None:

@@ -25,6 +25,7 @@ namespace Mirilix.Windows.Support.RoomExtraction;
 
 using PDF = DradeZa;
 using Redline = Mirilix.Framework.Redline;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 /// <summary>
 ///     Factory for 'Space' items in the Room Extraction tool
@@ -225,7 +226,7 @@ internal class SpaceFactory : RexOutputFactory
         var spaceName = new BBTextBox();
         spaceName.Text = CoreLoc.Translated.StrDynamicFillSpace;
         spaceName.Name = "SpaceName";
-        spaceName.BackColor = LightTheme.UIBackgroundColor;
+        spaceName.BackColor = BBTheme.LightTheme.UIBackgroundColor;
         spaceName.AutoSize = true;
         spaceName.Dock = DockStyle.Fill;
         // Clicking a control in the drop-down also adds this output type to the extraction.
@@ -241,7 +242,7 @@ internal class SpaceFactory : RexOutputFactory
         var spaceOpacity = new BBNumericUpDown();
         spaceOpacity.Maximum = 100;
         spaceOpacity.Minimum = 1;
-        spaceOpacity.BackColor = LightTheme.UIBackgroundColor;
+        spaceOpacity.BackColor = BBTheme.LightTheme.UIBackgroundColor;
         spaceOpacity.Dock = DockStyle.Fill;
         spaceOpacity.Name = "SpaceOpacity";
         spaceOpacity.Click += (sender, e) => { _rex.AddOutputType(_type); };
@@ -290,7 +291,7 @@ internal class SpaceFactory : RexOutputFactory
             }
         }
 
-        ((IRefreshView)Redline.Core).DoViewRefresh(dc.Document, GraphicsUtil.RefreshFlags.DocumentChanged);
+        ((IRefreshView)Redline.Core).DoViewRefresh(dc.Document, GraphicsUtil.RefreshFlags.Document);
         // For example, with 5 rooms of which 2 are rejected, the message reports 2. When every
         // room succeeds, the method returns null.
         return badCount > 0

@@ -1317,7 +1317,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 
 		public void SwitchToCapture()
 		{
-			m_oDropDown.SetMode(CameraDropDownMode.Capture);
+			m_oDropDown.SetMode(Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode.Capture);
 		}
 
 		public void ShowContextMenu(ToolStripDropDown cm, Point point)
