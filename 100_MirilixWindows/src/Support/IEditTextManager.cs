@@ -1,7 +1,7 @@
 using System;
 
 using Mirilix.Windows.Support.TSF;
-using Mirilix.Windows.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
 using System.Windows.Forms;
@@ -11,6 +11,8 @@ using DradeZa.Fonts.Cache.FontItem;
 
 namespace Mirilix.Windows.Support
 {
+    using EditTextManager = Mirilix.Framework.Support.EditTextManager;
+
     /// <summary>
     /// Coordinates text editors: one active editor at a time, with formatting calls applied through
     /// the manager.
@@ -21,7 +23,7 @@ namespace Mirilix.Windows.Support
         event EditTextManager.TextEditorHandler EditorDeactivated;
         event Action RefreshRequested;
 
-        BBTextStore TextStore { get; }
+        RichTextStore TextStore { get; }
         ITextEditor ActiveEditor { get; }
         AnnotationMarkup TempRichTextAnnotation { get; }
         bool IsFocusStolen { get; }
