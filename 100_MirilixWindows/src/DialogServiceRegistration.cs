@@ -27,7 +27,6 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI.Revu.DialogService;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.User.FeatureElements;
-using Redline = Mirilix.Windows.UI.Redline;
 using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows

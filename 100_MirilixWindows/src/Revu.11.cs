@@ -430,7 +430,7 @@ namespace Mirilix.Windows
 			// becomes Cancel.
 			return result switch
 			{
-				BBDialogResult.OK => PromptResult.Ok, 
+				BBDialogResult.OK => PromptResult.OK, 
 				BBDialogResult.No => PromptResult.No, 
 				BBDialogResult.Yes => PromptResult.Yes, 
 				_ => PromptResult.Cancel, 

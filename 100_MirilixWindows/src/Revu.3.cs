@@ -42,7 +42,7 @@ using Mirilix.Revu.Model.Core.ApplicationModel;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
-using Mirilix.Windows.View.Banner;
+using static Mirilix.Windows.View.Banner;
 
 namespace Mirilix.Windows
 {
@@ -80,31 +80,31 @@ namespace Mirilix.Windows
 
             switch (pControlPoint.CursorType)
             {
-                case ControlPoint.CursorTypeEnum.MoveX:
+                case ControlPoint.CursorTypeEnum.LeftRight:
                     return CursorManager.MovePointLeftRight;
-                case ControlPoint.CursorTypeEnum.MoveY:
+                case ControlPoint.CursorTypeEnum.UpDown:
                     return CursorManager.MovePointUpDown;
-                case ControlPoint.CursorTypeEnum.MoveNS60:
+                case ControlPoint.CursorTypeEnum.NE_SW_15:
                     return CursorManager.MovePointNeSw15;
-                case ControlPoint.CursorTypeEnum.MoveNS45:
+                case ControlPoint.CursorTypeEnum.NE_SW_30:
                     return CursorManager.MovePointNeSw30;
-                case ControlPoint.CursorTypeEnum.MoveNS:
+                case ControlPoint.CursorTypeEnum.NE_SW_45:
                     return CursorManager.MovePointNeSw;
-                case ControlPoint.CursorTypeEnum.MoveNS30:
+                case ControlPoint.CursorTypeEnum.NE_SW_60:
                     return CursorManager.MovePointNeSw60;
-                case ControlPoint.CursorTypeEnum.MoveNS15:
+                case ControlPoint.CursorTypeEnum.NE_SW_75:
                     return CursorManager.MovePointNeSw75;
-                case ControlPoint.CursorTypeEnum.MoveNE60:
+                case ControlPoint.CursorTypeEnum.NW_SE_15:
                     return CursorManager.MovePointNwSe15;
-                case ControlPoint.CursorTypeEnum.MoveNE45:
+                case ControlPoint.CursorTypeEnum.NW_SE_30:
                     return CursorManager.MovePointNwSe30;
-                case ControlPoint.CursorTypeEnum.MoveNE:
+                case ControlPoint.CursorTypeEnum.NW_SE_45:
                     return CursorManager.MovePointNwSe;
-                case ControlPoint.CursorTypeEnum.MoveNE30:
+                case ControlPoint.CursorTypeEnum.NW_SE_60:
                     return CursorManager.MovePointNwSe60;
-                case ControlPoint.CursorTypeEnum.MoveNE15:
+                case ControlPoint.CursorTypeEnum.NW_SE_75:
                     return CursorManager.MovePointNwSe75;
-                case ControlPoint.CursorTypeEnum.Rotate:
+                case ControlPoint.CursorTypeEnum.Rotation:
                     return CursorManager.MovePointRotation;
             }
             // Any cursor type not listed above falls back to the move-all cursor.

@@ -35,6 +35,8 @@ using Mirilix.Framework.DMS;
 using Mirilix.Utilities.Brand;
 using Mirilix.Framework.Dialogs;
 using HighResResourceManager = Mirilix.Core.Utilities.HighResResourceManager;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Revu.Model.PDF.Core.DocumentModels;
 
 namespace Mirilix.Framework
 {
@@ -407,7 +409,10 @@ namespace Mirilix.Framework
             this._preferenceManager      = new PreferenceManager();
             this._registeredFeatures     = new FeatureManager();
             this._inputManager           = new InputManager();
-            this._batchAnnotationManager = new BatchAnnotationManager();
+            PDFDocumentsCollection documentsCollection = new PDFDocumentsCollection(_documents);
+            documentsCollection.BuildTempDocumentModel(_tmpDoc);
+            this._batchAnnotationManager = new BatchAnnotationManager(documentsCollection);
+            this.CreateRevuContextModel(documentsCollection);
             this._autoCompleteManager    = new AutoCompleteManager(true);
             this._editTextManager        = new EditTextManager();
             //THE FOLLOWING NEED RESOURCES, WHICH ARE NOT AVAILABLE INSIDE A CONSTRUCTOR!
@@ -415,6 +420,36 @@ namespace Mirilix.Framework
             mFeatures = _container.RegisterFeatures();
             _dockTabs    = _container.RegisterDockTabs();
         }
+
+        /// <summary>
+        /// Builds the application context of the document models over pDocumentsCollection: the
+        /// batch manager batches the models' changes, the refresh dispatcher redraws the views of a
+        /// model's document, and the measurement creation choices are saved with the preferences.
+        /// </summary>
+        private void CreateRevuContextModel(PDFDocumentsCollection pDocumentsCollection)
+        {
+            RefreshViewDispatcher refreshViewDispatcher = new RefreshViewDispatcher(this._batchAnnotationManager);
+            refreshViewDispatcher.RefreshRequired += this.RefreshDispatcherOnRefreshRequired;
+            pDocumentsCollection.InitializeServices(this._batchAnnotationManager, refreshViewDispatcher);
+            MeasurementCreationContextModel measurementCreationContextModel = new MeasurementCreationContextModel(APreferences.Keg, "Measure.Length");
+            this._revuContextModel = new RevuContextModel(this._batchAnnotationManager, pDocumentsCollection, measurementCreationContextModel);
+            measurementCreationContextModel.RevuContextModel = this._revuContextModel;
+            measurementCreationContextModel.RegisterPreferences(this._preferenceManager);
+        }
+
+        private void RefreshDispatcherOnRefreshRequired(object sender, RefreshRequiredEventArgs pArgs)
+        {
+            this.DoViewRefresh((pArgs.Document as PDFDocumentModel)?.GetInternalDocument());
+        }
+
+        /// <summary>
+        /// The application context of the document models: the active document and presentation,
+        /// the text style, scale and measurement models and the temporary markups.
+        /// </summary>
+        public RevuContextModel RevuContextModel
+        {
+            get { return _revuContextModel; }
+        } private RevuContextModel _revuContextModel;
 
         /// <summary>
         /// Creates the remaining managers and loads the preferences.

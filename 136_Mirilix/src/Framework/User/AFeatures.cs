@@ -91,7 +91,7 @@ namespace Mirilix.Framework.User
                     }
                 });
                 // Registered with a null icon, unlike the other page-set commands.
-                pFeatureManager.Register(PageSetRemoveFiles, Mirilix.Properties.Resources.StrPageSetRemoveFiles, null, delegate
+                pFeatureManager.Register(PageSetRemoveFiles, Mirilix.Properties.Resources.StrPageSetRemoveFiles, (System.Drawing.Bitmap)null, delegate
                 {
                     Framework.Tabs.DockTabPageSet dockTabPageSet2 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
                     if (dockTabPageSet2 != null)

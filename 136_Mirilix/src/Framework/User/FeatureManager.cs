@@ -195,6 +195,31 @@ namespace Mirilix.Framework.User
 
 		} // Register
 
+
+		/// <summary>
+		/// Registers a feature whose icon is named: the image of that name in the light theme, and in
+		/// the dark theme for its dark icon.
+		/// </summary>
+		public void Register(String pKey, String pDisplayString, String pImageName, EventHandler pHandler, params Keys[] pShortcuts)
+		{
+			this.Register(pKey, pDisplayString, pImageName, false, pHandler, pShortcuts);
+
+		} // Register
+
+
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, Keys[] pShortcuts = null)
+		{
+			this.Register(pKey, pDisplayString, pLocked, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
+				GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName), pHandler, pShortcuts);
+
+		} // Register
+
+
+		private static Bitmap GetThemeImage(Mirilix.Windows.UI.Themes.Interfaces.ITheme pTheme, String pImageName)
+		{
+			return Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(pTheme.Images, pImageName);
+		}
+
 		#endregion // Register Method
 
 		#region Unregister Method

@@ -5,8 +5,12 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;
+using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Mirilix.Revu.Model.Core.Events;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.PDF.Core.DocumentModels;
 
 namespace Mirilix.Framework.Support.Annotations
 {
@@ -15,8 +19,17 @@ namespace Mirilix.Framework.Support.Annotations
 	/// outermost matching End or Cancel closes the transaction and raises OnEndBatch with every
 	/// queued change.
 	/// </summary>
-	public class BatchAnnotationManager
+	public class BatchAnnotationManager : IBatchDataManager
 	{
+		/// <summary>
+		/// A batch manager that also batches the document models of pDocumentsCollection, and names
+		/// the ended batch's model in BatchEnded.
+		/// </summary>
+		public BatchAnnotationManager(IDocumentsCollection pDocumentsCollection) : this()
+		{
+			this.m_documentsCollection = pDocumentsCollection;
+		}
+
 		public BatchAnnotationManager()
 		{
 			this.m_queingMap = new Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc>();
@@ -237,6 +250,7 @@ namespace Mirilix.Framework.Support.Annotations
 					{
 						Redline.Core.DoResumeRefresh();
 					}
+					this.DoBatchEnded(pDoc);
 				}
 			}
 		}
@@ -304,6 +318,72 @@ namespace Mirilix.Framework.Support.Annotations
 		}
 
 		private Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc> m_queingMap;
+
+		private IDocumentsCollection m_documentsCollection;
+
+		public event EventHandler<BatchEndedEventArgs> BatchEnded;
+
+		/// <summary>
+		/// Raised after the outermost End, once the transaction is closed and the refresh resumed,
+		/// with the document model of the ended batch's document.
+		/// </summary>
+		private void DoBatchEnded(Document pDoc)
+		{
+			if (this.BatchEnded != null && pDoc != null && this.m_documentsCollection != null)
+			{
+				this.BatchEnded(this, new BatchEndedEventArgs(this.m_documentsCollection.FindKey(pDoc.Key)));
+			}
+		}
+
+		/// <summary>
+		/// The document behind a document model; null for models that are not PDF documents, for
+		/// which Begin, End and Cancel do nothing.
+		/// </summary>
+		private static Document GetDocumentFromModel(IDocumentModel pDoc)
+		{
+			return (pDoc as PDFDocumentModel)?.GetInternalDocument();
+		}
+
+		public void Begin(IDocumentModel pDoc, string pTransactionText)
+		{
+			Document document = GetDocumentFromModel(pDoc);
+			if (document != null)
+			{
+				this.Begin(document, pTransactionText);
+			}
+		}
+
+		public void End(IDocumentModel pDoc)
+		{
+			Document document = GetDocumentFromModel(pDoc);
+			if (document != null)
+			{
+				this.End(document);
+			}
+		}
+
+		public void Cancel(IDocumentModel pDoc)
+		{
+			Document document = GetDocumentFromModel(pDoc);
+			if (document != null)
+			{
+				this.Cancel(document);
+			}
+		}
+
+		public bool IsInBatch(IDocumentModel pDoc)
+		{
+			Document document = GetDocumentFromModel(pDoc);
+			return document != null && this.m_queingMap.ContainsKey(document);
+		}
+
+		/// <summary>
+		/// Ends the batch; the canvases are redrawn when the refresh suspended by its Begin resumes.
+		/// </summary>
+		public void EndAndForceCanvasRefresh(IDocumentModel pDoc)
+		{
+			this.End(pDoc);
+		}
 
 		/// <summary>
 		/// Per-document state for one open batch: nesting depth, queued change events and the

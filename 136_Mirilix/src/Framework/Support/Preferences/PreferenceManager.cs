@@ -13,7 +13,7 @@ namespace Mirilix.Framework.Support.Preferences
 {
     #region Class PreferenceManager
 
-    public class PreferenceManager
+    public class PreferenceManager : Mirilix.Types.Core.Interfaces.IPreferenceManagerBase
     {
         #region Constants
 
@@ -286,6 +286,8 @@ namespace Mirilix.Framework.Support.Preferences
                     mLocalDelayedRegistrations[key].LoadUserSettings(localDelayedRegistrationKeys[key]);
                 if (OnLoaded != null)
                     OnLoaded(version);
+                if (mLoadedHandlers != null)
+                    mLoadedHandlers(version);
             } catch (Exception error) {
                 PDFUtil.Report.Err(error, Properties.Resources.StrErrorLoadingUserPreferences);
 
@@ -313,6 +315,22 @@ namespace Mirilix.Framework.Support.Preferences
                 if (migrationKey == key)
                     mMigrationNodes[key] = node;
             }
+        }
+
+        private Mirilix.Types.Core.Interfaces.PreferenceManagerLoadedHandler mLoadedHandlers;
+
+        event Mirilix.Types.Core.Interfaces.PreferenceManagerLoadedHandler Mirilix.Types.Core.Interfaces.IPreferenceManagerBase.OnLoaded
+        {
+            add { mLoadedHandlers += value; }
+            remove { mLoadedHandlers -= value; }
+        }
+
+        bool Mirilix.Types.Core.Interfaces.IPreferenceManagerBase.TryProcessMigration(string pKey, out System.Xml.Linq.XElement pNode)
+        {
+            XmlNode node;
+            bool found = TryProcessMigration(pKey, out node);
+            pNode = node == null ? null : System.Xml.Linq.XElement.Load(new XmlNodeReader(node));
+            return found;
         }
 
         public bool TryProcessMigration(string pKey, out XmlNode pNode)
