@@ -121,11 +121,11 @@ namespace Mirilix.Windows.Tabs.PageSet {
             // contributes either its revision number or one null revision under its sheet number.
             foreach (PageSetItem psi in items.Where(psi => (psi.HasTag(TagId.SheetNumber))))
             {
-                if (psi.HasTag(TagId.RevNumber))
+                if (psi.HasTag(TagId.RevisionNumber))
                 {
                     // The as-cast yields null if the revision tag is not a NumberTag, and reading
                     // Value would then throw.
-                    InsertRevisionNumber(psi.SheetNumberTag, (psi.GetTag(TagId.RevNumber) as NumberTag).Value);
+                    InsertRevisionNumber(psi.SheetNumberTag, (psi.GetTag(TagId.RevisionNumber) as NumberTag).Value);
                 }
                 else
                 {
@@ -144,9 +144,9 @@ namespace Mirilix.Windows.Tabs.PageSet {
                 // A direct cast, so a sheet number tag that is not a TextTag throws
                 // InvalidCastException rather than being skipped.
                 string sheet = ((TextTag)tag_edit.GetTag(TagId.SheetNumber)).Value;
-                if (tag_edit.HasTag(TagId.RevNumber))
+                if (tag_edit.HasTag(TagId.RevisionNumber))
                 {
-                    InsertRevisionNumber(sheet, (tag_edit.GetTag(TagId.RevNumber) as NumberTag).Value);
+                    InsertRevisionNumber(sheet, (tag_edit.GetTag(TagId.RevisionNumber) as NumberTag).Value);
                 } 
                 else 
                 {
