@@ -383,7 +383,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
 
                     // Only a normally opened file records its write time. A cached copy keeps the
                     // old stamp, and UpdateTimeStamp skips cached sets.
-                    if (status == FileResourceManager.FileResourceStatusEnum.Normal)
+                    if (status == FileResourceManager.FileResourceStatusEnum.Online)
                     {
                         _timeStamp = File.GetLastWriteTimeUtc(fullPath).Ticks;
                     }
