@@ -14,6 +14,11 @@ namespace Mirilix.Redline.Dialogs
 		private System.Windows.Forms.ColumnHeader columnHeaderFile;
 		private System.Windows.Forms.ColumnHeader columnHeaderPath;
 		private System.ComponentModel.IContainer components;
+		public DialogPromptSave(params string[] pFiles)
+			: this(null, pFiles)
+		{
+		}
+
 		public DialogPromptSave(Mirilix.Framework.Redline pRedline, string[] pFiles)
 		{
 			this.InitializeComponent();

@@ -9,7 +9,6 @@ using Mirilix.Windows.Dialogs;
 using static Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Framework.DMS;
-using Application = Mirilix.Windows.Revu.Application;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
 
@@ -35,9 +34,9 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
         {
             // The dialog and the document saves must run on the UI thread. Calls from other
             // threads are marshalled synchronously, so the caller still sees m_Cancel afterwards.
-            if (Application.GetInvoker().InvokeRequired)
+            if (Revu.Application.GetInvoker().InvokeRequired)
             {
-                Application.GetInvoker().Invoke(new Action<IEnumerable<IStudioProjectFile>>(PromptToSave), targets);
+                Revu.Application.GetInvoker().Invoke(new Action<IEnumerable<IStudioProjectFile>>(PromptToSave), targets);
                 return;
             }
 
@@ -80,7 +79,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
                         case DialogResult.Yes:
                             foreach (var doc in list.Select(a => a.Document))
                             {
-                                var context = Application.FindDocumentContext(doc);
+                                var context = Revu.Application.FindDocumentContext(doc);
                                 int progressId = -1;
                                 if (context != null && context.DocumentCanvas != null)
                                 {
