@@ -209,7 +209,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			List<int> pages = pageRangeDocItem.Pages;
 			// For all pages, the range text is wrapped in the all-pages label and parentheses.
 			// Either way it is followed by the page count.
-			bool flag = pageRangeDocItem.PageRangeType == PageRangeDocItem.PageRangeEnum.AllPages;
+			bool flag = pageRangeDocItem.PageRangeType == DradeZa.PageRangeEnum.AllPages;
 			if (flag)
 			{
 				stringBuilder.Append(Mirilix.Redline.Properties.Resources.ᒧ());

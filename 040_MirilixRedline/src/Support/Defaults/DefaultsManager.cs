@@ -159,7 +159,7 @@ namespace Mirilix.Redline.Support.Defaults
                 {
                     oInkTemplate = m_oRedline.CurrentPage.AddAnnotation(AnnotationTypeEnu.Ink) as AnnotationInk;
                     oInkTemplate.BorderWidth = 12;
-                    oInkTemplate.BlendMode = Utilities.Redline.BlendModeEnum.Multiply;
+                    oInkTemplate.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
                 }
                 else
                     oInkTemplate.Edit();
