@@ -547,24 +547,6 @@ namespace Mirilix.Framework.Dependencies
 			set { Set("PageSet.EnableBatchCheckin", value); }
 		}
 
-		/// <summary>
-		/// The default tag fields of new page sets: none.
-		/// </summary>
-		public string PageSetTagFields_Default
-		{
-			get { return ""; }
-		}
-
-		/// <summary>
-		/// The tag fields (and their generators) new page sets start with, as the XML a page set
-		/// file stores them in.
-		/// </summary>
-		public string PageSetTagFields
-		{
-			get { return Get("PageSet.TagFields", PageSetTagFields_Default); }
-			set { Set("PageSet.TagFields", value); }
-		}
-
 		#endregion
 
 		#region Page Set Categories Category
