@@ -367,7 +367,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 							// Markups that support a label have their label translated, and all
 							// others have their contents translated.
-							if ((markup.SupportedProperties & AnnotationMarkupProperty.Label) == AnnotationMarkupProperty.Label)
+							if ((markup.SupportedProperties & AnnotationPropertyEnu.Label) == AnnotationPropertyEnu.Label)
 							{
 								// callout textbox
 								string text = markup.Label;
