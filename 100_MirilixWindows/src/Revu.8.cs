@@ -87,7 +87,7 @@ namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
 
-    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
+    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory, IWin32Window
     {
         #region Event subscription
         /// <summary>
@@ -329,6 +329,11 @@ namespace Mirilix.Windows
         public static IWin32Window ParentWindowOverride { get; set; }
 
         public override IWin32Window ParentWindow => ParentWindowOverride ?? m_oRevuControl;
+
+        /// <summary>
+        /// Revu owns dialogs as its parent window does.
+        /// </summary>
+        IntPtr IWin32Window.Handle => ParentWindow.Handle;
 
         /// <summary>
         /// Null when there is no Application and no override.

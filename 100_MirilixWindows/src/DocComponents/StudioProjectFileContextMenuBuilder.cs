@@ -155,29 +155,29 @@ namespace Mirilix.Windows.DocComponents
             // Project Copy
             if (projectDoc?.IsProjectCopy == true)
             {
-                FM["DMS.SaveAs"].CanEnable = true;
+                FM["DMS.SaveAs"].Enabled = true;
 
                 FM["DMS.CheckIn"].SetFeatureState("DMS.Checkin.Out");
-                FM["DMS.CheckIn"].CanEnable = false;
+                FM["DMS.CheckIn"].Enabled = false;
 
                 return;
             }
 
             // Original Copy
-            FM["DMS.SaveAs"].CanEnable = TargetObject.DocSecurityFlags.CanSaveAsRemote;
+            FM["DMS.SaveAs"].Enabled = TargetObject.DocSecurityFlags.CanSaveAsRemote;
 
             // For a project, Save As also needs the server to support copying work. It still needs
             // the document's remote-save permission.
             IStudioProjectViewModel projectViewModel = projectDoc?.ProjectFile?.ViewModel;
             if (projectViewModel?.Project != null)
             {
-                FM["DMS.SaveAs"].CanEnable = StudioManager.Instance.IsFeatureSupported(Studio.Client.Feature.Project_CopyWork) && TargetObject.DocSecurityFlags.CanSaveAsRemote;
+                FM["DMS.SaveAs"].Enabled = StudioManager.Instance.IsFeatureSupported(Studio.Client.Feature.Project_CopyWork) && TargetObject.DocSecurityFlags.CanSaveAsRemote;
             }
 
             // Check-in is possible only when logged in and a DMS document exists. Otherwise the
             // state is reset and the button is disabled.
             bool enableCheckinConditions = pLoggedIn && TargetObject?.DMSDocument != null;
-            FM["DMS.CheckIn"].CanEnable = enableCheckinConditions;
+            FM["DMS.CheckIn"].Enabled = enableCheckinConditions;
 
             if (enableCheckinConditions)
             {
@@ -194,7 +194,7 @@ namespace Mirilix.Windows.DocComponents
 
                     if (projectViewModel != null)
                     {
-                        FM["DMS.CheckIn"].CanEnable = projectViewModel.CheckoutFileCommand.CanExecute(projectDoc.ProjectFile);
+                        FM["DMS.CheckIn"].Enabled = projectViewModel.CheckoutFileCommand.CanExecute(projectDoc.ProjectFile);
                     }
                 }
             }
@@ -220,7 +220,7 @@ namespace Mirilix.Windows.DocComponents
                     Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification projectCopyFilesAreDownloadedSpecification = new Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification();
                     // Open Project Copy can be visible but stay disabled until the specification
                     // accepts the project file.
-                    FM["Document.DMSOpenProjectCopy"].CanEnable = projectCopyFilesAreDownloadedSpecification.IsSpecifiedBy(projectDoc.ProjectFile);
+                    FM["Document.DMSOpenProjectCopy"].Enabled = projectCopyFilesAreDownloadedSpecification.IsSpecifiedBy(projectDoc.ProjectFile);
 
                     FM["Document.DMSRevertChanges"].Visible = contextMenuPolicy.RevertChanges(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
                     FM["Document.DMSEditOffline"].Visible = contextMenuPolicy.EditOffline(projectDoc.ProjectFile);

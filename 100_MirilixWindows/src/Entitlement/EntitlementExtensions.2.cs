@@ -125,20 +125,20 @@ namespace Mirilix.Windows.Entitlement
                     return _entitlementService.IsFeatureEnabled("Measurement.AdvancedTools");
                 // Area measurements are gated by intent. An intent that none of these three cases
                 // names reaches the default and is allowed.
-                case AnnotationMeasureArea ma when ma.MeasureIntent == PolygonMeasureIntentEnum.Measure_Area:
+                case AnnotationMeasureArea ma when ma.MeasureIntent == PolygonMeasureIntentEnum.MeasureArea:
                     return _entitlementService.IsFeatureEnabled("Measurement.Area");
                 case AnnotationMeasureArea ma when ma.MeasureIntent == PolygonMeasureIntentEnum.ImageMeasureArea:
                     return _entitlementService.IsFeatureEnabled("Measurement.AdvancedTools");
-                case AnnotationMeasureArea ma when ma.MeasureIntent == PolygonMeasureIntentEnum.Measure_Cloud ||
-                                                   ma.MeasureIntent == PolygonMeasureIntentEnum.Measure_Calibrated ||
-                                                   ma.MeasureIntent == PolygonMeasureIntentEnum.Measure_Cloud_Polygon:
+                case AnnotationMeasureArea ma when ma.MeasureIntent == PolygonMeasureIntentEnum.SketchToScalePolygon ||
+                                                   ma.MeasureIntent == PolygonMeasureIntentEnum.SketchToScaleRectangle ||
+                                                   ma.MeasureIntent == PolygonMeasureIntentEnum.SketchToScaleEllipse:
                     return _entitlementService.IsFeatureEnabled("SpecialtyMarkup.CreateSketchToScale");
                 case AnnotationMeasureCount _:
                     return _entitlementService.IsFeatureEnabled("Measurement.AdvancedTools");
                 // Must stay above the general perimeter case: calibrated perimeters need the
                 // sketch-to-scale feature, while every other perimeter needs the advanced tools
                 // feature.
-                case AnnotationMeasurePerimeter mpl when mpl.MeasureIntent == PolylineMeasureIntentEnum.Measure_Calibrated:
+                case AnnotationMeasurePerimeter mpl when mpl.MeasureIntent == PolylineMeasureIntentEnum.PolylineSketchToScale:
                     return _entitlementService.IsFeatureEnabled("SpecialtyMarkup.CreateSketchToScale");
                 case AnnotationMeasurePolylength _:
                     return _entitlementService.IsFeatureEnabled("Measurement.AdvancedTools");

@@ -1202,8 +1202,8 @@ namespace Mirilix.Windows.Menu {
                 } else {
                     feature = _featureManager[def.Feature];
                 }
-                var text = string.IsNullOrEmpty(def.Text) ? feature.MenuDisplayString : def.Text;
-                menuItem = (ToolStripMenuItem)feature.BuildMenuItem(text, def.Param, def.AllowInvisible);
+                var text = string.IsNullOrEmpty(def.Text) ? feature.DisplayString : def.Text;
+                menuItem = def.AllowInvisible ? feature.BuildMenuItemAllowInvisible(text, def.Param) : feature.BuildMenuItem(text, def.Param);
             }
 
             // Every created item reports its drop-down clicks to MenuMouseDown, which returns

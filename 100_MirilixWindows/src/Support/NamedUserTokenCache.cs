@@ -233,15 +233,15 @@ namespace Mirilix.Windows.Support
 				if (studioFeature != null)
 				{
 					// Only OrgDisabled hides the Studio feature. UserDisabled leaves it enabled.
-					if (StudioAccess == StudioAccessType.OrgDisabled && studioFeature.CanEnable)
+					if (StudioAccess == StudioAccessType.OrgDisabled && studioFeature.Enabled)
 					{
-						studioFeature.CanEnable = false;
+						studioFeature.Enabled = false;
 						studioFeature.Visible = false;
 						studioTab.GetDockTab()?.HideTab();
 					}
-					else if (StudioAccess != StudioAccessType.OrgDisabled && studioFeature.CanEnable == false)
+					else if (StudioAccess != StudioAccessType.OrgDisabled && studioFeature.Enabled == false)
 					{
-						studioFeature.CanEnable = true;
+						studioFeature.Enabled = true;
 						studioFeature.Visible = true;
 					}
 				}

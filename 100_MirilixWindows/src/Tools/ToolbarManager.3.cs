@@ -374,7 +374,7 @@ namespace Mirilix.Windows.Tools
 
         // The button is clickable only when there is scale text and the Measure.Calibrate feature
         // is enabled. An empty or null scale always disables it.
-        if (!string.IsNullOrEmpty(pageScale) && Redline.Core.FeatureManager["Measure.Calibrate"].IsEnabled())
+        if (!string.IsNullOrEmpty(pageScale) && Redline.Core.FeatureManager["Measure.Calibrate"].Enabled)
         {
           _pageScaleButton.Enabled = true;
         }

@@ -497,7 +497,7 @@ namespace Mirilix.Windows.Tools
             {
                 // Enabled only when a document is active and the headers and footers feature is
                 // on.
-                m_oSplitButtonHeadersAndFooters.Enabled = ((Redline.Core.ActiveDocumentContext != null) && (Redline.Core.FeatureManager["Document.HeadersAndFooters"].IsEnabled()));
+                m_oSplitButtonHeadersAndFooters.Enabled = ((Redline.Core.ActiveDocumentContext != null) && (Redline.Core.FeatureManager["Document.HeadersAndFooters"].Enabled));
             }
         }
 

@@ -66,7 +66,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
         {
             // Text selection is routed through the feature manager. CanEnable is set first so that
             // Execute is not blocked by the feature's enabled state.
-            Redline.Core.FeatureManager["SelectedText.MarkForRedaction"].CanEnable = true;
+            Redline.Core.FeatureManager["SelectedText.MarkForRedaction"].Enabled = true;
             Redline.Core.FeatureManager["SelectedText.MarkForRedaction"].Execute();
         }
 

@@ -27,6 +27,8 @@ namespace Mirilix.Framework.User
 
 		private List<FeatureSeparator> mSeparatorList = null;
 
+		private HashSet<Keys> mAccessibilityKeys = new HashSet<Keys>();
+
 		#endregion // Member Variables
 
 
@@ -215,6 +217,19 @@ namespace Mirilix.Framework.User
 		} // Register
 
 
+		/// <summary>
+		/// Keys that the menus take as accelerators (Alt and a menu's letter).
+		/// </summary>
+		public void AddAccessibilityKeys(Keys pKeys)
+		{
+			this.mAccessibilityKeys.Add(pKeys);
+		}
+
+		public void ClearAccessibilityKeys()
+		{
+			this.mAccessibilityKeys.Clear();
+		}
+
 		private static Bitmap GetThemeImage(Mirilix.Windows.UI.Themes.Interfaces.ITheme pTheme, String pImageName)
 		{
 			return Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(pTheme.Images, pImageName);
@@ -329,6 +344,14 @@ namespace Mirilix.Framework.User
 			// same modifiers that are pressed.
 			if (this.mShortcutsDict.TryGetValue(pE.KeyData, out lFeature))
 			{
+				// While menus are reached through keyboard accelerators, a shortcut that is also a
+				// menu accelerator is left to the menu.
+				if (APreferences.Keg.AccessMenusViaKeyboardAccelerators && this.mAccessibilityKeys.Contains(pE.KeyData))
+				{
+					Redline.Core.InputManager.SetKeyPanDirection(InputManager.KeyPanDirectionEnu.None);
+					return;
+				}
+
 				if (lFeature.ClearInputFlags)
 				{
 					Redline.Core.InputManager.ClearInputFlags();

@@ -394,7 +394,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 						// all.
 						ChoiceItems.Clear();
 						ChoiceItems.AddRange(updatedChoices.ToArray());
-						_analytics.EventTrack(AnalyticsCategory.Custom_Columns, "ImportChoiceOptions");
+						_analytics.EventTrack(AnalyticsCategory.CustomColumns, "ImportChoiceOptions");
 					}
 				}
 				catch (Exception err)
