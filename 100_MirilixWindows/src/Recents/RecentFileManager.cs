@@ -129,7 +129,7 @@ namespace Mirilix.Windows.Recents
                         if (sDC != null && sDoc.IsNew == false)
                         {
                            RecentFileDbItem sFD = this.FindRecentFile(sDC.Document);
-                           Mirilix.Core.Framework.DocumentView.PagePosition sRPP = sDC.GetPagePosition();
+                           DocumentContext.PagePosition sRPP = sDC.GetPagePosition();
                            if (sFD != null && sRPP != null)
                            {
                               Revu.Application.RecentFilesDb.UpdateRecentFilePagePosition(sFD, sRPP.ToString());
@@ -229,7 +229,7 @@ namespace Mirilix.Windows.Recents
       /// Core_OnDocumentContextClosed.
       /// </summary>
       /// <param name="dc">Document Context.</param>
-      private void Core_OnDocumentContextClosed(Mirilix.Core.Framework.DocumentView.IDocumentContextCore dc)
+      private void Core_OnDocumentContextClosed(DocumentContext dc)
       {
          // Update recent file with new position.
          // dc is closed after document is open so Core will lose reference to documentContext
@@ -243,7 +243,7 @@ namespace Mirilix.Windows.Recents
                if (sDoc.FileSource != null && sDoc.IsNew == false)
                {
                   RecentFileDbItem sFD = this.FindRecentFile(sDoc);
-                  Mirilix.Core.Framework.DocumentView.PagePosition sRPP = dc.GetPagePosition();
+                  DocumentContext.PagePosition sRPP = dc.GetPagePosition();
                   if (sFD != null && sRPP != null)
                   {
                      Revu.Application.RecentFilesDb.UpdateRecentFilePagePosition(sFD, sRPP.ToString());
@@ -331,10 +331,10 @@ namespace Mirilix.Windows.Recents
                   var dc = Redline.Core.FindDocumentContext(pDocument) as DocumentContext;
                   if (dc != null)
                   {
-                     var sDocumentPagePosition = new Mirilix.Core.Framework.DocumentView.PagePosition(dc, sFD.PagePosition);
+                     var sDocumentPagePosition = new DocumentContext.PagePosition(dc, sFD.PagePosition);
                      // The view is refreshed through the invoker after the position is applied, so
                      // the canvas redraws on the UI thread.
-                     dc.ApplyPagePosition(sDocumentPagePosition, false);
+                     sDocumentPagePosition.ApplyPosition(false);
                      Redline.Core.GetInvoker().Invoke(
                              new Action(() => (dc.DocumentCanvas as DocumentCanvas).LightRefresh(true)));
                   }

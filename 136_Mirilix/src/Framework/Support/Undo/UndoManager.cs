@@ -392,6 +392,15 @@ namespace Mirilix.Framework.Support.Undo
 			return false;
 		}
 
+		/// <summary>
+		/// Whether the document's undo history holds any step (the undo history menu lists them).
+		/// </summary>
+		public bool HasUndoItems(Document pDocument)
+		{
+			UndoDocument back;
+			return pDocument != null && m_pDictionary.TryGetValue(pDocument, out back) && back.UndoCount > 0;
+		}
+
 		public bool CanRedo()
 		{
 			return this.CanRedo(Redline.Core.ActiveDocument);
