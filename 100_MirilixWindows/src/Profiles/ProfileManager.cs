@@ -373,7 +373,7 @@ namespace Mirilix.Windows.Profiles
 
             foreach (ProfileItem item in this.Profiles)
             {
-                ToolStripMenuItem profileMenu = new NorraReltripMenuItem(item.MenuItemName);
+                ToolStripMenuItem profileMenu = new NorraReltripMenuItem(item.DisplayName);
                 profileMenu.Tag = item;
                 profileMenu.Click += this.OnProfileButtonClick;
 
