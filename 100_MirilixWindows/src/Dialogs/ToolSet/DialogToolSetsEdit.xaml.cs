@@ -1,11 +1,10 @@
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
@@ -33,8 +32,23 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             if (_viewModel != null)
             {
                 _viewModel.PropertyChanged += ViewModel_PropertyChanged;
+                // The list shows the view model's selection once its items are bound.
+                var selected = _viewModel.SelectedItems.ToList();
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => selected.ForEach(item => listViewItems.SelectedItems.Add(item))));
             }
             ShowPreview();
+        }
+
+        /// <summary>
+        /// The view model draws the preview for the size of the area that shows it.
+        /// </summary>
+        private void borderPreview_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (_viewModel != null)
+            {
+                _viewModel.PreviewImageWidth = e.NewSize.Width;
+                _viewModel.PreviewImageHeight = e.NewSize.Height;
+            }
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -57,28 +71,11 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         }
 
         /// <summary>
-        /// The selected item's preview is a GDI bitmap: it is shown through a PNG copy.
+        /// The selected item's preview is a GDI bitmap.
         /// </summary>
         private void ShowPreview()
         {
-            imagePreview.Source = null;
-            System.Drawing.Bitmap bitmap = _viewModel?.AnnotImageDetail;
-            if (bitmap == null)
-            {
-                return;
-            }
-
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, ImageFormat.Png);
-                stream.Position = 0;
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = stream;
-                image.EndInit();
-                imagePreview.Source = image;
-            }
+            imagePreview.Source = DialogToolsetUploadConfirmation.ToImageSource(_viewModel?.AnnotImageDetail);
         }
     }
 }

@@ -1,8 +1,10 @@
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Windows;
-using System.Windows.Media.Imaging;
+using System.Windows.Media;
 using Mirilix.Windows.UI.WPF.Controls;
+using Mirilix.Windows.View.Studio;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
@@ -18,28 +20,26 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         }
 
         /// <summary>
-        /// The view model's picture is a GDI bitmap: it is shown through a PNG copy.
+        /// A GDI bitmap as a WPF image (through a PNG copy); null for none. The tool set views show
+        /// their view models' pictures with it.
         /// </summary>
-        private void DialogToolsetUploadConfirmation_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        internal static ImageSource ToImageSource(System.Drawing.Bitmap pBitmap)
         {
-            imageUpload.Source = null;
-            System.Drawing.Bitmap bitmap = (DataContext as ToolsetUploadConfirmationViewModel)?.UploadImage;
-            if (bitmap == null)
+            if (pBitmap == null)
             {
-                return;
+                return null;
             }
 
             using (var stream = new MemoryStream())
             {
-                bitmap.Save(stream, ImageFormat.Png);
-                stream.Position = 0;
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = stream;
-                image.EndInit();
-                imageUpload.Source = image;
+                pBitmap.Save(stream, ImageFormat.Png);
+                return BytesToImageSourceConverter.Default.Convert(stream.ToArray(), typeof(ImageSource), null, CultureInfo.InvariantCulture) as ImageSource;
             }
+        }
+
+        private void DialogToolsetUploadConfirmation_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            imageUpload.Source = ToImageSource((DataContext as ToolsetUploadConfirmationViewModel)?.UploadImage);
         }
     }
 }

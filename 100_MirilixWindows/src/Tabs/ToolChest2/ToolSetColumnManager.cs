@@ -57,14 +57,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         }
 
         /// <summary>
-        /// Shows the columns in the given order (the columns dialog's); columns it leaves out keep
-        /// their place after the given ones.
+        /// Shows this manager's columns in the given order (the columns dialog's).
         /// </summary>
         public void SetColumnOrder(IList<ToolSetColumnModel> pColumns)
         {
-            List<ToolSetColumnModel> ordered = pColumns.Where(c => ToolSetColumns.Contains(c)).Distinct().ToList();
-            ordered.AddRange(ToolSetColumns.Where(c => !ordered.Contains(c)));
-            ToolSetColumns = ordered;
+            ToolSetColumns = pColumns.ToList();
         }
 
         /// <summary>

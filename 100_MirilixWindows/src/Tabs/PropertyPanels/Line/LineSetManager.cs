@@ -15,6 +15,7 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.DockTabs;
+using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.WinForms.Controls;
 
@@ -446,6 +447,70 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
         IEnumerator IEnumerable.GetEnumerator()
         {
             return m_oSets.GetEnumerator();
+        }
+
+        #endregion
+
+        #region PropertyPanel Support
+
+        /// <summary>
+        /// Fills a property panel's line style picker from the options (cloud styles only when the
+        /// markups take the line effect, the custom rows only when they take custom line styles)
+        /// and selects the style all the markups share, none when they differ. The list is not
+        /// rebuilt while it is open, nor while its load state holds both kinds and both are taken.
+        /// </summary>
+        public void RefreshLineStyles(ComboBoxTallItems pComboBox, BBLabel pLabelComboBox, List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, ref LineSetLoadState pLoadState, AnnotationPropertyPanel.RefreshEnabledStatusEnu pEnabledStatus, string pText)
+        {
+            if (pComboBox.DroppedDown)
+                return;
+
+            bool bEnabled = pProperties.HasFlag(AnnotationPropertyEnu.LineStyle);
+            if (bEnabled)
+            {
+                bool bEffectsSupported = pProperties.HasFlag(AnnotationPropertyEnu.LineEffect);
+                bool bCustomSupported = pProperties.HasFlag(AnnotationPropertyEnu.LineStyleCustom);
+                if (!(pLoadState.HasFlag(LineSetLoadState.Effect) & bEffectsSupported && pLoadState.HasFlag(LineSetLoadState.Custom) & bCustomSupported))
+                {
+                    pComboBox.BeginUpdate();
+                    pComboBox.Items.Clear();
+                    foreach (LineStyleItem2 item in LineStyleOptions)
+                    {
+                        if (item.LineStyle is LineStyleBuiltIn lsbi ? lsbi.CloudIntensity <= 0 || bEffectsSupported : item.Type == LineStyleItem2.StringTypeEnu.HeaderBuiltIn || bCustomSupported)
+                        {
+                            pComboBox.Items.Add(item);
+                        }
+                    }
+                    pComboBox.EndUpdate();
+
+                    pLoadState = (bEffectsSupported ? LineSetLoadState.Effect : LineSetLoadState.None) | (bCustomSupported ? LineSetLoadState.Custom : LineSetLoadState.None);
+                    m_bLoadedOnce = true;
+                }
+
+                // The first markup that takes line styles sets the style and any later mismatch
+                // clears it.
+                bool bFirstFound = false;
+                LineStyleItem2 common = null;
+                foreach (Annotation ann in pAnnotations)
+                {
+                    if (ann.SupportedProperties.HasFlag(AnnotationPropertyEnu.LineStyle))
+                    {
+                        LineStyleItem2 matched = MatchStyleItem2(ann);
+                        if (!bFirstFound)
+                        {
+                            common = matched;
+                            bFirstFound = true;
+                        }
+                        else if (matched != common)
+                        {
+                            common = null;
+                            break;
+                        }
+                    }
+                }
+                pComboBox.SelectedItem = common != null && pComboBox.Items.Contains(common) ? common : null;
+            }
+
+            pLabelComboBox.Enabled = pComboBox.Enabled = bEnabled && pEnabledStatus == AnnotationPropertyPanel.RefreshEnabledStatusEnu.None;
         }
 
         #endregion

@@ -7,8 +7,8 @@ using ILineStyle = Mirilix.Types.Core.Interfaces.ILineStyle;
 namespace Mirilix.Windows.Tabs.PropertyPanels.Line
 {
     /// <summary>
-    /// The set of built-in line styles the pickers list before the custom sets: it has no file and
-    /// is never hidden. Its default is the solid line (no dash pattern, no cloud effect).
+    /// The built-in line style set the pickers list before the custom sets: it has no file and is
+    /// never hidden. It holds only the solid line (no dash pattern, no cloud effect), its default.
     /// </summary>
     public class LineSetStandard : ALineSet
     {
