@@ -167,7 +167,7 @@ namespace Mirilix.Windows.View.Input
 				}
 				else
 				{
-					temp = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+					temp = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
 				}
 				// Angle of the release point around the center, measured in PDF space; only its
 				// direction is used, the radius stays the one set by Point2.
@@ -224,7 +224,7 @@ namespace Mirilix.Windows.View.Input
 				case ArcCreateStatus.None :
 				case ArcCreateStatus.Complete :
 					{
-						this.m_oArcPoint1 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+						this.m_oArcPoint1 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
 						// Point3 is cleared so a previous arc is not used for the first
 						// invalidation rectangle.
 						this.m_oArcPoint3 = BBPointF.Empty;
@@ -233,7 +233,7 @@ namespace Mirilix.Windows.View.Input
 					}
 				case ArcCreateStatus.Point2 :
 					{
-						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
 						// A second click on the first point is ignored, leaving the state at
 						// Point2.
 						if(!GraphicUtil.ComparePoints(m_oArcPoint1, oPoint))
@@ -248,7 +248,7 @@ namespace Mirilix.Windows.View.Input
 					}
 				case ArcCreateStatus.Point3 :
 					{
-						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(oMousePosition), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
 						// The third point must differ from both earlier points; otherwise the
 						// click is ignored and the state stays at Point3.
 						if(!GraphicUtil.ComparePoints(m_oArcPoint1, oPoint) && !GraphicUtil.ComparePoints(m_oArcPoint2, oPoint))
@@ -288,7 +288,7 @@ namespace Mirilix.Windows.View.Input
 				case ArcCreateStatus.None:
 				case ArcCreateStatus.Complete:
 					{
-						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+						oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
 						this.m_oArcPoint1 = oPoint;
 						// Point2 starts on the center so the zero-length radius draws nothing
 						// until moved.
@@ -310,7 +310,7 @@ namespace Mirilix.Windows.View.Input
                         }
                         else
                         {
-                            oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+                            oPoint = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, false);
                         }
 						if (!GraphicUtil.ComparePoints(m_oArcPoint1, oPoint))
 						{
@@ -480,7 +480,7 @@ namespace Mirilix.Windows.View.Input
                         }
                         else
                         {
-                            m_oArcPoint2 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+                            m_oArcPoint2 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, true);
                         }
 						BBRectangleF oRedrawRect = GraphicUtil.FindBoundingBoxPoints(pDocumentCanvas.PDFToScreen(m_oArcPoint1), pDocumentCanvas.PDFToScreen(m_oArcPoint2));
 						// Extra 100 pixels cover the point markers and pen width beyond the line's
@@ -502,7 +502,7 @@ namespace Mirilix.Windows.View.Input
 						}
 						else
 						{
-							m_oArcPoint3 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup);
+							m_oArcPoint3 = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, pDocumentCanvas.ScreenToPDF(e.Location.ToBB()), m_oInteraction.SupportSnapToContent, m_oInteraction.SupportSnapToMarkup, true);
 						}
 						// Repaint square covers the larger of the two screen radii around the
 						// center, since the arc can reach either.

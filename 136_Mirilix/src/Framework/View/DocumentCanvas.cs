@@ -61,6 +61,10 @@ namespace Mirilix.Framework.View
 		private bool mRefreshSizePending = false;
 		private static bool sRenderBest = false;
 		private static bool sRenderSmooth = false;
+		/// <summary>
+		/// While set, no canvas paints (callers set it around batch edits that rebuild many markups).
+		/// </summary>
+		public static bool SuspendDraw;
 		private DrawBuffer mDrawBuffer = null;
 		private bool mDimmer = false;
 		private System.Drawing.Point mGesturePoint1 = System.Drawing.Point.Empty;
@@ -1580,6 +1584,8 @@ namespace Mirilix.Framework.View
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			if (SuspendDraw)
+				return;
 			try
 			{
 				// Painting needs a buffer, an open application, a document that is not closing,

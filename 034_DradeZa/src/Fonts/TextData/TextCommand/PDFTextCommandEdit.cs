@@ -25,6 +25,15 @@ namespace DradeZa.Fonts.TextData.TextCommand
             DenyNoSystemFont,
         }
 
+        /// <summary>
+        /// The text rendering modes RenderMode holds (the PDF Tr operand; 3 is invisible text).
+        /// </summary>
+        public enum TextRenderModeEnum
+        {
+            RenderModeFill = 0,
+            RenderModeFillStroke = 2,
+        }
+
         private ParseCommandItemTextEdit m_oParseCommand;
         private AFontItem m_oFontItemOriginal;
         private BBMatrix m_oTM;

@@ -154,7 +154,7 @@ namespace Mirilix.Windows.View.Input.Add
                 pGraphics.ScaleTransform(fScaleFactor, -fScaleFactor);
                 pGraphics.RotateTransform(-iRotation);
                 
-                m_oCopyItem.Draw(Revu.Application.RenderService, pGraphics, 1f, 1f);
+                m_oCopyItem.Draw(pGraphics, 1f, 1f);
                 
                 // Restores the saved transform so later painting on the same graphics is not
                 // shifted, scaled or rotated.
@@ -260,9 +260,9 @@ namespace Mirilix.Windows.View.Input.Add
                 if (selectedItem != null)
                 {
                     List<Annotation> annotations = selectedItem.Annotations;
-                    // Only Standard display mode items become temp annotations. Other modes leave
+                    // Only drawing-mode items become temp annotations. Other modes leave
                     // the previous TempAnnotations in place.
-                    if (selectedItem.DisplayMode == EnuToolChestItemDisplayMode.Standard)
+                    if (selectedItem.DisplayMode == ToolChestItemDisplayMode.drawing)
                         Redline.Core.TempAnnotations = annotations;
                 }
             }

@@ -117,7 +117,7 @@ namespace Mirilix.Windows.View.Input.Add
                     // grouped; the finally block always closes it, committing only when the dialog
                     // returned OK and cancelling on any other result or exception.
                     BatchAnnotationManager.Begin(lAnnotation3D.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(BatchAnnotationManager.BatchRebuildType), pPDFTabInfo.GetPagePosition(), false);
-                    using (var lDialog = new Dialog3DAddContent(_messageManager, this.InputManager))
+                    using (var lDialog = new Dialog3DAddContent())
                     {
                         if (lDialog.Init(lAnnotation3D.Scene))
                         {
@@ -186,7 +186,7 @@ namespace Mirilix.Windows.View.Input.Add
             BatchAnnotationManager.Begin(lContext.Document, CoreLoc.Translated.StrAdd3DMsg, false, default(BatchAnnotationManager.BatchRebuildType), lContext.GetPagePosition(), false);
             try
             {
-                using (var lDialog = new Dialog3DAddContent(_messageManager, this.InputManager))
+                using (var lDialog = new Dialog3DAddContent())
                 {
                     // When the clipboard holds 3D data with view data, its background, render
                     // mode, lighting and views seed the new annotation; otherwise the dialog

@@ -185,7 +185,7 @@ namespace Mirilix.Windows.View.Input.Add
             // arcs.
             if (Revu.Application.DynamicDefault)
             {
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(lArc, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(lArc);
             }
 
             // Outside sticky mode the interaction ends after one arc; in sticky mode it stays

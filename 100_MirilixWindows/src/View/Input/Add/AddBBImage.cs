@@ -518,7 +518,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         private void GetImageFromCamera()
         {
-            CameraDropDown lDropDown = new CameraDropDown(CameraDropDownMode.Capture, Redline.Core.ActiveDocumentContext, _messageManager, _dmsManager, null);
+            CameraDropDown lDropDown = new CameraDropDown(CameraDropDownMode.Capture, Redline.Core.ActiveDocumentContext, null);
             lDropDown.KeepImageOnClose = true;
             lDropDown.FlipOnPortrait = APreferences.Keg.CameraToolReverseOnPortrait;
             lDropDown.OnImageCaptured += new ImageCapturedFromCamera(camDropDown_OnImageCaptured);
@@ -937,7 +937,7 @@ namespace Mirilix.Windows.View.Input.Add
             // Make annotation the new default if desired
             if (Revu.Application.DynamicDefault)
             {
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(lAnnotation, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(lAnnotation);
             }
 
             // Analytics tracking

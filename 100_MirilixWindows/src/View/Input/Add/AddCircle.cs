@@ -105,7 +105,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                // The centre is snapped in screen space before conversion, so the stored PDF centre
                // is already on the snap target.
-               e = UnitsManager.GetSnapPointScreen(ActiveDocumentCanvas, e, this.SupportSnapToContent, this.SupportSnapToMarkup);
+               e = UnitsManager.GetSnapPointScreen(ActiveDocumentCanvas, e, this.SupportSnapToContent, this.SupportSnapToMarkup, false);
                m_bGettingRadius = true;
                m_oPDFCenterPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location.ToBB());
             }
@@ -122,7 +122,7 @@ namespace Mirilix.Windows.View.Input.Add
          {
             if (SupportSnapToGrid)
             {
-               e = UnitsManager.GetSnapPointScreen(ActiveDocumentCanvas, e, this.SupportSnapToContent, this.SupportSnapToMarkup);
+               e = UnitsManager.GetSnapPointScreen(ActiveDocumentCanvas, e, this.SupportSnapToContent, this.SupportSnapToMarkup, false);
             }
 
             Mirilix.Core.Graphics.BBPoint pdfCenterPoint = BBPoint.Round(ActiveDocumentCanvas.PDFToScreen(m_oPDFCenterPoint));
@@ -309,7 +309,7 @@ namespace Mirilix.Windows.View.Input.Add
 
          if (Revu.Application.DynamicDefault)
          {
-            Revu.Application.DefaultsManager.SetDefaultAnnotation(cir, true);
+            Revu.Application.DefaultsManager.SetDefaultAnnotation(cir);
          }
 
          // Both branches make the new circle active. Non-sticky mode then returns to the default
@@ -354,7 +354,7 @@ namespace Mirilix.Windows.View.Input.Add
 
          if (Revu.Application.DynamicDefault)
          {
-            Revu.Application.DefaultsManager.SetDefaultAnnotation(cir, true);
+            Revu.Application.DefaultsManager.SetDefaultAnnotation(cir);
          }
 
          if (this.InputManager.StickyInterractionMode == false)

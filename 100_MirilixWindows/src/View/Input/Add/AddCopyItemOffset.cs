@@ -167,7 +167,7 @@ namespace Mirilix.Windows.View.Input.Add
                         pGraphics.StrokeOpacity = 128;
                         pGraphics.FillOpacity = 128;
 
-                        _copyItem.Draw(Revu.Application.RenderService, oLayerGraphics, 1f, 1f);                        
+                        _copyItem.Draw(oLayerGraphics, 1f, 1f);                        
                         pGraphics.FlattenLayer(oLayerGraphics, _copyItem.BBox);                        
                     }
                     

@@ -168,7 +168,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             if (m_bSign)
             {
-                DialogSign oSignDialog = new DialogSign(oAcroFormFieldSig, _messageManager, _dmsManager);
+                DialogSign oSignDialog = new DialogSign(oAcroFormFieldSig);
                 oSignDialog.ShowDialog(R.Core.ParentWindow);
                 // After signing, the tool returns to the default interaction instead of drawing
                 // more fields.

@@ -222,7 +222,7 @@ namespace Mirilix.Windows.View.Input.Add
                 {
                     // No field was hit, so the click goes to the page, then on to the selection
                     // handling below.
-                    documentCanvas.PageClick(e);
+                    documentCanvas.DrawBuffer.PageClick(e);
                 }
             }
 

@@ -162,7 +162,7 @@ namespace Mirilix.Windows.View.Input.Add
 						// attachments.
 						if (Revu.Application.DynamicDefault)
 						{
-							Revu.Application.DefaultsManager.SetDefaultAnnotation(fileAttachment, true);
+							Revu.Application.DefaultsManager.SetDefaultAnnotation(fileAttachment);
 						}
 					}
 					else

@@ -1100,7 +1100,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             if (Revu.Application.DynamicDefault)
             {
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(pAnn, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(pAnn);
             }
 
             if (this.BeforeSwitchToEditText != null)
@@ -1115,7 +1115,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // the companion cloud annotation. It is reversed back afterwards to restore the
                 // order.
                 Redline.Core.TempAnnotations.Reverse();
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(pAnn.Cloud9Friend, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(pAnn.Cloud9Friend);
                 Redline.Core.TempAnnotations.Reverse();
             }
 

@@ -642,7 +642,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             if (Revu.Application.DynamicDefault)
             {
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(lNewInk, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(lNewInk);
             }
             ((IRefreshView)Redline.Core).DoViewRefresh(lDocumentContext.Document, GraphicsUtil.RefreshFlags.RENDERING);
 

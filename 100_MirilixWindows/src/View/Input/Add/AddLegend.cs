@@ -101,7 +101,7 @@ namespace Mirilix.Windows.View.Input.Add
             if (documentContext == null || m_oCopyItem == null) { return; }
 
             // PageClick runs before the active page is read, so the page under the click is used.
-            documentCanvas.PageClick (e);
+            documentCanvas.DrawBuffer.PageClick(e);
 
             // Set mouse point
             m_oMousePoint = e.Location.ToBB ();
@@ -146,7 +146,7 @@ namespace Mirilix.Windows.View.Input.Add
                     AnnotationBRXStamp asBRXStamp = pastedItems [0] as AnnotationBRXStamp;
                     if (Revu.Application.DynamicDefault)
                     {
-                        Revu.Application.DefaultsManager.SetDefaultAnnotation (asBRXStamp, false);
+                        Revu.Application.DefaultsManager.SetDefaultAnnotation(asBRXStamp);
                     }
                 }
                 documentContext.SelectAnnotations (pastedItems);

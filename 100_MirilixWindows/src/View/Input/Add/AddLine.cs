@@ -418,7 +418,7 @@ namespace Mirilix.Windows.View.Input.Add
 			annotationLine.Rebuild();
 			if (Revu.Application.DynamicDefault)
 			{
-				Revu.Application.DefaultsManager.SetDefaultAnnotation(annotationLine, bLocal: true);
+				Revu.Application.DefaultsManager.SetDefaultAnnotation(annotationLine);
 			}
 			// A dimension goes straight to caption editing. When that editing ends, control
 			// returns to "AddLeaderLine" in sticky mode, otherwise to the default interaction.

@@ -212,7 +212,7 @@ namespace Mirilix.Windows.View.Input.Add
                 newAnnot.Rebuild();
                 // With dynamic defaults on, this link becomes the default for later links.
                 if (Application.DynamicDefault)
-                    Application.DefaultsManager.SetDefaultAnnotation(newAnnot, true);
+                    Application.DefaultsManager.SetDefaultAnnotation(newAnnot);
             }
             finally 
             { 

@@ -183,7 +183,7 @@ namespace Mirilix.Windows.View.Input.Add
             anno.Rebuild();
 
             if (Revu.Application.DynamicDefault)
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(anno, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(anno);
             // In non-sticky mode the tool hands control back to the default interaction after one
             // shape; in sticky mode it stays active and only refreshes the view.
             if (!InputManager.StickyInterractionMode && SwitchToDefaultInteractionOnSelectPolygon)

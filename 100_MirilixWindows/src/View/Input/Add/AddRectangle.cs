@@ -157,7 +157,7 @@ namespace Mirilix.Windows.View.Input.Add
             anno.Rebuild();
 
             if (Revu.Application.DynamicDefault)
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(anno, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(anno);
             // Both branches make the new square active; only the non-sticky branch hands control
             // back to the default interaction.
             if (!InputManager.StickyInterractionMode)

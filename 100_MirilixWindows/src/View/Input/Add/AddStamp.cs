@@ -166,7 +166,7 @@ namespace Mirilix.Windows.View.Input.Add
                         pTempAnnotation.Rebuild();
 
                         // The default is only recorded when dynamic defaults are switched on.
-                        if (Revu.Application.DynamicDefault) Revu.Application.DefaultsManager.SetDefaultAnnotation(pTempAnnotation, true);
+                        if (Revu.Application.DynamicDefault) Revu.Application.DefaultsManager.SetDefaultAnnotation(pTempAnnotation);
                         fWidth  = pTempAnnotation.BBox.Width;
                         fHeight = pTempAnnotation.BBox.Height;
                     }
@@ -347,7 +347,7 @@ namespace Mirilix.Windows.View.Input.Add
                 pTempAnnotation.Rotation = 0.0f;
                 pTempAnnotation.BRXFileName = this.ActiveStamp;
                 pTempAnnotation.Rebuild();
-                Revu.Application.DefaultsManager.SetDefaultAnnotation(pTempAnnotation, true);
+                Revu.Application.DefaultsManager.SetDefaultAnnotation(pTempAnnotation);
             }
         }
 

@@ -446,7 +446,7 @@ namespace Mirilix.Windows.View.Input.Add
             if (dc == null) return;
 
             // Handle Double Click to Zoom
-            documentCanvas.PageClick(e);
+            documentCanvas.DrawBuffer.PageClick(e);
 
             // Get the snap mouse point
             this.m_oMousePoint = e.Location.ToBB();
@@ -503,7 +503,7 @@ namespace Mirilix.Windows.View.Input.Add
             BBPointF pPDFMousePoint = documentCanvas.ScreenToPDF(this.m_oMousePoint);
             pPDFMousePoint = UnitsManager.GetSnapPointPDF(documentCanvas, pPDFMousePoint);
 
-            string pasteImageName = null;
+            System.Drawing.Image pasteImageName = null;
             string undoMsg = CoreLoc.Translated.StrPaste;
             // The undo text and image come from the first markup. Without one the plain paste text
             // is used and the image name stays null.
@@ -512,7 +512,7 @@ namespace Mirilix.Windows.View.Input.Add
                 var markup = newAnnotations[0] as AnnotationMarkup;
                 if (markup != null)
                 {
-                    pasteImageName = AnnotationImages.GetImageName(markup, false);
+                    pasteImageName = AnnotationImages.GetImage(markup, false);
                     undoMsg = CoreLoc.Translated.StrAdd + " " + markup.DisplayText;
                 }
             }
@@ -584,7 +584,7 @@ namespace Mirilix.Windows.View.Input.Add
         /// to the default interaction. Returns whether the paste was kept.
         /// </summary>
         private async Task<bool> CheckScaleAndPasteMeasurement(DocumentContext pDocumentContext, HandlerAnnotationList pSupplementalProcessor, BBCopyItem pCopyItem, Page pPage, BBPointF pPDFNewPosition,
-           string pImageName, bool pSelectPastedItem, bool pUseScale, MouseEventArgs pMouseEventArgs)
+           System.Drawing.Image pImageName, bool pSelectPastedItem, bool pUseScale, MouseEventArgs pMouseEventArgs)
         {
             bool pasteSuccess = false;
             var document = pDocumentContext.Document;

@@ -406,7 +406,7 @@ namespace Mirilix.Windows.View.Input.Add
 			{
 				return;
 			}
-			documentCanvas.PageClick(e);
+			documentCanvas.DrawBuffer.PageClick(e);
 			m_oMousePoint = e.Location.ToBB();
 			if (!(Redline.Core.DockTabs["Tool Chest Classic"] is DockTabToolChest dockTabToolChest))
 			{
@@ -453,11 +453,11 @@ namespace Mirilix.Windows.View.Input.Add
 			}
 			BBPointF pdfPoint = documentCanvas.ScreenToPDF(m_oMousePoint);
 			pdfPoint = UnitsManager.GetSnapPointPDF(documentCanvas, pdfPoint);
-			string text3 = null;
+			System.Drawing.Image text3 = null;
 			string pUndoMessage = CoreLoc.Translated.StrPaste;
 			if (pNewAnnotations.Count > 0 && pNewAnnotations[0] is AnnotationMarkup annotationMarkup)
 			{
-				text3 = AnnotationImages.GetImageName(annotationMarkup);
+				text3 = AnnotationImages.GetImage(annotationMarkup);
 				pUndoMessage = CoreLoc.Translated.StrAdd + " " + annotationMarkup.DisplayText;
 			}
 			_tca = selectedItem.Action;
@@ -482,7 +482,7 @@ namespace Mirilix.Windows.View.Input.Add
 				}
 				else
 				{
-					copyItem.PasteItem(activePage, documentContext, pdfPoint, insertionPointCentered: true, pUndoMessage, text3, pSelectPastedItem, selectSendingDialog: false, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, out pNewAnnotations);
+					copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, text3, pSelectPastedItem, false, AddSequencesForFreeTextAndAddActionItemsForPrimaryMarkups, out pNewAnnotations);
 				}
 			}
 			else if (selectedItem.ToolChestView.DoMarkupScale || MeasurementHelpers.DoAnnotationsRequireScale(selectedItem.Annotations))
@@ -492,7 +492,7 @@ namespace Mirilix.Windows.View.Input.Add
 					return;
 				}
 			}
-			else if (copyItem.PasteItem(activePage, documentContext, pdfPoint, insertionPointCentered: true, pUndoMessage, text3, pSelectPastedItem, selectSendingDialog: false, AssignUniqueIDsToLegendsAndReformatMeasures, out pNewAnnotations))
+			else if (copyItem.PasteItem(activePage, documentContext, pdfPoint, true, pUndoMessage, text3, pSelectPastedItem, false, AssignUniqueIDsToLegendsAndReformatMeasures, out pNewAnnotations))
 			{
 				foreach (Annotation item in pNewAnnotations)
 				{
@@ -506,7 +506,7 @@ namespace Mirilix.Windows.View.Input.Add
 			dockTabToolChest.ClearDrag();
 		}
 
-		private async Task<bool> CheckScaleAndPasteMeasurement(DocumentContext pDocumentContext, HandlerAnnotationList pSupplementalProcessor, BBCopyItem pCopyItem, Page pPage, BBPointF pPDFNewPosition, string pImageName, bool pSelectPastedItem, bool pUseScale, MouseEventArgs pMouseEventArgs)
+		private async Task<bool> CheckScaleAndPasteMeasurement(DocumentContext pDocumentContext, HandlerAnnotationList pSupplementalProcessor, BBCopyItem pCopyItem, Page pPage, BBPointF pPDFNewPosition, System.Drawing.Image pImageName, bool pSelectPastedItem, bool pUseScale, MouseEventArgs pMouseEventArgs)
 		{
 			bool pasteSuccess = false;
 			Document pDocument = pDocumentContext.Document;
@@ -528,7 +528,7 @@ namespace Mirilix.Windows.View.Input.Add
 				}
 				// Begun only after the scale prompt, so a cancelled prompt leaves no batch entry.
 				BatchAnnotationManager.Begin(pDocument, CoreLoc.Translated.StrPasteToolchestMeasurement);
-				pasteSuccess = pCopyItem.PasteItem(pPage, pDocumentContext, pPDFNewPosition, insertionPointCentered: true, CoreLoc.Translated.StrPaste, pImageName, pSelectPastedItem, selectSendingDialog: false, pSupplementalProcessor, out pasteResult);
+				pasteSuccess = pCopyItem.PasteItem(pPage, pDocumentContext, pPDFNewPosition, true, CoreLoc.Translated.StrPaste, pImageName, pSelectPastedItem, false, pSupplementalProcessor, out pasteResult);
 				if (pasteSuccess)
 				{
 					pasteSuccess = await CheckScaleHelpers.CheckScaleOnPastedMeasurements(pPage, pasteResult, Redline.Core.RevuContextModel.ActiveDocumentContextModel, Redline.Core.RevuContextModel.ActiveScaleModel, base.InputManager);
@@ -727,7 +727,7 @@ namespace Mirilix.Windows.View.Input.Add
 				BatchAnnotationManager.Begin(documentContext.Document, "", documentContext.GetPagePosition());
 				// The temporary annotation serves as the template for the new note's properties.
 				annotationText = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Text, Redline.Core.TempAnnotation as AnnotationText) as AnnotationText;
-				annotationText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, Revu.Application.AnnotationPropertyManager.LookupBestFontForCurrentLocale());
+				annotationText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, Revu.Application.AnnotationPropertyManager.LookupBestFontForCurrentLocale(false));
 				annotationText.PointF = pMousePoint;
 				annotationText.Rebuild();
 				// With dynamic defaults on, the placed note becomes the new default for later

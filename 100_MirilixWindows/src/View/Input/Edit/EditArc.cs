@@ -14,6 +14,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 namespace Mirilix.Windows.View.Input.Edit
 {
     using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// This class provides the editing functionality for
     /// an Arc annotation.
@@ -377,7 +378,7 @@ namespace Mirilix.Windows.View.Input.Edit
             m_oCachedScreenPoint = BBPointF.Empty;
             m_oRect = BBRectangleF.Empty;
 
-            pDocumentContext.Document.View.DoViewRefresh(pDocumentContext.Document,
+            ((IRefreshView)Redline.Core).DoViewRefresh(pDocumentContext.Document,
                 GraphicsUtil.RefreshFlags.UI);
         }
 

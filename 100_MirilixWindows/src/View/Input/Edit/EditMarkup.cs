@@ -905,7 +905,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                     // A synthetic click at the moved center makes that page
                                     // active. The paste point is round-tripped through screen
                                     // space so it maps into the new page's coordinates.
-                                    pDocumentCanvas.PageClick(new MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pRoundedPoint.X, pRoundedPoint.Y, 0));
+                                    pDocumentCanvas.DrawBuffer.PageClick(new MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pRoundedPoint.X, pRoundedPoint.Y, 0));
                                     oNewPoint = pDocumentCanvas.ScreenToPDF(pMousePoint);
                                 }
 

@@ -583,7 +583,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 // new page.
                 var pOriginScreen = oDocCanvas.PDFToScreen(pOriginPDF);
                 var pMouseScreen = BBPoint.Round(oDocCanvas.PDFToScreen(pMousePDF));
-                oDocCanvas.PageClick(new MouseEventArgs(MouseButtons.Left, 1, pMouseScreen.X, pMouseScreen.Y, 0));
+                oDocCanvas.DrawBuffer.PageClick(new MouseEventArgs(MouseButtons.Left, 1, pMouseScreen.X, pMouseScreen.Y, 0));
                 pOriginPDF = oDocCanvas.ScreenToPDF(pOriginScreen);
 
                 var pSnappedPointPDF = pOriginPDF;

@@ -363,7 +363,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     int deltaY = (int)Math.Round(oEndPoint.Y - oStartPoint.Y);
                     // While dragging, the popup is drawn offset by the rounded drag delta. The
                     // stored location changes only on mouse-up.
-                    InputManager.PopupHandler.DrawPopup(pGraphics, BBRectangleF.Empty, pDocumentCanvas, pDocumentCanvas.DocumentContext, pDocumentCanvas.Font, m_oAnnotationPopup, deltaX, deltaY, false);
+                    InputManager.PopupHandler.DrawPopup(pGraphics, BBRectangleF.Empty, pDocumentCanvas, m_oAnnotationPopup, deltaX, deltaY, false);
                 }
             }
         }

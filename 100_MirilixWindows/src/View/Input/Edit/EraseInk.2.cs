@@ -148,9 +148,9 @@ namespace Mirilix.Windows.View.Input.Edit
             APenPlugin aPenPlugin = Revu.Application.ActiveWorkspaceControl.PenPlugin;
             PenEraseModeEnu aPenEraseMode = Keg.TabletEraseMode;
 
-            // Only the modes other than Hybrid and EraseAll take their cursor from the pen plugin.
+            // Only the modes other than Cusp and Stroke take their cursor from the pen plugin.
             // The other two use the fixed eraser cursor and need no polling.
-            if (aPenEraseMode != PenEraseModeEnu.Hybrid && aPenEraseMode != PenEraseModeEnu.EraseAll)
+            if (aPenEraseMode != PenEraseModeEnu.Cusp && aPenEraseMode != PenEraseModeEnu.Stroke)
             {
                 //Only update the PEN plugin when the pen cursor is dirty.
                 if (aPenPlugin.CursorDirty)
@@ -178,7 +178,7 @@ namespace Mirilix.Windows.View.Input.Edit
             get
             {
                 PenEraseModeEnu aEraseMode = Keg.TabletEraseMode;
-                if (aEraseMode != PenEraseModeEnu.Hybrid && aEraseMode != PenEraseModeEnu.EraseAll)
+                if (aEraseMode != PenEraseModeEnu.Cusp && aEraseMode != PenEraseModeEnu.Stroke)
                     return m_oDynamicCursor;
 
                 return CursorManager.Eraser;
@@ -334,7 +334,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 {
                     // The batch is always closed, even after a failure, and is labelled as an ink
                     // erase for undo.
-                    BatchAnnotationManager.End(aDocument, CoreLoc.Translated.StrErase, AnnotationImages.GetImageName(AnnotationTypeEnu.Ink));
+                    BatchAnnotationManager.End(aDocument, CoreLoc.Translated.StrErase, AnnotationImages.GetImage(AnnotationTypeEnu.Ink));
                 }
             }
 
@@ -355,7 +355,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             APenPlugin aPluginForMainWorkspace = Revu.Application.ActiveWorkspaceControl.PenPlugin;
             // Pen-cursor modes need the polling timer to pick up the plugin's cursor.
-            if (Keg.TabletEraseMode != PenEraseModeEnu.Hybrid && Keg.TabletEraseMode != PenEraseModeEnu.EraseAll)
+            if (Keg.TabletEraseMode != PenEraseModeEnu.Cusp && Keg.TabletEraseMode != PenEraseModeEnu.Stroke)
             {
                 aPluginForMainWorkspace.CursorDirty = true;
                 m_oCursorUpdateTimer.Start();

@@ -692,7 +692,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				else
 				{
 					measure = (Redline.Core.TempAnnotation as AnnotationMarkup).Measure;
-					measure?.SetXFormat(0f, "", useParentCtx: false, 0);
+					measure?.SetXFormat(0f, "", false, 0);
 					measure?.ClearYFormat();
 					measure?.Rebuild();
 				}
@@ -892,8 +892,8 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					m_oPDFVerts[m_oPDFVerts.Count - 1].Point,
 					PDFMousePoint
-				}, close: false, measure);
-				float lengthScaled = GraphicUtil.GetLengthScaled(m_oPDFVerts, close: false, measure);
+				}, false, measure);
+				float lengthScaled = GraphicUtil.GetLengthScaled(m_oPDFVerts, false, measure);
 				float lengthOfAllSegments = lengthScaled + lengthOfLastSegment;
 				m_oTotalSegmentLengthEndPoint = MeasurementInteractionTextRenderHelper.DrawDistanceText(pGraphics, LastScreenVert, ScreenMousePoint, measure, lengthOfLastSegment, lengthOfAllSegments);
 			}

@@ -261,7 +261,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             }
             else
             {
-                (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.SetXFormat(0, "");
+                (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.SetXFormat(0, "", false, 0);
                 (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.ClearYFormat();
                 (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.Rebuild();
             }
@@ -599,7 +599,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             {
                 // The angle-locked point is snapped with the lock's type so content snapping
                 // doesn't pull it off the set angle.
-                _pdfEndPoint = base.UnitsManager.GetSnapPointPDF(canvas, newPoint, snapType);
+                _pdfEndPoint = base.UnitsManager.GetSnapPointPDF(canvas, newPoint, snapType, false, false, false);
             }
             else
             {
@@ -653,7 +653,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             else
             {
                 var cachedMeasure = tempAnnotation.Measure;
-                cachedMeasure?.SetXFormat(0, "");
+                cachedMeasure?.SetXFormat(0, "", false, 0);
                 cachedMeasure?.ClearYFormat(); //Leave Y because it defaults
                 cachedMeasure?.Rebuild();
             }

@@ -865,7 +865,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                 // the temporary page.
                 Redline.Core.TempAnnotation = Redline.Core.TempPage.Annotations.Add(_annotationType, ammp);
                 bRebuild = true;
-                Redline.Core.TempPage.Annotations.Delete(ammp, bForce: false);
+                Redline.Core.TempPage.Annotations.Delete(ammp, false);
             }
 
             // Subject and label from the creation context apply only when no tool chest item is

@@ -254,7 +254,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                         // Since populate measure will copy the values from the tempannot, we have to clear them initially.
                         Measure measure = newAnnotation.Measure;
 
-                        measure?.SetXFormat(0, "");
+                        measure?.SetXFormat(0, "", false, 0);
                         measure?.ClearYFormat();
                         measure?.Rebuild();
                     }
@@ -672,7 +672,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             else
             {
                 // Since populate measure will copy the values from the tempannot, we have to clear them first.
-                (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.SetXFormat(0, "");
+                (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.SetXFormat(0, "", false, 0);
                 (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.ClearYFormat();
                 (Redline.Core.TempAnnotation as AnnotationMarkup)?.Measure?.Rebuild();
             }

@@ -880,7 +880,7 @@ namespace Mirilix.Windows.View.Input.Tablet
 				if (!targetBounds.Contains(fTargetX, fTargetY))
 				{
 					MouseEventArgs oMouseEvent = new MouseEventArgs(MouseButtons.Left, 1, (int)fTargetX, (int)fTargetY, 0);
-					m_oDocumentCanvas.PageClick(oMouseEvent);
+					m_oDocumentCanvas.DrawBuffer.PageClick(oMouseEvent);
 				}
 
 				switch (m_ePenStylusMode)

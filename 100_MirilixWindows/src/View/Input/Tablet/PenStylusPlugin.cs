@@ -1054,7 +1054,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                     if (oAddInkInteraction.TextHighlightActive)
                     {
                         MouseEventArgs oMouseInfo = new MouseEventArgs(MouseButtons.Left, 1, pDPic.X, pDPic.Y, 0);
-                        m_oDocumentCanvas.PageClick(oMouseInfo);
+                        m_oDocumentCanvas.DrawBuffer.PageClick(oMouseInfo);
                         oAddInkInteraction.MouseDownLeft(oMouseInfo, null);
                         return true;
                     }
@@ -1063,7 +1063,7 @@ namespace Mirilix.Windows.View.Input.Tablet
                 {
                     EraseInk oEraseInkInteraction = (oInteraction as EraseInk);
                     MouseEventArgs oMouseInfo = new MouseEventArgs(MouseButtons.Left, 1, pDPic.X, pDPic.Y, 0);
-                    m_oDocumentCanvas.PageClick(oMouseInfo);
+                    m_oDocumentCanvas.DrawBuffer.PageClick(oMouseInfo);
                     oEraseInkInteraction.MouseDownLeft(oMouseInfo, null);
                 }
 

@@ -2137,11 +2137,11 @@ namespace Mirilix.Windows.View.Input.Text
           oCommandEdit.OutlineColor = iColor;
           if (isTransparent)
           {
-            oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
+            oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
           }
           else
           {
-            oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
+            oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
           }
         }
 
@@ -2719,11 +2719,11 @@ namespace Mirilix.Windows.View.Input.Text
               oCommandEdit.OutlineColor = outlineColor;
               if (isTransparent)
               {
-                oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
+                oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
               }
               else
               {
-                oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
+                oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
               }
 
               break;

@@ -53,7 +53,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				BBPointF locationContent = new BBPointF(e.X, e.Y);
 				// Snapping works on screen coordinates, so it has to happen before the handler
 				// converts to PDF space.
-				locationContent = UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup);
+				locationContent = UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup, false);
 
 				BBRectangleF rectangle = new BBRectangleF(locationContent.X, locationContent.Y, DefaultWidth * dc.Scale, DefaultHeight * dc.Scale);
 				// A click goes through the same handler as a drag, so both paths build the field
@@ -83,7 +83,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldButton dispField = dispAcroForm.AddField(FormFieldTypeEnu.Pushbutton, page, true) as AcroFormFieldButtonPushbutton;
+				AcroFormFieldButton dispField = dispAcroForm.AddField(FormFieldTypeEnu.Pushbutton, page) as AcroFormFieldButtonPushbutton;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -170,7 +170,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
 
-			AcroFormFieldButtonPushbutton field_invis = form_invis.AddField(FormFieldTypeEnu.Pushbutton, Redline.Core.TempPage, true) as AcroFormFieldButtonPushbutton;
+			AcroFormFieldButtonPushbutton field_invis = form_invis.AddField(FormFieldTypeEnu.Pushbutton, Redline.Core.TempPage) as AcroFormFieldButtonPushbutton;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

@@ -48,7 +48,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				// Place our rectangle at our click point
 				BBPointF locationContent = new BBPointF(e.X, e.Y);
 				// Snapping works on screen coordinates, before the handler converts to PDF space.
-				locationContent = UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup);
+				locationContent = UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup, false);
 
 				BBRectangleF rectangle = new BBRectangleF(locationContent.X, locationContent.Y, DefaultWidth * dc.Scale, DefaultHeight * dc.Scale);
 				// A click uses the drag handler, so both paths build the field identically.
@@ -75,7 +75,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldButtonCheckBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Checkbox, page, true) as AcroFormFieldButtonCheckBox;
+				AcroFormFieldButtonCheckBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Checkbox, page) as AcroFormFieldButtonCheckBox;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -167,7 +167,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
 
-			AcroFormFieldButtonCheckBox field_invis = form_invis.AddField(FormFieldTypeEnu.Checkbox, Redline.Core.TempPage, true) as AcroFormFieldButtonCheckBox;
+			AcroFormFieldButtonCheckBox field_invis = form_invis.AddField(FormFieldTypeEnu.Checkbox, Redline.Core.TempPage) as AcroFormFieldButtonCheckBox;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

@@ -51,7 +51,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				// Place our rectangle at our click point
 				BBPointF locationContent = new BBPointF(e.X, e.Y);
 				// Snapping works on screen coordinates, before conversion to PDF space.
-				locationContent = Redline.Core.UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup);
+				locationContent = Redline.Core.UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup, false);
 
 				BBRectangleF rectangle = new BBRectangleF(locationContent.X, locationContent.Y, DefaultWidth * dc.Scale, DefaultHeight * dc.Scale);
 				AddAcroformComboBox_OnSelectRectangle(rectangle, false);
@@ -78,7 +78,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldChoiceComboBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Combobox, page, true) as AcroFormFieldChoiceComboBox;
+				AcroFormFieldChoiceComboBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Combobox, page) as AcroFormFieldChoiceComboBox;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -161,7 +161,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			// Create the AcroForm, Field, and Widget
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
-			AcroFormFieldChoiceComboBox field_invis = form_invis.AddField(FormFieldTypeEnu.Combobox, Redline.Core.TempPage, true) as AcroFormFieldChoiceComboBox;
+			AcroFormFieldChoiceComboBox field_invis = form_invis.AddField(FormFieldTypeEnu.Combobox, Redline.Core.TempPage) as AcroFormFieldChoiceComboBox;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

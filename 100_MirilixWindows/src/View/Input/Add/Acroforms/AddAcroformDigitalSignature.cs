@@ -57,7 +57,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 				// Place our rectangle at our click point
 				BBPointF locationContent = new BBPointF(e.X, e.Y);
 				// Snapping works on screen coordinates, before the handler converts to PDF space.
-				locationContent = Redline.Core.UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup);
+				locationContent = Redline.Core.UnitsManager.GetSnapPointScreen(view, locationContent, SupportSnapToContent, SupportSnapToMarkup, false);
 
 				BBRectangleF rectangle = new BBRectangleF(locationContent.X, locationContent.Y, DefaultWidth * dc.Scale, DefaultHeight * dc.Scale);
 				AddDigitalSignature_OnSelectRectangle(rectangle, false);
@@ -83,7 +83,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldSignature dispField = dispAcroForm.AddField(FormFieldTypeEnu.Signature, page, true) as AcroFormFieldSignature;
+				AcroFormFieldSignature dispField = dispAcroForm.AddField(FormFieldTypeEnu.Signature, page) as AcroFormFieldSignature;
 				dispWidget = dispField.Widget;
 
 				// With a preview, Edit is called only after SetData and the field rebuild. Without
@@ -173,7 +173,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
 
-			AcroFormFieldSignature field_invis = form_invis.AddField(FormFieldTypeEnu.Signature, Redline.Core.TempPage, true) as AcroFormFieldSignature;
+			AcroFormFieldSignature field_invis = form_invis.AddField(FormFieldTypeEnu.Signature, Redline.Core.TempPage) as AcroFormFieldSignature;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

@@ -38,7 +38,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             if (doc is null) return false;
 
             var rMouse = new BBPointF(e.X, e.Y);
-            rMouse = UnitsManager.GetSnapPointScreen(canvas, rMouse, this.SupportSnapToContent, this.SupportSnapToMarkup);
+            rMouse = UnitsManager.GetSnapPointScreen(canvas, rMouse, this.SupportSnapToContent, this.SupportSnapToMarkup, false);
 
             var defSize = new BBRectangleF(rMouse.X, rMouse.Y,
                 AddAcroformRadioButton.DefaultWidth * doc.Scale, AddAcroformRadioButton.DefaultHeight * doc.Scale);

@@ -43,7 +43,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             if (doc is null) return false;
 
             var rMouse = new BBPointF(e.X, e.Y);
-			rMouse = Redline.Core.UnitsManager.GetSnapPointScreen(canvas, rMouse, this.SupportSnapToContent, this.SupportSnapToMarkup);
+			rMouse = Redline.Core.UnitsManager.GetSnapPointScreen(canvas, rMouse, this.SupportSnapToContent, this.SupportSnapToMarkup, false);
 
             // Default size scaled by doc.Scale, so at a scale of 1.5 a click gives a 375 by 52.5
             // screen rectangle.

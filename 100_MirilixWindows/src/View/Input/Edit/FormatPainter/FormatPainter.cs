@@ -314,7 +314,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 							// if annotation is filtered and dim preference is 0, then that annotation is not visible
 							if (!markup.Filtered || dim > 0.0f)
 							{
-								BBPointF[] pPath = document.GetAnnotationDisplayPath(target, 0f);
+								BBPointF[] pPath = document.GetAnnotationDisplayPath(target);
 
 								using (System.Drawing.Drawing2D.GraphicsPath registerPath = new System.Drawing.Drawing2D.GraphicsPath())
 								{
