@@ -166,7 +166,7 @@ namespace Mirilix.Windows.View.Input.Add
 
                 var scaleWasUpdated = false;
                 var scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pts[0].Point, true, InputManager);
-                var shouldContinue = await scaleChecker.CheckScale(supportsLike: false, supportsLeaderLines: false);
+                var shouldContinue = await scaleChecker.CheckScale(false, false);
                 scaleWasUpdated = scaleChecker.WasScaleUpdated;
 
                 // A cancelled scale dialog and a changed scale are both tracked as setting the

@@ -25,7 +25,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 #if !BRAVO
-using Mirilix.MIP;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 #endif
 

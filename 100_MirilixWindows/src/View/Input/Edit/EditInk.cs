@@ -23,7 +23,6 @@ using PDFColor = DradeZa.PDFGraphics.Rendering.PDFColors;
 using PdfRichText = DradeZa.Fonts.RichText.PDFRichText;
 using SysColor = System.Windows.Media.Color;
 using BBColor = Mirilix.Core.Graphics.BBColor;
-using CreateViewModelUtil = Mirilix.Windows.UI.ViewModels.CreateViewModelUtil;
 using Point = Mirilix.Core.Graphics.BBPointF;
 using PdfPoint = Mirilix.Core.Graphics.BBPointF;
 using Rectangle = Mirilix.Core.Graphics.BBRectangleF;

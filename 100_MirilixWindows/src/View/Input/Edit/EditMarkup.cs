@@ -1205,7 +1205,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                             bDoesAnyFailMeasureCheck = !bIsOutsideOfViewport;
                                             if (!bDoesAnyFailMeasureCheck)
                                             {
-                                                bDoesAnyFailMeasureCheck = await pModel.CheckScale(performCheckOutsideOfGroup: false);
+                                                bDoesAnyFailMeasureCheck = await pModel.CheckScale(false, false);
                                             }
                                             
                                             //If scale change fails for any reason, we should just cancel both the move and the scale change
@@ -1377,7 +1377,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                                 Redline.Core.RevuContextModel.ActiveScaleModel,
                                                 true
                                                 , InputManager)
-                                            .CheckScale(performCheckOutsideOfGroup: false);
+                                            .CheckScale(false, false);
                                     }
 
                                     if (!bDoesAnyFailMeasureCheck)

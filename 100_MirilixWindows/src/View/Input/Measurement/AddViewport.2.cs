@@ -92,9 +92,9 @@ namespace Mirilix.Windows.View.Input.Measurement
                                             CoreLoc.Translated.StrSelectRegionToDefineViewport,
                                             AlertButtons.Ok,
                                             AlertIcons.None,
-                                            showDoNotShowAgainButton: true,
-                                            image: "AddViewportImage",
-                                            defaultResult: BBDialogResult.OK);
+                                            pIsDoNotShowAgainVisible: true,
+                                            pCustomIconPath: "AddViewportImage",
+                                            pDefaultResult: BBDialogResult.OK);
 
                 // The do-not-show-again choice is saved only when the dialog closes with OK; any
                 // other result leaves the saved state unchanged.

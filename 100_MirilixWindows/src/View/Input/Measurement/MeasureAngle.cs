@@ -367,8 +367,8 @@ namespace Mirilix.Windows.View.Input.Measurement
 				// The check is made at the first clicked point, so a page with several scaled
 				// regions is judged at the vertex. This point was captured before Reset cleared
 				// the vertex list.
-				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPoint, promptOnBlank: true, base.InputManager);
-				bool scaleChecked = await scaleChecker.CheckScale(canSkip: false, promptAlways: false);
+				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPoint, true, base.InputManager);
+				bool scaleChecked = await scaleChecker.CheckScale(false, false);
 				pChanged = scaleChecker.WasScaleUpdated;
 				if (!scaleChecked || pChanged)
 				{

@@ -707,7 +707,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				bool newScaleSet = false;
 				// The scale check uses the first vertex's location and may prompt the user to set
 				// a page scale.
-				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPDFPoints[0].Point, useExistingScale: true, InputManager);
+				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPDFPoints[0].Point, true, InputManager);
 				bool scaleChecked = await scaleChecker.CheckScale();
 				newScaleSet = scaleChecker.WasScaleUpdated;
 				// A cancelled prompt and a newly set scale both log the set-scale event.

@@ -630,7 +630,7 @@ namespace Mirilix.Windows.View.Input.Measurement
                     // This awaits inside an async void override, so the caller returns before the
                     // scale check finishes; the batch begun above stays open until End or Cancel
                     // runs below.
-                    bool okToProceed = await scaleChecker.CheckScale(false, checkChangedPage: false);
+                    bool okToProceed = await scaleChecker.CheckScale(false, false);
                     bScaleWasUpdated = scaleChecker.WasScaleUpdated;
 
                     // A page-scale event is logged both when the user declines to proceed and when

@@ -16,7 +16,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
-using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
