@@ -80,7 +80,7 @@ namespace Mirilix.Windows.View.Input.Add
             try
             {
                 //Use Real Estate measurement intent so that it will not be translated into a Polygon markup unless changed in Properties
-                anno = _measureAreaInteraction.CreateAreaMeasurement(points, PolygonMeasureIntentEnum.RealEstate, Rotation, ((AnnotationMarkup)TempAnnotation).Measure, false, true);
+                anno = _measureAreaInteraction.CreateAreaMeasurement(points, PolygonMeasureIntentEnum.SketchToScaleRectangle, Rotation, ((AnnotationMarkup)TempAnnotation).Measure, false, true);
 
                 bool scaleEdited = false;
                 CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, points[0].Point, true, InputManager);
@@ -141,7 +141,7 @@ namespace Mirilix.Windows.View.Input.Add
         /// <summary>
         /// The temp is built with the same Real Estate intent used when the measurement is created.
         /// </summary>
-        public void BuildTempAnnotation() => _measureAreaInteraction.BuildTempAnnotation(PolygonMeasureIntentEnum.RealEstate);
+        public void BuildTempAnnotation() => _measureAreaInteraction.BuildTempAnnotation(PolygonMeasureIntentEnum.SketchToScaleRectangle);
 
         public bool ShowTempAnnotationInProperties => true;
     }

@@ -437,6 +437,11 @@ namespace Mirilix.Framework.View.Input
       this.m_oOffset = this.CalculateOffset(pAnnotation, pBoundingBox).ToGDI();
     }
 
+    public PointF GetOffset()
+    {
+      return this.m_oOffset;
+    }
+
     internal bool CompareData(BBCopyItemItem pItem)
     {
       return this.m_oAnnotation.CompareData(pItem.Annotation, true);

@@ -1773,7 +1773,17 @@ public class InputManager
                 CurrentInteraction.Paint(pDocumentCanvas, pGraphics);
             }
         }
+
+        ModalPaintAction?.Invoke(pDocumentCanvas, pGraphics);
     }
+
+    /// <summary>
+    /// A paint that a modal job (one that holds the canvas while it runs) draws on every canvas,
+    /// last, over all tools.
+    /// </summary>
+    public Action<DocumentCanvas, DradeZa.PDFGraphics.Rendering.APDFGraphics> ModalPaintAction { get; set; }
+
+    public bool HasModalBehavior => ModalPaintAction != null;
 
     public void Paint(DocumentCanvas pDocumentCanvas, Graphics pGraphics)
     {
