@@ -119,7 +119,7 @@ namespace Mirilix.Windows.View.Input.Text
         PDFTextChar charStart;
         PDFTextChar charEnd;
         var end = false;
-        if (order != PDFTextData.CharacterOrderEnum.End)
+        if (order != PDFTextData.CharacterOrderEnum.Backward)
         {
           charStart = m_oSelectionStartNode;
           charEnd = m_oCursorNode;
@@ -673,7 +673,7 @@ namespace Mirilix.Windows.View.Input.Text
       {
         if (BOLD_FONT == null)
         {
-          BOLD_FONT = new System.Drawing.Font(Redline.Core.ParentWindow.Font, System.Drawing.FontStyle.Bold);
+          BOLD_FONT = new System.Drawing.Font(((System.Windows.Forms.Control)Redline.Core.ParentWindow).Font, System.Drawing.FontStyle.Bold);
         }
 
         foreach (SpellChecker.PDFTextDataSpellingWord oWord in m_oSpellingWords)

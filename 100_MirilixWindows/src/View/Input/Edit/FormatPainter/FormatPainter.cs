@@ -914,7 +914,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 			}
 
 			Dictionary<Standard14.FontStyleEnu, AFontItem> items = new Dictionary<Standard14.FontStyleEnu, AFontItem>();
-			if (sampleProperties.FamilyItem != null)
+			if (sampleProperties.FamilyItem.HasValue)
 			{
 				var item = sampleProperties.FamilyItem.Value;
 				// Regular, italic, bold and bold-italic variants are all resolved from the sampled
