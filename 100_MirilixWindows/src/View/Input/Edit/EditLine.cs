@@ -276,7 +276,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             m_oLastPoint = oDocumentCanvas.ScreenToPDF(pScreenPoint);
             AnnotationLine oAnnotationLine = pControlPoint.Annotation as AnnotationLine;
-            m_bLeaderLine = oAnnotationLine.LineType == AnnotationLine.LineTypeEnum.LeaderLine;
+            m_bLeaderLine = oAnnotationLine.LineType == AnnotationLine.LineTypeEnum.LineDimension;
             m_bMeasureLine = oAnnotationLine.IsMeasure;
 
             // Line end points are read from the annotation only on the first move after Reset;
