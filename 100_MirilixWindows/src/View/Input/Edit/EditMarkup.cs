@@ -905,7 +905,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                     // A synthetic click at the moved center makes that page
                                     // active. The paste point is round-tripped through screen
                                     // space so it maps into the new page's coordinates.
-                                    pDocumentCanvas.PageClick(new MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pRoundedPoint.X, pRoundedPoint.Y, 0));
+                                    pDocumentCanvas.DrawBuffer.PageClick(new MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pRoundedPoint.X, pRoundedPoint.Y, 0));
                                     oNewPoint = pDocumentCanvas.ScreenToPDF(pMousePoint);
                                 }
 
@@ -1205,7 +1205,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                             bDoesAnyFailMeasureCheck = !bIsOutsideOfViewport;
                                             if (!bDoesAnyFailMeasureCheck)
                                             {
-                                                bDoesAnyFailMeasureCheck = await pModel.CheckScale(performCheckOutsideOfGroup: false);
+                                                bDoesAnyFailMeasureCheck = await pModel.CheckScale(false, false);
                                             }
                                             
                                             //If scale change fails for any reason, we should just cancel both the move and the scale change
@@ -1377,7 +1377,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                                 Redline.Core.RevuContextModel.ActiveScaleModel,
                                                 true
                                                 , InputManager)
-                                            .CheckScale(performCheckOutsideOfGroup: false);
+                                            .CheckScale(false, false);
                                     }
 
                                     if (!bDoesAnyFailMeasureCheck)

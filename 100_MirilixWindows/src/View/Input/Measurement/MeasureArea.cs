@@ -692,7 +692,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				else
 				{
 					measure = (Redline.Core.TempAnnotation as AnnotationMarkup).Measure;
-					measure?.SetXFormat(0f, "", useParentCtx: false, 0);
+					measure?.SetXFormat(0f, "", false, 0);
 					measure?.ClearYFormat();
 					measure?.Rebuild();
 				}
@@ -707,7 +707,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				bool newScaleSet = false;
 				// The scale check uses the first vertex's location and may prompt the user to set
 				// a page scale.
-				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPDFPoints[0].Point, useExistingScale: true, InputManager);
+				CheckScaleOnPageModel scaleChecker = ScaleCheckerFactory.CreateLimitedPages(Redline.Core.ActivePage, pPDFPoints[0].Point, true, InputManager);
 				bool scaleChecked = await scaleChecker.CheckScale();
 				newScaleSet = scaleChecker.WasScaleUpdated;
 				// A cancelled prompt and a newly set scale both log the set-scale event.
@@ -892,8 +892,8 @@ namespace Mirilix.Windows.View.Input.Measurement
 				{
 					m_oPDFVerts[m_oPDFVerts.Count - 1].Point,
 					PDFMousePoint
-				}, close: false, measure);
-				float lengthScaled = GraphicUtil.GetLengthScaled(m_oPDFVerts, close: false, measure);
+				}, false, measure);
+				float lengthScaled = GraphicUtil.GetLengthScaled(m_oPDFVerts, false, measure);
 				float lengthOfAllSegments = lengthScaled + lengthOfLastSegment;
 				m_oTotalSegmentLengthEndPoint = MeasurementInteractionTextRenderHelper.DrawDistanceText(pGraphics, LastScreenVert, ScreenMousePoint, measure, lengthOfLastSegment, lengthOfAllSegments);
 			}

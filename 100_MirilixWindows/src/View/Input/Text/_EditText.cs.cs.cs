@@ -16,7 +16,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
-using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -120,7 +119,7 @@ namespace Mirilix.Windows.View.Input.Text
         PDFTextChar charStart;
         PDFTextChar charEnd;
         var end = false;
-        if (order != PDFTextData.CharacterOrderEnum.End)
+        if (order != PDFTextData.CharacterOrderEnum.Backward)
         {
           charStart = m_oSelectionStartNode;
           charEnd = m_oCursorNode;
@@ -674,7 +673,7 @@ namespace Mirilix.Windows.View.Input.Text
       {
         if (BOLD_FONT == null)
         {
-          BOLD_FONT = new System.Drawing.Font(Redline.Core.ParentWindow.Font, System.Drawing.FontStyle.Bold);
+          BOLD_FONT = new System.Drawing.Font(((System.Windows.Forms.Control)Redline.Core.ParentWindow).Font, System.Drawing.FontStyle.Bold);
         }
 
         foreach (SpellChecker.PDFTextDataSpellingWord oWord in m_oSpellingWords)
@@ -2137,11 +2136,11 @@ namespace Mirilix.Windows.View.Input.Text
           oCommandEdit.OutlineColor = iColor;
           if (isTransparent)
           {
-            oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
+            oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
           }
           else
           {
-            oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
+            oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
           }
         }
 
@@ -2719,11 +2718,11 @@ namespace Mirilix.Windows.View.Input.Text
               oCommandEdit.OutlineColor = outlineColor;
               if (isTransparent)
               {
-                oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
+                oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFill;
               }
               else
               {
-                oCommandEdit.RenderMode = PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
+                oCommandEdit.RenderMode = (int)PDFTextCommandEdit.TextRenderModeEnum.RenderModeFillStroke;
               }
 
               break;
