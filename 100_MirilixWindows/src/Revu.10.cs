@@ -52,6 +52,7 @@ using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using Mirilix.Redline.Support.Defaults;
 using Mirilix.Redline.Support.Templates;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows
 {

@@ -43,6 +43,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using Mirilix.Windows.View.Banner;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows
 {
@@ -206,8 +207,8 @@ namespace Mirilix.Windows
                 DockTabs["File Manager"].Refresh();
                 (DockTabs["Bookmarks"] as Mirilix.Framework.Tabs.DockTabBookmarks).RefreshDisplay();
                 (DockTabs["Layers"] as Mirilix.Framework.Tabs.DockTabLayers).RefreshDisplay();
-                (DockTabs["Properties"] as Tabs.DockTabProperties).LoadFileProperties(ActiveDocument);
-                (DockTabs["Properties"] as Tabs.DockTabProperties).RefreshDisplay();                
+                (DockTabs["Properties"] as DockTabProperties).LoadFileProperties(ActiveDocument);
+                (DockTabs["Properties"] as DockTabProperties).RefreshDisplay();                
                 // Signatures and Stitching are refreshed only when they are already loaded.
                 if (DockTabs.IsLoaded("Signatures"))
                     (DockTabs["Signatures"] as Mirilix.Framework.Tabs.DockTabSignatures).RefreshDocument(pDocument);

@@ -11,10 +11,17 @@ using Mirilix.Redline.View.DocumentTab;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 using Mirilix.Redline;
 using Mirilix.Redline.Dock;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.View;
+using Mirilix.Types.Core.Enums;
 using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Redline.DockTabs
 {
+    using Redline = Mirilix.Framework.Redline;
+    using DockTab = Mirilix.Framework.Dock.DockTab;
+    using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+
     /// <summary>
     /// Docked tab that shows properties for the current markup selection, the document's file
     /// properties, or text-editing options. Panels are created on first use and only one is visible
@@ -78,6 +85,8 @@ namespace Mirilix.Redline.DockTabs
 
         private bool m_bSuspendRefresh = false;
 
+        private Redline m_oRedline;
+
         // The list of current annotations
         private List<Annotation> m_oCurrentAnnotations = null;
 
@@ -94,9 +103,6 @@ namespace Mirilix.Redline.DockTabs
         public DockTabProperties()
         {
             InitializeComponent();
-            // This is the header icon for the default theme. Redline_OnColorUpdate swaps it when
-            // alternate icons are in use.
-            m_oDockTabHeader.Image = Properties.Resources.iBB_Properties;
 
             mCollapseGeneral = false;
             mCollapseAppearance = false;
@@ -107,9 +113,15 @@ namespace Mirilix.Redline.DockTabs
             mCollapseCustomProperties = false;
 
             this.BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
+
+            if (Redline.Core != null)
+            {
+                SetRedline(Redline.Core);
+                Initialize();
+            }
         }
 
-        public override string Key
+        public new string Key
         {
             get
             {
@@ -346,14 +358,6 @@ namespace Mirilix.Redline.DockTabs
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DockTabProperties));
             this.SuspendLayout();
             // 
-            // m_oDockTabHeader
-            // 
-            this.m_oDockTabHeader.AccessibleDescription = null;
-            this.m_oDockTabHeader.AccessibleName = null;
-            resources.ApplyResources(this.m_oDockTabHeader, "m_oDockTabHeader");
-            this.m_oDockTabHeader.BackgroundImage = null;
-            this.m_oDockTabHeader.Font = null;
-            // 
             // DockTabProperties
             // 
             this.AccessibleDescription = null;
@@ -435,7 +439,7 @@ namespace Mirilix.Redline.DockTabs
             get { return DockSideEnu.Right; }
         }
 
-        public override Keys KeyboardShortcut
+        public Keys KeyboardShortcut
         {
             get
             {
@@ -443,41 +447,42 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        protected override void Initialize()
+        private void Initialize()
         {
             // These handlers are attached in Initialize, separately from the ones wired in
             // SetRedline.
-            m_oRedline.OnDocumentTabSwitch += new Redline.DocumentTabHandler(Redline_OnDocumentTabSwitch);
-            m_oRedline.OnBeforeDocumentTabClose += new Redline.DocumentTabHandler(Redline_OnBeforeDocumentTabClose);
+            m_oRedline.OnDocumentContextSwitch += new HandlerDocumentContext(Redline_OnDocumentTabSwitch);
+            m_oRedline.OnBeforeDocumentContextClose += new HandlerDocumentContext(Redline_OnBeforeDocumentTabClose);
         }
 
-        public override void SetRedline(Redline pRedline)
+        public void SetRedline(Redline pRedline)
         {
-            base.SetRedline(pRedline);
+            m_oRedline = pRedline;
             // The tab is registered with the document manager under the "FileProperties" key.
-            m_oRedline.DocumentManager.Register("FileProperties", this, false);
-            m_oRedline.OnAnnotationsSwitch += new Redline.AnnotationMultiHandler(Redline_OnActiveAnnotationsSwitch);
-            m_oRedline.OnViewRefresh += new Redline.ViewHandler(Redline_OnViewTabSwitch);
-            m_oRedline.OnDocumentPropertiesUpdate += new Redline.RedlineHandler(Redline_OnDocumentPropertiesUpdate);
-            m_oRedline.Documents.OnDocClosed += new PDF.Documents.Handler(Documents_OnDocClosed);
-            m_oRedline.OnAfterInteractionModeSwitch += new Redline.InteractionModeHandler(Redline_OnInteractionModeSwitch);
+            m_oRedline.PreferenceManager.Register("FileProperties", this, false);
+            m_oRedline.OnAnnotationsSwitch += new HandlerAnnotationList(Redline_OnActiveAnnotationsSwitch);
+            m_oRedline.OnViewRefresh += new Mirilix.Framework.HandlerDocumentView(Redline_OnViewTabSwitch);
+            m_oRedline.OnDocumentPropertiesUpdate += new DradeZa.Handler(Redline_OnDocumentPropertiesUpdate);
+            m_oRedline.Documents.OnDocClosed += new HandlerDocumentBool(Documents_OnDocClosed);
+            m_oRedline.InputManager.OnAfterInteractionModeSwitch += Redline_OnInteractionModeSwitch;
             this.OnActivate += new DockTabHandler(DockTabProperties_OnActivate);
-            m_oRedline.OnSuspendRefresh += new Redline.RedlineHandler(Redline_OnSuspendRefresh);
-            m_oRedline.OnResumeRefresh += new Redline.RedlineHandler(Redline_OnResumeRefresh);
-            PreferenceKeg.OnUnitsChanged += new PreferenceKeg.UnitsHandler(PreferenceKeg_OnUnitsChanged);
-            m_oRedline.OnColorUpdate += new Redline.RedlineHandler(Redline_OnColorUpdate);
+            m_oRedline.OnSuspendRefresh += new DradeZa.Handler(Redline_OnSuspendRefresh);
+            m_oRedline.OnResumeRefresh += new DradeZa.Handler(Redline_OnResumeRefresh);
+            APreferences.Keg.OnUnitsChanged += new APreferences.UnitsHandler(PreferenceKeg_OnUnitsChanged);
+            m_oRedline.OnColorUpdate += new DradeZa.Handler(Redline_OnColorUpdate);
         }
 
         private void Redline_OnColorUpdate()
         {
             BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
-            m_oDockTabHeader.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Properties.Resources.iBB_DarkTheme_Properties : Properties.Resources.iBB_Properties);
+            if (Header != null)
+                Header.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Properties.Resources.iBB_DarkTheme_Properties : Properties.Resources.iBB_Properties);
             // Panels created after a colour change read this flag and apply the scheme when they
             // are built. Existing panels are not updated here.
             bColorUpdated = true;
         }
 
-        protected internal override void OnMouseWheel(Object sender, MouseEventArgs e)
+        public override void OnMouseWheel(Object sender, MouseEventArgs e)
         {
             if (m_oActiveAnnotationPanel != null)
             {
@@ -495,7 +500,7 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        internal override void OnUndockedFormDeactivate()
+        public override void OnUndockedFormDeactivate()
         {
             if (m_oActiveAnnotationPanel != null)
             {
@@ -503,7 +508,7 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        internal override void OnUndockedFormActivate()
+        public override void OnUndockedFormActivate()
         {
             if (m_oActiveAnnotationPanel != null)
             {
@@ -511,7 +516,7 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        void PreferenceKeg_OnUnitsChanged(PreferenceKeg.UnitsEnu eCurrentValue)
+        void PreferenceKeg_OnUnitsChanged(UnitsEnu eCurrentValue)
         {
             RefreshDisplay();
         }
@@ -531,7 +536,7 @@ namespace Mirilix.Redline.DockTabs
             RefreshDisplay();
         }
 
-        void Documents_OnDocClosed()
+        void Documents_OnDocClosed(Document pDocument, bool pExiting)
         {
             // The selection is cleared only when the last document has closed. Closing one of
             // several leaves the next tab switch to refresh.
@@ -542,16 +547,16 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        void Redline_OnViewTabSwitch(View.ViewManager View)
+        void Redline_OnViewTabSwitch(DocumentView View)
         {
             // Refresh events for views other than the active one are ignored.
-            if (View == m_oRedline.ActiveViewManager)
+            if (View == m_oRedline.ActiveDocumentView)
             {
                 RefreshDisplay();
             }
         }
 
-        void Redline_OnInteractionModeSwitch(InteractionModeEnu Mode)
+        void Redline_OnInteractionModeSwitch(string Mode)
         {
             RefreshDisplay();
         }
@@ -600,21 +605,19 @@ namespace Mirilix.Redline.DockTabs
 
         public void RefreshDisplay()
         {
-            View.ViewManager oActiveView = m_oRedline.ActiveViewManager;
-
             // While an add-annotation tool is active, the Redline's selected annotations are shown
             // instead of the viewer's active ones.
-            if (m_oRedline.ToolManager.GetActiveTool() is View.Input.Add.IAddAnnotation)
+            if (m_oRedline.InputManager.CurrentInteraction.SupportsTempAnnotations)
             {
-                OnActiveAnnotationsSwitch(m_oRedline.SelectedAnnotations);
+                OnActiveAnnotationsSwitch(m_oRedline.TempAnnotations);
                 return;
             }
 
             // A view whose active tab is not a PDF tab shows the no-selection state.
-            PDFDocumentTab oActiveTab = oActiveView.ActiveTab as PDFDocumentTab;
+            DocumentContext oActiveTab = m_oRedline.ActiveDocumentContext;
             if (oActiveTab != null)
             {
-                OnActiveAnnotationsSwitch(oActiveTab.Viewer.ActiveAnnotations);
+                OnActiveAnnotationsSwitch(oActiveTab.ActiveAnnotations);
             }
             else
             {
@@ -694,7 +697,7 @@ namespace Mirilix.Redline.DockTabs
                 // file or edit panel is shown instead of markup properties.
                 if (Annots == null || Annots.Count == 0 || (oSelMarkup != null && oSelMarkup.InReplyTo != null))
                 {
-                    if (m_oRedline.CurrentInteractionMode == InteractionModeEnu.EditText)
+                    if (m_oRedline.InputManager.CurrentInteraction.Key == "EditText")
                     {
                         // we are editing, display the edit panel and hide document properties
                         EditPropertyPanel oEdit = EditPropertyPanel;
@@ -817,20 +820,17 @@ namespace Mirilix.Redline.DockTabs
             mCollapseCustomProperties = oNode != null ? Boolean.Parse(oNode.FirstChild.Value) : false;
         }
 
-        private void Redline_OnBeforeDocumentTabClose(ADocumentTab pTab)
+        private void Redline_OnBeforeDocumentTabClose(DocumentContext pTab)
         {
             ClearItems();
         }
 
-        private void Redline_OnDocumentTabSwitch(ADocumentTab Tab)
+        private void Redline_OnDocumentTabSwitch(DocumentContext Tab)
         {
-            // The file panel is cleared first, so a tab that is not a PDF or package tab leaves it
-            // empty.
+            // The file panel is cleared first, so a switch to no document leaves it empty.
             ClearItems();
-            if (Tab is PDFDocumentTab)
-                LoadItems((Tab as PDFDocumentTab).Document);
-            else if (Tab is View.DocumentTab.PackageTab.PDFPackageTab && this != null)
-                LoadItems((Tab as View.DocumentTab.PackageTab.PDFPackageTab).Document);
+            if (Tab != null)
+                LoadFileProperties(Tab.Document);
             RefreshDisplay();
         }
 
@@ -838,7 +838,7 @@ namespace Mirilix.Redline.DockTabs
         {
             // The items are rebuilt from the active document after its properties change.
             ClearItems();
-            LoadItems(m_oRedline.ActiveDocument);
+            LoadFileProperties(m_oRedline.ActiveDocument);
         }
 
         private void ClearItems()
@@ -849,7 +849,7 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
-        public void LoadItems(PDF.Document pDoc)
+        public void LoadFileProperties(Document pDoc)
         {
             // A null document leaves the panel as ClearItems left it, and no panel is created for
             // it.
@@ -867,7 +867,7 @@ namespace Mirilix.Redline.DockTabs
             {
                 Document oActiveDoc = m_oRedline.ActiveDocument;
                 if (oActiveDoc != null)
-                    LoadItems(oActiveDoc);
+                    LoadFileProperties(oActiveDoc);
             }
         }
     }

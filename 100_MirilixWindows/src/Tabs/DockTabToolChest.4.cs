@@ -12,6 +12,7 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using DradeZa.Annotations;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tabs
 {

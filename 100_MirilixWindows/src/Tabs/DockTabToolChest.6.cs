@@ -1,4 +1,6 @@
 
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;

@@ -56,6 +56,7 @@ using Mirilix.Windows.View.Input.Edit;
 using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using Mirilix.Framework.Dialogs;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;

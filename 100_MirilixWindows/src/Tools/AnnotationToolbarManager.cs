@@ -62,6 +62,7 @@ using Mirilix.Framework.User;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Redline.Support.Annotations.DropDown;
 using Mirilix.Utilities.Stamp;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tools
 {

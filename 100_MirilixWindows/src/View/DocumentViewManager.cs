@@ -35,6 +35,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Redline.Support.Preferences;
 using Handler = DradeZa.Handler;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.View {
     using Redline = Mirilix.Framework.Redline;

@@ -46,6 +46,7 @@ using Mirilix.Framework;
 using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.View
 {

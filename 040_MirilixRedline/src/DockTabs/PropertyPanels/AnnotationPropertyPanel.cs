@@ -210,6 +210,26 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             pRightControls.Add(textBoxHeight);
         }
 
+        /// <summary>
+        /// The collapsed state of the four sections, read by the properties tab so the next panel
+        /// opens with the same sections collapsed.
+        /// </summary>
+        public void GetCollapse(out bool pGeneral, out bool pAppearance, out bool pLayout, out bool pOptions)
+        {
+            pGeneral = collapsePanelGeneral.Collapsed;
+            pAppearance = collapsePanelAppearance.Collapsed;
+            pLayout = collapsePanelLayout.Collapsed;
+            pOptions = collapsePanelOptions.Collapsed;
+        }
+
+        public void SetCollapse(bool pGeneral, bool pAppearance, bool pLayout, bool pOptions)
+        {
+            collapsePanelGeneral.Collapsed = pGeneral;
+            collapsePanelAppearance.Collapsed = pAppearance;
+            collapsePanelLayout.Collapsed = pLayout;
+            collapsePanelOptions.Collapsed = pOptions;
+        }
+
         #region Windows Designer Code
 
         private void InitializeComponent()

@@ -28,6 +28,7 @@ using Mirilix.Core.Utilities.Features;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.User;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Dialogs.Redaction
 {

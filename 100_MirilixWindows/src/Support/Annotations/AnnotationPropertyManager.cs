@@ -33,6 +33,7 @@ using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Redline.Support.Annotations.DropDown;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Support.Annotations
 {

@@ -7,6 +7,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.View.Input;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {

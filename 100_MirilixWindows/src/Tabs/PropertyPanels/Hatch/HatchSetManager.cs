@@ -27,6 +27,7 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Windows.UI.WPF.Controls;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 {

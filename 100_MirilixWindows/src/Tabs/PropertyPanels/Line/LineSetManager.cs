@@ -17,6 +17,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.DockTabs;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.WinForms.Controls;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Line
 {

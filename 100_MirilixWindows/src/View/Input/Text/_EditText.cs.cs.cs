@@ -55,6 +55,7 @@ using Mirilix.Framework.Dock;
 using static Mirilix.Framework.Support.Annotations.RichText.RichTextStore;
 using Mirilix.Framework.Support.SpellCheck;
 using PageLayoutEnum = DradeZa.PageLayoutEnum;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.View.Input.Text
 {
