@@ -568,7 +568,7 @@ namespace DradeZa.PDFTypes
             return mVal;
         }
 
-        internal bool ContainsKey( string pKey )
+        public bool ContainsKey( string pKey )
         {
             return m_oData.ContainsKey( pKey );
         }

@@ -21,6 +21,8 @@ namespace Mirilix.Redline.DockTabs
     using Redline = Mirilix.Framework.Redline;
     using DockTab = Mirilix.Framework.Dock.DockTab;
     using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+    using IHatchComboContainer = Mirilix.Windows.Tabs.PropertyPanels.Hatch.IHatchComboContainer;
+    using ILineStyleComboContainer = Mirilix.Windows.Tabs.PropertyPanels.Line.ILineStyleComboContainer;
 
     /// <summary>
     /// Docked tab that shows properties for the current markup selection, the document's file
@@ -778,6 +780,32 @@ namespace Mirilix.Redline.DockTabs
             }
             this.ResumeLayout(false);
             this.PerformLayout();
+        }
+
+        /// <summary>
+        /// Brings the hatch pattern lists of the created panels in line with the hatch sets, after
+        /// a set is added, removed or hidden.
+        /// </summary>
+        public void ResetHatchState()
+        {
+            foreach (PropertyPanel oPanel in m_oPropertyPanels)
+            {
+                if (oPanel is IHatchComboContainer oContainer)
+                    oContainer.ResetHatchState();
+            }
+        }
+
+        /// <summary>
+        /// Brings the line style lists of the created panels in line with the line sets, after a
+        /// set is added, removed or hidden.
+        /// </summary>
+        public void ResetLineState()
+        {
+            foreach (PropertyPanel oPanel in m_oPropertyPanels)
+            {
+                if (oPanel is ILineStyleComboContainer oContainer)
+                    oContainer.ResetLineState();
+            }
         }
 
         private void SetCollapse(AnnotationPropertyPanel pPanel)

@@ -2,6 +2,7 @@ using System;
 using DradeZa;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using DMSManager = Mirilix.Framework.DMS.DMSManager;
 
 namespace Mirilix.Windows.DocComponents
 {

@@ -246,8 +246,8 @@ namespace Mirilix.Windows.Tabs
         private void Search()
         {
             // A rich-text edit or rectangle pick in progress is ended before searching.
-            if (_inputManager.CurrentInteraction is Mirilix.Windows.View.Input.Edit.AEditRichText ||
-                _inputManager.CurrentInteraction is Mirilix.Windows.View.Input.Get.GetPDFRectangle)
+            if (_inputManager.CurrentInteraction is Mirilix.Framework.View.Input.Edit.AEditRichText ||
+                _inputManager.CurrentInteraction is Mirilix.Framework.View.Input.Get.GetPDFRectangle)
             {
                 _inputManager.SetDefaultInteraction();
             }
