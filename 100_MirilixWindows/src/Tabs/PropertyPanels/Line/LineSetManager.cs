@@ -18,6 +18,7 @@ using Mirilix.Redline.DockTabs;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.WinForms.Controls;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Line
 {
