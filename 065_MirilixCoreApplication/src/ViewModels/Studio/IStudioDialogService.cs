@@ -5,24 +5,16 @@ using System.ComponentModel.DataAnnotations;
 using System.Security.Authentication;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.ExtensionMethods;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Localization;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Core.Utilities.Studio.ServerModels;
 using DradeZa;
-using DradeZa.Documents;
-using Mirilix.Studio.API.Client.StudioServer;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.ConnectionManagement;
 using Mirilix.Studio.Client.SDK.Projects;
-using Mirilix.Studio.Client.SDK.Sessions.Attendees;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.ServerString;
 using Mirilix.Core.Utilities.Authenticators;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
@@ -118,7 +110,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
         /// same kind can skip the prompt.
         /// </summary>
         BBDialogResult ShowMessageBox(string pMessage, string pTitle = null, string pMessageHeader = null,
-            AlertButtons pButtons = AlertButtons.OK, AlertIcons pIcon = AlertIcons.None,
+            AlertButtons pButtons = AlertButtons.Ok, AlertIcons pIcon = AlertIcons.None,
             string pCustomIcon = null, YesNoDialogType pDialogType = YesNoDialogType.None, BBDialogResult[] pResultsToSave = null);
         /// <summary>
         /// pYesAction runs only on yes; pType keys the show-again checkbox, so two prompts sharing
