@@ -1,7 +1,6 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Studio.API.Client.Model.Account;
 using Mirilix.Studio.Client.SDK.ServerManagement;
 using System;
 using System.Threading.Tasks;

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Core.Application
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Editable server list, persisted as JSON in preferences, with passwords encoded per the
     /// storage mode.

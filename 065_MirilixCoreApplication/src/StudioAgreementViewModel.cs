@@ -12,6 +12,7 @@ using System.Xml;
 
 namespace Mirilix.Core.Application
 {
+    using PDF = DradeZa;
 
     /// <summary>
     ///     Studio Agreement view model.

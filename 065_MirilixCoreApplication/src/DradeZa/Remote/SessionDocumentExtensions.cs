@@ -1,4 +1,3 @@
-using DradeZa.Contracts;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;
 using System.Collections.Generic;

@@ -7,8 +7,6 @@ using Mirilix.Core.Entitlement;
 using Mirilix.Core.Logger;
 using DradeZa.Annotations;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Studio.API.Client.Model.SessionMarkup;
-using Mirilix.Studio.Client.SDK.API;
 using Mirilix.Studio.Client.SDK.Sessions;
 using DradeZa.Util;
 using static DradeZa.StudioDocumentController;

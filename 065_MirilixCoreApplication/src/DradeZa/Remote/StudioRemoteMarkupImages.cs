@@ -1,8 +1,6 @@
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
-using DradeZa.Conversion;
 using DradeZa.Util;
-using Mirilix.Studio.Client.SDK.API;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;

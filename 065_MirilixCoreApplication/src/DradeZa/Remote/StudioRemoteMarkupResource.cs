@@ -3,7 +3,6 @@ using System.Diagnostics;
 using DradeZa.Util;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
-using Mirilix.Studio.Client.SDK.API;
 using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace DradeZa.Remote

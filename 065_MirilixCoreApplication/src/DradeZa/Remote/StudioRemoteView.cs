@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities;
 using static DradeZa.StudioDocumentController;
 using DradeZa.Util;
-using Mirilix.Studio.Client.SDK.API;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;

@@ -14,7 +14,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Threading;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Analytics;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -33,6 +32,7 @@ using Mirilix.Core.Application.ViewModels.Studio.Utils;
 
 namespace Mirilix.Core.Application.StudioRemote.Drawings
 {
+    using PDF = DradeZa;
     public class DrawingRemoteDocument : ARemoteDocument, IStudioDrawingRemoteDocument
     {
         private readonly SemaphoreSlim OpenLock = new SemaphoreSlim(1);

@@ -11,6 +11,7 @@ using DradeZa.Remote;
 
 namespace Mirilix.Core.Application.StudioRemote.Reporting
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Builds one of three report kinds from the session's documents and chat history. Intermediate
     /// documents are held in a private Documents set that is closed afterwards.

@@ -1,5 +1,6 @@
 namespace Mirilix.Core.Application.StudioRemote.Reporting
 {
+    using PDF = DradeZa;
     public class SessionReportOptions
     {
         /// <summary>

@@ -17,6 +17,7 @@ using FormObjectWrapper = DradeZa.DocObject.FormObjectWrapper;
 
 namespace Mirilix.Core.Application.StudioRemote.Reporting
 {
+    using PDF = DradeZa;
     public class SessionReportSummarizer
     {
         private const float MARGIN_TOP = 48;

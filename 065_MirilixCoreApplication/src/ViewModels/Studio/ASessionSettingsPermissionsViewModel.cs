@@ -11,7 +11,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.Client.SDK.StudioData;
 using JetBrains.Annotations;
 
 namespace Mirilix.Core.Application.ViewModels.Studio

@@ -1,6 +1,4 @@
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Studio.API.Client.Model.Alerts;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;

@@ -8,7 +8,6 @@ using DradeZa;
 using DradeZa.Capture;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 

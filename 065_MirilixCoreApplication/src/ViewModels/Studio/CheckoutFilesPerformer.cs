@@ -1,12 +1,9 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Revu.ViewModel.Core.Studio;
-using Mirilix.Revu.ViewModel.Core.Studio.Extensions;
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Activity;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
-using Mirilix.Studio.Client.SDK.Projects.Activity;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.Tracing;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using Mirilix.Core.Analytics;
-using Mirilix.Core.Client;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;

@@ -4,7 +4,6 @@ using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.DTO.Entitlement;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
+	using PDF = DradeZa;
 	public class DocumentsExplorerPreferences : ExplorerPreferences, IDocumentsExplorerPreferences {
 		public override bool ShowDetails {
 			get { return PDF.APreferences.Keg.StudioDocumentsExplorerShowDetails; }

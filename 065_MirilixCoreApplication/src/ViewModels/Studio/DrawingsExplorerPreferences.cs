@@ -4,6 +4,7 @@ using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
+	using PDF = DradeZa;
 	public class DrawingsExplorerPreferences : ExplorerPreferences, IDrawingsExplorerPreferences {
 		public override bool ShowDetails {
 			get { return PDF.APreferences.Keg.StudioDrawingsExplorerShowDetails; }

@@ -10,7 +10,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Core.Utilities.Studio;
-using Mirilix.Studio.Client.SDK.Projects.Userspace;
 using Mirilix.Core.Utilities.Studio.Log;
 
 namespace Mirilix.Core.Application.ViewModels.Studio

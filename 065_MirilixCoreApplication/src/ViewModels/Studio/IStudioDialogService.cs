@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Studio.Log;
 using DradeZa;
+using static DradeZa.Documents;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;

@@ -3,7 +3,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Studio;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.Connection;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;

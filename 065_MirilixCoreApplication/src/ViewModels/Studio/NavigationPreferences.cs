@@ -2,6 +2,7 @@ using System;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
+	using PDF = DradeZa;
 	public class NavigationPreferences : INavigationPreferences {
 		public bool IsAllCollapsed {
 			get { return PDF.APreferences.Keg.StudioDashboardNavbarAllCollapsed; }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Core.Application.ViewModels.Studio.Dialogs.Alerts;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Client.SDK.Projects;
 

@@ -2,24 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Mirilix.Core.Application.Properties;
-using Mirilix.Core.Application.ViewModels.Dialogs.OpenInStudio;
 using System.Globalization;
 using System.Linq;
-using Mirilix.Core.Types.Studio;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.API.Client.ExternalApi.Web.Models;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Core.Localization;
-using Mirilix.Studio.Client.SDK.Models;
 using System.Collections.Concurrent;
 using Mirilix.FeatureFlags.Core;
-using Mirilix.Studio.API.Client.ExternalApi.Web.Models.ThreatDetection;
-using Mirilix.Studio.API.Client.Exceptions;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Types.Exceptions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -9,26 +9,16 @@ using System.Threading.Tasks;
 using System.Windows;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
-using Mirilix.Core.PDF.Shared;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.ViewModels;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Studio.API.Client.Model.Licensing;
-using Mirilix.Studio.API.Client.Model.Notifications;
 using Mirilix.Studio.API.Client.Model.Projects;
-using Mirilix.Studio.API.Client.Model.Users;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.DataBase;
-using Mirilix.Studio.Client.SDK.Interfaces.Logger;
-using Mirilix.Studio.Client.SDK.Internal.Sessions;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.Client.SDK.Users;
-using Mirilix.Studio.Client.SDK.Utilities;
 using Newtonsoft.Json;
 
 namespace Mirilix.Core.Application.ViewModels.Studio

@@ -14,50 +14,23 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.License;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Dtos;
-using Mirilix.Revu.ViewModel.Core.Studio.Menu;
-using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.DialogServices;
-using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.SubViewModels;
-using Mirilix.Revu.ViewModel.Core.Studio.Tasks.UploadTasks;
-using Mirilix.Studio.Common;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.Flags;
-using Mirilix.Studio.Client.SDK.Permissions;
 using Mirilix.Studio.Client.SDK.Projects;
-using Mirilix.Studio.Common.Serialization;
 using TaskExtensions = Mirilix.Revu.ViewModel.Core.TaskExtensions;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
-using Mirilix.Studio.Client.SDK.Projects.DTO;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Studio;
-using Mirilix.Revu.ViewModel.Core.Studio.Helpers;
-using Mirilix.Studio.Client.SDK.Projects.Sessions;
-using Mirilix.Studio.API.Client.Event;
-using Mirilix.Revu.ViewModel.Core.Studio.Locking;
-using Mirilix.Revu.ViewModel.Core.Studio.Collaboration;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Client.SDK.Projects.Revisions;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Studio.Tasks.PostProcess;
 using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.TabSubViewModels.ProjectFiles;
-using Mirilix.Revu.ViewModel.Core.Behaviors;
-using Mirilix.Revu.Util;
-using Mirilix.Studio.Client.SDK.Projects.StripeProductsCache;
-using Mirilix.Revu.ViewModel.StripeProducts;
-using Mirilix.Core.Brand.CollaborationTrial;
-using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.Settings.Commands;
-using Mirilix.Revu.ViewModel.Core.Studio.Services.Files;
-using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.Settings;
-using Mirilix.Revu.ViewModel.Core.Studio.Exceptions;
-using Mirilix.Revu.ViewModel.Core.ViewModels.CollaborationTrial;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using PDF = DradeZa;
     public partial class StudioProjectViewModel : AStudioBaseViewModel, IStudioProjectViewModel
     {
         #region Public Methods

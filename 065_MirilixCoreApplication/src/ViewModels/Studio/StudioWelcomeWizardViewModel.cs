@@ -2,8 +2,6 @@ using System.Windows.Input;
 using Mirilix.Core.Framework;
 using DradeZa.Dependencies;
 using System.Runtime.CompilerServices;
-using DradeZa.Events;
-using Mirilix.Core.Application.Studio;
 using Mirilix.Core.Utilities;
 using DradeZa.Actions;
 
