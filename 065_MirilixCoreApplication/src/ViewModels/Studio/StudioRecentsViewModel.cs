@@ -1,6 +1,7 @@
 using Mirilix.Core.Application.Properties;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.ViewModels;
+using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK;
