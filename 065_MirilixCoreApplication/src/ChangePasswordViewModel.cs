@@ -6,6 +6,7 @@ using System;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application
 {

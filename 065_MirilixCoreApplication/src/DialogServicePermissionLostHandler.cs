@@ -7,6 +7,7 @@ using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocuments;
 using System.IO;
 using System.Threading.Tasks;
+using Mirilix.Core.Utilities;
 
 namespace Mirilix.Core.Application
 {

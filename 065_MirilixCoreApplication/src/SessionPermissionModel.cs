@@ -7,6 +7,7 @@ using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application
 {

@@ -13,6 +13,7 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application
 {

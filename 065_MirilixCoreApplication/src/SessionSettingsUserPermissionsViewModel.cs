@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application
 {

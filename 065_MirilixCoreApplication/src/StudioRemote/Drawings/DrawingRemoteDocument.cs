@@ -29,6 +29,7 @@ using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Core.Application.StudioRemote.Drawings
 {

@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Localization;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
 	using PDF = DradeZa;

@@ -1,5 +1,6 @@
 using System;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
 	using PDF = DradeZa;

@@ -1,4 +1,5 @@
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
 	public class ProjectDashboardPreferences : IProjectDashboardPreferences {

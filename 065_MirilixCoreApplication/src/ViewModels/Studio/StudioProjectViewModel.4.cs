@@ -38,6 +38,8 @@ using System.Threading;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Projects.ProjectItems;
 using Mirilix.Core.Entitlement;
+using Mirilix.Studio.API.Model;
+using SessionCreateDto = Mirilix.Studio.API.Model.SessionCreateDto;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -17,6 +17,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.Projects;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

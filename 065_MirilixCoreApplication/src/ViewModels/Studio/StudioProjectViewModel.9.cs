@@ -20,6 +20,7 @@ using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Newtonsoft.Json;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
