@@ -552,9 +552,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                         null,
                         CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                         false,
-                        new BBDialogResult[] { BBDialogResult.Ok },
+                        new BBDialogResult[] { BBDialogResult.OK },
                         null,
-                        BBDialogResult.Ok);
+                        BBDialogResult.OK);
                     vm.DialogService.ShowModal(vm);
                     this.ProjectViewModel.Project.Logger.Error("Could not delete markups for sheet: " + this.Sheet.DrawingNumber);
                 }
@@ -567,9 +567,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                     null,
                     CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                     false,
-                    new BBDialogResult[] { BBDialogResult.Ok },
+                    new BBDialogResult[] { BBDialogResult.OK },
                     null,
-                    BBDialogResult.Ok);
+                    BBDialogResult.OK);
                 vm.DialogService.ShowModal(vm);
                 // When an exception is thrown, the refresh and the completion action are both
                 // skipped.
@@ -622,9 +622,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                             null,
                             CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                             false,
-                            new BBDialogResult[] { BBDialogResult.Ok },
+                            new BBDialogResult[] { BBDialogResult.OK },
                             null,
-                            BBDialogResult.Ok);
+                            BBDialogResult.OK);
                         vm.DialogService.ShowModal(vm);
                         this.ProjectViewModel.Project.Logger.Error("Could not edit markup for sheet: " + this.Sheet.DrawingNumber);
                     }

@@ -7,6 +7,7 @@ using DradeZa.Actions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using PDF = DradeZa;
     public class StudioWelcomeWizardViewModel : AStudioBaseViewModel
     {
         #region Fields
