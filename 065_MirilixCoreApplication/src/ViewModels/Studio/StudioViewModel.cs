@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
@@ -11,6 +12,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// </summary>
     public partial class StudioViewModel : ApplicationViewModel
     {
+        private readonly Dictionary<string, int> _projectTabsOpened = new Dictionary<string, int>();
         private StudioUser _studioUser;
 
         public StudioViewModel(IStudioDescriptor pDescriptor, IServerListManager pServerListManager, IStudioLogger pLogger)
@@ -24,6 +26,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public event EventHandler<StudioUser> StudioUserUpdated;
         public event EventHandler<bool?> LoggedInStatusUpdated;
         public event EventHandler<bool?> OnlineStatusUpdated;
+        public event EventHandler<ProjectTabsOpenedEventArgs> ProjectTabsOpenedCountUpdated;
 
         public IStudioDescriptor Descriptor { get; }
 
@@ -78,6 +81,38 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         public ServerConfiguration ServerConfiguration => StudioUser?.ServerConfiguration;
+
+        /// <summary>
+        /// The number of tabs open on the project (its dashboard and its documents).
+        /// </summary>
+        public int ProjectTabsOpenedCount(string pProjectId)
+        {
+            int count;
+            return pProjectId != null && _projectTabsOpened.TryGetValue(pProjectId, out count) ? count : 0;
+        }
+
+        public void AddTabCount(string pProjectId)
+        {
+            SetTabCount(pProjectId, ProjectTabsOpenedCount(pProjectId) + 1);
+        }
+
+        public void RemoveTabCount(string pProjectId)
+        {
+            SetTabCount(pProjectId, Math.Max(0, ProjectTabsOpenedCount(pProjectId) - 1));
+        }
+
+        private void SetTabCount(string pProjectId, int pCount)
+        {
+            if (pCount == 0)
+            {
+                _projectTabsOpened.Remove(pProjectId);
+            }
+            else
+            {
+                _projectTabsOpened[pProjectId] = pCount;
+            }
+            ProjectTabsOpenedCountUpdated?.Invoke(this, new ProjectTabsOpenedEventArgs(pProjectId, pCount));
+        }
 
         private void StudioUserOnlineChanged(object pSender, EventArgs pArgs)
         {
