@@ -8,6 +8,7 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;
     public class AddOrEditServerViewModel : ServerViewModel
     {
         private readonly Action<ServerConfig> _completion;
@@ -166,7 +167,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // from the loaded one.
             if (AccountIsOnline && DefaultName != OriginalDefaultName) // the user is logged in to the server being edited
             {
-                await StudioViewModel.StudioUser.ChangeDefaultName(DefaultName);
+                await StudioViewModel.StudioUser.ChangeDefaultAttendeeName(DefaultName);
             }
         }
 
