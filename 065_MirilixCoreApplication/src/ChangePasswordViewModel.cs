@@ -1,12 +1,12 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Studio.API.Client.Model.Account;
 using Mirilix.Studio.Client.SDK.ServerManagement;
 using System;
 using System.Threading.Tasks;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application
 {

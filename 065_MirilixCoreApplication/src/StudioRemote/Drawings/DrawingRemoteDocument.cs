@@ -14,7 +14,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Threading;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Analytics;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -30,9 +29,11 @@ using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Application.ViewModels.Studio.Utils;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Core.Application.StudioRemote.Drawings
 {
+    using PDF = DradeZa;
     public class DrawingRemoteDocument : ARemoteDocument, IStudioDrawingRemoteDocument
     {
         private readonly SemaphoreSlim OpenLock = new SemaphoreSlim(1);
@@ -551,9 +552,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                         null,
                         CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                         false,
-                        new BBDialogResult[] { BBDialogResult.Ok },
+                        new BBDialogResult[] { BBDialogResult.OK },
                         null,
-                        BBDialogResult.Ok);
+                        BBDialogResult.OK);
                     vm.DialogService.ShowModal(vm);
                     this.ProjectViewModel.Project.Logger.Error("Could not delete markups for sheet: " + this.Sheet.DrawingNumber);
                 }
@@ -566,9 +567,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                     null,
                     CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                     false,
-                    new BBDialogResult[] { BBDialogResult.Ok },
+                    new BBDialogResult[] { BBDialogResult.OK },
                     null,
-                    BBDialogResult.Ok);
+                    BBDialogResult.OK);
                 vm.DialogService.ShowModal(vm);
                 // When an exception is thrown, the refresh and the completion action are both
                 // skipped.
@@ -621,9 +622,9 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                             null,
                             CoreLoc.Translated.StrServerUnresponsive, AlertIcons.Warning,
                             false,
-                            new BBDialogResult[] { BBDialogResult.Ok },
+                            new BBDialogResult[] { BBDialogResult.OK },
                             null,
-                            BBDialogResult.Ok);
+                            BBDialogResult.OK);
                         vm.DialogService.ShowModal(vm);
                         this.ProjectViewModel.Project.Logger.Error("Could not edit markup for sheet: " + this.Sheet.DrawingNumber);
                     }

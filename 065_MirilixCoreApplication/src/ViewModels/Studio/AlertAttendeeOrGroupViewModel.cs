@@ -1,6 +1,4 @@
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Studio.API.Client.Model.Alerts;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;
@@ -9,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Localization;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
+	using PDF = DradeZa;
 	public class DocumentsExplorerPreferences : ExplorerPreferences, IDocumentsExplorerPreferences {
 		public override bool ShowDetails {
 			get { return PDF.APreferences.Keg.StudioDocumentsExplorerShowDetails; }

@@ -1,7 +1,9 @@
 using System;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
+	using PDF = DradeZa;
 	public class NavigationPreferences : INavigationPreferences {
 		public bool IsAllCollapsed {
 			get { return PDF.APreferences.Keg.StudioDashboardNavbarAllCollapsed; }

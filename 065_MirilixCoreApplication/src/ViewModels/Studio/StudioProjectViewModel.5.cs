@@ -5,21 +5,19 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Utilities.Asynchronous;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.UserControl;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.ServerContent;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.Projects;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

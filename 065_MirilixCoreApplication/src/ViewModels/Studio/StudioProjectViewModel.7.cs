@@ -1,37 +1,21 @@
-using Mirilix.Core.Application.Dto;
-using Mirilix.Core.Logger.Logger;
 using Mirilix.Core.Localization;
-using Mirilix.Core.PDF.Helpers;
-using Mirilix.Core.PDF.Interfaces;
-using Mirilix.Core.Types;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Analytics;
-using Mirilix.Core.Utilities.Comparers;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.Dispatch;
-using Mirilix.Core.Utilities.Exceptions;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Fonts;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.PDF.Core;
-using Mirilix.Revu.Model.Platform.NetFramework;
-using Mirilix.Revu.UI.NetFramework.Dialogs;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents.CommandArgs;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Support;
-using Mirilix.Revu.ViewModel.Core.Support.Assistance;
-using Mirilix.Revu.ViewModel.Core.Support.Assistance.AssistItem;
-using Mirilix.Revu.ViewModel.Core.Tools;
 using Mirilix.Studio.API.Client.Model.Projects;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.Documents;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.Client.SDK.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Serilog.Core;
@@ -42,6 +26,7 @@ using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -2,13 +2,12 @@ using System.Windows.Input;
 using Mirilix.Core.Framework;
 using DradeZa.Dependencies;
 using System.Runtime.CompilerServices;
-using DradeZa.Events;
-using Mirilix.Core.Application.Studio;
 using Mirilix.Core.Utilities;
 using DradeZa.Actions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using PDF = DradeZa;
     public class StudioWelcomeWizardViewModel : AStudioBaseViewModel
     {
         #region Fields
