@@ -1,6 +1,7 @@
 extern alias revu100;
 using System.Windows.Forms;
 using revu100::Mirilix.Windows.Dialogs.BatchMatch;
+using BatchOperationEnu = revu100::Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
 using Xunit;
 
 namespace Mirilix.Tests.Part100

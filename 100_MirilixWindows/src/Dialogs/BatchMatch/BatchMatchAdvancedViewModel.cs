@@ -1,6 +1,6 @@
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.Properties;
+using BatchOperationEnu = Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
@@ -15,36 +15,8 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
         public BatchMatchAdvancedViewModel(BatchOperationEnu pBatchOperation, BatchMatchTypeEnu pBatchMatchType, string pMatchKey)
         {
-            string strBatchOperation = string.Empty;
-            switch (pBatchOperation)
-            {
-                case BatchOperationEnu.Compare:
-                    strBatchOperation = Resources.StrFeatureBatchCompareDocuments;
-                    break;
-                case BatchOperationEnu.Overlay:
-                    strBatchOperation = Resources.StrFeatureBatchOverlayPages;
-                    break;
-                case BatchOperationEnu.SlipSheet:
-                    strBatchOperation = Resources.StrFeatureBatchSlipsheetPages;
-                    break;
-            }
-            _title = string.Format(Resources.StrTitleBatchMatchAdvancedFormat, strBatchOperation);
-
-            switch (pBatchMatchType)
-            {
-                case BatchMatchTypeEnu.FileName:
-                    MatchField = Resources.StrFilename;
-                    break;
-                case BatchMatchTypeEnu.PageLabel:
-                    MatchField = Resources.StrPageLabel;
-                    break;
-                case BatchMatchTypeEnu.PageRegion:
-                    MatchField = Resources.StrPageRegion;
-                    break;
-                case BatchMatchTypeEnu.ManualCorrelation:
-                    MatchField = Resources.StrNone;
-                    break;
-            }
+            _title = DialogBatchPageMatchAdvanced.TitleOf(pBatchOperation);
+            MatchField = DialogBatchPageMatchAdvanced.MatchFieldOf(pBatchMatchType, string.Empty);
 
             MatchKey = pMatchKey;
             CapsSensitive = APreferences.Keg.BatchMatchCapsSensitive;

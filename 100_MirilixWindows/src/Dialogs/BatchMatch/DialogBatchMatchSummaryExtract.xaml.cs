@@ -1,9 +1,12 @@
+using System.Collections;
+using System.Windows.Controls;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
     /// <summary>
-    /// Interaction logic for DialogBatchMatchSummaryExtract.xaml
+    /// Interaction logic for DialogBatchMatchSummaryExtract.xaml: the list's selection is handed to
+    /// the view model's SelectedExtractionPageItems, which OK extracts.
     /// </summary>
     public partial class DialogBatchMatchSummaryExtract : BBWindow
     {
@@ -13,6 +16,17 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
         public DialogBatchMatchSummaryExtract()
         {
             InitializeComponent();
+        }
+
+        private void listBoxPages_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ListBox listBox = (ListBox)sender;
+            if (listBox.Tag is IList selectedPages)
+            {
+                selectedPages.Clear();
+                foreach (object item in listBox.SelectedItems)
+                    selectedPages.Add(item);
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Mirilix.Framework;
 using Mirilix.Windows.Properties;
+using BatchOperationEnu = Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
@@ -18,6 +19,15 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
         /// type.
         /// </summary>
         public void SetupTitleAndMatchField(BatchOperationEnu pBatchOperation, BatchMatchTypeEnu pBatchMatchType)
+        {
+            this.Text = TitleOf(pBatchOperation);
+            this.textBoxMatchField.Text = MatchFieldOf(pBatchMatchType, this.textBoxMatchField.Text);
+        }
+
+        /// <summary>
+        /// The caption for the batch operation; the WPF advanced options read it too.
+        /// </summary>
+        public static string TitleOf(BatchOperationEnu pBatchOperation)
         {
             string strBatchOperation = string.Empty;
             // For an operation not listed here, the title is formatted with an empty string.
@@ -35,28 +45,35 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                 default:
                     break;
             }
-            this.Text = string.Format(Resources.StrTitleBatchMatchAdvancedFormat,
+            return string.Format(Resources.StrTitleBatchMatchAdvancedFormat,
                                       strBatchOperation);
+        }
 
+        /// <summary>
+        /// The match field's text for the match type, or pMatchField for a type not listed.
+        /// </summary>
+        public static string MatchFieldOf(BatchMatchTypeEnu pBatchMatchType, string pMatchField)
+        {
             // For a match type not listed here, the field keeps the text it already had.
             switch (pBatchMatchType)
             {
                 case BatchMatchTypeEnu.FileName:
-                    this.textBoxMatchField.Text = Resources.StrFilename;
+                    pMatchField = Resources.StrFilename;
                     break;
                 case BatchMatchTypeEnu.PageLabel:
-                    this.textBoxMatchField.Text = Resources.StrPageLabel;
+                    pMatchField = Resources.StrPageLabel;
                     break;
                 case BatchMatchTypeEnu.PageRegion:
-                    this.textBoxMatchField.Text = Resources.StrPageRegion;
+                    pMatchField = Resources.StrPageRegion;
                     break;
                 case BatchMatchTypeEnu.ManualCorrelation:
                     // Manual correlation shows the resource text for none instead of a field name.
-                    this.textBoxMatchField.Text = Resources.StrNone;
+                    pMatchField = Resources.StrNone;
                     break;
                 default:
                     break;
             }
+            return pMatchField;
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Dialogs.OverlayPages;
 using Mirilix.Windows.Dialogs.SlipSheet;
 using Mirilix.Windows.Properties;
+using BatchOperationEnu = Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {

@@ -32,8 +32,8 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
             _batchOperation = pBatchOperation;
             _batchMatchManager = pBatchMatchManager;
 
-            CurrentFilesViewModel = new DualFileSelectorViewModel(RangeGroups.Default, (PagesManagement.BatchOperationEnu)pBatchOperation, dmsManager, Title);
-            RevisedFilesViewModel = new DualFileSelectorViewModel(RangeGroups.Default, (PagesManagement.BatchOperationEnu)pBatchOperation, dmsManager, Title);
+            CurrentFilesViewModel = new DualFileSelectorViewModel(RangeGroups.Default, pBatchOperation, dmsManager, Title);
+            RevisedFilesViewModel = new DualFileSelectorViewModel(RangeGroups.Default, pBatchOperation, dmsManager, Title);
             CurrentFilesViewModel.SetSiblingViewModel(RevisedFilesViewModel);
             RevisedFilesViewModel.SetSiblingViewModel(CurrentFilesViewModel);
             CurrentFilesViewModel.DocItems.CollectionChanged += DocItems_CollectionChanged;

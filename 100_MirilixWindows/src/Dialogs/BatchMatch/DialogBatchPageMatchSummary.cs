@@ -1,3 +1,5 @@
+using BatchOperationEnu = Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
+
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
     public class DialogBatchPageMatchSummary : Mirilix.Framework.Dialogs.Dialog

@@ -35,6 +35,7 @@ using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DMSManager = Mirilix.Framework.DMS.DMSManager;
 using StudioPathString = Mirilix.Framework.DMS.StudioPathString;
+using BatchOperationEnu = Mirilix.Windows.Dialogs.PagesManagement.BatchOperationEnu;
 
 public partial class BatchMatchManager
 {

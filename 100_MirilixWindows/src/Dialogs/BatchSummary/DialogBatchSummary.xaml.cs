@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.BatchSummary
@@ -13,6 +15,15 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
         public DialogBatchSummary()
         {
             InitializeComponent();
+        }
+
+        private void comboBoxFilter_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (((FrameworkElement)sender).DataContext is BatchSummaryFilterItem filterItem)
+            {
+                bool? cachedTempDialogValue = null;
+                filterItem.UpdateSelectedFilters(e.AddedItems, e.RemovedItems, sender, ref cachedTempDialogValue);
+            }
         }
     }
 }
