@@ -72,7 +72,7 @@ namespace Mirilix.Windows.Dialogs
         }
 
         /// <summary>
-        /// An item that can be recovered (new, found, not found or marked Later).
+        /// An item that can be marked Remove (new, found, not found or marked Later).
         /// </summary>
         public bool CanRemove
         {

@@ -112,18 +112,12 @@ namespace Mirilix.Windows.Support.DocumentManagement
                 pDoc.Save(pSaveType, ProgressId);
             }
 
-            if (pCheckedOutForThis != null && pCheckedOutForThis.Remove(pDoc) && pDoc.DMSDocument != null)
+            if (pSave && pDoc.DMSDocument != null && pCheckedOutForThis != null && pCheckedOutForThis.Remove(pDoc))
             {
-                if (pSave)
-                {
-                    pDoc.DMSDocument.AutomatedCheckin(ProgressId, pCheckInToken?.Comment ?? string.Empty);
-                }
-                else
-                {
-                    pDoc.DMSDocument.AutomatedReleaseCheckoutNotModified(ProgressId);
-                }
+                pDoc.DMSDocument.AutomatedCheckin(ProgressId, pCheckInToken?.Comment ?? string.Empty);
             }
 
+            ReleaseCheckedOutForThis(pDoc, pCheckedOutForThis);
             CloseOpenedForThis(pDoc);
         }
 
@@ -145,7 +139,7 @@ namespace Mirilix.Windows.Support.DocumentManagement
         {
             if (pDoc != null && pCheckedOutForThis != null && pCheckedOutForThis.Remove(pDoc))
             {
-                pDoc.DMSDocument?.UndoCheckOut();
+                pDoc.DMSDocument?.AutomatedReleaseCheckoutNotModified(ProgressId);
             }
         }
 

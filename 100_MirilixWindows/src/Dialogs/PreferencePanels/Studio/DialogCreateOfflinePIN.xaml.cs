@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels.Studio
@@ -10,6 +12,13 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels.Studio
         public DialogCreateOfflinePIN()
         {
             InitializeComponent();
+        }
+
+        // A PasswordBox cannot be bound, so each box hands what is typed to the view model through its Tag binding.
+        private void OnPinDigitChanged(object sender, RoutedEventArgs e)
+        {
+            var box = (PasswordBox)sender;
+            box.Tag = box.Password;
         }
     }
 }
