@@ -29,12 +29,14 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.User;
+using Mirilix.Windows.User.LanguagePreferences;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Text;
@@ -370,6 +372,85 @@ namespace Mirilix.Windows.Support
 		}
 
 		/// <summary>
+		///     This is should be used by MultiRevu specifically. It will refresh the user to the latest entitlement
+		///     and will not prompt a login or sign out, just refresh an existing user.
+		/// </summary>
+		public async Task Refresh()
+		{
+			try
+			{
+				// Set for the whole refresh so that entitlement-changed events raised here are not
+				// broadcast back to the other instances, which would cause a refresh loop; the
+				// finally block always clears it.
+				_inMultiRevuRefresh = true;
+				_hostnameProvider = _hostnameProvider ?? await GetHostNameProvider(EndPoint);
+				_authenticator = _authenticator ?? CreateAuthenticator();
+
+				var prevUser = Email;
+				string currentTokenUser = null;
+				bool hadPreviousUser = !string.IsNullOrEmpty(prevUser);
+				bool currentTokenIsValid = false;
+				if (_authenticator.CachedTokenExists())
+				{
+					_authenticator.GetCachedUserToken();
+					currentTokenUser = Email;
+					currentTokenIsValid = !string.IsNullOrEmpty(currentTokenUser);
+				}
+
+				//
+				// Several cases:
+				//   1. Revu was unable to sign in but the primary instance signed in
+				//   2. This instance was signed in and the primary was signed out
+				//   3. The primary instance lost/gained entitlement
+				//   4. The users are different
+				//
+				if ((currentTokenIsValid && !hadPreviousUser) ||
+					(!string.IsNullOrEmpty(prevUser) && !string.IsNullOrEmpty(currentTokenUser) && !string.Equals(prevUser, currentTokenUser, StringComparison.OrdinalIgnoreCase)))
+				{
+					_entitlementService.Reload();
+					var regionConfigList = await BuildRegionConfigList();
+
+					await RefreshServer(_authenticator.TokenResult, regionConfigList);
+					var hardwareID = GetHardwareId();
+					var idToken = _authenticator.TokenResult?.IdToken;
+					var version = UtilitiesFactory.Worker.GetBrand().DisplayVersion;
+					var revuLang = LocalizationUtil.GetCurrentUiLanguageTag();
+
+					if (!_entitlementService.ValidateEntitlements() || !_entitlementService.IsSeatAquired)
+					{
+						var endpoints = GetEndpoints(_hostnameProvider);
+						var refreshResult = await _entitlementService.RefetchOnUpdate(_authenticator.TokenResult?.AccessToken, idToken, hardwareID, version, revuLang, endpoints, UtilitiesFactory.Worker.GetHttpClientFactory().Create);
+						if (refreshResult.DisplayMessage)
+						{
+							Redline.Core.DoErrorMessage(refreshResult.ErrorMessage);
+						}
+					}
+
+					OnLogin?.Invoke(GetLatestToken, GetUserIdTokenAndAccessToken, _hostnameProvider);
+					if (Redline.Core != null && _entitlementService.ValidateEntitlements())
+					{
+						_entitlementService.StartRefreshEntitlementTask(
+							GetAccessTokenAndIdTokenCallback,
+							hardwareID,
+							version,
+							revuLang,
+							Redline.Core.GetInvoker().Invoke<Task>,
+							GetEndPointsCallback,
+							UtilitiesFactory.Worker.GetHttpClientFactory().Create);
+					}
+				}
+				else if (hadPreviousUser && !currentTokenIsValid)
+				{
+					await SignOutUser(true, false);
+				}
+			}
+			finally
+			{
+				_inMultiRevuRefresh = false;
+			}
+		}
+
+		/// <summary>
 		/// Unlike Logout, this proceeds whenever no seat is held. It leaves SignInStatus unchanged,
 		/// records no analytics, and keeps the authenticator unless pClearAuthenticator is set.
 		/// </summary>
@@ -584,6 +665,17 @@ namespace Mirilix.Windows.Support
 			return true;
 		}
 
+		private MirilixOpenIdAuthenticator CreateAuthenticator()
+		{
+			// Create Dialog service so we can show the waiting signin screen and change the title to the show the correct server.
+			var authLogger = new StudioLogger(CreateLoggerAction(), UtilitiesFactory.Worker.GetAnalytics());
+			var dialogService = new StudioDialogService(Redline.Core, null, authLogger);
+			var userAgent = GetUserAgent();
+
+			return new MirilixOpenIdAuthenticator(authLogger, dialogService,
+				new ConfigurationProvider(), GetBrowserDialogTitle, userAgent, ReadOpenIDSettings(), null, LOGIN_CACHE_PATH);
+		}
+
 		public static string HashString(string toEncrypt)
 		{
 			// ASCII encoding turns non-ASCII characters into '?', so inputs differing only there
@@ -608,7 +700,7 @@ namespace Mirilix.Windows.Support
 				{
 					serialNumber = new WinAnalyticsRegistryHelper(
 						"HKEY_LOCAL_MACHINE\\Software\\Mirilix Software\\",
-						"HKEY_CURRENT_USER\\Software\\Mirilix Software\\").AnalyticsUserId;
+						"HKEY_CURRENT_USER\\Software\\Mirilix Software\\", new BBRegistry()).AnalyticsUserId;
 				}
 			}
 			return NamedUserTokenCache.HashString(serialNumber);
@@ -671,6 +763,273 @@ namespace Mirilix.Windows.Support
 				}
 			}
 			return _regionConfigList;
+		}
+
+		private async Task<bool> Login(bool pForcePrompt, bool pCanShowDisconnectedWarning)
+		{
+			bool rtnResult = false;
+			// Non-blocking guard: if a login or refresh already holds the lock, this call returns
+			// false at once instead of queuing a second sign-in behind it. The check and the
+			// WaitAsync are separate steps, so two callers racing here can still both reach
+			// WaitAsync; the lock itself then serialises them.
+			if (_loginLock.CurrentCount == 0)
+			{
+				return false;
+			}
+
+			await _loginLock.WaitAsync();
+
+			try
+			{
+				var startedOffline = SignInStatus == NamedUserSignInStatus.Offline;
+
+				_authenticator = CreateAuthenticator();
+				UserTokenResult userToken = null;
+
+				if (Email == null)
+				{
+					userToken = _authenticator.GetCachedUserToken();
+				}
+
+				SignInStatus = NamedUserSignInStatus.Processing;
+				OnBeforeLoginLoadCachedUser?.Invoke();
+
+				IHostnameProvider hostnameProvider = null;
+				var allowRedirects = WinPreferences.Keg.RevuSignInAllowRedirects;
+				List<IRegionConfig>  regionConfigList = await BuildRegionConfigList();
+
+				if ((regionConfigList?.Count ?? 0) == 0 && pCanShowDisconnectedWarning)
+				{
+					Redline.DoErrorMessageStatic(String.Format(CoreLoc.Translated.StrCouldntReachServer, EndPoint), null, false);
+					return false;
+				}
+
+				userToken = await _authenticator.GetUserTokenAndEmail(hostnameProvider, regionConfigList, false, pForcePrompt, true, allowRedirects, SignOutUser);
+				rtnResult = _authenticator?.TokenResult?.IsValid == true;
+				if (rtnResult)
+				{
+					hostnameProvider = await RefreshServer(userToken, regionConfigList);
+					if (hostnameProvider != null)
+					{
+						SignInStatus = NamedUserSignInStatus.SignedIn;
+					}
+					else
+					{
+						SignInStatus = NamedUserSignInStatus.Offline;
+					}
+
+					// When the session started Offline, OnLogin is held back until the entitlement
+					// fetch below has run; it is raised later only if the status ends as SignedIn,
+					// so listeners see a single login once the server is reachable again.
+					if (!startedOffline)
+					{
+						OnLogin?.Invoke(GetLatestToken, GetUserIdTokenAndAccessToken, hostnameProvider);
+					}
+				}
+
+				if (rtnResult)
+				{
+					var hardwareID = GetHardwareId();
+					var version = UtilitiesFactory.Worker.GetBrand().DisplayVersion;
+					var revuLang = LocalizationUtil.GetCurrentUiLanguageTag();
+
+					// The entitlement is fetched only when it is missing, has no seat, or the
+					// session started Offline; otherwise the cached one is kept and listeners are
+					// just told it changed.
+					if (!_entitlementService.ValidateEntitlements() || !_entitlementService.IsSeatAquired || startedOffline)
+					{
+						var idToken = _authenticator.TokenResult?.IdToken;
+						var fetchEntitlementResult = await _entitlementService.FetchEntitlement(_authenticator.TokenResult?.AccessToken, idToken, hardwareID, version, revuLang, GetEndpoints(hostnameProvider), UtilitiesFactory.Worker.GetHttpClientFactory().Create);
+						if (fetchEntitlementResult.IsOffline)
+						{
+							SetSignInStatusAndNotify(NamedUserSignInStatus.Offline);
+						}
+						if (fetchEntitlementResult.DisplayMessage)
+						{
+							Redline.Core.DoErrorMessage(fetchEntitlementResult.ErrorMessage);
+						}
+						// An offline failure past the offline grace period discards the
+						// entitlement after telling the user.
+						if (!fetchEntitlementResult.Success && fetchEntitlementResult.IsOffline && _entitlementService.IsOfflineExpiration)
+						{
+							Redline.Core.DoErrorMessage(CoreLoc.Translated.ErrStrOfflineExpiration);
+							_entitlementService.DeleteEntitlement(true);
+						}
+					}
+					else
+					{
+						_entitlementService.RaiseEntitlementChanged();
+					}
+
+					// Raises the login deferred above, once the entitlement fetch has run and the
+					// status is confirmed SignedIn.
+					if (startedOffline && SignInStatus == NamedUserSignInStatus.SignedIn)
+					{
+						OnLogin?.Invoke(GetLatestToken, GetUserIdTokenAndAccessToken, hostnameProvider);
+					}
+
+					if (Redline.Core != null && _entitlementService.ValidateEntitlements())
+					{
+						_entitlementService.StartRefreshEntitlementTask(
+							GetAccessTokenAndIdTokenCallback,
+							hardwareID,
+							version,
+							revuLang,
+							Redline.Core.GetInvoker().Invoke<Task>,
+							GetEndPointsCallback,
+							UtilitiesFactory.Worker.GetHttpClientFactory().Create);
+					}
+				}
+			}
+			catch (HttpRequestException ex)
+			{
+				_logger.Err(ex);
+				if (pCanShowDisconnectedWarning)
+				{
+					Redline.DoErrorMessageStatic(String.Format(CoreLoc.Translated.StrCouldntReachServer, EndPoint), null, false);
+				}
+
+				return false;
+			}
+			catch (Exception ex)
+			{
+				SetSignInStatusAndNotify(NamedUserSignInStatus.SignedOut);
+				_logger.Err(ex);
+				return false;
+			}
+			finally
+			{
+				// Any path that leaves the status at Processing, including the early return when
+				// no regions were found, is reset to SignedOut here so the UI never stays stuck in
+				// Processing. The lock is released only after that.
+				if (SignInStatus == NamedUserSignInStatus.Processing)
+				{
+					SetSignInStatusAndNotify(NamedUserSignInStatus.SignedOut);
+				}
+
+				_loginLock.Release();
+			}
+
+			return rtnResult;
+		}
+
+		/// <summary>
+		/// This is a quiet variation of the Login() function. There shouldn't be any prompts for this function, only refreshing the token
+		/// automatically.
+		/// </summary>
+		public async Task<bool> LoginRefresh(bool pCanShowDisconnectedWarning)
+		{
+			bool rtnResult = false;
+			if (_loginLock.CurrentCount == 0)
+			{
+				return false;
+			}
+
+			await _loginLock.WaitAsync();
+
+			try
+			{
+				// A silent refresh needs an existing authenticator and signed-in user; without
+				// them it gives up rather than prompting.
+				if (_authenticator == null || Email == null)
+				{
+					return false;
+				}
+
+				var startedOffline = SignInStatus == NamedUserSignInStatus.Offline;
+				UserTokenResult userToken = null;
+
+				SignInStatus = NamedUserSignInStatus.Processing;
+				OnBeforeLoginLoadCachedUser?.Invoke();
+
+				IHostnameProvider hostnameProvider = null;
+				var allowRedirects = WinPreferences.Keg.RevuSignInAllowRedirects;
+				List<IRegionConfig> regionConfigList = await BuildRegionConfigList();
+
+				if ((regionConfigList?.Count ?? 0) == 0 && pCanShowDisconnectedWarning)
+				{
+					Redline.DoErrorMessageStatic(String.Format(CoreLoc.Translated.StrCouldntReachServer, EndPoint), null, false);
+					return false;
+				}
+
+				userToken = await _authenticator.GetUserTokenAndEmail(hostnameProvider, regionConfigList, false, false, true, allowRedirects, SignOutUser);
+				rtnResult = _authenticator?.TokenResult?.IsValid == true;
+				if (rtnResult)
+				{
+					hostnameProvider = await RefreshServer(userToken, regionConfigList);
+					if (hostnameProvider != null)
+					{
+						SignInStatus = NamedUserSignInStatus.SignedIn;
+					}
+					else
+					{
+						SignInStatus = NamedUserSignInStatus.Offline;
+					}
+
+					// Unlike Login, this stores the provider so later endpoint and token callbacks
+					// use the refreshed server.
+					_hostnameProvider = hostnameProvider;
+
+					if (!startedOffline)
+					{
+						OnLogin?.Invoke(GetLatestToken, GetUserIdTokenAndAccessToken, hostnameProvider);
+					}
+
+					var hardwareID = GetHardwareId();
+					var version = UtilitiesFactory.Worker.GetBrand().DisplayVersion;
+					var revuLang = LocalizationUtil.GetCurrentUiLanguageTag();
+					var idToken = _authenticator.TokenResult?.IdToken;
+
+					// Unlike Login, this always refetches the entitlement, whatever the cached
+					// state.
+					var fetchEntitlementResult = await _entitlementService.FetchEntitlement(_authenticator.TokenResult?.AccessToken, idToken, hardwareID, version, revuLang, GetEndpoints(hostnameProvider), UtilitiesFactory.Worker.GetHttpClientFactory().Create);
+					if (fetchEntitlementResult.IsOffline)
+					{
+						SetSignInStatusAndNotify(NamedUserSignInStatus.Offline);
+					}
+					if (fetchEntitlementResult.DisplayMessage)
+					{
+						Redline.Core.DoErrorMessage(fetchEntitlementResult.ErrorMessage);
+					}
+					if (!fetchEntitlementResult.Success && fetchEntitlementResult.IsOffline && _entitlementService.IsOfflineExpiration)
+					{
+						Redline.Core.DoErrorMessage(CoreLoc.Translated.ErrStrOfflineExpiration);
+						_entitlementService.DeleteEntitlement(true);
+					}
+
+					if (startedOffline && SignInStatus == NamedUserSignInStatus.SignedIn)
+					{
+						OnLogin?.Invoke(GetLatestToken, GetUserIdTokenAndAccessToken, hostnameProvider);
+					}
+				}
+			}
+			catch (HttpRequestException ex)
+			{
+				_logger.Err(ex);
+				if (pCanShowDisconnectedWarning)
+				{
+					Redline.DoErrorMessageStatic(String.Format(CoreLoc.Translated.StrCouldntReachServer, EndPoint), null, false);
+				}
+
+				return false;
+			}
+			catch (Exception ex)
+			{
+				SetSignInStatusAndNotify(NamedUserSignInStatus.SignedOut);
+				_logger.Err(ex);
+				return false;
+			}
+			finally
+			{
+				if (SignInStatus == NamedUserSignInStatus.Processing)
+				{
+					SetSignInStatusAndNotify(NamedUserSignInStatus.SignedOut);
+				}
+
+				_loginLock.Release();
+			}
+
+			return rtnResult;
 		}
 
 		private void CheckLaunchDarklyFlags(UserTokenResult pUserToken = null)

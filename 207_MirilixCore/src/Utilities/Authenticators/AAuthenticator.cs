@@ -1,0 +1,20 @@
+namespace Mirilix.Core.Utilities.Authenticators
+{
+    /// <summary>
+    /// Base of the OpenID sign-in authenticators: holds the signed-in user's token, null until a
+    /// sign-in has given one.
+    /// </summary>
+    public abstract class AAuthenticator
+    {
+        /// <summary>
+        /// The client registration read at start; null fields fall back to the authenticator's own.
+        /// </summary>
+        public class Settings
+        {
+            public string ClientId { get; set; }
+            public string Secret { get; set; }
+        }
+
+        public UserTokenResult TokenResult { get; protected set; }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Mirilix.Core.Utilities.Studio.Log;
+
+namespace Mirilix.Core.Utilities.Authenticators
+{
+    /// <summary>
+    /// Stand-in for the program's OpenID sign-in with the vendor's identity service (the browser
+    /// sign-in, the token request to the server and its refresh), which cannot be had here. It
+    /// answers "not signed in": it keeps no token and no token cache, so the program goes its
+    /// signed-out way, acquires no seat and finds no entitlement.
+    /// </summary>
+    public class MirilixOpenIdAuthenticator : AAuthenticator
+    {
+        public MirilixOpenIdAuthenticator(IStudioLogger logger,
+            IAuthenticationDialogService dialogService,
+            IConfigurationProvider configProvider,
+            Func<string> getBrowserDialogTitle,
+            string userAgent,
+            Settings setting = null,
+            Func<HttpClient> httpClientFactory = null,
+            string tokenFileName = null)
+        {
+        }
+
+        public bool CachedTokenExists()
+        {
+            return false;
+        }
+
+        public UserTokenResult GetCachedUserToken()
+        {
+            return TokenResult;
+        }
+
+        public Task<UserTokenResult> GetUserTokenAndEmail(IHostnameProvider hostnameProvider, List<IRegionConfig> pRegionConfigList, bool noPrompt, bool pForcePrompt = false, bool pContainRefreshTokenExceptions = false, bool pAllowRedirects = false,
+            Func<bool, bool, Task> pCallbackToSignOut = null, bool clearToken = false, bool pForceRefreshToken = false)
+        {
+            return Task.FromResult(TokenResult);
+        }
+
+        public Task<string> GetUserIdToken(IHostnameProvider hostnameProvider)
+        {
+            return Task.FromResult(TokenResult?.IdToken);
+        }
+
+        public Task<Tuple<string, string>> GetUserIdTokenAndAccessToken(IHostnameProvider hostnameProvider, bool pForceRefreshToken)
+        {
+            return Task.FromResult(new Tuple<string, string>(TokenResult?.IdToken, TokenResult?.AccessToken));
+        }
+
+        public Task Logout(bool clearCookies)
+        {
+            TokenResult = null;
+            return Task.CompletedTask;
+        }
+    }
+}
