@@ -99,5 +99,13 @@ namespace Mirilix.Studio.Client.SDK
         public string AcquireSeatEndpoint { get; }
 
         public string ReleaseSeatEndpoint { get; }
+
+        public string AcquireSeatEndpointV2 { get; }
+
+        public string ReleaseSeatEndpointV2 { get; }
+
+        public string PublicKeyEndpoint { get; }
+
+        public string AccountsApiEndpoint { get; }
     }
 }

@@ -54,6 +54,10 @@ namespace Mirilix.Core.Utilities.Authenticators
 
         string AcquireSeatEndpoint { get; }
         string ReleaseSeatEndpoint { get; }
+        string AcquireSeatEndpointV2 { get; }
+        string ReleaseSeatEndpointV2 { get; }
+        string PublicKeyEndpoint { get; }
+        string AccountsApiEndpoint { get; }
 
         /// <summary>
         /// Values read before this call may be stale once it has run.

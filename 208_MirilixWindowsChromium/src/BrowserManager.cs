@@ -1,0 +1,31 @@
+using System;
+using Microsoft.Web.WebView2.Core;
+
+namespace Mirilix.Windows.Chromium
+{
+    /// <summary>
+    /// The embedded browsers' runtime on this machine.
+    /// </summary>
+    public static class BrowserManager
+    {
+        /// <summary>
+        /// True with the installed WebView2 runtime's version; false with the reason where none is
+        /// installed or it cannot be asked.
+        /// </summary>
+        public static bool TryGetWebViewRuntimeVersion(out string version, out Exception exception)
+        {
+            try
+            {
+                version = CoreWebView2Environment.GetAvailableBrowserVersionString();
+                exception = null;
+                return !string.IsNullOrEmpty(version);
+            }
+            catch (Exception e)
+            {
+                version = null;
+                exception = e;
+                return false;
+            }
+        }
+    }
+}
