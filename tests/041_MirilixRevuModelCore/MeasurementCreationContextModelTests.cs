@@ -21,6 +21,7 @@ namespace Mirilix.Tests.RevuModelCore
             var changed = new List<string>();
             model.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
+            model.SnapToContent = false;
             Assert.False(model.SnapToContent);
             Assert.True(model.SnapToContentEditable);
 
@@ -29,7 +30,6 @@ namespace Mirilix.Tests.RevuModelCore
             Assert.False(model.SnapToContentEditable);
             Assert.Contains("SnapToContentEditable", changed);
 
-            model.SnapToContent = false;
             Assert.True(model.SnapToContent);
             settings.Set(false);
             Assert.False(model.SnapToContent);

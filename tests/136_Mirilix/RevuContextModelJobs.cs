@@ -51,6 +51,20 @@ namespace Mirilix.Tests.Framework
             });
         }
 
+        // The standard security handler, revision 2, no user password, owner password "owner",
+        // permissions -60: printing only, no comments (O and U worked out for this /ID).
+        private string WritePrintOnlySample()
+        {
+            return SamplePdf.Write(Path.Combine(m_sDir, "print-only.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Filter /Standard /V 1 /R 2 /O <c92422687facee686e373f10b5c7d04738053152f7e2ee30e11c69ec442576ab>"
+                    + " /U <d04d75ded1b60fd2626ecced38a8586b0a8a5822ad9a516f5b94cd6541bcfaab> /P -60 >>",
+            }, 0, " /Encrypt 4 0 R /ID [<0123456789abcdef0123456789abcdef> <0123456789abcdef0123456789abcdef>]");
+        }
+
         [Fact]
         public void A_batch_on_an_opened_documents_model_runs_through_the_framework_batch_manager()
         {
@@ -104,6 +118,12 @@ namespace Mirilix.Tests.Framework
                 Assert.True(creation.AllowMakeAnnotation);
                 Assert.True(creation.MakeAnnotation);
                 creation.UserWantsAnnotation = false;
+                Assert.False(creation.MakeAnnotation);
+
+                creation.UserWantsAnnotation = true;
+                DocumentContext locked = m_oHost.Load(WritePrintOnlySample());
+                context.ActivePresentationContextModel = new Presentation(context.Documents.FindKey(locked.Document.Key));
+                Assert.False(creation.AllowMakeAnnotation);
                 Assert.False(creation.MakeAnnotation);
             }
             finally

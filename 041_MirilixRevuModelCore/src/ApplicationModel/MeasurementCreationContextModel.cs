@@ -24,8 +24,8 @@ namespace Mirilix.Revu.Model.Core.ApplicationModel
         private IRevuContextModel _revuContextModel;
         private bool _showMeasurementTools;
         private bool _snapOrthogonal;
-        private bool _snapToContent;
-        private bool _highlightViewports;
+        private bool _snapToContent = true;
+        private bool _highlightViewports = true;
         private bool _userWantsAnnotation = true;
         private RadiusTypeEnum _radiusType;
         private string _subject;
@@ -233,13 +233,8 @@ namespace Mirilix.Revu.Model.Core.ApplicationModel
                     case "showTools":
                         ShowMeasurementTools = bool.Parse(attribute.Value);
                         break;
-                    case "radiusType":
-                        RadiusTypeEnum radiusType;
-                        if (Enum.TryParse(attribute.Value, out radiusType))
-                        {
-                            RadiusType = radiusType;
-                        }
-
+                    case "radiustype":
+                        RadiusType = attribute.Value == "center" ? RadiusTypeEnum.Center : RadiusTypeEnum.ThreePoint;
                         break;
                     case "subject":
                         Subject = attribute.Value;
@@ -267,7 +262,7 @@ namespace Mirilix.Revu.Model.Core.ApplicationModel
             pXmlTextWriter.WriteAttributeString("snapContent", _snapToContent.ToString());
             pXmlTextWriter.WriteAttributeString("hightlightViewports", _highlightViewports.ToString());
             pXmlTextWriter.WriteAttributeString("showTools", _showMeasurementTools.ToString());
-            pXmlTextWriter.WriteAttributeString("radiusType", _radiusType.ToString());
+            pXmlTextWriter.WriteAttributeString("radiustype", _radiusType == RadiusTypeEnum.Center ? "center" : "threepoint");
             pXmlTextWriter.WriteAttributeString("subject", _subject ?? string.Empty);
             pXmlTextWriter.WriteAttributeString("label", _label ?? string.Empty);
             pXmlTextWriter.WriteAttributeString("useSubject", _useSubject.ToString());
@@ -298,7 +293,7 @@ namespace Mirilix.Revu.Model.Core.ApplicationModel
 
         private void OnRevuContextPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "ActiveDocumentContextModel" || e.PropertyName == "ActivePresentationContextModel")
+            if (e.PropertyName == "ActiveDocumentContextModel")
             {
                 NotifyAnnotationStateChanged();
             }

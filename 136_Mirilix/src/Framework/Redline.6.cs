@@ -411,7 +411,7 @@ namespace Mirilix.Framework
             this._inputManager           = new InputManager();
             PDFDocumentsCollection documentsCollection = new PDFDocumentsCollection(_documents);
             documentsCollection.BuildTempDocumentModel(_tmpDoc);
-            this._batchAnnotationManager = new BatchAnnotationManager(documentsCollection);
+            this._batchAnnotationManager = new BatchAnnotationManager(_documents, documentsCollection);
             this.CreateRevuContextModel(documentsCollection);
             this._autoCompleteManager    = new AutoCompleteManager(true);
             this._editTextManager        = new EditTextManager();

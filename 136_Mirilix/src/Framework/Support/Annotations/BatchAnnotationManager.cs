@@ -22,23 +22,23 @@ namespace Mirilix.Framework.Support.Annotations
 	public class BatchAnnotationManager : IBatchDataManager
 	{
 		/// <summary>
-		/// A batch manager that also batches the document models of pDocumentsCollection, and names
-		/// the ended batch's model in BatchEnded.
+		/// A batch manager over the markup changes of pDocuments that also batches the document
+		/// models of pDocumentsCollection, and names the ended batch's model in BatchEnded.
 		/// </summary>
-		public BatchAnnotationManager(IDocumentsCollection pDocumentsCollection) : this()
+		public BatchAnnotationManager(Documents pDocuments, IDocumentsCollection pDocumentsCollection)
 		{
 			this.m_documentsCollection = pDocumentsCollection;
+			this.m_queingMap = new Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc>();
+			pDocuments.OnAnnotationAdd += new HandlerAnnotation(this.OnAnnotationAdd);
+			pDocuments.OnAnnotationUpdate += new HandlerAnnotation(this.OnAnnotationUpdate);
+			pDocuments.OnAnnotationParentUpdate += new HandlerAnnotation(this.OnAnnotationParentUpdate);
+			pDocuments.OnAnnotationDelete += new HandlerAnnotation(this.OnAnnotationDelete);
+			pDocuments.OnBatchAnnotationBegin += new HandlerDocumentStringBool(this.OnBatchAnnotationBegin);
+			pDocuments.OnBatchAnnotationEnd += new HandlerDocument(this.OnBatchAnnotationEnd);
 		}
 
-		public BatchAnnotationManager()
+		public BatchAnnotationManager() : this(Redline.Core.Documents, null)
 		{
-			this.m_queingMap = new Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc>();
-			Redline.Core.Documents.OnAnnotationAdd += new HandlerAnnotation(this.OnAnnotationAdd);
-			Redline.Core.Documents.OnAnnotationUpdate += new HandlerAnnotation(this.OnAnnotationUpdate);
-			Redline.Core.Documents.OnAnnotationParentUpdate += new HandlerAnnotation(this.OnAnnotationParentUpdate);
-			Redline.Core.Documents.OnAnnotationDelete += new HandlerAnnotation(this.OnAnnotationDelete);
-			Redline.Core.Documents.OnBatchAnnotationBegin += new HandlerDocumentStringBool(this.OnBatchAnnotationBegin);
-			Redline.Core.Documents.OnBatchAnnotationEnd += new HandlerDocument(this.OnBatchAnnotationEnd);
 		}
 
 		public event BatchAnnotationManager.BatchHander OnBeginBatch;
