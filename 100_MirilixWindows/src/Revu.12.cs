@@ -89,6 +89,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline.Support.Preferences;
 using Mirilix.Redline.DockTabs.ToolChest;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using DockContainer = Mirilix.Redline.Dock.DockContainer;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using Mirilix.Redline.Support.Defaults;
 using Mirilix.Redline.Support.Templates;

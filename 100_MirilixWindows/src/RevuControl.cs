@@ -6,6 +6,7 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Framework.Support.Frame;
+using Mirilix.Redline.Dock;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.View;
 
@@ -26,6 +27,7 @@ namespace Mirilix.Windows
 
         private Revu m_oRevu;
         private MainWorkspaceContainerControl m_oMainWorkspaceContainerControl;
+        private DockContainer m_oDockContainer;
         private Panel m_oPanelDynamicProperties;
         private bool m_bAutoHideTabs;
         private bool m_bShowHoverBar;
@@ -81,6 +83,14 @@ namespace Mirilix.Windows
         public MainWorkspaceContainerControl MainWorkspaceContainerControl
         {
             get { return m_oMainWorkspaceContainerControl; }
+        }
+
+        /// <summary>
+        /// The dock roots (left, right, bottom) and floating dock forms that hold the program's dock tabs.
+        /// </summary>
+        public DockContainer DockContainer
+        {
+            get { return m_oDockContainer; }
         }
 
         /// <summary>
@@ -182,10 +192,14 @@ namespace Mirilix.Windows
             m_oRevu = pRevu;
 
             SuspendLayout();
+            m_oDockContainer = new DockContainer();
+            m_oDockContainer.Dock = DockStyle.Fill;
+            toolStripContainer.ContentPanel.Controls.Add(m_oDockContainer);
+            m_oDockContainer.BringToFront();
+            m_oDockContainer.SetRedline(pRevu);
             m_oMainWorkspaceContainerControl = new MainWorkspaceContainerControl(UtilitiesFactory.Worker.GetAnalytics(), pRevu, pRevu.InputManager, pRevu.DMSManager);
             m_oMainWorkspaceContainerControl.Dock = DockStyle.Fill;
-            toolStripContainer.ContentPanel.Controls.Add(m_oMainWorkspaceContainerControl);
-            m_oMainWorkspaceContainerControl.BringToFront();
+            m_oDockContainer.DocumentViewManager.Controls.Add(m_oMainWorkspaceContainerControl);
             ResumeLayout(false);
         }
 

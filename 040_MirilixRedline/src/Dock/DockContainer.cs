@@ -6,14 +6,20 @@ using System.Xml;
 using Mirilix.Redline.DockTabs;
 using Mirilix.Redline.View;
 using Mirilix.Utilities;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Windows.Tabs;
+using Mirilix.Windows.View;
 
 
 namespace Mirilix.Redline.Dock
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Container hosting the document manager and the dock roots.
 	/// </summary>
-	public class DockContainer : System.Windows.Forms.UserControl, IRedlineControl
+	public class DockContainer : System.Windows.Forms.UserControl, IRedlineControl, Mirilix.Framework.IUserSettings
 	{
 		/// <summary>
 		/// Collection of static dock tabs.
@@ -25,7 +31,7 @@ namespace Mirilix.Redline.Dock
 		private DockRoot				mDockLeftRoot		= null; // dock position left
 		private DockRoot				mDockRightRoot		= null; // dock position right
 		private DockRoot				mDockBottomRoot		= null; // dock position bottom
-		private DocumentManager			mDocumentManager	= null;
+		private DocumentViewManager		mDocumentManager	= null;
 		private bool					mLoaded				= false;
 
 
@@ -66,7 +72,7 @@ namespace Mirilix.Redline.Dock
 			//
 			// document manager
 			//
-			mDocumentManager = new DocumentManager();
+			mDocumentManager = new DocumentViewManager();
 			// Every resize of the document manager recomputes the slider limits of the dock roots,
 			// so they track the space it currently has.
 			mDocumentManager.Resize += new EventHandler(DockContainer_Load);
@@ -126,12 +132,11 @@ namespace Mirilix.Redline.Dock
             // The roots, the document manager and every tab need mRedline before their own
             // SetRedline. CheckCloseForm and the event hooks below run only after all of them have
             // it.
-            mRedline.RedlineState.Register("DockContainer", this, false);
+            mRedline.PreferenceManager.Register("DockContainer", this, false);
 
             mDockLeftRoot.SetRedline(mRedline);
             mDockRightRoot.SetRedline(mRedline);
             mDockBottomRoot.SetRedline(mRedline);
-			mDocumentManager.SetRedline(mRedline);
 
 			foreach (DockTab tab in mTabs)
 			{
@@ -238,7 +243,7 @@ namespace Mirilix.Redline.Dock
 
 				// Before the main form has finished loading, sizing and showing are left out here.
 				// OnLoad shows the floating dialogs once the control loads.
-				if (mRedline.LoadDone)
+				if (mLoaded)
 				{
 					mDockLeftRoot.ResizeContainers();
 					mDockRightRoot.ResizeContainers();
@@ -552,6 +557,45 @@ namespace Mirilix.Redline.Dock
 		}
 
 		/// <summary>
+		/// Adds a dock tab; with pUncollapse the panel it lands in is uncollapsed.
+		/// </summary>
+		public void AddDockTab(DockTab pDockTab, DockSideEnu pDockSide, bool pFirst, bool pUncollapse)
+		{
+			AddDockTab(pDockTab, pDockSide, pFirst);
+			if (pUncollapse && pDockTab.DockParent != null)
+			{
+				pDockTab.DockParent.UnCollapse();
+			}
+		}
+
+		/// <summary>
+		/// Switches every dock tab between the viewer mode and the full mode.
+		/// </summary>
+		public void SetViewMode(bool pViewMode)
+		{
+			foreach (DockTab tab in mTabs)
+			{
+				tab.SetViewMode(pViewMode);
+			}
+		}
+
+		/// <summary>
+		/// One menu item for each dock tab the program registers; choosing one shows the tab, or hands its item to
+		/// pHandler when one is given (the item's ShowHandler reads it from the menu item's Tag).
+		/// </summary>
+		public ToolStripMenuItem[] BuildDockTabMenuItemList(ADockTabs.DockTabItemHandler pHandler)
+		{
+			List<ToolStripMenuItem> items = new List<ToolStripMenuItem>();
+			foreach (ADockTabs.DockTabItem dockTabItem in mRedline.DockTabs)
+			{
+				ToolStripMenuItem item = new ToolStripMenuItem(dockTabItem.Text, dockTabItem.Image, dockTabItem.ShowHandler);
+				item.Tag = pHandler;
+				items.Add(item);
+			}
+			return items.ToArray();
+		}
+
+		/// <summary>
 		/// Method to detach tab.
 		/// </summary>
 		/// <param name="pDockTab">tab.</param>
@@ -565,11 +609,19 @@ namespace Mirilix.Redline.Dock
 			form.FormClosed += FormDock_FormClosed;
 			mDocks.Add(form);
 			// The point is used as the form's location, so callers pass screen coordinates.
-			// DockContainer_DragDrop passes DragEventArgs.X/Y, which are screen coordinates.
+			// OnDragDrop passes DragEventArgs.X/Y, which are screen coordinates.
 			form.Left = pPoint.X;
 			form.Top = pPoint.Y;
 			form.Show(this);
 		}
+
+		/// <summary>
+		/// Where a document view undocked from the main window opens (Rectangle.Empty until one has been placed),
+		/// and whether it opens maximized.
+		/// </summary>
+		public Rectangle DefaultUndockedViewPosition { get; set; }
+
+		public bool DefaultUndockedMaximized { get; set; }
 
 		/// <summary>
 		/// ReadOnly property.
@@ -590,7 +642,7 @@ namespace Mirilix.Redline.Dock
 		/// <summary>
 		/// ReadOnly property.
 		/// </summary>
-		public DocumentManager DocumentManager
+		public DocumentViewManager DocumentViewManager
 		{
 			get
 			{
@@ -725,7 +777,7 @@ namespace Mirilix.Redline.Dock
 		/// </summary>
 		/// <param name="pSender">sender.</param>
 		/// <param name="pEventArgs">args.</param>
-		internal void DockContainer_DragEnter(object pSender, System.Windows.Forms.DragEventArgs pEventArgs)
+		public void OnDragEnter(object pSender, System.Windows.Forms.DragEventArgs pEventArgs)
 		{
 			// A drag carrying exactly one format whose name resolves to a type derived directly
 			// from DockTab is a tab drag. BaseType only looks one level up. Every other drag goes
@@ -748,7 +800,7 @@ namespace Mirilix.Redline.Dock
 		/// </summary>
 		/// <param name="pSender">sender.</param>
 		/// <param name="pEventArgs">args.</param>
-		internal void DockContainer_DragDrop(object pSender, System.Windows.Forms.DragEventArgs pEventArgs)
+		public void OnDragDrop(object pSender, System.Windows.Forms.DragEventArgs pEventArgs)
 		{
 			string[] dataFormats = pEventArgs.Data.GetFormats();
 			if (dataFormats != null && dataFormats.Length == 1)
@@ -1055,8 +1107,8 @@ namespace Mirilix.Redline.Dock
 			this.Name = "DockContainer";
 			this.Size = new System.Drawing.Size(754, 486);
 			this.Load += new System.EventHandler(this.OnLoad);
-			this.DragDrop += new System.Windows.Forms.DragEventHandler(this.DockContainer_DragDrop);
-			this.DragEnter += new System.Windows.Forms.DragEventHandler(this.DockContainer_DragEnter);
+			this.DragDrop += new System.Windows.Forms.DragEventHandler(this.OnDragDrop);
+			this.DragEnter += new System.Windows.Forms.DragEventHandler(this.OnDragEnter);
 			this.Resize += new System.EventHandler(this.OnResize);
 			this.ResumeLayout(false);
 		}

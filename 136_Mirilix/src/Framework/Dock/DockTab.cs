@@ -102,6 +102,14 @@ namespace Mirilix.Framework.Dock
 			}
 		}
 
+		/// <summary>
+		/// Called when the program switches between the viewer mode and the full mode; a tab with markup commands
+		/// restricts them in the viewer mode.
+		/// </summary>
+		public virtual void SetViewMode(bool isViewMode)
+		{
+		}
+
 		public virtual Utilities.GUI.Support.ColorUtil.MirilixToolStrip BuildToolStrip()
 		{
 			return null;
