@@ -681,7 +681,7 @@ namespace Mirilix.Windows
 
         #region Popups
 
-        internal void ShowPopup(AnnotationMarkup pAnnotation, bool pDoubleClicked)
+        internal void ShowPopup(AnnotationMarkup pAnnotation, bool pDoubleClicked = false)
         {
             if (pAnnotation == null)
             {

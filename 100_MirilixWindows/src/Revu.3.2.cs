@@ -125,7 +125,7 @@ namespace Mirilix.Windows
 					PDFUtil.Report.Err(ex, "Failed to determine network status before opening help.");
 				}
 
-				ActiveWorkspaceControl.AddWebTab(strHelpUrl, true, WebTabControlFlagsEnum.Back | WebTabControlFlagsEnum.Forward | WebTabControlFlagsEnum.Refresh | WebTabControlFlagsEnum.Stop | WebTabControlFlagsEnum.GoButton, false);
+				ActiveWorkspaceControl.AddWebTab(strHelpUrl, true, WebTabControlFlagsEnum.NavButtons | WebTabControlFlagsEnum.RefreshButton | WebTabControlFlagsEnum.AddressBar, false);
 				Analytics.EventTrack(AnalyticsCategory.Help, "ShowHelp");
 			}
 			catch

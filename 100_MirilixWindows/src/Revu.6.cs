@@ -145,7 +145,7 @@ namespace Mirilix.Windows
                 oDialog.Statement = Path.GetFileName(pDocument.FileName) + " " + CoreLoc.Translated.StrIsProtectedPleaseEnterAPassword;
                 oDialog.Prompt = CoreLoc.Translated.StrPassword + CoreLoc.Regional.StrColon;
                 oDialog.UseSystemPasswordChar = true;
-                oDialog.Image = DialogWinForms.DialogBoxImageEnu.Security;
+                oDialog.Image = DialogWinForms.DialogBoxImageEnu.Secured;
                 // The user gets at most three tries. Only a failure on the last try (i == 2)
                 // cancels the load; earlier failures show the error and ask again.
                 for (int i = 0; i < 3; ++i)

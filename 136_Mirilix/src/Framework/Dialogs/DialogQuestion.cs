@@ -25,6 +25,7 @@ namespace Mirilix.Framework.Dialogs
 			Allow_Block,
 			Yes_YesAll_No,
 			Yes_YesAll_Cancel,
+			Yes_No_Retry,
 		}
 
 		private CheckBox checkBox;
@@ -96,6 +97,13 @@ namespace Mirilix.Framework.Dialogs
 					SetButton(buttonOK, Resources.StrYes, DialogResult.Yes);
 					SetButton(buttonThird, YesToAllText, DialogResult.Ignore);
 					SetButton(buttonCancel, Resources.StrCancel, DialogResult.Cancel);
+					EnableThreeButtons();
+					break;
+
+				case DialogQuestionEnum.Yes_No_Retry:
+					SetButton(buttonOK, Resources.StrYes, DialogResult.Yes);
+					SetButton(buttonThird, Resources.StrNo, DialogResult.No);
+					SetButton(buttonCancel, Resources.StrRetry, DialogResult.Retry);
 					EnableThreeButtons();
 					break;
 			}

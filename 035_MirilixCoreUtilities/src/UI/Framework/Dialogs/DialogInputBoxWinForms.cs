@@ -53,5 +53,13 @@ namespace Mirilix.Core.Utilities.UI.Framework
             get { return textBoxValue.Text; }
             set { textBoxValue.Text = value; }
         }
+
+        /// <summary>
+        /// Selects the whole entry, so the next keystroke replaces it.
+        /// </summary>
+        public void SelectAll()
+        {
+            textBoxValue.SelectAll();
+        }
     }
 }
