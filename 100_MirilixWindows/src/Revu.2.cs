@@ -169,7 +169,7 @@ namespace Mirilix.Windows
             }
 
             // Bookmarks are rebuilt only when outlines move with the pages.
-            DradeZa.DocTransRebuildEnum rebuild = DradeZa.DocTransRebuildEnum.Pages;
+            DradeZa.DocTransRebuildEnum rebuild = DradeZa.DocTransRebuildEnum.DocTransRebuildPages;
             if (pMoveOutlines)
             {
                 rebuild |= DradeZa.DocTransRebuildEnum.Bookmarks;
@@ -854,11 +854,11 @@ namespace Mirilix.Windows
                 // The caret goes at the end of the selection. When the start node orders after the
                 // cursor, the start node marks the end, and the phantom start flag decides which
                 // side of it the caret sits on.
-                if (order == PDFTextData.CharacterOrderEnum.Same)
+                if (order == PDFTextData.CharacterOrderEnum.Equal)
                 {
                     cursorIsAfterCharacter = true;
                 }
-                else if (order == PDFTextData.CharacterOrderEnum.After)
+                else if (order == PDFTextData.CharacterOrderEnum.Backward)
                 {
                     cursorNode = selectText.SelectionStartNode;
                     cursorIsAfterCharacter = phantomSelectionStart;
