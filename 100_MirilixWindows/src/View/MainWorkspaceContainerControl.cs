@@ -992,6 +992,8 @@ namespace Mirilix.Windows.View
 
         public bool IsUserResizing { get; private set; }
 
+        public bool IsSwitchingTabs => _workspaces.Any(workspace => workspace.IsSwitchingTabs);
+
         public bool UseNavBar
         {
             get { return _useNavBar; }
@@ -1725,6 +1727,11 @@ namespace Mirilix.Windows.View
             return null;
         }
 
+        public void GoToPagePosition(PagePosition pagePosition, bool following, bool activate, bool focus)
+        {
+            SetView(pagePosition, following, activate, focus);
+        }
+
         private void SetView(PagePosition pagePosition, bool following, bool activate, bool focus)
         {
             var documentContext = pagePosition.DocumentContext as DocumentContext;
@@ -1956,6 +1963,11 @@ namespace Mirilix.Windows.View
             }
 
             return count;
+        }
+
+        public void Close(Document document)
+        {
+            Close(ActiveWorkspaceControl, document, out _, out _);
         }
 
         public void Close(AWorkspaceTabHeaderControl tabHeader)

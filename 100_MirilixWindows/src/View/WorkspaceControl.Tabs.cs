@@ -73,6 +73,8 @@ namespace Mirilix.Windows.View
         /// </summary>
         public bool SkipDocumentFocus { get; set; }
 
+        public bool IsSwitchingTabs { get; private set; }
+
         /// <summary>
         /// A document added with this value is not activated by its tab (the caller activates it).
         /// </summary>
@@ -176,6 +178,8 @@ namespace Mirilix.Windows.View
                 var valueContext = (value as PDFTabHeaderControl)?.DocumentContext;
                 var isSwitchingContexts = activeContext != null || valueContext != null;
 
+                IsSwitchingTabs = true;
+
                 if (isSwitchingContexts)
                     Redline.Core.DoBeforeDocumentContextSwitch(activeContext, valueContext);
 
@@ -206,6 +210,8 @@ namespace Mirilix.Windows.View
                     Redline.Core.DoDocumentContextSwitch(valueContext);
                 else
                     Redline.Core.RefreshDisplay();
+
+                IsSwitchingTabs = false;
 
                 if (_activeTabHeader is PDFPackageTabHeaderControl packageTab)
                     Redline.Core.DoPackageDocumentSwitch(packageTab.Document.PackageDocument);

@@ -147,7 +147,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 // Escape clears the box and returns focus and the default interaction to the
                 // document.
-                Mirilix.Windows.View.DocumentTab.ADocumentTab tab = Revu.Application.ActiveViewManager.ActiveTab;
+                Mirilix.Windows.View.DocumentTab.AWorkspaceTabHeaderControl tab = Revu.Application.ActiveWorkspaceControl.ActiveTabHeader;
                 if (tab != null)
                     tab.DoFocus();
                 else

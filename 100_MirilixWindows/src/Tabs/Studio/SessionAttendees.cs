@@ -252,7 +252,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             // Local navigation while following stops following. Moves caused by tab switching,
             // scroll resets or the follow itself (m_bSwitchingViews) are ignored.
-            if (m_iFollowee >= 0 && !Revu.Application.DockContainer.DocumentViewManager.IsSwitchingTabs && !pResetScroll && !m_bSwitchingViews)
+            if (m_iFollowee >= 0 && !Revu.Application.MainWorkspaceContainerControl.IsSwitchingTabs && !pResetScroll && !m_bSwitchingViews)
             {
                 this.DoFollowing();
             }
@@ -260,7 +260,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         private void ViewOnDocumentContextSwitch(DocumentContext pContext)
         {
-            if (m_iFollowee >= 0 && !Revu.Application.DockContainer.DocumentViewManager.IsSwitchingTabs && !m_bSwitchingViews)
+            if (m_iFollowee >= 0 && !Revu.Application.MainWorkspaceContainerControl.IsSwitchingTabs && !m_bSwitchingViews)
             {
                 this.DoFollowing();
             }

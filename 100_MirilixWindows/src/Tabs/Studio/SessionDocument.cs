@@ -1001,7 +1001,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // is parsed as "<annotation id>|...". Text before the first '|' must be an
                         // integer, or int.Parse throws.
                         var documentPosition = new DocumentContext.PagePosition(documentContext, pPagePosition);
-                        Revu.Application.DockContainer.DocumentViewManager.GoToPagePosition(documentPosition, pFollowing, pActivate, false);
+                        Revu.Application.MainWorkspaceContainerControl.GoToPagePosition(documentPosition, pFollowing, pActivate, false);
                         if (!string.IsNullOrEmpty(p3DPosition))
                         {
                             Page activePage = documentContext.ActivePage;

@@ -223,7 +223,7 @@ namespace Mirilix.Windows.Tabs.Studio.Controllers
                 // A null docId never matches, so local documents are never closed here.
                 if (docId != null && file.ID == docId)
                 {
-                    Revu.Application.DockContainer.DocumentViewManager.Close(doc);
+                    Revu.Application.MainWorkspaceContainerControl.Close(doc);
                 }
             }
 

@@ -1182,7 +1182,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				return;
 			}
 			DocumentContext.PagePosition p = new DocumentContext.PagePosition(documentContext, pPagePosition);
-			Revu.Application.DockContainer.DocumentViewManager.GoToPagePosition(p, pFollowing, pActivate, false);
+			Revu.Application.MainWorkspaceContainerControl.GoToPagePosition(p, pFollowing, pActivate, false);
 			if (string.IsNullOrEmpty(p3DPosition))
 			{
 				return;

@@ -26,7 +26,6 @@ using MirilixCollaborationService.WebEntry.SessionService;
 using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Recents;
 using Mirilix.Framework.DMS;
 using Mirilix.Core.Utilities.IO;
@@ -41,6 +40,8 @@ using Mirilix.Framework.View;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using static Mirilix.Framework.Redline;
+
     /// <summary>
     /// Stores and displays a list of <see cref="IStudioSessionDocument"/> associated with a given session.
     /// </summary>
