@@ -15,6 +15,9 @@ using Mirilix.Studio.Client;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
   using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+  using SessionAttendees = Mirilix.Windows.Tabs.Studio.Views.SessionAttendees;
+  using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
+  using SessionHistory = Mirilix.Windows.Tabs.Studio.Views.SessionHistory;
   /// <summary>
   /// A live review session, giving access to its attendees, documents, history, permissions and
   /// transfers.

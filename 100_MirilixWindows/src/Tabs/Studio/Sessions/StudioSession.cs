@@ -28,6 +28,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using Redline = Mirilix.Framework.Redline;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+	using SessionAttendees = Mirilix.Windows.Tabs.Studio.Views.SessionAttendees;
+	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
+	using SessionHistory = Mirilix.Windows.Tabs.Studio.Views.SessionHistory;
 
 	public class StudioSession : IStudioSession
 	{

@@ -1489,7 +1489,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             using (var confirmDeleteDialog = new DialogQuestion()) {
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     string.Format(Resources.StrAreYouSureYouWantToDelete, targetFolder.Name),
-                    DialogQuestion.DialogQuestionEnum.YESNO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
@@ -1516,7 +1516,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 folders.Reverse();
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, folders.Count),
-                    DialogQuestion.DialogQuestionEnum.YESNO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
@@ -1535,7 +1535,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             using (var confirmDeleteDialog = new DialogQuestion()) {
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, targetItems.Count()),
-                    DialogQuestion.DialogQuestionEnum.YESNO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
@@ -1668,7 +1668,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             using (var confirmDeleteDialog = new DialogQuestion()) {
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     string.Format(Resources.StrAreYouSureYouWantToDelete, targetFile.Name),
-                    DialogQuestion.DialogQuestionEnum.YESNO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
 
                 if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
@@ -1748,7 +1748,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             using (var confirmDeleteDialog = new DialogQuestion()) {
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, targetFiles.Count()),
-                    DialogQuestion.DialogQuestionEnum.YESNO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
                 if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteFiles(targetFiles);

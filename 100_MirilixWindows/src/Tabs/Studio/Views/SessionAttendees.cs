@@ -24,6 +24,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
 	using Redline = Mirilix.Framework.Redline;
+	using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 	/// <summary>
 	/// Side panel section listing the attendees of one studio session; enumerating it yields
 	/// attendees in the order of the last sort done on refresh.
@@ -228,7 +229,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			{
 				string pText = string.Format(Resources.StrFollowRequestQuestion, studioSessionAttendee.Name);
 				DialogQuestion dialogQuestion = new DialogQuestion();
-				dialogQuestion.SetupQuestion(Resources.StrFollowUser, pText, DialogQuestion.DialogQuestionEnum.YesNo);
+				dialogQuestion.SetupQuestion(Resources.StrFollowUser, pText, DialogQuestion.DialogQuestionEnum.Yes_No);
 				// No question is asked result is ignored if that user is already followed; the
 				// dialog is still shown first only when the check passes, because &&
 				// short-circuits.
@@ -652,7 +653,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			DialogInvite dialogInvite = new DialogInvite();
 			if (dialogInvite.ShowControlAccess() && dialogInvite.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK && dialogInvite.EmailsSent)
 			{
-				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
 			}
 		}
 

@@ -41,6 +41,7 @@ using Mirilix.Framework.View;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using static Mirilix.Framework.Redline;
+    using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
     /// <summary>
     /// Stores and displays a list of <see cref="IStudioSessionDocument"/> associated with a given session.

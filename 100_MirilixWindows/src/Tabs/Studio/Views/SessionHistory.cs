@@ -29,6 +29,9 @@ using StudioNotificationDB = Mirilix.Windows.Tabs.Studio.Support.StudioNotificat
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
+    using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+
     /// <summary>
     /// Studio / Session history panel containing the notification panel and the chat record
     /// </summary>

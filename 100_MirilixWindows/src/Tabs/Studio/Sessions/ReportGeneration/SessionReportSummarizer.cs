@@ -21,6 +21,8 @@ using Mirilix.Windows;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 {
+    using PageSizeEnum = Mirilix.Studio.Client.PageSizeEnum;
+
     /// <summary>
     /// Lays out a session summary as new PDF pages appended after the pages already in the target
     /// document. Page geometry is in points, 72 to the inch, with 36 pt (half an inch) margins, and
