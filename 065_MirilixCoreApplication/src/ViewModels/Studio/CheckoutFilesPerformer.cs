@@ -326,6 +326,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                         // Checkout returns a new project file object, which replaces the old one
                         // in the node and in the repository.
                         args.FileNode.ProjectFile = await args.FileNode.ProjectFile.Checkout(isRogueEdit);
+                        args.WasRogueEdit = isRogueEdit;
                         var projectFile = ProjectViewModel.Project;
                         projectFile.FileRepository.AddOrUpdate(args.FileNode.ProjectFile);
 

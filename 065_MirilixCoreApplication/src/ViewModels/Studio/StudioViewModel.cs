@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -14,6 +16,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     {
         private readonly Dictionary<string, int> _projectTabsOpened = new Dictionary<string, int>();
         private StudioUser _studioUser;
+        private StudioProjectViewModel _projectViewModel;
 
         public StudioViewModel(IStudioDescriptor pDescriptor, IServerListManager pServerListManager, IStudioLogger pLogger)
             : base(pDescriptor.MainThreadInvoker)
@@ -81,6 +84,71 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         public ServerConfiguration ServerConfiguration => StudioUser?.ServerConfiguration;
+
+        /// <summary>
+        /// The projects joined in this sign-in, by project id: the view model of each.
+        /// </summary>
+        public Dictionary<string, StudioProjectViewModel> ActiveProjects { get; } = new Dictionary<string, StudioProjectViewModel>();
+
+        /// <summary>
+        /// The project joined last (the one shown); null when none is.
+        /// </summary>
+        public StudioProjectViewModel ProjectViewModel
+        {
+            get { return _projectViewModel; }
+            private set
+            {
+                if (_projectViewModel != value)
+                {
+                    _projectViewModel = value;
+                    NotifyPropertyChanged(nameof(ProjectViewModel));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Joins the project on the server and makes it the active project.
+        /// </summary>
+        public async Task JoinStudioProject(StudioProjectId pProjectId, StudioUser pUser)
+        {
+            IAuthenticatedStudioConnection connection = pUser.AuthenticatedConnection;
+            await connection.JoinProject(pProjectId);
+            StudioProjectInfo info = await connection.GetProjectInfo(pProjectId);
+            await JoinStudioProject(info, pUser);
+        }
+
+        /// <summary>
+        /// Makes the project the active one, creating its view model the first time.
+        /// </summary>
+        public Task JoinStudioProject(StudioProjectInfo pProjectInfo, StudioUser pUser)
+        {
+            StudioProjectViewModel projectViewModel;
+            if (!ActiveProjects.TryGetValue(pProjectInfo.Id.Value, out projectViewModel))
+            {
+                var project = new StudioProject(pUser.Info.Id, pProjectInfo, pUser.AuthenticatedConnection, StudioLogger,
+                    new StudioProjectItemFactory(), pUser.Behaviors);
+                projectViewModel = new StudioProjectViewModel(this, project);
+                ActiveProjects[pProjectInfo.Id.Value] = projectViewModel;
+            }
+            ProjectViewModel = projectViewModel;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Drops the project from the joined ones (its tab was closed); the server keeps the user in it.
+        /// </summary>
+        public Task LeaveProject(IStudioProject pProject)
+        {
+            if (pProject != null)
+            {
+                ActiveProjects.Remove(pProject.Info.Id.Value);
+                if (ProjectViewModel?.Project == pProject)
+                {
+                    ProjectViewModel = null;
+                }
+            }
+            return Task.CompletedTask;
+        }
 
         /// <summary>
         /// The number of tabs open on the project (its dashboard and its documents).
