@@ -610,6 +610,31 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             return true;
         }
 
+        /// <summary>
+        /// Downloads the project file's server copy to pPath, showing its name and the fraction transferred in the
+        /// progress dialog, which also cancels it. False when the download did not complete.
+        /// </summary>
+        public async Task<bool> DownloadFile(string pPath, IStudioProjectFile pProjectFile, StudioProgressViewModel pProgressViewModel, string fileLabel = null)
+        {
+            var cancelToken = pProgressViewModel?.CancellationTokenSource.Token ?? CancellationToken.None;
+            if (pProgressViewModel != null)
+            {
+                pProgressViewModel.Message(fileLabel ?? pProjectFile.Info.Name);
+                pProgressViewModel.Progress = 0f;
+            }
+
+            using (var stream = File.Create(pPath))
+            {
+                return await pProjectFile.Download(stream, cancelToken, S3Timeout, (_, e) =>
+                {
+                    if (pProgressViewModel != null)
+                    {
+                        pProgressViewModel.Progress = (float)e.Percent();
+                    }
+                });
+            }
+        }
+
         public async Task<IProjectFileNode> UploadNewDocument(AddProjectFilesArgs pNewFileArgs)
         {
             if (pNewFileArgs == null)

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -148,6 +150,51 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 }
             }
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Creates a session on the server for the signed-in user; it is not joined.
+        /// </summary>
+        public Task<StudioSessionInfo> CreateSession(Mirilix.Studio.API.Model.SessionCreateDto pSessionCreateDto)
+        {
+            return StudioUser.AuthenticatedConnection.CreateSession(pSessionCreateDto);
+        }
+
+        /// <summary>
+        /// The signed-in user's groups, or with a project id the project's groups; includeUnapprovedStudioGroups adds
+        /// the user's own groups that the project does not have yet.
+        /// </summary>
+        public async Task<List<StudioGroup>> GetGroups(string pProjectId = null, bool includeUnapprovedStudioGroups = false)
+        {
+            IAuthenticatedStudioConnection connection = StudioUser.AuthenticatedConnection;
+            if (string.IsNullOrEmpty(pProjectId))
+            {
+                return (await connection.GetGroups()).ToList();
+            }
+
+            var groups = (await connection.GetProjectGroups(new StudioProjectId(Endpoint, pProjectId))).ToList();
+            if (includeUnapprovedStudioGroups)
+            {
+                foreach (var group in await connection.GetGroups())
+                {
+                    if (groups.All(projectGroup => projectGroup.Name != group.Name))
+                    {
+                        groups.Add(group);
+                    }
+                }
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// One group with its members: the signed-in user's, or with a project id the project's.
+        /// </summary>
+        public Task<StudioGroup> GetGroup(string pGroupName, string pProjectId = null)
+        {
+            IAuthenticatedStudioConnection connection = StudioUser.AuthenticatedConnection;
+            return string.IsNullOrEmpty(pProjectId)
+                ? connection.GetGroup(pGroupName)
+                : connection.GetProjectGroup(new StudioProjectId(Endpoint, pProjectId), pGroupName);
         }
 
         /// <summary>
