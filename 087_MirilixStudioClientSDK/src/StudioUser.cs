@@ -102,6 +102,26 @@ namespace Mirilix.Studio.Client.SDK
             return AuthenticatedConnection.GetAlerts();
         }
 
+        public Task<bool> SessionExists(string id)
+        {
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("Sessions cannot be looked up offline");
+            }
+
+            return AuthenticatedConnection.SessionExists(id);
+        }
+
+        public Task<bool> ProjectExists(string id)
+        {
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("Projects cannot be looked up offline");
+            }
+
+            return AuthenticatedConnection.ProjectExists(id);
+        }
+
         internal void UpdateAlerts()
         {
             AlertsChanged?.Invoke(this, EventArgs.Empty);

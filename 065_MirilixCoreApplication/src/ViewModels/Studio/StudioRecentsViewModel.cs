@@ -746,7 +746,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 StudioViewModel.ProjectViewModel.LeaveProjectCommand.Execute(null);
             }
 
-            IAuthenticatedStudioConnection connection = StudioViewModel.StudioUser.authenticatedConnection;
+            IAuthenticatedStudioConnection connection = StudioViewModel.StudioUser.AuthenticatedConnection;
             await connection.DeleteProject(pInfo.Id);
             // The project is removed from whichever list holds it, and only that list's change is
             // notified; if neither holds it, no notification is sent.
@@ -763,8 +763,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private StudioProject GetProject(StudioProjectInfo pProjectInfo)
         {
             StudioUser user = StudioViewModel.StudioUser;
-            IAuthenticatedStudioConnection connection = user.authenticatedConnection;
-            return new StudioProject(user.Info.Id, pProjectInfo, connection, connection.logger, new StudioProjectItemFactory(), user.Behaviors);
+            IAuthenticatedStudioConnection connection = user.AuthenticatedConnection;
+            return new StudioProject(user.Info.Id, pProjectInfo, connection, user.Logger, new StudioProjectItemFactory(), user.Behaviors);
         }
 
         private async Task SetSessionSortTypeCommandExecute(object pObject)

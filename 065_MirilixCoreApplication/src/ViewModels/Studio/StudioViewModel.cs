@@ -127,7 +127,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             StudioProjectViewModel projectViewModel;
             if (!ActiveProjects.TryGetValue(pProjectInfo.Id.Value, out projectViewModel))
             {
-                var project = new StudioProject(pUser.Info.Id, pProjectInfo, pUser.AuthenticatedConnection, StudioLogger,
+                var project = new StudioProject(pUser.Info.Id, pProjectInfo, pUser.AuthenticatedConnection, pUser.Logger,
                     new StudioProjectItemFactory(), pUser.Behaviors);
                 projectViewModel = new StudioProjectViewModel(this, project);
                 ActiveProjects[pProjectInfo.Id.Value] = projectViewModel;
