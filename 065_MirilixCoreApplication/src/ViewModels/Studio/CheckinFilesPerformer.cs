@@ -354,7 +354,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             bool commentWasSet = false;
             string fileLocation = ProjectViewModel.GetRemoteFilePath(_fileArgsList[0].FileNode);
-            if (_fileArgsList[0].CheckInComment == null)
+            if (_fileArgsList[0].Comment == null)
             {
                 DialogService.PresentCheckinCommentDialog((text) =>
                 {
@@ -364,7 +364,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             else
             {
-                Comment = _fileArgsList[0].CheckInComment;
+                Comment = _fileArgsList[0].Comment;
                 commentWasSet = true;
             }
 

@@ -106,8 +106,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                             CoreLoc.Translated.StrCannotJoinProjectOrSessionOfflineErrorBody,
                                             CoreLoc.Regional.StrMirilixStudio,
                                             CoreLoc.Translated.StrCannotJoinProjectOrSessionOfflineErrorTitle,
-                                            AlertButtons.OKButton,
-                                            AlertIcons.ExclamationCircular);
+                                            AlertButtons.Ok,
+                                            AlertIcons.Warning);
 
                         return false;
                     }
