@@ -21,6 +21,8 @@ using Mirilix.Studio.Client.SDK;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
     public class AttendeeMultiInvitationViewModel : WindowViewModel
     {
         #region Constants
@@ -493,7 +495,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                                                                                 : CoreLoc.Translated.StrYouAndOwnerXAlreadyJoinedProject, hostEmail),
                                                                                      CoreLoc.Regional.StrMirilixStudio,
                                                                                      CoreLoc.Translated.StrEmailConfirmation,
-                                                                                     AlertButtons.OK,
+                                                                                     AlertButtons.Ok,
                                                                                      AlertIcons.None,
                                                                                      null,
                                                                                      YesNoDialogType.None,
@@ -506,7 +508,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                                                                                 : CoreLoc.Translated.StrOwnerXAlreadyJoinedProject, hostEmail),
                                                                                      CoreLoc.Regional.StrMirilixStudio,
                                                                                      CoreLoc.Translated.StrEmailConfirmation,
-                                                                                     AlertButtons.OK,
+                                                                                     AlertButtons.Ok,
                                                                                      AlertIcons.None,
                                                                                      null,
                                                                                      YesNoDialogType.None,
@@ -519,7 +521,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                                                                                 : CoreLoc.Translated.StrYouAlreadyJoinedProject,
                                                                                      CoreLoc.Regional.StrMirilixStudio,
                                                                                      CoreLoc.Translated.StrEmailConfirmation,
-                                                                                     AlertButtons.OK,
+                                                                                     AlertButtons.Ok,
                                                                                      AlertIcons.None,
                                                                                      null,
                                                                                      YesNoDialogType.None,
@@ -568,7 +570,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             else
             {
-                ActivePanel = _studioGroups.Count > 0 ? InvitePanel.AddFromGroups : InvitePanel.NoGroups;
+                ActivePanel = _studioGroups.Count > 0 ? InvitePanel.AddFromGroups : InvitePanel.EmptyGroups;
             }
         }
 
@@ -642,7 +644,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 // managed, the panel always switches, to NoGroups unless groups were loaded.
                 if (this.ActivePanel == InvitePanel.Loading || !CanManageAttendees)
                 {
-                    MainThreadInvoker.Invoke((Action)(() => { this.ActivePanel = _studioGroups?.Count > 0 ? InvitePanel.AddFromGroups : InvitePanel.NoGroups; }));
+                    MainThreadInvoker.Invoke((Action)(() => { this.ActivePanel = _studioGroups?.Count > 0 ? InvitePanel.AddFromGroups : InvitePanel.EmptyGroups; }));
                 }
             }
         }

@@ -14,6 +14,8 @@ using Mirilix.Core.Utilities.Studio.Log;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
+    using ViewModel = Mirilix.Revu.ViewModel.Core.ViewModel;
+
     /// <summary>
     /// Members load lazily on first expand or select-all. AreAllSelected is tri-state: false means
     /// none selected, true means all, and null means some.

@@ -112,7 +112,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
         /// </summary>
         BBDialogResult ShowMessageBox(string pMessage, string pTitle = null, string pMessageHeader = null,
             AlertButtons pButtons = AlertButtons.Ok, AlertIcons pIcon = AlertIcons.None,
-            string pCustomIcon = null, YesNoDialogType pDialogType = YesNoDialogType.None, BBDialogResult[] pResultsToSave = null);
+            string pCustomIcon = null, YesNoDialogType pDialogType = YesNoDialogType.None, params BBDialogResult[] pResultsToSave);
         /// <summary>
         /// pYesAction runs only on yes; pType keys the show-again checkbox, so two prompts sharing
         /// a type share that choice.
