@@ -136,26 +136,26 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 // The credential type starts as server-based and the requested mode below records
                 // the actual choice; the flags are checked in order, so ADFS wins over Google and
                 // Windows if several are set.
-                ServerConfig lConfig = new ServerConfig(ServerURL, ServerEmail, ServerPassword, "", StudioCredentialType.CredentialTypeServerBased, PreferencesEmail);
+                ServerConfig lConfig = new ServerConfig(ServerURL, ServerEmail, ServerPassword, "", StudioCredentialType.StudioCredentialsOnly, PreferencesEmail);
                 lConfig.ServerName = ServerName;
                 lConfig.ServerIcon = ServerIcon;
                 lConfig.IsCloudServer = IsCloudServer;
 
                 if (UseADFS)
                 {
-                    lConfig.RequestedAuthMode = StudioCredentialType.CredentialTypeADFS;
+                    lConfig.RequestedAuthMode = StudioCredentialType.Adfs;
                 }
                 else if (UseGoogleOpenID)
                 {
-                    lConfig.RequestedAuthMode = StudioCredentialType.CredentialTypeGoogleOpenID;
+                    lConfig.RequestedAuthMode = StudioCredentialType.GoogleOpenId;
                 }
                 else if (UseWindowsAuth)
                 {
-                    lConfig.RequestedAuthMode = StudioCredentialType.CredentialTypeWindows;
+                    lConfig.RequestedAuthMode = StudioCredentialType.ActiveDirectoryCredentialsOnly;
                 }
                 else
                 {
-                    lConfig.RequestedAuthMode = StudioCredentialType.CredentialTypeServerBased;
+                    lConfig.RequestedAuthMode = StudioCredentialType.StudioCredentialsOnly;
                 }
 
                 // The completion callback receives the config before any rename call is made, so
