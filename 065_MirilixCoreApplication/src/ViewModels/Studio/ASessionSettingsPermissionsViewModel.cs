@@ -305,7 +305,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                     var users = (StudioViewModel.ServerConfiguration.ProjectIncludePendingUsers
                         ? rum.RestrictedUsers
-                        : rum.RestrictedUsers.Where(a => a.JoinState != JoinState.Pending)).Select(pUser => new Group(pUser.Email, GroupTypeEnum.User, permissions.CreateNewUserPermission(pUser.Email))).ToList();
+                        : rum.RestrictedUsers.Where(a => a.JoinState != JoinState.NotJoined)).Select(pUser => new Group(pUser.Email, GroupTypeEnum.User, permissions.CreateNewUserPermission(pUser.Email))).ToList();
 
                     listOfAllGroups.AddRange(users);
                 }

@@ -10,6 +10,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
+using CommentDto = Mirilix.Studio.API.Model.CommentDto;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
