@@ -10,6 +10,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
+using CommentDto = Mirilix.Studio.API.Model.CommentDto;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -354,7 +355,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             bool commentWasSet = false;
             string fileLocation = ProjectViewModel.GetRemoteFilePath(_fileArgsList[0].FileNode);
-            if (_fileArgsList[0].CheckInComment == null)
+            if (_fileArgsList[0].Comment == null)
             {
                 DialogService.PresentCheckinCommentDialog((text) =>
                 {
@@ -364,7 +365,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             else
             {
-                Comment = _fileArgsList[0].CheckInComment;
+                Comment = _fileArgsList[0].Comment;
                 commentWasSet = true;
             }
 
