@@ -26,7 +26,7 @@ namespace Mirilix.Windows.Support
                         }
                     }
                 }
-                catch (Exception e) when (e is ManagementException || e is NotImplementedException || e is PlatformNotSupportedException || e is TypeInitializationException)
+                catch (Exception e) when (e is ManagementException || e is NotImplementedException || e is PlatformNotSupportedException || e is TypeInitializationException || e is System.Runtime.InteropServices.COMException || e is UnauthorizedAccessException)
                 {
                 }
                 return null;

@@ -4,8 +4,8 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 namespace Mirilix.Core.Application.ViewModels.Studio {
     /// <summary>
     /// One file of a check-out batch (StudioProjectViewModel.CheckoutFileCommand, CheckoutFilesPerformer): the file,
-    /// what runs after it is checked out, whether it is checked out without downloading it, the temporary file a
-    /// transition handler's download went to, and whether it was checked out over a rogue edit.
+    /// what runs after it is checked out, whether it is checked out without downloading it, the temporary file the
+    /// check-out downloads to when a file transition handler is set, and whether it was checked out over a rogue edit.
     /// </summary>
     public class CheckoutFileArgs {
         /// <param name="pPostAction">Runs once the file is checked out.</param>

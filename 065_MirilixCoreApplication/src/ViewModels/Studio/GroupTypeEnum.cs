@@ -1,9 +1,8 @@
 namespace Mirilix.Core.Application.ViewModels.Studio {
     /// <summary>
     /// The kind of an entry of the permissions list (Group.Type): Global is the everyone entry, Group a named group,
-    /// User one attendee; Default, Project and Session are the levels a project folder's setting is inherited from,
-    /// Contributor and ProjectAdmin the project roles whose permissions cascade (they also offer Default). Entries sort
-    /// by this order before their names.
+    /// User one attendee; Default rows take the Default forms of the permission enums; Contributor and ProjectAdmin
+    /// are the project roles (they also offer Default). Entries sort by this order before their names.
     /// </summary>
     public enum GroupTypeEnum {
         Global,

@@ -7,7 +7,7 @@ namespace Mirilix.Core.Utilities.Authenticators
     public abstract class AAuthenticator
     {
         /// <summary>
-        /// The client registration read at start; null fields fall back to the authenticator's own.
+        /// The client registration read from the registry (OpenIDClientId, OpenIDSecret); null where it is not set.
         /// </summary>
         public class Settings
         {

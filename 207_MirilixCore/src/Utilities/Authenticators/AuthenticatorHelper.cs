@@ -1,5 +1,5 @@
 using System;
-using System.Text;
+using Mirilix.Core.Entitlement.Jwt;
 using Newtonsoft.Json.Linq;
 
 namespace Mirilix.Core.Utilities.Authenticators
@@ -48,22 +48,21 @@ namespace Mirilix.Core.Utilities.Authenticators
 
         private static JObject ReadPayload(string token)
         {
-            var parts = token?.Split('.');
-            if (parts == null || parts.Length < 2)
+            if (string.IsNullOrEmpty(token))
             {
                 return null;
             }
 
-            var payload = parts[1].Replace('-', '+').Replace('_', '/');
-            payload = payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '=');
+            string body;
             try
             {
-                return JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(payload)));
+                JwtParseTools.SplitJwt(token, out _, out body, out _);
             }
-            catch (Exception e) when (e is FormatException || e is Newtonsoft.Json.JsonException)
+            catch (ArgumentException)
             {
                 return null;
             }
+            return JwtParseTools.TryDeserializeJwtSection<JObject>(body, out var payload) ? payload : null;
         }
     }
 }
