@@ -199,7 +199,7 @@ namespace Mirilix.Windows
             m_oDockContainer.SetRedline(pRevu);
             m_oMainWorkspaceContainerControl = new MainWorkspaceContainerControl(UtilitiesFactory.Worker.GetAnalytics(), pRevu, pRevu.InputManager, pRevu.DMSManager);
             m_oMainWorkspaceContainerControl.Dock = DockStyle.Fill;
-            m_oDockContainer.DocumentViewManager.Controls.Add(m_oMainWorkspaceContainerControl);
+            m_oDockContainer.DocumentViewManager = m_oMainWorkspaceContainerControl;
             ResumeLayout(false);
         }
 

@@ -31,7 +31,8 @@ namespace Mirilix.Redline.Dock
 		private DockRoot				mDockLeftRoot		= null; // dock position left
 		private DockRoot				mDockRightRoot		= null; // dock position right
 		private DockRoot				mDockBottomRoot		= null; // dock position bottom
-		private DocumentViewManager		mDocumentManager	= null;
+		private Panel					mDocumentManager	= null; // holds the workspace
+		private MainWorkspaceContainerControl	mWorkspace	= null;
 		private bool					mLoaded				= false;
 
 
@@ -72,7 +73,7 @@ namespace Mirilix.Redline.Dock
 			//
 			// document manager
 			//
-			mDocumentManager = new DocumentViewManager();
+			mDocumentManager = new Panel();
 			// Every resize of the document manager recomputes the slider limits of the dock roots,
 			// so they track the space it currently has.
 			mDocumentManager.Resize += new EventHandler(DockContainer_Load);
@@ -233,12 +234,12 @@ namespace Mirilix.Redline.Dock
 				XmlNode collapseNode = pXmlNode.SelectSingleNode("FlagsCollapsed");
 				// Without a FlagsCollapsed element the panel starts collapsed.
 				bool collapsed = (collapseNode != null) ? bool.Parse(collapseNode.FirstChild.Value) : true;
-				mDocumentManager.ActiveViewManager.SetPanelCollapsed(collapsed);
+				mWorkspace.ActiveWorkspaceControl.SetPanelCollapsed(collapsed);
 
 				XmlNode widthNode = pXmlNode.SelectSingleNode("FlagsWidth");
 				if (widthNode != null)
 				{
-					mDocumentManager.ActiveViewManager.SetLastUncollapsedWidth(int.Parse(widthNode.FirstChild.Value));
+					mWorkspace.ActiveWorkspaceControl.SetLastUncollapsedWidth(int.Parse(widthNode.FirstChild.Value));
 				}
 
 				// Before the main form has finished loading, sizing and showing are left out here.
@@ -458,8 +459,8 @@ namespace Mirilix.Redline.Dock
 			mDockRightRoot.SaveUserSettings(pXmlTextWriter);
 			mDockBottomRoot.SaveUserSettings(pXmlTextWriter);
 			pXmlTextWriter.WriteElementString("BottomState", ((int)mBottomState).ToString());
-			pXmlTextWriter.WriteElementString("FlagsCollapsed", mDocumentManager.ActiveViewManager.GetPanelCollapsed().ToString());
-			pXmlTextWriter.WriteElementString("FlagsWidth", mDocumentManager.ActiveViewManager.GetLastUncollapsedWidth().ToString());
+			pXmlTextWriter.WriteElementString("FlagsCollapsed", mWorkspace.ActiveWorkspaceControl.GetPanelCollapsed().ToString());
+			pXmlTextWriter.WriteElementString("FlagsWidth", mWorkspace.ActiveWorkspaceControl.GetLastUncollapsedWidth().ToString());
 			foreach (FormDockDialog form in mDocks)
 			{
 				form.SaveUserSettings(pXmlTextWriter);
@@ -642,11 +643,16 @@ namespace Mirilix.Redline.Dock
 		/// <summary>
 		/// ReadOnly property.
 		/// </summary>
-		public DocumentViewManager DocumentViewManager
+		public MainWorkspaceContainerControl DocumentViewManager
 		{
 			get
 			{
-				return mDocumentManager;
+				return mWorkspace;
+			}
+			set
+			{
+				mWorkspace = value;
+				mDocumentManager.Controls.Add(mWorkspace);
 			}
 		}
         
