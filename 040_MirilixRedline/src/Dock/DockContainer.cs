@@ -234,12 +234,12 @@ namespace Mirilix.Redline.Dock
 				XmlNode collapseNode = pXmlNode.SelectSingleNode("FlagsCollapsed");
 				// Without a FlagsCollapsed element the panel starts collapsed.
 				bool collapsed = (collapseNode != null) ? bool.Parse(collapseNode.FirstChild.Value) : true;
-				mWorkspace.ActiveWorkspaceControl.SetPanelCollapsed(collapsed);
+				mWorkspace.ActiveWorkspaceControl.DocumentView.FlagsCollapsed = collapsed;
 
 				XmlNode widthNode = pXmlNode.SelectSingleNode("FlagsWidth");
 				if (widthNode != null)
 				{
-					mWorkspace.ActiveWorkspaceControl.SetLastUncollapsedWidth(int.Parse(widthNode.FirstChild.Value));
+					mWorkspace.ActiveWorkspaceControl.DocumentView.FlagsWidth = int.Parse(widthNode.FirstChild.Value);
 				}
 
 				// Before the main form has finished loading, sizing and showing are left out here.
@@ -459,8 +459,8 @@ namespace Mirilix.Redline.Dock
 			mDockRightRoot.SaveUserSettings(pXmlTextWriter);
 			mDockBottomRoot.SaveUserSettings(pXmlTextWriter);
 			pXmlTextWriter.WriteElementString("BottomState", ((int)mBottomState).ToString());
-			pXmlTextWriter.WriteElementString("FlagsCollapsed", mWorkspace.ActiveWorkspaceControl.GetPanelCollapsed().ToString());
-			pXmlTextWriter.WriteElementString("FlagsWidth", mWorkspace.ActiveWorkspaceControl.GetLastUncollapsedWidth().ToString());
+			pXmlTextWriter.WriteElementString("FlagsCollapsed", mWorkspace.ActiveWorkspaceControl.DocumentView.FlagsCollapsed.ToString());
+			pXmlTextWriter.WriteElementString("FlagsWidth", mWorkspace.ActiveWorkspaceControl.DocumentView.FlagsWidth.ToString());
 			foreach (FormDockDialog form in mDocks)
 			{
 				form.SaveUserSettings(pXmlTextWriter);
