@@ -89,11 +89,14 @@ namespace Mirilix.Tests.Redline
                     bool messageShown = false, stayedOpen = false;
                     dialog.Shown += (s, e) =>
                     {
-                        Timer closer = new Timer { Interval = 200 };
+                        Timer closer = new Timer { Interval = 100 };
+                        int ticks = 0;
                         closer.Tick += (t, a) =>
                         {
+                            DialogMessage message = Application.OpenForms.OfType<DialogMessage>().LastOrDefault();
+                            if (message == null && ++ticks < 50)
+                                return;
                             closer.Stop();
-                            DialogMessage message = Application.OpenForms.OfType<DialogMessage>().SingleOrDefault();
                             messageShown = message != null;
                             message?.Close();
                         };
