@@ -23,7 +23,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         protected bool m_bLoading;
 
+        /// <summary>
+        /// Set while a control writes the markup without giving the focus back to the canvas.
+        /// </summary>
+        protected bool m_bPreventFocusStealing;
+
         private string m_sPanelCaption = string.Empty;
+
+        private string m_sTextBoxCache;
 
         public AnnotationPropertyPanel()
         {
@@ -97,6 +104,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 textBoxSubject.Text = oMarkup != null ? oMarkup.Subject : string.Empty;
                 textBoxAuthor.Text = oMarkup != null ? oMarkup.Title : string.Empty;
                 textBoxComments.Text = oAnnot.Contents ?? string.Empty;
+                checkBoxLock.Checked = oAnnot.Locked;
+                labelDate.Text = oAnnot.ModDate.ToShortDateString() + " " + oAnnot.ModDate.ToLongTimeString();
                 buttonColor.BackColor = Color.FromArgb(oAnnot.Color.ToArgb());
                 numericUpDownThickness.Value = Clamp(numericUpDownThickness, (decimal)oAnnot.BorderWidth);
                 textBoxWidth.Text = oAnnot.Rect.Width.ToString("0.##");
@@ -111,9 +120,28 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         }
 
         /// <summary>
-        /// Writes the panel to every selected markup in one undoable step of its document.
+        /// Writes the panel to every selected markup in one undoable step of its document, then
+        /// gives the focus back to the document canvas.
         /// </summary>
-        protected virtual void UpdateAnnotation()
+        public virtual void UpdateAnnotation()
+        {
+            UpdateAnnotation(true);
+        }
+
+        /// <summary>
+        /// Writes the panel like UpdateAnnotation but leaves the focus where it is.
+        /// </summary>
+        public void UpdateAnnotationNoFocus()
+        {
+            UpdateAnnotation(false);
+        }
+
+        /// <summary>
+        /// Writes the panel to every selected markup in one undoable step of its document; with
+        /// pFocusCanvas the focus then goes back to the document canvas, unless focus stealing is
+        /// prevented.
+        /// </summary>
+        protected void UpdateAnnotation(bool pFocusCanvas)
         {
             if (m_bLoading)
                 return;
@@ -132,6 +160,19 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 }
                 Redline.Core.DoViewRefresh(oDoc);
             }
+
+            if (pFocusCanvas && !m_bPreventFocusStealing)
+                FocusDocumentCanvas();
+        }
+
+        /// <summary>
+        /// Gives the keyboard focus to the canvas of the active document view.
+        /// </summary>
+        public void FocusDocumentCanvas()
+        {
+            var canvas = Redline.Core.ActiveDocumentCanvas;
+            if (canvas != null)
+                canvas.Focus();
         }
 
         /// <summary>
@@ -147,6 +188,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 oMarkup.Rotation = (float)numericUpDownRotation.Value;
             }
             pAnn.Contents = textBoxComments.Text;
+            pAnn.Locked = checkBoxLock.Checked;
             pAnn.Color = new BBColor(buttonColor.BackColor);
             pAnn.BorderWidth = (float)numericUpDownThickness.Value;
         }
@@ -159,6 +201,61 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void Property_Changed(object sender, EventArgs e)
         {
             UpdateAnnotation();
+        }
+
+        protected virtual void checkBoxLock_CheckedChanged(object sender, EventArgs e)
+        {
+            UpdateAnnotation();
+        }
+
+        protected virtual void numericUpDownRotation_ValueChanged(object sender, EventArgs e)
+        {
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// Keeps the text a text box holds when it gets the focus, so that leaving it writes the
+        /// markup only when the text changed, and Escape can put the text back.
+        /// </summary>
+        protected void textBoxCache_Enter(object sender, EventArgs e)
+        {
+            TextBox oTextBox = sender as TextBox;
+            if (oTextBox != null)
+                m_sTextBoxCache = oTextBox.Text;
+        }
+
+        protected void textBoxCache_Leave(object sender, EventArgs e)
+        {
+            TextBox oTextBox = sender as TextBox;
+            if (oTextBox == null || oTextBox.Text == m_sTextBoxCache)
+                return;
+            m_sTextBoxCache = oTextBox.Text;
+            UpdateAnnotation(false);
+        }
+
+        /// <summary>
+        /// Enter writes the text of a single-line text box at once; Escape puts back the text it
+        /// held when it got the focus.
+        /// </summary>
+        protected void textBoxCache_KeyDown(object sender, KeyEventArgs e)
+        {
+            TextBox oTextBox = sender as TextBox;
+            if (oTextBox == null)
+                return;
+            if (e.KeyCode == Keys.Enter && !oTextBox.Multiline)
+            {
+                e.SuppressKeyPress = true;
+                if (oTextBox.Text != m_sTextBoxCache)
+                {
+                    m_sTextBoxCache = oTextBox.Text;
+                    UpdateAnnotation();
+                }
+            }
+            else if (e.KeyCode == Keys.Escape)
+            {
+                e.SuppressKeyPress = true;
+                oTextBox.Text = m_sTextBoxCache ?? string.Empty;
+            }
         }
 
         private void buttonColor_Click(object sender, EventArgs e)
@@ -242,6 +339,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.textBoxAuthor = new System.Windows.Forms.TextBox();
             this.labelComments = new System.Windows.Forms.Label();
             this.textBoxComments = new System.Windows.Forms.TextBox();
+            this.bbTableLayout_General = new System.Windows.Forms.TableLayoutPanel();
+            this.checkBoxLock = new System.Windows.Forms.CheckBox();
+            this.labelModified = new System.Windows.Forms.Label();
+            this.labelDate = new System.Windows.Forms.Label();
             this.panelGeneralLower = new System.Windows.Forms.Panel();
             this.buttonAddToMyTools = new System.Windows.Forms.Button();
             this.buttonSetAsDefault = new System.Windows.Forms.Button();
@@ -269,6 +370,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownRotation)).BeginInit();
             this.panelMain.SuspendLayout();
             this.collapsePanelGeneral.SuspendLayout();
+            this.bbTableLayout_General.SuspendLayout();
             this.panelGeneralLower.SuspendLayout();
             this.collapsePanelAppearance.SuspendLayout();
             this.collapsePanelOptions.SuspendLayout();
@@ -320,6 +422,43 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.textBoxComments.Name = "textBoxComments";
             this.textBoxComments.Leave += new System.EventHandler(this.Property_Changed);
             // 
+            // checkBoxLock
+            // 
+            this.checkBoxLock.AutoSize = true;
+            this.checkBoxLock.Name = "checkBoxLock";
+            this.checkBoxLock.Text = "Lock";
+            this.checkBoxLock.CheckedChanged += new System.EventHandler(this.checkBoxLock_CheckedChanged);
+            // 
+            // labelModified
+            // 
+            this.labelModified.Size = new System.Drawing.Size(70, 20);
+            this.labelModified.Name = "labelModified";
+            this.labelModified.Text = "Modified:";
+            // 
+            // labelDate
+            // 
+            this.labelDate.AutoSize = true;
+            this.labelDate.Name = "labelDate";
+            // 
+            // bbTableLayout_General
+            // 
+            this.bbTableLayout_General.AutoSize = true;
+            this.bbTableLayout_General.ColumnCount = 2;
+            this.bbTableLayout_General.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 74F));
+            this.bbTableLayout_General.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.bbTableLayout_General.Controls.Add(this.labelSubject, 0, 0);
+            this.bbTableLayout_General.Controls.Add(this.textBoxSubject, 1, 0);
+            this.bbTableLayout_General.Controls.Add(this.labelAuthor, 0, 1);
+            this.bbTableLayout_General.Controls.Add(this.textBoxAuthor, 1, 1);
+            this.bbTableLayout_General.Controls.Add(this.labelComments, 0, 2);
+            this.bbTableLayout_General.Controls.Add(this.textBoxComments, 1, 2);
+            this.bbTableLayout_General.Controls.Add(this.checkBoxLock, 1, 3);
+            this.bbTableLayout_General.Controls.Add(this.labelModified, 0, 4);
+            this.bbTableLayout_General.Controls.Add(this.labelDate, 1, 4);
+            this.bbTableLayout_General.Dock = System.Windows.Forms.DockStyle.Top;
+            this.bbTableLayout_General.RowCount = 5;
+            this.bbTableLayout_General.Name = "bbTableLayout_General";
+            // 
             // buttonAddToMyTools
             // 
             this.buttonAddToMyTools.Location = new System.Drawing.Point(6, 3);
@@ -344,15 +483,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // 
             // collapsePanelGeneral
             // 
-            this.collapsePanelGeneral.Controls.Add(this.labelSubject);
-            this.collapsePanelGeneral.Controls.Add(this.textBoxSubject);
-            this.collapsePanelGeneral.Controls.Add(this.labelAuthor);
-            this.collapsePanelGeneral.Controls.Add(this.textBoxAuthor);
-            this.collapsePanelGeneral.Controls.Add(this.labelComments);
-            this.collapsePanelGeneral.Controls.Add(this.textBoxComments);
+            this.collapsePanelGeneral.Controls.Add(this.bbTableLayout_General);
             this.collapsePanelGeneral.Controls.Add(this.panelGeneralLower);
             this.collapsePanelGeneral.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelGeneral.Size = new System.Drawing.Size(236, 134);
+            this.collapsePanelGeneral.Size = new System.Drawing.Size(236, 190);
             this.collapsePanelGeneral.Name = "collapsePanelGeneral";
             this.collapsePanelGeneral.Text = "General";
             // 
@@ -469,7 +603,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.numericUpDownRotation.Maximum = new decimal(new int[] { 360, 0, 0, 0 });
             this.numericUpDownRotation.Size = new System.Drawing.Size(60, 20);
             this.numericUpDownRotation.Name = "numericUpDownRotation";
-            this.numericUpDownRotation.ValueChanged += new System.EventHandler(this.Property_Changed);
+            this.numericUpDownRotation.ValueChanged += new System.EventHandler(this.numericUpDownRotation_ValueChanged);
             // 
             // labelWidth
             // 
@@ -531,6 +665,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownOpacity)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownRotation)).EndInit();
             this.panelGeneralLower.ResumeLayout(false);
+            this.bbTableLayout_General.ResumeLayout(false);
+            this.bbTableLayout_General.PerformLayout();
             this.collapsePanelGeneral.ResumeLayout(false);
             this.collapsePanelGeneral.PerformLayout();
             this.collapsePanelAppearance.ResumeLayout(false);
@@ -551,6 +687,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected TextBox textBoxAuthor;
         protected Label labelComments;
         protected TextBox textBoxComments;
+        protected TableLayoutPanel bbTableLayout_General;
+        protected CheckBox checkBoxLock;
+        protected Label labelModified;
+        protected Label labelDate;
         protected Panel panelGeneralLower;
         protected Button buttonAddToMyTools;
         protected Button buttonSetAsDefault;

@@ -1,29 +1,25 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Common.CrossPlatformAttributes;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Text;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Annotations.Appearance;
 using DradeZa.Forms;
-using DradeZa.Tokens;
-using DradeZa.DocumentLoadReporting;
 using DradeZa.Actions;
 using Mirilix.Types.Core.Enums;
 
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WinForms;
-using Mirilix.Windows.UI.WinForms.Helpers;
 using Mirilix.Windows.View;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Script.Actions.JavaScriptObjects;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// This class exposes properties and actions available for Annotation Widgets
     /// </summary>

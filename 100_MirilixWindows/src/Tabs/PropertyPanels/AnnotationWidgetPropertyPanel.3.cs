@@ -4,27 +4,22 @@ using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using Mirilix.RevuCore.ReportGenerator.Parsers;
-using Mirilix.RevuCore.Services;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.HotSpots;
-using Mirilix.Windows.Interaction;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.UI.Dialogs;
 using Mirilix.Windows.UI.WinForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using DradeZa.Annotations.Interfaces;
-using DradeZa.Annotations.MarkupType;
-using DradeZa.Annotations.Types;
 using Mirilix.Windows.Tabs.PropertyPanels;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+    using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
     public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
     {
         /// <summary>

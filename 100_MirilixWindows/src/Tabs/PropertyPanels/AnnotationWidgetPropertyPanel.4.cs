@@ -17,6 +17,7 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     /// <summary>
     /// Provides a user interface allowing for the modification of an AnnotationWidget.
     /// </summary>

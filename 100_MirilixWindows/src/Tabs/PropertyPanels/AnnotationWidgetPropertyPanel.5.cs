@@ -20,6 +20,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
     {
         private void checkBoxTextFieldCheckSpelling_CheckedChanged(object sender, EventArgs e)

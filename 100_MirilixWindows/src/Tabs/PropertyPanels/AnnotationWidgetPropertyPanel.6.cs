@@ -1,5 +1,6 @@
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     using System;
     using System.Collections.Generic;
 
@@ -18,7 +19,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     using Redline.Core.UI.ResourceProvider;
 
     /// <summary>Represents the property panel corresponding to annotation widgets.</summary>
-    public partial class AnnotationWidgetPropertyPanel : PropertyPanels.AnnotationPropertyPanel
+    public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
     {
         /// <summary>Removes a field from calculation field list and updates the calculation order of the fields.</summary>
         /// <param name="formField">The calculation field being removed from a document.</param>

@@ -5,6 +5,7 @@ using DradeZa.Actions;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
 	{
         private void panelMain_Resize(object sender, EventArgs args)

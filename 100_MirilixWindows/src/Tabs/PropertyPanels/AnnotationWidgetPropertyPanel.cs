@@ -5,42 +5,30 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Annotations.Taps;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
-using Mirilix.Core.PDF.AuthoredComments;
-using Mirilix.Core.PDF.Functions;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Forms;
-using Mirilix.Domain.Annotations;
-using Mirilix.Domain.Annotations.Widget;
-using Mirilix.Domain.Core.System;
 using Mirilix.Types.Core;
-using Mirilix.Windows.Tabs.Utilities;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Localization;
-using Mirilix.Windows.UI.Support;
 using Mirilix.Core.Entitlement;
-using Mirilix.Domain.DesignReview.AnnotationSync.DTO;
-using Mirilix.Windows.Tabs.Utilities.Comment;
-using Mirilix.Windows.Widgets;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Core.Annotations.AuthoredComments;
-using Mirilix.Windows.UIModel.Annotations.AnnotationPropertyPanelEventHandler;
-using Mirilix.Windows.UIModel.Annotations.AnnotationPropertyPanelDataProvider;
 using Mirilix.Core.Framework;
-using Mirilix.Windows.UIModel.Properties;
 using Mirilix.Core.XFA;
-using Mirilix.Core.Application.Rendering.Cache;
 using Mirilix.Core.Application;
-using Mirilix.Domain.Forms;
-using Mirilix.Core.Associations;
+using DradeZa;
+using DradeZa.Actions;
+using DradeZa.Annotations;
+using Mirilix.Framework.View.Input;
+using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+    using Redline = Mirilix.Framework.Redline;
     public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
     {
         /// <summary>
@@ -689,5 +677,129 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// -1 is the value ComboBox.SelectedIndex uses for no selection.
         /// </summary>
         int m_iPreviousIndexFieldCalculate = -1;
+
+        private readonly IShowMessage _messageManager;
+        private InputManager _inputManager => Redline.Core.InputManager;
+
+        /// <summary>
+        /// The action the tree selects again after it is rebuilt.
+        /// </summary>
+        private AAction callbackAction;
+
+        /// <summary>
+        /// The push button's icons, kept while the label-only layout clears them so another layout
+        /// can put them back.
+        /// </summary>
+        private FormObject m_oIconNormal;
+        private FormObject m_oIconDown;
+        private FormObject m_oIconRollover;
+
+        /// <summary>
+        /// The trigger chosen in the trigger list (0 mouse up to 5 blur, the IDs of the action
+        /// tree).
+        /// </summary>
+        protected int TriggerIndex
+        {
+            get { return comboBoxTrigger.SelectedIndex; }
+            set { comboBoxTrigger.SelectedIndex = value; }
+        }
+
+        /// <summary>
+        /// Fills the font list with the fonts the markup properties offer and the size list with
+        /// its automatic entry; other sizes are typed in.
+        /// </summary>
+        private void SetupFontComboBox()
+        {
+            comboBoxFont.Items.Clear();
+            comboBoxFont.MaxDropDownItems = 16;
+            comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
+            comboBoxFont.DrawItem += comboBoxFont_DrawItem;
+
+            foreach (FontFamilyItem fontFamilyItem in Revu.Application.AnnotationPropertyManager.FontDisplayList)
+            {
+                comboBoxFont.Items.Add(fontFamilyItem);
+            }
+
+            comboBoxFontSize.Items.Clear();
+            comboBoxFontSize.Items.Add(Core.Localization.CoreLoc.Translated.StrAuto);
+        }
+
+        private void comboBoxFont_DrawItem(object sender, DrawItemEventArgs e)
+        {
+            if (e.Index > -1)
+            {
+                FontFamilyItem item = comboBoxFont.Items[e.Index] as FontFamilyItem;
+                if (item != null)
+                {
+                    item.DrawItem(e);
+                }
+            }
+            else
+            {
+                Brush brush = (e.State & DrawItemState.Disabled) == DrawItemState.Disabled ? SystemBrushes.Control : SystemBrushes.Window;
+                e.Graphics.FillRectangle(brush, e.Bounds);
+            }
+        }
+
+        private void OnTextColorSelection(Color pColor)
+        {
+            AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;
+            if (this.m_bLoading || wgt == null)
+            {
+                return;
+            }
+
+            wgt.SetTextColor(new BBColor(pColor), true);
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// A new field name is first carried into the calculation scripts that name the field, then
+        /// written like the other cached text boxes.
+        /// </summary>
+        private void textBoxName_Leave(object sender, EventArgs e)
+        {
+            AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;
+            if (!this.m_bLoading && wgt != null && wgt.FormField != null && wgt.FormField.NameFull != textBoxName.Text)
+            {
+                RenameFieldInScripts(wgt.FormField, textBoxName.Text);
+            }
+
+            textBoxCache_Leave(sender, e);
+        }
+
+        private void EnableButtonIconControls(bool pEnable)
+        {
+            labelIcon.Enabled = pEnable;
+            buttonSelectIcon.Enabled = pEnable;
+            buttonClearIcon.Enabled = pEnable;
+            labelWhenToScale.Enabled = pEnable;
+            comboBoxWhenToScale.Enabled = pEnable;
+            labelScale.Enabled = pEnable;
+            comboBoxScale.Enabled = pEnable;
+            checkBoxDisregardBorders.Enabled = pEnable;
+        }
+
+        private void EnableButtonLabelControls(bool pEnable)
+        {
+            labelButton.Enabled = pEnable;
+            textBoxLabelButton.Enabled = pEnable;
+        }
+
+        /// <summary>
+        /// Writes the layout chosen in comboBoxLayout to the push button; the list holds the
+        /// layouts in the order of PushbuttonLayoutModeEnu.
+        /// </summary>
+        private void UpdateButtonWidget()
+        {
+            AnnotationWidget widget = ActiveAnnotation as AnnotationWidget;
+            if (this.m_bLoading || widget == null || comboBoxLayout.SelectedIndex < 0)
+            {
+                return;
+            }
+
+            widget.PushbuttonLayoutMode = (AnnotationWidget.PushbuttonLayoutModeEnu)comboBoxLayout.SelectedIndex;
+            UpdateAnnotation();
+        }
     }
 }
