@@ -1620,7 +1620,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelTextFieldOptions.Controls.Add(this.bbTableLayout3);
             this.collapsePanelTextFieldOptions.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelTextFieldOptions.Size = new System.Drawing.Size(236, 284);
+            this.collapsePanelTextFieldOptions.Size = new System.Drawing.Size(236, 310);
             this.collapsePanelTextFieldOptions.Name = "collapsePanelTextFieldOptions";
             this.collapsePanelTextFieldOptions.Text = "Options";
             // 
@@ -1628,7 +1628,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelOptionsButton.Controls.Add(this.bbTableLayout4);
             this.collapsePanelOptionsButton.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelOptionsButton.Size = new System.Drawing.Size(236, 258);
+            this.collapsePanelOptionsButton.Size = new System.Drawing.Size(236, 282);
             this.collapsePanelOptionsButton.Name = "collapsePanelOptionsButton";
             this.collapsePanelOptionsButton.Text = "Options";
             // 
@@ -1636,7 +1636,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelRadioButton.Controls.Add(this.bbTableLayout6);
             this.collapsePanelRadioButton.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelRadioButton.Size = new System.Drawing.Size(236, 128);
+            this.collapsePanelRadioButton.Size = new System.Drawing.Size(236, 142);
             this.collapsePanelRadioButton.Name = "collapsePanelRadioButton";
             this.collapsePanelRadioButton.Text = "Options";
             // 
@@ -1644,7 +1644,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelCheckBox.Controls.Add(this.bbTableLayout7);
             this.collapsePanelCheckBox.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelCheckBox.Size = new System.Drawing.Size(236, 102);
+            this.collapsePanelCheckBox.Size = new System.Drawing.Size(236, 114);
             this.collapsePanelCheckBox.Name = "collapsePanelCheckBox";
             this.collapsePanelCheckBox.Text = "Options";
             // 
@@ -1652,7 +1652,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelComboBox.Controls.Add(this.bbTableLayout5);
             this.collapsePanelComboBox.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelComboBox.Size = new System.Drawing.Size(236, 532);
+            this.collapsePanelComboBox.Size = new System.Drawing.Size(236, 330);
             this.collapsePanelComboBox.Name = "collapsePanelComboBox";
             this.collapsePanelComboBox.Text = "Options";
             // 
@@ -1660,7 +1660,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelListBox.Controls.Add(this.bbTableLayout8);
             this.collapsePanelListBox.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelListBox.Size = new System.Drawing.Size(236, 532);
+            this.collapsePanelListBox.Size = new System.Drawing.Size(236, 330);
             this.collapsePanelListBox.Name = "collapsePanelListBox";
             this.collapsePanelListBox.Text = "Options";
             // 
@@ -1668,7 +1668,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelSelectionChange.Controls.Add(this.bbTableLayout9);
             this.collapsePanelSelectionChange.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelSelectionChange.Size = new System.Drawing.Size(236, 428);
+            this.collapsePanelSelectionChange.Size = new System.Drawing.Size(236, 142);
             this.collapsePanelSelectionChange.Name = "collapsePanelSelectionChange";
             this.collapsePanelSelectionChange.Text = "Selection Change";
             // 
@@ -1676,7 +1676,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelFormat.Controls.Add(this.bbTableLayout10);
             this.collapsePanelFormat.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelFormat.Size = new System.Drawing.Size(236, 532);
+            this.collapsePanelFormat.Size = new System.Drawing.Size(236, 236);
             this.collapsePanelFormat.Name = "collapsePanelFormat";
             this.collapsePanelFormat.Text = "Format";
             // 
@@ -1684,7 +1684,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelValidation.Controls.Add(this.bbTableLayout11);
             this.collapsePanelValidation.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelValidation.Size = new System.Drawing.Size(236, 480);
+            this.collapsePanelValidation.Size = new System.Drawing.Size(236, 198);
             this.collapsePanelValidation.Name = "collapsePanelValidation";
             this.collapsePanelValidation.Text = "Validation";
             // 
@@ -1692,7 +1692,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.collapsePanelCalculate.Controls.Add(this.bbTableLayout12);
             this.collapsePanelCalculate.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelCalculate.Size = new System.Drawing.Size(236, 428);
+            this.collapsePanelCalculate.Size = new System.Drawing.Size(236, 208);
             this.collapsePanelCalculate.Name = "collapsePanelCalculate";
             this.collapsePanelCalculate.Text = "Calculate";
             // 

@@ -21,6 +21,7 @@ using Mirilix.Core.Application;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
+using DradeZa.Forms;
 using Mirilix.Framework.View.Input;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 
@@ -784,6 +785,70 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             labelButton.Enabled = pEnable;
             textBoxLabelButton.Enabled = pEnable;
+        }
+
+        /// <summary>
+        /// Fills the shared sections, then shows only the sections of the selected widget's field
+        /// type and fills them from the field. Format, validation and calculation belong to text
+        /// and combo box fields, the selection change to list boxes.
+        /// </summary>
+        public override void RefreshDisplay()
+        {
+            base.RefreshDisplay();
+
+            AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;
+            AcroFormField formField = wgt == null ? null : wgt.FormField;
+
+            bool bText = formField is AcroFormFieldText;
+            bool bButton = formField is AcroFormFieldButtonPushbutton;
+            bool bRadio = formField is AcroFormFieldButtonCheckBox radio && radio.Radio;
+            bool bCheckBox = formField is AcroFormFieldButtonCheckBox checkBox && !checkBox.Radio;
+            bool bComboBox = formField is AcroFormFieldChoiceComboBox;
+            bool bListBox = formField is AcroFormFieldChoiceListBox;
+
+            collapsePanelTextFieldOptions.Visible = bText;
+            collapsePanelOptionsButton.Visible = bButton;
+            collapsePanelRadioButton.Visible = bRadio;
+            collapsePanelCheckBox.Visible = bCheckBox;
+            collapsePanelComboBox.Visible = bComboBox;
+            collapsePanelListBox.Visible = bListBox;
+            collapsePanelSelectionChange.Visible = bListBox;
+            collapsePanelFormat.Visible = bText || bComboBox;
+            collapsePanelValidation.Visible = bText || bComboBox;
+            collapsePanelCalculate.Visible = bText || bComboBox;
+            collapsePanelWidgetActions.Visible = formField != null;
+
+            if (formField == null)
+            {
+                return;
+            }
+
+            bool bWasLoading = m_bLoading;
+            m_bLoading = true;
+            try
+            {
+                textBoxName.Text = formField.NameFull;
+                textBoxTooltip.Text = formField.NameAlternate;
+                checkBoxReadonly.Checked = formField.ReadOnly;
+                checkBoxRequired.Checked = formField.Required;
+
+                RefreshTextFieldOptions();
+                RefreshRadioButtonOptions();
+                RefreshCheckBoxOptions();
+                InitializeListBoxFieldOptionsTab();
+                InitializeListBoxFieldSelectionChangedTab();
+                InitializeActionTab();
+
+                if (bText || bComboBox)
+                {
+                    InitializeFieldFormatTab();
+                    InitializeFieldCalculateTab();
+                }
+            }
+            finally
+            {
+                m_bLoading = bWasLoading;
+            }
         }
 
         /// <summary>
