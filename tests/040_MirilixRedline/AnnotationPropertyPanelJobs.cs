@@ -97,6 +97,28 @@ namespace Mirilix.Tests.Redline
         }
 
         /// <summary>
+        /// The lock box of the general section shows whether the selected markup is locked;
+        /// ticking it locks the markup.
+        /// </summary>
+        [Fact]
+        public void TheLockBoxShowsAndSetsTheMarkupsLock()
+        {
+            Page page = LoadPage();
+            AnnotationStrikeOut strike = page.Annotations.OfType<AnnotationStrikeOut>().Single();
+
+            using (AnnotationStrikeOutPropertyPanel panel = Show<AnnotationStrikeOutPropertyPanel>(strike))
+            {
+                CheckBox lockBox = Find<CheckBox>(panel, "checkBoxLock");
+                Assert.False(lockBox.Checked);
+
+                lockBox.Checked = true;
+
+                Assert.True(strike.Locked);
+                Assert.Equal("Cross-Out", strike.Subject);
+            }
+        }
+
+        /// <summary>
         /// The caret panel shows an inserted-text mark's opacity as a percentage and writes a
         /// changed line width back; with nothing selected its controls are disabled.
         /// </summary>
