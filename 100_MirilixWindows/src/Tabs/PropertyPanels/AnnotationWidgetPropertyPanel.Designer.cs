@@ -2,7 +2,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 {
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
-    public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
+    public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel, UserControls.IAnnotationPropertyPanel
     {
         #region Windows Designer Code
 
@@ -1121,6 +1121,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.annotationColorButton1.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.annotationColorButton1.Name = "annotationColorButton1";
+            this.annotationColorButton1.PropertyPanel = this;
             // 
             // bbLabelFillColor
             // 
@@ -1132,6 +1133,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.annotationFillColorButton1.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.annotationFillColorButton1.Name = "annotationFillColorButton1";
+            this.annotationFillColorButton1.PropertyPanel = this;
             // 
             // bbLabelLineWidth
             // 
@@ -1143,6 +1145,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // 
             this.annotationBorderThicknessNumericUpDown1.Anchor = System.Windows.Forms.AnchorStyles.Left;
             this.annotationBorderThicknessNumericUpDown1.Name = "annotationBorderThicknessNumericUpDown1";
+            this.annotationBorderThicknessNumericUpDown1.PropertyPanel = this;
             // 
             // comboBoxWidgetStyle
             // 

@@ -799,6 +799,22 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;
             AcroFormField formField = wgt == null ? null : wgt.FormField;
 
+            if (wgt != null)
+            {
+                bool bWasLoadingColors = m_bLoading;
+                m_bLoading = true;
+                try
+                {
+                    annotationColorButton1.RefreshDisplay();
+                    annotationFillColorButton1.RefreshDisplay();
+                    annotationBorderThicknessNumericUpDown1.RefreshDisplay(wgt.BorderWidth);
+                }
+                finally
+                {
+                    m_bLoading = bWasLoadingColors;
+                }
+            }
+
             bool bText = formField is AcroFormFieldText;
             bool bButton = formField is AcroFormFieldButtonPushbutton;
             bool bRadio = formField is AcroFormFieldButtonCheckBox radio && radio.Radio;
@@ -850,6 +866,29 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 m_bLoading = bWasLoading;
             }
         }
+
+        /// <summary>
+        /// Writes the shared sections, then the border and fill colours and the line width of this
+        /// panel's own controls, and the tooltip of the widget's field.
+        /// </summary>
+        protected override void UpdateAnnotationData(Annotation pAnn)
+        {
+            base.UpdateAnnotationData(pAnn);
+
+            annotationColorButton1.UpdateAnnotationData(pAnn);
+            annotationFillColorButton1.UpdateAnnotationData(pAnn);
+            annotationBorderThicknessNumericUpDown1.UpdateAnnotationData(pAnn);
+
+            AnnotationWidget wgt = pAnn as AnnotationWidget;
+            if (wgt != null && wgt.FormField != null)
+            {
+                wgt.FormField.NameAlternate = textBoxTooltip.Text;
+            }
+        }
+
+        public bool IsLoading => m_bLoading;
+
+        public bool PreventFocusStealing => m_bPreventFocusStealing;
 
         /// <summary>
         /// Writes the layout chosen in comboBoxLayout to the push button; the list holds the
