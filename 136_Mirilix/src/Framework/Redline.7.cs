@@ -306,6 +306,14 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Refreshes the views of one document: the flags' refresh is DoViewRefresh's full one of those views.
+        /// </summary>
+        public void DoViewRefresh(Document pDocument, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags)
+        {
+            DoViewRefresh(pDocument);
+        }
+
+        /// <summary>
         /// Signal widgets that wish to know when a document view is about to be left.
         /// </summary>
         public void DoBeforeViewSwitch(DocumentView pOldDocumentView)

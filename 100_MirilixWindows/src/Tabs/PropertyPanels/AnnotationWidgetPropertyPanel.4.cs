@@ -9,7 +9,6 @@ using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Forms;
-using Mirilix.Windows.Core;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.AcroForms;
 using Mirilix.Windows.UI.WPF;
@@ -17,6 +16,9 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Provides a user interface allowing for the modification of an AnnotationWidget.
     /// </summary>
@@ -105,6 +107,33 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             {
                 this.buttonListBoxAddItem.Enabled = false;
             }
+        }
+
+        /// <summary>
+        /// Enables moving the selected item of the item list up or down only where it can move.
+        /// </summary>
+        protected void UpdateUpDownButtons()
+        {
+            int index = listBoxItemList.SelectedIndex;
+
+            buttonListBoxMoveItemUp.Enabled = index > 0;
+            buttonListBoxMoveItemDown.Enabled = index >= 0 && index < listBoxItemList.Items.Count - 1;
+        }
+
+        /// <summary>
+        /// Returns the field of the widget as a T: its parent when the parent is one (the field whose
+        /// kids the widgets are), else the widget's own field, or null when neither is a T.
+        /// </summary>
+        protected T GetControl<T>(AnnotationWidget pWidget) where T : AcroFormField
+        {
+            AcroFormField field = pWidget.FormField;
+
+            if (field == null)
+            {
+                return null;
+            }
+
+            return (field.Parent as T) ?? (field as T);
         }
 
         /// <summary>

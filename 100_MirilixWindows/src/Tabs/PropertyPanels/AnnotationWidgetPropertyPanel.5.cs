@@ -7,8 +7,6 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Dialogs.AcroForms;
-using Mirilix.Windows.Styles;
-using Mirilix.Windows.Tabs.PropertyPanels.CommonElements;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.View;
 using System;
@@ -20,6 +18,9 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class AnnotationWidgetPropertyPanel : AnnotationPropertyPanel
     {
         private void checkBoxTextFieldCheckSpelling_CheckedChanged(object sender, EventArgs e)
@@ -118,7 +119,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                     UpdateAnnotation2();
                     // The whole view is redrawn, not only this annotation.
-                    Redline.Core.DoViewRefresh(annot.Document, GraphicsUtil.RefreshFlags.RefreshAll);
+                    Redline.Core.DoViewRefresh(annot.Document, GraphicsUtil.RefreshFlags.All);
                 }
             }
         }
@@ -191,7 +192,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     {
                         // A new validation action is created first and its range is read back, so
                         // the boxes show whatever bounds it starts with.
-                        formField.NewValidationAction();
+                        formField.NewValidationAction(false);
                         UpdateAnnotation();
 
                         string from, to;
@@ -378,7 +379,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 }
 
                 DialogJavascriptEditor dialog = new DialogJavascriptEditor(_messageManager);
-                dialog.ShowDocumentJavascriptButton();
+                dialog.ShowDocumentJavascriptButton(true);
 
                 ActionJavaScript javaScript = formField.ActionFieldValidate;
 
@@ -446,7 +447,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     default:
                         comboBoxFormatCategory.SelectedIndex = 0;
                         break;
-                    case DradeZa.Forms.AcroFormField.FormatCategory.Number:
+                    case DradeZa.Forms.AcroFormField.FormatCategory.Numeric:
                         comboBoxFormatCategory.SelectedIndex = 1;
                         break;
                     case DradeZa.Forms.AcroFormField.FormatCategory.Percentage:
@@ -458,7 +459,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     case DradeZa.Forms.AcroFormField.FormatCategory.Time:
                         comboBoxFormatCategory.SelectedIndex = 4;
                         break;
-                    case DradeZa.Forms.AcroFormField.FormatCategory.SpecialFormat:
+                    case DradeZa.Forms.AcroFormField.FormatCategory.Special:
                         comboBoxFormatCategory.SelectedIndex = 5;
                         break;
                     case DradeZa.Forms.AcroFormField.FormatCategory.Custom:
@@ -467,6 +468,45 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 }
 
                 PopulateFormatControls();
+            }
+        }
+        protected void InitializeFieldValidateTab()
+        {
+            if (ActiveAnnotation is AnnotationWidget annot && annot.FormField != null)
+            {
+                AcroFormField formField = annot.FormField;
+
+                string from, to;
+                formField.GetValidationRange(out from, out to);
+
+                switch (formField.GetValidationCategory())
+                {
+                    case DradeZa.Forms.AcroFormField.ValidationCategory.Range:
+                        radioButtonValidationRange.Checked = true;
+                        textBoxValidationFrom.Enabled = true;
+                        textBoxValidationFrom.Text = from;
+                        textBoxValidationTo.Enabled = true;
+                        textBoxValidationTo.Text = to;
+                        textBoxValidationCustom.Text = string.Empty;
+                        break;
+                    case DradeZa.Forms.AcroFormField.ValidationCategory.Custom:
+                        radioButtonValidationCustomScript.Checked = true;
+                        textBoxValidationFrom.Text = string.Empty;
+                        textBoxValidationFrom.Enabled = false;
+                        textBoxValidationTo.Text = string.Empty;
+                        textBoxValidationTo.Enabled = false;
+                        textBoxValidationCustom.Text = formField.GetValidationScript();
+                        break;
+                    case DradeZa.Forms.AcroFormField.ValidationCategory.None:
+                    default:
+                        radioButtonValidationNotValidated.Checked = true;
+                        textBoxValidationFrom.Text = string.Empty;
+                        textBoxValidationFrom.Enabled = false;
+                        textBoxValidationTo.Text = string.Empty;
+                        textBoxValidationTo.Enabled = false;
+                        textBoxValidationCustom.Text = string.Empty;
+                        break;
+                }
             }
         }
         protected void InitializeFieldCalculateTab()
@@ -519,7 +559,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                             CheckCalculationOrderConflict(formField, script);
                             break;
                         }
-                    case DradeZa.Forms.AcroFormField.CalculationCategory.Calculation:
+                    case DradeZa.Forms.AcroFormField.CalculationCategory.Operation:
                         {
                             comboBoxFieldCalculate.SelectedIndex = 1;
 

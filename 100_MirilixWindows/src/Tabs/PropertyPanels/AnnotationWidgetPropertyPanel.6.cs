@@ -5,7 +5,6 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
     using Mirilix.Core.Logger;
     using Mirilix.Core.Localization;
-    using Mirilix.Core.Policy;
     using Mirilix.Core.Utilities;
     using DradeZa.Actions;
     using DradeZa.Forms;
@@ -13,9 +12,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     using Mirilix.Windows.Dialogs.AcroForms;
     using Mirilix.Windows.UI.WPF;
     using Mirilix.Windows.View;
-    using Mirilix.Windows.Widgets;
-    using Redline.Core.UI.Events;
-    using Redline.Core.UI.ResourceProvider;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>Represents the property panel corresponding to annotation widgets.</summary>
     public partial class AnnotationWidgetPropertyPanel : PropertyPanels.AnnotationPropertyPanel
@@ -41,7 +40,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // AcroFormFieldChoice base.
             if (formField is PDF.Forms.AcroFormFieldChoiceComboBox)
             {
-                ((DradeZa.Forms.AcroFormFieldChoice)((DradeZa.Forms.AcroFormFieldChoiceComboBox)formField)).SetCustomText(CommitKeyEnu.CK_None, null);
+                ((DradeZa.Forms.AcroFormFieldChoice)((DradeZa.Forms.AcroFormFieldChoiceComboBox)formField)).SetCustomText(CommitKeyEnu.NotCommitted, null);
             }
         }
 
@@ -96,7 +95,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 // The editor starts with the existing script only for custom calculations. A
                 // simple or simplified calculation opens an empty editor, and its action is
                 // overwritten with the new code on save.
-                if (formField.GetCalculationCategory() == AcroFormField.CalculationCategory.CalculationCustom)
+                if (formField.GetCalculationCategory() == AcroFormField.CalculationCategory.Custom)
                 {
                     dialog.JavascriptAction = existingAction;
                 }
@@ -188,7 +187,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // case, including -1, shows the None group.
             switch (comboBoxFormatCategory.SelectedIndex)
             {
-                case (int)AcroFormField.FormatCategory.FormatNumber:
+                case (int)AcroFormField.FormatCategory.Numeric:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = true;
                     groupBoxFormatPercentage.Visible = false;
@@ -197,7 +196,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatCustom.Visible = false;
                     groupBoxFormatSpecial.Visible = false;
                     break;
-                case (int)AcroFormField.FormatCategory.FormatPercentage:
+                case (int)AcroFormField.FormatCategory.Percentage:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = false;
                     groupBoxFormatPercentage.Visible = true;
@@ -206,7 +205,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatCustom.Visible = false;
                     groupBoxFormatSpecial.Visible = false;
                     break;
-                case (int)AcroFormField.FormatCategory.FormatDate:
+                case (int)AcroFormField.FormatCategory.Date:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = false;
                     groupBoxFormatPercentage.Visible = false;
@@ -215,7 +214,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatCustom.Visible = false;
                     groupBoxFormatSpecial.Visible = false;
                     break;
-                case (int)AcroFormField.FormatCategory.FormatTime:
+                case (int)AcroFormField.FormatCategory.Time:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = false;
                     groupBoxFormatPercentage.Visible = false;
@@ -224,7 +223,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatCustom.Visible = false;
                     groupBoxFormatSpecial.Visible = false;
                     break;
-                case (int)AcroFormField.FormatCategory.FormatSpecial:
+                case (int)AcroFormField.FormatCategory.Special:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = false;
                     groupBoxFormatPercentage.Visible = false;
@@ -233,7 +232,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatCustom.Visible = false;
                     groupBoxFormatSpecial.Visible = true;
                     break;
-                case (int)AcroFormField.FormatCategory.FormatCustom:
+                case (int)AcroFormField.FormatCategory.Custom:
                     groupBoxFormatNone.Visible = false;
                     groupBoxFormatNumber.Visible = false;
                     groupBoxFormatPercentage.Visible = false;
@@ -243,7 +242,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     groupBoxFormatSpecial.Visible = false;
                     break;
 
-                case (int)AcroFormField.FormatCategory.FormatNone:
+                case (int)AcroFormField.FormatCategory.None:
                 default:
                     groupBoxFormatNone.Visible = true;
                     groupBoxFormatNumber.Visible = false;
@@ -312,21 +311,21 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // unknown categories leave the warning hidden.
             switch (pFormField.GetCalculationCategory())
             {
-                case AcroFormField.CalculationCategory.CalculationCustom:
+                case AcroFormField.CalculationCategory.Custom:
                     string calculationScript = pFormField.ActionFieldCalculate.Code.Script;
                     CheckCalculationOrderConflict(pFormField, calculationScript);
                     break;
-                case AcroFormField.CalculationCategory.CalculationSimplified:
+                case AcroFormField.CalculationCategory.Simplified:
                     string scriptSimplified = pFormField.GetCalculationSimplifiedScript();
                     CheckCalculationOrderConflict(pFormField, scriptSimplified);
                     break;
-                case AcroFormField.CalculationCategory.CalculationSimple:
+                case AcroFormField.CalculationCategory.Operation:
                     string operation;
                     string fieldNames;
                     pFormField.GetSimpleCalculationParams(out operation, out fieldNames);
                     CheckCalculationOrderConflict(pFormField, fieldNames);
                     break;
-                case AcroFormField.CalculationCategory.CalculationNone:
+                case AcroFormField.CalculationCategory.None:
                 default:
                     break;
             }
@@ -375,26 +374,26 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // no actions are created and the controls are only filled from the existing actions.
             switch (formField.GetFormatCategory())
             {
-                case AcroFormField.FormatCategory.FormatCustom:
+                case AcroFormField.FormatCategory.Custom:
                     this.PopulateCustomFormatControls();
                     break;
-                case AcroFormField.FormatCategory.FormatSpecial:
+                case AcroFormField.FormatCategory.Special:
                     this.PopulateSpecialFormatControls();
                     break;
-                case AcroFormField.FormatCategory.FormatTime:
+                case AcroFormField.FormatCategory.Time:
                     this.PopulateTimeFormatControls();
                     break;
-                case AcroFormField.FormatCategory.FormatDate:
+                case AcroFormField.FormatCategory.Date:
                     this.PopulateDateFormatControls();
                     break;
-                case AcroFormField.FormatCategory.FormatNumber:
+                case AcroFormField.FormatCategory.Numeric:
                     this.PopulateNumberFormatControls();
                     break;
-                case AcroFormField.FormatCategory.FormatPercentage:
+                case AcroFormField.FormatCategory.Percentage:
                     this.PopulatePercentageFormatControls();
                     break;
 
-                case AcroFormField.FormatCategory.FormatNone:
+                case AcroFormField.FormatCategory.None:
                 default:
                     this.PopulateNoFormatControls();
                     break;
@@ -922,6 +921,43 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         private void checkBoxTextFieldUseRedText_CheckedChanged(object sender, EventArgs e)
         {
             SetNegativeStyle();
+        }
+
+        /// <summary>Writes the negative number style the two check boxes give (1 red text, 2 parentheses, 3 both, 0 neither) into the field's number format.</summary>
+        protected void SetNegativeStyle()
+        {
+            if (m_bLoading)
+            {
+                return;
+            }
+
+            if (!(ActiveAnnotation is PDF.Annotations.AnnotationWidget) || ((PDF.Annotations.AnnotationWidget)ActiveAnnotation).FormField == null)
+            {
+                return;
+            }
+
+            var formField = ((PDF.Annotations.AnnotationWidget)ActiveAnnotation).FormField;
+            ActionJavaScript actionFormat = formField.ActionFieldFormat;
+            ActionJavaScript actionKeystroke = formField.ActionFieldKeyStroke;
+            ActionFormatNumeric format = ActionFormatNumeric.CreateFromAction(actionFormat);
+            if (format == null)
+            {
+                return;
+            }
+
+            var documentContext = Redline.Core.ActiveDocumentCanvas.DocumentContext;
+            Redline.Core.BatchAnnotationManager.Begin(formField.Document, CoreLoc.Translated.StrTransactionNewFormat, documentContext.GetPagePosition());
+            try
+            {
+                format.NegativeStyle = (this.checkBoxTextFieldUseRedText.Checked ? 1 : 0) + (this.checkBoxTextFieldShowParentheses.Checked ? 2 : 0);
+                actionFormat.EditJavaScriptCode(format.ToString(), true);
+                actionKeystroke.EditJavaScriptCode(format.ToStringKeyStroke(), true);
+                UpdateAnnotation2();
+            }
+            finally
+            {
+                Redline.Core.BatchAnnotationManager.End(formField.Document);
+            }
         }
     }
 }

@@ -125,5 +125,13 @@ public enum RefreshFlags
     /// <summary>
     /// Every refresh above.
     /// </summary>
-    All = PageContent | PDF | Viewport | OnlyRefreshView | RebuildAnnotations | AllViews | Invalidate | MarkupNoUpdate | MarkupArea | Display | RenderExempt | RefreshWindow | RefreshThumb | OverlayInvalidate | UI | RefreshPages | Refresh100 | Refresh | Redraw | RecalculateContent | RENDERING | PropertiesAndContentChanged | Piecemeal | NewAnnotations | DrawBuffer | Document | CanvasesOnly | BrowserSearch | BBStamps
+    All = PageContent | PDF | Viewport | OnlyRefreshView | RebuildAnnotations | AllViews | Invalidate | MarkupNoUpdate | MarkupArea | Display | RenderExempt | RefreshWindow | RefreshThumb | OverlayInvalidate | UI | RefreshPages | Refresh100 | Refresh | Redraw | RecalculateContent | RENDERING | PropertiesAndContentChanged | Piecemeal | NewAnnotations | DrawBuffer | Document | CanvasesOnly | BrowserSearch | BBStamps,
+    /// <summary>
+    /// Redraw the page a form field or result stands on.
+    /// </summary>
+    Page = 1 << 30,
+    /// <summary>
+    /// Redraw the rendered page behind the markups.
+    /// </summary>
+    Background = 1 << 31
 }
