@@ -16,6 +16,7 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
     using Redline = Mirilix.Framework.Redline;
 

@@ -18,6 +18,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
     using Redline = Mirilix.Framework.Redline;
 
