@@ -103,23 +103,12 @@ namespace Mirilix.Redline.Dock
 			mDockBottomRoot.Identity = "Bottom";
 
 			//
-			// add the tabs
+			// the tabs come from the program's dock tab registry (Redline.DockTabs), which makes
+			// each one on first use and places it here through AddDockTab
 			//
-            AddDockTab(new DockTabBookmarks(), DockSideEnu.Left, false);
-            // DockSideEnu.None registers the tab in mTabs without placing it in any root.
-            AddDockTab(new DockTabThumbnails(), DockSideEnu.None, false);
 
 			// separate reference to debug tab
 			mDebugTab = new DockTabDebug();
-			AddDockTab(new DockTabProperties(), DockSideEnu.Right, false);
-			AddDockTab(new DockTabMarkup(), DockSideEnu.Bottom, false);
-            AddDockTab(new DockTabToolChest(), DockSideEnu.None, false);
-            AddDockTab(new DockTabMeasure2(), DockSideEnu.None, false);
-            AddDockTab(new DockTabSearch2(), DockSideEnu.None, false);
-            AddDockTab(new DockTabRemoteFiles(), DockSideEnu.None, false);
-            AddDockTab(new DockTabLayers(), DockSideEnu.None, false);
-            // The JavaScript console tab is only created in a 32-bit process.
-            if (!Win32Util.IsX64) AddDockTab(new DockTabJavaScriptConsole(), DockSideEnu.None, false);
 			ResumeLayout(false);
 		}
 
@@ -138,11 +127,6 @@ namespace Mirilix.Redline.Dock
             mDockLeftRoot.SetRedline(mRedline);
             mDockRightRoot.SetRedline(mRedline);
             mDockBottomRoot.SetRedline(mRedline);
-
-			foreach (DockTab tab in mTabs)
-			{
-				tab.SetRedline(pRedline);
-			}
 
 			mDockLeftRoot.CheckCloseForm();
 			mDockRightRoot.CheckCloseForm();

@@ -23,6 +23,9 @@ namespace Mirilix.Redline.DockTabs
     using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
     using IHatchComboContainer = Mirilix.Windows.Tabs.PropertyPanels.Hatch.IHatchComboContainer;
     using ILineStyleComboContainer = Mirilix.Windows.Tabs.PropertyPanels.Line.ILineStyleComboContainer;
+    using AnnotationWidgetPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel;
+    using AnnotationMultiPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationMultiPropertyPanel;
+    using IShowMessage = Mirilix.Windows.IShowMessage;
 
     /// <summary>
     /// Docked tab that shows properties for the current markup selection, the document's file
@@ -89,6 +92,9 @@ namespace Mirilix.Redline.DockTabs
 
         private Redline m_oRedline;
 
+        // Shows the messages of the form field and multi-selection panels
+        private IShowMessage m_oMessageManager;
+
         // The list of current annotations
         private List<Annotation> m_oCurrentAnnotations = null;
 
@@ -102,8 +108,9 @@ namespace Mirilix.Redline.DockTabs
         // Set once the color scheme has been updated, so new panels pick it up
         private bool bColorUpdated = false;
 
-        public DockTabProperties()
+        public DockTabProperties(IShowMessage pMessageManager)
         {
+            m_oMessageManager = pMessageManager;
             InitializeComponent();
 
             mCollapseGeneral = false;
@@ -294,7 +301,7 @@ namespace Mirilix.Redline.DockTabs
             }
             else if (oType == typeof(AnnotationWidget))
             {
-                m_oAnnotationWidgetPropertyPanel = new AnnotationWidgetPropertyPanel();
+                m_oAnnotationWidgetPropertyPanel = new AnnotationWidgetPropertyPanel(m_oMessageManager);
                 m_oAnnotationPropertyPanels.Add(typeof(AnnotationWidget), m_oAnnotationWidgetPropertyPanel);
                 InitializePropertyPanel(m_oAnnotationWidgetPropertyPanel);
                 oPropertyPanel = m_oAnnotationWidgetPropertyPanel;
@@ -407,6 +414,14 @@ namespace Mirilix.Redline.DockTabs
                     GetPropertyPanel(typeof(AnnotationPolygon));
                 return m_oAnnotationShapePropertyPanel;
             }
+        }
+
+        /// <summary>
+        /// Returns the form field property panel once a form field has been shown, else null
+        /// </summary>
+        public AnnotationWidgetPropertyPanel GetWidgetPropertyPanel()
+        {
+            return m_oAnnotationWidgetPropertyPanel;
         }
 
         /// <summary>
@@ -750,7 +765,7 @@ namespace Mirilix.Redline.DockTabs
                             // The multi-selection panel is kept outside the type dictionary. It is
                             // therefore hidden explicitly wherever the dictionary panels are
                             // hidden.
-                            m_oAnnotationMultiPropertyPanel = new AnnotationMultiPropertyPanel();
+                            m_oAnnotationMultiPropertyPanel = new AnnotationMultiPropertyPanel(m_oMessageManager);
                             InitializePropertyPanel(m_oAnnotationMultiPropertyPanel);
                             m_oAnnotationMultiPropertyPanel.SetRedline(m_oRedline);
                             if (bColorUpdated)

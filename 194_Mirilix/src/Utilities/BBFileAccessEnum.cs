@@ -9,6 +9,8 @@ namespace Mirilix.Utilities
 		FileReadOnly,
 		FileAccessDeny,
 		DirNotFound,
-		UnknownAccess
+		UnknownAccess,
+		Corrupted,
+		OutOfSpace
 	}
 }

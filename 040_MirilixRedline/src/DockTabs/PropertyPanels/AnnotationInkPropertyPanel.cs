@@ -13,10 +13,6 @@ using Mirilix.Redline.View;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.Support;
 using Mirilix.Redline.Support.Undo;
-using Mirilix.Redline.Actions;
-using Mirilix.Redline.Actions.Filters;
-using Mirilix.Redline.Actions.Selectors;
-using Mirilix.Markup;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 using Mirilix.Utilities.Redline;
 
@@ -27,6 +23,8 @@ using DradeZa.Actions;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+	using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
+
 	public class AnnotationInkPropertyPanel : AnnotationPropertyPanel
 	{
 		private System.ComponentModel.IContainer components;

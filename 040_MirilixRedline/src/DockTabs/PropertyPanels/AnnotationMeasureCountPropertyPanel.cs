@@ -18,6 +18,8 @@ using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
+
     public partial class AnnotationMeasureCountPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider
     {
         public AnnotationMeasureCountPropertyPanel() :

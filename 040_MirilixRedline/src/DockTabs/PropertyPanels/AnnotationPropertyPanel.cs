@@ -573,5 +573,25 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected TextBox textBoxWidth;
         protected Label labelHeight;
         protected TextBox textBoxHeight;
+
+        /// <summary>
+        /// The wheel turned over the properties tab scrolls the panel's sections.
+        /// </summary>
+        public virtual void OnMouseWheel(object sender, MouseEventArgs e)
+        {
+            Point oScroll = panelMain.AutoScrollPosition;
+            panelMain.AutoScrollPosition = new Point(-oScroll.X, -oScroll.Y - e.Delta);
+        }
+
+        /// <summary>
+        /// Called when the floating window holding the properties tab loses or gets the focus.
+        /// </summary>
+        public virtual void OnUndockedFormDeactivate()
+        {
+        }
+
+        public virtual void OnUndockedFormActivate()
+        {
+        }
     }
 }

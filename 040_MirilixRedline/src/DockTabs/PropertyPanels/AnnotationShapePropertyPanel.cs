@@ -19,6 +19,8 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using AnnotationBaseTextPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationBaseTextPropertyPanel;
+
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
         #region   Var/Enum/Const

@@ -9,10 +9,8 @@ using System.Threading;
 using System.Windows.Forms;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using Mirilix.Redline.Controls.PropertyPanel;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
-using Mirilix.Redline.Support.Collections;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Redline;
@@ -21,6 +19,9 @@ using Res = Mirilix.Redline.Properties.Resources;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
+    using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
+
     public partial class AnnotationStampPropertyPanel : AnnotationPropertyPanel
     {
         #region Variable Declaration

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DradeZa.Annotations;
 using DradeZa;
-using DradeZa.Commands;
 using DradeZa.Util;
 using Mirilix.Redline.Properties;
 

@@ -15,16 +15,14 @@ using Mirilix.Redline;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.View;
-using Mirilix.Utilities.CertUtil;
+using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.Numerics;
-using Mirilix.Utilities.Structures;
-using Mirilix.Utilities.Text;
 using Mirilix.Utilities.Windows;
-using Mirilix.Utilities.Xml;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using DialogFileExtract = Mirilix.Framework.Dialogs.DialogFileExtract;
+
     public class FilePropertyPanel : PropertyPanel
     {
         private class FileAttachmentListViewItem : ListViewItem
@@ -133,8 +131,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private DialogFileExtract m_oDialogFileExtract;
 
         private IContainer components;
-        private CollapsePanel collapsePanelCertificate;
-        private CollapsePanel collapsePanelFileProperties;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelCertificate;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelFileProperties;
         private PictureBox pictureBoxCertImage;
         private Label labelCertName;
         private Label labelCertStatus;
@@ -144,8 +142,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private Label labelCertDate;
         private Label labelCertEmail;
         private Label labelCertIssuedBy;
-        private CollapsePanel collapsePanelFileAttachmens;
-        private CollapsePanel collapsePanelCustomProperties;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelFileAttachmens;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelCustomProperties;
         private FilePropertiesEditor filePropertiesEditor1;
         internal Panel panelMain;
         private ListView listViewFileAttach;
@@ -783,7 +781,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                         FileAttachment _att = _item.FileAttachment;
 
-                        m_oDialogFileExtract.SetFileAttachment(m_oRedline, _att);
+                        m_oDialogFileExtract.SetFileAttachment(_att);
                         if (pShow)
                         {
                             // In show mode each selected attachment gets its own modal dialog, one
@@ -1169,7 +1167,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             this.components = new System.ComponentModel.Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(FilePropertyPanel));
-            this.collapsePanelCertificate = new CollapsePanel();
+            this.collapsePanelCertificate = new Mirilix.Framework.Tabs.CollapsePanel();
             this.labelCertContactInfo = new Label();
             this.labelCertLocation = new Label();
             this.labelCertReason = new Label();
@@ -1179,9 +1177,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.labelCertName = new Label();
             this.labelCertStatus = new Label();
             this.pictureBoxCertImage = new PictureBox();
-            this.collapsePanelFileProperties = new CollapsePanel();
+            this.collapsePanelFileProperties = new Mirilix.Framework.Tabs.CollapsePanel();
             this.panelMain = new Panel();
-            this.collapsePanelFileAttachmens = new CollapsePanel();
+            this.collapsePanelFileAttachmens = new Mirilix.Framework.Tabs.CollapsePanel();
             this.listViewFileAttach = new ListView();
             this.columnHeaderFileAttachName = new ColumnHeader();
             this.columnHeaderFileAttachLocation = new ColumnHeader();
@@ -1195,7 +1193,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.toolStripButtonFileAttachSave = new ToolStripButton();
             this.toolStripButtonFileAttachAdd = new ToolStripButton();
             this.toolStripButtonFileAttachDelete = new ToolStripButton();
-            this.collapsePanelCustomProperties = new CollapsePanel();
+            this.collapsePanelCustomProperties = new Mirilix.Framework.Tabs.CollapsePanel();
             this.filePropertiesEditor1 = new FilePropertiesEditor();
             this.toolTipFileAttachments = new ToolTip(this.components);
             this.openFileDialogFileAttachment = new OpenFileDialog();

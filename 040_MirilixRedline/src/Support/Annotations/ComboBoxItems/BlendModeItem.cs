@@ -1,13 +1,14 @@
 using Mirilix.Redline;
 using DradeZa;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
 {
 	public class BlendModeItem
 	{
-		private Utilities.Redline.BlendModeEnum blendMode;
+		private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode;
 
-		public BlendModeItem(Utilities.Redline.BlendModeEnum pBlendMode)
+		public BlendModeItem(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode)
 		{
 			blendMode = pBlendMode;
 		}
@@ -18,47 +19,47 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
 			// for this item.
 			switch (blendMode)
 			{
-				case Utilities.Redline.BlendModeEnum.Normal:
-					return Mirilix.Redline.Properties.Resources.BlendModeNormal;
-				case Utilities.Redline.BlendModeEnum.Multiply:
-					return Mirilix.Redline.Properties.Resources.BlendModeMultiply;
-				case Utilities.Redline.BlendModeEnum.None:
-					return Mirilix.Redline.Properties.Resources.BlendModeNone;
-				case Utilities.Redline.BlendModeEnum.Screen:
-					return Mirilix.Redline.Properties.Resources.BlendModeScreen;
-				case Utilities.Redline.BlendModeEnum.Darken:
-					return Mirilix.Redline.Properties.Resources.BlendModeDarken;
-				case Utilities.Redline.BlendModeEnum.Lighten:
-					return Mirilix.Redline.Properties.Resources.BlendModeLighten;
-				case Utilities.Redline.BlendModeEnum.ColorDodge:
-					return Mirilix.Redline.Properties.Resources.BlendModeColorDodge;
-				case Utilities.Redline.BlendModeEnum.ColorBurn:
-					return Mirilix.Redline.Properties.Resources.BlendModeColorBurn;
-				case Utilities.Redline.BlendModeEnum.Overlay:
-					return Mirilix.Redline.Properties.Resources.BlendModeOverlay;
-				case Utilities.Redline.BlendModeEnum.HardLight:
-					return Mirilix.Redline.Properties.Resources.BlendModeHardLight;
-				case Utilities.Redline.BlendModeEnum.SoftLight:
-					return Mirilix.Redline.Properties.Resources.BlendModeSoftLight;
-				case Utilities.Redline.BlendModeEnum.Difference:
-					return Mirilix.Redline.Properties.Resources.BlendModeDifference;
-				case Utilities.Redline.BlendModeEnum.Exclusion:
-					return Mirilix.Redline.Properties.Resources.BlendModeExclusion;
-				case Utilities.Redline.BlendModeEnum.Hue:
-					return Mirilix.Redline.Properties.Resources.BlendModeHue;
-				case Utilities.Redline.BlendModeEnum.Saturation:
-					return Mirilix.Redline.Properties.Resources.BlendModeSaturation;
-				case Utilities.Redline.BlendModeEnum.Color:
-					return Mirilix.Redline.Properties.Resources.BlendModeColor;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal:
+					return CoreLoc.Translated.StrBlendModeNormal;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply:
+					return CoreLoc.Translated.StrBlendModeMultiply;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None:
+					return CoreLoc.Translated.StrBlendModeNone;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Screen:
+					return CoreLoc.Translated.StrBlendModeScreen;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Darken:
+					return CoreLoc.Translated.StrBlendModeDarken;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Lighten:
+					return CoreLoc.Translated.StrBlendModeLighten;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.ColorDodge:
+					return CoreLoc.Translated.StrBlendModeColorDodge;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.ColorBurn:
+					return CoreLoc.Translated.StrBlendModeColorBurn;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Overlay:
+					return CoreLoc.Translated.StrBlendModeOverlay;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.HardLight:
+					return CoreLoc.Translated.StrBlendModeHardLight;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.SoftLight:
+					return CoreLoc.Translated.StrBlendModeSoftLight;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference:
+					return CoreLoc.Translated.StrBlendModeDifference;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Exclusion:
+					return CoreLoc.Translated.StrBlendModeExclusion;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Hue:
+					return CoreLoc.Translated.StrBlendModeHue;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Saturation:
+					return CoreLoc.Translated.StrBlendModeSaturation;
+				case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Color:
+					return CoreLoc.Translated.StrBlendModeColor;
 			}
 			// A value without a case above shows the Normal label, so a newly added enum member
 			// needs its own case to be labelled correctly.
-			return Mirilix.Redline.Properties.Resources.BlendModeNormal;
+			return CoreLoc.Translated.StrBlendModeNormal;
 		}
 
 		#region Public Properties
 
-		public Utilities.Redline.BlendModeEnum BlendMode
+		public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
 		{
 			get { return blendMode; }
 		}
