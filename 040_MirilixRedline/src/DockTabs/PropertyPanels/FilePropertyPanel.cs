@@ -22,6 +22,8 @@ using Mirilix.Utilities.Windows;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using DialogFileExtract = Mirilix.Framework.Dialogs.DialogFileExtract;
+    using Redline = Mirilix.Framework.Redline;
+    using FilePropertiesEditor = Mirilix.Framework.View.FilePropertiesEditor;
 
     public class FilePropertyPanel : PropertyPanel
     {
@@ -479,7 +481,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 m_drCurrentDocument.DocumentInfo.SetInfo(_field, _newValue);
                 m_drCurrentDocument.TransactionEnd();
 
-                m_oRedline.RedrawView();
+                m_oRedline.DoViewRefresh();
             }
         }
 
@@ -488,9 +490,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             base.SetRedline(pRedline);
 
-            m_oRedline.Documents.OnDocSaved += new Documents.DocumentHandler(OnDocSaved);
-            m_oRedline.Documents.OnAcroFormValidate += new Documents.DocumentHandler(OnAcroFormValidated);
-            m_oRedline.Documents.OnAcroFormInvalidate += new Documents.DocumentHandler(OnAcroFormUpdate);
+            m_oRedline.Documents.OnDocSaved += new HandlerDocument(OnDocSaved);
+            m_oRedline.Documents.OnAcroFormValidate += new HandlerDocument(OnAcroFormValidated);
+            m_oRedline.Documents.OnAcroFormInvalidate += new HandlerDocument(OnAcroFormUpdate);
             m_oRedline.GetToolSet().OnFileAttachmentsLoaded += new Redline.RedlineHandler(UpdateFileAttachmentPanel);
         }
 
@@ -505,7 +507,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // Invoke.
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -521,7 +523,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -537,7 +539,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -873,14 +875,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     // The list is rebuilt here only when a document-level attachment was removed.
                     // The view is redrawn in every case.
                     if (_wasDeleted)
                         UpdateFileAttachmentPanel();
-                    m_oRedline.RedrawView();
+                    m_oRedline.DoViewRefresh();
                 }
             }
         }
@@ -969,11 +971,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     UpdateFileAttachmentPanel();
-                    m_oRedline.RedrawView();
+                    m_oRedline.DoViewRefresh();
 
                 }
             }
@@ -1061,11 +1063,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             catch (Exception _exc)
                             {
                                 PDFUtil.Report.Err(_exc);
-                                m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                                m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                             }
 
                             UpdateFileAttachmentPanel();
-                            m_oRedline.RedrawView();
+                            m_oRedline.DoViewRefresh();
                         }
                     }
                 }
@@ -1136,13 +1138,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     if (_attachmentAdded)
                     {
                         UpdateFileAttachmentPanel();
-                        m_oRedline.RedrawView();
+                        m_oRedline.DoViewRefresh();
                     }
                 }
             }

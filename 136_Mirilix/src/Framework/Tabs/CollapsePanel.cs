@@ -122,6 +122,9 @@ namespace Mirilix.Framework.Tabs {
             get {
                 return m_iExpandedHeight;
             }
+            set {
+                m_iExpandedHeight = value;
+            }
         }
             /// <summary>
             /// While collapsed, the height is stored for the next expand rather than applied.
