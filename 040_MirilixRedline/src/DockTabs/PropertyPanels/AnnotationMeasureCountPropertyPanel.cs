@@ -19,6 +19,7 @@ using Mirilix.Redline.Properties;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
+    using Redline = Mirilix.Framework.Redline;
 
     public partial class AnnotationMeasureCountPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider
     {
@@ -62,7 +63,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             base.SetRedline(pRedline);
             // The property manager comes from the redline, so UpdateAnnotation cannot be used
             // before SetRedline has run.
-            mPropertyManager = m_oRedline.GetAnnotationPropertyManager();
+            mPropertyManager = Mirilix.Windows.Revu.Application.AnnotationPropertyManager;
         }
         #endregion
 
