@@ -15,16 +15,16 @@ using Mirilix.Redline;
 using Mirilix.Redline.Dialogs;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.View;
-using Mirilix.Utilities.CertUtil;
+using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.Numerics;
-using Mirilix.Utilities.Structures;
-using Mirilix.Utilities.Text;
 using Mirilix.Utilities.Windows;
-using Mirilix.Utilities.Xml;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using DialogFileExtract = Mirilix.Framework.Dialogs.DialogFileExtract;
+    using Redline = Mirilix.Framework.Redline;
+    using FilePropertiesEditor = Mirilix.Framework.View.FilePropertiesEditor;
+
     public class FilePropertyPanel : PropertyPanel
     {
         private class FileAttachmentListViewItem : ListViewItem
@@ -133,8 +133,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private DialogFileExtract m_oDialogFileExtract;
 
         private IContainer components;
-        private CollapsePanel collapsePanelCertificate;
-        private CollapsePanel collapsePanelFileProperties;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelCertificate;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelFileProperties;
         private PictureBox pictureBoxCertImage;
         private Label labelCertName;
         private Label labelCertStatus;
@@ -144,8 +144,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private Label labelCertDate;
         private Label labelCertEmail;
         private Label labelCertIssuedBy;
-        private CollapsePanel collapsePanelFileAttachmens;
-        private CollapsePanel collapsePanelCustomProperties;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelFileAttachmens;
+        private Mirilix.Framework.Tabs.CollapsePanel collapsePanelCustomProperties;
         private FilePropertiesEditor filePropertiesEditor1;
         internal Panel panelMain;
         private ListView listViewFileAttach;
@@ -481,7 +481,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 m_drCurrentDocument.DocumentInfo.SetInfo(_field, _newValue);
                 m_drCurrentDocument.TransactionEnd();
 
-                m_oRedline.RedrawView();
+                m_oRedline.DoViewRefresh();
             }
         }
 
@@ -490,9 +490,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             base.SetRedline(pRedline);
 
-            m_oRedline.Documents.OnDocSaved += new Documents.DocumentHandler(OnDocSaved);
-            m_oRedline.Documents.OnAcroFormValidate += new Documents.DocumentHandler(OnAcroFormValidated);
-            m_oRedline.Documents.OnAcroFormInvalidate += new Documents.DocumentHandler(OnAcroFormUpdate);
+            m_oRedline.Documents.OnDocSaved += new HandlerDocument(OnDocSaved);
+            m_oRedline.Documents.OnAcroFormValidate += new HandlerDocument(OnAcroFormValidated);
+            m_oRedline.Documents.OnAcroFormInvalidate += new HandlerDocument(OnAcroFormUpdate);
             m_oRedline.GetToolSet().OnFileAttachmentsLoaded += new Redline.RedlineHandler(UpdateFileAttachmentPanel);
         }
 
@@ -507,7 +507,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // Invoke.
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -523,7 +523,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -539,7 +539,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             if (InvokeRequired)
             {
-                Invoke(new Documents.DocumentHandler(UpdateCertificatePanel), pDoc);
+                Invoke(new HandlerDocument(UpdateCertificatePanel), pDoc);
             }
             else
             {
@@ -783,7 +783,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                         FileAttachment _att = _item.FileAttachment;
 
-                        m_oDialogFileExtract.SetFileAttachment(m_oRedline, _att);
+                        m_oDialogFileExtract.SetFileAttachment(_att);
                         if (pShow)
                         {
                             // In show mode each selected attachment gets its own modal dialog, one
@@ -875,14 +875,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     // The list is rebuilt here only when a document-level attachment was removed.
                     // The view is redrawn in every case.
                     if (_wasDeleted)
                         UpdateFileAttachmentPanel();
-                    m_oRedline.RedrawView();
+                    m_oRedline.DoViewRefresh();
                 }
             }
         }
@@ -971,11 +971,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     UpdateFileAttachmentPanel();
-                    m_oRedline.RedrawView();
+                    m_oRedline.DoViewRefresh();
 
                 }
             }
@@ -1063,11 +1063,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             catch (Exception _exc)
                             {
                                 PDFUtil.Report.Err(_exc);
-                                m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                                m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                             }
 
                             UpdateFileAttachmentPanel();
-                            m_oRedline.RedrawView();
+                            m_oRedline.DoViewRefresh();
                         }
                     }
                 }
@@ -1138,13 +1138,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     catch (Exception _exc)
                     {
                         PDFUtil.Report.Err(_exc);
-                        m_drCurrentDocument.TransactionCancelInvoke(this, true);
+                        m_drCurrentDocument.TransactionCancelInvoke(m_oRedline.GetInvoker(), true);
                     }
 
                     if (_attachmentAdded)
                     {
                         UpdateFileAttachmentPanel();
-                        m_oRedline.RedrawView();
+                        m_oRedline.DoViewRefresh();
                     }
                 }
             }
@@ -1169,7 +1169,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             this.components = new System.ComponentModel.Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(FilePropertyPanel));
-            this.collapsePanelCertificate = new CollapsePanel();
+            this.collapsePanelCertificate = new Mirilix.Framework.Tabs.CollapsePanel();
             this.labelCertContactInfo = new Label();
             this.labelCertLocation = new Label();
             this.labelCertReason = new Label();
@@ -1179,9 +1179,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.labelCertName = new Label();
             this.labelCertStatus = new Label();
             this.pictureBoxCertImage = new PictureBox();
-            this.collapsePanelFileProperties = new CollapsePanel();
+            this.collapsePanelFileProperties = new Mirilix.Framework.Tabs.CollapsePanel();
             this.panelMain = new Panel();
-            this.collapsePanelFileAttachmens = new CollapsePanel();
+            this.collapsePanelFileAttachmens = new Mirilix.Framework.Tabs.CollapsePanel();
             this.listViewFileAttach = new ListView();
             this.columnHeaderFileAttachName = new ColumnHeader();
             this.columnHeaderFileAttachLocation = new ColumnHeader();
@@ -1195,7 +1195,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.toolStripButtonFileAttachSave = new ToolStripButton();
             this.toolStripButtonFileAttachAdd = new ToolStripButton();
             this.toolStripButtonFileAttachDelete = new ToolStripButton();
-            this.collapsePanelCustomProperties = new CollapsePanel();
+            this.collapsePanelCustomProperties = new Mirilix.Framework.Tabs.CollapsePanel();
             this.filePropertiesEditor1 = new FilePropertiesEditor();
             this.toolTipFileAttachments = new ToolTip(this.components);
             this.openFileDialogFileAttachment = new OpenFileDialog();
