@@ -14,12 +14,12 @@ namespace Mirilix.Core.Application
 {
     public abstract class AServerListManager : IServerListManager
     {
-        protected ServerList _serverList { get; set; }
+        protected Mirilix.Studio.Client.SDK.ServerManagement.ServerList _serverList { get; set; }
         protected IStudioDialogService _dialogService { get; set; }
 
-        public List<ServerConfig> Servers => _serverList.Servers;
+        public List<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> Servers => _serverList.Servers;
 
-        public ServerConfig Active => _serverList.Active;
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig Active => _serverList.Active;
 
         public virtual bool IsWhiteListManager => false;
 
@@ -29,44 +29,44 @@ namespace Mirilix.Core.Application
         public bool BBAuthenticationOnly { get; set; }
         public bool AzureOpenIdV1AuthenticationOnly { get; set; }
 
-        public abstract ServerList ServerList { get; }
+        public abstract Mirilix.Studio.Client.SDK.ServerManagement.ServerList ServerList { get; }
         public abstract bool PromptChooseServer { get; set; }
 
-        public event EventHandler<ServerConfig> ActiveServerChanged;
-        public event EventHandler<ServerConfig> ServerAdded;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ActiveServerChanged;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServerAdded;
         public event EventHandler<EventArgsServerConfig> ServerEdit;
-        public event EventHandler<ServerConfig> ServerDeleted;
-        public event EventHandler<ServerConfig> ServerMoveDown;
-        public event EventHandler<ServerConfig> ServerMoveUp;
-        public event EventHandler<ServerConfig> ServersOrderByEmail;
-        public event EventHandler<ServerConfig> ServersOrderByUrl;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServerDeleted;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServerMoveDown;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServerMoveUp;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServersOrderByEmail;
+        public event EventHandler<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig> ServersOrderByUrl;
         
-        public virtual bool AddServer(ServerConfig pAddServer)
+        public virtual bool AddServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pAddServer)
         {
             ServerAdded?.Invoke(this, pAddServer);
             return true;
         }
 
-        public virtual bool EditServer(ServerConfig pSource, ServerConfig pDest)
+        public virtual bool EditServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pSource, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pDest)
         {
             var eventArgs = new EventArgsServerConfig(pSource, pDest);
             ServerEdit?.Invoke(this, eventArgs);
             return true;
         }
 
-        public virtual bool RemoveServer(ServerConfig pRemoveServer)
+        public virtual bool RemoveServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pRemoveServer)
         {
             ServerDeleted?.Invoke(this, pRemoveServer);
             return true;
         }
 
-        public virtual bool MoveUpServer(ServerConfig pMoveUpServer)
+        public virtual bool MoveUpServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pMoveUpServer)
         {
             ServerMoveUp?.Invoke(this, pMoveUpServer);
             return true;
         }
 
-        public virtual bool MoveDownServer(ServerConfig pMoveDownServer)
+        public virtual bool MoveDownServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pMoveDownServer)
         {
             ServerMoveDown?.Invoke(this, pMoveDownServer);
             return true;
@@ -84,7 +84,7 @@ namespace Mirilix.Core.Application
             return true;
         }
 
-        public bool ValidateServer(out string pErrorMessage, ServerConfig pSource, ServerConfig pDest = null)
+        public bool ValidateServer(out string pErrorMessage, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pSource, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pDest = null)
         {
             if (string.IsNullOrEmpty(pSource.ServerUrl))
             {
@@ -125,13 +125,13 @@ namespace Mirilix.Core.Application
             }
         }
         
-        protected static void ValidateServerIcons(ServerList pServers)
+        protected static void ValidateServerIcons(Mirilix.Studio.Client.SDK.ServerManagement.ServerList pServers)
         {
             if (pServers.Servers != null)
             {
                 foreach (var server in pServers.Servers)
                 {
-                    server.ServerIcon = ServerConfig.ValidatedVectorIcon(server.ServerIcon);
+                    server.ServerIcon = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig.ValidatedVectorIcon(server.ServerIcon);
                 }
             }
         }
@@ -142,11 +142,11 @@ namespace Mirilix.Core.Application
         /// <param name="pEndpoint">The endpoint.</param>
         public void SetActive(string pEndpoint, bool pSaveToPreferences = true)
         {
-            ServerConfig server = Servers.FirstOrDefault(a => a.ServerUrl == pEndpoint);
+            Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = Servers.FirstOrDefault(a => a.ServerUrl == pEndpoint);
 
             if (server == null)
             {
-                ServerConfig newServer = new ServerConfig(pEndpoint, "", "", "");
+                Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig newServer = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(pEndpoint, "", "", "");
                 if (!AddServer(newServer))
                     return;
 
@@ -173,7 +173,7 @@ namespace Mirilix.Core.Application
         public void WipeActivePassword()
         {
             var edit = _serverList.Active;
-            ServerConfig source = edit;
+            Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig source = edit;
             
             edit.ServerPassword = string.Empty;
             if (edit.RequestedAuthMode == StudioCredentialType.BBAuth ||
@@ -196,7 +196,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         /// <param name="serverConfig">The server configuration.</param>
         /// <param name="moveToUp">if set to <c>true</c> [move to up].</param>
-        protected bool MoveUpOrDownWithOnePosition(ServerConfig serverConfig, bool moveToUp)
+        protected bool MoveUpOrDownWithOnePosition(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig serverConfig, bool moveToUp)
         {
             var index = _serverList.Servers.IndexOf(serverConfig);
 
@@ -227,12 +227,12 @@ namespace Mirilix.Core.Application
         /// <param name="pServers">The servers.</param>
         /// <param name="pFunction">The function.</param>
         /// <returns></returns>
-        protected static ServerList EncodeOrDecodePasswords(ServerList pServers, Func<string, string> pFunction)
+        protected static Mirilix.Studio.Client.SDK.ServerManagement.ServerList EncodeOrDecodePasswords(Mirilix.Studio.Client.SDK.ServerManagement.ServerList pServers, Func<string, string> pFunction)
         {
-            var newList = new ServerList();
+            var newList = new Mirilix.Studio.Client.SDK.ServerManagement.ServerList();
             if (pServers.Active != null)
             {
-                newList.Active = new ServerConfig(pServers.Active.ServerUrl, pServers.Active.ServerEmail, pFunction(pServers.Active.ServerPassword), pServers.Active.ServerUserName, pServers.Active.RequestedAuthMode, pServers.Active.PreferencesEmail)
+                newList.Active = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(pServers.Active.ServerUrl, pServers.Active.ServerEmail, pFunction(pServers.Active.ServerPassword), pServers.Active.ServerUserName, pServers.Active.RequestedAuthMode, pServers.Active.PreferencesEmail)
                 {
                     ServerIcon = pServers.Active.ServerIcon,
                     ServerName = pServers.Active.ServerName,
@@ -242,9 +242,9 @@ namespace Mirilix.Core.Application
 
             if (pServers.Servers != null)
             {
-                foreach (ServerConfig server in pServers.Servers)
+                foreach (Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server in pServers.Servers)
                 {
-                    ServerConfig newServer = new ServerConfig(server.ServerUrl, server.ServerEmail, pFunction(server.ServerPassword), server.ServerUserName, server.RequestedAuthMode, server.PreferencesEmail)
+                    Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig newServer = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(server.ServerUrl, server.ServerEmail, pFunction(server.ServerPassword), server.ServerUserName, server.RequestedAuthMode, server.PreferencesEmail)
                     {
                         ServerIcon = server.ServerIcon,
                         ServerName = server.ServerName,

@@ -25,7 +25,7 @@ namespace Mirilix.Core.Application
             InitializeServers();
         }
 
-        public override ServerList ServerList => _serverList;
+        public override Mirilix.Studio.Client.SDK.ServerManagement.ServerList ServerList => _serverList;
 
         public override bool PromptChooseServer
         {
@@ -45,9 +45,9 @@ namespace Mirilix.Core.Application
             DiscoverServers();
         }
 
-        public static ServerList LoadServerList()
+        public static Mirilix.Studio.Client.SDK.ServerManagement.ServerList LoadServerList()
         {
-            var serverList = new ServerList();
+            var serverList = new Mirilix.Studio.Client.SDK.ServerManagement.ServerList();
             if (!APreferences.Keg.Loaded)
             {
                 // Server settings come from preferences, so loading earlier would read unset
@@ -59,7 +59,7 @@ namespace Mirilix.Core.Application
             {
                 if (!string.IsNullOrEmpty(servers))
                 {
-                    var encryptedServerList = JsonConvert.DeserializeObject<ServerList>(servers);
+                    var encryptedServerList = JsonConvert.DeserializeObject<Mirilix.Studio.Client.SDK.ServerManagement.ServerList>(servers);
                     ValidateServerIcons(encryptedServerList);
                     Func<string, string> decodePasswordFunc = DecodePassword;
                     // The mode recorded with the stored list picks the decoder, so a list saved
@@ -91,21 +91,21 @@ namespace Mirilix.Core.Application
             if (!serverList.Servers.Any())
             {
                 // default servers
-                var savedServer = new ServerConfig
+                var savedServer = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig
                 {
                     ServerUrl = APreferences.Keg.StudioURL_Default,
                     ServerEmail = APreferences.Keg.SessionUserEmail,
                     ServerPassword = APreferences.Keg.SessionUserPassword,
                     ServerSecretKey = Guid.NewGuid().ToString()
                 };
-                var savedServerUk = new ServerConfig
+                var savedServerUk = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig
                 {
                     ServerUrl = APreferences.Keg.StudioUkUrl_Default,
                     ServerEmail = APreferences.Keg.SessionUserEmail,
                     ServerPassword = APreferences.Keg.SessionUserPassword,
                     ServerSecretKey = Guid.NewGuid().ToString()
                 };
-                serverList.Servers = new List<ServerConfig>{savedServer,savedServerUk};
+                serverList.Servers = new List<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig>{savedServer,savedServerUk};
                 serverList.Active = CultureInfo.InstalledUICulture.Name.Equals("en-GB") ? savedServerUk : savedServer;
             }
 
@@ -137,7 +137,7 @@ namespace Mirilix.Core.Application
             Save();
         }
 
-        public override bool AddServer(ServerConfig pAddServer)
+        public override bool AddServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pAddServer)
         {
             if (ValidateServer(out var validationResult, pAddServer))
             {
@@ -149,11 +149,11 @@ namespace Mirilix.Core.Application
             return false;
         }
 
-        public override bool RemoveServer(ServerConfig pRemoveServer)
+        public override bool RemoveServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pRemoveServer)
         {
             // Refuses to remove the active server as well as the last one, though the message
             // names only the last-server case.
-            if (_serverList.Servers.Count > 1 && !ServerConfig.ServerUrlEquals(pRemoveServer.ServerUrl, Active.ServerUrl))
+            if (_serverList.Servers.Count > 1 && !Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig.ServerUrlEquals(pRemoveServer.ServerUrl, Active.ServerUrl))
             {
                 var ret = _serverList.Servers.Remove(pRemoveServer);
                 base.RemoveServer(pRemoveServer);
@@ -163,7 +163,7 @@ namespace Mirilix.Core.Application
             return false;
         }
 
-        public override bool EditServer(ServerConfig pSource, ServerConfig pDest)
+        public override bool EditServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pSource, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pDest)
         {
             if (ValidateServer(out var message, pSource, pDest))
             {
@@ -195,7 +195,7 @@ namespace Mirilix.Core.Application
             return false;
         }
 
-        public override bool MoveUpServer(ServerConfig pMoveUpServer)
+        public override bool MoveUpServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pMoveUpServer)
         {
             if (_serverList.Servers.Count > 1)
             {
@@ -210,7 +210,7 @@ namespace Mirilix.Core.Application
             return false;
         }
 
-        public override bool MoveDownServer(ServerConfig pMoveDownServer)
+        public override bool MoveDownServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pMoveDownServer)
         {
             if (_serverList.Servers.Count > 1)
             {

@@ -9,13 +9,13 @@ namespace Mirilix.Core.Application
     /// </summary>
     public class ServerWhiteListManager : AServerListManager
     {
-        public ServerWhiteListManager(IStudioDialogService pDialogService, ServerList pWhiteList) : base()
+        public ServerWhiteListManager(IStudioDialogService pDialogService, Mirilix.Studio.Client.SDK.ServerManagement.ServerList pWhiteList) : base()
         {
             _dialogService = pDialogService;
             _serverList = pWhiteList;
         }
 
-        public override ServerList ServerList => _serverList;
+        public override Mirilix.Studio.Client.SDK.ServerManagement.ServerList ServerList => _serverList;
 
         public override bool PromptChooseServer
         {
@@ -26,13 +26,13 @@ namespace Mirilix.Core.Application
             }
         }
 
-        public override bool AddServer(ServerConfig pAddServer)
+        public override bool AddServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pAddServer)
         {
             _dialogService.PresentMessage("Adding a server is disabled in Whitelist mode.", DialogMessageEnum.Err);
             return false;
         }
 
-        public override bool EditServer(ServerConfig pSource, ServerConfig pDest)
+        public override bool EditServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pSource, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pDest)
         {
             // you may only change the username/password of an existing server
             if (pSource.ServerUrl == pDest.ServerUrl)
@@ -43,7 +43,7 @@ namespace Mirilix.Core.Application
             return false;
         }
 
-        public override bool RemoveServer(ServerConfig pRemoveServer)
+        public override bool RemoveServer(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pRemoveServer)
         {
             _dialogService.PresentMessage("Removing a server is disabled in Whitelist mode.", DialogMessageEnum.Err);
             return false;

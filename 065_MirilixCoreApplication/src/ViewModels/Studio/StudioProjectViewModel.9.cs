@@ -278,14 +278,4 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 			}
 		}
 	}
-
-	public class ProjectRefreshOptions
-	{
-		public ProjectRefreshOptions(bool loadRootFolderContents)
-		{
-			LoadRootFolderContents = loadRootFolderContents;
-		}
-
-		public bool LoadRootFolderContents { get; set; }
-	}
 }

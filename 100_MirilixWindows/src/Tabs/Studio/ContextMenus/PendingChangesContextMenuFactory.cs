@@ -79,7 +79,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 
 			// Reads Builder rather than the field so a default builder is created when none was
 			// injected.
-			return Builder.GetContextMenu();
+			return ((IContextMenuFactory)Builder).GetContextMenu();
 		}
 
 		void AddMenuItemsForSingleSelection(PendingChangeItem targetChange)

@@ -21,6 +21,7 @@ using Mirilix.Windows.Controls;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+  using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
   /// <summary>
   /// This class represents a document in the document collection.
   /// </summary>

@@ -341,7 +341,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (doc != null)
 			{
 				doc.TryGetOldSortkey(((Annotation) pAnnotationMarkup).Page.Index, ((Annotation) pAnnotationMarkup).NameID,
-					ref sortKey);
+					out sortKey);
 			}
 			// Sort key precedence: the old key kept by the document, then the remote markup's key,
 			// then one above the highest existing key, then 1. For example, with existing keys 3

@@ -19,6 +19,7 @@ using DradeZa.Util;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
   using Redline = Mirilix.Framework.Redline;
+  using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
   /// <summary>
   /// Attendee row in the session panel. It draws presence, name with status, and latest activity,
   /// and it owns the follow button and the context menu.
@@ -69,7 +70,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       }
     }
 
-    public override string Name => _attendee.Name;
+    public override string Name => _attendee.SessionName;
 
     public override string Path => string.Empty;
 
@@ -105,8 +106,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     /// <summary>
     /// True only when the Markups tab exists and is currently filtered by this attendee's name.
     /// </summary>
-    private bool IsFiltered => Redline.Core.DockTabs["Markups"] is DockTabMarkup markups && markups.IsFilteredByAuthor(_attendee.Name);
-    private string NameStatus => !string.IsNullOrEmpty(_attendee.StatusMessage) ? _attendee.Name + " - " + _attendee.StatusMessage : _attendee.Name;
+    private bool IsFiltered => Redline.Core.DockTabs["Markups"] is DockTabMarkup markups && markups.IsFilteredByAuthor(_attendee.SessionName);
+    private string NameStatus => !string.IsNullOrEmpty(_attendee.StatusMessage) ? _attendee.SessionName + " - " + _attendee.StatusMessage : _attendee.SessionName;
 
     public override int Draw( Graphics pGraphics, Font pFont, Font pFontBold, int pOffset, int pRowHeight, Rectangle pDrawRect )
       => Draw(pGraphics, pFont, pFontBold, pOffset, pRowHeight, pDrawRect, BBTheme.Theme.UIBackgroundColor );
@@ -258,19 +259,19 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         bool othersAreOnline = await _attendee.OtherAttendeesAreOnline();
         if ( _viewModel.StudioViewModel.Descriptor.StudioBehaviors.SessionFollowingEnabled )
         {
-          if ( !_attendee.IsMe && _attendee.Online  )
+          if ( !_attendee.Self && _attendee.Online  )
             AddFollowAttendeeButton();
 
-          if ( _attendee.IsMe && _viewModel.Session.MyPermissions.FullControl && othersAreOnline )
+          if ( _attendee.Self && _viewModel.Session.MyPermissions.FullControl && othersAreOnline )
             AddFollowMeButton();
         }
 
         // An offline attendee loses the follow button; this runs even when following is disabled.
-        if ( !_attendee.IsMe && !_attendee.Online )
+        if ( !_attendee.Self && !_attendee.Online )
           RemoveFollowAttendeeOrFollowMeButton();
 
         // The host's follow-me button goes away once nobody else is online.
-        if ( _attendee.IsMe && _viewModel.Session.MyPermissions.FullControl && !othersAreOnline )
+        if ( _attendee.Self && _viewModel.Session.MyPermissions.FullControl && !othersAreOnline )
           RemoveFollowAttendeeOrFollowMeButton();
       }
       catch ( Exception e )
@@ -345,7 +346,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       var items = new System.Collections.Generic.List<ToolStripItem>();
       var docContext = Redline.Core.ActiveDocumentContext;
 
-      if ( !_attendee.IsMe )
+      if ( !_attendee.Self )
       {
         if ( _viewModel.StudioViewModel.Descriptor.StudioBehaviors.SessionFollowingEnabled && _attendee.Online )
           items.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrFollowUser, "StudioAttendeeFollow", MenuItemFollowAttendee));
@@ -363,7 +364,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
       // Allow/Deny appear only for a full-control user acting on a non-host other attendee while
       // studio is online; the entitlement check only enables or disables them.
-      if ( (_viewModel.Session.MyPermissions.FullControl && !_attendee.IsMe && !_attendee.Host && _viewModel.StudioViewModel.Online) )
+      if ( (_viewModel.Session.MyPermissions.FullControl && !_attendee.Self && !_attendee.Host && _viewModel.StudioViewModel.Online) )
       {
         NorraReltripMenuItem itemAllow = new NorraReltripMenuItem(CoreLoc.Translated.StrAllow, MenuItemAllowAttendee);
         NorraReltripMenuItem itemDeny = new NorraReltripMenuItem(CoreLoc.Translated.StrDeny, MenuItemDenyAttendee);
@@ -442,7 +443,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       if ( docContext != null )
       {
         var markups = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
-        markups?.FilterByAuthorToggle(_attendee.Name);
+        markups?.FilterByAuthorToggle(_attendee.SessionName);
       }
     }
 
@@ -451,7 +452,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       var docContext = Redline.Core.ActiveDocumentContext;
       if ( docContext != null )
       {
-        docContext.SelectAnnotationsByAuthor(_attendee.Name, true);
+        docContext.SelectAnnotationsByAuthor(_attendee.SessionName, true);
         docContext.DocumentView.Focus();
       }
     }

@@ -12,7 +12,6 @@ using Mirilix.Windows.UI.Utilities;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
     using Redline = Mirilix.Framework.Redline;
-    using StudioSessionDocument = Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocument;
 
     /// <summary>
     /// A row of the session documents panel: the name of one session document, grayed while its
@@ -22,10 +21,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     /// </summary>
     public class SessionDocumentItem : BaseItem
     {
-        private readonly StudioSessionDocument _document;
+        private readonly Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocument _document;
         private readonly StudioSessionViewModel _viewModel;
 
-        public SessionDocumentItem(StudioSessionDocument pDocument, StudioSessionViewModel pViewModel, IWinDMSManager dmsManager)
+        public SessionDocumentItem(Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocument pDocument, StudioSessionViewModel pViewModel, IWinDMSManager dmsManager)
             : base(dmsManager)
         {
             _document = pDocument;
@@ -42,7 +41,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         {
         }
 
-        public StudioSessionDocument Document => _document;
+        public Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocument Document => _document;
 
         public override string Name => _document.Name;
 

@@ -19,9 +19,12 @@ using DradeZa.Util;
 using Mirilix.Framework.Tabs;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+   using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+   using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
    public class SessionMarkups : IEnumerable<IStudioSessionMarkup>
    {
         /// <summary>

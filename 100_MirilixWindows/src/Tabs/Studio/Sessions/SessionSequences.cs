@@ -9,7 +9,7 @@ using DradeZa.Remote;
 using DradeZa.Sequences;
 
 using Mirilix.Framework;
-using Mirilix.Framework.Serialization;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Tabs;
 

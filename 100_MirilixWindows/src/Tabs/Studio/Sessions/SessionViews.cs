@@ -9,10 +9,11 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
 
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Class to control session 3D views.
     /// </summary>

@@ -1334,7 +1334,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				if (flag3)
 				{
 					string filePath = ((ARemoteDocument)m_remoteDocument).Document.FileName;
-					if (!Core.DMSManager.CheckOut(text, ref text) || text == null)
+					if (!Core.DMSManager.CheckOut(text, out text) || text == null)
 					{
 						Core.DoErrorMessage(string.Format(Resources.StrCouldNotSaveFile, filePath));
 						bool flag4 = true;
@@ -1371,8 +1371,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				else if (flag)
 				{
 					document.Documents.Close(document, false);
-					DocumentOpenResultEnum rv = default(DocumentOpenResultEnum);
-					Core.DMSManager.Open(sourceLocation, true, false, ref rv, null, false);
+					DocumentOpenResultEnu rv = default(DocumentOpenResultEnu);
+					Core.DMSManager.Open(sourceLocation, true, false, out rv, null, false);
 				}
 			}
 			catch (Exception ex)

@@ -118,7 +118,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                         DocumentOpenResultEnu result = default(DocumentOpenResultEnu);
                         // The saved PDF is opened from its new location. The open result is not
                         // checked.
-                        Framework.Redline.Core.Documents.Open(saveFileDialog.FileName, ref result);
+                        Framework.Redline.Core.Documents.Open(saveFileDialog.FileName, out result);
                     }
                 }
             }

@@ -1,3 +1,4 @@
+using DradeZa;
 using DradeZa.Actions;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
@@ -7,6 +8,6 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         /// <summary>
         /// The destination document and page position are passed as strings.
         /// </summary>
-        AAction CreateAction(SessionReportOptions pOptions, PDF.Document pSourceDoc, string pDestDocumentID, string pDestPagePosition);
+        AAction CreateAction(SessionReportOptions pOptions, Document pSourceDoc, string pDestDocumentID, string pDestPagePosition);
     }
 }

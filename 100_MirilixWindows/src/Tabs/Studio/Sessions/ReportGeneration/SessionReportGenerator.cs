@@ -284,7 +284,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 
             var result = default(Documents.DocumentOpenResultEnu);
 
-            document = _documents.Open(path, ref result);
+            document = _documents.Open(path, out result);
 
             // path is always set, even on failure, so the caller can delete the copy. document may
             // be non-null even when the result is not Success.

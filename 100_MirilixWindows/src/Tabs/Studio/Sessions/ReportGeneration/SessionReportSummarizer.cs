@@ -7,7 +7,7 @@ using System.IO;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.DocObject;
+using static DradeZa.DocObject;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.PDFGraphics;
@@ -1114,7 +1114,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Line:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_line;
                         break;
-                    case AnnotationTypeEnu.Dimension:
+                    case AnnotationTypeEnu.LineDimension:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_dimension;
                         break;
                     case AnnotationTypeEnu.Arrow:
@@ -1126,10 +1126,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Circle:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_circle;
                         break;
-                    case AnnotationTypeEnu.DiameterMeasurement:
+                    case AnnotationTypeEnu.MeasureDiameter:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_diameter_measurement;
                         break;
-                    case AnnotationTypeEnu.CountMeasurement:
+                    case AnnotationTypeEnu.MeasureCount:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_count_measurement;
                         break;
                     case AnnotationTypeEnu.Arc:
@@ -1138,13 +1138,13 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Polyline:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_polyline;
                         break;
-                    case AnnotationTypeEnu.PerimeterMeasurement:
+                    case AnnotationTypeEnu.MeasurePerimeter:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_perimeter_measurement;
                         break;
-                    case AnnotationTypeEnu.AngleMeasurement:
+                    case AnnotationTypeEnu.MeasureAngle:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_angle_measurement;
                         break;
-                    case AnnotationTypeEnu.RadiusMeasurement:
+                    case AnnotationTypeEnu.MeasureRadius:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_radius_measurement;
                         break;
                     case AnnotationTypeEnu.Polygon:
@@ -1162,7 +1162,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Ink:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_ink;
                         break;
-                    case AnnotationTypeEnu.Textbox:
+                    case AnnotationTypeEnu.TextBox:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_text_box;
                         break;
                     case AnnotationTypeEnu.Typewriter:
@@ -1177,22 +1177,22 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Image:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_image;
                         break;
-                    case AnnotationTypeEnu.AreaMeasurement:
+                    case AnnotationTypeEnu.MeasureArea:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_area_measurement;
                         break;
-                    case AnnotationTypeEnu.VolumeMeasurement:
+                    case AnnotationTypeEnu.MeasureVolume:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_volume_measurement;
                         break;
-                    case AnnotationTypeEnu.LengthMeasurement:
+                    case AnnotationTypeEnu.MeasureLength:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_length_measurement;
                         break;
                     case AnnotationTypeEnu.FileAttachment:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_file_attachment;
                         break;
-                    case AnnotationTypeEnu.Redaction:
+                    case AnnotationTypeEnu.Redact:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_redaction;
                         break;
-                    case AnnotationTypeEnu.Snapshot:
+                    case AnnotationTypeEnu.SnapShot:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_snapshot;
                         break;
                     case AnnotationTypeEnu.Stamp:
@@ -1201,7 +1201,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Highlighter:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_highlighter;
                         break;
-                    case AnnotationTypeEnu.TextHighlighter:
+                    case AnnotationTypeEnu.TextHighlight:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_text_highlighter;
                         break;
                     case AnnotationTypeEnu.Underline:
@@ -1210,25 +1210,25 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     case AnnotationTypeEnu.Squiggly:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_squiggly;
                         break;
-                    case AnnotationTypeEnu.Strikeout:
+                    case AnnotationTypeEnu.StrikeOut:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_strikeout;
                         break;
-                    case AnnotationTypeEnu.InsertText:
+                    case AnnotationTypeEnu.TextInsert:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_insert_text;
                         break;
-                    case AnnotationTypeEnu.ReplaceText:
+                    case AnnotationTypeEnu.TextReplace:
                         lcBytes = Mirilix.Windows.Properties.Resources.vector_replace_text;
                         break;
-                    case AnnotationTypeEnu.SketchRectangle:
+                    case AnnotationTypeEnu.RectangleSketchToScale:
                         lcBytes = Mirilix.Windows.Properties.Resources.studio_report_sketch_rectangle;
                         break;
-                    case AnnotationTypeEnu.SketchEllipse:
+                    case AnnotationTypeEnu.EllipseSketchToScale:
                         lcBytes = Mirilix.Windows.Properties.Resources.studio_report_sketch_ellipse;
                         break;
-                    case AnnotationTypeEnu.SketchPolygon:
+                    case AnnotationTypeEnu.PolygonSketchToScale:
                         lcBytes = Mirilix.Windows.Properties.Resources.studio_report_sketch_polygon;
                         break;
-                    case AnnotationTypeEnu.SketchPolyline:
+                    case AnnotationTypeEnu.PolylineSketchToScale:
                         lcBytes = Mirilix.Windows.Properties.Resources.studio_report_sketch_polyline;
                         break;
                     default:
@@ -1265,7 +1265,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             lcStream.Close();
 
             Documents.DocumentOpenResultEnu lcResult = default(Documents.DocumentOpenResultEnu);
-            lcDoc = mDocuments.Open(lcPath, ref lcResult);
+            lcDoc = mDocuments.Open(lcPath, out lcResult);
 
             // The returned resource name is valid only on the current page, which is why callers
             // cache it per page.
