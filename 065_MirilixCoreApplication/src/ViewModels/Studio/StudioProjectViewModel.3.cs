@@ -14,7 +14,6 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.Markups.Factories.Progress;
 using Mirilix.Studio.Client.SDK.Projects;
 using System;
 using System.Collections.Generic;

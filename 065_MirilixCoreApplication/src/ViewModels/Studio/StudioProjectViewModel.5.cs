@@ -44,7 +44,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 			if (pParentFolderNode == null)
 				return;
 
-			Mirilix.Core.Application.DialogService.PresentUploadProjectFilesDialog(this, pParentFolderNode);
+			DialogService.PresentUploadProjectFilesDialog(this, pParentFolderNode);
 		}
 
 		/// <summary>

@@ -9,7 +9,6 @@ using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.Documents.CommandArgs;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model.Projects;

@@ -13,16 +13,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     using System.Threading.Tasks;
     using Mirilix.Fonts;
     using Mirilix.Revu.Model.Core;
-    using Mirilix.Revu.Model.Core.Util;
     using Mirilix.Revu.Model.PDF.Core;
     using Mirilix.Revu.ViewModel.Core;
-    using Mirilix.Revu.ViewModel.Core.Scripting;
     using Mirilix.Revu.ViewModel.Core.Studio;
-    using Mirilix.Revu.ViewModel.Core.Studio.Mentions;
     using Mirilix.Studio.Client.SDK;
-    using Mirilix.Studio.Client.SDK.Interfaces;
     using Mirilix.Studio.Client.SDK.Projects;
-    using Mirilix.Studio.Client.SDK.ProjectSheets;
     using Mirilix.Studio.Client.SDK.Sessions;
     using Mirilix.Studio.API.Client;
     using Mirilix.Core.Entitlement;
@@ -32,9 +27,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     using Mirilix.Core.Utilities.Dependencies;
     using Mirilix.Core.Utilities.Studio;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-    using Mirilix.Studio.Client.SDK.Interfaces.UiDescriptor;
     using Mirilix.Core.Utilities.Authenticators;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+    using Log = Mirilix.Core.Utilities.Studio.Log;
 
     public partial class StudioProjectViewModel : AStudioBaseViewModel, IStudioProjectViewModel
     {

@@ -18,7 +18,6 @@ using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
-using TaskExtensions = Mirilix.Revu.ViewModel.Core.TaskExtensions;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
@@ -26,7 +25,6 @@ using Mirilix.Core.Utilities.Studio;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Studio.Views.Dialogs.TabSubViewModels.ProjectFiles;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -586,7 +584,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                             Documents.Open(pWorkingCopy, false, out var result, false, oDocSrc, default, CancellationToken.None);
 
-                            pProjectNode.IsOpen = (result == PDF.Documents.DocumentOpenResultEnu.SUCCESS);
+                            pProjectNode.IsOpen = (result == PDF.Documents.DocumentOpenResultEnu.Success);
                             // Save As needs both a successful open and the entitlement.
                             oDocSrc.CanSaveAs = pProjectNode.IsOpen && EntitlementService.IsFeatureEnabled("Collaboration.SaveProjectFiles");
                         }

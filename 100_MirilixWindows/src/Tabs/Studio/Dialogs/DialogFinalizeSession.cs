@@ -34,6 +34,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using Redline = Mirilix.Framework.Redline;
+    using ReportTypeEnum = Mirilix.Studio.Client.ReportTypeEnum;
     using PageSizeEnum = Mirilix.Studio.Client.PageSizeEnum;
     using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;
     public class DialogFinalizeSession : Dialog
