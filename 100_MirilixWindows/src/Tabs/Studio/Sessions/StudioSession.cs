@@ -618,8 +618,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// The display name is taken from Email. The Name node is read but not used.
 				restricted.Name = email.InnerText;
 				restricted.Type = OrganizationUnitType.RestrictedUser;
-				restricted.State = UIState.Clean;
-				restricted.Access = (RestrictedStatusEnum)status;
+				restricted.State = Mirilix.Studio.Client.UIState.Clean;
+				restricted.Access = (Mirilix.Studio.Client.RestrictedStatusEnum)status;
 
 				list.Add(restricted);
 			}
