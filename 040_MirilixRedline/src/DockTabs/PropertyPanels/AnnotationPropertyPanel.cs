@@ -230,6 +230,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (oTextBox == null || oTextBox.Text == m_sTextBoxCache)
                 return;
             m_sTextBoxCache = oTextBox.Text;
+            OnBeforeTextBoxCommit(oTextBox);
             UpdateAnnotation(false);
         }
 
@@ -248,6 +249,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 if (oTextBox.Text != m_sTextBoxCache)
                 {
                     m_sTextBoxCache = oTextBox.Text;
+                    OnBeforeTextBoxCommit(oTextBox);
                     UpdateAnnotation();
                 }
             }
@@ -734,47 +736,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
         }
 
-        private string m_sCachedText;
-
-        /// <summary>
-        /// A text box wired to the three cache handlers writes its text to the markups when it
-        /// loses the focus or Enter is pressed, and only when the text changed since it got the
-        /// focus.
-        /// </summary>
-        protected void textBoxCache_Enter(object sender, EventArgs e)
-        {
-            TextBox oTextBox = sender as TextBox;
-            m_sCachedText = oTextBox != null ? oTextBox.Text : null;
-        }
-
-        protected void textBoxCache_Leave(object sender, EventArgs e)
-        {
-            CommitCachedTextBox(sender as TextBox);
-        }
-
-        protected void textBoxCache_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Enter)
-            {
-                CommitCachedTextBox(sender as TextBox);
-            }
-        }
-
         /// <summary>
         /// Called with the text box whose text is about to be written to the markups.
         /// </summary>
         protected virtual void OnBeforeTextBoxCommit(TextBox pTextBox)
         {
-        }
-
-        private void CommitCachedTextBox(TextBox pTextBox)
-        {
-            if (pTextBox == null || pTextBox.Text == m_sCachedText)
-                return;
-
-            m_sCachedText = pTextBox.Text;
-            OnBeforeTextBoxCommit(pTextBox);
-            UpdateAnnotation();
         }
     }
 }
