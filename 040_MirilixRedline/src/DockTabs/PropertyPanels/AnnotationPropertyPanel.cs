@@ -573,5 +573,31 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected TextBox textBoxWidth;
         protected Label labelHeight;
         protected TextBox textBoxHeight;
+
+        /// <summary>
+        /// Why the selected markups may not be edited, handed to the controls that refresh
+        /// themselves from the selection: None when they may, else the reasons found together.
+        /// </summary>
+        [Flags]
+        public enum RefreshEnabledStatusEnu
+        {
+            None = 0,
+            Locked = 1,
+            Readonly = 2,
+            Entitled = 4
+        }
+
+        /// <summary>
+        /// Whether the label of the shown markup may be edited in this panel; panels that take no
+        /// label (groups, several markups) say no.
+        /// </summary>
+        protected virtual bool LabelAllowed
+        {
+            get
+            {
+                Annotation oAnnot = ActiveAnnotation;
+                return oAnnot != null && (oAnnot.SupportedProperties & AnnotationPropertyEnu.Label) == AnnotationPropertyEnu.Label;
+            }
+        }
     }
 }

@@ -664,7 +664,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
             // The colour button is enabled only when the markup supports FontColor and the panel
             // status is None. Plain rich text also disables it below.
-            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.FontColor) == AnnotationPropertyEnu.FontColor)
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont) == AnnotationPropertyEnu.ColorFont)
             {    
                 pTextColorButton.Enabled = pRefreshEnabled == RefreshEnabledStatusEnu.None;
 

@@ -12,27 +12,22 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Windows.Entitlement;
-using Mirilix.Windows.Studio;
-using Mirilix.Windows.Studio.Errors;
-using Mirilix.Windows.Studio.Permissions;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.RichText;
-using Mirilix.Windows.Tabs.PropertyPanels.ChangeColors;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
-using Mirilix.Windows.UI.WinForms.Buttons;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Dialogs;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.Utilities.UI.Winforms;
-using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
+using Redline = Mirilix.Framework.Redline;
+using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 
-    public class AnnotationMultiPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider, ILineStyleComboContainer, IHatchComboContainer
+    public partial class AnnotationMultiPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider, ILineStyleComboContainer, IHatchComboContainer
     {
         private void RefreshDisplay_Invoked()
         {
@@ -257,7 +252,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// nothing while loading or when nothing is marked, and it clears the marks afterwards so
         /// each change is applied only once.
         /// </summary>
-        public override void UpdateAnnotation()
+        protected override void UpdateAnnotation()
         {
             if (m_bLoading || m_eValidProperty == 0)
             {
@@ -408,7 +403,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         private void RefreshLineStartEndCombos()
         {
             bool bIsCallout = false;
-            bool bAllowsStart = (Revu.Application.AnnotationPropertyManager.AllSupportedProperties(ActiveAnnotations) & AnnotationPropertyEnu.StartLine) == AnnotationPropertyEnu.StartLine;
+            bool bAllowsStart = (Revu.Application.AnnotationPropertyManager.AllSupportedProperties(ActiveAnnotations) & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart;
             AnnotationPropertyManager.PopulateLineEndCombos(comboBoxStart, true, false, bAllowsStart);
 
             foreach (Annotation pnote in ActiveAnnotations)
@@ -679,7 +674,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// </summary>
         private void RefreshLineWidth(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool bEnable = (pProperties & AnnotationPropertyEnu.BorderSize) == AnnotationPropertyEnu.BorderSize & pEnabled;
+            bool bEnable = (pProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth & pEnabled;
             labelThickness.Enabled = numericUpDownThickness.Enabled = bEnable;
 
             if (bEnable)
@@ -688,7 +683,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
                 float eValue = -1f;
                 foreach (Annotation pnote in pAnnotations)
                 {
-                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.BorderSize) == AnnotationPropertyEnu.BorderSize)
+                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth)
                     {
                         float eTemp = pnote.BorderWidth;
 
@@ -721,7 +716,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// </summary>
         private void RefreshLineStart(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool bEnable = (pProperties & AnnotationPropertyEnu.StartLine) == AnnotationPropertyEnu.StartLine & pEnabled;
+            bool bEnable = (pProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart & pEnabled;
             labelStart.Enabled = comboBoxStart.Enabled = bEnable;
 
             if (bEnable)
@@ -730,7 +725,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
                 LineEndItem eValue = null;
                 foreach (Annotation pnote in pAnnotations)
                 {
-                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.StartLine) == AnnotationPropertyEnu.StartLine)
+                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart)
                     {
                         LineEndEnum eTemp = LineEndEnum.None;
 
@@ -777,7 +772,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// </summary>
         private void RefreshLineEnd(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool bEnable = (pProperties & AnnotationPropertyEnu.EndLine) == AnnotationPropertyEnu.EndLine & pEnabled;
+            bool bEnable = (pProperties & AnnotationPropertyEnu.LineEnd) == AnnotationPropertyEnu.LineEnd & pEnabled;
             labelEnd.Enabled = comboBoxEnd.Enabled = bEnable;
 
             if (bEnable)
@@ -786,7 +781,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
                 LineEndItem eValue = null;
                 foreach (Annotation pnote in pAnnotations)
                 {
-                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.EndLine) == AnnotationPropertyEnu.EndLine)
+                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.LineEnd) == AnnotationPropertyEnu.LineEnd)
                     {
                         LineEndEnum eTemp = LineEndEnum.None;
 
@@ -836,7 +831,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// </summary>
         private void RefreshLineStartScale(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool bEnable = (pProperties & AnnotationPropertyEnu.StartLineScale) == AnnotationPropertyEnu.StartLineScale && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
+            bool bEnable = (pProperties & AnnotationPropertyEnu.LineStartScale) == AnnotationPropertyEnu.LineStartScale && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
             comboBoxStartScale.Enabled = bEnable;
 
             if (bEnable)
@@ -846,7 +841,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
                 float? eValue = null;
                 foreach (Annotation pnote in pAnnotations)
                 {
-                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.StartLine) == AnnotationPropertyEnu.StartLine)
+                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart)
                     {
                         float eTemp = 0f;
                         if (pnote is AnnotationLine)
@@ -886,7 +881,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
         /// </summary>
         private void RefreshLineEndScale(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool bEnable = (pProperties & AnnotationPropertyEnu.EndLineScale) == AnnotationPropertyEnu.EndLineScale && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
+            bool bEnable = (pProperties & AnnotationPropertyEnu.LineEndScale) == AnnotationPropertyEnu.LineEndScale && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
             comboBoxEndScale.Enabled = bEnable;
 
             if (bEnable)
@@ -895,7 +890,7 @@ using Mirilix.Windows.Utilities.UI.Winforms.Layouts;
 
                 foreach (Annotation pnote in pAnnotations)
                 {
-                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.StartLine) == AnnotationPropertyEnu.StartLine)
+                    if ((pnote.SupportedProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart)
                     {
                         float eTemp = 0f;
                         if (pnote is AnnotationLine)

@@ -15,23 +15,17 @@ using DradeZa.Fonts.Type1.Standard14;
 using Mirilix.Windows.Support.Annotations;
 using DradeZa.Fonts.RichText.Elements;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.Support.Measurements;
 using System.ComponentModel.Design;
-using Mirilix.Windows.Tabs.PropertyPanels.Support.Presets;
 using System.Runtime.CompilerServices;
-using Mirilix.Windows.Tabs.PropertyPanels.Support.Routers;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.External.Designer;
 using Mirilix.Core.XFA;
-using Mirilix.Core.XFA.Types.Design;
-using Mirilix.Core.XFA.Types.Data;
-using Mirilix.Core.XFA.Binding;
-using Redline.Core;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
 using Mirilix.Core.Utilities;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     public partial class AnnotationMultiPropertyPanel
         : AnnotationPropertyPanel
         , IAnnotationPropertyProvider
@@ -65,7 +59,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     if (annotMarkup != null)
                     {
                         if (annotMarkup.SupportedProperties.HasFlag((AnnotationPropertyEnu.FontSize)) &&
-                            annotMarkup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoSizeText)))
+                            annotMarkup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoFontSize)))
                         {
                             AnnotationFreeText annotFreeText = annotMarkup as AnnotationFreeText;
                             if (annotFreeText != null && !annotFreeText.AutosizeText)
@@ -103,7 +97,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     // Auto-sized FreeText is left out of the comparison, so a mix of auto-sized
                     // and fixed markups shows the common fixed size.
-                    if (markup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoSizeText)))
+                    if (markup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoFontSize)))
                     {
                         AnnotationFreeText autoText = markup as AnnotationFreeText;
                         if(autoText != null)
@@ -154,7 +148,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             // The entitlement is part of contains here, so without it the checkbox is both
             // disabled and unchecked.
-            bool contains = pProperties.HasFlag(AnnotationPropertyEnu.AutoSizeText) && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
+            bool contains = pProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize) && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 
             checkBoxAutoFontSize.Enabled = contains;
 
@@ -168,7 +162,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                     if (markup != null)
                     {
-                        if (markup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoSizeText)))
+                        if (markup.SupportedProperties.HasFlag((AnnotationPropertyEnu.AutoFontSize)))
                         {
                             // The AutoSizeText flag is taken to mean the markup is a FreeText, and
                             // the cast result is used directly.
@@ -212,7 +206,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         private void RefreshFontColor(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
             // Text color has no entitlement check, only the FontColor flag and pEnabled.
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontColor) == AnnotationPropertyEnu.FontColor) && pEnabled;
+            bool contains = ((pProperties & AnnotationPropertyEnu.ColorFont) == AnnotationPropertyEnu.ColorFont) && pEnabled;
 
             labelTextColor.Enabled = buttonTextColor.Enabled = contains;
 
@@ -235,8 +229,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                     if (annotMarkup != null)
                     {
-                        if ((annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontColor)
-                            == AnnotationPropertyEnu.FontColor)
+                        if ((annotMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont)
+                            == AnnotationPropertyEnu.ColorFont)
                         {
                             RichTextBodyElement body = annotMarkup.RichText;
                             BBColor curColor = body.DefaultColor;
@@ -709,7 +703,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             // Location uses the same enable rule as rotation: either the Location flag without
             // group-only, or a group-only selection with no text markups. It is never enabled
             // while temporary.
-            bool contains = (((!pGroupOnly && (pProperties & AnnotationPropertyEnu.Location) == AnnotationPropertyEnu.Location) || (pGroupOnly && !pContainsTextAnnotations)) && !pIsTemp) && pEnabled;
+            bool contains = (((!pGroupOnly && (pProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation) || (pGroupOnly && !pContainsTextAnnotations)) && !pIsTemp) && pEnabled;
 
             labelX.Enabled = textBoxX.Enabled = contains;
             labelY.Enabled = textBoxY.Enabled = contains;
@@ -732,7 +726,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     // Group parents are measured as a whole and grouped children are skipped, so a
                     // child's own position never makes the selection look mixed.
                     if (markup != null &&
-                        (((markup.SupportedProperties & AnnotationPropertyEnu.Location) == AnnotationPropertyEnu.Location) ||
+                        (((markup.SupportedProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation) ||
                         (markup.IsGroupedParent)) &&
                         !markup.IsGroupedChild)
                     {
@@ -741,7 +735,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                         // Positions are stored in points and compared after conversion to display
                         // units. Two values that differ by less than BBMath's tolerance in those
                         // units count as equal.
-                        var curLocX = UnitsManager.ConvertPointsToUnits(curLoc.X);
+                        var curLocX = Redline.Core.UnitsManager.ConvertPointsToUnits(curLoc.X);
                         if (!fFirstX)
                         {
                             lead = curLocX;
@@ -755,7 +749,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                             lead = float.MaxValue;
                         }
 
-                        var curLocY = UnitsManager.ConvertPointsToUnits(curLoc.Y);
+                        var curLocY = Redline.Core.UnitsManager.ConvertPointsToUnits(curLoc.Y);
                         if (!fFirstY)
                         {
                             bead = curLocY;
@@ -806,7 +800,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             // Size enabling mirrors location and rotation: the Size flag without group-only, or
             // group-only without text markups, and never while temporary.
-            bool contains = (((!pGroupOnly && (pProperties & AnnotationPropertyEnu.Size) == AnnotationPropertyEnu.Size) || (pGroupOnly && !pContainsTextAnnotations)) && !pIsTemp) && pEnabled;
+            bool contains = (((!pGroupOnly && (pProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize) || (pGroupOnly && !pContainsTextAnnotations)) && !pIsTemp) && pEnabled;
 
             labelWidth.Enabled = textBoxWidth.Enabled = contains;
             labelHeight.Enabled = textBoxHeight.Enabled = contains;
@@ -826,7 +820,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     AnnotationMarkup markup = annot as AnnotationMarkup;
 
                     if (markup != null &&
-                        (((markup.SupportedProperties & AnnotationPropertyEnu.Size) == AnnotationPropertyEnu.Size) ||
+                        (((markup.SupportedProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize) ||
                         (markup.IsGroupedParent)) &&
                         !markup.IsGroupedChild)
                     {
@@ -834,7 +828,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                         // Sizes are converted from points to display units before comparing. For
                         // example, 72 points is 1 inch when the units are inches.
-                        var curSizeW = UnitsManager.ConvertPointsToUnits(curSize.Width);
+                        var curSizeW = Redline.Core.UnitsManager.ConvertPointsToUnits(curSize.Width);
                         if (!fFirstW)
                         {
                             lead = curSizeW;
@@ -847,7 +841,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                             lead = float.MaxValue;
                         }
 
-                        var curSizeH = UnitsManager.ConvertPointsToUnits(curSize.Height);
+                        var curSizeH = Redline.Core.UnitsManager.ConvertPointsToUnits(curSize.Height);
                         if (!fFirstH)
                         {
                             bead = curSizeH;

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
   public partial class AnnotationMultiPropertyPanel
   {
     /// <summary>
@@ -176,7 +177,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
     private void RefreshShowCaption(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties)
     {
-      bool flag = (pProperties & AnnotationPropertyEnu.MeasurementCaption) == AnnotationPropertyEnu.MeasurementCaption;
+      bool flag = (pProperties & AnnotationPropertyEnu.ShowCaption) == AnnotationPropertyEnu.ShowCaption;
       ((Control)checkBoxShowCaption).Enabled = flag;
       if (flag)
       {
@@ -190,7 +191,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
           // A line counts only when it supports captions; the other measure types are taken as
           // they are. Anything that matches no type is left out of the comparison.
-          if (pAnnotation is AnnotationLine ann_line && ann_line.SupportedProperties.HasFlag(AnnotationPropertyEnu.MeasurementCaption))
+          if (pAnnotation is AnnotationLine ann_line && ann_line.SupportedProperties.HasFlag(AnnotationPropertyEnu.ShowCaption))
           {
             flag4 = ann_line.Caption;
             flag5 = true;

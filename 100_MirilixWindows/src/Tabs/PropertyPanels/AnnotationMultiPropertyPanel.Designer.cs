@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.PropertyPanels.Line;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     public partial class AnnotationMultiPropertyPanel: AnnotationPropertyPanel, IAnnotationPropertyProvider, ILineStyleComboContainer, IHatchComboContainer
     {
         private void InitializeComponent()

@@ -1,56 +1,21 @@
-using Mirilix.Authentication.Core.Types;
-using Mirilix.Common.Logging;
-using Mirilix.Core.Annotations;
 using Mirilix.Core;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Displaying;
-using Mirilix.Displaying.Annotations;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Annotations.MarkupTypes;
-using DradeZa.Enums;
-using DradeZa.PDFDocument;
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.FontData;
-using DradeZa.PDFGraphics.Hatch;
 using DradeZa.PDFGraphics.Line;
-using DradeZa.PDFGraphics.Measurement;
-using DradeZa.Renderers;
-using DradeZa.Utilities;
-using Mirilix.Revu.Model.Core.Application;
-using Mirilix.Revu.Model.Core.Display;
-using Mirilix.Revu.Model.PDF.Core.Annotations;
-using Mirilix.Revu.Model.PDF.Core.CluelessUtil;
-using Mirilix.Revu.Model.PDF.Core.Commands.Annotations;
-using Mirilix.Revu.Model.PDF.Core.EditingCommon;
-using Mirilix.Revu.Model.PDF.Core.Service;
-using Mirilix.Revu.Model.PDF.Core.Utils;
-using Mirilix.Revu.ViewModel.Core.Annotations;
-using Mirilix.Revu.ViewModel.Core.Commands.Annotations;
-using Mirilix.Revu.ViewModel.Core.Display;
 using Mirilix.Revu.ViewModel.Core.Properties;
-using Mirilix.Revu.ViewModel.PDF.Core.Annotations;
-using Mirilix.Revu.ViewModel.PDF.Core.Display.Annotations;
-using Mirilix.Revu.ViewModel.PDF.Core.EditingCommon;
-using Mirilix.Revu.ViewModel.PDF.Core.Util;
-using Mirilix.Revu.ViewModel.PDF.Model.Annotations;
-using Mirilix.RevuScript.Utils;
 using Mirilix.Types.Core;
-using Mirilix.Windows.Controls.AnnotationBrowserPanel;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Renderers;
-using Mirilix.Windows.Tabs.PropertyPanels.CommonControls;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
-using Mirilix.Windows.Tabs.PropertyPanels.Viewports.ViewPorts;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WinForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.Utilities.DropDown;
-using Mirilix.Windows.UI.WinForms.Controls.Utilities.DropDown.BBDropList;
 
 using System; 
 using System.Collections.Generic;
@@ -60,7 +25,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
-using static Mirilix.Windows.Tabs.PropertyPanels.AnnotationPropertyPanelBBA;
 
 using Keys = System.Windows.Input.Key;
 
@@ -74,12 +38,13 @@ using UserControl = System.Windows.Forms.UserControl;
 
 using FormStartPosition = System.Windows.Forms.FormStartPosition;
 
-using DashStyle = DradeZa.PDFGraphics.DashStyle;
 using System.Linq.Expressions;
-using Sequence = DradeZa.Sequence;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+    using ComboBoxItems = Mirilix.Windows.Support.Annotations.ComboBoxItems;
     public partial class AnnotationMultiPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider, ILineStyleComboContainer, IHatchComboContainer
     {
         private AnnotationPropertyManager.ValidPropertyEnu m_eValidProperty;
@@ -175,6 +140,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         public AnnotationMultiPropertyPanel(IShowMessage messageManager)
         {
             InitializeComponent();
+            InitializeMultiControls();
 
             // remove the set as default button from the old form
             bbTableLayoutOptions.Controls.Remove(buttonSetAsDefault);

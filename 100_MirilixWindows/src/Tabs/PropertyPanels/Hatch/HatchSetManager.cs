@@ -28,6 +28,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Windows.UI.WPF.Controls;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+using BBNumericUpDown = Mirilix.Windows.UI.WinForms.Controls.BBNumericUpDown;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 {
@@ -579,7 +580,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 
             foreach (Annotation anno in pAnnotations)
             {
-                if (anno.SupportedProperties.HasFlag(AnnotationPropertyEnu.HatchPatternName))
+                if (anno.SupportedProperties.HasFlag(AnnotationPropertyEnu.HatchPattern))
                 {
                     if (anno is AnnotationShapeBase asb && asb.SupportsHatchPatterns)
                     {

@@ -215,7 +215,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             }
         }
 
-        public void UpdateAnnotationData(PDF.Annotations.Annotation pAnn)
+        public void UpdateAnnotationData(DradeZa.Annotations.Annotation pAnn)
         {
             pAnn.BorderWidth = (float)decimal.ToDouble(Value);
         }

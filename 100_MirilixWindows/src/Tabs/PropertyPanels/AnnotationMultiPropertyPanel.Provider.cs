@@ -1,0 +1,516 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using Mirilix.Core.Entitlement;
+using Mirilix.Core.Localization;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Types.Core.Enums;
+using Mirilix.Windows.Support.Annotations;
+using Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using Mirilix.Windows.Tabs.PropertyPanels.Line;
+using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
+using Mirilix.Windows.UI.WinForms.Controls;
+using DradeZa.Fonts.Cache.FontItem;
+using DradeZa.Fonts.RichText;
+using DradeZa.Fonts.Type1.Standard14;
+using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
+using Mirilix.Framework.Support.Annotations.RichText;
+
+namespace Mirilix.Windows.Tabs.PropertyPanels
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    public partial class AnnotationMultiPropertyPanel : IAnnotationPropertyPanel
+    {
+        private bool m_bPreventFocusStealing;
+        private readonly IEntitlementService _entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
+
+        private BBTableLayout bbTableLayoutOptions;
+        private Label labelModified;
+        private LinkLabel linkLabelReplies;
+        private RichTextControl richTextControlContents;
+        private Label labelLabel;
+        private TextBox textBoxLabel;
+        private Label labelX;
+        private TextBox textBoxX;
+        private Label labelLayoutXUnits;
+        private Label labelY;
+        private TextBox textBoxY;
+        private Label labelLayoutYUnits;
+        private Label labelLayoutWidthUnits;
+        private Label labelLayoutHeightUnits;
+
+        /// <summary>
+        /// The controls of the general, layout and options sections that the shared panel base
+        /// does not lay out: the group's modified date and replies, its rich text contents and
+        /// label, the location boxes, the units beside the layout boxes and the options table
+        /// holding the set-as-default and group buttons.
+        /// </summary>
+        private void InitializeMultiControls()
+        {
+            bbTableLayoutOptions = new BBTableLayout { ColumnCount = 1, RowCount = 2, Dock = DockStyle.Top, AutoSize = true };
+            panelGeneralLower.Controls.Remove(buttonSetAsDefault);
+            bbTableLayoutOptions.Controls.Add(buttonSetAsDefault, 0, 0);
+            collapsePanelOptions.Controls.Add(bbTableLayoutOptions);
+
+            labelModified = new Label { Text = CoreLoc.Translated.StrModifiedColon, AutoSize = true, Visible = false };
+            linkLabelReplies = new LinkLabel { AutoSize = true, Visible = false };
+            richTextControlContents = new RichTextControl { Dock = DockStyle.Top };
+            richTextControlContents.OnCommitRichText += RichTextControlContents_OnCommitRichText;
+            labelLabel = new Label { Text = CoreLoc.Translated.StrLabelColon, AutoSize = true };
+            textBoxLabel = new TextBox();
+            textBoxLabel.Leave += TextBoxLabel_Leave;
+            collapsePanelGeneral.Controls.AddRange(new Control[] { labelModified, linkLabelReplies, labelLabel, textBoxLabel, richTextControlContents });
+
+            labelX = new Label { Text = "X:", AutoSize = true };
+            textBoxX = new TextBox();
+            textBoxX.Leave += TextBoxLayoutLocation_Leave;
+            labelLayoutXUnits = new Label { AutoSize = true };
+            labelY = new Label { Text = "Y:", AutoSize = true };
+            textBoxY = new TextBox();
+            textBoxY.Leave += TextBoxLayoutLocation_Leave;
+            labelLayoutYUnits = new Label { AutoSize = true };
+            labelLayoutWidthUnits = new Label { AutoSize = true };
+            labelLayoutHeightUnits = new Label { AutoSize = true };
+            collapsePanelLayout.Controls.AddRange(new Control[] { labelX, textBoxX, labelLayoutXUnits, labelY, textBoxY, labelLayoutYUnits, labelLayoutWidthUnits, labelLayoutHeightUnits });
+        }
+
+        private void RichTextControlContents_OnCommitRichText()
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.Comments;
+            UpdateAnnotation();
+        }
+
+        private void TextBoxLabel_Leave(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.Label;
+            UpdateAnnotation();
+        }
+
+        private void TextBoxLayoutLocation_Leave(object sender, EventArgs e)
+        {
+            m_eValidProperty = sender == textBoxX ? AnnotationPropertyManager.ValidPropertyEnu.LayoutLocationX : AnnotationPropertyManager.ValidPropertyEnu.LayoutLocationY;
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// Shows the label box only while the panel allows a label.
+        /// </summary>
+        private void RefreshDisplayLabel()
+        {
+            labelLabel.Visible = textBoxLabel.Visible = LabelAllowed;
+        }
+
+        /// <summary>
+        /// A number typed in a layout box, in display units; float.MaxValue when the box is empty
+        /// or holds no number, which the property manager reads as "no value entered".
+        /// </summary>
+        private static float ReadLayoutValue(TextBox pTextBox)
+        {
+            float fValue;
+            return float.TryParse(pTextBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out fValue) ? fValue : float.MaxValue;
+        }
+
+        private void checkBoxShowCaption_CheckedChanged(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.ShowCaption;
+            UpdateAnnotation();
+        }
+
+        private void checkBoxShowSegmentValues_CheckedChanged(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.ShowSegmentText;
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// The two alignment buttons change together: only the one turned on writes.
+        /// </summary>
+        private void radioButtonAlignHorizontal_CheckedChanged(object sender, EventArgs e)
+        {
+            if (!radioButtonAlignHorizontal.Checked)
+                return;
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.AlignOnSegment;
+            UpdateAnnotation();
+        }
+
+        private void radioButtonAlignOnSegment_CheckedChanged(object sender, EventArgs e)
+        {
+            if (!radioButtonAlignOnSegment.Checked)
+                return;
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.AlignOnSegment;
+            UpdateAnnotation();
+        }
+
+        private void checkBoxBlendMode_CheckedChanged(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.BlendMode;
+            UpdateAnnotation();
+        }
+
+        private void checkBoxCloudInvert_CheckedChanged(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.LineStyleCloudInvert;
+            UpdateAnnotation();
+        }
+
+        private void numericUpDownCloudSize_ValueChanged(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.LineStyleCloudSize;
+            UpdateAnnotation();
+        }
+
+        #region ILineStyleComboContainer, IHatchComboContainer Members
+
+        /// <summary>
+        /// The line style sets changed: the style combo is filled again on the next refresh.
+        /// </summary>
+        public void ResetLineState()
+        {
+            m_eLineState = LineSetManager.LineSetLoadState.None;
+        }
+
+        /// <summary>
+        /// The hatch sets changed: the hatch combo is filled again on the next refresh.
+        /// </summary>
+        public void ResetHatchState()
+        {
+            m_bHatchComboLoaded = false;
+        }
+
+        #endregion
+
+        #region IAnnotationPropertyPanel Members
+
+        void IAnnotationPropertyPanel.UpdateAnnotation()
+        {
+            UpdateAnnotation();
+        }
+
+        public void UpdateAnnotationNoFocus()
+        {
+            bool bPrevent = m_bPreventFocusStealing;
+            m_bPreventFocusStealing = true;
+            try
+            {
+                UpdateAnnotation();
+            }
+            finally
+            {
+                m_bPreventFocusStealing = bPrevent;
+            }
+        }
+
+        public bool IsLoading
+        {
+            get { return m_bLoading; }
+        }
+
+        public bool PreventFocusStealing
+        {
+            get { return m_bPreventFocusStealing; }
+            set { m_bPreventFocusStealing = value; }
+        }
+
+        /// <summary>
+        /// Hands the keyboard back to the document view after an edit, unless focus is to stay.
+        /// </summary>
+        public void FocusDocumentCanvas()
+        {
+            if (m_bPreventFocusStealing)
+                return;
+            Redline.Core.ActiveDocumentView?.Focus();
+        }
+
+        #endregion
+
+        #region IAnnotationPropertyProvider Members
+
+        public Color Color
+        {
+            get { return buttonColor.BackColor; }
+        }
+
+        public Color ColorFill
+        {
+            get { return buttonFillColor.BackColor; }
+        }
+
+        public Color ColorMask
+        {
+            get { return buttonTransparentColor.BackColor; }
+        }
+
+        public float ColorMaskTolerance
+        {
+            get { return (float)numericUpDownMaskTolerance.Value; }
+        }
+
+        public Color ColorFont
+        {
+            get { return buttonTextColor.BackColor; }
+        }
+
+        public float Opacity
+        {
+            get { return (float)numericUpDownOpacity.Value; }
+        }
+
+        public float OpacityFill
+        {
+            get { return (float)numericUpDownFillOpacity.Value; }
+        }
+
+        /// <summary>
+        /// Several markups have no form opacity box: the dynamic opacity follows the opacity.
+        /// </summary>
+        public float OpacityDynamic
+        {
+            get { return (float)numericUpDownOpacity.Value; }
+        }
+
+        public float LineWidth
+        {
+            get { return (float)numericUpDownThickness.Value; }
+        }
+
+        public LineStyleItem2 LineStyle2
+        {
+            get { return comboBoxLineStyle.SelectedItem as LineStyleItem2; }
+        }
+
+        public LineEndEnum LineStart
+        {
+            get { return comboBoxStart.SelectedItem is LineEndEnum eEnd ? eEnd : LineEndEnum.None; }
+        }
+
+        public LineEndEnum LineEnd
+        {
+            get { return comboBoxEnd.SelectedItem is LineEndEnum eEnd ? eEnd : LineEndEnum.None; }
+        }
+
+        public float LineStartScale
+        {
+            get { return AnnotationPropertyManager.GetLineEndScale(comboBoxStartScale); }
+        }
+
+        public float LineEndScale
+        {
+            get { return AnnotationPropertyManager.GetLineEndScale(comboBoxEndScale); }
+        }
+
+        /// <summary>
+        /// The chosen family's font in the bold and italic state of the style buttons.
+        /// </summary>
+        public AFontItem FontItem
+        {
+            get
+            {
+                FontFamilyItem oFamily = comboBoxFont.SelectedItem as FontFamilyItem;
+                return oFamily == null ? null : oFamily.Lookup(toolStripButtonFontItalic.Checked, toolStripButtonFontBold.Checked);
+            }
+        }
+
+        public Standard14.FontStyleEnu FontStyle
+        {
+            get
+            {
+                Standard14.FontStyleEnu eStyle = Standard14.FontStyleEnu.None;
+                if (toolStripButtonFontBold.Checked)
+                    eStyle |= Standard14.FontStyleEnu.Bold;
+                if (toolStripButtonFontItalic.Checked)
+                    eStyle |= Standard14.FontStyleEnu.Italic;
+                return eStyle;
+            }
+        }
+
+        /// <summary>
+        /// The size typed or picked in the size box; 0 when it holds no number (a mixed selection).
+        /// </summary>
+        public float FontSize
+        {
+            get
+            {
+                float fSize;
+                return float.TryParse(comboBoxFontSize.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out fSize) ? fSize : 0f;
+            }
+        }
+
+        public bool FontSizeAuto
+        {
+            get { return checkBoxAutoFontSize.Checked; }
+        }
+
+        public HorizontalAlignmentEnum FontAlignment
+        {
+            get
+            {
+                if (toolStripButtonAlignCenter.Checked)
+                    return HorizontalAlignmentEnum.Center;
+                if (toolStripButtonAlignRight.Checked)
+                    return HorizontalAlignmentEnum.Right;
+                return HorizontalAlignmentEnum.Left;
+            }
+        }
+
+        public VerticalAlignmentEnum FontVAlignment
+        {
+            get
+            {
+                if (toolStripButtonVAlignMiddle.Checked)
+                    return VerticalAlignmentEnum.Middle;
+                if (toolStripButtonVAlignBottom.Checked)
+                    return VerticalAlignmentEnum.Bottom;
+                return VerticalAlignmentEnum.Top;
+            }
+        }
+
+        public bool FontUnderline
+        {
+            get { return toolStripButtonFontUnderline.Checked; }
+        }
+
+        public bool FontStrikeThrough
+        {
+            get { return toolStripButtonFontStrikeThrough.Checked; }
+        }
+
+        public bool FontSubscript
+        {
+            get { return toolStripButtonFontSubscript.Checked; }
+        }
+
+        public bool FontSuperscript
+        {
+            get { return toolStripButtonFontSuperscript.Checked; }
+        }
+
+        public float Rotation
+        {
+            get { return (float)numericUpDownRotation.Value; }
+        }
+
+        public string Author
+        {
+            get { return textBoxAuthor.Text; }
+        }
+
+        public string Subject
+        {
+            get { return textBoxSubject.Text; }
+        }
+
+        public PDFRichText Comments
+        {
+            get { return richTextControlContents.RichText; }
+        }
+
+        public bool Lock
+        {
+            get { return checkBoxLock.Checked; }
+        }
+
+        public float LayoutLocationX
+        {
+            get { return ReadLayoutValue(textBoxX); }
+        }
+
+        public float LayoutLocationY
+        {
+            get { return ReadLayoutValue(textBoxY); }
+        }
+
+        public float LayoutSizeWidth
+        {
+            get { return ReadLayoutValue(textBoxWidth); }
+        }
+
+        public float LayoutSizeHeight
+        {
+            get { return ReadLayoutValue(textBoxHeight); }
+        }
+
+        /// <summary>
+        /// Count measurements are never edited together with other markups (they make the
+        /// selection tool chest only), so the panel has no count controls.
+        /// </summary>
+        public MeasureCountStyleEnum CountStyle
+        {
+            get { throw new NotSupportedException("Not supported by multiple markups"); }
+        }
+
+        public float CountScale
+        {
+            get { throw new NotSupportedException("Not supported by multiple markups"); }
+        }
+
+        public bool ShowLabel
+        {
+            get { throw new NotSupportedException("Not supported by multiple markups"); }
+        }
+
+        public string Label
+        {
+            get { return textBoxLabel.Text; }
+        }
+
+        public HatchPattern HatchPattern
+        {
+            get
+            {
+                HatchPatternItem oItem = comboBoxHatch.SelectedItem as HatchPatternItem;
+                return oItem == null ? null : oItem.HatchPattern;
+            }
+        }
+
+        public Color HatchColor
+        {
+            get { return buttonHatchColor.BackColor; }
+        }
+
+        public float HatchScale
+        {
+            get { return (float)numericUpDownHatchScale.Value; }
+        }
+
+        public bool ShowCaption
+        {
+            get { return checkBoxShowCaption.Checked; }
+        }
+
+        /// <summary>
+        /// The caption shows the measurements chosen for the tracked measurement, not all of them.
+        /// </summary>
+        public bool ShowAllMeasurements
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The measurements shown in the caption of the tracked measurement (none when no
+        /// measurement is tracked).
+        /// </summary>
+        public uint MeasurementTypes
+        {
+            get { return m_oMeasurement == null ? 0u : (uint)m_oMeasurement.MeasurementTypes; }
+        }
+
+        public bool ShowSegmentValues
+        {
+            get { return checkBoxShowSegmentValues.Checked; }
+        }
+
+        public bool AlignOnSegment
+        {
+            get { return radioButtonAlignOnSegment.Checked; }
+        }
+
+        public bool BlendMode
+        {
+            get { return checkBoxBlendMode.Checked; }
+        }
+
+        #endregion
+    }
+}
