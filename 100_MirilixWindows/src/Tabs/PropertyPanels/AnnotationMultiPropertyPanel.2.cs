@@ -944,7 +944,7 @@ using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.Annotati
                     var annot = pnote as AnnotationMarkup;
                     if (annot != null && ((annot.SupportedProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font))
                     {
-                        AFontItem eTemp = annot.RichText.GetDefaultFontItem();
+                        AFontItem eTemp = annot.RichText.GetDefaultFontItem(true);
                         FontFamilyItem eTempFont = null;
                         // A missing font yields a null family. Two missing fonts therefore compare
                         // as equal, and the combo shows no selection for them.

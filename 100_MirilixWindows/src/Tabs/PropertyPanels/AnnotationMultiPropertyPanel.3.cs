@@ -14,6 +14,7 @@ using Mirilix.Windows.Entitlement;
 using DradeZa.Fonts.Type1.Standard14;
 using Mirilix.Windows.Support.Annotations;
 using DradeZa.Fonts.RichText.Elements;
+using DradeZa.Fonts.RichText;
 using Mirilix.Types.Core.Enums;
 using System.ComponentModel.Design;
 using System.Runtime.CompilerServices;
@@ -232,7 +233,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                         if ((annotMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont)
                             == AnnotationPropertyEnu.ColorFont)
                         {
-                            RichTextBodyElement body = annotMarkup.RichText;
+                            PDFRichText body = annotMarkup.RichText;
                             BBColor curColor = body.DefaultColor;
 
                             if (!fFirst)

@@ -103,6 +103,14 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         }
 
         /// <summary>
+        /// A measurement has a slope when its type takes one and one is set.
+        /// </summary>
+        private static bool HasSlope(DradeZa.Annotations.AnnotationMarkup pMarkup)
+        {
+            return pMarkup.SupportsSlope && pMarkup.Slope != 0f;
+        }
+
+        /// <summary>
         /// A number typed in a layout box, in display units; float.MaxValue when the box is empty
         /// or holds no number, which the property manager reads as "no value entered".
         /// </summary>
@@ -110,6 +118,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             float fValue;
             return float.TryParse(pTextBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out fValue) ? fValue : float.MaxValue;
+        }
+
+        private void FontSizeUpdateHandler(object sender, EventArgs e)
+        {
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.FontSize;
+            UpdateAnnotation();
         }
 
         private void checkBoxShowCaption_CheckedChanged(object sender, EventArgs e)
@@ -159,6 +173,80 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.LineStyleCloudSize;
             UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// The caption's measurements, one menu item each.
+        /// </summary>
+        private System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>[] CaptionMeasurementItems
+        {
+            get
+            {
+                return new[]
+                {
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(labelToolStripMenuItem, MeasurementTypesEnu.Label),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(lengthToolStripMenuItem, MeasurementTypesEnu.Length),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(areaToolStripMenuItem, MeasurementTypesEnu.Area),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(volumeToolStripMenuItem, MeasurementTypesEnu.Volume),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(depthToolStripMenuItem, MeasurementTypesEnu.Depth),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(wallAreaToolStripMenuItem, MeasurementTypesEnu.WallArea),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(widthToolStripMenuItem, MeasurementTypesEnu.Width),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(heightToolStripMenuItem, MeasurementTypesEnu.Height),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(diameterToolStripMenuItem, MeasurementTypesEnu.Diameter),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(slopeToolStripMenuItem, MeasurementTypesEnu.Slope),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(riseDropToolStripMenuItem, MeasurementTypesEnu.RiseDrop),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(angleToolStripMenuItem, MeasurementTypesEnu.Angle),
+                    new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(arcToolStripMenuItem, MeasurementTypesEnu.Arc)
+                };
+            }
+        }
+
+        /// <summary>
+        /// Edit opens the caption's measurement menu below the button.
+        /// </summary>
+        private void buttonEdit_Click(object sender, EventArgs e)
+        {
+            contextMenuStripShowCaption.Show(buttonEdit, new Point(0, buttonEdit.Height));
+        }
+
+        /// <summary>
+        /// The menu shows the measurements of the tracked measurement checked; with none tracked
+        /// it does not open.
+        /// </summary>
+        private void contextMenuStripShowCaption_Opening(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (m_oMeasurement == null)
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            uint eTypes = (uint)m_oMeasurement.MeasurementTypes;
+            foreach (var oEntry in CaptionMeasurementItems)
+                oEntry.Key.Checked = (eTypes & (uint)oEntry.Value) == (uint)oEntry.Value;
+        }
+
+        /// <summary>
+        /// A measurement clicked is shown or hidden in the caption of every selected measurement.
+        /// </summary>
+        private void contextMenuStripShowCaption_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            ToolStripMenuItem oItem = e.ClickedItem as ToolStripMenuItem;
+            if (oItem == null)
+                return;
+
+            oItem.Checked = !oItem.Checked;
+            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.MeasurementTypes;
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// The menu stays open while measurements are clicked, so several can be changed at once.
+        /// </summary>
+        private void contextMenuStripShowCaption_Closing(object sender, ToolStripDropDownClosingEventArgs e)
+        {
+            if (e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
+                e.Cancel = true;
         }
 
         #region ILineStyleComboContainer, IHatchComboContainer Members
@@ -282,12 +370,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         public LineEndEnum LineStart
         {
-            get { return comboBoxStart.SelectedItem is LineEndEnum eEnd ? eEnd : LineEndEnum.None; }
+            get { return comboBoxStart.SelectedItem is LineEndItem oItem ? oItem.LineEndEnu : LineEndEnum.None; }
         }
 
         public LineEndEnum LineEnd
         {
-            get { return comboBoxEnd.SelectedItem is LineEndEnum eEnd ? eEnd : LineEndEnum.None; }
+            get { return comboBoxEnd.SelectedItem is LineEndItem oItem ? oItem.LineEndEnu : LineEndEnum.None; }
         }
 
         public float LineStartScale
@@ -488,12 +576,20 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         }
 
         /// <summary>
-        /// The measurements shown in the caption of the tracked measurement (none when no
-        /// measurement is tracked).
+        /// The measurements checked in the caption's menu.
         /// </summary>
         public uint MeasurementTypes
         {
-            get { return m_oMeasurement == null ? 0u : (uint)m_oMeasurement.MeasurementTypes; }
+            get
+            {
+                uint eTypes = 0u;
+                foreach (var oEntry in CaptionMeasurementItems)
+                {
+                    if (oEntry.Key.Checked)
+                        eTypes |= (uint)oEntry.Value;
+                }
+                return eTypes;
+            }
         }
 
         public bool ShowSegmentValues

@@ -9,6 +9,7 @@ using Mirilix.Revu.ViewModel.Core.Properties;
 using Mirilix.Types.Core;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using Mirilix.Windows.Support.Renderers;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
