@@ -48,6 +48,32 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         }
 
         /// <summary>
+        /// Writes the value into the box through UpdateText, which subclasses override to show
+        /// the value in their own format.
+        /// </summary>
+        protected override void UpdateEditText()
+        {
+            UpdateText();
+        }
+
+        /// <summary>
+        /// Takes the typed text as the value (kept within Minimum and Maximum), as leaving the box
+        /// does.
+        /// </summary>
+        public void ValidateTextInBox()
+        {
+            ValidateEditText();
+        }
+
+        /// <summary>
+        /// Shows the value as a plain number with the box's decimal places.
+        /// </summary>
+        protected virtual void UpdateText()
+        {
+            base.UpdateEditText();
+        }
+
+        /// <summary>
         /// Update the control colors based on the theme; with no theme, nothing is changed.
         /// </summary>
         private void UpdateColors()

@@ -252,7 +252,7 @@ using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.Annotati
         /// nothing while loading or when nothing is marked, and it clears the marks afterwards so
         /// each change is applied only once.
         /// </summary>
-        protected override void UpdateAnnotation()
+        public override void UpdateAnnotation()
         {
             if (m_bLoading || m_eValidProperty == 0)
             {

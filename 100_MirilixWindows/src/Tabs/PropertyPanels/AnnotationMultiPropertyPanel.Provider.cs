@@ -19,15 +19,12 @@ using Mirilix.Framework.Support.Annotations.RichText;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
-    using Redline = Mirilix.Framework.Redline;
 
     public partial class AnnotationMultiPropertyPanel : IAnnotationPropertyPanel
     {
-        private bool m_bPreventFocusStealing;
         private readonly IEntitlementService _entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
 
         private BBTableLayout bbTableLayoutOptions;
-        private Label labelModified;
         private LinkLabel linkLabelReplies;
         private RichTextControl richTextControlContents;
         private Label labelLabel;
@@ -43,7 +40,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         /// <summary>
         /// The controls of the general, layout and options sections that the shared panel base
-        /// does not lay out: the group's modified date and replies, its rich text contents and
+        /// does not lay out: the group's replies, its rich text contents and
         /// label, the location boxes, the units beside the layout boxes and the options table
         /// holding the set-as-default and group buttons.
         /// </summary>
@@ -54,14 +51,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             bbTableLayoutOptions.Controls.Add(buttonSetAsDefault, 0, 0);
             collapsePanelOptions.Controls.Add(bbTableLayoutOptions);
 
-            labelModified = new Label { Text = CoreLoc.Translated.StrModifiedColon, AutoSize = true, Visible = false };
             linkLabelReplies = new LinkLabel { AutoSize = true, Visible = false };
             richTextControlContents = new RichTextControl { Dock = DockStyle.Top };
             richTextControlContents.OnCommitRichText += RichTextControlContents_OnCommitRichText;
             labelLabel = new Label { Text = CoreLoc.Translated.StrLabelColon, AutoSize = true };
             textBoxLabel = new TextBox();
             textBoxLabel.Leave += TextBoxLabel_Leave;
-            collapsePanelGeneral.Controls.AddRange(new Control[] { labelModified, linkLabelReplies, labelLabel, textBoxLabel, richTextControlContents });
+            collapsePanelGeneral.Controls.AddRange(new Control[] { linkLabelReplies, labelLabel, textBoxLabel, richTextControlContents });
 
             labelX = new Label { Text = "X:", AutoSize = true };
             textBoxX = new TextBox();
@@ -271,25 +267,6 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         #region IAnnotationPropertyPanel Members
 
-        void IAnnotationPropertyPanel.UpdateAnnotation()
-        {
-            UpdateAnnotation();
-        }
-
-        public void UpdateAnnotationNoFocus()
-        {
-            bool bPrevent = m_bPreventFocusStealing;
-            m_bPreventFocusStealing = true;
-            try
-            {
-                UpdateAnnotation();
-            }
-            finally
-            {
-                m_bPreventFocusStealing = bPrevent;
-            }
-        }
-
         public bool IsLoading
         {
             get { return m_bLoading; }
@@ -299,16 +276,6 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             get { return m_bPreventFocusStealing; }
             set { m_bPreventFocusStealing = value; }
-        }
-
-        /// <summary>
-        /// Hands the keyboard back to the document view after an edit, unless focus is to stay.
-        /// </summary>
-        public void FocusDocumentCanvas()
-        {
-            if (m_bPreventFocusStealing)
-                return;
-            Redline.Core.ActiveDocumentView?.Focus();
         }
 
         #endregion

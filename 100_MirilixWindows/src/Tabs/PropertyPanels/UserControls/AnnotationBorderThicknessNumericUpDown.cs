@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             try
             {
                 m_bChangingThickness = true;
-                Value = 1;
+                Value = value;
             }
             finally
             {

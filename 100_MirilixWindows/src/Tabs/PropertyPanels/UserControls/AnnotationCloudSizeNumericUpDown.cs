@@ -24,7 +24,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 
             // Writes only to the style that is both active and selected. Any other style leaves
             // the annotation untouched.
-            if (ActiveLineStyle?.LineStyle is PDF.PDFGraphics.Line.LineStyleBuiltIn lineStyleBuiltIn && lineStyleBuiltIn == LineStyleContainer.SelectedLineStyle)
+            if (ActiveLineStyle?.LineStyle is DradeZa.PDFGraphics.Line.LineStyleBuiltIn lineStyleBuiltIn && lineStyleBuiltIn == LineStyleContainer.SelectedLineStyle)
             {
                 lineStyleBuiltIn.CloudIntensity = (float)Value;
 
