@@ -18,7 +18,7 @@ namespace DradeZa.PDFTypes
     /// one.Equals(two) -> true
     /// </p>
     /// </summary>
-    internal class PDFName : PDFObject
+    public class PDFName : PDFObject
     {
         private string m_sName;
 
