@@ -297,9 +297,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             get { return buttonTransparentColor.BackColor; }
         }
 
+        /// <summary>
+        /// The boxes show tolerance, opacities and hatch scale as percentages; the markups keep
+        /// fractions (35 shown is 0.35 stored).
+        /// </summary>
         public float ColorMaskTolerance
         {
-            get { return (float)numericUpDownMaskTolerance.Value; }
+            get { return (float)numericUpDownMaskTolerance.Value / 100f; }
         }
 
         public Color ColorFont
@@ -309,12 +313,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         public float Opacity
         {
-            get { return (float)numericUpDownOpacity.Value; }
+            get { return (float)numericUpDownOpacity.Value / 100f; }
         }
 
         public float OpacityFill
         {
-            get { return (float)numericUpDownFillOpacity.Value; }
+            get { return (float)numericUpDownFillOpacity.Value / 100f; }
         }
 
         /// <summary>
@@ -322,7 +326,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// </summary>
         public float OpacityDynamic
         {
-            get { return (float)numericUpDownOpacity.Value; }
+            get { return (float)numericUpDownOpacity.Value / 100f; }
         }
 
         public float LineWidth
@@ -526,7 +530,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         public float HatchScale
         {
-            get { return (float)numericUpDownHatchScale.Value; }
+            get { return (float)numericUpDownHatchScale.Value / 100f; }
         }
 
         public bool ShowCaption
