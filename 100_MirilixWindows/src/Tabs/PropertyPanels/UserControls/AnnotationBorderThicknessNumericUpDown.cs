@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             try
             {
                 m_bChangingThickness = true;
-                Value = 1;
+                Value = value;
             }
             finally
             {
@@ -215,7 +215,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             }
         }
 
-        public void UpdateAnnotationData(PDF.Annotations.Annotation pAnn)
+        public void UpdateAnnotationData(DradeZa.Annotations.Annotation pAnn)
         {
             pAnn.BorderWidth = (float)decimal.ToDouble(Value);
         }
