@@ -453,7 +453,7 @@ namespace DradeZa
 			}
 		}
 
-		public bool Insert(int pPageIndex, Document pSourceDoc, bool pCopyBookmarks, bool pCopyFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID, bool bCheckDigSig = true)
+		public bool Insert(int pPageIndex, Document pSourceDoc, bool pCopyBookmarks, bool pCopyFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID = -1, bool bCheckDigSig = true)
 		{
 			return Insert(pPageIndex, pSourceDoc, pCopyBookmarks, pCopyFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, out var mapSourcePageToNewPage, null, bCheckDigSig);
 		}
@@ -468,7 +468,7 @@ namespace DradeZa
 			return Insert(pPageIndex, pSourceDoc, srcPages, pCopyBookmarks, pCopyFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, 0, out mapSourcePageToNewPage, pOutlineItemsToPostProcess, bCheckDigSig);
 		}
 
-		public bool Insert(int pPageIndex, Document pSourceDoc, List<int> pSourcePageIndices, bool pCopyBookmarks, bool pCopyFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID, bool bCheckDigSig = true)
+		public bool Insert(int pPageIndex, Document pSourceDoc, List<int> pSourcePageIndices, bool pCopyBookmarks, bool pCopyFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID = -1, bool bCheckDigSig = true)
 		{
 			return Insert(pPageIndex, pSourceDoc, pSourcePageIndices, pCopyBookmarks, pCopyFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, 0, out var mapSourcePageToNewPage, null, bCheckDigSig);
 		}

@@ -18,7 +18,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.View.Input.Select;
-using Mirilix.Windows.View.Input.PageView;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.Support;

@@ -385,7 +385,7 @@ namespace Mirilix.Windows
 
                 // Allow user to select one or more image from file system or Mirilix Studio
                 List<ADMSDocument> oSelectedDocs = null;
-                DialogResult selectMethodResult = this.DMSManager.OpenFilesDialog(pOwner, selectedImages: out oSelectedDocs, pUseRecentsSelector: true, pRevuOnly: true, pFilter: Mirilix.Windows.DMS.DMSFileFilterType.Image);
+                DialogResult selectMethodResult = this.DMSManager.OpenFilesDialog(pOwner, selectedImages: out oSelectedDocs, pUseRecentsSelector: true, pRevuOnly: true, pFilter: Mirilix.Framework.DMS.DMSFileFilterType.Image);
                 switch (selectMethodResult)
                 {
                     case DialogResult.OK:

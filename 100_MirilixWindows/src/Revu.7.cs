@@ -13,9 +13,7 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Chromium;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.DMS.ProjectWise;
 using Mirilix.Windows.DMS.SharePoint;
-using Mirilix.Windows.DMS.WinFile;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
@@ -45,7 +43,7 @@ using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using Mirilix.Core.Localization;
-using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
+using DMSSharePointFactory = Mirilix.Framework.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows
 {
@@ -139,8 +137,8 @@ namespace Mirilix.Windows
 
             DMSWinFilesFactory.Register();
 
-            DMSProjectWiseFactory.Register(InputManager);
-            DMSSharePointFactory.Register(InputManager);
+            DMSProjectWiseFactory.Register();
+            DMSSharePointFactory.Register();
             DMSStudioProjectFactory.Register();
 
             DMSManager.Initialize();

@@ -159,7 +159,7 @@ namespace Mirilix.Windows
       if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.ToolSetMultiSelect])
       {
         inputManager.RegisterInteraction("AddToolSetItem", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddToolSetItem(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
+        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
       }
       else
         inputManager.RegisterInteraction("MyToolChest", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddMyToolChest(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));

@@ -44,5 +44,8 @@ namespace Mirilix.FeatureFlags.Core
         ToolSetUpdate,
         ToolSetMultiSelect,
         IntelligentCompare,
+
+        // The markup legend wizard reads it: on, it watches the tool set model's tool sets, off, the classic tool chest's.
+        ToolsetsOnDesktopClient,
     }
 }

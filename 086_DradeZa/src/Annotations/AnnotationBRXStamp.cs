@@ -79,9 +79,9 @@ namespace DradeZa.Annotations
 
         /// <summary>
         /// This is the corner kept fixed when a new appearance replaces the old one, interpreted
-        /// after page rotation.
+        /// after page rotation. None keeps no corner: the rect box stays as it stands.
         /// </summary>
-        public enum PreservePositionAnchor { UpperLeft, LowerLeft }
+        public enum PreservePositionAnchor { UpperLeft, LowerLeft, None }
         private enum StampNoAPStyleEnum { None, Text, Check, X, Flag }
         // where a stamp (or flattened overlay text) is anchored on the page; values as in the older engine
         public enum StampOriginEnum

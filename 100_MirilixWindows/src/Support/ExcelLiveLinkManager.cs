@@ -36,7 +36,7 @@ namespace Mirilix.Windows.Support
 
         private Object _dataFileLock;
 
-        private IRedline _redline;
+        private Mirilix.Framework.Redline _redline;
 
         private static Documents _tempDocuments;
         private static Document _tempDocument;
@@ -58,7 +58,7 @@ namespace Mirilix.Windows.Support
             }
         }
 
-        public ExcelLiveLinkManager(IRedline pRedline)
+        public ExcelLiveLinkManager(Mirilix.Framework.Redline pRedline)
         {
             this._dataRefreshThread = null;
             this._filterRefreshThread = null;

@@ -266,7 +266,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Refreshes every document view: the flags' refresh is DoViewRefresh's full one of each view.
         /// </summary>
-        public void DoViewRefreshAllViews(Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags)
+        public void DoViewRefreshAllViews(Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.All)
         {
             DoViewRefresh();
         }

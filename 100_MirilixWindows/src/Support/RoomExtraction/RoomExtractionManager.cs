@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
         private DocumentCanvas _canvas;
         private Dictionary<RexOutputType, RexOutputFactory> _outputFactories;
         private const int REX_TOOL_ALPHA = 192;
-        private readonly IRedline _redline;
+        private readonly Mirilix.Framework.Redline _redline;
         private bool _toggleMarkups;
 
         public event EventHandler RoomExtractionReady;
@@ -100,7 +100,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
 
         //=================================
         public RoomExtractionManager(RexSettings pRexSettings, RoomExtractor pRoomExtractor,
-                                     bool pIncludeHoverBar, IShowMessage messageManager, IRedline redline)
+                                     bool pIncludeHoverBar, IShowMessage messageManager, Mirilix.Framework.Redline redline)
         {
             _settings = pRexSettings;
             _rex = pRoomExtractor;

@@ -325,6 +325,35 @@ namespace Mirilix.Framework.Dock
             return false;
 
         }
+
+        /// <summary>
+        /// Returns true only if the tab being shown is already loaded and hidden, and it would dock
+        /// on the same side as the other tab while that tab is showing. An unloaded tab always
+        /// returns false.
+        /// </summary>
+        public bool WillHideOtherTab(string pKeyTabToShow, string pKeyOtherTab, out DockTab pOtherTab)
+        {
+            pOtherTab = this[pKeyOtherTab];
+            DockTab tabToShow = null;
+            if (IsLoaded(pKeyTabToShow))
+            {
+                tabToShow = this[pKeyTabToShow];
+
+                if (tabToShow.IsShown)
+                {
+                    return false;
+                }
+
+                if (pOtherTab != null && pOtherTab.IsShown)
+                {
+                    // A tab with no dock side is measured by its default side.
+                    var dockSide = (tabToShow.DockSide == DockSideEnu.None) ? tabToShow.DefaultDockSide : tabToShow.DockSide;
+                    return (dockSide == pOtherTab.DockSide);
+                }
+            }
+
+            return false;
+        }
             
         /// <summary>
         /// Returns settings still waiting to be applied; this becomes null once the tab is loaded,

@@ -1,7 +1,7 @@
 namespace Mirilix.Utilities.MediaFoundation
 {
 	/// <summary>
-	/// Player lifecycle states, starting at Closed.
+	/// Player lifecycle states, starting at Closed. Ended: the session played to its end.
 	/// </summary>
 	public enum MFPlaybackState
 	{
@@ -9,6 +9,7 @@ namespace Mirilix.Utilities.MediaFoundation
 		Opened,
 		Playing,
 		Stopped,
-		Paused
+		Paused,
+		Ended
 	}
 }

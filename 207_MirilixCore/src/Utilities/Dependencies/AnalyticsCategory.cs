@@ -253,6 +253,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         // and the attendees' subscription reminders (Subscription) under these.
         MeetingSessionCreateUpdate,
         Join,
-        Subscription
+        Subscription,
+
+        // The markup legend wizard tracks legends defined and markup types added to a legend under it.
+        FeatureFacts
     }
 }
