@@ -299,10 +299,10 @@ namespace Mirilix.Windows
 			dialogFileExtract.SetFileAttachment(pFileAttachment);
 			switch (pLaunchMode)
 			{
-			case FileAttachment.FileAttachmentLaunchMode.EmbeddedSave:
+			case FileAttachment.FileAttachmentLaunchMode.Save:
 				dialogFileExtract.SaveFile();
 				break;
-			case FileAttachment.FileAttachmentLaunchMode.EmbeddedOpen:
+			case FileAttachment.FileAttachmentLaunchMode.Open:
 				dialogFileExtract.ShowDialog();
 				break;
 			case FileAttachment.FileAttachmentLaunchMode.SaveAndOpen:
@@ -369,7 +369,7 @@ namespace Mirilix.Windows
 		private string BuildFilterString(Documents.SelectFileFilter pFilter)
 		{
 			// Only the image filter gets its own string; every other filter value shows all files.
-			if (pFilter == Documents.SelectFileFilter.FilterImages)
+			if (pFilter == Documents.SelectFileFilter.GraphicFiles)
 			{
 				return CoreLoc.Translated.StrFilterJSIconGraphic;
 			}

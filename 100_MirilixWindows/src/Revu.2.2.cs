@@ -234,7 +234,7 @@ namespace Mirilix.Windows
                                 // Paths under the PDF temp folder or the browser cache are not
                                 // remembered as the next open directory, because a later Open
                                 // dialog would start in a throwaway folder.
-                                bool isTempFile = fileDir.StartsWith(DradeZa.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
+                                bool isTempFile = fileDir.StartsWith(Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
                                 
                                 bool isWebTempFile = fileDir.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache), System.StringComparison.CurrentCultureIgnoreCase);
 

@@ -17,7 +17,7 @@ using System.IO;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.Support;

@@ -38,7 +38,6 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Get;
-using Mirilix.Windows.View.Input.Select;
 using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using DradeZa.OptionalContent;

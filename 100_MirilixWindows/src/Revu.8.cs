@@ -51,7 +51,6 @@ using Mirilix.Windows.Forms.AG.OCR;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.ReduceFileSize;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;

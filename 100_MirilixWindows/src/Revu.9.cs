@@ -9,7 +9,7 @@ using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.RoomExtraction;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.View;

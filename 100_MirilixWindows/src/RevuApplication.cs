@@ -30,6 +30,9 @@ using Mirilix.Redline;
 
 namespace Mirilix.Windows
 {
+    using PreferenceManager = Mirilix.Windows.Support.Preferences.PreferenceManager;
+    using PreferenceKegManager = Mirilix.Windows.Support.Preferences.PreferenceKegManager;
+
 #region Classes
 
     /// <summary>

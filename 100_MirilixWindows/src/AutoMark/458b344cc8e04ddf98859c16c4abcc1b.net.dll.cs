@@ -32,7 +32,6 @@ using DradeZa.Tags;
 using DradeZa.Util;
 using Mirilix.Studio.API;
 using Mirilix.Studio.API.Client;
-using Redline;
 using Mirilix.Framework;
 
 namespace Mirilix.Windows.AutoMark

@@ -7,7 +7,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Mirilix.Framework;
 using Mirilix.Framework.View;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.Util;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs;
 using Mirilix.Framework.User;

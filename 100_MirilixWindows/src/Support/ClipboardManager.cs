@@ -28,7 +28,6 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.Input.Text;
-using Mirilix.Windows.View.Input.Select;
 using Microsoft.Ink;
 using System;
 using System.Collections.Generic;

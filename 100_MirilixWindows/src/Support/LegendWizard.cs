@@ -24,7 +24,7 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Annotations;

@@ -458,7 +458,7 @@ namespace Mirilix.Framework.View
 		}
 
 		#endregion
-		public void LightRefresh(bool pUpdateScale)
+		public void LightRefresh(bool pUpdateScale = false)
 		{
 			// The current interaction is notified before invalidating, so it can update state
 			// drawn in the next paint.
@@ -3184,6 +3184,15 @@ namespace Mirilix.Framework.View
 					mDrawBuffer.Reset();
 				Refresh();
 			}
+		}
+
+		/// <summary>
+		/// Redraws the view without changing its scale: the draw buffer is reset whatever the flags
+		/// name, so the next paint renders the pages and markups again.
+		/// </summary>
+		public void DoViewRefresh(Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags pFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.All)
+		{
+			Refresh(true);
 		}
 		private void OnCanvasResize(object pSender, EventArgs pE)
 		{

@@ -48,6 +48,14 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(USER32_DLL, CharSet = CharSet.Unicode, EntryPoint = "SendMessageW")]
         public static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, string lParam);
 
+        /// <summary>
+        /// A flag as wParam (WM_SETREDRAW's on/off): sent as 1 or 0 in the pointer-sized parameter.
+        /// </summary>
+        public static IntPtr SendMessage(IntPtr hWnd, uint Msg, bool wParam, IntPtr lParam)
+        {
+            return SendMessage(hWnd, Msg, new IntPtr(wParam ? 1 : 0), lParam);
+        }
+
         [DllImport(USER32_DLL, CharSet = CharSet.Auto, SetLastError = true)]
         public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, HookProc dwNewLong);
 
