@@ -21,7 +21,6 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.View.Input.Get;
 using Mirilix.Windows.Printing;
-using Mirilix.Windows.SessionManager;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.OpenParameters;
 using Mirilix.Windows.Support.SessionManagement;
@@ -36,7 +35,6 @@ using CoreLoc = Mirilix.Core.Localization.CoreLoc;
 using RevuLoc = Mirilix.Revu.Localization.RevuLoc;
 using System.Threading.Tasks;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.Support.SessionManagement.Commands;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Revu.ViewModel.Core;
@@ -236,7 +234,7 @@ namespace Mirilix.Windows
                                 // Paths under the PDF temp folder or the browser cache are not
                                 // remembered as the next open directory, because a later Open
                                 // dialog would start in a throwaway folder.
-                                bool isTempFile = fileDir.StartsWith(DradeZa.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
+                                bool isTempFile = fileDir.StartsWith(Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
                                 
                                 bool isWebTempFile = fileDir.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache), System.StringComparison.CurrentCultureIgnoreCase);
 

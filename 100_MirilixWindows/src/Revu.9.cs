@@ -9,7 +9,7 @@ using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.RoomExtraction;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.View;
@@ -159,7 +159,7 @@ namespace Mirilix.Windows
       if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.ToolSetMultiSelect])
       {
         inputManager.RegisterInteraction("AddToolSetItem", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddToolSetItem(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
+        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
       }
       else
         inputManager.RegisterInteraction("MyToolChest", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddMyToolChest(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
