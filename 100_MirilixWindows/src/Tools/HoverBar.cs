@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Tools
 			m_oContainer.Paint += new PaintEventHandler(m_oContainer_Paint);
 			m_oContainer.Controls.Add(m_oToolStrip);
 
-			InitializeFrame(m_oContainer);
+			InitializeFrame(m_oContainer, true);
 			// Forwards non-client hit testing through the container and its children, so the bar
 			// can be handled like its frame.
 			AddHookRecursive(m_oContainer, NonClientControlHook.NonClientPassthroughMode.All);

@@ -192,6 +192,18 @@ namespace Mirilix.Redline.Support.Defaults
             return null;
         }
 
+        /// <summary>
+        /// The default annotation of the interaction named by its key, the name of its mode (e.g.
+        /// "AddStamp"); null for a key that names no mode.
+        /// </summary>
+        internal Annotation GetDefaultAnnotation(string pKey)
+        {
+            InteractionModeEnu eKey;
+            if (Enum.TryParse(pKey, out eKey))
+                return GetDefaultAnnotation(eKey);
+            return null;
+        }
+
         // return InteractionMode Key matching the annotation type which is passed in.
         internal InteractionModeEnu GetInteractionModeFromAnnotation(Annotation pAnnotation)
         {

@@ -223,8 +223,8 @@ public partial class BatchMatchManager
                 return true;
             var markupPlacement = Revu.Application.ComparisonSettingsManager.CurrentItem.BatchMarkupApply;
             return m_eBatchOperation != BatchOperationEnu.Compare
-                || markupPlacement == MarkupApplyEnu.Previous
-                || markupPlacement == MarkupApplyEnu.Both;
+                || markupPlacement == MarkupApplyEnu.DocA
+                || markupPlacement == MarkupApplyEnu.DocAandB;
         }
     }
     internal bool IsCheckoutRevisionFilesByMarkupApply
@@ -235,8 +235,8 @@ public partial class BatchMatchManager
                 return true;
             var markupPlacement = Revu.Application.ComparisonSettingsManager.CurrentItem.BatchMarkupApply;
             return m_eBatchOperation != BatchOperationEnu.Compare
-                || markupPlacement == MarkupApplyEnu.New
-                || markupPlacement == MarkupApplyEnu.Both;
+                || markupPlacement == MarkupApplyEnu.DocB
+                || markupPlacement == MarkupApplyEnu.DocAandB;
         }
     }
 

@@ -224,7 +224,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
         /// This depends only on MarkupApplyToSelected, but both markup apply setters raise it. The
         /// suffix is enabled only for the two copy modes, Copy and CopyRev.
         /// </summary>
-        public bool IsFilenameSuffixEnabled => MarkupApplyToSelected.Mode == MarkupApplyEnu.Copy || MarkupApplyToSelected.Mode == MarkupApplyEnu.CopyRev;
+        public bool IsFilenameSuffixEnabled => MarkupApplyToSelected.Mode == MarkupApplyEnu.NewCopyDocA || MarkupApplyToSelected.Mode == MarkupApplyEnu.NewCopyDocB;
 
         public bool IsMarkupCloud
         {
@@ -691,11 +691,11 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
         {
             return new ObservableCollection<MarkupApplyToItem>
             {
-                new MarkupApplyToItem(MarkupApplyEnu.Copy),
-                new MarkupApplyToItem(MarkupApplyEnu.CopyRev),
-                new MarkupApplyToItem(MarkupApplyEnu.CopyBoth),
-                new MarkupApplyToItem(MarkupApplyEnu.Current),
-                new MarkupApplyToItem(MarkupApplyEnu.Revision)
+                new MarkupApplyToItem(MarkupApplyEnu.NewCopyDocA),
+                new MarkupApplyToItem(MarkupApplyEnu.NewCopyDocB),
+                new MarkupApplyToItem(MarkupApplyEnu.DocAandB),
+                new MarkupApplyToItem(MarkupApplyEnu.DocA),
+                new MarkupApplyToItem(MarkupApplyEnu.DocB)
             };
         }
 

@@ -354,41 +354,41 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
 
         internal bool SetPolicy(Document pDocument, string pMasterPassword, string pOpenPassword, bool pShowWarning)
         {
-            var oFlags = PrivilegesFlags.EncryptMetadata | PrivilegesFlags.DecryptDocAndMetadata | PrivilegesFlags.RestrictToReadingOnly;
+            var oFlags = PrivilegesFlags._Reserved7 | PrivilegesFlags._Reserved8 | PrivilegesFlags._Reserved13to32;
 
             if (m_bAllowCopyingTextGraphics)
             {
-                oFlags = oFlags | PrivilegesFlags.ExtractTextAndGraphics;
+                oFlags = oFlags | PrivilegesFlags.CopyFrom;
             }
 
             if (m_bAllowAccessibility)
             {
-                oFlags = oFlags | PrivilegesFlags.ExtractAccessibility;
+                oFlags = oFlags | PrivilegesFlags.CopyFromWAccess;
             }
 
             switch (m_eAllowChanges)
             {
                 case AllowChangesEnum.FillInFormFields:
-                    oFlags = oFlags | PrivilegesFlags.FillInFormFields;
+                    oFlags = oFlags | PrivilegesFlags.FillFormFields;
                     break;
                 case AllowChangesEnum.FillInFormFieldsAndAddMarkup:
-                    oFlags = oFlags | PrivilegesFlags.FillInFormFieldsAndAnnotation;
+                    oFlags = oFlags | PrivilegesFlags.FillFormFields | PrivilegesFlags.Commenting;
                     break;
                 case AllowChangesEnum.AllModificationsExceptExtractingPages:
-                    oFlags = oFlags | PrivilegesFlags.AllModificationsExceptExtractingPages;
+                    oFlags = oFlags | PrivilegesFlags.FillFormFields | PrivilegesFlags.Commenting | PrivilegesFlags.ModifyDoc;
                     break;
                 case AllowChangesEnum.InsertReorderDeletePages:
-                    oFlags = oFlags | PrivilegesFlags.TotalEditing;
+                    oFlags = oFlags | PrivilegesFlags.AssembleDoc;
                     break;
             }
 
             switch (m_eAllowPrinting)
             {
                 case AllowPringingEnum.HighQty:
-                    oFlags = oFlags | PrivilegesFlags.Printing | PrivilegesFlags.FidelityPrinting;
+                    oFlags = oFlags | PrivilegesFlags.PrintDoc | PrivilegesFlags.PrintDocHigh;
                     break;
                 case AllowPringingEnum.LowQty:
-                    oFlags = oFlags | PrivilegesFlags.Printing;
+                    oFlags = oFlags | PrivilegesFlags.PrintDoc;
                     break;
             }
 

@@ -8,7 +8,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.DMS;
-using static Mirilix.Windows.DMS.DMSManager;
+using static Mirilix.Framework.DMS.DMSManager;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2905,5 +2905,37 @@ namespace Mirilix.Framework.DMS
         }
 
         #endregion
+
+        /// <summary>
+        /// A save source that is no DMS document: every name starts as the given file name, and
+        /// saving hands the path to the supplied action (e.g. a summary written as a CSV file).
+        /// </summary>
+        public class Saveable : IDMSSaveable
+        {
+            private readonly Action<string> _saveToPath;
+
+            public IDocumentSource DMSDocument { get { return null; } }
+            public string LocalFileName { get; set; }
+            public string FullFileName { get; set; }
+            public string DefaultSavePath { get; set; }
+            public string BaseFileName { get; set; }
+            public bool IsNew { get; set; }
+
+            public Saveable(Action<string> SaveToPath, string fileName)
+            {
+                _saveToPath = SaveToPath;
+                IsNew = true;
+                BaseFileName = fileName;
+                DefaultSavePath = fileName;
+                FullFileName = fileName;
+                LocalFileName = fileName;
+            }
+
+            public bool SaveAsTempFile(string pTmpFileName, Document.SaveTypeEnum pSaveType)
+            {
+                _saveToPath(pTmpFileName);
+                return true;
+            }
+        }
     }
 }

@@ -91,6 +91,36 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         public bool Contains(AStyleItem pItem) { return _control.Contains(pItem); }
         public AStyleItem At(int pIndex) { return _control.At(pIndex); }
         public int Count { get { return _control.Count; } }
+        public int IndexOf(AStyleItem pItem) { return _control.IndexOf(pItem); }
+
+        public int ItemWidth
+        {
+            get => _control.ItemWidth;
+            set => _control.ItemWidth = value;
+        }
+
+        public int ItemHeight
+        {
+            get => _control.ItemHeight;
+            set => _control.ItemHeight = value;
+        }
+
+        /// <summary>
+        /// Holds the drop-down's layout while its items are refilled; EndUpdate lays it out and
+        /// redraws the list once.
+        /// </summary>
+        public void BeginUpdate()
+        {
+            SuspendLayout();
+            _control.SuspendLayout();
+        }
+
+        public void EndUpdate()
+        {
+            _control.ResumeLayout();
+            ResumeLayout();
+            _control.Invalidate();
+        }
 
         public AStyleItem SelectedItem
         {

@@ -112,6 +112,40 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
 			get { return this._items.Count; }
 		}
 
+		/// <summary>
+		/// Width of each row; the control is as wide.
+		/// </summary>
+		public int ItemWidth
+		{
+			get { return this._rowWidth; }
+			set
+			{
+				this._rowWidth = value;
+				this.Width = value;
+			}
+		}
+
+		/// <summary>
+		/// Height of each row; the control's height follows the rows it holds.
+		/// </summary>
+		public int ItemHeight
+		{
+			get { return this._rowHeight; }
+			set
+			{
+				this._rowHeight = value;
+				this.Height = this._rowHeight * this._items.Count;
+			}
+		}
+
+		/// <summary>
+		/// Index of the item in the list, -1 when it is not there.
+		/// </summary>
+		public int IndexOf(AStyleItem pItem)
+		{
+			return this._items.IndexOf(pItem);
+		}
+
 
 		/// <summary>
 		/// Get/Set the current item

@@ -50,6 +50,11 @@ namespace Mirilix.Framework.Support.Search
         private string query;
         private string action;
 
+        /// <summary>
+        /// The document-store manager the caller hands in; without one the program's own is used.
+        /// </summary>
+        private Mirilix.Windows.DMS.IWinDMSManager dmsManager;
+
         #endregion
 
         #region Properties
@@ -102,6 +107,16 @@ namespace Mirilix.Framework.Support.Search
             }
         }
 
+        public BatchSearchAction(Mirilix.Windows.DMS.IWinDMSManager pDMSManager) : this(true, null, null, pDMSManager, null) { }
+
+        public BatchSearchAction(string pQuery, string pAction, Mirilix.Windows.DMS.IWinDMSManager pDMSManager, AHyperlinkSkeleton pSkeleton = null) : this(true, pQuery, pAction, pDMSManager, pSkeleton) { }
+
+        public BatchSearchAction(bool pDoAction, string pQuery, string pAction, Mirilix.Windows.DMS.IWinDMSManager pDMSManager, AHyperlinkSkeleton pSkeleton)
+            : this(pDoAction, pQuery, pAction, pSkeleton)
+        {
+            this.dmsManager = pDMSManager;
+        }
+
         #endregion
 
         /// <summary>
@@ -121,6 +136,7 @@ namespace Mirilix.Framework.Support.Search
             return new BatchSearchAction(this.DoAction,
                 this.Query,
                 this.ActionString,
+                this.dmsManager,
                 this.hyperlink);
         }
 
@@ -441,7 +457,7 @@ namespace Mirilix.Framework.Support.Search
                 {
                     files.Add(pFilename);
                 }
-                else if (Redline.Core.DMSManager.IsADMS(pFilename))
+                else if ((this.dmsManager ?? Redline.Core.DMSManager).IsADMS(pFilename))
                 {
                     files.Add(DMSManager.GetURI(pFilename));
                 }

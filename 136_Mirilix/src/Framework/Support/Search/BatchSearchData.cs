@@ -33,6 +33,12 @@ namespace Mirilix.Framework.Support.Search
         private SortableBindingList<BatchSearchLocation> _sLocations;
         private SortableBindingList<BatchSearchAction> _sActions2;
         private Boolean _sUseRelativePaths;
+
+        /// <summary>
+        /// The document-store manager the caller hands in, given to the locations and actions read
+        /// here; without one the program's own is used.
+        /// </summary>
+        private Mirilix.Windows.DMS.IWinDMSManager m_oDMSManager;
         private Boolean _sHighlightLinks;
         private Color _sHighlightColor;
         private Boolean _sCaseSensitive;
@@ -154,6 +160,11 @@ namespace Mirilix.Framework.Support.Search
             WholeWordsOnly = true;
         }
 
+        public BatchSearchData(Mirilix.Windows.DMS.IWinDMSManager pDMSManager) : this()
+        {
+            m_oDMSManager = pDMSManager;
+        }
+
         /// <summary>
         /// Location and action entries are cloned one by one so edits on the copy do not reach this
         /// instance. PageSet is shared, not copied. The constructor already rebuilds the hyperlink
@@ -161,7 +172,7 @@ namespace Mirilix.Framework.Support.Search
         /// </summary>
         internal BatchSearchData Clone()
         {
-            BatchSearchData data = new BatchSearchData();
+            BatchSearchData data = new BatchSearchData(m_oDMSManager);
 
             data.SearchLocations = new SortableBindingList<BatchSearchLocation>();
             foreach (BatchSearchLocation loc in SearchLocations)
@@ -578,7 +589,7 @@ namespace Mirilix.Framework.Support.Search
                 childNode = childNode.NextSibling;
                 string lPath = childNode.FirstChild.Value;
 
-                this.SearchLocations.Add(new BatchSearchLocation(lDoSearch, lPath, true));
+                this.SearchLocations.Add(new BatchSearchLocation(lDoSearch, lPath, m_oDMSManager, true));
             }
 
 
@@ -596,7 +607,7 @@ namespace Mirilix.Framework.Support.Search
 
                 string lActionString = childNode.FirstChild.Value;
 
-                BatchSearchAction lAction = new BatchSearchAction(lDoSearch, lQuery, lActionString, null);
+                BatchSearchAction lAction = new BatchSearchAction(lDoSearch, lQuery, lActionString, m_oDMSManager, null);
 
                 childNode = childNode.NextSibling;
                 // The saved path is optional, so files without the fourth child still load.
@@ -759,7 +770,7 @@ namespace Mirilix.Framework.Support.Search
                     // The first column is the query and the second is the action. Rows with fewer
                     // than two fields are skipped, and any extra columns are ignored.
                     if (lRow.Length > 1)
-                        SearchActions.Add(new BatchSearchAction(lRow[0], lRow[1], null));
+                        SearchActions.Add(new BatchSearchAction(lRow[0], lRow[1], m_oDMSManager));
                 }
             }
             catch (Exception ex)

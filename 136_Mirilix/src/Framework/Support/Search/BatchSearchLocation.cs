@@ -17,6 +17,11 @@ namespace Mirilix.Framework.Support.Search
         public const string KEY_DOSEARCH = "DoSearch";
         public const string KEY_PATH = "Path";
 
+        /// <summary>
+        /// The document-store manager the caller hands in; without one the program's own is used.
+        /// </summary>
+        private Mirilix.Windows.DMS.IWinDMSManager m_oDMSManager;
+
         private ADMSDocument[] m_DMSFolderDocs;
 
         private bool m_DoSearch;
@@ -103,6 +108,26 @@ namespace Mirilix.Framework.Support.Search
                 CheckPath();
         }
 
+        public BatchSearchLocation(Mirilix.Windows.DMS.IWinDMSManager pDMSManager) : this(true, null, pDMSManager, true)
+        {
+        }
+
+        public BatchSearchLocation(string pPath, Mirilix.Windows.DMS.IWinDMSManager pDMSManager) : this(true, pPath, pDMSManager, true)
+        {
+        }
+
+        /// <summary>
+        /// The same location, its path checked through the caller's document-store manager.
+        /// </summary>
+        public BatchSearchLocation(bool pDoSearch, string pPath, Mirilix.Windows.DMS.IWinDMSManager pDMSManager, bool pCheckPath)
+        {
+            m_oDMSManager = pDMSManager;
+            Path = pPath;
+            DoSearch = pDoSearch;
+            if (pCheckPath)
+                CheckPath();
+        }
+
         public BatchSearchLocation(ADMSDocument pDMSDoc)
         {
             Path = pDMSDoc != null ? pDMSDoc.RemoteFilePathDisplay : null;
@@ -134,7 +159,8 @@ namespace Mirilix.Framework.Support.Search
                 Type = this.Type,
                 DMSDocument = DMSDocument,
                 DMSFolder = DMSFolder,
-                m_DMSFolderDocs = m_DMSFolderDocs
+                m_DMSFolderDocs = m_DMSFolderDocs,
+                m_oDMSManager = m_oDMSManager
             };
         }
 
@@ -142,13 +168,14 @@ namespace Mirilix.Framework.Support.Search
         {
             // DMS paths go first: no extension means a folder, ".pdf" a document opened read-only;
             // anything else is invalid.
-            if (Redline.Core.DMSManager.IsADMS(Path))
+            var dmsManager = m_oDMSManager ?? Redline.Core.DMSManager;
+            if (dmsManager.IsADMS(Path))
             {
                 string ext = System.IO.Path.GetExtension(Path);
                 if (string.IsNullOrEmpty(ext))
                 {
                     Type = LocationType.DMSFolder;
-                    DMSFolder = Redline.Core.DMSManager.CreateDMSFolder(Path, false);
+                    DMSFolder = dmsManager.CreateDMSFolder(Path, false);
                     if (DMSFolder == null)
                     {
                         Type = LocationType.Invalid;
@@ -159,7 +186,7 @@ namespace Mirilix.Framework.Support.Search
                 {
                     Type = LocationType.DMSFile;
                     DocumentOpenResultEnu openResult;
-                    DMSDocument = Redline.Core.DMSManager.OpenDMSDocument("/dmsreadonly:" + Path, false, false, true, out openResult, false, false, int.MaxValue);
+                    DMSDocument = dmsManager.OpenDMSDocument("/dmsreadonly:" + Path, false, false, true, out openResult, false, false, int.MaxValue);
 
                     if (openResult != DocumentOpenResultEnu.Success)
                     {

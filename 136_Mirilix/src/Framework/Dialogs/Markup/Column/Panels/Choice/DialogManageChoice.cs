@@ -17,6 +17,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
       /// </summary>
       private HashSet<string> _wkDuplicateHash;
 
+      private Mirilix.Windows.IShowMessage _messageManager;
+
       /// <summary>
       /// Dialog to Add/Edit a CustomColumn Choice
       /// </summary>
@@ -34,6 +36,15 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
          numericUpDownValue.Minimum = decimal.MinValue;
          numericUpDownValue.Maximum = decimal.MaxValue;
          numericUpDownValue.DecimalPlaces = 2;
+      }
+
+      /// <summary>
+      /// The same dialog, telling a repeated item through the caller's message manager.
+      /// </summary>
+      public DialogManageChoice(HashSet<string> pDuplicateHash, Mirilix.Windows.IShowMessage pMessageManager)
+         : this(pDuplicateHash)
+      {
+         _messageManager = pMessageManager;
       }
 
       public string Item
@@ -117,7 +128,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
          // holds an empty string.
          if (_wkDuplicateHash.Contains(Item))
          {
-            Redline.Core.DoErrorMessage(Properties.Resources.ErrStrChoiceItemMustBeUnique);
+            (_messageManager ?? Redline.Core).DoErrorMessage(Properties.Resources.ErrStrChoiceItemMustBeUnique);
             DialogResult = System.Windows.Forms.DialogResult.None;
          }
       }
