@@ -28,6 +28,14 @@ namespace Mirilix.Core.Localization
         public string StrSummaryOptions => Resources.StrSummaryOptions;
         public string StrSuperseded => Resources.StrSuperseded;
         public string StrSupportColon => Resources.StrSupportColon;
+        public string ErrStrPleaseChooseSubmitFormOptions => Resources.ErrStrPleaseChooseSubmitFormOptions;
+        public string StrBrowserRuntime => Resources.StrBrowserRuntime;
+        public string StrFeatureDarkMode => Resources.StrFeatureDarkMode;
+        public string StrIgnoreDefaultStylesForFieldsCreatedByJavascript => Resources.StrIgnoreDefaultStylesForFieldsCreatedByJavascript;
+        public string StrJSAlwaysImportResponses => Resources.StrJSAlwaysImportResponses;
+        public string StrJSAlwaysSaveResponses => Resources.StrJSAlwaysSaveResponses;
+        public string StrPageSetOpenAdjective => Resources.StrPageSetOpenAdjective;
+        public string StrSyncLanguageWithMirilixID => Resources.StrSyncLanguageWithMirilixID;
         #endregion Dialogs
     }
 }

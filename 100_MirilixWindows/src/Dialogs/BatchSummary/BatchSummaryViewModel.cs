@@ -15,6 +15,7 @@ using Mirilix.Core.Application.BatchSummary;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -304,7 +305,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
 
             // The result None means no DMS handled the dialog, and the local save dialog is used
             // instead.
-            result = _dmsManager.SaveAsDialog(null, null, configFile, false, false, false, DMSFileFilterType.Custom, out dms, CoreLoc.Regional.StrBCFSuffix);
+            result = _dmsManager.SaveAsDialog(null, null, configFile, false, false, false, DMSFileFilterType.Custom, out dms, CoreLoc.Regional.StrBCFSuffix).ToBB();
 
             switch (result)
             {

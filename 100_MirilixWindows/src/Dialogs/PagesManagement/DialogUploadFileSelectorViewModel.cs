@@ -3,7 +3,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.XFA.XML;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
@@ -19,6 +18,8 @@ using System.Linq;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Collects local file paths for upload. It also serves as the validator that filters which
 	/// open documents may be picked.
@@ -147,7 +148,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 				return false;
 			}
 
-			var setTab = Redline.Core.DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+			var setTab = Redline.Core.DockTabs["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 			if(setTab?.PageSetBEXFile?.DocumentCount > 0)
 			{
 				// Check for non-existant files and returned true on the first one (if any)
@@ -163,7 +164,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 		}
 		public bool AddFiles()
 		{
-			OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, PDF.APreferences.Keg.InitialOpenDirectory, (FileDialogFilter[])null, true);
+			OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, DradeZa.APreferences.Keg.InitialOpenDirectory, (FileDialogFilter[])null, true);
 			if(args.Result == BBDialogResult.OK)
 			{
 				AddFiles(args.Paths);

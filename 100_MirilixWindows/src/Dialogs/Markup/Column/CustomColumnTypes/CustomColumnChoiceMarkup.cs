@@ -82,6 +82,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 		public CustomColumnChoiceMarkup(Dictionary<string, string> pData, IShowMessage messageManager, IAnalytics pAnalytics)
 		{
 			_choiceItems = new RangeObservableCollection<ChoiceItem>();
+			_messageManager = messageManager;
 			_analytics = pAnalytics;
 			AddChoiceColumnCommand = new RelayCommand<object>(
 				pArg => AddChoiceColumn(),
