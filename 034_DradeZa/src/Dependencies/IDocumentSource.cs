@@ -72,14 +72,14 @@ namespace DradeZa.Dependencies
 		/// This method can take a while. Use to upload a local file for some DMS taks.
 		/// </summary>
 		/// <returns>True if succesful in checking out file, false otherwise.</returns>
-		bool AutomatedCheckout(int pProgressID);
+		bool AutomatedCheckout(int pProgressID = -1);
 
 		/// <summary>
 		/// For automating workflows in DMS external tools. This method blocks the UI thread sending a Progress Dialog to pProgressID.
 		/// This method can take a while. Use to upload a local file for some DMS taks.
 		/// </summary>
 		/// <returns>True if succesful in checking in file, false otherwise.</returns>
-		bool AutomatedCheckin(int pProgressID, string pComments);
+		bool AutomatedCheckin(int pProgressID, string pComments = null);
 
 		/// <summary>
 		/// For automating workflows in DMS external tools. This method blocks the UI thread sending a Progress Dialog to pProgressID.
@@ -91,7 +91,7 @@ namespace DradeZa.Dependencies
 		/// <summary>
 		/// Releases a checkout without uploading, for a document that was not changed locally.
 		/// </summary>
-		bool AutomatedReleaseCheckoutNotModified(int pProgressID);
+		bool AutomatedReleaseCheckoutNotModified(int pProgressID = -1);
 
 		void ShowProperties();
 

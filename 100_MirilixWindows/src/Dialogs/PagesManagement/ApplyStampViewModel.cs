@@ -980,7 +980,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 List<int> lPages = lDoc.Pages;
                 //-------------------------------
                 // Set up for undo history
-                BatchAnnotationManager.Begin(lExecutionDoc, CoreLoc.Translated.StrApplyStamp, true);
+                Redline.Core.BatchAnnotationManager.Begin(lExecutionDoc, CoreLoc.Translated.StrApplyStamp, true);
                 try
                 {
                     // then process the markup list //
@@ -1006,11 +1006,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     if (_success)
                     {
-                        BatchAnnotationManager.End(lExecutionDoc);
+                        Redline.Core.BatchAnnotationManager.End(lExecutionDoc);
                     }
                     else
                     {
-                        BatchAnnotationManager.Cancel(lExecutionDoc);
+                        Redline.Core.BatchAnnotationManager.Cancel(lExecutionDoc);
                     }
                 }
                 if (!_success)

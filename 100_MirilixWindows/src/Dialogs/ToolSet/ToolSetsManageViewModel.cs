@@ -61,7 +61,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 
             this.SelectAllCommand = new RelayCommand<object>(this.SelectAllExecute);
             this.AddNewToolSetCommand = new RelayCommand<object>(this.AddNewToolSetExecute);
-            this.AddNewCloudToolSetCommand = new RelayCommand<object>(this.AddNewCloudToolSetExecute, e => FeatureFlagsCollection.Current[FeatureFlagDefinition.CloudToolsets] && RuntimeInformation.ProcessArchitecture == Architecture.X64);
+            this.AddNewCloudToolSetCommand = new RelayCommand<object>(this.AddNewCloudToolSetExecute, e => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuCloudToolSets] && RuntimeInformation.ProcessArchitecture == Architecture.X64);
             this.AddExistingToolSetCommand = new RelayCommand<object>(this.AddExistingToolSetExecute);
             this.EditToolSetCommand = new RelayCommand<object>(this.EditToolSetExecute, this.EditToolSetCanExecute);
             this.DeleteToolSetCommand = new RelayCommand<object>(this.DeleteToolSetExecute, this.DeleteToolSetCanExecute);
@@ -70,7 +70,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             this.ToggleHideShowCommand = new RelayCommand<object>(this.ToggleHideShowExecute, this.ToggleHideShowCanExecute);
             this.ImportToolSetCommand = new RelayCommand<object>(this.ImportToolSetExecute);
             this.ExportToolSetCommand = new RelayCommand<object>(this.ExportToolSetExecute, this.ExportToolSetCanExecute);
-            this.AddExistingCloudToolSetCommand = new RelayCommand<object>(this.AddExistingCloudToolSetCommandExecute, e => FeatureFlagsCollection.Current[FeatureFlagDefinition.CloudToolsets] && RuntimeInformation.ProcessArchitecture == Architecture.X64);
+            this.AddExistingCloudToolSetCommand = new RelayCommand<object>(this.AddExistingCloudToolSetCommandExecute, e => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuCloudToolSets] && RuntimeInformation.ProcessArchitecture == Architecture.X64);
             this.SortToolSetsCommand = new RelayCommand<ToolSetManageSortType>(this.SortToolSetsExecute);
 
             this._selectedItems = new ObservableCollection<object>();
@@ -191,7 +191,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         /// Besides the flag and 64-bit checks, this needs a non-empty BBID from the entitlement
         /// service.
         /// </summary>
-        public bool CanAddCloudToolset => FeatureFlagsCollection.Current[FeatureFlagDefinition.CloudToolsets] && RuntimeInformation.ProcessArchitecture == Architecture.X64 && !string.IsNullOrEmpty(UtilitiesFactory.Worker.GetEntitlementService().BBID);
+        public bool CanAddCloudToolset => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuCloudToolSets] && RuntimeInformation.ProcessArchitecture == Architecture.X64 && !string.IsNullOrEmpty(UtilitiesFactory.Worker.GetEntitlementService().BBID);
 
         /// <summary>
         /// Tri-state for the header checkbox: true if all are shown, false if all are hidden, null

@@ -66,6 +66,7 @@ namespace Mirilix.Framework.Dependencies
 			OpenInPlace,
 			NewTab,
 			NewTabInFront,
+			Unspecified,
 		}
 
 		/// <summary>

@@ -41,7 +41,6 @@ using PointF = System.Drawing.PointF;
 using Region = System.Drawing.Region;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.RenderServices.AnnotationRenderServiceRequest;
-using Application = Revu.Application;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
@@ -314,7 +313,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             if (m_oControlPoint != null)
             {
-                Cursor pCursor = Application.GetControlPointCursor(m_oControlPoint);
+                Cursor pCursor = Revu.Application.GetControlPointCursor(m_oControlPoint);
                 InputManager.SetDocumentViewCursor(pCursor);
 
                 if (e.Clicks == 2)
@@ -344,9 +343,9 @@ namespace Mirilix.Windows.View.Input.Edit
                 // CTRL-drag on a markup body copies first, so the drop pastes a copy instead of
                 // moving the original.
                 if (InputManager.CTRLDown)
-                    m_bItemCopied = Application.ClipboardManager.CopyItem(false);
+                    m_bItemCopied = Revu.Application.ClipboardManager.CopyItem(false);
 
-                InputManager.SetDocumentViewCursor(Application.GetCursorMarkupSelect(m_oPrimaryAnnotation as AnnotationMarkup, e.Location.ToBB()));
+                InputManager.SetDocumentViewCursor(Revu.Application.GetCursorMarkupSelect(m_oPrimaryAnnotation as AnnotationMarkup, e.Location.ToBB()));
             }
 
             StartPoint = EndPoint = e.Location.ToBB();
@@ -894,7 +893,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         pDocumentContext.Document.TransactionStart(strTransactionName);
 
                                         bHandled = true;
-                                        if (Application.ClipboardManager.CutItem(false) == false)
+                                        if (Revu.Application.ClipboardManager.CutItem(false) == false)
                                             return;
 
                                         bCopiedItem = true;
@@ -938,11 +937,11 @@ namespace Mirilix.Windows.View.Input.Edit
                                                 BatchAnnotationManager.Begin(pDocumentContext.Document, CoreLoc.Translated.StrMoveMeasurement);
 
                                                 //Need to activate the drag cutout point in the class instance
-                                                Application.ClipboardManager.PDFDragCutoutPoints = this;
+                                                Revu.Application.ClipboardManager.PDFDragCutoutPoints = this;
                                                 // The paste returns false when nothing needs
                                                 // keeping. In that case the method returns and the
                                                 // finally block cancels the measurement batch.
-                                                bDoesAnyFailMeasureCheck = Application.ClipboardManager.PasteItem(true, oTargetCutOutPDFPastePosition, false, false, false, out pPastedAnnotations);
+                                                bDoesAnyFailMeasureCheck = Revu.Application.ClipboardManager.PasteItem(true, oTargetCutOutPDFPastePosition, false, false, false, out pPastedAnnotations);
 
                                                 if (!bDoesAnyFailMeasureCheck)
                                                     return;
@@ -1000,7 +999,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         }
                                         if (!bAnnotationTypeRequiresMeasureCheck)
                                         {
-                                            Application.ClipboardManager.PasteItem(oTargetCutOutPDFPastePosition);
+                                            Revu.Application.ClipboardManager.PasteItem(oTargetCutOutPDFPastePosition);
                                         }
 
                                         if (bCopiedItem)
@@ -1292,7 +1291,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                             
                                             if (m_bCanPaste)
                                             {
-                                                Application.ClipboardManager.PasteItem(pTargetPDFPastePosition);
+                                                Revu.Application.ClipboardManager.PasteItem(pTargetPDFPastePosition);
                                             }
                                         }
                                         else
@@ -1481,7 +1480,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (pMarkup != null && pMarkup.ContentsIsHyperlink)
                 {
                     InputManager.ClearInputFlags();
-                    Application.LaunchURL(pMarkup.Contents);
+                    Revu.Application.LaunchURL(pMarkup.Contents);
                     return true;
                 }
             }
@@ -1607,7 +1606,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         DrawParams = new DradeZa.PDFGraphics.DrawParams { DocRotation = nRotation, DrawPage = false },
                                         RequestType = RenderRequestType.Markups
                                     };
-                                    Application.RenderService.ProcessAnnotationRenderRequestImmediately(pRequest);
+                                    Revu.Application.RenderService.ProcessAnnotationRenderRequestImmediately(pRequest);
                                 }
 
                                 //Validate selection path when moving markups

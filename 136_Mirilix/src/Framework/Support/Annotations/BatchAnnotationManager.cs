@@ -133,6 +133,11 @@ namespace Mirilix.Framework.Support.Annotations
 			this.Begin(pDoc, pTransaction, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
 		}
 
+		public void Begin(Document pDoc, string pTransaction, bool pSilent)
+		{
+			this.Begin(pDoc, pTransaction, pSilent, null);
+		}
+
 		public void Begin(Document pDoc, string pTransaction, bool pSilent, DocumentContext.PagePosition pPagePos)
 		{
 			this.Begin(pDoc, pTransaction, pSilent, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
