@@ -7,9 +7,6 @@ namespace Mirilix.Core.Localization
     {
         #region Revu
         public string StrProxyAuthenticationRequired => Resources.StrProxyAuthenticationRequired;
-        /// <summary>
-        /// Its line break is written as the text \r\n, which the caller turns into a real one.
-        /// </summary>
         public string StrYourLanguageSettingsHaveChanged => Resources.StrYourLanguageSettingsHaveChanged;
         public string StrSelectRectangleInstructions => Resources.StrSelectRectangleInstructions;
         /// <summary>

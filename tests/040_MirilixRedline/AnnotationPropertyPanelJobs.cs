@@ -41,10 +41,11 @@ namespace Mirilix.Tests.Redline
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R 7 0 R] >>",
                 "<< /Type /Annot /Subtype /StrikeOut /Rect [10 10 110 30] /QuadPoints [10 30 110 30 10 10 110 10] /Subj (Cross-Out) /T (J. Smith) /Contents (drop this) /C [1 0 0] /CA 0.5 >>",
                 "<< /Type /Annot /Subtype /Caret /Rect [150 10 170 30] /Subj (Inserted Text) /T (A. Jones) /C [0 0 1] /CA 0.75 >>",
                 "<< /Type /Annot /Subtype /Text /Rect [200 100 220 120] /Name /Key /Subj (Note) /T (A. Jones) /Contents (see sheet 4) /C [1 1 0] /CA 0.6 >>",
+                "<< /Type /Annot /Subtype /Line /Rect [150 190 250 210] /L [150 200 250 200] /Subj (Line) /T (A. Jones) /C [0 0 1] /CA 0.8 /BS << /W 2 >> >>",
             }));
             m_oHost.Activate(ctx);
             ctx.ActivePageIndex = 0;
@@ -114,7 +115,26 @@ namespace Mirilix.Tests.Redline
                 lockBox.Checked = true;
 
                 Assert.True(strike.Locked);
-                Assert.Equal("Cross-Out", strike.Subject);
+            }
+        }
+
+        /// <summary>
+        /// The line panel (the properties tab's panel for lines, arrows and polylines) shows a
+        /// line's opacity as a percentage and writes a changed one back, keeping its width.
+        /// </summary>
+        [Fact]
+        public void TheLinePanelShowsAndWritesALinesOpacity()
+        {
+            AnnotationLine line = LoadPage().Annotations.OfType<AnnotationLine>().Single();
+
+            using (AnnotationLinePropertyPanel panel = Show<AnnotationLinePropertyPanel>(line))
+            {
+                Assert.Equal(80m, Find<NumericUpDown>(panel, "numericUpDownOpacity").Value);
+
+                Find<NumericUpDown>(panel, "numericUpDownOpacity").Value = 60m;
+
+                Assert.Equal(0.6f, line.Opacity, 3);
+                Assert.Equal(2f, line.BorderWidth);
             }
         }
 

@@ -164,7 +164,7 @@ namespace Mirilix.Utilities.MediaFoundation
         /// </summary>
         internal void HandleSessionEnded()
         {
-            this.m_PlaybackState = MFPlaybackState.Ended;
+            this.m_PlaybackState = MFPlaybackState.Stopped;
 
             if (m_spHandler != null)
                 m_spHandler.OnSessionEnded();

@@ -1,7 +1,7 @@
 namespace Mirilix.Utilities.MediaFoundation
 {
 	/// <summary>
-	/// Player lifecycle states, starting at Closed. Ended: the session played to its end.
+	/// Player lifecycle states, starting at Closed.
 	/// </summary>
 	public enum MFPlaybackState
 	{
