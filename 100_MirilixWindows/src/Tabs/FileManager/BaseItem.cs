@@ -37,6 +37,11 @@ namespace Mirilix.Windows.Tabs.FileManager
             m_rBounds = Rectangle.Empty;
         }
 
+        /// <summary>
+        /// True while the row's context menu is open.
+        /// </summary>
+        protected bool ContextMenuVisible => m_oContextMenu != null && m_oContextMenu.Visible;
+
         public abstract string Path { get; }
 
         public abstract string Name { get; }

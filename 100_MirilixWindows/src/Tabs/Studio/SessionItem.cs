@@ -184,6 +184,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		}
 
 		public SessionItem(Dictionary<string, string> pData)
+			: base(null)
 		{
 			UpdateFromData(pData);
 		}

@@ -174,6 +174,7 @@ namespace Mirilix.Windows.Tabs.Studio {
         }
 
         public ProjectItem(StudioPanel pStudioPanel, IProject pProject)
+            : base(null)
         {
             mStudioPanel = pStudioPanel;
             Project = pProject;

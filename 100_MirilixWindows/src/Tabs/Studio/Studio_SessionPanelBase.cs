@@ -341,6 +341,15 @@ namespace Mirilix.Windows.Tabs.Studio
 			_viewModel			= pViewModel;
 		}
 
+		/// <summary>
+		/// For the panels of the newer session (Sessions.StudioSession), which keep their session
+		/// as IStudioSession themselves.
+		/// </summary>
+		public ASessionPanel(Sessions.IStudioSession pSession)
+			: this((ISession)null)
+		{
+		}
+
 		public ASessionPanel(ISession pSession)
 		{
 			m_AlertTime			= DateTime.MinValue;

@@ -56,6 +56,22 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public event Action UnloadedActiveProjectEvent = null;
         public event Action<Models.Abstractions.IProjectContext> LoadedActiveProjectEvent = null;
         public event Action ProjectDeletedEvent = null;
+        public event EventHandler<System.EventArgs> AttendeeUpdatedEvent = null;
+        public event EventHandler<System.EventArgs> DocumentUpdatedEvent = null;
+        public event EventHandler<System.EventArgs> PendingCheckRequestedEvent = null;
+        public event EventHandler<System.EventArgs> SessionLoadedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.ChatReceivedEventArgs> ChatReceivedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.FollowRequestedEventArgs> FollowRequestedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.FolloweeUpdatedEventArgs> FolloweeUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupBatchedEventArgs> MarkupBatchedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupOrderUpdatedEventArgs> MarkupOrderUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupUpdatedEventArgs> MarkupUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.PopupUpdatedEventArgs> PopupUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.PositionUpdatedEventArgs> PositionUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.SequencesUpdatedEventArgs> SequencesUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.SessionUpdatedEventArgs> SessionUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.ThreeDViewUpdatedEventArgs> ThreeDViewUpdatedEvent = null;
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.Updated2DContextIn3DViewEventArgs> Updated2DContextIn3DViewEvent = null;
         #endregion
 
         #region Mode
@@ -1655,6 +1671,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 LoadedSessionEvent();
             }
+            if (SessionLoadedEvent != null)
+            {
+                SessionLoadedEvent(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>
@@ -2624,6 +2644,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 ChatEvent(new StudioEventArgs.ChatEventArgs(chatMessageType, dt, userID, chatMessageID, message, documentID, 
                                                             pagePositionData, threeDPositionData, markupIDs));
             }
+            if (ChatReceivedEvent != null)
+            {
+                ChatReceivedEvent(this, new Mirilix.Windows.Tabs.Studio.ChatReceivedEventArgs((Mirilix.Core.Utilities.Collaboration.CCommands.ChatTypeEnum)chatMessageType, dt, userID, chatMessageID, message, documentID,
+                                                            pagePositionData, threeDPositionData, markupIDs, CCommands.GetString(pParameters, "IT", string.Empty)));
+            }
         }
 
         private void Socket_AttendeeUpdated(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -2653,6 +2678,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 OnAttendeeUpdate();
             }
+            if (AttendeeUpdatedEvent != null)
+            {
+                AttendeeUpdatedEvent(this, EventArgs.Empty);
+            }
         }
 
         private void Socket_DocumentUpdated(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -2674,6 +2703,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (OnDocumentUpdate != null)
             {
                 OnDocumentUpdate();
+            }
+            if (DocumentUpdatedEvent != null)
+            {
+                DocumentUpdatedEvent(this, EventArgs.Empty);
             }
         }
 
@@ -2704,6 +2737,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 SessionUpdateEvent(new StudioEventArgs.SessionUpdateEventArgs(sessionName, sessionPermissions, 
                     sessionRestrictAttendees, sessionEmailNotifications));
             }
+            if (SessionUpdatedEvent != null)
+            {
+                SessionUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.SessionUpdatedEventArgs(sessionName, sessionPermissions,
+                    sessionRestrictAttendees, sessionEmailNotifications));
+            }
         }
 
         private void Socket_AttendeePendingUpdate(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -2718,6 +2756,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (OnAttendeePending != null)
             {
                 OnAttendeePending();
+            }
+            if (PendingCheckRequestedEvent != null)
+            {
+                PendingCheckRequestedEvent(this, EventArgs.Empty);
             }
         }
 
@@ -2766,7 +2808,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // cleared when a session ends, so a new session can replay a position from the
             // previous one.
             var pParameters = _requestFollowParams;
-            if (AttendeePositionUpdateEvent != null && pParameters != null)
+            if ((AttendeePositionUpdateEvent != null || PositionUpdatedEvent != null) && pParameters != null)
             {
                 int userID = CCommands.GetInt(pParameters, "UI", -1);
                 string documentID = CCommands.GetString(pParameters, "DID", string.Empty);
@@ -2776,6 +2818,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 if (AttendeePositionUpdateEvent != null)
                 {
                     AttendeePositionUpdateEvent(new StudioEventArgs.AttendeePositionUpdateEventArgs(userID, documentID, pagePositionData, threeDPositionData, cursorPosition));
+                }
+                if (PositionUpdatedEvent != null)
+                {
+                    PositionUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.PositionUpdatedEventArgs(userID, documentID, pagePositionData, threeDPositionData, cursorPosition));
                 }
             }
         }
@@ -2810,6 +2856,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 AttendeePositionUpdateEvent(new StudioEventArgs.AttendeePositionUpdateEventArgs(userID, documentID,
                                     pagePositionData, threeDPositionData, cursorPosition));
             }
+            if (PositionUpdatedEvent != null)
+            {
+                PositionUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.PositionUpdatedEventArgs(userID, documentID,
+                                    pagePositionData, threeDPositionData, cursorPosition));
+            }
         }
 
         private void Socket_FolloweeAttendeeUpdated(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -2834,6 +2885,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (OnFolloweeUpdate != null)
             {
                 OnFolloweeUpdate(userID, followeeID);
+            }
+            if (FolloweeUpdatedEvent != null)
+            {
+                FolloweeUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.FolloweeUpdatedEventArgs(userID, followeeID));
             }
             // After each followee change, the cursor timer is switched on or off to match.
             TickTimerEchoUserActivity();
@@ -2982,6 +3037,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 MarkupNotificationEvent(new StudioEventArgs.MarkupNotificationEventArgs(notifyType, markupID, documentID,
                     pageNumber, markupSize, crc, modDate, userID, markupType, markupResCount, newSortKey));
             }
+            if (MarkupUpdatedEvent != null)
+            {
+                MarkupUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.MarkupUpdatedEventArgs((Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum)notifyType, markupID, documentID,
+                    pageNumber, markupSize, crc, modDate, userID, markupType, markupResCount, newSortKey));
+            }
         }
 
         private void Udp_MarkupBatch(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -3008,6 +3068,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 MarkupBatchNotificationEvent(new StudioEventArgs.MarkupBatchNotificationEventArgs(notifyType, documentID, userID));
             }
+            if (MarkupBatchedEvent != null)
+            {
+                MarkupBatchedEvent(this, new Mirilix.Windows.Tabs.Studio.MarkupBatchedEventArgs((Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyBatchTypeEnum)notifyType, documentID, userID));
+            }
         }
 
         private void Udp_MarkupNotifyOrderUpdate(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -3033,6 +3097,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (MarkupOrderUpdateNotificationEvent != null)
             {
                 MarkupOrderUpdateNotificationEvent(new StudioEventArgs.MarkupOrderUpdateNotificationEventArgs(documentID, pageNumber, updates));
+            }
+            if (MarkupOrderUpdatedEvent != null)
+            {
+                MarkupOrderUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.MarkupOrderUpdatedEventArgs(documentID, pageNumber, updates));
             }
         }
 
@@ -3065,6 +3133,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 PopupUpdateNotificationEvent(new StudioEventArgs.PopupUpdateNotificationEventArgs(documentID, markupID,
                                                 userID, pageNumber, popupData));
             }
+            if (PopupUpdatedEvent != null)
+            {
+                PopupUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.PopupUpdatedEventArgs(documentID, markupID,
+                                                userID, pageNumber, popupData));
+            }
         }
 
         private void Broadcast_SequencesNotify(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -3091,6 +3164,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 OnSequencesNotify(documentID);
             }
+            if (SequencesUpdatedEvent != null)
+            {
+                SequencesUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.SequencesUpdatedEventArgs(documentID));
+            }
         }
 
         private void Udp_RequestFollow(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -3112,6 +3189,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 			if(OnFollowRequest != null)
 				OnFollowRequest(userID);
+            if (FollowRequestedEvent != null)
+            {
+                FollowRequestedEvent(this, new Mirilix.Windows.Tabs.Studio.FollowRequestedEventArgs(userID));
+            }
         }
         private void Udp_Response_Notify3DView(EndPoint pSender, Dictionary<string, string> pParameters)
         {
@@ -3138,6 +3219,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (On3DViewNotify != null)
             {
                 On3DViewNotify(new On3DViewNotifyEventArgs(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view3DID, zoomSize));
+            }
+            if (ThreeDViewUpdatedEvent != null)
+            {
+                ThreeDViewUpdatedEvent(this, new Mirilix.Windows.Tabs.Studio.ThreeDViewUpdatedEventArgs(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view3DID, zoomSize));
             }
         }
         private void Udp_Response_View3DUpdate2D(EndPoint pSender, Dictionary<string, string> pParameters)
@@ -3167,6 +3252,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (OnView3DUpdate2DNotify != null)
             {
                 OnView3DUpdate2DNotify(new Updated2DContextIn3DViewEventArgs(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view2DXRefID, view3DID, 
+                                                            pagePositionData, threeDPositionData, cursorPosition, show2DMarkupMode));
+            }
+            if (Updated2DContextIn3DViewEvent != null)
+            {
+                Updated2DContextIn3DViewEvent(this, new Updated2DContextIn3DViewEventArgs(userID, sessionID, remoteDocumentID, pageIndex, annotationID, view2DXRefID, view3DID,
                                                             pagePositionData, threeDPositionData, cursorPosition, show2DMarkupMode));
             }
         }

@@ -23,10 +23,8 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.FileManager;
-using Mirilix.Windows.Tabs.Studio.Actions;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
-using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects;
@@ -41,6 +39,8 @@ using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
 namespace Mirilix.Windows.Tabs.Studio.Views {
     using Redline = Mirilix.Framework.Redline;
+    using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 
@@ -238,7 +238,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     }
 
                     if (model.AllInvitationsSentSuccessfully) {
-                        Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.QUESTION, Resources.StrInvitationsHaveBeenSent, "ProjectInvitationDialogResponse");
+                        Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Question, Resources.StrInvitationsHaveBeenSent, "ProjectInvitationDialogResponse");
                     }
                     else {
                         Redline.Core.DoErrorMessage(Resources.ErrStrSomeInvitationsCouldNotBeSent);
@@ -572,7 +572,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             // The last argument is the key under which the "don't show again" choice is stored.
             // Changing it resets that choice for users.
             Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, 
-                DialogMessage.DialogMessageEnum.WARNING,
+                DialogMessage.DialogMessageEnum.Warn,
                 String.Format(Resources.WarnStrTheFileXWasOriginallyCheckedOutOnADifferentMachine, e.ProjectFile.Name),
                 "StudioMirroredCheckout"
             );
@@ -716,7 +716,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 return true;
             }
 
-            InputManager.MouseWheel(this.hierarchyView, e);
+            Redline.Core.InputManager.MouseWheel(this.hierarchyView, e);
 
             // Do not let the MouseWheel event through
             return false;
@@ -1014,17 +1014,17 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         private void ResetMouseHoverForFile(ProjectItemTLNode tlNode) {
             FormsUtil.ResetMouseHover(this.hierarchyView.Handle);
-            StudioPanel.HideTooltips();
+            StudioPanel.HideToolTip();
         }
 
         private void ResetMouseHoverForFolder(ProjectItemTLNode tlNode) {
             FormsUtil.ResetMouseHover(this.hierarchyView.Handle);
-            StudioPanel.HideTooltips();
+            StudioPanel.HideToolTip();
         }
 
         private void ResetMouseHover() {
             FormsUtil.ResetMouseHover(this.hierarchyView.Handle);
-            StudioPanel.HideTooltips();
+            StudioPanel.HideToolTip();
         }
 
         /// <summary>
@@ -1113,8 +1113,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
                 // Refresh the info of files whose state may have changed on the server
                 var validStates = new List<ProjectFileState>();
-                validStates.Add(ProjectFileState.CHECKED_OUT);
-                validStates.Add(ProjectFileState.IN_SESSION);
+                validStates.Add(ProjectFileState.CheckedOut);
+                validStates.Add(ProjectFileState.InSession);
                 selectedItems.OfType<IStudioProjectFile>()
                              .Where(file => validStates.Contains(file.State))
                              .ToList()
@@ -1181,7 +1181,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             InitializeHierarchyView();
             InitializePendingChangesView();
 
-            OnColorUpdate += RevuColorUpdated;
+            Redline.Core.OnColorUpdate += RevuColorUpdated;
         }
 
         private void clickContextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e) {
@@ -1568,7 +1568,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         public void CheckIn(IStudioProjectFile targetFile) {
             // The input mode is reset before check-in.
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             IWorkflow workflow = new CheckinWorkflow(ProjectContext, targetFile, true, null, null);
             workflow = new SafeWorkflowContext(workflow);
             workflow.Execute();
@@ -1730,7 +1730,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         }
 
         public void CheckIn(IEnumerable<IStudioProjectFile> targetFiles) {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             IWorkflow workflow 
                 = new BulkCheckinWorkflow(ProjectContext as Projects.ProjectContext, targetFiles);
             workflow = new SafeWorkflowContext(workflow);
@@ -2227,10 +2227,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         public void HandleSignInEvent(StudioClientMode mode) {
             switch (mode) {
             case StudioClientMode.GODMODE:
-            case StudioClientMode.REVU_OFFLINE:
+            case StudioClientMode.OfflineMode:
                 this.inviteButton.Visible = false;
                 break;
-            case StudioClientMode.ONLINE:
+            case StudioClientMode.OnlineMode:
                 this.inviteButton.Visible = true;
                 break;
             }
@@ -2253,7 +2253,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         }
 
         public void UpdateServerCopy(IStudioProjectFile targetFile) {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             IWorkflow workflow 
                 = new UpdateServerCopyWorkflow(ProjectContext, targetFile, true, string.Empty, false);
             workflow = new SafeWorkflowContext(workflow);
@@ -2592,7 +2592,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 return true;
             }
 
-            InputManager.MouseWheel(this.hierarchyView, e);
+            Redline.Core.InputManager.MouseWheel(this.hierarchyView, e);
 
             // Do not let the MouseWheel event through
             return false;

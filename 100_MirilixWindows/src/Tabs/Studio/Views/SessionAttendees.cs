@@ -8,11 +8,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline.Controls;
-using Mirilix.Framework.Redline.Properties;
 using Mirilix.Framework.View;
 using DradeZa.Util;
-using Mirilix.UI.Common;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.FileManager;
@@ -66,6 +63,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				});
 			}
 		}
+		private new readonly IStudioSession m_oSession;
+		public new IStudioSession Session { get { return m_oSession; } }
 		private bool _mFlash;
 
 		private readonly List<IStudioSessionAttendee> _mSessionAttendees;
@@ -81,6 +80,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         private bool ignoreDocChange;
 		public SessionAttendees(IStudioSession pSession) : base(pSession)
 		{
+			m_oSession = pSession;
 			this._mSessionAttendees = new List<IStudioSessionAttendee>();
 			this._followee = -1;
 			this.UpdateFullControlButtons();
@@ -595,7 +595,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			{
 				this.m_bSelected = flag2;
 				flag = true;
-				pParent.SelectionChanged(this, this.m_bSelected);
+				((IItemPreviewContainer)pParent).SelectionChanged(this, this.m_bSelected);
 			}
 			foreach (ItemButton current in this.m_oButtons)
 			{

@@ -20,9 +20,7 @@ using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.ServerSide;
 
-using MirilixCollaborationService.WebEntry.SessionService;
 using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Framework.Dialogs;
@@ -52,6 +50,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         public SessionDocuments(IStudioSession pSession) : base(pSession)
         {
+            m_oSession = pSession;
             mSortOrder = (RecentFileSortType)APreferences.Keg.SessionFileSortOrder;
             mDocumentList = new List<IStudioSessionDocument>();
             mDownloadTask = null;
@@ -68,6 +67,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         #region Private Fields
 
+        private new readonly IStudioSession m_oSession;
+        public new IStudioSession Session { get { return m_oSession; } }
         private List<IStudioSessionDocument> mDocumentList;
         private RecentFileSortType mSortOrder;
         private Task<RefreshDocumentsResult> mRefreshDocument;
@@ -182,9 +183,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
 
             bool canEnqueueDocument = !Revu.Application.Reader;
-            if (this.m_oSession.Version == StudioServerVersions.V1)
+            if (this.m_oSession.Version == StudioServerVersions.Version1_0)
                 canEnqueueDocument &= this.m_oSession.HostOrFullControl;
-            else if (this.m_oSession.Version == StudioServerVersions.V2)
+            else if (this.m_oSession.Version == StudioServerVersions.Version2_0)
                 canEnqueueDocument &= this.m_oSession.SessionPermissions.Privileges.AddDocuments || this.m_oSession.HostOrFullControl;
 
             if (canEnqueueDocument)
@@ -778,7 +779,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             {
                 m_bSelected = selected;
                 needsRefresh = true;
-                parent.SelectionChanged(this, m_bSelected);
+                ((IItemPreviewContainer)parent).SelectionChanged(this, m_bSelected);
             }
 
             // check buttons (plus)

@@ -11,20 +11,14 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework.Dialogs;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.Utilities;
-using DradeZa.Utilities.PDF;
-using DradeZa.Utilities.PDF.Settings;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
-using Mirilix.Windows.Tabs.Studio.Indexing;
 using Mirilix.Windows.Tabs.Studio.Sessions;
-using Mirilix.Windows.Tabs.Studio.Support;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
-using Mirilix.Windows.Tabs.Studio.Views.Panels;
 using StudioNotificationDB = Mirilix.Windows.Tabs.Studio.Support.StudioNotificationDB;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
@@ -41,6 +35,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         //--Private----------------------------------------------------------------------------------------------------
         private int m_nAnchorBottom = FormsUtil.ScaleUIHiRes(160);            // Panel bottom compare point
         private RecordPanelTabSelector m_tabSelector = null;                // For embedded record panel
+        private new readonly IStudioSession m_oSession;
+        public new IStudioSession Session { get { return m_oSession; } }
         private ItemButton m_FullControlButton;
         private int? m_nLastChatReceivedInHistory;
         private ContextMenuStrip m_menuRecordFilter;
@@ -92,6 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         public SessionHistory(IStudioSession pSession)
             : base(pSession)
         {
+            m_oSession = pSession;
             StudioManager.Client.ChatReceivedEvent += Client_ChatReceivedEvent;
             m_tokenSource = new CancellationTokenSource();
 

@@ -68,6 +68,38 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         event Action ProjectDeletedEvent;
 
+        event EventHandler<System.EventArgs> AttendeeUpdatedEvent;
+
+        event EventHandler<System.EventArgs> DocumentUpdatedEvent;
+
+        event EventHandler<System.EventArgs> PendingCheckRequestedEvent;
+
+        event EventHandler<System.EventArgs> SessionLoadedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.ChatReceivedEventArgs> ChatReceivedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.FollowRequestedEventArgs> FollowRequestedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.FolloweeUpdatedEventArgs> FolloweeUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupBatchedEventArgs> MarkupBatchedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupOrderUpdatedEventArgs> MarkupOrderUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.MarkupUpdatedEventArgs> MarkupUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.PopupUpdatedEventArgs> PopupUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.PositionUpdatedEventArgs> PositionUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.SequencesUpdatedEventArgs> SequencesUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.SessionUpdatedEventArgs> SessionUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.ThreeDViewUpdatedEventArgs> ThreeDViewUpdatedEvent;
+
+        event EventHandler<Mirilix.Windows.Tabs.Studio.Updated2DContextIn3DViewEventArgs> Updated2DContextIn3DViewEvent;
+
         string LastError { get; }
 
         string DefaultName { get; }

@@ -40,6 +40,20 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Controls
         /// </summary>
         public bool Highlight { get; set; }
 
+        /// <summary>
+        /// Fills the button with BackgroundBrush before the caption is drawn.
+        /// </summary>
+        public bool BackgroundFillEnabled { get; set; }
+
+        public Brush BackgroundBrush { get; set; }
+
+        /// <summary>
+        /// Outlines the button with BorderBrush.
+        /// </summary>
+        public bool BorderEnabled { get; set; }
+
+        public Brush BorderBrush { get; set; }
+
         public override int Width => _width > 0 ? _width : base.Width;
 
         public override int Height => _height > 0 ? _height : base.Height;
@@ -54,6 +68,19 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Controls
         /// the image (if any) at the left, the caption after it, a bar under a checked button.
         /// Returns the width used, 0 for a hidden button.
         /// </summary>
+        /// <summary>
+        /// Draws the button as wide as its image and caption need; returns that width.
+        /// </summary>
+        public int Draw(Graphics pGraphics, Point pLocation, Font pFont, Color pColor, int pHeight)
+        {
+            // Half the height is left free on each side of the caption.
+            int width = TextRenderer.MeasureText(pGraphics, Text ?? string.Empty, pFont).Width + pHeight;
+            Image image = Image;
+            if (image != null)
+                width += System.Math.Min(image.Height, pHeight) + 2;
+            return Draw(pGraphics, pLocation, pFont, pColor, width, pHeight);
+        }
+
         public int Draw(Graphics pGraphics, Point pLocation, Font pFont, Color pColor, int pWidth, int pHeight)
         {
             _width = pWidth;
@@ -65,6 +92,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Controls
             }
             SetBounds(pLocation);
             Rectangle bounds = Bounds;
+
+            if (BackgroundFillEnabled && BackgroundBrush != null)
+                pGraphics.FillRectangle(BackgroundBrush, bounds);
+            if (BorderEnabled && BorderBrush != null)
+            {
+                using (Pen pen = new Pen(BorderBrush))
+                    pGraphics.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
+            }
 
             if (Enabled && MouseOver && !Checked)
             {

@@ -1,4 +1,5 @@
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Services
