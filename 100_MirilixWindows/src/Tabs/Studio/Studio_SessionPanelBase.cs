@@ -206,7 +206,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				label				+= ":";
 				// The colon is added before measuring, so the width includes it.
-				m_LabelWidth		= DrawingUtil.MeasureText(parent.LabelFont, label, pMessageRect.Width).Width;
+				m_LabelWidth		= DrawingUtil.MeasureText(parent.BoldFont, label, pMessageRect.Width).Width;
 			}
 			else
 			{

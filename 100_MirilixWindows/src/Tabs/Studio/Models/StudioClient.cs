@@ -2119,6 +2119,21 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
         }
 
+        public void SendDocumentRefresh(string pSessionID)
+        {
+            // Make sure that we are connected
+            int error;
+            if (CanPerformAccountSocketOperation(out error))
+            {
+                Dictionary<string, string> commandParams = new Dictionary<string, string> {
+                    {"UT", _token.ToString()},
+                    {"MID", pSessionID}
+                };
+
+                _socket.Send(_socket.Socket, "RD", commandParams);
+            }
+        }
+
         public void CloseCurrentDocument()
         {
             // Make sure that we are connected
@@ -3286,6 +3301,23 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
 
             return memberships;
+        }
+
+        public List<OrganizationUnit> GetSessionGroupMembers(string pSessionID, OrganizationUnit pGroup)
+        {
+            var response = _streetTalkWebService.GetSessionGroupMembers(pSessionID, pGroup.Name);
+
+            List<OrganizationUnit> members = new List<OrganizationUnit>();
+            // As in GetGroupMembers, the requested group is the response's first entry.
+            foreach (var u in response.Groups[0].GroupMembers)
+            {
+                OrganizationUnit ou = new OrganizationUnit();
+                ou.Name = u.Email;
+                ou.Type = OrganizationUnitType.User;
+                ou.State = UIState.Clean;
+                members.Add(ou);
+            }
+            return members;
         }
 
         public List<OrganizationUnit> GetGroupMembers(OrganizationUnit pGroup)

@@ -898,6 +898,31 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		}
 
 		/// <summary>
+		/// One page of the session's chat history; null paging arguments are passed through as
+		/// null, leaving the choice to the service.
+		/// </summary>
+		public string GetSessionChatHistoryPage(string pSessionID, int? fromID, int? count, bool? desc)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				var xml = string.Empty;
+
+				Func<IStudioDataService, int> t =
+                    dsc =>
+					{
+						xml = dsc.GetSessionChatHistoryPage(out error, UserToken, pSessionID, fromID, count, desc);
+						return error;
+					};
+
+				ProcessRequest(t);
+				return xml;
+			}
+
+			return string.Empty;
+		}
+
+		/// <summary>
 		/// Get a list of users that the current user is restricted from seeing.
 		/// </summary>
 		/// <param name="pSessionID"></param>
@@ -2410,6 +2435,35 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		/// <param name="pGroupName"></param>
 		/// <param name="pReturnXml"></param>
 		/// <returns></returns>
+		public MirilixCollaborationResponse GetSessionGroupMembers(string pPublicSessionID, string pGroupName)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				string xml = string.Empty;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						xml = dsc.GetSessionGroupMembers(out error, UserToken, pPublicSessionID, pGroupName);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+				if (xml != "")
+				{
+					return Serialization.DeserializeObjectFromXML<MirilixCollaborationResponse>(xml);
+				}
+			}
+
+			return null;
+		}
+
 		public MirilixCollaborationResponse GetGroupMembers(string pGroupName)
 		{
 			if (CheckWebServiceStatus())

@@ -19,12 +19,12 @@ using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
-using StudioNotificationDB = Mirilix.Windows.Tabs.Studio.Support.StudioNotificationDB;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
     using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+    using StudioWebService = Mirilix.Windows.Tabs.Studio.Models.StudioWebService;
 
     /// <summary>
     /// Studio / Session history panel containing the notification panel and the chat record

@@ -290,6 +290,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         List<OrganizationUnit> GetGroupMembers(OrganizationUnit pGroup);
 
+        /// <summary>
+        /// The members of a group as the session sees them.
+        /// </summary>
+        List<OrganizationUnit> GetSessionGroupMembers(string pSessionID, OrganizationUnit pGroup);
+
+        /// <summary>
+        /// Asks the server to have every attendee of the session reload its document list.
+        /// </summary>
+        void SendDocumentRefresh(string pSessionID);
+
         List<IProject> GetProjects();
 
         IProject CreateProject(string pProjectName);

@@ -109,6 +109,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         /// <param name="pGroupName"></param>
         /// <returns></returns>
         MirilixCollaborationResponse GetGroupMembers(string pGroupName);
+        MirilixCollaborationResponse GetSessionGroupMembers(string pPublicSessionID, string pGroupName);
 
         /// <summary>
         /// Gets all the groups
@@ -469,6 +470,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         MirilixCollaborationResponse GetMarkupResourcesNew(int pMarkupID);
         string GetSessionAttendees(string pSessionID);
         string GetSessionChatHistory(string pSessionID);
+        /// <summary>
+        /// One page of a session's chat history, serialized as GetSessionChatHistory's: count chats
+        /// from fromID, in the order desc selects. Null arguments are left to the service.
+        /// </summary>
+        string GetSessionChatHistoryPage(string pSessionID, int? fromID, int? count, bool? desc);
         string GetSessionDocuments(string pSessionID);
         MirilixCollaborationResponse GetSessionDocumentsNew(string pPublicSessionID);
 
