@@ -1,0 +1,88 @@
+extern alias revu100;
+using System;
+using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using revu100::Mirilix.Windows.Tabs.Studio.Services;
+using Xunit;
+
+namespace Mirilix.Tests.Part100
+{
+    // The project file's local copies (Services.ProjectFileMarshallingService): the project copy
+    // taken from the working copy is kept read-only, and extracting it to a path gives a writable
+    // file even over a read-only one already there.
+    public class StudioProjectFileMarshallingTests : IDisposable
+    {
+        private readonly string m_sFolder = Path.Combine(Path.GetTempPath(), "studioa-marshalling-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            foreach (string file in Directory.GetFiles(m_sFolder))
+                File.SetAttributes(file, FileAttributes.Normal);
+            Directory.Delete(m_sFolder, true);
+        }
+
+        [Fact]
+        public void The_project_copy_is_read_only_and_an_extracted_copy_is_writable()
+        {
+            Directory.CreateDirectory(m_sFolder);
+            string working = Path.Combine(m_sFolder, "working.pdf");
+            string project = Path.Combine(m_sFolder, "project.pdf");
+            string target = Path.Combine(m_sFolder, "target.pdf");
+            File.WriteAllText(working, "edited");
+            File.WriteAllText(target, "old");
+            File.SetAttributes(target, FileAttributes.ReadOnly);
+
+            var paths = (IProjectPathProvider)new Paths(working, project).GetTransparentProxy();
+            var file = (IProjectFile)new Item().GetTransparentProxy();
+            var service = new ProjectFileMarshallingService(paths);
+
+            Assert.False(service.IsProjectCopyReady(file));
+            service.ReplaceProjectCopyWithWorkingCopy(file);
+            Assert.True(service.IsProjectCopyReady(file));
+            Assert.True((File.GetAttributes(project) & FileAttributes.ReadOnly) != 0);
+
+            service.ExtractProjectCopytoSpecifiedPath(file, target);
+            Assert.Equal("edited", File.ReadAllText(target));
+            Assert.True((File.GetAttributes(target) & FileAttributes.ReadOnly) == 0);
+        }
+
+        // The project file: only handed to the path provider.
+        private class Item : RealProxy
+        {
+            public Item() : base(typeof(IProjectFile)) { }
+
+            public override IMessage Invoke(IMessage pMessage)
+            {
+                throw new NotSupportedException(((IMethodCallMessage)pMessage).MethodName);
+            }
+        }
+
+        // The path provider: the working and project copy paths of the one file.
+        private class Paths : RealProxy
+        {
+            private readonly string m_sWorking;
+            private readonly string m_sProject;
+
+            public Paths(string pWorking, string pProject) : base(typeof(IProjectPathProvider))
+            {
+                m_sWorking = pWorking;
+                m_sProject = pProject;
+            }
+
+            public override IMessage Invoke(IMessage pMessage)
+            {
+                var call = (IMethodCallMessage)pMessage;
+                string result;
+                if (call.MethodName == "GetWorkingCopyPathFor")
+                    result = m_sWorking;
+                else if (call.MethodName == "GetProjectCopyPathFor")
+                    result = m_sProject;
+                else
+                    throw new NotSupportedException(call.MethodName);
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
