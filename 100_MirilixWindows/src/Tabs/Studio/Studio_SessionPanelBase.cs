@@ -206,7 +206,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				label				+= ":";
 				// The colon is added before measuring, so the width includes it.
-				m_LabelWidth		= DrawingUtil.MeasureText(parent.LabelFont, label, pMessageRect.Width).Width;
+				m_LabelWidth		= DrawingUtil.MeasureText(parent.BoldFont, label, pMessageRect.Width).Width;
 			}
 			else
 			{
@@ -339,6 +339,15 @@ namespace Mirilix.Windows.Tabs.Studio
 			: this((ISession)null)
 		{
 			_viewModel			= pViewModel;
+		}
+
+		/// <summary>
+		/// For the panels of the newer session (Sessions.StudioSession), which keep their session
+		/// as IStudioSession themselves.
+		/// </summary>
+		public ASessionPanel(Sessions.IStudioSession pSession)
+			: this((ISession)null)
+		{
 		}
 
 		public ASessionPanel(ISession pSession)
