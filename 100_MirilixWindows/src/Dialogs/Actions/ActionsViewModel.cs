@@ -104,7 +104,9 @@ namespace Mirilix.Windows.Dialogs.Actions
 		{
 			None,
 			Actions,
-			Form
+			Form,
+			ExecuteScript = Actions | Form | 4,
+			TabsSubmit = Actions | Form | 8
 		}
 
 		/// <summary>

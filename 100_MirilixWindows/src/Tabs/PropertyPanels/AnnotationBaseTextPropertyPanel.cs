@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Tools;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Framework;
@@ -17,6 +16,9 @@ using Mirilix.Framework.Support.Annotations.RichText;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
     public partial class AnnotationBaseTextPropertyPanel : AnnotationPropertyPanel
     {
         #region Member Data

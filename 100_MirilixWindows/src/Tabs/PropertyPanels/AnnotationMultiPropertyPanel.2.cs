@@ -14,7 +14,7 @@ using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;

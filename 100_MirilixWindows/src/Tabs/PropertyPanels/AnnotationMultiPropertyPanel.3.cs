@@ -385,7 +385,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// <param name="pEnabled">Controls whether the control will be enabled if the annotations are valid and FontStyle entitlements are enabled.</param>
         private void RefreshFontStyle(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontStyle) == AnnotationPropertyEnu.FontStyle) && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
+            bool contains = ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font) && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 
             labelFontStyle.Enabled = toolStripFontStyle.Enabled = contains;
             if (contains)
@@ -399,8 +399,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
 
-                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStyle)
-                        == AnnotationPropertyEnu.FontStyle)
+                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.Font)
+                        == AnnotationPropertyEnu.Font)
                     {
                         Standard14.FontStyleEnu curStyle = annotMarkup.RichText.DefaultFontStyle;
 
@@ -443,7 +443,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             // Underline, strikethrough, superscript and subscript are gated on the FontStyle flag
             // and have no entitlement check.
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontStyle) == AnnotationPropertyEnu.FontStyle) && pEnabled;
+            bool contains = ((pProperties & AnnotationPropertyEnu.FontUnderline) == AnnotationPropertyEnu.FontUnderline) && pEnabled;
 
             toolStripButtonFontUnderline.Enabled = contains;
             if (contains)
@@ -456,8 +456,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
 
-                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStyle)
-                        == AnnotationPropertyEnu.FontStyle)
+                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontUnderline)
+                        == AnnotationPropertyEnu.FontUnderline)
                     {
                         var currentDefault = annotMarkup.RichText.DefaultUnderline;
 
@@ -491,7 +491,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// <param name="pEnabled">Controls whether the control will be enabled if the annotations are valid and FontStyle entitlements are enabled.</param>
         private void RefreshFontStrikethrough(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontStyle) == AnnotationPropertyEnu.FontStyle) && pEnabled;
+            bool contains = ((pProperties & AnnotationPropertyEnu.FontStrikeThrough) == AnnotationPropertyEnu.FontStrikeThrough) && pEnabled;
             toolStripButtonFontStrikeThrough.Enabled = contains;
             if (contains)
             {
@@ -503,8 +503,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
 
-                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStyle)
-                        == AnnotationPropertyEnu.FontStyle)
+                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStrikeThrough)
+                        == AnnotationPropertyEnu.FontStrikeThrough)
                     {
                         var currentDefault = annotMarkup.RichText.DefaultStrikeThrough;
 
@@ -538,7 +538,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// <param name="pEnabled">Controls whether the control will be enabled if the annotations are valid and FontStyle entitlements are enabled.</param>
         private void RefreshFontSuperscript(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontStyle) == AnnotationPropertyEnu.FontStyle) && pEnabled;
+            bool contains = ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font) && pEnabled;
             toolStripButtonFontSuperscript.Enabled = contains;
             if (contains)
             {
@@ -550,8 +550,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
 
-                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStyle)
-                        == AnnotationPropertyEnu.FontStyle)
+                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.Font)
+                        == AnnotationPropertyEnu.Font)
                     {
                         var currentDefault = annotMarkup.RichText.DefaultSuperscript;
 
@@ -584,7 +584,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// <param name="pEnabled">Controls whether the control will be enabled if the annotations are valid and FontStyle entitlements are enabled.</param>
         private void RefreshFontSubscript(List<Annotation> pAnnotations, AnnotationPropertyEnu pProperties, bool pEnabled)
         {
-            bool contains = ((pProperties & AnnotationPropertyEnu.FontStyle) == AnnotationPropertyEnu.FontStyle) && pEnabled;
+            bool contains = ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font) && pEnabled;
             toolStripButtonFontSubscript.Enabled = contains;
             if (contains)
             {
@@ -596,8 +596,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 {
                     AnnotationMarkup annotMarkup = annot as AnnotationMarkup;
 
-                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.FontStyle)
-                        == AnnotationPropertyEnu.FontStyle)
+                    if (annotMarkup != null && (annotMarkup.SupportedProperties & AnnotationPropertyEnu.Font)
+                        == AnnotationPropertyEnu.Font)
                     {
                         var currentDefault = annotMarkup.RichText.DefaultSubscript;
 

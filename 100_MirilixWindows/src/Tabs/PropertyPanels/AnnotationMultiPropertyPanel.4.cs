@@ -12,6 +12,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
     using Redline = Mirilix.Framework.Redline;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
   public partial class AnnotationMultiPropertyPanel
   {
     /// <summary>
