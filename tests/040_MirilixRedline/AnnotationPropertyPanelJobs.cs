@@ -97,6 +97,26 @@ namespace Mirilix.Tests.Redline
         }
 
         /// <summary>
+        /// The layout section shows where the selected markup stands on the page and how large it
+        /// is, in points.
+        /// </summary>
+        [Fact]
+        public void TheLayoutSectionShowsTheMarkupsLocationAndSize()
+        {
+            Page page = LoadPage();
+            AnnotationCaret caret = page.Annotations.OfType<AnnotationCaret>().Single();
+
+            using (AnnotationCaretPropertyPanel panel = Show<AnnotationCaretPropertyPanel>(caret))
+            {
+                Assert.Equal(caret.Rect.X.ToString("0.##"), Find<TextBox>(panel, "textBoxX").Text);
+                Assert.Equal(caret.Rect.Y.ToString("0.##"), Find<TextBox>(panel, "textBoxY").Text);
+                Assert.Equal("150", Find<TextBox>(panel, "textBoxX").Text);
+                Assert.Equal("20", Find<TextBox>(panel, "textBoxWidth").Text);
+                Assert.Equal("pt", Find<Label>(panel, "labelLayoutXUnits").Text);
+            }
+        }
+
+        /// <summary>
         /// The lock box of the general section shows whether the selected markup is locked;
         /// ticking it locks the markup.
         /// </summary>

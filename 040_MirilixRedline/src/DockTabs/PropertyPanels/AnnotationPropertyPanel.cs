@@ -110,6 +110,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 numericUpDownThickness.Value = Clamp(numericUpDownThickness, (decimal)oAnnot.BorderWidth);
                 textBoxWidth.Text = oAnnot.Rect.Width.ToString("0.##");
                 textBoxHeight.Text = oAnnot.Rect.Height.ToString("0.##");
+                textBoxX.Text = oAnnot.Rect.X.ToString("0.##");
+                textBoxY.Text = oAnnot.Rect.Y.ToString("0.##");
+                labelLabel.Visible = textBoxLabel.Visible = LabelAllowed;
+                textBoxLabel.Text = oMarkup != null ? oMarkup.Label ?? string.Empty : string.Empty;
                 if (oMarkup != null)
                     numericUpDownRotation.Value = Clamp(numericUpDownRotation, (decimal)oMarkup.Rotation);
             }
@@ -186,6 +190,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 oMarkup.Subject = textBoxSubject.Text;
                 oMarkup.Title = textBoxAuthor.Text;
                 oMarkup.Rotation = (float)numericUpDownRotation.Value;
+                if (LabelAllowed && (pAnn.SupportedProperties & AnnotationPropertyEnu.Label) == AnnotationPropertyEnu.Label)
+                    oMarkup.Label = textBoxLabel.Text;
             }
             pAnn.Contents = textBoxComments.Text;
             pAnn.Locked = checkBoxLock.Checked;
@@ -343,6 +349,16 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.textBoxComments = new System.Windows.Forms.TextBox();
             this.bbTableLayout_General = new System.Windows.Forms.TableLayoutPanel();
             this.checkBoxLock = new System.Windows.Forms.CheckBox();
+            this.labelLabel = new System.Windows.Forms.Label();
+            this.textBoxLabel = new System.Windows.Forms.TextBox();
+            this.labelX = new System.Windows.Forms.Label();
+            this.textBoxX = new System.Windows.Forms.TextBox();
+            this.labelY = new System.Windows.Forms.Label();
+            this.textBoxY = new System.Windows.Forms.TextBox();
+            this.labelLayoutXUnits = new System.Windows.Forms.Label();
+            this.labelLayoutYUnits = new System.Windows.Forms.Label();
+            this.labelLayoutWidthUnits = new System.Windows.Forms.Label();
+            this.labelLayoutHeightUnits = new System.Windows.Forms.Label();
             this.labelModified = new System.Windows.Forms.Label();
             this.labelDate = new System.Windows.Forms.Label();
             this.panelGeneralLower = new System.Windows.Forms.Panel();
@@ -442,6 +458,18 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.labelDate.AutoSize = true;
             this.labelDate.Name = "labelDate";
             // 
+            // labelLabel
+            // 
+            this.labelLabel.AutoSize = true;
+            this.labelLabel.Name = "labelLabel";
+            this.labelLabel.Text = "Label:";
+            // 
+            // textBoxLabel
+            // 
+            this.textBoxLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.textBoxLabel.Name = "textBoxLabel";
+            this.textBoxLabel.Leave += new System.EventHandler(this.Property_Changed);
+            // 
             // bbTableLayout_General
             // 
             this.bbTableLayout_General.AutoSize = true;
@@ -457,8 +485,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.bbTableLayout_General.Controls.Add(this.checkBoxLock, 1, 3);
             this.bbTableLayout_General.Controls.Add(this.labelModified, 0, 4);
             this.bbTableLayout_General.Controls.Add(this.labelDate, 1, 4);
+            this.bbTableLayout_General.Controls.Add(this.labelLabel, 0, 5);
+            this.bbTableLayout_General.Controls.Add(this.textBoxLabel, 1, 5);
             this.bbTableLayout_General.Dock = System.Windows.Forms.DockStyle.Top;
-            this.bbTableLayout_General.RowCount = 5;
+            this.bbTableLayout_General.RowCount = 6;
             this.bbTableLayout_General.Name = "bbTableLayout_General";
             // 
             // buttonAddToMyTools
@@ -635,6 +665,62 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.textBoxHeight.Size = new System.Drawing.Size(60, 20);
             this.textBoxHeight.Name = "textBoxHeight";
             // 
+            // labelX
+            // 
+            this.labelX.Location = new System.Drawing.Point(6, 104);
+            this.labelX.Size = new System.Drawing.Size(70, 20);
+            this.labelX.Name = "labelX";
+            this.labelX.Text = "X:";
+            // 
+            // textBoxX
+            // 
+            this.textBoxX.Location = new System.Drawing.Point(80, 102);
+            this.textBoxX.ReadOnly = true;
+            this.textBoxX.Size = new System.Drawing.Size(60, 20);
+            this.textBoxX.Name = "textBoxX";
+            // 
+            // labelY
+            // 
+            this.labelY.Location = new System.Drawing.Point(6, 130);
+            this.labelY.Size = new System.Drawing.Size(70, 20);
+            this.labelY.Name = "labelY";
+            this.labelY.Text = "Y:";
+            // 
+            // textBoxY
+            // 
+            this.textBoxY.Location = new System.Drawing.Point(80, 128);
+            this.textBoxY.ReadOnly = true;
+            this.textBoxY.Size = new System.Drawing.Size(60, 20);
+            this.textBoxY.Name = "textBoxY";
+            // 
+            // labelLayoutWidthUnits
+            // 
+            this.labelLayoutWidthUnits.Location = new System.Drawing.Point(146, 52);
+            this.labelLayoutWidthUnits.Size = new System.Drawing.Size(40, 20);
+            this.labelLayoutWidthUnits.Name = "labelLayoutWidthUnits";
+            this.labelLayoutWidthUnits.Text = "pt";
+            // 
+            // labelLayoutHeightUnits
+            // 
+            this.labelLayoutHeightUnits.Location = new System.Drawing.Point(146, 78);
+            this.labelLayoutHeightUnits.Size = new System.Drawing.Size(40, 20);
+            this.labelLayoutHeightUnits.Name = "labelLayoutHeightUnits";
+            this.labelLayoutHeightUnits.Text = "pt";
+            // 
+            // labelLayoutXUnits
+            // 
+            this.labelLayoutXUnits.Location = new System.Drawing.Point(146, 104);
+            this.labelLayoutXUnits.Size = new System.Drawing.Size(40, 20);
+            this.labelLayoutXUnits.Name = "labelLayoutXUnits";
+            this.labelLayoutXUnits.Text = "pt";
+            // 
+            // labelLayoutYUnits
+            // 
+            this.labelLayoutYUnits.Location = new System.Drawing.Point(146, 130);
+            this.labelLayoutYUnits.Size = new System.Drawing.Size(40, 20);
+            this.labelLayoutYUnits.Name = "labelLayoutYUnits";
+            this.labelLayoutYUnits.Text = "pt";
+            // 
             // collapsePanelLayout
             // 
             this.collapsePanelLayout.Controls.Add(this.labelRotation);
@@ -643,8 +729,16 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.collapsePanelLayout.Controls.Add(this.textBoxWidth);
             this.collapsePanelLayout.Controls.Add(this.labelHeight);
             this.collapsePanelLayout.Controls.Add(this.textBoxHeight);
+            this.collapsePanelLayout.Controls.Add(this.labelLayoutWidthUnits);
+            this.collapsePanelLayout.Controls.Add(this.labelLayoutHeightUnits);
+            this.collapsePanelLayout.Controls.Add(this.labelX);
+            this.collapsePanelLayout.Controls.Add(this.textBoxX);
+            this.collapsePanelLayout.Controls.Add(this.labelLayoutXUnits);
+            this.collapsePanelLayout.Controls.Add(this.labelY);
+            this.collapsePanelLayout.Controls.Add(this.textBoxY);
+            this.collapsePanelLayout.Controls.Add(this.labelLayoutYUnits);
             this.collapsePanelLayout.Dock = System.Windows.Forms.DockStyle.Top;
-            this.collapsePanelLayout.Size = new System.Drawing.Size(236, 104);
+            this.collapsePanelLayout.Size = new System.Drawing.Size(236, 156);
             this.collapsePanelLayout.Name = "collapsePanelLayout";
             this.collapsePanelLayout.Text = "Layout";
             // 
@@ -715,6 +809,16 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected TextBox textBoxWidth;
         protected Label labelHeight;
         protected TextBox textBoxHeight;
+        protected Label labelLabel;
+        protected TextBox textBoxLabel;
+        protected Label labelX;
+        protected TextBox textBoxX;
+        protected Label labelY;
+        protected TextBox textBoxY;
+        protected Label labelLayoutXUnits;
+        protected Label labelLayoutYUnits;
+        protected Label labelLayoutWidthUnits;
+        protected Label labelLayoutHeightUnits;
 
         /// <summary>
         /// The wheel turned over the properties tab scrolls the panel's sections.

@@ -13,6 +13,7 @@ using DradeZa;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Elements;
 using Mirilix.Framework.Support.Annotations.RichText;
+using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
@@ -221,7 +222,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             get
             {  
-                Standard14.FontStyleEnu newFontStyle = Standard14.FontStyleEnu.Regular;
+                Standard14.FontStyleEnu newFontStyle = Standard14.FontStyleEnu.None;
 
                 return newFontStyle;
             }
@@ -500,7 +501,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             var autoSize = false;
 
             // Check if freetext and ask for autosize
-            if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoSize))
+            if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize))
             {
                 // The autosize check box is optional. The four-argument overload passes null.
                 if (pCheckBoxAutoSize != null)
@@ -512,7 +513,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                 // Only markups reporting AnnotationPropertyEnu.AutoSize reach this cast.
                 var freeText = pAnnMarkup as AnnotationFreeText;
-                autoSize = (freeText).Autosize;
+                autoSize = (freeText).AutosizeText;
             }
 
             else if (pCheckBoxAutoSize != null)
@@ -675,7 +676,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     //See if it's in the style queue
                     object val;
 
-                    if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Color, out val))
+                    if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.TextColor, out val))
                     {
                         // Queued colours are stored as ARGB integers.
                         fontColor = BBColor.FromArgb((Int32)val);
@@ -723,7 +724,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
         protected void RefreshFontJustification(RichTextEditor pRichTextEditor, AnnotationMarkup pAnnMarkup, ToolStripButton pLeftButton, ToolStripButton pCenterButton, ToolStripButton pRightButton, RefreshEnabledStatusEnu pRefreshEnabled)
         {
-            Annotation.JustificationEnu justification = Annotation.JustificationEnu.Left;
+            HorizontalAlignmentEnum justification = HorizontalAlignmentEnum.Left;
             bool multipleJustifications = false;
 
             pRightButton.Enabled = pCenterButton.Enabled = pLeftButton.Enabled = pRefreshEnabled == RefreshEnabledStatusEnu.None;
@@ -734,7 +735,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                 if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out val))
                 {
-                    justification = (Annotation.JustificationEnu)val;
+                    justification = (HorizontalAlignmentEnum)val;
                 }
                 else
                 {
@@ -743,7 +744,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
                     foreach (AElement element in activeElements)
                     {
-                        Annotation.JustificationEnu eJustification = element.Justification;
+                        HorizontalAlignmentEnum eJustification = element.Justification;
 
                         if (!selected)
                         {
@@ -780,9 +781,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             else
             {
                 //Set value
-                pLeftButton.Checked = justification == Annotation.JustificationEnu.Left;
-                pCenterButton.Checked = justification == Annotation.JustificationEnu.Center;
-                pRightButton.Checked = justification == Annotation.JustificationEnu.Right;
+                pLeftButton.Checked = justification == HorizontalAlignmentEnum.Left;
+                pCenterButton.Checked = justification == HorizontalAlignmentEnum.Center;
+                pRightButton.Checked = justification == HorizontalAlignmentEnum.Right;
             }
         }
 
@@ -791,7 +792,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         /// </summary>
         protected void RefreshFontVJustification(RichTextEditor pRichTextEditor, AnnotationMarkup pAnnMarkup, ToolStripButton pTopButton, ToolStripButton pMiddleButton, ToolStripButton pBottomButton, RefreshEnabledStatusEnu pRefreshEnabled)
         {             
-            bool supportRTVJustification = pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.VJustification);
+            bool supportRTVJustification = pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontVAlignment);
             // The vertical buttons are disabled while a text editor is active, while the status is
             // not None, or when the markup lacks VJustification.
             bool antiEnabled = pRefreshEnabled != RefreshEnabledStatusEnu.None || pRichTextEditor != null ? false : supportRTVJustification;
@@ -802,11 +803,11 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             {
                 // The checked state always comes from the body's vertical justification, even
                 // while editing.
-                PDFRichText.VJustificationEnu justification =  pAnnMarkup.RichText.Body.VJustification;
+                VerticalAlignmentEnum justification =  pAnnMarkup.RichText.Body.VJustification;
 
-                pTopButton.Checked = justification == PDFRichText.VJustificationEnu.Top;
-                pMiddleButton.Checked = justification == PDFRichText.VJustificationEnu.Middle;
-                pBottomButton.Checked = justification == PDFRichText.VJustificationEnu.Bottom;
+                pTopButton.Checked = justification == VerticalAlignmentEnum.Top;
+                pMiddleButton.Checked = justification == VerticalAlignmentEnum.Middle;
+                pBottomButton.Checked = justification == VerticalAlignmentEnum.Bottom;
             }
             else
             {
@@ -958,7 +959,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             {
                 object val;
 
-                if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.LineThrough, out val))
+                if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.StrikeThrough, out val))
                 {
                     strikeThrough = (bool)val;
                 }

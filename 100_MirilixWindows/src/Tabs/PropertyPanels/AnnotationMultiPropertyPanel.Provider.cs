@@ -19,6 +19,8 @@ using Mirilix.Framework.Support.Annotations.RichText;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
     public partial class AnnotationMultiPropertyPanel : IAnnotationPropertyPanel
     {
@@ -27,22 +29,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         private BBTableLayout bbTableLayoutOptions;
         private LinkLabel linkLabelReplies;
         private RichTextControl richTextControlContents;
-        private Label labelLabel;
-        private TextBox textBoxLabel;
-        private Label labelX;
-        private TextBox textBoxX;
-        private Label labelLayoutXUnits;
-        private Label labelY;
-        private TextBox textBoxY;
-        private Label labelLayoutYUnits;
-        private Label labelLayoutWidthUnits;
-        private Label labelLayoutHeightUnits;
 
         /// <summary>
-        /// The controls of the general, layout and options sections that the shared panel base
-        /// does not lay out: the group's replies, its rich text contents and
-        /// label, the location boxes, the units beside the layout boxes and the options table
-        /// holding the set-as-default and group buttons.
+        /// The controls of the general and options sections that the shared panel base does not
+        /// lay out: the group's replies, its rich text contents and the options table holding the
+        /// set-as-default and group buttons. The label and location boxes are the base's; here they
+        /// take the label's text and become editable, each writing its own property.
         /// </summary>
         private void InitializeMultiControls()
         {
@@ -54,22 +46,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             linkLabelReplies = new LinkLabel { AutoSize = true, Visible = false };
             richTextControlContents = new RichTextControl { Dock = DockStyle.Top };
             richTextControlContents.OnCommitRichText += RichTextControlContents_OnCommitRichText;
-            labelLabel = new Label { Text = CoreLoc.Translated.StrLabelColon, AutoSize = true };
-            textBoxLabel = new TextBox();
+            labelLabel.Text = CoreLoc.Translated.StrLabelColon;
             textBoxLabel.Leave += TextBoxLabel_Leave;
-            collapsePanelGeneral.Controls.AddRange(new Control[] { linkLabelReplies, labelLabel, textBoxLabel, richTextControlContents });
+            collapsePanelGeneral.Controls.AddRange(new Control[] { linkLabelReplies, richTextControlContents });
 
-            labelX = new Label { Text = "X:", AutoSize = true };
-            textBoxX = new TextBox();
+            textBoxX.ReadOnly = textBoxY.ReadOnly = false;
             textBoxX.Leave += TextBoxLayoutLocation_Leave;
-            labelLayoutXUnits = new Label { AutoSize = true };
-            labelY = new Label { Text = "Y:", AutoSize = true };
-            textBoxY = new TextBox();
             textBoxY.Leave += TextBoxLayoutLocation_Leave;
-            labelLayoutYUnits = new Label { AutoSize = true };
-            labelLayoutWidthUnits = new Label { AutoSize = true };
-            labelLayoutHeightUnits = new Label { AutoSize = true };
-            collapsePanelLayout.Controls.AddRange(new Control[] { labelX, textBoxX, labelLayoutXUnits, labelY, textBoxY, labelLayoutYUnits, labelLayoutWidthUnits, labelLayoutHeightUnits });
         }
 
         private void RichTextControlContents_OnCommitRichText()
@@ -194,6 +177,26 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(angleToolStripMenuItem, MeasurementTypesEnu.Angle),
                     new System.Collections.Generic.KeyValuePair<ToolStripMenuItem, MeasurementTypesEnu>(arcToolStripMenuItem, MeasurementTypesEnu.Arc)
                 };
+            }
+        }
+
+        /// <summary>
+        /// Change colors opens the colour changer for the selected markups; on OK their document is
+        /// redrawn and the panel shows the new colours.
+        /// </summary>
+        private void buttonChangeMultipleColors_Click(object sender, EventArgs e)
+        {
+            var lstAnnotations = ActiveAnnotations;
+            if (lstAnnotations == null || lstAnnotations.Count == 0)
+                return;
+
+            using (var dialogColorChanger = new DialogMultiAnnotationColorChanger(lstAnnotations, _messageManager))
+            {
+                if (dialogColorChanger.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+                {
+                    ((IRefreshView)Redline.Core).DoViewRefresh(lstAnnotations[0].Document, GraphicsUtil.RefreshFlags.Redraw);
+                    RefreshDisplay();
+                }
             }
         }
 
