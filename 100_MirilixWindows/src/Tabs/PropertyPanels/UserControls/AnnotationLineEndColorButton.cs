@@ -5,10 +5,12 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Exts = Mirilix.Windows.UI.WinForms.WinExtentions;
+using Exts = Mirilix.WinExtentions;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using Dependencies = Mirilix.Core.Utilities.Dependencies;
+
     /// <summary>
     /// Colour picker for a free-text markup's line-end colour; the chosen colour is held in
     /// BackColor.

@@ -11,37 +11,22 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.RichText;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Support.Annotations.RichText;
-using Mirilix.Windows.Tabs.Collaboration;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
-using DradeZa.Controls;
-using Mirilix.Revu.Controllers;
-using Mirilix.Revu.Controls;
-using Mirilix.Revu.DockWindows;
-using Mirilix.Revu.Menus;
-using Mirilix.Revu.Framework;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Controls;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.UnitConversion;
-using Mirilix.Windows.Support.Annotation;
-using Mirilix.Windows.Support.Controls;
-using Mirilix.Windows.Support.CustomActions;
-using Mirilix.Windows.Support.Helpers;
-using Mirilix.Windows.Support.RevisionClouds;
-using Mirilix.Windows.Tabs.PropertyPanels.UserControls.Stamps;
-using Mirilix.Windows.Tabs.PropertyPanels.Panels;
-using Mirilix.Windows.Tabs.PropertyPanels.Panels.SnapshotNavigator;
 using Mirilix.Windows.UI.WinForms.Dialogs;
 using Mirilix.Windows.UI.WinForms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
     /// <summary>
     /// Colour picker for text colour. It follows the live rich text editor when one is active and
     /// otherwise the selected markup.
