@@ -4,7 +4,7 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.Utilities.DropDown;
 
@@ -15,6 +15,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
     /// <summary>
     /// Font family list. Fonts used by the current text are kept at the top, ahead of the PDF
     /// separator, and the application-wide display list follows.

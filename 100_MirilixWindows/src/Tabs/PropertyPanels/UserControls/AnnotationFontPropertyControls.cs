@@ -7,7 +7,7 @@ using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Elements;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI.WinForms.Controls;
 using DradeZa.Fonts.Type1.Standard14;
 using Mirilix.Core.Localization;
@@ -16,6 +16,8 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
 
 	/// <summary>
 	/// Routes each text formatting change either to the active rich text editor or to the selected

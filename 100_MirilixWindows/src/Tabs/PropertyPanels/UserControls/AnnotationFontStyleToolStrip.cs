@@ -6,7 +6,7 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Elements;
 using DradeZa.Fonts.Type1.Standard14;
-using Mirilix.Windows.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
@@ -16,6 +16,8 @@ using Mirilix.Core.Entitlement;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
 	/// <summary>
 	/// Tool strip of bold, italic, underline, strikethrough, superscript and subscript toggles;
 	/// each click updates its own button state first and then applies it to the active editor or,

@@ -11,12 +11,13 @@ using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Elements;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Support.Annotations.RichText;
-using Mirilix.Windows.UI.Framework;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+
 	/// <summary>
 	/// Toolbar for horizontal and vertical text alignment of a markup. It drives the live rich text
 	/// editor when one is active and otherwise edits the selected annotation's rich text.
