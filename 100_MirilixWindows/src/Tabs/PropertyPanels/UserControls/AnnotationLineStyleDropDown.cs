@@ -9,7 +9,6 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
-using Mirilix.Windows.Tabs.PropertyPanels.Line.LineSetManager;
 using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
