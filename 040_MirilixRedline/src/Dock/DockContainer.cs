@@ -458,12 +458,10 @@ namespace Mirilix.Redline.Dock
 		/// <returns>The enum.</returns>
 		internal DockSideEnu GetDockSide(DockTab pTab)
 		{
-			DockPanel panel = pTab.DockParent;
+			DockRoot root = pTab.DockParent as DockRoot;
 
-			if (panel == null)
+			if (root == null)
 				return DockSideEnu.None;
-
-			DockRoot root = panel.Root;
 
 			// Roots are compared by reference. A tab in a floating dialog's root therefore reports
 			// None, the same as a hidden tab.

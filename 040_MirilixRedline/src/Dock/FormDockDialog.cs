@@ -14,7 +14,7 @@ using System.Drawing.Imaging;
 using System.Xml;
 
 using Mirilix.Utilities.GUI;
-using Mirilix.Utilities.GUI.Toolbars;
+using Mirilix.Framework.Dock;
 using Mirilix.Redline;
 using Mirilix.Utilities.Brand;
 
@@ -22,6 +22,8 @@ using Mirilix.Utilities.Brand;
 
 namespace Mirilix.Redline.Dock
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	#region FormDockDialog
 	/// <summary>
 	/// Summary description for FormDockDialog.
@@ -31,7 +33,7 @@ namespace Mirilix.Redline.Dock
 		#region Private Members
 		private System.ComponentModel.IContainer components;
 		private static int m_nIndex;
-		private Mirilix.Redline.Redline m_refRedline;
+		private Redline m_refRedline;
 		private int nMyIndex;
 		private DockTab m_refDockTab;
 		private DockRoot m_refRoot;
@@ -147,7 +149,7 @@ namespace Mirilix.Redline.Dock
 
 		#endregion
 
-		public void SetRedline( Mirilix.Redline.Redline pRedline )
+		public void SetRedline( Redline pRedline )
 		{
 			m_refRedline = pRedline;
 			m_refRoot.SetRedline( m_refRedline );
