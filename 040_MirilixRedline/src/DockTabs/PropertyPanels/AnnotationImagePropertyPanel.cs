@@ -9,7 +9,7 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics.DrawImage;
 using DradeZa.PDFTypes;
 using Mirilix.Redline;
-using Mirilix.Redline.DropDown;
+using Mirilix.Core.Utilities.UI.DropDown;
 using Mirilix.Redline.DockTabs;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Redline.DockTabs.PropertyPanels.UserControls;

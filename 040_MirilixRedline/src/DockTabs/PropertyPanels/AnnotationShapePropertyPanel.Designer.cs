@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
-using Mirilix.Redline.DropDown;
+using Mirilix.Core.Utilities.UI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support.ColorUtil;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Redline.DockTabs.PropertyPanels.Hatch;
-using Mirilix.Redline.DropDown;
+using Mirilix.Core.Utilities.UI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;

@@ -21,6 +21,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
     using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
+    using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
     public partial class AnnotationStampPropertyPanel : AnnotationPropertyPanel
     {
@@ -198,7 +199,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                     // Scale editing applies only to annotations in a document that is not
                     // temporary. In a temporary document the box is disabled and blank.
-                    if (!(stamp.Doc.IsTemp)) 
+                    if (!(stamp.Document.IsTemp)) 
                     {
                         numericUpDownScale.Enabled = labelScale.Enabled = !stamp.Locked && !stamp.ReadOnly;
 
@@ -244,7 +245,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             var stamp = ActiveAnnotation as AnnotationBRXStamp;
             if (stamp != null)
             {
-                bool bIsTempDoc = stamp.Doc.IsTemp;
+                bool bIsTempDoc = stamp.Document.IsTemp;
 
                 // The annotation's file is replaced only when the selected name resolves to an
                 // existing file in the current folder.
@@ -259,7 +260,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 // The layout size is taken before the base update so the check below can tell
                 // whether the base changed it. Scaling is skipped then, because the panel is not
                 // refreshed to match.
-                SizeF szLayout = SizeF.Empty;
+                Mirilix.Core.Graphics.BBSizeF szLayout = Mirilix.Core.Graphics.BBSizeF.Empty;
                 if (!bIsTempDoc)
                     szLayout = stamp.LayoutSize;
                 base.UpdateAnnotationData(pAnn); // called here to not modify layout size just after scaling 
@@ -392,7 +393,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void buttonBrowse_Click(object sender, EventArgs e)
         {
             folderBrowserDialog.SelectedPath = strStampFolderPath;
-            if (folderBrowserDialog.ShowDialog(m_oRedline) == DialogResult.OK)
+            if (folderBrowserDialog.ShowDialog(m_oRedline.ParentWindow) == DialogResult.OK)
             {
                 StampUtil.SetStampFolder(folderBrowserDialog.SelectedPath);
                 RefreshDisplay();
@@ -441,9 +442,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 // other result is reported as not found.
                 switch (BBFileAccess.GetFileAccess(strFilePath))
                 {
-                    case BBFileAccessEnum.WRITE:
+                    case BBFileAccessEnum.FileReadWrite:
                         DialogQuestion q = new DialogQuestion();
-                        q.SetRedline(m_oRedline);
                         q.SetupQuestion(q.Text, String.Format(Res.STR_RESET_CLEAR_WARNING, strFilePath), DialogQuestion.DialogQuestionEnum.Yes_No);
                         // Deletion goes ahead only on an explicit Yes. Closing the dialog also
                         // cancels.
@@ -471,7 +471,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         }
                         break;
 
-                    case BBFileAccessEnum.READ:
+                    case BBFileAccessEnum.FileReadOnly:
                         m_oRedline.DoErrorMessage("'" + strFilePath + "' " + Res.STR_CANT_DELETE_FILE);
                         break;
 

@@ -24,6 +24,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     using DialogFileExtract = Mirilix.Framework.Dialogs.DialogFileExtract;
     using Redline = Mirilix.Framework.Redline;
     using FilePropertiesEditor = Mirilix.Framework.View.FilePropertiesEditor;
+    using DialogInputBox = Mirilix.Framework.Dialogs.DialogInputBox;
 
     public class FilePropertyPanel : PropertyPanel
     {
@@ -362,7 +363,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             int _top = 8;
             int _spacing = 8;
 
-            filePropertiesEditor1.SetRedline(m_oRedline);
             filePropertiesEditor1.Document = m_drCurrentDocument;
             filePropertiesEditor1.Filter = g_lsFieldsFilter;
 
@@ -955,7 +955,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             {
                 // The file name is cleared so the dialog does not preselect the previous choice.
                 openFileDialogFileAttachment.FileName = "";
-                if (openFileDialogFileAttachment.ShowDialog(m_oRedline) == DialogResult.OK)
+                if (openFileDialogFileAttachment.ShowDialog(m_oRedline.ParentWindow) == DialogResult.OK)
                 {
                     try
                     {
@@ -1045,9 +1045,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                     if (_description != null)
                     {
-                        DialogInputBox _input = new DialogInputBox(m_oRedline, Resources.FileAttachTitle, Resources.FileAttachNotice, Resources.FileAttachDesc);
+                        DialogInputBox _input = new DialogInputBox(Resources.FileAttachTitle, Resources.FileAttachNotice, Resources.FileAttachDesc);
                         _input.Value = _description;
-                        if (_input.ShowDialog(m_oRedline) == DialogResult.OK)
+                        if (_input.ShowDialog(m_oRedline.ParentWindow) == DialogResult.OK)
                         {
                             try
                             {
