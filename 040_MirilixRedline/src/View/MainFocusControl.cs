@@ -22,17 +22,17 @@ namespace Mirilix.Redline.View
 		/// </summary>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			m_RL.Menu.KeyDown(e);
+			m_RL.InputManager.KeyDown(e);
 		}
 
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
-			m_RL.Menu.KeyUp(e);
+			m_RL.InputManager.KeyUp(e);
 		}
 
 		protected override void OnKeyPress(KeyPressEventArgs e)
 		{
-			m_RL.Menu.KeyPress(e);
+			m_RL.InputManager.KeyPress(e);
 		}
 
 		#endregion

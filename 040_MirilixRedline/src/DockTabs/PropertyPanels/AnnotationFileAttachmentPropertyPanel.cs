@@ -6,6 +6,8 @@ using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using PDF = DradeZa;
+
     /// <summary>
     /// This dialog lets the user view and modify file attachment annotation.
     /// </summary>
@@ -239,11 +241,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if(oAnnotationFileAttachment != null) {
                 // Extraction is offered only when the document's security flags allow it;
                 // otherwise the click does nothing.
-                if(oAnnotationFileAttachment.Doc.DocSecurityFlags.CanExtract) {
+                if(oAnnotationFileAttachment.Document.DocSecurityFlags.CanExtract) {
                     var oFileAttachment = oAnnotationFileAttachment.FileAttachment;
-                    var oDialogFileExtract = new Dialogs.DialogFileExtract();
-                    oDialogFileExtract.SetFileAttachment(m_oRedline, oFileAttachment);
-                    oDialogFileExtract.ShowDialog(m_oRedline);
+                    var oDialogFileExtract = new Mirilix.Framework.Dialogs.DialogFileExtract();
+                    oDialogFileExtract.SetFileAttachment(oFileAttachment);
+                    oDialogFileExtract.ShowDialog(m_oRedline.ParentWindow);
                 }
             }
         }

@@ -127,6 +127,27 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			}
 		}
 
+		/// <summary>
+		/// The open height: while collapsed it is the height saved at the collapse, which the
+		/// next expand restores, so setting it then changes that restore height.
+		/// </summary>
+		[Browsable(false)]
+		public int ExpandedHeight
+		{
+			get => this.mCollapsed ? this.mCollapseHeight : this.Height;
+			set
+			{
+				if (this.mCollapsed)
+				{
+					this.mCollapseHeight = value;
+				}
+				else
+				{
+					this.Height = value;
+				}
+			}
+		}
+
 		protected override void OnMouseClick(MouseEventArgs e)
 		{
 			// Only clicks inside the header band toggle; clicks below reach the base panel.
