@@ -134,7 +134,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// controls, so the ValueChanged and Checked events it triggers are not sent back to the
         /// selected markups. Also skips when no property has been marked as changed.
         /// </summary>
-        protected override void UpdateAnnotation()
+        public override void UpdateAnnotation()
         {
             if (m_bLoading) return;
             if (mLastPropertiesChanged == AnnotationPropertyManager.ValidPropertyEnu.None) return;

@@ -3,8 +3,8 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Core.Utilities.UI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Utilities.GUI;
-using Mirilix.Utilities.GUI.Support.ColorUtil;
-using Mirilix.Utilities.GUI.Support.FormsUtil;
+using static Mirilix.Utilities.GUI.Support.ColorUtil;
+using static Mirilix.Utilities.GUI.Support.FormsUtil;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
