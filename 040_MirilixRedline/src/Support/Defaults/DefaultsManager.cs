@@ -10,7 +10,7 @@ namespace Mirilix.Redline.Support.Defaults
 {
     using Redline = Mirilix.Framework.Redline;
 
-    public class DefaultsManager : IRedlineControl
+    public class DefaultsManager : IRedlineControl, Mirilix.Framework.IUserSettings
     {
         #region 'DefaultAnnotationItem' of class 'DefaultsManager'
 
@@ -119,7 +119,7 @@ namespace Mirilix.Redline.Support.Defaults
         public void SetRedline(Redline pRedline)
         {
             this.m_oRedline = pRedline;
-            m_oRedline.Profile.Register("DefaultsManager", this, true);
+            m_oRedline.PreferenceManager.Register("DefaultsManager", this, true);
         }
 
         public void LoadUserSettings(XmlNode pXmlNode)
@@ -157,7 +157,7 @@ namespace Mirilix.Redline.Support.Defaults
                 var oInkTemplate = GetDefaultAnnotation(InteractionModeEnu.AddInkHighlight) as AnnotationInk;
                 if (null == oInkTemplate)
                 {
-                    oInkTemplate = m_oRedline.CurrentPage.AddAnnotation(AnnotationTypeEnu.Ink) as AnnotationInk;
+                    oInkTemplate = m_oRedline.ActivePage.Annotations.Add(AnnotationTypeEnu.Ink) as AnnotationInk;
                     oInkTemplate.BorderWidth = 12;
                     oInkTemplate.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
                 }
@@ -187,7 +187,7 @@ namespace Mirilix.Redline.Support.Defaults
             if (m_oDefaultAnnotationList.ContainsKey(eKey))
             {
                 DefaultAnnotationItem pDefaultAnnotationItem = m_oDefaultAnnotationList[eKey] as DefaultAnnotationItem;
-                return pDefaultAnnotationItem.BuildAnnotation(m_oRedline.CurrentPage);
+                return pDefaultAnnotationItem.BuildAnnotation(m_oRedline.ActivePage);
             }
             return null;
         }

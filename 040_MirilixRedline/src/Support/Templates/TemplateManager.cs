@@ -15,7 +15,7 @@ namespace Mirilix.Redline.Support.Templates
 	/// <summary>
 	/// Support class for managing attachment templates
 	/// </summary>
-	public class TemplateManager : IRedlineControl
+	public class TemplateManager : IRedlineControl, Mirilix.Framework.IUserSettings
 	{
 		/// <summary>Inst of Redline</summary>
 		private Redline _pRedline = null;
@@ -61,7 +61,7 @@ namespace Mirilix.Redline.Support.Templates
 		{
 			_pRedline = pRedline;
 
-			pRedline.GetConnectors().Register("TemplateData", this, true);
+			pRedline.PreferenceManager.Register("TemplateData", this, true);
 		}
 
 		/// <summary>
