@@ -33,7 +33,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
-using Mirilix.MIP;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -50,9 +49,6 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Controls;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.RevuRibbon.ToolChest.GroupedToolButton;
-using Mirilix.Windows.View.SnapShotMarkupButton;
-using Mirilix.Windows.ViewModel.RevuRibbon.ToolChest.GroupedToolButton;
 using Microsoft.Ink;
 using Newtonsoft.Json;
 using Mirilix.FeatureFlags.Core;
@@ -62,11 +58,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using DradeZa.Util;
 using DradeZa.Actions;
-using ArtifactCode = Mirilix.Core.Localization.ArtifactCode;
-using UpdateStatus = DradeZa.Util.UpdateStatus;
-using StampEmbeddedImage = Mirilix.Revu.Model.PDF.Core.Stamping.StampImage;
 using Mirilix.Core.Utilities.GUI;
-using VisualState = Mirilix.Revu.ViewModel.Core.Interfaces.VisualState;
 using Path = System.IO.Path;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
@@ -421,6 +413,21 @@ namespace Mirilix.Windows
 			// Any icon id not listed falls back to Info.
 			default:
 				return AlertIcons.Information;
+			}
+		}
+
+		private BBDialogResult[] ConvertXfaButtonId(PromptButtonId buttonId)
+		{
+			switch (buttonId)
+			{
+			case PromptButtonId.OKCancel:
+				return new BBDialogResult[] { BBDialogResult.OK, BBDialogResult.Cancel };
+			case PromptButtonId.YesNo:
+				return new BBDialogResult[] { BBDialogResult.Yes, BBDialogResult.No };
+			case PromptButtonId.YesNoCancel:
+				return new BBDialogResult[] { BBDialogResult.Yes, BBDialogResult.No, BBDialogResult.Cancel };
+			default:
+				return new BBDialogResult[] { BBDialogResult.OK };
 			}
 		}
 

@@ -64,7 +64,6 @@ using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
 using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using Mirilix.Windows.Dialogs.BatchSlipsheet;
 using Mirilix.Windows.View.DocumentTab;
-using Mirilix.Windows.View.DocumentTab.ExternalTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using _System = System;
 using Mirilix.MIP.ProtectionHandler;

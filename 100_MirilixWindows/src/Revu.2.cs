@@ -30,8 +30,6 @@ using System.Threading;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.Tabs;
 using Mirilix.Core.Application;
-using DiffMethod = DradeZa.Compare.DiffMethod;
-using User = Mirilix.Core.Authentication.User;
 using Mirilix.Core.XFA;
 using System.Windows.Media;
 using Mirilix.Windows.StampPreviewer;

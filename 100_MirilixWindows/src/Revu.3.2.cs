@@ -29,7 +29,6 @@ using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.BatchSign;
 using Mirilix.Windows.Dialogs.BatchSummary;
 using Mirilix.Windows.Tools;
-using Mirilix.MIP;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.Model.PDF.Core.Models;

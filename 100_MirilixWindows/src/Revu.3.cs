@@ -229,7 +229,7 @@ namespace Mirilix.Windows
 
         internal void SpaceProperties()
         {
-            Tabs.DockTabSpacesOld spacesTab = DockTabs["Spaces"] as Tabs.DockTabSpacesOld;
+            Mirilix.Framework.Tabs.DockTabSpaces spacesTab = DockTabs["Spaces"] as Mirilix.Framework.Tabs.DockTabSpaces;
             if (CanEditSpaces() && IsSelected(spacesTab))
             {
                 DocumentContext dc = ActiveDocumentContext;
@@ -297,13 +297,13 @@ namespace Mirilix.Windows
             }
         }
 
-        private bool IsSelected(Tabs.DockTabSpacesOld dts)
+        private bool IsSelected(Mirilix.Framework.Tabs.DockTabSpaces dts)
         {
             // A missing tab counts as not selected.
             return dts?.IsSelected ?? false;
         }
 
-        private static List<Space> GetSelectedSpacesInPage(Tabs.DockTabSpacesOld dts, Page page)
+        private static List<Space> GetSelectedSpacesInPage(Mirilix.Framework.Tabs.DockTabSpaces dts, Page page)
         {
             List<Space> spaceSelectedList = new List<Space>();
             // Returns an empty list, never null, for a missing tab or page.

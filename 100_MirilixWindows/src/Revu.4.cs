@@ -13,7 +13,6 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.XFA;
-using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;

@@ -24,7 +24,6 @@ using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.FeatureFlags.Core;
-using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;

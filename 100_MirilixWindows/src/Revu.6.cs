@@ -48,7 +48,6 @@ using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.PackageTab;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Web;
-using Mirilix.MIP;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 using DradeZa.Dependencies.DocComponents;
 using Mirilix.Core.Utilities.Dependencies;
@@ -70,6 +69,7 @@ using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
 namespace Mirilix.Windows
 {
@@ -987,7 +987,7 @@ namespace Mirilix.Windows
 
         public override ADockTabs RegisterDockTabs()
         {
-            return new DockTabs();
+            return new DockTabs(_messageManager);
         }
 
         public override AFeatures RegisterFeatures()

@@ -5,7 +5,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using DradeZa;
 using Mirilix.Windows.Dialogs;
-using Revu2010.Core.PDF;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -278,7 +277,7 @@ namespace Mirilix.Windows.Support.AutoAlignment
             List<SplitItem> splitItems = new List<SplitItem>();
             splitItems.Add(new SplitItem(doc, null, outputPath, pages));
             bool cancel = false;
-            bool success = Revu.Application.ExtractPages(doc, pages, (Mirilix.Windows.DMS.ADMSFolder)null, filenames,
+            bool success = Revu.Application.ExtractPages(doc, pages, (Mirilix.Framework.DMS.ADMSFolder)null, filenames,
                 false, 0, ref cancel, splitItems, false, false, false, false, false, false);
             // A failed page extraction is raised as an exception, not returned.
             if (!success)

@@ -1,0 +1,33 @@
+using System.Windows.Forms;
+using Mirilix.Framework.Dock;
+using Mirilix.Windows.Properties;
+using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+
+namespace Mirilix.Windows
+{
+    /// <summary>
+    /// The program's dock tabs: the framework's tabs, and the properties tab, which shows the
+    /// selected markups or the document and reports through the program's message manager.
+    /// </summary>
+    public class DockTabs : ADockTabs
+    {
+        public const string PropertiesTab = "Properties";
+
+        private IShowMessage m_oMessageManager = null;
+
+        public DockTabs(IShowMessage pMessageManager) : base()
+        {
+            m_oMessageManager = pMessageManager;
+
+            DockTabItem oTab = new DockTabItem(PropertiesTab, Resources.StrTabProperties, Resources.properties, Keys.Alt | Keys.P, "FileProperties", false, LoadProperties);
+            Initialize(PropertiesTab, oTab);
+        }//end ctor
+
+        protected virtual DockTab LoadProperties(string pKey, string pText)
+        {
+            DockTab tab = new DockTabProperties(m_oMessageManager);
+            tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+    }//end class
+}//end namespace
