@@ -27,24 +27,19 @@ using Mirilix.Windows.Support.SessionManagement;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.ViewTab;
 
 using OpenTK;
 
 using CoreLoc = Mirilix.Core.Localization.CoreLoc;
-using RevuLoc = Mirilix.Revu.Localization.RevuLoc;
 using System.Threading.Tasks;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.Model.Core.KeyboardShortcuts;
-using threeD = Mirilix.Windows.View.Input.Media3D;
-using SessionLoc = Mirilix.Windows.Localization.SessionLoc;
 using Mirilix.Windows.Dialogs.Layers;
 using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.CompareDocuments;
-using ABBDependencies = Mirilix.Windows.ABB.Dependencies;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Support.OpenParameters;
 using Mirilix.Framework.Tabs;

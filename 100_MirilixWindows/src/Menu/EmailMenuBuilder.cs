@@ -24,7 +24,6 @@ using Mirilix.Core.Utilities.UI;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using ApplicationContext = Mirilix.Revu.ViewModel.Core.ApplicationContext;
 using Mirilix.Core.Utilities.Text;
 using Mirilix.Windows.View;
 using Mirilix.Framework.Dialogs;

@@ -31,7 +31,6 @@ using FeatureFlagsCollection = Mirilix.FeatureFlags.Core.FeatureFlagsCollection;
 using static Mirilix.FeatureFlags.Core.FeatureFlagsCollection;
 using static DradeZa.APreferences;
 using static DradeZa.Util.PDFUtil;
-using static Mirilix.Windows.View.ReferenceCounters;
 using static Mirilix.Framework.Dock.ADockTabs;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Windows.Dock;

@@ -31,6 +31,7 @@ using Mirilix.Framework.Support.Annotations;
 using AnnEventEnum = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventEnum;
 using AnnEventItem = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
 
 
 namespace Mirilix.Windows.Support

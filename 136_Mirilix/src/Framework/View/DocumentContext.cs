@@ -251,6 +251,12 @@ namespace Mirilix.Framework.View
 			set { m_objTag = value; }
 		}
 
+		/// <summary>
+		/// An action held for this context to carry out later (a link into this document followed
+		/// with Ctrl held), or null.
+		/// </summary>
+		public AAction PendingAction { get; set; }
+
 		public DocumentView DocumentView
 		{
 			get { return m_pDocumentCanvas.DocumentView; }
