@@ -1,5 +1,3 @@
-extern alias AlignmentTypes;
-
 using Mirilix.Admin;
 using Mirilix.Core;
 using Mirilix.Core.Brand;

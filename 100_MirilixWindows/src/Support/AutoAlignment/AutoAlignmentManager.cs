@@ -16,6 +16,8 @@ using DradeZa.Measurement.Vector;
 
 namespace Mirilix.Windows.Support.AutoAlignment
 {
+    using SplitItem = Mirilix.Framework.Redline.SplitItem;
+
     /// <summary>
     ///     Encapsulate all of the steps for progress bar
     /// </summary>

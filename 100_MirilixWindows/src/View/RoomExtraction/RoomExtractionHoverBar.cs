@@ -10,6 +10,7 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.Tabs;
+using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
 namespace Mirilix.Windows.View.RoomExtraction
 {
