@@ -206,7 +206,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void Property_Changed(object sender, EventArgs e)
         {
-            UpdateAnnotation();
+            UpdateAnnotation(false);
         }
 
         protected virtual void checkBoxLock_CheckedChanged(object sender, EventArgs e)
@@ -849,7 +849,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         /// <summary>
         /// Why the selected markups may not be edited, handed to the controls that refresh
-        /// themselves from the selection: None when they may, else the reasons found together.
+        /// themselves from the selection: None (Entitled) when they may, else the reasons found together.
         /// </summary>
         [Flags]
         public enum RefreshEnabledStatusEnu
@@ -857,7 +857,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             None = 0,
             Locked = 1,
             Readonly = 2,
-            Entitled = 4
+            Entitled = None
         }
 
         /// <summary>

@@ -99,12 +99,6 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             return float.TryParse(pTextBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out fValue) ? fValue : float.MaxValue;
         }
 
-        private void FontSizeUpdateHandler(object sender, EventArgs e)
-        {
-            m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.FontSize;
-            UpdateAnnotation();
-        }
-
         private void checkBoxShowCaption_CheckedChanged(object sender, EventArgs e)
         {
             m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.ShowCaption;

@@ -20,16 +20,16 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
         private const float MAX_FONT_SIZE = 144f;
         private const float SMALL_FONT_SIZE_REPLACEMENT = 8f;
 
-        private string m_sTakenText;
+        private bool m_bTakingOnEnter;
 
         public IAnnotationPropertyPanel PropertyPanel { get; set; }
 
         public IEntitlementService EntitlementService { get; set; }
 
         /// <summary>
-        /// Raised when a size was taken; the box's text is then that size.
+        /// Raised with the size taken; the box's text is then that size.
         /// </summary>
-        public event EventHandler FontSizeUpdated;
+        public event Action<float> FontSizeUpdated;
 
         public ComboBoxFontSize()
         {
@@ -51,28 +51,34 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
         protected override void OnKeyUp(KeyEventArgs e)
         {
             base.OnKeyUp(e);
-            if (e.KeyCode == Keys.Enter)
+            if (e.KeyCode != Keys.Enter)
+                return;
+            try
+            {
+                m_bTakingOnEnter = true;
                 TakeFontSize();
+            }
+            finally
+            {
+                m_bTakingOnEnter = false;
+            }
         }
 
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            TakeFontSize();
+            if (!m_bTakingOnEnter)
+                TakeFontSize();
         }
 
         /// <summary>
-        /// Brings the typed or picked size into range and reports it once: Enter followed by
-        /// leaving the box reports the same size only the first time. Text that is no number
-        /// leaves the size as it was.
+        /// Brings the typed or picked size into range and reports it; a Leave raised while Enter
+        /// is handled reports nothing. Text that is no number leaves the size as it was.
         /// </summary>
         private void TakeFontSize()
         {
             if (PropertyPanel != null && PropertyPanel.IsLoading)
-            {
-                m_sTakenText = Text;
                 return;
-            }
 
             if (EntitlementService != null && !EntitlementService.IsFeatureEnabled("Collaboration.MarkupProperties"))
                 return;
@@ -87,14 +93,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                 fFontSize = MAX_FONT_SIZE;
 
             string sText = fFontSize.ToString(CultureInfo.CurrentCulture);
-            if (sText == m_sTakenText)
-                return;
-
-            m_sTakenText = sText;
             if (Text != sText)
                 Text = sText;
 
-            FontSizeUpdated?.Invoke(this, EventArgs.Empty);
+            FontSizeUpdated?.Invoke(fFontSize);
         }
     }
 }
