@@ -5,9 +5,7 @@ namespace Mirilix.Windows.Support
 {
     /// <summary>
     /// One entry of a tool set's legend menu: None, a legend that tracks the active page, or
-    /// Create New Legend. The menu shows Title, checks the entry by CheckState and calls EventClick
-    /// with the menu item as sender; the item is that menu item's DataContext, so a legend entry's
-    /// handler finds its Legend there. Legend is null for None and Create New Legend.
+    /// Create New Legend. Legend is null for None and Create New Legend.
     /// </summary>
     public class LegendMenuItem
     {
