@@ -61,17 +61,17 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 // Every branch inserts at index 0 with duplicates allowed, so the newest use comes
                 // first and the same tool may show up more than once. The row is handed the
                 // preference maximum on each insert.
-                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, allowDuplicates: true, m_bRecentsMaxRecents: APreferences.Keg.ToolSetRecentsMaxRecents);              
+                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, pCheckIfExists: false, pMaxIcons: APreferences.Keg.ToolSetRecentsMaxRecents);              
             }
             else if (APreferences.Keg.ToolSetRecentsProperiesMode && (firstAnnot is AnnotationInk ||
                      firstAnnot is AnnotationLine || firstAnnot is AnnotationShapeBase || firstAnnot is AnnotationRedact || cloud9) && !(firstAnnot is AnnotationBBImage))
             {
                 pToolChestItem.DisplayMode = ToolChestItemDisplayMode.properties;
-                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, allowDuplicates: true, m_bRecentsMaxRecents: APreferences.Keg.ToolSetRecentsMaxRecents);
+                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, pCheckIfExists: false, pMaxIcons: APreferences.Keg.ToolSetRecentsMaxRecents);
             }
             else
             {
-                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, allowDuplicates: true, m_bRecentsMaxRecents: APreferences.Keg.ToolSetRecentsMaxRecents);
+                blnReturnVal = m_oTCRRecents.InsertItem(0, pToolChestItem, pCheckIfExists: false, pMaxIcons: APreferences.Keg.ToolSetRecentsMaxRecents);
             }
             // A flyout that is already built is given this view again with the main workspace
             // height, so it takes in the inserted item. The drop-down button is pointed at it
