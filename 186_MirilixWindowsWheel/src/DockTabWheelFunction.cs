@@ -1,5 +1,5 @@
 using Mirilix.Core.Graphics;
-using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
 
 using Windows.UI.Input;
 

@@ -94,6 +94,14 @@ namespace Mirilix.Framework.Dock
 				m_oExtender.Initialize();
 		}
 
+		/// <summary>
+		/// A tab that needs no extender is initialized with its key and text alone.
+		/// </summary>
+		public virtual void Initialize(string pKey, string pText)
+		{
+			Initialize(pKey, pText, null);
+		}
+
 		public Utilities.GUI.Support.ColorUtil.MirilixToolStrip ToolStrip
 		{
 			get
@@ -131,6 +139,37 @@ namespace Mirilix.Framework.Dock
 		{
 			if (m_oExtender != null)
 				m_oExtender.SaveUserSettings(pXmlTextWriter);
+		}
+		/// <summary>
+		/// The same settings read from an XElement and written through an XmlWriter, the form the
+		/// tabs registered with the preference manager are handed; both go to the forms above.
+		/// </summary>
+		public virtual void LoadUserSettings(System.Xml.Linq.XElement pXel)
+		{
+			XmlDocument document = new XmlDocument();
+			using (XmlReader reader = pXel.CreateReader())
+			{
+				LoadUserSettings(document.ReadNode(reader));
+			}
+		}
+		public virtual void SaveUserSettings(XmlWriter pXmlWriter)
+		{
+			if (pXmlWriter is XmlTextWriter xmlTextWriter)
+				SaveUserSettings(xmlTextWriter);
+		}
+
+		/// <summary>
+		/// The wheel device's press and turns, handed to the active tab by the wheel function; a tab
+		/// that answers the wheel overrides them, any other tab lets them pass.
+		/// </summary>
+		public virtual void WheelPress()
+		{
+		}
+		public virtual void WheelNext()
+		{
+		}
+		public virtual void WheelPrevious()
+		{
 		}
 
 		public virtual DockSideEnu DefaultDockSide
