@@ -28,5 +28,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		{
 			get { return BBTextBox.TextBox; }
 		}
+
+		/// <summary>
+		/// Room the item leaves free at its right end (where the dock's tab mover stands over the
+		/// tool strip).
+		/// </summary>
+		public int RightMargin
+		{
+			get { return Margin.Right; }
+			set { Margin = new Padding(Margin.Left, Margin.Top, value, Margin.Bottom); }
+		}
 	}
 }
