@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 m_sID = PDFUtil.BuildUniqueID();
             }
 
-            if (!FeatureFlagsCollection.Current[ToolChestFeatureFlag.UseToolChestModern])
+            if (!FeatureFlagsCollection.Current[FeatureFlagDefinition.ToolChestUseNew])
             {
                 (Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest).SelectItem(BBPoint.Empty, true);
             }
