@@ -64,6 +64,9 @@ namespace Mirilix.Core.Utilities.Features
 			Administrator			= 1 << 7,		// Enable/Disable Administrator Menus
 			Registration			= 1 << 8,		// Enable/Disable Registration
 			SessionFollowing		= 1 << 9,		// Enable/Disable Session Following
+			ModifyContent			= 1 << 10,		// Enable/Disable Content Changes
+			MARK_FOR_REDACTION		= 1 << 11,		// Enable/Disable Mark For Redaction
+			ReplaceAnnotsWithPDFContent	= 1 << 12,		// Enable/Disable Replace Of Markups With Page Content
 		}
 		#endregion
 
