@@ -370,14 +370,14 @@ namespace Mirilix.Windows
 
 		private void Documents_OnShouldClearSignatures(Documents.ShouldClearDigitalSignaturesEventArgs pArgs)
 		{
-			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgClearSignatures, null, CoreLoc.Translated.MsgClearSignatureQuestion, AlertIcons.Question, pNoCheckboxOverride: false, AlertButtons.OkCancel.ToDialogResults());
+			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgClearSignatures, null, CoreLoc.Translated.MsgClearSignatureQuestion, AlertIcons.Question, pIsDoNotShowAgainVisible: false, AlertButtons.OkCancel.ToDialogResults());
 			// Signatures are cleared only on Ok; Cancel or closing the dialog keeps them.
 			pArgs.ClearDigitalSignatures = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel) == BBDialogResult.OK;
 		}
 
 		private void Documents_OnSignatureCertificationFoundError()
 		{
-			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgDocumentContainsCertificates, null, CoreLoc.Translated.ErrMsgDocumentContainsCertificates, AlertIcons.Error, pNoCheckboxOverride: false, AlertButtons.Close.ToDialogResults());
+			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgDocumentContainsCertificates, null, CoreLoc.Translated.ErrMsgDocumentContainsCertificates, AlertIcons.Error, pIsDoNotShowAgainVisible: false, AlertButtons.Close.ToDialogResults());
 			messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel);
 		}
 
@@ -394,7 +394,7 @@ namespace Mirilix.Windows
 		{
 			string title = pArgs.Caption;
 			string messageText = pArgs.Message;
-			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(title, null, messageText, ConvertXfaIconId(pArgs.IconId), pNoCheckboxOverride: false, ConvertXfaButtonId(pArgs.ButtonId));
+			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(title, null, messageText, ConvertXfaIconId(pArgs.IconId), pIsDoNotShowAgainVisible: false, ConvertXfaButtonId(pArgs.ButtonId));
 			BBDialogResult result = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel);
 			pArgs.Result = ConvertBBDialogResult(result);
 		}

@@ -20,7 +20,6 @@ using Mirilix.MIP;
 using DradeZa;
 using static DradeZa.Documents;
 using DradeZa.Util;
-using Mirilix.Revu.Control;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Support.Viewer.Bookmarks;

@@ -101,7 +101,7 @@ namespace Mirilix.Windows
 
 				try
 				{
-					INetworkListManager networklistManager = new NetworkListManager();
+					INetworkListManager networklistManager = (INetworkListManager)new NetworkListManager();
 
 					if (!networklistManager.IsConnectedToInternet)
 					{

@@ -149,7 +149,7 @@ namespace Mirilix.Windows
             {
                   if (!EntitlementService.IsFeatureEnabled("SpecialtyMarkup.Capture360") && has360.IsNotNullAndTrue())
                   {
-                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Warning, hasSilenceCheckBox: false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
+                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Warning, pIsDoNotShowAgainVisible: false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
                         messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel, owner);
                   }
             }
@@ -240,7 +240,7 @@ namespace Mirilix.Windows
                         // document before it is stored in the launch action.
                         if (APreferences.Keg.UseRelativePaths)
                         {
-                              pPath = DockTabSearch2.ProcessRelative(pDoc, pRelativeMode: true, pPath, _messageManager);
+                              pPath = DockTabSearch2.ProcessRelative(pDoc, pRelative: true, pPath, _messageManager);
                         }
                         actionLaunch.Edit(pPath);
                         return actionLaunch;
@@ -443,7 +443,7 @@ namespace Mirilix.Windows
                   // If Windows reports a component reboot is pending, the feature is probably
                   // installed but not yet active, so the user is only told to reboot. Otherwise
                   // the dialog offers a button that opens the Windows optional features page.
-                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.Ok, AlertIcons.Warning, hasSilenceCheckBox: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Warning, hasSilenceCheckBox: false, new string[2]
+                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.Ok, AlertIcons.Warning, pIsDoNotShowAgainVisible: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Warning, pIsDoNotShowAgainVisible: false, new string[2]
                   {
                         CoreLoc.Translated.StrWindowsOptionalFeatures,
                         CoreLoc.Translated.StrOK1

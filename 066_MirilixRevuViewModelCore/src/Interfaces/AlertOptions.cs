@@ -54,6 +54,11 @@ namespace Mirilix.Revu.ViewModel.Core.Interfaces
     /// <summary>
     /// No icon.
     /// </summary>
-    None = 4
+    None = 4,
+
+    /// <summary>
+    /// The product's own icon.
+    /// </summary>
+    Mirilix = 5
   }
 }

@@ -299,7 +299,7 @@ namespace Mirilix.Windows.InAppUpdate
                 CoreLoc.Translated.StrUnableToConnectMsg,
                 AlertIcons.Error, false,
                 new[] { CoreLoc.Translated.StrRetry, CoreLoc.Translated.StrClose },
-                defaultResultText: CoreLoc.Translated.StrRetry);
+                pDefaultResultText: CoreLoc.Translated.StrRetry);
 
             await messageBox.DialogService.ShowModalAsync(messageBox);
 
@@ -315,7 +315,7 @@ namespace Mirilix.Windows.InAppUpdate
                 CoreLoc.Translated.StrErrDownloadingUpdateMsg,
                 AlertIcons.Error, false,
                 new[] { CoreLoc.Translated.StrRetry, CoreLoc.Translated.StrClose },
-                defaultResultText: CoreLoc.Translated.StrRetry);
+                pDefaultResultText: CoreLoc.Translated.StrRetry);
 
             await errMsg.DialogService.ShowModalAsync(errMsg);
 
@@ -333,7 +333,7 @@ namespace Mirilix.Windows.InAppUpdate
                 CoreLoc.Translated.StrUpdateReadyMsg,
                 AlertIcons.Mirilix, false,
                 new[] { CoreLoc.Translated.StrUpdateInstall, CoreLoc.Translated.StrRemindMeLater },
-                defaultResultText: CoreLoc.Translated.StrUpdateInstall);
+                pDefaultResultText: CoreLoc.Translated.StrUpdateInstall);
 
             await installMsgbox.DialogService.ShowModalAsync(installMsgbox);
             // Any answer other than Install, including closing the box, is recorded as remind me

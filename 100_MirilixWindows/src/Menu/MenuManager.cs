@@ -43,6 +43,7 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using DockRoot = Mirilix.Redline.Dock.DockRoot;
 
 namespace Mirilix.Windows.Menu {
     using Redline = Mirilix.Framework.Redline;

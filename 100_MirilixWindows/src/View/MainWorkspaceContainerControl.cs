@@ -47,6 +47,7 @@ using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+using MainFocusControl = Mirilix.Redline.View.MainFocusControl;
 
 namespace Mirilix.Windows.View
 {

@@ -207,7 +207,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 				// a 2-pixel left inset.
 				g.Transform = new BBMatrix(_1: fontSize, _2: 0, _3: 0, _4: fontSize, _5: 2, _6: fontSize);
 
-				var fontItem = _fontFamilyModel.Lookup(italic: false, bold: false);
+				var fontItem = _fontFamilyModel.Lookup(pItalic: false, pBold: false);
 				try
 				{
 					var font = fontItem.LoadFontForPreview();
@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			if (_fontFamilyModel == null)
 				return;
 
-			var regularFont = _fontFamilyModel.Lookup(italic: false, bold: false);
+			var regularFont = _fontFamilyModel.Lookup(pItalic: false, pBold: false);
 
 			var displayPriorities = FontCache.FontDisplayPriority;
 

@@ -383,6 +383,16 @@ namespace Mirilix.Framework.Support.Annotations
 		}
 
 		/// <summary>
+		/// Whether the open batch of the markup's document has queued this markup under the event
+		/// type (an Add is not reported for Update).
+		/// </summary>
+		public bool IsInBatch(AnnotationMarkup pMarkup, BatchAnnotationManager.AnnEventEnum pAnnEventType)
+		{
+			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			return pMarkup != null && this.m_queingMap.TryGetValue(pMarkup.Document, out batchAnnotationDoc) && batchAnnotationDoc.AnnotEventList.Exists((BatchAnnotationManager.AnnEventItem x) => x.ItemType == pAnnEventType && x.Annotation == pMarkup);
+		}
+
+		/// <summary>
 		/// Ends the batch; the canvases are redrawn when the refresh suspended by its Begin resumes.
 		/// </summary>
 		public void EndAndForceCanvasRefresh(IDocumentModel pDoc)
