@@ -659,7 +659,7 @@ namespace Mirilix.Windows
 			}
 
 			var markupsTab = DockTabs["Markups"] as DockTabMarkup;
-			var batchSummaryManager = new BatchSummaryManager(Analytics, analyticsCategory, UnitsManager, ActiveDocument, markupsTab, _messageManager, InputManager, DMSManager, api: null);
+			var batchSummaryManager = new BatchSummaryManager(Analytics, analyticsCategory, UnitsManager, ActiveDocument, markupsTab, _messageManager, InputManager, DMSManager);
 
 			if (summaryType.HasValue)
 			{

@@ -78,7 +78,7 @@ namespace Mirilix.Windows
 									}
 								}
 							}
-							rPage.LayerDeleteContent(rFinalLayersToDelete, true, true, true);
+							rPage.LayerDeleteContent(rFinalLayersToDelete, true, true, true, pProgressID);
 						}
 						// Group definitions are removed only after every page's content for them
 						// is gone.
