@@ -26,6 +26,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             Descriptor = pDescriptor;
             ServerListManager = pServerListManager;
             StudioLogger = pLogger;
+            SessionViewModel = new StudioSessionViewModel(this);
         }
 
         public event EventHandler<StudioUser> StudioUserUpdated;
@@ -38,6 +39,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IServerListManager ServerListManager { get; }
 
         public IStudioLogger StudioLogger { get; }
+
+        /// <summary>
+        /// The session screen's view model; its Session is null while no session is joined.
+        /// </summary>
+        public StudioSessionViewModel SessionViewModel { get; }
 
         /// <summary>
         /// The signed-in user; null while no one is signed in.
