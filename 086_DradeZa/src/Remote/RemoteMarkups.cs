@@ -48,7 +48,13 @@ namespace DradeZa.Remote
 			Downloading,
 			DownloadCancelled,
 			DownloadFailed,
-			Ready
+			Ready,
+			Resident,
+			File,
+			Download,
+			GoodSource,
+			Unavailable,
+			ProtectedState
 		}
 
 		#endregion

@@ -1,7 +1,7 @@
 using DradeZa;
 using DradeZa.Remote;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Windows.Tabs.Studio.Sessions.IOperation;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using System;
@@ -11,6 +11,10 @@ using System.Linq;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using PDF = DradeZa;
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+    using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Wraps one remote markup of a session document, caches its data file and resources on disk,
     /// and reports download progress to the record control.

@@ -215,7 +215,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 			DialogBulkCheckInProjectFile dialogBulkCheckInProjectFile = new DialogBulkCheckInProjectFile();
 			using (dialogBulkCheckInProjectFile)
 			{
-				dialogBulkCheckInProjectFile.IsMajorMinorVisible = StudioClientUtil.MajorMinorVersionsEnabled;
+				dialogBulkCheckInProjectFile.IsMajorMinorVisible = Mirilix.Studio.Client.SDK.ServerConfigurationManager.MajorMinorVersionsEnabled;
 				// Version numbers appear next to Major and Minor only when exactly one file is
 				// checked in and both numbers can be parsed from its version.
 				if (this.projectFiles.Count<IStudioProjectFile>() == 1)

@@ -24,7 +24,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
-    using StudioClientUtil = Mirilix.Studio.Client.StudioClientUtil;
+    using StudioClientUtil = Mirilix.Studio.Client.SDK.ServerConfigurationManager;
     using static Mirilix.Framework.Redline;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>

@@ -17,7 +17,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
-    using StudioClientUtil = Mirilix.Studio.Client.StudioClientUtil;
+    using StudioClientUtil = Mirilix.Studio.Client.SDK.ServerConfigurationManager;
     using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Workflow that uploads a file's working copy to the server. It first offers to save a dirty
