@@ -1,0 +1,177 @@
+extern alias revu100;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using Mirilix.Studio.Client;
+using revu100::Mirilix.Windows.Tabs.Studio;
+using revu100::Mirilix.Windows.Tabs.Studio.Models;
+using Xunit;
+using IProject = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProject;
+using IProjectFile = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile;
+using IProjectFolder = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFolder;
+using ProjectItemRepository = revu100::Mirilix.Windows.Tabs.Studio.Models.ProjectItemRepository;
+
+namespace Mirilix.Tests.Part100
+{
+    // The collaboration tab's transfer models (download a file or a folder's copy, upload files)
+    // and its project item repository, run over fakes of the project context.
+    public class StudioTransferModelTests
+    {
+        [Fact]
+        public void A_file_copy_download_writes_the_file_to_the_destination()
+        {
+            var context = new Fake(typeof(IProjectContext));
+            var file = new Fake(typeof(IStudioProjectFile)).Proxy<IStudioProjectFile>();
+            var model = new DownloadProjectFileCopyModel(context.Proxy<IProjectContext>(), file, "/tmp/copy.pdf");
+
+            model.Execute(CancellationToken.None);
+
+            model.ThrowIfFailed();
+
+            Assert.True(model.DownloadSuccessful);
+            var call = Assert.Single(context.Calls, c => c.MethodName == "DownloadProjectFileTo");
+            Assert.Equal("/tmp/copy.pdf", call.Args[0]);
+            Assert.Same(file, call.Args[1]);
+        }
+
+        [Fact]
+        public void A_folder_copy_download_makes_the_folder_and_downloads_its_files_into_it()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "studio-copy-" + Guid.NewGuid().ToString("N"));
+            var folder = new Fake(typeof(IStudioProjectFolder));
+            folder.Answers["get_Name"] = a => "Plans";
+            folder.Answers["get_ID"] = a => 7;
+            var file = new Fake(typeof(IStudioProjectFile));
+            file.Answers["get_Name"] = a => "a.pdf";
+            file.Answers["DownloadRequired"] = a => true;
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["GetFirstLevelOf"] = a => (int)a[0] == 7 ? new List<IStudioProjectItem> { file.Proxy<IStudioProjectFile>() } : new List<IStudioProjectItem>();
+            var model = new DownloadProjectFolderCopyModel(context.Proxy<IProjectContext>(), folder.Proxy<IStudioProjectFolder>(), target);
+            try
+            {
+                model.Execute(CancellationToken.None);
+
+                model.ThrowIfFailed();
+                Assert.True(Directory.Exists(Path.Combine(target, "Plans")));
+                var call = Assert.Single(context.Calls, c => c.MethodName == "DownloadProjectFileTo");
+                Assert.Equal(Path.Combine(target, "Plans", "a.pdf"), call.Args[0]);
+            }
+            finally
+            {
+                if (Directory.Exists(target))
+                    Directory.Delete(target, true);
+            }
+        }
+
+        [Fact]
+        public void Uploaded_files_take_the_unique_name_the_folder_gives_and_are_listed_as_new()
+        {
+            string source = Path.Combine(Path.GetTempPath(), "studio-upload-" + Guid.NewGuid().ToString("N") + ".pdf");
+            File.WriteAllText(source, "x");
+            var folder = new Fake(typeof(IStudioProjectFolder)).Proxy<IStudioProjectFolder>();
+            var added = new Fake(typeof(IStudioProjectFile)).Proxy<IStudioProjectFile>();
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["GetFirstLevelOf"] = a => new List<IStudioProjectItem>();
+            context.Answers["GetUniqueFileName"] = a => "plan (1).pdf";
+            context.Answers["AddFileToFolder"] = a => added;
+            var model = new UploadProjectFilesModel(context.Proxy<IProjectContext>(), folder, source);
+            try
+            {
+                model.Execute(CancellationToken.None);
+
+                model.ThrowIfFailed();
+                var call = Assert.Single(context.Calls, c => c.MethodName == "AddFileToFolder");
+                Assert.Equal(source, call.Args[0]);
+                Assert.Equal("plan (1).pdf", call.Args[1]);
+                Assert.Same(added, Assert.Single(model.NewProjectFiles));
+            }
+            finally
+            {
+                File.Delete(source);
+            }
+        }
+
+        [Fact]
+        public void A_local_folder_upload_makes_the_project_folder_and_skips_thumbnail_caches()
+        {
+            string source = Path.Combine(Path.GetTempPath(), "studio-folder-" + Guid.NewGuid().ToString("N"), "Docs");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "a.pdf"), "x");
+            File.WriteAllText(Path.Combine(source, "Thumbs.db"), "x");
+            var existing = new Fake(typeof(IStudioProjectFolder)).Proxy<IStudioProjectFolder>();
+            var made = new Fake(typeof(IStudioProjectFolder)).Proxy<IStudioProjectFolder>();
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["GetFirstLevelOf"] = a => new List<IStudioProjectItem>();
+            context.Answers["AddFolderToFolder"] = a => made;
+            context.Answers["GetUniqueFileName"] = a => a[1];
+            var model = new UploadProjectFolderModel(context.Proxy<IProjectContext>(), source, existing);
+            try
+            {
+                model.Execute(CancellationToken.None);
+
+                model.ThrowIfFailed();
+                var folderCall = Assert.Single(context.Calls, c => c.MethodName == "AddFolderToFolder");
+                Assert.Equal("Docs", folderCall.Args[0]);
+                Assert.Same(existing, folderCall.Args[1]);
+                var fileCall = Assert.Single(context.Calls, c => c.MethodName == "AddFileToFolder");
+                Assert.Equal("a.pdf", fileCall.Args[1]);
+                Assert.Same(made, fileCall.Args[2]);
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(source), true);
+            }
+        }
+
+        [Fact]
+        public void A_clashing_file_name_gets_the_counter_before_its_extension()
+        {
+            var root = new Fake(typeof(IProjectFolder));
+            root.Answers["get_FolderIds"] = a => new HashSet<int>();
+            root.Answers["get_FileIds"] = a => new HashSet<int> { 5 };
+            var project = new Fake(typeof(IProject));
+            project.Answers["CreateRootFolder"] = a => root.Proxy<IProjectFolder>();
+            var file = new Fake(typeof(IProjectFile));
+            file.Answers["get_ID"] = a => 5;
+            file.Answers["get_Name"] = a => "Plan.pdf";
+            var repository = new ProjectItemRepository(project.Proxy<IProject>());
+            repository.Add(file.Proxy<IProjectFile>());
+
+            Assert.Equal("plan (1).pdf", repository.GetUniqueFileName(0, "plan.pdf"));
+            Assert.Equal("other.pdf", repository.GetUniqueFileName(0, "other.pdf"));
+        }
+
+        [Fact]
+        public void A_byte_size_is_written_in_the_largest_unit_it_passes()
+        {
+            Assert.Equal(string.Format("{0:0.00} KB", 1.5), StudioClientUtil.FormatByteSize(1536));
+        }
+
+        // Stands for the interface it is made for: records the calls and answers each from
+        // Answers by method name, else with the default value of its return type.
+        private class Fake : RealProxy
+        {
+            public readonly List<IMethodCallMessage> Calls = new List<IMethodCallMessage>();
+            public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+
+            public Fake(Type pType) : base(pType) { }
+
+            public T Proxy<T>() { return (T)GetTransparentProxy(); }
+
+            public override IMessage Invoke(IMessage pMessage)
+            {
+                var call = (IMethodCallMessage)pMessage;
+                Calls.Add(call);
+                Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                Func<object[], object> answer;
+                object result = Answers.TryGetValue(call.MethodName, out answer) ? answer(call.Args)
+                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
