@@ -31,6 +31,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             PanelCaption = Resources.flyoutSettingsMeasureCount;
             mPropertyManager = null;
             mLastPropertiesChanged = AnnotationPropertyManager.ValidPropertyEnu.None;
+            richTextControlContents.Visible = true;
+            textBoxComments.Visible = false;
 
             // The style strip gets the custom renderer and the control background color so its
             // buttons match the panel.
@@ -79,7 +81,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 // line would then throw; the panel expects only count markups to be active.
                 AnnotationMeasureCount lMeasureCount = this.ActiveAnnotation as AnnotationMeasureCount;
 
-                buttonColor.BackColor = lMeasureCount.Color;
+                buttonColor.BackColor = lMeasureCount.Color.ToGDIColor();
                 // Opacity is kept as 0..1 on the markup but shown as a percentage, so 0.5 displays
                 // as 50. Assigning a Value outside the control's range throws.
                 numericUpDownOpacity.Value = ((decimal)(lMeasureCount.Opacity * 100));
@@ -143,7 +145,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             
             if (!m_bPreventFocusStealing)
             {
-                FocusDocumentView();
+                FocusDocumentCanvas();
             }
         }
 

@@ -75,15 +75,26 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         }
 
         /// <summary>
-        /// Enables the controls only while a markup is selected.
+        /// Enables the controls only while a markup is selected, and tells why the selected
+        /// markups may not be edited (None when they may).
         /// </summary>
-        protected void RefreshEnabled()
+        protected RefreshEnabledStatusEnu RefreshEnabled()
         {
             bool bEnabled = ActiveAnnotation != null;
             collapsePanelGeneral.Enabled = bEnabled;
             collapsePanelAppearance.Enabled = bEnabled;
             collapsePanelOptions.Enabled = bEnabled;
             collapsePanelLayout.Enabled = bEnabled;
+
+            RefreshEnabledStatusEnu eStatus = RefreshEnabledStatusEnu.None;
+            foreach (Annotation oAnnot in ActiveAnnotations)
+            {
+                if (oAnnot.Locked)
+                    eStatus |= RefreshEnabledStatusEnu.Locked;
+                if (oAnnot.ReadOnly)
+                    eStatus |= RefreshEnabledStatusEnu.Readonly;
+            }
+            return eStatus;
         }
 
         /// <summary>
@@ -275,6 +286,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     return;
                 buttonColor.BackColor = oDialog.Color;
             }
+            OnColorSelection(buttonColor.BackColor);
+        }
+
+        /// <summary>
+        /// Called with the colour picked for the markups' colour: writes the panel to them.
+        /// </summary>
+        protected virtual void OnColorSelection(Color pColor)
+        {
             UpdateAnnotation();
         }
 
@@ -351,6 +370,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.checkBoxLock = new System.Windows.Forms.CheckBox();
             this.labelLabel = new System.Windows.Forms.Label();
             this.textBoxLabel = new System.Windows.Forms.TextBox();
+            this.richTextControlContents = new Mirilix.Framework.Support.Annotations.RichText.RichTextControl();
+            this.linkLabelReplies = new System.Windows.Forms.LinkLabel();
             this.labelX = new System.Windows.Forms.Label();
             this.textBoxX = new System.Windows.Forms.TextBox();
             this.labelY = new System.Windows.Forms.Label();
@@ -470,6 +491,19 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.textBoxLabel.Name = "textBoxLabel";
             this.textBoxLabel.Leave += new System.EventHandler(this.Property_Changed);
             // 
+            // richTextControlContents
+            // 
+            this.richTextControlContents.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.richTextControlContents.Size = new System.Drawing.Size(150, 60);
+            this.richTextControlContents.Name = "richTextControlContents";
+            this.richTextControlContents.Visible = false;
+            this.richTextControlContents.OnCommitRichText += new Mirilix.Framework.Support.Annotations.RichText.RichTextControl.RichTextControlHandler(this.richTextControlContents_OnCommitRichText);
+            // 
+            // linkLabelReplies
+            // 
+            this.linkLabelReplies.AutoSize = true;
+            this.linkLabelReplies.Name = "linkLabelReplies";
+            // 
             // bbTableLayout_General
             // 
             this.bbTableLayout_General.AutoSize = true;
@@ -487,8 +521,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.bbTableLayout_General.Controls.Add(this.labelDate, 1, 4);
             this.bbTableLayout_General.Controls.Add(this.labelLabel, 0, 5);
             this.bbTableLayout_General.Controls.Add(this.textBoxLabel, 1, 5);
+            this.bbTableLayout_General.Controls.Add(this.richTextControlContents, 1, 6);
+            this.bbTableLayout_General.Controls.Add(this.linkLabelReplies, 1, 7);
             this.bbTableLayout_General.Dock = System.Windows.Forms.DockStyle.Top;
-            this.bbTableLayout_General.RowCount = 6;
+            this.bbTableLayout_General.RowCount = 8;
             this.bbTableLayout_General.Name = "bbTableLayout_General";
             // 
             // buttonAddToMyTools
@@ -811,6 +847,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected TextBox textBoxHeight;
         protected Label labelLabel;
         protected TextBox textBoxLabel;
+        protected Mirilix.Framework.Support.Annotations.RichText.RichTextControl richTextControlContents;
+        protected LinkLabel linkLabelReplies;
         protected Label labelX;
         protected TextBox textBoxX;
         protected Label labelY;
@@ -838,6 +876,16 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         public virtual void OnUndockedFormActivate()
         {
+        }
+
+        /// <summary>
+        /// Called when the rich-text comments control commits its text: writes the panel to the
+        /// selected markups. The control is shown by the panels whose markups take their comments
+        /// as rich text.
+        /// </summary>
+        protected virtual void richTextControlContents_OnCommitRichText()
+        {
+            UpdateAnnotation();
         }
 
         /// <summary>

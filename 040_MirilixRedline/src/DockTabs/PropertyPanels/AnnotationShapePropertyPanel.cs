@@ -7,7 +7,7 @@ using Mirilix.Core.Utilities.UI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
-using Mirilix.Redline.Support.Annotations.RichText;
+using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Utilities.GUI;
 using static Mirilix.Utilities.GUI.Support.ColorUtil;
 using static Mirilix.Utilities.GUI.Support.FormsUtil;
@@ -20,6 +20,7 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using AnnotationBaseTextPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationBaseTextPropertyPanel;
+    using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
 
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
@@ -276,7 +277,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         }
                     }
                     buttonHatchColor.Enabled = (a.Locked == false && a.ReadOnly == false && a.HasHatchPattern == true && comboBoxHatch.SelectedItem != null);
-                    buttonHatchColor.BackColor = a.HatchColor;
+                    buttonHatchColor.BackColor = a.HatchColor.ToGDIColor();
                     labelHatchScale.Enabled = numericUpDownHatchScale.Enabled = (a.Locked == false && a.ReadOnly == false && a.HasHatchPattern == true && comboBoxHatch.SelectedItem != null);
                     // Scale is stored as a factor and shown as a percentage. For example, 1.5
                     // shows as 150. The designer limits the control to 50 to 200, so a stored
@@ -308,7 +309,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         {
                             PanelCaption = Resources.MenuTabsAnnotationRectangleTitle;
                         }
-                        buttonFillColor.BackColor = square.InteriorColor;
+                        buttonFillColor.BackColor = square.InteriorColor.ToGDIColor();
                         // Border width is truncated to an integer here, except for area measures,
                         // which keep the decimal value.
                         numericUpDownThickness.Value = (int)square.BorderWidth;
@@ -325,15 +326,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         textBoxLabel.Text = areaMeasure.Label;
                         switch (areaMeasure.MeasureIntent)
                         {
-                            case PolygonMeasureIntentEnum.AreaMeasure:
+                            case PolygonMeasureIntentEnum.MeasureArea:
                                 PanelCaption = Resources.MenuTabsMeasureAreaTitle;
                                 break;
-                            case PolygonMeasureIntentEnum.VolumeMeasure:
+                            case PolygonMeasureIntentEnum.MeasureVolume:
                                 PanelCaption = Resources.AnnotationMeasureVolumeTitle;
                                 break;
                         }
                         numericUpDownOpacity.Value = (decimal)areaMeasure.Opacity * 100;
-                        buttonFillColor.BackColor = areaMeasure.InteriorColor;
+                        buttonFillColor.BackColor = areaMeasure.InteriorColor.ToGDIColor();
                         numericUpDownThickness.Value = (decimal)areaMeasure.BorderWidth;
                         // Area measures support the extra show-all-measurements caption. That is
                         // why hasCaptionEx is true here and false for diameters.
@@ -345,7 +346,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         AnnotationPolygon polygon = ann as AnnotationPolygon;
                         if (polygon != null)
                         {
-                            if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
+                            if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
                             {
                                 PanelCaption = Resources.MenuTabsPrimitiveCloudTitle;
                             }
@@ -353,7 +354,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             {
                                 PanelCaption = Resources.MenuTabsPrimitivePolygonTitle;
                             }
-                            buttonFillColor.BackColor = polygon.InteriorColor;
+                            buttonFillColor.BackColor = polygon.InteriorColor.ToGDIColor();
                             numericUpDownThickness.Value = (int)polygon.BorderWidth;
                             numericUpDownOpacity.Value = (int)(polygon.Opacity * 100);
                             base.RefreshDisplay();
@@ -365,7 +366,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     AnnotationMeasureDiameter diameter = ann as AnnotationMeasureDiameter;
                     textBoxLabel.Text = diameter.Label;
                     PanelCaption = Resources.AnnotationMeasureDoubleDiameterTitle;
-                    buttonFillColor.BackColor = diameter.InteriorColor;
+                    buttonFillColor.BackColor = diameter.InteriorColor.ToGDIColor();
                     numericUpDownThickness.Value = (int)diameter.BorderWidth;
                     numericUpDownOpacity.Value = (int)(diameter.Opacity * 100);
                     RefreshText(diameter, diameter.Caption, false, false, enabled);
@@ -382,7 +383,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     {
                         PanelCaption = Resources.MenuTabsPrimitiveCircleTitle;
                     }
-                    buttonFillColor.BackColor = circle.InteriorColor;
+                    buttonFillColor.BackColor = circle.InteriorColor.ToGDIColor();
                     numericUpDownThickness.Value = (int)circle.BorderWidth;
                     numericUpDownOpacity.Value = (int)(circle.Opacity * 100);
                     base.RefreshDisplay();
@@ -401,7 +402,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         private void RefreshText(AnnotationMarkup annMarkup, bool caption, bool captionEx, bool hasCaptionEx, AnnotationPropertyPanel.RefreshEnabledStatusEnu enabled)
         {
-            Redline.Support.Annotations.RichText.RichTextEditor oReditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oReditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
             RefreshFont(oReditor, annMarkup, enabled);
             RefreshFontSize(oReditor, annMarkup, enabled);
             RefreshFontStyle(oReditor, annMarkup, toolStripButtonFontItalic, toolStripButtonFontBold, enabled);
@@ -445,7 +446,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 {
                     shape.SetHatchPattern(comboBoxHatch.SelectedItem as HatchPattern);
                 }
-                shape.HatchColor = buttonHatchColor.BackColor;
+                shape.HatchColor = buttonHatchColor.BackColor.ToBBColor();
                 shape.HatchScale = (float)numericUpDownHatchScale.Value / 100f;
             }
             if (shape.SupportsFillOpacity)
@@ -458,7 +459,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 AnnotationSquare square = pAnn as AnnotationSquare;
                 if (square != null)
                 {
-                    square.InteriorColor = buttonFillColor.BackColor;
+                    square.InteriorColor = buttonFillColor.BackColor.ToBBColor();
                     square.BorderWidth = (float)decimal.ToDouble(numericUpDownThickness.Value);
                     square.Opacity = (float)(decimal.ToDouble(numericUpDownOpacity.Value) / 100);
                     base.UpdateAnnotationData(pAnn);
@@ -477,7 +478,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 AnnotationPolyBase polyBase = pAnn as AnnotationPolyBase;
                 if (polyBase != null)
                 {
-                    polyBase.InteriorColor = buttonFillColor.BackColor;
+                    polyBase.InteriorColor = buttonFillColor.BackColor.ToBBColor();
                     polyBase.BorderWidth = (float)decimal.ToDouble(numericUpDownThickness.Value);
                     polyBase.Opacity = (float)(decimal.ToDouble(numericUpDownOpacity.Value) / 100);
                     base.UpdateAnnotationData(pAnn);
@@ -491,7 +492,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 AnnotationCircle circle = ActiveAnnotation as AnnotationCircle;
                 if (circle != null)
                 {
-                    circle.InteriorColor = buttonFillColor.BackColor;
+                    circle.InteriorColor = buttonFillColor.BackColor.ToBBColor();
                     circle.BorderWidth = (float)decimal.ToDouble(numericUpDownThickness.Value);
                     circle.Opacity = (float)(decimal.ToDouble(numericUpDownOpacity.Value) / 100);
 
@@ -611,17 +612,17 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         private void TextColor(Color pColor)
         {
-            RichTextEditor oEditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oEditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
 
             if (oEditor != null)
             {
-                m_oRedline.AnnotationPropertyManager.RichTextManager.SetTextColor(pColor);
+                m_oRedline.EditTextManager.SetTextColor(pColor.ToBBColor());
                 oEditor.RichTextContainer.FocusJump();
             }
             else
             {
                 // need to update all selected since there isn't an editor
-                UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.FontColor, pColor);
+                UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.TextColor, pColor);
             }
         }
 
@@ -632,11 +633,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             Standard14.FontStyleEnu fontStyle = SelectedFontStyle; // get the entire thing, since it's a bit mask
 
-            RichTextEditor oEditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oEditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
 
             if (oEditor != null)
             {
-                m_oRedline.AnnotationPropertyManager.RichTextManager.SetFontStyle(fontStyle);
+                m_oRedline.EditTextManager.SetFontStyle(fontStyle);
             }
             else
             {
@@ -649,11 +650,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             toolStripButtonFontItalic.Checked = !toolStripButtonFontItalic.Checked;
             Standard14.FontStyleEnu fontStyle = SelectedFontStyle;
 
-            RichTextEditor oEditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oEditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
 
             if (oEditor != null)
             {
-                m_oRedline.AnnotationPropertyManager.RichTextManager.SetFontStyle(fontStyle);
+                m_oRedline.EditTextManager.SetFontStyle(fontStyle);
             }
             else
             {
@@ -666,11 +667,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             bool toggle = !toolStripButtonFontUnderline.Checked;
             toolStripButtonFontUnderline.Checked = toggle;
 
-            RichTextEditor oEditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oEditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
 
             if (oEditor != null)
             {
-                m_oRedline.AnnotationPropertyManager.RichTextManager.SetFontUnderline(toggle);
+                m_oRedline.EditTextManager.SetFontUnderline(toggle);
             }
             else
             {
@@ -683,15 +684,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             bool toggle = !toolStripButtonFontStrikeThrough.Checked;
             toolStripButtonFontStrikeThrough.Checked = toggle;
 
-            RichTextEditor oEditor = m_oRedline.AnnotationPropertyManager.RichTextManager.ActiveEditor;
+            RichTextEditor oEditor = m_oRedline.EditTextManager.ActiveEditor as RichTextEditor;
 
             if (oEditor != null)
             {
-                m_oRedline.AnnotationPropertyManager.RichTextManager.SetFontStrikeThrough(toggle);
+                m_oRedline.EditTextManager.SetFontStrikeThrough(toggle);
             }
             else
             {
-                UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.Strikeout, toggle);
+                UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.StrikeThrough, toggle);
             }
         }
         #endregion Text Options

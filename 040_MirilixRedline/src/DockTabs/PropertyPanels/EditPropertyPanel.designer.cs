@@ -11,6 +11,9 @@ using DradeZa.Fonts.TextData.TextCommand;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Property panel for editing the text properties of the selected text commands
     /// </summary>
