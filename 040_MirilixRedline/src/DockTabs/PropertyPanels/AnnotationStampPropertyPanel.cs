@@ -206,7 +206,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         float sX = stamp.ScaleX, sY = stamp.ScaleY;
                         // One value is shown only when X and Y scale agree within 0.01. For
                         // example, 1.5 and 1.5 show 150, while unequal scales show a blank box.
-                        if (PDFUtil.CompareFloat(sX, sY, 0.01f))
+                        if (Mirilix.Core.Graphics.BBMath.Compare(sX, sY, 0.01f) == 0)
                         {
                             // The box holds percent, from 1 to 5000, which gives scale factors
                             // from 0.01 to 50. A value outside that range is written as text

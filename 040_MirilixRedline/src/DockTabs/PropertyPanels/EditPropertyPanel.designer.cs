@@ -337,7 +337,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fFontSize = fCommandFontSize;
                             bSizesAreSame = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandFontSize, fFontSize))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandFontSize, fFontSize))
                         {
                             // Commands have different sizes
                             bSizesAreSame = false;
@@ -352,7 +352,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bSizesAreSame) { comboBoxFontSize.Text = ""; return; }
 
             string strFontSize;
-            if (PDF.Util.PDFUtil.CompareFloat(fFontSize - (float)Math.Round(fFontSize), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fFontSize - (float)Math.Round(fFontSize), 0))
             {
                 strFontSize = fFontSize.ToString("0");
             }
@@ -387,7 +387,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fHoriScale = fCommandHoriScale;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandHoriScale, fHoriScale))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandHoriScale, fHoriScale))
                         {
                             // Commands have different scales
                             bFoundMatch = false;
@@ -403,7 +403,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             fHoriScale *= 100;
             string strHoriScale;
-            if (PDF.Util.PDFUtil.CompareFloat(fHoriScale - (float)Math.Round(fHoriScale), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fHoriScale - (float)Math.Round(fHoriScale), 0))
             {
                 strHoriScale = fHoriScale.ToString("0") + "%";
             }
@@ -438,7 +438,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fCharSpace = fCommandSpace;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandSpace, fCharSpace))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandSpace, fCharSpace))
                         {
                             // Commands have different spaces
                             bFoundMatch = false;
@@ -453,7 +453,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxCharacterSpacing.Text = ""; return; }
 
             string strCharSpace;
-            if (PDF.Util.PDFUtil.CompareFloat(fCharSpace - (float)Math.Round(fCharSpace), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fCharSpace - (float)Math.Round(fCharSpace), 0))
             {
                 strCharSpace = fCharSpace.ToString("0");
             }
@@ -488,7 +488,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fWordSpace = fCommandSpace;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandSpace, fWordSpace))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandSpace, fWordSpace))
                         {
                             // Commands have different spaces
                             bFoundMatch = false;
@@ -503,7 +503,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxWordSpacing.Text = ""; return; }
 
             string strWordSpace;
-            if (PDF.Util.PDFUtil.CompareFloat(fWordSpace - (float)Math.Round(fWordSpace), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fWordSpace - (float)Math.Round(fWordSpace), 0))
             {
                 strWordSpace = fWordSpace.ToString("0");
             }
@@ -538,7 +538,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fRise = fCommandRise;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandRise, fRise))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandRise, fRise))
                         {
                             // Commands have different rises
                             bFoundMatch = false;
@@ -553,7 +553,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxBaselineOffset.Text = ""; return; }
 
             string strRise;
-            if (PDF.Util.PDFUtil.CompareFloat(fRise - (float)Math.Round(fRise), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fRise - (float)Math.Round(fRise), 0))
             {
                 strRise = fRise.ToString("0");
             }
@@ -667,7 +667,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fOutlineWidth = fCommandOutlineWidth;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandOutlineWidth, fOutlineWidth))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandOutlineWidth, fOutlineWidth))
                         {
                             // Commands have different widths
                             bFoundMatch = false;
@@ -682,7 +682,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxOutlineWidth.Text = ""; return; }
 
             string strOutlineWidth;
-            if (PDF.Util.PDFUtil.CompareFloat(fOutlineWidth - (float)Math.Round(fOutlineWidth), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fOutlineWidth - (float)Math.Round(fOutlineWidth), 0))
             {
                 strOutlineWidth = fOutlineWidth.ToString("0");
             }
@@ -1364,6 +1364,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private System.Windows.Forms.ComboBox comboBoxFont;
         private System.Windows.Forms.Label labelFontSize;
         private System.Windows.Forms.Label labelOutlineWidth;
+        private System.Windows.Forms.ComboBox comboBoxOutlineWidth;
         private System.Windows.Forms.Label labelOutlineColor;
         private System.Windows.Forms.Button buttonStrokeColor;
         private System.Windows.Forms.Label labelTextColor;
