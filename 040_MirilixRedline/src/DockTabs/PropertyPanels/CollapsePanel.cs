@@ -148,6 +148,17 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			}
 		}
 
+		/// <summary>
+		/// The room left between the header and the content (8 unless a panel sets another);
+		/// setting it pads the content again below the header.
+		/// </summary>
+		[Browsable(false)]
+		public int HeaderPaddingOffset
+		{
+			get => this.Padding.Top - this.mHeaderHeight;
+			set => this.Padding = new Padding(0, this.mHeaderHeight + value, 0, 0);
+		}
+
 		protected override void OnMouseClick(MouseEventArgs e)
 		{
 			// Only clicks inside the header band toggle; clicks below reach the base panel.

@@ -41,8 +41,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             ((ToolStrip)toolStripFontStyle).Renderer = new FormsUtil.NorraReltripRenderer();
             ((ToolStrip)this.toolStripFontStyle).BackColor = SystemColors.Control;
 
-            Mirilix.Redline.DropDown.ColorDropDown.AttachButton(this.buttonTextColor, false, true, true, new Mirilix.Redline.DropDown.ColorDropDownControl.ColorHandler(this.OnTextColorChanged));
-            Mirilix.Redline.DropDown.ColorDropDown.AttachButton(this.buttonStrokeColor, true, true, true, new Mirilix.Redline.DropDown.ColorDropDownControl.ColorHandler(this.OnOutlineColorChanged));
+            Mirilix.Core.Utilities.UI.DropDown.ColorDropDown.AttachButton(this.buttonTextColor, false, true, true, new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(this.OnTextColorChanged));
+            Mirilix.Core.Utilities.UI.DropDown.ColorDropDown.AttachButton(this.buttonStrokeColor, true, true, true, new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(this.OnOutlineColorChanged));
             panelMain.BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
         }
 
