@@ -13,6 +13,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using PDF = DradeZa;
     using Redline = Mirilix.Framework.Redline;
+    using FontFamilyItem = Mirilix.Windows.Support.Annotations.ComboBoxItems.FontFamilyItem;
 
     /// <summary>
     /// Property panel for editing the text properties of the selected text commands
@@ -144,8 +145,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
             this.comboBoxFont.DrawItem += new DrawItemEventHandler(On_comboBoxFont_DrawItem);
 
-            System.Collections.Generic.List<FontFamilyItem> oStandardFontFamilies = m_oRedline.Manager.FontFamiliesStandard14;
-            System.Collections.Generic.List<FontFamilyItem> oSystemFontFamilies = m_oRedline.Manager.FontFamiliesSystem;
+            System.Collections.Generic.List<FontFamilyItem> oStandardFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesStandard14;
+            System.Collections.Generic.List<FontFamilyItem> oSystemFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesSystem;
 
             foreach (FontFamilyItem oStandardFont in oStandardFontFamilies)
             {
@@ -218,7 +219,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // The fonts for these commands must be found
             // This function will be called after redline does a selection change, so all the fonts should have been loaded
             System.Collections.Generic.List<DradeZa.Fonts.Cache.FontItem.AFontItem> oSelectedFonts = m_oEditText.EditPage.TextData.GetFontsForSelectedCommands(sc);
-            System.Collections.Generic.List<FontFamilyItem> oCurrentFontFamilies = m_oRedline.Manager.GetCurrentFontFamilies(oSelectedFonts);
+            System.Collections.Generic.List<FontFamilyItem> oCurrentFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.GetCurrentFontFamilies(oSelectedFonts);
 
             int iSeparatorIndex = this.comboBoxFont.Items.IndexOf(FontFamilyItem.SEPARATOR_ITEM_PDF);
 
@@ -284,8 +285,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             if (bFontsAreSame)
             {
-                oFont = m_oRedline.Manager.FindFamily(oCurrentFontFamilies, oFontItem);
-                if (oFont == null) { oFont = m_oRedline.Manager.FindFamily(oFontItem); }
+                oFont = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(oCurrentFontFamilies, oFontItem);
+                if (oFont == null) { oFont = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(oFontItem); }
 
                 bool bFontSupportsBold = false, bFontSupportsItalic = false, bFontHasStyle = false;
                 if (oFont != null) { oFont.CheckSupportedStyles(out bFontSupportsBold, out bFontSupportsItalic, out bFontHasStyle); }
