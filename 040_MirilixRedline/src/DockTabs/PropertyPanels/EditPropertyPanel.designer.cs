@@ -11,6 +11,10 @@ using DradeZa.Fonts.TextData.TextCommand;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+    using FontFamilyItem = Mirilix.Windows.Support.Annotations.ComboBoxItems.FontFamilyItem;
+
     /// <summary>
     /// Property panel for editing the text properties of the selected text commands
     /// </summary>
@@ -38,8 +42,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             ((ToolStrip)toolStripFontStyle).Renderer = new FormsUtil.NorraReltripRenderer();
             ((ToolStrip)this.toolStripFontStyle).BackColor = SystemColors.Control;
 
-            Mirilix.Redline.DropDown.ColorDropDown.AttachButton(this.buttonTextColor, false, true, true, new Mirilix.Redline.DropDown.ColorDropDownControl.ColorHandler(this.OnTextColorChanged));
-            Mirilix.Redline.DropDown.ColorDropDown.AttachButton(this.buttonStrokeColor, true, true, true, new Mirilix.Redline.DropDown.ColorDropDownControl.ColorHandler(this.OnOutlineColorChanged));
+            Mirilix.Core.Utilities.UI.DropDown.ColorDropDown.AttachButton(this.buttonTextColor, false, true, true, new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(this.OnTextColorChanged));
+            Mirilix.Core.Utilities.UI.DropDown.ColorDropDown.AttachButton(this.buttonStrokeColor, true, true, true, new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(this.OnOutlineColorChanged));
             panelMain.BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
         }
 
@@ -141,8 +145,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
             this.comboBoxFont.DrawItem += new DrawItemEventHandler(On_comboBoxFont_DrawItem);
 
-            System.Collections.Generic.List<FontFamilyItem> oStandardFontFamilies = m_oRedline.Manager.FontFamiliesStandard14;
-            System.Collections.Generic.List<FontFamilyItem> oSystemFontFamilies = m_oRedline.Manager.FontFamiliesSystem;
+            System.Collections.Generic.List<FontFamilyItem> oStandardFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesStandard14;
+            System.Collections.Generic.List<FontFamilyItem> oSystemFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesSystem;
 
             foreach (FontFamilyItem oStandardFont in oStandardFontFamilies)
             {
@@ -215,7 +219,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // The fonts for these commands must be found
             // This function will be called after redline does a selection change, so all the fonts should have been loaded
             System.Collections.Generic.List<DradeZa.Fonts.Cache.FontItem.AFontItem> oSelectedFonts = m_oEditText.EditPage.TextData.GetFontsForSelectedCommands(sc);
-            System.Collections.Generic.List<FontFamilyItem> oCurrentFontFamilies = m_oRedline.Manager.GetCurrentFontFamilies(oSelectedFonts);
+            System.Collections.Generic.List<FontFamilyItem> oCurrentFontFamilies = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.GetCurrentFontFamilies(oSelectedFonts);
 
             int iSeparatorIndex = this.comboBoxFont.Items.IndexOf(FontFamilyItem.SEPARATOR_ITEM_PDF);
 
@@ -281,8 +285,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             if (bFontsAreSame)
             {
-                oFont = m_oRedline.Manager.FindFamily(oCurrentFontFamilies, oFontItem);
-                if (oFont == null) { oFont = m_oRedline.Manager.FindFamily(oFontItem); }
+                oFont = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(oCurrentFontFamilies, oFontItem);
+                if (oFont == null) { oFont = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(oFontItem); }
 
                 bool bFontSupportsBold = false, bFontSupportsItalic = false, bFontHasStyle = false;
                 if (oFont != null) { oFont.CheckSupportedStyles(out bFontSupportsBold, out bFontSupportsItalic, out bFontHasStyle); }
@@ -334,7 +338,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fFontSize = fCommandFontSize;
                             bSizesAreSame = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandFontSize, fFontSize))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandFontSize, fFontSize))
                         {
                             // Commands have different sizes
                             bSizesAreSame = false;
@@ -349,7 +353,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bSizesAreSame) { comboBoxFontSize.Text = ""; return; }
 
             string strFontSize;
-            if (PDF.Util.PDFUtil.CompareFloat(fFontSize - (float)Math.Round(fFontSize), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fFontSize - (float)Math.Round(fFontSize), 0))
             {
                 strFontSize = fFontSize.ToString("0");
             }
@@ -384,7 +388,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fHoriScale = fCommandHoriScale;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandHoriScale, fHoriScale))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandHoriScale, fHoriScale))
                         {
                             // Commands have different scales
                             bFoundMatch = false;
@@ -400,7 +404,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             fHoriScale *= 100;
             string strHoriScale;
-            if (PDF.Util.PDFUtil.CompareFloat(fHoriScale - (float)Math.Round(fHoriScale), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fHoriScale - (float)Math.Round(fHoriScale), 0))
             {
                 strHoriScale = fHoriScale.ToString("0") + "%";
             }
@@ -435,7 +439,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fCharSpace = fCommandSpace;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandSpace, fCharSpace))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandSpace, fCharSpace))
                         {
                             // Commands have different spaces
                             bFoundMatch = false;
@@ -450,7 +454,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxCharacterSpacing.Text = ""; return; }
 
             string strCharSpace;
-            if (PDF.Util.PDFUtil.CompareFloat(fCharSpace - (float)Math.Round(fCharSpace), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fCharSpace - (float)Math.Round(fCharSpace), 0))
             {
                 strCharSpace = fCharSpace.ToString("0");
             }
@@ -485,7 +489,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fWordSpace = fCommandSpace;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandSpace, fWordSpace))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandSpace, fWordSpace))
                         {
                             // Commands have different spaces
                             bFoundMatch = false;
@@ -500,7 +504,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxWordSpacing.Text = ""; return; }
 
             string strWordSpace;
-            if (PDF.Util.PDFUtil.CompareFloat(fWordSpace - (float)Math.Round(fWordSpace), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fWordSpace - (float)Math.Round(fWordSpace), 0))
             {
                 strWordSpace = fWordSpace.ToString("0");
             }
@@ -535,7 +539,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fRise = fCommandRise;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandRise, fRise))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandRise, fRise))
                         {
                             // Commands have different rises
                             bFoundMatch = false;
@@ -550,7 +554,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxBaselineOffset.Text = ""; return; }
 
             string strRise;
-            if (PDF.Util.PDFUtil.CompareFloat(fRise - (float)Math.Round(fRise), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fRise - (float)Math.Round(fRise), 0))
             {
                 strRise = fRise.ToString("0");
             }
@@ -664,7 +668,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             fOutlineWidth = fCommandOutlineWidth;
                             bFoundMatch = true;
                         }
-                        else if (!PDF.Util.PDFUtil.CompareFloat(fCommandOutlineWidth, fOutlineWidth))
+                        else if (!PDF.Util.GraphicUtil.CompareFloat(fCommandOutlineWidth, fOutlineWidth))
                         {
                             // Commands have different widths
                             bFoundMatch = false;
@@ -679,7 +683,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (!bFoundMatch) { comboBoxOutlineWidth.Text = ""; return; }
 
             string strOutlineWidth;
-            if (PDF.Util.PDFUtil.CompareFloat(fOutlineWidth - (float)Math.Round(fOutlineWidth), 0))
+            if (PDF.Util.GraphicUtil.CompareFloat(fOutlineWidth - (float)Math.Round(fOutlineWidth), 0))
             {
                 strOutlineWidth = fOutlineWidth.ToString("0");
             }
@@ -1361,6 +1365,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private System.Windows.Forms.ComboBox comboBoxFont;
         private System.Windows.Forms.Label labelFontSize;
         private System.Windows.Forms.Label labelOutlineWidth;
+        private System.Windows.Forms.ComboBox comboBoxOutlineWidth;
         private System.Windows.Forms.Label labelOutlineColor;
         private System.Windows.Forms.Button buttonStrokeColor;
         private System.Windows.Forms.Label labelTextColor;
