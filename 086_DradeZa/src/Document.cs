@@ -3991,7 +3991,7 @@ namespace DradeZa
 
         private delegate DocTransRebuildEnum TranactionCancelHandler(Boolean pEndUndo);
 
-        public DocTransRebuildEnum TransactionCancelInvoke(Mirilix.Core.Utilities.IMainThreadInvoker pInvokeFrom, bool pEndUndo)
+        public DocTransRebuildEnum TransactionCancelInvoke(Mirilix.Core.Utilities.IMainThreadInvoker pInvokeFrom, bool pEndUndo = true)
         {
             if (pInvokeFrom.InvokeRequired)
             {

@@ -191,7 +191,9 @@ namespace DradeZa.Annotations
             Middle,
             ADD,
             Radius,
-            Creating
+            Creating,
+            // the handle at a markup's centre: the stamp and image editors invert Shift on it
+            CENTER
         }
 
         public enum CursorTypeEnum : byte

@@ -2159,14 +2159,14 @@ namespace Mirilix.Windows.Printing
                 // The engine type is stored per printer as text. Text that does not parse, or a
                 // value above Default, falls back to Default.
                 pPrintSetup.PrintEngineType = (PrintEngineEnum)Enum.Parse(typeof(PrintEngineEnum), engineType);
-                if (pPrintSetup.PrintEngineType > PrintEngineEnum.Default)
+                if (pPrintSetup.PrintEngineType > PrintEngineEnum.ImageVectorGridFlattener)
                 {
-                    pPrintSetup.PrintEngineType = PrintEngineEnum.Default;
+                    pPrintSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
                 }
             }
             catch
             {
-                pPrintSetup.PrintEngineType = PrintEngineEnum.Default;
+                pPrintSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
             }
             pPrintSetup.PrintDataType = WinPreferences.Keg.PrintDataTypeGet(printerName);
             pPrintSetup.ImageBandLimit = WinPreferences.Keg.PrintImageBandLimitGet(printerName);

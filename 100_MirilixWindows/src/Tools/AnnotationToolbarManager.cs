@@ -791,7 +791,7 @@ namespace Mirilix.Windows.Tools
               Annotation = annStamp,
               Scale = scale,
               BaseScale = Redline.BaseScaleX,
-              RequestType = RenderRequestType.Standard
+              RequestType = RenderRequestType.Markups
             };
 
 						Revu.Application.RenderService.ProcessRenderRequest(request);
@@ -1917,7 +1917,7 @@ namespace Mirilix.Windows.Tools
 			lineStyleBtn.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
-				bool bEffectsSupported = (pProperties & AnnotationPropertyEnu.LINE_WIDTH_CLOUDY) == AnnotationPropertyEnu.LINE_WIDTH_CLOUDY;
+				bool bEffectsSupported = (pProperties & AnnotationPropertyEnu.LineEffect) == AnnotationPropertyEnu.LineEffect;
 				bool bCustomSupported = (pProperties & AnnotationPropertyEnu.LineStyleCustom) == AnnotationPropertyEnu.LineStyleCustom;
 				// The list is rebuilt only when the cached load state lacks a flag the current
 				// selection needs. For example, state Effect|Custom with both supported skips the
@@ -2494,7 +2494,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripDropDownButton opacityBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.Opacity];
 			StyleDropDown opacityDropDown = opacityBtn.DropDown as StyleDropDown;
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.USES_OPACITY) == AnnotationPropertyEnu.USES_OPACITY;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.Opacity) == AnnotationPropertyEnu.Opacity;
 			opacityBtn.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
@@ -2502,7 +2502,7 @@ namespace Mirilix.Windows.Tools
 				float opacity = (-1.0f);
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.USES_OPACITY) == AnnotationPropertyEnu.USES_OPACITY)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.Opacity) == AnnotationPropertyEnu.Opacity)
 					{
 						AnnotationMarkup oAnnMkp = ann as AnnotationMarkup;
 						if (oAnnMkp != null)
@@ -2603,7 +2603,7 @@ namespace Mirilix.Windows.Tools
 				if ( pRichTextEditor != null )
 				{
 					object queuedItem;
-					if ( pRichTextEditor.LookupItemInStyleQueue( PDFRichText.RichTextStyleSetEnu.Color, out queuedItem ))
+					if ( pRichTextEditor.LookupItemInStyleQueue( PDFRichText.RichTextStyleSetEnu.TextColor, out queuedItem ))
 					{
 						fontColor = BBColor.FromArgb( (int) queuedItem );
 					}
@@ -3150,7 +3150,7 @@ namespace Mirilix.Windows.Tools
 					{
 						// The cast assumes only free text reports AUTO_FIT_TEXT; any other type
 						// with that flag would throw here.
-						if ((!oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.AUTO_FIT_TEXT) || !(oMkp as AnnotationFreeText).AutosizeText))
+						if ((!oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize) || !(oMkp as AnnotationFreeText).AutosizeText))
 						{
 							autoFit = false;
 						}
@@ -3203,7 +3203,7 @@ namespace Mirilix.Windows.Tools
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
 						if (oMkp != null)
 						{
-							if (!oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.AUTO_FIT_TEXT) || !(oMkp as AnnotationFreeText).AutosizeText)
+							if (!oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.AutoFontSize) || !(oMkp as AnnotationFreeText).AutosizeText)
 							{  // Don't show if all selected are autofit
 								if ((oMkp.SupportedProperties & AnnotationPropertyEnu.FontSize) == AnnotationPropertyEnu.FontSize)
 								{
@@ -3805,21 +3805,21 @@ namespace Mirilix.Windows.Tools
 						AnnotationShapeBase annShape = ann as AnnotationShapeBase;
 						if (annShape != null)
 						{
-							t = annShape.BlendMode == GraphicsUtil.BlendModeEnum.Highlight;
+							t = annShape.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
 						}
 						else
 						{
 							AnnotationLine annLine = ann as AnnotationLine;
 							if (annLine != null)
 							{
-								t = annLine.BlendMode == GraphicsUtil.BlendModeEnum.Highlight;
+								t = annLine.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
 							}
 							else
 							{
 								AnnotationInk annInk = ann as AnnotationInk;
 								if (annInk != null)
 								{
-									t = annInk.BlendMode == GraphicsUtil.BlendModeEnum.Highlight;
+									t = annInk.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
 								}
 							}
 						}

@@ -95,7 +95,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 m_oPDFContentCleanseColor.CancelProcess();
         }
 
-        public void SetColorScaleImage(ColorInterpolation pColorInterp, bool pMonchrome)
+        public void SetColorScaleImage(ColorInterpolation pColorInterp, bool pMonchrome = false)
         {
             if (m_oPDFContentCleanseColor != null)
                 m_oPDFContentCleanseColor.SetColorScaleImage(pColorInterp, pMonchrome);

@@ -687,7 +687,7 @@ namespace Mirilix.Windows.View.Input.Add
             var visualRotation = lPage.Rotate % 360;
             // A horizontal flag uses the rotation turned by 180 degrees. This flips which side of
             // the click the flag extends to.
-            if (lAnnotationFreeText.FlagDirection == FlagDirectionEnu.Horizontal)
+            if (lAnnotationFreeText.FlagDirection == FlagDirectionEnu.Right)
             {
                 switch (visualRotation)
                 {

@@ -13,7 +13,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
-using ButtonsEnu = Banner.ButtonsEnu;
+using ButtonsEnu = Mirilix.Windows.View.Banner.ButtonsEnu;
+using Info = Mirilix.Windows.View.Banner.Info;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows;
 using Mirilix.Windows.View;
@@ -132,7 +133,7 @@ namespace Mirilix.Windows.View.Input.Add
         protected override bool DeleteKey(out BBRectangleF pInvalidRectPDF)
         {
             // Delete goes through the clipboard manager; no area is reported for invalidation.
-            Application.ClipboardManager.DeleteItem();
+            Revu.Application.ClipboardManager.DeleteItem();
             pInvalidRectPDF = BBRectangleF.Empty;
             return false;
         }
@@ -211,8 +212,8 @@ namespace Mirilix.Windows.View.Input.Add
                 newAnnot.RectangleF = pdfRectangle;
                 newAnnot.Rebuild();
                 // With dynamic defaults on, this link becomes the default for later links.
-                if (Application.DynamicDefault)
-                    Application.DefaultsManager.SetDefaultAnnotation(newAnnot);
+                if (Revu.Application.DynamicDefault)
+                    Revu.Application.DefaultsManager.SetDefaultAnnotation(newAnnot);
             }
             finally 
             { 
