@@ -566,7 +566,8 @@ namespace DradeZa {
       Filtered,     //Nonfiltered
       Selected,     //Selected Markups
       PDFA,
-      PDFAPrepend
+      PDFAPrepend,
+      END           //One past the last set: a stored value at or beyond it is out of range
     }
   }
 }

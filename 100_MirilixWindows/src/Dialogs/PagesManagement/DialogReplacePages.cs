@@ -298,13 +298,13 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
                     // A failed open that matches neither case below returns false without a
                     // message.
-                    if (m_oDocOut == null && eDocOpenResult == Documents.DocumentOpenResultEnu.RejectedShareViolation)
+                    if (m_oDocOut == null && eDocOpenResult == Documents.DocumentOpenResultEnu.FileLocked)
                     {
                         string sMsg = String.Format(CoreLoc.Translated.StrFileLockedByUser, pReplaceWithFile);
                         PDFUtil.Report.Err(sMsg);
                         messageManager.DoErrorMessage(sMsg);
                     }
-                    else if (m_oDocOut == null && eDocOpenResult == Documents.DocumentOpenResultEnu.RejectedUnAuthorizedAccess)
+                    else if (m_oDocOut == null && eDocOpenResult == Documents.DocumentOpenResultEnu.FileNotAccessible)
                     {
                         string sMsg = String.Format(CoreLoc.Translated.StrUnableToAccessFile, pReplaceWithFile);
                         PDFUtil.Report.Err(sMsg);
