@@ -22,7 +22,7 @@ namespace Mirilix.Tests.Part100
     public class StudioTransferModelTests
     {
         [Fact]
-        public void A_file_copy_download_writes_the_file_to_the_destination()
+        public void A_file_copy_download_hands_the_file_and_its_destination_to_the_project_context()
         {
             var context = new Fake(typeof(IProjectContext));
             var file = new Fake(typeof(IStudioProjectFile)).Proxy<IStudioProjectFile>();
@@ -148,7 +148,7 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void A_byte_size_is_written_in_the_largest_unit_it_passes()
         {
-            Assert.Equal(string.Format("{0:0.00} KB", 1.5), StudioClientUtil.FormatByteSize(1536));
+            Assert.Equal("1.50 KB", StudioClientUtil.FormatByteSize(1536));
         }
 
         // Stands for the interface it is made for: records the calls and answers each from

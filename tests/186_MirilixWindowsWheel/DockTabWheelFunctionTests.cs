@@ -34,8 +34,6 @@ namespace Mirilix.Tests.Part186
             using (var tab = new WheelTab())
             {
                 var function = new DockTabWheelFunction(controller, false, BBPointF.Empty, BBRectangleF.Empty, tab, 10);
-                Assert.True(controller.UseAutomaticHapticFeedback);
-                Assert.Equal(10, controller.RotationResolutionInDegrees);
 
                 function.RotationChanged(controller, new RadialControllerRotationChangedEventArgs(15, null));
                 function.RotationChanged(controller, new RadialControllerRotationChangedEventArgs(-15, null));

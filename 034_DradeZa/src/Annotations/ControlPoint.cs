@@ -192,7 +192,7 @@ namespace DradeZa.Annotations
             ADD,
             Radius,
             Creating,
-            // the handle at a markup's centre: the stamp and image editors invert Shift on it
+            // the handle at a markup's centre
             CENTER
         }
 

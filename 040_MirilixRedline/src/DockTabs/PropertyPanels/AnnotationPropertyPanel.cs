@@ -503,6 +503,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // 
             this.linkLabelReplies.AutoSize = true;
             this.linkLabelReplies.Name = "linkLabelReplies";
+            this.linkLabelReplies.Visible = false;
             // 
             // bbTableLayout_General
             // 
