@@ -1,4 +1,3 @@
-using DradeZa.Annotations;
 using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
@@ -6,42 +5,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     /// <summary>
     /// Properties of a text box markup: the shared markup properties and its opacity.
     /// </summary>
-    public class AnnotationFreeTextPropertyPanel : AnnotationPropertyPanel
+    public class AnnotationFreeTextPropertyPanel : AnnotationOpacityPropertyPanel
     {
         public AnnotationFreeTextPropertyPanel()
         {
             Name = "AnnotationFreeTextPropertyPanel";
             PanelCaption = Resources.StrFreeTextProperties;
-        }
-
-        public override void RefreshDisplay()
-        {
-            m_bLoading = true;
-            try
-            {
-                RefreshEnabled();
-
-                var oAnn = ActiveAnnotation as AnnotationFreeText;
-                if (oAnn != null)
-                {
-                    numericUpDownOpacity.Value = (decimal)(oAnn.Opacity * 100.0f);
-                    base.RefreshDisplay();
-                }
-            }
-            finally
-            {
-                m_bLoading = false;
-            }
-        }
-
-        protected override void UpdateAnnotationData(Annotation pAnn)
-        {
-            var oAnn = pAnn as AnnotationFreeText;
-            if (oAnn != null)
-            {
-                oAnn.Opacity = (float)(decimal.ToDouble(numericUpDownOpacity.Value) / 100.0);
-                base.UpdateAnnotationData(pAnn);
-            }
         }
     }
 }

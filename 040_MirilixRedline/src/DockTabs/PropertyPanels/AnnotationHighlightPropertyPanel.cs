@@ -1,4 +1,3 @@
-using DradeZa.Annotations;
 using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
@@ -6,42 +5,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     /// <summary>
     /// Properties of a highlight markup: the shared markup properties and its opacity.
     /// </summary>
-    public class AnnotationHighlightPropertyPanel : AnnotationPropertyPanel
+    public class AnnotationHighlightPropertyPanel : AnnotationOpacityPropertyPanel
     {
         public AnnotationHighlightPropertyPanel()
         {
             Name = "AnnotationHighlightPropertyPanel";
             PanelCaption = Resources.StrHighlightProperties;
-        }
-
-        public override void RefreshDisplay()
-        {
-            m_bLoading = true;
-            try
-            {
-                RefreshEnabled();
-
-                var oAnn = ActiveAnnotation as AnnotationHighlight;
-                if (oAnn != null)
-                {
-                    numericUpDownOpacity.Value = (decimal)(oAnn.Opacity * 100.0f);
-                    base.RefreshDisplay();
-                }
-            }
-            finally
-            {
-                m_bLoading = false;
-            }
-        }
-
-        protected override void UpdateAnnotationData(Annotation pAnn)
-        {
-            var oAnn = pAnn as AnnotationHighlight;
-            if (oAnn != null)
-            {
-                oAnn.Opacity = (float)(decimal.ToDouble(numericUpDownOpacity.Value) / 100.0);
-                base.UpdateAnnotationData(pAnn);
-            }
         }
     }
 }
