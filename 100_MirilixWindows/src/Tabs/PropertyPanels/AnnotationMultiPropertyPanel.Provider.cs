@@ -1,11 +1,13 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Types.Core.Enums;
+using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
@@ -27,14 +29,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         private readonly IEntitlementService _entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
 
         private BBTableLayout bbTableLayoutOptions;
-        private LinkLabel linkLabelReplies;
-        private RichTextControl richTextControlContents;
 
         /// <summary>
         /// The controls of the general and options sections that the shared panel base does not
-        /// lay out: the group's replies, its rich text contents and the options table holding the
-        /// set-as-default and group buttons. The label and location boxes are the base's; here they
-        /// take the label's text and become editable, each writing its own property.
+        /// lay out: the options table holding the set-as-default and group buttons. The group's
+        /// replies, its rich text contents, the label and location boxes are the base's; here the
+        /// contents show, the label takes its text and the location boxes become editable, each
+        /// writing its own property.
         /// </summary>
         private void InitializeMultiControls()
         {
@@ -43,22 +44,35 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             bbTableLayoutOptions.Controls.Add(buttonSetAsDefault, 0, 0);
             collapsePanelOptions.Controls.Add(bbTableLayoutOptions);
 
-            linkLabelReplies = new LinkLabel { AutoSize = true, Visible = false };
-            richTextControlContents = new RichTextControl { Dock = DockStyle.Top };
-            richTextControlContents.OnCommitRichText += RichTextControlContents_OnCommitRichText;
+            richTextControlContents.Visible = true;
             labelLabel.Text = CoreLoc.Translated.StrLabelColon;
             textBoxLabel.Leave += TextBoxLabel_Leave;
-            collapsePanelGeneral.Controls.AddRange(new Control[] { linkLabelReplies, richTextControlContents });
 
             textBoxX.ReadOnly = textBoxY.ReadOnly = false;
             textBoxX.Leave += TextBoxLayoutLocation_Leave;
             textBoxY.Leave += TextBoxLayoutLocation_Leave;
         }
 
-        private void RichTextControlContents_OnCommitRichText()
+        protected override void richTextControlContents_OnCommitRichText()
         {
             m_eValidProperty = AnnotationPropertyManager.ValidPropertyEnu.Comments;
             UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// The selected markups may go to the tool chest when their document allows comments and
+        /// each of them is entitled to it, as the markup menu's Add to Tool Chest decides.
+        /// </summary>
+        private bool SupportAddToToolChest
+        {
+            get
+            {
+                var annotations = ActiveAnnotations;
+                if (annotations.Count == 0 || !annotations[0].Document.DocSecurityFlags.CanComment)
+                    return false;
+
+                return annotations.All(annotation => annotation.IsEntitledToAddToToolchest());
+            }
         }
 
         private void TextBoxLabel_Leave(object sender, EventArgs e)

@@ -15,4 +15,12 @@ public enum BBFileAccessResult
     Cloud = 6,
     LockedByOtherProcess = 7,
     NoFileSystemAssociatedWithPath = 8,
+    // The tool chest's lock checks name the same results so: a set that needs no lock (or a check
+    // that succeeded), a read-only or shared file, an access that failed, and one that timed out.
+    Success = FileReadWrite,
+    NoLockRequired = FileReadWrite,
+    ReadOnly = FileReadOnly,
+    Shared = FileReadOnly,
+    Fail = FileAccessDeny,
+    Timeout = UnknownAccess,
 }
