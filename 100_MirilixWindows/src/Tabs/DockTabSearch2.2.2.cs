@@ -186,7 +186,7 @@ namespace Mirilix.Windows.Tabs
 
     public void RefreshDisplay()
     {
-      Control dockTabsPanel = Redline.Core.GetInvoker();
+      var dockTabsPanel = Redline.Core.GetInvoker();
       // May be called from a worker thread; it re-posts itself to the UI thread asynchronously and
       // returns, so callers cannot rely on the display being updated when this returns.
       if(dockTabsPanel.InvokeRequired)
