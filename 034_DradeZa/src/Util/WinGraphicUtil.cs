@@ -282,7 +282,7 @@ namespace DradeZa.Util
             return path;
         }
 
-        public static GraphicsPath BuildLightning(BBRectangleF pRectangle)
+        public static GraphicsPath BuildLightning(this BBRectangleF pRectangle)
         {
             float left = pRectangle.X;
             float top = pRectangle.Y;

@@ -286,7 +286,7 @@ namespace Mirilix.Windows.UI.Utilities
             }
         }
 
-        public static Rectangle DrawCollapseButton(Graphics g, RectangleF pBoundingBox, bool pCollapsed, DrawingJustificationEnu pJustification)
+        public static Rectangle DrawCollapseButton(this Graphics g, RectangleF pBoundingBox, bool pCollapsed, DrawingJustificationEnu pJustification)
         {
             return DrawCollapseButton(g, pBoundingBox, pCollapsed, pJustification, BBTheme.Theme.PrimaryTextColor);
         }
@@ -297,7 +297,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// leaves x and y at 0, the Graphics origin. The returned rectangle is where the glyph was
         /// placed.
         /// </summary>
-        public static Rectangle DrawCollapseButton(Graphics g, RectangleF pBoundingBox, bool pCollapsed, DrawingJustificationEnu pJustification, Color pColor, bool square = false)
+        public static Rectangle DrawCollapseButton(this Graphics g, RectangleF pBoundingBox, bool pCollapsed, DrawingJustificationEnu pJustification, Color pColor, bool square = false)
         {
             int width = COLLAPSE_BUTTON_SIZE;
             int height = COLLAPSE_BUTTON_SIZE;

@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Entitlement
         /// test in IsEntitled is not repeated here, so this can return ItsFine for a markup that
         /// IsEntitled rejects.
         /// </summary>
-        public static EntitlementFailureReason GetEntitlementFailureReason(Annotation annotation)
+        public static EntitlementFailureReason GetEntitlementFailureReason(this Annotation annotation)
         {
             if (!IsMarkupTypeEntitled(annotation))
             {

@@ -2616,7 +2616,7 @@ namespace Mirilix.Windows.Tabs
                 FlattenMarkupOptions options = new FlattenMarkupOptions(Redline.Core.Documents, false);
 
                 //update temp page to have the same cropbox as the annot
-                page.UpdatePageSetup(crop, crop, crop, crop, crop, 1.0f, 0.0f, BBPointF.Empty);
+                page.UpdatePageSetup(crop, crop, crop, crop, crop, 1.0f, 0.0f, BBPointF.Empty, false);
 
                 //flatten markups
                 page.FlattenMarkups(options, true, viewId, false, null);

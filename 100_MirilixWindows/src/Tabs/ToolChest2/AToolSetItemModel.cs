@@ -137,7 +137,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 		/// </summary>
 		/// <param name="pCopyItemContext"></param>
 		/// <returns></returns>
-		internal AToolSetItemModel Clone(bool pMoveUniqueFeatures, BBCopyItemContext pCopyItemContext)
+		internal AToolSetItemModel Clone(bool pMoveUniqueFeatures, BBCopyItemContext pCopyItemContext = null)
 		{
 			// A null context gives a plain clone; a context makes CloneMove transfer the copy item
 			// into it. The flag decides whether the sequence and action copies move unique
@@ -1030,7 +1030,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			get
 			{
 				// Only groups are tested, so a single annotation never counts as Cloud9.
-				return IsGroup ? EditCloud9.IsCloud9Markup(CopyItem?.CopyItemItems.ConvertAll(i => i.Annotation)) : false;
+				return IsGroup ? EditCloud9.IsCloud9Markup(CopyItem?.CopyItemItems.ConvertAll(i => i.Annotation), Redline.Core.InputManager) : false;
 			}
 		}
 

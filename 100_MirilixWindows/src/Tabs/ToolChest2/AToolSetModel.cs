@@ -1287,7 +1287,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             if (_toolSetItems == null) return false;
 
             var annot = pToolSetItem.PrimaryAnnotation;
-            var isCloud = Mirilix.Windows.View.Input.Edit.EditCloud9.IsCloud9Markup(pToolSetItem.CopyItem.CopyItemItems.ConvertAll(x => x.Annotation));
+            var isCloud = Mirilix.Windows.View.Input.Edit.EditCloud9.IsCloud9Markup(pToolSetItem.CopyItem.CopyItemItems.ConvertAll(x => x.Annotation), Redline.Core.InputManager);
             if (pToolSetItem.CopyItem.CopyItemItems.Count > 1 && !isCloud) //Not Single or Cloud
             {
                 _toolSetItems.Add(pToolSetItem);
