@@ -2875,7 +2875,7 @@ namespace Mirilix.Windows.Tabs
 
                 //Style the text of the punch key annotation
                 freeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, pk.color);
-                freeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Align, HorizontalAlignmentEnum.Center);
+                freeText.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
                 freeText.RichText.Body.VJustification = VerticalAlignmentEnum.Middle;
                 freeText.RichText.Body.Margin = 0;
 
@@ -2928,7 +2928,7 @@ namespace Mirilix.Windows.Tabs
 
                             return AddItemToToolchest(pToolSetModel, sqAnnots, true);
 
-                        case FreeTextShapeEnu.Cloud:
+                        case FreeTextShapeEnu.Circle:
                             AnnotationCircle cloudAnnot = page.Annotations.Add(AnnotationTypeEnu.Circle, null) as AnnotationCircle;
                             cloudAnnot.RectangleF = new BBRectangleF(0, 0, size, size);
                             cloudAnnot.Color = pk.color;
@@ -2966,7 +2966,7 @@ namespace Mirilix.Windows.Tabs
 
                             return AddItemToToolchest(pToolSetModel, cloudAnnots, true);
 
-                        case FreeTextShapeEnu.Flag:
+                        case FreeTextShapeEnu.Hexagon:
                             AnnotationPolygon polyAnnot = page.Annotations.Add(AnnotationTypeEnu.Polygon, null) as AnnotationPolygon;
 
                             // The flag outline spans x -4..22 and y -1..19. It is centred on (9,

@@ -356,14 +356,12 @@ namespace Mirilix.Windows.Tabs.ToolChest
         public void ShowUploadSuccessDialog()
         {
             MessageBoxViewModel vm = new MessageBoxViewModel(
-                    LongTitle: CoreLoc.Translated.StrToolChestReadyInCloud,
-                    ShortTitle: CoreLoc.Translated.StrToolChestReadyInCloud,
-                    Message: CoreLoc.Translated.StrSignIntoMirilixCloud,
-                    Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
-                    HideCancel: false,
-                    Buttons: new string[] { CoreLoc.Translated.StrOpenMirilixCloud, CoreLoc.Translated.StrDismiss },
-                    CancelButton: null,
-                    FocusedButton: CoreLoc.Translated.StrOpenMirilixCloud);
+                    pTitle: CoreLoc.Translated.StrToolChestReadyInCloud,
+                    pMessageHeader: null,
+                    pMessage: CoreLoc.Translated.StrSignIntoMirilixCloud,
+                    pAlertType: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
+                    pButtonText: new string[] { CoreLoc.Translated.StrOpenMirilixCloud, CoreLoc.Translated.StrDismiss },
+                    pDefaultResultText: CoreLoc.Translated.StrOpenMirilixCloud);
             vm.DialogService.ShowModal(vm);
             // The choice is detected by comparing the returned text with the localized button
             // label.
@@ -378,14 +376,12 @@ namespace Mirilix.Windows.Tabs.ToolChest
         public void ShowUploadFailureDialog(bool errorsVisibleInToolsets)
         {
             MessageBoxViewModel vm = new MessageBoxViewModel(
-                LongTitle: CoreLoc.Translated.StrUnableToSendYourToolSets,
-                ShortTitle: CoreLoc.Translated.StrUnableToSendYourToolSets,
-                Message: errorsVisibleInToolsets? CoreLoc.Translated.StrCheckYourToolSets : CoreLoc.Translated.ErrStrAnUnknownErrorHasOccured,
-                Buttons: Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
-                Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Error,
-                HideCancel: false,
-                CancelButton: null,
-                FocusedButton: BBDialogResult.Yes
+                pTitle: CoreLoc.Translated.StrUnableToSendYourToolSets,
+                pMessageHeader: null,
+                pMessage: errorsVisibleInToolsets? CoreLoc.Translated.StrCheckYourToolSets : CoreLoc.Translated.ErrStrAnUnknownErrorHasOccured,
+                pButtons: Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
+                pIcon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Error,
+                pDefaultResult: BBDialogResult.Yes
                 );
             vm.DialogService.ShowModal(vm);
         }
@@ -400,13 +396,12 @@ namespace Mirilix.Windows.Tabs.ToolChest
         private void DisplayMessage(string message)
         {
             MessageBoxViewModel vm = new MessageBoxViewModel(
-                LongTitle: CoreLoc.Translated.StrMirilixRevu,
-                Message: message,
-                Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
-                HideCancel: false,
-                Buttons: new string[] { CoreLoc.Translated.StrOK1 },
-                CancelButton: null,
-                FocusedButton: CoreLoc.Translated.StrOK1);
+                pTitle: CoreLoc.Translated.StrMirilixRevu,
+                pMessageHeader: null,
+                pMessage: message,
+                pAlertType: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
+                pButtonText: new string[] { CoreLoc.Translated.StrOK1 },
+                pDefaultResultText: CoreLoc.Translated.StrOK1);
             vm.DialogService.ShowModal(vm);
         }
     }

@@ -583,9 +583,9 @@ namespace Mirilix.Windows.Tabs.ToolChest
                             BBRectangle propArea = new BBRectangle(0, iconTargetSize.Height, box.Width, box.Height - iconTargetSize.Height);
 
                             var tempSmoothing = pGraphics.SmoothingMode;
-                            pGraphics.SmoothingMode = PDFSmoothingMode.Highest;
+                            pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                             if (PrimaryAnnotation is AnnotationFreeText
-                                && (PrimaryAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.CapturedText
+                                && (PrimaryAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Capture
                                 && this.Annotations.Count == 2)
                             {
                                 //Draw bottom portion as 1/6 callout and 5/6 free text
@@ -690,7 +690,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                                 {
                                     var barIconTargetSize = FormsUtil.ImageScalingSize;
 
-                                    pdfGraphics.SmoothingMode = PDFSmoothingMode.Highest;
+                                    pdfGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                                     // The extra 6 pixels push the icon down, so part of it can
                                     // fall below the bottom edge of the bitmap and be clipped.
                                     pdfGraphics.DrawRenderSurface(

@@ -1339,7 +1339,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 								pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
 								// If Free Text icon, draw a mini-version on the left side, then propertyize on the right side
-								if (this.PrimaryAnnotation is AnnotationFreeText && (this.PrimaryAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutMultiLine && this.Annotations.Count == 2)
+								if (this.PrimaryAnnotation is AnnotationFreeText && (this.PrimaryAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Capture && this.Annotations.Count == 2)
 								{
 									// Render Mini Preview
 									this.Annotations[1].DrawProperties(pGraphics, new BBRectangle(boundingRect.X + boundingRect.Width / 6 + 1, boundingRect.Y, boundingRect.Width / 6, boundingRect.Height));
