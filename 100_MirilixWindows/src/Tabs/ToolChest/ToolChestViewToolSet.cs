@@ -401,7 +401,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 					m_oDockTabToolChest.RegisterItems(this);
 
 					//We're only concerned about comparing network timestamps with network timestamps.
-					if (fileResourceStatus == FileResourceManager.FileResourceStatusEnum.NetworkAccess)
+					if (fileResourceStatus == FileResourceManager.FileResourceStatusEnum.Online)
 					{
 						m_dTimeStamp = File.GetLastWriteTimeUtc(path).Ticks;
 					}
