@@ -520,7 +520,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 
 				//Draw expansion arrow (>)
 				Size iconSize = ICON_HISTORY.Size;
-				Rectangle collapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !m_bOpen, DrawingJustificationEnu.LeftCentered);
+				Rectangle collapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !m_bOpen, DrawingJustificationEnu.Left);
 
 				int nExpandDrawX = collapseRect.X + collapseRect.Width + 5;
 				pGraphics.DrawImage(ICON_HISTORY, new Rectangle(new Point(nExpandDrawX, pOffset + (pRowHeight - iconSize.Height) / 2), iconSize));

@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             var settings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.None,
-                TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.None
+                TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple
             };
             var reqBody = new PatchUserProfileRequest
             {
