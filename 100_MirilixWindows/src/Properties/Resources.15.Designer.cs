@@ -1856,5 +1856,50 @@ namespace Mirilix.Windows.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access to the folder {0} is denied..
+        /// </summary>
+        public static string ErrAccessToFolderXIsDenied {
+            get {
+                return ResourceManager.GetString("ErrAccessToFolderXIsDenied", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot move {0} into {1}: the folder already holds an item of that name..
+        /// </summary>
+        public static string ErrStrCannotMoveFileIntoFolder {
+            get {
+                return ResourceManager.GetString("ErrStrCannotMoveFileIntoFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot move the folder {0} into {1}..
+        /// </summary>
+        public static string ErrStrCannotMoveFolderIntoFolder {
+            get {
+                return ResourceManager.GetString("ErrStrCannotMoveFolderIntoFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot send {0} to Session {1} because it is currently checked out to a different user..
+        /// </summary>
+        public static string ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser {
+            get {
+                return ResourceManager.GetString("ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} is {1}, larger than the {2} a Studio file may be..
+        /// </summary>
+        public static string ErrStudioFileLimitExceeded {
+            get {
+                return ResourceManager.GetString("ErrStudioFileLimitExceeded", resourceCulture);
+            }
+        }
     }
 }

@@ -43,6 +43,33 @@ namespace Mirilix.Windows.Tabs
             StudioPanel?.SessionDocumentsPanel?.BuildSortButton();
         }
 
+        /// <summary>
+        /// The panel the Studio panel shows last (recents, session, project or signed out).
+        /// </summary>
+        public SessionDisplayEnum DisplayMode { get; private set; }
+
+        /// <summary>
+        /// Enables or disables the tab's tool strip buttons; the Studio panel turns them off while it
+        /// signs in, joins, creates a session or swaps its client.
+        /// </summary>
+        public void ToggleButtons(bool pEnabled)
+        {
+            if (ToolStrip == null)
+                return;
+
+            foreach (System.Windows.Forms.ToolStripItem item in ToolStrip.Items)
+                item.Enabled = pEnabled;
+        }
+
+        /// <summary>
+        /// Takes the panel the Studio panel now shows and repaints the tab.
+        /// </summary>
+        public void LastMode(SessionDisplayEnum pMode)
+        {
+            DisplayMode = pMode;
+            Invalidate();
+        }
+
 
         public override void LoadUserSettings(XElement pXel)
         {

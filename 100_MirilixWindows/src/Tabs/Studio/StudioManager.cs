@@ -214,7 +214,7 @@ namespace Mirilix.Windows.Tabs.Studio
                            if (message.Level == StudioLogLevels.Error ||
                                message.Level == StudioLogLevels.Fatal)
                            {
-                               PDFUtil.Report.Err(previousMessage: message.ToStringNotimestamp(), sendReport:true);
+                               PDFUtil.Report.Err(message.ToStringNotimestamp());
                            }
                            else
                            {

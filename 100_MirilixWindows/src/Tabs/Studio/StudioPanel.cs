@@ -982,7 +982,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             // A tip that would run off the right of the working area is shifted down one recent
             // item width.
             if (newPoint.X + textSize.Width > screenBounds.Width) {
-                pShowPosition = new Point(pShowPosition.X, pShowPosition.Y + StudioRecentSection.RECENT_ITEM_WIDTH);
+                pShowPosition = new Point(pShowPosition.X, pShowPosition.Y + StudioRecentSection.ITEM_HEIGHT);
             }
 
             HelpTip.Show(pText, this, pShowPosition);
@@ -1230,6 +1230,24 @@ namespace Mirilix.Windows.Tabs.Studio {
         }
 
         /// <summary>
+        /// The dock tab's settings element, read as ReadNode reads the panel's node.
+        /// </summary>
+        public void LoadUserSettings(System.Xml.Linq.XElement pXel) {
+            XmlDocument document = new XmlDocument();
+            using (XmlReader reader = pXel.CreateReader()) {
+                ReadNode(document.ReadNode(reader));
+            }
+        }
+
+        /// <summary>
+        /// The dock tab's settings, written by WriteFloatNodes; the dock always saves through a text writer.
+        /// </summary>
+        public void SaveUserSettings(XmlWriter pXmlWriter) {
+            if (pXmlWriter is XmlTextWriter xmlTextWriter)
+                WriteFloatNodes(xmlTextWriter);
+        }
+
+        /// <summary>
         /// Every element written here has a matching read in ReadNode. Names must stay in step, and
         /// the Studio and Record groups are wrapped in their own elements.
         /// </summary>
@@ -1295,8 +1313,8 @@ namespace Mirilix.Windows.Tabs.Studio {
                 vScrollBar.LargeChange = Height;
 
                 // Guards against a zero row height, which would make wheel steps do nothing.
-                if (StudioRecentSection.RECENT_ITEM_WIDTH > 0)
-                    vScrollBar.SmallChange = StudioRecentSection.RECENT_ITEM_WIDTH;
+                if (StudioRecentSection.ITEM_HEIGHT > 0)
+                    vScrollBar.SmallChange = StudioRecentSection.ITEM_HEIGHT;
 
                 // A hidden bar resets to the top, so content that later grows starts unscrolled.
                 if (!vScrollBar.Visible)

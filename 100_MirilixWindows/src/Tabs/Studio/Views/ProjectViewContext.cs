@@ -41,6 +41,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
     using Redline = Mirilix.Framework.Redline;
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
+    using IPendingChangesContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IPendingChangesContextMenuPolicy;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 
@@ -623,7 +625,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             var node = hierarchyView.FindNodeFromPoint(e.Location, out position);
             // Over the column border no node is "current". Leaving it clears the hover target so
             // the next node gets a fresh MouseEnter.
-            if (position != TLView.MouseNodePositionEnum.VERTICAL_BORDER) {
+            if (position != TLView.MouseNodePositionEnum.ResizeZone) {
                 if (node != null) {
                     var subItem = node.GetSubItem(0);
 
@@ -2507,7 +2509,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
             TLView.MouseNodePositionEnum position;
             var node = pendingChangesView.FindNodeFromPoint(e.Location, out position);
-            if (position != TLView.MouseNodePositionEnum.VERTICAL_BORDER) {
+            if (position != TLView.MouseNodePositionEnum.ResizeZone) {
                 if (node != null) {
                     var subItem = node.GetSubItem(0);
 

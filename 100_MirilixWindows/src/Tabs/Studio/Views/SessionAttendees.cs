@@ -653,7 +653,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			DialogInvite dialogInvite = new DialogInvite();
 			if (dialogInvite.ShowControlAccess() && dialogInvite.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK && dialogInvite.EmailsSent)
 			{
-				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Msg, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
 			}
 		}
 

@@ -25,6 +25,7 @@ using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Recents;
+using Mirilix.Framework;
 using Mirilix.Framework.DMS;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Collaboration;
@@ -40,6 +41,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using static Mirilix.Framework.Redline;
     using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
     /// <summary>
     /// Stores and displays a list of <see cref="IStudioSessionDocument"/> associated with a given session.
@@ -846,7 +848,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         public bool AddFileToSession(string pFilePath, bool pReplace)
         {
             List<ADMSDocument> lAdmsDocuments;
-            var lSelectedFile = Core.DMSManager.OpenFilesDialog(null, false, true, false, true, DMSFileFilterType.AllSupportedFormats, out lAdmsDocuments);
+            var lSelectedFile = Core.DMSManager.OpenFilesDialog(null, false, true, false, true, DMSFileFilterType.All, out lAdmsDocuments);
 
             string replacedFileName = null;
             bool result = false;
@@ -1025,7 +1027,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
                         if (document == null)
                         {
-                            document = docs.Open(pFile, ref openResult);
+                            document = docs.Open(pFile, out openResult);
 
                             if (openResult != Documents.DocumentOpenResultEnu.Success)
                                 continue;

@@ -593,7 +593,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     // Play sound if enabled and chat
                     if (APreferences.Keg.SessionEnableSounds && pArgs.ChatType == CCommands.ChatTypeEnum.Chat)
                     {
-                        CSounds.Play(CSounds.SoundEnum.msg_popup);
+                        CSounds.Play(CSounds.SoundEnum.Chat);
                     }
 
                     // Flash UI if available
@@ -850,7 +850,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             if (!m_oSession.SessionDocuments.MainDownloadThreadFinished)
             {
-                var msg = new DialogMessage(DialogMessage.DialogMessageEnum.OK, Resources.StrPleaseWaitUntilAllFilesHaveFinishedDownloading);
+                var msg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Resources.StrPleaseWaitUntilAllFilesHaveFinishedDownloading);
                 msg.ShowDialog();
                 return;
             }

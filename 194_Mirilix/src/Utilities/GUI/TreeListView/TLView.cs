@@ -26,7 +26,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
         public enum GroupStyleEnum
         {
             Auto,
-            Manual
+            Manual,
+            NONE
         }
 
         public delegate void TLHandler();
