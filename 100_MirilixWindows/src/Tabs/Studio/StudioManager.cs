@@ -72,6 +72,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using IAlternateAuthenticator = Mirilix.Core.Utilities.Authenticators.IAlternateAuthenticator;
     using ICredentialsProvider = Mirilix.Studio.Client.Authentication.ICredentialsProvider;
     using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+    using IUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IUserAgentProvider;
     using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
     using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
     using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;

@@ -10,7 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
     /// Maps project item IDs to their tree nodes. Each node's Tag is expected to be an IProjectItem
     /// whose ID matches its key.
     /// </summary>
-    public class ProjectItemTLNodeRepository : IProjectItemTLNodeRepository {
+    public class ProjectItemTLNodeRepository : IProjectItemTLNodeRepository, Services.IProjectItemTLNodeRepository {
         readonly IDictionary<int, TLNode> _dict;
 
         public ProjectItemTLNodeRepository() {

@@ -138,7 +138,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			m_oButtons.Remove(_buttonAccessRequestButton);
 		}
 
-		internal void CleanupAttendees()
+		internal void CloseAttendees()
 		{
 			// Each -= uses a new delegate for the same method, which removes the handler added in
 			// the constructor. OnDocumentContextSettled is not unsubscribed here.
@@ -541,7 +541,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			int i = 0;
 			while (i < this.m_oButtons.Count)
 			{
-				if (this.m_oButtons[i].MouseUp(pParent, pEvent, 0))
+				if (this.m_oButtons[i].CheckMouseUp(pParent, pEvent, 0))
 				{
 					return;
 				}
@@ -599,7 +599,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			}
 			foreach (ItemButton current in this.m_oButtons)
 			{
-				if (current.MouseMove(pParent, location))
+				if (current.CheckOverChanged(pParent, location))
 				{
 					flag = true;
 				}

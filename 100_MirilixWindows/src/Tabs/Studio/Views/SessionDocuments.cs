@@ -281,7 +281,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // remove any documents that are not in the list anymore
                         foreach (var session in fileIdsToRemove.Select(FindSessionDocument).Reverse())
                         {
-                            this.OnRemoveDocument(session);
+                            this.RemoveDocument(session);
                             refreshResult.HasChanged = true;
                         }
 
@@ -787,7 +787,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // check buttons (plus)
             foreach (ItemButton bt in m_oButtons)
             {
-                if (bt.CheckMouseOverChanged(parent, p))
+                if (bt.CheckOverChanged(parent, p))
                     needsRefresh = true;
             }
 
@@ -1487,7 +1487,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         #region Cleanup
 
-        internal void Cleanup()
+        internal void CloseSessionDocument()
         {
             // State is saved before the documents are closed, because GetSessionState reads their
             // open contexts.
@@ -1520,7 +1520,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             RefreshSessionDocumentList(true);
         }
 
-        internal void OnRemoveDocument(IStudioSessionDocument pSessionDocument)
+        internal void RemoveDocument(IStudioSessionDocument pSessionDocument)
         {
             var theDocumentToRemove = pSessionDocument;
 
@@ -1532,7 +1532,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
            });
         }
 
-        internal void OnCloseDocument(Document pDocument)
+        internal void CloseSessionDocumentPage(Document pDocument)
         {
             for (int i = mDocumentList.Count - 1; i >= 0; i--)
             {
@@ -1549,7 +1549,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
         }
 
-        internal void OnClosedDocument(Document pDocument)
+        internal void CloseSessionDocument(Document pDocument)
         {
             var sessionDocument = pDocument.RemoteDocument as StudioRemoteDocument;
             if (sessionDocument == null)

@@ -197,7 +197,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         public bool ProcessShow(ARecordItem pRecordItem)
         {
-            RecordPanel recordPanel = m_tabSelector.recordPanel;
+            RecordControl recordPanel = m_tabSelector.recordPanel.RecordControl;
             if (recordPanel.ShowChat && pRecordItem is RecordItemChat)
             {
                 return true;
@@ -254,7 +254,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             LoadInitialHistoryChunk();
         }
 
-        internal void KillControl()
+        internal void CloseHistory()
         {
             try
             {
@@ -745,7 +745,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
             foreach (var oButton in m_oTabButtons)
             {
-                if (oButton.OnPanelMouseDown(pParent, e))
+                if (oButton.CheckMouseDown(pParent, e))
                 {
                     pParent.Invalidate();
                     return;
@@ -754,7 +754,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             foreach (var oButton in m_oButtons)
             {
-                if (!oButton.OnPanelMouseDown(pParent, e))
+                if (!oButton.CheckMouseDown(pParent, e))
                 {
                     continue;
                 }
@@ -772,7 +772,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
             foreach (var oButton in m_oButtons.Union(m_oTabButtons))
             {
-                if (oButton.OnPanelMouseMove(pParent, pt))
+                if (oButton.CheckOverChanged(pParent, pt))
                 {
                     reInvoke = true;
                 }
