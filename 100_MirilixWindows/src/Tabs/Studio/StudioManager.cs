@@ -1258,6 +1258,14 @@ namespace Mirilix.Windows.Tabs.Studio
             return new OfflineHostnameProvider(StudioViewModel.StudioPreferences);
         }
 
+        /// <summary>
+        /// The Studio cache's root folder: the SDK's default, below the user's local application data.
+        /// </summary>
+        public ICacheRootPathProvider ResolveCacheRootPathProvider()
+        {
+            return new DefaultCacheRootPathProvider();
+        }
+
         public ICredentialsProvider ResolveCredentialsProvider()
         {
             return new DummyCredentialsProvider();

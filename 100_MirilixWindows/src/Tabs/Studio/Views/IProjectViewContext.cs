@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using IProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.IProjectViewController;
+
     /// <summary>
     /// Extends both the generic and the non-generic IView, so implementers satisfy both contracts.
     /// </summary>

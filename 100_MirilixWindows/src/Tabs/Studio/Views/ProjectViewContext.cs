@@ -43,6 +43,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
     using IPendingChangesContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IPendingChangesContextMenuPolicy;
+    using IProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.IProjectViewController;
+    using ProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.ProjectViewController;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 

@@ -22,6 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 {
 	using Redline = Mirilix.Framework.Redline;
 	using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+	using SessionAttendee = Mirilix.Studio.Data.ResponseObjects.SessionAttendee;
 	/// <summary>
 	/// Side panel section listing the attendees of one studio session; enumerating it yields
 	/// attendees in the order of the last sort done on refresh.

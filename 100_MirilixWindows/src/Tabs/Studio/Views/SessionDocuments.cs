@@ -398,7 +398,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             if (mSavedDocumentList.ContainsKey(md.Name))
                                 md.DownloadAndOpen(cancelToken, page);
                             else
-                                md.Download(Core.ParentWindow, cancelToken);
+                                md.Download(Core.ParentControl, cancelToken);
 
                             if (md.Name == mSavedActive)
                             {
@@ -412,7 +412,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             if (mLoadCachedState && count++ == 0)
                                 md.DownloadAndOpen(cancelToken, null);
                             else
-                                md.Download(Core.ParentWindow, cancelToken);
+                                md.Download(Core.ParentControl, cancelToken);
                         }
 
                         anyTransferStarted = true;
