@@ -317,7 +317,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // uploads keep their status.
             foreach (IStudioSessionDocument md in this.Where(md => md.DocumentID > 0))
             {
-                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Transfer;
+                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadRequired;
             }
 
             // Load all cached documents from previous download session
@@ -351,12 +351,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         public void GoOffline()
         {
-            var docs = this.Where(md => md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Waiting).ToList();
+            var docs = this.Where(md => md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.WaitingDownload).ToList();
             // Only documents that pass VerifyDocument are set to Waiting. The uncancellable
             // default token means verification always runs to completion.
             foreach (var md in docs.Where(document => document.VerifyDocument(default(CancellationToken))))
             {
-                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Waiting;
+                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
             }
         }
 
@@ -386,7 +386,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // Only documents marked Transfer and not already open are handled.
                         // Everything else, including Waiting or Excluded documents, is skipped and
                         // does not keep the loop alive.
-                        if (md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Transfer ||
+                        if (md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.DownloadRequired ||
                             md.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                             continue;
                         else if (mSavedDocumentList != null)
