@@ -45,6 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
     using IPendingChangesContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IPendingChangesContextMenuPolicy;
     using IProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.IProjectViewController;
     using ProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.ProjectViewController;
+    using UpdatedProjectFileEventArgs = Mirilix.Studio.Client.UpdatedProjectFileEventArgs;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 
