@@ -2340,7 +2340,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             // The header shows the public project ID; the invite button appears only when the
             // server supports invites and the user holds the invite privilege.
             this.projectID.Text = string.Format("{0}: {1}", Resources.StrProjectID, ProjectContext.PublicID);
-            this.inviteButton.Visible = ProjectContext.IsFeatureSupported(Feature.PROJECT_INVITE) && ProjectContext.Privileges.Invite;
+            this.inviteButton.Visible = ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
         }
 
         private void OnProjectFileUpdated(object sender, UpdatedProjectFileEventArgs e) {
