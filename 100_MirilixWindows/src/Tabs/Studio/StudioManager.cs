@@ -72,6 +72,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using IAlternateAuthenticator = Mirilix.Core.Utilities.Authenticators.IAlternateAuthenticator;
     using ICredentialsProvider = Mirilix.Studio.Client.Authentication.ICredentialsProvider;
     using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+    using IUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IUserAgentProvider;
     using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
     using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
     using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;
@@ -214,7 +215,7 @@ namespace Mirilix.Windows.Tabs.Studio
                            if (message.Level == StudioLogLevels.Error ||
                                message.Level == StudioLogLevels.Fatal)
                            {
-                               PDFUtil.Report.Err(previousMessage: message.ToStringNotimestamp(), sendReport:true);
+                               PDFUtil.Report.Err(message.ToStringNotimestamp());
                            }
                            else
                            {
@@ -1255,6 +1256,14 @@ namespace Mirilix.Windows.Tabs.Studio
             if (StudioViewModel.Online)
                 return StudioViewModel.StudioUser.AuthenticatedConnection.HostnameProvider;
             return new OfflineHostnameProvider(StudioViewModel.StudioPreferences);
+        }
+
+        /// <summary>
+        /// The Studio cache's root folder: the SDK's default, below the user's local application data.
+        /// </summary>
+        public ICacheRootPathProvider ResolveCacheRootPathProvider()
+        {
+            return new DefaultCacheRootPathProvider();
         }
 
         public ICredentialsProvider ResolveCredentialsProvider()

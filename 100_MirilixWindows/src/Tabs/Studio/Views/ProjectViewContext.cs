@@ -41,6 +41,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
     using Redline = Mirilix.Framework.Redline;
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
+    using IPendingChangesContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IPendingChangesContextMenuPolicy;
+    using IProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.IProjectViewController;
+    using ProjectViewController = Mirilix.Windows.Tabs.Studio.Controllers.ProjectViewController;
+    using UpdatedProjectFileEventArgs = Mirilix.Studio.Client.UpdatedProjectFileEventArgs;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 
@@ -623,7 +628,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             var node = hierarchyView.FindNodeFromPoint(e.Location, out position);
             // Over the column border no node is "current". Leaving it clears the hover target so
             // the next node gets a fresh MouseEnter.
-            if (position != TLView.MouseNodePositionEnum.VERTICAL_BORDER) {
+            if (position != TLView.MouseNodePositionEnum.ResizeZone) {
                 if (node != null) {
                     var subItem = node.GetSubItem(0);
 
@@ -2335,7 +2340,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             // The header shows the public project ID; the invite button appears only when the
             // server supports invites and the user holds the invite privilege.
             this.projectID.Text = string.Format("{0}: {1}", Resources.StrProjectID, ProjectContext.PublicID);
-            this.inviteButton.Visible = ProjectContext.IsFeatureSupported(Feature.PROJECT_INVITE) && ProjectContext.Privileges.Invite;
+            this.inviteButton.Visible = ProjectContext.IsFeatureSupported(Feature.ProjectInvite) && ProjectContext.Privileges.Invite;
         }
 
         private void OnProjectFileUpdated(object sender, UpdatedProjectFileEventArgs e) {
@@ -2507,7 +2512,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
             TLView.MouseNodePositionEnum position;
             var node = pendingChangesView.FindNodeFromPoint(e.Location, out position);
-            if (position != TLView.MouseNodePositionEnum.VERTICAL_BORDER) {
+            if (position != TLView.MouseNodePositionEnum.ResizeZone) {
                 if (node != null) {
                     var subItem = node.GetSubItem(0);
 

@@ -22,6 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 {
 	using Redline = Mirilix.Framework.Redline;
 	using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+	using SessionAttendee = Mirilix.Studio.Data.ResponseObjects.SessionAttendee;
 	/// <summary>
 	/// Side panel section listing the attendees of one studio session; enumerating it yields
 	/// attendees in the order of the last sort done on refresh.
@@ -138,7 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			m_oButtons.Remove(_buttonAccessRequestButton);
 		}
 
-		internal void CleanupAttendees()
+		internal void CloseAttendees()
 		{
 			// Each -= uses a new delegate for the same method, which removes the handler added in
 			// the constructor. OnDocumentContextSettled is not unsubscribed here.
@@ -541,7 +542,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			int i = 0;
 			while (i < this.m_oButtons.Count)
 			{
-				if (this.m_oButtons[i].MouseUp(pParent, pEvent, 0))
+				if (this.m_oButtons[i].CheckMouseUp(pParent, pEvent, 0))
 				{
 					return;
 				}
@@ -599,7 +600,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			}
 			foreach (ItemButton current in this.m_oButtons)
 			{
-				if (current.MouseMove(pParent, location))
+				if (current.CheckOverChanged(pParent, location))
 				{
 					flag = true;
 				}
@@ -653,7 +654,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			DialogInvite dialogInvite = new DialogInvite();
 			if (dialogInvite.ShowControlAccess() && dialogInvite.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK && dialogInvite.EmailsSent)
 			{
-				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Msg, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
 			}
 		}
 

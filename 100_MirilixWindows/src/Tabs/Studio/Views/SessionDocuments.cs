@@ -25,6 +25,7 @@ using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Recents;
+using Mirilix.Framework;
 using Mirilix.Framework.DMS;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Collaboration;
@@ -40,6 +41,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using static Mirilix.Framework.Redline;
     using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
     /// <summary>
     /// Stores and displays a list of <see cref="IStudioSessionDocument"/> associated with a given session.
@@ -279,7 +281,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // remove any documents that are not in the list anymore
                         foreach (var session in fileIdsToRemove.Select(FindSessionDocument).Reverse())
                         {
-                            this.OnRemoveDocument(session);
+                            this.RemoveDocument(session);
                             refreshResult.HasChanged = true;
                         }
 
@@ -315,7 +317,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // uploads keep their status.
             foreach (IStudioSessionDocument md in this.Where(md => md.DocumentID > 0))
             {
-                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Transfer;
+                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadRequired;
             }
 
             // Load all cached documents from previous download session
@@ -349,12 +351,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         public void GoOffline()
         {
-            var docs = this.Where(md => md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Waiting).ToList();
+            var docs = this.Where(md => md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.WaitingDownload).ToList();
             // Only documents that pass VerifyDocument are set to Waiting. The uncancellable
             // default token means verification always runs to completion.
             foreach (var md in docs.Where(document => document.VerifyDocument(default(CancellationToken))))
             {
-                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Waiting;
+                md.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
             }
         }
 
@@ -384,7 +386,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                         // Only documents marked Transfer and not already open are handled.
                         // Everything else, including Waiting or Excluded documents, is skipped and
                         // does not keep the loop alive.
-                        if (md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Transfer ||
+                        if (md.TransferStatus != StudioRemoteDocument.TransferStatusEnum.DownloadRequired ||
                             md.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                             continue;
                         else if (mSavedDocumentList != null)
@@ -396,7 +398,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             if (mSavedDocumentList.ContainsKey(md.Name))
                                 md.DownloadAndOpen(cancelToken, page);
                             else
-                                md.Download(Core.ParentWindow, cancelToken);
+                                md.Download(Core.ParentControl, cancelToken);
 
                             if (md.Name == mSavedActive)
                             {
@@ -410,7 +412,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                             if (mLoadCachedState && count++ == 0)
                                 md.DownloadAndOpen(cancelToken, null);
                             else
-                                md.Download(Core.ParentWindow, cancelToken);
+                                md.Download(Core.ParentControl, cancelToken);
                         }
 
                         anyTransferStarted = true;
@@ -785,7 +787,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             // check buttons (plus)
             foreach (ItemButton bt in m_oButtons)
             {
-                if (bt.CheckMouseOverChanged(parent, p))
+                if (bt.CheckOverChanged(parent, p))
                     needsRefresh = true;
             }
 
@@ -846,7 +848,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         public bool AddFileToSession(string pFilePath, bool pReplace)
         {
             List<ADMSDocument> lAdmsDocuments;
-            var lSelectedFile = Core.DMSManager.OpenFilesDialog(null, false, true, false, true, DMSFileFilterType.AllSupportedFormats, out lAdmsDocuments);
+            var lSelectedFile = Core.DMSManager.OpenFilesDialog(null, false, true, false, true, DMSFileFilterType.All, out lAdmsDocuments);
 
             string replacedFileName = null;
             bool result = false;
@@ -1025,7 +1027,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
                         if (document == null)
                         {
-                            document = docs.Open(pFile, ref openResult);
+                            document = docs.Open(pFile, out openResult);
 
                             if (openResult != Documents.DocumentOpenResultEnu.Success)
                                 continue;
@@ -1485,7 +1487,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         #region Cleanup
 
-        internal void Cleanup()
+        internal void CloseSessionDocument()
         {
             // State is saved before the documents are closed, because GetSessionState reads their
             // open contexts.
@@ -1518,7 +1520,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             RefreshSessionDocumentList(true);
         }
 
-        internal void OnRemoveDocument(IStudioSessionDocument pSessionDocument)
+        internal void RemoveDocument(IStudioSessionDocument pSessionDocument)
         {
             var theDocumentToRemove = pSessionDocument;
 
@@ -1530,7 +1532,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
            });
         }
 
-        internal void OnCloseDocument(Document pDocument)
+        internal void CloseSessionDocumentPage(Document pDocument)
         {
             for (int i = mDocumentList.Count - 1; i >= 0; i--)
             {
@@ -1547,7 +1549,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             }
         }
 
-        internal void OnClosedDocument(Document pDocument)
+        internal void CloseSessionDocument(Document pDocument)
         {
             var sessionDocument = pDocument.RemoteDocument as StudioRemoteDocument;
             if (sessionDocument == null)
