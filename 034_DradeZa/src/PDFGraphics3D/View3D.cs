@@ -160,6 +160,15 @@ namespace DradeZa.PDFGraphics3D
 			}
 		}
 
+		public int GetRemoteID() => RemoteID.GetValueOrDefault();
+
+		public void SetRemoteID(int pViewID)
+		{
+			RemoteID = pViewID;
+		}
+
+		public bool IsValidRemoteID() => RemoteID.HasValue;
+
 		enum View3DEnum
 		{
 			None, C2W, U3D

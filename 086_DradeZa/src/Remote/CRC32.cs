@@ -26,6 +26,18 @@ namespace Mirilix.Core.Utilities.IO
             return Compute(pBytes).ToString("x8");
         }
 
+        /// <summary>The CRC32 of the stream's bytes from its position to its end, as eight lowercase hex digits.</summary>
+        public static string CRCString(Stream pStream)
+        {
+            return unchecked((uint)CalculateCRCStream(pStream)).ToString("x8");
+        }
+
+        /// <summary>True when the file exists and its CRC32 string is the one given.</summary>
+        public static bool CRCCheck(string pFileName, string pCRC)
+        {
+            return File.Exists(pFileName) && string.Equals(CRCString(pFileName), pCRC, StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>The CRC32 of the file's bytes, as the signed value the server keeps.</summary>
         public static int CalculateCRC(string pFileName)
         {

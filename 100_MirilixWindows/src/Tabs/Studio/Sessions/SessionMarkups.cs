@@ -309,7 +309,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                     }
                 }
             }
-            this._remoteDocument.AddMarkup(mm.RemoteMarkup, forceAdd: false);
+            this._remoteDocument.AddMarkup(mm.RemoteMarkup, pLoad: false);
             return mm;
         }
 
@@ -403,7 +403,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
         {
             StudioRemoteMarkupBatchItem item = new StudioRemoteMarkupBatchItem(
-                CCommands.MarkupNotifyTypeEnum.Remove, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, 
+                CCommands.MarkupNotifyTypeEnum.Delete, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, 
                 pUserID, pType, pResCount, pSortKey);
 
             this.MarkupProcessingQueue.Enqueue(item);
@@ -519,7 +519,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                         }
                                     }
                                 }
-                                this._remoteDocument.AddMarkup(mm.RemoteMarkup, forceAdd: false);
+                                this._remoteDocument.AddMarkup(mm.RemoteMarkup, pLoad: false);
                             }
                             else
                             {
@@ -544,7 +544,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                 }
                             }
                             break;
-                        case CCommands.MarkupNotifyTypeEnum.Remove:
+                        case CCommands.MarkupNotifyTypeEnum.Delete:
                             {
                                 mm = this.FindMarkupWait(markupItem.MarkupID);
                                 if (mm != null)
@@ -585,7 +585,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                                 }
                             }
                             break;
-                        case CCommands.MarkupNotifyTypeEnum.Reply:
+                        case CCommands.MarkupNotifyTypeEnum.ParentUpdate:
                             mm = FindMarkupWait(markupItem.MarkupID);
                             if (mm != null && mm.RemoteMarkup != null && mm.RemoteMarkup.Markup != null)
                             {

@@ -1415,11 +1415,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			if (pUserSet != null)
 			{
-				((ARemoteDocument)m_remoteDocument).CommitMarkups(pDocument, null, new HashSet<string>(pUserSet));
+				m_remoteDocument.CommitMarkups(pDocument, null, new HashSet<string>(pUserSet));
 			}
 			else
 			{
-				((ARemoteDocument)m_remoteDocument).CommitMarkups(pDocument, null, null);
+				m_remoteDocument.CommitMarkups(pDocument, null, null);
 			}
 		}
 
