@@ -870,6 +870,27 @@ namespace DradeZa.Remote
             return m_sLocalFilePath;
         }
 
+		/// <summary>
+		/// True when the local resource file's CRC is the one the server gave; a missing or
+		/// unreadable file gives false.
+		/// </summary>
+		public bool CheckCRC()
+		{
+			try
+			{
+				var localFilePath = this.GetLocalFileName();
+				lock (this)
+				{
+					var localCrc = CRC32.CRCString(localFilePath);
+					return (localCrc == this.CRCString);
+				}
+			}
+			catch
+			{
+				return false;
+			}
+		}
+
 		public void Process(byte[] markupResData)
 		{
 			bool succeeded = false;

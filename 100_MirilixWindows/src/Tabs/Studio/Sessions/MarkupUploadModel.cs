@@ -612,7 +612,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			{
 				s = "Status";
 			}
-			if (s == "Markup" && pMarkup.GroupChildren != null && pMarkup.GroupChildren.Count != 0)
+			if (s == "Markup" && pMarkup.GetGroupChildren() != null && pMarkup.GetGroupChildren().Count != 0)
 			{
 				s = "Group";
 			}

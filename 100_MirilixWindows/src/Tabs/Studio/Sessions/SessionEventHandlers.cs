@@ -690,11 +690,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// submission.
 				if (uploads.Count == 1)
 				{
-					Studio.SessionUploader.AddMarkupDataToQueue(uploads.Single());
+					Studio.SessionUploader.AddMarkup(uploads.Single());
 				}
 				else if (uploads.Count > 1)
 				{
-					Studio.SessionUploader.MarkupDataUpdatedOnSlideOut(uploads.ToArray());
+					Studio.SessionUploader.AddMarkup(uploads.ToArray());
 				}
 				// Cleanup and trigger 3D build
 				foreach (Annotation mk in annotations)
@@ -724,7 +724,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				{
 					Annotation parent = null;
 					List<AnnotationMarkup> backgrounds = null;
-					if (Annotation.IsGroupOnly(annotations, ref parent, ref backgrounds))
+					if (AnnotationMarkup.IsGroupOnly(annotations, out parent, out backgrounds))
 					{
 						if (IsAddForChat(parent))
 						{

@@ -313,6 +313,20 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             return mm;
         }
 
+        /// <summary>
+        /// Registers a session markup under its ID; one already registered under that ID stays.
+        /// </summary>
+        public void AddMarkup(int pMarkupID, IStudioSessionMarkup pMarkup)
+        {
+            lock (this._markups)
+            {
+                if (!this._markups.ContainsKey(pMarkupID))
+                {
+                    this._markups.Add(pMarkupID, pMarkup);
+                }
+            }
+        }
+
         public void AddMarkup(int pMarkupID, int pPageNumber, int pMarkupSize,
             string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
         {

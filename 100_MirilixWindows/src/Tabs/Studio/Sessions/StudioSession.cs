@@ -508,7 +508,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// The upload is queued only when the model says one is needed. The same flag is
 			// returned, so false means nothing was queued.
 			if (markupUploader.UploadRequired)
-				SessionUploader.AddUpload(markupUploader);
+				SessionUploader.AddMarkup(markupUploader);
 			return markupUploader.UploadRequired;
 		}
 

@@ -1156,7 +1156,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (m_oButtons != null && m_oButtons.Count > 0)
 			{
 				m_oButtons[0].Checked = false;
-				m_oButtons[0].OnMouseMove(null, Point.Empty);
+				m_oButtons[0].CheckOverChanged(null, Point.Empty);
 			}
 			m_sessionDocuments.Session.SessionView.Invalidate();
 		}
