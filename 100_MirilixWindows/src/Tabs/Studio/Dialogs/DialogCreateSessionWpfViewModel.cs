@@ -479,7 +479,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 					{
 						// A new GUID gives each temp copy a unique name in the shared temp folder.
 						file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-						bool success = docItem.Document.SaveAsTempFile(file);
+						bool success = docItem.Document.SaveAsTempFile(file, DradeZa.APreferences.Keg.DocumentSaveMode);
 
 						if (success)
 						{

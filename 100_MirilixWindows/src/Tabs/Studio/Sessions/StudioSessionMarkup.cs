@@ -15,6 +15,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
     using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
     /// <summary>
     /// Wraps one remote markup of a session document, caches its data file and resources on disk,
     /// and reports download progress to the record control.
