@@ -1156,7 +1156,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			if (m_oButtons != null && m_oButtons.Count > 0)
 			{
 				m_oButtons[0].Checked = false;
-				m_oButtons[0].OnMouseMove(null, Point.Empty);
+				m_oButtons[0].CheckOverChanged(null, Point.Empty);
 			}
 			m_sessionDocuments.Session.SessionView.Invalidate();
 		}
@@ -1415,11 +1415,11 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			if (pUserSet != null)
 			{
-				((ARemoteDocument)m_remoteDocument).CommitMarkups(pDocument, null, new HashSet<string>(pUserSet));
+				m_remoteDocument.CommitMarkups(pDocument, null, new HashSet<string>(pUserSet));
 			}
 			else
 			{
-				((ARemoteDocument)m_remoteDocument).CommitMarkups(pDocument, null, null);
+				m_remoteDocument.CommitMarkups(pDocument, null, null);
 			}
 		}
 
