@@ -21,7 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			get
 			{
-				return Mirilix.Windows.Tabs.FileManager.RecentItemFile.ICON_PDF;
+				return (Bitmap)Mirilix.Windows.Tabs.FileManager.RecentItemFile.ICON_PDF;
 			}
 		}
 
@@ -142,7 +142,7 @@ namespace Mirilix.Windows.Tabs.Studio
 								}
 								else
 								{
-									return Annotation.GetImage(oMarkup, true);
+									return Mirilix.Framework.Support.Annotations.AnnotationImages.GetImage(oMarkup, true);
 								}
 							}
 						}
@@ -195,9 +195,9 @@ namespace Mirilix.Windows.Tabs.Studio
 
 							Annotation oGroup;
 							List<AnnotationMarkup> oContained;
-							if (Annotation.IsGroupOnly(oMarkups, out oGroup, out oContained))
+							if (AnnotationMarkup.IsGroupOnly(oMarkups, out oGroup, out oContained))
 							{
-								return Annotation.GetImage(oGroup, true);
+								return Mirilix.Framework.Support.Annotations.AnnotationImages.GetImage(oGroup, true);
 							}
 							else
 							{

@@ -368,7 +368,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     string pPagePosition = context.GetPagePosition().ToString();
                     DocumentCanvas canvas = context.DocumentCanvas;
                     Point p = canvas.PointToClient(Cursor.Position);
-                    Point p2 = canvas.ScreenToPDF(p);
+                    Point p2 = canvas.ScreenToPDF(p.ToBB()).ToGDI();
                     // The cursor is sent in PDF coordinates as "X|Y", for example "120|480".
                     string pCursorPosition = p2.X.ToString() + "|" + p2.Y.ToString();
                     string pThreeDPosition = pAnnotation.CurrentView.Get3DPosition();
@@ -933,7 +933,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     {
                         Annotation groupAnnot;
                         List<AnnotationMarkup> groupItems;
-                        if (Annotation.IsGroupOnly(closeList, out groupAnnot, out groupItems) && MarkupQueueForChatMessage(groupAnnot))
+                        if (AnnotationMarkup.IsGroupOnly(closeList, out groupAnnot, out groupItems) && MarkupQueueForChatMessage(groupAnnot))
                         {
                             showAnnotation = false;
                         }
@@ -1261,7 +1261,7 @@ namespace Mirilix.Windows.Tabs.Studio
             List<AStudioRemoteBatchItem> batchList;
             if (m_oBatchItems.TryGetValue(batchKey, out batchList))
             {
-                batchList.Add(new StudioRemoteMarkupBatchItem(pArgs.NotifyType, pArgs.MarkupID, pArgs.PageNumber, pArgs.MarkupSize, pArgs.CRC, pArgs.Modified, pArgs.UserID, pArgs.Type, pArgs.ResCount, pArgs.SortKey));
+                batchList.Add(new StudioRemoteMarkupBatchItem((Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum)pArgs.NotifyType, pArgs.MarkupID, pArgs.PageNumber, pArgs.MarkupSize, pArgs.CRC, pArgs.Modified, pArgs.UserID, pArgs.Type, pArgs.ResCount, pArgs.SortKey));
                 return;
             }
 
@@ -1481,7 +1481,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         studioWebService.UpdateMarkupPopup(sessionMarkup.MarkupID, null);
 
                         var remoteMarkup = sessionMarkup.RemoteMarkup;
-                        remoteMarkup.UpdatePopup(false, RectangleF.Empty);
+                        remoteMarkup.UpdatePopup(false, RectangleF.Empty.ToBB());
 
                         studioClient.NotifyPopupUpdate(pSessionDocument.DocumentID, sessionMarkup.MarkupID, remoteMarkup.PageIndex, null);
                     }
@@ -1574,7 +1574,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
                 int pBlobSize = blob.Length;
                 MemoryStream ms = new MemoryStream(blob);
-                String pCRC = CRC32.CRCString(ms);
+                String pCRC = CRC32.CRCString(ms.ToArray());
                 // A MarkupID of -1 asks the server to create a new markup. An existing MarkupID
                 // asks it to replace that markup.
                 int pMarkupID = pExistingMarkup == null ? -1 : pExistingMarkup.MarkupID;
@@ -1660,7 +1660,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // holds the markup.
                         if (pMarkupID != -1)
                         {
-                            string pFilename = StudioRemoteMarkup.GetLocalFileName(m_sSessionID, studioClient.UserID.ToString(), pMarkupID);
+                            string pFilename = StudioRemoteMarkup.GetLocalFileName(DradeZa.APreferences.Keg.StudioURL, m_sSessionID, studioClient.UserID.ToString(), pMarkupID);
                             FileStream pFS =
                                 new FileStream(pFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                             pFS.Write(blob, 0, blob.Length);
@@ -1830,7 +1830,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     var blob = PDFUtil.StringToZippedByteArray(script);
                     var pBlobSize = blob.Length;
                     MemoryStream ms = new MemoryStream(blob);
-                    String pCRC = CRC32.CRCString(ms);
+                    String pCRC = CRC32.CRCString(ms.ToArray());
 
                     int pMarkupID = pSessionMarkup.MarkupID;
                     int pPageIndex = pAnnotation.Page.Index;
@@ -1908,7 +1908,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // Write errors are ignored.
                         if (pResourceID != -1)
                         {
-                            string pFilename = StudioRemoteMarkupResource.GetLocalFileName(m_sSessionID, studioClient.UserID.ToString(), pMarkupID, pResourceID);
+                            string pFilename = StudioRemoteMarkupResource.GetLocalFileName(DradeZa.APreferences.Keg.StudioURL, m_sSessionID, studioClient.UserID.ToString(), pMarkupID, pResourceID);
                             FileStream pFS = new FileStream(pFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                             pFS.Write(blob, 0, blob.Length);
                             pFS.Close();

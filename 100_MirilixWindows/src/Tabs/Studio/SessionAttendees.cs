@@ -187,10 +187,10 @@ namespace Mirilix.Windows.Tabs.Studio
 
                     DocumentCanvas dc = Core.ActiveDocumentCanvas;
 
-                    Point sPT = dc.PDFToScreen(ptCursorPosition);
+                    Point sPT = dc.PDFToScreen(ptCursorPosition.ToBB()).ToGDI();
                     Rectangle rectOffset = new Rectangle(sPT.X - 20, sPT.Y - 20, 40, 40);
                     Region rgn = new Region(rectOffset);
-                    sPT = dc.PDFToScreen(pt);
+                    sPT = dc.PDFToScreen(pt.ToBB()).ToGDI();
                     rectOffset = new Rectangle(sPT.X - 20, sPT.Y - 20, 40, 40);
                     rgn.Union(rectOffset);
                     dc.Invalidate(rgn);

@@ -715,14 +715,14 @@ namespace Mirilix.Windows.Tabs.Studio
                         if (flag && this.sessionDocuments.Session.Active)
                         {
                             // Views, then sequences, then markups are fetched, with a cancellation
-                            // check between each stage. 3D views are fetched only on BBCollab3 or
+                            // check between each stage. 3D views are fetched only on version 2.0 or
                             // later servers. Ready is set only after all three succeed.
                             if (this.remoteDocument.Status != ARemoteDocument.StatusEnum.Ready)
                             {
                                 pCancellationToken.ThrowIfCancellationRequested();
                                 this.downloadingStage = DownloadingStage.SessionViews;
                                 this.sessionDocuments.Session.Invalidate();
-                                if (this.sessionDocuments.Session.Version >= StudioServerVersions.BBCollab3)
+                                if (this.sessionDocuments.Session.Version >= StudioServerVersions.Version2_0)
                                 {
                                     this.sessionViews.Download();
                                 }
@@ -748,10 +748,10 @@ namespace Mirilix.Windows.Tabs.Studio
                                     case StudioServerVersions.BBStudio2015:
                                         this.remoteDocument.Enable3DMarkupViews = true;
                                         break;
-                                    case StudioServerVersions.BBCollab3:
+                                    case StudioServerVersions.Version2_0:
                                         this.remoteDocument.Enable3DMarkupViews = true;
                                         break;
-                                    case StudioServerVersions.BBCollab2:
+                                    case StudioServerVersions.Version1_0:
                                         this.remoteDocument.Enable3DMarkupViews = false;
                                         break;
                                 }
@@ -1199,7 +1199,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
         /// <summary>
-        /// A BBCollab2 server always turns 3D views off and a BBCollab3 server always turns them
+        /// A version 1.0 server always turns 3D views off and a version 2.0 server always turns them
         /// on. Any other version keeps the current setting.
         /// </summary>
         public void UpdatePermissions(int pPermissions)
@@ -1207,10 +1207,10 @@ namespace Mirilix.Windows.Tabs.Studio
             this.remoteDocument.UpdatePermissions(pPermissions);
             switch (sessionDocuments.Session.Version)
             {
-                case StudioServerVersions.BBCollab2:
+                case StudioServerVersions.Version1_0:
                     this.remoteDocument.Enable3DMarkupViews = false;
                     break;
-                case StudioServerVersions.BBCollab3:
+                case StudioServerVersions.Version2_0:
                     this.remoteDocument.Enable3DMarkupViews = true;
                     break;
             }

@@ -21,6 +21,8 @@ namespace Mirilix.Windows.Tabs.Studio {
     using Mirilix.Studio.Client.Cache;
     using Mirilix.Studio.Client.Cache.Exceptions;
     using Mirilix.Studio.Data.ResponseObjects;
+    using ProjectFile = Mirilix.Studio.Client.SDK.Data.ProjectFile;
+    using ProjectFolder = Mirilix.Studio.Client.SDK.Data.ProjectFolder;
     using Mirilix.Studio.Services;
     using Mirilix.Utilities;
     using Mirilix.Utilities.Collaboration;

@@ -214,7 +214,7 @@ namespace Mirilix.Windows.Tabs.Studio.Controllers
                 try
                 {
                     DMSStudioProjectDocument revuDocDMSDoc = (DMSStudioProjectDocument)doc.DMSDocument.Document.DMSDocument;
-                    docId = revuDocDMSDoc.ProjectFile.ID;
+                    docId = revuDocDMSDoc.ProjectFile.Id;
                 }
                 catch
                 {

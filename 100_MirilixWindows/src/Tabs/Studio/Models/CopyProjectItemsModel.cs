@@ -7,6 +7,9 @@ using Mirilix.Windows.Properties;
 
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using ProjectFile = Mirilix.Studio.Client.SDK.Data.ProjectFile;
+using ProjectFolder = Mirilix.Studio.Client.SDK.Data.ProjectFolder;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 

@@ -1406,8 +1406,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 return;
             }
 
-            // V15 sessions skip the project check.
-            if (this.session.Version == StudioServerVersions.V15)
+            // Version 1.0 sessions skip the project check.
+            if (this.session.Version == StudioServerVersions.Version1_0)
             {
                 return;
             }
@@ -1501,8 +1501,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     this.RaiseBottomProgressUpdatedEvent(completedProgress);
                 }
 
-                // 3D views are fetched only for V16 sessions. Other versions register no views.
-                if (this.session.Version == StudioServerVersions.V16)
+                // 3D views are fetched only for version 2.0 sessions. Other versions register no views.
+                if (this.session.Version == StudioServerVersions.Version2_0)
                 {
                     var views = this.studioWebService.GetDocument3DViews(this.session.SessionID, fileProperty.DocumentID);
                     threeDViews.Add(fileProperty.DocumentID, views);

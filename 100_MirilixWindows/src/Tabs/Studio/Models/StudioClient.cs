@@ -1995,7 +1995,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // The cursor is taken in screen coordinates and mapped to PDF space, so the receiver
             // can place it whatever its zoom or scroll.
             Point pointCursor = control.PointToClient(Cursor.Position);
-            Point cursorPdfPos = canvas.ScreenToPDF(pointCursor);
+            Point cursorPdfPos = canvas.ScreenToPDF(pointCursor.ToBB()).ToGDI();
             string threeDPosition = null;
             Annotation3D annotation3D = pDocumentContext.ActiveAnnotation3D;
             if (annotation3D != null)
