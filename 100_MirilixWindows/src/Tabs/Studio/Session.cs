@@ -363,15 +363,15 @@ namespace Mirilix.Windows.Tabs.Studio
                     int pDocumentID = pSessionDocument.DocumentID;
                     int pPageIndex = pAnnotation.Page.Index;
                     int pAnnotationID = pAnnotation.ID;
-                    int pViewID = pAnnotation.CurrentView.ID;
-                    int pViewRemoteViewID = pAnnotation.CurrentView.GetRemoteID();
+                    int pViewID = pAnnotation.Scene.RenderState.CurrentView.ID ?? 0;
+                    int pViewRemoteViewID = pAnnotation.Scene.RenderState.CurrentView.RemoteID ?? 0;
                     string pPagePosition = context.GetPagePosition().ToString();
                     DocumentCanvas canvas = context.DocumentCanvas;
                     Point p = canvas.PointToClient(Cursor.Position);
                     Point p2 = canvas.ScreenToPDF(p.ToBB()).ToGDI();
                     // The cursor is sent in PDF coordinates as "X|Y", for example "120|480".
                     string pCursorPosition = p2.X.ToString() + "|" + p2.Y.ToString();
-                    string pThreeDPosition = pAnnotation.CurrentView.Get3DPosition();
+                    string pThreeDPosition = pAnnotation.Scene.RenderState.Get3DPosition();
 
                     StudioManager.Client.NotifyView3DUpdate2D(new Updated2DContextIn3DViewEventArgs(pUserID, pSessionID, pDocumentID,
                         pPageIndex, pAnnotationID, pViewID, pViewRemoteViewID, pPagePosition, pThreeDPosition, pCursorPosition, pShow2DMode));
@@ -389,7 +389,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// </summary>
         void Documents_OnAnnotation3DBeforeAddView(Annotation3D pAnnotation, View3D pView)
         {
-            if (pView.IsValidRemoteID()) //when markup fails to upload
+            if (pView.RemoteID.HasValue) //when markup fails to upload
             {
                 return;
             }
@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
                 // The view is marked as added only after the upload returns. On any exception,
                 // RemoteAddSuccess is false.
-                pView.SetRemoteID(viewID);
+                pView.RemoteID = viewID;
                 pView.RemoteAddSuccess = true;
 
                 StudioManager.Client.Notify3DView(new Models.On3DViewNotifyEventArgs(pUserID, pSessionID, pDocumentID, pPageIndex, pAnnotationID, viewID, pBlob.Length));
@@ -553,7 +553,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
                 else
                 {
-                    pView = pAnnotation.ViewsWithDefault.Find((p) => p.GetRemoteID() == pArgs.ViewRemoteID); //updated again since it was not updated when the session was registered
+                    pView = pAnnotation.ViewsWithDefault.Find((p) => p.RemoteID == pArgs.ViewRemoteID); //updated again since it was not updated when the session was registered
                 }
 
                 if (pView == null) // this view does not exist
@@ -858,7 +858,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
                         }
                             break;
-                        case BatchAnnotationManager.AnnEventEnum.Modify:
+                        case BatchAnnotationManager.AnnEventEnum.Update:
                         {
                             // An Add directly followed by a Modify of the same annotation is
                             // skipped, because the Add already uploaded its current state.
@@ -895,7 +895,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         }
                             break;
 
-                        case BatchAnnotationManager.AnnEventEnum.ParentUpdate:
+                        case BatchAnnotationManager.AnnEventEnum.UpdateParent:
                         {
                             Core_NotifyMarkupParentUpdate(pissedDoc, annot);
                             if (annot is AnnotationMarkup)

@@ -1838,7 +1838,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                         Annotation3D annotation3D = dc.ActiveAnnotation3D;
                                         if (annotation3D != null)
                                         {
-                                            viewPos = annotation3D.CurrentView.Get3DPosition();
+                                            viewPos = annotation3D.Scene.RenderState.Get3DPosition();
                                         }
                                     }
                                 }
@@ -1864,7 +1864,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                     Annotation3D annotation3D = dc.ActiveAnnotation3D;
                                     if (annotation3D != null)
                                     {
-                                        viewPos = annotation3D.CurrentView.Get3DPosition();
+                                        viewPos = annotation3D.Scene.RenderState.Get3DPosition();
                                     }
                                 }
                             }
@@ -2000,7 +2000,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             Annotation3D annotation3D = pDocumentContext.ActiveAnnotation3D;
             if (annotation3D != null)
             {
-                threeDPosition = annotation3D.CurrentView.Get3DPosition();
+                threeDPosition = annotation3D.Scene.RenderState.Get3DPosition();
             }
             if (pIsUdp)
             {
