@@ -51,14 +51,14 @@ namespace Mirilix.Windows.Tabs.Studio
             // list throws before anything is written locally.
             var response = m_StudioWebService.DownloadS3ProjectFileVersion(m_Project.PublicID, m_Revision.ID, m_Revision.RevisionID);
 
-            using (var credentials = new SessionAWSCredentials(response.AWSAccessKeys[0].AccessKeyID, response.AWSAccessKeys[0].SecretKey, response.AWSAccessKeys[0].SessionToken))
+            var credentials = new SessionAWSCredentials(response.AWSAccessKeys[0].AccessKeyID, response.AWSAccessKeys[0].SecretKey, response.AWSAccessKeys[0].SessionToken);
             {
                 var clientConfig = new AmazonS3Config();
-                clientConfig.CommunicationProtocol = Amazon.S3.Model.Protocol.HTTPS;
+                clientConfig.UseHttp = false;
 
                 using (var client = new AmazonS3Client(credentials, new AmazonS3Config()
                 {
-                    CommunicationProtocol = Amazon.S3.Model.Protocol.HTTPS
+                    UseHttp = false
                 }))
                 {
                     var s3GetObject = new Amazon.S3.Model.GetObjectRequest()

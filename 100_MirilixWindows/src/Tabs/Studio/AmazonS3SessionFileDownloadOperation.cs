@@ -43,7 +43,7 @@ namespace Mirilix.Windows.Tabs.Studio
             Stream writer = null;
             GetObjectRequest request = null;
             GetObjectResponse response = null;
-            AmazonS3 amazonS3 = null;
+            IAmazonS3 amazonS3 = null;
             AmazonS3Config amazonConfig = null;
 
             try
@@ -63,7 +63,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 var command = new { BucketName = response1.S3Objects[0].BucketName, ObjectKey = response1.S3Objects[0].ObjectKey };
 
                 amazonConfig = new AmazonS3Config();
-                amazonConfig.CommunicationProtocol = Protocol.HTTPS;
+                amazonConfig.UseHttp = false;
 
                 SessionAWSCredentials credentials = new SessionAWSCredentials(awsCredentials.AccessKey, awsCredentials.SecretKey, awsCredentials.SessionToken);
 
@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 request.Key = command.ObjectKey;
                 // This limit covers the request, while the stream read timeout below covers stalls
                 // between incoming bytes.
-                request.Timeout = (int)TimeSpan.FromSeconds(this.downloadTimeOutInSeconds).TotalMilliseconds;
+                amazonConfig.Timeout = TimeSpan.FromSeconds(this.downloadTimeOutInSeconds);
 
 
                 response = amazonS3.GetObject(request);

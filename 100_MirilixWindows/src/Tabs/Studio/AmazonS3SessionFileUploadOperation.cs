@@ -49,7 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public bool Upload(string pFullPath, Action<StudioEventArgs.UploadEventArgs> pCallback)
         {
-            AmazonS3 amazonS3 = null;
+            IAmazonS3 amazonS3 = null;
             // CRC and size are taken before the upload and sent to the server so it can check what
             // arrives.
             int calculatedSourceCRC = CRC32.CalculateCRC(pFullPath);
@@ -86,7 +86,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 this.DocumentID = response.SessionDocuments[0].DocumentID;
 
                 var amazonConfig = new AmazonS3Config();
-                amazonConfig.CommunicationProtocol = Protocol.HTTPS;
+                amazonConfig.UseHttp = false;
 
                 SessionAWSCredentials credentials = new SessionAWSCredentials(awsCredentials.AccessKey, awsCredentials.SecretKey, awsCredentials.SessionToken);
 
@@ -108,11 +108,11 @@ namespace Mirilix.Windows.Tabs.Studio
                         PutObjectRequest request = new PutObjectRequest();
                         request.BucketName = command.BucketName;
                         request.Key = command.ObjectKey;
-                        request.Timeout = (int)TimeSpan.FromSeconds(this.downloadTimeOutInSeconds).TotalMilliseconds;
+                        request.Timeout = TimeSpan.FromSeconds(this.downloadTimeOutInSeconds);
                         // The progress handler closes the input stream on cancel; PutObject then
                         // fails, and the generic catch below turns that into
                         // OperationCanceledException.
-                        var putObjectProgressHandler = new EventHandler<PutObjectProgressArgs>((object sender, PutObjectProgressArgs args) =>
+                        var putObjectProgressHandler = new EventHandler<StreamTransferProgressArgs>((object sender, StreamTransferProgressArgs args) =>
                         {
                             var eventArgs = new StudioEventArgs.UploadEventArgs(args.TotalBytes, args.TransferredBytes);
                             pCallback?.Invoke(eventArgs);
@@ -127,7 +127,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         });
                         using (request.InputStream = new FileStream(pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
-                            request.PutObjectProgressEvent += putObjectProgressHandler;
+                            request.StreamTransferProgress += putObjectProgressHandler;
                             amazonS3.PutObject(request);
                         }
 
