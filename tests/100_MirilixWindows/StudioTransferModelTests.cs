@@ -10,6 +10,7 @@ using Mirilix.Studio.Client;
 using revu100::Mirilix.Windows.Tabs.Studio;
 using revu100::Mirilix.Windows.Tabs.Studio.Models;
 using Xunit;
+using SdkData = Mirilix.Studio.Client.SDK.Data;
 using IProject = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProject;
 using IProjectFile = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile;
 using IProjectFolder = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFolder;
@@ -143,6 +144,65 @@ namespace Mirilix.Tests.Part100
 
             Assert.Equal("plan (1).pdf", repository.GetUniqueFileName(0, "plan.pdf"));
             Assert.Equal("other.pdf", repository.GetUniqueFileName(0, "other.pdf"));
+        }
+
+        [Fact]
+        public void A_copied_folder_is_made_again_under_the_target_with_its_subfolders_and_files()
+        {
+            var source = new Fake(typeof(IStudioProjectFolder));
+            source.Answers["get_ID"] = a => 3;
+            source.Answers["get_Name"] = a => "Plans";
+            var target = new Fake(typeof(IStudioProjectFolder));
+            target.Answers["get_ID"] = a => 9;
+            var made = new Dictionary<string, IStudioProjectFolder>();
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["FindFolderByID"] = a => (int)a[0] == 3 ? source.Proxy<IStudioProjectFolder>() : target.Proxy<IStudioProjectFolder>();
+            context.Answers["GetFirstLevelOf"] = a => new List<IStudioProjectItem>();
+            context.Answers["GetUniqueFileName"] = a => a[1];
+            context.Answers["GetAllProjectItems"] = a => new SdkData.MirilixCollaborationResponse
+            {
+                ProjectFolders = new List<SdkData.ProjectFolder>
+                {
+                    new SdkData.ProjectFolder { Name = "Old", ProjectFiles = { new SdkData.ProjectFile { ID = 41, Name = "a.pdf" } } }
+                },
+                ProjectFiles = new List<SdkData.ProjectFile> { new SdkData.ProjectFile { ID = 42, Name = "b.pdf" } }
+            };
+            context.Answers["AddFolderToFolder"] = a =>
+            {
+                int id = 20 + made.Count;
+                var folder = new Fake(typeof(IStudioProjectFolder));
+                folder.Answers["get_ID"] = b => id;
+                folder.Answers["get_Name"] = b => a[0];
+                return made[(string)a[0]] = folder.Proxy<IStudioProjectFolder>();
+            };
+            var model = new CopyProjectItemsModel(context.Proxy<IProjectContext>(), new List<IStudioProjectFile>(),
+                                                  new List<IStudioProjectFolder> { source.Proxy<IStudioProjectFolder>() }, target.Proxy<IStudioProjectFolder>());
+
+            model.Execute(CancellationToken.None);
+
+            model.ThrowIfFailed();
+            var adds = context.Calls.Where(c => c.MethodName == "AddFolderToFolder").ToList();
+            Assert.Equal(new object[] { "Plans", "Old" }, adds.Select(c => c.Args[0]).ToArray());
+            Assert.Same(made["Plans"], adds[1].Args[1]);
+            var copies = context.Calls.Where(c => c.MethodName == "CopyFileToFolder").Select(c => string.Join("|", c.Args)).ToList();
+            Assert.Equal(new[] { "a.pdf|41|21", "b.pdf|42|20" }, copies);
+        }
+
+        [Fact]
+        public void A_copy_whose_unique_name_is_over_160_characters_stops_before_copying()
+        {
+            var file = new Fake(typeof(IStudioProjectFile));
+            file.Answers["get_Name"] = a => "plan.pdf";
+            var target = new Fake(typeof(IStudioProjectFolder)).Proxy<IStudioProjectFolder>();
+            var context = new Fake(typeof(IProjectContext));
+            context.Answers["GetUniqueFileName"] = a => new string('p', 157) + ".pdf";
+            var model = new CopyProjectItemsModel(context.Proxy<IProjectContext>(), new List<IStudioProjectFile> { file.Proxy<IStudioProjectFile>() },
+                                                  new List<IStudioProjectFolder>(), target);
+
+            model.Execute(CancellationToken.None);
+
+            Assert.Throws<NotSupportedException>(() => model.ThrowIfFailed());
+            Assert.DoesNotContain(context.Calls, c => c.MethodName == "CopyFileToFolder");
         }
 
         [Fact]
