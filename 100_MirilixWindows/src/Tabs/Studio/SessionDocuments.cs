@@ -920,7 +920,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			// Runs before OnDocClose has changed the status, so a count of exactly 1 means the
 			// document closing now is the last one open.
-			if (this.documents.Count(a => a.Status == ARemoteDocument.StatusEnum.kDocOpen) == 1)
+			if (this.documents.Count(a => a.Status == ARemoteDocument.StatusEnum.Open) == 1)
 			{
 				StudioManager.Client.CloseCurrentDocument();
 			}

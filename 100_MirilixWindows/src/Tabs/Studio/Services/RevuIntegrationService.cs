@@ -24,6 +24,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using Redline = Mirilix.Framework.Redline;
     using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+    using ProjectFileState = Mirilix.Studio.Client.SDK.Projects.ProjectFileState;
 
     /// <summary>
     /// Service to abstract away code dependent on Redline or Revu.
@@ -40,19 +41,19 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
             switch (dmsDocument.ProjectFile.ProjectFile.Info.Status)
             {
-                case ProjectFileState.OriginalFile:
+                case ProjectFileState.Available:
                     {
                         dmsDocument.SetCachedCheckedOutState(ADMSCheckoutState.None);
                         break;
                     }
-                case ProjectFileState.CheckedOutByUser:
+                case ProjectFileState.CheckedOutByMe:
                     {
                         dmsDocument.SetCachedCheckedOutState(ADMSCheckoutState.ToMe);
                         break;
                     }
                 // A file held by an offline user counts as checked out by someone else, same as an
                 // online holder.
-                case ProjectFileState.CheckedOutByOther:
+                case ProjectFileState.CheckedOut:
                 case ProjectFileState.CheckedOutByOfflineUser:
                     {
                         dmsDocument.SetCachedCheckedOutState(ADMSCheckoutState.NotMe);
