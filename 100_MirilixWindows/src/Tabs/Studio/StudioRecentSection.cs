@@ -395,7 +395,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // project without an entry would throw there.
                 ProjectSessionsDictionary[project.PublicID] = new List<SessionItem>();
                 var projectSessions = project.Sessions;
-                foreach (Session session in projectSessions)
+                foreach (var session in projectSessions)
                 {
                     // Only sessions already present in the recent session list appear under a
                     // project. A project session missing from sessionItemList is skipped.

@@ -8,6 +8,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
 	using ProjectType = Mirilix.Studio.Client.ProjectType;
 	public class Project : IProject
 	{

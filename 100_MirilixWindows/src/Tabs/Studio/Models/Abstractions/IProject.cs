@@ -8,6 +8,7 @@ using ProjectType = Mirilix.Studio.Client.ProjectType;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
+	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
 	/// <summary>
 	/// Project data and factories for its files and folders.
 	/// </summary>
