@@ -9,6 +9,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
 	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
+	using UserAccessControlMode = Mirilix.Core.Utilities.Collaboration.UserAccessControlMode;
 	using ProjectType = Mirilix.Studio.Client.ProjectType;
 	public class Project : IProject
 	{

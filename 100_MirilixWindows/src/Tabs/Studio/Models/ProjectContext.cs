@@ -40,6 +40,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using SentFileToSessionEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.SentFileToSessionEventArgs;
 	using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
 	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
+	using UserAccessControlMode = Mirilix.Core.Utilities.Collaboration.UserAccessControlMode;
 	using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
 	using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
 	using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
@@ -1719,7 +1720,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		#region IProjectNode Members
 		
-		public void UpdatePropertiesFrom(Project source)
+		public void UpdatePropertiesFrom(global::Mirilix.Studio.Data.ResponseObjects.Project source)
 		{
 			sourceProject.UpdatePropertiesFrom(source);
 		}

@@ -9,6 +9,8 @@ using ProjectType = Mirilix.Studio.Client.ProjectType;
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
 	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
+	using Project = Mirilix.Studio.Data.ResponseObjects.Project;
+	using UserAccessControlMode = Mirilix.Core.Utilities.Collaboration.UserAccessControlMode;
 	/// <summary>
 	/// Project data and factories for its files and folders.
 	/// </summary>
