@@ -15,5 +15,10 @@ namespace Mirilix.Studio.Client.Cache
         /// <param name="recursive"></param>
         /// <returns></returns>
         string ListProjectFolderContents(string userEmail, string publicProjectID, int folderItemID, bool recursive);
+
+        /// <summary>
+        /// The user's privileges on the project, as the server's response XML.
+        /// </summary>
+        string GetProjectUserPrivileges(string userEmail, string publicProjectID);
     }
 }
