@@ -21,6 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 namespace Mirilix.Windows.Tabs.Studio
 {
 	using ChatEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ChatEventArgs;
+	using User32 = Mirilix.Core.Utilities.Interop.User32;
 	using static Mirilix.Framework.Redline;
 	public class SessionHistory : ASessionPanel
 	{
