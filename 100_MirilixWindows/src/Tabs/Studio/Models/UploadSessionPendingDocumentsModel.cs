@@ -13,6 +13,7 @@ using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
 	/// <summary>
 	/// This class is a helper class that is intended to encapsulate all the logic for uploading documents to a studio session
 	/// </summary>
