@@ -49,6 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
+    using UploadSessionDocumentsModel = Mirilix.Windows.Tabs.Studio.UIModels.UploadSessionDocumentsModel;
     public class Session : ISession
     {
         public const int PERMISSIONS_ALLOW_ALL = 7;
