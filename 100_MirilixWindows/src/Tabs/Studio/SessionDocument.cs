@@ -761,7 +761,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 // requested page position is applied.
                                 int followee = this.sessionDocuments.Session.SessionAttendees.Followee;
                                 bool flag3 = followee >= 0;
-                                this.remoteDocument.OpenDocument(pInvokeControl, this.localFilePath, !flag3);
+                                this.remoteDocument.OpenDocument(Mirilix.Framework.Dependencies.Extensions.GetInvoker(pInvokeControl), this.localFilePath, !flag3);
                                 if (this.sessionDocuments.Session.Active)
                                 {
                                     if (flag3 && this.sessionDocuments.Session.SessionAttendees.Followee < 0)
@@ -1010,7 +1010,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 int pos = p3DPosition.IndexOf('|');
                                 if (pos > 0)
                                 {
-                                    var annotation = activePage.FindAnnotation(int.Parse(p3DPosition.Substring(0, pos))) as Annotation3D;
+                                    var annotation = activePage.Annotations.Find(int.Parse(p3DPosition.Substring(0, pos))) as Annotation3D;
                                     if (annotation != null)
                                     {
                                         documentContext.ActiveAnnotation3D = annotation;
