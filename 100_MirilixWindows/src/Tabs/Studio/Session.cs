@@ -437,7 +437,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
 
-                string blobText = pView.GetDataStudio(pPart);
+                string blobText = pView.GetDataStudio();
                 byte[] pBlob = PDFUtil.StringToZippedByteArray(blobText);
                 int viewID = UploadView(StudioWebService, pSessionID, pDocumentID, pAnnotationID, pPageIndex, pView.ExternalName, pBlob);
 
