@@ -517,7 +517,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public bool AddFileToSession(string pFilePath, bool pReplace)
 		{
 			List<ADMSDocument> admsDocs;
-			var dialogResult = ADMS.OpenFilesDialog(null, false, true, false, DMSFileFilterType.PDFFilter, out admsDocs);
+			var dialogResult = Core.DMSManager.OpenFilesDialog(null, false, true, false, false, DMSFileFilterType.PDF, out admsDocs);
 
 			string previousFileName = null;
 			bool wasOk = false;
