@@ -1141,11 +1141,11 @@ namespace Mirilix.Windows.Tabs.Studio
                 string sourceLocation = text;
                 DocumentContext documentContext = Core.FindDocumentContext(this.remoteDocument.Document);
                 bool flag2 = false;
-                bool flag4 = flag = (ADMS.IsADMS(text) || text == "Studio Projects");
+                bool flag4 = flag = (Core.DMSManager.IsADMS(text) || text == "Studio Projects");
                 if (flag4)
                 {
                     string documentFileName = this.remoteDocument.Document.FileName;
-                    if (!ADMS.CheckOut(text, out text) || text == null)
+                    if (!Core.DMSManager.CheckOut(text, out text) || text == null)
                     {
                         Core.DoErrorMessage(string.Format(Windows.Properties.Resources.StrCouldNotSaveFile, documentFileName));
                         bool flag5 = true;
@@ -1189,7 +1189,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     document.Documents.Close(document, false);
                     DradeZa.Documents.DocumentOpenResultEnu openResult;
-                    ADMS.Open(sourceLocation, true, false, out openResult);
+                    Core.DMSManager.Open(sourceLocation, true, false, out openResult);
                 }
             }
             catch (Exception ex)
