@@ -612,7 +612,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (pDocument.DMSDocument != null)
 			{
 				List<ADMSDocument> oDocsList = new List<ADMSDocument>();
-				oDocsList.Add(pDocument.DMSDocument);
+				oDocsList.Add(pDocument.DMSDocument as ADMSDocument);
 				lDocAdded = AddDocuments(oDocsList);
 			}
 			else
@@ -788,7 +788,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						}
 						else
 						{
-							lNewDoc.DMSDocument.UpdateCheckOut(lDoc);
+							(lNewDoc.DMSDocument as ADMSDocument).UpdateCheckOut(lDoc);
 						}
 
 						var lFileInfo = new System.IO.FileInfo(lDoc.LocalFileName);
