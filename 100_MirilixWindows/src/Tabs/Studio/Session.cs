@@ -49,6 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
+    using UploadSessionDocumentsModel = Mirilix.Windows.Tabs.Studio.UIModels.UploadSessionDocumentsModel;
     public class Session : ISession
     {
         public const int PERMISSIONS_ALLOW_ALL = 7;
@@ -363,15 +364,15 @@ namespace Mirilix.Windows.Tabs.Studio
                     int pDocumentID = pSessionDocument.DocumentID;
                     int pPageIndex = pAnnotation.Page.Index;
                     int pAnnotationID = pAnnotation.ID;
-                    int pViewID = pAnnotation.CurrentView.ID;
-                    int pViewRemoteViewID = pAnnotation.CurrentView.GetRemoteID();
+                    int pViewID = pAnnotation.Scene.RenderState.CurrentView.ID ?? 0;
+                    int pViewRemoteViewID = pAnnotation.Scene.RenderState.CurrentView.RemoteID ?? 0;
                     string pPagePosition = context.GetPagePosition().ToString();
                     DocumentCanvas canvas = context.DocumentCanvas;
                     Point p = canvas.PointToClient(Cursor.Position);
-                    Point p2 = canvas.ScreenToPDF(p);
+                    Point p2 = canvas.ScreenToPDF(p.ToBB()).ToGDI();
                     // The cursor is sent in PDF coordinates as "X|Y", for example "120|480".
                     string pCursorPosition = p2.X.ToString() + "|" + p2.Y.ToString();
-                    string pThreeDPosition = pAnnotation.CurrentView.Get3DPosition();
+                    string pThreeDPosition = pAnnotation.Scene.RenderState.Get3DPosition();
 
                     StudioManager.Client.NotifyView3DUpdate2D(new Updated2DContextIn3DViewEventArgs(pUserID, pSessionID, pDocumentID,
                         pPageIndex, pAnnotationID, pViewID, pViewRemoteViewID, pPagePosition, pThreeDPosition, pCursorPosition, pShow2DMode));
@@ -389,7 +390,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// </summary>
         void Documents_OnAnnotation3DBeforeAddView(Annotation3D pAnnotation, View3D pView)
         {
-            if (pView.IsValidRemoteID()) //when markup fails to upload
+            if (pView.RemoteID.HasValue) //when markup fails to upload
             {
                 return;
             }
@@ -436,13 +437,13 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
 
-                string blobText = pView.GetDataStudio(pPart);
+                string blobText = pView.GetDataStudio();
                 byte[] pBlob = PDFUtil.StringToZippedByteArray(blobText);
                 int viewID = UploadView(StudioWebService, pSessionID, pDocumentID, pAnnotationID, pPageIndex, pView.ExternalName, pBlob);
 
                 // The view is marked as added only after the upload returns. On any exception,
                 // RemoteAddSuccess is false.
-                pView.SetRemoteID(viewID);
+                pView.RemoteID = viewID;
                 pView.RemoteAddSuccess = true;
 
                 StudioManager.Client.Notify3DView(new Models.On3DViewNotifyEventArgs(pUserID, pSessionID, pDocumentID, pPageIndex, pAnnotationID, viewID, pBlob.Length));
@@ -553,7 +554,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
                 else
                 {
-                    pView = pAnnotation.ViewsWithDefault.Find((p) => p.GetRemoteID() == pArgs.ViewRemoteID); //updated again since it was not updated when the session was registered
+                    pView = pAnnotation.ViewsWithDefault.Find((p) => p.RemoteID == pArgs.ViewRemoteID); //updated again since it was not updated when the session was registered
                 }
 
                 if (pView == null) // this view does not exist
@@ -858,7 +859,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             }
                         }
                             break;
-                        case BatchAnnotationManager.AnnEventEnum.Modify:
+                        case BatchAnnotationManager.AnnEventEnum.Update:
                         {
                             // An Add directly followed by a Modify of the same annotation is
                             // skipped, because the Add already uploaded its current state.
@@ -895,7 +896,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         }
                             break;
 
-                        case BatchAnnotationManager.AnnEventEnum.ParentUpdate:
+                        case BatchAnnotationManager.AnnEventEnum.UpdateParent:
                         {
                             Core_NotifyMarkupParentUpdate(pissedDoc, annot);
                             if (annot is AnnotationMarkup)
@@ -933,7 +934,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     {
                         Annotation groupAnnot;
                         List<AnnotationMarkup> groupItems;
-                        if (Annotation.IsGroupOnly(closeList, out groupAnnot, out groupItems) && MarkupQueueForChatMessage(groupAnnot))
+                        if (AnnotationMarkup.IsGroupOnly(closeList, out groupAnnot, out groupItems) && MarkupQueueForChatMessage(groupAnnot))
                         {
                             showAnnotation = false;
                         }
@@ -1261,7 +1262,7 @@ namespace Mirilix.Windows.Tabs.Studio
             List<AStudioRemoteBatchItem> batchList;
             if (m_oBatchItems.TryGetValue(batchKey, out batchList))
             {
-                batchList.Add(new StudioRemoteMarkupBatchItem(pArgs.NotifyType, pArgs.MarkupID, pArgs.PageNumber, pArgs.MarkupSize, pArgs.CRC, pArgs.Modified, pArgs.UserID, pArgs.Type, pArgs.ResCount, pArgs.SortKey));
+                batchList.Add(new StudioRemoteMarkupBatchItem((Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum)pArgs.NotifyType, pArgs.MarkupID, pArgs.PageNumber, pArgs.MarkupSize, pArgs.CRC, pArgs.Modified, pArgs.UserID, pArgs.Type, pArgs.ResCount, pArgs.SortKey));
                 return;
             }
 
@@ -1481,7 +1482,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         studioWebService.UpdateMarkupPopup(sessionMarkup.MarkupID, null);
 
                         var remoteMarkup = sessionMarkup.RemoteMarkup;
-                        remoteMarkup.UpdatePopup(false, RectangleF.Empty);
+                        remoteMarkup.UpdatePopup(false, RectangleF.Empty.ToBB());
 
                         studioClient.NotifyPopupUpdate(pSessionDocument.DocumentID, sessionMarkup.MarkupID, remoteMarkup.PageIndex, null);
                     }
@@ -1574,7 +1575,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
                 int pBlobSize = blob.Length;
                 MemoryStream ms = new MemoryStream(blob);
-                String pCRC = CRC32.CRCString(ms);
+                String pCRC = CRC32.CRCString(ms.ToArray());
                 // A MarkupID of -1 asks the server to create a new markup. An existing MarkupID
                 // asks it to replace that markup.
                 int pMarkupID = pExistingMarkup == null ? -1 : pExistingMarkup.MarkupID;
@@ -1660,7 +1661,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // holds the markup.
                         if (pMarkupID != -1)
                         {
-                            string pFilename = StudioRemoteMarkup.GetLocalFileName(m_sSessionID, studioClient.UserID.ToString(), pMarkupID);
+                            string pFilename = StudioRemoteMarkup.GetLocalFileName(DradeZa.APreferences.Keg.StudioURL, m_sSessionID, studioClient.UserID.ToString(), pMarkupID);
                             FileStream pFS =
                                 new FileStream(pFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                             pFS.Write(blob, 0, blob.Length);
@@ -1830,7 +1831,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     var blob = PDFUtil.StringToZippedByteArray(script);
                     var pBlobSize = blob.Length;
                     MemoryStream ms = new MemoryStream(blob);
-                    String pCRC = CRC32.CRCString(ms);
+                    String pCRC = CRC32.CRCString(ms.ToArray());
 
                     int pMarkupID = pSessionMarkup.MarkupID;
                     int pPageIndex = pAnnotation.Page.Index;
@@ -1908,7 +1909,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // Write errors are ignored.
                         if (pResourceID != -1)
                         {
-                            string pFilename = StudioRemoteMarkupResource.GetLocalFileName(m_sSessionID, studioClient.UserID.ToString(), pMarkupID, pResourceID);
+                            string pFilename = StudioRemoteMarkupResource.GetLocalFileName(DradeZa.APreferences.Keg.StudioURL, m_sSessionID, studioClient.UserID.ToString(), pMarkupID, pResourceID);
                             FileStream pFS = new FileStream(pFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                             pFS.Write(blob, 0, blob.Length);
                             pFS.Close();

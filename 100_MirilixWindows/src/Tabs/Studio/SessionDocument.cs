@@ -715,14 +715,14 @@ namespace Mirilix.Windows.Tabs.Studio
                         if (flag && this.sessionDocuments.Session.Active)
                         {
                             // Views, then sequences, then markups are fetched, with a cancellation
-                            // check between each stage. 3D views are fetched only on BBCollab3 or
+                            // check between each stage. 3D views are fetched only on version 2.0 or
                             // later servers. Ready is set only after all three succeed.
                             if (this.remoteDocument.Status != ARemoteDocument.StatusEnum.Ready)
                             {
                                 pCancellationToken.ThrowIfCancellationRequested();
                                 this.downloadingStage = DownloadingStage.SessionViews;
                                 this.sessionDocuments.Session.Invalidate();
-                                if (this.sessionDocuments.Session.Version >= StudioServerVersions.BBCollab3)
+                                if (this.sessionDocuments.Session.Version >= StudioServerVersions.Version2_0)
                                 {
                                     this.sessionViews.Download();
                                 }
@@ -748,10 +748,10 @@ namespace Mirilix.Windows.Tabs.Studio
                                     case StudioServerVersions.BBStudio2015:
                                         this.remoteDocument.Enable3DMarkupViews = true;
                                         break;
-                                    case StudioServerVersions.BBCollab3:
+                                    case StudioServerVersions.Version2_0:
                                         this.remoteDocument.Enable3DMarkupViews = true;
                                         break;
-                                    case StudioServerVersions.BBCollab2:
+                                    case StudioServerVersions.Version1_0:
                                         this.remoteDocument.Enable3DMarkupViews = false;
                                         break;
                                 }
@@ -761,7 +761,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 // requested page position is applied.
                                 int followee = this.sessionDocuments.Session.SessionAttendees.Followee;
                                 bool flag3 = followee >= 0;
-                                this.remoteDocument.OpenDocument(pInvokeControl, this.localFilePath, !flag3);
+                                this.remoteDocument.OpenDocument(Mirilix.Framework.Dependencies.Extensions.GetInvoker(pInvokeControl), this.localFilePath, !flag3);
                                 if (this.sessionDocuments.Session.Active)
                                 {
                                     if (flag3 && this.sessionDocuments.Session.SessionAttendees.Followee < 0)
@@ -1010,7 +1010,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 int pos = p3DPosition.IndexOf('|');
                                 if (pos > 0)
                                 {
-                                    var annotation = activePage.FindAnnotation(int.Parse(p3DPosition.Substring(0, pos))) as Annotation3D;
+                                    var annotation = activePage.Annotations.Find(int.Parse(p3DPosition.Substring(0, pos))) as Annotation3D;
                                     if (annotation != null)
                                     {
                                         documentContext.ActiveAnnotation3D = annotation;
@@ -1141,11 +1141,11 @@ namespace Mirilix.Windows.Tabs.Studio
                 string sourceLocation = text;
                 DocumentContext documentContext = Core.FindDocumentContext(this.remoteDocument.Document);
                 bool flag2 = false;
-                bool flag4 = flag = (ADMS.IsADMS(text) || text == "Studio Projects");
+                bool flag4 = flag = (Core.DMSManager.IsADMS(text) || text == "Studio Projects");
                 if (flag4)
                 {
                     string documentFileName = this.remoteDocument.Document.FileName;
-                    if (!ADMS.CheckOut(text, out text) || text == null)
+                    if (!Core.DMSManager.CheckOut(text, out text) || text == null)
                     {
                         Core.DoErrorMessage(string.Format(Windows.Properties.Resources.StrCouldNotSaveFile, documentFileName));
                         bool flag5 = true;
@@ -1189,7 +1189,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     document.Documents.Close(document, false);
                     DradeZa.Documents.DocumentOpenResultEnu openResult;
-                    ADMS.Open(sourceLocation, true, false, out openResult);
+                    Core.DMSManager.Open(sourceLocation, true, false, out openResult);
                 }
             }
             catch (Exception ex)
@@ -1199,7 +1199,7 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
         /// <summary>
-        /// A BBCollab2 server always turns 3D views off and a BBCollab3 server always turns them
+        /// A version 1.0 server always turns 3D views off and a version 2.0 server always turns them
         /// on. Any other version keeps the current setting.
         /// </summary>
         public void UpdatePermissions(int pPermissions)
@@ -1207,10 +1207,10 @@ namespace Mirilix.Windows.Tabs.Studio
             this.remoteDocument.UpdatePermissions(pPermissions);
             switch (sessionDocuments.Session.Version)
             {
-                case StudioServerVersions.BBCollab2:
+                case StudioServerVersions.Version1_0:
                     this.remoteDocument.Enable3DMarkupViews = false;
                     break;
-                case StudioServerVersions.BBCollab3:
+                case StudioServerVersions.Version2_0:
                     this.remoteDocument.Enable3DMarkupViews = true;
                     break;
             }

@@ -517,7 +517,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public bool AddFileToSession(string pFilePath, bool pReplace)
 		{
 			List<ADMSDocument> admsDocs;
-			var dialogResult = ADMS.OpenFilesDialog(null, false, true, false, DMSFileFilterType.PDFFilter, out admsDocs);
+			var dialogResult = Core.DMSManager.OpenFilesDialog(null, false, true, false, false, DMSFileFilterType.PDF, out admsDocs);
 
 			string previousFileName = null;
 			bool wasOk = false;
@@ -612,7 +612,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			if (pDocument.DMSDocument != null)
 			{
 				List<ADMSDocument> oDocsList = new List<ADMSDocument>();
-				oDocsList.Add(pDocument.DMSDocument);
+				oDocsList.Add(pDocument.DMSDocument as ADMSDocument);
 				lDocAdded = AddDocuments(oDocsList);
 			}
 			else
@@ -788,7 +788,7 @@ namespace Mirilix.Windows.Tabs.Studio
 						}
 						else
 						{
-							lNewDoc.DMSDocument.UpdateCheckOut(lDoc);
+							(lNewDoc.DMSDocument as ADMSDocument).UpdateCheckOut(lDoc);
 						}
 
 						var lFileInfo = new System.IO.FileInfo(lDoc.LocalFileName);
@@ -920,7 +920,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			// Runs before OnDocClose has changed the status, so a count of exactly 1 means the
 			// document closing now is the last one open.
-			if (this.documents.Count(a => a.Status == ARemoteDocument.StatusEnum.kDocOpen) == 1)
+			if (this.documents.Count(a => a.Status == ARemoteDocument.StatusEnum.Open) == 1)
 			{
 				StudioManager.Client.CloseCurrentDocument();
 			}
