@@ -12,6 +12,8 @@ namespace Mirilix.Windows
 	{
 		void DoViewRefresh(DocumentContext pDocumentContext);
 
+		void DoViewRefresh(DradeZa.Document pDocument);
+
 		void DoViewRefresh(DocumentView pDocumentView);
 
 		void DoViewRefresh(IEnumerable<DradeZa.Document> pDocuments, RefreshFlags flags);

@@ -1174,7 +1174,7 @@ namespace Mirilix.Windows.Profiles
                 // interactive mode asks first.
                 if (File.Exists(sFullPath))
                 {
-                    if (!BBFileAccessChecker.IsEqual(sFullPath, sTempPath, true))
+                    if (!Mirilix.Utilities.BBFileAccess.IsEqual(sFullPath, sTempPath, true))
                     {
                         if (!pSilent)
                         {
@@ -1258,7 +1258,7 @@ namespace Mirilix.Windows.Profiles
             {
                 if (File.Exists(sFullPath))
                 {
-                    if (!BBFileAccessChecker.IsEqual(sFullPath, sTempPath, true))
+                    if (!Mirilix.Utilities.BBFileAccess.IsEqual(sFullPath, sTempPath, true))
                     {
                         if (!pSilent)
                         {

@@ -1276,7 +1276,7 @@ namespace Mirilix.Windows.Support
 				{
 					// Error and Critical go to Err. Everything else goes to the extended debug
 					// log.
-					PDFUtil.Report.Err(null, message.ToStringNotimestamp());
+					PDFUtil.Report.Err((Exception)null, message.ToStringNotimestamp());
 				}
 				else
 				{

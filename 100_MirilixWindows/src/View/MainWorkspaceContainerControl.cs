@@ -693,7 +693,7 @@ namespace Mirilix.Windows.View
             var workspace = tab.WorkspaceControl;
 
             // Get the current page position
-            var curr = documentContext.GetPagePosition();
+            var curr = ((IDocumentContextCore)documentContext).GetPagePosition();
             // The first position seen in a workspace only becomes current. Nothing is pushed until
             // there is a previous position.
             if (!_currentTable.TryGetValue(workspace, out var prev))

@@ -951,7 +951,7 @@ namespace Mirilix.Windows.Support.Annotations
                     try
                     {
                         DocumentContext pDocumentContext = Redline.Core.ActiveDocumentContext as DocumentContext;
-                        PagePosition pPagePosition = null;
+                        DocumentContext.PagePosition pPagePosition = null;
                         if (pDocumentContext != null)
                         {
                             pPagePosition = pDocumentContext.GetPagePosition();

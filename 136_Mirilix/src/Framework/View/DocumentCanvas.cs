@@ -29,7 +29,7 @@ using SD = System.Drawing;
 
 namespace Mirilix.Framework.View
 {
-	public class DocumentCanvas : UserControl
+	public partial class DocumentCanvas : UserControl
 	{
 		#region declarations
 		#region Events

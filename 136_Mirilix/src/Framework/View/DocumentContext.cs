@@ -171,6 +171,7 @@ namespace Mirilix.Framework.View
 			foreach(var pKey in pDocumentContext.m_mapUserData.Keys) {
 				m_mapUserData[pKey] = (ICloneable)pDocumentContext.m_mapUserData[pKey].Clone();
 			}
+			CopyContextDataFrom(pDocumentContext);
 			
 			m_iPageIndex = pDocumentContext.ActivePageIndex;
 			m_fScale = pDocumentContext.m_fScale;
@@ -194,6 +195,7 @@ namespace Mirilix.Framework.View
 
 			m_lstSelectedInGroupAnnotations = new List<Annotation>();
 			m_mapUserData = new Dictionary<string, ICloneable>();
+			m_mapContextData = new Dictionary<string, Mirilix.Core.Framework.DocumentView.IDocumentContextData>();
 
 			m_iPageIndex = -1;
 			m_fScale = 1.0f;
@@ -331,6 +333,7 @@ namespace Mirilix.Framework.View
 			foreach (var pKey in pSource.m_mapUserData.Keys) {
 				m_mapUserData[pKey] = (ICloneable)pSource.m_mapUserData[pKey].Clone();
 			}
+			CopyContextDataFrom(pSource);
 		}
 
 		public int GetSelectedPagesCount()

@@ -18,7 +18,7 @@ namespace Mirilix.Framework.Support.Units
 	/// last snap (grid, page content or markup) so the snap indicator can be drawn and later
 	/// erased.
 	/// </summary>
-	public class UnitsManager
+	public partial class UnitsManager
 	{
 		/// <summary>
 		/// Each *_MULT value converts points into one unit (units = points × multiplier). A point
