@@ -730,7 +730,7 @@ namespace Mirilix.Windows
             {
                 // Batch compare runs a modal wizard; the two analytics events bracket the time the
                 // wizard is open.
-                DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.Compare, _messageManager, DMSManager);
+                DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.PagesManagement.BatchOperationEnu.Compare, _messageManager, DMSManager);
                 Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.BatchCompare, "BatchCompare", "Open");
                 dlg.DoBatchMatchWizard();
                 Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.BatchCompare, "BatchCompare", "Close");
@@ -793,7 +793,7 @@ namespace Mirilix.Windows
             if (!InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;           
 
-            DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.Overlay, _messageManager, DMSManager);
+            DialogBatchPageMatchBaseModel dlg = new DialogBatchPageMatchBaseModel(Dialogs.PagesManagement.BatchOperationEnu.Overlay, _messageManager, DMSManager);
             dlg.DoBatchMatchWizard();
             
         }

@@ -591,7 +591,7 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			var bpmbm = new DialogBatchPageMatchBaseModel(Dialogs.BatchMatch.BatchOperationEnu.SlipSheet, _messageManager, DMSManager);
+			var bpmbm = new DialogBatchPageMatchBaseModel(Dialogs.PagesManagement.BatchOperationEnu.SlipSheet, _messageManager, DMSManager);
 
 			bpmbm.DoBatchMatchWizard();
 		}

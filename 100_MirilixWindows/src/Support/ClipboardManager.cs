@@ -1205,7 +1205,7 @@ namespace Mirilix.Windows.Support
                             return true;
                         }
                     }
-                    else if (Mirilix.Core.Utilities.Redline.U3DClipboardUtil.CanPasteU3D())
+                    else if (Mirilix.Utilities.Redline.U3DClipboardUtil.CanPasteU3D())
                     {
                         if (!_entitlementService.IsFeatureEnabled("SpecialtyContent.CreateAndEdit3dContent"))
                         {

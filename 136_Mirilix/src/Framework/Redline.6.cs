@@ -313,6 +313,7 @@ namespace Mirilix.Framework
 
             //we move this here so that we have access to the registration or Resources, which are expensive to init
             _documents = new DradeZa.Documents();
+            Mirilix.Core.Application.Rendering.BB3D.GlobalSceneContextFactory.Documents = _documents;
             _documents.OnShowRegistration += new HandlerRetBool(ShowRegistration);
             _documents.OnPromptPassword += new HandlerDocumentPassword(this.DocumentsOnPromptPassword);
             // wire up our helpers to the document

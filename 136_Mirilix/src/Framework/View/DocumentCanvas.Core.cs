@@ -24,6 +24,14 @@ namespace Mirilix.Framework.View
 			return PDFPageViewRectangleNoOffset;
 		}
 
+		/// <summary>
+		/// The visible part of the active page, in page coordinates.
+		/// </summary>
+		public BBRectangleF GetPDFPageViewRectangle()
+		{
+			return PDFPageViewRectangle;
+		}
+
 		void IDocumentCanvasCore.Repaint()
 		{
 			Invalidate();

@@ -124,6 +124,14 @@ namespace Mirilix.Framework.View
 			return ann.GetBoundingPath(m_iRotation, m_fScale * Redline.BaseScaleX, Redline.BaseScaleX, pInflateSize);
 		}
 
+		/// <summary>
+		/// The polygonal path of the markup itself, without its group.
+		/// </summary>
+		public BBPointF[] GetSingleAnnotationDisplayPath(AnnotationMarkup ann)
+		{
+			return ann.GetBoundingPath(m_iRotation, m_fScale * Redline.BaseScaleX, Redline.BaseScaleX);
+		}
+
 		public float GetScaledHeight(Page pPage)
 		{
 			return GetScaledTrueHeight(pPage);
