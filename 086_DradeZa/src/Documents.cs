@@ -400,9 +400,22 @@ namespace DradeZa
         /// <summary>Makes pDocument an active document of this collection (moving it from another collection).</summary>
         public void ActivateNewDocument(Document pDocument)
         {
+            ActivateNewDocument(pDocument, false);
+        }
+
+        /// <summary>
+        /// Makes pDocument an active document of this collection; with reload, a document unloaded
+        /// while inactive is read again (Document.Reload) before it is made active.
+        /// </summary>
+        public void ActivateNewDocument(Document pDocument, bool reload)
+        {
             if (pDocument.Documents != this)
             {
                 pDocument.UpdateDocuments(this);
+            }
+            if (reload)
+            {
+                pDocument.Reload();
             }
             AddDocument(pDocument, false, false);
         }

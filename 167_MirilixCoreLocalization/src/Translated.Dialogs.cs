@@ -36,6 +36,7 @@ namespace Mirilix.Core.Localization
         public string StrJSAlwaysSaveResponses => Resources.StrJSAlwaysSaveResponses;
         public string StrPageSetOpenAdjective => Resources.StrPageSetOpenAdjective;
         public string StrSyncLanguageWithMirilixID => Resources.StrSyncLanguageWithMirilixID;
+        public string StrSubmitFormOptions => Resources.StrSubmitFormOptions;
         #endregion Dialogs
     }
 }

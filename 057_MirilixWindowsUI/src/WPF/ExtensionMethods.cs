@@ -1,4 +1,4 @@
-// FindAncestor<T>() on WPF elements: the nearest ancestor of type T. Its callers (BBWindow's closing command,
+// FindAncestor<T>() on WPF elements: the nearest ancestor of type T; FindChild<T>() the first descendant of type T. Its callers (BBWindow's closing command,
 // ListBoxItemBehaviors, ItemsControlBehaviors and 100's tool chest) test the element itself before calling it, so
 // the search starts at the parent.
 using System.Windows;
@@ -28,6 +28,25 @@ namespace Mirilix.Windows.UI.WPF
                 if (current is T found)
                     return found;
                 current = Parent(current);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The first descendant of type T in the visual tree (depth first, the element itself not
+        /// tested), or null when there is none.
+        /// </summary>
+        public static T FindChild<T>(this DependencyObject obj) where T : DependencyObject
+        {
+            int count = VisualTreeHelper.GetChildrenCount(obj);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                if (child is T found)
+                    return found;
+                found = child.FindChild<T>();
+                if (found != null)
+                    return found;
             }
             return null;
         }

@@ -24,7 +24,7 @@ public class ServerConfigViewModel : MenuItemViewModel
 
     #region Constructor
 
-    public ServerConfigViewModel(ServerConfig serverConfig, IAsyncCommand externalSwitchServerCommand, bool isActive)
+    public ServerConfigViewModel(ServerConfig serverConfig, IAsyncCommand externalSwitchServerCommand, bool isActive = false)
         : base(null, null, null, null, null, visible: true, isEnabled: true, false, false, null, null)
     {
         if (serverConfig == null)

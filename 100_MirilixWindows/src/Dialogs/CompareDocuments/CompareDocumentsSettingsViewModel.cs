@@ -340,9 +340,9 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             }
         }
 
-        public ReadOnlyObservableCollection<LengthUnitItem> LengthUnitItems { get; }
+        public ReadOnlyObservableCollection<global::Mirilix.Types.Core.LengthUnitItem> LengthUnitItems { get; }
 
-        public LengthUnitItem LengthUnitSelectedMargin
+        public global::Mirilix.Types.Core.LengthUnitItem LengthUnitSelectedMargin
         {
             get { return _lengthUnitSelectedMargin; }
             set
@@ -356,7 +356,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             }
         }
 
-        public LengthUnitItem LengthUnitSelectedOffsetX
+        public global::Mirilix.Types.Core.LengthUnitItem LengthUnitSelectedOffsetX
         {
             get { return _lengthUnitSelectedOffsetX; }
             set
@@ -368,7 +368,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             }
         }
 
-        public LengthUnitItem LengthUnitSelectedOffsetY
+        public global::Mirilix.Types.Core.LengthUnitItem LengthUnitSelectedOffsetY
         {
             get { return _lengthUnitSelectedOffsetY; }
             set
@@ -545,7 +545,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
 
 
             DpiItems = new ReadOnlyObservableCollection<int>(GenerateDpiItems());
-            LengthUnitItems = new ReadOnlyObservableCollection<LengthUnitItem>(new ObservableCollection<LengthUnitItem>(LengthUnits.SupportedLengthUnits));
+            LengthUnitItems = new ReadOnlyObservableCollection<global::Mirilix.Types.Core.LengthUnitItem>(new ObservableCollection<global::Mirilix.Types.Core.LengthUnitItem>(LengthUnits.SupportedLengthUnits));
 
             DeleteSelectedPresetCommand = new RelayCommand<object>(DeleteSelectedPresetExecute, CanDeleteSelectedPreset);
             SavePresetCommand = new RelayCommand<object>(SavePresetExecute);
@@ -810,9 +810,9 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
 
         private MarkupApplyToItem _markupApplyToBatchSelected;
         private MarkupApplyToItem _markupApplyToSelected;
-        private LengthUnitItem _lengthUnitSelectedMargin;
-        private LengthUnitItem _lengthUnitSelectedOffsetX;
-        private LengthUnitItem _lengthUnitSelectedOffsetY;
+        private global::Mirilix.Types.Core.LengthUnitItem _lengthUnitSelectedMargin;
+        private global::Mirilix.Types.Core.LengthUnitItem _lengthUnitSelectedOffsetX;
+        private global::Mirilix.Types.Core.LengthUnitItem _lengthUnitSelectedOffsetY;
         private string _markupSubject;
 
         #endregion

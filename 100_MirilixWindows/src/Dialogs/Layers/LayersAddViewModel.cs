@@ -180,7 +180,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     if (pDocument != null && pDocument.DocSecurityFlags.CanExtract && pDocuments == null && !pDocument.IsMipDocument)
                     {
                         // ActivePage is still null at this point because no layer exists yet.
-                        var layerModel = new LayerModel(this, ActivePage, pDocument, pSelectedPages, pPage != null ? pPage.Index : 0, GetUniqueLayerName(pDocument), GetFirstColorNotUsed(), pIsImportLayer: false, pType: DocumentLayerItem.DLIType.OverlayBase);
+                        var layerModel = new LayerModel(this, ActivePage, pDocument, pSelectedPages, pPage != null ? pPage.Index : 0, GetUniqueLayerName(pDocument), GetFirstColorNotUsed(), pForceImportLayers: false, pDLIType: DocumentLayerItem.DLIType.OverlayBase);
                         Layers.Add(layerModel);
                     }
                     else if (pDocuments != null && pPages != null && pSelectedPages != null && pLayerNames != null)

@@ -39,7 +39,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             // The page range picker is limited to this mask plus the even/odd and orientation
             // groups.
-            const PageRangeFlags mask = (PageRangeFlags)13 | RangeGroups.EvenOddOrientation;
+            PageRangeFlags mask = (PageRangeFlags)13 | RangeGroups.EvenOddOrientation;
             CurrentPageRangeViewModel = new PageRangeViewModel(true, _context.Document, _context.ActivePageIndex, _context.GetSelectedPages(true), mask, pDmsManager);
             // This dialog only edits the active document, so the range picker does not ask to save
             // other documents.

@@ -266,7 +266,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
                     List<int> aPages = new List<int>();
                     aPages.Add(oPage.Index);
-                    oPage.Document.DocCatalog.SetPageLabels(aPages, SequenceStyle.Default, sLabelCandidate, 0, false);
+                    oPage.Document.DocCatalog.SetPageLabels(aPages, SequenceStyle.None, sLabelCandidate, 0, false);
                 }
 
                 // Annotations are loaded so the markups below can be checked even on pages not yet

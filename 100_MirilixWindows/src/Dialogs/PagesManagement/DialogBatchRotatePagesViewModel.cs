@@ -341,8 +341,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         {
             var annotation = pAnnotation as AnnotationMeasureArea;
             return annotation != null && annotation.Caption && (
-                (annotation.MeasurementTypes & AnnotationMarkup.MeasureTypeEnum.W) != 0 ||
-                (annotation.MeasurementTypes & AnnotationMarkup.MeasureTypeEnum.H) != 0 );
+                (annotation.MeasurementTypes & (uint)MeasurementTypeEnu.Width) != 0 ||
+                (annotation.MeasurementTypes & (uint)MeasurementTypeEnu.Height) != 0 );
         }
         #endregion
 

@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         }
                         else
                         {
-                            document.TransactionCancelInvoke(Redline.Core.GetInvoker(), cancel: true);
+                            document.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                         }
                     }
                 }

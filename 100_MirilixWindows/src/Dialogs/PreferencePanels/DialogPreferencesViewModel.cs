@@ -93,7 +93,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			LoadSettings();
 		}
 
-        protected Tabs.Studio.Views.StudioPanel StudioPanel
+        protected Tabs.Studio.StudioPanel StudioPanel
         {
             get
             {
@@ -743,7 +743,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 				return true;
 			}
 
-			var validator = new Mirilix.Studio.Client.Specifications.ServerHostnameSpecification();
+			var validator = new Tabs.Studio.Specifications.ServerHostnameSpecification();
 			var hostname = Server;
 			// Despite the name isUnique, this requires a valid hostname that already exists in the
 			// list with exact case.

@@ -926,6 +926,7 @@ namespace Mirilix.Framework.Support.Search
 
             private long currentRowIndex;
             private TextReader textReader;
+            private readonly Regex _rxDelim = _sRxDelimArray;
 
             /// <summary>
             /// Opens a file for reading CSV values.
@@ -933,6 +934,16 @@ namespace Mirilix.Framework.Support.Search
             public CsvReader(String fileName)
                 : this(new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
+            }
+
+            /// <summary>
+            /// Opens a file for reading values split on the given delimiter (as the culture's list
+            /// separator), with the same quoting rule as the comma.
+            /// </summary>
+            public CsvReader(String fileName, char delimiter)
+                : this(fileName)
+            {
+                _rxDelim = new Regex(Regex.Escape(delimiter.ToString()) + "(?=(?:[^\"]*\"[^\"]*\")*(?![^\"]*\"))");
             }
 
             /// <summary>
@@ -946,7 +957,7 @@ namespace Mirilix.Framework.Support.Search
             /// <summary>
             /// Gets an enumerator that enumerates the rows of the CSV text.
             /// </summary>
-            public System.Collections.IEnumerable RowEnumerator
+            public IEnumerable<string[]> RowEnumerator
             {
                 // This is an iterator, so nothing is read until enumeration starts. The reader is
                 // closed after the last row, so the rows can be enumerated only once per reader.
@@ -968,7 +979,7 @@ namespace Mirilix.Framework.Support.Search
                         // RowIndex counts logical rows, so a quoted field spanning three lines
                         // still adds one.
                         currentRowIndex++;
-                        string[] currentRow = _sRxDelimArray.Split(currentFullLine);
+                        string[] currentRow = _rxDelim.Split(currentFullLine);
                         for (int i = 0; i < currentRow.Length; i++)
                         {
                             currentRow[i] = Csv.Unescape(currentRow[i]);

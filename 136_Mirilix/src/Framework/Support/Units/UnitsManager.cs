@@ -18,7 +18,7 @@ namespace Mirilix.Framework.Support.Units
 	/// last snap (grid, page content or markup) so the snap indicator can be drawn and later
 	/// erased.
 	/// </summary>
-	public class UnitsManager
+	public class UnitsManager : Mirilix.Revu.Model.Core.Interfaces.IAppUnitConverter
 	{
 		/// <summary>
 		/// Each *_MULT value converts points into one unit (units = points × multiplier). A point
@@ -94,6 +94,21 @@ namespace Mirilix.Framework.Support.Units
 			default:
 				return new PrintPainter(pOwner);
 			}
+		}
+
+		public Mirilix.Types.Core.Enums.UnitsEnu ApplicationUnits
+		{
+			get { return APreferences.Keg.ApplicationUnits; }
+		}
+
+		public string ApplicationUnitsName
+		{
+			get { return APreferences.UnitsEnuToString(APreferences.Keg.ApplicationUnits); }
+		}
+
+		public string GetApplicationUnitName(Mirilix.Types.Core.Enums.UnitsEnu pType)
+		{
+			return APreferences.UnitsEnuToString(pType);
 		}
 
 		public float ConvertFromInches(float pValueInches)
