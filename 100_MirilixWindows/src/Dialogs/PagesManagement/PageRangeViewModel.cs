@@ -468,7 +468,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 // from the value typed, and is null when no item is current.
                 if (_selectedPageRange != value)
                 {
-                    _selectedPageRange = CurrentDocItem?.UpdateSelection(value);
+                    _selectedPageRange = CurrentDocItem?.UpdateSelection(value, false);
                     RaisePropertyChanged("SelectedPageRange");
 
                     if (SelectedPageRangeChanged != null)
