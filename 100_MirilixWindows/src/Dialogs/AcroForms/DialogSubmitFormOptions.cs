@@ -16,7 +16,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms
     /// </summary>
     public class DialogSubmitFormOptions : BBWindow
     {
-        private readonly SubmitFormOptionsViewModel _viewModel = new SubmitFormOptionsViewModel();
+        private SubmitFormOptionsViewModel _viewModel;
         private readonly ListBox _listBoxFields;
 
         public DialogSubmitFormOptions()
@@ -25,7 +25,6 @@ namespace Mirilix.Windows.Dialogs.AcroForms
             Width = 420;
             Height = 560;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            DataContext = _viewModel;
 
             var textBoxURL = new TextBox { Margin = new Thickness(8, 0, 8, 8) };
             textBoxURL.SetBinding(TextBox.TextProperty, new Binding(nameof(SubmitFormOptionsViewModel.URL)) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
@@ -80,7 +79,9 @@ namespace Mirilix.Windows.Dialogs.AcroForms
 
         public void SetSubmitFormOptions(SubmitFormOptions pOptions)
         {
-            _viewModel.SubmitFormOptions = pOptions;
+            // The view model reads the options in every getter, so it is bound only once it holds them.
+            _viewModel = new SubmitFormOptionsViewModel { SubmitFormOptions = pOptions };
+            DataContext = _viewModel;
 
             _listBoxFields.Items.Clear();
             foreach (string field in _viewModel.FormFields)
