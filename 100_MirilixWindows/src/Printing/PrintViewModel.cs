@@ -2157,7 +2157,7 @@ namespace Mirilix.Windows.Printing
             {
                 string engineType = WinPreferences.Keg.PrintEngineTypeGet(printerName);
                 // The engine type is stored per printer as text. Text that does not parse, or a
-                // value above Default, falls back to Default.
+                // value above ImageVectorGridFlattener, falls back to ImageVectorGridFlattener.
                 pPrintSetup.PrintEngineType = (PrintEngineEnum)Enum.Parse(typeof(PrintEngineEnum), engineType);
                 if (pPrintSetup.PrintEngineType > PrintEngineEnum.ImageVectorGridFlattener)
                 {

@@ -1,0 +1,187 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace Mirilix.Windows.UI.WinForms.Controls
+{
+    /// <summary>
+    /// Menu item that, while hovered, shows a button at its right end with the theme's image of the
+    /// given name. A press and release on the button raises OnButtonClicked instead of the item's
+    /// Click; the drop-down closes then only when the item was made to close its parent.
+    /// </summary>
+    public class NorraReltripMenuItemWithButton : NorraReltripMenuItem
+    {
+        private const int BUTTON_PADDING = 2;
+
+        public EventHandler OnButtonClicked;
+
+        private readonly string _buttonImageName;
+        private readonly bool _autoCloseParent;
+        private ToolStripDropDown _parentDropDown;
+        private bool _mouseInside;
+        private bool _mouseOverButton;
+        private bool _buttonPressed;
+        private bool _buttonEnabled = true;
+
+        public NorraReltripMenuItemWithButton(string pButtonImageName, bool pAutoCloseParent)
+        {
+            _buttonImageName = pButtonImageName;
+            _autoCloseParent = pAutoCloseParent;
+        }
+
+        /// <summary>
+        /// Whether the side button shows and can be pressed
+        /// </summary>
+        public bool ButtonEnabled
+        {
+            get => _buttonEnabled;
+            set
+            {
+                _buttonEnabled = value;
+                Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// The side button's bounds, a square at the right end of the item
+        /// </summary>
+        public Rectangle ButtonRectangle
+        {
+            get
+            {
+                int size = Math.Max(0, Height - 2 * BUTTON_PADDING);
+                return new Rectangle(Width - size - BUTTON_PADDING, BUTTON_PADDING, size, size);
+            }
+        }
+
+        /// <summary>
+        /// Turns the item and its button off, as for an entry whose target was removed while the
+        /// menu stays open.
+        /// </summary>
+        public void Disable()
+        {
+            _mouseInside = false;
+            _mouseOverButton = false;
+            Enabled = false;
+            ButtonEnabled = false;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            Image buttonImage = Theme?.Images.GetImageFromName(_buttonImageName);
+            if (!_mouseInside || !_buttonEnabled || buttonImage == null)
+            {
+                return;
+            }
+
+            Rectangle buttonRectangle = ButtonRectangle;
+            if (_mouseOverButton)
+            {
+                using (Pen pen = new Pen(Theme.ItemFocusedColor))
+                {
+                    e.Graphics.DrawRectangle(pen, buttonRectangle);
+                }
+            }
+            InterpolationMode mode = e.Graphics.InterpolationMode;
+            e.Graphics.InterpolationMode = InterpolationMode.High;
+            e.Graphics.DrawImage(buttonImage, buttonRectangle);
+            e.Graphics.InterpolationMode = mode;
+        }
+
+        protected override void OnParentChanged(ToolStrip oldParent, ToolStrip newParent)
+        {
+            base.OnParentChanged(oldParent, newParent);
+            if (_parentDropDown != null)
+            {
+                _parentDropDown.Closing -= OnParentDropDownClosing;
+            }
+            _parentDropDown = newParent as ToolStripDropDown;
+            if (_parentDropDown != null)
+            {
+                _parentDropDown.Closing += OnParentDropDownClosing;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the drop-down open when an item-click close started with a press on the button.
+        /// </summary>
+        private void OnParentDropDownClosing(object sender, ToolStripDropDownClosingEventArgs e)
+        {
+            if (_mouseInside && _buttonPressed && e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
+            {
+                e.Cancel = true;
+            }
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            base.OnMouseEnter(e);
+            if (_buttonEnabled)
+            {
+                _mouseInside = true;
+                Invalidate();
+            }
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            base.OnMouseLeave(e);
+            if (_mouseInside)
+            {
+                _mouseInside = false;
+                Invalidate();
+            }
+            _mouseOverButton = false;
+            _buttonPressed = false;
+        }
+
+        protected override void OnMouseMove(MouseEventArgs mea)
+        {
+            base.OnMouseMove(mea);
+            if (_mouseInside)
+            {
+                bool overButton = ButtonRectangle.Contains(mea.Location);
+                if (overButton != _mouseOverButton)
+                {
+                    _mouseOverButton = overButton;
+                    Invalidate();
+                }
+            }
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (_mouseInside && ButtonRectangle.Contains(e.Location))
+            {
+                _buttonPressed = true;
+            }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            if (_mouseInside && _buttonPressed && ButtonRectangle.Contains(e.Location))
+            {
+                if (_autoCloseParent)
+                {
+                    _parentDropDown?.Close(ToolStripDropDownCloseReason.CloseCalled);
+                }
+                OnButtonClicked?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+            base.OnMouseUp(e);
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            // A press that started on the side button is the button's, not the item's.
+            if (!_buttonPressed)
+            {
+                base.OnClick(e);
+            }
+        }
+    }
+}
