@@ -44,6 +44,9 @@ namespace DradeZa
         private const string KEY_PRINT_VISIBLE_HYPERLINKS = "Print.PrintVisibleHyperlinks";
         private const bool DEFAULT_PRINT_VISIBLE_HYPERLINKS = false;
 
+        private const string KEY_PRINT_IN_GRAY_SCALE = "Print.PrintInGrayScale";
+        private const bool DEFAULT_PRINT_IN_GRAY_SCALE = false;
+
         private const string KEY_PRINT_SCALING_TYPE = "Print.PrintScaleType";
         private const int DEFAULT_PRINT_SCALING_TYPE = 1;
 
@@ -344,6 +347,13 @@ namespace DradeZa
         {
             get => Get(KEY_PRINT_VISIBLE_HYPERLINKS, DEFAULT_PRINT_VISIBLE_HYPERLINKS);
             set => Set(KEY_PRINT_VISIBLE_HYPERLINKS, value);
+        }
+
+        public bool PrintInGrayScale_Default => DEFAULT_PRINT_IN_GRAY_SCALE;
+        public bool PrintInGrayScale
+        {
+            get => Get(KEY_PRINT_IN_GRAY_SCALE, DEFAULT_PRINT_IN_GRAY_SCALE);
+            set => Set(KEY_PRINT_IN_GRAY_SCALE, value);
         }
 
         public int PrintScalingType_Default => DEFAULT_PRINT_SCALING_TYPE;

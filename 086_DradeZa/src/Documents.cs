@@ -143,6 +143,18 @@ namespace DradeZa
             }
         }
 
+        /// <summary>The number of documents opened in the background (not enumerated).</summary>
+        public int CountInactive
+        {
+            get
+            {
+                lock (m_oSyncRoot)
+                {
+                    return m_oInactiveDocuments.Count;
+                }
+            }
+        }
+
         /// <summary>The active document open from the file pFileName, or null.</summary>
         public Document this[string pFileName]
         {

@@ -796,7 +796,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
             if (m_oPDFPrintSetup.DimPageContent)
                 oDrawParams.DimParams.DimType = DimType.ValueBased;
-            else if (m_oPDFPrintSetup.PrintBlackAndWhite)
+            else if (m_oPDFPrintSetup.PrintBlackAndWhite || m_oPDFPrintSetup.PrintInGrayScale)
                 oDrawParams.DimParams.DimType = DimType.BlackAndWhite;
 
             switch (m_oPDFPrintSetup.PrintContent)

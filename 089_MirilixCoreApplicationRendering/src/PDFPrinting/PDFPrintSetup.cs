@@ -135,6 +135,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
       private bool m_bShowHyperlinks;
 
+      private bool m_bPrintInGrayScale;
+
       /// <summary>
       /// Pages Per Sheet
       /// </summary>
@@ -444,6 +446,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          ts.m_ePrintContent = this.m_ePrintContent;
          ts.m_bAllowFilteredAnnotationsDim = this.m_bAllowFilteredAnnotationsDim;
          ts.m_bPrintSpaces = this.m_bPrintSpaces;
+         ts.m_bPrintInGrayScale = this.m_bPrintInGrayScale;
          // The clone gets its own devmode, so driver settings changed on one object do not show up
          // on the other.
          ts.m_oDevmode = m_oDevmode.Clone();  //clone the devmode to the new setup object
@@ -511,7 +514,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
              other.m_iPagesPerSheetHeight != this.m_iPagesPerSheetHeight ||
              other.m_ePagesPerSheetLayout != this.m_ePagesPerSheetLayout ||
              other.m_bPagesPerSheetPrintBorder != this.m_bPagesPerSheetPrintBorder ||
-             other.m_bPrintSpaces != this.m_bPrintSpaces)
+             other.m_bPrintSpaces != this.m_bPrintSpaces ||
+             other.m_bPrintInGrayScale != this.m_bPrintInGrayScale)
          {
             return false;
          }
@@ -1730,6 +1734,22 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          set
          {
             m_bPrintSpaces = value;
+         }
+      }
+
+      /// <summary>
+      /// Gets or sets whether the pages are drawn in shades of gray, whatever the printer's color
+      /// setting
+      /// </summary>
+      public bool PrintInGrayScale
+      {
+         get
+         {
+            return m_bPrintInGrayScale;
+         }
+         set
+         {
+            m_bPrintInGrayScale = value;
          }
       }
 

@@ -72,6 +72,7 @@ namespace Mirilix.Windows.Tools
 	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 	using MeasureCountStyleEnum = Mirilix.Types.Core.Enums.MeasureCountStyleEnum;
 	using AnnotationRenderServiceRequest = Mirilix.Core.Application.Rendering.AnnotationRenderServiceRequest;
+	using ITextEditor = Mirilix.Framework.Support.TSF.ITextEditor;
 
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.

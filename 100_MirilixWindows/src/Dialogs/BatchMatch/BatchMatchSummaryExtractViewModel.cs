@@ -17,7 +17,6 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Support;
-using RevuCorePDF.Internal;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
@@ -28,6 +27,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
     using Redline = Mirilix.Framework.Redline;
     using UniqueID = DradeZa.UniqueID;
     using DMSManager = Mirilix.Framework.DMS.DMSManager;
+    using SplitItem = Mirilix.Framework.Redline.SplitItem;
 
     /// <summary>
     /// List entry for an unmatched revised page; the display text is formatted once at

@@ -36,6 +36,7 @@ using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.Ins
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;
+	using SplitItem = Mirilix.Framework.Redline.SplitItem;
 
 	public class SlipSheetManager
 	{

@@ -41,6 +41,7 @@ namespace Mirilix.Framework.Support.Search
     public class GoToFileSkeleton : AHyperlinkSkeleton
     {
         public GoToFileSkeleton(string[] pFullPathDestinations) : base(pFullPathDestinations) { }
+        public GoToFileSkeleton(string pFullPathDestination) : base(pFullPathDestination) { }
 
         private bool IsPDF { get { return FullPathDestination.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase); } }
 

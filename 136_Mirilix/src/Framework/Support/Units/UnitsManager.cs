@@ -18,7 +18,7 @@ namespace Mirilix.Framework.Support.Units
 	/// last snap (grid, page content or markup) so the snap indicator can be drawn and later
 	/// erased.
 	/// </summary>
-	public class UnitsManager
+	public class UnitsManager : Mirilix.Revu.Model.Core.Interfaces.IAppUnitConverter
 	{
 		/// <summary>
 		/// Each *_MULT value converts points into one unit (units = points × multiplier). A point
@@ -102,6 +102,21 @@ namespace Mirilix.Framework.Support.Units
 			// Multiplying by 72 turns inches into points, and the multiplier then gives the
 			// application units. For example, 1 in with Metric_mm gives 72 × 0.35277778 = 25.4.
 			return pValueInches * 72f * unitMultiplier;
+		}
+
+		public Mirilix.Types.Core.Enums.UnitsEnu ApplicationUnits
+		{
+			get { return APreferences.Keg.ApplicationUnits; }
+		}
+
+		public string ApplicationUnitsName
+		{
+			get { return APreferences.UnitsEnuToString(APreferences.Keg.ApplicationUnits); }
+		}
+
+		public string GetApplicationUnitName(Mirilix.Types.Core.Enums.UnitsEnu pType)
+		{
+			return APreferences.UnitsEnuToString(pType);
 		}
 
 		public float GetUnitMultiplier()

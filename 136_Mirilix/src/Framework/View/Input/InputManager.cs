@@ -49,6 +49,11 @@ public class InputManager
     //Events
     public event MouseEventHandler MouseDownEvent;
     public event MouseEventHandler MouseMoveEvent;
+    /// <summary>
+    /// Raised on each pointer move (not while panning) with the page coordinates under the
+    /// pointer in the application's units.
+    /// </summary>
+    public event Action<BBPointF> OnCursorCoordinatesChanged;
     public event MouseEventHandler MouseUpEvent;
 
     //Internal stuff
@@ -747,6 +752,11 @@ public class InputManager
             pt = page.RemovePageOffset(pt);
             pt = page.ConvertPointToFlippedAxis(pt, false);
             Redline.Core.Container.SetStatusXY(pt.ToGDI());
+            if (OnCursorCoordinatesChanged != null)
+            {
+                float multiplier = Redline.Core.UnitsManager.GetUnitMultiplier();
+                OnCursorCoordinatesChanged(new BBPointF(pt.X * multiplier, pt.Y * multiplier));
+            }
         }
 
         // Process trigger for rollovers

@@ -457,7 +457,6 @@ namespace Mirilix.Framework.View.Input.Select
 					// why this is not a brilliant idea
 					pDocumentContext.ActiveAnnotation = null;
 				}
-				PDFTextChar first = null;
 				DradeZa.Page oPage = pDocumentContext.ActivePage;
 				if (null != oPage)
 				{
@@ -470,7 +469,31 @@ namespace Mirilix.Framework.View.Input.Select
 						Redline.Core.InputManager.SetDefaultInteraction(); // previous textdata was not loaded in time normally so no exception but we need to revert back to selecttool.
 						return;
 					}
+				}
+				LoadCursorPosition(pDocumentContext);
+				m_bPhantomSelectionStart = false;
+				m_fCachedUpDownPosition = -1f;
+				// Start the cursor - if supported
+				if (this.IsCursorSupported)
+				{
+					// The flag starts false here, so this call draws the caret at its new
+					// position.
+					ToggleCursorShown(); // we need to update to the newly set position
+					m_oCursorTimer.Start();
+				}
+			}
+		}
 
+		/// <summary>
+		/// Places the caret on the active page of the document context: at the caret saved for that
+		/// context when it still belongs to the page's text data, else at the first character.
+		/// </summary>
+		protected void LoadCursorPosition(DocumentContext pDocumentContext)
+		{
+			PDFTextChar first = null;
+			PDFTextData oTextData = pDocumentContext.ActivePage?.TextData;
+			if (null != oTextData)
+			{
                     PDFTextChar oTextChar;
                     // A saved caret is reused only if it belongs to the same text data and is
                     // still in its character list. Otherwise the caret goes to the first
@@ -500,19 +523,8 @@ namespace Mirilix.Framework.View.Input.Select
                     {
                         first = oTextData.First;
                     }
-				}
-				this.UpdateCursor(first, false);
-				m_bPhantomSelectionStart = false;
-				m_fCachedUpDownPosition = -1f;
-				// Start the cursor - if supported
-				if (this.IsCursorSupported)
-				{
-					// The flag starts false here, so this call draws the caret at its new
-					// position.
-					ToggleCursorShown(); // we need to update to the newly set position
-					m_oCursorTimer.Start();
-				}
 			}
+			this.UpdateCursor(first, false);
 		}
 
 		/// <summary>
