@@ -14,7 +14,6 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents.Support;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Forms;
@@ -733,7 +732,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					var success = Redline.Core.GetInvoker().Invoke(() =>
 					{
 						if (sigField.SignAs(new WinSigner(_stateModel.DigitalID.Certificate, ShowRevokedSignatureError, ShowSignatureOCSPError, ShowSignatureOCSPConnectionFailure),
-							_settingsModel.DigitalSignatureType, _stateModel.SignatureAppearance, doc.LocalFileName, _settingsModel.Location, _settingsModel.Reason, _settingsModel.ContactInfo))
+							_settingsModel.DigitalSignatureType, _stateModel.SignatureAppearance, doc.LocalFileName, _settingsModel.Location, _settingsModel.Reason, _settingsModel.ContactInfo, -1))
 						{
 							doc.TransactionEnd();
 							return true;

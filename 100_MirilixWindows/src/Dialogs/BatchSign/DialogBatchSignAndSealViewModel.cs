@@ -2103,7 +2103,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				if (pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification)
 				{
-					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
+					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						allowed = false;
 					}
@@ -2139,7 +2139,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				if (pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification)
 				{
-					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFields && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
+					if (pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFields && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						allowed = false;
 					}

@@ -4,7 +4,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using System.IO;
 using System.Text;
-using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
+using DigitalSignatureType = DradeZa.Forms.Signature.DigitalSignatureType;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
@@ -68,7 +68,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
                 if (pDoc.DocCatalog.PermsDocMDP != null && pDoc.DocCatalog.PermsDocMDP.IsCertification)
                 {
                     if (pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPNoChangesAllowed &&
-                        pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.FormFillAndSignExisting)
+                        pDoc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFields)
                     {
                         sign = false;
                         sb.AppendFormat(CoreLoc.Translated.StrTheFileIsProtectedBatch, Path.GetFileName(pDoc.FileName), CoreLoc.Translated.StrSignSeal);
