@@ -10,7 +10,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
     /// </summary>
     public class BatchPageMatchItem : Core.Utilities.Eventing.Weak.WeakPropertyChangedNotifier, IComparable
     {
-        public CompareDocsItem CompareDocumentsItem { get; set; }
+        public ICompareDocsItem CompareDocumentsItem { get; set; }
 
         public int CompareDocumentTargetPage { get; set; }
 

@@ -644,7 +644,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					pDestDoc.DocCatalog.Pages.ReplaceContent(pReplacePages, pSrcDoc, pInsertPages, pProgressID, out hasMarkups);
 					if (hasMarkups) {
 						Redline.Core.GetInvoker().Invoke(new Handler(delegate {
-							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnails, UndoStatusEnum.Other, null);
+							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnails, false, null);
 						}), new object[0]);
 					}
 					result = true;
