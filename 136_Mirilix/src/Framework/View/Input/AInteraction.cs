@@ -1711,5 +1711,108 @@ namespace Mirilix.Framework.View.Input
 			}
 			return true;
 		}
+
+		protected virtual List<List<PolyPointItem>> AlternateCrossTestShapes
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// The four rectangle edges are tested only against the alternate shapes. A rectangle has
+		/// no earlier edges of its own, so without alternate shapes it is never rejected.
+		/// </summary>
+		protected virtual bool FilterRectangleF(float x1, float y1, float x2, float y2)
+		{
+			List<List<BBPointF>> lines = new List<List<BBPointF>>();
+			lines.Add(new List<BBPointF>
+			{
+				new BBPointF(x1, y1),
+				new BBPointF(x1, y2)
+			});
+			lines.Add(new List<BBPointF>
+			{
+				new BBPointF(x1, y2),
+				new BBPointF(x2, y2)
+			});
+			lines.Add(new List<BBPointF>
+			{
+				new BBPointF(x2, y2),
+				new BBPointF(x2, y1)
+			});
+			lines.Add(new List<BBPointF>
+			{
+				new BBPointF(x2, y1),
+				new BBPointF(x1, y1)
+			});
+
+			List<List<PolyPointItem>> ptsLists = AlternateCrossTestShapes;
+			if (ptsLists != null)
+			{
+				foreach (List<PolyPointItem> ptsList in ptsLists)
+				{
+					List<BBPointF> pointsList = GraphicUtil.FlattenCurve(ptsList,
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, true);
+
+					foreach (List<BBPointF> pts in lines)
+					{
+						bool crosses = LinesCross(pointsList, pts, pointsList[pointsList.Count - 1], pointsList[0]);
+						if (crosses)
+						{
+							return true;
+						}
+					}
+				}
+			}
+
+			return false;
+		}
+
+		protected bool LinesCross(
+			List<BBPointF> pPoints,
+			List<BBPointF> pTestLine,
+			BBPointF pLastVert,
+			BBPointF pFirstVert)
+		{
+			bool allowTouching = AllowCrossTouching;
+
+			BBPointF intersection;
+			for (int j = 0; j < pPoints.Count - 1; j++)
+			{
+				for (int i = 0; i < pTestLine.Count - 1; i++)
+				{
+					if (GraphicUtil.LinesCross(pPoints[j], pPoints[j + 1], pTestLine[i], pTestLine[i + 1],
+						out intersection))
+					{
+						// Hits at the given end vertices are excused, because the test line and
+						// the drawn path are expected to meet there.
+						if (!GraphicUtil.ComparePoints(intersection, pLastVert) &&
+							!GraphicUtil.ComparePoints(intersection, pFirstVert))
+						{
+							// When touching is allowed, meeting at the end of a piece is not
+							// counted as a crossing. Only a crossing in the interior of both
+							// pieces rejects the shape.
+							if (!allowTouching ||
+								(!GraphicUtil.ComparePoints(intersection, pTestLine[i]) &&
+									!GraphicUtil.ComparePoints(intersection, pTestLine[i + 1])))
+							{
+								if (!allowTouching ||
+									(!GraphicUtil.ComparePoints(intersection, pPoints[j]) &&
+										!GraphicUtil.ComparePoints(intersection, pPoints[j + 1])))
+								{
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+
+			return false;
+		}
+
+		protected virtual bool AllowCrossTouching
+		{
+			get { return false; }
+		}
 	}
 }
