@@ -36,6 +36,7 @@ using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.Ins
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;
+	using SplitItem = Mirilix.Framework.Redline.SplitItem;
 
 	public class SlipSheetManager
 	{
@@ -643,7 +644,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 					pDestDoc.DocCatalog.Pages.ReplaceContent(pReplacePages, pSrcDoc, pInsertPages, pProgressID, out hasMarkups);
 					if (hasMarkups) {
 						Redline.Core.GetInvoker().Invoke(new Handler(delegate {
-							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnails, UndoStatusEnum.Other, null);
+							Redline.Core.RebuildDocument(pDestDoc, DocTransRebuildEnum.Thumbnails, false, null);
 						}), new object[0]);
 					}
 					result = true;
