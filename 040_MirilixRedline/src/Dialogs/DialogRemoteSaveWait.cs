@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
+using DradeZa.Remote;
 using Mirilix.Redline.DockTabs;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Redline.Properties;
@@ -25,27 +26,26 @@ namespace Mirilix.Redline.Dialogs
 
 		private int m_iUpdateIndex;
 
-		private List<DocumentRemote> m_cRemote;
+		private List<ARemoteDocument> m_cRemote;
 
 		private PictureBox pictureBox;
 
-		public DialogRemoteSaveWait(Redline pRedline, List<DocumentRemote> pRemoteDocs)
+		public DialogRemoteSaveWait(List<ARemoteDocument> pRemoteDocs)
 		{
 			m_iUpdateIndex = 0;
 			m_cRemote = pRemoteDocs;
 			InitializeComponent();
-			SetRedline(pRedline);
 		}
 
 		/// <summary>
-		/// Moves m_iUpdateIndex forward past every document whose status is not
-		/// DocumentRemoteComplete; the index never moves back, so each tick resumes where the last
+		/// Moves m_iUpdateIndex forward past every document that is no longer posting
+		/// (its status is not Posting); the index never moves back, so each tick resumes where the last
 		/// one stopped. With an empty list the first tick closes the dialog with OK.
 		/// </summary>
 		private void instance_timerUpdate_Tick(object sender, EventArgs e)
 		{
 			int count = m_cRemote.Count;
-			while (m_iUpdateIndex < count && m_cRemote[m_iUpdateIndex].Status != DocumentRemote.DocumentRemoteStatusEnum.DocumentRemoteComplete)
+			while (m_iUpdateIndex < count && m_cRemote[m_iUpdateIndex].Status != ARemoteDocument.StatusEnum.Posting)
 			{
 				m_iUpdateIndex++;
 			}
@@ -57,7 +57,7 @@ namespace Mirilix.Redline.Dialogs
 			{
 				// Shows the 1-based position, the count and ProgressPost as a whole percent, e.g.
 				// a ProgressPost of 0.456 shows as 46.
-				string text = string.Format(Resources.DialogRemoteSaveWait_SaveProgress_1___0___100_, (m_iUpdateIndex + 1).ToString(), count.ToString(), (m_cRemote[m_iUpdateIndex].ProgressPost * 100f).ToString("0"));
+				string text = string.Format(Resources.DialogRemoteSaveWait_SaveProgress_1___0___100_, (m_iUpdateIndex + 1).ToString(), count.ToString(), (m_cRemote[m_iUpdateIndex].Progress * 100f).ToString("0"));
 				labelStatus.Text = text;
 			}
 		}
@@ -76,11 +76,11 @@ namespace Mirilix.Redline.Dialogs
 		/// </summary>
 		private void buttonCancel_Click(object sender, EventArgs e)
 		{
-			foreach (DocumentRemote item in m_cRemote)
+			foreach (ARemoteDocument item in m_cRemote)
 			{
-				item.CancelPost();
+				(item as BFXRemoteDocument)?.CancelPost();
 			}
-			DockTabRemoteFiles dockTabRemoteFiles = m_oRedline.DockContainer.FindDockTab(typeof(DockTabRemoteFiles)) as DockTabRemoteFiles;
+			DockTabRemoteFiles dockTabRemoteFiles = Redline.Core.DockTabs.IsLoaded("File Exchange") ? Redline.Core.DockTabs["File Exchange"] as DockTabRemoteFiles : null;
 			if (dockTabRemoteFiles != null)
 			{
 				dockTabRemoteFiles.RefreshAll();

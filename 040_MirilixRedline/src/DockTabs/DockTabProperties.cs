@@ -643,6 +643,15 @@ namespace Mirilix.Redline.DockTabs
         }
 
         /// <summary>
+        /// Redraws the tab and the panel it shows, without switching or reloading panels.
+        /// </summary>
+        public void LightRefresh()
+        {
+            this.Invalidate(true);
+            this.Update();
+        }
+
+        /// <summary>
         /// This method clears the panel and sets visibility on to show the annotation properties panel rather than the file one
         /// </summary>
         /// <param name="a"></param>

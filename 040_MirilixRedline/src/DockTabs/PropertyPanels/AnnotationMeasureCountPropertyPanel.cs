@@ -19,6 +19,13 @@ using Mirilix.Redline.Properties;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
+    using IAnnotationPropertyProvider = Mirilix.Windows.Support.Annotations.IAnnotationPropertyProvider;
+    using LineStyleItem2 = Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyleItem2;
+    using LineEndEnum = Mirilix.Types.Core.Enums.LineEndEnum;
+    using HorizontalAlignmentEnum = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum;
+    using VerticalAlignmentEnum = Mirilix.Types.Core.Enums.VerticalAlignmentEnum;
+    using AFontItem = DradeZa.Fonts.Cache.FontItem.AFontItem;
+    using HatchPattern = DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch.HatchPattern;
     using Redline = Mirilix.Framework.Redline;
 
     public partial class AnnotationMeasureCountPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyProvider
@@ -316,22 +323,32 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
 
-        public LineStyleItem LineStyle
+        public LineStyleItem2 LineStyle2
         {
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
 
-        public Annotation.LineEndEnum LineStart
+        public LineEndEnum LineStart
         {
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
 
-        public Annotation.LineEndEnum LineEnd
+        public LineEndEnum LineEnd
         {
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
 
-        public FontItem.AFontItem FontItem
+        public float LineStartScale
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public float LineEndScale
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public AFontItem FontItem
         {
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
@@ -347,7 +364,17 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
 
-        public Annotation.JustificationEnu FontAlignment
+        public bool FontSizeAuto
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public HorizontalAlignmentEnum FontAlignment
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public VerticalAlignmentEnum FontVAlignment
         {
             get { throw new System.Exception("Not supported by Measure Count"); }
         }
@@ -452,6 +479,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 }
             }
         }
+        /// <summary>
+        /// The property manager reads the style in the shared enum and casts it back to the
+        /// markup's (same order of members).
+        /// </summary>
+        Mirilix.Types.Core.Enums.MeasureCountStyleEnum IAnnotationPropertyProvider.CountStyle
+        {
+            get { return (Mirilix.Types.Core.Enums.MeasureCountStyleEnum)CountStyle; }
+        }
+
         private AnnotationPropertyManager.ValidPropertyEnu mLastPropertiesChanged;
         private AnnotationPropertyManager mPropertyManager;
 
@@ -463,6 +499,56 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         #endregion
 
         public string Label { get { return textBoxLabel.Text; } }
+
+        public bool ShowLabel
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public HatchPattern HatchPattern
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public System.Drawing.Color HatchColor
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public float HatchScale
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public bool ShowCaption
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public bool ShowAllMeasurements
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public uint MeasurementTypes
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public bool ShowSegmentValues
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public bool AlignOnSegment
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
+
+        public bool BlendMode
+        {
+            get { throw new System.Exception("Not supported by Measure Count"); }
+        }
 
     }
 }

@@ -84,7 +84,7 @@ namespace Mirilix.Redline.Support.Defaults
 
             public Annotation BuildAnnotation(Page pPage)
             {
-                return pPage.AddAnnotation(this.sType, this.sData, true);
+                return pPage.Annotations.Add(this.sType, this.sData, true, false);
             }
 
 
@@ -196,7 +196,7 @@ namespace Mirilix.Redline.Support.Defaults
         /// The default annotation of the interaction named by its key, the name of its mode (e.g.
         /// "AddStamp"); null for a key that names no mode.
         /// </summary>
-        internal Annotation GetDefaultAnnotation(string pKey)
+        public Annotation GetDefaultAnnotation(string pKey)
         {
             InteractionModeEnu eKey;
             if (Enum.TryParse(pKey, out eKey))
@@ -255,6 +255,28 @@ namespace Mirilix.Redline.Support.Defaults
                 case "DradeZa.Annotations.AnnotationCaret": return InteractionModeEnu.ReviewText;
                 default: return InteractionModeEnu.PanZoom;
             }
+        }
+
+        /// <summary>
+        /// The key of the interaction that adds markups like the given one (e.g. "AddCircle");
+        /// "PanZoom" for a markup no interaction adds.
+        /// </summary>
+        public string LookupInteractionModeFromAnnotation(Annotation pAnnotation)
+        {
+            return GetInteractionModeFromAnnotation(pAnnotation).ToString();
+        }
+
+        /// <summary>
+        /// The stored data of the default annotation of the interaction named by its key; null when
+        /// that interaction has no default or the key names no mode.
+        /// </summary>
+        public string GetDefaultAnnotationData(string pKey)
+        {
+            InteractionModeEnu eKey;
+            DefaultAnnotationItem oItem;
+            if (Enum.TryParse(pKey, out eKey) && m_oDefaultAnnotationList.TryGetValue(eKey, out oItem))
+                return oItem.Data;
+            return null;
         }
     }
 }

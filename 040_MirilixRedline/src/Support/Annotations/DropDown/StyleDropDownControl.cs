@@ -188,6 +188,17 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             }
 		}
 
+		/// <summary>
+		/// Sizes the control to its rows, puts the highlight back on the selection and redraws
+		/// the rows; run each time the drop-down opens.
+		/// </summary>
+		public void UpdateItems()
+		{
+			this._highlightIndex = this._selectIndex;
+			this.Size = new Size(this._rowWidth, this._rowHeight * this._items.Count);
+			this.Invalidate();
+		}
+
 		/// <summary>cancel event, sets the last good object again
 		/// </summary>
 		internal void Cancel()
@@ -254,7 +265,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
 					new Rectangle(0, _loop * this._rowHeight, this._rowWidth, this._rowHeight);
 				DrawItemEventArgs	_args = 
 					new DrawItemEventArgs(e.Graphics, 
-					Redline.Instance.Font, 
+					this.Font, 
 					_itemRect, 
 					_loop, 
 					_bHighlight?DrawItemState.Selected:DrawItemState.Default);

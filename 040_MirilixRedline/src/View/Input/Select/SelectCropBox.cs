@@ -3,6 +3,11 @@ namespace Mirilix.Redline.View.Input.Select
     using DradeZa;
     using DradeZa.Annotations;
     using DradeZa.PDFGraphics.Rendering;
+    using Mirilix.Core.Graphics;
+    using Mirilix.Framework.Support.Annotations;
+    using Mirilix.Framework.Support.Units;
+    using Mirilix.Framework.View.Input;
+    using Mirilix.Framework.View.Input.Select;
     using Mirilix.Redline.Dialogs.PagesManagement;
     using Mirilix.Redline.Support;
     using Mirilix.Redline.View;
@@ -10,6 +15,7 @@ namespace Mirilix.Redline.View.Input.Select
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// Crop tool built on the rectangle selection: the dragged rectangle is passed to the crop
@@ -19,10 +25,10 @@ namespace Mirilix.Redline.View.Input.Select
     {
         private Cursor m_oCursor;
 
-        public SelectCropBox(Redline pRedline) : base(pRedline)
+        public SelectCropBox(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, false, false)
         {
-            this.m_oCursor = Mirilix.Redline.View.Input.DefaultInteraction.LoadCursor("Crop.cur");
-            base.OnSelectRectangle += new Mirilix.Redline.View.Input.Select.SelectRectangle.SelectRectangleHandler(this.OnCropRectangle);
+            this.m_oCursor = LoadCursor("Crop.cur");
+            base.OnSelectRectangle += new SelectRectangle.SelectRectangleHandler(this.OnCropRectangle);
         }
 
         public override Cursor Cursor
@@ -45,13 +51,13 @@ namespace Mirilix.Redline.View.Input.Select
         /// The rectangle is converted to PDF coordinates before the mode switch. The crop dialog
         /// then opens on the active page with the rectangle preset.
         /// </summary>
-        private void OnCropRectangle(Rectangle pRectangle, bool pState)
+        private void OnCropRectangle(BBRectangleF pRectangle, bool pState)
         {
-            RectangleF ef = (RectangleF) base.ActiveDocumentView.ScreenToPDF(pRectangle);
+            BBRectangleF ef = base.ActiveDocumentCanvas.ScreenToPDF(pRectangle);
             // The tool goes back to the default interaction mode before the dialog opens, so one
             // crop drag never leaves the crop tool active.
-            base.m_oRedline.CurrentInteractionMode = base.m_oRedline.EditControlTab.DefaultInterractionMode;
-            base.m_oRedline.DocumentCropPageSetup(base.m_oRedline.ActivePage, null, DialogCropPages.DialogCropPagesTab.CropPagesWindow, ef);
+            base.InputManager.SetDefaultInteraction();
+            Mirilix.Windows.Revu.Application.DocumentCropPageSetup(Redline.Core.ActivePage, null, DialogCropPages.DialogCropPagesTab.CropPagesWindow, ef);
         }
     }
 }
