@@ -24,6 +24,7 @@ using DradeZa.Actions;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
 	using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
+	using DocumentContext = Mirilix.Framework.View.DocumentContext;
 
 	public class AnnotationInkPropertyPanel : AnnotationPropertyPanel
 	{
@@ -124,17 +125,17 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 				// BreakApart throws.
 				try
 				{
-					PDFDocumentTab oTab = m_oRedline.ActiveViewManager.ActiveTab as PDFDocumentTab;
-					PagePosition oOldPosition = (oTab != null) ? oTab.ViewArea.GetPagePosition() : null;
-					m_oRedline.UndoRecoverManager.Begin(oAI.Doc, Res.ActionBreakApart, oOldPosition);
+					DocumentContext oTab = m_oRedline.ActiveDocumentContext;
+					DocumentContext.PagePosition oOldPosition = (oTab != null) ? oTab.GetPagePosition() : null;
+					m_oRedline.BatchAnnotationManager.Begin(oAI.Document, Res.ActionBreakApart, oOldPosition);
 					oAI.BreakApart();
 				}
 				finally
 				{
-					m_oRedline.UndoRecoverManager.End(oAI.Doc);
+					m_oRedline.BatchAnnotationManager.End(oAI.Document);
 				}
 				// The selection is refreshed because the single ink markup is now several.
-				m_oRedline.HandleSubtypesSelected(oAI.Doc);
+				m_oRedline.HandleSubtypesSelected(oAI.Document);
 			}
 		}
 

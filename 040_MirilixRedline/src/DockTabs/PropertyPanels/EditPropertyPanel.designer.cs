@@ -96,7 +96,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         public override void SetRedline(Redline pRedline)
         {
             base.SetRedline(pRedline);
-            pRedline.OnColorUpdate += new Redline.RedlineHandler(On_ColorUpdate);
+            pRedline.OnColorUpdate += new PDF.Handler(On_ColorUpdate);
             OnRefreshLocalization();
         }
 
@@ -772,7 +772,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxFontSize_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxFontSize.Text, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxFontSize.Text, e);
         }
 
         private void OnComboBoxFontSize_KeyUp(object sender, KeyEventArgs e)
@@ -804,7 +804,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxHorizontalScaling_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxHorizontalScaling.Text, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxHorizontalScaling.Text, e);
         }
 
         private void OnComboBoxHorizontalScaling_KeyUp(object sender, KeyEventArgs e)
@@ -838,7 +838,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxCharacterSpacing_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxCharacterSpacing.Text, true, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxCharacterSpacing.Text, true, e);
         }
 
         private void OnComboBoxCharacterSpacing_KeyUp(object sender, KeyEventArgs e)
@@ -872,7 +872,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxWordSpacing_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxWordSpacing.Text, true, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxWordSpacing.Text, true, e);
         }
 
         private void OnComboBoxWordSpacing_KeyUp(object sender, KeyEventArgs e)
@@ -906,7 +906,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxBaselineOffset_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxBaselineOffset.Text, true, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxBaselineOffset.Text, true, e);
         }
 
         private void OnComboBoxBaselineOffset_KeyUp(object sender, KeyEventArgs e)
@@ -956,7 +956,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
         private void OnComboBoxOutlineWidth_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.PropUtil.On_Combobox_Numeric_KeyPress(comboBoxOutlineWidth.Text, false, e);
+            Mirilix.Windows.Revu.Application.ProcessComboBoxNumberEntryKeyPress(comboBoxOutlineWidth.Text, false, e);
         }
 
         private void OnComboBoxOutlineWidth_KeyUp(object sender, KeyEventArgs e)

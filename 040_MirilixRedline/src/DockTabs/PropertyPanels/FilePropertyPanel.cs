@@ -493,7 +493,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             m_oRedline.Documents.OnDocSaved += new HandlerDocument(OnDocSaved);
             m_oRedline.Documents.OnAcroFormValidate += new HandlerDocument(OnAcroFormValidated);
             m_oRedline.Documents.OnAcroFormInvalidate += new HandlerDocument(OnAcroFormUpdate);
-            m_oRedline.GetToolSet().OnFileAttachmentsLoaded += new Redline.RedlineHandler(UpdateFileAttachmentPanel);
+            m_oRedline.GetToolSet().OnFileAttachmentsLoaded += new DradeZa.Handler(UpdateFileAttachmentPanel);
         }
 
         #region Cert Events.
@@ -662,7 +662,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 //actually updating the panel
                 if (InvokeRequired)
                 {
-                    Invoke(new Redline.RedlineHandler(UpdateFileAttachmentPanelInvoke));
+                    Invoke(new DradeZa.Handler(UpdateFileAttachmentPanelInvoke));
                 }
                 else
                 {
@@ -864,7 +864,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                                 // The rest of the selection is still deleted.
                                 if (!_annot.Locked && !_annot.ReadOnly)
                                 {
-                                    _annot.Page.DeleteAnnotation(_annot);
+                                    _annot.Page.Annotations.Delete(_annot);
                                 }
                             }
                         }
