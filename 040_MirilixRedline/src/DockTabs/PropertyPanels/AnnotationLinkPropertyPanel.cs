@@ -399,12 +399,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels {
 
 					// The transaction is begun before the dialog opens, so the action change can
 					// be undone as one step.
-					m_oRedline.Transactions.Begin( oHyper.Doc, Resources.T_CHANGE_ACTION, null );
-					m_oRedline.ClearSelection();
+					m_oRedline.BatchAnnotationManager.Begin( oHyper.Document, Resources.T_CHANGE_ACTION, null );
+					m_oRedline.ActiveDocumentContext.SelectAnnotations( null );
 
 					// Get the old action
 					AAction oOldAction = oHyper.ActionClick;
-					oAction = DialogActions.GetAction( m_oRedline, oHyper.Doc, oOldAction );
+					oAction = DialogActions.GetAction( m_oRedline, oHyper.Document, oOldAction );
 
 					if( oAction == null ) {
 						// When the dialog returns no action, finally cancels the transaction and
@@ -421,15 +421,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels {
 				} finally {
 
 					if( oAction != null ) {
-						m_oRedline.Transactions.End( oHyper.Doc );
+						m_oRedline.BatchAnnotationManager.End( oHyper.Document );
 					} else {
-						m_oRedline.Transactions.Cancel( oHyper.Doc );
+						m_oRedline.BatchAnnotationManager.Cancel( oHyper.Document );
 					}
 				}
 
 				// the interaction mode could have been changed in DialogActions, chage it back
-				if( m_oRedline.CurrentInteractionMode != InteractionModeEnu.AddLink ) {
-					m_oRedline.CurrentInteractionMode = InteractionModeEnu.AddLink;
+				if( m_oRedline.InputManager.CurrentInteraction.Key != "AddLink" ) {
+					m_oRedline.InputManager.SetCurrentInteraction( "AddLink" );
 				}
 
 				RefreshDisplay();
@@ -446,7 +446,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels {
 
 				if( oAction != null ) {
 					// The action is executed with no JavaScript event.
-					m_oRedline.DockContainer.DocumentManager.ExecuteAction( oAction, (JavaScriptEvent)null, false );
+					m_oRedline.DoAction( oAction, (JavaScriptEvent)null, false );
 				}
 
 			}
