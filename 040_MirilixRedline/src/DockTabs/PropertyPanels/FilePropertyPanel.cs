@@ -58,7 +58,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 // The icon is chosen by file extension from the shared icon lists that
                 // UpdateFileAttachmentPanel assigns to the list.
-                IconIndex _iconIndex = PDFUtil.ICONINATOR.GetIconIndex(false, Path.GetExtension(Text));
+                Mirilix.Core.Utilities.IconIndex _iconIndex = Mirilix.Windows.PDF.Dependencies.WinFactoryBase.ICONINATOR.GetIconIndex(false, Path.GetExtension(Text));
                 this.ImageIndex = _iconIndex.SmallIcon;
 
                 StringBuilder _tooltipText = new StringBuilder();
@@ -477,7 +477,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 // The write is wrapped in a transaction named UpdateFileProperties. It happens
                 // only when the value really changed, so leaving a field without editing records
                 // nothing.
-                m_drCurrentDocument.TransactionStart(Resources.UpdateFileProperties, DocTransRebuildEnum.VISUAL, null);
+                m_drCurrentDocument.TransactionStart(Resources.UpdateFileProperties, DocTransRebuildEnum.info, null);
                 m_drCurrentDocument.DocumentInfo.SetInfo(_field, _newValue);
                 m_drCurrentDocument.TransactionEnd();
 
@@ -610,8 +610,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 listViewFileAttach.Items.Clear();
                 listViewFileAttach.Visible = _hasAttach;
-                listViewFileAttach.SmallImageList = PDFUtil.ICONINATOR.IconImageListSmall;
-                listViewFileAttach.LargeImageList = PDFUtil.ICONINATOR.IconImageListLarge;
+                listViewFileAttach.SmallImageList = Mirilix.Windows.PDF.Dependencies.WinFactoryBase.ICONINATOR.IconImageListSmall;
+                listViewFileAttach.LargeImageList = Mirilix.Windows.PDF.Dependencies.WinFactoryBase.ICONINATOR.IconImageListLarge;
 
                 if (_hasAttach)
                 {
@@ -834,7 +834,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         // All selected attachments are deleted in one MODEL transaction, so they
                         // form a single change. On any exception the error is reported and the
                         // transaction is cancelled.
-                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Remove, DocTransRebuildEnum.MODEL, null);
+                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Remove, DocTransRebuildEnum.none, null);
                         foreach (FileAttachmentListViewItem _item in _items)
                         {
                             FileAttachment _att = _item.FileAttachment;
@@ -959,7 +959,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 {
                     try
                     {
-                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Add, DocTransRebuildEnum.MODEL, null);
+                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Add, DocTransRebuildEnum.none, null);
                         // Several files may be picked, and all of them are added under one
                         // transaction.
                         foreach (String _name in openFileDialogFileAttachment.FileNames)
@@ -993,13 +993,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // view.
             if (e.KeyCode != Keys.Up && e.KeyCode != Keys.Down)
             {
-                m_oRedline.GetRedlineControl().KeyUp(e);
+                m_oRedline.InputManager.KeyUp(e);
             }
         }
 
         private void listViewFileAttach_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.GetRedlineControl().KeyPress(e);
+            m_oRedline.InputManager.KeyPress(e);
         }
 
         private void listViewFileAttach_KeyDown(object sender, KeyEventArgs e)
@@ -1011,7 +1011,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             }
             else if (e.KeyCode != Keys.Up && e.KeyCode != Keys.Down)
             {
-                m_oRedline.GetRedlineControl().KeyDown(e);
+                m_oRedline.InputManager.KeyDown(e);
             }
         }
 
@@ -1051,7 +1051,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                         {
                             try
                             {
-                                m_drCurrentDocument.TransactionStart(Resources.FileAttachTitle, DocTransRebuildEnum.MODEL, null);
+                                m_drCurrentDocument.TransactionStart(Resources.FileAttachTitle, DocTransRebuildEnum.none, null);
                                 // The entered value goes to every selected attachment in one
                                 // transaction.
                                 foreach (FileAttachmentListViewItem _item in _items)
@@ -1086,11 +1086,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 // Only allow drag and drop if the property tab is enabled.
                 // Let this tab interior handle cases when enabled or disabled.
-                DockTabProperties _mainTab = m_oRedline.DockContainer.FindDockTab(typeof(DockTabProperties)) as DockTabProperties;
+                DockTabProperties _mainTab = m_oRedline.DockTabs["Properties"] as DockTabProperties;
                 // When PreHandleDragEnter returns true, the properties tab has dealt with the
                 // drag. This can be because no document is active. This handler then does nothing
                 // more.
-                if (_mainTab.DockParent.PreHandleDragEnter(sender, e, activeDoc == null))
+                if (_mainTab.DockParent.DragEnterData(sender, e, activeDoc == null))
                     return;
 
                 // Only file drops are accepted. Any other data leaves the effect at None.
@@ -1113,9 +1113,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 // Only allow drag and drop if the property tab is enabled.
                 // Let this tab interior handle cases when enabled or disabled.
-                DockTabProperties _mainTab = m_oRedline.DockContainer.FindDockTab(typeof(DockTabProperties)) as DockTabProperties;
+                DockTabProperties _mainTab = m_oRedline.DockTabs["Properties"] as DockTabProperties;
                 // When PreHandleDragDrop returns true, the properties tab has handled the drop.
-                if (_mainTab.DockParent.PreHandleDragDrop(sender, e, activeDoc == null))
+                if (_mainTab.DockParent.DragDropData(sender, e, activeDoc == null))
                     return;
 
                 if (e.Data.GetDataPresent(DataFormats.FileDrop, false))
@@ -1125,7 +1125,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                     try
                     {
-                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Add, DocTransRebuildEnum.MODEL, null);
+                        m_drCurrentDocument.TransactionStart(Resources.FileAtt_Add, DocTransRebuildEnum.none, null);
                         // Every dropped file is added in one transaction. The panel refreshes only
                         // if at least one add got through.
                         foreach (string _att in _attachments)
