@@ -119,7 +119,7 @@ namespace Mirilix.Redline.Support.Templates
 		/// Retrieve the current list of templates
 		/// </summary>
 		/// <returns>List of template files</returns>
-		internal string[] GetTemplates()
+		public string[] LoadFiles()
 		{
 			try
 			{
@@ -170,7 +170,7 @@ namespace Mirilix.Redline.Support.Templates
 			{
 				pName = pName.Substring(_prefix.Length).ToLower();
 
-				string[] _list = GetTemplates();
+				string[] _list = LoadFiles();
 
 				if (_list == null)
 					return null;
