@@ -9,6 +9,8 @@ using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Redline.Dock
 {
+    using DockTab = Mirilix.Framework.Dock.DockTab;
+
     /// <summary>
     /// This control emulates a tab header and provides tab highlighting
     /// and control rendering.  
@@ -422,10 +424,10 @@ namespace Mirilix.Redline.Dock
                 {
                     case TabOrientation.Horizontal:
                     default:
-                        gp = GraphicUtil.BuildRoundedTab(new RectangleF(0, 0, this.Width, this.Height), 8f);
+                        gp = WinGraphicUtil.BuildRoundedTab(new Mirilix.Core.Graphics.BBRectangleF(0, 0, this.Width, this.Height), 8f);
                         break;
                     case TabOrientation.Vertical:
-                        gp = GraphicUtil.BuildRoundedTabVertical(new RectangleF(0, 0, this.Width, this.Height), 8f);
+                        gp = WinGraphicUtil.BuildRoundedTabVertical(new Mirilix.Core.Graphics.BBRectangleF(0, 0, this.Width, this.Height), 8f);
                         break;
                 }
 
@@ -455,7 +457,7 @@ namespace Mirilix.Redline.Dock
                     {
                         // White text marks hover, but only on tabs that are not the active one.
                         Color foreColor = (_Highlight == true && DrawTopTab == false) ? Color.White : ColorUtil.BB_COLOR_TABLE.ForeColor;
-                        e.Graphics.DrawText(this.Font, _Text, new Rectangle(new Point(startTextPos, 3), _TextSize), foreColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+                        TextRenderer.DrawText(e.Graphics, _Text, this.Font, new Rectangle(new Point(startTextPos, 3), _TextSize), foreColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
                     }
 
                     if (drawLineUnder == true)
@@ -494,7 +496,7 @@ namespace Mirilix.Redline.Dock
 
                         Graphics drawGraph = Graphics.FromImage(drawArea);
                         Color foreColor = (_Highlight == true && DrawTopTab == false) ? Color.White : ColorUtil.BB_COLOR_TABLE.ForeColor;
-                        drawGraph.DrawText(this.Font, _Text, new Rectangle(Point.Empty, _TextSize), foreColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+                        TextRenderer.DrawText(drawGraph, _Text, this.Font, new Rectangle(Point.Empty, _TextSize), foreColor, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
                         drawGraph.Dispose();
 
                         // RotateAt pivots on the bitmap's top-left corner, so the bitmap's width
