@@ -13,6 +13,7 @@ namespace Mirilix.Studio.Client
         MarkedForUpdate,
         MarkedForDelete,
         MarkedForCreate,
-        MarkedForUnload
+        MarkedForUnload,
+        Version
     }
 }

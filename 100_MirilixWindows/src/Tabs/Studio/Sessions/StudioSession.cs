@@ -20,6 +20,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views;
 using IStudioSessionPermissions = Mirilix.Studio.Client.IStudioSessionPermissions;
 using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
+using OrganizationUnit = Mirilix.Studio.Client.OrganizationUnit;
 using StudioSessionRestrictedAttendee = Mirilix.Studio.Client.StudioSessionRestrictedAttendee;
 using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 
@@ -27,6 +28,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
 	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
 	using Redline = Mirilix.Framework.Redline;
+	using UIState = Mirilix.Studio.Client.UIState;
 	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 	using SessionAttendees = Mirilix.Windows.Tabs.Studio.Views.SessionAttendees;
 	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;

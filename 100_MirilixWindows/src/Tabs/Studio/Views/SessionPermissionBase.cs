@@ -10,9 +10,14 @@ using OrganizationUnitType = Mirilix.Studio.Client.OrganizationUnitType;
 using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
 using StudioSessionRestrictedAttendee = Mirilix.Studio.Client.StudioSessionRestrictedAttendee;
 using RootSessionPermissionsDTO = Mirilix.Studio.Client.RootSessionPermissionsDTO;
+using OrganizationUnit = Mirilix.Studio.Client.OrganizationUnit;
+using SessionPermissionsDTO = Mirilix.Studio.Client.SessionPermissionsDTO;
+using SessionPrivilegesDTO = Mirilix.Studio.Client.SessionPrivilegesDTO;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using UIState = Mirilix.Studio.Client.UIState;
+    using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
     /// <summary>
     /// Shared permission logic for a session; subclasses decide how Privileges is filled and
     /// refreshed.

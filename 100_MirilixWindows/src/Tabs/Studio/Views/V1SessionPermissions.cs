@@ -10,7 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
     {
         public V1SessionPermissions(IStudioSession pSession, bool pHost, int pPermissions) : base(pSession, pHost)
         {
-            Privileges = new DataTransferObjects.SessionPrivilegesDTO();
+            Privileges = new Mirilix.Studio.Client.SessionPrivilegesDTO();
 
             Permissions = pPermissions;
 

@@ -4,6 +4,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using PermissionSetting = Mirilix.Core.Utilities.Collaboration.PermissionSetting;
+using SessionPrivilegesDTO = Mirilix.Studio.Client.SessionPrivilegesDTO;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
