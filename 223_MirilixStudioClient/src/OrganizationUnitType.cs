@@ -20,6 +20,12 @@ namespace Mirilix.Studio.Client
         [LocalizableDescription("SessionGroup")]
         SessionGroup,
         [LocalizableDescription("ProjectGroup")]
-        ProjectGroup
+        ProjectGroup,
+        [LocalizableDescription("DefaultPermissions")]
+        DefaultPermissions,
+        [LocalizableDescription("DefaultPermissionsAllUsers")]
+        DefaultPermissionsAllUsers,
+        [LocalizableDescription("Contact")]
+        Contact
     }
 }
