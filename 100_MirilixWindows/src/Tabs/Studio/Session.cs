@@ -46,7 +46,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
-    using SessionPermissionsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPermissionsDTO;
+    using SessionPermissionsDTO = Mirilix.Studio.Client.SessionPermissionsDTO;
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
     using UploadSessionDocumentsModel = Mirilix.Windows.Tabs.Studio.UIModels.UploadSessionDocumentsModel;
@@ -2967,7 +2967,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 OrganizationUnit pUnit = new OrganizationUnit();
                 pUnit.Name = node.Name;
                 pUnit.Type = OrganizationUnitType.Group;
-                pUnit.State = UIState.Clean;
+                pUnit.State = Mirilix.Studio.Client.UIState.Clean;
                 pList.Add(pUnit);
             }
             return pList;
@@ -3007,7 +3007,7 @@ namespace Mirilix.Windows.Tabs.Studio
             OrganizationUnit root = new OrganizationUnit();
             root.Name = Resources.StrAttendees;
             root.Type = OrganizationUnitType.SessionGroup;
-            root.State = UIState.Clean;
+            root.State = Mirilix.Studio.Client.UIState.Clean;
             RootSessionPermissionsDTO perm = new RootSessionPermissionsDTO();
             // Only the first permission set is read, and its top-level permissions become the
             // "Attendees" root entry.
@@ -3023,7 +3023,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 OrganizationUnit group = new OrganizationUnit();
                 group.Name = gPerm.Name;
                 group.Type = OrganizationUnitType.Group;
-                group.State = UIState.Clean;
+                group.State = Mirilix.Studio.Client.UIState.Clean;
                 SessionPermissionsDTO cPerm = new SessionPermissionsDTO();
                 foreach (Permission xPerm in gPerm.Permissions)
                 {
@@ -3037,7 +3037,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 OrganizationUnit user = new OrganizationUnit();
                 user.Name = uPerm.Email;
                 user.Type = OrganizationUnitType.User;
-                user.State = UIState.Clean;
+                user.State = Mirilix.Studio.Client.UIState.Clean;
                 SessionPermissionsDTO aPerm = new SessionPermissionsDTO();
                 foreach (Permission xPerm in uPerm.Permissions)
                 {
@@ -3059,8 +3059,8 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 switch (item.State)
                 {
-                    case UIState.MarkedForCreate:
-                    case UIState.MarkedForUpdate:
+                    case Mirilix.Studio.Client.UIState.MarkedForCreate:
+                    case Mirilix.Studio.Client.UIState.MarkedForUpdate:
                         switch (item.Type)
                         {
                             case OrganizationUnitType.SessionGroup:
@@ -3074,7 +3074,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 break;
                         }
                         break;
-                    case UIState.MarkedForDelete:
+                    case Mirilix.Studio.Client.UIState.MarkedForDelete:
                         switch (item.Type)
                         {
                             case OrganizationUnitType.Group:
@@ -3085,7 +3085,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 break;
                         }
                         break;
-                    case UIState.Clean:
+                    case Mirilix.Studio.Client.UIState.Clean:
                         break;
                 }
             }
@@ -3154,7 +3154,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 RestrictedUser pUnit = new RestrictedUser();
                 pUnit.Name = xEmail.InnerText;
                 pUnit.Type = OrganizationUnitType.RestrictedUser;
-                pUnit.State = UIState.Clean;
+                pUnit.State = Mirilix.Studio.Client.UIState.Clean;
                 pUnit.Access = (RestrictedStatusEnum)pState;
                 pList.Add(pUnit);
             }

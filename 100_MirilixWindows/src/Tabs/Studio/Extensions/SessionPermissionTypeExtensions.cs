@@ -3,6 +3,11 @@ using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Extensions
 {
+    using RootSessionPermissionsDTO = Mirilix.Studio.Client.RootSessionPermissionsDTO;
+    using SessionPermissionsDTO = Mirilix.Studio.Client.SessionPermissionsDTO;
+    using RootPermissionSetting = Mirilix.Studio.Client.RootPermissionSetting;
+    using PermissionSetting = Mirilix.Studio.Client.PermissionSetting;
+
     public static class SessionPermissionTypeExtensions
     {
         /// <summary>
@@ -14,16 +19,16 @@ namespace Mirilix.Windows.Tabs.Studio.Extensions
             switch (pSessionPermissionType)
             {
                 case SessionPermissionType.Markup:
-                    pRootSessionPermissions.Markup = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Disallow;
+                    pRootSessionPermissions.Markup = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Printing:
-                    pRootSessionPermissions.PrintCopy = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Disallow;
+                case SessionPermissionType.PrintCopy:
+                    pRootSessionPermissions.PrintCopy = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Offline:
-                    pRootSessionPermissions.SaveCopy = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Disallow;
+                case SessionPermissionType.SaveCopy:
+                    pRootSessionPermissions.SaveCopy = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Upload:
-                    pRootSessionPermissions.AddDocuments = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Disallow;
+                case SessionPermissionType.AddDocuments:
+                    pRootSessionPermissions.AddDocuments = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;
                 // Other permission types leave the DTO unchanged.
                 default:
@@ -36,16 +41,16 @@ namespace Mirilix.Windows.Tabs.Studio.Extensions
             switch (pSessionPermissionType)
             {
                 case SessionPermissionType.Markup:
-                    pSessionPermissions.Markup = pAllow ? PermissionSetting.Allow : PermissionSetting.Disallow;
+                    pSessionPermissions.Markup = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Printing:
-                    pSessionPermissions.PrintCopy = pAllow ? PermissionSetting.Allow : PermissionSetting.Disallow;
+                case SessionPermissionType.PrintCopy:
+                    pSessionPermissions.PrintCopy = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Offline:
-                    pSessionPermissions.SaveCopy = pAllow ? PermissionSetting.Allow : PermissionSetting.Disallow;
+                case SessionPermissionType.SaveCopy:
+                    pSessionPermissions.SaveCopy = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
                     break;
-                case SessionPermissionType.Upload:
-                    pSessionPermissions.AddDocuments = pAllow ? PermissionSetting.Allow : PermissionSetting.Disallow;
+                case SessionPermissionType.AddDocuments:
+                    pSessionPermissions.AddDocuments = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
                     break;
                 default:
                     break;

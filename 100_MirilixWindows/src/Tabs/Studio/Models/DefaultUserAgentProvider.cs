@@ -10,7 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public string GetUserAgent()
         {
             // The result is the library user-agent string followed by " Mirilix-Studio/2.0".
-            return PDF.Util.WebUtil.GetUserAgentString(Revu.Application.Reader, false) + " Mirilix-Studio/2.0";
+            return Mirilix.Utilities.WebUtilInfo.GetUserAgentString(Revu.Application.Reader, false) + " Mirilix-Studio/2.0";
         }
     }
 }

@@ -11,6 +11,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
 	using UserAccessControlMode = Mirilix.Core.Utilities.Collaboration.UserAccessControlMode;
 	using ProjectType = Mirilix.Studio.Client.ProjectType;
+	using ProjectPrivileges = Mirilix.Studio.Client.ProjectPrivileges;
 	public class Project : IProject
 	{
 		/// <summary>

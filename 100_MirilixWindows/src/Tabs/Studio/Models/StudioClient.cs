@@ -23,6 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
     using Redline = Mirilix.Framework.Redline;
+    using UIState = Mirilix.Studio.Client.UIState;
 
     public class StudioClient : Models.Abstractions.IStudioClient
     {

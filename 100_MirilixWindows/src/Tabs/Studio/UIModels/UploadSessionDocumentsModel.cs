@@ -5,13 +5,8 @@ using System.Linq;
 using System.Threading;
 using Amazon.S3;
 using DradeZa;
-using DradeZa.ContentModel;
-using Mirilix.Settings.SPF;
-using Mirilix.Operations.DataProviders;
-using Mirilix.Studio.Utilities;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Extensions;
-using Mirilix.Windows.Tabs.Studio.Services.DocumentStoringService;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
@@ -190,10 +185,10 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
 
             // For a storage location other than these two, null is returned, and the Upload call
             // will then throw.
-            if (Session.StorageLocation == Services.StorageLocationType.AmazonS3Cloud)
+            if (Session.StorageLocation == StorageLocationType.AmazonS3Cloud)
             {
                 // S3
-                uploadOp = new Services.AmazonS3SessionFileUploadOperation(
+                uploadOp = new AmazonS3SessionFileUploadOperation(
                     Session.StudioWebService,
                     Session.SessionID,
                     fileName, remoteSubpath,
@@ -201,7 +196,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
                     86400,
                     500);
             }
-            else if (Session.StorageLocation == Services.StorageLocationType.StudioDB)
+            else if (Session.StorageLocation == StorageLocationType.StudioServerDB)
             {
                 // STUDIODB
                 uploadOp = new StudioDBSessionFileUploadOperation(document, Session.SessionID, fileName, remoteSubpath, Session.StudioWebService, Session.Active);

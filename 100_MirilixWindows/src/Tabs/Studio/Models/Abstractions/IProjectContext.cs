@@ -14,7 +14,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using UploadEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UploadEventArgs;
     using CheckInEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.CheckInEventArgs;
     using RestrictedUser = Mirilix.Windows.Tabs.Studio.Models.RestrictedUser;
-    using OrganizationUnit = Mirilix.Windows.Tabs.Studio.OrganizationUnit;
+    using OrganizationUnit = Mirilix.Studio.Client.OrganizationUnit;
     using UpdatedProjectFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFolderEventArgs;
     using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
     using RenamedFolderEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFolderEventArgs;

@@ -6,6 +6,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using System;
     using System.Collections.Generic;
     using DradeZa;
+    using OrganizationUnit = Mirilix.Studio.Client.OrganizationUnit;
 
     /// <summary>
     /// Entry point for online collaboration, covering sign-in, live sessions, projects and groups.
