@@ -72,6 +72,19 @@ namespace Mirilix.Studio.Client
 		}
 
 		/// <summary>
+		/// The same update from the server's XML response form of the user's permissions.
+		/// </summary>
+		public void UpdatePropertiesFrom(Mirilix.Studio.Data.ResponseObjects.UserPermissions source)
+		{
+			UserPermissions permissions = new UserPermissions { Email = source.Email, Name = source.Name };
+			foreach (Mirilix.Studio.Data.ResponseObjects.Permission permission in source.Permissions)
+			{
+				permissions.Permissions.Add(new Permission { Type = permission.Type, Allow = permission.Allow });
+			}
+			UpdatePropertiesFrom(permissions);
+		}
+
+		/// <summary>
 		/// Not stored in a field of its own because each getter below consults it directly.
 		/// </summary>
 		public bool FullControl { get; set; }

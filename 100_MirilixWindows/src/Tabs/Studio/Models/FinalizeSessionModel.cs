@@ -51,7 +51,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.studioWebService = pStudioWebService;
             this.finalizeSessionConfig = pConfig;
             this.reportOptions = pReportOptions;
-            this.finalDocs = new Documents(false);
+            this.finalDocs = new Documents();
 
             // Allows user to input password if required.
             this.finalDocs.OnPromptPassword += Mirilix.Framework.Redline.Core.DocumentsOnPromptPassword;
