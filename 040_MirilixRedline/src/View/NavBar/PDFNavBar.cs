@@ -1,33 +1,30 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Mirilix.Redline.View.DocumentTab;
+using Mirilix.Windows;
+using Mirilix.Windows.View;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Mirilix.Redline.Properties;
-using Mirilix.Redline.Common;
 using Mirilix.Redline.Dialogs;
-using Mirilix.Redline.Dialogs.DataReport.Dialogs;
-using Mirilix.Redline.View.DocumentTab.PDFTab;
-using Mirilix.Redline.View.HelpTab;
-using Mirilix.Redline.View.SiteMarkupsPanel;
-using Mirilix.Redline.View.UndoBarTab;
+using Mirilix.Windows.View.DocumentTab.PDFTab;
+using Mirilix.Windows.View.NavBar;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.View;
 using Mirilix.Utilities.GUI.Support;
 
 
 using DradeZa.Util;
-using DradeZa.ViewRenderer;
-using DradeZa.ViewRenderer.Docs;
-using DradeZa.ViewRenderer.Markups;
 using DradeZa;
-using DradeZa.Documents;
 
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Win32;
 
 namespace Mirilix.Redline.View.NavBar
 {
+    using Revu = Mirilix.Windows.Revu;
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Navigation bar control for a PDF document
     /// </summary>
@@ -496,6 +493,10 @@ namespace Mirilix.Redline.View.NavBar
             ColorUtil.UpdateSplitButton(toolStripSplitButtonSecurity);
 
             UpdateLockImage(LockImageEnu.Unlock);
+
+            // The document manager is cached here. History methods and RefreshDisplay rely on it.
+            m_doManager = Revu.Application.DockContainer.DocumentViewManager;
+            Revu.Application.Documents.OnDocClose += OnDocClose;
         }
         protected internal override void OnColorUpdate()
         {
@@ -527,20 +528,6 @@ namespace Mirilix.Redline.View.NavBar
         }
         #endregion
 
-        /// <summary>
-        /// Determines when to sets redline for the PDF navigation bar's PDFDocumentTab event
-        /// </summary>
-        /// <param name="pRedline">A redline document</param>
-        public override void SetRedline(Redline pRedline)
-        {
-            base.SetRedline(pRedline);
-
-            // The document manager is cached here. History methods and RefreshDisplay rely on
-            // SetRedline having run first.
-            m_doManager = m_oRedline.DockContainer.DocumentManager;
-            
-            m_oRedline.Documents.OnDocClose += new DocumentHandler(OnDocClose);
-        }
         internal enum LockImageEnu { Unlock, Open, Owner, Both }
         /// <summary>
         /// Updates the security toolstrip image based on the current document if loaded
@@ -581,7 +568,7 @@ namespace Mirilix.Redline.View.NavBar
         {
             // No history is recorded during undo or while the view manager has history disabled.
             // Otherwise restoring state or loading a view would push spurious back entries.
-            if (m_oRedline.IsUndoInProcess() || pInfo.ViewManager.DisableHistory)
+            if (Revu.Application.IsUndoInProcess() || pInfo.ViewManager.DisableHistory)
             {
                 return; //ignore things for certain loading -> especially Home
             }
@@ -614,7 +601,7 @@ namespace Mirilix.Redline.View.NavBar
 
           
             m_dActiveTab[vm] = pInfo.Clone(); //record the current state of things
-            m_oRedline.UpdateRedlineState();
+            Revu.Application.UpdateRedlineState();
         }
 
         /// <summary>
@@ -787,7 +774,7 @@ namespace Mirilix.Redline.View.NavBar
 
         internal override void RefreshDisplay()
         {
-            if (m_oRedline.IsDocumentOpen())
+            if (Revu.Application.IsDocumentOpen())
             {
                 toolStripButtonShiftKey.Visible = USE_FLICKS;
             }
@@ -798,8 +785,8 @@ namespace Mirilix.Redline.View.NavBar
      
             if (pTab != null)
             {
-                page = pTab.ViewRender.CurrentPageNumber;
-                PDF.Page pPage = pTab.ViewRender.CurrentPage;
+                page = pTab.DocumentContext.ActivePageIndex;
+                Page pPage = pTab.DocumentContext.ActivePage;
 
                 // Outside a package attachment the security menu stays enabled. For an attachment
                 // it is enabled only when the parent package has no security or its owner password
@@ -914,8 +901,8 @@ namespace Mirilix.Redline.View.NavBar
                 }
             }
 
-            toolStripButtonSplitHorizontal.Enabled = toolStripButtonSplit.Enabled = m_oRedline.DockContainer.DocumentManager.CanSplit();
-            toolStripButtonUnsplit.Enabled = m_oRedline.DockContainer.DocumentManager.IsSplit;
+            toolStripButtonSplitHorizontal.Enabled = toolStripButtonSplit.Enabled = m_doManager.CanSplit();
+            toolStripButtonUnsplit.Enabled = m_doManager.IsSplit;
 
             PageLayoutEnum layout = m_doManager.ActiveViewManager.PageLayout;
             toolStripButtonSinglePage.Checked       = layout == PageLayoutEnum.SinglePage;
@@ -926,7 +913,7 @@ namespace Mirilix.Redline.View.NavBar
             toolStripButtonContinuousSbS.Checked    = layout == PageLayoutEnum.TwoColumnLeft || layout == PageLayoutEnum.TwoColumnRight;
 
             // In EditText mode only the single-page layout stays enabled.
-            bool disabled = m_oRedline.CurrentInteractionMode == InteractionModeEnu.EditText;
+            bool disabled = Revu.Application.CurrentInteractionMode == InteractionModeEnu.EditText;
             toolStripButtonContinuous.Enabled     = !disabled;
             toolStripButtonSideBySide.Enabled     = !disabled;
             toolStripButtonContinuousSbS.Enabled  = !disabled;
@@ -934,13 +921,13 @@ namespace Mirilix.Redline.View.NavBar
 
             PDFDocumentTab p = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
             // With no PDF tab active the scale is treated as Custom, so no zoom button is checked.
-            ZoomFitEnu e = p == null ? ZoomFitEnu.Custom : p.ViewRender.ScaleType;
+            ZoomFitEnu e = p == null ? ZoomFitEnu.Custom : p.DocumentContext.ScaleType;
 
             toolStripButtonActualSize.Checked  = e == ZoomFitEnu.Actual;
             toolStripButtonFitPage.Checked     = e == ZoomFitEnu.Page;
             toolStripButtonFitWidth.Checked    = e == ZoomFitEnu.Width;
 
-            if (m_oRedline.ActiveViewManager.DocumentView.Dimmer)
+            if (Revu.Application.ActiveDocumentCanvas.Dimmer)
             {
                 toolStripSplitButtonDimmer.Image = Resources.DimmerOn;
             }
@@ -952,7 +939,7 @@ namespace Mirilix.Redline.View.NavBar
 
             // Only the ten presets are checked. Any other stored percent leaves every item
             // unchecked.
-            int dim = PreferenceKeg.PageDimPercent;
+            int dim = APreferences.Keg.PageDimPercent;
             toolStripMenuItemDimmer10.Checked = dim == 10;
             toolStripMenuItemDimmer20.Checked = dim == 20;
             toolStripMenuItemDimmer30.Checked = dim == 30;
@@ -965,7 +952,7 @@ namespace Mirilix.Redline.View.NavBar
             toolStripMenuItemDimmer90.Checked = dim == 90;
             toolStripMenuItemDimmer100.Checked = dim == 100;
 
-            toolStripButtonShiftKey.Checked = m_oRedline.KeyboardManager.SHIFTDown;
+            toolStripButtonShiftKey.Checked = Revu.Application.InputManager.SHIFTDown;
         }
 
         #region Document Navigation Events
@@ -973,7 +960,7 @@ namespace Mirilix.Redline.View.NavBar
         {
             PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
             if ( pTab != null )
-                pTab.ViewRender.PrevPage();
+                pTab.DocumentContext.PrevPage();
 
         }
 
@@ -981,7 +968,7 @@ namespace Mirilix.Redline.View.NavBar
         {
             PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
             if (pTab != null)
-                pTab.ViewRender.NextPage();
+                pTab.DocumentContext.NextPage();
 
         }
 
@@ -989,7 +976,7 @@ namespace Mirilix.Redline.View.NavBar
         {
             PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
             if (pTab != null)
-                pTab.ViewRender.FirstPage();
+                pTab.DocumentContext.FirstPage();
         }
 
         private void toolStripButtonLast_Click(object sender, EventArgs e)
@@ -997,7 +984,7 @@ namespace Mirilix.Redline.View.NavBar
             PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
 
             if (pTab != null)
-                pTab.ViewRender.LastPage();
+                pTab.DocumentContext.LastPage();
         }
 
         private void toolStripButtonBackward_Click(object sender, EventArgs e)
@@ -1012,37 +999,37 @@ namespace Mirilix.Redline.View.NavBar
 
         private void toolStripButtonUnsplit_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.DoUnsplit();
-            m_oRedline.UpdateRedlineState();
+            m_doManager.DoUnsplit();
+            Revu.Application.UpdateRedlineState();
         }
 
         private void toolStripButtonSplit_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.DoSplit(Orientation.Vertical);
-            m_oRedline.UpdateRedlineState();
+            m_doManager.DoSplit(Orientation.Vertical);
+            Revu.Application.UpdateRedlineState();
         }
 
         private void toolStripButtonSplitHorizontal_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.DoSplit(Orientation.Horizontal);
-            m_oRedline.UpdateRedlineState();
+            m_doManager.DoSplit(Orientation.Horizontal);
+            Revu.Application.UpdateRedlineState();
         }
 
         private void toolStripButtonSinglePage_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.PageLayout = PageLayoutEnum.SinglePage;
+            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.SinglePage;
         }
         private void toolStripButtonContinuous_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.PageLayout = PageLayoutEnum.OneColumn;
+            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.OneColumn;
         }
         private void toolStripButtonSideBySide_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoPageRight;
+            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoPageRight;
         }
         private void toolStripButtonContinuousSbS_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoColumnRight;
+            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoColumnRight;
         }
         /// <summary>
         /// Captures the Keys.ENTER values associated with the current document tab text; otherwise, generates a new document display refresh
@@ -1069,7 +1056,7 @@ namespace Mirilix.Redline.View.NavBar
                         // SetPage reports whether the page changed. If it did not, RefreshDisplay
                         // writes the current "label (n of m)" text back so the box does not keep
                         // the rejected input.
-                        setText = pTab != null ? pTab.ViewRender.SetPage(search, true) : false ;
+                        setText = pTab != null ? pTab.DocumentContext.SetPage(search, true) : false ;
                     }
                     
                     if ( !setText )
@@ -1077,7 +1064,7 @@ namespace Mirilix.Redline.View.NavBar
 
                     // Focus goes back to the document view after Return, so keyboard navigation
                     // keys act on the pages and not on the text box.
-                    m_oRedline.ActiveViewManager.DocumentView.Focus();
+                    Revu.Application.ActiveDocumentCanvas.Focus();
                 }
             }
             catch { }
@@ -1111,17 +1098,17 @@ namespace Mirilix.Redline.View.NavBar
 
         private void toolStripButtonActualSize_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Actual);
+            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Actual);
         }
 
         private void toolStripButtonFitPage_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Page);
+            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Page);
         }
 
         private void toolStripButtonFitWidth_Click(object sender, EventArgs e)
         {
-            m_oRedline.DockContainer.DocumentManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Width);
+            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Width);
         }
      
         #endregion
@@ -1190,22 +1177,22 @@ namespace Mirilix.Redline.View.NavBar
 
         private void toolStripMenuItemDocumentProperties_Click(object sender, EventArgs e)
         {
-            m_oRedline.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.general);
+            Redline.Core.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.general);
         }
 
         private void toolStripSplitButtonSecurity_ButtonClick(object sender, EventArgs e)
         {
-            m_oRedline.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.security);
+            Redline.Core.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.security);
         }
 
         private void toolStripMenuItemDocumentSecurity_Click(object sender, EventArgs e)
         {
-            m_oRedline.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.security);
+            Redline.Core.ShowDocumentProperties(DialogDocumentProperties.DialogDocumentPropertiesTab.security);
         }
 
         private void toolStripMenuItemChangePermissions_Click(object sender, EventArgs e)
         {
-            DialogChangeSecurity.ShowChangeSecurity(this.m_oRedline, m_oRedline.ActiveDocument);
+            DialogChangeSecurity.ShowChangeSecurity(Redline.Core.ActiveDocument);
         }
 
         private void toolStripButtonShiftKey_Click(object sender, EventArgs e)
@@ -1213,8 +1200,8 @@ namespace Mirilix.Redline.View.NavBar
             // The button's Checked state is read before it changes. RefreshDisplay later mirrors
             // SHIFTDown back into Checked.
             bool isDown = !toolStripButtonShiftKey.Checked;
-            m_oRedline.KeyboardManager.SetShiftKey(isDown);
-            m_oRedline.ActiveViewManager.DocumentView.Invalidate();
+            Revu.Application.KeyboardManager.SetShiftKey(isDown);
+            Revu.Application.ActiveDocumentCanvas.Invalidate();
         }
 
         private void ToolStripMenuItemDimmerClick(object sender, EventArgs e)
@@ -1248,25 +1235,25 @@ namespace Mirilix.Redline.View.NavBar
             {
                 return;
             }
-            bool update = !(PreferenceKeg.PageDimPercent == percent);
+            bool update = !(APreferences.Keg.PageDimPercent == percent);
 
-            PreferenceKeg.PageDimPercent = percent;
+            APreferences.Keg.PageDimPercent = percent;
 
             // When the dimmer is off, turning it on applies the new percent. When it is already
             // on, the document is redrawn only if the percent really changed.
-            if ( !m_oRedline.ActiveViewManager.DocumentView.Dimmer ) //basically, to change the dimming pre-set
+            if ( !Revu.Application.ActiveDocumentCanvas.Dimmer ) //basically, to change the dimming pre-set
             {
-                m_oRedline.ActiveViewManager.DocumentView.Dimmer = true;
+                Revu.Application.ActiveDocumentCanvas.Dimmer = true;
             }
             else if ( update )
             {
-                m_oRedline.RefreshDocument(true);
+                Revu.Application.RefreshDocument(true);
             }
         }
 
         private void toolStripSplitButtonDimmer_ButtonClick(object sender, EventArgs e)
         {
-            m_oRedline.ActiveViewManager.DocumentView.Dimmer = !m_oRedline.ActiveViewManager.DocumentView.Dimmer;
+            Revu.Application.ActiveDocumentCanvas.Dimmer = !Revu.Application.ActiveDocumentCanvas.Dimmer;
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)
@@ -1286,7 +1273,7 @@ namespace Mirilix.Redline.View.NavBar
             ToolStripSplitButton pButton = toolStripSplitButtonSecurity;
             if (pButton == null) return;
 
-            List<string> policyNames = m_oRedline.GetIDocSession().DocSecurityPolicyNames;
+            List<string> policyNames = Revu.Application.DocSecurityPolicyManager.DocSecurityPolicyNames;
 
             // An empty first policy name is dropped so it does not make a blank menu item.
             if (policyNames.Count > 0 && string.IsNullOrEmpty(policyNames[0]))
@@ -1312,7 +1299,7 @@ namespace Mirilix.Redline.View.NavBar
             {
                 ToolStripMenuItem pItem = new ToolStripMenuItem(policy);
                 pItem.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
-                pItem.Click += this.m_oRedline.GetIDocSession().OpenPolicyFile;
+                pItem.Click += Revu.Application.DocSecurityPolicyManager.OnSetSecurity;
                 pButton.DropDownItems.Add(pItem);
             }
         }
@@ -1374,7 +1361,7 @@ namespace Mirilix.Redline.View.NavBar
         private ToolStripMenuItem documentSecurityToolStripMenuItem;
         private ToolStripMenuItem changePermissionsToolStripMenuItem;
 
-        private DocumentManager m_doManager;
+        private DocumentViewManager m_doManager;
         private List<PDFTabInfo> m_lBackTab;
         private List<PDFTabInfo> m_lFwdTab;
         private Dictionary<ViewManager, PDFTabInfo> m_dActiveTab;
