@@ -913,7 +913,7 @@ namespace Mirilix.Redline.View.NavBar
             toolStripButtonContinuousSbS.Checked    = layout == PageLayoutEnum.TwoColumnLeft || layout == PageLayoutEnum.TwoColumnRight;
 
             // In EditText mode only the single-page layout stays enabled.
-            bool disabled = Revu.Application.CurrentInteractionMode == InteractionModeEnu.EditText;
+            bool disabled = Revu.Application.InputManager.CurrentInteraction.Key == "EditText";
             toolStripButtonContinuous.Enabled     = !disabled;
             toolStripButtonSideBySide.Enabled     = !disabled;
             toolStripButtonContinuousSbS.Enabled  = !disabled;
