@@ -1,10 +1,18 @@
+using DradeZa;
 using DradeZa.Annotations;
-using Mirilix.Redline.View.Input.Add;
+using Mirilix.Core.Graphics;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.View.Input;
+using Mirilix.Windows.View;
+using Mirilix.Windows.View.Input.Add;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Mirilix.Redline.View.Input.Get
+namespace Mirilix.Windows.View.Input.Get
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Basically an AddLine, but it only reports the start and end points the user drew.
     /// </summary>
@@ -12,27 +20,27 @@ namespace Mirilix.Redline.View.Input.Get
     {
         //fields
         private GetStatusEnu m_eGetStatus;
-        private PointF m_oStartPoint;
-        private PointF m_oEndPoint;
+        private BBPointF m_oStartPoint;
+        private BBPointF m_oEndPoint;
         private bool m_bAllowDocumentSwitching;
 
-        public GetPDFLine(Redline pRedline)
-            : base(pRedline, AnnotationLine.LineTypeEnum.UndesignatedLine)
+        public GetPDFLine(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.None)
         {
             // Starts as Cancelled so a caller polling Status before Init is called sees no line to
             // collect.
             m_eGetStatus = GetStatusEnu.Cancelled;
-            m_oStartPoint = PointF.Empty;
-            m_oEndPoint = PointF.Empty;
+            m_oStartPoint = BBPointF.Empty;
+            m_oEndPoint = BBPointF.Empty;
             m_bAllowDocumentSwitching = false;
             // Closing Redline while a line is still being drawn ends the wait as Cancelled instead
             // of leaving it InProgress.
-            m_oRedline.OnRedlineClosing += Cancel;
+            Redline.Core.OnRedlineClosing += Cancel;
         }
 
         public override System.Windows.Forms.Cursor Cursor
         {
-            get { return DefaultInteraction.Cursor; }
+            get { return DefaultCursor; }
         }
 
         public override string Message
@@ -77,14 +85,14 @@ namespace Mirilix.Redline.View.Input.Get
         /// if the tab is changed to something besides 
         /// this document.
         /// </summary>
-        public override void OnBeforeDocumentTabSwitch(View.DocumentTab.ADocumentTab pOldDocumentTab, View.DocumentTab.ADocumentTab pNewDocumentTab)
+        public override void OnBeforeDocumentContextSwitch(Mirilix.Framework.View.DocumentContext pOldDocumentContext, Mirilix.Framework.View.DocumentContext pNewDocumentContext)
         {
             if (!m_bAllowDocumentSwitching)
             {
                 // Moving between two tabs that show the same PDF document keeps the drawing alive;
                 // any other switch cancels it.
-                if (pOldDocumentTab is View.DocumentTab.PDFTab.PDFDocumentTab && pNewDocumentTab is View.DocumentTab.PDFTab.PDFDocumentTab)
-                    if ((pOldDocumentTab as View.DocumentTab.PDFTab.PDFDocumentTab).Document == (pNewDocumentTab as View.DocumentTab.PDFTab.PDFDocumentTab).Document)
+                if (pOldDocumentContext != null && pNewDocumentContext != null)
+                    if (pOldDocumentContext.Document == pNewDocumentContext.Document)
                         return;
                 // Only an unfinished line is cancelled, so a Complete result survives a tab switch
                 // until AquireLine takes it.
@@ -97,33 +105,33 @@ namespace Mirilix.Redline.View.Input.Get
         /// Automatically cancels the line
         /// if the user switches modes.
         /// </summary>
-        public override void OnBeforeInterractionModeSwitch(InteractionModeEnu pOldMode, InteractionModeEnu pNewMode)
+        public override void OnBeforeInteractionModeSwitch(AInteraction pNewMode, bool pPush)
         {
             if (m_eGetStatus == GetStatusEnu.InProgress)
                 m_eGetStatus = GetStatusEnu.Cancelled;
         }
 
-        protected override System.Drawing.Color LineColor
+        protected override BBColor LineColor
         {
-            get { return Color.Blue; }
+            get { return BBColor.Blue; }
         }
 
-        protected override System.Drawing.Drawing2D.DashStyle DashStyle
+        protected override PDFGraphicsTypes.PDFDashStyle DashStyle
         {
-            get { return System.Drawing.Drawing2D.DashStyle.Dash; }
+            get { return PDFGraphicsTypes.PDFDashStyle.GDI_Dash; }
         }
 
         /// <summary>
         /// After the line is drawn, this gets its points,
         /// but doesn't actually make any annotation.
         /// </summary>
-        protected override void CreateLine(System.Drawing.PointF pStartPoint, System.Drawing.PointF pEndPoint)
+        protected override void CreateLine(BBPointF pStartPoint, BBPointF pEndPoint)
         {
             // A line finished after a cancel, or before Init, clears both points, so AquireLine
             // then hands back PointF.Empty for each.
             if (m_eGetStatus == GetStatusEnu.InProgress)
             {
-                DocumentView docView = ActiveDocumentView;
+                DocumentCanvas docView = ActiveDocumentCanvas;
                 // Points arrive in screen coordinates and are converted through the active view,
                 // so the caller gets page coordinates.
                 m_oStartPoint = docView.ScreenToPDF(pStartPoint);
@@ -133,8 +141,8 @@ namespace Mirilix.Redline.View.Input.Get
             else
             {
                 //this'll probably look like a cancel.
-                m_oStartPoint = PointF.Empty;
-                m_oEndPoint = PointF.Empty;
+                m_oStartPoint = BBPointF.Empty;
+                m_oEndPoint = BBPointF.Empty;
             }
         }
 
@@ -165,7 +173,7 @@ namespace Mirilix.Redline.View.Input.Get
         /// It sets the status to Cancelled after this is used,
         /// so don't assume the status will be the same after this is called.
         /// </summary>
-        public void AquireLine(out PointF pStartPoint, out PointF pEndPoint)
+        public void AquireLine(out BBPointF pStartPoint, out BBPointF pEndPoint)
         {
             pStartPoint = m_oStartPoint;
             pEndPoint = m_oEndPoint;
