@@ -21,7 +21,7 @@ using DradeZa;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Win32;
 
-namespace Mirilix.Redline.View.NavBar
+namespace Mirilix.Windows.View.NavBar
 {
     using Revu = Mirilix.Windows.Revu;
     using Redline = Mirilix.Framework.Redline;
@@ -1123,6 +1123,14 @@ namespace Mirilix.Redline.View.NavBar
             panelRight.Height = toolStripNavigation.PreferredSize.Height;
 
             Height = toolStripModes.PreferredSize.Height;
+        }
+
+        /// <summary>
+        /// Sets the bar's height, as the workspace container restores it from the user settings.
+        /// </summary>
+        public void UpdateHeight(int pHeight)
+        {
+            Height = pHeight;
         }
 
         private void PDFNavBar_Resize(object sender, EventArgs e)
