@@ -7,6 +7,8 @@ using Mirilix.Framework.View.Input;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Color = Mirilix.Core.Graphics.BBColor;
+using PointF = Mirilix.Core.Graphics.BBPointF;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -20,8 +22,8 @@ namespace Mirilix.Windows.View.Input.Get
     {
         //fields
         private GetStatusEnu m_eGetStatus;
-        private BBPointF m_oStartPoint;
-        private BBPointF m_oEndPoint;
+        private PointF m_oStartPoint;
+        private PointF m_oEndPoint;
         private bool m_bAllowDocumentSwitching;
 
         public GetPDFLine(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
@@ -30,8 +32,8 @@ namespace Mirilix.Windows.View.Input.Get
             // Starts as Cancelled so a caller polling Status before Init is called sees no line to
             // collect.
             m_eGetStatus = GetStatusEnu.Cancelled;
-            m_oStartPoint = BBPointF.Empty;
-            m_oEndPoint = BBPointF.Empty;
+            m_oStartPoint = PointF.Empty;
+            m_oEndPoint = PointF.Empty;
             m_bAllowDocumentSwitching = false;
             // Closing Redline while a line is still being drawn ends the wait as Cancelled instead
             // of leaving it InProgress.
@@ -113,7 +115,7 @@ namespace Mirilix.Windows.View.Input.Get
 
         protected override BBColor LineColor
         {
-            get { return BBColor.Blue; }
+            get { return Color.Blue; }
         }
 
         protected override PDFGraphicsTypes.PDFDashStyle DashStyle
@@ -141,8 +143,8 @@ namespace Mirilix.Windows.View.Input.Get
             else
             {
                 //this'll probably look like a cancel.
-                m_oStartPoint = BBPointF.Empty;
-                m_oEndPoint = BBPointF.Empty;
+                m_oStartPoint = PointF.Empty;
+                m_oEndPoint = PointF.Empty;
             }
         }
 
@@ -173,7 +175,7 @@ namespace Mirilix.Windows.View.Input.Get
         /// It sets the status to Cancelled after this is used,
         /// so don't assume the status will be the same after this is called.
         /// </summary>
-        public void AquireLine(out BBPointF pStartPoint, out BBPointF pEndPoint)
+        public void AquireLine(out PointF pStartPoint, out PointF pEndPoint)
         {
             pStartPoint = m_oStartPoint;
             pEndPoint = m_oEndPoint;
