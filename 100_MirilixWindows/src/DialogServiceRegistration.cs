@@ -10,7 +10,6 @@ using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.BatchSign;
 using Mirilix.Windows.Dialogs.BatchSummary;
 using Mirilix.Windows.Dialogs.CompareDocuments;
-using Mirilix.Windows.Dialogs.DocumentSharing;
 using Mirilix.Windows.Dialogs.Layers;
 using Mirilix.Windows.Dialogs.Markup.Column;
 using Mirilix.Windows.Dialogs.Markup.Filter;

@@ -57,6 +57,7 @@ using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
+    using PreferenceManager = Mirilix.Windows.Support.Preferences.PreferenceManager;
 
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {

@@ -46,7 +46,6 @@ using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.RoomExtraction;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Controls;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Microsoft.Ink;

@@ -15,7 +15,6 @@ using DradeZa.Dependencies;
 using DradeZa.FDF;
 using DradeZa.Util;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.CreatePDF;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Helpers;
@@ -48,6 +47,7 @@ using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using SaveAsType = Mirilix.Framework.SaveAsType;
+using DialogInsertPages = Mirilix.Redline.Dialogs.PagesManagement.DialogInsertPages;
 
 namespace Mirilix.Windows
 {

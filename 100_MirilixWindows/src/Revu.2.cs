@@ -49,6 +49,8 @@ using Mirilix.Redline.Dialogs;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 using SaveAsType = Mirilix.Framework.SaveAsType;
+using DialogMigrateTypewrittenText = Mirilix.Redline.Dialogs.PagesManagement.DialogMigrateTypewrittenText;
+using GetPDFLine = Mirilix.Redline.View.Input.Get.GetPDFLine;
 
 namespace Mirilix.Windows
 {
@@ -521,7 +523,7 @@ namespace Mirilix.Windows
                     DialogPromptSaveViewModel viewModel = new DialogPromptSaveViewModel(_dirtyDocs.Select(doc => doc.FileName).ToArray(), pClosing, pDisallowCancel);
 
                     #region try catch save
-                    new Mirilix.Windows.Dialogs.DialogPromptSave(viewModel).ShowDialog(this.ParentWindow);
+                    new Mirilix.Redline.Dialogs.DialogPromptSave(viewModel).ShowDialog(this.ParentWindow);
 
                     switch (viewModel.ReturnValue)
                     {

@@ -54,6 +54,11 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using DialogInsertPages = Mirilix.Redline.Dialogs.PagesManagement.DialogInsertPages;
+using DialogCropPages = Mirilix.Redline.Dialogs.PagesManagement.DialogCropPages;
+using DialogHeaderFooter = Mirilix.Redline.Dialogs.PagesManagement.DialogHeaderFooter;
+using DialogMarkupSpellingMistakes = Mirilix.Redline.Dialogs.Spelling.DialogMarkupSpellingMistakes;
+using EmailUtil = Mirilix.Redline.Support.EmailUtil;
 
 namespace Mirilix.Windows
 {

@@ -114,7 +114,7 @@ namespace Mirilix.Windows
             User32.DisableProcessWindowsGhosting();
 
             m_oRecentFilesDb = new RecentFilesDb(new BBMutex(RecentFilesDb.RecentFilesMutexKey, true), UtilitiesFactory.Worker.CreateFileSourceFactory());
-            Mirilix.Framework.Support.Preferences.PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
+            Mirilix.Windows.Support.Preferences.PreferenceManager.OnConstructed += PreferenceManager_OnConstructed;
             NamedUserTokenCache = new Support.NamedUserTokenCache(UtilitiesFactory.Worker.GetLogger(), EntitlementService);
 
             // Disable Auto-Hide until everything is loaded

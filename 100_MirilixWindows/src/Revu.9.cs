@@ -24,6 +24,7 @@ using Mirilix.Redline.DockTabs.ToolChest;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using Mirilix.Redline.View.Input.Select;
+using GetPDFLine = Mirilix.Redline.View.Input.Get.GetPDFLine;
 
 namespace Mirilix.Windows
 {
@@ -172,6 +173,16 @@ namespace Mirilix.Windows
     }
 
     public RevuControl RevuControl => this.m_oRevuControl;
+
+    /// <summary>
+    /// Revu stands on its RevuControl: a caller that takes the program as a control (to reach the main thread, the
+    /// main window or the focus) gets that control.
+    /// </summary>
+    public static implicit operator System.Windows.Forms.Control(Revu pRevu) => pRevu?.m_oRevuControl;
+
+    public bool Focus() => this.m_oRevuControl.Focus();
+
+    public System.Windows.Forms.Form FindForm() => this.m_oRevuControl.FindForm();
 
     /// <summary>
     /// Shows the wait cursor over the main control, until ResetCursorToDefault.

@@ -19,6 +19,26 @@ namespace Mirilix.Redline.Dialogs
 		{
 		}
 
+		private DialogPromptSaveViewModel m_oViewModel;
+
+		public DialogPromptSave(DialogPromptSaveViewModel pViewModel)
+			: this(null, pViewModel.Files)
+		{
+			m_oViewModel = pViewModel;
+			this.buttonCancel.Visible = !pViewModel.DisallowCancel;
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			if (m_oViewModel != null)
+			{
+				m_oViewModel.ReturnValue = this.DialogResult == DialogResult.Yes ? DialogPromptSaveViewModel.DialogAction.Save
+					: this.DialogResult == DialogResult.No ? DialogPromptSaveViewModel.DialogAction.NoSave
+					: DialogPromptSaveViewModel.DialogAction.Cancel;
+			}
+			base.OnFormClosed(e);
+		}
+
 		public DialogPromptSave(Mirilix.Framework.Redline pRedline, string[] pFiles)
 		{
 			this.InitializeComponent();

@@ -27,6 +27,7 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Core.Utilities.Text;
 using Mirilix.Windows.View;
 using Mirilix.Framework.Dialogs;
+using EmailUtil = Mirilix.Redline.Support.EmailUtil;
 
 namespace Mirilix.Windows.Menu
 {

@@ -34,6 +34,7 @@ using Mirilix.Redline.Support.Preferences;
 namespace Mirilix.Windows.Profiles
 {
     using Redline = Mirilix.Framework.Redline;
+    using PreferenceManager = Mirilix.Windows.Support.Preferences.PreferenceManager;
 
     public class ProfileManager : IUserSettings
     {
@@ -733,7 +734,7 @@ namespace Mirilix.Windows.Profiles
 
                 if (File.Exists(pFileName))
                 {
-                    var writeResult = Mirilix.Core.Utilities.IO.BBFileAccessChecker.CheckFileAccess(pFileName);
+                    var writeResult = (BBFileAccessResult)(int)Mirilix.Utilities.BBFileAccess.GetFileAccess(pFileName);
 
                     // Profile is open by someone else, or read-only
                     if (writeResult == BBFileAccessResult.OpenOtherProcess

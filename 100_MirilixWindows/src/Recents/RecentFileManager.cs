@@ -13,7 +13,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.PageSet;
 using DradeZa;
-using DradeZa.MIP;
 using DradeZa.Util;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs;

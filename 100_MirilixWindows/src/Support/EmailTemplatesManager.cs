@@ -15,6 +15,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Framework.View;
 using Mirilix.Windows.Dialogs;
 using DradeZa;
+using EmailUtil = Mirilix.Redline.Support.EmailUtil;
 
 namespace Mirilix.Windows.Support
 {

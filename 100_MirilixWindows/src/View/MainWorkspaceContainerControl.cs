@@ -48,6 +48,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 using MainFocusControl = Mirilix.Redline.View.MainFocusControl;
+using PDFNavBar = Mirilix.Redline.View.NavBar.PDFNavBar;
 
 namespace Mirilix.Windows.View
 {

@@ -20,6 +20,8 @@ using Mirilix.Windows.Dialogs.Workflows;
 
 namespace Mirilix.Windows.Support.Preferences
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Owns the XML preference file. Keys registered before Load are read from their "Record"
     /// elements and written back on Save.

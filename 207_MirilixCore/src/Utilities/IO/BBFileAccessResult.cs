@@ -23,4 +23,9 @@ public enum BBFileAccessResult
     Shared = FileReadOnly,
     Fail = FileAccessDeny,
     Timeout = UnknownAccess,
+    // The profile store's write check names them so: a file another program (or this one) holds
+    // open, and an access that was refused.
+    OpenOtherProcess = LockedByOtherProcess,
+    OpenSelfProcess = 9,
+    AccessDenied = FileAccessDeny,
 }
