@@ -137,6 +137,22 @@ namespace Mirilix.Revu.Model.Core.Measurements
             return pPageModel?.FindScaleAt(pPoint);
         }
 
+        /// <summary>
+        /// The X scale a page holds (not the selected viewport's), or null with no page.
+        /// </summary>
+        public Scale GetPageXScale(IPageModel pPageModel)
+        {
+            return pPageModel?.XScale;
+        }
+
+        /// <summary>
+        /// The Y scale a page holds, or null with no page.
+        /// </summary>
+        public Scale GetPageYScale(IPageModel pPageModel)
+        {
+            return pPageModel?.YScale;
+        }
+
         private void OnRevuContextModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName != null && e.PropertyName != nameof(IRevuContextModel.ActiveDocumentContextModel))
