@@ -50,7 +50,7 @@ using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPrevie
 using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 using SaveAsType = Mirilix.Framework.SaveAsType;
 using DialogMigrateTypewrittenText = Mirilix.Redline.Dialogs.PagesManagement.DialogMigrateTypewrittenText;
-using GetPDFLine = Mirilix.Redline.View.Input.Get.GetPDFLine;
+using GetPDFLine = Mirilix.Windows.View.Input.Get.GetPDFLine;
 
 namespace Mirilix.Windows
 {

@@ -24,7 +24,7 @@ using Mirilix.Redline.DockTabs.ToolChest;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using Mirilix.Redline.View.Input.Select;
-using GetPDFLine = Mirilix.Redline.View.Input.Get.GetPDFLine;
+using GetPDFLine = Mirilix.Windows.View.Input.Get.GetPDFLine;
 
 namespace Mirilix.Windows
 {
