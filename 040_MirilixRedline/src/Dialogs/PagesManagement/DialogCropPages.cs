@@ -26,8 +26,15 @@ using Mirilix.Redline.Properties;
 
 #endregion
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using PDF = DradeZa;
+    using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
+    using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// A dialog to manipulate pages
   /// </summary>
@@ -79,7 +86,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         // result is applied here before the form is shown again.
         if (oResult == DialogResult.Retry || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
         {
-          var oPage = m_oRedline.ActivePage;
+          var oPage = Redline.Core.ActivePage;
           var oCropBox = pCropBox;
 
           if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
@@ -87,7 +94,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             var aoPoints = new PointF[2];
             // If no line is picked, the rotation value stays as it was and the state still falls
             // back to CropPages.
-            if (m_oRedline.GetLine(out oPage, out aoPoints[0], out aoPoints[1]))
+            if (Redline.Core.GetLine(out oPage, out aoPoints[0], out aoPoints[1]))
             {
               // The line may lie on another document's page, so the dialog switches to that
               // document before it applies the angle.
@@ -155,7 +162,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             m_eDialogCropPagesPageState = DialogCropPagesTab.CropPages;
           }
-          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || m_oRedline.GetRectangle(true, out oPage, out oCropBox))
+          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || Redline.Core.GetRectangle(true, out oPage, out oCropBox))
           {
             SetCurrentDocument(oPage);
 
@@ -261,12 +268,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         return false;
       }
 
-      cropPagesPreview.SetRedline(m_oRedline);
+      cropPagesPreview.SetRedline(Redline.Core);
       // The preview works on the temporary document copies, not on the originals.
       cropPagesPreview.Reset(TmpDocuments);
 
       //setup the settings
-      m_oCropPageSetup = new CropPageSetupItem(m_oCurrentDocItem);
+      m_oCropPageSetup = new CropPageSetupItem(CurrentDocItem);
       // Every size in the UI is shown in inches or centimetres. Internally, page sizes are kept in
       // inches and content offsets in points.
       m_bUnitIsInches = (DradeZa.PreferenceKeg.ApplicationUnits == PreferenceKeg.UnitsEnu.Inches);
@@ -309,11 +316,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void PickupActivePageSize()
     {
-      var aoPages = m_oCurrentDocItem.Pages;
-      var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+      var aoPages = CurrentDocItem.Pages;
+      var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
       if (aoPages.Count > 0)
       {
-        PDF.Page oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+        PDF.Page oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
         // PDF units are points, 72 per inch. A 612 x 792 page gives 8.5 x 11.
         float fWidth = oPage.MediaWidth / FormsUtil.POINTS_PER_INCH;
         float fHeight = oPage.MediaHeight / FormsUtil.POINTS_PER_INCH;
@@ -608,10 +615,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           buttonClear.Enabled = (!oCropOffsets.IsZero || !oTrimOffsets.IsZero || !oBleedOffsets.IsZero || !oArtOffsets.IsZero);
           buttonRevert.Enabled = true;
           // Get Window works only when the document view shows the document being previewed.
-          buttonGetWindow.Enabled = (m_oRedline.ActivePage != null && m_oRedline.ActivePage.Doc == m_oCurrentDocItem.Document);
+          buttonGetWindow.Enabled = (Redline.Core.ActivePage != null && Redline.Core.ActivePage.Doc == CurrentDocItem.Document);
 
-          var aoPages = m_oCurrentDocItem.Pages;
-          var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+          var aoPages = CurrentDocItem.Pages;
+          var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
           toolStripButtonNext.Enabled = iSelectedIndex < aoPages.Count - 1;
           toolStripButtonPrev.Enabled = iSelectedIndex > 0;
           // First and Last also stay enabled when another document in the list can be reached.
@@ -626,12 +633,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           RectangleF oCropBoxDisplay = m_oCropPageSetup.GetCropMediaBoxPageSize(0, 1f / 72f);
           labelBoxSize.Text = (oCropBoxDisplay.Width * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00") + " x " + (oCropBoxDisplay.Height * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00");
           labelScalePercent.Text = (fContentScale * 100.0f).ToString("0.00") + "%";
-          labelPreviewFileName.Text = Path.GetFileName(m_oCurrentDocItem.Document.FileName);
+          labelPreviewFileName.Text = Path.GetFileName(CurrentDocItem.Document.FileName);
 
           PDF.Page oPage;
           if (aoPages.Count > 0)
           {
-            oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+            oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
             toolStripTextBoxPage.Text = oPage.PageLabel(true);
             PackToPageList(oPage);
 
@@ -931,11 +938,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       PageSizeItem oItem = comboBoxFixedPageSize.SelectedItem as PageSizeItem;
       if (oItem != null)
       {
-        var aoPages = m_oCurrentDocItem.Pages;
-        var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+        var aoPages = CurrentDocItem.Pages;
+        var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
         if (aoPages.Count > 0)
         {
-          PDF.Page oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+          PDF.Page oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
 
           if (oItem.ToString() == Properties.Resources.strCropPagesCustomize)
           {
@@ -994,23 +1001,23 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // first page of this document.
       if (!DocItemPrevious())
       {
-        m_oCurrentDocItem.CurrentPageIndex = 0;
+        CurrentDocItem.CurrentPageIndex = 0;
       }
 
       PickupActivePageSize();
 
-      if (m_oCurrentDocItem.CurrentPage != null)
+      if (CurrentDocItem.CurrentPage != null)
       {
-        PackToPageList(m_oCurrentDocItem.CurrentPage);
+        PackToPageList(CurrentDocItem.CurrentPage);
       }
 
       RefreshDisplay();
     }
     private void toolStripButtonPrev_Click(object sender, EventArgs e)
     {
-      if (m_oCurrentDocItem.CurrentPageIndex > 0)
+      if (CurrentDocItem.CurrentPageIndex > 0)
       {
-        m_oCurrentDocItem.CurrentPageIndex--;
+        CurrentDocItem.CurrentPageIndex--;
 
         PickupActivePageSize();
         RefreshDisplay();
@@ -1018,9 +1025,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     }
     private void toolStripButtonNext_Click(object sender, EventArgs e)
     {
-      if (m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+      if (CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
       {
-        m_oCurrentDocItem.CurrentPageIndex++;
+        CurrentDocItem.CurrentPageIndex++;
 
         PickupActivePageSize();
         RefreshDisplay();
@@ -1032,17 +1039,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // page of this document.
       if (!DocItemNext())
       {
-        if (m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+        if (CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
         {
-          m_oCurrentDocItem.CurrentPageIndex = (m_oCurrentDocItem.Pages.Count - 1);
+          CurrentDocItem.CurrentPageIndex = (CurrentDocItem.Pages.Count - 1);
         }
       }
 
       PickupActivePageSize();
 
-      if (m_oCurrentDocItem.CurrentPage != null)
+      if (CurrentDocItem.CurrentPage != null)
       {
-        PackToPageList(m_oCurrentDocItem.CurrentPage);
+        PackToPageList(CurrentDocItem.CurrentPage);
       }
 
       RefreshDisplay();
@@ -1097,7 +1104,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     }
     private void buttonCenter_Click(object sender, EventArgs e)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
 
       if (oPage != null)
       {
@@ -1133,7 +1140,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void AlignInMediaBox(PageContentAlign eAlign)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         // Step 1, Find the Crop Box of Content
@@ -1239,7 +1246,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void FitContentToMediaCrop()
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         //1.0.8439.0	Step 1, reverse calculate actual box size before customized content box
@@ -1294,7 +1301,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void fitToPageContentToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         // The page's own MediaBox, mapped through the content offset and scale, becomes the crop
@@ -1408,17 +1415,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // With temporary documents present, the user must confirm the change to several documents.
       // The prompt can be suppressed by its key.
       if (TmpDocuments.Count > 0 &&
-        m_oRedline.GetDialogMessageManager().ShowDialog(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg", true) != DialogResult.OK)
+        Redline.Core.GetDialogMessageManager().ShowDialog(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg", true) != DialogResult.OK)
       {
         this.DialogResult = DialogResult.None;
         return;
       }
 
-      RectangleF oCropRectangle = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, m_oCurrentDocItem.CurrentPage.Rotate, 1);
+      RectangleF oCropRectangle = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, CurrentDocItem.CurrentPage.Rotate, 1);
       // Crop boxes smaller than 72 pt (1 in) on either side are rejected.
       if (oCropRectangle.Width < 72 || oCropRectangle.Height < 72)
       {
-        DialogMessage dm = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
+        DialogMessage dm = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
         dm.ShowDialog(this);
         this.DialogResult = DialogResult.None;
         return;
@@ -1450,12 +1457,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void RunDialogProgress()
     {
-      var aoPages = m_oCurrentDocItem.Pages;
+      var aoPages = CurrentDocItem.Pages;
 
       // An empty page list is reported and the dialog stays open.
       if (aoPages.Count == 0)
       {
-        DialogMessage oDlg = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg);
+        DialogMessage oDlg = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg);
         oDlg.Statement = Properties.Resources.strErrorCropPageBoxSizeTooSmall;
         oDlg.ShowDialog(this);
         this.DialogResult = DialogResult.None;
@@ -1507,7 +1514,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           }
           else
           {
-            oDocument.TransactionCancelInvoke(m_oRedline, true);
+            oDocument.TransactionCancelInvoke(Redline.Core, true);
           }
         }
       }
@@ -1575,7 +1582,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       catch (Exception ex)
       {
         PDFUtil.Report.Err(ex);
-        this.m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), ex.Message);
+        Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), ex.Message);
         return false;
       }
     }

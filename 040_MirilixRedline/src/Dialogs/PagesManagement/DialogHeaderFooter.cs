@@ -13,8 +13,14 @@ using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Utilities.GUI.Support;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog that edits one HeaderFooterItem held by m_oManager, previews it on the chosen pages
     /// and then stamps or strips headers and footers across every document in DocItemList.
@@ -838,7 +844,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             m_nBatesNumberStart = m_oManager.LoadedBatesNumberStart;
             m_sBatesNumberPrefix = m_oManager.LoadedBatesNumberPrefix;
             m_sBatesNumberSuffix = m_oManager.LoadedBatesNumberSuffix;
-            headerFooterPreview.SetRedline(m_oRedline);
+            headerFooterPreview.SetRedline(Redline.Core);
             headerFooterPreview.Reset(TmpDocuments);
             buttonDeleteSettings.Enabled = false;
             buttonSaveSettings.Enabled = false;
@@ -879,7 +885,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             HeaderFooterItem oCurr = m_oManager.CurrentItem;
             AFontItem cFontItem = oCurr.FontItem;
-            FontFamilyItem cFFItem = m_oRedline.FontCache.FindFamily(cFontItem);
+            FontFamilyItem cFFItem = Redline.Core.FontCache.FindFamily(cFontItem);
             comboBoxFont.SelectedItem = cFFItem;
 
             float cFontSize = oCurr.FontSize;
@@ -916,14 +922,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             toolStripButtonFontUnderline.Checked = oCurr.FontUnderline;
 
-            if(m_oCurrentDocItem.CurrentPage != null)
+            if(CurrentDocItem.CurrentPage != null)
             {
                 // Page sizes are in points, 72 to the inch. A 612 x 792 page is 8.5 x 11 in, so
                 // top and bottom may go up to 5.5 in and left and right up to 8.0 in. In
                 // centimetres the height limit is 13.97, and the 0.5 is taken off in centimetres
                 // too.
-                float nCurrMaxHeight = m_oCurrentDocItem.CurrentPage.Height / 72.0f;
-                float nCurrMaxWidth = m_oCurrentDocItem.CurrentPage.Width / 72.0f;
+                float nCurrMaxHeight = CurrentDocItem.CurrentPage.Height / 72.0f;
+                float nCurrMaxWidth = CurrentDocItem.CurrentPage.Width / 72.0f;
                 numericUpDownMarginTop.Maximum = (decimal)((m_bUseInches ? nCurrMaxHeight : (nCurrMaxHeight * 2.54f))/2);
                 numericUpDownMarginBottom.Maximum = (decimal)((m_bUseInches ? nCurrMaxHeight : (nCurrMaxHeight * 2.54f)) / 2);
                 numericUpDownMarginLeft.Maximum = (decimal)((m_bUseInches ? nCurrMaxWidth : (nCurrMaxWidth * 2.54f)) - 0.5f);
@@ -983,9 +989,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             textBoxFooterMiddle.Text = (pFooters[1] != null) ? pFooters[1].Template : "";
             textBoxFooterRight.Text = (pFooters[2] != null) ? pFooters[2].Template : "";
 
-            labelPreviewFileName.Text = m_oCurrentDocItem.ShortFileName;
-            List<int> pPages = m_oCurrentDocItem.Pages;
-            int pCurrentDocPageIndex = m_oCurrentDocItem.CurrentPageIndex;
+            labelPreviewFileName.Text = CurrentDocItem.ShortFileName;
+            List<int> pPages = CurrentDocItem.Pages;
+            int pCurrentDocPageIndex = CurrentDocItem.CurrentPageIndex;
             toolStripButtonNext.Enabled = pCurrentDocPageIndex < (pPages.Count - 1);
             toolStripButtonPrev.Enabled = pCurrentDocPageIndex > 0;
             // First and Last stay enabled at a document's edge when there is another document to
@@ -1006,7 +1012,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
             else
             {
-                Page pCurrPage = m_oCurrentDocItem.Document.DocCatalog.Pages[pPages[pCurrentDocPageIndex]];
+                Page pCurrPage = CurrentDocItem.Document.DocCatalog.Pages[pPages[pCurrentDocPageIndex]];
                 toolStripTextBoxPage.Text = pCurrPage.PageLabel(true);
                 // SetPage is retried every 25 ms on this thread, up to 100 times (about 2.5 s). If
                 // it never succeeds, the method returns with the preview not updated.
@@ -1026,8 +1032,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
             comboBoxFont.DrawItem += this.OnComboBoxFontDrawItem;
 
-            List<FontFamilyItem> cFFListStandard14 = m_oRedline.FontCache.FontFamiliesStandard14;
-            List<FontFamilyItem> cFFListSystem = m_oRedline.FontCache.FontFamiliesSystem;
+            List<FontFamilyItem> cFFListStandard14 = Redline.Core.FontCache.FontFamiliesStandard14;
+            List<FontFamilyItem> cFFListSystem = Redline.Core.FontCache.FontFamiliesSystem;
 
             foreach(FontFamilyItem cItem in cFFListStandard14)
                 comboBoxFont.Items.Add(cItem);
@@ -1096,10 +1102,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// </summary>
         private void applyToDocuments(bool pRemove)
         {
-            List<int> pPages = m_oCurrentDocItem.Pages;
+            List<int> pPages = CurrentDocItem.Pages;
             if(pPages.Count == 0)
             {
-                new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
+                new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -1158,7 +1164,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // open.
             if(TmpDocuments.Count > 0)
             {
-                if(m_oRedline.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg", true) != DialogResult.OK)
+                if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg", true) != DialogResult.OK)
                 {
                     DialogResult = DialogResult.None;
                     return;
@@ -1213,7 +1219,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(m_oRedline, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core, true);
                     else
                         pXDoc.TransactionEnd();
                 }
@@ -1244,7 +1250,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(m_oRedline, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core, true);
                     else
                         pXDoc.TransactionEnd();
                 }
@@ -1304,8 +1310,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
-                // Invoke runs the error message on the thread that owns m_oRedline.
-                m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), new object[] { e.Message });
+                // Invoke runs the error message on the thread that owns Redline.Core.
+                Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), new object[] { e.Message });
                 return false;
             }
         }
@@ -1334,7 +1340,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch(Exception e)
             {
                 PDFUtil.Report.Err(e);
-                m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), new object[] { e.Message });
+                Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), new object[] { e.Message });
                 return false;
             }
         }
@@ -1347,15 +1353,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             if(int.TryParse(toolStripTextBoxPage.Text, out pageNumber))
             {
                 pageNumber--;//the text box page number is 1 based not 0
-                if(m_oCurrentDocItem.Pages.Contains(pageNumber))
+                if(CurrentDocItem.Pages.Contains(pageNumber))
                 {
-                    m_oCurrentDocItem.CurrentPageIndex = m_oCurrentDocItem.Pages.IndexOf(pageNumber);
+                    CurrentDocItem.CurrentPageIndex = CurrentDocItem.Pages.IndexOf(pageNumber);
                     DocChanged(false);
                     return;
                 }
             }
 
-            toolStripTextBoxPage.Text = m_oCurrentDocItem.Pages[m_oCurrentDocItem.CurrentPageIndex].ToString();
+            toolStripTextBoxPage.Text = CurrentDocItem.Pages[CurrentDocItem.CurrentPageIndex].ToString();
             RefreshDisplay();
         }
 
@@ -1445,7 +1451,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void comboBoxFontSize_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.EditorManager.ValidateNumericTextKeyPressed(comboBoxFontSize.Text, e);
+            Redline.Core.EditorManager.ValidateNumericTextKeyPressed(comboBoxFontSize.Text, e);
         }
 
         private void comboBoxFontSize_KeyUp(object sender, KeyEventArgs args)
@@ -1668,7 +1674,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         private void OnButtonFileData_Click(object sender, EventArgs e)
         {
             DialogFileDataSelection cDialog = new DialogFileDataSelection();
-            cDialog.SetDocument(m_oRedline, m_oCurrentDocItem != null ? m_oCurrentDocItem.Document : null, m_oCurrentDocItem.CurrentPageIndex);
+            cDialog.SetDocument(Redline.Core, CurrentDocItem != null ? CurrentDocItem.Document : null, CurrentDocItem.CurrentPageIndex);
             if(cDialog.ShowDialog(this) == DialogResult.OK)
             {
                 string cName = cDialog.SelectedItem;
@@ -1691,24 +1697,24 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // When DocItemPrevious returns false, First falls back to the first chosen page of the
             // current document.
             if(DocItemPrevious() == false)
-                m_oCurrentDocItem.CurrentPageIndex = 0;
+                CurrentDocItem.CurrentPageIndex = 0;
             DocChanged(false);
         }
 
         private void clickPrev(object sender, EventArgs e)
         {
-            if(m_oCurrentDocItem.CurrentPageIndex > 0)
+            if(CurrentDocItem.CurrentPageIndex > 0)
             {
-                m_oCurrentDocItem.CurrentPageIndex--;
+                CurrentDocItem.CurrentPageIndex--;
                 DocChanged(false);
             }
         }
 
         private void clickNext(object sender, EventArgs e)
         {
-            if(m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+            if(CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
             {
-                m_oCurrentDocItem.CurrentPageIndex++;
+                CurrentDocItem.CurrentPageIndex++;
                 DocChanged(false);
             }
         }
@@ -1718,8 +1724,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // When DocItemNext returns false, Last falls back to the last chosen page of the
             // current document.
             if(DocItemNext() == false)
-                if(m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
-                    m_oCurrentDocItem.CurrentPageIndex = m_oCurrentDocItem.Pages.Count - 1;
+                if(CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
+                    CurrentDocItem.CurrentPageIndex = CurrentDocItem.Pages.Count - 1;
             DocChanged(false);
         }
 
@@ -1784,11 +1790,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         private void DocChanged(bool pErrorOK)
         {
             
-            if(m_oCurrentDocItem != null && m_oManager != null && m_oManager.CurrentItem != null && m_oCurrentDocItem.Pages.Count > 0)
+            if(CurrentDocItem != null && m_oManager != null && m_oManager.CurrentItem != null && CurrentDocItem.Pages.Count > 0)
             {
-                List<int> pChosenPages = m_oCurrentDocItem.Pages;
-                int pCurrentDocPageIndex = m_oCurrentDocItem.CurrentPageIndex;
-                Page pCurrPage = m_oCurrentDocItem.Document.DocCatalog.Pages[pChosenPages[pCurrentDocPageIndex]];
+                List<int> pChosenPages = CurrentDocItem.Pages;
+                int pCurrentDocPageIndex = CurrentDocItem.CurrentPageIndex;
+                Page pCurrPage = CurrentDocItem.Document.DocCatalog.Pages[pChosenPages[pCurrentDocPageIndex]];
 
                 // For chosen pages {3, 4, 8} shown at position 1, nPage is 2 and count is 6.
                 // curMergeStart is 1 plus the pages of the earlier documents.
@@ -1818,7 +1824,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void OnDeletePagesClick(object pSender, EventArgs pArgs)
         {
-            if(m_oRedline.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg", true) == DialogResult.OK)
+            if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg", true) == DialogResult.OK)
             {
                 applyToDocuments(true);
                 // Re-renders the preview after the stripped pages have changed.

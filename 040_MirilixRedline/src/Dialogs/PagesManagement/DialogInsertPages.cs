@@ -14,9 +14,15 @@ using System.Text;
 using System.Windows.Forms;
 #endregion
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
-	public class DialogInsertPages : Mirilix.Redline.Dialog
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
+	public class DialogInsertPages : Dialog
 	{
 		private IContainer components;
 
@@ -375,7 +381,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		internal bool Start(Redline _Redline, Document _Document, int _Location, string[] _Files, bool _bIsDocWithoutPages, bool _bIsInsertLayeredPage)
 		{
 			this.Text = Resources.InsertPagesTitle();
-			this.m_oRedline = _Redline;
 			this.m_document = _Document;
 			this.m_bIsDocWithoutPages = _bIsDocWithoutPages;
 			this.m_bIsInsertLayeredPage = _bIsInsertLayeredPage;
@@ -466,11 +471,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					// Adds the password handler again before CloseAll on the previous set. The
 					// handler may be attached more than once.
-					this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(this.m_oRedline.Handler_PromptPassword);
+					this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
 					this.m_documents.CloseAll(false, true);
 				}
 				this.m_documents = new Documents();
-				this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(this.m_oRedline.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
 				if (flag2)
 				{
 					flag = true;
@@ -497,7 +502,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 			this.m_progress.OnProgressCancel += this.ProcessProgress_Cancel;
 			this.m_progress.OnProgressClose += this.ProcessProgress_End;
-			this.m_oRedline.Documents.OnProgressDoc += this.m_redline_OnProgressDoc;
+			Redline.Core.Documents.OnProgressDoc += this.m_redline_OnProgressDoc;
 			return true;
 		}
 
@@ -523,7 +528,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				this.m_progress.OnProgressClose -= this.ProcessProgress_End;
 				// This is detached only when m_progress exists, matching Start, which attaches it
 				// after creating m_progress.
-				this.m_oRedline.Documents.OnProgressDoc -= this.m_redline_OnProgressDoc;
+				Redline.Core.Documents.OnProgressDoc -= this.m_redline_OnProgressDoc;
 				this.m_progress.Dispose();
 				this.m_progress = null;
 			}
@@ -545,13 +550,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if (this.m_documents != null)
 			{
-				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(this.m_oRedline.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
 			}
 		}
 
 		private bool TryAdInsertFileFiles(string[] _Files)
 		{
-			this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(this.m_oRedline.Handler_PromptPassword);
+			this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
 			bool result;
 			try
 			{
@@ -564,7 +569,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					{
 						// Documents already open in the main application are reused. Only the
 						// others are opened into m_documents, which Cleanup closes.
-						Document document = this.m_oRedline.Documents[text];
+						Document document = Redline.Core.Documents[text];
 						if (document == null)
 						{
 							Documents.DocumentOpenResultEnu openResult;
@@ -579,7 +584,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						{
 							StringBuilder stringBuilder = new StringBuilder();
 							stringBuilder.AppendFormat(Resources.CannotAssembleDocumentFormat(), Path.GetFileName(document.FileName));
-							DialogMessage dialogMessage = new DialogMessage(this.m_oRedline, DialogMessage.DialogMessageEnum.Warn, stringBuilder.ToString());
+							DialogMessage dialogMessage = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Warn, stringBuilder.ToString());
 							dialogMessage.ShowDialog();
 						}
 						else
@@ -590,7 +595,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					catch (PDFFileFormateException ex)
 					{
 						PDFUtil.Report.Err(ex);
-						this.m_oRedline.DoErrorMessage(ex.Message);
+						Redline.Core.DoErrorMessage(ex.Message);
 					}
 				}
 				foreach (Document current in list)
@@ -602,7 +607,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 			finally
 			{
-				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(this.m_oRedline.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
 			}
 			return result;
 		}
@@ -872,7 +877,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private void buttonAddFiles_Click(object sender, EventArgs e)
 		{
-			if (this.openFileDialog.ShowDialog(this.m_oRedline.ParentForm) == DialogResult.OK)
+			if (this.openFileDialog.ShowDialog(Redline.Core.ParentForm) == DialogResult.OK)
 			{
 				this.TryAdInsertFileFiles(this.openFileDialog.FileNames);
 			}
@@ -885,7 +890,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			if (this.listViewInsertFiles.SelectedItems.Count > 0)
 			{
 				InsertFileItem insertFileItem = this.listViewInsertFiles.SelectedItems[0] as InsertFileItem;
-				this.m_docSelect.Start(this.m_oRedline, insertFileItem.Document, insertFileItem.SelectedPages, insertFileItem.ActivePage);
+				this.m_docSelect.Start(Redline.Core, insertFileItem.Document, insertFileItem.SelectedPages, insertFileItem.ActivePage);
 				if (this.m_docSelect.ShowDialog(this) == DialogResult.OK)
 				{
 					insertFileItem.SelectedPages = this.m_docSelect.GetSelectedInfo();
@@ -943,7 +948,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// before the inserts begin.
 			this.VerifyGoTo();
 			this.m_progress.ShowDialog(this);
-			View.DocumentTab.PDFTab.PDFDocumentTab pDFDocumentTab = this.m_oRedline.ActiveViewManager.ActiveTab as View.DocumentTab.PDFTab.PDFDocumentTab;
+			View.DocumentTab.PDFTab.PDFDocumentTab pDFDocumentTab = Redline.Core.ActiveViewManager.ActiveTab as View.DocumentTab.PDFTab.PDFDocumentTab;
 			if (this.m_bHasChanges && pDFDocumentTab != null)
 			{
 				pDFDocumentTab.View.SetPage(this.m_nPageSelected, true);
@@ -966,7 +971,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						if (page != null && this.m_nPageSelected <= page.Index)
 						{
 							DialogQuestion dialogQuestion = new DialogQuestion();
-							dialogQuestion.SetRedline(this.m_oRedline);
+							dialogQuestion.SetRedline(Redline.Core);
 							// The resource string stores line breaks as the literal text \r\n, so
 							// they are changed to real newlines here.
 							dialogQuestion.SetupQuestion(Resources.OpenActionQuestionTitle(), Resources.OpenActionQuestionMessage().Replace("\\r\\n", "\r\n"), DialogQuestion.DialogQuestionEnum.Yes_No);
@@ -1009,7 +1014,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					}
 					else
 					{
-						document.TransactionCancelInvoke(this.m_oRedline, true);
+						document.TransactionCancelInvoke(Redline.Core, true);
 					}
 				}
 			}
@@ -1037,7 +1042,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					}
 					else
 					{
-						document.TransactionCancelInvoke(this.m_oRedline, true);
+						document.TransactionCancelInvoke(Redline.Core, true);
 					}
 				}
 			}
@@ -1190,7 +1195,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private void buttonUseOpenFiles_Click(object sender, EventArgs e)
 		{
-			foreach (Document current in this.m_oRedline.Documents)
+			foreach (Document current in Redline.Core.Documents)
 			{
 				// Leaves out the target document itself, matched by file name ignoring case,
 				// unless a new document is being built.
@@ -1224,11 +1229,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		/// </summary>
 		private bool TryAddOpenFiles()
 		{
-			if (this.m_oRedline == null || this.m_oRedline.Documents == null || this.m_oRedline.Documents.Count == 0)
+			if (Redline.Core == null || Redline.Core.Documents == null || Redline.Core.Documents.Count == 0)
 			{
 				return false;
 			}
-			foreach (Document document in this.m_oRedline.Documents)
+			foreach (Document document in Redline.Core.Documents)
 			{
 				if (this.m_bIsDocWithoutPages || this.m_document == null || string.Compare(this.m_document.FileName, document.FileName, true) != 0)
 				{

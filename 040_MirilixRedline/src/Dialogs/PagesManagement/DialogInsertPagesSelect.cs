@@ -11,8 +11,14 @@ using Mirilix.Utilities.GUI;
 
 using Mirilix.Redline.Dialogs;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog for choosing which pages of the current document to insert, with the file name shown.
     /// </summary>
@@ -89,12 +95,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             radioButtonPages.Checked = true;
 
             // populate the filename
-            labelFileName.Text = Path.GetFileName( m_oCurrentDocItem.Document.FileName );
+            labelFileName.Text = Path.GetFileName( CurrentDocItem.Document.FileName );
             
             // Don't mix up the page selections in case the same document is at the insertion of Pages and the Source of the Pages
-            m_oCurrentDocItem.EndPageSet( ( iInsertAfterPage + 1 ), true );
+            CurrentDocItem.EndPageSet( ( iInsertAfterPage + 1 ), true );
             // The text box shows the end page as stored by EndPageSet, not the computed number.
-            textBoxEndPage.Text = m_oCurrentDocItem.EndPage.ToString();
+            textBoxEndPage.Text = CurrentDocItem.EndPage.ToString();
         }
 
     }

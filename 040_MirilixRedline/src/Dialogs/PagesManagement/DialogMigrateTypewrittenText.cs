@@ -7,8 +7,14 @@ using DradeZa.FormFields;
 using DradeZa.Fonts;
 using DradeZa.Util;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Converts typewritten text on the chosen pages for the form field types that are checked.
 	/// Each document is one transaction, and a run stops at the first document that fails.
@@ -224,7 +230,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_oProgress.OnProgressProcess += new DialogProgress.ProgressProcess(m_oProgress_OnProgressProcess);
 			m_oProgress.OnProgressCancel += new DialogProgress.ProgressProcess(m_oProgress_OnProgressCancel);
 			m_oProgress.OnProgressClose += new DialogProgress.ProgressProcess(m_oProgress_OnProgressClose);
-			m_oRedline.Documents.OnProgressLoad += new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
+			Redline.Core.Documents.OnProgressLoad += new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
 
 			m_oMigrateOptions = PreferenceKeg.MigrateTypewrittenTextOptions;
 			checkBoxTextField.Checked = m_oMigrateOptions.MigrateTextField;
@@ -259,7 +265,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_oProgress.OnProgressProcess -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressProcess);
 			m_oProgress.OnProgressCancel -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressCancel);
 			m_oProgress.OnProgressClose -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressClose);
-			m_oRedline.Documents.OnProgressLoad -= new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
+			Redline.Core.Documents.OnProgressLoad -= new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
 		}
 
 		void m_oProgress_OnProgressCancel()
@@ -308,7 +314,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// With no pages in range, show a message and keep the dialog open.
 			if (pageCount == 0)
 			{
-				new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg) { Statement = Properties.Resources.MigrateTypewrittenTextWarningStatement }.ShowDialog(this);
+				new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg) { Statement = Properties.Resources.MigrateTypewrittenTextWarningStatement }.ShowDialog(this);
 				DialogResult = DialogResult.None;
 				return;
 			}
@@ -316,7 +322,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// When TmpDocuments holds any documents, the user must confirm with OK; any other
 			// answer keeps this dialog open.
 			if (TmpDocuments.Count > 0 &&
-				m_oRedline.ShowDialogMessage(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.GeneralDialogTitle, "MigrateTypewrittenTextMuiltiModMsg", true) != DialogResult.OK)
+				Redline.Core.ShowDialogMessage(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.GeneralDialogTitle, "MigrateTypewrittenTextMuiltiModMsg", true) != DialogResult.OK)
 			{
 				DialogResult = DialogResult.None;
 				return;
@@ -360,14 +366,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					// cancel in finally.
 					m_bDone = false;
 
-					m_bDone = ApplyMigrateTypewrittenText(m_oRedline, pDoc, pPageList, m_oProgressID, m_oMigrateOptions);
+					m_bDone = ApplyMigrateTypewrittenText(Redline.Core, pDoc, pPageList, m_oProgressID, m_oMigrateOptions);
 				}
 				finally
 				{
 					if (m_bDone)
 						pDoc.TransactionEnd();
 					else
-						pDoc.TransactionCancelInvoke(m_oRedline, true);
+						pDoc.TransactionCancelInvoke(Redline.Core, true);
 				}
 
 				// Documents already committed keep their changes when a later one fails.

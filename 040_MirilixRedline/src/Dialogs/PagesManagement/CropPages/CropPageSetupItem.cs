@@ -1,7 +1,13 @@
 using System.Drawing;
 
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 {
+    using PDF = DradeZa;
+    using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
+    using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Holds the editable state for one page: the media box in points and four sets of box offsets
 	/// in inches measured inward from the media box edges, plus content scale, rotation and offset.
