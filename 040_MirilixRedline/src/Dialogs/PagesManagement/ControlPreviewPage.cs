@@ -13,6 +13,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 	using DradeZa.PDFGraphics;
 	using DradeZa.PDFGraphics.Rendering;
 
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Base control that renders one page into a cached bitmap on a timer thread and paints it
 	/// scaled and centred. m_oSyncRoot guards m_oPreviewImage between the paint thread and the
@@ -85,7 +87,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// Invoke on the UI thread.
 			if (pID == PROGRESS_ID && Visible)
 			{
-				Invoke(new Documents.ProgressDocHandler(PreviewImage_ProgressDocHandler), new object[] { pDocument, pProgress, pID });
+				Invoke(new HandlerDocumentProgress(PreviewImage_ProgressDocHandler), new object[] { pDocument, pProgress, pID });
 			}
 		}
 
@@ -102,7 +104,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if (pID == PROGRESS_ID && Visible)
 			{
-				Invoke(new Documents.ProgressPageHandler(PreviewImage_ProgressPageHandler), new object[] { pPage, pProgress, pID });
+				Invoke(new HandlerPageProgress(PreviewImage_ProgressPageHandler), new object[] { pPage, pProgress, pID });
 			}
 		}
 
@@ -119,7 +121,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if (pID == PROGRESS_ID && Visible)
 			{
-				Invoke(new Documents.ProgressPageHandler(PreviewImage_ProgressLoadHandler), new object[] { pPage, pProgress, pID });
+				Invoke(new HandlerPageProgress(PreviewImage_ProgressLoadHandler), new object[] { pPage, pProgress, pID });
 			}
 		}
 
@@ -166,9 +168,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_fPreviewImageScale = 0;
 			m_oTmpDocs = pTempDocuments;
 
-			m_oTmpDocs.OnProgressLoad += new Documents.ProgressPageHandler(PreviewImage_ProgressLoadResetHandler);
-			m_oTmpDocs.OnProgressDraw += new Documents.ProgressPageHandler(PreviewImage_ProgressPageResetHandler);
-			m_oTmpDocs.OnProgressReset += new Documents.ProgressDocHandler(PreviewImage_ProgressResetDocHandler);
+			m_oTmpDocs.OnProgressLoad += new HandlerPageProgress(PreviewImage_ProgressLoadResetHandler);
+			m_oTmpDocs.OnProgressDraw += new HandlerPageProgress(PreviewImage_ProgressPageResetHandler);
+			m_oTmpDocs.OnProgressReset += new HandlerDocumentProgress(PreviewImage_ProgressResetDocHandler);
 		}
 
 		/// <summary>
@@ -179,9 +181,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			if (m_oTmpDocs != null)
 			{
-				m_oTmpDocs.OnProgressLoad -= new Documents.ProgressPageHandler(PreviewImage_ProgressLoadResetHandler);
-				m_oTmpDocs.OnProgressDraw -= new Documents.ProgressPageHandler(PreviewImage_ProgressPageResetHandler);
-				m_oTmpDocs.OnProgressReset -= new Documents.ProgressDocHandler(PreviewImage_ProgressResetDocHandler);
+				m_oTmpDocs.OnProgressLoad -= new HandlerPageProgress(PreviewImage_ProgressLoadResetHandler);
+				m_oTmpDocs.OnProgressDraw -= new HandlerPageProgress(PreviewImage_ProgressPageResetHandler);
+				m_oTmpDocs.OnProgressReset -= new HandlerDocumentProgress(PreviewImage_ProgressResetDocHandler);
 				m_oTmpDocs = null;
 			}
 		}
@@ -268,7 +270,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				// While spinning, the page's priority lock is asked to abort a running render so
 				// the lock is freed. If that fails, this gives up.
-				bNoContentRequetsIncoming = m_oPreviewPage.Doc.PriorityLockAbort(1, false);
+				bNoContentRequetsIncoming = m_oPreviewPage.Document.PriorityLockAbort(1, false);
 				Thread.Sleep(1);
 
 				if ((iTries <= -1) || (--iTimeout != 0))
@@ -403,7 +405,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				try
 				{
-					if (m_oPreviewPage.Doc.PriorityLockAbort(1, false))
+					if (m_oPreviewPage.Document.PriorityLockAbort(1, false))
 					{
 						// Disable then enable to restart the 100 ms countdown.
 						m_oSweetenTimer.Enabled = false;
@@ -468,7 +470,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				oList.Add(m_oPreviewPage);
 				// The document's priority lock is held for the whole render and is released in
 				// finally only when it was taken.
-				bEnter = m_oPreviewPage.Doc.PriorityLockEnter(1, oList, true);
+				bEnter = m_oPreviewPage.Document.PriorityLockEnter(1, oList, true);
 
 				if (!bEnter) return;
 
@@ -553,7 +555,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				if (bEnter)
 				{
-					m_oPreviewPage.Doc.PriorityLockExit(1);
+					m_oPreviewPage.Document.PriorityLockExit(1);
 				}
 			}
 		}
@@ -585,18 +587,18 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		{
 			m_oRedline = pRedline;
 
-			m_oRedline.Documents.OnProgressLoad += new Documents.ProgressPageHandler(PreviewImage_ProgressLoadResetHandler);
-			m_oRedline.Documents.OnProgressDraw += new Documents.ProgressPageHandler(PreviewImage_ProgressPageResetHandler);
-			m_oRedline.Documents.OnProgressReset += new Documents.ProgressDocHandler(PreviewImage_ProgressResetDocHandler);
+			m_oRedline.Documents.OnProgressLoad += new HandlerPageProgress(PreviewImage_ProgressLoadResetHandler);
+			m_oRedline.Documents.OnProgressDraw += new HandlerPageProgress(PreviewImage_ProgressPageResetHandler);
+			m_oRedline.Documents.OnProgressReset += new HandlerDocumentProgress(PreviewImage_ProgressResetDocHandler);
 		}
 
 		public void CleanupRedline()
 		{
 			if (m_oRedline != null)
 			{
-				m_oRedline.Documents.OnProgressLoad -= new Documents.ProgressPageHandler(PreviewImage_ProgressLoadResetHandler);
-				m_oRedline.Documents.OnProgressDraw -= new Documents.ProgressPageHandler(PreviewImage_ProgressPageResetHandler);
-				m_oRedline.Documents.OnProgressReset -= new Documents.ProgressDocHandler(PreviewImage_ProgressResetDocHandler);
+				m_oRedline.Documents.OnProgressLoad -= new HandlerPageProgress(PreviewImage_ProgressLoadResetHandler);
+				m_oRedline.Documents.OnProgressDraw -= new HandlerPageProgress(PreviewImage_ProgressPageResetHandler);
+				m_oRedline.Documents.OnProgressReset -= new HandlerDocumentProgress(PreviewImage_ProgressResetDocHandler);
 			}
 		}
 

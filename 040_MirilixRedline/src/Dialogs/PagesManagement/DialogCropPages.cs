@@ -31,6 +31,7 @@ using Mirilix.Framework.Dialogs.PagesManagement;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
     using PDF = DradeZa;
     using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
     using Redline = Mirilix.Framework.Redline;
@@ -141,13 +142,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 switch (m_eDialogCropPagesPageState)
                 {
                   case DialogCropPagesTab.RotateSelectHorizontal:
-                    if (PDFUtil.CompareFloat(aoPoints[0].Y, aoPoints[1].Y))
+                    if (BBMath.CompareFloat(aoPoints[0].Y, aoPoints[1].Y))
                     {
                       fDegrees = -fDegrees;
                     }
                     break;
                   case DialogCropPagesTab.RotateSelectVertical:
-                    if (PDFUtil.CompareFloat(aoPoints[0].X, aoPoints[1].X))
+                    if (BBMath.CompareFloat(aoPoints[0].X, aoPoints[1].X))
                     {
                       fDegrees = -fDegrees;
                     }
@@ -220,20 +221,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// Initializes the dialog and copies all the document pages
     /// to their own documents
     /// </summary>
-    /// <param name="pRedline">The redline instance</param>
     /// <param name="pActiveDocument">The active document</param>
     /// <param name="pActivePage">The active page</param>
     /// <param name="pSelectedPages">The selected pages</param>
     /// <returns>Returns true if successful</returns>
-    internal override Boolean Init(Redline pRedline, Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages)
+    public override Boolean Init(Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages)
     {
-      return Init(pRedline, pActiveDocument, pActivePage, pSelectedPages, DialogCropPagesTab.PageSetup);
+      return Init(pActiveDocument, pActivePage, pSelectedPages, DialogCropPagesTab.PageSetup);
     }
     /// <summary>
     /// pStartTab chooses the first tab shown. The line-picking states open on the page setup tab
     /// and the window state opens on the crop tab.
     /// </summary>
-    internal Boolean Init(Redline pRedline, Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages, DialogCropPagesTab pStartTab)
+    internal Boolean Init(Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages, DialogCropPagesTab pStartTab)
     {
       m_bFirstInit = true;
       m_bFormInternalChange = false;
@@ -262,7 +262,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       }
 
       // On failure, resources already acquired are released before returning.
-      if (!base.Init(pRedline, pActiveDocument, pActivePage, pSelectedPages))
+      if (!base.Init(pActiveDocument, pActivePage, pSelectedPages))
       {
         CleanUp();
         return false;
@@ -276,7 +276,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       m_oCropPageSetup = new CropPageSetupItem(CurrentDocItem);
       // Every size in the UI is shown in inches or centimetres. Internally, page sizes are kept in
       // inches and content offsets in points.
-      m_bUnitIsInches = (DradeZa.PreferenceKeg.ApplicationUnits == PreferenceKeg.UnitsEnu.Inches);
+      m_bUnitIsInches = (APreferences.Keg.ApplicationUnits == Mirilix.Types.Core.Enums.UnitsEnu.Inches);
 
       //SD-7779 add dimension unit for group box name
       groupBoxCropMargins.Text = Properties.Resources.strLabelPageSize + (m_bUnitIsInches ? Properties.Resources.strMediaBoxUnitInch : Properties.Resources.strMediaBoxUnitCM) + ")";
@@ -425,13 +425,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           {
             oSelectedItem = oSelected;
           }
-          else if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oSelected.Width) &&
-            PDFUtil.CompareFloat(oSelectedPageSize.Height, oSelected.Height))
+          else if (BBMath.CompareFloat(oSelectedPageSize.Width, oSelected.Width) &&
+            BBMath.CompareFloat(oSelectedPageSize.Height, oSelected.Height))
           {
             oSelectedItem = oSelected;
           }
-          else if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oSelected.Height) &&
-            PDFUtil.CompareFloat(oSelectedPageSize.Height, oSelected.Width))
+          else if (BBMath.CompareFloat(oSelectedPageSize.Width, oSelected.Height) &&
+            BBMath.CompareFloat(oSelectedPageSize.Height, oSelected.Width))
           {
             oSelectedItem = oSelected;
             bRotateSelected = true;
@@ -446,8 +446,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           for (int i = 2; i < iCount; i++)
           {
             PageSizeItem oItem = comboBoxFixedPageSize.Items[i] as PageSizeItem;
-            if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oItem.Width) &&
-              PDFUtil.CompareFloat(oSelectedPageSize.Height, oItem.Height))
+            if (BBMath.CompareFloat(oSelectedPageSize.Width, oItem.Width) &&
+              BBMath.CompareFloat(oSelectedPageSize.Height, oItem.Height))
             {
               oSelectedItem = oItem;
               break;
@@ -461,8 +461,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           for (int i = 2; i < iCount; i++)
           {
             PageSizeItem oItem = comboBoxFixedPageSize.Items[i] as PageSizeItem;
-            if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oItem.Height) &&
-              PDFUtil.CompareFloat(oSelectedPageSize.Height, oItem.Width))
+            if (BBMath.CompareFloat(oSelectedPageSize.Width, oItem.Height) &&
+              BBMath.CompareFloat(oSelectedPageSize.Height, oItem.Width))
             {
               oSelectedItem = oItem;
               bRotateSelected = true;
@@ -615,7 +615,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           buttonClear.Enabled = (!oCropOffsets.IsZero || !oTrimOffsets.IsZero || !oBleedOffsets.IsZero || !oArtOffsets.IsZero);
           buttonRevert.Enabled = true;
           // Get Window works only when the document view shows the document being previewed.
-          buttonGetWindow.Enabled = (Redline.Core.ActivePage != null && Redline.Core.ActivePage.Doc == CurrentDocItem.Document);
+          buttonGetWindow.Enabled = (Redline.Core.ActivePage != null && Redline.Core.ActivePage.Document == CurrentDocItem.Document);
 
           var aoPages = CurrentDocItem.Pages;
           var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
@@ -685,7 +685,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     protected override void CleanupDocuments()
     {
-      cropPagesPreview.CleanupControl();
+      cropPagesPreview.CleanupPreview();
       cropPagesPreview.CleanupRedline();
     }
 
@@ -1405,7 +1405,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         || this.ActiveControl == numericUpDownCustomScale || this.ActiveControl == numericUpDownRotation
         || this.ActiveControl == numericUpDownMarginTop || this.ActiveControl == numericUpDownMarginBottom
         || this.ActiveControl == numericUpDownMarginLeft || this.ActiveControl == numericUpDownMarginRight
-        || this.ActiveControl == textBoxStartPage || this.ActiveControl == textBoxEndPage)
+        || this.ActiveControl == comboBoxPages)
       {
         this.DialogResult = DialogResult.None;
         numericUpDownCustomScale_ValueChanged(this.ActiveControl, null);
@@ -1425,7 +1425,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // Crop boxes smaller than 72 pt (1 in) on either side are rejected.
       if (oCropRectangle.Width < 72 || oCropRectangle.Height < 72)
       {
-        DialogMessage dm = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
+        DialogMessage dm = new DialogMessage(DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
         dm.ShowDialog(this);
         this.DialogResult = DialogResult.None;
         return;
@@ -1437,7 +1437,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Cleans up progress bar
     /// </summary>
-    private void m_oDialogProgress_OnProgressClose()
+    private void m_oDialogProgress_OnProgressClose(DialogProgress pDialog)
     {
       m_oDialogProgress.OnProgressCancel -= new DialogProgress.ProgressProcess(m_oDialogProgress_OnProgressCancel);
       m_oDialogProgress.OnProgressClose -= new DialogProgress.ProgressProcess(m_oDialogProgress_OnProgressClose);
@@ -1446,7 +1446,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Marks the operation as canceled
     /// </summary>
-    private void m_oDialogProgress_OnProgressCancel()
+    private void m_oDialogProgress_OnProgressCancel(DialogProgress pDialog)
     {
       m_bOpCanceled = true;
       m_bTransactionComplete = false;
@@ -1462,7 +1462,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // An empty page list is reported and the dialog stays open.
       if (aoPages.Count == 0)
       {
-        DialogMessage oDlg = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg);
+        DialogMessage oDlg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
         oDlg.Statement = Properties.Resources.strErrorCropPageBoxSizeTooSmall;
         oDlg.ShowDialog(this);
         this.DialogResult = DialogResult.None;
@@ -1484,7 +1484,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Runs the background operations for croping
     /// </summary>
-    private void BackgroundDialogProcess()
+    private void BackgroundDialogProcess(DialogProgress pDialog)
     {
       int iDocumentCount = 0;
       m_iTotalPages = 0;
@@ -1514,7 +1514,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           }
           else
           {
-            oDocument.TransactionCancelInvoke(Redline.Core, true);
+            oDocument.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
           }
         }
       }
@@ -1582,7 +1582,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       catch (Exception ex)
       {
         PDFUtil.Report.Err(ex);
-        Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), ex.Message);
+        Redline.Core.DoErrorMessage(ex.Message);
         return false;
       }
     }
@@ -1769,33 +1769,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // 
       resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
       // 
-      // textBoxEndPage
+      // labelPages
       // 
-      resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+      resources.ApplyResources(this.labelPages, "labelPages");
       // 
-      // labelPageTo
+      // comboBoxPages
       // 
-      resources.ApplyResources(this.labelPageTo, "labelPageTo");
-      // 
-      // textBoxStartPage
-      // 
-      resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-      // 
-      // radioButtonPages
-      // 
-      resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+      resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
       // 
       // radioButtonSelectedPages
       // 
       resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-      // 
-      // radioButtonAllPages2
-      // 
-      resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-      // 
-      // radioButtonCurrentPage
-      // 
-      resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
       // 
       // radioButtonCurrentView
       // 
@@ -1814,25 +1798,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // 
       this.groupBoxPageRange.Controls.Add(this.labelFileNameTitle);
       this.groupBoxPageRange.Controls.Add(this.linkLabelPreviewPageRange);
-      this.groupBoxPageRange.Controls.Add(this.radioButtonAllPages2);
       this.groupBoxPageRange.Controls.Add(this.radioButtonSelectedPages);
-      this.groupBoxPageRange.Controls.Add(this.radioButtonPages);
-      this.groupBoxPageRange.Controls.Add(this.textBoxStartPage);
-      this.groupBoxPageRange.Controls.Add(this.labelPageTo);
+      this.groupBoxPageRange.Controls.Add(this.comboBoxPages);
+      this.groupBoxPageRange.Controls.Add(this.labelPages);
       this.groupBoxPageRange.Controls.Add(this.labelPreviewFileName);
-      this.groupBoxPageRange.Controls.Add(this.textBoxEndPage);
       this.groupBoxPageRange.Controls.Add(this.labelPagesOf);
       resources.ApplyResources(this.groupBoxPageRange, "groupBoxPageRange");
       this.groupBoxPageRange.Name = "groupBoxPageRange";
       this.groupBoxPageRange.TabStop = false;
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelPagesOf, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.textBoxEndPage, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelPreviewFileName, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.labelPageTo, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.textBoxStartPage, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonPages, 0);
+      this.groupBoxPageRange.Controls.SetChildIndex(this.labelPages, 0);
+      this.groupBoxPageRange.Controls.SetChildIndex(this.comboBoxPages, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonSelectedPages, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonAllPages2, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.linkLabelPreviewPageRange, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelFileNameTitle, 0);
       // 
@@ -2555,7 +2533,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       this.Load += new System.EventHandler(this.DialogCropPages_Load);
       this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.DialogRotate_FormClosed);
       this.Controls.SetChildIndex(this.radioButtonCurrentView, 0);
-      this.Controls.SetChildIndex(this.radioButtonCurrentPage, 0);
       this.Controls.SetChildIndex(this.buttonOK, 0);
       this.Controls.SetChildIndex(this.buttonCancel, 0);
       this.Controls.SetChildIndex(this.groupBoxPreview, 0);

@@ -7,7 +7,7 @@ using DradeZa;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Util;
 using Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter;
-using Mirilix.Redline.DropDown;
+using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
@@ -18,6 +18,7 @@ using Mirilix.Framework.Dialogs.PagesManagement;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
     using PDF = DradeZa;
     using Redline = Mirilix.Framework.Redline;
 
@@ -224,33 +225,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // 
             resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
             // 
-            // textBoxEndPage
+            // labelPages
             // 
-            resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+            resources.ApplyResources(this.labelPages, "labelPages");
             // 
-            // labelPageTo
+            // comboBoxPages
             // 
-            resources.ApplyResources(this.labelPageTo, "labelPageTo");
-            // 
-            // textBoxStartPage
-            // 
-            resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-            // 
-            // radioButtonPages
-            // 
-            resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+            resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
             // 
             // radioButtonSelectedPages
             // 
             resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-            // 
-            // radioButtonAllPages2
-            // 
-            resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-            // 
-            // radioButtonCurrentPage
-            // 
-            resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
             // 
             // radioButtonCurrentView
             // 
@@ -771,14 +756,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             this.Name = "DialogHeaderFooter";
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.baseForm_FormClosed);
             this.Controls.SetChildIndex(this.radioButtonCurrentView, 0);
-            this.Controls.SetChildIndex(this.radioButtonCurrentPage, 0);
             this.Controls.SetChildIndex(this.radioButtonSelectedPages, 0);
-            this.Controls.SetChildIndex(this.radioButtonPages, 0);
-            this.Controls.SetChildIndex(this.textBoxStartPage, 0);
-            this.Controls.SetChildIndex(this.labelPageTo, 0);
-            this.Controls.SetChildIndex(this.textBoxEndPage, 0);
+            this.Controls.SetChildIndex(this.comboBoxPages, 0);
+            this.Controls.SetChildIndex(this.labelPages, 0);
             this.Controls.SetChildIndex(this.labelPagesOf, 0);
-            this.Controls.SetChildIndex(this.radioButtonAllPages2, 0);
             this.Controls.SetChildIndex(this.groupBoxMargins, 0);
             this.Controls.SetChildIndex(this.labelSaveSettings, 0);
             this.Controls.SetChildIndex(this.groupBoxPreview, 0);
@@ -821,13 +802,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// Returns false, after cleaning up, when the base dialog cannot be set up. The order below
         /// matters: settings item 0 is loaded and shown before events are enabled.
         /// </summary>
-        internal bool Init(Redline pRedline, HeaderFooterManager pManager, Document pXDoc, int pCurrentPage, List<int> pPages)
+        internal bool Init(HeaderFooterManager pManager, Document pXDoc, int pCurrentPage, List<int> pPages)
         {
             Text = Resources.HeadersAndFootersActionName;
 
             m_oManager = pManager;
 
-            if(base.Init(pRedline, pXDoc, pCurrentPage, pPages) == false)
+            if(base.Init(pXDoc, pCurrentPage, pPages) == false)
             {
                 CleanUp();
                 return false;
@@ -892,7 +873,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             string sFontSize;
             // Whole sizes show without a decimal and others show one decimal. For example, 12.0
             // shows as "12" and 10.5 shows as "10.5".
-            if(PDFUtil.CompareFloat(cFontSize - (float)Math.Round(cFontSize), 0) == true)
+            if(BBMath.CompareFloat(cFontSize - (float)Math.Round(cFontSize), 0) == true)
                 sFontSize = cFontSize.ToString("0");
             else
                 sFontSize = cFontSize.ToString("0.0");
@@ -1090,7 +1071,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// <summary>
         /// Detaches the handlers so the progress dialog no longer holds this form's callbacks.
         /// </summary>
-        private void OnProgressClose()
+        private void OnProgressClose(DialogProgress pDialog)
         {
             m_oProgress.OnProgressCancel -= OnCancel;
             m_oProgress.OnProgressClose -= OnProgressClose;
@@ -1105,7 +1086,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             List<int> pPages = CurrentDocItem.Pages;
             if(pPages.Count == 0)
             {
-                new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
+                new DialogMessage(DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -1190,7 +1171,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
         }
 
-        private void OnProgressProcessRemove()
+        private void OnProgressProcessRemove(DialogProgress pDialog)
         {
             // Pages from all documents are summed so that progress is a single fraction across the
             // whole run.
@@ -1219,14 +1200,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(Redline.Core, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                     else
                         pXDoc.TransactionEnd();
                 }
             }
         }
 
-        private void OnProgressProcessAdd()
+        private void OnProgressProcessAdd(DialogProgress pDialog)
         {
             int nTotalPagesProcessed = 0;
             m_nTotalPages = 0;
@@ -1250,14 +1231,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(Redline.Core, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                     else
                         pXDoc.TransactionEnd();
                 }
             }
         }
 
-        private void OnCancel()
+        private void OnCancel(DialogProgress pDialog)
         {
             m_bUserAbort = true;
             m_bProcessRunning = false;
@@ -1311,7 +1292,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             {
                 PDFUtil.Report.Err(e);
                 // Invoke runs the error message on the thread that owns Redline.Core.
-                Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), new object[] { e.Message });
+                Redline.Core.DoErrorMessage(e.Message);
                 return false;
             }
         }
@@ -1340,7 +1321,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch(Exception e)
             {
                 PDFUtil.Report.Err(e);
-                Redline.Core.Invoke(new Redline.RedlineHandlerString(Redline.Core.DoErrorMessage), new object[] { e.Message });
+                Redline.Core.DoErrorMessage(e.Message);
                 return false;
             }
         }

@@ -459,7 +459,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					}
 					else
 					{
-						if (this.openFileDialog.ShowDialog(_Redline.ParentForm) != DialogResult.OK)
+						if (this.openFileDialog.ShowDialog(_Redline.ParentWindow) != DialogResult.OK)
 						{
 							this.Cleanup();
 							return false;
@@ -471,11 +471,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					// Adds the password handler again before CloseAll on the previous set. The
 					// handler may be attached more than once.
-					this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
+					this.m_documents.OnPromptPassword += new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
 					this.m_documents.CloseAll(false, true);
 				}
 				this.m_documents = new Documents();
-				this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword += new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
 				if (flag2)
 				{
 					flag = true;
@@ -546,17 +546,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 		}
 
-		private void ProcessProgress_End()
+		private void ProcessProgress_End(DialogProgress pDialog)
 		{
 			if (this.m_documents != null)
 			{
-				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword -= new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
 			}
 		}
 
 		private bool TryAdInsertFileFiles(string[] _Files)
 		{
-			this.m_documents.OnPromptPassword += new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
+			this.m_documents.OnPromptPassword += new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
 			bool result;
 			try
 			{
@@ -584,7 +584,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						{
 							StringBuilder stringBuilder = new StringBuilder();
 							stringBuilder.AppendFormat(Resources.CannotAssembleDocumentFormat(), Path.GetFileName(document.FileName));
-							DialogMessage dialogMessage = new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Warn, stringBuilder.ToString());
+							DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, stringBuilder.ToString());
 							dialogMessage.ShowDialog();
 						}
 						else
@@ -607,7 +607,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 			finally
 			{
-				this.m_documents.OnPromptPassword -= new Documents.PromptPasswordHandler(Redline.Core.Handler_PromptPassword);
+				this.m_documents.OnPromptPassword -= new HandlerDocumentPassword(Redline.Core.DocumentsOnPromptPassword);
 			}
 			return result;
 		}
@@ -877,7 +877,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private void buttonAddFiles_Click(object sender, EventArgs e)
 		{
-			if (this.openFileDialog.ShowDialog(Redline.Core.ParentForm) == DialogResult.OK)
+			if (this.openFileDialog.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
 			{
 				this.TryAdInsertFileFiles(this.openFileDialog.FileNames);
 			}
@@ -971,7 +971,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						if (page != null && this.m_nPageSelected <= page.Index)
 						{
 							DialogQuestion dialogQuestion = new DialogQuestion();
-							dialogQuestion.SetRedline(Redline.Core);
 							// The resource string stores line breaks as the literal text \r\n, so
 							// they are changed to real newlines here.
 							dialogQuestion.SetupQuestion(Resources.OpenActionQuestionTitle(), Resources.OpenActionQuestionMessage().Replace("\\r\\n", "\r\n"), DialogQuestion.DialogQuestionEnum.Yes_No);
@@ -989,7 +988,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 		}
 
-		private void ProcessProgress_InsertFiles()
+		private void ProcessProgress_InsertFiles(DialogProgress pDialog)
 		{
 			Document document = this.m_document;
 			if (!this.m_bIsDocWithoutPages)
@@ -1014,13 +1013,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					}
 					else
 					{
-						document.TransactionCancelInvoke(Redline.Core, true);
+						document.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
 					}
 				}
 			}
 		}
 
-		private void ProcessProgress_InsertLayeredPage()
+		private void ProcessProgress_InsertLayeredPage(DialogProgress pDialog)
 		{
 			Document document = this.m_document;
 			if (!this.m_bIsDocWithoutPages)
@@ -1042,13 +1041,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					}
 					else
 					{
-						document.TransactionCancelInvoke(Redline.Core, true);
+						document.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
 					}
 				}
 			}
 		}
 
-		private void ProcessProgress_Cancel()
+		private void ProcessProgress_Cancel(DialogProgress pDialog)
 		{
 			this.DialogResult = DialogResult.Cancel;
 			this.m_bHasChanges = false;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using DradeZa;
 using Mirilix.Utilities;
 using DradeZa.Util;
-using DradeZa.CosObjects;
 using Mirilix.Utilities.GUI;
 
 using Mirilix.Redline.Dialogs;
@@ -47,10 +46,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // 
             resources.ApplyResources( this.radioButtonSelectedPages, "radioButtonSelectedPages" );
             // 
-            // radioButtonAllPages2
-            // 
-            resources.ApplyResources( this.radioButtonAllPages2, "radioButtonAllPages2" );
-            // 
             // labelFileName
             // 
             resources.ApplyResources( this.labelFileName, "labelFileName" );
@@ -61,15 +56,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             resources.ApplyResources( this, "$this" );
             this.Controls.Add( this.labelFileName );
             this.Name = "DialogInsertPagesSelect";
-            this.Controls.SetChildIndex( this.radioButtonAllPages2, 0 );
             this.Controls.SetChildIndex( this.radioButtonSelectedPages, 0 );
             this.Controls.SetChildIndex( this.labelFileName, 0 );
             this.Controls.SetChildIndex( this.buttonOK, 0 );
             this.Controls.SetChildIndex( this.buttonCancel, 0 );
-            this.Controls.SetChildIndex( this.radioButtonPages, 0 );
-            this.Controls.SetChildIndex( this.textBoxStartPage, 0 );
-            this.Controls.SetChildIndex( this.labelPageTo, 0 );
-            this.Controls.SetChildIndex( this.textBoxEndPage, 0 );
+            this.Controls.SetChildIndex( this.comboBoxPages, 0 );
+            this.Controls.SetChildIndex( this.labelPages, 0 );
             this.Controls.SetChildIndex( this.labelPagesOf, 0 );
             this.ResumeLayout( false );
             this.PerformLayout();
@@ -83,13 +75,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// The base current page is 0 based, while page numbers shown here are 1 based. With
         /// iInsertAfterPage 4, the end page becomes 5.
         /// </summary>
-        internal void Init( Redline pRedline, Document pDocument, int iCurrentPage, int iInsertAfterPage )  
+        internal void Init( Document pDocument, int iCurrentPage, int iInsertAfterPage )  
         {
             // common strings
             this.Text = Properties.Resources.msgInsertPages;
 
             // call base current page indexing is 0 based but page index will be 1 based
-            base.Init( pRedline, pDocument, iCurrentPage, null );
+            base.Init( pDocument, iCurrentPage, null );
 
             // set the default to insert pages within the open document
             radioButtonPages.Checked = true;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Redline.Dialogs.Preferences;
 using DradeZa;
 using System.Windows.Forms;
-using DradeZa.FormFields;
 using DradeZa.Fonts;
 using DradeZa.Util;
 
@@ -82,33 +80,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// 
 			resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
 			// 
-			// textBoxEndPage
+			// labelPages
 			// 
-			resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+			resources.ApplyResources(this.labelPages, "labelPages");
 			// 
-			// labelPageTo
+			// comboBoxPages
 			// 
-			resources.ApplyResources(this.labelPageTo, "labelPageTo");
-			// 
-			// textBoxStartPage
-			// 
-			resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-			// 
-			// radioButtonPages
-			// 
-			resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+			resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
 			// 
 			// radioButtonSelectedPages
 			// 
 			resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-			// 
-			// radioButtonAllPages2
-			// 
-			resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-			// 
-			// radioButtonCurrentPage
-			// 
-			resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
 			// 
 			// radioButtonCurrentView
 			// 
@@ -125,12 +107,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// 
 			// groupBoxPageRange
 			// 
-			this.groupBoxPageRange.Controls.Add(this.radioButtonAllPages2);
 			this.groupBoxPageRange.Controls.Add(this.radioButtonSelectedPages);
-			this.groupBoxPageRange.Controls.Add(this.radioButtonPages);
-			this.groupBoxPageRange.Controls.Add(this.textBoxStartPage);
-			this.groupBoxPageRange.Controls.Add(this.labelPageTo);
-			this.groupBoxPageRange.Controls.Add(this.textBoxEndPage);
+			this.groupBoxPageRange.Controls.Add(this.comboBoxPages);
+			this.groupBoxPageRange.Controls.Add(this.labelPages);
 			this.groupBoxPageRange.Controls.Add(this.labelPagesOf);
 			resources.ApplyResources(this.groupBoxPageRange, "groupBoxPageRange");
 			this.groupBoxPageRange.Name = "groupBoxPageRange";
@@ -193,7 +172,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.Controls.SetChildIndex(this.groupBoxFormFieldTypes, 0);
 			this.Controls.SetChildIndex(this.groupBoxPageRange, 0);
 			this.Controls.SetChildIndex(this.radioButtonCurrentView, 0);
-			this.Controls.SetChildIndex(this.radioButtonCurrentPage, 0);
 			this.Controls.SetChildIndex(this.buttonOK, 0);
 			this.Controls.SetChildIndex(this.buttonCancel, 0);
 			this.groupBoxPageRange.ResumeLayout(false);
@@ -216,9 +194,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 		/// If the base Init fails, nothing is subscribed and no progress dialog exists. The
 		/// handlers added here are removed in m_oProgress_OnProgressClose.
 		/// </summary>
-		internal override bool Init(Redline pRedline, Document pActiveDocument, int pActivePage, List<int> pSelectedPages)
+		public override bool Init(Document pActiveDocument, int pActivePage, List<int> pSelectedPages)
 		{
-			bool bInit = base.Init(pRedline, pActiveDocument, pActivePage, pSelectedPages);
+			bool bInit = base.Init(pActiveDocument, pActivePage, pSelectedPages);
 			if (!bInit)
 			{
 				CleanUp();
@@ -230,9 +208,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_oProgress.OnProgressProcess += new DialogProgress.ProgressProcess(m_oProgress_OnProgressProcess);
 			m_oProgress.OnProgressCancel += new DialogProgress.ProgressProcess(m_oProgress_OnProgressCancel);
 			m_oProgress.OnProgressClose += new DialogProgress.ProgressProcess(m_oProgress_OnProgressClose);
-			Redline.Core.Documents.OnProgressLoad += new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
+			Redline.Core.Documents.OnProgressLoad += new DradeZa.HandlerPageProgress(Documents_OnProgressLoad);
 
-			m_oMigrateOptions = PreferenceKeg.MigrateTypewrittenTextOptions;
+			m_oMigrateOptions = APreferences.Keg.MigrateTypewrittenTextOptions;
 			checkBoxTextField.Checked = m_oMigrateOptions.MigrateTextField;
 			checkBoxComboBox.Checked = m_oMigrateOptions.MigrateComboBox;
 			checkBoxCheckbox.Checked = m_oMigrateOptions.MigrateCheckBox;
@@ -247,7 +225,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			m_oMigrateOptions.MigrateComboBox = checkBoxComboBox.Checked;
 			m_oMigrateOptions.MigrateCheckBox = checkBoxCheckbox.Checked;
 			m_oMigrateOptions.MigrateRadioButton = checkBoxRadioButton.Checked;
-			PreferenceKeg.MigrateTypewrittenTextOptions = m_oMigrateOptions;
+			APreferences.Keg.MigrateTypewrittenTextOptions = m_oMigrateOptions;
 		}
 
 		protected override void CleanUp()
@@ -258,17 +236,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			base.CleanUp();
 		}
 
-		void m_oProgress_OnProgressClose()
+		void m_oProgress_OnProgressClose(DialogProgress pDialog)
 		{
 			// Removal with a new delegate works because delegates compare equal by target and
 			// method.
 			m_oProgress.OnProgressProcess -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressProcess);
 			m_oProgress.OnProgressCancel -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressCancel);
 			m_oProgress.OnProgressClose -= new DialogProgress.ProgressProcess(m_oProgress_OnProgressClose);
-			Redline.Core.Documents.OnProgressLoad -= new DradeZa.Documents.ProgressPageHandler(Documents_OnProgressLoad);
+			Redline.Core.Documents.OnProgressLoad -= new DradeZa.HandlerPageProgress(Documents_OnProgressLoad);
 		}
 
-		void m_oProgress_OnProgressCancel()
+		void m_oProgress_OnProgressCancel(DialogProgress pDialog)
 		{
 			if (m_oLastPageProcessed != null)
 			{
@@ -314,7 +292,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// With no pages in range, show a message and keep the dialog open.
 			if (pageCount == 0)
 			{
-				new DialogMessage(Redline.Core, DialogMessage.DialogMessageEnum.Msg) { Statement = Properties.Resources.MigrateTypewrittenTextWarningStatement }.ShowDialog(this);
+				new DialogMessage(DialogMessage.DialogMessageEnum.Msg) { Statement = Properties.Resources.MigrateTypewrittenTextWarningStatement }.ShowDialog(this);
 				DialogResult = DialogResult.None;
 				return;
 			}
@@ -344,7 +322,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			CleanUp();
 		}
 
-		void m_oProgress_OnProgressProcess()
+		void m_oProgress_OnProgressProcess(DialogProgress pDialog)
 		{
 			// Cleared so the first progress event counts as a new page.
 			m_oLastPageProcessed = null;
@@ -373,7 +351,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					if (m_bDone)
 						pDoc.TransactionEnd();
 					else
-						pDoc.TransactionCancelInvoke(Redline.Core, true);
+						pDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
 				}
 
 				// Documents already committed keep their changes when a later one fails.
@@ -400,7 +378,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				{
 					// stop correcting
 					if (!m_bAbort)
-						pDoc.DocCatalog.Pages[pPages[i]].MigrateTypewrittenText(pRedline, pMigrateOptions, pProgressID);
+						pDoc.DocCatalog.Pages[pPages[i]].Annotations.MigrateTypewrittenText(pRedline.GetInvoker(), pMigrateOptions, pProgressID);
 				}
 
 				// we were successful in the translation
@@ -408,9 +386,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			}
 			catch (System.Exception e)
 			{
-				// The error is logged and then shown through pRedline.Invoke.
+				// The error is logged and then shown through pRedline.DoErrorMessage.
 				PDF.Util.PDFUtil.Report.Err(e);
-				pRedline.Invoke(new Redline.RedlineHandlerString(pRedline.DoErrorMessage), new object[] { e.Message });
+				pRedline.DoErrorMessage(e.Message);
 				return false;
 			}
 		}

@@ -4,6 +4,7 @@ using Mirilix.Framework.Dialogs.PagesManagement;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
     using PDF = DradeZa;
     using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
     using Redline = Mirilix.Framework.Redline;
@@ -145,8 +146,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
             // scale of a never-sized page.
             if (pAutoScale && !_OldMedia.IsEmpty)
             {
-                if (!DradeZa.Util.PDFUtil.CompareFloat(_OldMedia.Width, m_oMediaBox.Width) ||
-                    !DradeZa.Util.PDFUtil.CompareFloat(_OldMedia.Height, m_oMediaBox.Height))
+                if (!BBMath.CompareFloat(_OldMedia.Width, m_oMediaBox.Width) ||
+                    !BBMath.CompareFloat(_OldMedia.Height, m_oMediaBox.Height))
                 {
                     // Example: an original 612 by 792 page resized to 306 by 792 gives ratios 0.5
                     // and 1.0, so the contents scale is 0.5.
@@ -426,10 +427,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			{
 				get
                 {
-                    return (DradeZa.Util.PDFUtil.CompareFloat(Top, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Bottom, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Left, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Right, 0));
+                    return (BBMath.CompareFloat(Top, 0) &&
+                            BBMath.CompareFloat(Bottom, 0) &&
+                            BBMath.CompareFloat(Left, 0) &&
+                            BBMath.CompareFloat(Right, 0));
                 }
 			}
 
@@ -437,10 +438,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
             {
                 get
                 {
-                    return (!DradeZa.Util.PDFUtil.CompareFloat(Top, m_oSavedRect.Top) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Bottom, m_oSavedRect.Bottom) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Left, m_oSavedRect.Left) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Right, m_oSavedRect.Right));
+                    return (!BBMath.CompareFloat(Top, m_oSavedRect.Top) ||
+                            !BBMath.CompareFloat(Bottom, m_oSavedRect.Bottom) ||
+                            !BBMath.CompareFloat(Left, m_oSavedRect.Left) ||
+                            !BBMath.CompareFloat(Right, m_oSavedRect.Right));
                 }
             }
 

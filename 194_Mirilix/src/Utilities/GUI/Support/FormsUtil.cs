@@ -28,6 +28,16 @@ namespace Mirilix.Utilities.GUI.Support
         /// </summary>
         public const int LOW_RES_CUTOFF = 120;
 
+        /// <summary>
+        /// PDF points in one inch.
+        /// </summary>
+        public const float POINTS_PER_INCH = 72f;
+
+        /// <summary>
+        /// Centimetres in one inch.
+        /// </summary>
+        public const float CENTIMETER_PER_INCH = 2.54f;
+
         #endregion
 
         #region Public Static Properties
