@@ -630,7 +630,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
           labelPageSize.Text = (oMediaBoxDisplay.Width * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00") + " x " + (oMediaBoxDisplay.Height * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00");
           // 1/72 converts points to inches for the label.
-          RectangleF oCropBoxDisplay = m_oCropPageSetup.GetCropMediaBoxPageSize(0, 1f / 72f);
+          RectangleF oCropBoxDisplay = m_oCropPageSetup.GetOffsetBoxRectDisplay(0, 1f / 72f);
           labelBoxSize.Text = (oCropBoxDisplay.Width * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00") + " x " + (oCropBoxDisplay.Height * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00");
           labelScalePercent.Text = (fContentScale * 100.0f).ToString("0.00") + "%";
           labelPreviewFileName.Text = Path.GetFileName(CurrentDocItem.Document.FileName);
@@ -918,19 +918,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     //drop down button
     private void clearToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Clear();
+      m_oCropPageSetup.SetToMediaBox();
       RefreshDisplay();
     }
     //drop down menu
     private void revertAllBoxesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Revert();
+      m_oCropPageSetup.SetToSavedBox();
       RefreshDisplay();
     }
     //dropdown menu
     private void synToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Synchronize(m_oCropPageSetup.SelectedBoxType);
+      m_oCropPageSetup.SetBoxToMediaBox(m_oCropPageSetup.SelectedBoxType);
       RefreshDisplay();
     }
     private void comboBoxFixedPageSize_SelectedIndexChanged(object sender, EventArgs e)
@@ -1110,14 +1110,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       {
         // Moves the crop box to the middle of the media box, then shifts the content offset by the
         // same amount so that the content follows.
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
 
         // With a media width of 612 and a crop width of 400, the box starts 106 pt from the left.
         float fMoveToCenterX = (oMediaBox.Width - oBoundingBox.Width) / 2f;
         float fMoveToCenterY = (oMediaBox.Height - oBoundingBox.Height) / 2f;
         m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, fMoveToCenterX, fMoveToCenterY);
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
 
         // The result is in inches. Values outside the offset range of ±500 are dropped and not
         // clamped.
@@ -1144,15 +1144,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       if (oPage != null)
       {
         // Step 1, Find the Crop Box of Content
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
 
         // A crop box equal to the media box carries no content bounds, so it is first fitted to
         // the page content.
-        if (PDFUtil.CompareRectangle(oBoundingBox, oMediaBox))
+        if (PDFUtil.CompareRectangle(oBoundingBox.ToBB(), oMediaBox.ToBB()))
         {
           fitToPageContentToolStripMenuItem_Click(null, null);
-          oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+          oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         }
 
         //1.0.8439.0	Step 2, reverse calculate actual box size before customized content box
@@ -1196,10 +1196,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
           oNewCropBox = new RectangleF(oNewCropBox.Y, oNewCropBox.X, oNewCropBox.Height, oNewCropBox.Width);
         }
-        m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oNewCropBox, oPage.Rotate);
+        m_oCropPageSetup.SetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oNewCropBox, oPage.Rotate);
 
         // Step 5, Sync box into all page crop boxes
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
 
         // Step 6, Recalcluate the position of CropBox and new scale
         decimal iNewValueX = 0;
@@ -1250,7 +1250,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       if (oPage != null)
       {
         //1.0.8439.0	Step 1, reverse calculate actual box size before customized content box
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
         PointF oContentOffset = m_oCropPageSetup.PageContentsOffset;
         oMediaBox.X += oContentOffset.X;
@@ -1306,9 +1306,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       {
         // The page's own MediaBox, mapped through the content offset and scale, becomes the crop
         // box, so it frames the whole transformed content.
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
 
-        RectangleF oMediaBox = oPage.MediaBox;
+        RectangleF oMediaBox = oPage.MediaBox.ToGDI();
         PointF oContentOffset = m_oCropPageSetup.PageContentsOffset;
         oMediaBox.X += oContentOffset.X;
         oMediaBox.Y += oContentOffset.Y;
@@ -1323,8 +1323,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           oNewCropBox = new RectangleF(oNewCropBox.Y, oNewCropBox.X, oNewCropBox.Height, oNewCropBox.Width);
         }
 
-        m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oMediaBox, oPage.Rotate);
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oMediaBox, oPage.Rotate);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
         RefreshDisplay();
       }
     }
@@ -1421,7 +1421,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         return;
       }
 
-      RectangleF oCropRectangle = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, CurrentDocItem.CurrentPage.Rotate, 1);
+      RectangleF oCropRectangle = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, CurrentDocItem.CurrentPage.Rotate, 1);
       // Crop boxes smaller than 72 pt (1 in) on either side are rejected.
       if (oCropRectangle.Width < 72 || oCropRectangle.Height < 72)
       {
@@ -1555,10 +1555,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
           PDF.Page oPage = doc.Document.DocCatalog.Pages[iPageIndex];
           // The boxes are recomputed for each page because they depend on that page's rotation.
-          RectangleF oCropBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
-          RectangleF oTrimBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Trim, oPage.Rotate, 1f);
-          RectangleF oBleedBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Bleed, oPage.Rotate, 1f);
-          RectangleF oArtBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Art, oPage.Rotate, 1f);
+          RectangleF oCropBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+          RectangleF oTrimBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Trim, oPage.Rotate, 1f);
+          RectangleF oBleedBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Bleed, oPage.Rotate, 1f);
+          RectangleF oArtBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Art, oPage.Rotate, 1f);
 
           // get current page
           int iLastIndex = aoPages[0];
@@ -1571,7 +1571,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           {
             // The rotation is negated when applied to the page, relative to the value shown in the
             // dialog.
-            oPage.UpdatePageSetup(oMediaBox, oCropBox, oTrimBox, oBleedBox, oArtBox, fContentScale, -fContentRotation, oContentOffset, bRemoveHiddenContent);
+            oPage.UpdatePageSetup(oMediaBox.ToBB(), oCropBox.ToBB(), oTrimBox.ToBB(), oBleedBox.ToBB(), oArtBox.ToBB(), fContentScale, -fContentRotation, oContentOffset.ToBB(), bRemoveHiddenContent);
           }
 
           UpdateProgressBar(iPageIndexTotal, m_iTotalPages);

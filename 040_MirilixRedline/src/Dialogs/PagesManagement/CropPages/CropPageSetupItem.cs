@@ -53,15 +53,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			m_oCurrentDocItem = pCurrentDocItem;
 			DradeZa.Page _Page = m_oCurrentDocItem.CurrentPage;
 			
-			m_oMediaBox = _Page.MediaBox;
+			m_oMediaBox = _Page.MediaBox.ToGDI();
 			// The scaled media box starts equal to the media box and is never reassigned here, so
 			// the auto-scale ratio is always measured against the page's original size.
 			m_oScaledMediaBox = m_oMediaBox;
 
-			m_oCropOffsets = new MediaOffsets(m_oMediaBox, _Page.CropBox, _Page.Rotate);
-			m_oTrimOffsets = new MediaOffsets(m_oMediaBox, _Page.TrimBox, _Page.Rotate);
-            m_oBleedOffsets = new MediaOffsets(m_oMediaBox, _Page.BleedBox, _Page.Rotate);
-			m_oArtOffsets = new MediaOffsets(m_oMediaBox, _Page.ArtBox, _Page.Rotate);
+			m_oCropOffsets = new MediaOffsets(m_oMediaBox, _Page.CropBox.ToGDI(), _Page.Rotate);
+			m_oTrimOffsets = new MediaOffsets(m_oMediaBox, _Page.TrimBox.ToGDI(), _Page.Rotate);
+            m_oBleedOffsets = new MediaOffsets(m_oMediaBox, _Page.BleedBox.ToGDI(), _Page.Rotate);
+			m_oArtOffsets = new MediaOffsets(m_oMediaBox, _Page.ArtBox.ToGDI(), _Page.Rotate);
 		}
 
 		public BoxOffsetType SelectedBoxType

@@ -95,7 +95,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 				oBoxOffsetTypes.Add(m_oCropPageSetupItem.SelectedBoxType);
 			}
 
-			RectangleF CropRect = m_oCropPageSetupItem.GetTransfomedRect(CropPageSetupItem.BoxOffsetType.Crop, m_oPreviewPage.Rotate, pScale);
+			RectangleF CropRect = m_oCropPageSetupItem.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, m_oPreviewPage.Rotate, pScale);
 
 			// Two rectangles in one path fill with the alternate rule, so only the ring between
 			// the page edge and the crop box is shaded.
@@ -137,7 +137,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 					break;
 				}
 
-				RectangleF drawRect = m_oCropPageSetupItem.GetTransfomedRect(oCropType, m_oPreviewPage.Rotate, pScale);
+				RectangleF drawRect = m_oCropPageSetupItem.GetOffsetBoxRectDisplay(oCropType, m_oPreviewPage.Rotate, pScale);
 				oPen.Color = oColor;
 				// Clip each box to the page so an outline that runs past the page edge is still
 				// drawn along the border.
