@@ -26,8 +26,16 @@ using Mirilix.Redline.Properties;
 
 #endregion
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
+    using PDF = DradeZa;
+    using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
+    using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// A dialog to manipulate pages
   /// </summary>
@@ -79,7 +87,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         // result is applied here before the form is shown again.
         if (oResult == DialogResult.Retry || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
         {
-          var oPage = m_oRedline.ActivePage;
+          var oPage = Redline.Core.ActivePage;
           var oCropBox = pCropBox;
 
           if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
@@ -87,7 +95,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             var aoPoints = new PointF[2];
             // If no line is picked, the rotation value stays as it was and the state still falls
             // back to CropPages.
-            if (m_oRedline.GetLine(out oPage, out aoPoints[0], out aoPoints[1]))
+            if (Redline.Core.GetLine(out oPage, out aoPoints[0], out aoPoints[1]))
             {
               // The line may lie on another document's page, so the dialog switches to that
               // document before it applies the angle.
@@ -134,13 +142,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 switch (m_eDialogCropPagesPageState)
                 {
                   case DialogCropPagesTab.RotateSelectHorizontal:
-                    if (PDFUtil.CompareFloat(aoPoints[0].Y, aoPoints[1].Y))
+                    if (BBMath.CompareFloat(aoPoints[0].Y, aoPoints[1].Y))
                     {
                       fDegrees = -fDegrees;
                     }
                     break;
                   case DialogCropPagesTab.RotateSelectVertical:
-                    if (PDFUtil.CompareFloat(aoPoints[0].X, aoPoints[1].X))
+                    if (BBMath.CompareFloat(aoPoints[0].X, aoPoints[1].X))
                     {
                       fDegrees = -fDegrees;
                     }
@@ -155,7 +163,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             m_eDialogCropPagesPageState = DialogCropPagesTab.CropPages;
           }
-          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || m_oRedline.GetRectangle(true, out oPage, out oCropBox))
+          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || Redline.Core.GetRectangle(true, out oPage, out oCropBox))
           {
             SetCurrentDocument(oPage);
 
@@ -213,20 +221,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// Initializes the dialog and copies all the document pages
     /// to their own documents
     /// </summary>
-    /// <param name="pRedline">The redline instance</param>
     /// <param name="pActiveDocument">The active document</param>
     /// <param name="pActivePage">The active page</param>
     /// <param name="pSelectedPages">The selected pages</param>
     /// <returns>Returns true if successful</returns>
-    internal override Boolean Init(Redline pRedline, Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages)
+    public override Boolean Init(Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages)
     {
-      return Init(pRedline, pActiveDocument, pActivePage, pSelectedPages, DialogCropPagesTab.PageSetup);
+      return Init(pActiveDocument, pActivePage, pSelectedPages, DialogCropPagesTab.PageSetup);
     }
     /// <summary>
     /// pStartTab chooses the first tab shown. The line-picking states open on the page setup tab
     /// and the window state opens on the crop tab.
     /// </summary>
-    internal Boolean Init(Redline pRedline, Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages, DialogCropPagesTab pStartTab)
+    internal Boolean Init(Document pActiveDocument, Int32 pActivePage, List<Int32> pSelectedPages, DialogCropPagesTab pStartTab)
     {
       m_bFirstInit = true;
       m_bFormInternalChange = false;
@@ -255,21 +262,21 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       }
 
       // On failure, resources already acquired are released before returning.
-      if (!base.Init(pRedline, pActiveDocument, pActivePage, pSelectedPages))
+      if (!base.Init(pActiveDocument, pActivePage, pSelectedPages))
       {
         CleanUp();
         return false;
       }
 
-      cropPagesPreview.SetRedline(m_oRedline);
+      cropPagesPreview.SetRedline(Redline.Core);
       // The preview works on the temporary document copies, not on the originals.
       cropPagesPreview.Reset(TmpDocuments);
 
       //setup the settings
-      m_oCropPageSetup = new CropPageSetupItem(m_oCurrentDocItem);
+      m_oCropPageSetup = new CropPageSetupItem(CurrentDocItem);
       // Every size in the UI is shown in inches or centimetres. Internally, page sizes are kept in
       // inches and content offsets in points.
-      m_bUnitIsInches = (DradeZa.PreferenceKeg.ApplicationUnits == PreferenceKeg.UnitsEnu.Inches);
+      m_bUnitIsInches = (APreferences.Keg.ApplicationUnits == Mirilix.Types.Core.Enums.UnitsEnu.Inches);
 
       //SD-7779 add dimension unit for group box name
       groupBoxCropMargins.Text = Properties.Resources.strLabelPageSize + (m_bUnitIsInches ? Properties.Resources.strMediaBoxUnitInch : Properties.Resources.strMediaBoxUnitCM) + ")";
@@ -309,11 +316,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void PickupActivePageSize()
     {
-      var aoPages = m_oCurrentDocItem.Pages;
-      var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+      var aoPages = CurrentDocItem.Pages;
+      var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
       if (aoPages.Count > 0)
       {
-        PDF.Page oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+        PDF.Page oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
         // PDF units are points, 72 per inch. A 612 x 792 page gives 8.5 x 11.
         float fWidth = oPage.MediaWidth / FormsUtil.POINTS_PER_INCH;
         float fHeight = oPage.MediaHeight / FormsUtil.POINTS_PER_INCH;
@@ -418,13 +425,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           {
             oSelectedItem = oSelected;
           }
-          else if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oSelected.Width) &&
-            PDFUtil.CompareFloat(oSelectedPageSize.Height, oSelected.Height))
+          else if (BBMath.CompareFloat(oSelectedPageSize.Width, oSelected.Width) &&
+            BBMath.CompareFloat(oSelectedPageSize.Height, oSelected.Height))
           {
             oSelectedItem = oSelected;
           }
-          else if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oSelected.Height) &&
-            PDFUtil.CompareFloat(oSelectedPageSize.Height, oSelected.Width))
+          else if (BBMath.CompareFloat(oSelectedPageSize.Width, oSelected.Height) &&
+            BBMath.CompareFloat(oSelectedPageSize.Height, oSelected.Width))
           {
             oSelectedItem = oSelected;
             bRotateSelected = true;
@@ -439,8 +446,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           for (int i = 2; i < iCount; i++)
           {
             PageSizeItem oItem = comboBoxFixedPageSize.Items[i] as PageSizeItem;
-            if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oItem.Width) &&
-              PDFUtil.CompareFloat(oSelectedPageSize.Height, oItem.Height))
+            if (BBMath.CompareFloat(oSelectedPageSize.Width, oItem.Width) &&
+              BBMath.CompareFloat(oSelectedPageSize.Height, oItem.Height))
             {
               oSelectedItem = oItem;
               break;
@@ -454,8 +461,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           for (int i = 2; i < iCount; i++)
           {
             PageSizeItem oItem = comboBoxFixedPageSize.Items[i] as PageSizeItem;
-            if (PDFUtil.CompareFloat(oSelectedPageSize.Width, oItem.Height) &&
-              PDFUtil.CompareFloat(oSelectedPageSize.Height, oItem.Width))
+            if (BBMath.CompareFloat(oSelectedPageSize.Width, oItem.Height) &&
+              BBMath.CompareFloat(oSelectedPageSize.Height, oItem.Width))
             {
               oSelectedItem = oItem;
               bRotateSelected = true;
@@ -608,10 +615,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           buttonClear.Enabled = (!oCropOffsets.IsZero || !oTrimOffsets.IsZero || !oBleedOffsets.IsZero || !oArtOffsets.IsZero);
           buttonRevert.Enabled = true;
           // Get Window works only when the document view shows the document being previewed.
-          buttonGetWindow.Enabled = (m_oRedline.ActivePage != null && m_oRedline.ActivePage.Doc == m_oCurrentDocItem.Document);
+          buttonGetWindow.Enabled = (Redline.Core.ActivePage != null && Redline.Core.ActivePage.Document == CurrentDocItem.Document);
 
-          var aoPages = m_oCurrentDocItem.Pages;
-          var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+          var aoPages = CurrentDocItem.Pages;
+          var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
           toolStripButtonNext.Enabled = iSelectedIndex < aoPages.Count - 1;
           toolStripButtonPrev.Enabled = iSelectedIndex > 0;
           // First and Last also stay enabled when another document in the list can be reached.
@@ -623,15 +630,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
           labelPageSize.Text = (oMediaBoxDisplay.Width * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00") + " x " + (oMediaBoxDisplay.Height * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00");
           // 1/72 converts points to inches for the label.
-          RectangleF oCropBoxDisplay = m_oCropPageSetup.GetCropMediaBoxPageSize(0, 1f / 72f);
+          RectangleF oCropBoxDisplay = m_oCropPageSetup.GetOffsetBoxRectDisplay(0, 1f / 72f);
           labelBoxSize.Text = (oCropBoxDisplay.Width * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00") + " x " + (oCropBoxDisplay.Height * (m_bUnitIsInches ? 1.00f : FormsUtil.CENTIMETER_PER_INCH)).ToString("0.00");
           labelScalePercent.Text = (fContentScale * 100.0f).ToString("0.00") + "%";
-          labelPreviewFileName.Text = Path.GetFileName(m_oCurrentDocItem.Document.FileName);
+          labelPreviewFileName.Text = Path.GetFileName(CurrentDocItem.Document.FileName);
 
           PDF.Page oPage;
           if (aoPages.Count > 0)
           {
-            oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+            oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
             toolStripTextBoxPage.Text = oPage.PageLabel(true);
             PackToPageList(oPage);
 
@@ -678,7 +685,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     protected override void CleanupDocuments()
     {
-      cropPagesPreview.CleanupControl();
+      cropPagesPreview.CleanupPreview();
       cropPagesPreview.CleanupRedline();
     }
 
@@ -911,19 +918,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     //drop down button
     private void clearToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Clear();
+      m_oCropPageSetup.SetToMediaBox();
       RefreshDisplay();
     }
     //drop down menu
     private void revertAllBoxesToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Revert();
+      m_oCropPageSetup.SetToSavedBox();
       RefreshDisplay();
     }
     //dropdown menu
     private void synToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      m_oCropPageSetup.Synchronize(m_oCropPageSetup.SelectedBoxType);
+      m_oCropPageSetup.SetBoxToMediaBox(m_oCropPageSetup.SelectedBoxType);
       RefreshDisplay();
     }
     private void comboBoxFixedPageSize_SelectedIndexChanged(object sender, EventArgs e)
@@ -931,11 +938,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       PageSizeItem oItem = comboBoxFixedPageSize.SelectedItem as PageSizeItem;
       if (oItem != null)
       {
-        var aoPages = m_oCurrentDocItem.Pages;
-        var iSelectedIndex = m_oCurrentDocItem.CurrentPageIndex;
+        var aoPages = CurrentDocItem.Pages;
+        var iSelectedIndex = CurrentDocItem.CurrentPageIndex;
         if (aoPages.Count > 0)
         {
-          PDF.Page oPage = m_oCurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
+          PDF.Page oPage = CurrentDocItem.Document.DocCatalog.Pages[aoPages[iSelectedIndex]];
 
           if (oItem.ToString() == Properties.Resources.strCropPagesCustomize)
           {
@@ -994,23 +1001,23 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // first page of this document.
       if (!DocItemPrevious())
       {
-        m_oCurrentDocItem.CurrentPageIndex = 0;
+        CurrentDocItem.CurrentPageIndex = 0;
       }
 
       PickupActivePageSize();
 
-      if (m_oCurrentDocItem.CurrentPage != null)
+      if (CurrentDocItem.CurrentPage != null)
       {
-        PackToPageList(m_oCurrentDocItem.CurrentPage);
+        PackToPageList(CurrentDocItem.CurrentPage);
       }
 
       RefreshDisplay();
     }
     private void toolStripButtonPrev_Click(object sender, EventArgs e)
     {
-      if (m_oCurrentDocItem.CurrentPageIndex > 0)
+      if (CurrentDocItem.CurrentPageIndex > 0)
       {
-        m_oCurrentDocItem.CurrentPageIndex--;
+        CurrentDocItem.CurrentPageIndex--;
 
         PickupActivePageSize();
         RefreshDisplay();
@@ -1018,9 +1025,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     }
     private void toolStripButtonNext_Click(object sender, EventArgs e)
     {
-      if (m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+      if (CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
       {
-        m_oCurrentDocItem.CurrentPageIndex++;
+        CurrentDocItem.CurrentPageIndex++;
 
         PickupActivePageSize();
         RefreshDisplay();
@@ -1032,17 +1039,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // page of this document.
       if (!DocItemNext())
       {
-        if (m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+        if (CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
         {
-          m_oCurrentDocItem.CurrentPageIndex = (m_oCurrentDocItem.Pages.Count - 1);
+          CurrentDocItem.CurrentPageIndex = (CurrentDocItem.Pages.Count - 1);
         }
       }
 
       PickupActivePageSize();
 
-      if (m_oCurrentDocItem.CurrentPage != null)
+      if (CurrentDocItem.CurrentPage != null)
       {
-        PackToPageList(m_oCurrentDocItem.CurrentPage);
+        PackToPageList(CurrentDocItem.CurrentPage);
       }
 
       RefreshDisplay();
@@ -1097,20 +1104,20 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     }
     private void buttonCenter_Click(object sender, EventArgs e)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
 
       if (oPage != null)
       {
         // Moves the crop box to the middle of the media box, then shifts the content offset by the
         // same amount so that the content follows.
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
 
         // With a media width of 612 and a crop width of 400, the box starts 106 pt from the left.
         float fMoveToCenterX = (oMediaBox.Width - oBoundingBox.Width) / 2f;
         float fMoveToCenterY = (oMediaBox.Height - oBoundingBox.Height) / 2f;
         m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, fMoveToCenterX, fMoveToCenterY);
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
 
         // The result is in inches. Values outside the offset range of ±500 are dropped and not
         // clamped.
@@ -1133,19 +1140,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void AlignInMediaBox(PageContentAlign eAlign)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         // Step 1, Find the Crop Box of Content
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
 
         // A crop box equal to the media box carries no content bounds, so it is first fitted to
         // the page content.
-        if (PDFUtil.CompareRectangle(oBoundingBox, oMediaBox))
+        if (PDFUtil.CompareRectangle(oBoundingBox.ToBB(), oMediaBox.ToBB()))
         {
           fitToPageContentToolStripMenuItem_Click(null, null);
-          oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+          oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         }
 
         //1.0.8439.0	Step 2, reverse calculate actual box size before customized content box
@@ -1189,10 +1196,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
           oNewCropBox = new RectangleF(oNewCropBox.Y, oNewCropBox.X, oNewCropBox.Height, oNewCropBox.Width);
         }
-        m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oNewCropBox, oPage.Rotate);
+        m_oCropPageSetup.SetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oNewCropBox, oPage.Rotate);
 
         // Step 5, Sync box into all page crop boxes
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
 
         // Step 6, Recalcluate the position of CropBox and new scale
         decimal iNewValueX = 0;
@@ -1239,11 +1246,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void FitContentToMediaCrop()
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         //1.0.8439.0	Step 1, reverse calculate actual box size before customized content box
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
         RectangleF oMediaBox = m_oCropPageSetup.GetMediaBoxDisplay(oPage.Rotate, 1f);
         PointF oContentOffset = m_oCropPageSetup.PageContentsOffset;
         oMediaBox.X += oContentOffset.X;
@@ -1294,14 +1301,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void fitToPageContentToolStripMenuItem_Click(object sender, EventArgs e)
     {
-      PDF.Page oPage = m_oCurrentDocItem.CurrentPage;
+      PDF.Page oPage = CurrentDocItem.CurrentPage;
       if (oPage != null)
       {
         // The page's own MediaBox, mapped through the content offset and scale, becomes the crop
         // box, so it frames the whole transformed content.
-        RectangleF oBoundingBox = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+        RectangleF oBoundingBox = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
 
-        RectangleF oMediaBox = oPage.MediaBox;
+        RectangleF oMediaBox = oPage.MediaBox.ToGDI();
         PointF oContentOffset = m_oCropPageSetup.PageContentsOffset;
         oMediaBox.X += oContentOffset.X;
         oMediaBox.Y += oContentOffset.Y;
@@ -1316,8 +1323,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           oNewCropBox = new RectangleF(oNewCropBox.Y, oNewCropBox.X, oNewCropBox.Height, oNewCropBox.Width);
         }
 
-        m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oMediaBox, oPage.Rotate);
-        m_oCropPageSetup.Synchronize(CropPageSetupItem.BoxOffsetType.Crop);
+        m_oCropPageSetup.SetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oMediaBox, oPage.Rotate);
+        m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
         RefreshDisplay();
       }
     }
@@ -1398,7 +1405,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         || this.ActiveControl == numericUpDownCustomScale || this.ActiveControl == numericUpDownRotation
         || this.ActiveControl == numericUpDownMarginTop || this.ActiveControl == numericUpDownMarginBottom
         || this.ActiveControl == numericUpDownMarginLeft || this.ActiveControl == numericUpDownMarginRight
-        || this.ActiveControl == textBoxStartPage || this.ActiveControl == textBoxEndPage)
+        || this.ActiveControl == comboBoxPages)
       {
         this.DialogResult = DialogResult.None;
         numericUpDownCustomScale_ValueChanged(this.ActiveControl, null);
@@ -1408,17 +1415,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // With temporary documents present, the user must confirm the change to several documents.
       // The prompt can be suppressed by its key.
       if (TmpDocuments.Count > 0 &&
-        m_oRedline.GetDialogMessageManager().ShowDialog(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg", true) != DialogResult.OK)
+        Redline.Core.GetDialogMessageManager().ShowDialog(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg", true) != DialogResult.OK)
       {
         this.DialogResult = DialogResult.None;
         return;
       }
 
-      RectangleF oCropRectangle = m_oCropPageSetup.GetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, m_oCurrentDocItem.CurrentPage.Rotate, 1);
+      RectangleF oCropRectangle = m_oCropPageSetup.GetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, CurrentDocItem.CurrentPage.Rotate, 1);
       // Crop boxes smaller than 72 pt (1 in) on either side are rejected.
       if (oCropRectangle.Width < 72 || oCropRectangle.Height < 72)
       {
-        DialogMessage dm = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
+        DialogMessage dm = new DialogMessage(DialogMessage.DialogMessageEnum.Err, Properties.Resources.strCropPageBoxSizeTooSmall);
         dm.ShowDialog(this);
         this.DialogResult = DialogResult.None;
         return;
@@ -1430,7 +1437,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Cleans up progress bar
     /// </summary>
-    private void m_oDialogProgress_OnProgressClose()
+    private void m_oDialogProgress_OnProgressClose(DialogProgress pDialog)
     {
       m_oDialogProgress.OnProgressCancel -= new DialogProgress.ProgressProcess(m_oDialogProgress_OnProgressCancel);
       m_oDialogProgress.OnProgressClose -= new DialogProgress.ProgressProcess(m_oDialogProgress_OnProgressClose);
@@ -1439,7 +1446,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Marks the operation as canceled
     /// </summary>
-    private void m_oDialogProgress_OnProgressCancel()
+    private void m_oDialogProgress_OnProgressCancel(DialogProgress pDialog)
     {
       m_bOpCanceled = true;
       m_bTransactionComplete = false;
@@ -1450,12 +1457,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// </summary>
     private void RunDialogProgress()
     {
-      var aoPages = m_oCurrentDocItem.Pages;
+      var aoPages = CurrentDocItem.Pages;
 
       // An empty page list is reported and the dialog stays open.
       if (aoPages.Count == 0)
       {
-        DialogMessage oDlg = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg);
+        DialogMessage oDlg = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
         oDlg.Statement = Properties.Resources.strErrorCropPageBoxSizeTooSmall;
         oDlg.ShowDialog(this);
         this.DialogResult = DialogResult.None;
@@ -1477,7 +1484,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     /// <summary>
     /// Runs the background operations for croping
     /// </summary>
-    private void BackgroundDialogProcess()
+    private void BackgroundDialogProcess(DialogProgress pDialog)
     {
       int iDocumentCount = 0;
       m_iTotalPages = 0;
@@ -1507,7 +1514,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           }
           else
           {
-            oDocument.TransactionCancelInvoke(m_oRedline, true);
+            oDocument.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
           }
         }
       }
@@ -1548,10 +1555,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
           PDF.Page oPage = doc.Document.DocCatalog.Pages[iPageIndex];
           // The boxes are recomputed for each page because they depend on that page's rotation.
-          RectangleF oCropBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
-          RectangleF oTrimBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Trim, oPage.Rotate, 1f);
-          RectangleF oBleedBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Bleed, oPage.Rotate, 1f);
-          RectangleF oArtBox = pCropSetting.GetPageBox(CropPageSetupItem.BoxOffsetType.Art, oPage.Rotate, 1f);
+          RectangleF oCropBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, 1f);
+          RectangleF oTrimBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Trim, oPage.Rotate, 1f);
+          RectangleF oBleedBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Bleed, oPage.Rotate, 1f);
+          RectangleF oArtBox = pCropSetting.GetBoxPageDisplay(CropPageSetupItem.BoxOffsetType.Art, oPage.Rotate, 1f);
 
           // get current page
           int iLastIndex = aoPages[0];
@@ -1564,7 +1571,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           {
             // The rotation is negated when applied to the page, relative to the value shown in the
             // dialog.
-            oPage.UpdatePageSetup(oMediaBox, oCropBox, oTrimBox, oBleedBox, oArtBox, fContentScale, -fContentRotation, oContentOffset, bRemoveHiddenContent);
+            oPage.UpdatePageSetup(oMediaBox.ToBB(), oCropBox.ToBB(), oTrimBox.ToBB(), oBleedBox.ToBB(), oArtBox.ToBB(), fContentScale, -fContentRotation, oContentOffset.ToBB(), bRemoveHiddenContent);
           }
 
           UpdateProgressBar(iPageIndexTotal, m_iTotalPages);
@@ -1575,7 +1582,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       catch (Exception ex)
       {
         PDFUtil.Report.Err(ex);
-        this.m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), ex.Message);
+        Redline.Core.DoErrorMessage(ex.Message);
         return false;
       }
     }
@@ -1762,33 +1769,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // 
       resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
       // 
-      // textBoxEndPage
+      // labelPages
       // 
-      resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+      resources.ApplyResources(this.labelPages, "labelPages");
       // 
-      // labelPageTo
+      // comboBoxPages
       // 
-      resources.ApplyResources(this.labelPageTo, "labelPageTo");
-      // 
-      // textBoxStartPage
-      // 
-      resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-      // 
-      // radioButtonPages
-      // 
-      resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+      resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
       // 
       // radioButtonSelectedPages
       // 
       resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-      // 
-      // radioButtonAllPages2
-      // 
-      resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-      // 
-      // radioButtonCurrentPage
-      // 
-      resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
       // 
       // radioButtonCurrentView
       // 
@@ -1807,25 +1798,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // 
       this.groupBoxPageRange.Controls.Add(this.labelFileNameTitle);
       this.groupBoxPageRange.Controls.Add(this.linkLabelPreviewPageRange);
-      this.groupBoxPageRange.Controls.Add(this.radioButtonAllPages2);
       this.groupBoxPageRange.Controls.Add(this.radioButtonSelectedPages);
-      this.groupBoxPageRange.Controls.Add(this.radioButtonPages);
-      this.groupBoxPageRange.Controls.Add(this.textBoxStartPage);
-      this.groupBoxPageRange.Controls.Add(this.labelPageTo);
+      this.groupBoxPageRange.Controls.Add(this.comboBoxPages);
+      this.groupBoxPageRange.Controls.Add(this.labelPages);
       this.groupBoxPageRange.Controls.Add(this.labelPreviewFileName);
-      this.groupBoxPageRange.Controls.Add(this.textBoxEndPage);
       this.groupBoxPageRange.Controls.Add(this.labelPagesOf);
       resources.ApplyResources(this.groupBoxPageRange, "groupBoxPageRange");
       this.groupBoxPageRange.Name = "groupBoxPageRange";
       this.groupBoxPageRange.TabStop = false;
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelPagesOf, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.textBoxEndPage, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelPreviewFileName, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.labelPageTo, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.textBoxStartPage, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonPages, 0);
+      this.groupBoxPageRange.Controls.SetChildIndex(this.labelPages, 0);
+      this.groupBoxPageRange.Controls.SetChildIndex(this.comboBoxPages, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonSelectedPages, 0);
-      this.groupBoxPageRange.Controls.SetChildIndex(this.radioButtonAllPages2, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.linkLabelPreviewPageRange, 0);
       this.groupBoxPageRange.Controls.SetChildIndex(this.labelFileNameTitle, 0);
       // 
@@ -2548,7 +2533,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       this.Load += new System.EventHandler(this.DialogCropPages_Load);
       this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.DialogRotate_FormClosed);
       this.Controls.SetChildIndex(this.radioButtonCurrentView, 0);
-      this.Controls.SetChildIndex(this.radioButtonCurrentPage, 0);
       this.Controls.SetChildIndex(this.buttonOK, 0);
       this.Controls.SetChildIndex(this.buttonCancel, 0);
       this.Controls.SetChildIndex(this.groupBoxPreview, 0);

@@ -7,14 +7,21 @@ using DradeZa;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Util;
 using Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter;
-using Mirilix.Redline.DropDown;
+using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Redline.Properties;
 using Mirilix.Redline.Support.Annotations;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Utilities.GUI.Support;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog that edits one HeaderFooterItem held by m_oManager, previews it on the chosen pages
     /// and then stamps or strips headers and footers across every document in DocItemList.
@@ -218,33 +225,17 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // 
             resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
             // 
-            // textBoxEndPage
+            // labelPages
             // 
-            resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+            resources.ApplyResources(this.labelPages, "labelPages");
             // 
-            // labelPageTo
+            // comboBoxPages
             // 
-            resources.ApplyResources(this.labelPageTo, "labelPageTo");
-            // 
-            // textBoxStartPage
-            // 
-            resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-            // 
-            // radioButtonPages
-            // 
-            resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+            resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
             // 
             // radioButtonSelectedPages
             // 
             resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-            // 
-            // radioButtonAllPages2
-            // 
-            resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-            // 
-            // radioButtonCurrentPage
-            // 
-            resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
             // 
             // radioButtonCurrentView
             // 
@@ -765,14 +756,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             this.Name = "DialogHeaderFooter";
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.baseForm_FormClosed);
             this.Controls.SetChildIndex(this.radioButtonCurrentView, 0);
-            this.Controls.SetChildIndex(this.radioButtonCurrentPage, 0);
             this.Controls.SetChildIndex(this.radioButtonSelectedPages, 0);
-            this.Controls.SetChildIndex(this.radioButtonPages, 0);
-            this.Controls.SetChildIndex(this.textBoxStartPage, 0);
-            this.Controls.SetChildIndex(this.labelPageTo, 0);
-            this.Controls.SetChildIndex(this.textBoxEndPage, 0);
+            this.Controls.SetChildIndex(this.comboBoxPages, 0);
+            this.Controls.SetChildIndex(this.labelPages, 0);
             this.Controls.SetChildIndex(this.labelPagesOf, 0);
-            this.Controls.SetChildIndex(this.radioButtonAllPages2, 0);
             this.Controls.SetChildIndex(this.groupBoxMargins, 0);
             this.Controls.SetChildIndex(this.labelSaveSettings, 0);
             this.Controls.SetChildIndex(this.groupBoxPreview, 0);
@@ -815,13 +802,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// Returns false, after cleaning up, when the base dialog cannot be set up. The order below
         /// matters: settings item 0 is loaded and shown before events are enabled.
         /// </summary>
-        internal bool Init(Redline pRedline, HeaderFooterManager pManager, Document pXDoc, int pCurrentPage, List<int> pPages)
+        internal bool Init(HeaderFooterManager pManager, Document pXDoc, int pCurrentPage, List<int> pPages)
         {
             Text = Resources.HeadersAndFootersActionName;
 
             m_oManager = pManager;
 
-            if(base.Init(pRedline, pXDoc, pCurrentPage, pPages) == false)
+            if(base.Init(pXDoc, pCurrentPage, pPages) == false)
             {
                 CleanUp();
                 return false;
@@ -838,7 +825,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             m_nBatesNumberStart = m_oManager.LoadedBatesNumberStart;
             m_sBatesNumberPrefix = m_oManager.LoadedBatesNumberPrefix;
             m_sBatesNumberSuffix = m_oManager.LoadedBatesNumberSuffix;
-            headerFooterPreview.SetRedline(m_oRedline);
+            headerFooterPreview.SetRedline(Redline.Core);
             headerFooterPreview.Reset(TmpDocuments);
             buttonDeleteSettings.Enabled = false;
             buttonSaveSettings.Enabled = false;
@@ -879,14 +866,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             HeaderFooterItem oCurr = m_oManager.CurrentItem;
             AFontItem cFontItem = oCurr.FontItem;
-            FontFamilyItem cFFItem = m_oRedline.FontCache.FindFamily(cFontItem);
+            FontFamilyItem cFFItem = Redline.Core.FontCache.FindFamily(cFontItem);
             comboBoxFont.SelectedItem = cFFItem;
 
             float cFontSize = oCurr.FontSize;
             string sFontSize;
             // Whole sizes show without a decimal and others show one decimal. For example, 12.0
             // shows as "12" and 10.5 shows as "10.5".
-            if(PDFUtil.CompareFloat(cFontSize - (float)Math.Round(cFontSize), 0) == true)
+            if(BBMath.CompareFloat(cFontSize - (float)Math.Round(cFontSize), 0) == true)
                 sFontSize = cFontSize.ToString("0");
             else
                 sFontSize = cFontSize.ToString("0.0");
@@ -916,14 +903,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             toolStripButtonFontUnderline.Checked = oCurr.FontUnderline;
 
-            if(m_oCurrentDocItem.CurrentPage != null)
+            if(CurrentDocItem.CurrentPage != null)
             {
                 // Page sizes are in points, 72 to the inch. A 612 x 792 page is 8.5 x 11 in, so
                 // top and bottom may go up to 5.5 in and left and right up to 8.0 in. In
                 // centimetres the height limit is 13.97, and the 0.5 is taken off in centimetres
                 // too.
-                float nCurrMaxHeight = m_oCurrentDocItem.CurrentPage.Height / 72.0f;
-                float nCurrMaxWidth = m_oCurrentDocItem.CurrentPage.Width / 72.0f;
+                float nCurrMaxHeight = CurrentDocItem.CurrentPage.Height / 72.0f;
+                float nCurrMaxWidth = CurrentDocItem.CurrentPage.Width / 72.0f;
                 numericUpDownMarginTop.Maximum = (decimal)((m_bUseInches ? nCurrMaxHeight : (nCurrMaxHeight * 2.54f))/2);
                 numericUpDownMarginBottom.Maximum = (decimal)((m_bUseInches ? nCurrMaxHeight : (nCurrMaxHeight * 2.54f)) / 2);
                 numericUpDownMarginLeft.Maximum = (decimal)((m_bUseInches ? nCurrMaxWidth : (nCurrMaxWidth * 2.54f)) - 0.5f);
@@ -983,9 +970,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             textBoxFooterMiddle.Text = (pFooters[1] != null) ? pFooters[1].Template : "";
             textBoxFooterRight.Text = (pFooters[2] != null) ? pFooters[2].Template : "";
 
-            labelPreviewFileName.Text = m_oCurrentDocItem.ShortFileName;
-            List<int> pPages = m_oCurrentDocItem.Pages;
-            int pCurrentDocPageIndex = m_oCurrentDocItem.CurrentPageIndex;
+            labelPreviewFileName.Text = CurrentDocItem.ShortFileName;
+            List<int> pPages = CurrentDocItem.Pages;
+            int pCurrentDocPageIndex = CurrentDocItem.CurrentPageIndex;
             toolStripButtonNext.Enabled = pCurrentDocPageIndex < (pPages.Count - 1);
             toolStripButtonPrev.Enabled = pCurrentDocPageIndex > 0;
             // First and Last stay enabled at a document's edge when there is another document to
@@ -1006,7 +993,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
             else
             {
-                Page pCurrPage = m_oCurrentDocItem.Document.DocCatalog.Pages[pPages[pCurrentDocPageIndex]];
+                Page pCurrPage = CurrentDocItem.Document.DocCatalog.Pages[pPages[pCurrentDocPageIndex]];
                 toolStripTextBoxPage.Text = pCurrPage.PageLabel(true);
                 // SetPage is retried every 25 ms on this thread, up to 100 times (about 2.5 s). If
                 // it never succeeds, the method returns with the preview not updated.
@@ -1026,8 +1013,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
             comboBoxFont.DrawItem += this.OnComboBoxFontDrawItem;
 
-            List<FontFamilyItem> cFFListStandard14 = m_oRedline.FontCache.FontFamiliesStandard14;
-            List<FontFamilyItem> cFFListSystem = m_oRedline.FontCache.FontFamiliesSystem;
+            List<FontFamilyItem> cFFListStandard14 = Redline.Core.FontCache.FontFamiliesStandard14;
+            List<FontFamilyItem> cFFListSystem = Redline.Core.FontCache.FontFamiliesSystem;
 
             foreach(FontFamilyItem cItem in cFFListStandard14)
                 comboBoxFont.Items.Add(cItem);
@@ -1084,7 +1071,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// <summary>
         /// Detaches the handlers so the progress dialog no longer holds this form's callbacks.
         /// </summary>
-        private void OnProgressClose()
+        private void OnProgressClose(DialogProgress pDialog)
         {
             m_oProgress.OnProgressCancel -= OnCancel;
             m_oProgress.OnProgressClose -= OnProgressClose;
@@ -1096,10 +1083,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// </summary>
         private void applyToDocuments(bool pRemove)
         {
-            List<int> pPages = m_oCurrentDocItem.Pages;
+            List<int> pPages = CurrentDocItem.Pages;
             if(pPages.Count == 0)
             {
-                new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
+                new DialogMessage(DialogMessage.DialogMessageEnum.Msg){Statement = pRemove ? Resources.HeaderFooterDeleteMsgPageEmpty : Resources.HeaderFooterAddMsgPageEmpty}.ShowDialog(this);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -1158,7 +1145,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // open.
             if(TmpDocuments.Count > 0)
             {
-                if(m_oRedline.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg", true) != DialogResult.OK)
+                if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg", true) != DialogResult.OK)
                 {
                     DialogResult = DialogResult.None;
                     return;
@@ -1184,7 +1171,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
         }
 
-        private void OnProgressProcessRemove()
+        private void OnProgressProcessRemove(DialogProgress pDialog)
         {
             // Pages from all documents are summed so that progress is a single fraction across the
             // whole run.
@@ -1213,14 +1200,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(m_oRedline, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                     else
                         pXDoc.TransactionEnd();
                 }
             }
         }
 
-        private void OnProgressProcessAdd()
+        private void OnProgressProcessAdd(DialogProgress pDialog)
         {
             int nTotalPagesProcessed = 0;
             m_nTotalPages = 0;
@@ -1244,14 +1231,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 finally
                 {
                     if(m_bProcessRunning == false)
-                        pXDoc.TransactionCancelInvoke(m_oRedline, true);
+                        pXDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                     else
                         pXDoc.TransactionEnd();
                 }
             }
         }
 
-        private void OnCancel()
+        private void OnCancel(DialogProgress pDialog)
         {
             m_bUserAbort = true;
             m_bProcessRunning = false;
@@ -1304,8 +1291,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
-                // Invoke runs the error message on the thread that owns m_oRedline.
-                m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), new object[] { e.Message });
+                // Invoke runs the error message on the thread that owns Redline.Core.
+                Redline.Core.DoErrorMessage(e.Message);
                 return false;
             }
         }
@@ -1334,7 +1321,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch(Exception e)
             {
                 PDFUtil.Report.Err(e);
-                m_oRedline.Invoke(new Redline.RedlineHandlerString(m_oRedline.DoErrorMessage), new object[] { e.Message });
+                Redline.Core.DoErrorMessage(e.Message);
                 return false;
             }
         }
@@ -1347,15 +1334,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             if(int.TryParse(toolStripTextBoxPage.Text, out pageNumber))
             {
                 pageNumber--;//the text box page number is 1 based not 0
-                if(m_oCurrentDocItem.Pages.Contains(pageNumber))
+                if(CurrentDocItem.Pages.Contains(pageNumber))
                 {
-                    m_oCurrentDocItem.CurrentPageIndex = m_oCurrentDocItem.Pages.IndexOf(pageNumber);
+                    CurrentDocItem.CurrentPageIndex = CurrentDocItem.Pages.IndexOf(pageNumber);
                     DocChanged(false);
                     return;
                 }
             }
 
-            toolStripTextBoxPage.Text = m_oCurrentDocItem.Pages[m_oCurrentDocItem.CurrentPageIndex].ToString();
+            toolStripTextBoxPage.Text = CurrentDocItem.Pages[CurrentDocItem.CurrentPageIndex].ToString();
             RefreshDisplay();
         }
 
@@ -1445,7 +1432,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void comboBoxFontSize_KeyPress(object sender, KeyPressEventArgs e)
         {
-            m_oRedline.EditorManager.ValidateNumericTextKeyPressed(comboBoxFontSize.Text, e);
+            Redline.Core.EditorManager.ValidateNumericTextKeyPressed(comboBoxFontSize.Text, e);
         }
 
         private void comboBoxFontSize_KeyUp(object sender, KeyEventArgs args)
@@ -1668,7 +1655,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         private void OnButtonFileData_Click(object sender, EventArgs e)
         {
             DialogFileDataSelection cDialog = new DialogFileDataSelection();
-            cDialog.SetDocument(m_oRedline, m_oCurrentDocItem != null ? m_oCurrentDocItem.Document : null, m_oCurrentDocItem.CurrentPageIndex);
+            cDialog.SetDocument(Redline.Core, CurrentDocItem != null ? CurrentDocItem.Document : null, CurrentDocItem.CurrentPageIndex);
             if(cDialog.ShowDialog(this) == DialogResult.OK)
             {
                 string cName = cDialog.SelectedItem;
@@ -1691,24 +1678,24 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // When DocItemPrevious returns false, First falls back to the first chosen page of the
             // current document.
             if(DocItemPrevious() == false)
-                m_oCurrentDocItem.CurrentPageIndex = 0;
+                CurrentDocItem.CurrentPageIndex = 0;
             DocChanged(false);
         }
 
         private void clickPrev(object sender, EventArgs e)
         {
-            if(m_oCurrentDocItem.CurrentPageIndex > 0)
+            if(CurrentDocItem.CurrentPageIndex > 0)
             {
-                m_oCurrentDocItem.CurrentPageIndex--;
+                CurrentDocItem.CurrentPageIndex--;
                 DocChanged(false);
             }
         }
 
         private void clickNext(object sender, EventArgs e)
         {
-            if(m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
+            if(CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
             {
-                m_oCurrentDocItem.CurrentPageIndex++;
+                CurrentDocItem.CurrentPageIndex++;
                 DocChanged(false);
             }
         }
@@ -1718,8 +1705,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // When DocItemNext returns false, Last falls back to the last chosen page of the
             // current document.
             if(DocItemNext() == false)
-                if(m_oCurrentDocItem.CurrentPageIndex < (m_oCurrentDocItem.Pages.Count - 1))
-                    m_oCurrentDocItem.CurrentPageIndex = m_oCurrentDocItem.Pages.Count - 1;
+                if(CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
+                    CurrentDocItem.CurrentPageIndex = CurrentDocItem.Pages.Count - 1;
             DocChanged(false);
         }
 
@@ -1784,11 +1771,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         private void DocChanged(bool pErrorOK)
         {
             
-            if(m_oCurrentDocItem != null && m_oManager != null && m_oManager.CurrentItem != null && m_oCurrentDocItem.Pages.Count > 0)
+            if(CurrentDocItem != null && m_oManager != null && m_oManager.CurrentItem != null && CurrentDocItem.Pages.Count > 0)
             {
-                List<int> pChosenPages = m_oCurrentDocItem.Pages;
-                int pCurrentDocPageIndex = m_oCurrentDocItem.CurrentPageIndex;
-                Page pCurrPage = m_oCurrentDocItem.Document.DocCatalog.Pages[pChosenPages[pCurrentDocPageIndex]];
+                List<int> pChosenPages = CurrentDocItem.Pages;
+                int pCurrentDocPageIndex = CurrentDocItem.CurrentPageIndex;
+                Page pCurrPage = CurrentDocItem.Document.DocCatalog.Pages[pChosenPages[pCurrentDocPageIndex]];
 
                 // For chosen pages {3, 4, 8} shown at position 1, nPage is 2 and count is 6.
                 // curMergeStart is 1 plus the pages of the earlier documents.
@@ -1818,7 +1805,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void OnDeletePagesClick(object pSender, EventArgs pArgs)
         {
-            if(m_oRedline.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg", true) == DialogResult.OK)
+            if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg", true) == DialogResult.OK)
             {
                 applyToDocuments(true);
                 // Re-renders the preview after the stripped pages have changed.

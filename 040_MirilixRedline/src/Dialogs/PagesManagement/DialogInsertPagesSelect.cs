@@ -6,13 +6,18 @@ using System.ComponentModel;
 using DradeZa;
 using Mirilix.Utilities;
 using DradeZa.Util;
-using DradeZa.CosObjects;
 using Mirilix.Utilities.GUI;
 
 using Mirilix.Redline.Dialogs;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog for choosing which pages of the current document to insert, with the file name shown.
     /// </summary>
@@ -41,10 +46,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // 
             resources.ApplyResources( this.radioButtonSelectedPages, "radioButtonSelectedPages" );
             // 
-            // radioButtonAllPages2
-            // 
-            resources.ApplyResources( this.radioButtonAllPages2, "radioButtonAllPages2" );
-            // 
             // labelFileName
             // 
             resources.ApplyResources( this.labelFileName, "labelFileName" );
@@ -55,15 +56,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             resources.ApplyResources( this, "$this" );
             this.Controls.Add( this.labelFileName );
             this.Name = "DialogInsertPagesSelect";
-            this.Controls.SetChildIndex( this.radioButtonAllPages2, 0 );
             this.Controls.SetChildIndex( this.radioButtonSelectedPages, 0 );
             this.Controls.SetChildIndex( this.labelFileName, 0 );
             this.Controls.SetChildIndex( this.buttonOK, 0 );
             this.Controls.SetChildIndex( this.buttonCancel, 0 );
-            this.Controls.SetChildIndex( this.radioButtonPages, 0 );
-            this.Controls.SetChildIndex( this.textBoxStartPage, 0 );
-            this.Controls.SetChildIndex( this.labelPageTo, 0 );
-            this.Controls.SetChildIndex( this.textBoxEndPage, 0 );
+            this.Controls.SetChildIndex( this.comboBoxPages, 0 );
+            this.Controls.SetChildIndex( this.labelPages, 0 );
             this.Controls.SetChildIndex( this.labelPagesOf, 0 );
             this.ResumeLayout( false );
             this.PerformLayout();
@@ -77,24 +75,24 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// The base current page is 0 based, while page numbers shown here are 1 based. With
         /// iInsertAfterPage 4, the end page becomes 5.
         /// </summary>
-        internal void Init( Redline pRedline, Document pDocument, int iCurrentPage, int iInsertAfterPage )  
+        internal void Init( Document pDocument, int iCurrentPage, int iInsertAfterPage )  
         {
             // common strings
             this.Text = Properties.Resources.msgInsertPages;
 
             // call base current page indexing is 0 based but page index will be 1 based
-            base.Init( pRedline, pDocument, iCurrentPage, null );
+            base.Init( pDocument, iCurrentPage, null );
 
             // set the default to insert pages within the open document
             radioButtonPages.Checked = true;
 
             // populate the filename
-            labelFileName.Text = Path.GetFileName( m_oCurrentDocItem.Document.FileName );
+            labelFileName.Text = Path.GetFileName( CurrentDocItem.Document.FileName );
             
             // Don't mix up the page selections in case the same document is at the insertion of Pages and the Source of the Pages
-            m_oCurrentDocItem.EndPageSet( ( iInsertAfterPage + 1 ), true );
+            CurrentDocItem.EndPageSet( ( iInsertAfterPage + 1 ), true );
             // The text box shows the end page as stored by EndPageSet, not the computed number.
-            textBoxEndPage.Text = m_oCurrentDocItem.EndPage.ToString();
+            textBoxEndPage.Text = CurrentDocItem.EndPage.ToString();
         }
 
     }

@@ -1,7 +1,14 @@
 using System.Drawing;
 
+using Mirilix.Framework.Dialogs.PagesManagement;
+
 namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 {
+    using BBMath = Mirilix.Core.Graphics.BBMath;
+    using PDF = DradeZa;
+    using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
+    using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Holds the editable state for one page: the media box in points and four sets of box offsets
 	/// in inches measured inward from the media box edges, plus content scale, rotation and offset.
@@ -46,15 +53,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			m_oCurrentDocItem = pCurrentDocItem;
 			DradeZa.Page _Page = m_oCurrentDocItem.CurrentPage;
 			
-			m_oMediaBox = _Page.MediaBox;
+			m_oMediaBox = _Page.MediaBox.ToGDI();
 			// The scaled media box starts equal to the media box and is never reassigned here, so
 			// the auto-scale ratio is always measured against the page's original size.
 			m_oScaledMediaBox = m_oMediaBox;
 
-			m_oCropOffsets = new MediaOffsets(m_oMediaBox, _Page.CropBox, _Page.Rotate);
-			m_oTrimOffsets = new MediaOffsets(m_oMediaBox, _Page.TrimBox, _Page.Rotate);
-            m_oBleedOffsets = new MediaOffsets(m_oMediaBox, _Page.BleedBox, _Page.Rotate);
-			m_oArtOffsets = new MediaOffsets(m_oMediaBox, _Page.ArtBox, _Page.Rotate);
+			m_oCropOffsets = new MediaOffsets(m_oMediaBox, _Page.CropBox.ToGDI(), _Page.Rotate);
+			m_oTrimOffsets = new MediaOffsets(m_oMediaBox, _Page.TrimBox.ToGDI(), _Page.Rotate);
+            m_oBleedOffsets = new MediaOffsets(m_oMediaBox, _Page.BleedBox.ToGDI(), _Page.Rotate);
+			m_oArtOffsets = new MediaOffsets(m_oMediaBox, _Page.ArtBox.ToGDI(), _Page.Rotate);
 		}
 
 		public BoxOffsetType SelectedBoxType
@@ -139,8 +146,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
             // scale of a never-sized page.
             if (pAutoScale && !_OldMedia.IsEmpty)
             {
-                if (!DradeZa.Util.PDFUtil.CompareFloat(_OldMedia.Width, m_oMediaBox.Width) ||
-                    !DradeZa.Util.PDFUtil.CompareFloat(_OldMedia.Height, m_oMediaBox.Height))
+                if (!BBMath.CompareFloat(_OldMedia.Width, m_oMediaBox.Width) ||
+                    !BBMath.CompareFloat(_OldMedia.Height, m_oMediaBox.Height))
                 {
                     // Example: an original 612 by 792 page resized to 306 by 792 gives ratios 0.5
                     // and 1.0, so the contents scale is 0.5.
@@ -420,10 +427,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			{
 				get
                 {
-                    return (DradeZa.Util.PDFUtil.CompareFloat(Top, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Bottom, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Left, 0) &&
-                            DradeZa.Util.PDFUtil.CompareFloat(Right, 0));
+                    return (BBMath.CompareFloat(Top, 0) &&
+                            BBMath.CompareFloat(Bottom, 0) &&
+                            BBMath.CompareFloat(Left, 0) &&
+                            BBMath.CompareFloat(Right, 0));
                 }
 			}
 
@@ -431,10 +438,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
             {
                 get
                 {
-                    return (!DradeZa.Util.PDFUtil.CompareFloat(Top, m_oSavedRect.Top) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Bottom, m_oSavedRect.Bottom) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Left, m_oSavedRect.Left) ||
-                            !DradeZa.Util.PDFUtil.CompareFloat(Right, m_oSavedRect.Right));
+                    return (!BBMath.CompareFloat(Top, m_oSavedRect.Top) ||
+                            !BBMath.CompareFloat(Bottom, m_oSavedRect.Bottom) ||
+                            !BBMath.CompareFloat(Left, m_oSavedRect.Left) ||
+                            !BBMath.CompareFloat(Right, m_oSavedRect.Right));
                 }
             }
 
