@@ -27,6 +27,7 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.Tabs
 {
+    using DialogMultiAnnotationColorChanger = Mirilix.Redline.DockTabs.PropertyPanels.Multi.DialogMultiAnnotationColorChanger;
 	using Redline = Mirilix.Framework.Redline;
 	using Mirilix.Framework.Dock;
 	using Mirilix.Framework.Dialogs;

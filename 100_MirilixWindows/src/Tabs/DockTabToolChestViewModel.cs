@@ -59,6 +59,7 @@ using Mirilix.Framework.Dialogs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 namespace Mirilix.Windows.Tabs
 {
+    using DialogMultiAnnotationColorChanger = Mirilix.Redline.DockTabs.PropertyPanels.Multi.DialogMultiAnnotationColorChanger;
     using Redline = Mirilix.Framework.Redline;
     using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
     using MeasureParser = DradeZa.Measurement.MeasureParser;

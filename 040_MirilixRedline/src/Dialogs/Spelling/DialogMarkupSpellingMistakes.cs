@@ -7,18 +7,22 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
 using Mirilix.Redline.Properties;
-using Mirilix.Redline.Controls;
-using Mirilix.Redline.DropDown;
+using Mirilix.Core.Utilities.UI.DropDown;
 using DradeZa.Util;
 using DradeZa.Annotations;
 using DradeZa.Fonts.TextData;
 using Mirilix.Redline.Dialogs.PagesManagement;
-using Mirilix.Redline.Support.SpellCheck;
-using Mirilix.Redline.Dock.Dialogs;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+using Mirilix.Framework.Support.SpellCheck;
+using Mirilix.Windows;
 using DradeZa.Forms.Signature;
 
 namespace Mirilix.Redline.Dialogs.Spelling
 {
+    using Redline = Mirilix.Framework.Redline;
+    using PageRangeDocItem = Mirilix.Framework.Dialogs.PagesManagement.PageRangeDocItem;
+
     /// <summary>
     /// Adds a coloured squiggly annotation over every misspelled word on the chosen pages of each
     /// document. The work runs under a progress dialog, with one transaction per document.
@@ -40,12 +44,14 @@ namespace Mirilix.Redline.Dialogs.Spelling
         /// instances and is reset before every run.
         /// </summary>
         static bool _userCancelled;
+        private IShowMessage _messageManager;
         
         // ##########################################################
         // Constructor:
         // ##########################################################
-        public DialogMarkupSpellingMistakes()
+        public DialogMarkupSpellingMistakes(IShowMessage messageManager)
         {
+            _messageManager = messageManager;
             InitializeComponent();
             
             // Initialize the color control
@@ -53,10 +59,10 @@ namespace Mirilix.Redline.Dialogs.Spelling
         }
 
         #region FORM AND OPENING DIALOGS METHODS
-        internal override bool Init(Redline pRedline, Document pActiveDocument, int pActivePage,
+        public override bool Init(Document pActiveDocument, int pActivePage,
             List<int> pSelectedPages)
         {
-            if (!base.Init(pRedline, pActiveDocument, pActivePage, pSelectedPages))
+            if (!base.Init(pActiveDocument, pActivePage, pSelectedPages))
             {
                 // On a failed base init, resources are released here and the caller gets false.
                 CleanUp();
@@ -64,8 +70,8 @@ namespace Mirilix.Redline.Dialogs.Spelling
             }
 
             // The colour preference is stored as an ARGB integer and restored here.
-            buttonColor.BackColor = Color.FromArgb(PreferenceKeg.SpellingMarkupColor);
-            checkBoxPlaceSuggestionsInComment.Checked = PreferenceKeg.SpellingMarkupPlaceSuggestions;
+            buttonColor.BackColor = Color.FromArgb(APreferences.Keg.SpellingMarkupColor);
+            checkBoxPlaceSuggestionsInComment.Checked = APreferences.Keg.SpellingMarkupPlaceSuggestions;
             
             // Initialize the progress dialog and hook up the progress events
             _progressDialog = new DialogProgress();
@@ -94,7 +100,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
         /// <summary>
         /// Called when the progress dialog closes. Unhooks the progress events.
         /// </summary>
-        private void _progressDialog_OnProgressClose()
+        private void _progressDialog_OnProgressClose(DialogProgress pDialog)
         {
             // Unhooks all three handlers, so a later show of the same progress dialog cannot call
             // back into this instance.
@@ -116,8 +122,8 @@ namespace Mirilix.Redline.Dialogs.Spelling
             _placeSuggestions = checkBoxPlaceSuggestionsInComment.Checked;
 
             // Save the color and place suggestions setting
-            PreferenceKeg.SpellingMarkupColor = _color.ToArgb();
-            PreferenceKeg.SpellingMarkupPlaceSuggestions = _placeSuggestions;
+            APreferences.Keg.SpellingMarkupColor = _color.ToArgb();
+            APreferences.Keg.SpellingMarkupPlaceSuggestions = _placeSuggestions;
             
             SpellCheckCurrentPages();
         }    
@@ -134,17 +140,15 @@ namespace Mirilix.Redline.Dialogs.Spelling
             }
             if (count == 0)
             {
-                DialogMessage oMsg = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Msg);
-                oMsg.Statement = Resources.Msg_MarkupSpellingMistakesNoPageToMarkup;
-                oMsg.ShowDialog(this);
+                _messageManager.DoMessage(Resources.Msg_MarkupSpellingMistakesNoPageToMarkup);
                 DialogResult = DialogResult.None;
                 return;
             }
             // When TmpDocuments is non-empty, the user must confirm a warning. Any answer but OK
             // keeps the dialog open with nothing changed.
             if ( TmpDocuments.Count > 0 &&
-                m_oRedline.MsgBox.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.MsgBox_GeneralWarningTitle,
-                    "MarkupSpellingMistakesMuiltiModMsg", true) != DialogResult.OK)
+                Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Resources.MsgBox_GeneralWarningTitle,
+                    Mirilix.Core.Localization.CoreLoc.Translated.StrAreYouSureModAndSave, "MarkupSpellingMistakesMuiltiModMsg") != DialogResult.OK)
             {
                 DialogResult = DialogResult.None;
                 return;
@@ -168,7 +172,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
             CleanUp();
 
             // Redraw the Redline
-            m_oRedline._PData_UpdateAll();
+            Redline.Core.DoViewRefreshAllViews();
         }
 
         /// <summary>
@@ -176,7 +180,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
         /// their own transactions. A document commits only on success, and processing stops at the
         /// first failure. Documents already handled stay committed.
         /// </summary>
-        private void _progressDialog_OnProgressProcess()
+        private void _progressDialog_OnProgressProcess(DialogProgress pDialog)
         {
             _activePage = null;
             foreach (PageRangeDocItem item in DocItemList)
@@ -187,13 +191,12 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 // Start a transaction
                 Document doc = item.Document;
                 List<int> pages = item.Pages;
-                bool pIsActive = doc == m_oRedline.ActiveDocument;
+                bool pIsActive = doc == Redline.Core.ActiveDocument;
                 if (pIsActive)
-                    m_oRedline.DocMan.Begin( doc, Resources.Dialog_MarkupSpellingMistakesTitle,
-                        null );
+                    Redline.Core.BatchAnnotationManager.Begin( doc, Resources.Dialog_MarkupSpellingMistakesTitle );
                 else
                     doc.TransactionStart( Resources.Dialog_MarkupSpellingMistakesTitle,
-                        DocTransRebuildEnum.Auto, null );
+                        DocTransRebuildEnum.none, null );
                 try
                 {
                     // Cleared before the call so that, if the call does not return, the finally
@@ -201,7 +204,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                     _markupSuccessful = false;
 
                     // Process Markup Spelling Mistakes
-                    _markupSuccessful = ApplyMarkupSpellingMistakes(m_oRedline, doc,
+                    _markupSuccessful = ApplyMarkupSpellingMistakes(Redline.Core, doc,
                         PageCompleteUpdate, pages, _color, _placeSuggestions);
                 }
                 finally
@@ -209,16 +212,16 @@ namespace Mirilix.Redline.Dialogs.Spelling
                     if ( pIsActive )
                     {
                         if ( _markupSuccessful )
-                            m_oRedline.DocMan.End( doc );
+                            Redline.Core.BatchAnnotationManager.End( doc );
                         else
-                            m_oRedline.DocMan.Cancel( doc );
+                            Redline.Core.BatchAnnotationManager.Cancel( doc );
                     }
                     else
                     {
                         if ( _markupSuccessful )
                             doc.TransactionEnd();
                         else
-                            doc.TransactionCancelInvoke( m_oRedline, true );
+                            doc.TransactionCancelInvoke( Redline.Core.GetInvoker(), true );
                     }
                 }
                 
@@ -227,7 +230,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
             }
         }
 
-        private void _progressDialog_OnProgressCancel()
+        private void _progressDialog_OnProgressCancel(DialogProgress pDialog)
         {
             if (_activePage != null)
                 _activePage.AbortDrawing(true);
@@ -249,7 +252,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
         /// Markup all of the spelling mistakes.
         /// </summary>
         public static bool ApplyMarkupSpellingMistakes(Redline pRedline, Document pDoc,
-            Redline.RedlineHandler pProgressPageUpdate, List<int> pPages, Color pColor,
+            MethodInvoker pProgressPageUpdate, List<int> pPages, Color pColor,
             bool pPlaceSuggestions)
         {
             try
@@ -284,7 +287,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                     {
                         // Get the spelling mistakes for this page
                         List<SpellChecker.PDFTextDataSpellingWord> lSpellingWords = new List<SpellChecker.PDFTextDataSpellingWord>();
-                        SpellChecker.GetMatchingSpellingWords(pRedline, lTextData, lSpellingWords, null);
+                        SpellChecker.PDFTextDataSpellCheck(lTextData, lSpellingWords, null);
 
                         foreach (SpellChecker.PDFTextDataSpellingWord mistake in lSpellingWords)
                         {
@@ -293,9 +296,9 @@ namespace Mirilix.Redline.Dialogs.Spelling
 
                             // Add a Markup
                             AnnotationTextMarkup mark = lTextData.Page.
-                                AddAnnotation(AnnotationTypeEnu.Squiggly) as AnnotationTextMarkup;
+                                Annotations.Add(AnnotationTypeEnu.Squiggly) as AnnotationTextMarkup;
                             mark.SetSubject();
-                            mark.Color = pColor;
+                            mark.Color = pColor.ToBBColor();
 
                             // Add suggestions to the comment
                             if (pPlaceSuggestions)
@@ -304,7 +307,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                                 // suggestions, separated by '\r' with no trailing separator. For
                                 // example, {"the","then"} gives heading\rthe\rthen. With no
                                 // suggestions, Contents is left unset.
-                                string[] suggestions = pRedline.Dictionary.Checker.GetSuggestions(mistake.Word);
+                                string[] suggestions = pRedline.SpellManager.Checker.GetSuggestions(mistake.Word);
                                 if (suggestions != null && suggestions.Length > 0)
                                 {
                                     StringBuilder sb = new StringBuilder();
@@ -353,7 +356,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
 
                 // Any exception is logged, shown as an error message and turned into false, so the
                 // caller cancels that document's transaction.
-                pRedline.Invoke(new Redline.RedlineHandlerString(pRedline.DoErrorMessage), e.Message);
+                pRedline.GetInvoker().Invoke(() => pRedline.DoErrorMessage(e.Message));
 
 
                 return false;

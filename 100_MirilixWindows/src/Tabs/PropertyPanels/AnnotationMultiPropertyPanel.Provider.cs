@@ -21,6 +21,7 @@ using Mirilix.Framework.Support.Annotations.RichText;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels
 {
+    using DialogMultiAnnotationColorChanger = Mirilix.Redline.DockTabs.PropertyPanels.Multi.DialogMultiAnnotationColorChanger;
     using Redline = Mirilix.Framework.Redline;
     using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 

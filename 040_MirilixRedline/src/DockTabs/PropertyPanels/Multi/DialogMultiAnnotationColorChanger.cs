@@ -9,15 +9,22 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Redline.Dialogs;
-using Mirilix.Redline.DropDown;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.UI.DropDown;
+using Mirilix.Framework.View.Input;
 using Mirilix.Redline.View.Input;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 using Mirilix.Redline.DockTabs.PropertyPanels.Hatch;
 using Mirilix.Redline.Properties;
+using Mirilix.Windows;
+using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 {
-    public class DialogMultiAnnotationColorChanger : Mirilix.Redline.Dialogs.Dialog
+    using Redline = Mirilix.Framework.Redline;
+    using DocumentContext = Mirilix.Framework.View.DocumentContext;
+
+    public class DialogMultiAnnotationColorChanger : Mirilix.Framework.Dialogs.Dialog
     {
 
         #region Constants
@@ -55,24 +62,31 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 
         #region Construction/Destruction
 
-        public DialogMultiAnnotationColorChanger(Redline pRedline, List<Annotation> pAnnots)
+        public DialogMultiAnnotationColorChanger(List<Annotation> pAnnots, IShowMessage pMessageManager)
+            : this(pAnnots, (BBCopyItem)null)
+        {
+        }
+
+        public DialogMultiAnnotationColorChanger(List<Annotation> pAnnots, BBCopyItem pCopyItem)
         {
             InitializeComponent();
 
-            this.m_oRedline = pRedline;
-
             this.m_vAnnots = pAnnots;
 
-            RectangleF oBBox = Annotation.FindBoundingBoxControlPoints(pAnnots);
+            BBRectangleF oBBox = Annotation.FindBoundingBoxControlPoints(pAnnots);
 
-            this.m_oCopyItemSource = new BBCopyItem();
-
-            foreach (Annotation oAnnot in pAnnots)
+            this.m_oCopyItemSource = pCopyItem;
+            if (this.m_oCopyItemSource == null)
             {
-                this.m_oCopyItemSource.AddItem(m_oRedline, oAnnot, oBBox);
-            }
+                this.m_oCopyItemSource = new BBCopyItem();
 
-            this.m_oCopyItemSource.SortAnnotations();
+                foreach (Annotation oAnnot in pAnnots)
+                {
+                    this.m_oCopyItemSource.AddItem(oAnnot, oBBox);
+                }
+
+                this.m_oCopyItemSource.SortAnnotations();
+            }
 
             this.m_pPreviewBeforeBitmap = null;
             this.m_pPreviewAfterBitmap = null;
@@ -98,14 +112,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
         }
         private void UpdatePreview()
         {
-            RectangleF oBBox = Annotation.FindBoundingBoxControlPoints(this.m_vAnnots);
+            BBRectangleF oBBox = Annotation.FindBoundingBoxControlPoints(this.m_vAnnots);
             // The preview is rebuilt from fresh copies of the annotations each time, so swapping
             // colours here never touches the real markups and earlier previews leave no trace.
             this.m_oCopyItemTarget = new BBCopyItem();
 
             foreach (Annotation oAnnot in m_vAnnots)
             {
-                this.m_oCopyItemTarget.AddItem(m_oRedline, oAnnot, oBBox);
+                this.m_oCopyItemTarget.AddItem(oAnnot, oBBox);
             }
             this.m_oCopyItemTarget.SortAnnotations();
 
@@ -141,7 +155,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                 if (oMarkup != null)
                 {
                     bool bShouldSkip = false;
-                    Increment(oUniqueCountMap, oMarkup.Color, out bShouldSkip);
+                    Increment(oUniqueCountMap, oMarkup.Color.ToGDIColor(), out bShouldSkip);
                     if (bShouldSkip)
                     {
                         bShouldAddDestColor = true;
@@ -149,9 +163,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 
                     // Only markups that support an interior take part, so the fill colour of other
                     // types is not counted.
-                    if ((oMarkup.SupportedProperties & Annotation.SupportedPropertiesMask.Interior) == Annotation.SupportedPropertiesMask.Interior)
+                    if ((oMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill)
                     {
-                        Increment(oUniqueCountMap, oMarkup.InteriorColor, out bShouldSkip);
+                        Increment(oUniqueCountMap, oMarkup.InteriorColor.ToGDIColor(), out bShouldSkip);
                         if (bShouldSkip)
                         {
                             bShouldAddDestColor = true;
@@ -160,7 +174,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 
                     if (oMarkup.RichText.Count > 0)
                     {
-                        Increment(oUniqueCountMap, oMarkup.RichText.DefaultColor, out bShouldSkip);
+                        Increment(oUniqueCountMap, oMarkup.RichText.DefaultColor.ToGDIColor(), out bShouldSkip);
                         if (bShouldSkip)
                         {
                             bShouldAddDestColor = true;
@@ -170,7 +184,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                     if (oMarkup is AnnotationFreeText)
                     {
                         AnnotationFreeText oFreeText = oMarkup as AnnotationFreeText;
-                        Increment(oUniqueCountMap, oFreeText.LineColor, out bShouldSkip);
+                        Increment(oUniqueCountMap, oFreeText.LineColor.ToGDIColor(), out bShouldSkip);
                         if (bShouldSkip)
                         {
                             bShouldAddDestColor = true;
@@ -186,7 +200,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                         if (oShapeMarkup.HasHatchPattern)
                         {
                             bool bFound = false;
-                            foreach (HatchSet oSet in m_oRedline.HatchSets)
+                            foreach (HatchSet oSet in Mirilix.Windows.Revu.Application.HatchSetManager)
                             {
                                 // Sets are loaded on demand, so the first lookup may load each set
                                 // in turn until a match is found.
@@ -206,7 +220,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
 
                             if (bFound)
                             {
-                                Increment(oUniqueCountMap, oShapeMarkup.HatchColor, out bShouldSkip);
+                                Increment(oUniqueCountMap, oShapeMarkup.HatchColor.ToGDIColor(), out bShouldSkip);
                                 if (bShouldSkip)
                                 {
                                     bShouldAddDestColor = true;
@@ -283,27 +297,27 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                 // once after every field has been set.
                 oMarkup.Edit();
                 {
-                    Color color = oMarkup.Color;
+                    Color color = oMarkup.Color.ToGDIColor();
                     if (color.ToArgb() == nSourceEnum)
                     {
-                        oMarkup.Color = oDestinationBackColor;
+                        oMarkup.Color = oDestinationBackColor.ToBBColor();
                     }
 
-                    if ((oMarkup.SupportedProperties & Annotation.SupportedPropertiesMask.Interior) == Annotation.SupportedPropertiesMask.Interior)
+                    if ((oMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill)
                     {
-                        Color interiorColor = oMarkup.InteriorColor;
+                        Color interiorColor = oMarkup.InteriorColor.ToGDIColor();
                         if (interiorColor.ToArgb() == nSourceEnum)
                         {
-                            oMarkup.InteriorColor = oDestinationBackColor;
+                            oMarkup.InteriorColor = oDestinationBackColor.ToBBColor();
                         }
                     }
 
                     if (oMarkup.RichText.Count > 0)
                     {
-                        Color textColor = oMarkup.RichText.DefaultColor;
+                        Color textColor = oMarkup.RichText.DefaultColor.ToGDIColor();
                         if (textColor.ToArgb() == nSourceEnum)
                         {
-                            oMarkup.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.DefaultColor, oDestinationBackColor);
+                            oMarkup.RichText.SetStyle(DradeZa.Fonts.RichText.PDFRichText.RichTextStyleSetEnu.TextColor, oDestinationBackColor.ToBBColor());
                         }
 
                     }
@@ -311,10 +325,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                     if (oMarkup is AnnotationFreeText)
                     {
                         AnnotationFreeText oFreeText = oMarkup as AnnotationFreeText;
-                        Color lineColor = oFreeText.LineColor;
+                        Color lineColor = oFreeText.LineColor.ToGDIColor();
                         if (lineColor.ToArgb() == nSourceEnum)
                         {
-                            oFreeText.LineColor = oDestinationBackColor;
+                            oFreeText.LineColor = oDestinationBackColor.ToBBColor();
                         }
                     }
 
@@ -323,11 +337,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                         AnnotationShapeBase oShapeMarkup = (oMarkup as AnnotationShapeBase);
                         if (oShapeMarkup.HasHatchPattern)
                         {
-                            Color hatchColor = oShapeMarkup.HatchColor;
+                            Color hatchColor = oShapeMarkup.HatchColor.ToGDIColor();
                             if (hatchColor.ToArgb() == nSourceEnum)
                             {
                                 HatchPattern pHatch = null;
-                                foreach (HatchSet oSet in m_oRedline.HatchSets)
+                                foreach (HatchSet oSet in Mirilix.Windows.Revu.Application.HatchSetManager)
                                 {
                                     if (!oSet.Loaded) oSet.Load();
 
@@ -348,7 +362,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                                     // The pattern is applied again after the colour changes so
                                     // that the hatch picks up the new colour. A pattern that is
                                     // not in any set is left as it is.
-                                    oShapeMarkup.HatchColor = oDestinationBackColor;
+                                    oShapeMarkup.HatchColor = oDestinationBackColor.ToBBColor();
                                     oShapeMarkup.SetHatchPattern(pHatch);
                                 }
                             }
@@ -363,7 +377,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
         {
             if (pItem != null)
             {
-                RectangleF controlBBox = pItem.BBox;
+                BBRectangleF controlBBox = pItem.BBox;
 
                 float fPreviewWidth = controlBBox.Width;
                 float fPreviewHeight = controlBBox.Height;
@@ -385,9 +399,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                 float fZoomPreviewHeight = fPreviewHeight * fZoomRatio;
 
                 Bitmap bitmap = new Bitmap((int)Math.Ceiling(fZoomPreviewWidth), (int)Math.Ceiling(fZoomPreviewHeight));
-                APDFGraphics oPDFGraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.GDI);
+                APDFGraphics oPDFGraphics = APDFGraphics.FromImage(new DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI(bitmap), APDFGraphicsType.Normal);
 
-                oPDFGraphics.Clear(Color.White);
+                oPDFGraphics.Clear(Color.White.ToBBColor());
 
                 oPDFGraphics.ResetClip();
                 // The Y scale is negated so that PDF space, where Y grows upward, maps onto bitmap
@@ -455,7 +469,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
             // annotations are assumed to share one document.
             if (m_vAnnots.Count > 0)
             {
-                Document pDoc = m_vAnnots[0].Doc;
+                Document pDoc = m_vAnnots[0].Document;
 
                 // End runs in finally so that the undo group is closed even when a swap throws,
                 // and everything applied so far becomes one undoable step.
@@ -463,9 +477,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                 {
                     // The visible page is recorded only when the active tab is a PDF tab;
                     // otherwise null is passed.
-                    PDFDocumentTab oDockDocumentArea = m_oRedline.ActiveViewManager.ActiveTab as PDFDocumentTab;
-                    PagePosition oPagePosition = oDockDocumentArea != null ? oDockDocumentArea.ViewPort.VisiblePagePosition : null;
-                    m_oRedline.UndoBuilder.Begin(pDoc, Resources.BBUndoItemChangeAnnotColor, oPagePosition);
+                    DocumentContext oDockDocumentArea = Redline.Core.ActiveDocumentContext;
+                    DocumentContext.PagePosition oPagePosition = oDockDocumentArea != null ? oDockDocumentArea.GetPagePosition() : null;
+                    Redline.Core.BatchAnnotationManager.Begin(pDoc, Resources.BBUndoItemChangeAnnotColor, oPagePosition);
                     foreach (Annotation oAnnot in this.m_vAnnots)
                     {
                         SwapColorOnAnnot(oAnnot, this.buttonSource.BackColor, this.buttonDestination.BackColor);
@@ -473,7 +487,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Multi
                 }
                 finally
                 {
-                    m_oRedline.UndoBuilder.End(pDoc);
+                    Redline.Core.BatchAnnotationManager.End(pDoc);
                 }
             }
         }
