@@ -19,15 +19,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         private class ListBoxIconItem
         {
-            private DradeZa.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum m_eIcon;
+            private Mirilix.Types.Core.Enums.FileAttachmentIconEnum m_eIcon;
             private string m_sDisplayName;
 
-            public ListBoxIconItem(DradeZa.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum pIcon, string pDisplayName) {
+            public ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum pIcon, string pDisplayName) {
                 m_eIcon = pIcon;
                 m_sDisplayName = pDisplayName;
             }
 
-            public DradeZa.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum Icon {
+            public Mirilix.Types.Core.Enums.FileAttachmentIconEnum Icon {
                 get {
                     return m_eIcon;
                 }
@@ -92,11 +92,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         private void PopulateFields() {
             listBoxIcon.Items.Clear();
-            listBoxIcon.Items.Add(new ListBoxIconItem(PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.Caption, Resources.ICON_CAPTION));
-            listBoxIcon.Items.Add(new ListBoxIconItem(PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.Attachment, Resources.ICON_ATTACHMENT));
-            listBoxIcon.Items.Add(new ListBoxIconItem(PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.PushPin, Resources.ICON_PUSHPIN));
-            listBoxIcon.Items.Add(new ListBoxIconItem(PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.Graph, Resources.ICON_GRAPH));
-            listBoxIcon.Items.Add(new ListBoxIconItem(PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.Paperclip, Resources.ICON_PAPERCLIP));
+            listBoxIcon.Items.Add(new ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum.Caption, Resources.ICON_CAPTION));
+            listBoxIcon.Items.Add(new ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum.Attachment, Resources.ICON_ATTACHMENT));
+            listBoxIcon.Items.Add(new ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum.PushPin, Resources.ICON_PUSHPIN));
+            listBoxIcon.Items.Add(new ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum.Graph, Resources.ICON_GRAPH));
+            listBoxIcon.Items.Add(new ListBoxIconItem(Mirilix.Types.Core.Enums.FileAttachmentIconEnum.Paperclip, Resources.ICON_PAPERCLIP));
         }
 
         public override void RefreshDisplay() {
@@ -120,7 +120,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     }
                     // The file name can only be shown with the Caption icon, and only while the
                     // annotation is neither locked nor read-only.
-                    checkBoxShowFilename.Enabled = (oAnnotation.Icon == PDF.Annotations.AnnotationFileAttachment.FileAttachmentIconEnum.Caption) && !oAnnotation.Locked && !oAnnotation.ReadOnly;
+                    checkBoxShowFilename.Enabled = (oAnnotation.Icon == Mirilix.Types.Core.Enums.FileAttachmentIconEnum.Caption) && !oAnnotation.Locked && !oAnnotation.ReadOnly;
                     checkBoxShowFilename.Checked = oAnnotation.ShowFileName;
 
                     var oFileAttachment = oAnnotation.FileAttachment;
