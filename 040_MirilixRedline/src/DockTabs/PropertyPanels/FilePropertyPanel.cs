@@ -187,7 +187,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
             if (_sig != null)
             {
-                pictureBoxCertImage.Image = _sig.ValidationImage;
+                pictureBoxCertImage.Image = Mirilix.Framework.Support.Signatures.SignatureImages.GetValidationImage(_sig.Validation);
 
                 DistinguishedName _subject = _sig.Subject;
                 DistinguishedName _issuedBy = _sig.IssuedBy;
@@ -250,7 +250,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 if (_sig != null)
                 {
-                    _sig.ShowCertificate(this.Handle);
+                    DradeZa.Signature.WinSignatureProcessor.ShowCertificate(this.Handle, _sig);
                 }
             }
         }
@@ -799,7 +799,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                             // warning, and the comparison ignores case.
                             if (!_extWarningAccepted && String.Compare(Path.GetExtension(_att.FileName), ".pdf", true) != 0)
                             {
-                                _extWarningAccepted = (m_oRedline.GetDialogMessage().ShowDialog(DialogMessage.DialogMessageEnum.Warn, Resources.OpenFileAtt, "OpenFileAttachMsg", true) == DialogResult.OK);
+                                _extWarningAccepted = (m_oRedline.DialogShowAgainManager.ShowDialog(Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK_Cancel, Mirilix.Framework.Dialogs.DialogMessage.DialogMessageEnum.Warn, Resources.OpenFileAtt, Mirilix.Core.Localization.CoreLoc.Translated.WarnStartOnlyOpenTrustedSourceFiles, "OpenFileAttachMsg") == DialogResult.OK);
                                 if (!_extWarningAccepted)
                                     break;
                             }
