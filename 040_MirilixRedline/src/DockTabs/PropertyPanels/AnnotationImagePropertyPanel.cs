@@ -141,7 +141,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
 			AnnotationBBImage oBBImage = (ActiveAnnotation as AnnotationBBImage);
 
-			RectangleF oRect = oBBImage.RectangleF;
+			Mirilix.Core.Graphics.BBRectangleF oRect = oBBImage.RectangleF;
 
 			//keep the original area when replacing the image
 			float origWidth = drawImage.Width;
@@ -158,7 +158,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
 			oBBImage.RectangleF = oRect;
 
-			ImageTypeEnum oImageType = PreferenceKeg.DefaultImageEncoding;
+			ImageTypeEnum oImageType = APreferences.Keg.DefaultImageEncoding;
 
 			// Auto picks JpegWithMask for an image reported as transparent, and plain Jpeg
 			// otherwise. Any other preference is used as is.
@@ -168,7 +168,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			}
 			else
 			{
-				oBBImage.ImageType = PreferenceKeg.DefaultImageEncoding;
+				oBBImage.ImageType = APreferences.Keg.DefaultImageEncoding;
 			}
 
 			// The annotation and the preview get the same image instance, and the annotation is
@@ -532,7 +532,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 					break;
 				}
 
-				buttonTransparentColor.BackColor = oAnnotationBBImage.MaskColor;
+				buttonTransparentColor.BackColor = oAnnotationBBImage.MaskColor.ToGDIColor();
 
 				buttonTransparentColor.Enabled = true;
 				labelTransparentColor.Enabled = true;
@@ -593,9 +593,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 					break;
 				}
 
-				if (oAnnotationBBImage.MaskColor != buttonTransparentColor.BackColor)
+				if (oAnnotationBBImage.MaskColor != buttonTransparentColor.BackColor.ToBBColor())
 				{
-					oAnnotationBBImage.MaskColor = buttonTransparentColor.BackColor;
+					oAnnotationBBImage.MaskColor = buttonTransparentColor.BackColor.ToBBColor();
 				}
 
 				if (oAnnotationBBImage.ImageType != ImageTypeEnum.NativeCompressed)
