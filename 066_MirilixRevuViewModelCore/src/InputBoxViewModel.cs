@@ -6,11 +6,12 @@ namespace Mirilix.Revu.ViewModel.Core
     /// </summary>
     public class InputBoxViewModel : WindowViewModel
     {
-        public InputBoxViewModel(string pTitle = null, string pStatement = null, string pPrompt = null)
+        public InputBoxViewModel(string pTitle = null, string pStatement = null, string pPrompt = null, bool displayCancelButton = false)
         {
             Title = pTitle;
             Statement = pStatement;
             Prompt = pPrompt;
+            DisplayCancelButton = displayCancelButton;
         }
 
         #region Properties
@@ -28,6 +29,11 @@ namespace Mirilix.Revu.ViewModel.Core
         /// The actual prompt that a user would respond to.
         /// </summary>
         public string Prompt { get; }
+
+        /// <summary>
+        /// Whether the window offers a Cancel button beside OK.
+        /// </summary>
+        public bool DisplayCancelButton { get; }
 
         private string _value;
         /// <summary>

@@ -23,9 +23,9 @@ namespace Mirilix.Windows.Tabs
   using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
   public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
   {
-    public override NorraReltrip BuildToolStrip()
+    public override Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip BuildToolStrip()
     {
-      NorraReltrip tls = new() { GripStyle = ToolStripGripStyle.Hidden };
+      Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip tls = new() { GripStyle = ToolStripGripStyle.Hidden };
       NorraReltripLabel tsl = new() { Text = CoreLoc.Translated.StrAutoCompleteCategorySearch };
       tls.Items.AddRange(
         new ToolStripItem[]

@@ -300,8 +300,8 @@ namespace Mirilix.Windows.Tabs
 
                 // Switching documents or pages changes the current-file results, so the panel
                 // listens for both.
-                Redline.Core.OnDocumentContextSwitch += new Mirilix.Core.Application.HandlerDocumentContext(m_oRedline_OnDocumentContextSwitch);
-                Redline.Core.OnDocumentContextPageSwitch += new Mirilix.Core.Application.HandlerDocumentContext(Core_OnDocumentContextPageSwitch);
+                Redline.Core.OnDocumentContextSwitch += new Mirilix.Framework.View.HandlerDocumentContext(m_oRedline_OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextPageSwitch += new Mirilix.Framework.View.HandlerDocumentContext(Core_OnDocumentContextPageSwitch);
                 _dmsManager.OnDMSDocumentReleased += ADMSCancelSearch;
 
                 // Closing a document that is not the active one goes through the same handlers, so

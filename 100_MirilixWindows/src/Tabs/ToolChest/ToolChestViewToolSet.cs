@@ -181,7 +181,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 				return BBFileAccessResult.ReadOnly;
 			}
 
-			return BBFileAccessChecker.CheckFileAccess(FullPath);
+			return (BBFileAccessResult)(int)Mirilix.Utilities.BBFileAccess.GetFileAccess(FullPath);
 		}
 		
 		protected override string ReadOnlyErrorMessage => m_bIsCached ? CoreLoc.Translated.StrFormatIsOffline : base.ReadOnlyErrorMessage;

@@ -1101,7 +1101,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
                 return BBFileAccessResult.FileReadOnly;
             }
 
-            return BBFileAccessChecker.CheckFileAccess(_toolSet.FullPath);
+            return (BBFileAccessResult)(int)Mirilix.Utilities.BBFileAccess.GetFileAccess(_toolSet.FullPath);
         }
 #region Locking
 
