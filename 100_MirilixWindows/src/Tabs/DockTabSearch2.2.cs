@@ -51,8 +51,8 @@ using static Mirilix.Windows.UI.WinForms.Controls.BBTextBox;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
-    using AnnEventItem = Mirilix.Framework.Support.Annotations.AnnEventItem;
-    using AnnEventEnum = Mirilix.Framework.Support.Annotations.AnnEventEnum;
+    using AnnEventItem = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem;
+    using AnnEventEnum = Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventEnum;
     using ICollapsePanelContainer = Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer;
     using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
     using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;

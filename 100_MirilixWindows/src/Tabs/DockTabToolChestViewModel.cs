@@ -1717,7 +1717,7 @@ namespace Mirilix.Windows.Tabs
             }
         }
 
-        private void BatchAnnotationManager_OnEndBatch(List<AnnEventItem> pAnnots, String pText, Boolean pSilent, Boolean pCancelled, Boolean pRemoteLoading)
+        private void BatchAnnotationManager_OnEndBatch(List<Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem> pAnnots, String pText, Boolean pSilent, Boolean pCancelled, Boolean pRemoteLoading)
         {
             // Silent and remotely loaded batches never touch the tool chest.
             if (pSilent || pRemoteLoading)

@@ -93,6 +93,11 @@ namespace Mirilix.Windows.Dialogs.Actions
             get { return m_sFileName; }
         }
 
+        public bool IsRelative
+        {
+            get { return m_bIsRelative; }
+        }
+
         public override AAction CreateAction()
         {
             if (string.IsNullOrEmpty(m_sFileName) == true)

@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 			remove { _docs.OnAnnotationUpdate -= value; }
 		}
 
-		public event AnnotationListHandler OnEndBatch
+		public event Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnotationListHandler OnEndBatch
 		{
 			add { _bam.OnEndBatch += value; }
 			remove { _bam.OnEndBatch -= value; }

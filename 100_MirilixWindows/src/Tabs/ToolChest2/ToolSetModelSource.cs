@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			remove { _docs.OnAnnotationUpdate -= value; }
 		}
 
-		public event Mirilix.Core.Framework.Support.Annotations.AnnotationListHandler OnEndBatch
+		public event Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnotationListHandler OnEndBatch
 		{
 			add { _bam.OnEndBatch += value; }
 			remove { _bam.OnEndBatch -= value; }
