@@ -266,9 +266,24 @@ namespace DradeZa
         /// the user is asked only when that one does not open it. pFlag6 / pFlag7: two more flags
         /// the caller passes whose meaning it does not show; they are accepted and not acted upon.
         /// </summary>
-        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, string pPassword, CancellationToken pCancellationToken, bool pFlag6, bool pFlag7)
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, string pPassword, CancellationToken pCancellationToken, bool pFlag6, bool pFlag7 = false)
         {
             return OpenFile(pFileName, null, pNoSetActive, out pResult, pCancellationToken, pPassword);
+        }
+
+        /// <summary>
+        /// Opens the local copy of a document that a document manager holds (pDMSDocument) and binds
+        /// the opened document to it, so saving and check-in reach the server copy. pOpenOverridePrompt,
+        /// pFlag6 and pFlag7 are passed on by the callers; the open itself does not prompt.
+        /// </summary>
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, bool pOpenOverridePrompt, DradeZa.Dependencies.IDocumentSource pDMSDocument, string pPassword = null, CancellationToken pCancellationToken = default, bool pFlag6 = false, bool pFlag7 = false)
+        {
+            Document oDocument = OpenFile(pFileName, null, pNoSetActive, out pResult, pCancellationToken, pPassword);
+            if (oDocument != null && pDMSDocument != null)
+            {
+                oDocument.SetDMSDocument(pDMSDocument);
+            }
+            return oDocument;
         }
 
         /// <summary>Opens the file with the shared-open ID pID (Document.OpenShared).</summary>

@@ -1,5 +1,5 @@
 // A drop-down menu item for WPF pages (PreferencePanelJavaScriptViewModel builds its menus from it): a header,
-// the sub-items and the command run when it is chosen.
+// the sub-items and the command run (with its parameter) when it is chosen.
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 
@@ -7,11 +7,12 @@ namespace Mirilix.Windows
 {
     public class MenuItemModel
     {
-        public MenuItemModel(string header, ObservableCollection<MenuItemModel> children = null, ICommand command = null)
+        public MenuItemModel(string header, ObservableCollection<MenuItemModel> children = null, ICommand command = null, object commandParameter = null)
         {
             Header = header;
             Children = children;
             Command = command;
+            CommandParameter = commandParameter;
         }
 
         public string Header { get; }
@@ -19,5 +20,7 @@ namespace Mirilix.Windows
         public ObservableCollection<MenuItemModel> Children { get; }
 
         public ICommand Command { get; }
+
+        public object CommandParameter { get; }
     }
 }

@@ -14,6 +14,7 @@ using Mirilix.Windows.Popover;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dock;
+using Mirilix.Redline.Dock;
 
 namespace Mirilix.Windows.Tools;
 

@@ -12,7 +12,6 @@ using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Mirilix.Windows.Dialogs.PagesManagement.InsertFiles.TargetSourceDLI;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Layers

@@ -12,7 +12,6 @@ using Mirilix.Core.Utilities;
 using System.Diagnostics;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Annotations;
-using DradeZa.Document.PageTransitions;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.PDFGraphics.ColorSpace;
@@ -389,7 +388,7 @@ namespace Mirilix.Windows.Dialogs.Layers
           if(_targetLayer == null)
             Redline.Core.GetInvoker().Invoke(new HandlerDocument(Redline.Core.Documents.ActivateNewDocument), pFinalDocument);
           else if (Redline.Core.Documents.Contains(_targetLayer.Document))
-            Redline.Core.GetInvoker().Invoke(new HandlerDocument(Redline.Core.ActiveData.ActivateDocument), _targetLayer.Document);
+            Redline.Core.GetInvoker().Invoke(new HandlerDocument(Redline.Core.ActivateDocument), _targetLayer.Document);
         }
         timer.Stop();
         string elapsed = $"{timer.Elapsed.TotalSeconds:0.0}";

@@ -18,7 +18,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Dialogs.Apply;
 using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
 using Mirilix.Windows.View;
 using Mirilix.Types.Core.Enums;

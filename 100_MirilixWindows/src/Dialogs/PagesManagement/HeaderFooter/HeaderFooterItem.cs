@@ -10,6 +10,9 @@ using DradeZa.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Header/Footer item class contains all necessary information about how to apply headers and footers
     /// on pages. The headers and footer content may contain replaceable variables which will be evaluated
@@ -191,7 +194,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
                 XmlNode node = pNode.SelectSingleNode("Font");
                 // Font settings are stored as a nested Font element written by
                 // AFontItem.SaveSettings, so the same element name must be kept on both sides.
-                m_FontItem = DradeZa.Fonts.Cache.FontItem.AFontItem.FromXML(Mirilix.Framework.Redline.Core.Documents, node);
+                m_FontItem = node != null ? DradeZa.Fonts.Cache.FontItem.AFontItem.FromXML(System.Xml.Linq.XElement.Parse(node.OuterXml)) : null;
                 if (m_FontItem == null)
                 {
                     // If no font can be rebuilt from the XML, Helvetica from the font cache is
@@ -230,22 +233,22 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
                 // A missing template element keeps the slot as it was, which is null for a new
                 // item, meaning no header or footer at that position. Empty templates are never
                 // written by SaveSettings, so they load back as null slots.
-                m_PageHeaders[0] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_HEADER_LEFT) : m_PageHeaders[0];
+                m_PageHeaders[0] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft) : m_PageHeaders[0];
 
                 node = pNode.SelectSingleNode("HeaderCenter");
-                m_PageHeaders[1] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_HEADER_CENTER) : m_PageHeaders[1];
+                m_PageHeaders[1] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopCenter) : m_PageHeaders[1];
 
                 node = pNode.SelectSingleNode("HeaderRight");
-                m_PageHeaders[2] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_HEADER_RIGHT) : m_PageHeaders[2];
+                m_PageHeaders[2] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopRight) : m_PageHeaders[2];
 
                 node = pNode.SelectSingleNode("FooterLeft");
-                m_PageFooters[0] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_FOOTER_LEFT) : m_PageFooters[0];
+                m_PageFooters[0] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomLeft) : m_PageFooters[0];
 
                 node = pNode.SelectSingleNode("FooterCenter");
-                m_PageFooters[1] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_FOOTER_CENTER) : m_PageFooters[1];
+                m_PageFooters[1] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomCenter) : m_PageFooters[1];
 
                 node = pNode.SelectSingleNode("FooterRight");
-                m_PageFooters[2] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.JUST_FOOTER_RIGHT) : m_PageFooters[2];
+                m_PageFooters[2] = node != null ? new PageHeaderFooter(Redline.Core.TempDocument, node.FirstChild.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomRight) : m_PageFooters[2];
 
                 node = pNode.SelectSingleNode("HeaderFooterName");
                 m_Name = node != null ? node.FirstChild.Value : m_Name;
