@@ -1195,6 +1195,74 @@ namespace Mirilix.Admin.Library
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool FreeConsole();
 
+        public static void LaunchAdmin(string pArguments = null, bool pWaitForExit = false, bool pRequireElevation = false)
+        {
+            string fileName = (string)null;
+            // A 32-bit process asks for the 64-bit view, so the machine key is read the same way
+            // from either bitness.
+            AdvApi32.SAREnum samDesired = IntPtr.Size == 4 ? AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WOW64_64KEY : AdvApi32.SAREnum.KEY_READ;
+            IntPtr phkResult;
+            int num = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, AdminManager.REG_KEY_MIRILIX, 0U, samDesired, out phkResult);
+            if (num == 0 && phkResult != IntPtr.Zero)
+            {
+                uint lpType = 0;
+                int size = -1;
+                // The first query gets the byte size, and the second fills a buffer of that size.
+                AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, IntPtr.Zero, ref size);
+                IntPtr num1 = Marshal.AllocHGlobal(size);
+                AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, num1, ref size);
+                fileName = Marshal.PtrToStringAuto(num1) + "\\Pushbutton PDF\\Mirilix Plugins Administrator.exe";
+                Marshal.FreeHGlobal(num1);
+                AdvApi32.RegCloseKey(phkResult);
+            }
+            if (string.IsNullOrEmpty(fileName))
+                return;
+            ProcessStartInfo processStartInfo = new ProcessStartInfo(fileName, pArguments);
+            // The elevation verb is used only when required and the user is not already an
+            // administrator. "runas" needs UseShellExecute.
+            if (pRequireElevation && !new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent()).IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator))
+            {
+                processStartInfo.UseShellExecute = true;
+                processStartInfo.Verb = "runas";
+            }
+            Process process = Process.Start(processStartInfo);
+            if (!pWaitForExit)
+                return;
+            process.WaitForExit();
+        }
+
+        public bool ResetRevuSettings()
+        {
+            return this.ResetRevuSettings(UtilitiesFactory.Worker.GetBrand().ProductYear);
+        }
+
+        public bool RelaunchRevu()
+        {
+            bool flag = true;
+            try
+            {
+                string revuLaunchFolder = GenericRegistryValues.RevuLaunchFolder;
+                if (string.IsNullOrEmpty(revuLaunchFolder))
+                {
+                    AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not get revu path from registry.");
+                    return false;
+                }
+                string str = Path.Combine(revuLaunchFolder, this.m_sExeName + ".exe");
+                Process process = Process.Start(str);
+                if (process == null || process.HasExited)
+                {
+                    AdminManager.log.Warn("AdminManager.RelaunchRevu", "Could not start the process using path: " + str);
+                    flag = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                AdminManager.log.Err("AdminManager.RelaunchRevu", "Could not start the process.", ex);
+                flag = false;
+            }
+            return flag;
+        }
+
         public static void SendToMirilixPluginsAdministrator(string[] args)
         {
             if (!EnvironmentUtil.IsLoggedInUserAdmin)

@@ -34,6 +34,7 @@ using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 using Constants = Mirilix.Framework.Constants;
 using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
+using DialogSignatureAppearance = Mirilix.Framework.Dialogs.Signatures.DialogSignatureAppearance;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

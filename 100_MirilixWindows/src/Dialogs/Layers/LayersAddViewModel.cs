@@ -1747,10 +1747,10 @@ namespace Mirilix.Windows.Dialogs.Layers
                         alignDocList.Insert(0, targetLayer);
                     }
                     var error = autoAlignmentManager.PerformAutoAlignment(alignDocList);
-                    if (error != Autoalignment.ErrorCode.NoError)
+                    if (error != Autoalignment.ErrorCode.Success)
                     {
                         Analytics.EventTrack(AnalyticsCategory.OverlayPages, LayerType + "-Align:Failed", alignmentType.ToString());
-                        if (error == Autoalignment.ErrorCode.CLIAborted)
+                        if (error == Autoalignment.ErrorCode.Canceled)
                         {
                             SetWarningMessage(CoreLoc.Translated.StrFeatureStatusCancelled, true);
                         }

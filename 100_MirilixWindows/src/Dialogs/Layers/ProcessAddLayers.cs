@@ -392,7 +392,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         }
         timer.Stop();
         string elapsed = $"{timer.Elapsed.TotalSeconds:0.0}";
-        UtilitiesFactory.Worker.GetAnalytics().EventTrack("Overlay", $"{elapsed} (success)");
+        UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.Overlay, $"{elapsed} (success)");
       }
       catch(Exception e)
       {
@@ -408,7 +408,7 @@ namespace Mirilix.Windows.Dialogs.Layers
 
         timer.Stop();
         string elapsed = $"{timer.Elapsed.TotalSeconds:0.0}";
-        UtilitiesFactory.Worker.GetAnalytics().EventTrack("Overlay", $"{elapsed} (failed)");
+        UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.Overlay, $"{elapsed} (failed)");
       }
       finally
       {

@@ -12,7 +12,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
     /// Edits go to a clone held by the preview, and they are copied back into the caller's
     /// appearance only when OK passes validation, so Cancel leaves the original untouched.
     /// </summary>
-    internal class DialogSignatureAppearance : Mirilix.Framework.Dialogs.Dialog
+    public class DialogSignatureAppearance : Mirilix.Framework.Dialogs.Dialog
     {
         private Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID digitalID;
         private DradeZa.Forms.Signature.SignatureAppearance originalAppearance;
@@ -66,6 +66,14 @@ namespace Mirilix.Framework.Dialogs.Signatures
             // The font size list is filled here rather than in the designer so that it always
             // matches Constants.SUPPORTED_FONT_SIZES.
             this.comboBoxFontSize.Items.AddRange(Constants.SUPPORTED_FONT_SIZES);
+        }
+
+        /// <summary>
+        /// The appearance given to SetIDAndAppearance; OK copies the edits into it.
+        /// </summary>
+        public DradeZa.Forms.Signature.SignatureAppearance Appearance
+        {
+            get { return this.originalAppearance; }
         }
 
         /// <summary>
