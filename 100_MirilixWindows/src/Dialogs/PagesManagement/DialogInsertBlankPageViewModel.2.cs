@@ -516,7 +516,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         {
             if (_customTemplateDocuments != null)
             {
-                _customTemplateDocuments.Dispose();
+                _customTemplateDocuments.CloseAll();
                 _customTemplateDocuments = null;
             }
         }

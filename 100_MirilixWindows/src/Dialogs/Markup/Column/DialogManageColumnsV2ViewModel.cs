@@ -1082,7 +1082,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             if (bSIUserDefinedItemListItem != null && bSIUserDefinedItemListItem.Type == BSIColumnItem.BSIColumnItemType.Formula && bSIUserDefinedItemListItem.BSIColumnItem is BSIColumnItemFormula)
             {
                 ExpressionEvaluator expressionEvaluator = new ExpressionEvaluator();
-                expressionEvaluator.Parse(((BSIColumnItemFormula)bSIUserDefinedItemListItem.BSIColumnItem).Expression, pHasAssignment: false);
+                expressionEvaluator.Parse(((BSIColumnItemFormula)bSIUserDefinedItemListItem.BSIColumnItem).Expression, pFromUI: false);
                 foreach (string variable in expressionEvaluator.Variables)
                 {
                     for (int j = i + 1; j < _userCustomColumnItems.Count; j++)

@@ -176,7 +176,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
             try
             {
                 var parser = new ExpressionEvaluator();
-                parser.Parse(expression, parseOnly: true);
+                parser.Parse(expression, pFromUI: true);
 
                 // Every variable must equal a column Name exactly (ordinal, case-sensitive). The
                 // first one that does not shows an error and stops; the Expression entry is then
