@@ -1,4 +1,5 @@
 using System.IO;
+using System.Collections.Generic;
 using System.Xml.XPath;
 using System.Windows.Forms;
 using System.ComponentModel;
@@ -84,7 +85,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             base.Init( pDocument, iCurrentPage, null );
 
             // set the default to insert pages within the open document
-            radioButtonPages.Checked = true;
+            radioButtonSelectedPages.Checked = true;
 
             // populate the filename
             labelFileName.Text = Path.GetFileName( CurrentDocItem.Document.FileName );
@@ -92,7 +93,30 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // Don't mix up the page selections in case the same document is at the insertion of Pages and the Source of the Pages
             CurrentDocItem.EndPageSet( ( iInsertAfterPage + 1 ), true );
             // The text box shows the end page as stored by EndPageSet, not the computed number.
-            textBoxEndPage.Text = CurrentDocItem.EndPage.ToString();
+            comboBoxPages.Text = CurrentDocItem.EndPage.ToString();
+        }
+        /// <summary>
+        /// Shows the pages of a file of the insert list, with its pages and active page selected.
+        /// </summary>
+        internal void Start( Redline pRedline, Document pDocument, List<int> pSelectedPages, int iActivePage )
+        {
+            this.Text = Properties.Resources.msgInsertPages;
+            base.Init( pDocument, iActivePage, pSelectedPages );
+            labelFileName.Text = Path.GetFileName( pDocument.FileName );
+        }
+        /// <summary>
+        /// The pages chosen in the dialog.
+        /// </summary>
+        internal List<int> GetSelectedInfo()
+        {
+            return CurrentDocItem.Pages;
+        }
+        /// <summary>
+        /// The active page of the file shown.
+        /// </summary>
+        internal int GetActivePage()
+        {
+            return CurrentDocItem.CurrentPageIndex;
         }
 
     }
