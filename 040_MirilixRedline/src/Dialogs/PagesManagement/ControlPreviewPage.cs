@@ -495,18 +495,18 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					oNewBitmap = new Bitmap((int)(m_oPreviewPage.Width * fScale), (int)(m_oPreviewPage.Height * fScale));
 				}
 
-				APDFGraphics g = APDFGraphics.FromImage(oNewBitmap, APDFGraphicsType.APDFGraphicsBitmap);
+				APDFGraphics g = APDFGraphics.FromImage(oNewBitmap, APDFGraphicsType.Normal);
 
 				if (m_bUseMediaBox)
 				{
-					g.Clear(Color.White);
-					var oPen = new Pen(Color.DarkGray, .1f);
+					g.Clear(Color.White.ToBBColor());
+					var oPen = g.CreatePen(Color.DarkGray.ToBBColor(), .1f);
 
 					var oTmp = new RectangleF(0, 0, (oNewBitmap.Width - 1), (oNewBitmap.Height - 1));
-					g.DrawRectangle(oPen, oTmp);
+					g.DrawRectangle(oPen, oTmp.ToBB());
 
-					PointF oPageOffset = m_oPreviewPage.PageOffset;
-					PointF oMediaOffset = m_oPreviewPage.MediaOffset;
+					PointF oPageOffset = m_oPreviewPage.PageOffset.ToGDI();
+					PointF oMediaOffset = m_oPreviewPage.MediaOffset.ToGDI();
 					switch (m_oPreviewPage.Rotate % 360)
 					{
 						case 0:
@@ -531,7 +531,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 				if (!m_oRedline.ShouldAbortDrawing())
 				{
-					bResult = m_oPreviewPage.Draw(g, RectangleF.Empty, PROGRESS_ID, 0, fScale, Redline.BaseScaleX, true, false, true);
+					bResult = m_oPreviewPage.Draw(g, Mirilix.Core.Graphics.BBRectangleF.Empty, PROGRESS_ID, 0, fScale, Redline.BaseScaleX, true, false, true);
 				}
 				else
 				{

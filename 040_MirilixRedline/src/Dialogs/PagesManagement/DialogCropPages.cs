@@ -89,6 +89,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
           var oPage = Redline.Core.ActivePage;
           var oCropBox = pCropBox;
+          var oPickedBox = pCropBox.ToBB();
 
           if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
           {
@@ -163,8 +164,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             m_eDialogCropPagesPageState = DialogCropPagesTab.CropPages;
           }
-          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || Redline.Core.GetRectangle(true, out oPage, out oCropBox))
+          else if (m_eDialogCropPagesPageState == DialogCropPagesTab.CropPagesWindow || Redline.Core.GetRectangle(true, out oPage, out oPickedBox))
           {
+            oCropBox = oPickedBox.ToGDI();
             SetCurrentDocument(oPage);
 
             float fXMovement = 0;
@@ -352,7 +354,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         // indices do not shift.
         if (comboBoxFixedPageSize.Items.Count > 0)
         {
-          (comboBoxFixedPageSize.Items[0] as PageSizeItem).UpdateSize(fWidth, fHeight);
+          (comboBoxFixedPageSize.Items[0] as PageSizeItem).SetSize(fWidth, fHeight);
         }
         else
         {
@@ -363,7 +365,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       {
         if (comboBoxFixedPageSize.Items.Count > 0)
         {
-          (comboBoxFixedPageSize.Items[0] as PageSizeItem).UpdateSize(8.5f, 11f);
+          (comboBoxFixedPageSize.Items[0] as PageSizeItem).SetSize(8.5f, 11f);
         }
         else
         {
