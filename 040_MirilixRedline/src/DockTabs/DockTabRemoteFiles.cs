@@ -10,9 +10,11 @@ using DradeZa;
 using Mirilix.Redline.Properties;
 using DradeZa.Documents;
 using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Redline.DockTabs
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Side panel showing one view per open remote package, stacked in scrollPanel. The
     /// blank-information label is visible only while no view exists.
