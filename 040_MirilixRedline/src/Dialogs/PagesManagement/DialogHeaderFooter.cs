@@ -816,7 +816,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             checkBoxFitContent.Checked = false;
             // DefaultUS means inches. Anything else means centimetres, and every margin spinner
             // value and maximum follows this unit.
-            m_bUseInches = PreferenceKeg.ApplicationUnits == PreferenceKeg.UnitsEnu.DefaultUS;
+            m_bUseInches = APreferences.Keg.ApplicationUnits == Mirilix.Types.Core.Enums.UnitsEnu.Inches;
             groupBoxMargins.Text = Resources.MarginsDialogName + (m_bUseInches ? Resources.InchesUnits : Resources.CentimetersUnits) + ")";
             m_sDateFormat = m_oManager.LoadedDateFormatString;
             m_sPageNumberFormat = m_oManager.LoadedPageNumberFormatString;
