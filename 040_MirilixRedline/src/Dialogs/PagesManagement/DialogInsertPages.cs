@@ -773,7 +773,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private void Sort(InsertFileItem.SortByEnum SortBy)
 		{
-			InsertFileItem.SortByType = SortBy;
+			InsertFileItem.SortBy = SortBy;
 			List<InsertFileItem> list = new List<InsertFileItem>();
 			foreach (InsertFileItem item in this.listViewInsertFiles.Items)
 			{
@@ -890,12 +890,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			if (this.listViewInsertFiles.SelectedItems.Count > 0)
 			{
 				InsertFileItem insertFileItem = this.listViewInsertFiles.SelectedItems[0] as InsertFileItem;
-				this.m_docSelect.Start(Redline.Core, insertFileItem.Document, insertFileItem.SelectedPages, insertFileItem.ActivePage);
+				this.m_docSelect.Start(Redline.Core, insertFileItem.HBDocument, insertFileItem.SelectedPages, insertFileItem.ActivePage);
 				if (this.m_docSelect.ShowDialog(this) == DialogResult.OK)
 				{
 					insertFileItem.SelectedPages = this.m_docSelect.GetSelectedInfo();
 					insertFileItem.ActivePage = this.m_docSelect.GetActivePage();
-					insertFileItem.UpdateInfo();
+					insertFileItem.UpdateSubitems();
 				}
 				this.listViewInsertFiles.Focus();
 			}
@@ -928,7 +928,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			this.m_InsertFileList = new List<InsertFileData>();
 			foreach (InsertFileItem insertFileItem in this.listViewInsertFiles.Items)
 			{
-				this.m_InsertFileList.Add(insertFileItem.GetInsertFileData());
+				this.m_InsertFileList.Add(insertFileItem.ToInsertFileData());
 			}
 			this.m_progress.Message = Resources.InsertingPagesMessage();
 			this.m_bHasChanges = false;
@@ -1206,7 +1206,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						bool flag = false;
 						foreach (InsertFileItem insertFileItem in this.listViewInsertFiles.Items)
 						{
-							if (string.Compare(insertFileItem.FilePath, current.FileName, true) == 0)
+							if (string.Compare(insertFileItem.FileName, current.FileName, true) == 0)
 							{
 								flag = true;
 								break;
@@ -1241,7 +1241,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						bool flag = false;
 						foreach (InsertFileItem insertFileItem in this.listViewInsertFiles.Items)
 						{
-							if (string.Compare(insertFileItem.FilePath, document.FileName, true) == 0)
+							if (string.Compare(insertFileItem.FileName, document.FileName, true) == 0)
 							{
 								flag = true;
 								break;
