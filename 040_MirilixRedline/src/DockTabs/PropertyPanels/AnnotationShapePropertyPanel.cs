@@ -222,7 +222,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     // in. If the count equals the ink array length, no cloudy items are present.
                     // If it is greater, they are present.
                     int iCloudyCount = comboBoxStyle.Items.Count;
-                    bool bCloudySupported = ((a.SupportedProperties & AnnotationShapeBase.AnnotationPropertyEnum.CloudyStyles) == AnnotationShapeBase.AnnotationPropertyEnum.CloudyStyles);
+                    bool bCloudySupported = ((a.SupportedProperties & AnnotationPropertyEnu.LineEffect) == AnnotationPropertyEnu.LineEffect);
                     if (bCloudySupported == true)
                     {
                         // Adds the cloudy styles only when they are missing, so switching between
