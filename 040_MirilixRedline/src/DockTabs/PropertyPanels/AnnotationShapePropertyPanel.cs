@@ -21,6 +21,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using AnnotationBaseTextPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationBaseTextPropertyPanel;
     using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
+    using HatchSet = Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
 
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
@@ -560,7 +561,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 dialog.ShowDialog(m_oRedline);
                 m_oRedline.HatchManager.RefresAnntnDefaults();
             }
-            else if (comboBoxHatch.SelectedItem is Redline.DockTabs.PropertyPanels.Hatch.HatchSet.HatchSetMissingItem)
+            else if (comboBoxHatch.SelectedItem is HatchSet.HatchSetMissingItem)
             {
                 RefreshDisplay();
             }
