@@ -21,6 +21,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
     using AnnotationBaseTextPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationBaseTextPropertyPanel;
     using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
+    using HatchSet = Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
 
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
@@ -222,7 +223,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     // in. If the count equals the ink array length, no cloudy items are present.
                     // If it is greater, they are present.
                     int iCloudyCount = comboBoxStyle.Items.Count;
-                    bool bCloudySupported = ((a.SupportedProperties & AnnotationShapeBase.AnnotationPropertyEnum.CloudyStyles) == AnnotationShapeBase.AnnotationPropertyEnum.CloudyStyles);
+                    bool bCloudySupported = ((a.SupportedProperties & AnnotationPropertyEnu.LineEffect) == AnnotationPropertyEnu.LineEffect);
                     if (bCloudySupported == true)
                     {
                         // Adds the cloudy styles only when they are missing, so switching between
@@ -560,7 +561,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 dialog.ShowDialog(m_oRedline);
                 m_oRedline.HatchManager.RefresAnntnDefaults();
             }
-            else if (comboBoxHatch.SelectedItem is Redline.DockTabs.PropertyPanels.Hatch.HatchSet.HatchSetMissingItem)
+            else if (comboBoxHatch.SelectedItem is HatchSet.HatchSetMissingItem)
             {
                 RefreshDisplay();
             }
