@@ -1,3 +1,6 @@
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
 using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
@@ -5,8 +8,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     /// <summary>
     /// One attendee of a joined session, as the server lists them.
     /// </summary>
-    public class StudioSessionAttendee
+    public class StudioSessionAttendee : INotifyPropertyChanged
     {
+        private string latestActivity;
+
         /// <summary>
         /// The current user's own attendee, which also knows whom the user follows.
         /// </summary>
@@ -27,7 +32,14 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             Data = data;
         }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public SessionAttendeeDto Data { get; private set; }
+
+        /// <summary>
+        /// The session's attendee list this attendee belongs to; set when the list adds it.
+        /// </summary>
+        public StudioSessionAttendees Attendees { get; internal set; }
 
         public int UserID => Data.UserID;
 
@@ -44,6 +56,50 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
         public string StatusMessage => Data.StatusMessage;
 
+        public bool Online => Data.Status > 0;
+
+        public SessionRestrictedStatus RestrictedStatus => (SessionRestrictedStatus)Data.RestrictedStatus;
+
+        /// <summary>
+        /// What the attendee did last in the session, shown beside the name while online.
+        /// </summary>
+        public string LatestActivity
+        {
+            get { return latestActivity; }
+            set
+            {
+                if (latestActivity != value)
+                {
+                    latestActivity = value;
+                    OnPropertyChanged(nameof(LatestActivity));
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when the current user follows this attendee.
+        /// </summary>
+        public bool IsFollowedBySelf => Attendees?.Self?.FollowTarget == this;
+
+        /// <summary>
+        /// True for the attendee the current user follows, and for the current user while following someone.
+        /// </summary>
+        public bool ShouldUseFollowingIcon => IsFollowedBySelf || (this is MyAttendee self && self.FollowTarget != null);
+
+        /// <summary>
+        /// True when any attendee other than this one is online.
+        /// </summary>
+        public async Task<bool> OtherAttendeesAreOnline()
+        {
+            if (Attendees == null)
+            {
+                return false;
+            }
+
+            var attendees = await Attendees.GetAttendees();
+            return attendees.Any(attendee => attendee != this && attendee.Online);
+        }
+
         /// <summary>
         /// True when the attendee's markups were handed to someone else when their access was
         /// restricted (set from the session's restricted-user list).
@@ -52,7 +108,17 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
         public void Update(SessionAttendeeDto data)
         {
+            bool wasOnline = Online;
             Data = data;
+            if (wasOnline != Online)
+            {
+                OnPropertyChanged(nameof(Online));
+            }
+        }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

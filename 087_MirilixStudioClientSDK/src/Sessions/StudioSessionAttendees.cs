@@ -108,12 +108,12 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         {
             if (data.Self == 1)
             {
-                Self = new StudioSessionAttendee.MyAttendee(data);
+                Self = new StudioSessionAttendee.MyAttendee(data) { Attendees = this };
                 Attendees[userId] = Self;
             }
             else
             {
-                Attendees[userId] = new StudioSessionAttendee(data);
+                Attendees[userId] = new StudioSessionAttendee(data) { Attendees = this };
             }
         }
     }
