@@ -467,7 +467,7 @@ namespace Mirilix.Windows.Tabs
 				try
 				{
 					#region BeginProcess
-					pDoc.TransactionStart(CoreLoc.Translated.StrEditText, DocTransRebuildEnum.TransAnnots);
+					pDoc.TransactionStart(CoreLoc.Translated.StrEditText, DocTransRebuildEnum.annot);
 					Page pCurPage = null;
 					var pResults = new List<PDFTextResult>();
 					#endregion BeginProcess

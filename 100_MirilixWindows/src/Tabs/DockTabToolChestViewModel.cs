@@ -2611,7 +2611,7 @@ namespace Mirilix.Windows.Tabs
                 pToolSetItem.CopyItem.PasteItem(page, null, BBPointF.Empty, false, false, out annots);
 
                 //get cropbox
-                BBRectangleF crop = DocumentContext.GetAnnotationRectWithGroup(annots[0]);
+                BBRectangleF crop = DocumentContext.GetAnnotationRectWithGroup(annots[0], 1);
 
                 //setup markup options
                 FlattenMarkupOptions options = new FlattenMarkupOptions(Redline.Core.Documents, false);

@@ -226,7 +226,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 return false; 
             try 
             { 
-                Redline.Core.BatchAnnotationManager.Begin(pDoc, CoreLoc.Translated.StrDefineAction, false, Mirilix.Core.Application.Annotations.BatchAnnotationManagerBase.BatchRebuildType.Standard, null, false);
+                Redline.Core.BatchAnnotationManager.Begin(pDoc, CoreLoc.Translated.StrDefineAction, false, Mirilix.Framework.Support.Annotations.BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, null, false);
                 AAction action = null; 
 
                 BSIActionItem lBsiActionItem = null; 

@@ -1485,7 +1485,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 				if (Sequence != null) Sequence.Delete();
 				if (CopyItem != null)
 				{
-					_toolSet?.ToolSetManager?.DockTabToolChestViewModel?.RipOutAnnotationFromLookupTable(CopyItem.Annotations);
+					_toolSet?.ToolSetManager?.DockTabToolChestViewModel?.RipOutAnnotationFromLookupTable(CopyItem.Annotations, false);
 
 					CopyItem.Delete();
 					CopyItem = null;

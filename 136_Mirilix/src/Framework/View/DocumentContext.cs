@@ -365,6 +365,18 @@ namespace Mirilix.Framework.View
 			return GetAnnotationRect(ann);
 		}
 
+		// The same region at a given scale on an unrotated page, for callers that have no view.
+		public static BBRectangleF GetAnnotationRectWithGroup(Annotation ann, float pScale)
+		{
+			if (ann is AnnotationMarkup && ((AnnotationMarkup)ann).IsGroupedChild && ((AnnotationMarkup)ann).GroupParent != null ) { 
+					return GetAnnotationRectWithGroup(((AnnotationMarkup)ann).GroupParent, pScale);
+			}
+			if (ann.IsGroupedParent) { 
+					return ann.GetGroupRect(0, pScale * Redline.BaseScaleX, Redline.BaseScaleX); 
+			}
+			return ann.GetRect(0, pScale * Redline.BaseScaleX, Redline.BaseScaleX);
+		}
+
 		public BBRectangleF GetAnnotationRect(Annotation ann)
 		{
 			return ann.GetRect(m_iRotation, m_fScale * Redline.BaseScaleX, Redline.BaseScaleX);

@@ -621,7 +621,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTX
             int increment = node != null && node.FirstChild != null ? int.Parse(node.FirstChild.Value) : 1;
 
             node = pNode.SelectSingleNode(KEY_ITEM_SEQUENCE_RESETMODE);
-            var resetMode = SequenceResetModeEnum.None;
+            var resetMode = SequenceResetModeEnum.Document;
             if (node != null && node.FirstChild != null)
             {
                 resetMode = (SequenceResetModeEnum)Enum.Parse(typeof(SequenceResetModeEnum), node.FirstChild.Value);

@@ -350,6 +350,11 @@ namespace Mirilix.Framework.Tabs.PageSet
          get { return mDMSDocument; }
       }
 
+      public List<PageSetItem> PageSetItemList
+      {
+         get { return mPageSetList; }
+      }
+
       public List<string> Files
       {
          get
