@@ -702,7 +702,7 @@ namespace Mirilix.Windows
         private void OpenU3DFile(string pFileName)
         {
             Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Desktop, "OpenU3DFile", "Start");
-            using (Mirilix.Framework.Dialogs.Dialog3DAddContent dlg = new Mirilix.Framework.Dialogs.Dialog3DAddContent(_messageManager, InputManager))
+            using (Mirilix.Framework.Dialogs.Dialog3DAddContent dlg = new Mirilix.Framework.Dialogs.Dialog3DAddContent())
             {
                 // The new document exists before the dialog opens. It is activated only when the
                 // user confirms, and it is closed if initialisation fails or the user cancels.
@@ -923,12 +923,12 @@ namespace Mirilix.Windows
                 return;
             }
 
-            using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
+            using (DialogInsertPages dlg = new DialogInsertPages())
             {
                 DradeZa.Document doc = Documents.CreateNewDocument();
                 // The last argument is false here. It is true in CreateLayeredPDF, which otherwise
                 // runs the same insert-pages dialog.
-                if (dlg.Init(doc, 0, null, true, false) &&
+                if (dlg.Start(this, doc, 0, null, true, false) &&
                     dlg.ShowDialog(ParentWindow) == System.Windows.Forms.DialogResult.OK)
                 {
                     Documents.ActivateNewDocument(doc);
@@ -947,12 +947,12 @@ namespace Mirilix.Windows
                 return;
             }
 
-            using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
+            using (DialogInsertPages dlg = new DialogInsertPages())
             {
                 DradeZa.Document doc = Documents.CreateNewDocument();
                 // Same as CombinePDFs except the last argument is true. The document is closed
                 // unless Init succeeds and the dialog returns OK.
-                if (dlg.Init(doc, 0, null, true, true) &&
+                if (dlg.Start(this, doc, 0, null, true, true) &&
                     dlg.ShowDialog(ParentWindow) == System.Windows.Forms.DialogResult.OK)
                 {
                     Documents.ActivateNewDocument(doc);

@@ -213,7 +213,7 @@ namespace Mirilix.Windows
 
             bool retVal = false;
             {
-                DialogMigrateTypewrittenText dlgMigrateTypewrittenText = new DialogMigrateTypewrittenText(this._messageManager);
+                DialogMigrateTypewrittenText dlgMigrateTypewrittenText = new DialogMigrateTypewrittenText();
 
                 bool isInit = false;
                 if (pActivePage != null)

@@ -204,11 +204,11 @@ namespace Mirilix.Windows
 
 			try
 			{
-				DialogCropPages crop = new DialogCropPages(_messageManager, DMSManager, pSelectedPages);
+				DialogCropPages crop = new DialogCropPages();
 				UpdateSetsCanCloseDocumentsInRevu(false, out bCanClose);
-				if (crop.Init(pActivePage?.Document, pActivePage?.Index ?? 0, pCropPagesTab))
+				if (crop.Init(pActivePage?.Document, pActivePage?.Index ?? 0, pSelectedPages, pCropPagesTab))
 				{
-					crop.ShowDialog(true, pCropBox, BBPointF.Empty, BBPointF.Empty);
+					crop.ShowDialog(ParentWindow, true, pCropBox.ToGDI());
 					RefreshDocument();
 				}
 
@@ -413,9 +413,9 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			DialogInsertPages oDialog = new DialogInsertPages(_messageManager, DMSManager);
+			DialogInsertPages oDialog = new DialogInsertPages();
 
-			if (oDialog.Init(ActiveDocument, pActivePageIndex, pInsertFiles, false) && oDialog.ShowDialog(ParentWindow) == DialogResult.OK)
+			if (oDialog.Start(this, ActiveDocument, pActivePageIndex, pInsertFiles, false, false) && oDialog.ShowDialog(ParentWindow) == DialogResult.OK)
 			{
 				RefreshDocument();
 			}
@@ -440,9 +440,9 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			DialogInsertPages oDialog = new DialogInsertPages(_messageManager, DMSManager);
+			DialogInsertPages oDialog = new DialogInsertPages();
 
-			if (oDialog.Init(ActiveDocument, pActivePageIndex, pInsertFiles, false, true) && oDialog.ShowDialog(ParentWindow) == DialogResult.OK)
+			if (oDialog.Start(this, ActiveDocument, pActivePageIndex, pInsertFiles, false, true) && oDialog.ShowDialog(ParentWindow) == DialogResult.OK)
 			{
 				RefreshDocument();
 			}

@@ -517,7 +517,7 @@ namespace Mirilix.Windows
             DocumentContext docContext = ActiveDocumentContext;
             if (docContext == null)
                 return;
-            DialogCaptureSummary dlg = new DialogCaptureSummary(docContext.Document, this.Analytics);
+            DialogCaptureSummary dlg = new DialogCaptureSummary(docContext.Document);
             dlg.ShowDialog(ParentWindow);
         }
 

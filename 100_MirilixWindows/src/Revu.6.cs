@@ -120,7 +120,7 @@ namespace Mirilix.Windows
         #region Menu Implementation
         public void GoToPage()
         {
-            DialogGoToPage oDialog = new DialogGoToPage(_messageManager);
+            DialogGoToPage oDialog = new DialogGoToPage();
             oDialog.ShowDialog(ParentWindow);
         }
 

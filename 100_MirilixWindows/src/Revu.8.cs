@@ -110,7 +110,7 @@ namespace Mirilix.Windows
             _renderService = new RenderService();
             _emailMenuBuilder = new EmailMenuBuilder(_messageManager);
             m_oToolbarManager = new ToolbarManager(_emailMenuBuilder, InputManager, _messageManager, DMSManager);
-            m_oDefaultsManager = new DefaultsManager(InputManager);
+            m_oDefaultsManager = new DefaultsManager();
             m_oSignatureManager = new SignatureManager();
 
 
@@ -149,7 +149,7 @@ namespace Mirilix.Windows
             m_oReduceFileSizeOptionsManager = new ReduceFileSizeOptionsManager(true);
             m_oAnnotationPropertyManager = new AnnotationPropertyManager(_messageManager, InputManager);
             
-            m_oTemplateManager = new TemplateManager(_messageManager);
+            m_oTemplateManager = new TemplateManager(this);
 
             m_oAnnotationStateManager.Initialize();
             HighResResourceManager.Initialize(typeof(Properties.Resources), "Mirilix.Windows.Properties.Resources");
