@@ -975,7 +975,7 @@ namespace Mirilix.Windows
             // or on none if there is no active context.
             if (DocumentFlattenMarkups(ActivePage, ActiveDocumentContext?.GetSelectedPages(true), null, true, false))
             {
-                SaveAs(SaveAsType.PDF, null);
+                SaveAs(SaveAsType.PDF);
             }
         }
 

@@ -579,8 +579,8 @@ namespace Mirilix.Windows
                                     // if save fails, then use SaveAs dialog. This dialog, prior to saving again, will properly check document permissions and authentication cases
                                     if (doc.DocSecurityFlags.CanSave)
                                     {
-                                        SaveAsSettings defSettings = new SaveAsSettings(true);
-                                        this.SaveAs(doc, SaveAsType.PDF, defSettings);
+                                        SaveAsSettings defSettings = new SaveAsSettings();
+                                        this.SaveAs(doc, SaveAsType.PDF, defSettings.Prompt, defSettings.FileName, defSettings.FDFNoPassword, defSettings.FDFFieldList, defSettings.SelectedPages, defSettings.MarkupsOnly, defSettings.UseActiveDMS, defSettings.DisableDMS, defSettings.RestoreDirectory, defSettings.Rect);
                                     }
                                 }
                             }

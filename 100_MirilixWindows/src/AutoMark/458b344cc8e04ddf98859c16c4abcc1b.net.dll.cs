@@ -73,7 +73,7 @@ namespace Mirilix.Windows.AutoMark
 
 			public bool GetRegions()
 			{
-				DialogAutoMarkRegionSelection dialogAutoMarkRegionSelection = new DialogAutoMarkRegionSelection(this, Redline.Core.ParentWindow, Redline.Core);
+				DialogAutoMarkRegionSelection dialogAutoMarkRegionSelection = new DialogAutoMarkRegionSelection(this);
 				if (m_oSelectedRegions.Count > 0)
 				{
 					// Copies the confirmed regions into the temp list so the dialog edits a copy;
@@ -455,7 +455,7 @@ namespace Mirilix.Windows.AutoMark
 
 			public string GetRectAndExtract(out Page page, out BBRectangleF rect)
 			{
-				if (Revu.Application.GetRectangle(out page, out rect, pShowText: false, -1))
+				if (Revu.Application.GetRectangle(out page, out rect, false, -1))
 				{
 					return EvaluateRectangle(rect, page);
 				}
@@ -466,7 +466,7 @@ namespace Mirilix.Windows.AutoMark
 			{
 				pRegionText = string.Empty;
 				pErrorMsg = string.Empty;
-				if (Revu.Application.GetRectangle(out var pPage, out var pRect, pShowText: false, -1))
+				if (Revu.Application.GetRectangle(out var pPage, out var pRect, false, -1))
 				{
 					// Numbers the new region one past the current temp count, which sets its
 					// display name.

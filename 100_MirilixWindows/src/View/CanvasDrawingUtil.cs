@@ -264,7 +264,7 @@ namespace Mirilix.Windows.View
 			// Don't display buttons unless viewing the page the active annotation is on.
 			if ( page == documentContext.ActivePage )
 			{
-				MarkupButtons.MarkupButtonManager.DrawButtons( converter, documentContext, page, g );
+				Mirilix.Framework.View.MarkupButtons.MarkupButtonManager.DrawButtons( documentContext.DocumentCanvas, page, g );
 			}
 
 			// Don't draw selection and control points while editing a text widget.

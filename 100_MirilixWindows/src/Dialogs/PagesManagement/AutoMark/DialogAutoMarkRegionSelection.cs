@@ -57,6 +57,15 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.AutoMark
 				return m_strDisplayText;
 			}
 		}
+		public string SampleText
+		{
+			get { return m_strDisplayText; }
+			set { m_strDisplayText = value; }
+		}
+		public bool HasSampleText
+		{
+			get { return !string.IsNullOrEmpty(m_strDisplayText); }
+		}
 
 		public AutoMarkRegionItem(int pRegionNum, Page pPage, BBRectangleF pRect)
 		{
