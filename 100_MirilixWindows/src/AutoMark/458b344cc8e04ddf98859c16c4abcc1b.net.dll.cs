@@ -527,6 +527,11 @@ namespace Mirilix.Windows.AutoMark
 				return CreateRegionImageForOcr(page, NormalizePageRotation(rectRgn.Rect, rectRgn.SourcePageSz, page));
 			}
 
+			public static string ExtractPdfTextFromRegion(Page page, BBRectangleF rectRgn, BBSizeF szSourcePage)
+			{
+				return ExtractPdfTextFromRegion(page, NormalizePageRotation(rectRgn, szSourcePage, page));
+			}
+
 			public string RunRecognitionAndExtractText(string imgFile)
 			{
 				Dictionary<string, string> dictionary = OcrProcess.RunRecognitionAndExtractText(new List<string> { imgFile }, false);
@@ -606,6 +611,11 @@ namespace Mirilix.Windows.AutoMark
 			}
 			pBitmap.UnlockBits(bitmapData);
 			return result;
+		}
+
+		public static string GetTextFromRectangle(Page pSourcePage, Page pPage, BBRectangleF pRect)
+		{
+			return RegionManager.ExtractPdfTextFromRegion(pPage, pRect, new BBSizeF(pSourcePage.Width, pSourcePage.Height));
 		}
 
 		public static string StripLineBreaks(string txt)
