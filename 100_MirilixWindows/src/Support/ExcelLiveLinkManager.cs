@@ -452,7 +452,7 @@ namespace Mirilix.Windows.Support
                 if (flag != PageRangeFlags.All)
                 {
                     bool valid;
-                    rangeList = PDFUtil.ParsePageRangestoList(pDoc, range, out valid);
+                    rangeList = PDFUtil.ParsePageRangestoList(pDoc, range);
                 }
             }
 
