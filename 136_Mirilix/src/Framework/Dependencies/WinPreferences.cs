@@ -660,6 +660,45 @@ namespace Mirilix.Framework.Dependencies
 		}
 		#endregion
 
+		#region Sign In
+
+		/// <summary>
+		/// Default of RevuSignInRegionDefault: empty, the region is auto-detected.
+		/// </summary>
+		public string RevuSignInRegionDefault_Default
+		{
+			get { return ""; }
+		}
+
+		/// <summary>
+		/// The Studio region to always sign into. If blank, the region is auto-detected.
+		/// </summary>
+		public string RevuSignInRegionDefault
+		{
+			get { return Get("Revu.DefaultSignInRegion", RevuSignInRegionDefault_Default); }
+			set { Set("Revu.DefaultSignInRegion", value); }
+		}
+
+		/// <summary>
+		/// Default of RevuSignInAllowRedirects: redirects to the closest region are allowed.
+		/// </summary>
+		public bool RevuSignInAllowRedirects_Default
+		{
+			get { return true; }
+		}
+
+		/// <summary>
+		/// If true, sign-in redirects to the closest Studio region; otherwise the region of
+		/// RevuSignInRegionDefault is forced.
+		/// </summary>
+		public bool RevuSignInAllowRedirects
+		{
+			get { return Get("Revu.SignInAllowRedirects", RevuSignInAllowRedirects_Default); }
+			set { Set("Revu.SignInAllowRedirects", value); }
+		}
+
+		#endregion
+
 		#region Print
 
 		/// <summary>
