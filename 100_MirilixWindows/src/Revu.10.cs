@@ -262,7 +262,7 @@ namespace Mirilix.Windows
             var canUseTabletStylus = InputManager.CurrentInteraction.SupportsTabletStylus;
             foreach (var workspaceControl in m_oRevuControl.MainWorkspaceContainerControl)
             {
-                workspaceControl.ResetPenPlugin(canUseTabletStylus, force: true);
+                workspaceControl.ResetPenPlugin(canUseTabletStylus);
             }
         }
 
@@ -398,7 +398,7 @@ namespace Mirilix.Windows
 
             if (!lReuse)
             {
-                InputManager.SetDefaultInteraction(checkSecurity: false);
+                InputManager.SetDefaultInteraction();
             }
         }
 
@@ -789,7 +789,7 @@ namespace Mirilix.Windows
                     // replaced by the default one, without checking security a second time.
                     if (!InputManager.CurrentInteraction.ValidateSecurity(lDocument.DocSecurityFlags))
                     {
-                        InputManager.SetDefaultInteraction(checkSecurity: false);
+                        InputManager.SetDefaultInteraction();
                     }
 
                     lDocument.SetScale(pDocumentContext.Scale);
