@@ -33,6 +33,16 @@ namespace DradeZa.Remote
             Pending = 15,
             // may be downloaded, but is not loaded by default (BFX package entry with Load=false)
             Downloadable = 16,
+            Remote = 17,
+            Local = 18,
+            Unknown = 19,
+            Processing = 20,
+            Deleted = 21,
+            Connected = 22,
+            Downloaded = 23,
+            IsOpening = 24,
+            kDocRemoved = 25,
+            INVALID = 26,
             Closing = 32
         }
 

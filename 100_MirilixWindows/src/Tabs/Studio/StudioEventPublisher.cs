@@ -1,6 +1,7 @@
 namespace Mirilix.Windows.Tabs.Studio
 {
     using System;
+    using Mirilix.Studio.Client;
 
     /// <summary>
     /// Process-wide notifier; each event starts with an empty handler, so publishing with no
