@@ -25,7 +25,6 @@ namespace Mirilix.Redline.Dialogs
 			: this(null, pViewModel.Files)
 		{
 			m_oViewModel = pViewModel;
-			this.buttonCancel.Visible = !pViewModel.DisallowCancel;
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)

@@ -18,7 +18,6 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         private readonly string _buttonImageName;
         private readonly bool _autoCloseParent;
-        private ToolStripDropDown _parentDropDown;
         private bool _mouseInside;
         private bool _mouseOverButton;
         private bool _buttonPressed;
@@ -91,31 +90,6 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             e.Graphics.InterpolationMode = mode;
         }
 
-        protected override void OnParentChanged(ToolStrip oldParent, ToolStrip newParent)
-        {
-            base.OnParentChanged(oldParent, newParent);
-            if (_parentDropDown != null)
-            {
-                _parentDropDown.Closing -= OnParentDropDownClosing;
-            }
-            _parentDropDown = newParent as ToolStripDropDown;
-            if (_parentDropDown != null)
-            {
-                _parentDropDown.Closing += OnParentDropDownClosing;
-            }
-        }
-
-        /// <summary>
-        /// Keeps the drop-down open when an item-click close started with a press on the button.
-        /// </summary>
-        private void OnParentDropDownClosing(object sender, ToolStripDropDownClosingEventArgs e)
-        {
-            if (_mouseInside && _buttonPressed && e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
-            {
-                e.Cancel = true;
-            }
-        }
-
         protected override void OnMouseEnter(EventArgs e)
         {
             base.OnMouseEnter(e);
@@ -155,10 +129,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (_mouseInside && ButtonRectangle.Contains(e.Location))
-            {
-                _buttonPressed = true;
-            }
+            _buttonPressed = _mouseInside && ButtonRectangle.Contains(e.Location);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
@@ -167,7 +138,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 if (_autoCloseParent)
                 {
-                    _parentDropDown?.Close(ToolStripDropDownCloseReason.CloseCalled);
+                    (Owner as ToolStripDropDown)?.Close(ToolStripDropDownCloseReason.CloseCalled);
                 }
                 OnButtonClicked?.Invoke(this, EventArgs.Empty);
                 return;

@@ -31,7 +31,7 @@ namespace Mirilix.Utilities.GUI.Support
         /// <summary>
         /// PDF points in one inch.
         /// </summary>
-        public const float POINTS_PER_INCH = 72f;
+        public const float POINTS_PER_INCH = Mirilix.Types.Core.Constants.PointsPerInch;
 
         /// <summary>
         /// Centimetres in one inch.
