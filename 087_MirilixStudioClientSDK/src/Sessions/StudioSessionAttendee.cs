@@ -82,9 +82,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public bool IsFollowedBySelf => Attendees?.Self?.FollowTarget == this;
 
         /// <summary>
-        /// True for the attendee the current user follows, and for the current user while following someone.
+        /// True for the attendee the current user follows.
         /// </summary>
-        public bool ShouldUseFollowingIcon => IsFollowedBySelf || (this is MyAttendee self && self.FollowTarget != null);
+        public bool ShouldUseFollowingIcon => IsFollowedBySelf;
 
         /// <summary>
         /// True when any attendee other than this one is online.

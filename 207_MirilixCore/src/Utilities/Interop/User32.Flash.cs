@@ -1,6 +1,5 @@
 // The collaboration tab's session history calls this to draw the user to the main window when another
-// attendee's chat entry arrives. A plain FlashWindowEx wrapper (winuser.h), nothing more.
-// It runs only on Windows: under Mono on Linux, user32.dll is not there and a call throws DllNotFoundException.
+// attendee's chat entry arrives.
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
