@@ -15,12 +15,7 @@ namespace Mirilix.Framework
         /// </summary>
         public static Document Open(this Documents pDocuments, string pFileName, bool pNoSetActive, ref Documents.DocumentOpenResultEnu pResult, bool pOpenOverridePrompt, IDocumentSource pDMSDocument)
         {
-            Document oDocument = pDocuments.Open(pFileName, pNoSetActive, out pResult);
-            if (oDocument != null && pDMSDocument != null)
-            {
-                oDocument.SetDMSDocument(pDMSDocument);
-            }
-            return oDocument;
+            return pDocuments.Open(pFileName, pNoSetActive, out pResult, pOpenOverridePrompt, pDMSDocument);
         }
     }
 }
