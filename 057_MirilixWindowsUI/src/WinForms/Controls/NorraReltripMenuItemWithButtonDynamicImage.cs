@@ -129,10 +129,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (_mouseInside && ButtonRectangle.Contains(e.Location))
-            {
-                _buttonPressed = true;
-            }
+            _buttonPressed = _mouseInside && ButtonRectangle.Contains(e.Location);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
