@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Data;
+using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Windows.UI.WPF.Controls;
+
+namespace Mirilix.Windows.Dialogs.InAppUpdates
+{
+    /// <summary>
+    /// The release notes view model of an update; the dialog service shows it in <see cref="AppUpdateReleaseNotesWindow"/>.
+    /// </summary>
+    public class AppUpdateReleaseNotesViewModel : WindowViewModel
+    {
+    }
+
+    /// <summary>
+    /// The window of <see cref="AppUpdateReleaseNotesViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class AppUpdateReleaseNotesWindow : BBWindow
+    {
+        public AppUpdateReleaseNotesWindow()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+}
