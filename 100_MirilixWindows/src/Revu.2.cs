@@ -51,6 +51,7 @@ using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.Phot
 using SaveAsType = Mirilix.Framework.SaveAsType;
 using DialogMigrateTypewrittenText = Mirilix.Redline.Dialogs.PagesManagement.DialogMigrateTypewrittenText;
 using GetPDFLine = Mirilix.Windows.View.Input.Get.GetPDFLine;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows
 {

@@ -7,7 +7,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Localization;
 
 using Mirilix.Windows.UI.WPF;
-using Mirilix.Windows.View.DocumentTab.WebTab;
 
 namespace Mirilix.Windows
 {

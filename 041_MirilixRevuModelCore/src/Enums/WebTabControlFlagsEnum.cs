@@ -17,6 +17,9 @@ namespace Mirilix.Revu.Model.Core.Enums
 		AddressBar = 8,
 		FindOnPageButton = 16,
 		RefreshButton = 32,
-		All = 63
+		All = 63,
+		Locked = 64,
+		Undockable = 128,
+		NoDefaults = 256
 	}
 }

@@ -1,5 +1,8 @@
+using System;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Interop;
+using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.UI.WPF.Controls;
 
@@ -60,5 +63,58 @@ namespace Mirilix.Windows.Dialogs
             Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
             SetBinding(ContentProperty, new Binding());
         }
+    }
+
+    /// <summary>
+    /// The view model of a document's properties dialog: the document and the tab the dialog opens on.
+    /// </summary>
+    public class DialogDocumentPropertiesViewModel : WindowViewModel
+    {
+        /// <summary>
+        /// The tabs of the dialog.
+        /// </summary>
+        public enum DialogDocumentPropertiesTab
+        {
+            General,
+            Settings,
+            Security,
+            Fonts,
+            Custom,
+            Metadata
+        }
+
+        public DialogDocumentPropertiesViewModel(Document pDocument, DialogDocumentPropertiesTab pTab)
+        {
+            Document = pDocument;
+            SelectedTab = pTab;
+        }
+
+        /// <summary>
+        /// The document whose properties are shown.
+        /// </summary>
+        public Document Document { get; }
+
+        /// <summary>
+        /// The tab shown.
+        /// </summary>
+        public DialogDocumentPropertiesTab SelectedTab { get; set; }
+    }
+
+    /// <summary>
+    /// The e-mail template editor: a dialog window showing its view model (the template list it is given as
+    /// data context). The prompts it raises are owned by it, so it serves as their WinForms owner too.
+    /// </summary>
+    public class DialogEmailTemplate : BBWindow, System.Windows.Forms.IWin32Window
+    {
+        public DialogEmailTemplate()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+
+        /// <summary>
+        /// The window's handle, for the WinForms prompts it owns.
+        /// </summary>
+        public IntPtr Handle => new WindowInteropHelper(this).Handle;
     }
 }

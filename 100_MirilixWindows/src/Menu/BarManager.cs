@@ -946,7 +946,7 @@ namespace Mirilix.Windows.Menu
 			pGroup.Add(lTabsDropDown);
 
 			ButtonDropDown lToolbarsDropDown = new ButtonDropDown(KEY_VIEW_TOOLBARS, Resources.StrFeatureToolbars, Resources.toolbars_32x32);
-			Revu.Application.ToolbarManager.ᐁ(lToolbarsDropDown.DropDown.Items);
+			Revu.Application.ToolbarManager.BuildToolbarMenuItemList(lToolbarsDropDown.DropDown.Items);
 			pGroup.Add(lToolbarsDropDown);
 
 			// mProfilesButton is the instance created in InitializeBar.
@@ -1402,7 +1402,7 @@ namespace Mirilix.Windows.Menu
 				lPrint.Hidden = lHideHideableButtons;
 			}
 
-			ButtonSplit lEmail = pGroup.Add(pFeatureManager["Document.Email"].BuildBarSplitButton(Image32_GetEmailIcon(), Revu.Application.ᐁ().DropDownEmail)) as ButtonSplit;
+			ButtonSplit lEmail = pGroup.Add(pFeatureManager["Document.Email"].BuildBarSplitButton(Image32_GetEmailIcon(), Revu.Application.Instance.DropDownEmail)) as ButtonSplit;
 			lEmail.FullScreenTabletMode = Revu.Application.ProfileManager.FullScreen;
 			lEmail.Hidden = lHideHideableButtons;
 			// One Email button is added for each group that is filled, so this list grows as tabs

@@ -21,7 +21,11 @@ using Mirilix.Windows.Dialogs.Workflows;
 namespace Mirilix.Windows.Support.Preferences
 {
     using Redline = Mirilix.Framework.Redline;
-    using HandlerStringUserSettingsRetBool = Mirilix.Framework.HandlerStringUserSettingsRetBool;
+
+    /// <summary>
+    /// Asked when a key is registered for the remote (profile) preferences; returns whether it was taken.
+    /// </summary>
+    public delegate bool HandlerStringUserSettingsRetBool(string pKey, IUserSettings pUserSettings);
 
     /// <summary>
     /// Owns the XML preference file. Keys registered before Load are read from their "Record"
