@@ -31,6 +31,8 @@ using Mirilix.Framework.Dialogs;
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
+    using DialogEditDMS = Mirilix.Windows.Dialogs.DialogEditDMS;
+    using DialogDocumentProperties = Mirilix.Windows.Dialogs.DialogDocumentProperties;
 
     /// <summary>
     /// Wires up dialogs at startup. One composite service becomes the default for every view model.

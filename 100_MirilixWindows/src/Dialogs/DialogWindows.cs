@@ -117,4 +117,28 @@ namespace Mirilix.Windows.Dialogs
         /// </summary>
         public IntPtr Handle => new WindowInteropHelper(this).Handle;
     }
+
+    /// <summary>
+    /// The window of <see cref="DialogDocumentPropertiesViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogDocumentProperties : BBWindow
+    {
+        public DialogDocumentProperties()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
+    /// The window of <see cref="DialogEditDMSViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogEditDMS : BBWindow
+    {
+        public DialogEditDMS()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
 }

@@ -1020,7 +1020,7 @@ namespace Mirilix.Windows.Support
 
       // Each inserted page's annotations are loaded first, so the reload sees the markups on the
       // new pages.
-      pDocument.LegendCollection.Reload(pDocument);
+      pDocument.LegendCollection.Reload(pDocument, null);
     }
 
     private void DocumentsOnOnPagesDeleted(Document pDocument, List<int> pPages)
@@ -1028,7 +1028,7 @@ namespace Mirilix.Windows.Support
       if (pDocument.RemoteDocument is StudioRemoteDocument)
         return;
 
-      pDocument.LegendCollection.Reload(pDocument);
+      pDocument.LegendCollection.Reload(pDocument, null);
     }
 
     private void CoreOnOnDocumentRebuild(Document pDocument, string pString)

@@ -48,7 +48,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 using MainFocusControl = Mirilix.Redline.View.MainFocusControl;
-using PDFNavBar = Mirilix.Redline.View.NavBar.PDFNavBar;
+using PDFNavBar = Mirilix.Windows.View.NavBar.PDFNavBar;
 
 namespace Mirilix.Windows.View
 {
