@@ -26,13 +26,10 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI.Revu.DialogService;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.User.FeatureElements;
-using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
-    using DialogEditDMS = Mirilix.Windows.Dialogs.DialogEditDMS;
-    using DialogDocumentProperties = Mirilix.Windows.Dialogs.DialogDocumentProperties;
 
     /// <summary>
     /// Wires up dialogs at startup. One composite service becomes the default for every view model.

@@ -21,11 +21,7 @@ using Mirilix.Windows.Dialogs.Workflows;
 namespace Mirilix.Windows.Support.Preferences
 {
     using Redline = Mirilix.Framework.Redline;
-
-    /// <summary>
-    /// Asked when a key is registered for the remote (profile) preferences; returns whether it was taken.
-    /// </summary>
-    public delegate bool HandlerStringUserSettingsRetBool(string pKey, IUserSettings pUserSettings);
+    using HandlerStringUserSettingsRetBool = Mirilix.Framework.HandlerStringUserSettingsRetBool;
 
     /// <summary>
     /// Owns the XML preference file. Keys registered before Load are read from their "Record"
