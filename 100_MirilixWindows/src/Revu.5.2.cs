@@ -187,7 +187,7 @@ namespace Mirilix.Windows
             /// </summary>
             internal void ProcessDragFileOntoMarkup(DocumentContext pDocumentContext, AnnotationMarkup pMarkup, string pPath)
             {
-                  if (APreferences.Keg.PhotoDragDropBehavior == APreferences.PhotoDragDropBehaviorEnu.SetAsCapture)
+                  if (APreferences.Keg.PhotoDragDropBehavior == APreferences.PhotoDragDropBehaviorEnu.AttachPhoto)
                   {
                         // The value starts as a default so that the finally block can still report
                         // and warn when processing throws before a result is assigned.
