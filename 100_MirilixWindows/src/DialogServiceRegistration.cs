@@ -26,7 +26,6 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI.Revu.DialogService;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.User.FeatureElements;
-using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {

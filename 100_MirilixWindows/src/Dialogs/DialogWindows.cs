@@ -1,0 +1,144 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Interop;
+using DradeZa;
+using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Windows.UI.WPF.Controls;
+
+namespace Mirilix.Windows.Dialogs
+{
+    /// <summary>
+    /// The licence agreement dialog's view model; the dialog service shows it in <see cref="DialogEULA"/>.
+    /// </summary>
+    public class DialogEULAViewModel : WindowViewModel
+    {
+    }
+
+    /// <summary>
+    /// The window of <see cref="DialogEULAViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogEULA : BBWindow
+    {
+        public DialogEULA()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
+    /// The share-file dialog's view model; the dialog service shows it in <see cref="DialogShareFile"/>.
+    /// </summary>
+    public class DialogShareFileViewModel : WindowViewModel
+    {
+    }
+
+    /// <summary>
+    /// The window of <see cref="DialogShareFileViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogShareFile : BBWindow
+    {
+        public DialogShareFile()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
+    /// The favourites editor's view model; the dialog service shows it in <see cref="DialogEditFavorites"/>.
+    /// </summary>
+    public class DialogEditFavoritesViewModel : WindowViewModel
+    {
+    }
+
+    /// <summary>
+    /// The window of the simple reduce-file-size dialog: a dialog window showing its view model.
+    /// </summary>
+    public class DialogReduceFileSizeSimple : BBWindow
+    {
+        public DialogReduceFileSizeSimple()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
+    /// The view model of a document's properties dialog: the document and the tab the dialog opens on.
+    /// </summary>
+    public class DialogDocumentPropertiesViewModel : WindowViewModel
+    {
+        /// <summary>
+        /// The tabs of the dialog.
+        /// </summary>
+        public enum DialogDocumentPropertiesTab
+        {
+            General,
+            Settings,
+            Security,
+            Fonts,
+            Custom,
+            Metadata
+        }
+
+        public DialogDocumentPropertiesViewModel(Document pDocument, DialogDocumentPropertiesTab pTab)
+        {
+            Document = pDocument;
+            SelectedTab = pTab;
+        }
+
+        /// <summary>
+        /// The document whose properties are shown.
+        /// </summary>
+        public Document Document { get; }
+
+        /// <summary>
+        /// The tab shown.
+        /// </summary>
+        public DialogDocumentPropertiesTab SelectedTab { get; set; }
+    }
+
+    /// <summary>
+    /// The e-mail template editor: a dialog window showing its view model (the template list it is given as
+    /// data context). The prompts it raises are owned by it, so it serves as their WinForms owner too.
+    /// </summary>
+    public class DialogEmailTemplate : BBWindow, System.Windows.Forms.IWin32Window
+    {
+        public DialogEmailTemplate()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+
+        /// <summary>
+        /// The window's handle, for the WinForms prompts it owns.
+        /// </summary>
+        public IntPtr Handle => new WindowInteropHelper(this).Handle;
+    }
+
+    /// <summary>
+    /// The window of <see cref="DialogDocumentPropertiesViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogDocumentProperties : BBWindow
+    {
+        public DialogDocumentProperties()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
+    /// The window of <see cref="DialogEditDMSViewModel"/>: a dialog window showing its view model.
+    /// </summary>
+    public class DialogEditDMS : BBWindow
+    {
+        public DialogEditDMS()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+}
