@@ -1436,5 +1436,1484 @@ namespace Mirilix.Redline.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Break Apart.
+        /// </summary>
+        internal static string ActionBreakApart {
+            get {
+                return ResourceManager.GetString("ActionBreakApart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Active Page.
+        /// </summary>
+        internal static string ActivePageLocation() {
+            return ResourceManager.GetString("ActivePageLocation", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap add {
+            get {
+                object obj = ResourceManager.GetObject("add", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding headers and footers....
+        /// </summary>
+        internal static string AddHeaderFooterMsg {
+            get {
+                return ResourceManager.GetString("AddHeaderFooterMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File Attachment Properties.
+        /// </summary>
+        internal static string ANNOTATION_FILE_ATTACHMENT {
+            get {
+                return ResourceManager.GetString("ANNOTATION_FILE_ATTACHMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Arc Properties.
+        /// </summary>
+        internal static string AnnotationArcPropertiesTitle {
+            get {
+                return ResourceManager.GetString("AnnotationArcPropertiesTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image Properties.
+        /// </summary>
+        internal static string AnnotationBBImagePropertiesTitle {
+            get {
+                return ResourceManager.GetString("AnnotationBBImagePropertiesTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image Properties.
+        /// </summary>
+        internal static string AnnotationImagePropertyPanel_PanelCaption {
+            get {
+                return ResourceManager.GetString("AnnotationImagePropertyPanel_PanelCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Diameter Measurement Properties.
+        /// </summary>
+        internal static string AnnotationMeasureDoubleDiameterTitle {
+            get {
+                return ResourceManager.GetString("AnnotationMeasureDoubleDiameterTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Volume Measurement Properties.
+        /// </summary>
+        internal static string AnnotationMeasureVolumeTitle {
+            get {
+                return ResourceManager.GetString("AnnotationMeasureVolumeTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ArrowDownImage() {
+            object obj = ResourceManager.GetObject("ArrowDownImage", resourceCulture);
+            return ((System.Drawing.Bitmap)(obj));
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ArrowUpImage() {
+            object obj = ResourceManager.GetObject("ArrowUpImage", resourceCulture);
+            return ((System.Drawing.Bitmap)(obj));
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' cannot be inserted..
+        /// </summary>
+        internal static string CannotAssembleDocumentFormat() {
+            return ResourceManager.GetString("CannotAssembleDocumentFormat", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to cm.
+        /// </summary>
+        internal static string CentimetersUnits {
+            get {
+                return ResourceManager.GetString("CentimetersUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to :.
+        /// </summary>
+        internal static string Colon {
+            get {
+                return ResourceManager.GetString("Colon", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Contact Info.
+        /// </summary>
+        internal static string ContactInfoField {
+            get {
+                return ResourceManager.GetString("ContactInfoField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap countStyleCheckmark {
+            get {
+                object obj = ResourceManager.GetObject("countStyleCheckmark", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap countStyleCircle {
+            get {
+                object obj = ResourceManager.GetObject("countStyleCircle", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap countStyleDiamond {
+            get {
+                object obj = ResourceManager.GetObject("countStyleDiamond", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap countStyleSquare {
+            get {
+                object obj = ResourceManager.GetObject("countStyleSquare", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap countStyleTriangle {
+            get {
+                object obj = ResourceManager.GetObject("countStyleTriangle", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DeleteImage() {
+            object obj = ResourceManager.GetObject("DeleteImage", resourceCulture);
+            return ((System.Drawing.Bitmap)(obj));
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Saving file {0} of {1} ({2}%).
+        /// </summary>
+        internal static string DialogRemoteSaveWait_SaveProgress_1___0___100_ {
+            get {
+                return ResourceManager.GetString("DialogRemoteSaveWait_SaveProgress_1___0___100_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DropDownArrow {
+            get {
+                object obj = ResourceManager.GetObject("DropDownArrow", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Text.
+        /// </summary>
+        internal static string EditTextTitle {
+            get {
+                return ResourceManager.GetString("EditTextTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to E-mail.
+        /// </summary>
+        internal static string Email {
+            get {
+                return ResourceManager.GetString("Email", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is damaged and cannot be read as a lock file..
+        /// </summary>
+        internal static string Err_FileLockCorrupted {
+            get {
+                return ResourceManager.GetString("Err_FileLockCorrupted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to does not exist..
+        /// </summary>
+        internal static string Err_FileLockDoesNotExist {
+            get {
+                return ResourceManager.GetString("Err_FileLockDoesNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to cannot be written: the disk is full..
+        /// </summary>
+        internal static string Err_FileLockOutOfSpace {
+            get {
+                return ResourceManager.GetString("Err_FileLockOutOfSpace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is read-only, so the lock cannot be written..
+        /// </summary>
+        internal static string Err_FileLockReadOnly {
+            get {
+                return ResourceManager.GetString("Err_FileLockReadOnly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to '{0}' is not a valid tool set lock file..
+        /// </summary>
+        internal static string Err_InvalidToolSetLockFile {
+            get {
+                return ResourceManager.GetString("Err_InvalidToolSetLockFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check your permissions on the file or its folder:.
+        /// </summary>
+        internal static string Err_PermissionsOnFileOrFolder {
+            get {
+                return ResourceManager.GetString("Err_PermissionsOnFileOrFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set lock could not be read..
+        /// </summary>
+        internal static string Err_ReadingToolSetLock {
+            get {
+                return ResourceManager.GetString("Err_ReadingToolSetLock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set '{0}' is already locked by {1} on {2}..
+        /// </summary>
+        internal static string Err_ToolSetAlreadyLockedBy {
+            get {
+                return ResourceManager.GetString("Err_ToolSetAlreadyLockedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set '{0}' is not locked by you.\nIt is locked by {1} on {2}..
+        /// </summary>
+        internal static string Err_ToolSetNotLockedBy {
+            get {
+                return ResourceManager.GetString("Err_ToolSetNotLockedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fb_note_tool_bold {
+            get {
+                object obj = ResourceManager.GetObject("fb_note_tool_bold", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fb_note_tool_italic {
+            get {
+                object obj = ResourceManager.GetObject("fb_note_tool_italic", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add File Attachment.
+        /// </summary>
+        internal static string FileAtt_Add {
+            get {
+                return ResourceManager.GetString("FileAtt_Add", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove File Attachment.
+        /// </summary>
+        internal static string FileAtt_Remove {
+            get {
+                return ResourceManager.GetString("FileAtt_Remove", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fileattach_add {
+            get {
+                object obj = ResourceManager.GetObject("fileattach_add", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fileattach_delete {
+            get {
+                object obj = ResourceManager.GetObject("fileattach_delete", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fileattach_open {
+            get {
+                object obj = ResourceManager.GetObject("fileattach_open", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap fileattach_save {
+            get {
+                object obj = ResourceManager.GetObject("fileattach_save", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description.
+        /// </summary>
+        internal static string FileAttachDesc {
+            get {
+                return ResourceManager.GetString("FileAttachDesc", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document.
+        /// </summary>
+        internal static string FileAttachInDocument {
+            get {
+                return ResourceManager.GetString("FileAttachInDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 0.
+        /// </summary>
+        internal static string FileAttachLabelWidthAdd {
+            get {
+                return ResourceManager.GetString("FileAttachLabelWidthAdd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter a description for the attachment:.
+        /// </summary>
+        internal static string FileAttachNotice {
+            get {
+                return ResourceManager.GetString("FileAttachNotice", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Size.
+        /// </summary>
+        internal static string FileAttachSize {
+            get {
+                return ResourceManager.GetString("FileAttachSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File Attachment Description.
+        /// </summary>
+        internal static string FileAttachTitle {
+            get {
+                return ResourceManager.GetString("FileAttachTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Modified.
+        /// </summary>
+        internal static string FileAttchModified {
+            get {
+                return ResourceManager.GetString("FileAttchModified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to KB.
+        /// </summary>
+        internal static string FileKB {
+            get {
+                return ResourceManager.GetString("FileKB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MB.
+        /// </summary>
+        internal static string FileMB {
+            get {
+                return ResourceManager.GetString("FileMB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author.
+        /// </summary>
+        internal static string FilePropAuthor {
+            get {
+                return ResourceManager.GetString("FilePropAuthor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Client.
+        /// </summary>
+        internal static string FilePropClient {
+            get {
+                return ResourceManager.GetString("FilePropClient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Project.
+        /// </summary>
+        internal static string FilePropProject {
+            get {
+                return ResourceManager.GetString("FilePropProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reviser.
+        /// </summary>
+        internal static string FilePropReviser {
+            get {
+                return ResourceManager.GetString("FilePropReviser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Subject.
+        /// </summary>
+        internal static string FilePropSubject {
+            get {
+                return ResourceManager.GetString("FilePropSubject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Title.
+        /// </summary>
+        internal static string FilePropTitle {
+            get {
+                return ResourceManager.GetString("FilePropTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Count Measurement Properties.
+        /// </summary>
+        internal static string flyoutSettingsMeasureCount {
+            get {
+                return ResourceManager.GetString("flyoutSettingsMeasureCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap foldertray {
+            get {
+                object obj = ResourceManager.GetObject("foldertray", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap foldertraylarge {
+            get {
+                object obj = ResourceManager.GetObject("foldertraylarge", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FontBold {
+            get {
+                object obj = ResourceManager.GetObject("FontBold", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FontItalics {
+            get {
+                object obj = ResourceManager.GetObject("FontItalics", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FontStrike {
+            get {
+                object obj = ResourceManager.GetObject("FontStrike", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap FontUnder {
+            get {
+                object obj = ResourceManager.GetObject("FontUnder", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All .
+        /// </summary>
+        internal static string frmInsertFiles_All {
+            get {
+                return ResourceManager.GetString("frmInsertFiles_All", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to of.
+        /// </summary>
+        internal static string frmInsertFiles_Of {
+            get {
+                return ResourceManager.GetString("frmInsertFiles_Of", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to to.
+        /// </summary>
+        internal static string frmInsertFiles_To {
+            get {
+                return ResourceManager.GetString("frmInsertFiles_To", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Message.
+        /// </summary>
+        internal static string GeneralDialogTitle {
+            get {
+                return ResourceManager.GetString("GeneralDialogTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pick two points on the page to draw the line.
+        /// </summary>
+        internal static string GetPDFLine_Message {
+            get {
+                return ResourceManager.GetString("GetPDFLine_Message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Templates.
+        /// </summary>
+        internal static string GetTemplateFolderName() {
+            return ResourceManager.GetString("GetTemplateFolderName", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose at least one page to add the header and footer to..
+        /// </summary>
+        internal static string HeaderFooterAddMsgPageEmpty {
+            get {
+                return ResourceManager.GetString("HeaderFooterAddMsgPageEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose at least one page to remove the header and footer from..
+        /// </summary>
+        internal static string HeaderFooterDeleteMsgPageEmpty {
+            get {
+                return ResourceManager.GetString("HeaderFooterDeleteMsgPageEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Headers and Footers.
+        /// </summary>
+        internal static string HeadersAndFootersActionName {
+            get {
+                return ResourceManager.GetString("HeadersAndFootersActionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete the selected page set?.
+        /// </summary>
+        internal static string HeadersAndFootersDeletePageSet {
+            get {
+                return ResourceManager.GetString("HeadersAndFootersDeletePageSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap iBB_DarkTheme_Properties {
+            get {
+                object obj = ResourceManager.GetObject("iBB_DarkTheme_Properties", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap iBB_Properties {
+            get {
+                object obj = ResourceManager.GetObject("iBB_Properties", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment.
+        /// </summary>
+        internal static string ICON_ATTACHMENT {
+            get {
+                return ResourceManager.GetString("ICON_ATTACHMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Caption.
+        /// </summary>
+        internal static string ICON_CAPTION {
+            get {
+                return ResourceManager.GetString("ICON_CAPTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Graph.
+        /// </summary>
+        internal static string ICON_GRAPH {
+            get {
+                return ResourceManager.GetString("ICON_GRAPH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Paperclip.
+        /// </summary>
+        internal static string ICON_PAPERCLIP {
+            get {
+                return ResourceManager.GetString("ICON_PAPERCLIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Push Pin.
+        /// </summary>
+        internal static string ICON_PUSHPIN {
+            get {
+                return ResourceManager.GetString("ICON_PUSHPIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ImageToolBarNext {
+            get {
+                object obj = ResourceManager.GetObject("ImageToolBarNext", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ImageToolBarNextFile {
+            get {
+                object obj = ResourceManager.GetObject("ImageToolBarNextFile", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ImageToolBarPrevious {
+            get {
+                object obj = ResourceManager.GetObject("ImageToolBarPrevious", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ImageToolBarPreviousFile {
+            get {
+                object obj = ResourceManager.GetObject("ImageToolBarPreviousFile", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to in.
+        /// </summary>
+        internal static string InchesUnits {
+            get {
+                return ResourceManager.GetString("InchesUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inserting pages from {0}....
+        /// </summary>
+        internal static string InsertingFromFileFormat() {
+            return ResourceManager.GetString("InsertingFromFileFormat", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inserting pages....
+        /// </summary>
+        internal static string InsertingPagesMessage() {
+            return ResourceManager.GetString("InsertingPagesMessage", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Layered Page.
+        /// </summary>
+        internal static string InsertLayeredPageTitle() {
+            return ResourceManager.GetString("InsertLayeredPageTitle", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert into {0}.
+        /// </summary>
+        internal static string InsertLocationFormat() {
+            return ResourceManager.GetString("InsertLocationFormat", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Pages.
+        /// </summary>
+        internal static string InsertPagesTitle() {
+            return ResourceManager.GetString("InsertPagesTitle", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Issued By.
+        /// </summary>
+        internal static string IssuedBy {
+            get {
+                return ResourceManager.GetString("IssuedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Underline Properties.
+        /// </summary>
+        internal static string KeyAnnotationUnderlinePropertyPanel {
+            get {
+                return ResourceManager.GetString("KeyAnnotationUnderlinePropertyPanel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Underline Properties.
+        /// </summary>
+        internal static string KeyMarkupToolUnderline {
+            get {
+                return ResourceManager.GetString("KeyMarkupToolUnderline", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to KB.
+        /// </summary>
+        internal static string KILOBYTES {
+            get {
+                return ResourceManager.GetString("KILOBYTES", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link Properties.
+        /// </summary>
+        internal static string Link {
+            get {
+                return ResourceManager.GetString("Link", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Location.
+        /// </summary>
+        internal static string Location {
+            get {
+                return ResourceManager.GetString("Location", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Margins (.
+        /// </summary>
+        internal static string MarginsDialogName {
+            get {
+                return ResourceManager.GetString("MarginsDialogName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MB.
+        /// </summary>
+        internal static string MEGABYTES {
+            get {
+                return ResourceManager.GetString("MEGABYTES", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rectangle Properties.
+        /// </summary>
+        internal static string MenuTabsAnnotationRectangleTitle {
+            get {
+                return ResourceManager.GetString("MenuTabsAnnotationRectangleTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Area Measurement Properties.
+        /// </summary>
+        internal static string MenuTabsMeasureAreaTitle {
+            get {
+                return ResourceManager.GetString("MenuTabsMeasureAreaTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ellipse Properties.
+        /// </summary>
+        internal static string MenuTabsPrimitiveCircleTitle {
+            get {
+                return ResourceManager.GetString("MenuTabsPrimitiveCircleTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cloud Properties.
+        /// </summary>
+        internal static string MenuTabsPrimitiveCloudTitle {
+            get {
+                return ResourceManager.GetString("MenuTabsPrimitiveCloudTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Polygon Properties.
+        /// </summary>
+        internal static string MenuTabsPrimitivePolygonTitle {
+            get {
+                return ResourceManager.GetString("MenuTabsPrimitivePolygonTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to None.
+        /// </summary>
+        internal static string MenuTabsTopToolbarFillHatchEditorNone {
+            get {
+                return ResourceManager.GetString("MenuTabsTopToolbarFillHatchEditorNone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manage Hatch Sets....
+        /// </summary>
+        internal static string MenuTopPrimToolbarHatchEditManageFilesLabel {
+            get {
+                return ResourceManager.GetString("MenuTopPrimToolbarHatchEditManageFilesLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Converting typewritten text....
+        /// </summary>
+        internal static string MigrateTypewrittenTextMessage {
+            get {
+                return ResourceManager.GetString("MigrateTypewrittenTextMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose at least one page to convert..
+        /// </summary>
+        internal static string MigrateTypewrittenTextWarningStatement {
+            get {
+                return ResourceManager.GetString("MigrateTypewrittenTextWarningStatement", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Modified.
+        /// </summary>
+        internal static string Modified {
+            get {
+                return ResourceManager.GetString("Modified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Insert Pages.
+        /// </summary>
+        internal static string msgInsertPages {
+            get {
+                return ResourceManager.GetString("msgInsertPages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NavigateFirst {
+            get {
+                object obj = ResourceManager.GetObject("NavigateFirst", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NavigateLast {
+            get {
+                object obj = ResourceManager.GetObject("NavigateLast", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NavigateNext {
+            get {
+                object obj = ResourceManager.GetObject("NavigateNext", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap NavigatePrevious {
+            get {
+                object obj = ResourceManager.GetObject("NavigatePrevious", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New Document from Files.
+        /// </summary>
+        internal static string NewDocumentFromFilesTitle() {
+            return ResourceManager.GetString("NewDocumentFromFilesTitle", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New Layered Page Document.
+        /// </summary>
+        internal static string NewLayeredPageDocumentTitle() {
+            return ResourceManager.GetString("NewLayeredPageDocumentTitle", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to None.
+        /// </summary>
+        internal static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to of.
+        /// </summary>
+        internal static string OfPagesLabel() {
+            return ResourceManager.GetString("OfPagesLabel", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The inserted file has an open action.\r\nCopy it to this document?.
+        /// </summary>
+        internal static string OpenActionQuestionMessage() {
+            return ResourceManager.GetString("OpenActionQuestionMessage", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open Action.
+        /// </summary>
+        internal static string OpenActionQuestionTitle() {
+            return ResourceManager.GetString("OpenActionQuestionTitle", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open File Attachment.
+        /// </summary>
+        internal static string OpenFileAtt {
+            get {
+                return ResourceManager.GetString("OpenFileAtt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string PageRangeDeletePageSetButtonYes {
+            get {
+                return ResourceManager.GetString("PageRangeDeletePageSetButtonYes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pages (.
+        /// </summary>
+        internal static string PageRangeOf {
+            get {
+                return ResourceManager.GetString("PageRangeOf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pen Properties.
+        /// </summary>
+        internal static string PropertiesDrawing {
+            get {
+                return ResourceManager.GetString("PropertiesDrawing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Highlighter Properties.
+        /// </summary>
+        internal static string PropertiesHighlighter {
+            get {
+                return ResourceManager.GetString("PropertiesHighlighter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reason.
+        /// </summary>
+        internal static string ReasonField {
+            get {
+                return ResourceManager.GetString("ReasonField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Removing headers and footers....
+        /// </summary>
+        internal static string RemoveHeaderFooterMsg {
+            get {
+                return ResourceManager.GetString("RemoveHeaderFooterMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Save_3_Saving {
+            get {
+                object obj = ResourceManager.GetObject("Save_3_Saving", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Drag a rectangle on the page to set the crop area.
+        /// </summary>
+        internal static string SelectCropBoxMessage {
+            get {
+                return ResourceManager.GetString("SelectCropBoxMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select a hatch set to load.
+        /// </summary>
+        internal static string SelectHatchToReload {
+            get {
+                return ResourceManager.GetString("SelectHatchToReload", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap SortImage() {
+            object obj = ResourceManager.GetObject("SortImage", resourceCulture);
+            return ((System.Drawing.Bitmap)(obj));
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stamp Properties.
+        /// </summary>
+        internal static string STR_ANNOT_STAMP {
+            get {
+                return ResourceManager.GetString("STR_ANNOT_STAMP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Snapshot Properties.
+        /// </summary>
+        internal static string STR_ANNOT_STAMPSNAPSHOT {
+            get {
+                return ResourceManager.GetString("STR_ANNOT_STAMPSNAPSHOT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author:.
+        /// </summary>
+        internal static string STR_AUTHOR {
+            get {
+                return ResourceManager.GetString("STR_AUTHOR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is read-only and cannot be deleted..
+        /// </summary>
+        internal static string STR_CANT_DELETE_FILE {
+            get {
+                return ResourceManager.GetString("STR_CANT_DELETE_FILE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to cannot be found..
+        /// </summary>
+        internal static string STR_CANT_FIND_FILE {
+            get {
+                return ResourceManager.GetString("STR_CANT_FIND_FILE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Date:.
+        /// </summary>
+        internal static string STR_DATE {
+            get {
+                return ResourceManager.GetString("STR_DATE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name:.
+        /// </summary>
+        internal static string STR_NAME {
+            get {
+                return ResourceManager.GetString("STR_NAME", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete the stamp file '{0}'? This cannot be undone..
+        /// </summary>
+        internal static string STR_RESET_CLEAR_WARNING {
+            get {
+                return ResourceManager.GetString("STR_RESET_CLEAR_WARNING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stamp.
+        /// </summary>
+        internal static string STR_STAMP {
+            get {
+                return ResourceManager.GetString("STR_STAMP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The crop will be applied to every selected page. Continue?.
+        /// </summary>
+        internal static string strCropMultiModMsg {
+            get {
+                return ResourceManager.GetString("strCropMultiModMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The crop area is too small..
+        /// </summary>
+        internal static string strCropPageBoxSizeTooSmall {
+            get {
+                return ResourceManager.GetString("strCropPageBoxSizeTooSmall", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Current.
+        /// </summary>
+        internal static string strCropPagesCurrent {
+            get {
+                return ResourceManager.GetString("strCropPagesCurrent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Custom.
+        /// </summary>
+        internal static string strCropPagesCustomize {
+            get {
+                return ResourceManager.GetString("strCropPagesCustomize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Crop Pages.
+        /// </summary>
+        internal static string strCropPagesText {
+            get {
+                return ResourceManager.GetString("strCropPagesText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The crop area is too small for the pages chosen..
+        /// </summary>
+        internal static string strErrorCropPageBoxSizeTooSmall {
+            get {
+                return ResourceManager.GetString("strErrorCropPageBoxSizeTooSmall", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replies ({0}).
+        /// </summary>
+        internal static string stringAnnotationRepliesCountOnly {
+            get {
+                return ResourceManager.GetString("stringAnnotationRepliesCountOnly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Page Size (.
+        /// </summary>
+        internal static string strLabelPageSize {
+            get {
+                return ResourceManager.GetString("strLabelPageSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to cm.
+        /// </summary>
+        internal static string strMediaBoxUnitCM {
+            get {
+                return ResourceManager.GetString("strMediaBoxUnitCM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to in.
+        /// </summary>
+        internal static string strMediaBoxUnitInch {
+            get {
+                return ResourceManager.GetString("strMediaBoxUnitInch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Pages (.
+        /// </summary>
+        internal static string strRangeOfPages {
+            get {
+                return ResourceManager.GetString("strRangeOfPages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Subject.
+        /// </summary>
+        internal static string Subject {
+            get {
+                return ResourceManager.GetString("Subject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Link Action.
+        /// </summary>
+        internal static string T_CHANGE_ACTION {
+            get {
+                return ResourceManager.GetString("T_CHANGE_ACTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Convert Typewritten Text.
+        /// </summary>
+        internal static string TanslateTitle {
+            get {
+                return ResourceManager.GetString("TanslateTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ToolStripButtonBoldImage {
+            get {
+                object obj = ResourceManager.GetObject("ToolStripButtonBoldImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ToolStripButtonItalicImage {
+            get {
+                object obj = ResourceManager.GetObject("ToolStripButtonItalicImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ToolStripButtonUnderlineImage {
+            get {
+                object obj = ResourceManager.GetObject("ToolStripButtonUnderlineImage", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add Header and Footer.
+        /// </summary>
+        internal static string TransDescHeaderFooterAdd {
+            get {
+                return ResourceManager.GetString("TransDescHeaderFooterAdd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The header and footer will be applied to every selected page. Continue?.
+        /// </summary>
+        internal static string TransDescHeaderFooterApply {
+            get {
+                return ResourceManager.GetString("TransDescHeaderFooterApply", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The header and footer will be removed from every selected page. Continue?.
+        /// </summary>
+        internal static string TransDescHeaderFooterDelete {
+            get {
+                return ResourceManager.GetString("TransDescHeaderFooterDelete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove Header and Footer.
+        /// </summary>
+        internal static string TransDescHeaderFooterRemove {
+            get {
+                return ResourceManager.GetString("TransDescHeaderFooterRemove", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update File Properties.
+        /// </summary>
+        internal static string UpdateFileProperties {
+            get {
+                return ResourceManager.GetString("UpdateFileProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is read-only.\nThe tool set lock cannot be checked..
+        /// </summary>
+        internal static string Warn_FileReadOnlyCheckLock {
+            get {
+                return ResourceManager.GetString("Warn_FileReadOnlyCheckLock", resourceCulture);
+            }
+        }
     }
 }

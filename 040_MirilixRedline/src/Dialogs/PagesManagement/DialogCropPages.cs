@@ -94,10 +94,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
           if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
           {
             var aoPoints = new PointF[2];
+            Mirilix.Core.Graphics.BBPointF oLineStart, oLineEnd;
             // If no line is picked, the rotation value stays as it was and the state still falls
             // back to CropPages.
-            if (Redline.Core.GetLine(out oPage, out aoPoints[0], out aoPoints[1]))
+            if (Mirilix.Windows.Revu.Application.GetLine(out oPage, out oLineStart, out oLineEnd))
             {
+              aoPoints[0] = oLineStart.ToGDI();
+              aoPoints[1] = oLineEnd.ToGDI();
               // The line may lie on another document's page, so the dialog switches to that
               // document before it applies the angle.
               SetCurrentDocument(oPage);
@@ -1417,7 +1420,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       // With temporary documents present, the user must confirm the change to several documents.
       // The prompt can be suppressed by its key.
       if (TmpDocuments.Count > 0 &&
-        Redline.Core.GetDialogMessageManager().ShowDialog(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg", true) != DialogResult.OK)
+        Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Properties.Resources.strCropMultiModMsg, "CropMuiltiModMsg") != DialogResult.OK)
       {
         this.DialogResult = DialogResult.None;
         return;

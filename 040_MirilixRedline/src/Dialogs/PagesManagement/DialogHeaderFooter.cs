@@ -21,6 +21,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     using BBMath = Mirilix.Core.Graphics.BBMath;
     using PDF = DradeZa;
     using Redline = Mirilix.Framework.Redline;
+    using FontFamilyItem = Mirilix.Windows.Support.Annotations.ComboBoxItems.FontFamilyItem;
+    using HeaderFooterItem = Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter.HeaderFooterItem;
+    using PageHeaderFooter = DradeZa.HeaderFooter.PageHeaderFooter;
 
     /// <summary>
     /// Dialog that edits one HeaderFooterItem held by m_oManager, previews it on the chosen pages
@@ -49,7 +52,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             comboBoxFontSize.Items.Clear();
             // Replaces the size list the designer loaded from resources.
-            comboBoxFontSize.Items.AddRange(AnnotationToolbarManager.FontSizeGoodies);
+            comboBoxFontSize.Items.AddRange(Mirilix.Framework.Constants.SUPPORTED_FONT_SIZES);
             ColorDropDown.AttachButton(buttonTextColor, false, true, false, ColorChanged);
         }
 
@@ -866,7 +869,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             HeaderFooterItem oCurr = m_oManager.CurrentItem;
             AFontItem cFontItem = oCurr.FontItem;
-            FontFamilyItem cFFItem = Redline.Core.FontCache.FindFamily(cFontItem);
+            FontFamilyItem cFFItem = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(cFontItem);
             comboBoxFont.SelectedItem = cFFItem;
 
             float cFontSize = oCurr.FontSize;
@@ -880,7 +883,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
             comboBoxFontSize.Text = sFontSize;
 
-            buttonTextColor.BackColor = oCurr.FontColor;
+            buttonTextColor.BackColor = oCurr.FontColor.ToGDIColor();
 
             bool italicSupported;
             bool boldSupported;
@@ -1013,8 +1016,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             comboBoxFont.DrawMode = DrawMode.OwnerDrawFixed;
             comboBoxFont.DrawItem += this.OnComboBoxFontDrawItem;
 
-            List<FontFamilyItem> cFFListStandard14 = Redline.Core.FontCache.FontFamiliesStandard14;
-            List<FontFamilyItem> cFFListSystem = Redline.Core.FontCache.FontFamiliesSystem;
+            List<FontFamilyItem> cFFListStandard14 = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesStandard14;
+            List<FontFamilyItem> cFFListSystem = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FontFamiliesSystem;
 
             foreach(FontFamilyItem cItem in cFFListStandard14)
                 comboBoxFont.Items.Add(cItem);
@@ -1043,7 +1046,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 FontFamilyItem pFF = comboBoxFont.Items[e.Index] as FontFamilyItem;
                 if(pFF != null)
                 {
-                    pFF.ComboBoxFont_DrawItem(e);
+                    pFF.DrawItem(e);
                     return;
                 }
             }
@@ -1145,7 +1148,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // open.
             if(TmpDocuments.Count > 0)
             {
-                if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg", true) != DialogResult.OK)
+                if(Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterApply, "HeaderFooterMuiltiModMsg") != DialogResult.OK)
                 {
                     DialogResult = DialogResult.None;
                     return;
@@ -1348,7 +1351,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void ColorChanged(Color pNewColor)
         {
-            m_oManager.CurrentItem.FontColor = pNewColor;
+            m_oManager.CurrentItem.FontColor = pNewColor.ToBBColor();
             controlValsChanged();
         }
 
@@ -1805,7 +1808,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void OnDeletePagesClick(object pSender, EventArgs pArgs)
         {
-            if(Redline.Core.DialogManager.ShowDialog(DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg", true) == DialogResult.OK)
+            if(Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Resources.TransDescHeaderFooterDelete, "HeaderFooterMuiltiDeleteMsg") == DialogResult.OK)
             {
                 applyToDocuments(true);
                 // Re-renders the preview after the stripped pages have changed.

@@ -300,7 +300,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// When TmpDocuments holds any documents, the user must confirm with OK; any other
 			// answer keeps this dialog open.
 			if (TmpDocuments.Count > 0 &&
-				Redline.Core.ShowDialogMessage(DialogMessage.DialogMessageEnum.Msg, Properties.Resources.GeneralDialogTitle, "MigrateTypewrittenTextMuiltiModMsg", true) != DialogResult.OK)
+				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Properties.Resources.GeneralDialogTitle, "MigrateTypewrittenTextMuiltiModMsg") != DialogResult.OK)
 			{
 				DialogResult = DialogResult.None;
 				return;

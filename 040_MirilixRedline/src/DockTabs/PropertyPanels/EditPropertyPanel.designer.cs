@@ -14,6 +14,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     using PDF = DradeZa;
     using Redline = Mirilix.Framework.Redline;
     using FontFamilyItem = Mirilix.Windows.Support.Annotations.ComboBoxItems.FontFamilyItem;
+    using EditText = Mirilix.Windows.View.Input.Text.EditText;
+    using TextPropertyEnum = Mirilix.Windows.View.Input.Text.TextPropertyEnum;
 
     /// <summary>
     /// Property panel for editing the text properties of the selected text commands
@@ -138,7 +140,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private void OnRefreshLocalization()
         {
             this.comboBoxFontSize.Items.Clear();
-            this.comboBoxFontSize.Items.AddRange(AnnotationToolbarManager.DEFAULT_FONTSIZES);
+            this.comboBoxFontSize.Items.AddRange(Mirilix.Framework.Constants.SUPPORTED_FONT_SIZES);
 
             this.comboBoxFont.Items.Clear();
             this.comboBoxFont.MaxDropDownItems = 16;
@@ -168,7 +170,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 FontFamilyItem item = this.comboBoxFont.Items[e.Index] as FontFamilyItem;
                 if (item != null)
                 {
-                    item.Draw(e);
+                    item.DrawItem(e);
                     return;
                 }
             }

@@ -47,7 +47,7 @@ namespace Mirilix.Windows.View.Input.Get
 
         public override string Message
         {
-            get { return Properties.Resources.GetPDFLine_Message; }
+            get { return Mirilix.Redline.Properties.Resources.GetPDFLine_Message; }
         }
 
         /// <summary>
