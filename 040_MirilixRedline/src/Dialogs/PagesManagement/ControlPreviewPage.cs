@@ -495,7 +495,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					oNewBitmap = new Bitmap((int)(m_oPreviewPage.Width * fScale), (int)(m_oPreviewPage.Height * fScale));
 				}
 
-				APDFGraphics g = APDFGraphics.FromImage(oNewBitmap, APDFGraphicsType.Normal);
+				APDFGraphics g = APDFGraphics.FromImage(new DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI(oNewBitmap), APDFGraphicsType.Normal);
 
 				if (m_bUseMediaBox)
 				{

@@ -948,10 +948,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// before the inserts begin.
 			this.VerifyGoTo();
 			this.m_progress.ShowDialog(this);
-			View.DocumentTab.PDFTab.PDFDocumentTab pDFDocumentTab = Redline.Core.ActiveViewManager.ActiveTab as View.DocumentTab.PDFTab.PDFDocumentTab;
-			if (this.m_bHasChanges && pDFDocumentTab != null)
+			Mirilix.Framework.View.DocumentContext oDocumentContext = Redline.Core.ActiveDocumentContext;
+			if (this.m_bHasChanges && oDocumentContext != null)
 			{
-				pDFDocumentTab.View.SetPage(this.m_nPageSelected, true);
+				oDocumentContext.SetPage(this.m_nPageSelected, true);
 			}
 			this.Cleanup();
 		}

@@ -6,7 +6,6 @@ using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.JavaScript;
 using DradeZa.Util;
-using Mirilix.Redline.Dialogs.Actions;
 using Mirilix.Redline.Properties;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels {
@@ -404,7 +403,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels {
 
 					// Get the old action
 					AAction oOldAction = oHyper.ActionClick;
-					oAction = DialogActions.GetAction( m_oRedline, oHyper.Document, oOldAction );
+					oAction = Mirilix.Windows.Dialogs.Actions.ActionsViewModel.GetAction( oHyper.Document, oOldAction, m_oRedline );
 
 					if( oAction == null ) {
 						// When the dialog returns no action, finally cancels the transaction and

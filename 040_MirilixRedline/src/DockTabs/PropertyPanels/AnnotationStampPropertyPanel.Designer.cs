@@ -21,7 +21,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.comboBoxBlendMode = new System.Windows.Forms.ComboBox();
             this.labelBlendMode = new System.Windows.Forms.Label();
             this.groupBoxStampSelection = new System.Windows.Forms.GroupBox();
-            this.stampPreviewer = new Mirilix.Stamp.StampPreviewer();
+            this.stampPreviewer = new Mirilix.Windows.StampPreviewer.StampPreviewer();
             this.buttonDelete = new System.Windows.Forms.Button();
             this.buttonModify = new System.Windows.Forms.Button();
             this.buttonAdd = new System.Windows.Forms.Button();
@@ -358,6 +358,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         private System.Windows.Forms.Label labelScalePercentage;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripStampPath;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemExplore;
-        private Mirilix.Stamp.StampPreviewer stampPreviewer;
+        private Mirilix.Windows.StampPreviewer.StampPreviewer stampPreviewer;
     }
 }

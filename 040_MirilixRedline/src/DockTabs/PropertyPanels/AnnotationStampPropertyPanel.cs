@@ -349,14 +349,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
                 // When the file is missing or cannot be loaded, the selection text is cleared and
                 // the preview closed instead of showing an old stamp.
-                if (!String.IsNullOrEmpty(strFilePath) && File.Exists(strFilePath) && stampPreviewer.LoadStamp(strFilePath))
+                if (!String.IsNullOrEmpty(strFilePath) && File.Exists(strFilePath) && stampPreviewer.LoadStamp(strFilePath, new DradeZa.HandlerDocumentPassword(Mirilix.Windows.Revu.Application.DocumentsOnPromptPassword)))
                 {
                     StringBuilder strd = new StringBuilder();
                     strd.Append(Res.STR_STAMP + " " + Res.STR_NAME + " ");
-                    strd.Append(stampPreviewer.StampProperties.Name);
+                    strd.Append(stampPreviewer.StampWrapper.StampName);
                     strd.Append("\r\n");
                     strd.Append(Res.STR_STAMP + " " + Res.STR_AUTHOR + " ");
-                    strd.Append(stampPreviewer.StampProperties.Author);
+                    strd.Append(stampPreviewer.StampWrapper.StampAuthor);
                     strd.Append("\r\n");
                     // The tooltip's date is the file's creation time, not a value stored in the
                     // stamp.
