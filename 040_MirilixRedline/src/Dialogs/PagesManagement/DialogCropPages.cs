@@ -875,7 +875,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       {
         return;
       }
-      m_oCropPageSetup.SelectedBox.Init();
+      m_oCropPageSetup.SelectedBox.SetToMediaBox();
       RefreshDisplay();
     }
     //undo button
