@@ -25,6 +25,7 @@ namespace Mirilix.Redline.Dialogs
 			: this(null, pViewModel.Files)
 		{
 			m_oViewModel = pViewModel;
+			this.buttonCancel.Visible = !pViewModel.DisallowCancel;
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)

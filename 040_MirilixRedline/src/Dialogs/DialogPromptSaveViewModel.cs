@@ -13,10 +13,11 @@ namespace Mirilix.Redline.Dialogs
             Cancel
         }
 
-        public DialogPromptSaveViewModel(string[] pFiles, bool pClosing)
+        public DialogPromptSaveViewModel(string[] pFiles, bool pClosing, bool pDisallowCancel = false)
         {
             Files = pFiles;
             Closing = pClosing;
+            DisallowCancel = pDisallowCancel;
             ReturnValue = DialogAction.Cancel;
         }
 
@@ -29,6 +30,11 @@ namespace Mirilix.Redline.Dialogs
         /// Whether the prompt comes as the program closes.
         /// </summary>
         public bool Closing { get; private set; }
+
+        /// <summary>
+        /// Whether the prompt offers no Cancel.
+        /// </summary>
+        public bool DisallowCancel { get; private set; }
 
         /// <summary>
         /// The user's choice; Cancel until the prompt is answered.
