@@ -582,7 +582,7 @@ public partial class BatchMatchManager
                 {
                     if (outputDoc == null)
                     {
-                        outputDoc = pOutputDMSFolder.CreateNewDocument(pDoc.LocalFileName, true);
+                        outputDoc = pOutputDMSFolder.CreateNewDocument(pDoc.LocalFileName, true, false);
                         if (outputDoc == null)
                         {
                             PDFUtil.Report.Err(string.Format(pErrorFormatStr, dmsTargetFilename));

@@ -677,7 +677,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// list has the family.
 			var fontFamily = Revu.Application.AnnotationPropertyManager.FontFamiliesStandard14.FirstOrDefault(f => f.FamilyName == pFamilyName) ??
 							 Revu.Application.AnnotationPropertyManager.FontFamiliesSystem.FirstOrDefault(f => f.FamilyName == pFamilyName);
-			return fontFamily?.Lookup();
+			return fontFamily?.Lookup(false, false);
 		}
 
 		private BatchSignErrorCode ApplySignature(Page pPage, string? pSigName)

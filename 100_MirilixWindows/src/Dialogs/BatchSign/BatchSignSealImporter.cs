@@ -5,6 +5,9 @@ using DradeZa;
 using DradeZa.Stamp;
 using DradeZa.Util;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using DradeZa.Dependencies;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +16,8 @@ using ICollection = System.Collections.ICollection;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Copies chosen seal files into the seal folder, asking before it replaces a file of the same
     /// name.

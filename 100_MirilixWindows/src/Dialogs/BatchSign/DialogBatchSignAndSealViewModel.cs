@@ -1845,7 +1845,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			if (!pForceDisable && pId is DigitalIDManager.DigitalIDPFX digitalIDPFX)
 			{
-				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.Available)
+				if (digitalIDPFX.Status == DigitalIDManager.DigitalIDPFX.DigitalIDPFXStatusEnum.LoggedIn)
 				{
 					Password = "dummy";
 					PasswordEnabled = false;

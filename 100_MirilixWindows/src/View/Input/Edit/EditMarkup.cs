@@ -1480,7 +1480,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 if (pMarkup != null && pMarkup.ContentsIsHyperlink)
                 {
                     InputManager.ClearInputFlags();
-                    Revu.Application.LaunchURL(pMarkup.Contents);
+                    Revu.Application.LaunchURL(pMarkup.Contents, null, false);
                     return true;
                 }
             }
