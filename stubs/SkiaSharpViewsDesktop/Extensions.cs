@@ -28,5 +28,11 @@ namespace SkiaSharp.Views.Desktop
 
             return bitmap;
         }
+
+        /// <summary>The same colour as a SkiaSharp colour, alpha kept.</summary>
+        public static SKColor ToSKColor(this Color color)
+        {
+            return new SKColor(color.R, color.G, color.B, color.A);
+        }
     }
 }

@@ -133,7 +133,7 @@ namespace Mirilix.Windows.Tools
 			FeatureManager featManager = featureManager;
 			IMenuManager menuMan = menuManager;
 
-			_inputManager = featManager.InputManager;
+			_inputManager = Redline.Core.InputManager;
 			_messageManager = messageManager;
 			_entitlementService = entitlementService ?? throw new ArgumentNullException(nameof(entitlementService));
 

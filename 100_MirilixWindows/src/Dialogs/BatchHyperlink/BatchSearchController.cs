@@ -346,7 +346,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
             var progPerItem = 1f / doclist.Count;
             foreach (var searchItem in doclist)
             {
-                var doc = searchItem.GetDocument(Documents, null, true);
+                var doc = searchItem.GetDocument(Documents, true);
                 if (doc == null) continue;
                 var pagerange = searchItem.GetPageRange();
                 var progPerPage = progPerItem / pagerange.Count;
@@ -588,7 +588,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                 return;
             }
             var alreadyLoaded = false;
-            pDMSDocument = BatchSearchData.LoadDMSDocument(pTempDocuments, pDMSDocument, null, out alreadyLoaded,_dmsManager);
+            pDMSDocument = BatchSearchData.LoadDMSDocument(pTempDocuments, pDMSDocument, out alreadyLoaded);
             var doc = pDMSDocument?.Document;
             if (doc == null) return;
             var foundLabel = false;
@@ -808,7 +808,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                     var searchItem = Data.GetSampleSearchItem(Documents);
                     if (searchItem != null)
                     {
-                        var doc = searchItem.GetDocument(Documents, null, false);
+                        var doc = searchItem.GetDocument(Documents, false);
                         if (doc != null)
                         {
                             retVal = doc.DocCatalog.Pages[0].PageLabel(false);
@@ -831,7 +831,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                     var searchItem = Data.GetSampleSearchItem(Documents);
                     if (searchItem != null)
                     {
-                        var doc = searchItem.GetDocument(Documents, null, false);
+                        var doc = searchItem.GetDocument(Documents, false);
                         // Unlike the PageLabel case, a null document is not checked for here.
                         retVal = doc.DocCatalog.Pages[0].PageLabel(false);
                         searchItem.CloseDocument(null);

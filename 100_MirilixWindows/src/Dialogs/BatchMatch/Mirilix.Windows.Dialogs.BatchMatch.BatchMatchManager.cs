@@ -787,7 +787,7 @@ public partial class BatchMatchManager
         // with the new files that share that key, and the latest revision suffix wins.
         if (!string.IsNullOrEmpty(AdvancedMatchKey))
         {
-            PageSetAddendumKey zKey = new PageSetAddendumKey(AdvancedMatchKey, this._dmsManager);
+            PageSetAddendumKey zKey = new PageSetAddendumKey(AdvancedMatchKey);
 
             string zLabel;
             Dictionary<IPageRangeDocItem, string> zRemainingCurrentRevFileLabels = new Dictionary<IPageRangeDocItem, string>();
@@ -798,7 +798,7 @@ public partial class BatchMatchManager
             foreach (var zNewRev in zRemainingNewRevFiles)
             {
                 if (zKey.MatchToKey(PageSetBEXFile.PageSortBy.FileNamePageIndex, PageSetBEXFile.AddendumFieldType.FileName,
-                    false, zNewRev.ShortFileName, string.Empty, string.Empty, out zLabel))
+                    zNewRev.ShortFileName, string.Empty, out zLabel))
                 {
                     zRemainingNewRevFileLabels.Add(zNewRev, zLabel);
                 }
@@ -807,7 +807,7 @@ public partial class BatchMatchManager
             foreach (var zCurrRev in zRemainingCurrentRevFiles)
             {
                 if (zKey.MatchToKey(PageSetBEXFile.PageSortBy.FileNamePageIndex, PageSetBEXFile.AddendumFieldType.FileName,
-                    false, zCurrRev.ShortFileName, string.Empty, string.Empty, out zLabel))
+                    zCurrRev.ShortFileName, string.Empty, out zLabel))
                 {
                     zRemainingCurrentRevFileLabels.Add(zCurrRev, zLabel);
                 }
@@ -1354,7 +1354,7 @@ public partial class BatchMatchManager
             // display labels and the page-label contention message.
             if (!string.IsNullOrEmpty(AdvancedMatchKey))
             {
-                PageSetAddendumKey zKey = new PageSetAddendumKey(AdvancedMatchKey, this._dmsManager);
+                PageSetAddendumKey zKey = new PageSetAddendumKey(AdvancedMatchKey);
 
                 string zLabel;
                 Dictionary<BatchSinglePageItem, string> zRemainingCurrentRevPageLabels = new Dictionary<BatchSinglePageItem, string>();
@@ -1365,7 +1365,7 @@ public partial class BatchMatchManager
                 foreach (var zNewRevPage in zRemainingNewRevPages)
                 {
                     if (zKey.MatchToKey(PageSetBEXFile.PageSortBy.PageLabelOnly, PageSetBEXFile.AddendumFieldType.PageLabel,
-                        false, zNewRevPage.ShortFileName, zNewRevPage.DisplayLabel, string.Empty, out zLabel))
+                        zNewRevPage.ShortFileName, zNewRevPage.DisplayLabel, out zLabel))
                     {
                         zRemainingNewRevPageLabels.Add(zNewRevPage, zLabel);
                     }
@@ -1374,7 +1374,7 @@ public partial class BatchMatchManager
                 foreach (var zCurrRevPage in zRemainingCurrentRevPages)
                 {
                     if (zKey.MatchToKey(PageSetBEXFile.PageSortBy.PageLabelOnly, PageSetBEXFile.AddendumFieldType.PageLabel,
-                        false, zCurrRevPage.ShortFileName, zCurrRevPage.DisplayLabel, string.Empty, out zLabel))
+                        zCurrRevPage.ShortFileName, zCurrRevPage.DisplayLabel, out zLabel))
                     {
                         zRemainingCurrentRevPageLabels.Add(zCurrRevPage, zLabel);
                     }

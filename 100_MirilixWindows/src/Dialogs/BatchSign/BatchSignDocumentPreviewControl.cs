@@ -31,6 +31,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         private readonly BatchSignPreviewControlDate _date;
         private Bitmap _previewBitmap;
         private float _zoom = 1;
+        private bool _signatureVisible;
         private bool _dateVisible;
 
         public BatchSignDocumentPreviewControl(BatchSignDocumentPreviewViewModel pViewModel, IWinDMSManager pDMSManager)
@@ -68,12 +69,13 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         public void LockSignatureToExisting(BBPage pPage, ICollection<KeyValuePair<string, List<BBPage>>> pExistingSigNames)
         {
             var names = pExistingSigNames.Where(p => p.Value.Contains(pPage)).Select(p => p.Key).ToList();
-            LockToField(_signature, pPage, names, true);
+            LockToField(_signature, pPage, names, _signatureVisible);
         }
 
         public void UnlockSignatureFromExisting()
         {
             _signature.Locked = false;
+            _signature.Visible = _signatureVisible;
         }
 
         public void LockDateToExisting(BBPage pPage, ICollection<string> pExistingDateNames)
@@ -92,6 +94,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         {
             _signature.Locked = false;
             _signature.SetPagePosition(pPosition);
+            _signature.Visible = _signatureVisible;
         }
 
         public void SetSealControlPosition(BBPointF pPosition)
@@ -109,6 +112,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         {
             _signature.SetAppearance(pAppearance, pCert, pContactInfo, pLocation, pReason);
             _signature.SetPageSize(new BBSizeF(pSize.Width, pSize.Height));
+            _signatureVisible = pVisible;
             _signature.Visible = pVisible;
         }
 
@@ -119,6 +123,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
         public void ClearSignatureAppearance()
         {
+            _signatureVisible = false;
             _signature.ClearAppearance();
         }
 
@@ -163,6 +168,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         {
             _date.Locked = false;
             _date.SetPagePosition(pPosition);
+            _date.Visible = _dateVisible;
         }
 
         public void SetDateVisibility(bool isVisible)
@@ -203,17 +209,23 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         protected override void OnScroll(ScrollEventArgs se)
         {
             base.OnScroll(se);
-            UpdateOffset();
-            PlaceItems();
-            Invalidate();
+            FollowScroll();
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)
         {
             base.OnMouseWheel(e);
-            UpdateOffset();
-            PlaceItems();
-            Invalidate();
+            FollowScroll();
+        }
+
+        private void FollowScroll()
+        {
+            if (_previewBitmap != null)
+            {
+                UpdateOffset();
+                PlaceItems();
+                Invalidate();
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
