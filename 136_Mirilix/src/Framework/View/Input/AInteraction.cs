@@ -1767,11 +1767,12 @@ namespace Mirilix.Framework.View.Input
 			return false;
 		}
 
-		protected bool LinesCross(
+		protected virtual bool LinesCross(
 			List<BBPointF> pPoints,
 			List<BBPointF> pTestLine,
 			BBPointF pLastVert,
-			BBPointF pFirstVert)
+			BBPointF pFirstVert,
+			bool pHasCurves = false)
 		{
 			bool allowTouching = AllowCrossTouching;
 

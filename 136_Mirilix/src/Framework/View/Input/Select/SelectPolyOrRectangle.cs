@@ -1904,7 +1904,7 @@ namespace Mirilix.Framework.View.Input.Select
 						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, true);
 
 					// Close the line
-					crosses = LinesCross(pdfPoints, testPoints, pdfPoints[pdfPoints.Count - 1], pdfPoints[0]);
+					crosses = LinesCross(pdfPoints, testPoints, pdfPoints[pdfPoints.Count - 1], pdfPoints[0], MeasurementHelpers.HasCurves(ptsList));
 					if (crosses)
 					{
 						return true;
