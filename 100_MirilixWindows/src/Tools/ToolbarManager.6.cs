@@ -226,9 +226,9 @@ namespace Mirilix.Windows.Tools
                     if (pageSetItem != null)
                     {
                         bFileNameForced = true;
-                        sForcedPageLabel = pageSetItem.ForcedPageLabel;
+                        sForcedPageLabel = pageSetItem.PageLabel;
                         iTotalPages = pageSet.GetPageSetItemCount();
-                        iPageIndex = pageSet.GetItemIndexIgnorePastRevisionsAndCategories(pageSetItem);
+                        iPageIndex = pageSet.GetItemIndexIgnorePastRevisions(pageSetItem);
                     }
                 }
 

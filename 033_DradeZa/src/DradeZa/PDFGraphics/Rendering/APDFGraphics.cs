@@ -164,7 +164,7 @@ namespace DradeZa.PDFGraphics.Rendering
             }
         }
         
-        internal float StrokeWidth
+        public float StrokeWidth
         {
             get { return m_oCurrentGraphicsState.StrokeWidth; }
             set
@@ -216,7 +216,7 @@ namespace DradeZa.PDFGraphics.Rendering
             }
         }
 
-        internal float[] StrokeDashPattern
+        public float[] StrokeDashPattern
         {
             get { return m_oCurrentGraphicsState.StrokeDashPattern; }
             set
