@@ -23,7 +23,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
         protected override bool CanResize => false;
 
-        public string Text => DateTime.Now.ToString(_format);
+        public string DateText => DateTime.Now.ToString(_format);
 
         public void SetDate(string pFormat, string pFontFamily, BBColor pColor, float pFontSize)
         {
@@ -72,7 +72,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
             using (var font = new Font(_fontFamily, Math.Max(1f, _fontSize), GraphicsUnit.Point))
             {
                 graphics.PageUnit = GraphicsUnit.Point;
-                SizeF size = graphics.MeasureString(Text, font);
+                SizeF size = graphics.MeasureString(DateText, font);
                 SetPageSize(new BBSizeF(size.Width, size.Height));
             }
         }
@@ -81,9 +81,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         {
             float scale = ViewModel.Data.ScaleY;
             using (var font = pGraphics.PDFGraphicsFactory.CreateFont(_fontFamily, Math.Max(1f, _fontSize * scale)))
+            using (var brush = pGraphics.CreateBrush(_color))
             {
-                var brush = pGraphics.CreateBrush(_color);
-                pGraphics.DrawString(Text, font, brush, new BBRectangle(0, 0, Width, Height), true, true);
+                pGraphics.DrawString(DateText, font, brush, new BBRectangle(0, 0, Width, Height), true, true);
             }
             return true;
         }
