@@ -29,6 +29,10 @@ namespace Mirilix.Studio.Client
         /// Has been uplined to a session
         /// </summary>
         [LocalizableDescription("InSession")]
-        InSession
+        InSession,
+
+        Current,
+
+        Unavailable
     }
 }

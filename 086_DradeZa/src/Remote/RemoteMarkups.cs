@@ -54,7 +54,8 @@ namespace DradeZa.Remote
 			Download,
 			GoodSource,
 			Unavailable,
-			ProtectedState
+			ProtectedState,
+			Downloaded
 		}
 
 		#endregion

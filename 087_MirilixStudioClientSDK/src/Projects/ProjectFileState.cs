@@ -9,6 +9,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		CheckedOut = 1,
 		CheckedOutByMe = 2,
 		InSession = 3,
-		Uploading = 4
+		Uploading = 4,
+		CheckedOutByOfflineUser = 5
 	}
 }

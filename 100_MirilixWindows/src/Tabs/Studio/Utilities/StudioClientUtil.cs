@@ -73,7 +73,7 @@ namespace Mirilix.Windows.Tabs.Studio.Utilities
             if(System.Enum.TryParse(pAuthenticationMode, out AuthenticationMode authMode))
                 _authMode = authMode;
             else
-                _authMode = AuthenticationMode.Local;
+                _authMode = AuthenticationMode.StudioCredentialsOnly;
         }
         public static AuthenticationMode AuthMode => _authMode;
     }
