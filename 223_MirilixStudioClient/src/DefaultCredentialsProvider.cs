@@ -1,16 +1,51 @@
+using Mirilix.Studio.Client.SDK;
+
 namespace Mirilix.Studio.Client
 {
 	public class DefaultCredentialsProvider : ICredentialsProvider
 	{
 		private string _email;
 		private string _password;
+		private string _tempPassword;
 		public string Email
 		{
 			get
 			{
 				return _email;
 			}
+			set
+			{
+				_email = value;
+			}
 		}
+		/// <summary>
+		/// The name signed in with: the e-mail, as a server entry created from an e-mail takes it.
+		/// </summary>
+		public string UserName
+		{
+			get
+			{
+				return _email;
+			}
+		}
+		/// <summary>
+		/// The password typed for this session; it goes with the password when that is cleared.
+		/// </summary>
+		public string TempPassword
+		{
+			get
+			{
+				return _tempPassword;
+			}
+		}
+		public bool HasRememberedPassword
+		{
+			get
+			{
+				return !string.IsNullOrEmpty(_password);
+			}
+		}
+		public StudioCredentialType RequestedAuthMode { get; set; }
 		public string Password
 		{
 			get
@@ -26,6 +61,7 @@ namespace Mirilix.Studio.Client
 		{
 			_email = pEmail;
 			_password = pPassword;
+			_tempPassword = pPassword;
 		}
 		public bool IsValid()
 		{
@@ -41,11 +77,13 @@ namespace Mirilix.Studio.Client
 		public void ClearPassword()
 		{
 			_password = null;
+			_tempPassword = null;
 		}
 		public void Clear()
 		{
 			_email = null;
 			_password = null;
+			_tempPassword = null;
 		}
 	}
 }
