@@ -8,6 +8,16 @@ namespace Mirilix.Core.Localization
         public string StrFilesHaveBeenModifiedQuestion => Resources.StrFilesHaveBeenModifiedQuestion;
         public string StrShare => Resources.StrShare;
         public string StrStudioUpgradeRequired => Resources.StrStudioUpgradeRequired;
+        public string StrNevermind => Resources.StrNevermind;
+        public string StrOpenAnyway => Resources.StrOpenAnyway;
+        public string StrDownloadAnyway => Resources.StrDownloadAnyway;
+        public string StrWarningThisFileMayBeUnsafe => Resources.StrWarningThisFileMayBeUnsafe;
+        public string StrWarningFilesMayBeUnsafe => Resources.StrWarningFilesMayBeUnsafe;
+        public string StrFileMayBeUnsafeWarningMessage => Resources.StrFileMayBeUnsafeWarningMessage;
+        public string StrFolderMayBeUnsafeWarningMessage => Resources.StrFolderMayBeUnsafeWarningMessage;
+        public string StrAreYouSureYouWantToOpenIt => Resources.StrAreYouSureYouWantToOpenIt;
+        public string StrAreYouSureYouWantToDownloadIt => Resources.StrAreYouSureYouWantToDownloadIt;
+        public string StrDownloadedFile => Resources.StrDownloadedFile;
         #endregion Studio
     }
 }

@@ -202,7 +202,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                         progressMessage = progressMessage + $"{Environment.NewLine}Path: {pDownloadCopyArgs.DownloadFilesPathDict[file]}";
 #endif
 
-                        progressViewModel.Message = progressMessage;
+                        progressViewModel.Message(progressMessage);
                     }
                     catch (Exception error)
                     {

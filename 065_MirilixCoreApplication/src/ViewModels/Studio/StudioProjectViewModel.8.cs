@@ -90,7 +90,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 {
                     if (!await DownloadFile(downloadPath, projectFile, progressViewModel))
                     {
-                        Project?.Logger?.Log(Log.StudioLogLevels.Warning, nameof(DownloadCopyWithProgress), $"Retrying download for :{projectFile.Info.Path}");
+                        Project?.Logger?.Log(Log.StudioLogLevels.Warn, nameof(DownloadCopyWithProgress), $"Retrying download for :{projectFile.Info.Path}");
                         if (!await DownloadFile(downloadPath, projectFile, progressViewModel))
                         {
                             _ = _filesWithDownloadErrors.Add(projectFile.Info.Name);

@@ -373,7 +373,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 if (fileDownloaded)
                 {
                     // Raised on the main thread and only after a fresh download.
-                    this.StudioViewModel.Descriptor.MainThreadInvoker(() => { pProjectNode.RaiseLocalCopyChanged(); });
+                    this.StudioViewModel.Descriptor.MainThreadInvoker.Invoke(() => { pProjectNode.RaiseLocalCopyChanged(); });
                 }
             }
             catch (StudioException oEx)
