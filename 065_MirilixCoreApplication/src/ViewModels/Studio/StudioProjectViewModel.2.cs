@@ -27,7 +27,6 @@ using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Interfaces;
 using Newtonsoft.Json;
-using PSPDFKit.CoreServices.Interfaces.Models;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

@@ -32,7 +32,6 @@ using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Windows.Dialogs.Studio;
-using Studio;
 using System.Threading;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Projects.ProjectItems;

@@ -17,7 +17,6 @@ using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using Serilog.Core;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
