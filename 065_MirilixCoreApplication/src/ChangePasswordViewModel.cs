@@ -14,7 +14,7 @@ namespace Mirilix.Core.Application
     {
         #region Private member fields
 
-        private ServerConfig _activeServerConfig = null;
+        private Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig _activeServerConfig = null;
         private bool _successfullyChangedPassword = false;
 
         #endregion
@@ -46,7 +46,7 @@ namespace Mirilix.Core.Application
             }
         }
 
-        public ServerConfig Active
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig Active
         {
             get { return _activeServerConfig; }
             set { _activeServerConfig = value; }
