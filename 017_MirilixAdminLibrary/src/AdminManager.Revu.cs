@@ -37,6 +37,15 @@ namespace Mirilix.Admin.Library
             set => this.m_bForceClearUserChoice = value;
         }
 
+        /// <summary>
+        /// The rights-management client settings (tenant, client id, app name and version), made on first use.
+        /// </summary>
+        public ManageMipConfig ManageMipConfig
+        {
+            get { return m_oManageMipConfig ?? (m_oManageMipConfig = new ManageMipConfig(this)); }
+        }
+        private ManageMipConfig m_oManageMipConfig;
+
         private void InstallMediaFeaturePackIfMissing()
         {
             if (GenericRegistryValues.IsWindowsMediaInstalled())

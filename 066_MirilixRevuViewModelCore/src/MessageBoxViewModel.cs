@@ -112,6 +112,7 @@ namespace Mirilix.Revu.ViewModel.Core
 				case AlertIcons.Error:
 					return CoreLoc.Const.StrAlertErrorImage;
 				case AlertIcons.Question:
+				case AlertIcons.OrangeQuestion:
 					return CoreLoc.Const.StrAlertQuestionImage;
 				default:
 					return null;

@@ -6,7 +6,7 @@ namespace DradeZa;
 /// Each value is one bit, so flags combine with bitwise OR.
 /// </summary>
 [Flags]
-public enum DocTransRebuildEnum
+public enum DocTransRebuildEnum : long
 {
 	/// <summary>
 	/// HasFlag(none) is always true, so test for none by comparing to zero.
@@ -42,5 +42,19 @@ public enum DocTransRebuildEnum
 	// The transactions of the layer-properties dialog, page deletion, OCR and page cut/paste; passed to TransactionStart only
 	Rebuild = 0x800000,
 	// A reorder of a 3D annotation's views or a new package's attachments; passed to TransactionStart only
-	Release = 0x1000000
+	Release = 0x1000000,
+	// The transactions of the page, layer, security, script and batch dialogs, each named by its caller; passed to TransactionStart only
+	Normal = 0x2000000,
+	Global = 0x4000000,
+	Content = 0x8000000,
+	FULL = 0x10000000,
+	Full = 0x20000000,
+	Partial = 0x40000000,
+	Redact = 0x80000000,
+	RebuildMax = 0x100000000,
+	Unknown = 0x200000000,
+	HandRebuild = 0x400000000,
+	All = 0x800000000,
+	WholeFile = 0x1000000000,
+	DocTransRebuildExtreme = 0x2000000000
 }

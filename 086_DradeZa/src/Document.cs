@@ -6254,7 +6254,15 @@ namespace DradeZa
             Publish = 1,
             PublishCompressed_1_5 = 2,
             PublishCompressed_1_6 = 3,
-            PublishCompressed_1_7 = 4
+            PublishCompressed_1_7 = 4,
+            // Named by the dialogs and commands that hand a save type on; saved as a full (published) file
+            AlwaysAskUser = 5,
+            Auto = 6,
+            FinalizedCopy = 7,
+            Flattened = 8,
+            Full = 9,
+            Regular = 10,
+            SaveFileCopyAs = 11
         }
 
         #endregion

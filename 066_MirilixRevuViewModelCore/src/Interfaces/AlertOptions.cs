@@ -59,6 +59,16 @@ namespace Mirilix.Revu.ViewModel.Core.Interfaces
     /// <summary>
     /// The product's own icon.
     /// </summary>
-    Mirilix = 5
+    Mirilix = 5,
+
+    /// <summary>
+    /// A question icon in the orange of a caution; shown as the question icon.
+    /// </summary>
+    OrangeQuestion = 6,
+
+    /// <summary>
+    /// An announcement; no icon of its own.
+    /// </summary>
+    Announce = 7
   }
 }

@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Dialogs
 			updating = false;
 			currentTemplateName = null;
 			InitializeComponent();
-			textBoxLocation.Text = Revu.Application.ᐁ().TemplateFolder;
+			textBoxLocation.Text = Revu.Application.Instance.TemplateFolder;
 			LoadTemplates(NewTemplateItem);
 		}
 
@@ -344,7 +344,7 @@ namespace Mirilix.Windows.Dialogs
 			else
 			{
 				// The folder is stored only once the save prompt lets the dialog close.
-				Revu.Application.ᐁ().TemplateFolder = textBoxLocation.Text;
+				Revu.Application.Instance.TemplateFolder = textBoxLocation.Text;
 			}
 		}
 

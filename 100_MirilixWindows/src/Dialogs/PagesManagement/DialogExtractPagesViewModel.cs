@@ -371,7 +371,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     if (m_oDMSFolder.FileExists(file) && !m_bOverwriteExistingFiles)
                     {
-                        var remoteFile = m_oDMSFolder.DMS.OpenFileDMSDocument(file);
+                        var remoteFile = m_oDMSFolder.DMS.OpenFileDMSDocument(file, false);
                         if (remoteFile != null && !(remoteFile.IsAvailable(false)))
                         {
                             DialogService.ShowAlert(Path.GetFileName(file), CoreLoc.Translated.ErrStrFileExistsAndIsLocked,

@@ -46,7 +46,7 @@ namespace Mirilix.Windows.Dialogs.Script
 
     	public override IAnnotationDimInfo GetActiveContextDimInfo()
     	{
-            return new AnnotationContextDimInfo(Redline.Core.DockTabs["Markups"] as DockTabMarkup, Redline.Core.ActiveDocumentContext);
+            return AnnotationContextDimInfo.CreateFromContext(Redline.Core.ActiveDocumentContext);
     	}
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Mirilix.Windows.Dialogs.Script
 
         public override Document Open(string pFileName, string pPassword)
         {
-            var pi_document = m_oDocuments.Open(pFileName, pPassword, out var result);
+            var pi_document = m_oDocuments.Open(pFileName, false, out var result, pPassword, default, false);
             switch (result)
             {
                 case Documents.DocumentOpenResultEnu.FileNotFound:

@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Dialogs.Script
             bool needsRebuild;
             try
             {
-                Redline.Core.BatchAnnotationManager.Begin(pDocument, CoreLoc.Translated.StrFeatureBatchScript, false, BatchAnnotationManagerBase.BatchRebuildType.Full, null);
+                Redline.Core.BatchAnnotationManager.Begin(pDocument, CoreLoc.Translated.StrFeatureBatchScript, false, BatchAnnotationManagerBase.BatchRebuildType.DocumentRebuild, null);
                 var renderService = Revu.Application.RenderService;
                 var engine = new ScriptEngine(new ScriptDocumentsProviderRevuModule(pDocument.Documents, pDocument), renderService, new[] { pScript });
                 result = engine.ExecuteDirectly(new List<string>(), ScriptCmdTypeEnum.Document, out needsRebuild, out pErrorMsg, out _);
@@ -197,7 +197,7 @@ namespace Mirilix.Windows.Dialogs.Script
             {
                 if (needsRebuild)
                 {
-                    Redline.Core.RebuildDocument(pDocument, DocTransRebuildEnum.Full, UndoStatusEnum.Other, null);
+                    Redline.Core.RebuildDocument(pDocument, DocTransRebuildEnum.Full, false, null);
                 }
                 Redline.Core.RefreshDocumentAndTabs(pDocument);
             }

@@ -33,8 +33,8 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
             pi_result.AddParam("pSubject", SCmdParamType.String, true, "", "Email subject");
             pi_result.AddParam("pBody", SCmdParamType.String, true, "", "Email body");
 
-            pi_result.AddExample(SCmdExampleType.Execute, "Email()");
-            pi_result.AddExample(SCmdExampleType.Execute, $"Email(\"{CoreLoc.Regional.SupportEmail}\")");
+            pi_result.AddExample(SCmdExampleType.Script, "Email()");
+            pi_result.AddExample(SCmdExampleType.Script, $"Email(\"{CoreLoc.Regional.SupportEmail}\")");
 
             return pi_result;
         }

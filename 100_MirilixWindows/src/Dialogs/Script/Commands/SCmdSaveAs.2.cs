@@ -36,7 +36,7 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
             // when no argument is given.
             hp.AddParam("pExt", Mirilix.Script.Commands.SCmdParamType.String, true, "pdf", "File extension (\"pdf\", \"txt\", \"jpeg\", \"gif\", \"bmp\", \"png\", \"tiff\", \"docx\", \"doc\", \"rtf\", \"html\", \"xlsx\", \"xls\", or \"pptx\")");
 
-            hp.AddExample(Mirilix.Script.Commands.SCmdExampleType.Ok, "SaveAs(\"tiff\")");
+            hp.AddExample(Mirilix.Script.Commands.SCmdExampleType.Script, "SaveAs(\"tiff\")");
 
             return hp;
         }
@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
             DradeZa.Document doc = m_oScriptEngine.ActiveDocument;
             // Fresh settings are built on every run, so nothing carries over from an earlier save.
             SaveAsSettings pSettings = new SaveAsSettings(true, null, false, null, null, false, false, false, false);
-            Redline.Core.SaveAs(doc, typeSaveAs, pSettings);
+            Redline.Core.SaveAs(doc, typeSaveAs, pSettings.Prompt, pSettings.FileName, pSettings.FDFNoPassword, pSettings.FDFFieldList, pSettings.SelectedPages, pSettings.MarkupsOnly, pSettings.UseActiveDMS, pSettings.DisableDMS, pSettings.RestoreDirectory, pSettings.Rect);
 
             // Reaching this line means Core.SaveAs returned without throwing; failures reach the
             // script engine as exceptions, not as false.
