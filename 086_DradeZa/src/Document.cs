@@ -6255,7 +6255,7 @@ namespace DradeZa
             PublishCompressed_1_5 = 2,
             PublishCompressed_1_6 = 3,
             PublishCompressed_1_7 = 4,
-            // Named by the dialogs and commands that hand a save type on; saved as a full (published) file
+            // The save types of the dialogs and script commands; each is saved as a full (published) file
             AlwaysAskUser = 5,
             Auto = 6,
             FinalizedCopy = 7,

@@ -21,7 +21,8 @@ namespace DradeZa.Columns {
             Date = 3,
             Formula = 4,
             Number = 5,
-            STAMP = 6
+            STAMP = 6,
+            NumericRollup = 7
         }
         #endregion
         #region Static Entities and Constructors

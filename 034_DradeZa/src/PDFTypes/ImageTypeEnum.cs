@@ -13,6 +13,8 @@ namespace DradeZa.PDFTypes
         Bitmap_TIFF = 5,
         Bitmap_PNG = 6,
         Bitmap_ZIP = 7,
-        JBIG2 = 8
+        JBIG2 = 8,
+        // Unencoded samples
+        Raw = 9
     }
 }

@@ -1008,8 +1008,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // null.
             if (pFileItem.RangeType != PageRangeFlags.All)
             {
-                bool bSyntaxError;
-                selectedPages = PDFUtil.ParsePageRangestoList(pDoc, pFileItem.SelectedPagesText, out bSyntaxError);
+                selectedPages = PDFUtil.ParsePageRangestoList(pDoc, pFileItem.SelectedPagesText);
             }
             PageRangeFlags initialSelection = ParseInitialBatchSelection(pFileItem.RangeType);
             if (initialSelection == PageRangeFlags.List)
