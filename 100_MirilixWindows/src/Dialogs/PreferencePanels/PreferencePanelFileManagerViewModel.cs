@@ -269,7 +269,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       ADMSConfig dmsItem = this.SelectedDMS;
       // Logout is awaited before the buttons flip; no state check is made, so the command's
       // CanExecute is what keeps this to logged-in connections.
-      await dmsItem.DMS.Logout();
+      dmsItem.DMS.Logout();
       this.DMSLoginEnabled = true;
       this.DMSLogoutEnabled = false;
       (dmsItem as DMSSharePointConfig)?.InvokeDMSStateChanged();

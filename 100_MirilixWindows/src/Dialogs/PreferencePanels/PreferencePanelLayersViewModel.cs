@@ -18,8 +18,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
     private static readonly IEnumerable<DropDownItem<WheelModeEnum>> _dial = (IEnumerable<DropDownItem<WheelModeEnum>>) new List<DropDownItem<WheelModeEnum>>()
     {
       new DropDownItem<WheelModeEnum>(WheelModeEnum.Isolate, CoreLoc.Translated.StrIsolate),
-      new DropDownItem<WheelModeEnum>(WheelModeEnum.On, CoreLoc.Translated.StrBuild),
-      new DropDownItem<WheelModeEnum>(WheelModeEnum.Feature, CoreLoc.Translated.StrFeatureSelect)
+      new DropDownItem<WheelModeEnum>(WheelModeEnum.Toggle, CoreLoc.Translated.StrBuild),
+      new DropDownItem<WheelModeEnum>(WheelModeEnum.Transparency, CoreLoc.Translated.StrFeatureSelect)
     };
 
     public PreferencePanelLayersViewModel() => this.LoadSettings();

@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Dialogs.Script
             bool needsRebuild;
             try
             {
-                Redline.Core.BatchAnnotationManager.Begin(pDocument, CoreLoc.Translated.StrFeatureBatchScript, false, BatchAnnotationManagerBase.BatchRebuildType.DocumentRebuild, null);
+                Redline.Core.BatchAnnotationManager.Begin(pDocument, CoreLoc.Translated.StrFeatureBatchScript, false, Mirilix.Framework.Support.Annotations.BatchAnnotationManager.BatchRebuildType.DocumentRebuild, null);
                 var renderService = Revu.Application.RenderService;
                 var engine = new ScriptEngine(new ScriptDocumentsProviderRevuModule(pDocument.Documents, pDocument), renderService, new[] { pScript });
                 result = engine.ExecuteDirectly(new List<string>(), ScriptCmdTypeEnum.Document, out needsRebuild, out pErrorMsg, out _);
