@@ -6254,7 +6254,15 @@ namespace DradeZa
             Publish = 1,
             PublishCompressed_1_5 = 2,
             PublishCompressed_1_6 = 3,
-            PublishCompressed_1_7 = 4
+            PublishCompressed_1_7 = 4,
+            // The save types of the dialogs and script commands; each is saved as a full (published) file
+            AlwaysAskUser = 5,
+            Auto = 6,
+            FinalizedCopy = 7,
+            Flattened = 8,
+            Full = 9,
+            Regular = 10,
+            SaveFileCopyAs = 11
         }
 
         #endregion
