@@ -83,6 +83,30 @@ namespace DradeZa.Measurement
 		}
 
 		/// <summary>
+		/// One side of a scale's ratio text, "value unit" (e.g. "1 in" or "4 ft"), as a scale's ratio
+		/// is written: the value before the first space, read by Measure.TryParseNumber, and the unit
+		/// after it, matched in the units given. False when either can't be read.
+		/// </summary>
+		public static bool TryParseMeasureText(System.Collections.Generic.IEnumerable<MeasureUnit> pUnits, string pMeasureText, out float pValue, out MeasureUnit pUnit)
+		{
+			pValue = 0f;
+			pUnit = null;
+			if (pUnits == null || string.IsNullOrWhiteSpace(pMeasureText))
+				return false;
+
+			string sText = pMeasureText.Trim();
+			int iSpace = sText.IndexOf(' ');
+			if (iSpace <= 0)
+				return false;
+
+			pUnit = MeasureUnitHelper.FindMatchingUnit(sText.Substring(iSpace + 1).Trim(), pUnits);
+			if (pUnit == null)
+				return false;
+
+			return Measure.TryParseNumber(sText.Substring(0, iSpace), out pValue, true);
+		}
+
+		/// <summary>
 		/// The scale definition of one axis: the scale's values and units, with the precision given.
 		/// A null scale gives a null definition.
 		/// </summary>

@@ -11,6 +11,7 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
 using System.Threading.Tasks;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements
 {
@@ -118,9 +119,8 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
                 // and unit.
                 var customScale = new Scale(
                     _calibrateViewModel.BaseDistanceInPoints * firstUnit.FirstMeasureUnit.Conversion,
-                    useCustomScale: false,
-                    value: _calibrateViewModel.MeasuredDistance,
                     baseUnit: firstUnit,
+                    targetValue: _calibrateViewModel.MeasuredDistance,
                     targetUnit: _calibrateViewModel.SelectedUnits);
                     
                 CheckScale.CompletedCalibration(success, customScale, _calibrateViewModel, shouldForceCancel);
@@ -149,7 +149,7 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
             // The same flag enables page-range selection and saving into the page.
             scaleNotSetViewModel.SaveScaleInPage = pUseEmbeddedScale;
             scaleNotSetViewModel.PageSeparateScale = pSeparateYScale;
-            return await new CheckScaleOnPageModel(pDocumentContextModel, pScaleSource, this, scaleNotSetViewModel).CheckScale();
+            return await new CheckScaleOnPageModel(pDocumentContextModel, pScaleSource, this, scaleNotSetViewModel, null).CheckScale();
         }
         #endregion
     }

@@ -256,6 +256,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         Subscription,
 
         // The markup legend wizard tracks legends defined and markup types added to a legend under it.
-        FeatureFacts
+        FeatureFacts,
+
+        // The end of a calibration (the measure tools' two-point calibrate) is tracked under it.
+        ESCAnnotationProperties
     }
 }

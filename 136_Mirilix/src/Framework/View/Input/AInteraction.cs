@@ -20,7 +20,7 @@ namespace Mirilix.Framework.View.Input
 	/// device events here. Subclasses override only what they handle; the defaults give panning,
 	/// wheel zoom/scroll, link and form-field cursors, text deselection and context menus.
 	/// </summary>
-	public abstract class AInteraction
+	public abstract class AInteraction : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.IInteraction
 	{
 		public static readonly Cursor CURSOR_HANDWHEEL_ZOOM = LoadCursor("HandWheelZoom.cur");
 		public static readonly Cursor CURSOR_HANDWHEEL_SCROLL = LoadCursor("HandWheelScroll.cur");

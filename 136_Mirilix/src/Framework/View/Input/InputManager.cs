@@ -11,7 +11,7 @@ using Mirilix.Windows.PDF.Dependencies;
 
 namespace Mirilix.Framework.View.Input;
 
-public class InputManager
+public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.IInteractionManager
 {
     /// <summary>
     /// Stores the cursor a tool had when another tool was pushed over it.
@@ -2042,6 +2042,7 @@ public class InputManager
 
         InteractionStack.Clear();
         interactionStates.Clear();
+        RaisePropertyChanged("CurrentInteraction");
     }
 
     /// <summary>
@@ -2055,6 +2056,7 @@ public class InputManager
         interactionStates[curInteraction] = interState;
 
         InteractionStack.Add(pInteraction);
+        RaisePropertyChanged("CurrentInteraction");
     }
 
     /// <summary>
@@ -2069,6 +2071,7 @@ public class InputManager
         var oldInteraction = CurrentInteraction;
         InteractionStack.RemoveAt(stackSize - 1);
         oldInteraction.Reset();
+        RaisePropertyChanged("CurrentInteraction");
 
         //See if we have a stored InteractionState for the newly current interaction
         var newInteraction = CurrentInteraction;
@@ -2086,6 +2089,15 @@ public class InputManager
         newInteraction.Restore();
 
         Redline.Core.RefreshDisplay();
+    }
+
+    public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+    Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.IInteraction Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.IInteractionManager.CurrentInteraction => CurrentInteraction;
+
+    private void RaisePropertyChanged(string pPropertyName)
+    {
+        PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(pPropertyName));
     }
 
     /// <summary>
