@@ -294,6 +294,23 @@ namespace Mirilix.Windows.Tabs
 		}
 
 		/// <summary>
+		/// Recreates the checked or selected search results as a count measurement in one of the
+		/// built-in count shapes, with the other properties of the application's default count
+		/// markup; the default itself is left as it is.
+		/// </summary>
+		internal void CreateCountMeasure(Mirilix.Types.Core.Enums.MeasureCountStyleEnum pCountStyle, bool pChecked)
+		{
+			var styledCount = new AnnotationMeasureCount(Redline.Core.TempPage);
+			if (Revu.Application.DefaultsManager.GetDefaultAnnotation("Measure.Count") is AnnotationMeasureCount defaultCount)
+			{
+				styledCount.SetData(defaultCount.GetData(false, false), false, false);
+			}
+			styledCount.CountStyle = (DradeZa.Annotations.MeasureCountStyleEnum)pCountStyle;
+
+			CreateCountMeasure(styledCount, pChecked);
+		}
+
+		/// <summary>
 		/// This method is the event handler for when the Replace Checked text button is clicked
 		/// </summary>
 		/// <param name="sender"></param>

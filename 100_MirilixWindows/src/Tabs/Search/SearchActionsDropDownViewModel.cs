@@ -6,6 +6,7 @@ using Mirilix.Core.Utilities.Features;
 using DradeZa.Annotations;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Tabs.ToolChest;
+using Mirilix.Windows.Tabs.ToolChest2;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -424,6 +425,40 @@ namespace Mirilix.Windows.Tabs.Search
                 ApplyBookmarkVisible = true;
             else
                 ApplyBookmarkVisible = false;
+        }
+
+        /// <summary>
+        /// The same list from the newer tool chest's tool set models: each shown, loaded set adds
+        /// its count tools under its title, each with the small picture the set draws of it.
+        /// </summary>
+        public void BuildCustomCountList(bool pChecked, int pSelectionCount, IEnumerable<AToolSetModel> pToolSets)
+        {
+            BuildCustomCountList(pChecked, pSelectionCount, (IEnumerable<ToolChestView>)null);
+
+            if (pToolSets == null)
+                return;
+
+            foreach (var toolSet in pToolSets)
+            {
+                if (!toolSet.ShowToolSet || toolSet.ToolSetItems == null)
+                    continue;
+
+                bool headerAdded = false;
+                foreach (var item in toolSet.ToolSetItems)
+                {
+                    if (item.PrimaryAnnotation is AnnotationMeasureCount)
+                    {
+                        if (headerAdded == false)
+                        {
+                            headerAdded = true;
+                            AddSearchActionMeasureCountHeader(toolSet.GetDisplayTitle());
+                        }
+
+                        AddSearchActionMeasureCount(item.PrimaryAnnotation as AnnotationMarkup, item.GetBitmapSmall());
+                    }
+                }
+            }
+            RefreshFilteredSet();
         }
 
         #endregion
