@@ -83,6 +83,38 @@ namespace DradeZa.Measurement
 		}
 
 		/// <summary>
+		/// A measure's scales as text and units (MeasureDefinitionsFromMeasure): the X and Y base
+		/// and target units and values (the Y ones null without a separate vertical scale) and the
+		/// X precision; and the units of its distance and volume labels, matched in MeasureUnitHelper's
+		/// target and volume lists (null where none matches). No measure unit list holds angle
+		/// units, so the angular unit is always null.
+		/// </summary>
+		public static void ParseMeasure(Measure pMeasure, out MeasureUnit pXBaseUnit, out MeasureUnit pXTargetUnit, out string pXBaseValue, out string pXTargetValue,
+			out MeasureUnit pYBaseUnit, out MeasureUnit pYTargetUnit, out string pYBaseValue, out string pYTargetValue, out APrecision pPrecision,
+			out MeasureUnit pDistanceUnit, out MeasureUnit pAngularUnit, out MeasureUnit pVolumeUnit)
+		{
+			MeasureDefinitionBundle oBundle = MeasureDefinitionsFromMeasure(pMeasure);
+			MeasureDefinition oX = oBundle.XMeasureDefinition;
+			MeasureDefinition oY = oBundle.YMeasureDefinition;
+
+			pXBaseUnit = oX?.BaseUnit;
+			pXTargetUnit = oX?.TargetUnit;
+			pXBaseValue = oX?.BaseScale;
+			pXTargetValue = oX?.TargetScale;
+			pPrecision = oX?.Precision;
+
+			pYBaseUnit = oY?.BaseUnit;
+			pYTargetUnit = oY?.TargetUnit;
+			pYBaseValue = oY?.BaseScale;
+			pYTargetValue = oY?.TargetScale;
+
+			pDistanceUnit = pMeasure == null ? null : MeasureUnitHelper.FindMatchingUnit(pMeasure.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits);
+			pVolumeUnit = (pMeasure?.VolumeFormat == null || pMeasure.VolumeFormat.Count == 0 || pMeasure.VolumeFormat[0] == null) ? null
+				: MeasureUnitHelper.FindMatchingUnit(pMeasure.VolumeFormat[0].Units, MeasureUnitHelper.VolumeMeasureUnits);
+			pAngularUnit = null;
+		}
+
+		/// <summary>
 		/// One side of a scale's ratio text, "value unit" (e.g. "1 in" or "4 ft"), as a scale's ratio
 		/// is written: the value before the first space, read by Measure.TryParseNumber, and the unit
 		/// after it, matched in the units given. False when either can't be read.
