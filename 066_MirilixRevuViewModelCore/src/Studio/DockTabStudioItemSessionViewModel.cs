@@ -28,10 +28,10 @@ namespace Mirilix.Revu.ViewModel.Core.Studio {
                                 // icon. This getter, like ToolTip, IsOwner, IsArchived and
                                 // LastConnected, reads SessionInfo without a null check.
                                 switch ( SessionInfo.Warning ) {
-                                    case StudioSessionInfo.ExpirationWarning.SevereWarning:
+                                    case StudioSessionInfo.ExpirationWarning.Medium:
                                             if ( SessionInfo.Expired ) { return "StudioSessionExpiredOrangeImage"; }
                                             return "StudioSessionOrangeImage";
-                                    case StudioSessionInfo.ExpirationWarning.FatalWarning:
+                                    case StudioSessionInfo.ExpirationWarning.High:
                                             if ( SessionInfo.Expired ) { return "StudioSessionExpiredRedImage"; }
                                             return "StudioSessionRedImage";
                                     default:

@@ -195,6 +195,7 @@ namespace Mirilix.Core.Utilities.Collaboration
             Attendee,
             Alert,
             System,
+            Public,
         }
         #endregion
 

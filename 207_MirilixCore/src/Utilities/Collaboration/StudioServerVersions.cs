@@ -12,6 +12,22 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// Studio Server v2.0
 		/// </summary>
-		Version2_0 = 2
+		Version2_0 = 2,
+		/// <summary>
+		/// Studio Server 1.0 with the Mac amendment, without 3D markup views
+		/// </summary>
+		version1macamend,
+		/// <summary>
+		/// Studio Server 2012, with 3D markup views
+		/// </summary>
+		version2012,
+		/// <summary>
+		/// Studio Server 2013 R2, without 3D markup views
+		/// </summary>
+		_2013_R2,
+		/// <summary>
+		/// Studio Server 2014, with 3D markup views
+		/// </summary>
+		_2014
 	}
 }
