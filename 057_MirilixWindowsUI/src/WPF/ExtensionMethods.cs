@@ -1,6 +1,7 @@
-// FindAncestor<T>() on WPF elements: the nearest ancestor of type T; FindChild<T>() the first descendant of type T. Its callers (BBWindow's closing command,
+// FindAncestor<T>() on WPF elements: the nearest ancestor of type T; FindChild<T>() the first descendant of type T, FindChildren<T>() all of them. Its callers (BBWindow's closing command,
 // ListBoxItemBehaviors, ItemsControlBehaviors and 100's tool chest) test the element itself before calling it, so
 // the search starts at the parent.
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
@@ -49,6 +50,23 @@ namespace Mirilix.Windows.UI.WPF
                     return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Every descendant of type T in the visual tree, depth first in tree order (the element
+        /// itself not tested); empty when there is none.
+        /// </summary>
+        public static IEnumerable<T> FindChildren<T>(this DependencyObject obj) where T : DependencyObject
+        {
+            int count = VisualTreeHelper.GetChildrenCount(obj);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                if (child is T found)
+                    yield return found;
+                foreach (T descendant in child.FindChildren<T>())
+                    yield return descendant;
+            }
         }
 
         private static DependencyObject Parent(DependencyObject obj)

@@ -10,6 +10,8 @@ using Mirilix.Windows.UI.WPF;
 
 namespace Mirilix.Windows.View.Studio
 {
+    using Menu = System.Windows.Controls.Menu;
+
     /// <summary>
     /// Interaction logic for BreadcrumbsView.xaml
     /// </summary>
