@@ -10,6 +10,7 @@ namespace Mirilix.Studio.Client
         Legal,
         Executive,
         A4,
-        A3
+        A3,
+        Color
     }
 }
