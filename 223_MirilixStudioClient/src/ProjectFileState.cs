@@ -29,6 +29,12 @@ namespace Mirilix.Studio.Client
         /// Has been uplined to a session
         /// </summary>
         [LocalizableDescription("InSession")]
-        InSession
+        InSession,
+
+        /// <summary>
+        /// Checked out on this machine only
+        /// </summary>
+        [LocalizableDescription("LocalCheckout")]
+        LocalCheckout
     }
 }

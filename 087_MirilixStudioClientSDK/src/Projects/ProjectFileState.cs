@@ -9,6 +9,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		CheckedOut = 1,
 		CheckedOutByMe = 2,
 		InSession = 3,
-		Uploading = 4
+		Uploading = 4,
+		CheckedOutByOfflineUser = 5,
+		Conflict = 6
 	}
 }
