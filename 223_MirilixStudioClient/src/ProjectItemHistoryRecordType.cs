@@ -4,7 +4,7 @@ namespace Mirilix.Studio.Client
 {
     /// <summary>
     /// These are the record kinds in a project item's history. Pending is numbered separately from
-    /// the action values 0 to 3.
+    /// the action values 0 to 4.
     /// </summary>
     public enum ProjectItemHistoryRecordType
     {
@@ -33,6 +33,11 @@ namespace Mirilix.Studio.Client
         /// </summary>
         [LocalizableDescription("Move")]
         Move = 3,
+        /// <summary>
+        /// File has been edited directly, without a check-out
+        /// </summary>
+        [LocalizableDescription("DirectEdit")]
+        DirectEdit = 4,
         /// <summary>
         /// Server side record is pending, operation has not occurred yet.  This is triggered by a Begin* server call being 
         /// made but the confirmation call not yet being made.
