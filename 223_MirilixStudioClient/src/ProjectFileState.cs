@@ -33,6 +33,12 @@ namespace Mirilix.Studio.Client
 
         Current,
 
-        Unavailable
+        Unavailable,
+
+        /// <summary>
+        /// Checked out on this machine only
+        /// </summary>
+        [LocalizableDescription("LocalCheckout")]
+        LocalCheckout
     }
 }

@@ -10,6 +10,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		CheckedOutByMe = 2,
 		InSession = 3,
 		Uploading = 4,
-		CheckedOutByOfflineUser = 5
+		CheckedOutByOfflineUser = 5,
+		Conflict = 6
 	}
 }
