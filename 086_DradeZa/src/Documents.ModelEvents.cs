@@ -20,5 +20,14 @@ namespace DradeZa
                 oHandler(pDocument);
             }
         }
+
+        public void UpdatedProjectDocumentState(Document pDocument)
+        {
+            var oHandler = OnUpdatedProjectDocumentState;
+            if (oHandler != null)
+            {
+                oHandler(pDocument);
+            }
+        }
     }
 }

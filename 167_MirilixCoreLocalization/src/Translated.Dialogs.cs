@@ -22,6 +22,7 @@ namespace Mirilix.Core.Localization
         public string StrStackRevisionsByColon => Resources.StrStackRevisionsByColon;
         public string StrStampPreviousRevisionsAsSuperseded => Resources.StrStampPreviousRevisionsAsSuperseded;
         public string StrStampPreviousSupercededQuestion => Resources.StrStampPreviousSupercededQuestion;
+        public string StrStampProperties => Resources.StrStampProperties;
         public string StrStampsColon => Resources.StrStampsColon;
         public string StrStart => Resources.StrStart;
         public string StrStudioSignIn => Resources.StrStudioSignIn;

@@ -4,16 +4,15 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Annotations;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.User;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Dialogs.Documents;
-using Mirilix.Windows.Support.FileManagement;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
-using Mirilix.Windows.Tabs.Studio.Documents;
 using Mirilix.Windows.Tabs.Studio.Projects;
-using Mirilix.Windows.Tabs.Studio.Projects.ContextMenus;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.User;
@@ -22,6 +21,8 @@ using Mirilix.Windows.UI.Themes;
 
 namespace Mirilix.Windows.DocComponents
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Builds the check-in and check-out menus and toggles the DMS commands for a document or a
     /// recent-file entry.
@@ -264,11 +265,11 @@ namespace Mirilix.Windows.DocComponents
             FeatureManager mgr = Redline.Core.FeatureManager;
             // Remote save-as follows the document's security flags and does not depend on being
             // logged in.
-            mgr["DMS.SaveAs"].CanEnable = TargetObject != null && TargetObject.DocSecurityFlags.CanSaveAsRemote;
+            mgr["DMS.SaveAs"].Enabled = TargetObject != null && TargetObject.DocSecurityFlags.CanSaveAsRemote;
             // Check-in can only be enabled while logged in with a DMS document open. Its state is
             // set separately below, so a disabled command still shows the checked-out-elsewhere
             // state.
-            mgr["DMS.CheckIn"].CanEnable = pLoggedIn && TargetObject?.DMSDocument != null;
+            mgr["DMS.CheckIn"].Enabled = pLoggedIn && TargetObject?.DMSDocument != null;
             if (pLoggedIn && TargetObject?.DMSDocument != null)
             {
                 if (TargetObject.DMSDocument.CanCheckIn(false))

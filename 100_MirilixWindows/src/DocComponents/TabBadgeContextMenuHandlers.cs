@@ -2,18 +2,13 @@ using System;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa;
 using DradeZa.Dependencies.DocComponents;
-using DradeZa.Dependencies.Localization;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.PDF.Core;
-using Mirilix.Revu.View.Client.StudioLaunchData;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Protocols.LaunchData;
-using Mirilix.Revu.ViewModel.Core.Stamps;
-using Mirilix.Windows.Application;
+using Mirilix.Framework.DMS;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DocComponents;
-using Mirilix.Application.Views.StampPreviewer;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
@@ -21,15 +16,15 @@ using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.User;
 using Mirilix.Windows.View;
-using PDF.StudioProtocol.Client;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using Mirilix.Application.Views.Tabs.Studio.Generic.View;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Windows.DocComponents
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Factories for tab badge menu click handlers. Each one captures its arguments, and the
     /// returned handler does nothing when the document has no ADMSDocument.
@@ -91,7 +86,7 @@ namespace Mirilix.Windows.DocComponents
             {
                 if ((pDocument.DMSDocument as ADMSDocument) is ADMSDocument dmsDoc)
                 {
-                    dmsDoc.CheckOut(false);
+                    dmsDoc.CheckOut();
                     Revu.Application.RefreshDMSStatus(pDocument);
                     pTabHeader.Invalidate();
                 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Mirilix.Framework.User;
 using Mirilix.Windows.User;
 
 namespace Mirilix.Windows.Tools

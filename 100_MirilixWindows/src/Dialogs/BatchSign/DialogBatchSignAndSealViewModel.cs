@@ -255,7 +255,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					// check-in only when signing succeeds.
 					if (batchSignEngine.RunSigning(Previewer.Stamp))
 					{
-						FilesViewModel.Close(result: true, CheckInToken, Document.SaveTypeEnum.Auto);
+						FilesViewModel.Close(pSaveFiles: true, CheckInToken, Document.SaveTypeEnum.Auto);
 					}
 					_settings.SaveSettings();
 					base.OnOkExecute(arg);
@@ -275,7 +275,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			// Files are closed without saving on any close except Back.
 			if (!_backButtonSelected)
 			{
-				FilesViewModel.Close(result: false, null, Document.SaveTypeEnum.Auto);
+				FilesViewModel.Close(pSaveFiles: false, null, Document.SaveTypeEnum.Auto);
 			}
 			_backButtonSelected = false;
 		}

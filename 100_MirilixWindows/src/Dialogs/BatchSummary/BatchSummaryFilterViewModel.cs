@@ -210,7 +210,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
             UpdateMarkupFilters();
 
             // We should always force refresh, otherwise we may not have correctly computed filtered markups.
-            _batchSummaryManager.Model.ApplyFilter(ForceRefresh: true);
+            _batchSummaryManager.Model.ApplyFilter(filterEnabled: true);
 
             // When every item would be filtered out the tab is invalid, which also disables the OK
             // command; an empty item list also counts as all filtered.

@@ -244,7 +244,7 @@ namespace Mirilix.Windows.View.Input.Add
                     BBRectangleF dRect = Annotation.FindBoundingBoxControlPoints(pasteItems, null, false);
                     // Every annotation is added against the same control point box so their
                     // relative positions survive the repack.
-                    BBCopyItem newBBCopyItem = new BBCopyItem((BBCopyItemContext)null);
+                    BBCopyItem newBBCopyItem = new BBCopyItem();
                     foreach (Annotation ann in pasteItems)
                     {
                         newBBCopyItem.AddItem(ann, dRect);

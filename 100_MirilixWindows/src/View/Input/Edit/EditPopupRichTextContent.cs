@@ -215,7 +215,7 @@ namespace Mirilix.Windows.View.Input.Edit
                     /*out*/ out contentRect, out boundsRect, out clippingRect, out displayRect);
                 // The preferred height is in rich-text units and is scaled into view units to
                 // match boundsRect, e.g. 200 × 1.5 = 300.
-                int height = (int)(m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WWMNormal).Height * Redline.BaseScaleY); // need to scale to DV
+                int height = (int)(m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal).Height * Redline.BaseScaleY); // need to scale to DV
 
                 // Suspending refresh makes the colour, range and step changes below cause a single
                 // repaint on ResumeRefresh.
@@ -537,7 +537,7 @@ namespace Mirilix.Windows.View.Input.Edit
             if (m_oScrollBar.Bounds.Contains(e.Location.ToBB()))
             {
                 // Scrollbar has the mouse.
-                m_oScrollBar.MouseMove(e, InputManager);
+                m_oScrollBar.MouseMove(e);
             }
             else if (!InputManager.PopupHandler.MouseMove(pDocumentCanvas, e, m_oAnnotationPopup, false))//If it didn't get handled by the popup mouse move
             {
@@ -741,7 +741,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 rectClipping.Width -= (int)m_oScrollBar.Bounds.Width;
 
                 // Calculate the ideal height so the entire text fits.
-                float height = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WWMNormal).Height;
+                float height = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal).Height;
                 // The origin is the unscrolled top. The width is converted from view to rich-text
                 // units; the height is already in rich-text units.
                 return new BBRectangleF(0, 0, rectClipping.Width / Redline.BaseScaleX, height);
@@ -790,13 +790,13 @@ namespace Mirilix.Windows.View.Input.Edit
         /// Describes how the text will be displayed.
         /// When the markup fills the whole screen, it might be a good idea to use the FullView Mode
         /// </summary>
-        public override ARTRenderer.DisplayModeEnu DisplayMode { get { return ARTRenderer.DisplayModeEnu.RichText; } }
+        public override ARTRenderer.DisplayModeEnu DisplayMode { get { return ARTRenderer.DisplayModeEnu.Editor; } }
 
         /// <summary>
         /// Pure virtual member that subclasses must override.
         /// Indicates how to wrap lines
         /// </summary>
-        public override ARTRenderer.WordWrapModeEnu WordWrapMode { get { return ARTRenderer.WordWrapModeEnu.WWMNormal; } }
+        public override ARTRenderer.WordWrapModeEnu WordWrapMode { get { return ARTRenderer.WordWrapModeEnu.Normal; } }
 
         /// <summary>
         /// This tool will either provide its own way of setting the scale, or it supports it through the richtext
