@@ -184,9 +184,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             EditOfflineWithConfirmationCommand = new RelayCommandAsync<object>(EditOfflineWithConfirmationCommandExecute, EditOfflineCommandCanExecute);
             EditOfflineCommand = new RelayCommandAsync<object>(EditOfflineCommandExecute, EditOfflineCommandCanExecute);
             DiscardChangesCommand = new RelayCommandAsync<object>(DiscardChangesCommandExecute, DiscardChangesCommandCanExecute);
-            CheckoutProjectFileToSession = new RelayCommandAsync<object>(CheckoutProjectFileToSessionExecute, CheckoutProjectFileToSessionCanExecute);
+            CheckoutProjectFileToSession = new RelayCommandAsync<object>(CreateSession, CheckoutProjectFileToSessionCanExecute);
             JoinSession = new RelayCommandAsync<object>(JoinSessionExecute);
-            AddToExistingSession = new RelayCommandAsync<object>(AddToExistingSessionExecute, AddToExistingSessionCanExecute);
+            AddToExistingSession = new RelayCommandAsync<object>(AddFilesToNewSessionDocs, AddToExistingSessionCanExecute);
             RetryUploadFilesCommand = new RelayCommandAsync<object>(RetryUploadFilesCommandExecute);
             PendingChanges = new ObservableCollection<IProjectFileNode>();
             Activity = new ProjectActivityViewModel();

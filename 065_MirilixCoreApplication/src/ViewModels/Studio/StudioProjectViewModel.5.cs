@@ -227,7 +227,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 		/// </summary>
 		public async Task JoinFileSession(IList<IProjectItemNode> pList)
 		{
-			var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.ProjectSessionJoin, "join");
+			var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.StudioSessions, "join");
 			analytics.Add("event_source", "project_session_join", appendValuesDuringAdd: false);
 			analytics.TimerStart("process_duration_ms");
 

@@ -191,7 +191,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     {
         private async Task AddFilesToNewSessionDocs(object pObject)
         {
-            var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.SESSION, "join");
+            var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.StudioSessions, "join");
             analytics.Add("event_source", "project_session_add");
             analytics.TimerStart("process_duration_ms");
             try

@@ -32,7 +32,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     {
         public async Task CreateSession(object pObject)
         {
-            AnalyticsEventAccumulator analytics = new AnalyticsEventAccumulator(AnalyticsCategory.Sessions, "create_new");
+            AnalyticsEventAccumulator analytics = new AnalyticsEventAccumulator(AnalyticsCategory.StudioSessions, "create_new");
 
             try
             {

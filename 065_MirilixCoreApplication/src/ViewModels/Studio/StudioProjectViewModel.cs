@@ -493,7 +493,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 var openFileVersionArgs = pProjectFileWithVersion as OpenFileVersionArgs;
                 // Any other argument type makes the cast null; the resulting exception is only
                 // logged.
-                await this.OpenProjectFileVersion(openFileVersionArgs.CurrentNode, openFileVersionArgs.RevisionId, openFileVersionArgs.RevisionCRC, openFileVersionArgs.Number, openFileVersionArgs.RestoringVersion, openFileVersionArgs.IsNewestServerVersion);
+                await this.LoadProjectFile(openFileVersionArgs.CurrentNode, openFileVersionArgs.RevisionId, openFileVersionArgs.IsNewestServerVersion, openFileVersionArgs.Number, openFileVersionArgs.RestoringVersion, openFileVersionArgs.RevisionCRC);
             }
             catch (Exception ex)
             {

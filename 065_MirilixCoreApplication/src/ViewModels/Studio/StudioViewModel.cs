@@ -80,6 +80,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public bool Online => StudioUser?.Online == true;
 
         /// <summary>
+        /// Whether the organisation lets the signed-in user work in Studio (set from the user token's Studio access).
+        /// </summary>
+        public bool IsStudioOrgAdminEnabled { get; set; }
+
+        /// <summary>
         /// The active server's address, which the ids of its projects and sessions are made with.
         /// </summary>
         public StudioEndpoint Endpoint

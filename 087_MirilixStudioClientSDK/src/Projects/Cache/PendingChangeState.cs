@@ -7,6 +7,8 @@ namespace Mirilix.Studio.Client.SDK.Projects.Cache
 	{
 		RogueEdit,
 		CompliantEdit,
-		Conflict
+		Conflict,
+		Modified,
+		CheckedOut
 	}
 }
