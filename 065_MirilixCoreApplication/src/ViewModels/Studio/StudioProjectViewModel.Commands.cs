@@ -15,7 +15,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 {
     /// <summary>
     /// The handlers of the project view's file commands (check-in, undo and revoke checkout, server copy update, revert,
-    /// edit offline, replace, invite, properties, share link, settings, sync include, copy, cut, paste, refresh) and of the project's
+    /// edit offline, replace, invite, properties, share link, settings, sync include, sync, copy, cut, paste, refresh) and of the project's
     /// connection changes.
     /// </summary>
     public partial class StudioProjectViewModel
@@ -440,6 +440,71 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             await pFolder.ProjectFolder.GetContents(false);
             await pFolder.UpdateContents(false, false);
             pFolder.Expand();
+        }
+
+        private bool SyncProjectFilesCommandCanExecute(object pObject)
+        {
+            return SyncingEnabled && Project != null && Project.Online() && Project.SyncIncludeMap.Values.Any(included => included);
+        }
+
+        /// <summary>
+        /// Downloads the project copy of each file taken into the offline sync (by itself or by its folder) whose
+        /// server copy is newer, with the progress dialog.
+        /// </summary>
+        private async Task SyncProjectFilesCommandExecute(object pObject)
+        {
+            IStudioProjectFolder rootFolder = await Project.GetRootFolder();
+            if (rootFolder == null)
+                return;
+
+            var progressViewModel = new StudioProgressViewModel(StudioViewModel)
+            {
+                Title = CoreLoc.Translated.StrSync,
+                CloseOnFinish = true
+            };
+            DialogService.PresentProgressDialog(progressViewModel);
+            try
+            {
+                await SyncFolderFiles(rootFolder, false, progressViewModel);
+            }
+            catch (Exception exception)
+            {
+                Project?.Logger?.ErrorException("Exception syncing the studio project files.", exception);
+            }
+            finally
+            {
+                progressViewModel.Finished = true;
+            }
+        }
+
+        private async Task SyncFolderFiles(IStudioProjectFolder pFolder, bool pParentIncluded, StudioProgressViewModel pProgress)
+        {
+            bool folderIncluded = IsIncludedInSync(pFolder.Info.Id.Value, pParentIncluded);
+            await pFolder.GetContents(false);
+            foreach (IStudioProjectFile file in pFolder.GetFiles().ToList())
+            {
+                if (pProgress.CancellationTokenSource.IsCancellationRequested)
+                    return;
+                if (!IsIncludedInSync(file.Info.Id.Value, folderIncluded) || !await file.IsDownloadRequired())
+                    continue;
+
+                string path = await file.GetProjectCopyPath();
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                if (File.Exists(path))
+                    SetFileToNormal(path);
+                await DownloadFile(path, file, pProgress);
+            }
+
+            foreach (IStudioProjectFolder folder in pFolder.GetFolders().ToList())
+                await SyncFolderFiles(folder, folderIncluded, pProgress);
+        }
+
+        /// <summary>
+        /// An item's own sync choice, or without one its folder's.
+        /// </summary>
+        private bool IsIncludedInSync(int pItemId, bool pParentIncluded)
+        {
+            return Project.SyncIncludeMap.TryGetValue(pItemId, out bool included) ? included : pParentIncluded;
         }
 
         private bool RefreshProjectCommandCanExecute(object pObject)

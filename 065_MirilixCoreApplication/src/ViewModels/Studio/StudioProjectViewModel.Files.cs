@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Localization;
+using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -94,6 +96,42 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
 
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// A check-in, checkout or delete found the file no longer in the project or not checked out to this user:
+        /// the user is told (a denied permission was told already), the file's open document is closed, and a missing
+        /// file leaves the tree and the pending changes while otherwise its folder is reloaded from the server.
+        /// </summary>
+        public async Task HandleNotCheckedOutOrMissing(Exception pException, IProjectFileNode pFileNode)
+        {
+            if (pException == null || pFileNode == null)
+            {
+                return;
+            }
+
+            if (!(pException is PermissionDeniedException))
+            {
+                await DialogService.PresentMessage(pException.Message, DialogMessageEnum.Err);
+            }
+            await CloseWorkingCopy(pFileNode as ProjectFileNode);
+
+            var parent = pFileNode.Parent as ProjectFolderNode;
+            if (pException is ProjectDoesNotContainFileException)
+            {
+                Project.PendingChanges.RemoveById(pFileNode.ProjectFile.Info.Id.Value);
+                if (parent != null)
+                {
+                    parent.RemoveChild(pFileNode);
+                    parent.ProjectFolder.RemoveFile(pFileNode.ProjectFile);
+                }
+            }
+            else if (parent != null)
+            {
+                await parent.ProjectFolder.GetContents(false);
+                await parent.UpdateContents(false, false);
+            }
+            NotifyPropertyChanged(nameof(FileTree));
         }
 
         /// <summary>
