@@ -74,6 +74,7 @@ using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
+    using Features = Mirilix.Windows.User.Features;
 
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory, IRefreshView
     {

@@ -104,7 +104,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 {
                     // Token acquisition runs on a pool thread, and AwaitTask blocks until it is
                     // done, so the token can be read right after the progress dialog returns.
-                    Mirilix.Revu.Application.AwaitTask(Task.Run(GetNewAccessTokenAsync));
+                    Revu.Application.AwaitTask(Task.Run(GetNewAccessTokenAsync));
                 }));
             }
 
@@ -540,7 +540,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 }
             });
 
-            Mirilix.Revu.Application.AwaitTask(task);
+            Revu.Application.AwaitTask(task);
             statusMessage = "";
             return success;
         }
@@ -614,7 +614,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 // FileExists receives a path suffix, "library/relative path", not a full URL, so
                 // it uses ParsePathSuffix.
                 var task = Task.Run(async () => await GetDriveItemByRelativePath(libraryName, relativePath));
-                Mirilix.Revu.Application.AwaitTask(task);
+                Revu.Application.AwaitTask(task);
                 return task.Result != null;
             } catch (Exception e)
             {
@@ -656,7 +656,7 @@ namespace Mirilix.Windows.DMS.SharePoint
 
             // This waits for the request before awaiting it, so a missing item can be checked
             // through IsFaulted instead of a caught exception.
-            Mirilix.Revu.Application.AwaitTask(request);
+            Revu.Application.AwaitTask(request);
 
             //The request throws an exception if it doesn't exist instead of returning null
             if (request.IsFaulted)
@@ -696,7 +696,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             }
 
             var getDocTask = GetDocumentDataRowAsync(pRemoteFileName, pLibraryFolder);
-            Mirilix.Revu.Application.AwaitTask(getDocTask);
+            Revu.Application.AwaitTask(getDocTask);
             if (getDocTask.IsFaulted)
             {
                 pListId = null;
@@ -726,7 +726,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             var driveItemRequest = _site.Lists[guid].Drive.Root.ItemWithPath(relativePath).Request().Expand("listItem");
             var driveItemTask = driveItemRequest.GetAsync();
 
-            Mirilix.Revu.Application.AwaitTask(driveItemTask);
+            Revu.Application.AwaitTask(driveItemTask);
 
             if (driveItemTask.IsFaulted)
             {
@@ -811,7 +811,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 }
             });
 
-            Mirilix.Revu.Application.AwaitTask(task);
+            Revu.Application.AwaitTask(task);
 
             return success;
         }
@@ -854,7 +854,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 success = uploadResult.UploadSucceeded;
             });
 
-            Mirilix.Revu.Application.AwaitTask(task);
+            Revu.Application.AwaitTask(task);
 
             return success;
         }
@@ -896,7 +896,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                         {
 
                             var task = Task.Run(async () => await ReadFolderIntoTable(dt, libraryName, subFolderNames));
-                            Mirilix.Revu.Application.AwaitTask(task);
+                            Revu.Application.AwaitTask(task);
                         }
                         else
                         {
@@ -1062,7 +1062,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                         a => a.Id.ToString(), StringComparer.OrdinalIgnoreCase);
                 });
                 //Just wait for this so we can resume with the data
-                Mirilix.Revu.Application.AwaitTask(task);
+                Revu.Application.AwaitTask(task);
                 return _libraryNameToGuid;
             }
             catch (Exception e)
@@ -1081,7 +1081,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             }
 
             var task = Task.Run(async () => await QueryVersionsAsync(pFileName, pXmlQuery));
-            Mirilix.Revu.Application.AwaitTask(task);
+            Revu.Application.AwaitTask(task);
             return task.Result;
         }
 
@@ -1218,7 +1218,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 try
                 {
                     var task = Task.Run(async () => await CreateSubFolder(pSubFolder));
-                    Mirilix.Revu.Application.AwaitTask(task);
+                    Revu.Application.AwaitTask(task);
                     success = task.Result.success;
                     alreadyExists = task.Result.alreadyExists;
                 }
@@ -1340,7 +1340,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 {
                     //Run the restoration inside the progress dialog handler
                     var task = Task.Run(async () => await RestoreOldVersion(pCurFileName, pVersion));
-                    Mirilix.Revu.Application.AwaitTask(task);
+                    Revu.Application.AwaitTask(task);
 
                     // false from RestoreOldVersion means it already reported the error, and the
                     // caller only sees the overall failure.
