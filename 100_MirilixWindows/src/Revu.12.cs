@@ -426,6 +426,11 @@ namespace Mirilix.Windows
         public WorkspaceControl ActiveWorkspaceControl { get => this.MainWorkspaceContainerControl.ActiveWorkspaceControl; }
 
         /// <summary>
+        /// The Studio manager the Studio tab and its sections share.
+        /// </summary>
+        public StudioManager StudioManagerInstance => StudioManager.Instance;
+
+        /// <summary>
         /// prints the file
         /// </summary>
         public override void Print()
