@@ -8,6 +8,7 @@ using DradeZa.Dependencies;
 using static DradeZa.Documents;
 using Mirilix.Core.Localization;
 using DradeZa.Util;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dependencies
 {
@@ -207,7 +208,7 @@ namespace Mirilix.Windows.Dependencies
                     string outGuidExtension;
                     if (Path.HasExtension(fullPath) || Redline.Core.DMSManager.IsGUIDBaseFileName(fullPath, out outGuidExtension))
                     {
-                        Redline.Core.DMSManager.OpenNonPDF(fullPath);
+                        Redline.Core.DMSManager.OpenNonPDF(fullPath, true);
                     }
                     else
                     {
@@ -223,7 +224,7 @@ namespace Mirilix.Windows.Dependencies
                                 }
                                 else
                                 {
-                                    Redline.Core.DMSManager.OpenNonPDF(admsDocument.RemoteFilePath);
+                                    Redline.Core.DMSManager.OpenNonPDF(admsDocument.RemoteFilePath, true);
                                 }
                             }
                         }
@@ -488,7 +489,7 @@ namespace Mirilix.Windows.Dependencies
                     }
                     else if (Path.HasExtension(relativePath))    //Directly opening a non-pdf (or even one with dest, since Directly process starting this would fail.)
                     {
-                        Redline.Core.DMSManager.OpenNonPDF(relativePath);
+                        Redline.Core.DMSManager.OpenNonPDF(relativePath, true);
                     }
                     else
                     {
@@ -505,7 +506,7 @@ namespace Mirilix.Windows.Dependencies
                     return true;
                 }
 
-                if (!Revu.Application.LaunchURL(paramURI))
+                if (!Revu.Application.LaunchURL(paramURI, null, false))
                 {
                     PDFUtil.Report.Err(CoreLoc.Translated.ErrMsgFailureToLaunchURI);
                 }
