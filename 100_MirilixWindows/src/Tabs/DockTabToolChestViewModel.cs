@@ -1781,11 +1781,11 @@ namespace Mirilix.Windows.Tabs
                         // do.
                         switch (annEvent.ItemType)
                         {
-                            case AnnEventEnum.Deleted:
+                            case AnnEventEnum.Delete:
                                 continue;
-                            case AnnEventEnum.Modified:
+                            case AnnEventEnum.UpdateParent:
                                 continue;
-                            case AnnEventEnum.Added:
+                            case AnnEventEnum.Add:
                                 if (allowedInRecents)
                                 {
                                     if (primaryAnn != null)
@@ -1800,7 +1800,7 @@ namespace Mirilix.Windows.Tabs
                                     AddItem(annEvent.Annotation, false);
                                 }
                                 continue;
-                            case AnnEventEnum.Updated:
+                            case AnnEventEnum.Update:
                                 //Update this item to the Tool Chest if it exists otherwise add it.
                                 if (primaryAnn == null || !primaryAnnotationUpdated.Contains(primaryAnn))
                                 {

@@ -14,7 +14,9 @@ namespace Mirilix.Core.Framework.Support.Annotations
 		Add,	//	Also useful for Style Changes (since that just has annotations to be added)
 		Update,
         UpdateParent,
-		Delete
+		Delete,
+		Order,
+		Attachment
 	}
 
 	/// <summary>
