@@ -645,7 +645,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         setDocument.m_bIsCached = false;
                     }
 
-                    var pageSetDoc = setItem.GetDocument();
+                    var pageSetDoc = setItem.GetDocument(true);
                     if (pageSetDoc != null)
                     {
                         var pageRange = new PageRangeDocItemWPF(pageSetDoc, _allowedPageRanges, new List<int> { setItem.PageIndex });

@@ -261,6 +261,14 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
+		/// <summary>
+		/// The built-in column with the given serialization key, or null when none has it.
+		/// </summary>
+		public TLColumn GetBuiltInColumn(string pKey)
+		{
+			return DefaultColumns.Find(c => c != null && c.SerializationKey == pKey);
+		}
+
 		public TLNode SelectedNode
 		{
 			get

@@ -2648,7 +2648,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          return false;
       }
 
-      internal PageSetDocument GetPageSetDocument( string pFileName )
+      public PageSetDocument GetPageSetDocument( string pFileName )
       {
          foreach( PageSetDocument psd in mPageSetDocuments )
          {
@@ -4295,7 +4295,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          return null;
       }
 
-      internal List<PageSetItem> GetSelectedPageSetItems()
+      public List<PageSetItem> GetSelectedPageSetItems()
       {
          List<PageSetItem> items = new List<PageSetItem>();
          if( mPageSetList != null )
