@@ -82,6 +82,18 @@ namespace DradeZa.Remote
         }
 
         /// <summary>
+        /// Closes the stream; with pCheckCRC the file is checked against the expected CRC first, and
+        /// a file that fails the check is reported once the stream is closed.
+        /// </summary>
+        public void Close(bool pCheckCRC)
+        {
+            bool bValid = !pCheckCRC || CheckCRC();
+            Close();
+            if (!bValid)
+                throw new InvalidDataException("The file " + Name + " does not match its CRC " + m_sCRC + ".");
+        }
+
+        /// <summary>
         /// A second read-only stream over the same file (for a copy of the document that reads it
         /// independently of this one).
         /// </summary>

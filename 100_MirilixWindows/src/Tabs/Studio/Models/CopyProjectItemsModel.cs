@@ -8,8 +8,6 @@ using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
-using ProjectFile = Mirilix.Studio.Client.SDK.Data.ProjectFile;
-using ProjectFolder = Mirilix.Studio.Client.SDK.Data.ProjectFolder;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 
@@ -223,7 +221,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             //First copy over the folders, (this is so we can grab their ID and pass them into the recursive call)
             //also creating hte folder (or updating the name) in Studio
-            foreach (ProjectFolder folder in source.ProjectFolders)
+            foreach (global::Mirilix.Studio.Client.SDK.Data.ProjectFolder folder in source.ProjectFolders)
             {
                 cancelToken.ThrowIfCancellationRequested();
                 // First-level contents are read again on every pass, so folders created earlier in
@@ -254,7 +252,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 RaiseBottomProgressUpdatedEvent(current);
             }
 
-            foreach (ProjectFile file in source.ProjectFiles)
+            foreach (global::Mirilix.Studio.Client.SDK.Data.ProjectFile file in source.ProjectFiles)
             {
                 cancelToken.ThrowIfCancellationRequested();
 
@@ -283,7 +281,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="source">The source.</param>
         /// <param name="current">The current.</param>
         /// <param name="weight">The weight.</param>
-        void CopyRecursiveOnFolder(IStudioProjectFolder target, ProjectFolder source, double current, double weight)
+        void CopyRecursiveOnFolder(IStudioProjectFolder target, global::Mirilix.Studio.Client.SDK.Data.ProjectFolder source, double current, double weight)
         {
             // This overload handles nested folders from the snapshot and splits weight the same
             // way as the top-level overload.
@@ -297,7 +295,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // The freshly created target is refreshed before its first-level contents are read.
             ProjectContext.RefreshFolderContents(target, true);
 
-            foreach (ProjectFolder folder in source.ProjectFolders)
+            foreach (global::Mirilix.Studio.Client.SDK.Data.ProjectFolder folder in source.ProjectFolders)
             {
                 cancelToken.ThrowIfCancellationRequested();
                 List<IStudioProjectFolder> allFolders = ProjectContext.GetFirstLevelOf(target.ID).OfType<IStudioProjectFolder>().ToList();
@@ -322,7 +320,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 RaiseBottomProgressUpdatedEvent(current);
             }
 
-            foreach (ProjectFile file in source.ProjectFiles)
+            foreach (global::Mirilix.Studio.Client.SDK.Data.ProjectFile file in source.ProjectFiles)
             {
                 cancelToken.ThrowIfCancellationRequested();
 

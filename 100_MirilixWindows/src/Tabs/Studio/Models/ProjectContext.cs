@@ -421,7 +421,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return folder;
 		}
 
-		private IProjectFolder CreateFolderInHierarchy(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		private IProjectFolder CreateFolderInHierarchy(IProjectFolder parent, global::Mirilix.Studio.Data.ResponseObjects.ProjectFolder source, bool showByForce)
 		{
 			IProjectFolder newFolder = CreateFolder();
 			newFolder.UpdatePropertiesFrom(source);
@@ -430,7 +430,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return newFolder;
 		}
 
-		private IProjectFolder AddFolderTreeToHierarchy(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		private IProjectFolder AddFolderTreeToHierarchy(IProjectFolder parent, global::Mirilix.Studio.Data.ResponseObjects.ProjectFolder source, bool showByForce)
 		{
 			IProjectFolder newFolder = CreateFolderInHierarchy(parent, source, showByForce);
 
@@ -445,7 +445,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return newFolder;
 		}
 
-		private void UpdateFolder(IProjectFolder folder, ProjectFolder source)
+		private void UpdateFolder(IProjectFolder folder, global::Mirilix.Studio.Data.ResponseObjects.ProjectFolder source)
 		{
 			folder.UpdatePropertiesFrom(source);
 			this.Raise(UpdatedProjectFolderEvent, new UpdatedProjectFolderEventArgs(folder));
@@ -500,7 +500,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return file;
 		}
 
-		private void BatchAddFilesToHierarchy(IProjectFolder parent, IEnumerable<ProjectFile> sourceFiles, bool showByForce)
+		private void BatchAddFilesToHierarchy(IProjectFolder parent, IEnumerable<global::Mirilix.Studio.Data.ResponseObjects.ProjectFile> sourceFiles, bool showByForce)
 		{
 			if (parent == null) return;
 			if (sourceFiles == null) return;
@@ -533,14 +533,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			this.Raise(BatchAddedFileToHierarchyEvent, new BatchAddedFileToHierarchyEventArgs(parent, addedFiles, showByForce));
 		}
 
-		private IProjectFile CreateFileInHierarchy(IProjectFolder parent, ProjectFile source, bool showByForce)
+		private IProjectFile CreateFileInHierarchy(IProjectFolder parent, global::Mirilix.Studio.Data.ResponseObjects.ProjectFile source, bool showByForce)
 		{
 			IProjectFile newFile = CreateFile();
 			newFile.UpdatePropertiesFrom(source, Email);
 			return AddFileToHierarchy(parent, newFile, showByForce);
 		}
 
-		private void BatchUpdateFiles(IProjectFolder parent, IEnumerable<ProjectFile> sourceFiles)
+		private void BatchUpdateFiles(IProjectFolder parent, IEnumerable<global::Mirilix.Studio.Data.ResponseObjects.ProjectFile> sourceFiles)
 		{
 			if (parent == null) return;
 			if (sourceFiles == null) return;
@@ -565,7 +565,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			this.Raise(BatchUpdatedProjectFileEvent, new BatchUpdatedProjectFileEventArgs(parent, updatedFiles));
 		}
 
-		private void UpdateFile(IProjectFile file, ProjectFile source)
+		private void UpdateFile(IProjectFile file, global::Mirilix.Studio.Data.ResponseObjects.ProjectFile source)
 		{
 			file.UpdatePropertiesFrom(source, Email);
 			this.Raise(UpdatedProjectFileEvent, new UpdatedProjectFileEventArgs(file));
@@ -685,7 +685,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		#endregion
 
-		private void RefreshFolderTree(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		private void RefreshFolderTree(IProjectFolder parent, global::Mirilix.Studio.Data.ResponseObjects.ProjectFolder source, bool showByForce)
 		{
 			// This assumes the folder already exists locally. It is reached only for server
 			// folders whose IDs were already among the parent's children.

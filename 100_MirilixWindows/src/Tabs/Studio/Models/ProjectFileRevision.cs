@@ -202,7 +202,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             return _MProjectFile.ClearSyncState(search);
         }
 
-        public void UpdatePropertiesFrom(ProjectFile source, string currentUserEmail)
+        public void UpdatePropertiesFrom(global::Mirilix.Studio.Data.ResponseObjects.ProjectFile source, string currentUserEmail)
         {
             _MProjectFile.UpdatePropertiesFrom(source, currentUserEmail);
         }

@@ -31,7 +31,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             get
             {
-                return _repository ?? (_repository = new ProjectFileRevisionRepository(_projectContext));
+                return _repository ?? (_repository = new ProjectFileRevisionRepository());
             }
             set
             {

@@ -3,6 +3,8 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
+	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
 	/// <summary>
 	/// Derives a file's lock state from a server response as seen by one user.
 	/// </summary>
