@@ -633,6 +633,13 @@ namespace DradeZa.Remote
             CommitMarkups(pDocument, pPages, null);
         }
 
+        public void CommitMarkups(Document pDocument, List<Int32> pPages, HashSet<String> pUserIDs, bool pResetDirty)
+        {
+            CommitMarkups(pDocument, pPages, pUserIDs);
+            if (pResetDirty)
+                pDocument.ResetDirty();
+        }
+
         public void CommitMarkups(Document pDocument, List<Int32> pPages, HashSet<String> pUserIDs)
         {
             try

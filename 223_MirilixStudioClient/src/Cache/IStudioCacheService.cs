@@ -4,7 +4,7 @@ namespace Mirilix.Studio.Client.Cache
     /// Used to retrieve and manage caching priminarity in the CCommands class.
     /// At this point this is really just abstracting out calling CCommands class.
     /// </summary>
-    public interface IStudioCacheService
+    public interface IStudioCacheService : ISyncSchedulingService
     {
         /// <summary>
         /// Retrieve Studio Project files from the cache from the CCommands object.

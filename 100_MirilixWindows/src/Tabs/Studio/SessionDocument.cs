@@ -1000,7 +1000,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         // annotation is looked up on the page that is active after that move. It
                         // is parsed as "<annotation id>|...". Text before the first '|' must be an
                         // integer, or int.Parse throws.
-                        var documentPosition = new DocumentContext.PagePosition(documentContext, pPagePosition);
+                        var documentPosition = new global::Mirilix.Core.Framework.DocumentView.PagePosition(documentContext, pPagePosition);
                         Revu.Application.MainWorkspaceContainerControl.GoToPagePosition(documentPosition, pFollowing, pActivate, false);
                         if (!string.IsNullOrEmpty(p3DPosition))
                         {

@@ -211,11 +211,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 
 		/// <summary>
-		/// Clearing sets the state to NotSet locally without calling the cache service.
+		/// Clearing sets the state to Passive locally without calling the cache service.
 		/// </summary>
 		public SyncState ClearSyncState(IProjectItemRepository search)
 		{
-			_cachedSyncState = SyncState.NotSet;
+			_cachedSyncState = SyncState.Passive;
 			_isSyncStateCached = true;
 
 			_isSyncStateComputed = false;

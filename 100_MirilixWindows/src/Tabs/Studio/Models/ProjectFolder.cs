@@ -216,9 +216,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         public SyncState ClearSyncState(IProjectItemRepository search)
         {
-            // The state is set locally to NoState without calling the cache service, and the same
+            // The state is set locally to Passive without calling the cache service, and the same
             // caches as in a toggle are reset.
-            _cachedSyncState = SyncState.NoState;
+            _cachedSyncState = SyncState.Passive;
             _checkedForSyncState = true;
             _checkedForComputedSyncState = false;
             _hasCachedItems = false;
