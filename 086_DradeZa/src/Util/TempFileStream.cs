@@ -82,15 +82,14 @@ namespace DradeZa.Remote
         }
 
         /// <summary>
-        /// Closes the stream; with pCheckCRC the file is checked against the expected CRC first, and
-        /// a file that fails the check is reported once the stream is closed.
+        /// Closes the stream; with pCheckCRC the file is checked against the expected CRC first.
         /// </summary>
-        public void Close(bool pCheckCRC)
+        /// <returns>false when the file was checked and does not match its CRC</returns>
+        public bool Close(bool pCheckCRC)
         {
             bool bValid = !pCheckCRC || CheckCRC();
             Close();
-            if (!bValid)
-                throw new InvalidDataException("The file " + Name + " does not match its CRC " + m_sCRC + ".");
+            return bValid;
         }
 
         /// <summary>
