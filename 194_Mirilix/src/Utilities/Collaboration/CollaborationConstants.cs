@@ -151,7 +151,8 @@ namespace Mirilix.Utilities.Collaboration
 		ReplaceDocumentContent = 5,
 		Invite = 6,
 		ManageAttendees = 7,
-		FullControl = 8
+		FullControl = 8,
+		MarkupAlert = 9
 	}
 
 	/// <summary>

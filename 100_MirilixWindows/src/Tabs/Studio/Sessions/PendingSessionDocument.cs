@@ -219,7 +219,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				IStudioClient client = StudioManager.Client;
 				// A result of 0 means the file was deleted. Any other value is treated as an error
 				// code.
-				int delResult = client.StudioWebService.DeleteFileByID(this.Uploader.Session.SessionID, this.DocumentID);
+				int delResult = client.StudioWebService.DeleteFileByID(this.Uploader.Session.SessionID, this.DocumentID, out _);
 				if (delResult == 0)
 				{
 					//Remove from pending

@@ -389,7 +389,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
                 if (rtn == null)
                 {
-                    var markupResources = web.GetMarkupResources(_RemoteMarkup.MarkupID);
+                    var markupResources = web.GetMarkupResourcesNew(_RemoteMarkup.MarkupID);
                     if (markupResources != null)
                     {
                         rtn = markupResources.MarkupResources;

@@ -17,7 +17,8 @@ using SessionPrivilegesDTO = Mirilix.Studio.Client.SessionPrivilegesDTO;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using UIState = Mirilix.Studio.Client.UIState;
-    using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
+    using SessionPermissionType = Mirilix.Utilities.Collaboration.SessionPermissionType;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Shared permission logic for a session; subclasses decide how Privileges is filled and
     /// refreshed.
@@ -279,7 +280,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             foreach (var Permissions in response.SessionPermissions[0].Permissions)
             {
-                var Type = (SessionPermissionType)Permissions.Type;
+                var Type = (Mirilix.Studio.Client.SDK.Data.SessionPermissionType)Permissions.Type;
                 rootSessionPermissions.Update(Type, Permissions.Allow);
             }
 
@@ -294,7 +295,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
                 foreach (var Permissions in GroupPermission.Permissions)
                 {
-                    var Type = (SessionPermissionType)Permissions.Type;
+                    var Type = (Mirilix.Studio.Client.SDK.Data.SessionPermissionType)Permissions.Type;
                     groupSessionPermissions.Update(Type, Permissions.Allow);
                 }
 
@@ -309,7 +310,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 // Add all permissions for given user
                 foreach (var Permissions in UserPermission.Permissions)
                 {
-                    var Type = (SessionPermissionType)Permissions.Type;
+                    var Type = (Mirilix.Studio.Client.SDK.Data.SessionPermissionType)Permissions.Type;
                     userSessionPermissions.Update(Type, Permissions.Allow);
                 }
 

@@ -8,6 +8,7 @@ using SessionPrivilegesDTO = Mirilix.Studio.Client.SessionPrivilegesDTO;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     /// <summary>
     /// Privileges are fetched from the web service and cached for offline use.
     /// </summary>
