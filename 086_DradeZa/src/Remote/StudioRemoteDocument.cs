@@ -25,8 +25,8 @@ namespace DradeZa.Remote
         /// </summary>
         public delegate double MoveRemoteMarkupHandler(int pDocumentID, int pSource, int pTarget);
 
-        public enum OpenStatusEnum { FailedPassword, Opening, Open, Closed };
-        public enum TransferStatusEnum { Initial = -1, UploadRequired, Uploading, UploadCancelled, UploadFailed, DownloadRequired, Downloading, DownloadCancelled, DownloadFailed, Ready, WaitingUpload, WaitingDownload };
+        public enum OpenStatusEnum { FailedPassword, Opening, Open, Closed, FullForSession };
+        public enum TransferStatusEnum { Initial = -1, UploadRequired, Uploading, UploadCancelled, UploadFailed, DownloadRequired, Downloading, DownloadCancelled, DownloadFailed, Ready, WaitingUpload, WaitingDownload, Excluded, Local };
         /// <summary>
         /// The permissions are bit flags, so several rights can be held at once. For example, 6
         /// means CanPrint plus CanMarkup.
