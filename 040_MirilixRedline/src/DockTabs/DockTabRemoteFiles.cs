@@ -11,6 +11,8 @@ using Mirilix.Redline.Properties;
 using DradeZa.Documents;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Framework.Dock;
+using DocumentRemote = DradeZa.Remote.BFXRemoteDocument;
+using DocumentRemotePackage = DradeZa.Remote.BFXRemoteDocumentPackage;
 
 namespace Mirilix.Redline.DockTabs
 {

@@ -2915,5 +2915,334 @@ namespace Mirilix.Redline.Properties {
                 return ResourceManager.GetString("Warn_FileReadOnlyCheckLock", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ArrowDown {
+            get {
+                object obj = ResourceManager.GetObject("ArrowDown", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ArrowUp {
+            get {
+                object obj = ResourceManager.GetObject("ArrowUp", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap Delete {
+            get {
+                object obj = ResourceManager.GetObject("Delete", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap CloseX12 {
+            get {
+                object obj = ResourceManager.GetObject("CloseX12", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change {0} to {1}.
+        /// </summary>
+        internal static string ChangeSuggestion {
+            get {
+                return ResourceManager.GetString("ChangeSuggestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Text.
+        /// </summary>
+        internal static string ChangeText {
+            get {
+                return ResourceManager.GetString("ChangeText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change {0} to:.
+        /// </summary>
+        internal static string ChangeTo {
+            get {
+                return ResourceManager.GetString("ChangeTo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file {0} already exists. Replace it?.
+        /// </summary>
+        internal static string ConfirmToolSetReplace() {
+            return ResourceManager.GetString("ConfirmToolSetReplace", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Markup Spelling Mistakes.
+        /// </summary>
+        internal static string Dialog_MarkupSpellingMistakesTitle {
+            get {
+                return ResourceManager.GetString("Dialog_MarkupSpellingMistakesTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Possible spelling mistake: {0}. Suggestions:.
+        /// </summary>
+        internal static string Dialog_MarkupSpelling_SpellCheckComment01 {
+            get {
+                return ResourceManager.GetString("Dialog_MarkupSpelling_SpellCheckComment01", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell check of the document is complete..
+        /// </summary>
+        internal static string DocumentSpellCheckComplete {
+            get {
+                return ResourceManager.GetString("DocumentSpellCheckComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose a tool set..
+        /// </summary>
+        internal static string ErrorNoToolSetSelected() {
+            return ResourceManager.GetString("ErrorNoToolSetSelected", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter a title for the tool set..
+        /// </summary>
+        internal static string ErrorNoToolSetTitleSelected() {
+            return ResourceManager.GetString("ErrorNoToolSetTitleSelected", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Header and Footer Settings.
+        /// </summary>
+        internal static string HeaderFooterSettings {
+            get {
+                return ResourceManager.GetString("HeaderFooterSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;&lt;WebFavorites&gt;&lt;/WebFavorites&gt;.
+        /// </summary>
+        internal static string InternalFavoritesXmlString {
+            get {
+                return ResourceManager.GetString("InternalFavoritesXmlString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning.
+        /// </summary>
+        internal static string MsgBox_GeneralWarningTitle {
+            get {
+                return ResourceManager.GetString("MsgBox_GeneralWarningTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There are no pages to mark up..
+        /// </summary>
+        internal static string Msg_MarkupSpellingMistakesNoPageToMarkup {
+            get {
+                return ResourceManager.GetString("Msg_MarkupSpellingMistakesNoPageToMarkup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to no suggestions.
+        /// </summary>
+        internal static string NoSuggestions {
+            get {
+                return ResourceManager.GetString("NoSuggestions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to calculating.
+        /// </summary>
+        internal static string PBTextCalculating {
+            get {
+                return ResourceManager.GetString("PBTextCalculating", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Downloading.
+        /// </summary>
+        internal static string PBTextDownload {
+            get {
+                return ResourceManager.GetString("PBTextDownload", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Waiting to download.
+        /// </summary>
+        internal static string PBTextDownloadWaiting {
+            get {
+                return ResourceManager.GetString("PBTextDownloadWaiting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Downloaded.
+        /// </summary>
+        internal static string PBTextDownloaded {
+            get {
+                return ResourceManager.GetString("PBTextDownloaded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An error occurred.
+        /// </summary>
+        internal static string PBTextErrorOccurred {
+            get {
+                return ResourceManager.GetString("PBTextErrorOccurred", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not downloaded.
+        /// </summary>
+        internal static string PBTextNotDownloaded {
+            get {
+                return ResourceManager.GetString("PBTextNotDownloaded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open.
+        /// </summary>
+        internal static string PBTextOpen {
+            get {
+                return ResourceManager.GetString("PBTextOpen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Uploading.
+        /// </summary>
+        internal static string PBTextUpload {
+            get {
+                return ResourceManager.GetString("PBTextUpload", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upload successful.
+        /// </summary>
+        internal static string PBTextUploadSuccessful {
+            get {
+                return ResourceManager.GetString("PBTextUploadSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Waiting to upload.
+        /// </summary>
+        internal static string PBTextUploadWaiting {
+            get {
+                return ResourceManager.GetString("PBTextUploadWaiting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Question.
+        /// </summary>
+        internal static string Question() {
+            return ResourceManager.GetString("Question", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set could not be added..
+        /// </summary>
+        internal static string ToolSetAddFailed {
+            get {
+                return ResourceManager.GetString("ToolSetAddFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This tool set has already been added..
+        /// </summary>
+        internal static string ToolSetAlreadyAdded {
+            get {
+                return ResourceManager.GetString("ToolSetAlreadyAdded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set {0} has unsaved changes. Save them before exporting?.
+        /// </summary>
+        internal static string ToolSetDirtySaveText {
+            get {
+                return ResourceManager.GetString("ToolSetDirtySaveText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set could not be exported..
+        /// </summary>
+        internal static string ToolSetExportFailed {
+            get {
+                return ResourceManager.GetString("ToolSetExportFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tool Sets (*.btx)|*.btx.
+        /// </summary>
+        internal static string ToolSetFilter {
+            get {
+                return ResourceManager.GetString("ToolSetFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The tool set could not be imported..
+        /// </summary>
+        internal static string ToolSetImportFailed {
+            get {
+                return ResourceManager.GetString("ToolSetImportFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A tool set with this name already exists. Overwrite it?.
+        /// </summary>
+        internal static string ToolSetOverwriteQuestionText {
+            get {
+                return ResourceManager.GetString("ToolSetOverwriteQuestionText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Overwrite Tool Set.
+        /// </summary>
+        internal static string ToolSetOverwriteQuestionTitle {
+            get {
+                return ResourceManager.GetString("ToolSetOverwriteQuestionTitle", resourceCulture);
+            }
+        }
     }
 }

@@ -9,9 +9,13 @@ using Mirilix.Redline.Support.Preferences;
 
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Redline.Dialogs.Preferences
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Dialog that picks a tool set file, either a new one named from the title or an existing one.
 	/// The path is kept relative to, or absolute from, the profile path.
@@ -374,14 +378,14 @@ namespace Mirilix.Redline.Dialogs.Preferences
 			if(FileLocation == null || FileLocation == "")
 			{
 				DialogResult = DialogResult.None;
-				m_oRedline.DoErrorMessage(Properties.Resources.ErrorNoToolSetSelected());
+				Redline.Core.DoErrorMessage(Properties.Resources.ErrorNoToolSetSelected());
 				return;
 			}
 			
 			if(radioButtonNew.Checked && textBoxTitle.Text == "")
 			{
 				DialogResult = DialogResult.None;
-				m_oRedline.DoErrorMessage(Properties.Resources.ErrorNoToolSetTitleSelected());
+				Redline.Core.DoErrorMessage(Properties.Resources.ErrorNoToolSetTitleSelected());
 				return;
 			}
 
@@ -391,17 +395,16 @@ namespace Mirilix.Redline.Dialogs.Preferences
 			if(radioButtonNew.Checked && File.Exists(sFullPath))
 			{
 				DialogQuestion oDlg = new DialogQuestion();
-				oDlg.SetRedline(m_oRedline);
 				oDlg.SetupQuestion(Properties.Resources.Question(), String.Format(Properties.Resources.ConfirmToolSetReplace(),
 					System.IO.Path.GetFileName(sFullPath)), DialogQuestion.DialogQuestionEnum.Yes_No);
-				if(oDlg.ShowDialog(m_oRedline) != DialogResult.Yes)
+				if(oDlg.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
 				{
 					DialogResult = DialogResult.None;
 					return;
 				}
 
-				DockTabToolChest oDockTabToolChest = m_oRedline.DockContainer.FindDockTab(typeof(DockTabToolChest)) as DockTabToolChest;
-				DockTabs.ToolChest.ToolChestView oToolChestView = oDockTabToolChest.GetToolChestViewToolSet(sFullPath);
+				DockTabToolChest oDockTabToolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
+				Mirilix.Windows.Tabs.ToolChest.ToolChestView oToolChestView = oDockTabToolChest.FindToolChestViewByPath(sFullPath, false);
 				if(oToolChestView != null)
 				{
 					oDockTabToolChest.RemoveToolChestViewToolSet(oToolChestView);

@@ -407,33 +407,17 @@ namespace Mirilix.Redline.Dialogs.Spelling
             // 
             resources.ApplyResources(this.labelPagesOf, "labelPagesOf");
             // 
-            // textBoxEndPage
+            // comboBoxPages
             // 
-            resources.ApplyResources(this.textBoxEndPage, "textBoxEndPage");
+            resources.ApplyResources(this.comboBoxPages, "comboBoxPages");
             // 
-            // labelPageTo
+            // labelPages
             // 
-            resources.ApplyResources(this.labelPageTo, "labelPageTo");
-            // 
-            // textBoxStartPage
-            // 
-            resources.ApplyResources(this.textBoxStartPage, "textBoxStartPage");
-            // 
-            // radioButtonPages
-            // 
-            resources.ApplyResources(this.radioButtonPages, "radioButtonPages");
+            resources.ApplyResources(this.labelPages, "labelPages");
             // 
             // radioButtonSelectedPages
             // 
             resources.ApplyResources(this.radioButtonSelectedPages, "radioButtonSelectedPages");
-            // 
-            // radioButtonAllPages2
-            // 
-            resources.ApplyResources(this.radioButtonAllPages2, "radioButtonAllPages2");
-            // 
-            // radioButtonCurrentPage
-            // 
-            resources.ApplyResources(this.radioButtonCurrentPage, "radioButtonCurrentPage");
             // 
             // radioButtonCurrentView
             // 
@@ -452,13 +436,9 @@ namespace Mirilix.Redline.Dialogs.Spelling
             // 
             resources.ApplyResources(this.groupBoxPageRange, "groupBoxPageRange");
             this.groupBoxPageRange.Controls.Add(this.labelPagesOf);
-            this.groupBoxPageRange.Controls.Add(this.textBoxEndPage);
-            this.groupBoxPageRange.Controls.Add(this.labelPageTo);
-            this.groupBoxPageRange.Controls.Add(this.textBoxStartPage);
-            this.groupBoxPageRange.Controls.Add(this.radioButtonPages);
+            this.groupBoxPageRange.Controls.Add(this.comboBoxPages);
+            this.groupBoxPageRange.Controls.Add(this.labelPages);
             this.groupBoxPageRange.Controls.Add(this.radioButtonSelectedPages);
-            this.groupBoxPageRange.Controls.Add(this.radioButtonAllPages2);
-            this.groupBoxPageRange.Controls.Add(this.radioButtonCurrentPage);
             this.groupBoxPageRange.Controls.Add(this.radioButtonCurrentView);
             this.groupBoxPageRange.Name = "groupBoxPageRange";
             this.groupBoxPageRange.TabStop = false;

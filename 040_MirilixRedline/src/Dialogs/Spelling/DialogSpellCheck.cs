@@ -7,12 +7,16 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using DradeZa.Fonts.RichText;
 using DradeZa.JavaScript;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Support.SpellCheck;
+using Mirilix.Framework.View;
 using Mirilix.Redline.Properties;
-using Mirilix.Redline.Support.SpellCheck;
-using Mirilix.Redline.View.DocumentTab.PDFTab;
 
 namespace Mirilix.Redline.Dialogs.Spelling
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DialogSpellCheck : Dialog
     {
         private IContainer components = null;
@@ -30,10 +34,11 @@ namespace Mirilix.Redline.Dialogs.Spelling
         private List<String> m_liIgnoredWordsForSession;
         private Dictionary<String, String> m_liWordsToChange;
         private Document m_oDocument;
-        private PDFDocumentTab m_oPDFTab;
+        private DocumentContext m_oDocumentContext;
+        private Mirilix.Windows.IShowMessage m_oMessageManager;
         private Page m_oPage;
         private Int32 m_iPageIndex;
-        private List<Annotation> m_liPageAnnotations;
+        private IReadOnlyList<Annotation> m_liPageAnnotations;
         private Annotation m_oAnnotation;
         private Int32 m_iAnnotationIndex;
         private PDFRichText m_oRichText;
@@ -161,16 +166,16 @@ namespace Mirilix.Redline.Dialogs.Spelling
             PerformLayout();
         }
 
-        public DialogSpellCheck(Redline pRedline)
+        public DialogSpellCheck(Mirilix.Windows.IShowMessage pMessageManager)
         {
-            m_oRedline = pRedline;
+            m_oMessageManager = pMessageManager;
             InitializeComponent();
 
             m_liIgnoredWordsForSession = new List<String>();
             m_liWordsToChange = new Dictionary<String, String>();
 
-            m_oDocument = m_oRedline.ActiveDocument;
-            m_oPDFTab = (m_oRedline.ActiveViewManager.ActiveTab as PDFDocumentTab);
+            m_oDocument = Redline.Core.ActiveDocument;
+            m_oDocumentContext = Redline.Core.ActiveDocumentContext;
 
             m_iPageIndex = -1;
             m_liPageAnnotations = null;
@@ -217,7 +222,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
 
             if (m_iPageIndex >= m_oDocument.DocCatalog.Pages.Count)
             {
-                m_oRedline.DoMessage(Resources.DocumentSpellCheckComplete);
+                m_oMessageManager.DoMessage(Resources.DocumentSpellCheckComplete);
                 Close();
                 return;
             }
@@ -329,7 +334,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
             m_btnUndoEdit.Enabled = false;
 
             GetRichText();
-            SpellChecker.SpellCheck(m_oRedline, m_liWordsWithSpellingErrors, m_oRichText, -1);
+            SpellChecker.RichTextSpellCheck(m_liWordsWithSpellingErrors, m_oRichText, -1);
 
             // Ignored words are filtered first, so a word ignored for the session is never
             // auto-replaced by Change All.
@@ -338,7 +343,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
             {
                 /* We've changed at least one annotation. So, we need to resort the list and
                  * clear off any errors. */
-                SpellChecker.SpellCheck(m_oRedline, m_liWordsWithSpellingErrors, m_oRichText, -1);               
+                SpellChecker.RichTextSpellCheck(m_liWordsWithSpellingErrors, m_oRichText, -1);               
             }
 
             /* If the list doesn't contain any spelling errors, then move
@@ -352,11 +357,11 @@ namespace Mirilix.Redline.Dialogs.Spelling
             /* Only if this is a markup annotation, we can jump to it.
              * Otherwise, don't bother, just show correction fields. */
             if (m_oAnnotation is AnnotationMarkup &&
-                m_oPDFTab.ViewManager.ActiveAnnotation != m_oAnnotation)
+                m_oDocumentContext.ActiveAnnotation != m_oAnnotation)
             {
-                m_oRedline.ActiveViewManager.DocumentView.JumpToMarkup(m_oAnnotation);
-                m_oPDFTab.ViewManager.ActiveAnnotation = m_oAnnotation;
-                m_oRedline.DidEdit();
+                m_oDocumentContext.JumpToMarkup(m_oAnnotation);
+                m_oDocumentContext.ActiveAnnotation = m_oAnnotation;
+                Redline.Core.DoViewRefresh(m_oDocument);
             }
 
             try
@@ -382,7 +387,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 /* Fill out the list box with suggestions */
                 m_liboxSuggestions.Items.Clear();
 
-                String[] asSuggestions = m_oRedline.Environment.Checker.GetSuggestions(oWord.Word);
+                String[] asSuggestions = Redline.Core.SpellManager.Checker.GetSuggestions(oWord.Word);
 
                 if (asSuggestions != null && asSuggestions.Length > 0)
                 {
@@ -454,7 +459,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 {
                     bAnyReplaced = true;
                     m_oRichText.Delete(oWord.Begin, oWord.End - oWord.Begin, false);
-                    m_oRichText.PastePlainText(sReplacement, oWord.Begin);
+                    m_oRichText.Insert(oWord.Begin, sReplacement);
                     // The same i-- pattern applies here. Replaced words leave the list, so the
                     // same word is not shown to the user again.
                     m_liWordsWithSpellingErrors.RemoveAt(i--);
@@ -473,7 +478,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 {
                     try
                     {
-                        m_oRedline.Dirtier.Begin(m_oDocument, null, m_oPDFTab.ViewManager.CurrentPage);
+                        Redline.Core.BatchAnnotationManager.Begin(m_oDocument, null, m_oDocumentContext.GetPagePosition());
                         m_oAnnotation.Edit();
                         if (m_oAnnotation is AnnotationMarkup)
                         {
@@ -487,7 +492,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                     }
                     finally
                     {
-                        m_oRedline.Dirtier.End(m_oDocument, Resources.ChangeText, m_oRedline.GetAnnotationImage(m_oAnnotation));
+                        Redline.Core.BatchAnnotationManager.End(m_oDocument, Resources.ChangeText, AnnotationImages.GetImage(m_oAnnotation));
                     }
                 }
                 return true;
@@ -561,7 +566,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
         {
             SpellChecker.RichTextSpellingWord oWord = m_liWordsWithSpellingErrors[0];
             // The same annotation is checked again after the word is added.
-            m_oRedline.Environment.Checker.AddCustomWord(oWord.Word);
+            Redline.Core.SpellManager.Checker.AddCustomWord(oWord.Word);
             ProceedWithSpellCheck();
         }
 
@@ -586,7 +591,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 String sSuggestion = m_liboxSuggestions.SelectedItem as String;
 
                 m_oRichText.Delete(oWord.Begin, oWord.End - oWord.Begin, false);
-                m_oRichText.PastePlainText(sSuggestion, oWord.Begin);
+                m_oRichText.Insert(oWord.Begin, sSuggestion);
 
                 sAdornment = String.Format(Resources.ChangeSuggestion, oWord.Word, sSuggestion);
             }
@@ -607,7 +612,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 {
                     // Begin and End bracket the edit as one step. The finally block ensures End
                     // runs even if Edit or Rebuild throws.
-                    m_oRedline.Dirtier.Begin(m_oDocument, null, m_oPDFTab.ViewManager.CurrentPage);
+                    Redline.Core.BatchAnnotationManager.Begin(m_oDocument, null, m_oDocumentContext.GetPagePosition());
                     m_oAnnotation.Edit();
                     if (m_oAnnotation is AnnotationMarkup)
                     {
@@ -621,10 +626,10 @@ namespace Mirilix.Redline.Dialogs.Spelling
                 }
                 finally
                 {
-                    m_oRedline.Dirtier.End(m_oDocument, sAdornment, m_oRedline.GetAnnotationImage(m_oAnnotation));
+                    Redline.Core.BatchAnnotationManager.End(m_oDocument, sAdornment, AnnotationImages.GetImage(m_oAnnotation));
                 }
             }
-            m_oRedline.DidEdit();
+            Redline.Core.DoViewRefresh(m_oDocument);
             try
             {
                 // Writing the committed text back must not count as a user edit.

@@ -7,14 +7,20 @@ using DradeZa.Util;
 
 using Mirilix.Redline.DockTabs;
 using Mirilix.Redline.DockTabs.ToolChest;
+using Mirilix.Redline.Dialogs.Preferences;
 using Mirilix.Redline.Properties;
 
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.Redline;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Windows.Tabs;
+using Mirilix.Windows.Tabs.ToolChest;
 
 namespace Mirilix.Redline.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     // -------------------------------------------------------------------------
     /// <summary>
     /// Dialog for allowing users to manage tool sets.
@@ -30,6 +36,8 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         /// for every item.
         /// </summary>
         private bool m_bIgnoreValueChanged;
+
+        private Mirilix.Windows.IShowMessage m_oMessageManager;
 
         private System.ComponentModel.IContainer components;
         private GroupBox groupBoxToolSets;
@@ -58,11 +66,11 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         /// Redline instance.
         /// </param>
         // ---------------------------------------------------------------------
-        public DialogManageToolSets(Redline pRedline)
+        public DialogManageToolSets(Mirilix.Windows.IShowMessage pMessageManager)
         {
             InitializeComponent();
 
-            m_oRedline = pRedline;
+            m_oMessageManager = pMessageManager;
 
             // Fills the list before Load runs; the ItemChecked handler is only attached in
             // DialogManageToolSets_Load, so checks set here never reach the tool chest.
@@ -85,7 +93,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         {
             // Returns null when no DockTabToolChest is docked; every caller in this dialog uses
             // the result without a null check.
-            return m_oRedline.DockContainer.FindDockTab(typeof(DockTabToolChest)) as DockTabToolChest; 
+            return Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest; 
         }
 
         // ---------------------------------------------------------------------
@@ -105,7 +113,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                 listViewToolchest.Items.Clear();
 
                 DockTabToolChest oToolChestTab = GetToolChestTab();
-                List<ToolChestView> oToolSets = oToolChestTab.GetToolSets();
+                List<ToolChestView> oToolSets = oToolChestTab.ToolChestViews;
 
                 // List order follows GetToolSets, which is what the Up and Down buttons index
                 // against after a reload.
@@ -296,7 +304,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                     // destroy the only copy.
                     if (Win32Util.ComparePaths(sFilePath, sDestinationFilePath))
                     {
-                        oToolChest.AddToolChestViewToolSet(false, sFilePath, false, false);
+                        oToolChest.AddToolChestViewToolSet(false, sFilePath, false, false, false, false);
                         LoadToolSetsList();
                         return;
                     }
@@ -307,7 +315,6 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                     if (File.Exists(sDestinationFilePath))
                     {
                         var oDialogQuestion = new DialogQuestion();
-                        oDialogQuestion.SetRedline(m_oRedline);
                         oDialogQuestion.SetupQuestion(Resources.ToolSetOverwriteQuestionTitle, Resources.ToolSetOverwriteQuestionText, DialogQuestion.DialogQuestionEnum.Yes_No);
 
                         if (oDialogQuestion.ShowDialog(this) == DialogResult.Yes)
@@ -315,7 +322,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                             // Any tool set loaded from the destination path is unregistered before
                             // its file is deleted, so the chest does not keep a view pointing at a
                             // missing file.
-                            ToolChestView oDestinationToolSet = oToolChest.GetToolChestView(sDestinationFilePath);
+                            ToolChestView oDestinationToolSet = oToolChest.FindToolChestViewByPath(sDestinationFilePath);
 
                             if (oDestinationToolSet != null)
                             {
@@ -331,7 +338,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                     if (!File.Exists(sDestinationFilePath))
                     {
                         File.Copy(sFilePath, sDestinationFilePath);
-                        oToolChest.AddToolChestViewToolSet(false, sDestinationFilePath, false, false);
+                        oToolChest.AddToolChestViewToolSet(false, sDestinationFilePath, false, false, false, false);
                         LoadToolSetsList();
                     }
                 }
@@ -365,7 +372,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                     {
                         string sText = string.Format(Resources.ToolSetDirtySaveText, Path.GetFileName(oToolSets.FilePath));
 
-                        var oMessage = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Warn, sText)
+                        var oMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, sText)
                         {
                             EnableCancel = true
                         };
@@ -417,12 +424,9 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         {
             try
             {
-                var oProfileMgr = m_oRedline.GetProfileManager();
-                string sDocumentPath = oProfileMgr.ProfilePath;
+                string sDocumentPath = Mirilix.Windows.Revu.Application.ConfigurationPath;
 
                 var oDialog = new DialogAddToolSet(sDocumentPath);
-
-                oDialog.SetRedline(m_oRedline);
 
                 if (oDialog.ShowDialog(this) == DialogResult.OK)
                 {
@@ -439,21 +443,21 @@ namespace Mirilix.Redline.Dialogs.ToolSet
 
                         // The dialog's Display flag is inverted because the add calls take a
                         // hidden flag.
-                        oToolChestTab.AddToolChestViewToolSet(oDialog.Title, !oDialog.Display, oDialog.FileName);
+                        oToolChestTab.AddToolChestViewToolSet(oDialog.Title, !oDialog.Display, oDialog.FileName, false);
                     }
                     else
                     {
                         // An existing file that is already registered is refused, so the same file
                         // never appears twice in the chest.
-                        ToolChestView oView = oToolChestTab.GetToolChestView(oDialog.FullPath);
+                        ToolChestView oView = oToolChestTab.FindToolChestViewByPath(oDialog.FullPath);
 
                         if (oView != null)
                         {
-                            m_oRedline.DoErrorMessage(Resources.ToolSetAlreadyAdded);
+                            m_oMessageManager.DoErrorMessage(Resources.ToolSetAlreadyAdded);
                             return;
                         }
 
-                        oToolChestTab.AddToolChestViewToolSet(!oDialog.Display, oDialog.FileName, false, false);
+                        oToolChestTab.AddToolChestViewToolSet(!oDialog.Display, oDialog.FileName, false, false, false, false);
                     }
 
                     LoadToolSetsList();
@@ -478,8 +482,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             {
                 if (listViewToolchest.SelectedItems != null && listViewToolchest.SelectedItems.Count > 0)
                 {
-                    var oProfileMgr = m_oRedline.GetProfileManager();
-                    string sDocumentPath = oProfileMgr.ProfilePath;
+                    string sDocumentPath = Mirilix.Windows.Revu.Application.ConfigurationPath;
 
                     var oItem = listViewToolchest.SelectedItems[0] as ToolSetItem;
                     var oDialog = new DialogModifyToolSet2(sDocumentPath, oItem);
@@ -747,7 +750,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             this.listViewToolchest.MultiSelect = false;
             this.listViewToolchest.Name = "listViewToolchest";
             this.listViewToolchest.UseCompatibleStateImageBehavior = false;
-            this.listViewToolchest.View = View.Details;
+            this.listViewToolchest.View = System.Windows.Forms.View.Details;
             this.listViewToolchest.SelectedIndexChanged += new EventHandler(this.OnSelectedIndexChanged);
             this.listViewToolchest.DoubleClick += new EventHandler(this.OnListViewToolchestDoubleClick);
             this.listViewToolchest.KeyDown += new KeyEventHandler(this.OnListViewToolchestKeyDown);

@@ -4,9 +4,13 @@ using System.Windows.Forms;
 using Mirilix.Redline.DockTabs.ToolChest;
 using Mirilix.Utilities;
 using DradeZa.Annotations;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Windows.Tabs.ToolChest;
 
 namespace Mirilix.Redline.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogModifyToolSet2 : Dialog
     {
         #region Private Field

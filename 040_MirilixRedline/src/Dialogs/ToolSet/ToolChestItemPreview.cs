@@ -13,7 +13,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         /// The preview bitmap and the graphics object are owned here and disposed before each
         /// regeneration.
         /// </summary>
-        DockTabs.ToolChest.ToolChestItem m_oItem;
+        Mirilix.Windows.Tabs.ToolChest.ToolChestItem m_oItem;
         System.Drawing.Bitmap m_oImage;
         PDF.PDFGraphics.Rendering.APDFGraphics m_oAPDFGraphics;
 
@@ -41,7 +41,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         /// <summary>
         /// This method gets or sets the tool chest item in this control.
         /// </summary>
-        internal DockTabs.ToolChest.ToolChestItem Item {
+        internal Mirilix.Windows.Tabs.ToolChest.ToolChestItem Item {
             get {
                 return m_oItem;
             }

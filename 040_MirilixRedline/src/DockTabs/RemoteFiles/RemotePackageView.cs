@@ -7,6 +7,8 @@ using System.Windows.Forms;
 
 using SO_IO = System.IO;
 using SO_Documents = DradeZa.Documents;
+using DocumentRemote = DradeZa.Remote.BFXRemoteDocument;
+using DocumentRemotePackage = DradeZa.Remote.BFXRemoteDocumentPackage;
 
 using DradeZa;
 using DradeZa.Util;
@@ -18,6 +20,8 @@ using Mirilix.Redline.View.DocumentTab;
 
 namespace Mirilix.Redline.DockTabs.RemoteFiles
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Collapsible panel for one remote document package. It has a title bar with collapse and
     /// close buttons, the provider details, and one row per document that tracks download and post

@@ -2,11 +2,12 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.Publish;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 
 namespace Mirilix.Redline.DockTabs.RemoteFiles
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One row in the remote package panel, bound to a single remote document. It draws its own
     /// title, status line and cancel/close button and handles mouse input that the view forwards to
@@ -16,10 +17,10 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
     {
         private Redline m_oRedline;
         private RemotePackageView m_oView;
-        private DradeZa.DocumentRemote m_oDocumentRemote;
+        private DradeZa.Remote.BFXRemoteDocument m_oDocumentRemote;
         private Rectangle m_oRTItemBox;
 
-        public RemotePackageViewItem(Redline pRedline, RemotePackageView pRemotePackageView, DradeZa.DocumentRemote pDocumentRemote, Rectangle pBox)
+        public RemotePackageViewItem(Redline pRedline, RemotePackageView pRemotePackageView, DradeZa.Remote.BFXRemoteDocument pDocumentRemote, Rectangle pBox)
         {
             m_oRedline = pRedline;
             m_oView = pRemotePackageView;
@@ -29,7 +30,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             m_oRTItemBox = pBox;
         }
 
-        public DradeZa.DocumentRemote DocumentRemote
+        public DradeZa.Remote.BFXRemoteDocument DocumentRemote
         {
             get { return m_oDocumentRemote; }
         }

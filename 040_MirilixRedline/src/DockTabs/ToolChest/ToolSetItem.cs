@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Mirilix.Windows.Tabs.ToolChest;
 
 namespace Mirilix.Redline.DockTabs.ToolChest
 {

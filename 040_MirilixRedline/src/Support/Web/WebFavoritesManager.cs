@@ -19,6 +19,8 @@ using Mirilix.Redline.Dialogs;
 
 namespace Mirilix.Redline.Support.Web
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// The WebFavoritesManager class manages loading, storing, and modifying
     /// web favorites.
@@ -127,7 +129,7 @@ namespace Mirilix.Redline.Support.Web
             // settings load and save calls to it.
             pRedline.RedlineControls.Register( "WebFavoritesList", this, true );
             this.cTool = pRedline;
-            this.cTool.OnRedlineLoadComplete += new Redline.RedlineHandler( This_ObjectCreationComplete );
+            this.cTool.OnRedlineLoadComplete += new DradeZa.Handler( This_ObjectCreationComplete );
         }
 
         private void This_ObjectCreationComplete()
@@ -292,12 +294,12 @@ namespace Mirilix.Redline.Support.Web
                     this.cWHomeListStandard.Clear();
                 }
 
-                bool S = DradeZa.PreferenceKeg.WebUseStandardFavorites;
+                bool S = DradeZa.APreferences.Keg.WebUseStandardFavorites;
                 if ( S == false )
                 {
                     return;
                 }
-                string P = DradeZa.PreferenceKeg.WebStandardFavoritesPath;
+                string P = DradeZa.APreferences.Keg.WebStandardFavoritesPath;
                 // An empty path means no standard file has been set up. This is not reported as an
                 // error.
                 if ( P == string.Empty )
