@@ -382,7 +382,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                             return;
                         }
 
-                        oToolSets.ExportToolSet(true, true);
+                        oToolSets.SaveToFile(true, true);
                     }
 
                     saveFileDialog.Filter = Resources.ToolSetFilter;

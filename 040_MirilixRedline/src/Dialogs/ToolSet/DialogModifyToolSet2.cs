@@ -112,7 +112,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         {
             ToolChestView lView = m_ToolSetItem.ToolChestView;
 
-            if (lView.Title != textBoxTitle.Text && lView.CanWrite())
+            if (lView.Title != textBoxTitle.Text && lView.AskForLock())
             {
                 lView.Title = textBoxTitle.Text;
                 lView.SetDirty();
@@ -171,7 +171,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                         String lNewValue = lRow.Cells[0].Value as String;
                         if (lNewValue != lAnnot.Subject)
                         {
-                            if (m_ToolSetItem.ToolChestView.CanWrite())
+                            if (m_ToolSetItem.ToolChestView.AskForLock())
                             {
                                 lAnnot.Subject = lNewValue;
                                 lCanEdit = true;
@@ -193,7 +193,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                         String lNewValue = UndoReplaceString(lRow.Cells[1].Value  as String);
                         if (lNewValue != lAnnot.Contents)
                         {
-                            if (m_ToolSetItem.ToolChestView.CanWrite())
+                            if (m_ToolSetItem.ToolChestView.AskForLock())
                             {
                                 lAnnot.Contents = lNewValue;
                                 lCanEdit = true;
