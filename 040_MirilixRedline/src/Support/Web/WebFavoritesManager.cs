@@ -25,7 +25,7 @@ namespace Mirilix.Redline.Support.Web
     /// The WebFavoritesManager class manages loading, storing, and modifying
     /// web favorites.
     /// </summary>
-    public class WebFavoritesManager: IRedlineControl
+    public class WebFavoritesManager: IRedlineControl, Mirilix.Framework.IUserSettings
     {
         /// <summary>
         /// Web Favorites List (non-home page)
@@ -127,7 +127,7 @@ namespace Mirilix.Redline.Support.Web
         {
             // Registers this manager under the name "WebFavoritesList" so the host can route user
             // settings load and save calls to it.
-            pRedline.RedlineControls.Register( "WebFavoritesList", this, true );
+            pRedline.PreferenceManager.Register( "WebFavoritesList", this, true );
             this.cTool = pRedline;
             this.cTool.OnRedlineLoadComplete += new DradeZa.Handler( This_ObjectCreationComplete );
         }
