@@ -150,7 +150,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             if (dataGridViewTools.SelectedRows.Count > 0)
             {
                 ToolChestItem lItem = dataGridViewTools.SelectedRows[0].Tag as ToolChestItem;
-                toolChestItemPreview.SetToolChestItem(lItem);
+                toolChestItemPreview.Item = lItem;
             }
         }
 
@@ -215,7 +215,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                 // redraws from the edited annotation.
                 lAnnot.Edit();
                 lAnnot.Rebuild();
-                toolChestItemPreview.ResetTexture();
+                toolChestItemPreview.Refresh();
             }
 
         }

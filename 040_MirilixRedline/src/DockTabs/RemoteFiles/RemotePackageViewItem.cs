@@ -216,7 +216,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         // shows as "43%".
                         if (m_oDocumentRemote.BytesTotal > 0)
                         {
-                            float progress = m_oDocumentRemote.ProgressDownload * 100.0f;
+                            float progress = m_oDocumentRemote.Progress * 100.0f;
                             tmpPercent = progress.ToString("0") + "%";
                         }
                         else
@@ -232,7 +232,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         string tmpPostProgress = null;
                         // Upload progress has no zero-total guard and is formatted directly as a
                         // 0..1 fraction.
-                        tmpPostProgress = (m_oDocumentRemote.ProgressPost * 100.0f).ToString("0") + "%";
+                        tmpPostProgress = (m_oDocumentRemote.Progress * 100.0f).ToString("0") + "%";
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextUpload + " " + tmpPostProgress;
                         break;
                     case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_DOWNLOADED:
