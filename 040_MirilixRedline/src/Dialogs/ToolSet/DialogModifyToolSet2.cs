@@ -4,9 +4,13 @@ using System.Windows.Forms;
 using Mirilix.Redline.DockTabs.ToolChest;
 using Mirilix.Utilities;
 using DradeZa.Annotations;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Windows.Tabs.ToolChest;
 
 namespace Mirilix.Redline.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogModifyToolSet2 : Dialog
     {
         #region Private Field
@@ -108,7 +112,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         {
             ToolChestView lView = m_ToolSetItem.ToolChestView;
 
-            if (lView.Title != textBoxTitle.Text && lView.CanWrite())
+            if (lView.Title != textBoxTitle.Text && lView.AskForLock())
             {
                 lView.Title = textBoxTitle.Text;
                 lView.SetDirty();
@@ -146,7 +150,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
             if (dataGridViewTools.SelectedRows.Count > 0)
             {
                 ToolChestItem lItem = dataGridViewTools.SelectedRows[0].Tag as ToolChestItem;
-                toolChestItemPreview.SetToolChestItem(lItem);
+                toolChestItemPreview.Item = lItem;
             }
         }
 
@@ -167,7 +171,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                         String lNewValue = lRow.Cells[0].Value as String;
                         if (lNewValue != lAnnot.Subject)
                         {
-                            if (m_ToolSetItem.ToolChestView.CanWrite())
+                            if (m_ToolSetItem.ToolChestView.AskForLock())
                             {
                                 lAnnot.Subject = lNewValue;
                                 lCanEdit = true;
@@ -189,7 +193,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                         String lNewValue = UndoReplaceString(lRow.Cells[1].Value  as String);
                         if (lNewValue != lAnnot.Contents)
                         {
-                            if (m_ToolSetItem.ToolChestView.CanWrite())
+                            if (m_ToolSetItem.ToolChestView.AskForLock())
                             {
                                 lAnnot.Contents = lNewValue;
                                 lCanEdit = true;
@@ -211,7 +215,7 @@ namespace Mirilix.Redline.Dialogs.ToolSet
                 // redraws from the edited annotation.
                 lAnnot.Edit();
                 lAnnot.Rebuild();
-                toolChestItemPreview.ResetTexture();
+                toolChestItemPreview.Refresh();
             }
 
         }

@@ -2,11 +2,12 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.Publish;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 
 namespace Mirilix.Redline.DockTabs.RemoteFiles
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One row in the remote package panel, bound to a single remote document. It draws its own
     /// title, status line and cancel/close button and handles mouse input that the view forwards to
@@ -16,10 +17,10 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
     {
         private Redline m_oRedline;
         private RemotePackageView m_oView;
-        private DradeZa.DocumentRemote m_oDocumentRemote;
+        private DradeZa.Remote.BFXRemoteDocument m_oDocumentRemote;
         private Rectangle m_oRTItemBox;
 
-        public RemotePackageViewItem(Redline pRedline, RemotePackageView pRemotePackageView, DradeZa.DocumentRemote pDocumentRemote, Rectangle pBox)
+        public RemotePackageViewItem(Redline pRedline, RemotePackageView pRemotePackageView, DradeZa.Remote.BFXRemoteDocument pDocumentRemote, Rectangle pBox)
         {
             m_oRedline = pRedline;
             m_oView = pRemotePackageView;
@@ -29,7 +30,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             m_oRTItemBox = pBox;
         }
 
-        public DradeZa.DocumentRemote DocumentRemote
+        public DradeZa.Remote.BFXRemoteDocument DocumentRemote
         {
             get { return m_oDocumentRemote; }
         }
@@ -215,7 +216,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         // shows as "43%".
                         if (m_oDocumentRemote.BytesTotal > 0)
                         {
-                            float progress = m_oDocumentRemote.ProgressDownload * 100.0f;
+                            float progress = m_oDocumentRemote.Progress * 100.0f;
                             tmpPercent = progress.ToString("0") + "%";
                         }
                         else
@@ -231,7 +232,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         string tmpPostProgress = null;
                         // Upload progress has no zero-total guard and is formatted directly as a
                         // 0..1 fraction.
-                        tmpPostProgress = (m_oDocumentRemote.ProgressPost * 100.0f).ToString("0") + "%";
+                        tmpPostProgress = (m_oDocumentRemote.Progress * 100.0f).ToString("0") + "%";
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextUpload + " " + tmpPostProgress;
                         break;
                     case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_DOWNLOADED:
