@@ -34,9 +34,12 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.User
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public partial class Features : AFeatures
 	{
 		internal void SetupUndoMenuItemsOpening(object pObject)

@@ -22,9 +22,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.User
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Features : AFeatures
     {
         /// <summary>

@@ -24,11 +24,14 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View;
 using View = Mirilix.Windows.View;
 using Tabs = Mirilix.Windows.Tabs;
+using Mirilix.Framework.User;
 
 #endregion
 
 namespace Mirilix.Windows.User
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Features : AFeatures
     {
         #region Edit Commands

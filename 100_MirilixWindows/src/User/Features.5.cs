@@ -14,9 +14,12 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Edit;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.User
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   ///   Provides Windows specific features.
   /// </summary>

@@ -18,10 +18,9 @@ using Mirilix.Core.Graphics;
 using System.Xml.Linq;
 using Mirilix.Core.Brand;
 using Mirilix.Windows.Tabs.Studio;
-using HelpResources = Mirilix.Core.Localization.CoreLoc.Translated;
+using HelpResources = Mirilix.Core.Localization.Properties.Translated.Resources;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.APreferences;
-using HelpUrls = Mirilix.Core.Localization.CoreLoc.Regional;
 using Mirilix.Windows.InAppUpdate;
 using Mirilix.Core.Utilities.Eventing.Analytics;
 using Mirilix.Core.Framework;
@@ -49,9 +48,12 @@ using Mirilix.Windows.User.FeatureElements;
 using Mirilix.Core.Session;
 using System.Diagnostics.CodeAnalysis;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.User
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public partial class Features : AFeatures
 	{
 		/// <summary>
@@ -59,8 +61,9 @@ namespace Mirilix.Windows.User
 		/// depend on the features registered before them.
 		/// </summary>
 		internal Features(FeatureManager pFeatureManager, Revu pRevu, IShowMessage messageManager, IWinDMSManager dmsManager)
-			: base(pFeatureManager, pRevu, Redline.Core.RevuContextModel.MeasurementCreationContextModel, messageManager)
+			: base(pFeatureManager, Redline.Core.RevuContextModel.MeasurementCreationContextModel, messageManager)
 		{
+			Revu = pRevu;
 			_dmsManager = dmsManager;
 
 			// Debug command whose dialog is not disposed after it closes, unlike the save dialog
@@ -519,7 +522,7 @@ namespace Mirilix.Windows.User
 			{
 				try
 				{
-					Revu.ActiveWorkspaceControl.AddWebTab(HelpUrls.URLProductResources, true, WebTabControlFlagsEnum.Default);
+					Revu.ActiveWorkspaceControl.AddWebTab(CoreLoc.Regional.URLProductResources, true, WebTabControlFlagsEnum.Default);
 				}
 				catch
 				{
@@ -679,7 +682,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(HelpMakeRevuBetter, HelpResources.HelpMakeRevuBetter, delegate
 			{
-				Revu.ActiveWorkspaceControl.AddWebTab(HelpUrls.CustomerDevelopmentProgramUrl, true, WebTabControlFlagsEnum.Default);
+				Revu.ActiveWorkspaceControl.AddWebTab(CoreLoc.Regional.CustomerDevelopmentProgramUrl, true, WebTabControlFlagsEnum.Default);
 			});
 
 			FeatureManager.Register(PressEscapeKey, HelpResources.StrPressEscapeKey, "Esc", delegate

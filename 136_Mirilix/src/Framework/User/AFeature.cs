@@ -157,6 +157,15 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         }
         #endregion
 
+        /// <summary>
+        /// Whether the active document, selection and interaction allow the feature; the refresh of the
+        /// display sets it on every feature, and it is the feature's enabled state.
+        /// </summary>
+        public bool CanEnable {
+            get { return Enabled; }
+            set { Enabled = value; }
+        }
+
         #region Locked
         /// <summary>
         /// Gets the locked state of the feature. A locked feature cannot be altered by the user

@@ -12,6 +12,41 @@ namespace Mirilix.Framework.User
     public abstract class AFeatures
     {
         //
+        // Variables: _analytics, _entitlementService, _messageManager
+        //
+        // Set once by the constructor that takes them, before any feature of a derived class is registered.
+        protected readonly Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics;
+        protected readonly Mirilix.Core.Entitlement.IEntitlementService _entitlementService;
+        protected readonly Mirilix.Windows.IShowMessage _messageManager;
+
+        //
+        // Property: FeatureManager
+        //
+        // The manager the features were registered with.
+        protected FeatureManager FeatureManager { get; private set; }
+
+        //
+        // Property: MeasurementCreationContextModel
+        //
+        // The measurement creation state (last used measurement tool) the measure features read.
+        protected Mirilix.Revu.Model.Core.Interfaces.IMeasurementCreationContextModel MeasurementCreationContextModel { get; private set; }
+
+        //
+        // Constructor: AFeatures
+        //
+        // Registers the base features, and keeps the manager, the measurement creation state and the
+        // message service for a derived feature set; analytics and entitlement come from UtilitiesFactory.
+        protected AFeatures(FeatureManager pFeatureManager, Mirilix.Revu.Model.Core.Interfaces.IMeasurementCreationContextModel pMeasurementCreationContextModel, Mirilix.Windows.IShowMessage messageManager)
+            : this(pFeatureManager)
+        {
+            FeatureManager = pFeatureManager;
+            MeasurementCreationContextModel = pMeasurementCreationContextModel;
+            _analytics = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetAnalytics();
+            _entitlementService = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetEntitlementService();
+            _messageManager = messageManager;
+        }
+
+        //
         // Constructor: AFeatures
         //
         // Constructor for instance/object of this class.
@@ -1070,5 +1105,11 @@ namespace Mirilix.Framework.User
         //
         // const for feauter key "Space.Highlight"
         public const string SpaceHighlight = "Space.Highlight";
+
+        //
+        // Variable: ViewSetDimmerPercentage
+        //
+        // const for feauter key "View.SetDimmerPercentage"
+        public const string ViewSetDimmerPercentage = "View.SetDimmerPercentage";
     }
 }

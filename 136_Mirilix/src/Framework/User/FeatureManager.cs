@@ -66,6 +66,18 @@ namespace Mirilix.Framework.User
 
 		#endregion // UpdateForms Method
 
+		#region InputManager Property
+
+		/// <summary>
+		/// The input manager of the running application, whose current interaction the features read and set.
+		/// </summary>
+		public InputManager InputManager
+		{
+			get { return Redline.Core?.InputManager; }
+		}
+
+		#endregion // InputManager Property
+
 		#region BuildSeparator Method
 
 		public ToolStripSeparator BuildSeparator(params String[] pFeatures)
@@ -207,6 +219,16 @@ namespace Mirilix.Framework.User
 			this.Register(pKey, pDisplayString, pImageName, false, pHandler, pShortcuts);
 
 		} // Register
+
+
+		/// <summary>
+		/// Registers a feature with a named icon that is locked while the document is in view mode.
+		/// </summary>
+		public void RegisterLockedInViewMode(String pKey, String pDisplayString, String pImageName, EventHandler pHandler, params Keys[] pShortcuts)
+		{
+			this.Register(pKey, pDisplayString, pImageName, true, pHandler, pShortcuts);
+
+		} // RegisterLockedInViewMode
 
 
 		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, Keys[] pShortcuts = null)
