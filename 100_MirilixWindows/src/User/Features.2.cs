@@ -5,28 +5,27 @@ using System.Drawing;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Mirilix.Core.Application.Feature.Base;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Features.FeatureSafe;
+using static Mirilix.Core.Utilities.Features.FeatureSafe;
 using Mirilix.Core.Utilities.IO;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Fonts.RichText;
 using DradeZa.Security;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DocComponents;
-using Mirilix.Windows.Feature;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Undo;
 using Mirilix.Windows.Tabs;
+using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.Studio.ContextMenus;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.UI.Themes;
@@ -35,10 +34,14 @@ using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Framework.User;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.User
 {
 	using Redline = Mirilix.Framework.Redline;
+	using DMSState = Mirilix.Framework.DMS.DMSState;
+	using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;
+	using DockTabThumbnails = Mirilix.Framework.Tabs.DockTabThumbnails;
 
 	public partial class Features : AFeatures
 	{

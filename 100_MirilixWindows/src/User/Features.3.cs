@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Forms.Signature;
 using DradeZa.Security;
 using DradeZa.Signature;
@@ -9,7 +9,6 @@ using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Entitlement;
-using Mirilix.Windows.Support.Security;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI.WinForms.Controls;
@@ -27,6 +26,12 @@ using Mirilix.Framework.User;
 namespace Mirilix.Windows.User
 {
     using Redline = Mirilix.Framework.Redline;
+    using DigitalIDManager = Mirilix.Framework.Support.Security.DigitalIDManager;
+    using ApplicationModel = Mirilix.Revu.Model.Core.ApplicationModel;
+    using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+    using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
+    using DockTabSignatures = Mirilix.Framework.Tabs.DockTabSignatures;
+    using TreeListView = Mirilix.Utilities.GUI.TreeListView;
 
     public partial class Features : AFeatures
     {

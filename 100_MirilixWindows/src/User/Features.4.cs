@@ -9,8 +9,6 @@ using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Sequences;
 using DradeZa.Spaces;
-using DradeZa.Symbols;
-using WinCore = Mirilix.Windows.Core;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
@@ -18,19 +16,21 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
-using Mirilix.Windows.UI.Wpf.Controls;
 using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View;
 using View = Mirilix.Windows.View;
 using Tabs = Mirilix.Windows.Tabs;
 using Mirilix.Framework.User;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 #endregion
 
 namespace Mirilix.Windows.User
 {
     using Redline = Mirilix.Framework.Redline;
+    using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
+    using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 
     public partial class Features : AFeatures
     {
@@ -42,7 +42,7 @@ namespace Mirilix.Windows.User
             if (dc is null)
                 return;
 
-            var dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
+            var dtm = Revu.DockTabs["Markups"] as DockTabMarkup;
 
             //This is the right click actions being performed from the Markups window.
             if (dtm.TLView.SelectedNodes.Count > 0)
@@ -198,7 +198,7 @@ namespace Mirilix.Windows.User
             if (dc is null)
                 return;
 
-            var dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
+            var dtm = Revu.DockTabs["Markups"] as DockTabMarkup;
 
             //This is the right click actions being performed from the Markups window.
             if (dtm.TLView.SelectedNodes.Count > 0)
@@ -708,7 +708,7 @@ namespace Mirilix.Windows.User
             List<Annotation> actAnnots = dc.ActiveAnnotations;
             if (actAnnots.Count == 0) return;
 
-            Tabs.DockTabMarkup dtm = Revu.DockTabs["Markups"] as Tabs.DockTabMarkup;
+            DockTabMarkup dtm = Revu.DockTabs["Markups"] as DockTabMarkup;
             try
             {
                 List<Annotation> groupedCounts = new List<Annotation>();

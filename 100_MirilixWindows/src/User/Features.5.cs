@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Mirilix.Core.Graphics.Extensions;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Dependencies;
@@ -19,6 +18,8 @@ using Mirilix.Framework.User;
 namespace Mirilix.Windows.User
 {
   using Redline = Mirilix.Framework.Redline;
+  using PDF = DradeZa;
+  using DockTab = Mirilix.Framework.Dock.DockTab;
 
   /// <summary>
   ///   Provides Windows specific features.

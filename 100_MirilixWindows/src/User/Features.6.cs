@@ -42,9 +42,12 @@ namespace Mirilix.Windows.User
 		public const string ControlPointSubtractMode = "ControlPoint.SubtractMode";
 		public const string ConvertToArc = "ConvertToArc";
 		public const string CopyPathToClipboard = "CopyPathToClipboard";
+		public const string CropImage = "CropImage";
 		public const string CutContent = "CutContent";
 		public const string DMSCheckin = "DMS.CheckIn";
+		public const string DMSCheckin_StateOut = "DMS.Checkin.Out";
 		public const string DMSLogin = "DMS.Login";
+		public const string DMSLogin_StateOut = "DMS.Login.Out";
 		public const string DMSOpen = "DMS.Open";
 		public const string DMSSaveAs = "DMS.SaveAs";
 		public const string DebugAnnotationBombarder = "Debug.AnnotationBombarder";
@@ -74,6 +77,7 @@ namespace Mirilix.Windows.User
 		public const string GroupOrder = "Group.Order";
 		public const string GroupRedaction = "Group.Redaction";
 		public const string GroupSearchResults = "Group.SearchResults";
+		public const string Help = "Help";
 		public const string HelpKeyShortcuts = "Help.KeyShortcuts";
 		public const string HelpMakeRevuBetter = "Help.HelpMakeRevuBetter";
 		public const string HelpMirilixUniversity = "Help.MirilixUniversity";
@@ -199,6 +203,7 @@ namespace Mirilix.Windows.User
 		public const string SelectedTextStrikethrough = "SelectedText.Strikethrough";
 		public const string SelectedTextUnderline = "SelectedText.Underline";
 		public const string ShowBFXTab = "ShowBfxTab";
+		public const string ShowContextMenu = "ShowContextMenu";
 		public const string ShowMarkupsTab = "ShowMarkupsTab";
 		public const string ShowPropertiesTab = "ShowPropertiesTab";
 		public const string SignatureClear = "Signature.Clear";

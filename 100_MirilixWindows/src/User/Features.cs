@@ -7,6 +7,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
+using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Select;
 using System;
@@ -20,39 +21,36 @@ using Mirilix.Core.Brand;
 using Mirilix.Windows.Tabs.Studio;
 using HelpResources = Mirilix.Core.Localization.Properties.Translated.Resources;
 using Mirilix.Core.Utilities.Dependencies;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Windows.InAppUpdate;
-using Mirilix.Core.Utilities.Eventing.Analytics;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Application;
-using Mirilix.Windows.InAppUpdate.UpdateWindows;
-using Mirilix.Core.Graphics.Colors;
 using System.Runtime.InteropServices;
-using DradeZa.Drawing;
-using Mirilix.Core.Update;
 using Mirilix.Windows.Helpers;
 using Mirilix.Core.Utilities.Features;
-using Mirilix.Interop.Script;
 using Mirilix.Core.PDF;
 using Mirilix.Windows.Tabs.FileManager;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using Mirilix.Core.Entitlement;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Enums;
-using ARedline.MarkupMode;
 using System.Drawing;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Windows.Tabs.PackageManager;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.User.FeatureElements;
-using Mirilix.Core.Session;
 using System.Diagnostics.CodeAnalysis;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 using Mirilix.Framework.User;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.User
 {
 	using Redline = Mirilix.Framework.Redline;
+	using ADMSConfig = Mirilix.Framework.DMS.ADMSConfig;
+	using ADMSDocument = Mirilix.Framework.DMS.ADMSDocument;
+	using DMSManager = Mirilix.Framework.DMS.DMSManager;
+	using DMSState = Mirilix.Framework.DMS.DMSState;
+	using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;
 
 	public partial class Features : AFeatures
 	{

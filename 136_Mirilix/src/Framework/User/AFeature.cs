@@ -623,6 +623,18 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             m_dStates.Add(pStateID, new FeatureState(this, pStateID, pDisplayString, pIcon, pIconDark));
         }
         /// <summary>
+        /// Adds a new feature state whose icon is named: the image of that name in the light theme, and
+        /// in the dark theme for its dark icon.
+        /// </summary>
+        /// <param name="pStateID">The feature state identifier</param>
+        /// <param name="pDisplayString">The display string</param>
+        /// <param name="pImageName">The name of the state's image</param>
+        public void AddFeatureState(string pStateID, string pDisplayString, string pImageName) {
+            AddFeatureState(pStateID, pDisplayString,
+                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.LightTheme.Images, pImageName),
+                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme.Images, pImageName));
+        }
+        /// <summary>
         /// Sets the current feature state
         /// </summary>
         /// <param name="pStateID">The identifier of the state to activate.</param>

@@ -231,10 +231,33 @@ namespace Mirilix.Framework.User
 		} // RegisterLockedInViewMode
 
 
-		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, Keys[] pShortcuts = null)
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, params Keys[] pShortcuts)
 		{
 			this.Register(pKey, pDisplayString, pLocked, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
 				GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName), pHandler, pShortcuts);
+
+		} // Register
+
+
+		/// <summary>
+		/// Registers a feature whose handler runs only while pCanExecute allows it (entitlement and
+		/// product feature checks); with no pCanExecute the handler always runs.
+		/// </summary>
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, Func<bool> pCanExecute, EventHandler pHandler, params Keys[] pShortcuts)
+		{
+			EventHandler lHandler = pHandler;
+			if (pCanExecute != null && pHandler != null)
+			{
+				lHandler = delegate (object sender, EventArgs e)
+				{
+					if (pCanExecute())
+					{
+						pHandler(sender, e);
+					}
+				};
+			}
+
+			this.Register(pKey, pDisplayString, pImageName, pLocked, lHandler, pShortcuts);
 
 		} // Register
 
