@@ -40,6 +40,7 @@ namespace Mirilix.Windows.User
 {
 	using Redline = Mirilix.Framework.Redline;
 	using DMSState = Mirilix.Framework.DMS.DMSState;
+	using ADMSDocument = Mirilix.Framework.DMS.ADMSDocument;
 	using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;
 	using DockTabThumbnails = Mirilix.Framework.Tabs.DockTabThumbnails;
 

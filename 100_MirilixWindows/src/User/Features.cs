@@ -948,7 +948,7 @@ namespace Mirilix.Windows.User
 				Revu.MainWorkspaceContainerControl.TryActivateExistingStudioDashboardTab(header);
 			});
 
-			FeatureManager.Register(StudioNewProject, HelpResources.NewStudioProject, "StudioProjectCreate", false, async delegate
+			FeatureManager.Register(StudioNewProject, HelpResources.StrNewStudioProject, "StudioProjectCreate", false, async delegate
 			{
 				if (StudioManager.Instance.StudioViewModel is { } vm)
 				{
