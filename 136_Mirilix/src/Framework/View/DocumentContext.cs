@@ -1877,6 +1877,14 @@ namespace Mirilix.Framework.View
 			}
 		}
 
+		/// <summary>
+		/// Sets the view rotation as SetRotation(int, bool) does, and refreshes the view.
+		/// </summary>
+		public void SetRotation(int pRotation)
+		{
+			SetRotation(pRotation, true);
+		}
+
 		#endregion
 
 		public bool ActivePageTopVisible
