@@ -7,6 +7,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
+using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Select;
 using System;
@@ -18,40 +19,39 @@ using Mirilix.Core.Graphics;
 using System.Xml.Linq;
 using Mirilix.Core.Brand;
 using Mirilix.Windows.Tabs.Studio;
-using HelpResources = Mirilix.Core.Localization.CoreLoc.Translated;
+using HelpResources = Mirilix.Core.Localization.Properties.Translated.Resources;
 using Mirilix.Core.Utilities.Dependencies;
-using DradeZa.APreferences;
-using HelpUrls = Mirilix.Core.Localization.CoreLoc.Regional;
+using static DradeZa.APreferences;
 using Mirilix.Windows.InAppUpdate;
-using Mirilix.Core.Utilities.Eventing.Analytics;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Application;
-using Mirilix.Windows.InAppUpdate.UpdateWindows;
-using Mirilix.Core.Graphics.Colors;
 using System.Runtime.InteropServices;
-using DradeZa.Drawing;
-using Mirilix.Core.Update;
 using Mirilix.Windows.Helpers;
 using Mirilix.Core.Utilities.Features;
-using Mirilix.Interop.Script;
 using Mirilix.Core.PDF;
 using Mirilix.Windows.Tabs.FileManager;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using Mirilix.Core.Entitlement;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Enums;
-using ARedline.MarkupMode;
 using System.Drawing;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Windows.Tabs.PackageManager;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.User.FeatureElements;
-using Mirilix.Core.Session;
 using System.Diagnostics.CodeAnalysis;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using Mirilix.Framework.User;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.User
 {
+	using Redline = Mirilix.Framework.Redline;
+	using ADMSConfig = Mirilix.Framework.DMS.ADMSConfig;
+	using ADMSDocument = Mirilix.Framework.DMS.ADMSDocument;
+	using DMSManager = Mirilix.Framework.DMS.DMSManager;
+	using DMSState = Mirilix.Framework.DMS.DMSState;
+	using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;
+
 	public partial class Features : AFeatures
 	{
 		/// <summary>
@@ -59,8 +59,9 @@ namespace Mirilix.Windows.User
 		/// depend on the features registered before them.
 		/// </summary>
 		internal Features(FeatureManager pFeatureManager, Revu pRevu, IShowMessage messageManager, IWinDMSManager dmsManager)
-			: base(pFeatureManager, pRevu, Redline.Core.RevuContextModel.MeasurementCreationContextModel, messageManager)
+			: base(pFeatureManager, Redline.Core.RevuContextModel.MeasurementCreationContextModel, messageManager)
 		{
+			Revu = pRevu;
 			_dmsManager = dmsManager;
 
 			// Debug command whose dialog is not disposed after it closes, unlike the save dialog
@@ -519,7 +520,7 @@ namespace Mirilix.Windows.User
 			{
 				try
 				{
-					Revu.ActiveWorkspaceControl.AddWebTab(HelpUrls.URLProductResources, true, WebTabControlFlagsEnum.Default);
+					Revu.ActiveWorkspaceControl.AddWebTab(CoreLoc.Regional.URLProductResources, true, WebTabControlFlagsEnum.Default);
 				}
 				catch
 				{
@@ -679,7 +680,7 @@ namespace Mirilix.Windows.User
 
 			FeatureManager.Register(HelpMakeRevuBetter, HelpResources.HelpMakeRevuBetter, delegate
 			{
-				Revu.ActiveWorkspaceControl.AddWebTab(HelpUrls.CustomerDevelopmentProgramUrl, true, WebTabControlFlagsEnum.Default);
+				Revu.ActiveWorkspaceControl.AddWebTab(CoreLoc.Regional.CustomerDevelopmentProgramUrl, true, WebTabControlFlagsEnum.Default);
 			});
 
 			FeatureManager.Register(PressEscapeKey, HelpResources.StrPressEscapeKey, "Esc", delegate
@@ -947,7 +948,7 @@ namespace Mirilix.Windows.User
 				Revu.MainWorkspaceContainerControl.TryActivateExistingStudioDashboardTab(header);
 			});
 
-			FeatureManager.Register(StudioNewProject, HelpResources.NewStudioProject, "StudioProjectCreate", false, async delegate
+			FeatureManager.Register(StudioNewProject, HelpResources.StrNewStudioProject, "StudioProjectCreate", false, async delegate
 			{
 				if (StudioManager.Instance.StudioViewModel is { } vm)
 				{

@@ -157,6 +157,15 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         }
         #endregion
 
+        /// <summary>
+        /// Whether the active document, selection and interaction allow the feature; the refresh of the
+        /// display sets it on every feature, and it is the feature's enabled state.
+        /// </summary>
+        public bool CanEnable {
+            get { return Enabled; }
+            set { Enabled = value; }
+        }
+
         #region Locked
         /// <summary>
         /// Gets the locked state of the feature. A locked feature cannot be altered by the user
@@ -612,6 +621,18 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             // Dictionary.Add throws ArgumentException on a duplicate ID, including an explicit
             // empty ID once the default state exists.
             m_dStates.Add(pStateID, new FeatureState(this, pStateID, pDisplayString, pIcon, pIconDark));
+        }
+        /// <summary>
+        /// Adds a new feature state whose icon is named: the image of that name in the light theme, and
+        /// in the dark theme for its dark icon.
+        /// </summary>
+        /// <param name="pStateID">The feature state identifier</param>
+        /// <param name="pDisplayString">The display string</param>
+        /// <param name="pImageName">The name of the state's image</param>
+        public void AddFeatureState(string pStateID, string pDisplayString, string pImageName) {
+            AddFeatureState(pStateID, pDisplayString,
+                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.LightTheme.Images, pImageName),
+                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme.Images, pImageName));
         }
         /// <summary>
         /// Sets the current feature state

@@ -66,6 +66,18 @@ namespace Mirilix.Framework.User
 
 		#endregion // UpdateForms Method
 
+		#region InputManager Property
+
+		/// <summary>
+		/// The input manager of the running application, whose current interaction the features read and set.
+		/// </summary>
+		public InputManager InputManager
+		{
+			get { return Redline.Core?.InputManager; }
+		}
+
+		#endregion // InputManager Property
+
 		#region BuildSeparator Method
 
 		public ToolStripSeparator BuildSeparator(params String[] pFeatures)
@@ -209,10 +221,43 @@ namespace Mirilix.Framework.User
 		} // Register
 
 
-		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, Keys[] pShortcuts = null)
+		/// <summary>
+		/// Registers a feature with a named icon that is locked while the document is in view mode.
+		/// </summary>
+		public void RegisterLockedInViewMode(String pKey, String pDisplayString, String pImageName, EventHandler pHandler, params Keys[] pShortcuts)
+		{
+			this.Register(pKey, pDisplayString, pImageName, true, pHandler, pShortcuts);
+
+		} // RegisterLockedInViewMode
+
+
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, params Keys[] pShortcuts)
 		{
 			this.Register(pKey, pDisplayString, pLocked, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
 				GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName), pHandler, pShortcuts);
+
+		} // Register
+
+
+		/// <summary>
+		/// Registers a feature whose handler runs only while pCanExecute allows it (entitlement and
+		/// product feature checks); with no pCanExecute the handler always runs.
+		/// </summary>
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, Func<bool> pCanExecute, EventHandler pHandler, params Keys[] pShortcuts)
+		{
+			EventHandler lHandler = pHandler;
+			if (pCanExecute != null && pHandler != null)
+			{
+				lHandler = delegate (object sender, EventArgs e)
+				{
+					if (pCanExecute())
+					{
+						pHandler(sender, e);
+					}
+				};
+			}
+
+			this.Register(pKey, pDisplayString, pImageName, pLocked, lHandler, pShortcuts);
 
 		} // Register
 
