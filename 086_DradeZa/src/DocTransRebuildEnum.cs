@@ -43,7 +43,7 @@ public enum DocTransRebuildEnum : long
 	Rebuild = 0x800000,
 	// A reorder of a 3D annotation's views or a new package's attachments; passed to TransactionStart only
 	Release = 0x1000000,
-	// The transactions of the page, layer, security, script and batch dialogs; passed to TransactionStart only
+	// The transactions of the page, layer, security, script and batch dialogs, passed to TransactionStart; Full also to RebuildDocument
 	Normal = 0x2000000,
 	Global = 0x4000000,
 	Content = 0x8000000,

@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         public bool HasErrors => _uploadBatch.AnyUploadsFailed;
 
-        public bool IsPaused => false;
+        public bool IsPaused => _uploadBatch.AnyUploadsPaused;
 
         public void Cancel()
         {

@@ -61,6 +61,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
         }
 
+        public bool AnyUploadsPaused
+        {
+            get
+            {
+                lock (_uploads)
+                {
+                    return _uploads.Any(upload => upload.Item2.ProjectUpload.UploadState == ProjectUploadState.Paused);
+                }
+            }
+        }
+
         /// <summary>
         /// The part of the queued files uploaded so far, from 0 to 1.
         /// </summary>
