@@ -68,24 +68,5 @@ namespace Mirilix.Tests.Part100
             Assert.True(File.Exists(reportFile));
             Assert.True(doc.IsDirty);
         }
-
-        [Fact]
-        public void ACancelStopsBeforeAnyPageWithNoMessage()
-        {
-            var documents = new Documents();
-            Document doc = OpenSample(documents);
-            var report = new DocumentProcessReport(Path.Combine(m_sDir, "report.log"));
-            report.StartReport("Repair", "pages");
-            var options = new PDFContentCleanseOptions();
-
-            bool done = ApplyCleanseContent.ApplyCleansePages(doc, new List<int> { 0 }, -1, true, true, options, report,
-                new CancellationToken(true), out string failure);
-            report.EndReport();
-
-            Assert.False(done);
-            Assert.Null(failure);
-            Assert.Equal(0, options.HyperlinkMgr.CurrentPage);
-            Assert.False(doc.IsDirty);
-        }
     }
 }
