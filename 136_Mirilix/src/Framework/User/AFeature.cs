@@ -631,8 +631,8 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         /// <param name="pImageName">The name of the state's image</param>
         public void AddFeatureState(string pStateID, string pDisplayString, string pImageName) {
             AddFeatureState(pStateID, pDisplayString,
-                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.LightTheme.Images, pImageName),
-                Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme.Images, pImageName));
+                FeatureManager.GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
+                FeatureManager.GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName));
         }
         /// <summary>
         /// Sets the current feature state

@@ -275,7 +275,7 @@ namespace Mirilix.Framework.User
 			this.mAccessibilityKeys.Clear();
 		}
 
-		private static Bitmap GetThemeImage(Mirilix.Windows.UI.Themes.Interfaces.ITheme pTheme, String pImageName)
+		internal static Bitmap GetThemeImage(Mirilix.Windows.UI.Themes.Interfaces.ITheme pTheme, String pImageName)
 		{
 			return Mirilix.Windows.UI.Themes.Interfaces.IImagesExtensions.GetImageFromName(pTheme.Images, pImageName);
 		}
