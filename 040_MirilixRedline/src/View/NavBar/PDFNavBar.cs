@@ -12,6 +12,7 @@ using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.NavBar;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
+using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Utilities.GUI.Support;
 
 
@@ -25,6 +26,9 @@ namespace Mirilix.Windows.View.NavBar
 {
     using Revu = Mirilix.Windows.Revu;
     using Redline = Mirilix.Framework.Redline;
+    using PDFTabInfo = Mirilix.Framework.View.DocumentContext;
+    using ViewManager = Mirilix.Windows.View.WorkspaceControl;
+    using PDFDocumentTab = Mirilix.Windows.View.DocumentTab.PDFTab.PDFTabHeaderControl;
     /// <summary>
     /// Navigation bar control for a PDF document
     /// </summary>
@@ -564,16 +568,16 @@ namespace Mirilix.Windows.View.NavBar
         /// Places the specified tab information into the forward history based on given view manager
         /// </summary>
         /// <param name="pInfo">The tab info to move</param>
-        internal void AddForwardHistory(Mirilix.Redline.View.DocumentTab.PDFTab.PDFTabInfo pInfo)
+        internal void AddForwardHistory(PDFTabInfo pInfo)
         {
-            // No history is recorded during undo or while the view manager has history disabled.
+            // No history is recorded while the document is undone or redone, or once its tab has closed.
             // Otherwise restoring state or loading a view would push spurious back entries.
-            if (Revu.Application.IsUndoInProcess() || pInfo.ViewManager.DisableHistory)
+            if (pInfo.Document.IsInUndoRedo || GetViewManager(pInfo) == null)
             {
                 return; //ignore things for certain loading -> especially Home
             }
            
-            ViewManager vm = pInfo.ViewManager;
+            ViewManager vm = GetViewManager(pInfo);
             PDFTabInfo dLastInfo = null;
             // The first state seen for a view manager only becomes its active entry. There is no
             // earlier state to push onto the back list.
@@ -581,7 +585,7 @@ namespace Mirilix.Windows.View.NavBar
             {
                 // A clone is stored so that later changes to the caller's tab info cannot change
                 // the recorded state. The Equals check below depends on this snapshot.
-                m_dActiveTab[vm] = pInfo.Clone();
+                m_dActiveTab[vm] = pInfo.Clone(pInfo.DocumentCanvas);
                 return;
             }
             else if (dLastInfo.Equals(pInfo)) //if nothing has changed
@@ -600,8 +604,8 @@ namespace Mirilix.Windows.View.NavBar
             m_lBackTab.Add(oLast); //save history
 
           
-            m_dActiveTab[vm] = pInfo.Clone(); //record the current state of things
-            Revu.Application.UpdateRedlineState();
+            m_dActiveTab[vm] = pInfo.Clone(pInfo.DocumentCanvas); //record the current state of things
+            Revu.Application.RefreshDisplay();
         }
 
         /// <summary>
@@ -646,7 +650,7 @@ namespace Mirilix.Windows.View.NavBar
             // for the same document in another split view is kept.
             for (int i = m_lBackTab.Count-1; i >= 0; i--)
             {
-                if (m_lBackTab[i].Document == pInfo.Document && m_lBackTab[i].ViewManager == pView )
+                if (m_lBackTab[i].Document == pInfo.Document && GetViewManager(m_lBackTab[i]) == pView )
                 {
                     m_lBackTab.RemoveAt(i);
                 }
@@ -654,7 +658,7 @@ namespace Mirilix.Windows.View.NavBar
 
             for (int i = m_lFwdTab.Count - 1; i >= 0; i--)
             {
-                if (m_lFwdTab[i].Document == pInfo.Document && m_lFwdTab[i].ViewManager == pView)
+                if (m_lFwdTab[i].Document == pInfo.Document && GetViewManager(m_lFwdTab[i]) == pView)
                 {
                     m_lFwdTab.RemoveAt(i);
                 }
@@ -664,7 +668,7 @@ namespace Mirilix.Windows.View.NavBar
             m_dActiveTab.TryGetValue(pView, out check);
             // The active entry is removed only when it belongs to the same document and view
             // manager, so a view showing another document keeps its state.
-            if ( check != null && check.Document == pInfo.Document && check.ViewManager == pView )
+            if ( check != null && check.Document == pInfo.Document && GetViewManager(check) == pView )
             {
                 m_dActiveTab.Remove(pView);
             }
@@ -680,7 +684,7 @@ namespace Mirilix.Windows.View.NavBar
             // first.
             foreach (ViewManager pViewManager in m_doManager)
             {
-                pViewManager.DocumentView.StopTimers();
+                pViewManager.DocumentCanvas.StopSettlingTimer();
             }
 
             m_lBackTab.Clear();
@@ -699,7 +703,7 @@ namespace Mirilix.Windows.View.NavBar
                 // against the state being replaced.
                 foreach ( ViewManager pViewManager in m_doManager )
                 {
-                    pViewManager.DocumentView.StopTimers();
+                    pViewManager.DocumentCanvas.StopSettlingTimer();
                 }
 
                 int last = m_lFwdTab.Count - 1;
@@ -710,7 +714,7 @@ namespace Mirilix.Windows.View.NavBar
                 m_lFwdTab.RemoveAt(last);//remove from the forward history
 
                 PDFTabInfo pBack = null;
-                ViewManager m = pFwd.ViewManager;
+                ViewManager m = GetViewManager(pFwd);
 
                 if ( m_dActiveTab.TryGetValue(m,out pBack)) //move the current state to the background history, if it existed
                 {
@@ -721,7 +725,7 @@ namespace Mirilix.Windows.View.NavBar
 
                 // A clone is passed so the navigation cannot change the entry now stored as the
                 // active state.
-                m_doManager.GotoTabInfo(pFwd.Clone());//attempt to get TabInformation to call
+                m_doManager.GoToPagePosition(((IDocumentContextCore)pFwd).GetPagePosition(), false, true, true);//attempt to get TabInformation to call
               
                 RefreshDisplay();
             }
@@ -736,7 +740,7 @@ namespace Mirilix.Windows.View.NavBar
             {
                 foreach (ViewManager pViewManager in m_doManager)
                 {
-                    pViewManager.DocumentView.StopTimers();
+                    pViewManager.DocumentCanvas.StopSettlingTimer();
                 }
 
                 int last = m_lBackTab.Count - 1;
@@ -746,7 +750,7 @@ namespace Mirilix.Windows.View.NavBar
                 m_lBackTab.RemoveAt(last); //remove from backward history
                 
                 PDFTabInfo pFwd = null;
-                ViewManager m = pBack.ViewManager;
+                ViewManager m = GetViewManager(pBack);
                 
                 if ( m_dActiveTab.TryGetValue(m, out pFwd)) //only save history if history exists
                 {
@@ -755,7 +759,7 @@ namespace Mirilix.Windows.View.NavBar
 
                 m_dActiveTab[m] = pBack; //set the new state of things
 
-                m_doManager.GotoTabInfo(pBack.Clone());
+                m_doManager.GoToPagePosition(((IDocumentContextCore)pBack).GetPagePosition(), false, true, true);
 
                 RefreshDisplay();
             }
@@ -770,16 +774,25 @@ namespace Mirilix.Windows.View.NavBar
         {
             get { return m_lFwdTab.Count > 0; }
         }
+
+        /// <summary>
+        /// The workspace whose tab shows the given context; null once that tab has been closed.
+        /// </summary>
+        private static ViewManager GetViewManager(PDFTabInfo pInfo)
+        {
+            PDFDocumentTab pTab = pInfo.Tag as PDFDocumentTab;
+            return pTab != null ? pTab.WorkspaceControl : null;
+        }
         #endregion
 
         internal override void RefreshDisplay()
         {
-            if (Revu.Application.IsDocumentOpen())
+            if (Revu.Application.ActiveDocument != null)
             {
                 toolStripButtonShiftKey.Visible = USE_FLICKS;
             }
 
-            PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
+            PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab;
 
             int page;
      
@@ -902,9 +915,9 @@ namespace Mirilix.Windows.View.NavBar
             }
 
             toolStripButtonSplitHorizontal.Enabled = toolStripButtonSplit.Enabled = m_doManager.CanSplit();
-            toolStripButtonUnsplit.Enabled = m_doManager.IsSplit;
+            toolStripButtonUnsplit.Enabled = m_doManager.ActiveWorkspaceControl.IsSplit;
 
-            PageLayoutEnum layout = m_doManager.ActiveViewManager.PageLayout;
+            PageLayoutEnum layout = m_doManager.ActiveWorkspaceControl.DocumentView.PageLayout;
             toolStripButtonSinglePage.Checked       = layout == PageLayoutEnum.SinglePage;
             toolStripButtonContinuous.Checked       = layout == PageLayoutEnum.OneColumn;
             // Side-by-side and continuous side-by-side each cover both left and right variants.
@@ -919,7 +932,7 @@ namespace Mirilix.Windows.View.NavBar
             toolStripButtonContinuousSbS.Enabled  = !disabled;
 
 
-            PDFDocumentTab p = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
+            PDFDocumentTab p = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab;
             // With no PDF tab active the scale is treated as Custom, so no zoom button is checked.
             ZoomFitEnu e = p == null ? ZoomFitEnu.Custom : p.DocumentContext.ScaleType;
 
@@ -958,7 +971,7 @@ namespace Mirilix.Windows.View.NavBar
         #region Document Navigation Events
         private void toolStripButtonPrev_Click(object sender, EventArgs e)
         {
-            PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
+            PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab; 
             if ( pTab != null )
                 pTab.DocumentContext.PrevPage();
 
@@ -966,7 +979,7 @@ namespace Mirilix.Windows.View.NavBar
 
         private void toolStripButtonNext_Click(object sender, EventArgs e)
         {
-            PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
+            PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab; 
             if (pTab != null)
                 pTab.DocumentContext.NextPage();
 
@@ -974,14 +987,14 @@ namespace Mirilix.Windows.View.NavBar
 
         private void toolStripButtonFirst_Click(object sender, EventArgs e)
         {
-            PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
+            PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab;
             if (pTab != null)
                 pTab.DocumentContext.FirstPage();
         }
 
         private void toolStripButtonLast_Click(object sender, EventArgs e)
         {
-            PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
+            PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab; 
 
             if (pTab != null)
                 pTab.DocumentContext.LastPage();
@@ -1000,36 +1013,36 @@ namespace Mirilix.Windows.View.NavBar
         private void toolStripButtonUnsplit_Click(object sender, EventArgs e)
         {
             m_doManager.DoUnsplit();
-            Revu.Application.UpdateRedlineState();
+            Revu.Application.RefreshDisplay();
         }
 
         private void toolStripButtonSplit_Click(object sender, EventArgs e)
         {
             m_doManager.DoSplit(Orientation.Vertical);
-            Revu.Application.UpdateRedlineState();
+            Revu.Application.RefreshDisplay();
         }
 
         private void toolStripButtonSplitHorizontal_Click(object sender, EventArgs e)
         {
             m_doManager.DoSplit(Orientation.Horizontal);
-            Revu.Application.UpdateRedlineState();
+            Revu.Application.RefreshDisplay();
         }
 
         private void toolStripButtonSinglePage_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.SinglePage;
+            m_doManager.ActiveWorkspaceControl.DocumentView.PageLayout = PageLayoutEnum.SinglePage;
         }
         private void toolStripButtonContinuous_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.OneColumn;
+            m_doManager.ActiveWorkspaceControl.DocumentView.PageLayout = PageLayoutEnum.OneColumn;
         }
         private void toolStripButtonSideBySide_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoPageRight;
+            m_doManager.ActiveWorkspaceControl.DocumentView.PageLayout = PageLayoutEnum.TwoPageRight;
         }
         private void toolStripButtonContinuousSbS_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.PageLayout = PageLayoutEnum.TwoColumnRight;
+            m_doManager.ActiveWorkspaceControl.DocumentView.PageLayout = PageLayoutEnum.TwoColumnRight;
         }
         /// <summary>
         /// Captures the Keys.ENTER values associated with the current document tab text; otherwise, generates a new document display refresh
@@ -1044,12 +1057,12 @@ namespace Mirilix.Windows.View.NavBar
             {
                 if (e.KeyCode == Keys.Return)
                 {
-                    PDFDocumentTab pTab = m_doManager.ActiveViewManager.ActiveTab as PDFDocumentTab; 
+                    PDFDocumentTab pTab = m_doManager.ActiveWorkspaceControl.ActiveTabHeader as PDFDocumentTab; 
 
                     // The typed text is resolved through the document's page lookup, so it can be
                     // a page label as well as a number. A result of -1 means no match, and the
                     // page is left alone.
-                    int search = pTab.Document.FindPageIndex(toolStripTextBoxPage.Text);
+                    int search = pTab.Document.Pages.FindPageIndex(toolStripTextBoxPage.Text);
                     bool setText = false;
                     if ( search != -1 )
                     {
@@ -1098,17 +1111,17 @@ namespace Mirilix.Windows.View.NavBar
 
         private void toolStripButtonActualSize_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Actual);
+            m_doManager.ActiveWorkspaceControl.DocumentCanvas.ZoomFit(ZoomFitEnu.Actual);
         }
 
         private void toolStripButtonFitPage_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Page);
+            m_doManager.ActiveWorkspaceControl.DocumentCanvas.ZoomFit(ZoomFitEnu.Page);
         }
 
         private void toolStripButtonFitWidth_Click(object sender, EventArgs e)
         {
-            m_doManager.ActiveViewManager.DocumentView.ZoomFit(ZoomFitEnu.Width);
+            m_doManager.ActiveWorkspaceControl.DocumentCanvas.ZoomFit(ZoomFitEnu.Width);
         }
      
         #endregion
@@ -1200,7 +1213,7 @@ namespace Mirilix.Windows.View.NavBar
 
         private void toolStripMenuItemChangePermissions_Click(object sender, EventArgs e)
         {
-            DialogChangeSecurity.ShowChangeSecurity(Redline.Core.ActiveDocument);
+            Revu.Application.DocumentChangeSecurity(false);
         }
 
         private void toolStripButtonShiftKey_Click(object sender, EventArgs e)
@@ -1208,7 +1221,7 @@ namespace Mirilix.Windows.View.NavBar
             // The button's Checked state is read before it changes. RefreshDisplay later mirrors
             // SHIFTDown back into Checked.
             bool isDown = !toolStripButtonShiftKey.Checked;
-            Revu.Application.KeyboardManager.SetShiftKey(isDown);
+            Revu.Application.InputManager.SetSHIFTDown(isDown);
             Revu.Application.ActiveDocumentCanvas.Invalidate();
         }
 
@@ -1369,7 +1382,7 @@ namespace Mirilix.Windows.View.NavBar
         private ToolStripMenuItem documentSecurityToolStripMenuItem;
         private ToolStripMenuItem changePermissionsToolStripMenuItem;
 
-        private DocumentViewManager m_doManager;
+        private MainWorkspaceContainerControl m_doManager;
         private List<PDFTabInfo> m_lBackTab;
         private List<PDFTabInfo> m_lFwdTab;
         private Dictionary<ViewManager, PDFTabInfo> m_dActiveTab;

@@ -7,21 +7,29 @@ using System.Drawing.Drawing2D;
 using DradeZa;
 using DradeZa.Annotations;
 
-using Mirilix.Redline.View.DocumentTab.PDFTab;
-using Mirilix.Redline.View.Input.Tablet;
+using Mirilix.Core.Graphics;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.View;
+using Mirilix.Windows.UI.Utilities;
 
 
-namespace Mirilix.Redline.View.Input.Select
+namespace Mirilix.Windows.View.Input.Tablet
 {
 	/// <summary>
 	/// Class to select multiple Annotations using a lasso.
 	/// </summary>
-	public class SelectLasso : DefaultInteraction
+	public class SelectLasso : AInteraction
 	{
+		/// <summary>
+		/// The cursor over the page while the lasso is drawn: the program's pen cursor.
+		/// </summary>
+		private static readonly Cursor CUR_PEN_LASSO = CursorManager.Pen;
+
 		private System.Windows.Forms.Timer timerExitSelect;
 
-		public SelectLasso(Redline pRedline)
-			: base(pRedline)
+		public SelectLasso(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+			: base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
 		{
 			timerExitSelect = new Timer();
 			// A 10 ms timer leaves lasso mode on a later message-loop pass instead of inside the
@@ -33,7 +41,7 @@ namespace Mirilix.Redline.View.Input.Select
 		public override void Init()
 		{
 			base.Init();
-			m_oRedline.SettingsRedline.SetTabletBehavior(APenPlugin.PenStylusModeEnu.Lasso);
+			Revu.Application.SetPenPluginMode(APenPlugin.PenStylusModeEnu.Lasso);
 		}
 
 		#region Overridden ...
@@ -63,19 +71,28 @@ namespace Mirilix.Redline.View.Input.Select
 		}
 
 		/// <summary>
+		/// Selecting markups needs no document permission, so no check refuses the lasso.
+		/// </summary>
+		public override bool ValidateSecurity(DradeZa.Security.DocSecurityFlags pDocSecurityFlags)
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// Called by document view pen behavior when pen behavior was set to lasso
 		/// </summary>
 		/// <param name="pPDFPoints">The pen points.</param>
-		public override void OnTabletStroke(List<PointF> pPDFPoints)
+		public override void OnTabletStroke(List<BBPointF> pPDFPoints)
 		{
-			DocumentView view = this.ActiveDocumentView;
-			APenPlugin pen = view.PenPlugin;   
-			List<List<PointF>> strokes ;
+			DocumentCanvas view = this.ActiveDocumentCanvas;
+			APenPlugin pen = Revu.Application.ActiveWorkspaceControl.PenPlugin;   
+			List<List<BBPointF>> strokes ;
 			List<List<int>> dynamicFeatures ;
+			List<int> pressureLevels;
 
 			// The collected strokes are not used here; the call only takes the pending strokes
 			// from the pen.
-			pen.CollectStrokes(out strokes, out dynamicFeatures);
+			pen.CollectStrokes(out strokes, out dynamicFeatures, out pressureLevels);
 
 			bool anyFound = false;
 			// At least four points are needed before the points form an enclosed lasso; shorter
@@ -83,27 +100,27 @@ namespace Mirilix.Redline.View.Input.Select
 			if (pPDFPoints.Count > 3 )
 			{
 				GraphicsPath path = new GraphicsPath();
-				PointF last = pPDFPoints[0];
+				PointF last = new PointF(pPDFPoints[0].X, pPDFPoints[0].Y);
 				// The path is left open; filling it for the Region closes it implicitly from the
 				// last point back to the first.
 				for (int i=1; i<pPDFPoints.Count; i++)
 				{
-					PointF p = pPDFPoints[i];
+					PointF p = new PointF(pPDFPoints[i].X, pPDFPoints[i].Y);
 					path.AddLine(last, p);
 					last = p;
 				}
 
 				Region lassoRegion = new Region(path);
 
-				PDFDocumentTab pdfView = this.ActiveDocumentView.DocumentTab as PDFDocumentTab;
+				DocumentContext pdfView = view.DocumentContext;
 				if (pdfView != null)
 				{
-					m_oRedline.StartWaitCursor();
+					Revu.Application.RevuControl.WaitCursor();
 					try
 					{
-						pdfView.PreviewControl.ActiveAnnotation = null;
+						pdfView.ActiveAnnotation = null;
 						
-						Page page = pdfView.PreviewControl.CurrentPage;
+						Page page = pdfView.ActivePage;
 						if (page != null)
 						{
 							List<Annotation> list = new List<Annotation>();
@@ -114,13 +131,14 @@ namespace Mirilix.Redline.View.Input.Select
 								AnnotationMarkup am = annot as AnnotationMarkup;
 								if (am != null)
 								{
-									RectangleF bounds = pdfView.GetAnnotationShape(am);
+									BBRectangleF shape = pdfView.GetAnnotationRect(am);
+									RectangleF bounds = new RectangleF(shape.X, shape.Y, shape.Width, shape.Height);
 
 									// Cheap bounding-box test first; only candidates that pass get
 									// the exact shape intersection.
 									if (lassoRegion.IsVisible(bounds))
 									{
-										Region ar = pdfView.GetAnnotationShapeRegion(am);
+										Region ar = pdfView.GetAnnotationSelectableRegion(am);
 										Region clonedLasso = lassoRegion.Clone();
 										clonedLasso.Intersect(ar);
 
@@ -137,7 +155,7 @@ namespace Mirilix.Redline.View.Input.Select
 							}
 							M.Dispose();
 							anyFound = list.Count > 0;
-							pdfView.PreviewControl.SelectAnnotations(list);
+							pdfView.SelectAnnotations(list);
 
 
                             
@@ -145,7 +163,7 @@ namespace Mirilix.Redline.View.Input.Select
 					}
 					finally
 					{
-						m_oRedline.StopWaitCursor();
+						Revu.Application.RevuControl.ResetCursorToDefault();
 					}
 
 				}
@@ -166,7 +184,7 @@ namespace Mirilix.Redline.View.Input.Select
 		private void TimerExitSelect_Tick(object sender, EventArgs e)
 		{
 			timerExitSelect.Enabled = false;
-			m_oRedline.SetDefaultInteractionMode();
+			InputManager.SetDefaultInteraction();
 		}
 
 		/// <summary>
@@ -177,7 +195,7 @@ namespace Mirilix.Redline.View.Input.Select
 		{
 			// Right-button events stand in for stylus input and are forwarded as left-button
 			// events to a mouse pen plugin; other plugins ignore them.
-			PenMousePlugin pl = ActiveDocumentView.PenPlugin as PenMousePlugin;
+			PenMousePlugin pl = Revu.Application.ActiveWorkspaceControl.PenPlugin as PenMousePlugin;
 			if ( pl != null)
 			{
 				pl.MouseDownLeft(e); 
@@ -186,7 +204,7 @@ namespace Mirilix.Redline.View.Input.Select
 
 		public override void MouseMoveRight(MouseEventArgs e, Annotation pAnnotation)
 		{
-			PenMousePlugin pl = ActiveDocumentView.PenPlugin as PenMousePlugin;
+			PenMousePlugin pl = Revu.Application.ActiveWorkspaceControl.PenPlugin as PenMousePlugin;
 			if ( pl != null)
 			{
 				pl.MouseMoveLeft(e); 
@@ -195,7 +213,7 @@ namespace Mirilix.Redline.View.Input.Select
 
 		public override void MouseUpRight(MouseEventArgs e, Annotation pAnnotation)
 		{
-			PenMousePlugin pl = ActiveDocumentView.PenPlugin as PenMousePlugin;
+			PenMousePlugin pl = Revu.Application.ActiveWorkspaceControl.PenPlugin as PenMousePlugin;
 			if ( pl != null)
 			{
 				pl.MouseUpLeft(e); 

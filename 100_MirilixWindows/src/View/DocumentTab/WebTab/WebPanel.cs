@@ -243,6 +243,83 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         }
 
         /// <summary>
+        /// Reads the whole answer of pURL into memory, with pTimeout milliseconds and pRetry
+        /// attempts for the request; null when the request fails or the PDF download is aborted.
+        /// A PDF address drives the download dialog's progress: by bytes read when the answer
+        /// gives its length, else by the progress timer alone.
+        /// </summary>
+        public static byte[] ReadOnlineFileToBytes(string pURL, int pTimeout, int pRetry)
+        {
+            System.Net.WebResponse oWebResponse = null;
+            Stream oStream = null;
+            byte[] aResult = null;
+            try
+            {
+                if (!WebUtil.TryReadURL(pURL, pTimeout, pRetry, out oWebResponse, out oStream))
+                {
+                    return null;
+                }
+
+                bool bHasContentLength = false;
+                System.Threading.Timer oTimer = null;
+                if (IsPdfUrl(pURL.ToLower()))
+                {
+                    long nLength = oWebResponse.ContentLength;
+                    if (nLength > 0)
+                    {
+                        // One progress tick for about every 21000 bytes of the answer.
+                        int nPeriod = Math.Max(1, (int)(nLength / 21000));
+                        DownloadPDFFileClass.SetContentLength(nLength);
+                        oTimer = new System.Threading.Timer(DownloadPDFFileClass.UpdateProgress, null, nPeriod, nPeriod);
+                        bHasContentLength = true;
+                    }
+                    else
+                    {
+                        PDFUtil.Report.Debug("Could not read ContentLength from URL: " + pURL);
+                        oTimer = new System.Threading.Timer(DownloadPDFFileClass.UpdateProgress, null, 250, 250);
+                    }
+                }
+
+                MemoryStream oMemoryStream = new MemoryStream();
+                byte[] aBuffer = new byte[4096];
+                int nRead;
+                do
+                {
+                    if (bDownloadAborted)
+                    {
+                        if (oTimer != null)
+                            oTimer.Dispose();
+                        return null;
+                    }
+                    nRead = oStream.Read(aBuffer, 0, aBuffer.Length);
+                    oMemoryStream.Write(aBuffer, 0, nRead);
+                    if (bHasContentLength)
+                    {
+                        DownloadPDFFileClass.SetBytesRead(oMemoryStream.Position);
+                    }
+                    Application.DoEvents();
+                }
+                while (nRead != 0);
+
+                if (oTimer != null)
+                    oTimer.Dispose();
+                aResult = oMemoryStream.ToArray();
+            }
+            catch (Exception e)
+            {
+                PDFUtil.Report.Err(e);
+            }
+            finally
+            {
+                if (oWebResponse != null)
+                    oWebResponse.Close();
+                if (oStream != null)
+                    oStream.Close();
+            }
+            return aResult;
+        }
+
+        /// <summary>
         /// The same key arriving again within 750 ms is dropped as a duplicate. A different key, or
         /// the same key after 750 ms, goes through and restarts the window. dateKeyTimeOld starts
         /// at MinValue, so the first key is never dropped.
