@@ -12,6 +12,10 @@ namespace DradeZa.JavaScript
         NotCommitted = 0,
         CommittedMouse,
         CommittedEnter,
-        CommittedTab
+        CommittedTab,
+        /// <summary>
+        /// The value was committed by the spell checker's change or replace.
+        /// </summary>
+        SpellCheck
     }
 }

@@ -1121,7 +1121,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         // With a media width of 612 and a crop width of 400, the box starts 106 pt from the left.
         float fMoveToCenterX = (oMediaBox.Width - oBoundingBox.Width) / 2f;
         float fMoveToCenterY = (oMediaBox.Height - oBoundingBox.Height) / 2f;
-        m_oCropPageSetup.SetCropMediaBoxPageSize(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, fMoveToCenterX, fMoveToCenterY);
+        m_oCropPageSetup.SetOffsetBoxRectDisplay(CropPageSetupItem.BoxOffsetType.Crop, oPage.Rotate, fMoveToCenterX, fMoveToCenterY);
         m_oCropPageSetup.SetBoxToMediaBox(CropPageSetupItem.BoxOffsetType.Crop);
 
         // The result is in inches. Values outside the offset range of ±500 are dropped and not

@@ -1098,7 +1098,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 							{
 								current
 							};
-							pDoc.DocCatalog.PageInsert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, pProgressID);
+							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, true, false, pProgressID);
 							// Steps by two because each inserted page is followed by one existing
 							// page of the target. Inserting at 0 and then 2 gives new, old, new,
 							// old.
@@ -1114,7 +1114,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						// Inserts at pLocation, which moves past each earlier file's pages, so the
 						// files come out in list order. In interleave mode the position num runs
 						// on its own and carries over between files.
-						pDoc.DocCatalog.PageInsert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, pProgressID);
+						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, true, false, pProgressID);
 					}
 					pLocation += pagesList.Count;
 				}
@@ -1162,7 +1162,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				// With pAddToActivePage no page is created and the layers go onto the page already
 				// at pLocation. Otherwise the new blank page is made large enough to hold the
 				// biggest source page.
-				if (pAddToActivePage || pDoc.DocCatalog.PageInsert(pLocation, num2, num, 1, Page.PageStyleEnum.Letter))
+				if (pAddToActivePage || pDoc.DocCatalog.Pages.Insert(pLocation, num2, num, 1, Page.PageStyleEnum.Blank))
 				{
 					for (int j = 0; j < pInsertFileDataList.Count; j++)
 					{

@@ -753,5 +753,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			Bleed,
 			Art
 		}
+
+		/// <summary>
+		/// Sets the selected box from a rectangle in page points, measured in the media box's frame
+		/// as the page's own boxes are in BuildBoxes; the offsets are kept between 0 and 200 inches.
+		/// </summary>
+		internal void SetMediaBoxPageSizeOffset(RectangleF pBox, int pPageRotation)
+		{
+			SelectedBox.UpdateOffsets(m_oMediaBox, pBox, pPageRotation);
+		}
 	}
 }
