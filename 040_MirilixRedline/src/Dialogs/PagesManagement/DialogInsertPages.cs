@@ -1170,7 +1170,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						DialogInsertPages.ms_docInsertingFrom = insertFileData.Document;
 						List<int> pagesList = insertFileData.GetPagesList();
 						// Every file adds its layers to the same single page at pLocation.
-						pDoc.DocCatalog.Pages[pLocation].AddPageLayers(insertFileData.Document, pagesList, pProgressID);
+						pDoc.DocCatalog.Pages[pLocation].AddPageLayers(out List<DradeZa.OptionalContent.OCGroup> ocGroups, null, new Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData(insertFileData.Document, PageRangeEnum.Custom, pagesList), -1, pAddToActivePage, false, false, pProgressID);
 					}
 				}
 			}
