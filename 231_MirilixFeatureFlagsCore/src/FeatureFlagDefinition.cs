@@ -47,5 +47,8 @@ namespace Mirilix.FeatureFlags.Core
 
         // The markup legend wizard reads it: on, it watches the tool set model's tool sets, off, the classic tool chest's.
         ToolsetsOnDesktopClient,
+
+        // The project file descriptions of the collaboration client read it: on, they keep the server's threat scan result.
+        ThreatManagement,
     }
 }

@@ -230,5 +230,96 @@ namespace Mirilix.Windows.Tabs.FileManager
             bounds.Offset(0, -pScrollOffset);
             return bounds.Contains(pPoint);
         }
+
+        /// <summary>
+        /// The click handler of a row's check-out entry: checks out the open document of the path
+        /// and refreshes its DMS status; with no open document the path is checked out through the
+        /// row's DMS manager.
+        /// </summary>
+        public static EventHandler MenuItemCheckout(string pFullPath, IBaseItem pItem)
+        {
+            return (sender, e) =>
+            {
+                DradeZa.Document document = FindOpenDocument(pFullPath);
+                if (document?.DMSDocument is Mirilix.Framework.DMS.ADMSDocument dmsDoc)
+                {
+                    dmsDoc.CheckOut();
+                    Revu.Application.RefreshDMSStatus(document);
+                }
+                else if ((pItem as BaseItem)?.m_oDMSManager is IWinDMSManager dmsManager)
+                {
+                    string localPath;
+                    dmsManager.CheckOut(pFullPath, out localPath);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The click handler of a row's check-in entry: checks in the open document of the path with
+        /// the check-in comment dialog and refreshes its DMS status and project state.
+        /// </summary>
+        public static EventHandler MenuItemCheckin(string pFullPath)
+        {
+            return (sender, e) =>
+            {
+                DradeZa.Document document = FindOpenDocument(pFullPath);
+                if (document?.DMSDocument is Mirilix.Framework.DMS.ADMSDocument dmsDoc)
+                {
+                    dmsDoc.CheckInCommentDlg();
+                    Revu.Application.RefreshDMSStatus(document);
+                    document.Documents?.UpdatedProjectDocumentState(document);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The click handler of a row's update-server-copy entry: sends the open document of the
+        /// path to the server, keeping it checked out, and refreshes its DMS status.
+        /// </summary>
+        public static EventHandler MenuItemUpdateServerCopy(string pFullPath)
+        {
+            return (sender, e) =>
+            {
+                DradeZa.Document document = FindOpenDocument(pFullPath);
+                if (document?.DMSDocument is Mirilix.Framework.DMS.ADMSDocument dmsDoc)
+                {
+                    dmsDoc.UpdateCheckOut(-1);
+                    Revu.Application.RefreshDMSStatus(document);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The click handler of a row's undo-check-out entry: releases the check-out of the open
+        /// document of the path and refreshes its DMS status.
+        /// </summary>
+        public static EventHandler MenuItemUndoCheckout(string pFullPath)
+        {
+            return (sender, e) =>
+            {
+                DradeZa.Document document = FindOpenDocument(pFullPath);
+                if (document?.DMSDocument is Mirilix.Framework.DMS.ADMSDocument dmsDoc)
+                {
+                    dmsDoc.UndoCheckOut();
+                    Revu.Application.RefreshDMSStatus(document);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The open document whose file name or DMS path is the given path, or null.
+        /// </summary>
+        private static DradeZa.Document FindOpenDocument(string pFullPath)
+        {
+            foreach (DradeZa.Document document in Mirilix.Framework.Redline.Core.Documents)
+            {
+                if (string.Equals(document.FileName, pFullPath, StringComparison.OrdinalIgnoreCase))
+                    return document;
+                if (document.DMSDocument is Mirilix.Framework.DMS.ADMSDocument dmsDoc
+                    && string.Equals(dmsDoc.RemoteFilePath, pFullPath, StringComparison.OrdinalIgnoreCase))
+                    return document;
+            }
+            return null;
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
     using Mirilix.Studio.API.Model;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Specifications;
+    using Mirilix.Windows.Tabs.Studio.Specifications;
 
     /// <summary>
     /// Each method answers whether one context-menu command is enabled for the given nodes,

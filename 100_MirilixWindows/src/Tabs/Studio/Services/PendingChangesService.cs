@@ -1,12 +1,11 @@
-using DradeZa.DocumentManagementSystems;
-using DradeZa.PreferenceKegInterface;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Collaboration;
-using Mirilix.Utilities.IO;
+using Mirilix.Core.Utilities.IO;
+using Mirilix.Framework.DMS;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
@@ -17,6 +16,9 @@ using System.Threading;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using PendingChangeItem = Mirilix.Studio.Client.PendingChangeItem;
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
     public class PendingChangesService : IPendingChangesService
     {
         public event Action<PendingChangeItem> CreatedPendingChangeEvent;
@@ -143,7 +145,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             var pendingChange = this.GetPendingChange(args.ProjectFile.ID);
             if (pendingChange == null)
             {
-                CreatePendingChange(args.ProjectFile, PendingChangeState.Working);
+                CreatePendingChange(args.ProjectFile, PendingChangeState.RogueEdit);
             }
         }
 
@@ -160,7 +162,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 var pendingChange = pendingChanges.FirstOrDefault(p => p.ID == targetFile.ID);
                 if (pendingChange != null)
                 {
-                    UpdatePendingChange(targetFile, PendingChangeState.MarkedAsConflicting);
+                    UpdatePendingChange(targetFile, PendingChangeState.Conflict);
                 }
             }
         }
@@ -179,7 +181,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                     var pendingChange = pendingChanges.FirstOrDefault(p => p.ID == targetFile.ID);
                     if (pendingChange != null)
                     {
-                        UpdatePendingChange(targetFile, PendingChangeState.MarkedAsConflicting);
+                        UpdatePendingChange(targetFile, PendingChangeState.Conflict);
                     }
                 }
             }
@@ -196,7 +198,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
                 if (pendingChangeItem != null)
                 {
-                    UpdatePendingChange(deletedFile, PendingChangeState.MarkedAsConflicting);
+                    UpdatePendingChange(deletedFile, PendingChangeState.Conflict);
                 }
             }
         }
@@ -207,7 +209,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             if (pendingChangeItem != null)
             {
-                UpdatePendingChange(args.ProjectFile, PendingChangeState.MarkedAsConflicting);
+                UpdatePendingChange(args.ProjectFile, PendingChangeState.Conflict);
             }
         }
 
@@ -246,13 +248,13 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
                 if (conflictDetector.DetectConflictFor(pUpdatedFile))
                 {
-                    UpdatePendingChange(pUpdatedFile, PendingChangeState.MarkedAsConflicting);
+                    UpdatePendingChange(pUpdatedFile, PendingChangeState.Conflict);
                 }
                 else
                 {
                     switch (pPendingChange.State)
                     {
-                        case PendingChangeState.Working:
+                        case PendingChangeState.RogueEdit:
                             if (pUpdatedFile.State == ProjectFileState.CheckedOutByMe)
                             {
                                 UpdatePendingChange(pUpdatedFile, PendingChangeState.CheckedOut);
@@ -311,7 +313,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             }
             else
             {
-                if (existingPendingChangeItem.State == PendingChangeState.Working)
+                if (existingPendingChangeItem.State == PendingChangeState.RogueEdit)
                 {
                     this.UpdatePendingChange(args.ProjectFile, PendingChangeState.CheckedOut);
                 }
@@ -363,7 +365,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
                 var pendingChangeItem = new PendingChangeItem(pendingChange);
 
-                if (state == PendingChangeState.MarkedAsConflicting)
+                if (state == PendingChangeState.Conflict)
                 {
                     string uri = m_ProjectContext.GetURIFor(targetFile);
                     pendingChangeItem = new PendingChangeItem(pendingChange, uri);
@@ -380,7 +382,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         /// </summary>
         public void DeletePendingChange(IProjectFile targetFile)
         {
-            var pendingChange = new PendingChangeItem(targetFile, PendingChangeState.Working, 0, m_ProjectContext.GetURIFor(targetFile));
+            var pendingChange = new PendingChangeItem(targetFile, PendingChangeState.RogueEdit, 0, m_ProjectContext.GetURIFor(targetFile));
             var pendingChangeItemMetadata = pendingChange.ToMetadata();
 
             m_PendingChangesCache.RemovePendingChange(m_ProjectContext.Email, m_ProjectContext.PublicID, pendingChangeItemMetadata);
@@ -457,7 +459,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                         // detector.
                         if (ex.ErrorCode == 22002)
                         {
-                            localPendingChange.State = PendingChangeState.MarkedAsConflicting;
+                            localPendingChange.State = PendingChangeState.Conflict;
 
                             m_PendingChangesCache.UpdatePendingChange(m_ProjectContext.Email, m_ProjectContext.PublicID, localPendingChange);
                             Raise(UpdatedPendingChangeEvent, new PendingChangeItem(localPendingChange));
@@ -473,11 +475,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
                     if (conflictDetector.DetectConflictFor(remoteProjectFile))
                     {
-                        localPendingChange.State = PendingChangeState.MarkedAsConflicting;
+                        localPendingChange.State = PendingChangeState.Conflict;
                         // The stored URI is rebuilt from the server's current path, so the
                         // conflicting item points to where the file now lives rather than where it
                         // was checked out.
-                        StudioPathString studioPath = new StudioPathString(DradeZa.PreferenceKeg.StudioURL, m_ProjectContext.PublicID, remoteProjectFile.Path);
+                        StudioPathString studioPath = new StudioPathString(DradeZa.APreferences.Keg.StudioURL, m_ProjectContext.PublicID, remoteProjectFile.Path);
                         localPendingChange.OriginalURI = studioPath.ToString();
 
                         var projectFile = m_ProjectContext.FindFileByID(localPendingChange.ID);

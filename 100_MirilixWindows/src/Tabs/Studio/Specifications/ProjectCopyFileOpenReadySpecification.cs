@@ -1,6 +1,8 @@
+using System.IO;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Studio.Client;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Windows.Tabs.Studio.Specifications;
 
@@ -25,5 +27,27 @@ public class ProjectCopyFileOpenReadySpecification : ISpecification<IStudioProje
 		}
 		IStudioProjectFileSystem fileSystem = _projectContext.GetFileSystem();
 		return fileSystem.IsProjectCopyReady(target);
+	}
+
+	/// <summary>
+	/// A specification with no project context: a project file node passes when its project copy
+	/// is on disk.
+	/// </summary>
+	public ProjectCopyFileOpenReadySpecification()
+	{
+	}
+
+	/// <summary>
+	/// Passes at once when the given context supports the project-copy feature; otherwise the
+	/// node's project copy must be on disk.
+	/// </summary>
+	public bool IsSpecifiedBy(IProjectFileNode target)
+	{
+		if (_projectContext != null && _projectContext.IsFeatureSupported(Feature.ProjectCopy))
+		{
+			return true;
+		}
+		string projectCopyPath = target.ProjectFile.GetProjectCopyPathNonAsync();
+		return File.Exists(projectCopyPath);
 	}
 }

@@ -9,6 +9,7 @@ using Amazon.S3.Model;
 using Mirilix.Studio.Data.Collaboration;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Properties;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
 {

@@ -12,6 +12,7 @@ using Mirilix.Studio.Data.Collaboration;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Sessions;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
 {

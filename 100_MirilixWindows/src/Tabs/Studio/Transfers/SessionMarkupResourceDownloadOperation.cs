@@ -4,6 +4,7 @@ using System.Threading;
 using DradeZa.Remote;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
 {

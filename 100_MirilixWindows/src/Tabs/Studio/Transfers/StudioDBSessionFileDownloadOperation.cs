@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 using System;
 using System.Threading;
 using System.IO;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
 #endregion
 
@@ -112,7 +113,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                         // marks the document Cancelled and returns false.
                         if (CancelToken.IsCancellationRequested)
                         {
-                             _studioRemoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Cancelled;
+                             _studioRemoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCancelled;
 
                             return false;
                         }
@@ -125,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                         // block still closes the stream and finalizes the transfer.
                         if (responseCode != 0)
                         {
-                            _studioRemoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Failed;
+                            _studioRemoteDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadFailed;
 
                             return false;
                         }
