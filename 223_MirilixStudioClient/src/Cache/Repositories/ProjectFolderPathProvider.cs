@@ -45,5 +45,15 @@ namespace Mirilix.Studio.Client.Cache.Repositories
             int userCode = this.userCodeProvider.GetUserCodeFor( key.Hostname, key.UserEmail );
             return this.PathFactory.ProjectFolderMetadata( userCode, key.PublicProjectID, key.ItemID );
         }
+
+        /// <summary>
+        /// The path of the project's items database, whose folder and file tables hold the metadata
+        /// of all of the project's items.
+        /// </summary>
+        public string GetPath( ProjectKey key )
+        {
+            int userCode = this.userCodeProvider.GetUserCodeFor( key.Hostname, key.UserEmail );
+            return this.PathFactory.ProjectItemsDatabase( userCode, key.PublicProjectID );
+        }
     }
 }
