@@ -38,6 +38,9 @@ namespace Mirilix.Core.Localization
         public string StrPageSetOpenAdjective => Resources.StrPageSetOpenAdjective;
         public string StrSyncLanguageWithMirilixID => Resources.StrSyncLanguageWithMirilixID;
         public string StrSubmitFormOptions => Resources.StrSubmitFormOptions;
+        public string StrAutoDefault => Resources.StrAutoDefault;
+        public string StrEvergreenVersion => Resources.StrEvergreenVersion;
+        public string StrFixedVersion => Resources.StrFixedVersion;
         #endregion Dialogs
     }
 }

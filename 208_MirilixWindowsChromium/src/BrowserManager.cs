@@ -27,5 +27,11 @@ namespace Mirilix.Windows.Chromium
                 return false;
             }
         }
+
+        /// <summary>
+        /// While set, the sign-in window starts its browser with verbose logging; it holds for this
+        /// run of the program only.
+        /// </summary>
+        public static bool SignInDebugging { get; set; }
     }
 }

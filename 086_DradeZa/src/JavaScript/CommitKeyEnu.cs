@@ -12,6 +12,7 @@ namespace DradeZa.JavaScript
         NotCommitted = 0,
         CommittedMouse,
         CommittedEnter,
-        CommittedTab
+        CommittedTab,
+        SpellCheck
     }
 }

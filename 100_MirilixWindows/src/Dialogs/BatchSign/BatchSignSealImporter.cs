@@ -13,6 +13,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using ICollection = System.Collections.ICollection;
+using FileDialogService = Mirilix.Windows.Utilities.UI.Dialogs.FileDialogService;
+using IFileDialogService = Mirilix.Windows.Utilities.UI.Dialogs.IFileDialogService;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

@@ -261,7 +261,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 }
             }
 
-            ((IRefreshView)Redline.Core).DoViewRefresh(documents, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshAndLayout);
+            ((IRefreshView)Redline.Core).DoViewRefresh(documents, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.PageContent);
 
             base.OnOkExecute(arg);
         }

@@ -25,6 +25,8 @@ using VersionUtil = Mirilix.Core.SharedUtilities.VersionUtil;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Backs the admin preferences pane. The debug flag and the browser runtime choice are read on
     /// construction and written back only by UpdateSettings.
@@ -301,7 +303,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             {
                 // Preferences are saved first so the backup contains the values currently held in
                 // memory.
-                PreferenceManager.Save();
+                Redline.Core.PreferenceManager.Save();
                 _adminManager.BackupRevuSettings(saveFileDialogSettingsBackup.FileName);
             }
         }

@@ -8,7 +8,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.UI.Themes;
-using WinPreferences = Mirilix.Windows.Dependencies.WinPreferences;
+using WinPreferences = Mirilix.Framework.Dependencies.WinPreferences;
 using BBRegistry = Mirilix.Core.Utilities.BBRegistry;
 using APreferences = DradeZa.APreferences;
 using Mirilix.Windows.DMS;
@@ -18,9 +18,14 @@ using Mirilix.Windows.User.LanguagePreferences;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Analytics;
+using ADMSDocument = Mirilix.Framework.DMS.ADMSDocument;
+using DMSFileFilterType = Mirilix.Framework.DMS.DMSFileFilterType;
+using TabTruncationEnum = Mirilix.Framework.TabTruncationEnum;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     ///     ViewModel for the Dialog that allows for changing
     ///     Preferences in the settings dialog

@@ -48,5 +48,23 @@ namespace Mirilix.Core.Localization.Properties.Translated {
                 return ResourceManager.GetString("StrSyncLanguageWithMirilixID", resourceCulture);
             }
         }
+
+        public static string StrAutoDefault {
+            get {
+                return ResourceManager.GetString("StrAutoDefault", resourceCulture);
+            }
+        }
+
+        public static string StrEvergreenVersion {
+            get {
+                return ResourceManager.GetString("StrEvergreenVersion", resourceCulture);
+            }
+        }
+
+        public static string StrFixedVersion {
+            get {
+                return ResourceManager.GetString("StrFixedVersion", resourceCulture);
+            }
+        }
     }
 }

@@ -259,6 +259,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         FeatureFacts,
 
         // The end of a calibration (the measure tools' two-point calibrate) is tracked under it.
-        ESCAnnotationProperties
+        ESCAnnotationProperties,
+
+        // The preferences' options panel tracks the full screen crosshairs being turned on under it.
+        Input
     }
 }

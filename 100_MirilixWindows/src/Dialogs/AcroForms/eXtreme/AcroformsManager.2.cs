@@ -3,7 +3,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Dock.eXtreme;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
