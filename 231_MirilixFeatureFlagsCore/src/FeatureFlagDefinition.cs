@@ -47,5 +47,8 @@ namespace Mirilix.FeatureFlags.Core
 
         // The markup legend wizard reads it: on, it watches the tool set model's tool sets, off, the classic tool chest's.
         ToolsetsOnDesktopClient,
+
+        // Stamp editing reads it: on, a locked manual stitching snapshot stamp moves only along the stitching line.
+        stitching_zone_hints,
     }
 }

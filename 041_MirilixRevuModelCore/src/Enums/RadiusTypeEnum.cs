@@ -9,6 +9,7 @@ namespace Mirilix.Revu.Model.Core.Enums
    	public enum RadiusTypeEnum
     {
         Center = 0,
-        ThreePoint
+        ThreePoint,
+        Diameter
     }
 }

@@ -189,7 +189,7 @@ namespace Mirilix.Windows.View
                 _documents.OnProgressLoad += DocumentsOnProgressLoad;
                 _documents.OnProgressDraw += DocumentsOnProgressDraw;
                 _documents.OnProgressDocSave += DocumentsOnProgressDocSave;
-                _documents.OnOpenActionWarningPath += DocumentsOnOpenActionWarning;
+                _documents.OnOpenActionWarning += DocumentsOnOpenActionWarning;
                 _documents.OnOpenActionWarningUrl += DocumentsOnOpenActionWarningUrl;
             }
 

@@ -3328,5 +3328,11 @@ namespace Mirilix.Framework.View
 			this.ResumeLayout(false);
 		}
 		#endregion
+
+		/// <summary>
+		/// True while pages are drawn with their colours inverted (the rendering preference), so what
+		/// is drawn over them picks colours that stay visible.
+		/// </summary>
+		public bool InvertColors => APreferences.Keg.InvertColors;
 	}
 }

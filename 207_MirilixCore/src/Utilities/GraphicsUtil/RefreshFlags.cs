@@ -1,7 +1,7 @@
 using System;
 namespace Mirilix.Core.Utilities.GraphicsUtil;
 [Flags]
-public enum RefreshFlags
+public enum RefreshFlags : long
 {
     None = 0,
     Annotations = 1 << 0,
@@ -133,5 +133,41 @@ public enum RefreshFlags
     /// <summary>
     /// Redraw the rendered page behind the markups.
     /// </summary>
-    Background = 1 << 31
+    Background = 1L << 31,
+    /// <summary>
+    /// Markups were moved, sized, arranged or their shape edited: redraw them where they now stand.
+    /// </summary>
+    GeometryChanged = 1L << 32,
+    /// <summary>
+    /// Only how markups look changed (shown, hidden, their style): redraw them.
+    /// </summary>
+    Visual = 1L << 33,
+    /// <summary>
+    /// Refresh everything the document's views hold, down to the pages' parsed content.
+    /// </summary>
+    Deep = 1L << 34,
+    /// <summary>
+    /// Markups were added or removed (a redaction applied): redraw them and the markup list.
+    /// </summary>
+    AnnotationsChanged = 1L << 35,
+    /// <summary>
+    /// Invalidate every view that shows the document.
+    /// </summary>
+    InvalidateViews = 1L << 36,
+    /// <summary>
+    /// An object of the document (a tool chest item placed) changed.
+    /// </summary>
+    ObjectChange = 1L << 37,
+    /// <summary>
+    /// Refresh the views and lay their pages out again (links created on many pages).
+    /// </summary>
+    RefreshAndLayout = 1L << 38,
+    /// <summary>
+    /// Throw away the cached render so the next paint renders again.
+    /// </summary>
+    ResetOnNextRender = 1L << 39,
+    /// <summary>
+    /// Update at once when the view refreshes immediately, else on its next paint.
+    /// </summary>
+    UpdateIfImmediate = 1L << 40
 }

@@ -133,13 +133,22 @@ namespace Mirilix.Windows.View.Input.Edit
             set { m_oStartPointPDF = ActiveDocumentCanvas.ScreenToPDF(value); }
         }
 
-        protected BBPointF EndPoint
+        protected virtual BBPointF EndPoint
         {
             get { return ActiveDocumentCanvas.PDFToScreen(m_oEndPointPDF); }
             set { m_oEndPointPDF = ActiveDocumentCanvas.ScreenToPDF(value); }
         }
         #endregion
 
+
+        /// <summary>
+        /// Whether a CTRL-drag on a markup body copies the markup before moving; an edit mode that must
+        /// keep its markup unique turns this off.
+        /// </summary>
+        public virtual bool AllowCtrlDragCopy
+        {
+            get { return true; }
+        }
 
         public override bool SkipSetCursor
         {
@@ -342,7 +351,7 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 // CTRL-drag on a markup body copies first, so the drop pastes a copy instead of
                 // moving the original.
-                if (InputManager.CTRLDown)
+                if (InputManager.CTRLDown && AllowCtrlDragCopy)
                     m_bItemCopied = Revu.Application.ClipboardManager.CopyItem(false);
 
                 InputManager.SetDocumentViewCursor(Revu.Application.GetCursorMarkupSelect(m_oPrimaryAnnotation as AnnotationMarkup, e.Location.ToBB()));

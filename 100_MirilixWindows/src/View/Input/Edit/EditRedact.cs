@@ -15,6 +15,7 @@ using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Resize interaction for redaction marks. While a handle is dragged, only a preview rectangle
     /// in screen coordinates changes; the annotation itself is moved on release.

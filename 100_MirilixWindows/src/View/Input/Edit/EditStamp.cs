@@ -8,6 +8,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Core.Localization;
@@ -16,6 +17,7 @@ using System.Linq;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Resize interaction for stamps. Stamps keep their proportions unless Shift is held, and a
     /// manual stitching snapshot stamp can be locked to the stitching line.

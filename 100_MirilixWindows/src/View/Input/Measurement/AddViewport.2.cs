@@ -12,6 +12,7 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using System.Windows.Forms;
 using Mirilix.Framework.Support.DialogShowAgain;
+using Mirilix.Windows.Helpers;
 
 
 namespace Mirilix.Windows.View.Input.Measurement
