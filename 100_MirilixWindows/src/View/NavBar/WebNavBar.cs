@@ -466,7 +466,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void toolStripSwitch_Click(object sender, System.EventArgs e)
 		{
-			Mirilix.Windows.Revu.Application.DockContainer.DocumentViewManager.Switch();
+			Mirilix.Windows.Revu.Application.DockContainer.DocumentViewManager.Switch(out _, out _);
 		}
 
 		internal void ShowRefresh()

@@ -62,6 +62,7 @@ namespace Mirilix.Windows.View.Input.Text
     using UniqueID = DradeZa.UniqueID;
     using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
   using PDF = DradeZa;
+  using ITextEditor = Mirilix.Framework.Support.TSF.ITextEditor;
   /// <summary>
   /// This class represents the single text editing tool
   /// </summary>
@@ -2475,6 +2476,15 @@ namespace Mirilix.Windows.View.Input.Text
       }
 
       return oPath;
+    }
+
+    /// <summary>
+    /// The text store's form: the path is built with the GDI graphics factory, in which the store
+    /// measures its text extents.
+    /// </summary>
+    IPDFGraphicsPath ITextEditor.GetSelectionPath(Int32 pSelectionStart, Int32 pSelectionEnd, Boolean pAccountForUnderline)
+    {
+      return GetSelectionPath(PDFGraphicsFactoryGDI.Instance, pSelectionStart, pSelectionEnd, pAccountForUnderline);
     }
 
     public BBPointF[] GetCursorPoints(Boolean pAllowUpdating)
