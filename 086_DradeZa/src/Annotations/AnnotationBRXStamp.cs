@@ -79,9 +79,10 @@ namespace DradeZa.Annotations
 
         /// <summary>
         /// This is the corner kept fixed when a new appearance replaces the old one, interpreted
-        /// after page rotation. None keeps no corner: the rect box stays as it stands.
+        /// after page rotation. None keeps no corner: the rect box stays as it stands. Center keeps the
+        /// box's centre, whatever the rotation, so the box grows or shrinks evenly on every side.
         /// </summary>
-        public enum PreservePositionAnchor { UpperLeft, LowerLeft, None }
+        public enum PreservePositionAnchor { UpperLeft, LowerLeft, None, Center }
         private enum StampNoAPStyleEnum { None, Text, Check, X, Flag }
         // where a stamp (or flattened overlay text) is anchored on the page; values as in the older engine
         public enum StampOriginEnum
@@ -1115,6 +1116,16 @@ namespace DradeZa.Annotations
                             m_rRectBox.Height = apBounding.Height;
                             break;
                     }
+                    break;
+                case PreservePositionAnchor.Center:
+                    // Half of the change goes to each side. For example, old width 100 and new
+                    // width 60 moves X right by 20.
+                    float dxCenter = (m_rRectBox.Width - apBounding.Width) / 2;
+                    float dyCenter = (m_rRectBox.Height - apBounding.Height) / 2;
+                    m_rRectBox.Width = apBounding.Width;
+                    m_rRectBox.Height = apBounding.Height;
+                    m_rRectBox.X += dxCenter;
+                    m_rRectBox.Y += dyCenter;
                     break;
             }
 
