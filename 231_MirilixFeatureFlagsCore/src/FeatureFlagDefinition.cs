@@ -50,5 +50,8 @@ namespace Mirilix.FeatureFlags.Core
 
         // The project file descriptions of the collaboration client read it: on, they keep the server's threat scan result.
         ThreatManagement,
+
+        // Stamp editing reads it: on, a locked manual stitching snapshot stamp moves only along the stitching line.
+        stitching_zone_hints,
     }
 }
