@@ -46,6 +46,13 @@ namespace Mirilix.Core.Entitlement
 		SubscriptionExpirationResult SubscriptionExpiration();
 
 		void RaiseEntitlementChanged();
+
+		/// <summary>
+		/// Whether the entitlement allows the command or feature named pFeatureKey: a key that
+		/// names an entitlement feature (EntitlementKeys) is allowed only while that feature is
+		/// enabled; a key that no entitlement feature governs is not restricted by the entitlement.
+		/// </summary>
+		bool IsFeatureEntitled(string pFeatureKey);
 	}
 
 	internal enum MutexState

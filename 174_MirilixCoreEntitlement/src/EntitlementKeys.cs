@@ -151,5 +151,33 @@ namespace Mirilix.Core.Entitlement
         public const string PluginsSolidWorksAddIn = "Plugins.SolidWorksAddIn";
         public const string PluginsExcelLinkAddIn = "Plugins.ExcelLinkAddIn";
         public const string PluginsStapler = "Plugins.Stapler";
+
+        private static System.Collections.Generic.HashSet<string> _keys;
+
+        /// <summary>
+        /// True when pKey is the value of one of the keys above, that is when an entitlement
+        /// feature flag governs it. The comparison is exact, as IsFeatureEnabled looks keys up.
+        /// </summary>
+        public static bool IsEntitlementKey(string pKey)
+        {
+            if (pKey == null)
+            {
+                return false;
+            }
+
+            if (_keys == null)
+            {
+                var keys = new System.Collections.Generic.HashSet<string>(System.StringComparer.Ordinal);
+                foreach (var field in typeof(EntitlementKeys).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                {
+                    if (field.IsLiteral && field.FieldType == typeof(string))
+                    {
+                        keys.Add((string)field.GetRawConstantValue());
+                    }
+                }
+                _keys = keys;
+            }
+            return _keys.Contains(pKey);
+        }
     }
 }

@@ -151,6 +151,16 @@ namespace Mirilix.Core.Entitlement
 
         public bool IsSeatAquired => _entitlementModel?.IsSeatAquired ?? false;
 
+        public bool IsFeatureEntitled(string pFeatureKey)
+        {
+            // Only keys that an entitlement feature flag governs are checked against the flags.
+            if (!EntitlementKeys.IsEntitlementKey(pFeatureKey))
+            {
+                return true;
+            }
+            return IsFeatureEnabled(pFeatureKey);
+        }
+
         #region Refresh Entitlement
 
         protected string EntitlementPath => Path.Combine(_directory, FileName);

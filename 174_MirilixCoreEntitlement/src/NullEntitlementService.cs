@@ -61,6 +61,10 @@ namespace Mirilix.Core.Entitlement
 
         public bool IsFeatureEnabled(string key) { return false; }
         public bool IsCloudFeatureEnabled(string key) { return false; }
+        /// <summary>
+        /// A key that an entitlement feature governs goes through IsFeatureEnabled, which refuses it.
+        /// </summary>
+        public bool IsFeatureEntitled(string pFeatureKey) { return !EntitlementKeys.IsEntitlementKey(pFeatureKey) || IsFeatureEnabled(pFeatureKey); }
 
         public void EntitlementChangedSetup(Action pSetupCallback) { }
 

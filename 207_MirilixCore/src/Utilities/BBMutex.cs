@@ -195,6 +195,15 @@ namespace Mirilix.Core.Utilities
             }
         }
 
+        /// <summary>
+        /// Tries the mutex once without waiting: Locked when this instance now holds it, Timedout
+        /// when another holder has it.
+        /// </summary>
+        public MutexState WaitOneTimed()
+        {
+            return WaitOneTimed(0);
+        }
+
     }
 
 }

@@ -27,6 +27,8 @@ using Mirilix.Core.Utilities.Extensions;
 
 namespace Mirilix.Windows.DMS.SharePoint
 {
+    using AuthenticationManager = OfficeDevPnP.Core.AuthenticationManager;
+
     public class DMSSharePointCsom : DMSSharePoint, IDisposable
     {
         private const int FILE_CHUNK_SIZE_IN_MB = 3;
