@@ -1065,7 +1065,9 @@ namespace DradeZa.Annotations
 		SketchToScaleRectangle,
 		SketchToScaleEllipse,
 		// a polygon with no measure intent (newer callers compare against it)
-		DefaultPolygonIntent
+		DefaultPolygonIntent,
+		// an area measured over an image
+		ImageMeasureArea
 	}
 
 	/// <summary>

@@ -1089,5 +1089,11 @@ namespace DradeZa.Annotations
             public float[] BorderPattern;
             public PDFContentBuilder BorderPCB;
         }
+
+        /// <summary>
+        /// True unless the markup came from a shared session or project and another user made it;
+        /// a markup with no remote record is this user's own.
+        /// </summary>
+        public bool IsCreatedByMe => (this as AnnotationMarkup)?.RemoteMarkup?.CreatedByMe ?? true;
     }
 }

@@ -7,7 +7,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.XFA;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.XFA;
 using Mirilix.Studio;
 using System;
 using System.Collections.Concurrent;
@@ -147,7 +146,7 @@ namespace Mirilix.Windows.Entitlement
                 // Only regular polygons are gated. Other polygon types fall through and are
                 // allowed.
                 case AnnotationPolygon plg:
-                    if (plg.PolygonType == DradeZa.Annotations.AnnotationPolygon.PolygonTypeEnum.Regular)
+                    if (plg.PolygonType == DradeZa.Annotations.AnnotationPolygon.PolygonTypeEnum.None)
                     {
                         return _entitlementService.IsFeatureEnabled("Markup.Polygon");
                     }
@@ -174,7 +173,7 @@ namespace Mirilix.Windows.Entitlement
         {
             // Fill colours are checked only when the annotation supports a fill property, so a
             // stored interior colour on a markup without fill is ignored.
-            if (ColorSources.BBFill != null && annotation.SupportedProperties.HasFlag(AnnotationPropertyEnu.Fill))
+            if (ColorSources.BBFill != null && annotation.SupportedProperties.HasFlag(AnnotationPropertyEnu.ColorFill))
             {
                 foreach (var bbColor in GetFillColorsForAnnotation(annotation))
                 {
