@@ -77,6 +77,7 @@ using DockContainer = Mirilix.Redline.Dock.DockContainer;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using Mirilix.Redline.Support.Defaults;
 using Mirilix.Redline.Support.Templates;
+using Mirilix.Redline.Support.Web;
 
 //
 // Revu.cs

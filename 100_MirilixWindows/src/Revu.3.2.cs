@@ -59,6 +59,7 @@ using DialogCropPages = Mirilix.Redline.Dialogs.PagesManagement.DialogCropPages;
 using DialogHeaderFooter = Mirilix.Redline.Dialogs.PagesManagement.DialogHeaderFooter;
 using DialogMarkupSpellingMistakes = Mirilix.Redline.Dialogs.Spelling.DialogMarkupSpellingMistakes;
 using EmailUtil = Mirilix.Redline.Support.EmailUtil;
+using Mirilix.Redline.Dialogs.Spelling;
 
 namespace Mirilix.Windows
 {

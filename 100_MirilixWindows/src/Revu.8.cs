@@ -75,6 +75,7 @@ using Mirilix.Windows.Dialogs.DocumentSecurity;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using Mirilix.Redline.Support.Defaults;
 using Mirilix.Redline.Support.Templates;
+using Mirilix.Redline.Support.Web;
 
 namespace Mirilix.Windows
 {

@@ -25,6 +25,7 @@ using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPrevie
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using Mirilix.Redline.View.Input.Select;
 using GetPDFLine = Mirilix.Windows.View.Input.Get.GetPDFLine;
+using Mirilix.Redline.Support.Web;
 
 namespace Mirilix.Windows
 {

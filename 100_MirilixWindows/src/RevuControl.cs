@@ -368,5 +368,84 @@ namespace Mirilix.Windows
         }
 
         #endregion
+
+        #region Toggles
+
+        /// <summary>
+        /// The status bar at the foot of the control.
+        /// </summary>
+        public StatusStrip StatusStrip
+        {
+            get { return statusStrip; }
+        }
+
+        /// <summary>
+        /// Shows or hides the menu bar of the hosting frame.
+        /// </summary>
+        public void MenuStripVisibleToggle()
+        {
+            MenuStripVisible = !MenuStripVisible;
+        }
+
+        /// <summary>
+        /// Switches full screen on or off through the profile manager, which loads the full screen
+        /// profile and switches the frame.
+        /// </summary>
+        public void FullScreenToggle()
+        {
+            if (m_oRevu != null && m_oRevu.ProfileManager != null)
+            {
+                m_oRevu.ProfileManager.FullScreen = !m_oRevu.ProfileManager.FullScreen;
+            }
+            else
+            {
+                FullScreenFrame_Internal = !FullScreenFrame_Internal;
+            }
+        }
+
+        public void AutoHideTabsToggle()
+        {
+            AutoHideTabs = !AutoHideTabs;
+        }
+
+        public void AutoHidePanelAccessToggle()
+        {
+            AutoHidePanelAccess = !AutoHidePanelAccess;
+        }
+
+        /// <summary>
+        /// Shows or hides the navigation bar of the workspaces.
+        /// </summary>
+        public void NavBarVisibleToggle()
+        {
+            if (m_oMainWorkspaceContainerControl != null)
+            {
+                m_oMainWorkspaceContainerControl.UseNavBar = !m_oMainWorkspaceContainerControl.UseNavBar;
+            }
+        }
+
+        public void DynamicPropertiesToolbarToggle()
+        {
+            SetDynamicToolbarVisible(!IsDynamicPropertiesVisible());
+        }
+
+        public void StatusBarVisibleToggle()
+        {
+            statusStrip.Visible = !statusStrip.Visible;
+        }
+
+        /// <summary>
+        /// Keeps the hosting form above other windows, or stops doing so.
+        /// </summary>
+        public void StayOnTopToggle()
+        {
+            Form form = FindForm();
+            if (form != null)
+            {
+                form.TopMost = !form.TopMost;
+            }
+        }
+
+        #endregion
     }
 }

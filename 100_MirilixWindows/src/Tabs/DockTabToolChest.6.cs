@@ -1,5 +1,6 @@
 
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+using Mirilix.Redline.Dialogs.ToolSet;
 
 namespace Mirilix.Windows.Tabs
 {

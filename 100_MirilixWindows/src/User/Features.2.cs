@@ -35,6 +35,7 @@ using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Framework.User;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using FormRedline = Mirilix.Redline.FormRedline;
 
 namespace Mirilix.Windows.User
 {

@@ -42,6 +42,7 @@ using System.Diagnostics.CodeAnalysis;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 using Mirilix.Framework.User;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using FormRedline = Mirilix.Redline.FormRedline;
 
 namespace Mirilix.Windows.User
 {

@@ -719,5 +719,31 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             #endregion
         }
         #endregion
+
+        #region IsLockedInViewMode
+        /// <summary>
+        /// Gets whether the feature is disabled while the program is in view mode (the markup tools,
+        /// content editing and saving to a server are not offered to a viewer).
+        /// </summary>
+        public bool IsLockedInViewMode {
+            get { return m_bLockedInViewMode; }
+            internal set { m_bLockedInViewMode = value; }
+        }
+        /// <summary>
+        /// True if the feature is disabled while the program is in view mode
+        /// </summary>
+        private bool m_bLockedInViewMode;
+
+        /// <summary>
+        /// Gets whether the feature can run now: it is enabled, and the program is not in view mode
+        /// when the feature is locked in view mode.
+        /// </summary>
+        public bool IsEnabled() {
+            if (!m_bEnabled) {
+                return false;
+            }
+            return !(m_bLockedInViewMode && Redline.Core != null && Redline.Core.IsInViewMode);
+        }
+        #endregion
     }
 }

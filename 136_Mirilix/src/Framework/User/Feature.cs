@@ -327,6 +327,8 @@ namespace Mirilix.Framework.User
         toolStripButton.Enabled = false;
       if (this.m_eCheckState != CheckState.Unchecked)
         toolStripButton.CheckState = this.m_eCheckState;
+      if (m_oSetupCallback != null)
+        m_oSetupCallback(toolStripButton);
       return toolStripButton;
     }
 
@@ -520,6 +522,8 @@ namespace Mirilix.Framework.User
       this.m_aElements.Add((ToolStripItem)toolStripSplitButton);
       if (!this.m_bEnabled)
         toolStripSplitButton.Enabled = false;
+      if (m_oSetupCallback != null)
+        m_oSetupCallback(toolStripSplitButton);
       return toolStripSplitButton;
     }
 
@@ -563,6 +567,8 @@ namespace Mirilix.Framework.User
       // Menu items also call Execute directly, and Free detaches this handler after the base class
       // releases the item.
       toolStripMenuItem.Click += new EventHandler(this.Execute);
+      if (m_oSetupCallback != null)
+        m_oSetupCallback(toolStripMenuItem);
       return toolStripMenuItem;
     }
 
@@ -582,9 +588,9 @@ namespace Mirilix.Framework.User
     /// <param name="pE">A <see cref="EventArgs"/> object containing event data.</param>
     public void Execute(object pSender, EventArgs pE)
     {
-      // A disabled feature ignores every invocation, including calls made from code, before any
-      // thread marshalling happens.
-      if (!m_bEnabled)
+      // A disabled feature, or one locked in view mode while the program is in view mode, ignores
+      // every invocation, including calls made from code, before any thread marshalling happens.
+      if (!IsEnabled())
         return;
 
       // If we are on the background thread, invoke back on to the main thread
@@ -791,6 +797,28 @@ namespace Mirilix.Framework.User
       None = 0,
       ClearInputFlags = 1,
       InClick = 2,
+    }
+
+    /// <summary>
+    /// Receives each toolbar button, split button and menu item built for the feature after it is
+    /// built, to attach handlers that depend on the kind of item (the undo and redo drop-downs).
+    /// </summary>
+    public delegate void HandlerObject(object pUIObject);
+
+    /// <summary>
+    /// The setup callbacks run for every item built for the feature.
+    /// </summary>
+    private HandlerObject m_oSetupCallback;
+
+    /// <summary>
+    /// Adds a callback that receives every toolbar button, split button and menu item built for
+    /// the feature from now on; items built before are not passed to it. A null callback is
+    /// ignored.
+    /// </summary>
+    public void AddSetupCallback(HandlerObject pSetupCallback)
+    {
+      if (pSetupCallback != null)
+        m_oSetupCallback += pSetupCallback;
     }
   }
 }

@@ -231,10 +231,15 @@ namespace Mirilix.Framework.User
 		} // RegisterLockedInViewMode
 
 
-		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, EventHandler pHandler, params Keys[] pShortcuts)
+		/// <summary>
+		/// Registers a feature with a named icon; pLockedInViewMode disables it while the program is in
+		/// view mode (the feature itself is not locked).
+		/// </summary>
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLockedInViewMode, EventHandler pHandler, params Keys[] pShortcuts)
 		{
-			this.Register(pKey, pDisplayString, pLocked, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
+			this.Register(pKey, pDisplayString, false, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
 				GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName), pHandler, pShortcuts);
+			this.mSettingsDict[pKey].IsLockedInViewMode = pLockedInViewMode;
 
 		} // Register
 
@@ -243,7 +248,7 @@ namespace Mirilix.Framework.User
 		/// Registers a feature whose handler runs only while pCanExecute allows it (entitlement and
 		/// product feature checks); with no pCanExecute the handler always runs.
 		/// </summary>
-		public void Register(String pKey, String pDisplayString, String pImageName, bool pLocked, Func<bool> pCanExecute, EventHandler pHandler, params Keys[] pShortcuts)
+		public void Register(String pKey, String pDisplayString, String pImageName, bool pLockedInViewMode, Func<bool> pCanExecute, EventHandler pHandler, params Keys[] pShortcuts)
 		{
 			EventHandler lHandler = pHandler;
 			if (pCanExecute != null && pHandler != null)
@@ -257,7 +262,7 @@ namespace Mirilix.Framework.User
 				};
 			}
 
-			this.Register(pKey, pDisplayString, pImageName, pLocked, lHandler, pShortcuts);
+			this.Register(pKey, pDisplayString, pImageName, pLockedInViewMode, lHandler, pShortcuts);
 
 		} // Register
 

@@ -543,5 +543,41 @@ namespace Mirilix.Framework.Support.Undo
 			if (m_pDictionary.TryGetValue(doc, out undoDoc))
 				undoDoc.Clear();
 		}
+
+		/// <summary>
+		/// Fills the undo split button's drop-down with the active document's undo steps as it opens.
+		/// </summary>
+		public void UndoButtonDropDownOpening(object sender, EventArgs e)
+		{
+			BuildUndoMenuItems(Redline.Core.ActiveDocument, sender as ToolStripSplitButton);
+		}
+
+		/// <summary>
+		/// Fills the redo split button's drop-down with the active document's redo steps as it opens.
+		/// </summary>
+		public void RedoButton_DropDownOpening(object sender, EventArgs e)
+		{
+			BuildRedoMenuItems(Redline.Core.ActiveDocument, sender as ToolStripSplitButton);
+		}
+
+		/// <summary>
+		/// Keeps the undo or redo drop-down open when its last entry, the one that shows more of the
+		/// history, is clicked; any other item click lets it close.
+		/// </summary>
+		public void UndoRedoButtonDropDownClosing(object sender, ToolStripDropDownClosingEventArgs e)
+		{
+			if (e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
+			{
+				var dropdownMenu = sender as ToolStripDropDownMenu;
+				if (dropdownMenu != null && dropdownMenu.Items.Count > 0)
+				{
+					var lastItem = dropdownMenu.Items[dropdownMenu.Items.Count - 1];
+					if (lastItem.Text == Mirilix.Core.Localization.Properties.Resources.StrShowMoreHistory && lastItem.Selected)
+					{
+						e.Cancel = true;
+					}
+				}
+			}
+		}
 	}
 }
