@@ -31,5 +31,6 @@ namespace Mirilix.Core.XFA
         Warning,
         Question,
         Exclamation,
+        StatusError,
     }
 }

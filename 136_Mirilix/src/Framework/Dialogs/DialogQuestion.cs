@@ -26,6 +26,7 @@ namespace Mirilix.Framework.Dialogs
 			Yes_YesAll_No,
 			Yes_YesAll_Cancel,
 			Yes_No_Retry,
+			Open_Save_Cancel,
 		}
 
 		private CheckBox checkBox;
@@ -104,6 +105,14 @@ namespace Mirilix.Framework.Dialogs
 					SetButton(buttonOK, Resources.StrYes, DialogResult.Yes);
 					SetButton(buttonThird, Resources.StrNo, DialogResult.No);
 					SetButton(buttonCancel, Resources.StrRetry, DialogResult.Retry);
+					EnableThreeButtons();
+					break;
+
+				case DialogQuestionEnum.Open_Save_Cancel:
+					// Open answers Yes and Save answers No, as a Yes_No_Cancel question would.
+					SetButton(buttonOK, Mirilix.Core.Localization.Properties.Resources.StrOpen, DialogResult.Yes);
+					SetButton(buttonThird, Mirilix.Core.Localization.Properties.Resources.StrSave, DialogResult.No);
+					SetButton(buttonCancel, Resources.StrCancel, DialogResult.Cancel);
 					EnableThreeButtons();
 					break;
 			}
