@@ -15,6 +15,14 @@ namespace Mirilix.Studio.Client
         [LocalizableDescription("Joined")]
         Joined,
         [LocalizableDescription("Archived")]
-        Archived
+        Archived,
+
+        // the names the recent sessions list groups by: sessions the user hosts, attends, or that are finalized
+        Host = Created,
+        Attended = Joined,
+        Inactive = Archived,
+        MyOpenSessions = Created,
+        MyFinalizedSessions = Archived,
+        Favorites = Joined
     }
 }

@@ -7,6 +7,11 @@ namespace Mirilix.Windows.Tabs.Studio
     {
         ByDateCreated,
         ByName,
-        ByID
+        ByID,
+
+        // the short names the recent section's sort menu uses
+        Date = ByDateCreated,
+        Name = ByName,
+        ID = ByID
     }
 }

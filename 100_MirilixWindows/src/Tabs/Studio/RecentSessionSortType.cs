@@ -7,6 +7,11 @@ namespace Mirilix.Windows.Tabs.Studio
     {
         ByDate,
         ByName,
-        ByID
+        ByID,
+
+        // the short names the recent section's sort menu uses
+        Date = ByDate,
+        Name = ByName,
+        ID = ByID
     }
 }

@@ -44,6 +44,11 @@ namespace Mirilix.Framework.Dialogs
             /// Question (the message image is the question mark)
             /// </summary>
             Question,
+
+            /// <summary>
+            /// Warning: the name the Studio panels use for Warn
+            /// </summary>
+            Warning = Warn,
         };
 
         private Dialog.DialogBoxImageEnu _image;

@@ -26,6 +26,9 @@ namespace Mirilix.Framework.Dialogs
 			Yes_YesAll_No,
 			Yes_YesAll_Cancel,
 			Yes_No_Retry,
+
+			// the short name the Studio panels use
+			YesNo = Yes_No,
 		}
 
 		private CheckBox checkBox;

@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+using AbstractSingleProgressTask = Mirilix.Windows.Tabs.Studio.UIModels.Abstractions.AbstractSingleProgressTask;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels
 {

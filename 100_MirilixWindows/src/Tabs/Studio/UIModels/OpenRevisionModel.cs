@@ -10,6 +10,8 @@ using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+using AbstractSingleProgressTask = Mirilix.Windows.Tabs.Studio.UIModels.Abstractions.AbstractSingleProgressTask;
+using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
 

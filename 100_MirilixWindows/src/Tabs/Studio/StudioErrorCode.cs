@@ -1,0 +1,14 @@
+namespace Mirilix.Windows.Tabs.Studio
+{
+    /// <summary>
+    /// Studio server error codes (StudioException.ErrorCode) that the tab tells apart by name.
+    /// Session codes start at 11000.
+    /// </summary>
+    public enum StudioErrorCode
+    {
+        /// <summary>
+        /// The server refused to send the session's privileges to this user.
+        /// </summary>
+        SessionPermissionRefused = 11012
+    }
+}
