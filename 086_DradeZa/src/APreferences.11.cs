@@ -946,5 +946,23 @@ namespace DradeZa
 			}
 		}
 #endif // REPEATED_DECLARATION
+
+		/// <summary>
+		/// Whether the session report also lists the record items that the record's filter hides:
+		/// the inverse of StudioSessionReportFilteredItemsOnly, kept under that setting's key.
+		/// </summary>
+		public bool StudioSessionReportIncludeFilteredReportItems_Default => !StudioSessionReportFilteredItemsOnly_Default;
+
+		public bool StudioSessionReportIncludeFilteredReportItems
+		{
+			get
+			{
+				return !StudioSessionReportFilteredItemsOnly;
+			}
+			set
+			{
+				StudioSessionReportFilteredItemsOnly = !value;
+			}
+		}
 	}
 }
