@@ -27,6 +27,7 @@ namespace Mirilix.Framework.Dialogs
 			Yes_YesAll_Cancel,
 			Yes_No_Retry,
 			Open_Save_Cancel,
+			YesNo = Yes_No,
 		}
 
 		private CheckBox checkBox;
