@@ -9,6 +9,19 @@ using Mirilix.Windows.UI.WPF.Controls;
 namespace Mirilix.Windows.Dialogs
 {
     /// <summary>
+    /// A dialog window in the program's dialog style whose content is its view model (its data context), shown
+    /// through the view model's data template.
+    /// </summary>
+    public class ViewModelWindow : BBWindow
+    {
+        public ViewModelWindow()
+        {
+            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
+            SetBinding(ContentProperty, new Binding());
+        }
+    }
+
+    /// <summary>
     /// The licence agreement dialog's view model; the dialog service shows it in <see cref="DialogEULA"/>.
     /// </summary>
     public class DialogEULAViewModel : WindowViewModel
@@ -18,13 +31,8 @@ namespace Mirilix.Windows.Dialogs
     /// <summary>
     /// The window of <see cref="DialogEULAViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogEULA : BBWindow
+    public class DialogEULA : ViewModelWindow
     {
-        public DialogEULA()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -37,13 +45,8 @@ namespace Mirilix.Windows.Dialogs
     /// <summary>
     /// The window of <see cref="DialogShareFileViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogShareFile : BBWindow
+    public class DialogShareFile : ViewModelWindow
     {
-        public DialogShareFile()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -56,13 +59,8 @@ namespace Mirilix.Windows.Dialogs
     /// <summary>
     /// The window of the simple reduce-file-size dialog: a dialog window showing its view model.
     /// </summary>
-    public class DialogReduceFileSizeSimple : BBWindow
+    public class DialogReduceFileSizeSimple : ViewModelWindow
     {
-        public DialogReduceFileSizeSimple()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -104,14 +102,8 @@ namespace Mirilix.Windows.Dialogs
     /// The e-mail template editor: a dialog window showing its view model (the template list it is given as
     /// data context). The prompts it raises are owned by it, so it serves as their WinForms owner too.
     /// </summary>
-    public class DialogEmailTemplate : BBWindow, System.Windows.Forms.IWin32Window
+    public class DialogEmailTemplate : ViewModelWindow, System.Windows.Forms.IWin32Window
     {
-        public DialogEmailTemplate()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
-
         /// <summary>
         /// The window's handle, for the WinForms prompts it owns.
         /// </summary>
@@ -121,24 +113,14 @@ namespace Mirilix.Windows.Dialogs
     /// <summary>
     /// The window of <see cref="DialogDocumentPropertiesViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogDocumentProperties : BBWindow
+    public class DialogDocumentProperties : ViewModelWindow
     {
-        public DialogDocumentProperties()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window of <see cref="DialogEditDMSViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogEditDMS : BBWindow
+    public class DialogEditDMS : ViewModelWindow
     {
-        public DialogEditDMS()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

@@ -1,7 +1,4 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.Bookmarks
 {
@@ -15,12 +12,7 @@ namespace Mirilix.Windows.Dialogs.Bookmarks
     /// <summary>
     /// The window of <see cref="DialogExportBookmarksViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogExportBookmarks : BBWindow
+    public class DialogExportBookmarks : ViewModelWindow
     {
-        public DialogExportBookmarks()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

@@ -1,7 +1,4 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.InAppUpdates
 {
@@ -15,12 +12,7 @@ namespace Mirilix.Windows.Dialogs.InAppUpdates
     /// <summary>
     /// The window of <see cref="AppUpdateReleaseNotesViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class AppUpdateReleaseNotesWindow : BBWindow
+    public class AppUpdateReleaseNotesWindow : ViewModelWindow
     {
-        public AppUpdateReleaseNotesWindow()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

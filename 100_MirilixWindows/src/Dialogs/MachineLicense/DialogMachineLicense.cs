@@ -1,7 +1,4 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.MachineLicense
 {
@@ -16,12 +13,7 @@ namespace Mirilix.Windows.Dialogs.MachineLicense
     /// <summary>
     /// The window of <see cref="DialogMachineLicenseViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogMachineLicense : BBWindow
+    public class DialogMachineLicense : ViewModelWindow
     {
-        public DialogMachineLicense()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

@@ -1,7 +1,4 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
@@ -15,25 +12,15 @@ namespace Mirilix.Windows.Dialogs.ToolSet
     /// <summary>
     /// The window of <see cref="PunchToolSetImportHelpViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogPunchToolSetImportHelp : BBWindow
+    public class DialogPunchToolSetImportHelp : ViewModelWindow
     {
-        public DialogPunchToolSetImportHelp()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window of <see cref="ToolSetAddPunchItemViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogToolSetAddPunchItem : BBWindow
+    public class DialogToolSetAddPunchItem : ViewModelWindow
     {
-        public DialogToolSetAddPunchItem()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -46,25 +33,15 @@ namespace Mirilix.Windows.Dialogs.ToolSet
     /// <summary>
     /// The window of <see cref="ToolChestSettingsViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogToolChestSettings : BBWindow
+    public class DialogToolChestSettings : ViewModelWindow
     {
-        public DialogToolChestSettings()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window of the add tool set dialog: a dialog window showing its view model.
     /// </summary>
-    public class DialogToolSetsAdd : BBWindow
+    public class DialogToolSetsAdd : ViewModelWindow
     {
-        public DialogToolSetsAdd()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -77,12 +54,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
     /// <summary>
     /// The window of <see cref="AddExistingBTAVM"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogAddExistingBTA : BBWindow
+    public class DialogAddExistingBTA : ViewModelWindow
     {
-        public DialogAddExistingBTA()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

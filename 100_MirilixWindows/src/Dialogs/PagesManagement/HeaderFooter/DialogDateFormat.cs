@@ -1,7 +1,4 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
 {
@@ -15,12 +12,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter
     /// <summary>
     /// The window of <see cref="DialogDateFormatViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogDateFormat : BBWindow
+    public class DialogDateFormat : ViewModelWindow
     {
-        public DialogDateFormat()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }

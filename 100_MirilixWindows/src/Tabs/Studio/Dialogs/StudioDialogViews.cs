@@ -1,44 +1,27 @@
-using System.Windows;
-using System.Windows.Data;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.WPF.Controls;
+using Mirilix.Windows.Dialogs;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
     /// <summary>
     /// The window of the studio web sign-in: a dialog window showing its view model.
     /// </summary>
-    public class DialogSignInWebView : BBWindow
+    public class DialogSignInWebView : ViewModelWindow
     {
-        public DialogSignInWebView()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window of a modal studio web page: a dialog window showing its view model.
     /// </summary>
-    public class ModalWebView : BBWindow
+    public class ModalWebView : ViewModelWindow
     {
-        public ModalWebView()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window of a web view: a dialog window showing its view model.
     /// </summary>
-    public class WebViewWindowView : BBWindow
+    public class WebViewWindowView : ViewModelWindow
     {
-        public WebViewWindowView()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
@@ -51,36 +34,21 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
     /// <summary>
     /// The window of <see cref="DialogEditServerConfigViewModel"/>: a dialog window showing its view model.
     /// </summary>
-    public class DialogEditServerConfig : BBWindow
+    public class DialogEditServerConfig : ViewModelWindow
     {
-        public DialogEditServerConfig()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window that invites several attendees: a dialog window showing its view model.
     /// </summary>
-    public class DialogInviteMulti : BBWindow
+    public class DialogInviteMulti : ViewModelWindow
     {
-        public DialogInviteMulti()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 
     /// <summary>
     /// The window that denies users: a dialog window showing its view model.
     /// </summary>
-    public class DialogDenyUsers : BBWindow
+    public class DialogDenyUsers : ViewModelWindow
     {
-        public DialogDenyUsers()
-        {
-            Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
-            SetBinding(ContentProperty, new Binding());
-        }
     }
 }
