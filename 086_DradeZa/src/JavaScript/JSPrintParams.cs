@@ -1786,5 +1786,57 @@ namespace DradeZa.JavaScript
 			use,
 			noUse
 		}
+
+		private bool m_bOverrideCenter;
+
+		private decimal m_dOffsetX;
+
+		private decimal m_dOffsetY;
+
+		/// <summary>
+		/// When a script sets it, the page is not centered on the sheet but placed at offsetX and
+		/// offsetY. It starts false.
+		/// </summary>
+		public bool overrideCenter
+		{
+			get
+			{
+				return this.m_bOverrideCenter;
+			}
+			set
+			{
+				this.m_bOverrideCenter = value;
+			}
+		}
+
+		/// <summary>
+		/// Horizontal offset of the page on the sheet, read when overrideCenter is set.
+		/// </summary>
+		public decimal offsetX
+		{
+			get
+			{
+				return this.m_dOffsetX;
+			}
+			set
+			{
+				this.m_dOffsetX = value;
+			}
+		}
+
+		/// <summary>
+		/// Vertical offset of the page on the sheet, read when overrideCenter is set.
+		/// </summary>
+		public decimal offsetY
+		{
+			get
+			{
+				return this.m_dOffsetY;
+			}
+			set
+			{
+				this.m_dOffsetY = value;
+			}
+		}
 	}
 }

@@ -8,7 +8,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using DradeZa.Remote;
-using DradeZa.Script;
 using DradeZa.Forms;
 using DradeZa.Legend;
 using Redline = Mirilix.Redline;

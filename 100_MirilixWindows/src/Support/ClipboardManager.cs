@@ -23,7 +23,6 @@ using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.Tabs.Thumbnail;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Spaces;
@@ -54,6 +53,7 @@ using Mirilix.Framework.View.Input.Select;
 namespace Mirilix.Windows.Support
 {
     using Redline = Mirilix.Framework.Redline;
+    using ThumbnailTableView = Mirilix.Framework.Tabs.Thumbnail.ThumbnailView;
     /// <summary>
     /// Class for working with the clipboard
     /// </summary>

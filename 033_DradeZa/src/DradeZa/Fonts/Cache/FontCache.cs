@@ -1827,5 +1827,14 @@ namespace DradeZa.Fonts.Cache
 		}
 
 		#endregion
+
+		/// <summary>
+		/// The font languages in the order fonts are offered to the user: the program's language,
+		/// then the user interface and formatting cultures, each once.
+		/// </summary>
+		public static List<FontLanguageEnu> FontDisplayPriority
+		{
+			get { return Mirilix.Windows.Utilities.LocalizationUtil.FontDisplayPriority; }
+		}
 	}
 }
