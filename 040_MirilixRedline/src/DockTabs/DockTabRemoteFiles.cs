@@ -8,7 +8,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Redline.DockTabs.RemoteFiles;
 using DradeZa;
 using Mirilix.Redline.Properties;
-using DradeZa.Documents;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Framework.Dock;
 using DocumentRemote = DradeZa.Remote.BFXRemoteDocument;
@@ -28,6 +27,7 @@ namespace Mirilix.Redline.DockTabs
         private Label labelBlankInformation;
 
         private List<RemotePackageView> _remotePackageViews;
+        private Redline m_oRedline;
 
         protected override void Dispose(bool disposing)
         {
@@ -45,10 +45,6 @@ namespace Mirilix.Redline.DockTabs
             this.labelBlankInformation = new System.Windows.Forms.Label();
             this.scrollPanel.SuspendLayout();
             this.SuspendLayout();
-            // 
-            // m_oDockTabHeader
-            // 
-            resources.ApplyResources(this.m_oDockTabHeader, "m_oDockTabHeader");
             // 
             // scrollPanel
             // 
@@ -78,21 +74,24 @@ namespace Mirilix.Redline.DockTabs
         {
             InitializeComponent();
 
-            m_oDockTabHeader.Image = Resources.foldertray;
             _remotePackageViews = new List<RemotePackageView>();
 
             scrollPanel.MouseWheel += new MouseEventHandler(scrollPanel_MouseWheel);
 
             this.BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
             labelBlankInformation.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
+
+            // The tabs are made after the core; without one the tab follows no package.
+            if (Redline.Core != null)
+                SetRedline(Redline.Core);
         }
 
-        public override string Key
+        public new string Key
         {
             get { return "File Exchange"; }
         }
 
-        public override Keys KeyboardShortcut
+        public Keys KeyboardShortcut
         {
             get { return Keys.R | Keys.Alt; }
         }
@@ -107,7 +106,7 @@ namespace Mirilix.Redline.DockTabs
         {
             if (!scrollPanel.Bounds.Contains(e.Location))
             {
-                m_oRedline.Redline_PanelBase.MouseWheel(scrollPanel, e);
+                Redline.Core.InputManager.MouseWheel(scrollPanel, e);
             }
         }
 
@@ -117,7 +116,7 @@ namespace Mirilix.Redline.DockTabs
         /// scroll panel at screen (80,150) turn (10,10) into (30,60). A sender that is not a
         /// Control passes the arguments through unchanged.
         /// </summary>
-        protected internal override void OnMouseWheel(object sender, MouseEventArgs e)
+        public override void OnMouseWheel(object sender, MouseEventArgs e)
         {
             Control c = sender as Control;
             if (c != null)
@@ -126,32 +125,33 @@ namespace Mirilix.Redline.DockTabs
                 Point retPt = scrollPanel.PointToClient(pt);
                 e = new MouseEventArgs(e.Button, e.Clicks, retPt.X, retPt.Y, e.Delta);
             }
-            scrollPanel.BaseOnMouseWheel(e);
+            scrollPanel.PerformMouseWheel(e);
         }
 
         #endregion
 
-        public override void SetRedline(Redline pRedline)
+        public void SetRedline(Redline pRedline)
         {
             // Must come first, because the subscriptions below go through m_oRedline. Each call
             // subscribes again, so a second call makes every handler run twice.
-            base.SetRedline(pRedline);
+            m_oRedline = pRedline;
             
             //Register events.
-            m_oRedline.Documents.OnRemotePackageActivate += new RemotePackageHandler(Documents_OnRemotePackageActivate);
-            m_oRedline.Documents.OnRemotePackageOpen += new RemotePackageHandler(Documents_OnRemotePackageOpen);
-            m_oRedline.Documents.OnRemotePackageClose += new RemotePackageHandler(Documents_OnRemotePackageClose);
+            m_oRedline.Documents.OnRemotePackageActivate += new HandlerRemotePackage(Documents_OnRemotePackageActivate);
+            m_oRedline.Documents.OnRemotePackageOpen += new HandlerRemotePackage(Documents_OnRemotePackageOpen);
+            m_oRedline.Documents.OnRemotePackageClose += new HandlerRemotePackage(Documents_OnRemotePackageClose);
 
-            m_oRedline.OnColorUpdate += new Redline.RedlineHandler(m_oRedline_OnColorUpdate);
+            m_oRedline.OnColorUpdate += new Handler(m_oRedline_OnColorUpdate);
         }
 
         private void m_oRedline_OnColorUpdate()
         {
             BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
             labelBlankInformation.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
-            // The constructor always sets the small icon; the large one can only appear after a
-            // colour update.
-            m_oDockTabHeader.Image = ColorUtil.USE_ALTERNATE_ICONS ? Resources.foldertraylarge : Resources.foldertray;
+            // The header is attached by the tab registry once the tab is loaded; a colour update
+            // gives it the small or the large icon.
+            if (Header != null)
+                Header.Image = ColorUtil.USE_ALTERNATE_ICONS ? Resources.foldertraylarge : Resources.foldertray;
         }
 
         public void RefreshAll()

@@ -6,17 +6,16 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using SO_IO = System.IO;
-using SO_Documents = DradeZa.Documents;
 using DocumentRemote = DradeZa.Remote.BFXRemoteDocument;
 using DocumentRemotePackage = DradeZa.Remote.BFXRemoteDocumentPackage;
 
 using DradeZa;
 using DradeZa.Util;
+using DradeZa.Remote;
 
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 
-using Mirilix.Redline.View.DocumentTab;
 
 namespace Mirilix.Redline.DockTabs.RemoteFiles
 {
@@ -186,17 +185,17 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             m_oPackageViewItems = new List<RemotePackageViewItem>();
 
             // subscribe to docs events
-            m_oRedline.Documents.OnProgressDownload     += new SO_Documents.ProgressDocRemoteHandler( this.Documents_OnProgressDownload );
-            m_oRedline.Documents.OnProgressDownloadReset+= new SO_Documents.ProgressDocRemoteHandler( this.Documents_OnProgressDownloadReset );
-            m_oRedline.Documents.OnProgressPost         += new SO_Documents.ProgressDocRemoteHandler( this.Documents_OnProgressPost );
-            m_oRedline.Documents.OnProgressPostReset    += new SO_Documents.ProgressDocRemoteHandler( this.Documents_OnProgressPostReset );
-            m_oRedline.Documents.OnDocumentRemoteDownload += new SO_Documents.DocumentRemoteHandler( this.Documents_OnDocumentRemoteDownload );
-            m_oRedline.Documents.OnDocumentRemoteDetach += new SO_Documents.DocumentHandler( this.Documents_OnDocumentRemoteDetach );
-            m_oRedline.Documents.OnRemotePackageActivate += new SO_Documents.RemotePackageHandler( this.Documents_OnRemotePackageActivate );
+            m_oRedline.Documents.OnProgressDownload     += new HandlerRemoteDocumentProgress( this.Documents_OnProgressDownload );
+            m_oRedline.Documents.OnProgressDownloadReset+= new HandlerRemoteDocumentProgress( this.Documents_OnProgressDownloadReset );
+            m_oRedline.Documents.OnProgressPost         += new HandlerRemoteDocumentProgress( this.Documents_OnProgressPost );
+            m_oRedline.Documents.OnProgressPostReset    += new HandlerRemoteDocumentProgress( this.Documents_OnProgressPostReset );
+            m_oRedline.Documents.OnRemoteDocumentDownloadFinish += new HandlerRemoteDocument( this.Documents_OnDocumentRemoteDownload );
+            m_oRedline.Documents.OnRemoteDocumentDetach += new HandlerDocument( this.Documents_OnDocumentRemoteDetach );
+            m_oRedline.Documents.OnRemotePackageActivate += new HandlerRemotePackage( this.Documents_OnRemotePackageActivate );
 
             // subscribe to redline events
-            m_oRedline.OnDocumentTabSwitch += new Redline.DocumentTabHandler( this.Redline_OnDocumentTabSwitch );
-            m_oRedline.Documents.OnDocClosed += new SO_Documents.Handler( Documents_OnDocClosed );
+            m_oRedline.OnDocumentContextSwitch += new Mirilix.Framework.View.HandlerDocumentContext( this.Redline_OnDocumentContextSwitch );
+            m_oRedline.Documents.OnDocClosed += new HandlerDocumentBool( Documents_OnDocClosed );
             
             // initialize members
             m_iTextHeight = DrawingUtil.GetStandardTextHeight( this.Font );
@@ -259,14 +258,14 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                 {
                     // Only documents still marked Remote are fetched. Comments are checked
                     // separately, so a document that is already local can still get its comments.
-                    if( loopDocumentRemote.Status == DocumentRemote.DocumentRemoteStatusEnum.Remote )
+                    if( loopDocumentRemote.Status == DocumentRemote.StatusEnum.DownloadRequired )
                     {
-                        loopDocumentRemote.Download( m_oRedline, m_oDocumentRemotePackage.ProgressID );
+                        loopDocumentRemote.Download( m_oRedline.GetInvoker(), m_oDocumentRemotePackage.ProgressID );
                     }
 
                     if( loopDocumentRemote.DownloadCommentsRequired )
                     {
-                        loopDocumentRemote.DownloadComments( m_oRedline, m_oDocumentRemotePackage.ProgressID, true );
+                        loopDocumentRemote.DownloadComments( m_oRedline.GetInvoker(), m_oDocumentRemotePackage.ProgressID, true );
                     }
                 }
             }
@@ -274,7 +273,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             {
                 // This runs off the UI thread, so the repaint goes through Invoke. An exception
                 // here skips the rest of the package.
-                m_oRedline.Invoke( new Redline.RedlineHandler( this.Invalidate ) );
+                m_oRedline.GetInvoker().Invoke( new Action( this.Invalidate ) );
                 PDFUtil.Report.Err( ex );
             }
             finally
@@ -296,9 +295,9 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             // We don't want to download it if we are in process of downloading it or already have it
             switch( pDocumentRemote.Status )
             {
-                case DocumentRemote.DocumentRemoteStatusEnum.Download :
-                case DocumentRemote.DocumentRemoteStatusEnum.Local    :
-                case DocumentRemote.DocumentRemoteStatusEnum.Detached : return;
+                case DocumentRemote.StatusEnum.Downloading:
+                case DocumentRemote.StatusEnum.Open   :
+                case DocumentRemote.StatusEnum.Closed: return;
             }
 
             // we need to put the downloading in seperate threads because we'll get login requests
@@ -323,30 +322,30 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                     {
                         // Checked again on the worker because the status can change between
                         // scheduling and the thread starting.
-                        case DocumentRemote.DocumentRemoteStatusEnum.Download :
-                        case DocumentRemote.DocumentRemoteStatusEnum.Local    :
-                        case DocumentRemote.DocumentRemoteStatusEnum.Detached : return;
+                        case DocumentRemote.StatusEnum.Downloading:
+                        case DocumentRemote.StatusEnum.Open   :
+                        case DocumentRemote.StatusEnum.Closed: return;
                     }
 
                     // download the document
-                    if( oDocumentRemote.Download( m_oRedline, m_oDocumentRemotePackage.ProgressID ) )
+                    if( oDocumentRemote.Download( m_oRedline.GetInvoker(), m_oDocumentRemotePackage.ProgressID ) )
                     {
                         // make sure the document is highlighted after the download finishes
-                        m_oRedline.Invoke( new SO_Documents.DocumentHandler( m_oRedline.DockContainer.DocumentManager.SetCurrentDocument ), new object[]{ oDocumentRemote.Document } );
+                        m_oRedline.GetInvoker().Invoke( new HandlerDocument( m_oRedline.ActivateDocument ), new object[]{ oDocumentRemote.Document } );
                     }
                 }
             }
             catch( Exception ex )
             {
-                m_oRedline.Invoke( new Redline.RedlineHandler( this.Invalidate ) );
+                m_oRedline.GetInvoker().Invoke( new Action( this.Invalidate ) );
                 PDFUtil.Report.Err( ex );
             }
         }
-        private void Documents_OnDocClosed()
+        private void Documents_OnDocClosed( Document pDocument, bool pExiting )
         {
             this.Invalidate();
         }
-        private void Redline_OnDocumentTabSwitch( ADocumentTab pADocumentTab )
+        private void Redline_OnDocumentContextSwitch( Mirilix.Framework.View.DocumentContext pDocumentContext )
         {
             this.Invalidate();
         }
@@ -381,7 +380,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             }
             this.Invalidate();
         }
-        private void Documents_OnDocumentRemoteDownload( DocumentRemote pDocumentRemote )
+        private void Documents_OnDocumentRemoteDownload( ARemoteDocument pDocumentRemote )
         {
             DocumentRemote_OnProgressChanged( pDocumentRemote );
         }
@@ -415,14 +414,14 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                 DocumentRemote_OnProgressChanged( pDocumentRemote );
             }
         }
-        internal void DocumentRemote_OnProgressChanged( DocumentRemote pDocumentRemote )
+        internal void DocumentRemote_OnProgressChanged( ARemoteDocument pDocumentRemote )
         {
             // for threading problem when post data
             if( this.InvokeRequired )
             {
                 // Progress is raised from download and post threads. Invoke blocks that thread
                 // until the repaint is queued on the UI thread.
-                this.Invoke( new SO_Documents.DocumentRemoteHandler( this.DocumentRemote_OnProgressChanged ), pDocumentRemote );
+                this.Invoke( new HandlerRemoteDocument( this.DocumentRemote_OnProgressChanged ), pDocumentRemote );
                 return;
             }
 
@@ -447,7 +446,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             labelDateValue.Text = m_oDocumentRemotePackage.Date.ToShortDateString();
 
             // fixed image
-            Image oImage = m_oDocumentRemotePackage.Logo;
+            Image oImage = ( m_oDocumentRemotePackage.Logo as DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI )?.Bitmap;
             // A logo replaces the provider name label; without one, the text label is shown.
             if( oImage != null )
             {
@@ -472,6 +471,33 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
         {
             get{ return m_oMouseDownPackageViewItem; }
             set{ m_oMouseDownPackageViewItem = value; }
+        }
+        /// <summary>
+        /// Marks the row pressed last as the selected one; null lets the selection follow the
+        /// active document again.
+        /// </summary>
+        internal void SetActiveItem( RemotePackageViewItem pItem )
+        {
+            m_oMouseDownPackageViewItem = pItem;
+        }
+        internal RemotePackageViewItem GetActiveItem()
+        {
+            return m_oMouseDownPackageViewItem;
+        }
+        /// <summary>
+        /// Repaints the row of pDocumentRemote, for a status that changed outside a progress event.
+        /// </summary>
+        internal void RefreshDocumentRemote( DocumentRemote pDocumentRemote )
+        {
+            DocumentRemote_OnProgressChanged( pDocumentRemote );
+        }
+        /// <summary>
+        /// Downloads pDocumentRemote on its own thread and activates it when it has opened; a
+        /// document that is downloading or open already is left as it is.
+        /// </summary>
+        internal void OpenDocumentRemote( DocumentRemote pDocumentRemote )
+        {
+            DownloadSingleDocument( pDocumentRemote );
         }
         [ Category( "Appearance" ), Browsable( true ) ]
         public bool Collapsed
@@ -517,8 +543,8 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         // if file is open and locally modified then we should warn the user
                         switch( loopDocRemote.Status )
                         {
-                            case DocumentRemote.DocumentRemoteStatusEnum.Local :  
-                            case DocumentRemote.DocumentRemoteStatusEnum.Detached :   
+                            case DocumentRemote.StatusEnum.Open:  
+                            case DocumentRemote.StatusEnum.Closed:   
                             {
                                 oUnsavedDocuments.Add( loopDocRemote.Document );
                                 break;
@@ -527,7 +553,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                     }
 
                     // if changes exist then check for unsaved changes 
-                    if( m_oRedline.CheckClosingFiles( false, oUnsavedDocuments ) )
+                    if( Mirilix.Windows.Revu.Application.CheckClosingFiles( false, oUnsavedDocuments ) )
                     {
                         // close the remote package
                         m_oRedline.Documents.CloseRemotePackage( m_oDocumentRemotePackage );
@@ -558,7 +584,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                 int iWidth = this.Width - 6;
                 foreach( RemotePackageViewItem loopPackageViewItem in m_oPackageViewItems )
                 {
-                    loopPackageViewItem.ResizeBox( iWidth );
+                    loopPackageViewItem.SetWidth( iWidth );
                 }
                 this.Invalidate();
             }
@@ -629,10 +655,10 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             Rectangle oCaptionBounds = new Rectangle( 0, 0, this.Width, m_iTextHeight );
             int iCaptionBoundsWidth = oCaptionBounds.Width;
             DrawingUtil.DrawHeader( g, oCaptionBounds );
-            Rectangle oCollapsedRect = DrawingUtil.DrawCollapseButton( g, oCaptionBounds, m_bCollapsed, DrawingUtil.DrawingJustificationEnu.TopLeft );
+            Rectangle oCollapsedRect = DrawingUtil.DrawCollapseButton( g, oCaptionBounds, m_bCollapsed, DrawingUtil.DrawingJustificationEnu.Left );
             // The close button rectangle is kept for hit-testing in the click and mouse-move
             // handlers.
-            m_oDrawCloseButton = DrawingUtil.DrawCloseButton( g, oCaptionBounds, DrawingUtil.DrawingJustificationEnu.TopRight );
+            m_oDrawCloseButton = DrawingUtil.DrawCloseButton( g, oCaptionBounds, DrawingUtil.DrawingJustificationEnu.Right );
 
             // draw text
             if( m_oDocumentRemotePackage != null )

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.Redline.View.DocumentTab.PDFTab;
 
 namespace Mirilix.Redline.DockTabs.RemoteFiles
 {
@@ -76,10 +75,10 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
 
                 switch (m_oDocumentRemote.Status)
                 {
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_DOWNLOADING:
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_POSTING:
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_DOWNLOADED:
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_OPENED:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloading:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Posting:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloaded:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Open:
                         flag = true;
                         break;
                 }
@@ -116,14 +115,14 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             // no button falls through to the default branch and opens the document instead.
             switch (m_oDocumentRemote.Status)
             {
-                case PDF.DocumentRemote.DocumentRemoteStatusEnum.DRS_DOWNLOADED:
-                case PDF.DocumentRemote.DocumentRemoteStatusEnum.DRS_OPENED:
+                case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloaded:
+                case DradeZa.Remote.ARemoteDocument.StatusEnum.Open:
                     Rectangle tmpRect1 = CancelBox;
                     if (tmpRect1.Contains(e.Location))
                     {
                         // This closes the document through the document manager rather than
                         // through the remote entry.
-                        m_oRedline.DockContainer.DocumentManager.Close(m_oDocumentRemote.Document);
+                        Mirilix.Windows.Revu.Application.CloseDocument(m_oDocumentRemote.Document, false);
                     }
                     else
                     {
@@ -132,11 +131,11 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         // follow the active document tab instead.
                         m_oView.SetActiveItem(this);
                         m_oView.Refresh();
-                        m_oRedline.DockContainer.DocumentManager.Activate(m_oDocumentRemote.Document);
+                        m_oRedline.ActivateDocument(m_oDocumentRemote.Document);
                         m_oView.SetActiveItem((RemotePackageViewItem)null);
                     }
                     break;
-                case PDF.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_DOWNLOADING:
+                case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloading:
                     Rectangle tmpRect2 = CancelBox;
                     if (tmpRect2.Contains(e.Location))
                     {
@@ -146,7 +145,7 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         m_oView.RefreshDocumentRemote(m_oDocumentRemote);
                     }
                     break;
-                case PDF.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_POSTING:
+                case DradeZa.Remote.ARemoteDocument.StatusEnum.Posting:
                     if (CancelBox.Contains(e.Location))
                     {
                         m_oDocumentRemote.CancelPost();
@@ -174,9 +173,9 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             }
             else
             {
-                PDFDocumentTab tmpTab = m_oRedline.ActiveViewManager.DocumentView.DocumentTab as PDFDocumentTab;
-                if(tmpTab != null)
-                    tmpIsSelected = tmpTab.Document == m_oDocumentRemote.Document;
+                DradeZa.Document tmpActive = m_oRedline.ActiveDocument;
+                if(tmpActive != null)
+                    tmpIsSelected = tmpActive == m_oDocumentRemote.Document;
             }
             
             //Draw background
@@ -194,11 +193,11 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
             if (w > 0)  // Title
             {
                 // Only an active download greys the text.
-                Color tmpFontColor = m_oDocumentRemote.Status == DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_DOWNLOADING ?
+                Color tmpFontColor = m_oDocumentRemote.Status == DradeZa.Remote.ARemoteDocument.StatusEnum.Downloading ?
                     SystemColors.GrayText : SystemColors.ControlText;
 
                 Rectangle tmpBox = new Rectangle(x, y, w, h);
-                Mirilix.Utilities.GUI.Support.DrawingUtil.DrawText(g, m_oRedline.Font, m_oDocumentRemote.RemoteFileName, tmpBox, tmpFontColor, true, false);
+                Mirilix.Utilities.GUI.Support.DrawingUtil.DrawText(g, m_oView.Font, m_oDocumentRemote.RemoteFileName, tmpBox, tmpFontColor, true, false);
 
                 tmpBox.Y += h;
                 tmpBox.X += 8;
@@ -206,10 +205,10 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
 
                 switch (m_oDocumentRemote.Status)
                 {
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_WAITING_TO_DOWNLOAD:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.DownloadRequired:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextDownloadWaiting;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_DOWNLOADING:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloading:
                         string tmpPercent = null;
                         // Until the total size is known, a "calculating" label is shown instead of
                         // a percentage. ProgressDownload is treated as a 0..1 fraction, so 0.425
@@ -225,34 +224,34 @@ namespace Mirilix.Redline.DockTabs.RemoteFiles
                         }
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextDownload + " " + tmpPercent;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_WAITING_TO_POST:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.UploadRequired:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextUploadWaiting;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_USER_POSTING:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Posting:
                         string tmpPostProgress = null;
                         // Upload progress has no zero-total guard and is formatted directly as a
                         // 0..1 fraction.
                         tmpPostProgress = (m_oDocumentRemote.Progress * 100.0f).ToString("0") + "%";
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextUpload + " " + tmpPostProgress;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_DOWNLOADED:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloaded:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextDownloaded;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_NOT_DOWNLOADED:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Downloadable:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextNotDownloaded;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_OPENED:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Open:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextOpen;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_CHANGES_SAVED:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.Ready:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextUploadSuccessful;
                         break;
-                    case DradeZa.DocumentRemote.DocumentRemoteStatusEnum.DRS_ERROR:
+                    case DradeZa.Remote.ARemoteDocument.StatusEnum.DownloadFailed:
                         tmpLabel = Mirilix.Redline.Properties.Resources.PBTextErrorOccurred;
                         break;
                 }
 
-                Mirilix.Utilities.GUI.Support.DrawingUtil.DrawText(g, m_oRedline.Font, tmpLabel, tmpBox, tmpFontColor, true, false);
+                Mirilix.Utilities.GUI.Support.DrawingUtil.DrawText(g, m_oView.Font, tmpLabel, tmpBox, tmpFontColor, true, false);
             }
 
             if (HasCancelButton) //Draw cancel X
