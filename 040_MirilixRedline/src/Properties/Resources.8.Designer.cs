@@ -395,5 +395,14 @@ namespace Mirilix.Redline.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Markup Color.
+        /// </summary>
+        internal static string BBUndoItemChangeAnnotColor {
+            get {
+                return ResourceManager.GetString("BBUndoItemChangeAnnotColor", resourceCulture);
+            }
+        }
     }
 }
