@@ -78,6 +78,8 @@ namespace Mirilix.Windows.Tabs.Studio
     using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;
     using ServerList = Mirilix.Core.Application.ServerList;
     using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
+    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.OpenFileTransition;
+    using ActiveCheckinFileTransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ActiveCheckinFileTransition;
     using DMSManager = Mirilix.Framework.DMS.DMSManager;
     using Redline = Mirilix.Framework.Redline;
     public partial class StudioManager

@@ -17,7 +17,25 @@ namespace Mirilix.Framework.DocComponents
             WorkingCopy,
             ConflictedEdit,
             RogueEdit,
-            RevisionCopy
+            RevisionCopy,
+            Native,
+            Drawing,
+            DTBLDrawing,
+            NonPrintable,
+            Annotations,
+            PDF,
+            Other,
+            MashupMarkupDoc,
+            FormFieldDoc,
+            ScriptDoc,
+            Edit,
+            Markup,
+            Comparison,
+            Session,
+            eDMSProjectDocComponentType,
+            ServerCopy,
+            PDSectionToEdit,
+            WCToEdit
         }
         #endregion /* Constants */
 

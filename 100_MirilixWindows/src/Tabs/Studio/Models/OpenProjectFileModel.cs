@@ -14,6 +14,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Models.Transitions.OpenFileTransition;
 
     /// <summary>
     /// Downloads a project file when needed and then either opens it or brings the already open

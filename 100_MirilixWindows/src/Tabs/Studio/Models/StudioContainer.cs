@@ -1,7 +1,9 @@
 using DradeZa;
+using Mirilix.Framework.DMS;
 using Mirilix.Utilities;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using System;
 using System.Threading.Tasks;
 
@@ -24,7 +26,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         private IStudioClient mStudioClient;
         private Mirilix.Studio.Client.Cache.IStudioCacheService mStudioCacheService;
         private Mirilix.Studio.Client.Cache.IPendingChangesCacheService mPendingChangesCacheService;
-        private PDF.DocumentManagementSystems.ADMSItem mADMSItem;
+        private ADMSConfig mADMSItem;
         private Mirilix.Studio.Client.Cache.IHostnameProvider mHostnameProvider;
         private Mirilix.Studio.Client.Cache.IUserCodeProvider mUserCodeProvider;
         private Mirilix.Studio.Client.ICredentialsProvider mCredentialsProvider;
@@ -201,7 +203,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <summary>
         /// Resolve the ADMS item
         /// </summary>
-        public PDF.DocumentManagementSystems.ADMSItem ResolveADMSItem()
+        public ADMSConfig ResolveADMSItem()
         {
             // The ADMS item is built from the email and password held at this moment. A later
             // change of credentials needs ReleaseADMSItem before this method is called again.
@@ -213,17 +215,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // used directly.
                 ResolveStudioClient();
 
-                mADMSItem = PDF.DocumentManagementSystems.ADMSItem.CreateStudioADMSItem(credentialsProvider.Email, credentialsProvider.Password);
-                // Each new item is added to the shared ADMSItems list. ReleaseADMSItem removes it
-                // by type, so every STUDIO item is removed, not just this one.
-                PDF.DocumentManagementSystems.ADMS.ADMSItems.Add(mADMSItem);
-                // The proxy is set up once per process. If an Instance already exists, it is left
-                // as is, and Initialize is skipped.
-                if (PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.Instance == null)
-                {
-                    PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.Instance = DMSBridgeStudio.Instance;
-                    PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.Initialize(PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.DMSItem);
-                }
+                DMSManager dmsManager = DMSManager.Get();
+                dmsManager.RegisterFactory(new DMSStudioProjectFactory(dmsManager));
+                mADMSItem = dmsManager.CreateNewDMSConfig(DMSStudioProject.REG_STUDIOPROJECT);
+                mADMSItem.LoginName = credentialsProvider.UserName;
+                mADMSItem.Password = credentialsProvider.Password;
+                // Initialize binds the one DMSStudioProject to this entry.
+                mADMSItem.Initialize();
+                // Each new item is added to the shared ADMSConfigs list. ReleaseADMSItem removes
+                // it by type, so every project entry is removed, not just this one.
+                dmsManager.ADMSConfigs.Add(mADMSItem);
             }
             return mADMSItem;
         }
@@ -233,13 +234,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         public void ReleaseADMSItem()
         {
-            // Uninitialize runs only when a proxy instance exists. The list cleanup and field
-            // reset below happen either way.
-            if (PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.Instance != null)
+            // Uninitialize runs only when an entry was made. The list cleanup and field reset
+            // below happen either way.
+            if (mADMSItem != null)
             {
-                PDF.DocumentManagementSystems.DMSProxy.DMSProxyStudio.Uninitialize();
+                DMSStudioProject.Instance.Uninitialize();
             }
-            PDF.DocumentManagementSystems.ADMS.ADMSItems.RemoveAll(item => item.DMSTypeValue == PDF.DocumentManagementSystems.ADMSItem.DMSType.STUDIO);
+            DMSManager.Get().ADMSConfigs.RemoveAll(item => item is DMSStudioProjectConfig);
             mADMSItem = null;
         }
 

@@ -4,8 +4,9 @@ using System.Windows.Forms;
 
 using Mirilix.Framework.View;
 using DradeZa;
-using DradeZa.DocComponents;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.DMS;
+using Mirilix.Redline.Dialogs;
 
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
@@ -91,7 +92,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                                 // A failed save counts as a cancel and stops saving the remaining
                                 // documents, so some may already be saved while later ones are
                                 // not.
-                                if (!doc.Save(PreferenceKeg.DocumentSaveMode, progressId))
+                                if (!doc.Save(APreferences.Keg.DocumentSaveMode, progressId))
                                 {
                                     mUserCanceled = true;
                                     break;

@@ -6,7 +6,6 @@ using Amazon;
 using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
-using Mirilix.Studio.Data.Collaboration;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Properties;
 using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
@@ -78,7 +77,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             Stream outputStream = null;
             GetObjectRequest request = null;
             GetObjectResponse response = null;
-            AmazonS3 s3 = null;
+            IAmazonS3 s3 = null;
             AmazonS3Config config = null;
             AWSCredentials credentials = null;
 
@@ -114,8 +113,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
                 if (responseStream.CanTimeout)
                 {
-                    // This read timeout per call is separate from the request Timeout that
-                    // CreateGetObjectRequest sets.
+                    // This read timeout per call is separate from the client Timeout that
+                    // CreateAmazonS3Config sets.
                     responseStream.ReadTimeout = 30000;
                 }
 
@@ -169,7 +168,6 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                 responseStream?.Dispose();
                 outputStream?.Dispose();
                 response?.Dispose();
-                credentials?.Dispose();
                 s3?.Dispose();
             }
         }
@@ -182,7 +180,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         {
             return new AmazonS3Config
             {
-                CommunicationProtocol = Protocol.HTTPS
+                UseHttp = false,
+                Timeout = TimeSpan.FromSeconds(mDownloadTimeOutInSeconds)
             };
         }
 
@@ -191,7 +190,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             return new SessionAWSCredentials(pAccessKey, pSecretKey, pSessionToken);
         }
 
-        protected virtual AmazonS3 CreateAmazonS3(AWSCredentials credentials, AmazonS3Config config)
+        protected virtual IAmazonS3 CreateAmazonS3(AWSCredentials credentials, AmazonS3Config config)
         {
             return new AmazonS3Client(credentials, config);
         }
@@ -207,8 +206,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
             return new GetObjectRequest
             {
                 BucketName = pBucketName,
-                Key = pObjectKey,
-                Timeout = (int)TimeSpan.FromSeconds(mDownloadTimeOutInSeconds).TotalMilliseconds
+                Key = pObjectKey
             };
         }
 

@@ -20,6 +20,7 @@ using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstraction
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
 	using Redline = Mirilix.Framework.Redline;
+	using ProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.ProjectDialogPromptService;
 	/// <summary>
 	/// Checks in several project files at once. Execute runs these steps in order: readiness check,
 	/// comment prompt, cancel check, autosave of open dirty documents, then the check-in itself.

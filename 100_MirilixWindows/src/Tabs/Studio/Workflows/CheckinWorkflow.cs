@@ -27,6 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
     using StudioClientUtil = Mirilix.Studio.Client.SDK.ServerConfigurationManager;
     using static Mirilix.Framework.Redline;
     using Redline = Mirilix.Framework.Redline;
+    using ProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.ProjectDialogPromptService;
     /// <summary>
     /// Checks a single project file in. Execute runs readiness checks, the comment prompt, saving
     /// of the open document and then the check-in, in that order, and any step can stop the rest by

@@ -11,6 +11,8 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Models.Transitions.OpenFileTransition;
+
     /// <summary>
     /// Represents a workflow that resets the head revision of a project file to one of its prior versions.
     /// </summary>

@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         void ReleasePendingChangesCacheService();
 
-        ADMSItem ResolveADMSItem();
+        ADMSConfig ResolveADMSItem();
 
         void ReleaseADMSItem();
 
