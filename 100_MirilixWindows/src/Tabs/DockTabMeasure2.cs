@@ -24,6 +24,7 @@ using DradeZa.Measurement;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using DradeZa.Util;
+using Mirilix.Types.Core.Measurements;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.PropertyPanels;
@@ -31,6 +32,7 @@ using Mirilix.Windows.View.Input.Measurement;
 
 namespace Mirilix.Windows.Tabs
 {
+	using PDF = DradeZa;
 	public class DockTabMeasure2 : DockTab, IMeasureSource
 	{
 		public enum RadiusTypeEnum
@@ -2665,7 +2667,7 @@ namespace Mirilix.Windows.Tabs
 				{
 					// Re-writes the number in the local format so later parses and saves stay
 					// consistent.
-					textBox.Text = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(textBox.Text);
+					textBox.Text = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(textBox.Text);
 					return true;
 				}
 			}
@@ -3213,10 +3215,10 @@ namespace Mirilix.Windows.Tabs
 
 						break;
 					case "baseScale":
-						defaultBaseValue = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(attribute.Value);
+						defaultBaseValue = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(attribute.Value);
 						break;
 					case "targetScale":
-						defaultTargetValue = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(attribute.Value);
+						defaultTargetValue = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(attribute.Value);
 						break;
 					case "baseUnits":
 						defaultBaseUnit = measureUnitManager.ParseBaseUnit(attribute.Value);
@@ -3225,10 +3227,10 @@ namespace Mirilix.Windows.Tabs
 						defaultTargetUnit = measureUnitManager.ParseTargetUnit(attribute.Value);
 						break;
 					case "baseScaleY":
-						defaultBaseValueY = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(attribute.Value);
+						defaultBaseValueY = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(attribute.Value);
 						break;
 					case "targetScaleY":
-						defaultTargetValueY = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(attribute.Value);
+						defaultTargetValueY = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(attribute.Value);
 						break;
 					case "baseUnitsY":
 						defaultBaseUnitY = measureUnitManager.ParseBaseUnit(attribute.Value);
@@ -3299,7 +3301,7 @@ namespace Mirilix.Windows.Tabs
 						textBoxLabel.Text = defaultLabel;
 						break;
 					case "depth":
-						defaultDepth = Mirilix.Core.Utilities.NumberUtil.LocalizeNumericString(attribute.Value);
+						defaultDepth = Mirilix.Core.SharedUtilities.NumberUtil.LocalizeNumericString(attribute.Value);
 						textBoxDepth.Text = defaultDepth;
 						break;
 					case "areaUnits":

@@ -1,4 +1,4 @@
-using Mirilix.Windows.Tabs.Measurement;
+using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Windows.Tabs
 {
