@@ -486,7 +486,7 @@ namespace Mirilix.Windows.Tabs
 			get
 			{
 				MeasureUnit measureUnit = comboBoxDepthUnit.SelectedItem as MeasureUnit;
-				return currentMeasure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit);
+				return currentMeasure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit, MeasureUnitHelper.DefaultPrecision.PrecisionDecimalAlternate);
 			}
 		}
 
@@ -926,13 +926,13 @@ namespace Mirilix.Windows.Tabs
 			int fontSize = 16;
 			AFontItem fontItem = Factory.Worker.GetFontCache().Helvetica;
 			AFont font = fontItem.Font;
-			float textWidth = FontRenderer.MeasureStringWidth(font, text, (float)fontSize) * (float)fontSize;
+			float textWidth = FontRenderer.MeasureStringWidth(font, text, fontSize) * (float)fontSize;
 			// Centres horizontally using the measured width and moves down by half the 16-point
 			// size.
 			BBPointF pLocation = new BBPointF(center.X - textWidth / 2f, center.Y + (float)(fontSize / 2));
 			graphics.TranslateTransform(pLocation.X, pLocation.Y);
 			graphics.ScaleTransform(fontSize, fontSize);
-			FontRenderer.DrawString(graphics, font, graphics.CreateBrush(PDFColors.Black), text, (float)fontSize);
+			FontRenderer.DrawString(graphics, font, graphics.CreateBrush(PDFColors.Black), text, fontSize);
 			graphics.ResetTransform();
 		}
 
@@ -965,7 +965,7 @@ namespace Mirilix.Windows.Tabs
 			}
 
 			AFont font = fontItem.Font;
-			float textWidth = FontRenderer.MeasureStringWidth(font, text, (float)fontSize) * (float)fontSize;
+			float textWidth = FontRenderer.MeasureStringWidth(font, text, fontSize) * (float)fontSize;
 			float lineLength = GraphicUtil.LineLength(start, end);
 			float margin = (float)fontSize * 1.5f;
 			// The label is drawn only if it fits with a margin of 1.5 font sizes (24 at size 16).
@@ -979,7 +979,7 @@ namespace Mirilix.Windows.Tabs
 				// Shifts left by half the text width in font units, so the label is centred on the
 				// point. A small downward nudge of -0.1 em is also applied.
 				graphics.TranslateTransform((0f - textWidth) / (float)fontSize / 2f, -0.1f);
-				FontRenderer.DrawString(graphics, font, graphics.CreateBrush(PDFColors.Black), text, (float)fontSize);
+				FontRenderer.DrawString(graphics, font, graphics.CreateBrush(PDFColors.Black), text, fontSize);
 				graphics.ResetTransform();
 			}
 		}
@@ -998,7 +998,7 @@ namespace Mirilix.Windows.Tabs
 
 		internal void ClearTotalMeasurements()
 		{
-			measureTable.ClearTotals();
+			measureTable.ClearTotal();
 			ResetTotalValues();
 		}
 
@@ -1036,7 +1036,7 @@ namespace Mirilix.Windows.Tabs
 			if (currentMeasure != null)
 			{
 				currentLength = 0f;
-				List<BBPointF> list = GraphicUtil.FlattenCurve(start, control1, control2, end);
+				List<BBPointF> list = GraphicUtil.FlattenCurve(start, control1, control2, end, Mirilix.Types.Core.Enums.CurveToleranceQuality.Medium, true);
 				// A curve's length is the sum of the straight chords of its flattened polyline.
 				// This is slightly below the true arc length.
 				for (int i = 0; i < list.Count - 1; i++)
@@ -1116,7 +1116,7 @@ namespace Mirilix.Windows.Tabs
 					// the last vertex back to vertex 0 and the first curve from vertex 0 to vertex
 					// 1 are added separately. Those two use the control points being dragged,
 					// which are not yet stored in the vertices.
-					List<BBPointF> list = GraphicUtil.FlattenCurve(verts, GraphicUtil.CurveToleranceQualityEnu.Medium, 1, count);
+					List<BBPointF> list = GraphicUtil.FlattenCurve(verts, Mirilix.Types.Core.Enums.CurveToleranceQuality.Medium, 1, count);
 					currentPerimeter = 0f;
 					for (int i = 0; i < list.Count - 1; i++)
 					{
@@ -1144,7 +1144,7 @@ namespace Mirilix.Windows.Tabs
 				{
 					// Flattens every segment except the last one. The last one is added below with
 					// the control point currently being dragged.
-					List<BBPointF> list = GraphicUtil.FlattenCurve(verts, GraphicUtil.CurveToleranceQualityEnu.Medium, 0, count - 1);
+					List<BBPointF> list = GraphicUtil.FlattenCurve(verts, Mirilix.Types.Core.Enums.CurveToleranceQuality.Medium, 0, count - 1);
 					currentPerimeter = 0f;
 					for (int i = 0; i < list.Count - 1; i++)
 					{
@@ -1866,7 +1866,7 @@ namespace Mirilix.Windows.Tabs
 							isFirst = true;
 						}
 
-						List<AnnotationMarkup> groupChildren = annotationMeasureCount.GroupChildren;
+						IReadOnlyList<AnnotationMarkup> groupChildren = annotationMeasureCount.GetGroupChildren();
 						int count = 1 + ((groupChildren != null) ? groupChildren.Count : 0);
 						countSum += count;
 						if (isFirst)
@@ -2620,7 +2620,7 @@ namespace Mirilix.Windows.Tabs
 				viewPort.Rebuild();
 				// Every measure markup on the page is re-formatted, not only those inside the new
 				// viewport's bounds. A markup may now fall inside the new region.
-				foreach (AnnotationMarkup annotationMarkup in viewPort.Page.AnnotationMarkups)
+				foreach (AnnotationMarkup annotationMarkup in viewPort.Page.Annotations.Markups)
 				{
 					if (annotationMarkup.IsMeasure)
 					{
@@ -2881,7 +2881,7 @@ namespace Mirilix.Windows.Tabs
 				}
 
 				viewPort.Rebuild();
-				List<AnnotationMarkup> annotationMarkups = viewPort.Page.AnnotationMarkups;
+				List<AnnotationMarkup> annotationMarkups = viewPort.Page.Annotations.Markups;
 				foreach (AnnotationMarkup item in annotationMarkups)
 				{
 					// Only markups tied to this viewport's measure are re-pointed and
@@ -2895,7 +2895,7 @@ namespace Mirilix.Windows.Tabs
 						item.Rebuild();
 						if (item.IsGroupedParent)
 						{
-							foreach (AnnotationMarkup groupChild in item.GroupChildren)
+							foreach (AnnotationMarkup groupChild in item.GetGroupChildren())
 							{
 								if (groupChild.Measure.ComparePointer(viewPort.Measure))
 								{
@@ -2957,7 +2957,7 @@ namespace Mirilix.Windows.Tabs
 				}
 
 				List<ViewPort> viewPorts = pPage.ViewPorts;
-				List<AnnotationMarkup> annotationMarkups = pPage.AnnotationMarkups;
+				List<AnnotationMarkup> annotationMarkups = pPage.Annotations.Markups;
 				foreach (AnnotationMarkup item in annotationMarkups)
 				{
 					// Count markups, read-only markups and non-measure markups are skipped. A
@@ -2992,7 +2992,7 @@ namespace Mirilix.Windows.Tabs
 						item.Rebuild();
 						if (item.IsGroupedParent)
 						{
-							foreach (AnnotationMarkup groupChild in item.GroupChildren)
+							foreach (AnnotationMarkup groupChild in item.GetGroupChildren())
 							{
 								groupChild.Edit();
 								groupChild.Measure = pMeasure;
@@ -3039,7 +3039,7 @@ namespace Mirilix.Windows.Tabs
 			toolStripMeasure.BackColor = ColorUtil.BB_COLOR_TABLE.PanelBackground;
 			toolStripMeasure.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.PanelBackground;
 			ColorUtil.UpdateSplitButton(radiusSplitButton);
-			measureTable.UpdateColors();
+			measureTable.ApplyColorSetting();
 		}
 
 		private void InputManager_OnAfterInteractionModeSwitch(string interactionKey)
@@ -3909,7 +3909,7 @@ namespace Mirilix.Windows.Tabs
 					annotationMarkup.Depth = Depth;
 					// The depth unit is stored as a number format chain built from the selected
 					// unit's first conversion and name. Formatting later shows depth in that unit.
-					annotationMarkup.DepthUnit = annotationMarkup.Measure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit);
+					annotationMarkup.DepthUnit = annotationMarkup.Measure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit, MeasureUnitHelper.DefaultPrecision.PrecisionDecimalAlternate);
 					annotationMarkup.ReformatMeasure();
 					annotationMarkup.Rebuild();
 					return true;
@@ -3931,7 +3931,7 @@ namespace Mirilix.Windows.Tabs
 					{
 						annotationMarkup2.Edit();
 						annotationMarkup2.Depth = Depth;
-						annotationMarkup2.DepthUnit = annotationMarkup2.Measure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit);
+						annotationMarkup2.DepthUnit = annotationMarkup2.Measure.CreateNumberFormatChain(measureUnit.FirstMeasureUnit.Conversion, measureUnit.FirstMeasureUnit.Unit, MeasureUnitHelper.DefaultPrecision.PrecisionDecimalAlternate);
 						// A target conversion of exactly 1 is replaced with the conversion of the
 						// panel's current target unit before the depth is reformatted. Any other
 						// value is left as it is.
@@ -4198,7 +4198,7 @@ namespace Mirilix.Windows.Tabs
 
 		internal void StartCalibration()
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OKCancel, DialogMessage.DialogMessageEnum.Information, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
+			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
 			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
 			{
 				// calibratingViewport selects which input set the scale properties and UpdateScale
@@ -4383,7 +4383,7 @@ namespace Mirilix.Windows.Tabs
 
 		private void buttonViewportAdd_Click(object sender, EventArgs e)
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OKCancel, DialogMessage.DialogMessageEnum.Help, Mirilix.Windows.Properties.Resources.StrAddViewport, Mirilix.Windows.Properties.Resources.StrSelectRegionToDefineScale, "AddViewport");
+			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Help, Mirilix.Windows.Properties.Resources.StrAddViewport, Mirilix.Windows.Properties.Resources.StrSelectRegionToDefineScale, "AddViewport");
 			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
 			{
 				Mirilix.Framework.Redline.Core.InputManager.SetCurrentInteraction("AddViewport");
@@ -4644,7 +4644,7 @@ namespace Mirilix.Windows.Tabs
 
 		private void StartViewportCalibration()
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OKCancel, DialogMessage.DialogMessageEnum.Information, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
+			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
 			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
 			{
 				calibratingViewport = true;
