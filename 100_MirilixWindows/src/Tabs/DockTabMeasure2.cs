@@ -3031,7 +3031,7 @@ namespace Mirilix.Windows.Tabs
 				e = new MouseEventArgs(e.Button, e.Clicks, point2.X, point2.Y, e.Delta);
 			}
 
-			panelMain.ProcessMouseWheel(e);
+			panelMain.OnMouseWheelWrapper(e);
 		}
 
 		private void Core_OnColorUpdate()
