@@ -603,10 +603,10 @@ namespace Mirilix.Windows
                                 int maxWidth = 320;
                                 switch (APreferences.Keg.CaptureImageResolution)
                                 {
-                                    case APreferences.CameraToolResolutionEnu.CameraLikeResolution:
+                                    case APreferences.CameraToolResolutionEnu.Medium:
                                         maxWidth = 640;
                                         break;
-                                    case APreferences.CameraToolResolutionEnu.HighDefResolution:
+                                    case APreferences.CameraToolResolutionEnu.High:
                                         maxWidth = 1280;
                                         break;
                                 }

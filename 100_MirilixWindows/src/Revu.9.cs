@@ -67,7 +67,7 @@ namespace Mirilix.Windows
       // AddLine serves Line, Arrow and LeaderLine, which differ only in line type.
       inputManager.RegisterInteraction("AddLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.None)));
       inputManager.RegisterInteraction("AddArrow", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LineArrow)));
-      inputManager.RegisterInteraction("AddLeaderLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LeaderLine)));
+      inputManager.RegisterInteraction("AddLeaderLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LineDimension)));
       // AddPoly serves AddPolyLine, AddPolygon and AddCloud further down, which differ only in
       // poly type.
       inputManager.RegisterInteraction("AddPolyLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Line)));

@@ -540,7 +540,7 @@ namespace Mirilix.Windows.User
 				pFlag.LineColor = BBColor.Black;
 				pFlag.Color = BBTheme.Theme.RedColor.ToBBColor();
 				pFlag.BorderWidth = 0;
-				pFlag.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontColor, BBColor.White);
+				pFlag.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.White);
 				pFlag.Opacity = 1.0f;
 				pFlag.OpacityFill = 0.6f;
 			}

@@ -15,7 +15,7 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Spaces;
 using System;
 using System.Collections.Generic;
@@ -32,6 +32,7 @@ namespace Mirilix.Windows.User
     using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
     using DockTabSignatures = Mirilix.Framework.Tabs.DockTabSignatures;
     using TreeListView = Mirilix.Utilities.GUI.TreeListView;
+    using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
     public partial class Features : AFeatures
     {
@@ -131,7 +132,7 @@ namespace Mirilix.Windows.User
                 // options. Nothing is flattened here.
                 FlattenMarkupOptions opt = new FlattenMarkupOptions(this.Revu.Documents, true, true)
                 {
-                    MarkupSet = FlattenMarkupOptions.MarkupSetEnum.USED,
+                    MarkupSet = FlattenMarkupOptions.MarkupSetEnum.Selected,
                     SelectedAnnots = context.ActiveAnnotations
                 };
                 foreach (Annotation a in selectedAnnotations)
@@ -157,7 +158,7 @@ namespace Mirilix.Windows.User
                         hasCallout = freetext.AutosizeText;
                     }
 
-                    if (a is AnnotationLine line && line.LineType == AnnotationLine.LineTypeEnum.Dimension)
+                    if (a is AnnotationLine line && line.LineType == AnnotationLine.LineTypeEnum.LineDimension)
                     {
                         hasLine = true;
                     }
@@ -797,7 +798,7 @@ namespace Mirilix.Windows.User
                 canTogglePopup =
                     annot2 is AnnotationMarkup &&
                     !(annot2 is AnnotationFreeText) &&
-                    !(annot2 is AnnotationLine line && line.LineType == AnnotationLine.LineTypeEnum.Dimension);
+                    !(annot2 is AnnotationLine line && line.LineType == AnnotationLine.LineTypeEnum.LineDimension);
             }
 
             if (canTogglePopup)
@@ -986,6 +987,11 @@ namespace Mirilix.Windows.User
             // Runs last, passing the final groupEnable and hasTempRemote, so the state commands
             // follow the same rules as the rest of this refresh.
             Revu.AnnotationStateManager.RefreshDisplay(selectedAnnotations, groupEnable, flags, hasTempRemote);
+        }
+
+        private static bool CanEditSpaces()
+        {
+            return DockTabSpacesOld.CanEditSpaces;
         }
     }
 }

@@ -284,7 +284,7 @@ namespace Mirilix.Windows.User
             var dc = Revu.ActiveDocumentContext;
             if (dc is null) return;
 
-            var getOrderOp = new HandlerGetOrderOpperation((p) => new Action<List<Annotation>, bool>(p.BringToFront));
+            var getOrderOp = new HandlerGetOrderOpperation((p) => p.Annotations.BringToFront);
             DoOrderOperation(dc, getOrderOp, CoreLoc.Translated.StrBringToFront);
         }
         private void FeatureSendToBack(object sender, EventArgs e)
@@ -292,7 +292,7 @@ namespace Mirilix.Windows.User
             var dc = Revu.ActiveDocumentContext;
             if (dc is null) return;
 
-            var getOrderOp = new HandlerGetOrderOpperation((p) => new Action<List<Annotation>, bool>(p.SendToBack));
+            var getOrderOp = new HandlerGetOrderOpperation((p) => p.Annotations.SendToBack);
             DoOrderOperation(dc, getOrderOp, CoreLoc.Translated.StrFeatureSendToBack);
         }
         private void FeatureBringForward(object sender, EventArgs e)
@@ -300,7 +300,7 @@ namespace Mirilix.Windows.User
             var dc = Revu.ActiveDocumentContext;
             if (dc is null) return;
 
-            var getOrderOp = new HandlerGetOrderOpperation((p) => new Action<List<Annotation>, bool>(p.BringForward));
+            var getOrderOp = new HandlerGetOrderOpperation((p) => p.Annotations.BringForward);
 
             DoOrderOperation(dc, getOrderOp, CoreLoc.Translated.StrBringForward);
         }
@@ -309,7 +309,7 @@ namespace Mirilix.Windows.User
             var dc = Revu.ActiveDocumentContext;
             if (dc is null) return;
 
-            var getOrderOp = new HandlerGetOrderOpperation((p) => new Action<List<Annotation>, bool>(p.SendBackward));
+            var getOrderOp = new HandlerGetOrderOpperation((p) => p.Annotations.SendBackward);
 
             DoOrderOperation(dc, getOrderOp, CoreLoc.Translated.StrFeatureSendBackward);
         }
@@ -417,7 +417,7 @@ namespace Mirilix.Windows.User
             DocumentContext dc = Revu.ActiveDocumentContext;
             if (dc is not null)
             {
-                DocumentView.PagePosition pos = dc.GetPagePosition();
+                DocumentContext.PagePosition pos = dc.GetPagePosition();
                 Revu.BatchAnnotationManager.Begin(dc.Document, CoreLoc.Translated.StrFeatureResetCaptionPosition, pos);
                 try
                 {
@@ -457,7 +457,7 @@ namespace Mirilix.Windows.User
             DocumentContext dc = Revu.ActiveDocumentContext;
             if (dc is not null)
             {
-                DocumentView.PagePosition pos = dc.GetPagePosition();
+                DocumentContext.PagePosition pos = dc.GetPagePosition();
                 Revu.BatchAnnotationManager.Begin(dc.Document, CoreLoc.Translated.StrFeatureResetExtensionLength, pos);
                 try
                 {
@@ -467,7 +467,7 @@ namespace Mirilix.Windows.User
                         AnnotationLine line = action as AnnotationLine;
                         // Only dimension-type lines have an extension length to reset. Other line
                         // types in the selection are ignored.
-                        if (line is not null && line.LineType == AnnotationLine.LineTypeEnum.Dimension)
+                        if (line is not null && line.LineType == AnnotationLine.LineTypeEnum.LineDimension)
                         {
                             line.Edit();
                             line.ResetDimensionHeight();

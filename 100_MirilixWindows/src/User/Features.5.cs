@@ -34,6 +34,11 @@ namespace Mirilix.Windows.User
     private delegate PDF.HandlerAnnotationListBool HandlerGetOrderOpperation(PDF.Page pPage);
 
     /// <summary>
+    ///   Gets the analytics the features track their events with.
+    /// </summary>
+    private IAnalytics Analytics => _analytics;
+
+    /// <summary>
     ///   Registers the Features for the "Measure" menu.
     /// </summary>
     /// <seealso cref="Mirilix.Revu.View.Core.FeatureManager" />
@@ -76,9 +81,9 @@ namespace Mirilix.Windows.User
         // while calibration was running.
         if(await calibrationHelper.CalibratePageX(Redline.Core.RevuContextModel.ActiveScaleModel, Redline.Core.RevuContextModel.ActiveDocumentContextModel,
              Redline.Core.RevuContextModel,
-                     Redline.Core.RevuContextModel.ActiveScaleModel.UseEmbeddedScale, false))
+                     PDF.Measurement.Measure.USE_EMBEDDED_SCALE, false))
         {
-          Redline.Core.RevuContextModel.Documents.DocumentModelServices.RefreshViewDispatcher.Refresh(Redline.Core.RevuContextModel.ActiveDocumentContextModel.DocumentModel);
+          Redline.Core.RevuContextModel.Documents.DocumentModelServices.RefreshViewDispatcher.Refresh(Redline.Core.RevuContextModel.ActiveDocumentContextModel.DocumentModel, RefreshTypeEnum.DataAndAppearance);
         }
       }, null);
 

@@ -9,7 +9,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -195,7 +195,7 @@ namespace Mirilix.Windows.User
 			{
 				// A truthy sender selects in-place window pasting. Otherwise the paste goes to the
 				// window position. Both modes are resolved to a point before the scale check.
-				var mode = GetBool(sender) ? ClipboardManager.PasteModeEnum.InPlaceWindow : ClipboardManager.PasteModeEnum.Window;
+				var mode = GetBool(sender, false) ? ClipboardManager.PasteModeEnum.CurrentPosition : ClipboardManager.PasteModeEnum.Default;
 
 				var dc = Redline.Core.ActiveDocumentContext;
 				var point = Revu.ClipboardManager.GetPastePosition(mode);
@@ -267,7 +267,7 @@ namespace Mirilix.Windows.User
 			FeatureManager[EditUndo].AddSetupCallback(SetupUndoMenuItemsOpening);
 
 			FeatureManager.Register(EditText, HelpResources.StrEditText, "EditText", true,
-				() => _entitlementService.IsFeatureEntitled(EditText) && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.EDIT_TEXT), 
+				() => _entitlementService.IsFeatureEntitled(EditText) && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.EditText), 
 				delegate
 				{
 					FeatureManager.InputManager.SetCurrentInteraction("EditText");
@@ -469,7 +469,7 @@ namespace Mirilix.Windows.User
 			}, Keys.LButton | Keys.MButton | Keys.Back | Keys.Control);
 
 			FeatureManager.Register(ProductUpdates, HelpResources.StrFeatureProductUpdates, null, false,
-				() => _entitlementService.IsFeatureEntitled(ProductUpdates) && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.UPDATE_APPLICATION_NOW), 
+				() => _entitlementService.IsFeatureEntitled(ProductUpdates) && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.ProductUpdates), 
 				delegate
 				{
 					try
@@ -749,7 +749,7 @@ namespace Mirilix.Windows.User
 				Revu.ToggleSync();
 			});
 
-			FeatureManager.Register(ViewSyncPage, HelpResources.StrSynchronizePage, null, delegate
+			FeatureManager.Register(ViewSyncPage, HelpResources.StrSynchronizePage, (string)null, delegate
 			{
 				// Choosing the mode that is already active turns sync off. Choosing any other mode
 				// turns sync on in that mode. Either way, all views are redrawn.
@@ -765,7 +765,7 @@ namespace Mirilix.Windows.User
 				Revu.DoViewRefreshAllViews();
 			});
 
-			FeatureManager.Register(ViewSyncDoc, HelpResources.StrSynchronizeDocument, null, delegate
+			FeatureManager.Register(ViewSyncDoc, HelpResources.StrSynchronizeDocument, (string)null, delegate
 			{
 				if (Keg.SynchronizeViewsMode == SynchronizeViewsModeEnum.Document && Keg.SynchronizeViews)
 				{
@@ -789,7 +789,7 @@ namespace Mirilix.Windows.User
 				Revu.DockContainer.ToggleHidePanels();
 			}, Keys.F4 | Keys.Shift);
 
-			FeatureManager.Register(ViewSetDimmerPercentage, HelpResources.StrSetDimmerPercentage, null, delegate (object sender, EventArgs e)
+			FeatureManager.Register(ViewSetDimmerPercentage, HelpResources.StrSetDimmerPercentage, (string)null, delegate (object sender, EventArgs e)
 			{
 				// Only menu items carry the percentage, stored in Tag as a boxed int. The cast to
 				// ToolStripMenuItem assumes the sender is that subtype.
@@ -1062,7 +1062,7 @@ namespace Mirilix.Windows.User
 					// icon.
 					if (c.DMSState == DMSState.loggedIn)
 					{
-						await c.Logout();
+						c.Logout();
 					}
 					else
 					{
@@ -1106,7 +1106,7 @@ namespace Mirilix.Windows.User
 						}
 						else
 						{
-							document.DMSDocument.CheckOut(false);
+							document.DMSDocument.CheckOut();
 						}
 						
 						Revu.RefreshDMSStatus(document);

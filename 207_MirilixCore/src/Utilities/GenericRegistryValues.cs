@@ -807,5 +807,20 @@ namespace Mirilix.Core.Utilities
 				return exception.GetType().Name;
 			}
 		}
+
+		public static string RoverPromoHelpMenuText
+		{
+			get
+			{
+				var value = GetCurrentUserString("RoverPromoHelpMenuText");
+				// An empty or missing registry value falls back to the localized default text.
+				if (value.IsNullOrEmpty())
+				{
+					value = Mirilix.Core.Localization.CoreLoc.Translated.StrTryNewMirilixProducts;
+				}
+				return value;
+			}
+			set { SetCurrentUserString("RoverPromoHelpMenuText", value); }
+		}
 	}
 }

@@ -591,6 +591,9 @@ namespace Mirilix.Framework.Tabs
                     if (OnBeforeContextMenuShow != null)
                         OnBeforeContextMenuShow(pItem, e);
 
+                    // The menu's commands act on the annotation of the right-clicked row.
+                    RightClickedNodeAnnot = pItem.Parent.Tag as Annotation;
+
                     m_oContextMenu.Show(this, e.X, e.Y + m_oToolStrip.Height);
                 }
             }

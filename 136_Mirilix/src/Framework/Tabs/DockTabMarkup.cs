@@ -618,5 +618,10 @@ namespace Mirilix.Framework.Tabs
             return tsRet;
         }
         #endregion
+
+        /// <summary>
+        /// The annotation of the markup row last right-clicked; null when that row held none.
+        /// </summary>
+        public Annotation RightClickedNodeAnnot { get; set; }
     }
 }

@@ -3059,5 +3059,24 @@ namespace Mirilix.Framework.View
 		#endregion Nested types
 
 		internal delegate void PageNumberHandler(int pNumber);
+
+		/// <summary>
+		/// The pages that hold the active annotations, each once, in the order of the selection.
+		/// </summary>
+		public List<Page> PagesWithActiveAnnotations
+		{
+			get
+			{
+				List<Page> pages = new List<Page>();
+				foreach (Annotation annotation in m_lstActiveAnnotations)
+				{
+					if (annotation.Page != null && !pages.Contains(annotation.Page))
+					{
+						pages.Add(annotation.Page);
+					}
+				}
+				return pages;
+			}
+		}
 	}
 }

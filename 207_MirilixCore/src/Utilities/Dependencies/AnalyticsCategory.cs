@@ -262,6 +262,12 @@ namespace Mirilix.Core.Utilities.Dependencies
         ESCAnnotationProperties,
 
         // The preferences' options panel tracks the full screen crosshairs being turned on under it.
-        Input
+        Input,
+
+        // The main program's commands track under these: markup merges (Misc), the calibrate command (Calibrate) and
+        // the welcome page opened from the help menu (Welcome).
+        Misc,
+        Calibrate,
+        Welcome
     }
 }

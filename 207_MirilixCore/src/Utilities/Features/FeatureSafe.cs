@@ -67,6 +67,9 @@ namespace Mirilix.Core.Utilities.Features
 			ModifyContent			= 1 << 10,		// Enable/Disable Content Changes
 			MARK_FOR_REDACTION		= 1 << 11,		// Enable/Disable Mark For Redaction
 			ReplaceAnnotsWithPDFContent	= 1 << 12,		// Enable/Disable Replace Of Markups With Page Content
+			CHANGE_COLOR_MANAGER_SETTINGS	= 1 << 13,		// Enable/Disable Color Manager Settings Changes
+			REDACT_ANNOTATIONS		= 1 << 14,		// Enable/Disable Erasing And Cutting Of Page Content
+			RedRMRedaction			= 1 << 15,		// Enable/Disable The Redaction Tools
 		}
 		#endregion
 

@@ -538,5 +538,13 @@ namespace Mirilix.Framework.Support.Annotations
 
 			private Annotation m_annotation;
 		}
+
+		/// <summary>
+		/// Ends the batch under the given transaction text, without a transaction image.
+		/// </summary>
+		public void End(Document pDoc, string pText)
+		{
+			this.End(pDoc, pText, null);
+		}
 	}
 }
