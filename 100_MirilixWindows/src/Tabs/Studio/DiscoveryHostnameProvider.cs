@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using DradeZa;
-using DradeZa.PDFReport;
-using DradeZa.Studio;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Discovery;
@@ -71,6 +69,8 @@ namespace Mirilix.Windows.Tabs.Studio
             string defaultHyperlink = string.Format("https://{0}/hyperlink.html", this.DefaultUrl);
             string defaultWebtab = string.Format("https://{0}/Notifications.aspx", this.DefaultUrl);
             string defaultSignalR = string.Format("https://{0}/signalr", this.DefaultUrl);
+            string defaultWebtabSharedLinks = string.Format("https://{0}/SharedLinks.aspx", this.DefaultUrl);
+            string defaultRest = string.Format("https://{0}/api", this.DefaultUrl);
 
             string webService = GetApiUrl(apis, "WebService", defaultWebService);
             string winAuthWebService = GetApiUrl(apis, "WinAuthWebService", defaultWinAuthWebService);
@@ -85,6 +85,8 @@ namespace Mirilix.Windows.Tabs.Studio
             string projectNotifications = GetApiUrl(apis, "WebtabProjectNotifications", webtabService);
             string sessionNotifications = GetApiUrl(apis, "WebtabSessionNotifications", webtabService);
             string signalRService = GetApiUrl(apis, "SignalRService", defaultSignalR);
+            string webtabSharedLinks = GetApiUrl(apis, "WebtabManageShareLinks", defaultWebtabSharedLinks);
+            string restService = GetApiUrl(apis, "RestService1", defaultRest);
 
             // Add throws on a duplicate key, so InitAsync must run only once for each instance.
             this._hostnames.Add("WebService", webService);
@@ -97,6 +99,8 @@ namespace Mirilix.Windows.Tabs.Studio
             this._hostnames.Add("WebtabSessionNotifications", projectNotifications);
             this._hostnames.Add("WebtabProjectNotifications", sessionNotifications);
             this._hostnames.Add("SignalRService", signalRService);
+            this._hostnames.Add("WebtabManageShareLinks", webtabSharedLinks);
+            this._hostnames.Add("RestService1", restService);
 
             PDFUtil.Report.MsgSilent(string.Format("Studio:WinAuth Web service: {0}", winAuthWebService));
             PDFUtil.Report.MsgSilent(string.Format("Studio:Web service: {0}", webService));
@@ -108,6 +112,8 @@ namespace Mirilix.Windows.Tabs.Studio
             PDFUtil.Report.MsgSilent(string.Format("Studio:Webtab session notifications: {0}", projectNotifications));
             PDFUtil.Report.MsgSilent(string.Format("Studio:Webtab project notifications: {0}", sessionNotifications));
             PDFUtil.Report.MsgSilent(string.Format("Studio:SignalR service: {0}", signalRService));
+            PDFUtil.Report.MsgSilent(string.Format("Studio:Webtab shared links: {0}", webtabSharedLinks));
+            PDFUtil.Report.MsgSilent(string.Format("Studio:Rest API: {0}", restService));
 
             // Set last, so that waiters only wake after every key has been added.
             this._hostnamesLoaded.Set();
@@ -259,6 +265,28 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 this._hostnamesLoaded.WaitOne();
                 return this._hostnames["SignalRService"];
+            }
+        }
+
+        public string WebtabSharedLinksHostname
+        {
+            get
+            {
+                this._hostnamesLoaded.WaitOne();
+                return this._hostnames["WebtabManageShareLinks"];
+            }
+        }
+
+        /// <summary>
+        /// Base address of the server's REST calls; without a discovered one it is the default
+        /// URL's /api.
+        /// </summary>
+        public string RestHostname
+        {
+            get
+            {
+                this._hostnamesLoaded.WaitOne();
+                return this._hostnames["RestService1"];
             }
         }
     }

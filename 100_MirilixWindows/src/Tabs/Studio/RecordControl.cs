@@ -224,6 +224,17 @@ namespace Mirilix.Windows.Tabs.Studio
             }
         }
 
+        /// <summary>
+        /// Height of a one-line item: the line height with a text border above and below.
+        /// </summary>
+        internal int RowHeight
+        {
+            get
+            {
+                return mLineHeight + 2 * DrawingUtil.TEXT_BORDER;
+            }
+        }
+
         internal int TextHeight
         {
             get

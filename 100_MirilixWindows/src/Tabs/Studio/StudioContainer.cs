@@ -9,11 +9,19 @@ using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Cache.Repositories;
 using Mirilix.Studio.Client.Cache.Services;
 using Mirilix.Studio.Client.Discovery;
+using Mirilix.Studio.Client.Utilities;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+	using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+	using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
+	using IUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IUserAgentProvider;
+	using StudioWebService = Mirilix.Windows.Tabs.Studio.Models.StudioWebService;
+	using StudioClient = Mirilix.Windows.Tabs.Studio.Models.StudioClient;
+	using DefaultUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.DefaultUserAgentProvider;
+
 	/// <summary>
 	/// Holds lazily created shared services. Each Resolve method builds its object on first use and
 	/// caches it; each Release method drops the cache so the next Resolve builds a new one. Nothing

@@ -168,7 +168,12 @@ namespace Mirilix.Utilities.Collaboration
 		/// <summary>
 		/// Indicates version 2.0 of the studio server.
 		/// </summary>
-		Version2_0 = 2
+		Version2_0 = 2,
+
+		/// <summary>
+		/// Indicates the 2015 studio server, with 3D markup views.
+		/// </summary>
+		BBStudio2015 = 3
 	}
 
 	/// <summary>

@@ -242,7 +242,8 @@ namespace Mirilix.Core.Utilities.Collaboration
             Update,
             Delete,
             ParentUpdate,
-            ZorderUpdate
+            ZorderUpdate,
+            Correction
         }
 
         public enum MarkupNotifyBatchTypeEnum

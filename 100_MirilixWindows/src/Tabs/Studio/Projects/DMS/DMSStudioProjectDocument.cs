@@ -32,7 +32,13 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			WorkingCopy,
 			ConflictedEdit,
 			RogueEdit,
-			RevisionCopy
+			RevisionCopy,
+			NotADMS,
+			VersionHistory,
+			UploadedTemplate,
+			RevisionShared,
+			UpdatedLocalFile,
+			SourceWorkingCopy
 		}
 
 		private readonly InputManager _inputManager;
