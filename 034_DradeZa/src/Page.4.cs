@@ -877,5 +877,14 @@ namespace DradeZa
             }
             return xObjectSubStreamArray;
         }
+
+        /// <summary>
+        /// Restores every recoverable markup from the flattened streams, whatever layer it was
+        /// flattened on.
+        /// </summary>
+        public bool UnFlattenMarkups(int pProgressID)
+        {
+            return UnFlattenMarkups(pProgressID, true, null);
+        }
     }
 }

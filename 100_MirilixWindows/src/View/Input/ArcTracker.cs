@@ -23,7 +23,12 @@ namespace Mirilix.Windows.View.Input
 			Point2,
 			Point3,
 			Complete,
-			CenterDrag
+			CenterDrag,
+			SelectingPoint1,
+			SelectingPoint2,
+			SelectingPoint3,
+			SelectingPoint4,
+			SelectingAngle
 		}
 		#endregion
 
@@ -83,11 +88,40 @@ namespace Mirilix.Windows.View.Input
 		#endregion
 		
 		#region Properties
+		/// <summary>
+		/// The step the user is at: the first point still to pick, the second (also while the
+		/// radius is dragged from the centre), the third point on the circle or, from the centre,
+		/// the end angle; Complete once the arc is made.
+		/// </summary>
 		public ArcCreateStatus Status
 		{
 			get
 			{
-				return this.m_eArcStatus;
+				switch (this.m_eArcStatus)
+				{
+					case ArcCreateStatus.None:
+						return ArcCreateStatus.SelectingPoint1;
+					case ArcCreateStatus.Point1:
+					case ArcCreateStatus.Point2:
+					case ArcCreateStatus.CenterDrag:
+						return ArcCreateStatus.SelectingPoint2;
+					case ArcCreateStatus.Point3:
+						return this.IsCenterOutward ? ArcCreateStatus.SelectingAngle : ArcCreateStatus.SelectingPoint3;
+					default:
+						return this.m_eArcStatus;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The diameter type starts at the centre and takes the radius and the end angle; the
+		/// centre and three-point types pick three points on the circle.
+		/// </summary>
+		private bool IsCenterOutward
+		{
+			get
+			{
+				return this.m_eRadiusType == RadiusTypeEnum.Diameter;
 			}
 		}
 		public BBPointF Point1
@@ -121,7 +155,7 @@ namespace Mirilix.Windows.View.Input
 		#region Callbacks
 		public bool MouseDownLeft(DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation)
 		{
-			if (m_eRadiusType == RadiusTypeEnum.ThreePoint)
+			if (!this.IsCenterOutward)
 				return MouseDownLeft_ThreePoint(pDocumentCanvas, e, pAnnotation);
 			else
 				return MouseDownLeft_CenterOutward(pDocumentCanvas, e, pAnnotation);
@@ -129,7 +163,7 @@ namespace Mirilix.Windows.View.Input
 
 		public bool MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation)
 		{
-			if (m_eRadiusType == RadiusTypeEnum.ThreePoint)
+			if (!this.IsCenterOutward)
 				return MouseMove_ThreePoint(pDocumentCanvas, e, pAnnotation);
 			else
 				return MouseMove_Center(pDocumentCanvas, e, pAnnotation);
@@ -151,7 +185,7 @@ namespace Mirilix.Windows.View.Input
 			}
 			// In center mode the arc is finished on release, not on press, so the end point
 			// follows the mouse until the button goes up.
-			if(this.m_eRadiusType == RadiusTypeEnum.Center && m_eArcStatus == ArcCreateStatus.Point3)
+			if(this.IsCenterOutward && m_eArcStatus == ArcCreateStatus.Point3)
 			{
 				float fRadius = GraphicUtil.LineLength(this.m_oArcPoint1, this.m_oArcPoint2);
 				
@@ -535,6 +569,7 @@ namespace Mirilix.Windows.View.Input
 			switch(m_eRadiusType)
 			{
 				case RadiusTypeEnum.ThreePoint:
+				case RadiusTypeEnum.Center:
 					{
 						switch (m_eArcStatus)
 						{
@@ -615,7 +650,7 @@ namespace Mirilix.Windows.View.Input
 						}
 						break;
 					}
-				case RadiusTypeEnum.Center:
+				case RadiusTypeEnum.Diameter:
 					{
 						switch (m_eArcStatus)
 						{

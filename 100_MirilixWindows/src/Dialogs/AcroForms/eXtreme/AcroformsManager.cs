@@ -29,7 +29,7 @@ using Mirilix.Windows.User;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add.Acroforms;
-using Mirilix.Windows.View.Input.Edit.Acroforms;
+using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Core.Utilities.Debugging;
 using Mirilix.Windows.DMS;
 

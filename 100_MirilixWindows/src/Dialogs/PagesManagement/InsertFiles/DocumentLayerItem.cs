@@ -23,6 +23,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
             AddLayer,
             OverlayBase,
             OverlayNormal,
+            TargetDoc,
+            OverlayDoc,
+            MergeDoc,
+            Layer,
         }
 
         public enum LayerTypeEnum : byte
@@ -30,6 +34,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
             CreateNewLayer,
             UseExistingLayer,
             MergeDocumentLayers,
+            NoLayerChange,
         }
 
         public enum ScaleTypeEnum : byte
@@ -172,7 +177,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                     // cleared rather than left pointing at a page that does not exist.
                     if (this.Document != null && this.Document.DocCatalog.Pages.Count <= this.ActivePageIndex)
                     {
-                        this._docItem.UpdateSelection(string.Empty, true);
+                        this.UpdateSelection(string.Empty, true);
                     }
                     this.SelectedFlags = PageRangeFlags.RandomPages;
                     break;

@@ -23,7 +23,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
     /// so that the items can be sorted when used with classes 
     /// such as the list view.
     /// </remarks>
-    public class PageRangeDocItem : ListViewItem, IComparable
+    public class PageRangeDocItem : ListViewItem, IComparable, IPageRangeDocItem
     {
         /// <summary>
         /// Enum to indicate what the list view item is being sorted by
@@ -1499,5 +1499,190 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
         #endregion Misc
 
         #endregion Interface Methods
+
+        #region Page range flags
+
+        /// <summary>
+        /// Index of the page that was active when the item was made (-1 when none was).
+        /// </summary>
+        public int ActivePageIndex
+        {
+            get { return m_iActivePage; }
+        }
+
+        /// <summary>
+        /// Output location of the document made from this item.
+        /// </summary>
+        public string OutputPath { get; set; }
+
+        public string Directory { get; set; }
+
+        /// <summary>
+        /// The page range as flags. The range kinds share their bits with the flags; a typed range
+        /// or a list of pages is custom, the current page is the active page. The even/odd and
+        /// landscape/portrait flags set the filters.
+        /// </summary>
+        public Mirilix.Types.Core.Enums.PageRangeFlags SelectedFlags
+        {
+            get { return GetPageRangeData().PageRangeInfo; }
+            set
+            {
+                if ((value & (Mirilix.Types.Core.Enums.PageRangeFlags.Custom | Mirilix.Types.Core.Enums.PageRangeFlags.RandomPages | Mirilix.Types.Core.Enums.PageRangeFlags.List)) != 0)
+                {
+                    m_ePageRange = PageRangeEnum.Custom;
+                }
+                else if ((value & (Mirilix.Types.Core.Enums.PageRangeFlags.Selection | Mirilix.Types.Core.Enums.PageRangeFlags.Selected)) != 0)
+                {
+                    m_ePageRange = PageRangeEnum.SelectedPages;
+                }
+                else if ((value & (Mirilix.Types.Core.Enums.PageRangeFlags.Current | Mirilix.Types.Core.Enums.PageRangeFlags.ActivePage)) != 0)
+                {
+                    m_ePageRange = PageRangeEnum.CurrentPage;
+                }
+                else if ((value & Mirilix.Types.Core.Enums.PageRangeFlags.CurrentView) != 0)
+                {
+                    m_ePageRange = PageRangeEnum.CurrentView;
+                }
+                else
+                {
+                    m_ePageRange = PageRangeEnum.AllPages;
+                }
+
+                if ((value & Mirilix.Types.Core.Enums.PageRangeFlags.Even) != 0)
+                {
+                    m_ePageRangeFilter = PageRangeFilterEnum.Even;
+                }
+                else if ((value & Mirilix.Types.Core.Enums.PageRangeFlags.Odd) != 0)
+                {
+                    m_ePageRangeFilter = PageRangeFilterEnum.Odd;
+                }
+                else
+                {
+                    m_ePageRangeFilter = PageRangeFilterEnum.All;
+                }
+
+                if ((value & Mirilix.Types.Core.Enums.PageRangeFlags.Landscape) != 0)
+                {
+                    m_ePageRangeFilterSize = PageRangeFilterSizeEnum.Landscape;
+                }
+                else if ((value & Mirilix.Types.Core.Enums.PageRangeFlags.Portrait) != 0)
+                {
+                    m_ePageRangeFilterSize = PageRangeFilterSizeEnum.Portrait;
+                }
+                else
+                {
+                    m_ePageRangeFilterSize = PageRangeFilterSizeEnum.Both;
+                }
+
+                // The range setter rebuilds the page list and keeps the viewed page where it can.
+                PageRangeType = m_ePageRange;
+            }
+        }
+
+        /// <summary>
+        /// The pages of the typed range, whatever range kind is selected.
+        /// </summary>
+        public List<int> CustomSelectedPages
+        {
+            get { return m_oSelectedPages; }
+        }
+
+        /// <summary>
+        /// The typed range (1-based), whatever range kind is selected.
+        /// </summary>
+        public string CustomSelectedPagesText
+        {
+            get { return SelectedPagesText; }
+            set { SelectedPagesText = value; }
+        }
+
+        public bool HasSelectedPages
+        {
+            get { return Pages.Count > 0; }
+        }
+
+        /// <summary>
+        /// Index into Pages of the page shown in the preview.
+        /// </summary>
+        public int PreviewPageIndex
+        {
+            get { return CurrentPageIndex; }
+            set { CurrentPageIndex = value; }
+        }
+
+        public Page PreviewPage
+        {
+            get { return CurrentPage; }
+        }
+
+        /// <summary>
+        /// The text a range is shown with: the name of the range kind, or the typed pages for a
+        /// custom range, with the filter named after it.
+        /// </summary>
+        public string FullLabelFromPageRange(Mirilix.Types.Core.Enums.PageRangeFlags pFlags)
+        {
+            StringBuilder label = new StringBuilder();
+            if ((pFlags & (Mirilix.Types.Core.Enums.PageRangeFlags.Custom | Mirilix.Types.Core.Enums.PageRangeFlags.RandomPages | Mirilix.Types.Core.Enums.PageRangeFlags.List | Mirilix.Types.Core.Enums.PageRangeFlags.Selection | Mirilix.Types.Core.Enums.PageRangeFlags.Selected)) != 0)
+            {
+                label.Append(SelectedPagesText);
+            }
+            else if ((pFlags & (Mirilix.Types.Core.Enums.PageRangeFlags.Current | Mirilix.Types.Core.Enums.PageRangeFlags.ActivePage | Mirilix.Types.Core.Enums.PageRangeFlags.CurrentView)) != 0)
+            {
+                label.Append(Resources.StrCurrentPage);
+            }
+            else
+            {
+                label.Append(Resources.StrAllPages);
+            }
+
+            if ((pFlags & Mirilix.Types.Core.Enums.PageRangeFlags.Even) != 0)
+            {
+                label.Append(' ').Append(Resources.StrEven);
+            }
+            else if ((pFlags & Mirilix.Types.Core.Enums.PageRangeFlags.Odd) != 0)
+            {
+                label.Append(' ').Append(Resources.StrOdd);
+            }
+            return label.ToString();
+        }
+
+        public string GetFullTextForSelectedFlags()
+        {
+            return FullLabelFromPageRange(SelectedFlags);
+        }
+
+        /// <summary>
+        /// Takes the range the user chose or typed. The label of a range kind chooses that kind; any
+        /// other text is a custom range, rewritten from the pages it names when pValidateCustom is
+        /// set. Returns the text the range is now shown with.
+        /// </summary>
+        public string UpdateSelection(string pUserInput, bool pValidateCustom)
+        {
+            string input = pUserInput ?? string.Empty;
+            Mirilix.Types.Core.Enums.PageRangeFlags[] kinds = { Mirilix.Types.Core.Enums.PageRangeFlags.All, Mirilix.Types.Core.Enums.PageRangeFlags.Current };
+            foreach (Mirilix.Types.Core.Enums.PageRangeFlags kind in kinds)
+            {
+                if (FullLabelFromPageRange(kind) == input)
+                {
+                    SelectedFlags = kind;
+                    return input;
+                }
+            }
+
+            string text = input.Trim();
+            if (pValidateCustom)
+            {
+                List<int> pages = ParsePageRangestoList(m_oDoc, text);
+                text = pages.Count > 0 ? FormsUtil.ParsePageListToRanges(pages, null, null) : string.Empty;
+            }
+            SelectedPagesText = text;
+            if (m_ePageRange != PageRangeEnum.Custom)
+            {
+                SelectedFlags = Mirilix.Types.Core.Enums.PageRangeFlags.Custom;
+            }
+            return GetFullTextForSelectedFlags();
+        }
+
+        #endregion Page range flags
     }
 }
