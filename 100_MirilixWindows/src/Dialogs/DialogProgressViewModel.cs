@@ -44,6 +44,14 @@ namespace Mirilix.Windows.Dialogs
 			Maximum = pMaximum;
 		}
 
+		/// <summary>
+		/// A progress dialog that is not kept above other windows, from 0 to 100.
+		/// </summary>
+		public DialogProgressViewModel(string pTitle)
+			: this(pTitle, false)
+		{
+		}
+
 		public override string Title => _title;
 
 		public bool TopMost { get; }

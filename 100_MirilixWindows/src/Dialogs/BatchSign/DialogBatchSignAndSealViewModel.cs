@@ -1569,7 +1569,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					{
 						// Annotations must be loaded before enumeration, or signed widget fields
 						// would not be seen.
-						page.Annotations.Load(bLoadSequential: false, bLoadTabOrder: true);
+						page.Annotations.Load(false, true);
 						foreach (Annotation annotation in page.Annotations)
 						{
 							if ((annotation as AnnotationWidget)?.FormField is AcroFormFieldSignature acroFormFieldSignature && acroFormFieldSignature.Signature != null)
@@ -1997,7 +1997,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				foreach (Page page in previewItem.Pages)
 				{
-					page.Annotations.Load(bLoadSequential: false, bLoadTabOrder: true);
+					page.Annotations.Load(false, true);
 					foreach (Annotation annotation in page.Annotations)
 					{
 						if ((annotation as AnnotationWidget)?.FormField is AcroFormFieldSignature acroFormFieldSignature && acroFormFieldSignature.Signature == null)
@@ -2024,7 +2024,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			{
 				foreach (Page page in previewItem.Pages)
 				{
-					page.Annotations.Load(bLoadSequential: false, bLoadTabOrder: true);
+					page.Annotations.Load(false, true);
 					foreach (Annotation annotation in page.Annotations)
 					{
 						if ((annotation as AnnotationWidget)?.FormField is AcroFormFieldText acroFormFieldText && acroFormFieldText.GetFormatCategory() == AcroFormField.FormatCategory.Date && acroFormFieldText.Value == null && !list.Contains(acroFormFieldText.NameFull))

@@ -990,7 +990,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         {
                             // Existing annotations are loaded before the new stamp is added to the
                             // page.
-                            p.Annotations.Load(loadChangedProperties: false);
+                            p.Annotations.Load(false);
 
                             AnnotationBRXStamp.StampAppearance lAppearance = new AnnotationBRXStamp.StampAppearance(_stampSize, _stampX, _stampY, Rotation.Value, _scale, _internalOpacity, SelectedAnchorPosition, SelectedBlendMode.Value);
                             AnnotationBRXStamp.ApplyStamp(p, _stampFileName, lAppearance, StampLocked);

@@ -187,7 +187,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     if (_insertIndex >= 0 && _insertIndex <= document.DocCatalog.Pages.Count)
                     {
                         List<int> pages = Enumerable.Range(0, scanned.DocCatalog.Pages.Count).ToList();
-                        _inserted = document.DocCatalog.PageInsert(_insertIndex, scanned, pages, false, false, false, false, false, ProgressId);
+                        _inserted = document.DocCatalog.Pages.Insert(_insertIndex, scanned, pages, false, false, false, false, false, ProgressId);
                     }
                     scanned.Documents.Close(scanned, false);
                 }

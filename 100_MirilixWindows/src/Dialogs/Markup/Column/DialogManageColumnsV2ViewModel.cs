@@ -765,7 +765,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
         List<string> list = new List<string>();
         foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
         {
-            page.Annotations.Load(pAutoClean: false, pAutoSync: true);
+            page.Annotations.Load(false, true);
             foreach (Annotation annotation in page.Annotations)
             {
                 List<string> bSIColumnData = annotation.BSIColumnData;
@@ -1187,7 +1187,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             bool flag = false;
             foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
             {
-                page.Annotations.Load(pAutoClean: false, pAutoSync: true);
+                page.Annotations.Load(false, true);
                 foreach (Annotation annotation in page.Annotations)
                 {
                     annotation.Edit();
