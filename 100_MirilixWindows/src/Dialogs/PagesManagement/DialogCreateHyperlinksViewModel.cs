@@ -261,7 +261,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 }
             }
 
-            ((IRefreshView)Redline.Core).DoViewRefresh(documents, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.PageContent);
+            ((IRefreshView)Redline.Core).DoViewRefresh(documents, Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags.RefreshAndLayout);
 
             base.OnOkExecute(arg);
         }

@@ -167,7 +167,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                 if (isBatch)
                     BatchAnnotationManager.End(Redline.Core.ActiveDocument);
             }
-            ((IRefreshView)Redline.Core).DoViewRefresh(dc.Document, GraphicsUtil.RefreshFlags.Annotations);
+            ((IRefreshView)Redline.Core).DoViewRefresh(dc.Document, GraphicsUtil.RefreshFlags.AnnotationsChanged);
         }
 
         /// <summary>

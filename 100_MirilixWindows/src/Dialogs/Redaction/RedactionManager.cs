@@ -58,7 +58,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
             // Applying redactions changes the document, so it runs only when the active document
             // allows both editing and remote saving.
             pFeatureManager.Register("Document.ApplyRedactions", Core.Localization.CoreLoc.Translated.StrFeatureApplyRedactions, "ApplyRedaction", false,
-                () => _entitlementService.IsFeatureEnabled("Document.ApplyRedactions") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
+                () => _entitlementService.IsFeatureEntitled("Document.ApplyRedactions") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
                 (s, e) =>
                 {
                     DocumentContext docCntxt = Redline.Core.ActiveDocumentContext;
@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                 Keys.Shift | Keys.A);
 
             pFeatureManager.Register("Markup.Redaction", Core.Localization.CoreLoc.Translated.StrFeatureMarkForRedaction + Core.Localization.CoreLoc.Regional.StrEllipsis, "Redact", false,
-                () => _entitlementService.IsFeatureEnabled("Markup.Redaction") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
+                () => _entitlementService.IsFeatureEntitled("Markup.Redaction") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
                 (s, e) =>
                 {
                     MarkForRedaction();
@@ -88,7 +88,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                 Keys.Shift | Keys.R);
 
             pFeatureManager.Register("SelectedText.MarkForRedaction", Core.Localization.CoreLoc.Translated.StrFeatureMarkTextForRedaction, "Redact", false,
-                () => _entitlementService.IsFeatureEnabled("SelectedText.MarkForRedaction") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
+                () => _entitlementService.IsFeatureEntitled("SelectedText.MarkForRedaction") && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.Redaction),
                 FeatureSelectedTextMarkForRedaction, Keys.Shift | Keys.K);
 
             pFeatureManager.RegisterGroup("Group.Redaction", Core.Localization.CoreLoc.Translated.StrFeatureRedaction,

@@ -158,5 +158,17 @@ namespace Mirilix.Windows.Tabs.FileManager
         {
             Revu.Application.RecentFileManager.RemoveItem(this);
         }
+
+        /// <summary>
+        /// The click handler of the row's open entry: opens the row's file through the DMS manager.
+        /// </summary>
+        public static System.EventHandler MenuItemOpenFile(RecentItem pItem, IWinDMSManager pDMSManager)
+        {
+            return (sender, e) =>
+            {
+                DradeZa.Documents.DocumentOpenResultEnu openResult;
+                pDMSManager.Open(pItem.FullPath, false, true, out openResult);
+            };
+        }
     }
 }

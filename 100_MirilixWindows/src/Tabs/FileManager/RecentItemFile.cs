@@ -59,17 +59,5 @@ namespace Mirilix.Windows.Tabs.FileManager
             }
             return pRowHeight;
         }
-
-        /// <summary>
-        /// The click handler of the row's open entry: opens the row's file through the DMS manager.
-        /// </summary>
-        public static System.EventHandler MenuItemOpenFile(RecentItemFile pItem, IWinDMSManager pDMSManager)
-        {
-            return (sender, e) =>
-            {
-                DradeZa.Documents.DocumentOpenResultEnu openResult;
-                pDMSManager.Open(pItem.FullPath, false, true, out openResult);
-            };
-        }
     }
 }

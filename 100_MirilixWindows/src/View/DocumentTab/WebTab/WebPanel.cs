@@ -267,7 +267,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
                     long nLength = oWebResponse.ContentLength;
                     if (nLength > 0)
                     {
-                        // One progress tick for about every 21000 bytes of the answer.
+                        // The progress timer's period, in milliseconds, grows by one for every 21000 bytes of the answer.
                         int nPeriod = Math.Max(1, (int)(nLength / 21000));
                         DownloadPDFFileClass.SetContentLength(nLength);
                         oTimer = new System.Threading.Timer(DownloadPDFFileClass.UpdateProgress, null, nPeriod, nPeriod);
