@@ -38,15 +38,10 @@ public class ProjectCopyFileOpenReadySpecification : ISpecification<IStudioProje
 	}
 
 	/// <summary>
-	/// Passes at once when the given context supports the project-copy feature; otherwise the
-	/// node's project copy must be on disk.
+	/// Passes when the node's project copy is on disk.
 	/// </summary>
 	public bool IsSpecifiedBy(IProjectFileNode target)
 	{
-		if (_projectContext != null && _projectContext.IsFeatureSupported(Feature.ProjectCopy))
-		{
-			return true;
-		}
 		string projectCopyPath = target.ProjectFile.GetProjectCopyPathNonAsync();
 		return File.Exists(projectCopyPath);
 	}
