@@ -114,14 +114,14 @@ namespace Mirilix.Windows.View.Input
 		}
 
 		/// <summary>
-		/// The diameter type starts at the centre and takes the radius and the end angle; the
-		/// centre and three-point types pick three points on the circle.
+		/// The three-point type picks three points on the circle; the others start at the centre
+		/// and take the radius and the end angle.
 		/// </summary>
 		private bool IsCenterOutward
 		{
 			get
 			{
-				return this.m_eRadiusType == RadiusTypeEnum.Diameter;
+				return this.m_eRadiusType != RadiusTypeEnum.ThreePoint;
 			}
 		}
 		public BBPointF Point1
@@ -569,7 +569,6 @@ namespace Mirilix.Windows.View.Input
 			switch(m_eRadiusType)
 			{
 				case RadiusTypeEnum.ThreePoint:
-				case RadiusTypeEnum.Center:
 					{
 						switch (m_eArcStatus)
 						{
@@ -650,6 +649,7 @@ namespace Mirilix.Windows.View.Input
 						}
 						break;
 					}
+				case RadiusTypeEnum.Center:
 				case RadiusTypeEnum.Diameter:
 					{
 						switch (m_eArcStatus)
