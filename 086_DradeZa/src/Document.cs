@@ -6262,7 +6262,10 @@ namespace DradeZa
             Flattened = 8,
             Full = 9,
             Regular = 10,
-            SaveFileCopyAs = 11
+            SaveFileCopyAs = 11,
+            // The collaboration view models' names: a full file, and a save into the file the document was opened from
+            SAVE_FULL = Full,
+            ExistingFile = IncrimentalUpdate
         }
 
         #endregion

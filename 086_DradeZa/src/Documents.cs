@@ -754,5 +754,11 @@ namespace DradeZa
         }
 
         #endregion Events with an answer
+
+        /// <summary>Closes the active document open under the file name, if there is one.</summary>
+        public void Close(string pFileName, bool pExiting = false)
+        {
+            Close(this[pFileName], pExiting);
+        }
     }
 }

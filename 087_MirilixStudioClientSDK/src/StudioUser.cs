@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Services.Interfaces;
 
@@ -141,6 +142,58 @@ namespace Mirilix.Studio.Client.SDK
             {
                 Info = new StudioUserInfo(Info.Id, Info.SessionUserID, attendeeName);
             }
+        }
+
+        /// <summary>
+        /// The projects the user has joined, as the server listed them last; null until GetProjects read them.
+        /// </summary>
+        public List<StudioProjectInfo> Projects { get; private set; }
+
+        /// <summary>
+        /// The projects the user can join but has not, as the server listed them last; null until
+        /// GetProjectsNotJoined read them.
+        /// </summary>
+        public List<StudioProjectInfo> ProjectsNotJoined { get; private set; }
+
+        /// <summary>
+        /// Raised with the new list when GetProjects read the joined projects from the server.
+        /// </summary>
+        public event EventHandler<List<StudioProjectInfo>> ProjectsUpdated;
+
+        /// <summary>
+        /// Raised with the new list when GetProjectsNotJoined read the projects not joined from the server.
+        /// </summary>
+        public event EventHandler<List<StudioProjectInfo>> ProjectsNotJoinedUpdated;
+
+        /// <summary>
+        /// Reads the joined projects from the server and raises ProjectsUpdated; with pUseLastList the list read
+        /// before is handed back when there is one. Offline the last list is handed back (empty if none was read).
+        /// </summary>
+        public async Task<List<StudioProjectInfo>> GetProjects(bool pUseLastList = false)
+        {
+            if ((pUseLastList && Projects != null) || AuthenticatedConnection == null)
+            {
+                return Projects ?? new List<StudioProjectInfo>();
+            }
+
+            Projects = new List<StudioProjectInfo>(await AuthenticatedConnection.GetProjectsJoined());
+            ProjectsUpdated?.Invoke(this, Projects);
+            return Projects;
+        }
+
+        /// <summary>
+        /// Reads the projects the user has not joined from the server and raises ProjectsNotJoinedUpdated.
+        /// </summary>
+        public async Task<List<StudioProjectInfo>> GetProjectsNotJoined()
+        {
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("Projects cannot be listed offline");
+            }
+
+            ProjectsNotJoined = new List<StudioProjectInfo>(await AuthenticatedConnection.GetProjectsNotJoined());
+            ProjectsNotJoinedUpdated?.Invoke(this, ProjectsNotJoined);
+            return ProjectsNotJoined;
         }
     }
 }

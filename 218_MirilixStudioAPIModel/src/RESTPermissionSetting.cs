@@ -8,5 +8,7 @@ namespace Mirilix.Studio.API.Model
         Default = -1,
         Deny = 0,
         Allow = 1,
+        // A permission switched off: the same wire value as Deny
+        Off = 0,
     }
 }

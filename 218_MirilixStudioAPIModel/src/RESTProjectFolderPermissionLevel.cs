@@ -25,6 +25,12 @@ namespace Mirilix.Studio.API.Model
         None = 0,
         // The context-menu policy's names: adding files needs write, moving items out of a folder needs delete as well
         WRITE = 3,
-        MANAGE = 4
+        MANAGE = 4,
+        // The project view's names: uploading into a folder, checking out or editing a file need write, deleting
+        // needs delete as well
+        Contributor = 3,
+        Edit = 3,
+        Write = 3,
+        _4 = 4
     }
 }

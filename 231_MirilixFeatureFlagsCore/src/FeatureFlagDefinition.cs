@@ -53,5 +53,8 @@ namespace Mirilix.FeatureFlags.Core
 
         // Stamp editing reads it: on, a locked manual stitching snapshot stamp moves only along the stitching line.
         stitching_zone_hints,
+
+        // The collaboration project view reads it: on, a download copy warns first when a file in it is infected or suspicious.
+        UploadDownloadSuspiciousFileScan,
     }
 }

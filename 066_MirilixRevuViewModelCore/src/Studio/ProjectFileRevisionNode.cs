@@ -23,5 +23,13 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
         public int  RevisionNumber { get; set; }
         public string TempFilePath  { get; set; }
+
+        /// <summary>
+        /// A node for the file's project copy at pTempFilePath, which carries no revision number (0).
+        /// </summary>
+        public ProjectFileRevisionNode([CanBeNull] IProjectItemNode pParent, IStudioProjectFile pFile, [NotNull] IStudioProjectViewModel pViewModel, string pTempFilePath) :
+            this(pParent, pFile, pViewModel, pTempFilePath, 0)
+        {
+        }
     }
 }

@@ -321,5 +321,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 leaveSessionTokenSource.Cancel();
             }
         }
+
+        /// <summary>
+        /// Reads the session's documents, attendees and history from the server again.
+        /// </summary>
+        public Task Refresh()
+        {
+            return Task.WhenAll(Data.Documents.Refresh(), Data.Attendees.Refresh(), Data.History.Refresh());
+        }
     }
 }

@@ -1,17 +1,17 @@
 using System.Collections.Generic;
-using Mirilix.Revu.ViewModel.Core.Studio;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
     /// <summary>
     /// Local files to upload into one project folder (StudioProjectViewModel.AddFilesCommand, UploadNewDocument).
     /// </summary>
     public class AddProjectFilesArgs {
-        public AddProjectFilesArgs(ProjectFolderNode pParent, List<string> pPaths) {
+        public AddProjectFilesArgs(IProjectFolderNode pParent, List<string> pPaths) {
             Parent = pParent;
             Paths = pPaths;
         }
 
-        public ProjectFolderNode Parent { get; }
+        public IProjectFolderNode Parent { get; }
 
         public List<string> Paths { get; }
     }

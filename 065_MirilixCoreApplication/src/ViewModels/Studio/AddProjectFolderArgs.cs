@@ -1,4 +1,4 @@
-using Mirilix.Revu.ViewModel.Core.Studio;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
     /// <summary>
@@ -6,13 +6,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
     /// AddProjectFolderViewModel).
     /// </summary>
     public class AddProjectFolderArgs {
-        public AddProjectFolderArgs(string pName, ProjectFolderNode pParent) {
+        public AddProjectFolderArgs(string pName, IProjectFolderNode pParent) {
             Name = pName;
             Parent = pParent;
         }
 
         public string Name { get; }
 
-        public ProjectFolderNode Parent { get; }
+        public IProjectFolderNode Parent { get; }
     }
 }

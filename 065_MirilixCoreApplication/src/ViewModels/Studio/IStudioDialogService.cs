@@ -115,9 +115,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
             string pCustomIcon = null, YesNoDialogType pDialogType = YesNoDialogType.None, params BBDialogResult[] pResultsToSave);
         /// <summary>
         /// pYesAction runs only on yes; pType keys the show-again checkbox, so two prompts sharing
-        /// a type share that choice.
+        /// a type share that choice. With instantAccept the dialog is answered before the call
+        /// returns, so pYesAction has run when the caller reads its result.
         /// </summary>
-        bool PresentYesNoDialog(string pTitle, string pQuestion, Action pYesAction, YesNoDialogType pType, bool pHasShowAgainCheckbox = true);
+        bool PresentYesNoDialog(string pTitle, string pQuestion, Action pYesAction, YesNoDialogType pType, bool pHasShowAgainCheckbox = true, bool instantAccept = false);
         Task<bool> PresentAlertViewYesNoAsync(string pTitle, string pQuestion, YesNoDialogType Type);
         void PresentYesNoCancelDialog(string pTitle, string pQuestion, Action pYesAction, Action pNoAction);
 

@@ -228,7 +228,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 		public async Task JoinFileSession(IList<IProjectItemNode> pList)
 		{
 			var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.StudioSessions, "join");
-			analytics.Add("event_source", "project_session_join", appendValuesDuringAdd: false);
+			analytics.Add("event_source", "project_session_join", pReplace: true);
 			analytics.TimerStart("process_duration_ms");
 
 			try

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using DradeZa;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
@@ -158,6 +160,178 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                                                    || pFile.Info.Status == ProjectFileState.CheckedOutByMe
                                                    || pFile.Info.Status == ProjectFileState.InSession)
                    || pFolder.GetFolders().Any(HasCheckedOutChildFile);
+        }
+
+        /// <summary>
+        /// The project is offline and the file has no local copy: asks the user to work online, and if so takes the
+        /// project online. True when the project is online afterwards.
+        /// </summary>
+        private async Task<bool> RequestOnlineIfOffline()
+        {
+            if (Project.Online())
+            {
+                return true;
+            }
+            if (!await DialogService.PresentAlertViewYesNoAsync(CoreLoc.Translated.StrWorkOnline, CoreLoc.Translated.ErrStrFileIsNotInOfflineCache, YesNoDialogType.None))
+            {
+                return false;
+            }
+            try
+            {
+                await Project.JoinOnline();
+            }
+            catch (StudioException ex)
+            {
+                await DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+            }
+            return Project.Online();
+        }
+
+        /// <summary>
+        /// The node's document is open already: with pRefreshDms its source takes the node's conflict and rogue-edit
+        /// state again, and with pActivateDocument it becomes the active document.
+        /// </summary>
+        private void UpdateOpenedFile(IProjectFileNode pProjectNode, bool pActivateDocument, bool pRefreshDms)
+        {
+            Document document = Documents[pProjectNode.WorkingCopyPath];
+            if (document == null)
+            {
+                return;
+            }
+            if (pRefreshDms && document.DMSDocument is ProjectDocumentSource source)
+            {
+                pProjectNode.Refresh();
+                source.IsInConflict = pProjectNode.IsInConflict;
+                source.IsRogueEdit = pProjectNode.IsRogueEdit;
+                source.IsReadOnlyCopy = DocumentForNodeIsReadOnly(pProjectNode);
+            }
+            if (pActivateDocument)
+            {
+                Documents.ActivateNewDocument(document);
+            }
+        }
+
+        /// <summary>
+        /// Downloads the project file's server copy to pPath (see the other form) and copies it to givenFileName, the
+        /// name the user gave it, when that is another path; with shouldOpenDownloadedCopy that copy is opened. False
+        /// when the download did not complete.
+        /// </summary>
+        public async Task<bool> DownloadFile(string pPath, IStudioProjectFile pProjectFile, StudioProgressViewModel pProgressViewModel, string givenFileName, bool shouldOpenDownloadedCopy)
+        {
+            string target = string.IsNullOrEmpty(givenFileName) ? pPath : givenFileName;
+            if (!await DownloadFile(pPath, pProjectFile, pProgressViewModel, Path.GetFileName(target)))
+            {
+                return false;
+            }
+            if (!string.Equals(target, pPath, StringComparison.OrdinalIgnoreCase))
+            {
+                SetFileToNormal(target);
+                File.Copy(pPath, target, true);
+            }
+            if (shouldOpenDownloadedCopy)
+            {
+                Documents.Open(target, false, out var _, CancellationToken.None);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Uploads the local file into the folder, showing its name and the fraction sent in the progress dialog, which
+        /// also cancels it; with pFinishProgress the dialog is marked finished at the end. Returns the new file's node,
+        /// or null when nothing was uploaded.
+        /// </summary>
+        private async Task<IProjectFileNode> UploadFile(string pPath, IProjectFolderNode pParent, StudioProgressViewModel pProgressViewModel, bool pFinishProgress)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(pPath) || pParent == null || !File.Exists(pPath))
+                {
+                    return null;
+                }
+
+                string fileName = Path.GetFileName(pPath);
+                var cancelToken = pProgressViewModel?.CancellationTokenSource.Token ?? CancellationToken.None;
+                if (pProgressViewModel != null)
+                {
+                    pProgressViewModel.Message(fileName);
+                    pProgressViewModel.Progress = 0f;
+                }
+
+                IStudioProjectFile projectFile;
+                using (var stream = File.OpenRead(pPath))
+                {
+                    projectFile = await pParent.ProjectFolder.AddFile(fileName, stream, null, cancelToken, S3Timeout, (_, e) =>
+                    {
+                        if (pProgressViewModel != null)
+                        {
+                            pProgressViewModel.Progress = (float)e.Percent();
+                        }
+                    });
+                }
+                return projectFile == null ? null : pParent.AddChild(projectFile);
+            }
+            catch (StudioException ex)
+            {
+                await DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                return null;
+            }
+            finally
+            {
+                if (pFinishProgress && pProgressViewModel != null)
+                {
+                    pProgressViewModel.Finished = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Refreshes the file's working copy from pSourcePath (the project copy of what was checked in). An open
+        /// document of the working copy keeps its file unless pReloadDoc is set and it has no unsaved changes: then it
+        /// is closed, the copy made and the document opened again. The node then reads its local state again.
+        /// </summary>
+        public Task UpdateWorkingCopy(IProjectFileNode pFileNode, string pSourcePath, string pWorkingCopy, bool pReloadDoc)
+        {
+            if (!string.Equals(pSourcePath, pWorkingCopy, StringComparison.OrdinalIgnoreCase) && File.Exists(pSourcePath))
+            {
+                Document document = Documents[pWorkingCopy];
+                if (document == null || (pReloadDoc && !document.IsDirty))
+                {
+                    var source = document?.DMSDocument;
+                    if (document != null)
+                    {
+                        Documents.Close(document);
+                    }
+                    if (File.Exists(pWorkingCopy))
+                    {
+                        File.SetAttributes(pWorkingCopy, FileAttributes.Normal);
+                    }
+                    File.Copy(pSourcePath, pWorkingCopy, true);
+                    if (document != null)
+                    {
+                        Documents.Open(pWorkingCopy, false, out var _, false, source, default, CancellationToken.None);
+                    }
+                }
+            }
+            pFileNode.Refresh();
+            pFileNode.RaiseLocalCopyChanged();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The working copy on disk changed under its open document: with pReloadDoc the document is closed and
+        /// opened again from the working copy, keeping its project source.
+        /// </summary>
+        private Task UpdateOpenedLocalCopy(string pWorkingCopy, bool pReloadDoc)
+        {
+            Document document = Documents[pWorkingCopy];
+            if (document == null || !pReloadDoc || document.IsDirty)
+            {
+                return Task.CompletedTask;
+            }
+            var source = document.DMSDocument;
+            Documents.Close(document);
+            Documents.Open(pWorkingCopy, false, out var _, false, source, default, CancellationToken.None);
+            return Task.CompletedTask;
         }
     }
 }

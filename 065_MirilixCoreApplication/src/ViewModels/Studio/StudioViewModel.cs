@@ -2,11 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Analytics;
+using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState;
+using Mirilix.Studio.Services.Interfaces;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -39,6 +44,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IServerListManager ServerListManager { get; }
 
         public IStudioLogger StudioLogger { get; }
+
+        /// <summary>
+        /// The host's Studio preferences (the dock tab's last view, filters and sorts, closing a project's documents
+        /// with its dashboard), which the host keeps with its own preferences and sets here.
+        /// </summary>
+        public IStudioPreferences StudioPreferences { get; set; }
 
         /// <summary>
         /// The session screen's view model; its Session is null while no session is joined.
@@ -245,5 +256,90 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             OnlineStatusUpdated?.Invoke(this, Online);
             NotifyPropertyChanged(nameof(Online));
         }
+
+        /// <summary>
+        /// Opens the join-by-id dialog (a session's or a project's id).
+        /// </summary>
+        public IBBCommand JoinByIdCommand => _joinByIdCommand ?? (_joinByIdCommand = new RelayCommand<object>(pArg => Descriptor.DialogService.PresentJoinByIDDialog(new JoinByIDViewModel(this))));
+
+        /// <summary>
+        /// Joins the session of the given info as the user (see the id form).
+        /// </summary>
+        public Task<bool> JoinStudioSession(StudioSessionInfo pSessionInfo, StudioUser pUser, bool pThrowOnFailure = false, AnalyticsEventAccumulator pAccumulator = null)
+        {
+            return JoinStudioSession(pSessionInfo.Id, pUser, pThrowOnFailure, pAccumulator);
+        }
+
+        /// <summary>
+        /// Joins the session as the user: it connects (the server logs the user in to it) and becomes the session
+        /// view model's session, the session joined before is left. Returns whether it is joined; a failure is shown
+        /// to the user, or with pThrowOnFailure handed to the caller.
+        /// </summary>
+        public async Task<bool> JoinStudioSession(StudioSessionId pSessionId, StudioUser pUser, bool pThrowOnFailure = false, AnalyticsEventAccumulator pAccumulator = null)
+        {
+            StudioSession current = SessionViewModel.Session;
+            if (current != null && current.Id.Value == pSessionId.Value && current.Online)
+            {
+                return true;
+            }
+
+            pAccumulator?.TimerStart("join_duration_ms");
+            try
+            {
+                IAuthenticatedStudioConnection connection = pUser.AuthenticatedConnection;
+                if (connection == null)
+                {
+                    throw new StudioOfflineException("Sessions cannot be joined offline");
+                }
+
+                StudioSessionInfo info = await connection.GetSessionInfo(pSessionId);
+                var session = new StudioSession(pUser, pSessionId, info, new SessionPathsProvider(pUser.Behaviors.SessionCacheRootPathProvider));
+                await session.Data.Connect(connection);
+
+                if (current != null)
+                {
+                    await current.Leave();
+                }
+                SessionViewModel.Session = session;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                StudioLogger?.ErrorException("Exception joining studio session.", ex);
+                if (pThrowOnFailure)
+                {
+                    throw;
+                }
+                await Descriptor.DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                return false;
+            }
+            finally
+            {
+                pAccumulator?.TimerFinalize("join_duration_ms");
+            }
+        }
+
+        /// <summary>
+        /// Joins the project on the server, makes it the active project and shows its dashboard.
+        /// </summary>
+        public async Task JoinAndOpenStudioProject(StudioProjectId pProjectId, StudioUser pUser)
+        {
+            await JoinStudioProject(pProjectId, pUser);
+            ProjectViewModel?.SetDashboardActivated();
+        }
+
+        /// <summary>
+        /// The server no longer has the session: it is dropped from the session view when it is the joined one.
+        /// </summary>
+        public void OnSessionNoLongerExists(string pSessionId)
+        {
+            StudioLogger?.Info("Session no longer exists: " + pSessionId);
+            if (SessionViewModel.Session?.Id.Value == pSessionId)
+            {
+                SessionViewModel.Session = null;
+            }
+        }
+
+        private IBBCommand _joinByIdCommand;
     }
 }

@@ -9,6 +9,11 @@ namespace Mirilix.Studio.Client.SDK.Projects.Cache
 		CompliantEdit,
 		Conflict,
 		Modified,
-		CheckedOut
+		CheckedOut,
+		// A conflict or rogue edit that the server reported by refusing the change, and a rogue edit on a file
+		// that another user has checked out, on its way to a conflict
+		ConflictException,
+		RogueException,
+		TransitioningToConflict
 	}
 }

@@ -262,6 +262,11 @@ namespace Mirilix.Core.Utilities.Dependencies
         ESCAnnotationProperties,
 
         // The preferences' options panel tracks the full screen crosshairs being turned on under it.
-        Input
+        Input,
+
+        // Joining by id tracks a session joined, a project joined and an id that matched neither under these.
+        JoinSession,
+        JoinProject,
+        JoinFailed
     }
 }
