@@ -14,6 +14,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             UpdateProgressBar = updatedProgressBar;
             DownloadFilesPathDict = downloadFilesPathDict;
             ApplyArchive = applyArchive;
+            Messages = new Dictionary<IStudioProjectFile, string>();
+            foreach (IStudioProjectFile file in downloadFilesPathDict.Keys)
+            {
+                Messages[file] = file.Info.Path;
+            }
         }
 
         public bool UpdateProgressBar { get; }
@@ -21,6 +26,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public Dictionary<IStudioProjectFile, string> DownloadFilesPathDict { get; }
 
         public bool ApplyArchive { get; }
+
+        /// <summary>
+        /// The second progress line of each file while it downloads: its path in the project.
+        /// </summary>
+        public Dictionary<IStudioProjectFile, string> Messages { get; }
 
         /// <summary>
         /// The progress message shown while the file downloads.
