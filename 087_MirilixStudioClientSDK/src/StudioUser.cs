@@ -182,6 +182,20 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
+        /// Changes the user's password on the server (the old one, the new one and its confirmation); returns the
+        /// server's answer. The server checks the old password.
+        /// </summary>
+        public Task<string> ChangePassword(ChangePasswordDto dto)
+        {
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("The password cannot be changed offline");
+            }
+
+            return AuthenticatedConnection.ChangePassword(dto);
+        }
+
+        /// <summary>
         /// Reads the projects the user has not joined from the server and raises ProjectsNotJoinedUpdated.
         /// </summary>
         public async Task<List<StudioProjectInfo>> GetProjectsNotJoined()

@@ -18,6 +18,11 @@ namespace Mirilix.Revu.ViewModel.Core.Input
     /// <summary>
     /// Blue Text.
     /// </summary>
-    Blue
+    Blue,
+
+    /// <summary>
+    /// Black text (the theme's primary text colour where the view has no black of its own).
+    /// </summary>
+    Black
   }
 }

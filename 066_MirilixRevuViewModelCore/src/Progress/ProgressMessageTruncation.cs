@@ -9,6 +9,8 @@ namespace Mirilix.Revu.ViewModel.Core.Progress
         Left,
         Middle,
         Right,
-        None
+        None,
+        // Cut in the middle, as the invitation progress shows the addresses it is sending to
+        MiddleSpecial
     }
 }

@@ -116,5 +116,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 Attendees[userId] = new StudioSessionAttendee(data) { Attendees = this };
             }
         }
+
+        /// <summary>
+        /// Reads the session's attendees from the server again.
+        /// </summary>
+        public Task Refresh()
+        {
+            return state.Refresh();
+        }
     }
 }
