@@ -268,6 +268,11 @@ namespace Mirilix.Core.Utilities.Dependencies
         // the welcome page opened from the help menu (Welcome).
         Misc,
         Calibrate,
-        Welcome
+        Welcome,
+
+        // Joining by id tracks a session joined, a project joined and an id that matched neither under these.
+        JoinSession,
+        JoinProject,
+        JoinFailed
     }
 }
