@@ -36,6 +36,7 @@ namespace Mirilix.Windows.Tabs
 	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 	using Mirilix.Framework.Dock;
 	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
+	using AnnotationImages = Mirilix.Framework.Support.Annotations.AnnotationImages;
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
 	{
 		/// <summary>

@@ -21,7 +21,6 @@ using Mirilix.Windows.Dialogs.Workflows;
 namespace Mirilix.Windows.Support.Preferences
 {
     using Redline = Mirilix.Framework.Redline;
-    using HandlerStringUserSettingsRetBool = Mirilix.Framework.HandlerStringUserSettingsRetBool;
 
     /// <summary>
     /// Owns the XML preference file. Keys registered before Load are read from their "Record"

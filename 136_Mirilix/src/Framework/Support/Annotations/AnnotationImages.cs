@@ -266,5 +266,209 @@ namespace Mirilix.Framework.Support.Annotations
             m_NewImages[index32] = ret;
             return ret;
         }
+        /// <summary>
+        /// The theme's image name for the annotation's icon (the name an undo step or a result row
+        /// keeps). Returns null for a null annotation, for a type with no case below, and for any
+        /// exception. A grouped parent gets its group's name unless pIgnoreGroup is set.
+        /// </summary>
+        public static string GetImageName(Annotation pAnnotation, bool pIgnoreGroup = false)
+        {
+            try
+            {
+                if (pAnnotation == null)
+                    return null;
+
+                if (pAnnotation.IsGroupedParent && !pIgnoreGroup)
+                {
+                    if (pAnnotation is AnnotationCaret)
+                        return "ReviewText";
+                    if (pAnnotation is AnnotationMeasureCount)
+                        return GetImageName(AnnotationTypeEnu.MeasureCount);
+                    if (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
+                        return GetImageName(AnnotationTypeEnu.CloudPlus);
+                    return "MarkupGroup";
+                }
+
+                switch (pAnnotation.GetType().ToString())
+                {
+                    case "DradeZa.Annotations.AnnotationCircle":
+                        return GetImageName(AnnotationTypeEnu.Circle);
+                    case "DradeZa.Annotations.AnnotationMeasureDiameter":
+                        return GetImageName(AnnotationTypeEnu.MeasureDiameter);
+                    case "DradeZa.Annotations.AnnotationArc":
+                        return GetImageName(AnnotationTypeEnu.Arc);
+                    case "DradeZa.Annotations.AnnotationFreeText":
+                        switch ((pAnnotation as AnnotationFreeText).FreeTextType)
+                        {
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter: return GetImageName(AnnotationTypeEnu.Typewriter);
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9: return GetImageName(AnnotationTypeEnu.CloudPlus);
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout: return GetImageName(AnnotationTypeEnu.Callout);
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag: return GetImageName(AnnotationTypeEnu.Flag);
+                            default: return GetImageName(AnnotationTypeEnu.TextBox);
+                        }
+                    case "DradeZa.Annotations.AnnotationHyperlink":
+                        return GetImageName(AnnotationTypeEnu.Hyperlink);
+                    case "DradeZa.Annotations.AnnotationInk":
+                        if ((pAnnotation as AnnotationInk).Highlight)
+                            return GetImageName(AnnotationTypeEnu.Highlight);
+                        return GetImageName(AnnotationTypeEnu.Pen);
+                    case "DradeZa.Annotations.AnnotationLine":
+                        // A measuring line is a length measurement whatever its line type.
+                        if ((pAnnotation as AnnotationLine).IsMeasure)
+                            return GetImageName(AnnotationTypeEnu.MeasureLength);
+                        switch ((pAnnotation as AnnotationLine).LineType)
+                        {
+                            case AnnotationLine.LineTypeEnum.LineArrow: return GetImageName(AnnotationTypeEnu.Arrow);
+                            case AnnotationLine.LineTypeEnum.LineDimension: return GetImageName(AnnotationTypeEnu.LineDimension);
+                            default: return GetImageName(AnnotationTypeEnu.Line);
+                        }
+                    case "DradeZa.Annotations.AnnotationMarkup":
+                        return GetImageName(AnnotationTypeEnu.FlattenedMarkup);
+                    case "DradeZa.Annotations.AnnotationPolygon":
+                        if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
+                            return GetImageName(AnnotationTypeEnu.Cloud);
+                        if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9)
+                            return GetImageName(AnnotationTypeEnu.CloudPlus9);
+                        return GetImageName(AnnotationTypeEnu.Polygon);
+                    case "DradeZa.Annotations.AnnotationPolyline":
+                        return GetImageName(AnnotationTypeEnu.Polyline);
+                    case "DradeZa.Annotations.AnnotationMeasurePerimeter":
+                        if ((pAnnotation as AnnotationMeasurePerimeter).MeasureIntent == PolylineMeasureIntentEnum.PolylineSketchToScale)
+                            return GetImageName(AnnotationTypeEnu.PolylineSketchToScale);
+                        return GetImageName(AnnotationTypeEnu.MeasurePerimeter);
+                    case "DradeZa.Annotations.AnnotationMeasurePolylength":
+                        return GetImageName(AnnotationTypeEnu.MeasurePolylength);
+                    case "DradeZa.Annotations.AnnotationMeasureAngle":
+                        return GetImageName(AnnotationTypeEnu.MeasureAngle);
+                    case "DradeZa.Annotations.AnnotationMeasureRadius":
+                        return GetImageName(AnnotationTypeEnu.MeasureRadius);
+                    case "DradeZa.Annotations.AnnotationPopup":
+                        return GetImageName(AnnotationTypeEnu.Popup);
+                    case "DradeZa.Annotations.AnnotationSquare":
+                        return GetImageName(AnnotationTypeEnu.Square);
+                    case "DradeZa.Annotations.AnnotationText":
+                        return GetImageName(AnnotationTypeEnu.Text);
+                    case "DradeZa.Annotations.AnnotationBBImage":
+                        return GetImageName(AnnotationTypeEnu.BBImage);
+                    case "DradeZa.Annotations.AnnotationMeasureArea":
+                        switch ((pAnnotation as AnnotationMeasureArea).MeasureIntent)
+                        {
+                            case PolygonMeasureIntentEnum.MeasureVolume: return GetImageName(AnnotationTypeEnu.MeasureVolume);
+                            case PolygonMeasureIntentEnum.SketchToScalePolygon: return GetImageName(AnnotationTypeEnu.PolygonSketchToScale);
+                            case PolygonMeasureIntentEnum.SketchToScaleRectangle: return GetImageName(AnnotationTypeEnu.RectangleSketchToScale);
+                            case PolygonMeasureIntentEnum.SketchToScaleEllipse: return GetImageName(AnnotationTypeEnu.EllipseSketchToScale);
+                            default: return GetImageName(AnnotationTypeEnu.MeasureArea);
+                        }
+                    case "DradeZa.Annotations.AnnotationMeasureCount":
+                        return GetImageName(AnnotationTypeEnu.MeasureCount);
+                    case "DradeZa.Annotations.AnnotationFileAttachment":
+                        return GetImageName(AnnotationTypeEnu.FileAttachment);
+                    case "DradeZa.Annotations.AnnotationRedact":
+                        return GetImageName(AnnotationTypeEnu.Redact);
+                    case "DradeZa.Annotations.AnnotationBRXStamp":
+                        var stamp = pAnnotation as AnnotationBRXStamp;
+                        // A markup legend shows the legend icon, except in a Studio session's
+                        // document, where it shows as the stamp or snapshot it is.
+                        if (stamp.IsMarkupLegend && !(pAnnotation.Document.RemoteDocument is DradeZa.Remote.StudioRemoteDocument))
+                            return GetImageName(AnnotationTypeEnu.Legend);
+                        if (stamp.Snapshot)
+                            return GetImageName(AnnotationTypeEnu.SnapShot);
+                        return GetImageName(AnnotationTypeEnu.Stamp);
+                    case "DradeZa.Annotations.AnnotationHighlight":
+                        return GetImageName(AnnotationTypeEnu.TextHighlight);
+                    case "DradeZa.Annotations.AnnotationUnderline":
+                        if ((pAnnotation as AnnotationUnderline).Mode == AnnotationUnderline.UnderlineModeEnum.Underline)
+                            return GetImageName(AnnotationTypeEnu.TextUnderline);
+                        return GetImageName(AnnotationTypeEnu.TextSquigly);
+                    case "DradeZa.Annotations.AnnotationStrikeOut":
+                        return GetImageName(AnnotationTypeEnu.TextStrikeOut);
+                    case "DradeZa.Annotations.AnnotationCaret":
+                        return GetImageName(AnnotationTypeEnu.TextInsert);
+                }
+            }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The theme's image name for the icon of an annotation type; a type with no icon of its
+        /// own gets the group icon's name.
+        /// </summary>
+        public static string GetImageName(AnnotationTypeEnu pAnnType)
+        {
+            switch (pAnnType)
+            {
+                case AnnotationTypeEnu.Line: return "Line";
+                case AnnotationTypeEnu.LineDimension: return "LineDimension";
+                case AnnotationTypeEnu.LineArrow:
+                case AnnotationTypeEnu.Arrow:
+                case AnnotationTypeEnu.Leader: return "Arrow";
+                case AnnotationTypeEnu.Square:
+                case AnnotationTypeEnu.Rectangle: return "Rectangle";
+                case AnnotationTypeEnu.Circle:
+                case AnnotationTypeEnu.Ellipse: return "Ellipse";
+                case AnnotationTypeEnu.MeasureDiameter: return "MeasureDiameter";
+                case AnnotationTypeEnu.MeasureCount: return "MeasureCount";
+                case AnnotationTypeEnu.Arc: return "Arc";
+                case AnnotationTypeEnu.Polyline: return "Polyline";
+                case AnnotationTypeEnu.MeasurePerimeter: return "MeasurePerimeter";
+                case AnnotationTypeEnu.MeasurePolylength: return "MeasurePolylength";
+                case AnnotationTypeEnu.MeasureAngle: return "MeasureAngle";
+                case AnnotationTypeEnu.MeasureRadius: return "MeasureRadius";
+                case AnnotationTypeEnu.Polygon: return "Polygon";
+                case AnnotationTypeEnu.PolygonSketchToScale: return "PolygonSketchToScale";
+                case AnnotationTypeEnu.RectangleSketchToScale: return "RectangleSketchToScale";
+                case AnnotationTypeEnu.EllipseSketchToScale: return "EllipseSketchToScale";
+                case AnnotationTypeEnu.PolylineSketchToScale: return "PolylineSketchToScale";
+                case AnnotationTypeEnu.Cloud: return "Cloud";
+                case AnnotationTypeEnu.Ink:
+                case AnnotationTypeEnu.Pen: return "Pen";
+                case AnnotationTypeEnu.FreeText:
+                case AnnotationTypeEnu.TextBox: return "TextBox";
+                case AnnotationTypeEnu.Typewriter:
+                case AnnotationTypeEnu.TypeWriter: return "Typewriter";
+                case AnnotationTypeEnu.Callout: return "Callout";
+                // The free text and the polygon forms of the cloud+ share one image name.
+                case AnnotationTypeEnu.CloudPlus:
+                case AnnotationTypeEnu.CloudPlus9:
+                case AnnotationTypeEnu.Cloud9Cloud: return "CloudPlus";
+                case AnnotationTypeEnu.Flag: return "Flag";
+                case AnnotationTypeEnu.Link:
+                case AnnotationTypeEnu.Hyperlink:
+                case AnnotationTypeEnu.Annot_Link: return "Hyperlink";
+                // A sticky note and its popup both show the note image.
+                case AnnotationTypeEnu.Text:
+                case AnnotationTypeEnu.Popup:
+                case AnnotationTypeEnu.popup:
+                case AnnotationTypeEnu.PostIt: return "Note";
+                case AnnotationTypeEnu.BBImage:
+                case AnnotationTypeEnu.Image: return "AnnotationImage";
+                case AnnotationTypeEnu.Capture: return "Capture";
+                case AnnotationTypeEnu.MeasureArea: return "MeasureArea";
+                case AnnotationTypeEnu.MeasureVolume: return "MeasureVolume";
+                case AnnotationTypeEnu.MeasureLength: return "MeasureLength";
+                case AnnotationTypeEnu.FileAttachment: return "FileAttachment";
+                case AnnotationTypeEnu.Redact: return "Redact";
+                case AnnotationTypeEnu.SnapShot: return "Snapshot";
+                case AnnotationTypeEnu.Stamp: return "Stamp";
+                case AnnotationTypeEnu.Legend: return "Legends";
+                case AnnotationTypeEnu.Highlight:
+                case AnnotationTypeEnu.Highlighter: return "Highlight";
+                case AnnotationTypeEnu.TextHighlight: return "TextHighlight";
+                case AnnotationTypeEnu.Underline:
+                case AnnotationTypeEnu.TextUnderline: return "TextUnderline";
+                case AnnotationTypeEnu.Squiggly:
+                case AnnotationTypeEnu.TextSquigly: return "TextSquiggly";
+                case AnnotationTypeEnu.StrikeOut:
+                case AnnotationTypeEnu.TextStrikeOut: return "TextStrikeout";
+                case AnnotationTypeEnu.Caret:
+                case AnnotationTypeEnu.TextInsert: return "TextInsert";
+                case AnnotationTypeEnu.RoomExtraction: return "RoomExtraction";
+                default: return "MarkupGroup";
+            }
+        }
     }
 }

@@ -200,7 +200,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 		public void End(Document pDoc)
 		{
-			this.End(pDoc, null, null);
+			this.End(pDoc, null, (Image)null);
 		}
 
 		public void End(Document pDoc, string pText, Image pImage)
@@ -537,6 +537,62 @@ namespace Mirilix.Framework.Support.Annotations
 			private BatchAnnotationManager.AnnEventEnum m_itemType;
 
 			private Annotation m_annotation;
+		}
+
+		/// <summary>
+		/// Ends the batch as End(Document, string, Image) does; the step that the outermost End
+		/// closes keeps pText and pImageName, the theme's name of its icon
+		/// (AnnotationImages.GetImageName).
+		/// </summary>
+		public void End(Document pDoc, string pText, string pImageName)
+		{
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				invoker.Invoke(new Action<Document, string, string>(this.End), new object[]
+				{
+				pDoc,
+				pText,
+				pImageName
+				});
+				return;
+			}
+			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			{
+				try
+				{
+					string transaction = pText;
+					if (string.IsNullOrEmpty(transaction))
+					{
+						transaction = pDoc.TransactionText;
+					}
+					this.m_queingMap.Remove(pDoc);
+					if (this.OnEndBatch != null)
+					{
+						this.OnEndBatch(batchAnnotationDoc.AnnotEventList, transaction, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
+					}
+				}
+				finally
+				{
+					if (pDoc != null)
+					{
+						if (pText != null)
+						{
+							pDoc.TransactionEnd(pText, pImageName);
+						}
+						else
+						{
+							pDoc.TransactionEnd();
+						}
+					}
+					if (batchAnnotationDoc.SuspendRefresh)
+					{
+						Redline.Core.DoResumeRefresh();
+					}
+					this.DoBatchEnded(pDoc);
+				}
+			}
 		}
 	}
 }
