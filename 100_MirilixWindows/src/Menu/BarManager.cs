@@ -26,6 +26,7 @@ using Mirilix.Redline.Support.Preferences;
 namespace Mirilix.Windows.Menu
 {
     using Redline = Mirilix.Framework.Redline;
+    using DialogManageProfiles = Mirilix.Redline.Dialogs.Profiles.DialogManageProfiles;
 
 	/// <summary>
 	/// Builds the ribbon tabs and fills each one with buttons the first time it is activated.

@@ -35,6 +35,7 @@ namespace Mirilix.Windows.Profiles
 {
     using Redline = Mirilix.Framework.Redline;
     using PreferenceManager = Mirilix.Windows.Support.Preferences.PreferenceManager;
+    using DialogManageProfiles = Mirilix.Redline.Dialogs.Profiles.DialogManageProfiles;
 
     public class ProfileManager : IUserSettings
     {

@@ -1,9 +1,10 @@
 namespace Mirilix.Redline.Dialogs.Profiles
 {
     using DradeZa.Util;
-    using Mirilix.Redline;
-    using Mirilix.Redline.Properties;
+    using Mirilix.Core.Localization;
+    using Mirilix.Framework.Dialogs;
     using Mirilix.Redline.Support.Preferences;
+    using Mirilix.Windows.Profiles;
     using Mirilix.Utilities;
     using System;
     using System.Collections.Generic;
@@ -12,6 +13,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
     using System.IO;
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
+    using Redline = Mirilix.Framework.Redline;
 
     public class DialogManageProfiles : Dialog
     {
@@ -40,19 +42,36 @@ namespace Mirilix.Redline.Dialogs.Profiles
         private SaveFileDialog saveFileDialog;
         private FolderBrowserDialog folderBrowserDialog;
         private CheckBox checkBoxIncludeDependencies;
+        private Mirilix.Windows.IShowMessage m_oMessageManager;
 
-        public DialogManageProfiles(Redline pRedline)
+        /// <summary>
+        /// The dialog over the main program, which shows its messages.
+        /// </summary>
+        public DialogManageProfiles()
+            : this(Mirilix.Windows.Revu.Application)
+        {
+        }
+
+        public DialogManageProfiles(Mirilix.Windows.IShowMessage pMessageManager)
         {
             this.InitializeComponent();
             // Created before Init so that any later import can record into it.
             this.m_hsImportedProfiles = new System.Collections.Generic.HashSet<string>();
-            base.m_oRedline = pRedline;
+            this.m_oMessageManager = pMessageManager;
             this.Init();
+        }
+
+        /// <summary>
+        /// The main program's profile manager.
+        /// </summary>
+        private ProfileManager Profiles
+        {
+            get { return Mirilix.Windows.Revu.Application.ProfileManager; }
         }
 
         private void Add_Click(object sender, EventArgs e)
         {
-            DialogInputBox box = new DialogInputBox(base.m_oRedline, Resources.ParenthesisEmptySetCurlyBraces(), Resources.AddProfile(), string.Format("{0}:", Resources.ProfileName())) {
+            DialogInputBox box = new DialogInputBox(CoreLoc.Translated.StrAddProfile, CoreLoc.Translated.StrSelectNameForNewProfile, string.Format("{0}:", CoreLoc.Translated.StrName)) {
                 Image = Dialog.DialogBoxImageEnu.Message
             };
             if (box.ShowDialog(this) == DialogResult.OK)
@@ -64,7 +83,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // passes this check, and the file would then be ".bpx".
                 if (str.LastIndexOfAny(invalidFileNameChars) > -1)
                 {
-                    base.m_oRedline.DoErrorMessage(Resources.Shock());
+                    this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileNameContainsInvalidCharacters);
                 }
                 else
                 {
@@ -73,11 +92,11 @@ namespace Mirilix.Redline.Dialogs.Profiles
                     // import all refuse a name already present in the folder.
                     if (File.Exists(path))
                     {
-                        base.m_oRedline.DoErrorMessage(Resources.Skein());
+                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
                     }
-                    else if (!base.m_oRedline.Preferences.ProfileManager.CreateProfile(path))
+                    else if (!this.Profiles.Add(path))
                     {
-                        base.m_oRedline.DoErrorMessage(Resources.Division());
+                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrCouldNotCreateProfileMoWritePermission);
                     }
                     else
                     {
@@ -90,7 +109,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                             this.m_activeProfile.MarkToNotSave = true;
                         }
                         this.comboBoxProfiles.Text = str;
-                        ProfileManager profileManager = base.m_oRedline.Preferences.ProfileManager;
+                        ProfileManager profileManager = this.Profiles;
                         // ProfilePath must be set before ActivateProfile so the name is resolved
                         // in the folder shown in the dialog, which may differ from the manager's
                         // current path.
@@ -121,12 +140,12 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // DialogResult.None keeps the dialog open after an OK click when no profile is
                 // chosen, so Save never runs with a null selection.
                 this.DialogResult = DialogResult.None;
-                base.m_oRedline.DoErrorMessage(Resources.PleaseSelectProfile());
+                this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrNoActiveProfileSelected);
             }
             else
             {
                 this.Save();
-                base.m_oRedline.SerializeForm();
+                Redline.Core.PreferenceManager.Save();
             }
         }
 
@@ -145,8 +164,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                         if (File.Exists(path))
                         {
                             DialogQuestion question = new DialogQuestion();
-                            question.SetRedline(base.m_oRedline);
-                            question.SetupQuestion(Resources.Overlapped(), string.Format(Resources.Underline(), "'" + item.DisplayName + "'"), DialogQuestion.DialogQuestionEnum.Yes_No);
+                            question.SetupQuestion(CoreLoc.Translated.StrDeleteProfile, string.Format(CoreLoc.Translated.StrAreYouSureYouWantToDelete, "'" + item.DisplayName + "'"), DialogQuestion.DialogQuestionEnum.Yes_No);
                             if (question.ShowDialog(this) == DialogResult.Yes)
                             {
                                 // The file is deleted at once and is not restored by Cancel.
@@ -161,7 +179,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, Resources.SetContinuous());
+                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrDeletingProfile);
             }
         }
 
@@ -177,7 +195,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                         string editFilePath = Path.Combine(this.textBoxProfileLocation.Text, item.ProfileName + ".bpx");
                         if (File.Exists(editFilePath))
                         {
-                            DialogInputBox box = new DialogInputBox(base.m_oRedline, Resources.Monad(), Resources.RenameProfile(), string.Format("{0}:", Resources.ProfileName())) {
+                            DialogInputBox box = new DialogInputBox(CoreLoc.Translated.StrEditProfile, CoreLoc.Translated.StrChangeNameOfProfile, string.Format("{0}:", CoreLoc.Translated.StrName)) {
                                 Image = Dialog.DialogBoxImageEnu.Message,
                                 Value = item.DisplayName
                             };
@@ -187,14 +205,14 @@ namespace Mirilix.Redline.Dialogs.Profiles
                                 string str2 = box.Value;
                                 if (str2.LastIndexOfAny(invalidFileNameChars) > -1)
                                 {
-                                    base.m_oRedline.DoErrorMessage(Resources.Shock());
+                                    this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileNameContainsInvalidCharacters);
                                 }
                                 else
                                 {
                                     string newfile = Path.Combine(this.textBoxProfileLocation.Text, str2 + ".bpx");
                                     if (File.Exists(newfile))
                                     {
-                                        base.m_oRedline.DoErrorMessage(Resources.Skein());
+                                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
                                     }
                                     else
                                     {
@@ -219,7 +237,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, Resources.StartWElementXPath());
+                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorEditingProfile);
             }
         }
 
@@ -239,10 +257,10 @@ namespace Mirilix.Redline.Dialogs.Profiles
                             // include-dependencies checkbox decides what ProfileManager.Export
                             // writes.
                             this.saveFileDialog.FileName = Path.GetFileName(path);
-                            this.saveFileDialog.Filter = Resources.CreateProgressInstance();
+                            this.saveFileDialog.Filter = CoreLoc.Translated.StrFilterMirilixProfile;
                             if (this.saveFileDialog.ShowDialog(this) == DialogResult.OK)
                             {
-                                base.m_oRedline.Preferences.ProfileManager.Export(path, this.saveFileDialog.FileName, this.checkBoxIncludeDependencies.Checked);
+                                this.Profiles.Export(path, this.saveFileDialog.FileName, this.checkBoxIncludeDependencies.Checked);
                             }
                         }
                     }
@@ -250,7 +268,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, Resources.FillView());
+                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorExportingProfile);
             }
         }
 
@@ -261,7 +279,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // Each import dialog opens on the desktop; RestoreDirectory keeps the process
                 // working directory unchanged.
                 this.openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                this.openFileDialog.Filter = Resources.CreateProgressInstance();
+                this.openFileDialog.Filter = CoreLoc.Translated.StrFilterMirilixProfile;
                 if (this.openFileDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     string str = this.openFileDialog.FileName;
@@ -270,14 +288,14 @@ namespace Mirilix.Redline.Dialogs.Profiles
                     string str2 = Path.Combine(this.textBoxProfileLocation.Text, Path.GetFileName(str));
                     if (File.Exists(str2))
                     {
-                        base.m_oRedline.DoErrorMessage(Resources.Skein());
+                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
                     }
                     else
                     {
                         string str3;
                         // The false argument and the returned name come from ProfileManager. Only
                         // the returned name is used here, to track the import.
-                        base.m_oRedline.Preferences.ProfileManager.ImportInternal(str, str2, false, out str3);
+                        this.Profiles.ImportInternal(str, str2, false, out str3);
                         // Remembers the display name that ImportInternal reports for each imported
                         // profile. Save checks this set; the set lives only as long as the dialog.
                         if (!this.m_hsImportedProfiles.Contains(str3))
@@ -290,21 +308,21 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, Resources.DialogManageProfilesImport());
+                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorImportingProfile);
             }
         }
 
         private void Cancel_Click(object sender, EventArgs e)
         {
-            base.m_oRedline.Preferences.ProfileManager.Cancel();
-            base.m_oRedline.SerializeForm();
-            // Cancel_Click takes the combo selection after ProfileManager.Cancel has run. If
-            // nothing is selected, for example because the folder holds no profiles, the manager
-            // is reset so it is not left without a profile.
+            this.Profiles.LoadProfileList();
+            Redline.Core.PreferenceManager.Save();
+            // Cancel_Click takes the combo selection after ProfileManager.LoadProfileList has
+            // run. If nothing is selected, for example because the folder holds no profiles, the
+            // manager is reset so it is not left without a profile.
             ProfileItem item = this.comboBoxProfiles.SelectedItem as ProfileItem;
             if (item == null)
             {
-                base.m_oRedline.Preferences.ProfileManager.ResetProfile();
+                this.Profiles.ForceSelectProfile();
             }
         }
 
@@ -324,7 +342,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
 
         private void Init()
         {
-            Mirilix.Redline.Support.Preferences.ProfileManager profileManager = base.m_oRedline.Preferences.ProfileManager;
+            ProfileManager profileManager = this.Profiles;
             this.m_activeProfile = profileManager.ActiveProfile;
             this.textBoxProfileLocation.Text = profileManager.ProfilePath;
             this.RefreshProfiles();
@@ -469,7 +487,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
         {
             // The list and the combo are rebuilt from the same array so both always show the same
             // profiles. Any selection in the list view is lost.
-            this.m_profiles = Mirilix.Redline.Support.Preferences.ProfileManager.EnumerateProfiles(this.textBoxProfileLocation.Text);
+            this.m_profiles = ProfileManager.LoadProfileList(this.textBoxProfileLocation.Text, out _);
             ProfileItem[] items = this.m_profiles.ToArray();
             this.comboBoxProfiles.Items.Clear();
             this.comboBoxProfiles.Items.AddRange(items);
@@ -502,9 +520,8 @@ namespace Mirilix.Redline.Dialogs.Profiles
 
         private void Save()
         {
-            ProfileManager profileManager = base.m_oRedline.Preferences.ProfileManager;
+            ProfileManager profileManager = this.Profiles;
             profileManager.ProfilePath = this.textBoxProfileLocation.Text;
-            bool markToNotSave = false;
             // Save is reached only from buttonOK_Click after it has checked that a combo item is
             // selected, so pItem is not null here.
             ProfileItem pItem = this.comboBoxProfiles.SelectedItem as ProfileItem;
@@ -516,11 +533,10 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 ProfileItem item3 = profileManager.ActiveProfile;
                 if ((item3 != null) && (pItem.DisplayName == item3.DisplayName))
                 {
-                    markToNotSave = true;
                     item3.MarkToNotSave = true;
                 }
             }
-            profileManager.ActivateProfile(pItem, markToNotSave);
+            profileManager.ActivateProfile(pItem.ProfileName);
         }
 
         private void SetControlsEnabled()
