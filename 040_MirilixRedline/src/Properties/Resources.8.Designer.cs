@@ -395,5 +395,117 @@ namespace Mirilix.Redline.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+            
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ParenthesisEmptySetCurlyBraces() {
+            return ResourceManager.GetString("ParenthesisEmptySetCurlyBraces", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string AddProfile() {
+            return ResourceManager.GetString("AddProfile", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ProfileName() {
+            return ResourceManager.GetString("ProfileName", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Shock() {
+            return ResourceManager.GetString("Shock", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Skein() {
+            return ResourceManager.GetString("Skein", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Division() {
+            return ResourceManager.GetString("Division", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string PleaseSelectProfile() {
+            return ResourceManager.GetString("PleaseSelectProfile", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Overlapped() {
+            return ResourceManager.GetString("Overlapped", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Underline() {
+            return ResourceManager.GetString("Underline", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetContinuous() {
+            return ResourceManager.GetString("SetContinuous", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Monad() {
+            return ResourceManager.GetString("Monad", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string RenameProfile() {
+            return ResourceManager.GetString("RenameProfile", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string StartWElementXPath() {
+            return ResourceManager.GetString("StartWElementXPath", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateProgressInstance() {
+            return ResourceManager.GetString("CreateProgressInstance", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FillView() {
+            return ResourceManager.GetString("FillView", resourceCulture);
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DialogManageProfilesImport() {
+            return ResourceManager.GetString("DialogManageProfilesImport", resourceCulture);
+        }
     }
 }

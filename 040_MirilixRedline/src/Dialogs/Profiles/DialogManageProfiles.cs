@@ -1,7 +1,7 @@
 namespace Mirilix.Redline.Dialogs.Profiles
 {
     using DradeZa.Util;
-    using Mirilix.Core.Localization;
+    using Mirilix.Redline.Properties;
     using Mirilix.Framework.Dialogs;
     using Mirilix.Redline.Support.Preferences;
     using Mirilix.Windows.Profiles;
@@ -71,7 +71,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
 
         private void Add_Click(object sender, EventArgs e)
         {
-            DialogInputBox box = new DialogInputBox(CoreLoc.Translated.StrAddProfile, CoreLoc.Translated.StrSelectNameForNewProfile, string.Format("{0}:", CoreLoc.Translated.StrName)) {
+            DialogInputBox box = new DialogInputBox(Resources.ParenthesisEmptySetCurlyBraces(), Resources.AddProfile(), string.Format("{0}:", Resources.ProfileName())) {
                 Image = Dialog.DialogBoxImageEnu.Message
             };
             if (box.ShowDialog(this) == DialogResult.OK)
@@ -83,7 +83,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // passes this check, and the file would then be ".bpx".
                 if (str.LastIndexOfAny(invalidFileNameChars) > -1)
                 {
-                    this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileNameContainsInvalidCharacters);
+                    this.m_oMessageManager.DoErrorMessage(Resources.Shock());
                 }
                 else
                 {
@@ -92,11 +92,11 @@ namespace Mirilix.Redline.Dialogs.Profiles
                     // import all refuse a name already present in the folder.
                     if (File.Exists(path))
                     {
-                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
+                        this.m_oMessageManager.DoErrorMessage(Resources.Skein());
                     }
                     else if (!this.Profiles.Add(path))
                     {
-                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrCouldNotCreateProfileMoWritePermission);
+                        this.m_oMessageManager.DoErrorMessage(Resources.Division());
                     }
                     else
                     {
@@ -140,7 +140,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // DialogResult.None keeps the dialog open after an OK click when no profile is
                 // chosen, so Save never runs with a null selection.
                 this.DialogResult = DialogResult.None;
-                this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrNoActiveProfileSelected);
+                this.m_oMessageManager.DoErrorMessage(Resources.PleaseSelectProfile());
             }
             else
             {
@@ -164,7 +164,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                         if (File.Exists(path))
                         {
                             DialogQuestion question = new DialogQuestion();
-                            question.SetupQuestion(CoreLoc.Translated.StrDeleteProfile, string.Format(CoreLoc.Translated.StrAreYouSureYouWantToDelete, "'" + item.DisplayName + "'"), DialogQuestion.DialogQuestionEnum.Yes_No);
+                            question.SetupQuestion(Resources.Overlapped(), string.Format(Resources.Underline(), "'" + item.DisplayName + "'"), DialogQuestion.DialogQuestionEnum.Yes_No);
                             if (question.ShowDialog(this) == DialogResult.Yes)
                             {
                                 // The file is deleted at once and is not restored by Cancel.
@@ -179,7 +179,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrDeletingProfile);
+                PDFUtil.Report.Err(ex, Resources.SetContinuous());
             }
         }
 
@@ -195,7 +195,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                         string editFilePath = Path.Combine(this.textBoxProfileLocation.Text, item.ProfileName + ".bpx");
                         if (File.Exists(editFilePath))
                         {
-                            DialogInputBox box = new DialogInputBox(CoreLoc.Translated.StrEditProfile, CoreLoc.Translated.StrChangeNameOfProfile, string.Format("{0}:", CoreLoc.Translated.StrName)) {
+                            DialogInputBox box = new DialogInputBox(Resources.Monad(), Resources.RenameProfile(), string.Format("{0}:", Resources.ProfileName())) {
                                 Image = Dialog.DialogBoxImageEnu.Message,
                                 Value = item.DisplayName
                             };
@@ -205,14 +205,14 @@ namespace Mirilix.Redline.Dialogs.Profiles
                                 string str2 = box.Value;
                                 if (str2.LastIndexOfAny(invalidFileNameChars) > -1)
                                 {
-                                    this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileNameContainsInvalidCharacters);
+                                    this.m_oMessageManager.DoErrorMessage(Resources.Shock());
                                 }
                                 else
                                 {
                                     string newfile = Path.Combine(this.textBoxProfileLocation.Text, str2 + ".bpx");
                                     if (File.Exists(newfile))
                                     {
-                                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
+                                        this.m_oMessageManager.DoErrorMessage(Resources.Skein());
                                     }
                                     else
                                     {
@@ -237,7 +237,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorEditingProfile);
+                PDFUtil.Report.Err(ex, Resources.StartWElementXPath());
             }
         }
 
@@ -257,7 +257,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                             // include-dependencies checkbox decides what ProfileManager.Export
                             // writes.
                             this.saveFileDialog.FileName = Path.GetFileName(path);
-                            this.saveFileDialog.Filter = CoreLoc.Translated.StrFilterMirilixProfile;
+                            this.saveFileDialog.Filter = Resources.CreateProgressInstance();
                             if (this.saveFileDialog.ShowDialog(this) == DialogResult.OK)
                             {
                                 this.Profiles.Export(path, this.saveFileDialog.FileName, this.checkBoxIncludeDependencies.Checked);
@@ -268,7 +268,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorExportingProfile);
+                PDFUtil.Report.Err(ex, Resources.FillView());
             }
         }
 
@@ -279,7 +279,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                 // Each import dialog opens on the desktop; RestoreDirectory keeps the process
                 // working directory unchanged.
                 this.openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                this.openFileDialog.Filter = CoreLoc.Translated.StrFilterMirilixProfile;
+                this.openFileDialog.Filter = Resources.CreateProgressInstance();
                 if (this.openFileDialog.ShowDialog(this) == DialogResult.OK)
                 {
                     string str = this.openFileDialog.FileName;
@@ -288,7 +288,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
                     string str2 = Path.Combine(this.textBoxProfileLocation.Text, Path.GetFileName(str));
                     if (File.Exists(str2))
                     {
-                        this.m_oMessageManager.DoErrorMessage(CoreLoc.Translated.StrProfileAlreadyExists);
+                        this.m_oMessageManager.DoErrorMessage(Resources.Skein());
                     }
                     else
                     {
@@ -308,7 +308,7 @@ namespace Mirilix.Redline.Dialogs.Profiles
             }
             catch (Exception ex)
             {
-                PDFUtil.Report.Err(ex, CoreLoc.Translated.StrErrorImportingProfile);
+                PDFUtil.Report.Err(ex, Resources.DialogManageProfilesImport());
             }
         }
 
