@@ -200,7 +200,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 		public void End(Document pDoc)
 		{
-			this.End(pDoc, null, null);
+			this.End(pDoc, null, (Image)null);
 		}
 
 		public void End(Document pDoc, string pText, Image pImage)
@@ -216,48 +216,7 @@ namespace Mirilix.Framework.Support.Annotations
 				});
 				return;
 			}
-			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
-			// Inner End calls only lower the nesting count. An End without an open batch does
-			// nothing, so no transaction is ended for it.
-			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
-			{
-				try
-				{
-					string transaction = pText;
-					if (string.IsNullOrEmpty(transaction))
-					{
-						transaction = pDoc.TransactionText;
-					}
-					// The entry is removed before OnEndBatch is raised, so listeners see the
-					// document as no longer queuing.
-					this.m_queingMap.Remove(pDoc);
-					if (this.OnEndBatch != null)
-					{
-						this.OnEndBatch(batchAnnotationDoc.AnnotEventList, transaction, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
-					}
-				}
-				finally
-				{
-					if (pDoc != null)
-					{
-						// The text is set only when text and image are both given; the step keeps
-						// no image name.
-						if (pText != null && pImage != null)
-						{
-							pDoc.TransactionEnd(pText, null);
-						}
-						else
-						{
-							pDoc.TransactionEnd();
-						}
-					}
-					if (batchAnnotationDoc.SuspendRefresh)
-					{
-						Redline.Core.DoResumeRefresh();
-					}
-					this.DoBatchEnded(pDoc);
-				}
-			}
+			this.EndBatch(pDoc, pText, pText != null && pImage != null, null);
 		}
 
 		public void Cancel(Document pDoc)
@@ -544,7 +503,77 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		public void End(Document pDoc, string pText)
 		{
-			this.End(pDoc, pText, null);
+			this.End(pDoc, pText, (Image)null);
+		}
+
+		/// <summary>
+		/// Ends the batch as End(Document, string, Image) does; the step that the outermost End
+		/// closes keeps pText and pImageName, the theme's name of its icon
+		/// (AnnotationImages.GetImageName).
+		/// </summary>
+		public void End(Document pDoc, string pText, string pImageName)
+		{
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				invoker.Invoke(new Action<Document, string, string>(this.End), new object[]
+				{
+				pDoc,
+				pText,
+				pImageName
+				});
+				return;
+			}
+			this.EndBatch(pDoc, pText, pText != null, pImageName);
+		}
+
+		/// <summary>
+		/// Closes the document's batch: inner ends only lower the nesting count; the outermost
+		/// raises OnEndBatch and ends the document's transaction, named pText with the image name
+		/// pImageName when pNamed, else unnamed.
+		/// </summary>
+		private void EndBatch(Document pDoc, string pText, bool pNamed, string pImageName)
+		{
+			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			// Inner End calls only lower the nesting count. An End without an open batch does
+			// nothing, so no transaction is ended for it.
+			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			{
+				try
+				{
+					string transaction = pText;
+					if (string.IsNullOrEmpty(transaction))
+					{
+						transaction = pDoc.TransactionText;
+					}
+					// The entry is removed before OnEndBatch is raised, so listeners see the
+					// document as no longer queuing.
+					this.m_queingMap.Remove(pDoc);
+					if (this.OnEndBatch != null)
+					{
+						this.OnEndBatch(batchAnnotationDoc.AnnotEventList, transaction, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
+					}
+				}
+				finally
+				{
+					if (pDoc != null)
+					{
+						if (pNamed)
+						{
+							pDoc.TransactionEnd(pText, pImageName);
+						}
+						else
+						{
+							pDoc.TransactionEnd();
+						}
+					}
+					if (batchAnnotationDoc.SuspendRefresh)
+					{
+						Redline.Core.DoResumeRefresh();
+					}
+					this.DoBatchEnded(pDoc);
+				}
+			}
 		}
 	}
 }
