@@ -13,6 +13,12 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+    using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
 
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
@@ -22,6 +28,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     public class ActiveOpenFileTransition 
         : FileTransition
         , IOpenFileTransition
+        , Projects.FileTransitions.IOpenFileTransition
     {
         /// <summary>
         /// Indicates that during the open process the specified project file
@@ -63,11 +70,40 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             m_bCheckoutOnOpen = pCheckoutOnOpen;
             m_bForceRefresh = pForceRefresh;
         }
+
+        private readonly IWinDMSManager m_oDMSManager;
+        private readonly DradeZa.Documents m_oDocuments;
+        private readonly bool m_bActivateDocument = true;
+
+        /// <summary>
+        /// The open the studio manager runs for a file node: the documents are the ones the file
+        /// opens into (null for the viewer's), and an opened document is activated only when
+        /// asked.
+        /// </summary>
+        public ActiveOpenFileTransition(bool pCheckoutOnOpen,
+                                        bool pForceRefresh,
+                                        IWinDMSManager pDMSManager,
+                                        IStudioLogger pLogger,
+                                        DradeZa.Documents pDocuments,
+                                        bool pActivateDocument)
+            : base(pLogger.GetSubsystemLogger("ActiveOpenFileTransition"))
+        {
+            m_bCheckoutOnOpen = pCheckoutOnOpen;
+            m_bForceRefresh = pForceRefresh;
+            m_oDMSManager = pDMSManager;
+            m_oDocuments = pDocuments;
+            m_bActivateDocument = pActivateDocument;
+        }
         #endregion
         #region FileTransition overrides
-        protected override ITransition CreateTransition(IProjectFile pProjectFile)
+        protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
         {
-            return new OpenFileTransition(m_oProjectContext, pProjectFile);
+            var transition = new Projects.FileTransitions.OpenFileTransition(pProjectFile);
+            if (m_oDocuments != null)
+            {
+                transition.Documents = m_oDocuments;
+            }
+            return transition;
         }
         #endregion
 
@@ -214,13 +250,15 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             ITransition oOpenTransition = CreateTransition(pToken.ProjectFile);
             var dmsStudioProjectDocument = DMSStudioProjectDocument
                 .FromProjectFile(pToken.ProjectFile, 
-                                 oOpenTransition.TargetWorkingCopyState);
+                                 oOpenTransition.TargetWorkingCopyState,
+                                 Mirilix.Framework.Redline.Core.InputManager,
+                                 m_oDMSManager);
 
             DradeZa.Documents.DocumentOpenResultEnu documentOpenResult;
 
             string strWkgFilePath = m_oProjectContext.GetActiveCopyPathFor(pToken.ProjectFile);
             
-            var opened = Mirilix.Framework.Redline.Core.Documents.Open(strWkgFilePath, false,
+            var opened = (m_oDocuments ?? Mirilix.Framework.Redline.Core.Documents).Open(strWkgFilePath, false,
                                                                     out documentOpenResult,
                                                                     true,
                                                                     dmsStudioProjectDocument);
@@ -230,7 +268,10 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             if (opened != null)
             {
                 m_oProjectContext.Open(pToken.ProjectFile);
-                Mirilix.Framework.Redline.Core.ActivateDocument(opened, true);
+                if (m_bActivateDocument)
+                {
+                    Mirilix.Framework.Redline.Core.ActivateDocument(opened, true);
+                }
             }
         }
 

@@ -15,6 +15,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+    using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
     using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
     /// <summary>
@@ -23,14 +28,22 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     /// </summary>
     public class ActiveOpenProjectCopyFileTransition : FileTransition, IOpenProjectCopyFileTransition
     {
+        private readonly IWinDMSManager _dmsManager;
+
+        public ActiveOpenProjectCopyFileTransition(IWinDMSManager dmsManager, IStudioLogger pLogger)
+            : base(pLogger.GetSubsystemLogger("ActiveOpenProjectCopyFileTransition"))
+        {
+            _dmsManager = dmsManager;
+        }
+
         public ActiveOpenProjectCopyFileTransition(IProjectContext pProjectContext)
             : base(pProjectContext)
         {
         }
 
-        protected override ITransition CreateTransition(IProjectFile pProjectFile)
+        protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
         {
-            return new ProjectCopyTransition(this.m_oProjectContext, pProjectFile);
+            return new Projects.FileTransitions.ProjectCopyTransition(pProjectFile);
         }
 
         protected override void TaskSpecificWork(IProjectFileToken pToken)
@@ -80,7 +93,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             ITransition transition = this.CreateTransition(pToken.ProjectFile);
             // The document is tagged with the transition's target state, so the viewer treats it
             // as a project copy.
-            DMSStudioProjectDocument document = DMSStudioProjectDocument.FromProjectFile(pToken.ProjectFile, transition.TargetProjectCopyState);
+            DMSStudioProjectDocument document = DMSStudioProjectDocument.FromProjectFile(pToken.ProjectFile, transition.TargetProjectCopyState, Redline.Core.InputManager, _dmsManager);
             DocumentOpenResultEnu resultCode;
 
             string projectCopyPath = this.m_oProjectContext.GetProjectCopyPathFor(pToken.ProjectFile);

@@ -9,6 +9,12 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+    using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
+
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
     /// replacement process.
@@ -33,9 +39,38 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
         }
 
-        protected override ITransition CreateTransition(IProjectFile pProjectFile)
+        private readonly IWinDMSManager _dmsManager;
+
+        /// <summary>
+        /// The file to replace the project file with is already chosen, so no prompt is shown.
+        /// </summary>
+        public ActiveReplaceFileTransition(IWinDMSManager dmsManager, IStudioLogger pLogger, string pSourcePath)
+            : base(pLogger.GetSubsystemLogger("ActiveReplaceFileTransition"))
         {
-            return new ReplaceFileTransition(m_oProjectContext, pProjectFile);
+            _dmsManager = dmsManager;
+            m_strProjectFileSpecifiedPath = pSourcePath;
+        }
+
+        protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
+        {
+            return new Projects.FileTransitions.ReplaceFileTransition(pProjectFile);
+        }
+
+        /// <summary>
+        /// The DMS manager is told that the open working copy now reads another local file.
+        /// </summary>
+        protected override void AfterUpdateActiveDocument(IProjectFileToken pToken)
+        {
+            if (_dmsManager == null)
+            {
+                return;
+            }
+
+            var workingCopy = CreateTransition(pToken.ProjectFile).SourceWorkingCopy();
+            if (workingCopy != null)
+            {
+                _dmsManager.DoUpdatedLocalFile(workingCopy, false);
+            }
         }
 
         /// <summary>

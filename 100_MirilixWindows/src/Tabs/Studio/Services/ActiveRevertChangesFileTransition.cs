@@ -8,6 +8,11 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+    using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
 
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
@@ -20,6 +25,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     {
         public ActiveRevertChangesFileTransition(IProjectContext pProjectContext) 
             : base(pProjectContext)
+        {
+        }
+
+        public ActiveRevertChangesFileTransition(IStudioLogger pLogger)
+            : base(pLogger.GetSubsystemLogger("ActiveRevertChangesFileTransition"))
         {
         }
 
@@ -40,9 +50,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             Marshal.ReplaceWorkingCopyWithProjectCopy(pToken.ProjectFile);
         }
 
-        protected override ITransition CreateTransition(IProjectFile pProjectFile)
+        protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
         {
-            return new RevertChangesTransition(m_oProjectContext, pProjectFile);
+            return new Projects.FileTransitions.RevertChangesTransition(pProjectFile);
         }
 
         /// <summary>

@@ -14,10 +14,17 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+	using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+	using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+	using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+	using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
 
 	public class ActiveSyncFileTransition : FileTransition, ISyncFileTransition
 	{
 		public ActiveSyncFileTransition(IProjectContext pProjectContext) : base(pProjectContext) { }
+
+		public ActiveSyncFileTransition(IStudioLogger pLogger) : base(pLogger.GetSubsystemLogger("ActiveSyncFileTransition")) { }
 
 		public void DownloadIfNecessary(IProjectFileToken pToken)
 		{
@@ -41,9 +48,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 			}
 		}
 
-		protected override ITransition CreateTransition(IProjectFile pProjectFile)
+		protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
 		{
-			return new SyncTransition(m_oProjectContext, pProjectFile);
+			return new Projects.FileTransitions.SyncTransition(pProjectFile);
 		}
 	}
 }

@@ -8,6 +8,11 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using IStudioLogger = Mirilix.Core.Utilities.Studio.Log.IStudioLogger;
+    using IWinDMSManager = Mirilix.Windows.DMS.IWinDMSManager;
 
     /// <summary>
     /// This object encapsulates the logic associated with all steps of an IProjectFile
@@ -25,6 +30,14 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             : base(pProjectContext)
         {
 
+        }
+
+        private readonly IWinDMSManager _dmsManager;
+
+        public ActiveUndoCheckoutFileTransition(IWinDMSManager dmsManager, IStudioLogger pLogger)
+            : base(pLogger.GetSubsystemLogger("ActiveUndoCheckoutFileTransition"))
+        {
+            _dmsManager = dmsManager;
         }
 
         /// <summary>
@@ -71,9 +84,26 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             Marshal.DeleteWorkingCopyDir(pToken.ProjectFile);
         }
 
-        protected override ITransition CreateTransition(IProjectFile pProjectFile)
+        protected override ITransition CreateTransition(IProjectFileNode pProjectFile)
         {
-            return new UndoCheckoutTransition(m_oProjectContext, pProjectFile);
+            return new Projects.FileTransitions.UndoCheckoutTransition(pProjectFile);
+        }
+
+        /// <summary>
+        /// The DMS manager is told that the open working copy now reads another local file.
+        /// </summary>
+        protected override void AfterUpdateActiveDocument(IProjectFileToken pToken)
+        {
+            if (_dmsManager == null)
+            {
+                return;
+            }
+
+            var workingCopy = CreateTransition(pToken.ProjectFile).SourceWorkingCopy();
+            if (workingCopy != null)
+            {
+                _dmsManager.DoUpdatedLocalFile(workingCopy, false);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
@@ -137,6 +138,73 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 			{
 				Directory.Delete(workingCopyDirPath, true);
 			}
+		}
+
+		public void ReplaceWorkingCopyWithProjectCopy(IProjectFileNode pProjectFile)
+		{
+			string projectCopyPath = GetProjectCopyPath(pProjectFile);
+			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
+			File.Copy(projectCopyPath, workingCopyPath);
+			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+		}
+
+		public void ReplaceProjectCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath)
+		{
+			string projectCopyPath = GetProjectCopyPath(pProjectFile);
+			File.Copy(pPath, projectCopyPath);
+			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+		}
+
+		public void ReplaceWorkingCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath)
+		{
+			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
+			File.Copy(pPath, workingCopyPath);
+			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+		}
+
+		public void DeleteProjectCopy(IProjectFileNode pProjectFile)
+		{
+			string projectCopyPath = GetProjectCopyPath(pProjectFile);
+
+			if (File.Exists(projectCopyPath))
+			{
+				File.SetAttributes(projectCopyPath, FileAttributes.Normal);
+				File.Delete(projectCopyPath);
+			}
+		}
+
+		public void DeleteWorkingCopy(IProjectFileNode pProjectFile)
+		{
+			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
+
+			if (File.Exists(workingCopyPath))
+			{
+				File.Delete(workingCopyPath);
+			}
+		}
+
+		public void DeleteWorkingCopyDir(IProjectFileNode pProjectFile)
+		{
+			string workingCopyDirPath = Path.GetDirectoryName(GetWorkingCopyPath(pProjectFile));
+
+			if (Directory.Exists(workingCopyDirPath))
+			{
+				Directory.Delete(workingCopyDirPath, true);
+			}
+		}
+
+		/// <summary>
+		/// The node's project file looks its copies' paths up asynchronously; the file moves wait
+		/// for them.
+		/// </summary>
+		private static string GetProjectCopyPath(IProjectFileNode pProjectFile)
+		{
+			return pProjectFile.ProjectFile.GetProjectCopyPath().ConfigureAwait(false).GetAwaiter().GetResult();
+		}
+
+		private static string GetWorkingCopyPath(IProjectFileNode pProjectFile)
+		{
+			return pProjectFile.ProjectFile.GetWorkingCopyPath().ConfigureAwait(false).GetAwaiter().GetResult();
 		}
 	}
 }

@@ -1,29 +1,31 @@
-using Mirilix.Framework.DocComponents;
-using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Transition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.Transition;
+
     /// <summary>
     /// Transition representing the transisition from checking out to checked in.
     /// </summary>
     public class CheckinTransition : Transition
     {
-        public CheckinTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
-            : base(pProjectContext, pProjectFile)
+        public CheckinTransition(IProjectFileNode pProjectFile)
+            : base(pProjectFile)
         {
         }
 
-        public override Projects.DMS.DMSStudioProjectDocument SourceWorkingCopy()
+        public override DMSStudioProjectDocument SourceWorkingCopy()
         {
             // Only a document open in checkout state can be checked in. If none is open, null is
             // returned.
-            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.WorkingCopy);
+            return StudioManager.Instance.GetOpenDocumentFor(m_oProjectFile, DMSStudioProjectDocument.DocType.WorkingCopy, Redline.Core.Documents);
         }
 
-        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        public override DMSStudioProjectDocument.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.OriginalCopy; }
+            get { return DMSStudioProjectDocument.DocType.OriginalCopy; }
         }
 
         public override string TargetWorkingCopyPath
@@ -32,7 +34,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
             {
                 // After check-in, the working copy lives at the project copy path instead of the
                 // checkout working-copy path.
-                return m_oProjectContext.GetProjectCopyPathFor(m_oProjectFile);
+                return m_oProjectFile.ProjectFile.GetProjectCopyPath().ConfigureAwait(false).GetAwaiter().GetResult();
             }
         }
     }

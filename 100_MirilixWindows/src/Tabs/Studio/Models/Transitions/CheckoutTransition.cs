@@ -1,34 +1,36 @@
-using Mirilix.Framework.DocComponents;
-using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 {
+    using Redline = Mirilix.Framework.Redline;
+    using Transition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.Transition;
+
     /// <summary>
     /// Transition representing the transisition from checking in to checked out.
     /// </summary>
     public class CheckoutTransition : Transition
     {
-        public CheckoutTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
-            : base(pProjectContext, pProjectFile)
+        public CheckoutTransition(IProjectFileNode pProjectFile)
+            : base(pProjectFile)
         {
         }
 
-        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        public override DMSStudioProjectDocument.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.WorkingCopy; }
+            get { return DMSStudioProjectDocument.DocType.WorkingCopy; }
         }
 
-        public override Projects.DMS.DMSStudioProjectDocument SourceWorkingCopy()
+        public override DMSStudioProjectDocument SourceWorkingCopy()
         {
             // The Studio copy is preferred, and the local copy is only used when no Studio copy is
             // open. The result is null when neither is open.
-            Projects.DMS.DMSStudioProjectDocument pDocument = m_oProjectContext.GetOpenDocumentFor(
-                m_oProjectFile, AStudioProjectDocComponent.DocType.OriginalCopy);
+            DMSStudioProjectDocument pDocument = StudioManager.Instance.GetOpenDocumentFor(
+                m_oProjectFile, DMSStudioProjectDocument.DocType.OriginalCopy, Redline.Core.Documents);
 
             if (pDocument == null)
             {
-                pDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.RogueEdit);
+                pDocument = StudioManager.Instance.GetOpenDocumentFor(m_oProjectFile, DMSStudioProjectDocument.DocType.RogueEdit, Redline.Core.Documents);
             }
 
             return pDocument;
@@ -38,7 +40,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
         {
             // A checked-out file goes to the working-copy path, which is separate from the project
             // copy path used on check-in.
-            get { return m_oProjectContext.GetWorkingCopyPathFor(m_oProjectFile); }
+            get { return m_oProjectFile.ProjectFile.GetWorkingCopyPath().ConfigureAwait(false).GetAwaiter().GetResult(); }
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
         {
             // Finds an open source working copy of the file. It is null when the file is not open,
             // and then the close and refresh steps are skipped.
-            DMSStudioProjectDocument atxOpenDocument = new OpenFileTransition(m_ProjectContext, pToken.ProjectFile) { Documents = Documents }.SourceWorkingCopy();
+            DMSStudioProjectDocument atxOpenDocument = new OpenFileTransition(pToken.ProjectFile) { Documents = Documents }.SourceWorkingCopy();
             if (atxOpenDocument != null)
             {
                 RevuIntegration.CloseDMSDocument(atxOpenDocument);

@@ -6,6 +6,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Transition for opening a project file. It looks for a copy of the file that is already open,
     /// other than the project copy, and gives the path the working copy should open from.

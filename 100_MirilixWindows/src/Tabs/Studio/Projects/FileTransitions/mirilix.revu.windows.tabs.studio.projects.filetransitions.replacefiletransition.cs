@@ -3,6 +3,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class ReplaceFileTransition : Transition
     {
         public ReplaceFileTransition(IProjectFileNode pProjectFile)

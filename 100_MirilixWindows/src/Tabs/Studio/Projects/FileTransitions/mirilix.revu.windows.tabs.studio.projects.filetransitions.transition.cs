@@ -4,6 +4,8 @@ using ProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjec
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Base for all file transitions. The project-copy side is the same for every subclass, and
     /// each subclass supplies its own working-copy source, state and path.

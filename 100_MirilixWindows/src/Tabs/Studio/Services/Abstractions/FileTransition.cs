@@ -4,21 +4,28 @@ using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
+using Mirilix.Windows.Tabs.Studio.Projects.Services;
+using Mirilix.Core.Utilities.Studio.Log;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
     using Redline = Mirilix.Framework.Redline;
+    using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
+    using ITransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ITransition;
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
 
     /// <summary>
     /// Template for moving a file's open documents into new states. Subclasses supply the
     /// transition and the tab-specific work.
     /// </summary>
-    public abstract class FileTransition : IFileTransition
+    public abstract class FileTransition : IFileTransition, Projects.FileTransitions.IFileTransition
     {
         protected readonly IProjectContext m_oProjectContext;
+
+        protected readonly IStudioLogger m_oLogger;
 
         private IRevuIntegrationService m_oRevuIntegration = null;
         private IProjectFileMarshallingService m_oMarshalling = null;
@@ -30,10 +37,19 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
             m_oProjectContext = projectContext;
         }
 
+        /// <summary>
+        /// The transitions the studio manager runs over the file nodes of the project tree, with
+        /// the logger of their subsystem.
+        /// </summary>
+        protected FileTransition(IStudioLogger pLogger)
+        {
+            m_oLogger = pLogger;
+        }
+
         #endregion
 
-        protected abstract void TaskSpecificWork(IProjectFileToken pToken);
-        protected abstract ITransition CreateTransition(IProjectFile pProjectFile);
+        protected virtual void TaskSpecificWork(IProjectFileToken pToken) {}
+        protected abstract ITransition CreateTransition(IProjectFileNode pProjectFile);
 
         protected virtual void BeforeUpdateActiveDocument(IProjectFileToken pToken) {}
         protected virtual void AfterUpdateActiveDocument(IProjectFileToken pToken) {}
@@ -224,7 +240,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
                 }
                 // The path is updated before DocumentState is changed; both happen before the
                 // flags are refreshed.
-                source.UpdateLocalFile(path, source.ProjectFile.GetADMSState());
+                source.UpdateLocalFile(path, new StateMapper().GetADMSState(source.ProjectFile));
 
                 if (workingCopy)
                 {

@@ -1,4 +1,5 @@
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
@@ -34,5 +35,19 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
         /// </summary>
         void DeleteProjectCopyDir(IProjectFile pProjectFile);
         void DeleteWorkingCopyDir(IProjectFile pProjectFile);
+
+        /// <summary>
+        /// The same file moves for a file node of the project tree, whose copies' paths its
+        /// project file gives.
+        /// </summary>
+        void ReplaceWorkingCopyWithProjectCopy(IProjectFileNode pProjectFile);
+
+        void ReplaceProjectCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath);
+        void ReplaceWorkingCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath);
+
+        void DeleteProjectCopy(IProjectFileNode pProjectFile);
+        void DeleteWorkingCopy(IProjectFileNode pProjectFile);
+
+        void DeleteWorkingCopyDir(IProjectFileNode pProjectFile);
     }
 }

@@ -49,6 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
     using Mirilix.Framework.DocComponents;
     using Abstractions;
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
 
     public class SyncTransition : Transition
     {
@@ -91,29 +92,29 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
     /// Moves a file to offline editing: the working copy goes to the working-copy path with state
     /// eRogueEdit.
     /// </summary>
-    public class EditOfflineTransition : Transition
+    public class EditOfflineTransition : Projects.FileTransitions.Transition
     {
-        public EditOfflineTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
-            : base(pProjectContext, pProjectFile)
+        public EditOfflineTransition(IProjectFileNode pProjectFile)
+            : base(pProjectFile)
         { }
 
-        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        public override DMSStudioProjectDocument.DocType TargetWorkingCopyState
         {
-            get { return AStudioProjectDocComponent.DocType.RogueEdit; }
+            get { return DMSStudioProjectDocument.DocType.RogueEdit; }
         }
 
         public override DMSStudioProjectDocument SourceWorkingCopy()
         {
             // Prefers a document open in the default state. An already open offline edit is used
             // only when no default document is open, so a repeated request still finds its source.
-            DMSStudioProjectDocument defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
-                AStudioProjectDocComponent.DocType.OriginalCopy);
+            DMSStudioProjectDocument defaultSource = StudioManager.Instance.GetOpenDocumentFor(m_oProjectFile,
+                DMSStudioProjectDocument.DocType.OriginalCopy, Mirilix.Framework.Redline.Core.Documents);
 
             // We may have a rogue edit open when another edit offline was requested
             if (defaultSource == null)
             {
-                defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
-                    AStudioProjectDocComponent.DocType.RogueEdit);
+                defaultSource = StudioManager.Instance.GetOpenDocumentFor(m_oProjectFile,
+                    DMSStudioProjectDocument.DocType.RogueEdit, Mirilix.Framework.Redline.Core.Documents);
             }
 
             return defaultSource;
@@ -121,7 +122,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
 
         public override string TargetWorkingCopyPath
         {
-            get { return m_oProjectContext.GetWorkingCopyPathFor(m_oProjectFile); }
+            get { return m_oProjectFile.ProjectFile.GetWorkingCopyPath().ConfigureAwait(false).GetAwaiter().GetResult(); }
         }
     }
 
