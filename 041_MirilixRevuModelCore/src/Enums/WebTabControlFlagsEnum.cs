@@ -20,6 +20,7 @@ namespace Mirilix.Revu.Model.Core.Enums
 		All = 63,
 		Locked = 64,
 		Undockable = 128,
-		NoDefaults = 256
+		NoDefaults = 256,
+		Default = 512
 	}
 }

@@ -192,6 +192,7 @@ namespace Mirilix.Windows.View
                 }
 
                 _documentView.UpdateFlagsVisible(valueContext);
+                ShowActiveWebContent();
                 InvalidateHeaders();
 
                 if (valueContext != null)
@@ -365,6 +366,7 @@ namespace Mirilix.Windows.View
                     ActiveTabHeader = _tabHeadersActivated[_tabHeadersActivated.Count - 1];
             }
 
+            ShowActiveWebContent();
             InvalidateHeaders();
 
             if (pCleanup)
@@ -396,6 +398,7 @@ namespace Mirilix.Windows.View
             }
 
             _activeTabHeader = null;
+            ShowActiveWebContent();
             InvalidateHeaders();
         }
 

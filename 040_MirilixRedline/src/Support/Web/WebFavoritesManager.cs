@@ -992,11 +992,11 @@ namespace Mirilix.Redline.Support.Web
                         // The two numeric arguments are passed straight to ReadOnlineFileToBytes.
                         // A null result leaves both images null, and the storage methods then
                         // ignore the add.
-                        Byte[] R = WebPanel.ReadOnlineFileToBytes( this.OPath, 2000, 2 );
+                        Byte[] R = Mirilix.Core.Utilities.WebUtil.ReadURLToBytes( this.OPath, 2000, 2 );
 
                         if ( R != null )
                         {
-                            WebPanel.WriteBytesToFile( R, ResolvedPath );
+                            File.WriteAllBytes( ResolvedPath, R );
                             MemoryStream MS = new MemoryStream( R );
                             if ( IsIco )
                                 Ico = new Icon( MS );
@@ -1019,5 +1019,27 @@ namespace Mirilix.Redline.Support.Web
             }
         }
         #endregion
+
+        /// <summary>
+        /// The user's home pages, which the web tabs open at start.
+        /// </summary>
+        public List<ListViewItem> HomePages
+        {
+            get
+            {
+                return cWHomeList;
+            }
+        }
+
+        /// <summary>
+        /// The standard home pages, which open before the user's own.
+        /// </summary>
+        public List<ListViewItem> StandardHomePages
+        {
+            get
+            {
+                return cWHomeListStandard;
+            }
+        }
     }
 }

@@ -228,5 +228,26 @@ namespace Mirilix.Core.Utilities
             }
             return true;
         }
+
+        /// <summary>
+        /// Reads the whole answer of pURL into memory (see TryReadURL for the time-out and the attempts); null
+        /// when the request fails.
+        /// </summary>
+        public static byte[] ReadURLToBytes(string pURL, int pTimeOut, int pRetryCount)
+        {
+            Response oResponse;
+            if (!TryReadURL(pURL, pTimeOut, pRetryCount, out oResponse))
+            {
+                oResponse.Dispose();
+                return null;
+            }
+
+            using (oResponse)
+            using (MemoryStream oMemoryStream = new MemoryStream())
+            {
+                oResponse.Content.CopyTo(oMemoryStream);
+                return oMemoryStream.ToArray();
+            }
+        }
     }
 }
