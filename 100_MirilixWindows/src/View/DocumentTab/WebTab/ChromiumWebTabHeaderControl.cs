@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Enums;
 
 namespace Mirilix.Windows.View.DocumentTab.WebTab
@@ -29,15 +30,15 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
 
             if (HasButton(WebTabControlFlagsEnum.NavButtons))
             {
-                _navBar.Items.Add(new ToolStripButton("<", null, (s, e) => Browser.GoBack()));
-                _navBar.Items.Add(new ToolStripButton(">", null, (s, e) => Browser.GoForward()));
+                _navBar.Items.Add(new ToolStripButton(CoreLoc.Translated.StrBack, null, (s, e) => Browser.GoBack()));
+                _navBar.Items.Add(new ToolStripButton(CoreLoc.Translated.StrForward, null, (s, e) => Browser.GoForward()));
             }
 
             if (HasButton(WebTabControlFlagsEnum.RefreshButton))
-                _navBar.Items.Add(new ToolStripButton("Refresh", null, (s, e) => Browser.ReloadPage()));
+                _navBar.Items.Add(new ToolStripButton(CoreLoc.Translated.StrRefresh, null, (s, e) => Browser.ReloadPage()));
 
             if (HasButton(WebTabControlFlagsEnum.HomeButton))
-                _navBar.Items.Add(new ToolStripButton("Home", null, (s, e) => GoHome()));
+                _navBar.Items.Add(new ToolStripButton(CoreLoc.Translated.StrHome, null, (s, e) => GoHome()));
 
             if (HasButton(WebTabControlFlagsEnum.AddressBar))
             {
@@ -46,7 +47,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             }
 
             if (HasButton(WebTabControlFlagsEnum.FindOnPageButton))
-                _navBar.Items.Add(new ToolStripButton("Find", null, (s, e) => DoSearchOnPage()) { Alignment = ToolStripItemAlignment.Right });
+                _navBar.Items.Add(new ToolStripButton(CoreLoc.Translated.StrFind, null, (s, e) => DoSearchOnPage()) { Alignment = ToolStripItemAlignment.Right });
 
             _findBox.KeyDown += OnFindBoxKeyDown;
             _navBar.Items.Add(_findBox);
