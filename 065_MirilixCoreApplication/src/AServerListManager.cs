@@ -176,12 +176,12 @@ namespace Mirilix.Core.Application
             Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig source = edit;
             
             edit.ServerPassword = string.Empty;
-            if (edit.RequestedAuthMode == StudioCredentialType.BBAuth ||
-                edit.RequestedAuthMode == StudioCredentialType.Windows ||
-                edit.RequestedAuthMode == StudioCredentialType.OpenID ||
+            if (edit.RequestedAuthMode == StudioCredentialType.Mirilix ||
+                edit.RequestedAuthMode == StudioCredentialType.ActiveDirectoryCredentialsOnly ||
+                edit.RequestedAuthMode == StudioCredentialType.GoogleOpenId ||
                 edit.RequestedAuthMode == StudioCredentialType.AzureOpenIdV1)
             {
-                edit.RequestedAuthMode = StudioCredentialType.None;
+                edit.RequestedAuthMode = StudioCredentialType.Default;
             }
 
             EditServer(edit, source);

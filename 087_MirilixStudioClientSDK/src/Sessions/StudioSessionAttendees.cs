@@ -124,5 +124,19 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         {
             return state.Refresh();
         }
+
+        /// <summary>
+        /// The emails of the people invited to the session who have not joined it, as last read from the server.
+        /// </summary>
+        public List<string> NotJoinedAttendeeList
+        {
+            get
+            {
+                lock (state.notJoinedEmailList)
+                {
+                    return state.notJoinedEmailList.ToList();
+                }
+            }
+        }
     }
 }

@@ -226,7 +226,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             // The loop runs through the main-thread invoker. The progress dialog is presented
             // after the work is queued, and the outer task awaits it afterwards.
-            var doCheckout = _invoker.Invoke(async () =>
+            var doCheckout = _invoker.Invoke<Task>(async () =>
             {
                 foreach (var args in FilesToCheckout)
                 {
@@ -257,10 +257,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             //b) Do not overwrite the file, and
                             //c) Reset the file node.
                             await DialogService.PresentMessage(string.Format(CoreLoc.Translated.ErrNotAvailableForCheckout, args.FileNode.ProjectFile.Info.Name), DialogMessageEnum.Err);
-                            var pci = Project.CreatePendingChangeItem(args.FileNode.ProjectFile, PendingChangeState.Conflict);
+                            var conflictItem = Project.CreatePendingChangeItem(args.FileNode.ProjectFile, PendingChangeState.Conflict);
                             args.FileNode.IsInConflict = true;
                             args.FileNode.IsRogueEdit = false;
-                            Project.PendingChanges.AddOrUpdate(pci);
+                            Project.PendingChanges.AddOrUpdate(conflictItem);
                             await ProjectViewModel.UpdateConflictState(args.FileNode);
                             await Project.UpdateCache();
                             continue; //at this point we processed the current file; move on

@@ -517,7 +517,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 							var parentFolder = folder.Parent as ProjectFolderNode;
 							// A folder rename waits for a single update of the parent. A file
 							// rename does not.
-							await parentFolder.UpdateContents(force: false, waitForSingleUpdate: true);
+							await parentFolder.UpdateContents();
 						}
 						else if (pObject is ProjectFileNode)
 						{
@@ -552,7 +552,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
 							await fileNode.ProjectFile.Rename(pName, true);
 							var parentFolder = fileNode.Parent as ProjectFolderNode;
-							await parentFolder.UpdateContents(force: false, waitForSingleUpdate: false);
+							await parentFolder.UpdateContents();
 						}
 						NotifyPropertyChanged(nameof(FileTree));
 						// Pending change paths are refreshed after the tree changes and before the

@@ -503,7 +503,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             });
         }
 
-        public async Task UpdateConflictState(IProjectFileNode pFileNode, bool pReloadDoc)
+        public async Task UpdateConflictState(IProjectFileNode pFileNode, bool pReloadDoc = false)
         {
             // A rogue edit on a file that someone else has checked out is recorded as a pending
             // change moving into conflict, and the node is flagged.

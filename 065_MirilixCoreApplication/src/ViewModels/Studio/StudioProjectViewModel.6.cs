@@ -52,7 +52,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             var usertokens = await user.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(user.HostnameProvider, needsNewToken);
             var idToken = usertokens.Item1;
             var accessToken = usertokens.Item2;
-            var idpUrl = StudioViewModel.StudioClient.MirilixCloudUri();
+            var idpUrl = user.HostnameProvider.MirilixCloud;
             // Without a cloud address nothing opens, even though the tokens may already have been
             // refreshed.
             if (string.IsNullOrEmpty(idpUrl))
@@ -122,67 +122,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // The paste refreshes and expands dest through the callback so the pasted files show
             // up.
             await _fileTreeEditor.Paste(dest, () => RefreshAndExpand(dest),  progress);
-        }
-    }
-
-    // File land
-    public partial class StudioProjectViewModel
-    {
-        /// <summary>
-        /// Downloads a copy of the specified file to the specified destination and displays the progress.
-        /// </summary>
-        public async void DownloadCopyWithProgress(DownloadCopyArgs pDownloadCopyArgs)
-        {
-            var progressViewModel = new StudioProgressViewModel(StudioProgressViewModel.GetDownloadTitle(pDownloadCopyArgs.SourceFile.Info.Name));
-            StudioViewModel.Descriptor.MessageCenter.Add(new StudioProgressMessageViewModel(progressViewModel, "DownloadCopyWithProgress", StudioMessageType.Local));
-
-            async Task Callback(IStudioProjectFile projectFile, string downloadPath)
-            {
-                try
-                {
-                    // Each file gets one retry. A second failure records the name in
-                    // _filesWithDownloadErrors, and the callback still goes on to SetFileToNormal.
-                    if(!await DownloadFile(downloadPath, projectFile, progressViewModel)) // If nothing returned, later check and retry. Might happen to files that turned out to be rci files.
-                    {
-                        Project?.Logger?.Log(StudioLogLevels.Info, nameof(DownloadCopyWithProgress),"Retrying download for :" + projectFile.Info.Path);
-                        if(!await DownloadFile(downloadPath, projectFile, progressViewModel))
-                        {
-                            _filesWithDownloadErrors.Add(projectFile.Info.Name);
-                            Project?.Logger?.Log(StudioLogLevels.Error, nameof(DownloadFile),$"Error downloading file {projectFile.Info.Name}");
-                        }
-                    }
-                    SetFileToNormal(downloadPath); // ammend R+ updating fileinfo when downloading are the only way to make rci files open in reader
-
-                    if (progressViewModel.CancellationTokenSource.IsCancellationRequested)
-                        progressViewModel.Finished = true;
-                }
-                catch(StudioException canceledEx)
-                {
-                    _filesWithDownloadErrors.Add(projectFile.Info.Name);
-                    Project?.Logger?.Log(StudioLogLevels.Error, nameof(DownloadCopyWithProgress), $"Error downloading file {projectFile.Info.Path}");
-                    await StudioViewModel.Descriptor.DialogService.PresentMessage(canceledEx.Message, DialogMessageEnum.Err);
-                    progressViewModel.Finished = true;
-                }
-                catch(Exception ex)
-                {
-                    // Only a full disk is rethrown, to stop further downloads. Other exceptions
-                    // are not added to _filesWithDownloadErrors.
-                    if(IsDiskFull(ex))
-                    {
-                        _filesWithDownloadErrors.Add(projectFile.Info.Name);
-                        Project?.Logger.ErrorException($"exception while downloading file: {projectFile.Info.Path}", ex);
-                        progressViewModel.Finished = true;
-                        throw;
-                    }
-
-                    // Continue with unknown exceptions
-                }
-            }
-
-            await DialogService.PresentFileOverwriteDialog(CoreLoc.Translated.StrProjectFileExists, CoreLoc.Translated.StrOverwriteFile, pDownloadCopyArgs,
-                Callback, progressViewModel.CancellationTokenSource);
-            // This runs after the overwrite dialog returns, whether every file succeeded or not.
-            progressViewModel.Finished = true;
         }
     }
 

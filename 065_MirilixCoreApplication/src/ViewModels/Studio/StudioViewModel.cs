@@ -32,6 +32,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             ServerListManager = pServerListManager;
             StudioLogger = pLogger;
             SessionViewModel = new StudioSessionViewModel(this);
+            SessionViewModel.PropertyChanged += SessionViewModelPropertyChanged;
         }
 
         public event EventHandler<StudioUser> StudioUserUpdated;
@@ -341,5 +342,104 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         private IBBCommand _joinByIdCommand;
+
+        public event EventHandler<List<StudioProjectInfo>> ProjectListUpdated;
+        public event EventHandler<List<StudioSessionInfo>> SessionListUpdated;
+        public event EventHandler<List<StudioProjectInfo>> ProjectNotJoinedListUpdated;
+        public event EventHandler<List<StudioSessionInfo>> SessionNotJoinedListUpdated;
+        public event EventHandler<Dictionary<string, int>> AlertListUpdated;
+
+        /// <summary>
+        /// Reads the signed-in user's joined projects and the projects they can join from the server and hands each
+        /// list to its event; with pOnlyNotJoined only the projects not joined. Nothing is read offline.
+        /// </summary>
+        public async Task RefreshProjectLists(bool pOnlyNotJoined = false)
+        {
+            StudioUser user = StudioUser;
+            if (user == null || !user.Online)
+            {
+                return;
+            }
+
+            if (!pOnlyNotJoined)
+            {
+                List<StudioProjectInfo> projects = await user.GetProjects();
+                ProjectListUpdated?.Invoke(this, projects);
+            }
+            List<StudioProjectInfo> projectsNotJoined = await user.GetProjectsNotJoined();
+            ProjectNotJoinedListUpdated?.Invoke(this, projectsNotJoined);
+        }
+
+        /// <summary>
+        /// Reads the signed-in user's joined sessions and the sessions they can join from the server and hands each
+        /// list to its event; with pOnlyNotJoined only the sessions not joined. Nothing is read offline.
+        /// </summary>
+        public async Task RefreshSessionLists(bool pOnlyNotJoined = false)
+        {
+            IAuthenticatedStudioConnection connection = StudioUser?.AuthenticatedConnection;
+            if (connection == null)
+            {
+                return;
+            }
+
+            if (!pOnlyNotJoined)
+            {
+                var sessions = (await connection.GetSessionsJoined()).ToList();
+                SessionListUpdated?.Invoke(this, sessions);
+            }
+            var sessionsNotJoined = (await connection.GetSessionsNotJoined()).ToList();
+            SessionNotJoinedListUpdated?.Invoke(this, sessionsNotJoined);
+        }
+
+        /// <summary>
+        /// Reads the signed-in user's alerts from the server and hands on the number of unread ones of each session,
+        /// by the session's id. Nothing is read offline.
+        /// </summary>
+        public async Task RefreshAlerts()
+        {
+            StudioUser user = StudioUser;
+            if (user == null || !user.Online)
+            {
+                return;
+            }
+
+            var unreadAlerts = new Dictionary<string, int>();
+            foreach (var alert in await user.GetAlerts())
+            {
+                if (alert.Read || alert.Dismissed || string.IsNullOrEmpty(alert.SessionPublicID))
+                {
+                    continue;
+                }
+                int count;
+                unreadAlerts.TryGetValue(alert.SessionPublicID, out count);
+                unreadAlerts[alert.SessionPublicID] = count + 1;
+            }
+            AlertListUpdated?.Invoke(this, unreadAlerts);
+        }
+
+        public event EventHandler<bool?> InSessionViewStatusUpdated;
+        public event EventHandler<string> SessionTitleUpdated;
+
+        /// <summary>
+        /// Whether a session is joined (the session view shows it).
+        /// </summary>
+        public bool IsLoggedInSession => SessionViewModel.Session != null;
+
+        /// <summary>
+        /// The joined session's name; null while no session is joined.
+        /// </summary>
+        public string CurrentSessionTitle => SessionViewModel.SessionTitle;
+
+        private void SessionViewModelPropertyChanged(object pSender, System.ComponentModel.PropertyChangedEventArgs pArgs)
+        {
+            if (pArgs.PropertyName != nameof(StudioSessionViewModel.Session))
+            {
+                return;
+            }
+            InSessionViewStatusUpdated?.Invoke(this, IsLoggedInSession);
+            SessionTitleUpdated?.Invoke(this, CurrentSessionTitle);
+            NotifyPropertyChanged(nameof(IsLoggedInSession));
+            NotifyPropertyChanged(nameof(CurrentSessionTitle));
+        }
     }
 }
