@@ -63,10 +63,10 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             BitmapData bitmapData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 
             using (IRenderSurface sRenderSurface = factory.CreateRenderSurface(bitmapData.Width, bitmapData.Height, bitmapData.Stride, bitmapData.Scan0))
-            using (APDFGraphics sGraphics = APDFGraphics.FromImage(sRenderSurface, APDFGraphicsType.BlancoPDFGraphics, 1.0f))
+            using (APDFGraphics sGraphics = APDFGraphics.FromImage(sRenderSurface, APDFGraphicsType.Normal, 1.0f))
             {
                 sGraphics.Clear(BBColor.Transparent);
-                sGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+                sGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 sGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
                 sGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
                 DrawParams drawParams = new DrawParams()
@@ -75,7 +75,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     AnnotationDimInfo = pAnnotationDimInfo
                 };
                 {
-                    var req = new RenderServiceRequest(page) {
+                    var req = new RenderServices.RenderServiceRequest(page) {
                         Graphics = sGraphics,
                         ClipRect = BBRectangleF.Empty,
                         DrawParams = drawParams,
@@ -108,7 +108,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 GraphicsSizeFilter sFilter;
 
                 sGraphics = surface.PDFGraphicsFactory.CreatePDFGraphicsExtended(surface,
-                                                                                 APDFGraphicsType.BlancoPDFGraphics,
+                                                                                 APDFGraphicsType.Normal,
                                                                                  out sFilter);
                 sGraphics.Clear(BBColor.White);
                 // Example: MaxLength measured at scale 2 and page rendered at scale 4 gives
@@ -118,7 +118,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                                                 Configuration.MaxLength * scaleAdjustment,
                                                 Configuration.GetSelectedColors(),
                                                 Configuration.HasImage);
-                sGraphics.SmoothingMode = PDFSmoothingMode.Default;
+                sGraphics.SmoothingMode = PDFSmoothingMode.None;
                 sGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
                 sGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
                 DrawParams drawParams = new DrawParams()
@@ -129,7 +129,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 };
 
                 {
-                    var req = new RenderServiceRequest(sPage) {
+                    var req = new RenderServices.RenderServiceRequest(sPage) {
                         Graphics = sGraphics,
                         ClipRect = BBRectangleF.Empty,
                         DrawParams = drawParams,
@@ -212,7 +212,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 APDFGraphics sGraphics;
                 GraphicsSizeFilter sFilter;
 
-                sGraphics = surface.PDFGraphicsFactory.CreatePDFGraphicsExtended(surface, APDFGraphicsType.BlancoPDFGraphics,
+                sGraphics = surface.PDFGraphicsFactory.CreatePDFGraphicsExtended(surface, APDFGraphicsType.Normal,
                                                                                  out sFilter);
                 sGraphics.Clear(BBColor.White);
                 float scaleAdjustment = scale / Configuration.Scale;
@@ -222,7 +222,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     Configuration.HasImage);
 
                 sGraphics.TranslateTransform(-1 * area.X, -1 * area.Y);
-                sGraphics.SmoothingMode = PDFSmoothingMode.Default;
+                sGraphics.SmoothingMode = PDFSmoothingMode.None;
                 sGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
                 sGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
                 DrawParams drawParams = new DrawParams()
@@ -233,7 +233,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 };
 
                 {
-                    var req = new RenderServiceRequest(sPage) {
+                    var req = new RenderServices.RenderServiceRequest(sPage) {
                         Graphics = sGraphics,
                         ClipRect = area,
                         DrawParams = drawParams,
@@ -288,7 +288,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 GraphicsSizeFilter sFilter;
 
                 sGraphics = surface.PDFGraphicsFactory.CreatePDFGraphicsExtended(surface,
-                                                                                 APDFGraphicsType.BlancoPDFGraphics,
+                                                                                 APDFGraphicsType.Normal,
                                                                                  out sFilter);
                 sFilter.InitializeDrawLimitMode(
                     m_fMaxLength,
@@ -296,7 +296,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     m_bHasImage);
 
                 sGraphics.Clear(BBColor.Transparent);
-                sGraphics.SmoothingMode = PDFSmoothingMode.Default;
+                sGraphics.SmoothingMode = PDFSmoothingMode.None;
                 sGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
                 sGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
@@ -307,7 +307,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 };
 
                 {
-                    var req = new RenderServiceRequest(sPage) {
+                    var req = new RenderServices.RenderServiceRequest(sPage) {
                         Graphics = sGraphics,
                         ClipRect = BBRectangleF.Empty,
                         DrawParams = drawParams,
@@ -376,7 +376,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 APDFGraphics sGraphics;
                 GraphicsSizeFilter sFilter;
                 sGraphics = factory.CreatePDFGraphicsExtended(surface,
-                                                              APDFGraphicsType.BlancoPDFGraphics, out sFilter);
+                                                              APDFGraphicsType.Normal, out sFilter);
 
                 if (this.Configuration != null && !this.Configuration.FilterLargeObjects)
                 {
@@ -467,7 +467,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 // computed.
                 templateRectangleLocal = new BBRectangleF(Math.Abs(sGraphics.Transform.OffsetX), Math.Abs(sGraphics.Transform.OffsetY), pRect.Width * scale, pRect.Height * scale);
 
-                sGraphics.SmoothingMode = PDFSmoothingMode.Default;
+                sGraphics.SmoothingMode = PDFSmoothingMode.None;
                 sGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
                 sGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
                 DrawParams drawParams = new DrawParams()
@@ -477,7 +477,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     AnnotationDimInfo = pAnnotationDimInfo
                 };
                 {
-                    var req = new RenderServiceRequest(sPage)
+                    var req = new RenderServices.RenderServiceRequest(sPage)
                     {
                         Graphics = sGraphics,
                         ClipRect = BBRectangleF.Empty,
@@ -1796,6 +1796,15 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             return sImage;
         }
 
+
+        /// <summary>
+        /// Spreads the dark pixels of an [x, y] grey array by one pixel up, down, left and right,
+        /// as ImageGrey.Dilation does for the page and the template.
+        /// </summary>
+        private byte[,] Dilation(byte[,] pImage)
+        {
+            return new ImageGrey(pImage).Dilation().Image2ByteArray();
+        }
 
         /// <summary>
         /// Halves each side, rounding up: 5x3 becomes 3x2. Each output pixel is the integer mean of

@@ -444,6 +444,15 @@ namespace Mirilix.Windows.Tabs
             ClearResult(e.Document);
         }
 
+        /// <summary>
+        /// The documents' close events hand over the document only: it is passed on as close
+        /// event arguments.
+        /// </summary>
+        private void Documents_OnDocClose(DradeZa.Document pDocument)
+        {
+            Documents_OnDocClose(Redline.Core.Documents, new DocumentCloseEventArgs { Document = pDocument });
+        }
+
         private void Documents_OnDocClosed(DradeZa.Document pDocument, Boolean pExiting)
         {
             if (!pExiting)
@@ -919,7 +928,7 @@ namespace Mirilix.Windows.Tabs
                                                       ProcessHyperlink,
                                                       ValidateDocumentEdit,
                                                       CoreLoc.Translated.StrAddHyperlink,
-                                                      AnnotationImages.GetImageName(AnnotationTypeEnu.Link),
+                                                      "Hyperlink",
                                                       out _);
                 }
 

@@ -36,5 +36,24 @@ namespace Mirilix.Windows.Tabs
 		{
 			m_oSearchManager.VisualSearchConfiguration.SearchRotatedSymbols = checkBoxSearchRotated.Checked;
 		}
+
+		/// <summary>
+		/// Lets the colours of the selection be ticked or unticked for the colour filter.
+		/// </summary>
+		private void buttonFineTune_Click(object sender, EventArgs e)
+		{
+			var colors = m_oSearchManager.VisualSearchConfiguration.SelectedColorsVectorSpace;
+			if (colors == null || colors.Count == 0)
+			{
+				return;
+			}
+			using (var dialog = new Mirilix.Windows.Tabs.Search.DialogRefineColors(colors))
+			{
+				if (dialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
+				{
+					m_oSearchManager.VisualSearchConfiguration.SelectedColorsVectorSpace = dialog.SelectedColors;
+				}
+			}
+		}
 	}
 }

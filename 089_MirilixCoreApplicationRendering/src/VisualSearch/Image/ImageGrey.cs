@@ -1020,6 +1020,49 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                 curIndex += ByteWidth;
             }
         }
+
+        /// <summary>
+        /// Takes a grey image held as [x, y] (the first bound is the width, the second the height).
+        /// </summary>
+        public unsafe ImageGrey(byte[,] pImage)
+            : this(pImage.GetUpperBound(0) + 1, pImage.GetUpperBound(1) + 1)
+        {
+            int width = Width;
+            int height = Height;
+            fixed (byte* pOutput = Data)
+            {
+                for (int i = 0; i < height; i++)
+                {
+                    byte* pOut = pOutput + RowsIndexes[i];
+                    for (int j = 0; j < width; j++)
+                    {
+                        *pOut++ = pImage[j, i];
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Copies the pixels into a new [x, y] array of Width by Height; the row padding is left out.
+        /// </summary>
+        public unsafe byte[,] Image2ByteArray()
+        {
+            int width = Width;
+            int height = Height;
+            byte[,] result = new byte[width, height];
+            fixed (byte* pInput = Data)
+            {
+                for (int i = 0; i < height; i++)
+                {
+                    byte* pIn = pInput + RowsIndexes[i];
+                    for (int j = 0; j < width; j++)
+                    {
+                        result[j, i] = *pIn++;
+                    }
+                }
+            }
+            return result;
+        }
     }
 
 }
