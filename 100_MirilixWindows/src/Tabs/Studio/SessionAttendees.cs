@@ -750,7 +750,7 @@ namespace Mirilix.Windows.Tabs.Studio
         private void OpenInviteDialog(object pSender, MouseEventArgs pEventArgs, int pHScrollOffset)
         {
             DialogInvite dialogInvite = new DialogInvite();
-            if(dialogInvite.Initialize() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
+            if(dialogInvite.InitializeLocal() && dialogInvite.ShowDialog(Revu.Application) == DialogResult.OK && dialogInvite.EmailsSent)
                 Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
         }
 

@@ -1013,10 +1013,12 @@ namespace Mirilix.Windows.Tabs.Studio
                                     var annotation = activePage.Annotations.Find(int.Parse(p3DPosition.Substring(0, pos))) as Annotation3D;
                                     if (annotation != null)
                                     {
-                                        documentContext.ActiveAnnotation3D = annotation;
                                         BB3DControl control = documentContext.DocumentCanvas.Get3DControl(annotation);
                                         if (control != null)
+                                        {
+                                            documentContext.ActiveScene3D = control.Scene;
                                             control.Apply3DPosition(p3DPosition, !pFollowing);
+                                        }
                                     }
                                 }
                             }

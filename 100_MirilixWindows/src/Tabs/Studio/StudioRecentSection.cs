@@ -294,7 +294,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         private void UpdateSessions()
         {
-            string sessionXML = parentPanel.Client.GetUserSessions();
+            string sessionXML = parentPanel.StudioWebService.GetUserSessions();
 
             XmlDocument xmlDoc = new XmlDocument();
             // No resolver, so parsing the service response never fetches external DTDs or

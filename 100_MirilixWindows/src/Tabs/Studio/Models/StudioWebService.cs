@@ -5413,5 +5413,326 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
 		#endregion
+
+		#region Session Services
+
+		/// <summary>
+		/// One page of a session document's markups as XML, from the markup after pFromID; a null
+		/// pCount leaves the page size to the service.
+		/// </summary>
+		public string DownloadMarkupPage(string pSessionID, int pDocumentID, int pFromID, int? pCount)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				string data = null;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						data = dsc.DownloadMarkupPage(out error, UserToken, pSessionID, pDocumentID, pFromID, pCount);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return data;
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Invites the comma separated emails to the session with the given message.
+		/// </summary>
+		public void InviteToSession(string pPublicSessionID, string pEmailList, string pInviteMessage)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.InviteToSession(UserToken, pPublicSessionID, pEmailList, pInviteMessage);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+			}
+		}
+
+		public void DismissAlert(int[] alertIDs)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.DismissAlert(UserToken, alertIDs);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+			}
+		}
+
+		public void MarkAlertRead(int[] alertIDs)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.MarkAlertRead(UserToken, alertIDs);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+			}
+		}
+
+		public void MarkAlertUnread(int[] alertIDs)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.MarkAlertUnread(UserToken, alertIDs);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The signed-in user's alerts, or null when no data service exists.
+		/// </summary>
+		public AlertResponse[] GetAlerts()
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				AlertResponse[] alerts = null;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						alerts = dsc.GetAlerts(out error, UserToken);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+
+				return alerts;
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Creates a session; the two flags are sent as 1 or 0 and a null pPermissions as null.
+		/// </summary>
+		public Mirilix.Studio.Data.SessionData CreateSession(string pSessionName, bool pEmailNotifications, bool pRestrictAttendees, int pVersion, int? pPermissions)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				Mirilix.Studio.Data.SessionData sessionData = null;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						sessionData = dsc.CreateSession(out error, UserToken, pSessionName, pEmailNotifications ? 1 : 0, pRestrictAttendees ? 1 : 0, pVersion, pPermissions);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+
+				return sessionData;
+			}
+
+			return null;
+		}
+
+		public Mirilix.Studio.Data.SessionData UpdateSession(string pPublicSessionId, string sessionName, bool? restrictAttendees, bool? emailNotifications, int? v1Permissions)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+				Mirilix.Studio.Data.SessionData sessionData = null;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						sessionData = dsc.UpdateSession(out error, UserToken, pPublicSessionId, sessionName, restrictAttendees, emailNotifications, v1Permissions);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				if (error != CErrorCodes.Success)
+				{
+					throw new StudioException(error);
+				}
+
+				return sessionData;
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// The session calls below return the service's error code, and the offline code when no
+		/// data service exists.
+		/// </summary>
+		public int ExitSession(string pSessionPublicID)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.ExitSession(UserToken, pSessionPublicID);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return error;
+			}
+
+			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
+		}
+
+		public int UpdateAttendeeAccess(string pPublicSessionId, string pAttendeeEmail, int? pAttendeeUserId, int pAttendeeAccess)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.UpdateAttendeeAccess(UserToken, pPublicSessionId, pAttendeeEmail, pAttendeeUserId, pAttendeeAccess);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return error;
+			}
+
+			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
+		}
+
+		public int FinalizeSession(string pSessionPublicID)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.FinalizeSession(UserToken, pSessionPublicID);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return error;
+			}
+
+			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
+		}
+
+		public int SetStatus(string pPublicSessionID, string statusMessage)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.SetStatus(UserToken, pPublicSessionID, statusMessage);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return error;
+			}
+
+			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
+		}
+
+		/// <summary>
+		/// Sends a chat message of the session, with the document, page, 3D position and markups
+		/// it points at.
+		/// </summary>
+		public int Chat(Mirilix.Windows.Tabs.Studio.Sessions.PendingChat pChat)
+		{
+			if (CheckWebServiceStatus())
+			{
+				int error = 0;
+
+				Func<IStudioDataService, int> t =
+					dsc =>
+					{
+						error = dsc.Chat(UserToken, pChat.SessionID, (CCommandsChatTypeEnum)pChat.ChatType, pChat.Message, pChat.DocumentID, pChat.PagePosition, pChat.ThreeDPosition, pChat.MarkupIDs);
+						return error;
+					};
+
+				ProcessRequest(t);
+
+				return error;
+			}
+
+			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
+		}
+
+		#endregion
     }
 }

@@ -12,6 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// Background task that takes the user from a session alert to its markups. Every alert value
     /// is assumed to belong to the document of the first one, and steps run in order: find or

@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+  using OrganizationUnit = Mirilix.Studio.Client.OrganizationUnit;
   /// <summary>
   /// Keeps the markup alerts for a session, along with the groups and attendees who were alerted.
   /// </summary>

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Data;
 using System.Drawing;
-using Mirilix.Core.Utilities.SharedSettings;
 using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Studio;
@@ -16,11 +15,9 @@ using Mirilix.Studio;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.StudioServiceReference;
 
-using Mirilix.Windows.Tabs.Studio.Controls;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
-using Mirilix.Core.Graphics.GUI;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
 
@@ -165,7 +162,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       // The menu is rebuilt from scratch on every opening, so it reflects the current lists.
       pParent.Clear();
 
-      if (StudioManager.Client.Mode != StudioClientMode.Offline)
+      if (StudioManager.Client.Mode != StudioClientMode.OfflineMode)
       {
         // Groups are listed only when not offline and the active session is host-only. Attendees
         // are always listed.
@@ -266,7 +263,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       var comparer = new AlertComparer();
       AlertResponse[] alerts = null;
       // Only Internet mode calls the service; every other mode reads the cache.
-      if (StudioManager.Client.Mode == StudioClientMode.Internet) //Are we online?
+      if (StudioManager.Client.Mode == StudioClientMode.OnlineMode) //Are we online?
       {
         try
         {
@@ -377,7 +374,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     public void DismissAlert(Int32 alertID)
     {
       // Offline calls return silently and change nothing.
-      if (StudioManager.Client.Mode == StudioClientMode.Offline) return;
+      if (StudioManager.Client.Mode == StudioClientMode.OfflineMode) return;
 
       if (_displayedAlerts.ContainsKey(alertID))
       {
@@ -395,7 +392,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
     public void MarkAlertRead(Int32[] pAlertIDs)
     {
-      if (StudioManager.Client.Mode == StudioClientMode.Offline) return;
+      if (StudioManager.Client.Mode == StudioClientMode.OfflineMode) return;
 
       // IDs that are not displayed are still sent to the service but change no local alert and are
       // left out of the event.
@@ -414,7 +411,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
     public void MarkAlertUnread(Int32[] pAlertIDs)
     {
-      if (StudioManager.Client.Mode == StudioClientMode.Offline) return;
+      if (StudioManager.Client.Mode == StudioClientMode.OfflineMode) return;
 
       var unreadAlerts = _displayedAlerts.Values.Where(p => pAlertIDs.Contains(p.AlertID)).ToList();
 

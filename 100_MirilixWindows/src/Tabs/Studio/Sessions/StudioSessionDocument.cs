@@ -1181,7 +1181,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			{
 				return;
 			}
-			DocumentContext.PagePosition p = new DocumentContext.PagePosition(documentContext, pPagePosition);
+			var p = new global::Mirilix.Core.Framework.DocumentView.PagePosition(documentContext, pPagePosition);
 			Revu.Application.MainWorkspaceContainerControl.GoToPagePosition(p, pFollowing, pActivate, false);
 			if (string.IsNullOrEmpty(p3DPosition))
 			{

@@ -174,7 +174,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 }
                 finally
                 {
-                    StudioManager.Client.NotifyMarkupBatchEnd(documentID);
+                    StudioManager.Client.NotifyMarkupBatchEnd(documentID, false);
                 }
             });
         }

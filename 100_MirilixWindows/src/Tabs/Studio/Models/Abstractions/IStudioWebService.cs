@@ -567,5 +567,23 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         void UpdateUserAccess(string pPublicProjectID, string pUserEmail, int pStatus);
         void Upload3DViewCancel(string pPublicSessionID, string pUploadKey);
         void UploadProjectFileCancel(string pPublicProjectID, string pUploadKey);
+        /// <summary>
+        /// One page of a session document's markups as XML, from the markup after pFromID.
+        /// </summary>
+        string DownloadMarkupPage(string pSessionID, int pDocumentID, int pFromID, int? pCount);
+        void InviteToSession(string pPublicSessionID, string pEmailList, string pInviteMessage);
+        void DismissAlert(int[] alertIDs);
+        void MarkAlertRead(int[] alertIDs);
+        void MarkAlertUnread(int[] alertIDs);
+        Mirilix.Studio.Client.StudioServiceReference.AlertResponse[] GetAlerts();
+        Mirilix.Studio.Data.SessionData CreateSession(string pSessionName, bool pEmailNotifications, bool pRestrictAttendees, int pVersion, int? pPermissions);
+        Mirilix.Studio.Data.SessionData UpdateSession(string pPublicSessionId, string sessionName, bool? restrictAttendees, bool? emailNotifications, int? v1Permissions);
+        /// <summary>
+        /// The session calls below return the service's error code.
+        /// </summary>
+        int ExitSession(string pSessionPublicID);
+        int UpdateAttendeeAccess(string pPublicSessionId, string pAttendeeEmail, int? pAttendeeUserId, int pAttendeeAccess);
+        int FinalizeSession(string pSessionPublicID);
+        int SetStatus(string pPublicSessionID, string statusMessage);
     }
 }
