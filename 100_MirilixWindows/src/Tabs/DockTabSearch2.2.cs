@@ -58,6 +58,7 @@ namespace Mirilix.Windows.Tabs
     using TLTree = Mirilix.Utilities.GUI.TreeListView.TLTree;
     using TLSubItemTextbox = Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox;
     using TLSubItemCheckbox = Mirilix.Utilities.GUI.TreeListView.TLSubItemCheckbox;
+    using AnnotationImages = Mirilix.Framework.Support.Annotations.AnnotationImages;
 
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {
@@ -928,7 +929,7 @@ namespace Mirilix.Windows.Tabs
                                                       ProcessHyperlink,
                                                       ValidateDocumentEdit,
                                                       CoreLoc.Translated.StrAddHyperlink,
-                                                      "Hyperlink",
+                                                      AnnotationImages.GetImageName(AnnotationTypeEnu.Link),
                                                       out _);
                 }
 
