@@ -172,7 +172,7 @@ namespace Mirilix.Windows.Tabs
 				m_oCachedOriginalHyperlinkAction = m_oCachedHyperlinkAction;
 				if (m_oCachedHyperlinkAction != null)
 				{
-					ProcessAnnotateSearchResults(ProcessModeEnum.Selected, ProcessHyperlink, ValidateDocumentEdit, CoreLoc.Translated.StrAddHyperlink, "Hyperlink", out _);
+					ProcessAnnotateSearchResults(ProcessModeEnum.Selected, ProcessHyperlink, ValidateDocumentEdit, CoreLoc.Translated.StrAddHyperlink, AnnotationImages.GetImageName(AnnotationTypeEnu.Hyperlink), out _);
 				}
 			}
 			// The dropdown is closed on both paths, whether or not a hyperlink was added.

@@ -28,8 +28,6 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.Search;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
-using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.View;
 using SearchResult = DradeZa.Fonts.TextData.SearchResult.APDFSearchResult;
 using DocumentList = System.Collections.Generic.List<DradeZa.Document>;
@@ -335,7 +333,7 @@ namespace Mirilix.Windows.Tabs
 						if (pOnDocEnd != null)
 							pOnDocEnd.Invoke();
 						if (transactionImageName != null)
-							Redline.Core.BatchAnnotationManager.End(pDoc, pTransactionText, BBTheme.Theme.Images.GetImageFromName(transactionImageName));
+							Redline.Core.BatchAnnotationManager.End(pDoc, pTransactionText, transactionImageName);
 						else
 							Redline.Core.BatchAnnotationManager.End(pDoc);
 					}
