@@ -1057,8 +1057,8 @@ namespace Mirilix.Windows.User
 				ADMSConfig c = _dmsManager.ActiveDMSConfig;
 				if (c != null)
 				{
-					// The same command signs in or out depending on the current state. Logout is
-					// awaited and Login is not. DMSLogin_StateOut gives the signed-in caption and
+					// The same command signs in or out depending on the current state. Neither
+					// call is awaited. DMSLogin_StateOut gives the signed-in caption and
 					// icon.
 					if (c.DMSState == DMSState.loggedIn)
 					{
