@@ -2308,14 +2308,14 @@ namespace Mirilix.Windows.View
             }
         }
 
-        private void DocumentsOnDocClose(object sender, DocumentCloseEventArgs e)
+        private void DocumentsOnDocClose(Document document)
         {
             // Close can be raised off the UI thread, so the handler re-posts itself to the UI
             // thread before touching any controls.
             var invoker = Redline.Core.GetInvoker();
             if (invoker.InvokeRequired)
             {
-                invoker.BeginInvoke(new Action<object, DocumentCloseEventArgs>(DocumentsOnDocClose), sender, e);
+                invoker.BeginInvoke(new Action<Document>(DocumentsOnDocClose), document);
                 return;
             }
 
@@ -2331,11 +2331,11 @@ namespace Mirilix.Windows.View
                 {
                     var sw = new Stopwatch();
                     sw.Start();
-                    var shouldBreak = workspaceControl.RemoveTab(e.Document, !DocumentOpenInPlace, true, false);
+                    var shouldBreak = workspaceControl.RemoveTab(document, !DocumentOpenInPlace, true, false);
                     sw.Stop();
                     var operationType = shouldBreak ? "WithUnsplit" : "NoUnsplit";
-                    ViewAnalyticsHelper.TrackSplitEventPerformance("DocumentClosed", operationType, e.Document, sw.ElapsedMilliseconds);
-                    workspaceControl.DocumentCanvas.ProcessDocClose(e.Document);
+                    ViewAnalyticsHelper.TrackSplitEventPerformance("DocumentClosed", operationType, document, sw.ElapsedMilliseconds);
+                    workspaceControl.DocumentCanvas.ProcessDocClose(document);
                 }
 
                 var shouldActivate = false;
@@ -2387,10 +2387,10 @@ namespace Mirilix.Windows.View
 
                 // When the document is in the current page set, its history is kept so that Back
                 // and Forward can reopen it through the set. Only forward history is dropped.
-                if (pageSetTab == null || !pageSetTab.IsInPageSet(e.Document))
+                if (pageSetTab == null || !pageSetTab.IsInPageSet(document))
                 {
                     // remove all pages from this document
-                    ProcessHistoryClose(e.Document);
+                    ProcessHistoryClose(document);
                     ClearHistory();
                 }
                 else
