@@ -376,7 +376,7 @@ namespace Mirilix.Windows
 
 		private void Documents_OnSignatureCertificationFoundError()
 		{
-			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgDocumentContainsCertificates, null, CoreLoc.Translated.ErrMsgDocumentContainsCertificates, AlertIcons.Error, pIsDoNotShowAgainVisible: false, AlertButtons.Close.ToDialogResults());
+			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgDocumentContainsCertificates, null, CoreLoc.Translated.ErrMsgDocumentContainsCertificates, AlertIcons.Error, pIsDoNotShowAgainVisible: false, AlertButtons.Ok.ToDialogResults());
 			messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel);
 		}
 

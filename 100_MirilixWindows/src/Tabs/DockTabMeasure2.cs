@@ -4383,7 +4383,7 @@ namespace Mirilix.Windows.Tabs
 
 		private void buttonViewportAdd_Click(object sender, EventArgs e)
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Help, Mirilix.Windows.Properties.Resources.StrAddViewport, Mirilix.Windows.Properties.Resources.StrSelectRegionToDefineScale, "AddViewport");
+			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.StrAddViewport, Mirilix.Windows.Properties.Resources.StrSelectRegionToDefineScale, "AddViewport");
 			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
 			{
 				Mirilix.Framework.Redline.Core.InputManager.SetCurrentInteraction("AddViewport");

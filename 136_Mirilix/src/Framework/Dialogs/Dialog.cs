@@ -16,7 +16,8 @@ namespace Mirilix.Framework.Dialogs
 			Warning,
 			Error,
 			Message,
-			Custom
+			Custom,
+			MeasurementDialog
 		}
 
 		protected Button buttonOK;

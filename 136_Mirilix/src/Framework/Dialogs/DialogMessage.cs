@@ -252,6 +252,10 @@ namespace Mirilix.Framework.Dialogs
                             pictureBox.Image = null;
                         }
                         break;
+
+                    case Dialog.DialogBoxImageEnu.MeasurementDialog:
+                        pictureBox.Image = Resources.measure_length_40x40;
+                        break;
                 }
             }
         }

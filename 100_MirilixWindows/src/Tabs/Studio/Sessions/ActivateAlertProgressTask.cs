@@ -95,7 +95,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 // Dialogs are shown through the application invoker so they run on the UI thread,
                 // not on this worker thread.
                 Revu.Application.GetInvoker().Invoke(() =>
-                    new DialogMessage(DialogMessage.DialogMessageEnum.Ok, Resources.ErrStrTheSessionNoLongerContainsTheDocument).ShowDialog(Core.ParentWindow));
+                    new DialogMessage(DialogMessage.DialogMessageEnum.Msg, Resources.ErrStrTheSessionNoLongerContainsTheDocument).ShowDialog(Core.ParentWindow));
                 return;
             }
             BottomMessage = Resources.StrLoadingDocumentDot3X;
@@ -132,7 +132,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 else
                 {
                     Revu.Application.GetInvoker().Invoke(() =>
-                        new DialogMessage(DialogMessage.DialogMessageEnum.Ok,
+                        new DialogMessage(DialogMessage.DialogMessageEnum.Msg,
                                           String.Format(Resources.StrErrOpeningFile, sessionDoc.FileName)).ShowDialog(Core.ParentWindow));
                     return;
                 }
@@ -141,7 +141,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             else
             {
                 Revu.Application.GetInvoker().Invoke(() =>
-                    new DialogMessage(DialogMessage.DialogMessageEnum.Ok,
+                    new DialogMessage(DialogMessage.DialogMessageEnum.Msg,
                                       String.Format(Resources.StrErrOpeningFile, sessionDoc.FileName)).ShowDialog(Core.ParentWindow));
                 return;
             }
