@@ -28,36 +28,22 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 		public void ReplaceProjectCopyWithWorkingCopy(IProjectFile pProjectFile)
 		{
-			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
-			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
-			// File.Copy without overwrite throws if the destination already exists, so callers
-			// delete the target first.
-			File.Copy(workingCopyPath, projectCopyPath);
-			// Project copies are kept read-only; working copies are set back to Normal so they
-			// stay editable.
-			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+			CopyToProjectCopy(m_oPathProvider.GetWorkingCopyPathFor(pProjectFile), m_oPathProvider.GetProjectCopyPathFor(pProjectFile));
 		}
 
 		public void ReplaceWorkingCopyWithProjectCopy(IProjectFile pProjectFile)
 		{
-			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
-			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
-			File.Copy(projectCopyPath, workingCopyPath);
-			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+			CopyToWorkingCopy(m_oPathProvider.GetProjectCopyPathFor(pProjectFile), m_oPathProvider.GetWorkingCopyPathFor(pProjectFile));
 		}
 
 		public void ReplaceProjectCopyWithSpecifiedPath(IProjectFile pProjectFile, string pPath)
 		{
-			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
-			File.Copy(pPath, projectCopyPath);
-			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+			CopyToProjectCopy(pPath, m_oPathProvider.GetProjectCopyPathFor(pProjectFile));
 		}
 
 		public void ReplaceWorkingCopyWithSpecifiedPath(IProjectFile pProjectFile, string pPath)
 		{
-			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
-			File.Copy(pPath, workingCopyPath);
-			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+			CopyToWorkingCopy(pPath, m_oPathProvider.GetWorkingCopyPathFor(pProjectFile));
 		}
 
 		public void ExtractProjectCopytoSpecifiedPath(IProjectFile pProjectFile, string pPath)
@@ -96,25 +82,12 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 		public void DeleteProjectCopy(IProjectFile pProjectFile)
 		{
-			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
-
-			if (File.Exists(projectCopyPath))
-			{
-				// Project copies are read-only, so the attribute is cleared before delete; working
-				// copies skip this since they are kept Normal.
-				File.SetAttributes(projectCopyPath, FileAttributes.Normal);
-				File.Delete(projectCopyPath);
-			}
+			DeleteProjectCopyAt(m_oPathProvider.GetProjectCopyPathFor(pProjectFile));
 		}
 
 		public void DeleteWorkingCopy(IProjectFile pProjectFile)
 		{
-			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
-
-			if (File.Exists(workingCopyPath))
-			{
-				File.Delete(workingCopyPath);
-			}
+			DeleteWorkingCopyAt(m_oPathProvider.GetWorkingCopyPathFor(pProjectFile));
 		}
 
 		public void DeleteProjectCopyDir(IProjectFile pProjectFile)
@@ -131,61 +104,77 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 		public void DeleteWorkingCopyDir(IProjectFile pProjectFile)
 		{
-			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
-			string workingCopyDirPath = Path.GetDirectoryName(workingCopyPath);
-
-			if (Directory.Exists(workingCopyDirPath))
-			{
-				Directory.Delete(workingCopyDirPath, true);
-			}
+			DeleteWorkingCopyDirOf(m_oPathProvider.GetWorkingCopyPathFor(pProjectFile));
 		}
 
 		public void ReplaceWorkingCopyWithProjectCopy(IProjectFileNode pProjectFile)
 		{
-			string projectCopyPath = GetProjectCopyPath(pProjectFile);
-			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
-			File.Copy(projectCopyPath, workingCopyPath);
-			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+			CopyToWorkingCopy(GetProjectCopyPath(pProjectFile), GetWorkingCopyPath(pProjectFile));
 		}
 
 		public void ReplaceProjectCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath)
 		{
-			string projectCopyPath = GetProjectCopyPath(pProjectFile);
-			File.Copy(pPath, projectCopyPath);
-			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+			CopyToProjectCopy(pPath, GetProjectCopyPath(pProjectFile));
 		}
 
 		public void ReplaceWorkingCopyWithSpecifiedPath(IProjectFileNode pProjectFile, string pPath)
 		{
-			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
-			File.Copy(pPath, workingCopyPath);
-			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+			CopyToWorkingCopy(pPath, GetWorkingCopyPath(pProjectFile));
 		}
 
 		public void DeleteProjectCopy(IProjectFileNode pProjectFile)
 		{
-			string projectCopyPath = GetProjectCopyPath(pProjectFile);
-
-			if (File.Exists(projectCopyPath))
-			{
-				File.SetAttributes(projectCopyPath, FileAttributes.Normal);
-				File.Delete(projectCopyPath);
-			}
+			DeleteProjectCopyAt(GetProjectCopyPath(pProjectFile));
 		}
 
 		public void DeleteWorkingCopy(IProjectFileNode pProjectFile)
 		{
-			string workingCopyPath = GetWorkingCopyPath(pProjectFile);
-
-			if (File.Exists(workingCopyPath))
-			{
-				File.Delete(workingCopyPath);
-			}
+			DeleteWorkingCopyAt(GetWorkingCopyPath(pProjectFile));
 		}
 
 		public void DeleteWorkingCopyDir(IProjectFileNode pProjectFile)
 		{
-			string workingCopyDirPath = Path.GetDirectoryName(GetWorkingCopyPath(pProjectFile));
+			DeleteWorkingCopyDirOf(GetWorkingCopyPath(pProjectFile));
+		}
+
+		private static void CopyToProjectCopy(string pSourcePath, string pProjectCopyPath)
+		{
+			// File.Copy without overwrite throws if the destination already exists, so callers
+			// delete the target first.
+			File.Copy(pSourcePath, pProjectCopyPath);
+			// Project copies are kept read-only; working copies are set back to Normal so they
+			// stay editable.
+			File.SetAttributes(pProjectCopyPath, FileAttributes.ReadOnly);
+		}
+
+		private static void CopyToWorkingCopy(string pSourcePath, string pWorkingCopyPath)
+		{
+			File.Copy(pSourcePath, pWorkingCopyPath);
+			File.SetAttributes(pWorkingCopyPath, FileAttributes.Normal);
+		}
+
+		private static void DeleteProjectCopyAt(string pProjectCopyPath)
+		{
+			if (File.Exists(pProjectCopyPath))
+			{
+				// Project copies are read-only, so the attribute is cleared before delete; working
+				// copies skip this since they are kept Normal.
+				File.SetAttributes(pProjectCopyPath, FileAttributes.Normal);
+				File.Delete(pProjectCopyPath);
+			}
+		}
+
+		private static void DeleteWorkingCopyAt(string pWorkingCopyPath)
+		{
+			if (File.Exists(pWorkingCopyPath))
+			{
+				File.Delete(pWorkingCopyPath);
+			}
+		}
+
+		private static void DeleteWorkingCopyDirOf(string pWorkingCopyPath)
+		{
+			string workingCopyDirPath = Path.GetDirectoryName(pWorkingCopyPath);
 
 			if (Directory.Exists(workingCopyDirPath))
 			{
