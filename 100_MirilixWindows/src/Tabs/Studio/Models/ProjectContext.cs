@@ -140,7 +140,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			// Only documents backed by a studio project document are considered. A match requires
 			// the same file ID and the requested document type.
 			var allStudioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
-			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.ID == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
+			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.Id == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
 		}
 
 		public string Email { get { return credentialsProvider.Email; } }
@@ -642,7 +642,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			}
 
 			var studioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
-			var projectFiles = studioDocuments.Select(d => d.DMSDocument as DMSStudioProjectDocument).Select(p => p.ProjectFile).ToList();
+			var projectFiles = studioDocuments.Select(d => d.DMSDocument as DMSStudioProjectDocument).Select(p => this.FileFor(p.ProjectFile)).ToList();
 
 			foreach (var projectFile in projectFiles)
 			{

@@ -142,12 +142,12 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             // When checked out by me, the working copy is rebuilt if there is no pending change or
             // its file is missing on disk.
-            if (pToken.ProjectFile.State == ProjectFileState.CheckedOutByMe)
+            if (m_oProjectContext.FileFor(pToken.ProjectFile).State == ProjectFileState.CheckedOutByMe)
             {
                 bRequireDownload = (!m_oProjectContext.HasPendingChange(pToken.ProjectFile)
                                         || !File.Exists(strWkgFilePath));
             }
-            else if (pToken.ProjectFile.State == ProjectFileState.Available)
+            else if (m_oProjectContext.FileFor(pToken.ProjectFile).State == ProjectFileState.Available)
             {
                 // When the file is available, a rebuild is needed only if it is about to be
                 // checked out and has no pending change.

@@ -24,5 +24,12 @@ namespace Mirilix.Windows.Tabs.Studio.Specifications {
             string localFilePath = _projectContext.GetProjectCopyPathFor(target);
             return target.DownloadRequired(localFilePath);
         }
+
+        /// <summary>
+        /// A node of the project tree is judged by the context's file with its ID.
+        /// </summary>
+        public bool IsSpecifiedBy(Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode target) {
+            return IsSpecifiedBy(_projectContext.FileFor(target));
+        }
     }
 }

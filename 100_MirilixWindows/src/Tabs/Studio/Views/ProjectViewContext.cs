@@ -2355,7 +2355,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 var documents = Revu.Application.GetDocuments();
                 var foundDocument = documents.Where(
                     p => p.DMSDocument != null && p.DMSDocument is DMSStudioProjectDocument
-                        && (p.DMSDocument as DMSStudioProjectDocument).ProjectFile.ID == e.ProjectFile.ID)
+                        && (p.DMSDocument as DMSStudioProjectDocument).ProjectFile.Id == e.ProjectFile.ID)
                         .FirstOrDefault();
                 if (foundDocument != null) {
                     var dmsDocument = foundDocument.DMSDocument as DMSStudioProjectDocument;
@@ -2388,7 +2388,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 if (file.IsOpen) {
                     var foundDocument = documentsWithDMSDocument.Where(
                         p => (p.DMSDocument as DMSStudioProjectDocument).ProjectFile
-                                .ID == file.ID).FirstOrDefault();
+                                .Id == file.ID).FirstOrDefault();
                     if (foundDocument != null) {
                         var dmsDocument = foundDocument.DMSDocument as DMSStudioProjectDocument;
                         dmsDocument.RefreshCheckOutState();

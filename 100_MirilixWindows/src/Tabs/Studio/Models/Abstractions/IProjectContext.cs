@@ -43,6 +43,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     using System.Collections.Generic;
     using System.Windows.Forms;
     using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+    using IProjectFileNode = Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode;
 
     /// <summary>
     /// Combines project metadata, local path lookup and the in-memory item tree, so one context
@@ -270,5 +271,111 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         DMSStudioProjectDocument GetOpenDocumentFor(IProjectFile targetFile, AStudioProjectDocComponent.DocType docType);
 
         MirilixCollaborationResponse GetAllProjectItems(int targetFolderID);
+    }
+
+    /// <summary>
+    /// The project context's file steps for a node of the project tree: the node stands for the
+    /// context's file with the same ID (from the item tree, else loaded from the server).
+    /// </summary>
+    public static class ProjectContextFileNodeExtensions
+    {
+        public static IProjectFile FileFor(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            return pProjectContext.FindFileByID(pNode.Id) ?? pProjectContext.LoadProjectFileByID(pNode.Id);
+        }
+
+        public static void UpdateProjectFileInfo(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            pProjectContext.UpdateProjectFileInfo(pProjectContext.FileFor(pNode));
+        }
+
+        public static void UndoCheckOut(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            pProjectContext.UndoCheckOut(pProjectContext.FileFor(pNode));
+        }
+
+        public static void Open(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            pProjectContext.Open(pProjectContext.FileFor(pNode));
+        }
+
+        public static void DownloadProjectFileTo(this IProjectContext pProjectContext, string downloadTargetPath, IProjectFileNode pNode)
+        {
+            pProjectContext.DownloadProjectFileTo(downloadTargetPath, pProjectContext.FileFor(pNode));
+        }
+
+        public static void CheckOut(this IProjectContext pProjectContext, IProjectFileNode pNode, int pCRCOverride)
+        {
+            pProjectContext.CheckOut(pProjectContext.FileFor(pNode), pCRCOverride);
+        }
+
+        public static bool HasPendingChange(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            return pProjectContext.HasPendingChange(pProjectContext.FileFor(pNode));
+        }
+
+        public static string GetActiveCopyPathFor(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            return pProjectContext.GetActiveCopyPathFor(pProjectContext.FileFor(pNode));
+        }
+
+        public static string GetWorkingCopyPathFor(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            return pProjectContext.GetWorkingCopyPathFor(pProjectContext.FileFor(pNode));
+        }
+
+        public static string GetProjectCopyPathFor(this IProjectContext pProjectContext, IProjectFileNode pNode)
+        {
+            return pProjectContext.GetProjectCopyPathFor(pProjectContext.FileFor(pNode));
+        }
+
+        /// <summary>
+        /// A project file of the studio client stands for the context's file with its ID.
+        /// </summary>
+        public static IProjectFile FileFor(this IProjectContext pProjectContext, IStudioProjectFile pStudioFile)
+        {
+            return pProjectContext.FindFileByID(pStudioFile.ID) ?? pProjectContext.LoadProjectFileByID(pStudioFile.ID);
+        }
+
+        public static void UpdateProjectFileInfo(this IProjectContext pProjectContext, IStudioProjectFile pStudioFile)
+        {
+            pProjectContext.UpdateProjectFileInfo(pProjectContext.FileFor(pStudioFile));
+        }
+
+        public static void QueueForSessionFinalization(this IProjectContext pProjectContext, IStudioProjectFile pStudioFile)
+        {
+            pProjectContext.QueueForSessionFinalization(pProjectContext.FileFor(pStudioFile));
+        }
+
+        public static bool IsOpen(this IProjectContext pProjectContext, IStudioProjectFile pStudioFile)
+        {
+            return pProjectContext.IsOpen(pProjectContext.FileFor(pStudioFile));
+        }
+
+        public static string GetURIFor(this IProjectContext pProjectContext, IStudioProjectFile pStudioFile)
+        {
+            return pProjectContext.GetURIFor(pProjectContext.FileFor(pStudioFile));
+        }
+
+        /// <summary>
+        /// The CRC comes from the first source that applies: the pending change, then the token's
+        /// temp copy, then the project copy.
+        /// </summary>
+        public static int GetCRC(this Mirilix.Studio.Client.IProjectFileToken pToken, IProjectContext pProjectContext)
+        {
+            var projectFile = pProjectContext.FileFor(pToken.ProjectFile);
+
+            if (pProjectContext.HasPendingChange(projectFile))
+            {
+                return pProjectContext.GetCRCFromPendingChangeFor(projectFile);
+            }
+
+            if (pToken.UpdateRequired)
+            {
+                return Mirilix.Core.Utilities.IO.CRC32.CalculateCRC(pToken.TempFilePath);
+            }
+
+            return Mirilix.Core.Utilities.IO.CRC32.CalculateCRC(pProjectContext.GetProjectCopyPathFor(projectFile));
+        }
     }
 }
