@@ -682,9 +682,9 @@ namespace Mirilix.Windows
                 // This fills both lists, and every batch match mode below reads them.
                 pPageSetBEXFile.SetBatchMatchParameters(lMixedDocuments, lNatives);
                 var lParentWindow = (Control)ParentWindow;
-                // Only PageLabelSorted maps to page-label matching. Every other sort setting falls
+                // Only the page-label sort (PageLabelOnly) maps to page-label matching. Every other sort setting falls
                 // back to filename matching.
-                var lBatchMatchSortType = pPageSetBEXFile.SortBy == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RawBatchMatchSortType.PageLabelSorted ? Dialogs.BatchMatch.BatchMatchTypeEnu.PageLabel : Dialogs.BatchMatch.BatchMatchTypeEnu.Filename;
+                var lBatchMatchSortType = pPageSetBEXFile.SortBy == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.PageSortBy.PageLabelOnly ? Dialogs.BatchMatch.BatchMatchTypeEnu.PageLabel : Dialogs.BatchMatch.BatchMatchTypeEnu.FileName;
 
                 pPageSetBEXFile.CanCloseDocuments = false;
 
@@ -710,7 +710,7 @@ namespace Mirilix.Windows
                 {
                     BatchMatchManager.SetsOverlayPages(lParentWindow, lMixedDocuments, lNatives, lBatchMatchSortType, _messageManager, DMSManager);
                 }
-                else if (pPageSetBEXFile.m_eBatchMatchType == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.CompareChanges)
+                else if (pPageSetBEXFile.m_eBatchMatchType == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.CompareDocuments)
                 {
                     BatchMatchManager.SetsCompareDocuments(lParentWindow, lMixedDocuments, lNatives, lBatchMatchSortType, _messageManager, DMSManager);
                 }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using Mirilix.Core.Localization;
+using HeaderFooterManager = Mirilix.Core.Application.HeaderFooterManagerBase;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.PDF;

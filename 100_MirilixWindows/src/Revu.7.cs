@@ -43,7 +43,11 @@ using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 using Mirilix.Core.Localization;
+using Mirilix.Core.Application.InAppUpdate;
+using Mirilix.Core.Utilities.Brand;
+using Mirilix.Windows.InAppUpdate;
 using DMSSharePointFactory = Mirilix.Framework.DMS.SharePoint.DMSSharePointFactory;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows
 {
@@ -579,5 +583,73 @@ namespace Mirilix.Windows
         public string SuggestionsURL { get; set; }
 
         private List<string> QueueStudioURLs = new List<string>();
+
+        private readonly Lazy<InAppUpdateProcess> _inAppUpdate = new Lazy<InAppUpdateProcess>(CreateInAppUpdate);
+
+        /// <summary>
+        /// The update process, created on first use from the installed serial number, the brand and the
+        /// update service that the utilities factory discovers.
+        /// </summary>
+        private static InAppUpdateProcess CreateInAppUpdate()
+        {
+            // An unparsable or missing serial number gives 0.
+            int.TryParse(GenericRegistryValues.SerialNumberFromRegistry, out var value);
+            IUtilitiesFactory worker = UtilitiesFactory.Worker;
+            IBrandManager brand = worker.GetBrand();
+            UpdateClientFactory factory = new UpdateClientFactory(worker.GetHttpClientFactory(), worker.GetStudioDiscoveryService(), brand.GetUserAgent());
+            return new InAppUpdateProcess(factory, brand, value, PDFUtil.Report, worker.GetAnalytics());
+        }
+
+        public async Task CheckForUpdatesAsync(InAppUpdateProcess.UPDATE_INVOKER updateInvoker = InAppUpdateProcess.UPDATE_INVOKER.Startup)
+        {
+            await _inAppUpdate.Value.CheckForUpdatesAsync(updateInvoker);
+        }
+
+        /// <summary>
+        /// Sends the support e-mail; the user chooses to attach the zipped log files (Yes), send without
+        /// them (No) or not send (Cancel).
+        /// </summary>
+        public void HelpReportIssue()
+        {
+            try
+            {
+                DialogQuestion dialog = new DialogQuestion();
+                dialog.SetupQuestion(CoreLoc.Translated.StrTitleAskAttachLogsSupport, CoreLoc.Translated.StrAskAttachLogsSupport, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
+                DialogResult result = dialog.ShowDialog();
+                if (result == DialogResult.Cancel)
+                {
+                    return;
+                }
+
+                bool attachLogs = result == DialogResult.Yes;
+                AdminManager adminManager = new AdminManager((Form)null);
+                string attachmentPath = attachLogs ? adminManager.ZipLogFiles(EntitlementService.IsFeatureEnabled("Q")) : null;
+                IBrandManager brand = UtilitiesFactory.Worker.GetBrand();
+                AdminManager.SupportEmailInfo emailInfo = new AdminManager.SupportEmailInfo
+                {
+                    pHandle = ParentWindow.Handle,
+                    ProductName = string.Format(brand.ProductNameLongFormat, EntitlementService.ProductPackageName),
+                    VersionNumber = brand.BuildVersion,
+                    RevuYear = brand.ProductYear
+                };
+                adminManager.PopulateAndSendSupportEmail(emailInfo, attachmentPath, attachLogs);
+            }
+            catch (Exception ex)
+            {
+                // Only the exception's type name is logged.
+                UtilitiesFactory.Worker.GetLogger()?.Warn("Revu", "Error " + ex.GetType().Name + " while reporting an issue");
+            }
+        }
+
+        /// <summary>
+        /// Saves the document (the active one when null) as the given type with the settings' prompt, file name,
+        /// FDF fields, pages, markups-only choice, DMS choices and rectangle (the defaults when no settings are given).
+        /// </summary>
+        public bool SaveAs(DradeZa.Document pDocument, SaveAsType pSaveAsType, SaveAsSettings pSettings)
+        {
+            SaveAsSettings settings = pSettings ?? new SaveAsSettings();
+            return SaveAs(pDocument ?? ActiveDocument, pSaveAsType, settings.Prompt, settings.FileName, settings.FDFNoPassword, settings.FDFFieldList,
+                settings.SelectedPages, settings.MarkupsOnly, settings.UseActiveDMS, settings.DisableDMS, settings.RestoreDirectory, settings.Rect);
+        }
     }
 }

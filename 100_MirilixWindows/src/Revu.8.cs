@@ -13,6 +13,7 @@ using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
+using HeaderFooterManager = Mirilix.Core.Application.HeaderFooterManagerBase;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interfaces;

@@ -3419,5 +3419,10 @@ namespace Mirilix.Core.Localization
         ///      Looks up the localized Studio hyperlink format with project, form and item placeholders.
         /// </summary>
         public string URLStudioHyperlinkFormat => Resources.URLStudioHyperlinkFormat;
+
+        /// <summary>
+        ///      Looks up the localized community site URL.
+        /// </summary>
+        public string MirilixCommunityUrl => Resources.StrMirilixCommunityUrl;
     }
 }

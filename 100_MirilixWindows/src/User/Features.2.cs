@@ -40,6 +40,7 @@ using FormRedline = Mirilix.Redline.FormRedline;
 namespace Mirilix.Windows.User
 {
 	using Redline = Mirilix.Framework.Redline;
+	using AnnotationImages = Mirilix.Framework.Support.Annotations.AnnotationImages;
 	using DMSState = Mirilix.Framework.DMS.DMSState;
 	using ADMSDocument = Mirilix.Framework.DMS.ADMSDocument;
 	using DockTabPageSet = Mirilix.Framework.Tabs.DockTabPageSet;

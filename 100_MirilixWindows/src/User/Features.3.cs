@@ -993,5 +993,35 @@ namespace Mirilix.Windows.User
         {
             return DockTabSpacesOld.CanEditSpaces;
         }
+
+        /// <summary>
+        /// Whether the markup can be split (one segment, or the whole line with pSplitAll) at the control point under
+        /// the mouse-down point; false with no markup or no control point there.
+        /// </summary>
+        private bool CanSplitPoly(Annotation pAnnotation, bool pSplitAll)
+        {
+            ControlPoint controlPoint = GetMouseDownControlPoint(pAnnotation);
+            return controlPoint != null && pAnnotation.CanSplitPoly(controlPoint, pSplitAll);
+        }
+
+        /// <summary>
+        /// Whether the markup can be resumed (drawn on from an end) at the control point under the mouse-down point;
+        /// false with no markup or no control point there.
+        /// </summary>
+        private bool CanResumePoly(Annotation pAnnotation)
+        {
+            ControlPoint controlPoint = GetMouseDownControlPoint(pAnnotation);
+            return controlPoint != null && pAnnotation.CanResumePoly(controlPoint);
+        }
+
+        private ControlPoint GetMouseDownControlPoint(Annotation pAnnotation)
+        {
+            var inputManager = this.FeatureManager.InputManager;
+            if (pAnnotation == null || inputManager.CurrentInteraction == null)
+            {
+                return null;
+            }
+            return inputManager.CurrentInteraction.TryGetControlPoint(pAnnotation, inputManager.MouseDownPoint);
+        }
     }
 }

@@ -43,6 +43,7 @@ using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 using Mirilix.Framework.User;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using FormRedline = Mirilix.Redline.FormRedline;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows.User
 {

@@ -4077,5 +4077,11 @@ namespace Mirilix.Core.Localization.Properties.Regional {
                 return ResourceManager.GetString("URLStudioHyperlinkFormat", resourceCulture);
             }
         }
+        
+        internal static string StrMirilixCommunityUrl {
+            get {
+                return ResourceManager.GetString("StrMirilixCommunityUrl", resourceCulture);
+            }
+        }
     }
 }
