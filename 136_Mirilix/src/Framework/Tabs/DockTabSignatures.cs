@@ -950,5 +950,23 @@ namespace Mirilix.Framework.Tabs
             }
         }
         #endregion
+
+        private int _acroFormInvalidateSuspendCount;
+
+        /// <summary>
+        /// Stops refreshing the signatures on the documents' form-invalidate events while a document is being
+        /// changed; ResumeOnAcroFormInvalidate starts it again (the calls nest).
+        /// </summary>
+        public void SuspendOnAcroFormInvalidate()
+        {
+            if (_acroFormInvalidateSuspendCount++ == 0)
+                Redline.Core.Documents.OnAcroFormInvalidate -= Documents_OnAcroFormInvalidate;
+        }
+
+        public void ResumeOnAcroFormInvalidate()
+        {
+            if (_acroFormInvalidateSuspendCount > 0 && --_acroFormInvalidateSuspendCount == 0)
+                Redline.Core.Documents.OnAcroFormInvalidate += Documents_OnAcroFormInvalidate;
+        }
     }
 }

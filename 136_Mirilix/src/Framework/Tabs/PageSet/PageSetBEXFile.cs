@@ -5215,5 +5215,10 @@ namespace Mirilix.Framework.Tabs.PageSet
          SlipSheet = 2,
          None = 3,
       }
+
+      /// <summary>
+      /// True while a batch match (slip sheet, overlay or compare) of this set's documents runs.
+      /// </summary>
+      public bool BatchMatchInProgress { get; set; }
    }   
 }
