@@ -21,6 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio
 	using StudioWebService = Mirilix.Windows.Tabs.Studio.Models.StudioWebService;
 	using StudioClient = Mirilix.Windows.Tabs.Studio.Models.StudioClient;
 	using DefaultUserAgentProvider = Mirilix.Windows.Tabs.Studio.Models.DefaultUserAgentProvider;
+	using PDF = DradeZa;
 
 	/// <summary>
 	/// Holds lazily created shared services. Each Resolve method builds its object on first use and
@@ -280,13 +281,13 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			if (_userCodeProvider == null)
 			{
-				var userCodePathProvider = new Revu12UserCodePathProvider();
+				var userCodePathProvider = new DefaultUserCodeProviderPath();
 				var userAgentProvider = ResolveUserAgentProvider();
 
 				var clientName = "Mirilix-Studio-Cache" + "/" + "3.0";
 				var clientIdentifier = userAgentProvider.GetUserAgent();
 
-				_userCodeProvider = new Revu12UserCodeProvider(Revu.Application.Reader, userCodePathProvider, clientName, clientIdentifier);
+				_userCodeProvider = new DefaultUserCodeProviderService(Revu.Application.Reader, userCodePathProvider, new Mirilix.Studio.Client.UserAgents.UserAgentFactory(clientName, clientIdentifier));
 			}
 			return _userCodeProvider;
 		}

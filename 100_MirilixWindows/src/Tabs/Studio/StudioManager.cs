@@ -177,7 +177,13 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public DockTabStudioViewModel DockTabStudioViewModel => _dockTabViewModel.Value;
 
-        public StudioMarkupAlertManager MarkupAlertManager { get; set; }
+        /// <summary>
+        /// True once the Studio view model has been created, that is once its project and session
+        /// lists have been loaded.
+        /// </summary>
+        public bool IsLoaded => _studioViewModel.IsValueCreated;
+
+        public ISessionMarkupAlertManager MarkupAlertManager { get; set; }
 
         /// <summary>
         /// Studio counts as disabled only under a server whitelist that lists no servers, or
@@ -1289,9 +1295,9 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             if (m_oUserCodeProvider == null)
             {
-                var oPathProvider = new Revu12UserCodePathProvider();
+                var oPathProvider = new DefaultUserCodeProviderPath();
                 string sUserAgent = ResolveUserAgentProvider().GetUserAgent();
-                m_oUserCodeProvider = new Revu12UserCodeProvider(Revu.Application.IsInViewMode, oPathProvider, "Mirilix-Studio-Cache/3.0", sUserAgent);
+                m_oUserCodeProvider = new DefaultUserCodeProviderService(Revu.Application.IsInViewMode, oPathProvider, new Mirilix.Studio.Client.UserAgents.UserAgentFactory("Mirilix-Studio-Cache/3.0", sUserAgent));
             }
             return m_oUserCodeProvider;
         }

@@ -42,6 +42,7 @@ namespace Mirilix.Windows.Tabs.Studio {
     using DisconnectedException = Mirilix.Windows.Tabs.Studio.Exceptions.DisconnectedException;
     using IWorkflow = Mirilix.Windows.Tabs.Studio.Workflows.IWorkflow;
     using static Mirilix.Framework.Redline;
+    using ProfileItem = Mirilix.Redline.Support.Preferences.ProfileItem;
     /// <summary>
     /// This class controls the floating tab UI for Mirilix Studio.
     /// </summary>
@@ -1857,7 +1858,7 @@ namespace Mirilix.Windows.Tabs.Studio {
                             case DialogResult.OK:
                                 var config = dlg.GetConfig();
                                 try {
-                                    IWorkflow workFlow = new FinalizeSessionWorkflow(StudioManager.Client, StudioManager.Client.ActiveSession, StudioManager.Client.StudioWebService, config);
+                                    IWorkflow workFlow = new FinalizeSessionWorkflow(StudioManager.Client, StudioManager.Client.ActiveSession, StudioManager.Client.StudioWebService, config, dlg.GetReportOptions());
                                     workFlow = new SafeWorkflowContext(workFlow);
                                     workFlow.Execute();
                                 }

@@ -35,7 +35,11 @@ namespace Mirilix.Framework.DocComponents
             eDMSProjectDocComponentType,
             ServerCopy,
             PDSectionToEdit,
-            WCToEdit
+            WCToEdit,
+            WorkingFile,
+            UndoCheckedOutFile,
+            OtherUndoCheckedOutFile,
+            AutoCheckedOutFile
         }
         #endregion /* Constants */
 

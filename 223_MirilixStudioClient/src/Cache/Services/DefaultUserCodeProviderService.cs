@@ -64,6 +64,11 @@ namespace Mirilix.Studio.Client.Cache.Services
         private bool? m_oReadOnlyEnabled;
 
         /// <summary>
+        /// Gives the user agent recorded with each new user code.
+        /// </summary>
+        private readonly IUserAgentFactory m_oUserAgentFactory;
+
+        /// <summary>
         /// Initializes class.
         /// </summary>
         /// <param name="pPathProvider">Property path provider.</param>
@@ -71,6 +76,19 @@ namespace Mirilix.Studio.Client.Cache.Services
         {
             m_oPathProvider = pPathProvider;
             m_oUserCodes = new Dictionary<UserCodeKey, UserCodeMetadata>(new UserCodeKeyEqualityComparer());
+        }
+
+        /// <summary>
+        /// Initializes class in the given mode; in read only mode new codes are kept in memory only.
+        /// </summary>
+        /// <param name="pReadOnly">Whether the mapping file is left unwritten.</param>
+        /// <param name="pPathProvider">Property path provider.</param>
+        /// <param name="pUserAgentFactory">The user agent recorded with new codes; the cache client's own when null.</param>
+        public DefaultUserCodeProviderService(bool pReadOnly, IPathProvider pPathProvider, IUserAgentFactory pUserAgentFactory = null)
+            : this(pPathProvider)
+        {
+            ReadOnlyEnabled = pReadOnly;
+            m_oUserAgentFactory = pUserAgentFactory;
         }
 
         /// <summary>
@@ -209,7 +227,7 @@ namespace Mirilix.Studio.Client.Cache.Services
             }
             
             // add the new entry
-            var userAgentFactory = new UserAgentFactory();
+            var userAgentFactory = m_oUserAgentFactory ?? new UserAgentFactory();
             // The pair was checked absent just above, so Add cannot collide unless another thread
             // runs this method at the same time.
             m_oUserCodes.Add(userCodeKey, new UserCodeMetadata()
