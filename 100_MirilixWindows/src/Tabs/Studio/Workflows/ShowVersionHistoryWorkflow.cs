@@ -45,7 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             {
                 if (_repository == null)
                 {
-                    _repository = new ProjectFileRevisionRepository(_projectContext);
+                    _repository = new ProjectFileRevisionRepository();
                 }
                 return _repository;
             }
