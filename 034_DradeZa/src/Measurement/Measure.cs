@@ -943,6 +943,11 @@ namespace DradeZa.Measurement
 
             if (measure == null)
             {
+                measure = OnMeasurementMigration?.Invoke(pAnnot);
+            }
+
+            if (measure == null)
+            {
                 measure = new Measure(pAnnot.Document);
                 PopulateMeasure(measure, new MeasureDefinition(MeasureUnitHelper.DefaultBaseUnit, MeasureUnitHelper.DefaultBaseUnit, "1", "1", MeasureUnitHelper.DefaultPrecisionDecimal));
                 measure.Rebuild();
@@ -957,6 +962,11 @@ namespace DradeZa.Measurement
 
         internal static float RemeasureLengthMeasurement(Measure pMeasure, string pNewMeasurement)
         {
+            LengthRemeasureHandler handler = OnLengthRemeasure;
+            if (handler != null)
+            {
+                return handler(pMeasure, pNewMeasurement);
+            }
             return MeasureParser.RemeasureLength(pMeasure, pNewMeasurement);
         }
 
@@ -1457,5 +1467,22 @@ namespace DradeZa.Measurement
         }
 
         #endregion
+
+        public delegate Measure MeasurementMigrationHandler(Annotation pAnnot);
+
+        /// <summary>
+        /// Builds the scale of an annotation that carries none of its own when MigrateMeasurement
+        /// is asked for it; without a handler (or when it returns null) the 1:1 scale in the
+        /// default unit is used.
+        /// </summary>
+        public static event MeasurementMigrationHandler OnMeasurementMigration;
+
+        public delegate float LengthRemeasureHandler(Measure pMeasure, string pNewMeasurement);
+
+        /// <summary>
+        /// Reads a length typed over a measurement's label in place of MeasureParser.RemeasureLength
+        /// when a handler is set.
+        /// </summary>
+        public static event LengthRemeasureHandler OnLengthRemeasure;
     }
 }

@@ -499,7 +499,7 @@ namespace Mirilix.Windows.Tabs
 			get
 			{
 				DockTabToolChest pObject = Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
-				return pObject.ActiveTool != null;
+				return pObject.SelectedItem != null;
 			}
 		}
 
@@ -508,9 +508,9 @@ namespace Mirilix.Windows.Tabs
 			get
 			{
 				DockTabToolChest pObject = Mirilix.Framework.Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
-				if (pObject.ActiveTool != null)
+				if (pObject.SelectedItem != null)
 				{
-					return pObject.ActiveTool.PrimaryAnnotation;
+					return pObject.SelectedItem.PrimaryAnnotation;
 				}
 
 				return null;
@@ -3254,8 +3254,8 @@ namespace Mirilix.Windows.Tabs
 						checkBoxUseEmbeddedScale.Checked = Measure.USE_EMBEDDED_SCALE;
 						break;
 					case "hightlightViewports":
-						Measure.HIGHLIGHT_VIEWPORTS = bool.Parse(attribute.Value);
-						checkBoxHighlightViewports.Checked = Measure.HIGHLIGHT_VIEWPORTS;
+						Mirilix.Framework.Redline.Core.RevuContextModel.MeasurementCreationContextModel.HighlightViewports = bool.Parse(attribute.Value);
+						checkBoxHighlightViewports.Checked = Mirilix.Framework.Redline.Core.RevuContextModel.MeasurementCreationContextModel.HighlightViewports;
 						break;
 					case "selectedAnnotation":
 					{
@@ -4788,7 +4788,7 @@ namespace Mirilix.Windows.Tabs
 				// The view is redrawn only if the highlight setting changes how the current
 				// interaction draws viewports.
 				bool drawViewportsInDrawBuffer = currentInteraction.DrawViewportsInDrawBuffer;
-				Measure.HIGHLIGHT_VIEWPORTS = checkBoxHighlightViewports.Checked;
+				Mirilix.Framework.Redline.Core.RevuContextModel.MeasurementCreationContextModel.HighlightViewports = checkBoxHighlightViewports.Checked;
 				if (drawViewportsInDrawBuffer != currentInteraction.DrawViewportsInDrawBuffer)
 				{
 					Mirilix.Framework.Redline.Core.DoViewRefresh();

@@ -561,7 +561,7 @@ namespace Mirilix.Windows.Tabs
         {
           // ScrollToNode runs before selecting, and a repaint is forced only when it reports that
           // the view moved.
-          bool refresh = tlView.ScrollToNode(pNode, false);
+          bool refresh = tlView.ForceNodeVisible(pNode, false);
           tlView.SelectedNode = pNode;
 
           if (refresh)
@@ -597,7 +597,7 @@ namespace Mirilix.Windows.Tabs
 
         if (pNode != null)
         {
-          bool refresh = tlView.ScrollToNode(pNode, false);
+          bool refresh = tlView.ForceNodeVisible(pNode, false);
           tlView.SelectedNode = pNode;
 
           if (refresh)
@@ -611,7 +611,7 @@ namespace Mirilix.Windows.Tabs
       tlView.ClearManualNodes(true);
       // A fresh root node replaces the old one; ClearResult and RefreshDisplay rely on _parentNode
       // being set.
-      _parentNode = new TLNode(true, true) {DrawsHierarchy = true};
+      _parentNode = new TLNode {IsDummy = true, DrawsHierarchy = true};
       tlView.AddManualNode(_parentNode);    
       m_oSearchManager.ResetResults();
       RefreshDisplay();

@@ -83,7 +83,7 @@ namespace Mirilix.Windows.Tabs
             {
                 bAddDoc = true;
 
-                tlDocNode = new TLView.TLNode(true, false);
+                tlDocNode = new TLView.TLNode();
                 tlDocNode.Tag = pResult;
                 String sFileName = Path.GetFileName(pResult.FileName);
 
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Tabs
             for (Int32 i = pStartPos; i < pStartPos + pCount; i++)
             {
                 APDFSearchResult pSearchResult = pSearchResults[i];
-                TLNode tlResultNode = new TLView.TLNode(true, false);
+                TLNode tlResultNode = new TLView.TLNode();
                 tlResultNode.AddSubItem(new TLSubItemSearchResult(false, pSearchResult));
                 tlDocNode.AddChild(tlResultNode);
                 tlResultNode.DrawsHierarchy = true;
@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Tabs
                 TLTree tlResultTree = new TLTree();
                 tlResultTree.AddSubItem(new TLSubItemTextbox('\'' + pSearchResult.ResultString + '\'', false));
 
-                TLNode tlResultNode = new TLView.TLNode(true, false);
+                TLNode tlResultNode = new TLView.TLNode();
                 tlResultNode.DrawsHierarchy = true;
                 tlResultNode.AddSubItem(new TLSubItemSearchResult(false, pSearchResult));
                 tlResultTree.AddChild(tlResultNode);
@@ -687,7 +687,7 @@ namespace Mirilix.Windows.Tabs
 
                 TLView.TLView.MouseNodePositionEnum ePosition;
                 TLView.TLTree mouseNode = tlView.FindNodeFromPoint(e.Location, out ePosition) as TLTree;
-                if (ePosition != TLView.TLView.MouseNodePositionEnum.Below && mouseNode != null)
+                if (ePosition != TLView.TLView.MouseNodePositionEnum.DeadZone && mouseNode != null)
                 {
                     // don't display if on header
                     return;

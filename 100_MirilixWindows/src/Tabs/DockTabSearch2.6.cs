@@ -255,7 +255,7 @@ namespace Mirilix.Windows.Tabs
             this.tlView.OnKeyDownExtra += new KeyEventHandler(tlView_OnKeyDownExtra);
             this.tlView.OnKeyUpExtra += new KeyEventHandler(tlView_OnKeyUpExtra);
 
-            this.tlView.GroupStyle = TLView.GroupStyleEnum.Flat;
+            this.tlView.GroupStyle = TLView.GroupStyleEnum.NONE;
             this.tlView.AllowTreeSelection = false;
             this.tlView.ShowHeader = false;
             // The list has a single column, and the header is hidden, so every result fills it.
@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Tabs
 
             // All results hang under this one manual parent node, and the tool strip below is
             // drawn over its row.
-            _parentNode = new TLNode(true, true) { DrawsHierarchy = true };
+            _parentNode = new TLNode { IsDummy = true, DrawsHierarchy = true };
 
             tlView.AddManualNode(_parentNode);
 

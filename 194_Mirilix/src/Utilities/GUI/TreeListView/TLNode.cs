@@ -104,6 +104,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
             m_iPaintIndex = pCloneSource.GetRowIndex();
             m_imageLocation = pCloneSource.m_imageLocation;
             m_Hidden = pCloneSource.Hidden;
+            DrawsHierarchy = pCloneSource.DrawsHierarchy;
+            IsDummy = pCloneSource.IsDummy;
             foreach (ATLSubItem subItem in pCloneSource.m_oItems)
             {
                 AddSubItem(subItem.Clone());
@@ -710,6 +712,16 @@ namespace Mirilix.Utilities.GUI.TreeListView
             // changes the selection.
             if (m_oChildren.Count > 0 && TreeClickerBox.Contains(e.Location))
             {
+                // A dummy node's expand box collapses or expands every node of the view, itself
+                // included, so its own state tells which way the next click goes.
+                if (IsDummy)
+                {
+                    if (Collapsed)
+                        m_oTLView.UnCollapseAll();
+                    else
+                        m_oTLView.CollapseAll();
+                    return true;
+                }
                 Collapsed = !Collapsed;
                 return true;
             }
@@ -1080,6 +1092,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
             {
                 foreach (TLNode childNode in m_oChildren)
                 {
+                    if (DrawsHierarchy)
+                    {
+                        DrawHierarchy(g, childNode);
+                    }
                     childNode.Paint(g);
                 }
             }
@@ -1252,6 +1268,43 @@ namespace Mirilix.Utilities.GUI.TreeListView
             foreach (TLNode childNode in m_oChildren)
             {
                 childNode.MoveSubItem(pOldIndex, pNewIndex);
+            }
+        }
+
+        /// <summary>
+        /// Whether dotted hierarchy lines are drawn from this node's expand box to each child
+        /// </summary>
+        public bool DrawsHierarchy { get; set; }
+
+        /// <summary>
+        /// Whether this node's expand box collapses or expands the whole view rather than the
+        /// node alone
+        /// </summary>
+        public bool IsDummy { get; set; }
+
+        /// <summary>
+        /// Draws the dotted line down from under this node's expand box to the middle of the
+        /// child's row, then across to the child's expand box (or to the end of its tree gap when
+        /// the child has no children).
+        /// </summary>
+        private void DrawHierarchy(Graphics g, TLNode child)
+        {
+            using (Pen pen = new Pen(ColorUtil.BB_COLOR_TABLE.ControlDark))
+            {
+                pen.DashPattern = new float[] { 1, 1 };
+                Rectangle clickerBox = TreeClickerBox;
+                Rectangle childClickerBox = child.TreeClickerBox;
+                int x = DrawingUtil.COLLAPSE_BUTTON_SIZE * 3 / 2 + clickerBox.X;
+                Point start = new Point(x, clickerBox.Y + clickerBox.Height);
+                Point end = new Point(x, childClickerBox.Y + childClickerBox.Height / 2);
+                g.DrawLine(pen, start, end);
+
+                int xChild = DrawingUtil.COLLAPSE_BUTTON_SIZE + childClickerBox.X;
+                if (child.ChildCount == 0)
+                {
+                    xChild = childClickerBox.X + childClickerBox.Width;
+                }
+                g.DrawLine(pen, end, new Point(xChild, end.Y));
             }
         }
     }

@@ -1411,6 +1411,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
         }
 
         int m_iStandardTextHeight = -1;
+        /// <summary>
+        /// Pixels added to the measured text height of every row and of the header
+        /// </summary>
+        public int NodeYOffset { get; set; }
         public int StandardTextHeight
         {
             get
@@ -1419,7 +1423,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 {
                     m_iStandardTextHeight = DrawingUtil.GetStandardTextHeight(Font);
                 }
-                return m_iStandardTextHeight;
+                return m_iStandardTextHeight + NodeYOffset;
             }
         }
 
