@@ -1484,5 +1484,37 @@ namespace DradeZa.Measurement
         /// when a handler is set.
         /// </summary>
         public static event LengthRemeasureHandler OnLengthRemeasure;
+
+        /// <summary>
+        /// Drops the area unit of its own: areas are shown in the target unit squared with
+        /// conversion 1, as PopulateMeasure sets them for a scale without an area unit. The
+        /// precision is kept; a target unit that is not one of the known target units leaves the
+        /// format as it is.
+        /// </summary>
+        public void ClearAreaFormat()
+        {
+            MeasureUnit targetUnit = MeasureUnitHelper.FindMatchingUnit(TargetDisplayUnit, MeasureUnitHelper.TargetMeasureUnits);
+            if (targetUnit == null || m_oAreaFormat == null || m_oAreaFormat.Count == 0)
+                return;
+
+            SetAreaFormat(1.0f, targetUnit.FirstMeasureUnit.UnitArea, m_oAreaFormat[m_oAreaFormat.Count - 1].Precision);
+            Rebuild();
+        }
+
+        /// <summary>
+        /// Drops the volume unit of its own: volumes are shown in the target unit cubed with
+        /// conversion 1, as PopulateMeasure sets them for a scale without a volume unit. The
+        /// precision is kept; a target unit that is not one of the known target units leaves the
+        /// format as it is.
+        /// </summary>
+        public void ClearVolumeFormat()
+        {
+            MeasureUnit targetUnit = MeasureUnitHelper.FindMatchingUnit(TargetDisplayUnit, MeasureUnitHelper.TargetMeasureUnits);
+            if (targetUnit == null || m_oVolumeFormat == null || m_oVolumeFormat.Count == 0)
+                return;
+
+            SetVolumeFormat(1.0f, targetUnit.FirstMeasureUnit.UnitVolume, m_oVolumeFormat[m_oVolumeFormat.Count - 1].Precision);
+            Rebuild();
+        }
     }
 }
