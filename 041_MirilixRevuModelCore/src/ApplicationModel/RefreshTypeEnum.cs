@@ -12,6 +12,14 @@ namespace Mirilix.Revu.Model.Core.ApplicationModel
 		/// <summary>
 		/// Refresh the data and all visual properties.
 		/// </summary>
-		DataAndAppearance
+		DataAndAppearance,
+		/// <summary>
+		/// A markup object changed: its views are invalidated with it.
+		/// </summary>
+		Object,
+		/// <summary>
+		/// Only the page thumbnails need drawing again.
+		/// </summary>
+		Thumbnail
 	}
 }
