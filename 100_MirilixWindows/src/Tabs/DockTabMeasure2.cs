@@ -5132,12 +5132,12 @@ namespace Mirilix.Windows.Tabs
 			buttonDelete.UseVisualStyleBackColor = true;
 			buttonDelete.Click += buttonDelete_Click;
 			resources.ApplyResources(buttonDown, "buttonDown");
-			buttonDown.Image = Mirilix.Windows.Properties.Resources.down;
+			buttonDown.Image = Mirilix.Properties.Resources.down;
 			buttonDown.Name = "buttonDown";
 			buttonDown.UseVisualStyleBackColor = true;
 			buttonDown.Click += buttonDown_Click;
 			resources.ApplyResources(buttonUp, "buttonUp");
-			buttonUp.Image = Mirilix.Windows.Properties.Resources.up;
+			buttonUp.Image = Mirilix.Properties.Resources.up;
 			buttonUp.Name = "buttonUp";
 			buttonUp.UseVisualStyleBackColor = true;
 			buttonUp.Click += buttonUp_Click;
