@@ -943,6 +943,11 @@ namespace DradeZa.Measurement
 
             if (measure == null)
             {
+                measure = OnMeasurementMigration?.Invoke(pAnnot);
+            }
+
+            if (measure == null)
+            {
                 measure = new Measure(pAnnot.Document);
                 PopulateMeasure(measure, new MeasureDefinition(MeasureUnitHelper.DefaultBaseUnit, MeasureUnitHelper.DefaultBaseUnit, "1", "1", MeasureUnitHelper.DefaultPrecisionDecimal));
                 measure.Rebuild();
@@ -957,6 +962,11 @@ namespace DradeZa.Measurement
 
         internal static float RemeasureLengthMeasurement(Measure pMeasure, string pNewMeasurement)
         {
+            LengthRemeasureHandler handler = OnLengthRemeasure;
+            if (handler != null)
+            {
+                return handler(pMeasure, pNewMeasurement);
+            }
             return MeasureParser.RemeasureLength(pMeasure, pNewMeasurement);
         }
 
@@ -1457,5 +1467,54 @@ namespace DradeZa.Measurement
         }
 
         #endregion
+
+        public delegate Measure MeasurementMigrationHandler(Annotation pAnnot);
+
+        /// <summary>
+        /// Builds the scale of an annotation that carries none of its own when MigrateMeasurement
+        /// is asked for it; without a handler (or when it returns null) the 1:1 scale in the
+        /// default unit is used.
+        /// </summary>
+        public static event MeasurementMigrationHandler OnMeasurementMigration;
+
+        public delegate float LengthRemeasureHandler(Measure pMeasure, string pNewMeasurement);
+
+        /// <summary>
+        /// Reads a length typed over a measurement's label in place of MeasureParser.RemeasureLength
+        /// when a handler is set.
+        /// </summary>
+        public static event LengthRemeasureHandler OnLengthRemeasure;
+
+        /// <summary>
+        /// Drops the area unit of its own: areas are shown in the target unit squared with
+        /// conversion 1, as PopulateMeasure sets them for a scale without an area unit. The
+        /// precision is kept; a target unit that is not one of the known target units leaves the
+        /// format as it is.
+        /// </summary>
+        public void ClearAreaFormat()
+        {
+            MeasureUnit targetUnit = MeasureUnitHelper.FindMatchingUnit(TargetDisplayUnit, MeasureUnitHelper.TargetMeasureUnits);
+            if (targetUnit == null || m_oAreaFormat == null || m_oAreaFormat.Count == 0)
+                return;
+
+            SetAreaFormat(1.0f, targetUnit.FirstMeasureUnit.UnitArea, m_oAreaFormat[m_oAreaFormat.Count - 1].Precision);
+            Rebuild();
+        }
+
+        /// <summary>
+        /// Drops the volume unit of its own: volumes are shown in the target unit cubed with
+        /// conversion 1, as PopulateMeasure sets them for a scale without a volume unit. The
+        /// precision is kept; a target unit that is not one of the known target units leaves the
+        /// format as it is.
+        /// </summary>
+        public void ClearVolumeFormat()
+        {
+            MeasureUnit targetUnit = MeasureUnitHelper.FindMatchingUnit(TargetDisplayUnit, MeasureUnitHelper.TargetMeasureUnits);
+            if (targetUnit == null || m_oVolumeFormat == null || m_oVolumeFormat.Count == 0)
+                return;
+
+            SetVolumeFormat(1.0f, targetUnit.FirstMeasureUnit.UnitVolume, m_oVolumeFormat[m_oVolumeFormat.Count - 1].Precision);
+            Rebuild();
+        }
     }
 }
