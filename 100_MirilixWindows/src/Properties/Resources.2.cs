@@ -1321,5 +1321,11 @@ namespace Mirilix.Windows.Properties {
                 return ResourceManager.GetString("StrFeatureLayer", resourceCulture);
             }
         }
+
+        public static string ErrStrTheSessionNoLongerContainsTheDocument {
+            get {
+                return ResourceManager.GetString("ErrStrTheSessionNoLongerContainsTheDocument", resourceCulture);
+            }
+        }
     }
 }

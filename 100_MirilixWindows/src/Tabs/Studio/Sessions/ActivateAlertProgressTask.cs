@@ -101,7 +101,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             BottomMessage = Resources.StrLoadingDocumentDot3X;
             Progress = 4;
             // If the doc is still loading, wait
-            while(sessionDoc.TransferStatus != DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Downloaded)
+            while(sessionDoc.TransferStatus != DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Ready)
             {
                 if (cancelToken.IsCancellationRequested)
                     return;
@@ -112,7 +112,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 return;
             // Always true after the loop above, because the loop only exits on cancellation or
             // once the document is downloaded.
-            if (sessionDoc.TransferStatus == DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Downloaded)
+            if (sessionDoc.TransferStatus == DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Ready)
             {
                 if (sessionDoc.OpenStatus != DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Open)
                 {

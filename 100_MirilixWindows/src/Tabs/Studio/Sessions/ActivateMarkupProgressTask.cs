@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             // id above.
             var currDoc = markup.Document;
             // If the doc is still loading, wait
-            while (currDoc.TransferStatus != DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Downloaded)
+            while (currDoc.TransferStatus != DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Ready)
             {
                 if (cancelToken.IsCancellationRequested)
                     return;
@@ -134,7 +134,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 Thread.Sleep(100);
             }
             Progress++;
-            if (currDoc.TransferStatus == DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Downloaded)
+            if (currDoc.TransferStatus == DradeZa.Remote.StudioRemoteDocument.TransferStatusEnum.Ready)
             {
                 if (currDoc.OpenStatus != DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Open)
                 {

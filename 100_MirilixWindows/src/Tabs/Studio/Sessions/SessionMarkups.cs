@@ -1304,5 +1304,27 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         {
             this._isDownloading = true;
         }
+
+        /// <summary>
+        /// The document is closing: queued notifications are no longer applied to it;
+        /// StartProcessingMarkups waits for the next SetMarkupDownloadStarted.
+        /// </summary>
+        public void OnDocumentClosing()
+        {
+            lock (_objDownloadingBuildMarkups)
+            {
+                this._isDownloading = false;
+            }
+        }
+
+        /// <summary>
+        /// The document is closed: the markups drop their references to its annotations, and the
+        /// next open downloads the markups again.
+        /// </summary>
+        public void OnDocumentClosed()
+        {
+            ClearMarkupReferences();
+            ClearForDocumentReset();
+        }
     }
 }

@@ -649,7 +649,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			// Permissions are updated first, so the loop below pushes the new permission set to
 			// every open document.
-			SessionPermissions.SessionUpdated(pArgs);
+			SessionPermissions.SessionUpdated(pArgs.Permissions);
 
 			SessionName = pArgs.SessionName;
 			RestrictAttendees = pArgs.RestrictAttendees;

@@ -32,6 +32,9 @@ using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
 	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+	using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
+	using AmazonS3SessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.AmazonS3SessionFileDownloadOperation;
+	using StudioDBSessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.StudioDBSessionFileDownloadOperation;
 	using SessionDocuments = Mirilix.Windows.Tabs.Studio.Views.SessionDocuments;
 	using static Mirilix.Framework.Redline;
 	public class StudioSessionDocument : BaseItem, IStudioSessionDocument, IBaseItem, IComparable

@@ -364,7 +364,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         /// </summary>
         public void GetSessionAttendees()
         {
-            var response = m_oSession.StudioWebService.GetSessionAttendees(m_oSession.SessionID);
+            var content = m_oSession.StudioWebService.GetSessionAttendees(m_oSession.SessionID);
+            var response = content != null ? Serialization.DeserializeObjectFromXML<MirilixCollaborationResponse>(content) : null;
             var user = StudioContainer.Instance.ResolveCredentialsProvider().Email;
             var sessionId = StudioManager.Client.ActiveSession.SessionID;
             if (response != null)

@@ -1702,5 +1702,15 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         private readonly object mDocumentThreadLock = new object();
 
         #endregion
+
+        /// <summary>
+        /// Takes a pending document whose upload the server refused out of the list (closing it
+        /// first).
+        /// </summary>
+        public void DeletePendingDocument(IStudioSessionDocument pSessionDocument)
+        {
+            RemoveDocument(pSessionDocument);
+            m_oSession.SessionView.Invalidate();
+        }
     }
 }

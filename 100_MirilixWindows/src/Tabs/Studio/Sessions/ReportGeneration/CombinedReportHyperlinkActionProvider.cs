@@ -1,4 +1,4 @@
-using Mirilix.Framework.View.DocumentContext;
+using static Mirilix.Framework.View.DocumentContext;
 using DradeZa;
 using DradeZa.Actions;
 using System.Collections.Generic;
@@ -50,7 +50,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 {
                     // if no page position was specified (ie. hyperlinks in general markup text on the summary page of a comment session report)
                     // then just create an action that goes to the first page of the session document
-                    ActionGoTo goToAction = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.actionGoTo) as ActionGoTo;
+                    ActionGoTo goToAction = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                     // The action targets the summary document's page at the offset, the first page
                     // of that document in the combined report.
                     goToAction.EditFit(m_SummaryDoc.DocCatalog.Pages[pageOffset]);

@@ -37,7 +37,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 }
                 else
                 {                   
-                    ActionGoToE goToAction = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoToE;
+                    ActionGoToE goToAction = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
                     // Page index 0 targets the first page of the attached document.
                     goToAction.EditFit(pSourceDoc, destDoc, 0, false);
                     return goToAction;

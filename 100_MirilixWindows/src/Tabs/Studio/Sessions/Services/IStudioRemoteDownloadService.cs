@@ -4,6 +4,8 @@ using DradeZa.Remote;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
 {
+    using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
+
     /// <summary>
     /// Describes a contract for synchronous interactions with the Studio client on downloading.
     /// </summary>

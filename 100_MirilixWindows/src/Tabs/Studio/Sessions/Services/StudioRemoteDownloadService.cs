@@ -7,7 +7,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     using DradeZa.Remote;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Cache.Services;
-    using Mirilix.Studio.Client.Transfers;
+    using Mirilix.Windows.Tabs.Studio.Transfers;
+    using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
+    using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
+    using StorageLocationType = Mirilix.Windows.Tabs.Studio.StorageLocationType;
 
     /// <summary>
     /// Picks a download operation per kind of remote item and checks whether a cached copy matches
@@ -34,14 +37,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
             IDownloadOperation operation = null;
             // Documents are fetched differently by the session's storage location; any other
             // location gets no operation and null is returned, so callers must handle null.
-            if (this.m_session.StorageLocation == StorageLocationType.CloudS3)
+            if (this.m_session.StorageLocation == StorageLocationType.AmazonS3Cloud)
             {
                 // 86400 is passed through unchanged to the S3 operation along with the document's
                 // CRC and size.
                 operation = new AmazonS3SessionFileDownloadOperation(
                     this.m_studioWebService, this.m_session.SessionID, target.DocumentID, target.CRC, 86400, target.Size);
             }
-            else if (this.m_session.StorageLocation == StorageLocationType.Database)
+            else if (this.m_session.StorageLocation == StorageLocationType.StudioServerDB)
             {
                 operation = new StudioDBSessionFileDownloadOperation(target, this.m_studioWebService, this.m_session);
             }
@@ -147,7 +150,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
         private string SessionDataPath()
         {
             return Path.Combine(
-                SessionCacheService.SessionCacheRoot, ((IStudioContainerInternal)StudioContainer.Instance).ResolveServerProvider().URL, this.m_session.SessionID);
+                SessionCacheService.SessionCacheRoot, StudioContainer.Instance.ResolveServerProvider().URL, this.m_session.SessionID);
         }
 
         public string GetDownloadPathFor(StudioRemoteDocument target)
