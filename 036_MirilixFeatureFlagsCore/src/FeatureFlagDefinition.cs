@@ -13,6 +13,7 @@ namespace Mirilix.FeatureFlags.Core
         Analytics,
         RegistrationRefactor,
         Issues,
-        QTOPageScale
+        QTOPageScale,
+        RevuStudioThreatDetection
     }
 }

@@ -176,7 +176,7 @@ namespace Mirilix.Core.Application
         {
             // Reads the snapshot, so it does not change after UpdateRestrictAttendees until a new
             // model is built with fresh statistics.
-            get { return Statistics.AccessControlMode == RESTUserAccessControlMode.RESTRICTED; }
+            get { return Statistics.AccessControlMode == RESTUserAccessControlMode.ClosedAccess; }
         }
 
         public String AttendeeName

@@ -331,5 +331,7 @@ namespace Mirilix.Core.Localization {
         public string MenuCreatePDF => Mirilix.Core.Localization.Properties.Translated.Resources.MenuCreatePDF;
         
         public string MenuMoreOptions => Mirilix.Core.Localization.Properties.Translated.Resources.MenuMoreOptions;
+        
+        public string StrFolderProperties => Mirilix.Core.Localization.Properties.Translated.Resources.StrFolderProperties;
     }
 }

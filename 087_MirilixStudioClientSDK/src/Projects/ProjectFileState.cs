@@ -11,6 +11,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		InSession = 3,
 		Uploading = 4,
 		CheckedOutByOfflineUser = 5,
-		Conflict = 6
+		Conflict = 6,
+		None = 7,
+		LockedToSession = 8
 	}
 }

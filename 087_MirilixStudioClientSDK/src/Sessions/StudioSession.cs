@@ -329,5 +329,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         {
             return Task.WhenAll(Data.Documents.Refresh(), Data.Attendees.Refresh(), Data.History.Refresh());
         }
+
+        /// <summary>
+        /// The text an invitation carries: the session's name, its id and the server it is on.
+        /// </summary>
+        public string GetInvitationStr()
+        {
+            return $"{Info.Name}{Environment.NewLine}{Id.Value}{Environment.NewLine}{Id.Endpoint.WithoutHttpPrefix}";
+        }
     }
 }

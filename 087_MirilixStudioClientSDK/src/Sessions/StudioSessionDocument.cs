@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
@@ -102,5 +103,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public override bool Equals(object obj) => Equals(obj as StudioSessionDocument);
 
         public override int GetHashCode() => Id.GetHashCode();
+
+        /// <summary>
+        /// The server's data of the document (name, size, version ...).
+        /// </summary>
+        public SessionDocumentDto GetData() => Info.data;
     }
 }

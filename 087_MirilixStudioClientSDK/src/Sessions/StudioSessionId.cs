@@ -3,6 +3,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	using System;
 	using System.Diagnostics;
 	using System.Runtime.Serialization;
+	using Mirilix.Core.Localization;
 	using Newtonsoft.Json;
 
 	/// <summary>
@@ -49,5 +50,17 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		public override bool Equals(object obj) => this.Equals(obj as StudioSessionId);
 
 		public override int GetHashCode() => this.Endpoint.GetHashCode() ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.Value);
+
+		/// <summary>
+		/// The URL that joins the session: the server's host, the sessions path and the id, in the
+		/// Studio hyperlink form that project join URLs use.
+		/// </summary>
+		public string GetJoinUrl()
+		{
+			var serverAddress = this.endpoint.ToString();
+			serverAddress = serverAddress.Substring(serverAddress.IndexOf(":", StringComparison.Ordinal))
+				.Trim(':', '/');
+			return string.Format(CoreLoc.Regional.URLStudioHyperlinkFormat, serverAddress, CoreLoc.Const.StrSessionsLower, this.value);
+		}
 	}
 }

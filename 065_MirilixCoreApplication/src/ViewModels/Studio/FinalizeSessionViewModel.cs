@@ -292,11 +292,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 // Saving over the originals forces files closed; the stored choice is kept and
                 // ignored, and writes are dropped while that option is active.
-                return SaveOption == SaveOption.Original || m_bCloseFiles;
+                return SaveOption == SaveOption.SaveAndOverwrite || m_bCloseFiles;
             }
             set
             {
-                if (SaveOption != SaveOption.Original)
+                if (SaveOption != SaveOption.SaveAndOverwrite)
                 {
                     m_bCloseFiles = value;
                 }

@@ -625,7 +625,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 				return;
 			if (pList[0] is not IProjectFileNode)
 				return;
-			SelviDex.Execute(pList[0]);
+			PresentSaveFileAsDialogCommand.Execute(pList[0]);
 		}
 
 		/// <summary>

@@ -1403,5 +1403,11 @@ namespace Mirilix.Core.Localization.Properties.Translated {
                 return ResourceManager.GetString("StrTheFileAlreadyExists", resourceCulture);
             }
         }
+        
+        public static string StrFolderProperties {
+            get {
+                return ResourceManager.GetString("StrFolderProperties", resourceCulture);
+            }
+        }
     }
 }

@@ -273,6 +273,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         // Joining by id tracks a session joined, a project joined and an id that matched neither under these.
         JoinSession,
         JoinProject,
-        JoinFailed
+        JoinFailed,
+
+        // The Studio project's document and folder properties dialog tracks its opening under this.
+        STUDIO_PROJECT_PROPERTIES_DIALOG
     }
 }

@@ -52,13 +52,13 @@ namespace Mirilix.Windows.Dialogs.Studio
         /// </summary>
         private string GetStatus(ProjectFileState pState)
         {
-            if (pState == ProjectFileState.StudioCheckedOut)
+            if (pState == ProjectFileState.CheckedOut)
                 return CoreLoc.Translated.StrCheckedOut;
-            else if (pState == ProjectFileState.StudioNotCheckedOut)
+            else if (pState == ProjectFileState.Available)
                 return CoreLoc.Translated.StrAvailable;
-            else if (pState == ProjectFileState.StudioSessionLocked)
+            else if (pState == ProjectFileState.LockedToSession)
                 return CoreLoc.Translated.StrLockedBy + " " + FileInfo!.SessionOwnerEmail;
-            else if (pState == ProjectFileState.StudioSessionReadOnly)
+            else if (pState == ProjectFileState.InSession)
                 return CoreLoc.Translated.StrInSession;
             return string.Empty;
         }
@@ -87,7 +87,7 @@ namespace Mirilix.Windows.Dialogs.Studio
                 var isVisible = false;
                 // Both the feature flag and a scan result are required; folders never show this
                 // section.
-                if (FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagsCollection.EnableStudioThreatDetection])
+                if (FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuStudioThreatDetection])
                 {
                     if (FileInfo?.ScanResult is not null)
                     {
@@ -166,11 +166,11 @@ namespace Mirilix.Windows.Dialogs.Studio
                 {
                     // Drops the first character of Path, so a Path of "/A/b.pdf" becomes "A/b.pdf"
                     // after the project id. An empty Path would throw.
-                    _projectPath = FileInfo.ParentFolderId.ProjectId + FileInfo.Path[1..];
+                    _projectPath = FileInfo.ParentFolderId.ProjectId + FileInfo.Path.Substring(1);
                 }
                 else if (FolderInfo is not null)
                 {
-                    _projectPath = FolderInfo.ParentId.ProjectId + FolderInfo.Path[1..];
+                    _projectPath = FolderInfo.ParentId.ProjectId + FolderInfo.Path.Substring(1);
                 }
 
                 return _projectPath;
@@ -212,7 +212,7 @@ namespace Mirilix.Windows.Dialogs.Studio
                 // A null FileInfo makes the comparison false, so folders and empty files both show
                 // the zero-bytes text.
                 if (FileInfo?.Size > 0)
-                    _fileSize = PDFUtil.FormatSizeOfBytes(FileInfo.Size);
+                    _fileSize = PDFUtil.FormatSizeOfBytes(FileInfo.Size, false, false);
                 else
                     _fileSize = CoreLoc.Translated.StrZeroBytes;
 
