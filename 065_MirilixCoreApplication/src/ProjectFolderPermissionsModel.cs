@@ -32,7 +32,7 @@ namespace Mirilix.Core.Application
 			var folders = FolderPermissions.Project.GetProjectFolders();
 			foreach (var folder in folders)
 			{
-				newP.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, RESTProjectFolderPermissionLevel.none, async newPermissionValue =>
+				newP.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, RESTProjectFolderPermissionLevel.None, async newPermissionValue =>
 				{
 					// The lambda captures the foreach variable; since C# 5 each pass gets its own,
 					// so each model updates its own folder.
@@ -57,8 +57,8 @@ namespace Mirilix.Core.Application
 			foreach (var folder in folders)
 			{
 				// Add throws if two folders share an id.
-				folderPermissions.Add(folder.Info.Id.Value, RESTProjectFolderPermissionLevel.none);
-				newP.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, RESTProjectFolderPermissionLevel.none, async newPermissionValue =>
+				folderPermissions.Add(folder.Info.Id.Value, RESTProjectFolderPermissionLevel.None);
+				newP.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, RESTProjectFolderPermissionLevel.None, async newPermissionValue =>
 				{
 					await FolderPermissions.Project.Connection.UpdateProjectUserFolderPermissions(FolderPermissions.Project.Info.Id, pEmail,
 						new UpdateProjectFolderPermissionDto()
@@ -90,7 +90,7 @@ namespace Mirilix.Core.Application
 
 				foreach (var folder in folders)
 				{
-					RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.none;
+					RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.None;
 					// Folders missing from the server data keep level none; TryGetValue sets the
 					// default when it finds no key, so none still holds.
 					permissionArray.TryGetValue(folder.Info.Id.Value, out folderPermission);
@@ -144,7 +144,7 @@ namespace Mirilix.Core.Application
 
 					foreach (var folder in folders)
 					{
-						RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.none;
+						RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.None;
 						permissionsArray.TryGetValue(folder.Info.Id.Value, out folderPermission);
 
 						permissions.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, folderPermission, async newPermissionValue =>
@@ -185,7 +185,7 @@ namespace Mirilix.Core.Application
 
 					foreach (var folder in folders)
 					{
-						RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.none;
+						RESTProjectFolderPermissionLevel folderPermission = RESTProjectFolderPermissionLevel.None;
 						permissionsArray.TryGetValue(folder.Info.Id.Value, out folderPermission);
 						permissions.Add(new ProjectFolderPermissionModel(folder.Info.Name, folder.Info.Id.Value, folderPermission, async newPermissionValue =>
 						{
