@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
-using Mirilix.Studio.API.Client.Model.SessionPermissions;
+using Mirilix.Studio.API.Model;
 using PermissionTypes = Mirilix.Studio.API.Model.RESTProjectPermissionType;
 using PermissionStatus = Mirilix.Studio.API.Model.RESTPermissionSetting;
 using System.Diagnostics.CodeAnalysis;
@@ -63,7 +63,7 @@ namespace Mirilix.Core.Application
                 // Copied per iteration so each delegate sends its own type, not the last one in
                 // the loop.
                 var localType = (PermissionTypes)setting;
-                PermissionStatus status = setting == ProjectPermissionType.FullControl ? PermissionStatus.Deny : PermissionStatus.Inherit;
+                PermissionStatus status = setting == ProjectPermissionType.FullControl ? PermissionStatus.Deny : PermissionStatus.Default;
 
                 models.Add(new ProjectPermissionModel(setting, status, async delegate(PermissionStatus b)
                 {
@@ -84,7 +84,7 @@ namespace Mirilix.Core.Application
             foreach (ProjectPermissionType setting in Enum.GetValues(typeof(ProjectPermissionType)))
             {
                 var localType = (PermissionTypes)setting;
-                PermissionStatus status = setting == ProjectPermissionType.FullControl ? PermissionStatus.Deny : PermissionStatus.Inherit;
+                PermissionStatus status = setting == ProjectPermissionType.FullControl ? PermissionStatus.Deny : PermissionStatus.Default;
 
                 models.Add(new ProjectPermissionModel(setting, status, async delegate(PermissionStatus b)
                 {
@@ -232,7 +232,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         private PermissionStatus ReadPermissionSetting(UserPermissionDto user, ProjectPermissionType thisType)
         {
-            PermissionStatus setting = PermissionStatus.Inherit;
+            PermissionStatus setting = PermissionStatus.Default;
             PermissionDto temp = user.Permissions.FirstOrDefault(a => a.Type == (int)thisType);
             if (temp != null)
             {
@@ -244,7 +244,7 @@ namespace Mirilix.Core.Application
 
         private PermissionStatus ReadPermissionSetting(GroupPermissionDto group, ProjectPermissionType thisType)
         {
-            PermissionStatus setting = PermissionStatus.Inherit;
+            PermissionStatus setting = PermissionStatus.Default;
             PermissionDto temp = group.Permissions.FirstOrDefault(a => a.Type == (int)thisType);
             if (temp != null)
             {
