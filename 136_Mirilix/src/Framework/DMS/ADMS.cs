@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Util;
@@ -110,13 +111,13 @@ namespace Mirilix.Framework.DMS
         /// Logs out.
         /// </summary>
         /// <returns>Returns true if logout is sucessfull, i.e.  the user is logged out of the document managment system.</returns>
-        public bool Logout()
+        public async Task<bool> Logout()
         {
             var bRetVal = this.DMSManager.DoCanLogout(this);
 
             if (bRetVal)
             {
-                return LogoutInternal();
+                return await LogoutInternal();
             }
             else
             {
@@ -124,15 +125,15 @@ namespace Mirilix.Framework.DMS
             }
         }
 
-        protected abstract bool LogoutInternal();
+        protected abstract Task<bool> LogoutInternal();
 
-        public abstract DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "");
+        public abstract DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "", bool pIsBatchOpen = false);
 
         public abstract DialogResult SelectFolderDlg(ADMSFolder pInitialDMSFolder, string pTitle, out ADMSFolder pDMSFolder, out ADMSConfig pDMSConfig);
 
-        public abstract DialogResult SaveAsDlg(Document pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFileFilter, out ADMSDocument pDMSDocument, out ADMSConfig pDMSConfig);
+        public abstract DialogResult SaveAsDlg(IDMSSaveable pDocument, string pFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFileFilter, out ADMSDocument pDMSDocument, out ADMSConfig pDMSConfig, string pCustomExtension = "");
 
-        public abstract Document OpenFile(string pFilePath, bool pCheckOut, out Documents.DocumentOpenResultEnu dore, Documents pOverrideDocuments = null);
+        public abstract Document OpenFile(string pFilePath, bool pCheckOut, out Documents.DocumentOpenResultEnu dore, Documents pOverrideDocuments = null, bool pActivateDocument = true);
 
         public abstract ADMSDocument OpenFileDMSDocument(string pFilePath, bool pCheckOut);
 
@@ -196,6 +197,18 @@ namespace Mirilix.Framework.DMS
         internal virtual string FormatURIPath(string pPath)
         {
             return pPath;
+        }
+
+        public abstract DialogResult SelectFoldersDlg(ADMSFolder pInitialDMSFolder, string pTitle, out List<ADMSFolder> pDMSFolderList, out ADMSConfig pDMSConfig);
+
+        /// <summary>
+        /// Offers to switch to the project or server that the file path names. Only project stores
+        /// prompt; the others show nothing and return false.
+        /// </summary>
+        /// <returns>Whether a prompt was displayed.</returns>
+        public virtual bool PromptToSwitchProject(string pFilePath)
+        {
+            return false;
         }
     }
 }

@@ -22,7 +22,8 @@ namespace Mirilix.Framework.DMS
 
         public abstract void RefreshCheckOutState();
         public abstract bool Closed();
-        public abstract bool CheckOut();
+        public abstract bool CheckOut(bool pIsBatchOpen = false);
+        bool IDocumentSource.CheckOut() { return CheckOut(false); }
         public abstract bool CheckIn(string pComments, int pProgressID, bool pIsMajor = false);
         public abstract bool CheckInCommentDlg(int pProgressID);
         public abstract bool UndoCheckOut();
@@ -71,7 +72,17 @@ namespace Mirilix.Framework.DMS
 
         public abstract ADMSFolder GetDMSFolder();
 
-        public abstract DradeZa.Dependencies.DocComponents.IDocComponentFactory CreateDocComponentFactory();
+        /// <summary>
+        /// The running program's factory, or the default one when no core or container is there.
+        /// </summary>
+        public virtual DradeZa.Dependencies.DocComponents.IDocComponentFactory CreateDocComponentFactory()
+        {
+            if (Redline.Core != null && Redline.Core.Container != null)
+            {
+                return Redline.Core.Container.CreateDocComponentFactory();
+            }
+            return new Mirilix.Framework.DocComponents.DefaultDocComponentFactory();
+        }
 
         /// <summary>
         /// Keeps the provider, the cached checkout state, the fallback local path and the
@@ -260,6 +271,38 @@ namespace Mirilix.Framework.DMS
 
         public void UpdateForSave(string pFilename)
         {
+        }
+
+        /// <summary>
+        /// Told when the document was opened without being shown; project documents mark their
+        /// file as opened.
+        /// </summary>
+        public virtual void SilentOpenedDMSDocument()
+        {
+        }
+
+        /// <summary>
+        /// Told when a newly uploaded document is opened; project documents mark their file open.
+        /// </summary>
+        public virtual void NewUploadedDocumentOpened()
+        {
+        }
+
+        /// <summary>
+        /// Told when the document's window closes, before the store's Closed; project documents
+        /// mark their file as no longer open.
+        /// </summary>
+        public virtual void CloseDMSDocument()
+        {
+        }
+
+        /// <summary>
+        /// Whether this is a document of a project store with a valid project file; false for
+        /// other stores.
+        /// </summary>
+        public virtual bool IsProjectFileAndValid()
+        {
+            return false;
         }
 
     }

@@ -17,6 +17,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
     using System.IO;
     using System.Runtime.InteropServices;
     using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows.Forms;
     using Path = System.IO.Path;
 
@@ -2694,7 +2695,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         /// Logs out the main session and then every extra session. It reports success only when the
         /// state ends as logged out.
         /// </summary>
-        protected override bool LogoutInternal()
+        protected override Task<bool> LogoutInternal()
         {
             if (this.DMSState == DMSState.loggedIn)
             {
@@ -2713,7 +2714,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     this.DMSState = DMSState.loggedOut;
                 }
             }
-            return this.DMSState == DMSState.loggedOut;
+            return Task.FromResult(this.DMSState == DMSState.loggedOut);
         }
 
         /// <summary>
@@ -2836,7 +2837,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
         #region Dialogs
 
-        public override DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "")
+        public override DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "", bool pIsBatchOpen = false)
         {
             pDMSDocumentList = null;
             pDMSConfig = null;
@@ -3023,10 +3024,28 @@ namespace Mirilix.Framework.DMS.ProjectWise
         }
 
         /// <summary>
+        /// The project picker chooses one project, so the list holds the folder chosen, or is
+        /// empty when none was.
+        /// </summary>
+        public override DialogResult SelectFoldersDlg(ADMSFolder pInitialDMSFolder, string pTitle, out List<ADMSFolder> pDMSFolderList, out ADMSConfig pDMSConfig)
+        {
+            pDMSFolderList = new List<ADMSFolder>();
+
+            ADMSFolder lDMSFolder;
+            DialogResult lResult = SelectFolderDlg(pInitialDMSFolder, pTitle, out lDMSFolder, out pDMSConfig);
+            if (lDMSFolder != null)
+            {
+                pDMSFolderList.Add(lDMSFolder);
+            }
+
+            return lResult;
+        }
+
+        /// <summary>
         /// Saves through ProjectWise. When an overwrite prompt is requested and a matching document
         /// exists, it may check that document out instead of creating a new one.
         /// </summary>
-        public override DialogResult SaveAsDlg(DradeZa.Document pDocument, string pNewFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFileFilter, out ADMSDocument pDMSDocument, out ADMSConfig pDMSConfig)
+        public override DialogResult SaveAsDlg(IDMSSaveable pDocument, string pNewFileName, bool pPromptOverwrite, bool pUseDocumentNameForOverwrite, bool pUseActive, DMSFileFilterType pDMSFileFilter, out ADMSDocument pDMSDocument, out ADMSConfig pDMSConfig, string pCustomExtension = "")
         {
             pDMSDocument = null;
             pDMSConfig = m_oDMSConfig;
@@ -3270,7 +3289,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         /// </summary>
         /// <param name="pFilePath"></param>
         /// <returns>Returns a document for the given file.</returns>
-        public override DradeZa.Document OpenFile(string pFilePath, bool pCheckOut, out DradeZa.Documents.DocumentOpenResultEnu dore, DradeZa.Documents pOverrideDocuments = null)
+        public override DradeZa.Document OpenFile(string pFilePath, bool pCheckOut, out DradeZa.Documents.DocumentOpenResultEnu dore, DradeZa.Documents pOverrideDocuments = null, bool pActivateDocument = true)
         {
             dore = DradeZa.Documents.DocumentOpenResultEnu.Exception;
             try

@@ -96,7 +96,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 		/// Checks out the file from this DMS.
 		/// </summary>
 		/// <returns>Whether the operation was successful or not</returns>
-		public override bool CheckOut()
+		public override bool CheckOut(bool pIsBatchOpen = false)
 		{
 			try
 			{

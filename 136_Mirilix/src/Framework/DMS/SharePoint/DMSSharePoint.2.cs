@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Net.Cache;
 using System.Security.Cryptography.X509Certificates;
@@ -461,7 +462,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 		/// Resets every cached login value, path and lookup list so the next login starts from the
 		/// configured site.
 		/// </summary>
-		protected override bool LogoutInternal()
+		protected override Task<bool> LogoutInternal()
 		{
 			ResetServices();
 			m_oSite = string.Empty;
@@ -478,7 +479,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			m_asDocLibraryCurrentContents.Clear();
 			m_asDocLibraryFiles.Clear();
 			m_asUnderscoreMetadataFileStack.Clear();
-			return true;
+			return Task.FromResult(true);
 		}
 
 		internal static DialogResult OpenFilesDialog(DMSSharePoint pDMSSharePoint, string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pFilter, out List<ADMSDocument> pDocuments, out ADMSConfig pConfig, string pCustomExtension)
@@ -705,7 +706,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			return false;
 		}
 
-		public override DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "")
+		public override DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "", bool pIsBatchOpen = false)
 		{
 			return OpenFilesDialog(this, pInitialDirectory, pReadOnly, pMultiSelect, pDMSFileFilter, out pDMSDocumentList, out pDMSConfig, pCustomExtension);
 		}
@@ -785,6 +786,24 @@ namespace Mirilix.Framework.DMS.SharePoint
 		public override DialogResult SelectFolderDlg(ADMSFolder pInitialDMSFolder, string pTitle, out ADMSFolder pDMSFolder, out ADMSConfig pDMSConfig)
 		{
 			return SelectFolderDialog(this, pInitialDMSFolder, pTitle, out pDMSFolder, out pDMSConfig);
+		}
+
+		/// <summary>
+		/// The site's folder dialog picks one folder, so the list holds the folder chosen, or is
+		/// empty when none was.
+		/// </summary>
+		public override DialogResult SelectFoldersDlg(ADMSFolder pInitialDMSFolder, string pTitle, out List<ADMSFolder> pDMSFolderList, out ADMSConfig pDMSConfig)
+		{
+			pDMSFolderList = new List<ADMSFolder>();
+
+			ADMSFolder lDMSFolder;
+			DialogResult lResult = SelectFolderDialog(this, pInitialDMSFolder, pTitle, out lDMSFolder, out pDMSConfig);
+			if (lDMSFolder != null)
+			{
+				pDMSFolderList.Add(lDMSFolder);
+			}
+
+			return lResult;
 		}
 
 		private string GetLocalDraftPath(string pFolder, string pFileName)

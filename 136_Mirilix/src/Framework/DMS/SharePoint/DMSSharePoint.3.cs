@@ -28,7 +28,7 @@ namespace Mirilix.Framework.DMS.SharePoint
     {
         #region DMS Dialog procedures
 
-        internal static DialogResult SaveAsDlg(DMSSharePoint pDMS, Document pDocument, String pNewFileName,
+        internal static DialogResult SaveAsDlg(DMSSharePoint pDMS, IDMSSaveable pDocument, String pNewFileName,
                                                Boolean pPromptOverwrite,
                                                Boolean pUseDocumentNameForOverwrite,
                                                DMSFileFilterType pDMSFileFilter,
@@ -294,20 +294,21 @@ namespace Mirilix.Framework.DMS.SharePoint
             return DialogResult.Cancel;
         }
 
-        public override System.Windows.Forms.DialogResult SaveAsDlg(Document pDocument, String pNewFileName,
+        public override System.Windows.Forms.DialogResult SaveAsDlg(IDMSSaveable pDocument, String pNewFileName,
                                                                      Boolean pPromptOverwrite,
                                                                      Boolean pUseDocumentNameForOverwrite,
                                                                      Boolean pUseActive,
                                                                      DMSFileFilterType pDMSFileFilter,
                                                                      out ADMSDocument pDMSDocument,
-                                                                     out ADMSConfig pDMSConfig)
+                                                                     out ADMSConfig pDMSConfig,
+                                                                     String pCustomExtension = "")
         {
             return SaveAsDlg(this, pDocument, pNewFileName, pPromptOverwrite, 
                 pUseDocumentNameForOverwrite, pDMSFileFilter, out pDMSDocument, out pDMSConfig, false);
         }
 
         public override DradeZa.Document OpenFile(String pFilePath, Boolean pCheckOut, 
-            out Documents.DocumentOpenResultEnu dore, Documents pOverrideDocuments = null)
+            out Documents.DocumentOpenResultEnu dore, Documents pOverrideDocuments = null, bool pActivateDocument = true)
         {
             DradeZa.Document doc;
             DMSSharePointDocument spdoc;

@@ -123,7 +123,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             return flag;
         }
 
-        public override bool CheckOut()
+        public override bool CheckOut(bool pIsBatchOpen = false)
         {
             Redline.Core.InputManager.SetDefaultInteraction();
             // The local file is only reported as updated when the checkout succeeded.
@@ -131,6 +131,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             if (pDone)
             {
                 DMSManager.Get().DoUpdatedLocalFile(this, false);
+                IsBatchCheckout = pIsBatchOpen;
             }
             return pDone;
         }

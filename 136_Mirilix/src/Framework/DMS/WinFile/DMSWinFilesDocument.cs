@@ -43,7 +43,7 @@ namespace Mirilix.Framework.DMS.WinFile
         public override bool Closed()
         { return true; }
 
-        public override bool CheckOut()
+        public override bool CheckOut(bool pIsBatchOpen = false)
         { return false; } // not used
 
         public override bool CheckIn(string pComments, int pProgressID, bool pIsMajor = false)
