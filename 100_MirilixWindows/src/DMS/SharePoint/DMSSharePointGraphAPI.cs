@@ -100,7 +100,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             // handed to CSOM does not expire during a request.
             if (!_cachedToken.HasValue || _cachedToken.Value.ExpiresOn <= (DateTimeOffset.Now + TimeSpan.FromMinutes(2)))
             {
-                DMSDialogs.DialogSharePointProgress.RunProgress(new PDF.Handler(() =>
+                DMSDialogs.DialogSharePointProgress.RunProgress(new DradeZa.Handler(() =>
                 {
                     // Token acquisition runs on a pool thread, and AwaitTask blocks until it is
                     // done, so the token can be read right after the progress dialog returns.
@@ -880,7 +880,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             }
 
             var dt = new DataTable();
-            DMSDialogs.DialogSharePointProgress.RunProgress(new PDF.Handler(() =>
+            DMSDialogs.DialogSharePointProgress.RunProgress(new DradeZa.Handler(() =>
             {
                 try
                 {
@@ -1213,7 +1213,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             }
             bool success = false;
             bool alreadyExists = false;
-            DMSDialogs.DialogSharePointProgress.RunProgress(new PDF.Handler(() =>
+            DMSDialogs.DialogSharePointProgress.RunProgress(new DradeZa.Handler(() =>
             {
                 try
                 {
@@ -1334,7 +1334,7 @@ namespace Mirilix.Windows.DMS.SharePoint
 
             bool error = false;
 
-            DMSDialogs.DialogSharePointProgress.RunProgress(new PDF.Handler(() =>
+            DMSDialogs.DialogSharePointProgress.RunProgress(new DradeZa.Handler(() =>
             {
                 try
                 {
