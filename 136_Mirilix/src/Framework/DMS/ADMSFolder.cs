@@ -115,7 +115,7 @@ namespace Mirilix.Framework.DMS
             return path.ToString().Trim('/');
         }
 
-        public abstract ADMSDocument CreateNewDocument(string pSourceFileName, bool pOverwrite, bool pShowErrorMsg);
+        public abstract ADMSDocument CreateNewDocument(string pSourceFileName, bool pOverwrite, bool pShowErrorMsg, bool pHideProgress = false);
 
         public abstract ADMSFolder CreateSubFolder(string pSubFolderName, bool pCreateOnServer);
 

@@ -26,7 +26,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             m_iProjectID = pProjectID;
         }
 
-        public override ADMSDocument CreateNewDocument(string pLocalFilePath, bool pOverwrite, bool pShowErrorMsg)
+        public override ADMSDocument CreateNewDocument(string pLocalFilePath, bool pOverwrite, bool pShowErrorMsg, bool pHideProgress = false)
         {
             return (m_oDMS as DMSProjectWise).CreateDocument(this, pLocalFilePath, pOverwrite, pShowErrorMsg);
         }

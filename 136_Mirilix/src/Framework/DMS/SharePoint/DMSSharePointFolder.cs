@@ -103,7 +103,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			return DMSSharePoint.SpPathCombine(pPath);
 		}
 
-		public override ADMSDocument CreateNewDocument(string pSourceFileName, bool pOverwrite, bool pShowErrorMsg)
+		public override ADMSDocument CreateNewDocument(string pSourceFileName, bool pOverwrite, bool pShowErrorMsg, bool pHideProgress = false)
 		{
 			return (m_oDMS as DMSSharePoint).UploadFile(this, pSourceFileName, pOverwrite, pShowErrorMsg);
 		}

@@ -16,7 +16,7 @@ namespace Mirilix.Framework.DMS.WinFile
             return (pFileName);
         }
 
-        public override ADMSDocument CreateNewDocument(string pFileName, bool pOverwrite, bool pShowErrorMsg)
+        public override ADMSDocument CreateNewDocument(string pFileName, bool pOverwrite, bool pShowErrorMsg, bool pHideProgress = false)
         { // not used
             return (null);
         }
