@@ -119,6 +119,7 @@ namespace Microsoft.SharePoint.Client
 
         public ListItem(ClientContext context) : base(context)
         {
+            ContentType = new ContentType(context);
         }
 
         public object this[string fieldName]
@@ -126,6 +127,18 @@ namespace Microsoft.SharePoint.Client
             get { return _fieldValues.TryGetValue(fieldName, out object value) ? value : null; }
             set { _fieldValues[fieldName] = value; }
         }
+
+        /// <summary>The item's content type (document, folder, ...); its name is set when it is loaded.</summary>
+        public ContentType ContentType { get; }
+    }
+
+    public class ContentType : ClientObject
+    {
+        public ContentType(ClientContext context) : base(context)
+        {
+        }
+
+        public string Name { get; internal set; }
     }
 
     /// <summary>The value of a person field (author, editor, checked-out user).</summary>
