@@ -107,5 +107,15 @@ namespace Mirilix.Studio.Client
       {
          get { return m_oPendingChangeState; }
       }
+
+      /// <summary>
+      /// Restores an item from cached metadata as the metadata constructor does, with the given
+      /// URI as its current URI (where the project context reports the file now).
+      /// </summary>
+      public PendingChangeItem(PendingChangeItemMetadata pMetadata, string pCurrentURI)
+         : this(pMetadata)
+      {
+         m_sCurrentURI = pCurrentURI;
+      }
    }
 }

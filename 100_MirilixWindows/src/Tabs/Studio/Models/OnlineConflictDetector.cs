@@ -1,7 +1,7 @@
 using System;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache.Metadata;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DMS;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
@@ -55,7 +55,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		private bool _wasModifiedCloudOnly(ProjectFileState pCurrentFileState, string pCurrentURI, Int32 pCurrentCRC)
 		{
 			StudioPathString cPath = StudioPathString.FromString(_pendingChange.OriginalURI);
-			if (cPath.ProjectPath != pCurrentURI)
+			if (cPath.ProjectPartialPath != pCurrentURI)
 			{
 				return true;
 			}
@@ -64,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			{
 				// A pending modify made without a lock conflicts if anyone now holds the file;
 				// under our own lock only a CRC change counts.
-				case PendingChangeState.IS_PENDING_MODIFY:
+				case PendingChangeState.RogueEdit:
 					switch (pCurrentFileState)
 					{
 						case ProjectFileState.Available:
@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 				// A pending checkout conflicts if someone else now locks the file or it is in a
 				// session; otherwise only a CRC change counts.
-				case PendingChangeState.IS_CHECKOUT:
+				case PendingChangeState.CheckedOut:
 					switch (pCurrentFileState)
 					{
 						case ProjectFileState.Available:

@@ -1927,5 +1927,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		#endregion
 
+		/// <summary>
+		/// The open document of the given type for a project file of the studio client: the one
+		/// open for this context's file with the same ID.
+		/// </summary>
+		public DMSStudioProjectDocument GetOpenDocumentFor(Mirilix.Studio.Client.IStudioProjectFile targetFile, AStudioProjectDocComponent.DocType docType)
+		{
+			return GetOpenDocumentFor(this.FileFor(targetFile), docType);
+		}
+
 	}
 }

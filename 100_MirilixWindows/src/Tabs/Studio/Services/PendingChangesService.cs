@@ -18,6 +18,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using PendingChangeItem = Mirilix.Studio.Client.PendingChangeItem;
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
 
     public class PendingChangesService : IPendingChangesService
     {
