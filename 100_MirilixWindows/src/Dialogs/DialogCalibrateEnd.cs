@@ -5,6 +5,7 @@ using Mirilix.Windows.Controls.MeasureInput;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
+using Mirilix.Types.Core.Measurements;
 using System;
 using System.ComponentModel;
 using System.Text;
@@ -158,6 +159,33 @@ namespace Mirilix.Windows.Dialogs
 			base.Controls.SetChildIndex(labelInstructions, 0);
 			base.Controls.SetChildIndex(inputDistance, 0);
 			ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// Asks what real distance a line drawn with the Calibrate tool stands for, the line's
+		/// length in PDF points given, and gives the calibrated scale as a measure source's inputs
+		/// take it: the base value in the source's base unit and the target value and unit typed,
+		/// both values rounded to six decimals. False when the dialog is cancelled or the typed
+		/// distance does not parse.
+		/// </summary>
+		public static bool TryGetCalibratedScale(IWin32Window pOwner, MeasureUnitManager pMeasureUnitManager, IMeasureSource pMeasureSource, float pDistanceInPoints, out string pBaseValue, out string pTargetValue, out MeasureUnit pTargetUnit)
+		{
+			pBaseValue = null;
+			pTargetValue = null;
+			pTargetUnit = null;
+			using (DialogCalibrateEnd dialogCalibrateEnd = new DialogCalibrateEnd())
+			{
+				float targetValue;
+				if (dialogCalibrateEnd.ShowDialog(pOwner, pMeasureUnitManager, pMeasureSource, pDistanceInPoints) != DialogResult.OK
+					|| !DradeZa.Measurement.MeasureParser.TryParseMeasureText(pMeasureUnitManager.MeasureUnitsTarget, dialogCalibrateEnd.TargetScale, out targetValue, out pTargetUnit))
+				{
+					return false;
+				}
+
+				pBaseValue = Math.Round((double)dialogCalibrateEnd.BaseScale, 6).ToString();
+				pTargetValue = Math.Round((double)targetValue, 6).ToString();
+				return true;
+			}
 		}
 	}
 }

@@ -26,6 +26,9 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
+using Mirilix.Windows.Dialogs;
+using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.PropertyPanels;
 using Mirilix.Windows.View.Input.Measurement;
@@ -33,7 +36,7 @@ using Mirilix.Windows.View.Input.Measurement;
 namespace Mirilix.Windows.Tabs
 {
 	using PDF = DradeZa;
-	public class DockTabMeasure2 : DockTab, IMeasureSource
+	public class DockTabMeasure2 : DockTab, IMeasureSource, ICheckScale
 	{
 		public enum RadiusTypeEnum
 		{
@@ -758,7 +761,6 @@ namespace Mirilix.Windows.Tabs
 
 		public void CancelCalibration()
 		{
-			UnsubscribeCalibration();
 			if (calibratingViewport)
 			{
 				calibratingViewport = false;
@@ -769,7 +771,6 @@ namespace Mirilix.Windows.Tabs
 
 		public void UpdateScale(string pScaleBaseValue, string pScaleTargetValue, MeasureUnit pScaleTargetUnit)
 		{
-			UnsubscribeCalibration();
 			// Calibration results go to the X or Y inputs of whichever set started the
 			// calibration, then are applied. A viewport calibration returns to viewport editing; a
 			// page calibration returns to the last measuring tool.
@@ -814,10 +815,55 @@ namespace Mirilix.Windows.Tabs
 			Mirilix.Framework.Redline.Core.DoViewRefresh();
 		}
 
-		private void UnsubscribeCalibration()
+		/// <summary>
+		/// The Calibrate tool's outcome, reported by the calibration helper that StartCalibration and
+		/// StartViewportCalibration hand this tab to. A drawn line asks for the real distance it stands
+		/// for and applies the scale to the inputs being calibrated; Escape, a cancelled tool or a
+		/// cancelled dialog cancels the calibration.
+		/// </summary>
+		public void CompletedCalibration(bool success, Scale pScale, ICalibrateViewModel pCalibrateViewModel, bool shouldForceCancel)
 		{
-			Calibrate.OnCalibration -= UpdateScale;
-			Calibrate.OnCancelCalibration -= CancelCalibration;
+			string baseValue;
+			string targetValue;
+			MeasureUnit targetUnit;
+			// The helper's view model holds the drawn line's length in PDF points.
+			if (success && !shouldForceCancel && pCalibrateViewModel is Mirilix.Revu.ViewModel.Core.Measurements.CalibrateViewModel calibrateViewModel
+				&& DialogCalibrateEnd.TryGetCalibratedScale(this, measureUnitManager, this, calibrateViewModel.BaseDistanceInPoints, out baseValue, out targetValue, out targetUnit))
+			{
+				UpdateScale(baseValue, targetValue, targetUnit);
+			}
+			else
+			{
+				CancelCalibration();
+				Mirilix.Framework.Redline.Core.DoViewRefresh();
+			}
+		}
+
+		/// <summary>
+		/// Whether the calibration in progress sets the Y inputs (the other side of CalibratingXScale).
+		/// </summary>
+		public bool UpdateYScale
+		{
+			get
+			{
+				return !calibratingXScale;
+			}
+			set
+			{
+				calibratingXScale = !value;
+			}
+		}
+
+		/// <summary>
+		/// Starts the Calibrate tool through a new calibration helper, which shows the start message
+		/// (its do-not-show-again choice kept under "CalibrationStart") and reports the outcome once
+		/// to CompletedCalibration, so one calibration never updates the scale twice.
+		/// </summary>
+		private void StartCalibrationTool()
+		{
+			CalibrationHelper calibrationHelper = new CalibrationHelper(Mirilix.Framework.Redline.Core.InputManager);
+			calibrationHelper.CheckScale = this;
+			calibrationHelper.Calibrate();
 		}
 
 		public string FormatBaseLengthForCalibration(float pLength)
@@ -1396,7 +1442,7 @@ namespace Mirilix.Windows.Tabs
 					{
 						// Only horizontal-type viewports are listed. The whole-page scale and
 						// other types stay out of the list.
-						if (item.Measure.MeasureType == Measure.MeasureTypeEnu.Horizontal)
+						if (item.Measure.MeasureType == Measure.MeasureTypeEnu.Rectlinear)
 						{
 							listBoxViewports.Items.Add(item);
 						}
@@ -1792,7 +1838,7 @@ namespace Mirilix.Windows.Tabs
 					// from every depth-capable measure markup so a common value can be shown.
 					if (annotationMarkup.Measure != null && annotationMarkup.SupportsDepth)
 					{
-						if (annotationMeasureArea != null && annotationMeasureArea.MeasureIntent == PolygonMeasureIntentEnum.SketchToScale)
+						if (annotationMeasureArea != null && AnnotationMeasureArea.IsSketchToScaleIntent(annotationMeasureArea.MeasureIntent))
 						{
 							if (!volumeFound)
 							{
@@ -4198,19 +4244,10 @@ namespace Mirilix.Windows.Tabs
 
 		internal void StartCalibration()
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
-			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
-			{
-				// calibratingViewport selects which input set the scale properties and UpdateScale
-				// use: page inputs when false, viewport inputs when true.
-				calibratingViewport = false;
-				Mirilix.Framework.Redline.Core.InputManager.SetCurrentInteraction("Calibrate");
-				// The handlers are subscribed only while calibrating. UpdateScale and
-				// CancelCalibration remove them again, so one calibration never updates the scale
-				// twice.
-				Calibrate.OnCalibration += UpdateScale;
-				Calibrate.OnCancelCalibration += CancelCalibration;
-			}
+			// calibratingViewport selects which input set the scale properties and UpdateScale
+			// use: page inputs when false, viewport inputs when true.
+			calibratingViewport = false;
+			StartCalibrationTool();
 		}
 
 		private void buttonRecalculate_Click(object sender, EventArgs e)
@@ -4644,15 +4681,9 @@ namespace Mirilix.Windows.Tabs
 
 		private void StartViewportCalibration()
 		{
-			DialogResult dialogResult = Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Mirilix.Windows.Properties.Resources.calibrate_64x64, Mirilix.Windows.Properties.Resources.StrCalibrate, Mirilix.Windows.Properties.Resources.StrSelectTwoPointsToCalibrateMeasureTool, "CalibrationStart");
-			if (dialogResult == DialogResult.OK || dialogResult == DialogResult.Yes)
-			{
-				calibratingViewport = true;
-				Mirilix.Framework.Redline.Core.InputManager.SetCurrentInteraction("Calibrate");
-				Calibrate.OnCalibration += UpdateScale;
-				Calibrate.OnCancelCalibration += CancelCalibration;
-				Mirilix.Framework.Redline.Core.DoViewRefresh();
-			}
+			calibratingViewport = true;
+			StartCalibrationTool();
+			Mirilix.Framework.Redline.Core.DoViewRefresh();
 		}
 
 		private void buttonViewportClearAll_Click(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Forms;
 using Mirilix.Core.Application;
 using Mirilix.Types.Core.Measurements;
@@ -192,6 +193,31 @@ namespace Mirilix.Windows.Controls.MeasureInput
                 return false;
             }
             return AllowZero || value.NumericValue != 0f;
+        }
+
+        /// <summary>
+        /// The value and its unit as one text, "value unit" (e.g. "4 ft"), the form one side of a
+        /// scale's ratio is written in: the value in the selected unit as a plain number of the
+        /// current culture (feet and inches too), then the unit's name.
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public string FormattedTextValue
+        {
+            get
+            {
+                string value = NumericValue.ToString(CultureInfo.CurrentCulture);
+                return SelectedUnit == null ? value : value + " " + SelectedUnit;
+            }
+        }
+
+        /// <summary>
+        /// Puts the caret in the value box with its text selected, so typing replaces it.
+        /// </summary>
+        public void SetFocus()
+        {
+            mNumberBox.Focus();
+            mNumberBox.SelectAll();
         }
 
         private MeasureParser CreateParser()

@@ -10,10 +10,15 @@ using Mirilix.Framework.Dialogs;
 using DradeZa;
 using Mirilix.Framework;
 using DradeZa.Measurement;
+using Mirilix.Types.Core.Measurements;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
+using Mirilix.Windows.Helpers;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
-	public class DialogGetMeasure : Dialog, IMeasureSource
+	using Redline = Mirilix.Framework.Redline;
+
+	public class DialogGetMeasure : Dialog, IMeasureSource, ICheckScale
 	{
 		private readonly DockTabMeasure2 _mDockTabMeasure;
 
@@ -71,8 +76,8 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 				if (retry == DialogResult.Retry)
 				{
 					PromptUserForCalibration();
-					// Blocks until OnCalibration, OnCancelCalibration or a declined prompt sets
-					// the handle; the reset arms it for the next retry.
+					// Blocks until OnCalibration or OnCancelCalibration sets the handle; the
+					// reset arms it for the next retry.
 					_handle.WaitOne();
 					_handle.Reset();
 				}
@@ -280,16 +285,47 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 
 		#endregion
 
+		#region ICheckScale Members
+
 		/// <summary>
-		/// Detaches every handler and the measure source so a later calibration cannot call back
-		/// into this dialog.
+		/// The Calibrate tool's outcome, reported by the calibration helper that
+		/// ShowCalibrateDialogHelper hands this dialog to. A drawn line asks for the real distance it
+		/// stands for (over the main window, this dialog being closed while calibrating) and takes the
+		/// scale into the inputs; Escape, a cancelled tool or a cancelled dialog cancels.
+		/// </summary>
+		void ICheckScale.CompletedCalibration(bool success, Scale pScale, ICalibrateViewModel pCalibrateViewModel, bool shouldForceCancel)
+		{
+			string baseValue;
+			string targetValue;
+			MeasureUnit targetUnit;
+			// The helper's view model holds the drawn line's length in PDF points.
+			if (success && !shouldForceCancel && pCalibrateViewModel is Mirilix.Revu.ViewModel.Core.Measurements.CalibrateViewModel calibrateViewModel
+				&& DialogCalibrateEnd.TryGetCalibratedScale(Redline.Core.ParentWindow, _mDockTabMeasure.MeasureUnitManager, this, calibrateViewModel.BaseDistanceInPoints, out baseValue, out targetValue, out targetUnit))
+			{
+				OnCalibration(baseValue, targetValue, targetUnit);
+			}
+			else
+			{
+				OnCancelCalibration();
+			}
+		}
+
+		/// <summary>
+		/// The dialog has one scale, calibrated as the X scale.
+		/// </summary>
+		bool ICheckScale.UpdateYScale
+		{
+			get { return false; }
+			set { }
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Ends the Calibrate tool if it is still on top and clears the drawn line.
 		/// </summary>
 		private void CleanupCalibration()
 		{
-			Calibrate.OnCalibration -= OnCalibration;
-			Calibrate.OnCancelCalibration -= OnCancelCalibration;
-			Calibrate.AvailableMeasureSource = null;
-
 			// Pops the interaction only if Calibrate is still on top, so another tool's
 			// interaction is left alone.
 			if (Redline.Core.InputManager.CurrentInteraction is Calibrate)
@@ -304,28 +340,12 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 		/// </summary>
 		private void ShowCalibrateDialogHelper()
 		{
-
-			var results = Redline.Core.DialogShowAgainManager.ShowDialog(
-				DialogQuestion.DialogQuestionEnum.OKCancel,
-				DialogMessage.DialogMessageEnum.Information,
-				Resources.calibrate_64x64,
-				Resources.StrCalibrate,
-				Resources.StrSelectTwoPointsToCalibrateMeasureTool,
-				"CalibrationStart");
-			// Declining the prompt must still release the handle, or the retry loop would wait
-			// forever.
-			if (results != DialogResult.OK && results != DialogResult.Yes)
-			{
-				_handle.Set();
-				return;
-			}
-
-			Calibrate.OnCalibration += OnCalibration;
-			Calibrate.OnCancelCalibration += OnCancelCalibration;
-			// Calibrate reads the selected units and target value back from this dialog through
-			// IMeasureSource.
-			Calibrate.AvailableMeasureSource = this;
-			Redline.Core.InputManager.SetCurrentInteraction("Calibrate");
+			// The helper shows the start message (its do-not-show-again choice kept under
+			// "CalibrationStart"), makes the Calibrate tool current and reports the drawn line, or a
+			// cancel, once to CompletedCalibration, which releases the handle either way.
+			CalibrationHelper calibrationHelper = new CalibrationHelper(Redline.Core.InputManager);
+			calibrationHelper.CheckScale = this;
+			calibrationHelper.Calibrate();
 		}
 
 		#region Windows Form Designer generated code
