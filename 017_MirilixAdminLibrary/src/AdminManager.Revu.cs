@@ -1204,7 +1204,7 @@ namespace Mirilix.Admin.Library
         [DllImport("kernel32.dll", SetLastError = true)]
         private static extern bool FreeConsole();
 
-        public static void LaunchAdmin(string pArguments = null, bool pWaitForExit = false, bool pRequireElevation = false)
+        public static void LaunchAdmin(string pArguments = null, bool pWaitForExit = false, bool pRequireElevation = false, bool pAdminUser = false)
         {
             string fileName = (string)null;
             // A 32-bit process asks for the 64-bit view, so the machine key is read the same way
@@ -1220,7 +1220,8 @@ namespace Mirilix.Admin.Library
                 AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, IntPtr.Zero, ref size);
                 IntPtr num1 = Marshal.AllocHGlobal(size);
                 AdvApi32.RegQueryValueEx(phkResult, INSTALL_FOLDER, 0, ref lpType, num1, ref size);
-                fileName = Marshal.PtrToStringAuto(num1) + "\\Pushbutton PDF\\Mirilix Plugins Administrator.exe";
+                // pAdminUser starts the user-level admin program (it takes /instlabs and /uninstlabs) instead of the administrator.
+                fileName = Marshal.PtrToStringAuto(num1) + (pAdminUser ? "\\Pushbutton PDF\\Mirilix Plugins Admin User.exe" : "\\Pushbutton PDF\\Mirilix Plugins Administrator.exe");
                 Marshal.FreeHGlobal(num1);
                 AdvApi32.RegCloseKey(phkResult);
             }

@@ -16,6 +16,15 @@ namespace Mirilix.Windows.Dialogs
     {
         public ViewModelWindow()
         {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Gives the window the dialog style and its view model (the data context) as content; a window of this
+        /// kind has no markup of its own, so this is all its code-behind's call loads.
+        /// </summary>
+        protected void InitializeComponent()
+        {
             Style = System.Windows.Application.Current?.TryFindResource("DialogWindow") as Style;
             SetBinding(ContentProperty, new Binding());
         }

@@ -1185,7 +1185,7 @@ namespace Mirilix.Windows.Support
                                     pPastedFreeText.Contents = pText;
                                     pPastedFreeText.AutosizeTextBox();
                                     pPastedFreeText.Rebuild();  // I'm not sure why this happens, but rebuild needs to be called
-                                    pPastedFreeText.PositionNormalized(pPoint);
+                                    pPastedFreeText.PositionNormalized(pPoint, false);
 
                                 }
                                 finally
@@ -1394,7 +1394,7 @@ namespace Mirilix.Windows.Support
                     _inputManager.SetDefaultInteraction();
                 }
 
-                pPasted.PositionNormalized(pPoint);
+                pPasted.PositionNormalized(pPoint, false);
                 pDocumentContext.ActiveAnnotation = pPasted;
             }
 

@@ -43,7 +43,18 @@ namespace Mirilix.Script.Commands
         /// <summary>
         /// /// This command can be used ANYWHERE - including quiet
         /// </summary>
-        AllWQ = WatchedFolder | Revu | Normal | Q
+        AllWQ = WatchedFolder | Revu | Normal | Q,
+
+        /// <summary>
+        /// Command opens the program's Save As window, so it runs only where the program shows it
+        /// </summary>
+        SaveAs = 0x10,
+
+        /// <summary>
+        /// Commands that a script run on a document opened in the program may use: all of the
+        /// above but quiet, and the Save As window
+        /// </summary>
+        Document = All | SaveAs
     }
     #endregion
 

@@ -499,7 +499,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			// A certified document accepts a seal only when its certification type is Certified.
 			var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 			{
 				return BatchSignErrorCode.CertifiedSealSigError;
 			}
@@ -565,8 +565,8 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						{
 							found = true;
 							textField.Widget.FontItem = FindFontItem(_settingsModel.FontFamily);
-							textField.Widget.SetFontSizeRaw(_settingsModel.FontSize);
-							textField.Widget.SetTextColor(_settingsModel.DateColor);
+							textField.Widget.SetFontSizeRaw(_settingsModel.FontSize, true);
+							textField.Widget.SetTextColor(_settingsModel.DateColor, true);
 							textField.Justification = HorizontalAlignmentEnum.Center;
 							textField.RichText.Body.VJustification = VerticalAlignmentEnum.Middle;
 							textField.SetValue(DateTime.Now.ToString(_settingsModel.DateFormat));
@@ -595,7 +595,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				else
 				{
 					var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						return BatchSignErrorCode.CertifiedSealSigError;
 					}
@@ -694,7 +694,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						// With AfterSealDate, a certified document can be signed only when its
 						// type is Certified or CertifiedApproval. BeforeSealDate is always refused
 						// on a certified document.
-						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertifiedApproval && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFields && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 						{
 							return BatchSignErrorCode.CertifiedSealSigError;
 						}

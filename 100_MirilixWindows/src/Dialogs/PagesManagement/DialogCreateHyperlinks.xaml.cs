@@ -8,7 +8,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
     /// <summary>
     /// Interaction logic for DialogCreateHyperlinks.xaml
     /// </summary>
-    public partial class DialogCreateHyperlinks : BBWindow
+    public partial class DialogCreateHyperlinks : ViewModelWindow
     {
         /// <summary>
         /// Seeds the shared link template from the default AddLink annotation before the view model

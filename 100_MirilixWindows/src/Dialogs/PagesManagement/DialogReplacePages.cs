@@ -20,7 +20,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 {
     using Redline = Mirilix.Framework.Redline;
 
-    public partial class DialogReplacePages : BBWindow
+    public partial class DialogReplacePages : ViewModelWindow
     {
         #region Private Fields
 

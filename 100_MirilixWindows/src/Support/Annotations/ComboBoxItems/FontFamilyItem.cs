@@ -347,7 +347,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 				// it is displayable and installed under the same name.
 				if (_preview == null)
 				{
-					var font = Redline.Core.ParentWindow.Font;
+					var font = Redline.Core.ParentControl.Font;
 
 					if (_useFontForDisplay)
 					{
