@@ -934,7 +934,7 @@ namespace Mirilix.Windows.Support
 
         foreach (var title in legend.BoundToolsetNames)
         {
-          var toolset = toolsetCollection.FindToolSetByTitle(title);
+          var toolset = toolsetCollection.FindToolSetByTitle(title, false);
           if (toolset == null)
             continue;
 

@@ -81,5 +81,18 @@ namespace Mirilix.Utilities.GUI.Bar
 			}
 			return false;
 		}
+
+		/// <summary>
+		/// Leaves the keyboard mode (armed by Alt, showing the mnemonics) without picking anything, as a click
+		/// elsewhere in the program does; the strip keeps its focus.
+		/// </summary>
+		public void CancelKeyboardAccelerators()
+		{
+			if (m_bKeyboardActive || m_bKeyboardActivated)
+			{
+				m_bKeyboardActive = m_bKeyboardActivated = false;
+				Invalidate();
+			}
+		}
 	}
 }
