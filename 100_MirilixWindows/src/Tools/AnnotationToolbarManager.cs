@@ -531,7 +531,7 @@ namespace Mirilix.Windows.Tools
 			// settings load or a folder change.
 			if (m_oStampWatcher == null)
 			{
-				m_oStampWatcher = new StampWatcher(Revu.Application.RenderService);
+				m_oStampWatcher = new StampWatcher();
 				m_oStampWatcher.OnImageCacheUpdate += m_oStampWatcher_OnImageCacheUpdate;
 				m_oStampWatcher.OnStampDeleted += m_oStampWatcher_OnStampDeleted;
 				m_oStampWatcher.OnStampRenamed += m_oStampWatcher_OnStampRenamed;

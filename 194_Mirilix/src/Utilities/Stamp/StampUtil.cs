@@ -500,5 +500,22 @@ namespace Mirilix.Utilities.Stamp
             }
             pSB.Append('\"');
         }
+
+        /// <summary>
+        /// The stamp files of the folder, each once; with onlyPDFStamps only the PDF stamps (the
+        /// extension compared without regard to case), the other stamp formats left out.
+        /// </summary>
+        public static HashSet<string> GetStampList(string pPath, bool onlyPDFStamps)
+        {
+            HashSet<string> result = new HashSet<string>();
+            foreach (string file in GetStampList(pPath))
+            {
+                if (!onlyPDFStamps || string.Equals(Path.GetExtension(file), ".pdf", StringComparison.OrdinalIgnoreCase))
+                {
+                    result.Add(file);
+                }
+            }
+            return result;
+        }
     }
 }
