@@ -505,10 +505,11 @@ namespace DradeZa
             return oDoc;
         }
 
-        /// <summary>A new, empty temporary document named pFileName in TempPath, kept inactive.</summary>
+        /// <summary>A new temporary document named pFileName in TempPath, kept inactive, with one blank page (its callers
+        /// paste onto page 0, or insert after it and delete it).</summary>
         public Document CreateTempDocument(string pFileName)
         {
-            Document oDoc = new Document(this, Path.Combine(TempPath, pFileName), true, false, true, false);
+            Document oDoc = new Document(this, Path.Combine(TempPath, pFileName), true, true, true, false);
             AddDocument(oDoc, true, false);
             return oDoc;
         }

@@ -50,7 +50,7 @@ namespace Mirilix.Windows.Support
                     }
                     // The same file is reused, so each copy overwrites the previous buffer.
                     String copyBufferFilename = Path.Combine(companyTempFolder, "CopyBuffer.pdf");
-                    tempDoc.SaveAs(copyBufferFilename);
+                    tempDoc.SaveAs(copyBufferFilename, Document.SaveTypeEnum.Full, -1);
 
                     /// Build the PAGE_CLIPBOARD_DATA string
                     StringBuilder copyBufferStringBuilder = new StringBuilder();

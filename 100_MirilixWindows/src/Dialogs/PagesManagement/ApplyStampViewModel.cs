@@ -1022,7 +1022,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             }
             //needed to refresh any open documents.
             var lDocsAffected = FileSelectorViewModel.DocItems.Select(prdi => prdi.Document);
-            ((IRefreshView)Redline.Core).DoViewRefresh(lDocsAffected);
+            ((IRefreshView)Redline.Core).DoViewRefresh(lDocsAffected, RefreshFlags.All);
             // Update the Redline markup list
             Redline.Core.GetInvoker().Invoke(new Handler(RebuildMarkupList));
         }
