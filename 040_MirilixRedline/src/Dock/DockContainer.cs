@@ -34,6 +34,7 @@ namespace Mirilix.Redline.Dock
 		private Panel					mDocumentManager	= null; // holds the workspace
 		private MainWorkspaceContainerControl	mWorkspace	= null;
 		private bool					mLoaded				= false;
+		private List<DockRoot>			mHiddenRoots		= null; // sides hidden by ToggleHidePanels
 
 
 		/// <summary>
@@ -559,6 +560,42 @@ namespace Mirilix.Redline.Dock
 			foreach (DockTab tab in mTabs)
 			{
 				tab.SetViewMode(pViewMode);
+			}
+		}
+
+		/// <summary>
+		/// Whether the dock sides are hidden, leaving the whole container to the documents.
+		/// </summary>
+		public bool HidePanels
+		{
+			get { return mHiddenRoots != null; }
+		}
+
+		/// <summary>
+		/// Hides the dock sides that are showing, or shows again the ones it hid.
+		/// </summary>
+		public void ToggleHidePanels()
+		{
+			if (mHiddenRoots == null)
+			{
+				mHiddenRoots = new List<DockRoot>();
+				foreach (DockRoot root in new DockRoot[] { mDockLeftRoot, mDockRightRoot, mDockBottomRoot })
+				{
+					if (root.Visible)
+					{
+						mHiddenRoots.Add(root);
+						root.Visible = false;
+					}
+				}
+			}
+			else
+			{
+				List<DockRoot> hiddenRoots = mHiddenRoots;
+				mHiddenRoots = null;
+				foreach (DockRoot root in hiddenRoots)
+				{
+					root.Visible = true;
+				}
 			}
 		}
 
