@@ -13,7 +13,6 @@ namespace Mirilix.FeatureFlags.Core
         Analytics,
         RegistrationRefactor,
         Issues,
-        QTOPageScale,
-        RevuStudioThreatDetection
+        QTOPageScale
     }
 }

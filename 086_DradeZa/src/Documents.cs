@@ -585,10 +585,16 @@ namespace DradeZa
         /// <summary>Closes every document of this collection, active and inactive.</summary>
         public void CloseAll(bool pExiting = false, bool pFlag3 = false)
         {
+            CloseAll(pExiting, pFlag3, false);
+        }
+
+        /// <summary>Closes every document of this collection, active and inactive, handing Close all three flags.</summary>
+        public void CloseAll(bool pExiting, bool pFlag3, bool pFlag4)
+        {
             List<Document> aDocs = GetActiveAndInactiveDocuments();
             foreach (Document oDoc in aDocs)
             {
-                Close(oDoc, pExiting, pFlag3);
+                Close(oDoc, pExiting, pFlag3, pFlag4);
             }
         }
 

@@ -682,7 +682,7 @@ namespace Mirilix.Windows
                 // This fills both lists, and every batch match mode below reads them.
                 pPageSetBEXFile.SetBatchMatchParameters(lMixedDocuments, lNatives);
                 var lParentWindow = (Control)ParentWindow;
-                // Only the page-label sort (PageLabelOnly) maps to page-label matching. Every other sort setting falls
+                // Only PageLabelSorted maps to page-label matching. Every other sort setting falls
                 // back to filename matching.
                 var lBatchMatchSortType = pPageSetBEXFile.SortBy == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.PageSortBy.PageLabelOnly ? Dialogs.BatchMatch.BatchMatchTypeEnu.PageLabel : Dialogs.BatchMatch.BatchMatchTypeEnu.FileName;
 

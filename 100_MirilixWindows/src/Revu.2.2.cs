@@ -869,7 +869,7 @@ namespace Mirilix.Windows
                 }
                 // All documents are closed first; the workspace container then drops the standard
                 // viewer pages that remain.
-                Documents.CloseAll(false, false);
+                Documents.CloseAll(false, false, false);
                 MainWorkspaceContainerControl.CloseAll();//removing standard viewer pages,all specialized/markup viewer pages kept in documents property until its close call
                 RefreshDisplay();
             }

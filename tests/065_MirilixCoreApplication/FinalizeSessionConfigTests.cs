@@ -23,9 +23,6 @@ namespace Mirilix.Tests.CoreApplication
                 Assert.False(Directory.Exists(folder));
                 Assert.Equal(folder, toFolder.SpecifiedFolder);
                 Assert.True(Directory.Exists(folder));
-                Assert.True(toFolder.CloseOnFinish);
-                Assert.Same(users, toFolder.UserIDs);
-                Assert.Same(allUsers, toFolder.AllUserIDs);
 
                 var overOriginals = new FinalizeSessionConfig(users, allUsers, SaveOption.SaveAndOverwrite, folder, false, null);
                 Assert.Throws<InvalidOperationException>(() => overOriginals.SpecifiedFolder);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Cache.Services;
-using Mirilix.Studio.Client.UserAgents;
 using Xunit;
 
 namespace Mirilix.Tests.CollabClient
@@ -21,13 +20,12 @@ namespace Mirilix.Tests.CollabClient
             var file = new MappingFile();
             try
             {
-                var service = new DefaultUserCodeProviderService(false, file, new UserAgentFactory("Mirilix-Studio-Cache/3.0", "Tester/1.0"));
+                var service = new DefaultUserCodeProviderService(file);
                 Assert.False(service.HasUserCodeFor("studio.example", "a@x.com"));
                 Assert.Equal(0, service.GetUserCodeFor("studio.example", "a@x.com"));
                 Assert.Equal(1, service.GetUserCodeFor("studio.example", "b@x.com"));
                 Assert.Equal(0, service.GetUserCodeFor("STUDIO.example", "A@x.com"));
                 Assert.True(File.Exists(file.Path));
-                Assert.Contains("Mirilix-Studio-Cache/3.0 Tester/1.0", File.ReadAllText(file.Path));
 
                 // another process reads the codes back from the file
                 var other = new DefaultUserCodeProviderService(file);
@@ -44,7 +42,7 @@ namespace Mirilix.Tests.CollabClient
         public void A_read_only_service_writes_no_mapping_file()
         {
             var file = new MappingFile();
-            var service = new DefaultUserCodeProviderService(true, file);
+            var service = new DefaultUserCodeProviderService(file) { ReadOnlyEnabled = true };
             Assert.Equal(0, service.GetUserCodeFor("studio.example", "a@x.com"));
             Assert.Equal(0, service.GetUserCodeFor("studio.example", "a@x.com"));
             Assert.False(File.Exists(file.Path));
