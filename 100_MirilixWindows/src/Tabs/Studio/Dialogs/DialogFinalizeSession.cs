@@ -432,7 +432,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // The ID is read before LeaveSession, so it is still on hand for DeleteSession
                 // after the session is left.
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true);
+                StudioManager.Client.LeaveSession(true, false);
                 // The session is always left, but it is deleted on the server only when every
                 // document saved; after a failure it stays on the server so finalization can be
                 // tried again.
@@ -474,7 +474,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             finally
             {
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true);
+                StudioManager.Client.LeaveSession(true, false);
                 if (success)
                 {
                     StudioManager.Client.StudioWebService.DeleteSession(sessionID);
@@ -541,7 +541,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                 // skipped unless the active project matches publicProjectID.
                                 if (!StudioManager.Client.InProject)
                                 {
-                                    StudioManager.Client.JoinProject(publicProjectID);
+                                    StudioManager.Client.JoinProject(publicProjectID, false);
                                 }
                                 if (StudioManager.Client.InProject && StudioManager.Client.ActiveProject.PublicID == publicProjectID)
                                 {
@@ -602,7 +602,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // The ID is captured before LeaveSession so the server delete can still name the
                 // session afterwards.
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true);
+                StudioManager.Client.LeaveSession(true, false);
 
                 //if the save operations failed the session has not been deleted and the user will have the chance to retry the finalization.
                 //if the save operations succeeded the session is deleted and we can check to see if the user was in the same project..
@@ -715,7 +715,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 //If we are not in the project we need to join it
                 if (!StudioManager.Client.InProject)
                 {
-                    StudioManager.Client.JoinProject(projectID);
+                    StudioManager.Client.JoinProject(projectID, false);
                 }
 
                 // A join can fail, or another project can already be active, so membership is
@@ -762,7 +762,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 //finalize and delete the session
                 StudioManager.Client.FinalizeSession();
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true);
+                StudioManager.Client.LeaveSession(true, false);
                 StudioManager.Client.StudioWebService.DeleteSession(sessionID);
                 return;
             }

@@ -146,7 +146,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
         public virtual void DeleteSession()
         {
             // The client leaves the session before the server deletes it.
-            this.studioClient.LeaveSession(true);
+            this.studioClient.LeaveSession(true, false);
             this.studioWebService.DeleteSession(this.session.SessionID);
         }
         
