@@ -1416,7 +1416,7 @@ namespace Mirilix.Studio.Client.Projects
 			if (pProjectWide)
 			{
 				//by default project wide permission settings are set to Allow
-				ProjectFolderPermissions.FolderPermissionSettings? inheritedSetting = ((perm != null) ? (ProjectFolderPermissions.FolderPermissionSettings)perm.Permission : ProjectFolderPermissions.FolderPermissionSettings.Allow);
+				ProjectFolderPermissions.FolderPermissionSettings? inheritedSetting = ((perm != null) ? (ProjectFolderPermissions.FolderPermissionSettings)perm.Permission : ProjectFolderPermissions.FolderPermissionSettings.ReadWriteDelete);
 
 				setting = new ProjectFolderPermissions.RootProjectWideFolderPermissionSetting()
 				{

@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.Client.Specifications;
 using System;
 using System.IO;
 using System.Linq;
@@ -191,12 +190,12 @@ namespace Mirilix.Studio.Client.Projects
         }
 
         /// <summary>
-        /// Resets the state to Stream locally without calling the cache service, then invalidates
+        /// Resets the state to Passive locally without calling the cache service, then invalidates
         /// like a toggle.
         /// </summary>
         public SyncState ClearSyncState(IProjectItemRepository search)
         {
-            m_bSyncState = SyncState.Stream;
+            m_bSyncState = SyncState.Passive;
 
             m_bSyncStateCached = true;
 
@@ -272,10 +271,10 @@ namespace Mirilix.Studio.Client.Projects
             switch (source.ContentLocation.ToLower())
             {
                 case "s3":
-                    StorageLocation = SDK.Projects.StorageLocationType.S3;
+                    StorageLocation = SDK.Projects.StorageLocationType.AmazonS3Cloud;
                     break;
                 default:
-                    StorageLocation = SDK.Projects.StorageLocationType.Database;
+                    StorageLocation = SDK.Projects.StorageLocationType.StudioServerDB;
                     break;
             }
         }
@@ -297,8 +296,6 @@ namespace Mirilix.Studio.Client.Projects
             get{
                 if (m_bAvailabilityCheck && Project != null)
                 {
-                    ProjectCopyFileOpenReadySpecification lCheckProjectCopyAvailabilitySpec = new ProjectCopyFileOpenReadySpecification();
-
                     m_bIsProjectCopyAvailable = true;
 
                     m_bAvailabilityCheck = false;

@@ -132,12 +132,12 @@ namespace Mirilix.Studio.Client.Projects
         }
 
         /// <summary>
-        /// Sets the state to Stream locally with no cache-service call, then invalidates as a
+        /// Sets the state to Passive locally with no cache-service call, then invalidates as a
         /// toggle does.
         /// </summary>
         public SyncState ClearSyncState(IProjectItemRepository search)
         {
-            m_bSyncState = SyncState.Stream;
+            m_bSyncState = SyncState.Passive;
 
             m_bSyncStateCached = true;
 

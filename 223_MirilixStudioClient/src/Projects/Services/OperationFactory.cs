@@ -4,8 +4,8 @@ using Mirilix.Studio.Client.Transfers;
 namespace Mirilix.Studio.Client.Projects.Services
 {
     /// <summary>
-    /// Maps each file's storage location to the matching transfer; database storage is the None
-    /// location, cloud storage uses the S3 transfers.
+    /// Maps each file's storage location to the matching transfer; database storage is the StudioServerDB
+    /// location, AmazonS3Cloud storage uses the S3 transfers.
     /// </summary>
     public class OperationFactory : IOperationFactory
     {
@@ -19,14 +19,14 @@ namespace Mirilix.Studio.Client.Projects.Services
         {
             switch (pProjectFile.StorageLocation)
             {
-                case StorageLocationType.None:
+                case SDK.Projects.StorageLocationType.StudioServerDB:
                     return new StudioDBProjectFileDownloadOperation(pStudioWebService, pProjectFile);
 
-                case StorageLocationType.Cloud:
+                case SDK.Projects.StorageLocationType.AmazonS3Cloud:
                     return new AmazonS3ProjectFileDownloadOperation(pStudioWebService, pProjectFile, SecondsPerDay);
             }
 
-            // Any storage location other than None or Cloud yields null, so callers must handle a
+            // Any storage location other than StudioServerDB or AmazonS3Cloud yields null, so callers must handle a
             // null operation.
             return null;
         }
@@ -35,10 +35,10 @@ namespace Mirilix.Studio.Client.Projects.Services
         {
             switch (pRevision.StorageLocation)
             {
-                case StorageLocationType.None:
+                case SDK.Projects.StorageLocationType.StudioServerDB:
                     return new StudioDBProjectFileRevisionDownloadOperation(pStudioWebService, pProject, pRevision);
 
-                case StorageLocationType.Cloud:
+                case SDK.Projects.StorageLocationType.AmazonS3Cloud:
                     return new AmazonS3ProjectFileRevisionDownloadOperation(pStudioWebService, pProject, pRevision);
             }
 
@@ -49,10 +49,10 @@ namespace Mirilix.Studio.Client.Projects.Services
         {
             switch (pProjectFile.StorageLocation)
             {
-                case StorageLocationType.None:
+                case SDK.Projects.StorageLocationType.StudioServerDB:
                     return new StudioDBProjectFileUploadOperation(pStudioWebService, pProjectFile);
 
-                case StorageLocationType.Cloud:
+                case SDK.Projects.StorageLocationType.AmazonS3Cloud:
                     // The upload and check-in take the same arguments: one day, 500, and one
                     // minute (60 seconds); the revision download takes none of these.
                     return new AmazonS3ProjectFileUploadOperation(pStudioWebService, pProjectFile, SecondsPerDay, 500, SecondsPerMinute);
@@ -65,10 +65,10 @@ namespace Mirilix.Studio.Client.Projects.Services
         {
             switch (pProjectFile.StorageLocation)
             {
-                case StorageLocationType.None:
+                case SDK.Projects.StorageLocationType.StudioServerDB:
                     return new StudioDBProjectFileCheckInOperation(pStudioWebService, pProjectFile);
 
-                case StorageLocationType.Cloud:
+                case SDK.Projects.StorageLocationType.AmazonS3Cloud:
                     return new AmazonS3ProjectFileCheckInOperation(pStudioWebService, pProjectFile, SecondsPerDay, 500, SecondsPerMinute);
             }
 
