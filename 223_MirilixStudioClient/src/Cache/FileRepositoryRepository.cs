@@ -12,7 +12,7 @@ namespace Mirilix.Studio.Client.Cache
     /// Two-level store: a folder per collection key and one JSON file per element key inside it.
     /// </summary>
     public class FileRepositoryRepository<TCollectionKey, TElementKey, TMetadata> : 
-        IRepositoryOfRepositories<TCollectionKey, TElementKey, TMetadata> where TMetadata : class, new() where TCollectionKey : struct where TElementKey : struct
+        IRepositoryOfRepositories<TCollectionKey, TElementKey, TMetadata> where TMetadata : new() where TCollectionKey : struct where TElementKey : struct
     {
 
         private readonly XmlSerializer _serializer;

@@ -8,7 +8,6 @@ namespace Mirilix.Studio.Client.Cache
 	/// key.
 	/// </summary>
 	public interface IRepositoryOfRepositories<TCollectionKey, TElementKey, TMetadata> : IRepository<TCollectionKey, IEnumerableRepository<TElementKey, TMetadata>>
-		where TMetadata : class
 		where TCollectionKey : struct
 		where TElementKey : struct
 	{

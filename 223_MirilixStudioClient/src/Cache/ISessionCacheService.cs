@@ -4,6 +4,10 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Studio.Client.Cache
 {
+    using Chat = Mirilix.Studio.Data.ResponseObjects.Chat;
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+    using Sequence = Mirilix.Studio.Data.ResponseObjects.Sequence;
+
     /// <summary>
     /// Offline cache of session data and pending uploads. Every entry is kept per user email and
     /// per public session ID, so the same session cached for two users stays apart.
@@ -150,5 +154,23 @@ namespace Mirilix.Studio.Client.Cache
         /// Gives the cache the list of document IDs whose deletions are still pending.
         /// </summary>
         void SetPendingSource(Func<List<int>> pGetDocumentDeletionsFunc);
+        /// <summary>
+        /// Gives the cache the pending markup deletions and the pending markups of a document (by
+        /// document ID); the document deletions still pending are then the ones this cache was
+        /// given through AddPendingDocumentDeletion.
+        /// </summary>
+        void SetPendingSource(Func<int, IEnumerable<Markup>> pGetMarkupDeletions, Func<int, IEnumerable<Markup>> pGetMarkups);
+        /// <summary>
+        /// Adds an uploaded document to the cached list (or replaces the entry with its ID).
+        /// </summary>
+        void AddDocument(string publicSessionID, FileProperty document);
+        /// <summary>
+        /// The server refused the deletion: the document is no longer hidden as pending deletion.
+        /// </summary>
+        void PendingDocumentDeletionFailed(string userEmail, string publicSessionID, int docID);
+        /// <summary>
+        /// Removes the cached copy of the markup; pDontUpload concerns the uploader's queue only.
+        /// </summary>
+        void DeleteMarkup(string userEmail, string publicSessionID, int documentID, Markup markup, bool pDontUpload);
     }
 }

@@ -9,11 +9,14 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using Mirilix.Studio.Data.ResponseObjects;
 
-using Mirilix.Studio.Client.Cache.Services.Legacy;
 using Mirilix.Studio.Client.Services;
 
 namespace Mirilix.Studio.Client.Cache.Services
 {
+	using Chat = Mirilix.Studio.Data.ResponseObjects.Chat;
+	using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
+	using Sequence = Mirilix.Studio.Data.ResponseObjects.Sequence;
+
 	public class SessionCacheService : ISessionCacheService
 	{
 		public static string SessionCacheRoot
@@ -224,7 +227,7 @@ namespace Mirilix.Studio.Client.Cache.Services
 			var sequenceToMove = pendingSequences.FirstOrDefault(a => a.SequenceID == oldSequenceID);
 			if (sequenceToMove == null)
 			{
-				((IStudioContainerExternal)StudioContainer.Instance).Log("Couldn't find sequence with old id " + oldSequenceID + " on document with id " + documentID + " to move to id " + newSequenceID);
+				System.Console.WriteLine("Couldn't find sequence with old id " + oldSequenceID + " on document with id " + documentID + " to move to id " + newSequenceID);
 				return;
 			}
 			// The sequence is removed and added again after its ID changes, which moves the
@@ -405,6 +408,8 @@ namespace Mirilix.Studio.Client.Cache.Services
 
 		public void AddPendingDocumentDeletion(string userEmail, string publicSessionID, int docID)
 		{
+			lock (pendingDocumentDeletions)
+				pendingDocumentDeletions.Add(docID);
 			var key = new DocumentMarkupsKey { documentID = docID, publicSessionID = publicSessionID, userEmail = userEmail };
 			// The whole Doc.<id> folder is removed: markups, 3D views, pending views and
 			// sequences. The document entry in Documents.json stays until
@@ -418,6 +423,8 @@ namespace Mirilix.Studio.Client.Cache.Services
 
 		public void PendingDocumentDeletionIsNowDeleted(string email, string sessionID, int docID)
 		{
+			lock (pendingDocumentDeletions)
+				pendingDocumentDeletions.Remove(docID);
 			UserSessionKey key = new UserSessionKey { publicSessionID = sessionID, userEmail = email };
 			var savedDocuments = documentsRepository.Retrieve(key);
 			if (savedDocuments != null)
@@ -891,5 +898,39 @@ namespace Mirilix.Studio.Client.Cache.Services
 		private readonly IRepository<DocumentMarkupsKey, List<Sequence>> sequencesRepository;
 		private readonly DocumentMetadataPathProvider documentMetadataPathProvider;
 		private readonly SessionDirectoryPathProvider sessionDirectoryPathProvider; // provides the path that contains the session cache
+
+		public void SetPendingSource(Func<int, IEnumerable<Markup>> pGetMarkupDeletions, Func<int, IEnumerable<Markup>> pGetMarkups)
+		{
+			getPendingMarkups = documentID => new SessionPendingUploader.PendingMarkupState { Deletions = pGetMarkupDeletions(documentID).ToList(), Markups = pGetMarkups(documentID).ToList() };
+			getPendingDocumentDeletions = () =>
+			{
+				lock (pendingDocumentDeletions)
+					return pendingDocumentDeletions.ToList();
+			};
+		}
+
+		public void AddDocument(string publicSessionID, FileProperty document)
+		{
+			// the documents file is kept per host and session, not per user
+			UserSessionKey key = new UserSessionKey { publicSessionID = publicSessionID };
+			var savedDocuments = documentsRepository.Retrieve(key) ?? new List<FileProperty>();
+			savedDocuments.RemoveAll(a => a.DocumentID == document.DocumentID);
+			savedDocuments.Add(document);
+			documentsRepository.Update(key, savedDocuments);
+		}
+
+		public void PendingDocumentDeletionFailed(string userEmail, string publicSessionID, int docID)
+		{
+			// the document shows again; its markups come from the server on the next download
+			lock (pendingDocumentDeletions)
+				pendingDocumentDeletions.Remove(docID);
+		}
+
+		public void DeleteMarkup(string userEmail, string publicSessionID, int documentID, Markup markup, bool pDontUpload)
+		{
+			DeleteMarkup(userEmail, publicSessionID, documentID, markup);
+		}
+
+		private readonly List<int> pendingDocumentDeletions = new List<int>(); // document IDs hidden by LoadDocuments until the server confirms or refuses the deletion
 	}
 }
