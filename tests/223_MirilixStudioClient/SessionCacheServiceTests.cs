@@ -47,6 +47,16 @@ namespace Mirilix.Tests.CollabClient
         }
 
         [Fact]
+        public void A_document_uploaded_after_it_was_cached_offline_keeps_its_markups_under_its_new_id()
+        {
+            m_oCache.SaveDocumentMarkups(Email, SessionID, -5, new[] { MarkupOf(1, 1, "Saved"), MarkupOf(1, 2, "Saved") });
+
+            m_oCache.PendingDocumentIsNowUploaded(Email, SessionID, -5, 42);
+
+            Assert.Equal(new[] { 1, 2 }, m_oCache.LoadDocumentMarkups(Email, SessionID, 42).Select(a => a.MarkupID).OrderBy(a => a).ToArray());
+        }
+
+        [Fact]
         public void A_documents_markups_are_the_cached_ones_with_the_pending_changes_over_them_and_the_pending_deletions_left_out()
         {
             m_oCache.SaveDocumentMarkups(Email, SessionID, 7, new[] { MarkupOf(1, 1, "Saved"), MarkupOf(1, 2, "Saved"), MarkupOf(1, 3, "Saved") });

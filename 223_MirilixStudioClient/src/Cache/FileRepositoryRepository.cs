@@ -148,9 +148,12 @@ namespace Mirilix.Studio.Client.Cache
                     Directory.CreateDirectory(path2);
                 else
                 {
-                    // Directory.Move throws if the new path already exists.
+                    // Directory.Move throws if the new path already exists, or if its parent does not.
                     if(Directory.Exists(path))
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(path2));
                         Directory.Move(path, path2);
+                    }
                 }
 
             }
