@@ -1,11 +1,10 @@
-extern alias revu100;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using DradeZa;
 using Mirilix.Framework.View;
 using Mirilix.Tests.Framework;
-using revu100::Mirilix.Windows.View.Input;
+using Mirilix.Windows.View.Input;
 using Xunit;
 
 namespace Mirilix.Tests.Part100

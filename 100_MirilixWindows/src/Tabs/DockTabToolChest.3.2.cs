@@ -103,8 +103,8 @@ namespace Mirilix.Windows.Tabs
                                         DialogMessage mess = new DialogMessage(DialogMessage.DialogMessageEnum.Err,
                                             CoreLoc.Translated.ErrStrSequenceAlreadyExists)
                                         {
-                                            CustomImage = badToolchestItem.CopyItem.CreateThumbnail(RenderService,
-                                                new Size(ITEM_SIZE_MAX, ITEM_SIZE_MAX), BBColor.Transparent, 0)
+                                            CustomImage = badToolchestItem.CopyItem.CreateThumbnail(
+                                                new Size(ITEM_SIZE_MAX, ITEM_SIZE_MAX), BBColor.Transparent, 0).Bitmap
                                         };
                                         mess.ShowDialog(Revu.Application.ParentWindow);
                                         // The thumbnail is created only for this dialog, so it is
@@ -131,8 +131,8 @@ namespace Mirilix.Windows.Tabs
                                         DialogMessage messAct = new DialogMessage(DialogMessage.DialogMessageEnum.Err,
                                             CoreLoc.Translated.ErrStrActionAlreadyExists)
                                         {
-                                            CustomImage = badAction.CopyItem.CreateThumbnail(RenderService,
-                                                new Size(ITEM_SIZE_MAX, ITEM_SIZE_MAX), BBColor.Transparent, 0)
+                                            CustomImage = badAction.CopyItem.CreateThumbnail(
+                                                new Size(ITEM_SIZE_MAX, ITEM_SIZE_MAX), BBColor.Transparent, 0).Bitmap
                                         };
                                         messAct.ShowDialog(Revu.Application.ParentWindow);
                                         messAct.CustomImage.Dispose();

@@ -893,7 +893,7 @@ namespace Mirilix.Windows.Tabs
                                     sequenceAlreadyFound.Add(existingItem);
                                     var dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Err, CoreLoc.Translated.ErrStrSequenceAlreadyExists)
                                                  {
-                                                     CustomImage = existingItem.CopyItem.CreateThumbnail(RenderService, new System.Drawing.Size(64, 64), BBColor.Transparent, 0)//Get an image because it disposes it.
+                                                     CustomImage = existingItem.CopyItem.CreateThumbnail(new System.Drawing.Size(64, 64), BBColor.Transparent, 0).Bitmap//Get an image because it disposes it.
                                                  };
                                     dialog.ShowDialog(Revu.Application.ParentWindow);
                                     dialog.CustomImage.Dispose();
@@ -916,7 +916,7 @@ namespace Mirilix.Windows.Tabs
                                     actionAlreadyFound.Add(existingItem);
                                     var dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Err, CoreLoc.Translated.ErrStrActionAlreadyExists)
                                          {
-                                             CustomImage = existingItem.CopyItem.CreateThumbnail(RenderService, new System.Drawing.Size(64, 64), BBColor.Transparent, 0)//Get an image because it disposes it.
+                                             CustomImage = existingItem.CopyItem.CreateThumbnail(new System.Drawing.Size(64, 64), BBColor.Transparent, 0).Bitmap//Get an image because it disposes it.
                                          };
 
                                     dialog.ShowDialog(Revu.Application.ParentWindow);

@@ -10,6 +10,7 @@ using System.Drawing;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Framework.View.Input
 {
@@ -42,10 +43,11 @@ namespace Mirilix.Framework.View.Input
     /// Falls back to the application-wide resource store until Init has supplied a Documents
     /// instance.
     /// </summary>
-    private static GlobalPDFRes GlobalPDFRes
+    private GlobalPDFRes GlobalPDFRes
     {
       get
       {
+        if(HasOwnContext) return _context.GlobalPDFRes;
         if(s_oDocuments != null) return s_oDocuments.GlobalPDFRes;
         return Redline.Core.Documents.GlobalPDFRes;
       }
@@ -74,8 +76,9 @@ namespace Mirilix.Framework.View.Input
       m_oOffset = WinExtentions.ToGDI(GetOffset(pPage, pBoundingBox));
     }
 
-    private BBCopyItem(BBCopyItem pItem)
+    private BBCopyItem(BBCopyItem pItem, BBCopyItemContext pContext = null)
     {
+      _context  = pContext ?? pItem._context;
       m_sName   = pItem.Name;
       m_oOffset = pItem.m_oOffset;
       // Children are cloned with this new instance as their owner, and the resource dictionary is
@@ -131,8 +134,9 @@ namespace Mirilix.Framework.View.Input
 
     /// <summary>CopyItem从一个XML 节点构建</summary>
     /// <param name="pNode">一个CopyItem的XML</param>
-    public BBCopyItem(XmlNode pNode)
+    public BBCopyItem(XmlNode pNode, BBCopyItemContext pContext = null)
     {
+      _context = pContext;
       //先弄基本信息
       XmlNode oNode = pNode.SelectSingleNode(KEY_NAME);
       if(oNode != null) m_sName = (oNode.FirstChild != null ? oNode.FirstChild.Value : null);
@@ -411,6 +415,8 @@ namespace Mirilix.Framework.View.Input
     {
       pNewAnnots = new List<Annotation>();
       if(pPage == null || m_oCIIList.Count == 0) return false;
+      // A copy item of its own context takes its resources along to the target document's store.
+      if(HasOwnContext) StoreGlobalResources();
       // oShortCut records that the default interaction was forced so selection could work; the
       // mouse move is simulated only after the batch has ended.
       bool oShortCut = false;
@@ -421,14 +427,14 @@ namespace Mirilix.Framework.View.Input
       {
         if(pTransaction) Redline.Core.BatchAnnotationManager.Begin(pDocument,pTransactionText,pSilent,oPP);
         //如果第一个没有注释 那么要先添加一次全部global资源
-        if (m_oCIIList[0].Annotation == null)
+        if (m_oCIIList[0].Annotation == null || HasOwnContext)
         {
           // Keys are copied into a list first, so the dictionary is not enumerated while resources
           // are being set.
           List<String> keys = new List<String>(m_oGlobalResourceData.Keys);
           foreach (String sName in keys)
           {
-            GlobalPDFRes.Set(sName, m_oGlobalResourceData[sName]);
+            (HasOwnContext ? pDocument.Documents.GlobalPDFRes : GlobalPDFRes).Set(sName, m_oGlobalResourceData[sName]);
           }
         }
 
@@ -669,5 +675,48 @@ namespace Mirilix.Framework.View.Input
       return iEstimatedSize;
     }
 
+    [NonSerialized]
+    private BBCopyItemContext _context;
+
+    /// <summary>The documents this copy item reads its annotations and resources from; the global context when none is given.</summary>
+    public BBCopyItemContext Context
+    {
+      get { return _context ?? BBCopyItemContext.Default; }
+      set { _context = value; }
+    }
+
+    /// <summary>Whether the copy item has a context of its own rather than the global one</summary>
+    private bool HasOwnContext
+    {
+      get { return _context != null && !_context.IsGlobalContext; }
+    }
+
+    /// <summary>The page of the copy item's own context, or null when it uses the global context.</summary>
+    internal Page ContextPage
+    {
+      get { return HasOwnContext ? _context.Page : null; }
+    }
+
+    /// <summary>An empty copy item of the given context</summary>
+    public BBCopyItem(BBCopyItemContext pContext) : this(null, BBRectangleF.Empty, pContext) { }
+
+    /// <summary>A copy item of the given context, offset by the copied box on the given page</summary>
+    public BBCopyItem(Page pPage, BBRectangleF pBoundingBox, BBCopyItemContext pContext) : this(pPage, pBoundingBox)
+    {
+      _context = pContext;
+    }
+
+    /// <summary>Copies the copy item into another context (its annotations go to that context's page)</summary>
+    public BBCopyItem CloneMove(BBCopyItemContext pContext)
+    {
+      return new BBCopyItem(this, pContext);
+    }
+
+    /// <summary>Takes the stored data of the item holding the given annotation from that annotation again.</summary>
+    public void RefreshData(Annotation pAnnot, GetDataFlgs pGetDataFlgs)
+    {
+      BBCopyItemItem oCII = m_oCIIList.FirstOrDefault(pItem => pItem.Annotation == pAnnot);
+      if(oCII != null) oCII.RefreshData(pGetDataFlgs);
+    }
   }
 }

@@ -82,11 +82,11 @@ namespace Mirilix.Framework.View.Input
       // The page is then reset to 1 and the annotation is rebuilt at that unit.
       bool flag = (double) pAnnotation.UserUnit != 1.0;
       if (flag)
-        BBCopyItemItem.TempPage.UserUnit = pAnnotation.UserUnit;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
+        this.ItemPage.UserUnit = pAnnotation.UserUnit;
+      this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
       if (flag)
       {
-        BBCopyItemItem.TempPage.UserUnit = 1f;
+        this.ItemPage.UserUnit = 1f;
         this.m_oAnnotation.Rebuild();
       }
       // Stored data is normalised against the source page rotation. Paste and CalculateOffset
@@ -111,10 +111,10 @@ namespace Mirilix.Framework.View.Input
       Page page = ((Annotation) pAnnotation).Page;
       this.m_iIndex = ((Annotation) pAnnotation).GetIndex();
       this.m_oOffset = this.CalculateOffset((Annotation) pAnnotation, pBoundingBox).ToGDI();
-      AcroForm acroForm = BBCopyItemItem.TempPage.Document.DocCatalog.CreateAcroForm();
+      AcroForm acroForm = this.ItemPage.Document.DocCatalog.CreateAcroForm();
       // Ensures the temporary form has a field array before a field is added.
       acroForm.EnsureFields();
-      AnnotationWidget widget = this.CreateWidget(acroForm, BBCopyItemItem.TempPage, this.m_sFieldType, pAnnotation.FormField.GetData());
+      AnnotationWidget widget = this.CreateWidget(acroForm, this.ItemPage, this.m_sFieldType, pAnnotation.FormField.GetData());
       this.m_oAnnotation = (Annotation) widget;
       this.m_oAnnotation.Normalize(page.Rotate, true);
       this.m_sData = widget.FormField.GetData();
@@ -139,7 +139,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oOffset = new PointF(x, y);
       XmlNode xmlNode3 = pNode.SelectSingleNode("Index");
       this.m_iIndex = xmlNode3 != null ? int.Parse(xmlNode3.FirstChild.Value) : -1;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       // Grouped parents loaded from XML may lack their nesting, so it is rebuilt from the
       // temporary data.
@@ -161,7 +161,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oParent = pParent;
       this.m_sData = pItem.Annotation.GetData();
       this.m_sType = pItem.Annotation.GetType().ToString();
-      this.m_oAnnotation = pItem.Annotation.Page.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = (pParent.ContextPage ?? pItem.Annotation.Page).Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_oAnnotation.Rebuild();
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       this.m_oOffset = pItem.m_oOffset;
@@ -482,6 +482,27 @@ namespace Mirilix.Framework.View.Input
           length += (long) globalPdfRes.GetSize(vBName);
       }
       return length;
+    }
+
+    /// <summary>
+    /// The page the item's annotation is kept on: the page of its copy item's own context, else the
+    /// temporary page.
+    /// </summary>
+    private Page ItemPage
+    {
+      get { return this.m_oParent.ContextPage ?? BBCopyItemItem.TempPage; }
+    }
+
+    /// <summary>Whether the item's annotation is a flag</summary>
+    public bool IsFlag
+    {
+      get { return this.m_oAnnotation != null && this.m_oAnnotation.IsFlag; }
+    }
+
+    /// <summary>Takes the item's stored data from its annotation again, with the given flags.</summary>
+    internal void RefreshData(GetDataFlgs pGetDataFlgs)
+    {
+      this.m_sData = this.m_oAnnotation.GetData(pGetDataFlgs);
     }
   }
 }
