@@ -666,7 +666,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                         pGraphics.ScaleTransform(scale, -scale);
                         pGraphics.TranslateTransform(-bBox.X, -bitMapHeight - bBox.Y);
 
-                        copyItemToDraw.Draw(DockTabToolChest.RenderService, pGraphics, false, scale, Redline.BaseScaleX);
+                        copyItemToDraw.Draw(pGraphics, scale, Redline.BaseScaleX);
                     });
 
                     // Count tools get a bitmap of the full box size, with the drawing centred in

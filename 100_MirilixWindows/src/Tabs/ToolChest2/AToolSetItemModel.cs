@@ -1419,7 +1419,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 							// scale. This flips y-up page space into the bitmap.
 							pGraphics.TranslateTransform(-bbox.X, -fileheight - bbox.Y);
 
-							copyItem.Draw(DockTabToolChest.RenderService, pGraphics, false, scale, Redline.BaseScaleX);
+							copyItem.Draw(pGraphics, scale, Redline.BaseScaleX);
 						});
 
 						//Make the space

@@ -718,5 +718,100 @@ namespace Mirilix.Framework.View.Input
       BBCopyItemItem oCII = m_oCIIList.FirstOrDefault(pItem => pItem.Annotation == pAnnot);
       if(oCII != null) oCII.RefreshData(pGetDataFlgs);
     }
+
+    /// <summary>
+    /// Builds the annotations of the items that have none (a copy item read back from the clipboard
+    /// keeps only their data), after putting its stored resources in the store they read from.
+    /// </summary>
+    public void CheckAnnotation()
+    {
+      if(m_oCIIList.Count == 0 || m_oCIIList[0].Annotation != null) return;
+      if(m_oGlobalResourceData != null)
+      {
+        foreach(KeyValuePair<String, String> oRes in m_oGlobalResourceData) GlobalPDFRes.Set(oRes.Key, oRes.Value);
+      }
+      foreach(BBCopyItemItem oCII in m_oCIIList) oCII.CheckAnnotation(this);
+    }
+
+    /// <summary>获取CopyItem的控制点范围 (In BBCoordinateSpace)</summary>
+    public BBRectangleF FindBoundingBoxControlPoints()
+    {
+      if(m_oCIIList.Count == 0) return BBRectangleF.Empty;
+      return Annotation.FindBoundingBoxControlPoints(m_oCIIList.Select(pItem => pItem.Annotation).ToList());
+    }
+
+    /// <summary>
+    /// Whether the items form one whole: a single item, or exactly one grouped parent with every
+    /// markup either a parent or a child of the group.
+    /// </summary>
+    public bool CheckIntegrity()
+    {
+      if(m_oCIIList.Count == 0) return false;
+      if(m_oCIIList.Count == 1) return true;
+      List<Annotation> oAnnots = Annotations;
+      if(oAnnots.Count(pAnnot => pAnnot.IsGroupedParent) != 1) return false;
+      return !oAnnots.OfType<AnnotationMarkup>().Any(pMarkup => pMarkup.IsGroupedParent == pMarkup.IsGroupedChild);
+    }
+
+    /// <summary>
+    /// Repairs the group structure of items that fail CheckIntegrity: rebuilds the reply and group
+    /// links of each markup, then regroups a Cloud9 pair (cloud polygon and its free text) or all the
+    /// annotations, and as a last resort clears every markup's group and groups them again.
+    /// </summary>
+    /// <param name="pTitle">the name the repair is reported under</param>
+    /// <returns>whether the items form one whole afterwards</returns>
+    public bool RepairIntegrity(String pTitle = null)
+    {
+      if(CheckIntegrity()) return true;
+      String sTitle = pTitle ?? "Copy Item";
+      try
+      {
+        foreach(BBCopyItemItem oCII in m_oCIIList)
+        {
+          AnnotationMarkup oMarkup = oCII.Annotation as AnnotationMarkup;
+          if(oMarkup == null) continue;
+          oMarkup.BuildReplyStructure(null, null);
+          oMarkup.BuildNestedGroupStructure(null, null);
+          oCII.UpdateItem(oCII.Annotation);
+        }
+        if(CheckIntegrity()) return true;
+
+        List<Annotation> oAnnots = Annotations;
+        AnnotationPolygon oPolygon = (oAnnots.Count == 2 ? oAnnots[0] as AnnotationPolygon : null);
+        AnnotationFreeText oFreeText = (oAnnots.Count == 2 ? oAnnots[1] as AnnotationFreeText : null);
+        if(oPolygon != null && oPolygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9 && oFreeText != null && oFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
+        {
+          Annotation.GroupAnnotations(new List<Annotation> { oFreeText, oPolygon });
+          PDFUtil.Report.Warn(sTitle + " repaired Cloud9 structure");
+        }
+        else
+        {
+          try
+          {
+            Annotation.GroupAnnotations(oAnnots);
+            foreach(BBCopyItemItem oCII in m_oCIIList) oCII.UpdateItem(oCII.Annotation);
+          }
+          catch(Exception oEx)
+          {
+            PDFUtil.Report.Err(oEx);
+          }
+          PDFUtil.Report.Warn(sTitle + " repaired Group structure");
+        }
+        if(CheckIntegrity()) return true;
+
+        foreach(BBCopyItemItem oCII in m_oCIIList)
+        {
+          AnnotationMarkup oMarkup = oCII.Annotation as AnnotationMarkup;
+          if(oMarkup != null) oMarkup.ResetGroup();
+        }
+        Annotation.GroupAnnotations(Annotations);
+        return CheckIntegrity();
+      }
+      catch(Exception oEx)
+      {
+        PDFUtil.Report.Err(sTitle + " RepairIntegrity", oEx);
+        return false;
+      }
+    }
   }
 }

@@ -150,6 +150,7 @@ namespace Mirilix.Framework.View.Input
       if (this.m_oAnnotation is AnnotationPolyBase)
         this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
       this.m_oAnnotation.Rebuild();
+      this.SaveCloud9OffsetAndPosition();
     }
 
     /// <summary>
@@ -503,6 +504,76 @@ namespace Mirilix.Framework.View.Input
     internal void RefreshData(GetDataFlgs pGetDataFlgs)
     {
       this.m_sData = this.m_oAnnotation.GetData(pGetDataFlgs);
+    }
+
+    /// <summary>
+    /// Builds the item's annotation from its stored data when it has none, as the XML constructor
+    /// does; the copy item becomes its parent when it has lost it.
+    /// </summary>
+    internal void CheckAnnotation(BBCopyItem pParent)
+    {
+      if (this.m_oParent == null)
+        this.m_oParent = pParent;
+      if (this.m_oAnnotation != null)
+        return;
+      if (this.m_sType == "DradeZa.Annotations.AnnotationWidget")
+      {
+        AcroForm acroForm = this.ItemPage.Document.DocCatalog.CreateAcroForm();
+        acroForm.EnsureFields();
+        this.m_oAnnotation = (Annotation) this.CreateWidget(acroForm, this.ItemPage, this.m_sFieldType, this.m_sData);
+      }
+      else
+        this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      if (this.m_oAnnotation.IsGroupedParent && this.m_oAnnotation is AnnotationMarkup && ((AnnotationMarkup) this.m_oAnnotation).GroupNesting == null)
+        ((AnnotationMarkup) this.m_oAnnotation).BuildNestedGroupStructureFromTemp();
+      if (this.m_oAnnotation is AnnotationPolyBase)
+        this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
+      this.m_oAnnotation.Rebuild();
+      this.SaveCloud9OffsetAndPosition();
+    }
+
+    [NonSerialized]
+    private PointF m_oOriginalOffset;
+    [NonSerialized]
+    private BBPointF m_oOriginalNormalizedPosition;
+
+    /// <summary>
+    /// For an item read into a temporary document: keeps its offset and the normalized position of
+    /// its Cloud9 part (a grouped free text parent or grouped polygon child), whose translator then
+    /// takes the kept offset, negated.
+    /// </summary>
+    private void SaveCloud9OffsetAndPosition()
+    {
+      if (!this.m_oAnnotation.Document.IsTemp)
+        return;
+      this.m_oOriginalOffset = this.m_oOffset;
+      ITranslatable cloud9Part = null;
+      if (this.m_oAnnotation is AnnotationFreeText && this.m_oAnnotation.IsGroupedParent)
+        cloud9Part = (ITranslatable) this.m_oAnnotation;
+      else if (this.m_oAnnotation is AnnotationPolygon && ((AnnotationPolygon) this.m_oAnnotation).IsGroupedChild)
+        cloud9Part = (ITranslatable) this.m_oAnnotation;
+      if (cloud9Part == null)
+        return;
+      cloud9Part.Cloud9Translator.OnOffsetRequest += () => new BBPointF(-this.m_oOriginalOffset.X, -this.m_oOriginalOffset.Y);
+      this.m_oOriginalNormalizedPosition = cloud9Part.GetNormalizedPosition();
+    }
+
+    /// <summary>
+    /// After a Cloud9 part of the item has been moved: moves the part back by its displacement from
+    /// the kept normalized position and takes that displacement into the item's offset instead, so
+    /// the preview stays in place.
+    /// </summary>
+    public void UpdateNormalizedCloud9Offsets(Annotation pAnnotation)
+    {
+      ITranslatable cloud9Part = pAnnotation as ITranslatable;
+      if (cloud9Part == null)
+        return;
+      BBPointF position = cloud9Part.GetNormalizedPosition();
+      BBPointF displacement = new BBPointF(position.X - this.m_oOriginalNormalizedPosition.X, position.Y - this.m_oOriginalNormalizedPosition.Y);
+      cloud9Part.RevertNormalizedPosition(displacement);
+      this.m_oOffset.X = this.m_oOriginalOffset.X + displacement.X;
+      this.m_oOffset.Y = this.m_oOriginalOffset.Y + displacement.Y;
     }
   }
 }
