@@ -11,6 +11,7 @@ using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Windows.View.Input;
+using SelviDex.Toolchest;
 
 namespace Mirilix.Framework.View.Input
 {
@@ -731,6 +732,38 @@ namespace Mirilix.Framework.View.Input
         foreach(KeyValuePair<String, String> oRes in m_oGlobalResourceData) GlobalPDFRes.Set(oRes.Key, oRes.Value);
       }
       foreach(BBCopyItemItem oCII in m_oCIIList) oCII.CheckAnnotation(this);
+    }
+
+    /// <summary>CopyItem从一个工具集的项构建: its name, source offset, resources, the item and its children</summary>
+    /// <param name="pToolSetItem">a tool set's item</param>
+    /// <param name="pContext">the context whose resource store takes the item's resources</param>
+    public BBCopyItem(ToolSetItem pToolSetItem, BBCopyItemContext pContext)
+    {
+      _context              = pContext;
+      m_oGlobalResourceData = new Dictionary<String, String>();
+      // A value the tool set cannot give leaves the name null or the coordinate 0.
+      try { m_sName = pToolSetItem.Name(); } catch { }
+      float fX = 0.0f;
+      float fY = 0.0f;
+      try { fX = pToolSetItem.X(); } catch { }
+      try { fY = pToolSetItem.Y(); } catch { }
+      m_oOffset = new PointF(fX, fY);
+
+      foreach(ToolResource oRes in pToolSetItem.Resources())
+      {
+        try
+        {
+          GlobalPDFRes.Set(oRes.Id(), oRes.Data());
+        }
+        catch(Exception oEx)
+        {
+          PDFUtil.Report.Err(oEx);
+        }
+      }
+
+      m_oCIIList.Add(new BBCopyItemItem(this, pToolSetItem));
+      foreach(ToolSetItemChild oChild in pToolSetItem.Children()) m_oCIIList.Add(new BBCopyItemItem(this, oChild));
+      SortAnnotations();
     }
 
     /// <summary>获取CopyItem的控制点范围 (In BBCoordinateSpace)</summary>

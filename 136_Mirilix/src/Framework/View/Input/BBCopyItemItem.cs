@@ -533,6 +533,35 @@ namespace Mirilix.Framework.View.Input
       this.SaveCloud9OffsetAndPosition();
     }
 
+    /// <summary>The item read from a tool set's item: its type, data, offset and index, then its annotation.</summary>
+    public BBCopyItemItem(BBCopyItem pParent, SelviDex.Toolchest.ToolSetItem pItem)
+      : this(pParent, pItem.ToolType(), pItem.Raw(), () => pItem.X(), () => pItem.Y(), () => pItem.Index())
+    {
+    }
+
+    /// <summary>The item read from a child of a tool set's item.</summary>
+    public BBCopyItemItem(BBCopyItem pParent, SelviDex.Toolchest.ToolSetItemChild pItem)
+      : this(pParent, pItem.ToolType(), pItem.Raw(), () => pItem.X(), () => pItem.Y(), () => pItem.Index())
+    {
+    }
+
+    /// <summary>
+    /// A coordinate or index that the tool set cannot give stays 0.
+    /// </summary>
+    private BBCopyItemItem(BBCopyItem pParent, string pType, string pData, Func<float> pX, Func<float> pY, Func<uint> pIndex)
+    {
+      this.m_oParent = pParent;
+      this.m_sType = pType;
+      this.m_sData = pData;
+      float x = 0.0f;
+      float y = 0.0f;
+      try { x = pX(); } catch { }
+      try { y = pY(); } catch { }
+      this.m_oOffset = new PointF(x, y);
+      try { this.m_iIndex = (int) pIndex(); } catch { }
+      this.CheckAnnotation(pParent);
+    }
+
     [NonSerialized]
     private PointF m_oOriginalOffset;
     [NonSerialized]
