@@ -10,6 +10,8 @@ using System.Drawing;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Windows.View.Input;
+using SelviDex.Toolchest;
 
 namespace Mirilix.Framework.View.Input
 {
@@ -42,10 +44,11 @@ namespace Mirilix.Framework.View.Input
     /// Falls back to the application-wide resource store until Init has supplied a Documents
     /// instance.
     /// </summary>
-    private static GlobalPDFRes GlobalPDFRes
+    private GlobalPDFRes GlobalPDFRes
     {
       get
       {
+        if(HasOwnContext) return _context.GlobalPDFRes;
         if(s_oDocuments != null) return s_oDocuments.GlobalPDFRes;
         return Redline.Core.Documents.GlobalPDFRes;
       }
@@ -74,8 +77,9 @@ namespace Mirilix.Framework.View.Input
       m_oOffset = WinExtentions.ToGDI(GetOffset(pPage, pBoundingBox));
     }
 
-    private BBCopyItem(BBCopyItem pItem)
+    private BBCopyItem(BBCopyItem pItem, BBCopyItemContext pContext = null)
     {
+      _context  = pContext ?? pItem._context;
       m_sName   = pItem.Name;
       m_oOffset = pItem.m_oOffset;
       // Children are cloned with this new instance as their owner, and the resource dictionary is
@@ -131,8 +135,9 @@ namespace Mirilix.Framework.View.Input
 
     /// <summary>CopyItem从一个XML 节点构建</summary>
     /// <param name="pNode">一个CopyItem的XML</param>
-    public BBCopyItem(XmlNode pNode)
+    public BBCopyItem(XmlNode pNode, BBCopyItemContext pContext = null)
     {
+      _context = pContext;
       //先弄基本信息
       XmlNode oNode = pNode.SelectSingleNode(KEY_NAME);
       if(oNode != null) m_sName = (oNode.FirstChild != null ? oNode.FirstChild.Value : null);
@@ -411,6 +416,8 @@ namespace Mirilix.Framework.View.Input
     {
       pNewAnnots = new List<Annotation>();
       if(pPage == null || m_oCIIList.Count == 0) return false;
+      // A copy item of its own context takes its resources along to the target document's store.
+      if(HasOwnContext) StoreGlobalResources();
       // oShortCut records that the default interaction was forced so selection could work; the
       // mouse move is simulated only after the batch has ended.
       bool oShortCut = false;
@@ -421,14 +428,14 @@ namespace Mirilix.Framework.View.Input
       {
         if(pTransaction) Redline.Core.BatchAnnotationManager.Begin(pDocument,pTransactionText,pSilent,oPP);
         //如果第一个没有注释 那么要先添加一次全部global资源
-        if (m_oCIIList[0].Annotation == null)
+        if (m_oCIIList[0].Annotation == null || HasOwnContext)
         {
           // Keys are copied into a list first, so the dictionary is not enumerated while resources
           // are being set.
           List<String> keys = new List<String>(m_oGlobalResourceData.Keys);
           foreach (String sName in keys)
           {
-            GlobalPDFRes.Set(sName, m_oGlobalResourceData[sName]);
+            (HasOwnContext ? pDocument.Documents.GlobalPDFRes : GlobalPDFRes).Set(sName, m_oGlobalResourceData[sName]);
           }
         }
 
@@ -669,5 +676,175 @@ namespace Mirilix.Framework.View.Input
       return iEstimatedSize;
     }
 
+    [NonSerialized]
+    private BBCopyItemContext _context;
+
+    /// <summary>The documents this copy item reads its annotations and resources from; the global context when none is given.</summary>
+    public BBCopyItemContext Context
+    {
+      get { return _context ?? BBCopyItemContext.Default; }
+      set { _context = value; }
+    }
+
+    /// <summary>Whether the copy item has a context of its own rather than the global one</summary>
+    private bool HasOwnContext
+    {
+      get { return _context != null && !_context.IsGlobalContext; }
+    }
+
+    /// <summary>The page of the copy item's own context, or null when it uses the global context.</summary>
+    internal Page ContextPage
+    {
+      get { return HasOwnContext ? _context.Page : null; }
+    }
+
+    /// <summary>An empty copy item of the given context</summary>
+    public BBCopyItem(BBCopyItemContext pContext) : this(null, BBRectangleF.Empty, pContext) { }
+
+    /// <summary>A copy item of the given context, offset by the copied box on the given page</summary>
+    public BBCopyItem(Page pPage, BBRectangleF pBoundingBox, BBCopyItemContext pContext) : this(pPage, pBoundingBox)
+    {
+      _context = pContext;
+    }
+
+    /// <summary>Copies the copy item into another context (its annotations go to that context's page)</summary>
+    public BBCopyItem CloneMove(BBCopyItemContext pContext)
+    {
+      return new BBCopyItem(this, pContext);
+    }
+
+    /// <summary>Takes the stored data of the item holding the given annotation from that annotation again.</summary>
+    public void RefreshData(Annotation pAnnot, GetDataFlgs pGetDataFlgs)
+    {
+      BBCopyItemItem oCII = m_oCIIList.FirstOrDefault(pItem => pItem.Annotation == pAnnot);
+      if(oCII != null) oCII.RefreshData(pGetDataFlgs);
+    }
+
+    /// <summary>
+    /// Builds the annotations of the items that have none (a copy item read back from the clipboard
+    /// keeps only their data), after putting its stored resources in the store they read from.
+    /// </summary>
+    public void CheckAnnotation()
+    {
+      if(m_oCIIList.Count == 0 || m_oCIIList[0].Annotation != null) return;
+      if(m_oGlobalResourceData != null)
+      {
+        foreach(KeyValuePair<String, String> oRes in m_oGlobalResourceData) GlobalPDFRes.Set(oRes.Key, oRes.Value);
+      }
+      foreach(BBCopyItemItem oCII in m_oCIIList) oCII.CheckAnnotation(this);
+    }
+
+    /// <summary>CopyItem从一个工具集的项构建: its name, source offset, resources, the item and its children</summary>
+    /// <param name="pToolSetItem">a tool set's item</param>
+    /// <param name="pContext">the context whose resource store takes the item's resources</param>
+    public BBCopyItem(ToolSetItem pToolSetItem, BBCopyItemContext pContext)
+    {
+      _context              = pContext;
+      m_oGlobalResourceData = new Dictionary<String, String>();
+      // A value the tool set cannot give leaves the name null or the coordinate 0.
+      try { m_sName = pToolSetItem.Name(); } catch { }
+      float fX = 0.0f;
+      float fY = 0.0f;
+      try { fX = pToolSetItem.X(); } catch { }
+      try { fY = pToolSetItem.Y(); } catch { }
+      m_oOffset = new PointF(fX, fY);
+
+      foreach(ToolResource oRes in pToolSetItem.Resources())
+      {
+        try
+        {
+          GlobalPDFRes.Set(oRes.Id(), oRes.Data());
+        }
+        catch(Exception oEx)
+        {
+          PDFUtil.Report.Err(oEx);
+        }
+      }
+
+      m_oCIIList.Add(new BBCopyItemItem(this, pToolSetItem));
+      foreach(ToolSetItemChild oChild in pToolSetItem.Children()) m_oCIIList.Add(new BBCopyItemItem(this, oChild));
+      SortAnnotations();
+    }
+
+    /// <summary>获取CopyItem的控制点范围 (In BBCoordinateSpace)</summary>
+    public BBRectangleF FindBoundingBoxControlPoints()
+    {
+      if(m_oCIIList.Count == 0) return BBRectangleF.Empty;
+      return Annotation.FindBoundingBoxControlPoints(m_oCIIList.Select(pItem => pItem.Annotation).ToList());
+    }
+
+    /// <summary>
+    /// Whether the items form one whole: a single item, or exactly one grouped parent with every
+    /// markup either a parent or a child of the group.
+    /// </summary>
+    public bool CheckIntegrity()
+    {
+      if(m_oCIIList.Count == 0) return false;
+      if(m_oCIIList.Count == 1) return true;
+      List<Annotation> oAnnots = Annotations;
+      if(oAnnots.Count(pAnnot => pAnnot.IsGroupedParent) != 1) return false;
+      return !oAnnots.OfType<AnnotationMarkup>().Any(pMarkup => pMarkup.IsGroupedParent == pMarkup.IsGroupedChild);
+    }
+
+    /// <summary>
+    /// Repairs the group structure of items that fail CheckIntegrity: rebuilds the reply and group
+    /// links of each markup, then regroups a Cloud9 pair (cloud polygon and its free text) or all the
+    /// annotations, and as a last resort clears every markup's group and groups them again.
+    /// </summary>
+    /// <param name="pTitle">the name the repair is reported under</param>
+    /// <returns>whether the items form one whole afterwards</returns>
+    public bool RepairIntegrity(String pTitle = null)
+    {
+      if(CheckIntegrity()) return true;
+      String sTitle = pTitle ?? "Copy Item";
+      try
+      {
+        foreach(BBCopyItemItem oCII in m_oCIIList)
+        {
+          AnnotationMarkup oMarkup = oCII.Annotation as AnnotationMarkup;
+          if(oMarkup == null) continue;
+          oMarkup.BuildReplyStructure(null, null);
+          oMarkup.BuildNestedGroupStructure(null, null);
+          oCII.UpdateItem(oCII.Annotation);
+        }
+        if(CheckIntegrity()) return true;
+
+        List<Annotation> oAnnots = Annotations;
+        AnnotationPolygon oPolygon = (oAnnots.Count == 2 ? oAnnots[0] as AnnotationPolygon : null);
+        AnnotationFreeText oFreeText = (oAnnots.Count == 2 ? oAnnots[1] as AnnotationFreeText : null);
+        if(oPolygon != null && oPolygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9 && oFreeText != null && oFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
+        {
+          Annotation.GroupAnnotations(new List<Annotation> { oFreeText, oPolygon });
+          PDFUtil.Report.Warn(sTitle + " repaired Cloud9 structure");
+        }
+        else
+        {
+          try
+          {
+            Annotation.GroupAnnotations(oAnnots);
+            foreach(BBCopyItemItem oCII in m_oCIIList) oCII.UpdateItem(oCII.Annotation);
+          }
+          catch(Exception oEx)
+          {
+            PDFUtil.Report.Err(oEx);
+          }
+          PDFUtil.Report.Warn(sTitle + " repaired Group structure");
+        }
+        if(CheckIntegrity()) return true;
+
+        foreach(BBCopyItemItem oCII in m_oCIIList)
+        {
+          AnnotationMarkup oMarkup = oCII.Annotation as AnnotationMarkup;
+          if(oMarkup != null) oMarkup.ResetGroup();
+        }
+        Annotation.GroupAnnotations(Annotations);
+        return CheckIntegrity();
+      }
+      catch(Exception oEx)
+      {
+        PDFUtil.Report.Err(sTitle + " RepairIntegrity", oEx);
+        return false;
+      }
+    }
   }
 }

@@ -82,11 +82,11 @@ namespace Mirilix.Framework.View.Input
       // The page is then reset to 1 and the annotation is rebuilt at that unit.
       bool flag = (double) pAnnotation.UserUnit != 1.0;
       if (flag)
-        BBCopyItemItem.TempPage.UserUnit = pAnnotation.UserUnit;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
+        this.ItemPage.UserUnit = pAnnotation.UserUnit;
+      this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
       if (flag)
       {
-        BBCopyItemItem.TempPage.UserUnit = 1f;
+        this.ItemPage.UserUnit = 1f;
         this.m_oAnnotation.Rebuild();
       }
       // Stored data is normalised against the source page rotation. Paste and CalculateOffset
@@ -111,10 +111,10 @@ namespace Mirilix.Framework.View.Input
       Page page = ((Annotation) pAnnotation).Page;
       this.m_iIndex = ((Annotation) pAnnotation).GetIndex();
       this.m_oOffset = this.CalculateOffset((Annotation) pAnnotation, pBoundingBox).ToGDI();
-      AcroForm acroForm = BBCopyItemItem.TempPage.Document.DocCatalog.CreateAcroForm();
+      AcroForm acroForm = this.ItemPage.Document.DocCatalog.CreateAcroForm();
       // Ensures the temporary form has a field array before a field is added.
       acroForm.EnsureFields();
-      AnnotationWidget widget = this.CreateWidget(acroForm, BBCopyItemItem.TempPage, this.m_sFieldType, pAnnotation.FormField.GetData());
+      AnnotationWidget widget = this.CreateWidget(acroForm, this.ItemPage, this.m_sFieldType, pAnnotation.FormField.GetData());
       this.m_oAnnotation = (Annotation) widget;
       this.m_oAnnotation.Normalize(page.Rotate, true);
       this.m_sData = widget.FormField.GetData();
@@ -139,7 +139,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oOffset = new PointF(x, y);
       XmlNode xmlNode3 = pNode.SelectSingleNode("Index");
       this.m_iIndex = xmlNode3 != null ? int.Parse(xmlNode3.FirstChild.Value) : -1;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       // Grouped parents loaded from XML may lack their nesting, so it is rebuilt from the
       // temporary data.
@@ -150,6 +150,7 @@ namespace Mirilix.Framework.View.Input
       if (this.m_oAnnotation is AnnotationPolyBase)
         this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
       this.m_oAnnotation.Rebuild();
+      this.SaveCloud9OffsetAndPosition();
     }
 
     /// <summary>
@@ -161,7 +162,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oParent = pParent;
       this.m_sData = pItem.Annotation.GetData();
       this.m_sType = pItem.Annotation.GetType().ToString();
-      this.m_oAnnotation = pItem.Annotation.Page.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = (pParent.ContextPage ?? pItem.Annotation.Page).Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_oAnnotation.Rebuild();
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       this.m_oOffset = pItem.m_oOffset;
@@ -482,6 +483,126 @@ namespace Mirilix.Framework.View.Input
           length += (long) globalPdfRes.GetSize(vBName);
       }
       return length;
+    }
+
+    /// <summary>
+    /// The page the item's annotation is kept on: the page of its copy item's own context, else the
+    /// temporary page.
+    /// </summary>
+    private Page ItemPage
+    {
+      get { return this.m_oParent.ContextPage ?? BBCopyItemItem.TempPage; }
+    }
+
+    /// <summary>Whether the item's annotation is a flag</summary>
+    public bool IsFlag
+    {
+      get { return this.m_oAnnotation != null && this.m_oAnnotation.IsFlag; }
+    }
+
+    /// <summary>Takes the item's stored data from its annotation again, with the given flags.</summary>
+    internal void RefreshData(GetDataFlgs pGetDataFlgs)
+    {
+      this.m_sData = this.m_oAnnotation.GetData(pGetDataFlgs);
+    }
+
+    /// <summary>
+    /// Builds the item's annotation from its stored data when it has none, as the XML constructor
+    /// does; the copy item becomes its parent when it has lost it.
+    /// </summary>
+    internal void CheckAnnotation(BBCopyItem pParent)
+    {
+      if (this.m_oParent == null)
+        this.m_oParent = pParent;
+      if (this.m_oAnnotation != null)
+        return;
+      if (this.m_sType == "DradeZa.Annotations.AnnotationWidget")
+      {
+        AcroForm acroForm = this.ItemPage.Document.DocCatalog.CreateAcroForm();
+        acroForm.EnsureFields();
+        this.m_oAnnotation = (Annotation) this.CreateWidget(acroForm, this.ItemPage, this.m_sFieldType, this.m_sData);
+      }
+      else
+        this.m_oAnnotation = this.ItemPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      if (this.m_oAnnotation.IsGroupedParent && this.m_oAnnotation is AnnotationMarkup && ((AnnotationMarkup) this.m_oAnnotation).GroupNesting == null)
+        ((AnnotationMarkup) this.m_oAnnotation).BuildNestedGroupStructureFromTemp();
+      if (this.m_oAnnotation is AnnotationPolyBase)
+        this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
+      this.m_oAnnotation.Rebuild();
+      this.SaveCloud9OffsetAndPosition();
+    }
+
+    /// <summary>The item read from a tool set's item: its type, data, offset and index, then its annotation.</summary>
+    public BBCopyItemItem(BBCopyItem pParent, SelviDex.Toolchest.ToolSetItem pItem)
+      : this(pParent, pItem.ToolType(), pItem.Raw(), () => pItem.X(), () => pItem.Y(), () => pItem.Index())
+    {
+    }
+
+    /// <summary>The item read from a child of a tool set's item.</summary>
+    public BBCopyItemItem(BBCopyItem pParent, SelviDex.Toolchest.ToolSetItemChild pItem)
+      : this(pParent, pItem.ToolType(), pItem.Raw(), () => pItem.X(), () => pItem.Y(), () => pItem.Index())
+    {
+    }
+
+    /// <summary>
+    /// A coordinate or index that the tool set cannot give stays 0.
+    /// </summary>
+    private BBCopyItemItem(BBCopyItem pParent, string pType, string pData, Func<float> pX, Func<float> pY, Func<uint> pIndex)
+    {
+      this.m_oParent = pParent;
+      this.m_sType = pType;
+      this.m_sData = pData;
+      float x = 0.0f;
+      float y = 0.0f;
+      try { x = pX(); } catch { }
+      try { y = pY(); } catch { }
+      this.m_oOffset = new PointF(x, y);
+      try { this.m_iIndex = (int) pIndex(); } catch { }
+      this.CheckAnnotation(pParent);
+    }
+
+    [NonSerialized]
+    private PointF m_oOriginalOffset;
+    [NonSerialized]
+    private BBPointF m_oOriginalNormalizedPosition;
+
+    /// <summary>
+    /// For an item read into a temporary document: keeps its offset and the normalized position of
+    /// its Cloud9 part (a grouped free text parent or grouped polygon child), whose translator then
+    /// takes the kept offset, negated.
+    /// </summary>
+    private void SaveCloud9OffsetAndPosition()
+    {
+      if (!this.m_oAnnotation.Document.IsTemp)
+        return;
+      this.m_oOriginalOffset = this.m_oOffset;
+      ITranslatable cloud9Part = null;
+      if (this.m_oAnnotation is AnnotationFreeText && this.m_oAnnotation.IsGroupedParent)
+        cloud9Part = (ITranslatable) this.m_oAnnotation;
+      else if (this.m_oAnnotation is AnnotationPolygon && ((AnnotationPolygon) this.m_oAnnotation).IsGroupedChild)
+        cloud9Part = (ITranslatable) this.m_oAnnotation;
+      if (cloud9Part == null)
+        return;
+      cloud9Part.Cloud9Translator.OnOffsetRequest += () => new BBPointF(-this.m_oOriginalOffset.X, -this.m_oOriginalOffset.Y);
+      this.m_oOriginalNormalizedPosition = cloud9Part.GetNormalizedPosition();
+    }
+
+    /// <summary>
+    /// After a Cloud9 part of the item has been moved: moves the part back by its displacement from
+    /// the kept normalized position and takes that displacement into the item's offset instead, so
+    /// the preview stays in place.
+    /// </summary>
+    public void UpdateNormalizedCloud9Offsets(Annotation pAnnotation)
+    {
+      ITranslatable cloud9Part = pAnnotation as ITranslatable;
+      if (cloud9Part == null)
+        return;
+      BBPointF position = cloud9Part.GetNormalizedPosition();
+      BBPointF displacement = new BBPointF(position.X - this.m_oOriginalNormalizedPosition.X, position.Y - this.m_oOriginalNormalizedPosition.Y);
+      cloud9Part.RevertNormalizedPosition(displacement);
+      this.m_oOffset.X = this.m_oOriginalOffset.X + displacement.X;
+      this.m_oOffset.Y = this.m_oOriginalOffset.Y + displacement.Y;
     }
   }
 }
