@@ -209,5 +209,41 @@ namespace Mirilix.Studio.Client.SDK
             ProjectsNotJoinedUpdated?.Invoke(this, ProjectsNotJoined);
             return ProjectsNotJoined;
         }
+
+        /// <summary>
+        /// Sends an alert of the session it names, then its entries to the session's chat history, one after
+        /// another. The alert's markup must be on the server: one still waiting for its upload (its upload guid
+        /// given) is refused.
+        /// </summary>
+        public async Task Alert(AlertCreateDto alert, Guid pendingMarkupGuid, IEnumerable<ChatCreateDto> chats)
+        {
+            if (alert == null)
+            {
+                throw new ArgumentNullException(nameof(alert));
+            }
+
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("Alerts cannot be sent offline");
+            }
+
+            if (pendingMarkupGuid != Guid.Empty)
+            {
+                throw new InvalidOperationException("The alerted markup has not been uploaded yet");
+            }
+
+            IAuthenticatedStudioConnection connection = AuthenticatedConnection;
+            await connection.SendAlert(alert);
+            if (chats == null)
+            {
+                return;
+            }
+
+            var sessionId = new StudioSessionId(connection.Endpoint, alert.PublicSessionID);
+            foreach (ChatCreateDto chat in chats)
+            {
+                await connection.SendChat(sessionId, chat);
+            }
+        }
     }
 }

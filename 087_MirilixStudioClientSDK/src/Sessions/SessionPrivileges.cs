@@ -78,7 +78,18 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             Markup = 2,
             AddDocuments = 3,
             FullControl = 8,
-            MarkupAlert = 9
+            MarkupAlert = 9,
+            CanAttendSession = 14,
+            CanDraftInSession = 15,
+            CanModifyLayersInSession = 16,
+            CanIMInSession = 17,
+            PresentInSession = 18,
+            CreateAndDelete = 19,
+            RevuSketchLaunch = 20,
+            AttachDocs = 21,
+            ManageSurveys = 22,
+            ChangeProperties = 23,
+            GroupChat = 24
         }
 
         public abstract bool SaveAs { get; }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -120,5 +121,15 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// The name shown for the attendee: the one they go by in this session.
+        /// </summary>
+        public string Name => SessionName;
+
+        /// <summary>
+        /// When the current user last alerted this attendee.
+        /// </summary>
+        public DateTime Alerted { get; set; }
     }
 }

@@ -161,7 +161,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     lHistoryDto.ChatMessage = $"{CoreLoc.Translated.StrAlertVerb} {a} ( {lDto.DisplayValue} )";
                     // First() throws if a DTO has no subjects; markup IDs are attached only when
                     // the first subject's type is MarkupID.
-                    lHistoryDto.MarkupIDs = lDto.Subjects.First().Type == "MarkupID" ? new long[] { lDto.Subjects.First().Value } : null;
+                    lHistoryDto.MarkupIDs = lDto.Subjects.First().Type == "MarkupID" ? new int[] { lDto.Subjects.First().Value } : null;
                     lHistoryDto.ChatType = "Alert";
                     lHistoryDto.PagePosition = lDto.PagePosition;
                     lHistoryDto.DocumentID = this.DocumentID;

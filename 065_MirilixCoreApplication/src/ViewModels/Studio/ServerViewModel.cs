@@ -77,5 +77,30 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 }
             }
         }
+
+        /// <summary>
+        /// Takes the sign-in method that the server list fixes for every server (a deployment that allows only ADFS,
+        /// OpenID or Windows sign-in) as the one asked for.
+        /// </summary>
+        protected void DiscoverServersAuthenticationModes()
+        {
+            if (ServerManager == null)
+            {
+                return;
+            }
+
+            if (ServerManager.ADFSAuthenticationOnly)
+            {
+                UseADFS = true;
+            }
+            else if (ServerManager.OpenIDAuthenticationOnly)
+            {
+                UseGoogleOpenID = true;
+            }
+            else if (ServerManager.WindowsAuthenticationOnly)
+            {
+                UseWindowsAuth = true;
+            }
+        }
     }
 }

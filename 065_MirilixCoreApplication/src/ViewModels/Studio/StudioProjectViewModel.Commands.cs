@@ -365,6 +365,23 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
         }
 
+        private bool IssuesLaunchDialogCommandCanExecute(object pObject)
+        {
+            return Project != null && Project.Online() && Project.Settings.IsIssuesEnabled;
+        }
+
+        /// <summary>
+        /// Shows the project's dashboard at its issues tab: the tab the dashboard starts on is kept in the project's
+        /// settings.
+        /// </summary>
+        private Task IssuesLaunchDialogCommandExecute(object pObject)
+        {
+            Project.Settings.StartingTabKey = TabItemKeys.Issues;
+            Project.Settings.Save();
+            SetDashboardActivated();
+            return Task.CompletedTask;
+        }
+
         private bool CopyItemCommandCanExecute(object pObject)
         {
             List<IProjectItemNode> items = GetPasteItems(pObject);
