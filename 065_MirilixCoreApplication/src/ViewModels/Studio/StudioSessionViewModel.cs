@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
@@ -15,7 +17,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// The session screen's view model: the joined session (null while none is), its chat history,
     /// attendees and documents as the session panels show them, and the commands the panels call.
     /// </summary>
-    public class StudioSessionViewModel : AStudioBaseViewModel
+    public class StudioSessionViewModel : AStudioBaseViewModel, IStudioSessionViewModel
     {
         private StudioSession _session;
         private string _chatMessage;
@@ -339,5 +341,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             return Task.CompletedTask;
         }
+
+        private IBBCommand _launchSettingsCommand;
+
+        /// <summary>
+        /// Opens the joined session's settings dialog (its name, permissions and attendees).
+        /// </summary>
+        public IBBCommand LaunchSettingsCommand => _launchSettingsCommand ?? (_launchSettingsCommand = new RelayCommand<object>(
+            o => StudioViewModel.Descriptor.DialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(StudioViewModel, new SessionModel(Session))),
+            o => Session != null));
     }
 }

@@ -1,0 +1,228 @@
+using System.Threading.Tasks;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Analytics;
+using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Sessions;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// The Studio view model's commands over the signed-in user, the server list and the dialog service: going
+    /// offline, signing out, the server list, joining and leaving sessions and projects.
+    /// </summary>
+    public partial class StudioViewModel
+    {
+        private IAsyncCommand _goOfflineCommand;
+        private IAsyncCommand _logoutCommand;
+        private IBBCommand _showManageServersViewCommand;
+        private IAsyncCommand _joinProjectByIdCommand;
+        private IBBCommand _createNewSessionCommand;
+        private IAsyncCommand _joinSessionCommand;
+        private IAsyncCommand _leaveSessionCommand;
+        private IAsyncCommand _forgetSessionCommand;
+        private IAsyncCommand _forgetProjectCommand;
+        private IAsyncCommand _joinProjectCommand;
+        private IAsyncCommand _createNewProjectCommand;
+        private IAsyncCommand _switchServerCommand;
+        private IBBCommand _copySessionIdCommand;
+        private IAsyncCommand _copyProjectIdCommand;
+
+        /// <summary>
+        /// Makes the server of the address given as the parameter the active one once the user agrees; the user is
+        /// signed out of the server before.
+        /// </summary>
+        public IAsyncCommand SwitchServerCommand => _switchServerCommand ?? (_switchServerCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            string server = (string)pArg;
+            if (!Descriptor.DialogService.PresentSwitchServersDialog(server))
+            {
+                return;
+            }
+
+            await Logout();
+            SetActive(server);
+        }, pArg => pArg is string server && !string.IsNullOrEmpty(server)));
+
+        /// <summary>
+        /// Copies the id of the session given as the parameter (the joined session without one) to the clipboard.
+        /// </summary>
+        public IBBCommand CopySessionIdCommand => _copySessionIdCommand ?? (_copySessionIdCommand = new RelayCommand<object>(pArg =>
+        {
+            StudioSessionId id = (pArg as StudioSessionInfo)?.Id ?? SessionViewModel.Session?.Id;
+            if (id != null)
+            {
+                System.Windows.Clipboard.SetText(id.Value);
+            }
+        }, pArg => pArg is StudioSessionInfo || IsLoggedInSession));
+
+        /// <summary>
+        /// Copies the id of the project given as the parameter to the clipboard.
+        /// </summary>
+        public IAsyncCommand CopyProjectIdCommand => _copyProjectIdCommand ?? (_copyProjectIdCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            System.Windows.Clipboard.SetText(((StudioProjectInfo)pArg).Id.Value);
+            return Task.CompletedTask;
+        }, pArg => pArg is StudioProjectInfo));
+
+        /// <summary>
+        /// Finishes the joined session (its host only): the session screen's finish command.
+        /// </summary>
+        public IAsyncCommand FinishSessionCommand => SessionViewModel.FinishSessionCommand;
+
+        /// <summary>
+        /// Takes the session whose info is the parameter off the signed-in user's session list, then reads the lists
+        /// again.
+        /// </summary>
+        public IAsyncCommand ForgetSessionCommand => _forgetSessionCommand ?? (_forgetSessionCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            await StudioUser.AuthenticatedConnection.ForgetSession(((StudioSessionInfo)pArg).Id);
+            await RefreshSessionLists();
+        }, pArg => Online && pArg is StudioSessionInfo));
+
+        /// <summary>
+        /// Takes the project whose info is the parameter off the signed-in user's project list, then reads the lists
+        /// again.
+        /// </summary>
+        public IAsyncCommand ForgetProjectCommand => _forgetProjectCommand ?? (_forgetProjectCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            await StudioUser.AuthenticatedConnection.ForgetProject(((StudioProjectInfo)pArg).Id);
+            await RefreshProjectLists();
+        }, pArg => Online && pArg is StudioProjectInfo));
+
+        /// <summary>
+        /// Joins the project whose info is the parameter and shows its dashboard.
+        /// </summary>
+        public IAsyncCommand JoinProjectCommand => _joinProjectCommand ?? (_joinProjectCommand = new RelayCommandAsync<object>(
+            pArg => JoinAndOpenStudioProject(((StudioProjectInfo)pArg).Id, StudioUser), pArg => Online && pArg is StudioProjectInfo));
+
+        /// <summary>
+        /// Asks for the new project's name, creates the project on the server and reads the project lists again.
+        /// </summary>
+        public IAsyncCommand CreateNewProjectCommand => _createNewProjectCommand ?? (_createNewProjectCommand = new RelayCommandAsync<object>(
+            pArg => Descriptor.DialogService.PresentCreateProjectDialog(async pName =>
+            {
+                await StudioUser.AuthenticatedConnection.CreateProject(new ProjectCreateDto { ProjectName = pName });
+                await RefreshProjectLists();
+            }), pArg => Online && Descriptor.EntitlementService.IsFeatureEnabled("Collaboration.CreateProjectsSessions")));
+
+        /// <summary>
+        /// Drops the signed-in user's connection; the sign-in stays, so the user can go online again.
+        /// </summary>
+        public IAsyncCommand GoOfflineCommand => _goOfflineCommand ?? (_goOfflineCommand = new RelayCommandAsync<object>(pArg => StudioUser.GoOffline(), pArg => Online));
+
+        /// <summary>
+        /// Signs the user out: the joined session is left, the user goes offline and the joined projects are dropped.
+        /// </summary>
+        public IAsyncCommand LogoutCommand => _logoutCommand ?? (_logoutCommand = new RelayCommandAsync<object>(pArg => Logout(), pArg => IsLoggedIn));
+
+        /// <summary>
+        /// Opens the server list of the collaboration preferences.
+        /// </summary>
+        public IBBCommand ShowManageServersViewCommand => _showManageServersViewCommand ?? (_showManageServersViewCommand = new RelayCommand<object>(pArg => Descriptor.DialogService.PresentManageServersDialog(new StudioManageServersViewModel(this))));
+
+        /// <summary>
+        /// Opens the join-by-id dialog, which joins a project as well as a session.
+        /// </summary>
+        public IAsyncCommand JoinProjectByIdCommand => _joinProjectByIdCommand ?? (_joinProjectByIdCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            Descriptor.DialogService.PresentJoinByIDDialog(new JoinByIDViewModel(this));
+            return Task.CompletedTask;
+        }, pArg => Online));
+
+        /// <summary>
+        /// The join-by-id dialog for a session's id.
+        /// </summary>
+        public IBBCommand JoinSessionByIdCommand => JoinByIdCommand;
+
+        /// <summary>
+        /// Opens the create-session dialog.
+        /// </summary>
+        public IBBCommand CreateNewSessionCommand => _createNewSessionCommand ?? (_createNewSessionCommand = new RelayCommand<object>(pArg => Descriptor.DialogService.PresentCreateSessionDialog(new CreateSessionViewModel(this)), pArg => Online));
+
+        /// <summary>
+        /// Joins the session whose info is the command's parameter.
+        /// </summary>
+        public IAsyncCommand JoinSessionCommand => _joinSessionCommand ?? (_joinSessionCommand = new RelayCommandAsync<object>(pArg => JoinSessionByInfo(pArg as StudioSessionInfo), pArg => Online && pArg is StudioSessionInfo));
+
+        /// <summary>
+        /// Leaves the joined session.
+        /// </summary>
+        public IAsyncCommand LeaveSessionCommand => _leaveSessionCommand ?? (_leaveSessionCommand = new RelayCommandAsync<object>(pArg => LeaveSession(), pArg => IsLoggedInSession));
+
+        /// <summary>
+        /// Makes the server of the given address the active one (saved in the preferences unless told otherwise).
+        /// </summary>
+        public void SetActive(string pServerStr, bool pSaveToPreferences = true)
+        {
+            ServerListManager.SetActive(pServerStr, pSaveToPreferences);
+            NotifyPropertyChanged(nameof(Endpoint));
+        }
+
+        /// <summary>
+        /// Joins the session as the signed-in user; false when no one is signed in or the join failed (the failure is
+        /// shown to the user).
+        /// </summary>
+        public Task<bool> JoinSessionByInfo(StudioSessionInfo pInfo, AnalyticsEventAccumulator pAccumulator = null)
+        {
+            if (pInfo == null || StudioUser == null)
+            {
+                return Task.FromResult(false);
+            }
+
+            return JoinStudioSession(pInfo, StudioUser, false, pAccumulator);
+        }
+
+        /// <summary>
+        /// Makes the project the active one and shows its dashboard; false while offline.
+        /// </summary>
+        public async Task<bool> LaunchStudioProjectDashboard(StudioProjectInfo pStudioProject, AnalyticsEventAccumulator pAccumulator = null)
+        {
+            if (pStudioProject == null || !Online)
+            {
+                return false;
+            }
+
+            pAccumulator?.TimerStart("launch_duration_ms");
+            try
+            {
+                await JoinStudioProject(pStudioProject, StudioUser);
+                ProjectViewModel?.SetDashboardActivated();
+                return ProjectViewModel != null;
+            }
+            finally
+            {
+                pAccumulator?.TimerFinalize("launch_duration_ms");
+            }
+        }
+
+        private async Task LeaveSession()
+        {
+            StudioSession session = SessionViewModel.Session;
+            if (session == null)
+            {
+                return;
+            }
+
+            await session.Leave();
+            SessionViewModel.Session = null;
+        }
+
+        private async Task Logout()
+        {
+            StudioUser user = StudioUser;
+            if (user == null)
+            {
+                return;
+            }
+
+            await LeaveSession();
+            await user.GoOffline();
+            ActiveProjects.Clear();
+            ProjectViewModel = null;
+            StudioUser = null;
+        }
+    }
+}
