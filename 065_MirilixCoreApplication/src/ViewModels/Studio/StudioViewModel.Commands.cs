@@ -1,10 +1,13 @@
+using System;
 using System.Threading.Tasks;
+using Mirilix.Core.Entitlement.MachineLicense;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -151,6 +154,70 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// Leaves the joined session.
         /// </summary>
         public IAsyncCommand LeaveSessionCommand => _leaveSessionCommand ?? (_leaveSessionCommand = new RelayCommandAsync<object>(pArg => LeaveSession(), pArg => IsLoggedInSession));
+
+        /// <summary>
+        /// Raised when a server of the server list is added, edited, removed or moved, or another one is made the
+        /// active one: it carries the servers as they now are.
+        /// </summary>
+        public event EventHandler<ServerListUpdatedEventArgs> ServerListUpdated;
+
+        /// <summary>
+        /// The active server's address; empty while none is chosen.
+        /// </summary>
+        public string ActiveServer => ServerListManager?.Active?.ServerUrl ?? string.Empty;
+
+        private void SubscribeServerListEvents()
+        {
+            if (ServerListManager == null)
+            {
+                return;
+            }
+
+            ServerListManager.ServerAdded += ServerListChanged;
+            ServerListManager.ServerEdit += (pSender, pArgs) => RaiseServerListUpdated();
+            ServerListManager.ServerDeleted += ServerListChanged;
+            ServerListManager.ServerMoveUp += ServerListChanged;
+            ServerListManager.ServerMoveDown += ServerListChanged;
+            ServerListManager.ServersOrderByEmail += ServerListChanged;
+            ServerListManager.ServersOrderByUrl += ServerListChanged;
+            ServerListManager.ActiveServerChanged += (pSender, pServer) =>
+            {
+                NotifyPropertyChanged(nameof(ActiveServer));
+                RaiseServerListUpdated();
+            };
+        }
+
+        private void ServerListChanged(object pSender, Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pServer)
+        {
+            RaiseServerListUpdated();
+        }
+
+        private void RaiseServerListUpdated()
+        {
+            ServerListUpdated?.Invoke(this, new ServerListUpdatedEventArgs(ServerListManager.Servers));
+        }
+
+        /// <summary>
+        /// Whether Studio may be used here: on a machine licence only when its administrator's preferences enable it.
+        /// </summary>
+        public bool IsStudioEnabled
+        {
+            get
+            {
+                IMachineLicenseEntitlements machineLicense = Descriptor.EntitlementService?.MachineLicenseEntitlements;
+                if (machineLicense == null || !machineLicense.HasValidLicense)
+                {
+                    return true;
+                }
+
+                return machineLicense.Preferences?.Current?.IsStudioEnabled == true;
+            }
+        }
+
+        /// <summary>
+        /// What is shown in place of Studio while it is not enabled.
+        /// </summary>
+        public string StudioDisabledText => IsStudioEnabled ? string.Empty : Mirilix.Core.Localization.Properties.Resources.StrStudioDisabledByYourSystemAdmin;
 
         /// <summary>
         /// Makes the server of the given address the active one (saved in the preferences unless told otherwise).

@@ -33,6 +33,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             StudioLogger = pLogger;
             SessionViewModel = new StudioSessionViewModel(this);
             SessionViewModel.PropertyChanged += SessionViewModelPropertyChanged;
+            SubscribeServerListEvents();
         }
 
         public event EventHandler<StudioUser> StudioUserUpdated;
