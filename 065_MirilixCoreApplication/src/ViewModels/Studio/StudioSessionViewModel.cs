@@ -206,6 +206,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 ChatList = null;
                 SessionAttendeesList = null;
+                NotifyPropertyChanged(nameof(NotJoinedAttendeeList));
                 SessionDocumentList = null;
                 PendingDocumentNames = new List<string>();
                 return;
@@ -213,6 +214,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
             ChatList = new ObservableCollection<StudioSessionChat>(Session.History.FilteredHistory.OrderBy(chat => chat.Index));
             SessionAttendeesList = new ObservableCollection<StudioSessionAttendee>(Session.Attendees.Attendees.Values);
+            NotifyPropertyChanged(nameof(NotJoinedAttendeeList));
 
             List<StudioSessionDocument> documents = Session.Documents.GetDocumentsSync().ToList();
             List<string> pendingNames = documents.Where(document => document.IsPending).Select(document => document.Name).ToList();
@@ -341,6 +343,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             return Task.CompletedTask;
         }
+
+        /// <summary>
+        /// The e-mails of the people invited to the joined session who have not joined it; null while no session is
+        /// joined.
+        /// </summary>
+        public List<string> NotJoinedAttendeeList => Session?.Attendees.NotJoinedAttendeeList;
 
         private IBBCommand _launchSettingsCommand;
 
