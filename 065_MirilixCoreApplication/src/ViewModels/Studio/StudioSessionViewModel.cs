@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
@@ -15,7 +17,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// The session screen's view model: the joined session (null while none is), its chat history,
     /// attendees and documents as the session panels show them, and the commands the panels call.
     /// </summary>
-    public class StudioSessionViewModel : AStudioBaseViewModel
+    public class StudioSessionViewModel : AStudioBaseViewModel, IStudioSessionViewModel
     {
         private StudioSession _session;
         private string _chatMessage;
@@ -204,6 +206,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 ChatList = null;
                 SessionAttendeesList = null;
+                NotifyPropertyChanged(nameof(NotJoinedAttendeeList));
                 SessionDocumentList = null;
                 PendingDocumentNames = new List<string>();
                 return;
@@ -211,6 +214,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
             ChatList = new ObservableCollection<StudioSessionChat>(Session.History.FilteredHistory.OrderBy(chat => chat.Index));
             SessionAttendeesList = new ObservableCollection<StudioSessionAttendee>(Session.Attendees.Attendees.Values);
+            NotifyPropertyChanged(nameof(NotJoinedAttendeeList));
 
             List<StudioSessionDocument> documents = Session.Documents.GetDocumentsSync().ToList();
             List<string> pendingNames = documents.Where(document => document.IsPending).Select(document => document.Name).ToList();
@@ -339,5 +343,20 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             return Task.CompletedTask;
         }
+
+        /// <summary>
+        /// The e-mails of the people invited to the joined session who have not joined it; null while no session is
+        /// joined.
+        /// </summary>
+        public List<string> NotJoinedAttendeeList => Session?.Attendees.NotJoinedAttendeeList;
+
+        private IBBCommand _launchSettingsCommand;
+
+        /// <summary>
+        /// Opens the joined session's settings dialog (its name, permissions and attendees).
+        /// </summary>
+        public IBBCommand LaunchSettingsCommand => _launchSettingsCommand ?? (_launchSettingsCommand = new RelayCommand<object>(
+            o => StudioViewModel.Descriptor.DialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(StudioViewModel, new SessionModel(Session))),
+            o => Session != null));
     }
 }
