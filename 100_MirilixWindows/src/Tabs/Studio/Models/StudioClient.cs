@@ -2484,13 +2484,25 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public void NotifyMarkup(CCommands.MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID,
             int pPageNumber, int pMarkupSize, string pCRC, string pType, int pResCount, double pSortKey)
         {
+            NotifyMarkup((Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum)(int)pNotifyType, pMarkupID, pDocumentID, pPageNumber,
+                pMarkupSize, pCRC, pType, pResCount, pSortKey, ActiveSession.SessionID);
+        }
+
+        /// <summary>
+        /// Sends the notification for the session named, so a markup queued in one session is not
+        /// announced in the session joined after it. The type goes out as its number, which both
+        /// forms of the enum share.
+        /// </summary>
+        public void NotifyMarkup(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID,
+            int pPageNumber, int pMarkupSize, string pCRC, string pType, int pResCount, double pSortKey, string pSessionID)
+        {
             int token;
             if (CanPerformAccountSocketOperation(out token))
             {
                 Dictionary<string, string> commandParams = new Dictionary<string, string>
                 {
                     {"UT", _token.ToString()},
-                    {"MID", ActiveSession.SessionID},
+                    {"MID", pSessionID},
                     {"MNT", ((int)pNotifyType).ToString()},
                     {"MKID", pMarkupID.ToString()},
                     {"DID", pDocumentID.ToString()},
@@ -2524,13 +2536,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         public void NotifyPopupUpdate(int pDocumentID, int pMarkupID, int pPageIndex, string pPopupData)
         {
+            NotifyPopupUpdate(pDocumentID, pMarkupID, pPageIndex, pPopupData, ActiveSession.SessionID);
+        }
+
+        public void NotifyPopupUpdate(int pDocumentID, int pMarkupID, int pPageIndex, string pPopupData, string pSessionID)
+        {
             int token;
             if (CanPerformAccountSocketOperation(out token))
             {
                 Dictionary<string, string> commandParams = new Dictionary<string, string>
                 {
                     {"UT", _token.ToString()},
-                    {"MID", ActiveSession.SessionID},
+                    {"MID", pSessionID},
                     {"DID", pDocumentID.ToString()},
                     {"MKID", pMarkupID.ToString()},
                     {"PN", pPageIndex.ToString()},
@@ -2556,6 +2573,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 };
                 _socket.Send(_socket.Socket, "NS", commandParams);
             }
+        }
+
+        /// <summary>
+        /// Announces a saved 3D view of a session document; attendees are sent its size, not
+        /// the view data.
+        /// </summary>
+        public void Notify3DView(Sessions.SessionEventHandlers.SessionViewArgs pArgs, int pViewID)
+        {
+            Notify3DView(new On3DViewNotifyEventArgs(_userID, pArgs.PSessionId, pArgs.PDocumentId, pArgs.PPageIndex,
+                pArgs.PAnnotationId, pViewID, pArgs.PBlob.Length));
         }
 
         public void Notify3DView(On3DViewNotifyEventArgs pArgs)
@@ -3400,7 +3427,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             return returnProjects;
         }
 
-        public void JoinProject(string pPublicProjectID)
+        public void JoinProject(string pPublicProjectID, bool pForceRejoin = false)
         {
             try
             {
@@ -3415,7 +3442,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         return;
                     }
                 }
-                else if (InProject && ActiveProject.PublicID == pPublicProjectID)
+                else if (InProject && ActiveProject.PublicID == pPublicProjectID && !pForceRejoin)
                 {
                     return;
                 }

@@ -168,6 +168,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         /// </summary>
         void NotifyPopupUpdate(int pDocumentID, int pMarkupID, int pPageIndex, string pPopupData);
 
+        void NotifyPopupUpdate(int pDocumentID, int pMarkupID, int pPageIndex, string pPopupData, string pSessionID);
+
         void NotifyMarkupOrderUpdate(int pDocumentID, int pPageIndex, Dictionary<int, double> pOrderCache);
 
         void NotifyMarkupBatchEnd(int pDocumentID, bool pCancelled);
@@ -183,7 +185,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         /// </summary>
         void NotifyMarkup(CCommands.MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID, int pPageNumber, int pMarkupSize, string pCRC, string pType, int pResCount, double pSortKey);
 
+        /// <summary>
+        /// The same notification for the session named rather than the active one.
+        /// </summary>
+        void NotifyMarkup(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID, int pPageNumber, int pMarkupSize, string pCRC, string pType, int pResCount, double pSortKey, string pSessionID);
+
         void Notify3DView(On3DViewNotifyEventArgs pArgs);
+
+        void Notify3DView(Sessions.SessionEventHandlers.SessionViewArgs pArgs, int pViewID);
 
         /// <summary>
         /// The flag controls whether an exit is sent to the server, letting the client leave
@@ -198,7 +207,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
         /// </summary>
         void LeaveSession(bool pSendExitToServer);
 
-        void JoinProject(string pPublicProjectID);
+        /// <summary>
+        /// Joining the active project again does nothing unless pForceRejoin is set.
+        /// </summary>
+        void JoinProject(string pPublicProjectID, bool pForceRejoin = false);
 
         void FollowMe();
 
