@@ -77,7 +77,7 @@ namespace Mirilix.Tests.CollabClient
             m_oCache.SaveDocumentMarkups(Email, SessionID, 7, new[] { MarkupOf(1, 1, "Saved"), MarkupOf(1, -2, "New") });
 
             m_oCache.PendingMarkupIsNowUploaded(Email, SessionID, 7, -2, MarkupOf(1, 40, "New"));
-            m_oCache.DeleteMarkup(Email, SessionID, 7, MarkupOf(1, 1, "Saved"), false);
+            m_oCache.DeleteMarkup(Email, SessionID, 7, MarkupOf(1, 1, "Saved"));
 
             var markup = Assert.Single(m_oCache.LoadDocumentMarkups(Email, SessionID, 7));
             Assert.Equal(40, markup.MarkupID);

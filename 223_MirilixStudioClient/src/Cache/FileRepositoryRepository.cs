@@ -148,7 +148,7 @@ namespace Mirilix.Studio.Client.Cache
                     Directory.CreateDirectory(path2);
                 else
                 {
-                    // Directory.Move throws if the new path already exists, or if its parent does not.
+                    // Directory.Move throws if the new path already exists.
                     if(Directory.Exists(path))
                     {
                         Directory.CreateDirectory(Path.GetDirectoryName(path2));
