@@ -966,7 +966,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
                 try
                 {
-                    var doc = searchItem.GetDocument(Documents, true);
+                    var doc = searchItem.GetDocument(Documents, Summary, true);
                     if (doc == null) continue;
                     var pagerange = searchItem.GetPageRange();
                     var filename = doc.BaseFileName;
@@ -1679,7 +1679,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         /// <param name="pProgress">The progress.</param>
         private void GetSearchList(DialogProgressViewModel pProgress)
         {
-            _searchItems = Data.GetSearchList(Documents, null);
+            _searchItems = Data.GetSearchList(Documents, null, pProgress);
         }
 
         // ----------------------------------------------------------------------------------ActivatePageInSearchList
