@@ -333,5 +333,18 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             Documents.Open(pWorkingCopy, false, out var _, false, source, default, CancellationToken.None);
             return Task.CompletedTask;
         }
+
+        /// <summary>
+        /// A copy at pPath needs a download from the server when it is missing or its CRC differs from the
+        /// server's CRC of pFile.
+        /// </summary>
+        public static bool FileNeedsDownload(IStudioProjectFile pFile, string pPath)
+        {
+            if (string.IsNullOrEmpty(pPath) || !File.Exists(pPath))
+            {
+                return true;
+            }
+            return !pFile.CheckCRCNonAsync(pFile.Info.CRC, pPath);
+        }
     }
 }

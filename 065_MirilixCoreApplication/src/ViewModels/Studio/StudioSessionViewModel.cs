@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -358,5 +362,146 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IBBCommand LaunchSettingsCommand => _launchSettingsCommand ?? (_launchSettingsCommand = new RelayCommand<object>(
             o => StudioViewModel.Descriptor.DialogService.PresentSessionSettingsDialog(new SessionSettingsViewModel(StudioViewModel, new SessionModel(Session))),
             o => Session != null));
+
+        private bool _hyperlinkActive;
+
+        /// <summary>
+        /// True while a studio link that the program was started or called with is being handled.
+        /// </summary>
+        public bool HyperlinkActive
+        {
+            get { return _hyperlinkActive; }
+            set
+            {
+                if (_hyperlinkActive != value)
+                {
+                    _hyperlinkActive = value;
+                    NotifyPropertyChanged(nameof(HyperlinkActive));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Leaves the joined session (StudioViewModel's command).
+        /// </summary>
+        public IAsyncCommand LeaveSessionCommand => StudioViewModel.LeaveSessionCommand;
+
+        private IAsyncCommand _changeSessionAttendeeAccessCommand;
+
+        /// <summary>
+        /// Gives the attendee the other access to the joined session: an allowed attendee is denied, any other one is
+        /// allowed. Only a user with full control of the session while online may change it.
+        /// </summary>
+        public IAsyncCommand ChangeSessionAttendeeAccessCommand => _changeSessionAttendeeAccessCommand ?? (_changeSessionAttendeeAccessCommand =
+            new RelayCommandAsync<StudioSessionAttendee>(ChangeSessionAttendeeAccessCommandExecute,
+                pAttendee => Session != null && Session.MyPermissions.FullControl && StudioViewModel.Online));
+
+        private async Task ChangeSessionAttendeeAccessCommandExecute(StudioSessionAttendee pAttendee)
+        {
+            StudioSession session = Session;
+            if (session == null || pAttendee == null || pAttendee.Self || pAttendee.Host)
+            {
+                return;
+            }
+
+            SessionRestrictedStatus access = pAttendee.RestrictedStatus == SessionRestrictedStatus.Allow
+                ? SessionRestrictedStatus.Deny
+                : SessionRestrictedStatus.Allow;
+            SessionRestrictedUsers restrictedUsers = await session.GetRestrictedUserManager();
+            await restrictedUsers.UpdateAccess(pAttendee.Email, access, true);
+            await session.Attendees.Refresh();
+            if (session == Session)
+            {
+                _mainThreadInvoker.BeginInvoke(RefreshLists);
+            }
+        }
+
+        private IBBCommand _attendeeAccessCommand;
+
+        /// <summary>
+        /// Opens the attendee access dialog, where the host grants or refuses the attendees waiting to enter the
+        /// joined session.
+        /// </summary>
+        public IBBCommand AttendeeAccessCommand => _attendeeAccessCommand ?? (_attendeeAccessCommand = new RelayCommand<object>(
+            o => StudioViewModel.Descriptor.DialogService.PresentAttendeeAccessDialog(new AttendeeAccessViewModel(StudioViewModel)),
+            o => Session != null && Session.MyPermissions.FullControl));
+
+        private IAsyncCommand _sessionReportCommand;
+
+        /// <summary>
+        /// Opens the report settings of the joined session; the settings are kept for the session when the dialog
+        /// is confirmed.
+        /// </summary>
+        public IAsyncCommand SessionReportCommand => _sessionReportCommand ?? (_sessionReportCommand = new RelayCommandAsync<object>(
+            SessionReportCommandExecute, o => Session != null));
+
+        private Task SessionReportCommandExecute(object pParameter)
+        {
+            if (Session != null)
+            {
+                var viewModel = new SessionReportViewModel(StudioViewModel, Session);
+                if (StudioViewModel.Descriptor.DialogService.PresentSessionReportDialog(viewModel))
+                {
+                    viewModel.Options.SaveToPreferences();
+                }
+            }
+            return Task.CompletedTask;
+        }
+        private IAsyncCommand _uploadSessionDocumentsCommand;
+
+        /// <summary>
+        /// Lets the user pick PDF files and adds them to the joined session as new documents; only while the session
+        /// is online and the user may add documents to it.
+        /// </summary>
+        public IAsyncCommand UploadSessionDocumentsCommand => _uploadSessionDocumentsCommand ?? (_uploadSessionDocumentsCommand =
+            new RelayCommandAsync<object>(UploadSessionDocumentsCommandExecute, o => CanUploadSessionDocuments && Session.MyPermissions.AddDocuments));
+
+        private Task UploadSessionDocumentsCommandExecute(object pParameter)
+        {
+            if (Session != null)
+            {
+                StudioViewModel.Descriptor.DialogService.PresentSystemFileBrowser(UploadSessionDocuments, ".pdf", false, true, true);
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Uploads each file to the session under its file name (its CRC and size sent with it), then reads the
+        /// session's documents again.
+        /// </summary>
+        private async Task UploadSessionDocuments(IEnumerable<FileModel> pFiles)
+        {
+            StudioSession session = Session;
+            if (session == null || pFiles == null)
+            {
+                return;
+            }
+
+            foreach (FileModel file in pFiles)
+            {
+                using (FileStream stream = File.Open(file.FilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    string crc = CRC32.CalculateCRCStream(stream).ToString("x8");
+                    stream.Position = 0;
+                    ISessionDocumentUploadOperation operation = await StudioViewModel.StudioUser.AuthenticatedConnection.GetSessionDocumentUploadOperation(
+                        session.Id,
+                        new SessionDocumentCreateDto
+                        {
+                            CRC = crc,
+                            Size = (int)stream.Length,
+                            FileName = Path.GetFileName(file.FilePath),
+                            Source = file.FilePath
+                        },
+                        CancellationToken.None);
+                    await operation.Upload(stream);
+                }
+            }
+
+            await session.Documents.Refresh();
+            if (session == Session)
+            {
+                _mainThreadInvoker.BeginInvoke(RefreshLists);
+            }
+        }
     }
 }
