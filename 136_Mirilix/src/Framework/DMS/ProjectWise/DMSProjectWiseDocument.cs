@@ -5,8 +5,6 @@ using System.Diagnostics;
 using System.IO;
 
 using DradeZa.Dependencies;
-using DradeZa.Dependencies.DocComponents;
-using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Framework.DMS.ProjectWise
 {
@@ -300,19 +298,6 @@ namespace Mirilix.Framework.DMS.ProjectWise
 			item.lProjectId = m_iProjectID;
 			item.lDocumentId = m_iDocumentID;
 			return item;
-		}
-
-		public override IDocComponentFactory CreateDocComponentFactory()
-		{
-			// Without a running container, a default factory is used instead.
-			if (Redline.Core != null && Redline.Core.Container != null)
-			{
-				return Redline.Core.Container.CreateDocComponentFactory();
-			}
-			else
-			{
-				return new DefaultDocComponentFactory();
-			}
 		}
 
 		public override ADMSFolder GetDMSFolder()

@@ -3,11 +3,9 @@ namespace Mirilix.Framework.DMS.SharePoint
     using System;
     using System.IO;
     using Mirilix.Core.Utilities;
-    using DradeZa.Dependencies.DocComponents;
     using DradeZa.Util;
     using DradeZa;
     using Mirilix.Framework;
-    using Mirilix.Framework.DocComponents;
     using System.Collections.Generic;
 
     /// <summary>
@@ -301,16 +299,6 @@ namespace Mirilix.Framework.DMS.SharePoint
         public override void ShowVersionHistory()
         {
             ((DMSSharePoint) this.m_oDMS).ShowVersionDialogForDMSDocument(this);
-        }
-
-        public override IDocComponentFactory CreateDocComponentFactory()
-        {
-            // Falls back to the default factory when no core or container is available.
-            if (Redline.Core != null && Redline.Core.Container != null)
-            {
-                return Redline.Core.Container.CreateDocComponentFactory();
-            }
-            return new DefaultDocComponentFactory();
         }
 
         public override Mirilix.Framework.DMS.ADMSFolder GetDMSFolder()
