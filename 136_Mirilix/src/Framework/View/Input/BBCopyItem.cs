@@ -734,7 +734,7 @@ namespace Mirilix.Framework.View.Input
       foreach(BBCopyItemItem oCII in m_oCIIList) oCII.CheckAnnotation(this);
     }
 
-    /// <summary>CopyItem从一个工具集的项构建: its name, source offset, resources, the item and its children</summary>
+    /// <summary>A copy item built from a tool set's item: its name, source offset, resources, the item and its children</summary>
     /// <param name="pToolSetItem">a tool set's item</param>
     /// <param name="pContext">the context whose resource store takes the item's resources</param>
     public BBCopyItem(ToolSetItem pToolSetItem, BBCopyItemContext pContext)
@@ -766,7 +766,7 @@ namespace Mirilix.Framework.View.Input
       SortAnnotations();
     }
 
-    /// <summary>获取CopyItem的控制点范围 (In BBCoordinateSpace)</summary>
+    /// <summary>The copy item's control-point bounds (In BBCoordinateSpace)</summary>
     public BBRectangleF FindBoundingBoxControlPoints()
     {
       if(m_oCIIList.Count == 0) return BBRectangleF.Empty;
