@@ -2927,6 +2927,14 @@ namespace DradeZa
             }
         }
 
+        /// <summary>
+        /// Saves to a new path without reporting progress.
+        /// </summary>
+        public bool SaveAs(string pFileName, SaveTypeEnum pSaveType)
+        {
+            return SaveAs(pFileName, pSaveType, -1);
+        }
+
         public bool SaveAs(string pFileName, SaveTypeEnum pSaveType, int pProgressID)
         {
             return SaveAs(pFileName, null, pSaveType, pProgressID);

@@ -155,7 +155,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 
             summarizer.GenerateSummary();
             // Once the summary pages follow it, the placeholder is always at index 0.
-            summaryDoc.DocCatalog.PageDelete(new List<int> { 0 });
+            summaryDoc.DocCatalog.Pages.Delete(new List<int> { 0 }, false, out _);
 
             File.Delete(tempFile);
 
@@ -189,7 +189,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     {
                         // Inserts the whole PDF with its markups committed at the end of the
                         // report built so far.
-                        reportDoc.DocCatalog.PageInsert(start, pdfDoc, true, true, true, true, false);
+                        reportDoc.DocCatalog.Pages.Insert(start, pdfDoc, true, true, true, true, false);
                         _documents.Close(pdfDoc);
                     }
 
