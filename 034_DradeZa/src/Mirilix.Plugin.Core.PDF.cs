@@ -940,7 +940,10 @@ namespace DradeZa.Annotations
 		TextSquigly,
 		TextStrikeOut,
 		TextUnderline,
-		TypeWriter
+		TypeWriter,
+		// The kinds the session report gives icons of their own.
+		Group,
+		CloudPlusPolygon
     }
     
     /// <summary>

@@ -1209,6 +1209,16 @@ namespace Mirilix.Windows.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Byte[].
         /// </summary>
+        public static byte[] vector_alert {
+            get {
+                object obj = ResourceManager.GetObject("vector_alert", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
         public static byte[] vector_angle_measurement {
             get {
                 object obj = ResourceManager.GetObject("vector_angle_measurement", resourceCulture);
@@ -1292,6 +1302,16 @@ namespace Mirilix.Windows.Properties {
         public static byte[] vector_cloud {
             get {
                 object obj = ResourceManager.GetObject("vector_cloud", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] vector_cloud9 {
+            get {
+                object obj = ResourceManager.GetObject("vector_cloud9", resourceCulture);
                 return ((byte[])(obj));
             }
         }
@@ -1502,6 +1522,16 @@ namespace Mirilix.Windows.Properties {
         public static byte[] vector_replace_text {
             get {
                 object obj = ResourceManager.GetObject("vector_replace_text", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] vector_session {
+            get {
+                object obj = ResourceManager.GetObject("vector_session", resourceCulture);
                 return ((byte[])(obj));
             }
         }

@@ -411,7 +411,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         
                 if(lcAction != null)
                 {
-                    AnnotationHyperlink lcHyperlink = mPage.AddAnnotation(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
+                    AnnotationHyperlink lcHyperlink = mPage.Annotations.Add(AnnotationTypeEnu.Hyperlink, null) as AnnotationHyperlink;
             
                     lcHyperlink.RectangleF = pRectangle;
                     lcHyperlink.BorderWidth = 0;
@@ -686,7 +686,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                             AAction lcAction = HyperlinkActionProvider.CreateAction(mOptions, mDocument, lcDocumentID.ToString(), lcRecordItem.PagePosition);
                             if(lcAction != null)
                             {
-                                AnnotationHyperlink lcHyperlink = mPage.AddAnnotation(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
+                                AnnotationHyperlink lcHyperlink = mPage.Annotations.Add(AnnotationTypeEnu.Hyperlink, null) as AnnotationHyperlink;
 
                                 lcHyperlink.RectangleF = pRectangle;
                                 lcHyperlink.BorderWidth = 0;
