@@ -81,6 +81,10 @@ namespace Mirilix.Windows
             : this(true, null, false, null, null, false, false, false, false, BBRectangleF.Empty) { }
 
         /// <summary>Overloaded constructor.</summary>
+        public SaveAsSettings(bool pPrompt, string pFileName)
+            : this(pPrompt, pFileName, false, null, null, false, false, false, false, BBRectangleF.Empty) { }
+
+        /// <summary>Overloaded constructor.</summary>
         public SaveAsSettings(bool pPrompt, string pFileName, bool pFDFNoPassword, List<string> pFDFFieldList,
             List<int> pSelectedPages, bool pMarkupsOnly, bool pUseActiveDMS, bool pDisableDMS,
             bool pRestoreDirectory)

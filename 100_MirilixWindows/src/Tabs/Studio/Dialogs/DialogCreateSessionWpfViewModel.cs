@@ -24,12 +24,14 @@ using Mirilix.Core.Utilities.Studio.Log;
 using System.Windows.Threading;
 using Mirilix.Windows.Tabs.Studio.Models;
 using RESTPermissionSetting = Mirilix.Studio.API.Model.RESTPermissionSetting;
+using SessionCreateDto = Mirilix.Studio.API.Model.SessionCreateDto;
+using SessionModel = Mirilix.Core.Application.SessionModel;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 using SessionPrivileges = Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
-	using Redline = Mirilix.Framework.Redline;
 	public class DialogCreateSessionWpfViewModel : WindowViewModel
 	{
 		private DateTime _sessionExpirationDate;
@@ -611,7 +613,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 								if (string.IsNullOrEmpty(docItem.Directory))
 								{
 									var saveAsSettings = new SaveAsSettings(true, null);
-									Redline.Core.SaveAs(docItem.Document, SaveAsType.PDF, saveAsSettings);
+									Revu.Application.SaveAs(docItem.Document, SaveAsType.PDF, saveAsSettings);
 									docItem.RefreshDisplay();
 
 									// Setting Directory makes AddDocumentsTask upload the saved

@@ -326,7 +326,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     }
     private void ButtonFollowMe( object pSender, MouseEventArgs pEventArgs, int pScrollOffset )
     {
-      _viewModel.FollowMeCommand.ExecuteAsync();
+      _viewModel.FollowMeCommand.ExecuteAsync(null);
     }
 
     /// <summary>
