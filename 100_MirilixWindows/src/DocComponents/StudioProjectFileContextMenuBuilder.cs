@@ -22,6 +22,8 @@ namespace Mirilix.Windows.DocComponents
     using Redline = Mirilix.Framework.Redline;
     using BBTheme = Mirilix.Windows.UI.Themes.BBTheme;
     using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
+    using ProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.Policies.ProjectItemContextMenuPolicy;
+    using ProjectItemCopyContextMenuPolicy = Mirilix.Windows.Tabs.Studio.Policies.ProjectItemCopyContextMenuPolicy;
 
     /// <summary>
     /// Menu, toolbar and badge logic for a drawing that belongs to a shared online project, whether

@@ -6,9 +6,8 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using JetBrains.Annotations;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
-	using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+	using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 	using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
-	using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
 	/// <summary>
 	/// Builds the project-level menu: sessions and check-out review, a separator, then refresh.
 	/// </summary>

@@ -10,12 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
     using System.Linq;
     using System.Windows.Forms;
     using IProjectItemContextMenuPolicy = Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions.IProjectItemContextMenuPolicy;
-    using IProjectViewContext = Mirilix.Windows.Tabs.Studio.Views.Abstractions.IProjectViewContext;
-    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
-    using IStudioProjectItem = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectItem;
-    using IStudioProjectFile = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile;
-    using IStudioProjectFolder = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFolder;
-    using SessionDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionDTO;
+    using Session = Mirilix.Studio.Client.SDK.Data.Session;
 
     /// <summary>
     /// Turns one selection into a list of menu entries. Each entry is added only when the policy
@@ -797,7 +792,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
         /// Returns the current user's most recent sessions, up to MaxNumberOfSessionsInContextMenu.
         /// Any failure gives an empty list so the rest of the menu can still be built.
         /// </summary>
-        private List<SessionDTO> GetSessions()
+        private List<Session> GetSessions()
         {
             try
             {
@@ -815,7 +810,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
             {
                 // Any exception, including a failed fetch, gives an empty list. The session
                 // entries are then left out and the error is not reported.
-                return new List<SessionDTO>();
+                return new List<Session>();
             }
         }
 

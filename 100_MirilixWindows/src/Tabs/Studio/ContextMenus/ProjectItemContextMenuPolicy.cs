@@ -2,14 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
-using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Views;
 using System.IO;
 using Mirilix.Studio.Client;
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 {
-    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using IProjectItem = Mirilix.Studio.Client.IStudioProjectItem;
+    using IProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+    using IProjectFolder = Mirilix.Studio.Client.IStudioProjectFolder;
     public class ProjectItemContextMenuPolicy : IProjectItemContextMenuPolicy
     {
         #region Dependencies
@@ -109,7 +110,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
             // && stops at the first false term, so the working-copy path is only looked up and
             // probed on disk when every file is CheckedOutByMe. Each file's local working copy
             // must still exist, or there is nothing to check in.
-            targetAllowed = targetAllowed && targetFiles.All( file => File.Exists( dss.GetWorkingCopyPathFor( file ) ) );
+            targetAllowed = targetAllowed && targetFiles.All( file => File.Exists( dss.GetFileSystem().GetWorkingCopyPathFor( file ) ) );
             targetAllowed = targetAllowed && targetFiles.All( file => !dss.HasConflictFor( file ) );
 
             // Either privilege is enough here, unlike CheckOut, which needs ReviseFiles.
@@ -382,6 +383,17 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
             // Same ID rule as Refresh.
             targetAllowed = targetAllowed && targetFolder.ID == 0;
             targetAllowed = targetAllowed && dss.IsFeatureSupported( Feature.ListSessions );
+
+            return targetAllowed;
+        }
+
+        public bool ShareLink( IProjectFile targetFile )
+        {
+            // Sets cannot be shared by link.
+            bool targetAllowed = true;
+            targetAllowed = targetAllowed && !targetFile.IsSet;
+            targetAllowed = targetAllowed && dss.Privileges.ShareItems;
+            targetAllowed = targetAllowed && dss.IsFeatureSupported( Feature.ShareLink );
 
             return targetAllowed;
         }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Views;
+using IProjectItem = Mirilix.Studio.Client.IStudioProjectItem;
+using IProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+using IProjectFolder = Mirilix.Studio.Client.IStudioProjectFolder;
 
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus
@@ -62,6 +64,11 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
         /// Not gated either, so properties can still be viewed on a project copy.
         /// </summary>
         public bool ShowProperties(IProjectItem target) { return m_oSource.ShowProperties(target); }
+        /// <summary>
+        /// Not gated: a project copy's file can still be shared by link when the wrapped policy
+        /// allows it.
+        /// </summary>
+        public bool ShareLink(IProjectFile target) { return m_oSource.ShareLink(target); }
         /// <summary>
         /// Sessions are gated even though history and properties are not; keep this list in step
         /// with the interface when actions are added.

@@ -26,7 +26,6 @@ using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
-using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;

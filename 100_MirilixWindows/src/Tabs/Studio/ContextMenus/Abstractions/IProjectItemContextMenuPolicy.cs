@@ -1,6 +1,8 @@
-using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Views.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Views;
 using System.Collections.Generic;
+using IProjectItem = Mirilix.Studio.Client.IStudioProjectItem;
+using IProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
+using IProjectFolder = Mirilix.Studio.Client.IStudioProjectFolder;
 
 namespace Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions
 {
@@ -71,6 +73,8 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions
 		bool ShowProperties(IProjectItem target);
 
 		bool ShowSessions(IProjectFolder target);
+
+		bool ShareLink(IProjectFile target);
 
 		bool UndoCheckOut(IEnumerable<IProjectFile> targets);
 
