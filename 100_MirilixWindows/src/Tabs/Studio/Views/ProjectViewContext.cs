@@ -1844,7 +1844,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         public void ShowSessions() {
             try {
-                List<SessionDTO> sessions = ProjectContext.GetSessions();
+                List<SessionDTO> sessions = ProjectContext.GetSessions()
+                    .Select(s => new SessionDTO { Name = s.Name, PublicID = s.PublicID, OwnerEmail = s.OwnerEmail }).ToList();
                 using (DialogSessionListing dialog = new DialogSessionListing(sessions)) {
                     if (dialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                         SessionDTO selectedSession = dialog.SelectedSession;

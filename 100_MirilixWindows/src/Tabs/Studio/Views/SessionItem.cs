@@ -14,14 +14,17 @@ using Mirilix.Windows.Tabs.FileManager;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
+    using SessionStatus = Mirilix.Studio.Client.SDK.Sessions.StudioSessionInfo.SessionStatus;
+
     public class SessionItem : RecentItem
     {
         public static Image ICON_SESSION_Y = Resources.studio_sessions;
-        public static Image ICON_SESSION_O = Resources.studiosessionsorange;
-        public static Image ICON_SESSION_R = Resources.studiosessionsred;
-        public static Image ICON_SESSION_YI = Resources.studiosessionsdarkblue;
-        public static Image ICON_SESSION_OI = Resources.studiosessionsdarkorange;
-        public static Image ICON_SESSION_RI = Resources.studiosessionsdarkred;
+        public static Image ICON_SESSION_O = Resources.studio_session_orange;
+        public static Image ICON_SESSION_R = Resources.studio_session_red;
+        public static Image ICON_SESSION_YI = Resources.studio_session_inactive;
+        public static Image ICON_SESSION_OI = Resources.studio_session_inactive_orange;
+        public static Image ICON_SESSION_RI = Resources.studio_session_inactive_red;
 
         private string m_sSessionID;
         private string m_sSessionName;
@@ -149,7 +152,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
         public bool Archived
         {
-            get { return m_iStatus == (int)SessionStatus.ARCHIVED; }
+            get { return m_iStatus == (int)SessionStatus.Archived; }
         }
 
         public bool IsActive
@@ -186,11 +189,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             };
         }
         public SessionItem(SessionNode pData)
+            : base(null)
         {
             this.UpdateFromData(pData);
         }
 
         public SessionItem(Dictionary<string, string> pData)
+            : base(null)
         {
             this.UpdateFromData(pData);
         }
@@ -240,7 +245,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 
             // ACTIVE is the default only when "Status" is absent. If the key is present but not an
             // integer, TryParse writes 0 into the field.
-            m_iStatus = (int)SessionStatus.ACTIVE;
+            m_iStatus = (int)SessionStatus.Active;
             if (pData.TryGetValue("Status", out sValue))
                 int.TryParse(sValue, out m_iStatus);
         }
@@ -482,7 +487,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
             {
                 // Opening an inactive session asks the user to renew it first. Any answer other
                 // than Yes leaves without joining.
-                if (m_iStatus == (int)SessionStatus.ARCHIVED)
+                if (m_iStatus == (int)SessionStatus.Archived)
                 {
                     DialogQuestion pDlgQuestion = new DialogQuestion();
                     pDlgQuestion.SetupQuestion(Resources.StrInactiveSession, Resources.StrSessionIsInactiveRenewQuestion, DialogQuestion.DialogQuestionEnum.YesNo);
@@ -531,7 +536,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 items.Add(new ToolStripMenuItem(Resources.StrManageNotifications, null, menuItemManageNotifications));
 
                 // DO NOT ADD MENU ITEMS BELOW HERE IF RUNNING AS REVU READER
-                if (!global::Revu.Application.Reader)
+                if (!Revu.Application.Reader)
                 {
                     // The separator is added only when one of the two items below will follow it,
                     // so the menu never ends with a separator.
