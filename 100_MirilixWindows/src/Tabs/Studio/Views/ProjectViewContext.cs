@@ -26,7 +26,6 @@ using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.Studio.Controllers;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
-using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
@@ -1845,7 +1844,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         public void ShowSessions() {
             try {
-                List<SessionDTO> sessions = ProjectContext.GetSessions();
+                List<SessionDTO> sessions = ProjectContext.GetSessions()
+                    .Select(s => new SessionDTO { Name = s.Name, PublicID = s.PublicID, OwnerEmail = s.OwnerEmail }).ToList();
                 using (DialogSessionListing dialog = new DialogSessionListing(sessions)) {
                     if (dialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                         SessionDTO selectedSession = dialog.SelectedSession;
