@@ -301,7 +301,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 				// current file.
 				if(sCurPath.Length == 0)
 				{
-					saveFileDialog.InitialDirectory = PreferenceManager.ToolChestPathLocation;
+					saveFileDialog.InitialDirectory = Mirilix.Windows.Revu.Application.ConfigurationPath;
 				}
 				else
 				{
@@ -329,7 +329,7 @@ namespace Mirilix.Redline.Dialogs.Preferences
 			{
 				if(sCurPath.Length == 0)
 				{
-					openFileDialog.InitialDirectory = PreferenceManager.ToolChestPathLocation;
+					openFileDialog.InitialDirectory = Mirilix.Windows.Revu.Application.ConfigurationPath;
 				}
 				else
 				{

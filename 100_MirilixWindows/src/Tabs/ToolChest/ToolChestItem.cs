@@ -573,7 +573,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 {
                     Bitmap bmp = new Bitmap(box.Width, box.Height, pixelFormat);
 
-                    var annotImage = AnnotationImages.GetImage(PrimaryAnnotation, false, m_oParent.ToolChestView.Theme);
+                    var annotImage = m_oParent.ToolChestView.Theme.Images.GetImageFromName(AnnotationImages.GetImageName(PrimaryAnnotation, false));
                     if (annotImage != null)
                     {
                         var iconTargetSize = FormsUtil.ImageScalingSize;
@@ -682,7 +682,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                                 width,
                                 height);
 
-                            var annotImage = AnnotationImages.GetImage(PrimaryAnnotation, false, m_oParent.ToolChestView.Theme);
+                            var annotImage = m_oParent.ToolChestView.Theme.Images.GetImageFromName(AnnotationImages.GetImageName(PrimaryAnnotation, false));
 
                             if (annotImage != null)
                             {

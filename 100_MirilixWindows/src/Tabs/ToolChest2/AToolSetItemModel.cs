@@ -1322,7 +1322,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 					{
 						//Create a bitmap the size of the who space, including the Custom mode preview image
 						Bitmap newBitmap = new Bitmap(box.Width, box.Height, markupOutputFormat);
-						var customImg = AnnotationImages.GetImage(PrimaryAnnotation, false, _toolSet.ToolSetItemTheme);
+						var customImg = _toolSet.ToolSetItemTheme.Images.GetImageFromName(AnnotationImages.GetImageName(PrimaryAnnotation, false));
 						if (customImg != null)
 						{
 							System.Drawing.Size imageSize = FormsUtil.ImageScalingSize;
@@ -1432,7 +1432,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 								graphics.DrawRenderSurface(new PDFBitmapGDI(img), (float)((newBitmap.Width - img.Width) / 2), (float)((newBitmap.Height - img.Height) / 2), wScaled, hScaled);
 
 								//Draw the down arrow in the lower right
-								var customImg = AnnotationImages.GetImage(PrimaryAnnotation, false, _toolSet.ToolSetItemTheme);
+								var customImg = _toolSet.ToolSetItemTheme.Images.GetImageFromName(AnnotationImages.GetImageName(PrimaryAnnotation, false));
 								if (customImg != null)
 								{
 									lock (customImg)
