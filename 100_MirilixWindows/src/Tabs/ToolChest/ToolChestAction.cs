@@ -124,7 +124,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 { 
                     // open the remote doc into the collection
                     DradeZa.Documents.DocumentOpenResultEnu result; 
-                    Redline.Core.DMSManager.Open(pFilePath, false, false, out result, docs, false, true, true, CancellationToken.None); 
+                    ((Mirilix.Windows.DMS.IWinDMSManager)Redline.Core.DMSManager).Open(pFilePath, false, false, out result, docs, false, true, true, CancellationToken.None); 
                 } 
             } 
             return docs; 
