@@ -10,12 +10,10 @@ namespace Mirilix.Redline.Dialogs.ToolSet
     {
         private System.ComponentModel.IContainer components = null;
         /// <summary>
-        /// The preview bitmap and the graphics object are owned here and disposed before each
-        /// regeneration.
+        /// The preview bitmap is owned here and disposed before each regeneration.
         /// </summary>
         Mirilix.Windows.Tabs.ToolChest.ToolChestItem m_oItem;
         System.Drawing.Bitmap m_oImage;
-        PDF.PDFGraphics.Rendering.APDFGraphics m_oAPDFGraphics;
 
         protected override void Dispose(bool disposing) {
             if(disposing && (components != null)) {
@@ -58,20 +56,16 @@ namespace Mirilix.Redline.Dialogs.ToolSet
         /// This method refreshes the display of hte thumbnail.
         /// </summary>
         internal void Refresh() {
-            // The old bitmap and graphics are disposed before the item fills them in again, so
-            // each refresh leaves only one live pair.
+            // The old bitmap is disposed before the item draws a new one, so each refresh leaves
+            // only one live bitmap.
             if(m_oImage != null) {
                 m_oImage.Dispose();
             }
-            if(m_oAPDFGraphics != null) {
-                m_oAPDFGraphics.Dispose();
-            }
             m_oImage = null;
-            m_oAPDFGraphics = null;
             if(m_oItem != null) {
-                // The item is given the whole client area and writes the new bitmap and graphics
-                // back through the ref parameters.
-                m_oItem.GenerateToolPreview(new System.Drawing.Rectangle(0, 0, this.Width, this.Height), ref m_oImage, ref m_oAPDFGraphics);
+                // The item is given the whole client area and draws itself into a new bitmap that
+                // fits it (null when the area is empty).
+                m_oImage = m_oItem.GetNewBitmap(new Mirilix.Core.Graphics.BBRectangle(0, 0, this.Width, this.Height));
             }
             Invalidate();
         }
