@@ -1435,7 +1435,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         private void comboBoxFontSize_KeyPress(object sender, KeyPressEventArgs e)
         {
-            Redline.Core.EditorManager.ValidateNumericTextKeyPressed(comboBoxFontSize.Text, e);
+            Redline.Core.ProcessComboBoxNumberEntryKeyPress(comboBoxFontSize.Text, e);
         }
 
         private void comboBoxFontSize_KeyUp(object sender, KeyEventArgs args)
