@@ -24,6 +24,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             CancellationEnabled = true;
         }
 
+        /// <summary>
+        /// The progress of a transfer that its caller cancels through the given wrapper: the
+        /// dialog's Cancel and the wrapper's request cancel the same source.
+        /// </summary>
+        public StudioProgressViewModel(StudioViewModel pViewModel, CancelTokenWrapper pCancelWrapper) : base(pViewModel)
+        {
+            CancellationTokenSource = pCancelWrapper.CancellationTokenSource;
+            CancellationEnabled = true;
+        }
+
         public static string GetDownloadTitle(string pFileName)
         {
             return string.Format(CoreLoc.Translated.StrDownloadingDot3X, pFileName);

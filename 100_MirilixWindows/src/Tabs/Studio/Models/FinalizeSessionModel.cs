@@ -963,7 +963,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                     // This is the document's local download path, where DownloadRequiredDocuments
                     // placed the file.
-                    var tempDocPath = Mirilix.Studio.Client.StudioSessionDocument.GetLocalFileName(this.session.SessionID, target.FileName);
+                    var tempDocPath = new StudioRemoteDownloadService(this.session, this.studioWebService).GetDownloadPathFor(target);
 
                     // If the document cannot be opened, it cannot be built, so finalization stops.
                     var refDocOpenResult = target.OpenDocument(Revu.Application.GetInvoker(), tempDocPath, true, null);
@@ -1491,7 +1491,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     // above zero.
                     if (markup.ResourceSize > 0)
                     {
-                        var markupResource = this.studioWebService.GetMarkupResources(markup.MarkupID);
+                        var markupResource = this.studioWebService.GetMarkupResourcesNew(markup.MarkupID);
                         // Keyed by MarkupID. Dictionary.Add throws if two markups in the session
                         // share an ID.
                         markupResourceProperties.Add(markup.MarkupID, markupResource);

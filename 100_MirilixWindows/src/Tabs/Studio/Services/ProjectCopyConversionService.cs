@@ -5,8 +5,6 @@ using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using DradeZa;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.DocComponents;
-using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 
@@ -64,8 +62,8 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 			var _documentState = dmsDocument.DocumentState;
 
-			return _documentState == AStudioProjectDocComponent.DocType.WorkingCopy &&
-				dmsDocument.ProjectFile.State == ProjectFileState.CheckedOutByMe;
+			return _documentState == DMSStudioProjectDocument.DocType.WorkingCopy &&
+				dmsDocument.ProjectFile.IsCheckedOutByMe;
 
 		}
 		/// <summary>
@@ -74,7 +72,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 		public void ConvertToProjectCopy(DMSStudioProjectDocument dmsDocument)
 		{
 			DMSStudioProjectDocument _newDmsDoc = DMSStudioProjectDocument.FromProjectFile(dmsDocument.ProjectFile,
-				AStudioProjectDocComponent.DocType.ProjectCopy);
+				DMSStudioProjectDocument.DocType.ProjectCopy, Mirilix.Framework.Redline.Core.InputManager, Mirilix.Framework.Redline.Core.DMSManager);
 			DradeZa.Document _docToConvert = dmsDocument.Document;
 			_docToConvert.SetDMSDocument(_newDmsDoc);
 		}
