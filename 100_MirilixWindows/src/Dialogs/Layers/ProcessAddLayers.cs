@@ -396,7 +396,7 @@ namespace Mirilix.Windows.Dialogs.Layers
       }
       catch(Exception e)
       {
-        e.Err();
+        PDFUtil.Report.Err(e);
 
         if (pTransaction != null)
         {
