@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Model;
@@ -12,6 +13,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     public class StudioSessionAttendee : INotifyPropertyChanged
     {
         private string latestActivity;
+        private string cursorPosition;
 
         /// <summary>
         /// The current user's own attendee, which also knows whom the user follows.
@@ -26,6 +28,20 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             /// The attendee whose view the user follows; null when following no one.
             /// </summary>
             public StudioSessionAttendee FollowTarget { get; set; }
+
+            /// <summary>
+            /// Asks the server to follow the attendee, or to stop following with null; false when
+            /// this attendee belongs to no session's list or the server refused.
+            /// </summary>
+            public Task<bool> TryFollow(StudioSessionAttendee target)
+            {
+                if (Attendees == null)
+                {
+                    return Task.FromResult(false);
+                }
+
+                return Attendees.Follow(target?.Data);
+            }
         }
 
         public StudioSessionAttendee(SessionAttendeeDto data)
@@ -126,6 +142,29 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// The name shown for the attendee: the one they go by in this session.
         /// </summary>
         public string Name => SessionName;
+
+        /// <summary>
+        /// The attendee's cursor on the page, in PDF units, from the last position update ("x|y",
+        /// e.g. "120|45"); empty while none came or the text is not of that form.
+        /// </summary>
+        public Point CursorPosition
+        {
+            get
+            {
+                string[] xy = string.IsNullOrEmpty(cursorPosition) ? null : cursorPosition.Split('|');
+                if (xy == null || xy.Length != 2 || !int.TryParse(xy[0], out int x) || !int.TryParse(xy[1], out int y))
+                {
+                    return Point.Empty;
+                }
+
+                return new Point(x, y);
+            }
+        }
+
+        internal void SetCursorPosition(string position)
+        {
+            cursorPosition = position;
+        }
 
         /// <summary>
         /// When the current user last alerted this attendee.

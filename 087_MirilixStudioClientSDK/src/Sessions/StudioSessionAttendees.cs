@@ -38,6 +38,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 }
             };
             state.ItemRemoved += (sender, e) => Attendees.Remove(e.key);
+            state.PositionUpdated += (sender, e) =>
+            {
+                if (Attendees.TryGetValue(e.userId, out StudioSessionAttendee attendee))
+                {
+                    attendee.SetCursorPosition(e.cursorPosition);
+                }
+            };
         }
 
         public BindingDictionary<int, StudioSessionAttendee> Attendees { get; }

@@ -146,16 +146,16 @@ namespace Mirilix.Windows.View.Input
         {
             // Without a follow target, name stays null and nothing is painted.
             string name = null;
-            if (Self != null && ((StudioSessionAttendee)Self).FollowTarget != null)
+            if (Self != null && Self.FollowTarget != null)
             {
-                name = ((StudioSessionAttendee)Self).FollowTarget.Name;
+                name = Self.FollowTarget.Name;
             }
 
             // The cursor position is taken as PDF coordinates and converted to screen space below.
             Point cursorPosition = Point.Empty;
-            if (Self != null && ((StudioSessionAttendee)Self).FollowTarget != null)
+            if (Self != null && Self.FollowTarget != null)
             {
-                cursorPosition = new Point(((StudioSessionAttendee)Self).FollowTarget.CursorPosition.X, ((StudioSessionAttendee)Self).FollowTarget.CursorPosition.Y);
+                cursorPosition = new Point(Self.FollowTarget.CursorPosition.X, Self.FollowTarget.CursorPosition.Y);
             }
 
             if (!String.IsNullOrEmpty(name))
