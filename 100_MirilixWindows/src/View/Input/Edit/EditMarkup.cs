@@ -1008,7 +1008,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         }
                                         if (!bAnnotationTypeRequiresMeasureCheck)
                                         {
-                                            Revu.Application.ClipboardManager.PasteItem(oTargetCutOutPDFPastePosition);
+                                            Revu.Application.ClipboardManager.PasteItem(oTargetCutOutPDFPastePosition, false);
                                         }
 
                                         if (bCopiedItem)
@@ -1300,7 +1300,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                             
                                             if (m_bCanPaste)
                                             {
-                                                Revu.Application.ClipboardManager.PasteItem(pTargetPDFPastePosition);
+                                                Revu.Application.ClipboardManager.PasteItem(pTargetPDFPastePosition, false);
                                             }
                                         }
                                         else
