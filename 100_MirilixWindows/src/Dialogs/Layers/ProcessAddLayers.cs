@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using DradeZa;
+using DradeZa.Util;
 using Newtonsoft.Json.Linq;
 using Mirilix.Fonts;
 using Mirilix.Core.Graphics;
