@@ -454,6 +454,15 @@ namespace Mirilix.Framework.Dock
         }
 
         /// <summary>
+        /// Adds a tab that a module brings after the program's own tabs are registered; like
+        /// those, it is built only when first requested.
+        /// </summary>
+        public void AppendDockTab(string pKey, DockTabItem pDockTab)
+        {
+            Initialize(pKey, pDockTab);
+        }
+
+        /// <summary>
         /// Raised once for each tab, right after it is first built and before saved settings are
         /// applied to it.
         /// </summary>

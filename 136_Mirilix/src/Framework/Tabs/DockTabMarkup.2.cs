@@ -86,6 +86,7 @@ namespace Mirilix.Framework.Tabs
 
 				// Set the filter for every node
 				bool valuesChanged = false;
+				m_oSearchFilteredAnnotations.Clear();
 
 				// Only the children of each root node are searched; the root nodes themselves are
 				// never hidden here.
@@ -141,12 +142,17 @@ namespace Mirilix.Framework.Tabs
 			if (!pSearchHidden && pNode.Hidden)
 			{
 				// A hidden node is skipped along with its whole subtree and reports no match, so a
-				// narrowing search never reveals anything under it.
+				// narrowing search never reveals anything under it. Its markup stays among those
+				// the search hides, as the set was emptied before this pass.
+				if (pNode.Tag is AnnotationMarkup hiddenAnnotation)
+					m_oSearchFilteredAnnotations.Add(hiddenAnnotation);
 				return false;
 			}
 			// A node with no match is hidden, which also hides all its children, even children
 			// that would match.
 			bool hideCurrentNode = !pNode.Search(pSearchText, true);
+			if (hideCurrentNode && pNode.Tag is AnnotationMarkup searchedAnnotation)
+				m_oSearchFilteredAnnotations.Add(searchedAnnotation);
 			if (pNode.Hidden != hideCurrentNode)
 			{
 				pNode.Hidden = hideCurrentNode;
@@ -180,6 +186,23 @@ namespace Mirilix.Framework.Tabs
 				}
 			}
 			return found;
+		}
+
+		/// <summary>
+		/// True when the last search of the list hid the markup's row, or the row of a group the
+		/// markup belongs to; a context other than the list's own always gives false.
+		/// </summary>
+		public bool AnnotationIsSearchFiltered(DocumentContext pContext, AnnotationMarkup pAnnotation)
+		{
+			if (m_oDocContext != pContext)
+				return false;
+			bool filtered = false;
+			while (pAnnotation != null && !filtered)
+			{
+				filtered = m_oSearchFilteredAnnotations.Contains(pAnnotation);
+				pAnnotation = pAnnotation.GroupParent as AnnotationMarkup;
+			}
+			return filtered;
 		}
 
 		public override ContextMenuStrip BuildContextMenu()

@@ -216,6 +216,7 @@ namespace Mirilix.Framework.Tabs
         private ToolStripMenuItem miClear;
         private ToolStripMenuItem miReset;
         private string sLastSearchBoxText = string.Empty;
+        private readonly HashSet<AnnotationMarkup> m_oSearchFilteredAnnotations = new HashSet<AnnotationMarkup>();
         private bool bInSearchMode = false;
 
         private Support.ProgressSpinner spinner;
