@@ -28,6 +28,7 @@ namespace DradeZa.PDFGraphics.Rendering
         BB_SELECT_LIGHT,
         BB_TableForeColor,
         BB_TableControlDarkDark,
-        LinkBorder
+        LinkBorder,
+        Purple
     }
 }

@@ -91,6 +91,9 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 case PDFColors.Magenta:
                     Brush = Brushes.Magenta;
                     break;
+                case PDFColors.Purple:
+                    Brush = Brushes.Purple;
+                    break;
                 case PDFColors.Yellow:
                     Brush = Brushes.Yellow;
                     break;

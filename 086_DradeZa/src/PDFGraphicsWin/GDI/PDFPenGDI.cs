@@ -80,6 +80,9 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 case PDFColors.Magenta:
                     Pen = Pens.Magenta;
                     break;
+                case PDFColors.Purple:
+                    Pen = Pens.Purple;
+                    break;
                 case PDFColors.Yellow:
                     Pen = Pens.Yellow;
                     break;

@@ -77,6 +77,9 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 case PDFColors.Magenta:
                     Color = BBColor.Magenta;
                     break;
+                case PDFColors.Purple:
+                    Color = BBColor.Purple;
+                    break;
                 case PDFColors.Yellow:
                     Color = BBColor.Yellow;
                     break;

@@ -57,6 +57,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.DarkBlue: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.DarkBlue); break;
                 case PDFColors.Cyan: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Cyan); break;
                 case PDFColors.Magenta: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Magenta); break;
+                case PDFColors.Purple: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Purple); break;
                 case PDFColors.Yellow: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Yellow); break;
                 case PDFColors.AliceBlue: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.AliceBlue); break;
                 case PDFColors.Transparent: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Transparent); break;

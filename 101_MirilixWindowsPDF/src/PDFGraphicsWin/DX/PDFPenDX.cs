@@ -147,6 +147,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Magenta:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Magenta);
                     break;
+                case PDFColors.Purple:
+                    this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Purple);
+                    break;
                 case PDFColors.Yellow:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Yellow);
                     break;
