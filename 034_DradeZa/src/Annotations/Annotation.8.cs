@@ -916,6 +916,11 @@ namespace DradeZa.Annotations
         } // ReformatMeasure
 
         /// <summary>
+        /// Opens the annotation for editing, reformats its measurement and rebuilds it.
+        /// </summary>
+        public void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }
+
+        /// <summary>
         /// Gets the copy / pasteable cutout format of the markup.
         /// </summary>
         public virtual string GetCutoutCopyItem(int pSelectedCutoutIndex)

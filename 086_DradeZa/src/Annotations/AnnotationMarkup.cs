@@ -6548,8 +6548,6 @@ namespace DradeZa.Annotations
         /// The space name is valid only during this reformat. The finally block clears it even if
         /// the rebuild throws, so later evaluations look the space up again.
         /// </summary>
-        public void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }
-
         public void UpdateSpaceNameInCaption()
         {
             if (!APreferences.Keg.EnableAngleBracketColumnNameSyntax)
