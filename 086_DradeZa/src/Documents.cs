@@ -44,7 +44,8 @@ namespace DradeZa
             l_Unknown,
             Failed,
             ProjectIDMismatch,
-            UserCanceled
+            UserCanceled,
+            TemporaryWritingProtectionFailed
         }
 
         public enum SelectFileFilter

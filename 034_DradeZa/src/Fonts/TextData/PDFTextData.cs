@@ -147,6 +147,7 @@ namespace DradeZa.Fonts.TextData
             Generic,
             Edit,
             Positioning,
+            None,
         }
 
         internal PDFTextData(Page pPage, TextDataModeEnum pTextDataMode)
