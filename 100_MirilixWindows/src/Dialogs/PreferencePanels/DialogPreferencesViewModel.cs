@@ -671,7 +671,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             if (_studioViewModel.IsLoggedIn && !string.IsNullOrWhiteSpace(DisplayName) &&
                 !string.Equals(_studioViewModel.StudioUser.Info.DefaultSessionAttendeeName, DisplayName, StringComparison.Ordinal))
             {
-                _studioViewModel.StudioUser.ChangeDefaultName(DisplayName);
+                _studioViewModel.StudioUser.ChangeDefaultAttendeeName(DisplayName);
             }
             
             _viewModel.SaveCommand.Execute(null);
