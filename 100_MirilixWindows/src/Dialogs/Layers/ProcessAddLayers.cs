@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using DradeZa;
+using DradeZa.Util;
 using Newtonsoft.Json.Linq;
 using Mirilix.Fonts;
 using Mirilix.Core.Graphics;
@@ -396,7 +397,7 @@ namespace Mirilix.Windows.Dialogs.Layers
       }
       catch(Exception e)
       {
-        e.Err();
+        PDFUtil.Report.Err(e);
 
         if (pTransaction != null)
         {
