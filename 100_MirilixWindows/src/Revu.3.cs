@@ -707,7 +707,7 @@ namespace Mirilix.Windows
         {
             await Mirilix.Windows.Tabs.Studio.StudioManager.Instance.StudioViewModel.LeaveActiveProjects(false);
             // True only if no active project remains after leaving.
-            return Mirilix.Windows.Tabs.Studio.StudioManager.Instance.StudioViewModel.ActiveProjects.IsEmpty;
+            return Mirilix.Windows.Tabs.Studio.StudioManager.Instance.StudioViewModel.ActiveProjects.Count == 0;
         }
 
         public bool GetManualAlignmentPoints(List<IPageRangeAlignedDocItem> pPageRangeDocs, bool pShowInstructions, out string oMessage)

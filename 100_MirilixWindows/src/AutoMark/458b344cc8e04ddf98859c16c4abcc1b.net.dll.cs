@@ -325,7 +325,7 @@ namespace Mirilix.Windows.AutoMark
 						}
 						graphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 						graphics.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
-						graphics.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+						graphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
 						DrawParams drawParams = new DrawParams
 						{
 							DrawAnnotations = false

@@ -1426,7 +1426,7 @@ namespace Mirilix.Windows.Profiles
                     else
                     {
                         // no usable backup, so merge the deployed profile back in and reload
-                        var deploymentProfile = _preferenceManager.Provider.Find(PreferenceType.Profile);
+                        var deploymentProfile = _preferenceManager.Provider.Find(PreferenceType.Profiles);
 
                         _preferenceManager.MergeDeploymentFiles(deploymentProfile);
 

@@ -71,12 +71,12 @@ namespace Mirilix.Windows.Tools
        {
            // When the feature was found, CleanString is shown; the other branch dereferences the
            // null feature.
-           get { return ( null != m_oFeature ) ? m_oFeature.CleanString : m_oFeature.MenuDisplayString; }
+           get { return ( null != m_oFeature ) ? m_oFeature.CleanString : m_oFeature.DisplayString; }
        }
 
        internal override System.Drawing.Image Image
        {
-           get { return m_oFeature.Image; }
+           get { return m_oFeature.ActiveIcon; }
        }
         public string ImageName { get { return m_oFeature.ImageName; } }
 

@@ -2,6 +2,7 @@ using Mirilix.Framework;
 using DradeZa;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tools;
+using Mirilix.Redline.Dialogs.Profiles;
 using System.ComponentModel;
 using System.Windows.Forms;
 

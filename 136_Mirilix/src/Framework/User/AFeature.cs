@@ -745,5 +745,13 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             return !(m_bLockedInViewMode && Redline.Core != null && Redline.Core.IsInViewMode);
         }
         #endregion
+
+        /// <summary>
+        /// Gets the name of the theme image the feature's icons were taken from (null when the
+        /// feature was registered with bitmaps).
+        /// </summary>
+        public string ImageName {
+            get; internal set;
+        }
     }
 }

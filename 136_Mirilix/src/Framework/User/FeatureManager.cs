@@ -240,6 +240,7 @@ namespace Mirilix.Framework.User
 			this.Register(pKey, pDisplayString, false, GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.LightTheme, pImageName),
 				GetThemeImage(Mirilix.Windows.UI.Themes.BBTheme.DarkTheme, pImageName), pHandler, pShortcuts);
 			this.mSettingsDict[pKey].IsLockedInViewMode = pLockedInViewMode;
+			this.mSettingsDict[pKey].ImageName = pImageName;
 
 		} // Register
 

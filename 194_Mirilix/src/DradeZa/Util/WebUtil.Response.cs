@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -42,12 +43,20 @@ namespace Mirilix.Core.Utilities
                     {
                         foreach (string key in WebResponse.Headers.AllKeys)
                         {
-                            headers[key] = WebResponse.Headers[key];
+                            if (RequestedHeaderNames == null || RequestedHeaderNames.Contains(key, StringComparer.OrdinalIgnoreCase))
+                            {
+                                headers[key] = WebResponse.Headers[key];
+                            }
                         }
                     }
                     return headers;
                 }
             }
+
+            /// <summary>
+            /// The header names the caller asked for; RequestedHeaders holds only these when set.
+            /// </summary>
+            public IEnumerable<string> RequestedHeaderNames { get; set; }
 
             /// <summary>The content type without its parameters (e.g. "; charset=..."), or null.</summary>
             public string MediaType
@@ -118,6 +127,16 @@ namespace Mirilix.Core.Utilities
                 Success = bSuccess,
                 Code = oHttp != null ? oHttp.StatusCode : (bSuccess ? HttpStatusCode.OK : 0)
             };
+            return bSuccess;
+        }
+
+        /// <summary>
+        /// As above; the response's RequestedHeaders holds only the headers named in pRequestedHeaders.
+        /// </summary>
+        public static bool TryReadURL(string pURL, int pTimeOut, int pRetryCount, bool pThrowException, string pReferer, IEnumerable<string> pRequestedHeaders, out Response pResponse)
+        {
+            bool bSuccess = TryReadURL(pURL, pTimeOut, pRetryCount, pThrowException, pReferer, out pResponse);
+            pResponse.RequestedHeaderNames = pRequestedHeaders;
             return bSuccess;
         }
 
