@@ -341,7 +341,7 @@ namespace Mirilix.Windows.View
         /// pUnsplitting keeps an emptied split pane; pForceReplace redraws the view at once for the tab that
         /// takes its place. Returns true when the emptied split pane was unsplit.
         /// </summary>
-        public bool RemoveTab(AWorkspaceTabHeaderControl pTabHeader, bool pAllowActivation, bool pCleanup, bool pUnsplitting, bool pForceReplace)
+        public bool RemoveTab(AWorkspaceTabHeaderControl pTabHeader, bool pAllowActivation, bool pCleanup, bool pUnsplitting = false, bool pForceReplace = false)
         {
             if (!_tabHeaders.Contains(pTabHeader))
                 return false;
