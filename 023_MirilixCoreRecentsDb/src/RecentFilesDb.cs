@@ -464,6 +464,7 @@ namespace Mirilix.Core.RecentsDb
       ByDate,
       ByFolder,
       ByAlphabeticalOrder,
+      TimeOfLastAccess,
     }
 
     public void Delete(RecentFileDbItem pItem)
@@ -673,6 +674,11 @@ namespace Mirilix.Core.RecentsDb
             break;
           case PinnedFileOrder.ByAlphabeticalOrder:
             pinnedItems = pinnedItems.OrderBy(pinned => pinned.FileName);
+            break;
+          case PinnedFileOrder.TimeOfLastAccess:
+            // The last opened first, by the recent entry of the same path and name; files never
+            // opened come last.
+            pinnedItems = pinnedItems.OrderByDescending(pinned => FindRecentFile(pinned.Path, pinned.FileName)?.LastAccessDate ?? DateTime.MinValue);
             break;
         }
 

@@ -105,6 +105,15 @@ namespace Mirilix.Redline.Dock
 		}
 
 		/// <summary>
+		/// Inserts the tab at the host tab's place; a host that is not on this side puts it at the end.
+		/// </summary>
+		public void InsertTab(DockTab pDockTab, DockTab pHostTab)
+		{
+			int iIndex = m_aTabs.IndexOf(pHostTab);
+			InsertTab(pDockTab, iIndex < 0 ? m_aTabs.Count : iIndex);
+		}
+
+		/// <summary>
 		/// A tab held by another parent leaves it first; a tab already here only moves. The
 		/// inserted tab becomes the active one, and a hidden side is shown again.
 		/// </summary>

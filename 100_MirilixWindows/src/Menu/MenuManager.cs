@@ -806,7 +806,7 @@ namespace Mirilix.Windows.Menu {
                     var oDockTab = pDockTabItem.GetDockTab();
                     if (m_oDockSource is DockTabItem) {
                         var oDockTabSource = (m_oDockSource as DockTabItem).GetDockTab();
-                        (oDockTabSource.DockParent as DockPanel).InsertTab(oDockTab, oDockTabSource);
+                        (oDockTabSource.DockParent as DockRoot).InsertTab(oDockTab, oDockTabSource);
                     } else if (m_oDockSource is DockRoot) {
                         var oDockRootSource = (DockRoot)m_oDockSource;
                         var iCount = oDockRootSource.GetDockTabHeaders().Count;

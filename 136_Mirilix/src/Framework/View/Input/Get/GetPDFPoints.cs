@@ -102,6 +102,12 @@ namespace Mirilix.Framework.View.Input.Get
         }
         #endregion
 
+        /// <summary>
+        /// Whether the old points (gray) and the picked points (red) are drawn; true unless the
+        /// caller turns it off.
+        /// </summary>
+        public bool DrawPoints { get; set; } = true;
+
         #region OldRotation
         public int OldRotation
         {
@@ -242,6 +248,10 @@ namespace Mirilix.Framework.View.Input.Get
         public override void Paint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics)
         {
             Redline.Core.UnitsManager.DrawSnapContentWidget(pDocumentCanvas, pGraphics);
+            if (!this.DrawPoints)
+            {
+                return;
+            }
             if (this.pointsOld != null && this.pointsOld.Count > 0)
             {
                 // Old points are rotated by the page's current rotation minus the rotation they
