@@ -829,5 +829,38 @@ namespace DradeZa
 				m_iKillCountMax = pCmdCounter;
 			}
 		}
+
+		/// <summary>
+		/// Turns points by the page's rotation, in place: unrotated page space to the rotated view, or
+		/// with pInvert from the rotated view back to unrotated page space. A page without rotation
+		/// leaves them as they are.
+		/// </summary>
+		public void RotatePoints(BBPointF[] pPoints, bool pInvert)
+		{
+			if (Rotate == 0)
+				return;
+
+			BBMatrix oMatrix = BBMatrix.Identity;
+			switch (Rotate)
+			{
+				case 90:
+					// One less than the height (and the width at 270), as the rotation uses normals
+					// that can hit the page edges.
+					oMatrix.Translate(Height - 1, 0);
+					break;
+				case 180:
+					oMatrix.Translate(Width, Height);
+					break;
+				case 270:
+					oMatrix.Translate(0, Width - 1);
+					break;
+			}
+
+			oMatrix.Rotate(Rotate);
+			if (pInvert)
+				oMatrix.Invert();
+
+			oMatrix.TransformPoints(pPoints);
+		}
 	}
 }

@@ -2584,7 +2584,7 @@ namespace Mirilix.Windows.Printing
                     }
                     Size imageSize = job.GetImageSize(requestedSize);
                     PDFBitmapGDI previewBitmap = new PDFBitmapGDI(imageSize.Width, imageSize.Height, PDFPixelFormat.Format32bppArgb);
-                    PDFGraphicsGDI graphics = APDFGraphics.FromImage(previewBitmap, APDFGraphicsType.GDI, 1f) as PDFGraphicsGDI;
+                    PDFGraphicsGDI graphics = APDFGraphics.FromImage(previewBitmap, APDFGraphicsType.Normal, 1f) as PDFGraphicsGDI;
                     APDFGraphics canvas = graphics;
                     canvas.ResetTransform();
                     canvas.InitializeClip();
