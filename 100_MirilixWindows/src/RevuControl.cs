@@ -1,9 +1,11 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
+using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Framework.Support.Frame;
 using Mirilix.Redline.Dock;
@@ -301,6 +303,104 @@ namespace Mirilix.Windows
             {
                 m_oRevu.Revert((int)item.Tag);
             }
+        }
+
+        /// <summary>
+        /// A scale picked in the toolbar's scale box is applied to the active view; the box's own
+        /// changes while it shows the view's scale are not.
+        /// </summary>
+        public void toolStripComboBoxScale_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (m_oRevu.ToolbarManager.RefreshingScaleCombo)
+                return;
+
+            ComboBox box = sender as ComboBox;
+            ApplyScaleText(box?.SelectedItem?.ToString() ?? ScaleBoxText(sender));
+        }
+
+        /// <summary>
+        /// Only a scale can be typed in the scale box: digits, the decimal separator and the percent sign.
+        /// </summary>
+        public void toolStripComboBoxScale_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            if (!char.IsControl(e.KeyChar) && !char.IsDigit(e.KeyChar) && e.KeyChar != '%' && separator.IndexOf(e.KeyChar) < 0)
+            {
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// Return applies the typed scale and gives the keys back to the view; Escape puts the view's
+        /// scale back in the box.
+        /// </summary>
+        public void toolStripComboBoxScale_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Return)
+            {
+                ApplyScaleText(ScaleBoxText(sender));
+                m_oRevu.ActiveDocumentCanvas?.Focus();
+            }
+            else if (e.KeyCode == Keys.Escape)
+            {
+                RefreshScaleBox();
+            }
+        }
+
+        /// <summary>
+        /// Leaving the scale box drops a typed scale that was not applied: the box shows the view's scale again.
+        /// </summary>
+        public void toolStripComboBoxScale_Leave(object sender, EventArgs e)
+        {
+            RefreshScaleBox();
+        }
+
+        private static string ScaleBoxText(object pSender)
+        {
+            if (pSender is Mirilix.Windows.UI.WinForms.Controls.NorraReltripComboBox host)
+                return host.DropDown?.Text ?? host.Text;
+            return (pSender as Control)?.Text;
+        }
+
+        /// <summary>
+        /// The fits by their names (actual size, fit page, fit width), else a percentage in the current
+        /// culture ("150%", "8.33"); anything else leaves the view as it is and the box shows its scale.
+        /// </summary>
+        private void ApplyScaleText(string pText)
+        {
+            DocumentContext context = m_oRevu.ActiveDocumentContext;
+            if (context == null || string.IsNullOrWhiteSpace(pText))
+                return;
+
+            string text = pText.Trim();
+            float percent;
+            if (text == CoreLoc.Translated.StrActualSize)
+            {
+                context.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Actual);
+            }
+            else if (text == CoreLoc.Translated.StrFitPage)
+            {
+                context.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Page);
+            }
+            else if (text == CoreLoc.Translated.StrFitWidth)
+            {
+                context.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Width);
+            }
+            else if (float.TryParse(text.TrimEnd('%').Trim(), NumberStyles.Float, CultureInfo.CurrentCulture, out percent) && percent > 0f)
+            {
+                context.SetScale(percent / 100f, Mirilix.Framework.View.ZoomFitEnu.Custom, true);
+            }
+            else
+            {
+                RefreshScaleBox();
+            }
+        }
+
+        private void RefreshScaleBox()
+        {
+            DocumentContext context = m_oRevu.ActiveDocumentContext;
+            if (context != null)
+                m_oRevu.ToolbarManager.RefreshScaleCombo(context);
         }
 
         private void UpdateHoverBar()
