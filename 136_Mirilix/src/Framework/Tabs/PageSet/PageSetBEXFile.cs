@@ -3787,6 +3787,11 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
+      /// <summary>
+      /// Whether a document of the set is being activated by the set itself.
+      /// </summary>
+      public bool CanCloseDocumentsOnActivate { get; private set; }
+
       private void OnFilesAdded()
       {
          mDirty = true;
@@ -4473,7 +4478,17 @@ namespace Mirilix.Framework.Tabs.PageSet
                            ( psiDocument.DMSDocument as ADMSDocument ).RefreshCheckOutState();
                         }
 
-                        Redline.Core.Documents.ActivateNewDocument( psiDocument );
+                        try
+                        {
+                           // Raised only while the set's document is activated, so the workspace may
+                           // replace a tab of the set with it.
+                           CanCloseDocumentsOnActivate = true;
+                           Redline.Core.Documents.ActivateNewDocument( psiDocument );
+                        }
+                        finally
+                        {
+                           CanCloseDocumentsOnActivate = false;
+                        }
                         psiDocumentContext = Redline.Core.FindDocumentContext( psiDocument );
                         if( psiDocumentContext == null )
                         {
