@@ -580,7 +580,7 @@ namespace Mirilix.Windows
 								}
 
 								DradeZa.Documents.DocumentOpenResultEnu rOpenResult;
-								rDoc = DMSManager.Open(rRemoteFileName, true, false, out rOpenResult, null, false, true, true, default(System.Threading.CancellationToken));
+								rDoc = ((Mirilix.Windows.DMS.IWinDMSManager)DMSManager).Open(rRemoteFileName, true, false, out rOpenResult, null, false, true, true, default(System.Threading.CancellationToken));
 								rGoToRAction.RemoteDocument = rDoc;
 							}
 						}

@@ -875,7 +875,7 @@ namespace Mirilix.Windows
                         if (Web.Util.IsPDF(strLinkURL))
                         {
                             DradeZa.Documents.DocumentOpenResultEnu openResult;
-                            DMSManager.Open(strDMSPath, true, true, out openResult, null /* documents */, false, true);
+                            ((IWinDMSManager)DMSManager).Open(strDMSPath, true, true, out openResult, null /* documents */, false, true);
                             
                             // A PDF that failed to open through the document management sites
                             // falls through and is downloaded as a plain URL below.
@@ -906,7 +906,7 @@ namespace Mirilix.Windows
                         if (Path.GetExtension(pUrl).ToLower() == ".pdf")
                         {
                             DradeZa.Documents.DocumentOpenResultEnu openResult;
-                            DMSManager.Open(pUrl, true, true, out openResult, null /* documents */, false, true);
+                            ((IWinDMSManager)DMSManager).Open(pUrl, true, true, out openResult, null /* documents */, false, true);
 
                             if (openResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
                                 return true;
