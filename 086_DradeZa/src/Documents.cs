@@ -44,7 +44,10 @@ namespace DradeZa
             l_Unknown,
             Failed,
             ProjectIDMismatch,
-            UserCanceled
+            UserCanceled,
+            // the document stores' results: a retrieval that failed before opening, a document already open
+            Error,
+            AlreadyOpen
         }
 
         public enum SelectFileFilter

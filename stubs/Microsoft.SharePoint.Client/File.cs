@@ -2,6 +2,8 @@
 // registry reached here does not serve them. Only the members that 100's SharePoint document store calls. A call is
 // queued for the context's ExecuteQuery, which refuses; SaveBinaryDirect, which sends at once, refuses too.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 
 namespace Microsoft.SharePoint.Client
@@ -29,6 +31,15 @@ namespace Microsoft.SharePoint.Client
         public long Length { get; internal set; }
 
         public FileVersionCollection Versions { get; }
+
+        /// <summary>The user who last changed the file.</summary>
+        public User ModifiedBy { get; internal set; }
+
+        /// <summary>The file's content, filled in when the context's query runs.</summary>
+        public ClientResult<Stream> OpenBinaryStream()
+        {
+            return new ClientResult<Stream>();
+        }
 
         public void CheckOut()
         {
@@ -88,11 +99,18 @@ namespace Microsoft.SharePoint.Client
         public Stream ContentStream { get; set; }
     }
 
-    public class FileVersionCollection : ClientObject
+    /// <summary>The earlier versions of a file (the current one is the file itself), as loaded by the last query.</summary>
+    public class FileVersionCollection : ClientObject, IEnumerable<FileVersion>
     {
+        private readonly List<FileVersion> _versions = new List<FileVersion>();
+
         public FileVersionCollection(ClientContext context) : base(context)
         {
         }
+
+        public IEnumerator<FileVersion> GetEnumerator() => _versions.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public void RestoreByLabel(string versionLabel)
         {
@@ -101,5 +119,26 @@ namespace Microsoft.SharePoint.Client
         public void DeleteByLabel(string versionLabel)
         {
         }
+    }
+
+    public class FileVersion : ClientObject
+    {
+        public FileVersion(ClientContext context) : base(context)
+        {
+        }
+
+        /// <summary>The version's label ("2.1").</summary>
+        public string VersionLabel { get; internal set; }
+
+        public DateTime Created { get; internal set; }
+
+        public User CreatedBy { get; internal set; }
+
+        public int Size { get; internal set; }
+
+        public string CheckInComment { get; internal set; }
+
+        /// <summary>The version's URL relative to the site ("_vti_history/512/Documents/a.pdf").</summary>
+        public string Url { get; internal set; }
     }
 }

@@ -49,6 +49,8 @@ namespace Microsoft.SharePoint.Client
         }
 
         public string Email { get; internal set; }
+
+        public string Title { get; internal set; }
     }
 
     /// <summary>The lists of a site, as loaded by the last query.</summary>
@@ -97,6 +99,9 @@ namespace Microsoft.SharePoint.Client
     public class CamlQuery
     {
         public string ViewXml { get; set; }
+
+        /// <summary>The folder whose items are listed (server-relative); null for the list's root folder.</summary>
+        public string FolderServerRelativeUrl { get; set; }
     }
 
     public class ListItemCollection : ClientObject, IEnumerable<ListItem>

@@ -26,7 +26,8 @@ using DradeZa.Util;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.DMS.SharePoint;
-using Mirilix.Windows.DMS.SharePoint.Cookies;
+using ClaimClientContext = Mirilix.Framework.DMS.SharePoint.DMSSharePoint.ClaimClientContext;
+using ClaimsWebAuth = Mirilix.Framework.DMS.SharePoint.DMSSharePoint.ClaimsWebAuth;
 using Mirilix.Framework.DMS.SharePoint.SoapSupport;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.View.Input;
@@ -650,7 +651,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             if (dmsItem == null)
             {
               var dmsSharePointConfig = (DMSSharePointConfig)dmsManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);
-              dmsSharePointConfig.AuthMode = APreferences.Keg.DMSSharePointNewConnectionAuthMode;
+              dmsSharePointConfig.AuthMode = (DMSSharePointConfig.SharePointAuthMode)(int)APreferences.Keg.DMSSharePointNewConnectionAuthMode;
               dmsItem = dmsSharePointConfig;
 
               dmsItem.Site = siteUrl;
@@ -1658,9 +1659,9 @@ namespace Mirilix.Windows.DMS.SharePoint
           {
             pDMSItem.LastAccessedFolder = dspo.LibraryFolder;
             // If it's a stored ADMS config (vs. a new one), write preference, otherwise, hold into memory until we add it to the ADMS collection later
-            if (pDMSItem.ActiveIndex != -1)
+            if (pDMSItem.ID != -1)
             {
-              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSItem.ActiveIndex, pDMSItem.LastAccessedFolder);
+              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSItem.ID, pDMSItem.LastAccessedFolder);
             }
           }
 
@@ -1869,9 +1870,9 @@ namespace Mirilix.Windows.DMS.SharePoint
           {
             pDMSConfig.LastAccessedFolder = dssf.LibraryFolders[0];
             // If it's a stored ADMS config (vs. a new one), write preference, otherwise, hold into memory until we add it to the ADMS collection later
-            if (pDMSConfig.ActiveIndex != -1)
+            if (pDMSConfig.ID != -1)
             {
-              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.ActiveIndex, pDMSConfig.LastAccessedFolder);
+              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.ID, pDMSConfig.LastAccessedFolder);
             }
           }
           foreach (string folderName in dssf.LibraryFolders)
@@ -2080,9 +2081,9 @@ namespace Mirilix.Windows.DMS.SharePoint
           {
             pDMSItem.LastAccessedFolder = dssa.LibraryFolder;
             // If it's a stored ADMS config (vs. a new one), write preference, otherwise, hold into memory until we add it to the ADMS collection later
-            if (pDMSItem.ActiveIndex != -1)
+            if (pDMSItem.ID != -1)
             {
-              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSItem.ActiveIndex, pDMSItem.LastAccessedFolder);
+              APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSItem.ID, pDMSItem.LastAccessedFolder);
             }
           }
 
@@ -4418,7 +4419,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             case ".jfif":
             case ".tiff":
               //Convert to image and open
-              pdfDocResult = ImageToPDFProgress.Convert(true, false, true, true, oldVerFileName);
+              pdfDocResult = Mirilix.Framework.Printing.ImageToPDFProgress.Convert(true, false, true, true, oldVerFileName);
               break;
             default:
               //Unsupported file type
@@ -5552,7 +5553,7 @@ namespace Mirilix.Windows.DMS.SharePoint
         // document is activated and returned.
         if (pFilePath.StartsWith(LocalDraftsFolder))
         {
-          ADMSDocument ad = DMSManager.Get().FindDMSDocument(pFilePath);
+          ADMSDocument ad = DMSManager.Get().FindADMSDocument(pFilePath);
           if (ad != null)
           {
             //If an ADMSDocument is present, it is already providing the document, so there is no need to search again.
@@ -5701,7 +5702,7 @@ namespace Mirilix.Windows.DMS.SharePoint
       {
         bool isHyperlink;
         bool isSavingFile;
-        pCleanedFilePath = DMSManager.ConvertUNCPathToUrl(WebUtilInfo.GetUNCPath(pFilePath), loopCount == 1, out isHyperlink, out isSavingFile);
+        pCleanedFilePath = DMSManager.ConvertSharePointCountryCode(WebUtilInfo.GetUNCPath(pFilePath), loopCount == 1, out isHyperlink, out isSavingFile);
         if (pCleanedFilePath.ToUpper().Contains(@"@SSL"))
         {
           //just in case we haven't cleaned out the '@SSL' operator up to this point...

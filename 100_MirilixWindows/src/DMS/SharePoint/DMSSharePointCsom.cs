@@ -195,6 +195,28 @@ namespace Mirilix.Windows.DMS.SharePoint
             }
         }
         
+        protected override bool DownloadFileToStream(string pOnlinePath, Stream receiveFileStream, out string statusMessage)
+        {
+            statusMessage = string.Empty;
+            try
+            {
+                Microsoft.SharePoint.Client.File file = ClientContext.Web.GetFileByUrl(StringExtensions.PercentEncodeSpeacialChars(pOnlinePath));
+                ClientResult<Stream> content = file.OpenBinaryStream();
+                ClientContext.Load(file);
+                ClientContext.ExecuteQuery();
+
+                content.Value.CopyTo(receiveFileStream);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                // The message goes back to the caller, which shows it with the failed download.
+                PDFUtil.Report.Err(ex);
+                statusMessage = ex.Message;
+                return false;
+            }
+        }
+
         protected override bool CheckInFile(DMSSharePointDocument pSharePointDocument, string pComments)
         {
             try
@@ -516,6 +538,24 @@ namespace Mirilix.Windows.DMS.SharePoint
             return libraryName;
         }
 
+        private ListItemCollection GetListItemsBySubfolder(List library, string libraryParentURL, List<string> subFolderNames)
+        {
+            CamlQuery query = new CamlQuery();
+            // Scope 'DefaultValue' returns only the items directly in the folder, as for the
+            // library's top level.
+            query.ViewXml = @"<View Scope='DefaultValue'>
+                                    <Query>
+                                    </Query>
+                                </View>";
+            // The folder's server-relative URL is the library's followed by the subfolder names,
+            // e.g. "/sites/AwesomeTeamSite/library/Drawings/2024".
+            query.FolderServerRelativeUrl = subFolderNames.Count > 0 ? libraryParentURL + "/" + string.Join("/", subFolderNames) : libraryParentURL;
+            var items = library.GetItems(query);
+            ClientContext.Load(items);
+            ClientContext.ExecuteQuery();
+            return items;
+        }
+
         private ListItemCollection GetAllListItemsRecursively(List library)
         {
             CamlQuery query = new CamlQuery();
@@ -650,6 +690,62 @@ namespace Mirilix.Windows.DMS.SharePoint
 
             pAlreadyExists = alreadyExists;
             return success;
+        }
+
+        /// <summary>
+        /// The file's versions, the current one first (marked latest) and then the earlier ones,
+        /// most recent first. The client object model answers with objects, so pXmlQuery (a
+        /// versions service answer) is not read.
+        /// </summary>
+        internal override DataTable QueryVersions(string pFileName, string pXmlQuery)
+        {
+            try
+            {
+                var dataTable = new DataTable();
+                dataTable.Columns.Add(SP_VERSIONDATA_VERSION);
+                dataTable.Columns.Add(SP_VERSIONDATA_CREATED);
+                dataTable.Columns.Add(SP_VERSIONDATA_CREATED_BY);
+                dataTable.Columns.Add(SP_VERSIONDATA_FILESIZE);
+                dataTable.Columns.Add(SP_VERSIONDATA_COMMENTS);
+                dataTable.Columns.Add(SP_VERSIONDATA_URL);
+                dataTable.Columns.Add(SP_VERSIONDATA_IS_LATEST);
+
+                Microsoft.SharePoint.Client.File file = ClientContext.Web.GetFileByUrl(StringExtensions.PercentEncodeSpeacialChars(pFileName));
+                ClientContext.Load(file);
+                ClientContext.Load(file.Versions);
+                ClientContext.ExecuteQuery();
+
+                DataRow current = dataTable.NewRow();
+                current[SP_VERSIONDATA_VERSION] = file.UIVersionLabel;
+                current[SP_VERSIONDATA_CREATED] = file.TimeLastModified;
+                current[SP_VERSIONDATA_CREATED_BY] = file.ModifiedBy?.Email;
+                current[SP_VERSIONDATA_FILESIZE] = ConvertLBytesToKB(file.Length);
+                current[SP_VERSIONDATA_COMMENTS] = file.CheckInComment;
+                current[SP_VERSIONDATA_URL] = pFileName;
+                current[SP_VERSIONDATA_IS_LATEST] = SP_DATA_YES;
+                dataTable.Rows.Add(current);
+
+                // A version's URL is relative to the site ("_vti_history/<packed>/<library>/<path>").
+                string site = ClientContext.Url.TrimEnd('/');
+                foreach (FileVersion version in file.Versions.OrderByDescending(v => v.Created))
+                {
+                    DataRow row = dataTable.NewRow();
+                    row[SP_VERSIONDATA_VERSION] = version.VersionLabel;
+                    row[SP_VERSIONDATA_CREATED] = version.Created;
+                    row[SP_VERSIONDATA_CREATED_BY] = version.CreatedBy?.Email;
+                    row[SP_VERSIONDATA_FILESIZE] = ConvertBytesToKB(version.Size);
+                    row[SP_VERSIONDATA_COMMENTS] = version.CheckInComment;
+                    row[SP_VERSIONDATA_URL] = site + "/" + version.Url;
+                    row[SP_VERSIONDATA_IS_LATEST] = SP_DATA_NO;
+                    dataTable.Rows.Add(row);
+                }
+                return dataTable;
+            }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+                return null;
+            }
         }
 
         protected override bool DoRestoreOldVersion(string pCurFileName, string pVersion, out string innerXml)

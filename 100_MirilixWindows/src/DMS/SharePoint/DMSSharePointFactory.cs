@@ -101,7 +101,7 @@ namespace Mirilix.Windows.DMS.SharePoint
 
         public override ADMSConfig CreateDMSConfig(int pIndex, bool pLoadFromPreferences)
         {
-            return new DMSSharePointConfig(pIndex, this, pLoadFromPreferences, m_oDMSManager);
+            return new DMSSharePointConfig(pIndex, this, pLoadFromPreferences);
         }
 
         public override ADMS CreateDMS(ADMSConfig pDMSConfigItem)
@@ -174,7 +174,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             return null;
         }
 
-        internal override string CleanSiteName(string pNewSite)
+        public override string CleanSiteName(string pNewSite)
         {
 
             if (!string.IsNullOrEmpty(pNewSite))
@@ -199,7 +199,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             return pNewSite;
         }
 
-        internal override string GetBlankSiteErrorMessage()
+        public override string GetBlankSiteErrorMessage()
         {
             return CoreLoc.Translated.ErrMsgEnterSharePointSite;
         }

@@ -207,7 +207,7 @@ namespace Mirilix.Framework.DMS
         /// Only kinds that allow several configurations keep a preference slot and are re-saved
         /// under the new index. The rest drop to -1 and stop saving.
         /// </summary>
-        internal virtual void Renumber(int pIndex)
+        public virtual void Renumber(int pIndex)
         {
             if (m_oDMSFactory.CanCreateMoreThanOne)
             {
@@ -267,7 +267,7 @@ namespace Mirilix.Framework.DMS
             return type;
         }
 
-        internal int ID
+        public int ID
         {
             get { return m_iIndex; }
         }

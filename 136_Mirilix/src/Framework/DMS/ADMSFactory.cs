@@ -195,7 +195,7 @@ namespace Mirilix.Framework.DMS
         /// <summary>
         /// Hook for subclasses; the base version returns the name unchanged.
         /// </summary>
-        internal virtual string CleanSiteName(string pNewSite)
+        public virtual string CleanSiteName(string pNewSite)
         {
             return pNewSite;
         }

@@ -2010,7 +2010,7 @@ namespace Mirilix.Framework.DMS
             return pFilePath;
         }
 
-        internal static string ConvertSharePointCountryCode(string pPath, bool pSecure, out bool pIsLocalPath, out bool pIncludeReverseWebdavWWWRootCache)
+        public static string ConvertSharePointCountryCode(string pPath, bool pSecure, out bool pIsLocalPath, out bool pIncludeReverseWebdavWWWRootCache)
         {
             pIsLocalPath = false;
             pIncludeReverseWebdavWWWRootCache = false;
@@ -2644,7 +2644,7 @@ namespace Mirilix.Framework.DMS
 
         #endregion
 
-        internal ADMSDocument FindADMSDocument(string pDocPath)
+        public ADMSDocument FindADMSDocument(string pDocPath)
         {
 	        if (pDocPath == null)
 	        {

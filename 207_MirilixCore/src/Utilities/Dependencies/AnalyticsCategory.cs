@@ -276,6 +276,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         JoinFailed,
 
         // The Studio project's document and folder properties dialog tracks its opening under this.
-        STUDIO_PROJECT_PROPERTIES_DIALOG
+        STUDIO_PROJECT_PROPERTIES_DIALOG,
+
+        // The SharePoint document store tracks its connections, server version, check-out, check-in and version history under this.
+        DMSSharePoint
     }
 }

@@ -1706,22 +1706,22 @@ namespace Mirilix.Framework.DMS.SharePoint
         /// X-Forms_Based_Auth_Required header; that page is shown in a browser window and, once
         /// it returns to the site, the authentication cookies the browser got are handed back.
         /// </summary>
-        private static class ClaimClientContext
+        public static class ClaimClientContext
         {
-            internal static CookieCollection GetAuthenticatedCookies(string pTargetSite, int pWidth, int pHeight)
+            public static CookieCollection GetAuthenticatedCookies(string pTargetSite, int pWidth, int pHeight)
             {
                 ClaimsWebAuth oAuth = new ClaimsWebAuth(pTargetSite);
                 return oAuth.Show(pWidth, pHeight);
             }
         }
 
-        private class ClaimsWebAuth
+        public class ClaimsWebAuth
         {
             /// <summary>The server version read from the last sign-in request, or null.</summary>
-            internal static string SharePointVersion;
+            public static string SharePointVersion;
 
             /// <summary>Set when the site answered without asking for forms sign-in.</summary>
-            internal static bool FormsConfirmedOff;
+            public static bool FormsConfirmedOff;
 
             string m_sLoginUrl;
             string m_sNavigationEndUrl;

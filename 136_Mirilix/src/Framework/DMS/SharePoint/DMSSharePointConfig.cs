@@ -133,6 +133,19 @@ namespace Mirilix.Framework.DMS.SharePoint
             set { m_eAuthMode = value; }
         }
 
+        /// <summary>
+        /// Whether the connection signs in the legacy way (user name and password over the SOAP services).
+        /// </summary>
+        public bool UseLegacyAuthentication
+        {
+            get { return m_eAuthMode == SharePointAuthMode.Legacy; }
+        }
+
+        /// <summary>
+        /// The password as the connection hands it to the server, kept in memory only (the stored one is Password).
+        /// </summary>
+        public System.Security.SecureString SecurePassword { get; set; }
+
         public string AuthorityHost
         {
             get { return m_sAuthorityHost; }

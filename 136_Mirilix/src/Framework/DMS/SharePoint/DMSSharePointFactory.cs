@@ -78,7 +78,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             return (null);
         }
 
-        internal override string CleanSiteName(string pNewSite)
+        public override string CleanSiteName(string pNewSite)
         {
             if (!String.IsNullOrEmpty(pNewSite))
             {
