@@ -392,7 +392,7 @@ namespace Mirilix.Core.Application.MarkupList
         /// before the list is rebuilt. Callers that read Items right after must pass synchronous =
         /// true.
         /// </summary>
-        public void RebuildMarkupList(DradeZa.Document doc, List<int> pages, bool filter, bool forceProcess, bool synchronous, bool notifyChanged)
+        public void RebuildMarkupList(DradeZa.Document doc, List<int> pages, bool filter, bool forceProcess, bool synchronous, bool notifyChanged = false)
         {
             if (synchronous)
             {

@@ -38,6 +38,11 @@ namespace Mirilix.Framework.Support.Annotations
 
 		public event Handler OnFileAttachmentsLoaded;
 
+		/// <summary>
+		/// Told, for each automatic legend of a document whose markups have loaded, whether the legend was rebuilt.
+		/// </summary>
+		public static DradeZa.Legend.MarkupLegend.AutomaticRebuildHandler NofityAutomaticLegendRebuildOnLoad;
+
 		private void OnDocOpen(Document pDocument, bool pValue)
 		{
 			this.LoadAnnotationsStart(pDocument);
@@ -137,6 +142,7 @@ namespace Mirilix.Framework.Support.Annotations
 					// already run while the notification is still being raised.
 					this.m_loadStatus[document] = AnnotationManager.LoadStatus.Complete;
 					this.HandleFileAttachmentLoad(document, fileAttachments);
+					document.LegendCollection.Reload(document, NofityAutomaticLegendRebuildOnLoad);
 					Redline.Core.DoAnnotationsLoaded(document);
 				}
 			}
