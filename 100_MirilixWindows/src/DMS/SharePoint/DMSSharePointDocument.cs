@@ -216,7 +216,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                                 m_bNewDocument = false;
                                 _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrSharePointMustSaveLocally);
                                 var sa = new SaveAsSettings(true, null, false, null, null, false, false, true, false);
-                                Redline.Core.SaveAs(Redline.Core.ActiveDocument, SaveAsType.PDF, sa);
+                                Revu.Application.SaveAs(Revu.Application.ActiveDocument, Mirilix.Framework.SaveAsType.PDF, sa);
                             }
 
                         }
