@@ -49,8 +49,6 @@ namespace Microsoft.SharePoint.Client
         }
 
         public string Email { get; internal set; }
-
-        public string Title { get; internal set; }
     }
 
     /// <summary>The lists of a site, as loaded by the last query.</summary>
