@@ -289,6 +289,12 @@ namespace DradeZa
             return oDocument;
         }
 
+        /// <summary>The form above for the document stores, which name only the document manager's document.</summary>
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, DradeZa.Dependencies.IDocumentSource dmsDocument)
+        {
+            return Open(pFileName, pNoSetActive, out pResult, false, dmsDocument);
+        }
+
         /// <summary>Opens the file with the shared-open ID pID (Document.OpenShared).</summary>
         public Document OpenShared(string pID, string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult)
         {
