@@ -45,7 +45,10 @@ namespace DradeZa
             Failed,
             ProjectIDMismatch,
             UserCanceled,
-            TemporaryWritingProtectionFailed
+            TemporaryWritingProtectionFailed,
+            // the document stores' results: a retrieval that failed before opening, a document already open
+            Error,
+            AlreadyOpen
         }
 
         public enum SelectFileFilter
@@ -285,6 +288,12 @@ namespace DradeZa
                 oDocument.SetDMSDocument(pDMSDocument);
             }
             return oDocument;
+        }
+
+        /// <summary>The form above for the document stores, which name only the document manager's document.</summary>
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, DradeZa.Dependencies.IDocumentSource dmsDocument)
+        {
+            return Open(pFileName, pNoSetActive, out pResult, false, dmsDocument);
         }
 
         /// <summary>Opens the file with the shared-open ID pID (Document.OpenShared).</summary>

@@ -97,6 +97,9 @@ namespace Microsoft.SharePoint.Client
     public class CamlQuery
     {
         public string ViewXml { get; set; }
+
+        /// <summary>The folder whose items are listed (server-relative); null for the list's root folder.</summary>
+        public string FolderServerRelativeUrl { get; set; }
     }
 
     public class ListItemCollection : ClientObject, IEnumerable<ListItem>
