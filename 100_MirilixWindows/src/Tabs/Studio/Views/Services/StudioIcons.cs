@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Services
                 if (iconFolder == null)
                 {
                     // A closed, unshared folder icon from the same source as PdfFile.
-                    iconFolder = WinFactoryBase.ICONINATOR.GetFolderIcon(pOpen: false, pLargeIcon: false);
+                    iconFolder = WinFactoryBase.ICONINATOR.GetFolderIcon(isOpen: false, isShared: false);
                 }
                 return iconFolder;
             }
