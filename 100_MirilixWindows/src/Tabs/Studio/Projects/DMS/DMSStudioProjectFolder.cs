@@ -117,7 +117,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
         /// </summary>
         public override bool FileExists(string pFileName)
         {
-            return FindFile(System.IO.Path.GetFileName(pFileName.Replace('/', '\\'))) != null;
+            return FindFile(pFileName.Substring(pFileName.LastIndexOfAny(new[] { '/', '\\' }) + 1)) != null;
         }
 
         private ADMSFolder CreateFolderFor(IProjectFolderNode pFolder)
