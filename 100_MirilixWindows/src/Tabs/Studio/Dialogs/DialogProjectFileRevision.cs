@@ -23,6 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private ListView listViewRevisions;
         private Button buttonOpen;
         private Button buttonRestore;
+        private Font m_oBoldFont;
 
         public DialogProjectFileRevision(IProjectFileRevisionModel pModel)
         {
@@ -38,6 +39,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             if (disposing)
             {
                 m_oModel.RevisionRefreshEvent -= Model_RevisionRefresh;
+                m_oBoldFont?.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -65,7 +67,11 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             item.SubItems.Add(pRevision.Comment ?? string.Empty);
             if (pRevision.IsLatestRevision)
             {
-                item.Font = new Font(listViewRevisions.Font, FontStyle.Bold);
+                if (m_oBoldFont == null)
+                {
+                    m_oBoldFont = new Font(listViewRevisions.Font, FontStyle.Bold);
+                }
+                item.Font = m_oBoldFont;
             }
             if (!pRevision.RevisionAvailable)
             {
