@@ -522,10 +522,10 @@ namespace Mirilix.Windows.User
 
 			BBPointF pPoint = this.GetPDFPoint(sender);
 
-			var dockTabFlags = Redline.Core.DockTabs["Flags"] as DockTabFlags;
-			if (dockTabFlags != null && dockTabFlags.IsActive() == false)
+			var DockTabFlags = Redline.Core.DockTabs["Flags"] as DockTabFlags;
+			if (DockTabFlags != null && DockTabFlags.IsActive() == false)
 			{
-				dockTabFlags.ShowTab();
+				DockTabFlags.ShowTab();
 			}
 
 			// A stored default flag style is used if it is free text; otherwise the flag gets the
@@ -618,7 +618,7 @@ namespace Mirilix.Windows.User
 
 			// The new flag is added at the end of the flags list, so the panel scrolls there to
 			// show it.
-			dockTabFlags?.FlagsView.JumpToEnd();
+			DockTabFlags?.FlagsView.JumpToEnd();
 
 			dc.ActiveAnnotation = pFlag;
 			this.FeatureManager.InputManager.CurrentInputAnnotation = pFlag;
