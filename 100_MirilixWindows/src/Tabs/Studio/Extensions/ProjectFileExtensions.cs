@@ -1,9 +1,11 @@
 using System.Windows.Forms;
-using DradeZa.DocumentManagementSystems;
+using Mirilix.Framework.DMS;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Extensions
 {
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+
     public static class ProjectFileExtensions
     {
         public static ListViewItem ToListViewItem(this IProjectFile pProjectFile)
@@ -74,12 +76,12 @@ namespace Mirilix.Windows.Tabs.Studio.Extensions
             {
                 case ProjectFileState.CheckedOut:
                 case ProjectFileState.InSession:
-                    return ADMSCheckoutState.CheckedOutToOther;
+                    return ADMSCheckoutState.NotMe;
                 case ProjectFileState.CheckedOutByMe:
-                    return ADMSCheckoutState.CheckedOutToMe;
+                    return ADMSCheckoutState.ToMe;
                 case ProjectFileState.Available:
                 default:
-                    return ADMSCheckoutState.CheckedIn;
+                    return ADMSCheckoutState.None;
             }
         }
     }

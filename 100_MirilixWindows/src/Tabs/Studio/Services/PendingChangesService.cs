@@ -18,6 +18,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using PendingChangeItem = Mirilix.Studio.Client.PendingChangeItem;
     using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
+    using ProjectFile = Mirilix.Studio.Data.ResponseObjects.ProjectFile;
     using UpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.UpdatedProjectFileEventArgs;
 
     public class PendingChangesService : IPendingChangesService

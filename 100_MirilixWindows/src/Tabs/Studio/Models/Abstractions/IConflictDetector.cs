@@ -1,5 +1,3 @@
-using Mirilix.Studio.Data.ResponseObjects;
-
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
     /// <summary>
@@ -9,6 +7,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     {
         bool DetectConflictFor(IProjectFile pProjectFile);
 
-        bool DetectConflictFor(ProjectFile pFileResponseObject);
+        bool DetectConflictFor(global::Mirilix.Studio.Data.ResponseObjects.ProjectFile pFileResponseObject);
     }
 }
