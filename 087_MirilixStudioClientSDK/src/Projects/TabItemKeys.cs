@@ -11,6 +11,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		Documents,
 		Drawings,
 		Issues,
-		None
+		None,
+		Project,
+		DrawingsManagement
 	}
 }

@@ -382,7 +382,7 @@ namespace Mirilix.Windows.User
             {
                 // For a Cloud9 callout the editable polygon comes from GetCloud9Polygon instead of
                 // a direct poly cast.
-                var a = (selectedAnnotation as AnnotationPolyBase) ?? GetCloud9Polygon(selectedAnnotation as AnnotationMarkup);
+                var a = (selectedAnnotation as AnnotationPolyBase) ?? EditPoly.GetCloud9Polygon(selectedAnnotation as AnnotationMarkup);
                 if (a != null && a == currentInputAnnotation && !(a is AnnotationMeasureAngle) && !(a is AnnotationMeasureCount) && !(a is AnnotationMeasureRadius))
                 {
                     bool pointAdd = false;

@@ -1035,7 +1035,7 @@ namespace Mirilix.Windows.View.Input.Edit
 		}
 
 
-		protected AnnotationPolyBase GetCloud9Polygon (Annotation pAnn)
+		internal static AnnotationPolyBase GetCloud9Polygon (Annotation pAnn)
 		{
 			if (pAnn is AnnotationFreeText)
 			{
