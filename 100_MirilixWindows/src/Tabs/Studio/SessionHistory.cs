@@ -157,6 +157,15 @@ namespace Mirilix.Windows.Tabs.Studio
 		}
 
 		/// <summary>
+		/// Repaints the record panel that shows the history.
+		/// </summary>
+		internal void InvalidateHistory()
+		{
+			if (m_oRecordPanel != null)
+				m_oRecordPanel.Invalidate();
+		}
+
+		/// <summary>
 		/// Dispose resources
 		/// </summary>
 		internal void Release()

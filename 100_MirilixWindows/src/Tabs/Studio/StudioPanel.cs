@@ -2054,7 +2054,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             if (status == 0 && Revu.Application.Reader)
             {
                 ProfileItem studioProfile = null;
-                List<ProfileItem> profiles = Revu.Application.ProfileManager.GetProfiles();
+                List<ProfileItem> profiles = Revu.Application.ProfileManager.Profiles;
                 foreach (ProfileItem profile in profiles)
                 {
                     if (profile.ProfileName == "Studio")
@@ -2064,9 +2064,9 @@ namespace Mirilix.Windows.Tabs.Studio {
                     }
                 }
 
-                if (studioProfile != null && studioProfile != Revu.Application.ProfileManager.GetCurrentProfile())
+                if (studioProfile != null && studioProfile != Revu.Application.ProfileManager.ActiveProfile)
                 {
-                    Revu.Application.ProfileManager.SetCurrentProfile(studioProfile);
+                    Revu.Application.ProfileManager.ActiveProfile = studioProfile;
                     Core.DockTabs["Studio"].ShowTab();
                 }
             }
