@@ -60,6 +60,7 @@ using Mirilix.Windows.View.DocumentTab.StudioTab;
 
 
 using PreferencesAlias = DradeZa.APreferences;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Tabs;
 using Mirilix.Utilities.Cryptography;
@@ -431,31 +432,44 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             Revu.Application.EnsureInitialModeSync();
 
-            var studioViewModel = new StudioViewModel(ResolveCacheRootPathProvider(), ResolveStudioCacheService(), ResolveUserCodeProvider(), Logger, ResolveHostnameProvider(), ResolveCredentialsProvider(),
-                new WindowsAuthenticator(ResolveUserAgentProvider().GetUserAgent()),GetServerProvider(), null);
-
-            // User codes are written with at least two digits, so 7 becomes "07".
-            studioViewModel.IdToCodeConverter = id => ResolveUserCodeProvider().GetUserCodeFor(id.Endpoint.WithoutHttpPrefix, id.Value).ToString("00");
-
-            studioViewModel.TokenProvider = new StudioNamedUserTokenProvider(_namedUserTokenCache.GetAuthConnection);
-
-            studioViewModel.AlwaysOverwriteSavedCredentialsCondition = endpoint =>
+            ServerProvider serverProvider = GetServerProvider();
+            var descriptor = new StudioDescriptor
             {
-                if (StudioViewModel.UseMyRevuLoginCredentials)
+                StudioBehaviors = new DefaultStudioBehaviors
                 {
-                    // Saved credentials are overwritten only when the named-user login is in use
-                    // and its endpoint starts with this endpoint's host, without the http prefix.
-                    return _namedUserTokenCache.EndPoint != null && _namedUserTokenCache.EndPoint.StartsWith(endpoint.WithoutHttpPrefix);
-                }
-                return false;
+                    CacheRootPathProvider = ResolveCacheRootPathProvider(),
+                    ImplicitCredentials = new WindowsAuthenticator(ResolveUserAgentProvider().GetUserAgent()),
+                    // User codes are written with at least two digits, so 7 becomes "07".
+                    GetUserCodeFromUserId = id => ResolveUserCodeProvider().GetUserCodeFor(id.Endpoint.WithoutHttpPrefix, id.Value).ToString("00"),
+                    JoinProjectFunction = JoinProjectFunc,
+                    ContainsPendingChangesFor = ContainsPendingChangesFor,
+                    GetProjectFolderRepository = GetProjectFolderRepository,
+                    GetProjectFileRepository = GetProjectFileRepository,
+                    UseLegacyCachePath = UseLegacyCachePath
+                },
+                ServerProvider = serverProvider,
+                MainThreadInvoker = Redline.Core.GetInvoker(),
+                Documents = Redline.Core.Documents,
+                EntitlementService = _entitlementService,
+                CreatePendingChange = CreatePendingChange,
+                FileTransition = FileTransition,
+                CheckIfRevisionDocument = CheckIfRevisionDocument,
+                DoBeforeCheckin = DoBeforeCheckin,
+                DoBeforeRestoringVersion = DoBeforeRestoringVersion,
+                HookDMSFileUpdated = HookDmsFileUpdated,
+                OpenProjectDashboard = OpenProjectDashboard,
+                CloseProjectDashboard = CloseProjectDashboard,
+                LaunchStudioTutorial = DoLaunchStudioTutorial,
+                Apply3DPosition = Apply3DPosition,
+                Set3DShowMarkups = SetShowMarkups
             };
 
-            studioViewModel.Refresh += doc =>
+            descriptor.RefreshDocument = doc =>
             {
                 ((IRefreshView) Redline.Core).DoViewRefresh(doc, GraphicsUtil.RefreshFlags.General);
             };
 
-            studioViewModel.MarkupsNeedRefresh += markup =>
+            descriptor.RefreshMarkupIcons = markup =>
             {
                 if (markup != null)
                 {
@@ -463,14 +477,14 @@ namespace Mirilix.Windows.Tabs.Studio
                 }
             };
 
-            studioViewModel.ActivateDocument += doc =>
+            descriptor.ActivateDocument = doc =>
             {
                 ((IActiveDataOLD) Redline.Core).ActivateDocument(doc, true);
             };
 
             // Posted asynchronously to the UI thread. It does nothing if the document is no longer
             // open, and it activates the document's context before applying the position.
-            studioViewModel.ApplyPagePosition += (document, position, following) =>
+            descriptor.GotoPagePosition = (document, position, following) =>
                 Redline.Core.GetInvoker().BeginInvoke(new Action(() =>
                 {
                     var dc = Redline.Core.FindDocumentContext(document);
@@ -486,7 +500,27 @@ namespace Mirilix.Windows.Tabs.Studio
                     dc.ApplyPagePosition(pagePosition, following);
                     ((IRefreshView) Redline.Core).DoViewRefresh(document);
                 }));
-            studioViewModel.ApplyAppPosition += () => Redline.Core.ActiveDocumentCanvas.Invalidate();
+            descriptor.InvalidateDocumentCanvas = () => Redline.Core.ActiveDocumentCanvas.Invalidate();
+
+            // The whitelist, when there is one, fixes the servers; otherwise the saved server list
+            // is managed.
+            IServerListManager serverListManager = serverProvider.HasWhiteList
+                ? (IServerListManager)new ServerWhiteListManager(descriptor.DialogService, serverProvider.WhiteList)
+                : new ServerListManager(descriptor.DialogService);
+            var studioViewModel = new StudioViewModel(descriptor, serverListManager, Logger);
+
+            studioViewModel.TokenProvider = new StudioNamedUserTokenProvider(_namedUserTokenCache.GetAuthConnection);
+
+            studioViewModel.AlwaysOverwriteSavedCredentialsCondition = endpoint =>
+            {
+                if (StudioViewModel.UseMyRevuLoginCredentials)
+                {
+                    // Saved credentials are overwritten only when the named-user login is in use
+                    // and its endpoint starts with this endpoint's host, without the http prefix.
+                    return _namedUserTokenCache.EndPoint != null && _namedUserTokenCache.EndPoint.StartsWith(endpoint.WithoutHttpPrefix);
+                }
+                return false;
+            };
 
             studioViewModel.FollowAttendee += (attendeeName) =>
                                               {
@@ -515,13 +549,13 @@ namespace Mirilix.Windows.Tabs.Studio
                                                         }
                                                     };
 
-            studioViewModel.RefreshView += () => System.Windows.Forms.Application.DoEvents();
+            descriptor.PumpMessageLoop = () => System.Windows.Forms.Application.DoEvents();
 
-            studioViewModel.LaunchURL += s => Revu.Application.GetInvoker().Invoke(new Action(() => Revu.Application.LaunchURL(s, false, false)));
+            descriptor.LaunchWebTab = s => Revu.Application.GetInvoker().Invoke(new Action(() => Revu.Application.LaunchURL(s, false, false)));
 
-            studioViewModel.ResolveDocumentContextCore = document => Redline.Core.GetDocumentContexts(document).FirstOrDefault();
+            descriptor.GetDocumentContext = document => Redline.Core.GetDocumentContexts(document).FirstOrDefault();
 
-            studioViewModel.CacheProjectHierarchyForDocuments = () => PreferencesAlias.Keg.DMSProjectsCheckoutOnOpen;
+            descriptor.CheckoutOnOpen = () => PreferencesAlias.Keg.DMSProjectsCheckoutOnOpen;
 
             // A default Alerted date means the attendee was never alerted. Only the five most
             // recent alerts are kept, newest first.
@@ -560,7 +594,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                     }
                                 };
 
-            studioViewModel.DisableFollow += () => _inputManager.SetDefaultInteraction();
+            descriptor.SetDefaultInteraction = () => _inputManager.SetDefaultInteraction();
 
             studioViewModel.AlertAttendees += () => StudioViewModel.AlertAttendeeOrGroupCommand.Execute(null);
 
