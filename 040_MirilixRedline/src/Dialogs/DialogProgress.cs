@@ -141,8 +141,46 @@ namespace Mirilix.Framework.Dialogs
             // up.
             m_sText = Text;
             // Starting on Shown ensures the handle exists before the worker calls BeginInvoke.
+            // A delayed show has started the worker already; if it completed meanwhile, the
+            // dialog closes at once.
+            if (m_oThread == null)
+            {
+                m_oThread = new Thread(new ThreadStart(_Thread));
+                m_oThread.Start();
+            }
+            else if (m_bCompleted)
+            {
+                DialogResult = DialogResult.OK;
+            }
+        }
+
+        /// <summary>
+        /// Starts the process at once and shows the dialog only if the process has not completed
+        /// within the delay, in milliseconds. Messages are pumped while it waits, in 250 ms slices.
+        /// A process that completes in time closes the dialog without showing it (OnProgressClose
+        /// is raised) and gives OK.
+        /// </summary>
+        public DialogResult ShowDialog(IWin32Window pOwner, int pDelay)
+        {
+            m_sText = Text;
             m_oThread = new Thread(new ThreadStart(_Thread));
             m_oThread.Start();
+
+            int iWaited = 0;
+            while (iWaited < pDelay)
+            {
+                Application.DoEvents();
+                int iSlice = Math.Min(250, pDelay - iWaited);
+                if (m_oThread.Join(iSlice))
+                {
+                    Application.DoEvents();
+                    if (OnProgressClose != null)
+                        OnProgressClose(this);
+                    return DialogResult.OK;
+                }
+                iWaited += iSlice;
+            }
+            return ShowDialog(pOwner);
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)
