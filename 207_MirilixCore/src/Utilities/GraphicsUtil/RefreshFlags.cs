@@ -169,5 +169,9 @@ public enum RefreshFlags : long
     /// <summary>
     /// Update at once when the view refreshes immediately, else on its next paint.
     /// </summary>
-    UpdateIfImmediate = 1L << 40
+    UpdateIfImmediate = 1L << 40,
+    /// <summary>
+    /// A general refresh of a document's views after the document or one of its markups changed.
+    /// </summary>
+    General = 1L << 41
 }
