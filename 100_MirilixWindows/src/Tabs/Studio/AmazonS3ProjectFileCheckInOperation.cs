@@ -7,7 +7,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using Amazon.S3;
     using Amazon.S3.Model;
     using DradeZa.Util;
-    using Mirilix.Utilities.IO;
+    using Mirilix.Core.Utilities.IO;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
     using Mirilix.Studio.Data.ResponseObjects;
@@ -67,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <returns></returns>
         public bool CheckIn(string pComment, string pFullPath, Action<CheckInEventArgs> pCallback)
         {
-            AmazonS3 client = null;
+            IAmazonS3 client = null;
 
             int fileCRC = CRC32.CalculateCRC(pFullPath);
             long fileSize = new FileInfo(pFullPath).Length;
@@ -126,10 +126,10 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             BucketName = s3.BucketName,
                             Key = s3.ObjectKey,
-                            Timeout = (int)TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds).TotalMilliseconds,
+                            Timeout = TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds),
                         };
 
-                        EventHandler<PutObjectProgressArgs> handleTransferProgress = null;
+                        EventHandler<StreamTransferProgressArgs> handleTransferProgress = null;
 
                         using (var fileStream = new FileStream(pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 }
                             });
 
-                            request.PutObjectProgressEvent += handleTransferProgress;
+                            request.StreamTransferProgress += handleTransferProgress;
 
                             client.PutObject(request);
                         }

@@ -45,7 +45,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             Stream stream = null;
             Stream localFile = null;
-            AmazonS3 client = null;
+            IAmazonS3 client = null;
             GetObjectResponse cloudFile = null;
             GetObjectRequest request = null;
             AmazonS3Config clientConfig = null;
@@ -68,7 +68,9 @@ namespace Mirilix.Windows.Tabs.Studio
                 };
 
                 clientConfig = new AmazonS3Config();
-                clientConfig.CommunicationProtocol = Amazon.S3.Model.Protocol.HTTPS;
+                clientConfig.UseHttp = false;
+                // GetObject times out through the client configuration.
+                clientConfig.Timeout = TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds);
                 var awsCredentials = new SessionAWSCredentials(credentials.AccessKey, credentials.SecretKey, credentials.SessionToken);
 
                 client = new AmazonS3Client(awsCredentials, clientConfig);
@@ -80,7 +82,6 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     BucketName = s3.BucketName,
                     Key = s3.ObjectKey,
-                    Timeout = (int)TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds).TotalMilliseconds,
                 };
 
                 cloudFile = client.GetObject(request);

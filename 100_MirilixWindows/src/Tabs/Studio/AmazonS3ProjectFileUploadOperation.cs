@@ -7,7 +7,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using Amazon.S3;
     using Amazon.S3.Model;
     using DradeZa.Util;
-    using Mirilix.Utilities.IO;
+    using Mirilix.Core.Utilities.IO;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
     using Mirilix.Studio.Data.ResponseObjects;
@@ -54,7 +54,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public bool Upload(string pFullPath, Action<UploadEventArgs> pCallback)
         {
-            AmazonS3 client = null;
+            IAmazonS3 client = null;
 
             int fileCRC = CRC32.CalculateCRC(pFullPath);
             long fileSize = new FileInfo(pFullPath).Length;
@@ -108,7 +108,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 var awsCredentials = new SessionAWSCredentials(credentials.AccessKey, credentials.SecretKey, credentials.SessionToken);
 
                 var clientConfig = new AmazonS3Config();
-                clientConfig.CommunicationProtocol = Amazon.S3.Model.Protocol.HTTPS;
+                clientConfig.UseHttp = false;
 
                 client = new AmazonS3Client(awsCredentials, clientConfig);
 
@@ -129,10 +129,10 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             BucketName = s3.BucketName,
                             Key = s3.ObjectKey,
-                            Timeout = (int)TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds).TotalMilliseconds,
+                            Timeout = TimeSpan.FromSeconds(m_DownloadTimeOutInSeconds),
                         };
 
-                        EventHandler<PutObjectProgressArgs> handleTransferProgress = null;
+                        EventHandler<StreamTransferProgressArgs> handleTransferProgress = null;
 
                         using (var fileStream = new FileStream(pFullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
@@ -157,7 +157,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                 }
                             });
 
-                            request.PutObjectProgressEvent += handleTransferProgress;
+                            request.StreamTransferProgress += handleTransferProgress;
 
                             client.PutObject(request);
                         }

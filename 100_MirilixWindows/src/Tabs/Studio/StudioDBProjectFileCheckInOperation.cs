@@ -3,7 +3,7 @@ namespace Mirilix.Windows.Tabs.Studio
     #region Using Directives
 
     using DradeZa.Util;
-    using Mirilix.Utilities.IO;
+    using Mirilix.Core.Utilities.IO;
     using Mirilix.Windows.Tabs.Studio.Extensions;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.StudioEventArgs;

@@ -2,7 +2,6 @@ using System;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
-using Mirilix.Windows.Tabs.Studio.NetworkExceptions;
 using DradeZa.Remote;
 using DradeZa.Util;
 using System.IO;

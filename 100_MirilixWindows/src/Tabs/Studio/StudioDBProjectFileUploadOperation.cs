@@ -4,9 +4,8 @@ using System.IO;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Extensions;
-using Mirilix.Windows.Tabs.Studio.NetworkExceptions;
 using DradeZa.Util;
-using Mirilix.Utilities.IO;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

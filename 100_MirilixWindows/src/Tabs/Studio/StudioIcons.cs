@@ -1,10 +1,11 @@
 using System;
 using System.Drawing;
-using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Utilities.GUI;
 using System.IO;
+using Mirilix.Studio.Client;
+using DradeZa.Dependencies;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -112,7 +113,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				{
 					// Takes the system icon registered for the ".pdf" extension rather than a
 					// resource, so its look follows the machine's file associations.
-					_pdfFile = PDFUtil.ICONINATOR.GetIcon(".pdf", false);
+					_pdfFile = WinPDFFactoryBase.ICONINATOR.GetIcon(".pdf", false);
 				}
 				return _pdfFile;
 			}
@@ -125,7 +126,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				if (_folder == null)
 				{
-					_folder = PDFUtil.ICONINATOR.GetFolderIcon(false, false);
+					_folder = WinPDFFactoryBase.ICONINATOR.GetFolderIcon(false, false);
 				}
 				return _folder;
 			}
@@ -518,7 +519,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public static Image Find(string pFullPathToFile)
 		{
 			string ext = Path.GetExtension(pFullPathToFile);
-			var img = PDFUtil.ICONINATOR.GetIcon(ext, false);
+			var img = WinPDFFactoryBase.ICONINATOR.GetIcon(ext, false);
 			return img;
 		}
 
@@ -530,9 +531,9 @@ namespace Mirilix.Windows.Tabs.Studio
 		/// </summary>
 		public static Image FromModel(object pModel)
 		{
-			if (pModel is Models.OrganizationUnit)
+			if (pModel is OrganizationUnit)
 			{
-				var model = pModel as Models.OrganizationUnit;
+				var model = pModel as OrganizationUnit;
 				switch (model.Type)
 				{
 					case OrganizationUnitType.Group:
