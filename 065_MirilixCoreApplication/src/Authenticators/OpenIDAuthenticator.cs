@@ -9,7 +9,6 @@ using System.Web;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK;
 using System.Security.Cryptography;
-using Mirilix.Core.Models;
 
 namespace Mirilix.Core.Application.Authenticators
 {
@@ -194,9 +193,9 @@ namespace Mirilix.Core.Application.Authenticators
             }
             
 
-            var authorizeRequest = new AuthorizeRequest(config.AuthorizationEndpoint);
+            var authorizeRequest = new RequestUrl(config.AuthorizationEndpoint);
             var state = CreateUniqueId();
-            var authorizeUrl = authorizeRequest.Create(new Parameters()
+            var authorizeUrl = authorizeRequest.Create(new Dictionary<string, string>()
             {
                 {"client_id",  _settings.ClientId},
                 {"redirect_uri", responseURL},

@@ -7,6 +7,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 	{
         Ignore,
         AttemptLogin,
-        CloseImmediately
+        CloseImmediately,
+        Continue
 	}
 }

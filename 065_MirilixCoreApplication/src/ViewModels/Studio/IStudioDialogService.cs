@@ -33,6 +33,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
         Task<bool> PresentLoginDialog(LoginDialogViewModel pViewModel, Func<Task> pCallback);
         void DismissLoginDialog();
 
+        /// <summary>
+        /// Shows the page of pUrl in the sign-in browser, which hands each address it reaches to pOnNavigated until that
+        /// closes it (or the user does); returns the browser's title then: the redirect page to pResponseUrl has none, so
+        /// it is that page's address with its query.
+        /// </summary>
+        string GetBrowserTitleWithResult(string pUrl, string pResponseUrl, Func<string, BrowserNavigationResult> pOnNavigated);
+
         Task<bool> PresentCreateAccountDialog(CreateAccountViewModel pViewModel, Func<Task> pCallback);
         void DismissCreateAccountDialog();
 
