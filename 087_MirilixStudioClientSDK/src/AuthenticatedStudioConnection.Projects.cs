@@ -78,6 +78,14 @@ namespace Mirilix.Studio.Client.SDK
             return response.UserID;
         }
 
+        /// <summary>
+        /// The signed-in account as the server knows it: its e-mail address and default attendee name.
+        /// </summary>
+        public Task<IdentityDto> GetIdentity()
+        {
+            return this.GetAsync<IdentityDto>("Account/Identity");
+        }
+
         public Task LostPassword(string email)
         {
             return this.PostAsync("Account/LostPassword?email=" + Escaped(email));
