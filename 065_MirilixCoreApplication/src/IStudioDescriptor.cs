@@ -18,6 +18,7 @@ namespace Mirilix.Core.Application
     /// </summary>
     public interface IStudioDescriptor
     {
+        string UserAgent { get; }
         IStudioBehaviors StudioBehaviors { get; }
 
         IStudioDialogService DialogService { get; }

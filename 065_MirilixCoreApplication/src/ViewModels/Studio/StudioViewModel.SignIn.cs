@@ -1,0 +1,184 @@
+using System;
+using System.Threading.Tasks;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Studio.Client.SDK;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// The Studio view model's sign-in: the active server is asked through the SDK's StudioAuthenticator with the
+    /// credentials saved for it (or given), and the signed-in account becomes the StudioUser. A refusal of the server
+    /// is shown to the user and leaves no one signed in.
+    /// </summary>
+    public partial class StudioViewModel
+    {
+        private IAsyncCommand _goOnlineCommand;
+        private IAsyncCommand _loginCommand;
+        private IAsyncCommand _autoLoginCommand;
+
+        /// <summary>
+        /// Raised when the sign-in at start (AutoLoginCommand) has finished, signed in or not.
+        /// </summary>
+        public event EventHandler AutoLoginCompleted;
+
+        /// <summary>
+        /// Whether no one listens to AutoLoginCompleted yet.
+        /// </summary>
+        public bool IsAutoLoginCompletedNull()
+        {
+            return AutoLoginCompleted == null;
+        }
+
+        /// <summary>
+        /// Signs in to the active server with the credentials saved for it, or, when none are saved, opens the sign-in
+        /// dialog.
+        /// </summary>
+        public IAsyncCommand LoginCommand => _loginCommand ?? (_loginCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+            if (HasSavedCredentials(server))
+            {
+                await Login(server.GetCredentials());
+                return;
+            }
+
+            await Descriptor.DialogService.PresentLoginDialog(new LoginDialogViewModel(this), null);
+        }, pArg => !IsLoggedIn && !IsBusy && IsStudioEnabled));
+
+        /// <summary>
+        /// The sign-in at start: the active server is asked with the credentials saved for it; nothing happens when none
+        /// are saved, and a refusal is only logged. AutoLoginCompleted is raised at the end.
+        /// </summary>
+        public IAsyncCommand AutoLoginCommand => _autoLoginCommand ?? (_autoLoginCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            try
+            {
+                Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+                if (!IsLoggedIn && IsStudioEnabled && HasSavedCredentials(server))
+                {
+                    await Login(server.GetCredentials(), true);
+                }
+            }
+            finally
+            {
+                AutoLoginCompleted?.Invoke(this, EventArgs.Empty);
+            }
+        }, pArg => !IsBusy));
+
+        /// <summary>
+        /// Takes the signed-in user online again: the active server is asked with the credentials saved for it, for the
+        /// signed-in account.
+        /// </summary>
+        public IAsyncCommand GoOnlineCommand => _goOnlineCommand ?? (_goOnlineCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            StudioUser user = StudioUser;
+            Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+            if (user == null || user.Online || server == null)
+            {
+                return;
+            }
+
+            IAuthenticatedStudioConnection connection = await Authenticate(server.GetCredentials(), user.Info.Id.Value, false);
+            if (connection != null)
+            {
+                user.GoOnline(connection);
+            }
+        }, pArg => IsLoggedIn && !Online && !IsBusy));
+
+        /// <summary>
+        /// Signs in to the active server with the credentials; true when signed in. A refusal is shown to the user
+        /// (logged only with pQuiet).
+        /// </summary>
+        public async Task<bool> Login(StudioCredentials pCredentials, bool pQuiet = false)
+        {
+            IAuthenticatedStudioConnection connection = await Authenticate(pCredentials, null, pQuiet);
+            if (connection == null)
+            {
+                return false;
+            }
+
+            ServerConfiguration serverConfiguration = (connection as AuthenticatedStudioConnection)?.ServerConfiguration ?? new ServerConfiguration(StudioLogger);
+            var user = new StudioUser(connection.UserInfo, connection.UserInfo.Id.Value, Descriptor.UserAgent, Descriptor.StudioBehaviors, serverConfiguration, StudioLogger);
+            user.GoOnline(connection);
+            StudioUser = user;
+            return true;
+        }
+
+        /// <summary>
+        /// Makes the server of the address the active one, signing out of the one before, and signs in to it with the
+        /// credentials saved for it unless someone is signed in to it already; true when signed in to it.
+        /// </summary>
+        public async Task<bool> TryLoginServer(string pServer)
+        {
+            if (string.IsNullOrEmpty(pServer))
+            {
+                return false;
+            }
+
+            if (!Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig.ServerUrlEquals(pServer, ActiveServer))
+            {
+                await Logout();
+                SetActive(pServer);
+            }
+
+            if (IsLoggedIn)
+            {
+                return true;
+            }
+
+            Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+            return HasSavedCredentials(server) && await Login(server.GetCredentials());
+        }
+
+        /// <summary>
+        /// Signs the user out (see LogoutCommand) and ends the sign-in of the connection's own authenticator, with its
+        /// browser cookies when pClearCookies is set.
+        /// </summary>
+        public async Task SignOut(bool pClearCookies)
+        {
+            var authenticator = StudioUser?.AuthenticatedConnection?.ExpiringAuthenticator;
+            await Logout();
+            if (authenticator != null)
+            {
+                await authenticator.Logout(pClearCookies);
+            }
+        }
+
+        private static bool HasSavedCredentials(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pServer)
+        {
+            return pServer != null && (pServer.RequestedAuthMode != StudioCredentialType.StudioCredentialsOnly
+                || (!string.IsNullOrEmpty(pServer.ServerEmail) && pServer.HasPassword));
+        }
+
+        private async Task<IAuthenticatedStudioConnection> Authenticate(StudioCredentials pCredentials, string pExpectedEmail, bool pQuiet)
+        {
+            StudioEndpoint endpoint = Endpoint;
+            if (endpoint == null || pCredentials == null)
+            {
+                return null;
+            }
+
+            IsBusy = true;
+            try
+            {
+                var hostnameProvider = new DiscoveryHostnameProvider(endpoint.Value, StudioLogger);
+                var authenticator = new StudioAuthenticator(StudioLogger, endpoint, Descriptor.UserAgent, Descriptor.StudioBehaviors, hostnameProvider);
+                return await authenticator.Authenticate(pCredentials, pExpectedEmail);
+            }
+            catch (Exception ex)
+            {
+                StudioLogger?.ErrorException("Exception signing in to studio.", ex);
+                if (!pQuiet)
+                {
+                    await Descriptor.DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                }
+                return null;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+    }
+}
