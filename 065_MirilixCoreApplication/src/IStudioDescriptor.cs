@@ -29,6 +29,8 @@ namespace Mirilix.Core.Application
 
         Action<string> LaunchWebTab { get; }
 
+        Action LaunchStudioTutorial { get; }
+
         Action SetDefaultInteraction { get; }
 
         IDMSManager DMSManager { get; }

@@ -32,6 +32,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private IAsyncCommand _switchServerCommand;
         private IBBCommand _copySessionIdCommand;
         private IAsyncCommand _copyProjectIdCommand;
+        private IAsyncCommand _launchStudioTutorialCommand;
+        private IAsyncCommand _manageNotificationsCommand;
+        private IAsyncCommand _deleteProjectCommand;
 
         /// <summary>
         /// Makes the server of the address given as the parameter the active one once the user agrees; the user is
@@ -96,6 +99,26 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }, pArg => Online && pArg is StudioProjectInfo));
 
         /// <summary>
+        /// Deletes the project whose info is the parameter from the server once the user agrees (the project is left
+        /// first when it is the active one), then reads the project lists again.
+        /// </summary>
+        public IAsyncCommand DeleteProjectCommand => _deleteProjectCommand ?? (_deleteProjectCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            var info = (StudioProjectInfo)pArg;
+            string deleteText = string.Format(Mirilix.Core.Localization.Properties.Resources.StrAreYouSureYouWantToDeleteThisProcessCannotBeUndone, "\"" + info.Name + "\" - " + info.Id.Value);
+            Descriptor.DialogService.PresentYesNoDialog(Mirilix.Core.Localization.Properties.Resources.StrMirilixRevu64, deleteText, async delegate ()
+            {
+                if (info.Id.Equals(ProjectViewModel?.Project?.Info?.Id))
+                {
+                    await LeaveProject(ProjectViewModel.Project);
+                }
+                await StudioUser.AuthenticatedConnection.DeleteProject(info.Id);
+                await RefreshProjectLists();
+            }, YesNoDialogType.DeleteProject);
+            return Task.CompletedTask;
+        }, pArg => Online && pArg is StudioProjectInfo));
+
+        /// <summary>
         /// Joins the project whose info is the parameter and shows its dashboard.
         /// </summary>
         public IAsyncCommand JoinProjectCommand => _joinProjectCommand ?? (_joinProjectCommand = new RelayCommandAsync<object>(
@@ -154,6 +177,24 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// Leaves the joined session.
         /// </summary>
         public IAsyncCommand LeaveSessionCommand => _leaveSessionCommand ?? (_leaveSessionCommand = new RelayCommandAsync<object>(pArg => LeaveSession(), pArg => IsLoggedInSession));
+
+        /// <summary>
+        /// Shows the host's Studio tutorial.
+        /// </summary>
+        public IAsyncCommand LaunchStudioTutorialCommand => _launchStudioTutorialCommand ?? (_launchStudioTutorialCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            Descriptor.LaunchStudioTutorial?.Invoke();
+            return Task.CompletedTask;
+        }, pArg => Descriptor.LaunchStudioTutorial != null));
+
+        /// <summary>
+        /// Opens the server's page of the signed-in user's notification settings in a web tab.
+        /// </summary>
+        public IAsyncCommand ManageNotificationsCommand => _manageNotificationsCommand ?? (_manageNotificationsCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            string url = await StudioUser.AuthenticatedConnection.GetManageNotificationsUrl();
+            Descriptor.LaunchWebTab(url);
+        }, pArg => Online));
 
         /// <summary>
         /// Raised when a server of the server list is added, edited, removed or moved, or another one is made the

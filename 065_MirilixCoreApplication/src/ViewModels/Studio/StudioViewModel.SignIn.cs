@@ -31,10 +31,37 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
+        /// Signs in to the active server (see LoginCommandExecute).
+        /// </summary>
+        public IAsyncCommand LoginCommand => _loginCommand ?? (_loginCommand = new RelayCommandAsync<object>(pArg => LoginCommandExecute(),
+            pArg => !IsLoggedIn && !IsBusy && IsStudioEnabled));
+
+        /// <summary>
+        /// The preferences' sign-in to the active server: the same as LoginCommand.
+        /// </summary>
+        public IAsyncCommand ConnectCommand => LoginCommand;
+
+        /// <summary>
+        /// Whether the Studio sign-in takes the credentials the user signed in to Revu with (a preference).
+        /// </summary>
+        public bool UseMyRevuLoginCredentials
+        {
+            get { return DradeZa.APreferences.Keg.StudioUseMyRevuLoginCredentials; }
+            set
+            {
+                if (DradeZa.APreferences.Keg.StudioUseMyRevuLoginCredentials != value)
+                {
+                    DradeZa.APreferences.Keg.StudioUseMyRevuLoginCredentials = value;
+                    NotifyPropertyChanged(nameof(UseMyRevuLoginCredentials));
+                }
+            }
+        }
+
+        /// <summary>
         /// Signs in to the active server with the credentials saved for it, or, when none are saved, opens the sign-in
         /// dialog.
         /// </summary>
-        public IAsyncCommand LoginCommand => _loginCommand ?? (_loginCommand = new RelayCommandAsync<object>(async pArg =>
+        public async Task LoginCommandExecute()
         {
             Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
             if (HasSavedCredentials(server))
@@ -44,7 +71,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
 
             await Descriptor.DialogService.PresentLoginDialog(new LoginDialogViewModel(this), null);
-        }, pArg => !IsLoggedIn && !IsBusy && IsStudioEnabled));
+        }
 
         /// <summary>
         /// The sign-in at start: the active server is asked with the credentials saved for it; nothing happens when none
