@@ -31,6 +31,8 @@ namespace Mirilix.Core.Application
 
         Action LaunchStudioTutorial { get; }
 
+        ServerProvider ServerProvider { get; }
+
         Action SetDefaultInteraction { get; }
 
         IDMSManager DMSManager { get; }

@@ -56,6 +56,17 @@ namespace Mirilix.Studio.Client.SDK
         Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator ExpiringAuthenticator { get; }
 
         /// <summary>
+        /// The addresses of the server's services.
+        /// </summary>
+        IHostnameProvider HostnameProvider { get; }
+
+        /// <summary>
+        /// The signed-in account as the server knows it: its e-mail address, default attendee name and whether others
+        /// may see the address.
+        /// </summary>
+        Task<IdentityDto> GetIdentity();
+
+        /// <summary>
         /// Event handler invoked when the connection reports a state change to offline/online
         /// </summary>
         Func<bool /*online*/, Task> LostConnectionHandler { get; set; }

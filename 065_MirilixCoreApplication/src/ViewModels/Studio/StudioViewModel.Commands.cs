@@ -35,6 +35,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private IAsyncCommand _launchStudioTutorialCommand;
         private IAsyncCommand _manageNotificationsCommand;
         private IAsyncCommand _deleteProjectCommand;
+        private IBBCommand _copySessionInviteCommand;
 
         /// <summary>
         /// Makes the server of the address given as the parameter the active one once the user agrees; the user is
@@ -63,6 +64,37 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 System.Windows.Clipboard.SetText(id.Value);
             }
         }, pArg => pArg is StudioSessionInfo || IsLoggedInSession));
+
+        /// <summary>
+        /// Copies the invitation to the session given as the parameter (the joined session without one) to the clipboard:
+        /// the inviting attendee (with the e-mail address when the account shows it), the session's name and id and the
+        /// server's join address for it.
+        /// </summary>
+        public IBBCommand CopySessionInviteCommand => _copySessionInviteCommand ?? (_copySessionInviteCommand = new RelayCommand<object>(async pArg =>
+        {
+            StudioSessionInfo info = pArg as StudioSessionInfo ?? SessionViewModel.Session?.Info;
+            IAuthenticatedStudioConnection connection = StudioUser?.AuthenticatedConnection;
+            if (info == null || connection == null)
+            {
+                return;
+            }
+
+            try
+            {
+                IdentityDto identity = await connection.GetIdentity();
+                string email = identity != null && identity.ShowEmail && !string.IsNullOrEmpty(identity.EmailAddress)
+                    ? " (" + identity.EmailAddress + ")"
+                    : string.Empty;
+                string inviteUrl = connection.HostnameProvider.RedirectHostname + "?ID=" + info.Id.Value;
+                string message = string.Format(Mirilix.Core.Localization.Properties.Resources.StrStudioSessionInviteMessage,
+                    info.AttendeeName ?? StudioUser.Info.DefaultSessionAttendeeName, email, info.Name, info.Id.Value, inviteUrl);
+                System.Windows.Clipboard.SetText(message);
+            }
+            catch (Exception ex)
+            {
+                StudioLogger?.ErrorException("Exception copying the session invite.", ex);
+            }
+        }, pArg => Online && (pArg is StudioSessionInfo || IsLoggedInSession)));
 
         /// <summary>
         /// Copies the id of the project given as the parameter to the clipboard.
@@ -254,6 +286,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return machineLicense.Preferences?.Current?.IsStudioEnabled == true;
             }
         }
+
+        /// <summary>
+        /// Whether the host's server list lets Studio be used: a white list without servers blocks it.
+        /// </summary>
+        public bool IsStudioUnblocked => Descriptor.ServerProvider?.IsStudioBlocked != true;
 
         /// <summary>
         /// What is shown in place of Studio while it is not enabled.
