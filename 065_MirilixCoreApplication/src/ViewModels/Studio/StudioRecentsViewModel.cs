@@ -14,7 +14,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
-using Strings = Mirilix.Core.Application.Properties.Resources;
+using Strings = Mirilix.Core.Localization.Properties.Resources;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
