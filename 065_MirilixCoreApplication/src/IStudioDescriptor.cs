@@ -18,6 +18,7 @@ namespace Mirilix.Core.Application
     /// </summary>
     public interface IStudioDescriptor
     {
+        string UserAgent { get; }
         IStudioBehaviors StudioBehaviors { get; }
 
         IStudioDialogService DialogService { get; }
@@ -27,6 +28,10 @@ namespace Mirilix.Core.Application
         IBatchAnnotationManager BatchAnnotationManager { get; }
 
         Action<string> LaunchWebTab { get; }
+
+        Action LaunchStudioTutorial { get; }
+
+        ServerProvider ServerProvider { get; }
 
         Action SetDefaultInteraction { get; }
 

@@ -32,6 +32,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private IAsyncCommand _switchServerCommand;
         private IBBCommand _copySessionIdCommand;
         private IAsyncCommand _copyProjectIdCommand;
+        private IAsyncCommand _launchStudioTutorialCommand;
+        private IAsyncCommand _manageNotificationsCommand;
+        private IAsyncCommand _deleteProjectCommand;
+        private IBBCommand _copySessionInviteCommand;
 
         /// <summary>
         /// Makes the server of the address given as the parameter the active one once the user agrees; the user is
@@ -60,6 +64,37 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 System.Windows.Clipboard.SetText(id.Value);
             }
         }, pArg => pArg is StudioSessionInfo || IsLoggedInSession));
+
+        /// <summary>
+        /// Copies the invitation to the session given as the parameter (the joined session without one) to the clipboard:
+        /// the inviting attendee (with the e-mail address when the account shows it), the session's name and id and the
+        /// server's join address for it.
+        /// </summary>
+        public IBBCommand CopySessionInviteCommand => _copySessionInviteCommand ?? (_copySessionInviteCommand = new RelayCommand<object>(async pArg =>
+        {
+            StudioSessionInfo info = pArg as StudioSessionInfo ?? SessionViewModel.Session?.Info;
+            IAuthenticatedStudioConnection connection = StudioUser?.AuthenticatedConnection;
+            if (info == null || connection == null)
+            {
+                return;
+            }
+
+            try
+            {
+                IdentityDto identity = await connection.GetIdentity();
+                string email = identity != null && identity.ShowEmail && !string.IsNullOrEmpty(identity.EmailAddress)
+                    ? " (" + identity.EmailAddress + ")"
+                    : string.Empty;
+                string inviteUrl = connection.HostnameProvider.RedirectHostname + "?ID=" + info.Id.Value;
+                string message = string.Format(Mirilix.Core.Localization.Properties.Resources.StrStudioSessionInviteMessage,
+                    info.AttendeeName ?? StudioUser.Info.DefaultSessionAttendeeName, email, info.Name, info.Id.Value, inviteUrl);
+                System.Windows.Clipboard.SetText(message);
+            }
+            catch (Exception ex)
+            {
+                StudioLogger?.ErrorException("Exception copying the session invite.", ex);
+            }
+        }, pArg => Online && (pArg is StudioSessionInfo || IsLoggedInSession)));
 
         /// <summary>
         /// Copies the id of the project given as the parameter to the clipboard.
@@ -93,6 +128,26 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             await StudioUser.AuthenticatedConnection.ForgetProject(((StudioProjectInfo)pArg).Id);
             await RefreshProjectLists();
+        }, pArg => Online && pArg is StudioProjectInfo));
+
+        /// <summary>
+        /// Deletes the project whose info is the parameter from the server once the user agrees (the project is left
+        /// first when it is the active one), then reads the project lists again.
+        /// </summary>
+        public IAsyncCommand DeleteProjectCommand => _deleteProjectCommand ?? (_deleteProjectCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            var info = (StudioProjectInfo)pArg;
+            string deleteText = string.Format(Mirilix.Core.Localization.Properties.Resources.StrAreYouSureYouWantToDeleteThisProcessCannotBeUndone, "\"" + info.Name + "\" - " + info.Id.Value);
+            Descriptor.DialogService.PresentYesNoDialog(Mirilix.Core.Localization.Properties.Resources.StrMirilixRevu64, deleteText, async delegate ()
+            {
+                if (info.Id.Equals(ProjectViewModel?.Project?.Info?.Id))
+                {
+                    await LeaveProject(ProjectViewModel.Project);
+                }
+                await StudioUser.AuthenticatedConnection.DeleteProject(info.Id);
+                await RefreshProjectLists();
+            }, YesNoDialogType.DeleteProject);
+            return Task.CompletedTask;
         }, pArg => Online && pArg is StudioProjectInfo));
 
         /// <summary>
@@ -156,6 +211,24 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public IAsyncCommand LeaveSessionCommand => _leaveSessionCommand ?? (_leaveSessionCommand = new RelayCommandAsync<object>(pArg => LeaveSession(), pArg => IsLoggedInSession));
 
         /// <summary>
+        /// Shows the host's Studio tutorial.
+        /// </summary>
+        public IAsyncCommand LaunchStudioTutorialCommand => _launchStudioTutorialCommand ?? (_launchStudioTutorialCommand = new RelayCommandAsync<object>(pArg =>
+        {
+            Descriptor.LaunchStudioTutorial?.Invoke();
+            return Task.CompletedTask;
+        }, pArg => Descriptor.LaunchStudioTutorial != null));
+
+        /// <summary>
+        /// Opens the server's page of the signed-in user's notification settings in a web tab.
+        /// </summary>
+        public IAsyncCommand ManageNotificationsCommand => _manageNotificationsCommand ?? (_manageNotificationsCommand = new RelayCommandAsync<object>(async pArg =>
+        {
+            string url = await StudioUser.AuthenticatedConnection.GetManageNotificationsUrl();
+            Descriptor.LaunchWebTab(url);
+        }, pArg => Online));
+
+        /// <summary>
         /// Raised when a server of the server list is added, edited, removed or moved, or another one is made the
         /// active one: it carries the servers as they now are.
         /// </summary>
@@ -213,6 +286,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return machineLicense.Preferences?.Current?.IsStudioEnabled == true;
             }
         }
+
+        /// <summary>
+        /// Whether the host's server list lets Studio be used: a white list without servers blocks it.
+        /// </summary>
+        public bool IsStudioUnblocked => Descriptor.ServerProvider?.IsStudioBlocked != true;
 
         /// <summary>
         /// What is shown in place of Studio while it is not enabled.
