@@ -45,7 +45,6 @@ using System.Threading.Tasks;
 using Mirilix.Windows.UI.Controls;
 using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
 using Mirilix.Framework.Dependencies;
-using Mirilix.Studio.Data.Authentication;
 using Mirilix.Redline;
 
 namespace Mirilix.Windows.Support
