@@ -27,6 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			EmailNotifications = source.Notifications;
 			Guid = source.Guid;
 			Sessions = source.Sessions.ToList();
+			PermissionVersion = source.PermissionVersion;
 
 			// With no content host the storage location keeps its previous value.
 			if (source.ContentHost == null)
@@ -69,6 +70,121 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		public Guid Guid { get; set; }
 
 		public List<Session> Sessions { get; set; }
+
+		/// <summary>
+		/// Null when no permission version is known.
+		/// </summary>
+		public int? PermissionVersion { get; set; }
+
+		/// <summary>
+		/// The studio server the project is on.
+		/// </summary>
+		public string Hostname
+		{
+			get { return DradeZa.APreferences.Keg.StudioURL; }
+		}
+
+		#region Studio client's IStudioProject Members
+
+		/// <summary>
+		/// The studio client's forms of the project's data: the same values in its types.
+		/// </summary>
+		void Mirilix.Studio.Client.IStudioProject.UpdatePropertiesFrom(Mirilix.Studio.Client.SDK.Data.Project source)
+		{
+			UpdatePropertiesFrom(new global::Mirilix.Studio.Data.ResponseObjects.Project
+			{
+				Name = source.Name,
+				PublicID = source.PublicID,
+				OwnerEmail = source.OwnerEmail,
+				Created = source.Created,
+				Guid = source.Guid,
+				AccessControlMode = source.AccessControlMode == Mirilix.Studio.Client.SDK.Data.UserAccessControlMode.ClosedAccess
+					? UserAccessControlMode.ClosedAccess
+					: UserAccessControlMode.OpenAccess,
+				Notifications = source.Notifications,
+				Version = source.Version,
+				ContentHost = source.ContentHost,
+				UserCount = source.UserCount,
+				FileCount = source.FileCount,
+				FolderCount = source.FolderCount,
+				TotalBytes = source.TotalBytes,
+				MaxBytes = source.MaxBytes,
+				IsPremium = source.IsPremium,
+				PermissionVersion = source.PermissionVersion,
+				Sessions = (source.Sessions ?? new List<Mirilix.Studio.Client.SDK.Data.Session>()).Select(s => new Session
+				{
+					Name = s.Name,
+					PublicID = s.PublicID,
+					OwnerEmail = s.OwnerEmail,
+					Created = s.Created,
+					LastConnected = s.LastConnected,
+					Status = s.Status
+				}).ToList()
+			});
+		}
+
+		Mirilix.Studio.Client.SDK.Data.UserAccessControlMode Mirilix.Studio.Client.IStudioProject.AccessControlMode
+		{
+			get
+			{
+				return AccessControlMode == UserAccessControlMode.ClosedAccess
+					? Mirilix.Studio.Client.SDK.Data.UserAccessControlMode.ClosedAccess
+					: Mirilix.Studio.Client.SDK.Data.UserAccessControlMode.OpenAccess;
+			}
+			set
+			{
+				AccessControlMode = value == Mirilix.Studio.Client.SDK.Data.UserAccessControlMode.ClosedAccess
+					? UserAccessControlMode.ClosedAccess
+					: UserAccessControlMode.OpenAccess;
+			}
+		}
+
+		Mirilix.Studio.Client.SDK.Projects.StorageLocationType Mirilix.Studio.Client.IStudioProject.StorageLocation
+		{
+			get
+			{
+				return StorageLocation == StorageLocationType.AmazonS3Cloud
+					? Mirilix.Studio.Client.SDK.Projects.StorageLocationType.AmazonS3Cloud
+					: Mirilix.Studio.Client.SDK.Projects.StorageLocationType.StudioServerDB;
+			}
+		}
+
+		List<Mirilix.Studio.Client.SDK.Data.Session> Mirilix.Studio.Client.IStudioProject.Sessions
+		{
+			get
+			{
+				return (Sessions ?? new List<Session>()).Select(s => new Mirilix.Studio.Client.SDK.Data.Session
+				{
+					Name = s.Name,
+					PublicID = s.PublicID,
+					OwnerEmail = s.OwnerEmail,
+					Created = s.Created,
+					LastConnected = s.LastConnected,
+					Status = s.Status
+				}).ToList();
+			}
+		}
+
+		Mirilix.Studio.Client.ProjectStatisticsDTO Mirilix.Studio.Client.IStudioProject.Statistics
+		{
+			get
+			{
+				return new Mirilix.Studio.Client.ProjectStatisticsDTO
+				{
+					TotalFilesInProject = Statistics.TotalFilesInProject,
+					TotalFoldersInProject = Statistics.TotalFoldersInProject,
+					TotalDiskSpaceUsedInAccount = Statistics.TotalDiskSpaceUsedInAccount,
+					TotalDiskSpaceUsedInProject = Statistics.TotalDiskSpaceUsedInProject,
+					TotalMembersInProject = Statistics.TotalMembersInProject,
+					DiskSpaceCapacityInAccount = Statistics.DiskSpaceCapacityInAccount,
+					DiskSpaceCapacityInProject = Statistics.DiskSpaceCapacityInProject,
+					AccountHasStorageQuota = Statistics.AccountHasStorageQuota,
+					ProjectHasStorageQuota = Statistics.ProjectHasStorageQuota
+				};
+			}
+		}
+
+		#endregion
 
 		/// <summary>
 		/// Privileges and statistics start as empty objects so callers never see null there.

@@ -68,7 +68,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using RestrictedUserStatus = Mirilix.Core.Utilities.Collaboration.RestrictedUserStatus;
 	using Redline = Mirilix.Framework.Redline;
 
-	public class ProjectContext : IProjectContext
+	public class ProjectContext : IProjectContext, Mirilix.Studio.Client.Projects.IProjectPathProvider
 	{
 		public event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;
 		public event Action<ProjectLeftEventArgs> ProjectLeftEvent;
@@ -768,6 +768,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			var foldersToDelete = folderItemsToDelete.ToList();
 			BatchRemoveFoldersFromHierarchy(target, foldersToDelete);
 
+			RaiseBatchUpdateHierarchy(BatchUpdateHierarchyStartEvent);
+
 			var folders = response.ProjectFolders.ToList();
 			foreach (var subFolder in folders)
 			{
@@ -786,6 +788,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					UpdateFolder(FindFolderByID(subFolder.ID), subFolder);
 				}
 			}
+
+			RaiseBatchUpdateHierarchy(BatchUpdateHierarchyEndEvent);
 
 			var fileIDs = new HashSet<int>(response.ProjectFiles.Select(p => p.ID));
 			var targetFileIDs = new HashSet<int>(target.FileIds);
@@ -1249,7 +1253,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return memberships;
 		}
 
-		private List<OrganizationUnit> GetGroupMembers(OrganizationUnit group)
+		public List<OrganizationUnit> GetGroupMembers(OrganizationUnit group)
 		{
 			var response = studioWebService.GetProjectGroupMembers(PublicID, group.Name);
 			var members = new List<OrganizationUnit>();
@@ -1508,7 +1512,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			}
 		}
 
-		public IProjectFolder LoadProjectFolderByID(int projectFolderID)
+		public IProjectFolder LoadProjectFolderByID(int projectFolderID, bool showByForce = false)
 		{
 			var matchingFolder = FindFolderByID(projectFolderID);
 
@@ -1523,7 +1527,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				// folder. It joins the tree only once its parent is loaded.
 				var parentFolder = FindFolderByID(newFolder.ParentFolderID);
 				if (parentFolder != null)
-					AddFolderToHierarchy(parentFolder, newFolder, false);
+					AddFolderToHierarchy(parentFolder, newFolder, showByForce);
 				else
 					Add(newFolder);
 
@@ -1935,6 +1939,665 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		{
 			return GetOpenDocumentFor(this.FileFor(targetFile), docType);
 		}
+
+		#region Studio client's IProjectContext Members
+
+		/// <summary>
+		/// The studio client's events are this context's events: a handler in the client's form is
+		/// kept with the forwarder that calls it, under the event's name, so it can be removed.
+		/// </summary>
+		private readonly Dictionary<Tuple<string, Delegate>, List<Delegate>> studioClientHandlers = new Dictionary<Tuple<string, Delegate>, List<Delegate>>();
+
+		private void AddStudioClientHandler<TArgs>(ref Action<TArgs> pEvent, string pEventName, Delegate pHandler, Action<TArgs> pForwarder)
+		{
+			if (pHandler == null)
+				return;
+
+			var key = Tuple.Create(pEventName, pHandler);
+			lock (studioClientHandlers)
+			{
+				List<Delegate> forwarders;
+				if (!studioClientHandlers.TryGetValue(key, out forwarders))
+				{
+					forwarders = new List<Delegate>();
+					studioClientHandlers.Add(key, forwarders);
+				}
+				forwarders.Add(pForwarder);
+			}
+			pEvent += pForwarder;
+		}
+
+		private void RemoveStudioClientHandler<TArgs>(ref Action<TArgs> pEvent, string pEventName, Delegate pHandler)
+		{
+			if (pHandler == null)
+				return;
+
+			var key = Tuple.Create(pEventName, pHandler);
+			Delegate forwarder;
+			lock (studioClientHandlers)
+			{
+				List<Delegate> forwarders;
+				if (!studioClientHandlers.TryGetValue(key, out forwarders))
+					return;
+				forwarder = forwarders[forwarders.Count - 1];
+				forwarders.RemoveAt(forwarders.Count - 1);
+				if (forwarders.Count == 0)
+					studioClientHandlers.Remove(key);
+			}
+			pEvent -= (Action<TArgs>)forwarder;
+		}
+
+		/// <summary>
+		/// Progress in the client's form carries the bytes sent since the last report; uploads
+		/// report only totals, so the increment is taken from the previous total.
+		/// </summary>
+		private static Action<TArgs> TransferForwarder<TArgs>(object pSender, EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> pHandler, Func<TArgs, long> pTransferred, Func<TArgs, long> pExpected)
+		{
+			long lastTransferred = 0;
+			return e =>
+			{
+				var transferred = pTransferred(e);
+				var increment = transferred >= lastTransferred ? transferred - lastTransferred : transferred;
+				lastTransferred = transferred;
+				pHandler(pSender, new Mirilix.Studio.API.Client.Model.TransferEventArgs(increment, transferred, pExpected(e)));
+			};
+		}
+
+		event EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> Mirilix.Studio.Client.IProjectContext.UploadProgressEvent
+		{
+			add { AddStudioClientHandler(ref UploadProgressEvent, "UploadProgress", value, TransferForwarder<UploadEventArgs>(this, value, e => e.TotalBytesUploaded, e => e.TotalBytesToUpload)); }
+			remove { RemoveStudioClientHandler(ref UploadProgressEvent, "UploadProgress", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> Mirilix.Studio.Client.IProjectContext.CheckInProgressEvent
+		{
+			add { AddStudioClientHandler(ref CheckInProgressEvent, "CheckInProgress", value, TransferForwarder<CheckInEventArgs>(this, value, e => e.TotalBytesUploaded, e => e.TotalBytesToUpload)); }
+			remove { RemoveStudioClientHandler(ref CheckInProgressEvent, "CheckInProgress", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> Mirilix.Studio.Client.IProjectContext.DownloadProgressEvent
+		{
+			add { AddStudioClientHandler(ref DownloadProgressEvent, "DownloadProgress", value, e => value(this, new Mirilix.Studio.API.Client.Model.TransferEventArgs(e.BytesDownloaded, e.TotalBytesDownloaded, e.TotalBytesToDownload))); }
+			remove { RemoveStudioClientHandler(ref DownloadProgressEvent, "DownloadProgress", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.UpdatedProjectFolderEventArgs> Mirilix.Studio.Client.IProjectContext.UpdatedProjectFolderEvent
+		{
+			add { AddStudioClientHandler(ref UpdatedProjectFolderEvent, "UpdatedProjectFolder", value, e => value(this, new Mirilix.Studio.Client.UpdatedProjectFolderEventArgs(e.ProjectFolder))); }
+			remove { RemoveStudioClientHandler(ref UpdatedProjectFolderEvent, "UpdatedProjectFolder", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.UpdatedProjectFileEventArgs> Mirilix.Studio.Client.IProjectContext.UpdatedProjectFileEvent
+		{
+			add { AddStudioClientHandler(ref UpdatedProjectFileEvent, "UpdatedProjectFile", value, e => value(this, new Mirilix.Studio.Client.UpdatedProjectFileEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref UpdatedProjectFileEvent, "UpdatedProjectFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.UpdatedProjectEventArgs> Mirilix.Studio.Client.IProjectContext.UpdatedProjectEvent
+		{
+			add { AddStudioClientHandler(ref UpdatedProjectEvent, "UpdatedProject", value, e => value(this, new Mirilix.Studio.Client.UpdatedProjectEventArgs(e.Project))); }
+			remove { RemoveStudioClientHandler(ref UpdatedProjectEvent, "UpdatedProject", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.UndoCheckOutFileEventArgs> Mirilix.Studio.Client.IProjectContext.UndoCheckOutFileEvent
+		{
+			add { AddStudioClientHandler(ref UndoCheckOutFileEvent, "UndoCheckOutFile", value, e => value(this, new Mirilix.Studio.Client.UndoCheckOutFileEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref UndoCheckOutFileEvent, "UndoCheckOutFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.SentFileToSessionEventArgs> Mirilix.Studio.Client.IProjectContext.SentFileToSessionEvent
+		{
+			add { AddStudioClientHandler(ref SentFileToSessionEvent, "SentFileToSession", value, e => value(this, new Mirilix.Studio.Client.SentFileToSessionEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref SentFileToSessionEvent, "SentFileToSession", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.RenamedFolderEventArgs> Mirilix.Studio.Client.IProjectContext.RenamedFolderEvent
+		{
+			add { AddStudioClientHandler(ref RenamedFolderEvent, "RenamedFolder", value, e => value(this, new Mirilix.Studio.Client.RenamedFolderEventArgs(e.OldFolderPath, e.NewFolderPath, e.ProjectFolder))); }
+			remove { RemoveStudioClientHandler(ref RenamedFolderEvent, "RenamedFolder", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.RenamedFileEventArgs> Mirilix.Studio.Client.IProjectContext.RenamedFileEvent
+		{
+			add { AddStudioClientHandler(ref RenamedFileEvent, "RenamedFile", value, e => value(this, new Mirilix.Studio.Client.RenamedFileEventArgs(e.OldFileName, e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref RenamedFileEvent, "RenamedFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.RemovedFolderFromHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.RemovedFolderFromHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref RemovedFolderFromHierarchyEvent, "RemovedFolderFromHierarchy", value, e => value(this, new Mirilix.Studio.Client.RemovedFolderFromHierarchyEventArgs(e.ProjectFolder))); }
+			remove { RemoveStudioClientHandler(ref RemovedFolderFromHierarchyEvent, "RemovedFolderFromHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.RemovedFileFromHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.RemovedFileFromHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref RemovedFileFromHierarchyEvent, "RemovedFileFromHierarchy", value, e => value(this, new Mirilix.Studio.Client.RemovedFileFromHierarchyEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref RemovedFileFromHierarchyEvent, "RemovedFileFromHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.ProjectLeftEventArgs> Mirilix.Studio.Client.IProjectContext.ProjectLeftEvent
+		{
+			add { AddStudioClientHandler(ref ProjectLeftEvent, "ProjectLeft", value, e => value(this, new Mirilix.Studio.Client.ProjectLeftEventArgs(e.ProjectContext))); }
+			remove { RemoveStudioClientHandler(ref ProjectLeftEvent, "ProjectLeft", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.ProjectJoinedEventArgs> Mirilix.Studio.Client.IProjectContext.ProjectJoinedEvent
+		{
+			add { AddStudioClientHandler(ref ProjectJoinedEvent, "ProjectJoined", value, e => value(this, new Mirilix.Studio.Client.ProjectJoinedEventArgs(e.ProjectContext))); }
+			remove { RemoveStudioClientHandler(ref ProjectJoinedEvent, "ProjectJoined", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.ProjectFileOpenedEventArgs> Mirilix.Studio.Client.IProjectContext.ProjectFileOpenedEvent
+		{
+			add { AddStudioClientHandler(ref ProjectFileOpenedEvent, "ProjectFileOpened", value, e => value(this, new Mirilix.Studio.Client.ProjectFileOpenedEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref ProjectFileOpenedEvent, "ProjectFileOpened", value); }
+		}
+
+		/// <summary>
+		/// The client's form names the file's folder as well: its parent in the item tree.
+		/// </summary>
+		event EventHandler<Mirilix.Studio.Client.ProjectFileClosingEventArgs> Mirilix.Studio.Client.IProjectContext.ProjectFileClosingEvent
+		{
+			add { AddStudioClientHandler(ref ProjectFileClosingEvent, "ProjectFileClosing", value, e => value(this, new Mirilix.Studio.Client.ProjectFileClosingEventArgs(FindParentOf(e.ProjectFile.ID), e.ProjectFile, e.Document))); }
+			remove { RemoveStudioClientHandler(ref ProjectFileClosingEvent, "ProjectFileClosing", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.ProjectFileClosedEventArgs> Mirilix.Studio.Client.IProjectContext.ProjectFileClosedEvent
+		{
+			add { AddStudioClientHandler(ref ProjectFileClosedEvent, "ProjectFileClosed", value, e => value(this, new Mirilix.Studio.Client.ProjectFileClosedEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref ProjectFileClosedEvent, "ProjectFileClosed", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.FinalizeProjectSessionFileEventArgs> Mirilix.Studio.Client.IProjectContext.FinalizeProjectSessionFileEvent
+		{
+			add { AddStudioClientHandler(ref FinalizeProjectSessionFileEvent, "FinalizeProjectSessionFile", value, e => value(this, new Mirilix.Studio.Client.FinalizeProjectSessionFileEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref FinalizeProjectSessionFileEvent, "FinalizeProjectSessionFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.EditOfflineRequestedEventArgs> Mirilix.Studio.Client.IProjectContext.EditOfflineRequestedEvent
+		{
+			add { AddStudioClientHandler(ref EditOfflineRequestedEvent, "EditOfflineRequested", value, e => value(this, new Mirilix.Studio.Client.EditOfflineRequestedEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref EditOfflineRequestedEvent, "EditOfflineRequested", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.DiscardChangesRequestedEventArgs> Mirilix.Studio.Client.IProjectContext.DiscardChangesRequestedEvent
+		{
+			add { AddStudioClientHandler(ref DiscardChangesRequestedEvent, "DiscardChangesRequested", value, e => value(this, new Mirilix.Studio.Client.DiscardChangesRequestedEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref DiscardChangesRequestedEvent, "DiscardChangesRequested", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.CheckedOutFileEventArgs> Mirilix.Studio.Client.IProjectContext.CheckedOutFileEvent
+		{
+			add { AddStudioClientHandler(ref CheckedOutFileEvent, "CheckedOutFile", value, e => value(this, new Mirilix.Studio.Client.CheckedOutFileEventArgs(e.ProjectFile, e.CRCOverride))); }
+			remove { RemoveStudioClientHandler(ref CheckedOutFileEvent, "CheckedOutFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.CheckedInFileEventArgs> Mirilix.Studio.Client.IProjectContext.CheckedInFileEvent
+		{
+			add { AddStudioClientHandler(ref CheckedInFileEvent, "CheckedInFile", value, e => value(this, new Mirilix.Studio.Client.CheckedInFileEventArgs(e.ProjectFile))); }
+			remove { RemoveStudioClientHandler(ref CheckedInFileEvent, "CheckedInFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.BatchUpdatedProjectFileEventArgs> Mirilix.Studio.Client.IProjectContext.BatchUpdatedProjectFileEvent
+		{
+			add { AddStudioClientHandler(ref BatchUpdatedProjectFileEvent, "BatchUpdatedProjectFile", value, e => value(this, new Mirilix.Studio.Client.BatchUpdatedProjectFileEventArgs(e.Parent, e.UpdatedProjectFiles))); }
+			remove { RemoveStudioClientHandler(ref BatchUpdatedProjectFileEvent, "BatchUpdatedProjectFile", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.BatchRemovedFolderFromHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.BatchRemovedFolderFromHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref BatchRemovedFolderFromHierarchyEvent, "BatchRemovedFolderFromHierarchy", value, e => value(this, new Mirilix.Studio.Client.BatchRemovedFolderFromHierarchyEventArgs(e.Parent, e.DeletedProjectFolders))); }
+			remove { RemoveStudioClientHandler(ref BatchRemovedFolderFromHierarchyEvent, "BatchRemovedFolderFromHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.BatchRemovedFileFromHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.BatchRemovedFileFromHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref BatchRemovedFileFromHierarchyEvent, "BatchRemovedFileFromHierarchy", value, e => value(this, new Mirilix.Studio.Client.BatchRemovedFileFromHierarchyEventArgs(e.Parent, e.DeletedProjectFiles))); }
+			remove { RemoveStudioClientHandler(ref BatchRemovedFileFromHierarchyEvent, "BatchRemovedFileFromHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.BatchAddedFileToHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.BatchAddedFileToHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref BatchAddedFileToHierarchyEvent, "BatchAddedFileToHierarchy", value, e => value(this, new Mirilix.Studio.Client.BatchAddedFileToHierarchyEventArgs(e.Parent, e.AddedProjectFiles, e.ShowByForce))); }
+			remove { RemoveStudioClientHandler(ref BatchAddedFileToHierarchyEvent, "BatchAddedFileToHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.AddedFolderToHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.AddedFolderToHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref AddedFolderToHierarchyEvent, "AddedFolderToHierarchy", value, e => value(this, new Mirilix.Studio.Client.AddedFolderToHierarchyEventArgs(e.ProjectFolder, e.ShowByForce))); }
+			remove { RemoveStudioClientHandler(ref AddedFolderToHierarchyEvent, "AddedFolderToHierarchy", value); }
+		}
+
+		event EventHandler<Mirilix.Studio.Client.AddedFileToHierarchyEventArgs> Mirilix.Studio.Client.IProjectContext.AddedFileToHierarchyEvent
+		{
+			add { AddStudioClientHandler(ref AddedFileToHierarchyEvent, "AddedFileToHierarchy", value, e => value(this, new Mirilix.Studio.Client.AddedFileToHierarchyEventArgs(e.ProjectFile, e.ShowByForce))); }
+			remove { RemoveStudioClientHandler(ref AddedFileToHierarchyEvent, "AddedFileToHierarchy", value); }
+		}
+
+		Mirilix.Studio.Client.IPendingChangesService Mirilix.Studio.Client.IProjectContext.PendingChangesService
+		{
+			get { return PendingChangesService; }
+			set { PendingChangesService = (IPendingChangesService)value; }
+		}
+
+		public event EventHandler<Mirilix.Studio.Client.DetectedMissingPendingChangeEventArgs> DetectedMissingPendingChangeEvent;
+
+		/// <summary>
+		/// Raised around the folder part of a refresh, so listeners can hold off work until the
+		/// batch of hierarchy changes has been applied.
+		/// </summary>
+		public event EventHandler<EventArgs> BatchUpdateHierarchyStartEvent;
+
+		public event EventHandler<EventArgs> BatchUpdateHierarchyEndEvent;
+
+		private void RaiseBatchUpdateHierarchy(EventHandler<EventArgs> pEvent)
+		{
+			var handler = pEvent;
+			if (handler != null)
+				handler(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// A file or folder in the client's form stands for this context's item with its ID (from
+		/// the item tree, else loaded from the server).
+		/// </summary>
+		private IProjectFile ProjectFileFor(Mirilix.Studio.Client.IStudioProjectFile pFile)
+		{
+			return pFile as IProjectFile ?? FindFileByID(pFile.ID) ?? LoadProjectFileByID(pFile.ID);
+		}
+
+		private IProjectFolder ProjectFolderFor(Mirilix.Studio.Client.IStudioProjectFolder pFolder)
+		{
+			return pFolder as IProjectFolder ?? FindFolderByID(pFolder.ID) ?? LoadProjectFolderByID(pFolder.ID);
+		}
+
+		/// <summary>
+		/// Reports a file checked out by this user that has no pending change; creating the record
+		/// is left to the handlers (CreateMissingPendingChangeFor).
+		/// </summary>
+		public bool DetectMissingPendingChangeFor(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			var projectFile = ProjectFileFor(pProjectFile);
+			if (projectFile.State != ProjectFileState.CheckedOutByMe)
+				return false;
+
+			if (HasPendingChange(projectFile))
+				return false;
+
+			var handler = DetectedMissingPendingChangeEvent;
+			if (handler != null)
+				handler(this, new Mirilix.Studio.Client.DetectedMissingPendingChangeEventArgs(projectFile));
+			return true;
+		}
+
+		/// <summary>
+		/// The CRC is the one the server holds for the file.
+		/// </summary>
+		public void CreateMissingPendingChangeFor(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			PendingChangesService.CreatePendingChange(ProjectFileFor(pProjectFile), PendingChangeState.CompliantEdit, Services.Abstractions.CRCSource.PROJECT_FILE_METADATA, -1);
+		}
+
+		public string Hostname
+		{
+			get { return sourceProject.Hostname; }
+		}
+
+		public int? PermissionVersion
+		{
+			get { return sourceProject.PermissionVersion; }
+		}
+
+		public Mirilix.Studio.Client.Cache.IStudioCacheService CacheService
+		{
+			get { return StudioManager.StudioCacheService; }
+		}
+
+		/// <summary>
+		/// The local copies of the project's files, at the paths this context gives them.
+		/// </summary>
+		public Mirilix.Studio.Client.IStudioProjectFileSystem GetFileSystem()
+		{
+			return new Mirilix.Studio.Client.Projects.Services.StudioProjectFileSystem(this);
+		}
+
+		string Mirilix.Studio.Client.Projects.IProjectPathProvider.GetActiveCopyPathFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return GetActiveCopyPathFor(ProjectFileFor(targetFile));
+		}
+
+		string Mirilix.Studio.Client.Projects.IProjectPathProvider.GetWorkingCopyPathFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return GetWorkingCopyPathFor(ProjectFileFor(targetFile));
+		}
+
+		string Mirilix.Studio.Client.Projects.IProjectPathProvider.GetProjectCopyPathFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return GetProjectCopyPathFor(ProjectFileFor(targetFile));
+		}
+
+		/// <summary>
+		/// This context keeps its copies flat by file ID (StudioPathUtil): there is no folder
+		/// working tree and no project copy backup.
+		/// </summary>
+		string Mirilix.Studio.Client.Projects.IProjectPathProvider.GetWorkingCopyPathFor(Mirilix.Studio.Client.IStudioProjectFolder targetFolder)
+		{
+			throw new NotSupportedException();
+		}
+
+		string Mirilix.Studio.Client.Projects.IProjectPathProvider.GetProjectCopyBackupPathFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			throw new NotSupportedException();
+		}
+
+		void Mirilix.Studio.Client.IStudioProject.UpdatePropertiesFrom(Mirilix.Studio.Client.SDK.Data.Project source)
+		{
+			((Mirilix.Studio.Client.IStudioProject)sourceProject).UpdatePropertiesFrom(source);
+		}
+
+		Mirilix.Studio.Client.SDK.Data.UserAccessControlMode Mirilix.Studio.Client.IStudioProject.AccessControlMode
+		{
+			get { return ((Mirilix.Studio.Client.IStudioProject)sourceProject).AccessControlMode; }
+			set { ((Mirilix.Studio.Client.IStudioProject)sourceProject).AccessControlMode = value; }
+		}
+
+		Mirilix.Studio.Client.SDK.Projects.StorageLocationType Mirilix.Studio.Client.IStudioProject.StorageLocation
+		{
+			get { return ((Mirilix.Studio.Client.IStudioProject)sourceProject).StorageLocation; }
+		}
+
+		List<Mirilix.Studio.Client.SDK.Data.Session> Mirilix.Studio.Client.IStudioProject.Sessions
+		{
+			get { return ((Mirilix.Studio.Client.IStudioProject)sourceProject).Sessions; }
+		}
+
+		Mirilix.Studio.Client.ProjectStatisticsDTO Mirilix.Studio.Client.IStudioProject.Statistics
+		{
+			get { return ((Mirilix.Studio.Client.IStudioProject)sourceProject).Statistics; }
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectContext.CreateFile()
+		{
+			return CreateFile();
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectContext.CreateFile(int pParentFolderID, string pName)
+		{
+			return CreateFile(pParentFolderID, pName);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectContext.CreateFolder()
+		{
+			return CreateFolder();
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectContext.CreateRootFolder()
+		{
+			return CreateRootFolder();
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.UpdateProjectFolderInfo(Mirilix.Studio.Client.IStudioProjectFolder pProjectFolder)
+		{
+			UpdateProjectFolderInfo(ProjectFolderFor(pProjectFolder));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.UpdateProjectFileInfo(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			UpdateProjectFileInfo(ProjectFileFor(pProjectFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.UndoCheckOut(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			UndoCheckOut(ProjectFileFor(pProjectFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.ToggleSyncState(Mirilix.Studio.Client.IStudioProjectFolder target)
+		{
+			ToggleSyncState(ProjectFolderFor(target));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.ToggleSyncState(Mirilix.Studio.Client.IStudioProjectFile target)
+		{
+			ToggleSyncState(ProjectFileFor(target));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.Open(Mirilix.Studio.Client.IStudioProjectFile projectFile)
+		{
+			Open(ProjectFileFor(projectFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.FinalizeProjectSessionFile(Mirilix.Studio.Client.IStudioProjectFile projectFile)
+		{
+			FinalizeProjectSessionFile(ProjectFileFor(projectFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.EditOffline(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			EditOffline(ProjectFileFor(targetFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.DownloadProjectFileTo(string downloadTargetPath, Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			DownloadProjectFileTo(downloadTargetPath, ProjectFileFor(pProjectFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.DiscardChanges(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			DiscardChanges(ProjectFileFor(targetFile));
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.Close(Mirilix.Studio.Client.IStudioProjectFile targetFile, Document pDocument)
+		{
+			Close(ProjectFileFor(targetFile), pDocument);
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.CheckoutFileToSession(Mirilix.Studio.Client.IStudioProjectFile pProjectFile, string pSessionID)
+		{
+			CheckoutFileToSession(ProjectFileFor(pProjectFile), pSessionID);
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.CheckOut(Mirilix.Studio.Client.IStudioProjectFile pProjectFile, int pCRCOverride)
+		{
+			CheckOut(ProjectFileFor(pProjectFile), pCRCOverride);
+		}
+
+		void Mirilix.Studio.Client.IProjectContext.QueueForSessionFinalization(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			QueueForSessionFinalization(ProjectFileFor(pProjectFile));
+		}
+
+		int Mirilix.Studio.Client.IProjectContext.GetCRCFromPendingChangeFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return GetCRCFromPendingChangeFor(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.RenameFolder(Mirilix.Studio.Client.IStudioProjectFolder pFolder, string pName)
+		{
+			return RenameFolder(ProjectFolderFor(pFolder), pName);
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.RenameFile(Mirilix.Studio.Client.IStudioProjectFile pFile, string pName)
+		{
+			return RenameFile(ProjectFileFor(pFile), pName);
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.RefreshFolderContents(Mirilix.Studio.Client.IStudioProjectFolder target, bool showByForce, bool recursive)
+		{
+			return RefreshFolderContents(target == null ? null : ProjectFolderFor(target), showByForce, recursive);
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.IsOpen(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return IsOpen(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.HasRogueEdit(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return HasRogueEdit(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.HasPendingChange(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return HasPendingChange(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.HasConflictFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return HasConflictFor(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.HasCompliantEditFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return HasCompliantEditFor(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.DetectConflictFor(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return DetectConflictFor(ProjectFileFor(targetFile));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.DeleteFolder(Mirilix.Studio.Client.IStudioProjectFolder pFolder)
+		{
+			return DeleteFolder(ProjectFolderFor(pFolder));
+		}
+
+		bool Mirilix.Studio.Client.IProjectContext.DeleteFile(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
+		{
+			return DeleteFile(ProjectFileFor(pProjectFile));
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectContext.LoadProjectFolderByPath(string pProjectPartialPath)
+		{
+			return LoadProjectFolderByPath(pProjectPartialPath);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectContext.LoadProjectFolderByID(int projectFolderID, bool showByForce)
+		{
+			return LoadProjectFolderByID(projectFolderID, showByForce);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectContext.AddFolderToFolder(string newFolderName, Mirilix.Studio.Client.IStudioProjectFolder parent)
+		{
+			return AddFolderToFolder(newFolderName, ProjectFolderFor(parent));
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectContext.LoadProjectFileByPath(string path)
+		{
+			return LoadProjectFileByPath(path);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectContext.LoadProjectFileByID(int projectFileID)
+		{
+			return LoadProjectFileByID(projectFileID);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectContext.AddFileToFolder(string sourcePath, string fileName, Mirilix.Studio.Client.IStudioProjectFolder folder)
+		{
+			return AddFileToFolder(sourcePath, fileName, ProjectFolderFor(folder));
+		}
+
+		IEnumerable<Mirilix.Studio.Client.IProjectFileRevision> Mirilix.Studio.Client.IProjectContext.GetProjectItemHistoryByID(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+		{
+			return GetProjectItemHistoryByID(ProjectFileFor(targetFile));
+		}
+
+		/// <summary>
+		/// The sessions and restricted users in the client's types: the same values.
+		/// </summary>
+		List<Mirilix.Studio.Client.SDK.Data.Session> Mirilix.Studio.Client.IProjectContext.GetSessions()
+		{
+			return GetSessions().Select(s => new Mirilix.Studio.Client.SDK.Data.Session
+			{
+				PublicID = s.PublicID,
+				Name = s.Name,
+				OwnerEmail = s.OwnerEmail
+			}).ToList();
+		}
+
+		List<Mirilix.Studio.Client.StudioSessionRestrictedAttendee> Mirilix.Studio.Client.IProjectContext.GetRestrictedUsers()
+		{
+			return GetRestrictedUsers().Select(u => new Mirilix.Studio.Client.StudioSessionRestrictedAttendee
+			{
+				Name = u.Name,
+				State = u.State,
+				Type = u.Type,
+				Access = (Mirilix.Studio.Client.RestrictedStatusEnum)(int)u.Access
+			}).ToList();
+		}
+
+		/// <summary>
+		/// The server's response in the client's types: both read the same XML.
+		/// </summary>
+		Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse Mirilix.Studio.Client.IProjectContext.GetAllProjectItems(int targetFolderID)
+		{
+			var response = GetAllProjectItems(targetFolderID);
+			if (response == null)
+				return null;
+
+			var serializer = new System.Xml.Serialization.XmlSerializer(typeof(MirilixCollaborationResponse));
+			using (var writer = new StringWriter())
+			{
+				serializer.Serialize(writer, response);
+				return Mirilix.Studio.Client.SDK.Data.Serialization.DeserializeObjectFromXML<Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse>(writer.ToString());
+			}
+		}
+
+		string Mirilix.Studio.Client.IProjectItemRepository.GetURIFor(Mirilix.Studio.Client.IStudioProjectItem targetItem)
+		{
+			return ((Mirilix.Studio.Client.IProjectItemRepository)projectItemRepository).GetURIFor(targetItem);
+		}
+
+		void Mirilix.Studio.Client.IProjectItemRepository.Add(Mirilix.Studio.Client.IStudioProjectFile item)
+		{
+			((Mirilix.Studio.Client.IProjectItemRepository)projectItemRepository).Add(item);
+		}
+
+		void Mirilix.Studio.Client.IProjectItemRepository.Add(Mirilix.Studio.Client.IStudioProjectFolder item)
+		{
+			((Mirilix.Studio.Client.IProjectItemRepository)projectItemRepository).Add(item);
+		}
+
+		void Mirilix.Studio.Client.IProjectItemRepository.Remove(Mirilix.Studio.Client.IStudioProjectFile item)
+		{
+			((Mirilix.Studio.Client.IProjectItemRepository)projectItemRepository).Remove(item);
+		}
+
+		void Mirilix.Studio.Client.IProjectItemRepository.Remove(Mirilix.Studio.Client.IStudioProjectFolder item)
+		{
+			((Mirilix.Studio.Client.IProjectItemRepository)projectItemRepository).Remove(item);
+		}
+
+		IEnumerable<Mirilix.Studio.Client.IStudioProjectItem> Mirilix.Studio.Client.IProjectItemRepository.GetFirstLevelOf(int projectItemID)
+		{
+			return GetFirstLevelOf(projectItemID).Cast<Mirilix.Studio.Client.IStudioProjectItem>();
+		}
+
+		IEnumerable<Mirilix.Studio.Client.IStudioProjectItem> Mirilix.Studio.Client.IProjectItemRepository.DepthFirstTraversal(int projectItemID)
+		{
+			return DepthFirstTraversal(projectItemID).Cast<Mirilix.Studio.Client.IStudioProjectItem>();
+		}
+
+		IEnumerable<Mirilix.Studio.Client.IStudioProjectFolder> Mirilix.Studio.Client.IProjectItemRepository.ParentTraversal(int projectItemID)
+		{
+			return ParentTraversal(projectItemID);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectItemRepository.FindParentOf(int projectItemID)
+		{
+			return FindParentOf(projectItemID);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectItemRepository.FindFolderByID(int projectFolderID)
+		{
+			return FindFolderByID(projectFolderID);
+		}
+
+		Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectItemRepository.FindFileByID(int projectFileID)
+		{
+			return FindFileByID(projectFileID);
+		}
+
+		#endregion
 
 	}
 }

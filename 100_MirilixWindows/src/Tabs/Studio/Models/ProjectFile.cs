@@ -100,6 +100,41 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		public string LockOwner { get; set; }
 
+		public int? Permission { get; set; }
+
+		public string VersionNumber { get; set; }
+
+		/// <summary>
+		/// A Revu set (.bex) rather than a document.
+		/// </summary>
+		public bool IsSet
+		{
+			get
+			{
+				var name = Name ?? string.Empty;
+				return System.IO.Path.GetExtension(name).ToLower() == ".bex";
+			}
+		}
+
+		/// <summary>
+		/// The project context the file belongs to: its project when that is a context, else the
+		/// active project.
+		/// </summary>
+		Mirilix.Studio.Client.IProjectContext Mirilix.Studio.Client.IStudioProjectItem.Project
+		{
+			get { return Project as Mirilix.Studio.Client.IProjectContext ?? StudioManager.Client.ActiveProject; }
+		}
+
+		Mirilix.Studio.Client.SDK.Projects.StorageLocationType Mirilix.Studio.Client.IStudioProjectFile.StorageLocation
+		{
+			get
+			{
+				return StorageLocation == StorageLocationType.AmazonS3Cloud
+					? Mirilix.Studio.Client.SDK.Projects.StorageLocationType.AmazonS3Cloud
+					: Mirilix.Studio.Client.SDK.Projects.StorageLocationType.StudioServerDB;
+			}
+		}
+
 		#region Session
 
 		public SessionDTO Session { get; set; }
@@ -229,6 +264,47 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return _cachedSyncState;
 		}
 
+		SyncState Mirilix.Studio.Client.IStudioProjectItem.ComputeSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+		{
+			return ComputeSyncState(search as IProjectItemRepository);
+		}
+
+		/// <summary>
+		/// The same steps as the toggle and clear above, over the studio client's repository.
+		/// </summary>
+		SyncState Mirilix.Studio.Client.IStudioProjectItem.ToggleSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+		{
+			_cachedSyncState = StudioManager.StudioCacheService.ToggleSyncState(
+				StudioManager.Client.ActiveProject.Email,
+				Project.PublicID,
+				ID);
+			_isSyncStateCached = true;
+
+			_isSyncStateComputed = false;
+
+			foreach (var f in search.ParentTraversal(ID).ToList())
+			{
+				f.ClearIncludedItemsCache();
+			}
+
+			return _cachedSyncState;
+		}
+
+		SyncState Mirilix.Studio.Client.IStudioProjectItem.ClearSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+		{
+			_cachedSyncState = SyncState.Passive;
+			_isSyncStateCached = true;
+
+			_isSyncStateComputed = false;
+
+			foreach (var f in search.ParentTraversal(ID).ToList())
+			{
+				f.ClearIncludedItemsCache();
+			}
+
+			return _cachedSyncState;
+		}
+
 		#endregion
 
 		/// <summary>
@@ -273,6 +349,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			State = calculator.Calculate(source);
 
 			LockOwner = source.LockOwnerEmail;
+			Permission = source.Permission;
+			VersionNumber = source.VersionNumber;
 			// A session's owner is taken from the lock owner field; Session is left unchanged for
 			// other states.
 			if (State == ProjectFileState.InSession)
@@ -299,6 +377,33 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 					StorageLocation = StorageLocationType.StudioServerDB;
 					break;
 			}
+		}
+
+		/// <summary>
+		/// The studio client's form of the server's file carries the same fields.
+		/// </summary>
+		void Mirilix.Studio.Client.IStudioProjectFile.UpdatePropertiesFrom(Mirilix.Studio.Client.SDK.Data.ProjectFile source, string currentUserEmail)
+		{
+			UpdatePropertiesFrom(new global::Mirilix.Studio.Data.ResponseObjects.ProjectFile
+			{
+				ID = source.ID,
+				Name = source.Name,
+				Path = source.Path,
+				Created = source.Created,
+				Guid = source.Guid,
+				CRC = source.CRC,
+				Size = source.Size,
+				IsLocked = source.IsLocked,
+				LockOwnerEmail = source.LockOwnerEmail,
+				LockOwnerName = source.LockOwnerName,
+				ParentFolderID = source.ParentFolderID,
+				ContentLocation = source.ContentLocation,
+				InSession = source.InSession,
+				SessionName = source.SessionName,
+				SessionID = source.SessionID,
+				Permission = source.Permission,
+				VersionNumber = source.VersionNumber
+			}, currentUserEmail);
 		}
 
 		public void ForceAvailabilityCheck()

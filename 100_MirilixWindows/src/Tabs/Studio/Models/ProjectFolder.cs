@@ -73,6 +73,20 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		/// </summary>
         public HashSet<int> FileIds { get; private set; }
 
+        /// <summary>
+        /// The folder's permission from the server, or null when none is set.
+        /// </summary>
+        public int? Permission { get; set; }
+
+        /// <summary>
+        /// The project context the folder belongs to: its project when that is a context, else
+        /// the active project.
+        /// </summary>
+        Mirilix.Studio.Client.IProjectContext Mirilix.Studio.Client.IStudioProjectItem.Project
+        {
+            get { return Project as Mirilix.Studio.Client.IProjectContext ?? StudioManager.Client.ActiveProject; }
+        }
+
         #region Constructors
 
         /// <summary>
@@ -231,6 +245,43 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             return _cachedSyncState;
         }
 
+        SyncState Mirilix.Studio.Client.IStudioProjectItem.ComputeSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+        {
+            return ComputeSyncState(search as IProjectItemRepository);
+        }
+
+        /// <summary>
+        /// The same steps as the toggle and clear above, over the studio client's repository.
+        /// </summary>
+        SyncState Mirilix.Studio.Client.IStudioProjectItem.ToggleSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+        {
+            _cachedSyncState = StudioManager.StudioCacheService.ToggleSyncState(
+                StudioManager.Client.ActiveProject.Email,
+                Project.PublicID,
+                ID);
+            _checkedForSyncState = true;
+            _checkedForComputedSyncState = false;
+            _hasCachedItems = false;
+
+            foreach (var folder in search.ParentTraversal(ID).ToList())
+                folder.ClearIncludedItemsCache();
+
+            return _cachedSyncState;
+        }
+
+        SyncState Mirilix.Studio.Client.IStudioProjectItem.ClearSyncState(Mirilix.Studio.Client.IProjectItemRepository search)
+        {
+            _cachedSyncState = SyncState.Passive;
+            _checkedForSyncState = true;
+            _checkedForComputedSyncState = false;
+            _hasCachedItems = false;
+
+            foreach (var folder in search.ParentTraversal(ID).ToList())
+                folder.ClearIncludedItemsCache();
+
+            return _cachedSyncState;
+        }
+
         #endregion // Synchronization
 
         #region Member Methods
@@ -271,6 +322,24 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             GUID = source.Guid;
             Created = source.Created;
             Path = source.Path;
+            Permission = source.Permission;
+        }
+
+        /// <summary>
+        /// The studio client's form of the server's folder carries the same fields.
+        /// </summary>
+        void Mirilix.Studio.Client.IStudioProjectFolder.UpdatePropertiesFrom(Mirilix.Studio.Client.SDK.Data.ProjectFolder source)
+        {
+            UpdatePropertiesFrom(new global::Mirilix.Studio.Data.ResponseObjects.ProjectFolder
+            {
+                ID = source.ID,
+                Name = source.Name,
+                ParentFolderID = source.ParentFolderID,
+                Guid = source.Guid,
+                Created = source.Created,
+                Path = source.Path,
+                Permission = source.Permission
+            });
         }
 
         /// <summary>

@@ -285,5 +285,72 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
         #endregion
+
+        #region Studio client's IProjectItemRepository Members
+
+        /// <summary>
+        /// The studio client's forms of the items: the maps hold this tab's items, so an item added
+        /// here is one of them; lookups and removals go by ID.
+        /// </summary>
+        string Mirilix.Studio.Client.IProjectItemRepository.GetURIFor(Mirilix.Studio.Client.IStudioProjectItem targetItem)
+        {
+            return new StudioPathString(DradeZa.APreferences.Keg.StudioURL, m_Project.PublicID, targetItem.Path).ToString();
+        }
+
+        void Mirilix.Studio.Client.IProjectItemRepository.Add(Mirilix.Studio.Client.IStudioProjectFile item)
+        {
+            Add((IProjectFile)item);
+        }
+
+        void Mirilix.Studio.Client.IProjectItemRepository.Add(Mirilix.Studio.Client.IStudioProjectFolder item)
+        {
+            Add((IProjectFolder)item);
+        }
+
+        void Mirilix.Studio.Client.IProjectItemRepository.Remove(Mirilix.Studio.Client.IStudioProjectFile item)
+        {
+            m_FileMap.Remove(item.ID);
+        }
+
+        void Mirilix.Studio.Client.IProjectItemRepository.Remove(Mirilix.Studio.Client.IStudioProjectFolder item)
+        {
+            var folder = FindFolderByID(item.ID);
+            if (folder != null)
+            {
+                Remove(folder);
+            }
+        }
+
+        IEnumerable<Mirilix.Studio.Client.IStudioProjectItem> Mirilix.Studio.Client.IProjectItemRepository.GetFirstLevelOf(int projectItemID)
+        {
+            return GetFirstLevelOf(projectItemID).Cast<Mirilix.Studio.Client.IStudioProjectItem>();
+        }
+
+        IEnumerable<Mirilix.Studio.Client.IStudioProjectItem> Mirilix.Studio.Client.IProjectItemRepository.DepthFirstTraversal(int projectItemID)
+        {
+            return DepthFirstTraversal(projectItemID).Cast<Mirilix.Studio.Client.IStudioProjectItem>();
+        }
+
+        IEnumerable<Mirilix.Studio.Client.IStudioProjectFolder> Mirilix.Studio.Client.IProjectItemRepository.ParentTraversal(int projectItemID)
+        {
+            return ParentTraversal(projectItemID);
+        }
+
+        Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectItemRepository.FindParentOf(int projectItemID)
+        {
+            return FindParentOf(projectItemID);
+        }
+
+        Mirilix.Studio.Client.IStudioProjectFolder Mirilix.Studio.Client.IProjectItemRepository.FindFolderByID(int projectFolderID)
+        {
+            return FindFolderByID(projectFolderID);
+        }
+
+        Mirilix.Studio.Client.IStudioProjectFile Mirilix.Studio.Client.IProjectItemRepository.FindFileByID(int projectFileID)
+        {
+            return FindFileByID(projectFileID);
+        }
+
+        #endregion
     }
 }

@@ -532,5 +532,91 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             DetectConflicts(m_CancellationTokenSource.Token);
         }
 
+        #region Studio client's IPendingChangesService Members
+
+        /// <summary>
+        /// The studio client's events are this service's events: a handler in the client's form is
+        /// kept with the forwarder that calls it, under the event's name, so it can be removed.
+        /// </summary>
+        private readonly System.Collections.Generic.Dictionary<Tuple<string, Delegate>, System.Collections.Generic.List<Action<PendingChangeItem>>> m_StudioClientHandlers =
+            new System.Collections.Generic.Dictionary<Tuple<string, Delegate>, System.Collections.Generic.List<Action<PendingChangeItem>>>();
+
+        private void AddStudioClientHandler(ref Action<PendingChangeItem> pEvent, string pEventName, Delegate pHandler, Action<PendingChangeItem> pForwarder)
+        {
+            if (pHandler == null)
+                return;
+
+            var key = Tuple.Create(pEventName, pHandler);
+            lock (m_StudioClientHandlers)
+            {
+                System.Collections.Generic.List<Action<PendingChangeItem>> forwarders;
+                if (!m_StudioClientHandlers.TryGetValue(key, out forwarders))
+                {
+                    forwarders = new System.Collections.Generic.List<Action<PendingChangeItem>>();
+                    m_StudioClientHandlers.Add(key, forwarders);
+                }
+                forwarders.Add(pForwarder);
+            }
+            pEvent += pForwarder;
+        }
+
+        private void RemoveStudioClientHandler(ref Action<PendingChangeItem> pEvent, string pEventName, Delegate pHandler)
+        {
+            if (pHandler == null)
+                return;
+
+            var key = Tuple.Create(pEventName, pHandler);
+            Action<PendingChangeItem> forwarder;
+            lock (m_StudioClientHandlers)
+            {
+                System.Collections.Generic.List<Action<PendingChangeItem>> forwarders;
+                if (!m_StudioClientHandlers.TryGetValue(key, out forwarders))
+                    return;
+                forwarder = forwarders[forwarders.Count - 1];
+                forwarders.RemoveAt(forwarders.Count - 1);
+                if (forwarders.Count == 0)
+                    m_StudioClientHandlers.Remove(key);
+            }
+            pEvent -= forwarder;
+        }
+
+        event EventHandler<Mirilix.Studio.Client.PendingChangeCreatedEventArgs> Mirilix.Studio.Client.IPendingChangesService.PendingChangeCreatedEvent
+        {
+            add { AddStudioClientHandler(ref CreatedPendingChangeEvent, "Created", value, item => value(this, new Mirilix.Studio.Client.PendingChangeCreatedEventArgs(item))); }
+            remove { RemoveStudioClientHandler(ref CreatedPendingChangeEvent, "Created", value); }
+        }
+
+        event EventHandler<Mirilix.Studio.Client.PendingChangeUpdatedEventArgs> Mirilix.Studio.Client.IPendingChangesService.PendingChangeUpdatedEvent
+        {
+            add { AddStudioClientHandler(ref UpdatedPendingChangeEvent, "Updated", value, item => value(this, new Mirilix.Studio.Client.PendingChangeUpdatedEventArgs(item))); }
+            remove { RemoveStudioClientHandler(ref UpdatedPendingChangeEvent, "Updated", value); }
+        }
+
+        event EventHandler<Mirilix.Studio.Client.PendingChangeDeletedEventArgs> Mirilix.Studio.Client.IPendingChangesService.PendingChangeDeletedEvent
+        {
+            add { AddStudioClientHandler(ref DeletedPendingChangeEvent, "Deleted", value, item => value(this, new Mirilix.Studio.Client.PendingChangeDeletedEventArgs(item))); }
+            remove { RemoveStudioClientHandler(ref DeletedPendingChangeEvent, "Deleted", value); }
+        }
+
+        /// <summary>
+        /// A file in the client's form stands for the project context's file with its ID; the CRC
+        /// source keeps its name.
+        /// </summary>
+        void Mirilix.Studio.Client.IPendingChangesService.CreatePendingChange(Mirilix.Studio.Client.IStudioProjectFile targetFile, PendingChangeState state, Mirilix.Studio.Client.CRCSource crcSource, int crcOverride)
+        {
+            CreatePendingChange(m_ProjectContext.FileFor(targetFile), state, (CRCSource)Enum.Parse(typeof(CRCSource), crcSource.ToString()), crcOverride);
+        }
+
+        void Mirilix.Studio.Client.IPendingChangesService.UpdatePendingChange(Mirilix.Studio.Client.IStudioProjectFile targetFile, PendingChangeState state)
+        {
+            UpdatePendingChange(m_ProjectContext.FileFor(targetFile), state);
+        }
+
+        void Mirilix.Studio.Client.IPendingChangesService.DeletePendingChange(Mirilix.Studio.Client.IStudioProjectFile targetFile)
+        {
+            DeletePendingChange(m_ProjectContext.FileFor(targetFile));
+        }
+
+        #endregion
     }
 }

@@ -14,7 +14,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 	/// <summary>
 	/// Project data and factories for its files and folders.
 	/// </summary>
-	public interface IProject
+	public interface IProject : Mirilix.Studio.Client.IStudioProject
 	{
 		string PublicID { get; set; }
 

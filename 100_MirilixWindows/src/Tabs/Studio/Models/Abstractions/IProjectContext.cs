@@ -49,7 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     /// Combines project metadata, local path lookup and the in-memory item tree, so one context
     /// object serves as the repository for sync-state computation.
     /// </summary>
-    public interface IProjectContext : IModel, IProject, IProjectPathProvider, IProjectItemRepository
+    public interface IProjectContext : IModel, IProject, IProjectPathProvider, IProjectItemRepository, Mirilix.Studio.Client.IProjectContext
     {
         event Action<UploadEventArgs> UploadProgressEvent;
 
@@ -243,7 +243,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         IProjectFolder LoadProjectFolderByPath(string path);
 
-        IProjectFolder LoadProjectFolderByID(int projectFolderID);
+        IProjectFolder LoadProjectFolderByID(int projectFolderID, bool showByForce = false);
 
         IProjectFolder AddFolderToFolder(string newFolderName, IProjectFolder parent);
 

@@ -7,8 +7,30 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     /// A file in a project tree, combining server-side properties with local state such as lock
     /// owner and session membership.
     /// </summary>
-    public interface IProjectFile : IProjectItem
+    public interface IProjectFile : IProjectItem, Mirilix.Studio.Client.IStudioProjectFile
     {
+        /// <summary>
+        /// The item members that this tab's item and the studio client's item both declare; one
+        /// member serves both.
+        /// </summary>
+        new int ID { get; }
+
+        new System.Guid GUID { get; }
+
+        new Mirilix.Studio.Client.Cache.SyncState SyncState { get; }
+
+        new bool HasIncludedItems();
+
+        new int ParentFolderID { get; }
+
+        new string Name { get; }
+
+        new System.DateTime Created { get; }
+
+        new string Path { get; }
+
+        new void ClearIncludedItemsCache();
+
         IProject Project { get; }
 
         ProjectFileState State { get; }

@@ -5,7 +5,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
     /// <summary>
     /// In-memory tree of project items, addressed by ID.
     /// </summary>
-    public interface IProjectItemRepository
+    public interface IProjectItemRepository : Mirilix.Studio.Client.IProjectItemRepository
     {
         string GetURIFor(IProjectItem targetItem);
 

@@ -19,7 +19,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
     /// Tracks pending changes per project file id and raises an event on each create, update or
     /// delete.
     /// </summary>
-    public interface IPendingChangesService
+    public interface IPendingChangesService : Mirilix.Studio.Client.IPendingChangesService
     {
         event Action<PendingChangeItem> CreatedPendingChangeEvent;
         event Action<PendingChangeItem> UpdatedPendingChangeEvent;
