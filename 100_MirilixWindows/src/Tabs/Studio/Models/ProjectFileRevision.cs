@@ -43,6 +43,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             // Revision ID and number are 0 because the server has not given any yet.
             this._MResponseObject.RevisionID = 0;
             this._MResponseObject.RevisionNumber = 0;
+            this._MResponseObject.VersionNumber = string.Empty;
             this._MResponseObject.Timestamp = pPendingChange.EditTimestamp;
             this._MHistoryRecordType = ProjectItemHistoryRecordType.Pending;
             this._MResponseObject.UserEmail = pUserEmail;
@@ -253,6 +254,30 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         public int RevisionCRC { get { return _MResponseObject.CRC; } }
 
         public bool RevisionRestorable { get { return _MResponseObject.RevisionRestorable; } }
+
+        /// <summary>
+        /// The version number of this revision, as the server's history record gives it.
+        /// </summary>
+        public string VersionNumber { get { return _MResponseObject.VersionNumber; } }
+
+        public bool IsSet { get { return _MProjectFile.IsSet; } }
+
+        public int? Permission { get { return _MProjectFile.Permission; } }
+
+        Mirilix.Studio.Client.SDK.Projects.StorageLocationType IStudioProjectFile.StorageLocation
+        {
+            get { return ((IStudioProjectFile)_MProjectFile).StorageLocation; }
+        }
+
+        Mirilix.Studio.Client.IProjectContext IStudioProjectItem.Project
+        {
+            get { return ((IStudioProjectItem)_MProjectFile).Project; }
+        }
+
+        void IStudioProjectFile.UpdatePropertiesFrom(Mirilix.Studio.Client.SDK.Data.ProjectFile source, string currentUserEmail)
+        {
+            ((IStudioProjectFile)_MProjectFile).UpdatePropertiesFrom(source, currentUserEmail);
+        }
 
         #endregion
     }
