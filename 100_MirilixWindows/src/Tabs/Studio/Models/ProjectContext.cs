@@ -2238,6 +2238,70 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			PendingChangesService.CreatePendingChange(ProjectFileFor(pProjectFile), PendingChangeState.CompliantEdit, Services.Abstractions.CRCSource.PROJECT_FILE_METADATA, -1);
 		}
 
+		/// <summary>
+		/// The folder permission settings of one user, group or the whole project, as a tree from
+		/// the project root. A folder with no setting of its own inherits; at the root the project
+		/// allows everything and a user or group inherits the project's setting. Subfolders are
+		/// built when first asked for, and a folder whose children are not loaded yet is refreshed
+		/// once.
+		/// </summary>
+		public object BuildCustomPermissionObject(List<Mirilix.Studio.Client.SDK.Data.FolderPermission> permissions, bool pProjectWide)
+		{
+			var root = FindFolderByID(RootFolderID);
+			var rootPermission = permissions.FirstOrDefault(p => p.FolderID == root.ID);
+			var rootDefault = rootPermission != null
+				? (Mirilix.Studio.Client.Projects.ProjectFolderPermissions.FolderPermissionSettings)rootPermission.Permission
+				: (pProjectWide ? Mirilix.Studio.Client.Projects.ProjectFolderPermissions.FolderPermissionSettings.ReadWriteDelete : Mirilix.Studio.Client.Projects.ProjectFolderPermissions.FolderPermissionSettings.Inherit);
+
+			Mirilix.Studio.Client.Projects.ProjectFolderPermissions.ProjectFolderPermissionSetting rootSetting;
+			if (pProjectWide)
+				rootSetting = new Mirilix.Studio.Client.Projects.ProjectFolderPermissions.RootProjectWideFolderPermissionSetting();
+			else
+				rootSetting = new Mirilix.Studio.Client.Projects.ProjectFolderPermissions.RootUserOrGroupProjectFolderPermissionSetting();
+			rootSetting.Name = Resources.StrProjectRoot;
+			rootSetting.DefaultValue = rootDefault;
+			rootSetting.ProjectFolderID = root.ID;
+
+			var rootSubFolders = root.FolderIds.Select(id => BuildFolderPermission(permissions, FindFolderByID(id))).ToList();
+			return new Mirilix.Studio.Client.Projects.ProjectFolderPermissions
+			{
+				RootFolder = new Mirilix.Studio.Client.Projects.ProjectFolderPermissions.ProjectFolderPermission
+				{
+					Permission = rootSetting,
+					SubFolders = () => rootSubFolders
+				}
+			};
+		}
+
+		private Mirilix.Studio.Client.Projects.ProjectFolderPermissions.ProjectFolderPermission BuildFolderPermission(List<Mirilix.Studio.Client.SDK.Data.FolderPermission> permissions, IProjectFolder folder)
+		{
+			var permission = permissions.FirstOrDefault(p => p.FolderID == folder.ID);
+			var folderPermission = new Mirilix.Studio.Client.Projects.ProjectFolderPermissions.ProjectFolderPermission
+			{
+				Permission = new Mirilix.Studio.Client.Projects.ProjectFolderPermissions.ProjectFolderPermissionSetting
+				{
+					Name = folder.Name,
+					DefaultValue = permission != null
+						? (Mirilix.Studio.Client.Projects.ProjectFolderPermissions.FolderPermissionSettings)permission.Permission
+						: Mirilix.Studio.Client.Projects.ProjectFolderPermissions.FolderPermissionSettings.Inherit,
+					ProjectFolderID = folder.ID
+				}
+			};
+			folderPermission.SubFolders = () =>
+			{
+				if (!folderPermission.Refreshed && folder.FolderIds.Count == 0 && folder.FileIds.Count == 0)
+				{
+					RefreshFolderContents(folder, false);
+					folderPermission.Refreshed = true;
+				}
+
+				var subFolders = folder.FolderIds.Select(id => BuildFolderPermission(permissions, FindFolderByID(id))).ToList();
+				folderPermission.SubFolders = () => subFolders;
+				return subFolders;
+			};
+			return folderPermission;
+		}
+
 		public string Hostname
 		{
 			get { return sourceProject.Hostname; }
