@@ -13,7 +13,8 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
-    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
     using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Models.Transitions.OpenFileTransition;
 
     /// <summary>

@@ -1988,10 +1988,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		}
 
 		/// <summary>
-		/// Progress in the client's form carries the bytes sent since the last report; uploads
-		/// report only totals, so the increment is taken from the previous total.
+		/// Progress in the client's form carries the bytes sent since the last report (uploads
+		/// report only totals, so the increment is taken from the previous total); a cancel set
+		/// by the handler goes back to the transfer.
 		/// </summary>
 		private static Action<TArgs> TransferForwarder<TArgs>(object pSender, EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> pHandler, Func<TArgs, long> pTransferred, Func<TArgs, long> pExpected)
+			where TArgs : System.ComponentModel.CancelEventArgs
 		{
 			long lastTransferred = 0;
 			return e =>
@@ -1999,7 +2001,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 				var transferred = pTransferred(e);
 				var increment = transferred >= lastTransferred ? transferred - lastTransferred : transferred;
 				lastTransferred = transferred;
-				pHandler(pSender, new Mirilix.Studio.API.Client.Model.TransferEventArgs(increment, transferred, pExpected(e)));
+				var args = new Mirilix.Studio.API.Client.Model.TransferEventArgs(increment, transferred, pExpected(e));
+				pHandler(pSender, args);
+				e.Cancel |= args.Cancel;
 			};
 		}
 
@@ -2017,7 +2021,15 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 		event EventHandler<Mirilix.Studio.API.Client.Model.TransferEventArgs> Mirilix.Studio.Client.IProjectContext.DownloadProgressEvent
 		{
-			add { AddStudioClientHandler(ref DownloadProgressEvent, "DownloadProgress", value, e => value(this, new Mirilix.Studio.API.Client.Model.TransferEventArgs(e.BytesDownloaded, e.TotalBytesDownloaded, e.TotalBytesToDownload))); }
+			add
+			{
+				AddStudioClientHandler(ref DownloadProgressEvent, "DownloadProgress", value, e =>
+				{
+					var args = new Mirilix.Studio.API.Client.Model.TransferEventArgs(e.BytesDownloaded, e.TotalBytesDownloaded, e.TotalBytesToDownload);
+					value(this, args);
+					e.Cancel |= args.Cancel;
+				});
+			}
 			remove { RemoveStudioClientHandler(ref DownloadProgressEvent, "DownloadProgress", value); }
 		}
 

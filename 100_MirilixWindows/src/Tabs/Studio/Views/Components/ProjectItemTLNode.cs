@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Studio.Client;
+using static Mirilix.Windows.Tabs.Studio.Models.Abstractions.ProjectContextFileNodeExtensions;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {
@@ -103,7 +104,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
             AddSubItem(new ProjectFileTLSubItem(pProjectContext, pProjectFile));
 
             // create the base item
-            BaseItem = new ProjectBaseItem(pProjectFile);
+            BaseItem = new ProjectBaseItem(StudioManager.Client.ActiveProject.FileFor(pProjectFile));
         }
 
         #endregion Constructors
@@ -126,7 +127,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views.Components
         public void UpdateBaseItem(IStudioProjectFile pProjectFile)
         {
             // Replaces the item rather than changing it, so references to the old one go stale.
-            this.BaseItem = new ProjectBaseItem(pProjectFile);
+            this.BaseItem = new ProjectBaseItem(StudioManager.Client.ActiveProject.FileFor(pProjectFile));
             // A new item has no bounds yet, so it takes the node's current rectangle to draw in
             // the right place at once.
             this.BaseItem.UpdateBounds(Rectangle);
