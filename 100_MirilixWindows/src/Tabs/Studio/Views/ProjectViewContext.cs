@@ -1736,7 +1736,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         public void CheckIn(IEnumerable<IStudioProjectFile> targetFiles) {
             Redline.Core.InputManager.SetDefaultInteraction();
             IWorkflow workflow 
-                = new BulkCheckinWorkflow(ProjectContext as Projects.ProjectContext, targetFiles);
+                = new BulkCheckinWorkflow(ProjectContext as Models.ProjectContext, targetFiles);
             workflow = new SafeWorkflowContext(workflow);
             workflow.Execute();
         }
