@@ -2477,6 +2477,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			CheckOut(ProjectFileFor(pProjectFile), pCRCOverride);
 		}
 
+		/// <summary>
+		/// This context's check-in (the data service's) leaves the major or minor choice to the
+		/// server; a choice it cannot send is refused rather than dropped.
+		/// </summary>
+		void Mirilix.Studio.Client.IProjectContext.CheckIn(Mirilix.Studio.Client.IStudioProjectFile pProjectFile, string pComment, bool? pIsMajor)
+		{
+			if (pIsMajor.HasValue)
+				throw new NotSupportedException();
+
+			CheckIn(ProjectFileFor(pProjectFile), pComment);
+		}
+
 		void Mirilix.Studio.Client.IProjectContext.QueueForSessionFinalization(Mirilix.Studio.Client.IStudioProjectFile pProjectFile)
 		{
 			QueueForSessionFinalization(ProjectFileFor(pProjectFile));
