@@ -8,14 +8,13 @@ using DradeZa;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
-using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels
 {
     /// <summary>
     /// UIModel for uploading to a session
     /// </summary>
-    public class UploadSessionDocumentsModel : AbstractDualProgressTask
+    public class UploadSessionDocumentsModel : Models.AbstractDualProgressTask
     {
         #region Fields.
 
@@ -126,7 +125,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
 
         private void UploadAllDocuments()
         {
-            RaiseTaskMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrUploadingXFiles), Documents.Count()));
+            RaiseTopMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrUploadingXFiles), Documents.Count()));
             var uploadSuccessful = true;
 
             // Documents is re-enumerated for every Count and ElementAt call, so it is walked again
@@ -140,7 +139,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
                 uploadSuccessful = uploadSuccessful && UploadDocument(Documents.ElementAt(i));
                 // Overall progress advances by one document at a time. For 4 documents it reports
                 // 0.25, 0.5, 0.75 and then 1.0.
-                RaiseTaskProgressUpdatedEvent((i + 1) / (double)Documents.Count());
+                RaiseTopProgressUpdatedEvent((i + 1) / (double)Documents.Count());
             }
 
             UploadSuccessful = uploadSuccessful;
@@ -159,7 +158,7 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
 
             try
             {
-                RaiseOperationMessageUpdatedEvent(string.Format(Resources.StrUploadingDot3X, fileName));
+                RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrUploadingDot3X, fileName));
                 uploadOp.Upload(document.LocalFileName, args => UpdateProgress(args));
                 return true;
             }
@@ -212,8 +211,8 @@ namespace Mirilix.Windows.Tabs.Studio.UIModels
             var progress = e.TotalBytesUploaded / (double)Math.Max(1L, e.TotalBytesToUpload);
             var noteText = string.Format(Resources.StrXOfY, e.TotalBytesUploaded.ToByteString(), e.TotalBytesToUpload.ToByteString());
 
-            RaiseOperationProgressUpdatedEvent(progress);
-            RaiseNoteMessageUpdatedEvent(noteText);
+            RaiseBottomProgressUpdatedEvent(progress);
+            RaiseFootNoteMessageUpdatedEvent(noteText);
 
             // Setting Cancel asks the operation to stop when the user cancels, the session is
             // left, or the session becomes inactive. This is checked on each progress callback.
