@@ -320,13 +320,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
         }
 
-        private Task FollowAttendeeCommandExecute(StudioSessionAttendee pAttendee)
+        private async Task FollowAttendeeCommandExecute(StudioSessionAttendee pAttendee)
         {
             if (Session == null)
             {
-                return Task.CompletedTask;
+                return;
             }
-            return Session.Attendees.Follow(pAttendee?.Data);
+            if (await Session.Attendees.Follow(pAttendee?.Data))
+            {
+                StudioViewModel?.RaiseEnableFollow();
+            }
         }
 
         private void InviteAttendeesCommandExecute(object pParameter)

@@ -58,12 +58,33 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
+        /// The connection of the user signed in to Revu (set by the host); without it the Revu login credentials cannot
+        /// be used.
+        /// </summary>
+        public StudioNamedUserTokenProvider TokenProvider { get; set; }
+
+        /// <summary>
+        /// Whether the Revu login credentials can be used for the Studio sign-in (the host hands its token provider).
+        /// </summary>
+        public bool CanUseMyRevuLoginCredentials => TokenProvider != null;
+
+        /// <summary>
+        /// Whether, for the server's address, the Revu login is taken in place of the credentials saved for the server
+        /// (set by the host); without it the saved credentials are kept.
+        /// </summary>
+        public Func<StudioEndpoint, bool> AlwaysOverwriteSavedCredentialsCondition { get; set; }
+
+        /// <summary>
         /// Signs in to the active server with the credentials saved for it, or, when none are saved, opens the sign-in
-        /// dialog.
+        /// dialog; with the Revu login credentials in use, the Revu user's connection is taken.
         /// </summary>
         public async Task LoginCommandExecute()
         {
             Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+            if (UsesRevuLogin(server) && await LoginWithRevuCredentials())
+            {
+                return;
+            }
             if (HasSavedCredentials(server))
             {
                 await Login(server.GetCredentials());
@@ -82,7 +103,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             try
             {
                 Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
-                if (!IsLoggedIn && IsStudioEnabled && HasSavedCredentials(server))
+                if (!IsLoggedIn && IsStudioEnabled && UsesRevuLogin(server))
+                {
+                    await LoginWithRevuCredentials(true);
+                }
+                else if (!IsLoggedIn && IsStudioEnabled && HasSavedCredentials(server))
                 {
                     await Login(server.GetCredentials(), true);
                 }
@@ -125,11 +150,64 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 return false;
             }
 
+            SignIn(connection);
+            return true;
+        }
+
+        /// <summary>
+        /// Signs in with the connection of the user signed in to Revu; true when signed in. A failure is shown to the
+        /// user (logged only with pQuiet).
+        /// </summary>
+        private async Task<bool> LoginWithRevuCredentials(bool pQuiet = false)
+        {
+            IAuthenticatedStudioConnection connection;
+            IsBusy = true;
+            try
+            {
+                connection = await TokenProvider.GetAuthConnection();
+            }
+            catch (Exception ex)
+            {
+                StudioLogger?.ErrorException("Exception signing in to studio with the Revu login.", ex);
+                if (!pQuiet)
+                {
+                    await Descriptor.DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                }
+                return false;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+
+            if (connection == null)
+            {
+                return false;
+            }
+            SignIn(connection);
+            return true;
+        }
+
+        /// <summary>
+        /// Whether the sign-in to the server takes the Revu login: the preference is on, the host hands the Revu
+        /// user's connection, and either nothing is saved for the server or the host has the Revu login overwrite it.
+        /// </summary>
+        private bool UsesRevuLogin(Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig pServer)
+        {
+            if (pServer == null || !CanUseMyRevuLoginCredentials || !UseMyRevuLoginCredentials)
+            {
+                return false;
+            }
+            StudioEndpoint endpoint = Endpoint;
+            return !HasSavedCredentials(pServer) || (endpoint != null && AlwaysOverwriteSavedCredentialsCondition?.Invoke(endpoint) == true);
+        }
+
+        private void SignIn(IAuthenticatedStudioConnection connection)
+        {
             ServerConfiguration serverConfiguration = (connection as AuthenticatedStudioConnection)?.ServerConfiguration ?? new ServerConfiguration(StudioLogger);
             var user = new StudioUser(connection.UserInfo, connection.UserInfo.Id.Value, Descriptor.UserAgent, Descriptor.StudioBehaviors, serverConfiguration, StudioLogger);
             user.GoOnline(connection);
             StudioUser = user;
-            return true;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
     /// The Studio application view model: the host's descriptor, the server list, the logger and
     /// the signed-in user, which the project, session and dialog view models read.
     /// </summary>
-    public partial class StudioViewModel : ApplicationViewModel
+    public partial class StudioViewModel : ApplicationViewModel, IStudioViewModel
     {
         private readonly Dictionary<string, int> _projectTabsOpened = new Dictionary<string, int>();
         private StudioUser _studioUser;
@@ -57,6 +57,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// The session screen's view model; its Session is null while no session is joined.
         /// </summary>
         public StudioSessionViewModel SessionViewModel { get; }
+
+        IStudioSessionViewModel IStudioViewModel.StudioSessionViewModel => SessionViewModel;
 
         /// <summary>
         /// The signed-in user; null while no one is signed in.
