@@ -324,12 +324,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Joins the project on the server, makes it the active project and shows its dashboard.
+        /// Joins the project on the server, makes it the active project and shows its dashboard; true when it is the
+        /// active project.
         /// </summary>
-        public async Task JoinAndOpenStudioProject(StudioProjectId pProjectId, StudioUser pUser)
+        public async Task<bool> JoinAndOpenStudioProject(StudioProjectId pProjectId, StudioUser pUser)
         {
             await JoinStudioProject(pProjectId, pUser);
             ProjectViewModel?.SetDashboardActivated();
+            return ProjectViewModel != null;
         }
 
         /// <summary>

@@ -1399,7 +1399,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// the server lacks Windows sign-in, a failed authentication means a credentials mismatch,
         /// and a TLS failure means no secure connection. Anything else is rethrown.
         /// </summary>
-        private class WindowsAuthenticator : IAlternateAuthenticator
+        private class WindowsAuthenticator : IAlternateAuthenticator, Mirilix.Studio.Client.SDK.IAlternateAuthenticator
         {
             private readonly string userAgent;
 
@@ -1436,6 +1436,11 @@ namespace Mirilix.Windows.Tabs.Studio
 
                     throw;
                 }
+            }
+
+            Task<string> Mirilix.Studio.Client.SDK.IAlternateAuthenticator.GetUserToken(Mirilix.Studio.Client.SDK.IHostnameProvider hostnameProvider)
+            {
+                return GetUserIdToken(hostnameProvider);
             }
         }
 
