@@ -49,7 +49,7 @@ namespace Mirilix.Core.Application
         /// failure, including a network error, bad JSON or a missing "resources" map, yields an
         /// empty list and never an exception.
         /// </summary>
-        public async Task<List<ServerConfig>> DiscoverServers()
+        public async Task<List<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig>> DiscoverServers()
         {
             try
             {
@@ -70,7 +70,7 @@ namespace Mirilix.Core.Application
                 var studioDiscovery = JsonConvert.DeserializeObject<StudioGlobalDiscoveryResult>(studioJson);
                 // Each region becomes a cloud server using API-key credentials, with its address
                 // reduced to host and path by TrimHttp.
-                return studioDiscovery.StudioRegions.Values.Select(v => new ServerConfig(TrimHttp(v.baseAddress), "", "", "", StudioCredentialType.ApiKey, null, null)
+                return studioDiscovery.StudioRegions.Values.Select(v => new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(TrimHttp(v.baseAddress), "", "", "", StudioCredentialType.ApiKey, null, null)
                 {
                     ServerName = v.regionName,
                     ServerIcon = v.countryFlagXaml,
@@ -79,7 +79,7 @@ namespace Mirilix.Core.Application
             }
             catch
             {
-                return new List<ServerConfig>();
+                return new List<Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig>();
             }
         }
 
