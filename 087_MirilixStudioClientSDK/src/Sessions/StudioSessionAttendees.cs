@@ -76,6 +76,22 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             }
         }
 
+        /// <summary>
+        /// The attendees as GetAttendees gives them, waiting on the session's lock without awaiting.
+        /// </summary>
+        public IEnumerable<StudioSessionAttendee> GetAttendeesSync()
+        {
+            state.SyncLock.Wait();
+            try
+            {
+                return Attendees.Values.ToList();
+            }
+            finally
+            {
+                state.SyncLock.Release();
+            }
+        }
+
         public Task SetStatusMessage(string statusMessage)
         {
             return state.SetStatusMessage(statusMessage);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
 
@@ -45,6 +47,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// The signed-in user's groups alerted last, newest first (set by the host).
         /// </summary>
         public Func<List<StudioGroup>> GroupRecentAlerts { get; set; }
+
+        private IBBCommand _alertAttendeeOrGroupCommand;
+
+        /// <summary>
+        /// Opens the dialog that alerts attendees or groups of the joined session.
+        /// </summary>
+        public IBBCommand AlertAttendeeOrGroupCommand => _alertAttendeeOrGroupCommand ?? (_alertAttendeeOrGroupCommand = new RelayCommand<object>(
+            pArg => Descriptor.DialogService.PresentAlertAttendeeDialog(new AlertAttendeeOrGroupViewModel(this)), pArg => IsLoggedInSession));
 
         internal void RaiseEnableFollow()
         {
