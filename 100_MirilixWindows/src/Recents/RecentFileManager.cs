@@ -1209,7 +1209,7 @@ namespace Mirilix.Windows.Recents
 						// counts as no.
 						if (sCheckout == true)
 						{
-							(sDoc.DMSDocument as ADMSDocument)?.CheckOut(false);
+							(sDoc.DMSDocument as ADMSDocument).CheckOut(false);
 						}
 					}
 				}
