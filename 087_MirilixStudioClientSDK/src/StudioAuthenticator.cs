@@ -148,7 +148,8 @@ namespace Mirilix.Studio.Client.SDK
 
         /// <summary>
         /// Reads the signed-in account from the server into the connection's user; an account other than the expected
-        /// one is signed out again. The server's number for the user in a session comes with each session joined.
+        /// one is signed out again. The server's identity answer holds no number for the user in sessions, so the
+        /// user info's SessionUserID is left at 0, its unset value.
         /// </summary>
         private async Task ReadAccount(AuthenticatedStudioConnection connection, string expectedEmail)
         {
