@@ -132,7 +132,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         /// <summary>
         /// Deletes the project whose info is the parameter from the server once the user agrees (the project is left
-        /// first when it is the active one), then reads the project lists again.
+        /// first when it is the active one), then reads the project lists again. Only the project's owner or a user
+        /// with full control may delete it.
         /// </summary>
         public IAsyncCommand DeleteProjectCommand => _deleteProjectCommand ?? (_deleteProjectCommand = new RelayCommandAsync<object>(pArg =>
         {
@@ -148,7 +149,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 await RefreshProjectLists();
             }, YesNoDialogType.DeleteProject);
             return Task.CompletedTask;
-        }, pArg => Online && pArg is StudioProjectInfo));
+        }, pArg => Online && pArg is StudioProjectInfo info && CanDeleteProject(info)));
+
+        private bool CanDeleteProject(StudioProjectInfo pInfo)
+        {
+            StudioProject project = new StudioProject(StudioUser.Info.Id, pInfo, StudioUser.AuthenticatedConnection, StudioUser.Logger, new StudioProjectItemFactory(), StudioUser.Behaviors);
+            return project.Permissions.IsOwner() || project.Permissions.HasFullControl();
+        }
 
         /// <summary>
         /// Joins the project whose info is the parameter and shows its dashboard.
