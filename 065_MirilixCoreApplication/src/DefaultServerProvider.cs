@@ -1,5 +1,4 @@
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.ServerManagement;
 
 namespace Mirilix.Core.Application
 {
@@ -11,7 +10,7 @@ namespace Mirilix.Core.Application
     {
         public bool HasWhiteList => false;
 
-        public ServerList WhiteList => null;
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerList WhiteList => null;
 
         //Studio is required
         public bool IsStudioEnabled => true;

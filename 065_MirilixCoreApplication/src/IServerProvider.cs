@@ -1,5 +1,3 @@
-using Mirilix.Studio.Client.SDK.ServerManagement;
-
 namespace Mirilix.Core.Application
 {
     public interface IServerProvider
@@ -9,7 +7,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         bool HasWhiteList { get; }
 
-        ServerList WhiteList { get; }
+        Mirilix.Studio.Client.SDK.ServerManagement.ServerList WhiteList { get; }
 
         bool IsStudioEnabled { get; }
 

@@ -1,4 +1,3 @@
-using Mirilix.Studio.Client.SDK.ServerManagement;
 using System.Linq;
 
 namespace Mirilix.Core.Application
@@ -9,7 +8,7 @@ namespace Mirilix.Core.Application
     /// </summary>
     public class ServerProvider
     {
-        public ServerProvider(ServerList pWhiteList = null)
+        public ServerProvider(Mirilix.Studio.Client.SDK.ServerManagement.ServerList pWhiteList = null)
         {
             WhiteList = pWhiteList;
             HasWhiteList = pWhiteList != null;
@@ -19,7 +18,7 @@ namespace Mirilix.Core.Application
 
         public bool HasWhiteList { get; }
 
-        public ServerList WhiteList { get; }
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerList WhiteList { get; }
 
         public bool IsStudioBlocked { get; }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.ServerManagement;
 
 namespace Mirilix.Core.Application
 {
@@ -10,7 +9,7 @@ namespace Mirilix.Core.Application
     /// </summary>
     public class WhiteListServerProvider : IServerProvider
     {
-        public WhiteListServerProvider(ServerList pWhiteList)
+        public WhiteListServerProvider(Mirilix.Studio.Client.SDK.ServerManagement.ServerList pWhiteList)
         {
             WhiteList = pWhiteList;
             // Null list, null Servers or an empty list all leave the service disabled; only a list
@@ -20,7 +19,7 @@ namespace Mirilix.Core.Application
 
         public bool HasWhiteList => true;
 
-        public ServerList WhiteList { get; }
+        public Mirilix.Studio.Client.SDK.ServerManagement.ServerList WhiteList { get; }
 
         public bool IsStudioEnabled { get; }
 

@@ -4,7 +4,7 @@ using Xunit;
 namespace Mirilix.Tests.CoreApplication
 {
     // The Studio server list the settings keep (065's ServerConfigs, ServerConfig) and the providers that
-    // tell from an administrator's white list whether Studio may be used.
+    // tell from an administrator's white list (087's ServerList) whether Studio may be used.
     public class ServerListTests
     {
         [Fact]
@@ -31,11 +31,11 @@ namespace Mirilix.Tests.CoreApplication
         [Fact]
         public void An_empty_white_list_blocks_Studio_and_a_listed_server_enables_it()
         {
-            var white = new ServerList();
+            var white = new Mirilix.Studio.Client.SDK.ServerManagement.ServerList();
             Assert.False(new WhiteListServerProvider(white).IsStudioEnabled);
             Assert.True(new ServerProvider(white).IsStudioBlocked);
 
-            white.Servers.Add(new ServerConfig("studio.example.test"));
+            white.Servers.Add(new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig("studio.example.test"));
             Assert.True(new WhiteListServerProvider(white).IsStudioEnabled);
             Assert.False(new ServerProvider(white).IsStudioBlocked);
             Assert.False(new ServerProvider().HasWhiteList);

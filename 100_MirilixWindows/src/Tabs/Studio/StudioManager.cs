@@ -77,7 +77,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using IStudioProjectFile = Mirilix.Studio.Client.SDK.Projects.IStudioProjectFile;
     using PendingChangeItem = Mirilix.Studio.Client.SDK.Projects.Cache.PendingChangeItem;
     using ServerConfig = Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig;
-    using ServerList = Mirilix.Core.Application.ServerList;
+    using ServerList = Mirilix.Studio.Client.SDK.ServerManagement.ServerList;
     using StudioProject = Mirilix.Studio.Client.SDK.Projects.StudioProject;
     using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.OpenFileTransition;
     using ActiveCheckinFileTransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.ActiveCheckinFileTransition;
