@@ -493,7 +493,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             m_oRedline.Documents.OnDocSaved += new HandlerDocument(OnDocSaved);
             m_oRedline.Documents.OnAcroFormValidate += new HandlerDocument(OnAcroFormValidated);
             m_oRedline.Documents.OnAcroFormInvalidate += new HandlerDocument(OnAcroFormUpdate);
-            m_oRedline.GetToolSet().OnFileAttachmentsLoaded += new DradeZa.Handler(UpdateFileAttachmentPanel);
+            m_oRedline.AnnotationManager.OnFileAttachmentsLoaded += new DradeZa.Handler(UpdateFileAttachmentPanel);
         }
 
         #region Cert Events.
@@ -594,7 +594,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 return;
             }
 
-            List<AnnotationFileAttachment> _annotAttach = m_oRedline.GetToolSet().FileAttachments;
+            List<AnnotationFileAttachment> _annotAttach = m_oRedline.AnnotationManager.GetFileAttachments(m_drCurrentDocument);
             List<FileAttachment> _docAttach = m_drCurrentDocument.DocCatalog.FileAttachments;
             // Package documents never show the list, even when they have attachments.
             bool _hasAttach = (!m_drCurrentDocument.IsPackage) && ((_docAttach != null && _docAttach.Count > 0) || (_annotAttach != null && _annotAttach.Count > 0));
