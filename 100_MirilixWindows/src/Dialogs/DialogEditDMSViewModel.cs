@@ -5,7 +5,6 @@ using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.DMS.SharePoint;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -67,7 +66,7 @@ namespace Mirilix.Windows.Dialogs
 
 
         private ObservableCollection<object> _authorityHosts =
-            new ObservableCollection<object>(DMSSharepointGraphAPI.AzureHosts
+            new ObservableCollection<object>(DMSSharePointConfig.AzureHosts
                 .Select(a => $"{a.Key} ({a.Value.ToString()})"));
 
         public string AzureAuthorityHost;

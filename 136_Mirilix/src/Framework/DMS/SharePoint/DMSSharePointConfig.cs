@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
+
+using Azure.Identity;
 
 using Mirilix;
 using DradeZa;
@@ -24,6 +27,17 @@ namespace Mirilix.Framework.DMS.SharePoint
             SharePointAuthMode.Legacy,
             SharePointAuthMode.CSOM,
             SharePointAuthMode.AzureAD
+        };
+
+        /// <summary>
+        /// The Microsoft Entra ID authority hosts a connection can sign in with, by display name.
+        /// </summary>
+        public static Dictionary<string, Uri> AzureHosts = new Dictionary<string, Uri>
+        {
+            { "Azure Public Cloud", AzureAuthorityHosts.AzurePublicCloud },
+            { "Azure China", AzureAuthorityHosts.AzureChina },
+            { "Azure Germany", AzureAuthorityHosts.AzureGermany },
+            { "Azure Government", AzureAuthorityHosts.AzureGovernment }
         };
 
         private SharePointAuthMode m_eAuthMode = DefaultAuthMode;
