@@ -52,6 +52,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using PhotoPreviewModel = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewModel;
 
 namespace Mirilix.Windows
 {

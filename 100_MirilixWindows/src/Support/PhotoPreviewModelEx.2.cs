@@ -13,6 +13,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
+using PhotoPreviewModel = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewModel;
 
 namespace Mirilix.Windows.Support
 {

@@ -313,8 +313,8 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                     {
                         // save as
                         var result = _dmsManager.SaveAsDialog(m_oView as System.Windows.Forms.IWin32Window, null, tempName, true,
-                                                    true, false, DMS.DMSFileFilterType.Custom,
-                                                    out DMS.ADMSDocument oDMSDocument, "");
+                                                    true, false, Mirilix.Framework.DMS.DMSFileFilterType.Custom,
+                                                    out Mirilix.Framework.DMS.ADMSDocument oDMSDocument, "");
                         // OK copies the extracted file over the document's local file and checks
                         // it in; Retry falls back to saving locally; any other result saves
                         // nothing.
@@ -329,7 +329,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
                         else if (result == System.Windows.Forms.DialogResult.Retry)
                         {
                             // save locally
-                            var oExtractDialog = new Windows.Dialogs.DialogFileExtract();
+                            var oExtractDialog = new Mirilix.Framework.Dialogs.DialogFileExtract();
                             oExtractDialog.SetFileAttachment(attachment);
                             oExtractDialog.SaveFile();
                         }
@@ -379,7 +379,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
         {
             var exported = 0;
             var result = dmsManager.SelectFolderDialog(pParentWindow, null, true, CoreLoc.Translated.StrSelectFolderToExtractFilesTo,
-                                            out DMS.ADMSFolder oDMSFolder);
+                                            out Mirilix.Framework.DMS.ADMSFolder oDMSFolder);
             if (result == System.Windows.Forms.DialogResult.OK)
             {
                 // export to a temp folder

@@ -545,6 +545,16 @@ namespace Mirilix.Framework.Support.Undo
 		}
 
 		/// <summary>
+		/// Drops from the document's undo history the steps whose transaction the filter rejects.
+		/// </summary>
+		public void Filter(Document pDocument, Func<DocumentTransaction, bool> pFilter)
+		{
+			UndoDocument undoDoc;
+			if (pDocument != null && m_pDictionary.TryGetValue(pDocument, out undoDoc))
+				undoDoc.Filter(pFilter);
+		}
+
+		/// <summary>
 		/// Fills the undo split button's drop-down with the active document's undo steps as it opens.
 		/// </summary>
 		public void UndoButtonDropDownOpening(object sender, EventArgs e)

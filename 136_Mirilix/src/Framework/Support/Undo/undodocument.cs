@@ -611,6 +611,16 @@ namespace Mirilix.Framework.Support.Undo
         }
 
         /// <summary>
+        /// Keeps only the undo and redo steps whose transaction the filter accepts.
+        /// </summary>
+        internal void Filter(Func<DocumentTransaction, bool> pFilter)
+        {
+            m_oUndoStack = m_oUndoStack.FindAll(item => pFilter(item.DocumentTransaction));
+            m_oRedoStack = m_oRedoStack.FindAll(item => pFilter(item.DocumentTransaction));
+            UpdateEnabledState();
+        }
+
+        /// <summary>
         /// Destroys this instance.
         /// </summary>
         internal void Destroy()

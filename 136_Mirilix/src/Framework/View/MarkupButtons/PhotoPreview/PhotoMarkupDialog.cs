@@ -299,7 +299,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
     {
         private int m_iActiveIndex;
 
-        internal MarkupPhotoActiveTracker()
+        public MarkupPhotoActiveTracker()
         {
             m_iActiveIndex = -1;
         }
