@@ -1496,7 +1496,7 @@ namespace Mirilix.Windows.Menu {
             });
 
             //Undo History
-            Revu.Application.UndoManager.SetupUndoHistoryMainMenuOpeningEvent();
+            Revu.Application.UndoManager.SetupUndoHistoryMainMenuOpeningEvent(GetMenu(UndoHistoryMenuKey));
         }
 
         private void CreateViewMenu(ToolStripMenuItem menu) {

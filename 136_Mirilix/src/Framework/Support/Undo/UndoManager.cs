@@ -486,7 +486,7 @@ namespace Mirilix.Framework.Support.Undo
 			return m_pDictionary.TryGetValue(pDoc, out doc) && doc.Redo();
 		}
 
-		public void BuildUndoMenuItems(Document pDoc, ToolStripSplitButton pToolStripButton)
+		public void BuildUndoMenuItems(Document pDoc, ToolStripDropDownItem pToolStripButton)
 		{
 			if (pToolStripButton == null || pDoc == null)
 				return;
@@ -555,11 +555,25 @@ namespace Mirilix.Framework.Support.Undo
 		}
 
 		/// <summary>
-		/// Fills the undo split button's drop-down with the active document's undo steps as it opens.
+		/// Fills the undo split button's (or the undo history menu's) drop-down with the active
+		/// document's undo steps as it opens.
 		/// </summary>
 		public void UndoButtonDropDownOpening(object sender, EventArgs e)
 		{
-			BuildUndoMenuItems(Redline.Core.ActiveDocument, sender as ToolStripSplitButton);
+			BuildUndoMenuItems(Redline.Core.ActiveDocument, sender as ToolStripDropDownItem);
+		}
+
+		/// <summary>
+		/// Makes the main menu's undo history item list the active document's undo steps when it
+		/// opens, and stay open when its show-more entry is clicked.
+		/// </summary>
+		public void SetupUndoHistoryMainMenuOpeningEvent(ToolStripDropDownItem pMenuItem)
+		{
+			if (pMenuItem != null)
+			{
+				pMenuItem.DropDownOpening += UndoButtonDropDownOpening;
+				pMenuItem.DropDown.Closing += UndoRedoButtonDropDownClosing;
+			}
 		}
 
 		/// <summary>

@@ -95,8 +95,8 @@ namespace Mirilix.Framework.Support.Undo
         /// <summary>
         /// Builds a UndoMenuItem on the UndoButton for every document in our list
         /// </summary>
-        /// <param name="pSplitButton">The undo split button</param>
-        internal void BuildUndoMenu(ToolStripSplitButton pSplitButton)
+        /// <param name="pSplitButton">The undo split button or the undo history menu item</param>
+        internal void BuildUndoMenu(ToolStripDropDownItem pSplitButton)
         {
             ToolStripItemCollection completeCollection = pSplitButton.DropDownItems;
 
