@@ -95,8 +95,8 @@ namespace Mirilix.Framework.Support.Undo
         /// <summary>
         /// Builds a UndoMenuItem on the UndoButton for every document in our list
         /// </summary>
-        /// <param name="pSplitButton">The undo split button</param>
-        internal void BuildUndoMenu(ToolStripSplitButton pSplitButton)
+        /// <param name="pSplitButton">The undo split button or the undo history menu item</param>
+        internal void BuildUndoMenu(ToolStripDropDownItem pSplitButton)
         {
             ToolStripItemCollection completeCollection = pSplitButton.DropDownItems;
 
@@ -607,6 +607,16 @@ namespace Mirilix.Framework.Support.Undo
 
             Clear();
 
+            UpdateEnabledState();
+        }
+
+        /// <summary>
+        /// Keeps only the undo and redo steps whose transaction the filter accepts.
+        /// </summary>
+        internal void Filter(Func<DocumentTransaction, bool> pFilter)
+        {
+            m_oUndoStack = m_oUndoStack.FindAll(item => pFilter(item.DocumentTransaction));
+            m_oRedoStack = m_oRedoStack.FindAll(item => pFilter(item.DocumentTransaction));
             UpdateEnabledState();
         }
 
