@@ -1940,6 +1940,16 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			return GetOpenDocumentFor(this.FileFor(targetFile), docType);
 		}
 
+		/// <summary>
+		/// The open project document in the given state for a project file of the studio client:
+		/// the one whose file node has the file's ID.
+		/// </summary>
+		public DMSStudioProjectDocument GetOpenDocumentFor(Mirilix.Studio.Client.IStudioProjectFile targetFile, DMSStudioProjectDocument.DocType docType)
+		{
+			var allStudioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
+			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.Id == targetFile.ID && p.DocumentState == docType);
+		}
+
 		#region Studio client's IProjectContext Members
 
 		/// <summary>

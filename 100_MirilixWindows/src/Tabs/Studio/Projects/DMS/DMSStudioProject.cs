@@ -1097,7 +1097,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
                         // is checked again.
                         Redline.Core.GetInvoker().Invoke((Action)(() =>
                         {
-                            StudioManager.WaitToFinishAsyncTask(StudioManager.Instance.StudioViewModel.GoOnlineCommand.ExecuteAsync());
+                            StudioManager.WaitToFinishAsyncTask(StudioManager.Instance.StudioViewModel.GoOnlineCommand.ExecuteAsync(null));
                         }));
                         if (!tmpStudioViewModel.Online)
                         {
