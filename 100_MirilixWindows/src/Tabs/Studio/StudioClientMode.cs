@@ -23,6 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio
         LoggedOffMode,
         LoggingInMode,
         OnlineMode,
-        OfflineMode
+        OfflineMode,
+        GODMODE
     }
 }

@@ -551,7 +551,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
             {
                 var DockTabStudio = Redline.Core.DockTabs["Studio"] as DockTabStudio;
                 var studioPanel = DockTabStudio.StudioPanel;
-                StudioManager.WaitToFinishAsyncTask(studioPanel.SignInOnline());
+                studioPanel.SignInOnline();
             }
             return !StudioManager.Instance.StudioViewModel.Online;
         }
