@@ -217,7 +217,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             // Checkout takes place only when it was asked for and the file passes the
             // checkout-ready check, and it runs before the document is opened.
             if (m_bCheckoutOnOpen
-                && oCheckoutReady.IsSpecifiedBy(pToken.ProjectFile))
+                && oCheckoutReady.IsSpecifiedBy(m_oProjectContext.FileFor(pToken.ProjectFile)))
             {
                 m_oProjectContext.CheckOut(pToken.ProjectFile, 
                                            pToken.GetCRC(m_oProjectContext));

@@ -134,7 +134,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
             var downloadRequiredSpecification = new ProjectCopyDownloadRequiredSpecification(this.m_oProjectContext);
 
-            if (downloadRequiredSpecification.IsSpecifiedBy(pToken.ProjectFile))
+            if (downloadRequiredSpecification.IsSpecifiedBy(this.m_oProjectContext.FileFor(pToken.ProjectFile)))
             {
                 this.m_oProjectContext.DownloadProjectFileTo(pToken.TempFilePath, pToken.ProjectFile);
             }

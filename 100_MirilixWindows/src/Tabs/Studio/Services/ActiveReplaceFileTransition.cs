@@ -100,7 +100,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                 openFileDial.CheckFileExists = true;
                 openFileDial.CheckPathExists = true;
 
-                var factory = new ProjectFileFilterFactory(pToken.ProjectFile);
+                var factory = new ProjectFileFilterFactory(m_oProjectContext.FileFor(pToken.ProjectFile));
                 openFileDial.Filter = factory.GetFilter();
 
                 var result = openFileDial.ShowDialog(Revu.Application);
