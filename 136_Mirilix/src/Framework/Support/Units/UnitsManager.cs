@@ -350,6 +350,16 @@ namespace Mirilix.Framework.Support.Units
 		/// </summary>
 		private bool _TrySnap(Page pPage, bool pContentSnapping, bool pMarkupSnapping, BBPointF pSourcePDFPoint, BBPointF pSnapPDFPoint, PDFVectorDataSnapAngle pSnapAngle, int pRotate, float pWidgetSize, float pScale)
 		{
+			return this._TrySnap(pPage, pContentSnapping, pMarkupSnapping, pSourcePDFPoint, pSnapPDFPoint, pSnapAngle, pRotate, pWidgetSize, pScale, out _);
+		}
+
+		/// <summary>
+		/// pIsCenter tells whether the markup snap landed on pCenterPoint, the center of the markup
+		/// being moved; a content snap leaves it false.
+		/// </summary>
+		private bool _TrySnap(Page pPage, bool pContentSnapping, bool pMarkupSnapping, BBPointF pSourcePDFPoint, BBPointF pSnapPDFPoint, PDFVectorDataSnapAngle pSnapAngle, int pRotate, float pWidgetSize, float pScale, out bool pIsCenter, BBPointF pCenterPoint = default(BBPointF))
+		{
+			pIsCenter = false;
 			// Each kind of snap needs both the caller's permission and the preference or its
 			// override to be on.
 			bool flag = this._usingContentSnapping && pContentSnapping;
@@ -371,7 +381,7 @@ namespace Mirilix.Framework.Support.Units
 			// The annotation search receives both the raw point and the grid-snapped point. When
 			// it fails, the snap flags are left as they were, and the callers clear them
 			// afterwards.
-			if (flag2 && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, out pSnapResult, out list, out _))
+			if (flag2 && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, out pSnapResult, out list, out pIsCenter, pCenterPoint))
 			{
 				this._contentSnapped = false;
 				this._markupSnapped = true;
@@ -398,6 +408,17 @@ namespace Mirilix.Framework.Support.Units
 		/// </summary>
 		public BBPointF GetSnapPointPDF(DocumentCanvas pDocumentCanvas, BBPointF pPoint, PDFVectorDataSnapAngle pSnapAngle, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate)
 		{
+			return this.GetSnapPointPDF(pDocumentCanvas, pPoint, pSnapAngle, pAllowSnapContent, pAllowSnapToMarkup, pInvalidate, out _);
+		}
+
+		public BBPointF GetSnapPointPDF(DocumentCanvas pDocumentCanvas, BBPointF pPoint, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate, out bool pIsCenter, BBPointF pCenterPoint = default(BBPointF))
+		{
+			return this.GetSnapPointPDF(pDocumentCanvas, pPoint, PDFVectorDataSnapAngle.None, pAllowSnapContent, pAllowSnapToMarkup, pInvalidate, out pIsCenter, pCenterPoint);
+		}
+
+		public BBPointF GetSnapPointPDF(DocumentCanvas pDocumentCanvas, BBPointF pPoint, PDFVectorDataSnapAngle pSnapAngle, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate, out bool pIsCenter, BBPointF pCenterPoint = default(BBPointF))
+		{
+			pIsCenter = false;
 			Region region = null;
 			if (pInvalidate)
 			{
@@ -468,7 +489,7 @@ namespace Mirilix.Framework.Support.Units
 						// Content and markup snapping search from the raw pointer position, not
 						// from the grid point. A successful content or markup snap overrides the
 						// grid result.
-						if (this._usingSnapping && this._TrySnap(activePage, pAllowSnapContent, pAllowSnapToMarkup, pPoint, bbpointF, pSnapAngle, documentContext.Rotation, documentContext.Scale * Redline.BaseScaleX, Redline.BaseScaleX))
+						if (this._usingSnapping && this._TrySnap(activePage, pAllowSnapContent, pAllowSnapToMarkup, pPoint, bbpointF, pSnapAngle, documentContext.Rotation, documentContext.Scale * Redline.BaseScaleX, Redline.BaseScaleX, out pIsCenter, pCenterPoint))
 						{
 							if (pInvalidate)
 							{
@@ -694,6 +715,12 @@ namespace Mirilix.Framework.Support.Units
 		/// </summary>
 		public BBPointF GetSnapPointScreen(DocumentCanvas pDocumentCanvas, BBPointF pPoint, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate)
 		{
+			return this.GetSnapPointScreen(pDocumentCanvas, pPoint, pAllowSnapContent, pAllowSnapToMarkup, pInvalidate, out _);
+		}
+
+		public BBPointF GetSnapPointScreen(DocumentCanvas pDocumentCanvas, BBPointF pPoint, bool pAllowSnapContent, bool pAllowSnapToMarkup, bool pInvalidate, out bool pIsCenter, BBPointF pCenterPoint = default(BBPointF))
+		{
+			pIsCenter = false;
 			Region region = null;
 			if (pInvalidate)
 			{
@@ -777,7 +804,7 @@ namespace Mirilix.Framework.Support.Units
 						if (this._usingSnapping)
 						{
 							Page activePage = documentContext.ActivePage;
-							if (this._TrySnap(activePage, pAllowSnapContent, pAllowSnapToMarkup, pDocumentCanvas.ScreenToPDF(pPoint), pDocumentCanvas.ScreenToPDF(bbpointF), PDFVectorDataSnapAngle.None, documentContext.Rotation, documentContext.Scale * Redline.BaseScaleX, Redline.BaseScaleX))
+							if (this._TrySnap(activePage, pAllowSnapContent, pAllowSnapToMarkup, pDocumentCanvas.ScreenToPDF(pPoint), pDocumentCanvas.ScreenToPDF(bbpointF), PDFVectorDataSnapAngle.None, documentContext.Rotation, documentContext.Scale * Redline.BaseScaleX, Redline.BaseScaleX, out pIsCenter, pCenterPoint))
 							{
 								if (pInvalidate)
 								{
