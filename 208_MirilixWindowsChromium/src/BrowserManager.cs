@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Mirilix.Core.Utilities.Web;
 using Microsoft.Web.WebView2.Core;
 
 namespace Mirilix.Windows.Chromium
@@ -27,6 +29,12 @@ namespace Mirilix.Windows.Chromium
                 return false;
             }
         }
+
+        /// <summary>
+        /// True where a fixed-version runtime stands in the engine folder, which the browsers then
+        /// start from instead of the installed one.
+        /// </summary>
+        public static bool IsFixedRuntimeAvailable => File.Exists(Path.Combine(ChromiumManager.CreatePath(), ChromiumBrowserFactory._browserExecutable));
 
         /// <summary>
         /// While set, the sign-in window starts its browser with verbose logging; it holds for this

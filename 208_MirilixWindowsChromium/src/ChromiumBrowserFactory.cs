@@ -14,7 +14,7 @@ namespace Mirilix.Core.Utilities.Web
     /// </summary>
     public class ChromiumBrowserFactory : IBrowserFactory
     {
-        private const string _browserExecutable = "msedgewebview2.exe";
+        internal const string _browserExecutable = "msedgewebview2.exe";
         private const string _logFileName = "webview2.log";
         private const string _userDataFolderName = "WebView2";
 

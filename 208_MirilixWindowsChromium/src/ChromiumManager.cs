@@ -51,7 +51,7 @@ namespace Mirilix.Windows.Chromium
         }
 
         // Finds the correct locations of the Chromium engine
-        private static string CreatePath ()
+        internal static string CreatePath ()
         {
             string assemblyLocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             string bitContext = Environment.Is64BitProcess ? "x64" : "x86";
