@@ -511,6 +511,27 @@ namespace Mirilix.Windows.User
 			}
 		}
 
+		/// <summary>
+		/// Rotates pages through the batch rotate dialog, which starts on the active page's document
+		/// and the given pages with the given rotation chosen. Silently, the rotation is applied
+		/// without the dialog; if that stops (a prompt is refused), the dialog is shown instead.
+		/// </summary>
+		private void FeatureDocumentRotatePages(Page pActivePage, List<int> pSelectedPages, int pRotation, bool pSilent)
+		{
+			if (!this.FeatureManager.InputManager.SetDefaultInteractionAndClearInputFlags())
+			{
+				return;
+			}
+
+			var viewModel = new Dialogs.PagesManagement.DialogBatchRotatePagesViewModel(pRotation, pActivePage?.Document, pActivePage?.Index ?? 0, pSelectedPages, _dmsManager);
+			if (pSilent && viewModel.RotatePages(true))
+			{
+				return;
+			}
+
+			viewModel.DialogService.ShowModal(viewModel);
+		}
+
 		[FeatureAttributes(AddFlag)]
 		private void FeatureAddFlag(object sender, EventArgs e)
 		{
