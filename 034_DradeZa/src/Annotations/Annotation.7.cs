@@ -723,6 +723,23 @@ namespace DradeZa.Annotations
             return new BBRectangleF(minX, minY, Math.Abs(maxX - minX), Math.Abs(maxY - minY));
         }
 
+        /// <summary>
+        /// Finds the BBRectangle holding the rectangles (Rect) of the Annotations: unlike the
+        /// control points, these hold the whole drawn appearance.
+        /// </summary>
+        /// <param name="pAnnots">A List of Annotations.</param>
+        /// <returns>A BBRectangle, empty for an empty list.</returns>
+        static public BBRectangleF FindBoundingBox(IReadOnlyList<Annotation> pAnnots)
+        {
+            BBRectangleF bounds = BBRectangleF.Empty;
+            for (int i = 0; i < pAnnots.Count; i++)
+            {
+                bounds = i == 0 ? pAnnots[i].Rect : BBRectangleF.Union(bounds, pAnnots[i].Rect);
+            }
+
+            return bounds;
+        }
+
 
         /// <summary>
         /// Common delete tasks for all Annotations.
