@@ -395,6 +395,14 @@ namespace Mirilix.Redline.Dock
 		}
 
 		/// <summary>
+		/// The tab headers stand in their own panel above the tabs, with no tab mover over a tab.
+		/// </summary>
+		public bool HasTabMover
+		{
+			get { return false; }
+		}
+
+		/// <summary>
 		/// The side takes no dropped data of its own: the tab handles the drop itself.
 		/// </summary>
 		public bool DragEnterData(object sender, DragEventArgs e, bool pProcessFiles)

@@ -58,6 +58,15 @@ namespace Mirilix.Framework.Dock
 		}
 
 		/// <summary>
+		/// Whether the parent shows a tab mover over the top right corner of its active tab, where
+		/// a tab keeps a margin of one header size clear.
+		/// </summary>
+		bool HasTabMover
+		{
+			get;
+		}
+
+		/// <summary>
 		/// Collapse and UnCollapse change the Collapsed state, which has no setter of its own.
 		/// </summary>
 		void Collapse();
