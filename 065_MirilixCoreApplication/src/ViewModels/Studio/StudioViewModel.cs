@@ -51,7 +51,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// The host's Studio preferences (the dock tab's last view, filters and sorts, closing a project's documents
         /// with its dashboard), which the host keeps with its own preferences and sets here.
         /// </summary>
-        public IStudioPreferences StudioPreferences { get; set; }
+        public Mirilix.Studio.Client.SDK.StudioUtilities.IStudioPreferences StudioPreferences { get; set; }
 
         /// <summary>
         /// The session screen's view model; its Session is null while no session is joined.

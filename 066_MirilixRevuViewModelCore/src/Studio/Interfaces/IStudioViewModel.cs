@@ -194,7 +194,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
             get;
         }
 
-        IStudioPreferences StudioPreferences
+        Mirilix.Studio.Client.SDK.StudioUtilities.IStudioPreferences StudioPreferences
         {
             get;
         }
