@@ -36,7 +36,7 @@ namespace Mirilix.Core.Utilities.Authenticators
         }
 
         public Task<UserTokenResult> GetUserTokenAndEmail(IHostnameProvider hostnameProvider, List<IRegionConfig> pRegionConfigList, bool noPrompt, bool pForcePrompt = false, bool pContainRefreshTokenExceptions = false, bool pAllowRedirects = false,
-            Func<bool, bool, Task> pCallbackToSignOut = null, bool clearToken = false, bool pForceRefreshToken = false)
+            Func<bool, bool, Task> pCallbackToSignOut = null, bool clearToken = false, bool pForceRefreshToken = false, bool pUseWebViewSignIn = false)
         {
             return Task.FromResult(TokenResult);
         }
