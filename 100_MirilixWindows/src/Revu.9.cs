@@ -190,6 +190,11 @@ namespace Mirilix.Windows
     /// </summary>
     public void WaitCursor() => this.m_oRevuControl.WaitCursor();
 
+    /// <summary>
+    /// Shows the application-starting cursor over the main control, until ResetCursorToDefault.
+    /// </summary>
+    public void StartingCursor() => this.m_oRevuControl.StartingCursor();
+
     public void ResetCursorToDefault() => this.m_oRevuControl.ResetCursorToDefault();
 
     /// <summary>

@@ -287,6 +287,12 @@ namespace Mirilix.Windows
             Cursor.Current = Cursors.WaitCursor;
         }
 
+        public void StartingCursor()
+        {
+            UseWaitCursor = false;
+            Cursor.Current = Cursors.AppStarting;
+        }
+
         public void ResetCursorToDefault()
         {
             UseWaitCursor = false;

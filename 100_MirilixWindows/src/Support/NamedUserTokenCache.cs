@@ -1284,7 +1284,7 @@ namespace Mirilix.Windows.Support
 			};
 		}
 
-		private async Task<IHostnameProvider> GetHostNameProvider(string serverUrl, bool pContainWebExceptions = false)
+		private async Task<Mirilix.Studio.Client.SDK.IHostnameProvider> GetHostNameProvider(string serverUrl, bool pContainWebExceptions = false)
 		{
 			Uri discUrl = null;
 			try

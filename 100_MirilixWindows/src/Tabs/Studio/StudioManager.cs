@@ -88,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <summary>
         /// Created on first use, with the application core serving as the message sink.
         /// </summary>
-        private static readonly Lazy<StudioManager> _instance = new Lazy<StudioManager>(() => new StudioManager(Redline.Core, Redline.Core.InputManager, Redline.Core.DMSManager, Redline.Core.NamedUserTokenCache));
+        private static readonly Lazy<StudioManager> _instance = new Lazy<StudioManager>(() => new StudioManager(Redline.Core, Redline.Core.InputManager, Redline.Core.DMSManager, Revu.Application.NamedUserTokenCache));
         private readonly Lazy<DockTabStudioViewModel> _dockTabViewModel;
         private readonly Lazy<StudioViewModel> _studioViewModel;
 
