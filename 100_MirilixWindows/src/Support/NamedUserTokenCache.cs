@@ -640,7 +640,7 @@ namespace Mirilix.Windows.Support
 				var endpoint = new StudioEndpoint(EndPoint);
 				// Discovery failures, including network ones, throw here and make this return
 				// false, with _authConnection unchanged.
-				var hostnameProvider = await GetHostNameProvider(EndPoint);
+				var hostnameProvider = (Mirilix.Studio.Client.SDK.IHostnameProvider)await GetHostNameProvider(EndPoint);
 
 				var behaviors = new DefaultStudioApplicationBehaviors(new StudioDialogService(Redline.Core, null, Logger), Redline.Core?.GetInvoker())
 				{
@@ -1284,7 +1284,7 @@ namespace Mirilix.Windows.Support
 			};
 		}
 
-		private async Task<Mirilix.Studio.Client.SDK.IHostnameProvider> GetHostNameProvider(string serverUrl, bool pContainWebExceptions = false)
+		private async Task<IHostnameProvider> GetHostNameProvider(string serverUrl, bool pContainWebExceptions = false)
 		{
 			Uri discUrl = null;
 			try
