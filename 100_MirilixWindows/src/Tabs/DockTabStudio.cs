@@ -40,7 +40,7 @@ namespace Mirilix.Windows.Tabs
                 DockStudioViewModel.IsDockedOnBottom = DockSide == DockSideEnu.Bottom;
             }
 
-            StudioPanel?.SessionDocumentsPanel?.BuildSortButton();
+            StudioManager.Client?.ActiveSession?.SessionDocuments?.BuildSortButton();
         }
 
         /// <summary>
