@@ -341,15 +341,6 @@ namespace Mirilix.Windows.Tabs.Studio
 			_viewModel			= pViewModel;
 		}
 
-		/// <summary>
-		/// For the panels of the newer session (Sessions.StudioSession), which keep their session
-		/// as IStudioSession themselves.
-		/// </summary>
-		public ASessionPanel(Sessions.IStudioSession pSession)
-			: this((ISession)null)
-		{
-		}
-
 		public ASessionPanel(ISession pSession)
 		{
 			m_AlertTime			= DateTime.MinValue;

@@ -45,13 +45,13 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// </summary>
         private class SessionAttendeeItem : ListViewItem
         {
-            public IStudioSessionAttendee SessionAttendee
+            public ISessionAttendee SessionAttendee
             {
                 get;
                 private set;
             }
 
-            public SessionAttendeeItem(IStudioSessionAttendee pSessionAttendee)
+            public SessionAttendeeItem(ISessionAttendee pSessionAttendee)
             {
                 SessionAttendee = pSessionAttendee;
                 Text = SessionAttendee.Name;
@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             }
         }
 
-        private IStudioSession session = null;
+        private ISession session = null;
         private string savePath = string.Empty;
         private bool closeFilesPreference = false;
         private IContainer components = null;
@@ -96,7 +96,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// </summary>
         /// <param name="pSession"></param>
         /// <returns></returns>
-        public bool Init(IStudioSession pSession)
+        public bool Init(ISession pSession)
         {
             session = pSession;
 
@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             buttonOK.Enabled = true;
 
             // refresh the origianl attendee list
-            foreach (StudioSessionAttendee attendee in session.SessionAttendees)
+            foreach (ISessionAttendee attendee in session.SessionAttendees)
             {
                 listViewIncludeMarkups.Items.Add(new SessionAttendeeItem(attendee));
             }
@@ -240,7 +240,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// <param name="e">Event args</param>
         private void buttonReport_Click(object sender, EventArgs e)
         {
-            DialogStudioReport.BuildReport(session);
+            session.BuildReport();
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         /// <summary>
         /// Returns the data necessary to finalize the session.
         /// </summary>
-        /// <returns>Finalization data for <see cref="IStudioSession"/>.</returns>
+        /// <returns>Finalization data for <see cref="ISession"/>.</returns>
         public FinalizeSessionConfig GetConfig()
         {
             ISet<string> selectedUserIDS = GetSelectedUserIDs();
@@ -337,7 +337,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // anywhere else are left untouched.
             var sessionDocuments = session.SessionDocuments.Where(sd => sd.SourcePath == "Studio Projects").ToList();
             List<IStudioProjectFile> projectFileList = new List<IStudioProjectFile>();
-            foreach (IStudioSessionDocument sessiondocument in sessionDocuments)
+            foreach (ISessionDocument sessiondocument in sessionDocuments)
             {
                 // A failed lookup for one document is logged and skipped so the remaining
                 // checkouts are still undone.
@@ -400,8 +400,8 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // folder do not stay checked out in the project.
                 UndoCheckOutProjectFiles();
 
-                List<IStudioSessionDocument> sessionDocuments = session.SessionDocuments.ToList();
-                foreach (IStudioSessionDocument sd in sessionDocuments)
+                List<ISessionDocument> sessionDocuments = session.SessionDocuments.ToList();
+                foreach (ISessionDocument sd in sessionDocuments)
                 {
                     var documentPath = Path.Combine(savePath, sd.FileName);
                     // Any document already open at the target path is closed without saving first,
@@ -432,7 +432,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // The ID is read before LeaveSession, so it is still on hand for DeleteSession
                 // after the session is left.
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true, false);
+                StudioManager.Client.LeaveSession(true);
                 // The session is always left, but it is deleted on the server only when every
                 // document saved; after a failure it stays on the server so finalization can be
                 // tried again.
@@ -459,8 +459,8 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                 StudioManager.Client.FinalizeSession();
 
-                List<IStudioSessionDocument> sessionDocuments = session.SessionDocuments.ToList();
-                foreach (IStudioSessionDocument sd in sessionDocuments)
+                List<ISessionDocument> sessionDocuments = session.SessionDocuments.ToList();
+                foreach (ISessionDocument sd in sessionDocuments)
                 {
                     sd.Close();
                 }
@@ -474,7 +474,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             finally
             {
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true, false);
+                StudioManager.Client.LeaveSession(true);
                 if (success)
                 {
                     StudioManager.Client.StudioWebService.DeleteSession(sessionID);
@@ -516,8 +516,8 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                 StudioManager.Client.FinalizeSession();
 
-                List<IStudioSessionDocument> sessionDocuments = session.SessionDocuments.ToList();
-                foreach (IStudioSessionDocument sd in sessionDocuments)
+                List<ISessionDocument> sessionDocuments = session.SessionDocuments.ToList();
+                foreach (ISessionDocument sd in sessionDocuments)
                 {
                     // Documents from Studio Projects are written back to the project's working
                     // copy; every other document is saved in place by SaveLocal.
@@ -602,7 +602,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // The ID is captured before LeaveSession so the server delete can still name the
                 // session afterwards.
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true, false);
+                StudioManager.Client.LeaveSession(true);
 
                 //if the save operations failed the session has not been deleted and the user will have the chance to retry the finalization.
                 //if the save operations succeeded the session is deleted and we can check to see if the user was in the same project..
@@ -762,7 +762,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 //finalize and delete the session
                 StudioManager.Client.FinalizeSession();
                 string sessionID = session.SessionID;
-                StudioManager.Client.LeaveSession(true, false);
+                StudioManager.Client.LeaveSession(true);
                 StudioManager.Client.StudioWebService.DeleteSession(sessionID);
                 return;
             }
@@ -823,7 +823,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     bool dirtyOpenDoc = false;
                     // Only documents open under their source path count; the dirty flag adds a
                     // warning that unsaved changes in them will be replaced.
-                    foreach (IStudioSessionDocument sd in session.SessionDocuments)
+                    foreach (ISessionDocument sd in session.SessionDocuments)
                     {
                         if ((doc = Redline.Core.Documents[sd.SourcePath]) != null)
                         {

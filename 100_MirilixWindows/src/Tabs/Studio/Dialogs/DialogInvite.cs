@@ -51,17 +51,18 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
     /// <summary>
     /// Must be called and must return true before the dialog is shown. It returns false when there
-    /// is no active session or the current user is neither host nor has full control.
+    /// is no active session or the current user is not its host (the root session keeps no
+    /// full-control permission).
     /// </summary>
     internal bool InitializeLocal()
     {
-      IStudioSession session = StudioManager.Client.ActiveSession;
+      ISession session = StudioManager.Client.ActiveSession;
       if (session == null)
       {
         return false;
       }
 
-      if (!session.HostOrFullControl)
+      if (!session.HostOfSession)
       {
         return false;
       }
@@ -82,9 +83,9 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
     {
       base.OnLoad(e);
 
-      // Import Groups is offered only to host or full-control users, so the button column is laid
+      // Import Groups is offered only to the session's host, so the button column is laid
       // out with or without it.
-      bool hostOrFullControl = StudioManager.Client.ActiveSession.HostOrFullControl;
+      bool hostOrFullControl = StudioManager.Client.ActiveSession.HostOfSession;
       this.buttonImportGroups.Visible = hostOrFullControl;
       if (hostOrFullControl)
       {
@@ -252,7 +253,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
     void OnCopyInvitation(object sender, EventArgs e)
     {
-      Clipboard.SetText(StudioManager.Client.ActiveSession.GetInvitation());
+      StudioManager.Client.ActiveSession.CopyInvitation();
     }
 
     void OnAdd(object sender, EventArgs e)

@@ -32,7 +32,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     {
         #region Fields
 
-        private readonly IStudioSession session;
+        private readonly ISession session;
         private readonly IStudioClient studioClient;
         private readonly IStudioWebService studioWebService;
         private readonly FinalizeSessionConfig finalizeSessionConfig;
@@ -44,7 +44,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         #region Constructors and Destructors
 
-        public FinalizeSessionModel(IStudioSession pSession, IStudioClient pStudioClient, IStudioWebService pStudioWebService, FinalizeSessionConfig pConfig, SessionReportOptions pReportOptions)
+        public FinalizeSessionModel(ISession pSession, IStudioClient pStudioClient, IStudioWebService pStudioWebService, FinalizeSessionConfig pConfig, SessionReportOptions pReportOptions)
         {
             this.session = pSession;
             this.studioClient = pStudioClient;
@@ -161,7 +161,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         double stepWeight = weight / NUM_TASKS;
 
                         // A unique hash set that prevents us from trying to perform actions on the same document twice.
-                        HashSet<IStudioSessionDocument> remainingDocuments = new HashSet<IStudioSessionDocument>(new SessionDocumentEqualityComparer());
+                        HashSet<ISessionDocument> remainingDocuments = new HashSet<ISessionDocument>(new SessionDocumentEqualityComparer());
                         // The comparer treats documents with the same DocumentID as one, so a
                         // document listed twice is checked out and copied only once.
                         remainingDocuments.UnionWith(this.session.SessionDocuments);
@@ -385,7 +385,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="sessionFiles">The documents to check out.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private void CheckoutDocuments(IEnumerable<IStudioSessionDocument> sessionFiles, double weight, ref double overallCurrent)
+        private void CheckoutDocuments(IEnumerable<ISessionDocument> sessionFiles, double weight, ref double overallCurrent)
         {
             // Each 3D document is checked out into the session before any file is replaced.
             int numberOfDocuments = sessionFiles.Count();
@@ -396,7 +396,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 double dmsDocumentWeight = (double)numberOfDocuments;
                 double stepWeight = weight / dmsDocumentWeight;
 
-                foreach (IStudioSessionDocument target in sessionFiles)
+                foreach (ISessionDocument target in sessionFiles)
                 {
                     this.RaiseBottomMessageUpdatedEvent(Mirilix.Windows.Properties.Resources.StrCheckingOutX, target.SourcePath);
                     ADMSDocument dmsDocument = null;
@@ -435,7 +435,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="studioSessionDocuments">The documents to validate.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private IDictionary<int, IStudioProjectFile> EditStudioDocuments(IEnumerable<IStudioSessionDocument> studioSessionDocuments, double weight, ref double overallCurrent)
+        private IDictionary<int, IStudioProjectFile> EditStudioDocuments(IEnumerable<ISessionDocument> studioSessionDocuments, double weight, ref double overallCurrent)
         {
             // The table is keyed by session DocumentID. MoveFinalizedStudioDocuments looks each
             // document up here again, so every Studio document that passes these checks must be
@@ -448,7 +448,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 double fileWeight = (double)numberOfDocuments;
                 double stepWeight = weight / fileWeight;
 
-                foreach (IStudioSessionDocument target in studioSessionDocuments)
+                foreach (ISessionDocument target in studioSessionDocuments)
                 {
                     // First get the correct project ID - this involves sending another Hit to
                     // Studio Services
@@ -534,7 +534,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="sessionDocuments">The documents to verify.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private void VerifyRemainingDocuments(IEnumerable<IStudioSessionDocument> sessionDocuments, double weight, ref double overallCurrent)
+        private void VerifyRemainingDocuments(IEnumerable<ISessionDocument> sessionDocuments, double weight, ref double overallCurrent)
         {
             // All the remaining files that didn't qualify as a 3D Document or a Studio Project Document.
             List<string> sourcePaths = sessionDocuments.Select(p => p.SourcePath).ToList();
@@ -689,7 +689,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="tempFiles">The paths where the files are currently located on disk.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private void MoveFinalizedDmsDocuments(IEnumerable<IStudioSessionDocument> sessionFiles, IEnumerable<string> tempFiles, double weight, ref double overallCurrent)
+        private void MoveFinalizedDmsDocuments(IEnumerable<ISessionDocument> sessionFiles, IEnumerable<string> tempFiles, double weight, ref double overallCurrent)
         {
             int numberOfDocuments = sessionFiles.Count();
             if (numberOfDocuments > 0)
@@ -780,7 +780,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="projectFileTable">The project files by session document ID.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private void MoveFinalizedStudioDocuments(IEnumerable<IStudioSessionDocument> sessionFiles, IEnumerable<string> tempFiles, IDictionary<int, IStudioProjectFile> projectFileTable, double weight, ref double overallCurrent)
+        private void MoveFinalizedStudioDocuments(IEnumerable<ISessionDocument> sessionFiles, IEnumerable<string> tempFiles, IDictionary<int, IStudioProjectFile> projectFileTable, double weight, ref double overallCurrent)
         {
             int numberOfDocuments = sessionFiles.Count();
             if (numberOfDocuments > 0)
@@ -876,7 +876,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <param name="tempFiles">The paths where the files are currently located on disk.</param>
         /// <param name="weight">The weight of the current operation relative to the total progress.</param>
         /// <param name="overallCurrent">The current progress of the overall finalization operation.</param>
-        private void MoveFinalizedDocuments(IEnumerable<IStudioSessionDocument> sessionFiles, IEnumerable<string> tempFiles, double weight, ref double overallCurrent)
+        private void MoveFinalizedDocuments(IEnumerable<ISessionDocument> sessionFiles, IEnumerable<string> tempFiles, double weight, ref double overallCurrent)
         {
             int numberOfDocuments = sessionFiles.Count();
             if (numberOfDocuments > 0)
@@ -1375,18 +1375,18 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// <summary>
         /// A comparer to ensure that we are only dealing with unique sesssion documents.
         /// </summary>
-        private class SessionDocumentEqualityComparer : IEqualityComparer<IStudioSessionDocument>
+        private class SessionDocumentEqualityComparer : IEqualityComparer<ISessionDocument>
         {
             /// <summary>
             /// Two session documents are equal when their DocumentID matches. The hash is the ID
             /// itself, so it stays consistent with Equals.
             /// </summary>
-            public bool Equals(IStudioSessionDocument x, IStudioSessionDocument y)
+            public bool Equals(ISessionDocument x, ISessionDocument y)
             {
                 return x.DocumentID == y.DocumentID;
             }
 
-            public int GetHashCode(IStudioSessionDocument obj)
+            public int GetHashCode(ISessionDocument obj)
             {
                 return obj.DocumentID;
             }

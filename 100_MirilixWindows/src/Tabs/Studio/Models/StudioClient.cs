@@ -2575,16 +2575,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             }
         }
 
-        /// <summary>
-        /// Announces a saved 3D view of a session document; attendees are sent its size, not
-        /// the view data.
-        /// </summary>
-        public void Notify3DView(Sessions.SessionEventHandlers.SessionViewArgs pArgs, int pViewID)
-        {
-            Notify3DView(new On3DViewNotifyEventArgs(_userID, pArgs.PSessionId, pArgs.PDocumentId, pArgs.PPageIndex,
-                pArgs.PAnnotationId, pViewID, pArgs.PBlob.Length));
-        }
-
         public void Notify3DView(On3DViewNotifyEventArgs pArgs)
         {
             int token;

@@ -23,7 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
     internal class FinalizeSessionWorkflow : IFinalizeSessionWorkflow
     {
         private readonly IStudioClient studioClient;
-        private readonly IStudioSession session;
+        private readonly ISession session;
         private readonly IStudioWebService studioWebService;
         private readonly FinalizeSessionConfig config;
         private readonly SessionReportOptions reportOptions;
@@ -35,7 +35,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
         public FinalizeSessionWorkflow(
             IStudioClient pStudioClient,
-            IStudioSession pSession,
+            ISession pSession,
             IStudioWebService pStudioWebService,
             FinalizeSessionConfig pConfig,
             SessionReportOptions pReportOptions
@@ -146,7 +146,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
         public virtual void DeleteSession()
         {
             // The client leaves the session before the server deletes it.
-            this.studioClient.LeaveSession(true, false);
+            this.studioClient.LeaveSession(true);
             this.studioWebService.DeleteSession(this.session.SessionID);
         }
         

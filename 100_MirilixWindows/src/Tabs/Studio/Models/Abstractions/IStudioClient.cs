@@ -192,8 +192,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 
         void Notify3DView(On3DViewNotifyEventArgs pArgs);
 
-        void Notify3DView(Sessions.SessionEventHandlers.SessionViewArgs pArgs, int pViewID);
-
         /// <summary>
         /// The flag controls whether an exit is sent to the server, letting the client leave
         /// locally without telling the server.
