@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -20,11 +19,6 @@ namespace Mirilix.Windows.Tabs.Studio
         }
 
         public void Initialize(ISessionDocument pDocument)
-        {
-            ShowProperties(pDocument, pDocument.FileName);
-        }
-
-        public void Initialize(IStudioSessionDocument pDocument)
         {
             ShowProperties(pDocument, pDocument.FileName);
         }

@@ -5707,32 +5707,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
 			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
 		}
-
-		/// <summary>
-		/// Sends a chat message of the session, with the document, page, 3D position and markups
-		/// it points at.
-		/// </summary>
-		public int Chat(Mirilix.Windows.Tabs.Studio.Sessions.PendingChat pChat)
-		{
-			if (CheckWebServiceStatus())
-			{
-				int error = 0;
-
-				Func<IStudioDataService, int> t =
-					dsc =>
-					{
-						error = dsc.Chat(UserToken, pChat.SessionID, (CCommandsChatTypeEnum)pChat.ChatType, pChat.Message, pChat.DocumentID, pChat.PagePosition, pChat.ThreeDPosition, pChat.MarkupIDs);
-						return error;
-					};
-
-				ProcessRequest(t);
-
-				return error;
-			}
-
-			return CErrorCodes.ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE;
-		}
-
 		#endregion
     }
 }

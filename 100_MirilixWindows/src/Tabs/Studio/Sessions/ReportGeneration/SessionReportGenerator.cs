@@ -15,19 +15,19 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
     /// </summary>
     public class SessionReportGenerator : ISessionReportGenerator
     {
-        private readonly IStudioSession _session;
+        private readonly ISession _session;
         private readonly Documents _documents;
 
         /// <summary>
         /// Uses a Documents collection of its own, so closing all of them at the end leaves
         /// documents the user has open untouched.
         /// </summary>
-        public SessionReportGenerator(IStudioSession pSession)
+        public SessionReportGenerator(ISession pSession)
             : this(pSession, new Documents(false))
         {
         }
 
-        public SessionReportGenerator(IStudioSession pSession, Documents pDocuments)
+        public SessionReportGenerator(ISession pSession, Documents pDocuments)
         {
             _session = pSession;
             _documents = pDocuments;
@@ -94,7 +94,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             string filePath;
             Document pdfDoc;
 
-            foreach (IStudioSessionDocument document in _session.SessionDocuments)
+            foreach (ISessionDocument document in _session.SessionDocuments)
             {
                 if (TryOpenPdfForDocument(document, container, out filePath, out pdfDoc))
                 {
@@ -173,7 +173,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             {
                 reportDoc.TransactionStart(Resources.StrReport);
 
-                foreach (var document in _session.SessionDocuments.Cast<StudioSessionDocument>())
+                foreach (var document in _session.SessionDocuments.Cast<ISessionDocument>())
                 {
                     // The page count before inserting is where this document starts. It is
                     // recorded even if opening fails, so a missing document's links land on the
@@ -236,7 +236,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         }
 
         private bool TryOpenPdfForDocument(
-            IStudioSessionDocument pDocument,
+            ISessionDocument pDocument,
             FinalizeSessionModel.DocumentResourceContainer pResources,
             out string path,
             out Document document)
@@ -291,7 +291,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             if (result == Documents.DocumentOpenResultEnu.Success && document != null)
             {
                 // Writes the session's markups into the opened copy, so the report shows them.
-                pDocument.CommitMarkups(document, null);
+                pDocument.CommitMarkups(document, null, false);
                 return true;
             }
 

@@ -32,7 +32,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
     /// </summary>
     public class SessionReportSummarizer
     {
-        private IStudioSession mSession;
+        private ISession mSession;
         private SessionReportOptions mOptions;
         private Documents mDocuments;
         private Dictionary<DradeZa.Annotations.AnnotationTypeEnu, DradeZa.DocObject.FormObjectWrapper> mIconsByType;
@@ -67,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         private float mY;
         private IHyperlinkActionProvider mHyperlinkActionProvider;
 
-        public SessionReportSummarizer(SessionReportOptions pOptions, Document pDoc, IStudioSession pSession)
+        public SessionReportSummarizer(SessionReportOptions pOptions, Document pDoc, ISession pSession)
         {
             mSession = pSession;
             mOptions = pOptions;
@@ -362,7 +362,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             }
 
             List<String> lcAttendees = new List<string>();
-            foreach(IStudioSessionAttendee lcAttendee in mSession.SessionAttendees)
+            foreach(ISessionAttendee lcAttendee in mSession.SessionAttendees)
             {
                 String lcAttendeeString = lcAttendee.Name;
                 if(string.IsNullOrEmpty(lcAttendee.Email) == false)
@@ -389,7 +389,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
 
             List<String> lcDocuments = new List<string>();
 
-            foreach( IStudioSessionDocument lcDocument in mSession.SessionDocuments )
+            foreach( ISessionDocument lcDocument in mSession.SessionDocuments )
             {
                 lcDocuments.Add( lcDocument.FileName );
             }
@@ -403,7 +403,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         /// </summary>
         private void AddDocument(int pIndex, BBRectangleF pRectangle)
         {
-            IStudioSessionDocument lcDocument = mSession.SessionDocuments[pIndex];
+            ISessionDocument lcDocument = mSession.SessionDocuments[pIndex];
     
             if(HyperlinkActionProvider != null)
             {
@@ -493,7 +493,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 }
                 else
                 {
-                    IStudioSessionDocument lcSessionDocument = mSession.SessionDocuments.FindSessionDocument(lcDocumentID);
+                    ISessionDocument lcSessionDocument = mSession.SessionDocuments.FindSessionDocument(lcDocumentID);
 
                     if(mOptions.ColumnDocument == true)
                     {
