@@ -28,9 +28,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     void Activate(IEnumerable<AlertResponse> responses);
 
     List<OrganizationUnit> AlertedGroups { get; }
-    List<IStudioSessionAttendee> AlertedAttendees { get; }
+    List<ISessionAttendee> AlertedAttendees { get; }
     void RecordAlertedGroup(OrganizationUnit pGroup);
-    void RecordAlertedAttendee(IStudioSessionAttendee pAttendee);
+    void RecordAlertedAttendee(ISessionAttendee pAttendee);
     /// <summary>
     /// Clears only the attendee list; the recorded groups stay.
     /// </summary>

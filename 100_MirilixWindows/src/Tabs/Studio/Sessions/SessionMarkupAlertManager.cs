@@ -29,7 +29,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
   public class SessionMarkupAlertManager : ISessionMarkupAlertManager
   {
     private List<OrganizationUnit> _groups;
-    private List<IStudioSessionAttendee> _attendees;
+    private List<ISessionAttendee> _attendees;
     private List<ToolStripItem> _toolStripItems = new List<ToolStripItem>();
     private Dictionary<Int32, AlertResponse> _displayedAlerts = new Dictionary<Int32, AlertResponse>();
     private IStudioEventPublisher _publisher;
@@ -42,7 +42,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     public SessionMarkupAlertManager(IStudioEventPublisher publisher)
     {
       this._groups = new List<OrganizationUnit>();
-      this._attendees = new List<IStudioSessionAttendee>();
+      this._attendees = new List<ISessionAttendee>();
       this._publisher = publisher;
 
       this._publisher.DeletedGroupEvent += new EventHandler<DeletedGroupEventArgs>(this.Publisher_DeletedGroup);
@@ -77,7 +77,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       get { return _groups; }
     }
 
-    public List<IStudioSessionAttendee> AlertedAttendees
+    public List<ISessionAttendee> AlertedAttendees
     {
       get { return _attendees; }
     }
@@ -88,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
       AlertedAttendees.Clear();
     }
 
-    public void RecordAlertedAttendee(IStudioSessionAttendee at)
+    public void RecordAlertedAttendee(ISessionAttendee at)
     {
       //Remove any existing occurrences
       AlertedAttendees.RemoveAll(a => ((a.Name == at.Name) && (a.UserID == at.UserID)));
@@ -180,7 +180,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
         }
       }
 
-      foreach (IStudioSessionAttendee ou in AlertedAttendees)
+      foreach (ISessionAttendee ou in AlertedAttendees)
       {
         ToolStripMenuItem studioMenuItem = new ToolStripMenuItem(ou.Name);
         studioMenuItem.Tag = ou;
@@ -228,8 +228,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
     {
       ToolStripItem menuItem = sender as ToolStripItem;
 
-      var person = menuItem.Tag as IStudioSessionAttendee;
-      StudioManager.Client.AlertAttendeeMarkup(new IStudioSessionAttendee[] { person }, null);
+      var person = menuItem.Tag as ISessionAttendee;
+      StudioManager.Client.AlertAttendeeMarkup(new ISessionAttendee[] { person }, null);
     }
     /// <summary>
     /// Transfer data from source to target in the AlertResponse class
