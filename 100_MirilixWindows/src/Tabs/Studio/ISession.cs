@@ -8,6 +8,7 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using Mirilix.Studio.Client;
 
@@ -73,6 +74,11 @@ namespace Mirilix.Windows.Tabs.Studio
         IStudioWebService StudioWebService { get; }
 
         DateTime CreatedDate { get; }
+
+        /// <summary>
+        /// Cancelled by CancelDownload; it covers the transfers started before that call.
+        /// </summary>
+        CancellationToken TransferCancelToken { get; }
 
         /// <summary>
         /// pRefreshDocuments decides whether the document list is reloaded after the upload.

@@ -303,6 +303,11 @@ namespace Mirilix.Windows.Tabs.Studio
             Redline.Core.RefreshDisplay();
         }
 
+        public CancellationToken TransferCancelToken
+        {
+            get { return m_oCancellation.Token; }
+        }
+
         /// <summary>
         /// Cancels the current downloads and replaces the token source. Downloads started
         /// afterwards are not cancelled at once.

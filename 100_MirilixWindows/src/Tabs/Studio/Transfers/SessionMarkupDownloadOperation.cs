@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using DradeZa.Remote;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
@@ -17,12 +16,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         private event EventHandler<TransferEventArgs> mDownloadProgressEvent;
 
         readonly IStudioWebService mStudioWebService;
-        readonly IStudioSession mSession;
+        readonly ISession mSession;
         readonly StudioRemoteMarkup mStudioRemoteMarkup;
 
         CancellationToken? mCancelToken;
 
-        public SessionMarkupDownloadOperation(IStudioWebService pStudioWebService, IStudioSession pSession, StudioRemoteMarkup pStudioRemoteMarkup)
+        public SessionMarkupDownloadOperation(IStudioWebService pStudioWebService, ISession pSession, StudioRemoteMarkup pStudioRemoteMarkup)
         {
             mStudioWebService = pStudioWebService;
             mSession = pSession;

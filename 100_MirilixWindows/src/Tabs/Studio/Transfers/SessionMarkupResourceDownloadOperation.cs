@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using DradeZa.Remote;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 
@@ -17,12 +16,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         private event EventHandler<TransferEventArgs> mDownloadProgressEvent;
 
         readonly IStudioWebService mStudioWebService;
-        readonly IStudioSession mSession;
+        readonly ISession mSession;
         readonly StudioRemoteMarkupResource mStudioRemoteMarkupResource;
 
         CancellationToken? mCancelToken;
 
-        public SessionMarkupResourceDownloadOperation(IStudioWebService pStudioWebService, IStudioSession pSession, StudioRemoteMarkupResource pStudioRemoteMarkupResource)
+        public SessionMarkupResourceDownloadOperation(IStudioWebService pStudioWebService, ISession pSession, StudioRemoteMarkupResource pStudioRemoteMarkupResource)
         {
             mStudioWebService = pStudioWebService;
             mSession = pSession;

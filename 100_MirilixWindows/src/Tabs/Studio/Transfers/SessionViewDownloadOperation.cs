@@ -5,7 +5,6 @@ using System.Threading;
 using System.IO;
 
 
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 
 #endregion
@@ -24,7 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
         public event EventHandler<TransferEventArgs> DownloadProgressEvent;
 
         private readonly IStudioWebService _studioWebService;
-        private readonly IStudioSession _session;
+        private readonly ISession _session;
         private readonly DradeZa.Remote.StudioRemoteView _studioRemoteView;
         private CancellationToken? _cancelToken;
 
@@ -32,7 +31,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
         #region "​ Construction "
 
-        public SessionViewDownloadOperation(IStudioWebService pStudioWebService, IStudioSession pSession,
+        public SessionViewDownloadOperation(IStudioWebService pStudioWebService, ISession pSession,
                                             DradeZa.Remote.StudioRemoteView pStudioRemoteView)
         {                
             _studioWebService = pStudioWebService;

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using DradeZa.Remote;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 
 using System;
@@ -25,7 +24,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
         private readonly StudioRemoteDocument _studioRemoteDocument;
         private readonly IStudioWebService _studioWebService;        
-        private readonly IStudioSession _session;
+        private readonly ISession _session;
         private CancellationToken? _cancelToken;
 
         #endregion
@@ -34,7 +33,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
 
         public StudioDBSessionFileDownloadOperation(StudioRemoteDocument pStudioRemoteDocument, 
                                                     IStudioWebService pStudioWebService,
-                                                    IStudioSession pSession)
+                                                    ISession pSession)
         {
             _studioRemoteDocument = pStudioRemoteDocument;
             _studioWebService = pStudioWebService;

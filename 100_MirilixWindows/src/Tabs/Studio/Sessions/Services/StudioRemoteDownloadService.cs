@@ -20,13 +20,13 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     {
         #region Local Member
 
-        private readonly IStudioSession m_session;
+        private readonly ISession m_session;
 
         private readonly IStudioWebService m_studioWebService;
 
         #endregion Local Member
 
-        public StudioRemoteDownloadService(IStudioSession pSession, IStudioWebService pStudioWebService)
+        public StudioRemoteDownloadService(ISession pSession, IStudioWebService pStudioWebService)
         {
             this.m_session = pSession;
             this.m_studioWebService = pStudioWebService;
