@@ -27,6 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using IDocumentBuilder = Mirilix.Windows.Tabs.Studio.Sessions.Finalization.IDocumentBuilder;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;
+    using StudioServerVersions = Mirilix.Utilities.Collaboration.StudioServerVersions;
 
     public class FinalizeSessionModel : AbstractLoggableTask
     {

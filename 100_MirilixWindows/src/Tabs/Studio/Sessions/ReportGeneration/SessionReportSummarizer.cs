@@ -453,10 +453,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             List<List<string>> lcText = new List<List<string>>();
             List<ARecordItem> lcRecordItems = new List<ARecordItem>();
 
-            Mirilix.Studio.Client.IStudioContainerExternal lcContainer = ((Mirilix.Studio.Client.IStudioContainerExternal)(Mirilix.Studio.Client.StudioContainer.Instance));
             // lcRecordItems keeps the same row order as lcText. Table rows, icon markers and
             // hyperlinks are all matched by that row index.
-            foreach(ARecordItem lcItem in lcContainer.GetRecordItems(mOptions.IncludeFilteredReportItems))
+            foreach(ARecordItem lcItem in mSession.SessionHistory.GetItems(mOptions.IncludeFilteredReportItems))
             {
                 lcRecordItems.Add(lcItem);
                 List<string> lcTimeLine = new List<string>();
