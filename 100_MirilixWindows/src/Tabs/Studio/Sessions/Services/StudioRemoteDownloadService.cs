@@ -9,6 +9,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     using Mirilix.Studio.Client.Cache.Services;
     using Mirilix.Windows.Tabs.Studio.Transfers;
     using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
+    using StudioDBSessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.StudioDBSessionFileDownloadOperation;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using StorageLocationType = Mirilix.Windows.Tabs.Studio.StorageLocationType;
 
