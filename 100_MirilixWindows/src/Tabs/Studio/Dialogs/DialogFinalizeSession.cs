@@ -19,7 +19,6 @@ using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
 using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
 using Mirilix.Windows.Tabs.Studio.Utilities;
@@ -28,7 +27,6 @@ using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using DocComponentDocType = Mirilix.Framework.DocComponents.AStudioProjectDocComponent.DocType;
 using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
 using IStudioProjectFileSystem = Mirilix.Studio.Client.IStudioProjectFileSystem;
-using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

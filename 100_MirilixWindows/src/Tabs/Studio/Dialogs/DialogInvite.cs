@@ -11,7 +11,6 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

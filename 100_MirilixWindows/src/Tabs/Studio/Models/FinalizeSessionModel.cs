@@ -23,7 +23,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using DradeZa.Remote;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services;
-    using Mirilix.Windows.Tabs.Studio.Sessions;
     using IDocumentBuilder = Mirilix.Windows.Tabs.Studio.Sessions.Finalization.IDocumentBuilder;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using SessionReportOptions = Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration.SessionReportOptions;

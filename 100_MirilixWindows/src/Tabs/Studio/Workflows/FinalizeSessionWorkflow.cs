@@ -3,7 +3,6 @@ using System.Linq;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
 using Mirilix.Windows.Tabs.Studio.Views;
 
