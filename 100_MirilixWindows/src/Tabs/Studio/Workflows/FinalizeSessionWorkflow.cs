@@ -3,7 +3,6 @@ using System.Linq;
 
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
-using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
 using Mirilix.Windows.Tabs.Studio.Views;
 
@@ -23,7 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
     internal class FinalizeSessionWorkflow : IFinalizeSessionWorkflow
     {
         private readonly IStudioClient studioClient;
-        private readonly IStudioSession session;
+        private readonly ISession session;
         private readonly IStudioWebService studioWebService;
         private readonly FinalizeSessionConfig config;
         private readonly SessionReportOptions reportOptions;
@@ -35,7 +34,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
         public FinalizeSessionWorkflow(
             IStudioClient pStudioClient,
-            IStudioSession pSession,
+            ISession pSession,
             IStudioWebService pStudioWebService,
             FinalizeSessionConfig pConfig,
             SessionReportOptions pReportOptions
@@ -146,7 +145,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
         public virtual void DeleteSession()
         {
             // The client leaves the session before the server deletes it.
-            this.studioClient.LeaveSession(true, false);
+            this.studioClient.LeaveSession(true);
             this.studioWebService.DeleteSession(this.session.SessionID);
         }
         

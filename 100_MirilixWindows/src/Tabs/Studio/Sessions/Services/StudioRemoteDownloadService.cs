@@ -9,6 +9,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     using Mirilix.Studio.Client.Cache.Services;
     using Mirilix.Windows.Tabs.Studio.Transfers;
     using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
+    using StudioDBSessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.StudioDBSessionFileDownloadOperation;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using StorageLocationType = Mirilix.Windows.Tabs.Studio.StorageLocationType;
 
@@ -20,13 +21,13 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     {
         #region Local Member
 
-        private readonly IStudioSession m_session;
+        private readonly ISession m_session;
 
         private readonly IStudioWebService m_studioWebService;
 
         #endregion Local Member
 
-        public StudioRemoteDownloadService(IStudioSession pSession, IStudioWebService pStudioWebService)
+        public StudioRemoteDownloadService(ISession pSession, IStudioWebService pStudioWebService)
         {
             this.m_session = pSession;
             this.m_studioWebService = pStudioWebService;
