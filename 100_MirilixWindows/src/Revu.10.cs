@@ -80,6 +80,7 @@ namespace Mirilix.Windows
         public AnnotationPropertyManager AnnotationPropertyManager => m_oAnnotationPropertyManager;
         internal AnnotationStateManager AnnotationStateManager => m_oAnnotationStateManager;
         internal DocSecurityPolicyManager DocSecurityPolicyManager => m_oDocSecurityPolicyManager;
+        internal BarManager BarManager => m_oBarManager;
         internal Dialogs.Redaction.RedactionManager RedactionManager => _redactionManager;
         internal Dialogs.OCR.OCRManager OCRManager => _ocrManager;
         internal Dialogs.BatchHyperlink.BatchHyperlinkManager BatchHyperlinkManager => _batchHyperlinkManager;

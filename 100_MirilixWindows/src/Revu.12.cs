@@ -210,6 +210,11 @@ namespace Mirilix.Windows
         private DocSecurityPolicyManager m_oDocSecurityPolicyManager;
 
         /// <summary>
+        /// Builds the ribbon tabs and keeps their settings
+        /// </summary>
+        private BarManager m_oBarManager;
+
+        /// <summary>
         /// hands the state of the annotations
         /// </summary>
         private AnnotationPropertyManager m_oAnnotationPropertyManager;

@@ -120,6 +120,10 @@ namespace Mirilix.Windows
             // tool set, menu and annotation toolbar managers.
             m_oRevuControl.DoInitializeComponent(this);
 
+            // Reads the security policy manager and the toolbar container of m_oRevuControl,
+            // so it must follow both.
+            m_oBarManager = new BarManager();
+
             m_oToolSetManager = new ToolSetManager(InputManager, DMSManager);
             m_oLegendWizzrd = new LegendWizard(Analytics, InputManager);
 
