@@ -81,6 +81,7 @@ namespace Mirilix.Windows
         internal AnnotationStateManager AnnotationStateManager => m_oAnnotationStateManager;
         internal DocSecurityPolicyManager DocSecurityPolicyManager => m_oDocSecurityPolicyManager;
         internal BarManager BarManager => m_oBarManager;
+        public EulaManager EulaManager => m_oEulaManager;
         internal Dialogs.Redaction.RedactionManager RedactionManager => _redactionManager;
         internal Dialogs.OCR.OCRManager OCRManager => _ocrManager;
         internal Dialogs.BatchHyperlink.BatchHyperlinkManager BatchHyperlinkManager => _batchHyperlinkManager;

@@ -215,6 +215,11 @@ namespace Mirilix.Windows
         private BarManager m_oBarManager;
 
         /// <summary>
+        /// Keeps the user's acceptance of the licence agreement
+        /// </summary>
+        private EulaManager m_oEulaManager;
+
+        /// <summary>
         /// hands the state of the annotations
         /// </summary>
         private AnnotationPropertyManager m_oAnnotationPropertyManager;

@@ -101,6 +101,9 @@ namespace Mirilix.Windows
             m_oHatchSetManager = new HatchSetManager(_messageManager, EntitlementService);
             m_oLineSetManager = new LineSetManager(_messageManager, EntitlementService);
             m_oDocSecurityPolicyManager = new DocSecurityPolicyManager(_messageManager);
+            // Registers its settings, so it must exist before OnInitialize_part2 loads the
+            // preferences.
+            m_oEulaManager = new EulaManager();
             // Left null when the "ExcelLiveLink" feature is off, so every use of
             // m_oExcelLiveLinkManager needs a null check.
             m_oExcelLiveLinkManager = EntitlementService.IsFeatureEnabled("ExcelLiveLink")

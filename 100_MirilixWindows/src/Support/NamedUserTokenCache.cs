@@ -498,8 +498,8 @@ namespace Mirilix.Windows.Support
 		{
 			try
 			{
-				if (Redline.Core?.EulaManager != null &&
-					!Redline.Core.EulaManager.EulaAlreadyAccepted)
+				if (Revu.Application?.EulaManager != null &&
+					!Revu.Application.EulaManager.EulaAlreadyAccepted)
 				{
 					// Until the EULA is accepted, no sign-in is attempted.
 					return new LoadCacheOrLogInResult { Success = false, ExpirationResult = _entitlementService.SubscriptionExpiration() };
