@@ -163,6 +163,13 @@ namespace Mirilix.Windows.Tools
         /// </summary>
         internal void SetProfileDropDown(ToolStripDropDown dropDown) => m_oProfilesDropDownButton.DropDown = dropDown;
 
+        /// <summary>
+        /// A navigation bar's profile button shares the profiles dropdown of the toolbar's
+        /// profile button, the one ProfileManager.RefreshProfileCombo builds.
+        /// </summary>
+        internal static void UpdateProfileButton(ToolStripSplitButton pButton) =>
+            pButton.DropDown = Revu.Application.ToolbarManager.m_oProfilesDropDownButton.DropDown;
+
         private void InitializeSpaces()
         {
             InitializeItem(CATEGORY_SPACES, "Space.Edit");
