@@ -210,6 +210,16 @@ namespace Mirilix.Windows
         private DocSecurityPolicyManager m_oDocSecurityPolicyManager;
 
         /// <summary>
+        /// Builds the ribbon tabs and keeps their settings
+        /// </summary>
+        private BarManager m_oBarManager;
+
+        /// <summary>
+        /// Keeps the user's acceptance of the licence agreement
+        /// </summary>
+        private EulaManager m_oEulaManager;
+
+        /// <summary>
         /// hands the state of the annotations
         /// </summary>
         private AnnotationPropertyManager m_oAnnotationPropertyManager;

@@ -101,6 +101,9 @@ namespace Mirilix.Windows
             m_oHatchSetManager = new HatchSetManager(_messageManager, EntitlementService);
             m_oLineSetManager = new LineSetManager(_messageManager, EntitlementService);
             m_oDocSecurityPolicyManager = new DocSecurityPolicyManager(_messageManager);
+            // Registers its settings, so it must exist before OnInitialize_part2 loads the
+            // preferences.
+            m_oEulaManager = new EulaManager();
             // Left null when the "ExcelLiveLink" feature is off, so every use of
             // m_oExcelLiveLinkManager needs a null check.
             m_oExcelLiveLinkManager = EntitlementService.IsFeatureEnabled("ExcelLiveLink")
@@ -119,6 +122,10 @@ namespace Mirilix.Windows
             // Runs after the toolbar, defaults and signature managers are built and before the
             // tool set, menu and annotation toolbar managers.
             m_oRevuControl.DoInitializeComponent(this);
+
+            // Reads the security policy manager and the toolbar container of m_oRevuControl,
+            // so it must follow both.
+            m_oBarManager = new BarManager();
 
             m_oToolSetManager = new ToolSetManager(InputManager, DMSManager);
             m_oLegendWizzrd = new LegendWizard(Analytics, InputManager);
