@@ -22,6 +22,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     using AnnotationBaseTextPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationBaseTextPropertyPanel;
     using AnnotationPropertyManager = Mirilix.Windows.Support.Annotations.AnnotationPropertyManager;
     using HatchSet = Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
+    using DialogManageHatchSets = Mirilix.Windows.Tabs.PropertyPanels.Hatch.DialogManageHatchSets;
+    using HatchPatternRenderer = Mirilix.Windows.Support.Annotations.ComboBoxItems.HatchPatternRenderer;
 
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
@@ -557,9 +559,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             if (comboBoxHatch.SelectedIndex == comboBoxHatch.Items.Count - 1)
             {
                 RefreshDisplay();
-                DialogManageHatchSets dialog = new DialogManageHatchSets(m_oRedline, m_oRedline.HatchManager);
-                dialog.ShowDialog(m_oRedline);
-                m_oRedline.HatchManager.RefresAnntnDefaults();
+                DialogManageHatchSets dialog = new DialogManageHatchSets(Mirilix.Windows.Revu.Application.HatchSetManager, Mirilix.Windows.Revu.Application);
+                dialog.ShowDialog(m_oRedline.ParentWindow);
+                Mirilix.Windows.Revu.Application.HatchSetManager.RefreshDisplay();
             }
             else if (comboBoxHatch.SelectedItem is HatchSet.HatchSetMissingItem)
             {
@@ -715,8 +717,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             comboBoxHatch.Items.Add(Resources.MenuTabsTopToolbarFillHatchEditorNone);
             if (m_oRedline != null)
             {
-                m_oRedline.HatchManager.RefreshHatchSetList();
-                foreach (HatchSet hatchSet in m_oRedline.HatchManager)
+                Mirilix.Windows.Revu.Application.HatchSetManager.GuaranteeStandard();
+                foreach (HatchSet hatchSet in Mirilix.Windows.Revu.Application.HatchSetManager)
                 {
                     if (hatchSet.Hidden == true)
                     {
@@ -763,7 +765,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     {
                         m_oHatchSetNoneFont = new Font(Font, FontStyle.Italic);
                     }
-                    hatch.DrawItem(e, Font, m_oHatchSetNoneFont);
+                    using (HatchPatternRenderer renderer = new HatchPatternRenderer(hatch))
+                    {
+                        renderer.DrawItem(e, Font, m_oHatchSetNoneFont, true, comboBoxHatch.Enabled);
+                    }
                 }
                 else
                 {
@@ -803,7 +808,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     }
                     else
                     {
-                        HatchPattern.DrawNone(e, Font, comboBoxHatch.Items[e.Index].ToString());
+                        HatchPatternRenderer.DrawNone(e, Font, comboBoxHatch.Items[e.Index].ToString(), true);
                     }
                 }
             }
