@@ -35,6 +35,7 @@ namespace Mirilix.Windows.Support
         string Email { get; }
         string ServerName { get; }
         string EndPoint { get; }
+        StudioAccessType StudioAccess { get; }
 
         /// <summary>
         /// Both out flags are always assigned; the message covers trial or subscription expiry.

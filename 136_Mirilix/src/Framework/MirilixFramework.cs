@@ -55,6 +55,10 @@ namespace Mirilix.Framework
 		/// </summary>
 		public static readonly string[] SUPPORTED_FONT_SIZES = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12", "14", "16", "18", "20", "22", "24", "26", "28", "36", "48", "72" };
 		/// <summary>
+		/// The .NET date formats offered for dates written on pages (those of the header and footer date format list).
+		/// </summary>
+		public static readonly string[] DATE_FORMATS = { "MM/dd/yy", "MM/dd/yyyy", "M/d/yy", "M/d/yyyy", "dd/MM/yy", "dd/MM/yyyy", "d/M/yy", "d/M/yyyy", "yy/MM/dd", "yyyy/MM/dd", "yyyy-MM-dd", "dd.MM.yyyy", "MMM d, yyyy", "MMMM d, yyyy", "d MMMM yyyy" };
+		/// <summary>
 		/// WM_NCHITTEST results (winuser.h) that the custom frames return.
 		/// </summary>
 		public const int HTCLIENT = 1;

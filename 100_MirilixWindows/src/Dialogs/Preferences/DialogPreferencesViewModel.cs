@@ -610,7 +610,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // its panels stay in PanelGroupPreferencePanels either way, so SetActivePanel can
             // still reach them. AllItems is typed as an interface; the cast back to List works
             // because the initializer above assigned a List.
-            if (NamedUserTokenCache.StudioAccess == StudioAccessType.Enabled)
+            if (Revu.Application.NamedUserTokenCache?.StudioAccess == StudioAccessType.Enabled)
             {
                 ((List<AutoCompleteDropdownItem<object>>)tmpSearchBoxWithDropDownViewModel.AllItems).Add(new AutoCompleteDropdownItem<object>(PreferencePanel.StudioOptions, CoreLoc.Translated.StrOptions + " " + CoreLoc.Regional.StrPreferencePanelStudio, null));
                 ((List<AutoCompleteDropdownItem<object>>)tmpSearchBoxWithDropDownViewModel.AllItems).Add(new AutoCompleteDropdownItem<object>(PreferencePanel.StudioOptions, CoreLoc.Translated.StrAttemptToCheckOutFilesOnOpen, null));
