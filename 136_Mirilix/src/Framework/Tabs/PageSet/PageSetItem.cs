@@ -70,6 +70,29 @@ namespace Mirilix.Framework.Tabs.PageSet {
         }
         private bool m_bDrawFileName = true;
         private bool m_bDrawPageLabel = true;
+        /// <summary>The tags of the page.</summary>
+        private System.Collections.Generic.List<DradeZa.Tags.Tag> _tags;
+        /// <summary>Gets the Tags of this item.</summary>
+        public System.Collections.Generic.List<DradeZa.Tags.Tag> Tags {
+            get {
+                if (_tags == null)
+                    _tags = new System.Collections.Generic.List<DradeZa.Tags.Tag>();
+                return _tags;
+            }
+            set { _tags = value; }
+        }
+        /// <summary>
+        /// Gets first Tag of the page by tag id
+        /// </summary>
+        public DradeZa.Tags.Tag GetTag(DradeZa.Tags.TagId id) {
+            return System.Linq.Enumerable.FirstOrDefault(Tags, t => t.ID == id);
+        }
+        /// <summary>
+        /// Determines whether the tag already exists in the tags of the PageSet Item
+        /// </summary>
+        public bool HasTag(DradeZa.Tags.TagId id) {
+            return System.Linq.Enumerable.Any(Tags, t => t.ID == id);
+        }
         /// <summary>
         /// This is for subclasses such as category header rows. They have no page behind them, so
         /// the index is -1 and the labels are empty rather than null.
@@ -89,6 +112,9 @@ namespace Mirilix.Framework.Tabs.PageSet {
             m_oPageSetBEXFile = pPageSetBEXFile;
             m_iPageIndex = pPageIndex == -1 ? pPage.Index : pPageIndex;
             m_sPageLabel = pPageLabel == null ? pPage.PageLabel(true) : pPageLabel;
+            if (pPage != null && pPage.Tags != null) {
+                _tags = pPage.Tags;
+            }
             if (!string.IsNullOrEmpty(pFileName)) {
                 m_sFileName = pFileName;
             } else if (pPage.Document.DMSDocument != null) {
