@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Mirilix.Framework.Dock;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows
@@ -27,6 +28,15 @@ namespace Mirilix.Windows
         {
             DockTab tab = new DockTabProperties(m_oMessageManager);
             tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+
+        protected override DockTab LoadPageSet(string pKey, string pText)
+        {
+            // The sets tab takes the program's extender: its search and publish commands.
+            DockTabPageSetEx extender = new DockTabPageSetEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
             return tab;
         }
     }//end class

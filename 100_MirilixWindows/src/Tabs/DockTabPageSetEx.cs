@@ -10,12 +10,14 @@ using DradeZa;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Dialogs.PagesManagement;
+using Mirilix.Redline.Dialogs.PagesManagement;
 using Mirilix.Windows.Tabs.Search;
 using Mirilix.Windows.Properties;
-using static Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Adds a publish drop-down to the document set tab, to combine the set into one PDF or attach
     /// it to a PDF package.
@@ -54,7 +56,7 @@ namespace Mirilix.Windows.Tabs
             _tbbPublish = new NorraReltripDropDownButton(null, Resources.sets_publish, ToolStripPublish_Click);
             _tbbPublish.ToolTipText = Resources.StrPublish;
 
-            FeatureManager fMgr = FeatureManager;
+            FeatureManager fMgr = Redline.Core.FeatureManager;
             _tbbPublish.DropDownItems.AddRange(new ToolStripItem[]
             {
                 fMgr["Set.ArchiveCombine"].BuildMenuItem(),
@@ -87,12 +89,12 @@ namespace Mirilix.Windows.Tabs
         /// </summary>
         public static void RefreshDisplaySetFeatures()
         {
-            FeatureManager fMgr = FeatureManager;
+            FeatureManager fMgr = Redline.Core.FeatureManager;
 
             bool hasDocs = false;
-            if (DockTabs.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
-                DockTabPageSet set = DockTabs["Sets"] as DockTabPageSet;
+                DockTabPageSet set = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 hasDocs = set.HasDocuments;
             }
 
@@ -106,9 +108,9 @@ namespace Mirilix.Windows.Tabs
             base.RefreshDisplay();
 
             bool hasDocs = false;
-            if (DockTabs.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
-                DockTabPageSet set = DockTabs["Sets"] as DockTabPageSet;
+                DockTabPageSet set = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 hasDocs = set.HasDocuments;
             }
 
@@ -126,7 +128,7 @@ namespace Mirilix.Windows.Tabs
         //==================================================================================
         internal void ActivateSetSearch()
         {
-            DockTabSearch2 searchTab = DockTabs["Search"] as DockTabSearch2;
+            DockTabSearch2 searchTab = Redline.Core.DockTabs["Search"] as DockTabSearch2;
             searchTab.ShowTab();
             searchTab.SetSearchMode(SearchManager.SearchModeItem.SearchModeEnum.CurrentSet);
             searchTab.FocusTextBox();
@@ -137,12 +139,12 @@ namespace Mirilix.Windows.Tabs
         public void PageSetArchiveCombine()
         {
             // Returns early when the current interaction cannot be reset.
-            if (!InputManager.SetDefaultInteractionAndClearInputFlags())
+            if (!Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
             DialogInsertPages dialog = new DialogInsertPages();
             try
             {
-                string name = Documents.GenerateNewDocumentName();
+                string name = Redline.Core.Documents.GenerateNewDocumentName();
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = Resources.StrFilterPDF;
                 saveFileDialog.OverwritePrompt = true;
@@ -152,20 +154,20 @@ namespace Mirilix.Windows.Tabs
                 {
                     // The new document is closed again if the page dialog fails or is cancelled,
                     // so nothing stays open.
-                    Document doc = Documents.CreateNewDocument(saveFileDialog.FileName, false);
+                    Document doc = Redline.Core.Documents.CreateNewDocument(saveFileDialog.FileName, false);
                     var prdis = DockTabPageSet.PageSetBEXFile.GetPageRangeDocItems(false);
                     dialog.PreInit(prdis);
                     if (dialog.Init(doc, 0, null,true,false) && 
                         dialog.ShowDialog(Revu.Application.ParentWindow) == DialogResult.OK) 
                     {
                         doc.Save(APreferences.Keg.DocumentSaveMode, -1);
-                        Documents.ActivateNewDocument(doc);
+                        Redline.Core.Documents.ActivateNewDocument(doc);
                         // Return before the else branch so the activated document is not closed.
                         return;
                     }
                     else
                     {
-                        Documents.Close(doc, false);
+                        Redline.Core.Documents.Close(doc, false);
                     }
                 }
             }
@@ -182,14 +184,14 @@ namespace Mirilix.Windows.Tabs
 
         public void PageSetArchivePackage()
         {
-            if (!InputManager.SetDefaultInteractionAndClearInputFlags())
+            if (!Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
             try
             {
                 var docs = DockTabPageSet.PageSetBEXFile.GetPageSetDocuments();
                 if (docs.Count > 0)
                 {
-                    Document packageDoc = Documents.CreateNewPackage();
+                    Document packageDoc = Redline.Core.Documents.CreateNewPackage();
                     // All attachments are added in one transaction on the new package.
                     packageDoc.TransactionStart(Resources.StrPDFPackage, DocTransRebuildEnum.Release, null);
                     var packageFolder = packageDoc.DocCatalog.PackageFolderRoot;
@@ -219,7 +221,7 @@ namespace Mirilix.Windows.Tabs
                     // An exception before this leaves the transaction open and the package
                     // inactive; the error is only reported.
                     packageDoc.TransactionEnd();
-                    Documents.ActivateNewDocument(packageDoc);
+                    Redline.Core.Documents.ActivateNewDocument(packageDoc);
                 }
             }
             catch (Exception ex)

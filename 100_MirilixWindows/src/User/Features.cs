@@ -580,25 +580,25 @@ namespace Mirilix.Windows.User
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
-					dockTabPageSet.PageSetSearch();
+					(dockTabPageSet.Extender as DockTabPageSetEx)?.ActivateSetSearch();
 				}
 			});
 
-			FeatureManager.Register(PageSetArchiveCombine, HelpResources.StrPageSetArchiveCombine, null, delegate
+			FeatureManager.Register(PageSetArchiveCombine, HelpResources.StrPageSetArchiveCombine, (string)null, delegate
 			{
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
-					dockTabPageSet.PageSetArchiveCombine();
+					(dockTabPageSet.Extender as DockTabPageSetEx)?.PageSetArchiveCombine();
 				}
 			});
 
-			FeatureManager.Register(PageSetArchivePackage, HelpResources.StrNewPackage, null, delegate
+			FeatureManager.Register(PageSetArchivePackage, HelpResources.StrNewPackage, (string)null, delegate
 			{
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
-					dockTabPageSet.PageSetArchivePackage();
+					(dockTabPageSet.Extender as DockTabPageSetEx)?.PageSetArchivePackage();
 				}
 			});
 
