@@ -219,7 +219,7 @@ namespace Mirilix.Windows.DocComponents
                 if (StudioManager.Instance.StudioViewModel.IsLoggedIn)
                 {
                     FM["Document.DMSOpenProjectCopy"].Visible = contextMenuPolicy.OpenProjectCopy(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
-                    Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification projectCopyFilesAreDownloadedSpecification = new Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification();
+                    Mirilix.Windows.Tabs.Studio.Specifications.ProjectCopyFileOpenReadySpecification projectCopyFilesAreDownloadedSpecification = new Mirilix.Windows.Tabs.Studio.Specifications.ProjectCopyFileOpenReadySpecification();
                     // Open Project Copy can be visible but stay disabled until the specification
                     // accepts the project file.
                     FM["Document.DMSOpenProjectCopy"].Enabled = projectCopyFilesAreDownloadedSpecification.IsSpecifiedBy(projectDoc.ProjectFile);

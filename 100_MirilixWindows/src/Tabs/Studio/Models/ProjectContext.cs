@@ -2261,6 +2261,44 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 		}
 
 		/// <summary>
+		/// The folder permission trees of the whole project (everyone), of each user and of each
+		/// group, read from the server through the signed-in user's connection. The root's direct
+		/// children are refreshed first, so the trees have folder objects to hang settings on.
+		/// </summary>
+		public Dictionary<OrganizationUnit, object> GetProjectFolderPermissions()
+		{
+			RefreshFolderContents(FindFolderByID(RootFolderID), false);
+			var studioUser = StudioManager.Instance.StudioViewModel.StudioUser;
+			var connection = studioUser.AuthenticatedConnection;
+			var res = connection.GetProjectFolderPermissions(new Mirilix.Studio.Client.SDK.Projects.StudioProjectId(connection.Endpoint, PublicID)).GetAwaiter().GetResult();
+
+			var data = new Dictionary<OrganizationUnit, object>();
+			var everyBody = new OrganizationUnit { Name = Resources.StrEveryone, Type = OrganizationUnitType.ProjectGroup, State = UIState.Clean };
+			data.Add(everyBody, BuildCustomPermissionObject(ToFolderPermissions(res.FolderPermissions), true));
+
+			foreach (var user in res.UserFolderPermissions)
+			{
+				var currentUser = new OrganizationUnit { Name = user.Email, Type = OrganizationUnitType.User, State = UIState.Clean };
+				data.Add(currentUser, BuildCustomPermissionObject(ToFolderPermissions(user.FolderPermissions), false));
+			}
+
+			foreach (var group in res.GroupFolderPermissions)
+			{
+				var currentGroup = new OrganizationUnit { Name = group.Name, Type = OrganizationUnitType.Group, State = UIState.Clean };
+				data.Add(currentGroup, BuildCustomPermissionObject(ToFolderPermissions(group.FolderPermissions), false));
+			}
+
+			return data;
+		}
+
+		private static List<Mirilix.Studio.Client.SDK.Data.FolderPermission> ToFolderPermissions(IEnumerable<Mirilix.Studio.API.Model.FolderPermissionDto> pPermissions)
+		{
+			return (pPermissions ?? Enumerable.Empty<Mirilix.Studio.API.Model.FolderPermissionDto>())
+				.Select(p => new Mirilix.Studio.Client.SDK.Data.FolderPermission { FolderID = p.FolderID, Permission = p.Permission })
+				.ToList();
+		}
+
+		/// <summary>
 		/// The folder permission settings of one user, group or the whole project, as a tree from
 		/// the project root. A folder with no setting of its own inherits; at the root the project
 		/// allows everything and a user or group inherits the project's setting. Subfolders are

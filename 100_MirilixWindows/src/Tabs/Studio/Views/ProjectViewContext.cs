@@ -2281,6 +2281,17 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             return node;
         }
 
+        /// <summary>
+        /// A node of the project tree stands for the context's item with the same ID.
+        /// </summary>
+        public TLNode CreateProjectFileNode(Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode pTarget) {
+            return CreateProjectFileNode(ProjectContext.FindFileByID(pTarget.Id));
+        }
+
+        public TLNode CreateProjectFolderNode(Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFolderNode pTarget) {
+            return CreateProjectFolderNode(ProjectContext.FindFolderByID(pTarget.Id));
+        }
+
         public TLNode CreateProjectNode() {
             TLNode node = new ProjectItemTLNode(ProjectContext);
             return node;
