@@ -115,7 +115,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // 0.75; it never reaches 1 from this loop.
                 this.RaiseTopProgressUpdatedEvent((double) counter / count);
                 this.RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrUploadingXDot3X, ((IStudioProjectItem) file).Name));
-                using (var projectFileHandle = new ProjectFileToken(file))
+                using (var projectFileHandle = new ProjectFileToken(file.FileNode()))
                 {
                     Agent.CheckinWithComment(projectFileHandle, this.m_comment, this.m_isMajor);
                     Agent.UpdateActiveDocument(projectFileHandle);

@@ -97,7 +97,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             RaiseBottomMessageUpdatedEvent(
                 String.Format(Resources.StrUploadingXDot3X, ((IStudioProjectItem)this.m_projectFile).Name));
-            using (var projectFileToken = new ProjectFileToken(this.m_projectFile))
+            using (var projectFileToken = new ProjectFileToken(this.m_projectFile.FileNode()))
             {
                 Agent.CheckinWithComment(projectFileToken, this.m_comment, this.m_isMajor);
                 Agent.UpdateActiveDocument(projectFileToken);

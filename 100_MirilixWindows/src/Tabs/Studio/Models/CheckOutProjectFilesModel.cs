@@ -133,7 +133,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 this.CancelToken.ThrowIfCancellationRequested();
 
                 this.RaiseBottomMessageUpdatedEvent(String.Format(Resources.StrDownloadingDot3X, ((IStudioProjectItem)file).Name));
-                using (var projectFileToken = new ProjectFileToken(file))
+                using (var projectFileToken = new ProjectFileToken(file.FileNode()))
                 {
                     Agent.Checkout(projectFileToken);
                     Agent.UpdateActiveDocument(projectFileToken);

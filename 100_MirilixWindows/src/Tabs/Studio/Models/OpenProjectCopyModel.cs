@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             CancelToken = cancelToken;
             RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrDownloadingDot3X, _projectFile.Name));
             
-            using (var projectFileToken = new ProjectFileToken(_projectFile))
+            using (var projectFileToken = new ProjectFileToken(_projectFile.FileNode()))
             {
                 Agent.DownloadIfNecessary(projectFileToken);
                 // A cancel that arrives during the download stops the task before the document is

@@ -82,7 +82,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrDownloadingDot3X, _projectFile.Name));
             
-            using (var projectFileToken = new ProjectFileToken(_projectFile))
+            using (var projectFileToken = new ProjectFileToken(_projectFile.FileNode()))
             {
                 OpenFileAgent.DownloadIfNecessary(projectFileToken);
                 // Stops after the download if a cancel arrived while it ran, leaving the document

@@ -118,7 +118,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             // One token covers both steps, so the download and the refresh of the active document
             // work on the same file handle. The token is disposed even if either step throws.
-            using (var projectFileToken = new ProjectFileToken(mProjectFile))
+            using (var projectFileToken = new ProjectFileToken(mProjectFile.FileNode()))
             {
                 RevertChangesAgent.DownloadIfNecessary(projectFileToken);
                 // Runs only after DownloadIfNecessary returns, so the open document is refreshed

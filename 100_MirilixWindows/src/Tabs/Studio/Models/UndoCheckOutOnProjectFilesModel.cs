@@ -129,7 +129,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                 try
                 {
-                    using (ProjectFileToken projectFileToken = new ProjectFileToken(projectFile))
+                    using (ProjectFileToken projectFileToken = new ProjectFileToken(projectFile.FileNode()))
                     {
                         agent.UndoCheckout(projectFileToken);
                         agent.UpdateActiveDocument(projectFileToken);

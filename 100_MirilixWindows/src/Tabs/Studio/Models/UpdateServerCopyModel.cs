@@ -164,7 +164,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         protected void UpdateServerCopyForProjectFile()
         {
             RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrUploadingXDot3X, mProjectFile.Name));
-            using (ProjectFileToken projectFileToken = new ProjectFileToken(mProjectFile))
+            using (ProjectFileToken projectFileToken = new ProjectFileToken(mProjectFile.FileNode()))
             {
                 // The check-in must finish before the checkout, because the file is checked out
                 // again afterwards.
@@ -178,7 +178,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             RaiseBottomMessageUpdatedEvent(string.Format(Resources.StrVerifyingDot3X, mProjectFile.Name));
             // A fresh token is created for the checkout, separate from the one used for the
             // check-in.
-            using (ProjectFileToken projectFileToken = new ProjectFileToken(mProjectFile))
+            using (ProjectFileToken projectFileToken = new ProjectFileToken(mProjectFile.FileNode()))
             {
                 CheckoutAgent.Checkout(projectFileToken);
                 CheckoutAgent.UpdateActiveDocument(projectFileToken);

@@ -117,7 +117,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
         public virtual IProjectFileToken CreateProjectFileToken(IStudioProjectFile pProjectFile)
         {
-            return new ProjectFileToken(pProjectFile);
+            return new ProjectFileToken(pProjectFile.FileNode());
         }
 
         /// <summary>

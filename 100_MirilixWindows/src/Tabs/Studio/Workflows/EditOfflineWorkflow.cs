@@ -37,7 +37,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             this.projectContext = pProjectContext;
             this.projectFile = pProjectFile;
             // One token is created per workflow and shared by both transition calls.
-            this.projectFileToken = new ProjectFileToken(this.projectFile);
+            this.projectFileToken = new ProjectFileToken(this.projectFile.FileNode());
         }
 
         public IRevuReminderService Reminder

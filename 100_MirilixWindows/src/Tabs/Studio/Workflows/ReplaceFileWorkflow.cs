@@ -42,7 +42,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             _projectFile = pProjectFile;
             // The token is built once and shared by the prompt, the cancel check and the update,
             // so all three steps refer to the same selection.
-            _token = new ProjectFileToken(_projectFile);
+            _token = new ProjectFileToken(_projectFile.FileNode());
         }
 
         /// <summary>

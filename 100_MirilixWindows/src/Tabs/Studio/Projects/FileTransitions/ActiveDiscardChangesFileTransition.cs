@@ -104,7 +104,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
             {
                 // The token is disposed right after the file-system discard, before the project
                 // context is told.
-                using (var token = new ProjectFileToken(i_File))
+                using (var token = new ProjectFileToken(i_File.FileNode()))
                 {
                     IStudioProjectFileSystem studioProjectFileSystem = m_ProjectContext.GetFileSystem();
                     studioProjectFileSystem.DiscardChanges(token);
