@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
     using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
-    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Models.Transitions.OpenFileTransition;
+    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.OpenFileTransition;
 
     /// <summary>
     /// Downloads a project file when needed and then either opens it or brings the already open
@@ -102,7 +102,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     {
                         MethodInvoker invoker = () =>
                         {
-                            OpenFileTransition transition = new OpenFileTransition(_projectContext, _projectFile);
+                            OpenFileTransition transition = new OpenFileTransition(_projectFile.FileNode());
                             DMSStudioProjectDocument doc = transition.SourceWorkingCopy();
                             // The working copy takes priority; the project copy is used only when
                             // no working copy exists.

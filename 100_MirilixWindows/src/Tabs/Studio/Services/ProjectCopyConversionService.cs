@@ -2,7 +2,6 @@ using System;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using DradeZa;
 using Mirilix.Framework.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
@@ -43,7 +42,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 			{
 				// Get the source dmsdoc for this file, so that we can check if current open Document is a workingcopy
 
-				var _transition = new OpenFileTransition(m_oContext, projectFile);
+				var _transition = new Projects.FileTransitions.OpenFileTransition(projectFile.FileNode());
 				var _dmsDocument = _transition.SourceWorkingCopy();
 				if (_dmsDocumentIsWorkingCopy(_dmsDocument))
 				{

@@ -2721,7 +2721,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                         = ProjectContext.FindFileByID(e.PendingChangeItem.ID);
 
                     if (targetFile != null) {
-                        var transition = new OpenFileTransition(ProjectContext, targetFile);
+                        var transition = new OpenFileTransition(targetFile.FileNode());
                         DMSStudioProjectDocument dmsDoc = transition.SourceWorkingCopy();
                         if (dmsDoc != null) {
                             dmsDoc.DocumentState = AStudioProjectDocComponent.DocType.CURRENT_PUBLISHED_VERSION;
