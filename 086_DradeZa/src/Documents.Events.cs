@@ -64,6 +64,7 @@ namespace DradeZa
         public event HandlerStringString OnDebugKeyValue;
         public event HandlerDestination OnDestination;
         public event HandlerDocument OnDocDirty;
+        public event HandlerDocument OnDocReactivate;
         public event HandlerDocumentString OnDocMessage;
         public event HandlerDocument OnDocModDateUpdate;
         public event HandlerDocument OnDocPublishedBeforeCopy;
@@ -95,6 +96,7 @@ namespace DradeZa
         public event HandlerPDFContentCleanse OnPDFContentCleanseCreate;
         public event HandlerPageCollectionChanged OnPageCollectionChanged;
         public event HandlerPage OnPageDraw;
+        public event HandlerPrintDocument OnPrintDocument;
         public event HandlerPage OnPageLoading;
         public event HandlerPage OnPageLoaded;
         public event HandlerDocument OnPageLabelsUpdated;
@@ -139,6 +141,8 @@ namespace DradeZa
         public event HandlerTag OnTagAdded;
         public event HandlerString OnWarning;
         public event HandlerStringString OnWarningDoNotShowAgain;
+        public event HandlerStringString OnWarningHelp;
+        public event EventHandler<Mirilix.Core.XFA.XfaPromptEventArgs> OnXfaPrompt;
 
         public void DoAcroFormInvalidate(Document pDocument)
         {
@@ -1175,6 +1179,42 @@ namespace DradeZa
             if (oHandler != null)
             {
                 oHandler(pKey, pMessage);
+            }
+        }
+
+        public void DoWarningHelp(string pMessage, string pHelpURL)
+        {
+            var oHandler = OnWarningHelp;
+            if (oHandler != null)
+            {
+                oHandler(pMessage, pHelpURL);
+            }
+        }
+
+        public void DoXfaPrompt(object sender, Mirilix.Core.XFA.XfaPromptEventArgs e)
+        {
+            var oHandler = OnXfaPrompt;
+            if (oHandler != null)
+            {
+                oHandler(sender, e);
+            }
+        }
+
+        public void DoDocReactivate(Document pDocument)
+        {
+            var oHandler = OnDocReactivate;
+            if (oHandler != null)
+            {
+                oHandler(pDocument);
+            }
+        }
+
+        public void DoPrintDocument(Document pDoc, bool pShowUI, int pStart, int pEnd, bool pNoCancel, bool pShrinkToFit, bool pPrintAsImage, bool pReverse, bool pAnnotations)
+        {
+            var oHandler = OnPrintDocument;
+            if (oHandler != null)
+            {
+                oHandler(pDoc, pShowUI, pStart, pEnd, pNoCancel, pShrinkToFit, pPrintAsImage, pReverse, pAnnotations);
             }
         }
 
