@@ -84,7 +84,7 @@ namespace DradeZa
 
         internal DocObject Parent => m_oParent;
 
-        internal PDFXRefPtr PDFXRefPtr => m_oDict.PDFXRefPtr;
+        public PDFXRefPtr PDFXRefPtr => m_oDict.PDFXRefPtr;
 
         internal FontResourceItem FontResourceReference
         {
