@@ -178,6 +178,9 @@ namespace DradeZa
 		#endregion
 
 		#region "Flatten"
+		/// <summary> As below, with the progress reported under processID. </summary>
+		public void PageToFormObjOnPage(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, float pOpacity, BBColor pBackgroundColor, int processID) => PageToFormObjOnPage(pBlendMode, pOpacity, pBackgroundColor, false, processID);
+
 		/// <summary> Flattens the page content into a single form object placed on the page. </summary>
 		public void PageToFormObjOnPage(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, float pOpacity, BBColor pBackgroundColor, bool pRemoveBackgroundRect, int pProgressID)
 		{
