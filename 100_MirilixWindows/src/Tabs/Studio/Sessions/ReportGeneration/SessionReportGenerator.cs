@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 summaryDoc.TransactionStart(Resources.StrReport);
                 // Adds a 1x1 placeholder page, likely so the document can be saved before any
                 // summary content exists. It is removed again after the summary is generated.
-                summaryDoc.DocCatalog.PageInsert(0, 1f, 1f, 1, Page.PageStyleEnum.NoStyle);
+                summaryDoc.DocCatalog.Pages.Insert(0, 1f, 1f, 1, Page.PageStyleEnum.NoStyle);
             }
             finally
             {

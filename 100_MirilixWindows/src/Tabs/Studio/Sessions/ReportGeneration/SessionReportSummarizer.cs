@@ -927,10 +927,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         /// </summary>
         private void NewPage()
         {
-            // PageInsert takes inches, so points are divided by 72. For example, Letter portrait
+            // Pages.Insert takes inches, so points are divided by 72. For example, Letter portrait
             // is 612/72 = 8.5 by 792/72 = 11. The pre-increment puts the first new page right
             // after the document's last existing page.
-            mDocument.DocCatalog.PageInsert(++mPageIndex, mPageWidth / 72, mPageHeight / 72, 1, DradeZa.Page.PageStyleEnum.Default);
+            mDocument.DocCatalog.Pages.Insert(++mPageIndex, mPageWidth / 72, mPageHeight / 72, 1, DradeZa.Page.PageStyleEnum.Default);
             mPage = mDocument.DocCatalog.Pages[mPageIndex];
             mPage.LoadAnnotations(false);
 
