@@ -59,7 +59,7 @@ namespace DradeZa
         public event HandlerDocument OnBatchAnnotationEnd;
         public event HandlerDocumentListInt OnBeforeDeletePages;
         public event HandlerDocument OnBeforeDocUnload;
-        public event HandlerDocument OnDMSRebuild;
+        public event HandlerDocumentString OnDMSRebuild;
         public event HandlerString OnDebug;
         public event HandlerStringString OnDebugKeyValue;
         public event HandlerDestination OnDestination;
@@ -476,7 +476,8 @@ namespace DradeZa
             var oHandler = OnDMSRebuild;
             if (oHandler != null)
             {
-                oHandler(pDocument);
+                // The document was initialized again as a whole, so no reload filter narrows the rebuild.
+                oHandler(pDocument, string.Empty);
             }
         }
 
