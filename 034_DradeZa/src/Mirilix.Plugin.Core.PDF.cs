@@ -820,6 +820,7 @@ namespace DradeZa.Annotations
         HatchColor = 70368744177664,
         HatchScale = 140737488355328,
         LineEndInteriorColor = 281474976710656,
+        SUPPORT_GROUPING = 562949953421312,
     }
     
     /// <summary>
@@ -994,6 +995,16 @@ namespace DradeZa.Annotations
         /// Retrieve data for cut
         /// </summary>
         ForCut  =	64,
+
+        /// <summary>
+        /// Annots
+        /// </summary>
+        Annots = 128,
+
+        /// <summary>
+        /// Boxes
+        /// </summary>
+        Boxes = 256,
     }
 
 	/// <summary>

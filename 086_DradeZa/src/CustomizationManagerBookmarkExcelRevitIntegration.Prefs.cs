@@ -264,6 +264,7 @@ namespace DradeZa
         {
             Document,
             Page,
+            Auto,
         }
 
         public enum PreferenceImportResultEnu

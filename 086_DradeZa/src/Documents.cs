@@ -48,7 +48,8 @@ namespace DradeZa
             TemporaryWritingProtectionFailed,
             // the document stores' results: a retrieval that failed before opening, a document already open
             Error,
-            AlreadyOpen
+            AlreadyOpen,
+            pdfNotOpened
         }
 
         public enum SelectFileFilter

@@ -42,7 +42,7 @@ namespace DradeZa.Annotations
         public const float CALLOUT_WIDTH = TEXT_BOX_WIDTH;
         public const float CALLOUT_HEIGHT = TEXT_BOX_WIDTH;
 
-        public enum FreeTextTypeEnu { None, FreeTextCallout, FreeTextTypewriter, FreeTextFlag, FreeTextCloud9, MEASURE_DISTANCE, RightEnding, Capture } ;
+        public enum FreeTextTypeEnu { None, FreeTextCallout, FreeTextTypewriter, FreeTextFlag, FreeTextCloud9, MEASURE_DISTANCE, RightEnding, Capture, StampTextBox, OpenBox } ;
 
         public const string NAME = "DradeZa.Annotations.AnnotationFreeText";
 

@@ -32,7 +32,7 @@ namespace DradeZa.Annotations
 
         public enum UnderlineModeEnum
         {
-            Underline, Squiggly
+            Underline, Squiggly, PDF, Classic
         }
 
         public override AnnotationTypeEnu TYPE

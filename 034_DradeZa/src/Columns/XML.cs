@@ -22,7 +22,10 @@ namespace DradeZa.Columns {
             Formula = 4,
             Number = 5,
             STAMP = 6,
-            NumericRollup = 7
+            NumericRollup = 7,
+            ColumnList = 8,
+            ComboBox = 9,
+            Measure = 10
         }
         #endregion
         #region Static Entities and Constructors

@@ -92,6 +92,9 @@ namespace Mirilix.Core.Application.Annotations
                     case BatchRebuildType.DocumentRebuild:
                         m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.doc, pPagePos);
                         break;
+                    case BatchRebuildType.RebuildBoth:
+                        m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.doc | DocTransRebuildEnum.annot, pPagePos);
+                        break;
                     default:
                         m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.annot, pPagePos);
                         break;
@@ -295,7 +298,17 @@ namespace Mirilix.Core.Application.Annotations
             /// <summary>
             /// With document rebuild type(with undo)
             /// </summary>
-            DocumentRebuild
+            DocumentRebuild,
+
+            /// <summary>
+            /// Markups rebuilt when the batch ends
+            /// </summary>
+            Always,
+
+            /// <summary>
+            /// Both the document and the annotation rebuild
+            /// </summary>
+            RebuildBoth
         }
 
         public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchRebuildType pRebuildType, PagePosition pPagePos)

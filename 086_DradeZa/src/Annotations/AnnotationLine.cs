@@ -3664,6 +3664,7 @@ namespace DradeZa.Annotations
             None,
             LineArrow,
             LineDimension,
+            LeaderLine,
         }
     }
 }

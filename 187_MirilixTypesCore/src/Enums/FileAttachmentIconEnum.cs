@@ -33,6 +33,16 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Capture
         /// </summary>
-        Capture = 5
+        Capture = 5,
+
+        /// <summary>
+        /// Caption
+        /// </summary>
+        Caption = 6,
+
+        /// <summary>
+        /// Attachment
+        /// </summary>
+        Attachment = 7
     }
 }

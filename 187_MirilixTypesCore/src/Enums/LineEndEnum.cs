@@ -54,6 +54,7 @@ namespace Mirilix.Types.Core.Enums
         /// Slash
         /// </summary>
         Slash,
-        LineDimension, Diamond2, ArcArrow // drawn only (the newer engine names them; written to PDF as None)
+        LineDimension, Diamond2, ArcArrow, // drawn only (the newer engine names them; written to PDF as None)
+        Triangle, Halfthickarrow, Cloud // named by the line-end lists and the callout tools; written to PDF as None
     }
 }

@@ -33,6 +33,11 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Custom
         /// </summary>
-        Custom
+        Custom,
+
+        /// <summary>
+        /// MarkupTapeMeasure
+        /// </summary>
+        MarkupTapeMeasure
     }
 }

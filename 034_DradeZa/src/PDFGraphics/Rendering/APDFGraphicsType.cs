@@ -17,6 +17,7 @@ namespace DradeZa.PDFGraphics.Rendering
         PrintAlphaTest=4,
         PrintAndAlphaTest=7,
         Thumbnail=8,
-        Image=16
+        Image=16,
+        Export=32
     }
 }

@@ -9,6 +9,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
 		Width,
 		Height,
 		Actual,
-		Custom
+		Custom,
+		Auto
 	}
 }

@@ -37,6 +37,7 @@ namespace Mirilix.Core.Application.MarkupList.Filter
             BeforeDate = 102,
             AfterDate = 103,
             HasDate = 104,
+            AllDates = 105,
 
             // No date: the range of None, which stands for DateTime.MinValue
             Blank = None
@@ -280,6 +281,7 @@ namespace Mirilix.Core.Application.MarkupList.Filter
                         case MarkupFilterTestEnum.Equals: ret = myValue.Date == oOtherDate.Date; break;
                         case MarkupFilterTestEnum.NotEquals: ret = myValue.Date != oOtherDate.Date; break;
                         case MarkupFilterTestEnum.GreaterThanOrEqual: ret = myValue.Date <= oOtherDate.Date; break;
+                        case MarkupFilterTestEnum.DateInRange: ret = myValue.Date <= oOtherDate.Date && oOtherDate.Date <= DateTime.Today; break;
                         case MarkupFilterTestEnum.GreaterThan: ret = myValue.Date < oOtherDate.Date; break;
                         case MarkupFilterTestEnum.LessThanOrEqual: ret = myValue.Date >= oOtherDate.Date; break;
                         case MarkupFilterTestEnum.LessThan: ret = myValue.Date > oOtherDate.Date; break;

@@ -18,6 +18,7 @@ namespace Mirilix.Core.Application.MarkupList.Filter
         GreaterThan,
         GreaterThanOrEqual,
         LessThan,
-        LessThanOrEqual
+        LessThanOrEqual,
+        DateInRange
     }
 }

@@ -14,6 +14,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         // DeviceRGB (after the first four so their values stay).
         Format32bppRgb,
         Format32bppXrgb,
-        Format32bppPArgb
+        Format32bppPArgb,
+        Format16bppRGB555
     }
 }
