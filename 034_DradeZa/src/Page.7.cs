@@ -35,7 +35,9 @@ namespace DradeZa
 			Grid_1_0_CM,
 			GridIsometric_1_2,
 			GridIsometric_1_0_CM,
-			Image
+			Image,
+			NoStyle,
+			Default
 		}
 		#endregion
 

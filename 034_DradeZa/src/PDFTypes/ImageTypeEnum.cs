@@ -15,6 +15,13 @@ namespace DradeZa.PDFTypes
         Bitmap_ZIP = 7,
         JBIG2 = 8,
         // Unencoded samples
-        Raw = 9
+        Raw = 9,
+        // Encodings an image markup can be given (Auto follows the source image)
+        Auto = 10,
+        JpegWithMask = 11,
+        Png = 12,
+        NativeCompressed = 13,
+        FlateLossless = 14,
+        JpegFlateLossless = 15
     }
 }

@@ -13,5 +13,6 @@ namespace Mirilix.Core.Application.MarkupList
         Layer,
         Capture,
         Integer,
+        units,
     }
 }

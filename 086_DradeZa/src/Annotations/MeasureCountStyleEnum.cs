@@ -25,5 +25,6 @@ namespace DradeZa.Annotations
         Diamond,
         Checkmark,
         Custom,
+        MarkupTapeMeasure,
     }
 }

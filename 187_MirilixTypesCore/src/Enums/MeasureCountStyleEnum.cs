@@ -33,11 +33,6 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Custom
         /// </summary>
-        Custom,
-
-        /// <summary>
-        /// MarkupTapeMeasure
-        /// </summary>
-        MarkupTapeMeasure
+        Custom
     }
 }

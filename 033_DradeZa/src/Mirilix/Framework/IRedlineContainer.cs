@@ -482,7 +482,8 @@ namespace Mirilix.Framework
 		FORMS,
 		FDF_FORMS,
 		FDF_ANNOTS,
-		FDF_FORMS_AND_ANNOTS
+		FDF_FORMS_AND_ANNOTS,
+		SaveToProject
 	}
 	#endregion // Enumerations and Interfaces
 

@@ -164,7 +164,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			// otherwise. Any other preference is used as is.
 			if (oImageType == ImageTypeEnum.Auto)
 			{
-				oBBImage.ImageType = (oIsTransparent == true) ? ImageTypeEnum.JpegWithMask : ImageTypeEnum.Jpeg;
+				oBBImage.ImageType = (oIsTransparent == true) ? ImageTypeEnum.JpegWithMask : ImageTypeEnum.JPEG;
 			}
 			else
 			{
@@ -580,7 +580,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 				switch (comboBoxEncoding.SelectedIndex)
 				{
 				case 0:
-					oAnnotationBBImage.ImageType = ImageTypeEnum.Jpeg;
+					oAnnotationBBImage.ImageType = ImageTypeEnum.JPEG;
 					break;
 				case 1:
 					oAnnotationBBImage.ImageType = ImageTypeEnum.JpegWithMask;

@@ -2713,7 +2713,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                         var transition = new OpenFileTransition(ProjectContext, targetFile);
                         DMSStudioProjectDocument dmsDoc = transition.SourceWorkingCopy();
                         if (dmsDoc != null) {
-                            dmsDoc.DocumentState = AStudioProjectDocComponent.DocType.CURRENT_PUBLISHED_VERSION;
+                            dmsDoc.DocumentState = DMSStudioProjectDocument.DocType.CURRENT_PUBLISHED_VERSION;
 
                             RevuIntegrationService svc = new RevuIntegrationService();
                             svc.RefreshDMSStatus(dmsDoc);

@@ -1061,6 +1061,10 @@ namespace Mirilix.Windows.View.Input.Spaces
             Point,
             HandleBarPrev,
             HandleBarNext,
+            Vertex,
+            Start,
+            End,
+            Control,
         }
             
         /// <summary>

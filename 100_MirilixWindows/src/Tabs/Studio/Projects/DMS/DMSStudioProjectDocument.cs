@@ -38,7 +38,8 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			UploadedTemplate,
 			RevisionShared,
 			UpdatedLocalFile,
-			SourceWorkingCopy
+			SourceWorkingCopy,
+			CURRENT_PUBLISHED_VERSION
 		}
 
 		private readonly InputManager _inputManager;
