@@ -32,7 +32,12 @@ namespace DradeZa.Columns {
             Peseta,
             Pound,
             Wan,
-            Yen
+            Yen,
+            Bitcoin,
+            Etherium,
+            GreatBritishPound,
+            CambodianRiel,
+            NoSymbol
         }
         // mappings from currency choices to currency symbols
         private static Dictionary<BSIColumnItemNumberCurrency, string> CURRENCY_SYMBOL_MAP;
@@ -52,6 +57,10 @@ namespace DradeZa.Columns {
         private const string CURRENCY_SYMBOL_POUND = "£";
         private const string CURRENCY_SYMBOL_WAN = "￦";
         private const string CURRENCY_SYMBOL_YEN = "¥";
+        private const string CURRENCY_SYMBOL_BITCOIN = "₿";
+        private const string CURRENCY_SYMBOL_ETHERIUM = "Ξ";
+        private const string CURRENCY_SYMBOL_RIEL = "៛";
+        private const string CURRENCY_SYMBOL_NONE = "";
         // string formatters for currency representation e.g $1.0 vs 1.0 USD
         private const string CURRENCY_FORMAT_PREPEND = "{0}{1}{2}";
         private const string CURRENCY_FORMAT_APPEND = "{0}{2} {1}";
@@ -86,6 +95,11 @@ namespace DradeZa.Columns {
             CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.Pound ] = CURRENCY_SYMBOL_POUND;
             CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.Wan ] = CURRENCY_SYMBOL_WAN;
             CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.Yen ] = CURRENCY_SYMBOL_YEN;
+            CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.Bitcoin ] = CURRENCY_SYMBOL_BITCOIN;
+            CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.Etherium ] = CURRENCY_SYMBOL_ETHERIUM;
+            CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.GreatBritishPound ] = CURRENCY_SYMBOL_POUND;
+            CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.CambodianRiel ] = CURRENCY_SYMBOL_RIEL;
+            CURRENCY_SYMBOL_MAP[ BSIColumnItemNumberCurrency.NoSymbol ] = CURRENCY_SYMBOL_NONE;
             CURRENCY_FORMAT_MAP = new Dictionary<BSIColumnItemNumberCurrency, string>();
             CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Deutschmark ] = CURRENCY_FORMAT_APPEND;
             CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Dollar ] = CURRENCY_FORMAT_PREPEND;
@@ -98,6 +112,11 @@ namespace DradeZa.Columns {
             CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Pound ] = CURRENCY_FORMAT_PREPEND;
             CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Wan ] = CURRENCY_FORMAT_PREPEND;
             CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Yen ] = CURRENCY_FORMAT_PREPEND;
+            CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Bitcoin ] = CURRENCY_FORMAT_PREPEND;
+            CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.Etherium ] = CURRENCY_FORMAT_PREPEND;
+            CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.GreatBritishPound ] = CURRENCY_FORMAT_PREPEND;
+            CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.CambodianRiel ] = CURRENCY_FORMAT_APPEND;
+            CURRENCY_FORMAT_MAP[ BSIColumnItemNumberCurrency.NoSymbol ] = CURRENCY_FORMAT_PREPEND;
             CURRENCY_NAME_MAP = new Dictionary<BSIColumnItemNumberCurrency, string>();
             CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Deutschmark ] = Properties.Resources.StrCurrencyDeutschmark;
             CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Dollar ] = Properties.Resources.StrCurrencyDollar;
@@ -110,6 +129,11 @@ namespace DradeZa.Columns {
             CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Pound ] = Properties.Resources.StrCurrencyPound;
             CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Wan ] = Properties.Resources.StrCurrencyWan;
             CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Yen ] = Properties.Resources.StrCurrencyYen;
+            CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Bitcoin ] = Properties.Resources.StrCurrencyBitcoin;
+            CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.Etherium ] = Properties.Resources.StrCurrencyEtherium;
+            CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.GreatBritishPound ] = Properties.Resources.StrCurrencyGreatBritishPound;
+            CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.CambodianRiel ] = Properties.Resources.StrCurrencyCambodianRiel;
+            CURRENCY_NAME_MAP[ BSIColumnItemNumberCurrency.NoSymbol ] = Properties.Resources.StrCurrencyNoSymbol;
         }
 
         public static string LookupSymbol( BSIColumnItemNumberCurrency pCurrency ) {

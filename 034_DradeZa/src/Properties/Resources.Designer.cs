@@ -2029,6 +2029,36 @@ namespace DradeZa.Properties {
             }
         }
         
+        internal static string StrCurrencyBitcoin {
+            get {
+                return ResourceManager.GetString("StrCurrencyBitcoin", resourceCulture);
+            }
+        }
+        
+        internal static string StrCurrencyEtherium {
+            get {
+                return ResourceManager.GetString("StrCurrencyEtherium", resourceCulture);
+            }
+        }
+        
+        internal static string StrCurrencyGreatBritishPound {
+            get {
+                return ResourceManager.GetString("StrCurrencyGreatBritishPound", resourceCulture);
+            }
+        }
+        
+        internal static string StrCurrencyCambodianRiel {
+            get {
+                return ResourceManager.GetString("StrCurrencyCambodianRiel", resourceCulture);
+            }
+        }
+        
+        internal static string StrCurrencyNoSymbol {
+            get {
+                return ResourceManager.GetString("StrCurrencyNoSymbol", resourceCulture);
+            }
+        }
+        
         internal static string StrCustom {
             get {
                 return ResourceManager.GetString("StrCustom", resourceCulture);
