@@ -30,6 +30,7 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.BatchHyperlink;
+using Mirilix.Windows.Dialogs.BatchSlipsheet;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using Mirilix.Windows.Dialogs.DocumentSecurity;
 using Mirilix.Windows.Dialogs.OCR;

@@ -38,6 +38,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
 using Mirilix.Windows.Dialogs.BatchHyperlink;
+using Mirilix.Windows.Dialogs.BatchSlipsheet;
 using Mirilix.Windows.Dialogs.OCR;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.Redaction;
