@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Mirilix.Framework.Dock;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 namespace Mirilix.Windows
@@ -12,6 +13,7 @@ namespace Mirilix.Windows
     public class DockTabs : ADockTabs
     {
         public const string PropertiesTab = "Properties";
+        public const string FileManagerTab = "File Manager";
 
         private IShowMessage m_oMessageManager = null;
 
@@ -21,11 +23,21 @@ namespace Mirilix.Windows
 
             DockTabItem oTab = new DockTabItem(PropertiesTab, Resources.StrTabProperties, Resources.properties, Keys.Alt | Keys.P, "FileProperties", false, LoadProperties);
             Initialize(PropertiesTab, oTab);
+
+            oTab = new DockTabItem(FileManagerTab, Resources.StrPreferencePanelFileManager, null, Keys.None, "FileManager", false, LoadFileManager);
+            Initialize(FileManagerTab, oTab);
         }//end ctor
 
         protected virtual DockTab LoadProperties(string pKey, string pText)
         {
             DockTab tab = new DockTabProperties(m_oMessageManager);
+            tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+
+        protected virtual DockTab LoadFileManager(string pKey, string pText)
+        {
+            DockTab tab = new DockTabFileManager();
             tab.Initialize(pKey, pText, null);
             return tab;
         }

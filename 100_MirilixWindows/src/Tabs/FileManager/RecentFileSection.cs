@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Windows;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Recents;
@@ -312,7 +313,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                     }
 
                     // Draw section caret
-                    Rectangle rtDrawBounds = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rTitleBounds, !m_bOpen);
+                    Rectangle rtDrawBounds = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rTitleBounds, !m_bOpen, DrawingJustificationEnu.Left);
 
                     // Draw section title
                     int titleLeft = rtDrawBounds.X + rtDrawBounds.Width + ExtendedGraphics.BUTTON_SPACER;
@@ -773,7 +774,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                     // containing the point receives the files.
                     foreach (RecentItemFolder recentItem in RecentItems)
                     {
-                        if (recentItem.Contians(pLocation))
+                        if (recentItem.Bounds.Contains(pLocation))
                         {
                             Revu.Application.RecentFileManager.PinFiles(sFiles, recentItem.Name);
                         }

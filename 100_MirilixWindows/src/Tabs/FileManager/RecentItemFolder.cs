@@ -52,9 +52,10 @@ namespace Mirilix.Windows.Tabs.FileManager
         /// <summary>
         /// A pinned group's open state is its database item's; a group of recent files keeps its own.
         /// </summary>
-        private bool IsOpen
+        public bool Open
         {
             get { return PinnedFolder != null ? !PinnedFolder.IsClosed : m_bOpen; }
+            set { SetOpen(value); }
         }
 
         /// <summary>
@@ -105,7 +106,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             {
                 DrawBackgroundFill(pGraphics);
 
-                Rectangle lCollapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !IsOpen, DrawingJustificationEnu.Left);
+                Rectangle lCollapseRect = ExtendedGraphics.DrawCollapseButton(pGraphics, m_rBounds, !Open, DrawingJustificationEnu.Left);
 
                 Size lIconSize = FormsUtil.ImageScalingSize;
                 int lIconX = lCollapseRect.Right + FormsUtil.ScaleUIHiRes(5);
@@ -122,7 +123,7 @@ namespace Mirilix.Windows.Tabs.FileManager
             }
 
             int lHeight = pRowHeight;
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -135,7 +136,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override bool CheckMouseOverChanged(IItemPreviewContainer pPanel, Point pMousePosition, int pScrollOffset)
         {
             bool lUpdate = false;
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -148,7 +149,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override bool MouseDrag(Control pControl, MouseEventArgs e, int pScrollOffset)
         {
             bool lStartDrag = false;
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -160,7 +161,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 
         public override void ShowToolTip(IItemPreviewContainer pPanel, Point pMousePosition, int pScrollOffset, bool pClearActivate)
         {
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -181,7 +182,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 switch (e.Button)
                 {
                     case MouseButtons.Left:
-                        SetOpen(!IsOpen);
+                        SetOpen(!Open);
                         return true;
                     case MouseButtons.Right:
                         ShowContextMenu(sender, e, pScrollOffset);
@@ -189,7 +190,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 }
                 return false;
             }
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
@@ -205,7 +206,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override void ShowContextMenu(object sender, MouseEventArgs e, int pScrollOffset)
         {
             List<ToolStripItem> lMenuItems = new List<ToolStripItem>();
-            if (IsOpen)
+            if (Open)
             {
                 lMenuItems.Add(new NorraReltripMenuItem(CoreLoc.Translated.StrCollapse, "Collapse", MenuItemCollapse));
             }
@@ -225,7 +226,7 @@ namespace Mirilix.Windows.Tabs.FileManager
         public override void CloseContextMenus()
         {
             base.CloseContextMenus();
-            if (IsOpen)
+            if (Open)
             {
                 foreach (RecentItem lItem in m_oSubItems)
                 {
