@@ -13,6 +13,7 @@ namespace Mirilix.Windows
     public class DockTabs : ADockTabs
     {
         public const string PropertiesTab = "Properties";
+        public const string FileManagerTab = "File Manager";
 
         private IShowMessage m_oMessageManager = null;
 
@@ -22,6 +23,9 @@ namespace Mirilix.Windows
 
             DockTabItem oTab = new DockTabItem(PropertiesTab, Resources.StrTabProperties, Resources.properties, Keys.Alt | Keys.P, "FileProperties", false, LoadProperties);
             Initialize(PropertiesTab, oTab);
+
+            oTab = new DockTabItem(FileManagerTab, Resources.StrPreferencePanelFileManager, null, Keys.None, "FileManager", false, LoadFileManager);
+            Initialize(FileManagerTab, oTab);
         }//end ctor
 
         protected virtual DockTab LoadProperties(string pKey, string pText)
@@ -37,6 +41,13 @@ namespace Mirilix.Windows
             DockTabPageSetEx extender = new DockTabPageSetEx();
             DockTab tab = extender.Create();
             tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
+        protected virtual DockTab LoadFileManager(string pKey, string pText)
+        {
+            DockTab tab = new DockTabFileManager();
+            tab.Initialize(pKey, pText, null);
             return tab;
         }
     }//end class

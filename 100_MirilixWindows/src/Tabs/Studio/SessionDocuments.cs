@@ -991,7 +991,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				int lWidth = 0;
 				if (lSource is RecentFilePanel)
 				{
-					lWidth = (lSource as RecentFilePanel).GetScrollbarWidth();
+					lWidth = (lSource as RecentFilePanel).GetScrollBarWidth();
 				}
 
 				m_oContextMenu.Closed += BaseMenu_Closed;
