@@ -1,3 +1,4 @@
+using System;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.MarkupList.Filter;
 using Xunit;
@@ -35,6 +36,19 @@ namespace Mirilix.Tests.CoreApplication
             Assert.True(belowTwo.MatchCondition(new DecimalValue(1.5f, 2)));
             Assert.False(belowTwo.MatchCondition(new DecimalValue(0f, 2)));            // a zero (blank) measurement
             Assert.True(new FilterCondition(MarkupFilterTestEnum.NotEquals, new DecimalValue(2f, 2)).MatchCondition(new DecimalValue(2.25f, 2)));
+        }
+
+        [Fact]
+        public void A_relative_date_range_takes_markups_from_its_start_up_to_today_and_all_dates_takes_every_one()
+        {
+            var pastWeek = new FilterCondition(MarkupFilterTestEnum.DateInRange, FilterCondition.DateRangeEnum.Past7Days);
+            Assert.True(pastWeek.MatchCondition(DateTime.Today.AddDays(-3)));
+            Assert.True(pastWeek.MatchCondition(DateTime.Today.AddDays(-7)));
+            Assert.False(pastWeek.MatchCondition(DateTime.Today.AddDays(-8)));
+            Assert.False(pastWeek.MatchCondition(DateTime.Today.AddDays(1)));           // after today
+
+            var allDates = new FilterCondition(MarkupFilterTestEnum.Equals, FilterCondition.DateRangeEnum.AllDates);
+            Assert.True(allDates.MatchCondition(new DateTime(2001, 5, 3)));
         }
     }
 }

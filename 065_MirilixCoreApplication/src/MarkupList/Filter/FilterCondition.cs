@@ -266,6 +266,12 @@ namespace Mirilix.Core.Application.MarkupList.Filter
                 }
                 else if (oOtherValue is DateTime)
                 {
+                    // AllDates takes every dated markup, whatever the test.
+                    if ((DateRangeEnum)oMyValue == DateRangeEnum.AllDates)
+                    {
+                        return true;
+                    }
+
                     // The range is resolved to its start date, and both sides are compared by
                     // calendar day only, with times dropped.
                     DateTime myValue = this.DateRangeValue;
