@@ -476,7 +476,7 @@ namespace DradeZa
             var oHandler = OnDMSRebuild;
             if (oHandler != null)
             {
-                // The document was initialized again as a whole, so no reload filter narrows the rebuild.
+                // The rebuild follows a DMS reload, not an undo or redo, so it carries no operation text.
                 oHandler(pDocument, string.Empty);
             }
         }
