@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Mirilix.Core.Utilities.Web;
 using Microsoft.Web.WebView2.Core;
 
@@ -34,7 +33,7 @@ namespace Mirilix.Windows.Chromium
         /// True where a fixed-version runtime stands in the engine folder, which the browsers then
         /// start from instead of the installed one.
         /// </summary>
-        public static bool IsFixedRuntimeAvailable => File.Exists(Path.Combine(ChromiumManager.CreatePath(), ChromiumBrowserFactory._browserExecutable));
+        public static bool IsFixedRuntimeAvailable => ChromiumBrowserFactory.HasFixedRuntime(ChromiumManager.CreatePath());
 
         /// <summary>
         /// While set, the sign-in window starts its browser with verbose logging; it holds for this

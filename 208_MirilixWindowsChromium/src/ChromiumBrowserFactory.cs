@@ -67,10 +67,19 @@ namespace Mirilix.Core.Utilities.Web
             e.Response.Password = credential.Password;
         }
 
+        /// <summary>
+        /// True where a fixed-version runtime stands in pEnginePath; the browsers then start from it
+        /// instead of the installed one.
+        /// </summary>
+        internal static bool HasFixedRuntime(string pEnginePath)
+        {
+            return System.IO.File.Exists(System.IO.Path.Combine(pEnginePath, _browserExecutable));
+        }
+
         private CoreWebView2CreationProperties CreateProperties ()
         {
             CoreWebView2CreationProperties properties = new CoreWebView2CreationProperties();
-            if (!string.IsNullOrEmpty(_enginePath) && System.IO.File.Exists(System.IO.Path.Combine(_enginePath, _browserExecutable)))
+            if (!string.IsNullOrEmpty(_enginePath) && HasFixedRuntime(_enginePath))
             {
                 properties.BrowserExecutableFolder = _enginePath;
             }
