@@ -1183,41 +1183,5 @@ namespace DradeZa
             }
         }
 
-        public void DoWarningHelp(string pMessage, string pHelpURL)
-        {
-            var oHandler = OnWarningHelp;
-            if (oHandler != null)
-            {
-                oHandler(pMessage, pHelpURL);
-            }
-        }
-
-        public void DoXfaPrompt(object sender, Mirilix.Core.XFA.XfaPromptEventArgs e)
-        {
-            var oHandler = OnXfaPrompt;
-            if (oHandler != null)
-            {
-                oHandler(sender, e);
-            }
-        }
-
-        public void DoDocReactivate(Document pDocument)
-        {
-            var oHandler = OnDocReactivate;
-            if (oHandler != null)
-            {
-                oHandler(pDocument);
-            }
-        }
-
-        public void DoPrintDocument(Document pDoc, bool pShowUI, int pStart, int pEnd, bool pNoCancel, bool pShrinkToFit, bool pPrintAsImage, bool pReverse, bool pAnnotations)
-        {
-            var oHandler = OnPrintDocument;
-            if (oHandler != null)
-            {
-                oHandler(pDoc, pShowUI, pStart, pEnd, pNoCancel, pShrinkToFit, pPrintAsImage, pReverse, pAnnotations);
-            }
-        }
-
     }
 }
