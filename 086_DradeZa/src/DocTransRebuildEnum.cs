@@ -56,5 +56,8 @@ public enum DocTransRebuildEnum : long
 	HandRebuild = 0x400000000,
 	All = 0x800000000,
 	WholeFile = 0x1000000000,
-	DocTransRebuildExtreme = 0x2000000000
+	DocTransRebuildExtreme = 0x2000000000,
+	// The OCR pass's transactions (the OCR dialog's per document, the text-layer merge's per chunk); passed to TransactionStart only
+	TransWindowRender = 0x4000000000,
+	ClearRender = 0x8000000000
 }

@@ -861,6 +861,11 @@ namespace Mirilix.Core.Localization
 		public string StrSpin => Resources.StrSpin;
 
 		/// <summary>
+		/// Search for a localized string similar to Speed.
+		/// </summary>
+		public string StrSpeed => Resources.StrSpeed;
+
+		/// <summary>
 		/// Search for a localized string similar to Split Horizontal.
 		/// </summary>
 		public string StrSplitHorizontal => Resources.StrSplitHorizontal;

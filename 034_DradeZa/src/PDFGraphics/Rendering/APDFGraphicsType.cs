@@ -18,6 +18,8 @@ namespace DradeZa.PDFGraphics.Rendering
         PrintAndAlphaTest=7,
         Thumbnail=8,
         Image=16,
-        Export=32
+        Export=32,
+        // the OCR imaging's graphics; passed to CreatePDFGraphicsExtended only
+        ResourceSharing=64
     }
 }

@@ -18,6 +18,9 @@ namespace Mirilix.Windows.Dialogs.OCR
     using Mirilix.Windows.Dialogs.PagesManagement;
     using Mirilix.Windows.DMS;
     using Mirilix.Windows.View.Input;
+    using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
+    using LanguageItem = ZenneTra.LanguageItem;
+    using Redline = Mirilix.Framework.Redline;
 
     public class DialogDocOCROptionsViewModel : WindowViewModel
     {
@@ -83,7 +86,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                         // Closing the window through this command releases the file list without a
                         // check-in, the same as Cancel.
                         this.FilesViewModel.Close(false, null);
-                        this.RequestClose(BBDialogResult.DialogCancel);
+                        this.RequestClose(BBDialogResult.Cancel);
                     });
         }
 
@@ -457,7 +460,7 @@ namespace Mirilix.Windows.Dialogs.OCR
             if (this.SelectedLanguages.Count < 1)
             {
                 this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrStrCannotRemoveAllLanguages,
-                    AlertButtons.OK, AlertIcons.Information);
+                    AlertButtons.Ok, AlertIcons.Information);
                 return false;
             }
 

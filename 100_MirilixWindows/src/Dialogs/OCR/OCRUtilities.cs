@@ -12,8 +12,8 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Progress;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.PagesManagement.CropPages;
-using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
-using Mirilix.Windows.Printing;
+using Mirilix.Framework.Dialogs.PagesManagement.InsertFiles;
+using Mirilix.Framework.Printing;
 using Mirilix.Windows.View.Input;
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ using IO = System.IO;
 
 namespace Mirilix.Windows.Dialogs.OCR
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Drives OCR of a document's selected pages in chunks: renders pages to images, runs
     /// recognition into a separate PDF, then merges that text layer back into the original pages
@@ -270,7 +272,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                             replacingPages.Add(origIndex);
                             replacementPages.Add(i);
                         }
-                        var progress = new ProgressViewModel(string.Format(CoreLoc.Translated.StrUpdatingDot3X, CoreLoc.Translated.StrMarkups), false, doCancel: false)
+                        var progress = new ProgressViewModel(string.Format(CoreLoc.Translated.StrUpdatingDot3X, CoreLoc.Translated.StrMarkups), false)
                         {
                             CanCancel = false,
                             Message = string.Format(string.Format("{0}: {1} of {2}", CoreLoc.Translated.StrPage, 0, indexCount)),
@@ -435,7 +437,7 @@ namespace Mirilix.Windows.Dialogs.OCR
             {
                 DradeZa.Documents.DocumentOpenResultEnu filter;
                 newDocTempDoc = Redline.Core.Documents.Open(inputPDF, true, out filter);
-                if (filter != DradeZa.Documents.DocumentOpenResultEnu.NoError)
+                if (filter != DradeZa.Documents.DocumentOpenResultEnu.Success)
                     throw new Exception($"Redline.Core.Documents.Open failed with code {filter}");
 
                 if (newDocTempDoc == null)
@@ -550,7 +552,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                 point.Y -= pAnnotation.Rect.Height / 2;
                 point.X -= pAnnotation.Rect.Width / 2;
 
-                pAnnotation.MoveTo(point, isToConsiderText: pAnnotation is AnnotationFreeText);
+                pAnnotation.MoveTo(point, pAnnotation is AnnotationFreeText, false);
 
                 // rotate annotations
                 if (pAnnotation is AnnotationMarkup annotationWithStyle)
@@ -653,7 +655,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                     List<int> workingpageList = new List<int>();
                     workingpageList.Add(replacePage);
                     InsertFileData workingPageData = new InsertFileData(new DocumentLayerItem(pDestDoc.DocCatalog.Pages[replacePage], pDestDoc, workingpageList, replacePage, sImageLayerName, BBColor.Transparent, false, DocumentLayerItem.DLIType.Target));
-                    pDestDoc.DocCatalog.Pages[replacePage].AddPageLayers(out List<OCGroup> ocGroups, workingPageData, OCRPageData);
+                    pDestDoc.DocCatalog.Pages[replacePage].AddPageLayers(out List<OCGroup> ocGroups, workingPageData, OCRPageData, -1, true, false, false, -1);
                 }
             }
             catch (Exception ex)
@@ -673,7 +675,7 @@ namespace Mirilix.Windows.Dialogs.OCR
             pGraphics.Clear(BBColor.White);
 
             int iMaxObjectSize = FinereaderOCRConfig.MaxObjectSize;
-            sizeFilter.InitializeDrawLimitMode(iMaxObjectSize * surfaceScaleFactor);
+            sizeFilter.InitializeDrawLimitMode(iMaxObjectSize * surfaceScaleFactor, null, true);
 
             pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
             pGraphics.InterpolationMode = PDFInterpolationMode.High;
@@ -710,7 +712,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                     message = string.Format(CoreLoc.Translated.StrPageOf, pSelectedPages[0] + 1, pSelectedPages[pSelectedPages.Count - 1] + 1, lastPageIndex + 1) + ", " + message; //add the page #'s in a chunk
                 }
                 message = message.Length > PROGRESS_MESSAGE_TRUNC_LEN ? (message.Substring(0, PROGRESS_MESSAGE_TRUNC_LEN) + "...") : message;
-                bool success = quickImage.ConvertSilent(pFileName, dpis, imageTypes, message);
+                bool success = quickImage.ConvertSilent(pFileName, dpis, imageTypes, message, false);
                 outFiles = quickImage.OutFiles;
                 processCanceled = quickImage.Canceled;
                 return success;

@@ -50,6 +50,7 @@ namespace Mirilix.Framework.Printing
         private Boolean _abortProcess;
         private List<Int32> _dpiSettings;
         private List<ImageTypeEnum> _exportTypeSettings;
+        private Mirilix.Windows.IShowMessage _messageManager;
 
         public Boolean Canceled { get { return _abortProcess; } }
 
@@ -80,6 +81,16 @@ namespace Mirilix.Framework.Printing
                 for (int i = 0; i < _pageCount; i++)
                     _pSelectedPages.Add(i);
             }
+        }
+
+        /// <summary>
+        /// Reports the OCR pass's errors through the given message manager instead of the
+        /// program's own.
+        /// </summary>
+        public QuickImage(Document pDoc, List<Int32> pSelectedPages, bool pRenderPages, Mirilix.Windows.IShowMessage messageManager)
+            : this(pDoc, pSelectedPages, pRenderPages)
+        {
+            _messageManager = messageManager;
         }
 
         public void Convert(String pFilename)
@@ -755,7 +766,7 @@ namespace Mirilix.Framework.Printing
                                 if (i == dpiSettings.Length)
                                 {
                                     _errorString = "Page size too large to complete OCR operation on a 32 bit system";
-                                    Redline.Core.DoErrorMessage(_errorString);
+                                    (_messageManager ?? Redline.Core).DoErrorMessage(_errorString);
                                     return;
                                 }
                                 else
