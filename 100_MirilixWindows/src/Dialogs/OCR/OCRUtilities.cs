@@ -10,8 +10,7 @@ using DradeZa.PDFTypes;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Progress;
-using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Dialogs.PagesManagement.CropPages;
+using Mirilix.Redline.Dialogs.PagesManagement.CropPages;
 using Mirilix.Framework.Dialogs.PagesManagement.InsertFiles;
 using Mirilix.Framework.Printing;
 using Mirilix.Windows.View.Input;
@@ -328,7 +327,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                             replacementPages.Clear();
                             replacementPages.Add(i);
                             Page page = document.DocCatalog.Pages[index];
-                            CropPageSetupItem csi = new CropPageSetupItem(new PageRangeDocItemWPF(document, replacingPages, 0, true));
+                            CropPageSetupItem csi = new CropPageSetupItem(new Mirilix.Framework.Dialogs.PagesManagement.PageRangeDocItem(document, replacingPages, 0, true));
                             var crop = csi.GetBoxFinished(CropPageSetupItem.BoxOffsetType.Crop, page.Rotate);
                             var trim = csi.GetBoxFinished(CropPageSetupItem.BoxOffsetType.Trim, page.Rotate);
                             var bleed = csi.GetBoxFinished(CropPageSetupItem.BoxOffsetType.Bleed, page.Rotate);
@@ -338,7 +337,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                             // the page setup is rotated by the skew angle with no offset. The
                             // replacement index list is reset per page so that each
                             // CropPageSetupItem sees exactly one page.
-                            page.UpdatePageSetup(csi.MediaBox, crop, trim, bleed, art, 1, skewAngle, transform);
+                            page.UpdatePageSetup(csi.MediaBox.ToBB(), crop, trim, bleed, art, 1, skewAngle, transform, false);
                         }
                     }
                     catch (Exception)

@@ -5,6 +5,7 @@ using Mirilix.Framework.Dialogs.PagesManagement;
 namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 {
     using BBMath = Mirilix.Core.Graphics.BBMath;
+    using BBRectangleF = Mirilix.Core.Graphics.BBRectangleF;
     using PDF = DradeZa;
     using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
     using Redline = Mirilix.Framework.Redline;
@@ -299,6 +300,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CropPages
 			}
 
 			return m_oCropOffsets.GetBoxRectPageDisplay(m_oMediaBox, pRotation, pScale);
+		}
+
+		/// <summary>
+		/// The box as the page stores it, in page points at full scale, ready to be set on a page
+		/// whose rotation is pRotation.
+		/// </summary>
+		internal BBRectangleF GetBoxFinished(BoxOffsetType pBoxType, int pRotation)
+		{
+			return GetBoxPageDisplay(pBoxType, pRotation, 1f).ToBB();
 		}
 
 
