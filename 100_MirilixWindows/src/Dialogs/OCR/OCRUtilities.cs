@@ -677,7 +677,7 @@ namespace Mirilix.Windows.Dialogs.OCR
             sizeFilter.InitializeDrawLimitMode(iMaxObjectSize * surfaceScaleFactor, null, true);
 
             pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
-            pGraphics.InterpolationMode = PDFInterpolationMode.High;
+            pGraphics.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
             pGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
             pGraphics.IsPresentation = true;
 
