@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Mirilix;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.PDFGraphics.DrawImage;
+using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using Mirilix.Redline;
 using Mirilix.Core.Utilities.UI.DropDown;
@@ -19,6 +19,8 @@ using Mirilix.Redline.View.Input.Add;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+	using AddBBImage = Mirilix.Windows.View.Input.Add.AddBBImage;
+
 	/// <summary>
 	/// Represents a set of UI controls specifically for handling images.
 	/// </summary>
@@ -130,11 +132,11 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 		private void pictureBoxDrawImage_Click(object sender, EventArgs e)
 		{
 			bool oIsTransparent;
-			float fColorKeyTolerance;
-			ADrawImage drawImage;
+			long lFileSize;
+			PDFBitmap drawImage;
 
 			// If the user cancels or the image cannot be loaded, the annotation is left unchanged.
-			if (AddBBImage.GetImageFromUser(m_oRedline, out drawImage, out oIsTransparent, out fColorKeyTolerance) == false)
+			if (AddBBImage.GetImageFromUser(out drawImage, out oIsTransparent, out lFileSize, m_oRedline.DMSManager) == false)
 			{
 				return;
 			}
@@ -173,7 +175,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
 			// The annotation and the preview get the same image instance, and the annotation is
 			// updated afterwards so the new size and encoding are saved.
-			oBBImage.DrawImage = drawImage;
+			oBBImage.PDFBitmap = drawImage;
 
 			pictureBoxDrawImage.DrawImage = drawImage;
 
@@ -496,20 +498,20 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 
 				AnnotationBBImage oAnnotationBBImage = (ActiveAnnotation as AnnotationBBImage);
 
-				AddBBImage oAddBBImage = m_oRedline.ActiveInputMode as AddBBImage;
+				AddBBImage oAddBBImage = m_oRedline.InputManager.CurrentInteraction as AddBBImage;
 
 				// While an image is being added, the preview shows the image from the input mode
 				// rather than the annotation's image.
 				if (oAddBBImage != null)
 				{
-					pictureBoxDrawImage.DrawImage = oAddBBImage.DrawImage;
+					pictureBoxDrawImage.DrawImage = oAddBBImage.PDFBitmap;
 				} else
 				{
-					pictureBoxDrawImage.DrawImage = oAnnotationBBImage.DrawImage;
+					pictureBoxDrawImage.DrawImage = oAnnotationBBImage.PDFBitmap;
 				}
 
 				// Encoding can only be changed for the annotation that is currently selected.
-				if (ActiveAnnotation == m_oRedline.SelectedAnnotation)
+				if (ActiveAnnotation == m_oRedline.ActiveDocumentContext.ActiveAnnotation)
 					comboBoxEncoding.Enabled = true;
 				else
 					comboBoxEncoding.Enabled = false;
