@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DradeZa;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
@@ -17,6 +18,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
         /// </summary>
         private int m_nStartPage;
         private int m_nEndPage;
+        /// <summary>
+        /// The pages chosen one by one, or null when the data is the start-end range.
+        /// </summary>
+        private List<int> m_oPages;
 
         /*----------------------------------- Constructors ------------------------------------*/
 
@@ -31,6 +36,20 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
             m_pDoc = pDoc;
             m_nStartPage = pStartPage;
             m_nEndPage = pEndPage;
+        }
+
+        /// <summary>
+        /// Create a new InsertFileData of the given pages, in the order given; the start and end
+        /// pages are the lowest and highest of them
+        /// </summary>
+        /// <param name="pDoc"></param>
+        /// <param name="pPages"></param>
+        public InsertFileData( Document pDoc, List<int> pPages )
+        {
+            m_pDoc = pDoc;
+            m_oPages = new List<int>( pPages );
+            m_nStartPage = pPages.Min();
+            m_nEndPage = pPages.Max();
         }
 
         /*--------------------------------- Properties ---------------------------------*/
@@ -77,6 +96,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
         /// <returns>List of ints corresponding to inserted page numbers</returns>
         public List<int> GetPagesList()
         {
+            if( m_oPages != null )
+            {
+                return new List<int>( m_oPages );
+            }
+
             var result = new List<int>();
             // Inclusive range: start 3 and end 5 give [3, 4, 5]. If start is greater than end the
             // list is empty rather than reversed.

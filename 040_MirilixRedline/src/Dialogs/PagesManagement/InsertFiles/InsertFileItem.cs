@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
+using Mirilix.Core.Utilities;
 using Mirilix.Redline.Properties;
 using DradeZa;
 
@@ -34,6 +37,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 		Document								mDocument;
 		int										mStartPage					= 0;
 		int										mEndPage					= 0;
+		List<int>								mSelectedPages;
+		int										mActivePage					= 0;
 
 		#region Constructors
 		/// <summary>
@@ -50,6 +55,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 			// Page numbers are zero-based; a new item covers the whole document, for example pages
 			// 0 to 9 of a 10-page file.
 			mEndPage						= mDocument.DocCatalog.Pages.Count - 1;
+			mSelectedPages					= Enumerable.Range(mStartPage, mEndPage - mStartPage + 1).ToList();
 
 			Text							= Path.GetFileName(mDocument.FileName);
 
@@ -68,7 +74,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 		/// <returns>InsertFileData constructed from this object's state</returns>
 		internal InsertFileData ToInsertFileData()
 		{
-			return new InsertFileData(mDocument, mStartPage, mEndPage);
+			return new InsertFileData(mDocument, mSelectedPages);
 		}
 		/// <summary>
 		/// Refreshes the three columns from the current state; call it after StartPage or EndPage
@@ -83,9 +89,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 											= new StringBuilder();
 			int							vPageCount
 											= mDocument.DocCatalog.Pages.Count;
+			// The pages form one range when there are as many as the range from the first to the
+			// last holds; otherwise they are listed as runs, for example "1-3, 5".
+			bool							vOneRange
+											= mSelectedPages.Count == mEndPage - mStartPage + 1;
 			// The range counts as "all" only when it starts at page 0 and ends at the last page.
 			bool							vAll
-											= mStartPage == 0 && 
+											= vOneRange && mStartPage == 0 && 
 											(mEndPage == vPageCount - 1);
 			if (vAll == true)
 			{
@@ -94,11 +104,18 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 			}
 			// Shown one-based: a 10-page file with the full range reads as the all text, then "(1
 			// to 10 of 10)" using the localized words.
-			vStringBuilder.Append(mStartPage + 1);
-			vStringBuilder.Append(' ');
-			vStringBuilder.Append(Resources.frmInsertFiles_To);
-			vStringBuilder.Append(' ');
-			vStringBuilder.Append(mEndPage + 1);
+			if (vOneRange == true)
+			{
+				vStringBuilder.Append(mStartPage + 1);
+				vStringBuilder.Append(' ');
+				vStringBuilder.Append(Resources.frmInsertFiles_To);
+				vStringBuilder.Append(' ');
+				vStringBuilder.Append(mEndPage + 1);
+			}
+			else
+			{
+				vStringBuilder.Append(PageRangeHelper.ParsePageListToRanges(mSelectedPages));
+			}
 			vStringBuilder.Append(' ');
 			vStringBuilder.Append(Resources.frmInsertFiles_Of);
 			vStringBuilder.Append(' ');
@@ -157,6 +174,39 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 			set
 			{
 				mEndPage					= value;
+			}
+		}
+
+		/// <summary>
+		/// gets/sets the zero-based pages of the document to be inserted, in order; setting them
+		/// sets the first and last page to the lowest and highest of them
+		/// </summary>
+		internal List<int> SelectedPages
+		{
+			get
+			{
+				return mSelectedPages;
+			}
+			set
+			{
+				mSelectedPages				= value;
+				mStartPage					= value.Min();
+				mEndPage					= value.Max();
+			}
+		}
+
+		/// <summary>
+		/// gets/sets the zero-based page of the document shown when its pages are chosen
+		/// </summary>
+		internal int ActivePage
+		{
+			get
+			{
+				return mActivePage;
+			}
+			set
+			{
+				mActivePage					= value;
 			}
 		}
 
