@@ -200,6 +200,18 @@ namespace Mirilix.Redline.Dock
 			return aActiveTabs;
 		}
 
+		/// <summary>
+		/// Whether the tab's header draws the separator line on its far side: only between two
+		/// tabs that are both inactive, as the active tab's own shape marks it off.
+		/// </summary>
+		public bool DrawLineUnder(DockTab pDockTab)
+		{
+			int iIndex = m_aTabs.IndexOf(pDockTab);
+			if (iIndex < 0 || iIndex == m_aTabs.Count - 1)
+				return false;
+			return pDockTab != m_oTabActive && m_aTabs[iIndex + 1] != m_oTabActive;
+		}
+
 		private void RemoveTabFromList(DockTab pDockTab)
 		{
 			int iIndex = m_aTabs.IndexOf(pDockTab);

@@ -407,7 +407,7 @@ namespace Mirilix.Redline.Dock
             bool DrawTopTab = _Parent.IsActive();
 
             bool drawLineUnder = false;
-            DockPanel myParent = _Parent.DockParent;
+            DockRoot myParent = _Parent.DockParent as DockRoot;
             if (myParent != null)
             {
                 drawLineUnder = myParent.DrawLineUnder(_Parent);
