@@ -196,7 +196,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.InsertFiles
 		}
 
 		/// <summary>
-		/// gets/sets the zero-based page of the document shown when its pages are chosen
+		/// gets/sets the page shown when the pages of the document are chosen, in the form
+		/// DialogInsertPagesSelect takes and gives it
 		/// </summary>
 		internal int ActivePage
 		{
