@@ -733,6 +733,45 @@ namespace Mirilix.Redline.Dock
 		}
 
 		/// <summary>
+		/// Every root, docked or floating, is told about the drag so each can react to it.
+		/// </summary>
+		internal void BroadcastDragEnterGadget(DockPanel pDockPanel)
+		{
+			this.mDockBottomRoot.BroadcastDragEnterGadget(pDockPanel);
+			this.mDockLeftRoot.BroadcastDragEnterGadget(pDockPanel);
+			this.mDockRightRoot.BroadcastDragEnterGadget(pDockPanel);
+			foreach (FormDockDialog dialog in this.mDocks)
+			{
+				dialog.Root.BroadcastDragEnterGadget(pDockPanel);
+			}
+		}
+
+		/// <summary>
+		/// Method to show options when RDocToolStrip is right clicked.
+		/// </summary>
+		/// <param name="pPoint">point.</param>
+		internal void ShowOptionsStripLeft(System.Drawing.Point pPoint)
+		{
+			// Right and Detach are enabled only when the menu's Tag holds a DockTab.
+			mRedline.mDockTabToolStripRight.Enabled = mRedline.mDockTabContextMenu.Tag is DockTab;
+			mRedline.mDockTabToolStripDetach.Enabled = mRedline.mDockTabContextMenu.Tag is DockTab;
+			
+			mRedline.mDockTabContextMenu.Show(pPoint);
+		}
+
+		/// <summary>
+		/// Method to show options when unpinned tab is right clicked.
+		/// </summary>
+		/// <param name="pPoint">point.</param>
+		internal void ShowOptionsStripRight(System.Drawing.Point pPoint)
+		{
+			mRedline.mDockTabToolStripRight.Enabled = mRedline.mDockTabContextMenu.Tag is DockTab;
+			mRedline.mDockTabToolStripDetach.Enabled = mRedline.mDockTabContextMenu.Tag is DockTab;
+
+			mRedline.mDockTabContextMenu2.Show(pPoint);
+		}
+
+		/// <summary>
 		/// Debug test.
 		/// </summary>
 		/// <returns>The tab.</returns>
