@@ -6271,6 +6271,7 @@ namespace DradeZa
             Full = 9,
             Regular = 10,
             SaveFileCopyAs = 11,
+            AsCopy = 12,
             // The collaboration view models' names: a full file, and a save into the file the document was opened from
             SAVE_FULL = Full,
             ExistingFile = IncrimentalUpdate

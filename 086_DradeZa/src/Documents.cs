@@ -497,7 +497,13 @@ namespace DradeZa
         /// <summary>A new, empty (no page) document with a file name of its own in TempPath.</summary>
         public Document CreateNewDocument()
         {
-            return CreateNewDocument(Path.Combine(TempPath, Guid.NewGuid().ToString("N") + ".pdf"));
+            return CreateNewDocument(GenerateNewDocumentName());
+        }
+
+        /// <summary>A file name of its own in TempPath for a new document.</summary>
+        public string GenerateNewDocumentName()
+        {
+            return Path.Combine(TempPath, Guid.NewGuid().ToString("N") + ".pdf");
         }
 
         /// <summary>A new, empty (no page) document that will be saved as pFileName.</summary>

@@ -1831,6 +1831,18 @@ namespace DradeZa.Annotations
 
         public int SequenceIndexNoInherit { get { return m_iSequenceIndex; } }
 
+        /// <summary>
+        /// True when the markup still carries a sequence that its document's sequences no longer
+        /// hold (the sequence was deleted from the document).
+        /// </summary>
+        public bool IsDeletedSequence
+        {
+            get
+            {
+                return m_oSequence != null && m_oDoc?.DocCatalog?.BSISequences?.FindInstance(m_oSequence.InstanceID) == null;
+            }
+        }
+
         public override bool HasToolchestFeature
         {
             get

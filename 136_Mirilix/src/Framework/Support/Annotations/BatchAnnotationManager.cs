@@ -300,6 +300,34 @@ namespace Mirilix.Framework.Support.Annotations
 		}
 
 		/// <summary>
+		/// The batch's events followed by one event of the same kind for each child of a group
+		/// parent in them that has no event of its own, so a group's members show up one by one.
+		/// </summary>
+		public static List<BatchAnnotationManager.AnnEventItem> GetAnnEventItemsWithAllGroupChildern(List<BatchAnnotationManager.AnnEventItem> pAnnots)
+		{
+			List<BatchAnnotationManager.AnnEventItem> items = new List<BatchAnnotationManager.AnnEventItem>(pAnnots);
+			HashSet<Annotation> annotations = new HashSet<Annotation>();
+			foreach (BatchAnnotationManager.AnnEventItem item in pAnnots)
+			{
+				annotations.Add(item.Annotation);
+			}
+			foreach (BatchAnnotationManager.AnnEventItem item in pAnnots)
+			{
+				if (item.Annotation is AnnotationMarkup markup && markup.IsGroupedParent)
+				{
+					foreach (AnnotationMarkup child in markup.GetGroupChildren())
+					{
+						if (annotations.Add(child))
+						{
+							items.Add(new BatchAnnotationManager.AnnEventItem(child, item.ItemType));
+						}
+					}
+				}
+			}
+			return items;
+		}
+
+		/// <summary>
 		/// The document behind a document model; null for models that are not PDF documents, for
 		/// which Begin, End and Cancel do nothing.
 		/// </summary>
