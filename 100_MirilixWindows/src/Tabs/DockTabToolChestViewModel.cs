@@ -1738,7 +1738,7 @@ namespace Mirilix.Windows.Tabs
                 // GetAnnEventItemsWithAllGroupChildern adds group children to the events, so one
                 // group can appear several times. primaryAnnotationUpdated lets only the first of
                 // its members add it.
-                foreach (AnnEventItem annEvent in BatchAnnotationManager.GetAnnEventItemsWithAllGroupChildern(pAnnots))
+                foreach (BatchAnnotationManager.AnnEventItem annEvent in BatchAnnotationManager.GetAnnEventItemsWithAllGroupChildern(pAnnots))
                 {
                     AnnotationMarkup currAnnotation = annEvent.Annotation as AnnotationMarkup;
 
@@ -1781,11 +1781,11 @@ namespace Mirilix.Windows.Tabs
                         // do.
                         switch (annEvent.ItemType)
                         {
-                            case AnnEventEnum.Delete:
+                            case BatchAnnotationManager.AnnEventEnum.Delete:
                                 continue;
-                            case AnnEventEnum.UpdateParent:
+                            case BatchAnnotationManager.AnnEventEnum.UpdateParent:
                                 continue;
-                            case AnnEventEnum.Add:
+                            case BatchAnnotationManager.AnnEventEnum.Add:
                                 if (allowedInRecents)
                                 {
                                     if (primaryAnn != null)
@@ -1800,7 +1800,7 @@ namespace Mirilix.Windows.Tabs
                                     AddItem(annEvent.Annotation, false);
                                 }
                                 continue;
-                            case AnnEventEnum.Update:
+                            case BatchAnnotationManager.AnnEventEnum.Update:
                                 //Update this item to the Tool Chest if it exists otherwise add it.
                                 if (primaryAnn == null || !primaryAnnotationUpdated.Contains(primaryAnn))
                                 {

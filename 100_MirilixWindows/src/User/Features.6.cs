@@ -71,6 +71,12 @@ namespace Mirilix.Windows.User
 		public const string EditUndo = "Edit.Undo";
 		public const string EraseContent = "EraseContent";
 		public const string Eraser = "Eraser";
+		public const string FileBatchCreatePDF = "File.BatchCreatePDF";
+		public const string FileCloseDocument = "File.CloseDocument";
+		public const string FileCombinePDFs = "File.CombinePDFs";
+		public const string FileCreateLayeredPDF = "File.CreateLayeredPDF";
+		public const string FileCreatePDF = "File.CreatePDF";
+		public const string FileOpen = "File.Open";
 		public const string FlipDimensionText = "FlipDimensionText";
 		public const string GroupAlignment = "Group.Alignment";
 		public const string GroupControlPoint = "Group.ControlPoint";

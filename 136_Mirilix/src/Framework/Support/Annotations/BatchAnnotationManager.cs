@@ -305,21 +305,34 @@ namespace Mirilix.Framework.Support.Annotations
 		/// </summary>
 		public static List<BatchAnnotationManager.AnnEventItem> GetAnnEventItemsWithAllGroupChildern(List<BatchAnnotationManager.AnnEventItem> pAnnots)
 		{
-			List<BatchAnnotationManager.AnnEventItem> items = new List<BatchAnnotationManager.AnnEventItem>(pAnnots);
+			return WithAllGroupChildren(pAnnots, item => item.Annotation, (child, item) => new BatchAnnotationManager.AnnEventItem(child, item.ItemType));
+		}
+
+		/// <summary>
+		/// The same for the events of the core framework's batch managers.
+		/// </summary>
+		public static List<Mirilix.Core.Framework.Support.Annotations.AnnEventItem> GetAnnEventItemsWithAllGroupChildern(List<Mirilix.Core.Framework.Support.Annotations.AnnEventItem> pAnnots)
+		{
+			return WithAllGroupChildren(pAnnots, item => item.Annotation, (child, item) => new Mirilix.Core.Framework.Support.Annotations.AnnEventItem(child, item.ItemType));
+		}
+
+		private static List<T> WithAllGroupChildren<T>(List<T> pAnnots, Func<T, Annotation> pAnnotation, Func<Annotation, T, T> pChildEvent)
+		{
+			List<T> items = new List<T>(pAnnots);
 			HashSet<Annotation> annotations = new HashSet<Annotation>();
-			foreach (BatchAnnotationManager.AnnEventItem item in pAnnots)
+			foreach (T item in pAnnots)
 			{
-				annotations.Add(item.Annotation);
+				annotations.Add(pAnnotation(item));
 			}
-			foreach (BatchAnnotationManager.AnnEventItem item in pAnnots)
+			foreach (T item in pAnnots)
 			{
-				if (item.Annotation is AnnotationMarkup markup && markup.IsGroupedParent)
+				if (pAnnotation(item) is AnnotationMarkup markup && markup.IsGroupedParent)
 				{
 					foreach (AnnotationMarkup child in markup.GetGroupChildren())
 					{
 						if (annotations.Add(child))
 						{
-							items.Add(new BatchAnnotationManager.AnnEventItem(child, item.ItemType));
+							items.Add(pChildEvent(child, item));
 						}
 					}
 				}
