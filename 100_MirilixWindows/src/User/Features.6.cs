@@ -111,6 +111,8 @@ namespace Mirilix.Windows.User
 		public const string MarkupArc = "Markup.Arc";
 		public const string MarkupArrow = "Markup.Arrow";
 		public const string MarkupAttachPhoto = "Markup.AttachPhoto";
+		public const string MarkupBringForward = "Markup.BringForward";
+		public const string MarkupBringToFront = "Markup.BringToFront";
 		public const string MarkupCallout = "Markup.Callout";
 		public const string MarkupCheck = "Markup.Check";
 		public const string MarkupClearAllCheckmarks = "Markup.ClearAllCheckmarks";
@@ -150,6 +152,8 @@ namespace Mirilix.Windows.User
 		public const string MarkupRemoveGroupNesting = "Markup.RemoveGroupNesting";
 		public const string MarkupReply = "Markup.Reply";
 		public const string MarkupReviewText = "Markup.ReviewText";
+		public const string MarkupSendBackward = "Markup.SendBackward";
+		public const string MarkupSendToBack = "Markup.SendToBack";
 		public const string MarkupSetAsSefault = "Markup.SetAsDefault";
 		public const string MarkupSnapshotLegend = "Markup.SnapshotLegend";
 		public const string MarkupSquiggly = "Markup.Squiggly";
