@@ -69,7 +69,6 @@ namespace Mirilix.Windows.User
 		public const string DocumentCutPages = "Document.CutPages";
 		public const string DocumentDeletePages = "Document.DeletePages";
 		public const string DocumentEmail = "Document.Email";
-		public const string DocumentEmailPages = "Document.EmailPages";
 		public const string DocumentExtractPages = "Document.ExtractPages";
 		public const string DocumentFormMigrateTypewrittenText = "Document.FormMigrateTypewrittenText";
 		public const string DocumentInsertBlankPage = "Document.InsertBlankPage";

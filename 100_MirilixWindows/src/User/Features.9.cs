@@ -28,18 +28,11 @@ namespace Mirilix.Windows.User
 				Revu.SaveAll();
 			});
 
+			// The selected pages of the active document (all of them when none is selected) go out
+			// as an attachment.
 			FeatureManager.Register(DocumentEmail, HelpResources.StrFeatureEmail, delegate
 			{
 				Revu.Email();
-			});
-
-			FeatureManager.Register(DocumentEmailPages, HelpResources.StrFeatureEmailPages, delegate
-			{
-				DocumentContext dc = Revu.ActiveDocumentContext;
-				if (dc != null)
-				{
-					Revu.Email(dc.Document, dc.GetSelectedPages());
-				}
 			});
 
 			FeatureManager.Register(DocumentNew, HelpResources.StrFeatureNew, "NewFile", delegate
@@ -153,7 +146,7 @@ namespace Mirilix.Windows.User
 				fm[key].CanEnable = hasDocument && flags.CanAssembleDocument;
 			}
 
-			foreach (string key in new[] { DocumentEmailPages, DocumentExtractPages, DocumentCopyPages })
+			foreach (string key in new[] { DocumentExtractPages, DocumentCopyPages })
 			{
 				fm[key].CanEnable = hasDocument && flags.CanExtract;
 			}
