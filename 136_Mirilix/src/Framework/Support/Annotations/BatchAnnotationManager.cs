@@ -300,6 +300,47 @@ namespace Mirilix.Framework.Support.Annotations
 		}
 
 		/// <summary>
+		/// The batch's events followed by one event of the same kind for each child of a group
+		/// parent in them that has no event of its own, so a group's members show up one by one.
+		/// </summary>
+		public static List<BatchAnnotationManager.AnnEventItem> GetAnnEventItemsWithAllGroupChildern(List<BatchAnnotationManager.AnnEventItem> pAnnots)
+		{
+			return WithAllGroupChildren(pAnnots, item => item.Annotation, (child, item) => new BatchAnnotationManager.AnnEventItem(child, item.ItemType));
+		}
+
+		/// <summary>
+		/// The same for the events of the core framework's batch managers.
+		/// </summary>
+		public static List<Mirilix.Core.Framework.Support.Annotations.AnnEventItem> GetAnnEventItemsWithAllGroupChildern(List<Mirilix.Core.Framework.Support.Annotations.AnnEventItem> pAnnots)
+		{
+			return WithAllGroupChildren(pAnnots, item => item.Annotation, (child, item) => new Mirilix.Core.Framework.Support.Annotations.AnnEventItem(child, item.ItemType));
+		}
+
+		private static List<T> WithAllGroupChildren<T>(List<T> pAnnots, Func<T, Annotation> pAnnotation, Func<Annotation, T, T> pChildEvent)
+		{
+			List<T> items = new List<T>(pAnnots);
+			HashSet<Annotation> annotations = new HashSet<Annotation>();
+			foreach (T item in pAnnots)
+			{
+				annotations.Add(pAnnotation(item));
+			}
+			foreach (T item in pAnnots)
+			{
+				if (pAnnotation(item) is AnnotationMarkup markup && markup.IsGroupedParent)
+				{
+					foreach (AnnotationMarkup child in markup.GetGroupChildren())
+					{
+						if (annotations.Add(child))
+						{
+							items.Add(pChildEvent(child, item));
+						}
+					}
+				}
+			}
+			return items;
+		}
+
+		/// <summary>
 		/// The document behind a document model; null for models that are not PDF documents, for
 		/// which Begin, End and Cancel do nothing.
 		/// </summary>
