@@ -18,6 +18,8 @@ namespace Mirilix.Types.Core.Enums
         // Named by the engine's geometry helpers; compared only (anything but High flattens with the low tolerance)
         MedQuality, OneHundredth, NORMAL,
         // Named by the engine's measure and polygon markups; compared only, as above
-        Medium, Normal, Calculations
+        Medium, Normal, Calculations,
+        // Named by the sketch-to-scale tools' bounds; compared only, as above
+        MPQ_Medium
     };
 }

@@ -61,6 +61,28 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     }
 
     /// <summary>
+    /// The program's form: errors are shown through its message manager, and the selected pages
+    /// are the ones Init without a page list works on (null: the active page only).
+    /// </summary>
+    public DialogCropPages(Mirilix.Windows.IShowMessage pMessageManager, Mirilix.Windows.DMS.IWinDMSManager pDMSManager, List<Int32> pSelectedPages = null) : this()
+    {
+      m_oMessageManager = pMessageManager;
+      m_oSelectedPages = pSelectedPages;
+    }
+
+    /// <summary>
+    /// The program's form, shown over its main window. With the DeskewLine tab the line from
+    /// pStartPoint to pEndPoint levels the page, as a line picked on the page does for the rotate
+    /// tabs; otherwise the points are not read.
+    /// </summary>
+    public DialogResult ShowDialog(Boolean pReshowable, Mirilix.Core.Graphics.BBRectangleF pCropBox, Mirilix.Core.Graphics.BBPointF pStartPoint, Mirilix.Core.Graphics.BBPointF pEndPoint)
+    {
+      m_oDeskewStart = pStartPoint;
+      m_oDeskewEnd = pEndPoint;
+      return ShowDialog(Redline.Core.ParentWindow, pReshowable, pCropBox.ToGDI());
+    }
+
+    /// <summary>
     /// Shows the dialog
     /// </summary>
     /// <returns>Returns the dialog result</returns>
@@ -85,19 +107,19 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
         // Retry means the form closed so the user can pick a line or rectangle on a page. The
         // result is applied here before the form is shown again.
-        if (oResult == DialogResult.Retry || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
+        if (oResult == DialogResult.Retry || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical || m_eDialogCropPagesPageState == DialogCropPagesTab.DeskewLine)
         {
           var oPage = Redline.Core.ActivePage;
           var oCropBox = pCropBox;
           var oPickedBox = pCropBox.ToBB();
 
-          if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical)
+          if (m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectHorizontal || m_eDialogCropPagesPageState == DialogCropPagesTab.RotateSelectVertical || m_eDialogCropPagesPageState == DialogCropPagesTab.DeskewLine)
           {
             var aoPoints = new PointF[2];
-            Mirilix.Core.Graphics.BBPointF oLineStart, oLineEnd;
+            Mirilix.Core.Graphics.BBPointF oLineStart = m_oDeskewStart, oLineEnd = m_oDeskewEnd;
             // If no line is picked, the rotation value stays as it was and the state still falls
-            // back to CropPages.
-            if (Mirilix.Windows.Revu.Application.GetLine(out oPage, out oLineStart, out oLineEnd))
+            // back to CropPages. The deskew line was drawn on the active page before the dialog opened.
+            if (m_eDialogCropPagesPageState == DialogCropPagesTab.DeskewLine || Mirilix.Windows.Revu.Application.GetLine(out oPage, out oLineStart, out oLineEnd))
             {
               aoPoints[0] = oLineStart.ToGDI();
               aoPoints[1] = oLineEnd.ToGDI();
@@ -235,6 +257,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       return Init(pActiveDocument, pActivePage, pSelectedPages, DialogCropPagesTab.PageSetup);
     }
     /// <summary>
+    /// The program's form: the pages given to the constructor are the selected ones.
+    /// </summary>
+    public Boolean Init(Document pActiveDocument, Int32 pActivePage, DialogCropPagesTab pStartTab)
+    {
+      return Init(pActiveDocument, pActivePage, m_oSelectedPages, pStartTab);
+    }
+
+    /// <summary>
     /// pStartTab chooses the first tab shown. The line-picking states open on the page setup tab
     /// and the window state opens on the crop tab.
     /// </summary>
@@ -248,6 +278,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         case DialogCropPagesTab.PageSetup:
         case DialogCropPagesTab.RotateSelectHorizontal:
         case DialogCropPagesTab.RotateSelectVertical:
+        case DialogCropPagesTab.DeskewLine:
           tabControl.SelectedIndex = 0;
           break;
         case DialogCropPagesTab.CropPages:
@@ -1587,7 +1618,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       catch (Exception ex)
       {
         PDFUtil.Report.Err(ex);
-        Redline.Core.DoErrorMessage(ex.Message);
+        (m_oMessageManager ?? Redline.Core).DoErrorMessage(ex.Message);
         return false;
       }
     }
@@ -2596,6 +2627,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     private CropPageSetupItem m_oCropPageSetup;
     private DialogCropPagesTab m_eDialogCropPagesPageState;
     private bool m_bInMouseOver;
+    private Mirilix.Windows.IShowMessage m_oMessageManager;
+    private List<Int32> m_oSelectedPages;
+    private Mirilix.Core.Graphics.BBPointF m_oDeskewStart;
+    private Mirilix.Core.Graphics.BBPointF m_oDeskewEnd;
     /// <summary>
     /// Enum for the dialog's current tab
     /// </summary>
@@ -2609,7 +2644,12 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
       /// </summary>
       CropPagesWindow,
       RotateSelectHorizontal,
-      RotateSelectVertical
+      RotateSelectVertical,
+      /// <summary>
+      /// DeskewLine levels the page along the line passed to ShowDialog instead of asking the view
+      /// for one.
+      /// </summary>
+      DeskewLine
     };
 
     private int m_iTotalPages;

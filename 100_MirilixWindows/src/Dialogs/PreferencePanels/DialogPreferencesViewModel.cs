@@ -387,7 +387,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			{ 
 					// A failed or cancelled sign-in falls through to the Online check, which then
 					// skips the web tab.
-					await StudioPanel.SignInOnline();
+					StudioPanel.SignInOnline();
 			}
 		    if (_studioViewModel.Online)
 		    {

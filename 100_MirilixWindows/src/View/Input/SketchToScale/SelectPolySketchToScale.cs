@@ -16,11 +16,14 @@ using Mirilix.Framework.Support.Units;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Revu.ViewModel.Core.Measurements;
+using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Windows.View.Input.SketchToScale
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public abstract class SelectPolySketchToScale : SelectPolyOrRectangle, IMeasureInputInteraction, ISegmentsInteraction
     {
         private SketchToScaleWidget m_oWidget;

@@ -91,6 +91,12 @@ namespace Mirilix.Framework.View.Input.Select
         #endregion
         #region Ctor
         public SelectLine(string pKey) : base(pKey) {}
+
+        /// <summary>
+        /// For the program's tools, which work through the input, units and batch annotation managers they are given.
+        /// </summary>
+        public SelectLine(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey) {}
         #endregion
 
 		#region AInteraction Members
