@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 StudioRemoteDocument remoteDoc = pDoc.RemoteDocument as StudioRemoteDocument;
 
                 if (remoteDoc != null)
-                    Directory = Path.GetDirectoryName(remoteDoc.SessionDocument.Id.ToString());
+                    Directory = Path.GetDirectoryName(remoteDoc.DocumentID.ToString());
             }
             else
             {
