@@ -166,6 +166,16 @@ namespace Mirilix.Core.Localization
         public string MirilixUniversityUrl => Resources.StrMirilixUniversityUrl;
 
         /// <summary>
+        ///      Looks up the localized support page URL of the dark mode.
+        /// </summary>
+        public string StrDarkModeSupportUrl => Resources.StrDarkModeSupportUrl;
+
+        /// <summary>
+        ///      Looks up the localized support page URL of the markups list.
+        /// </summary>
+        public string StrMarkupListSupportUrl => Resources.StrMarkupListSupportUrl;
+
+        /// <summary>
         ///      Looks up the localized company website URL.
         /// </summary>
         public string CompanyURL => Resources.CompanyURL;

@@ -2104,6 +2104,18 @@ namespace Mirilix.Core.Localization.Properties.Regional {
             }
         }
         
+        internal static string StrDarkModeSupportUrl {
+            get {
+                return ResourceManager.GetString("StrDarkModeSupportUrl", resourceCulture);
+            }
+        }
+        
+        internal static string StrMarkupListSupportUrl {
+            get {
+                return ResourceManager.GetString("StrMarkupListSupportUrl", resourceCulture);
+            }
+        }
+        
         internal static string StrBrandName {
             get {
                 return ResourceManager.GetString("StrBrandName", resourceCulture);
