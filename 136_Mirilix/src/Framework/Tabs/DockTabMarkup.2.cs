@@ -265,6 +265,14 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
+		/// <summary>
+		/// True when the hide-all filter of the tab's document is on; false without a document.
+		/// </summary>
+		public bool HasHiddenAllMarkups
+		{
+			get { return m_oDocContext != null && GetMarkupFilterInfo(m_oDocContext).FilterAll; }
+		}
+
 		public List<TLColumn> UserDefinedColumns
 		{
 			get
