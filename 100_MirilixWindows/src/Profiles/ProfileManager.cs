@@ -1103,11 +1103,9 @@ namespace Mirilix.Windows.Profiles
             // extracted set files on disk.
             if (toolSetModified)
             {
-                // This assumes a "Tool Chest" tab is registered. If the lookup gives no
-                // DockTabToolChest, the cast yields null and SyncNow throws.
-                var dockTool = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
-
-                dockTool.SyncNow();
+                // The tool chest's view model holds the tool sets the tab shows; their time
+                // stamps are updated at once.
+                Revu.Application.ToolSetManager.DockTabToolChestViewModel.SyncNow();
             }
 
             if (hatchSetModified)

@@ -827,7 +827,7 @@ namespace Mirilix.Windows.Support
                     if (thumbnailsDockTab != null)
                     {
                         if (pAdd) return thumbnailsDockTab.PastePages();
-                        return PageClipboardUtil.CanPastePages(true);
+                        return PageClipboardUtil.CanPastePages();
                     }
                     return false;
                 }
@@ -862,7 +862,7 @@ namespace Mirilix.Windows.Support
                         if (pPageWhenCommand != pFoundPage)
                         {
                             BBPoint pClick = BBPoint.Round(Redline.Core.ActiveDocumentCanvas.PDFToScreen(pPoint));
-                            Redline.Core.ActiveDocumentCanvas.PageClick(new MouseEventArgs(MouseButtons.Left, 1, pClick.X, pClick.Y, 0));
+                            Redline.Core.ActiveDocumentCanvas.DrawBuffer.PageClick(new MouseEventArgs(MouseButtons.Left, 1, pClick.X, pClick.Y, 0));
                             pPageWhenCommand = pFoundPage;
                             pPoint = pTranslatedPoint;
                         }
