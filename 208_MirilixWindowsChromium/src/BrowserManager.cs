@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Web;
 using Microsoft.Web.WebView2.Core;
 
@@ -40,5 +42,21 @@ namespace Mirilix.Windows.Chromium
         /// run of the program only.
         /// </summary>
         public static bool SignInDebugging { get; set; }
+
+        /// <summary>
+        /// The user data folder the program's browsers share (their cache, cookies and sign-ins).
+        /// </summary>
+        public static string GetCachePath()
+        {
+            return Path.Combine(UtilitiesFactory.Worker.LogFolder, ChromiumBrowserFactory._userDataFolderName);
+        }
+
+        /// <summary>
+        /// The file in the program's log folder that a browser's log of the given name is written to.
+        /// </summary>
+        public static string GetLogsPath(string pLogName)
+        {
+            return Path.Combine(UtilitiesFactory.Worker.LogFolder, pLogName + ".log");
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Mirilix.Core.Utilities.Web
     {
         internal const string _browserExecutable = "msedgewebview2.exe";
         private const string _logFileName = "webview2.log";
-        private const string _userDataFolderName = "WebView2";
+        internal const string _userDataFolderName = "WebView2";
 
         /// <summary>
         /// The engine is looked for in pEnginePath (a fixed-version runtime there is used, else the

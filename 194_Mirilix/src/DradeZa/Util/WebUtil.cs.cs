@@ -808,6 +808,20 @@ namespace Mirilix.Core.Utilities
             return _URLReg.IsMatch(pUrl);
         }
 
+        /// <summary>
+        /// The scheme, host and port of an absolute address ("https://host:8080" of
+        /// "https://host:8080/a/b?c"); an address that is not absolute is returned as it is.
+        /// </summary>
+        public static string GetBaseUrl(string pUrl)
+        {
+            Uri uri;
+            if (Uri.TryCreate(pUrl, UriKind.Absolute, out uri))
+            {
+                return uri.GetLeftPart(UriPartial.Authority);
+            }
+            return pUrl;
+        }
+
         /// <summary>       
         /// Determines whether [is an valid email] [the specified strIn].
         /// </summary>
