@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Application;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Dialogs;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.UI.WPF.Controls;
@@ -25,6 +26,8 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Windows.Dialogs.RevuSignIn
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class RevuSignInWindow : BBWindow, IHtmlElementProvider
     {
         private readonly ILogger _logger;
@@ -337,7 +340,7 @@ namespace Mirilix.Windows.Dialogs.RevuSignIn
                 aMessage = CoreLoc.Translated.ErrStrAnUnknownErrorHasOccured;
 
             //Format error strings, but everything else will be localized on backend  
-            var vm = new MessageBoxViewModel(CoreLoc.Translated.StrSignIn, CoreLoc.Translated.ErrSigningIntoRevu, aMessage);
+            var vm = new MessageBoxViewModel(CoreLoc.Translated.StrSignIn, CoreLoc.Translated.ErrSigningIntoRevu, aMessage, AlertButtons.Ok);
             // Not awaited, so the log and analytics calls below run while the dialog is still
             // open.
             vm.DialogService.ShowModalAsync(vm, Redline.Core.ParentWindow);
