@@ -12,7 +12,7 @@ namespace Mirilix.Core.Utilities.Authenticators
     /// answers "not signed in": it keeps no token and no token cache, so the program goes its
     /// signed-out way, acquires no seat and finds no entitlement.
     /// </summary>
-    public class MirilixOpenIdAuthenticator : AAuthenticator
+    public class MirilixOpenIdAuthenticator : AAuthenticator, IOpenIdAuthenticator
     {
         public MirilixOpenIdAuthenticator(IStudioLogger logger,
             IAuthenticationDialogService dialogService,
@@ -39,6 +39,38 @@ namespace Mirilix.Core.Utilities.Authenticators
             Func<bool, bool, Task> pCallbackToSignOut = null, bool clearToken = false, bool pForceRefreshToken = false, bool pUseWebViewSignIn = false)
         {
             return Task.FromResult(TokenResult);
+        }
+
+        Task<UserTokenResult> IOpenIdAuthenticator.GetUserTokenAndEmail(IHostnameProvider hostnameProvider, List<IRegionConfig> pRegionConfigList, bool noPrompt, bool pForcePrompt, bool pContainRefreshTokenExceptions, bool pAllowRedirects,
+            Func<bool, bool, Task> pCallbackToSignOut, bool clearToken, bool pForceRefreshToken)
+        {
+            return Task.FromResult(TokenResult);
+        }
+
+        public Task<UserTokenResult> GetUserTokenAndEmail(IHostnameProvider hostnameProvider, bool noPrompt, bool pForcePrompt = false, bool pClearToken = false, bool pForceRefreshToken = false)
+        {
+            return Task.FromResult(TokenResult);
+        }
+
+        /// <summary>
+        /// No identity service is asked here, so there is no configuration address.
+        /// </summary>
+        public Task<Uri> GetConfigurationPath(IHostnameProvider hostnameProvider)
+        {
+            return Task.FromResult<Uri>(null);
+        }
+
+        public Task<OpenIdConnectConfiguration> GetConfiguration(string configUrl)
+        {
+            return Task.FromResult<OpenIdConnectConfiguration>(null);
+        }
+
+        /// <summary>
+        /// Nobody signs in here, so no signed-in address can differ from the expected one.
+        /// </summary>
+        public bool ShowSwitchedEmailError(string expected, string actual)
+        {
+            return false;
         }
 
         public Task<string> GetUserIdToken(IHostnameProvider hostnameProvider)
