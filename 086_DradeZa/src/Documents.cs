@@ -280,8 +280,9 @@ namespace DradeZa
         /// Opens the local copy of a document that a document manager holds (pDMSDocument) and binds
         /// the opened document to it, so saving and check-in reach the server copy. pOpenOverridePrompt,
         /// pFlag6 and pFlag7 are passed on by the callers; the open itself does not prompt.
+        /// The open is synchronous, so a caller's syncAsync (the document wanted on return) is always met.
         /// </summary>
-        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, bool pOpenOverridePrompt, DradeZa.Dependencies.IDocumentSource pDMSDocument, string pPassword = null, CancellationToken pCancellationToken = default, bool pFlag6 = false, bool pFlag7 = false)
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, bool pOpenOverridePrompt, DradeZa.Dependencies.IDocumentSource pDMSDocument, string pPassword = null, CancellationToken pCancellationToken = default, bool pFlag6 = false, bool pFlag7 = false, bool syncAsync = true)
         {
             Document oDocument = OpenFile(pFileName, null, pNoSetActive, out pResult, pCancellationToken, pPassword);
             if (oDocument != null && pDMSDocument != null)
@@ -505,6 +506,22 @@ namespace DradeZa
         {
             Document oDoc = new Document(this, pFileName, true, false, false, false);
             AddDocument(oDoc, pNoSetActive, false);
+            return oDoc;
+        }
+
+        /// <summary>
+        /// A new document (as CreateNewDocument above) holding the markups of a markup file (.bax, .xml, .pdf):
+        /// each page the file names is created at its size with its markups. Null, the new document closed again,
+        /// when the file cannot be imported.
+        /// </summary>
+        public Document CreateNewDocumentFromMarkups(string pFileName, HandlerDocumentPassword pOnRequiresPassword)
+        {
+            Document oDoc = CreateNewDocument();
+            if (!oDoc.Annotations.ImportComments(pFileName, true, false, pOnRequiresPassword))
+            {
+                Close(oDoc);
+                return null;
+            }
             return oDoc;
         }
 

@@ -23,10 +23,12 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
         private ProgressBar progressBar;
         private System.Windows.Forms.Timer timerDone;
         private readonly ManualResetEventSlim _done;
+        private readonly DateTime _deadline;
 
-        private DialogStudioProgress(string pMessage, bool pCanCancel, ManualResetEventSlim pDone)
+        private DialogStudioProgress(string pMessage, bool pCanCancel, ManualResetEventSlim pDone, DateTime pDeadline)
         {
             _done = pDone;
+            _deadline = pDeadline;
             InitializeComponent();
             labelMessage.Text = pMessage;
             buttonCancel.Visible = pCanCancel;
@@ -50,8 +52,19 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             return RunProgress(pMessage, pCanCancel, pAction, pDMSManager?.ParentForm, pShowAfterMilliseconds);
         }
 
-        private static DialogResult RunProgress(string pMessage, bool pCanCancel, Handler pAction, IWin32Window pOwner, double pShowAfterMilliseconds)
+        /// <summary>
+        /// As RunProgress above, the dialog shown at once over the document manager's window, but
+        /// waiting for the work at most iTimeoutMS: the dialog then closes and the work goes on in
+        /// the background (an exception it throws later is not seen here).
+        /// </summary>
+        public static DialogResult RunProgress(string pMessage, bool pCanCancel, Handler pAction, IWinDMSManager pDMSManager, int iTimeoutMS)
         {
+            return RunProgress(pMessage, pCanCancel, pAction, pDMSManager?.ParentForm, 0d, iTimeoutMS);
+        }
+
+        private static DialogResult RunProgress(string pMessage, bool pCanCancel, Handler pAction, IWin32Window pOwner, double pShowAfterMilliseconds, int pTimeoutMilliseconds = Timeout.Infinite)
+        {
+            DateTime deadline = pTimeoutMilliseconds == Timeout.Infinite ? DateTime.MaxValue : DateTime.Now.AddMilliseconds(pTimeoutMilliseconds);
             Exception error = null;
             ManualResetEventSlim done = new ManualResetEventSlim();
             Thread worker = new Thread(() =>
@@ -75,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             DialogResult result = DialogResult.OK;
             if (!done.Wait(TimeSpan.FromMilliseconds(Math.Max(0d, pShowAfterMilliseconds))))
             {
-                using (DialogStudioProgress dialog = new DialogStudioProgress(pMessage, pCanCancel, done))
+                using (DialogStudioProgress dialog = new DialogStudioProgress(pMessage, pCanCancel, done, deadline))
                 {
                     result = dialog.ShowDialog(pOwner) == DialogResult.Cancel ? DialogResult.Cancel : DialogResult.OK;
                 }
@@ -88,7 +101,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
         private void timerDone_Tick(object sender, EventArgs e)
         {
-            if (!_done.IsSet)
+            if (!_done.IsSet && DateTime.Now < _deadline)
                 return;
             timerDone.Stop();
             DialogResult = DialogResult.OK;
