@@ -17,7 +17,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.MIP;
 using DradeZa;
 using static DradeZa.Documents;
 using DradeZa.Util;

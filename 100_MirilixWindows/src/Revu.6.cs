@@ -32,7 +32,6 @@ using Mirilix.Windows.Dialogs.Preferences;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DMS.SharePoint;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Dock.eXtreme;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Profiles;

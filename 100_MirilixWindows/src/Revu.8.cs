@@ -57,7 +57,6 @@ using Mirilix.Windows.UI.Controls;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.UI.WPF.Controls;
-using Mirilix.Windows.UWP.WheelManager;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.MarkupButtons;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
