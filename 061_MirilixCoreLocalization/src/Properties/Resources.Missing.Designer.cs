@@ -893,6 +893,7 @@ namespace Mirilix.Core.Localization.Properties {
         public static string StrCount => ResourceManager.GetString("StrCount", resourceCulture);
         public static string StrCount1 => ResourceManager.GetString("StrCount1", resourceCulture);
         public static string StrCountAtDPI => ResourceManager.GetString("StrCountAtDPI", resourceCulture);
+        public static string StrCountColon => ResourceManager.GetString("StrCountColon", resourceCulture);
         public static string StrCountMeasurementProperties => ResourceManager.GetString("StrCountMeasurementProperties", resourceCulture);
         public static string StrCountNoun => ResourceManager.GetString("StrCountNoun", resourceCulture);
         public static string StrCountX => ResourceManager.GetString("StrCountX", resourceCulture);
@@ -1079,6 +1080,7 @@ namespace Mirilix.Core.Localization.Properties {
         public static string StrDialogSharePointDocPropsText => ResourceManager.GetString("StrDialogSharePointDocPropsText", resourceCulture);
         public static string StrDialogTaskProgress => ResourceManager.GetString("StrDialogTaskProgress", resourceCulture);
         public static string StrDiameter => ResourceManager.GetString("StrDiameter", resourceCulture);
+        public static string StrDiameterColon => ResourceManager.GetString("StrDiameterColon", resourceCulture);
         public static string StrDiameterFirstLetter => ResourceManager.GetString("StrDiameterFirstLetter", resourceCulture);
         public static string StrDiameterMeasurementProperties => ResourceManager.GetString("StrDiameterMeasurementProperties", resourceCulture);
         public static string StrDiamond => ResourceManager.GetString("StrDiamond", resourceCulture);
