@@ -54,7 +54,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 if (m_agent == null)
                 {
-                    m_agent = new ActiveCheckinFileTransition(m_projectContext);
+                    m_agent = new ActiveCheckinFileTransition((Models.Abstractions.IProjectContext)m_projectContext);
                 }
                 return m_agent;
             }

@@ -64,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 if (m_agent == null)
                 {
-                    m_agent = new ActiveCheckoutFileTransition(m_projectContext);
+                    m_agent = new ActiveCheckoutFileTransition((Models.Abstractions.IProjectContext)m_projectContext);
                 }
                 return m_agent;
             }

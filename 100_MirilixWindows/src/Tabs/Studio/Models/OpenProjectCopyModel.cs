@@ -43,7 +43,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             get
             {
-                return _agent ?? (_agent = new ActiveOpenProjectCopyFileTransition(_projectContext));
+                return _agent ?? (_agent = new ActiveOpenProjectCopyFileTransition((Models.Abstractions.IProjectContext)_projectContext));
             }
             set
             {

@@ -59,7 +59,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         {
             get
             {
-                return _agent ?? (_agent = new ActiveOpenFileTransition(_projectContext, _checkOutOnOpen, _forceRefresh, _overrideDocuments));
+                return _agent ?? (_agent = new ActiveOpenFileTransition((Models.Abstractions.IProjectContext)_projectContext, _checkOutOnOpen, _forceRefresh, _overrideDocuments));
             }
             set
             {

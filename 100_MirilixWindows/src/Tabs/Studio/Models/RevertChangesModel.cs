@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             {
                 if (mRevertChangesAgent == null)
                 {
-                    mRevertChangesAgent = new ActiveRevertChangesFileTransition(mProjectContext);
+                    mRevertChangesAgent = new ActiveRevertChangesFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
                 }
                 return mRevertChangesAgent;
             }

@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 CancelToken.ThrowIfCancellationRequested();
                 RaiseBottomMessageUpdatedEvent(string.Format(string.Format("{0}...", Resources.StrValidatingX), projectFile.Name));
                 // A new agent is created for every file instead of being shared across files.
-                ActiveUndoCheckoutFileTransition agent = new ActiveUndoCheckoutFileTransition(mProjectContext);
+                ActiveUndoCheckoutFileTransition agent = new ActiveUndoCheckoutFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
 
                 try
                 {

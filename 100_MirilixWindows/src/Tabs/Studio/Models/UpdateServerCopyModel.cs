@@ -97,7 +97,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     // The first read locks in ActiveCheckinFileTransition. Inject an agent before
                     // Task runs.
-                    mCheckinAgent = new ActiveCheckinFileTransition(mProjectContext);
+                    mCheckinAgent = new ActiveCheckinFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
                 }
                 return mCheckinAgent;
             }
@@ -130,7 +130,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     // The first read locks in ActiveCheckoutFileTransition. Inject an agent before
                     // Task runs.
-                    mCheckoutAgent = new ActiveCheckoutFileTransition(mProjectContext);
+                    mCheckoutAgent = new ActiveCheckoutFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
                 }
                 return mCheckoutAgent;
             }

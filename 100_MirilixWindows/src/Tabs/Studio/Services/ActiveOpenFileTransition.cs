@@ -71,6 +71,18 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             m_bForceRefresh = pForceRefresh;
         }
 
+        /// <summary>
+        /// The same open into the given documents (null for the viewer's).
+        /// </summary>
+        public ActiveOpenFileTransition(IProjectContext pProjectContext,
+                                        bool pCheckoutOnOpen,
+                                        bool pForceRefresh,
+                                        DradeZa.Documents pDocuments)
+            : this(pProjectContext, pCheckoutOnOpen, pForceRefresh)
+        {
+            m_oDocuments = pDocuments;
+        }
+
         private readonly IWinDMSManager m_oDMSManager;
         private readonly DradeZa.Documents m_oDocuments;
         private readonly bool m_bActivateDocument = true;

@@ -26,7 +26,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     /// Opens the read-only project copy of a file, replacing the local copy from a downloaded temp
     /// file when the token says an update is required.
     /// </summary>
-    public class ActiveOpenProjectCopyFileTransition : FileTransition, IOpenProjectCopyFileTransition
+    public class ActiveOpenProjectCopyFileTransition : FileTransition, IOpenProjectCopyFileTransition, Projects.FileTransitions.IOpenProjectCopyFileTransition
     {
         private readonly IWinDMSManager _dmsManager;
 

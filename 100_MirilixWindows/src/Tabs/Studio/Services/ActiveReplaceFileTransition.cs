@@ -23,6 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     public class ActiveReplaceFileTransition
         : FileTransition
         , IReplaceFileTransition
+        , Projects.FileTransitions.IReplaceFileTransition
     {
         /// <summary>
         /// Indicates that the user aborted this operation.

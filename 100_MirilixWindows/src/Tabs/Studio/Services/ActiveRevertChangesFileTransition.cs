@@ -22,6 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     public class ActiveRevertChangesFileTransition
         : FileTransition
         , IRevertChangesFileTransition
+        , Projects.FileTransitions.IRevertChangesFileTransition
     {
         public ActiveRevertChangesFileTransition(IProjectContext pProjectContext) 
             : base(pProjectContext)

@@ -67,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             get
             {
                 if (transition == null)
-                    transition = new ActiveEditOfflineFileTransition(this.projectContext);
+                    transition = new ActiveEditOfflineFileTransition((Models.Abstractions.IProjectContext)this.projectContext);
 
                 return transition;
             }

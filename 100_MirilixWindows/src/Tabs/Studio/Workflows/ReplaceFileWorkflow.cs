@@ -57,7 +57,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             {
                 if (_replaceTransition == null)
                 {
-                    _replaceTransition = new ActiveReplaceFileTransition(_projectContext);
+                    _replaceTransition = new ActiveReplaceFileTransition((Models.Abstractions.IProjectContext)_projectContext);
                 }
                 return _replaceTransition;
             }

@@ -10,13 +10,17 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Dispatch = System.Windows.Threading.Dispatcher;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using static Mirilix.Windows.Tabs.Studio.Models.Abstractions.ProjectContextFileNodeExtensions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
     using Redline = Mirilix.Framework.Redline;
-    public class ActiveCheckoutFileTransition : FileTransition
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    public class ActiveCheckoutFileTransition : FileTransition, ICheckoutFileTransition
     {
         private readonly IWinDMSManager _dmsManager;
+
+        private bool m_bCheckoutCausedChange;
 
         public ActiveCheckoutFileTransition(IWinDMSManager dmsManager, IStudioLogger pLogger)
             : base(pLogger.GetSubsystemLogger("ActiveCheckoutFileTransition"))
@@ -24,8 +28,68 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
             _dmsManager = dmsManager;
         }
 
+        /// <summary>
+        /// The check-out the tab's models run through the project context, over the program's DMS
+        /// manager.
+        /// </summary>
+        public ActiveCheckoutFileTransition(IProjectContext pProjectContext)
+            : base(pProjectContext)
+        {
+            _dmsManager = Redline.Core.DMSManager;
+        }
+
+        /// <summary>
+        /// Downloads a newer project copy to the token's temp path unless a pending change holds
+        /// local edits; the server check-out follows the local update (AfterUpdateActiveDocument).
+        /// </summary>
+        public void Checkout(IProjectFileToken pToken)
+        {
+            var projectFile = m_oProjectContext.FileFor(pToken.ProjectFile);
+
+            // Only a file that is Available and has no pending change gets its working copy
+            // rebuilt; this is decided before the info refresh below.
+            bool bDownloadRequired = false;
+
+            if (projectFile.State == ProjectFileState.Available)
+            {
+                bDownloadRequired = !m_oProjectContext.HasPendingChange(projectFile);
+            }
+
+            m_oProjectContext.UpdateProjectFileInfo(projectFile);
+
+            if (!m_oProjectContext.HasPendingChange(projectFile))
+            {
+                var strProjFilePath = m_oProjectContext.GetProjectCopyPathFor(projectFile);
+                if (projectFile.DownloadRequired(strProjFilePath))
+                {
+                    m_oProjectContext.DownloadProjectFileTo(pToken.TempFilePath, projectFile);
+                }
+            }
+
+            // This is read by TaskSpecificWork, so Checkout must run first on the same instance.
+            m_bCheckoutCausedChange = bDownloadRequired;
+        }
+
         protected override void TaskSpecificWork(IProjectFileToken pToken)
         {
+            if (m_oProjectContext != null)
+            {
+                // The project copy is refreshed from the download first, because the working copy
+                // is rebuilt from it.
+                if (pToken.UpdateRequired)
+                {
+                    Marshal.DeleteProjectCopy(pToken.ProjectFile);
+                    Marshal.ReplaceProjectCopyWithSpecifiedPath(pToken.ProjectFile, pToken.TempFilePath);
+                }
+
+                if (m_bCheckoutCausedChange)
+                {
+                    Marshal.DeleteWorkingCopy(pToken.ProjectFile);
+                    Marshal.ReplaceWorkingCopyWithProjectCopy(pToken.ProjectFile);
+                }
+                return;
+            }
+
             // The project copy is replaced from the alternate temp file only when the two paths
             // differ, so a file is never copied onto itself.
             if (pToken.UpdateRequired || !string.IsNullOrEmpty(pToken.AltTempFilePath))
@@ -71,6 +135,13 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 
         protected override void AfterUpdateActiveDocument(IProjectFileToken pToken)
         {
+            // With a project context the server check-out takes place after the local files are
+            // updated, and passes the CRC of the token's content.
+            if (m_oProjectContext != null)
+            {
+                m_oProjectContext.CheckOut(m_oProjectContext.FileFor(pToken.ProjectFile), pToken.GetCRC(m_oProjectContext));
+            }
+
             // Looks for an open editable copy in order: working copy, then rogue edit, then
             // conflicted edit.
             var workingCopy = StudioManager.Instance

@@ -14,12 +14,14 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Dispatch = System.Windows.Threading.Dispatcher;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using static Mirilix.Windows.Tabs.Studio.Models.Abstractions.ProjectContextFileNodeExtensions;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
     using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
     using Redline = Mirilix.Framework.Redline;
-    public class ActiveEditOfflineFileTransition : FileTransition
+    using IProjectContext = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectContext;
+    public class ActiveEditOfflineFileTransition : FileTransition, IEditOfflineFileTransition
     {
         private Documents _documents;
         private readonly IWinDMSManager _dmsManager;
@@ -30,6 +32,26 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
         {
             _dmsManager = dmsManager;
             _inputManager = Redline.Core.InputManager;
+        }
+
+        /// <summary>
+        /// The edit-offline the tab's workflows run through the project context, over the
+        /// program's DMS manager.
+        /// </summary>
+        public ActiveEditOfflineFileTransition(IProjectContext pProjectContext)
+            : base(pProjectContext)
+        {
+            _dmsManager = Redline.Core.DMSManager;
+            _inputManager = Redline.Core.InputManager;
+        }
+
+        /// <summary>
+        /// Only changes the file's state in the project context; the file swap and the viewer
+        /// update happen through UpdateActiveDocument.
+        /// </summary>
+        public void EditOffline(IProjectFileToken pToken)
+        {
+            m_oProjectContext.EditOffline(m_oProjectContext.FileFor(pToken.ProjectFile));
         }
 
         /// <summary>
@@ -51,8 +73,21 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
             return new EditOfflineTransition(pProjectFile);
         }
 
+        /// <summary>
+        /// With a project context the working copy is made anew from the project copy; the studio
+        /// manager's edit-offline leaves the files to the project tree's cache.
+        /// </summary>
         protected override void TaskSpecificWork(IProjectFileToken pToken)
         {
+            if (m_oProjectContext == null)
+            {
+                return;
+            }
+
+            // Delete runs before replace, so the working copy slot is empty when the project copy
+            // is moved into it.
+            Marshal.DeleteWorkingCopy(pToken.ProjectFile);
+            Marshal.ReplaceWorkingCopyWithProjectCopy(pToken.ProjectFile);
         }
 
         protected override void AfterUpdateActiveDocument(IProjectFileToken pToken)
