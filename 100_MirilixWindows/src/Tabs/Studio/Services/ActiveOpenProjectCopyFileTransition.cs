@@ -10,7 +10,6 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using Mirilix.Windows.Tabs.Studio.Models;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Models.Transitions;
-    using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;

@@ -2,7 +2,6 @@ using System.ComponentModel.Design;
 using System.Windows;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using DradeZa;
