@@ -7,12 +7,9 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
-    using OpenFileTransition = Mirilix.Windows.Tabs.Studio.Models.Transitions.OpenFileTransition;
-
     /// <summary>
     /// Represents a workflow that resets the head revision of a project file to one of its prior versions.
     /// </summary>
@@ -58,7 +55,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                 () =>
                 {
                     // First, close the head revision if open.
-                    OpenFileTransition transition = new OpenFileTransition(_projectContext, _revision);
+                    OpenFileTransition transition = new OpenFileTransition(_revision.FileNode());
                     // The head working copy is closed before the restore, so the open document
                     // does not hold the file that the restore replaces.
                     DMSStudioProjectDocument document = transition.SourceWorkingCopy();
