@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
         private string SessionDataPath()
         {
             return Path.Combine(
-                SessionCacheService.SessionCacheRoot, StudioContainer.Instance.ResolveServerProvider().URL, this.m_session.SessionID);
+                SessionCacheService.SessionCacheRoot, DradeZa.APreferences.Keg.StudioURL, this.m_session.SessionID);
         }
 
         public string GetDownloadPathFor(StudioRemoteDocument target)
