@@ -543,7 +543,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                 }
                                 if (StudioManager.Client.InProject && StudioManager.Client.ActiveProject.PublicID == publicProjectID)
                                 {
-                                    IStudioProjectFile projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByID(projectItemID);
+                                    var projectFile = StudioManager.Client.ActiveProject.LoadProjectFileByID(projectItemID);
                                     // The open document may be held under any of four document
                                     // types, so each is tried in turn until one is found.
                                     DMSStudioProjectDocument dmsDoc = StudioManager.Client.ActiveProject.GetOpenDocumentFor(projectFile, DocComponentDocType.WorkingFile);
