@@ -112,6 +112,39 @@ namespace DradeZa.Remote
 			this.Update(pData);
 		}
 
+		/// <summary>
+		/// A markup from a session's property list (the KEY_ names); its local files are kept
+		/// under the active Studio server, as the other session files are.
+		/// </summary>
+		public StudioRemoteMarkup(int pDocumentID, string pSessionID, Dictionary<string, string> pData)
+			: this(pDocumentID, pSessionID, APreferences.Keg.StudioURL, fromDictionary(pData))
+		{
+		}
+
+		/// <summary>
+		/// Every key but the popup must be present and the numbers must parse, otherwise this
+		/// throws. The modified time is a tick count.
+		/// </summary>
+		private static Mirilix.Studio.Data.ResponseObjects.Markup fromDictionary(Dictionary<string, string> pData)
+		{
+			var markup = new Mirilix.Studio.Data.ResponseObjects.Markup();
+			markup.MarkupID = Int32.Parse(pData[KEY_ID], PDFUtil.NFI);
+			markup.PageNumber = Int32.Parse(pData[KEY_PAGE_NO], PDFUtil.NFI);
+			markup.Size = Int32.Parse(pData[KEY_SIZE], PDFUtil.NFI);
+			markup.CRC = pData[KEY_CRC];
+			markup.Modified = new DateTime(Int64.Parse(pData[KEY_MODIFIED], PDFUtil.NFI));
+			markup.UserID = Int32.Parse(pData[KEY_USER_ID], PDFUtil.NFI);
+			markup.Type = pData[KEY_TYPE];
+			markup.ResourceCount = Int32.Parse(pData[KEY_RES_COUNT], PDFUtil.NFI);
+			markup.SortKey = Double.Parse(pData[KEY_SORT_KEY], PDFUtil.NFI);
+			string popup;
+			if (pData.TryGetValue(KEY_POPUP, out popup))
+			{
+				markup.Popup = popup;
+			}
+			return markup;
+		}
+
 		#endregion
 
 		#region Static Methods and Operators
@@ -157,6 +190,11 @@ namespace DradeZa.Remote
 		#endregion
 
 		#region Instance Methods and Properties
+
+		public void Update(Dictionary<string, string> pData)
+		{
+			Update(fromDictionary(pData));
+		}
 
 		public void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData)
 		{
@@ -717,6 +755,42 @@ namespace DradeZa.Remote
 			m_sServerURL	 = pServerURL;
 
 			Update(pData);
+		}
+
+		/// <summary>
+		/// A resource from a session's property list (the KEY_ names), kept under the active
+		/// Studio server.
+		/// </summary>
+		public StudioRemoteMarkupResource(StudioRemoteMarkup pRemoteMarkup, string pSessionID, Dictionary<string, string> pData)
+			: this(pRemoteMarkup, APreferences.Keg.StudioURL, pSessionID, fromDictionary(pData))
+		{
+		}
+
+		/// <summary>
+		/// Every key must be present and the numbers must parse, otherwise this throws. The
+		/// modified time is a tick count.
+		/// </summary>
+		private static Mirilix.Studio.Data.ResponseObjects.MarkupResource fromDictionary(Dictionary<string, string> pData)
+		{
+			var resource = new Mirilix.Studio.Data.ResponseObjects.MarkupResource();
+			resource.MarkupResourceID = Int32.Parse(pData[KEY_ID], PDFUtil.NFI);
+			resource.Size = Int32.Parse(pData[KEY_SIZE], PDFUtil.NFI);
+			resource.CRC = pData[KEY_CRC];
+			resource.Name = pData[KEY_NAME];
+			resource.Modified = Int64.Parse(pData[KEY_MODIFIED], PDFUtil.NFI);
+			resource.MarkupID = Int32.Parse(pData[KEY_MARKUP_ID], PDFUtil.NFI);
+			resource.DocumentID = Int32.Parse(pData[KEY_DOCUMENT_ID], PDFUtil.NFI);
+			resource.UserID = Int32.Parse(pData[KEY_USER_ID], PDFUtil.NFI);
+			return resource;
+		}
+
+		/// <summary>
+		/// A resource of the active Studio server.
+		/// </summary>
+		public StudioRemoteMarkupResource(int pMarkupID, int pRemoteDocumentID, string pSessionID,
+			int pResourceID, int pDataSize, string pCRC, DateTime pModified, string pName, string pUserID)
+			: this(pMarkupID, pRemoteDocumentID, APreferences.Keg.StudioURL, pSessionID, pResourceID, pDataSize, pCRC, pModified, pName, pUserID)
+		{
 		}
 
 		public StudioRemoteMarkupResource(int pMarkupID, int pRemoteDocumentID, string pServerURL, string pSessionID,

@@ -272,6 +272,11 @@ namespace DradeZa.Remote
             return property;
         }
 
+        public void Update(Dictionary<String, String> pData)
+        {
+            Update(fromDictionary(pData));
+        }
+
         public void Update(FileProperty pData)
         {
 				m_iDocumentID = pData.DocumentID;
