@@ -19,6 +19,11 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		void Update(IDictionary<string, string> pData);
 
+		/// <summary>
+		/// The same update from the server's response object.
+		/// </summary>
+		void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData);
+
 		int GetSize();
 
 		void Download();

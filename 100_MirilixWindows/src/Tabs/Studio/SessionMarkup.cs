@@ -62,6 +62,17 @@ namespace Mirilix.Windows.Tabs.Studio
 			m_oSessionMarkups.RegisterMarkup(MarkupID, this);
 		}
 
+		/// <summary>
+		/// A markup the session's notifications carry as the server's response object, kept under
+		/// the active Studio server.
+		/// </summary>
+		public SessionMarkup(SessionMarkups pSessionMarkups, DradeZa.Remote.StudioRemoteDocument pRemoteDocument, Mirilix.Studio.Data.ResponseObjects.Markup pData)
+		{
+			m_oSessionMarkups = pSessionMarkups;
+			m_oRemoteMarkup = new DradeZa.Remote.StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, DradeZa.APreferences.Keg.StudioURL, pData);
+			m_oSessionMarkups.RegisterMarkup(MarkupID, this);
+		}
+
 		#endregion
 
 		#region Method
@@ -74,6 +85,15 @@ namespace Mirilix.Windows.Tabs.Studio
 			{
 				// Any update that carries resources refetches them all, so their list stays in
 				// sync with the server.
+				DownloadResources();
+			}
+		}
+
+		public void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData)
+		{
+			m_oRemoteMarkup.Update(pData);
+			if (m_oRemoteMarkup.ResourceCount > 0)
+			{
 				DownloadResources();
 			}
 		}
