@@ -404,11 +404,11 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 StudioRemoteDocument remoteDoc = null;
                 Document doc = pAnnotation.Document;
-                // Temporary documents (IsTempRemote) carry their session document in
-                // RealRemoteDocument rather than in RemoteDocument.
+                // Temporary documents (IsTempRemote) carry the session document they stand for
+                // in RemoteDocument, as the session's own documents do.
                 if (doc.IsTempRemote)
                 {
-                    remoteDoc = doc.RealRemoteDocument as StudioRemoteDocument;
+                    remoteDoc = doc.RemoteDocument as StudioRemoteDocument;
                 }
                 else if(doc.IsRemote)
                 {
