@@ -225,7 +225,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                 // Moves the summary pages to the front. The links were built with
                 // CombinedReportHyperlinkActionProvider over reportDoc, which presumably lets them
                 // follow the move.
-                reportDoc.DocCatalog.PageMove(-1, lowPgs);
+                reportDoc.DocCatalog.Pages.Move(-1, lowPgs, false);
             }
             finally
             {
