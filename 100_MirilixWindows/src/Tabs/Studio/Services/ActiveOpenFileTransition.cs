@@ -5,7 +5,6 @@ using Mirilix.Framework;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
-using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 
@@ -69,6 +68,18 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             // kind of open.
             m_bCheckoutOnOpen = pCheckoutOnOpen;
             m_bForceRefresh = pForceRefresh;
+        }
+
+        /// <summary>
+        /// The same open into the given documents (null for the viewer's).
+        /// </summary>
+        public ActiveOpenFileTransition(IProjectContext pProjectContext,
+                                        bool pCheckoutOnOpen,
+                                        bool pForceRefresh,
+                                        DradeZa.Documents pDocuments)
+            : this(pProjectContext, pCheckoutOnOpen, pForceRefresh)
+        {
+            m_oDocuments = pDocuments;
         }
 
         private readonly IWinDMSManager m_oDMSManager;

@@ -10,7 +10,6 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     using Mirilix.Windows.Tabs.Studio.Models;
     using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Models.Transitions;
-    using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
@@ -26,7 +25,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
     /// Opens the read-only project copy of a file, replacing the local copy from a downloaded temp
     /// file when the token says an update is required.
     /// </summary>
-    public class ActiveOpenProjectCopyFileTransition : FileTransition, IOpenProjectCopyFileTransition
+    public class ActiveOpenProjectCopyFileTransition : FileTransition, IOpenProjectCopyFileTransition, Projects.FileTransitions.IOpenProjectCopyFileTransition
     {
         private readonly IWinDMSManager _dmsManager;
 
