@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Windows.OCR;
+using ZenneTra;
 using Xunit;
 using CoreResources = Mirilix.Core.Localization.Properties.Resources;
 

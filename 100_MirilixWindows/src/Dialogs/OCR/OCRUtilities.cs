@@ -14,6 +14,7 @@ using Mirilix.Redline.Dialogs.PagesManagement.CropPages;
 using Mirilix.Framework.Dialogs.PagesManagement.InsertFiles;
 using Mirilix.Framework.Printing;
 using Mirilix.Windows.View.Input;
+using Mirilix.Windows.OCR;
 using System;
 using System.Collections.Generic;
 using System.IO;
