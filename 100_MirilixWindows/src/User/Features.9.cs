@@ -118,10 +118,10 @@ namespace Mirilix.Windows.User
 		/// <summary>
 		/// Refreshes the "Document" features from the active document and its security flags:
 		/// printing needs the print permission, the commands that add or remove pages the page
-		/// assembly permission, copying pages out the extract permission (as the thumbnails' cut
-		/// does), overlaying pages the edit permission, the commands that add markups the comment
-		/// permission. Rotating needs only a
-		/// document: without edit rights it turns the view. Pasting pages is refreshed with the
+		/// assembly permission, extracting pages the extract permission, copying and cutting pages
+		/// also the save-as-remote permission (as the thumbnails' copy and cut do), overlaying pages
+		/// the edit permission, the commands that add markups the comment permission. Rotating needs
+		/// only a document: without edit rights it turns the view. Pasting pages is refreshed with the
 		/// other paste commands (RefreshPaste).
 		/// </summary>
 		private void RefreshDisplayDocument()
@@ -146,11 +146,9 @@ namespace Mirilix.Windows.User
 				fm[key].CanEnable = hasDocument && flags.CanAssembleDocument;
 			}
 
-			foreach (string key in new[] { DocumentExtractPages, DocumentCopyPages })
-			{
-				fm[key].CanEnable = hasDocument && flags.CanExtract;
-			}
-			fm[DocumentCutPages].CanEnable = hasDocument && flags.CanExtract && flags.CanAssembleDocument;
+			fm[DocumentExtractPages].CanEnable = hasDocument && flags.CanExtract;
+			fm[DocumentCopyPages].CanEnable = hasDocument && flags.CanExtract && flags.CanSaveAsRemote;
+			fm[DocumentCutPages].CanEnable = hasDocument && flags.CanExtract && flags.CanSaveAsRemote && flags.CanAssembleDocument;
 			fm[DocumentOverlayPages].CanEnable = hasDocument && flags.CanEdit;
 
 			foreach (string key in new[] { DocumentApplyStamp, DocumentMarkupSpellingMistakes, DocumentCreateHyperlinksFromURLs,
