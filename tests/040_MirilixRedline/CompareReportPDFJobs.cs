@@ -93,7 +93,7 @@ namespace Mirilix.Tests.Redline
                         int ticks = 0;
                         closer.Tick += (t, a) =>
                         {
-                            DialogMessage message = Application.OpenForms.OfType<DialogMessage>().LastOrDefault();
+                            DialogMessage message = Application.OpenForms.OfType<DialogMessage>().LastOrDefault(m => m.Visible);
                             if (message == null && ++ticks < 50)
                                 return;
                             closer.Stop();
