@@ -661,7 +661,7 @@ namespace Mirilix.Windows.User
 			FeatureManager.Register(ShowBFXTab, HelpResources.StrFeatureRemoteFilesBFX, "BFX",
 				delegate
 				{
-					(Revu.DockTabs["File Manager"] as DockTabFileManager)?.ShowTabBFX();
+					Revu.DockTabs["File Exchange"]?.ShowTab();
 				}, Keys.K | Keys.Alt);
 
 			FeatureManager.Register(SpellCheck, HelpResources.StrFeatureCheckSpellingInMarkups, "Spelling", false,

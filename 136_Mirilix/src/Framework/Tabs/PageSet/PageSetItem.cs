@@ -87,6 +87,14 @@ namespace Mirilix.Framework.Tabs.PageSet {
         public DradeZa.Tags.Tag GetTag(DradeZa.Tags.TagId id) {
             return System.Linq.Enumerable.FirstOrDefault(Tags, t => t.ID == id);
         }
+        /// <summary>Gets the Sheet Number for this document: the text of its sheet number tag, or empty without one.</summary>
+        public string SheetNumberTag {
+            get {
+                var tag = GetTag(DradeZa.Tags.TagId.SheetNumber);
+                if (tag == null) return string.Empty;
+                return tag.ToString();
+            }
+        }
         /// <summary>
         /// Determines whether the tag already exists in the tags of the PageSet Item
         /// </summary>
