@@ -115,6 +115,59 @@ namespace Mirilix.Windows.Tabs.Studio
 		#region Helpers
 
 		/// <summary>
+		/// Reads the entry the way its icon does: the type of its one markup, or of a lone group's
+		/// primary; pStatus for a status reply, pMultipleMarkups for several other markups. False
+		/// when the markups are deleted, or the one markup is not loaded yet.
+		/// </summary>
+		public bool TryGetType(out AnnotationTypeEnu pType, out bool pMultipleMarkups, out bool pStatus)
+		{
+			pType = AnnotationTypeEnu.Markup;
+			pMultipleMarkups = false;
+			pStatus = false;
+
+			if (m_MarkupIDs == null || m_MarkupIDs.Length == 0)
+				return false;
+
+			ISessionDocument oSessionDoc = m_oSession.SessionDocuments.FindSessionDocument(m_sDocumentID);
+			if (oSessionDoc == null)
+				return false;
+
+			List<Annotation> oMarkups = new List<Annotation>();
+			bool bAllMarkupsInvalid = true;
+			foreach (int MarkupID in m_MarkupIDs)
+			{
+				ISessionMarkup oSessionMarkup = oSessionDoc.SessionMarkups.FindMarkup(MarkupID);
+				if (oSessionMarkup != null || oSessionDoc.SessionMarkups.IsMarkupRegistered(MarkupID))
+					bAllMarkupsInvalid = false;
+
+				AnnotationMarkup oMarkup = oSessionMarkup?.RemoteMarkup.Markup;
+				if (oMarkup != null)
+					oMarkups.Add(oMarkup);
+			}
+
+			if (m_MarkupIDs.Length == 1)
+			{
+				if (oMarkups.Count == 0)
+					return false;
+
+				pStatus = IsStatus(oMarkups);
+				return pStatus || Annotation.TryGetType(oMarkups[0], out pType);
+			}
+
+			if (bAllMarkupsInvalid)
+				return false;
+
+			Annotation oGroup;
+			List<AnnotationMarkup> oContained;
+			if (AnnotationMarkup.IsGroupOnly(oMarkups, out oGroup, out oContained))
+				return Annotation.TryGetType(oGroup, out pType);
+
+			pStatus = IsStatus(oMarkups);
+			pMultipleMarkups = !pStatus;
+			return true;
+		}
+
+		/// <summary>
 		/// Picks the entry icon: a single markup shows its own image or the status icon, several
 		/// show a group, status or multiple icon, and anything unresolvable falls back to the gray
 		/// delete icon.
@@ -190,9 +243,6 @@ namespace Mirilix.Windows.Tabs.Studio
 						}
 						else
 						{
-							AnnotationText oNote;
-							AnnotationText oReply;
-
 							Annotation oGroup;
 							List<AnnotationMarkup> oContained;
 							if (AnnotationMarkup.IsGroupOnly(oMarkups, out oGroup, out oContained))
@@ -202,53 +252,7 @@ namespace Mirilix.Windows.Tabs.Studio
 							else
 							{
 								// Possibly like or question status, check if only one status is present
-								bool bIsStatus = false;
-								// One text markup with a state model is a lone status reply.
-								if (oMarkups.Count == 1)
-								{
-									oNote = oMarkups[0] as AnnotationText;
-									if (oNote != null && oNote.StateModel != null)
-									{
-										bIsStatus = true;
-									}
-								}
-								else if (oMarkups.Count == 2)
-								{
-									oNote = null;
-									AnnotationMarkup oOther = null;
-									foreach (Annotation oMarkup in oMarkups)
-									{
-										oReply = oMarkup as AnnotationText;
-										if (oReply != null && oReply.StateModel != null)
-										{
-											// If false, we found two text replies as well, must not be a status
-											if (oNote != null)
-											{
-												oNote = null;
-												break;
-											}
-											else
-											{
-												oNote = oReply;
-											}
-										}
-										else
-										{
-											oOther = oMarkup as AnnotationMarkup;
-										}
-									}
-
-									// If we found a note and another markup together, make sure the direct parent 
-									// of the note is the other markup to see if this is a status
-									if (oNote != null && oOther != null)
-									{
-										AnnotationMarkup oRoot = oNote.InReplyToRoot;
-										if (oRoot == oOther)
-										{
-											bIsStatus = true;
-										}
-									}
-								}
+								bool bIsStatus = IsStatus(oMarkups);
 
 								if (bIsStatus)
 								{
@@ -265,6 +269,66 @@ namespace Mirilix.Windows.Tabs.Studio
 			}
 
 			return Properties.Resources.delete_gray;
+		}
+
+		/// <summary>
+		/// True when the markups are a lone status reply, or a status reply together with the markup
+		/// it answers.
+		/// </summary>
+		private static bool IsStatus(List<Annotation> oMarkups)
+		{
+			AnnotationText oNote;
+			AnnotationText oReply;
+
+			bool bIsStatus = false;
+			// One text markup with a state model is a lone status reply.
+			if (oMarkups.Count == 1)
+			{
+				oNote = oMarkups[0] as AnnotationText;
+				if (oNote != null && oNote.StateModel != null)
+				{
+					bIsStatus = true;
+				}
+			}
+			else if (oMarkups.Count == 2)
+			{
+				oNote = null;
+				AnnotationMarkup oOther = null;
+				foreach (Annotation oMarkup in oMarkups)
+				{
+					oReply = oMarkup as AnnotationText;
+					if (oReply != null && oReply.StateModel != null)
+					{
+						// If false, we found two text replies as well, must not be a status
+						if (oNote != null)
+						{
+							oNote = null;
+							break;
+						}
+						else
+						{
+							oNote = oReply;
+						}
+					}
+					else
+					{
+						oOther = oMarkup as AnnotationMarkup;
+					}
+				}
+
+				// If we found a note and another markup together, make sure the direct parent 
+				// of the note is the other markup to see if this is a status
+				if (oNote != null && oOther != null)
+				{
+					AnnotationMarkup oRoot = oNote.InReplyToRoot;
+					if (oRoot == oOther)
+					{
+						bIsStatus = true;
+					}
+				}
+			}
+
+			return bIsStatus;
 		}
 
 		#endregion

@@ -20,6 +20,9 @@ namespace Mirilix.Windows.Tabs.Studio
         public static readonly int ICON_OFFSET = FormsUtil.ScaleUIHiRes(22);
         internal static readonly int ITEM_PADDING = FormsUtil.ScaleUIHiRes(16);
         internal static readonly int ITEM_SPACE = FormsUtil.ScaleUIHiRes(4);
+        // Lines after an item's first start at the padding (see the paint code), so wrapping
+        // narrows them by it.
+        internal static readonly int MAX_LINES = ITEM_PADDING;
 
         #region Private Fields
 
