@@ -325,22 +325,18 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			DialogTranslateMarkups obj = new DialogTranslateMarkups(_messageManager, Analytics);
+			DialogTranslateMarkupsWpfViewModel viewModel;
 
 			if (pActivePage == null)
 			{
-				if (obj.Init(null, 0, null))
-				{
-					obj.ShowDialog(ParentWindow);
-				}
+				viewModel = new DialogTranslateMarkupsWpfViewModel(null, 0, null, DMSManager, _messageManager, Analytics);
 			}
 			else
 			{
-				if (obj.Init(pActivePage.Document, pActivePage.Index, pSelectedPages))
-				{
-					obj.ShowDialog(ParentWindow);
-				}
+				viewModel = new DialogTranslateMarkupsWpfViewModel(pActivePage.Document, pActivePage.Index, pSelectedPages, DMSManager, _messageManager, Analytics);
 			}
+
+			viewModel.DialogService.ShowModal(viewModel);
 		}
 
 		// displays Page Numbering dialog

@@ -27,6 +27,8 @@ using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.Support.Text
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Takes snapshots of an area of a page.
     /// </summary>
@@ -63,7 +65,7 @@ namespace Mirilix.Windows.Support.Text
             }
             else
             {
-                points = GraphicUtil.FlattenCurve(pSpace.Path);
+                points = GraphicUtil.FlattenCurve(pSpace.Path, Mirilix.Types.Core.Enums.CurveToleranceQuality.Medium);
             }
 
             // When includeMarkups is null, the user preference decides.
@@ -364,7 +366,7 @@ namespace Mirilix.Windows.Support.Text
                 // Records the token state at entry. The flag is also set when SetPageAsStamp
                 // fails, and the token is checked again before the stamp is made.
                 var cancelled = cancel.IsCancellationRequested;
-                Document mockUpDoc = Redline.Core.Documents.CreateTempDocument();
+                Document mockUpDoc = Redline.Core.Documents.CreateTempDocument("temp.pdf");
                 var plist = new List<int>();
                 plist.Add(pDocumentContext.ActivePageIndex);
                 // The temporary document receives only the active page, at index 0.
@@ -393,7 +395,7 @@ namespace Mirilix.Windows.Support.Text
                     // placed at the copy's rectangle.
                     Redline.Core.GetInvoker().Invoke(new Action(() =>
                     {
-                        var markupTab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
+                        var markupTab = Redline.Core.DockTabs["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup;
                         copiedPage.Annotations.Load(false, true);
                         foreach (var ann in copiedPage.Annotations)
                         {
@@ -474,7 +476,7 @@ namespace Mirilix.Windows.Support.Text
                     
                     // The images were added last, so the kept 3D-view markups are raised above
                     // them.
-                    copiedPage.Annotations.BringToFront(markupsToKeep);
+                    copiedPage.Annotations.BringToFront(markupsToKeep, false);
                     
                     var flattenMarkupOptions = new FlattenMarkupOptions(Redline.Core.Documents, false)
                     {
@@ -487,7 +489,7 @@ namespace Mirilix.Windows.Support.Text
                 if (!cancel.IsCancellationRequested)
                 {
                     var annStamp =
-                        copiedPage.Annotations.Add(AnnotationTypeEnu.BRXStamp) as AnnotationBRXStamp;
+                        copiedPage.Annotations.Add(AnnotationTypeEnu.Stamp) as AnnotationBRXStamp;
 
                     annStamp.Snapshot = true;
                     // Progress and cleanse events reach the presenter only while the page is
