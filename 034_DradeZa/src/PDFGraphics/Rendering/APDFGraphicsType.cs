@@ -20,6 +20,8 @@ namespace DradeZa.PDFGraphics.Rendering
         Image=16,
         Export=32,
         // the OCR imaging's graphics; passed to CreatePDFGraphicsExtended only
-        ResourceSharing=64
+        ResourceSharing=64,
+        // an area of a page drawn into the bitmap of a snapshot (the snapshot tool's copy)
+        Snapshot=128
     }
 }

@@ -275,7 +275,7 @@ namespace Mirilix.Windows.Support.Text
                         {
                             DrawAnnotations = includeMarkups,
                             NoClip = true,
-                            AnnotationDimInfo = AnnotationContextDimInfo.CreateFromContext(dc)
+                            AnnotationDimInfo = Mirilix.Windows.View.AnnotationContextDimInfo.CreateFromContext(dc)
                         };
 
                         var request = new RenderServiceRequest(page)
