@@ -56,9 +56,20 @@ namespace Mirilix.Tests.Part180
             using (var dialog = new DialogBatchLinkSummary(Summary()))
             {
                 string report = null;
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (t, a) =>
+                {
+                    Form shownReport = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogRichTextBox" && f.Visible);
+                    if (shownReport != null)
+                    {
+                        closer.Stop();
+                        report = shownReport.Controls.Find("richTextBox", true)[0].Text;
+                        shownReport.Close();
+                    }
+                };
                 dialog.Shown += (s, e) =>
                 {
-                    Application.Idle += CloseReport;
+                    closer.Start();
                     ((Button)dialog.Controls.Find("buttonDetails", true)[0]).PerformClick();
                     dialog.Close();
                 };
@@ -66,17 +77,6 @@ namespace Mirilix.Tests.Part180
                 Assert.Contains(@"C:\plans\A-101.pdf", report);
                 Assert.Contains(@"C:\plans\A-102.pdf", report);
                 Assert.Contains(@"C:\plans\scan.pdf (1)", report);
-
-                void CloseReport(object sender, System.EventArgs e)
-                {
-                    Form shownReport = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogRichTextBox");
-                    if (shownReport != null)
-                    {
-                        Application.Idle -= CloseReport;
-                        report = shownReport.Controls.Find("richTextBox", true)[0].Text;
-                        shownReport.Close();
-                    }
-                }
             }
         }
     }
