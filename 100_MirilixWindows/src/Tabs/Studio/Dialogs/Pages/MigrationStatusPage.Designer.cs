@@ -33,22 +33,26 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
             // progressBar1
             // 
             resources.ApplyResources(this.progressBar1, "progressBar1");
+            this.progressBar1.Dock = System.Windows.Forms.DockStyle.Top;
             this.progressBar1.Name = "progressBar1";
             // 
             // currentStepStatusLabel
             // 
             resources.ApplyResources(this.currentStepStatusLabel, "currentStepStatusLabel");
+            this.currentStepStatusLabel.Dock = System.Windows.Forms.DockStyle.Top;
             this.currentStepStatusLabel.Name = "currentStepStatusLabel";
             // 
             // processOverviewStatus
             // 
             resources.ApplyResources(this.processOverviewStatus, "processOverviewStatus");
+            this.processOverviewStatus.Dock = System.Windows.Forms.DockStyle.Top;
             this.processOverviewStatus.Name = "processOverviewStatus";
             // 
             // logTextBox
             // 
             resources.ApplyResources(this.logTextBox, "logTextBox");
             this.logTextBox.BackColor = System.Drawing.SystemColors.Window;
+            this.logTextBox.Dock = System.Windows.Forms.DockStyle.Fill;
             this.logTextBox.Name = "logTextBox";
             this.logTextBox.ReadOnly = true;
             this.logTextBox.Text = Mirilix.Windows.Properties.Resources.StrResizeStamp;
