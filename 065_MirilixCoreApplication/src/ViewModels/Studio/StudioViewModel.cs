@@ -187,6 +187,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
+        /// The expiry a new session starts from: today at 17:00 (local time), the day and hour the
+        /// create-session dialog offers first.
+        /// </summary>
+        public static DateTime GetDefaultSessionExpirationDate()
+        {
+            return DateTime.Today.AddHours(17);
+        }
+
+        /// <summary>
         /// The signed-in user's groups, or with a project id the project's groups; includeUnapprovedStudioGroups adds
         /// the user's own groups that the project does not have yet.
         /// </summary>
