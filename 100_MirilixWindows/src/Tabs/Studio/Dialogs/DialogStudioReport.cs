@@ -172,7 +172,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 			tableLayoutPanel.Dock = DockStyle.Top;
 			tableLayoutPanel.AutoSize = true;
 			tableLayoutPanel.Padding = new Padding(8);
-			AddRow(CoreLoc.Translated.StrReportOptions, comboBoxReportType);
+			AddRow(Resources.StrReport, comboBoxReportType);
 			AddRow(CoreLoc.Translated.StrTitleColon, textBoxTitle);
 			AddRow(CoreLoc.Translated.StrNotesColon, textBoxNotesTitle);
 			AddRow(string.Empty, textBoxNotes);
@@ -192,6 +192,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 			buttonOK.Location = new Point(buttonCancel.Left - buttonOK.Width - 6, buttonCancel.Top);
 			Controls.Add(tableLayoutPanel);
 			Name = "DialogStudioReport";
+			Text = CoreLoc.Translated.StrReportOptions;
 			StartPosition = FormStartPosition.CenterParent;
 			ResumeLayout(false);
 			PerformLayout();
