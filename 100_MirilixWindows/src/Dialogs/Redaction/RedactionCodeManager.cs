@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.Modules;
-using Mirilix.Windows.Preferences;
 
-namespace Mirilix.Windows.Redaction
+namespace Mirilix.Windows.Dialogs.Redaction
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class RedactionCodeManager : IUserSettings
 	{
 		#region Keys
