@@ -130,7 +130,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private static readonly int m_iProgressID = UniqueID.Get();
 
-		private static Document ms_docInsertingFrom = null;
+		/// <summary>
+		/// The document whose pages are being inserted; the progress handler names it and moves to its
+		/// share of the bar when it changes.
+		/// </summary>
+		public static Document WorkingDoc { get; set; }
 
 		protected override void Dispose(bool disposing)
 		{
@@ -453,7 +457,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				bool flag2 = false;
 				if (_Files == null)
 				{
-					if (this.TryAddOpenFiles())
+					if (this.listViewInsertFiles.Items.Count > 0 || this.TryAddOpenFiles())
 					{
 						flag2 = true;
 					}
@@ -506,13 +510,37 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			return true;
 		}
 
+		/// <summary>
+		/// Lists the pages of the given documents (a set's pages, say) as the files to insert, so
+		/// that Init asks for none.
+		/// </summary>
+		internal void PreInit(List<PageRangeDocItem> pDocItems)
+		{
+			foreach (PageRangeDocItem docItem in pDocItems)
+			{
+				if (docItem.Document == null || docItem.Pages.Count == 0)
+				{
+					continue;
+				}
+				InsertFileItem insertFileItem = new InsertFileItem(docItem.Document);
+				insertFileItem.SelectedPages = docItem.Pages;
+				insertFileItem.UpdateSubitems();
+				this.listViewInsertFiles.Items.Add(insertFileItem);
+			}
+		}
+
+		internal bool Init(Document pDocument, int pLocation, string[] pFiles, bool pIsDocWithoutPages, bool pIsInsertLayeredPage)
+		{
+			return this.Start(Redline.Core, pDocument, pLocation, pFiles, pIsDocWithoutPages, pIsInsertLayeredPage);
+		}
+
 		private void Cleanup()
 		{
 			this.m_document = null;
 			this.m_docInsertingFrom = null;
 			// The static must be reset as well, or a later run could compare against a document
 			// from an earlier insert.
-			DialogInsertPages.ms_docInsertingFrom = null;
+			DialogInsertPages.WorkingDoc = null;
 			this.m_InsertFileList = null;
 			if (this.m_progress != null)
 			{
@@ -936,7 +964,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// the list is empty, so the count is at least 1 here.
 			this.m_fNextFileProgress = 1f / (float)this.listViewInsertFiles.Items.Count;
 			this.m_docInsertingFrom = null;
-			DialogInsertPages.ms_docInsertingFrom = null;
+			DialogInsertPages.WorkingDoc = null;
 			this.m_bIncludeBookmarks = this.checkBoxIncludeBookmarks.Checked;
 			this.m_bIncludeFileAttach = this.checkBoxIncludeFileAttachments.Checked;
 			this.m_bMergeDocProp = this.checkBoxMergeDocProperties.Checked;
@@ -1059,10 +1087,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				// A change in the static source document marks the start of the next file. The
 				// offset starts at -1 in buttonOK_Click, so the first change moves it to 0.
-				if (DialogInsertPages.ms_docInsertingFrom != this.m_docInsertingFrom)
+				if (DialogInsertPages.WorkingDoc != this.m_docInsertingFrom)
 				{
-					this.m_progress.Message = string.Format(Resources.InsertingFromFileFormat(), Path.GetFileName(DialogInsertPages.ms_docInsertingFrom.FileName));
-					this.m_docInsertingFrom = DialogInsertPages.ms_docInsertingFrom;
+					this.m_progress.Message = string.Format(Resources.InsertingFromFileFormat(), Path.GetFileName(DialogInsertPages.WorkingDoc.FileName));
+					this.m_docInsertingFrom = DialogInsertPages.WorkingDoc;
 					this.m_iNextFileProgressOffset++;
 				}
 				// Progress is spread evenly over the files: each file owns a 1/N slice, the offset
@@ -1087,7 +1115,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					// Set before each insert so the progress handler can name the file and move to
 					// its slice of the bar. It is static because this method is static and has no
 					// dialog instance.
-					DialogInsertPages.ms_docInsertingFrom = insertFileData.Document;
+					DialogInsertPages.WorkingDoc = insertFileData.Document;
 					List<int> pagesList = insertFileData.GetPagesList();
 					if (pInterleavePages)
 					{
@@ -1167,7 +1195,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					for (int j = 0; j < pInsertFileDataList.Count; j++)
 					{
 						InsertFileData insertFileData = pInsertFileDataList[j];
-						DialogInsertPages.ms_docInsertingFrom = insertFileData.Document;
+						DialogInsertPages.WorkingDoc = insertFileData.Document;
 						List<int> pagesList = insertFileData.GetPagesList();
 						// Every file adds its layers to the same single page at pLocation.
 						pDoc.DocCatalog.Pages[pLocation].AddPageLayers(out List<DradeZa.OptionalContent.OCGroup> ocGroups, null, new Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData(insertFileData.Document, PageRangeEnum.Custom, pagesList), -1, pAddToActivePage, false, false, pProgressID);

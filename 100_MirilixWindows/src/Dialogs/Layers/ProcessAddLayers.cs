@@ -23,6 +23,7 @@ using Mirilix.Core.Localization;
 using UniqueID = DradeZa.UniqueID;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData;
+using DialogInsertPages = Mirilix.Redline.Dialogs.PagesManagement.DialogInsertPages;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -33,6 +33,7 @@ using Mirilix.Framework.Tabs;
 using UniqueID = DradeZa.UniqueID;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using InsertFileData = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData;
+using DialogInsertPages = Mirilix.Redline.Dialogs.PagesManagement.DialogInsertPages;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;
