@@ -1102,6 +1102,18 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		public static bool ApplyInsertPages(Document pDoc, int pLocation, List<InsertFileData> pInsertFileDataList, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pInterleavePages, int pProgressID)
 		{
+			List<Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData> insertFileDataList = pInsertFileDataList?.ConvertAll(ifd => new Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData(ifd.Document, PageRangeEnum.Custom, ifd.GetPagesList()));
+			return DialogInsertPages.ApplyInsertPages(pDoc, pLocation, insertFileDataList, null, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, true, pInterleavePages, false, pProgressID, 0, null);
+		}
+
+		/// <summary>
+		/// Inserts the pages of each file at pLocation, or one by one between the document's pages
+		/// when interleaving. The engine's map of each insert's source pages to the new ones is
+		/// added to pPageMaps, in insert order, when a list is given; the outline items the inserts
+		/// leave to post-process are added to pOutlineItemsToPostProcess.
+		/// </summary>
+		public static bool ApplyInsertPages(Document pDoc, int pLocation, List<Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData> pInsertFileDataList, List<UpdateHyperlinkPageMap> pPageMaps, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pInterleavePages, bool pUseFileNameAsPageLabel, int pProgressID, int pBookmarkPageOffset, List<DradeZa.Outlines.DestinationInfo> pOutlineItemsToPostProcess)
+		{
 			try
 			{
 				if (pDoc == null || pLocation < 0 || pLocation > pDoc.DocCatalog.Pages.Count || pInsertFileDataList == null)
@@ -1109,14 +1121,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					return false;
 				}
 				int num = pLocation;
+				UpdateHyperlinkPageMap pageMap;
 				for (int i = 0; i < pInsertFileDataList.Count; i++)
 				{
-					InsertFileData insertFileData = pInsertFileDataList[i];
+					Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData insertFileData = pInsertFileDataList[i];
 					// Set before each insert so the progress handler can name the file and move to
 					// its slice of the bar. It is static because this method is static and has no
 					// dialog instance.
 					DialogInsertPages.WorkingDoc = insertFileData.Document;
-					List<int> pagesList = insertFileData.GetPagesList();
+					List<int> pagesList = insertFileData.Pages;
 					if (pInterleavePages)
 					{
 						bool flag = true;
@@ -1126,7 +1139,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 							{
 								current
 							};
-							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, true, false, pProgressID);
+							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
+							pPageMaps?.Add(pageMap);
 							// Steps by two because each inserted page is followed by one existing
 							// page of the target. Inserting at 0 and then 2 gives new, old, new,
 							// old.
@@ -1142,7 +1156,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						// Inserts at pLocation, which moves past each earlier file's pages, so the
 						// files come out in list order. In interleave mode the position num runs
 						// on its own and carries over between files.
-						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, true, false, pProgressID);
+						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
+						pPageMaps?.Add(pageMap);
 					}
 					pLocation += pagesList.Count;
 				}
