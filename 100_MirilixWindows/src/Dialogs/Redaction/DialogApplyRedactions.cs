@@ -11,17 +11,22 @@ using Mirilix.Core.Localization.Properties;
 using Mirilix.Core.PDF;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dialogs.PagesManagement;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Windows.PDF;
 using DradeZa;
 using Mirilix.Revu.Model.Core;
 using DradeZa.PDFGraphics.Cleanse;
 using System.IO;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 
-namespace Mirilix.Windows.Redaction
+namespace Mirilix.Windows.Dialogs.Redaction
 {
-    public partial class DialogApplyRedactions : Dialogs.PagesManagement.DialogPageManBase
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
+
+    public partial class DialogApplyRedactions : Mirilix.Framework.Dialogs.PagesManagement.DialogPageManBase
     {
         /// <summary>
         /// Static, so every instance of this dialog tags its page progress with the same id for the
@@ -33,6 +38,7 @@ namespace Mirilix.Windows.Redaction
 
         private const string KEY_REDACT_MULTI_MOD_MSG = "RedactMuiltiModMsg";
 
+        private readonly IShowMessage m_oMessageManager;
         private Dialogs.DialogProgressViewModel m_oDialogProgress;
         private Boolean m_bLoading;
         private Boolean m_bSuccess;
@@ -50,7 +56,7 @@ namespace Mirilix.Windows.Redaction
         
         #region Construction
 
-        public DialogApplyRedactions()
+        private DialogApplyRedactions()
         {
             m_bLoading = false;
             m_bSuccess = false;
@@ -62,6 +68,15 @@ namespace Mirilix.Windows.Redaction
             // Init toolstrip
             toolStripNavigation.BackColor = SystemColors.Control;
             toolStripNavigation.Renderer = new FormsUtil.NorraReltripRenderer();
+        }
+
+        /// <summary>
+        /// The dialog's own messages are shown through the program's message manager.
+        /// </summary>
+        public DialogApplyRedactions(IShowMessage pMessageManager)
+            : this()
+        {
+            m_oMessageManager = pMessageManager;
         }
 
 
@@ -119,15 +134,15 @@ namespace Mirilix.Windows.Redaction
 
                 switch (m_oRedactionOptions.DeleteMarkupMode)
                 {
-                    case RedactionOptions.DeleteModeEnum.none:
+                    case RedactionOptions.DeleteModeEnum.None:
                         checkBoxDeleteIntersectingAnnotations.Checked = false;
                         checkBoxAllMarkups.Checked = false;
                         break;
-                    case RedactionOptions.DeleteModeEnum.intersecting_only:
+                    case RedactionOptions.DeleteModeEnum.Intersecting:
                         checkBoxDeleteIntersectingAnnotations.Checked = true;
                         checkBoxAllMarkups.Checked = false;
                         break;
-                    case RedactionOptions.DeleteModeEnum.all:
+                    case RedactionOptions.DeleteModeEnum.All:
                         checkBoxDeleteIntersectingAnnotations.Checked = false;
                         checkBoxAllMarkups.Checked = true;
                         break;
@@ -135,15 +150,15 @@ namespace Mirilix.Windows.Redaction
 
                 switch (m_oRedactionOptions.DeleteFormFieldMode)
                 {
-                    case RedactionOptions.DeleteModeEnum.none:
+                    case RedactionOptions.DeleteModeEnum.None:
                         checkBoxDeleteIntersectingFormFields.Checked = false;
                         checkBoxAllFormFields.Checked = false;
                         break;
-                    case RedactionOptions.DeleteModeEnum.intersecting_only:
+                    case RedactionOptions.DeleteModeEnum.Intersecting:
                         checkBoxDeleteIntersectingFormFields.Checked = true;
                         checkBoxAllFormFields.Checked = false;
                         break;
-                    case RedactionOptions.DeleteModeEnum.all:
+                    case RedactionOptions.DeleteModeEnum.All:
                         checkBoxDeleteIntersectingFormFields.Checked = false;
                         checkBoxAllFormFields.Checked = true;
                         break;
@@ -175,24 +190,24 @@ namespace Mirilix.Windows.Redaction
         {
             // If both boxes were somehow checked, intersecting wins over all. RefreshDisplay
             // normally keeps the two mutually exclusive.
-            RedactionOptions.DeleteModeEnum eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.none;
+            RedactionOptions.DeleteModeEnum eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.None;
             if (checkBoxDeleteIntersectingAnnotations.Checked)
             {
-                eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.intersecting_only;
+                eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.Intersecting;
             }
             else if (checkBoxAllMarkups.Checked)
             {
-                eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.all;
+                eDeleteMarkupMode = RedactionOptions.DeleteModeEnum.All;
             }
 
-            RedactionOptions.DeleteModeEnum eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.none;
+            RedactionOptions.DeleteModeEnum eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.None;
             if (checkBoxDeleteIntersectingFormFields.Checked)
             {
-                eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.intersecting_only;
+                eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.Intersecting;
             }
             else if (checkBoxAllFormFields.Checked)
             {
-                eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.all;
+                eDeleteFormFieldMode = RedactionOptions.DeleteModeEnum.All;
             }
 
             m_oRedactionOptions.DeleteMarkupMode = eDeleteMarkupMode;
@@ -417,9 +432,7 @@ namespace Mirilix.Windows.Redaction
                 // DialogResult.None keeps the dialog open so the range can be corrected.
                 if (docItem.Pages.Count == 0)
                 {
-                    var dm = new Dialogs.DialogMessage(Dialogs.DialogMessage.DialogMessageEnum.ok);
-                    dm.Statement = Core.Localization.Properties.Resources.StrErrNoPagesToRedact;
-                    dm.ShowDialog(this);
+                    m_oMessageManager.DoErrorMessage(Core.Localization.Properties.Resources.StrErrNoPagesToRedact, this);
                     this.DialogResult = DialogResult.None;
                     return;
                 }
@@ -434,7 +447,7 @@ namespace Mirilix.Windows.Redaction
             // to confirm first. The prompt can be suppressed through the show-again key.
             if (TmpDocuments.Count > 0)
             {
-                if (Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.ok_cancel,
+                if (Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel,
                     DialogMessage.DialogMessageEnum.ok,
                     Core.Localization.Properties.Resources.StrAreYouSureModAndSave,
                     KEY_REDACT_MULTI_MOD_MSG) != DialogResult.OK)
@@ -521,20 +534,20 @@ namespace Mirilix.Windows.Redaction
             {
                 // Pages are redacted only while the priority lock on all of them is held. The lock
                 // is released only if it was actually entered, even when RedactContent throws.
-                PriorityLocked = pDoc.Pages.PriorityLockEnter(1.0f, PresenterPages);
+                PriorityLocked = pDoc.PriorityLockEnter(1.0f, PresenterPages, true);
                 if (PriorityLocked)
                 {
                     foreach (Page onePage in PresenterPages)
                     {
                         // Report progress using the start, and coincidentally end of 
                         // progress, of redaction task.
-                        onePage.RedactContent(pRedactionOptions, REDACTION_ID);
+                        onePage.RedactContent(pRedactionOptions, REDACTION_ID, System.Threading.CancellationToken.None);
                     }
                 }
             }
             finally
             {
-                if (PriorityLocked) pDoc.Pages.PriorityLockExit();
+                if (PriorityLocked) pDoc.PriorityLockExit(1.0f);
             }
 
             return true;

@@ -2,7 +2,7 @@ using Mirilix.Core.Localization.Properties;
 using Mirilix.Framework.Dialogs;
 using System.Windows.Forms;
 
-namespace Mirilix.Windows.Redaction
+namespace Mirilix.Windows.Dialogs.Redaction
 {
 	using Redline = Mirilix.Framework.Redline;
 
@@ -97,7 +97,7 @@ namespace Mirilix.Windows.Redaction
 			// 
 			// pictureBoxWarning
 			// 
-			this.pictureBoxWarning.Image = Mirilix.Windows.Redaction.Properties.Resources.warning;
+			this.pictureBoxWarning.Image = Mirilix.Properties.Resources.warning;
 			resources.ApplyResources(this.pictureBoxWarning, "pictureBoxWarning");
 			this.pictureBoxWarning.Name = "pictureBoxWarning";
 			this.pictureBoxWarning.TabStop = false;

@@ -1,4 +1,4 @@
-namespace Mirilix.Windows.Redaction
+namespace Mirilix.Windows.Dialogs.Redaction
 {
     partial class DialogApplyRedactions
     {
@@ -139,7 +139,7 @@ namespace Mirilix.Windows.Redaction
             // toolStripButtonFirst
             // 
             this.toolStripButtonFirst.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonFirst.Image = global::Mirilix.Windows.Redaction.Properties.Resources.nav_begin;
+            this.toolStripButtonFirst.Image = global::Mirilix.Windows.Properties.Resources.nav_begin;
             resources.ApplyResources(this.toolStripButtonFirst, "toolStripButtonFirst");
             this.toolStripButtonFirst.Name = "toolStripButtonFirst";
             this.toolStripButtonFirst.Click += new System.EventHandler(this.toolStripButton1_Click);
@@ -147,7 +147,7 @@ namespace Mirilix.Windows.Redaction
             // toolStripButtonLast
             // 
             this.toolStripButtonLast.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonLast.Image = global::Mirilix.Windows.Redaction.Properties.Resources.nav_end;
+            this.toolStripButtonLast.Image = global::Mirilix.Windows.Properties.Resources.nav_end;
             resources.ApplyResources(this.toolStripButtonLast, "toolStripButtonLast");
             this.toolStripButtonLast.Name = "toolStripButtonLast";
             this.toolStripButtonLast.Click += new System.EventHandler(this.toolStripButton2_Click);
@@ -235,7 +235,7 @@ namespace Mirilix.Windows.Redaction
             // 
             // pictureBoxWarning
             // 
-            this.pictureBoxWarning.Image = global::Mirilix.Windows.Redaction.Properties.Resources.warning;
+            this.pictureBoxWarning.Image = global::Mirilix.Properties.Resources.warning;
             resources.ApplyResources(this.pictureBoxWarning, "pictureBoxWarning");
             this.pictureBoxWarning.Name = "pictureBoxWarning";
             this.pictureBoxWarning.TabStop = false;
