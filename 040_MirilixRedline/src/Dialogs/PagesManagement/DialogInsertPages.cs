@@ -130,7 +130,11 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		private static readonly int m_iProgressID = UniqueID.Get();
 
-		private static Document ms_docInsertingFrom = null;
+		/// <summary>
+		/// The document whose pages are being inserted; the progress handler names it and moves to its
+		/// share of the bar when it changes.
+		/// </summary>
+		public static Document WorkingDoc { get; set; }
 
 		protected override void Dispose(bool disposing)
 		{
@@ -453,7 +457,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 				bool flag2 = false;
 				if (_Files == null)
 				{
-					if (this.TryAddOpenFiles())
+					if (this.listViewInsertFiles.Items.Count > 0 || this.TryAddOpenFiles())
 					{
 						flag2 = true;
 					}
@@ -506,13 +510,37 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			return true;
 		}
 
+		/// <summary>
+		/// Lists the pages of the given documents (a set's pages, say) as the files to insert, so
+		/// that Init asks for none.
+		/// </summary>
+		internal void PreInit(List<PageRangeDocItem> pDocItems)
+		{
+			foreach (PageRangeDocItem docItem in pDocItems)
+			{
+				if (docItem.Document == null || docItem.Pages.Count == 0)
+				{
+					continue;
+				}
+				InsertFileItem insertFileItem = new InsertFileItem(docItem.Document);
+				insertFileItem.SelectedPages = docItem.Pages;
+				insertFileItem.UpdateSubitems();
+				this.listViewInsertFiles.Items.Add(insertFileItem);
+			}
+		}
+
+		internal bool Init(Document pDocument, int pLocation, string[] pFiles, bool pIsDocWithoutPages, bool pIsInsertLayeredPage)
+		{
+			return this.Start(Redline.Core, pDocument, pLocation, pFiles, pIsDocWithoutPages, pIsInsertLayeredPage);
+		}
+
 		private void Cleanup()
 		{
 			this.m_document = null;
 			this.m_docInsertingFrom = null;
 			// The static must be reset as well, or a later run could compare against a document
 			// from an earlier insert.
-			DialogInsertPages.ms_docInsertingFrom = null;
+			DialogInsertPages.WorkingDoc = null;
 			this.m_InsertFileList = null;
 			if (this.m_progress != null)
 			{
@@ -936,7 +964,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// the list is empty, so the count is at least 1 here.
 			this.m_fNextFileProgress = 1f / (float)this.listViewInsertFiles.Items.Count;
 			this.m_docInsertingFrom = null;
-			DialogInsertPages.ms_docInsertingFrom = null;
+			DialogInsertPages.WorkingDoc = null;
 			this.m_bIncludeBookmarks = this.checkBoxIncludeBookmarks.Checked;
 			this.m_bIncludeFileAttach = this.checkBoxIncludeFileAttachments.Checked;
 			this.m_bMergeDocProp = this.checkBoxMergeDocProperties.Checked;
@@ -1059,10 +1087,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			{
 				// A change in the static source document marks the start of the next file. The
 				// offset starts at -1 in buttonOK_Click, so the first change moves it to 0.
-				if (DialogInsertPages.ms_docInsertingFrom != this.m_docInsertingFrom)
+				if (DialogInsertPages.WorkingDoc != this.m_docInsertingFrom)
 				{
-					this.m_progress.Message = string.Format(Resources.InsertingFromFileFormat(), Path.GetFileName(DialogInsertPages.ms_docInsertingFrom.FileName));
-					this.m_docInsertingFrom = DialogInsertPages.ms_docInsertingFrom;
+					this.m_progress.Message = string.Format(Resources.InsertingFromFileFormat(), Path.GetFileName(DialogInsertPages.WorkingDoc.FileName));
+					this.m_docInsertingFrom = DialogInsertPages.WorkingDoc;
 					this.m_iNextFileProgressOffset++;
 				}
 				// Progress is spread evenly over the files: each file owns a 1/N slice, the offset
@@ -1074,6 +1102,18 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 		public static bool ApplyInsertPages(Document pDoc, int pLocation, List<InsertFileData> pInsertFileDataList, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pInterleavePages, int pProgressID)
 		{
+			List<Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData> insertFileDataList = pInsertFileDataList?.ConvertAll(ifd => new Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData(ifd.Document, PageRangeEnum.Custom, ifd.GetPagesList()));
+			return DialogInsertPages.ApplyInsertPages(pDoc, pLocation, insertFileDataList, null, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, true, pInterleavePages, false, pProgressID, 0, null);
+		}
+
+		/// <summary>
+		/// Inserts the pages of each file at pLocation, or one by one between the document's pages
+		/// when interleaving. The engine's map of each insert's source pages to the new ones is
+		/// added to pPageMaps, in insert order, when a list is given; the outline items the inserts
+		/// leave to post-process are added to pOutlineItemsToPostProcess.
+		/// </summary>
+		public static bool ApplyInsertPages(Document pDoc, int pLocation, List<Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData> pInsertFileDataList, List<UpdateHyperlinkPageMap> pPageMaps, bool pIncludeBookmarks, bool pIncludeFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pInterleavePages, bool pUseFileNameAsPageLabel, int pProgressID, int pBookmarkPageOffset, List<DradeZa.Outlines.DestinationInfo> pOutlineItemsToPostProcess)
+		{
 			try
 			{
 				if (pDoc == null || pLocation < 0 || pLocation > pDoc.DocCatalog.Pages.Count || pInsertFileDataList == null)
@@ -1081,14 +1121,15 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					return false;
 				}
 				int num = pLocation;
+				UpdateHyperlinkPageMap pageMap;
 				for (int i = 0; i < pInsertFileDataList.Count; i++)
 				{
-					InsertFileData insertFileData = pInsertFileDataList[i];
+					Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData insertFileData = pInsertFileDataList[i];
 					// Set before each insert so the progress handler can name the file and move to
 					// its slice of the bar. It is static because this method is static and has no
 					// dialog instance.
-					DialogInsertPages.ms_docInsertingFrom = insertFileData.Document;
-					List<int> pagesList = insertFileData.GetPagesList();
+					DialogInsertPages.WorkingDoc = insertFileData.Document;
+					List<int> pagesList = insertFileData.Pages;
 					if (pInterleavePages)
 					{
 						bool flag = true;
@@ -1098,7 +1139,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 							{
 								current
 							};
-							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, true, false, pProgressID);
+							pDoc.DocCatalog.Pages.Insert(num, insertFileData.Document, pPgLst, pIncludeBookmarks && flag, pIncludeFileAttach && flag, pMergeDocProp && flag, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
+							pPageMaps?.Add(pageMap);
 							// Steps by two because each inserted page is followed by one existing
 							// page of the target. Inserting at 0 and then 2 gives new, old, new,
 							// old.
@@ -1114,7 +1156,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 						// Inserts at pLocation, which moves past each earlier file's pages, so the
 						// files come out in list order. In interleave mode the position num runs
 						// on its own and carries over between files.
-						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, true, false, pProgressID);
+						pDoc.DocCatalog.Pages.Insert(pLocation, insertFileData.Document, pagesList, pIncludeBookmarks, pIncludeFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, pBookmarkPageOffset, out pageMap, pOutlineItemsToPostProcess);
+						pPageMaps?.Add(pageMap);
 					}
 					pLocation += pagesList.Count;
 				}
@@ -1167,7 +1210,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 					for (int j = 0; j < pInsertFileDataList.Count; j++)
 					{
 						InsertFileData insertFileData = pInsertFileDataList[j];
-						DialogInsertPages.ms_docInsertingFrom = insertFileData.Document;
+						DialogInsertPages.WorkingDoc = insertFileData.Document;
 						List<int> pagesList = insertFileData.GetPagesList();
 						// Every file adds its layers to the same single page at pLocation.
 						pDoc.DocCatalog.Pages[pLocation].AddPageLayers(out List<DradeZa.OptionalContent.OCGroup> ocGroups, null, new Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData(insertFileData.Document, PageRangeEnum.Custom, pagesList), -1, pAddToActivePage, false, false, pProgressID);
