@@ -544,7 +544,7 @@ namespace Mirilix.Windows.View.Input.Add
 					foreach (Annotation item in pasteResult)
 					{
 						item.Edit();
-						(item as AnnotationMarkup)?.ReformatMeasure(clearCorrectionFactor: false);
+						(item as AnnotationMarkup)?.ReformatMeasure();
 						item.Rebuild();
 					}
 					BatchAnnotationManager.End(pDocument);

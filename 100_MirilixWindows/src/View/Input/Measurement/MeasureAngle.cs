@@ -352,7 +352,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					{
 						annotationMeasureAngle.Measure.SetAngleFormat(1f, annotationMeasureAngle.Measure.RawDistancePrecision);
 					}
-					annotationMeasureAngle.ReformatMeasure(false, rebuildAppearance: false);
+					annotationMeasureAngle.ReformatMeasure(false);
 					annotationMeasureAngle.Rebuild();
 					_lastCreatedAnnotation = annotationMeasureAngle;
 					// Reset runs after the markup is remembered and before it is made active. This
@@ -399,7 +399,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					{
 						annotationMeasureAngle.Measure.SetAngleFormat(1f, annotationMeasureAngle.Measure.RawDistancePrecision);
 					}
-					annotationMeasureAngle.ReformatMeasure(false, rebuildAppearance: false);
+					annotationMeasureAngle.ReformatMeasure(false);
 					annotationMeasureAngle.Rebuild();
 					Redline.Core.DoViewRefresh(annotationMeasureAngle.Document);
 				}

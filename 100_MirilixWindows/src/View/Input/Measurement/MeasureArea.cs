@@ -219,7 +219,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			{
 				annotationMeasureArea.Rotation = pRotation;
 			}
-			annotationMeasureArea.ReformatMeasure(useParentCtx: false, scalingOnly: false);
+			annotationMeasureArea.ReformatMeasure();
 			annotationMeasureArea.Rebuild();
 			_lastCreatedAnnotation = annotationMeasureArea;
 			// Reset runs after _lastCreatedAnnotation is stored, so the post-creation display can
@@ -737,7 +737,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 					Measure.PopulateMeasure(measure3, pXDefinition2, pYDefinition2, MeasureUnitHelper.FindMatchingUnit(measure4.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits), MeasureUnitHelper.FindMatchingUnit(measure4.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits), MeasureUnitHelper.FindMatchingUnit(measure4.VolumeMeasureUnit, MeasureUnitHelper.VolumeMeasureUnits));
 					measure3.Rebuild();
 					area.Measure = measure3;
-					area.ReformatMeasure(useParentCtx: false, scalingOnly: false);
+					area.ReformatMeasure();
 					area.Rebuild();
 					Redline.Core.DoViewRefresh(area.Document);
 				}
