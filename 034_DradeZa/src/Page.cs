@@ -892,6 +892,54 @@ namespace DradeZa
 			return m_bVectorLoaded;
 		}
 
+		/// <summary>
+		/// The line segments of the page content, mapped through pTransform. Segments outside
+		/// pClipBounds (in the transformed space; an empty rectangle clips nothing) or smaller
+		/// than pMinSize in both directions (zero or less keeps all) are left out.
+		/// </summary>
+		public PDFVectorLineSegments GetVectorLineSegments(BBMatrix pTransform, BBRectangleF pClipBounds, float pMinSize)
+		{
+			var lineSegments = new PDFVectorLineSegments();
+			try
+			{
+				m_oDoc.EnterWriteLock();
+				EnterWriteLock();
+				LoadPage(-1);
+				if (m_oPageContentStream != null)
+				{
+					lineSegments.Parse(m_oPageContentStream, pTransform.Clone(), pClipBounds, pMinSize);
+				}
+			}
+			finally
+			{
+				ExitWriteLock();
+				m_oDoc.ExitWriteLock();
+			}
+
+			return lineSegments;
+		}
+
+		/// <summary>
+		/// Maps page content onto the page as displayed at scale 1 (crop box, rotation and user
+		/// unit applied, as the page is drawn). With autoAlign the origin is the top-left corner
+		/// and y grows down, the space the auto-alignment matcher reads; otherwise the origin is
+		/// the bottom-left corner and y grows up.
+		/// </summary>
+		public BBMatrix GetPageTransform(bool autoAlign)
+		{
+			var transform = BBMatrix.Identity;
+			transform.Translate(Width / 2.0f, Height / 2.0f);
+			transform.Rotate(m_iRotation);
+			transform.Scale(1, -1);
+			transform.Translate(-m_rCropBox.X - m_rCropBox.Width / 2.0f, -m_rCropBox.Y - m_rCropBox.Height / 2.0f);
+			transform.Scale(UserUnit, UserUnit);
+			if (!autoAlign)
+			{
+				transform.MultiplyAppend(new BBMatrix(1, 0, 0, -1, 0, Height));
+			}
+			return transform;
+		}
+
 		#endregion
 
 		#region Content Load - Fonts

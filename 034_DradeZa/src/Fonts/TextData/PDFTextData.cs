@@ -797,6 +797,23 @@ namespace DradeZa.Fonts.TextData
         }
 
         /// <summary>
+        /// The text of each command with its quad mapped through pPageTransform, in content
+        /// order. Commands with no text or no quad yet are left out.
+        /// </summary>
+        public IReadOnlyList<PDFTextSegment> GetTextSegments(BBMatrix pPageTransform)
+        {
+            var segments = new List<PDFTextSegment>();
+            for (APDFTextCommand c = FirstCommand; c != null; c = c.Next)
+            {
+                if (c.QuadPoints != null && !string.IsNullOrEmpty(c.Text))
+                {
+                    segments.Add(new PDFTextSegment(c, pPageTransform));
+                }
+            }
+            return segments;
+        }
+
+        /// <summary>
         /// Collects text from the commands accepted by the command handler and the characters
         /// accepted by the character handler. Line breaks are written as CRLF.
         /// </summary>
