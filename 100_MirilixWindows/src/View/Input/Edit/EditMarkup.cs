@@ -979,7 +979,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                                                             if (pPastedAnnot as AnnotationMarkup is AnnotationMarkup pAnnotationMarkup)
                                                             {
-                                                                pAnnotationMarkup.ReformatMeasure(move: true);
+                                                                pAnnotationMarkup.ReformatMeasure();
                                                             }
 
                                                             pPastedAnnot.Rebuild();
