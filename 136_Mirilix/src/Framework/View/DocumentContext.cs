@@ -1006,6 +1006,21 @@ namespace Mirilix.Framework.View
 			get { return m_pDocument; }
 		}
 
+		private DocumentContextModel m_oDocumentContextModel;
+
+		/// <summary>
+		/// The model side of this context, for the view models; made on first use.
+		/// </summary>
+		public Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.IDocumentContextModel DocumentContextModel
+		{
+			get {
+				if (m_oDocumentContextModel == null) {
+					m_oDocumentContextModel = new DocumentContextModel(this, Redline.Core.RevuContextModel.Documents);
+				}
+				return m_oDocumentContextModel;
+			}
+		}
+
 		/// <summary>
 		/// Determine if the given page is active
 		/// </summary>
