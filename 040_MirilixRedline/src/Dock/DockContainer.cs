@@ -10,6 +10,7 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
+using Mirilix.Core.Localization;
 
 
 namespace Mirilix.Redline.Dock
@@ -140,6 +141,17 @@ namespace Mirilix.Redline.Dock
 			this.mDockLeftRoot.VisibleChanged += new EventHandler(DockRoot_VisibleChanged);
 			this.mDockRightRoot.VisibleChanged += new EventHandler(DockRoot_VisibleChanged);
 			this.mDockBottomRoot.VisibleChanged += new EventHandler(DockRoot_VisibleChanged);
+
+			// The dock tab menus act on the tab held in the first menu's Tag: Right docks it on the
+			// right side, Detach floats it.
+			mRedline.mDockTabToolStripRight = new ToolStripMenuItem(CoreLoc.Translated.StrDirectionRight, null, OnDockTabMenuRight);
+			mRedline.mDockTabToolStripDetach = new ToolStripMenuItem(CoreLoc.Translated.StrFeatureDetach, null, OnDockTabMenuDetach);
+			mRedline.mDockTabContextMenu = new ContextMenuStrip();
+			mRedline.mDockTabContextMenu.Items.AddRange(new ToolStripItem[] { mRedline.mDockTabToolStripRight, mRedline.mDockTabToolStripDetach });
+			mRedline.mDockTabContextMenu2 = new ContextMenuStrip();
+			mRedline.mDockTabContextMenu2.Items.AddRange(new ToolStripItem[] {
+				new ToolStripMenuItem(CoreLoc.Translated.StrDirectionRight, null, OnDockTabMenuRight),
+				new ToolStripMenuItem(CoreLoc.Translated.StrFeatureDetach, null, OnDockTabMenuDetach) });
 		}
 
 		/// <summary>
@@ -769,6 +781,23 @@ namespace Mirilix.Redline.Dock
 			mRedline.mDockTabToolStripDetach.Enabled = mRedline.mDockTabContextMenu.Tag is DockTab;
 
 			mRedline.mDockTabContextMenu2.Show(pPoint);
+		}
+
+		private void OnDockTabMenuRight(object pSender, EventArgs pEventArgs)
+		{
+			DockTab tab = mRedline.mDockTabContextMenu.Tag as DockTab;
+			if (tab != null)
+				AddDockTab(tab, DockSideEnu.Right, false, true);
+		}
+
+		/// <summary>
+		/// A tab that is not docked anywhere is not floated.
+		/// </summary>
+		private void OnDockTabMenuDetach(object pSender, EventArgs pEventArgs)
+		{
+			DockTab tab = mRedline.mDockTabContextMenu.Tag as DockTab;
+			if (tab != null && tab.DockParent != null)
+				DetachDockTab(tab, System.Windows.Forms.Cursor.Position);
 		}
 
 		/// <summary>

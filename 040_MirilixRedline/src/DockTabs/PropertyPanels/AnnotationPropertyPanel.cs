@@ -107,6 +107,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             try
             {
                 RefreshEnabled();
+                if (!SupportOptions)
+                    collapsePanelOptions.Visible = false;
+                if (StyleHandled)
+                    comboBoxStyle.Visible = false;
                 Annotation oAnnot = ActiveAnnotation;
                 if (oAnnot == null)
                     return;
@@ -907,6 +911,23 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             Locked = 1,
             Readonly = 2,
             Entitled = None
+        }
+
+        /// <summary>
+        /// Whether the panel has options of its own; a panel that has none shows no options section.
+        /// </summary>
+        protected virtual bool SupportOptions
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Whether the panel sets the line style with a box of its own; the shared style box then
+        /// stays hidden.
+        /// </summary>
+        protected virtual bool StyleHandled
+        {
+            get { return false; }
         }
 
         /// <summary>
