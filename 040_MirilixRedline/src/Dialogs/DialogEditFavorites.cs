@@ -10,6 +10,7 @@ using DradeZa.Util;
 using Mirilix.Redline.Support.Web;
 using Mirilix.Redline.View.DocumentTab.WebTab;
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Framework.Dialogs;
 
 using Fav = System.Environment.SpecialFolder;
 
@@ -332,11 +333,11 @@ namespace Mirilix.Redline.Dialogs
         // Copies the manager's icons by key so that ImageKey values on the passed-in items resolve
         // in this dialog's own image list. A failure is reported and the dialog still opens,
         // possibly without icons.
-        lock (pFavMgr.icoImages)
+        lock (pFavMgr.GetImageList)
         {
-          foreach (string k in pFavMgr.icoImages.Images.Keys)
+          foreach (string k in pFavMgr.GetImageList.Images.Keys)
           {
-            Image img = pFavMgr.icoImages.Images[k];
+            Image img = pFavMgr.GetImageList.Images[k];
             imageListFavIcons.Images.Add(k, img);
           }
         }
@@ -844,7 +845,7 @@ namespace Mirilix.Redline.Dialogs
     {
       // Only a confirmed file name is passed on. Cancel writes nothing.
       if (_saveFileDialog1.ShowDialog(this) == DialogResult.OK)
-        _favoriteManager.SaveListedFavorites(_saveFileDialog1.FileName);
+        _favoriteManager.SaveStandardFavorites(_saveFileDialog1.FileName);
 
     }
 
@@ -922,14 +923,14 @@ namespace Mirilix.Redline.Dialogs
         // AddWebIcon during an import. Any new keys are copied here on the next tick. The lock on
         // the same object as the constructor keeps enumeration from overlapping other code that
         // holds it.
-        if (_favoriteManager.icoImages.Images.Count > imageListFavIcons.Images.Count)
+        if (_favoriteManager.GetImageList.Images.Count > imageListFavIcons.Images.Count)
         {
-          lock (_favoriteManager.icoImages)
+          lock (_favoriteManager.GetImageList)
           {
-            foreach (string k in _favoriteManager.icoImages.Images.Keys)
+            foreach (string k in _favoriteManager.GetImageList.Images.Keys)
               if (!imageListFavIcons.Images.ContainsKey(k))
               {
-                Image img = _favoriteManager.icoImages.Images[k];
+                Image img = _favoriteManager.GetImageList.Images[k];
                 imageListFavIcons.Images.Add(k, img);
               }
           }
@@ -1034,13 +1035,13 @@ namespace Mirilix.Redline.Dialogs
             string icon = myIconMatch.Groups["icon"].Value;
             if (icon != "")
             {
-              if (_favoriteManager.icoFilters.Contains(Path.GetExtension(icon)))
+              if (_favoriteManager.RecExtension.Contains(Path.GetExtension(icon)))
               {
                 String icoFn = Path.GetFileName(icon);
                 // Many sites share the file name favicon.ico, so it is replaced by a name derived
                 // from the full icon path, keeping image keys distinct.
                 if (icoFn.ToLower() == "favicon.ico")
-                  icoFn = _favoriteManager.CreateFavIconFilename(icon);
+                  icoFn = _favoriteManager.GetSafeName(icon);
                 lvi.ImageKey = icoFn;
                 // The icon is fetched only if no entry in either list already uses this key.
                 // Otherwise the existing image is reused.
@@ -1065,9 +1066,9 @@ namespace Mirilix.Redline.Dialogs
                   // Icons given as http addresses are downloaded under the chosen key. Anything
                   // else is handed to the manager as a local file.
                   if (icon.ToLower().StartsWith("http"))
-                    _favoriteManager.AddWebIcon(icon, icoFn);
+                    _favoriteManager.LoadOnlineIcon(icon, icoFn);
                   else
-                    _favoriteManager.AddWebIcon(icon, true);
+                    _favoriteManager.LoadLocalIcon(icon, true);
                 }
               }
             }

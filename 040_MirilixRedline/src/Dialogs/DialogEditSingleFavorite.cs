@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Resources;
 using System.Windows.Forms;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Redline.Dialogs
 {
