@@ -252,6 +252,23 @@ namespace Mirilix.Core.Application
         }
 
         /// <summary>
+        /// Stores the current item under pName, replacing a saved item of that name; returns true
+        /// when the name is new.
+        /// </summary>
+        public bool SaveSettingsToItem(string pName)
+        {
+            bool bNewName = !m_oSavedItemsDict.ContainsKey(pName);
+            m_oCurrentItem.Save(pName);
+            m_oSavedItemsDict[pName] = m_oCurrentItem;
+            return bNewName;
+        }
+
+        public void DeleteSettingsInItem(string pName)
+        {
+            m_oSavedItemsDict.Remove(pName);
+        }
+
+        /// <summary>
         /// Falls back to scanning the document's pages when the preview page has no header/footer
         /// XML, and moves the preview to the first page that has some.
         /// </summary>
@@ -279,7 +296,7 @@ namespace Mirilix.Core.Application
             return xmlString;
         }
 
-        protected void InitHeaderFooterXML(IPageRangeDocItem pCurrentDocItem)
+        public void InitHeaderFooterXML(IPageRangeDocItem pCurrentDocItem)
         {
             int previewPageIndex = pCurrentDocItem.PreviewPageIndex;
             List<int> pages = pCurrentDocItem.Pages;

@@ -22,8 +22,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
     using PDF = DradeZa;
     using Redline = Mirilix.Framework.Redline;
     using FontFamilyItem = Mirilix.Windows.Support.Annotations.ComboBoxItems.FontFamilyItem;
-    using HeaderFooterItem = Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter.HeaderFooterItem;
+    using HeaderFooterItem = Mirilix.Core.Application.HeaderFooterItem;
+    using HeaderFooterManager = Mirilix.Core.Application.HeaderFooterManagerBase;
     using PageHeaderFooter = DradeZa.HeaderFooter.PageHeaderFooter;
+    using HeaderFooterDefaults = DradeZa.HeaderFooter.HeaderFooterDefaults;
 
     /// <summary>
     /// Dialog that edits one HeaderFooterItem held by m_oManager, previews it on the chosen pages
@@ -54,6 +56,22 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // Replaces the size list the designer loaded from resources.
             comboBoxFontSize.Items.AddRange(Mirilix.Framework.Constants.SUPPORTED_FONT_SIZES);
             ColorDropDown.AttachButton(buttonTextColor, false, true, false, ColorChanged);
+        }
+
+        /// <summary>
+        /// The program's form: set up on pManager's current item for the pages given, shown only
+        /// when IsInitialized. When editing, the settings of the headers and footers already in the
+        /// document are loaded; without batch the documents cannot be chosen. Errors are shown
+        /// through the message manager.
+        /// </summary>
+        public DialogHeaderFooter(HeaderFooterManager pManager, Document pDocument, int pCurrentPage, List<int> pPages, bool pIsEditing, bool pIsBatch,
+            Mirilix.Windows.IShowMessage pMessageManager, Mirilix.Windows.DMS.IWinDMSManager pDMSManager) : this()
+        {
+            m_oMessageManager = pMessageManager;
+            buttonBatch.Visible = pIsBatch;
+            IsInitialized = Init(pManager, pDocument, pCurrentPage, pPages);
+            if(IsInitialized && pIsEditing)
+                LoadDocumentSettings();
         }
 
         #endregion
@@ -139,6 +157,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         /// start of each apply.
         /// </summary>
         private static bool m_bUserAbort;
+        private Mirilix.Windows.IShowMessage m_oMessageManager;
         private delegate void AbortTransEvent(bool pUndoEdit);
 
         #endregion
@@ -821,13 +840,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // value and maximum follows this unit.
             m_bUseInches = APreferences.Keg.ApplicationUnits == Mirilix.Types.Core.Enums.UnitsEnu.Inches;
             groupBoxMargins.Text = Resources.MarginsDialogName + (m_bUseInches ? Resources.InchesUnits : Resources.CentimetersUnits) + ")";
-            m_sDateFormat = m_oManager.LoadedDateFormatString;
-            m_sPageNumberFormat = m_oManager.LoadedPageNumberFormatString;
-            m_nPageNumberStart = m_oManager.LoadedPageNumberStart;
-            m_nBatesNumberOfDigits = m_oManager.LoadedBatesNumberOfDigits;
-            m_nBatesNumberStart = m_oManager.LoadedBatesNumberStart;
-            m_sBatesNumberPrefix = m_oManager.LoadedBatesNumberPrefix;
-            m_sBatesNumberSuffix = m_oManager.LoadedBatesNumberSuffix;
+            m_sDateFormat = m_oManager.DateFormat;
+            m_sPageNumberFormat = m_oManager.PageNumFormat;
+            m_nPageNumberStart = m_oManager.StartPageNumber;
+            m_nBatesNumberOfDigits = m_oManager.BatesDigits;
+            m_nBatesNumberStart = m_oManager.BatesStart;
+            m_sBatesNumberPrefix = m_oManager.BatesPrefix;
+            m_sBatesNumberSuffix = m_oManager.BatesSuffix;
             headerFooterPreview.SetRedline(Redline.Core);
             headerFooterPreview.Reset(TmpDocuments);
             buttonDeleteSettings.Enabled = false;
@@ -839,7 +858,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             m_oProgress.OnProgressClose += OnProgressClose;
 
             // Item 0 is the entry at index 0 of the combo, the one that is not a saved preset.
-            m_oManager.LoadSettingsFromItem(0, null);
+            m_oManager.SetItem(0, null);
             RefreshSettingsCombo();
             RefreshDisplay();
 
@@ -859,6 +878,29 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         }
 
         /// <summary>
+        /// True when the constructor's Init succeeded.
+        /// </summary>
+        public bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// Takes the margins, page range and texts from the header and footer settings the engine
+        /// stored in the document, then rebuilds the preview texts from them.
+        /// </summary>
+        private void LoadDocumentSettings()
+        {
+            if(CurrentDocItem == null || CurrentDocItem.Pages.Count == 0 || PageHeaderFooter.CanEnableEditHeadersAndFooters(CurrentDocItem.Document) == false)
+                return;
+
+            m_oManager.InitHeaderFooterXML(CurrentDocItem);
+            // The stored margins are in points, the item's own unit.
+            m_oManager.CurrentItem.UnitScalar = 1;
+            m_oManager.UpdateMarginsFromXml();
+            m_oManager.UpdatePageRangeFromXml(CurrentDocItem);
+            m_oManager.UpdateHeaderFooterTemplatesFromXml();
+            DocChanged(true);
+        }
+
+        /// <summary>
         /// Pushes the current item into every control and re-renders the preview. It returns early
         /// if there is no manager or no current item.
         /// </summary>
@@ -868,6 +910,8 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 return;
 
             HeaderFooterItem oCurr = m_oManager.CurrentItem;
+            // The item keeps its margins in points; the spinners show inches or centimetres.
+            oCurr.UnitScalar = (m_bUseInches ? 1f : 2.54f) / 72f;
             AFontItem cFontItem = oCurr.FontItem;
             FontFamilyItem cFFItem = Mirilix.Windows.Revu.Application.AnnotationPropertyManager.FindFamily(cFontItem);
             comboBoxFont.SelectedItem = cFFItem;
@@ -955,7 +999,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             else
                 numericUpDownMarginRight.Value = nNewMaxValue;
 
-            headerFooterPreview.SetReplace(oCurr.GetReplace());
+            headerFooterPreview.SetReplace(oCurr.Margins);
             headerFooterPreview.SetFitContent(checkBoxFitContent.Checked);
             // The check box is the source of truth: its state is copied into both the preview and
             // the item on every refresh.
@@ -1158,13 +1202,13 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             
             // The format settings are stored back into the manager before applying, so they are
             // kept even when nothing is stamped.
-            m_oManager.LoadedDateFormatString = m_sDateFormat;
-            m_oManager.LoadedPageNumberFormatString = m_sPageNumberFormat;
-            m_oManager.LoadedPageNumberStart = m_nPageNumberStart;
-            m_oManager.LoadedBatesNumberOfDigits = m_nBatesNumberOfDigits;
-            m_oManager.LoadedBatesNumberStart = m_nBatesNumberStart;
-            m_oManager.LoadedBatesNumberPrefix = m_sBatesNumberPrefix;
-            m_oManager.LoadedBatesNumberSuffix = m_sBatesNumberSuffix;
+            m_oManager.DateFormat = m_sDateFormat;
+            m_oManager.PageNumFormat = m_sPageNumberFormat;
+            m_oManager.StartPageNumber = m_nPageNumberStart;
+            m_oManager.BatesDigits = m_nBatesNumberOfDigits;
+            m_oManager.BatesStart = m_nBatesNumberStart;
+            m_oManager.BatesPrefix = m_sBatesNumberPrefix;
+            m_oManager.BatesSuffix = m_sBatesNumberSuffix;
 
             // If all six boxes are empty, OK closes without touching any document.
             if(string.IsNullOrEmpty(textBoxHeaderLeft.Text) == false || string.IsNullOrEmpty(textBoxHeaderMiddle.Text) == false || string.IsNullOrEmpty(textBoxHeaderRight.Text) == false ||
@@ -1266,36 +1310,21 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 if(pXPages == null || pXItem == null)
                     return false;
 
-                List<int> pChosenPages = pXPages.Pages;
-                // count is the span from the first to the last chosen page, not the number of
-                // chosen pages. For pages {2, 5, 9}, count is 8 and page 5 gets nPage 4.
-                int count = pChosenPages[pChosenPages.Count - 1] - pChosenPages[0] + 1;
-                int nPage;
-                int curMergeStart;
-
-                foreach(int cInt in pChosenPages)
-                {
-                    Page pCurrPage = pXPages.Document.DocCatalog.Pages[cInt];
-                    nPage = cInt - pChosenPages[0] + 1;
-
-                    // Page index plus the pages of the documents already processed. For example,
-                    // index 3 after 10 earlier pages gives 13.
-                    curMergeStart = cInt + nStartTotalPages;
-
-                    // After an abort the loop keeps advancing progress but stops changing pages.
-                    if(m_bUserAbort == false)
-                        pCurrPage.AddHeaderFooters(pXItem.PageHeaders, pXItem.PageFooters, pXItem.GetReplace(), pXItem.FontItem, pXItem.FontSize, pXItem.FontColor, pXItem.FontUnderline,
-                            pXItem.FitContentInMargins, nPage, count, curMergeStart);
-                    IncrementProgress(curMergeStart, m_nTotalPages);
-                }
+                // The engine stamps the chosen pages in one pass. It numbers them across the span from
+                // the first to the last chosen page (for pages {2, 5, 9}, page 5 gets 4 of 8), counts
+                // the processed pages on from those of the documents already done, and stops at an
+                // abort.
+                pXPages.Document.DocCatalog.Pages.AddHeaderFooters(pXItem.PageHeaders, pXItem.PageFooters,
+                    new HeaderFooterDefaults(m_sDateFormat, m_sPageNumberFormat, m_nPageNumberStart), pXPages.GetPageRangeData(), pXItem.Margins,
+                    pXItem.FontItem, pXItem.FontSize, pXItem.FontColor, pXItem.FontUnderline, pXItem.FitContentInMargins, nStartTotalPages, pXPages.Pages,
+                    () => m_bUserAbort, pProcessed => IncrementProgress(pProcessed, m_nTotalPages));
 
                 return m_bUserAbort == false;
             }
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
-                // Invoke runs the error message on the thread that owns Redline.Core.
-                Redline.Core.DoErrorMessage(e.Message);
+                ShowError(e.Message);
                 return false;
             }
         }
@@ -1324,9 +1353,21 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch(Exception e)
             {
                 PDFUtil.Report.Err(e);
-                Redline.Core.DoErrorMessage(e.Message);
+                ShowError(e.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Through the program's message manager when it gave one, else through Redline.Core,
+        /// which runs it on the thread that owns it.
+        /// </summary>
+        private void ShowError(string pMessage)
+        {
+            if(m_oMessageManager != null)
+                m_oMessageManager.DoErrorMessage(pMessage);
+            else
+                Redline.Core.DoErrorMessage(pMessage);
         }
 
         private void toolStripTextBoxPage_KeyPress()
@@ -1361,7 +1402,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             {
                 // SelectedIndex 0 loads the item that is not a saved preset. Any other index loads
                 // by the selected name.
-                m_oManager.LoadSettingsFromItem(comboBoxSavedSettings.SelectedIndex, comboBoxSavedSettings.Text);
+                m_oManager.SetItem(comboBoxSavedSettings.SelectedIndex, comboBoxSavedSettings.Text);
                 RefreshDisplay();
             }
         }
@@ -1372,11 +1413,31 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             string cCurrSelectedText = comboBoxSavedSettings.SelectedIndex != 0 ? comboBoxSavedSettings.Text : "";
             bool bNewName = false;
             string cSettingsName = "";
-            if(m_oManager.SaveSettingsToItem(this, cCurrSelectedText, out bNewName, out cSettingsName))
+            if(ShowSaveName(cCurrSelectedText, out bNewName, out cSettingsName))
             {
                 if(bNewName)
                     comboBoxSavedSettings.Items.Add(cSettingsName);
                 comboBoxSavedSettings.Text = cSettingsName;
+            }
+        }
+
+        /// <summary>
+        /// Asks the name the current item is saved under, offering pName; a saved name may be
+        /// replaced. oNewName is true when the name was not saved before.
+        /// </summary>
+        private bool ShowSaveName(string pName, out bool oNewName, out string oSaveName)
+        {
+            oNewName = false;
+            oSaveName = null;
+            using(DialogSaveName dialog = new DialogSaveName())
+            {
+                dialog.SetSaveSettingList(Resources.HeaderFooterSettings, Resources.HeaderFooterSettings, m_oManager.HeaderFooterItemNames, pName, false, true);
+                if(dialog.ShowDialog(this) != DialogResult.OK)
+                    return false;
+
+                oSaveName = dialog.SaveName;
+                oNewName = m_oManager.SaveSettingsToItem(oSaveName);
+                return true;
             }
         }
 
@@ -1508,7 +1569,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             if(m_bIgnoreEvents == false)
             {
                 // The text box content is the template itself. Slot 0 is the left position.
-                m_oManager.CurrentItem.UpdateHeader(0, textBoxHeaderLeft.Text);
+                m_oManager.CurrentItem.SetPageHeadersTemplete(0, textBoxHeaderLeft.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1518,7 +1579,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
             if(m_bIgnoreEvents == false)
             {
-                m_oManager.CurrentItem.UpdateHeader(1, textBoxHeaderMiddle.Text);
+                m_oManager.CurrentItem.SetPageHeadersTemplete(1, textBoxHeaderMiddle.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1528,7 +1589,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
             if(m_bIgnoreEvents == false)
             {
-                m_oManager.CurrentItem.UpdateHeader(2, textBoxHeaderRight.Text);
+                m_oManager.CurrentItem.SetPageHeadersTemplete(2, textBoxHeaderRight.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1538,7 +1599,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
             if(m_bIgnoreEvents == false)
             {
-                m_oManager.CurrentItem.UpdateFooter(0, textBoxFooterLeft.Text);
+                m_oManager.CurrentItem.SetPageFooterTemplete(0, textBoxFooterLeft.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1548,7 +1609,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
             if(m_bIgnoreEvents == false)
             {
-                m_oManager.CurrentItem.UpdateFooter(1, textBoxFooterMiddle.Text);
+                m_oManager.CurrentItem.SetPageFooterTemplete(1, textBoxFooterMiddle.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1558,7 +1619,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
         {
             if(m_bIgnoreEvents == false)
             {
-                m_oManager.CurrentItem.UpdateFooter(2, textBoxFooterRight.Text);
+                m_oManager.CurrentItem.SetPageFooterTemplete(2, textBoxFooterRight.Text);
                 RefreshDisplay();
                 controlValsChanged();
             }
@@ -1785,7 +1846,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 int nPage = pChosenPages[pCurrentDocPageIndex] - pChosenPages[0] + 1;
                 int count = pChosenPages[pChosenPages.Count - 1] - pChosenPages[0] + 1;
                 int curMergeStart = pCurrentDocPageIndex + GetTotalPagesBeforeIndex();
-                m_oManager.CurrentItem.RebuildHeaders(pErrorOK, pCurrPage, nPage, count, curMergeStart);
+                m_oManager.CurrentItem.RefreshText(CurrentDocItem.Document, pCurrPage, pErrorOK, nPage, count, curMergeStart);
             }
             RefreshDisplay();
         }
