@@ -639,6 +639,19 @@ namespace Mirilix.Windows
             }
             return lstPDFTabHeader;
         }
+
+        /// <summary>
+        /// The document's tabs show its title again and repaint, as after a change of its check-out state.
+        /// </summary>
+        public void UpdateTabs(Document pDocument)
+        {
+            foreach (PDFTabHeaderControl tabHeader in GetPDFTabHeaders(pDocument))
+            {
+                tabHeader.ProcessOnDocDirty(pDocument.IsDirty, true);
+                tabHeader.Refresh();
+            }
+        }
+
         public void ResetProgress(DocumentContext pDocumentContext)
         {
             // Tag is expected to hold the tab header that owns the context.

@@ -26,6 +26,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Windows.UI.WinForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.MIP;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs;
