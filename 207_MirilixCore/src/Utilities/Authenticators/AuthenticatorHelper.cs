@@ -14,6 +14,8 @@ namespace Mirilix.Core.Utilities.Authenticators
         public const string CLAIMS_KEY_NAME = "name";
         private const string CLAIMS_KEY_SUBJECT = "sub";
         private const string CLAIMS_KEY_EXPIRES = "exp";
+        // The user's Mirilix id, the older id claim (the cloud plugins fall back on it when "uid" is no node id).
+        private const string CLAIMS_KEY_MIRILIX_ID = "bbid";
 
         /// <summary>
         /// The claim's value as text, or null for a missing, malformed or claimless token.
@@ -31,6 +33,11 @@ namespace Mirilix.Core.Utilities.Authenticators
         public static string ExtractSubjectFromJwtToken(string token)
         {
             return ExtractFieldFromJwtToken(token, CLAIMS_KEY_SUBJECT);
+        }
+
+        public static string ExtractMirilixIdFromJwtToken(string token)
+        {
+            return ExtractFieldFromJwtToken(token, CLAIMS_KEY_MIRILIX_ID);
         }
 
         /// <summary>
