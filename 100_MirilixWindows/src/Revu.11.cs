@@ -547,7 +547,7 @@ namespace Mirilix.Windows
 				{
 					return false;
 				}
-				if (InputManager.TempStickyInterractionAddCount > 0)
+				if (InputManager.TempStickyInteractionMode)
 				{
 					return false;
 				}
