@@ -39,7 +39,7 @@ namespace Mirilix.Windows.Dialogs
         {
             FormBorderStyle = FormBorderStyle.None;
             WindowState = FormWindowState.Maximized;
-            StartPosition = FormStartPosition.Manual;
+            StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             KeyPreview = true;
             DoubleBuffered = true;
@@ -88,7 +88,6 @@ namespace Mirilix.Windows.Dialogs
         {
             base.OnShown(e);
 
-            Bounds = Screen.FromControl(this).Bounds;
             _lastMouse = Cursor.Position;
             if (_mouseCursor == APreferences.PresentationMouseEnum.Hide)
             {
