@@ -238,6 +238,10 @@ namespace Mirilix.Windows.Dialogs
         /// </summary>
         private PDFBitmapGDI GetPageImage()
         {
+            if (_document == null)
+            {
+                return null;
+            }
             if (_pageImage != null && _pageImageIndex == _currentPage && _pageImageSize == ClientSize)
             {
                 return _pageImage;
