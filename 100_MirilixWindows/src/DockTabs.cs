@@ -26,6 +26,9 @@ namespace Mirilix.Windows
 
             oTab = new DockTabItem(FileManagerTab, Resources.StrPreferencePanelFileManager, null, Keys.None, "FileManager", false, LoadFileManager);
             Initialize(FileManagerTab, oTab);
+
+            oTab = new DockTabItem(Flags, Resources.StrFlags, Resources.flag_16x16, Keys.None, null, false, LoadFlags);
+            Initialize(Flags, oTab);
         }//end ctor
 
         protected virtual DockTab LoadProperties(string pKey, string pText)
@@ -47,6 +50,13 @@ namespace Mirilix.Windows
         protected virtual DockTab LoadFileManager(string pKey, string pText)
         {
             DockTab tab = new DockTabFileManager();
+            tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+
+        protected virtual DockTab LoadFlags(string pKey, string pText)
+        {
+            DockTab tab = new DockTabFlags();
             tab.Initialize(pKey, pText, null);
             return tab;
         }

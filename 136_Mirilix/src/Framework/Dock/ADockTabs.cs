@@ -226,6 +226,7 @@ namespace Mirilix.Framework.Dock
         public const string Spaces = "Spaces";
         public const string PageSets = "Sets";
         public const string Signatures = "Signatures";
+        public const string Flags = "Flags";
         #endregion  /* Constants */
 
         #region Variables
