@@ -106,7 +106,52 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Set
         /// </summary>
-        Set = 1 << 19 // 524288
+        Set = 1 << 19, // 524288
+
+        /// <summary>
+        /// Drawing3D
+        /// </summary>
+        Drawing3D = 1 << 20, // 1048576
+
+        /// <summary>
+        /// Markups
+        /// </summary>
+        Markups = 1 << 21, // 2097152
+
+        /// <summary>
+        /// Measurement
+        /// </summary>
+        Measurement = 1 << 22, // 4194304
+
+        /// <summary>
+        /// EditPages
+        /// </summary>
+        EditPages = 1 << 23, // 8388608
+
+        /// <summary>
+        /// ViewTools
+        /// </summary>
+        ViewTools = 1 << 24, // 16777216
+
+        /// <summary>
+        /// AcroForms
+        /// </summary>
+        AcroForms = 1 << 25, // 33554432
+
+        /// <summary>
+        /// Preview
+        /// </summary>
+        Preview = 1 << 26, // 67108864
+
+        /// <summary>
+        /// ExtendedHelp
+        /// </summary>
+        ExtendedHelp = 1 << 27, // 134217728
+
+        /// <summary>
+        /// StudioDMS
+        /// </summary>
+        StudioDMS = 1 << 28 // 268435456
 
     }
 }
