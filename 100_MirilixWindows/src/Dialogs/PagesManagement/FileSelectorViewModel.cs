@@ -326,8 +326,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     if (_baseFileValidator.Validate(pActiveDocument))
                     {
-                        this.ActiveDocumentItem = new PageRangeDocItemWPF(pActiveDocument, _allowedPageRanges, pSelectedPages, pActivePage, isSelected: false);
-                        this.ActiveDocumentItem.PropertyChanged += FileSelectorViewModel_PropertyChanged;
+                        var activeItem = new PageRangeDocItemWPF(pActiveDocument, _allowedPageRanges, pSelectedPages, pActivePage, isSelected: false);
+                        activeItem.PropertyChanged += FileSelectorViewModel_PropertyChanged;
+                        this.ActiveDocumentItem = activeItem;
                         this.NewItems.Add(this.ActiveDocumentItem);
                         this._docItems.Add(this.ActiveDocumentItem);
                     }
@@ -834,7 +835,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             ADMSDocument dmsDoc;
             // OK saves to the document management system, Retry falls back to the local save
             // dialog, and Cancel aborts.
-            switch (_dmsManager.SaveAsDialog(Redline.Core.ParentWindow, null, selectedPath, false, pFilter: DMSFileFilterType.Custom, pFile: out dmsDoc).ToBB())
+            switch (_dmsManager.SaveAsDialog(Redline.Core.ParentWindow, null, selectedPath, false, false, false, DMSFileFilterType.Custom, out dmsDoc).ToBB())
             {
                 case BBDialogResult.OK:
                     if (dmsDoc != null)
@@ -891,7 +892,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             // Retry from the document management system dialog means falling back to the local
             // file dialog.
-            switch (_dmsManager.OpenFilesDialog(Redline.Core.ParentWindow, filter: DMSFileFilterType.Custom, dmsFiles: out dmsFile, pExtension: ".bcx").ToBB())
+            switch (_dmsManager.OpenFilesDialog(Redline.Core.ParentWindow, null, false, false, false, false, DMSFileFilterType.Custom, out dmsFile, ".bcx").ToBB())
             {
                 case BBDialogResult.OK:
                     // Only the first selected document is loaded. The extension is checked here
