@@ -38,13 +38,6 @@ namespace Mirilix.Windows.Dialogs.ToolSet
     }
 
     /// <summary>
-    /// The window of the add tool set dialog: a dialog window showing its view model.
-    /// </summary>
-    public class DialogToolSetsAdd : ViewModelWindow
-    {
-    }
-
-    /// <summary>
     /// The view model of the dialog that adds an existing cloud tool set.
     /// </summary>
     public class AddExistingBTAVM : WindowViewModel
