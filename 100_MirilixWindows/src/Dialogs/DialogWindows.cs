@@ -66,13 +66,6 @@ namespace Mirilix.Windows.Dialogs
     }
 
     /// <summary>
-    /// The window of the simple reduce-file-size dialog: a dialog window showing its view model.
-    /// </summary>
-    public class DialogReduceFileSizeSimple : ViewModelWindow
-    {
-    }
-
-    /// <summary>
     /// The view model of a document's properties dialog: the document and the tab the dialog opens on.
     /// </summary>
     public class DialogDocumentPropertiesViewModel : WindowViewModel
