@@ -726,9 +726,9 @@ namespace Mirilix.Windows
 								}
 								List<int> list = new List<int>();
 								list.Add(pages[i]);
-								document = documents.CreateNewDocument(text, false, OpenMode.Normal);
+								document = documents.CreateNewDocument(text, false);
 								document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
-								if (!document.DocCatalog.Pages.Insert(0, pDoc, list, false, bCopyFileAttach, false, true, false, pProgressID, -1, null, null, null, true, bCheckDigSig, null))
+								if (!document.DocCatalog.Pages.Insert(0, pDoc, list, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 								{
 									return false;
 								}
@@ -813,9 +813,9 @@ namespace Mirilix.Windows
 						}
 						Documents documents2 = new Documents(null);
 						documents2.OnShouldClearSignatures += this.Documents_OnShouldClearSignatures;
-						document = documents2.CreateNewDocument(text2, false, OpenMode.Normal);
+						document = documents2.CreateNewDocument(text2, false);
 						document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
-						if (!document.DocCatalog.Pages.Insert(0, pDoc, pages, false, bCopyFileAttach, false, true, false, pProgressID, -1, null, null, null, true, bCheckDigSig, null))
+						if (!document.DocCatalog.Pages.Insert(0, pDoc, pages, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 						{
 							result = false;
 						}

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using DradeZa;
 using DradeZa.Annotations;
+using DradeZa.Capture;
 using DradeZa.Util;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Properties;
@@ -1358,6 +1359,23 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 		void IMFPlaybackEventHandler.OnSessionEnded()
 		{
 			OnPlaybackStopped();
+		}
+
+		#endregion
+
+		#region Capture documents
+
+		/// <summary>
+		/// The captured files of photo markups that are open as documents of their own, of the
+		/// markups of pHostDocument when it is given, else of every open document.
+		/// </summary>
+		public static List<CaptureImageDocument> GetActiveCaptureDocuments(Document pHostDocument = null)
+		{
+			return Redline.Core.Documents
+				.Select(oDoc => oDoc.RemoteDocument)
+				.OfType<CaptureImageDocument>()
+				.Where(oCapture => pHostDocument == null || oCapture.HostDocument == pHostDocument)
+				.ToList();
 		}
 
 		#endregion
