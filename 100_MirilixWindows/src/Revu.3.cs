@@ -373,7 +373,8 @@ namespace Mirilix.Windows
                 CameraCapture.AttachAudio(filepath, pAnnMarkup, pDocumentContext, pOnSuccess);
             };
 
-            cameraCapture.Begin(CameraDropDownMode.Capture, this.DMSManager);
+            // The capture window's file dialogs use the program's document manager (Redline.Core's, this one).
+            cameraCapture.Begin(CameraDropDownMode.Capture);
         }
 
         internal void AttachPhotoFromFileToMarkup(IWin32Window pOwner, DocumentContext pDocumentContext, AnnotationMarkup pAnnMarkup, Action pOnSuccess, Action pOnCanceled)
