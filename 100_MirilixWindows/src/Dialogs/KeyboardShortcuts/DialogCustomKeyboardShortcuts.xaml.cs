@@ -11,7 +11,6 @@ using Mirilix.Windows.User;
 using sys = System.Windows.Forms;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.UI.WPF.Controls;
-using Mirilix.Revu.Model.Core.Ribbon;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
@@ -40,7 +39,7 @@ namespace Mirilix.Windows.Dialogs.KeyboardShortcuts
       {
         foreach(var shortcutTreeNode in group.Children)
         {
-          string tmpIcon = shortcutTreeNode.IsFeature ? shortcutTreeNode.Feature.Icon : string.Empty;
+          string tmpIcon = shortcutTreeNode.IsFeature ? shortcutTreeNode.Feature.ThemedIconHandle : string.Empty;
           if (!string.IsNullOrEmpty(tmpIcon))
             shortcutTreeNode.Image = FindResource(tmpIcon) as DrawingImage;
         }
