@@ -73,7 +73,8 @@ namespace Mirilix.Windows.Dialogs
         /// <summary>
         /// The first shortcut of the selected action. Setting one puts it in that place, taking it
         /// from any other action that held it; null clears it. A shortcut the program keeps for
-        /// itself or never hands out is not taken, and the action keeps the one it had.
+        /// itself or never hands out is not taken, and the action keeps the one it had; nor is one the
+        /// action holds already.
         /// </summary>
         public IKeyboardShortCut CurrentShortcut
         {
@@ -97,7 +98,7 @@ namespace Mirilix.Windows.Dialogs
                     if (shortcuts != null && shortcuts.Count > 0)
                         shortcuts.RemoveAt(0);
                 }
-                else if (!_mapper.Permissions.IsShortcutFixed(value) && !_mapper.Permissions.IsShortcutForbidden(value))
+                else if (!_mapper.Permissions.IsShortcutFixed(value) && !_mapper.Permissions.IsShortcutForbidden(value) && (shortcuts == null || !shortcuts.Contains(value)))
                 {
                     // A shortcut runs one action only.
                     foreach (var held in _mapper.Shortcuts.Values)
