@@ -84,7 +84,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             if (token.ProjectFile.IsPDF)
             {
-                var admsDoc = DMSStudioProjectDocument.CreateRevision(token.ProjectFile, token.TempFilePath, _revision.RevisionNumber);
+                var admsDoc = DMSStudioProjectDocument.CreateRevision(token.ProjectFile, token.TempFilePath, _revision.RevisionNumber, Revu.Application.InputManager, Revu.Application.DMSManager);
                 DradeZa.Documents.DocumentOpenResultEnu result = default;
                 Framework.Redline.Core.Documents.Open(token.TempFilePath, false, ref result, false, admsDoc);
             }
@@ -119,7 +119,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     DocTypeCalculator calc = new DocTypeCalculator(_projectContext);
                     calc.GetDocTypeFor(token.ProjectFile);
                     var admsDocument =
-                        DMSStudioProjectDocument.CreateRevision(token.ProjectFile, targetPath, _revision.RevisionNumber);
+                        DMSStudioProjectDocument.CreateRevision(token.ProjectFile, targetPath, _revision.RevisionNumber, Revu.Application.InputManager, Revu.Application.DMSManager);
                     // Opening runs on a background task, so this method returns without waiting
                     // for the file to open.
                     System.Threading.Tasks.Task.Run(() =>
