@@ -1,4 +1,5 @@
 using System.Drawing;
+using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Windows.UI.Themes;
 
@@ -10,8 +11,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
   /// </summary>
   public class RecordItemAlert : ARecordItem
   {
-    public RecordItemAlert(ISession pSession, StudioSessionChat chatEntry)
-      : base(pSession, chatEntry.TimeStamp, chatEntry.Data.UserID, chatEntry.HistoryID, chatEntry.Message, null, null, null)
+    public RecordItemAlert(StudioSessionChat chatEntry, StudioSessionViewModel viewModel)
+      : base(chatEntry, viewModel)
     {
     }
 

@@ -1,4 +1,5 @@
 using System.Drawing;
+using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Windows.UI.Themes;
 
@@ -12,8 +13,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 	{
 		public override Bitmap Image => BBTheme.Theme.Images.StudioSession;
 
-    public RecordItemSystem(ISession pSession, StudioSessionChat chatEntry)
-      : base(pSession, chatEntry.TimeStamp, chatEntry.Data.UserID, chatEntry.HistoryID, chatEntry.Message, null, null, null)
+    public RecordItemSystem(StudioSessionChat chatEntry, StudioSessionViewModel viewModel)
+      : base(chatEntry, viewModel)
 		{
 		}
 	}
