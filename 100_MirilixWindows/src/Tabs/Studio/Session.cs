@@ -567,7 +567,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     return;
                 }
 
-                pAnnotation.SetCurrentView(pView, null, true);
+                pAnnotation.Scene.SetAsCurrentView(pView, true);
 
                 DocumentContext pDocContext = Redline.Core.FindDocumentContext(doc);
                 if(pDocContext == null)
