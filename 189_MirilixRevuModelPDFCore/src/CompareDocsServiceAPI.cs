@@ -193,15 +193,14 @@ namespace Mirilix.Revu.Model.PDF.Core
 		/// </summary>
 		/// <param name="pFileName"></param>
 		/// <returns></returns>
-		public AFileSource GetFileSource(string pFileName)
+		public IFileSource GetFileSource(string pFileName)
 		{
 			try
 			{
 				// Exceptions, including the one for a null or empty name, are swallowed and
 				// reported as null.
 				var doc = GetDocument(pFileName);
-				var fileSource = doc?.FileSource as AFileSource;
-				return fileSource;
+				return doc?.FileSource;
 			}
 			catch(Exception)
 			{

@@ -51,7 +51,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces
         /// </summary>
         /// <param name="pFileName"></param>
         /// <returns></returns>
-        AFileSource GetFileSource(string pFileName);
+        IFileSource GetFileSource(string pFileName);
 
         /// <summary>
         /// Can the file be opened

@@ -106,11 +106,11 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
             IDrawable[] drawablesA = _serviceApi.GetDrawables( pDocA );
             IDrawable[] drawablesB = _serviceApi.GetDrawables( pDocB );
 
-            var markupApplyMode = ( MarkupApplyMode ) pSettings.MarkupApplyInt;
+            var markupApplyMode = ( MarkupApplyMode ) pSettings.MarkupApply;
             // Markups go on a copy of this document, and its range decides which pages that copy
             // holds.
-            string diffTargetDoc = markupApplyMode == MarkupApplyMode.DocumentA ? pDocA : pDocB;
-            List<int> rangeTargetDoc = markupApplyMode == MarkupApplyMode.DocumentA ? pRangeA : pRangeB;
+            string diffTargetDoc = markupApplyMode == MarkupApplyMode.NewCopyOfA ? pDocA : pDocB;
+            List<int> rangeTargetDoc = markupApplyMode == MarkupApplyMode.NewCopyOfA ? pRangeA : pRangeB;
             BBMatrix transformA = BBMatrix.Identity;
             // With alignment points on both sides, page B is mapped onto A's coordinates;
             // otherwise both pages are drawn unchanged.
@@ -221,7 +221,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
 
             if (pSplitAndSync)
             {
-                SplitAndSynchronize( pDocA, pDocB, diffDoc, (MarkupApplyMode)pSettings.MarkupApplyInt );
+                SplitAndSynchronize( pDocA, pDocB, diffDoc, (MarkupApplyMode)pSettings.MarkupApply );
             }
             _serviceApi.ActivateDocument( diffDoc );
 
@@ -301,7 +301,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
         /// </summary>
         private string CreateOutputDoc(string pOriginal, string pSavePath, List<int> pRange, string pSuffix)
         {
-            AFileSource file = _serviceApi.GetFileSource( pOriginal );
+            IFileSource file = _serviceApi.GetFileSource( pOriginal );
             string origName = file.GetFileNameWithoutExtension();
             string origExtension = file.GetFileExtension();
 
@@ -377,10 +377,10 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
         {
             switch (pMode)
             {
-                case MarkupApplyMode.DocumentA:
+                case MarkupApplyMode.NewCopyOfA:
                     SplitAndCompareTwoDifferentDocs( pDocB, pDiffDoc );
                     break;
-                case MarkupApplyMode.DocumentB:
+                case MarkupApplyMode.NewCopyOfB:
                     SplitAndCompareTwoDifferentDocs( pDocA, pDiffDoc );
                     break;
                 default:
