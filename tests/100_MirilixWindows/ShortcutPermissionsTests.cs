@@ -1,7 +1,7 @@
 extern alias revu100;
 using System.Windows.Forms;
 using revu100::Mirilix.Windows;
-using revu100::Mirilix.Windows.User;
+using Mirilix.Windows.User;
 using Xunit;
 
 namespace Mirilix.Tests.Part100

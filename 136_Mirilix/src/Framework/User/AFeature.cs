@@ -2,8 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using Enums = Mirilix.Types.Core.Enums;
 
 using DradeZa;
+using Mirilix.Revu.Model.Core.KeyboardShortcuts;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 
@@ -18,7 +20,7 @@ namespace Mirilix.Framework.User
     /// A feature may be created in a "locked" state.  While a feature is locked, its enabled
     /// state cannot be altered.
     /// </remarks>
-    public class AFeature
+    public class AFeature : IShortcutAction
     {
         #region Events
         /// <summary>
@@ -341,6 +343,26 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         }
 
         /// <summary>
+        /// The shortcut editor knows the feature by its identifier
+        /// </summary>
+        string IShortcutAction.Key {
+            get { return m_sID; }
+        }
+        /// <summary>
+        /// Gets the feature group the shortcut editor lists the feature under. A feature that is
+        /// not a <see cref="Feature"/> runs no shortcut and belongs to no group.
+        /// </summary>
+        public virtual Enums.FeatureGroups Group {
+            get { return Enums.FeatureGroups.None; }
+        }
+        /// <summary>
+        /// Gets the name of the theme image the shortcut editor shows for the feature
+        /// </summary>
+        public virtual string ThemedIconHandle {
+            get { return ImageName; }
+        }
+
+        /// <summary>
         /// Gets the current icon for the feature.
         /// </summary>
         public Bitmap ActiveIcon {
@@ -374,6 +396,18 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
                 m_sDisplayString = pDisplayString;
                 SetDisplayString();
             }
+        }
+        /// <summary>
+        /// Refreshes the bound UI after the feature's shortcuts changed: the shortcut shown beside
+        /// each menu item, and the texts and tooltips that include the shortcut.
+        /// </summary>
+        public void UpdateDisplayStrings() {
+            if (null != m_lMenuItems) {
+                foreach (ToolStripMenuItem lMenuItem in m_lMenuItems) {
+                    lMenuItem.ShortcutKeyDisplayString = this.ShortcutString;
+                }
+            }
+            SetDisplayString();
         }
         /// <summary>
         /// Handles changes of the feature display string

@@ -391,7 +391,21 @@ namespace Mirilix.Framework.User
       _shortcutInfoDictionary["Document.DMSUpdateServerCopy"] = new Tuple<string, Enums.FeatureGroups>("DMSUpdateServerCopy", Enums.FeatureGroups.StudioDMS);
     }
 
-    public Enums.FeatureGroups Group
+    public override string ThemedIconHandle
+    {
+      get
+      {
+        // The ID lookup uses the dictionary's default string comparer, which is ordinal
+        // and case-sensitive, so an ID must match its static-constructor key exactly. An
+        // ID with no entry gives null here, while an entry mapped to String.Empty gives an
+        // empty string. Callers can tell "not listed" apart from "listed with no icon".
+        _shortcutInfoDictionary.TryGetValue(ID, out var info);
+
+        return info?.Item1;
+      }
+    }
+
+    public override Enums.FeatureGroups Group
     {
       get
       {

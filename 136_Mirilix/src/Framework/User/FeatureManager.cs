@@ -8,6 +8,8 @@ using DradeZa;
 using DradeZa.Forms;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
+using Mirilix.Revu.Model.Core.KeyboardShortcuts;
+using Mirilix.Windows.User;
 
 namespace Mirilix.Framework.User
 {
@@ -46,6 +48,12 @@ namespace Mirilix.Framework.User
 			{
 				Redline.Core.OnColorUpdate += new Handler(this.UpdateForms);
 			}
+
+			this.KeyboardShortcutLoaderWin = new KeyboardShortcutLoaderWin();
+			this.KeyboardShortcutTextWriter = new KeyboardShortcutTextWriter();
+
+			// A change to the stored shortcuts rebuilds the key map straight away.
+			this.KeyboardShortcutLoaderWin.ShortcutsChanged += this.LoadKeyboardShortCuts;
 		} // FeatureManager
 
 		#endregion // Constructor
@@ -78,6 +86,14 @@ namespace Mirilix.Framework.User
 
 		#endregion // InputManager Property
 
+		#region Keyboard Shortcut Properties
+
+		public KeyboardShortcutLoaderWin KeyboardShortcutLoaderWin { get; }
+
+		public KeyboardShortcutTextWriter KeyboardShortcutTextWriter { get; }
+
+		#endregion // Keyboard Shortcut Properties
+
 		#region BuildSeparator Method
 
 		public ToolStripSeparator BuildSeparator(params String[] pFeatures)
@@ -90,6 +106,26 @@ namespace Mirilix.Framework.User
 		} // BuildSeparator
 
 		#endregion // BuildSeparator Method
+
+		#region GetCurrentShortcuts Method
+
+		/// <summary>
+		/// Get Key Map
+		/// </summary>
+		public Dictionary<IKeyboardShortCut, string> GetCurrentShortcuts()
+		{
+			var shortcuts = new Dictionary<IKeyboardShortCut, string>();
+			foreach (Keys key in this.mShortcutsDict.Keys)
+			{
+				var feature = this.mShortcutsDict[key];
+
+				shortcuts.Add(new KeyboardShortcutWin(key), feature.ID);
+			}
+
+			return shortcuts;
+		} // GetCurrentShortcuts
+
+		#endregion // GetCurrentShortcuts Method
 
 		#region RegisterGroup Method
 
@@ -425,6 +461,63 @@ namespace Mirilix.Framework.User
 		} // TryHandleKeyPress
 
 		#endregion // TryHandleKeyPress Method
+
+
+		#region LoadKeyboardShortCuts Method
+
+		public void LoadKeyboardShortCuts()
+		{
+			// A null result leaves the current shortcuts and key map in place.
+			var pKeyMaps = this.KeyboardShortcutLoaderWin.GetKeyboardShortcuts();
+
+			if (pKeyMaps == null)
+				return;
+
+			// The new map is filled separately and swapped in at the end. If Add throws because
+			// two features share a key, the old map stays active, although some features may
+			// already have had their shortcuts updated.
+			var oLoadedMaps = new Dictionary<Keys, Feature>();
+
+			foreach (var pair in this.mSettingsDict)
+			{
+				var feature = pair.Value as Feature;
+
+				if (pKeyMaps.ContainsKey(pair.Key))
+				{
+					var pKeys = new List<Keys>();
+					foreach (var keyComp in pKeyMaps[pair.Key])
+					{
+						if (!(keyComp is KeyboardShortcutWin shortcut))
+							continue;
+						pKeys.Add(shortcut.Keys);
+					}
+
+					feature?.UpdateShortcuts(pKeys.ToArray());
+
+					foreach (var key in pKeys)
+					{
+						oLoadedMaps.Add(key, feature);
+					}
+				}
+				else
+				{
+					// A feature missing from the loaded set loses all of its shortcuts, including
+					// ones it was registered with.
+					feature?.UpdateShortcuts(null);
+				}
+			}
+
+			this.mShortcutsDict = oLoadedMaps;
+
+			// Display strings are refreshed only after the swap, so the labels reflect the new
+			// map.
+			foreach (var pair in this.mSettingsDict)
+			{
+				pair.Value.UpdateDisplayStrings();
+			}
+		} // LoadKeyboardShortCuts
+
+		#endregion // LoadKeyboardShortCuts Method
 
 
 		#region LoadUserSettings Method
