@@ -476,6 +476,7 @@ namespace Mirilix.Framework
             _undoManager          = new UndoManager();
             _unitsManager         = new UnitsManager();
             _dialogShowAgainManager = new DialogShowAgainManager();
+            this.FeatureManager.LoadKeyboardShortCuts();
 
             //////////////////////////////////////////////////////////////////
             // Load preferences after we've created all our managers.
