@@ -1,7 +1,11 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Framework.User;
+using Mirilix.Revu.Model.Core.KeyboardShortcuts;
+using Mirilix.Windows.User;
 using Xunit;
 
 namespace Mirilix.Tests.Framework
@@ -42,6 +46,34 @@ namespace Mirilix.Tests.Framework
                 APreferences.Keg.AccessMenusViaKeyboardAccelerators = accelerators;
                 features.ClearAccessibilityKeys();
                 features.Unregister(keys);
+            }
+        }
+
+        // The shortcut editor saves the program's current shortcuts to a file, and the file read back gives each
+        // feature key the shortcuts it had.
+        [Fact]
+        public void Saved_shortcuts_read_back_under_their_feature_key()
+        {
+            FeatureManager features = Redline.Core.FeatureManager;
+            string key = "Test.SavedShortcut." + Guid.NewGuid().ToString("N");
+            Keys keys = Keys.Control | Keys.Shift | Keys.F7;
+            features.Register(key, "Test", (s, e) => { }, keys);
+            string path = Path.Combine(Path.GetTempPath(), key + ".txt");
+            try
+            {
+                var mapper = new KeyboardShortcutMapper(features.GetCurrentShortcuts(), features,
+                    features.KeyboardShortcutLoaderWin, features.KeyboardShortcutLoaderWin, null);
+                Assert.True(features.KeyboardShortcutLoaderWin.SaveKeyboardShortcutsAs(path, mapper));
+
+                var read = features.KeyboardShortcutLoaderWin.GetKeyboardShortcutsFromFile(path);
+                Assert.Equal(new[] { new KeyboardShortcutWin(keys).GetShortcutString() },
+                    read[key].Select(k => k.GetShortcutString()).ToArray());
+                Assert.Null(features.KeyboardShortcutLoaderWin.GetKeyboardShortcutsFromFile(path + ".missing"));
+            }
+            finally
+            {
+                features.Unregister(keys);
+                File.Delete(path);
             }
         }
 
