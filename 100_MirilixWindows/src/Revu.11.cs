@@ -547,7 +547,7 @@ namespace Mirilix.Windows
 				{
 					return false;
 				}
-				if (InputManager.TempStickyInteractionMode)
+				if (InputManager.TempStickyInterractionAddCount > 0)
 				{
 					return false;
 				}
