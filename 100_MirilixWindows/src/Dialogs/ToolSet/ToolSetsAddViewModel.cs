@@ -164,8 +164,8 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         }
 
         /// <summary>
-        /// A new set replaces any file at its path, so it starts empty, and is written before it
-        /// is added. An existing file already in the tool chest is refused with a message.
+        /// A new set replaces a file at its path once the user agrees, so it starts empty, and is
+        /// written before it is added. An existing file already in the tool chest is refused with a message.
         /// </summary>
         protected override void OnOkExecute(object arg)
         {
@@ -186,6 +186,11 @@ namespace Mirilix.Windows.Dialogs.ToolSet
                 {
                     if (File.Exists(FilePath))
                     {
+                        var question = new MessageBoxViewModel(Title, CoreLoc.Translated.StrAreYouSureYouWantToOverwriteExistingToolSet,
+                            AlertButtons.YesNo, AlertIcons.Question, false, default, BBDialogResult.No);
+                        if (question.DialogService.ShowModal(question) != BBDialogResult.Yes)
+                            return;
+
                         File.Delete(FilePath);
                     }
 
