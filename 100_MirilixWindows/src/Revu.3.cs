@@ -386,7 +386,7 @@ namespace Mirilix.Windows
 
                 // Allow user to select one or more image from file system or Mirilix Studio
                 List<ADMSDocument> oSelectedDocs = null;
-                DialogResult selectMethodResult = this.DMSManager.OpenFilesDialog(pOwner, selectedImages: out oSelectedDocs, pUseRecentsSelector: true, pRevuOnly: true, pFilter: Mirilix.Framework.DMS.DMSFileFilterType.Image);
+                DialogResult selectMethodResult = this.DMSManager.OpenFilesDialog(pOwner, null, true, true, false, false, Mirilix.Framework.DMS.DMSFileFilterType.Image, out oSelectedDocs);
                 switch (selectMethodResult)
                 {
                     case DialogResult.OK:

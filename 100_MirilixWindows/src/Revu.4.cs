@@ -267,7 +267,7 @@ namespace Mirilix.Windows
 					{
 						this.MainWorkspaceContainerControl.DisableNonActiveTabHeaders();
 					}
-					getPDFRectangle.ShowBanner = pShowBanner;
+					Redline.Core.ActiveDocumentContext.ShowBanner = pShowBanner;
 					while (getPDFRectangle.Status == GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
@@ -283,7 +283,7 @@ namespace Mirilix.Windows
 						GetPDFRectangle getPDFRectangle2 = InputManager.CurrentInteraction as GetPDFRectangle;
 						if (getPDFRectangle2 != null)
 						{
-							getPDFRectangle2.ShowBanner = false;
+							Redline.Core.ActiveDocumentContext.ShowBanner = false;
 						}
 						Redline.Core.ActiveDocumentContext.DocumentView.HideAllSimilarBanners();
 					}

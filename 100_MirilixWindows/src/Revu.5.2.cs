@@ -310,7 +310,7 @@ namespace Mirilix.Windows
                   {
                         // With the Always rebuild type, the markups are rebuilt when the batch
                         // ends.
-                        BatchAnnotationManager.Begin(document, CoreLoc.Translated.StrEditAction, pHighPriority: false, BatchAnnotationManagerBase.BatchRebuildType.Always, pDocumentContext.GetPagePosition());
+                        BatchAnnotationManager.Begin(document, CoreLoc.Translated.StrEditAction, false, BatchAnnotationManagerBase.BatchRebuildType.Always, pDocumentContext.GetPagePosition());
                         // In-place edit: the single shared action is replaced on its item, so
                         // every selected markup picks up the change.
                         if (!flag)
@@ -389,7 +389,7 @@ namespace Mirilix.Windows
                   }
                   try
                   {
-                        BatchAnnotationManager.Begin(document, CoreLoc.Translated.StrDeleteAction, pHighPriority: false, BatchAnnotationManagerBase.BatchRebuildType.Always, pDocumentContext.GetPagePosition());
+                        BatchAnnotationManager.Begin(document, CoreLoc.Translated.StrDeleteAction, false, BatchAnnotationManagerBase.BatchRebuildType.Always, pDocumentContext.GetPagePosition());
                         foreach (AnnotationMarkup item in list)
                         {
                               // Markups without an action are skipped, so they are not edited or
@@ -514,7 +514,7 @@ namespace Mirilix.Windows
                         {
                               RexSettings rexSettings = new RexSettings(APreferences.Keg);
                               RexLibrary.RoomExtractor roomExtractor = new RexLibrary.RoomExtractor(rexSettings.ToRexStruct());
-                              _roomExtractionManager = new RoomExtractionManager(rexSettings, roomExtractor, canDeleteStoreFile: true, _messageManager, Core);
+                              _roomExtractionManager = new RoomExtractionManager(rexSettings, roomExtractor, true, _messageManager, Core);
                         }
                         return _roomExtractionManager;
                   }
@@ -612,7 +612,7 @@ namespace Mirilix.Windows
                         saveFileDialog.FileName = Path.GetFileNameWithoutExtension(activeDocumentContext.Document.LocalFileName);
                         saveFileDialog.RestoreDirectory = true;
                         saveFileDialog.SupportMultiDottedExtensions = true;
-                        switch (DMSManager.SaveAsDialog(activeDocumentContext.Document, Path.ChangeExtension(saveFileDialog.FileName, ".bax"), pAllowOffline: true, pAllowRemote: false, pCheckoutFile: false, DMSFileFilterType.Custom, out var pFile))
+                        switch (DMSManager.SaveAsDialog(activeDocumentContext.Document, Path.ChangeExtension(saveFileDialog.FileName, ".bax"), true, false, false, DMSFileFilterType.Custom, out var pFile))
                         {
                         case DialogResult.Retry:
                               if (saveFileDialog.ShowDialog(ParentWindow) == DialogResult.OK)
@@ -659,7 +659,7 @@ namespace Mirilix.Windows
                   try
                   {
                         DradeZa.Document document = activeDocumentContext.Document;
-                        switch (DMSManager.OpenFilesDialog(null, pAllowSingleSelect: true, pAllowOffline: true, pAllowRemote: false, pBundleSupport: false, DMSFileFilterType.All, out var pFiles))
+                        switch (DMSManager.OpenFilesDialog(null, true, true, false, false, DMSFileFilterType.All, out var pFiles))
                         {
                         case DialogResult.OK:
                               if (pFiles != null)
@@ -669,7 +669,7 @@ namespace Mirilix.Windows
                                     {
                                           array[num] = pFiles[num].LocalFileName;
                                     }
-                                    document.Annotations.ImportComments(array, pOverwrite: false, pAllowSummary: false, DocumentsOnPromptPassword);
+                                    document.Annotations.ImportComments(array, false, false, DocumentsOnPromptPassword);
                                     DoViewRefresh(document, GraphicsUtil.RefreshFlags.PDF);
                                     Analytics.EventTrack(AnalyticsCategory.Export, "ImportMarkups");
                               }
@@ -681,7 +681,7 @@ namespace Mirilix.Windows
                               {
                                     // A clone is passed so that the import gets an array
                                     // independent of the shared dialog.
-                                    document.Annotations.ImportComments((string[])openFileDialog.FileNames.Clone(), pOverwrite: false, pAllowSummary: false, DocumentsOnPromptPassword);
+                                    document.Annotations.ImportComments((string[])openFileDialog.FileNames.Clone(), false, false, DocumentsOnPromptPassword);
                                     DoViewRefresh(document, GraphicsUtil.RefreshFlags.PDF);
                                     Analytics.EventTrack(AnalyticsCategory.Export, "ImportMarkups");
                               }
@@ -710,7 +710,7 @@ namespace Mirilix.Windows
             internal Cursor GetCursorMarkupSelect(AnnotationMarkup pAnnMarkup, BBPointF pScreenPoint)
             {
                   // A grouped polygon still gets the add-point cursor when it has a Cloud9Friend.
-                  if (pAnnMarkup is AnnotationPolyBase ann && (!ann.IsGrouped || ann.Cloud9Friend != null) && EditPoly.CanInsertPoint(ActiveDocumentCanvas, ann, pScreenPoint, InputManager.SHIFTDown, pIsControlPoint: false, InputManager))
+                  if (pAnnMarkup is AnnotationPolyBase ann && (!ann.IsGrouped || ann.Cloud9Friend != null) && EditPoly.CanInsertPoint(ActiveDocumentCanvas, ann, pScreenPoint, InputManager.SHIFTDown, false, InputManager))
                   {
                         return CursorManager.PointAdd;
                   }
@@ -735,7 +735,7 @@ namespace Mirilix.Windows
             {
                   if (pControlPoint.Annotation is AnnotationPolyBase ann && (!ann.IsGrouped || ann.Cloud9Friend != null))
                   {
-                        if (EditPoly.CanSubtractPoint(ActiveDocumentCanvas, pControlPoint, InputManager.SHIFTDown, pIsControlPoint: false, InputManager))
+                        if (EditPoly.CanSubtractPoint(ActiveDocumentCanvas, pControlPoint, InputManager.SHIFTDown, false, InputManager))
                         {
                               return CursorManager.PointSubtract;
                         }

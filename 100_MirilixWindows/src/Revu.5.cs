@@ -693,8 +693,7 @@ namespace Mirilix.Windows
 									if (Mirilix.Framework.DMS.DMSManager.IsProjectWise(rLaunchAction.Document.DMSDocument.RemoteFilePath))
 									{
 										DradeZa.Documents.DocumentOpenResultEnu rResult;
-										var rOpenDoc = DMSManager.OpenDMSDocument(rFile, checkIfRegistered: false, logIsRegistrationAttempted: false, trackInRecent: true,
-													out rResult, hideProgress: false, waitForDoc: false, timeoutInMs: int.MaxValue);
+										var rOpenDoc = DMSManager.OpenDMSDocument(rFile, false, false, true, out rResult, false, false, int.MaxValue);
 										if (rOpenDoc != null)
 											rFile = rOpenDoc.RemoteFilePath;
 										else
@@ -724,8 +723,7 @@ namespace Mirilix.Windows
 
 							DradeZa.Documents.DocumentOpenResultEnu rResult;
 							bool rCancelled;
-							var rDoc = DMSManager.OpenDMSDocumentWithCancel(rURI, checkIfRegistered: false, logIsRegistrationAttempted: false, hideProgress: false,
-													out rResult, out rCancelled, waitForDoc: false, timeoutInMs: int.MaxValue);
+							var rDoc = DMSManager.OpenDMSDocumentWithCancel(rURI, false, false, false, out rResult, out rCancelled);
 
 							// On cancel, Next is run here and the method returns, skipping the
 							// shared next-action step at the end so Next never runs twice.

@@ -63,6 +63,12 @@ namespace Mirilix.Windows.Dialogs
 		/// <summary>Any value the caller keeps with the dialog for its handlers.</summary>
 		public object Tag { get; set; }
 
+		/// <summary>
+		/// The window the dialog belongs to: as the owner of a modal dialog, it takes no input
+		/// while RunProgressTask runs the work.
+		/// </summary>
+		public IWin32Window Owner { get; set; }
+
 		public string SessionID { get; set; }
 
 		public bool IsOnProgressProcessAssigned => OnProgressProcess != null;
@@ -155,9 +161,25 @@ namespace Mirilix.Windows.Dialogs
 			worker.SetApartmentState(ApartmentState.STA);
 			worker.Start();
 			bool pump = SynchronizationContext.Current is WindowsFormsSynchronizationContext;
-			while (!worker.Join(pump ? 20 : Timeout.Infinite))
+			Control owner = Owner != null ? Control.FromHandle(Owner.Handle) : null;
+			bool disableOwner = owner != null && owner.Enabled;
+			if (disableOwner)
 			{
-				Application.DoEvents();
+				owner.Enabled = false;
+			}
+			try
+			{
+				while (!worker.Join(pump ? 20 : Timeout.Infinite))
+				{
+					Application.DoEvents();
+				}
+			}
+			finally
+			{
+				if (disableOwner)
+				{
+					owner.Enabled = true;
+				}
 			}
 			IsInProgress = false;
 			OnProgressClose?.Invoke(this);

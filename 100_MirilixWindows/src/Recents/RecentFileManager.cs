@@ -1165,7 +1165,7 @@ namespace Mirilix.Windows.Recents
 					Documents.DocumentOpenResultEnu outResult;
 					// DMS page sets are downloaded first and opened from the local copy; if the
 					// DMS open returns nothing, the raw path is opened directly.
-					ADMSDocument sDMSDocument = _dmsManager.OpenDMSDocument(rawPath, false, false, true, out outResult, isTmp: false);
+					ADMSDocument sDMSDocument = _dmsManager.OpenDMSDocument(rawPath, false, false, true, out outResult);
 					if (sDMSDocument != null)
 					{
 						sRetVal = sPageSetDock.PageSetOpen(sDMSDocument.LocalFileName, sDMSDocument);

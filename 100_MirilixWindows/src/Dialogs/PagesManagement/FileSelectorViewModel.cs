@@ -472,7 +472,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             List<ADMSDocument> docs;
             // OK means files came from the document management system, Retry means use the local
             // file dialog, and Cancel returns false.
-            switch (_dmsManager.OpenFilesDialog(filter: DMSFileFilterType.PDF, dmsFiles: out docs).ToBB())
+            switch (_dmsManager.OpenFilesDialog(null, false, true, false, false, DMSFileFilterType.PDF, out docs, string.Empty, true).ToBB())
             {
                 case BBDialogResult.OK:
                     var paths = GetPaths(docs);

@@ -1378,6 +1378,28 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 				.ToList();
 		}
 
+		/// <summary>
+		/// Closes captured files that are open as documents of their own: pCaptureDocuments, or,
+		/// when null, those GetActiveCaptureDocuments finds for pHostDocument. With pPromptSave the
+		/// changed ones are offered for saving first, as closing documents are, and none is closed
+		/// when the user cancels.
+		/// </summary>
+		public static void CloseActiveCaptureDocuments(Document pHostDocument = null, IEnumerable<CaptureImageDocument> pCaptureDocuments = null, bool pPromptSave = true)
+		{
+			List<Document> oDocuments = (pCaptureDocuments ?? GetActiveCaptureDocuments(pHostDocument))
+				.Select(oCapture => oCapture.Document)
+				.Where(oDoc => oDoc != null)
+				.ToList();
+			if (pPromptSave && !Revu.Application.CheckClosingFiles(false, oDocuments))
+			{
+				return;
+			}
+			foreach (Document oDoc in oDocuments)
+			{
+				Redline.Core.Documents.Close(oDoc);
+			}
+		}
+
 		#endregion
 	}
 }
