@@ -15,6 +15,7 @@ using DradeZa.Dependencies;
 using DradeZa.FDF;
 using DradeZa.Util;
 using Mirilix.Types.Core.Interfaces;
+using Mirilix.Windows.CreatePDF;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Helpers;

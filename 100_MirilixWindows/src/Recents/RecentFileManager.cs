@@ -1239,7 +1239,7 @@ namespace Mirilix.Windows.Recents
 						return false;
 					}
 
-					sDoc = _dmsManager.Open(rawPath, false, false, out Documents.DocumentOpenResultEnu outResult, null, isTmp: false, isStudioRecentFile: true, rebasePages: true, cancellation: ct);
+					sDoc = _dmsManager.Open(rawPath, false, false, out Documents.DocumentOpenResultEnu outResult, null, false, true, true, ct);
 					// Only a not-opened result offers to remove the entry; a null document for any
 					// other reason just returns false.
 					if (outResult == Documents.DocumentOpenResultEnu.pdfNotOpened)

@@ -25,7 +25,7 @@ using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Tabs
 {
-    public class DockTabBookmarksEx : ADockTabExtender
+    public class DockTabBookmarksEx : ADockTabExtender, IDockTabBookmarksExtender
     {
         private ToolStripButton mSaveNodesExpansionToolStripButton;
         private NorraReltripSplitButton mAddBookmarkToolStripSplitButton;

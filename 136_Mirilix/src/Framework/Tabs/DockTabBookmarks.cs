@@ -482,6 +482,15 @@ namespace Mirilix.Framework.Tabs
             }
         }
 
+        /// <summary>
+        /// Adds a bookmark titled pText (the active page's label when null) through the tab's
+        /// extender, which edits the bookmarks; without one the tab only shows them.
+        /// </summary>
+        public void AddBookmark(string pText)
+        {
+            (m_oExtender as IDockTabBookmarksExtender)?.AddBookmark(pText);
+        }
+
         public void ClearInactiveDocumentTab(Document pDoc)
         {
             List<DocumentContext> vInactiveDocs = Redline.Core.GetInactiveDocumentContexts(pDoc);
