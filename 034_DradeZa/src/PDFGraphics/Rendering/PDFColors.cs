@@ -29,6 +29,9 @@ namespace DradeZa.PDFGraphics.Rendering
         BB_TableForeColor,
         BB_TableControlDarkDark,
         LinkBorder,
-        Purple
+        Purple,
+        DarkText,
+        CPEditBrushColor,
+        CanNotMovePointDrawColor
     }
 }

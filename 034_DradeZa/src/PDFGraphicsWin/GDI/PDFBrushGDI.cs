@@ -62,6 +62,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     Brush = Brushes.White;
                     break;
                 case PDFColors.Black:
+                case PDFColors.DarkText:
                     Brush = Brushes.Black;
                     break;
                 case PDFColors.Gray:
@@ -74,6 +75,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     Brush = Brushes.DarkGray;
                     break;
                 case PDFColors.Red:
+                case PDFColors.CanNotMovePointDrawColor:
                     Brush = Brushes.Red;
                     break;
                 case PDFColors.Green:
@@ -116,6 +118,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     Brush = _blueBrush;
                     break;
                 case PDFColors.BB_SELECT:
+                case PDFColors.CPEditBrushColor:
                     if (SELECT_BRUSH == null)
                     {
                         SELECT_BRUSH = new SolidBrush(GraphicUtil.SELECT_COLOR.ToGDIColor());

@@ -63,6 +63,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     Color = BBColor.White;
                     break;
                 case PDFColors.Black:
+                case PDFColors.DarkText:
                     Color = BBColor.Black;
                     break;
                 case PDFColors.Gray:
@@ -75,6 +76,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     Color = BBColor.DarkGray;
                     break;
                 case PDFColors.Red:
+                case PDFColors.CanNotMovePointDrawColor:
                     Color = BBColor.Red;
                     break;
                 case PDFColors.Green:
@@ -117,6 +119,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 // Selection colours are read from GraphicUtil each time a brush is built, so a
                 // brush keeps whatever value those had at construction.
                 case PDFColors.BB_SELECT:
+                case PDFColors.CPEditBrushColor:
                     Color = new BBColor(Util.GraphicUtil.SELECT_COLOR.Color);
                     break;
                 case PDFColors.BB_SELECT_LIGHT:

@@ -308,10 +308,12 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     break;
 
                 case PDFDashStyle.GDI_Dash:
+                case PDFDashStyle.Calibration:
                     Pen.DashStyle = DashStyle.Dash;
                     break;
 
                 case PDFDashStyle.GDI_DashDot:
+                case PDFDashStyle.PDFDashStyleDashDotDashDot:
                     Pen.DashStyle = DashStyle.DashDot;
                     break;
 

@@ -202,7 +202,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 case PDFDashStyle.GDI_Dot:
                     SetDashPattern(new[] { Width, Width });
                     break;
-                // GDI_Dash, GDI_DashDot and GDI_DashDotDot have no case here, so they draw solid.
+                // GDI_Dash, GDI_DashDot and GDI_DashDotDot (and Calibration and
+                // PDFDashStyleDashDotDashDot, drawn like them) have no case here, so they draw solid.
                 default:
                     _skPaint.PathEffect = null;
                     break;

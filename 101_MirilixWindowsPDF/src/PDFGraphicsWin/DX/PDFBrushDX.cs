@@ -51,7 +51,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Gray: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Gray); break;
                 case PDFColors.LightGray: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.LightGray); break;
                 case PDFColors.DarkGray: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.DarkGray); break;
-                case PDFColors.Red: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Red); break;
+                case PDFColors.Red:
+                case PDFColors.CanNotMovePointDrawColor: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Red); break;
                 case PDFColors.Green: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Green); break;
                 case PDFColors.Blue: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Blue); break;
                 case PDFColors.DarkBlue: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.DarkBlue); break;
@@ -67,12 +68,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Control: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb())); break;
                 case PDFColors.ControlDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb())); break;
                 case PDFColors.BB_BLUE10: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb())); break;
-                case PDFColors.BB_SELECT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
+                case PDFColors.BB_SELECT:
+                case PDFColors.CPEditBrushColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
                 case PDFColors.BB_SELECT_LIGHT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb())); break;
                 case PDFColors.BB_TableForeColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb())); break;
                 case PDFColors.BB_TableControlDarkDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb())); break;
 
                 case PDFColors.Black:
+                case PDFColors.DarkText:
                 default:
                     Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Black); break;
             }

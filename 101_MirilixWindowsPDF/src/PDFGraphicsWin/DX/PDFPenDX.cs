@@ -358,9 +358,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                         m_dashPattern = new float[2] { 2, 3 };
                         break;
                     case PDFDashStyle.GDI_Dash:
+                    case PDFDashStyle.Calibration:
                         m_PenStyle.DashStyle = D2D.DashStyle.Dash;
                         break;
                     case PDFDashStyle.GDI_DashDot:
+                    case PDFDashStyle.PDFDashStyleDashDotDashDot:
                         m_PenStyle.DashStyle = D2D.DashStyle.DashDot;
                         break;
                     case PDFDashStyle.GDI_DashDotDot:

@@ -1,7 +1,7 @@
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {
     /// <summary>
-    /// Values 0–6 are built-in patterns; the GDI_ ones start at 100 to keep them apart.
+    /// Values 0–8 are built-in patterns; the GDI_ ones start at 100 to keep them apart.
     /// </summary>
     public enum PDFDashStyle
     {
@@ -18,6 +18,16 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         Dash1On3Off2On = 5,
 
         Custom = 6,
+
+        /// <summary>
+        /// The calibration line, drawn like GDI_Dash.
+        /// </summary>
+        Calibration = 7,
+
+        /// <summary>
+        /// Dash-dot repeated, drawn like GDI_DashDot.
+        /// </summary>
+        PDFDashStyleDashDotDashDot = 8,
 
         /// <summary>
         /// GDI_ values come from System.Drawing dash styles.
