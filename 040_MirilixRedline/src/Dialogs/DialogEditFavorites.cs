@@ -1022,7 +1022,7 @@ namespace Mirilix.Redline.Dialogs
         Regex myUrlRegex = new Regex("^URL=(?<url>.*?)\\s", RegexOptions.Multiline | RegexOptions.IgnoreCase);
         Regex myIconRegex = new Regex("IconFile=(?<icon>.*?)\\s?[\\n\\r]", RegexOptions.IgnoreCase);
 
-        string text = WebPanel.ReadFileToString(path);
+        string text = File.ReadAllText(path, System.Text.Encoding.GetEncoding("iso-8859-1"));
         Match myUrlMatch = myUrlRegex.Match(text);
         string url = myUrlMatch.Groups["url"].Value;
         if (url != "")

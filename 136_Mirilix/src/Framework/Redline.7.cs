@@ -531,6 +531,20 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Signals the selected markups of the given document again (OnAnnotationsSwitch) when it is the
+        /// active one, so the widgets that follow them refresh after the selection changed kind (an ink
+        /// markup broken apart into several).
+        /// </summary>
+        public void HandleSubtypesSelected(Document pDocument)
+        {
+            Mirilix.Framework.View.DocumentContext dctx = FindDocumentContext(pDocument);
+            if (dctx != null && dctx == this.ActiveDocumentContext)
+            {
+                OnSelectionAnnotationsChanged(dctx.ActiveAnnotations);
+            }
+        }
+
+        /// <summary>
         /// Signal the widgets that wish to know when the focused markup changed (OnFocusedAnnotationSwitch).
         /// </summary>
         internal void OnFocusAnnotationChanged(Annotation pAnnotation)

@@ -277,7 +277,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                         continue;
                     
                     Page lPage = pDoc.DocCatalog.Pages[pPages[page]];
-                    pRedline._PData.ExecuteInMode(lPage);
+                    pRedline.PageManager.ProtectTextPage(lPage);
                     
                     // Recorded before TextData is read, so text loaded just for this check is
                     // unloaded afterwards, while text that was already loaded stays.
@@ -345,7 +345,7 @@ namespace Mirilix.Redline.Dialogs.Spelling
                     // skipped after a cancel do not report.
                     pProgressPageUpdate.Invoke();
                 }
-                pRedline._PData.ExecuteInMode(null);
+                pRedline.PageManager.ProtectTextPage(null);
 
                 return true;
             }

@@ -496,6 +496,19 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // Converts the percentage back to a factor; 150 becomes 1.5.
             get { return (float)(decimal.ToDouble(numericUpDownScale.Value) / 100); }
         }
+
+        /// <summary>
+        /// The data of the selected custom count (its symbol and properties), which a custom style
+        /// gives the other selected counts; null when the selected markup is no custom count.
+        /// </summary>
+        public string CountCustomData
+        {
+            get
+            {
+                AnnotationMeasureCount lMeasureCount = ActiveAnnotation as AnnotationMeasureCount;
+                return (lMeasureCount != null && lMeasureCount.CountStyle == MeasureCountStyleEnum.Custom) ? lMeasureCount.GetData(true, false) : null;
+            }
+        }
         #endregion
 
         public string Label { get { return textBoxLabel.Text; } }

@@ -52,7 +52,7 @@ namespace Mirilix.Redline.View.Input.Measurement
 
         public override void Reset()
         {
-            this.MeasureTab.ᐆ();
+            this.MeasureTab.ClearCurrentMeasurements();
             base.Reset();
         }
 
@@ -113,7 +113,7 @@ namespace Mirilix.Redline.View.Input.Measurement
         protected override bool UndoLastPoint()
         {
             bool bUndone = base.UndoLastPoint();
-            this.MeasureTab.ᐁ(false);
+            this.MeasureTab.UpdateSegmentsPerimeter(false);
             // Refreshing with the current mouse point redraws the rubber band from the new last
             // vertex.
             this.MousePointUpdated(PDFMousePoint);
@@ -122,8 +122,8 @@ namespace Mirilix.Redline.View.Input.Measurement
 
         protected override void VertAdded(PolyPointItem pPoint)
         {
-            this.MeasureTab.ᐁ(false);
-            this.MeasureTab.ᐈ();
+            this.MeasureTab.UpdateSegmentsPerimeter(false);
+            this.MeasureTab.RefreshMeasureTable();
         }
         protected override void HandleBarUpdated(PolyPointItem pPoint)
         {
@@ -135,20 +135,20 @@ namespace Mirilix.Redline.View.Input.Measurement
                 // is sent to the tab, and the first-vertex check is skipped.
                 if ((object)pPoint == (object)m_oPDFVerts[iCnt-1])
                 {
-                    MeasureTab.ᐁ(pPoint.ControlPointPrev);
+                    MeasureTab.UpdateOpenCurvePerimeter(pPoint.ControlPointPrev);
                     return;
                 }
                 if ((object)pPoint == (object)m_oPDFVerts[0])
                 {
                     // The first vertex passes both control points to the tab.
-                    MeasureTab.ᐄ(pPoint.ControlPointPrev, pPoint.ControlPointNext);
+                    MeasureTab.UpdateClosingCurvePerimeter(pPoint.ControlPointPrev, pPoint.ControlPointNext);
                 }
             }
         }
 
         protected override bool BeginGettingLine(BBPointF pPointF)
         {
-            MeasureTab.ᐃ();
+            MeasureTab.ClearCurrentMeasurements();
             // The source measure is looked up at the press point converted to PDF space, so it
             // depends on the active page and view at that moment.
             m_oSourceMeasure = MeasureTab.GetMeasure(Redline.Core.ActivePage, ActiveDocumentCanvas.ScreenToPDF(pPointF));
