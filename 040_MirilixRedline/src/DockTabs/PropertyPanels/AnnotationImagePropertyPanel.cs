@@ -20,6 +20,8 @@ using Mirilix.Redline.View.Input.Add;
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
 	using AddBBImage = Mirilix.Windows.View.Input.Add.AddBBImage;
+	using LineStyleBuiltIn = DradeZa.PDFGraphics.Line.LineStyleBuiltIn;
+	using LineStyleItem2 = Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyleItem2;
 
 	/// <summary>
 	/// Represents a set of UI controls specifically for handling images.
@@ -182,14 +184,6 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			UpdateAnnotation();
 		}
 
-		protected override Size CalculateGroupBoxAppearanceMinSize()
-		{
-			Size oSize = base.CalculateGroupBoxAppearanceMinSize();
-			// Reserves 64 pixels of height for the preview instead of its designer height.
-			oSize = new Size(oSize.Width, oSize.Height - pictureBoxDrawImage.Height + 64);
-			return oSize;
-		}
-
 		private void OnTransparentColorChanged(Color pColor)
 		{
 			UpdateAnnotation();
@@ -207,12 +201,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 		{
 			if (m_bLoading == false)
 			{
-				LineStyleItem oLineStyleItem = (comboBoxStyle.SelectedItem as LineStyleItem);
+				LineStyleItem2 oLineStyleItem = (comboBoxStyle.SelectedItem as LineStyleItem2);
 
 				// Any style other than the one titled "Solid" is treated as dashed or dotted. The
 				// width is raised to 1 before the base handler runs, so the base handler sees the
 				// new width.
-				if (oLineStyleItem.Title != "Solid")
+				if ((oLineStyleItem.LineStyle as LineStyleBuiltIn)?.Key != LineStyleBuiltIn.KEY_SOLID)
 				{
 					float fThickness = Decimal.ToSingle(numericUpDownThickness.Value);
 

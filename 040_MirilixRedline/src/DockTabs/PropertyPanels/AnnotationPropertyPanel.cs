@@ -109,8 +109,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 RefreshEnabled();
                 if (!SupportOptions)
                     collapsePanelOptions.Visible = false;
-                if (StyleHandled)
-                    comboBoxStyle.Visible = false;
+                // The shared style box shows once the panel has filled it with line styles, unless
+                // the panel sets the style with a box of its own.
+                labelStyle.Visible = comboBoxStyle.Visible = !StyleHandled && comboBoxStyle.Items.Count > 0;
                 Annotation oAnnot = ActiveAnnotation;
                 if (oAnnot == null)
                     return;
@@ -297,6 +298,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// Called with the colour picked for the markups' colour: writes the panel to them.
         /// </summary>
         protected virtual void OnColorSelection(Color pColor)
+        {
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// Called when another line style is chosen in the shared style box: writes the panel to the
+        /// markups.
+        /// </summary>
+        protected virtual void comboBoxStyle_SelectedIndexChanged(object sender, EventArgs e)
         {
             UpdateAnnotation();
         }
@@ -638,6 +648,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.comboBoxStyle.Size = new System.Drawing.Size(100, 21);
             this.comboBoxStyle.Name = "comboBoxStyle";
             this.comboBoxStyle.Visible = false;
+            this.comboBoxStyle.SelectedIndexChanged += new System.EventHandler(this.comboBoxStyle_SelectedIndexChanged);
             // 
             // collapsePanelAppearance
             // 

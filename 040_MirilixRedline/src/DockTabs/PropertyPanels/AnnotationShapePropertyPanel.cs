@@ -24,6 +24,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     using HatchSet = Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
     using DialogManageHatchSets = Mirilix.Windows.Tabs.PropertyPanels.Hatch.DialogManageHatchSets;
     using HatchPatternRenderer = Mirilix.Windows.Support.Annotations.ComboBoxItems.HatchPatternRenderer;
+    using LineStyleItem2 = Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyleItem2;
 
     public partial class AnnotationShapePropertyPanel : AnnotationBaseTextPropertyPanel
     {
@@ -73,6 +74,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             InitializeComponent();
 
             PanelCaption = Resources.MenuTabsAnnotationRectangleTitle;
+            comboBoxStyle.Items.AddRange(AnnotationPropertyManager.m_oLineStyleArrayINK);
             AddCloudyItems();
 
             toolStripFontStyle.Renderer = new NorraReltripRenderer();
@@ -239,13 +241,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                     {
                         if (iCloudyCount > AnnotationPropertyManager.m_oLineStyleArrayINK.Length)
                         {
-                            foreach (LineStyleItem item in AnnotationPropertyManager.m_oLineStyleCloudyArray)
+                            foreach (LineStyleItem2 item in AnnotationPropertyManager.m_oLineStyleCloudyArray)
                             {
                                 comboBoxStyle.Items.Remove(item);
                             }
                         }
                     }
                 }
+                comboBoxStyle.SelectedItem = AnnotationPropertyManager.MatchStyleItem2(comboBoxStyle, ann);
 
                 HatchPattern oHatchPattern;
 
@@ -438,6 +441,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             AnnotationShapeBase shape = pAnn as AnnotationShapeBase;
 
+            LineStyleItem2 oLineStyleItem = comboBoxStyle.SelectedItem as LineStyleItem2;
+            if (oLineStyleItem != null)
+            {
+                shape.SetLineStyle(oLineStyleItem.LineStyle);
+            }
+
             if (shape.SupportsHatchPatterns)
             {
                 // Index 0 is always the None entry added first in PopulateHatchPatternCombo.
@@ -542,6 +551,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         #region Events
 
         #region Haitch
+
+        /// <summary>
+        /// Adds the cloud line styles after the plain ones in the style box.
+        /// </summary>
+        private void AddCloudyItems()
+        {
+            comboBoxStyle.Items.AddRange(AnnotationPropertyManager.m_oLineStyleCloudyArray);
+        }
 
         /// <summary>
         /// Handles the special combo rows. The last row opens the hatch set manager. A missing-set

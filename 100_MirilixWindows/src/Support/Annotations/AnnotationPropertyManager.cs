@@ -3017,6 +3017,30 @@ namespace Mirilix.Windows.Support.Annotations
 
         #region Dropdown Init
 
+        /// <summary>
+        /// The built-in plain and dashed line styles the markup property panels' style box offers to
+        /// every markup; the dash patterns are those of the engine's fixed dash styles, Dashed 6 a dot.
+        /// </summary>
+        internal static readonly LineStyleItem2[] m_oLineStyleArrayINK = new LineStyleItem2[]
+        {
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_SOLID, Core.Localization.CoreLoc.Translated.StrLineStyleSolid, null, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED1, Core.Localization.CoreLoc.Translated.StrLineStyleDashed1, new float[] { 3, 3 }, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED2, Core.Localization.CoreLoc.Translated.StrLineStyleDashed2, new float[] { 2, 2 }, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED3, Core.Localization.CoreLoc.Translated.StrLineStyleDashed3, new float[] { 2, 1 }, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED4, Core.Localization.CoreLoc.Translated.StrLineStyleDashed4, new float[] { 3, 5 }, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED5, Core.Localization.CoreLoc.Translated.StrLineStyleDashed5, new float[] { 2, 3 }, -1f)),
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_DASHED6, Core.Localization.CoreLoc.Translated.StrLineStyleDashed6, new float[] { 1, 1 }, -1f))
+        };
+
+        /// <summary>
+        /// The built-in cloud line style, offered after the plain ones to the markups that take a line
+        /// effect.
+        /// </summary>
+        internal static readonly LineStyleItem2[] m_oLineStyleCloudyArray = new LineStyleItem2[]
+        {
+            new LineStyleItem2(new LineStyleBuiltIn(LineStyleBuiltIn.KEY_CLOUD1, Core.Localization.CoreLoc.Translated.StrCloud, null, 1f))
+        };
+
         internal static void PopulateLineEndCombos(System.Windows.Forms.ComboBox pComboBox, bool pStart, bool pAddOpenArrow, bool pAddClosedArrow)
         {
             Core.Entitlement.IEntitlementService pEntitlementService = Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetEntitlementService();
