@@ -745,20 +745,6 @@ namespace Mirilix.Redline.Dock
 		}
 
 		/// <summary>
-		/// Every root, docked or floating, is told about the drag so each can react to it.
-		/// </summary>
-		internal void BroadcastDragEnterGadget(DockPanel pDockPanel)
-		{
-			this.mDockBottomRoot.BroadcastDragEnterGadget(pDockPanel);
-			this.mDockLeftRoot.BroadcastDragEnterGadget(pDockPanel);
-			this.mDockRightRoot.BroadcastDragEnterGadget(pDockPanel);
-			foreach (FormDockDialog dialog in this.mDocks)
-			{
-				dialog.Root.BroadcastDragEnterGadget(pDockPanel);
-			}
-		}
-
-		/// <summary>
 		/// Method to show options when RDocToolStrip is right clicked.
 		/// </summary>
 		/// <param name="pPoint">point.</param>
