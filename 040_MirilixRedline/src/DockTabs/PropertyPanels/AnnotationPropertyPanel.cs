@@ -98,6 +98,18 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         }
 
         /// <summary>
+        /// RefreshEnabled for a panel whose markups may lack the layout or the options section
+        /// (a count has no layout): each of those two is enabled only where the panel says so.
+        /// </summary>
+        protected RefreshEnabledStatusEnu RefreshEnabled(bool pLayoutEnabled, bool pOptionsEnabled)
+        {
+            RefreshEnabledStatusEnu eStatus = RefreshEnabled();
+            collapsePanelLayout.Enabled &= pLayoutEnabled;
+            collapsePanelOptions.Enabled &= pOptionsEnabled;
+            return eStatus;
+        }
+
+        /// <summary>
         /// Fills the shared controls from the active markup.
         /// </summary>
         public override void RefreshDisplay()
