@@ -98,6 +98,18 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         }
 
         /// <summary>
+        /// RefreshEnabled for a panel whose markups may lack the layout or the options section
+        /// (a count has no layout): each of those two is enabled only where the panel says so.
+        /// </summary>
+        protected RefreshEnabledStatusEnu RefreshEnabled(bool pLayoutEnabled, bool pOptionsEnabled)
+        {
+            RefreshEnabledStatusEnu eStatus = RefreshEnabled();
+            collapsePanelLayout.Enabled &= pLayoutEnabled;
+            collapsePanelOptions.Enabled &= pOptionsEnabled;
+            return eStatus;
+        }
+
+        /// <summary>
         /// Fills the shared controls from the active markup.
         /// </summary>
         public override void RefreshDisplay()
@@ -109,8 +121,9 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
                 RefreshEnabled();
                 if (!SupportOptions)
                     collapsePanelOptions.Visible = false;
-                if (StyleHandled)
-                    comboBoxStyle.Visible = false;
+                // The shared style box shows once the panel has filled it with line styles, unless
+                // the panel sets the style with a box of its own.
+                labelStyle.Visible = comboBoxStyle.Visible = !StyleHandled && comboBoxStyle.Items.Count > 0;
                 Annotation oAnnot = ActiveAnnotation;
                 if (oAnnot == null)
                     return;
@@ -297,6 +310,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// Called with the colour picked for the markups' colour: writes the panel to them.
         /// </summary>
         protected virtual void OnColorSelection(Color pColor)
+        {
+            UpdateAnnotation();
+        }
+
+        /// <summary>
+        /// Called when another line style is chosen in the shared style box: writes the panel to the
+        /// markups.
+        /// </summary>
+        protected virtual void comboBoxStyle_SelectedIndexChanged(object sender, EventArgs e)
         {
             UpdateAnnotation();
         }
@@ -638,6 +660,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.comboBoxStyle.Size = new System.Drawing.Size(100, 21);
             this.comboBoxStyle.Name = "comboBoxStyle";
             this.comboBoxStyle.Visible = false;
+            this.comboBoxStyle.SelectedIndexChanged += new System.EventHandler(this.comboBoxStyle_SelectedIndexChanged);
             // 
             // collapsePanelAppearance
             // 
