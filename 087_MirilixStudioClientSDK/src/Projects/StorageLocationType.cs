@@ -10,6 +10,12 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		StudioServerDB = 0,
 
 		[System.Runtime.Serialization.EnumMember(Value = "AMAZON_S3_CLOUD")]
-		AmazonS3Cloud = 1
+		AmazonS3Cloud = 1,
+
+		/// <summary>
+		/// The contents are read from the project itself, not from a stored copy.
+		/// </summary>
+		[System.Runtime.Serialization.EnumMember(Value = "PROJECT")]
+		Project = 2
 	}
 }

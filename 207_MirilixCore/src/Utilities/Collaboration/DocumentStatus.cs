@@ -26,7 +26,11 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// The document could not be processed after upload
 		/// </summary>
-		Failed = 7
+		Failed = 7,
+		/// <summary>
+		/// The document's check out to a session has completed
+		/// </summary>
+		Complete = 8
 	}
 
 }

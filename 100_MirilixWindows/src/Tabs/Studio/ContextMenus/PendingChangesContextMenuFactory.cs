@@ -255,7 +255,7 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus
 				                Session = null,
 				                Size = 0,
 				                State = ProjectFileState.Available,
-				                StorageLocation = StorageLocationType.Project,
+				                StorageLocation = Mirilix.Studio.Client.SDK.Projects.StorageLocationType.Project,
 				                Path = path.ProjectPartialPath,
 				                VersionNumber = "1.0"
 				            };

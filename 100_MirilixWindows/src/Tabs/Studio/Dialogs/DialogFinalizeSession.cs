@@ -625,7 +625,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                 //do nothing
                             }
 
-                            DMSStudioProjectDocument dmsDoc = DMSStudioProjectDocument.FromProjectFile(proj, DocComponentDocType.UndoCheckedOutFile, Revu.Application.InputManager, Revu.Application.DMSManager);
+                            DMSStudioProjectDocument dmsDoc = DMSStudioProjectDocument.FromProjectFile(proj.FileNode(), DMSStudioProjectDocument.DocType.UndoCheckedOutFile, Revu.Application.InputManager, Revu.Application.DMSManager);
                             IStudioProjectFileSystem fileSystem = StudioManager.Client.ActiveProject.GetFileSystem();
                             string workingCopyPath = fileSystem.GetWorkingCopyPathFor(proj);
                             // The working copy is reopened with an UndoCheckedOutFile DMS document

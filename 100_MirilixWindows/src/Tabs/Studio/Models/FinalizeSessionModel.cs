@@ -819,7 +819,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
                     // The DMS wrapper is created before the working copy is replaced, so the
                     // document opened below is tied to this project file.
-                    var dmsDocument = DMSStudioProjectDocument.FromProjectFile(projectFile, AStudioProjectDocComponent.DocType.Session, Revu.Application.InputManager, Revu.Application.DMSManager);
+                    var dmsDocument = DMSStudioProjectDocument.FromProjectFile(projectFile.FileNode(), DMSStudioProjectDocument.DocType.Session, Revu.Application.InputManager, Revu.Application.DMSManager);
                     var fileSystem = projectContext.GetFileSystem();
                     fileSystem.ReplaceWorkingCopyWithSpecifiedPath(projectFile, tempPath);
 

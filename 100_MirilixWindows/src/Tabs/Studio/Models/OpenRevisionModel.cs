@@ -51,7 +51,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             CancelToken = cancelToken;
             RaiseBottomMessageUpdatedEvent(Resources.StrDownloadingDot3X, string.Format($"{_revision.Name} [{_revision.RevisionNumber}]"));
 
-            using (var token = new ProjectFileToken(_revision))
+            using (var token = new ProjectFileToken(_revision.FileNode()))
             {
                 // The temp path identifies the revision, so a match here means this revision is
                 // already open and no download is needed.
@@ -101,9 +101,9 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                     builder.Append((char)((letter % 26) + 65));
                 }
 
-                var baseName = Path.GetFileNameWithoutExtension(token.ProjectFile.Name);
+                var baseName = Path.GetFileNameWithoutExtension(_revision.Name);
                 var revNumber = $"[{_revision.RevisionNumber}]";
-                var extension = Path.GetExtension(token.ProjectFile.Name);
+                var extension = Path.GetExtension(_revision.Name);
                 // For example, "plan.bex" at revision 3 becomes "<dir>\<letters>\plan [3].bex".
                 var targetPath = Path.Combine(directoryPath, builder.ToString(), $"{baseName} {revNumber}{extension}");
 
@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 if (string.Equals(extension, ".bex", System.StringComparison.OrdinalIgnoreCase))
                 {
                     var revuIntegration = new RevuIntegrationService();
-                    DocTypeCalculator calc = new DocTypeCalculator(_projectContext);
+                    DocTypeCalculator calc = new DocTypeCalculator();
                     calc.GetDocTypeFor(token.ProjectFile);
                     var admsDocument =
                         DMSStudioProjectDocument.CreateRevision(token.ProjectFile, targetPath, _revision.RevisionNumber, Revu.Application.InputManager, Revu.Application.DMSManager);

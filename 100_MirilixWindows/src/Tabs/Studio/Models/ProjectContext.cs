@@ -42,6 +42,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 	using RenamedFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RenamedFileEventArgs;
 	using Session = Mirilix.Studio.Data.ResponseObjects.Session;
 	using UserAccessControlMode = Mirilix.Core.Utilities.Collaboration.UserAccessControlMode;
+	using DocumentStatus = Mirilix.Core.Utilities.Collaboration.DocumentStatus;
 	using RemovedFileFromHierarchyEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.RemovedFileFromHierarchyEventArgs;
 	using ProjectFileOpenedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileOpenedEventArgs;
 	using ProjectFileClosedEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.ProjectFileClosedEventArgs;
@@ -140,7 +141,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 			// Only documents backed by a studio project document are considered. A match requires
 			// the same file ID and the requested document type.
 			var allStudioDocuments = Redline.Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
-			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.Id == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
+			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.Id == targetFile.ID && p.CreateDocComponentFactory().CreateStudioProjectComponent(p.Document) is AStudioProjectDocComponent component && component.DocumentType == docType);
 		}
 
 		public string Email { get { return credentialsProvider.Email; } }

@@ -39,7 +39,9 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			RevisionShared,
 			UpdatedLocalFile,
 			SourceWorkingCopy,
-			CURRENT_PUBLISHED_VERSION
+			CURRENT_PUBLISHED_VERSION,
+			Session,
+			UndoCheckedOutFile
 		}
 
 		private readonly InputManager _inputManager;
@@ -70,7 +72,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 			return new DMSStudioProjectDocument(pProjectFile, DMSStudioProject.Instance, pLocalPath, pDocumentState, inputManager, dmsManager);
 		}
 
-		public static DMSStudioProjectDocument CreateRevision(ProjectFileNode pProjectFile, string pLocalPath, int pRevision, InputManager inputManager, IWinDMSManager dmsManager)
+		public static DMSStudioProjectDocument CreateRevision(IProjectFileNode pProjectFile, string pLocalPath, int pRevision, InputManager inputManager, IWinDMSManager dmsManager)
 		{
 			return new DMSStudioProjectDocument(pProjectFile, DMSStudioProject.Instance, pLocalPath, pRevision, inputManager, dmsManager);
 		}
@@ -88,7 +90,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.DMS
 		/// <summary>
 		/// Builds a read-only view of one revision at a given local path.
 		/// </summary>
-		private DMSStudioProjectDocument(ProjectFileNode pProjectFile, ADMS pDMS, string pLocalPath, int pRevision, InputManager inputManager, IWinDMSManager dmsManager)
+		private DMSStudioProjectDocument(IProjectFileNode pProjectFile, ADMS pDMS, string pLocalPath, int pRevision, InputManager inputManager, IWinDMSManager dmsManager)
 			: base(pDMS, ADMSCheckoutState.None, pLocalPath, pNewDocument: false)
 		{
 			_dmsManager = dmsManager;

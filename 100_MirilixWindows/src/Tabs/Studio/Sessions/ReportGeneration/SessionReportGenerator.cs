@@ -23,7 +23,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
         /// documents the user has open untouched.
         /// </summary>
         public SessionReportGenerator(ISession pSession)
-            : this(pSession, new Documents(false))
+            : this(pSession, new Documents())
         {
         }
 

@@ -73,7 +73,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
             mOptions = pOptions;
             mDocument = pDoc;
 
-            mDocuments = new Documents(false);
+            mDocuments = new Documents();
             mIconsByType = new Dictionary<AnnotationTypeEnu, FormObjectWrapper>();
             mIconResourceNames = new Dictionary<FormObjectWrapper, string>();
             mChatIcon = null;
