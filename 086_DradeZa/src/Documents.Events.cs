@@ -28,6 +28,7 @@ namespace DradeZa
         public event HandlerAction OnAction;
         public event HandlerDocument OnActionsUpdated;
         public event HandlerAnnotation3DView3D OnAnnotation3DAddView;
+        public event HandlerAnnotation3DView3D OnAnnotation3DBeforeAddView;
         public event HandlerAnnotation3D OnAnnotation3DAnimationEnd;
         public event HandlerAnnotation3D OnAnnotation3DEditView;
         public event HandlerAnnotation3DAnnotation OnAnnotation3DMarkupChanged;
@@ -183,6 +184,15 @@ namespace DradeZa
         public void DoAnnotation3DAddView(Annotation3D pAnnotation3D, View3D pView3D)
         {
             var oHandler = OnAnnotation3DAddView;
+            if (oHandler != null)
+            {
+                oHandler(pAnnotation3D, pView3D);
+            }
+        }
+
+        public void DoAnnotation3DBeforeAddView(Annotation3D pAnnotation3D, View3D pView3D)
+        {
+            var oHandler = OnAnnotation3DBeforeAddView;
             if (oHandler != null)
             {
                 oHandler(pAnnotation3D, pView3D);

@@ -889,6 +889,9 @@ namespace DradeZa.Annotations
 
 		public void AddNewView3D(View3D pView3D, bool pAddOnBuild)
 		{
+			// Subscribers see the new view before it is added (a collaboration session uploads it
+			// and sets its remote ID).
+			m_oDoc.Documents.DoAnnotation3DBeforeAddView(this, pView3D);
 			// On remote documents that support this, a view without a remote ID is uploaded first;
 			// if the upload fails, the view is not added. This call blocks until the upload
 			// finishes.

@@ -432,13 +432,13 @@ namespace Mirilix.Windows.Tabs.Studio
                 int pPageIndex = pAnnotation.Page.Index;
                 int pAnnotationID = pAnnotation.ID;
 
-                APart3D pPart = null;
+                SceneNode pPart = null;
                 if (Redline.Core.ActiveDocumentCanvas != null)
                 {
                     BB3DControl pControlFind = Redline.Core.ActiveDocumentCanvas.Get3DControl(pAnnotation);
                     if (pControlFind != null)
                     {
-                        pPart = pControlFind.Parts;
+                        pPart = pControlFind.Scene.PartGroup;
                     }
                 }
 
