@@ -634,6 +634,31 @@ namespace DradeZa
 
             return pAry;
         }
+        /// <summary>
+        /// The page's content streams that hold restorable flattened markups (a stream whose
+        /// dictionary lists them under Annots), by cross reference; empty when there are none.
+        /// </summary>
+        public HashSet<PDFXRefPtr> GetUnFlattenableContent()
+        {
+            var unflattenable = new HashSet<PDFXRefPtr>();
+            PDFArray pAry = GetUnFlattenContentsArray();
+            if (pAry == null)
+                return unflattenable;
+
+            for (int i = 0; i < pAry.Length; i++)
+            {
+                PDFXRefPtr ptr = pAry[i] as PDFXRefPtr;
+                PDFStream ps = m_oDoc.GetXRefItem(pAry[i]) as PDFStream;
+                PDFArray annotationsArray = ps?["Annots"] as PDFArray;
+                if (ptr != null && annotationsArray != null && annotationsArray.Length > 0)
+                {
+                    unflattenable.Add(ptr);
+                }
+            }
+
+            return unflattenable;
+        }
+
         public bool GetUnFlattenLayers(List<IOCGroup> pIOCGroups)
         {
             try

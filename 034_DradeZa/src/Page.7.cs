@@ -864,5 +864,37 @@ namespace DradeZa
 
 			oMatrix.TransformPoints(pPoints);
 		}
+
+		/// <summary>
+		/// Moves points of the rotated view by the page's offset (its crop box origin, turned with
+		/// the page's rotation), in place: adds it, or with pInvert takes it away.
+		/// </summary>
+		public void RotatePointsOffset(BBPointF[] pPoints, bool pInvert)
+		{
+			BBPointF offset = PageOffset;
+			float dx = offset.X, dy = offset.Y;
+			switch (Rotate)
+			{
+				case 90:
+					dy = -dy;
+					break;
+				case 180:
+					dx = -dx;
+					dy = -dy;
+					break;
+				case 270:
+					dx = -dx;
+					break;
+			}
+
+			if (pInvert)
+			{
+				dx = -dx;
+				dy = -dy;
+			}
+
+			for (int i = 0; i < pPoints.Length; i++)
+				pPoints[i] = new BBPointF(pPoints[i].X + dx, pPoints[i].Y + dy);
+		}
 	}
 }

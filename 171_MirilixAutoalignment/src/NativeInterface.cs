@@ -161,6 +161,7 @@ namespace Mirilix.Autoalignment
         MatchingFailure = 3,
         FileNotFound = 4,
         StitchingFailure = 5,
-        InvalidMatchline = 6
+        InvalidMatchline = 6,
+        OutOfTime = 7
     }
 }

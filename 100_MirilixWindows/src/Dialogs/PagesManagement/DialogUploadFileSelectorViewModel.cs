@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 			var removeDocs = new List<Document>();
 			List<string> paths = new List<string>();
 			// Passing this as the validator limits the results to documents that pass Validate.
-			foreach(var doc in _fsModel.SelectOpenDocuments(this, false, removeDocs, true).ValidFiles)
+			foreach(var doc in _fsModel.SelectOpenDocuments(this, false, removeDocs).ValidFiles)
 			{
 				// MIPS have two paths - only branch on this in this file.  For other
 				// areas where we pick from open files, using local will suffice.

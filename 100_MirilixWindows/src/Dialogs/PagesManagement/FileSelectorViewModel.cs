@@ -58,20 +58,28 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         private readonly RangeObservableCollection<IPageRangeDocItem> _docItems;
         private readonly FileSelectorCollection _readOnlyDocItems;
         private readonly bool _allowDrawings;
+        private readonly bool _wpfBasedUI;
+        private readonly bool _singleDoc;
         protected readonly IWinDMSManager _dmsManager;
 
         #endregion
 
         #region - Factory -
 
-        public FileSelectorViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", Documents pTempDocuments = null, IFileValidator pValidator = null, bool pEditFiles = true, bool pAllowDrawings = false, bool pIsSingleSideBatch = true)
+        public FileSelectorViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", Documents pTempDocuments = null, IFileValidator validator = null, bool pEditFiles = true, bool pAllowDrawings = false, bool pIsSingleSideBatch = true, bool wpfBasedUI = true, bool allowRestrictedTasks = true, List<string> fileNames = null, bool singleDoc = false)
         {
             _dmsManager = dmsManager;
             _allowedPageRanges = pAllowedPageRanges;
             _model = new FileSelectorModel(_dmsManager, pIsSingleSideBatch);
             // Without a supplied validator, the default one for the batch operation decides which
             // files may be added.
-            _baseFileValidator = pValidator ?? new BaseEditActionFileValidator(pBatchOperation);
+            _baseFileValidator = validator ?? new BaseEditActionFileValidator(pBatchOperation);
+            if (!allowRestrictedTasks)
+            {
+                _baseFileValidator = new RestrictedDocumentFileValidator(_baseFileValidator);
+            }
+            _wpfBasedUI = wpfBasedUI;
+            _singleDoc = singleDoc;
             TempDocuments = pTempDocuments ?? new Documents((GlobalPDFRes)null);
             _windowTitle = pWindowTitle;
 
@@ -84,11 +92,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             NewItems = new List<IPageRangeDocItem>();
             _messageManager = Redline.Core;
 
-            AddFilesCommand = new RelayCommand<object>(e => this.AddFiles());
-            AddOpenFilesCommand = new RelayCommand<object>(e => this.AddOpenFiles(), s => this.CanAddOpenFiles());
-            AddOpenSetCommand = new RelayCommand<object>(e => this.AddOpenSet(), s => this.CanAddOpenSet());
-            AddFolderCommand = new RelayCommand<object>(e => this.AddFolder(false));
-            AddFolderAndSubfoldersCommand = new RelayCommand<object>(e => this.AddFolder(true));
+            // A single document selector offers its add commands only while the list is empty.
+            AddFilesCommand = new RelayCommand<object>(e => this.AddFiles(), s => this.CanAddDocument());
+            AddOpenFilesCommand = new RelayCommand<object>(e => this.AddOpenFiles(), s => this.CanAddDocument() && this.CanAddOpenFiles());
+            AddOpenSetCommand = new RelayCommand<object>(e => this.AddOpenSet(), s => !_singleDoc && this.CanAddOpenSet());
+            AddFolderCommand = new RelayCommand<object>(e => this.AddFolder(false), s => !_singleDoc);
+            AddFolderAndSubfoldersCommand = new RelayCommand<object>(e => this.AddFolder(true), s => !_singleDoc);
             RemoveCommand = new RelayCommand<object>(this.RemoveFiles, s => this.SelectedDocItems.Count > 0);
 
             SaveBatchCommand = new RelayCommandAsync<object>(
@@ -129,6 +138,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // This runs last, because it adds to _docItems and depends on the handlers and
             // collections above.
             this.AddActiveFileWithoutError(pActiveDocument, pActivePage, pSelectedPages);
+            // Files named by the caller are listed as if the user had added them.
+            if (fileNames != null && fileNames.Count > 0)
+            {
+                this.AddFiles(fileNames.ToArray());
+            }
         }
 
         #endregion
@@ -260,6 +274,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 SaveBatchCommand.RaiseCanExecuteChanged();
                 AddOpenFilesCommand.RaiseCanExecuteChanged();
+                if (_singleDoc)
+                {
+                    AddFilesCommand.RaiseCanExecuteChanged();
+                }
             }
         }
 
@@ -326,7 +344,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     if (_baseFileValidator.Validate(pActiveDocument))
                     {
-                        var activeItem = new PageRangeDocItemWPF(pActiveDocument, _allowedPageRanges, pSelectedPages, pActivePage, isSelected: false);
+                        var activeItem = new PageRangeDocItemWPF(pActiveDocument, _allowedPageRanges, pSelectedPages, pActivePage);
                         activeItem.PropertyChanged += FileSelectorViewModel_PropertyChanged;
                         this.ActiveDocumentItem = activeItem;
                         this.NewItems.Add(this.ActiveDocumentItem);
@@ -355,7 +373,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             List<ADMSFolder> selectedFolders;
             // OK returns folders from the document management system. Retry means use the local
             // folder picker instead.
-            var result = _dmsManager.SelectFoldersDialog(null, selectFiles: false, pTitle: CoreLoc.Translated.StrSelectFolder, out selectedFolders).ToBB();
+            var result = _dmsManager.SelectFoldersDialog(null, pAllowWorkingOffline: false, pTitle: CoreLoc.Translated.StrSelectFolder, out selectedFolders).ToBB();
 
             StringBuilder failedFolders = new StringBuilder();
             switch (result)
@@ -386,7 +404,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                             errorStr,
                             failedFolders.ToString()
                         );
-                        DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
+                        ShowWarning(message);
                     }
 
                     // The checkout state is read before AddFiles, because the add may check files
@@ -443,12 +461,33 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                 errorStr,
                                 failedFolders.ToString()
                             );
-                            DialogService.ShowAlert(null, message, AlertButtons.Ok, AlertIcons.Warning);
+                            ShowWarning(message);
                         }
 
                         this.AddFiles(filePaths.ToArray());
                     }
                     break;
+            }
+        }
+
+        private bool CanAddDocument()
+        {
+            return !_singleDoc || _docItems.Count == 0;
+        }
+
+        /// <summary>
+        /// A selector hosted in a WPF dialog warns through the dialog service; one hosted in a
+        /// WinForms dialog through the program's message boxes.
+        /// </summary>
+        private void ShowWarning(string pMessage)
+        {
+            if (_wpfBasedUI)
+            {
+                DialogService.ShowAlert(null, pMessage, AlertButtons.Ok, AlertIcons.Warning);
+            }
+            else
+            {
+                _messageManager.DoWarningMessage(pMessage);
             }
         }
 
@@ -491,7 +530,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     break;
 
                 case BBDialogResult.Retry:
-                    OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, APreferences.Keg.InitialOpenDirectory, PDF_FILE_FILTER, pIsMultiSelect: true);
+                    OpenFileClosedEventArgs args = DialogService.ShowOpenFile(CoreLoc.Translated.StrAddFiles, APreferences.Keg.InitialOpenDirectory, PDF_FILE_FILTER, pIsMultiSelect: !_singleDoc);
                     if (args.Result == BBDialogResult.OK)
                     {
                         this.AddFiles(args.Paths);
@@ -564,6 +603,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             foreach (var doc in docs.ValidFiles)
             {
+                if (_singleDoc && this._docItems.Count > 0)
+                {
+                    break;
+                }
+
                 bool showSameFilenameError;
                 if (!this.DocumentAlreadyAdded(doc, out showSameFilenameError))
                 {
@@ -900,7 +944,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     initialLoadFilename = dmsFile[0].LocalFileName;
                     if (string.Compare(Path.GetExtension(initialLoadFilename), ".bcx", ignoreCase: true) != 0)
                     {
-                        DialogService.ShowAlert(null, CoreLoc.Translated.ErrStrPleaseChooseBCXFile, AlertButtons.Ok, AlertIcons.Warning);
+                        ShowWarning(CoreLoc.Translated.ErrStrPleaseChooseBCXFile);
                         return;
                     }
                     break;
@@ -1094,5 +1138,35 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         }
 
         #endregion
+    
+
+        /// <summary>
+        /// Refuses documents whose protection restricts the tasks that may be done with them
+        /// (rights-managed documents), then asks the selector's own validator.
+        /// </summary>
+        private sealed class RestrictedDocumentFileValidator : IFileValidator
+        {
+            private readonly IFileValidator _innerValidator;
+
+            public RestrictedDocumentFileValidator(IFileValidator pInnerValidator)
+            {
+                _innerValidator = pInnerValidator;
+            }
+
+            public string ErrorMessage { get; private set; }
+
+            public bool Validate(Document pDoc)
+            {
+                if (pDoc != null && pDoc.IsMipDocument)
+                {
+                    ErrorMessage = CoreLoc.Translated.StrFileIsProtected;
+                    return false;
+                }
+
+                bool valid = _innerValidator.Validate(pDoc);
+                ErrorMessage = _innerValidator.ErrorMessage;
+                return valid;
+            }
+        }
     }
 }

@@ -28,6 +28,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
     {
         #region Fields
         private Boolean _overridePageRangeFlgFiltering;
+        /// <summary>
+        /// With custom parsing a typed range is rewritten from the pages it names, dropping the
+        /// parts that name no page of the document.
+        /// </summary>
+        private Boolean _useCustomParsing;
         private PageRangeDocItemCommon _docItem;
         private String _text;
         private String _fullPath;
@@ -52,9 +57,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         #region Construction / Dispose
         
-        public PageRangeDocItemWPF(Document pDoc, PageRangeFlags pAllowedPageRanges, List<Int32> pSelectedPages = null, Int32 pActivePage = -1, Boolean pShowFolderPath = true, Boolean pOoverridePageRangeFlgFiltering = false, Boolean pIgnoreInvalidPages = true)
+        public PageRangeDocItemWPF(Document pDoc, PageRangeFlags pAllowedPageRanges, List<Int32> pSelectedPages = null, Int32 pActivePage = -1, Boolean pShowFolderPath = true, Boolean pOoverridePageRangeFlgFiltering = false, Boolean pIgnoreInvalidPages = true, Boolean useCustomParsing = false)
         {
             _overridePageRangeFlgFiltering = pOoverridePageRangeFlgFiltering;
+            _useCustomParsing = useCustomParsing;
             _docItem = new PageRangeDocItemCommon(pDoc, pAllowedPageRanges, pSelectedPages, pActivePage, pShowFolderPath, null, false, pIgnoreInvalidPages);
             // Flag changes made on the inner item are pushed back into PageRange so the text and
             // drop-down follow them.
@@ -360,7 +366,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             // Writes the field directly so the PageRange setter does not run again; the change
             // notice is raised by hand.
-            _pageRange = _docItem.UpdateSelection(pPageRange, false);
+            _pageRange = _docItem.UpdateSelection(pPageRange, _useCustomParsing);
             RaisePropertyChanged(nameof(PageRange));
         }
 
@@ -417,7 +423,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // Only the page part of the range text is passed as custom pages, so label prefixes
             // are dropped.
             var pageRangeString = PageRangeOptionTextMapper.ExtractPages(_pageRange);
-            _docItem.UpdateCustomPageRangeText(pageRangeString, false);
+            _docItem.UpdateCustomPageRangeText(pageRangeString, _useCustomParsing);
         }
 
         #endregion //Custom Page Range Methods
