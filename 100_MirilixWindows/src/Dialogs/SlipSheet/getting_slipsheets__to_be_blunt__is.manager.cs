@@ -871,8 +871,6 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				Dictionary<Document, int> processedCounts = new Dictionary<Document, int>();
 				Dictionary<Document, int> totalCounts = this.m_oBatchMatchManager.CurrentDocPageCounts;
 				List<int> newPages = new List<int>();
-				// Every insert uses the same page-range flags.
-				PageRangeFlags options = PageRangeFlags.Crossover;
 				if (this.m_bApplyStamp) {
 					string stampFolder = StampUtil.GetStampFolder();
 					// The superseded stamp is taken from the stamp folder under its localized
@@ -932,7 +930,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 							matchItem.SetProcessResult(false, CoreLoc.Translated.ErrStrUnableToCopyMarkupsTo3D);
 						} else {
 							this.m_oIfdList.Clear();
-							this.m_oIfdList.Add(new InsertFileData(newRevPageItem.Doc, options, newPages));
+							this.m_oIfdList.Add(new InsertFileData(newRevPageItem.Doc, PageRangeEnum.Custom, newPages));
 							if (this.m_bUserCancel) {
 								return;
 							}
