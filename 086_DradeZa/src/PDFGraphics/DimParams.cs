@@ -85,6 +85,12 @@ namespace DradeZa.PDFGraphics
                     gray = ( ( ( Math.Min( (int)( r * 0.30f + g * 0.59f + b * 0.11f ), 255 ) ) * this.Value ) >> 8 ) +
                                ( 255 - this.Value );
                     return BBColor.FromArgb( pColor.A, gray, gray, gray );
+                case DimType.Dim50:
+                    // Each channel goes halfway toward white; alpha is kept.
+                    return BBColor.FromArgb( pColor.A,
+                                             (byte)( ( pColor.R + 255 ) >> 1 ),
+                                             (byte)( ( pColor.G + 255 ) >> 1 ),
+                                             (byte)( ( pColor.B + 255 ) >> 1 ) );
                 // An empty case label falls through to default, so Transparent returns the colour
                 // unchanged.
                 case DimType.Transparent:
@@ -148,6 +154,11 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( ( ( ( Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 ) ) * Value ) >> 8 ) +
                                ( 255 - Value ) );
                     return unchecked((int)0xFF000000) | ( r << 8 | r ) << 8 | r;
+                case DimType.Dim50:
+                    r = (byte)( ( (byte)pColor + 255 ) >> 1 );
+                    g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    return unchecked((int)0xFF000000) | ( r << 8 | g ) << 8 | b;
                 case DimType.Transparent:
                     // We're drawing for an image. The Transparent value is only used in that context.
                     // The background should pull from our scene
@@ -200,6 +211,11 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( ( ( ( Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 ) ) * Value ) >> 8 ) +
                                ( 255 - Value ) );
                     return pAlphaMask | ( r << 8 | r ) << 8 | r;
+                case DimType.Dim50:
+                    r = (byte)( ( (byte)pColor + 255 ) >> 1 );
+                    g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    return pAlphaMask | ( r << 8 | g ) << 8 | b;
                 case DimType.Transparent:
                     // We're drawing for an image. The Transparent value is only used in that context.
                     // The background should pull from our scene
@@ -260,6 +276,12 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( ( ( ( Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 ) ) * Value ) >> 8 ) +
                                ( 255 - Value ) );
                     return a << 24 | ( r << 8 | r ) << 8 | r;
+                case DimType.Dim50:
+                    r = (byte)( ( (byte)pColor + 255 ) >> 1 );
+                    g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
+                    a = (byte)( pColor >>= 8 );
+                    return a << 24 | ( r << 8 | g ) << 8 | b;
                 default:
                     return pColor;
             }

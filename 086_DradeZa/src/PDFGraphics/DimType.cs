@@ -1,7 +1,7 @@
 namespace DradeZa.PDFGraphics
 {
     /// <summary>
-    /// Byte-backed, with explicit values 0 to 6; default(DimType) is None.
+    /// Byte-backed, with explicit values 0 to 7; default(DimType) is None.
     /// </summary>
     public enum DimType : byte
     {
@@ -11,6 +11,7 @@ namespace DradeZa.PDFGraphics
         ColorBased = 3,
         Transparent = 4,
         Inverted = 5,
-        InvertedValueBased = 6
+        InvertedValueBased = 6,
+        Dim50 = 7
     }
 }

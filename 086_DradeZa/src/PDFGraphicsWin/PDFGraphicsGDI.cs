@@ -1146,6 +1146,21 @@ namespace DradeZa.PDFGraphicsWin
                         oAttr = new System.Drawing.Imaging.ImageAttributes();
                         oAttr.SetColorMatrix(new System.Drawing.Imaging.ColorMatrix(colorMatrix));
                         break;
+
+                    case DimType.Dim50:
+                        // Halves each color channel and translates it by half, so the image goes
+                        // halfway toward white; alpha is kept.
+                        float[][] dim50Matrix = 
+                        {
+                            new float[] {0.5f,    0,    0, 0, 0},
+                            new float[] {   0, 0.5f,    0, 0, 0},
+                            new float[] {   0,    0, 0.5f, 0, 0},
+                            new float[] {   0,    0,    0, 1, 0},
+                            new float[] {0.5f, 0.5f, 0.5f, 0, 1}
+                        };
+                        oAttr = new System.Drawing.Imaging.ImageAttributes();
+                        oAttr.SetColorMatrix(new System.Drawing.Imaging.ColorMatrix(dim50Matrix));
+                        break;
                 }
 
                 // Any DimType not handled above leaves oAttr null, and the bitmap is drawn with

@@ -609,6 +609,19 @@ namespace DradeZa.PDFGraphicsWin
                         cfp.ImageFilter = SKImageFilter.CreateColorFilter(SKColorFilter.CreateColorMatrix(colorColors));
                         break;
 
+                    case DimType.Dim50:
+                        // Each color channel is halved and half of full intensity is added, so
+                        // the image goes halfway toward white; alpha is kept.
+                        var dim50Colors = new[]
+                        {
+                            0.5f, 0,    0,    0, 0.5f,
+                            0,    0.5f, 0,    0, 0.5f,
+                            0,    0,    0.5f, 0, 0.5f,
+                            0,    0,    0,    1, 0
+                        };
+                        cfp.ImageFilter = SKImageFilter.CreateColorFilter(SKColorFilter.CreateColorMatrix(dim50Colors));
+                        break;
+
                     case DimType.Inverted:
                         {
                             // Inversion is applied only when the bitmap asks for it or the
