@@ -73,6 +73,7 @@ namespace Mirilix.Framework.Tabs.PageSet
       public bool m_bRebuildPageSetList;
       public SetsBatchMatchType m_eBatchMatchType;
       private bool                                                               mCanBatchMatch;
+      private HashSet<Page>                                                      mNewPages;
       public bool m_bIsEditing;
       private bool                                                               mCanCloseDocuments;
       private bool                                                               mUpdateFilesInBackground;
@@ -428,6 +429,18 @@ namespace Mirilix.Framework.Tabs.PageSet
                mDirty = true;
             }
          }
+      }
+
+      public bool HasNewPages => mNewPages != null && mNewPages.Any();
+
+      public void FlagNewPages( List<Page> pages )
+      {
+         // Created on first use, so mNewPages stays null until some page is flagged; the
+         // HashSet drops a page flagged twice.
+         if( mNewPages == null )
+            mNewPages = new HashSet<Page>();
+         foreach( Page p in pages )
+            mNewPages.Add( p );
       }
 
       public bool FlattenMarkups
