@@ -226,7 +226,8 @@ namespace Mirilix.Windows.Dialogs.Layers
           // exists on this path, so nothing is rolled back.
           if (!pNewDocument.DocCatalog.Pages.Insert(-1, pTargetLayer1.Document, pTargetLayer1.Pages, keepTags: false, keepBookmarks: false, embedFonts: false, loadPages: true, ignorePageTransform: false, processID: ADD_LAYERS_ID))
           {
-            _documents.Close(pNewDocument, discardChanges: false);
+            pNewDocument.Save(Document.SaveTypeEnum.IncrimentalUpdate);
+            _documents.Close(pNewDocument);
             return;
           }
           pNewDocument.DocCatalog.LoadData();
@@ -294,7 +295,8 @@ namespace Mirilix.Windows.Dialogs.Layers
 
           if (!currentDocument.DocCatalog.Pages.Insert(-1, currentLayer.Document, currentLayer.Pages, keepTags: false, keepBookmarks: false, embedFonts: false, loadPages: true, ignorePageTransform: false, processID: ADD_LAYERS_ID))
           {
-            _documents.Close(currentDocument, discardChanges: false);
+            currentDocument.Save(Document.SaveTypeEnum.IncrimentalUpdate);
+            _documents.Close(currentDocument);
             return;
           }
           currentDocument.DocCatalog.LoadData();
@@ -379,7 +381,10 @@ namespace Mirilix.Windows.Dialogs.Layers
         if (!_success)
         {
           if(isNewDocument)
-            Redline.Core.Documents.Close(pFinalDocument, discardChanges: false);
+          {
+            pFinalDocument.Save(Document.SaveTypeEnum.IncrimentalUpdate);
+            Redline.Core.Documents.Close(pFinalDocument);
+          }
 
           return;
         }
