@@ -390,6 +390,17 @@ namespace Mirilix.Windows.Tabs
                 PDFUtil.Report.Err(oException);
             }
         }
+        /// <summary>
+        /// Saves the file of every tool set in the chest, keeping its lock and without prompting,
+        /// so that a change made to a set outside the chest persists.
+        /// </summary>
+        public void SaveToolChestSetFile()
+        {
+            foreach (ToolChestView oToolChestView in m_oToolChestViews)
+            {
+                (oToolChestView as ToolChestViewToolSet)?.SaveToFile(false, false);
+            }
+        }
         private void m_oRedline_OnAnnotationsSwitch(List<Annotation> pAnnotations)
         {
             // Temporary documents are ignored. An empty or null list does nothing.

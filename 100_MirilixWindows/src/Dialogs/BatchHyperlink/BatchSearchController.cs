@@ -442,7 +442,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                         {
                             var page = pageSetItem.GetPage(true);
                             if (Data.PageSet.SortBy == PageSetBEXFile.PageSortBy.FileNamePageIndex
-                                || (Data.PageSet.SortBy == PageSetBEXFile.PageSortBy.FileNamePageLabel && Data.PageSet.AddendumField == AddendumField.Empty))
+                                || (Data.PageSet.SortBy == PageSetBEXFile.PageSortBy.FileNamePageLabel && Data.PageSet.AddendumField == PageSetBEXFile.AddendumFieldType.Empty))
                             {
                                 var destination = Path.GetFileNameWithoutExtension(pageSetItem.DocumentFileName);
                                 var query = Path.GetFileName(pageSetItem.DocumentFileName);
@@ -1679,7 +1679,13 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         /// <param name="pProgress">The progress.</param>
         private void GetSearchList(DialogProgressViewModel pProgress)
         {
-            _searchItems = Data.GetSearchList(Documents, null, pProgress);
+            _searchItems = Data.GetSearchList(Documents, null, progress =>
+            {
+                if (pProgress.UserCanceled)
+                    return false;
+                pProgress.Progress = progress;
+                return true;
+            });
         }
 
         // ----------------------------------------------------------------------------------ActivatePageInSearchList

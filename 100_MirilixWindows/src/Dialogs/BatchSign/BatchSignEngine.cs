@@ -499,7 +499,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		{
 			// A certified document accepts a seal only when its certification type is Certified.
 			var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
 			{
 				return BatchSignErrorCode.CertifiedSealSigError;
 			}
@@ -595,7 +595,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				else
 				{
 					var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
 					{
 						return BatchSignErrorCode.CertifiedSealSigError;
 					}
@@ -694,7 +694,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						// With AfterSealDate, a certified document can be signed only when its
 						// type is Certified or CertifiedApproval. BeforeSealDate is always refused
 						// on a certified document.
-						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.CertifiedApproval && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DigitalSignatureType.Certified)
+						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertifiedApproval && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
 						{
 							return BatchSignErrorCode.CertifiedSealSigError;
 						}

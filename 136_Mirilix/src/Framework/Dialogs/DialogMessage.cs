@@ -49,6 +49,11 @@ namespace Mirilix.Framework.Dialogs
             /// Warning: the name the Studio panels use for Warn
             /// </summary>
             Warning = Warn,
+
+            /// <summary>
+            /// Message confirmed with OK
+            /// </summary>
+            ok = 5,
         };
 
         private Dialog.DialogBoxImageEnu _image;
@@ -299,6 +304,7 @@ namespace Mirilix.Framework.Dialogs
 
                     case DialogMessageEnum.Msg:
                     case DialogMessageEnum.Question:
+                    case DialogMessageEnum.ok:
                         Text = this.GetTitle();
                         Image = Dialog.DialogBoxImageEnu.Message;
                         break;

@@ -14,6 +14,20 @@ namespace Mirilix.Framework.Support.Search
 
         public abstract Document GetDocument(DradeZa.Documents pTempDocuments, bool pForEdit = true);
 
+        /// <summary>
+        /// The document as GetDocument gives it; one that cannot be had is listed in pSummary as
+        /// unable to open, when a summary is given.
+        /// </summary>
+        public Document GetDocument(DradeZa.Documents pTempDocuments, BatchSearchSummary pSummary, bool pForEdit)
+        {
+            Document document = GetDocument(pTempDocuments, pForEdit);
+            if (document == null && pSummary != null)
+            {
+                pSummary.UnableToOpen.Add(GetFilename());
+            }
+            return document;
+        }
+
         public abstract List<int> GetPageRange();
 
         public abstract void CloseDocument(DMSCheckInToken pCheckInToken);

@@ -419,9 +419,10 @@ namespace Mirilix.Framework.Support.Search
         /// <summary>
         /// With a page set, only page-set documents are searched. Otherwise each location with
         /// DoSearch on adds its items, and anything that cannot be found or opened is listed in
-        /// pSummary when one is given.
+        /// pSummary when one is given. pProgress, when given, is told the share done (0 to 1) before
+        /// each page-set item or location, and a false answer cancels: the list is then empty.
         /// </summary>
-        public List<ASearchItem> GetSearchList(Documents pTempDocuments, BatchSearchSummary pSummary = null)
+        public List<ASearchItem> GetSearchList(Documents pTempDocuments, BatchSearchSummary pSummary = null, Func<double, bool> pProgress = null)
         {
             if (PageSet != null)
             {
@@ -429,10 +430,15 @@ namespace Mirilix.Framework.Support.Search
                 // (A,0), (B,2) and (A,3) give A with pages 0 and 3, and B with page 2.
                 Dictionary<Document, List<int>> searchCollection = new Dictionary<Document, List<int>>();
                 var latestRevisionOfPageSet = PageSet.GetLatestRevisionsPageSetItems(false);
+                double progress = 0.0;
 
                 // Batch connect page sets by document
                 foreach (PageSetItem item in latestRevisionOfPageSet)
                 {
+                    progress += 1.0 / latestRevisionOfPageSet.Count;
+                    if (pProgress != null && !pProgress(progress))
+                        return new List<ASearchItem>();
+
                     Document doc = item.GetDocument(false, true);
 
                     List<int> pageIndicies;
@@ -454,8 +460,13 @@ namespace Mirilix.Framework.Support.Search
             //Unfortunately we still need the follwing code block just in case somebody uses the API with search locations as an option.
             //And then we need to obtain all of the documents as well since they have not been opened in any way whatsoever.
 
+            double locationProgress = 0.0;
             foreach (BatchSearchLocation loc in SearchLocations.Where(x => x.DoSearch))
             {
+                locationProgress += 1.0 / SearchLocations.Count;
+                if (pProgress != null && !pProgress(locationProgress))
+                    return new List<ASearchItem>();
+
                 switch (loc.Type)
                 {
                     case BatchSearchLocation.LocationType.File:

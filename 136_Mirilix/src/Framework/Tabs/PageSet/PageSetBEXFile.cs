@@ -5173,6 +5173,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          FileName = 0,
          PageLabel = 1,
          SheetNumberRevisionNumber = 2,
+         Empty = 3,
       }
 
       public enum CategorizeBy
