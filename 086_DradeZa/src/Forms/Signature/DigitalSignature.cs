@@ -32,10 +32,7 @@ namespace DradeZa.Forms.Signature
         CertDocMDPFillFormFieldsAndMarkup,
         // a DocMDP permission level outside 1-3, and a plain signature without a transform method
         Invalid,
-        PKCS7Detached,
-        // a certification that a seal may be added to, and one that also takes approval signatures
-        Certified,
-        CertifiedApproval
+        PKCS7Detached
     }
 
     /// <summary>

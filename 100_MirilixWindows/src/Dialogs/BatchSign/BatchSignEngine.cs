@@ -497,9 +497,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
 		private BatchSignErrorCode ApplySeal(Page pPage, BBPoint pPosition)
 		{
-			// A certified document accepts a seal only when its certification type is Certified.
+			// A certified document accepts a seal only when its certification permits markups.
 			var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
+			if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 			{
 				return BatchSignErrorCode.CertifiedSealSigError;
 			}
@@ -595,7 +595,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 				else
 				{
 					var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
-					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
+					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
 						return BatchSignErrorCode.CertifiedSealSigError;
 					}
@@ -692,9 +692,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					if (doc.DocCatalog.PermsDocMDP != null && doc.DocCatalog.PermsDocMDP.IsCertification)
 					{
 						// With AfterSealDate, a certified document can be signed only when its
-						// type is Certified or CertifiedApproval. BeforeSealDate is always refused
-						// on a certified document.
-						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertifiedApproval && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.Certified)
+						// certification permits form filling (and signing) or markups. BeforeSealDate
+						// is always refused on a certified document.
+						if (_settingsModel.SignaturePlacement == DigitalSignaturePlacement.AfterSealDate && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFields && doc.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 						{
 							return BatchSignErrorCode.CertifiedSealSigError;
 						}
