@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 new DropDownItem<MarkupApplyMode>(MarkupApplyMode.NewCopyOfA, CoreLoc.Translated.StrNewCopyOfDocumentA),
                 new DropDownItem<MarkupApplyMode>(MarkupApplyMode.NewCopyOfB, CoreLoc.Translated.StrNewCopyOfDocumentB)
             };
-            _outputSelected = OutputOptions.FirstOrDefault(o => (MarkupApplyEnu)o.Value == SettingsManager.Active.MarkupApply) ?? OutputOptions.First();
+            OutputSelected = OutputOptions.FirstOrDefault(o => (MarkupApplyEnu)o.Value == SettingsManager.Active.MarkupApply) ?? OutputOptions.First();
 
             // A starts on the active document and B on the next open one, when there is one.
             _docA = new CompareDocsPageRangeViewModel(_serviceApi, activePageIndex, activeName) { FileName = activeName };
