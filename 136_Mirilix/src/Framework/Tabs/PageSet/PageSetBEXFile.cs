@@ -5186,6 +5186,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          FileName = 0,
          PageLabel = 1,
          SheetNumberRevisionNumber = 2,
+         Empty = 3,
       }
 
       public enum CategorizeBy
