@@ -567,7 +567,8 @@ namespace DradeZa {
       Selected,     //Selected Markups
       PDFA,
       PDFAPrepend,
-      END           //One past the last set: a stored value at or beyond it is out of range
+      END,          //One past the last set: a stored value at or beyond it is out of range
+      UseSpecified  //Only the per-type flags decide; set by code, never offered as a choice
     }
   }
 }

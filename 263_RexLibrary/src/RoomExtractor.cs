@@ -565,5 +565,6 @@ namespace RexLibrary
         Standard = 1,
         Optimized = 2,
         OptimizedWithCurves = 3,
+        Polygons = 4,
     }
 }

@@ -674,6 +674,19 @@ namespace DradeZa.Annotations
         }
 
         /// <summary>
+        /// Finds the BBRectangle using the invisible control points of each Annotation.
+        /// This is meant for tools.
+        /// </summary>
+        /// <param name="pAnnots">A List of Annotations.</param>
+        /// <param name="useBAABB">Whether the group points count too; null leaves them out, as the one-argument form does.</param>
+        /// <param name="pForResize">Whether the points of a free-text callout count too.</param>
+        /// <returns>A BBRectangle.</returns>
+        static public BBRectangleF FindBoundingBoxControlPoints(IReadOnlyList<Annotation> pAnnots, bool? useBAABB, bool pForResize = true)
+        {
+            return FindBoundingBoxControlPoints(pAnnots, useBAABB ?? false, pForResize);
+        }
+
+        /// <summary>
         /// Finds the BBRectangle using the invisible control points of the Annotation.
         /// This is meant for tools.
         /// </summary>

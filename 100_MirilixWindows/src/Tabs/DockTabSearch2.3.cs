@@ -107,8 +107,9 @@ namespace Mirilix.Windows.Tabs
 					Redline.Core.BatchAnnotationManager.Begin(
 						doc,
 						CoreLoc.Translated.StrAddHyperlink,
-						checkForInvalidHostName: false,
-						refreshType: BatchAnnotationManagerBase.BatchRebuildType.RebuildBoth);
+						false,
+						Mirilix.Framework.Support.Annotations.BatchAnnotationManager.BatchRebuildType.RebuildBoth,
+						null);
 					// Begin must always be matched by End or Cancel, even if an exception escapes,
 					// so the batch is closed in the finally block.
 					try

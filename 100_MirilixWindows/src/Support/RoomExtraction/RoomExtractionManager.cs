@@ -1105,7 +1105,7 @@ namespace Mirilix.Windows.Support.RoomExtraction
             }
 
             // The ScaleChecker for Room Extraction should not check for viewports.
-            var scaleChecker = (CheckScaleModel)ScaleCheckerFactory.CreateLimitedPagesWithoutViewportCheck(pDocumentContextModel, pActiveScaleModel, isBoundingBoxPresent: false, InputManager);
+            var scaleChecker = (CheckScaleModel)ScaleCheckerFactory.CreateLimitedPagesWithoutViewportCheck(pDocumentContextModel, pActiveScaleModel, false, InputManager);
             return await scaleChecker.CheckScale(false, false);
         }
 

@@ -11,6 +11,7 @@ using System.Drawing;
 using Mirilix.Revu.Model.Core.Events;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels;
+using Mirilix.Core.Application.Annotations;
 
 namespace Mirilix.Framework.Support.Annotations
 {
@@ -19,7 +20,7 @@ namespace Mirilix.Framework.Support.Annotations
 	/// outermost matching End or Cancel closes the transaction and raises OnEndBatch with every
 	/// queued change.
 	/// </summary>
-	public class BatchAnnotationManager : IBatchDataManager
+	public class BatchAnnotationManager : IBatchDataManager, IBatchAnnotationManager
 	{
 		/// <summary>
 		/// A batch manager over the markup changes of pDocuments that also batches the document
@@ -131,6 +132,16 @@ namespace Mirilix.Framework.Support.Annotations
 		public void Begin(Document pDoc, string pTransaction, DocumentContext.PagePosition pPagePos)
 		{
 			this.Begin(pDoc, pTransaction, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
+		}
+
+		/// <summary>
+		/// The core framework's page position is taken over as the one of its context, as
+		/// DocumentContext.ApplyPagePosition does.
+		/// </summary>
+		void IBatchAnnotationManager.Begin(Document pDoc, string pTransaction, Mirilix.Core.Framework.DocumentView.PagePosition pPagePos)
+		{
+			DocumentContext context = pPagePos?.DocumentContext as DocumentContext;
+			this.Begin(pDoc, pTransaction, context != null ? new DocumentContext.PagePosition(context, pPagePos.ToString()) : null);
 		}
 
 		public void Begin(Document pDoc, string pTransaction, bool pSilent)
@@ -417,11 +428,16 @@ namespace Mirilix.Framework.Support.Annotations
 				this.m_suspendRefresh = pSuspendRefresh;
 				this.RemoteLoading = pRemoteLoading;
 				BatchAnnotationManager.BatchRebuildType batchRebuildType = pRebuildType;
-				// A document rebuild is requested only for DocumentRebuild; every other value
-				// starts an annotation-level transaction.
+				// A document rebuild is requested only for DocumentRebuild and RebuildBoth; every
+				// other value starts an annotation-level transaction.
 				if (batchRebuildType == BatchAnnotationManager.BatchRebuildType.DocumentRebuild)
 				{
 					this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.doc, pPagePos);
+					return;
+				}
+				if (batchRebuildType == BatchAnnotationManager.BatchRebuildType.RebuildBoth)
+				{
+					this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.doc | DocTransRebuildEnum.annot, pPagePos);
 					return;
 				}
 				this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.annot, pPagePos);
@@ -507,7 +523,8 @@ namespace Mirilix.Framework.Support.Annotations
 		public enum BatchRebuildType
 		{
 			AnnotationRebuild,
-			DocumentRebuild
+			DocumentRebuild,
+			RebuildBoth
 		}
 
 		public class AnnEventItem
