@@ -991,7 +991,7 @@ namespace Mirilix.Windows
                 annotationTextMarkup.Rebuild();
                 if (pAllowAutoSetAsDefault && DynamicDefault)
                 {
-                    DefaultsManager.SetDefaultAnnotation(annotationTextMarkup, true);
+                    DefaultsManager.SetDefaultAnnotation(annotationTextMarkup);
                 }
             }
             if (pRefresh)

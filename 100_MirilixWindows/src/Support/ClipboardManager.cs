@@ -826,7 +826,15 @@ namespace Mirilix.Windows.Support
                     DockTabThumbnails thumbnailsDockTab = Redline.Core.DockTabs["Thumbnails"] as DockTabThumbnails;
                     if (thumbnailsDockTab != null)
                     {
-                        if (pAdd) return thumbnailsDockTab.PastePages();
+                        if (pAdd)
+                        {
+                            // The pages go in at the tab's paste location; the page list changed, so
+                            // the tabs are refreshed with the document.
+                            PDFDocument activeDocument = Redline.Core.ActiveDocument;
+                            if (!PageClipboardUtil.PastePages(activeDocument, thumbnailsDockTab.SelectionPosition, _inputManager)) return false;
+                            Revu.Application.RefreshDocumentAndTabs(activeDocument);
+                            return true;
+                        }
                         return PageClipboardUtil.CanPastePages();
                     }
                     return false;

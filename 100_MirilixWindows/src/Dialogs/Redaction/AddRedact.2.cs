@@ -157,7 +157,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                     // With dynamic defaults on, each new redaction becomes the default for later
                     // annotations.
                     if (Revu.Application.DynamicDefault)
-                        Revu.Application.DefaultsManager.SetDefaultAnnotation(rect, true);
+                        Revu.Application.DefaultsManager.SetDefaultAnnotation(rect);
                 }
             }
             finally

@@ -421,7 +421,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
                     // defaults on, so template changes persist.
                     if (currentInteractionIsAddRedact && Revu.Application.DynamicDefault)
                     {
-                        Revu.Application.DefaultsManager.SetDefaultAnnotation(annotation, true);
+                        Revu.Application.DefaultsManager.SetDefaultAnnotation(annotation);
                     }
                 }
             }

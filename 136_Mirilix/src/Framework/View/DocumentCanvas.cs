@@ -1582,6 +1582,12 @@ namespace Mirilix.Framework.View
 			}
 		}
 
+		/// <summary>
+		/// Raised at the end of each paint that draws a page, over the page and the interaction's
+		/// marks, for the layers drawn over the canvas.
+		/// </summary>
+		public event PaintEventHandler PaintOverlay;
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			if (SuspendDraw)
@@ -1600,6 +1606,7 @@ namespace Mirilix.Framework.View
 						DrawCrosshairs(e.Graphics);
 					}
 					Redline.Core.InputManager.Paint(this, e.Graphics);
+					PaintOverlay?.Invoke(this, e);
 				}
 				else
 				{
