@@ -133,7 +133,7 @@ namespace Mirilix
 
                     List<Annotation> pAnnotations = new List<Annotation>();
 
-                    Boolean bRet = rCopyItem.PasteItem(rPage, null, new BBPointF(fX, fY), false, null, null, false, true, null, out pAnnotations);
+                    Boolean bRet = rCopyItem.PasteItem(rPage, null, new BBPointF(fX, fY), false, null, (System.Drawing.Image)null, false, true, null, out pAnnotations);
 
                     // On a failed paste the return list stays null, not empty, and false is
                     // returned.

@@ -399,7 +399,7 @@ namespace Mirilix.Framework.View.Input
     /// <returns>是否Paste成功</returns>
     public Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean pSelect, Boolean pSilent, out List<Annotation> pNewAnnots)
     {
-      return PasteItem(pPage,pDocumentContext,pPoint,true,Properties.Resources.StrPaste,null,pSelect,pSilent,null,out pNewAnnots);
+      return PasteItem(pPage,pDocumentContext,pPoint,true,Properties.Resources.StrPaste,(Image)null,pSelect,pSilent,null,out pNewAnnots);
     }
     /// <summary>粘贴当前到指定的地方</summary>
     /// <param name="pPage">要粘贴到的页面</param>
@@ -413,6 +413,15 @@ namespace Mirilix.Framework.View.Input
     /// <param name="pNewAnnots">输出被添加的注释</param>
     /// <returns>是否Paste成功</returns>
     public Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean pTransaction, String pTransactionText, Image pTransactionImage, Boolean pSelect, Boolean pSilent,HandlerAnnotationList pSupplementalProcessor,out List<Annotation> pNewAnnots)
+    {
+      return PasteItem(pPage,pDocumentContext,pPoint,pTransaction,pTransactionText,pTransactionImage,null,pSelect,pSilent,pSupplementalProcessor,out pNewAnnots);
+    }
+    /// <summary>Pastes as the form above, the transaction's icon named by its image name.</summary>
+    public Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean pTransaction, String pTransactionText, String pTransactionImageName, Boolean pSelect, Boolean pSilent,HandlerAnnotationList pSupplementalProcessor,out List<Annotation> pNewAnnots)
+    {
+      return PasteItem(pPage,pDocumentContext,pPoint,pTransaction,pTransactionText,null,pTransactionImageName,pSelect,pSilent,pSupplementalProcessor,out pNewAnnots);
+    }
+    private Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean pTransaction, String pTransactionText, Image pTransactionImage, String pTransactionImageName, Boolean pSelect, Boolean pSilent,HandlerAnnotationList pSupplementalProcessor,out List<Annotation> pNewAnnots)
     {
       pNewAnnots = new List<Annotation>();
       if(pPage == null || m_oCIIList.Count == 0) return false;
@@ -511,6 +520,7 @@ namespace Mirilix.Framework.View.Input
           bool oPreStickyMode=Redline.Core.InputManager.TempStickyInteractionMode;
           if(!pSelect) Redline.Core.InputManager.TempStickyInteractionMode=true;
           if(pTransactionImage != null) Redline.Core.BatchAnnotationManager.End(pDocument,pTransactionText,pTransactionImage);
+          else if(pTransactionImageName != null) Redline.Core.BatchAnnotationManager.End(pDocument,pTransactionText,pTransactionImageName);
           else                          Redline.Core.BatchAnnotationManager.End(pDocument);
           if(!pSelect) Redline.Core.InputManager.TempStickyInteractionMode=oPreStickyMode;
         }
