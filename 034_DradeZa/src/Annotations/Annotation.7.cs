@@ -679,11 +679,11 @@ namespace DradeZa.Annotations
         /// </summary>
         /// <param name="pAnnots">A List of Annotations.</param>
         /// <param name="useBAABB">Whether the group points count too; null leaves them out, as the one-argument form does.</param>
-        /// <param name="pForResize">Whether the points of a free-text callout count too.</param>
+        /// <param name="pForResize">Whether the box is the tight one a resize works on: a free-text callout's knee and start points are left out.</param>
         /// <returns>A BBRectangle.</returns>
-        static public BBRectangleF FindBoundingBoxControlPoints(IReadOnlyList<Annotation> pAnnots, bool? useBAABB, bool pForResize = true)
+        static public BBRectangleF FindBoundingBoxControlPoints(IReadOnlyList<Annotation> pAnnots, bool? useBAABB, bool pForResize)
         {
-            return FindBoundingBoxControlPoints(pAnnots, useBAABB ?? false, pForResize);
+            return FindBoundingBoxControlPoints(pAnnots, useBAABB ?? false, !pForResize);
         }
 
         /// <summary>
