@@ -674,6 +674,19 @@ namespace DradeZa.Annotations
         }
 
         /// <summary>
+        /// Finds the BBRectangle using the invisible control points of each Annotation.
+        /// This is meant for tools.
+        /// </summary>
+        /// <param name="pAnnots">A List of Annotations.</param>
+        /// <param name="useBAABB">Whether the group points count too; null leaves them out, as the one-argument form does.</param>
+        /// <param name="pForResize">Whether the box is the tight one a resize works on: a free-text callout's knee and start points are left out.</param>
+        /// <returns>A BBRectangle.</returns>
+        static public BBRectangleF FindBoundingBoxControlPoints(IReadOnlyList<Annotation> pAnnots, bool? useBAABB, bool pForResize)
+        {
+            return FindBoundingBoxControlPoints(pAnnots, useBAABB ?? false, !pForResize);
+        }
+
+        /// <summary>
         /// Finds the BBRectangle using the invisible control points of the Annotation.
         /// This is meant for tools.
         /// </summary>
