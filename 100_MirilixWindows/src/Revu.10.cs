@@ -314,6 +314,22 @@ namespace Mirilix.Windows
             }
         }
 
+        /// <summary>
+        /// The promotion service stands outside this program: the Help menu offers no promotion.
+        /// </summary>
+        internal bool ShouldShowPromoHelp()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The promotion service stands outside this program: there is no promotion page to browse.
+        /// </summary>
+        internal System.Threading.Tasks.Task RoverPromoBrowse()
+        {
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
         public void ShowWhatsNew()
         {
             try

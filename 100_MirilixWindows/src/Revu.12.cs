@@ -1010,7 +1010,7 @@ namespace Mirilix.Windows
             }
 
             studioTab.ShowTab();
-            await studioTab.StudioPanel.SignInOnline();
+            studioTab.StudioPanel.SignInOnline();
 
             // If the user is still not signed in, give up without a dialog. If signed in and the
             // session exists on the current server, join it directly and skip the server-switch

@@ -446,7 +446,7 @@ namespace Mirilix.Windows.Profiles
                 _analytics.EventTrack(AnalyticsCategory.Ui, "ProfileLoaded." + GetAnalyticsProfileName(profileItem.ProfileName));
         }
 
-        private void OnProfileButtonClick(Object sender, EventArgs e)
+        internal void OnProfileButtonClick(Object sender, EventArgs e)
         {
             ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
             ProfileItem profileItem = menuItem?.Tag as ProfileItem;

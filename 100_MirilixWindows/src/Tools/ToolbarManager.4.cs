@@ -170,6 +170,25 @@ namespace Mirilix.Windows.Tools
         internal static void UpdateProfileButton(ToolStripSplitButton pButton) =>
             pButton.DropDown = Revu.Application.ToolbarManager.m_oProfilesDropDownButton.DropDown;
 
+        /// <summary>
+        /// Fills a profiles drop-down with one item per profile, as the profiles menu lists them: the
+        /// item's tag is its profile, the active one is checked (none in full screen), and a click
+        /// loads it.
+        /// </summary>
+        internal static void ᐂ(ToolStripItemCollection pItems)
+        {
+            var profileManager = Revu.Application.ProfileManager;
+            pItems.Clear();
+            foreach (Mirilix.Redline.Support.Preferences.ProfileItem profile in profileManager.Profiles)
+            {
+                var item = new NorraReltripMenuItem(profile.DisplayName);
+                item.Tag = profile;
+                item.Checked = profile == profileManager.ActiveProfile && !profileManager.FullScreen;
+                item.Click += profileManager.OnProfileButtonClick;
+                pItems.Add(item);
+            }
+        }
+
         private void InitializeSpaces()
         {
             InitializeItem(CATEGORY_SPACES, "Space.Edit");

@@ -246,12 +246,9 @@ namespace Mirilix.Windows.Web
                 {
                     String[] pFiles = new String[] { pFile };
 
-                    Revu.Application.ProcessOpenOrCreateFiles(
-                        pFiles,
-                        pThisThread: false,
-                        pORCB: null, // no callback passed here
-                        pCreateDefaultFmt: null,
-                        pORCBRunAsync: false); // signal create result immediately on return
+                    // Opened on this (the main) thread, neither printed nor as a command line,
+                    // with no callback to signal.
+                    Revu.Application.ProcessOpenOrCreateFiles(pFiles, false, null, null, false);
                 }
             }
             else

@@ -67,6 +67,7 @@ namespace Mirilix.Framework.View
 		public static bool SuspendDraw;
 		private DrawBuffer mDrawBuffer = null;
 		private bool mDimmer = false;
+		private Mirilix.Revu.ViewModel.Core.DimmerViewModel mDimmerViewModel = null;
 		private System.Drawing.Point mGesturePoint1 = System.Drawing.Point.Empty;
 		private System.Drawing.Point mGesturePoint2;
 		private Version mOSVersion = Environment.OSVersion.Version;
@@ -247,8 +248,43 @@ namespace Mirilix.Framework.View
 				if (this.mDimmer != value)
 				{
 					this.mDimmer = value;
-					Redline.Core.RefreshDocument(false);
+					if (this.mDimmerViewModel != null && this.mDimmerViewModel.Enabled != value)
+					{
+						// The view model follows; its refresh redraws the document.
+						this.mDimmerViewModel.Enabled = value;
+					}
+					else
+					{
+						Redline.Core.RefreshDocument(false);
+					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// The dimmer as the toolbars show it: turning it on or off sets Dimmer, and a new dim percent
+		/// (kept in the preferences) redraws the document.
+		/// </summary>
+		public Mirilix.Revu.ViewModel.Core.DimmerViewModel DimmerViewModel
+		{
+			get
+			{
+				if (this.mDimmerViewModel == null)
+				{
+					this.mDimmerViewModel = new Mirilix.Revu.ViewModel.Core.DimmerViewModel(APreferences.Keg, () =>
+					{
+						if (this.mDimmer != this.mDimmerViewModel.Enabled)
+						{
+							this.Dimmer = this.mDimmerViewModel.Enabled;
+						}
+						else
+						{
+							Redline.Core.RefreshDocument(false);
+						}
+					});
+					this.mDimmerViewModel.Enabled = this.mDimmer;
+				}
+				return this.mDimmerViewModel;
 			}
 		}
 
