@@ -149,7 +149,9 @@ namespace Mirilix.Windows.View
             MainFocusControl.MouseDown += new MouseEventHandler(MainFocusControlOnMouseDown);
             Controls.Add(MainFocusControl);
 
-            _pdfNavBar = new PDFNavBar(Revu.Application.ToolbarManager)
+            // The bar reads the program's toolbar manager itself (its profiles button shares the
+            // manager's profiles drop-down).
+            _pdfNavBar = new PDFNavBar()
             {
                 Dock = DockStyle.Bottom,
                 Visible = false,
