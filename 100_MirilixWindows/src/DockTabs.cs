@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Mirilix.Core.Localization;
 using Mirilix.Framework.Dock;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs;
@@ -14,6 +15,7 @@ namespace Mirilix.Windows
     {
         public const string PropertiesTab = "Properties";
         public const string FileManagerTab = "File Manager";
+        public const string HyperlinksTab = "Hyperlinks";
 
         private IShowMessage m_oMessageManager = null;
 
@@ -29,6 +31,9 @@ namespace Mirilix.Windows
 
             oTab = new DockTabItem(Flags, Resources.StrFlags, Resources.flag_16x16, Keys.None, null, false, LoadFlags);
             Initialize(Flags, oTab);
+
+            oTab = new DockTabItem(HyperlinksTab, CoreLoc.Translated.StrHyperlinks, null, Keys.None, null, false, LoadHyperlinks);
+            Initialize(HyperlinksTab, oTab);
         }//end ctor
 
         protected virtual DockTab LoadProperties(string pKey, string pText)
@@ -57,6 +62,13 @@ namespace Mirilix.Windows
         protected virtual DockTab LoadFlags(string pKey, string pText)
         {
             DockTab tab = new DockTabFlags();
+            tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+
+        protected virtual DockTab LoadHyperlinks(string pKey, string pText)
+        {
+            DockTab tab = new DockTabHyperlinks();
             tab.Initialize(pKey, pText, null);
             return tab;
         }
