@@ -8,7 +8,6 @@ using DradeZa;
 using Mirilix.Revu.Model.Core.KeyboardShortcuts;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Framework.User
 {
@@ -430,19 +429,19 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         /// <summary>
         /// Generates a new MenuItem for the feature
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItem() {
+        public ToolStripMenuItem BuildMenuItem() {
             return BuildMenuItem(m_sDisplayString, null, false);
         }
         /// <summary>
         /// Generates a new MenuItem for the feature
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItem(object pParameter) {
+        public ToolStripMenuItem BuildMenuItem(object pParameter) {
             return BuildMenuItem(m_sDisplayString, pParameter, false);
         }
         /// <summary>
         /// Generates a new MenuItem for the feature
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItem(string pDisplayString, object pParameter) {
+        public ToolStripMenuItem BuildMenuItem(string pDisplayString, object pParameter) {
             return BuildMenuItem(pDisplayString, pParameter, false);
         }
 
@@ -450,21 +449,21 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         /// Generates a new MenuItem for the feature.  When the feature becomes invisible,
         /// this menu item will be hidden
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItemAllowInvisible() {
+        public ToolStripMenuItem BuildMenuItemAllowInvisible() {
             return BuildMenuItem(m_sDisplayString, null, true);
         }
         /// <summary>
         /// Generates a new MenuItem for the feature.  When the feature becomes invisible,
         /// this menu item will be hidden
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItemAllowInvisible(object pParameter) {
+        public ToolStripMenuItem BuildMenuItemAllowInvisible(object pParameter) {
             return BuildMenuItem(m_sDisplayString, pParameter, true);
         }
         /// <summary>
         /// Generates a new MenuItem for the feature.  When the feature becomes invisible,
         /// this menu item will be hidden
         /// </summary>
-        public NorraReltripMenuItem BuildMenuItemAllowInvisible(string pDisplayString, object pParameter) {
+        public ToolStripMenuItem BuildMenuItemAllowInvisible(string pDisplayString, object pParameter) {
             return BuildMenuItem(pDisplayString, pParameter, true);
         }
 
@@ -475,16 +474,12 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         /// <param name="pParameter">The optional parameter stored in the menu item Tag property</param>
         /// <param name="pAllowInvisible">True to allow the menu item to become invisible</param>
         /// <returns>The menu item</returns>
-        protected virtual NorraReltripMenuItem BuildMenuItem(string pDisplayString, object pParameter, bool pAllowInvisible) {
+        protected virtual ToolStripMenuItem BuildMenuItem(string pDisplayString, object pParameter, bool pAllowInvisible) {
             if (null == m_lMenuItems) {
                 m_lMenuItems = new List<ToolStripMenuItem>();
             }
-            NorraReltripMenuItem lMenuItem
-                = new NorraReltripMenuItemPinnable(pDisplayString, ThemedIconHandle, this.m_sID);
-            // A feature registered with bitmaps has no theme image name; its own icon is shown.
-            if (null == lMenuItem.Image) {
-                ((ToolStripMenuItem)lMenuItem).Image = ActiveIcon;
-            }
+            ToolStripMenuItem lMenuItem
+                = new ToolStripMenuItemPinnable(pDisplayString, ActiveIcon, this.m_sID);
             lMenuItem.Tag = pParameter;
             // The virtual ShortcutString lets derived features show a shortcut hint; an empty
             // string leaves the item's default.

@@ -17,7 +17,6 @@ using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Bar;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.PDF;
-using NorraReltripMenuItem = Mirilix.Windows.UI.WinForms.Controls.NorraReltripMenuItem;
 using Microsoft.Ink;
 
 namespace Mirilix.Framework.User
@@ -949,12 +948,12 @@ namespace Mirilix.Framework.User
     /// <param name="pParameter">An object that should be passed as a parameter when the feature is invoked by way of
     /// the menu item.</param>
     /// <param name="pAllowInvisible">A flag indicating whether or not the menu item should be visible.</param>
-    protected override NorraReltripMenuItem BuildMenuItem(
+    protected override ToolStripMenuItem BuildMenuItem(
       string pDisplayString,
       object pParameter,
       bool pAllowInvisible)
     {
-      NorraReltripMenuItem toolStripMenuItem = base.BuildMenuItem(pDisplayString, pParameter, pAllowInvisible);
+      ToolStripMenuItem toolStripMenuItem = base.BuildMenuItem(pDisplayString, pParameter, pAllowInvisible);
       // Menu items also call Execute directly, and Free detaches this handler after the base class
       // releases the item.
       toolStripMenuItem.Click += new EventHandler(this.Execute);

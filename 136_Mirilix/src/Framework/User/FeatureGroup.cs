@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Bar;
-using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Framework.User
 {
@@ -137,11 +136,11 @@ namespace Mirilix.Framework.User
       return item;
     }
 
-    protected override NorraReltripMenuItem BuildMenuItem(string pDisplayString, object pParameter, bool pAllowInvisible)
+    protected override ToolStripMenuItem BuildMenuItem(string pDisplayString, object pParameter, bool pAllowInvisible)
     {
       // The base item becomes a submenu that holds one entry for each unlocked member, in the same
       // order and with the same separator rules as the ribbon drop-downs.
-      NorraReltripMenuItem rMenuItem = base.BuildMenuItem(pDisplayString, pParameter, pAllowInvisible);
+      ToolStripMenuItem rMenuItem = base.BuildMenuItem(pDisplayString, pParameter, pAllowInvisible);
       if (m_aElements != null)
       {
         FeatureManager fm = Redline.Core.FeatureManager;
