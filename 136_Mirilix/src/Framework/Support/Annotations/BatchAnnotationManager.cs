@@ -159,6 +159,15 @@ namespace Mirilix.Framework.Support.Annotations
 			this.Begin(pDoc, pTransaction, pSilent, pRebuildType, pPagePos, true, false);
 		}
 
+		/// <summary>
+		/// Begins the batch with the core batch manager's rebuild type, read as the member of the
+		/// same name here.
+		/// </summary>
+		public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManagerBase.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos)
+		{
+			this.Begin(pDoc, pTransaction, pSilent, (BatchAnnotationManager.BatchRebuildType)Enum.Parse(typeof(BatchAnnotationManager.BatchRebuildType), pRebuildType.ToString()), pPagePos);
+		}
+
 		public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos, bool pSuspendRefresh)
 		{
 			this.Begin(pDoc, pTransaction, pSilent, pRebuildType, pPagePos, pSuspendRefresh, false);
@@ -524,7 +533,9 @@ namespace Mirilix.Framework.Support.Annotations
 		{
 			AnnotationRebuild,
 			DocumentRebuild,
-			RebuildBoth
+			RebuildBoth,
+			// the markups are rebuilt when the batch ends, as with AnnotationRebuild
+			Always
 		}
 
 		public class AnnEventItem
