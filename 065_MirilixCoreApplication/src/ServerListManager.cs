@@ -91,16 +91,14 @@ namespace Mirilix.Core.Application
             if (!serverList.Servers.Any())
             {
                 // default servers
-                var savedServer = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig
+                var savedServer = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(APreferences.Keg.StudioURL_Default)
                 {
-                    ServerUrl = APreferences.Keg.StudioURL_Default,
                     ServerEmail = APreferences.Keg.SessionUserEmail,
                     ServerPassword = APreferences.Keg.SessionUserPassword,
                     ServerSecretKey = Guid.NewGuid().ToString()
                 };
-                var savedServerUk = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig
+                var savedServerUk = new Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig(APreferences.Keg.StudioUkUrl_Default)
                 {
-                    ServerUrl = APreferences.Keg.StudioUkUrl_Default,
                     ServerEmail = APreferences.Keg.SessionUserEmail,
                     ServerPassword = APreferences.Keg.SessionUserPassword,
                     ServerSecretKey = Guid.NewGuid().ToString()

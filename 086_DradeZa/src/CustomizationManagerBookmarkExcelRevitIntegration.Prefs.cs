@@ -342,7 +342,7 @@ namespace DradeZa
         /// The two modes correspond to the two password pairs below: EncodePassword/DecodePassword
         /// and EncryptPassword/DecryptPassword.
         /// </summary>
-        public enum DMSPasswordStorageMode { CompressedEncoding, ProtectedData, Legacy, PlainText, WithSessionPassword } // last three appended: the names the newer preference code compares with
+        public enum DMSPasswordStorageMode { CompressedEncoding, ProtectedData, Legacy, PlainText, WithSessionPassword, UserBased } // last four appended: the names the newer preference code compares with
 
 
         /// <summary>

@@ -111,6 +111,8 @@ namespace Mirilix.Studio.Client.SDK
                     authenticator = _behaviors?.ADFSAuthenticator;
                     break;
                 case StudioCredentialType.Mirilix:
+                case StudioCredentialType.OpenId:
+                    // The program's OpenID sign-in is the Mirilix account's.
                     authenticator = _behaviors?.BBAuthenticator;
                     break;
                 case StudioCredentialType.AzureOpenIdV1:

@@ -13,7 +13,9 @@ namespace Mirilix.Studio.Client.SDK
 		Mirilix,
 		AzureOpenIdV1,
 		Default,
-		LegacyUnifiedCredentials
+		LegacyUnifiedCredentials,
+		OpenId,
+		ApiKey
 	}
 	/// <summary>
 	/// Identity source for an account; AdfsAndLdap stands for a setup that uses both.

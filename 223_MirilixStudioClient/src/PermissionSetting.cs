@@ -17,6 +17,10 @@ namespace Mirilix.Studio.Client
         [LocalizableDescription("Allow")]
         Allow = 1,
         [LocalizableDescription("Deny")]
-        Deny = 0
+        Deny = 0,
+        /// <summary>
+        /// Every right of the permission's level, as a new central project grants its creator.
+        /// </summary>
+        Full = 2
     }
 }

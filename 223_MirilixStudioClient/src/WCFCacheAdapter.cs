@@ -790,6 +790,17 @@ namespace Mirilix.Studio.Client
 
         public int AbortS3CheckinProjectFile(string userToken, string publicProjectID, int projectItemID) => NotSupportedOffline;
 
+        public string BeginS3CheckinProjectFileFromSession(out int errorCode, string userToken, string publicProjectID, int projectItemID)
+        {
+            errorCode = NotSupportedOffline;
+
+            return null;
+        }
+
+        public int ConfirmS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID, int crc, long size, string comment) => NotSupportedOffline;
+
+        public int AbortS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID) => NotSupportedOffline;
+
         public string DownloadS3ProjectFile(out int errorCode, string userToken, string publicProjectID, int projectItemID)
         {
             errorCode = NotSupportedOffline;

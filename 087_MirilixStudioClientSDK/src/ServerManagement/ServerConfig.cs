@@ -74,6 +74,11 @@ namespace Mirilix.Studio.Client.SDK.ServerManagement
 
         public StudioCredentialType RequestedAuthMode { get; set; }
 
+        /// <summary>
+        /// A key of this server's entry in the saved server list, made once when the entry is made.
+        /// </summary>
+        public string ServerSecretKey { get; set; }
+
 
         [JsonIgnore]
         public bool HasPassword => !string.IsNullOrEmpty(ServerPassword);

@@ -651,6 +651,18 @@ namespace Mirilix.Studio.Client.StudioServiceReference {
             return base.Channel.AbortS3CheckinProjectFile(userToken, publicProjectID, projectItemID);
         }
         
+        public string BeginS3CheckinProjectFileFromSession(out int errorCode, string userToken, string publicProjectID, int projectItemID) {
+            return base.Channel.BeginS3CheckinProjectFileFromSession(out errorCode, userToken, publicProjectID, projectItemID);
+        }
+        
+        public int ConfirmS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID, int crc, long size, string comment) {
+            return base.Channel.ConfirmS3CheckinProjectFileFromSession(userToken, publicProjectID, projectItemID, crc, size, comment);
+        }
+        
+        public int AbortS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID) {
+            return base.Channel.AbortS3CheckinProjectFileFromSession(userToken, publicProjectID, projectItemID);
+        }
+        
         public string DownloadS3ProjectFile(out int errorCode, string userToken, string publicProjectID, int projectItemID) {
             return base.Channel.DownloadS3ProjectFile(out errorCode, userToken, publicProjectID, projectItemID);
         }

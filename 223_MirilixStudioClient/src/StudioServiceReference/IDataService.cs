@@ -545,6 +545,17 @@ namespace Mirilix.Studio.Client.StudioServiceReference {
         [return: System.ServiceModel.MessageParameterAttribute(Name="errorCode")]
         int AbortS3CheckinProjectFile(string userToken, string publicProjectID, int projectItemID);
         
+        [System.ServiceModel.OperationContractAttribute(Action="https://studio.mirilix.com/IDataService/BeginS3CheckinProjectFileFromSession", ReplyAction="https://studio.mirilix.com/IDataService/BeginS3CheckinProjectFileFromSessionResponse")]
+        string BeginS3CheckinProjectFileFromSession(out int errorCode, string userToken, string publicProjectID, int projectItemID);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="https://studio.mirilix.com/IDataService/ConfirmS3CheckinProjectFileFromSession", ReplyAction="https://studio.mirilix.com/IDataService/ConfirmS3CheckinProjectFileFromSessionResponse")]
+        [return: System.ServiceModel.MessageParameterAttribute(Name="errorCode")]
+        int ConfirmS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID, int crc, long size, string comment);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="https://studio.mirilix.com/IDataService/AbortS3CheckinProjectFileFromSession", ReplyAction="https://studio.mirilix.com/IDataService/AbortS3CheckinProjectFileFromSessionResponse")]
+        [return: System.ServiceModel.MessageParameterAttribute(Name="errorCode")]
+        int AbortS3CheckinProjectFileFromSession(string userToken, string publicProjectID, int projectItemID);
+        
         [System.ServiceModel.OperationContractAttribute(Action="https://studio.mirilix.com/IDataService/DownloadS3ProjectFile", ReplyAction="https://studio.mirilix.com/IDataService/DownloadS3ProjectFileResponse")]
         string DownloadS3ProjectFile(out int errorCode, string userToken, string publicProjectID, int projectItemID);
         

@@ -111,7 +111,11 @@ namespace Mirilix.Utilities.Collaboration
 		ManageParticipants = 7,
 		ManagePermissions = 8,
 		FullControl = 9,
-		SaveCopy = 10
+		SaveCopy = 10,
+		/// <summary>
+		/// The project is a central one (the permission a new project is given when it is created).
+		/// </summary>
+		Central = 11
 	}
 
 	/// <summary>
@@ -152,7 +156,23 @@ namespace Mirilix.Utilities.Collaboration
 		Invite = 6,
 		ManageAttendees = 7,
 		FullControl = 8,
-		MarkupAlert = 9
+		MarkupAlert = 9,
+		/// <summary>
+		/// The role of attendees who design and distribute the session's documents (administration).
+		/// </summary>
+		DesignAndDistributionAdministration = 10,
+		/// <summary>
+		/// The role of attendees who contribute to and review the session's documents.
+		/// </summary>
+		ContributeAndReview = 11,
+		/// <summary>
+		/// The role of attendees who view the session's documents and comment on them.
+		/// </summary>
+		ViewAndComment = 12,
+		/// <summary>
+		/// Attendees without a Studio account.
+		/// </summary>
+		NonStudioUser = 13
 	}
 
 	/// <summary>
@@ -173,7 +193,17 @@ namespace Mirilix.Utilities.Collaboration
 		/// <summary>
 		/// Indicates the 2015 studio server, with 3D markup views.
 		/// </summary>
-		BBStudio2015 = 3
+		BBStudio2015 = 3,
+
+		/// <summary>
+		/// Indicates the studio server whose session documents show no 3D markup views.
+		/// </summary>
+		STUDIO_SERVER_BFD_VERSION = 4,
+
+		/// <summary>
+		/// Indicates the studio server whose session documents show 3D markup views.
+		/// </summary>
+		STUDIO_SERVER_3D_MARKUP_VERSION = 5
 	}
 
 	/// <summary>

@@ -16,6 +16,12 @@ namespace Mirilix.Core.Utilities.Authenticators
         private const string CLAIMS_KEY_EXPIRES = "exp";
         // The user's Mirilix id, the older id claim (the cloud plugins fall back on it when "uid" is no node id).
         private const string CLAIMS_KEY_MIRILIX_ID = "bbid";
+        // The region (environment) whose servers issued the token.
+        public const string CLAIMS_KEY_ENVIROMENT = "environment";
+        // The user's access to Studio; only the two values below restrict it.
+        public const string CLAIMS_KEY_BB_STUDIO_ACCESS = "bb_studio_access";
+        public const string ACCESS_DISABLED = "disabled";
+        public const string ACCESS_DISALLOWED = "disallowed";
 
         /// <summary>
         /// The claim's value as text, or null for a missing, malformed or claimless token.
