@@ -933,7 +933,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             try
             {
-                ISyncFileTransition transition = new ActiveSyncFileTransition(Logger);
+                Services.Abstractions.ISyncFileTransition transition = new ActiveSyncFileTransition(Logger);
                 using (var token = new ProjectFileToken(pTransitionArgs.FileNode))
                 {
                     transition.DownloadIfNecessary(token, pTransitionArgs.ProgressViewMdoel);

@@ -24,6 +24,35 @@ namespace Mirilix.Utilities.Collaboration
         /// </summary>
         public const Int32 TIMEOUT_MINIMUM = 60000;
 
+        // The names the studio server's socket end (117's CServer) registers and sends.
+
+        /// <summary>
+        /// The server's ping, which the client echoes; it does not count as activity.
+        /// </summary>
+        public const String COMMAND_HEARTBEAT = "Ping";
+        /// <summary>
+        /// The server's answer to a datagram keep-alive.
+        /// </summary>
+        public const String COMMAND_KEEPALIVE = "UdpHeartbeat";
+        /// <summary>
+        /// Sent by the end that closes the connection.
+        /// </summary>
+        public const String COMMAND_GOODBYE = "Exit";
+        /// <summary>
+        /// Tells the server the client's timeout (PROPERTY_TIMEOUT, in milliseconds).
+        /// </summary>
+        public const String COMMAND_TIMEOUT = "Timeout";
+        public const String PROPERTY_TIMEOUT = "Timeout";
+        /// <summary>
+        /// The packet number a datagram carries.
+        /// </summary>
+        public const String PROPERTY_PACKETID = "T";
+        /// <summary>
+        /// The error text and code of a reply, as CCommands reads them.
+        /// </summary>
+        public const String PROPERTY_ERROR = CCommands.KEY_ERROR;
+        public const String PROPERTY_ERRORCODE = CCommands.KEY_ERROR_CODE;
+
         #endregion
 
         #region EVENTS

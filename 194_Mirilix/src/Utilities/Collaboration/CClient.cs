@@ -44,6 +44,14 @@ namespace Mirilix.Utilities.Collaboration
 
         #region CONSTRUCTOR
 
+        /// <summary>
+        /// For a server whose socket and datagram ends share one host.
+        /// </summary>
+        public CClient(String pHost, Int32 pPort, Int32 pTimeout)
+            : this(pHost, pHost, pPort, pTimeout)
+        {
+        }
+
         public CClient(String pTcpHost, String pUdpHost, Int32 pPort, Int32 pTimeout)
             : base(pPort, false)
         {

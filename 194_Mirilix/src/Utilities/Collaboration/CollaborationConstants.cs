@@ -38,6 +38,18 @@ namespace Mirilix.Utilities.Collaboration
 		string GetParam(string key);
 	}
 	/// <summary>
+	/// The kind of failure a reply's error code gives when the connection itself failed; the values are
+	/// the transport codes of CErrorCodes (0 there is success).
+	/// </summary>
+	public enum ErrorTypeEnum
+	{
+		/// <summary>
+		/// No reply came over the socket connection in time.
+		/// </summary>
+		TCP = Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_SEND_AND_WAIT_TIMEOUT
+	}
+
+	/// <summary>
 	/// Permission setting used for setting specific user until a project.
 	/// </summary>
 	public enum PermissionSetting

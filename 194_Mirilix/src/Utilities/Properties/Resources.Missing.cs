@@ -12,6 +12,10 @@ namespace Mirilix.Utilities.Properties {
         internal static string DescriptionI => ResourceManager.GetString("DescriptionI", resourceCulture);
         internal static string DistressBeaconMessageI => ResourceManager.GetString("DistressBeaconMessageI", resourceCulture);
         internal static string Error => ResourceManager.GetString("Error", resourceCulture);
+        internal static string Error_ConnectionTimedOutt => ResourceManager.GetString("Error_ConnectionTimedOutt", resourceCulture);
+        internal static string Error_UnhandledInLibrary => ResourceManager.GetString("Error_UnhandledInLibrary", resourceCulture);
+        internal static string Error_UnhandledInLibraryConnect => ResourceManager.GetString("Error_UnhandledInLibraryConnect", resourceCulture);
+        internal static string Error_UnhandledInLibrarySend => ResourceManager.GetString("Error_UnhandledInLibrarySend", resourceCulture);
         internal static global::System.Drawing.Bitmap ErrorIcon => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ErrorIcon", resourceCulture);
         internal static global::System.Drawing.Bitmap ExclamationMarkIcon => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ExclamationMarkIcon", resourceCulture);
         internal static string HardDrive => ResourceManager.GetString("HardDrive", resourceCulture);

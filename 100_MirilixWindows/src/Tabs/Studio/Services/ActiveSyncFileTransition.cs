@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.Design;
 using System.Windows;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
@@ -9,6 +10,7 @@ using DradeZa.PDFTypes;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Tabs.Studio.Utilities;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
@@ -25,14 +27,33 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
 		public ActiveSyncFileTransition(IStudioLogger pLogger) : base(pLogger.GetSubsystemLogger("ActiveSyncFileTransition")) { }
 
-		public void DownloadIfNecessary(IProjectFileToken pToken)
+		public void DownloadIfNecessary(IProjectFileToken pToken, IProgressViewModel pProgressViewModel = null)
 		{
             var oProjectFileSpecification = new ProjectFileDownloadSpecification(m_oProjectContext);
 			// Download happens only when the specification says the file needs it; otherwise the
 			// temp path is left untouched.
 			if (oProjectFileSpecification.IsSpecifiedBy(pToken.ProjectFile))
 			{
-				m_oProjectContext.DownloadProjectFileTo(pToken.TempFilePath, pToken.ProjectFile);
+				Action<Mirilix.Windows.Tabs.Studio.StudioEventArgs.DownloadEventArgs> onProgress = e =>
+				{
+					if (e.TotalBytesToDownload > 0)
+					{
+						pProgressViewModel.Progress = 100.0 * e.TotalBytesDownloaded / e.TotalBytesToDownload;
+					}
+					e.Cancel = pProgressViewModel.CancellationToken.IsCancellationRequested;
+				};
+				if (pProgressViewModel != null)
+				{
+					m_oProjectContext.DownloadProgressEvent += onProgress;
+				}
+				try
+				{
+					m_oProjectContext.DownloadProjectFileTo(pToken.TempFilePath, pToken.ProjectFile);
+				}
+				finally
+				{
+					m_oProjectContext.DownloadProgressEvent -= onProgress;
+				}
 			}
 		}
 

@@ -9,6 +9,9 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
     /// </summary>
     public interface ISyncFileTransition : IFileTransition
     {
-        void DownloadIfNecessary(IProjectFileToken pToken);
+        /// <summary>
+        /// With a progress view model, the download's progress is shown there and its Cancel stops the download.
+        /// </summary>
+        void DownloadIfNecessary(IProjectFileToken pToken, Mirilix.Revu.ViewModel.Core.Interfaces.IProgressViewModel pProgressViewModel = null);
     }
 }
