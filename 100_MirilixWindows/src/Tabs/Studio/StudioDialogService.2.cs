@@ -310,6 +310,21 @@ namespace Mirilix.Windows.Tabs.Studio
             return new SessionAccessGrantedWaitResult { Cancelled = !granted };
         }
 
+        /// <summary>
+        /// The host's dialog over the users waiting to attend the session the Studio client has joined.
+        /// </summary>
+        public void PresentAttendeeAccessDialog(AttendeeAccessViewModel pViewModel)
+        {
+            OnMainThread(() => DialogAttendeeAccess.ShowAttendeeAccess(StudioManager.Client.ActiveSession));
+        }
+
+        /// <summary>
+        /// The attendee access dialog is modal and closed before PresentAttendeeAccessDialog returns.
+        /// </summary>
+        public void DismissAttendeeAccessDialog()
+        {
+        }
+
         public bool PresentFinishSessionDialog(FinalizeSessionViewModel pViewModel)
         {
             return OnMainThread(() =>
@@ -516,15 +531,6 @@ namespace Mirilix.Windows.Tabs.Studio
 
         // These view models hold no more than the object they are about (a session, a project, a file), and no window
         // shows them in this program: neither a Studio dialog beside nor one the WPF dialog service registers.
-
-        public void PresentAttendeeAccessDialog(AttendeeAccessViewModel pViewModel)
-        {
-            throw new NotSupportedException("No window shows AttendeeAccessViewModel.");
-        }
-
-        public void DismissAttendeeAccessDialog()
-        {
-        }
 
         public void PresentAlertAttendeeDialog(AlertAttendeeOrGroupViewModel pViewModel)
         {
