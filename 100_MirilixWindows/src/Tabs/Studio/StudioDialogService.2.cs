@@ -441,6 +441,15 @@ namespace Mirilix.Windows.Tabs.Studio
         }
 
         /// <summary>
+        /// Lists the files checked out under the view model's folder.
+        /// </summary>
+        public void PresentCheckoutReviewDialog(CheckoutReviewViewModel pViewModel)
+        {
+            ShowMessageBox(String.Join(Environment.NewLine, pViewModel.Files.Select(f => f.Info.Path)), CoreLoc.Translated.StrCheckoutReview,
+                CoreLoc.Translated.StrCheckedOut, AlertButtons.Ok, AlertIcons.Information);
+        }
+
+        /// <summary>
         /// Asks what to do with a checked-out file being closed: check it in (with the comment typed), update the
         /// server copy, or undo the checkout; closing the dialog keeps it checked out.
         /// </summary>
@@ -585,11 +594,6 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public void DismissFileRevisionHistoryDialog()
         {
-        }
-
-        public void PresentCheckoutReviewDialog(CheckoutReviewViewModel pViewModel)
-        {
-            throw new NotSupportedException("No window shows CheckoutReviewViewModel.");
         }
 
         public void PresentShareLinkDialog(ShareLinkViewModel pViewModel)

@@ -170,12 +170,13 @@ namespace Mirilix.Windows.Tabs.Studio
         }
 
         /// <summary>
-        /// A notice to confirm with OK; ticking "do not show again" answers OK from then on (keyed by its statement).
+        /// A notice to confirm with OK; ticking "do not show again" answers OK from then on (kept under its statement,
+        /// encoded as the name the saved settings take).
         /// </summary>
         public Task<bool> PresentShowAgainDialog(string pTitle, string pStatement, DialogMessageEnum pMessageEnum = DialogMessageEnum.None)
         {
             DialogResult result = OnMainThread(() => _core.DialogShowAgainManager.ShowDialog(Owner, DialogQuestion.DialogQuestionEnum.OK_Cancel,
-                ToMessageType(ToAlertIcon(pMessageEnum)), pTitle, pStatement, pStatement));
+                ToMessageType(ToAlertIcon(pMessageEnum)), pTitle, pStatement, System.Xml.XmlConvert.EncodeLocalName(pStatement)));
             return Task.FromResult(result == DialogResult.OK);
         }
 
