@@ -120,17 +120,19 @@ namespace Mirilix.Windows.Tabs.Studio
         }
 
         /// <summary>
-        /// Asks what to do with an upload the server refused: Yes retries it, No drops it, Cancel works offline.
+        /// Asks what to do with an upload the server refused: retry it, cancel it (the item is dropped) or work offline.
         /// </summary>
         public Task<FailedUploadProcessEnum> PresentFailedUploadMessage(PendingItem pPendingItem)
         {
             string message = pPendingItem.UploadError == null ? pPendingItem.Message : pPendingItem.Message + Environment.NewLine + pPendingItem.UploadError.Message;
-            BBDialogResult answer = ShowMessageBox(message, CoreLoc.Translated.StrUploadFailed, null, AlertButtons.YesNoCancel, AlertIcons.Warning);
-            switch (answer)
+            var dialog = new MessageBoxViewModel(pTitle: CoreLoc.Translated.StrUploadFailed, pMessageHeader: null, pMessage: message, pAlertType: AlertIcons.Warning,
+                pButtonText: new[] { CoreLoc.Translated.StrRetry, CoreLoc.Translated.StrCancelUpload, CoreLoc.Translated.StrWorkOffline });
+            OnMainThread(() => dialog.DialogService.ShowModal(dialog, Owner));
+            switch (dialog.ResultIndex)
             {
-                case BBDialogResult.Yes:
+                case 0:
                     return Task.FromResult(FailedUploadProcessEnum.RetryUpload);
-                case BBDialogResult.No:
+                case 1:
                     return Task.FromResult(FailedUploadProcessEnum.DropUploadItem);
                 default:
                     return Task.FromResult(FailedUploadProcessEnum.WorkOffline);
