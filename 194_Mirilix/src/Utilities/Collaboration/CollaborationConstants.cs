@@ -38,6 +38,18 @@ namespace Mirilix.Utilities.Collaboration
 		string GetParam(string key);
 	}
 	/// <summary>
+	/// The kind of failure a reply's error code gives when the connection itself failed; the values are
+	/// the transport codes of CErrorCodes (0 there is success).
+	/// </summary>
+	public enum ErrorTypeEnum
+	{
+		/// <summary>
+		/// No reply came over the socket connection in time.
+		/// </summary>
+		TCP = Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_SEND_AND_WAIT_TIMEOUT
+	}
+
+	/// <summary>
 	/// Permission setting used for setting specific user until a project.
 	/// </summary>
 	public enum PermissionSetting
@@ -111,7 +123,11 @@ namespace Mirilix.Utilities.Collaboration
 		ManageParticipants = 7,
 		ManagePermissions = 8,
 		FullControl = 9,
-		SaveCopy = 10
+		SaveCopy = 10,
+		/// <summary>
+		/// The project is a central one (the permission a new project is given when it is created).
+		/// </summary>
+		Central = 11
 	}
 
 	/// <summary>
@@ -152,7 +168,23 @@ namespace Mirilix.Utilities.Collaboration
 		Invite = 6,
 		ManageAttendees = 7,
 		FullControl = 8,
-		MarkupAlert = 9
+		MarkupAlert = 9,
+		/// <summary>
+		/// The role of attendees who design and distribute the session's documents (administration).
+		/// </summary>
+		DesignAndDistributionAdministration = 10,
+		/// <summary>
+		/// The role of attendees who contribute to and review the session's documents.
+		/// </summary>
+		ContributeAndReview = 11,
+		/// <summary>
+		/// The role of attendees who view the session's documents and comment on them.
+		/// </summary>
+		ViewAndComment = 12,
+		/// <summary>
+		/// Attendees without a Studio account.
+		/// </summary>
+		NonStudioUser = 13
 	}
 
 	/// <summary>
@@ -173,7 +205,17 @@ namespace Mirilix.Utilities.Collaboration
 		/// <summary>
 		/// Indicates the 2015 studio server, with 3D markup views.
 		/// </summary>
-		BBStudio2015 = 3
+		BBStudio2015 = 3,
+
+		/// <summary>
+		/// Indicates the studio server whose session documents show no 3D markup views.
+		/// </summary>
+		STUDIO_SERVER_BFD_VERSION = 4,
+
+		/// <summary>
+		/// Indicates the studio server whose session documents show 3D markup views.
+		/// </summary>
+		STUDIO_SERVER_3D_MARKUP_VERSION = 5
 	}
 
 	/// <summary>
