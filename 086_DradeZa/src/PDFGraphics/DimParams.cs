@@ -155,10 +155,12 @@ namespace DradeZa.PDFGraphics
                                ( 255 - Value ) );
                     return unchecked((int)0xFF000000) | ( r << 8 | r ) << 8 | r;
                 case DimType.Dim50:
+                    // Each byte keeps its place: r holds the low byte and goes back low, b the
+                    // high one.
                     r = (byte)( ( (byte)pColor + 255 ) >> 1 );
                     g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
                     b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
-                    return unchecked((int)0xFF000000) | ( r << 8 | g ) << 8 | b;
+                    return unchecked((int)0xFF000000) | ( b << 8 | g ) << 8 | r;
                 case DimType.Transparent:
                     // We're drawing for an image. The Transparent value is only used in that context.
                     // The background should pull from our scene
@@ -215,7 +217,7 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( ( (byte)pColor + 255 ) >> 1 );
                     g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
                     b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
-                    return pAlphaMask | ( r << 8 | g ) << 8 | b;
+                    return pAlphaMask | ( b << 8 | g ) << 8 | r;
                 case DimType.Transparent:
                     // We're drawing for an image. The Transparent value is only used in that context.
                     // The background should pull from our scene
@@ -281,7 +283,7 @@ namespace DradeZa.PDFGraphics
                     g = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
                     b = (byte)( ( (byte)( pColor >>= 8 ) + 255 ) >> 1 );
                     a = (byte)( pColor >>= 8 );
-                    return a << 24 | ( r << 8 | g ) << 8 | b;
+                    return a << 24 | ( b << 8 | g ) << 8 | r;
                 default:
                     return pColor;
             }
