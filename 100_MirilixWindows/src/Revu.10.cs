@@ -315,7 +315,8 @@ namespace Mirilix.Windows
         }
 
         /// <summary>
-        /// The promotion service stands outside this program: the Help menu offers no promotion.
+        /// The promotion (src/Rover/RoverPromo.cs) waits on its service's client, which stands
+        /// nowhere: the Help menu offers no promotion.
         /// </summary>
         internal bool ShouldShowPromoHelp()
         {
@@ -323,7 +324,8 @@ namespace Mirilix.Windows
         }
 
         /// <summary>
-        /// The promotion service stands outside this program: there is no promotion page to browse.
+        /// Without the promotion's service client (see ShouldShowPromoHelp) there is no promotion
+        /// page to browse.
         /// </summary>
         internal System.Threading.Tasks.Task RoverPromoBrowse()
         {
