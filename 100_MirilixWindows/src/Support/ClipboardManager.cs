@@ -828,11 +828,12 @@ namespace Mirilix.Windows.Support
                     {
                         if (pAdd)
                         {
-                            // The pages go in at the tab's paste location; the page list changed, so
-                            // the tabs are refreshed with the document.
+                            // As the thumbnails tab pastes: the pages go in at its paste location,
+                            // only into a document whose security lets its pages be assembled.
                             PDFDocument activeDocument = Redline.Core.ActiveDocument;
-                            if (!PageClipboardUtil.PastePages(activeDocument, thumbnailsDockTab.SelectionPosition, _inputManager)) return false;
-                            Revu.Application.RefreshDocumentAndTabs(activeDocument);
+                            if (activeDocument == null) return false;
+                            if (activeDocument.DocSecurityFlags.CanAssembleDocument && PageClipboardUtil.CanPastePages())
+                                Revu.Application.DocumentPastePages(thumbnailsDockTab.SelectionPosition);
                             return true;
                         }
                         return PageClipboardUtil.CanPastePages();
