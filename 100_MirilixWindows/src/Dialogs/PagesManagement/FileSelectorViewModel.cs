@@ -372,8 +372,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             List<ADMSFolder> selectedFolders;
             // OK returns folders from the document management system. Retry means use the local
-            // folder picker instead.
-            var result = _dmsManager.SelectFoldersDialog(null, pAllowWorkingOffline: false, pTitle: CoreLoc.Translated.StrSelectFolder, out selectedFolders).ToBB();
+            // folder picker instead. The dialog picks folders only; a working-offline site may be
+            // chosen, as in the batch link's folder add.
+            var result = _dmsManager.SelectFoldersDialog(null, pAllowWorkingOffline: true, pTitle: CoreLoc.Translated.StrSelectFolder, out selectedFolders).ToBB();
 
             StringBuilder failedFolders = new StringBuilder();
             switch (result)
