@@ -1105,7 +1105,8 @@ namespace Mirilix.Windows.Support.RoomExtraction
             }
 
             // The ScaleChecker for Room Extraction should not check for viewports.
-            var scaleChecker = (CheckScaleModel)ScaleCheckerFactory.CreateLimitedPagesWithoutViewportCheck(pDocumentContextModel, pActiveScaleModel, false, InputManager);
+            // The scale chosen may be kept in the document, as other checks without one allow.
+            var scaleChecker = (CheckScaleModel)ScaleCheckerFactory.CreateLimitedPagesWithoutViewportCheck(pDocumentContextModel, pActiveScaleModel, true, InputManager);
             return await scaleChecker.CheckScale(false, false);
         }
 
