@@ -81,9 +81,10 @@ namespace Mirilix.Windows.Tabs
         {
             int index = m_oDestinations.IndexFromPoint(e.Location);
             DestinationEntry entry = (index != ListBox.NoMatches) ? m_oDestinations.Items[index] as DestinationEntry : null;
-            if (entry?.Destination?.ParentAction != null)
+            DocumentContext context = Redline.Core.ActiveDocumentContext;
+            if (entry?.Destination != null && context != null && entry.Destination.Document == context.Document)
             {
-                Redline.Core.DoAction(entry.Destination.ParentAction, null, false);
+                Redline.Core.DoDestination(entry.Destination, context.Scale);
             }
         }
 
