@@ -8,6 +8,11 @@ namespace Mirilix.Studio.Client.SDK
 	/// </summary>
 	public class StudioCredentials
 	{
+		/// <summary>
+		/// The offline PIN of an account whose user chose to sign in offline without one.
+		/// </summary>
+		public const string NO_PASSWORD_REQUIRED = "NO_PASSWORD_REQUIRED";
+
 		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType)
 		{
 			Email = pEmail;
@@ -15,10 +20,21 @@ namespace Mirilix.Studio.Client.SDK
 			CredentialType = pCredentialType;
 		}
 
+		/// <summary>
+		/// The sign-in without the server: pOfflinePIN is the PIN set for offline access, or NO_PASSWORD_REQUIRED.
+		/// </summary>
+		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType, string pOfflinePIN)
+			: this(pEmail, pPassword, pCredentialType)
+		{
+			OfflinePIN = pOfflinePIN;
+		}
+
 		public string Email { get; }
 
 		public string Password { get; }
 
 		public StudioCredentialType CredentialType { get; }
+
+		public string OfflinePIN { get; }
 	}
 }

@@ -69,6 +69,11 @@ namespace Mirilix.Revu.ViewModel.Core.Interfaces
     /// <summary>
     /// An announcement; no icon of its own.
     /// </summary>
-    Announce = 7
+    Announce = 7,
+
+    /// <summary>
+    /// A blank space where the icon would stand.
+    /// </summary>
+    Blank = 8
   }
 }

@@ -96,6 +96,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
         /// </summary>
         bool? PresentDirtySave(List<Document> pDirtyDocList, bool pKeepDocsOpen = false);
         void PresentManageServersDialog(StudioManageServersViewModel pViewModel);
+        void PresentOfflineAccessDialog(OfflineAccessViewModel pViewModel);
         void PresentAddServerDialog(AddOrEditServerViewModel pViewModel);
         void PresentEditServerDialog(AddOrEditServerViewModel pViewModel);
         void PresentSessionSettingsDialog(SessionSettingsViewModel pViewModel);

@@ -21,6 +21,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private IAsyncCommand _goOfflineCommand;
         private IAsyncCommand _logoutCommand;
         private IBBCommand _showManageServersViewCommand;
+        private IBBCommand _showOfflineAccessViewCommand;
         private IAsyncCommand _joinProjectByIdCommand;
         private IBBCommand _createNewSessionCommand;
         private IAsyncCommand _joinSessionCommand;
@@ -187,6 +188,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// Opens the server list of the collaboration preferences.
         /// </summary>
         public IBBCommand ShowManageServersViewCommand => _showManageServersViewCommand ?? (_showManageServersViewCommand = new RelayCommand<object>(pArg => Descriptor.DialogService.PresentManageServersDialog(new StudioManageServersViewModel(this))));
+
+        /// <summary>
+        /// Opens the offline access dialog, where the PIN is set up; it can be skipped unless the preferences require it.
+        /// </summary>
+        public IBBCommand ShowOfflineAccessViewCommand => _showOfflineAccessViewCommand ?? (_showOfflineAccessViewCommand = new RelayCommand<object>(pArg => Descriptor.DialogService.PresentOfflineAccessDialog(new OfflineAccessViewModel(StudioPreferences.StudioRequireOfflinePIN))));
 
         /// <summary>
         /// Opens the join-by-id dialog, which joins a project as well as a session.

@@ -179,6 +179,19 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
+        /// Leaves every joined project: the documents of each project's dashboard are closed (after asking, when
+        /// pPromptToClose is set, as closing a dashboard does), then the project is dropped from the joined ones.
+        /// </summary>
+        public async Task LeaveActiveProjects(bool pPromptToClose = true)
+        {
+            foreach (StudioProjectViewModel projectViewModel in ActiveProjects.Values.ToList())
+            {
+                projectViewModel.CloseDocumentsWithDashboard(pPromptToClose);
+                await LeaveProject(projectViewModel.Project);
+            }
+        }
+
+        /// <summary>
         /// Creates a session on the server for the signed-in user; it is not joined.
         /// </summary>
         public Task<StudioSessionInfo> CreateSession(Mirilix.Studio.API.Model.SessionCreateDto pSessionCreateDto)

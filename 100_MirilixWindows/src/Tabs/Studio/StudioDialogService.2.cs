@@ -177,6 +177,14 @@ namespace Mirilix.Windows.Tabs.Studio
             OnMainThread(() => Revu.Application.ShowPreferences(DialogPreferencesViewModel.PreferencePanel.Servers, Owner));
         }
 
+        /// <summary>
+        /// The offline PIN window the WPF dialog service has registered for the view model.
+        /// </summary>
+        public void PresentOfflineAccessDialog(OfflineAccessViewModel pViewModel)
+        {
+            OnMainThread(() => pViewModel.DialogService.ShowModal(pViewModel, Owner));
+        }
+
         public void PresentAddServerDialog(AddOrEditServerViewModel pViewModel)
         {
             PresentServerDialog(pViewModel);
