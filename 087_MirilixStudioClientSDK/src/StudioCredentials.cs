@@ -1,6 +1,6 @@
 // ServerConfig.GetCredentials (src/ServerManagement/ServerConfig.cs) builds it from a configured server's e-mail,
 // password and requested sign-in mode, and IStudioAuthenticator.Authenticate takes it; it holds those three values
-// as given.
+// as given, and for a sign-in without the server the offline PIN.
 namespace Mirilix.Studio.Client.SDK
 {
 	/// <summary>

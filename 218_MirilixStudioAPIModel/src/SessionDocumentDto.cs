@@ -24,6 +24,7 @@ namespace Mirilix.Studio.API.Model
         public AWSAccessKeyDto AccessKey { get; set; }
         public S3ObjectDto S3Object { get; set; }
         public S3TiledObjectDto S3TiledObject { get; set; }
+        public StudioThreatDetectionDto.ScanResult ScanResult { get; set; }
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		Opening,
 		Open,
 		Closed,
-		FileNotFound
+		FileNotFound,
+		FullForSession
 	}
 }

@@ -32,6 +32,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public int Size => Info.data.Size;
 
         /// <summary>
+        /// The server's last threat scan of the document; null when it has none.
+        /// </summary>
+        public StudioThreatDetectionDto.ScanResult ScanResult => Info.data.ScanResult;
+
+        /// <summary>
         /// True while the document is still being uploaded by this client.
         /// </summary>
         public bool IsPending => Id.IsPending;

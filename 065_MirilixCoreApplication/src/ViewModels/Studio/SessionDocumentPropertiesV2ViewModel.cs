@@ -81,9 +81,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 						return CoreLoc.Translated.StrOpening;
 					case OpenStatusEnum.Open:
 						return CoreLoc.Translated.StrOpenStatus;
-					case OpenStatusEnum.Failed:
+					case OpenStatusEnum.FailedPassword:
 						return CoreLoc.Translated.StrRemotePackageFailedPassword;
-					case OpenStatusEnum.NotFound:
+					case OpenStatusEnum.FileNotFound:
 						return CoreLoc.Translated.StrFileNotFound1;
 				}
 
@@ -99,7 +99,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 				var isThreatDetectionSupported = false;
 				// Threat content shows only when the feature flag is on and the document already
 				// has a scan result.
-				if (FeatureFlagsCollection.Current[FeatureFlagDefinition.MTP44773_STUDIO_SYNC_THREAT_DETECTION])
+				if (FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuStudioThreatDetection])
 				{
 					if (_document?.ScanResult != null)
 					{
@@ -185,7 +185,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 		/// <summary>
 		/// Gets the added date and time of the file as a localized string in short format.
 		/// </summary>
-		public string AddedDate => _document.Info.Uploaded.ToLocalTime().ToString("g");
+		public string AddedDate => _document.Info.data.Uploaded.ToLocalTime().ToString("g");
 
 		/// <summary>
 		/// Gets the formatted file size in bytes, e.g. 13 KB

@@ -260,6 +260,32 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             _mainThreadInvoker.BeginInvoke(RefreshLists);
         }
 
+        /// <summary>
+        /// How far the document is open in this program: the state of the open document whose remote document has
+        /// the session document's server id, or Closed when none has.
+        /// </summary>
+        public OpenStatusEnum GetOpenStatus(StudioSessionDocument pDocument)
+        {
+            int documentId = pDocument.Info.data.DocumentID;
+            DradeZa.Remote.StudioRemoteDocument remoteDocument = StudioViewModel.Descriptor.Documents
+                .Select(document => document.RemoteDocument)
+                .OfType<DradeZa.Remote.StudioRemoteDocument>()
+                .FirstOrDefault(remote => remote.DocumentID == documentId);
+            switch (remoteDocument?.OpenStatus)
+            {
+                case DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.FailedPassword:
+                    return OpenStatusEnum.FailedPassword;
+                case DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Opening:
+                    return OpenStatusEnum.Opening;
+                case DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.Open:
+                    return OpenStatusEnum.Open;
+                case DradeZa.Remote.StudioRemoteDocument.OpenStatusEnum.FullForSession:
+                    return OpenStatusEnum.FullForSession;
+                default:
+                    return OpenStatusEnum.Closed;
+            }
+        }
+
         private List<StudioSessionDocument> SortedDocuments(IEnumerable<StudioSessionDocument> pDocuments)
         {
             return _sortDocumentsByDate
