@@ -1,6 +1,6 @@
 // ServerConfig.GetCredentials (src/ServerManagement/ServerConfig.cs) builds it from a configured server's e-mail,
 // password and requested sign-in mode, and IStudioAuthenticator.Authenticate takes it; it holds those three values
-// as given, and for a sign-in without the server the offline PIN.
+// as given.
 namespace Mirilix.Studio.Client.SDK
 {
 	/// <summary>
@@ -20,21 +20,10 @@ namespace Mirilix.Studio.Client.SDK
 			CredentialType = pCredentialType;
 		}
 
-		/// <summary>
-		/// The sign-in without the server: pOfflinePIN is the PIN set for offline access, or NO_PASSWORD_REQUIRED.
-		/// </summary>
-		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType, string pOfflinePIN)
-			: this(pEmail, pPassword, pCredentialType)
-		{
-			OfflinePIN = pOfflinePIN;
-		}
-
 		public string Email { get; }
 
 		public string Password { get; }
 
 		public StudioCredentialType CredentialType { get; }
-
-		public string OfflinePIN { get; }
 	}
 }
