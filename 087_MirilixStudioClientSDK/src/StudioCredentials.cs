@@ -8,6 +8,11 @@ namespace Mirilix.Studio.Client.SDK
 	/// </summary>
 	public class StudioCredentials
 	{
+		/// <summary>
+		/// The offline PIN of an account whose user chose to sign in offline without one.
+		/// </summary>
+		public const string NO_PASSWORD_REQUIRED = "NO_PASSWORD_REQUIRED";
+
 		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType)
 		{
 			Email = pEmail;
