@@ -11,13 +11,17 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Dialogs.Tools;
+using Mirilix.Windows.Tools;
 using Mirilix.Windows.DMS;
+using Mirilix.Windows.Dialogs.Script;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Lists the stored scripts and runs the selected one on the files picked in the file selector.
     /// </summary>
@@ -26,7 +30,9 @@ namespace Mirilix.Windows.Script
         private const string KEY_SCRIPT_MULTI_MOD_MSG = "ScriptMuiltiModMsg";
 
         private ScriptItem _selectedScriptItem;
-        private readonly ScriptManager _scriptManager;
+        private readonly ScriptHelper _scriptManager;
+        private readonly IShowMessage _messageManager;
+        private readonly IWinDMSManager _dmsManager;
         
         public FileSelectorViewModel FilesViewModel { get; }
 
@@ -61,9 +67,11 @@ namespace Mirilix.Windows.Script
         /// The script manager is optional. When it is null the list stays empty, yet Add, Delete
         /// and Run still dereference it.
         /// </summary>
-        public DialogScriptManagerViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, ScriptManager scriptManager = null)
+        public DialogScriptManagerViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, IShowMessage messageManager, IWinDMSManager dmsManager, ScriptHelper scriptManager = null)
         {
             _scriptManager = scriptManager;
+            _messageManager = messageManager;
+            _dmsManager = dmsManager;
 
             Scripts = new ObservableCollection<ScriptItem>();
 
@@ -91,8 +99,9 @@ namespace Mirilix.Windows.Script
                     pSelectedPages,
                     enPageRangeOpts,
                     BatchOperationEnu.EditActions,
-                    title: Title,
-                    fileValidator: new BaseEditActionFileValidator(BatchOperationEnu.EditActions),
+                    _dmsManager,
+                    pWindowTitle: Title,
+                    validator: new BaseEditActionFileValidator(BatchOperationEnu.EditActions),
                     documentCreationAllowed: true
                 );
 
@@ -155,7 +164,7 @@ namespace Mirilix.Windows.Script
             if (zEditor.ShowDialog() == DialogResult.OK)
             {
                 // Create
-                var zItem = new ScriptItem(_scriptManager, zEditor.ScriptName, zEditor.ScriptIcon, zEditor.IconType, zEditor.IconColor, zEditor.CommitChanges, zEditor.Script);
+                var zItem = new ScriptItem(_scriptManager, zEditor.ScriptName, zEditor.ScriptIcon, zEditor.IconType, zEditor.IconColor, zEditor.CommitChanges, zEditor.Script, _messageManager);
                 // Store script
                 _scriptManager.AddScript(zItem);
 
@@ -214,7 +223,7 @@ namespace Mirilix.Windows.Script
 
         private void AddToToolbar()
         {
-            DialogCustomizeToolbars zDialog = new DialogCustomizeToolbars(null);
+            DialogCustomizeToolbars zDialog = new DialogCustomizeToolbars(null, _messageManager);
 
             zDialog.SelectItem("Script", SelectedScript.Key);
             
@@ -263,7 +272,7 @@ namespace Mirilix.Windows.Script
             if (zBatchErrorSummary.Count > 0)
             {
                 Mirilix.Windows.Dialogs.PagesManagement.DialogBatchErrorSummaryViewModel viewModel =
-                    new Mirilix.Windows.Dialogs.PagesManagement.DialogBatchErrorSummaryViewModel(zBatchErrorSummary, Title, false, false);
+                    new Mirilix.Windows.Dialogs.PagesManagement.DialogBatchErrorSummaryViewModel(zBatchErrorSummary, Title, false, _dmsManager, false);
                 DialogService.ShowModal(viewModel);
             }
 

@@ -148,7 +148,7 @@ namespace Mirilix.Windows.BatchHyperlink
             // 
             // batchSearchDataBindingSource
             // 
-            this.batchSearchDataBindingSource.DataSource = typeof( Mirilix.Windows.Support.Search.BatchSearchData );
+            this.batchSearchDataBindingSource.DataSource = typeof( Mirilix.Framework.Support.Search.BatchSearchData );
             // 
             // buttonAddFile
             // 

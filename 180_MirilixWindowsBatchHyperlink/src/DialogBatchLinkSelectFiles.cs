@@ -10,6 +10,11 @@ using System.Windows.Forms.VisualStyles;
 
 using DradeZa;
 using Mirilix.Windows.DMS;
+using Mirilix.Windows.Dialogs.BatchHyperlink;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Support.Search;
+using Mirilix.Core.Utilities.UI;
+using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.Support.Search;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.Utilities.UI;
@@ -17,6 +22,8 @@ using Mirilix.Windows.Utilities.UI.Support;
 
 namespace Mirilix.Windows.BatchHyperlink
     {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogBatchLinkSelectFiles : Form
         {
         #region Member Variables
@@ -24,6 +31,7 @@ namespace Mirilix.Windows.BatchHyperlink
         private int m_iClickedRow = 0;
 
         private BatchSearchController m_oController = null;
+        private IShowMessage m_oMessageManager = null;
         private bool m_bMouseDownInEmpty = false;
 
         #endregion
@@ -31,11 +39,12 @@ namespace Mirilix.Windows.BatchHyperlink
 
         #region Construction & Destruction
 
-        public DialogBatchLinkSelectFiles( BatchSearchController pController )
+        public DialogBatchLinkSelectFiles( BatchSearchController pController, IShowMessage pMessageManager )
             {
             InitializeComponent();
 
             m_oController = pController;
+            m_oMessageManager = pMessageManager;
 
             batchSearchDataBindingSource.Add( m_oController.Data );
             searchLocationsBindingSource.AddingNew += this.OnAddingNew;
@@ -82,7 +91,7 @@ namespace Mirilix.Windows.BatchHyperlink
                 {
                 // True when at least one checked location has a path that was not flagged invalid.
                 // Unchecked locations never count.
-                return m_oController.Data.SearchLocations.Any( x => x.DoSearch && x.Type != BatchSearchLocation.LocationType.PathInvalid );
+                return m_oController.Data.SearchLocations.Any( x => x.DoSearch && x.Type != BatchSearchLocation.LocationType.Invalid );
                 }
             }
 
@@ -96,7 +105,7 @@ namespace Mirilix.Windows.BatchHyperlink
                 {
                 // Only checked, unsaved documents block Next. An unsaved document that is
                 // unchecked is ignored.
-                return !m_oController.Data.SearchLocations.Any( x => x.DoSearch && x.Type == BatchSearchLocation.LocationType.NewDocumentNotSaved );
+                return !m_oController.Data.SearchLocations.Any( x => x.DoSearch && x.Type == BatchSearchLocation.LocationType.NewDocument );
                 }
             }
 
@@ -108,7 +117,7 @@ namespace Mirilix.Windows.BatchHyperlink
             {
             get
                 {
-                return m_oController.SearchListChagned;
+                return m_oController.SearchListChanged;
                 }
             }
 
@@ -157,7 +166,7 @@ namespace Mirilix.Windows.BatchHyperlink
             List<ADMSDocument> dmsDocuments = null;
             // OK returns the picked DMS documents. Retry falls back to the local file dialog
             // below. Any other result adds nothing.
-            DialogResult openResult = Redline.Core.DMSManager.OpenFilesDialog( APreferences.Keg.InitialOpenDirectory, true, true, false, false, DMSFileFilterType.Default, out dmsDocuments, "" );
+            DialogResult openResult = Redline.Core.DMSManager.OpenFilesDialog( APreferences.Keg.InitialOpenDirectory, true, true, false, false, DMSFileFilterType.PDF, out dmsDocuments, "" );
 
             switch( openResult )
                 {
@@ -382,7 +391,7 @@ namespace Mirilix.Windows.BatchHyperlink
                 // The resource text carries literal \r and \n escapes. These are turned into real
                 // line breaks before the folder list, one path per line, is put into its
                 // placeholder.
-                Redline.Core.DoErrorMessage( string.Format( Mirilix.Core.Localization.Properties.Resources.ErrStrFolderContainsNoPDFFiles.Replace( "\\r", "\r" ).Replace( "\\n", "\n" ), folderList.ToString() ) );
+                m_oMessageManager.DoErrorMessage( string.Format( Mirilix.Core.Localization.Properties.Resources.ErrStrFolderContainsNoPDFFiles.Replace( "\\r", "\r" ).Replace( "\\n", "\n" ), folderList.ToString() ) );
                 }
             }
 
@@ -455,16 +464,16 @@ namespace Mirilix.Windows.BatchHyperlink
                 BatchSearchLocation searchLocation = cell.OwningRow.DataBoundItem as BatchSearchLocation;
 
                 Image image;
-                // Local and network paths get their own icons. Every other Type, such as an
+                // Local paths and DMS locations get their own icons. Every other Type, such as an
                 // invalid path or an unsaved document, gets the warning icon.
                 switch( searchLocation.Type )
                     {
-                    case BatchSearchLocation.LocationType.PathFile:
-                    case BatchSearchLocation.LocationType.PathFolder:
-                        image = Mirilix.Windows.Properties.Resources.file_access_recents;
+                    case BatchSearchLocation.LocationType.File:
+                    case BatchSearchLocation.LocationType.Folder:
+                        image = BBTheme.Theme.Images.RecentFiles;
                         break;
-                    case BatchSearchLocation.LocationType.PathNetworkFile:
-                    case BatchSearchLocation.LocationType.PathNetworkFolder:
+                    case BatchSearchLocation.LocationType.DMSFile:
+                    case BatchSearchLocation.LocationType.DMSFolder:
                         image = Mirilix.Windows.Properties.Resources.open;
                         break;
                     default:
@@ -722,10 +731,10 @@ namespace Mirilix.Windows.BatchHyperlink
                 {
                     switch( searchLocation.Type )
                     {
-                        case BatchSearchLocation.LocationType.PathInvalid:
+                        case BatchSearchLocation.LocationType.Invalid:
                             cell.ToolTipText = Mirilix.Core.Localization.Properties.Resources.ErrFileFolderNotFoundAtPath;
                             break;
-                        case BatchSearchLocation.LocationType.NewDocumentNotSaved:
+                        case BatchSearchLocation.LocationType.NewDocument:
                             cell.ToolTipText = Mirilix.Core.Localization.Properties.Resources.ErrPleaseSaveDocument;
                             break;
                         default:

@@ -1,7 +1,8 @@
+extern alias revu100;
 using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework.Support.Search;
-using Mirilix.Windows.BatchHyperlink;
+using revu100::Mirilix.Windows.BatchHyperlink;
 using Mirilix.Windows.Support.Search;
 using Xunit;
 

@@ -23,6 +23,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Windows.BatchHyperlink;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {

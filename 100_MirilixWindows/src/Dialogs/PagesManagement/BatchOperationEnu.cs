@@ -23,6 +23,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         ApplyRedactions = 15,
         ReduceFileSize = 16,
         MarkupsOnly = 17,
-        NotUsed = 18
+        NotUsed = 18,
+        EditActions = 19
     }
 }

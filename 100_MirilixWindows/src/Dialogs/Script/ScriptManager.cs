@@ -24,6 +24,7 @@ using Mirilix.Windows.Utilities;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View;
 using Mirilix.Framework.User;
+using Mirilix.Windows.Script;
 
 
 namespace Mirilix.Windows.Dialogs.Script
