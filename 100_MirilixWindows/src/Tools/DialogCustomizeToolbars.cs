@@ -90,6 +90,21 @@ namespace Mirilix.Windows.Tools
             }
         }
 
+        /// <summary>
+        /// Shows the toolbar that holds the item of the given category and key, with that item
+        /// selected; an item on no toolbar leaves the dialog as it is.
+        /// </summary>
+        public void SelectItem(string pCategory, string pKey)
+        {
+            int toolbarIndex = Array.FindIndex(m_oToolbars, t => t.Items.Any(i => i.Category == pCategory && i.Key == pKey));
+            if (toolbarIndex < 0)
+            {
+                return;
+            }
+            m_oToolbarCombo.SelectedIndex = toolbarIndex;
+            m_oItemList.SelectedIndex = m_oItems[m_oToolbars[toolbarIndex]].FindIndex(i => i.Category == pCategory && i.Key == pKey);
+        }
+
         private Toolbar SelectedToolbar
         {
             get { return m_oToolbarCombo.SelectedIndex >= 0 ? m_oToolbars[m_oToolbarCombo.SelectedIndex] : null; }
