@@ -16,7 +16,7 @@ namespace Mirilix.Windows.Wheel
 	/// Base for one dial mode. Subclasses override only the handlers they need; the rest do nothing
 	/// and leave the shared contact state alone.
 	/// </summary>
-	internal class AWheelFunction
+	public class AWheelFunction
 	{
 		public virtual bool SyncAllowed { get { return true; } }
 

@@ -56,5 +56,9 @@ namespace Mirilix.FeatureFlags.Core
 
         // The collaboration project view reads it: on, a download copy warns first when a file in it is infected or suspicious.
         UploadDownloadSuspiciousFileScan,
+
+        // The wheel device's tool chest function reads it: on, it drives the unified tool chest (the tool set view
+        // model), off, the classic tool chest's tab.
+        RevuUnifiedToolChest,
     }
 }

@@ -1,13 +1,16 @@
 using System.Windows.Forms;
 using global::Windows.UI.Input;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
 using Mirilix.Windows.Properties;
 using Mirilix.Core.Graphics;
-using Mirilix.Windows.Tabs;
+using Mirilix.Windows.Wheel;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dial mode that steps through layers in the Layers tab, looked up again on every event.
     /// </summary>
@@ -33,11 +36,11 @@ namespace Mirilix.Windows.UWP.WheelManager
             // A zero delta counts as counterclockwise and selects the previous layer.
             if (args.RotationDeltaInDegrees > 0)
             {
-                layersTab.SelectNext();
+                layersTab.WheelNext();
             }
             else
             {
-                layersTab.SelectPrevious();
+                layersTab.WheelPrevious();
             }
         }
     }

@@ -1,13 +1,16 @@
 using System.Windows.Forms;
 using global::Windows.UI.Input;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
+using Mirilix.Windows.Wheel;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Graphics;
 using System;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dial mode that opens a menu of dock panels at the cursor; rotation highlights an entry and a
     /// press opens it.

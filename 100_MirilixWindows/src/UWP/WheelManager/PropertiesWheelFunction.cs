@@ -14,9 +14,11 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Support;
 using Windows.UI.Input;
+using Mirilix.Windows.Wheel;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
     using WinExtentions = Mirilix.Windows.View.Support.WinExtentions;
 
     public class PropertiesWheelFunction : AWheelFunction, Mirilix.Windows.Support.Annotations.IAnnotationPropertyProvider

@@ -2,20 +2,22 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using Mirilix.Revu.Model;
-using Mirilix.Windows.Forms;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.UWP;
 using Mirilix.Windows.View;
-using Redline;
+using Mirilix.Windows.Wheel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using RE = Revu;
+using RE = Mirilix.Windows.Revu;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Keeps the other views of the same document zoomed to the area under the on-screen dial.
     /// Rotation zooms those other views, never the view the dial rests on.
@@ -91,7 +93,7 @@ namespace Mirilix.Windows.UWP.WheelManager
 
             DocumentContext targetDoc = targetCanvas.DocumentContext;
 
-            Mirilix.Windows.View.DocumentTab.PDFTab.PDFTabHeaderControl[] headers = RE.Application.GetPDFTabHeaders(targetDoc.Document);
+            var headers = RE.Application.GetPDFTabHeaders(targetDoc.Document);
             foreach (var h in headers)
             {
                 // Skip the view under the dial. The other views repaint so the ring drawn in
@@ -152,7 +154,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             BBRectangleF targetRectScreen = targetCanvas.ScreenToPDF(new BBRectangleF(clientRect.X, clientRect.Y, clientRect.Width, clientRect.Height));
             BBRectangleF rectTarget = pDocumentCanvas.PDFToScreen(targetRectScreen);
 
-            using (PDFGraphicsTypes.IPDFPen p1 = pGraphics.CreatePen(BBColor.LightGray, INSET / 2))
+            using (IPDFPen p1 = pGraphics.CreatePen(BBColor.LightGray, INSET / 2))
             {
                 pGraphics.DrawEllipse(p1, rectTarget);
             }
@@ -178,7 +180,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             // PDF space is the one frame all views of the document share.
             BBRectangleF targetRectScreen = ctx.DocumentCanvas.ScreenToPDF(new BBRectangleF(clientRect.X, clientRect.Y, clientRect.Width, clientRect.Height));
 
-            Mirilix.Windows.View.DocumentTab.PDFTab.PDFTabHeaderControl[] headers = RE.Application.GetPDFTabHeaders(ctx.Document);
+            var headers = RE.Application.GetPDFTabHeaders(ctx.Document);
             foreach (var h in headers)
             {
                 if (h.DocumentContext == ctx)
@@ -192,7 +194,7 @@ namespace Mirilix.Windows.UWP.WheelManager
                 // Split zoom between different pages doesn't work as claimed by marketing &
                 // docs - i.e. toggling between two pages on the same split - this will
                 // force page to sync and allow us to continue
-                h.DocumentContext.SetPage(ctx.ActivePageIndex);
+                h.DocumentContext.SetPage(ctx.ActivePageIndex, true);
 
                 // True zooms to fit the padded rectangle. False only centres the rectangle's
                 // midpoint and keeps the current scale.
@@ -215,7 +217,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             if (docCtx == null)
                 return;
 
-            Mirilix.Windows.View.DocumentTab.PDFTab.PDFTabHeaderControl[] headers = RE.Application.GetPDFTabHeaders(docCtx.Document);
+            var headers = RE.Application.GetPDFTabHeaders(docCtx.Document);
 
             foreach (var h in headers)
             {
@@ -250,7 +252,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             // The offset is cleared first so PDFToScreen returns the unpanned position. For
             // example, a point at (500,300) on an 800x600 canvas gives an offset of (-100,0),
             // which puts it at the centre.
-            pDocumentContext.SetPixelOffset(BBPointF.Empty);
+            pDocumentContext.SetPixelOffset(BBPointF.Empty, false);
             BBPointF p1 = pDocumentCanvas.PDFToScreen(pPDFPoint);
 
             BBPointF pCen = new BBPointF(-p1.X + pageSize.Width / 2, -p1.Y + pageSize.Height / 2);

@@ -1,7 +1,9 @@
-using Redline;
+using Mirilix.Windows.Wheel;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Rotation steps through the tool chest items, and the button moves to the next section.
     /// </summary>
@@ -32,7 +34,7 @@ namespace Mirilix.Windows.UWP.WheelManager
 
             if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.RevuUnifiedToolChest])
             {
-                global::Revu.Application.ToolSetManager.DockTabToolChestViewModel.ReselectItem();
+                Revu.Application.ToolSetManager.DockTabToolChestViewModel.ReselectItem();
             }
             else
             {
@@ -44,7 +46,7 @@ namespace Mirilix.Windows.UWP.WheelManager
         {
             if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.RevuUnifiedToolChest])
             {
-                global::Revu.Application.ToolSetManager.DockTabToolChestViewModel.SelectNextSection();
+                Revu.Application.ToolSetManager.DockTabToolChestViewModel.SelectNextSection();
             }
             else
             {
@@ -56,7 +58,7 @@ namespace Mirilix.Windows.UWP.WheelManager
         {
             if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.RevuUnifiedToolChest])
             {
-                Mirilix.Windows.Tabs.DockTabToolChestViewModel dockTabToolChest = global::Revu.Application.ToolSetManager.DockTabToolChestViewModel;
+                Mirilix.Windows.Tabs.DockTabToolChestViewModel dockTabToolChest = Revu.Application.ToolSetManager.DockTabToolChestViewModel;
 
                 // A zero delta selects the previous item.
                 if (args.RotationDeltaInDegrees > 0)

@@ -1,13 +1,13 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Revu.Control;
 using Mirilix.Revu.Model.PDF.Core;
-using Mirilix.Windows.Dock;
-using Mirilix.Windows.Dock.ADockTabs;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
+using Mirilix.Windows.Wheel;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -18,12 +18,16 @@ using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Storage.Streams;
 using Windows.UI.Input;
-using static Mirilix.Core.Localization.CoreLoc.Translated;
+using static Mirilix.Framework.Dock.ADockTabs;
+using static Mirilix.Windows.Wheel.Properties.Resources;
 using static Mirilix.Windows.Properties.Resources;
+using CoreLoc = Mirilix.Core.Localization.CoreLoc;
 using MForm = System.Windows.Forms.Form;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class WheelManager : IWheelManager
     {
         private RadialController _radialController;
@@ -80,7 +84,7 @@ namespace Mirilix.Windows.UWP.WheelManager
         {
             if (Redline.Core != null)
             {
-                Redline.Core.OnRedlineLoadComplete += new PDF.Handler(Core_OnRedlineLoadComplete);
+                Redline.Core.OnRedlineLoadComplete += new DradeZa.Handler(Core_OnRedlineLoadComplete);
                 
             }
             _function = null;
@@ -176,7 +180,7 @@ namespace Mirilix.Windows.UWP.WheelManager
             {
                 using (var propertiesReference = await properties.GetReference)
                 {
-                    _propertiesItem = RadialControllerMenuItem.CreateFromIcon(StrEditFieldProperties, propertiesReference);
+                    _propertiesItem = RadialControllerMenuItem.CreateFromIcon(CoreLoc.Translated.StrEditFieldProperties, propertiesReference);
                     _radialController.Menu.Items.Add(_propertiesItem);
                     list = _radialController.Menu.Items[itemsIndex];
                     list.Invoked += new TypedEventHandler<RadialControllerMenuItem, object>(Properties_Invoked);
@@ -376,7 +380,7 @@ namespace Mirilix.Windows.UWP.WheelManager
         /// functions, and every other tab gets the generic dock tab function. The tab is told it is
         /// under the dial once the function is set.
         /// </summary>
-        private void SelectDockTab(Mirilix.Windows.Dock.DockTab dockTab)
+        private void SelectDockTab(DockTab dockTab)
         {
             if (dockTab == null)
             {

@@ -159,9 +159,13 @@ namespace Mirilix.Framework.Dock
 		}
 
 		/// <summary>
-		/// The wheel device's press and turns, handed to the active tab by the wheel function; a tab
-		/// that answers the wheel overrides them, any other tab lets them pass.
+		/// The wheel device's arrival on the tab, press and turns, handed to the tab by the wheel
+		/// manager and function; a tab that answers the wheel overrides them, any other tab lets them
+		/// pass.
 		/// </summary>
+		public virtual void WheelEnter()
+		{
+		}
 		public virtual void WheelPress()
 		{
 		}
