@@ -2197,6 +2197,12 @@ namespace DradeZa.Properties {
             }
         }
         
+        internal static string StrDrawingType {
+            get {
+                return ResourceManager.GetString("StrDrawingType", resourceCulture);
+            }
+        }
+        
         internal static string StrDrawnBy {
             get {
                 return ResourceManager.GetString("StrDrawnBy", resourceCulture);
@@ -3568,6 +3574,12 @@ namespace DradeZa.Properties {
         internal static string StrSequence {
             get {
                 return ResourceManager.GetString("StrSequence", resourceCulture);
+            }
+        }
+        
+        internal static string StrSeries {
+            get {
+                return ResourceManager.GetString("StrSeries", resourceCulture);
             }
         }
         

@@ -246,8 +246,8 @@ namespace DradeZa.Tags
     private bool _isDirty;
 
     /// <summary>
-    /// The built-in sheet metadata fields. Sheet type, discipline and revision number pass automark
-    /// false; all others use the default true.
+    /// The built-in sheet metadata fields. Sheet type, discipline, revision number, drawing type and
+    /// series pass automark false; all others use the default true.
     /// </summary>
     private static List<TagField> _registry = new List<TagField>() 
     {
@@ -268,6 +268,8 @@ namespace DradeZa.Tags
       new TagField(TagId.WorkPack, Properties.Resources.StrWorkPack, TagType.Text),
       new TagField(TagId.ProjectNumber, Properties.Resources.StrProjectNumber, TagType.Text),
       new TagField(TagId.ProjectDescription, Properties.Resources.StrProjectDescription, TagType.Text),
+      new TagField(TagId.DrawingType, Properties.Resources.StrDrawingType, TagType.Text, null, false),
+      new TagField(TagId.Series, Properties.Resources.StrSeries, TagType.Text, null, false),
     };
 
     private static Dictionary<TagId, TagField>

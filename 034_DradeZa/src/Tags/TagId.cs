@@ -31,5 +31,10 @@ namespace DradeZa.Tags
 
 		ProjectNumber,
 		ProjectDescription,
+
+		DrawingType,
+		Series,
+
+		Unknown,
 	}
 }

@@ -384,36 +384,6 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         public bool HasNewPages => _newPages != null && _newPages.Any();
 
-        public void DoTaggingOnNewPages(bool matchByDoc = false)
-        {
-            if (m_oPageSetList == null || _newPages == null || !_newPages.Any())
-            { return; }
-
-            // The rebuild must run first so that items for the new pages exist before they are
-            // matched.
-            RebuildPageSet();
-
-            var newPages = new HashSet<Page>(_newPages);
-            // The pending pages are cleared before tagging, so a second call does nothing until
-            // new pages arrive.
-            _newPages = null;
-
-            List<PageSetItem> newPageSetItems;
-            if (matchByDoc)
-            {
-                // Matching by document compares file name and page index instead of page identity;
-                // this is useful when the page objects were recreated by a reopen.
-                newPageSetItems = m_oPageSetList.Where(psi => newPages.FirstOrDefault(page => page.Document.FileName == psi.DocumentFileName && page.Index == psi.PageIndex) != null).ToList();
-            }
-            else
-            {
-                newPageSetItems = m_oPageSetList.Where(psi => newPages.Contains(psi.GetPage(true))).ToList();
-            }
-
-            TagFieldMgr.MarkFieldsAsDirty();
-            DoTagging(newPageSetItems);
-        }
-
         /// <summary>
         /// An item counts as new when its file was not in the old list. Items with an empty file
         /// name are never new, and with no old list every named item is new.

@@ -76,17 +76,10 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         //DO NOT CHANGE THESE VALUES!!!!
         private const string KEY_TAGFIELDS = "TagFields";
-        private const string KEY_EXTRACTORS = "TagExtractors";
-        private const string KEY_SORTSTATE = "SortState";
-        private const string KEY_EXTRACTOR = "Extractor";
-        private const string KEY_TAGFIELD = "TagField";
         private const string KEY_NAME = "Name";
         private const string KEY_TYPE = "Type";
         private const string KEY_ID = "ID";
         //Do NOT change these values
-
-        private const string KEY_REGIONS = "Regions";
-        private const string KEY_REGION = "Region";
 
         //Drawing log related keys
         private const string KEY_DRAWINGLOG = "DrawingLog";
@@ -122,11 +115,6 @@ namespace Mirilix.Windows.Tabs.PageSet
         private const string KEY_PAGE_HEIGHT = "Height";
         private const string KEY_PAGE_INDEX = "Index";
 
-        //Obsolete
-        private const string KEY_AUTOMARK = "ExtractWithAutomark";
-
-        private const string VAL_TRUE = "True";
-        private const string VAL_FALSE = "False";
 
         #endregion
 
@@ -215,7 +203,6 @@ namespace Mirilix.Windows.Tabs.PageSet
         private bool m_bInitializing;
         private Thread m_oRebuildPageSetThread;
 
-        private TagFieldManager _tagFieldManager;
         private HashSet<Page> _newPages;
         private PageSetDrawingLogOptions _drawingLogOptions;
 
@@ -224,20 +211,6 @@ namespace Mirilix.Windows.Tabs.PageSet
             _tagFieldManager = GetDefaultTagFields();
         }
 
-        internal TagFieldManager GetDefaultTagFields()
-        {
-            string key = WinPreferences.Keg.PageSetTagFields;
-            TagFieldManager manager = TagFieldManager.FromString(key);
-
-            //Assign the Parent
-            if (manager != null)
-                manager.Parent = this;
-            else if (!String.IsNullOrEmpty(key))
-                manager = PageSetBEXFile.GenerateDefaultTags(this);
-            
-            return manager;
-        }
-        
         /// <summary>
         /// Constructor for the class. Basically calls the function Close to initialize stuff properly.
         /// </summary>
@@ -529,25 +502,6 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         public ADMSDocument DMSDocument => m_oDMSDocument;
 
-        /// <summary>
-        /// Builds Discipline, DrawingType and Series fields with one extractor keyed on DrawingType
-        /// and Series; bex may be null, as in DefaultTagFields, where only the string form is
-        /// needed.
-        /// </summary>
-        private static TagFieldManager GenerateDefaultTags(PageSetBEXFile bex = null)
-        {
-            var fields = new List<TagField>
-            {
-                new TagField(TagId.Discipline),
-                new TagField(TagId.DrawingType),
-                new TagField(TagId.Series)
-            };
-            var extractors = new List<string> { TagGenerator.GetKey(TagId.DrawingType, TagId.Series) };
-            return new TagFieldManager(bex, fields, extractors, null, null);
-        }
-
-        public static string DefaultTagFields => GenerateDefaultTags().ToString();
-
         public void FlagNewPages(List<Page> pages)
         {
             // Created on first use, so _newPages stays null until some page is flagged; the
@@ -555,28 +509,6 @@ namespace Mirilix.Windows.Tabs.PageSet
             _newPages ??= new HashSet<Page>();
             foreach (Page p in pages)
                 _newPages.Add(p);
-        }
-
-        public TagFieldManager TagFieldMgr
-        {
-            get
-            {
-                // Built lazily from preferences on first read, after ClearTags or after Close; it
-                // can still be null when the stored key is empty and does not parse.
-                return _tagFieldManager ?? (_tagFieldManager = GetDefaultTagFields());
-            }
-            set
-            {
-                _tagFieldManager = value;
-                // The setter writes Parent on the value straight away, so assigning null throws
-                // here.
-                _tagFieldManager.Parent = this;
-            }
-        }
-
-        public void ClearTags()
-        {
-            _tagFieldManager = null;
         }
 
         public bool DrawingLogCreated => _drawingLogOptions != null;

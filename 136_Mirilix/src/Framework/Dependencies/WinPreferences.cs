@@ -187,6 +187,16 @@ namespace Mirilix.Framework.Dependencies
 		}
 
 		/// <summary>
+		/// The tag fields and tag generators a new page set starts with, in the form the set file
+		/// writes them; by default the set's default tag fields.
+		/// </summary>
+		public string PageSetTagFields
+		{
+			get { return Get("PageSet.TagFields", PageSetBEXFile.DefaultTagFields); }
+			set { Set("PageSet.TagFields", value); }
+		}
+
+		/// <summary>
 		/// Indicates whether or not to store paths in the Page Set tool relaive.
 		/// </summary>
 		public bool PageSetDefaultUseRelativePaths_Default

@@ -9,7 +9,9 @@ namespace Mirilix.Framework.Tabs
     using Mirilix.Framework.Tabs.PageSet;
     using Mirilix.Framework.User;
     using Mirilix.Framework.View;
+    using Mirilix.Windows.Tabs.PageSet;
     using DradeZa;
+    using DradeZa.Tags;
     using DradeZa.Util;
     using Mirilix.Properties;
     using Mirilix.Utilities.GUI.Support;
@@ -17,6 +19,7 @@ namespace Mirilix.Framework.Tabs
     using System.Collections.Generic;
     using System.Drawing;
     using System.IO;
+    using System.Linq;
     using System.Text;
     using System.Windows.Forms;
 
@@ -1065,6 +1068,85 @@ namespace Mirilix.Framework.Tabs
             }
         }
         
+        /// <summary>
+        /// Gathers the values of the set's changed tag fields for the items: a tag the page holds
+        /// under a field's key (of the field's type) goes to the item, and a tag only the item
+        /// holds is written onto its page. Null items gather nothing.
+        /// </summary>
+        public void GatherAndApplyTags(List<PageSetItem> pItems)
+        {
+            PageSetBEXFile pageSet = pageSetView?.PageSetBEXFile;
+            TagFieldManager manager = pageSet?.TagFieldMgr;
+            if (pItems == null || manager == null)
+                return;
+
+            List<TagField> fields = manager.AllFields.Where(field => field.IsDirty).ToList();
+            List<TagEdits> tagEdits = new List<TagEdits>();
+            foreach (PageSetItem item in pItems)
+            {
+                Page page = item.GetPage(false);
+                if (page == null)
+                    continue;
+
+                TagEdits edits = new TagEdits(item);
+                foreach (TagField field in fields)
+                {
+                    Tag pageTag = page.GetTagByKey(field.Key);
+                    if (pageTag != null && pageTag.Type == field.Type)
+                    {
+                        if (edits.HasTag(field.Key))
+                            edits.ModifyTag(pageTag);
+                        else
+                            edits.AddTag(pageTag);
+                    }
+                    else if (edits.HasTag(field.Key))
+                    {
+                        edits.MarkTagAsDirty(field.Key);
+                    }
+                }
+                if (edits.HasDirtyTags)
+                    tagEdits.Add(edits);
+            }
+            ApplyTags(tagEdits);
+        }
+
+        /// <summary>
+        /// Writes the changed tags of each edit onto its page (a tag of the same value is left as
+        /// it is, a deleted one is removed) and gives the item the edited tags.
+        /// </summary>
+        public void ApplyTags(List<TagEdits> pTagEdits)
+        {
+            if (pTagEdits == null || pTagEdits.Count == 0)
+                return;
+
+            foreach (TagEdits edits in pTagEdits)
+            {
+                PageSetItem item = edits.PageSetItem;
+                Page page = item.GetPage(false);
+                if (page != null)
+                {
+                    foreach (string key in edits.DeadTags)
+                        page.DeleteTag(key);
+                    foreach (Tag tag in edits.Tags.Where(t => edits.IsTagDirty(t)))
+                    {
+                        Tag pageTag = page.GetTagByKey(tag.Key);
+                        if (pageTag == null)
+                            page.AddTag(tag);
+                        else if (pageTag.Type != tag.Type || pageTag.ToString() != tag.ToString())
+                            page.ModifyTag(tag);
+                    }
+                }
+                item.Tags.Clear();
+                item.Tags.AddRange(edits.Tags);
+                edits.ClearDirtyTags();
+            }
+
+            PageSetBEXFile pageSet = pageSetView?.PageSetBEXFile;
+            if (pageSet != null && pageSet.TagFieldMgr != null)
+                pageSet.TagFieldMgr.Refresh();
+            pageSetView.Invalidate();
+        }
+
         public PageSetView PageSetView
         {
             get

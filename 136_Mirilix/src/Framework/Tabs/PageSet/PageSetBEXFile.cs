@@ -28,7 +28,7 @@ using Win32Util = Mirilix.Core.Utilities.Win32Util;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
-   public class PageSetBEXFile
+   public partial class PageSetBEXFile
    {
       public const double PAGESET_VERSION_VALUE_2_0 = 2.0;
 
@@ -228,6 +228,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          mPreviousRevisionAction    = PreviousRevisionAction.Default;
          mAddendumAction            = AddendumAction.Default;
          mDirty                     = false;
+         ClearTags();
          if( mPageSetList != null )
             mPageSetList.Clear();
          if( mPageSetListDB != null )
