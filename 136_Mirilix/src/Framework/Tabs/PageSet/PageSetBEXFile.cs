@@ -2994,6 +2994,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                   mCategoryDataSet.ReadXml( reader );
                }
 
+               node = root.SelectSingleNode( KEY_TAGFIELDS );
+               _tagFieldManager = ReadTagFields( node == null ? null : System.Xml.Linq.XElement.Parse( node.OuterXml ), this );
+
                node = root.SelectSingleNode( "PreviousRevisionAction" );
                if( node != null )
                   mPreviousRevisionAction = (PreviousRevisionAction)int.Parse( node.FirstChild.Value, PDFUtil.NFI );
@@ -3570,6 +3573,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             WriteCategoryStates( writer );
             WriteCategoryTable( writer );
+            WriteTagFields( _tagFieldManager, writer );
             writer.WriteEndElement();
             writer.WriteEndDocument();
             writer.Close();
