@@ -28,7 +28,7 @@ using Win32Util = Mirilix.Core.Utilities.Win32Util;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
-   public class PageSetBEXFile
+   public partial class PageSetBEXFile
    {
       public const double PAGESET_VERSION_VALUE_2_0 = 2.0;
 
@@ -228,6 +228,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          mPreviousRevisionAction    = PreviousRevisionAction.Default;
          mAddendumAction            = AddendumAction.Default;
          mDirty                     = false;
+         ClearTags();
          if( mPageSetList != null )
             mPageSetList.Clear();
          if( mPageSetListDB != null )
@@ -2993,6 +2994,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                   mCategoryDataSet.ReadXml( reader );
                }
 
+               node = root.SelectSingleNode( KEY_TAGFIELDS );
+               _tagFieldManager = ReadTagFields( node == null ? null : System.Xml.Linq.XElement.Parse( node.OuterXml ), this );
+
                node = root.SelectSingleNode( "PreviousRevisionAction" );
                if( node != null )
                   mPreviousRevisionAction = (PreviousRevisionAction)int.Parse( node.FirstChild.Value, PDFUtil.NFI );
@@ -3569,6 +3573,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             WriteCategoryStates( writer );
             WriteCategoryTable( writer );
+            WriteTagFields( _tagFieldManager, writer );
             writer.WriteEndElement();
             writer.WriteEndDocument();
             writer.Close();
