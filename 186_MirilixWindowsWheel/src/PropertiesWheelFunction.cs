@@ -2,7 +2,6 @@ using DradeZa;
 using DradeZa.Util;
 using DradeZa.Security;
 using DradeZa.Annotations;
-using DradeZa.Settings;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
@@ -12,13 +11,10 @@ using DradeZa.Fonts;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Settings.Data_Structures;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.Support.WheelLib;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.Populate;
 using Mirilix.Windows.View;
 using Mirilix.Windows.Wheel.Properties;
 using Mirilix.Types.Core.Enums;
@@ -31,10 +27,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Windows.UI.Input;
-using static Mirilix.Windows.Support.WheelStrings;
+using static Mirilix.Windows.Properties.Resources;
 
 namespace Mirilix.Windows.Wheel
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	class PropertiesWheelFunction : AWheelFunction, IAnnotationPropertyProvider
 	{
 		private enum PropertyMode
@@ -307,7 +305,7 @@ namespace Mirilix.Windows.Wheel
 							_colorActive = COLORS.Length - 2;
 						}
 					}
-					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.LineColor, StrEditMarkups);
+					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.Color, StrEditMarkups);
 					break;
 				case PropertyType.ColorFill:
 					if (args.RotationDeltaInDegrees > 0)
@@ -328,7 +326,7 @@ namespace Mirilix.Windows.Wheel
 							_fillActive = COLORS.Length - 1;
 						}
 					}
-					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.FillColor, StrEditMarkups);
+					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.ColorFill, StrEditMarkups);
 					break;
 				case PropertyType.LineWidth:
 					if (args.RotationDeltaInDegrees > 0)
@@ -347,7 +345,7 @@ namespace Mirilix.Windows.Wheel
 							_widthActive = WIDTHS.Length - 1;
 						}
 					}
-					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.BorderWidth, StrEditMarkups);
+					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.LineWidth, StrEditMarkups);
 					break;
 				case PropertyType.Opacity:
 					if (args.RotationDeltaInDegrees > 0)
@@ -366,7 +364,7 @@ namespace Mirilix.Windows.Wheel
 							_opacityActive = OPACITIES.Length - 1;
 						}
 					}
-					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.Opacity, StrEditMarkups);
+					UpdateAnnotations(AnnotationPropertyManager.ValidPropertyEnu.OpacityDynamic, StrEditMarkups);
 					break;
 				}
 				break;
@@ -417,7 +415,7 @@ namespace Mirilix.Windows.Wheel
 					// Two pixels are added so antialiased edges just outside the bounds are
 					// repainted too.
 					rect.Inflate(2, 2);
-					view.Invalidate(BBRectangle.Round(rect));
+					view.Invalidate(BBRectangle.Round(rect).ToGDI());
 				}
 			}
 		}
@@ -473,7 +471,7 @@ namespace Mirilix.Windows.Wheel
 				Boolean showOnScreen;
 				GetRectangles(view, out innerRect, out outerRect, out showOnScreen);
 				outerRect.Inflate(2, 2);
-				view.Invalidate(BBRectangle.Round(outerRect));
+				view.Invalidate(BBRectangle.Round(outerRect).ToGDI());
 			}
 		}
 
@@ -572,14 +570,14 @@ namespace Mirilix.Windows.Wheel
 				{
 				case PropertyType.Color:
 					{
-						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.LineColor) == AnnotationPropertyEnu.LineColor;
+						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.Color) == AnnotationPropertyEnu.Color;
 						Boolean diff = false;
 						BBColor? col = default(BBColor?);
 						if (_items[i].Enabled)
 						{
 							foreach (var a in ans)
 							{
-								if ((a.SupportedProperties & AnnotationPropertyEnu.LineColor) == AnnotationPropertyEnu.LineColor)
+								if ((a.SupportedProperties & AnnotationPropertyEnu.Color) == AnnotationPropertyEnu.Color)
 								{
 									BBColor c = a.Color;
 									// Free text stores its border colour in LineColor, so that
@@ -623,14 +621,14 @@ namespace Mirilix.Windows.Wheel
 					break;
 				case PropertyType.ColorFill:
 					{
-						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.FillColor) == AnnotationPropertyEnu.FillColor;
+						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill;
 						Boolean diff = false;
 						BBColor? col = default(BBColor?);
 						if (_items[i].Enabled)
 						{
 							foreach (var a in ans)
 							{
-								if ((a.SupportedProperties & AnnotationPropertyEnu.FillColor) == AnnotationPropertyEnu.FillColor)
+								if ((a.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill)
 								{
 									BBColor c = a.InteriorColor;
 									if (!diff)
@@ -662,14 +660,14 @@ namespace Mirilix.Windows.Wheel
 					break;
 				case PropertyType.LineWidth:
 					{
-						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.BorderWidth) == AnnotationPropertyEnu.BorderWidth;
+						_items[i].Enabled = enabled && (supported & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth;
 						Boolean diff = false;
 						Single w = -1;
 						if (_items[i].Enabled)
 						{
 							foreach (var a in ans)
 							{
-								if ((a.SupportedProperties & AnnotationPropertyEnu.BorderWidth) == AnnotationPropertyEnu.BorderWidth)
+								if ((a.SupportedProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth)
 								{
 									Single ww = a.BorderWidth;
 									if (!diff)
@@ -967,7 +965,7 @@ namespace Mirilix.Windows.Wheel
 						oRect.Inflate(-1 * sf, -1 * sf);
 						// The checkerboard is clipped to the ring so that transparency shows
 						// against it. PushGS and PopGS restore the clip afterwards.
-						pGraphics.PushGS(GSCloneEnum.IsClip);
+						pGraphics.PushGS(GSCloneEnum.Full);
 						p.AddEllipse(oRect);
 						pGraphics.IntersectClip(p);
 						DrawGrid(pGraphics, outerRect);
@@ -1107,7 +1105,7 @@ namespace Mirilix.Windows.Wheel
 				{
 					BBRectangleF rt = pOuterRect;
 					rt.Inflate(-2 * sf, -2 * sf);
-					pGraphics.PushGS(GSCloneEnum.IsClip);
+					pGraphics.PushGS(GSCloneEnum.Full);
 					p.AddEllipse(rt);
 					pGraphics.IntersectClip(p);
 					DrawGrid(pGraphics, pOuterRect);
@@ -1183,7 +1181,7 @@ namespace Mirilix.Windows.Wheel
 					using (IPDFGraphicsPath p = pGraphics.CreateGraphicsPath())
 					{
 						BBRectangleF rt = pInnerRect;
-						pGraphics.PushGS(GSCloneEnum.IsClip);
+						pGraphics.PushGS(GSCloneEnum.Full);
 						p.AddEllipse(rt);
 						pGraphics.IntersectClip(p);
 						DrawGrid(pGraphics, pOuterRect);
@@ -1412,7 +1410,7 @@ namespace Mirilix.Windows.Wheel
 			get { throw new NotImplementedException(); }
 		}
 		
-		public MeasureCountStyleEnum CountStyle
+		public Mirilix.Types.Core.Enums.MeasureCountStyleEnum CountStyle
 		{
 			get { throw new NotImplementedException(); }
 		}
