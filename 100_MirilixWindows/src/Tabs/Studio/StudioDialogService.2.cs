@@ -558,9 +558,13 @@ namespace Mirilix.Windows.Tabs.Studio
         {
         }
 
+        /// <summary>
+        /// The deny-users window the WPF dialog service has registered for the view model; true when
+        /// it closes with OK.
+        /// </summary>
         public bool PresentDenyUsersDialog(DenyUsersViewModel pViewModel)
         {
-            throw new NotSupportedException("No window shows DenyUsersViewModel.");
+            return OnMainThread(() => pViewModel.DialogService.ShowModal(pViewModel, Owner) == BBDialogResult.OK);
         }
 
         public void PresentSessionSettingsDialog(SessionSettingsViewModel pViewModel)
