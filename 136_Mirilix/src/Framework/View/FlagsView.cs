@@ -274,6 +274,15 @@ namespace Mirilix.Framework.View
             }
         }
 
+        /// <summary>
+        /// Shows the flags of another document context (none for null), or reads the flags of the
+        /// same one again.
+        /// </summary>
+        public void UpdateContext(DocumentContext pDocContext)
+        {
+            OnDocumentContext(pDocContext);
+        }
+
         #endregion
 
         #region Internal BS Functions --------------------------------------------------------
@@ -626,8 +635,8 @@ namespace Mirilix.Framework.View
             }
             else
             {
-                // check if user is resizing flagsview...
-                if ((e.X >= splitRect.Left) && (e.X < splitRect.Right))
+                // check if user is resizing flagsview (only beside a document view)...
+                if (docView != null && (e.X >= splitRect.Left) && (e.X < splitRect.Right))
                 {
                     MouseDownOnSplitRect = true;
                 }
@@ -790,7 +799,7 @@ namespace Mirilix.Framework.View
                     return;
                 }
 
-                if ((e.X >= splitRect.Left) && (e.X < splitRect.Right))
+                if (docView != null && (e.X >= splitRect.Left) && (e.X < splitRect.Right))
                 {
                     this.Cursor = Cursors.VSplit;
                     if (OnFlagsCursorChanged != null)
@@ -1150,8 +1159,8 @@ namespace Mirilix.Framework.View
                 {
                     // A flag linked to a markup jumps to it. Otherwise the flag's own action runs,
                     // if it has one.
-                    docView.DocumentCanvas.JumpToMarkup(markup);
-                    Redline.Core.DoViewRefresh(docView);
+                    docContext.JumpToMarkup(markup);
+                    Redline.Core.DoViewRefresh(docContext.DocumentView);
                 }
                 else
                 {
