@@ -3,12 +3,17 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Mirilix.Script;
+using Mirilix.Script.Commands;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Windows.Dialogs.Script;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Utilities.UI.Support;
 
 namespace Mirilix.Windows.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogScriptEditor : Dialog
     {
         /// <summary>
@@ -77,7 +82,7 @@ namespace Mirilix.Windows.Script
             InitializeComponent();
 
             // Configure
-            scriptEditBox.SetSupportedCommandTypes(Commands.ScriptCmdTypeEnum.Script);
+            scriptEditBox.SetSupportedCommandTypes(ScriptCmdTypeEnum.Document);
 
             // Add built in icons
             Color pColor = Color.Blue;

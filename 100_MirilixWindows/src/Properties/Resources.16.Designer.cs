@@ -979,6 +979,16 @@ namespace Mirilix.Windows.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        public static System.Drawing.Bitmap script_s_overlay {
+            get {
+                object obj = ResourceManager.GetObject("script_s_overlay", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         public static System.Drawing.Bitmap script_security {
             get {
                 object obj = ResourceManager.GetObject("script_security", resourceCulture);
