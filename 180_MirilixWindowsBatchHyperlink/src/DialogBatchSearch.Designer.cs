@@ -79,7 +79,7 @@ namespace Mirilix.Windows.BatchHyperlink
             // 
             // batchSearchDataBindingSource
             // 
-            this.batchSearchDataBindingSource.DataSource = typeof(Mirilix.Windows.Support.Search.BatchSearchData);
+            this.batchSearchDataBindingSource.DataSource = typeof(Mirilix.Framework.Support.Search.BatchSearchData);
             // 
             // dataGridViewSearchActions
             // 
@@ -332,7 +332,7 @@ namespace Mirilix.Windows.BatchHyperlink
             // 
             // batchSearchActionBindingSource
             // 
-            this.batchSearchActionBindingSource.DataSource = typeof(Mirilix.Windows.Support.Search.BatchSearchAction);
+            this.batchSearchActionBindingSource.DataSource = typeof(Mirilix.Framework.Support.Search.BatchSearchAction);
             // 
             // DialogBatchSearch
             // 

@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Linq;
 
-using RevuFixed = Redline;
+using RevuFixed = Mirilix.Framework.Redline;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Application;
 using Mirilix.Core.Utilities;
@@ -13,14 +13,16 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Framework;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Utilities.UI.Addons;
+using Mirilix.Framework.Support.Search;
 using Mirilix.Windows.Support.Search;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.SearchFilters;
+using Mirilix.Windows.Dialogs.BatchHyperlink;
 using System.IO;
+using DialogMessage = Mirilix.Framework.Dialogs.DialogMessage;
+using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.BatchHyperlink
 {
@@ -42,6 +44,7 @@ namespace Mirilix.Windows.BatchHyperlink
         private String m_sImportDirectory;
         private String m_sImportFile;
         private DialogAutoScan m_oDialogAutoScan;
+        private IShowMessage m_oMessageManager;
 
         private int m_iClickedRow;      //!< tracks the clicked row in the datagridview so we can properly react to right click actions
         private bool m_bSortToShowErrors;
@@ -90,6 +93,15 @@ namespace Mirilix.Windows.BatchHyperlink
             // Focus may not take before the form is visible, so DialogBatchSearch_Shown calls this
             // again.
             this.UpdateButtonStates(true);
+        }
+
+        /// <summary>
+        /// Error messages of the dialog go to the given message manager instead of the main window.
+        /// </summary>
+        public DialogBatchSearch(BatchSearchController pController, Boolean pSortToShowErrors, IShowMessage pMessageManager)
+            : this(pController, pSortToShowErrors)
+        {
+            this.m_oMessageManager = pMessageManager;
         }
 
         /// <summary>
@@ -277,9 +289,9 @@ namespace Mirilix.Windows.BatchHyperlink
 
                 sb.AppendLine(Core.Localization.Properties.Resources.StrContinueAnyway);
 
-                Mirilix.Windows.Dialogs.DialogQuestion DQ = new DialogQuestion();
+                Mirilix.Framework.Dialogs.DialogQuestion DQ = new Mirilix.Framework.Dialogs.DialogQuestion();
 
-                DQ.SetupQuestion(Core.Localization.Properties.Resources.StrBatchLink, sb.ToString(), DialogQuestion.DialogQuestionEnum.OkCancel);
+                DQ.SetupQuestion(Core.Localization.Properties.Resources.StrBatchLink, sb.ToString(), Mirilix.Framework.Dialogs.DialogQuestion.DialogQuestionEnum.OK_Cancel);
 
                 if (DQ.ShowDialog(RevuFixed.Core.ParentWindow) != System.Windows.Forms.DialogResult.OK)
                 {
@@ -330,11 +342,11 @@ namespace Mirilix.Windows.BatchHyperlink
 
                 if (this.m_oController.SaveDataToSet())
                 {
-                    dlgNotify = new DialogMessage(DialogMessage.DialogMessageEnum.CloseOk, String.Format(Mirilix.Core.Localization.Properties.Resources.StrAddedBatchLinkConfig, this.m_oController.Data.PageSet.DisplayFileName));
+                    dlgNotify = new DialogMessage(DialogMessage.DialogMessageEnum.ok, String.Format(Mirilix.Core.Localization.Properties.Resources.StrAddedBatchLinkConfig, this.m_oController.Data.PageSet.DisplayFileName));
                 }
                 else
                 {
-                    dlgNotify = new DialogMessage(DialogMessage.DialogMessageEnum.CloseInfo, String.Format(Mirilix.Core.Localization.Properties.Resources.StrCannotAddBatchLinkConfig, this.m_oController.Data.PageSet.DisplayFileName));
+                    dlgNotify = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, String.Format(Mirilix.Core.Localization.Properties.Resources.StrCannotAddBatchLinkConfig, this.m_oController.Data.PageSet.DisplayFileName));
                 }
 
                 dlgNotify.ShowDialog();
@@ -374,7 +386,7 @@ namespace Mirilix.Windows.BatchHyperlink
                 this.m_oController.ImportCSV(popupFiles.FileName);
 
                 //autosort after updating skeletons
-                bool bWasSortedToShowErrors = ModuleBatchHyperlink.DoUpdateSkeletons(this.m_oController, true);
+                bool bWasSortedToShowErrors = BatchHyperlinkManager.DoUpdateSkeletons(this.m_oController, true);
                 if (bWasSortedToShowErrors)
                 {
                     this.SortToShowErrors();
@@ -449,7 +461,7 @@ namespace Mirilix.Windows.BatchHyperlink
         {
             if (this.m_oController.AutoScanMode == AutoScanMode.PageRegion && this.m_oController.RegionManager.IsEmpty)
             {
-                RevuFixed.Core.DoErrorMessage(Mirilix.Core.Localization.Properties.Resources.ErrStrPleaseChooseRectangleWithText);
+                (this.m_oMessageManager ?? RevuFixed.Core).DoErrorMessage(Mirilix.Core.Localization.Properties.Resources.ErrStrPleaseChooseRectangleWithText);
                 return;
             }
             this.DoAutoScan();
@@ -796,7 +808,7 @@ namespace Mirilix.Windows.BatchHyperlink
         private void buttonSelectPageRegion_Click(object sender, EventArgs e)
         {
             this.m_oController.AutoScanMode = AutoScanMode.PageRegion;
-            if (this.m_oController.ActivatePageInSearchList(this))
+            if (this.m_oController.ActivatePageInSearchList())
             {
                 this.DialogResult = DialogResult.Retry;
             }
