@@ -39,6 +39,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 		{
 			m_oController = pController;
 			InitializeComponent();
+			LoadFilter();
 		}
 
 		private void InitializeComponent()
@@ -187,9 +188,19 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 		public void UpdateExampleString()
 		{
 			m_sSample = m_oController.GetSampleScanString();
+			LoadFilter();
+		}
+
+		/// <summary>
+		/// Shows the controller's filter mode and character without writing them back. A stored
+		/// mode the list lacks shows no selection.
+		/// </summary>
+		private void LoadFilter()
+		{
+			int iMode = (int)m_oController.FilterMode;
 
 			m_bLoading = true;
-			comboBoxFilterMode.SelectedIndex = (int)m_oController.FilterMode;
+			comboBoxFilterMode.SelectedIndex = (iMode >= 0 && iMode < comboBoxFilterMode.Items.Count) ? iMode : -1;
 			textBoxFilterCharacter.Text = m_oController.FilterDelimiter.ToString();
 			m_bLoading = false;
 

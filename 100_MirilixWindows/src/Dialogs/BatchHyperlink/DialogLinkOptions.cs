@@ -277,8 +277,8 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 		}
 
 		/// <summary>
-		/// Shows the options of the controller's search data. A stored line width outside the
-		/// box's range is brought inside it.
+		/// Shows the options of the controller's search data. A stored behavior or style the lists
+		/// lack shows the first entry, and a line width outside the box's range is brought inside it.
 		/// </summary>
 		private void LoadOptions()
 		{
@@ -286,7 +286,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 
 			checkBoxCaseSensitive.Checked = oData.CaseSensitive;
 			checkBoxWholeWordsOnly.Checked = oData.WholeWordsOnly;
-			comboBoxBehavior.SelectedIndex = (int)oData.HyperlinkBehavior;
+			comboBoxBehavior.SelectedIndex = ((int)oData.HyperlinkBehavior >= 0 && (int)oData.HyperlinkBehavior < comboBoxBehavior.Items.Count) ? (int)oData.HyperlinkBehavior : 0;
 
 			m_oHighlightColor = oData.HighlightColor;
 			buttonColor.BackColor = m_oHighlightColor;
