@@ -5,6 +5,7 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Tabs.PropertyPanels;
 using Mirilix.Windows.Tools;
 using System.Collections.Generic;
+using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 namespace Mirilix.Windows.Modules
 {

@@ -11,6 +11,7 @@ using Mirilix.Windows.Dock;
 using Mirilix.Utilities.Redline;
 using DradeZa.Util;
 using Mirilix.Framework.User;
+using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 namespace Mirilix.Windows.Modules
 {

@@ -31,7 +31,7 @@ namespace Mirilix.Windows.View.NavBar
 		/// <summary>
 		/// Local reference to the current Document View Manager
 		/// </summary>
-		private DocumentViewManager documentViewManager;
+		private MainWorkspaceContainerControl documentViewManager;
 
 		/// <summary>
 		/// Required designer variable
@@ -203,7 +203,7 @@ namespace Mirilix.Windows.View.NavBar
 		/// </summary>
 		internal override void RefreshDisplay()
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				DradeZa.Document document = packageTab.Document;
@@ -399,12 +399,12 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnChangePermissionsClick(object sender, EventArgs e)
 		{
-			DialogChangeSecurity.ShowChangeSecurity(Core.ActiveDocument);
+			Revu.Application.DocumentChangeSecurity(false);
 		}
 
 		private void OnOpenFileClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.OpenRows();
@@ -413,7 +413,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnSaveFileAsClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.SaveFileAttachments();
@@ -422,7 +422,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnAddFileClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				// An empty path array is passed rather than a list of files.
@@ -432,7 +432,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnAddFolderClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.AddExistingFolder();
@@ -441,7 +441,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnAddNewFolderClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.CreateNewFolder();
@@ -450,7 +450,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnRemoveFileClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.RemoveRows();
@@ -459,7 +459,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnLargerPreviewClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.LargerPreview();
@@ -468,7 +468,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnSmallerPreviewClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.SmallerPreview();
@@ -477,7 +477,7 @@ namespace Mirilix.Windows.View.NavBar
 
 		private void OnHomeClick(object sender, EventArgs e)
 		{
-			PDFPackageTab packageTab = this.documentViewManager.ActiveViewManager.ActiveTab as PDFPackageTab;
+			PDFPackageTabHeaderControl packageTab = this.documentViewManager.ActiveWorkspaceControl.ActiveTabHeader as PDFPackageTabHeaderControl;
 			if (packageTab != null)
 			{
 				packageTab.PdfPanel.Home();

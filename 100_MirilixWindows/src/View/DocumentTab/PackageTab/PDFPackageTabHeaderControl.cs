@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Framework;
+using Mirilix.Framework.View.PackageView;
 
 namespace Mirilix.Windows.View.DocumentTab.PackageTab
 {
@@ -16,6 +17,7 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         private readonly Document _document;
         private ProgressModeEnu _progressMode;
         private int _progress;
+        private PDFPackagePanel _pdfPackagePanel;
 
         public PDFPackageTabHeaderControl(Document pDocument)
         {
@@ -26,6 +28,21 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         public Document Document
         {
             get { return _document; }
+        }
+
+        /// <summary>
+        /// The panel that lists the package's files and folders, made on first use from the tab's document.
+        /// </summary>
+        internal PDFPackagePanel PdfPanel
+        {
+            get
+            {
+                if (_pdfPackagePanel == null)
+                {
+                    _pdfPackagePanel = new PDFPackagePanel(_document, true);
+                }
+                return _pdfPackagePanel;
+            }
         }
 
         public ProgressModeEnu ProgressMode
