@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
@@ -43,6 +44,14 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
                 }
                 return _pdfPackagePanel;
             }
+        }
+
+        /// <summary>
+        /// The rows (files and folders) selected in the package's panel.
+        /// </summary>
+        internal List<FARow> SelectedItems
+        {
+            get { return PdfPanel.SelectedItems; }
         }
 
         public ProgressModeEnu ProgressMode
