@@ -211,6 +211,44 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
+        /// The user's groups with their members, each as GetGroup read it last; null until a group was read.
+        /// </summary>
+        public List<StudioGroup> Groups { get; private set; }
+
+        /// <summary>
+        /// Reads one of the user's groups with its members from the server and keeps it in Groups; a group
+        /// read before is replaced, and the new one keeps the time it was last alerted.
+        /// </summary>
+        public async Task<StudioGroup> GetGroup(string groupName)
+        {
+            if (AuthenticatedConnection == null)
+            {
+                throw new StudioOfflineException("Groups cannot be read offline");
+            }
+
+            StudioGroup group = await AuthenticatedConnection.GetGroup(groupName);
+            if (group == null)
+            {
+                return null;
+            }
+
+            var groups = new List<StudioGroup>(Groups ?? new List<StudioGroup>());
+            int index = groups.FindIndex(known => known.Name == group.Name);
+            if (index >= 0)
+            {
+                group.Alerted = groups[index].Alerted;
+                groups[index] = group;
+            }
+            else
+            {
+                groups.Add(group);
+            }
+
+            Groups = groups;
+            return group;
+        }
+
+        /// <summary>
         /// Sends an alert of the session it names, then its entries to the session's chat history, one after
         /// another. The alert's markup must be on the server: one still waiting for its upload (its upload guid
         /// given) is refused.

@@ -474,6 +474,28 @@ namespace Mirilix.Windows
             }
         }
 
+        /// <summary>
+        /// Puts the application, once, in the mode its entitlement allows (view mode without
+        /// Application.MarkupMode) before a reader of the mode such as the Studio view model is
+        /// made; from another thread it waits until the main thread has switched. Later changes
+        /// come through the entitlement callback. Without an entitlement service the mode stays.
+        /// </summary>
+        internal void EnsureInitialModeSync()
+        {
+            if (_initialModeEnsured || EntitlementService == null)
+                return;
+
+            _initialModeEnsured = true;
+            bool viewMode = !EntitlementService.IsFeatureEnabled("Application.MarkupMode");
+            var invoker = GetInvoker();
+            if (invoker != null && invoker.InvokeRequired)
+                invoker.Invoke(() => SetInViewMode(viewMode, false));
+            else
+                SetInViewMode(viewMode, false);
+        }
+
+        private bool _initialModeEnsured;
+
         public void ProcessInteractionModeSwitch(string pLastInteraction, string pInteraction)
         {
             var currentInteraction = InputManager.CurrentInteraction;

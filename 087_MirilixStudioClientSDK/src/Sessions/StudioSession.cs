@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
@@ -255,6 +257,55 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public Task ChangeDefaultAttendeeName(string attendeeName)
         {
             return user.ChangeDefaultAttendeeName(attendeeName);
+        }
+
+        /// <summary>
+        /// Adds a document to the session through the upload queue, so it is also added while
+        /// offline: the content, after the user's profile state is applied to it (the password opens
+        /// protected content), is kept in the session's pending documents until the server has it.
+        /// The source is where the document came from (its file or document management path). The
+        /// content is read before the first wait, so the caller may close its stream once this
+        /// returns.
+        /// </summary>
+        public async Task AddDocument(string name, string source, Stream content, string password)
+        {
+            if (content == null)
+            {
+                throw new ArgumentNullException(nameof(content));
+            }
+
+            var data = new PendingDocumentData
+            {
+                id = new PendingItemId { Guid = Guid.NewGuid(), SessionId = Id },
+                Name = name,
+                Source = source
+            };
+            data.Path = PathsProvider.GetPendingDocumentsFileContentPathProvider(Id).GetPath(data.id.Guid);
+            Directory.CreateDirectory(Path.GetDirectoryName(data.Path));
+
+            Stream profiled = user.Behaviors.ApplyProfileStatemodels(content, source, password) ?? content;
+            try
+            {
+                using (var cached = File.Create(data.Path))
+                {
+                    profiled.CopyTo(cached);
+                }
+            }
+            finally
+            {
+                if (!ReferenceEquals(profiled, content))
+                {
+                    profiled.Dispose();
+                }
+            }
+
+            using (var cached = File.OpenRead(data.Path))
+            {
+                data.Size = cached.Length;
+                data.CRC = CRC32.CalculateCRCStream(cached);
+            }
+
+            await Data.Uploader.EnqueueForUpload(PendingItemFactory.Instantiate(data));
         }
 
         /// <summary>

@@ -235,14 +235,18 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// One group with its members: the signed-in user's, or with a project id the project's.
+        /// One group with its members: the signed-in user's (kept in StudioUser.Groups), or with a project id the
+        /// project's.
         /// </summary>
         public Task<StudioGroup> GetGroup(string pGroupName, string pProjectId = null)
         {
+            if (string.IsNullOrEmpty(pProjectId))
+            {
+                return StudioUser.GetGroup(pGroupName);
+            }
+
             IAuthenticatedStudioConnection connection = StudioUser.AuthenticatedConnection;
-            return string.IsNullOrEmpty(pProjectId)
-                ? connection.GetGroup(pGroupName)
-                : connection.GetProjectGroup(new StudioProjectId(Endpoint, pProjectId), pGroupName);
+            return connection.GetProjectGroup(new StudioProjectId(Endpoint, pProjectId), pGroupName);
         }
 
         /// <summary>

@@ -1383,8 +1383,15 @@ namespace Mirilix.Windows.Tabs.Studio
             return _offlineFeatures.Contains(pFeature);
         }
 
+        /// <summary>
+        /// Re-queries the commands that depend on the view mode; nothing is made for it before the
+        /// Studio view model is loaded.
+        /// </summary>
         public void UpdateView()
         {
+            if (!IsLoaded)
+                return;
+
             StudioViewModel?.CreateNewSessionCommand?.RaiseCanExecuteChanged();
             StudioViewModel?.CreateNewProjectCommand?.RaiseCanExecuteChanged();
             DockTabStudioViewModel?.FinishSessionCommand?.RaiseCanExecuteChanged();

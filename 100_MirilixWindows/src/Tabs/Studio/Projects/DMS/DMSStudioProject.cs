@@ -31,6 +31,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Studio.Errors;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
