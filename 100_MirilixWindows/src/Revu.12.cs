@@ -49,6 +49,7 @@ using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using Mirilix.Windows.Tabs.Studio.StudioURLHandlers;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.View;

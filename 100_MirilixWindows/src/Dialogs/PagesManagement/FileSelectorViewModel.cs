@@ -66,7 +66,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         #region - Factory -
 
-        public FileSelectorViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", Documents pTempDocuments = null, IFileValidator validator = null, bool pEditFiles = true, bool pAllowDrawings = false, bool pIsSingleSideBatch = true, bool wpfBasedUI = true, bool allowRestrictedTasks = true, List<string> fileNames = null, bool singleDoc = false)
+        public FileSelectorViewModel(Document pActiveDocument, int pActivePage, List<int> pSelectedPages, PageRangeFlags pAllowedPageRanges, BatchOperationEnu pBatchOperation, IWinDMSManager dmsManager, string pWindowTitle = "", Documents pTempDocuments = null, IFileValidator validator = null, bool pEditFiles = true, bool pAllowDrawings = false, bool pIsSingleSideBatch = true, bool wpfBasedUI = true, bool allowRestrictedTasks = true, List<string> fileNames = null, bool singleDoc = false, bool documentCreationAllowed = true)
         {
             _dmsManager = dmsManager;
             _allowedPageRanges = pAllowedPageRanges;
@@ -77,6 +77,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             if (!allowRestrictedTasks)
             {
                 _baseFileValidator = new RestrictedDocumentFileValidator(_baseFileValidator);
+            }
+            // A selector that may not take created documents lists only documents saved to a file.
+            if (!documentCreationAllowed)
+            {
+                _baseFileValidator = new SavedDocumentFileValidator(_baseFileValidator);
             }
             _wpfBasedUI = wpfBasedUI;
             _singleDoc = singleDoc;
@@ -1161,6 +1166,35 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 if (pDoc != null && pDoc.IsMipDocument)
                 {
                     ErrorMessage = CoreLoc.Translated.StrFileIsProtected;
+                    return false;
+                }
+
+                bool valid = _innerValidator.Validate(pDoc);
+                ErrorMessage = _innerValidator.ErrorMessage;
+                return valid;
+            }
+        }
+
+        /// <summary>
+        /// Refuses documents created in the program and not yet saved to a file, then asks the
+        /// selector's own validator.
+        /// </summary>
+        private sealed class SavedDocumentFileValidator : IFileValidator
+        {
+            private readonly IFileValidator _innerValidator;
+
+            public SavedDocumentFileValidator(IFileValidator pInnerValidator)
+            {
+                _innerValidator = pInnerValidator;
+            }
+
+            public string ErrorMessage { get; private set; }
+
+            public bool Validate(Document pDoc)
+            {
+                if (pDoc != null && pDoc.IsNew)
+                {
+                    ErrorMessage = CoreLoc.Translated.StrCannotProcessNewUnsavedFile;
                     return false;
                 }
 

@@ -117,6 +117,23 @@ namespace Mirilix.Windows.Tabs.Studio {
             get { return ChatPanel; }
         }
 
+        /// <summary>
+        /// The view of the joined session's history; the panel shows it only while in a session.
+        /// </summary>
+        public RecordPanel SessionView {
+            get { return ChatPanel; }
+        }
+
+        /// <summary>
+        /// The Studio view model the panel's new-session window works with.
+        /// </summary>
+        public Mirilix.Core.Application.ViewModels.Studio.StudioViewModel ViewModel { get; private set; }
+
+        /// <summary>
+        /// The document manager the panel's new-session window picks files through.
+        /// </summary>
+        public Mirilix.Windows.DMS.IWinDMSManager DMSManager { get; private set; }
+
         public Views.ProjectViewContext ActiveProjectView { get; private set; }
         
         #region Public methods
@@ -400,6 +417,17 @@ namespace Mirilix.Windows.Tabs.Studio {
             _FontMenu = BBTheme.Theme.FontFactory.CreateMenuFont();
 
             ActiveProjectView = new Views.ProjectViewContext(this);
+        }
+
+        /// <summary>
+        /// A panel whose new-session window works with the given Studio view model and picks files
+        /// through the given document manager.
+        /// </summary>
+        public StudioPanel(Mirilix.Core.Application.ViewModels.Studio.StudioViewModel pViewModel, Mirilix.Windows.DMS.IWinDMSManager pDMSManager)
+            : this()
+        {
+            ViewModel = pViewModel;
+            DMSManager = pDMSManager;
         }
 
         #endregion Constructors
@@ -1796,6 +1824,36 @@ namespace Mirilix.Windows.Tabs.Studio {
             finally {
                 StudioBaseline.ToggleButtons(true);
             }
+        }
+
+        /// <summary>
+        /// Create a new session in the new-session window over the active document, its fields
+        /// preset from the given values and the given files listed for upload; the Studio view
+        /// model makes the session when the user confirms.
+        /// </summary>
+        /// <param name="pSessionName">The session name to appear in the list</param>
+        /// <param name="pNotifications">If email notifications should be assigned</param>
+        /// <param name="pRestrictAttendees">If all attendees should be restricted</param>
+        /// <param name="pSaveAs">If save as should be enabled</param>
+        /// <param name="pPrint">If print docs should be enabled</param>
+        /// <param name="pMarkup">If markup should be enabled</param>
+        /// <param name="pMarkupAlert">If markup alerts should be enabled</param>
+        /// <param name="pAddDoc">If docs should be addable</param>
+        /// <param name="pFiles">The files to import</param>
+        public System.Threading.Tasks.Task CreateNewSession(string pSessionName, bool pNotifications, bool pRestrictAttendees, bool pSaveAs, bool pPrint, bool pMarkup, bool pMarkupAlert, bool pAddDoc, List<string> pFiles) {
+            var viewModel = new DialogCreateSessionWpfViewModel(ViewModel ?? StudioManager.Instance.StudioViewModel, Core.ActiveDocument,
+                Core.ActivePage?.Index ?? 0, null, DMSManager ?? Revu.Application.DMSManager, pFiles) {
+                SessionName = pSessionName,
+                Notifications = pNotifications,
+                RestrictAttendees = pRestrictAttendees,
+                SaveAs = pSaveAs,
+                Print = pPrint,
+                Markup = pMarkup,
+                MarkupAlert = pMarkupAlert,
+                AddDocuments = pAddDoc
+            };
+            viewModel.DialogService.ShowModal(viewModel);
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>

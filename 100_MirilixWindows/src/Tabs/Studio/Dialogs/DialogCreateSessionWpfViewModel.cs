@@ -145,6 +145,23 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 			}
 		}
 
+		private bool _notifications = true;
+		/// <summary>
+		/// Whether the session's attendees get e-mail notices of its activity.
+		/// </summary>
+		public bool Notifications
+		{
+			get { return _notifications; }
+			set
+			{
+				if (_notifications != value)
+				{
+					_notifications = value;
+					RaisePropertyChanged(nameof(Notifications));
+				}
+			}
+		}
+
 		private bool _addDocuments;
 		public bool AddDocuments
 		{
@@ -388,7 +405,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 					Name = SessionName,
 					Version = 2,
 					Type = RestrictAttendees ? 1 : 0,
-					Notification = 1,
+					Notification = Notifications ? 1 : 0,
 				};
 
 				var studioSessionInfo = await _studioViewModel.CreateSession(newSession);

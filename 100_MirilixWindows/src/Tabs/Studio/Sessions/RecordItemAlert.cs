@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -11,8 +12,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
   /// </summary>
   public class RecordItemAlert : ARecordItem
   {
-    public RecordItemAlert(StudioSessionChat chatEntry, StudioSessionViewModel viewModel)
-      : base(chatEntry, viewModel)
+    public RecordItemAlert(ISession pSession, DateTime pTimeStamp, int pUserID, int pChatID, string pMessage, string pDocumentID, string pPagePosition, string p3DPosition)
+      : base(pSession, pTimeStamp, pUserID, pChatID, pMessage, pDocumentID, pPagePosition, p3DPosition)
     {
     }
 

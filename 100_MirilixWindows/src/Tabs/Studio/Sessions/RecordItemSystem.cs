@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -13,8 +14,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 	{
 		public override Bitmap Image => BBTheme.Theme.Images.StudioSession;
 
-    public RecordItemSystem(StudioSessionChat chatEntry, StudioSessionViewModel viewModel)
-      : base(chatEntry, viewModel)
+    public RecordItemSystem(ISession pSession, DateTime pTimeStamp, int pUserID, int pChatID, string pMessage, string pDocumentID, string pPagePosition, string p3DPosition)
+      : base(pSession, pTimeStamp, pUserID, pChatID, pMessage, pDocumentID, pPagePosition, p3DPosition)
 		{
 		}
 	}
