@@ -264,10 +264,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// offline: the content, after the user's profile state is applied to it (the password opens
         /// protected content), is kept in the session's pending documents until the server has it.
         /// The source is where the document came from (its file or document management path). The
-        /// content is read before the first wait, so the caller may close its stream once this
-        /// returns.
+        /// content is copied before this returns, so the caller may close its stream then; a failure
+        /// to read or keep it is thrown here, a failure to queue it comes with the task.
         /// </summary>
-        public async Task AddDocument(string name, string source, Stream content, string password)
+        public Task AddDocument(string name, string source, Stream content, string password)
         {
             if (content == null)
             {
@@ -305,7 +305,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
                 data.CRC = CRC32.CalculateCRCStream(cached);
             }
 
-            await Data.Uploader.EnqueueForUpload(PendingItemFactory.Instantiate(data));
+            return Data.Uploader.EnqueueForUpload(PendingItemFactory.Instantiate(data));
         }
 
         /// <summary>
