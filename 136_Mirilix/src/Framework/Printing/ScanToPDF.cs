@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Util;
+using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Properties;
 using ADrawImage = DradeZa.PDFGraphicsWin.DrawImage.DrawImageTiny;
 using System;
@@ -30,6 +31,9 @@ namespace Mirilix.Framework.Printing
 		private bool mReadImage;
 		private float mResolutionDPI;
 		private bool mIsJpeg;
+		private bool mReadBitmap;
+		private PDFBitmap mPDFBitmap;
+		private Mirilix.Windows.IShowMessage mMessageManager;
 
 		/// <summary>
 		/// Starts the scan on a background thread and returns at once. The result is not collected.
@@ -72,6 +76,43 @@ namespace Mirilix.Framework.Printing
 			pIsJpeg = sScanToPDF.mIsJpeg;
 			pFileSize = sScanToPDF.mFileSize;
 			return img;
+		}
+
+		/// <summary>
+		/// Scans one image as the form above does and gives it as a bitmap; the device's errors and
+		/// warnings are shown through pMessageManager.
+		/// </summary>
+		public static PDFBitmap ScanImageWait(out bool pIsJpeg, out float pDPI, out long pFileSize, Mirilix.Windows.IShowMessage pMessageManager)
+		{
+			if (sScanToPDF == null)
+			{
+				sScanToPDF = new ScanToPDF();
+			}
+			sScanToPDF.ReadImage = true;
+			sScanToPDF.mReadBitmap = true;
+			sScanToPDF.mMessageManager = pMessageManager;
+			try
+			{
+				sScanToPDF.scan(false);
+				PDFBitmap bitmap = sScanToPDF.getBitmap();
+				pDPI = sScanToPDF.mResolutionDPI;
+				pIsJpeg = sScanToPDF.mIsJpeg;
+				pFileSize = sScanToPDF.mFileSize;
+				return bitmap;
+			}
+			finally
+			{
+				sScanToPDF.mReadBitmap = false;
+				sScanToPDF.mMessageManager = null;
+			}
+		}
+
+		/// <summary>
+		/// Where the scan's messages go: the message manager the scan was given, else the program.
+		/// </summary>
+		private Mirilix.Windows.IShowMessage MessageManager
+		{
+			get { return this.mMessageManager ?? Redline.Core; }
 		}
 
 		public static void RegisterScanModule(ScanToPDF.ScanModuleHandler pScanModule)
@@ -136,11 +177,12 @@ namespace Mirilix.Framework.Printing
 				// message instead of a second scan.
 				if (this.mScanThread != null)
 				{
-					Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
+					this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
 				}
 				else
 				{
 					mDrawImage = null;
+					mPDFBitmap = null;
 					mDocument = null;
 					// -1 marks that no image file was measured.
 					mFileSize = -1;
@@ -217,7 +259,7 @@ namespace Mirilix.Framework.Printing
 				if (!this.mScannerProcess.HasExited && (numChecks >= 30))
 				{
 					this.mScannerProcess.Kill();
-					Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceNotResponding);
+					this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceNotResponding);
 				}
 				else
 				{
@@ -226,10 +268,10 @@ namespace Mirilix.Framework.Printing
 					switch (this.mScannerProcess.ExitCode)
 					{
 						case -1:
-							Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceFailed);
+							this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceFailed);
 							break;
 						case 0:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrNoDevicesWereFound);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrNoDevicesWereFound);
 							break;
 						case 1:
 							if (this.mReadImage)
@@ -244,70 +286,70 @@ namespace Mirilix.Framework.Printing
 						case 2:
 							break;
 						case 3:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
 							break;
 						case 4:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
 							break;
 						case 5:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInfoNotSupported);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInfoNotSupported);
 							break;
 						case 6:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceDataNotAvailable);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceDataNotAvailable);
 							break;
 						case 7:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceLowMemory);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceLowMemory);
 							break;
 						case 8:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceNoDS);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceNoDS);
 							break;
 						case 9:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceMaxConnections);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceMaxConnections);
 							break;
 						case 1000:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceGeneralError);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceGeneralError);
 							break;
 						case 1001:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperJam);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperJam);
 							break;
 						case 1002:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperEmpty);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperEmpty);
 							break;
 						case 1003:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperProblem);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDevicePaperProblem);
 							break;
 						case 1004:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceOffline);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceOffline);
 							break;
 						case 1005:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIsBusy);
 							break;
 						case 1006:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceWarmingUp);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceWarmingUp);
 							break;
 						case 1007:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceUserCancel);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceUserCancel);
 							break;
 						case 1008:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceItemDeleted);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceItemDeleted);
 							break;
 						case 1009:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceCommunicationProblem);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceCommunicationProblem);
 							break;
 						case 1010:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInvalidCommand);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInvalidCommand);
 							break;
 						case 1011:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIncorrectHardwareSetting);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceIncorrectHardwareSetting);
 							break;
 						case 1012:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceLocked);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceLocked);
 							break;
 						case 1013:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceExceptionInDriver);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceExceptionInDriver);
 							break;
 						case 1014:
-							Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInvalidDriverResponce);
+							this.MessageManager.DoWarningMessage(Mirilix.Properties.Resources.StrDeviceInvalidDriverResponce);
 							break;
 					}
 					// Runs after conversion has read the files. It deletes every file that starts
@@ -318,7 +360,7 @@ namespace Mirilix.Framework.Printing
 			catch (Exception e)
 			{
 				PDFUtil.Report.Err(e);
-				Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceFailed + "\r\n" + e.Message);
+				this.MessageManager.DoErrorMessage(Mirilix.Properties.Resources.ErrStrDeviceFailed + "\r\n" + e.Message);
 			}
 			finally
 			{
@@ -350,7 +392,14 @@ namespace Mirilix.Framework.Printing
 				this.mFileSize = finfo.Length;
 				// Loads from the prefix, not the found name. convertFilesToImage takes the first
 				// matching file in sorted order.
-				this.mDrawImage = this.convertFilesToImage(pFilePath);
+				if (this.mReadBitmap)
+				{
+					this.mPDFBitmap = this.convertFilesToBitmap(pFilePath);
+				}
+				else
+				{
+					this.mDrawImage = this.convertFilesToImage(pFilePath);
+				}
 			}
 		}
 
@@ -368,6 +417,18 @@ namespace Mirilix.Framework.Printing
 			// finishes.
 			this.mDrawImage = null;
 			return tmpDrawImage;
+		}
+
+		private PDFBitmap getBitmap()
+		{
+			while (this.mScanThread != null)
+			{
+				Thread.Sleep(100);
+				Application.DoEvents();
+			}
+			PDFBitmap tmpBitmap = this.mPDFBitmap;
+			this.mPDFBitmap = null;
+			return tmpBitmap;
 		}
 
 		private Document getDocument()
@@ -421,6 +482,27 @@ namespace Mirilix.Framework.Printing
 			// Only the first file is loaded. At least one file matching the prefix must exist, or
 			// indexing throws.
 			return ADrawImage.FromFile(alFiles[0], true, out mIsJpeg, out mResolutionDPI);
+		}
+
+		/// <summary>
+		/// Loads the first scanned file as a bitmap, with its resolution and whether it is a JPEG.
+		/// </summary>
+		private PDFBitmap convertFilesToBitmap(string pFilePath)
+		{
+			string path = Path.GetDirectoryName(pFilePath);
+			string filter = Path.GetFileName(pFilePath) + "*";
+			List<string> alFiles = new List<string>(Directory.GetFiles(path, filter));
+			alFiles.Sort();
+			string extension = Path.GetExtension(alFiles[0]);
+			mIsJpeg = string.Compare(extension, ".jpg", true) == 0 || string.Compare(extension, ".jpeg", true) == 0;
+			PDFBitmap result;
+			using (FileStream stream = new FileStream(alFiles[0], FileMode.Open, FileAccess.Read, FileShare.Read))
+			using (System.Drawing.Bitmap bitmap = System.Drawing.Image.FromStream(stream, false, false) as System.Drawing.Bitmap)
+			{
+				mResolutionDPI = bitmap.HorizontalResolution;
+				result = bitmap.ToPDFBitmap();
+			}
+			return result;
 		}
 
 		private void cleanUpOnServer(string pFilePaths)

@@ -57,6 +57,7 @@ namespace Mirilix.Framework.View
 		private string requested3DPosition;
 		private bool requested3DPositionAnimate;
 		private bool isActive;
+		private bool annotationSelectable;
 		public DocumentContext DocumentContext { get { return documentContext; } }
 		public A3DRenderer Renderer { get { return renderer; } }
 		public Scene3D Scene { get { return scene; } }
@@ -889,9 +890,32 @@ namespace Mirilix.Framework.View
 			bool lastV = Visible;
 			// The control is hidden while the scene shows markups, when it lies outside its
 			// parent, or when it has zero size.
-			Visible = intersectsParent && !scene.ShowMarkups && Size.Width > 0 && Size.Height > 0;
+			Visible = intersectsParent && !scene.ShowMarkups && !annotationSelectable && Size.Width > 0 && Size.Height > 0;
 			if (lastV != Visible) {
 				InvalidateAll();
+			}
+		}
+
+		/// <summary>
+		/// While 3D annotations are to be selectable (an interaction that works on them is active),
+		/// the live scene is hidden and the canvas draws its preview in its place, so that a click
+		/// reaches the annotation; the scene shows again when they are no longer selectable.
+		/// </summary>
+		public void Annotation3DSelectabilityChanged(bool allowed)
+		{
+			if (IsDisposed) {
+				return;
+			}
+			else if (InvokeRequired) {
+				Invoke(new Action<bool>(Annotation3DSelectabilityChanged), allowed);
+				return;
+			}
+			annotationSelectable = allowed;
+			bool lastV = Visible;
+			Visible = intersectsParent && !scene.ShowMarkups && !annotationSelectable && Size.Width > 0 && Size.Height > 0;
+			if (lastV != Visible) {
+				InvalidateAll();
+				InvalidateCanvas();
 			}
 		}
 
@@ -946,7 +970,7 @@ namespace Mirilix.Framework.View
 			InitializeRenderer(false, true);
 
 			intersectsParent = pParentBounds.IntersectsWith(pRectangle);
-			Visible = intersectsParent && !scene.ShowMarkups;
+			Visible = intersectsParent && !scene.ShowMarkups && !annotationSelectable;
 
 			if (!Visible) {
 				return;
@@ -1407,7 +1431,7 @@ namespace Mirilix.Framework.View
 
 		private void TryToShow()
 		{
-			Visible = intersectsParent && Size.Width > 0 && Size.Height > 0;
+			Visible = intersectsParent && !annotationSelectable && Size.Width > 0 && Size.Height > 0;
 		}
 		#endregion
 		#endregion

@@ -366,6 +366,18 @@ namespace Mirilix.Framework.View
 			return control3D;
 		}
 
+		/// <summary>
+		/// Tells every 3D control of the canvas whether 3D annotations are to be selectable: while
+		/// they are, the controls give way to their previews.
+		/// </summary>
+		public void Annotation3DSelectabilityChanged(bool allowed)
+		{
+			foreach (BB3DControl control3D in m3DControls.Values)
+			{
+				control3D.Annotation3DSelectabilityChanged(allowed);
+			}
+		}
+
 		public BB3DControl TryGet3DControl(Annotation3D pAnnotation3D) 
 		{
 			BB3DControl control3D = null;

@@ -486,6 +486,15 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
                     }
                     else
                     {
+                        // A click outside any markup while an add tool is active, the markup it just
+                        // added (of the tool's type) still the only selection, is one more add of the
+                        // tool kept active.
+                        if (CurrentInteraction.IsMarkup && !CurrentInteraction.IsEditMarkup && ctx != null && ctx.ActiveAnnotation != null
+                            && ctx.ActiveAnnotations.Count == 1 && ctx.ActiveAnnotation.TYPE == Redline.Core.TempAnnotation?.TYPE)
+                        {
+                            TempStickyInterractionAddCount++;
+                        }
+
                         if (inputAnnotation == null)
                             dc.DrawBuffer.PageClick(e);
 
@@ -1969,7 +1978,7 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
 
             if (diffInteraction)
             {
-                _sticky_interactionMode_ = false;
+                TempStickyInteractionMode = false;
 
                 // Select and PanZoom are never pushed. Choosing either clears the stack and makes
                 // it the new default.
@@ -2192,8 +2201,19 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
     public bool TempStickyInteractionMode
     {
         get { return _sticky_interactionMode_; }
-        set { _sticky_interactionMode_ = value; }
+        set
+        {
+            _sticky_interactionMode_ = value;
+            // Setting sticky mode in either direction restarts the add count.
+            TempStickyInterractionAddCount = 0;
+        }
     }
+
+    /// <summary>
+    /// How many markups the current add tool has added while it stayed active (a click outside any
+    /// markup while the one just added, of the tool's type, is still the only selection).
+    /// </summary>
+    public int TempStickyInterractionAddCount { get; set; }
 
     public bool StickyInterractionMode => _sticky_interactionMode_ | APreferences.Keg.Reuse;
 
