@@ -69,6 +69,7 @@ namespace Mirilix.Windows.Support
         public IPDFDragCutoutPoints PDFDragCutoutPoints;
         private readonly IShowMessage _messageManager;
         private readonly InputManager _inputManager;
+        private bool _suppressAdderUndo;
 
         #endregion
 
@@ -804,6 +805,31 @@ namespace Mirilix.Windows.Support
         }
 
         /// <summary>
+        /// Pastes the clipboard at pPastePoint (snapped) or in place, on the active page. With
+        /// pIsAnnotationOnly only markups copied as a copy item are pasted: a clipboard holding
+        /// anything else pastes nothing. With pSuppressAdderUndo the markups are added without an
+        /// undo step of their own, inside the caller's batch.
+        /// </summary>
+        /// <param name="pAnnotations">List of Annotation created from the paste. Calling function is responsible for refreshing the view</param>
+        public bool PasteItem(bool pIsAnnotationOnly, BBPointF pPastePoint, bool pPasteInPlace, bool pPasteOnTop, bool pSuppressAdderUndo, out List<Annotation> pAnnotations)
+        {
+            pAnnotations = new List<Annotation>();
+            if (pIsAnnotationOnly && !Clipboard.ContainsData("Mirilix.Windows.View.Input.BBCopyItem"))
+            {
+                return false;
+            }
+            _suppressAdderUndo = pSuppressAdderUndo;
+            try
+            {
+                return PasteItem(true, pPastePoint, pPasteInPlace, false, false, out pAnnotations);
+            }
+            finally
+            {
+                _suppressAdderUndo = false;
+            }
+        }
+
+        /// <summary>
         /// Pastes an object from the clipboard. This function calls all sub paste functions based on clipboard state
         /// </summary>
         /// <param name="pPoint">The center point of the object to paste in PDF coordinates</param>
@@ -950,7 +976,11 @@ namespace Mirilix.Windows.Support
 
                                     pBBCopyItem.PDFDragCutoutPoints = this.PDFDragCutoutPoints;
 
-                                    bool pPaste = pBBCopyItem.PasteItem(pPage, pDocumentCanvasContext, pPoint, _inputManager.CurrentInteraction.SelectMarkupAfterPaste, false, out pNewAnnotations);
+                                    bool pPaste = _suppressAdderUndo
+                                        ? pBBCopyItem.PasteItem(pPage, pDocumentCanvasContext, pPoint, false, CoreLoc.Translated.StrPaste, (string)null, _inputManager.CurrentInteraction.SelectMarkupAfterPaste, false, null, out pNewAnnotations)
+                                        : pBBCopyItem.PasteItem(pPage, pDocumentCanvasContext, pPoint, _inputManager.CurrentInteraction.SelectMarkupAfterPaste, false, out pNewAnnotations);
+                                    // The drag of a pasted cutout is used once.
+                                    this.PDFDragCutoutPoints = null;
                                     return pPaste;
                                 }
                             }

@@ -62,6 +62,13 @@ namespace Mirilix.Framework.View.Input
     private static Documents             s_oDocuments           = null;
     #endregion
 
+    /// <summary>
+    /// The interaction that dragged a copied cutout, which gives the start and end of the drag for
+    /// the cutout's paste; null when the cutout is pasted without a drag.
+    /// </summary>
+    [NonSerialized]
+    public Mirilix.Windows.View.IPDFDragCutoutPoints PDFDragCutoutPoints;
+
     #region constructor
     /// <summary>CopyItem的基版的constructor</summary>
     public BBCopyItem() : this(null, BBRectangleF.Empty) { }
@@ -362,6 +369,17 @@ namespace Mirilix.Framework.View.Input
       }
     }
 
+    /// <summary>Adds the selected cutout of an area measurement to the copy item, to be pasted into the area measurements it falls on</summary>
+    /// <param name="pAnnotation">the area measurement</param>
+    /// <param name="pSelectedCutoutIndex">the index of its selected cutout</param>
+    public void AddItem(Annotation pAnnotation, int pSelectedCutoutIndex)
+    {
+      if(pAnnotation != null)
+      {
+        m_oCIIList.Add(new BBCopyItemItem(this, pAnnotation, pSelectedCutoutIndex));
+      }
+    }
+
     /// <summary>添加一个新的Widget到CopyItem里</summary>
     /// <param name="pAnnotation">要添加的Widget</param>
     /// <param name="pBoundingBox">copyitem复制出的范围</param>
@@ -400,6 +418,24 @@ namespace Mirilix.Framework.View.Input
     public Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean pSelect, Boolean pSilent, out List<Annotation> pNewAnnots)
     {
       return PasteItem(pPage,pDocumentContext,pPoint,true,Properties.Resources.StrPaste,(Image)null,pSelect,pSilent,null,out pNewAnnots);
+    }
+    /// <summary>Pastes as the form above; with insertionPointCentered the paste point is the centre of the copied items' box, else its corner</summary>
+    /// <param name="pPage">the page pasted onto</param>
+    /// <param name="pDocumentContext">the document pasted into</param>
+    /// <param name="pPoint">the paste point</param>
+    /// <param name="insertionPointCentered">whether the items are centred on the paste point</param>
+    /// <param name="selectPastedItem">whether the pasted annotations are left selected</param>
+    /// <param name="pNewAnnots">the annotations added</param>
+    /// <param name="pSilent">whether the paste's undo step is silent</param>
+    /// <returns>whether the paste succeeded</returns>
+    public Boolean PasteItem(Page pPage, DocumentContext pDocumentContext, BBPointF pPoint, Boolean insertionPointCentered, Boolean selectPastedItem, out List<Annotation> pNewAnnots, Boolean pSilent = false)
+    {
+      if(insertionPointCentered)
+      {
+        BBRectangleF oBox = BBox;
+        pPoint = new BBPointF(pPoint.X - oBox.X - oBox.Width / 2f, pPoint.Y - oBox.Y - oBox.Height / 2f);
+      }
+      return PasteItem(pPage,pDocumentContext,pPoint,selectPastedItem,pSilent,out pNewAnnots);
     }
     /// <summary>粘贴当前到指定的地方</summary>
     /// <param name="pPage">要粘贴到的页面</param>
@@ -450,6 +486,12 @@ namespace Mirilix.Framework.View.Input
 
         foreach(BBCopyItemItem oCII in m_oCIIList)
         {
+          // A copied cutout goes into the area measurements it falls on; it adds no annotation.
+          if(oCII.IsCutout)
+          {
+            oCII.PasteCutout(pPage,pPoint,PDFDragCutoutPoints);
+            continue;
+          }
           Annotation oAnn = oCII.Paste(pPage,pPoint);
 
           bool oRestore = false;
@@ -481,6 +523,8 @@ namespace Mirilix.Framework.View.Input
         }
         // Group structure is rebuilt from the annotations actually added, after any removed by the
         // 3D check are left out.
+        // The drag of a pasted cutout is used once.
+        PDFDragCutoutPoints = null;
         foreach (AnnotationMarkup oMarkup in pNewAnnots.OfType<AnnotationMarkup>()) oMarkup.BuildNestedGroupStructure();
         if(pSupplementalProcessor != null) pSupplementalProcessor(pNewAnnots);
         if(pDocumentContext != null)  pDocumentContext.ActiveAnnotation = null;

@@ -25,6 +25,8 @@ namespace Mirilix.Framework.View.Input
     protected const string FORMFIELD_COMBOBOX = "AcroFormFieldChoiceComboBox";
     protected const string FORMFIELD_CHECKBOX = "AcroFormFieldButtonCheckBox";
     protected const string FORMFIELD_SIGNATURE = "AcroFormFieldSignature";
+    /// <summary>The type of an item that holds a copied cutout of an area measurement.</summary>
+    internal const string TYPE_CUTOUT = "Mirilix.Cutout";
     private string m_sType;
     private string m_sData;
     private PointF m_oOffset;
@@ -119,6 +121,88 @@ namespace Mirilix.Framework.View.Input
       this.m_oAnnotation.Normalize(page.Rotate, true);
       this.m_sData = widget.FormField.GetData();
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
+    }
+
+    /// <summary>
+    /// The selected cutout of an area measurement, kept as its cutout copy data. The item has no
+    /// annotation of its own and no offset: it is pasted into the area measurements it falls on.
+    /// </summary>
+    public BBCopyItemItem(BBCopyItem pParent, Annotation pAnnotation, int pSelectedCutoutIndex)
+    {
+      this.m_oParent = pParent;
+      this.m_sData = pAnnotation.GetCutoutCopyItem(pSelectedCutoutIndex);
+      this.m_sType = TYPE_CUTOUT;
+      this.m_iIndex = pAnnotation.GetIndex();
+      this.m_lResNames = pAnnotation.GlobalResList;
+    }
+
+    /// <summary>Whether the item holds a copied cutout</summary>
+    public bool IsCutout
+    {
+      get { return this.m_sType == TYPE_CUTOUT; }
+    }
+
+    /// <summary>
+    /// The area measurements of the page that a cutout pasted at pPastePoint falls on: unlocked,
+    /// editable, shown and not dimmed by layer visibility (markup dimming aside). A measurement the
+    /// cutout only partly covers empties the list, so the cutout goes nowhere.
+    /// </summary>
+    public List<AnnotationMeasureArea> FindCutoutPasteTargets(Page pPage, string pData, BBPointF pPastePoint, Mirilix.Windows.View.IPDFDragCutoutPoints pDragCutoutPoints)
+    {
+      List<AnnotationMeasureArea> cutoutTargets = new List<AnnotationMeasureArea>();
+      BBPointF dragStart = BBPointF.Empty;
+      BBPointF dragEnd = BBPointF.Empty;
+      if (pDragCutoutPoints != null)
+        pDragCutoutPoints.GetPDFDragCutoutPoints(out dragStart, out dragEnd);
+      foreach (Annotation ann in pPage.Annotations)
+      {
+        AnnotationMeasureArea areaAnn = ann as AnnotationMeasureArea;
+        if (areaAnn == null || ann.Locked || ann.ReadOnly || ann.Hidden || ann.NoView)
+          continue;
+        if (ann.Filtered && APreferences.Keg.MarkupDimFraction <= 0f)
+          continue;
+        bool isFullyIncluded;
+        if (ann.IntersectsCopyPasteCutout(pData, pPastePoint, dragStart, dragEnd, out isFullyIncluded))
+        {
+          if (!isFullyIncluded)
+          {
+            cutoutTargets.Clear();
+            break;
+          }
+          cutoutTargets.Add(areaAnn);
+        }
+      }
+      return cutoutTargets;
+    }
+
+    /// <summary>
+    /// Pastes the item's cutout into every area measurement it falls on, in one transaction of the
+    /// page's document, kept when any of them took it; each is reformatted and rebuilt.
+    /// </summary>
+    internal bool PasteCutout(Page pPage, BBPointF pPoint, Mirilix.Windows.View.IPDFDragCutoutPoints pDragCutoutPoints)
+    {
+      List<AnnotationMeasureArea> cutoutTargets = this.FindCutoutPasteTargets(pPage, this.m_sData, pPoint, pDragCutoutPoints);
+      Document doc = pPage.Document;
+      if (cutoutTargets.Count == 0 || doc == null)
+        return false;
+      BBPointF dragStart = BBPointF.Empty;
+      BBPointF dragEnd = BBPointF.Empty;
+      if (pDragCutoutPoints != null)
+        pDragCutoutPoints.GetPDFDragCutoutPoints(out dragStart, out dragEnd);
+      bool pasteSuccess = false;
+      doc.TransactionStart("Paste");
+      foreach (AnnotationMeasureArea target in cutoutTargets)
+      {
+        target.Edit();
+        pasteSuccess |= target.PasteCutout(this.m_sData, pPoint, dragStart, dragEnd);
+        target.ReformatMeasure(false, true);
+        target.Rebuild();
+      }
+      if (pasteSuccess)
+        doc.TransactionEnd();
+      else
+        doc.TransactionCancel(true);
+      return pasteSuccess;
     }
 
     /// <summary>
@@ -361,7 +445,9 @@ namespace Mirilix.Framework.View.Input
       get
       {
         // The box sits at the negated offset with the annotation's own size, in the group's
-        // coordinates.
+        // coordinates; a cutout item has no annotation and no size.
+        if (this.m_oAnnotation == null)
+          return new BBRectangleF(-this.m_oOffset.X, -this.m_oOffset.Y, 0f, 0f);
         return new BBRectangleF(-this.m_oOffset.X, -this.m_oOffset.Y, this.m_oAnnotation.Rect.Width, this.m_oAnnotation.Rect.Height);
       }
     }
@@ -406,6 +492,8 @@ namespace Mirilix.Framework.View.Input
     {
       // The transform is saved and restored so the translation for this item does not affect the
       // items drawn after it.
+      if (this.m_oAnnotation == null)
+        return;
       BBMatrix transform = pGraphics.Transform;
       pGraphics.TranslateTransform(-this.m_oOffset.X, -this.m_oOffset.Y);
       this.m_oAnnotation.Draw(pGraphics, (BBRectangleF) BBRectangle.Empty, 0, pPageBrightness, pPageContrast, false, false, false);
@@ -514,7 +602,7 @@ namespace Mirilix.Framework.View.Input
     {
       if (this.m_oParent == null)
         this.m_oParent = pParent;
-      if (this.m_oAnnotation != null)
+      if (this.m_oAnnotation != null || this.IsCutout)
         return;
       if (this.m_sType == "DradeZa.Annotations.AnnotationWidget")
       {
