@@ -916,6 +916,30 @@ namespace DradeZa.Annotations
         } // ReformatMeasure
 
         /// <summary>
+        /// Reformats the measurement as ReformatMeasure(forceUpdate) does. With pUpdateUserText
+        /// false the annotation's contents stay as they were instead of taking the new measurement
+        /// text.
+        /// </summary>
+        public void ReformatMeasure(bool pUpdateTextAnnotation, bool pUpdateUserText, bool forceUpdate = true, bool forceGetViewportMeasureInReadOnlyDocument = false)
+        {
+            string contents = Contents;
+            ReformatMeasure(forceUpdate, forceGetViewportMeasureInReadOnlyDocument);
+            if (!pUpdateUserText && Contents != contents)
+            {
+                Contents = contents;
+            }
+        } // ReformatMeasure
+
+        /// <summary>
+        /// Reformats the measurement as ReformatMeasure does, recalculate handed on as its
+        /// forceUpdate.
+        /// </summary>
+        public void ReformatMeasure(bool clearCorrectionFactor, bool recalculate, bool forceGetViewportMeasureInReadOnlyDocument = false)
+        {
+            ReformatMeasure(recalculate, forceGetViewportMeasureInReadOnlyDocument);
+        } // ReformatMeasure
+
+        /// <summary>
         /// Opens the annotation for editing, reformats its measurement and rebuilds it.
         /// </summary>
         public void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }

@@ -1727,6 +1727,15 @@ namespace DradeZa.Annotations
         }
 
         /// <summary>
+        /// Takes the measurement from the line's context, the measure of the viewport at its start
+        /// point (also in a document that cannot be edited), and reformats its measurement text from it.
+        /// </summary>
+        public void OverrideMeasurementFromContext()
+        {
+            ReformatMeasure(true, true);
+        }
+
+        /// <summary>
         ///
         /// </summary>
         public override void ReformatMeasure(bool forceUpdate = false, bool forceGetViewportMeasureInReadOnlyDocument = false)
