@@ -331,6 +331,13 @@ namespace DradeZa.Annotations
             set { Trigger.SetOnBlurAction(value); }
         }
 
+        /// <summary>
+        /// The document's custom columns as they were before a change of them, set while the
+        /// annotation is rebuilt after the change: a markup's label then takes its column references
+        /// over to the columns as they are now. Null otherwise.
+        /// </summary>
+        public List<BSIColumnItem> PrevBsiColumnItems { get; set; }
+
         /** gets the BSI column data as strings, NULL if there are no columns at all */
         public List<string> BSIColumnData
         {

@@ -2896,6 +2896,7 @@ namespace DradeZa.Annotations
                 m_oDict.Remove(KEY_ATTACHMENTS);
             }
 
+            RemapLabelColumnReferences();
             ProcessBSIColumns();
 
             // Create a new m_oDict item that has the form, inkx, and mtrec objects for 3D 2D markups
@@ -6542,6 +6543,45 @@ namespace DradeZa.Annotations
         }
 
         private string TempSpaceName { get; set; }
+
+        /// <summary>
+        /// After a change of the document's custom columns (PrevBsiColumnItems holding them as they
+        /// were): the custom column references the label has looked up are taken over to the columns
+        /// as they are now. A custom column's key follows its display order, its position in the old
+        /// list; the column is found again by its storage slot, a renamed one renamed in the label
+        /// too. References to deleted columns are dropped, to be looked up by name again.
+        /// </summary>
+        private void RemapLabelColumnReferences()
+        {
+            List<BSIColumnItem> prevColumns = PrevBsiColumnItems;
+            BSIColumns columns = m_oDoc?.DocCatalog?.BSIColumns;
+            if (prevColumns == null || columns == null || m_oColumnDictionary.Count == 0)
+                return;
+
+            var remapped = new Dictionary<string, string>();
+            foreach (KeyValuePair<string, string> kvp in m_oColumnDictionary)
+            {
+                if (kvp.Value == null || !kvp.Value.StartsWith(BSIColumnItem.SERIALIZATION_KEY))
+                {
+                    remapped[kvp.Key] = kvp.Value;
+                    continue;
+                }
+                int oldOrder;
+                if (!int.TryParse(kvp.Value.Substring(BSIColumnItem.SERIALIZATION_KEY.Length), out oldOrder) || oldOrder < 0 || oldOrder >= prevColumns.Count)
+                    continue;
+                int realIndex = prevColumns[oldOrder].RealIndex;
+                BSIColumnItem current = columns.FirstOrDefault(column => column.RealIndex == realIndex);
+                if (current == null)
+                    continue;
+                string newName = current.Name;
+                if (!string.IsNullOrEmpty(newName) && newName != kvp.Key && m_sLabel != null)
+                {
+                    m_sLabel = m_sLabel.Replace("<<" + kvp.Key + ">>", "<<" + newName + ">>");
+                }
+                remapped[string.IsNullOrEmpty(newName) ? kvp.Key : newName] = current.SerializationKey;
+            }
+            m_oColumnDictionary = remapped;
+        }
         public AnnotationMarkup SourceMeasurement { get; set; }
 
         /// <summary>
