@@ -386,6 +386,69 @@ namespace DradeZa.Forms.Signature
             return contentPage.Draw(pGraphics, cropBox, pProgressID, 0, 1f, pBaseScale, true, true, false, false, drawParams, false);
         }
 
+        /// <summary>
+        /// The size of a signature box of pSize cropped to what the appearance draws in it. An
+        /// appearance that shows only a graphic from a PDF or image file (no text, no logo) draws it
+        /// fitted in the box keeping its aspect ratio, so the box is cropped to that fitted size; any
+        /// other appearance fills the box, which keeps pSize.
+        /// </summary>
+        public BBSize CropSize(BBSize pSize)
+        {
+            if (m_eGraphic != SignatureGraphicEnu.File || HasTextShown || m_bLogo || pSize.Width <= 0 || pSize.Height <= 0)
+                return pSize;
+
+            BBSizeF lGraphicSize;
+            if (!TryGetGraphicFileSize(out lGraphicSize) || lGraphicSize.Width <= 0 || lGraphicSize.Height <= 0)
+                return pSize;
+
+            float lScale = Math.Min(pSize.Width / lGraphicSize.Width, pSize.Height / lGraphicSize.Height);
+            return new BBSize((int)Math.Round(lGraphicSize.Width * lScale), (int)Math.Round(lGraphicSize.Height * lScale));
+        }
+
+        /// <summary>
+        /// The size of the graphic file: its first page for a PDF, its pixels for an image. False for
+        /// a missing or unreadable file and for a stamp (.brx), which opens only with its document's
+        /// information.
+        /// </summary>
+        private bool TryGetGraphicFileSize(out BBSizeF pSize)
+        {
+            pSize = BBSizeF.Empty;
+            if (String.IsNullOrEmpty(m_sGraphicFile) || !File.Exists(m_sGraphicFile))
+                return false;
+            try
+            {
+                switch (Path.GetExtension(m_sGraphicFile).ToLower())
+                {
+                    case ".pdf":
+                        {
+                            Documents lDocs = new Documents(null);
+                            Documents.DocumentOpenResultEnu lResult;
+                            Document lTempDoc = lDocs.Open(m_sGraphicFile, out lResult);
+                            if (lResult != Documents.DocumentOpenResultEnu.Success)
+                                return false;
+                            Page lPage = lTempDoc.DocCatalog.Pages[0];
+                            pSize = new BBSizeF(lPage.Width, lPage.Height);
+                            lDocs.Close(lTempDoc, false, false, false);
+                            return true;
+                        }
+                    case ".brx":
+                        return false;
+                    default:
+                        using (FileStream lStream = new FileStream(m_sGraphicFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        using (System.Drawing.Image lImage = System.Drawing.Image.FromStream(lStream, false, false))
+                        {
+                            pSize = new BBSizeF(lImage.Width, lImage.Height);
+                        }
+                        return true;
+                }
+            }
+            catch (Exception pEx)
+            {
+                PDFUtil.Report.Err(pEx);
+                return false;
+            }
+        }
+
         /// <summary>Only use this method if it is known the returned page will be unloaded.</summary>
         public Page GetContentPage(Documents pDocuments, BBSizeF pSize, bool pPreview, int pProgressID)
         {
