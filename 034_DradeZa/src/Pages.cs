@@ -468,6 +468,25 @@ namespace DradeZa
 			return Insert(pPageIndex, pSourceDoc, srcPages, pCopyBookmarks, pCopyFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, 0, out mapSourcePageToNewPage, pOutlineItemsToPostProcess, bCheckDigSig);
 		}
 
+		/// <summary>
+		/// Inserts the given pages of pSourceDoc at pPageIndex (-1: after the last page), with their
+		/// bookmarks when keepBookmarks, and with loadPages loads the inserted pages at once.
+		/// </summary>
+		public bool Insert(int pPageIndex, Document pSourceDoc, IEnumerable<int> pSourcePageIndices, bool keepTags, bool keepBookmarks, bool embedFonts, bool loadPages, bool ignorePageTransform, int processID)
+		{
+			var sourcePages = new List<int>(pSourcePageIndices);
+			var insertAt = pPageIndex == -1 ? Count : pPageIndex;
+			if (!Insert(pPageIndex, pSourceDoc, sourcePages, keepBookmarks, false, false, false, false, processID))
+				return false;
+
+			if (loadPages)
+			{
+				for (var i = insertAt; i < insertAt + sourcePages.Count && i < Count; ++i)
+					this[i].LoadPage(processID);
+			}
+			return true;
+		}
+
 		public bool Insert(int pPageIndex, Document pSourceDoc, List<int> pSourcePageIndices, bool pCopyBookmarks, bool pCopyFileAttach, bool pMergeDocProp, bool pMergeLayers, bool pUseFileNameAsPageLabel, int pProgressID = -1, bool bCheckDigSig = true)
 		{
 			return Insert(pPageIndex, pSourceDoc, pSourcePageIndices, pCopyBookmarks, pCopyFileAttach, pMergeDocProp, pMergeLayers, pUseFileNameAsPageLabel, pProgressID, 0, out var mapSourcePageToNewPage, null, bCheckDigSig);
