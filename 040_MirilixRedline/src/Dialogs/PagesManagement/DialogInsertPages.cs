@@ -1224,6 +1224,71 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			return true;
 		}
 
+		/// <summary>
+		/// Lays the source layers over the pages pPageIndexes of pDoc: the i-th of those pages takes
+		/// page i of every source, placed relative to page i of pDestInfo when given. With isTarget the
+		/// layers go onto the document's existing pages; otherwise each page is first inserted blank at
+		/// its index, as large as the largest source page it takes. With addLayersToBackground the
+		/// layers go under the page's content. The optional content groups made for the layers are
+		/// given in pOCGroupList.
+		/// </summary>
+		public static bool ApplyLayeredPage(Document pDoc, List<int> pPageIndexes, IInsertLayerData pDestInfo, List<Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData> pSourceInfos, bool isTarget, bool keepOverlayOCIfNeeded, bool addLayersToBackground, out List<DradeZa.OptionalContent.OCGroup> pOCGroupList, int processID)
+		{
+			pOCGroupList = new List<DradeZa.OptionalContent.OCGroup>();
+			if (pDoc == null || pPageIndexes == null || pSourceInfos == null)
+			{
+				return false;
+			}
+			try
+			{
+				for (int i = 0; i < pPageIndexes.Count; i++)
+				{
+					int pageIndex = pPageIndexes[i];
+					if (!isTarget)
+					{
+						float width = 0f;
+						float height = 0f;
+						foreach (Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData source in pSourceInfos)
+						{
+							if (i < source.Pages.Count)
+							{
+								Page sourcePage = source.Document.DocCatalog.Pages[source.Pages[i]];
+								width = Math.Max(width, sourcePage.Width);
+								height = Math.Max(height, sourcePage.Height);
+							}
+						}
+						if (width <= 0f || height <= 0f)
+						{
+							continue;
+						}
+						// Page sizes are given to the insert in inches.
+						if (!pDoc.DocCatalog.Pages.Insert(pageIndex, width / 72f, height / 72f, 1, Page.PageStyleEnum.Blank))
+						{
+							return false;
+						}
+					}
+					if (pageIndex < 0 || pageIndex >= pDoc.DocCatalog.Pages.Count)
+					{
+						continue;
+					}
+					Page page = pDoc.DocCatalog.Pages[pageIndex];
+					IInsertLayerData destInfo = (pDestInfo != null && i < pDestInfo.Pages.Count) ? pDestInfo : null;
+					foreach (Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.InsertFileData source in pSourceInfos)
+					{
+						DialogInsertPages.WorkingDoc = source.Document;
+						page.AddPageLayers(out List<DradeZa.OptionalContent.OCGroup> ocGroups, destInfo, source, i, isTarget, false, addLayersToBackground, processID);
+						pOCGroupList.AddRange(ocGroups);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex);
+				return false;
+			}
+			return true;
+		}
+
 		private void DialogInsertPages_Load(object sender, EventArgs e)
 		{
 			FormsUtil.LayoutVerticalButtons(this.listViewInsertFiles, new Button[]
