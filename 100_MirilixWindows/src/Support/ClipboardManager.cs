@@ -811,7 +811,8 @@ namespace Mirilix.Windows.Support
         /// undo step of their own, inside the caller's batch.
         /// </summary>
         /// <param name="pAnnotations">List of Annotation created from the paste. Calling function is responsible for refreshing the view</param>
-        public bool PasteItem(bool pIsAnnotationOnly, BBPointF pPastePoint, bool pPasteInPlace, bool pPasteOnTop, bool pSuppressAdderUndo, out List<Annotation> pAnnotations)
+        /// <param name="pIgnoreSnap">Ignore snapping the paste point.</param>
+        public bool PasteItem(bool pIsAnnotationOnly, BBPointF pPastePoint, bool pPasteInPlace, bool pPasteOnTop, bool pSuppressAdderUndo, out List<Annotation> pAnnotations, bool pIgnoreSnap = false)
         {
             pAnnotations = new List<Annotation>();
             if (pIsAnnotationOnly && !Clipboard.ContainsData("Mirilix.Windows.View.Input.BBCopyItem"))
@@ -821,7 +822,7 @@ namespace Mirilix.Windows.Support
             _suppressAdderUndo = pSuppressAdderUndo;
             try
             {
-                return PasteItem(true, pPastePoint, pPasteInPlace, false, false, out pAnnotations);
+                return PasteItem(true, pPastePoint, pPasteInPlace, false, pIgnoreSnap, out pAnnotations);
             }
             finally
             {
