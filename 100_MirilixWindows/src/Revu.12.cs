@@ -58,6 +58,7 @@ using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
+using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using _System = System;

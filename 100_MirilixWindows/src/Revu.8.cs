@@ -37,6 +37,7 @@ using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
+using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using Mirilix.Windows.Dialogs.BatchHyperlink;
 using Mirilix.Windows.Dialogs.BatchSlipsheet;
 using Mirilix.Windows.Dialogs.OCR;

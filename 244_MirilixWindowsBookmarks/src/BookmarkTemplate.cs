@@ -4,7 +4,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.IO;
-using Redline = Mirilix.Framework.Redline;
 using Properties = Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.UI.WPF;
@@ -16,6 +15,8 @@ using DradeZa;
 
 namespace Mirilix.Windows.Bookmarks
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One outline template stored as an XML file; Dirty marks changes not yet written to disk, and
     /// Loaded is only set once a file has been read and accepted.

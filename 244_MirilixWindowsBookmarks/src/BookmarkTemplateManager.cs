@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
-using Redline = Mirilix.Windows.Utilities.Redline;
 using Mirilix.Windows.Utilities;
 using System;
 using Mirilix.Types.Core.Interfaces;
@@ -16,10 +15,13 @@ using System.Windows;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Localization;
 using DradeZa;
+using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using Mirilix.Windows.Bookmarks.Template;
 
 namespace Mirilix.Windows.Bookmarks
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Holds the ordered template list and the active template, streamed through user settings.
     /// </summary>
@@ -63,7 +65,7 @@ namespace Mirilix.Windows.Bookmarks
 
         public void ManageTemplates()
         {
-            DialogManageBookmarkTemplates oDialog = new DialogManageBookmarkTemplates(ModuleBookmarks.Module.TemplateManager);
+            DialogManageBookmarkTemplates oDialog = new DialogManageBookmarkTemplates(BookmarksManager.Module.TemplateManager);
             oDialog.ShowDialog(Revu.Application.ParentWindow);
 
             if (OnTemplatesUpdate != null)

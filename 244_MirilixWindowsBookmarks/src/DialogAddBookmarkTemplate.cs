@@ -8,16 +8,19 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.Utilities.Redline;
-using Redline = Mirilix.Windows.Utilities.Redline;
 using Properties = Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Utilities;
+using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 
 
 namespace Mirilix.Windows.Bookmarks
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogAddBookmarkTemplate : BBWindow
     {
         #region MEMBERS
@@ -122,7 +125,7 @@ namespace Mirilix.Windows.Bookmarks
                 { 
                     saveFileDialog.FileName = FullPath;
                 }
-                if (saveFileDialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
+                if (saveFileDialog.ShowDialog(new Wpf32Window(this)) == System.Windows.Forms.DialogResult.OK)
                 {
                     m_sPath = Path.GetDirectoryName(saveFileDialog.FileName);
                     LocationText = ProcessRelative(saveFileDialog.FileName);
@@ -147,7 +150,7 @@ namespace Mirilix.Windows.Bookmarks
                 { 
                     openFileDialog.FileName = FullPath;
                 }
-                if (openFileDialog.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
+                if (openFileDialog.ShowDialog(new Wpf32Window(this)) == System.Windows.Forms.DialogResult.OK)
                 {
                     m_sPath = Path.GetDirectoryName(openFileDialog.FileName);
                     LocationText = ProcessRelative(openFileDialog.FileName);
@@ -233,16 +236,16 @@ namespace Mirilix.Windows.Bookmarks
                 oQuestion.SetupQuestion( Properties.Resources.StrOverwriteStructure, 
                                         String.Format( Properties.Resources.StrAreYouSureYouWantToOverwriteExistingStructure, Path.GetFileName( sFullPath ) ), 
                                         DialogQuestion.DialogQuestionEnum.YesNo );
-                if (oQuestion.ShowDialog(this) != System.Windows.Forms.DialogResult.Yes)
+                if (oQuestion.ShowDialog(new Wpf32Window(this)) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return false;
                 }
                 // The existing entry is removed before it is replaced, so the list will not hold
                 // two templates for one file.
-                BookmarkTemplate oExisting = ModuleBookmarks.Module.TemplateManager.FindTemplateByPath(sFullPath);
+                BookmarkTemplate oExisting = BookmarksManager.Module.TemplateManager.FindTemplateByPath(sFullPath);
                 if (oExisting != null)
                 {
-                    ModuleBookmarks.Module.TemplateManager.Delete(oExisting);
+                    BookmarksManager.Module.TemplateManager.Delete(oExisting);
                 }
             }
 

@@ -8,10 +8,11 @@ using Mirilix.Windows.Bookmarks.Template;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Windows.Utilities.UI.Support;
-using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Bookmarks
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Edits a BookmarkTemplate in place. Tree, move, delete, mode and rename handlers write to the
 	/// model at once, so Cancel has to reload it from disk to discard them.

@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 using DradeZa.Util;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Utilities.GUI;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.Utilities;
@@ -9,12 +11,14 @@ using Mirilix.Windows.Utilities.UI.Support;
 
 namespace Mirilix.Windows.Bookmarks
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog for listing, adding, importing, exporting, reordering and deleting bookmark structure
     /// templates held by a BookmarkTemplateManager. The list rows are rebuilt from the manager
     /// after most changes, so list order always follows manager order.
     /// </summary>
-    public class DialogManageBookmarkTemplates : Mirilix.Windows.Dialogs.Dialog
+    public class DialogManageBookmarkTemplates : Mirilix.Framework.Dialogs.Dialog
     {
         // Private Fields
 
@@ -183,7 +187,7 @@ namespace Mirilix.Windows.Bookmarks
                 {
                     string newStructureFilename = openFileDialog.FileName;
                     // Imports are kept in the preference folder under their original file name.
-                    string newStructureDestination = System.IO.Path.Combine(Redline.PreferenceCan.PREFERENCE_LOCATION_PATH, System.IO.Path.GetFileName(newStructureFilename));
+                    string newStructureDestination = System.IO.Path.Combine(Mirilix.Windows.Utilities.Redline.PreferenceCan.PREFERENCE_LOCATION_PATH, System.IO.Path.GetFileName(newStructureFilename));
                     // If the picked file already is that destination, it is registered without
                     // copying.
                     if (Win32Util.ComparePaths(newStructureFilename, newStructureDestination))
@@ -370,7 +374,7 @@ namespace Mirilix.Windows.Bookmarks
             this.groupBoxTemplates = new System.Windows.Forms.GroupBox();
             this.buttonExport = new System.Windows.Forms.Button();
             this.buttonImport = new System.Windows.Forms.Button();
-            this.listViewTemplates = new Mirilix.Windows.Utilities.UI.ListViewDoubleClick();
+            this.listViewTemplates = new Mirilix.Utilities.GUI.ListViewDoubleClick();
             this.columnHeaderName = new System.Windows.Forms.ColumnHeader();
             this.columnHeaderPath = new System.Windows.Forms.ColumnHeader();
             this.buttonModify = new System.Windows.Forms.Button();

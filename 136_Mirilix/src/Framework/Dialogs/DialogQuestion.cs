@@ -28,6 +28,7 @@ namespace Mirilix.Framework.Dialogs
 			Yes_No_Retry,
 			Open_Save_Cancel,
 			YesNo = Yes_No,
+			YesNoCancel = Yes_No_Cancel,
 		}
 
 		private CheckBox checkBox;

@@ -1,0 +1,42 @@
+using Mirilix.Framework.Dock;
+using Mirilix.Windows.Bookmarks;
+
+namespace Mirilix.Windows.Dialogs.Bookmarks.eXtreme
+{
+    /// <summary>
+    /// Holds the bookmark structure templates of the bookmarks tab: the template manager streams
+    /// them through the user settings and opens the dialog that manages them, and is tied to the
+    /// profile once the bookmarks tab is loaded.
+    /// </summary>
+    public class BookmarksManager
+    {
+        private readonly BookmarkTemplateManager _templateManager;
+
+        /// <summary>
+        /// The last instance constructed; the bookmarks tab reads the templates through it.
+        /// </summary>
+        public static BookmarksManager Module { get; private set; }
+
+        public BookmarkTemplateManager TemplateManager => _templateManager;
+
+        public BookmarksManager(DockTabs pDockTabs, IShowMessage messageManager)
+        {
+            BookmarksManager.Module = this;
+            // Registers itself with the preference manager, so the saved templates are streamed
+            // in from here on.
+            _templateManager = new BookmarkTemplateManager();
+
+            pDockTabs.OnDockTabLoaded += DockTabs_OnDockTabLoaded;
+        }
+
+        private void DockTabs_OnDockTabLoaded(DockTab pDockTab)
+        {
+            // The templates follow the active profile from the first load of the bookmarks tab,
+            // as the tab's structure panel reads them.
+            if (pDockTab.Key == ADockTabs.Bookmarks)
+            {
+                _templateManager.Register();
+            }
+        }
+    }
+}
