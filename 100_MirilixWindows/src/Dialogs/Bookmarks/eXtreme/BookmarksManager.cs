@@ -1,16 +1,18 @@
 using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
 using Mirilix.Windows.Bookmarks;
 
 namespace Mirilix.Windows.Dialogs.Bookmarks.eXtreme
 {
     /// <summary>
     /// Holds the bookmark structure templates of the bookmarks tab: the template manager streams
-    /// them through the user settings and opens the dialog that manages them, and is tied to the
-    /// profile once the bookmarks tab is loaded.
+    /// them through the user settings and opens the dialog that manages them, and follows the
+    /// active profile once the bookmarks tab is loaded.
     /// </summary>
     public class BookmarksManager
     {
         private readonly BookmarkTemplateManager _templateManager;
+        private bool _registered;
 
         /// <summary>
         /// The last instance constructed; the bookmarks tab reads the templates through it.
@@ -31,10 +33,13 @@ namespace Mirilix.Windows.Dialogs.Bookmarks.eXtreme
 
         private void DockTabs_OnDockTabLoaded(DockTab pDockTab)
         {
-            // The templates follow the active profile from the first load of the bookmarks tab,
-            // as the tab's structure panel reads them.
-            if (pDockTab.Key == ADockTabs.Bookmarks)
+            // The profile manager takes one registration per key, so the templates are tied to
+            // the profile on the first load of the bookmarks tab only. A profile that brings other
+            // templates refreshes the tab.
+            if (!_registered && pDockTab is DockTabBookmarks bookmarks)
             {
+                _registered = true;
+                _templateManager.OnTemplatesUpdate += bookmarks.RefreshDisplay;
                 _templateManager.Register();
             }
         }
