@@ -740,7 +740,7 @@ namespace Mirilix.Windows
             {               
                 if (pIsClassicCompare)
                 {
-                    DialogCompareDocuments.ShowCompareDialog(pActivePageIndex, pSelectedPages, _messageManager);
+                    CompareDocumentsViewModel.Show(Redline.Core, pActivePageIndex, pSelectedPages);
                 }
                 else
                 {

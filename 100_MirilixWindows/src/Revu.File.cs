@@ -674,7 +674,7 @@ namespace Mirilix.Windows
 				}
 				if (pIsClassicCompare)
 				{
-					DialogCompareDocuments.ShowCompareDialog(pActivePageIndex, pSelectedPages, this._messageManager);
+					CompareDocumentsViewModel.Show(Redline.Core, pActivePageIndex, pSelectedPages);
 					return;
 				}
 				CompareDocumentsViewModel.Show(Redline.Core);

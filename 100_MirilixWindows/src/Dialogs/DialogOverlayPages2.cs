@@ -2604,22 +2604,7 @@ namespace Mirilix.Windows.Dialogs
 
         private void UnflattenDeleteMarkups(Page pPage)
         {
-            // Markups are unflattened before all annotations are deleted, so flattened marks are
-            // removed too and do not stay in the page content.
-            pPage.UnFlattenMarkups(OVERLAY_ID);
-
-            // The list is copied first because deleting while enumerating would change the
-            // collection during the loop.
-            List<Annotation> oMarkups = new List<Annotation>();
-            foreach (Annotation markup in pPage.Annotations)
-            {
-                oMarkups.Add(markup);
-            }
-
-            for (int i = 0; i < oMarkups.Count; i++)
-            {
-                pPage.Annotations.Delete(oMarkups[i], false);
-            }
+            OverlayPages.OverlayPagesManager.UnflattenDeleteMarkups(pPage, OVERLAY_ID);
         }
         #endregion
 

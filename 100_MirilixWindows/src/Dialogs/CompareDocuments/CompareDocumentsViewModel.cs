@@ -62,6 +62,24 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             }
         }
 
+        /// <summary>
+        /// Shows the dialog with document A on the given active page or, when several pages are
+        /// selected, on those pages as its custom range; on OK it compares them.
+        /// </summary>
+        public static void Show(Redline pRedline, int pActivePageIndex, List<int> pSelectedPages)
+        {
+            using (var serviceApi = new CompareDocsServiceAPI(pRedline.Documents, null, PDFFactory.Worker.GetActiveGraphicsFactory(),
+                                                              pRedline.GetInvoker(), pRedline.DocumentsOnPromptPassword, null, null))
+            {
+                var viewModel = new CompareDocumentsViewModel(pRedline, serviceApi);
+                viewModel.SelectPagesOfA(pActivePageIndex, pSelectedPages);
+                if (viewModel.DialogService.ShowModal(viewModel) == BBDialogResult.OK)
+                {
+                    viewModel.Compare();
+                }
+            }
+        }
+
         public CompareDocumentsViewModel(Redline pRedline, CompareDocsServiceAPI pServiceApi)
         {
             _redline = pRedline;
@@ -259,6 +277,23 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 _pointsA = pointsA;
                 _pointsB = pointsB;
                 RaisePropertyChanged(nameof(IsAligned));
+            }
+        }
+
+        /// <summary>
+        /// Starts document A on the zero-based active page; two or more zero-based selected pages
+        /// become its custom range, written one-based.
+        /// </summary>
+        private void SelectPagesOfA(int pActivePageIndex, List<int> pSelectedPages)
+        {
+            if (pActivePageIndex >= 0)
+            {
+                DocA.SetCurrentPageByIndex(pActivePageIndex);
+            }
+            if (pSelectedPages != null && pSelectedPages.Count > 1)
+            {
+                DocA.PageRangeSelected = DocA.PageRangeOptions.ElementAtOrDefault(2);
+                DocA.CustomLabel = string.Join(",", pSelectedPages.Select(p => (p + 1).ToString()));
             }
         }
 
