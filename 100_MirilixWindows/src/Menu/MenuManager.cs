@@ -142,6 +142,10 @@ namespace Mirilix.Windows.Menu {
 
             _featureSearch = new FeatureSearch();
             _mainMenuItems = new Dictionary<string, ToolStripMenuItem>();
+            // The features build their menu items as this menu's pinnable items, which carry the
+            // key, image name and markup-mode flag the menu reads.
+            AFeature.MenuItemFactory = (text, imageName, id) => new NorraReltripMenuItemPinnable(text, imageName, id);
+            NorraReltripMenuItemPinnable.SetPinHandlers(Mirilix.Framework.Redline.Core.Container.CanPinFeature, Mirilix.Framework.Redline.Core.Container.GetPinDropDown);
             BuildMainMenu();
 
             m_oHotWordPopTimer = new Timer();
@@ -1202,7 +1206,7 @@ namespace Mirilix.Windows.Menu {
                     feature = _featureManager[def.Feature];
                 }
                 var text = string.IsNullOrEmpty(def.Text) ? feature.DisplayString : def.Text;
-                menuItem = def.AllowInvisible ? feature.BuildMenuItemAllowInvisible(text, def.Param) : feature.BuildMenuItem(text, def.Param);
+                menuItem = (ToolStripMenuItem)(def.AllowInvisible ? feature.BuildMenuItemAllowInvisible(text, def.Param) : feature.BuildMenuItem(text, def.Param));
             }
 
             // Every created item reports its drop-down clicks to MenuMouseDown, which returns

@@ -468,6 +468,13 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
         }
 
         /// <summary>
+        /// Makes the menu items of every feature from the display string, the feature's image name
+        /// and its id, when the application supplies its own menu item type; without it the
+        /// feature builds a ToolStripMenuItemPinnable.
+        /// </summary>
+        public static Func<string, string, string, ToolStripMenuItem> MenuItemFactory { get; set; }
+
+        /// <summary>
         /// Builds a menu item for the feature
         /// </summary>
         /// <param name="pDisplayString">The display string</param>
@@ -478,8 +485,9 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             if (null == m_lMenuItems) {
                 m_lMenuItems = new List<ToolStripMenuItem>();
             }
-            ToolStripMenuItem lMenuItem
-                = new ToolStripMenuItemPinnable(pDisplayString, ActiveIcon, this.m_sID);
+            ToolStripMenuItem lMenuItem = MenuItemFactory != null
+                ? MenuItemFactory(pDisplayString, ImageName, this.m_sID)
+                : new ToolStripMenuItemPinnable(pDisplayString, ActiveIcon, this.m_sID);
             lMenuItem.Tag = pParameter;
             // The virtual ShortcutString lets derived features show a shortcut hint; an empty
             // string leaves the item's default.
