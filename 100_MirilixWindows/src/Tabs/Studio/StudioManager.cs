@@ -1273,7 +1273,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (m_oStudioCacheService == null)
             {
                 var oResolvedUserCodeProvider = ResolveUserCodeProvider();
-                var hostnameProvider = ResolveHostnameProvider();
+                var hostnameProvider = HostnameProvider;
 
                 ProjectItemRepositoryFactory oRepositoryFactory = new ProjectItemRepositoryFactory((userEmail, publicProjectID) =>
                 {

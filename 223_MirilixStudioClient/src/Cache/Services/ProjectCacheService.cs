@@ -9,10 +9,32 @@ namespace Mirilix.Studio.Client.Cache.Services
     {
         private readonly IProjectHierarchyCacheService projectHierarchyServiceFacade;
 
+        private readonly IProjectInfoCacheService projectInfoCacheService;
+
         public ProjectCacheService(IProjectHierarchyCacheService projectHierarchyServiceFacade)
         {
             this.projectHierarchyServiceFacade = projectHierarchyServiceFacade;
         }
+
+        /// <summary>
+        /// A project cache that also answers from the cached project information (members,
+        /// privileges, sessions).
+        /// </summary>
+        public ProjectCacheService(IProjectHierarchyCacheService projectHierarchyServiceFacade, IProjectInfoCacheService projectInfoCacheService)
+            : this(projectHierarchyServiceFacade)
+        {
+            this.projectInfoCacheService = projectInfoCacheService;
+        }
+
+        /// <summary>
+        /// The cache of the projects' folders and files.
+        /// </summary>
+        public IProjectHierarchyCacheService HierarchyCacheService => projectHierarchyServiceFacade;
+
+        /// <summary>
+        /// The cache of the projects' information, or null when this cache holds none.
+        /// </summary>
+        public IProjectInfoCacheService InfoCacheService => projectInfoCacheService;
 
         /// <summary>
         /// recursive loads the whole subtree. Otherwise the folder comes back with only its direct

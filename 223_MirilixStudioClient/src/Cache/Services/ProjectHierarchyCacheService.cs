@@ -21,6 +21,11 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// This loads one level only, so child folders come back without their own children. Child
         /// IDs with no cached record are skipped silently.
         /// </summary>
+        /// <summary>
+        /// Opens the folder and file tables of each project's cache.
+        /// </summary>
+        public ProjectItemRepositoryFactory RepositoryFactory => repoFactory;
+
         public ProjectFolder LoadFolder(string userEmail, string publicProjectID, int projectFolderID)
         {
             var folderRepo = repoFactory.GetFolderRepo(userEmail, publicProjectID);
