@@ -36,7 +36,7 @@ namespace Mirilix.Studio.Client.Cache.Services
 
             var response = new MirilixCollaborationResponse();
             response.ProjectFolders.Add(projectFolder);
-            return Serialization.SerializeObjectToXML(response);
+            return SDK.Data.Serialization.SerializeObjectToXML(response);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Client.Cache.Services
 
             var response = new MirilixCollaborationResponse();
             response.UserPermissions.Add(privileges);
-            return Serialization.SerializeObjectToXML(response);
+            return SDK.Data.Serialization.SerializeObjectToXML(response);
         }
 
         /// <summary>
