@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Studio.Client.Cache.Metadata;
@@ -11,6 +12,9 @@ namespace Mirilix.Studio.Client.Cache.Services
         private readonly IHostnameProvider hostnameProvider;
         private readonly ProjectItemRepositoryFactory repoFactory;
 
+        private readonly IRepository<ProjectItemKey, ProjectFolderMetadata> folderRepository;
+        private readonly IRepository<ProjectItemKey, ProjectFileMetadata> fileRepository;
+
         public ProjectHierarchyCacheService(IHostnameProvider hostnameProvider, ProjectItemRepositoryFactory repoFactory)
         {
             this.hostnameProvider = hostnameProvider;
@@ -18,17 +22,95 @@ namespace Mirilix.Studio.Client.Cache.Services
         }
 
         /// <summary>
+        /// A hierarchy cache over folder and file stores that hold the items of every project,
+        /// keyed by host, user, project and item.
+        /// </summary>
+        public ProjectHierarchyCacheService(IHostnameProvider hostnameProvider, IRepository<ProjectItemKey, ProjectFolderMetadata> folderRepository, IRepository<ProjectItemKey, ProjectFileMetadata> fileRepository)
+        {
+            this.hostnameProvider = hostnameProvider;
+            this.folderRepository = folderRepository;
+            this.fileRepository = fileRepository;
+        }
+
+        /// <summary>
+        /// The cached folders of one project, by item ID.
+        /// </summary>
+        public SDK.IRepository<int, ProjectFolderMetadata> GetFolderRepo(string userEmail, string publicProjectID)
+        {
+            if (repoFactory != null)
+            {
+                return repoFactory.GetFolderRepo(userEmail, publicProjectID);
+            }
+
+            ProjectItemKeyRepository<ProjectFolderMetadata> folderRepo = null;
+            folderRepo = new ProjectItemKeyRepository<ProjectFolderMetadata>(hostnameProvider, folderRepository, userEmail, publicProjectID,
+                                                                             () => GetProjectItemIDs(folderRepo, true));
+            return folderRepo;
+        }
+
+        /// <summary>
+        /// The cached files of one project, by item ID.
+        /// </summary>
+        public SDK.IRepository<int, ProjectFileMetadata> GetFileRepo(string userEmail, string publicProjectID)
+        {
+            if (repoFactory != null)
+            {
+                return repoFactory.GetFileRepo(userEmail, publicProjectID);
+            }
+
+            var folderRepo = GetFolderRepo(userEmail, publicProjectID);
+            return new ProjectItemKeyRepository<ProjectFileMetadata>(hostnameProvider, fileRepository, userEmail, publicProjectID,
+                                                                     () => GetProjectItemIDs(folderRepo, false));
+        }
+
+        /// <summary>
+        /// The IDs of the cached folders (with the root, ID 0) or of the cached files of a project,
+        /// found by walking down the folder tree from the root.
+        /// </summary>
+        public static List<int> GetProjectItemIDs(SDK.IRepository<int, ProjectFolderMetadata> folderRepo, bool folders)
+        {
+            var itemIDs = new List<int>();
+            var visited = new HashSet<int>();
+            var toVisit = new Stack<int>();
+            toVisit.Push(0);
+            while (toVisit.Count > 0)
+            {
+                int folderID = toVisit.Pop();
+                if (!visited.Add(folderID))
+                {
+                    continue;
+                }
+
+                var folder = folderRepo.Retrieve(folderID);
+                if (folder == null)
+                {
+                    continue;
+                }
+
+                if (folders)
+                {
+                    itemIDs.Add(folderID);
+                }
+                else
+                {
+                    itemIDs.AddRange(folder.GetProjectFileIDs());
+                }
+
+                foreach (var subFolderID in folder.GetProjectFolderIDs())
+                {
+                    toVisit.Push(subFolderID);
+                }
+            }
+            return itemIDs;
+        }
+
+        /// <summary>
         /// This loads one level only, so child folders come back without their own children. Child
         /// IDs with no cached record are skipped silently.
         /// </summary>
-        /// <summary>
-        /// Opens the folder and file tables of each project's cache.
-        /// </summary>
-        public ProjectItemRepositoryFactory RepositoryFactory => repoFactory;
-
         public ProjectFolder LoadFolder(string userEmail, string publicProjectID, int projectFolderID)
         {
-            var folderRepo = repoFactory.GetFolderRepo(userEmail, publicProjectID);
+            var folderRepo = GetFolderRepo(userEmail, publicProjectID);
 
             var projectFolderMetadata = folderRepo.Retrieve(projectFolderID);
 
@@ -49,7 +131,7 @@ namespace Mirilix.Studio.Client.Cache.Services
                 }
             }
             
-            var fileRepo = repoFactory.GetFileRepo(userEmail, publicProjectID);
+            var fileRepo = GetFileRepo(userEmail, publicProjectID);
 
             foreach (var fileID in projectFolderMetadata.GetProjectFileIDs())
             {
@@ -70,7 +152,7 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public ProjectFolder LoadTree(string userEmail, string publicProjectID, int projectFolderID)
         {
-            var iterator = new ProjectFolderMetadataDepthFirstIterator(hostnameProvider, repoFactory.GetFolderRepo(userEmail, publicProjectID), userEmail, publicProjectID, 0);
+            var iterator = new ProjectFolderMetadataDepthFirstIterator(hostnameProvider, GetFolderRepo(userEmail, publicProjectID), userEmail, publicProjectID, 0);
 
 
             var rootFolder = iterator.FirstOrDefault(p => p.ID == projectFolderID);
@@ -97,7 +179,7 @@ namespace Mirilix.Studio.Client.Cache.Services
         {
             // go through the folders for this folder
 
-            var folderRepo = repoFactory.GetFolderRepo(userEmail, publicProjectID);
+            var folderRepo = GetFolderRepo(userEmail, publicProjectID);
 
             var projectFolderMetadata = folderRepo.Retrieve(currentResponse.ID);
 
@@ -118,7 +200,7 @@ namespace Mirilix.Studio.Client.Cache.Services
 
             // now go through the items in each folder
 
-            var fileRepo = repoFactory.GetFileRepo(userEmail, publicProjectID);
+            var fileRepo = GetFileRepo(userEmail, publicProjectID);
 
             foreach (var fileID in projectFolderMetadata.GetProjectFileIDs())
             {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Studio.Client.Cache.Exceptions;
-using Mirilix.Studio.Client.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 
 namespace Mirilix.Studio.Client.Cache.Services
 {
@@ -21,7 +19,22 @@ namespace Mirilix.Studio.Client.Cache.Services
             this.projectCacheService = projectCacheService;
         }
 
-        private ProjectItemRepositoryFactory RepositoryFactory => (projectCacheService.HierarchyCacheService as ProjectHierarchyCacheService)?.RepositoryFactory;
+        /// <summary>
+        /// The Studio cache with the account cache (credentials, account information,
+        /// configurations, project sets and session nodes) beside the project cache.
+        /// </summary>
+        public StudioCacheService(IAccountCacheService accountCacheService, ProjectCacheService projectCacheService)
+            : this(projectCacheService)
+        {
+            AccountCacheService = accountCacheService;
+        }
+
+        /// <summary>
+        /// The account cache, or null when this cache holds the projects only.
+        /// </summary>
+        public IAccountCacheService AccountCacheService { get; }
+
+        private ProjectHierarchyCacheService Hierarchy => projectCacheService.HierarchyCacheService as ProjectHierarchyCacheService;
 
         /// <summary>
         /// The folder (with its whole tree when recursive) as the XML of a response holding it.
@@ -60,19 +73,19 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public SyncState GetState(string userEmail, string publicProjectID, int itemID)
         {
-            var factory = RepositoryFactory;
-            if (factory == null)
+            var hierarchy = Hierarchy;
+            if (hierarchy == null)
             {
                 return SyncState.Passive;
             }
 
-            var folder = factory.GetFolderRepo(userEmail, publicProjectID).Retrieve(itemID);
+            var folder = hierarchy.GetFolderRepo(userEmail, publicProjectID).Retrieve(itemID);
             if (folder != null)
             {
                 return folder.SyncState;
             }
 
-            var file = factory.GetFileRepo(userEmail, publicProjectID).Retrieve(itemID);
+            var file = hierarchy.GetFileRepo(userEmail, publicProjectID).Retrieve(itemID);
             return file?.SyncState ?? SyncState.Passive;
         }
 
@@ -82,13 +95,13 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public SyncState ComputeSyncState(string userEmail, string publicProjectID, int itemID)
         {
-            var factory = RepositoryFactory;
-            if (factory == null)
+            var hierarchy = Hierarchy;
+            if (hierarchy == null)
             {
                 return SyncState.Passive;
             }
 
-            var folderRepo = factory.GetFolderRepo(userEmail, publicProjectID);
+            var folderRepo = hierarchy.GetFolderRepo(userEmail, publicProjectID);
             int parentID;
             var folder = folderRepo.Retrieve(itemID);
             if (folder != null)
@@ -101,7 +114,7 @@ namespace Mirilix.Studio.Client.Cache.Services
             }
             else
             {
-                var file = factory.GetFileRepo(userEmail, publicProjectID).Retrieve(itemID);
+                var file = hierarchy.GetFileRepo(userEmail, publicProjectID).Retrieve(itemID);
                 if (file == null)
                 {
                     return SyncState.Passive;
@@ -146,12 +159,44 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public bool HasIncludedItems(string userEmail, string publicProjectID, int itemID)
         {
-            var factory = RepositoryFactory;
-            if (factory == null)
+            var hierarchy = Hierarchy;
+            if (hierarchy == null)
             {
                 return false;
             }
-            return factory.GetFolderRepo(userEmail, publicProjectID).HasIncludedItems(itemID, factory.GetFileRepo(userEmail, publicProjectID));
+
+            var folderRepo = hierarchy.GetFolderRepo(userEmail, publicProjectID);
+            var fileRepo = hierarchy.GetFileRepo(userEmail, publicProjectID);
+            var visited = new HashSet<int>();
+            var toVisit = new Stack<int>();
+            toVisit.Push(itemID);
+            while (toVisit.Count > 0)
+            {
+                int folderID = toVisit.Pop();
+                if (!visited.Add(folderID))
+                {
+                    continue;
+                }
+
+                var folder = folderRepo.Retrieve(folderID);
+                if (folder == null)
+                {
+                    continue;
+                }
+                if (folder.SyncState == SyncState.Include)
+                {
+                    return true;
+                }
+                if (folder.GetProjectFileIDs().Any(fileID => fileRepo.Retrieve(fileID)?.SyncState == SyncState.Include))
+                {
+                    return true;
+                }
+                foreach (var subFolderID in folder.GetProjectFolderIDs())
+                {
+                    toVisit.Push(subFolderID);
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -159,16 +204,16 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public IEnumerable<int> GetIncludedFileIDs(string userEmail, string publicProjectID)
         {
-            var factory = RepositoryFactory;
-            if (factory == null)
+            var hierarchy = Hierarchy;
+            if (hierarchy == null)
             {
                 return Enumerable.Empty<int>();
             }
 
-            return factory.GetFileRepo(userEmail, publicProjectID).RetrieveAll()
-                          .Where(file => ComputeSyncState(userEmail, publicProjectID, file.ID) == SyncState.Include)
-                          .Select(file => file.ID)
-                          .ToList();
+            var folderRepo = hierarchy.GetFolderRepo(userEmail, publicProjectID);
+            return ProjectHierarchyCacheService.GetProjectItemIDs(folderRepo, false)
+                                               .Where(fileID => ComputeSyncState(userEmail, publicProjectID, fileID) == SyncState.Include)
+                                               .ToList();
         }
 
         /// <summary>
@@ -176,13 +221,13 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public void UpdateProjectItem(string userEmail, string publicProjectID, int itemID, SyncState state)
         {
-            var factory = RepositoryFactory;
-            if (factory == null)
+            var hierarchy = Hierarchy;
+            if (hierarchy == null)
             {
                 return;
             }
 
-            var folderRepo = factory.GetFolderRepo(userEmail, publicProjectID);
+            var folderRepo = hierarchy.GetFolderRepo(userEmail, publicProjectID);
             var folder = folderRepo.Retrieve(itemID);
             if (folder != null)
             {
@@ -191,7 +236,7 @@ namespace Mirilix.Studio.Client.Cache.Services
                 return;
             }
 
-            var fileRepo = factory.GetFileRepo(userEmail, publicProjectID);
+            var fileRepo = hierarchy.GetFileRepo(userEmail, publicProjectID);
             var file = fileRepo.Retrieve(itemID);
             if (file != null)
             {
