@@ -26,6 +26,7 @@ using Mirilix.Studio.Client;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.AcroForms;
+using Mirilix.Windows.Acroforms.Tabs;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Dialogs.Preferences;

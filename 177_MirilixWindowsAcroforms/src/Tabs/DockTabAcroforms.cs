@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Core.Framework.Support.Annotations;
@@ -17,7 +17,6 @@ using Mirilix.Windows.Tabs.PropertyPanels;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Windows.User;
-using Mirilix.Windows.Model;
 using Mirilix.Core.Localization.Properties;
 using DradeZa.Util;
 using Mirilix.Windows.Dialogs.AcroForms;
@@ -26,20 +25,20 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using DradeZa.Security;
-using Mirilix.Core.Application.Command;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.Model.Properties;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Core.Application;
 using Mirilix.Windows.Utilities.Brand;
-using DradeZa.Settings;
 using Mirilix.Windows.Utilities;
-using Mirilix.Windows.Utilities.OCR;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WPF;
 
 namespace Mirilix.Windows.Acroforms.Tabs
 {
+	using PDF = DradeZa;
+	using Redline = Mirilix.Framework.Redline;
+	using DockTab = Mirilix.Framework.Dock.DockTab;
+
 	/// <summary>
 	/// Creates the Acroform dockable window pane.
 	/// </summary>

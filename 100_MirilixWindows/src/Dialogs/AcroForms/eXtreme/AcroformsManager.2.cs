@@ -2,6 +2,7 @@ using Mirilix.Core.Application.FormDetection;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Windows.Acroforms.Tabs;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support.Annotations;

@@ -353,6 +353,24 @@ namespace Mirilix.Framework.View.Input
 			get { return false; }
 		}
 
+		/// <summary>
+		/// Key of the add tool this interaction works for: an add tool's own key, and for an edit
+		/// mode the add tool it returns to.
+		/// </summary>
+		protected virtual string AddMode
+		{
+			get { return Key; }
+		}
+
+		/// <summary>
+		/// Key of the family of tools this interaction belongs to; tools that share it stand for
+		/// one tool (the form field tools all give "AddAcroformField"). By default, its add tool's key.
+		/// </summary>
+		public virtual string FriendCategory
+		{
+			get { return AddMode; }
+		}
+
 		public virtual Boolean DrawSpacesInDrawBuffer
 		{
 			get { return IsMarkup || DradeZa.APreferences.Keg.SpaceHighlight; }
