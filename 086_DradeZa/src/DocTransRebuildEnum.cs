@@ -59,5 +59,7 @@ public enum DocTransRebuildEnum : long
 	DocTransRebuildExtreme = 0x2000000000,
 	// The OCR pass's transactions (the OCR dialog's per document, the text-layer merge's per chunk); passed to TransactionStart only
 	TransWindowRender = 0x4000000000,
-	ClearRender = 0x8000000000
+	ClearRender = 0x8000000000,
+	// The form fields tab's reorders (tab order, calculation order); passed to TransactionStart only
+	Refresh = 0x10000000000
 }

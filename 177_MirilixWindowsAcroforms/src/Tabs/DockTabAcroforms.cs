@@ -38,6 +38,13 @@ namespace Mirilix.Windows.Acroforms.Tabs
 	using PDF = DradeZa;
 	using Redline = Mirilix.Framework.Redline;
 	using DockTab = Mirilix.Framework.Dock.DockTab;
+	using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+	using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
+	using AnnotationManager = Mirilix.Framework.Support.Annotations.AnnotationManager;
+	using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
+	using TriangleDirectionEnu = Mirilix.Utilities.GUI.Support.TriangleDirectionEnu;
+	using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
+	using DialogMessage = Mirilix.Framework.Dialogs.DialogMessage;
 
 	/// <summary>
 	/// Creates the Acroform dockable window pane.
@@ -288,7 +295,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			this.Controls.SetChildIndex(m_oTextBoxPhantom, 0);
 		} /* DocTabAcroforms */
 
-		public override NorraReltrip BuildToolStrip()
+		public override Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip BuildToolStrip()
 		{
 			// Properties (dropdown)
 			m_oDropDownTabOrder = new NorraReltripDropDownButton(Resources.StrFeatureForms) { UseBoldFont = true };
@@ -296,7 +303,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			m_oDropDownTabOrder.AutoToolTip = false;
 
-			NorraReltrip oToolStrip = new NorraReltrip() { GripStyle = ToolStripGripStyle.Hidden };
+			Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip oToolStrip = new Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip() { GripStyle = ToolStripGripStyle.Hidden };
 			oToolStrip.Items.Add(m_oDropDownTabOrder);
 
 			RebuildDropDownTabOrder();
@@ -641,7 +648,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				{
 					// context
 					bool bEnable = true;
-					Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+					AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
 					// Delete and rename work only while the add-field or edit-field tool is
 					// active.
 					if (!(oInteraction is AddField) && !(oInteraction is EditField))
@@ -937,7 +944,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					if (UsedInCalculation(oWidget.FormField))
 					{
 						DialogQuestion oMessage = new DialogQuestion();
-						oMessage.Image = DialogMessage.DialogBoxImageEnu.InformationImageShow;
+						oMessage.Image = DialogMessage.DialogBoxImageEnu.Message;
 						oMessage.SetupQuestion(BrandManager.ProductNameShort, Resources.StrWarnRenamingCalculationField,
 															DialogQuestion.DialogQuestionEnum.YesNo);
 						// Cancel drops the rename, Yes also rewrites the name inside the
@@ -1069,10 +1076,10 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				case AcroFormField.CalculationCategory.Custom:
 					oScript = pField.ActionFieldCalculate.Code.Script;
 					break;
-				case AcroFormField.CalculationCategory.Simplifyable:
+				case AcroFormField.CalculationCategory.Simplified:
 					oScript = pField.GetCalculationSimplifiedScript();
 					break;
-				case AcroFormField.CalculationCategory.SimpleCalculation:
+				case AcroFormField.CalculationCategory.Operation:
 					{
 						string strOp;
 						pField.GetSimpleCalculationParams(out strOp, out oScript);
@@ -1124,7 +1131,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 		#region Menus
 
-		public override BBContextMenuStrip BuildContextMenu()
+		public override ContextMenuStrip BuildContextMenu()
 		{
 			m_oCMDelete = new NorraReltripMenuItem(Resources.StrDelete);
 			m_oCMDelete.Click += delegate
@@ -1314,7 +1321,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		/// <param name="pSilent"></param>
 		/// <param name="pCancelled"></param>
 		/// <param name="pRemoteLoading"></param>
-		private void BatchAnnotationManagerOnBeforeEndBatch(List<AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading)
+		private void BatchAnnotationManagerOnBeforeEndBatch(List<BatchAnnotationManager.AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading)
 		{
 			//validate if the added items were widgets first
 			//perform tab sort again after a widget add actually triggers an annotations rebuild
@@ -1412,7 +1419,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		{
 			if (pAnnotation == null || pAnnotation.Count == 0)
 			{
-				tlView.UpdateSelectedNodes(null);
+				tlView.UpdateSelectedNodes(null, true);
 				tlView.Invalidate();
 				return;
 			}
@@ -1446,7 +1453,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					tlView.SelectedNode = oSelectedNodes[0];
 
 					tlView.ForceNodeVisible(tlView.SelectedNode, true);
-					tlView.UpdateSelectedNodes(oSelectedNodes);
+					tlView.UpdateSelectedNodes(oSelectedNodes, true);
 
 					if (oSelectedNodes.Count == 1)
 					{
@@ -1598,7 +1605,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                 }
             }
 
-            Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+            AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
             if (!(oInteraction is AddField) && !(oInteraction is EditField))
             {
                 return;
@@ -1669,7 +1676,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                     }
                 }
 
-                Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+                AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
                 if (!(oInteraction is AddField) && !(oInteraction is EditField))
                 {
                     return;
@@ -1815,7 +1822,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				tlView.SelectedNode = oSelectedNode;
 			}
 
-			Redline.Core.DoViewRefresh(Redline.Core.ActiveDocumentView, RefreshFlags.None);
+			Redline.Core.DoViewRefresh(Redline.Core.ActiveDocumentView);
 		} /* OnSelectedAnnotationsChanged */
 
 		#region public callbacks for global
@@ -1931,7 +1938,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			// The tree is cleared even for a null context, so closing a document leaves the panel
 			// empty. The finally block still recalculates the layout after the early return.
-			tlView.ClearManualNodes();
+			tlView.ClearManualNodes(true);
 			try
 			{
 				if (pDocumentContext == null)
@@ -2006,7 +2013,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				// If the page annotations are not available yet, the spinner starts and the tree
 				// keeps only the empty document node. Core_OnAnnotationsLoaded rebuilds the tree
 				// once loading finishes.
-				if (Redline.Core.AnnotationManager.LoadAnnotationsStart(pObject as PDF.Document) == AnnotationManager.LoadStatus.Available)
+				if (Redline.Core.AnnotationManager.LoadAnnotationsStart(pObject as PDF.Document) == AnnotationManager.LoadStatus.Complete)
 				{
 					SpinnerStop();
 
@@ -2117,7 +2124,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 							if (oNodeRadioGroup != null) //this widget is a child of a radio group, should add to radio group node
 							{
 								oNodeRadioGroup.AddChild(oNode2);
-								oNode2.ImageName = "FormsRadioButton";
+								oNode2.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioButton");
 							}
 							else if (pParent == null)
 							{
@@ -2181,34 +2188,34 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			if (pAnnotation.FormField is AcroFormFieldText)
 			{
-				oNode.ImageName = "FormsTextField";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsTextField");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldSignature)
 			{
-				oNode.ImageName = "FormsDigitalSignature";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsDigitalSignature");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldButtonCheckBox)
 			{
 				if (((AcroFormFieldButtonCheckBox)pAnnotation.FormField).Radio)
 				{
-					oNode.ImageName = "FormsRadioButton";
+					oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioButton");
 				}
 				else
 				{
-					oNode.ImageName = "FormsCheckBox";
+					oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsCheckBox");
 				}
 			}
 			else if (pAnnotation.FormField is AcroFormFieldButton)
 			{
-				oNode.ImageName = "FormsButton";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsButton");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldChoiceComboBox)
 			{
-				oNode.ImageName = "FormsComboBox";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsComboBox");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldChoiceListBox)
 			{
-				oNode.ImageName = "FormsListBox";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsListBox");
 			}
 
 			return oNode;
@@ -2220,7 +2227,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			oNode.DrawsHierarchy = true;
 			oNode.AddSubItem(new TLSubItemPage(pPage));
 			oNode.Tag = pPage;
-			oNode.ImageName = "FormsPage";
+			oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsPage");
 			return oNode;
 		} /* CreateNode */
 
@@ -2230,7 +2237,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			oNode.DrawsHierarchy = true;
 			oNode.AddSubItem(new TLSubItemAcroFormGroupField(formField));
 			oNode.Tag = formField;
-			oNode.ImageName = "FormsRadioGroup";
+			oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioGroup");
 			return oNode;
 		} /* CreateNode */
 
@@ -3034,7 +3041,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 							g.DrawLine(dashLine, fRect.X + m_oTLView.StandardTextHeight, iYMajor, fRect.X + fRect.Width, iYMajor);
 							dashLine.Dispose();
 
-							Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X + m_oTLView.StandardTextHeight, iYMajor), 4);
+							DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X + m_oTLView.StandardTextHeight, iYMajor), 4);
 							break;
 						}
 				    case DragTargetEnum.Sibling:
@@ -3046,7 +3053,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                           g.DrawLine(penNewDragTarget, fRect.X, iYMajor, fRect.X + fRect.Width, iYMajor);
                           penNewDragTarget.Dispose();
 
-                          Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X, iYMajor), 4);
+                          DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X, iYMajor), 4);
 					    break;
 					}
 				    case DragTargetEnum.Phantom:
@@ -3056,7 +3063,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					        g.DrawLine(penPhatomDragTarget, fRect.X, fRect.Y + 2, fRect.X + fRect.Width, fRect.Y + 2);
 					        penPhatomDragTarget.Dispose();
 
-					        Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X, fRect.Y + 2), 4);
+					        DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X, fRect.Y + 2), 4);
 							break;
 					    }
 				    default:

@@ -46,6 +46,12 @@ namespace Mirilix.Framework.Support.Annotations
 
 		public event BatchAnnotationManager.AnnotationListHandler OnEndBatch;
 
+		/// <summary>
+		/// Raised by the outermost End while the batch is still open, with the changes queued so
+		/// far, so the changes its listeners make join the batch's transaction.
+		/// </summary>
+		public event BatchAnnotationManager.AnnotationListHandler OnBeforeEndBatch;
+
 		private void OnBatchAnnotationBegin(Document a, string e, bool g)
 		{
 			this.Begin(a, e, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, null, true, g);
@@ -497,6 +503,17 @@ namespace Mirilix.Framework.Support.Annotations
 				return this.m_nesting <= 0;
 			}
 
+			/// <summary>
+			/// Whether the next End closes the batch.
+			/// </summary>
+			public bool IsOutermost
+			{
+				get
+				{
+					return this.m_nesting <= 1;
+				}
+			}
+
 			internal void AddAnnotEvent(Annotation a, BatchAnnotationManager.AnnEventEnum e)
 			{
 				this.m_queueAnnotEvents.Add(new BatchAnnotationManager.AnnEventItem(a, e));
@@ -604,6 +621,10 @@ namespace Mirilix.Framework.Support.Annotations
 		private void EndBatch(Document pDoc, string pText, bool pNamed, string pImageName)
 		{
 			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			if (this.OnBeforeEndBatch != null && this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.IsOutermost)
+			{
+				this.OnBeforeEndBatch(new List<BatchAnnotationManager.AnnEventItem>(batchAnnotationDoc.AnnotEventList), string.IsNullOrEmpty(pText) ? pDoc.TransactionText : pText, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
+			}
 			// Inner End calls only lower the nesting count. An End without an open batch does
 			// nothing, so no transaction is ended for it.
 			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
