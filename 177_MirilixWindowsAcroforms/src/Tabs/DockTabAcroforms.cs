@@ -45,6 +45,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 	using TriangleDirectionEnu = Mirilix.Utilities.GUI.Support.TriangleDirectionEnu;
 	using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 	using DialogMessage = Mirilix.Framework.Dialogs.DialogMessage;
+	using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
 
 	/// <summary>
 	/// Creates the Acroform dockable window pane.
@@ -185,6 +186,9 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		private bool m_bSettingSelectedNodeManually;
 		private bool parentSwitch;
 
+		// Shows the tab's error messages (a rename the form refuses)
+		private IShowMessage m_oMessageManager;
+
 		private System.ComponentModel.IContainer components;
 
 		#endregion fields
@@ -194,6 +198,14 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		public override DockSideEnu DefaultDockSide
 		{
 			get { return DockSideEnu.Left; }
+		}
+
+		/// <summary>
+		/// Create a list view whose error messages go to the program's message manager.
+		/// </summary>
+		public DockTabAcroforms(IShowMessage pMessageManager) : this()
+		{
+			m_oMessageManager = pMessageManager;
 		}
 
 		/// <summary>
@@ -539,7 +551,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                     docContext.Document.TransactionEnd();
                 }
             }
-            DockTabProperties oDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+            DockTabProperties oDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
             AnnotationWidgetPropertyPanel oAnnotationWidgetPropertyPanel = oDockTabProperties.GetWidgetPropertyPanel();
             if (oAnnotationWidgetPropertyPanel != null)
             {
@@ -928,7 +940,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					return;
 				}
 
-				DockTabProperties oDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+				DockTabProperties oDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
 				AnnotationWidget oWidget = oNode.Tag as AnnotationWidget;
 
 				if ((oWidget != null) && (oWidget.FormField != null))
@@ -983,7 +995,10 @@ namespace Mirilix.Windows.Acroforms.Tabs
 						bRenameOk = ((AcroFormFieldButtonCheckBox)oFormField).MoveFieldToGroup(oForm, strNewText, out iWidgetIndex);
 						if (!bRenameOk)
 						{
-							Redline.Core.DoErrorMessage(Resources.ErrStrCannotRenameField);
+							if (m_oMessageManager != null)
+								m_oMessageManager.DoErrorMessage(Resources.ErrStrCannotRenameField);
+							else
+								Redline.Core.DoErrorMessage(Resources.ErrStrCannotRenameField);
 						}
 						else
 						{
@@ -2402,7 +2417,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				fSourcePoint = tlView.PointToClient(new Point(e.X, e.Y));
 
 				TLView.MouseNodePositionEnum oPos;
-				TLNode fTargetedNode = tlView.FindNodeFromPoint(fSourcePoint, out oPos);
+				TLNode fTargetedNode = tlView.FindNodeFromPoint(fSourcePoint, out oPos, true);
 				if (fTargetedNode != null)
 				{
 					fTargetedNode = this.FindDropNode(fTargetedNode, oPos);

@@ -522,6 +522,49 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             }
         }
 
+        /// <summary>
+        /// Gives the selected radio button the choice pValue, as an edit of the choice box does.
+        /// </summary>
+        public void SetChoiceValue(string pValue)
+        {
+            this.textBoxRadioButtonChoice.Text = pValue;
+            textBoxRadioButtonChoice_Leave(this.textBoxRadioButtonChoice, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Shows pName in the name box and, when the selected widget's field has another name, gives
+        /// the field that name (it moves into the field group of that name) in one undo step. A
+        /// name the form refuses is reported and the box shows the field's name again. The
+        /// calculation scripts are left as they are (RenameFieldInScripts carries a name into them).
+        /// </summary>
+        public void SetTextBoxNameValue(string pName)
+        {
+            this.textBoxName.Text = pName;
+
+            AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;
+            if (m_bLoading || wgt == null || wgt.FormField == null || wgt.FormField.NameFull == pName)
+            {
+                return;
+            }
+
+            Document doc = wgt.Document;
+            DocumentContext docCtx = Redline.Core.ActiveDocumentCanvas.DocumentContext;
+            Redline.Core.BatchAnnotationManager.Begin(doc, Mirilix.Core.Localization.Properties.Resources.strRename, docCtx.GetPagePosition());
+            try
+            {
+                int widgetCount;
+                if (!wgt.FormField.MoveFieldToGroup(doc.DocCatalog.AcroForm, pName, out widgetCount))
+                {
+                    _messageManager.DoErrorMessage(Mirilix.Core.Localization.Properties.Resources.ErrStrCannotRenameField);
+                    this.textBoxName.Text = wgt.FormField.NameFull;
+                }
+            }
+            finally
+            {
+                Redline.Core.BatchAnnotationManager.End(doc);
+            }
+        }
+
         protected void UpdateRadioButtonChoice()
         {
             AnnotationWidget wgt = this.ActiveAnnotation as AnnotationWidget;

@@ -73,7 +73,11 @@ namespace Mirilix.Utilities.GUI.TreeListView
             FirstHalf,
             LastHalf,
             DeadZone,
-            ResizeZone
+            ResizeZone,
+            // The thirds of a node, reported by FindNodeFromPoint in thirds
+            Top,
+            Middle,
+            Bottom
         }
 
         #endregion
@@ -2253,6 +2257,15 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         public TLNode FindNodeFromPoint(Point pPoint, out MouseNodePositionEnum pNodePosition)
         {
+            return FindNodeFromPoint(pPoint, out pNodePosition, false);
+        }
+
+        /// <summary>
+        /// The node under pPoint; with pThirds the position tells the third of the node the point
+        /// is in (Top, Middle, Bottom), else its half (FirstHalf, LastHalf).
+        /// </summary>
+        public TLNode FindNodeFromPoint(Point pPoint, out MouseNodePositionEnum pNodePosition, bool pThirds)
+        {
             pNodePosition = MouseNodePositionEnum.DeadZone;
             if (m_bInResizeZone)
             {
@@ -2266,7 +2279,16 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 TLNode found = node.FindNodeFromPoint(pPoint, out rect);
                 if (found != null)
                 {
-                    if (pPoint.Y < rect.Y + rect.Height / 2)
+                    if (pThirds)
+                    {
+                        if (pPoint.Y < rect.Y + rect.Height / 3)
+                            pNodePosition = MouseNodePositionEnum.Top;
+                        else if (pPoint.Y < rect.Y + rect.Height * 2 / 3)
+                            pNodePosition = MouseNodePositionEnum.Middle;
+                        else
+                            pNodePosition = MouseNodePositionEnum.Bottom;
+                    }
+                    else if (pPoint.Y < rect.Y + rect.Height / 2)
                         pNodePosition = MouseNodePositionEnum.FirstHalf;
                     else
                         pNodePosition = MouseNodePositionEnum.LastHalf;
