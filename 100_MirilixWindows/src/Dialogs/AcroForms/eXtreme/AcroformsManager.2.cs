@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 			pInputManager.RegisterInteraction("AddAcroformRadioButton", (pKey) => new AddAcroformRadioButton(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)); 
 			pInputManager.RegisterInteraction("AddAcroformButton", (pKey) => new AddAcroformButton(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey));
 			
-			var loadedDockTab = new ADockTabs.DockTabItem("Acroforms", CoreLoc.Translated.StrFeatureForms, "Forms", 
+			var loadedDockTab = new ADockTabs.DockTabItem("Acroforms", CoreLoc.Translated.StrFeatureForms, Mirilix.Windows.UI.Themes.BBTheme.Theme.Images.GetImageFromName("Forms"), 
 				Keys.Q | Keys.Alt, 
 				null, false,
 				(pKey, pText) =>
