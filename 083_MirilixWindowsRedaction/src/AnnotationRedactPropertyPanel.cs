@@ -10,6 +10,7 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.Cache;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows;
+using Mirilix.Windows.Dialogs.Redaction;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Tabs.PropertyPanels;
 using Mirilix.Windows.Tabs.PropertyPanels.UserControls;
@@ -18,8 +19,15 @@ using AFontItem = DradeZa.Fonts.Cache.FontItem.AFontItem;
 using CoreLoc = Mirilix.Core.Localization.Properties;
 
 namespace Mirilix.Windows.Redaction {
-	public class AnnotationRedactPropertyPanel : AnnotationPropertyPanel {
+	using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+	using Redline = Mirilix.Framework.Redline;
+
+	public class AnnotationRedactPropertyPanel : AnnotationPropertyPanel, IAnnotationPropertyPanel {
 		private bool m_bRedactionSetsLoaded;
+
+		public bool IsLoading => m_bLoading;
+
+		public bool PreventFocusStealing => m_bPreventFocusStealing;
 
 		public AnnotationRedactPropertyPanel() {
 			InitializeComponent();
@@ -78,7 +86,7 @@ namespace Mirilix.Windows.Redaction {
 			comboBoxFontSize.Items.Clear();
 			// The preset sizes are only suggestions, because the box is editable and
 			// RefreshDisplay may set a size that isn't in the list.
-			comboBoxFontSize.Items.AddRange(Constants.SUPPORTED_FONT_SIZES);
+			comboBoxFontSize.Items.AddRange(Mirilix.Framework.Constants.SUPPORTED_FONT_SIZES);
 
 			comboBoxFont.Items.Clear();
 			comboBoxFont.MaxDropDownItems = 16;
@@ -118,7 +126,7 @@ namespace Mirilix.Windows.Redaction {
 
 				if (!this.m_bRedactionSetsLoaded) {
 					this.comboBoxSets.Items.Clear();
-					this.comboBoxSets.Items.AddRange(ModuleRedaction.Module.RedactionCodeManager.Sets.ToArray());
+					this.comboBoxSets.Items.AddRange(Revu.Application.RedactionManager.RedactionCodeManager.Sets.ToArray());
 
 					this.m_bRedactionSetsLoaded = false;
 				}
@@ -143,7 +151,7 @@ namespace Mirilix.Windows.Redaction {
 						RedactionCodeSet set;
 						RedactionCodeEntry entry;
 
-						if (ModuleRedaction.Module.RedactionCodeManager.GetCode(overlayCode[0], overlayCode[1], out set, out entry)) {
+						if (Revu.Application.RedactionManager.RedactionCodeManager.GetCode(overlayCode[0], overlayCode[1], out set, out entry)) {
 							this.comboBoxSets.SelectedItem = set;
 
 							// The entry list is reloaded only when it doesn't already hold this
@@ -287,7 +295,7 @@ namespace Mirilix.Windows.Redaction {
 					bool supportsItalic = false;
 
 					if (family != null) {
-						family.CheckSupportedStyles(ref supportsItalic, ref supportsBold, ref supportsCustomStyle);
+						family.CheckSupportedStyles(out supportsItalic, out supportsBold, out supportsCustomStyle);
 					}
 
 					// A style button is enabled only if the family has that style. When the font
@@ -624,7 +632,7 @@ namespace Mirilix.Windows.Redaction {
 		}
 
 		private void buttonEditCodes_Click(object sender, EventArgs e) {
-			DialogRedactionCodeEditor dlg = new DialogRedactionCodeEditor(ModuleRedaction.Module.RedactionCodeManager);
+			DialogRedactionCodeEditor dlg = new DialogRedactionCodeEditor(Revu.Application.RedactionManager.RedactionCodeManager);
 			dlg.ShowDialog(Redline.Core.ParentWindow);
 
 			// The editor can change the sets, so the panel is refreshed afterwards to pick up the

@@ -25,6 +25,7 @@ namespace Mirilix.Redline.DockTabs
     using ILineStyleComboContainer = Mirilix.Windows.Tabs.PropertyPanels.Line.ILineStyleComboContainer;
     using AnnotationWidgetPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationWidgetPropertyPanel;
     using AnnotationMultiPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationMultiPropertyPanel;
+    using AnnotationRedactPropertyPanel = Mirilix.Windows.Redaction.AnnotationRedactPropertyPanel;
     using IShowMessage = Mirilix.Windows.IShowMessage;
 
     /// <summary>

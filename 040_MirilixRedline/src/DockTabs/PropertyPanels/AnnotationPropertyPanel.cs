@@ -426,6 +426,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.collapsePanelLayout = new Mirilix.Redline.DockTabs.PropertyPanels.CollapsePanel();
             this.labelRotation = new System.Windows.Forms.Label();
             this.numericUpDownRotation = new System.Windows.Forms.NumericUpDown();
+            this.labelDegrees = new System.Windows.Forms.Label();
             this.labelWidth = new System.Windows.Forms.Label();
             this.textBoxWidth = new System.Windows.Forms.TextBox();
             this.labelHeight = new System.Windows.Forms.Label();
@@ -701,6 +702,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.numericUpDownRotation.Name = "numericUpDownRotation";
             this.numericUpDownRotation.ValueChanged += new System.EventHandler(this.numericUpDownRotation_ValueChanged);
             // 
+            // labelDegrees
+            // 
+            this.labelDegrees.Location = new System.Drawing.Point(142, 26);
+            this.labelDegrees.Size = new System.Drawing.Size(20, 20);
+            this.labelDegrees.Name = "labelDegrees";
+            this.labelDegrees.Text = "\u00B0";
+            // 
             // labelWidth
             // 
             this.labelWidth.Location = new System.Drawing.Point(6, 52);
@@ -789,6 +797,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // 
             this.collapsePanelLayout.Controls.Add(this.labelRotation);
             this.collapsePanelLayout.Controls.Add(this.numericUpDownRotation);
+            this.collapsePanelLayout.Controls.Add(this.labelDegrees);
             this.collapsePanelLayout.Controls.Add(this.labelWidth);
             this.collapsePanelLayout.Controls.Add(this.textBoxWidth);
             this.collapsePanelLayout.Controls.Add(this.labelHeight);
@@ -869,6 +878,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         protected CollapsePanel collapsePanelLayout;
         protected Label labelRotation;
         protected NumericUpDown numericUpDownRotation;
+        protected Label labelDegrees;
         protected Label labelWidth;
         protected TextBox textBoxWidth;
         protected Label labelHeight;
