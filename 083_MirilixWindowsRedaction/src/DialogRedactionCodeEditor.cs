@@ -1,5 +1,6 @@
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Dialogs;
+using Mirilix.Windows.Dialogs.Redaction;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,10 @@ using System.Xml;
 
 namespace Mirilix.Windows.Redaction
 {
+	using Dialog = Mirilix.Framework.Dialogs.Dialog;
+	using DialogInputBox = Mirilix.Framework.Dialogs.DialogInputBox;
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Presents a dialog form for editing redaction code libraries
 	/// </summary>

@@ -17,7 +17,9 @@ namespace Mirilix.Framework.Dialogs
 			Error,
 			Message,
 			Custom,
-			MeasurementDialog
+			MeasurementDialog,
+			// a dialog that names something to be added (a new set, a new entry)
+			Add
 		}
 
 		protected Button buttonOK;

@@ -261,6 +261,10 @@ namespace Mirilix.Framework.Dialogs
                     case Dialog.DialogBoxImageEnu.MeasurementDialog:
                         pictureBox.Image = Resources.measure_length_40x40;
                         break;
+
+                    case Dialog.DialogBoxImageEnu.Add:
+                        pictureBox.Image = Resources.plus_40x40;
+                        break;
                 }
             }
         }
