@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Core.Framework.Support.Annotations;
@@ -17,7 +17,6 @@ using Mirilix.Windows.Tabs.PropertyPanels;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Windows.User;
-using Mirilix.Windows.Model;
 using Mirilix.Core.Localization.Properties;
 using DradeZa.Util;
 using Mirilix.Windows.Dialogs.AcroForms;
@@ -26,20 +25,28 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using DradeZa.Security;
-using Mirilix.Core.Application.Command;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.Model.Properties;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Core.Application;
 using Mirilix.Windows.Utilities.Brand;
-using DradeZa.Settings;
 using Mirilix.Windows.Utilities;
-using Mirilix.Windows.Utilities.OCR;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WPF;
 
 namespace Mirilix.Windows.Acroforms.Tabs
 {
+	using PDF = DradeZa;
+	using Redline = Mirilix.Framework.Redline;
+	using DockTab = Mirilix.Framework.Dock.DockTab;
+	using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+	using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
+	using AnnotationManager = Mirilix.Framework.Support.Annotations.AnnotationManager;
+	using DrawingUtil = Mirilix.Utilities.GUI.Support.DrawingUtil;
+	using TriangleDirectionEnu = Mirilix.Utilities.GUI.Support.TriangleDirectionEnu;
+	using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
+	using DialogMessage = Mirilix.Framework.Dialogs.DialogMessage;
+	using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
+
 	/// <summary>
 	/// Creates the Acroform dockable window pane.
 	/// </summary>
@@ -179,6 +186,9 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		private bool m_bSettingSelectedNodeManually;
 		private bool parentSwitch;
 
+		// Shows the tab's error messages (a rename the form refuses)
+		private IShowMessage m_oMessageManager;
+
 		private System.ComponentModel.IContainer components;
 
 		#endregion fields
@@ -188,6 +198,14 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		public override DockSideEnu DefaultDockSide
 		{
 			get { return DockSideEnu.Left; }
+		}
+
+		/// <summary>
+		/// Create a list view whose error messages go to the program's message manager.
+		/// </summary>
+		public DockTabAcroforms(IShowMessage pMessageManager) : this()
+		{
+			m_oMessageManager = pMessageManager;
 		}
 
 		/// <summary>
@@ -289,7 +307,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			this.Controls.SetChildIndex(m_oTextBoxPhantom, 0);
 		} /* DocTabAcroforms */
 
-		public override NorraReltrip BuildToolStrip()
+		public override Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip BuildToolStrip()
 		{
 			// Properties (dropdown)
 			m_oDropDownTabOrder = new NorraReltripDropDownButton(Resources.StrFeatureForms) { UseBoldFont = true };
@@ -297,7 +315,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			m_oDropDownTabOrder.AutoToolTip = false;
 
-			NorraReltrip oToolStrip = new NorraReltrip() { GripStyle = ToolStripGripStyle.Hidden };
+			Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip oToolStrip = new Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip() { GripStyle = ToolStripGripStyle.Hidden };
 			oToolStrip.Items.Add(m_oDropDownTabOrder);
 
 			RebuildDropDownTabOrder();
@@ -533,7 +551,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                     docContext.Document.TransactionEnd();
                 }
             }
-            DockTabProperties oDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+            DockTabProperties oDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
             AnnotationWidgetPropertyPanel oAnnotationWidgetPropertyPanel = oDockTabProperties.GetWidgetPropertyPanel();
             if (oAnnotationWidgetPropertyPanel != null)
             {
@@ -642,7 +660,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				{
 					// context
 					bool bEnable = true;
-					Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+					AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
 					// Delete and rename work only while the add-field or edit-field tool is
 					// active.
 					if (!(oInteraction is AddField) && !(oInteraction is EditField))
@@ -922,7 +940,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					return;
 				}
 
-				DockTabProperties oDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+				DockTabProperties oDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
 				AnnotationWidget oWidget = oNode.Tag as AnnotationWidget;
 
 				if ((oWidget != null) && (oWidget.FormField != null))
@@ -938,7 +956,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					if (UsedInCalculation(oWidget.FormField))
 					{
 						DialogQuestion oMessage = new DialogQuestion();
-						oMessage.Image = DialogMessage.DialogBoxImageEnu.InformationImageShow;
+						oMessage.Image = DialogMessage.DialogBoxImageEnu.Message;
 						oMessage.SetupQuestion(BrandManager.ProductNameShort, Resources.StrWarnRenamingCalculationField,
 															DialogQuestion.DialogQuestionEnum.YesNo);
 						// Cancel drops the rename, Yes also rewrites the name inside the
@@ -977,7 +995,10 @@ namespace Mirilix.Windows.Acroforms.Tabs
 						bRenameOk = ((AcroFormFieldButtonCheckBox)oFormField).MoveFieldToGroup(oForm, strNewText, out iWidgetIndex);
 						if (!bRenameOk)
 						{
-							Redline.Core.DoErrorMessage(Resources.ErrStrCannotRenameField);
+							if (m_oMessageManager != null)
+								m_oMessageManager.DoErrorMessage(Resources.ErrStrCannotRenameField);
+							else
+								Redline.Core.DoErrorMessage(Resources.ErrStrCannotRenameField);
 						}
 						else
 						{
@@ -1070,10 +1091,10 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				case AcroFormField.CalculationCategory.Custom:
 					oScript = pField.ActionFieldCalculate.Code.Script;
 					break;
-				case AcroFormField.CalculationCategory.Simplifyable:
+				case AcroFormField.CalculationCategory.Simplified:
 					oScript = pField.GetCalculationSimplifiedScript();
 					break;
-				case AcroFormField.CalculationCategory.SimpleCalculation:
+				case AcroFormField.CalculationCategory.Operation:
 					{
 						string strOp;
 						pField.GetSimpleCalculationParams(out strOp, out oScript);
@@ -1125,7 +1146,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 		#region Menus
 
-		public override BBContextMenuStrip BuildContextMenu()
+		public override ContextMenuStrip BuildContextMenu()
 		{
 			m_oCMDelete = new NorraReltripMenuItem(Resources.StrDelete);
 			m_oCMDelete.Click += delegate
@@ -1315,7 +1336,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		/// <param name="pSilent"></param>
 		/// <param name="pCancelled"></param>
 		/// <param name="pRemoteLoading"></param>
-		private void BatchAnnotationManagerOnBeforeEndBatch(List<AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading)
+		private void BatchAnnotationManagerOnBeforeEndBatch(List<BatchAnnotationManager.AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading)
 		{
 			//validate if the added items were widgets first
 			//perform tab sort again after a widget add actually triggers an annotations rebuild
@@ -1413,7 +1434,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 		{
 			if (pAnnotation == null || pAnnotation.Count == 0)
 			{
-				tlView.UpdateSelectedNodes(null);
+				tlView.UpdateSelectedNodes(null, true);
 				tlView.Invalidate();
 				return;
 			}
@@ -1447,7 +1468,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					tlView.SelectedNode = oSelectedNodes[0];
 
 					tlView.ForceNodeVisible(tlView.SelectedNode, true);
-					tlView.UpdateSelectedNodes(oSelectedNodes);
+					tlView.UpdateSelectedNodes(oSelectedNodes, true);
 
 					if (oSelectedNodes.Count == 1)
 					{
@@ -1599,7 +1620,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                 }
             }
 
-            Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+            AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
             if (!(oInteraction is AddField) && !(oInteraction is EditField))
             {
                 return;
@@ -1670,7 +1691,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                     }
                 }
 
-                Mirilix.Windows.View.Input.AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
+                AInteraction oInteraction = Redline.Core.InputManager.CurrentInteraction;
                 if (!(oInteraction is AddField) && !(oInteraction is EditField))
                 {
                     return;
@@ -1816,7 +1837,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				tlView.SelectedNode = oSelectedNode;
 			}
 
-			Redline.Core.DoViewRefresh(Redline.Core.ActiveDocumentView, RefreshFlags.None);
+			Redline.Core.DoViewRefresh(Redline.Core.ActiveDocumentView);
 		} /* OnSelectedAnnotationsChanged */
 
 		#region public callbacks for global
@@ -1932,7 +1953,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			// The tree is cleared even for a null context, so closing a document leaves the panel
 			// empty. The finally block still recalculates the layout after the early return.
-			tlView.ClearManualNodes();
+			tlView.ClearManualNodes(true);
 			try
 			{
 				if (pDocumentContext == null)
@@ -2007,7 +2028,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				// If the page annotations are not available yet, the spinner starts and the tree
 				// keeps only the empty document node. Core_OnAnnotationsLoaded rebuilds the tree
 				// once loading finishes.
-				if (Redline.Core.AnnotationManager.LoadAnnotationsStart(pObject as PDF.Document) == AnnotationManager.LoadStatus.Available)
+				if (Redline.Core.AnnotationManager.LoadAnnotationsStart(pObject as PDF.Document) == AnnotationManager.LoadStatus.Complete)
 				{
 					SpinnerStop();
 
@@ -2118,7 +2139,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 							if (oNodeRadioGroup != null) //this widget is a child of a radio group, should add to radio group node
 							{
 								oNodeRadioGroup.AddChild(oNode2);
-								oNode2.ImageName = "FormsRadioButton";
+								oNode2.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioButton");
 							}
 							else if (pParent == null)
 							{
@@ -2182,34 +2203,34 @@ namespace Mirilix.Windows.Acroforms.Tabs
 
 			if (pAnnotation.FormField is AcroFormFieldText)
 			{
-				oNode.ImageName = "FormsTextField";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsTextField");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldSignature)
 			{
-				oNode.ImageName = "FormsDigitalSignature";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsDigitalSignature");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldButtonCheckBox)
 			{
 				if (((AcroFormFieldButtonCheckBox)pAnnotation.FormField).Radio)
 				{
-					oNode.ImageName = "FormsRadioButton";
+					oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioButton");
 				}
 				else
 				{
-					oNode.ImageName = "FormsCheckBox";
+					oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsCheckBox");
 				}
 			}
 			else if (pAnnotation.FormField is AcroFormFieldButton)
 			{
-				oNode.ImageName = "FormsButton";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsButton");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldChoiceComboBox)
 			{
-				oNode.ImageName = "FormsComboBox";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsComboBox");
 			}
 			else if (pAnnotation.FormField is AcroFormFieldChoiceListBox)
 			{
-				oNode.ImageName = "FormsListBox";
+				oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsListBox");
 			}
 
 			return oNode;
@@ -2221,7 +2242,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			oNode.DrawsHierarchy = true;
 			oNode.AddSubItem(new TLSubItemPage(pPage));
 			oNode.Tag = pPage;
-			oNode.ImageName = "FormsPage";
+			oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsPage");
 			return oNode;
 		} /* CreateNode */
 
@@ -2231,7 +2252,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 			oNode.DrawsHierarchy = true;
 			oNode.AddSubItem(new TLSubItemAcroFormGroupField(formField));
 			oNode.Tag = formField;
-			oNode.ImageName = "FormsRadioGroup";
+			oNode.Image = BBTheme.Theme.Images.GetImageFromName("FormsRadioGroup");
 			return oNode;
 		} /* CreateNode */
 
@@ -2396,7 +2417,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 				fSourcePoint = tlView.PointToClient(new Point(e.X, e.Y));
 
 				TLView.MouseNodePositionEnum oPos;
-				TLNode fTargetedNode = tlView.FindNodeFromPoint(fSourcePoint, out oPos);
+				TLNode fTargetedNode = tlView.FindNodeFromPoint(fSourcePoint, out oPos, true);
 				if (fTargetedNode != null)
 				{
 					fTargetedNode = this.FindDropNode(fTargetedNode, oPos);
@@ -3035,7 +3056,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 							g.DrawLine(dashLine, fRect.X + m_oTLView.StandardTextHeight, iYMajor, fRect.X + fRect.Width, iYMajor);
 							dashLine.Dispose();
 
-							Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X + m_oTLView.StandardTextHeight, iYMajor), 4);
+							DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X + m_oTLView.StandardTextHeight, iYMajor), 4);
 							break;
 						}
 				    case DragTargetEnum.Sibling:
@@ -3047,7 +3068,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
                           g.DrawLine(penNewDragTarget, fRect.X, iYMajor, fRect.X + fRect.Width, iYMajor);
                           penNewDragTarget.Dispose();
 
-                          Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X, iYMajor), 4);
+                          DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X, iYMajor), 4);
 					    break;
 					}
 				    case DragTargetEnum.Phantom:
@@ -3057,7 +3078,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
 					        g.DrawLine(penPhatomDragTarget, fRect.X, fRect.Y + 2, fRect.X + fRect.Width, fRect.Y + 2);
 					        penPhatomDragTarget.Dispose();
 
-					        Mirilix.Windows.Utilities.UI.Support.DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, Mirilix.Windows.Utilities.UI.Support.TriangleDirectionEnu.Right, new Point(fRect.X, fRect.Y + 2), 4);
+					        DrawingUtil.DrawTriangle(g, BBTheme.Theme.ItemFocusedColor, TriangleDirectionEnu.Right, new Point(fRect.X, fRect.Y + 2), 4);
 							break;
 					    }
 				    default:

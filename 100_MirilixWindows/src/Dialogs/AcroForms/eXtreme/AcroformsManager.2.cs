@@ -2,6 +2,7 @@ using Mirilix.Core.Application.FormDetection;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Windows.Acroforms.Tabs;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.Support.Annotations;
@@ -98,7 +99,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 			pInputManager.RegisterInteraction("AddAcroformRadioButton", (pKey) => new AddAcroformRadioButton(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)); 
 			pInputManager.RegisterInteraction("AddAcroformButton", (pKey) => new AddAcroformButton(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey));
 			
-			var loadedDockTab = new ADockTabs.DockTabItem("Acroforms", CoreLoc.Translated.StrFeatureForms, "Forms", 
+			var loadedDockTab = new ADockTabs.DockTabItem("Acroforms", CoreLoc.Translated.StrFeatureForms, Mirilix.Windows.UI.Themes.BBTheme.Theme.Images.GetImageFromName("Forms"), 
 				Keys.Q | Keys.Alt, 
 				null, false,
 				(pKey, pText) =>
