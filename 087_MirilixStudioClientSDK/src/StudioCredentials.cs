@@ -20,10 +20,24 @@ namespace Mirilix.Studio.Client.SDK
 			CredentialType = pCredentialType;
 		}
 
+		/// <summary>
+		/// The sign-in without the server: the offline PIN (or NO_PASSWORD_REQUIRED) checked against the credentials stored for the account.
+		/// </summary>
+		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType, string pOfflinePIN)
+			: this(pEmail, pPassword, pCredentialType)
+		{
+			OfflinePIN = pOfflinePIN;
+		}
+
 		public string Email { get; }
 
 		public string Password { get; }
 
 		public StudioCredentialType CredentialType { get; }
+
+		/// <summary>
+		/// The offline PIN given for a sign-in without the server, or null when none was given.
+		/// </summary>
+		public string OfflinePIN { get; }
 	}
 }

@@ -4,6 +4,7 @@ using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Studio.Client.SDK;
+using StudioClient = Mirilix.Windows.Tabs.Studio.Models.StudioClient;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {

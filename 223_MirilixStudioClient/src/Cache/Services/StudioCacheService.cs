@@ -34,6 +34,11 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public IAccountCacheService AccountCacheService { get; }
 
+        /// <summary>
+        /// The project cache: the project hierarchy and the project information.
+        /// </summary>
+        public ProjectCacheService ProjectCacheService => projectCacheService;
+
         private ProjectHierarchyCacheService Hierarchy => projectCacheService.HierarchyCacheService as ProjectHierarchyCacheService;
 
         /// <summary>

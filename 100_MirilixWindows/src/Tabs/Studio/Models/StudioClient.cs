@@ -1263,6 +1263,90 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
         /// <summary>
+        /// True when signing in without the server to the account asks for the offline PIN: when the preferences require
+        /// one, or when the credentials stored for the account are not the NO_PASSWORD_REQUIRED marker of a user who
+        /// chose to sign in offline without a PIN. Credentials are stored for the active server only, so another
+        /// endpoint always asks for the PIN.
+        /// </summary>
+        public bool RequiresOfflinePIN(Mirilix.Studio.Client.SDK.StudioEndpoint pEndpoint, Mirilix.Studio.Client.SDK.StudioCredentials pCredentials)
+        {
+            if (DradeZa.APreferences.Keg.StudioRequireOfflinePIN || !IsActiveServer(pEndpoint))
+                return true;
+
+            var accountCache = OfflineAccountCache;
+            if (accountCache != null)
+                return !accountCache.VerifyCredentials(pCredentials.Email, Mirilix.Studio.Client.SDK.StudioCredentials.NO_PASSWORD_REQUIRED);
+
+            return !(string.Equals(_credentialsProvider.Email, pCredentials.Email, StringComparison.OrdinalIgnoreCase) &&
+                     _credentialsProvider.Password == Mirilix.Studio.Client.SDK.StudioCredentials.NO_PASSWORD_REQUIRED);
+        }
+
+        /// <summary>
+        /// Signs in without the server with the offline PIN of the credentials (NO_PASSWORD_REQUIRED when none is given),
+        /// checked against the credentials stored for the account, and returns the signed-in user of the endpoint.
+        /// Throws FirstTimeSignInRequiredException when nothing is stored for the account (it has never signed in
+        /// online here) and CredentialsMismatchException when the PIN does not match.
+        /// </summary>
+        public Mirilix.Studio.Client.SDK.StudioUser SignInOffline(Mirilix.Studio.Client.SDK.StudioEndpoint pEndpoint, Mirilix.Studio.Client.SDK.StudioCredentials pCredentials)
+        {
+            string email = pCredentials.Email;
+            string offlinePIN = pCredentials.OfflinePIN ?? Mirilix.Studio.Client.SDK.StudioCredentials.NO_PASSWORD_REQUIRED;
+
+            if (!IsActiveServer(pEndpoint))
+                throw new Mirilix.Studio.Client.SDK.FirstTimeSignInRequiredException();
+
+            var accountCache = OfflineAccountCache;
+            if (accountCache != null)
+            {
+                if (!accountCache.VerifyCredentials(email, offlinePIN))
+                {
+                    try
+                    {
+                        accountCache.LoadAccountInfo(email);
+                    }
+                    catch (Mirilix.Studio.Client.Cache.Exceptions.AccountInfoNotFoundException)
+                    {
+                        throw new Mirilix.Studio.Client.SDK.FirstTimeSignInRequiredException();
+                    }
+                    throw new Mirilix.Studio.Client.SDK.CredentialsMismatchException();
+                }
+            }
+            else
+            {
+                if (!string.Equals(_credentialsProvider.Email, email, StringComparison.OrdinalIgnoreCase))
+                    throw new Mirilix.Studio.Client.SDK.FirstTimeSignInRequiredException();
+                if (_credentialsProvider.Password != offlinePIN)
+                    throw new Mirilix.Studio.Client.SDK.CredentialsMismatchException();
+            }
+
+            SignInOffline(email, offlinePIN);
+
+            var info = new Mirilix.Studio.Client.SDK.StudioUserInfo(new Mirilix.Studio.Client.SDK.StudioUserId(pEndpoint, email), _userID, _defaultName);
+            var logger = new Mirilix.Studio.Client.SDK.StudioLogger("Studio");
+            return new Mirilix.Studio.Client.SDK.StudioUser(info, email, UserAgent(), new Mirilix.Studio.Client.SDK.DefaultStudioBehaviors(),
+                new Mirilix.Studio.Client.SDK.ServerConfiguration(logger), logger);
+        }
+
+        /// <summary>
+        /// The account cache of the Studio cache (the stored credentials and account information), or null when the
+        /// cache holds none.
+        /// </summary>
+        private static Mirilix.Studio.Client.Cache.IAccountCacheService OfflineAccountCache
+        {
+            get { return (StudioManager.StudioCacheService as Mirilix.Studio.Client.Cache.Services.StudioCacheService)?.AccountCacheService; }
+        }
+
+        /// <summary>
+        /// True when the endpoint is the active server (APreferences.Keg.StudioURL), or none is given.
+        /// </summary>
+        private static bool IsActiveServer(Mirilix.Studio.Client.SDK.StudioEndpoint pEndpoint)
+        {
+            if (pEndpoint == null || pEndpoint.Value == null || string.IsNullOrEmpty(DradeZa.APreferences.Keg.StudioURL))
+                return true;
+            return pEndpoint.Equals(new Mirilix.Studio.Client.SDK.StudioEndpoint(DradeZa.APreferences.Keg.StudioURL));
+        }
+
+        /// <summary>
         /// This method forces the StudioClient to connect/login to the Studio socket layer. 
         /// If there is already a connection to it, this method won't do anything.
         /// </summary>
