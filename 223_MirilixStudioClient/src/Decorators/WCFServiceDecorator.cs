@@ -467,12 +467,12 @@ namespace Mirilix.Studio.Client
             return this.wcfService.FollowMe(userToken, publicSessionID);
         }
 
-        public int SendAlert(string userToken, int[] recipients, string[] groupNames, AlertSubject[] subjects, string displayValue, string pagePosition, string publicSessionID)
+        public int SendAlert(string userToken, int[] recipients, string[] groupNames, Mirilix.Studio.Data.AlertSubject[] subjects, string displayValue, string pagePosition, string publicSessionID)
         {
             return this.wcfService.SendAlert(userToken, recipients, groupNames, subjects, displayValue, pagePosition, publicSessionID);
         }
 
-        public AlertResponse[] GetAlerts(out int errorCode, string userToken)
+        public StudioServiceReference.AlertResponse[] GetAlerts(out int errorCode, string userToken)
         {
             return this.wcfService.GetAlerts(out errorCode, userToken);
         }
