@@ -1673,7 +1673,7 @@ namespace Mirilix.Windows.Acroforms.Tabs
             Redline.Core.DoViewRefresh(oDocumentContext.Document, RefreshFlags.None);
         }
 
-        protected void DeleteFormFields(List<AnnotationWidget> aws)
+        protected internal void DeleteFormFields(List<AnnotationWidget> aws)
         {
             foreach (AnnotationWidget aw in aws)
             {
