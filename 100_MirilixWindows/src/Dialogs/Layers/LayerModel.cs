@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using FrameworkLayerItem = Mirilix.Framework.Dialogs.PagesManagement.InsertFiles.DocumentLayerItem;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {
@@ -1580,6 +1581,38 @@ namespace Mirilix.Windows.Dialogs.Layers
             //Just in case errors out
 
             return BBMatrix.Identity;
+        }
+
+        /// <summary>
+        /// The framework's layer item with this item's pages, layer settings, placement and
+        /// alignment (align points under manual alignment, the matrices under auto alignment), as
+        /// the framework's InsertFileData takes it.
+        /// </summary>
+        public FrameworkLayerItem ToDocumentLayerItem()
+        {
+            FrameworkLayerItem item = new FrameworkLayerItem(null, this.Document, new List<int>(this.Pages), this.ActivePageIndex, this._defaultLayerName, this._defaultLayerColor, this._forceLayerImport, (FrameworkLayerItem.DLIType)this._DLIType);
+            item.SelectedPages = new List<int>(this.Pages);
+            item.PageRangeType = DradeZa.PageRangeEnum.Custom;
+            item.LayerType = (FrameworkLayerItem.LayerTypeEnum)this._layerType;
+            item.LayerName = this._layerName;
+            item.LayerColor = this._layerColor;
+            item.BlendMode = this._blendMode;
+            item.Opacity = this._opacity;
+            item.BackgroundColor = this._backgroundColor;
+            item.Rotation = this._rotation;
+            item.Scale = this._scale;
+            item.ScaleType = (FrameworkLayerItem.ScaleTypeEnum)this._scaleType;
+            item.OffsetUnits = (FrameworkLayerItem.OffsetUnitsEnum)this._offsetUnits;
+            item.OffsetX = this._xOffset;
+            item.OffsetY = this._yOffset;
+            item.OffsetVerticalStart = (FrameworkLayerItem.OffsetVeritcalStartEnum)this._offsetVerticalStart;
+            item.OffsetHorizontalStart = (FrameworkLayerItem.OffsetHorizontalStartEnum)this._offsetHorizontalStart;
+            item.Region = this._region;
+            if (this.Parent.AlignmentType == AlignmentEnum.Manual)
+                item.AlignPoints = this._alignPoints;
+            if (this.Parent.AlignmentType == AlignmentEnum.Auto)
+                item.AutoAlignMatrices = this._autoAlignMatrices;
+            return item;
         }
 
         /// <summary>

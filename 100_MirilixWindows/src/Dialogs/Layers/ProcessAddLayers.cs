@@ -282,10 +282,10 @@ namespace Mirilix.Windows.Dialogs.Layers
 
         //Process additional layers.
         var insertFilesData = new List<InsertFileData>();
-        var targetLayerData = new InsertFileData(pTargetLayer1);
+        var targetLayerData = new InsertFileData(pTargetLayer1.ToDocumentLayerItem());
 
         if(_targetLayer == null)
-          insertFilesData.Add(new InsertFileData(pNewDocument, pTargetLayer1));
+          insertFilesData.Add(new InsertFileData(pNewDocument, pTargetLayer1.ToDocumentLayerItem()));
 
         // Total pages across all add layers; used only to scale progress during the final merge.
         var newlargestpageCount = 0;
@@ -343,7 +343,7 @@ namespace Mirilix.Windows.Dialogs.Layers
             }
           }
           // Processed copies are collected in stacking order for ApplyLayeredPage.
-          insertFilesData.Add(new InsertFileData(currentDocument, currentLayer));
+          insertFilesData.Add(new InsertFileData(currentDocument, currentLayer.ToDocumentLayerItem()));
         }
 
         //Process saving to final documents..

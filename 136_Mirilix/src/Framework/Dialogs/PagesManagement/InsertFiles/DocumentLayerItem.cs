@@ -81,6 +81,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
         private BBPointF[] m_aryRegion; // Clip Region
         private DLIType m_eDLIType;
         private bool m_bForceImport;
+        private List<BBMatrix> m_lstAutoAlignMatrices; // one per entry of Pages, set by auto alignment
 
         #endregion
 
@@ -141,6 +142,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
             m_eOffsetHorizontalStart = pOther.m_eOffsetHorizontalStart;
             m_aryRegion = pOther.m_aryRegion;
             m_aryAlignPoints = pOther.m_aryAlignPoints;
+            m_lstAutoAlignMatrices = pOther.m_lstAutoAlignMatrices;
 
             // Base values are applied last, after all layer settings have been copied.
             base.Apply(pOther);
@@ -553,6 +555,24 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
             }
         }
 
+        /// <summary>
+        /// Horizontal offset in points; reads zero for Target and OverlayBase items.
+        /// </summary>
+        public float OffsetX
+        {
+            get { return m_fExOffsetX; }
+            set { m_fOffsetX = value; }
+        }
+
+        /// <summary>
+        /// Vertical offset in points; reads zero for Target and OverlayBase items.
+        /// </summary>
+        public float OffsetY
+        {
+            get { return m_fExOffsetY; }
+            set { m_fOffsetY = value; }
+        }
+
         /**
             0 : inches
             1 : centimeters 
@@ -767,6 +787,22 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
             }
         }
 
+        /// <summary>
+        /// Matrices from auto alignment, one for each entry of Pages (indexed by position in Pages,
+        /// not by page index); null when the item is not auto aligned.
+        /// </summary>
+        public List<BBMatrix> AutoAlignMatrices
+        {
+            get
+            {
+                return m_lstAutoAlignMatrices;
+            }
+            set
+            {
+                m_lstAutoAlignMatrices = value;
+            }
+        }
+
         public BBPointF[] GetAlignPointsOffset( Page pPage, bool pRemoveOffset)
         {
             if (m_aryAlignPoints != null)
@@ -877,6 +913,46 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
         /// <returns></returns>
         internal BBMatrix ComputeAffineTransform(DocumentLayerItem pSource, Document pDestinationDoc, int pSourceIndex, int pDestinationIndex, bool pConsiderRotation)
         {
+            // Auto alignment matrices on both items take priority over alignment points and
+            // settings: the source matrix is undone and this item's matrix applied.
+            if (pSource.AutoAlignMatrices != null && this.AutoAlignMatrices != null)
+            {
+                Page oSourcePage = pSource.Document.DocCatalog.Pages[pSourceIndex];
+                Page oDestPage = pDestinationDoc.DocCatalog.Pages[pDestinationIndex];
+
+                // The matrices are indexed by position in the item's page list. A destination
+                // document other than this item's own (a processed copy) is indexed by page index.
+                int iSourcePos = pSource.Pages.IndexOf(oSourcePage.Index);
+                int iDestPos = this.Document == pDestinationDoc ? this.Pages.IndexOf(oDestPage.Index) : oDestPage.Index;
+                if (iSourcePos >= 0 && iSourcePos < pSource.AutoAlignMatrices.Count && iDestPos >= 0 && iDestPos < this.AutoAlignMatrices.Count)
+                {
+                    BBMatrix oInvSource = pSource.AutoAlignMatrices[iSourcePos].Clone();
+                    oInvSource.Invert();
+                    BBMatrix oTransform = this.AutoAlignMatrices[iDestPos] * oInvSource;
+                    if (pConsiderRotation)
+                    {
+                        // The rotated content is moved back into the positive quadrant by the
+                        // destination page size.
+                        int iRotation = (oSourcePage.Rotate + 360) % 360;
+                        BBMatrix oRotation = BBMatrix.Rotation(iRotation);
+                        switch (iRotation)
+                        {
+                            case 90:
+                                oRotation.Translate(0, -oDestPage.Height);
+                                break;
+                            case 180:
+                                oRotation.Translate(-oDestPage.Width, -oDestPage.Height);
+                                break;
+                            case 270:
+                                oRotation.Translate(-oDestPage.Width, 0);
+                                break;
+                        }
+                        oTransform *= oRotation;
+                    }
+                    return oTransform;
+                }
+            }
+
             // Alignment points on both items take priority over every offset, scale and rotation
             // setting; the matrix then comes only from the two point sets.
             if (pSource.AlignPoints != null && this.AlignPoints != null)
