@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading.Tasks;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
@@ -8,6 +10,8 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
+using Mirilix.Windows.Tabs.ToolChest2.BTA;
+using SelviDex.Toolchest;
 using DradeZa.Util;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
@@ -15,7 +19,8 @@ namespace Mirilix.Windows.Dialogs.ToolSet
     /// <summary>
     /// The add tool set dialog: either a new tool set, named by its title, whose file is made
     /// beside the program's configuration, or an existing tool set file. Either one is added to
-    /// the tool chest, shown or hidden.
+    /// the tool chest, shown or hidden. A cloud tool set, named by its title, is made in the
+    /// signed-in account's tool set exchange.
     /// </summary>
     public class ToolSetsAddViewModel : WindowViewModel
     {
@@ -53,10 +58,28 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             return new ToolSetsAddViewModel(pToolSetManager, pExisting);
         }
 
+        /// <summary>
+        /// The dialog for a new cloud tool set; null when there is no tool chest to add to, no
+        /// account's tool set exchange, or no user config in it to list the set in.
+        /// </summary>
+        public static async Task<ToolSetsAddViewModel> CreateCloud(ToolSetManager pToolSetManager)
+        {
+            if (pToolSetManager?.DockTabToolChestViewModel == null || pToolSetManager.ToolSetExchange == null)
+                return null;
+
+            if (await pToolSetManager.ToolSetExchange.UserConfig() == null)
+                return null;
+
+            return new ToolSetsAddViewModel(pToolSetManager, false) { IsCloud = true };
+        }
+
         public override string Title => CoreLoc.Translated.StrAddToolSet;
 
         /// <summary>Whether an existing tool set file is added rather than a new one made.</summary>
         public bool IsExisting { get; }
+
+        /// <summary>Whether a new cloud tool set is made, kept in the account's tool set exchange rather than a file.</summary>
+        public bool IsCloud { get; private set; }
 
         /// <summary>
         /// The new set's title. Until a file has been browsed for, the file is named from it
@@ -71,7 +94,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
                 {
                     _toolSetTitle = value ?? string.Empty;
                     RaisePropertyChanged(nameof(ToolSetTitle));
-                    if (!IsExisting && !_pathChosen)
+                    if (!IsExisting && !IsCloud && !_pathChosen)
                     {
                         FilePath = _toolSetTitle.Length == 0 ? string.Empty : Path.Combine(Revu.Application.ConfigurationPath, ToFileName(_toolSetTitle) + TOOLSET_EXTENSION);
                     }
@@ -157,6 +180,9 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 
         protected override bool OnOkCanExecute(object arg)
         {
+            if (IsCloud)
+                return ToolSetTitle.Length > 0;
+
             if (FilePath.Length == 0)
                 return false;
 
@@ -169,6 +195,12 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         /// </summary>
         protected override void OnOkExecute(object arg)
         {
+            if (IsCloud)
+            {
+                _ = AddCloudToolSet(arg);
+                return;
+            }
+
             try
             {
                 if (IsExisting)
@@ -202,6 +234,37 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             catch (IOException ex)
             {
                 PDFUtil.Report.Err(ex);
+                _toolSetManager.MessageManager.DoErrorMessage(ex.Message);
+                return;
+            }
+
+            base.OnOkExecute(arg);
+        }
+
+        /// <summary>
+        /// The cloud set gets a new document id: it is listed with its title in the account's user
+        /// config, its document is created, and the config is committed. The set is then loaded
+        /// from its document and added to the tool chest, and the dialog closes.
+        /// </summary>
+        private async Task AddCloudToolSet(object arg)
+        {
+            try
+            {
+                var exchange = _toolSetManager.ToolSetExchange;
+                string id = Guid.NewGuid().ToString();
+                var userConfig = await exchange.UserConfig();
+                var configState = await userConfig.CurrentStateAsync();
+                configState.AddToolSet(DocumentId.TryFromString(id), ToolSetTitle);
+                await exchange.ToolSetCollection().Create(DocumentId.TryFromString(id), SelviDex.Toolchest.ToolSet.NewWithTitle(ToolSetTitle));
+                await userConfig.CommitAsync(configState);
+
+                var toolSet = new ToolSetModelBTA(_toolSetManager, ToolSetTitle, id, new ToolSetParams { Hidden = !Display });
+                await toolSet.LoadFromFile(false);
+                _toolChest.AddToolSet(toolSet);
+            }
+            catch (Exception ex)
+            {
+                ToolSetModelBTA.LogError("Could not create toolset", ex);
                 _toolSetManager.MessageManager.DoErrorMessage(ex.Message);
                 return;
             }

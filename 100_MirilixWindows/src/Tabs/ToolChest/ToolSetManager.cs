@@ -40,6 +40,13 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
         public DockTabToolChestViewModel DockTabToolChestViewModel { get; }
 
+        /// <summary>
+        /// The cloud tool set store of the signed-in account. It is mounted from the account's
+        /// actor and user config document ids; the program's sign-in hands out neither (no account
+        /// is signed in), so it stays null and the cloud tool sets are not offered.
+        /// </summary>
+        public ToolSetExchange ToolSetExchange { get; private set; }
+
         public AToolSetItemModel SelectedItem => DockTabToolChestViewModel?.SelectedItem;
 
         public IShowMessage MessageManager => Revu.Application;

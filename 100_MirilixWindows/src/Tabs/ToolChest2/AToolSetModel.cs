@@ -1930,7 +1930,8 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             if(Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.ToolSetHasImages] 
                 && RuntimeInformation.ProcessArchitecture == Architecture.X64
-                && !string.IsNullOrEmpty(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetEntitlementService().BBID) && !IsCloudToolSet && !IsRecents)
+                && !string.IsNullOrEmpty(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetEntitlementService().BBID) && !IsCloudToolSet && !IsRecents
+                && ToolSetManager.ToolSetExchange != null)
             {
                 try
                 {
