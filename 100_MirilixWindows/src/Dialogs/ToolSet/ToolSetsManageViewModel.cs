@@ -191,7 +191,7 @@ namespace Mirilix.Windows.Dialogs.ToolSet
         /// Besides the flag and 64-bit checks, this needs a non-empty BBID from the entitlement
         /// service.
         /// </summary>
-        public bool CanAddCloudToolset => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuCloudToolSets] && RuntimeInformation.ProcessArchitecture == Architecture.X64 && !string.IsNullOrEmpty(UtilitiesFactory.Worker.GetEntitlementService().BBID);
+        public bool CanAddCloudToolset => FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuCloudToolSets] && RuntimeInformation.ProcessArchitecture == Architecture.X64 && !string.IsNullOrEmpty(UtilitiesFactory.Worker.GetEntitlementService().BBID) && _toolSetManager?.ToolSetExchange != null;
 
         /// <summary>
         /// Tri-state for the header checkbox: true if all are shown, false if all are hidden, null
