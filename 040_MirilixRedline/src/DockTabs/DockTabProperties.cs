@@ -27,6 +27,7 @@ namespace Mirilix.Redline.DockTabs
     using AnnotationMultiPropertyPanel = Mirilix.Windows.Tabs.PropertyPanels.AnnotationMultiPropertyPanel;
     using AnnotationRedactPropertyPanel = Mirilix.Windows.Redaction.AnnotationRedactPropertyPanel;
     using IShowMessage = Mirilix.Windows.IShowMessage;
+    using CollapsePanelCustomColumns = Mirilix.Windows.Tabs.PropertyPanels.UserControls.CollapsePanelCustomColumns;
 
     /// <summary>
     /// Docked tab that shows properties for the current markup selection, the document's file
@@ -88,6 +89,9 @@ namespace Mirilix.Redline.DockTabs
         private FilePropertyPanel m_oFilePropertyPanel = null;
 
         private EditPropertyPanel m_oEditPropertyPanel = null;
+
+        // The custom columns of the active document, shown below the markup panel
+        private CollapsePanelCustomColumns m_oCustomColumnsPanel = null;
 
         private bool m_bSuspendRefresh = false;
 
@@ -166,6 +170,23 @@ namespace Mirilix.Redline.DockTabs
                     this.ResumeLayout(false);
                 }
                 return m_oFilePropertyPanel;
+            }
+        }
+
+        private CollapsePanelCustomColumns CustomColumnsPanel
+        {
+            get
+            {
+                if (m_oCustomColumnsPanel == null)
+                {
+                    // The section is docked at the bottom of the tab and shows only while a
+                    // markup panel is active and the document has custom columns.
+                    m_oCustomColumnsPanel = new CollapsePanelCustomColumns();
+                    m_oCustomColumnsPanel.Visible = false;
+                    m_oCustomColumnsPanel.Dock = DockStyle.Bottom;
+                    this.Controls.Add(m_oCustomColumnsPanel);
+                }
+                return m_oCustomColumnsPanel;
             }
         }
 
@@ -340,6 +361,8 @@ namespace Mirilix.Redline.DockTabs
             // Every panel fills the whole tab and starts hidden. The switch logic keeps at most
             // one of them visible.
             this.Controls.Add(pPropertyPanel);
+            // Brought to the front so that it fills the space the custom columns section leaves.
+            pPropertyPanel.BringToFront();
             m_oPropertyPanels.Add(pPropertyPanel);
         }
 
@@ -481,6 +504,7 @@ namespace Mirilix.Redline.DockTabs
             m_oRedline.OnAnnotationsSwitch += new HandlerAnnotationList(Redline_OnActiveAnnotationsSwitch);
             m_oRedline.OnViewRefresh += new Mirilix.Framework.HandlerDocumentView(Redline_OnViewTabSwitch);
             m_oRedline.OnDocumentPropertiesUpdate += new DradeZa.Handler(Redline_OnDocumentPropertiesUpdate);
+            m_oRedline.OnDocumentCustomColumnsUpdated += new DradeZa.HandlerDocument(Redline_OnDocumentCustomColumnsUpdated);
             m_oRedline.Documents.OnDocClosed += new HandlerDocumentBool(Documents_OnDocClosed);
             m_oRedline.InputManager.OnAfterInteractionModeSwitch += Redline_OnInteractionModeSwitch;
             this.OnActivate += new DockTabHandler(DockTabProperties_OnActivate);
@@ -803,6 +827,7 @@ namespace Mirilix.Redline.DockTabs
                     m_oActiveAnnotationPanel = oActive;
                 }
             }
+            RefreshCustomColumns(Annots);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -876,15 +901,27 @@ namespace Mirilix.Redline.DockTabs
         private void Redline_OnBeforeDocumentTabClose(DocumentContext pTab)
         {
             ClearItems();
+            ClearCustomColumns();
         }
 
         private void Redline_OnDocumentTabSwitch(DocumentContext Tab)
         {
             // The file panel is cleared first, so a switch to no document leaves it empty.
             ClearItems();
+            ClearCustomColumns();
             if (Tab != null)
+            {
                 LoadFileProperties(Tab.Document);
+                LoadCustomColumns(Tab.Document);
+            }
             RefreshDisplay();
+        }
+
+        private void Redline_OnDocumentCustomColumnsUpdated(Document pDoc)
+        {
+            // Only the active document's columns are shown, so changes to another are ignored.
+            if (pDoc == m_oRedline.ActiveDocument)
+                LoadCustomColumns(pDoc);
         }
 
         private void Redline_OnDocumentPropertiesUpdate()
@@ -912,6 +949,51 @@ namespace Mirilix.Redline.DockTabs
             }
         }
 
+        private void ClearCustomColumns()
+        {
+            if (m_oCustomColumnsPanel != null)
+            {
+                m_oCustomColumnsPanel.Clear();
+                m_oCustomColumnsPanel.Visible = false;
+            }
+        }
+
+        /// <summary>
+        /// Builds the custom columns section for the custom columns of the document and fills it
+        /// with the values of the selected markups. A null document leaves the section as it is.
+        /// </summary>
+        public void LoadCustomColumns(Document pDoc)
+        {
+            if (pDoc == null || pDoc.DocCatalog == null)
+                return;
+
+            this.SuspendLayout();
+            CustomColumnsPanel.Load(pDoc);
+            // While refreshes are suspended, ResumeRefresh fills the section with the selection.
+            if (!m_bSuspendRefresh)
+                RefreshCustomColumns(m_oCurrentAnnotations);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        /// <summary>
+        /// Shows the custom columns section while a markup panel is active and the active
+        /// document has custom columns, filled with the values of the selected markups; hides it
+        /// otherwise.
+        /// </summary>
+        private void RefreshCustomColumns(List<Annotation> pAnnots)
+        {
+            if (m_oCustomColumnsPanel == null)
+                return;
+
+            bool bShow = m_oActiveAnnotationPanel != null && pAnnots != null && pAnnots.Count > 0 &&
+                m_oCustomColumnsPanel.HasFields && m_oCustomColumnsPanel.Document != null &&
+                m_oCustomColumnsPanel.Document == m_oRedline.ActiveDocument;
+            if (bShow)
+                m_oCustomColumnsPanel.RefreshDisplay(pAnnots);
+            m_oCustomColumnsPanel.Visible = bShow;
+        }
+
         private void DockTabProperties_Load(object sender, EventArgs e)
         {
             // The Load event can fire before SetRedline, so there may be no Redline to read a
@@ -920,7 +1002,10 @@ namespace Mirilix.Redline.DockTabs
             {
                 Document oActiveDoc = m_oRedline.ActiveDocument;
                 if (oActiveDoc != null)
+                {
                     LoadFileProperties(oActiveDoc);
+                    LoadCustomColumns(oActiveDoc);
+                }
             }
         }
     }
