@@ -412,6 +412,18 @@ namespace DradeZa.Annotations
             Rebuild();
         }
 
+        /// <summary>
+        /// Sets the BSI column data as the three-argument form does; with pReformatMeasure the
+        /// measurement is then formatted again and rebuilt, so a label that shows the column's
+        /// value shows the new one.
+        /// </summary>
+        public void SetBSIColumnData(BSIColumns pColumns, int pIndex, string pData, bool pReformatMeasure)
+        {
+            SetBSIColumnData(pColumns, pIndex, pData);
+            if (pReformatMeasure)
+                EditReformatMeasureRebuild();
+        }
+
         internal void SetBSIColumnDataUnsafe(int pIndex, string pData)
         {
             SetBSIColumnDataUnsafe(m_oDoc.DocCatalog.BSIColumns, pIndex, pData);

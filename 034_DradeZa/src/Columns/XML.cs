@@ -25,7 +25,8 @@ namespace DradeZa.Columns {
             NumericRollup = 7,
             ColumnList = 8,
             ComboBox = 9,
-            Measure = 10
+            Measure = 10,
+            AutoSum = 11
         }
         #endregion
         #region Static Entities and Constructors

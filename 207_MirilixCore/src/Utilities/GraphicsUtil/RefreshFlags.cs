@@ -173,5 +173,9 @@ public enum RefreshFlags : long
     /// <summary>
     /// A general refresh of a document's views after the document or one of its markups changed.
     /// </summary>
-    General = 1L << 41
+    General = 1L << 41,
+    /// <summary>
+    /// Markups' data changed (a custom column value their labels show): redraw them.
+    /// </summary>
+    Update = 1L << 42
 }

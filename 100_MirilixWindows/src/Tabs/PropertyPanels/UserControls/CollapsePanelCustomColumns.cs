@@ -12,6 +12,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
+    using Redline = Mirilix.Framework.Redline;
+    using AutoCompleteManager = Mirilix.Framework.Support.AutoComplete.AutoCompleteManager;
+    using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
+    using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
     /// <summary>
     /// A collapse panel to display and edit custom columns for a document.
@@ -668,7 +672,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                     Redline.Core.BatchAnnotationManager.End(m_oDoc);
                     if (bStrobeRedraw)
                     {
-                        Redline.Core.DoViewRefresh(m_oDoc, GraphicsUtil.RefreshFlags.Update);
+                        Redline.Core.DoViewRefresh(m_oDoc, RefreshFlags.Update);
                     }
                 }
             }

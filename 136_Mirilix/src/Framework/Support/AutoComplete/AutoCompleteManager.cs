@@ -132,6 +132,21 @@ namespace Mirilix.Framework.Support.AutoComplete
         }
 
         /// <summary>
+        /// The key under which the entries typed for a column are kept: a custom column's is
+        /// "UserDefined_" with its name, so that it stays with the column when the columns are
+        /// reordered.
+        /// </summary>
+        public static String GetColumnKey(DradeZa.Columns.BSIColumnItem pColumnItem)
+        {
+            String key = pColumnItem.SerializationKey;
+            if (key.StartsWith(DradeZa.Columns.BSIColumnItem.SERIALIZATION_KEY))
+            {
+                key = String.Format("{0}_{1}", DradeZa.Columns.BSIColumnItem.SERIALIZATION_KEY, pColumnItem.Name);
+            }
+            return key;
+        }
+
+        /// <summary>
         /// Before load completes the box is only queued, and a later call with the same box
         /// replaces its key.
         /// </summary>
