@@ -12,6 +12,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Redline.Dialogs.PagesManagement;
 using Mirilix.Windows.Tabs.Search;
+using Mirilix.Windows.Tabs.PageSet.DrawingLog;
 using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Tabs
@@ -181,6 +182,31 @@ namespace Mirilix.Windows.Tabs
                 dialog.Dispose();
             }
         }
+
+        /// <summary>
+        /// Exports the set's drawing log: the wizard sets the columns and options, then the writer
+        /// for the chosen type (PDF, CSV or Excel) saves the log, uploads it when it goes to a
+        /// document management folder and opens it when asked.
+        /// </summary>
+        public void PageSetCreateDrawingLog()
+        {
+            Revu app = Revu.Application;
+            PageSetBEXFile pageSet = DockTabPageSet?.PageSetBEXFile;
+            if (app == null || pageSet == null)
+                return;
+            var options = new PageSetDrawingLogOptions(pageSet, app.DMSManager);
+            var wizard = new DrawingLogWizard(options, app, app.InputManager, app.DMSManager);
+            if (wizard.Show(app.ParentWindow) != DialogResult.OK)
+                return;
+            PageSetDrawingLog log = PageSetDrawingLog.CreateDrawingLog(options, app.DMSManager);
+            if (!log.Save())
+                return;
+            if (options.IsDMSLocation)
+                log.PushToDMS();
+            if (options.ShouldOpenDocument)
+                log.Open();
+        }
+
 
         public void PageSetArchivePackage()
         {

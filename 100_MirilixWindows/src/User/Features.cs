@@ -607,7 +607,7 @@ namespace Mirilix.Windows.User
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
-					dockTabPageSet.PageSetCreateDrawingLog();
+					(dockTabPageSet.Extender as DockTabPageSetEx)?.PageSetCreateDrawingLog();
 				}
 			});
 
