@@ -602,7 +602,7 @@ namespace Mirilix.Windows.User
 				}
 			});
 
-			FeatureManager.Register(PageSetCreateDrawingLog, HelpResources.StrExportDrawingLog, null, delegate
+			FeatureManager.Register(PageSetCreateDrawingLog, HelpResources.StrExportDrawingLog, (string)null, delegate
 			{
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)

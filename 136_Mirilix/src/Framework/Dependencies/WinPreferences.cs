@@ -794,5 +794,99 @@ namespace Mirilix.Framework.Dependencies
 		}
 
 		#endregion
+			#region Drawing Log
+
+		/// <summary>
+		/// The drawing log's export type, the value of the page set tab's DrawingLogExportType
+		/// (0 is the first, Excel).
+		/// </summary>
+		public int DrawingLogExportType
+		{
+			get { return Get("PageSet.DrawingLog.ExportType", 0); }
+			set { Set("PageSet.DrawingLog.ExportType", value); }
+		}
+
+		public bool DrawingLogShouldOpenDocument
+		{
+			get { return Get("PageSet.DrawingLog.OpenDocument", true); }
+			set { Set("PageSet.DrawingLog.OpenDocument", value); }
+		}
+
+		public bool DrawingLogAutoExportLog
+		{
+			get { return Get("PageSet.DrawingLog.AutoExport", false); }
+			set { Set("PageSet.DrawingLog.AutoExport", value); }
+		}
+
+		/// <summary>
+		/// Defaults to the translated "Drawing Log".
+		/// </summary>
+		public string DrawingLogTitle
+		{
+			get { return Get("PageSet.DrawingLog.Title", Mirilix.Core.Localization.CoreLoc.Translated.StrDrawingLog); }
+			set { Set("PageSet.DrawingLog.Title", value); }
+		}
+
+		public bool DrawingLogAppendDate
+		{
+			get { return Get("PageSet.DrawingLog.AppendDate", false); }
+			set { Set("PageSet.DrawingLog.AppendDate", value); }
+		}
+
+		public bool DrawingLogPrependSetName
+		{
+			get { return Get("PageSet.DrawingLog.PrependSetName", true); }
+			set { Set("PageSet.DrawingLog.PrependSetName", value); }
+		}
+
+		public bool DrawingLogOverwriteExisting
+		{
+			get { return Get("PageSet.DrawingLog.OverwriteExisting", false); }
+			set { Set("PageSet.DrawingLog.OverwriteExisting", value); }
+		}
+
+		public bool DrawingLogLatestRevisionsOnly
+		{
+			get { return Get("PageSet.DrawingLog.OnlyLatestRevisions", false); }
+			set { Set("PageSet.DrawingLog.OnlyLatestRevisions", value); }
+		}
+
+		public bool DrawingLogHyperlinkDrawing
+		{
+			get { return Get("PageSet.DrawingLog.HyperlinkLog", true); }
+			set { Set("PageSet.DrawingLog.HyperlinkLog", value); }
+		}
+
+		public bool DrawingLogAddToSet
+		{
+			get { return Get("PageSet.DrawingLog.AddToSet", true); }
+			set { Set("PageSet.DrawingLog.AddToSet", value); }
+		}
+
+		/// <summary>
+		/// A plain index into the page sizes the log offers; readers bound it.
+		/// </summary>
+		public int DrawingLogPageSizeIndex
+		{
+			get { return Get("PageSet.DrawingLog.PageSizeIndex", 0); }
+			set { Set("PageSet.DrawingLog.PageSizeIndex", value); }
+		}
+
+		public bool DrawingLogLandscapeOrientation
+		{
+			get { return Get("PageSet.DrawingLog.LandscapeOrientation", true); }
+			set { Set("PageSet.DrawingLog.LandscapeOrientation", value); }
+		}
+
+		/// <summary>
+		/// Null when no template has been stored.
+		/// </summary>
+		public string DrawingLogTemplate
+		{
+			get { return Get("PageSet.DrawingLog.Template", (string)null); }
+			set { Set("PageSet.DrawingLog.Template", value); }
+		}
+
+		#endregion
 	}
 }

@@ -13,6 +13,9 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     using DradeZa.Tags;
     using Mirilix.Windows.Dialogs;
     using Mirilix.Windows.DMS;
+    using Mirilix.Framework.Tabs.PageSet;
+    using Mirilix.Framework.DMS;
+    using Redline = Mirilix.Framework.Redline;
 
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Dependencies;
@@ -23,6 +26,11 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     {
         protected PageSetDrawingLogOptions _options;
         private readonly IWinDMSManager _dmsManager;
+
+        protected IWinDMSManager DMSManager
+        {
+            get { return _dmsManager; }
+        }
 
         // Don't call this constructor. Use CreateDrawingLog instead
         public PageSetDrawingLog(PageSetDrawingLogOptions pOptions, IWinDMSManager dmsManager)
@@ -91,7 +99,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         {
             // Default columns are matched by translated title, so these keys depend on the current
             // UI language.
-            if (pColumn.Type == ColumnInfo.ColumnType.Default)
+            if (pColumn.Type == ColumnInfo.ColumnType.BuiltIn)
             {
                 if (pColumn.Key == CoreLoc.Translated.StrSuperseded)
                 {

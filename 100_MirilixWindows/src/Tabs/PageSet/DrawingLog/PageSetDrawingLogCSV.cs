@@ -9,6 +9,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     using System.Linq;
     using System.Collections.Generic;
     using Mirilix.Windows.DMS;
+    using Mirilix.Framework.Tabs.PageSet;
     #endregion
 
 

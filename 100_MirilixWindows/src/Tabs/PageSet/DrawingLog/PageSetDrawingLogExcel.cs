@@ -1,5 +1,6 @@
 using Mirilix.Core.Localization;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Framework.Tabs.PageSet;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;

@@ -6,8 +6,11 @@ using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Tags;
 using Mirilix.Windows.Dependencies;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 {
@@ -47,7 +50,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         {
             _dmsManager = dmsManager;
             _pageSetDocument = pPageSetDocument;
-            _saveAsType = WinPreferences.Keg.DrawingLogExportType;
+            _saveAsType = (DrawingLogExportType)WinPreferences.Keg.DrawingLogExportType;
             _ext = GetExtension();
             _openDocument = WinPreferences.Keg.DrawingLogShouldOpenDocument;
             _autoExport = WinPreferences.Keg.DrawingLogAutoExportLog;
@@ -226,6 +229,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 
         public string FilePath
         {
+            get { return _filePath; }
             set
             {
                 _filePath = value;

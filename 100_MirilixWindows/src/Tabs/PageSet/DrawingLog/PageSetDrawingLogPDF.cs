@@ -4,6 +4,8 @@ using DradeZa.Tags;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Framework.DMS;
 using DradeZa.Util.Report;
 using DradeZa.Actions;
 using DradeZa.Fonts;
@@ -19,6 +21,8 @@ using System.Drawing;
 
 namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Writes the drawing log as a PDF table and can save it to a DMS folder and add it to the page
     /// set. A template, if set, fixes the page size and the table area.
