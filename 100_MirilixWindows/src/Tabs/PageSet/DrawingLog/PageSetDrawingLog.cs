@@ -16,6 +16,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     using Mirilix.Framework.Tabs.PageSet;
     using Mirilix.Framework.DMS;
     using Redline = Mirilix.Framework.Redline;
+    using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Dependencies;
@@ -143,7 +144,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                 // no tags.
                 if (page.Tags != null && page.Tags.Count > 0)
                 {
-                    PDF.Tags.Tag t = page.Tags.FirstOrDefault(tag => tag.Key == pColumn.Key);
+                    Tag t = page.Tags.FirstOrDefault(tag => tag.Key == pColumn.Key);
                     if (t != null)
                         value = t.ToString();
                 }
@@ -379,7 +380,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                 try
                 {
                     // If the relative path cannot be made, the absolute path is kept.
-                    path = Path.GetDirectoryName(_options.FileName).GetRelativePath(path);
+                    path = Mirilix.Windows.Utilities.Win32Util.GetRelativePath(Path.GetDirectoryName(_options.FileName), path);
                 }
                 catch { }
             }

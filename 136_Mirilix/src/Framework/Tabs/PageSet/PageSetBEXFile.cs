@@ -534,6 +534,19 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
+      /// <summary>
+      /// Repaints the set's view and refreshes its items on the view's thread; does nothing
+      /// before the view's handle exists.
+      /// </summary>
+      public void InvalidateView()
+      {
+         if( mPageSetView != null && mPageSetView.IsHandleCreated )
+         {
+            mPageSetView.BeginInvoke( new Handler( mPageSetView.Invalidate ) );
+            mPageSetView.BeginInvoke( new HandlerBool( mPageSetView.RefreshDisplay ), true );
+         }
+      }
+
       public bool FileAddCancelled
       {
          get { return mAddFilesCancelled; }

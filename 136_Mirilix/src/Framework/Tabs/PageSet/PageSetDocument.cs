@@ -245,6 +245,15 @@ namespace Mirilix.Framework.Tabs.PageSet
             get { return m_FileName; }
         }
 
+        /// <summary>
+        /// The local copy the set opens in place of FileName.
+        /// </summary>
+        public String TempFileName
+        {
+            get { return m_TempFileName; }
+            set { m_TempFileName = value; }
+        }
+
         public String Category
         {
             get { return m_Category; }
