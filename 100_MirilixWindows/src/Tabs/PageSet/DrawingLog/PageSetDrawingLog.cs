@@ -28,11 +28,6 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         protected PageSetDrawingLogOptions _options;
         private readonly IWinDMSManager _dmsManager;
 
-        protected IWinDMSManager DMSManager
-        {
-            get { return _dmsManager; }
-        }
-
         // Don't call this constructor. Use CreateDrawingLog instead
         public PageSetDrawingLog(PageSetDrawingLogOptions pOptions, IWinDMSManager dmsManager)
         {

@@ -68,7 +68,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                     // The second argument is true only when overwriting is off.
                     dDoc = Redline.Core.Documents.CreateNewDocument(_options.FileName, !_options.OverwriteExisting);
 
-                    ReportBuilder builder = new ReportBuilder(dDoc, _template);
+                    ReportBuilder builder = new ReportBuilder(dDoc, _template, new BBRectangleF(), false);
                     ReportBuilder.ReportTableOptions t = new ReportBuilder.ReportTableOptions();
                     t.FontSize = 11;
                     t.WordWrapHeaders = false;
@@ -115,11 +115,11 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                         // Each page gets the same title, sheet label and revision tags.
                         // FindNextDrawingLogRevisionNumber uses these tags to recognise a drawing
                         // log later.
-                        DradeZa.Tags.Tag t1 = new TextTag(TagId.Title, _options.FormattedTitle);
+                        DradeZa.Tags.Tag t1 = new TextTag(TagId.SheetName, _options.FormattedTitle);
                         p.AddTag(t1, false);
-                        Tag t2 = new TextTag(TagId.PageLabel, CoreLoc.Regional.StrDefaultDrawingLogSheetNumber);
+                        Tag t2 = new TextTag(TagId.SheetNumber, CoreLoc.Regional.StrDefaultDrawingLogSheetNumber);
                         p.AddTag(t2, false);
-                        Tag t3 = new NumberTag(TagId.Revision, nextRev);
+                        Tag t3 = new NumberTag(TagId.RevisionNumber, nextRev);
                         p.AddTag(t3, false);
                     }
                     dDoc.TransactionEnd();
@@ -135,7 +135,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                         }
                     }
 
-                    bool bSuccess = dDoc.SaveAs(sSavePath, Document.SaveTypeEnum.PDF_1_5, -1);
+                    bool bSuccess = dDoc.SaveAs(sSavePath, Document.SaveTypeEnum.PublishCompressed_1_5, -1);
                     Redline.Core.Documents.Close(dDoc);
                     dDoc = null;
 
@@ -289,7 +289,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             }
             else
             {
-                PDF.APreferences.Keg.GetReportPageDimensions(_options.PageSizeIndex - 1, _options.Landscape, out _pageWidth, out _pageHeight);
+                APreferences.Keg.GetReportPageDimensions(_options.PageSizeIndex - 1, _options.Landscape, out _pageWidth, out _pageHeight);
                 availHeight = _pageHeight - _marginTop - _marginBottom;
             }
 
@@ -379,7 +379,8 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                                                                        headers,
                                                                        data,
                                                                        shouldDrawRowNum,
-                                                                       startIndex);
+                                                                       startIndex,
+                                                                       null);
                 
                 if (_options.HyperlinkLogToSheets)
                 {
@@ -510,10 +511,10 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 
         public void CreateHyperlink(PageSetItem pTarget, Page pPage, BBRectangleF pRect)
         {
-            var annot = pPage.Annotations.Add(AnnotationTypeEnu.LINK) as AnnotationHyperlink;
+            var annot = pPage.Annotations.Add(AnnotationTypeEnu.Link) as AnnotationHyperlink;
             annot.RectangleF = pRect;
 
-            var act = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GO_TO_R) as ActionGoToR;
+            var act = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
             string file = pTarget.DocumentFileName;
             if (DMSManager.IsProjectWise(pTarget.DocumentFileName))
             {
@@ -524,7 +525,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 
             // The link opens the target sheet's page in its own file, zoomed to fit, with a
             // relative path when the set uses relative paths.
-            act.EditRaw(pTarget.PageIndex, file, _options.PageSetDocument.UseRelativePaths, Destination.DestinationTypeEnu.FIT, null);
+            act.EditRaw(pTarget.PageIndex, file, _options.PageSetDocument.UseRelativePaths, Destination.DestinationTypeEnu.Fit, null);
             annot.ActionClick = act;
             annot.Rebuild();
         }
@@ -532,9 +533,9 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         #region Template methods
         private bool LoadTemplate()
         {
-            Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.SUCCESS;
+            Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.Success;
             Document doc = Redline.Core.Documents.OpenShared("ReportTemplate", _options.Template, true, out result);
-            if (doc == null || result != Documents.DocumentOpenResultEnu.SUCCESS)
+            if (doc == null || result != Documents.DocumentOpenResultEnu.Success)
                 return false;
 
             // A template with no pages is closed and ignored, because page 0 supplies the size and
@@ -568,13 +569,13 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             {
                 if (_options.IsDMSLocation)
                 {
-                    PDF.Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.SUCCESS;
+                    Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.Success;
                     _options.DMSFolder.DMS.OpenFile(_options.DMSFolder.Combine(_options.DMSFolder.Path, Path.GetFileName(_options.FileName)),
                                                     false, out result, null, true);
                 }
                 else
                 {
-                    Documents.DocumentOpenResultEnu res = Documents.DocumentOpenResultEnu.SUCCESS;
+                    Documents.DocumentOpenResultEnu res = Documents.DocumentOpenResultEnu.Success;
                     Redline.Core.Documents.Open(_options.FileName, out res);
                 }
             }
@@ -592,8 +593,8 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                 if (!psi.IsCategoryItem())
                 {
                     bool drwLogPage = false;
-                    Tag t1 = psi.Tags.FirstOrDefault(t => t.ID == TagId.PageLabel);
-                    Tag t2 = psi.Tags.FirstOrDefault(t => t.ID == TagId.Title);
+                    Tag t1 = psi.Tags.FirstOrDefault(t => t.ID == TagId.SheetNumber);
+                    Tag t2 = psi.Tags.FirstOrDefault(t => t.ID == TagId.SheetName);
                     if (t1 != null && t1.ToString() == CoreLoc.Regional.StrDefaultDrawingLogSheetNumber)
                     {
                         drwLogPage = true;
@@ -605,7 +606,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 
                     if (drwLogPage)
                     {
-                        NumberTag t3 = psi.Tags.FirstOrDefault(t => t.ID == TagId.Revision) as NumberTag;
+                        NumberTag t3 = psi.Tags.FirstOrDefault(t => t.ID == TagId.RevisionNumber) as NumberTag;
                         if (t3 != null)
                         {
                             revNum = Math.Max(revNum, t3.Value);
