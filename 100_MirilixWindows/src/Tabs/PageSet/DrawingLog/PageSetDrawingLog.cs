@@ -368,7 +368,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             if (_dmsManager.IsADMS(pPath))
             {
                 path = pPath;
-                path = DMSManager.GetURI(path).BBUrlDecode(true);
+                path = WebUtil.BBUrlDecode(DMSManager.GetURI(path), true);
             }
             else if (_options.PageSetDocument.UseRelativePaths)
             {
