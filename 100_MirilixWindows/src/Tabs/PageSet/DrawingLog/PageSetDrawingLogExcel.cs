@@ -172,7 +172,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             // number of entries already added, so the constants line up with the real positions.
             var stylesManager = pWorkbookPart.AddNewPart<WorkbookStylesPart>();
             stylesManager.Stylesheet = new Stylesheet();
-            stylesManager.Stylesheet.Fonts = new Fonts();
+            stylesManager.Stylesheet.Fonts = new DocumentFormat.OpenXml.Spreadsheet.Fonts();
 
             // Add fonts
             var regularFont = new DocumentFormat.OpenXml.Spreadsheet.Font
