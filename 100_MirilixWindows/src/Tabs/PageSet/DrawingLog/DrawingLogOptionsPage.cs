@@ -14,8 +14,6 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     public class DrawingLogOptionsPage : UserControl, IWizardPage
     {
         private readonly DrawingLogWizard _wizard;
-        private readonly IShowMessage _messageManager;
-        private readonly InputManager _inputManager;
         private readonly IWinDMSManager _dmsManager;
         private readonly ComboBox _type;
         private readonly TextBox _title;
@@ -32,8 +30,6 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         public DrawingLogOptionsPage(DrawingLogWizard pWizard, IShowMessage messageManager, InputManager inputManager, IWinDMSManager dmsManager)
         {
             _wizard = pWizard;
-            _messageManager = messageManager;
-            _inputManager = inputManager;
             _dmsManager = dmsManager;
 
             var layout = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true };
@@ -41,6 +37,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             _title = new TextBox { Dock = DockStyle.Fill };
             _title.TextChanged += (s, e) => EnableNext?.Invoke(ValidatePage());
             _folder = new TextBox { Dock = DockStyle.Fill };
+            _folder.TextChanged += (s, e) => EnableNext?.Invoke(ValidatePage());
             var browse = new Button { Text = CoreLoc.Translated.StrBrowse };
             browse.Click += Browse_Click;
             layout.Controls.Add(_type, 0, 0);
@@ -85,7 +82,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         {
             if (string.IsNullOrWhiteSpace(_title.Text))
                 return false;
-            if (!_wizard.Options.IsDMSLocation && !System.IO.Directory.Exists(_folder.Text))
+            if (!_dmsManager.IsADMS(_folder.Text) && !System.IO.Directory.Exists(_folder.Text))
                 return false;
             return true;
         }
