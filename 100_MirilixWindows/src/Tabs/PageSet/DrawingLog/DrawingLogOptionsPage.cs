@@ -44,20 +44,20 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             layout.Controls.Add(_title, 1, 0);
             layout.Controls.Add(_folder, 0, 1);
             layout.Controls.Add(browse, 1, 1);
-            _appendDate = AddCheck(layout, "AppendDateToTitle");
+            _appendDate = AddCheck(layout, "AppendDateToTitle", CoreLoc.Translated.StrAppendDateToTitle);
             _prependSetName = AddCheck(layout, "PrependSetNameToTitle");
-            _overwrite = AddCheck(layout, "OverwriteExisting");
-            _latestOnly = AddCheck(layout, "OnlyLatestRevisions");
-            _hyperlink = AddCheck(layout, "HyperlinkLogToSheets");
+            _overwrite = AddCheck(layout, "OverwriteExisting", CoreLoc.Translated.StrOverwriteExisting);
+            _latestOnly = AddCheck(layout, "OnlyLatestRevisions", CoreLoc.Translated.StrSelectLatestRevisions);
+            _hyperlink = AddCheck(layout, "HyperlinkLogToSheets", CoreLoc.Translated.StrCreateHyperlinks);
             _addToSet = AddCheck(layout, "AddToSet");
-            _landscape = AddCheck(layout, "Landscape");
-            _open = AddCheck(layout, "ShouldOpenDocument");
+            _landscape = AddCheck(layout, "Landscape", CoreLoc.Translated.StrLandscape);
+            _open = AddCheck(layout, "ShouldOpenDocument", CoreLoc.Translated.StrOpenDocument);
             Controls.Add(layout);
         }
 
-        private static CheckBox AddCheck(TableLayoutPanel pLayout, string pName)
+        private static CheckBox AddCheck(TableLayoutPanel pLayout, string pName, string pText = null)
         {
-            var check = new CheckBox { Name = pName, Text = pName, AutoSize = true };
+            var check = new CheckBox { Name = pName, Text = pText ?? pName, AutoSize = true };
             pLayout.Controls.Add(check);
             pLayout.SetColumnSpan(check, 2);
             return check;
