@@ -602,12 +602,12 @@ namespace Mirilix.Windows.User
 				}
 			});
 
-			FeatureManager.Register(PageSetCreateDrawingLog, HelpResources.StrExportDrawingLog, null, delegate
+			FeatureManager.Register(PageSetCreateDrawingLog, HelpResources.StrExportDrawingLog, (string)null, delegate
 			{
 				var obj = Revu.DockTabs["Sets"];
 				if (obj is DockTabPageSet dockTabPageSet)
 				{
-					dockTabPageSet.PageSetCreateDrawingLog();
+					(dockTabPageSet.Extender as DockTabPageSetEx)?.PageSetCreateDrawingLog();
 				}
 			});
 

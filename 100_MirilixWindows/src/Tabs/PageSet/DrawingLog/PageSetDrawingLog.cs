@@ -13,6 +13,10 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
     using DradeZa.Tags;
     using Mirilix.Windows.Dialogs;
     using Mirilix.Windows.DMS;
+    using Mirilix.Framework.Tabs.PageSet;
+    using Mirilix.Framework.DMS;
+    using Redline = Mirilix.Framework.Redline;
+    using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
 
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Dependencies;
@@ -91,7 +95,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         {
             // Default columns are matched by translated title, so these keys depend on the current
             // UI language.
-            if (pColumn.Type == ColumnInfo.ColumnType.Default)
+            if (pColumn.Type == ColumnInfo.ColumnType.BuiltIn)
             {
                 if (pColumn.Key == CoreLoc.Translated.StrSuperseded)
                 {
@@ -135,7 +139,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                 // no tags.
                 if (page.Tags != null && page.Tags.Count > 0)
                 {
-                    PDF.Tags.Tag t = page.Tags.FirstOrDefault(tag => tag.Key == pColumn.Key);
+                    Tag t = page.Tags.FirstOrDefault(tag => tag.Key == pColumn.Key);
                     if (t != null)
                         value = t.ToString();
                 }
@@ -364,14 +368,14 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             if (_dmsManager.IsADMS(pPath))
             {
                 path = pPath;
-                path = DMSManager.GetURI(path).BBUrlDecode(true);
+                path = WebUtil.BBUrlDecode(DMSManager.GetURI(path), true);
             }
             else if (_options.PageSetDocument.UseRelativePaths)
             {
                 try
                 {
                     // If the relative path cannot be made, the absolute path is kept.
-                    path = Path.GetDirectoryName(_options.FileName).GetRelativePath(path);
+                    path = Mirilix.Windows.Utilities.Win32Util.GetRelativePath(Path.GetDirectoryName(_options.FileName), path);
                 }
                 catch { }
             }
