@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using IProjectItem = Mirilix.Studio.Client.IStudioProjectItem;
 using IProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
 using IProjectFolder = Mirilix.Studio.Client.IStudioProjectFolder;
