@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Framework.ExceptionManagement;
 using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio

@@ -1,14 +1,13 @@
 using System;
 using System.Threading;
 using DradeZa.Util;
-using Mirilix.Utilities.IO;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
 using System.IO;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Utilities.Linq;
 using ProjectFile = Mirilix.Windows.Tabs.Studio.Models.ProjectFile;
 
 namespace Mirilix.Windows.Tabs.Studio

@@ -7,10 +7,13 @@ using Amazon.S3;
 using Amazon.S3.Model;
 using DradeZa.Remote;
 using DradeZa.Util;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using StudioWebService = Mirilix.Windows.Tabs.Studio.Models.StudioWebService;
+
     /// <summary>
     /// The file transfer utility implementation for sessions supported by AmazonS3 buckets.
     /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using DradeZa.Util;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DradeZa.Util;
-using Mirilix.Utilities.IO;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 

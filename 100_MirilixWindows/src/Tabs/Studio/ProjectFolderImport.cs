@@ -5,8 +5,8 @@ using System.Linq;
 using System.Windows.Forms;
 
 using DradeZa.Util;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Properties;
-using Mirilix.Utilities.IO;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;

@@ -52,7 +52,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // A checked-out resource becomes an InvalidOperationException naming the parent
                 // folder. Any other StudioException is rethrown unchanged. If deletion throws, the
                 // parent is not refreshed.
-                if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
+                if (se.ErrorCode == (int) StudioErrorCode.ResourceIsCheckedOut)
                 {
                     throw new System.InvalidOperationException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, parentFolder.Name));
                 }
@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     catch (StudioException se)
                     {
-                        if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
+                        if (se.ErrorCode == (int) StudioErrorCode.ResourceIsCheckedOut)
                         {
                             // The first checked-out folder ends the loop. Folders already deleted
                             // stay deleted, and the finally block still refreshes every parent.
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     catch (StudioException se)
                     {
-                        if (se.ErrorCode == StudioErrorCode.ResourceIsCheckedOut)
+                        if (se.ErrorCode == (int) StudioErrorCode.ResourceIsCheckedOut)
                         {
                             throw new System.NotSupportedException(string.Format(CoreLoc.Translated.ErrStrAllFilesInXMustBeAvailableForCheckoutBeforeDeletingTheFolder, folder.Name));
                         }

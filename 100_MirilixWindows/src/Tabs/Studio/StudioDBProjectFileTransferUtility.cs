@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using DradeZa.Remote;
 using DradeZa.Util;
-using Mirilix.Utilities.IO;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 

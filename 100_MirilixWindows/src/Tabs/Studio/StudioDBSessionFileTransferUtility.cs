@@ -2,11 +2,14 @@ using System;
 using System.IO;
 using DradeZa.Remote;
 using DradeZa.Util;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio;
-using Mirilix.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using StudioWebService = Mirilix.Windows.Tabs.Studio.Models.StudioWebService;
+    using PDF = DradeZa;
+
     /// <summary>
     /// The DB file transfer utility imlementation for sessions that are stored in the database.
     /// </summary>

@@ -9,6 +9,11 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <summary>
         /// The server refused to send the session's privileges to this user.
         /// </summary>
-        SessionPermissionRefused = 11012
+        SessionPermissionRefused = 11012,
+
+        /// <summary>
+        /// The server refused the change because the item is checked out (locked for editing).
+        /// </summary>
+        ResourceIsCheckedOut = 22003
     }
 }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Brand;
-using Mirilix.Utilities.Resources;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

@@ -1,4 +1,4 @@
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;

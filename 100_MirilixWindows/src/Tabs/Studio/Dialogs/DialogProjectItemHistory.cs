@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Plugins;
-using Mirilix.Utilities.Diagnostics;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Extensions;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Controllers.Abstractions;
+using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Abstractions
