@@ -22,6 +22,20 @@ namespace Mirilix.Windows.Properties
             }
         }
 
+        /// <summary>
+        /// The text a progress dialog shows while its task starts.
+        /// </summary>
+        public static string StartingTaskText() {
+            return ResourceManager.GetString("StartingTaskText", resourceCulture);
+        }
+
+        /// <summary>
+        /// The text a progress dialog shows once its task has finished.
+        /// </summary>
+        public static string FinishedTaskText() {
+            return ResourceManager.GetString("FinishedTaskText", resourceCulture);
+        }
+
         public static string StrAddFiles {
             get {
                 // This key is separate from StrAddFilesAndFolders, StrAddFilesToSession and
