@@ -5,6 +5,8 @@ using Mirilix.Utilities.Collaboration;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using PDF = DradeZa;
+
     /// <summary>
     /// Builds an action that points from a source document to a destination document and page
     /// position, both given as strings.

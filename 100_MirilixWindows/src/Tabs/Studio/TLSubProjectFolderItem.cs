@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
@@ -75,7 +76,7 @@ namespace Mirilix.Windows.Tabs.Studio
     {
       get
       {
-        int iconHeight = PDFUtil.ICONINATOR.IconSmallSize.Height;
+        int iconHeight = WinPDFFactoryBase.ICONINATOR.IconSmallSize.Height;
         int textHeight = DrawingUtil.GetStandardTextHeight(Font);
 
         // Sized to the taller of icon and text, so neither is clipped whichever font is in use.
