@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
-    public interface IMigrationOptionsView : IView<IMigrationOptionsController>
+    public interface IMigrationOptionsView : IView<IMigrationOptionsController>, IDialog
     {
         /// <summary>
         /// Adds a whole batch of projects in one call.
