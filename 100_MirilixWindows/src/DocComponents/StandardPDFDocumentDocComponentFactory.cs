@@ -3,6 +3,7 @@ using Mirilix.Framework;
 using DradeZa;
 using DradeZa.Dependencies.DocComponents;
 using Mirilix.Windows.PDF.DocComponents;
+using Mirilix.Windows.DMS;
 #endregion
 
 namespace Mirilix.Windows.DocComponents
@@ -12,6 +13,13 @@ namespace Mirilix.Windows.DocComponents
 	/// </summary>
 	class StandardPDFDocumentDocComponentFactory : IDocComponentFactory
 	{
+		private readonly IWinDMSManager _dmsManager;
+
+		public StandardPDFDocumentDocComponentFactory(IWinDMSManager dmsManager)
+		{
+			_dmsManager = dmsManager;
+		}
+
 		#region IDocComponentFactory Members
 
 		public ITitleBuilderDocComponent CreateTitleBuilder(Document target)
@@ -21,7 +29,7 @@ namespace Mirilix.Windows.DocComponents
 
 		public IContextMenuBuilderDocComponent CreateContextMenuBuilder(Document target)
 		{
-			return new StandardPDFContextMenuBuilder(target);
+			return new StandardPDFContextMenuBuilder(target, _dmsManager);
 		}
 
 		public IDocOpenInterceptor CreateDocOpenInterceptor(Document target)

@@ -15,7 +15,7 @@ namespace Mirilix.Windows.DocComponents
 		{
 			// Assumes the DMS document is a DMSStudioProjectDocument; any other type leaves a null
 			// here and the property access throws.
-			get { return (TargetObject.DMSDocument as DMSStudioProjectDocument).DocumentState; }
+			get { return (DocType)(TargetObject.DMSDocument as DMSStudioProjectDocument).DocumentState; }
 		}
 
 		public override int Revision

@@ -14,7 +14,7 @@ namespace Mirilix.Windows.DocComponents
     /// Builds titles for read-only revisions. Each title is the file name followed by the revision
     /// number in brackets, for example "Plan [3]".
     /// </summary>
-    class StudioProjectFileRevisionTitleBuilder : ITitleBuilder
+    class StudioProjectFileRevisionTitleBuilder : ITitleBuilder, ITitleBuilderDocComponent
     {
         private string m_sFileName;
         private readonly Document TargetObject;

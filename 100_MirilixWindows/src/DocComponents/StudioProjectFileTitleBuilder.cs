@@ -14,7 +14,7 @@ namespace Mirilix.Windows.DocComponents
     /// Builds tab and window titles for project files. Project copies get a translated "[Project
     /// Copy]" suffix, and secured documents get a translated secured marker.
     /// </summary>
-    class StudioProjectFileTitleBuilder : ITitleBuilder
+    class StudioProjectFileTitleBuilder : ITitleBuilder, ITitleBuilderDocComponent
     {
         private readonly Document TargetObject;
         private string m_sFileName;

@@ -19,7 +19,7 @@ namespace Mirilix.Windows.Support
         /// </summary>
         public PagePosition? GetPagePosition(Document pDocument)
         {
-            return _revu?.FindDocumentContext(pDocument)?.GetPagePosition();
+            return (_revu?.FindDocumentContext(pDocument) as IDocumentContextCore)?.GetPagePosition();
         }
 
         /// <summary>
