@@ -9,7 +9,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System.Collections.Generic;
     using System.Linq;
     using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
-    using static Mirilix.Core.Utilities.Collaboration.StudioUtilitiesCommon;
 
     /// <summary>
     /// Data storage class for the migration options.
@@ -25,12 +24,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// A set, so scheduling the same project twice keeps one entry; duplicates are judged by
         /// Project's own equality.
         /// </summary>
-        private readonly ISet<Project> m_oScheduledProjects;
+        private readonly ISet<Mirilix.Studio.Data.ResponseObjects.Project> m_oScheduledProjects;
         #endregion Fields
 
         #region Events
         /// <inheritdoc/>
-        public event EventHandler<ItemsLoadedEventArgs<Project>> ProjectsLoadedEvent = delegate { };
+        public event EventHandler<Mirilix.Windows.Tabs.Studio.ItemsLoadedEventArgs<Mirilix.Studio.Data.ResponseObjects.Project>> ProjectsLoadedEvent = delegate { };
 
         /// <inheritdoc/>
         public event EventHandler<EventArgs> ScheduledProjectsChangedEvent = delegate { };
@@ -48,7 +47,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             this.m_oDataService = pDataService;
             this.m_oCredentials = pCredentials;
             this.m_oMigrator = pMigrator;
-            this.m_oScheduledProjects = new HashSet<Project>();
+            this.m_oScheduledProjects = new HashSet<Mirilix.Studio.Data.ResponseObjects.Project>();
         }
         #endregion Constructors
 
@@ -81,11 +80,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 throw new InvalidOperationException();
             }
 
-            ProjectsLoadedEvent(this, new ItemsLoadedEventArgs<Project>(oProjects.Projects.ToList()));
+            ProjectsLoadedEvent(this, new Mirilix.Windows.Tabs.Studio.ItemsLoadedEventArgs<Mirilix.Studio.Data.ResponseObjects.Project>(oProjects.Projects.ToList()));
         }
 
         /// <inheritdoc/>
-        public IEnumerable<Project> GetAllScheduledItems()
+        public IEnumerable<Mirilix.Studio.Data.ResponseObjects.Project> GetAllScheduledItems()
         {
             // Returns a copy, so callers can enumerate it while items are scheduled or
             // unscheduled.
@@ -93,7 +92,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
         /// <inheritdoc/>
-        public void ScheduleItem(Project project)
+        public void ScheduleItem(Mirilix.Studio.Data.ResponseObjects.Project project)
         {
             m_oScheduledProjects.Add(project);
             // Raised even when the project was already scheduled and the set did not change.
@@ -101,7 +100,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         }
 
         /// <inheritdoc/>
-        public void UnscheduleItem(Project project)
+        public void UnscheduleItem(Mirilix.Studio.Data.ResponseObjects.Project project)
         {
             m_oScheduledProjects.Remove(project);
             ScheduledProjectsChangedEvent(this, EventArgs.Empty);
