@@ -2,10 +2,11 @@ using System;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using PDF = DradeZa;
 
 namespace Mirilix.Windows.Support.Batch
 {
+  using PDF = DradeZa;
+
   /// <summary>
   /// A list view row for one file: file name as text, then folder and size columns. Ordering
   /// follows the static SortBy, which all items share.

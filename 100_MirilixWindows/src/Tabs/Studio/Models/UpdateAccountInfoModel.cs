@@ -2,6 +2,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
