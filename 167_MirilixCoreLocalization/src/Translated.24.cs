@@ -213,6 +213,13 @@ namespace Mirilix.Core.Localization {
         public string WarnStrInvalidManualCategory => Resources.WarnStrInvalidManualCategory;
         public string WarnStrJavaScriptDisabled => Resources.WarnStrJavaScriptDisabled;
         public string WarnStrLaunchURL => Resources.WarnStrLaunchURL;
+        public string PleaseContactYourSystemAdminOrOrgAccountOwnerForANewLicense => Resources.PleaseContactYourSystemAdminOrOrgAccountOwnerForANewLicense;
+        public string StrMachineLicenseExpired => Resources.StrMachineLicenseExpired;
+        public string StrMachineLicenseExpiring => Resources.StrMachineLicenseExpiring;
+        public string WarnStrMachineLicenseExpired => Resources.WarnStrMachineLicenseExpired;
+        public string WarnStrMachineLicenseWillExpire1Day => Resources.WarnStrMachineLicenseWillExpire1Day;
+        public string WarnStrMachineLicenseWillExpireInDays => Resources.WarnStrMachineLicenseWillExpireInDays;
+        public string WarnStrMachineLicenseWillExpireLessThan1Day => Resources.WarnStrMachineLicenseWillExpireLessThan1Day;
         public string WarnStrMarkForRedaction => Resources.WarnStrMarkForRedaction;
         public string WarnStrMultiByteFontToSingleByte => Resources.WarnStrMultiByteFontToSingleByte;
         public string WarnStrMustApplyColumnTempateBeforeContinuing => Resources.WarnStrMustApplyColumnTempateBeforeContinuing;

@@ -33,7 +33,7 @@ namespace Mirilix.Windows.Entitlement.MachineLicense
             GenerateDialogComponents(daysRemaining, 
                 out var message, out var title, out var icon);
 
-            var dialogViewModel = new MessageBoxViewModel(title, message, AlertButtons.OK, icon);
+            var dialogViewModel = new MessageBoxViewModel(title, message, AlertButtons.Ok, icon);
             dialogViewModel.DialogService.ShowModal(dialogViewModel);
         }
 

@@ -1031,6 +1031,48 @@ namespace Mirilix.Core.Localization.Properties.Translated {
             }
         }
         
+        public static string PleaseContactYourSystemAdminOrOrgAccountOwnerForANewLicense {
+            get {
+                return ResourceManager.GetString("PleaseContactYourSystemAdminOrOrgAccountOwnerForANewLicense", resourceCulture);
+            }
+        }
+        
+        public static string StrMachineLicenseExpired {
+            get {
+                return ResourceManager.GetString("StrMachineLicenseExpired", resourceCulture);
+            }
+        }
+        
+        public static string StrMachineLicenseExpiring {
+            get {
+                return ResourceManager.GetString("StrMachineLicenseExpiring", resourceCulture);
+            }
+        }
+        
+        public static string WarnStrMachineLicenseExpired {
+            get {
+                return ResourceManager.GetString("WarnStrMachineLicenseExpired", resourceCulture);
+            }
+        }
+        
+        public static string WarnStrMachineLicenseWillExpire1Day {
+            get {
+                return ResourceManager.GetString("WarnStrMachineLicenseWillExpire1Day", resourceCulture);
+            }
+        }
+        
+        public static string WarnStrMachineLicenseWillExpireInDays {
+            get {
+                return ResourceManager.GetString("WarnStrMachineLicenseWillExpireInDays", resourceCulture);
+            }
+        }
+        
+        public static string WarnStrMachineLicenseWillExpireLessThan1Day {
+            get {
+                return ResourceManager.GetString("WarnStrMachineLicenseWillExpireLessThan1Day", resourceCulture);
+            }
+        }
+        
         public static string WarnStrMarkForRedaction {
             get {
                 return ResourceManager.GetString("WarnStrMarkForRedaction", resourceCulture);
