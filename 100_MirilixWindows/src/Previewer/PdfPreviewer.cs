@@ -9,13 +9,16 @@ using System.Threading.Tasks;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Threading;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Studio.Previewer;
@@ -23,6 +26,8 @@ using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Previewer
 {
+    using PDF = DradeZa;
+
     /// <summary>
     /// Generates the images for the Previewer
     /// </summary>
@@ -227,17 +232,17 @@ namespace Mirilix.Windows.Previewer
             try
             {
                 // If we are able to open the document continue...
-                previewDocument = previewDocuments.Open(pLocalFileName, true, out result, true);
+                previewDocument = previewDocuments.Open(pLocalFileName, true, out result, true, null);
 
                 // Password-protected documents are never opened, so their cache entry is always
                 // stored under a page count of 1.
                 int pageCount = 1;
                 Bitmap bitmap = null;
-                if (result == PDF.Documents.DocumentOpenResultEnu.DocOpenedPassword)
+                if (result == PDF.Documents.DocumentOpenResultEnu.PasswordFailure)
                 {
                     bitmap = RenderBitmapFailedPassword(pCancelToken);
                 }
-                else if (result == PDF.Documents.DocumentOpenResultEnu.DocOpened)
+                else if (result == PDF.Documents.DocumentOpenResultEnu.Success)
                 {
                     // get the file ready for rendering
                     bitmap = await RenderOpenedFile(previewDocument, pCancelToken);
@@ -326,8 +331,8 @@ namespace Mirilix.Windows.Previewer
         /// <returns>Bitmap containg the image for the package</returns>
         private Bitmap RenderIsPackage(Document pDocument, Page pPage, float pScale, CancellationToken pCancelToken)
         {
-            PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.FORMAT_32BPP_ARGB);
-            using (var g = APDFGraphics.FromImage(bitmap, APDFGraphicsType.BESTPDF, 1f))
+            PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.Format32bppArgb);
+            using (var g = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Normal, 1f))
             {
                 using (IBBFont f = g.PDFGraphicsFactory.CreateFont(_font.Name, _font.Size))
                 {
@@ -336,19 +341,19 @@ namespace Mirilix.Windows.Previewer
                         return null;
                     }
                     g.Clear(BBColor.White);
-                    g.InterpolationMode = PDFInterpolationMode.HIGH;
+                    g.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
 
                     PDFBitmapGDI packageIcon = new PDFBitmapGDI(Resources.package);
                     // The icon sits at 10,10 with size 32x32, and the caption starts at x = 48,
                     // just to the right of it.
                     g.DrawRenderSurface(packageIcon, 10, 10, 32, 32);
-                    g.DrawString(CoreLoc.Translated.StrFeaturePDFPackage, f, g.CreateBrush(PDFColors.BLACK), 48, 14);
+                    g.DrawString(CoreLoc.Translated.StrFeaturePDFPackage, f, g.CreateBrush(PDFColors.Black), 48, 14);
 
                     int filesCount = 0;
                     var fileAttachments = pDocument.DocCatalog.FileAttachments;
                     if (fileAttachments != null)
                     {
-                        var brush = g.CreateBrush(PDFColors.DARK_GRAY);
+                        var brush = g.CreateBrush(PDFColors.DarkGray);
                         using (IBBFont smallFont = g.PDFGraphicsFactory.CreateFont(f.Name, 6))
                         {
                             foreach (FileAttachment file in fileAttachments)
@@ -379,8 +384,8 @@ namespace Mirilix.Windows.Previewer
         /// <returns>Bitmap containg the image for the page</returns>
         private Bitmap RenderPdfNeedsRendering(Page pPage, float pScale, CancellationToken pCancelToken)
         {
-            PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.FORMAT_32BPP_ARGB);
-            using (var apdfgraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.BESTPDF, 1f))
+            PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.Format32bppArgb);
+            using (var apdfgraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Normal, 1f))
             {
                 using (IBBFont font = apdfgraphics.PDFGraphicsFactory.CreateFont(_font.Name, _font.Size))
                 {
@@ -389,8 +394,8 @@ namespace Mirilix.Windows.Previewer
                         return null;
                     }
                     apdfgraphics.Clear(BBColor.White);
-                    apdfgraphics.InterpolationMode = PDFInterpolationMode.HIGH;
-                    var solidBrush = apdfgraphics.CreateBrush(PDFColors.GRAY);
+                    apdfgraphics.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
+                    var solidBrush = apdfgraphics.CreateBrush(PDFColors.Gray);
                     apdfgraphics.DrawString("Dynamic", font, solidBrush, 40, 35);
                     apdfgraphics.DrawString("Forms", font, solidBrush, 40, 70);
                     apdfgraphics.DrawString("Document", font, solidBrush, 40, 105);
@@ -439,7 +444,7 @@ namespace Mirilix.Windows.Previewer
                 };
                 graphicsRenderItem.MergeCancellationToken(pCancelToken);
                 Revu.Application.RenderService.ProcessRenderRequest(graphicsRenderItem);
-            }, APDFGraphicsType.BESTPDF);
+            }, APDFGraphicsType.Normal);
             return bitmap;
         }
 
