@@ -9,6 +9,11 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <summary>
         /// The server refused to send the session's privileges to this user.
         /// </summary>
-        SessionPermissionRefused = 11012
+        SessionPermissionRefused = 11012,
+
+        /// <summary>
+        /// The project holds no file at the requested path (the server's ProjectDoesNotContainFile).
+        /// </summary>
+        ProjectFileNotFound = 22002
     }
 }

@@ -41,6 +41,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         #endregion Local Members
 
+        /// <summary>Checks the files in without choosing the revision kind, so the server's default applies.</summary>
+        public BulkCheckInProjectFilesModel(
+            IProjectContext pProjectContext, IEnumerable<IStudioProjectFile> pProjectFiles, string pComment)
+            : this(pProjectContext, pProjectFiles, pComment, null)
+        {
+        }
+
         public BulkCheckInProjectFilesModel(
             IProjectContext pProjectContext, IEnumerable<IStudioProjectFile> pProjectFiles, string pComment, bool? IsMajor)
         {

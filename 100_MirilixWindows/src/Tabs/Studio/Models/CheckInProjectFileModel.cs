@@ -34,6 +34,13 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
         #endregion Local Members
 
+        /// <summary>Checks the file in without choosing the revision kind, so the server's default applies.</summary>
+        public CheckInProjectFileModel(
+            IProjectContext pProjectContext, IStudioProjectFile pProjectFile, string pComment)
+            : this(pProjectContext, pProjectFile, pComment, null)
+        {
+        }
+
         public CheckInProjectFileModel(
             IProjectContext pProjectContext, IStudioProjectFile pProjectFile, string pComment, bool? pIsMajor)
         {

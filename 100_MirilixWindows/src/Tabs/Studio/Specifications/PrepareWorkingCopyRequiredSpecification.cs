@@ -3,6 +3,7 @@ namespace Mirilix.Windows.Tabs.Studio.Specifications
     using Mirilix.Core.Utilities.Collaboration;
     using Mirilix.Windows.Tabs.Studio.Projects;
     using Mirilix.Windows.Tabs.Studio.Projects.Services;
+    using Mirilix.Studio.Client;
 
     /// <summary>
     /// Decides whether a project file needs a fresh local working copy before it is opened.
@@ -38,7 +39,7 @@ namespace Mirilix.Windows.Tabs.Studio.Specifications
                     result = !_Context.HasPendingChange(target) || !fs.IsWorkingCopyReady(target);
                 }
                 else
-                    if (target.State == ProjectFileState.CheckedIn)
+                    if (target.State == ProjectFileState.Available)
                     {
                         // A checked-in file is prepared only when opening checks it out, and only
                         // if it has no pending change.

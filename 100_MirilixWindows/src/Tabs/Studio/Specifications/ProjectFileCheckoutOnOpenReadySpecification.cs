@@ -1,4 +1,5 @@
 using Mirilix.Windows.Tabs.Studio.Projects;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Specifications;
 

@@ -9,6 +9,8 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Mirilix.Studio.Client;
+using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

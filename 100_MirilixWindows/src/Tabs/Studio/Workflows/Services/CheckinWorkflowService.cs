@@ -8,6 +8,8 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Studio.Client;
+using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

@@ -11,6 +11,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Studio.Client;
+using IProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.IProjectDialogPromptService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

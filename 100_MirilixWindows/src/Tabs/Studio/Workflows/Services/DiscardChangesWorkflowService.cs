@@ -4,6 +4,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Services;
 using System.Collections.Generic;
+using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -104,7 +106,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 // The token is disposed after each file, so no file's token is held while the next
                 // one is processed.
-                using (var m_oToken = new ProjectFileToken(m_oProjectFile))
+                using (var m_oToken = new ProjectFileToken(m_oProjectFile.FileNode()))
                 {
                     DiscardChangesAgent.UpdateActiveDocument (m_oToken);
                 }

@@ -4,6 +4,8 @@ using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Properties;
+using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -25,7 +27,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
         {
             this.mProjectContext = pProjectContext;
             this.mProjectFile = pProjectFile;
-            this.mProjectFileToken = new ProjectFileToken(this.mProjectFile);
+            this.mProjectFileToken = new ProjectFileToken(this.mProjectFile.FileNode());
         }
 
         /// <summary>
@@ -66,7 +68,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 if (this.mEditOfflineFileTransition == null)
                 {
-                    this.mEditOfflineFileTransition = new ActiveEditOfflineFileTransition(mProjectContext);
+                    this.mEditOfflineFileTransition = new ActiveEditOfflineFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
                 }
                 return this.mEditOfflineFileTransition;
             }

@@ -9,6 +9,7 @@ using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
 using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

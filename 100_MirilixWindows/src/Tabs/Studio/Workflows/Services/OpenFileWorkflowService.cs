@@ -5,6 +5,7 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Specifications;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

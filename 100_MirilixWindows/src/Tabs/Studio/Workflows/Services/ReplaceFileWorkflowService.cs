@@ -2,6 +2,8 @@ using System;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.FileTransitions;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -20,7 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
         public ReplaceFileWorkflowService(IProjectContext pProjectContext, IStudioProjectFile pProjectFile)
         {
             this.mProjectContext = pProjectContext;
-            this.mProjectFileToken = new ProjectFileToken(pProjectFile);
+            this.mProjectFileToken = new ProjectFileToken(pProjectFile.FileNode());
         }
 
         /// <summary>
@@ -33,7 +35,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 if (this.mReplaceFileTransition == null)
                 {
-                    this.mReplaceFileTransition = new ActiveReplaceFileTransition(mProjectContext);
+                    this.mReplaceFileTransition = new ActiveReplaceFileTransition((Models.Abstractions.IProjectContext)mProjectContext);
                 }
                 return this.mReplaceFileTransition;
             }

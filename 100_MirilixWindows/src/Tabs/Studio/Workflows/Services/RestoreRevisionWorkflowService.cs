@@ -5,6 +5,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using System;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -34,7 +35,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             bool restoreSuccessful = false;
             using (var m_oView = new BusyTaskView(new GenericBusyTask(Mirilix.Windows.Properties.Resources.StrPleaseWaitWhileWeRestoreTheRevision, () =>
             {
-                var sourceTransition = new Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.OpenFileTransition(m_oProjectContext, m_oProjectFileRevision);
+                var sourceTransition = new Mirilix.Windows.Tabs.Studio.Projects.FileTransitions.OpenFileTransition(m_oProjectFileRevision.FileNode());
                 // The open copy is closed on the UI thread before the restore, so the viewer does
                 // not hold the document being replaced.
                 if (sourceTransition.SourceWorkingCopy() is Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument dmsDocument && dmsDocument.Document != null)
@@ -61,7 +62,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
         {
             // Checkout on open follows the user preference; the cast needs the revision to also be
             // an IStudioProjectFile.
-            OpenProjectFileModel m_oOpenRevisionModel = new OpenProjectFileModel(m_oProjectContext, (IStudioProjectFile)m_oProjectFileRevision, PreferenceKeg.DMSProjectsCheckoutOnOpen, true);
+            OpenProjectFileModel m_oOpenRevisionModel = new OpenProjectFileModel(m_oProjectContext, (IStudioProjectFile)m_oProjectFileRevision, DradeZa.APreferences.Keg.DMSProjectsCheckoutOnOpen, true);
             using (var m_oView = new ProgressTaskView (m_oOpenRevisionModel))
             {
                 m_oView.ShowDialog (Framework.Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);

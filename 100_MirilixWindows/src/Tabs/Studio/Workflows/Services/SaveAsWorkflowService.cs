@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

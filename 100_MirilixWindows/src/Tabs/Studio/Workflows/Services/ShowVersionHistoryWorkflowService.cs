@@ -5,6 +5,8 @@ using IProjectContext = Mirilix.Studio.Client.IProjectContext;
 using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
 using Mirilix.Windows.Tabs.Studio.Projects.Repositories;
 using Mirilix.Windows.Tabs.Studio.Utilities;
+using Mirilix.Studio.Client;
+using IProjectFileRevisionRepository = Mirilix.Studio.Client.IProjectFileRevisionRepository;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -34,7 +36,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 if (this.mProjectFileRevisionRepository == null)
                 {
-                    this.mProjectFileRevisionRepository = new ProjectFileRevisionRepository(mProjectContext);
+                    this.mProjectFileRevisionRepository = new ProjectFileRevisionRepository();
                 }
                 return this.mProjectFileRevisionRepository;
             }

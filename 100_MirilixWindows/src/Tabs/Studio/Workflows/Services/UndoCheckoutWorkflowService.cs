@@ -13,6 +13,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client.Cache;
 
 using Mirilix.Utilities.IO;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {

@@ -13,6 +13,7 @@ using Mirilix.Framework.DocComponents;
 using System.Windows.Forms;
 using Mirilix.Framework.DocComponents.Layers;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
