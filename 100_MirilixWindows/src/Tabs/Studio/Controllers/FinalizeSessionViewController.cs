@@ -1,4 +1,4 @@
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models;

@@ -1,4 +1,4 @@
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities.GUI.Support;

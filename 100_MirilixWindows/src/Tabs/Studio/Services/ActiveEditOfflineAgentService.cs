@@ -1,14 +1,11 @@
 using System;
 using System.Diagnostics;
-using Mirilix.Framework.Documents;
-using Mirilix.Framework.Redline.Core;
 using DradeZa;
-using DradeZa.DocComponents;
-using DradeZa.Documents;
-using DradeZa.DocumentManagementSystems;
+using static DradeZa.Documents;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {

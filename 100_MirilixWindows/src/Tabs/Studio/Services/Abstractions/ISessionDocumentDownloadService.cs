@@ -2,6 +2,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
 {
+    using Markup = Mirilix.Studio.Data.ResponseObjects.Markup;
     /// <summary>
     /// Downloads the parts of a session document and checks each part with the matching Verify
     /// method.

@@ -12,7 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
 using Mirilix.Studio.Client.Cache;
 
-using Mirilix.Utilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services

@@ -11,7 +11,6 @@ using DradeZa;
 using Mirilix.Framework.View;
 using Mirilix.Framework.DocComponents;
 using System.Windows.Forms;
-using Mirilix.Framework.DocComponents.Layers;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Studio.Client;
 
