@@ -5,7 +5,6 @@ using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using System;
 using System.Windows.Forms;
-using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	/// <summary>

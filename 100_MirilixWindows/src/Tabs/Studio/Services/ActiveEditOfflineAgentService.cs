@@ -1,11 +1,14 @@
 using System;
 using System.Diagnostics;
+using Mirilix.Framework.Documents;
+using Mirilix.Framework.Redline.Core;
 using DradeZa;
-using static DradeZa.Documents;
+using DradeZa.DocComponents;
+using DradeZa.Documents;
+using DradeZa.DocumentManagementSystems;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
-using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {

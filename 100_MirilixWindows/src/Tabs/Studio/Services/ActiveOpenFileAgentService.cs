@@ -1,4 +1,6 @@
 using DradeZa;
+using DradeZa.DocumentManagementSystems;
+using Mirilix.Utilities.IO;
 using Mirilix.Windows.Tabs.Studio.Extensions;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
@@ -8,7 +10,6 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 using System;
 using System.Diagnostics;
 using System.IO;
-using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	/// <summary>

@@ -6,7 +6,6 @@ using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using System;
 using System.Windows.Forms;
-using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	/// <summary>

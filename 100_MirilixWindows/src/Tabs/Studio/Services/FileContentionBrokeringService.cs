@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using DradeZa;
+using DradeZa.DocComponents;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;

@@ -15,7 +15,6 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
 	using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
 	using BatchUpdatedProjectFileEventArgs = Mirilix.Windows.Tabs.Studio.StudioEventArgs.BatchUpdatedProjectFileEventArgs;
-	using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
 	/// <summary>
 	/// Turns open working copies of batch-updated files into project copies, on the UI thread.
 	/// </summary>

@@ -5,7 +5,6 @@ using System.IO;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
-	using IProjectFileToken = Mirilix.Studio.Client.IProjectFileToken;
 	public class SyncFileMarshallingService : ISyncFileMarshallingService
 	{
 		private readonly IProjectPathProvider m_oPathProvider;
