@@ -10,11 +10,11 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     {
         void LoadProjects();
         void SkipMigration();
-        IEnumerable<Project> GetAllScheduledItems();
-        void ScheduleItem(Project project);
-        void UnscheduleItem(Project project);
+        IEnumerable<Mirilix.Studio.Data.ResponseObjects.Project> GetAllScheduledItems();
+        void ScheduleItem(Mirilix.Studio.Data.ResponseObjects.Project project);
+        void UnscheduleItem(Mirilix.Studio.Data.ResponseObjects.Project project);
 
-        event EventHandler<ItemsLoadedEventArgs<Project>> ProjectsLoadedEvent;
+        event EventHandler<ItemsLoadedEventArgs<Mirilix.Studio.Data.ResponseObjects.Project>> ProjectsLoadedEvent;
         /// <summary>
         /// Plain EventArgs, so handlers must call GetAllScheduledItems to learn the current
         /// schedule.
