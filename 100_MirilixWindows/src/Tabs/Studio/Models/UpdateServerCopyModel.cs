@@ -57,6 +57,12 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             mProjectContext.DownloadProgressEvent += projectContextDownloadProgressEvent;
         }
 
+        /// <summary>Uploads the new version without choosing the revision kind, so the server's default applies.</summary>
+        public UpdateServerCopyModel(IProjectContext pProjectContext, IStudioProjectFile pProjectFile, string pComment)
+            : this(pProjectContext, pProjectFile, pComment, null)
+        {
+        }
+
         /// <summary>
         ///     Title of a cancellation dialog that would be shown if there is an attempt to cancel the action
         /// </summary>

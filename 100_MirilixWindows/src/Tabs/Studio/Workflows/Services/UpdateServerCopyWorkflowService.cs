@@ -13,6 +13,7 @@ using Mirilix.Framework.DocComponents;
 using System.Windows.Forms;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Studio.Client;
+using Mirilix.Redline.Dialogs;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
@@ -84,7 +85,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
                 return;
             }
 
-            DMSStudioProjectDocument pdoc = this.projectContext.GetOpenDocumentFor( this.projectFile, AStudioProjectDocComponent.DocType.ProjectEditView );
+            DMSStudioProjectDocument pdoc = (this.projectContext as ProjectContext).GetOpenDocumentFor( this.projectFile, AStudioProjectDocComponent.DocType.eDMSProjectDocComponentType );
 
             // Noop if the document is clean
             if( pdoc == null || pdoc.Document == null ) return;
@@ -118,7 +119,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
                         // runs without a progress target.
                         if( pContext != null && pContext.DocumentCanvas != null ) progressId = pContext.DocumentCanvas.ProgressID;
 
-                        pDoc.Save( PreferenceKeg.DocumentSaveMode, progressId );
+                        pDoc.Save( APreferences.Keg.DocumentSaveMode, progressId );
 
                         break;
                 }
