@@ -43,20 +43,20 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             }
             if (m_oProjectFile.IsPDF)
             {
-                // Looks for an open copy in the order markup, online markup, online viewing, and
+                // Looks for an open copy in the order edit, markup, comparison, and
                 // uses the first found.
-                DMSStudioProjectDocument openDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.kMarkup);
+                DMSStudioProjectDocument openDocument = (m_oProjectContext as Models.ProjectContext).GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.Edit);
                 if (openDocument == null)
                 {
-                    openDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.kOnlineMarkup);
+                    openDocument = (m_oProjectContext as Models.ProjectContext).GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.Markup);
                 }
                 if (openDocument == null)
                 {
-                    openDocument = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.kOnlineViewing);
+                    openDocument = (m_oProjectContext as Models.ProjectContext).GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.Comparison);
                 }
                 if ((openDocument != null) && (openDocument.Document != null))
                 {
-                    Framework.Redline.Core.SaveAs(openDocument.Document, SaveAsType.kTargetSelf, true, null, false, null, null, false, false, false, false);
+                    Framework.Redline.Core.SaveAs(openDocument.Document, Framework.SaveAsType.SaveToProject, true, null, false, null, null, false, false, false, false);
                     return;
                 }
             }
