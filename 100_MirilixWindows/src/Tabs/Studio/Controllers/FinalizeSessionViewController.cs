@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.Studio.Controllers
 			this.Model.SessionSubfolderEnabled = false;
 		}
 
-		public void SetSaveOption(Sessions.Finalization.SaveOption pSaveOption)
+		public void SetSaveOption(SaveOption pSaveOption)
 		{
 			this.Model.SaveOption = pSaveOption;
 		}
