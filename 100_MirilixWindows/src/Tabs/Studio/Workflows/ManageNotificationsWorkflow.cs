@@ -3,7 +3,6 @@ using Mirilix.Studio.Client.Cache;
 using Mirilix.Windows.Tabs.Studio.Services;
 using System;
 using System.Text;
-using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

@@ -2,7 +2,6 @@ using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Windows.Tabs.Studio.Services;
 using System;
-using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IRevuIntegrationService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {

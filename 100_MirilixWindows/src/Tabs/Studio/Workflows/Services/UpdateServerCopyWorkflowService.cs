@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
                 return;
             }
 
-            DMSStudioProjectDocument pdoc = (this.projectContext as ProjectContext).GetOpenDocumentFor( this.projectFile, AStudioProjectDocComponent.DocType.eDMSProjectDocComponentType );
+            DMSStudioProjectDocument pdoc = (this.projectContext as Models.ProjectContext).GetOpenDocumentFor( this.projectFile, AStudioProjectDocComponent.DocType.eDMSProjectDocComponentType );
 
             // Noop if the document is clean
             if( pdoc == null || pdoc.Document == null ) return;
