@@ -1,7 +1,8 @@
 using System;
 using System.Windows.Forms;
 using DradeZa;
-using DradeZa.DocComponents;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Redline.Dialogs;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
@@ -33,7 +34,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
             // Only a document open in checked-out state can hold unsaved edits that the check-in
             // would miss.
-            var fileOpenInWriteMode = mProjectContext.GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.CheckedOutState);
+            var fileOpenInWriteMode = mProjectContext.GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.WorkingCopy);
             if (fileOpenInWriteMode != null)
             {   //  This file is open
 
@@ -58,7 +59,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
                                 }
 
                                 // Save returns false when the user cancels the Save As dialog.
-                                var wasSaved = document.Save(PreferenceKeg.DocumentSaveMode, progressId);
+                                var wasSaved = document.Save(APreferences.Keg.DocumentSaveMode, progressId);
 
                                 //  This operation is transactional, if saving fails, we stop the operation
                                 if (wasSaved == false)
