@@ -12,6 +12,11 @@ namespace Mirilix.Windows.Tabs.Studio
         SessionPermissionRefused = 11012,
 
         /// <summary>
+        /// The project holds no file at the requested path (the server's ProjectDoesNotContainFile).
+        /// </summary>
+        ProjectFileNotFound = 22002,
+
+        /// <summary>
         /// The server refused the change because the item is checked out (locked for editing).
         /// </summary>
         ResourceIsCheckedOut = 22003
