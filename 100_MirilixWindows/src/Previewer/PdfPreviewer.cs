@@ -332,7 +332,7 @@ namespace Mirilix.Windows.Previewer
         private Bitmap RenderIsPackage(Document pDocument, Page pPage, float pScale, CancellationToken pCancelToken)
         {
             PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.Format32bppArgb);
-            using (var g = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Normal, 1f))
+            using (var g = APDFGraphics.FromImage(bitmap, APDFGraphicsType.BESTPDF, 1f))
             {
                 using (IBBFont f = g.PDFGraphicsFactory.CreateFont(_font.Name, _font.Size))
                 {
@@ -385,7 +385,7 @@ namespace Mirilix.Windows.Previewer
         private Bitmap RenderPdfNeedsRendering(Page pPage, float pScale, CancellationToken pCancelToken)
         {
             PDFBitmapGDI bitmap = new PDFBitmapGDI((int)(pPage.Width * pScale), (int)(pPage.Height * pScale), PDFPixelFormat.Format32bppArgb);
-            using (var apdfgraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Normal, 1f))
+            using (var apdfgraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.BESTPDF, 1f))
             {
                 using (IBBFont font = apdfgraphics.PDFGraphicsFactory.CreateFont(_font.Name, _font.Size))
                 {
@@ -444,7 +444,7 @@ namespace Mirilix.Windows.Previewer
                 };
                 graphicsRenderItem.MergeCancellationToken(pCancelToken);
                 Revu.Application.RenderService.ProcessRenderRequest(graphicsRenderItem);
-            }, APDFGraphicsType.Normal);
+            }, APDFGraphicsType.BESTPDF);
             return bitmap;
         }
 

@@ -22,6 +22,8 @@ namespace DradeZa.PDFGraphics.Rendering
         // the OCR imaging's graphics; passed to CreatePDFGraphicsExtended only
         ResourceSharing=64,
         // an area of a page drawn into the bitmap of a snapshot (the snapshot tool's copy)
-        Snapshot=128
+        Snapshot=128,
+        // the document previewer's page images (100's PdfPreviewer)
+        BESTPDF=256
     }
 }
