@@ -2,6 +2,8 @@ using Mirilix.Core.Application;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Hands suspend and resume refresh calls on to Redline.Core.
     /// </summary>

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Windows.View.Studio;
+using Mirilix.Windows.UI.WPF;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -65,7 +66,7 @@ namespace Mirilix.Windows.Tabs
             }
             // The click usually lands on a child visual inside the item, so the search walks up to
             // the nearest TreeViewItem.
-            var treeViewItem = original as TreeViewItem ?? original.FindVisualParent<TreeViewItem>();
+            var treeViewItem = original as TreeViewItem ?? original.FindAncestor<TreeViewItem>();
             var item = treeViewItem?.DataContext;
             if (item == null)
             {

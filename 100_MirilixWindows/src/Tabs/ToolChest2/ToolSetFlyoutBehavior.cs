@@ -6,6 +6,8 @@ using Mirilix.Windows.UI.WPF;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	internal static class ToolSetFlyoutBehavior
 	{
 		public static readonly DependencyProperty CloseOnClickOutsideProperty =

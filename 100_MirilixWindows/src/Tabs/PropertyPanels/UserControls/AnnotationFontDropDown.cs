@@ -3,6 +3,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText;
+using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Windows.UI.WinForms.Controls;
