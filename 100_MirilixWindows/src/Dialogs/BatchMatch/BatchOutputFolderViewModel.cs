@@ -13,6 +13,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
     using System.IO;
     using Mirilix.Windows.Dialogs.PagesManagement;
     using Mirilix.Windows.DMS;
+    using Mirilix.Framework.DMS;
 
     /// <summary>
     /// Holds the output folder for batch results, which may be local or in DMS, and hands the
@@ -174,7 +175,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                     this._DMSFolder = this._dmsManager.CreateDMSFolder(this.OutputFolderText, false);
                     if (this._DMSFolder == null && this._dmsManager.IsADMS(this._batchMatchManager.OutputFolder))
                     {
-                        this.DialogService.ShowAlert(this._windowTitle, CoreLoc.Translated.ErrStrDMSOutputFolderNotAccessible, AlertButtons.OK, AlertIcons.Error);
+                        this.DialogService.ShowAlert(this._windowTitle, CoreLoc.Translated.ErrStrDMSOutputFolderNotAccessible, AlertButtons.Ok, AlertIcons.Error);
                         return false;
                     }
                 }

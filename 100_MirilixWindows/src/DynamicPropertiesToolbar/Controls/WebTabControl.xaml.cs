@@ -4,7 +4,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using Revu.Model.Core.Enums;
+    using Mirilix.Revu.Model.Core.Enums;
 
     /// <summary>
     /// Interaction logic for WebTabControl.xaml

@@ -3,7 +3,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
     using System;
     using System.Windows;
     using System.Windows.Data;
-    using Revu.Model.Core.Enums;
+    using Mirilix.Revu.Model.Core.Enums;
     using System.Drawing;
     using Mirilix.Windows.UI.WPF.Converters;
 

@@ -7,10 +7,11 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs.ToolChest2;
-using RevuViewModel.RevuApplication;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Sends one analytics event of tool set figures per call. The WPF overload (ToolChest2
     /// category) and the forms overload (ToolChest category) use the same keys and the same

@@ -1,4 +1,3 @@
-using Mirilix.Windows.Tools.ToolbarManager;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -40,7 +39,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 			{
 				var toolSet = miPin?.DataContext as AToolSetModel;
 				if (toolSet == null) return;
-				var pinned = Tellatro.Application.ToolbarManager.GetToolBarsItems(toolSet.KeyID);
+				var pinned = Revu.Application.ToolbarManager.GetToolBarsItems(toolSet.KeyID);
 				// Rebuilt only when at least one toolbar is returned; otherwise the existing
 				// entries remain.
 				if (pinned != null && pinned.Length > 0)
@@ -51,7 +50,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 					// entry per toolbar.
 					var newMenuItem = new MenuItem();
 					newMenuItem.Header = newToolbarHeader;
-					newMenuItem.Command = new RelayCommand<object>((o) => { Tellatro.Application.ToolbarManager.PinEvent(newMenuItem, null); });
+					newMenuItem.Command = new RelayCommand<object>((o) => { Revu.Application.ToolbarManager.PinEvent(newMenuItem, null); });
 					miPin.Items.Add(newMenuItem);
 					miPin.Items.Add(new Separator());
 

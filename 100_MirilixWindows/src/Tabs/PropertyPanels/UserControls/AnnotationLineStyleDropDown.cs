@@ -13,6 +13,10 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
+    using Dependencies = Mirilix.Core.Utilities.Dependencies;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Line style picker that also offers a "Manage Line Sets" entry and shows the cloud size and
     /// invert controls only for the built-in cloud style.
