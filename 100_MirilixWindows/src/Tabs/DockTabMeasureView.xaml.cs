@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Model;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
