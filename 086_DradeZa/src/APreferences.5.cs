@@ -528,6 +528,27 @@ namespace DradeZa
             set { Set(KEY_STARTUP_HOMEPAGES, value); }
         }
 
+        /// <summary>
+        /// Whether a blank page opens on start-up.
+        /// </summary>
+        public bool StartupBlankPage_Default { get { return false; } }
+        public bool StartupBlankPage
+        {
+            get { return Get(KEY_STARTUP_BLANKPAGE, false); }
+            set { Set(KEY_STARTUP_BLANKPAGE, value); }
+        }
+
+        /// <summary>
+        /// The order of the start-up rows as the start-up preference panel lists them, one of the
+        /// six orderings, 0 to 5; 0 is the default order.
+        /// </summary>
+        public int StartupPositions_Default { get { return 0; } }
+        public int StartupPositions
+        {
+            get { return Get(KEY_STARTUP_POSITIONS, 0); }
+            set { Set(KEY_STARTUP_POSITIONS, value); }
+        }
+
 
         public int StartupNewsRefreshInterval_Default { get { return 1; } }
         public int StartupNewsRefreshInterval

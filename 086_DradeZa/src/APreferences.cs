@@ -2388,6 +2388,16 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     /// <summary>
     /// Property key.
     /// </summary>
+    private const string KEY_STARTUP_BLANKPAGE = "Startup.StartWithBlankPage";
+
+    /// <summary>
+    /// Property key.
+    /// </summary>
+    private const string KEY_STARTUP_POSITIONS = "Startup.StartupPositions";
+
+    /// <summary>
+    /// Property key.
+    /// </summary>
     private const string KEY_STARTUP_NEWSREFRESHINTERVAL = "StartPanel.NEWS_REFRESH_INTERVAL";
     /// <summary>
     /// Default value for key.

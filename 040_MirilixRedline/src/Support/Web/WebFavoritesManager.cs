@@ -553,6 +553,17 @@ namespace Mirilix.Redline.Support.Web
             }
         }
 
+        /// <summary>
+        /// The icons of the favorites, keyed by icon path.
+        /// </summary>
+        public ImageList Icons
+        {
+            get
+            {
+                return cImageList;
+            }
+        }
+
         internal void ManageEditFavorites()
         {
             try

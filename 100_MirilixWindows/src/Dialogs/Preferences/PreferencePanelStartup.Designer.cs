@@ -72,7 +72,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // buttonStartupDown
             // 
             resources.ApplyResources(this.buttonStartupDown, "buttonStartupDown");
-            this.buttonStartupDown.Image = Mirilix.Windows.Properties.Resources.down;
+            this.buttonStartupDown.Image = global::Mirilix.Properties.Resources.down;
             this.buttonStartupDown.Name = "buttonStartupDown";
             this.buttonStartupDown.UseVisualStyleBackColor = true;
             this.buttonStartupDown.Click += new System.EventHandler(this.buttonStartupDown_Click);
@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // buttonStartupUp
             // 
             resources.ApplyResources(this.buttonStartupUp, "buttonStartupUp");
-            this.buttonStartupUp.Image = Mirilix.Windows.Properties.Resources.up;
+            this.buttonStartupUp.Image = global::Mirilix.Properties.Resources.up;
             this.buttonStartupUp.Name = "buttonStartupUp";
             this.buttonStartupUp.UseVisualStyleBackColor = true;
             this.buttonStartupUp.Click += new System.EventHandler(this.buttonStartupUp_Click);

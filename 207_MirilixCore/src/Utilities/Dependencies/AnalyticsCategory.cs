@@ -279,6 +279,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         STUDIO_PROJECT_PROPERTIES_DIALOG,
 
         // The SharePoint document store tracks its connections, server version, check-out, check-in and version history under this.
-        DMSSharePoint
+        DMSSharePoint,
+
+        // The WPF tool chest reports its tool set figures under this (the WinForms tool chest under ToolChest).
+        ToolChest2
     }
 }

@@ -18,5 +18,6 @@ public enum BBDialogResult
     Custom2 = 11, // the scale picker closed for calibration
     CloseSubDialog = 12,
     Help = 13,
-    RequestedNonDMSFile = 14
+    RequestedNonDMSFile = 14,
+    RequestedDMSUpload = 15
 }
