@@ -10,6 +10,8 @@ using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Windows.Dialogs.Preferences
 {
+    using ColorDropDownControl = Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl;
+
     /// <summary>
     /// This class represents the preference pane for the Presentation section in the Preferences.
     /// </summary>
@@ -68,8 +70,8 @@ namespace Mirilix.Windows.Dialogs.Preferences
             buttonBackgroundColor.BackColor = Color.FromArgb(APreferences.Keg.PresentationBackgroundColor);
             // ComboBox.SelectedIndex throws ArgumentOutOfRangeException for an index past the item
             // count. The stored values must stay within 3 cursors and 17 transitions.
-            comboBoxMouseCursor.SelectedIndex = APreferences.Keg.PresentationMouseCursor;
-            comboBoxPageTransition.SelectedIndex = APreferences.Keg.PresentationPageTransition;
+            comboBoxMouseCursor.SelectedIndex = (int) APreferences.Keg.PresentationMouseCursor;
+            comboBoxPageTransition.SelectedIndex = (int) APreferences.Keg.PresentationPageTransition;
             // Setting SelectedIndex above raises SelectedIndexChanged only when the index actually
             // changes, so the direction list is rebuilt here as well. After the rebuild it holds
             // the items for the current transition, with index 0 selected.
@@ -110,8 +112,8 @@ namespace Mirilix.Windows.Dialogs.Preferences
                         // For the other transitions the stored value is the list index itself. A
                         // value that does not fit is reset to 0, for example a stored 8 (the ninth
                         // row of the eight-way list) when the transition has only two rows.
-                        if (APreferences.Keg.PresentationDirection < comboBoxDirection.Items.Count)
-                            comboBoxDirection.SelectedIndex = APreferences.Keg.PresentationDirection;
+                        if ((int) APreferences.Keg.PresentationDirection < comboBoxDirection.Items.Count)
+                            comboBoxDirection.SelectedIndex = (int) APreferences.Keg.PresentationDirection;
                         else
                             comboBoxDirection.SelectedIndex = 0;
                         break;
@@ -130,11 +132,11 @@ namespace Mirilix.Windows.Dialogs.Preferences
             // 600.
             APreferences.Keg.PresentationAutoAdvanceTime = (int) numericUpDownAutoAdvanceTime.Value;
             APreferences.Keg.PresentationBackgroundColor = buttonBackgroundColor.BackColor.ToArgb();
-            APreferences.Keg.PresentationMouseCursor = comboBoxMouseCursor.SelectedIndex;
-            APreferences.Keg.PresentationPageTransition = comboBoxPageTransition.SelectedIndex;
+            APreferences.Keg.PresentationMouseCursor = (APreferences.PresentationMouseEnum) comboBoxMouseCursor.SelectedIndex;
+            APreferences.Keg.PresentationPageTransition = (APreferences.PresentationTransitionEnum) comboBoxPageTransition.SelectedIndex;
             // The list position is converted back to an enum value so that LoadSettings can map it
             // to a row again.
-            APreferences.Keg.PresentationDirection = (int) GetDirection();
+            APreferences.Keg.PresentationDirection = (APreferences.PresentationDirectionEnum) GetDirection();
 		}
 
 		#endregion // APreferencePanel Overrides
