@@ -17,6 +17,10 @@ using Thumbnail = Mirilix.Framework.Tabs.Thumbnail;
 
 namespace Mirilix.Windows.Tabs
 {
+	using PDF = DradeZa;
+	using Utilities = Mirilix.Utilities;
+	using Redline = Mirilix.Framework.Redline;
+
 	public class DockTabThumbnailsEx : ADockTabExtender
 	{
 		public Mirilix.Framework.Tabs.DockTabThumbnails DockTabThumbnails

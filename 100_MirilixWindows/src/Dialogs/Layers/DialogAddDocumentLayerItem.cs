@@ -2,20 +2,15 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Core.Utilities.UI.DropDown;
-using Mirilix.Core.Utilities.UI.LocalizedTextbox;
-using Mirilix.Core.Utilities.UI.UnitsTextbox;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Core;
 using DradeZa.Util;
-using Mirilix.Renderers;
-using Mirilix.Revu.Services.Enums;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Utilities;
+using Mirilix.Framework.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
-using Mirilix.Windows.Dialogs.Scripting;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using System;
 using System.Collections.Generic;
@@ -27,7 +22,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.Dialogs.Layers
 {
     /// <summary> Dialog for adding a document layer</summary>
-    public partial class DialogAddDocumentLayerItem : PagesManagement.DialogPageManBase
+    public partial class DialogAddDocumentLayerItem : Mirilix.Framework.Dialogs.PagesManagement.DialogPageManBase
     {
         private DialogOverlayPages2 m_oOverlayPages;
         private DocumentLayerItem m_oDocumentLayerItem;
