@@ -7,7 +7,6 @@ using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
@@ -23,7 +22,7 @@ using Mirilix.Windows.View.Input.Spaces;
 
 namespace Mirilix.Windows.Tabs
 {
-	using Core = Mirilix.Framework.Redline.Core;
+	using static Mirilix.Framework.Redline;
 
 	public class DockTabSpacesEx : ADockTabExtender
 	{
@@ -155,15 +154,15 @@ namespace Mirilix.Windows.Tabs
 							// The batch groups the new link's changes under one named step, and
 							// the inner finally always closes it.
 							Core.BatchAnnotationManager.Begin(document, string.Format(Resources.StrAddHyperlinkTo, title),
-							                                  false, BatchAnnotationManager.BatchRebuildType.Redraw,
+							                                  false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild,
 							                                  documentContext.GetPagePosition(), false);
 							Space space = mouseNode.Space;
-							ActionGoTo actionGoTo = AAction.CreateAction(document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+							ActionGoTo actionGoTo = AAction.CreateAction(document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 							actionGoTo.EditFitR(space.Page, space.BBox);
 							AnnotationHyperlink annotationHyperlink =
-								page.AddAnnotation(AnnotationTypeEnu.Link) as AnnotationHyperlink;
+								page.Annotations.Add(AnnotationTypeEnu.Link) as AnnotationHyperlink;
 							AnnotationHyperlink annotationHyperlink2 =
-								global::Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLink") as AnnotationHyperlink;
+								Revu.Application.DefaultsManager.GetDefaultAnnotation("AddLink") as AnnotationHyperlink;
 							// A saved "AddLink" default supplies the link's look. Without one the
 							// border is set to zero.
 							if (annotationHyperlink2 != null)
