@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dialogs.PagesManagement;
-using static Mirilix.Framework.Redline;
+using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Utilities;
