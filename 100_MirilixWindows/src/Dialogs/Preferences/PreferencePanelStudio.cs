@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs.Preferences;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
@@ -69,7 +68,7 @@ namespace Mirilix.Windows.Dialogs.Preferences
 			}
 		}
 
-		protected Mirilix.Windows.Tabs.Studio.Views.StudioPanel StudioPanel
+		protected Mirilix.Windows.Tabs.Studio.StudioPanel StudioPanel
 		{
 			get
 			{
