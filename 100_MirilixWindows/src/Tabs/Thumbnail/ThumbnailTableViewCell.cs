@@ -17,10 +17,11 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Measurements;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
-using Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Thumbnail
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Shows the page label in the debugger, or an empty string before a page is set.
     /// </summary>
@@ -210,7 +211,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
 
             BuildThumbnailLabel(labelVisibility);
 
-            IPageModel newPageModel = RevuContextModel.ActiveDocumentContextModel?.DocumentModel.Pages.Find(Page.Key);
+            IPageModel newPageModel = Redline.Core.RevuContextModel.ActiveDocumentContextModel?.DocumentModel.Pages.Find(Page.Key);
             // Handlers move only when the page model changes, so a repeated SetPage on the same
             // page does not add a second page handler.
             if (newPageModel != _pageModel)
@@ -223,7 +224,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
                 if (_pageModel is not null)
                     _pageModel.PropertyChanged += OnPagePropertyChanged;
             }
-            RevuContextModel.ActiveScaleModel.PropertyChanged += OnActiveScaleModelPropertyChanged;
+            Redline.Core.RevuContextModel.ActiveScaleModel.PropertyChanged += OnActiveScaleModelPropertyChanged;
 
             // SetBoxSize rebuilds the labels again. That is needed because it also computes the
             // label and page rectangles.
@@ -232,7 +233,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
 
         void OnPagePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var scaleModel = RevuContextModel.ActiveScaleModel;
+            var scaleModel = Redline.Core.RevuContextModel.ActiveScaleModel;
 
             // Handles a scale change on this page itself. It is ignored while a temporary scale
             // applies, because that case is handled by OnActiveScaleModelPropertyChanged.
@@ -254,7 +255,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
 
         void OnActiveScaleModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var scaleModel = RevuContextModel.ActiveScaleModel;
+            var scaleModel = Redline.Core.RevuContextModel.ActiveScaleModel;
 
             if (e.PropertyName == nameof(scaleModel.XScale) ||
                 e.PropertyName == nameof(scaleModel.YScale) ||
@@ -276,7 +277,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
 
         void UpdateScale()
         {
-            var scaleModel = RevuContextModel.ActiveScaleModel;
+            var scaleModel = Redline.Core.RevuContextModel.ActiveScaleModel;
 
             var xScale = scaleModel.GetPageXScale(_pageModel);
             var yScale = scaleModel.GetPageYScale(_pageModel);
@@ -502,7 +503,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
                 // thumbnailBorderSize is twice that amount.
                 BBRectangle hiLightRect = new BBRectangle(pageRect.Left - thumbnailBorderSeparation, pageRect.Top - thumbnailBorderSeparation,
                                                           pageRect.Width + thumbnailBorderSize, pageRect.Height + thumbnailBorderSize);
-                g2.SmoothingMode = PDFSmoothingMode.Antialias;
+                g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 g2.FillRectangle(blendBrush, hiLightRect);
                 g2.SmoothingMode = prevMode;
             }
@@ -515,7 +516,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
                 // The dashed cursor frame is the highlight rectangle shifted by one pen width.
                 BBRectangle hiLightRect = new BBRectangle(pageRect.Left - thumbnailBorderSeparation + penSize, pageRect.Top - thumbnailBorderSeparation + penSize,
                                                           pageRect.Width + thumbnailBorderSize, pageRect.Height + thumbnailBorderSize);
-                g2.SmoothingMode = PDFSmoothingMode.Antialias;
+                g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 g2.DrawRectangle(selectionBox, hiLightRect);
                 g2.SmoothingMode = prevMode;
                 selectionBox.Dispose();
@@ -523,7 +524,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
 
             // The clip is pushed so the rendered thumbnail cannot draw outside the page rectangle.
             // PopGS restores the clip before the flags and outline are drawn.
-            g2.PushGS(GSCloneEnum.Clip);
+            g2.PushGS(GSCloneEnum.Full);
             g2.IntersectClip(pageRect);
 
 
@@ -578,7 +579,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
             // The plain grey outline is drawn only for pages that are neither active nor selected.
             if (!_isActive && !SelectedPage)
             {
-                g2.SmoothingMode = PDFSmoothingMode.Antialias;
+                g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 DrawPerfectRectangle(g2, g2.CreatePen(PDFColors.DarkGray), pageRect);
                 g2.SmoothingMode = prevMode;
             }
@@ -625,7 +626,7 @@ namespace Mirilix.Windows.Tabs.Thumbnail
                     Math.Abs(pdfViewSnapshot.Height - pageRect.Height) > 1)
                 {
                     PDFSmoothingMode prevMode = g2.SmoothingMode;
-                    g2.SmoothingMode = PDFSmoothingMode.Antialias;
+                    g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
                     IPDFGraphicsPath highlightPath = g2.CreateGraphicsPath();
                     // The page and the view rectangle are added to a single path, so the fill
                     // treats them together.
