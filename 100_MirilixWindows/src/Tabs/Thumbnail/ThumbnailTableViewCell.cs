@@ -633,8 +633,8 @@ namespace Mirilix.Windows.Tabs.Thumbnail
                     highlightPath.AddRectangle(pageRect);
                     highlightPath.AddRectangle(pdfViewSnapshot);
 
-                    g2.FillPath(g2.CreateBrush(PDFColors.CloudCasper), highlightPath);
-                    DrawPerfectRectangle(g2, g2.CreatePen(PDFColors.SourceColor4), pdfViewSnapshot);
+                    g2.FillPath(g2.CreateBrush(PDFColors.BB_SELECT_LIGHT), highlightPath);
+                    DrawPerfectRectangle(g2, g2.CreatePen(PDFColors.BB_BLUE10), pdfViewSnapshot);
                     g2.SmoothingMode = prevMode;
                 }
                 // The rectangle is returned even when nothing was drawn. It is empty for inactive
