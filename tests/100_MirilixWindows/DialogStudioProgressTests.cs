@@ -12,6 +12,7 @@ namespace Mirilix.Tests.Part100
     /// </summary>
     public class DialogStudioProgressTests
     {
+        // Shown with no owner: the framework's window, when another test has made it, belongs to that test's thread.
         [Fact]
         public void Work_that_outlasts_the_delay_shows_the_dialog_which_closes_by_itself_when_the_work_ends()
         {
@@ -20,7 +21,7 @@ namespace Mirilix.Tests.Part100
             {
                 workerThread = Thread.CurrentThread.ManagedThreadId;
                 Thread.Sleep(400);
-            }, 50);
+            }, (Mirilix.Windows.DMS.IWinDMSManager)null, 50d);
 
             Assert.Equal(DialogResult.OK, result);
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workerThread);
