@@ -5,7 +5,6 @@ using System.ServiceModel.Description;
 using System.Text;
 using System.Threading;
 
-using Mirilix.Core.Infrastructure;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.StudioServiceReference;
 
