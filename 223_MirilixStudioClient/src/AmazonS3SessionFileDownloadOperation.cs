@@ -3,10 +3,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.Data.Serializables;
-using Mirilix.Studio.Data.Serializables.Collaboration;
-using Mirilix.Studio.Data.Serializables.Collaboration.Common;
+using Mirilix.Studio.Client.SDK.Data;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
@@ -14,7 +11,6 @@ using System.Threading;
 using Amazon.Runtime;
 using Amazon.S3;
 using Amazon.S3.Model;
-using Content = Mirilix.Studio.Data.Serializables.Content;
 
 namespace Mirilix.Studio.Client
 {
@@ -175,7 +171,7 @@ namespace Mirilix.Studio.Client
                 // A clock-skew error becomes a user-facing message; S3 errors go straight to the
                 // caller and are never retried.
                 if (ex.ErrorCode == "RequestTimeTooSkewed")
-                    throw new InvalidOperationException(StudioContainer.Instance.Strings.StrYourSystemClockIsNotSetToTheCorrectTime);
+                    throw new InvalidOperationException(Properties.Resources.StrYourSystemClockIsNotSetToTheCorrectTime);
 
                 throw;
             }
