@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
-using Mirilix.Revu.ViewModel.Core.Extensions;
+using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core.Studio.Components.Columns;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Services.FilingCabinet;
 
@@ -34,6 +35,53 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings
         private readonly Lazy<IExplorerColumnViewModel> _titleColumn;
         private readonly IDrawingsMenuItemFactory _menuItemFactory;
         private readonly IFilingCabinetProvider _cabinetProvider;
+
+        public DrawingExplorerViewModel(IExplorerPreferences pExplorerPreferences,
+                                        IStudioProjectViewModel projectViewModel,
+                                        IDrawingsActivityViewModel activity,
+                                        IDrawingNavigationManager navigationManager,
+                                        IDrawingsMenuItemFactory menuItemFactory)
+            : base(pExplorerPreferences)
+        {
+            // The project and the menu factory are read by every menu and by the online and
+            // permission handlers, so null is rejected up front.
+            if (projectViewModel == null)
+            {
+                throw new ArgumentNullException(nameof(projectViewModel));
+            }
+
+            if (menuItemFactory == null)
+            {
+                throw new ArgumentNullException(nameof(menuItemFactory));
+            }
+
+            ProjectViewModel = projectViewModel;
+            Activity = activity;
+            NavigationManager = navigationManager;
+            _menuItemFactory = menuItemFactory;
+            _cabinetProvider = projectViewModel.Project?.FilingCabinetProvider;
+
+            Disciplines = new DisciplinesViewModel(_cabinetProvider?.GetActiveDisciplines());
+            ContextMenuCommand = new RelayCommand<object>(OnContextMenuExecute);
+
+            _emptyMenuItems = new Lazy<IList<IMenuItemViewModel>>(CreateEmptyMenuItems);
+            _versionColumn = new Lazy<IExplorerColumnViewModel>(CreateVersionColumn);
+            _dateIssuedColumn = new Lazy<IExplorerColumnViewModel>(CreateDateIssuedColumn);
+            _dateCreatedColumn = new Lazy<IExplorerColumnViewModel>(CreateDateCreatedColumn);
+            _drawingNumberColumn = new Lazy<IExplorerColumnViewModel>(CreateDrawingNumberColumn);
+            _disciplineColumn = new Lazy<IExplorerColumnViewModel>(CreateDisciplineColumn);
+            _revisionColumn = new Lazy<IExplorerColumnViewModel>(CreateRevisionColumn);
+            _titleColumn = new Lazy<IExplorerColumnViewModel>(CreateTitleColumn);
+
+            // The top-level menu is refiltered when the project goes on or off line and when its
+            // module permissions change.
+            if (projectViewModel.Project != null)
+            {
+                _isOnline = projectViewModel.Project.Online();
+                projectViewModel.Project.OnlineChanged += OnOnlineStatusChanged;
+                projectViewModel.Project.ProjectModulePermissionsProvider.PermissionsChanged += OnPermissionsChanged;
+            }
+        }
 
         public bool IsOnline
         {
