@@ -1,5 +1,3 @@
-using Mirilix.Revu.ViewModel.Core.DataTemplates;
-using Mirilix.Revu.ViewModel.Core.Mvvm.Commands;
 using Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;

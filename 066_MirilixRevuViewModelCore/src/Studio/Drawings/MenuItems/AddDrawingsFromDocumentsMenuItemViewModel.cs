@@ -1,6 +1,5 @@
 using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Mvvm.Commands;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
 using Mirilix.Studio.Client.SDK;
