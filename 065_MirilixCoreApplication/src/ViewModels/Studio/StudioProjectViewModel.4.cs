@@ -13,6 +13,8 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Extensions;
+using Mirilix.Core.Utilities.Collections;
+using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using DradeZa;
 using DradeZa.Actions;
@@ -37,6 +39,7 @@ using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Projects.ProjectItems;
 using Mirilix.Core.Entitlement;
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Services.FilingCabinet.DtoModels;
 using SessionCreateDto = Mirilix.Studio.API.Model.SessionCreateDto;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
@@ -484,6 +487,68 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
               // Multi-select, limited to PDF file nodes.
               return this.SelectProjectFileNodes(true, x => x is IProjectFileNode doc && doc.IsPDF);
+        }
+
+        public bool IsDocumentsToDrawingsEnabled =>
+            Project?.ProjectModulePermissionsProvider?.DrawingPermissions?.DocumentsToDrawings ?? false;
+
+        public bool CanAddDocumentsToDrawings(IList<IProjectItemNode> pList)
+        {
+            // Only PDF documents can become drawings, and the service is reached only online.
+            return Project != null && Project.Online() && !pList.IsNullOrEmpty() &&
+                pList.All(x => x is IProjectFileNode doc && doc.IsPDF);
+        }
+
+        public async Task AddDocumentsToDrawings(IList<IProjectItemNode> pList)
+        {
+            IEnumerable<IProjectFileNode> fileNodes = pList?.OfType<IProjectFileNode>().Where(x => x.IsPDF);
+
+            // Without a list (the drawings tab's menu) the documents are picked from the project first.
+            if (fileNodes == null)
+            {
+                SelectProjectFileNodesEventArgs selection = SelectProjectDocumentsToDrawings();
+                if (selection.Result != BBDialogResult.OK || selection.FileNodes.IsNullOrEmpty())
+                {
+                    return;
+                }
+
+                fileNodes = selection.FileNodes;
+            }
+
+            var viewModel = new DocumentsToDrawingsViewModel(this, fileNodes);
+            if (viewModel.DialogService.ShowModal(viewModel) != BBDialogResult.OK)
+            {
+                return;
+            }
+
+            // Only the documents still in their folders and within the dialog's caps are sent.
+            IList<IProjectFileNode> confirmed = await viewModel.TryGetFileNodes();
+            if (confirmed.IsNullOrEmpty() || Project == null)
+            {
+                return;
+            }
+
+            var client = Project.ServicesClientFactory?.CreateDrawings();
+            if (client == null)
+            {
+                Project.Logger?.Error("Attempting to add documents to drawings while offline");
+                return;
+            }
+
+            var dtos = confirmed.Select(x => new DocumentsToDrawingsDto(
+                x.ProjectFile.Info.Id.Value.ToString(),
+                x.ProjectFile.Info.Name,
+                x.ProjectFile.Info.RevisionID.ToString(),
+                x.ProjectFile.Info.ParentFolderId.Value.ToString())).ToList();
+
+            try
+            {
+                await client.AddDocumentsToDrawings(Project.Info.ShortGuid, Project.Info.Id.Value, dtos);
+            }
+            catch (Exception exception)
+            {
+                Project.Logger?.ErrorException(@"Exception adding documents to drawings in studio project.", exception);
+            }
         }
     
         public SelectProjectFileNodesEventArgs SelectDocumentLink()

@@ -315,6 +315,22 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
         SelectProjectFileNodesEventArgs SelectProjectDocumentsToDrawings();
 
         /// <summary>
+        /// True while the project allows documents to be added to drawings.
+        /// </summary>
+        bool IsDocumentsToDrawingsEnabled { get; }
+
+        /// <summary>
+        /// True when the project is online and every item is a PDF document.
+        /// </summary>
+        bool CanAddDocumentsToDrawings(IList<IProjectItemNode> pList);
+
+        /// <summary>
+        /// Shows the add-to-drawings dialog over the given documents (or asks for them when the list
+        /// is null) and sends the confirmed ones to the project's drawings.
+        /// </summary>
+        Task AddDocumentsToDrawings(IList<IProjectItemNode> pList);
+
+        /// <summary>
         /// Async, so callers can await the handling of a dropped connection before going on.
         /// </summary>
         Task LostConnection();
