@@ -4,7 +4,7 @@ using DradeZa;
 using DradeZa.Remote;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocuments;
+using static Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocuments;
 using System.IO;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK.Projects;
 
@@ -17,6 +18,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 		}
 
 		public virtual void SetColumnOrder(List<ColumnKeys> pColumnOrder) {
+		}
+
+		List<ColumnKeys> IExplorerPreferences.VisibleColumns {
+			get { return VisibleColumns?.ToList(); }
+			set { VisibleColumns = value; }
+		}
+
+		List<ColumnKeys> IExplorerPreferences.ColumnOrder {
+			get { return GetColumnOrder(); }
+			set { SetColumnOrder(value); }
 		}
 	}
 }
