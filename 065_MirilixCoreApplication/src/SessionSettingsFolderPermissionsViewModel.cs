@@ -54,7 +54,7 @@ namespace Mirilix.Core.Application
 			{
 				if(pSetting				== RESTProjectFolderPermissionLevel.Hidden)
 					throw new Exception("Can't set root folder to be hidden.");
-				else if(SelectedGroup.Type == GroupTypeEnum.Global && pSetting == RESTProjectFolderPermissionLevel.Inherit)
+				else if(SelectedGroup.Type == GroupTypeEnum.Global && pSetting == RESTProjectFolderPermissionLevel.UnSet)
 					throw new Exception("For global users, root folder can't have an unset permission.");
 			}
 			// This only changes the pending NewPermissions entry. If pType has no match, pm is
@@ -141,7 +141,7 @@ namespace Mirilix.Core.Application
 				{
 					IPermissionModel restPm	= group.OriginalPermissions.FirstOrDefault(x => x.Type == permission.Type);
 					if(restPm != null)
-						await restPm.Update(RESTProjectFolderPermissionLevel.Inherit);
+						await restPm.Update(RESTProjectFolderPermissionLevel.UnSet);
 				}
 			}
 			// Cleared only after every reset succeeds, so if a reset fails the deletions stay

@@ -68,7 +68,7 @@ namespace Mirilix.Core.Application
             // If type is not full control and FullControl permission is currently set to allow since all can't have full control if there 
             // is a individual permission being disabled
             else if(pType != fullControl.Type && pSetting != RESTPermissionSetting.Allow && 
-                        fullControl.Allow == RESTPermissionSetting.Allow)
+                        Equals(fullControl.Allow, RESTPermissionSetting.Allow))
             {
                 // Lowering any single permission below Allow, including to Default, turns
                 // FullControl to Deny so FullControl never shows Allow while some permission is
@@ -106,7 +106,7 @@ namespace Mirilix.Core.Application
             // one mismatch is enough, hence the break.
             foreach (var permission in pGroup.NewPermissions)
             {
-                if (permission.Allow != RESTPermissionSetting.Allow && fullControl.Allow == RESTPermissionSetting.Allow)
+                if (!Equals(permission.Allow, RESTPermissionSetting.Allow) && Equals(fullControl.Allow, RESTPermissionSetting.Allow))
                 {
                     // This Update is not awaited, so the list below may be assigned before the
                     // change completes.

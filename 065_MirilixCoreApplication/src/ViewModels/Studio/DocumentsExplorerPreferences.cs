@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Types.Core.Interfaces;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
 	using PDF = DradeZa;
@@ -53,6 +54,21 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 
 		public override void SetColumnOrder(List<ColumnKeys> pColumnOrder) {
 			PDF.APreferences.Keg.StudioDocumentsExplorerColumnOrder = string.Join(",", pColumnOrder);
+		}
+
+		private IStudioSettings _studioSettings;
+
+		/// <summary>
+		/// The studio-wide settings the default show-details flag is written to; the engine's preferences unless set.
+		/// </summary>
+		public IStudioSettings StudioSettings {
+			get { return _studioSettings ?? PDF.APreferences.Keg; }
+			set { _studioSettings = value; }
+		}
+
+		public void SetDefaultDocumentsShowDetails(bool pShowDetails) {
+			if (StudioSettings != null)
+				StudioSettings.StudioDocumentsExplorerShowDetails = pShowDetails;
 		}
 	}
 }
