@@ -139,6 +139,41 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }, pArg => IsLoggedIn && !Online && !IsBusy));
 
         /// <summary>
+        /// Makes sure the user is signed in, then runs pOnLoggedIn: when nobody is signed in, the active server is
+        /// asked with the Revu login or the credentials saved for it, and when neither signs in the sign-in dialog
+        /// opens (unless pSkipLoginDialog), running pOnLoggedIn once it is confirmed. A refusal is shown to the user
+        /// (logged only with pQuiet).
+        /// </summary>
+        public async Task LoginCheckCredentials(Func<Task> pOnLoggedIn = null, bool pQuiet = false, bool pSkipLoginDialog = false)
+        {
+            if (!IsLoggedIn)
+            {
+                Mirilix.Studio.Client.SDK.ServerManagement.ServerConfig server = ServerListManager?.Active;
+                if (UsesRevuLogin(server))
+                {
+                    await LoginWithRevuCredentials(pQuiet);
+                }
+                if (!IsLoggedIn && HasSavedCredentials(server))
+                {
+                    await Login(server.GetCredentials(), pQuiet);
+                }
+                if (!IsLoggedIn)
+                {
+                    if (!pSkipLoginDialog)
+                    {
+                        await Descriptor.DialogService.PresentLoginDialog(new LoginDialogViewModel(this), pOnLoggedIn);
+                    }
+                    return;
+                }
+            }
+
+            if (pOnLoggedIn != null)
+            {
+                await pOnLoggedIn();
+            }
+        }
+
+        /// <summary>
         /// Signs in to the active server with the credentials; true when signed in. A refusal is shown to the user
         /// (logged only with pQuiet).
         /// </summary>
