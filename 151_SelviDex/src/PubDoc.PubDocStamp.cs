@@ -4,6 +4,7 @@ using Mirilix.Brewery;
 using Mirilix.Brewery.PDFMark;
 using Mirilix.Brewery.Stamp;
 using Mirilix.Utilities.Stamp;
+using TSAnnotation = Mirilix.Utilities.Stamp.TSAnnotation;
 using LiveEnums = Mirilix.BuildEnvironment.LiveEnums;
 
 namespace SelviDex

@@ -34,6 +34,7 @@ namespace Mirilix.Brewery.Stamp
 			StrokeAlpha = 255;
 			FillAlpha = 255;
 			HighLighted = false;
+			ImageMatrix = new Matrix();
 		}
 
 		public float Height;
@@ -53,6 +54,12 @@ namespace Mirilix.Brewery.Stamp
 		public Brush FillBrush = new SolidBrush(Color.Black);
 		public int StrokeAlpha = 255;
 		public int FillAlpha = 255;
+
+		/// <summary>
+		/// Where the next image goes: the "cm" matrices given since the last image, in stamp
+		/// coordinates, applied to the image's unit square.
+		/// </summary>
+		public Matrix ImageMatrix = new Matrix();
 
 		/// <summary>
 		/// These paths are not cleared by Reset, so figures accumulate across calls.

@@ -7,7 +7,7 @@ using System.Text;
 using System.Xml;
 using Mirilix.Brewery.PDFMark;
 using Mirilix.Utilities;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace Mirilix.Brewery.Stamp {
@@ -18,6 +18,11 @@ namespace Mirilix.Brewery.Stamp {
     /// </summary>
     public class TSAnnotation : ITSStream {
         public const string DOUBLE_FORMAT = "0.0000";
+
+        /// <summary>
+        /// The XML element name of a command inside each stamp element.
+        /// </summary>
+        public const string ST_COMMANDENTRY = "TS_Command";
 
         private ArrayList m_oTSObjects;
 
@@ -448,7 +453,7 @@ namespace Mirilix.Brewery.Stamp {
                     foreach (XmlNode oNode in oXmlNodeList) {
                         if (oNode.NodeType == XmlNodeType.Element) {
                             XmlNamedNodeMap oNamedNodeMap = oNode.Attributes;
-                            XmlNode oXmlNode = oNamedNodeMap.GetNamedItem("index");
+                            XmlNode oXmlNode = oNamedNodeMap.GetNamedItem("Index");
 
                             if (oXmlNode != null && oXmlNode.Value != null) {
                                 int index = int.Parse(oXmlNode.Value, NFI);
@@ -473,43 +478,43 @@ namespace Mirilix.Brewery.Stamp {
                                         case "TSMatrix":
                                             oTSObject = new TSMatrix(index);
                                             break;
-                                        case "TSBox":
+                                        case "Box":
                                             oTSObject = new TSBox(index);
                                             break;
-                                        case "TSGraphicsMatrix":
+                                        case "GraphicsMatrix":
                                             oTSObject = new TSGraphicsMatrix(index);
                                             break;
-                                        case "TSColor":
+                                        case "Color":
                                             oTSObject = new TSColor(index);
                                             break;
-                                        case "TSGray":
+                                        case "Gray":
                                             oTSObject = new TSGray(index);
                                             break;
-                                        case "TSPenStyle":
+                                        case "PenStyle":
                                             oTSObject = new TSPenStyle(index);
                                             break;
-                                        case "TSLine":
+                                        case "Line":
                                             oTSObject = new TSLine(index);
                                             break;
-                                        case "TSGraphicsState":
+                                        case "GraphicsState":
                                             oTSObject = new TSGraphicsState(index);
                                             break;
-                                        case "TSRectangle":
+                                        case "Rectangle":
                                             oTSObject = new TSRectangle(index);
                                             break;
-                                        case "TSEllipse":
+                                        case "Ellipse":
                                             oTSObject = new TSEllipse(index);
                                             break;
-                                        case "TSCurve":
+                                        case "Curve":
                                             oTSObject = new TSCurve(index);
                                             break;
                                         case "TSLinePath":
                                             oTSObject = new TSLinePath(index);
                                             break;
-                                        case "TSText":
+                                        case "Text":
                                             oTSObject = new TSText(index);
                                             break;
-                                        case "TSImage":
+                                        case "Image":
                                             oTSObject = new TSImage(index, m_sTempPath);
                                             break;
                                     }

@@ -421,7 +421,7 @@ namespace Mirilix.Brewery.Stamp
 				this.m_bFill = bool.Parse(pNode.Attributes.GetNamedItem("Fill").Value);
 				this.m_bShadeFlag = bool.Parse(pNode.Attributes.GetNamedItem("Shading").Value);
 				this.m_bEllipseFlag = bool.Parse(pNode.Attributes.GetNamedItem("Outline").Value);
-				XmlNodeList commandNodes = pNode.SelectNodes("command");
+				XmlNodeList commandNodes = pNode.SelectNodes("TS_Command");
 				foreach (XmlNode commandNode in commandNodes)
 				{
 					int commandIndex = int.Parse(commandNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);

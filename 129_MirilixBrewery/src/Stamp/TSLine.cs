@@ -200,7 +200,7 @@ namespace Mirilix.Brewery.Stamp
 				{ m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, NFI);
 		          int iCommand;
 
-				  XmlNodeList CommandSet = pNode.SelectNodes("Command");
+				  XmlNodeList CommandSet = pNode.SelectNodes("TS_Command");
 
                   // Commands may appear in any order; an unknown index is ignored, a duplicate
                   // index overwrites the earlier one, and a command missing from the XML keeps its
@@ -354,7 +354,7 @@ namespace Mirilix.Brewery.Stamp
 				{ m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, NFI);
 				  // Only the first Command child is read; a Box with no Command element fails and
 				  // returns false.
-				  m_Rectangle.XmlRead(pNode.SelectSingleNode("Command"));
+				  m_Rectangle.XmlRead(pNode.SelectSingleNode("TS_Command"));
 				  return true;
 			} catch (Exception) { return false; }
 		}

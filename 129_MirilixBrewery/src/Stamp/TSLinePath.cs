@@ -315,7 +315,7 @@ namespace Mirilix.Brewery.Stamp {
                 m_bGradient = bool.Parse(pNode.Attributes.GetNamedItem("bGradient").Value);
                 m_bOutlineColor = bool.Parse(pNode.Attributes.GetNamedItem("bOutline").Value);
 
-                XmlNodeList xnList = pNode.SelectNodes("TSCommand");
+                XmlNodeList xnList = pNode.SelectNodes("TS_Command");
 
                 foreach (XmlNode xlNode in xnList) {
                     int iCommand = int.Parse(xlNode.Attributes.GetNamedItem("Index").Value, NFI);
@@ -356,7 +356,7 @@ namespace Mirilix.Brewery.Stamp {
                 xnList = pNode.SelectNodes("TSPoint");
 
                 foreach (XmlNode xlNode in xnList) {
-                    XmlNodeList xlCommands = xlNode.SelectNodes("TSCommand");
+                    XmlNodeList xlCommands = xlNode.SelectNodes("TS_Command");
                     int iPoint = int.Parse(xlNode.Attributes.GetNamedItem("Index").Value, NFI);
                     // The point keeps the index stored in the file, not one taken from the
                     // counter.

@@ -77,7 +77,7 @@ namespace Mirilix.Brewery.Stamp {
         public override bool XmlWrite(XmlTextWriter pXml) {
             try {
                 pXml.WriteStartElement("TSMatrix");
-                pXml.WriteAttributeString("index", m_iIndex.ToString(TSAnnotation.NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(TSAnnotation.NFI));
                 m_oTSCommand.XmlWrite(pXml);
                 pXml.WriteEndElement();
                 return true;
@@ -93,8 +93,8 @@ namespace Mirilix.Brewery.Stamp {
         /// </summary>
         public override bool XmlRead(XmlNode pNode) {
             try {
-                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("index").Value, TSAnnotation.NFI);
-                m_oTSCommand.XmlRead(pNode.SelectSingleNode("TSCommand"));
+                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
+                m_oTSCommand.XmlRead(pNode.SelectSingleNode("TS_Command"));
                 return true;
             }
             catch (System.Exception) {

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Drawing;
 using System.Drawing.Text;
+using System.Globalization;
 
 using Mirilix.Brewery.PDFMark;
 
@@ -62,6 +63,11 @@ namespace Mirilix.Brewery.Stamp
 
 
 /************************* TSOBJECT *******************************/
+    /// <summary>
+    /// The number format of the saved values (en-US, whatever the machine's culture).
+    /// </summary>
+    protected static readonly NumberFormatInfo NFI = TSAnnotation.NFI;
+
     protected int m_iIndex;           // Index of the object
     /// <summary>
     /// This is for display only. It is never written to XML or drawn.
