@@ -421,7 +421,8 @@ namespace Mirilix.Brewery.Stamp
 				corners[i] = ToGDI(pCommandState, corners[i].X, corners[i].Y);
 			}
 
-			using (Image image = Image.FromFile(pFileName))
+			using (System.IO.FileStream stream = System.IO.File.OpenRead(pFileName))
+			using (Image image = Image.FromStream(stream))
 			{
 				if (pCommandState.TransparentColorSet)
 				{
