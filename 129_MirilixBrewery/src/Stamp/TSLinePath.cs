@@ -53,8 +53,8 @@ namespace Mirilix.Brewery.Stamp {
             m_cPath3 = new TSCommand("StrokeColor", red.ToString("0.000000", NFI) + "," + green.ToString("0.000000", NFI) + "," + blue.ToString("0.000000", NFI), CommandType.Path3);
             m_cPath4 = new TSCommand("FillColor", "0.000000,0.000000,0.000000", CommandType.Path4);
             // Default gradient data: two endpoints and two colours, all zero, until SetGradient
-            // fills them in.
-            m_cPath5 = new TSCommand("FillColor1", "0.000000,0.000000,0.000000,0.000000,0.000000,0.000000", CommandType.Path5);
+            // fills them in, and the outline flag that Outline sets.
+            m_cPath5 = new TSCommand("FillColor1", "0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,0.000000,True", CommandType.Path5);
             m_cPath6 = new TSCommand("Position", pX.ToString() + "," + pY.ToString(), CommandType.Path6);
             m_iArrayIndex = 7;
             m_Fill = false;
