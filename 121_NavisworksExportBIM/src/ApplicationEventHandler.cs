@@ -2,7 +2,7 @@ namespace NavisworksExportBIM
 {
     using Autodesk.Navisworks.Api;
     using Autodesk.Navisworks.Api.Interop;
-    using NavisworksExportBIM.Utils;
+    using global::NavisworksExportBIM.Utils;
 
     internal class ApplicationEventHandler
     {

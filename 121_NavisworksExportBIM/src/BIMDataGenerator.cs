@@ -22,6 +22,7 @@ using Newtonsoft.Json;
 using Utils;
 using Mirilix.Core.NORTEVEX;
 using Document = Autodesk.Navisworks.Api.Document;
+using Orientation = Brirario.DomainModels.Model.Orientation;
 
 
 namespace NavisworksExportBIM

@@ -29,23 +29,49 @@ namespace Autodesk.Navisworks.Api
 	{
 		public NamedConstant(string name) { Name = name; }
 		public string Name { get; }
+		public override string ToString() => Name;
 	}
 
 	public enum VariantDataType
 	{
 		None,
 		DisplayString,
-		NamedConstant
+		NamedConstant,
+		Boolean,
+		DateTime,
+		Double,
+		DoubleAngle,
+		DoubleArea,
+		DoubleLength,
+		DoubleVolume,
+		IdentifierString,
+		Int32,
+		Point3D
 	}
 
 	public class VariantData
 	{
 		private readonly object value;
-		private VariantData(object value) { this.value = value; }
+		private readonly VariantDataType dataType;
+		private VariantData(object value)
+			: this(value, value is NamedConstant ? VariantDataType.NamedConstant : value is string ? VariantDataType.DisplayString : VariantDataType.None) { }
+		private VariantData(object value, VariantDataType dataType) { this.value = value; this.dataType = dataType; }
 		public static VariantData FromDisplayString(string value) => new VariantData(value);
 		public static VariantData FromNamedConstant(NamedConstant value) => new VariantData(value);
-		public VariantDataType DataType => value is NamedConstant ? VariantDataType.NamedConstant : value is string ? VariantDataType.DisplayString : VariantDataType.None;
+		/// <summary>A length in the model's units.</summary>
+		public static VariantData FromDoubleLength(double value) => new VariantData(value, VariantDataType.DoubleLength);
+		public VariantDataType DataType => dataType;
 		public string ToDisplayString() => value is NamedConstant c ? c.Name : Convert.ToString(value);
+		public bool ToBoolean() => Convert.ToBoolean(value);
+		public DateTime ToDateTime() => Convert.ToDateTime(value);
+		public double ToDouble() => Convert.ToDouble(value);
+		public double ToDoubleAngle() => Convert.ToDouble(value);
+		public double ToDoubleArea() => Convert.ToDouble(value);
+		public double ToDoubleLength() => Convert.ToDouble(value);
+		public double ToDoubleVolume() => Convert.ToDouble(value);
+		public string ToIdentifierString() => Convert.ToString(value);
+		public int ToInt32() => Convert.ToInt32(value);
+		public NamedConstant ToNamedConstant() => value as NamedConstant;
 		/// <summary>As the host writes a value: its data type, a colon, then the value.</summary>
 		public override string ToString() => DataType + ":" + ToDisplayString();
 	}
@@ -88,6 +114,8 @@ namespace Autodesk.Navisworks.Api
 	{
 		public const string ItemIcon = "LcOaNodeIcon";
 		public const string ItemType = "LcOaSceneBaseClassUserName";
+		public const string ItemName = "LcOaSceneBaseUserName";
+		public const string ItemCreator = "LcOaNodeCreator";
 	}
 
 	/// <summary>
@@ -136,6 +164,19 @@ namespace Autodesk.Navisworks.Api
 		public ModelItemEnumerableCollection Descendants => new ModelItemEnumerableCollection(children.SelectMany(c => new[] { c }.Concat(c.Descendants)));
 		/// <summary>The items that share this item's geometry; the stand-in's model shares none, so only itself.</summary>
 		public ModelItemEnumerableCollection Instances => new ModelItemEnumerableCollection(new[] { this });
+		/// <summary>The items above this one, nearest first.</summary>
+		public ModelItemEnumerableCollection Ancestors
+		{
+			get
+			{
+				var ancestors = new List<ModelItem>();
+				for (var parent = Parent; parent != null; parent = parent.Parent)
+					ancestors.Add(parent);
+				return new ModelItemEnumerableCollection(ancestors);
+			}
+		}
+		/// <summary>Where the item is placed in the model (the stand-in's model places every item as it is).</summary>
+		public Transform3D Transform { get; set; } = new Transform3D();
 		public void AddChild(ModelItem child) { child.Parent = this; children.Add(child); }
 		public BoundingBox3D BoundingBox() => Box;
 		public bool IsSameInstance(ModelItem other) => other != null && other.InstanceGuid == InstanceGuid;
@@ -157,6 +198,9 @@ namespace Autodesk.Navisworks.Api
 		public void AddRange(IEnumerable<ModelItem> range) => items.AddRange(range);
 		public void Clear() => items.Clear();
 		public void CopyFrom(IEnumerable<ModelItem> range) { items.Clear(); items.AddRange(range); }
+		/// <summary>Set by SelectAll: a search then starts from every model of the document it searches.</summary>
+		internal bool IsSelectAll { get; private set; }
+		public void SelectAll() { items.Clear(); IsSelectAll = true; }
 		/// <summary>The box around every item's box; null when no item has one.</summary>
 		public BoundingBox3D BoundingBox()
 		{
@@ -222,7 +266,8 @@ namespace Autodesk.Navisworks.Api
 			var plain = SearchConditions.Groups[0];
 			var groups = SearchConditions.Groups.Skip(1).Where(g => g.Count > 0).ToList();
 			var found = new ModelItemCollection();
-			foreach (var item in Selection.SelectMany(i => new[] { i }.Concat(i.Descendants)))
+			var from = Selection.IsSelectAll ? document.Models.Select(m => m.RootItem) : Selection;
+			foreach (var item in from.SelectMany(i => new[] { i }.Concat(i.Descendants)))
 				if (plain.All(c => c.Matches(item)) && (groups.Count == 0 || groups.Any(g => g.All(c => c.Matches(item)))))
 					found.Add(item);
 			return found;
@@ -258,12 +303,100 @@ namespace Autodesk.Navisworks.Api
 	public class DocumentGrids
 	{
 		public GridSystem ActiveSystem { get; set; }
+		public List<GridSystem> Systems { get; } = new List<GridSystem>();
+	}
+
+	public enum Units
+	{
+		Meters,
+		Centimeters,
+		Millimeters,
+		Feet,
+		Inches,
+		Yards
 	}
 
 	public class Model
 	{
 		public Model(ModelItem rootItem) { RootItem = rootItem; }
 		public ModelItem RootItem { get; }
+		public Units Units { get; set; } = Units.Feet;
+		/// <summary>Where the model is placed in the document.</summary>
+		public Transform3D Transform { get; set; } = new Transform3D();
+	}
+
+	public class Vector3D
+	{
+		public Vector3D(double x, double y, double z) { X = x; Y = y; Z = z; }
+		public double X { get; }
+		public double Y { get; }
+		public double Z { get; }
+		public override string ToString() => "(" + X + ", " + Y + ", " + Z + ")";
+	}
+
+	public class UnitVector3D
+	{
+		public UnitVector3D(double x, double y, double z) { X = x; Y = y; Z = z; }
+		public double X { get; }
+		public double Y { get; }
+		public double Z { get; }
+	}
+
+	public class AxisAndAngleResult
+	{
+		public AxisAndAngleResult(UnitVector3D axis, double angle) { Axis = axis; Angle = angle; }
+		public UnitVector3D Axis { get; }
+		public double Angle { get; }
+	}
+
+	/// <summary>A rotation by an angle (radians) about an axis.</summary>
+	public class Rotation3D
+	{
+		private readonly AxisAndAngleResult axisAndAngle;
+		public Rotation3D(UnitVector3D axis, double angle) { axisAndAngle = new AxisAndAngleResult(axis, angle); }
+		public AxisAndAngleResult ToAxisAndAngle() => axisAndAngle;
+	}
+
+	/// <summary>A 3x3 matrix, written row by row as the host writes it: "(a, b, c)", a line each.</summary>
+	public class Matrix3
+	{
+		private readonly double[,] values;
+		public Matrix3(double[,] values) { this.values = values; }
+		public override string ToString() =>
+			string.Join("\n", Enumerable.Range(0, 3).Select(r => "(" + values[r, 0] + ", " + values[r, 1] + ", " + values[r, 2] + ")"));
+	}
+
+	/// <summary>A transform's parts: its rotation and its translation.</summary>
+	public class Factor3D
+	{
+		public Factor3D(Rotation3D rotation, Vector3D translation) { Rotation = rotation; Translation = translation; }
+		public Rotation3D Rotation { get; }
+		public Vector3D Translation { get; }
+	}
+
+	/// <summary>A rotation about an axis followed by a translation; new Transform3D() leaves everything in place.</summary>
+	public class Transform3D
+	{
+		private readonly Rotation3D rotation;
+		public Transform3D() : this(new Rotation3D(new UnitVector3D(0, 0, 1), 0), new Vector3D(0, 0, 0)) { }
+		public Transform3D(Rotation3D rotation, Vector3D translation) { this.rotation = rotation; Translation = translation; }
+		public Vector3D Translation { get; }
+		/// <summary>The rotation as a matrix (Rodrigues' formula).</summary>
+		public Matrix3 Linear
+		{
+			get
+			{
+				var aa = rotation.ToAxisAndAngle();
+				double x = aa.Axis.X, y = aa.Axis.Y, z = aa.Axis.Z, c = Math.Cos(aa.Angle), s = Math.Sin(aa.Angle), t = 1 - c;
+				return new Matrix3(new[,]
+				{
+					{ t * x * x + c, t * x * y - s * z, t * x * z + s * y },
+					{ t * x * y + s * z, t * y * y + c, t * y * z - s * x },
+					{ t * x * z - s * y, t * y * z + s * x, t * z * z + c }
+				});
+			}
+		}
+		public Factor3D Factor() => new Factor3D(rotation, Translation);
 	}
 
 	/// <summary>What the user has selected in the host's model.</summary>
@@ -287,6 +420,8 @@ namespace Autodesk.Navisworks.Api
 		public static Document ActiveDocument { get; set; }
 		public static Document MainDocument => ActiveDocument;
 		public static event EventHandler Idle;
+		public static ApplicationParts.ApplicationGui Gui { get; } = new ApplicationParts.ApplicationGui();
+		public static ApplicationParts.ApplicationPlugins Plugins { get; } = new ApplicationParts.ApplicationPlugins();
 		/// <summary>Plays the host's idle loop once (the host raises Idle whenever its message queue is empty).</summary>
 		public static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
 	}
@@ -294,5 +429,24 @@ namespace Autodesk.Navisworks.Api
 
 namespace Autodesk.Navisworks.Api.DocumentParts
 {
-	public class DocumentModels : List<Model> { }
+	public class DocumentModels : List<Model>
+	{
+		/// <summary>Shows every hidden item again (the stand-in's model hides none).</summary>
+		public void ResetAllHidden() { }
+	}
+}
+
+namespace Autodesk.Navisworks.Api.ApplicationParts
+{
+	/// <summary>The host's windows: its main window (a test sets it; the host is not here).</summary>
+	public class ApplicationGui
+	{
+		public System.Windows.Forms.IWin32Window MainWindow { get; set; }
+	}
+
+	/// <summary>The plug-ins the host has found.</summary>
+	public class ApplicationPlugins
+	{
+		public List<Plugins.PluginRecord> PluginRecords { get; } = new List<Plugins.PluginRecord>();
+	}
 }

@@ -78,4 +78,14 @@ namespace Autodesk.Navisworks.Api.Plugins
 	{
 		public bool Visible { get; set; }
 	}
+
+	/// <summary>A plug-in the host knows of; it is created on the first LoadPlugin.</summary>
+	public class PluginRecord
+	{
+		private readonly Func<Plugin> create;
+		public PluginRecord(string name, Func<Plugin> create) { Name = name; this.create = create; }
+		public string Name { get; }
+		public Plugin LoadedPlugin { get; private set; }
+		public Plugin LoadPlugin() => LoadedPlugin ?? (LoadedPlugin = create());
+	}
 }

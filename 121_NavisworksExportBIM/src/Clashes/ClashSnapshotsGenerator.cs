@@ -34,6 +34,35 @@ namespace NavisworksExportBIM.Clashes
         }
 
         /// <summary>
+        /// Saves one snapshot of each result of the test whose id is a key of clashIdsWithSnapshots,
+        /// and adds the snapshot's id to that key's list. The Clash Detective is shown while the
+        /// results' views are loaded, and hidden again afterwards.
+        /// </summary>
+        public void GenerateSnapshots(ClashTest clashTest, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> clashIdsWithSnapshots)
+        {
+            Directory.CreateDirectory(exportDir);
+            bool hasClashDetective = Autodesk.Navisworks.Api.Application.Plugins.PluginRecords.Any(x => x.Name.Equals("ClashDockPane"));
+            if (hasClashDetective)
+            {
+                ShowClashDetective();
+            }
+
+            LoadSelectedTest(clashTest);
+            foreach (ClashResult clashResult in clashTest.Children.OfType<ClashResult>())
+            {
+                if (clashIdsWithSnapshots.TryGetValue(clashResult.Guid.ToString(), out var snapshots))
+                {
+                    snapshots.Add(GenerateClashResultSnapshot(clashResult));
+                }
+            }
+
+            if (hasClashDetective)
+            {
+                HideClashDetective();
+            }
+        }
+
+        /// <summary>
         /// Must run before GenerateClashResultSnapshot, which uses both fields set here.
         /// </summary>
         private void LoadSelectedTest(ClashTest clashTest)

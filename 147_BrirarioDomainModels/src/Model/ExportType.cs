@@ -5,6 +5,7 @@ namespace Brirario.DomainModels.Model{
     public enum ExportType{
         NAVISWORKS,
         REVIT,
-        IFC
+        IFC,
+        Full
     }
 }

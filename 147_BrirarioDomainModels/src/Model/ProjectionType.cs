@@ -12,6 +12,7 @@ namespace Brirario.DomainModels.Model{
         DrawingSheet = 4,
         Orthographic = 5,
         Unknown = 6,
-        Invalid = 7
+        Invalid = 7,
+        Overview = 8
     }
 }

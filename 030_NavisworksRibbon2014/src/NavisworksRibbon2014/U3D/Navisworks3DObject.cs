@@ -33,6 +33,8 @@ namespace NavisworksRibbon2014.U3D
         public Color ActiveColor = Color.Black;
 
         public Autodesk.Navisworks.Api.ModelItem modelItem;
+
+        public String ObjectId;
 		
 		protected String m_sDisplayName;
 		
