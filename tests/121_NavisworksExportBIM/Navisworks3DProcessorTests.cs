@@ -76,7 +76,7 @@ namespace Mirilix.Tests.NavisworksExportBim
             public IEnumerator GetEnumerator() { for (int i = 0; i < count; i++) yield return new Path(); }
         }
 
-        private sealed class Selection : InwOpSelection
+        internal sealed class Selection : InwOpSelection
         {
             private readonly int count;
             public Selection(int count) { this.count = count; }
