@@ -175,5 +175,38 @@ namespace Mirilix.Tests.Part030
                 File.Delete(path);
             }
         }
+
+        // Create PDF behind the command's licence check, as CreatePDF runs it for a chosen "<pdf>": the
+        // selection is written as "<pdf>.u3d", the request file names both, and the 3D helper program (019),
+        // past its own entitlement check, reads the request and makes the PDF with the model as a 3D annotation.
+        [Fact]
+        public void CreatePdfBehindTheCheck_TheHelperMakesThePdfFromTheAddinsRequest()
+        {
+            OpenModel("Tower.nwd");
+            string pdf = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Tower-" + Guid.NewGuid().ToString("N") + ".pdf");
+            string request = null;
+            try
+            {
+                var handler = new Handler2014();
+                Assert.True(handler.ConvertToU3D(pdf + ".u3d", 0));
+                request = handler.SaveInput2XML(pdf + ".u3d", pdf);
+
+                var configuration = new Mirilix.U3D2PDF.ConverterConfiguration();
+                configuration.LoadFromXMLFile(request);
+                Assert.Equal(pdf, configuration.PDFFileName);
+                DradeZa.Dependencies.WinPDFFactoryBase.Create(true);
+                Assert.True(Mirilix.ThreeD.U3D2PDF.U3D2PDFConverter.GeneratePDFFromU3D(configuration.U3DFileName, configuration.PDFFileName));
+
+                string text = Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(pdf));
+                Assert.StartsWith("%PDF-", text);
+                Assert.Contains("/U3D", text);
+            }
+            finally
+            {
+                foreach (string f in new[] { pdf, pdf + ".u3d", request })
+                    if (f != null)
+                        File.Delete(f);
+            }
+        }
     }
 }
