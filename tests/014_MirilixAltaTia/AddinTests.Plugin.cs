@@ -1,6 +1,7 @@
 extern alias altatia;
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Microsoft.Win32;
 using Mirilix.Interop.sldworks;
@@ -174,6 +175,30 @@ namespace Mirilix.Tests.AltaTia
                 File.Delete(part);
                 if (copy != null) File.Delete(copy);
             }
+        }
+
+        // Create PDF behind the licence check, as ConvertToPDF goes on past ShowRegister with the sheets
+        // PlotSheets hands over: the plug-in applies its page setup to each sheet, the host prints the sheet
+        // to PostScript and the PubDoc takes the page. Making the PDF from the pages is the Brewery engine's
+        // work, which is not here: its SaveAs answers ConverterNotAvail and no PDF is written.
+        [Fact]
+        public void CreatePdfBehindTheCheck_EachSheetIsPrintedIntoThePubDoc_TheEngineIsNotHere()
+        {
+            using var jobOptions = new InstalledJobOptions();
+            var host = new Host();
+            StandInModel drawing = Drawing(host);
+            var plugin = new SwPlugin();
+            Assert.True(plugin.Initialize(host));
+            var doc = (SwNativeDoc)plugin.GetActiveDoc();
+            var pubDoc = new PubDoc(null);
+            string pdf = Path.Combine(Path.GetTempPath(), "Bracket-" + Guid.NewGuid().ToString("N") + ".pdf");
+
+            var result = doc.PlotLayoutToPubDoc(pubDoc, doc.FilterSheets("All Sheets").ToArray(), plugin.GlobalConversionSettings.GetJobOptsCopy(), false, false, null, pdf);
+
+            Assert.Equal(AddToPubDocResultEnu.pbAddToPubDocSuccessful, result);
+            Assert.Equal(new[] { "Sheet1", "Sheet2" }, drawing.Printed);
+            Assert.Equal(PbSaveAsResultEnu.ConverterNotAvail, pubDoc.SaveAs(IntPtr.Zero, pdf, "SolidWorks"));
+            Assert.False(File.Exists(pdf));
         }
     }
 }

@@ -87,6 +87,7 @@ namespace Mirilix.Tests.AltaTia
         public readonly Dictionary<int, string> Summary = new Dictionary<int, string>();
         public readonly Dictionary<string, MemoryStream> Storage = new Dictionary<string, MemoryStream>();
         public readonly List<string> SavedAs = new List<string>();
+        public readonly List<string> Printed = new List<string>();
         public bool SaveFlag;
 
         public StandInModel(string pathName, int docType)
@@ -165,7 +166,13 @@ namespace Mirilix.Tests.AltaTia
         public ModelDocExtension Extension => this;
         public PageSetup PageSetup { get; } = new StandInPageSetup();
         public string Printer { get; set; } = "";
-        public void PrintOut2(int FromPage, int ToPage, int NumCopies, bool Collate, string Printer, double Scale, bool PrintToFile, string PrintFileName) { }
+        // Printing to a file writes the current sheet as one PostScript page, as the PDF printer's driver would.
+        public void PrintOut2(int FromPage, int ToPage, int NumCopies, bool Collate, string Printer, double Scale, bool PrintToFile, string PrintFileName)
+        {
+            if (!PrintToFile) return;
+            File.WriteAllText(PrintFileName, "%!PS-Adobe-3.0\n%%Title: " + CurrentSheet + "\n%%Pages: 1\n%%Page: 1 1\nshowpage\n%%EOF\n");
+            Printed.Add(CurrentSheet);
+        }
 
         public int UsePageSetup { get; set; } = (int)swUsePageSetup_e.swUseModelSetting;
         public PageSetup AppPageSetup { get; } = new StandInPageSetup();
