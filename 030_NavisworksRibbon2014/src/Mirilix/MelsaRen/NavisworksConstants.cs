@@ -12,6 +12,9 @@ namespace Mirilix.MelsaRen
 		public const string NAVISWORKS_2020 = "Navisworks2020";
         public const string NAVISWORKS_2021 = "Navisworks2021";
         public const string NAVISWORKS_2022 = "Navisworks2022";
+        public const string NAVISWORKS_2023 = "Navisworks2023";
+        public const string NAVISWORKS_2024 = "Navisworks2024";
+        public const string NAVISWORKS_2025 = "Navisworks2025";
 
         /// <summary>
         /// Command names for the export, clipboard and settings actions; each export has begin,
