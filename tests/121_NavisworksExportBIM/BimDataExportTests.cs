@@ -1,4 +1,3 @@
-extern alias Nav2014;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,6 +5,7 @@ using Autodesk.Navisworks.Api.Interop;
 using Autodesk.Navisworks.Api.Interop.ComApi;
 using Autodesk.Navisworks.Api.Plugins;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -38,7 +39,7 @@ namespace NavisworksExportBIM.Clashes
         /// and adds the snapshot's id to that key's list. The Clash Detective is shown while the
         /// results' views are loaded, and hidden again afterwards.
         /// </summary>
-        public void GenerateSnapshots(ClashTest clashTest, System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> clashIdsWithSnapshots)
+        public void GenerateSnapshots(ClashTest clashTest, Dictionary<string, List<string>> clashIdsWithSnapshots)
         {
             Directory.CreateDirectory(exportDir);
             bool hasClashDetective = Autodesk.Navisworks.Api.Application.Plugins.PluginRecords.Any(x => x.Name.Equals("ClashDockPane"));
