@@ -5,6 +5,7 @@ using Autodesk.Navisworks.Api.Interop;
 using Autodesk.Navisworks.Api.Interop.ComApi;
 using Autodesk.Navisworks.Api.Plugins;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -31,6 +32,35 @@ namespace NavisworksExportBIM.Clashes
         {
             document = doc;
             exportDir = clashesOutputDir;
+        }
+
+        /// <summary>
+        /// Saves one snapshot of each result of the test whose id is a key of clashIdsWithSnapshots,
+        /// and adds the snapshot's id to that key's list. The Clash Detective is shown while the
+        /// results' views are loaded, and hidden again afterwards.
+        /// </summary>
+        public void GenerateSnapshots(ClashTest clashTest, Dictionary<string, List<string>> clashIdsWithSnapshots)
+        {
+            Directory.CreateDirectory(exportDir);
+            bool hasClashDetective = Autodesk.Navisworks.Api.Application.Plugins.PluginRecords.Any(x => x.Name.Equals("ClashDockPane"));
+            if (hasClashDetective)
+            {
+                ShowClashDetective();
+            }
+
+            LoadSelectedTest(clashTest);
+            foreach (ClashResult clashResult in clashTest.Children.OfType<ClashResult>())
+            {
+                if (clashIdsWithSnapshots.TryGetValue(clashResult.Guid.ToString(), out var snapshots))
+                {
+                    snapshots.Add(GenerateClashResultSnapshot(clashResult));
+                }
+            }
+
+            if (hasClashDetective)
+            {
+                HideClashDetective();
+            }
         }
 
         /// <summary>
