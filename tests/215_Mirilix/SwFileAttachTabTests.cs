@@ -1,5 +1,7 @@
 extern alias altatia;
 using System;
+using System.Linq;
+using System.Windows.Forms;
 using altatia::Mirilix.AltaTia;
 using Mirilix.Tab;
 using Xunit;
@@ -36,6 +38,32 @@ namespace Mirilix.Tests.AltaTia
             var next = new SwPlugin();
             Assert.True(next.Initialize(host));
             Assert.Equal(attachments, next.GetActiveDoc().GetNativeData("Attachs"));
+        }
+
+        // The same tab in the framework's settings dialog: an attachment deleted there is gone from the
+        // drawing's data after OK, and the next dialog lists the one left.
+        [Fact]
+        public void SwFileAttachTab_InTheDialog_DeletesAnAttachmentFromTheDrawing()
+        {
+            using var jobOptions = new InstalledJobOptions();
+            var host = new Host();
+            Drawing(host);
+            var plugin = new SwPlugin();
+            Assert.True(plugin.Initialize(host));
+            string[] kept = { "0", "Spec", "/tmp/spec.txt", "0.3", "0.4", "Sheet2", "", "", "" };
+            plugin.GetActiveDoc().SetNativeData("Attachs", new[] { "0", "Notes", "/tmp/notes.txt", "0.1", "0.2", "Sheet1", "", "", "" }.Concat(kept).ToArray());
+
+            SettingsDialog.ShowAndOk(plugin, typeof(SwFileAttachTab), tab =>
+            {
+                var list = SettingsDialog.Find<ListView>(tab, "listView");
+                Assert.Equal(2, list.Items.Count);
+                list.Items[0].Selected = true;
+                SettingsDialog.Find<Button>(tab, "buttonDelete").PerformClick();
+            });
+            Assert.Equal(kept, plugin.GetActiveDoc().GetNativeData("Attachs"));
+
+            SettingsDialog.ShowAndOk(plugin, typeof(SwFileAttachTab), tab =>
+                Assert.Single(SettingsDialog.Find<ListView>(tab, "listView").Items));
         }
     }
 }
