@@ -27,7 +27,7 @@ namespace Mirilix.SelraTra
 	[Guid("D29714E2-2832-4479-B6FF-C8D88B822021")]
 	[ProgId("SelraTra21.Addin")]
 	[ComVisible(true)]
-	public class CalriTia : IDTExtensibility2, Office.IRibbonExtensibility
+	public partial class CalriTia : IDTExtensibility2, Office.IRibbonExtensibility
 	{
 		private static readonly string ADDIN_YEAR = UtilitiesFactory.Worker.GetBrand().ProductYear;
 		private static readonly string REVU_INSTALL_KEY = @"Software\Mirilix Software\" + ADDIN_YEAR;

@@ -324,6 +324,8 @@ namespace Mirilix.Core.Localization {
 
         public string StrPreferencesMenuOption => Mirilix.Core.Localization.Properties.Translated.Resources.StrPreferencesMenuOption;
 
+        public string StrSourceFilesMenuOption => Mirilix.Core.Localization.Properties.Translated.Resources.StrSourceFilesMenuOption;
+
         public string StrPreferencesXML => Mirilix.Core.Localization.Properties.Translated.Resources.StrPreferencesXML;
 
         public string StrPreferenceTabletTouchPanZoomOff => Mirilix.Core.Localization.Properties.Translated.Resources.StrPreferenceTabletTouchPanZoomOff;

@@ -20,6 +20,9 @@ namespace Microsoft.Office.Interop.Excel
 		void Quit();
 		event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint;
 		event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
+		Workbook ActiveWorkbook { get; }
+		Range ActiveCell { get; }
+		event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick;
 	}
 
 	public class ApplicationClass : Application
@@ -39,6 +42,9 @@ namespace Microsoft.Office.Interop.Excel
 		public void Quit() { }
 		public event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
+		public Workbook ActiveWorkbook => null;
+		public Range ActiveCell => null;
+		public event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick { add { } remove { } }
 	}
 
 	public interface Window

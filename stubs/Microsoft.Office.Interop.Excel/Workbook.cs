@@ -25,6 +25,8 @@ namespace Microsoft.Office.Interop.Excel
 		bool ProtectStructure { get; }
 		bool ProtectWindows { get; }
 		object CustomDocumentProperties { get; }
+		Sheets Sheets { get; }
+		Names Names { get; }
 		void Unprotect(object Password);
 		void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
 			object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr);
@@ -112,7 +114,7 @@ namespace Microsoft.Office.Interop.Excel
 		void Delete();
 	}
 
-	public interface Range
+	public partial interface Range
 	{
 		object Value2 { get; set; }
 	}

@@ -98,6 +98,7 @@ namespace Mirilix.Tests.Part002
 		public bool HasActivateHandler => WorkbookActivate != null;
 		// Excel's workbooks and windows are not reached here.
 		public bool Visible { get; set; } public Workbooks Workbooks => null; public Window ActiveWindow => null; public void Quit() { }
+		public Workbook ActiveWorkbook => null; public Range ActiveCell => null; public event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick { add { } remove { } }
 	}
 
 	public class HostWorkbook : Workbook, Sheets, Worksheet, PageSetup
@@ -112,6 +113,7 @@ namespace Mirilix.Tests.Part002
 		public void set_PrintQuality(object Index, object RHS) { Quality[Index] = RHS; Saved = false; }
 		// The rest of the workbook, sheet and page setup is not reached here.
 		public string FullName => null; public bool ProtectStructure => false; public bool ProtectWindows => false; public object CustomDocumentProperties => null;
+		public Sheets Sheets => this; public Names Names => null;
 		public void Unprotect(object Password) { } public void Close(object SaveChanges, object Filename, object RouteWorkbook) { }
 		public void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
 			object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr) { }

@@ -68,6 +68,8 @@ namespace Mirilix.Tests.OfficeUninstall
 		public bool Visible { get; set; } public Microsoft.Office.Interop.Excel.Workbooks Workbooks => null; public Microsoft.Office.Interop.Excel.Window ActiveWindow => null; public void Quit() { }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
+		public Microsoft.Office.Interop.Excel.Workbook ActiveWorkbook => null; public Microsoft.Office.Interop.Excel.Range ActiveCell => null;
+		public event Microsoft.Office.Interop.Excel.AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick { add { } remove { } }
 	}
 
 	public class OutlookHost : Microsoft.Office.Interop.Outlook.Application, Microsoft.Office.Interop.Outlook.Explorer
