@@ -39,6 +39,7 @@ namespace Mirilix.SelraTra
 		private const int LIVE_LINK_INTERVAL = 1000;
 		private const string REVU_PROCESS_NAME = "Revu";
 		private const string EXCEL_PROG_ID = "Excel.Application";
+		private const string GENERAL_FORMAT = "General";
 
 		/// <summary>The measurements a link can total; Revu's link data knows these columns.</summary>
 		private static readonly string[] PRIMARY_MEASURE_TYPES = { "Length", "Area", "Volume", "Wall Area", "Measurement Width", "Measurement Height", "Count" };
@@ -418,24 +419,21 @@ namespace Mirilix.SelraTra
 			if (!string.IsNullOrEmpty(data.ErrorMessage))
 			{
 				pRange.Value2 = data.ErrorMessage;
+				return;
 			}
-			else if (pLinkItem.ShowUnits || pLinkItem.ShowQuantities)
+
+			// The cell keeps the number, for formulas; units and quantity are shown by its number format.
+			var suffix = new StringBuilder();
+			if (pLinkItem.ShowUnits && !string.IsNullOrEmpty(data.Units))
 			{
-				var text = new StringBuilder(data.DecimalDataValue.ToString(CultureInfo.CurrentCulture));
-				if (pLinkItem.ShowUnits && !string.IsNullOrEmpty(data.Units))
-				{
-					text.Append(' ').Append(data.Units);
-				}
-				if (pLinkItem.ShowQuantities)
-				{
-					text.Append(" (").Append(data.Quantity).Append(')');
-				}
-				pRange.Value2 = text.ToString();
+				suffix.Append(' ').Append(data.Units);
 			}
-			else
+			if (pLinkItem.ShowQuantities)
 			{
-				pRange.Value2 = (double)data.DecimalDataValue;
+				suffix.Append(" (").Append(data.Quantity.ToString(CultureInfo.InvariantCulture)).Append(')');
 			}
+			pRange.NumberFormat = suffix.Length == 0 ? GENERAL_FORMAT : GENERAL_FORMAT + "\"" + suffix.Replace("\"", string.Empty) + "\"";
+			pRange.Value2 = (double)data.DecimalDataValue;
 			pLinkItem.RefreshDisplay();
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the office suite's Excel API (Microsoft.Office.Interop.Excel): a range of cells with its sheet, name,
-// address and fill, the workbook's defined names, and the right-click event on a sheet. Only the members the
+// address, fill and number format, the workbook's defined names, and the right-click event on a sheet. Only the members the
 // project's code calls, with the API's enum values.
 using System.Collections;
 
@@ -16,6 +16,7 @@ namespace Microsoft.Office.Interop.Excel
 		/// <summary>The Name the range is defined by (null when none); set to a text, it defines that name for the range.</summary>
 		object Name { get; set; }
 		Interior Interior { get; }
+		object NumberFormat { get; set; }
 		string get_Address(object RowAbsolute, object ColumnAbsolute, XlReferenceStyle ReferenceStyle, object External, object RelativeTo);
 		object Select();
 	}

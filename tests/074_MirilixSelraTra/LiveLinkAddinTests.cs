@@ -64,6 +64,7 @@ namespace Mirilix.Tests.SelraTra
 			public Sheet Sheet;
 			public string Address;
 			public object Value2 { get; set; }
+			public object NumberFormat { get; set; } = "General";
 			public Range Columns => this;
 			public Range Rows => this;
 			public int Count => 1;
@@ -242,7 +243,18 @@ namespace Mirilix.Tests.SelraTra
 				Assert.Contains("LinkGUID=\"" + link.LinkGUID + "\"", keptXml);
 				Assert.Contains("CellName=\"AreaFieldtotal1\"", File.ReadAllText(linksFile));
 
+				// Revu measures the link in the PDF and writes its data; resuming the links reads it into the cell
+				// (the units, which the links preferences show by default, in its number format).
+				Assert.Contains(ExcelUtil.GetLinkItemsToUpdate(pdf, "fs-1"), l => l.LinkGUID == link.LinkGUID);
+				Assert.Equal(string.Empty, ExcelUtil.UpdateLinkData(pdf, new Dictionary<string, ExcelUtil.DataItem>
+					{ { link.LinkGUID, new ExcelUtil.DataItem("12.5", "sf", 2) } }));
 				host.RightClick();
+				Assert.True(addin.GetVisible(new RibbonControl { Id = "BbDisconnected" }));
+				Press(addin, "BbDisconnected");
+				Assert.Equal(12.5, host.Selected.Value2);
+				Assert.Equal("General\" sf\"", host.Selected.NumberFormat);
+				Assert.Equal("True", properties.Single(p => p.Name == "BbLiveRefresh").Value);
+
 				Assert.True(addin.GetVisible(new RibbonControl { Id = "BbRemoveLink" }));
 				Assert.False(addin.GetVisible(new RibbonControl { Id = "BbCreateLink" }));
 
