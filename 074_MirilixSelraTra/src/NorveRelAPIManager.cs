@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -861,25 +860,17 @@ namespace Mirilix.SelraTra
 		}
 
 		/// <summary>
-		/// The shading of linked cells: its colour (with the custom colours kept in the links preferences). Cancel
-		/// turns the shading off; the linked cells follow.
+		/// The links' preferences (shading of linked cells and its colour, units and quantities of new links); the
+		/// linked cells take the shading chosen.
 		/// </summary>
 		public void ShowPreferences()
 		{
-			Tuple<bool, int, bool, bool> preferences = ExcelUtil.Preferences ?? new Tuple<bool, int, bool, bool>(true, 15198183, true, false);
-			using (var dialog = new ColorDialog { FullOpen = true, AnyColor = true })
+			using (var dialog = new DialogLinksPreferences())
 			{
-				dialog.Color = ColorTranslator.FromOle(preferences.Item2);
-				int[] customColors = ExcelUtil.CustomColors;
-				if (customColors != null)
+				if (dialog.ShowDialog(Owner) != DialogResult.OK)
 				{
-					dialog.CustomColors = customColors;
+					return;
 				}
-
-				bool shading = dialog.ShowDialog(Owner) == DialogResult.OK;
-				int color = shading ? ColorTranslator.ToOle(dialog.Color) : preferences.Item2;
-				ExcelUtil.Preferences = new Tuple<bool, int, bool, bool>(shading, color, preferences.Item3, preferences.Item4);
-				ExcelUtil.CustomColors = dialog.CustomColors;
 			}
 
 			foreach (BbLiveLinkItem link in _liveLinks)
