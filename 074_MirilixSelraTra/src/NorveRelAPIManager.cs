@@ -410,7 +410,7 @@ namespace Mirilix.SelraTra
 			{
 				if (!string.IsNullOrEmpty(error))
 				{
-					log.Err("RefreshLink", pLinkItem.CellName, null);
+					log.Err("RefreshLink", pLinkItem.CellName + ": " + error, null);
 				}
 				return;
 			}
@@ -895,9 +895,31 @@ namespace Mirilix.SelraTra
 
 		#region Helpers
 
+		/// <summary>Excel's main window, which the dialogs belong to.</summary>
 		private static IWin32Window Owner
 		{
-			get { return null; }
+			get
+			{
+				try
+				{
+					int hwnd = ExcelApplication?.Hwnd ?? 0;
+					return hwnd == 0 ? null : new ExcelWindow(new IntPtr(hwnd));
+				}
+				catch (Exception)
+				{
+					return null;
+				}
+			}
+		}
+
+		private class ExcelWindow : IWin32Window
+		{
+			public ExcelWindow(IntPtr pHandle)
+			{
+				Handle = pHandle;
+			}
+
+			public IntPtr Handle { get; }
 		}
 
 		private void AddLink(BbLiveLinkItem pLinkItem, Excel.Range pCell)
