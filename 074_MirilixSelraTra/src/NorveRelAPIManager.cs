@@ -618,7 +618,12 @@ namespace Mirilix.SelraTra
 						_workbookPdfFiles.Add(item);
 					}
 				}
-				SaveFileSet();
+				// The file set is rewritten only when every missing file was located or removed, so that none is
+				// dropped unasked.
+				if (dialog.AddressedAllFiles)
+				{
+					SaveFileSet();
+				}
 			}
 		}
 
