@@ -125,6 +125,8 @@ namespace Mirilix.Core.Registration
         eAppStapler,
         eAppMac,
         Automatic,
+        MirilixViewerWorkstationActiveX,
+        ViewerWorkstationPlugin,
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Windows.UI.Themes;
 
@@ -64,7 +64,7 @@ namespace Mirilix.Viewer
         /// Returns the internal list itself, not a copy. Changes made through it skip header wiring
         /// and layout.
         /// </summary>
-        public List<Mirilix.Windows.Dock.DockTab> DockTabs
+        public List<Mirilix.Framework.Dock.DockTab> DockTabs
         {
             get
             {
@@ -154,6 +154,14 @@ namespace Mirilix.Viewer
         }
 
         public bool Collapsed
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public bool HasTabMover
         {
             get
             {
@@ -381,12 +389,12 @@ namespace Mirilix.Viewer
                             oHeader.Left = nCurrentHeader;
                             // Aligns each header's bottom edge with the bottom of the strip, where
                             // the paint handler draws its line.
-                            oHeader.Top = Mirilix.Windows.Constants.TAB_HEADER_SIZE - oHeader.Height;
+                            oHeader.Top = Mirilix.Framework.Constants.TAB_HEADER_SIZE - oHeader.Height;
                             nCurrentHeader += oHeader.Width;
                     }
                     else
                     {
-                        oHeader.Left = Mirilix.Windows.Constants.TAB_HEADER_SIZE - oHeader.Width;
+                        oHeader.Left = Mirilix.Framework.Constants.TAB_HEADER_SIZE - oHeader.Width;
                         oHeader.Top = nCurrentHeader;
                         nCurrentHeader += oHeader.Height;
                     }
@@ -488,12 +496,12 @@ namespace Mirilix.Viewer
             if (eDockStyle != DockStyle.Bottom)
             {
                 panelTabHeaders.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-                panelTabHeaders.Height = Mirilix.Windows.Constants.TAB_HEADER_SIZE;
+                panelTabHeaders.Height = Mirilix.Framework.Constants.TAB_HEADER_SIZE;
                 panelTabHeaders.Top = 0;
                 panelTabHeaders.Left = 0;
                 panelTabHeaders.Width = Width;
-                panelTabContainer.Height = Height - Mirilix.Windows.Constants.TAB_HEADER_SIZE;
-                panelTabContainer.Top = Mirilix.Windows.Constants.TAB_HEADER_SIZE;
+                panelTabContainer.Height = Height - Mirilix.Framework.Constants.TAB_HEADER_SIZE;
+                panelTabContainer.Top = Mirilix.Framework.Constants.TAB_HEADER_SIZE;
                 panelTabContainer.Left = 0;
                 panelTabContainer.Width = Width;
             }
@@ -503,11 +511,11 @@ namespace Mirilix.Viewer
                 panelTabHeaders.Height = Height;
                 panelTabHeaders.Top = 0;
                 panelTabHeaders.Left = 0;
-                panelTabHeaders.Width = Mirilix.Windows.Constants.TAB_HEADER_SIZE;
+                panelTabHeaders.Width = Mirilix.Framework.Constants.TAB_HEADER_SIZE;
                 panelTabContainer.Height = Height;
                 panelTabContainer.Top = 0;
-                panelTabContainer.Left = Mirilix.Windows.Constants.TAB_HEADER_SIZE;
-                panelTabContainer.Width = Width - Mirilix.Windows.Constants.TAB_HEADER_SIZE;
+                panelTabContainer.Left = Mirilix.Framework.Constants.TAB_HEADER_SIZE;
+                panelTabContainer.Width = Width - Mirilix.Framework.Constants.TAB_HEADER_SIZE;
             }
 
             UpdateHeaders();

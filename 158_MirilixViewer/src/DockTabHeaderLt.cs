@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Mirilix.Windows;
-using Mirilix.Windows.Dock;
+using Mirilix.Framework;
+using Mirilix.Framework.Dock;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.Utilities.UI.Support;
 
-using DockTabItem = Mirilix.Windows.Dock.ADockTabs.DockTabItem;
+using DockTabItem = Mirilix.Framework.Dock.ADockTabs.DockTabItem;
 
 namespace Mirilix.Viewer
 {

@@ -17,6 +17,8 @@ using Mirilix.Framework.View;
 
 namespace Mirilix.Viewer
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// User control for the properties dock-tab.
     /// </summary>

@@ -11,29 +11,27 @@ using System.Xml;
 using System.Xml.Linq;
 using System.IO;
 
-using Mirilix.Core.Modules.HyperLink;
-using Mirilix.Windows;
-using Mirilix.Windows.Dock;
-using Mirilix.Windows.Tabs;
+using Mirilix.Framework;
+using Mirilix.Framework.Dock;
+using DockTabThumbnails = Mirilix.Framework.Tabs.DockTabThumbnails;
 
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Framework.DocumentView.Menus;
 using Mirilix.Core.Utilities.Graphics;
 using DradeZa;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
-using Mirilix.Graphics;
-using Mirilix.Windows.View;
+using Mirilix.Framework.View;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.Utilities;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa.Annotations;
-using DradeZa.ExtendedData.FormField;
 
 #endregion //Using Directives
 
 namespace Mirilix.Viewer
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DockTabSearchLt : DockTab, ICollapsePanelContainer
     {
        
@@ -95,7 +93,7 @@ namespace Mirilix.Viewer
             tlView.OnBeforeMouseWheel += new TLView.MouseEventBoolHandler(tlView_OnBeforeMouseWheel);
             tlView.OnKeyDownExtra += new KeyEventHandler(tlView_OnKeyDownExtra);
             tlView.OnKeyUpExtra += new KeyEventHandler(tlView_OnKeyUpExtra);
-            tlView.GroupStyle = TLView.GroupStyleEnum.Underline;
+            tlView.GroupStyle = TLView.GroupStyleEnum.Manual;
             tlView.AllowTreeSelection = false;
             tlView.ShowHeader = false;
             tlView.AddColumn(new TLColumn(@"Result", 200, true, false));
@@ -123,7 +121,7 @@ namespace Mirilix.Viewer
                 #endregion //Initialize SearchManager
 
                 #region Register Events
-                Redline.Core.OnDocumentContextSwitch += new Core.Application.HandlerDocumentContext(m_oRedline_OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(m_oRedline_OnDocumentContextSwitch);
                 Redline.Core.Documents.OnDocClose += new HandlerDocument(Documents_OnDocClose);
                 Redline.Core.Documents.OnDocClosed += new HandlerDocumentBool(Documents_OnDocClosed);
                 Redline.Core.Documents.OnDocOpen += new DradeZa.HandlerDocumentBool(Documents_OnDocOpen);
@@ -508,7 +506,7 @@ namespace Mirilix.Viewer
                     {
                         oContext.JumpToMarkup(oAnnot);
                         oContext.ActiveAnnotation = oAnnot;
-                        Redline.Core.DoViewRefresh(RefreshFlags.None);
+                        Redline.Core.DoViewRefresh();
                     }
                 }
                 else if (pSearchResult is PDFFormFieldResult)
@@ -521,7 +519,7 @@ namespace Mirilix.Viewer
 
                     oContext.SetFocusedAnnotation(pAnnot, false);
 
-                    Redline.Core.DoViewRefresh(RefreshFlags.None);
+                    Redline.Core.DoViewRefresh();
 
                     //In order to set the focus of the function to the document, we have to fire this delayed timer, otherwise the 
                     //focus will stay in the search field.
@@ -659,7 +657,7 @@ namespace Mirilix.Viewer
             for( int i = pStartPos; i < pStartPos + pCount; i++ )
             {
                 APDFSearchResult searchResult = pSearchResults[i];
-                TLNode oResult = new TLNode(true, false);
+                TLNode oResult = new TLNode();
                 oResult.AddSubItem(new TLSubItemSearchResult(false, searchResult));
                 oResults.AddChild(oResult);
             }
@@ -1000,8 +998,8 @@ namespace Mirilix.Viewer
 
         private Mirilix.Windows.UI.WinForms.Controls.NorraReltrip toolStrip;
         private Mirilix.Windows.UI.WinForms.Controls.CollapsePanel collapsePanelCriteria;
-        private Mirilix.Windows.UI.WinForms.Controls.TreeListView.TLView tlView;
-        private Mirilix.Windows.UI.WinForms.Controls.Utilities.TextBoxSearch textBoxSearchTerms;
+        private Mirilix.Utilities.GUI.TreeListView.TLView tlView;
+        private Mirilix.Utilities.GUI.TextBoxSearch textBoxSearchTerms;
         private System.Windows.Forms.Label labelSearchTerms;
         private System.Windows.Forms.Button buttonSearch;
         private System.Windows.Forms.Button buttonAdvanced;
@@ -1035,14 +1033,14 @@ namespace Mirilix.Viewer
             this.toolStripButtonClearSearchResults = new System.Windows.Forms.ToolStripButton();
             this.collapsePanelCriteria = new Mirilix.Windows.UI.WinForms.Controls.CollapsePanel();
             this.buttonSearch = new System.Windows.Forms.Button();
-            this.textBoxSearchTerms = new Mirilix.Windows.UI.WinForms.Controls.Utilities.TextBoxSearch();
+            this.textBoxSearchTerms = new Mirilix.Utilities.GUI.TextBoxSearch();
             this.labelSearchTerms = new System.Windows.Forms.Label();
             this.buttonAdvanced = new System.Windows.Forms.Button();
             this.checkBoxWholeWordsOnly = new System.Windows.Forms.CheckBox();
             this.checkBoxCaseSensitive = new System.Windows.Forms.CheckBox();
             this.checkBoxSearchMarkups = new System.Windows.Forms.CheckBox();
             this.checkBoxSearchPages = new System.Windows.Forms.CheckBox();
-            this.tlView = new Mirilix.Windows.UI.WinForms.Controls.TreeListView.TLView();
+            this.tlView = new Mirilix.Utilities.GUI.TreeListView.TLView();
             this.statusStrip = new Mirilix.Windows.UI.WinForms.Controls.BBStatusStrip();
             this.toolStripStatusLabelStatus = new System.Windows.Forms.ToolStripStatusLabel();
             this.collapsePanelOptions = new Mirilix.Windows.UI.WinForms.Controls.CollapsePanel();

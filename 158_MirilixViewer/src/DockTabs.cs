@@ -1,10 +1,12 @@
 using System.Windows.Forms;
 
-using Mirilix.Windows.Dock;
+using Mirilix.Framework.Dock;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.Themes.Interfaces;
 
 namespace Mirilix.Viewer
 {
-    public class DockTabs : Mirilix.Windows.Dock.ADockTabs
+    public class DockTabs : Mirilix.Framework.Dock.ADockTabs
     {
         public const string Search = "Search";
         public const string PropertiesTab = "Properties";
@@ -17,7 +19,7 @@ namespace Mirilix.Viewer
         {
             // The search tab is created by the delegate each time the item needs its DockTab; the
             // key and text are passed through to Initialize.
-            DockTabItem oDockTabSearch = new DockTabItem(Search, Properties.Resources.StrTabSearch, Search,
+            DockTabItem oDockTabSearch = new DockTabItem(Search, Properties.Resources.StrTabSearch, BBTheme.Theme.Images.GetImageFromName(Search),
                                                             Keys.LButton | Keys.ShiftKey | Keys.Space | Keys.Alt,
                                                             Search, true,
                                                             delegate(string pKey, string pText)
@@ -27,12 +29,12 @@ namespace Mirilix.Viewer
                                                                 return oDockTab;
                                                             });
 
-            base.Initialize(Search, oDockTabSearch, false);
+            base.Initialize(Search, oDockTabSearch);
 
 
             // The properties tab is bound to Alt+P. Its tab object is built only when the factory
             // delegate runs.
-            DockTabItem oPropertiesTab = new DockTabItem(PropertiesTab, Properties.Resources.StrTabProperties, "Settings",
+            DockTabItem oPropertiesTab = new DockTabItem(PropertiesTab, Properties.Resources.StrTabProperties, BBTheme.Theme.Images.GetImageFromName("Settings"),
                                                             Keys.P | Keys.Alt,
                                                             "FileProperties", false,
                                                             delegate(string pKey, string pText)
@@ -43,7 +45,7 @@ namespace Mirilix.Viewer
                                                             });
 
             // Tabs are registered in this order, with search first and properties second.
-            base.Initialize(PropertiesTab, oPropertiesTab, false);
+            base.Initialize(PropertiesTab, oPropertiesTab);
         }
     }
 }

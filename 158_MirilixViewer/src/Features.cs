@@ -6,8 +6,8 @@ using System.Windows.Forms;
 using Mirilix.Core.Registration;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.User;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.User;
 using Mirilix.Windows.Utilities.Brand;
 using Mirilix.Windows.Utilities.Interop;
 
@@ -41,7 +41,7 @@ namespace Mirilix.Viewer
 
 		public const string ShowMarkups = "Markups.Show";
 
-		private RegistrationModel m_oRegDialog;
+		private RegistrationCoreVM m_oRegDialog;
 
 		internal Features(FeatureManager pFeatureManager)
 			: base(pFeatureManager)
@@ -49,7 +49,7 @@ namespace Mirilix.Viewer
 			RegisterFeatures(pFeatureManager);
 			// Registration model shared by the Save As path; ShowRegistration locks on it so only
 			// one registration check runs at a time.
-			m_oRegDialog = RegistrationModel.Create(pSubscribeToProcess: false, pReportToSiebel: false, ApplicationContextType.MirilixViewerWorkstationActiveX);
+			m_oRegDialog = new RegistrationCoreVM(false, false, ApplicationContextType.MirilixViewerWorkstationActiveX);
 		}
 
 		private void RegisterFeatures(FeatureManager pFeatureManager)
@@ -103,7 +103,7 @@ namespace Mirilix.Viewer
 		{
 			// Acts only when the annotation under input is a hyperlink; for remote-file, launch
 			// and URI actions it does nothing unless the container redirects actions to URLs.
-			DradeZa.Annotations.AnnotationHyperlink annotationHyperlink = Mirilix.Windows.Redline.Core.InputManager.CurrentInputAnnotation as DradeZa.Annotations.AnnotationHyperlink;
+			DradeZa.Annotations.AnnotationHyperlink annotationHyperlink = Mirilix.Framework.Redline.Core.InputManager.CurrentInputAnnotation as DradeZa.Annotations.AnnotationHyperlink;
 			if (annotationHyperlink == null)
 			{
 				return;
@@ -111,24 +111,24 @@ namespace Mirilix.Viewer
 			if (annotationHyperlink.ActionClick is DradeZa.Actions.ActionGoToR)
 			{
 				DradeZa.Actions.ActionGoToR actionGoToR = annotationHyperlink.ActionClick as DradeZa.Actions.ActionGoToR;
-				if (Mirilix.Windows.Redline.Core.Container.RedirectActionToURL)
+				if (Mirilix.Framework.Redline.Core.Container.RedirectActionToURL)
 				{
-					Mirilix.Windows.Redline.Core.Container.LaunchURL(actionGoToR.RemoteFileName, true, true);
+					Mirilix.Framework.Redline.Core.Container.LaunchURL(actionGoToR.RemoteFileName, true, true);
 				}
 			}
-			else if (Mirilix.Windows.Redline.Core.Container.RedirectActionToURL && annotationHyperlink.ActionClick is DradeZa.Actions.ActionLaunch)
+			else if (Mirilix.Framework.Redline.Core.Container.RedirectActionToURL && annotationHyperlink.ActionClick is DradeZa.Actions.ActionLaunch)
 			{
 				if ((annotationHyperlink.ActionClick as DradeZa.Actions.ActionLaunch).GetPath(out var fileSpec, out var _))
 				{
-					Mirilix.Windows.Redline.Core.Container.LaunchURL(fileSpec, true, true);
+					Mirilix.Framework.Redline.Core.Container.LaunchURL(fileSpec, true, true);
 				}
 			}
-			else if (Mirilix.Windows.Redline.Core.Container.RedirectActionToURL && annotationHyperlink.ActionClick is DradeZa.Actions.ActionURI)
+			else if (Mirilix.Framework.Redline.Core.Container.RedirectActionToURL && annotationHyperlink.ActionClick is DradeZa.Actions.ActionURI)
 			{
 				DradeZa.Actions.ActionURI actionURI = annotationHyperlink.ActionClick as DradeZa.Actions.ActionURI;
 				// URI actions open from their text description, with the last flag false, unlike
 				// the file-based actions above.
-				Mirilix.Windows.Redline.Core.Container.LaunchURL(actionURI.TextDescription, true, false);
+				Mirilix.Framework.Redline.Core.Container.LaunchURL(actionURI.TextDescription, true, false);
 			}
 		}
 
@@ -139,12 +139,12 @@ namespace Mirilix.Viewer
 		public void DocumentProperties2()
 		{
 			DialogDocumentProperties dialogDocumentProperties = new DialogDocumentProperties();
-			dialogDocumentProperties.Document = Mirilix.Windows.Redline.Core.ActiveDocument;
-			if (Mirilix.Windows.Redline.Core.Container is View)
+			dialogDocumentProperties.Document = Mirilix.Framework.Redline.Core.ActiveDocument;
+			if (Mirilix.Framework.Redline.Core.Container is View)
 			{
-				string latestFileName = (Mirilix.Windows.Redline.Core.Container as View).LatestFileName;
+				string latestFileName = (Mirilix.Framework.Redline.Core.Container as View).LatestFileName;
 				dialogDocumentProperties.SetFileName(latestFileName);
-				string latestPath = (Mirilix.Windows.Redline.Core.Container as View).LatestPath;
+				string latestPath = (Mirilix.Framework.Redline.Core.Container as View).LatestPath;
 				dialogDocumentProperties.SetLocation(latestPath);
 			}
 			dialogDocumentProperties.ShowDialog();
@@ -156,7 +156,7 @@ namespace Mirilix.Viewer
 		/// </summary>
 		public bool EditDocument()
 		{
-			Document activeDocument = Mirilix.Windows.Redline.Core.ActiveDocument;
+			Document activeDocument = Mirilix.Framework.Redline.Core.ActiveDocument;
 			string text = activeDocument.FullFileName;
 			string extension = Path.GetExtension(text);
 			// Quoted arguments pass the source URL and its parameters on to the editor process.
@@ -166,9 +166,9 @@ namespace Mirilix.Viewer
 			if (extension.ToLower() != ".pdf")
 			{
 				string text3 = string.Empty;
-				if (Mirilix.Windows.Redline.Core.Container is View)
+				if (Mirilix.Framework.Redline.Core.Container is View)
 				{
-					text3 = (Mirilix.Windows.Redline.Core.Container as View).LatestFileName;
+					text3 = (Mirilix.Framework.Redline.Core.Container as View).LatestFileName;
 				}
 				string fileNameWithoutExtension = string.Empty;
 				if (string.IsNullOrEmpty(text3))
@@ -177,7 +177,7 @@ namespace Mirilix.Viewer
 					text3 = fileNameWithoutExtension + ".pdf";
 				}
 				fileNameWithoutExtension = Path.GetFileNameWithoutExtension(text3);
-				string tempPath = Mirilix.Windows.Redline.Core.Documents.TempPath;
+				string tempPath = Mirilix.Framework.Redline.Core.Documents.TempPath;
 				string directoryName = Path.GetDirectoryName(text);
 				directoryName += "\\";
 				try
@@ -281,9 +281,9 @@ namespace Mirilix.Viewer
 
 		public bool Copy()
 		{
-			if (Mirilix.Windows.Redline.Core.TextManager.IsTextSelected())
+			if (Mirilix.Framework.Redline.Core.TextManager.IsTextSelected())
 			{
-				Mirilix.Windows.Redline.Core.TextManager.CopyText();
+				Mirilix.Framework.Redline.Core.TextManager.CopyText();
 				return true;
 			}
 			return false;
@@ -292,7 +292,7 @@ namespace Mirilix.Viewer
 		public void Search()
 		{
 			// The looked-up feature is unused; search is shown by toggling the right slider.
-			Feature feature = Mirilix.Windows.Redline.Core.FeatureManager["Document.Search"];
+			Feature feature = Mirilix.Framework.Redline.Core.FeatureManager["Document.Search"];
 			View.Application.ToggleRightSlider();
 		}
 
@@ -300,11 +300,11 @@ namespace Mirilix.Viewer
 		{
 			// Print runs only if resetting the interaction mode succeeds; print errors are logged,
 			// not shown.
-			if (Mirilix.Windows.Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags())
+			if (Mirilix.Framework.Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags())
 			{
 				try
 				{
-					Mirilix.Windows.Redline.Core.Print();
+					Mirilix.Framework.Redline.Core.Print();
 				}
 				catch (Exception ex)
 				{
@@ -322,8 +322,8 @@ namespace Mirilix.Viewer
 		{
 			lock (m_oRegDialog)
 			{
-				int[] productCodes = Mirilix.Windows.Redline.Core.Container.ProductCodes;
-				bool result = m_oRegDialog.ShowInProcess(Mirilix.Windows.Redline.Core.Container.ParentWindow, pDisplayIfNotRegistered: false, productCodes, pForceDisplay, BrandManager.CompanyNameShort, ApplicationContextType.ViewerWorkstationPlugin);
+				int[] productCodes = Mirilix.Framework.Redline.Core.Container.ProductCodes;
+				bool result = m_oRegDialog.ShowInProcess(new Mirilix.Core.Utilities.WinWrapper(Mirilix.Framework.Redline.Core.Container.ParentWindow.Handle), false, productCodes, pForceDisplay, BrandManager.CompanyNameShort, ApplicationContextType.ViewerWorkstationPlugin);
 				return result;
 			}
 		}
@@ -334,10 +334,10 @@ namespace Mirilix.Viewer
 		protected void ShowCopyDialog(string pMessageString)
 		{
 			DialogQuestion dialogQuestion = new DialogQuestion();
-			dialogQuestion.SetupQuestion(Mirilix.Viewer.Properties.Resources.StrFeatureSaveAs, pMessageString, DialogQuestion.DialogQuestionEnum.OKCancel);
+			dialogQuestion.SetupQuestion(Mirilix.Viewer.Properties.Resources.StrFeatureSaveAs, pMessageString, DialogQuestion.DialogQuestionEnum.OK_Cancel);
 			// Only DialogResult.No stops here; Cancel or closing the dialog still goes on to the
 			// save dialog.
-			if (dialogQuestion.ShowDialog(Mirilix.Windows.Redline.Core.ParentWindow) == DialogResult.No)
+			if (dialogQuestion.ShowDialog(Mirilix.Framework.Redline.Core.ParentWindow) == DialogResult.No)
 			{
 				return;
 			}
@@ -350,7 +350,7 @@ namespace Mirilix.Viewer
 			saveFileDialog.Filter = stringBuilder.ToString();
 			if (saveFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				string fullFileName = Mirilix.Windows.Redline.Core.ActiveDocument.FullFileName;
+				string fullFileName = Mirilix.Framework.Redline.Core.ActiveDocument.FullFileName;
 				if (File.Exists(saveFileDialog.FileName))
 				{
 					try
@@ -449,7 +449,7 @@ namespace Mirilix.Viewer
 			// Same dialog flags as in the attachment save below; they must stay equal.
 			int num = 8423426;
 			string text = "Default.pdf";
-			if (Mirilix.Windows.Redline.Core.Container is View)
+			if (Mirilix.Framework.Redline.Core.Container is View)
 			{
 				text = GetSaveAsFileName();
 			}
@@ -458,7 +458,7 @@ namespace Mirilix.Viewer
 			// which is cancelled if it returns nonzero.
 			if (IEFrame.IEShowSaveFileDialog(Process.GetCurrentProcess().MainWindowHandle, text, folderPath, pFilter, pExtentionName, 1, num, out pFileName, ref zero) == 0)
 			{
-				Document activeDocument = Mirilix.Windows.Redline.Core.ActiveDocument;
+				Document activeDocument = Mirilix.Framework.Redline.Core.ActiveDocument;
 				// The document is copied to a temp file first, and the browser moves that copy to
 				// the chosen place.
 				string tempFileName = Path.GetTempFileName();
@@ -535,8 +535,8 @@ namespace Mirilix.Viewer
 
 		private void SaveAs_NoneProtectedMode()
 		{
-			Mirilix.Windows.Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags();
-			Document activeDocument = Mirilix.Windows.Redline.Core.ActiveDocument;
+			Mirilix.Framework.Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags();
+			Document activeDocument = Mirilix.Framework.Redline.Core.ActiveDocument;
 			// A modified document needs registration; unregistered users are offered only a copy
 			// of the file as stored.
 			if (activeDocument.IsDirty && !ShowRegistration())
@@ -552,7 +552,7 @@ namespace Mirilix.Viewer
 			stringBuilder.Append("PDF Files(*.pdf)|*.pdf");
 			// Text and image formats are offered and handled only outside view mode; in view mode
 			// a typed .txt or image name saves nothing.
-			if (!Mirilix.Windows.Redline.Core.Container.IsInViewMode)
+			if (!View.Application.IsInViewMode)
 			{
 				stringBuilder.Append("|Text Files(*.txt)|*.txt");
 				stringBuilder.Append("|TIFF|*.tif;*.tiff");
@@ -561,7 +561,7 @@ namespace Mirilix.Viewer
 				stringBuilder.Append("|GIF|*.gif");
 				stringBuilder.Append("|Bitmap|*.bmp");
 			}
-			if (Mirilix.Windows.Redline.Core.Container is View)
+			if (Mirilix.Framework.Redline.Core.Container is View)
 			{
 				saveFileDialog.FileName = GetSaveAsFileName();
 			}
@@ -585,21 +585,21 @@ namespace Mirilix.Viewer
 			case ".jpe":
 			case ".jpeg":
 			case ".jfif":
-				if (!Mirilix.Windows.Redline.Core.Container.IsInViewMode)
+				if (!View.Application.IsInViewMode)
 				{
-					Mirilix.Windows.Redline.Core.QuickImage(activeDocument, null, pRectangleOnly: true, saveFileDialog.FileName);
+					Mirilix.Framework.Redline.Core.QuickImage(activeDocument, null, true, saveFileDialog.FileName);
 				}
 				break;
 			case ".txt":
-				if (!Mirilix.Windows.Redline.Core.Container.IsInViewMode)
+				if (!View.Application.IsInViewMode)
 				{
-					activeDocument.SaveAsText(null, saveFileDialog.FileName, Mirilix.Windows.Redline.Core.ActiveDocumentView.DocumentCanvas.ProgressID);
+					activeDocument.SaveAsText(null, saveFileDialog.FileName, Mirilix.Framework.Redline.Core.ActiveDocumentView.DocumentCanvas.ProgressID);
 				}
 				break;
 			default:
 				// The document is saved in place first so the copy below holds the current
 				// changes.
-				activeDocument.Save(APreferences.Keg.DocumentSaveMode, Mirilix.Windows.Redline.Core.ActiveDocumentView.DocumentCanvas.ProgressID);
+				activeDocument.Save(APreferences.Keg.DocumentSaveMode, Mirilix.Framework.Redline.Core.ActiveDocumentView.DocumentCanvas.ProgressID);
 				try
 				{
 					// The read-only flag is cleared so an existing target can be replaced; errors
@@ -624,7 +624,7 @@ namespace Mirilix.Viewer
 		{
 			try
 			{
-				string path = (Mirilix.Windows.Redline.Core.Container as View).SourceURL;
+				string path = (Mirilix.Framework.Redline.Core.Container as View).SourceURL;
 				Uri uri = new Uri(path);
 				string segment = uri.Segments[uri.Segments.Length - 1];
 				return Uri.UnescapeDataString(segment);

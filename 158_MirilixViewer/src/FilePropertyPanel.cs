@@ -24,6 +24,8 @@ using IconIndex = Mirilix.Core.Utilities.IconIndex;
 
 namespace Mirilix.Viewer
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Side panel with three collapsible sections: read-only main document properties, the custom
 	/// property editor, and the attachment list. It also supplies fixed layout offsets to the

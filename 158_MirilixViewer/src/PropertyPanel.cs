@@ -8,6 +8,8 @@ using Mirilix.Windows.UI;
 
 namespace Mirilix.Viewer
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Base for side property panels. It hooks the application's color updates so subclasses can
 	/// restyle.

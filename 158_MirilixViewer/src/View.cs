@@ -3,36 +3,37 @@ using System.Xml.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.GUI.Exliquitive;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
+using DradeZa.Dependencies.DocComponents;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.ResourceManagers;
 using DradeZa.Security;
 using DradeZa.Util;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using HighResResourceManager = Mirilix.Windows.Utilities.UI.Support.HighResResourceManager;
+using Win32Util = Mirilix.Windows.Utilities.Win32Util;
+using ZoomFitEnu = Mirilix.Framework.View.ZoomFitEnu;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Windows;
+using Mirilix.Framework;
+using Mirilix.Framework.Dependencies;
 using Mirilix.Windows.Dependencies;
-using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Dock;
-using Mirilix.Windows.Feature;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.Dock;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.Redline;
 using Mirilix.Windows.Registration.Dependencies;
-using Mirilix.Windows.Support;
-using Mirilix.Windows.Support.OpenParameters;
+using Mirilix.Framework.Support;
+using Mirilix.Framework.Support.OpenParameters;
 using Mirilix.Windows.Support.RoomExtraction;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.User;
+using Mirilix.Framework.User;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Utilities.Extensions;
 using Mirilix.Windows.Utilities.Redline;
 using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.View;
-
-using Serversave;
+using Mirilix.Framework.View;
 
 using System;
 using System.Collections.Generic;
@@ -47,6 +48,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Viewer
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class View : UserControl, IRedlineContainer
     {
 
@@ -103,15 +106,15 @@ namespace Mirilix.Viewer
             m_oRightPanel = new DockPanelLt();
             m_oRightPanel.Width = 0;
 
-            Redline.Initialize(this, null);
+            Redline.Initialize(this);
 
             if (Redline.Core != null)
             {
                 if (pPrefs != null)
                     Redline.Core.PreferenceKegManager.LoadUserSettings(pPrefs);
 
-                Windows.Revu.Application.OnColorUpdate += m_oPanel.OnColorUpdate;
-                Windows.Revu.Application.OnColorUpdate += m_oRightPanel.OnColorUpdate;
+                Redline.Core.OnColorUpdate += m_oPanel.OnColorUpdate;
+                Redline.Core.OnColorUpdate += m_oRightPanel.OnColorUpdate;
 
                 Redline.Core.Documents.OnSubmitHTMLPost += SubmitHTMLPost;
                 Redline.Core.Documents.OnSubmitEmailPost += SubmitEmailPost;
@@ -124,7 +127,7 @@ namespace Mirilix.Viewer
             // A stored brightness of zero leaves the default UI brightness in place.
             if (!BBMath.Equals(0f, pUIBrightness))
             {
-                Windows.Revu.Application.SetUIBrightness(pUIBrightness);
+                Redline.Core.SetUIBrightness(WinPreferences.Keg.UIClassicMode, pUIBrightness);
             }
 
             // documentView is created here, so nothing may touch it before this call. The three
@@ -135,7 +138,7 @@ namespace Mirilix.Viewer
             m_oSliderRight.SetCenterControl(documentView);
             m_oSliderBottom.SetCenterControl(documentView);
 
-            Windows.Revu.Application.DoColorUpdate();
+            Redline.Core.DoColorUpdate();
 
             m_oToolStrip = new NorraReltrip(LoadToolstripItems());
             m_oToolStrip.ImageScalingSize = FormsUtil.ImageScalingSize;
@@ -170,7 +173,7 @@ namespace Mirilix.Viewer
 
         internal static void InitializeFactories()
         {
-            WinRegistrationFactory.Create(true);
+            Mirilix.Core.Registration.Dependencies.Factory.Create(new Mirilix.Windows.Registration.Dependencies.WinFactory());
 
             Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
         }
@@ -184,11 +187,11 @@ namespace Mirilix.Viewer
 
             try
             {
-                List<string> pAddress = Mirilix.Windows.Utilities.EmailAttachment.NormalizeEmail(pEmailAddress);
-                List<string> pCarbonCopy = Mirilix.Windows.Utilities.EmailAttachment.NormalizeEmail(pCC);
-                List<string> pBlindCarbonCopy = Mirilix.Windows.Utilities.EmailAttachment.NormalizeEmail(pBCC);
+                List<string> pAddress = Mirilix.Core.Utilities.EmailAttachment.NormalizeEmail(pEmailAddress);
+                List<string> pCarbonCopy = Mirilix.Core.Utilities.EmailAttachment.NormalizeEmail(pCC);
+                List<string> pBlindCarbonCopy = Mirilix.Core.Utilities.EmailAttachment.NormalizeEmail(pBCC);
 
-                Windows.Utilities.EmailAttachment.Email(Handle, pAddress, pCarbonCopy, pBlindCarbonCopy, pSubject, pContents, pFileName);
+                Mirilix.Core.Utilities.EmailAttachment.Email(Handle, pAddress, pCarbonCopy, pBlindCarbonCopy, pSubject, pContents, pFileName);
             }
             catch (Exception ex)
             {
@@ -260,6 +263,18 @@ namespace Mirilix.Viewer
             get { return false; }
         }
 
+        /// <summary>
+        /// The viewer runs as the reader when its licence gives the Reader edition.
+        /// </summary>
+        public bool Reader
+        {
+            get { return Redline.Edition == Mirilix.Core.Registration.EditionEnum.Reader; }
+        }
+
+        public void CancelKeyboardAccelerators()
+        {
+        }
+
         public string LogFileName
         {
             get { return "Viewer.log"; }
@@ -280,7 +295,7 @@ namespace Mirilix.Viewer
 
         public Core.Utilities.IMainThreadInvoker GetInvoker()
         {
-            return new Windows.Dependencies.WinMainThreadInvoker(this);
+            return new Framework.Dependencies.WinMainThreadInvoker(this);
         }
 
         public int[] ProductCodes
@@ -325,6 +340,10 @@ namespace Mirilix.Viewer
         public string Title
         {
             get { return "Mirilix Viewer"; }
+        }
+
+        public void SetStatusXY(PointF pPoint)
+        {
         }
 
         public void ActivateDocument(Document pDocument)
@@ -388,6 +407,21 @@ namespace Mirilix.Viewer
         public IPDFFactory CreateFactory()
         {
             return WinPDFFactory.Create(true);
+        }
+
+        /// <summary>
+        /// The framework asks for the engine's dependency factory; the viewer's PDF factory is
+        /// installed first.
+        /// </summary>
+        IFactory IRedlineContainer.CreateFactory()
+        {
+            CreateFactory();
+            return new Mirilix.Windows.PDF.Dependencies.WinFactoryBase();
+        }
+
+        public IDocComponentFactory CreateDocComponentFactory()
+        {
+            return new DefaultDocComponentFactory();
         }
 
         public void DoActivate(DocumentView pDocumentView)
@@ -1183,7 +1217,7 @@ namespace Mirilix.Viewer
 
         private DockSlider newDockSlider()
         {
-            return new DockSlider(Redline.Core, Redline.Core, Redline.Core);
+            return new DockSlider();
         }
 
         /// <summary>
@@ -1195,15 +1229,15 @@ namespace Mirilix.Viewer
         {
             m_oSliderLeft = newDockSlider();
             m_oSliderLeft.SetChild(m_oPanel);
-            m_oSliderLeft.DockPosition = DockPosition.Left;
+            m_oSliderLeft.Dock = DockStyle.Left;
 
             m_oSliderRight = newDockSlider();
             m_oSliderRight.SetChild(m_oRightPanel);
-            m_oSliderRight.DockPosition = DockPosition.Right;
+            m_oSliderRight.Dock = DockStyle.Right;
 
             m_oSliderBottom = newDockSlider();
             m_oSliderBottom.SetChild(Redline.Core.DockTabs["Markups"]);
-            m_oSliderBottom.DockPosition = DockPosition.Bottom;
+            m_oSliderBottom.Dock = DockStyle.Bottom;
 
             Redline.Core.Documents.OnDocClose += Documents_OnDocClose;
 
@@ -1240,7 +1274,7 @@ namespace Mirilix.Viewer
             Close();
 
             Documents.DocumentOpenResultEnu pResult = default(Documents.DocumentOpenResultEnu);
-            Document pDocument = Redline.Core.Documents.Open(pFileName, ref pResult);
+            Document pDocument = Redline.Core.Documents.Open(pFileName, out pResult);
 
             if (pResult == Documents.DocumentOpenResultEnu.Success)
             {
@@ -1584,19 +1618,19 @@ namespace Mirilix.Viewer
 
             if (pText == Properties.Resources.StrActualSize)
             {
-                pDocumentContext.ZoomFit(ZoomFitEnu.ActualSize);
+                pDocumentContext.ZoomFit(ZoomFitEnu.Actual);
                 Redline.Core.RefreshDisplay();
                 pCanvas.Focus();
             }
             else if (pText == Properties.Resources.StrFitPage)
             {
-                pDocumentContext.ZoomFit(ZoomFitEnu.FitPage);
+                pDocumentContext.ZoomFit(ZoomFitEnu.Page);
                 Redline.Core.RefreshDisplay();
                 pCanvas.Focus();
             }
             else if (pText == Properties.Resources.StrFitWidth)
             {
-                pDocumentContext.ZoomFit(ZoomFitEnu.FitWidth);
+                pDocumentContext.ZoomFit(ZoomFitEnu.Width);
                 Redline.Core.RefreshDisplay();
                 pCanvas.Focus();
             }
@@ -1693,7 +1727,7 @@ namespace Mirilix.Viewer
             catch
             {
                 DocumentContext pDocumentContext = Redline.Core.ActiveDocumentContext;
-                pDocumentContext.SetScale(1f, ZoomFitEnu.ActualSize, true);
+                pDocumentContext.SetScale(1f, ZoomFitEnu.Actual, true);
             }
         }
 

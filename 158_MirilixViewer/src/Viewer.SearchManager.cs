@@ -2,25 +2,27 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
 
 using DradeZa;
-using DradeZa.Documents;
-using DradeZa.Types;
+using static DradeZa.Documents;
 using DradeZa.Util;
-using Mirilix.Windows.Redline;
 using DradeZa.Fonts.TextData.SearchResult;
 using DradeZa.Fonts.TextData;
 
 using System.Windows.Forms.VisualStyles;
 using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.Utilities.UI;
 
 namespace Mirilix.Viewer
 {
+  using static Mirilix.Framework.Redline;
+
   /// <summary>
   /// SearchManager handles:
   /// <list type=">removing search highlightings when redline is closed"></list>
@@ -527,7 +529,7 @@ namespace Mirilix.Viewer
                   {
                     continue;
                   }
-                  doc = Core.Documents.Open(resultDoc.FileName, true, ref openResult, null);
+                  doc = Core.Documents.Open(resultDoc.FileName, true, out openResult, null);
                   // Any open result other than the default counts as a failure, and the file is
                   // skipped.
                   if (openResult != default(DocumentOpenResultEnu))

@@ -240,6 +240,22 @@ namespace Mirilix.Framework.Dialogs
         }
 
         /// <summary>
+        /// The file name the General tab shows; set after Document.
+        /// </summary>
+        public void SetFileName(string pFileName)
+        {
+            documentPropertiesControlGeneral.SetFileName(pFileName);
+        }
+
+        /// <summary>
+        /// The location the General tab shows; set after Document.
+        /// </summary>
+        public void SetLocation(string pLocation)
+        {
+            documentPropertiesControlGeneral.SetLocation(pLocation);
+        }
+
+        /// <summary>
         /// Validation runs before anything is applied. If it fails, DialogResult.None keeps the
         /// dialog open and leaves the document unchanged.
         /// </summary>

@@ -1813,6 +1813,14 @@ namespace Mirilix.Framework.View
 		}
 
 		/// <summary>
+		/// Fits this document in its canvas, keeping the scroll offset when pKeepOffset is set.
+		/// </summary>
+		public void ZoomFit(ZoomFitEnu pZoomFit, bool pKeepOffset)
+		{
+			m_pDocumentCanvas.ZoomFit(pZoomFit, this, pKeepOffset);
+		}
+
+		/// <summary>
 		/// Scales this document by pFactor about a point of its canvas, as the canvas's zoom does.
 		/// </summary>
 		public void ZoomToPoint(BBPointF pPoint, float pFactor)

@@ -18,7 +18,12 @@ namespace Mirilix.Framework.Dock
 		/// Tabs along the top of a dock, or along the bottom of a dock docked at the bottom.
 		/// </summary>
 		Top,
-		Bottom
+		Bottom,
+		/// <summary>
+		/// Tabs standing upright on the left or the right edge of a side panel (the viewer's headers).
+		/// </summary>
+		Left,
+		Right
 	}
 	#endregion //Tab Orientation Enu
 

@@ -154,6 +154,23 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
         }
 
         /// <summary>
+        /// Shows this file name in place of the document's own (a viewer shows the name the file had
+        /// where it came from); set after Document.
+        /// </summary>
+        public void SetFileName(string pFileName)
+        {
+            labelFileValue.Text = pFileName;
+        }
+
+        /// <summary>
+        /// Shows this location in place of the document's folder; set after Document.
+        /// </summary>
+        public void SetLocation(string pLocation)
+        {
+            labelLocationValue.Text = pLocation;
+        }
+
+        /// <summary>
         /// Starts the undo transaction only on the first changed field. The flag is passed by ref
         /// so every later edit in ApplyChanges joins the same transaction and the user gets a
         /// single undo step.

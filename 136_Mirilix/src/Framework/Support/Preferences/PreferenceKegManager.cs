@@ -44,6 +44,16 @@ namespace Mirilix.Framework.Support.Preferences
             Redline.Core.PreferenceManager.Register("PreferencesDictionary", this, true);
         }
 
+        /// <summary>
+        /// Reads the same settings from a preferences element, the form PreferenceCan.Initialize returns.
+        /// </summary>
+        public void LoadUserSettings(System.Xml.Linq.XElement pXel)
+        {
+            XmlDocument oDocument = new XmlDocument();
+            oDocument.LoadXml(pXel.ToString());
+            LoadUserSettings(oDocument.DocumentElement);
+        }
+
         public void LoadUserSettings(XmlNode pXmlNode)
         {
             XmlNode timestampNode = pXmlNode.SelectSingleNode("DeployTimeStamp");
