@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using Mirilix.Framework.Dock;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.Themes.Interfaces;
 
 namespace Mirilix.Viewer
 {
