@@ -293,13 +293,14 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 		
 		/// <summary>
 		/// Gets the controller of the server on the local machine, connecting
-		/// this task to it if needed.
+		/// this task to it if needed. The server's programmatic interface listens
+		/// on port 31425.
 		/// </summary>
 		public ITaskController Controller
 		{
 			get
 			{
-				return GetController("localhost");
+				return GetController("localhost:31425");
 			}
 		}
  

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Mirilix.Tests.Part045;
 using Xunit;
 
 namespace Mirilix.Tests.Part166
@@ -29,6 +30,28 @@ namespace Mirilix.Tests.Part166
             Assert.Contains("SourceFile: C:\\colorwh.dwg", text);
             Assert.Contains("Error: Source file not found", text);
             Assert.DoesNotContain("Could not connect", text);
+        }
+
+        [Fact]
+        public void MainHandsTheDrawingToTheServerWhereNoConverterTakesDwg()
+        {
+            // As the C# sample: the server keeps the DWG job, which only the AutoCAD plug-in's worker converts.
+            AppDomain domain;
+            ConversionServerRun server = ConversionServerRun.Start(out domain);
+            try
+            {
+                string job;
+                string text = ConversionServerRun.RunSample(Type.GetType("Visual_Basic.Net_Sample.Example, Visual_Basic.Net_Sample", true).Assembly.CodeBase,
+                    "C:\\colorwh.dwg", server, out job);
+                Assert.Contains("SourceFile: C:\\colorwh.dwg", text);
+                Assert.DoesNotContain("Error", text);
+                Assert.Equal("colorwh.dwg -> colorwh.pdf: no converter", job);
+            }
+            finally
+            {
+                server.Stop();
+                AppDomain.Unload(domain);
+            }
         }
     }
 }

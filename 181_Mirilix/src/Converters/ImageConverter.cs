@@ -636,7 +636,7 @@ namespace Mirilix.Converters
           private void createPsAsBMP(ref List<String> ret, String inputFileName, String outputFileName)
           {
                const string psTemplate =
-                    "%%!PS-Adobe-3.0 EPSF-3.0\r\n" +
+                    "%!PS-Adobe-3.0 EPSF-3.0\r\n" +
                     "%%Creator: {0}\r\n" +
                     "%%BoundingBox: {1} {2} {5} {6}\r\n" +
                     "%%LanguageLevel: 2\r\n" +
