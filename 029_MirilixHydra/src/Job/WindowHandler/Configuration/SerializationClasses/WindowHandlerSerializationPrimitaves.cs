@@ -376,10 +376,12 @@ namespace Mirilix.Hydra.Job.WindowHandler.Configuration.SerializationClasses
 			public WindowHandlerConfig. macroType ToExternal(WindowHandlerConfig.programType pParent, System.Collections.Generic.Dictionary<string, System.Drawing.Bitmap> images)
 			{
 				WindowHandlerConfig.macroType retVal = new WindowHandlerConfig.macroType(this.name, pParent);
-				// Unlike the other levels, action is not null-checked. A macro element with no
-				// action children leaves it null and throws here.
-				foreach (actionType a in this.action)
-					retVal.actions.Add(a.ToExternal(retVal, images));
+				// A macro element with no action children leaves action null: the macro has no actions.
+				if (action != null)
+				{
+					foreach (actionType a in this.action)
+						retVal.actions.Add(a.ToExternal(retVal, images));
+				}
 				return retVal;
 			}
 		}
