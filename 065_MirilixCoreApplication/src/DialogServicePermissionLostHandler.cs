@@ -34,14 +34,14 @@ namespace Mirilix.Core.Application
 			bool alertResult = false;
 			switch (uploadError.Reason)
 			{
-				case UploadErrorHandler.FailureReason.FailedPendingUpload:
+				case UploadErrorHandler.FailureReason.LostDocumentPermission:
 					alertResult = await _dialogService.PresentAlertViewYesNoAsync(
 						   CoreLoc.Translated.StrPermissionDenied,
 						   string.Format(CoreLoc.Translated.StrDocumentUploadPermissionDenied, uploadError.Document.Id.name),
 						   YesNoDialogType.PendingUploadFailed
 						   );
 					break;
-				case UploadErrorHandler.FailureReason.FailedPendingMarkupUpload:
+				case UploadErrorHandler.FailureReason.LostMarkupPermission:
 					alertResult = await _dialogService.PresentAlertViewYesNoAsync(
 						  CoreLoc.Translated.StrPermissionDenied,
 						  string.Format(CoreLoc.Translated.StrMarkupUploadPermissionDenied, uploadError.Document.Id.name),

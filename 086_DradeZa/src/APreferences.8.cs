@@ -768,6 +768,90 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_SHOW_DETAILS, value); }
   }
 
+  public bool StudioDashboardNavbarAllCollapsed {
+    // Default : false
+    get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_ALL_COLLAPSED, false); }
+    set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_ALL_COLLAPSED, value); }
+  }
+
+  public bool StudioDashboardAllExpanded {
+    // Default : false
+    get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_ALL_EXPANDED, false); }
+    set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_ALL_EXPANDED, value); }
+  }
+
+  public bool StudioDashboardNavbarShowFilesEnabled {
+    // Default : true
+    get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_SHOW_FILES_ENABLED, true); }
+    set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_SHOW_FILES_ENABLED, value); }
+  }
+
+  public bool StudioDashboardNavbarExpanded {
+    // Default : true
+    get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_EXPANDED, true); }
+    set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_EXPANDED, value); }
+  }
+
+  public bool StudioDashboardNavbarSpanned {
+    // Default : false
+    get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_SPANNED, false); }
+    set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_NAVBAR_SPANNED, value); }
+  }
+
+  public string StudioDocumentsExplorerVisibleColumns {
+    // Default : Name,DateCreated
+    get { return this.Get(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_VISIBLE_COLUMNS, "Name,DateCreated"); }
+    set { this.Set(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_VISIBLE_COLUMNS, value); }
+  }
+
+  public string StudioDocumentsExplorerSortedColumn {
+    // Default : Name
+    get { return this.Get(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_SORTED_COLUMN, "Name"); }
+    set { this.Set(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_SORTED_COLUMN, value); }
+  }
+
+  public string StudioDocumentsExplorerSortDirection {
+    // Default : Ascending
+    get { return this.Get(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_SORT_DIRECTION, "Ascending"); }
+    set { this.Set(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_SORT_DIRECTION, value); }
+  }
+
+  public string StudioDocumentsExplorerColumnOrder {
+    // Default : Name,DateCreated
+    get { return this.Get(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_COLUMN_ORDER, "Name,DateCreated"); }
+    set { this.Set(APreferences.KEY_STUDIO_DOCUMENTS_EXPLORER_COLUMN_ORDER, value); }
+  }
+
+  public bool StudioDrawingsExplorerShowDetails {
+    // Default : false
+    get { return this.Get(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_SHOW_DETAILS, false); }
+    set { this.Set(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_SHOW_DETAILS, value); }
+  }
+
+  public string StudioDrawingsExplorerVisibleColumns {
+    // Default : empty string
+    get { return this.Get(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_VISIBLE_COLUMNS, ""); }
+    set { this.Set(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_VISIBLE_COLUMNS, value); }
+  }
+
+  public string StudioDrawingsExplorerSortedColumn {
+    // Default : Discipline
+    get { return this.Get(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_SORTED_COLUMN, "Discipline"); }
+    set { this.Set(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_SORTED_COLUMN, value); }
+  }
+
+  public string StudioDrawingsExplorerColumnOrder {
+    // Default : DrawingNumber,Title
+    get { return this.Get(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_COLUMN_ORDER, "DrawingNumber,Title"); }
+    set { this.Set(APreferences.KEY_STUDIO_DRAWINGS_EXPLORER_COLUMN_ORDER, value); }
+  }
+
+  public int StudioDrawingsDownloadOldVersionsMode {
+    // Default : 1 (the two most recent)
+    get { return this.Get(APreferences.KEY_STUDIO_DRAWINGS_DOWNLOAD_OLD_VERSIONS_MODE, 1); }
+    set { this.Set(APreferences.KEY_STUDIO_DRAWINGS_DOWNLOAD_OLD_VERSIONS_MODE, value); }
+  }
+
   public string SessionUserEmail_Default {
     // Default : empty string
     get { return ""; }

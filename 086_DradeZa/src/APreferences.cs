@@ -4724,6 +4724,76 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     public const bool KEY_STUDIO_DOCUMENTS_EXPLORER_SHOW_DETAILS_DEFAULT = false;
 
     /// <summary>
+    /// True when every section of the dashboard's navigation bar is collapsed.
+    /// </summary>
+    public const string KEY_STUDIO_DASHBOARD_NAVBAR_ALL_COLLAPSED = "Studio.Dashboard.Navbar.AllCollapsed";
+
+    /// <summary>
+    /// True when every section of the dashboard is expanded.
+    /// </summary>
+    public const string KEY_STUDIO_DASHBOARD_ALL_EXPANDED = "Studio.Dashboard.AllExpanded";
+
+    /// <summary>
+    /// True when the dashboard's navigation bar lists files as well as folders.
+    /// </summary>
+    public const string KEY_STUDIO_DASHBOARD_NAVBAR_SHOW_FILES_ENABLED = "Studio.Dashboard.Navbar.ShowFilesEnabled";
+
+    /// <summary>
+    /// True when the dashboard's navigation bar is expanded.
+    /// </summary>
+    public const string KEY_STUDIO_DASHBOARD_NAVBAR_EXPANDED = "Studio.Dashboard.Navbar.Expanded";
+
+    /// <summary>
+    /// True when the dashboard's navigation bar spans the dashboard's full height.
+    /// </summary>
+    public const string KEY_STUDIO_DASHBOARD_NAVBAR_SPANNED = "Studio.Dashboard.Navbar.Spanned";
+
+    /// <summary>
+    /// The documents explorer's shown columns: column names separated by commas.
+    /// </summary>
+    public const string KEY_STUDIO_DOCUMENTS_EXPLORER_VISIBLE_COLUMNS = "Studio.Documents.Explorer.VisibleColumns";
+
+    /// <summary>
+    /// The name of the column the documents explorer is sorted on.
+    /// </summary>
+    public const string KEY_STUDIO_DOCUMENTS_EXPLORER_SORTED_COLUMN = "Studio.Documents.Explorer.SortedColumn";
+
+    /// <summary>
+    /// The documents explorer's sort direction by name (Ascending or Descending).
+    /// </summary>
+    public const string KEY_STUDIO_DOCUMENTS_EXPLORER_SORT_DIRECTION = "Studio.Documents.Explorer.SortDirection";
+
+    /// <summary>
+    /// The documents explorer's column order: column names separated by commas.
+    /// </summary>
+    public const string KEY_STUDIO_DOCUMENTS_EXPLORER_COLUMN_ORDER = "Studio.Documents.Explorer.ColumnOrder";
+
+    /// <summary>
+    /// True when the drawings explorer shows item details.
+    /// </summary>
+    public const string KEY_STUDIO_DRAWINGS_EXPLORER_SHOW_DETAILS = "Studio.Drawings.Explorer.ShowDetails";
+
+    /// <summary>
+    /// The drawings explorer's shown columns: column names separated by commas.
+    /// </summary>
+    public const string KEY_STUDIO_DRAWINGS_EXPLORER_VISIBLE_COLUMNS = "Studio.Drawings.Explorer.VisibleColumns";
+
+    /// <summary>
+    /// The name of the column the drawings explorer is sorted on.
+    /// </summary>
+    public const string KEY_STUDIO_DRAWINGS_EXPLORER_SORTED_COLUMN = "Studio.Drawings.Explorer.SortedColumn";
+
+    /// <summary>
+    /// The drawings explorer's column order: column names separated by commas.
+    /// </summary>
+    public const string KEY_STUDIO_DRAWINGS_EXPLORER_COLUMN_ORDER = "Studio.Drawings.Explorer.ColumnOrder";
+
+    /// <summary>
+    /// Which older versions of a drawing are downloaded: 0 all of them, 1 the two most recent.
+    /// </summary>
+    public const string KEY_STUDIO_DRAWINGS_DOWNLOAD_OLD_VERSIONS_MODE = "Studio.Drawings.DownloadOldVersionsMode";
+
+    /// <summary>
     /// The stored key text is Session.HostEmail, even though the constant name says USER.
     /// </summary>
     public const string KEY_SESSION_USER_EMAIL = "Session.HostEmail";

@@ -74,6 +74,11 @@ namespace Mirilix.Revu.ViewModel.Core.Interfaces
     /// <summary>
     /// A blank space where the icon would stand.
     /// </summary>
-    Blank = 8
+    Blank = 8,
+
+    /// <summary>
+    /// A notice that asks the user to confirm a choice; no icon of its own.
+    /// </summary>
+    Notify = 9
   }
 }

@@ -13,6 +13,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		CheckedOutByOfflineUser = 5,
 		Conflict = 6,
 		None = 7,
-		LockedToSession = 8
+		LockedToSession = 8,
+		/// <summary>
+		/// The working copy matches the server's latest revision, so nothing needs downloading.
+		/// </summary>
+		Synchronized = 9
 	}
 }

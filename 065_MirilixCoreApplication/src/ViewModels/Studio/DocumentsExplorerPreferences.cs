@@ -30,7 +30,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 			{
 				return Enum.TryParse<ColumnKeys>(PDF.APreferences.Keg.StudioDocumentsExplorerSortedColumn, out var column)
 					? column
-					: ColumnKeys.FILE_NAME;
+					: ColumnKeys.Name;
 			}
 			set { PDF.APreferences.Keg.StudioDocumentsExplorerSortedColumn = value.ToString(); }
 		}
@@ -39,7 +39,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 			get {
 				return Enum.TryParse<SortDirections>(PDF.APreferences.Keg.StudioDocumentsExplorerSortDirection, out var direction)
 					? direction
-					: SortDirections.Asc;
+					: SortDirections.Ascending;
 			}
 			set { PDF.APreferences.Keg.StudioDocumentsExplorerSortDirection = value.ToString(); }
 		}

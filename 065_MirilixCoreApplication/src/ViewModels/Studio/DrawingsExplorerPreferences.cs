@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK.Projects;
+using DownloadOldVersionMode = Mirilix.Studio.Client.SDK.Projects.DownloadVersionsOptions;
 
 namespace Mirilix.Core.Application.ViewModels.Studio {
 	using PDF = DradeZa;
@@ -27,7 +28,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 			get {
 				return Enum.TryParse<ColumnKeys>(PDF.APreferences.Keg.StudioDrawingsExplorerSortedColumn, out var column)
 					? column
-					: ColumnKeys.FILE_NAME;
+					: ColumnKeys.Name;
 			}
 			set { PDF.APreferences.Keg.StudioDrawingsExplorerSortedColumn = value.ToString(); }
 		}
@@ -36,7 +37,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio {
 			get {
 				return Enum.TryParse<SortDirections>(PDF.APreferences.Keg.StudioDocumentsExplorerSortDirection, out var direction)
 					? direction
-					: SortDirections.Asc;
+					: SortDirections.Ascending;
 			}
 			set { PDF.APreferences.Keg.StudioDocumentsExplorerSortDirection = value.ToString(); }
 		}

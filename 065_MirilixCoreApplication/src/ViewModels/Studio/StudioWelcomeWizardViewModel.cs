@@ -47,7 +47,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // worker invoker's thread.
             StudioViewModel.Descriptor.DialogService.PresentAgreementDialog(new StudioAgreementViewModel(StudioViewModel), async () =>
             {
-                PDF.Dependencies.PDFFactory.Worker.GetInvoker().Invoke(() =>
+                PDF.Dependencies.Factory.Worker.GetInvoker().Invoke(() =>
                 {
                     switch (option)
                     {
