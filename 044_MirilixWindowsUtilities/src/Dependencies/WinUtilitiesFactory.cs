@@ -211,6 +211,14 @@ namespace Mirilix.Windows.Utilities.Dependencies
         }
 
         /// <summary>
+        /// New pickers on each call.
+        /// </summary>
+        public override ISaveOpenUtilities GetSaveOpenUtilities()
+        {
+            return new UI.Dialogs.SaveOpenUtilities();
+        }
+
+        /// <summary>
         /// A new factory on each call.
         /// </summary>
         public override IDirectorySourceFactory CreateDirectorySourceFactory()

@@ -51,6 +51,8 @@ namespace Mirilix.Core.Utilities.Dependencies
 
         public abstract IEntitlementService GetEntitlementService();
 
+        public abstract ISaveOpenUtilities GetSaveOpenUtilities();
+
         /// <summary>
         /// Each call creates a new factory object.
         /// </summary>

@@ -43,4 +43,8 @@ public interface IUtilitiesFactory
     public Task<HttpResponseMessage> CreateWebRequestPost(System.Uri pUri, string pOverrideUserAgent, Stream pContents, string pMediType, int pOverrideTimeout = -1);
     System.Net.WebRequest CreateWebRequest(System.Uri pUri, string pOverrideUserAgent, int pOverrideTimeout = -1, long pOverrideContentLength = -1L);
     Stream CreateBufferedStream(Stream pStream);
+    /// <summary>
+    /// The platform's file open, file save and folder pickers.
+    /// </summary>
+    ISaveOpenUtilities GetSaveOpenUtilities();
 }
