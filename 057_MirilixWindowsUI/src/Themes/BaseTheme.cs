@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 
+using Mirilix.Core.Image;
 using Mirilix.Windows.UI.Themes.Interfaces;
+using SkiaSharp.Extended.Svg;
 
 namespace Mirilix.Windows.UI.Themes
 {
@@ -16,6 +18,11 @@ namespace Mirilix.Windows.UI.Themes
 		/// Each concrete theme supplies its own image set.
 		/// </summary>
 		public abstract IImages Images { get; }
+
+		/// <summary>
+		/// Each concrete theme supplies its own vector (SVG) image set.
+		/// </summary>
+		public abstract IImages<SKSvg> VectorImages { get; }
 
 		/// <summary>
 		/// Opacity values here are fixed fractions from 0 to 1 shared by every theme, so light and
@@ -98,6 +105,8 @@ namespace Mirilix.Windows.UI.Themes
 		public Color LightPurpleColor { get; } = Color.FromArgb(183, 138, 255);
 
 		public Color LightGreyColor { get; } = Color.FromArgb(210, 210, 200);
+
+		public Color DarkGreyColor { get; } = Color.FromArgb(105, 105, 100);
 
 		/// <summary>
 		/// Unlike the other palette entries this one carries an explicit alpha of 102 out of 255,

@@ -1,6 +1,8 @@
 using System.Drawing;
+using Mirilix.Core.Image;
 using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Core.Utilities.UI.Support;
+using SkiaSharp.Extended.Svg;
 
 namespace Mirilix.Windows.UI.Themes
 {
@@ -28,6 +30,8 @@ namespace Mirilix.Windows.UI.Themes
 		/// construction and does not change if the scale changes later.
 		/// </summary>
 		public override IImages Images { get; }
+
+		public override IImages<SKSvg> VectorImages { get; } = new DarkSKSvgImages();
 
 		/// <summary>
 		/// Canvas color of theme.

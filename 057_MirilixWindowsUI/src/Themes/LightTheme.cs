@@ -1,5 +1,7 @@
 using Mirilix.Core.Graphics;
+using Mirilix.Core.Image;
 using Mirilix.Core.Utilities.UI.Support;
+using SkiaSharp.Extended.Svg;
 using System.Drawing;
 
 namespace Mirilix.Windows.UI.Themes
@@ -11,6 +13,8 @@ namespace Mirilix.Windows.UI.Themes
     public class LightTheme : BaseTheme
     {
         public override Interfaces.IImages Images { get; }
+
+        public override IImages<SKSvg> VectorImages { get; } = new LightSKSvgImages();
 
         public LightTheme()
         {

@@ -25,6 +25,7 @@ namespace Mirilix.Windows.UI.Themes.Interfaces
         Color LightBlueColor { get; }
         Color LightGreenColor { get; }
         Color LightGreyColor { get; }
+        Color DarkGreyColor { get; }
         Color LightRedColor { get; }
         Color LightBrownColor { get; }
         Color PrimaryTextColor { get; }

@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.ViewModel.Core.Input;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.WinFormsInterop;
 using Mirilix.Xaml.Behaviors;
 
 namespace Mirilix.Windows.UI.WPF.Behaviors {
