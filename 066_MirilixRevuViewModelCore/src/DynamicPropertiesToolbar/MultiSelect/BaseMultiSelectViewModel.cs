@@ -13,7 +13,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 {
     public abstract class BaseMultiSelectViewModel : WeakPropertyChangedNotifier, IEditable, IDisposable
     {
-        private readonly IEditable _editableHelper;
+        protected readonly IEditable _editableHelper;
         /// <summary>Shared handler hooked to every selected item's PropertyChanged; derived classes hook more items to it.</summary>
         protected readonly WeakEventListener<PropertyChangedEventArgs> _propertyChangedHandler;
         protected bool _suspendNotification;

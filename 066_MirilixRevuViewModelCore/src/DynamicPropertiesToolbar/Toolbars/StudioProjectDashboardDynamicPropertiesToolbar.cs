@@ -7,6 +7,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
     using global::Mirilix.Core.Localization;
 
     using Studio;
+    using Studio.Interfaces;
 
     /// <summary>
     /// Dynamic Properties Toolbar for the Studio Project Dashboard.
@@ -39,32 +40,28 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                         shareLinkCommandBindingPath: nameof(ProjectDashboardViewModel.ShareLinkCommand)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
-                        subject: vm,
-                        textBindingPath: nameof(ProjectDashboardViewModel.Name),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrProjectColon),
-                        textLeftAligned: false
+                        sourceObject: vm,
+                        bindingPath: nameof(ProjectDashboardViewModel.Name),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrProjectColon)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
-                        subject: vm.ProjectViewModel.Project,
-                        textBindingPath: $"{nameof(StudioProjectViewModel.Project.Id)}.Value",
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrIDColon),
-                        textLeftAligned: false
+                        sourceObject: vm.ProjectViewModel.Project,
+                        bindingPath: $"{nameof(IStudioProjectViewModel.Project.Id)}.Value",
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrIDColon)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
-                        subject: vm.ProjectViewModel.Project.Info,
-                        textBindingPath: nameof(StudioProjectViewModel.Project.Info.OwnerEmail),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrOwnerColon),
-                        textLeftAligned: false
+                        sourceObject: vm.ProjectViewModel.Project.Info,
+                        bindingPath: nameof(IStudioProjectViewModel.Project.Info.OwnerEmail),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrOwnerColon)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
-                        subject: vm.ProjectViewModel.Project.Info,
-                        textBindingPath: nameof(StudioProjectViewModel.Project.Info.CreationDateLocalString),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrCreatedColon),
-                        textLeftAligned: false
+                        sourceObject: vm.ProjectViewModel.Project.Info,
+                        bindingPath: nameof(IStudioProjectViewModel.Project.Info.CreationDateLocalString),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrCreatedColon)
                     ),
                     new StudioProjectInviteDynamicPropertiesToolbarComponent(
                         vm,
@@ -74,11 +71,11 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     new StudioProjectActivityDynamicPropertiesToolbarComponent(
                         vm,
                         activitiesBindingPath: $"{nameof(ProjectDashboardViewModel.ProjectViewModel)}"
-                                               + $".{nameof(StudioProjectViewModel.Activity)}"
-                                               + $".{nameof(StudioProjectActivityViewModel.ActivityItems)}",
+                                               + $".{nameof(IStudioProjectViewModel.Activity)}"
+                                               + $".{nameof(IProjectActivityViewModel.ActivityItems)}",
                         clearActivitiesCommandBindingPath: $"{nameof(ProjectDashboardViewModel.ProjectViewModel)}"
-                                                           + $".{nameof(StudioProjectViewModel.Activity)}"
-                                                           + $".{nameof(StudioProjectActivityViewModel.ClearActivitiesCommand)}"
+                                                           + $".{nameof(IStudioProjectViewModel.Activity)}"
+                                                           + $".{nameof(IProjectActivityViewModel.ClearActivitiesCommand)}"
                     )
                 };
             }

@@ -9,6 +9,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
     using global::Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+    using global::Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+    using global::Mirilix.Studio.Client.SDK.Projects;
 
     /// <summary>
     /// Dynamic Properties Toolbar for a Studio Project Document.
@@ -41,48 +43,44 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
                         document,
-                        textBindingPath: nameof(IStudioProjectDocumentModel.ProjectName),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrProjectColon),
-                        textLeftAligned: false
+                        bindingPath: nameof(IStudioProjectDocumentModel.ProjectName),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrProjectColon)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
                         document,
-                        textBindingPath: nameof(IStudioProjectDocumentModel.ProjectId),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrIDColon),
-                        textLeftAligned: false
+                        bindingPath: nameof(IStudioProjectDocumentModel.ProjectId),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrIDColon)
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
                         document,
-                        textBindingPath: nameof(IStudioProjectDocumentModel.Name),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrNameColon),
-                        textLeftAligned: false
+                        bindingPath: nameof(IStudioProjectDocumentModel.Name),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrNameColon)
                     ),
                     new StudioProjectDocumentStatusDynamicPropertiesToolbarComponent(
                         document.DocumentSource,
-                        statusBindingPath: $"{nameof(IStudioProjectDocumentModel.DocumentSource)}"
-                                           + $".{nameof(IDocumentDataSource<IDocumentModel>.ProjectFile)}"
-                                           + $".{nameof(DocumentSource.Info)}"
-                                           + $".{nameof(DocumentSourceInfo.Status)}"
+                        statusBindingPath: $"{nameof(IProjectFileNode.ProjectFile)}"
+                                           + $".{nameof(IProjectFileNode.ProjectFile)}"
+                                           + $".{nameof(IStudioProjectFile.Info)}"
+                                           + $".{nameof(StudioProjectFileInfo.Status)}"
                     ),
                     new LabeledTextDynamicPropertiesToolbarComponent(
                         document.Pages,
-                        textBindingPath: nameof(IPageCollectionModel.Count),
-                        loc: CoreLoc.Translated,
-                        labelBindingPath: nameof(CoreLoc.Translated.StrPagesColon),
-                        textLeftAligned: false
+                        bindingPath: nameof(IPagesCollection.Count),
+                        localizationSource: CoreLoc.Translated,
+                        labelBindingPath: nameof(CoreLoc.Translated.StrPagesColon)
                     ),
                     new InsertBlankPageComponent(
-                        subject: document,
-                        isEditableBindingPath: "IsEditable",
-                        isViewModeBindingPath: nameof(IStudioProjectDocumentModel.IsViewMode),
-                        revuContext
+                        source: document,
+                        canEditPath: "IsEditable",
+                        viewModePath: nameof(IRevuContextModel.IsViewMode),
+                        viewModeSource: revuContext
                     ),
                     new DocumentSecurityDynamicPropertiesToolbarComponent(
                         document.DocumentSecurity,
-                        securityBindingPath: "TODO"
+                        canEdithPath: "TODO"
                     )
                 };
             }

@@ -330,7 +330,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                             // selection may still show mixed colors and the refreshed display can
                             // stay null.
                             if (count.IsEditable &&
-                                count.Style != MeasureCountStyleEnum.Photographic)
+                                count.Style != MeasureCountStyleEnum.Custom)
                             {
                                 count.Color = value.Value;
                             }

@@ -136,32 +136,32 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             {
                 new SubjectLabelLayerFlyoutDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    enabledPropertyName: "IsEditable",
-                    subject: CoreLoc.Translated.StrCount,
-                    dataSource: new LayersDataSource(activeDocument),
-                    createNewLayerVM: new CreateNewLayerDialogViewModel(activeDocument, sourceObject),
-                    flyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Count,
-                    subjectPropertyName: "Subject",
-                    layerPropertyName: "Layer",
-                    itemsPropertyName: "Items",
-                    labelPropertyName: "Label",
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrCount,
+                    layersDataSourceObject: new LayersDataSource(activeDocument),
+                    createNewLayerDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, sourceObject),
+                    imageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Count,
+                    subjectPath: "Subject",
+                    layerPath: "Layer",
+                    layersDataSourcePath: "Items",
+                    labelPath: "Label",
                     canAddToToolChest: canAddToToolChest,
-                    layerMenuIsEnabled: canSelectLayer,
-                    disableWorking: !(activeDocument is IStudioSessionDocumentModel)),
+                    canSelectLayer: canSelectLayer,
+                    canAddNewLayer: !(activeDocument is IStudioSessionDocumentModel)),
 
                 new CountStyleDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    stylePropertyName: "Style",
-                    colorPropertyName: "Color",
-                    enabledPropertyName: "IsEditable",
-                    suggestedTitle: CoreLoc.Translated.StrIcon,
+                    stylePath: "Style",
+                    colorPath: "Color",
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrIcon,
                     transactionManager: batchSource.TransactionManager),
 
                 new OpacityDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    opacityPropertyName: "Opacity",
-                    enabledPropertyName: "IsEditable",
-                    suggestedTitle: CoreLoc.Translated.StrOpacity,
+                    bindingPath: "Opacity",
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrOpacity,
                     transactionManager: batchSource.TransactionManager),
 
                 new TextDynamicPropertiesToolbarComponent(
@@ -172,47 +172,47 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
                 new NumUpDownDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    valuePropertyName: "IconScale",
-                    enabledPropertyName: "IsEditable",
-                    suggestedTitle: CoreLoc.Translated.StrScale,
-                    minVal: 10,
-                    maxVal: 500,
-                    step: 10D,
-                    showThousandsSeparator: false,
-                    decimalPlaces: 0,
+                    bindingPath: "IconScale",
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrScale,
+                    minimum: 10,
+                    maximum: 500,
+                    increment: 10D,
+                    valueWraps: false,
+                    precision: 0,
                     transactionManager: batchSource.TransactionManager,
-                    format: "{0}",
-                    scaleFactor: 100),
+                    stringFormat: "{0}",
+                    factor: 100),
 
                 new CaptionFlyoutDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    enabledPropertyName: "IsEditable",
-                    suggestedTitle: CoreLoc.Translated.StrShowCaption,
-                    showCaptionPropertyName: "ShowCaption",
-                    dataSource: captionOptionsDataSource,
-                    captionOptionsPropertyName: "CaptionOptions"),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrShowCaption,
+                    showCaptionPath: "ShowCaption",
+                    captionOptionsDataSource: captionOptionsDataSource,
+                    captionTypesPath: "CaptionOptions"),
 
                 new CompositeFontStyleDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    enabledPropertyName: "IsEditable",
-                    fontPropertyName: "TextStyle.FontItem",
-                    fontSizePropertyName: "TextStyle.Size",
-                    fontColorPropertyName: "TextStyle.Color",
-                    actionObject: sourceObject,
+                    canEditPath: "IsEditable",
+                    selectedFontPath: "TextStyle.FontItem",
+                    fontSizePath: "TextStyle.Size",
+                    colorPath: "TextStyle.Color",
+                    canEditSource: sourceObject,
                     transactionManager: batchSource.TransactionManager,
-                    disableFontSize: false,
-                    disableControlsWhenShowCaptionFalse: true,
-                    visibilityPropertyNames: new[] { "ShowCaption" }),
+                    isRichText: false,
+                    showFontSize: true,
+                    isVisiblePath: new[] { "ShowCaption" }),
 
                 new SimpleFontStyleDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    itemEnabledPropertyName: "IsEditable",
-                    isBoldPropertyName: "TextStyle.IsBold",
-                    isItalicPropertyName: "TextStyle.IsItalic",
-                    isUnderlinePropertyName: "TextStyle.IsUnderline",
-                    isStrikeThroughPropertyName: "TextStyle.IsStrikeThrough",
-                    actionObject: sourceObject,
-                    visibilityPropertyNames: new[] { "ShowCaption" })
+                    canEditPath: "IsEditable",
+                    isBoldPath: "TextStyle.IsBold",
+                    isItalicPath: "TextStyle.IsItalic",
+                    isUnderlinedPath: "TextStyle.IsUnderline",
+                    isStrikeThroughPath: "TextStyle.IsStrikeThrough",
+                    canEditSource: sourceObject,
+                    isVisiblePath: new[] { "ShowCaption" })
             };
 
             var measureComponent = new MeasureUnitsDynamicPropertiesToolbarComponent(unitsViewModel, "IsEditable");
@@ -232,8 +232,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 // construction.
                 dynamicPropertyComponentsList.Add(new CompositeMeasurementTotalsDynamicPropertiesToolbarComponent(
                     sourceObject: sourceObject,
-                    isLabelEnabledPropertyName: "IsEditable",
-                    measurementTotals: measurementTotals));
+                    canEditPath: "IsEditable",
+                    measureTotals: measurementTotals));
             }
 
             // Assigned once, after every insertion, so consumers never see a partially built list.
