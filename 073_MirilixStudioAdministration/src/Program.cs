@@ -128,7 +128,7 @@ namespace Mirilix.Studio.Administration
       {
         model.LoadDatabaseSettings();
 
-        Preferences lXPrefs = new Preferences(model);
+        ControlPanel.Preferences lXPrefs = new ControlPanel.Preferences(model);
         if (displaySMTPSettings)
         {
           // Switching pages waits for Shown so that the form's controls exist before the SMTP page

@@ -201,5 +201,23 @@ namespace Mirilix.Studio.Administration.Properties {
                 return ResourceManager.GetString("ValidateTestResultDescription", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Job Queue Settings
+        /// </summary>
+        internal static string JobQueueSettings {
+            get {
+                return ResourceManager.GetString("JobQueueSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Portal Settings
+        /// </summary>
+        internal static string PortalSettings {
+            get {
+                return ResourceManager.GetString("PortalSettings", resourceCulture);
+            }
+        }
     }
 }

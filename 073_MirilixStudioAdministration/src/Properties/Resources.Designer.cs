@@ -77,5 +77,105 @@ namespace Mirilix.Studio.Administration.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+    
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DB_Studio {
+            get {
+                return ResourceManager.GetString("DB_Studio", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string err_Run_Loop {
+            get {
+                return ResourceManager.GetString("err_Run_Loop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string log_Run_Loop {
+            get {
+                return ResourceManager.GetString("log_Run_Loop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_Check_File_Exists {
+            get {
+                return ResourceManager.GetString("msg_Check_File_Exists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_Could_Not_Be_Found {
+            get {
+                return ResourceManager.GetString("msg_Could_Not_Be_Found", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_Error_Loading_From {
+            get {
+                return ResourceManager.GetString("msg_Error_Loading_From", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_Error_No_BB_Studio_Install_Prompt {
+            get {
+                return ResourceManager.GetString("msg_Error_No_BB_Studio_Install_Prompt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_No {
+            get {
+                return ResourceManager.GetString("msg_No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_No_Studio_Folder {
+            get {
+                return ResourceManager.GetString("msg_No_Studio_Folder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string msg_Studio_Encrytion_Key {
+            get {
+                return ResourceManager.GetString("msg_Studio_Encrytion_Key", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string t_Error {
+            get {
+                return ResourceManager.GetString("t_Error", resourceCulture);
+            }
+        }
     }
 }

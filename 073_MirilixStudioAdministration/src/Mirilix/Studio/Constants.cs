@@ -47,6 +47,27 @@ namespace Mirilix.Studio
         public const string DEFAULT_PROXY_SERVICE_DISPLAY_NAME = "Mirilix Studio Proxy Service";
 
         /// <summary>
+        /// The system name of the Enterprise server emailer service
+        /// </summary>
+        public const string EmailerServiceName = "BBStudioEmailerSvc";
+        /// <summary>
+        /// The system name of the Enterprise server job queue service
+        /// </summary>
+        public const string JobQueueServiceName = DEFAULT_JOB_QUEUE_SERVICE_NAME;
+        /// <summary>
+        /// The IIS site that hosts the server's back-end services
+        /// </summary>
+        public const string BackendServicesSiteName = DEFAULT_SITE_NAME;
+        /// <summary>
+        /// The IIS application pool that runs the portal
+        /// </summary>
+        public const string PortalAppPool = DEFAULT_APPLICATION_POOL_NAME;
+        /// <summary>
+        /// The folder under the install folder that holds the programs
+        /// </summary>
+        public const string BinDirectory = "Bin";
+
+        /// <summary>
         /// The value stored in the enterprise database setup table representing the database's current version
         /// </summary>
         public const string CURRENT_DATABASE_VERSION = "Mirilix-Studio-Enterprise/3.0";
