@@ -33,11 +33,6 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     public JobQueueConfigPage ()
       : base() {
       this.InitializeComponent();
-
-      DaysToRetainDeletedSession.Maximum = GlobalSettings.JobQueueSettings.MAX_DAYS_TO_RETAIN_DELETED_SESSION;
-      DaysToRetainDeletedSession.Minimum = GlobalSettings.JobQueueSettings.MIN_DAYS_TO_RETAIN_DELETED_SESSION;
-      PollingInterval.Maximum = GlobalSettings.JobQueueSettings.MAX_POLLING_INTERVAL_MINUTES;
-      PollingInterval.Minimum = GlobalSettings.JobQueueSettings.MIN_POLLING_INTERVAL_MINUTES;
     }
 
     public JobQueueConfigPage (IPreferences pPreferences, JobQueueConfigModel pModel)
@@ -171,6 +166,8 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         // DaysToRetainDeletedSession
         // 
         this.DaysToRetainDeletedSession.Location = new System.Drawing.Point(256, 23);
+        this.DaysToRetainDeletedSession.Maximum = GlobalSettings.JobQueueSettings.MAX_DAYS_TO_RETAIN_DELETED_SESSION;
+        this.DaysToRetainDeletedSession.Minimum = GlobalSettings.JobQueueSettings.MIN_DAYS_TO_RETAIN_DELETED_SESSION;
         this.DaysToRetainDeletedSession.Name = "DaysToRetainDeletedSession";
         this.DaysToRetainDeletedSession.Size = new System.Drawing.Size(75, 22);
         this.DaysToRetainDeletedSession.TabIndex = 0;
@@ -196,6 +193,8 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         // PollingInterval
         // 
         this.PollingInterval.Location = new System.Drawing.Point(256, 51);
+        this.PollingInterval.Maximum = GlobalSettings.JobQueueSettings.MAX_POLLING_INTERVAL_MINUTES;
+        this.PollingInterval.Minimum = GlobalSettings.JobQueueSettings.MIN_POLLING_INTERVAL_MINUTES;
         this.PollingInterval.Name = "PollingInterval";
         this.PollingInterval.Size = new System.Drawing.Size(75, 22);
         this.PollingInterval.TabIndex = 3;

@@ -35,14 +35,6 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     public PortalConfigPage ()
       : base() {
       this.InitializeComponent();
-
-      ItemsPerPage.Maximum = GlobalSettings.PortalSettings.MAX_ITEMS_PER_PAGE;
-      ItemsPerPage.Minimum = GlobalSettings.PortalSettings.MIN_ITEMS_PER_PAGE;
-      MaxColumnLength.Maximum = GlobalSettings.PortalSettings.MAX_LENGTH_COLUMN_DATA;
-      MaxColumnLength.Minimum = GlobalSettings.PortalSettings.MIN_LENGTH_COLUMN_DATA;
-
-      TimeZone.DisplayMember = "DisplayName";
-      TimeZone.DataSource = TimeZoneInfo.GetSystemTimeZones().ToList();
     }
 
     public PortalConfigPage (IPreferences pPreferences, PortalConfigModel pModel)
@@ -92,7 +84,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
       MaxColumnLength.Value = Math.Min(Math.Max(Model.MaxColumnLength, (int)MaxColumnLength.Minimum), (int)MaxColumnLength.Maximum);
 
       // A stored zone this machine does not know leaves the selection as it is
-      TimeZoneInfo oZone = ((System.Collections.Generic.List<TimeZoneInfo>)TimeZone.DataSource).FirstOrDefault(z => z.Id == Model.TimeZoneId);
+      TimeZoneInfo oZone = TimeZone.Items.OfType<TimeZoneInfo>().FirstOrDefault(z => z.Id == Model.TimeZoneId);
       if (oZone != null)
         TimeZone.SelectedItem = oZone;
 
@@ -188,6 +180,8 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         // ItemsPerPage
         // 
         this.ItemsPerPage.Location = new System.Drawing.Point(256, 23);
+        this.ItemsPerPage.Maximum = GlobalSettings.PortalSettings.MAX_ITEMS_PER_PAGE;
+        this.ItemsPerPage.Minimum = GlobalSettings.PortalSettings.MIN_ITEMS_PER_PAGE;
         this.ItemsPerPage.Name = "ItemsPerPage";
         this.ItemsPerPage.Size = new System.Drawing.Size(75, 22);
         this.ItemsPerPage.TabIndex = 0;
@@ -205,6 +199,8 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         // MaxColumnLength
         // 
         this.MaxColumnLength.Location = new System.Drawing.Point(256, 51);
+        this.MaxColumnLength.Maximum = GlobalSettings.PortalSettings.MAX_LENGTH_COLUMN_DATA;
+        this.MaxColumnLength.Minimum = GlobalSettings.PortalSettings.MIN_LENGTH_COLUMN_DATA;
         this.MaxColumnLength.Name = "MaxColumnLength";
         this.MaxColumnLength.Size = new System.Drawing.Size(75, 22);
         this.MaxColumnLength.TabIndex = 2;
@@ -239,6 +235,8 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         // TimeZone
         // 
         this.TimeZone.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+        this.TimeZone.DisplayMember = "DisplayName";
+        this.TimeZone.Items.AddRange(TimeZoneInfo.GetSystemTimeZones().ToArray());
         this.TimeZone.Location = new System.Drawing.Point(256, 79);
         this.TimeZone.Name = "TimeZone";
         this.TimeZone.Size = new System.Drawing.Size(230, 24);
