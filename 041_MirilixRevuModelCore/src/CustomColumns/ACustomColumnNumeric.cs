@@ -2,8 +2,10 @@
 // totals flag and read them back in Clone; 189's CustomColumnPDFDataConverter and 066's
 // CustomColumnUIStringExtensions/CurrencyValueConverter read them. The two enums hold the names those callers use:
 // the currencies are the engine's eleven (034's BSIColumnItemNumeric.BSIColumnItemNumberCurrency, the names stored
-// in documents), the formats those of CustomColumnUIStringExtensions (Normal, Currency, Percent, in the engine's
-// order Normal, Currency, Percentage).
+// in documents), then Bitcoin (the engine's next) and the others that 066's NumericPropertiesViewModel offers; the
+// formats those of CustomColumnUIStringExtensions (Normal, Currency, Percent, in the engine's order Normal, Currency,
+// Percentage), then Integer, Fractional and Automatic, which 066's NumericPropertiesViewModel and
+// NumericFormatValueConverter offer.
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
 namespace Mirilix.Revu.Model.Core.CustomColumns
@@ -18,7 +20,10 @@ namespace Mirilix.Revu.Model.Core.CustomColumns
         {
             Normal,
             Currency,
-            Percent
+            Percent,
+            Integer,
+            Fractional,
+            Automatic
         }
 
         public enum Currency
@@ -33,7 +38,13 @@ namespace Mirilix.Revu.Model.Core.CustomColumns
             Peseta,
             Pound,
             Wan,
-            Yen
+            Yen,
+            Bitcoin,
+            IndianRupee,
+            SwissFrank,
+            AustralianDollar,
+            CanadianDollar,
+            ChineseYuan
         }
 
         protected ACustomColumnNumeric(string pName,

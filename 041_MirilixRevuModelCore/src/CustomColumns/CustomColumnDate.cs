@@ -27,7 +27,7 @@ namespace Mirilix.Revu.Model.Core.CustomColumns
         public string Format { get; }
 
         /// <summary>
-        ///     Default Date Style (None, Current, Custom)
+        ///     Default Date Style (None, Current, Custom, DateCreated)
         /// </summary>
         public DefaultStyle SelectedDefaultStyle { get; }
         /// <summary>
@@ -48,7 +48,8 @@ namespace Mirilix.Revu.Model.Core.CustomColumns
         {
             None,
             Current,
-            Custom
+            Custom,
+            DateCreated
         }
     }
 }

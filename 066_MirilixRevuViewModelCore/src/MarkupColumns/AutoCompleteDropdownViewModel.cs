@@ -6,6 +6,7 @@ using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns;
+using DradeZa.Util;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 {

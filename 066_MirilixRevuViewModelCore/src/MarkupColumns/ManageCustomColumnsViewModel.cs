@@ -12,6 +12,7 @@ using Mirilix.Revu.Model.Core.CustomColumns;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns;
+using DradeZa.Util;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 {
@@ -334,7 +335,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
         private void OnImportExecute(object pArg)
         {
             var openResult = DialogService.ShowOpenFile(null, null, XML_FILE_FILTER, false);
-            if (openResult.Result != BBDialogResult.Ok)
+            if (openResult.Result != BBDialogResult.OK)
             {
                 return;
             }
@@ -375,7 +376,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                     CoreLoc.Translated.StrImportUserDefinedColumns,
                     CoreLoc.Translated.StrQuestionImportUserDefinedColumns,
                     AlertButtons.OkCancel,
-                    AlertIcons.Information) != BBDialogResult.Ok)
+                    AlertIcons.Information) != BBDialogResult.OK)
                 {
                     return;
                 }
@@ -409,7 +410,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
             }
 
             var saveResult = DialogService.ShowSaveFile(null, null, XML_FILE_FILTER);
-            if (saveResult.Result != BBDialogResult.Ok)
+            if (saveResult.Result != BBDialogResult.OK)
             {
                 return;
             }
@@ -450,7 +451,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                 CoreLoc.Translated.StrApplyColumnTemplate, 
                 CoreLoc.Translated.StrClickOKToApplyTheUserDefinedColumns,
                 AlertButtons.OkCancel,
-                AlertIcons.Information) != BBDialogResult.Ok)
+                AlertIcons.Information) != BBDialogResult.OK)
             {
                 return;
             }
@@ -470,7 +471,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                 CoreLoc.Translated.StrClearColumnTemplate, 
                 CoreLoc.Translated.StrClickOkToRevertBackToUsingOnlyTheStandardColumns,
                 AlertButtons.OkCancel,
-                AlertIcons.Information) != BBDialogResult.Ok)
+                AlertIcons.Information) != BBDialogResult.OK)
             {
                 return;
             }

@@ -4,7 +4,6 @@ using System.Globalization;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.CustomColumns;
-using Mirilix.Types.Core.Enums.DeviceIndependentEnums;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 {
@@ -20,7 +19,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
         private static readonly Dictionary<string, ACustomColumnNumeric.NumberFormat> _stringConversions = new Dictionary<string, ACustomColumnNumeric.NumberFormat>()
         {
             {ACustomColumnNumeric.NumberFormat.Fractional.ToUIString(), ACustomColumnNumeric.NumberFormat.Fractional },
-            {ACustomColumnNumeric.NumberFormat.Decimal.ToUIString(), ACustomColumnNumeric.NumberFormat.Decimal },
+            {ACustomColumnNumeric.NumberFormat.Normal.ToUIString(), ACustomColumnNumeric.NumberFormat.Normal },
             {ACustomColumnNumeric.NumberFormat.Automatic.ToUIString(), ACustomColumnNumeric.NumberFormat.Automatic }
         };
 

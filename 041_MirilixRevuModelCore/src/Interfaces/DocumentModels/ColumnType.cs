@@ -28,6 +28,10 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 		/// <summary>
 		/// A column that contains a formula.
 		/// </summary>
-		Formula
+		Formula,
+		/// <summary>
+		/// A numeric column shown as an amount of money.
+		/// </summary>
+		Currency
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Mirilix.Core.Analytics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
@@ -13,7 +12,8 @@ using Mirilix.Revu.Model.Core.CustomColumns;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
 {
@@ -223,7 +223,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
                     // The selection is cleared first so it never points at an item that has been
                     // replaced.
                     ChoiceItems.Repopulate(newList);
-                    UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.ColumnCreation, "ImportChoiceOptions");
+                    UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.CustomColumns, "ImportChoiceOptions");
                 }
             }
             catch ( Exception )

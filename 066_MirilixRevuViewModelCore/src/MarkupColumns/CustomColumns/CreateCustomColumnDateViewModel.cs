@@ -64,8 +64,8 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         private static readonly IEnumerable<DropDownItem<CustomColumnDate.DefaultStyle>> _defaultStyleOptions = new[]
         {
             new DropDownItem<CustomColumnDate.DefaultStyle>(
-                CustomColumnDate.DefaultStyle.Today,
-                CustomColumnDate.DefaultStyle.Today.ToUIString()),
+                CustomColumnDate.DefaultStyle.Current,
+                CustomColumnDate.DefaultStyle.Current.ToUIString()),
 
             new DropDownItem<CustomColumnDate.DefaultStyle>(
                 CustomColumnDate.DefaultStyle.DateCreated,
@@ -129,7 +129,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         public CreateCustomColumnDateViewModel()
         {
             Format = CoreLoc.Regional.StrMMddyy;
-            DefaultStyle = CustomColumnDate.DefaultStyle.Today;
+            DefaultStyle = CustomColumnDate.DefaultStyle.Current;
             CustomDate = DateTime.Now;
         }
 

@@ -7,6 +7,7 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.Model.Core.CustomColumns;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
+using DradeZa.Util;
 using ColumnType = Mirilix.Revu.Model.Core.Interfaces.DocumentModels.ColumnType;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
@@ -82,7 +83,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
                 var expressionEvaluator = new ExpressionEvaluator();
                 // A stored expression that fails to parse or convert is ignored, and the editor
                 // opens with an empty expression.
-                expressionEvaluator.Parse(pColumn.Expression);  // No validation needed
+                expressionEvaluator.Parse(pColumn.Expression, false);  // No validation needed
 
                 // Turns stored column keys into display names. ToDictionary throws if two terms
                 // share a key, and that case also ends in the empty catch.

@@ -144,7 +144,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         /// Every field gets the same new formatter, so all three always show the same number of
         /// decimal places.
         /// </summary>
-        private void NumericViewModelOnDecimalPlacesChanged(object sender, EventArgs eventArgs)
+        private void NumericViewModelOnDecimalPlacesChanged(object sender, System.EventArgs eventArgs)
         {
             var formatter = GetCurrentFormatter();
             MinFieldVM.Formatter = formatter;

@@ -39,7 +39,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
             new DropDownItem<NumberFormat>[]
             {
                 new DropDownItem<NumberFormat>(NumberFormat.Currency, NumberFormat.Currency.ToUIString()),
-                new DropDownItem<NumberFormat>(NumberFormat.Decimal, NumberFormat.Decimal.ToUIString()),
+                new DropDownItem<NumberFormat>(NumberFormat.Normal, NumberFormat.Normal.ToUIString()),
                 new DropDownItem<NumberFormat>(NumberFormat.Integer, NumberFormat.Integer.ToUIString()),
             };
 
@@ -64,7 +64,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
                     RaisePropertyChanged("DecimalPlaces");
                     // Raised after the new value is stored, so handlers that read DecimalPlaces
                     // see the updated count.
-                    DecimalPlacesChanged?.Invoke(this, EventArgs.Empty);
+                    DecimalPlacesChanged?.Invoke(this, System.EventArgs.Empty);
                 }
             }
         }
@@ -88,15 +88,15 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         private static readonly IEnumerable<DropDownItem<Currency>> _currencyOptions =
             new DropDownItem<Currency>[]
             {
-                new DropDownItem<Currency>(Currency.USDollar, Currency.USDollar.ToUIString()),
+                new DropDownItem<Currency>(Currency.Dollar, Currency.Dollar.ToUIString()),
                 new DropDownItem<Currency>(Currency.Euro, Currency.Euro.ToUIString()),
-                new DropDownItem<Currency>(Currency.BritishPound, Currency.BritishPound.ToUIString()),
+                new DropDownItem<Currency>(Currency.Pound, Currency.Pound.ToUIString()),
                 new DropDownItem<Currency>(Currency.IndianRupee, Currency.IndianRupee.ToUIString()),
                 new DropDownItem<Currency>(Currency.Yen, Currency.Yen.ToUIString()),
                 new DropDownItem<Currency>(Currency.SwissFrank, Currency.SwissFrank.ToUIString()),
                 new DropDownItem<Currency>(Currency.AustralianDollar, Currency.AustralianDollar.ToUIString()),
                 new DropDownItem<Currency>(Currency.CanadianDollar, Currency.CanadianDollar.ToUIString()),
-                new DropDownItem<Currency>(Currency.SwedishKrona, Currency.SwedishKrona.ToUIString()),
+                new DropDownItem<Currency>(Currency.Krona, Currency.Krona.ToUIString()),
                 new DropDownItem<Currency>(Currency.Bitcoin, Currency.Bitcoin.ToUIString()),
                 new DropDownItem<Currency>(Currency.ChineseYuan, Currency.ChineseYuan.ToUIString()),
             };
@@ -122,7 +122,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         {
             // Setting DecimalPlaces here raises DecimalPlacesChanged, but no one has subscribed
             // yet.
-            Format = NumberFormat.Decimal;
+            Format = NumberFormat.Normal;
             CurrencySymbol = Currency.Euro;
             DecimalPlaces = 2;
             IncludeInTotals = false;
