@@ -273,8 +273,9 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
             {
                 case AddOrModify.Add:
                     // A new column's display index is the current count, so it goes at the end; -1
-                    // marks it as having no original index.
-                    var newColumn = _selectedViewModel.CreateCustomColumn(Name, _columnList.CustomColumns.Count, ColumnLoadStatus.Loaded, -1);
+                    // marks it as having no original index, and Added has the document's column
+                    // update create it in the catalog.
+                    var newColumn = _selectedViewModel.CreateCustomColumn(Name, _columnList.CustomColumns.Count, ColumnLoadStatus.Added, -1);
                     _columnList.CustomColumns.Add(newColumn);
 
                     break;
