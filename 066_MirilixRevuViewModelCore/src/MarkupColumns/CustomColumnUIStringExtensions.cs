@@ -28,6 +28,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                 case CustomColumnDate.DefaultStyle.None:    return CoreLoc.Translated.StrNone1;
                 case CustomColumnDate.DefaultStyle.Current: return CoreLoc.Translated.StrCurrent;
                 case CustomColumnDate.DefaultStyle.Custom:  return CoreLoc.Translated.StrCustom;
+                case CustomColumnDate.DefaultStyle.DateCreated: return CoreLoc.Translated.StrDateCreated;
                 default: return pValue.ToString();
             }
         }
@@ -42,6 +43,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                 case NumberFormat.Currency: return CoreLoc.Translated.StrNumericCurrency;
                 case NumberFormat.Normal:   return CoreLoc.Translated.StrCursorNormal;
                 case NumberFormat.Percent:  return CoreLoc.Translated.StrNumericPercentage;
+                case NumberFormat.Automatic: return CoreLoc.Translated.StrAutomatic;
                 default: return pValue.ToString();
             }
         }
