@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using DradeZa;
-using DradeZa.VS.Controls;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Client

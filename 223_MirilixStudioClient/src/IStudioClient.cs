@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.Data.ResponseObjects;
 using DradeZa.Annotations;
-using Mirilix.Studio.Client.Sessions.SessionEventHandlers;
+using static Mirilix.Studio.Client.Sessions.SessionEventHandlers;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Core.Graphics;
 

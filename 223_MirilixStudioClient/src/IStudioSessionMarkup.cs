@@ -1,14 +1,7 @@
 using System.Collections.Generic;
 using DradeZa.Remote;
-using Mirilix.Studio.Client.AdvanceRecordView;
-using Mirilix.Studio.Client.DocumentDownload;
-using Mirilix.Studio.Client.Markups;
-using Mirilix.Studio.Client.MarkupUpload;
 using Mirilix.Studio.Client.Properties;
-using Mirilix.Studio.CommonLibCore.Interfaces;
-using Mirilix.Studio.Data.Communications.HttpRequests;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.ExtensionMethods;
 
 namespace Mirilix.Studio.Client
 {

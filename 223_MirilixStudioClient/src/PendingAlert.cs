@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.API.Model.Requests;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Studio.API.Model;
 using Newtonsoft.Json;

@@ -4,20 +4,13 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Core.Graphics.Annotations;
 using Mirilix.Core.Utilities;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
-using DradeZa.Model;
 using DradeZa.Remote;
 using DradeZa.Util;
-using Mirilix.Studio.API.Model.Groups;
 using Mirilix.Studio.API.Model.SessionMarkups;
 using Mirilix.Studio.API.Model.Sessions;
-using Mirilix.Studio.API.Model.Sessions.SessionDto;
-using Mirilix.Studio.API.Resources;
-using Mirilix.Studio.API.Service;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.User.User;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client

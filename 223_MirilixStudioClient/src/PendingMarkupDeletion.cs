@@ -1,9 +1,7 @@
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
-using Mirilix.Studio.API.Service;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.User.User;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client

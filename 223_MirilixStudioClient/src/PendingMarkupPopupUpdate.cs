@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.User.User;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client

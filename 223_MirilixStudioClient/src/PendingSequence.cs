@@ -4,13 +4,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
-using Mirilix.Core.Utilities.Collaboration.CEvents;
 using DradeZa.Util;
-using Mirilix.Studio.API.Model.Sessions.SessionDto;
-using Mirilix.Studio.API.Resources;
-using Mirilix.Studio.API.Service;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.User.User;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client

@@ -1,14 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Client.Dtos.SessionPipeline;
-using Mirilix.Studio.Client.MarkupUpload;
-using Mirilix.Studio.Client.Sequences;
-using Mirilix.Studio.Communications.HTTP.Pdf3d;
-using Mirilix.Studio.CommonLibCore.ExtensionMethods;
-using Mirilix.Studio.CommonLibCore.Interfaces;
-using Mirilix.Studio.Communications.HTTP.Enums;
-using Mirilix.Studio.Communications.HTTP.Request;
-using Mirilix.Studio.Dtos.CommonModelConversion;
 using Chat = Mirilix.Studio.Communications.HTTP.Body.Session.Chat;
 
 namespace Mirilix.Studio.Client

@@ -1,9 +1,6 @@
 using DradeZa;
-using DradeZa.Codecs;
-using DradeZa.Content;
 using DradeZa.Remote;
 using DradeZa.Util;
-using DradeZa.Views.Collab;
 using System;
 using System.Collections;
 using System.Collections.Generic;

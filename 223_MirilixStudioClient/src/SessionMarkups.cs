@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Annotations;
-using Mirilix.Studio.Data.RequestObjects;
 using Mirilix.Studio.Data.ResponseObjects;
 using System;
 using System.Collections.Concurrent;
@@ -11,21 +10,12 @@ using System.Text;
 using System.Threading;
 using DradeZa.Remote;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Core;
 using System.Diagnostics;
-using Mirilix.Core.Utilities.Collaboration.Model;
 using Mirilix.Core.PDF;
-using Mirilix.Studio.Client.Utils;
-using Mirilix.Core.Core;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Studio.API.Common.Request;
-using Mirilix.Studio.API.Common.Transfer;
-using Mirilix.Studio.API.Common.Response;
 using Mirilix.Studio.API.Model;
-using DradeZa.Collaboration;
 using System.Threading.Tasks;
-using Mirilix.Studio.Client.Connector;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client

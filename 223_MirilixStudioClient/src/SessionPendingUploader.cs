@@ -7,14 +7,11 @@ using System.Threading.Tasks;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Remote;
-using Mirilix.Studio.API.Client.Services;
 using Mirilix.Studio.API.Model;
-using Mirilix.Studio.API.Model.Pending;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Cache.Services;
 using static Mirilix.Studio.Client.Sessions.SessionEventHandlers;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.Net;
 
 namespace Mirilix.Studio.Client
 {

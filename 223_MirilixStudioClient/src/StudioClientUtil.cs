@@ -1,9 +1,5 @@
 using System;
 using Microsoft.Win32;
-using Mirilix.Studio.Client.Controls.Filter;
-using Mirilix.Studio.Client.Controls.Grid;
-using Mirilix.Studio.Client.Controls.Sharing.SessionView;
-using Mirilix.Studio.Client.Controls.Chatting.ViewModels;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Utilities;
 using System.Net.Http;

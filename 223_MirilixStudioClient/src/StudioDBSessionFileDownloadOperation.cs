@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using DradeZa.Remote;
-using Mirilix.Studio.Client.Models;
 using Mirilix.Studio.Client.Sessions;
 
 namespace Mirilix.Studio.Client

@@ -6,6 +6,8 @@ using System.Text;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Core.Utilities.Collaboration;
 using System.Globalization;
+using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
+using StudioException = Mirilix.Core.Utilities.Collaboration.StudioException;
 
 namespace Mirilix.Studio.Client
 {

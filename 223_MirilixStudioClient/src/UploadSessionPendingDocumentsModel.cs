@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Core.Utilities.Collaboration.Data.ResponseObjects;
 using DradeZa.Remote;
-using Mirilix.Studio.Client.API.SessionDocuments;
 using Amazon.S3;
 using Amazon.Runtime;
 using System.Threading;

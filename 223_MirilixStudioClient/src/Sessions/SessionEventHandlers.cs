@@ -10,7 +10,6 @@ using BCrypt.Net;
 
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
-using Mirilix.Core.PDF.DictProxies;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa;
@@ -18,11 +17,8 @@ using DradeZa.Annotations;
 using DradeZa.Measurement;
 using DradeZa.PDFGraphics3D;
 using DradeZa.Remote;
-using DradeZa.Serialization.External.Markup;
-using DradeZa.SignalR;
 using DradeZa.Util;
 using Mirilix.Studio.API.Client;
-using Mirilix.Studio.API.Common;
 using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.Sessions

@@ -16,6 +16,20 @@ namespace Mirilix.Utilities.Collaboration
     /// </summary>
     public class CClient : ASocketBase
     {
+        #region CONSTANTS
+
+        /// <summary>
+        /// The id read for a user, token, document or page that a packet does not carry.
+        /// </summary>
+        public const Int32 DefaultInvalidID = -1;
+
+        /// <summary>
+        /// The sort key read for a markup whose packet carries none.
+        /// </summary>
+        public const Double DefaultInvalidSortKey = -1;
+
+        #endregion
+
         #region VARIABLES
 
         private readonly String m_sTcpHost;
