@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Security.Principal;
+using Mirilix.Studio.Client.SDK;
 
 namespace Mirilix.Studio.Client
 {
@@ -531,6 +532,34 @@ namespace Mirilix.Studio.Client
                 m_oServerConfigs.active.RequestedAuthMode = value;
                 Save();
             }
+        }
+
+        /// <summary>
+        /// The requested mode as the sign-in code names it: Active Directory or Studio credentials.
+        /// </summary>
+        StudioCredentialType ICredentialsProvider.RequestedAuthMode
+        {
+            get
+            {
+                return RequestedAuthMode == RequestedAuthenticationMode.ActiveDirectoryCredentialsOnly
+                    ? StudioCredentialType.ActiveDirectoryCredentialsOnly
+                    : StudioCredentialType.StudioCredentialsOnly;
+            }
+            set
+            {
+                RequestedAuthMode = value == StudioCredentialType.ActiveDirectoryCredentialsOnly
+                    ? RequestedAuthenticationMode.ActiveDirectoryCredentialsOnly
+                    : RequestedAuthenticationMode.StudioCredentialsOnly;
+            }
+        }
+
+        /// <summary>
+        /// Stores the e-mail and password for the active server, remembering the password, under the
+        /// mode already requested.
+        /// </summary>
+        void ICredentialsProvider.UpdateCredentials(string pEmail, string pPassword)
+        {
+            UpdateCredentials(pEmail, pPassword, true, RequestedAuthMode);
         }
 
         /// <summary>
