@@ -7,37 +7,37 @@ namespace Mirilix.Studio
     /// </summary>
     public static class CCommandList
     {
-        public const string CreateAccount = CCommands.CMD_CREATE_ACCOUNT;
-        public const string UpdateAccount = CCommands.CMD_UPDATE_ACCOUNT;
-        public const string ChangePassword = CCommands.CMD_CHANGE_PASSWORD;
-        public const string Login = CCommands.CMD_LOGIN;
+        public const string CreateAccount = SocketCommands.CreateAccount;
+        public const string UpdateAccount = SocketCommands.UpdateAccount;
+        public const string ChangePassword = SocketCommands.ChangePassword;
+        public const string Login = SocketCommands.Login;
         public const string Logout = CCommands.CMD_LOGOUT;
-        public const string LogoutSync = CCommands.CMD_LOGOUT_SYNC;
+        public const string LogoutSync = SocketCommands.Logout;
         public const string Test = CCommands.CMD_TEST;
         public const string BroadcastMessage = CCommands.CMD_BROADCAST_MESSAGE;
-        public const string CreateSession = CCommands.CMD_CREATE_SESSION;
-        public const string JoinSession = CCommands.CMD_JOIN_SESSION;
+        public const string CreateSession = SocketCommands.CreateSession;
+        public const string JoinSession = SocketCommands.JoinSession;
         public const string ExitSession = CCommands.CMD_EXIT_SESSION;
-        public const string ExitSessionSync = CCommands.CMD_EXIT_SESSION_SYNC;
-        public const string UpdateSession = CCommands.CMD_UPDATE_SESSION;
-        public const string FinalizeSession = CCommands.CMD_FINISH_SESSION;
-        public const string GetSessionName = CCommands.CMD_GET_SESSION_NAME;
-        public const string Chat = CCommands.CMD_CHAT;
-        public const string RefreshDocuments = CCommands.CMD_REFRESH_DOCUMENTS;
-        public const string RefreshPosition = CCommands.CMD_REFRESH_POSITION;
-        public const string SetFollowee = CCommands.CMD_SET_FOLLOWEE;
-        public const string FollowMe = CCommands.CMD_FOLLOW_ME;
-        public const string Invite = CCommands.CMD_INVITE;
-        public const string LoseMyPassword = CCommands.CMD_LOST_PASSWORD;
-        public const string UpdateAttendeeAccess = CCommands.CMD_UPDATE_ATTENDEE_ACCESS;
-        public const string SetAttendeeStatusMessage = CCommands.CMD_SET_ATTENDEE_STATUS_MESSAGE;
-        public const string NotifyMarkup = CCommands.CMD_NOTIFY_MARKUP;
-        public const string NotifyMarkupBatch = CCommands.CMD_NOTIFY_MARKUP_BATCH;
-        public const string NotifyMarkupOrderUpdate = CCommands.CMD_NOTIFY_MARKUP_ORDER_UPDATE;
-        public const string Notify3DView = CCommands.CMD_NOTIFY_3D_VIEW;
-        public const string NotifyView3DUpdate2D = CCommands.CMD_NOTIFY_VIEW_3D_UPDATE_2D;
-        public const string NotifyPopup = CCommands.CMD_NOTIFY_POPUP;
-        public const string NotifySequences = CCommands.CMD_NOTIFY_SEQUENCES;
+        public const string ExitSessionSync = SocketCommands.ExitSession;
+        public const string UpdateSession = SocketCommands.UpdateSession;
+        public const string FinalizeSession = SocketCommands.FinishSession;
+        public const string GetSessionName = SocketCommands.GetSessionName;
+        public const string Chat = SocketCommands.Chat;
+        public const string RefreshDocuments = SocketCommands.ClientRefreshDocument;
+        public const string RefreshPosition = SocketCommands.ClientPositionUpdate;
+        public const string SetFollowee = SocketCommands.SendFollowSubject;
+        public const string FollowMe = SocketCommands.ClientFollowMe;
+        public const string Invite = SocketCommands.Invite;
+        public const string LoseMyPassword = SocketCommands.LostPassword;
+        public const string UpdateAttendeeAccess = SocketCommands.UpdateAttendeeAccess;
+        public const string SetAttendeeStatusMessage = SocketCommands.SetStatusMessage;
+        public const string NotifyMarkup = SocketCommands.ClientMarkupNotify;
+        public const string NotifyMarkupBatch = SocketCommands.ClientMarkupNotifyBatch;
+        public const string NotifyMarkupOrderUpdate = SocketCommands.ClientMarkupOrderUpdateNotify;
+        public const string Notify3DView = SocketCommands.Client3DViewUpdate;
+        public const string NotifyView3DUpdate2D = SocketCommands.Client3DViewUpdate2DContext;
+        public const string NotifyPopup = SocketCommands.ClientPopupUpdateNotify;
+        public const string NotifySequences = SocketCommands.ClientSequencesNotify;
         public const string Error = CCommands.KEY_ERROR;
     }
 
@@ -46,7 +46,7 @@ namespace Mirilix.Studio
     /// </summary>
     public static class CParamList
     {
-        public const string UserToken = CCommands.KEY_USER_TOKEN;
+        public const string UserToken = SocketFields.UserToken;
         public const string Error = CCommands.KEY_ERROR;
     }
 

@@ -7,19 +7,19 @@ namespace Mirilix.Studio
     /// </summary>
     public static class cHandlerParams
     {
-        public const string USER_TOKEN = CCommands.KEY_USER_TOKEN;
-        public const string SESSION_PUBLIC_ID = CCommands.KEY_SESSION_ID;
-        public const string ATTENDEE_NAME = CCommands.KEY_ATTENDEE_NAME;
+        public const string USER_TOKEN = SocketFields.UserToken;
+        public const string SESSION_PUBLIC_ID = SocketFields.SessionID;
+        public const string ATTENDEE_NAME = SocketFields.AttendeeName;
         public const string STATE = "Code";
-        public const string USER_ID = CCommands.KEY_USER_ID;
-        public const string CHAT_ID = CCommands.KEY_CHAT_ID;
-        public const string TIME = CCommands.KEY_TIME_STAMP;
-        public const string EVENT = CCommands.KEY_CHAT_TYPE;
-        public const string CONTENT = CCommands.KEY_CHAT_MESSAGE;
-        public const string DOCUMENT_ID = CCommands.KEY_DOCUMENT_ID;
-        public const string PAGE_POSITION = CCommands.KEY_PAGE_POSITION;
-        public const string THREED_POSITION = CCommands.KEY_3D_POSITION;
-        public const string CURSOR_POSITION = CCommands.KEY_CURSOR_POSITION;
+        public const string USER_ID = SocketFields.UserID;
+        public const string CHAT_ID = SocketFields.ChatID;
+        public const string TIME = SocketFields.Timestamp;
+        public const string EVENT = SocketFields.ChatType;
+        public const string CONTENT = SocketFields.ChatMessage;
+        public const string DOCUMENT_ID = SocketFields.DocumentID;
+        public const string PAGE_POSITION = SocketFields.PagePosition;
+        public const string THREED_POSITION = SocketFields.ThreeDPosition;
+        public const string CURSOR_POSITION = SocketFields.CursorPosition;
         public const string SUBJECT_TOKEN = "SUBJECT_TOKEN";
         public const string NAME = "NAME";
         public const string TIMESTAMP = "TIMESTAMP";

@@ -7,18 +7,18 @@ namespace Mirilix.Studio
     /// </summary>
     public static class CProtocol
     {
-        public const string UserID = CCommands.KEY_USER_ID;
-        public const string FromID = CCommands.KEY_FOLLOWEE_ID;
-        public const string SessionID = CCommands.KEY_SESSION_ID;
-        public const string Name = CCommands.KEY_SESSION_NAME;
-        public const string Permission = CCommands.KEY_SESSION_PERMISSIONS;
-        public const string IsPrivate = CCommands.KEY_SESSION_RESTRICT_ATTENDEES;
-        public const string Notifications = CCommands.KEY_SESSION_EMAIL_NOTIFICATIONS;
-        public const string Version = CCommands.KEY_SESSION_VERSION;
-        public const string Security = CCommands.KEY_SESSION_CONTENT_HOST;
-        public const string Time = CCommands.KEY_TIME_STAMP;
-        public const string Action = CCommands.KEY_ATTENDEE_BOOT_TYPE;
-        public const string Reason = CCommands.KEY_MESSAGE;
+        public const string UserID = SocketFields.UserID;
+        public const string FromID = SocketFields.UserFollowSubject;
+        public const string SessionID = SocketFields.SessionID;
+        public const string Name = SocketFields.SessionName;
+        public const string Permission = SocketFields.SessionPermissions;
+        public const string IsPrivate = SocketFields.SessionRestrictAttendees;
+        public const string Notifications = SocketFields.SessionEmailNotifications;
+        public const string Version = SocketFields.SessionVersion;
+        public const string Security = SocketFields.SessionLocation;
+        public const string Time = SocketFields.Timestamp;
+        public const string Action = SocketFields.AttendeeBootType;
+        public const string Reason = SocketFields.EmailMessage;
         public const string ErrorCode = CCommands.KEY_ERROR_CODE;
         public const string ErrorMessage = CCommands.KEY_ERROR;
     }
@@ -29,8 +29,8 @@ namespace Mirilix.Studio
     public static class CCommandResponses
     {
         public const string ExitSession = CCommands.CMD_EXIT_SESSION;
-        public const string SetFollow = CCommands.CMD_EVENT_FOLLOWEE_UPDATE;
-        public const string UserOut = CCommands.CMD_EVENT_ATTENDEE_UPDATE;
+        public const string SetFollow = SocketCommands.ServerFollowSubjectUpdate;
+        public const string UserOut = SocketCommands.ServerAttendeeUpdate;
     }
 
     /// <summary>
@@ -38,11 +38,11 @@ namespace Mirilix.Studio
     /// </summary>
     public static class CEvents
     {
-        public const string NOTIFY_MARKUP = CCommands.CMD_EVENT_MARKUP_NOTIFY;
-        public const string NOTIFY_MARKUP_BATCH = CCommands.CMD_EVENT_MARKUP_NOTIFY_BATCH;
-        public const string NOTIFY_MARKUP_ORDER_UPDATE = CCommands.CMD_EVENT_MARKUP_ORDER_UPDATE_NOTIFY;
-        public const string NOTIFY_POPUP = CCommands.CMD_EVENT_POPUP_UPDATE_NOTIFY;
-        public const string NOTIFY_3D_VIEW = CCommands.CMD_EVENT_3D_VIEW_NOTIFY;
+        public const string NOTIFY_MARKUP = SocketCommands.ServerMarkupNotify;
+        public const string NOTIFY_MARKUP_BATCH = SocketCommands.ServerMarkupNotifyBatch;
+        public const string NOTIFY_MARKUP_ORDER_UPDATE = SocketCommands.ServerMarkupOrderUpdateNotify;
+        public const string NOTIFY_POPUP = SocketCommands.ServerPopupUpdateNotify;
+        public const string NOTIFY_3D_VIEW = SocketCommands.Server3DViewUpdate;
     }
 
     /// <summary>
@@ -50,8 +50,8 @@ namespace Mirilix.Studio
     /// </summary>
     public static class CResponses
     {
-        public const string LOG_OUT = CCommands.CMD_LOGOUT_SYNC_RESPONSE;
-        public const string LOST_PASSWORD = CCommands.CMD_LOST_PASSWORD_RESPONSE;
+        public const string LOG_OUT = SocketCommands.LogoutResponse;
+        public const string LOST_PASSWORD = SocketCommands.LostPasswordResponse;
     }
 
     public static class CLanguageCodes

@@ -13,10 +13,10 @@ namespace Mirilix.Studio
         /// </summary>
         public static class Commands
         {
-            public const string CREATE_SESSION = CCommands.CMD_CREATE_SESSION_RESPONSE;
-            public const string JOIN_SESSION = CCommands.CMD_JOIN_SESSION_RESPONSE;
-            public const string FINALIZE_SESSION = CCommands.CMD_FINISH_SESSION_RESPONSE;
-            public const string SYNC_SESSION_EXIT = CCommands.CMD_EXIT_SESSION_SYNC_RESPONSE;
+            public const string CREATE_SESSION = SocketCommands.CreateSessionResponse;
+            public const string JOIN_SESSION = SocketCommands.JoinSessionResponse;
+            public const string FINALIZE_SESSION = SocketCommands.FinishSessionResponse;
+            public const string SYNC_SESSION_EXIT = SocketCommands.ExitSessionResponse;
             public const string NOTIFY_IGNORE_COMMENT_OP_TIME_STAMP = "NICOTS";
         }
 
@@ -28,13 +28,13 @@ namespace Mirilix.Studio
             public const string ERROR = CCommands.KEY_ERROR;
             public const string ERROR_CODE = CCommands.KEY_ERROR_CODE;
             public const string ERROR_MESSAGE = CCommands.KEY_ERROR;
-            public const string USER_NAME = CCommands.KEY_ATTENDEE_NAME;
-            public const string SESSION_NAME = CCommands.KEY_SESSION_NAME;
-            public const string SESSION_SECURE_FLAG = CCommands.KEY_SESSION_RESTRICT_ATTENDEES;
-            public const string SESSION_PERMISSIONS = CCommands.KEY_SESSION_PERMISSIONS;
-            public const string SESSION_FILTER_NOTIFY_EMAILS = CCommands.KEY_SESSION_EMAIL_NOTIFICATIONS;
-            public const string SESSION_VERSION = CCommands.KEY_SESSION_VERSION;
-            public const string OP_COMMENT_TIMESTAMP = CCommands.KEY_TIME_STAMP;
+            public const string USER_NAME = SocketFields.AttendeeName;
+            public const string SESSION_NAME = SocketFields.SessionName;
+            public const string SESSION_SECURE_FLAG = SocketFields.SessionRestrictAttendees;
+            public const string SESSION_PERMISSIONS = SocketFields.SessionPermissions;
+            public const string SESSION_FILTER_NOTIFY_EMAILS = SocketFields.SessionEmailNotifications;
+            public const string SESSION_VERSION = SocketFields.SessionVersion;
+            public const string OP_COMMENT_TIMESTAMP = SocketFields.Timestamp;
         }
 
         /// <summary>

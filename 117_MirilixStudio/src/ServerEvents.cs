@@ -11,20 +11,20 @@ namespace Mirilix.Studio
     /// </summary>
     public static class StringData
     {
-        public const string UserToken = CCommands.KEY_USER_TOKEN;
-        public const string Version = CCommands.KEY_USER_VERSION;
-        public const string UserAgent = CCommands.KEY_USER_AGENT;
-        public const string SessionID = CCommands.KEY_SESSION_ID;
-        public const string UserID = CCommands.KEY_USER_ID;
-        public const string MarkupNotification = CCommands.KEY_MARKUP_LIST;
-        public const string MarkupID = CCommands.KEY_MARKUP_ID;
-        public const string DocumentID = CCommands.KEY_DOCUMENT_ID;
-        public const string PageNumber = CCommands.KEY_PAGE_NUMBER;
-        public const string Size = CCommands.KEY_MARKUP_SIZE;
-        public const string Crc = CCommands.KEY_CRC;
-        public const string Type = CCommands.KEY_MARKUP_TYPE;
-        public const string ResourceCount = CCommands.KEY_MARKUP_RES_COUNT;
-        public const string SortKey = CCommands.KEY_MARKUP_SORT_KEY;
+        public const string UserToken = SocketFields.UserToken;
+        public const string Version = SocketFields.UserVersion;
+        public const string UserAgent = SocketFields.UserAgent;
+        public const string SessionID = SocketFields.SessionID;
+        public const string UserID = SocketFields.UserID;
+        public const string MarkupNotification = SocketFields.ChatMarkupArray;
+        public const string MarkupID = SocketFields.MarkupID;
+        public const string DocumentID = SocketFields.DocumentID;
+        public const string PageNumber = SocketFields.PageIndex;
+        public const string Size = SocketFields.MarkupSize;
+        public const string Crc = SocketFields.MarkupCRC;
+        public const string Type = SocketFields.MarkupType;
+        public const string ResourceCount = SocketFields.MarkupResourceCount;
+        public const string SortKey = SocketFields.MarkupSortKey;
     }
 
     /// <summary>
@@ -34,11 +34,11 @@ namespace Mirilix.Studio
     {
         public const string Result = CCommands.KEY_ERROR_CODE;
         public const string Message = CCommands.KEY_ERROR;
-        public const string UserID = CCommands.KEY_USER_ID;
-        public const string Token = CCommands.KEY_USER_TOKEN;
-        public const string UDP_KEY = CCommands.KEY_UDP_KEY;
-        public const string DefaultName = CCommands.KEY_USER_DEFAULT_NAME;
-        public const string UserShowEmail = CCommands.KEY_USER_SHOW_EMAIL;
+        public const string UserID = SocketFields.UserID;
+        public const string Token = SocketFields.UserToken;
+        public const string UDP_KEY = SocketFields.UDPKey;
+        public const string DefaultName = SocketFields.UserDefaultName;
+        public const string UserShowEmail = SocketFields.UserShowEmail;
         public const string NotificationType = CCommands.KEY_MARKUP_NOTIFY_BATCH_TYPE;
     }
 
@@ -47,8 +47,8 @@ namespace Mirilix.Studio
     /// </summary>
     public static class ServerEvents
     {
-        public const string UserTokenLoginReturn = CCommands.CMD_LOGIN_RESPONSE;
-        public const string WebAPIEventMarkup = CCommands.CMD_EVENT_MARKUP_NOTIFY;
+        public const string UserTokenLoginReturn = SocketCommands.LoginResponse;
+        public const string WebAPIEventMarkup = SocketCommands.ServerMarkupNotify;
         public const string WebAPIEventBatchMarkup = "EBMA";
         public const string SessionMarkupAlertNotification = "NewAlertNotification";
     }
@@ -100,9 +100,9 @@ namespace Mirilix.Studio
     public static class cOperationNames
     {
         public const string LOGOUT = "Logout";
-        public const string USER_CONNECTION = CCommands.CMD_EVENT_ATTENDEE_UPDATE;
-        public const string ADD_ATTENDEE = CCommands.CMD_EVENT_ATTENDEE_POSITION_UPDATE;
-        public const string RECEIVE_CHAT_MESSAGE = CCommands.CMD_EVENT_CHAT;
+        public const string USER_CONNECTION = SocketCommands.ServerAttendeeUpdate;
+        public const string ADD_ATTENDEE = SocketCommands.ServerAttendeePositionUpdate;
+        public const string RECEIVE_CHAT_MESSAGE = SocketCommands.ServerChat;
         public const string AUTHORIZED_TECHNICIAN_SESSION_RESUMPTION = "AUTHORIZED_TECHNICIAN_SESSION_RESUMPTION";
     }
 
