@@ -8,5 +8,9 @@ namespace Mirilix.Studio.Client
     /// </summary>
     public abstract class DocumentationAttribute : Attribute
     {
+        /// <summary>
+        /// What is owed, in the words of whoever applied the marker.
+        /// </summary>
+        public string Note { get; set; }
     }
 }

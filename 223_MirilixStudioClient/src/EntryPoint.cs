@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using DradeZa;
+using PDF = DradeZa;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Client

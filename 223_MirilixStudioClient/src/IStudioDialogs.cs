@@ -1,4 +1,5 @@
 using System;
+using PDF = DradeZa;
 
 namespace Mirilix.Studio.Client
 {
