@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
-using Chat = Mirilix.Studio.Communications.HTTP.Body.Session.Chat;
 
 namespace Mirilix.Studio.Client
 {
