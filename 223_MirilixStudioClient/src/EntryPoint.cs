@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using DradeZa;
-using DradeZa.VS.Controls;
+using PDF = DradeZa;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Client
