@@ -113,7 +113,7 @@ namespace Mirilix.SyneZa
 
             m_bIsInitialized = false;
             m_oExcelPlugin = pPlugin;
-            m_SelectedPageSetupType = pbPageSetupTypeEnu.CPS;
+            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
             m_oExcelDoc = null;
             m_bOnClosed = false;
             m_iPagesPlotted = 0;
@@ -619,7 +619,7 @@ namespace Mirilix.SyneZa
                         pProgressCallback.SetText(CoreLoc.Translated.MsgPlottingColon + " " + pSheetNames[iLoopIndex]);
                         pProgressCallback.Increment(dIncremParts);
                         if (pProgressCallback.IsAborting)
-                            return AddToPubDocResultEnu.UserCanceled;
+                            return AddToPubDocResultEnu.pbUserCancelled;
                     }
 
                     PlotLayoutToPubDoc(pubDoc, pSheetNames[iLoopIndex], pJobOptions.Copy(),
@@ -631,7 +631,7 @@ namespace Mirilix.SyneZa
             {
                 PushbuttonPub.log.Err(null, null, e);
                 CloseTempWorkbook();
-                return AddToPubDocResultEnu.UnknownError;
+                return AddToPubDocResultEnu.pbRuntimeError;
             }
 
             // Add bookmarks to Mirilix document, if applicable
@@ -701,7 +701,7 @@ namespace Mirilix.SyneZa
                     }
                 }
             }
-            return AddToPubDocResultEnu.Successful;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
 
         private void CloseTempWorkbook()
@@ -1468,7 +1468,7 @@ namespace Mirilix.SyneZa
 
         public override bool Refresh()
         {
-            if (m_SelectedPageSetupType == pbPageSetupTypeEnu.CPS)
+            if (m_SelectedPageSetupType == pbPageSetupTypeEnu.pbCustomPageSetup)
             {
                 ((ExcelPageSetup)m_oPageSetup)
                     .Initialize(this, GetSheetNameInternal(ExcelDoc.ActiveSheet));
@@ -1529,7 +1529,7 @@ namespace Mirilix.SyneZa
         {
             get
             {
-                return PbWindowStateEnu.pbWindowNormal;
+                return PbWindowStateEnu.pbNorm;
             }
             set
             {
@@ -1629,11 +1629,11 @@ namespace Mirilix.SyneZa
                 // A failed page add resets the per-sheet count and stops. A nonzero return from
                 // AddPage counts as failure.
                 m_iPagesPlottedThisSheet = 0;
-                return AddToPubDocResultEnu.FailedToOpenFile;
+                return AddToPubDocResultEnu.pbAddPstoPubDocFailed;
             }
 
             m_iPagesPlottedThisSheet += pPageCount;
-            return AddToPubDocResultEnu.Successful;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
         #endregion
 

@@ -197,7 +197,7 @@ namespace Mirilix.SyneZa
                     // Per-sheet keys, such as "UseZoom (Sheet1)", are used only when the setup is
                     // unset. These are the keys written for each sheet from its native setup.
                     // Custom and global setups use the shared keys.
-                    if(m_epbPageSetupType == pbPageSetupTypeEnu.unset)
+                    if(m_epbPageSetupType == pbPageSetupTypeEnu.pbNoPageSetup)
                     { _sSuffix = sSuffix; }
 
                     int pagesWide, pagesTall;
@@ -226,7 +226,7 @@ namespace Mirilix.SyneZa
                         if (pTempWorksheet == null)
                             return;
 
-                        if (m_epbPageSetupType == pbPageSetupTypeEnu.unset)
+                        if (m_epbPageSetupType == pbPageSetupTypeEnu.pbNoPageSetup)
                         {
                             // Unset means the sheet's own setup is already in the copy, so breaks
                             // are read without changing anything.
@@ -351,7 +351,7 @@ namespace Mirilix.SyneZa
             this.UseDistillery = useDistillery;
 
         }
-        public ExcelPageSetup(string settingsString, pbPageSetupTypeEnu type = pbPageSetupTypeEnu.custom)
+        public ExcelPageSetup(string settingsString, pbPageSetupTypeEnu type = pbPageSetupTypeEnu.pbCustomPageSetup)
             : this(true)
         {
             // The string holds '|'-separated fields in the fixed order below. Fewer than 22 fields
@@ -503,13 +503,13 @@ namespace Mirilix.SyneZa
 
                 switch (m_epbPageSetupType)
                 {
-                    case pbPageSetupTypeEnu.custom:
+                    case pbPageSetupTypeEnu.pbCustomPageSetup:
                         m_bIsInitialed = GetCustomPageSetup((ExcelNativeDoc)pNativeDoc);
                         // UsePageSetup codes are "0" for unset, "1" for custom and "2" for global.
                         // The same codes are stored in the workbook by SaveUsePageSetup.
                         Set("UsePageSetup", "1");
                         break;
-                    case pbPageSetupTypeEnu.global:
+                    case pbPageSetupTypeEnu.pbGlobalPageSetup:
                         string sGlobalPageSetupSelected = GetString("GlobalPageSetupSelected");
                         // A missing, empty or unknown preset name falls back to the preset called
                         // "Global".
@@ -531,7 +531,7 @@ namespace Mirilix.SyneZa
                             Set("UsePageSetup", "0");
                         }
                         break;
-                    case pbPageSetupTypeEnu.unset:
+                    case pbPageSetupTypeEnu.pbNoPageSetup:
                         m_bIsInitialed = GetNativePageSetup((ExcelNativeDoc)pNativeDoc, pSheetName);
                         Set("UsePageSetup", "0");
                         break;
@@ -553,7 +553,7 @@ namespace Mirilix.SyneZa
             LoadGlobalPageSetups(pNativeDoc);
             if (this.GetGlobalPageSetup(pName))
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.global;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 Set("UsePageSetup", "2");
                 Set("GlobalPageSetupSelected", pName);
                 UpdateSettings();
@@ -857,7 +857,7 @@ namespace Mirilix.SyneZa
         {
             // Per-sheet values are read only for an unset setup, because custom and global setups
             // apply one set of values to every sheet.
-            if (m_epbPageSetupType != pbPageSetupTypeEnu.unset)
+            if (m_epbPageSetupType != pbPageSetupTypeEnu.pbNoPageSetup)
             { return; }
 
             PageSetup pPageSetup = null;
@@ -939,16 +939,16 @@ namespace Mirilix.SyneZa
             this.SaveUsePageSetup((ExcelNativeDoc)pNativeDoc);
             switch (m_epbPageSetupType)
             {
-                case pbPageSetupTypeEnu.custom:
+                case pbPageSetupTypeEnu.pbCustomPageSetup:
                     bSaved = SaveCustomPageSetup((ExcelNativeDoc)pNativeDoc);
                     break;
-                case pbPageSetupTypeEnu.global:
+                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                     // A global setup saves the current preset into the shared presets rather than
                     // into the workbook.
                     base.SetGlobalPageSetup(m_sCurrentPageSetup);
                     bSaved = base.SaveGlobalPageSetups(pNativeDoc);
                     break;
-                case pbPageSetupTypeEnu.unset:
+                case pbPageSetupTypeEnu.pbNoPageSetup:
                     bSaved = true;
                     break;
             }
@@ -1382,11 +1382,11 @@ namespace Mirilix.SyneZa
                     // otherwise.
                     if (usePageSetup == "0")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.unset;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbNoPageSetup;
                     }
                     else if (usePageSetup == "2")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.global;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                         string globalPageSetupSelected = "Global";
                         if (usePageSetupData.Length > 1)
                         {
@@ -1396,7 +1396,7 @@ namespace Mirilix.SyneZa
                     }
                     else
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.custom;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                     }
                 }
                 else
@@ -1408,7 +1408,7 @@ namespace Mirilix.SyneZa
             else
             {
                 // Without a workbook, the global presets are used.
-                m_epbPageSetupType = pbPageSetupTypeEnu.global;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
         }
         private void LoadSetting(string pKey, object pDefaultValue)
@@ -1438,15 +1438,15 @@ namespace Mirilix.SyneZa
                 string globalPageSetupSelected = GetString("GlobalPageSetupSelected");
                 if (usePageSetup == "0")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.unset;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNoPageSetup;
                 }
                 else if (usePageSetup == "2")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.global;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 }
                 else
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.custom;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 }
                 // The workbook always stores two elements: the code and the preset name. This is
                 // what LoadUsePageSetup expects.
@@ -1459,7 +1459,7 @@ namespace Mirilix.SyneZa
         {
             try
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.custom;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 SaveCustomSetting(pExcelNativeDoc, "PaperMarginBottom");
                 SaveCustomSetting(pExcelNativeDoc, "PaperMarginTop");
                 SaveCustomSetting(pExcelNativeDoc, "PaperMarginRight");

@@ -13,7 +13,7 @@ using SelviDex;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 using Mirilix.Distillery;
 using Mirilix.Distillery.Excel;
 using DradeZa.Util;
@@ -23,8 +23,8 @@ using System.Runtime.InteropServices;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Brewery;
-using SelviDex.JSON;
-using Mirilix.Plugin.Core.Utilities;
+using ConversionSettings = Mirilix.DistilleryMS.ConversionSettings;
+using PbSaveAsResultEnu = SelviDex.PbSaveAsResultEnu;
 
 namespace Mirilix.SyneZa
 {
@@ -34,9 +34,9 @@ namespace Mirilix.SyneZa
   /// </summary>
   public
 #if (MIRILIX != true)
-	class ExcelPlugin : SDK.APlugin
+	partial class ExcelPlugin : APlugin
 #else
-    class ExcelPlugin : SDK.APlugin
+    partial class ExcelPlugin : APlugin
 #endif
   {
     #region Fields (Declarations)
@@ -45,7 +45,7 @@ namespace Mirilix.SyneZa
     // Reg Key for HelpFile
     //
     public static readonly string APP_REG_KEY = "Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Plugins\\Office";
-    private Mirilix.Core.Analytics.IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
+    private Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
     /// <summary>
     /// We only support distillary now
     /// </summary>
@@ -53,7 +53,7 @@ namespace Mirilix.SyneZa
     public override List<SupportedFileType> GetSupportedFileTypes()
     {
       if (!UseDistillery) return null;
-      return Distillery.Util.SupportedFileTypes;
+      return DistilleryMS.Util.SupportedFileTypes(_brewUtils.Converter.DriveFileTypeColorDepths);
     }
     //
     // Reg Key Names
@@ -169,7 +169,7 @@ namespace Mirilix.SyneZa
     {
       get
       {
-        return pbPluginType.ptExcel;
+        return pbPluginType.Excel;
       }
     }
     #endregion Properties
@@ -183,15 +183,15 @@ namespace Mirilix.SyneZa
     {
       switch (code)
       {
-        case PbSaveAsResultEnu.USER_CANCELED:
+        case PbSaveAsResultEnu.UserCancel:
           PushbuttonPub.log.Log("", "User Cancelled");
           break;
-        case PbSaveAsResultEnu.PRINTER_NOT_INSTALLED:
+        case PbSaveAsResultEnu.ViewerNotInstalled:
           PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
           var psMsg = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(sOutputFileName));;
           PushbuttonPub.MsgBox(Hwnd, psMsg);
           break;
-        case PbSaveAsResultEnu.RET_NO_PAGES:
+        case PbSaveAsResultEnu.NoPsFiles:
           PushbuttonPub.log.Err(null, "ERROR: EXCEL COULD NOT FIND ANYTHING TO PRINT", null);
           PushbuttonPub.MsgBox(Hwnd, CoreLoc.Translated.MSG_ERR_NOTHING_TO_CONVERT);
           break;
@@ -270,7 +270,7 @@ namespace Mirilix.SyneZa
         // Get the Headline from the header and set the controls
         //
         m_oXmlWriter = pXw;
-        _analytics?.EventTrack(AnalyticsCategory.Converter, "ConvertToPDF");
+        _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeExcel, "ConvertToPDF");
 
         PushbuttonPub.log.Log("", "");
         PushbuttonPub.log.Begin(CLASS_NAME + "ConvertToPDF");
@@ -280,7 +280,7 @@ namespace Mirilix.SyneZa
           return false;
         }
 
-        PbSaveAsResultEnu iRetVal = PbSaveAsResultEnu.USER_CANCELED;
+        PbSaveAsResultEnu iRetVal = PbSaveAsResultEnu.UserCancel;
 
         Distillery.Util.SetLicense(PushbuttonPub.log);
 
@@ -636,7 +636,7 @@ namespace Mirilix.SyneZa
       }
       catch (Exception ex)
       {
-        lIProgress.Result = (int)IProgressCallback.Status.Failure;
+        lIProgress.Result = 1;
         PushbuttonPub.log.Err("NorveRelPdf.ExcelPlugin.DoProcessPlotSheets", null, ex);
       }
       finally
@@ -731,7 +731,7 @@ namespace Mirilix.SyneZa
         catch (Exception)
         {
         }
-        m_iRetVal = (int)IProgressCallback.Status.Success;
+        m_iRetVal = 0;
       }
       catch (Exception ex)
       {
@@ -1327,7 +1327,7 @@ namespace Mirilix.SyneZa
       }
 
       // Otherwise it is a presaved document
-      ExcelPageSetup excelPageSetup = !string.IsNullOrEmpty(settings) ? new ExcelPageSetup(settings, pbPageSetupTypeEnu.pssBatchList) : null;
+      ExcelPageSetup excelPageSetup = !string.IsNullOrEmpty(settings) ? new ExcelPageSetup(settings, pbPageSetupTypeEnu.pbApplicationCustomPageSetup) : null;
       SheetSelection sheets = GetSheetSelection(pages);
       var bqwOperation = new CreateExcelDocOperation(PushbuttonPub.log, m_oPubDoc,
         this,
@@ -1349,7 +1349,7 @@ namespace Mirilix.SyneZa
       , List<SelviDex.Batch.BatchStampModel> stamps, string settings
       , JobOpts jobOptions = null, bool isFilenameBookmarks = false)
     {
-      ExcelPageSetup excelPageSetup = !string.IsNullOrEmpty(settings) ? new ExcelPageSetup(settings,  pbPageSetupTypeEnu.pssBatchList) : null;
+      ExcelPageSetup excelPageSetup = !string.IsNullOrEmpty(settings) ? new ExcelPageSetup(settings,  pbPageSetupTypeEnu.pbApplicationCustomPageSetup) : null;
 
       SheetSelection sheets = GetSheetSelection(pages);
       var bqwOperation = new CreateExcelDocOperation(PushbuttonPub.log, m_oPubDoc,
@@ -1376,9 +1376,9 @@ namespace Mirilix.SyneZa
     {
       if (string.IsNullOrEmpty(sheetString))
       {
-        return new SheetSelection(WhatToSave.All, new List<string>(), "");
+        return new SheetSelection(WhatToSave.AllSheets, new List<string>(), "");
       }
-      return new SheetSelection(WhatToSave.Sheets, new List<string>() { sheetString }, "");
+      return new SheetSelection(WhatToSave.SelectedSheets, new List<string>() { sheetString }, "");
     }
   }
 }

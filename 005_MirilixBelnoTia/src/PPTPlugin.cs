@@ -1,9 +1,9 @@
 using Mirilix.Core.Analytics;
-using Mirilix.Core.SharedUtilities.GUI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.UI;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
@@ -24,7 +24,6 @@ using System.Windows.Forms;
 using PowerPointApp = Microsoft.Office.Interop.PowerPoint.Application;
 using Mirilix.Core.Utilities.Plugin;
 using SelviDex;
-using BelnoTia;
 using Mirilix.Plugin.Localization;
 using System.Xml;
 

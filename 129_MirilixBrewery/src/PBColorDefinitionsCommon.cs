@@ -46,7 +46,11 @@ namespace Mirilix.Brewery
 	}
 	public enum PbConverterEnu
 	{
-		MirilixConverter = 0
+		MirilixConverter = 0,
+		KdAdobeDistiller = 1,
+		BbDistiller = 2,
+		WordPlugin = 3,
+		PdfCreator = 4
 	}
 	/// <summary>
 	/// -3 is left unused, as in PbSaveAsResultEnu.

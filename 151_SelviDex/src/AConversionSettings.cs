@@ -43,6 +43,39 @@ namespace SelviDex
         protected const string DEFAULT_FORMAT_HIDDEN_PARAGRAPHS = "1";
         #endregion
 
+        #region Settings keys of the registry and the job options
+        public const string SETTING_KEY_BrewRegPath = "BrewRegPath";
+        public const string SETTING_KEY_ColorDepth = "ColorDepth";
+        public const string SETTING_KEY_DefaultFileType = "DefaultFileType";
+        public const string SETTING_KEY_DeleteTargetPs = "DeleteTargetPs";
+        public const string SETTING_KEY_ImageAliadGraphics = "ImageAliasGraphics";
+        public const string SETTING_KEY_ImageAliasText = "ImageAliasText";
+        public const string SETTING_KEY_ImageCompType = "ImageCompType";
+        public const string SETTING_KEY_ImageJpegQuality = "ImageJpegQuality";
+        public const string SETTING_KEY_ImageResDPI = "ImageResDPI";
+        public const string SETTING_KEY_LastFolder = "LastFolder";
+        public const string SETTING_KEY_LineMergeAlpha = "LineMergeAlpha";
+        public const string SETTING_KEY_LineMergeBlendMode = "LineMergeBlendMode";
+        public const string SETTING_KEY_LineMergeOn = "LineMergeOn";
+        public const string SETTING_KEY_LineQuality = "LineQuality";
+        public const string SETTING_KEY_OpenInViewer = "OpenInViewer";
+        public const string SETTING_KEY_PDFCombineAdjacentImages = "PDFCombineAdjacentImages";
+        public const string SETTING_KEY_PDFFixStripedImageTransparency = "PDFFixStripedImageTransparency";
+        public const string SETTING_KEY_PDFOptimizeSolidImages = "PDFOptimizeSolidImages";
+        public const string SETTING_KEY_PDFPostProcess = "PDFPostProcess";
+        public const string SETTING_KEY_PDFProcessMask = "PDFProcessMask";
+        public const string SETTING_KEY_PDFSimplifyClippingPaths = "PDFSimplifyClippingPaths";
+        public const string SETTING_KEY_PDFTextClippingRemove = "PDFTextClippingRemove";
+        public const string SETTING_KEY_PDFVersion = "PDFVersion";
+        public const string SETTING_KEY_ProjectsFolder = "ProjectsFolder";
+        public const string SETTING_KEY_PromptForFileName = "PromptForFileName";
+        public const string SETTING_KEY_TransferBookmarks = "TransferBookmarks";
+        public const string SETTING_KEY_TransferFileProperties = "TransferFileProperties";
+        public const string SETTING_KEY_TransferHyperlinks = "TransferHyperlinks";
+        public const string SETTING_KEY_UseLastFolder = "UseLastFolder";
+        public const string SETTING_KEY_WhatToPlot = "WhatToPlot";
+        #endregion
+
         #region PlotType Independent SettingsKeys
         protected const string DEFAULT_LINE_QUALITY = "0";
         protected const string DEFAULT_DEF_FILE_TYPE = ".pdf";

@@ -192,7 +192,7 @@ namespace Mirilix.Brewery
 
     public partial class Utilities
     {
-        private readonly AConverter _converter;
+        private AConverter _converter;
 
         public Utilities() : this(new EngineConverter())
         {
@@ -205,5 +205,11 @@ namespace Mirilix.Brewery
 
         /// <summary>The document's converter (stubs/Brewery/Converter.cs): no engine stands behind it.</summary>
         public AConverter GetConverter() => _converter;
+
+        /// <summary>Chooses the converter by kind: every kind is the engine's converter here, which offers no conversion.</summary>
+        public void SetConverter(PbConverterEnu pConverter)
+        {
+            _converter = new EngineConverter();
+        }
     }
 }

@@ -3,6 +3,7 @@
 // Excel is not installed here: creating the application (new Application(), as COM's coclass) fails as COM does for a
 // class that is not registered, so no workbook is ever reached.
 using Microsoft.Office.Core;
+using System.Collections;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Excel
@@ -18,8 +19,18 @@ namespace Microsoft.Office.Interop.Excel
 		Workbooks Workbooks { get; }
 		Window ActiveWindow { get; }
 		void Quit();
+		Workbook ActiveWorkbook { get; }
+		object ActiveSheet { get; }
+		bool ScreenUpdating { get; set; }
+		Windows Windows { get; }
+		DefaultWebOptions DefaultWebOptions { get; }
+		Range get_Range(object Cell1, object Cell2);
+		object ExecuteExcel4Macro(string String);
 		event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint;
 		event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
+		event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
+		event AppEvents_NewWorkbookEventHandler NewWorkbook;
+		event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
 	}
 
 	public class ApplicationClass : Application
@@ -37,8 +48,18 @@ namespace Microsoft.Office.Interop.Excel
 		public Workbooks Workbooks => null;
 		public Window ActiveWindow => null;
 		public void Quit() { }
+		public Workbook ActiveWorkbook => null;
+		public object ActiveSheet => null;
+		public bool ScreenUpdating { get; set; }
+		public Windows Windows => null;
+		public DefaultWebOptions DefaultWebOptions => null;
+		public Range get_Range(object Cell1, object Cell2) => null;
+		public object ExecuteExcel4Macro(string String) => null;
 		public event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
+		public event AppEvents_WorkbookOpenEventHandler WorkbookOpen { add { } remove { } }
+		public event AppEvents_NewWorkbookEventHandler NewWorkbook { add { } remove { } }
+		public event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave { add { } remove { } }
 	}
 
 	public interface Window
@@ -48,11 +69,27 @@ namespace Microsoft.Office.Interop.Excel
 		int SplitRow { get; set; }
 		bool Split { get; set; }
 		XlWindowView View { get; set; }
+		Sheets SelectedSheets { get; }
+		Range RangeSelection { get; }
+		bool Visible { get; set; }
+		string Caption { get; set; }
+	}
+
+	public interface Windows : IEnumerable
+	{
+		int Count { get; }
+		Window this[object Index] { get; }
+	}
+
+	public interface DefaultWebOptions
+	{
+		bool UpdateLinksOnSave { get; set; }
 	}
 
 	public enum XlWindowView
 	{
 		xlNormalView = 1,
+		xlNormal = 1,
 		xlPageBreakPreview = 2
 	}
 }

@@ -10,11 +10,19 @@ namespace Microsoft.Office.Interop.Excel
 
 	public delegate void AppEvents_WorkbookActivateEventHandler(Workbook Wb);
 
+	public delegate void AppEvents_WorkbookOpenEventHandler(Workbook Wb);
+
+	public delegate void AppEvents_NewWorkbookEventHandler(Workbook Wb);
+
+	public delegate void AppEvents_WorkbookBeforeSaveEventHandler(Workbook Wb, bool SaveAsUI, ref bool Cancel);
+
 	public interface Workbooks : IEnumerable
 	{
-		Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword,
-			object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter,
-			object AddToMru, object Local, object CorruptLoad);
+		Workbook Open(string Filename, object UpdateLinks = null, object ReadOnly = null, object Format = null, object Password = null,
+			object WriteResPassword = null, object IgnoreReadOnlyRecommended = null, object Origin = null, object Delimiter = null,
+			object Editable = null, object Notify = null, object Converter = null, object AddToMru = null, object Local = null,
+			object CorruptLoad = null);
+		Workbook Add(object Template);
 	}
 
 	public interface Workbook
@@ -29,11 +37,29 @@ namespace Microsoft.Office.Interop.Excel
 		void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
 			object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr);
 		void Close(object SaveChanges, object Filename, object RouteWorkbook);
+		Application Application { get; }
+		Sheets Sheets { get; }
+		Sheets Charts { get; }
+		Sheets DialogSheets { get; }
+		object ActiveSheet { get; }
+		object ActiveChart { get; }
+		string Name { get; }
+		string Path { get; }
+		Names Names { get; }
+		Windows Windows { get; }
+		object BuiltinDocumentProperties { get; }
+		bool ReadOnlyRecommended { get; set; }
+		bool UpdateRemoteReferences { get; set; }
+		void SaveCopyAs(object Filename);
 	}
 
 	public interface Sheets : IEnumerable
 	{
 		int Count { get; }
+		[System.Runtime.CompilerServices.IndexerName("_Default")]
+		object this[object Index] { get; }
+		object get_Item(object Index);
+		void Select(object Replace);
 	}
 
 	public interface Worksheet
@@ -45,11 +71,23 @@ namespace Microsoft.Office.Interop.Excel
 		Hyperlinks Hyperlinks { get; }
 		void Activate();
 		void Calculate();
+		Application Application { get; }
+		int Index { get; }
+		Names Names { get; }
+		Range UsedRange { get; }
+		HPageBreaks HPageBreaks { get; }
+		VPageBreaks VPageBreaks { get; }
+		bool DisplayPageBreaks { get; set; }
+		Range get_Range(object Cell1, object Cell2);
+		void Copy(object Before, object After);
+		void Delete();
+		void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter, object PrintToFile, object Collate,
+			object PrToFileName);
 	}
 
 	public interface PageSetup
 	{
-		object get_PrintQuality(object Index);
+		object get_PrintQuality(object Index = null);
 		void set_PrintQuality(object Index, object RHS);
 		Pages Pages { get; }
 		XlPageOrientation Orientation { get; set; }
@@ -68,6 +106,12 @@ namespace Microsoft.Office.Interop.Excel
 		object Zoom { get; set; }
 		object FitToPagesWide { get; set; }
 		object FitToPagesTall { get; set; }
+		Application Application { get; }
+		bool Draft { get; set; }
+		bool CenterHorizontally { get; set; }
+		bool CenterVertically { get; set; }
+		XlOrder Order { get; set; }
+		XlObjectSize ChartSize { get; set; }
 	}
 
 	public interface Pages
@@ -77,6 +121,7 @@ namespace Microsoft.Office.Interop.Excel
 
 	public interface Shapes : IEnumerable
 	{
+		Shape AddShape(MsoAutoShapeType Type, float Left, float Top, float Width, float Height);
 	}
 
 	public interface Shape
@@ -84,6 +129,14 @@ namespace Microsoft.Office.Interop.Excel
 		string Name { get; }
 		MsoShapeType Type { get; }
 		PictureFormat PictureFormat { get; }
+		float Left { get; set; }
+		float Top { get; set; }
+		float Width { get; set; }
+		float Height { get; set; }
+		LineFormat Line { get; }
+		FillFormat Fill { get; }
+		Range TopLeftCell { get; }
+		Range BottomRightCell { get; }
 	}
 
 	public interface PictureFormat
@@ -109,12 +162,35 @@ namespace Microsoft.Office.Interop.Excel
 		string Address { get; set; }
 		string SubAddress { get; set; }
 		Range Range { get; }
+		string Name { get; }
+		int Type { get; }
+		Shape Shape { get; }
 		void Delete();
 	}
 
-	public interface Range
+	public interface Range : IEnumerable
 	{
 		object Value2 { get; set; }
+		object this[object RowIndex, object ColumnIndex] { get; }
+		Range Cells { get; }
+		Range Rows { get; }
+		Range Columns { get; }
+		int Count { get; }
+		int Row { get; }
+		int Column { get; }
+		object Left { get; }
+		object Top { get; }
+		object Width { get; }
+		object Height { get; }
+		object ColumnWidth { get; set; }
+		object Text { get; }
+		object FormulaLocal { get; set; }
+		object HorizontalAlignment { get; set; }
+		object VerticalAlignment { get; set; }
+		object IndentLevel { get; set; }
+		Interior Interior { get; }
+		Font Font { get; }
+		string get_Address(object RowAbsolute, object ColumnAbsolute, XlReferenceStyle ReferenceStyle, object External, object RelativeTo);
 	}
 
 	public enum XlSheetVisibility
@@ -140,9 +216,5 @@ namespace Microsoft.Office.Interop.Excel
 		xlPortrait = 1,
 		xlLandscape = 2
 	}
-
-	public enum XlPaperSize
-	{
-		xlPaperLetter = 1
-	}
 }
+

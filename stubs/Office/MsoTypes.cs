@@ -35,3 +35,11 @@ namespace Microsoft.Office.Core
 		msoHyperlinkInlineShape = 2
 	}
 }
+
+namespace Microsoft.Office.Core
+{
+	public enum MsoAutoShapeType
+	{
+		msoShapeRectangle = 1
+	}
+}

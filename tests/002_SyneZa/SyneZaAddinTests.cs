@@ -98,6 +98,17 @@ namespace Mirilix.Tests.Part002
 		public bool HasActivateHandler => WorkbookActivate != null;
 		// Excel's workbooks and windows are not reached here.
 		public bool Visible { get; set; } public Workbooks Workbooks => null; public Window ActiveWindow => null; public void Quit() { }
+		public Workbook ActiveWorkbook { get; set; }
+		public object ActiveSheet => null; public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Excel.Windows Windows => null; public DefaultWebOptions DefaultWebOptions { get; } = new WebOptions();
+		public Range get_Range(object Cell1, object Cell2) => null; public object ExecuteExcel4Macro(string String) => null;
+		public event AppEvents_WorkbookOpenEventHandler WorkbookOpen; public event AppEvents_NewWorkbookEventHandler NewWorkbook;
+		public event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
+		public bool HasOpenHandler => WorkbookOpen != null && NewWorkbook != null && WorkbookBeforeSave != null;
+	}
+
+	public class WebOptions : DefaultWebOptions
+	{
+		public bool UpdateLinksOnSave { get; set; } = true;
 	}
 
 	public class HostWorkbook : Workbook, Sheets, Worksheet, PageSetup
@@ -111,7 +122,7 @@ namespace Mirilix.Tests.Part002
 		// Like Excel, a changed page setup marks the workbook unsaved.
 		public void set_PrintQuality(object Index, object RHS) { Quality[Index] = RHS; Saved = false; }
 		// The rest of the workbook, sheet and page setup is not reached here.
-		public string FullName => null; public bool ProtectStructure => false; public bool ProtectWindows => false; public object CustomDocumentProperties => null;
+		public string FullName => File; public bool ProtectStructure => false; public bool ProtectWindows => false; public object CustomDocumentProperties => null;
 		public void Unprotect(object Password) { } public void Close(object SaveChanges, object Filename, object RouteWorkbook) { }
 		public void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
 			object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr) { }
@@ -122,6 +133,18 @@ namespace Mirilix.Tests.Part002
 		public double FooterMargin { get; set; } public double HeaderMargin { get; set; } public bool BlackAndWhite { get; set; } public bool PrintGridlines { get; set; }
 		public XlPrintLocation PrintComments { get; set; } public XlPrintErrors PrintErrors { get; set; }
 		public object Zoom { get; set; } public object FitToPagesWide { get; set; } public object FitToPagesTall { get; set; }
+		// Saving a copy copies the workbook's file, as Excel writes it.
+		public string File;
+		public void SaveCopyAs(object Filename) { System.IO.File.Copy(File, (string)Filename, true); }
+		public Microsoft.Office.Interop.Excel.Application Application { get; set; }
+		public Sheets Sheets => this; public Sheets Charts => null; public Sheets DialogSheets => null; public object ActiveSheet => this; public object ActiveChart => null;
+		public string Path => System.IO.Path.GetDirectoryName(File); public Names Names => null; public Microsoft.Office.Interop.Excel.Windows Windows => null; public object BuiltinDocumentProperties => null;
+		public bool ReadOnlyRecommended { get; set; } public bool UpdateRemoteReferences { get; set; }
+		[System.Runtime.CompilerServices.IndexerName("_Default")] public object this[object Index] => this; public object get_Item(object Index) => this; public void Select(object Replace) { }
+		public int Index => 1; public Range UsedRange => null; public HPageBreaks HPageBreaks => null; public VPageBreaks VPageBreaks => null; public bool DisplayPageBreaks { get; set; }
+		public Range get_Range(object Cell1, object Cell2) => null; public void Copy(object Before, object After) { } public void Delete() { }
+		public void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter, object PrintToFile, object Collate, object PrToFileName) { }
+		public bool Draft { get; set; } public bool CenterHorizontally { get; set; } public bool CenterVertically { get; set; } public XlOrder Order { get; set; } public XlObjectSize ChartSize { get; set; }
 	}
 
 	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.

@@ -68,6 +68,12 @@ namespace Mirilix.Tests.OfficeUninstall
 		public bool Visible { get; set; } public Microsoft.Office.Interop.Excel.Workbooks Workbooks => null; public Microsoft.Office.Interop.Excel.Window ActiveWindow => null; public void Quit() { }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
+		public Microsoft.Office.Interop.Excel.Workbook ActiveWorkbook => null; public object ActiveSheet => null; public bool ScreenUpdating { get; set; }
+		public Microsoft.Office.Interop.Excel.Windows Windows => null; public Microsoft.Office.Interop.Excel.DefaultWebOptions DefaultWebOptions => null;
+		public Microsoft.Office.Interop.Excel.Range get_Range(object Cell1, object Cell2) => null; public object ExecuteExcel4Macro(string String) => null;
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookOpenEventHandler WorkbookOpen { add { } remove { } }
+		public event Microsoft.Office.Interop.Excel.AppEvents_NewWorkbookEventHandler NewWorkbook { add { } remove { } }
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave { add { } remove { } }
 	}
 
 	public class OutlookHost : Microsoft.Office.Interop.Outlook.Application, Microsoft.Office.Interop.Outlook.Explorer
