@@ -20,6 +20,7 @@ using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using Hyperlink = Microsoft.Office.Interop.PowerPoint.Hyperlink;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.SharedUtilities;
+using ConversionSettings = Mirilix.DistilleryMS.ConversionSettings;
 
 namespace Mirilix.BelnoTia
 {
@@ -293,7 +294,7 @@ namespace Mirilix.BelnoTia
 			
 			pubDoc.DistilleryDocs = new DistilleryDocuments(doc, null);
 			File.Delete(pptFile);
-			return AddToPubDocResultEnu.SUCCESS;
+			return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 		}
 
 		public override bool OpenDoc(ref object pNativeApp, string pFileName)
@@ -336,7 +337,7 @@ namespace Mirilix.BelnoTia
 				if (!m_bIsInitialized)
 				{
 					Initialize(oPresentation);
-					m_oPlugin.NativeDocList.Add(this);
+					((List<ANativeDoc>)m_oPlugin.NativeDocList).Add(this);
 					m_oPlugin.OnDocOpenStub(pFileName);
 					m_oPlugin.OnDocActivateStub(pFileName);
 				}
@@ -378,7 +379,7 @@ namespace Mirilix.BelnoTia
 		}
 		internal AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pPubDoc, string[] pSheets, JobOpts pJobOptions, bool pSilent, bool pPlotByView, System.Xml.XmlTextWriter pXw, string pOutFile, IProgressCallback pProgressCallback)
 		{
-			AddToPubDocResultEnu intResult = AddToPubDocResultEnu.SUCCESS;
+			AddToPubDocResultEnu intResult = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
 			try
 			{
@@ -403,9 +404,9 @@ namespace Mirilix.BelnoTia
 
 				TransferFileProperties(pPubDoc);
 
-				if (!oPPTPageSetup.Initialize(this, pbPageSetupTypeEnu.PLUGIN))
+				if (!oPPTPageSetup.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
 				{
-					intResult = AddToPubDocResultEnu.NOTINITIALIZED;
+					intResult = AddToPubDocResultEnu.pbNativePlotSettingsNotExist;
 					return intResult;
 				}
 
@@ -416,7 +417,7 @@ namespace Mirilix.BelnoTia
 					oSetupInDoc = oPPTPageSetup;
 				}
 
-				oSetupInDoc.SaveNativePageSetup(this, pJobOptions);
+				oSetupInDoc.SaveNativePageSetup(this, pJobOptions, false);
 				pJobOptions.Save();
 
 				double fltPageWidth = 0;
@@ -458,7 +459,7 @@ namespace Mirilix.BelnoTia
                     pProgressCallback.Increment(10);
                     if (pProgressCallback.IsAborting)
                     {
-                        intResult = AddToPubDocResultEnu.ABORTED;
+                        intResult = AddToPubDocResultEnu.pbUserCancelled;
                         return intResult;
                     }
                 }
@@ -559,7 +560,7 @@ namespace Mirilix.BelnoTia
                         pProgressCallback.SetText(CoreLoc.Translated.ProgressDonePlotting);
                         if (pProgressCallback.IsAborting)
                         {
-                            intResult = AddToPubDocResultEnu.ABORTED;
+                            intResult = AddToPubDocResultEnu.pbUserCancelled;
                             return intResult;
                         }
                     }
@@ -584,13 +585,13 @@ namespace Mirilix.BelnoTia
 							{
 								pXw.WriteStartElement("DrawingInfo");
 								pXw.WriteStartElement("FileName");
-								pXw.WriteString(WebUtil.BBUrlEncode(Path.GetFileName(pOutFile)));
+								pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode(Path.GetFileName(pOutFile)));
 								pXw.WriteEndElement();
 								pXw.WriteStartElement("SheetName");
-								pXw.WriteString(WebUtil.BBUrlEncode("Slide " + (i + 1)));
+								pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode("Slide " + (i + 1)));
 								pXw.WriteEndElement();
 								pXw.WriteStartElement("SheetView");
-								pXw.WriteString(WebUtil.BBUrlEncode(""));
+								pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode(""));
 								pXw.WriteEndElement();
 								pXw.WriteStartElement("Width");
 								// Page sizes are in points, and 72 points make an inch. For
@@ -609,7 +610,7 @@ namespace Mirilix.BelnoTia
                                 pProgressCallback.Increment(20);
                                 if (pProgressCallback.IsAborting)
                                 {
-                                    intResult = AddToPubDocResultEnu.ABORTED;
+                                    intResult = AddToPubDocResultEnu.pbUserCancelled;
                                     return intResult;
                                 }
                             }
@@ -623,7 +624,7 @@ namespace Mirilix.BelnoTia
                                         pProgressCallback.SetText(CoreLoc.Translated.ProgressTransferringHyperlinks);
                                         if (pProgressCallback.IsAborting)
                                         {
-                                            intResult = AddToPubDocResultEnu.ABORTED;
+                                            intResult = AddToPubDocResultEnu.pbUserCancelled;
                                             return intResult;
                                         }
                                     }
@@ -638,7 +639,7 @@ namespace Mirilix.BelnoTia
                                         pProgressCallback.SetText(CoreLoc.Translated.ProgressTransferringBookmarks);
                                         if (pProgressCallback.IsAborting)
                                         {
-                                            intResult = AddToPubDocResultEnu.ABORTED;
+                                            intResult = AddToPubDocResultEnu.pbUserCancelled;
                                             return intResult;
                                         }
                                     }
@@ -673,7 +674,7 @@ namespace Mirilix.BelnoTia
 			catch (Exception ex)
 			{
 				PushbuttonPub.log.Err("", "", ex);
-				intResult = AddToPubDocResultEnu.ERROR_PDF_FILE_FAILED;
+				intResult = AddToPubDocResultEnu.pbAddPstoPubDocFailed;
 			}
 			finally
 			{
@@ -1084,7 +1085,7 @@ namespace Mirilix.BelnoTia
 		{
 			get
 			{
-				return PbWindowStateEnu.NORMAL;
+				return PbWindowStateEnu.pbNorm;
 			}
 			set
 			{

@@ -136,15 +136,15 @@ namespace Mirilix.BelnoTia
                 Set(MEDIAS, m_oMediaList);
                 switch (m_epbPageSetupType)
                 {
-                    case pbPageSetupTypeEnu.NATIVE_SETUP:
+                    case pbPageSetupTypeEnu.pbNativePageSetup:
                         m_bIsInitialed = GetNativePageSetup((PPTNativeDoc)pNativeDoc);
                         Set("UsePageSetup", DEFAULT_USE_PAGE_SETUP);
                         break;
-                    case pbPageSetupTypeEnu.CUSTOM_SETUP:
+                    case pbPageSetupTypeEnu.pbCustomPageSetup:
                         m_bIsInitialed = GetCustomPageSetup((PPTNativeDoc)pNativeDoc);
                         Set("UsePageSetup", "1");
                         break;
-                    case pbPageSetupTypeEnu.GLOBAL_SETUP:
+                    case pbPageSetupTypeEnu.pbGlobalPageSetup:
                         String sPageSetupName = GetString("GlobalPageSetupSelected");
                         // A missing, empty or unknown setup name falls back to the setup called
                         // "Global".
@@ -189,7 +189,7 @@ namespace Mirilix.BelnoTia
             LoadGlobalPageSetups(pNativeDoc);
             if (GetGlobalPageSetup(pName))
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.GLOBAL_SETUP;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 Set("UsePageSetup", "2");
                 Set("GlobalPageSetupSelected", pName);
                 UpdateSettings();
@@ -250,15 +250,15 @@ namespace Mirilix.BelnoTia
 
             switch (m_epbPageSetupType)
             {
-                case pbPageSetupTypeEnu.NATIVE_SETUP:
+                case pbPageSetupTypeEnu.pbNativePageSetup:
                     // Native settings live in PowerPoint itself, so only the setup type needs to
                     // be saved.
                     rtnVal = true;
                     break;
-                case pbPageSetupTypeEnu.CUSTOM_SETUP:
+                case pbPageSetupTypeEnu.pbCustomPageSetup:
                     rtnVal = SaveCustomPageSetup((PPTNativeDoc)pNativeDoc);
                     break;
-                case pbPageSetupTypeEnu.GLOBAL_SETUP:
+                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                     // The current settings are copied into the selected global setup before all
                     // global setups are written out.
                     SetGlobalPageSetup(m_sCurrentPageSetup);
@@ -286,11 +286,11 @@ namespace Mirilix.BelnoTia
                     Set("UsePageSetup", str);
                     if (str == "0")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.NATIVE_SETUP;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                     }
                     else if (str == "2")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.GLOBAL_SETUP;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                         String sGlobalPageSetupSelected = "Global";
                         // Files that stored only the type get the "Global" setup name.
                         if (sUsePageSetup.Length > 1)
@@ -301,7 +301,7 @@ namespace Mirilix.BelnoTia
                     }
                     else
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.CUSTOM_SETUP;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                     }
                 }
                 else
@@ -311,7 +311,7 @@ namespace Mirilix.BelnoTia
             }
             else
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.GLOBAL_SETUP;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
         }
         private void SaveUsePageSetup(PPTNativeDoc pPPTNativeDoc)
@@ -325,15 +325,15 @@ namespace Mirilix.BelnoTia
                 String sGlobalPageSetupSelected = GetString("GlobalPageSetupSelected");
                 if (sUsePageSetupType == "0")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.NATIVE_SETUP;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                 }
                 else if (sUsePageSetupType == "2")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.GLOBAL_SETUP;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 }
                 else
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.CUSTOM_SETUP;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 }
                 sUsePageSetup[0] = sUsePageSetupType;
                 sUsePageSetup[1] = sGlobalPageSetupSelected;
@@ -384,7 +384,7 @@ namespace Mirilix.BelnoTia
         {
             try
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.CUSTOM_SETUP;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 String[] sPageSetup = new String[MAX_PAGE_SETUP_SETTINGS];
                 sPageSetup[0] = "";
                 sPageSetup[1] = GetString(DRAWING_COLOR);
@@ -831,7 +831,7 @@ namespace Mirilix.BelnoTia
 
                 // Non-native setups can replace the slide size. Type 1 uses a named media, type 2
                 // uses the explicit width and height, and type 0 keeps the slide size.
-                if (m_epbPageSetupType != pbPageSetupTypeEnu.NATIVE_SETUP)
+                if (m_epbPageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
                 {
                     switch (GetInt(PLOT_SIZE_TYPE))
                     {

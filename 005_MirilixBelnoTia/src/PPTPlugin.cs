@@ -5,6 +5,7 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.UI;
+using Mirilix.Windows.Utilities.UI;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Win32;
 using System;
@@ -130,7 +131,7 @@ namespace Mirilix.BelnoTia
 
         public override pbPluginType PluginType
         {
-            get { return pbPluginType.pbPptPlugin; }
+            get { return pbPluginType.PowerPoint; }
         }
 
         #endregion Properties
@@ -187,7 +188,7 @@ namespace Mirilix.BelnoTia
                         m_oJobOpts = m_oGlobalConversionSettings.GetJobOptsCopy();
                         m_oXmlWriter = pXw;
 
-                        _analytics?.EventTrack(AnalyticsCategory.Plugins, "ConvertToPDF");
+                        _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficePowerPoint, "ConvertToPDF");
                         //Determine where we are going to save the converted file
                         string sFileName = "";
                         string outputExtension = "";
@@ -312,7 +313,7 @@ namespace Mirilix.BelnoTia
                         // nothing.
                         if (string.IsNullOrEmpty(sFileName))
                         {
-                            PushbuttonPub.log.Err(null, @"Could not get a valid Output Filename, or conversion was cancelled.");
+                            PushbuttonPub.log.Err(null, @"Could not get a valid Output Filename, or conversion was cancelled.", null);
                             return false;
                         }
 
@@ -350,7 +351,7 @@ namespace Mirilix.BelnoTia
                         // also sets 1, so it is logged here as a user cancel.
                         if (generationReturnValue < 0)
                         {
-                            PushbuttonPub.log.Err(null, @"PlotLayoutToPubDoc Failure Code: " + generationReturnValue);
+                            PushbuttonPub.log.Err(null, @"PlotLayoutToPubDoc Failure Code: " + generationReturnValue, null);
                             return false;
                         }
                         else if (generationReturnValue == 1)
@@ -368,20 +369,20 @@ namespace Mirilix.BelnoTia
                         PbSaveAsResultEnu convRes = m_oPubDoc.SaveAs(pHwnd, sFileName, m_oGlobalConversionSettings.AppName);
 
                         // Inform of success or failure
-                        if (convRes == PbSaveAsResultEnu.pbUserCancelled)
+                        if (convRes == PbSaveAsResultEnu.UserCancel)
                         {
                             PushbuttonPub.log.Log(@"", @"User Cancelled");
                         }
-                        else if (convRes == PbSaveAsResultEnu.pbReaderNotInstalled)
+                        else if (convRes == PbSaveAsResultEnu.ViewerNotInstalled)
                         {
-                            PushbuttonPub.log.Err(null, @"Reader Not Installed");
+                            PushbuttonPub.log.Err(null, @"Reader Not Installed", null);
                             string msgNoReader = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(sFileName));
                             PushbuttonPub.MsgBox(Hwnd, msgNoReader);
                         }
                         else if ((int)convRes < 0)
                         {
                             // Error saving the output file.  Abort the conversion
-                            PushbuttonPub.log.Err(null, @"ERROR SAVING OUTPUT FILE: " + ((int)convRes) + @" : " + convRes + @", " + m_oPubDoc.ConverterErrorDescription);
+                            PushbuttonPub.log.Err(null, @"ERROR SAVING OUTPUT FILE: " + ((int)convRes) + @" : " + convRes + @", " + m_oPubDoc.ConverterErrorDescription, null);
 
                             string msg = string.Format(CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPlusforPowerPointPlugin, string.Format(CoreLoc.Translated.ErrorUnknown, CoreLoc.Translated.SupportEmail));
 
@@ -404,7 +405,7 @@ namespace Mirilix.BelnoTia
                     }
                     else
                     {
-                        PushbuttonPub.log.Err(null, @"Could Not Validate Active Document");
+                        PushbuttonPub.log.Err(null, @"Could Not Validate Active Document", null);
                         return false;
                     }
                 }
@@ -451,7 +452,7 @@ namespace Mirilix.BelnoTia
         private void GenerateTempPdf()
         {
             PPTNativeDoc officeNativeDoc = (PPTNativeDoc)GetActiveDoc();
-            int val = officeNativeDoc.GenerateTempPdf(m_oPubDoc, m_oJobOpts.Copy(), m_oIProgressCallback);
+            int val = (int)officeNativeDoc.GenerateTempPdf(m_oPubDoc, m_oJobOpts.Copy(), m_oIProgressCallback);
             m_iRetVal = val;
         }
 

@@ -9,5 +9,22 @@ namespace Microsoft.Office.Interop.PowerPoint
 		CommandBars CommandBars { get; }
 		string Version { get; }
 		int HWND { get; }
+		Presentations Presentations { get; }
+		Presentation ActivePresentation { get; }
+		DocumentWindow ActiveWindow { get; }
+		DocumentWindows Windows { get; }
+		void Quit();
+	}
+
+	public interface DocumentWindows : System.Collections.IEnumerable
+	{
+		int Count { get; }
+	}
+
+	/// <summary>The application's events, as PowerPoint raises them to a sink advised on its connection point.</summary>
+	[System.Runtime.InteropServices.ComImport, System.Runtime.InteropServices.Guid("914934C2-5A91-11CF-8700-00AA0060263B"),
+	 System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+	public interface EApplication
+	{
 	}
 }

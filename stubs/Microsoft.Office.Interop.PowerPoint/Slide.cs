@@ -9,6 +9,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 	public interface DocumentWindow
 	{
 		Presentation Presentation { get; }
+		int HWND { get; }
+		Selection Selection { get; }
 	}
 
 	public interface Shape

@@ -10,6 +10,7 @@ namespace Microsoft.Office.Core
 
 	public enum MsoOrientation
 	{
+		msoOrientationMixed = -2,
 		msoOrientationHorizontal = 1,
 		msoOrientationVertical = 2
 	}

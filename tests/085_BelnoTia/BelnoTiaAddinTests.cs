@@ -16,6 +16,10 @@ namespace Mirilix.Tests.Part085
 		public string Version { get; set; } = "11.0";
 		public string Caption { get; set; } = "Presentation1 - PowerPoint";
 		public int HWND => 0x4321;
+		public Microsoft.Office.Interop.PowerPoint.Presentation ActivePresentation { get; set; }
+		// PowerPoint's presentations, windows and quitting are not reached here.
+		public Microsoft.Office.Interop.PowerPoint.Presentations Presentations => null; public Microsoft.Office.Interop.PowerPoint.DocumentWindow ActiveWindow => null;
+		public Microsoft.Office.Interop.PowerPoint.DocumentWindows Windows => null; public void Quit() { }
 	}
 
 	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
