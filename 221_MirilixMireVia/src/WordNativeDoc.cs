@@ -283,7 +283,7 @@ namespace Mirilix.MireVia
                 if (m_bIsInitialized == false && oWordDoc != null)
                 {
                     bSuccess = Initialize(oWordDoc);
-                    m_oPlugin.NativeDocList.Insert(0, this);
+                    ((List<ANativeDoc>)m_oPlugin.NativeDocList).Insert(0, this);
                     m_oWordPlugin.OnDocOpenStub(pFileName);
                     m_oWordPlugin.OnDocActivateStub(pFileName);
                 }
@@ -375,13 +375,13 @@ namespace Mirilix.MireVia
                         {
                             pXw.WriteStartElement("DrawingInfo");
                             pXw.WriteStartElement("FileName");
-                            pXw.WriteString(WebUtil.BBUrlEncode(Path.GetFileName(pOutFile)));
+                            pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode(Path.GetFileName(pOutFile)));
                             pXw.WriteEndElement();
                             pXw.WriteStartElement("SheetName");
-                            pXw.WriteString(WebUtil.BBUrlEncode(s));
+                            pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode(s));
                             pXw.WriteEndElement();
                             pXw.WriteStartElement("SheetView");
-                            pXw.WriteString(WebUtil.BBUrlEncode(""));
+                            pXw.WriteString(Mirilix.Core.Utilities.WebUtil.BBUrlEncode(""));
                             pXw.WriteEndElement();
                             pXw.WriteStartElement("Width");
                             Double Width = (oRange.Width / 72);
@@ -413,7 +413,7 @@ namespace Mirilix.MireVia
                     {
                         // Bookmark pages are only correct when every page is plotted; otherwise a
                         // warning is shown once unless the user chose not to see it again.
-                        if (Plugin.GlobalConversionSettings.GetInt("WhatToPlot") == (int)DistilleryLayoutType.pbWhatToPlotEnu.pbAllPages)
+                        if (Plugin.GlobalConversionSettings.GetInt("WhatToPlot") == (int)Mirilix.DistilleryMS.PageRangeSettingType.All)
                         {
                             TransferBookmarks(pubDoc);
                             for (int i = 0; i < m_oBookmarkList.Count; i++)
@@ -461,7 +461,7 @@ namespace Mirilix.MireVia
             catch (System.Exception exc)
             {
                 PushbuttonPub.log.Err(CLASS_NAME + "PlotLayoutToPubDoc()", null, exc);
-                return AddToPubDocResultEnu.pbPDF_Fail;
+                return AddToPubDocResultEnu.pbAddPstoPubDocFailed;
             }
             finally
             {
@@ -737,7 +737,7 @@ namespace Mirilix.MireVia
                             PushbuttonPub.MsgBox(m_oWordPlugin.Hwnd, CoreLoc.Translated.StrErrModelPageSetup);
 
                         if (!oNativePageSetup.IsInitiallized)
-                            return result = AddToPubDocResultEnu.pbPDF_PaperSizeFail;
+                            return result = AddToPubDocResultEnu.pbAcadSetMediaFailed;
                     }
 
                     PushbuttonPub.log.Log(null, "PageSetupType: " + oSelectedPageSetup.PageSetupType);
@@ -880,19 +880,19 @@ namespace Mirilix.MireVia
                         if (iRetVal != 0)
                         {
                             PushbuttonPub.log.Err(null, "FAILED TO ADD PS TO PUB DOC = " + iRetVal, null);
-                            return result = AddToPubDocResultEnu.pbPDF_BadFile;
+                            return result = AddToPubDocResultEnu.pbNativeAppActiveXFailure;
                         }
                     }
                     catch (System.Exception e) //RTE
                     {
                         PushbuttonPub.log.Err(null, null, e);
-                        return result = AddToPubDocResultEnu.pbPDF_Fail;
+                        return result = AddToPubDocResultEnu.pbAddPstoPubDocFailed;
                     }
                 }
                 catch (System.Exception e)//CATCH and FINALLY for RES
                 {
                     PushbuttonPub.log.Err(null, null, e);
-                    return result = AddToPubDocResultEnu.pbPDF_Fail;
+                    return result = AddToPubDocResultEnu.pbAddPstoPubDocFailed;
                 }
                 finally
                 {
@@ -1227,7 +1227,7 @@ namespace Mirilix.MireVia
                 {
                     // Links with no external address are still added when all pages are plotted;
                     // for partial output internal targets may fall outside the printed pages.
-                    if (linkRange.Address != null || m_oPlugin.GlobalConversionSettings.GetInt("WhatToPlot") == (int)DistilleryLayoutType.pbWhatToPlotEnu.pbAllPages)
+                    if (linkRange.Address != null || m_oPlugin.GlobalConversionSettings.GetInt("WhatToPlot") == (int)Mirilix.DistilleryMS.PageRangeSettingType.All)
                     {
                         Word.Range pRange = null;
                         // Shape links take their position from the shape's anchor, because their

@@ -9,6 +9,8 @@ using Microsoft.Win32;
 using Mirilix.Distillery;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Application = System.Windows.Forms.Application;
+using Pages = Microsoft.Office.Interop.Word.Pages;
 
 namespace Mirilix.MireVia
 {
@@ -101,7 +103,7 @@ namespace Mirilix.MireVia
             object oWhat = WdGoToItem.wdGoToPage;
             object oOMissing = Missing.Value;
 
-            Range oTargetPage = pDoc.ActiveWindow.Selection.GoTo(ref oWhat, ref oOMissing, ref pPageIndex, ref oOMissing);
+            Microsoft.Office.Interop.Word.Range oTargetPage = pDoc.ActiveWindow.Selection.GoTo(ref oWhat, ref oOMissing, ref pPageIndex, ref oOMissing);
             oTargetPara = oTargetPage.Paragraphs.First;
             // This is the page's start offset inside the paragraph it falls in, in characters. If
             // the page starts at 140 and the paragraph at 128, the offset is 12. It is 0 when the

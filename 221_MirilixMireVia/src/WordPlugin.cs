@@ -15,6 +15,7 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.Plugin;
 using Mirilix.Core.Utilities.UI;
+using Mirilix.Windows.Utilities.UI;
 using Mirilix.Distillery;
 using Mirilix.Distillery.Word;
 using Mirilix.DistilleryMS;
@@ -109,7 +110,7 @@ namespace Mirilix.MireVia
         {
             _brewUtils.SetConverter(PbConverterEnu.WordPlugin);
             UtilitiesFactory.Worker.OpenLog(PushbuttonPub.log, "PbPlusWord.log", (CoreLoc.Translated.SubProductWord ?? "") + " v" + PushbuttonPub.Version + " dll:" + Version(), false);
-            PDFUtil.Report.StartLog("PbPlusWord.log", (CoreLoc.Translated.SubProductWord ?? "") + " " + Version(), false, true, false);
+            PDFUtil.Report.StartLog("PbPlusWord.log", (CoreLoc.Translated.SubProductWord ?? "") + " " + Version(), false, true);
             bbMsgBoxShowAgain = new Mirilix.Core.Utilities.UI.BBMsgBoxShowAgain("Mirilix.MireVia.Properties.Resources", Assembly.GetExecutingAssembly(), GetHelpFile(), PushbuttonPub.APP_NAME, PushbuttonPub.log);
             m_oCachedSectionBreaks = new List <int>();
             // Keyword lookups ignore case, so "layouts" also maps to "Pages".
@@ -131,7 +132,7 @@ namespace Mirilix.MireVia
         {
             // Cleared first so that caching again replaces the list instead of adding to it.
             m_oCachedSectionBreaks.Clear();
-            foreach (Section oSection in pWordDoc.Sections)
+            foreach (Microsoft.Office.Interop.Word.Section oSection in pWordDoc.Sections)
             {
                 // Each entry is the page number at the end of a section, so index i-1 holds the
                 // last page of section i.
@@ -205,7 +206,7 @@ namespace Mirilix.MireVia
             string activeDocName = m_oWordApp.ActiveDocument.FullName;
             try
             {
-                _analytics?.EventTrack(AnalyticsCategory.fromWordPDF, "ConvertToPDF");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeWord, "ConvertToPDF");
 
                 PushbuttonPub.log.Log("", "");
                 PushbuttonPub.log.Begin(CLASS_NAME + "ConvertToPDF()");
@@ -331,7 +332,7 @@ namespace Mirilix.MireVia
                             WordPageSetup cWordSetup = (WordPageSetup)oDoc.PageSetup;
 
                             if (!UseDistillery && WordConversionSettings.GetGlobalSetting(KEY_SHOW_PAPERSIZE_WARNING, "") == ""
-                                && cWordSetup.IsPageSizeInPrinter(oDoc as ANativeDoc) == -1)
+                                && cWordSetup.IsPageSizeInPrinter(oDoc as WordNativeDoc) == -1)
                             {
                                 DialogResult dr = PushbuttonPub.MsgBox(Hwnd, CoreLoc.Translated.MSG_WARN_CUSTOM_PAGESIZE);
                                 if (dr == DialogResult.OK)
@@ -672,10 +673,10 @@ namespace Mirilix.MireVia
         {
             switch (code)
             {
-                case PbSaveAsResultEnu.MFS_UserCancelled:
+                case PbSaveAsResultEnu.UserCancel:
                     PushbuttonPub.log.Log("", "User Cancelled");
                     break;
-                case PbSaveAsResultEnu.MFS_GhostscriptNotFound:
+                case PbSaveAsResultEnu.ConverterNotAvail:
                     PushbuttonPub.log.Err(null, "Reader Not Installed", null);
                     string reader_not_installed = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED,
                         Path.GetExtension(sOutputFileName));
@@ -763,7 +764,7 @@ namespace Mirilix.MireVia
             {
                 Distillery.PageRangeSetting pages = GetPageRanges2(doc);
                 CreateWordDocOperation createWordDoc = new CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, m_oJobOpts.Copy(), pages, doc, null, null, "");
-                retCode = createWordDoc.Run(new WinWrapper(pHwnd));
+                retCode = createWordDoc.Run(new WinWrapper(pHwnd), false);
             }
             else
             {
@@ -782,7 +783,7 @@ namespace Mirilix.MireVia
                 PageRangeSetting pages = GetPageRanges(doc);
 
                 DistilleryMS.Word.CreateWordDocOperation createWordDoc = new DistilleryMS.Word.CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, m_oJobOpts.Copy(), pages, doc, oldAppSettings);
-                retCode = createWordDoc.Run(new WinWrapper(pHwnd));
+                retCode = createWordDoc.Run(new WinWrapper(pHwnd), false);
             }
 
             // Error results become a DistilleryException, which ConvertToPDF catches and reports
@@ -1328,18 +1329,18 @@ namespace Mirilix.MireVia
                 int nWhatToPrint = m_oGlobalConversionSettings.GetInt("WhatToPlot");
                 switch (nWhatToPrint)
                 {
-                    case (int)WhatToPrint.CurrentSheet:
+                    case (int)PageRangeSettingType.Page:
                         // Get list of Current Sheet Names to Save
                         aList = new string[1];
                         aList[0] = pWordDoc.CurrentSheetName;
                         break;
 
-                    case (int)WhatToPrint.AllSheets:
+                    case (int)PageRangeSettingType.All:
                         // Get list of All Sheets to Save
                         aList = pWordDoc.WordPageHandler.GetAllSheetNamesToPlot();
                         break;
 
-                    case (int)WhatToPrint.SelectedSheets:
+                    case (int)PageRangeSettingType.Ranges:
                         // Get list of Selected Sheet Names
                         string sRanges = m_oGlobalConversionSettings.GetString("PlotPages");
                         bool bUsesAbsolutePages = m_oGlobalConversionSettings.GetBool("UseAbsolutePages");
@@ -1360,7 +1361,7 @@ namespace Mirilix.MireVia
         {
             WordNativeDoc pWordDoc = (WordNativeDoc)GetActiveDoc();
             string[] aList = GetPlotLayoutList(pWordDoc);            
-            int retcode = pWordDoc.PlotLayoutToPubDoc(m_oPubDoc, aList, m_oJobOpts.Copy(),
+            int retcode = (int)pWordDoc.PlotLayoutToPubDoc(m_oPubDoc, aList, m_oJobOpts.Copy(),
                 false , false, m_oXmlWriter, m_sOutputFile, m_oIProgressCallback);
             m_iRetVal = retcode;
         }
@@ -1389,14 +1390,14 @@ namespace Mirilix.MireVia
             bool flag = m_oGlobalConversionSettings.GetBool("UseAbsolutePages");
             switch (rangeType)
             {
-                case PageRangeSettingType.AllPagesInDocument:
+                case PageRangeSettingType.All:
                     return new DistilleryMS.PageRangeSetting();
 
-                case PageRangeSettingType.CurrentPageInDocument:
+                case PageRangeSettingType.Page:
                     var currentPage = doc.CurrentPage;
                     return new DistilleryMS.PageRangeSetting(currentPage.Item1, currentPage.Item2, flag);
 
-                case PageRangeSettingType.CustomPageRange:
+                case PageRangeSettingType.Ranges:
                     return new DistilleryMS.PageRangeSetting(m_oGlobalConversionSettings.GetString("PlotPages"), flag);
             }
             return null;
@@ -1416,14 +1417,14 @@ namespace Mirilix.MireVia
             var flag = m_oGlobalConversionSettings.GetBool("UseAbsolutePages");
             switch (rangeType)
             {
-                case PageRangeSettingType.AllPagesInDocument:
+                case PageRangeSettingType.All:
                     return new Distillery.PageRangeSetting();
 
-                case PageRangeSettingType.CurrentPageInDocument:
+                case PageRangeSettingType.Page:
                     var currentPage = doc.CurrentPage;
                     return new Distillery.PageRangeSetting(currentPage.Item1, currentPage.Item2, flag);
 
-                case PageRangeSettingType.CustomPageRange:
+                case PageRangeSettingType.Ranges:
                     return new Distillery.PageRangeSetting(m_oGlobalConversionSettings.GetString("PlotPages"), flag);
             }
             return null;
@@ -1464,7 +1465,7 @@ namespace Mirilix.MireVia
         {
             // Page setup is overridden only when a settings string is given; null leaves the
             // document's own setup.
-            WordPageSetup wordPageSettings = !string.IsNullOrEmpty(settings) ? new WordPageSetup(settings, pbPageSetupTypeEnu.WORD) : null;
+            WordPageSetup wordPageSettings = !string.IsNullOrEmpty(settings) ? new WordPageSetup(settings, pbPageSetupTypeEnu.pbApplicationCustomPageSetup) : null;
             int retCode;
             if (UseAspose)
             {
@@ -1475,13 +1476,13 @@ namespace Mirilix.MireVia
                 // Without job options, a copy of the global ones is used, so the batch cannot
                 // change the global settings.
                 CreateWordDocOperation createWordDoc = new CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, jobOptions ?? m_oGlobalConversionSettings.GetJobOptsCopy(), pageRange, doc, stamps, wordPageSettings, filenameBookmarks);
-                retCode = createWordDoc.Run(new WinWrapper(Hwnd));
+                retCode = createWordDoc.Run(new WinWrapper(Hwnd), false);
             }
             else
             {
                 PageRangeSetting pageRange = string.IsNullOrEmpty(pages) ? new PageRangeSetting() : new PageRangeSetting(pages, false);
                 DistilleryMS.Word.CreateWordDocOperation createWordDoc = new DistilleryMS.Word.CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, jobOptions ?? m_oGlobalConversionSettings.GetJobOptsCopy(), pageRange, doc, stamps, wordPageSettings);
-                retCode = createWordDoc.Run(new WinWrapper(Hwnd));
+                retCode = createWordDoc.Run(new WinWrapper(Hwnd), false);
             }
 
             if (DistilleryException.IsError((DistilleryResult)retCode))
@@ -1500,20 +1501,20 @@ namespace Mirilix.MireVia
                 AddDistilleryDoc(doc, pages, stamps, settings, jobOptions);
                 return;
             }
-            WordPageSetup wordPageSettings = !string.IsNullOrEmpty(settings) ? new WordPageSetup(settings, pbPageSetupTypeEnu.WORD) : null;
+            WordPageSetup wordPageSettings = !string.IsNullOrEmpty(settings) ? new WordPageSetup(settings, pbPageSetupTypeEnu.pbApplicationCustomPageSetup) : null;
             int retCode;
             if (UseAspose)
             {
                 string filenameBookmarks = isFilenameBookmarks ? filenameWord : "";
                 Distillery.PageRangeSetting pageRange = string.IsNullOrEmpty(pages) ? new Distillery.PageRangeSetting() : new Distillery.PageRangeSetting(pages, false);
                 CreateWordDocOperation createWordDoc = new CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, jobOptions ?? m_oGlobalConversionSettings.GetJobOptsCopy(), pageRange, filenameWord, stamps, wordPageSettings, filenameBookmarks);
-                retCode = createWordDoc.Run(new WinWrapper(Hwnd));
+                retCode = createWordDoc.Run(new WinWrapper(Hwnd), false);
             }
             else
             {
                 PageRangeSetting pageRange = string.IsNullOrEmpty(pages) ? new PageRangeSetting() : new PageRangeSetting(pages, false);
                 DistilleryMS.Word.CreateWordDocOperation createWordDoc = new DistilleryMS.Word.CreateWordDocOperation(PushbuttonPub.log, m_oPubDoc, this, jobOptions ?? m_oGlobalConversionSettings.GetJobOptsCopy(), pageRange, filenameWord, stamps, wordPageSettings);
-                retCode = createWordDoc.Run(new WinWrapper(Hwnd));
+                retCode = createWordDoc.Run(new WinWrapper(Hwnd), false);
             }
 
             if (DistilleryException.IsError((DistilleryResult)retCode))

@@ -26,6 +26,9 @@ namespace Mirilix.Brewery
 
         public string GetPrinterName() { throw NoDevice(); }
 
+        /// <summary>The default printer's paper name ("Letter", "A4"): read from the printer device.</summary>
+        public static string GetDefaultPageSize() { throw new NotSupportedException("The default printer is not available here."); }
+
         public int DoGetForms() { throw NoDevice(); }
 
         public uint GetFormFlags(int pIndex) { throw NoDevice(); }

@@ -18,6 +18,9 @@ namespace Microsoft.Office.Interop.Word
 		bool ScreenUpdating { get; set; }
 		WdAlertLevel DisplayAlerts { get; set; }
 		Window ActiveWindow { get; }
+		Document ActiveDocument { get; }
+		Selection Selection { get; }
+		RecentFiles RecentFiles { get; }
 		void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
 	}
 
@@ -29,6 +32,21 @@ namespace Microsoft.Office.Interop.Word
 	public interface Options
 	{
 		WdMeasurementUnits MeasurementUnit { get; }
+		bool MapPaperSize { get; set; }
+		bool PrintBackground { get; set; }
+	}
+
+	public interface RecentFiles : System.Collections.IEnumerable
+	{
+		int Count { get; }
+		RecentFile this[int Index] { get; }
+	}
+
+	public interface RecentFile
+	{
+		string Name { get; }
+		string Path { get; }
+		void Delete();
 	}
 
 	public interface Dialogs
@@ -82,6 +100,9 @@ namespace Microsoft.Office.Interop.Word
 		public bool ScreenUpdating { get; set; }
 		public WdAlertLevel DisplayAlerts { get; set; }
 		public Window ActiveWindow => null;
+		public Document ActiveDocument => null;
+		public Selection Selection => null;
+		public RecentFiles RecentFiles => null;
 		public bool Visible { get; set; }
 		public MsoAutomationSecurity AutomationSecurity { get; set; }
 		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }

@@ -28,6 +28,27 @@ namespace Microsoft.Office.Interop.Word
 		Shapes Shapes { get; }
 		FormFields FormFields { get; }
 		ContentControls ContentControls { get; }
+		bool Saved { get; set; }
+		bool ReadOnlyRecommended { get; set; }
+		bool PrintRevisions { get; set; }
+		int SaveFormat { get; }
+		Fields Fields { get; }
+		Footnotes Footnotes { get; }
+		Endnotes Endnotes { get; }
+		Comments Comments { get; }
+		Revisions Revisions { get; }
+		StoryRanges StoryRanges { get; }
+		TablesOfContents TablesOfContents { get; }
+		void Activate();
+		void Protect(WdProtectionType Type, [Optional] ref object NoReset, [Optional] ref object Password, [Optional] ref object UseIRM,
+			[Optional] ref object EnforceStyleLock);
+		void Protect2002(WdProtectionType Type, [Optional] ref object NoReset, [Optional] ref object Password);
+		void PrintOut2000([Optional] ref object Background, [Optional] ref object Append, [Optional] ref object Range,
+			[Optional] ref object OutputFileName, [Optional] ref object From, [Optional] ref object To, [Optional] ref object Item,
+			[Optional] ref object Copies, [Optional] ref object Pages, [Optional] ref object PageType, [Optional] ref object PrintToFile,
+			[Optional] ref object Collate, [Optional] ref object ActivePrinterMacGX, [Optional] ref object ManualDuplexPrint,
+			[Optional] ref object PrintZoomColumn, [Optional] ref object PrintZoomRow, [Optional] ref object PrintZoomPaperWidth,
+			[Optional] ref object PrintZoomPaperHeight);
 		void Unprotect([Optional] ref object Password);
 		void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat, bool OpenAfterExport, WdExportOptimizeFor OptimizeFor,
 			WdExportRange Range, int From, int To, WdExportItem Item, bool IncludeDocProps, bool KeepIRM, WdExportCreateBookmarks CreateBookmarks,
@@ -35,7 +56,7 @@ namespace Microsoft.Office.Interop.Word
 		Range Range(ref object Start, ref object End);
 		int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes);
 		void FitToPages();
-		void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
+		void Close([Optional] ref object SaveChanges, [Optional] ref object OriginalFormat, [Optional] ref object RouteDocument);
 		void PrintOut(ref object Background, ref object Append, ref object Range, ref object OutputFileName, ref object From, ref object To,
 			ref object Item, ref object Copies, ref object Pages, ref object PageType, ref object PrintToFile, ref object Collate,
 			ref object ActivePrinterMacGX, ref object ManualDuplexPrint, ref object PrintZoomColumn, ref object PrintZoomRow,
@@ -52,13 +73,17 @@ namespace Microsoft.Office.Interop.Word
 	}
 
 	[ComImport, Guid("0002096C-0000-0000-C000-000000000046")]
-	public interface Documents
+	public interface Documents : IEnumerable
 	{
+		Document Open2000(ref object FileName, [Optional] ref object ConfirmConversions, [Optional] ref object ReadOnly,
+			[Optional] ref object AddToRecentFiles, [Optional] ref object PasswordDocument, [Optional] ref object PasswordTemplate,
+			[Optional] ref object Revert, [Optional] ref object WritePasswordDocument, [Optional] ref object WritePasswordTemplate,
+			[Optional] ref object Format, [Optional] ref object Encoding, [Optional] ref object Visible);
 		Document Open(ref object FileName, [Optional] ref object ConfirmConversions, [Optional] ref object ReadOnly, [Optional] ref object AddToRecentFiles,
 			[Optional] ref object PasswordDocument, [Optional] ref object PasswordTemplate, [Optional] ref object Revert, [Optional] ref object WritePasswordDocument,
 			[Optional] ref object WritePasswordTemplate, [Optional] ref object Format, [Optional] ref object Encoding, [Optional] ref object Visible,
 			[Optional] ref object OpenAndRepair, [Optional] ref object DocumentDirection, [Optional] ref object NoEncodingDialog, [Optional] ref object XMLTransform);
-		Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible);
+		Document Add([Optional] ref object Template, [Optional] ref object NewTemplate, [Optional] ref object DocumentType, [Optional] ref object Visible);
 	}
 
 	public interface PageSetup
@@ -90,6 +115,7 @@ namespace Microsoft.Office.Interop.Word
 		Range Range { get; }
 		PageSetup PageSetup { get; }
 		Application Application { get; }
+		HeadersFooters Footers { get; }
 	}
 
 	public interface Tables : IEnumerable
@@ -139,6 +165,7 @@ namespace Microsoft.Office.Interop.Word
 	public interface InlineShape
 	{
 		float Width { get; set; }
+		float Height { get; set; }
 		WdInlineShapeType Type { get; }
 	}
 
@@ -153,6 +180,8 @@ namespace Microsoft.Office.Interop.Word
 		string Address { get; }
 		string SubAddress { get; }
 		Range Range { get; }
+		Microsoft.Office.Core.MsoHyperlinkType Type { get; }
+		Shape Shape { get; }
 	}
 
 	public interface Window
@@ -173,7 +202,9 @@ namespace Microsoft.Office.Interop.Word
 	public enum WdPaperSize
 	{
 		wdPaperLetter = 2,
-		wdPaperCustom = 41
+		wdPaperA4 = 7,
+		wdPaperCustom = 41,
+		wdPaperUser = 41
 	}
 
 	public enum WdGutterStyle
@@ -192,12 +223,15 @@ namespace Microsoft.Office.Interop.Word
 
 	public enum WdBuiltInProperty
 	{
-		wdPropertyAuthor = 3
+		wdPropertyTitle = 1,
+		wdPropertyAuthor = 3,
+		wdPropertyPages = 14
 	}
 
 	public enum WdPrintOutRange
 	{
-		wdPrintAllDocument = 0
+		wdPrintAllDocument = 0,
+		wdPrintRangeOfPages = 4
 	}
 
 	public enum WdPrintOutItem
@@ -207,11 +241,36 @@ namespace Microsoft.Office.Interop.Word
 
 	public enum WdPrintOutPages
 	{
-		wdPrintAllPages = 0
+		wdPrintAllPages = 0,
+		wdPrintOddPagesOnly = 1,
+		wdPrintEvenPagesOnly = 2
 	}
 
 	public enum WdSaveFormat
 	{
-		wdFormatPDF = 17
+		wdFormatDocument = 0,
+		wdFormatTemplate = 1,
+		wdFormatText = 2,
+		wdFormatTextLineBreaks = 3,
+		wdFormatDOSText = 4,
+		wdFormatDOSTextLineBreaks = 5,
+		wdFormatRTF = 6,
+		wdFormatUnicodeText = 7,
+		wdFormatHTML = 8,
+		wdFormatWebArchive = 9,
+		wdFormatFilteredHTML = 10,
+		wdFormatXML = 11,
+		wdFormatXMLDocument = 12,
+		wdFormatXMLDocumentMacroEnabled = 13,
+		wdFormatXMLTemplate = 14,
+		wdFormatXMLTemplateMacroEnabled = 15,
+		wdFormatDocumentDefault = 16,
+		wdFormatPDF = 17,
+		wdFormatXPS = 18,
+		wdFormatFlatXML = 19,
+		wdFormatFlatXMLMacroEnabled = 20,
+		wdFormatFlatXMLTemplate = 21,
+		wdFormatFlatXMLTemplateMacroEnabled = 22,
+		wdFormatOpenDocumentText = 23
 	}
 }

@@ -17,6 +17,8 @@ namespace Microsoft.Office.Interop.Word
 		bool ShowInkAnnotations { get; set; }
 		WdRevisionsView RevisionsView { get; set; }
 		WdRevisionsMode MarkupMode { get; set; }
+		float RevisionsBalloonWidth { get; set; }
+		WdRevisionsBalloonWidthType RevisionsBalloonWidthType { get; set; }
 	}
 
 	public interface Pane
@@ -33,6 +35,9 @@ namespace Microsoft.Office.Interop.Word
 	public interface Selection
 	{
 		Range GoTo([Optional] ref object What, [Optional] ref object Which, [Optional] ref object Count, [Optional] ref object Name);
+		Range Range { get; }
+		object get_Information(WdInformation Type);
+		int HomeKey([Optional] ref object Unit, [Optional] ref object Extend);
 	}
 
 	[ComImport, Guid("00020967-0000-0000-C000-000000000046")]
@@ -40,11 +45,13 @@ namespace Microsoft.Office.Interop.Word
 	{
 		int Count { get; }
 		Bookmark Add(string Name, [Optional] ref object Range);
+		bool ShowHidden { get; set; }
 	}
 
 	public interface Bookmark
 	{
 		string Name { get; }
+		Range Range { get; }
 	}
 
 	public interface Shapes : IEnumerable
@@ -54,6 +61,10 @@ namespace Microsoft.Office.Interop.Word
 	public interface Shape
 	{
 		MsoShapeType Type { get; }
+		Range Anchor { get; }
+		float Width { get; set; }
+		float Height { get; set; }
+		TextFrame TextFrame { get; }
 	}
 
 	public interface FormFields : IEnumerable
@@ -96,6 +107,9 @@ namespace Microsoft.Office.Interop.Word
 
 	public enum WdFieldType
 	{
+		wdFieldRef = 3,
+		wdFieldPageRef = 37,
+		wdFieldNoteRef = 72,
 		wdFieldFormTextInput = 70,
 		wdFieldFormCheckBox = 71,
 		wdFieldFormDropDown = 83
@@ -103,12 +117,14 @@ namespace Microsoft.Office.Interop.Word
 
 	public enum WdProtectionType
 	{
-		wdNoProtection = -1
+		wdNoProtection = -1,
+		wdAllowOnlyRevisions = 0
 	}
 
 	public enum WdViewType
 	{
 		wdNormalView = 1,
+		wdPageView = 3,
 		wdPrintView = 3
 	}
 
@@ -127,7 +143,8 @@ namespace Microsoft.Office.Interop.Word
 
 	public enum WdSaveOptions
 	{
-		wdDoNotSaveChanges = 0
+		wdDoNotSaveChanges = 0,
+		wdSaveChanges = -1
 	}
 
 	public enum WdGoToItem

@@ -21,6 +21,15 @@ namespace Microsoft.Office.Interop.Word
 		int ComputeStatistics(WdStatistic Statistic);
 		object get_Information(WdInformation Type);
 		void InsertBefore(string Text);
+		Bookmarks Bookmarks { get; }
+		Fields Fields { get; }
+		Hyperlinks Hyperlinks { get; }
+		InlineShapes InlineShapes { get; }
+		float Height { get; set; }
+		void Select();
+		void Collapse(ref object Direction);
+		void Copy();
+		void Paste();
 	}
 
 	public interface Characters : IEnumerable
@@ -55,6 +64,9 @@ namespace Microsoft.Office.Interop.Word
 	public interface Paragraph
 	{
 		Range Range { get; }
+		object Style { get; set; }
+		int PageBreakBefore { get; set; }
+		Paragraph Previous(int Count = 1);
 		WdParagraphAlignment Alignment { get; set; }
 		float FirstLineIndent { get; }
 		WdOutlineLevel OutlineLevel { get; }

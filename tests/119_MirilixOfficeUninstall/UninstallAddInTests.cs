@@ -57,6 +57,8 @@ namespace Mirilix.Tests.OfficeUninstall
 		public Microsoft.Office.Interop.Word.Documents Documents => null; public Microsoft.Office.Interop.Word.Options Options => null; public Microsoft.Office.Interop.Word.Dialogs Dialogs => null;
 		public string ActivePrinter { get; set; } public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Word.WdAlertLevel DisplayAlerts { get; set; }
 		public Microsoft.Office.Interop.Word.Window ActiveWindow => null;
+		public Microsoft.Office.Interop.Word.Document ActiveDocument { get; set; }
+		public Microsoft.Office.Interop.Word.Selection Selection => null; public Microsoft.Office.Interop.Word.RecentFiles RecentFiles => null;
 		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 
