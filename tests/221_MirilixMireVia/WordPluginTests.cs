@@ -18,9 +18,48 @@ using Documents = DradeZa.Documents;
 using DistilleryResult = Mirilix.Distillery.DistilleryResult;
 using IBBRegistry = SelviDex.IBBRegistry;
 using IBBRegistryKey = SelviDex.IBBRegistryKey;
+using W = Microsoft.Office.Interop.Word;
 
 namespace Mirilix.Tests.Part221
 {
+	/// <summary>The document open in Word: its name and saved state; the rest of it is not reached here.</summary>
+	public class HostDocument : W.Document
+	{
+		public string FullName { get; set; }
+		public string Name => Path.GetFileName(FullName);
+		public bool Saved { get; set; } = true;
+		public W.Application Application { get; set; }
+		public W.WdProtectionType ProtectionType => W.WdProtectionType.wdNoProtection;
+		public W.PageSetup PageSetup => null; public W.Sections Sections => null; public W.Tables Tables => null; public W.InlineShapes InlineShapes => null;
+		public W.Hyperlinks Hyperlinks => null; public W.Range Content => null; public object BuiltInDocumentProperties => null; public object CustomDocumentProperties => null;
+		public W.Window ActiveWindow => null; public bool ShowRevisions { get; set; } public W.Bookmarks Bookmarks => null; public W.Paragraphs Paragraphs => null;
+		public W.Shapes Shapes => null; public W.FormFields FormFields => null; public W.ContentControls ContentControls => null;
+		public bool ReadOnlyRecommended { get; set; } public bool PrintRevisions { get; set; } public int SaveFormat => (int)W.WdSaveFormat.wdFormatXMLDocument;
+		public W.Fields Fields => null; public W.Footnotes Footnotes => null; public W.Endnotes Endnotes => null; public W.Comments Comments => null;
+		public W.Revisions Revisions => null; public W.StoryRanges StoryRanges => null; public W.TablesOfContents TablesOfContents => null;
+		public void Activate() { }
+		public void Protect(W.WdProtectionType Type, ref object NoReset, ref object Password, ref object UseIRM, ref object EnforceStyleLock) { }
+		public void Protect2002(W.WdProtectionType Type, ref object NoReset, ref object Password) { }
+		public void PrintOut2000(ref object Background, ref object Append, ref object Range, ref object OutputFileName, ref object From, ref object To,
+			ref object Item, ref object Copies, ref object Pages, ref object PageType, ref object PrintToFile, ref object Collate, ref object ActivePrinterMacGX,
+			ref object ManualDuplexPrint, ref object PrintZoomColumn, ref object PrintZoomRow, ref object PrintZoomPaperWidth, ref object PrintZoomPaperHeight) { }
+		public void Unprotect(ref object Password) { }
+		public void ExportAsFixedFormat(string OutputFileName, W.WdExportFormat ExportFormat, bool OpenAfterExport, W.WdExportOptimizeFor OptimizeFor,
+			W.WdExportRange Range, int From, int To, W.WdExportItem Item, bool IncludeDocProps, bool KeepIRM, W.WdExportCreateBookmarks CreateBookmarks,
+			bool DocStructureTags, bool BitmapMissingFonts, bool UseISO19005_1, ref object FixedFormatExtClassPtr) { }
+		public W.Range Range(ref object Start, ref object End) => null;
+		public int ComputeStatistics(W.WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes) => 0;
+		public void FitToPages() { }
+		public void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
+		public void PrintOut(ref object Background, ref object Append, ref object Range, ref object OutputFileName, ref object From, ref object To,
+			ref object Item, ref object Copies, ref object Pages, ref object PageType, ref object PrintToFile, ref object Collate, ref object ActivePrinterMacGX,
+			ref object ManualDuplexPrint, ref object PrintZoomColumn, ref object PrintZoomRow, ref object PrintZoomPaperWidth, ref object PrintZoomPaperHeight) { }
+		public void SaveAs(ref object FileName, ref object FileFormat, ref object LockComments, ref object Password, ref object AddToRecentFiles,
+			ref object WritePassword, ref object ReadOnlyRecommended, ref object EmbedTrueTypeFonts, ref object SaveNativePictureFormat,
+			ref object SaveFormsData, ref object SaveAsAOCELetter, ref object Encoding, ref object InsertLineBreaks, ref object AllowSubstitutions,
+			ref object LineEnding, ref object AddBiDiMarks) { }
+	}
+
 	// The Word add-in (150) as Word loads it, with the Word plug-in (221) registered as the installer registers it.
 	[Collection("Assembly resolvers")]
 	public class WordPluginTests : IDisposable
@@ -105,17 +144,19 @@ namespace Mirilix.Tests.Part221
 			return path;
 		}
 
-		// Word loads the add-in (whose window search stops the toolbar, as tests/150 shows) and the ribbon's Create PDF
-		// is pressed: the framework loads the registered Word plug-in, which takes the application and its settings;
-		// its ConvertToPDF first reads the active document's name, and with no document open in this host it stops
-		// there. The plug-in's Word job (as its batch runs it, past the converter library's licence check) converts a
-		// saved document page by page, one page stub a page raised to the plug-in, and the publication is saved as a
-		// PDF of its three pages.
+		// Word loads the add-in (whose window search stops the toolbar, as tests/150 shows) with a saved document open,
+		// and the ribbon's Create PDF is pressed: the framework loads the registered Word plug-in, which takes the
+		// application and its settings; its ConvertToPDF stops at the converter library's licence check (and its
+		// report of that looks for Word's window through user32, which this machine lacks). The plug-in's Word job,
+		// past that check, converts the document page by page, one page stub a page raised to the plug-in, and the
+		// publication is saved as a PDF of its three pages.
 		[Fact]
 		public void CreatePdfLoadsTheWordPluginWhoseJobConvertsTheDocument()
 		{
 			var app = new WordHost();
 			app.Bars.List.Add(new OfficeHost.Bar { Name = "Menu Bar" });
+			string docx = MakeDocx();
+			app.ActiveDocument = new HostDocument { FullName = docx, Application = app };
 			var addin = new MireViaAddin();
 			Array custom = new object[0];
 			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
@@ -130,7 +171,7 @@ namespace Mirilix.Tests.Part221
 			var pages = new List<string>();
 			plugin.OnAddPage += (pubDoc, sheet, silent, prefix) => pages.Add(sheet);
 			var publication = new PubDoc();
-			var operation = new CreateWordDocOperation(new DiskLogger(), publication, plugin, new JobOpts(new Mirilix.Brewery.JobOptions()), null, MakeDocx());
+			var operation = new CreateWordDocOperation(new DiskLogger(), publication, plugin, new JobOpts(new Mirilix.Brewery.JobOptions()), null, docx);
 			Assert.Equal(DistilleryResult.Success, operation.PerformOperation(null));
 
 			Assert.Equal(new[] { "Page 1 Sec 1", "Page 2 Sec 1", "Page 3 Sec 1" }, pages);
