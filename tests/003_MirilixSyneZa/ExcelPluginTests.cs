@@ -88,9 +88,9 @@ namespace Mirilix.Tests.Part003
 
 		// Excel loads the add-in with a saved workbook open, and Create PDF is pressed: the framework loads the
 		// registered Excel plug-in, which takes the application and listens to its workbooks, and the plug-in's
-		// ConvertToPDF asks for the licence; with none here it stops there, and no PDF is written. Behind the
-		// licence checks (the plug-in's and the converter library's), the plug-in's open workbook (a copy Excel
-		// saves of it) is converted into the publication sheet by sheet, and saved as a PDF of its two pages.
+		// ConvertToPDF stops at the converter library's licence check, with no PDF written. Past that check, the
+		// plug-in's open workbook (a copy Excel saves of it) is converted into the publication sheet by sheet, and
+		// saved as a PDF of its two pages.
 		[Fact]
 		public void CreatePdfLoadsTheExcelPluginWhichConvertsTheOpenWorkbook()
 		{
