@@ -10,6 +10,7 @@ namespace Microsoft.Office.Core
 
 	public enum MsoOrientation
 	{
+		msoOrientationMixed = -2,
 		msoOrientationHorizontal = 1,
 		msoOrientationVertical = 2
 	}
@@ -33,5 +34,13 @@ namespace Microsoft.Office.Core
 		msoHyperlinkRange = 0,
 		msoHyperlinkShape = 1,
 		msoHyperlinkInlineShape = 2
+	}
+}
+
+namespace Microsoft.Office.Core
+{
+	public enum MsoAutoShapeType
+	{
+		msoShapeRectangle = 1
 	}
 }

@@ -57,6 +57,8 @@ namespace Mirilix.Tests.OfficeUninstall
 		public Microsoft.Office.Interop.Word.Documents Documents => null; public Microsoft.Office.Interop.Word.Options Options => null; public Microsoft.Office.Interop.Word.Dialogs Dialogs => null;
 		public string ActivePrinter { get; set; } public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Word.WdAlertLevel DisplayAlerts { get; set; }
 		public Microsoft.Office.Interop.Word.Window ActiveWindow => null;
+		public Microsoft.Office.Interop.Word.Document ActiveDocument { get; set; }
+		public Microsoft.Office.Interop.Word.Selection Selection => null; public Microsoft.Office.Interop.Word.RecentFiles RecentFiles => null;
 		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 
@@ -68,8 +70,14 @@ namespace Mirilix.Tests.OfficeUninstall
 		public bool Visible { get; set; } public Microsoft.Office.Interop.Excel.Workbooks Workbooks => null; public Microsoft.Office.Interop.Excel.Window ActiveWindow => null; public void Quit() { }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
-		public Microsoft.Office.Interop.Excel.Workbook ActiveWorkbook => null; public Microsoft.Office.Interop.Excel.Range ActiveCell => null;
+		public Microsoft.Office.Interop.Excel.Range ActiveCell => null;
 		public event Microsoft.Office.Interop.Excel.AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick { add { } remove { } }
+		public Microsoft.Office.Interop.Excel.Workbook ActiveWorkbook => null; public object ActiveSheet => null; public bool ScreenUpdating { get; set; }
+		public Microsoft.Office.Interop.Excel.Windows Windows => null; public Microsoft.Office.Interop.Excel.DefaultWebOptions DefaultWebOptions => null;
+		public Microsoft.Office.Interop.Excel.Range get_Range(object Cell1, object Cell2) => null; public object ExecuteExcel4Macro(string String) => null;
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookOpenEventHandler WorkbookOpen { add { } remove { } }
+		public event Microsoft.Office.Interop.Excel.AppEvents_NewWorkbookEventHandler NewWorkbook { add { } remove { } }
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave { add { } remove { } }
 	}
 
 	public class OutlookHost : Microsoft.Office.Interop.Outlook.Application, Microsoft.Office.Interop.Outlook.Explorer
