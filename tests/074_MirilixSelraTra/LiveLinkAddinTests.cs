@@ -51,7 +51,13 @@ namespace Mirilix.Tests.SelraTra
 			public void Delete() { Owner.DefinedNames.Remove(this); }
 		}
 
-		public class DefinedNames : List<DefinedName>, Names { }
+		public class DefinedNames : List<DefinedName>, Names
+		{
+			// Names are looked up and added through the cells here.
+			public Microsoft.Office.Interop.Excel.Name Item(object Index, object IndexLocal, object RefersTo) => null;
+			public Microsoft.Office.Interop.Excel.Name Add(object Name, object RefersTo, object Visible, object MacroType, object ShortcutKey, object Category,
+				object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local) => null;
+		}
 
 		public class Fill : Interior
 		{
@@ -72,6 +78,12 @@ namespace Mirilix.Tests.SelraTra
 			public Interior Interior { get; } = new Fill();
 			public string get_Address(object RowAbsolute, object ColumnAbsolute, XlReferenceStyle ReferenceStyle, object External, object RelativeTo) => Address;
 			public object Select() { Sheet.Book.Host.Selected = this; return true; }
+			// The cell's layout, font and neighbours are not reached here.
+			public object this[object RowIndex, object ColumnIndex] => null; public Range Cells => this; public int Row => 2; public int Column => 2;
+			public object Left => 0; public object Top => 0; public object Width => 0; public object Height => 0; public object ColumnWidth { get; set; }
+			public object Text => Value2?.ToString(); public object FormulaLocal { get; set; } public object HorizontalAlignment { get; set; }
+			public object VerticalAlignment { get; set; } public object IndentLevel { get; set; } public Font Font => null;
+			public IEnumerator GetEnumerator() { yield return this; }
 			// Like Excel, a name takes letters, digits and underscores and must not start with a digit.
 			public object Name
 			{
@@ -94,6 +106,11 @@ namespace Mirilix.Tests.SelraTra
 			public void Activate() { }
 			// The sheet's print settings, pictures and hyperlinks are not reached here.
 			public PageSetup PageSetup => null; public Shapes Shapes => null; public Hyperlinks Hyperlinks => null; public void Calculate() { }
+			public Application Application => Book.Host; public int Index => 1; public Names Names => null; public Range UsedRange => null;
+			public HPageBreaks HPageBreaks => null; public VPageBreaks VPageBreaks => null; public bool DisplayPageBreaks { get; set; }
+			public Range get_Range(object Cell1, object Cell2) => null; public void Copy(object Before, object After) { } public void Delete() { }
+			public void PrintOut(object From, object To, object Copies, object Preview, object ActivePrinter, object PrintToFile, object Collate,
+				object PrToFileName) { }
 		}
 
 		public class Book : Workbook, Sheets
@@ -116,6 +133,12 @@ namespace Mirilix.Tests.SelraTra
 			public void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
 				object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr) { }
 			public void Close(object SaveChanges, object Filename, object RouteWorkbook) { }
+			// The workbook's other sheets, windows and document properties are not reached here.
+			public Application Application => Host; public Sheets Charts => null; public Sheets DialogSheets => null; public object ActiveSheet => SheetList[0];
+			public object ActiveChart => null; public string Name => System.IO.Path.GetFileName(FullName); public string Path => System.IO.Path.GetDirectoryName(FullName);
+			public Microsoft.Office.Interop.Excel.Windows Windows => null; public object BuiltinDocumentProperties => null; public bool ReadOnlyRecommended { get; set; }
+			public bool UpdateRemoteReferences { get; set; } public void SaveCopyAs(object Filename) { }
+			object Sheets.this[object Index] => SheetList[(int)Index - 1]; public object get_Item(object Index) => SheetList[(int)Index - 1]; public void Select(object Replace) { }
 		}
 
 		public Book Workbook;
@@ -135,6 +158,11 @@ namespace Mirilix.Tests.SelraTra
 		public event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick;
 		public event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
+		public event AppEvents_WorkbookOpenEventHandler WorkbookOpen { add { } remove { } }
+		public event AppEvents_NewWorkbookEventHandler NewWorkbook { add { } remove { } }
+		public event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave { add { } remove { } }
+		public object ActiveSheet => Selected.Sheet; public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Excel.Windows Windows => null;
+		public DefaultWebOptions DefaultWebOptions => null; public Range get_Range(object Cell1, object Cell2) => null; public object ExecuteExcel4Macro(string String) => null;
 		public void RightClick() { bool cancel = false; SheetBeforeRightClick?.Invoke(Selected.Sheet, Selected, ref cancel); }
 		// Excel's bars, windows and printing are not reached here.
 		public CommandBars CommandBars => null; public int Hwnd => 0; public string ActivePrinter { get; set; } public bool Visible { get; set; }
