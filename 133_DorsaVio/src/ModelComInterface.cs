@@ -5,7 +5,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Registration.Dependencies;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Dependencies;
 
@@ -51,7 +50,7 @@ namespace DorsaVio
 
       WinPDFFactoryBase.Create(true);
 
-      RegistrationAPI.Create(ApplicationContextType.Plugin,
+      RegistrationAPI.Create(ApplicationContextType.eAppPlugin,
                              UtilitiesFactory.Worker.GetBrand(),
                              UtilitiesFactory.Worker.CreateFileSourceFactory(),
                              LocalDirectorySource.GetSpecialFolderPath(BBFolders.ApplicationData),

@@ -12,11 +12,14 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Registration;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.GUI;
 using Mirilix.Core.Brand;
 using System.Collections.Generic;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Localization;
+using Mirilix.Windows.Utilities.Brand;
+using Mirilix.Windows.Utilities.Redline;
+using Mirilix.Windows.Utilities.UI;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 
 namespace DorsaVio
 {
@@ -132,13 +135,13 @@ namespace DorsaVio
 
         HashSet<ProductCodeEnum> productCodes = new HashSet<ProductCodeEnum>()
         {
-          ProductCodeEnum.Mirilix3DPDF,
+          ProductCodeEnum.PDF3D_2020,
           ProductCodeEnum.Pro,
-          ProductCodeEnum.PDFEditor
+          ProductCodeEnum.Revu
         };
 
         // Acquire the Mirilix3DPDF PB SKU and additional licenses if necessary
-        bool bResult = PushbuttonPub.ShowRegister(pid, productCodes, false, CoreLoc.Regional.SubProductSketchup);
+        bool bResult = PushbuttonPub.ShowRegister(pid, productCodes, false, BrandManager.SubProductSketchup);
         // Returning here still runs the finally block, so the licence is released even when
         // registration was cancelled.
         if (!bResult)
@@ -330,7 +333,7 @@ namespace DorsaVio
 		/// </summary>
 		public bool DoConvertTo3DPDF(string outputFileName)
 		{
-			UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.CreatePDF, "BeginGenerate3DPDFFile");
+			UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.ThreeDPDF, "BeginGenerate3DPDFFile");
 
 			m_sPdfFileName				= outputFileName;
 			bool bResult		            = false;
@@ -350,7 +353,7 @@ namespace DorsaVio
           msg = msg + "\n" + e.InnerException.Message;
 			}
 
-      UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.CreatePDF, "Generate3DPDFFile");
+      UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.ThreeDPDF, "Generate3DPDFFile");
 			bResult = DoConvertToU3D(u3dFileName, 0 );
 
 			if(bResult)

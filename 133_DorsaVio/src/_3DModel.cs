@@ -17,8 +17,10 @@ using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Localization;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.Brand;
+using Mirilix.Windows.Utilities.UI;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa.Util._3D;
 
@@ -118,7 +120,7 @@ namespace DorsaVio
             if (m_bOpenLogFile)
             {
                 m_bOpenLogFile = false;
-                UtilitiesFactory.Worker.OpenLog(Logger, @"PbPlusSketchup.log", CoreLoc.Regional.SubProductSketchup + " v" + UtilitiesFactory.Worker.GetBrand().BuildVersion + " dll:" + Version());
+                UtilitiesFactory.Worker.OpenLog(Logger, @"PbPlusSketchup.log", BrandManager.SubProductSketchup + " v" + UtilitiesFactory.Worker.GetBrand().BuildVersion + " dll:" + Version());
 
                 try
                 {
@@ -322,7 +324,7 @@ namespace DorsaVio
                 shaderIndex = m_oMatterialDescription[materialName];
             }
 
-            newModelNode.SetShadingModifier("shader_" + shaderIndex, ShaderAttribFlags.DiffuseColor | ShaderAttribFlags.SpecularColor);
+            newModelNode.SetShadingModifier("shader_" + shaderIndex, ShaderAttribFlags.Mesh | ShaderAttribFlags.Line);
 
             return shaderIndex;
         }
@@ -352,7 +354,7 @@ namespace DorsaVio
             pFile.TextureResourcePalette.Add(newTextureName, newTextureResource);
 
             U3DTextureInformation newShaderTexture = new U3DTextureInformation(newTextureName);
-            newShaderTexture.BlendFunction = U3DTextureInformation.BlendFunctionType.Modulate;
+            newShaderTexture.BlendFunction = U3DTextureInformation.BlendFunctionType.Multiple;
 
             return newShaderTexture;
         }
@@ -751,7 +753,7 @@ namespace DorsaVio
 
             // new shading descriptions
             U3DShadingDescription shadingDscr = new U3DShadingDescription();
-            shadingDscr.Attributes = U3DShadingDescription.ShadingFlags.DiffuseColor;
+            shadingDscr.Attributes = U3DShadingDescription.ShadingFlags.Diffuse;
             shadingDscr.OriginalShadingID = (uint)(materialIndex + 1);
 
             newMGGBlock.LineSetDescription.AddShadingDescription(shadingDscr);
