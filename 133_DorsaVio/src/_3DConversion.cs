@@ -16,7 +16,6 @@ using Mirilix.Core.Brand;
 using System.Collections.Generic;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Localization;
-using Mirilix.Windows.Utilities.Brand;
 using Mirilix.Windows.Utilities.Redline;
 using Mirilix.Windows.Utilities.UI;
 using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
@@ -141,7 +140,7 @@ namespace DorsaVio
         };
 
         // Acquire the Mirilix3DPDF PB SKU and additional licenses if necessary
-        bool bResult = PushbuttonPub.ShowRegister(pid, productCodes, false, BrandManager.SubProductSketchup);
+        bool bResult = PushbuttonPub.ShowRegister(pid, productCodes, false, CoreLocBind.Strings.SubProductSketchup);
         // Returning here still runs the finally block, so the licence is released even when
         // registration was cancelled.
         if (!bResult)

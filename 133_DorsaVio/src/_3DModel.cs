@@ -19,7 +19,6 @@ using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Localization;
-using Mirilix.Windows.Utilities.Brand;
 using Mirilix.Windows.Utilities.UI;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa.Util._3D;
@@ -120,7 +119,7 @@ namespace DorsaVio
             if (m_bOpenLogFile)
             {
                 m_bOpenLogFile = false;
-                UtilitiesFactory.Worker.OpenLog(Logger, @"PbPlusSketchup.log", BrandManager.SubProductSketchup + " v" + UtilitiesFactory.Worker.GetBrand().BuildVersion + " dll:" + Version());
+                UtilitiesFactory.Worker.OpenLog(Logger, @"PbPlusSketchup.log", CoreLocBind.Strings.SubProductSketchup + " v" + UtilitiesFactory.Worker.GetBrand().BuildVersion + " dll:" + Version());
 
                 try
                 {
