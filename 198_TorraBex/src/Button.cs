@@ -7,9 +7,9 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix;
-using Mirilix.NORTEVEX;
-using Mirilix.NORTEVEX.U3D;
-using Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes;
+using Mirilix.Core.NORTEVEX;
+using Mirilix.Core.NORTEVEX.U3D;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using SelviDex;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Brand;
@@ -306,7 +306,7 @@ namespace TorraBex
                     m_oPushbuttonPub = new PushbuttonPub();
                     // The plugin object is static so it is created once and shared by all buttons;
                     // creating it again produces a warning.
-                    m_oPushbuttonPub.SetNativeApp("Inventor2014", BrandManager.SubProductInventor, m_inventorApplication, new[] { 370, 505, 400 });
+                    m_oPushbuttonPub.SetNativeApp("Inventor2014", BrandManager.SubProductInventor, m_inventorApplication);
                 }
 
                 IPictureDisp standardPictureDisp = (IPictureDisp)Support.ImageToIPicture(standardImage);
@@ -784,7 +784,7 @@ namespace TorraBex
             {
                 // These commands assume the static plugin object was created in the constructor;
                 // otherwise the failure is logged.
-                m_oPushbuttonPub.GUI.ShowLog();
+                SelviDex.GUI.GUITap.ShowLog(PushbuttonPub.log);
             }
             catch (System.Exception ex)
             {

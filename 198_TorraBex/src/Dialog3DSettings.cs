@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using MirilixPbPub;
+using SelviDex;
+using Mirilix.Types.Core.Enums;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Brand;
 using Mirilix.Utilities.GUI;
 using DradeZa;
 using Mirilix.Framework.Dialogs.PagesManagement;
+using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
 using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Properties;
 
@@ -44,7 +46,7 @@ namespace TorraBex
 
     protected ThreeDSettings m_oThreeDSettings = new ThreeDSettings();
 
-    private APreferences.UnitsEnu m_eCurrentUnits = APreferences.UnitsEnu.Inches;
+    private UnitsEnu m_eCurrentUnits = UnitsEnu.Inches;
 
     private float m_fWidth;
     private float m_fHeight;
@@ -86,10 +88,10 @@ namespace TorraBex
 
       switch (this.m_eCurrentUnits)
       {
-        case APreferences.UnitsEnu.Metric:
+        case UnitsEnu.Metric:
           this.labelUnits.Text = Mirilix.Properties.Resources.StrCM;
           break;
-        case APreferences.UnitsEnu.Inches:
+        case UnitsEnu.Inches:
           this.labelUnits.Text = Mirilix.Properties.Resources.StrInches;
           break;
         default:
@@ -278,10 +280,10 @@ namespace TorraBex
 
           switch (m_eCurrentUnits)
           {
-            case APreferences.UnitsEnu.Metric:
+            case UnitsEnu.Metric:
               fWidth /= 2.54f;
               break;
-            case APreferences.UnitsEnu.Inches:
+            case UnitsEnu.Inches:
               break;
             default:
               break;
@@ -306,10 +308,10 @@ namespace TorraBex
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case APreferences.UnitsEnu.Metric:
+        case UnitsEnu.Metric:
           this.textBoxWidth.Text = (m_fWidth * 2.54f).ToString();
           break;
-        case APreferences.UnitsEnu.Inches:
+        case UnitsEnu.Inches:
           this.textBoxWidth.Text = m_fWidth.ToString();
           break;
         default:
@@ -348,10 +350,10 @@ namespace TorraBex
 
           switch (m_eCurrentUnits)
           {
-            case APreferences.UnitsEnu.Metric:
+            case UnitsEnu.Metric:
               fHeight /= 2.54f;
               break;
-            case APreferences.UnitsEnu.Inches:
+            case UnitsEnu.Inches:
               break;
             default:
               break;
@@ -375,10 +377,10 @@ namespace TorraBex
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case APreferences.UnitsEnu.Metric:
+        case UnitsEnu.Metric:
           this.textBoxHeight.Text = (m_fHeight * 2.54f).ToString();
           break;
-        case APreferences.UnitsEnu.Inches:
+        case UnitsEnu.Inches:
           this.textBoxHeight.Text = m_fHeight.ToString();
           break;
         default:
@@ -519,11 +521,11 @@ namespace TorraBex
 
         switch (m_eCurrentUnits)
         {
-          case APreferences.UnitsEnu.Metric:
+          case UnitsEnu.Metric:
             fWidth /= 2.54f;
             fHeight /= 2.54f;
             break;
-          case APreferences.UnitsEnu.Inches:
+          case UnitsEnu.Inches:
             break;
           default:
             break;

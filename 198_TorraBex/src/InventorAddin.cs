@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Inventor;
 
-using SelviDex.PushbuttonPub;
+using SelviDex;
 using DradeZa;
 
 namespace TorraBex

@@ -1,5 +1,6 @@
 using System;
-using SelviDex.PushbuttonPub;
+using SelviDex;
+using static SelviDex.PushbuttonPub;
 
 namespace TorraBex
 {

@@ -8,7 +8,7 @@ using System.Threading;
 using SelviDex;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 using Mirilix.Utilities.Brand;
 using Mirilix.Utilities.Redline;
 

@@ -2,20 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Windows.Utilities.UI;
+using Mirilix.Core.NORTEVEX;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Reflection;
-using Mirilix.NORTEVEX.U3D;
-using Mirilix.NORTEVEX.U3D.Blocks;
-using Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes;
+using Mirilix.Core.NORTEVEX.U3D;
+using Mirilix.Core.NORTEVEX.U3D.Blocks;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using System.Drawing;
-using Mirilix.NORTEVEX.U3D.Lib;
 using System.Drawing.Imaging;
-using DradeZa.IO;
 using Mirilix.Utilities.Brand;
-using Mirilix.Utilities.GUI;
 using Mirilix.Utilities;
 using DradeZa.Util._3D;
 
@@ -240,8 +239,7 @@ namespace TorraBex
 				index = m_oMatterialDescription[name];
 			}
 			//modifier
-			U3DBlockShadingModifier modifier = new U3DBlockShadingModifier("shaderModifier_" + m_iObjCount, "shader_" + index);
-			newModelNode.ShadingModifier = modifier;
+			newModelNode.SetShadingModifier("shader_" + index, ShaderAttribFlags.Mesh | ShaderAttribFlags.Line);
 
 			return index;
 		}
@@ -265,7 +263,7 @@ namespace TorraBex
 
 			return new U3DTextureInformation(textureName)
 			{
-				BlendFunction = U3DTextureInformation.BlendFunctionType.REPLACE
+				BlendFunction = U3DTextureInformation.BlendFunctionType.Replace
 			};
 		}
 
@@ -527,7 +525,7 @@ namespace TorraBex
 			{
 				vertArr[i] = new BBVector3(u3dVertices[i].X, u3dVertices[i].Y, u3dVertices[i].Z);
 			}
-			componentMdlRes.CLODMeshBaseContinuation = new U3DBlockCLODMeshContinuation(componentMdlRes, mangledName, vertArr, null, faces.ToArray(), new BBColor4[] { }, new BBColor4[] { }, textureCoords.ToArray());
+			componentMdlRes.AddContinuation(new U3DBlockCLODMeshContinuation(componentMdlRes, mangledName, vertArr, null, faces.ToArray(), new BBColor4[] { }, new BBColor4[] { }, textureCoords.ToArray()));
 			u3d.ModelResourcePalette.Add(mangledName, componentMdlRes);
 
 			m_iObjCount++;
@@ -652,7 +650,7 @@ namespace TorraBex
 				lineInfo.DiffuseColorIndices[1] = lineInfo.SecondPositionIndex;
 			}
 			U3DShadingDescription shadingDescr = new U3DShadingDescription();
-			shadingDescr.Attributes = U3DShadingDescription.ShadingFlags.Shading;
+			shadingDescr.Attributes = U3DShadingDescription.ShadingFlags.Diffuse;
 			shadingDescr.OriginalShadingID = (uint)(matIndex + 1);
 			lineSet.LineSetDescription.AddShadingDescription(shadingDescr);
 
@@ -680,7 +678,7 @@ namespace TorraBex
 			pComponent.Add(newGeometryInfo);
 		}
 
-		private void DoUpdateMatrix(List<String> pTransforms, ref Mirilix.NORTEVEX.BBMatrix44 pMatrix)
+		private void DoUpdateMatrix(List<String> pTransforms, ref Mirilix.Core.NORTEVEX.BBMatrix44 pMatrix)
 		{
 			foreach (string strMatrix in pTransforms)
 			{
@@ -696,7 +694,7 @@ namespace TorraBex
 			}
 		}
 
-		private void UpdateMatrix(List<String> pTransforms, ref Mirilix.NORTEVEX.BBMatrix44 pMatrix)
+		private void UpdateMatrix(List<String> pTransforms, ref Mirilix.Core.NORTEVEX.BBMatrix44 pMatrix)
 		{
 			if (pTransforms != null)
 			{
@@ -919,7 +917,7 @@ namespace TorraBex
 			// The camera must be parsed before the view node is added, because AddViewNode copies
 			// m_oCameraToWorld.
 			UpdateCamera();
-			U3DFile u3d = new U3DFile();
+			U3DFile u3d = new U3DFile(UtilitiesFactory.Worker.CreateFileSourceFactory());
 			// The "Geometry" group is the default root of the model tree. The same node is also
 			// added under "Section Boxes".
 			U3DBlockGroupNode modelNodeGrp = AddModelTreeGroupNode(u3d, "Geometry");  
