@@ -115,7 +115,8 @@ namespace Mirilix.Tests.Part030
         private static Timer CloseWindows()
         {
             var timer = new Timer { Interval = 300 };
-            timer.Tick += (s, e) => { foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
+            // only the windows of this test's thread: other hosts' tests run beside it
+            timer.Tick += (s, e) => { foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(w => !w.InvokeRequired).ToList()) f.Close(); };
             timer.Start();
             return timer;
         }

@@ -126,7 +126,7 @@ namespace Mirilix.Tests.NavisworksRibbon
                 .Single(t => t.GetCustomAttributes(typeof(PluginAttribute), false).Length == 1);
             var plugin = (AddInPlugin)Activator.CreateInstance(start);
             var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) => { foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
+            timer.Tick += (s, e) => { foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(w => !w.InvokeRequired).ToList()) f.Close(); };
             timer.Start();
             int result = plugin.Execute();
             timer.Dispose();
