@@ -9,6 +9,8 @@ using Xunit;
 namespace Mirilix.Tests.DorsaVio
 {
     // SketchUp's extension streams a model into the COM class ModelComInterface and asks for the PDF.
+    // The class hooks its assembly resolver on creation; 013's resolver test must not run beside it.
+    [Collection("Assembly resolvers")]
     public class ModelComInterfaceTests
     {
         // The job: one square face streamed in as the extension does; GeneratePDF writes the model's
@@ -26,40 +28,49 @@ namespace Mirilix.Tests.DorsaVio
             File.Delete(pdf);
 
             var model = new ModelComInterface();
-            model.SetOptions(pdf, false);
-            model.SetCamera("5,5,40|5,5,0|0,1,0|false|35|20");
-            model.AddLayer("Layer0", true, "", "200,10,10", 1.0);
-            model.SetMaterial("Red", "200,10,10", "", 1.0);
-            model.SetComponentInfo("Square", false);
-            model.AddVertex(0, 0, 0);
-            model.AddVertex(10, 0, 0);
-            model.AddVertex(10, 10, 0);
-            model.AddVertex(0, 10, 0);
-            model.EndFace("Red", "", "Layer0", 1, false);
-            model.EndComponent();
-
-            // The exporter deletes its U3D once the converter step ends, so its head is read while it stands.
-            string head = null;
-            var watch = Task.Run(() =>
+            bool stop = false;
+            try
             {
-                while (head == null)
-                {
-                    try
-                    {
-                        using (var s = new FileStream(u3d, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
-                        {
-                            var b = new byte[4];
-                            if (s.Read(b, 0, 4) == 4) head = Encoding.ASCII.GetString(b);
-                        }
-                    }
-                    catch (IOException) { }
-                }
-            });
-            model.GeneratePDF();
+                model.SetOptions(pdf, false);
+                model.SetCamera("5,5,40|5,5,0|0,1,0|false|35|20");
+                model.AddLayer("Layer0", true, "", "200,10,10", 1.0);
+                model.SetMaterial("Red", "200,10,10", "", 1.0);
+                model.SetComponentInfo("Square", false);
+                model.AddVertex(0, 0, 0);
+                model.AddVertex(10, 0, 0);
+                model.AddVertex(10, 10, 0);
+                model.AddVertex(0, 10, 0);
+                model.EndFace("Red", "", "Layer0", 1, false);
+                model.EndComponent();
 
-            Assert.True(watch.Wait(5000));
-            Assert.Equal("U3D\0", head);
-            Assert.False(File.Exists(pdf));
+                // The exporter deletes its U3D once the converter step ends, so its head is read while it stands.
+                string head = null;
+                var watch = Task.Run(() =>
+                {
+                    while (head == null && !stop)
+                    {
+                        try
+                        {
+                            using (var s = new FileStream(u3d, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+                            {
+                                var b = new byte[4];
+                                if (s.Read(b, 0, 4) == 4) head = Encoding.ASCII.GetString(b);
+                            }
+                        }
+                        catch (IOException) { }
+                    }
+                });
+                model.GeneratePDF();
+
+                Assert.True(watch.Wait(5000));
+                Assert.Equal("U3D\0", head);
+                Assert.False(File.Exists(pdf));
+            }
+            finally
+            {
+                stop = true;
+                dorsavio::AssemblyResolver.Disconnect();
+            }
         }
     }
 }
