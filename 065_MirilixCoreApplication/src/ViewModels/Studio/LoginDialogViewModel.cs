@@ -10,17 +10,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// A sign-in that asks again for the signed-in account's password, or that signs in for offline
-        /// use; the welcome wizard's first sign-in is neither.
+        /// The form the welcome wizard creates; the dialog reads neither flag.
         /// </summary>
-        public LoginDialogViewModel(StudioViewModel pViewModel, bool pIsReauthenticating, bool pIsOfflineLogin) : base(pViewModel)
+        public LoginDialogViewModel(StudioViewModel pViewModel, bool pIsReauthenticating, bool pIsOfflineLogin) : this(pViewModel)
         {
-            IsReauthenticating = pIsReauthenticating;
-            IsOfflineLogin = pIsOfflineLogin;
         }
-
-        public bool IsReauthenticating { get; }
-
-        public bool IsOfflineLogin { get; }
     }
 }
