@@ -48,7 +48,7 @@ namespace Mirilix.Auth.Server
         private readonly ICredentialProvider _credentialProvider = StudioContainer.Instance.CredentialProvider;
     }
 
-    public class StudioUserStore : IUserPasswordStore<StudioIdentityUser>
+    public class StudioUserStore : IUserPasswordStore<StudioIdentityUser>, IUserStore<StudioIdentityUser>
     {
         public System.Threading.Tasks.Task CreateAsync(StudioIdentityUser user)
         {
