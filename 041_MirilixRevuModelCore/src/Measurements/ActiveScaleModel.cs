@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Events;
@@ -84,6 +85,17 @@ namespace Mirilix.Revu.Model.Core.Measurements
                     source.Precision = value;
             }
         }
+
+        /// <summary>
+        /// Scales held for pages apart from the scales written in them; the engine asks for them
+        /// through 189's TempScaleHelper when it measures on such a page.
+        /// </summary>
+        public Dictionary<IPageModel, PageScaleSnapshot> TempPageScales { get; } = new Dictionary<IPageModel, PageScaleSnapshot>();
+
+        /// <summary>
+        /// Scales held for viewports apart from the scales written in them.
+        /// </summary>
+        public Dictionary<IViewportModel, PageScaleSnapshot> TempViewportScales { get; } = new Dictionary<IViewportModel, PageScaleSnapshot>();
 
         /// <summary>
         /// Returns the viewport's scales and precision as one snapshot.

@@ -1,4 +1,5 @@
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Measurements;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels;
 
 namespace Mirilix.Revu.Model.PDF.Core.Measurements
