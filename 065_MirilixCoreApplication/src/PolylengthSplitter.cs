@@ -102,9 +102,9 @@ namespace Mirilix.Core.Application
         {
             try
             {
-                String data = annotationMeasurePerimeter.GetData(GetDataFlgs.CurLoc | GetDataFlgs.Style);
+                String data = annotationMeasurePerimeter.GetData(GetDataFlgs.IncludeDrawingData | GetDataFlgs.IncludeCustomData);
                 
-                annotationMeasurePerimeter.Document.TransactionStart(CoreLoc.Translated.StrSplitPoly, DocTransRebuildEnum.Normal);
+                annotationMeasurePerimeter.Document.TransactionStart(CoreLoc.Translated.StrSplitPoly, DradeZa.DocTransRebuildEnum.annot, _dc.GetPagePosition());
                 
                 AnnotationMeasurePerimeter annotation = annotationMeasurePerimeter.Page.Annotations.Add(annotationMeasurePerimeter.GetType().FullName, data, true, true) as AnnotationMeasurePerimeter;
                 annotationMeasurePerimeter.UpdateSplitMarkupReviewObjects(annotation);
@@ -178,8 +178,8 @@ namespace Mirilix.Core.Application
         {
             try
             {
-                String data = annotationMeasurePerimeter.GetData(GetDataFlgs.CurLoc | GetDataFlgs.Style);
-                annotationMeasurePerimeter.Document.TransactionStart(CoreLoc.Translated.StrSplitPolyAll, DocTransRebuildEnum.Normal);
+                String data = annotationMeasurePerimeter.GetData(GetDataFlgs.IncludeDrawingData | GetDataFlgs.IncludeCustomData);
+                annotationMeasurePerimeter.Document.TransactionStart(CoreLoc.Translated.StrSplitPolyAll, DradeZa.DocTransRebuildEnum.annot, _dc.GetPagePosition());
 
                 for (int i = 1; i < annotationMeasurePerimeter.Points.Count - 1; i++)
                 {

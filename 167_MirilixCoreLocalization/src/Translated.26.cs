@@ -871,6 +871,16 @@ namespace Mirilix.Core.Localization
 		public string StrSplitHorizontal => Resources.StrSplitHorizontal;
 
 		/// <summary>
+		/// Search for a localized string similar to Split poly.
+		/// </summary>
+		public string StrSplitPoly => Resources.StrSplitPoly;
+
+		/// <summary>
+		/// Search for a localized string similar to Split poly all.
+		/// </summary>
+		public string StrSplitPolyAll => Resources.StrSplitPolyAll;
+
+		/// <summary>
 		/// Search for a localized string similar to Split Vertical.
 		/// </summary>
 		public string StrSplitVertical => Resources.StrSplitVertical;

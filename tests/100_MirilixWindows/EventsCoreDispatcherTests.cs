@@ -1,11 +1,11 @@
-extern alias revu100;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Mirilix.Framework.View;
 using Mirilix.Tests.Framework;
 using Xunit;
-using Dispatcher = revu100::EventsCore.Dispatcher;
+using EventsCore;
+using Dispatcher = EventsCore.Dispatcher;
 
 namespace Mirilix.Tests.Part100
 {
@@ -41,9 +41,9 @@ namespace Mirilix.Tests.Part100
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
             }));
             var seen = new List<string>();
-            HandlerDocumentContext onSwitch = c => seen.Add(c == ctx ? "switch" : "other");
-            HandlerDocumentContext onClosed = c => seen.Add("closed");
-            HandlerDocumentContext2 onBefore = (o, n) => seen.Add((o == null ? "null" : "old") + ">" + (n == ctx ? "new" : "other"));
+            HandlerDocumentContextCore onSwitch = c => seen.Add(c == ctx ? "switch" : "other");
+            HandlerDocumentContextCore onClosed = c => seen.Add("closed");
+            HandlerDocumentContextCore2 onBefore = (o, n) => seen.Add((o == null ? "null" : "old") + ">" + (n == ctx ? "new" : "other"));
             Dispatcher.OnDocumentContextSwitch += onSwitch;
             Dispatcher.OnDocumentContextClosed += onClosed;
             Dispatcher.OnBeforeDocumentContextSwitch += onBefore;

@@ -13,6 +13,13 @@ namespace Mirilix.Core.Application.ViewModels
         {
         }
 
+        /// <summary>
+        /// Notifies through the main-thread invoker of the process's engine factory.
+        /// </summary>
+        public ApplicationViewModel()
+        {
+        }
+
         public bool IsBusy
         {
             get { return _isBusy; }

@@ -28,9 +28,9 @@ namespace Mirilix.Core.Application.ViewModels.Layers
 
             _currentContext = pCurrentContext;
 
-            // Subscribes to document switches for the life of the worker's event hub; nothing here
+            // Subscribes to document switches for the life of the program's event hub; nothing here
             // unsubscribes.
-            PDFFactory.Worker.GetEvents().GetEvent<DocumentContextSwitch>().Subscribe(DocumentContextSwitch);
+            Dispatcher.OnDocumentContextSwitch += pContext => DocumentContextSwitch(new DocumentContextSwitchEventArgs(pContext));
             
             if (pCurrentContext != null)
             {

@@ -25,6 +25,7 @@ using Mirilix.Studio.Services.MarkupCache;
 using Mirilix.Studio.Services.Markups.DtoModels;
 using IMarkup = Mirilix.Studio.Services.IMarkup;
 using IMarkupCache = Mirilix.Studio.Services.IMarkupCache;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 
 namespace Mirilix.Core.Application.ViewModels.Studio
 {
@@ -409,7 +410,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public void GetRectangle()
         {
             // The dialog closes so the user can draw on the page, then reopens below.
-            base.RequestClose();
+            base.RequestClose(Result);
             // A null page means the region selection failed; the old rectangle and flag are kept.
             Tuple<Page, BBRectangleF> pair = _rectangleAction();
             // If the page is empty then that means that the selection was failed so we stay on this dialog, otherwise we go back to the main menu

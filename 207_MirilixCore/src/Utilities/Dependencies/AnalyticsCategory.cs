@@ -62,8 +62,10 @@ namespace Mirilix.Core.Utilities.Dependencies
         StudioSessions      = 52,
         Drawings            = 53,
         RevuSignIn          = 54,
+        // The link markups' add and edit dialog ("Associated Sheet" in the viewer) tracks its adds and edits under it.
+        DocumentAssociatedSheetLinksDialog = 55,
         /// <summary>
-        /// 55 to 69 are not used.
+        /// 56 to 69 are not used.
         /// </summary>
         NetworkStatus       = 70,
 
