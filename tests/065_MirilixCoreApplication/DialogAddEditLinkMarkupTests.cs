@@ -79,16 +79,25 @@ namespace Mirilix.Tests.CoreApplication
             var dialog = new DialogAddEditLinkMarkupViewModel(projectVm, sheet, new BBRectangleF(10, 10, 50, 30), doc.Pages[0],
                 () => refreshed++, () => Tuple.Create<Page, BBRectangleF>(null, BBRectangleF.Empty));
             Assert.Equal(new[] { "A-102" }, dialog.SheetLinkTitles.ToArray());
-            dialog.UrlSelected = true;
-            dialog.Url = "https://example.test/spec";
-            dialog.OkCommand.Execute(null);
+            try
+            {
+                dialog.UrlSelected = true;
+                dialog.Url = "https://example.test/spec";
+                dialog.OkCommand.Execute(null);
 
-            object[] call = Assert.Single(added);
-            Assert.Equal("version-3", call[0]);
-            var markup = (MarkupDto)call[1];
-            Assert.Equal("WebLink", markup.type);
-            Assert.Equal(new List<double> { 10, 60, 60, 90 }, markup.bBox);
-            Assert.Equal(1, refreshed);
+                object[] call = Assert.Single(added);
+                Assert.Equal("version-3", call[0]);
+                var markup = (MarkupDto)call[1];
+                Assert.Equal("WebLink", markup.type);
+                Assert.Equal(new List<double> { 10, 60, 60, 90 }, markup.bBox);
+                Assert.Equal(1, refreshed);
+            }
+            finally
+            {
+                // Cancel is the dialog's way to stop listening for the program's document switches.
+                dialog.CancelCommand.Execute(null);
+                GC.KeepAlive(studio);
+            }
         }
 
         // An interface answered by member name; every other member answers null (or its value type's default).
