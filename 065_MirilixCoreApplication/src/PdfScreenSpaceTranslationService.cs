@@ -10,6 +10,18 @@ using Mirilix.Studio.Services.Markups.DtoModels;
 namespace Mirilix.Core.Application
 {
     /// <summary>
+    /// The places of a markup's edges in the bounding box that GetPdfSpaceBoundingBox gives (X1, Y1, X2, Y2 in
+    /// PDF space, where Y grows upwards).
+    /// </summary>
+    public enum PdfBoundingBoxOrder
+    {
+        Left = 0,
+        Bottom = 1,
+        Right = 2,
+        Top = 3
+    }
+
+    /// <summary>
     /// Converts link rectangles between PDF space and screen space and builds markup DTOs for the
     /// markup service.
     /// </summary>

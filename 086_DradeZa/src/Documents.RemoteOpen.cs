@@ -39,5 +39,33 @@ namespace DradeZa
             pResult = DocumentOpenResultEnu.Success;
             return remote;
         }
+
+        /// <summary>
+        /// The remote document of an open (active or inactive) document whose remote ID is pRemoteID,
+        /// or null when none is open.
+        /// </summary>
+        public ARemoteDocument LookupRemoteDocument(string pRemoteID)
+        {
+            foreach (Document doc in GetActiveAndInactiveDocuments())
+            {
+                ARemoteDocument remote = doc.RemoteDocument;
+                if (remote != null && remote.RemoteID == pRemoteID)
+                {
+                    return remote;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Brings the document of an open remote document forward as an active, shown document.
+        /// </summary>
+        public void Activate(ARemoteDocument pRemoteDocument)
+        {
+            if (pRemoteDocument?.Document != null)
+            {
+                ActivateNewDocument(pRemoteDocument.Document);
+            }
+        }
     }
 }

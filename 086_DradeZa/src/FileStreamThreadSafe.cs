@@ -11,7 +11,7 @@ namespace DradeZa
 	/// step, can hand over its per-thread positions (to reopen a shared file later) and can swap
 	/// the underlying stream (after the file was saved or moved).
 	/// </summary>
-	internal class FileStreamThreadSafe : PDFFileStreamThreadSafe
+	public class FileStreamThreadSafe : PDFFileStreamThreadSafe
 	{
 		/// <summary>
 		/// Opens the file of pFileSource for reading; with pShared other handles may also write it.
@@ -24,7 +24,7 @@ namespace DradeZa
 		/// <summary>
 		/// Reopens the file and gives each thread back the position it had (see <see cref="ThreadedPositions"/>).
 		/// </summary>
-		internal FileStreamThreadSafe(IFileSource pFileSource, bool pShared, Dictionary<int, long> pThreadedPositions)
+		public FileStreamThreadSafe(IFileSource pFileSource, bool pShared, Dictionary<int, long> pThreadedPositions)
 			: this(pFileSource, pShared)
 		{
 			if (pThreadedPositions != null)

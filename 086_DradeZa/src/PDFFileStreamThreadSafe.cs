@@ -24,7 +24,7 @@ namespace DradeZa
 	/// model, and without it <i>anything</i> is possible.  For this part, the goal was to make
 	/// reading simple, with no interlocking actions if at all possible on the part of the caller.</para>
 	/// </summary>
-	internal class PDFFileStreamThreadSafe : Stream
+	public class PDFFileStreamThreadSafe : Stream
 	{
 		#region Members
 

@@ -18,6 +18,7 @@ namespace Mirilix.Core.Localization
         public string StrAreYouSureYouWantToOpenIt => Resources.StrAreYouSureYouWantToOpenIt;
         public string StrAreYouSureYouWantToDownloadIt => Resources.StrAreYouSureYouWantToDownloadIt;
         public string StrDownloadedFile => Resources.StrDownloadedFile;
+        public string StrAccept => Resources.StrAccept;
         #endregion Studio
     }
 }

@@ -171,7 +171,12 @@ namespace DradeZa.Annotations
             /// <summary>
             /// The border has no border, but the arcs and lines are filled
             /// </summary>
-            Fill = 5
+            Fill = 5,
+
+            /// <summary>
+            /// The border is dotted (a Studio drawing's link markups)
+            /// </summary>
+            Dot = 6
         } // BorderStyleEnu
 
         /// <summary>

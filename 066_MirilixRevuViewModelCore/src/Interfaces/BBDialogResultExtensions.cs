@@ -27,6 +27,8 @@ namespace Mirilix.Revu.ViewModel.Core.Interfaces
                     return CoreLoc.Translated.StrIgnore;
                 case BBDialogResult.Abort:
                     return CoreLoc.Translated.MsgBtnAbort;
+                case BBDialogResult.Accept:
+                    return CoreLoc.Translated.StrAccept;
                 case BBDialogResult.None:
                     return CoreLoc.Translated.StrNone8;
                 default:

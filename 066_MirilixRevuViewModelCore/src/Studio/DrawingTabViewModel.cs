@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using Mirilix.Core.Analytics;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
@@ -127,7 +127,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             _drawingsExporter.ExportCompleted += OnDrawingExportCompleted;
             // Seeds state from services that may already be busy, so a tab created mid-update or
             // mid-export shows it at once. Only ActiveCache updates count as updating.
-            _isUpdating = _servicesUpdater.IsUpdating && _servicesUpdater.LastInitiated.Origin.Type == UpdateOriginType.ActiveCache;
+            _isUpdating = _servicesUpdater.IsUpdating && _servicesUpdater.LastInitiated.Origin.Type == UpdateOriginType.Request;
             _isExporting = _drawingsExporter.ActiveExports > 0;
             // Runs last because it reads IsUpdating, IsExporting and the providers set above.
             _label = CreateLabel();
@@ -512,7 +512,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             MainThreadInvoker.BeginInvoke(() =>
             {
                 // Updates from other origins leave the tab not updating.
-                IsUpdating = e.Origin.Type == UpdateOriginType.ActiveCache;
+                IsUpdating = e.Origin.Type == UpdateOriginType.Request;
             });
         }
 
@@ -527,7 +527,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         private void OnCabinetUpdateCompleted(object sender, FilingCabinetUpdateCompleteEventArgs e)
         {
             // Failed cabinet updates change nothing.
-            if (e.Result != UpdateResult.Success)
+            if (e.Result != UpdateResult.Ok)
             {
                 return;
             }
@@ -535,7 +535,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             {
                 // Inactive-cache updates are only flagged for the user to apply later; |= keeps an
                 // earlier pending flag set when this result has no updates.
-                if (e.Origin.Type == UpdateOriginType.InactiveCache)
+                if (e.Origin.Type == UpdateOriginType.Timer)
                 {
                     IsUpdateAvailable |= e.HasUpdates;
                 }

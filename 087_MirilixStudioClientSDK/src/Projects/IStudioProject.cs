@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK.Drawings;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Providers;
@@ -56,6 +57,15 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		IServicesClientFactory ServicesClientFactory { get; }
 		IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
 		IFilingCabinetProvider FilingCabinetProvider { get; }
+		/// <summary>
+		/// The project's drawing sheets as PDFs and thumbnails from the local drawing cache,
+		/// downloaded when missing, and its uploads of new drawings.
+		/// </summary>
+		IDrawingProvider DrawingProvider { get; }
+		/// <summary>
+		/// Exports the project's drawing sheets as one PDF and its drawing log as CSV.
+		/// </summary>
+		IDrawingExporter DrawingsExporter { get; }
 		IIssueCache IssueCache { get; }
 		IMarkupCache MarkupCache { get; }
 		/// <summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
 
 namespace Mirilix.Studio.Client.SDK.Projects
@@ -23,6 +24,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
         private IPathProvider<StudioProjectId> _syncIncludePathProvider;
         private IPathProvider<StudioProjectId> _hasSyncedDescendantMapPathProvider;
         private IPathProvider<StudioProjectId> _settingsPathProvider;
+        private IPathProvider<IDrawingSheetVersionId> _drawingsPathProvider;
+        private IPathProvider<IFilingCabinetId> _drawingsBasePathProvider;
 
         public ProjectPathsProvider(StudioUserId userId, IStudioBehaviors behaviors)
         {
@@ -179,6 +182,37 @@ namespace Mirilix.Studio.Client.SDK.Projects
                            _behaviors.ProjectCacheRootPathProvider,
                            key => Path.Combine(key.Endpoint.Value.Host, key.Value,
                                Path.Combine(_userId.Value, "settings.xml"))));
+            }
+        }
+
+        /// <summary>
+        /// The folder of one cached drawing sheet version (its PDF and thumbnail), named after the
+        /// version id inside its filing cabinet's drawings folder.
+        /// </summary>
+        public IPathProvider<IDrawingSheetVersionId> DrawingsPath
+        {
+            get
+            {
+                return _drawingsPathProvider
+                       ?? (_drawingsPathProvider = new StudioCache.ConstructablePathProvider<IDrawingSheetVersionId>(
+                           _behaviors.ProjectCacheRootPathProvider,
+                           key => Path.Combine(_userId.Endpoint.Value.Host, key.StudioProjectId,
+                               Path.Combine(key.StudioUserId, "Drawings", key.FilingCabinetId, key.Id))));
+            }
+        }
+
+        /// <summary>
+        /// A filing cabinet's drawings folder, which holds one folder a cached sheet version.
+        /// </summary>
+        public IPathProvider<IFilingCabinetId> DrawingsBasePath
+        {
+            get
+            {
+                return _drawingsBasePathProvider
+                       ?? (_drawingsBasePathProvider = new StudioCache.ConstructablePathProvider<IFilingCabinetId>(
+                           _behaviors.ProjectCacheRootPathProvider,
+                           key => Path.Combine(_userId.Endpoint.Value.Host, key.StudioProjectId,
+                               Path.Combine(key.StudioUserId, "Drawings", key.Id))));
             }
         }
     }

@@ -1,5 +1,7 @@
 using Mirilix.Core.Utilities.Studio.Log;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK.Drawings;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Providers;
@@ -15,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using CreateShareLinkDto = Mirilix.Studio.API.Client.Model.Share.CreateShareLinkDto;
 
@@ -41,6 +44,9 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		private IStudioProjectFolderRepository _folderRepository;
 		private IStudioProjectFileRepository _fileRepository;
 		private IProjectSettings _settings;
+		private Lazy<DrawingDownloader> _drawingDownloader;
+		private Lazy<IDrawingProvider> _drawingProvider;
+		private Lazy<IDrawingExporter> _drawingsExporter;
 
 		public StudioProject(StudioUserId userId, StudioProjectInfo info, IStudioProjectConnection connection, IStudioLogger logger, IStudioProjectItemFactory itemFactory, IStudioBehaviors behaviors, IServicesClientFactory servicesClientFactory = null)
 		{
@@ -59,7 +65,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 				ServicesClientFactory = new ProjectServicesClientFactory(servicesClientFactory, this);
 				ProjectModulePermissionsProvider = new ProjectModulePermissionsProvider(this, ServicesClientFactory);
 				var cabinetRepository = new FilingCabinetCacheRepository(PathsProvider.FilingCabinetPathProvider.GetPath(info.Id), logger);
-				FilingCabinetProvider = new FilingCabinetProvider(new FilingCabinetId(userId.Value, info.Id.Value, info.ShortGuid), ServicesClientFactory,
+				var cabinetId = new FilingCabinetId(userId.Value, info.Id.Value, info.ShortGuid);
+				FilingCabinetProvider = new FilingCabinetProvider(cabinetId, ServicesClientFactory,
 					new FilingCabinetCache(cabinetRepository.DisciplineLookup, cabinetRepository.DrawingSheetVersionLookup, cabinetRepository.CheckpointLookup), logger);
 				IssueCache = new IssueCache(ServicesClientFactory, behaviors.ProjectCacheRootPathProvider.GetBasePath(), info.Id.Value, info.ShortGuid,
 					userId.Value, info.Id.Endpoint.Value.Host, logger);
@@ -70,6 +77,12 @@ namespace Mirilix.Studio.Client.SDK.Projects
 					new IServiceCache[] { ProjectModulePermissionsProvider },
 					new IServiceCache[] { FilingCabinetProvider, IssueCache, MarkupCache }
 				}, logger);
+				// The drawings are made when first asked for: the downloader's threads and the
+				// cache folders are not needed by a project that never shows its drawings.
+				_drawingDownloader = new Lazy<DrawingDownloader>(() => new DrawingDownloader(logger, () => new HttpClient()));
+				_drawingProvider = new Lazy<IDrawingProvider>(() => CreateDrawingProvider(cabinetId));
+				_drawingsExporter = new Lazy<IDrawingExporter>(() => new DrawingExporter(info.ShortGuid, ServicesClientFactory, _drawingDownloader.Value,
+					logger, UtilitiesFactory.Worker.CreateFileSourceFactory()));
 			}
 		}
 
@@ -94,6 +107,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		public IIssueCache IssueCache { get; }
 		public IMarkupCache MarkupCache { get; }
 		public IServicesUpdater ServicesUpdater { get; }
+		public IDrawingProvider DrawingProvider => _drawingProvider?.Value;
+		public IDrawingExporter DrawingsExporter => _drawingsExporter?.Value;
 
 		public ConnectionState ConnectionState => Online() ? ConnectionState.SignedInOnline : ConnectionState.SignedInOffline;
 
@@ -135,6 +150,18 @@ namespace Mirilix.Studio.Client.SDK.Projects
 				}
 				return _settings;
 			}
+		}
+
+		/// <summary>
+		/// Sheets are cached under the cabinet's drawings folder and fetched while the project is
+		/// online; uploads go to the project's drawings service under the user's id.
+		/// </summary>
+		private IDrawingProvider CreateDrawingProvider(FilingCabinetId cabinetId)
+		{
+			var storage = new DrawingStorage(PathsProvider.DrawingsPath, PathsProvider.DrawingsBasePath, cabinetId);
+			var uploader = new DrawingUploader(Info.ShortGuid, ServicesClientFactory, new Mirilix.Studio.Services.HttpClientFactory(),
+				UtilitiesFactory.Worker.CreateFileSourceFactory(), Logger, () => Task.FromResult(UserId.Value));
+			return new DrawingProvider(_drawingDownloader.Value, storage, Logger, Online, ServicesClientFactory, FilingCabinetProvider, uploader, Settings);
 		}
 
 		private ProjectFolderRepoAdapter CreateRepositoryAdapter()

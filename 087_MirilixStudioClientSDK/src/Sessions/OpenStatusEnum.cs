@@ -7,6 +7,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		Open,
 		Closed,
 		FileNotFound,
-		FullForSession
+		FullForSession,
+		// a Studio drawing sheet's document that was open already, and one that the engine could not open
+		AlreadyOpen,
+		Failed
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
-using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
+using Mirilix.Studio.Services.FilingCabinet;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
@@ -43,9 +43,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         /// </summary>
         public long FileSize => _drawingRemoteDoc?.Sheet?.PdfFileSizeInBytes ?? 0;
 
-        public DateTimeOffset? Modified => _drawingRemoteDoc?.Sheet?.Modified;
+        public DateTimeOffset? Modified => _drawingRemoteDoc?.Sheet?.ModifiedUtc;
 
-        public DateTimeOffset? Issued => _drawingRemoteDoc?.Sheet?.Issued;
+        public DateTimeOffset? Issued => _drawingRemoteDoc?.Sheet?.IssuedUtc;
 
         /// <summary>
         /// False when there is no remote document.

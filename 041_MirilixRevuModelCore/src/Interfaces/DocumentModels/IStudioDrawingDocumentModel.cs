@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
+using Mirilix.Studio.Services.FilingCabinet;
 
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
+using Mirilix.Studio.Services.FilingCabinet;
 
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 {

@@ -11,10 +11,11 @@ using DradeZa.Annotations;
 using DradeZa.Remote;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Threading;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Analytics;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
@@ -44,7 +45,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
         public event EventHandler OnOnlineChanged;
         public bool TriggeredNavigation;
 
-        private Weak.WeakEventManager _weakEventManager = new Weak.WeakEventManager();
+        private WeakEventManager _weakEventManager = new WeakEventManager();
         public event EventHandler OnAlternateVersionsUpdate
         {
             add { _weakEventManager.Subscribe<EventArgs>(nameof(OnAlternateVersionsUpdate), value); }
@@ -304,7 +305,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
 
             // A second request for a document that is already open releases the lock and does
             // nothing else.
-            if (OpenStatus == OpenStatusEnum.Opened) {
+            if (OpenStatus == OpenStatusEnum.Open) {
                 OpenLock.Release();
                 return;
             }
@@ -675,7 +676,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
             // new source. The DMS source paths are read after Open, because they come from the
             // opened document.
             m_oDocument.Open(new FileStreamThreadSafe(pFileSource, false, null), pFileSource.FilePath);
-            var source = new DrawingSheetSource();
+            var source = new DrawingSheetSource(Sheet);
             source.RemoteFilePath = this.m_oDocument.FullFileName;
             source.LocalFileName = this.m_oDocument.FileName;
             m_oDocument.SetDMSDocument(source);
@@ -691,8 +692,8 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                     DradeZa.Util.PDFUtil.Report.Err("Failed: File Not Found");
                     return false;
 
-                case Documents.DocumentOpenResultEnu.Successful:
-                    OpenStatus = OpenStatusEnum.Opened;
+                case Documents.DocumentOpenResultEnu.Success:
+                    OpenStatus = OpenStatusEnum.Open;
                     var proj = ProjectViewModel.Project;
                     // Markups are pulled only when the user has ViewMarkup permission. Otherwise
                     // MarkupCheckpoint stays null until a later cache update calls ProcessMarkups.

@@ -26,6 +26,10 @@ using Mirilix.Revu.ViewModel.Core.Studio.Dialogs;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
+using Mirilix.Core.Application.StudioRemote.Drawings;
+using Mirilix.Studio.Client.SDK.Drawings;
+using Mirilix.Studio.Services.FilingCabinet;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -550,7 +554,45 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 Project.Logger?.ErrorException(@"Exception adding documents to drawings in studio project.", exception);
             }
         }
-    
+
+        public bool CanOpenSheets(IDrawingItemViewModel pDrawing)
+        {
+            // A cached sheet opens offline; one that is not cached is downloaded, so the project must be online.
+            return pDrawing?.VersionInfo != null && Project?.DrawingProvider != null &&
+                (Project.Online() || Project.DrawingProvider.GetIsSheetVersionCached(pDrawing.VersionInfo));
+        }
+
+        public bool CanOpenSheets(IEnumerable<IDrawingItemViewModel> pDrawings)
+        {
+            var drawings = pDrawings?.ToList();
+            return !drawings.IsNullOrEmpty() && drawings.All(CanOpenSheets);
+        }
+
+        public async Task OpenSheet(DrawingSheetVersionInfo pSheet, IDrawingNavigationManager pNavigationManager)
+        {
+            if (pSheet == null)
+            {
+                return;
+            }
+
+            // A version that is open already is brought forward rather than opened twice.
+            var openSheet = Documents.LookupRemoteDocument(pSheet.Id);
+            if (openSheet != null)
+            {
+                Documents.Activate(openSheet);
+                return;
+            }
+
+            var drawing = new DrawingRemoteDocument(Documents, pSheet, this, pNavigationManager);
+            await drawing.OpenDocument(true);
+        }
+
+        public void OpenDrawingExportResult(DrawingExportResponse pResult)
+        {
+            // The exported PDF opens as a document of its own.
+            Documents.Open(pResult.Destination, false, out var _, CancellationToken.None);
+        }
+
         public SelectProjectFileNodesEventArgs SelectDocumentLink()
         {
             // Single select, with every item allowed.

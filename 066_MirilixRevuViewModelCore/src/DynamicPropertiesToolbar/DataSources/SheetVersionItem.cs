@@ -1,6 +1,6 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
+using Mirilix.Studio.Services.FilingCabinet;
 using System.Windows.Input;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources
@@ -41,7 +41,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources
 
             // Stored time is UTC; it is converted to local time so the shown date matches the
             // user's calendar day.
-            var createdDate = info.Created.ToLocalTime();
+            var createdDate = info.CreatedUtc.ToLocalTime();
             var createdStr = createdDate.ToString("MMM dd, yyyy");
 
             if (isLatest)

@@ -1,11 +1,7 @@
-using Mirilix.Core.Analytics;
-using Mirilix.Core.Collections.ReadOnly;
-using Mirilix.Core.Collections.ReadOnly.Extensions;
-using Mirilix.Core.Collections.ReadOnly.Observable;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Threading;
-using Mirilix.Revu.ViewModel.Core.DataTemplates;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Components.Columns;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
@@ -13,7 +9,6 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
 using Mirilix.Revu.ViewModel.Core.Threading;
 using Mirilix.Studio.Client.SDK.Providers;
-using Mirilix.Studio.Client.SDK.Providers.Queues;
 using Mirilix.Studio.Services;
 using System;
 using System.Collections.Generic;
@@ -52,6 +47,32 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings
         /// </summary>
         private Dictionary<string, int> _latestSheetVersions;
         private List<IMenuItemViewModel> _topLevelMenuItems;
+
+        public DrawingLogViewModel(Mirilix.Studio.Client.SDK.Projects.IExplorerPreferences pExplorerPreferences,
+                                   IStudioProjectViewModel projectViewModel,
+                                   IDrawingsActivityViewModel activity,
+                                   IDrawingsMenuItemFactory menuItemFactory)
+            : base(pExplorerPreferences)
+        {
+            // The project and the menu factory are read by the label, the menus and the export
+            // item, so null is rejected up front.
+            ProjectViewModel = projectViewModel ?? throw new ArgumentNullException(nameof(projectViewModel));
+            _menuItemFactory = menuItemFactory ?? throw new ArgumentNullException(nameof(menuItemFactory));
+            Activity = activity;
+
+            _project = projectViewModel.Project;
+            _cabinetProvider = _project?.FilingCabinetProvider;
+            _drawingProvider = _project?.DrawingProvider;
+            _servicesUpdater = _project?.ServicesUpdater;
+
+            _versionColumn = new Lazy<IExplorerColumnViewModel>(CreateVersionColumn);
+            _dateIssuedColumn = new Lazy<IExplorerColumnViewModel>(CreateDateIssuedColumn);
+            _dateCreatedColumn = new Lazy<IExplorerColumnViewModel>(CreateDateCreatedColumn);
+            _drawingNumberColumn = new Lazy<IExplorerColumnViewModel>(CreateDrawingNumberColumn);
+            _disciplineColumn = new Lazy<IExplorerColumnViewModel>(CreateDisciplineColumn);
+            _revisionColumn = new Lazy<IExplorerColumnViewModel>(CreateRevisionColumn);
+            _titleColumn = new Lazy<IExplorerColumnViewModel>(CreateTitleColumn);
+        }
 
         public IDrawingsActivityViewModel Activity { get; }
         public bool ShowLatestVersionOnly

@@ -6,9 +6,12 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
     using System.Windows.Input;
     using Mirilix.Core.Utilities.Interfaces;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
+    using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Drawings;
     using Mirilix.Studio.API.Model;
     using Mirilix.Studio.Client.SDK.Sessions;
     using Mirilix.Studio.Client.SDK.Projects;
+    using Mirilix.Studio.Client.SDK.Drawings;
+    using Mirilix.Studio.Services.FilingCabinet;
     using System.Threading;
     using System.Threading.Tasks;
 
@@ -329,6 +332,28 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
         /// is null) and sends the confirmed ones to the project's drawings.
         /// </summary>
         Task AddDocumentsToDrawings(IList<IProjectItemNode> pList);
+
+        /// <summary>
+        /// True when the sheet can be opened now: it is in the drawing cache or the project is
+        /// online to download it.
+        /// </summary>
+        bool CanOpenSheets(IDrawingItemViewModel pDrawing);
+
+        /// <summary>
+        /// True when there is at least one sheet and every one can be opened now.
+        /// </summary>
+        bool CanOpenSheets(IEnumerable<IDrawingItemViewModel> pDrawings);
+
+        /// <summary>
+        /// Opens the sheet version as a document, or brings it forward when it is open already;
+        /// the navigation manager gives the sheets before and after it.
+        /// </summary>
+        Task OpenSheet(DrawingSheetVersionInfo pSheet, IDrawingNavigationManager pNavigationManager);
+
+        /// <summary>
+        /// Opens the PDF that a drawings export wrote.
+        /// </summary>
+        void OpenDrawingExportResult(DrawingExportResponse pResult);
 
         /// <summary>
         /// Async, so callers can await the handling of a dropped connection before going on.

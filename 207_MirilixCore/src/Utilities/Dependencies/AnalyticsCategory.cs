@@ -282,6 +282,11 @@ namespace Mirilix.Core.Utilities.Dependencies
         DMSSharePoint,
 
         // The WPF tool chest reports its tool set figures under this (the WinForms tool chest under ToolChest).
-        ToolChest2
+        ToolChest2,
+
+        // A Studio project's dashboard tracks its drawing log exports under the first, the drawing sheets it opens
+        // (cached or downloaded, and how many versions back) under the second.
+        Projects,
+        Sheets
     }
 }

@@ -19,5 +19,6 @@ public enum BBDialogResult
     CloseSubDialog = 12,
     Help = 13,
     RequestedNonDMSFile = 14,
-    RequestedDMSUpload = 15
+    RequestedDMSUpload = 15,
+    Accept = 16 // the drawings upload's retry prompt (rate limited or failed) goes on with the upload on it
 }

@@ -58,7 +58,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
             {
                 // Any markup whose status is not Current is treated as deleted; a missing
                 // annotation is not an error.
-                if (markup.Status != MarkupStatus.Current) // DELETE
+                if (markup.Status != MarkupStatus.Active) // DELETE
                 {
                     Annotation existingAnnotation = firstPage.Annotations.Find(markup.Guid);
 
@@ -71,7 +71,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
                 // Markup types other than these three are skipped without change.
                 switch (markup.Type)
                 {
-                    case MarkupType.ProjectDocumentLink:
+                    case MarkupType.DocumentLink:
                         CreateOrUpdateProjectDocumentLink(pDoc, markup);
                         break;
                     case MarkupType.SheetLink:

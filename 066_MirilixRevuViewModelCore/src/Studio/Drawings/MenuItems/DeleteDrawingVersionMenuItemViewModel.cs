@@ -88,7 +88,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 																		message, 
 																		AlertButtons.OkCancel, 
 																		AlertIcons.Error);
-					if(wouldRetry != BBDialogResult.Ok)
+					if(wouldRetry != BBDialogResult.OK)
 						break;
 				}
 			}

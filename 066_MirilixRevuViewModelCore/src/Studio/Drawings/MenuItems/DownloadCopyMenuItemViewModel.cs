@@ -50,7 +50,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 		private string GetSaveDestination()
 		{
 			var saveFileResult = DialogService.ShowSaveFile(CoreLoc.Translated.StrExportToPDF, null, _fileFilters);
-			if(saveFileResult.Result != BBDialogResult.Ok)
+			if(saveFileResult.Result != BBDialogResult.OK)
 			{
 				return null;
 			}
@@ -76,7 +76,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 			switch(result.Type)
 			{
-				case DrawingExportResponseType.File:
+				case DrawingExportResponseType.Success:
 					try
 					{
 						// A failure while opening the exported file is logged only, because the
@@ -93,11 +93,11 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 				// The export goes on in the background and its result is delivered by email, so
 				// the user is only told to wait.
-				case DrawingExportResponseType.Notification:
+				case DrawingExportResponseType.EmailRequired:
 					DialogService.ShowAlert(CoreLoc.Translated.StrThisMayTakeAFew, CoreLoc.Translated.StrExportDrawingEmail, AlertButtons.Ok, AlertIcons.Information);
 					break;
 
-				case DrawingExportResponseType.Error:
+				case DrawingExportResponseType.Failed:
 					DialogService.ShowAlert(CoreLoc.Translated.StrExportToPDF2, "There was an unexpected error while exporting drawings.", AlertButtons.Ok, AlertIcons.Error);
 					break;
 			}

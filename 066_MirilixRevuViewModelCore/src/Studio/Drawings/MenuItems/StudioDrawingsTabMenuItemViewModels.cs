@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Mirilix.Core.Analytics;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
@@ -103,7 +103,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
             // the exporter asks for a destination.
             var result = await _exporter.ExportDrawingLog(_drawingLog.ShowLatestVersionOnly, GetSaveDestination);
 
-            if (result.Type == DrawingExportResponseType.Completed)
+            if (result.Type == DrawingExportResponseType.Success)
             {
                 // The folder containing the exported file is opened only on a completed export.
                 // Other result types are still tracked below.
@@ -121,7 +121,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
             var fileName = $"{_projectViewModel.Project.Info.Name} - { DateTime.Now:dd MMM yy '-' HH'_'mm tt}";
             var result = DialogService.ShowSaveFile(CoreLoc.Translated.StrSaveFileAs, fileName, _fileFilters);
             // Null signals to the exporter that the user cancelled the save dialog.
-            return result.Result != BBDialogResult.Ok ? null : result.Path;
+            return result.Result != BBDialogResult.OK ? null : result.Path;
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
             // All three conditions must hold. A missing project counts as offline.
             return _permissionsProvider.DrawingPermissions.Upload 
                 && (Project.Project?.Online() ?? false) 
-                && _permissionsProvider.DrawingLimits.UploadStatus != UploadLimitStatusEnum.OverLimit;
+                && _permissionsProvider.DrawingLimits.UploadStatus != UploadLimitStatusEnum.Over;
         }
         private static readonly FileDialogFilter[] _fileFilters = new []
         {
@@ -328,7 +328,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
             // upload entirely, which mirrors OnCanExecute disabling the item at OverLimit.
             switch (_permissionsProvider.DrawingLimits.UploadStatus)
             {
-                case UploadLimitStatusEnum.ApproachingLimit:
+                case UploadLimitStatusEnum.Approaching:
                     DialogService.ShowModal(
                         new MessageBoxViewModel(
                             CoreLoc.Translated.StrAddDrawings, 
@@ -336,7 +336,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
                             CoreLoc.Translated.StrContactAdminToIncreaseLimit, 
                             AlertButtons.Ok, AlertIcons.Warning));
                     break;
-                case UploadLimitStatusEnum.AtLimit:
+                case UploadLimitStatusEnum.Reached:
                     DialogService.ShowModal(
                         new MessageBoxViewModel(
                             CoreLoc.Translated.StrAddDrawings,
@@ -346,8 +346,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
                     return;
             }
 
-            var openFile = new OpenFilesViewModel(CoreLoc.Translated.StrUploadFiles, fileFilters:_fileFilters);
-            if (DialogService.ShowModal(openFile) != BBDialogResult.Ok)
+            var openFile = new OpenFilesViewModel(CoreLoc.Translated.StrUploadFiles, filters:_fileFilters);
+            if (DialogService.ShowModal(openFile) != BBDialogResult.OK)
             {
                 return;
             }
@@ -403,7 +403,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
                             CoreLoc.Translated.StrUploadDrawings,
                             CoreLoc.Translated.StrUploadSuccessful,
                             CoreLoc.Translated.StrDrawingsUploadSuccess,
-                            icon:"Resources/Studio/dialog_drawings<theme>.svg"));
+                            pButtons:AlertButtons.Ok,
+                            pCustomIconPath:"Resources/Studio/dialog_drawings<theme>.svg"));
                     return;
                 }
 
@@ -440,8 +441,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
                             CoreLoc.Translated.StrErrorUploading,
                             CoreLoc.Translated.StrRateLimit, 
                             AlertIcons.Error, 
-                            defaultResult:BBDialogResult.Accept, 
-                            alertResults: new[] { BBDialogResult.Accept, BBDialogResult.Cancel});
+                            pDefaultResult:BBDialogResult.Accept, 
+                            pButtonResults: new[] { BBDialogResult.Accept, BBDialogResult.Cancel});
                         if (DialogService.ShowModal(rateLimitDialog) == BBDialogResult.Accept)
                         {
                             continue;
@@ -454,8 +455,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
                             CoreLoc.Translated.StrErrorUploading,
                             CoreLoc.Translated.StrServerUnresponsive, 
                             AlertIcons.Error, 
-                            defaultResult:BBDialogResult.Accept, 
-                            alertResults: new[] { BBDialogResult.Accept, BBDialogResult.Cancel});
+                            pDefaultResult:BBDialogResult.Accept, 
+                            pButtonResults: new[] { BBDialogResult.Accept, BBDialogResult.Cancel});
                         if (DialogService.ShowModal(defaultDialog) == BBDialogResult.Accept)
                         {
                             continue;
