@@ -1,9 +1,13 @@
 using Mirilix.Core.Utilities.Authenticators;
+using Mirilix.Core.Utilities.Core;
 using Mirilix.Core.Utilities.Studio.IssueTracking;
 using Mirilix.Core.Utilities.Studio.IssueTracking.Info;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Services;
 using Mirilix.Studio.Services.Extensions;
+using Mirilix.Studio.Services.IssueTracking;
+using Mirilix.Studio.Services.IssueTracking.DtoModels.Models.Pending.HistoryEntries;
+using Mirilix.Studio.Services.IssueTracking.DtoModels.Models.Pending.IssueEntries;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -27,7 +31,7 @@ namespace Mirilix.Studio.Client.SDK.Connections
 		/// The service is created and initialized with the same authenticator that is exposed
 		/// through ExpiringAuthenticator.
 		/// </summary>
-		public IssueTrackingServiceConnection(Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator expiringAuthenticator)
+		public IssueTrackingServiceConnection(IExpiringAuthenticator expiringAuthenticator)
 		{
 			ExpiringAuthenticator = expiringAuthenticator;
 
@@ -35,7 +39,7 @@ namespace Mirilix.Studio.Client.SDK.Connections
 			_issueTrackingService.Initialize(expiringAuthenticator);
 		}
 
-		public Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator ExpiringAuthenticator { get; }
+		public IExpiringAuthenticator ExpiringAuthenticator { get; }
 
 		public async Task<Core.Utilities.Studio.IssueTracking.Info.ProjectInfo> FetchIssueTrackingProject(string userId, Guid? studioProjectId)
 		{

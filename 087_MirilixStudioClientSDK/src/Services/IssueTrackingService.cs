@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Client.SDK.Services
         /// An <see cref="IExpiringAuthenticator"/> to use when calling remote
         /// web services on a users behalf
         /// </param>
-        public void Initialize(Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator expringAuthenticator)
+        public void Initialize(IExpiringAuthenticator expringAuthenticator)
         {
         }
         #endregion
