@@ -94,6 +94,7 @@ namespace Mirilix.Studio.Data.EntityModel
         public virtual DbSet<ProjectGroupFolderPermission> ProjectGroupFolderPermissions { get; set; }
         public virtual DbSet<ProjectUserFolderPermission> ProjectUserFolderPermissions { get; set; }
         public virtual DbSet<CachedProjectFolderPermission> CachedProjectFolderPermissions { get; set; }
+        public virtual DbSet<ProjectDownloadRecord> ProjectDownloadRecords { get; set; }
 
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace Mirilix.Studio.Data
             // whether or not the item exists.
             ProjectItem projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
 
-            return projectItem.Change.Blob.Provider.GetBlob(projectItem.Change.Blob.BlobKey);
+            return projectItem.ProjectItemContent.Blob;
         }
 		#endregion
 	}
@@ -256,19 +256,19 @@ namespace Mirilix.Studio.Data
                 GUID = Guid.NewGuid().ToString(),
                 ProjectID = project.ProjectID,
                 StartTime = DateTime.UtcNow,
-                Username = user.Username,
+                Username = user.Email,
                 UserID = user.UserID,
                 IpAddress = ClientIP
             };
             // The record points to the item's current change, so it names the exact version that
             // was downloaded.
-            downloadRecord.Projects.Items.Add(projectItem.Change);
+            downloadRecord.ProjectItemContents.Add(projectItem.ProjectItemContent);
 
             // Only added to the context here; it is persisted when the context is saved.
             DbContext.ProjectDownloadRecords.Add(downloadRecord);
 
-            var trans = new DownloadChunkTransfer(projectItem.Change.Blob);
-		    var key = trans.Start();
+            var trans = new DownloadChunkTransfer(projectItem.ProjectItemContent.Blob);
+		    var key = trans.TransferKey;
             return key;
 		}
 
