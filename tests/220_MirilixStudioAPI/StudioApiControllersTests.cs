@@ -158,5 +158,19 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, created.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), created.ReasonPhrase);
         }
+
+        [Fact]
+        public void A_project_files_content_needs_a_signed_in_caller_and_reaches_the_download_operations()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "projects/P-1/items/9/content", null).StatusCode);
+
+            var whole = Send(HttpMethod.Get, "projects/P-1/items/9/content", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, whole.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), whole.ReasonPhrase);
+
+            var streamed = Send(HttpMethod.Get, "projects/P-1/items/9/content?stream=true", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, streamed.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), streamed.ReasonPhrase);
+        }
     }
 }

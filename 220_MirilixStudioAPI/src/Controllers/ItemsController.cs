@@ -137,9 +137,9 @@ namespace Mirilix.Studio.API.Controllers
             // user allowed to begin an upload can also finish or cancel it.
             Core.Utilities.Collaboration.ProjectPermissionType[] userPermissionLevel =
             {
-                Core.Utilities.Collaboration.ProjectPermissionType.AddFilesFolders,
-                Core.Utilities.Collaboration.ProjectPermissionType.ManageRevisions,
-                Core.Utilities.Collaboration.ProjectPermissionType.CheckoutAndCheckInFiles
+                Core.Utilities.Collaboration.ProjectPermissionType.AddItems,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles
             };
             BeginS3CheckinProjectFileRequest input = new BeginS3CheckinProjectFileRequest
             {
@@ -172,9 +172,9 @@ namespace Mirilix.Studio.API.Controllers
         {
             Core.Utilities.Collaboration.ProjectPermissionType[] userPermissionLevel =
             {
-                Core.Utilities.Collaboration.ProjectPermissionType.AddFilesFolders,
-                Core.Utilities.Collaboration.ProjectPermissionType.ManageRevisions,
-                Core.Utilities.Collaboration.ProjectPermissionType.CheckoutAndCheckInFiles
+                Core.Utilities.Collaboration.ProjectPermissionType.AddItems,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles
             };
             ConfirmS3CheckinProjectFileRequest input = new ConfirmS3CheckinProjectFileRequest
             {
@@ -194,9 +194,9 @@ namespace Mirilix.Studio.API.Controllers
         {
             Core.Utilities.Collaboration.ProjectPermissionType[] userPermissionLevel =
             {
-                Core.Utilities.Collaboration.ProjectPermissionType.AddFilesFolders,
-                Core.Utilities.Collaboration.ProjectPermissionType.ManageRevisions,
-                Core.Utilities.Collaboration.ProjectPermissionType.CheckoutAndCheckInFiles
+                Core.Utilities.Collaboration.ProjectPermissionType.AddItems,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles
             };
             AbortS3CheckinProjectFileRequest input = new AbortS3CheckinProjectFileRequest
             {
@@ -232,8 +232,8 @@ namespace Mirilix.Studio.API.Controllers
             // unlike the direct begin, confirm and abort check-in endpoints.
             Core.Utilities.Collaboration.ProjectPermissionType[] userPermissionLevel =
             {
-                Core.Utilities.Collaboration.ProjectPermissionType.AddFilesFolders,
-                Core.Utilities.Collaboration.ProjectPermissionType.CheckoutAndCheckInFiles
+                Core.Utilities.Collaboration.ProjectPermissionType.AddItems,
+                Core.Utilities.Collaboration.ProjectPermissionType.ReviseFiles
             };
             System.AsyncCallback emptyCallback = null;
             object emptyState = null;
