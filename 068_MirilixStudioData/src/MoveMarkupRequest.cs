@@ -12,6 +12,11 @@ namespace Mirilix.Studio.Data
     public class MoveMarkupRequest
     {
         /// <summary>
+        /// The caller's token, as the HTTP service hands it on; the move itself reads no user.
+        /// </summary>
+        public string UserToken { get; set; }
+
+        /// <summary>
         /// This is the markup being moved.
         /// </summary>
         private Int32 _MarkupID;

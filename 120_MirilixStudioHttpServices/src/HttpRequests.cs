@@ -187,10 +187,11 @@ namespace Mirilix.Studio.HttpServices
     public class MoveMarkupRequest
     {
         [System.Runtime.Serialization.DataMember]
+        public string UserToken;
+        [System.Runtime.Serialization.DataMember]
         public int MarkupID;
         /// <summary>
-        /// Both IDs are non-nullable, so a request that omits AfterMarkupID carries 0. This request
-        /// has no UserToken member.
+        /// Both IDs are non-nullable, so a request that omits AfterMarkupID carries 0.
         /// </summary>
         [System.Runtime.Serialization.DataMember]
         public int AfterMarkupID;

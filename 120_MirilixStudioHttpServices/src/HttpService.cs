@@ -1825,7 +1825,7 @@ namespace Mirilix.Studio.HttpServices
         {
             // The permission list travels through optionalArgs. The check-in begin, confirm and
             // abort steps all pass the same three, so they keep the same access rule.
-            ProjectPermissionType[] permissions = { ProjectPermissionType.UploadFiles, ProjectPermissionType.EditFiles, ProjectPermissionType.RollbackFileVersion };
+            ProjectPermissionType[] permissions = { ProjectPermissionType.AddItems, ProjectPermissionType.ReviseFiles, ProjectPermissionType.ReviseFiles };
             int studioCode = 0;
             Mirilix.Studio.Data.BeginS3CheckinProjectFileRequest dreq = new Mirilix.Studio.Data.BeginS3CheckinProjectFileRequest()
             {
@@ -1852,7 +1852,7 @@ namespace Mirilix.Studio.HttpServices
         {
             // Must stay the same as the list in BeginS3CheckinProjectFile so that a transaction
             // that began can also be confirmed.
-            ProjectPermissionType[] permissions = { ProjectPermissionType.UploadFiles, ProjectPermissionType.EditFiles, ProjectPermissionType.RollbackFileVersion };
+            ProjectPermissionType[] permissions = { ProjectPermissionType.AddItems, ProjectPermissionType.ReviseFiles, ProjectPermissionType.ReviseFiles };
             int studioCode = 0;
             Mirilix.Studio.Data.ConfirmS3CheckinProjectFileRequest dreq = new Mirilix.Studio.Data.ConfirmS3CheckinProjectFileRequest()
             {
@@ -1879,7 +1879,7 @@ namespace Mirilix.Studio.HttpServices
         {
             // Must stay the same as the begin and confirm lists so that a started check-in can
             // always be aborted by the same user.
-            ProjectPermissionType[] permissions = { ProjectPermissionType.UploadFiles, ProjectPermissionType.EditFiles, ProjectPermissionType.RollbackFileVersion };
+            ProjectPermissionType[] permissions = { ProjectPermissionType.AddItems, ProjectPermissionType.ReviseFiles, ProjectPermissionType.ReviseFiles };
             int studioCode = 0;
             Mirilix.Studio.Data.AbortS3CheckinProjectFileRequest dreq = new Mirilix.Studio.Data.AbortS3CheckinProjectFileRequest()
             {
