@@ -83,6 +83,10 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// Review the project's content
 		/// </summary>
 		Review,
+		/// <summary>
+		/// Not a permission: granted to no one
+		/// </summary>
+		Invalid,
 	}
 
 

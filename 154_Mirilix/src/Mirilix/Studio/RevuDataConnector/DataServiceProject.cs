@@ -4,7 +4,6 @@ using System.ServiceModel.Web;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
-using Mirilix.Studio.Data.Json;
 
 namespace Mirilix.Studio.RevuDataConnector
 {
@@ -166,7 +165,7 @@ namespace Mirilix.Studio.RevuDataConnector
         /// </summary>
         public void CheckinProjectItem(string userToken, string publicProjectID, int projectItemID, byte[] blob, int crc, string comment, out int errorCode)
         {
-            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.Contributor, ProjectPermissionType.Invalid };
+            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.ReviseFiles, ProjectPermissionType.Invalid };
 
             this.ExecuteOperation<StudioOperationCheckinProjectItem, CheckinProjectItemRequest>(
                 new CheckinProjectItemRequest()
@@ -247,7 +246,7 @@ namespace Mirilix.Studio.RevuDataConnector
         /// </summary>
         public void CheckinProjectItemFromSession(string userToken, string publicProjectID, int projectItemID, byte[] blob, int crc, string comment, out int errorCode)
         {
-            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.Contributor, ProjectPermissionType.Invalid };
+            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.Invalid };
 
             this.ExecuteOperation<StudioOperationCheckinProjectItem, CheckinProjectItemRequest>(
                 new CheckinProjectItemRequest()
@@ -588,7 +587,7 @@ namespace Mirilix.Studio.RevuDataConnector
         /// </summary>
         public string BeginS3CheckinProjectFile(string userToken, string publicProjectID, int projectItemID, out int errorCode)
         {
-            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.Contributor, ProjectPermissionType.Invalid };
+            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.ReviseFiles, ProjectPermissionType.Invalid };
 
             var response = this.ExecuteOperation<StudioOperationBeginS3CheckinProjectFile, BeginS3CheckinProjectFileRequest>(
                 new BeginS3CheckinProjectFileRequest()
@@ -607,7 +606,7 @@ namespace Mirilix.Studio.RevuDataConnector
         /// </summary>
         public void ConfirmS3CheckinProjectFile(string userToken, string publicProjectID, int projectItemID, int crc, long size, string comment, out int errorCode)
         {
-            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.Contributor, ProjectPermissionType.Invalid };
+            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.ReviseFiles, ProjectPermissionType.Invalid };
 
             this.ExecuteOperation<StudioOperationConfirmS3CheckinProjectFile, ConfirmS3CheckinProjectFileRequest>(
                 new ConfirmS3CheckinProjectFileRequest()
@@ -624,7 +623,7 @@ namespace Mirilix.Studio.RevuDataConnector
 
         public void AbortS3CheckinProjectFile(string userToken, string publicProjectID, int projectItemID, out int errorCode)
         {
-            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.Contributor, ProjectPermissionType.Invalid };
+            ProjectPermissionType[] permissionsToExclude = new ProjectPermissionType[] { ProjectPermissionType.FullControl, ProjectPermissionType.ReviseFiles, ProjectPermissionType.Invalid };
 
             this.ExecuteOperation<StudioOperationAbortS3CheckinProjectFile, AbortS3CheckinProjectFileRequest>(
                 new AbortS3CheckinProjectFileRequest()

@@ -3,7 +3,6 @@ using System.ServiceModel.Web;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
-using Mirilix.Studio.Data.Json;
 
 namespace Mirilix.Studio.RevuDataConnector
 {

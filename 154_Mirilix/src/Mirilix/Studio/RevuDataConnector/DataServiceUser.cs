@@ -6,7 +6,6 @@ using System.ServiceModel.Web;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
-using Mirilix.Studio.Data.Json;
 
 namespace Mirilix.Studio.RevuDataConnector
 {
@@ -235,7 +234,7 @@ namespace Mirilix.Studio.RevuDataConnector
                 {
                     UserToken = userToken,
                     PublicSessionID = publicSessionID,
-                    ChatType = chatType,
+                    ChatType = (ChatTypeEnum)chatType,
                     ChatMessage = chatMessage,
                     DocumentID = documentID,
                     PagePosition = pagePosition,
