@@ -6,6 +6,9 @@ using Microsoft.Win32;
 using System;
 using System.Threading.Tasks;
 using StudioManager = Mirilix.Windows.Tabs.Studio.StudioManager;
+using IExpiringAuthenticator = Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator;
+using IAlternateAuthenticator = Mirilix.Core.Utilities.Authenticators.IAlternateAuthenticator;
+using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
 using StudioDialogService = Mirilix.Windows.Tabs.Studio.StudioDialogService;
 using static Mirilix.Core.Utilities.Dependencies.UtilitiesFactory;
 
@@ -26,10 +29,16 @@ namespace Mirilix.Core.Application.Authenticators
             _dialogService = dialogService;
         }
 
-        public async Task<string> GetUserToken(IHostnameProvider hostnameProvider)
+        public async Task<string> GetUserIdToken(IHostnameProvider hostnameProvider)
         {
             var result = await GetUserTokenAndEmail(hostnameProvider, false);
-            return result?.AccessToken;
+            return result?.IdToken;
+        }
+
+        public async Task<Tuple<string, string>> GetUserIdTokenAndAccessToken(IHostnameProvider hostnameProvider, bool pForceRefreshToken)
+        {
+            var result = await GetUserTokenAndEmail(hostnameProvider, false, pForceRefreshToken: pForceRefreshToken);
+            return new Tuple<string, string>(result?.IdToken, result?.AccessToken);
         }
 
         private static string GetAuthority(IHostnameProvider hostnameProvider)
@@ -44,11 +53,11 @@ namespace Mirilix.Core.Application.Authenticators
         private String RedirectURL => "urn:ietf:wg:oauth:2.0:oob";
 
         public async Task<UserTokenResult> GetUserTokenAndEmail(IHostnameProvider hostnameProvider,
-            bool noPrompt, bool pForceTokenRefresh = false)
+            bool noPrompt, bool pForcePrompt = false, bool pClearToken = false, bool pForceRefreshToken = false)
         {
             // A cached token is reused only while more than one minute of validity remains, so a
-            // caller never receives a token that lapses mid-request.
-            if (existingToken != null && existingToken.ExpiresOn > DateTimeOffset.Now.AddMinutes(1))
+            // caller never receives a token that lapses mid-request; a forced refresh or prompt asks anew.
+            if (existingToken != null && !pForcePrompt && !pClearToken && !pForceRefreshToken && existingToken.ExpiresOn > DateTimeOffset.Now.AddMinutes(1))
             {
                 return existingToken;
             }
@@ -69,7 +78,7 @@ namespace Mirilix.Core.Application.Authenticators
                     StudioManager.Instance.ResolveUserAgentProvider().GetUserAgent(),
                     userToken.AccessToken);
 
-                existingToken = new UserTokenResult(userToken.AccessToken, emailAddress, null, userToken.ExpiresOn, null);
+                existingToken = new UserTokenResult(userToken.IdToken, userToken.AccessToken, emailAddress, null, userToken.ExpiresOn, null);
             }
             catch (AdalException e)
             {
