@@ -2,30 +2,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Mirilix.Windows.Forms;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Components.BroadcastMessenger;
-using Mirilix.Windows.Forms.Attachments;
 
-using Mirilix.Redline.Dock;
+using Mirilix.Framework.Dock;
 using Mirilix.Redline.View;
-using Mirilix.Redline.Support.KeyBoard;
-using Mirilix.Redline.Support.Tools;
-using Mirilix.Redline.Support.RibbonBar;
 
-using Mirilix.Redline.Support.Files;
-using Mirilix.Redline.Support.DockTabTalks;
-using Mirilix.Interops.Redline.Adapter.SBV;
-using DradeZa.DocView;
-using DradeZa.DocView.Toolbars.CustomToolbarButton;
-using Mirilix.Redline.Support.Settings;
-using DradeZa.Contents;
-using Mirilix.Redline.Support.Misc;
-using DradeZa.DocView.Panels;
-using Mirilix.Redline.View.DocumentTab;
 
 namespace Mirilix.Redline.DockTabs
 {
@@ -42,17 +25,23 @@ namespace Mirilix.Redline.DockTabs
         public DockTabFileAttach()
         {
             InitializeComponent();
+        }
 
-            // The header icon is set after InitializeComponent, so it replaces whatever the
-            // designer resources applied to the header.
-            m_oDockTabHeader.Image = Properties.Resources.miFileAttachment16.ToBitmap();
-
+        /// <summary>
+        /// The header is attached by the tab registry once the tab is loaded; a colour update gives
+        /// it the attachment icon again, after whatever the registry applied to the header.
+        /// </summary>
+        protected override void OnColorUpdate()
+        {
+            base.OnColorUpdate();
+            if (Header != null)
+                Header.Image = Properties.Resources.miFileAttachment16.ToBitmap();
         }
 
         /// <summary>
         /// Alt+A opens this tab; another tab using the same combination would clash with it.
         /// </summary>
-        public override Keys KeyboardShortcut
+        public Keys KeyboardShortcut
         {
             get { return Keys.A | Keys.Alt; }
         }
@@ -79,14 +68,6 @@ namespace Mirilix.Redline.DockTabs
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DockTabFileAttach));
             this.SuspendLayout();
-            // 
-            // m_oDockTabHeader
-            // 
-            this.m_oDockTabHeader.AccessibleDescription = null;
-            this.m_oDockTabHeader.AccessibleName = null;
-            resources.ApplyResources(this.m_oDockTabHeader, "m_oDockTabHeader");
-            this.m_oDockTabHeader.BackgroundImage = null;
-            this.m_oDockTabHeader.Font = null;
             // 
             // DockTabFileAttach
             // 

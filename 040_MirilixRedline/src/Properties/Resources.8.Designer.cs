@@ -12,6 +12,16 @@ namespace Mirilix.Redline.Properties {
     internal partial class Resources {
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
+        internal static System.Drawing.Icon miFileAttachment16 {
+            get {
+                object obj = ResourceManager.GetObject("miFileAttachment16", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap ActualSize {
