@@ -3,9 +3,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI.Support;
+using DradeZa;
 
 namespace Mirilix.Redline.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Borderless, topmost popup that closes on losing focus. Callers use ShowColorPicker, which
     /// blocks until the popup closes and returns the chosen colour through a ref parameter.
@@ -340,15 +343,11 @@ namespace Mirilix.Redline.Dialogs
             try {
                 this.customDialogOpen = true;
                 // Custom colours are kept in preferences as a Count plus entries Color0, Color1,
-                // ... holding the ints that ColorDialog.CustomColors uses. An entry that is not
-                // there reads as 0.
-                int integer = this.redline.PreferencesDictionary.GetInt("CustomColors", "Count", 0);
+                // ... holding the ints that ColorDialog.CustomColors uses (the preferences' CustomColors).
+                // An entry that is not there reads as 0.
+                int[] array = APreferences.Keg.CustomColors;
                 // With no saved colours, the dialog keeps its own custom-colour list.
-                if (integer > 0) {
-                    int[] array = new int[integer];
-                    for (int i = 0; i < integer; i++) {
-                        array[i] = this.redline.PreferencesDictionary.GetInt("CustomColors", "Color" + i.ToString(), 0);
-                    }
+                if (array != null) {
                     this.colorDialog.CustomColors = array;
                 }
                 this.colorDialog.Color = this.selectedColor;
@@ -357,10 +356,7 @@ namespace Mirilix.Redline.Dialogs
                     int[] customColors = this.colorDialog.CustomColors;
                     // Saved only when the user presses OK; cancelling the dialog leaves both the
                     // stored colours and the popup as they were.
-                    this.redline.PreferencesDictionary.SetInt("CustomColors", "Count", customColors.Length);
-                    for (int j = 0; j < customColors.Length; j++) {
-                        this.redline.PreferencesDictionary.SetInt("CustomColors", "Color" + j.ToString(), customColors[j]);
-                    }
+                    APreferences.Keg.CustomColors = customColors;
                     this.result = DialogResult.OK;
                     base.Close();
                 }
