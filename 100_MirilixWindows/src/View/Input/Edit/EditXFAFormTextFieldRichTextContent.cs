@@ -3,7 +3,10 @@ using System.Windows.Forms;
 using static DradeZa.Fonts.RichText.Renderers.ARTRenderer;
 
 using Mirilix.Windows.Support.Annotations;
+using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using Mirilix.Framework.View.Input;
+using Mirilix.Framework.View.Input.Edit;
 
 
 namespace Mirilix.Windows.View.Input.Edit
@@ -22,7 +25,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
         public override DisplayModeEnu DisplayMode
         {
-            get { return DisplayModeEnu.XFA; }
+            get { return DisplayModeEnu.XFAField; }
         }
 
         public override bool KeyDown(KeyEventArgs e)

@@ -70,7 +70,17 @@ namespace Mirilix.Framework.View.Input.Edit
         /// Constructor
         /// </summary>
         /// <param name="pKey">Unique name of this interaction</param>
-        public EditFormTextFieldRichTextContent(string pKey) : base(pKey) 
+        public EditFormTextFieldRichTextContent(string pKey) : this(null, null, null, pKey)
+        {
+        }
+
+        /// <summary>
+        /// Constructor for the field editors that the program registers with its input, units and
+        /// batch annotation managers.
+        /// </summary>
+        /// <param name="pKey">Unique name of this interaction</param>
+        public EditFormTextFieldRichTextContent(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         {
             // Every offset and flag is cleared here and set again in Init, so a fresh instance
             // holds no widget until Init runs.
