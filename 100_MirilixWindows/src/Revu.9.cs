@@ -108,6 +108,7 @@ namespace Mirilix.Windows
       inputManager.RegisterInteraction("EditArc", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditArc(inputManager, unitsManager, batchAnnotationManager, pKey)));
       inputManager.RegisterInteraction("EditFreeTextBox", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditFreeTextBox(inputManager, unitsManager, batchAnnotationManager, key)));
       inputManager.RegisterInteraction("EditFreeTextContent", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditFreeTextRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("MeasureArc", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureArc(key)));
       inputManager.RegisterInteraction("EditXFATextFieldContent", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditXFAFormTextFieldRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
       inputManager.RegisterInteraction("EditCloud9", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditCloud9(inputManager, unitsManager, batchAnnotationManager, key)));
       inputManager.RegisterInteraction("EditInk", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditInk(inputManager, unitsManager, batchAnnotationManager, key)));

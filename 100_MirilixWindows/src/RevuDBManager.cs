@@ -71,7 +71,7 @@ namespace Mirilix.Windows
         /// </summary>
         internal void Startup(PreferenceManager prefs)
         {
-            if (PreferenceKeg.Loaded)
+            if (APreferences.Keg.Loaded)
             {
                 Thread_Startup();
             }
@@ -95,7 +95,7 @@ namespace Mirilix.Windows
 
         private void Thread_Funk()
         {
-            if (PreferenceKeg.RecentFileEnable == true)
+            if (APreferences.Keg.RecentFileEnable == true)
             {
                 try
                 {
@@ -141,7 +141,7 @@ namespace Mirilix.Windows
         {
             get
             {
-                if (PreferenceKeg.RecentFileEnable == true)
+                if (APreferences.Keg.RecentFileEnable == true)
                 {
                     if (_LocalDB == null)
                     {
@@ -160,9 +160,9 @@ namespace Mirilix.Windows
         {
             get
             {
-                if (PreferenceKeg.RecentFileEnable == true)
+                if (APreferences.Keg.RecentFileEnable == true)
                 {
-                    if (PreferenceKeg.RecentFileDataBaseVersion != "4.0")
+                    if (APreferences.Keg.RecentFileDataBaseVersion != "4.0")
                     {
                         try
                         {
@@ -170,7 +170,7 @@ namespace Mirilix.Windows
                             {
                                 // Set before Upgrade, so the empty catch leaves it at "4.0" even
                                 // if Upgrade throws.
-                                PreferenceKeg.RecentFileDataBaseVersion = "4.0";
+                                APreferences.Keg.RecentFileDataBaseVersion = "4.0";
                                 engine.Upgrade();
                             }
                         }
@@ -219,13 +219,13 @@ namespace Mirilix.Windows
                         // and returns null, which ends the recursion.
                         if (_TriedUpgrade == true)
                         {
-                            Mirilix.Framework.Redline.Core.DoErrorMessage(Properties.Resources.ErrConnectingToRecents);
-                            PreferenceKeg.RecentFileEnable = false;
+                            Mirilix.Framework.Redline.Core.DoErrorMessage(Mirilix.Core.Localization.CoreLoc.Translated.ErrConnectingToRecents);
+                            APreferences.Keg.RecentFileEnable = false;
                             return null;
                         }
 
                         _TriedUpgrade = true;
-                        PreferenceKeg.RecentFileDataBaseVersion = "unknown";
+                        APreferences.Keg.RecentFileDataBaseVersion = "unknown";
 
                         return RevuDBETempConnection;
                     }

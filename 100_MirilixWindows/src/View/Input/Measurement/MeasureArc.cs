@@ -8,6 +8,8 @@ using Mirilix.Framework.View.Input;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using DradeZa.Security;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -18,10 +20,10 @@ namespace Mirilix.Windows.View.Input.Measurement
   {
     #region Member Variables
 
-    private PointF mpStartPoint = PointF.Empty;
-    private PointF mpThirdPoint = PointF.Empty;
-    private PointF mpMovePoint = PointF.Empty;
-    private PointF mpCenterPoint = PointF.Empty;
+    private BBPointF mpStartPoint = BBPointF.Empty;
+    private BBPointF mpThirdPoint = BBPointF.Empty;
+    private BBPointF mpMovePoint = BBPointF.Empty;
+    private BBPointF mpCenterPoint = BBPointF.Empty;
     private PointStateEnum mPointState;
 
     #endregion
@@ -54,7 +56,7 @@ namespace Mirilix.Windows.View.Input.Measurement
     public override void Init()
     {
       mPointState = PointStateEnum.A;
-      mpMovePoint = PointF.Empty;
+      mpMovePoint = BBPointF.Empty;
     }
 
     public override Boolean ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
@@ -72,13 +74,13 @@ namespace Mirilix.Windows.View.Input.Measurement
       {
         case PointStateEnum.A:
           // first point
-          mpStartPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location);
+          mpStartPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location.ToBB());
           mPointState = PointStateEnum.B;
           ActiveDocumentCanvas.Invalidate();
           break;
         case PointStateEnum.B:
           // second point
-          mpThirdPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location);
+          mpThirdPoint = ActiveDocumentCanvas.ScreenToPDF(e.Location.ToBB());
           mPointState = PointStateEnum.C;
           ActiveDocumentCanvas.Invalidate();
           break;
@@ -89,8 +91,8 @@ namespace Mirilix.Windows.View.Input.Measurement
     {
       if (mPointState == PointStateEnum.C)
       {
-        PointF spt = ActiveDocumentCanvas.ScreenToPDF(e.Location);
-        PointF center;
+        BBPointF spt = ActiveDocumentCanvas.ScreenToPDF(e.Location.ToBB());
+        BBPointF center;
         // The preview is updated only when the three points give a circle, so the last valid
         // circle stays on screen while the pointer is on a position that gives none.
         if (DradeZa.Util.GraphicUtil.ArcCenter(mpStartPoint, mpThirdPoint, spt, out center))
@@ -104,47 +106,48 @@ namespace Mirilix.Windows.View.Input.Measurement
 
     public override void Paint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics)
     {
+      IPDFPen selectPen = GetSelectPen(pGraphics);
       switch (mPointState)
       {
         case PointStateEnum.A:
           break;
         case PointStateEnum.B:
-          PointF tempPoint1 = pDocumentCanvas.PDFToScreen(mpStartPoint);
+          BBPointF tempPoint1 = pDocumentCanvas.PDFToScreen(mpStartPoint);
           // Each placed point is marked with a small 4 px cross drawn from two diagonals.
-          pGraphics.DrawLine(m_oSelectPen, tempPoint1.X - 2, tempPoint1.Y - 2, tempPoint1.X + 2, tempPoint1.Y + 2);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint1.X + 2, tempPoint1.Y - 2, tempPoint1.X - 2, tempPoint1.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint1.X - 2, tempPoint1.Y - 2, tempPoint1.X + 2, tempPoint1.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint1.X + 2, tempPoint1.Y - 2, tempPoint1.X - 2, tempPoint1.Y + 2);
           break;
         case PointStateEnum.C:
           tempPoint1 = pDocumentCanvas.PDFToScreen(mpStartPoint);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint1.X - 2, tempPoint1.Y - 2, tempPoint1.X + 2, tempPoint1.Y + 2);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint1.X + 2, tempPoint1.Y - 2, tempPoint1.X - 2, tempPoint1.Y + 2);
-          PointF tempPoint2 = pDocumentCanvas.PDFToScreen(mpThirdPoint);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint2.X - 2, tempPoint2.Y - 2, tempPoint2.X + 2, tempPoint2.Y + 2);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint2.X + 2, tempPoint2.Y - 2, tempPoint2.X - 2, tempPoint2.Y + 2);
-          PointF tempPoint3 = pDocumentCanvas.PDFToScreen(mpMovePoint);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint3.X - 2, tempPoint3.Y - 2, tempPoint3.X + 2, tempPoint3.Y + 2);
-          pGraphics.DrawLine(m_oSelectPen, tempPoint3.X + 2, tempPoint3.Y - 2, tempPoint3.X - 2, tempPoint3.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint1.X - 2, tempPoint1.Y - 2, tempPoint1.X + 2, tempPoint1.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint1.X + 2, tempPoint1.Y - 2, tempPoint1.X - 2, tempPoint1.Y + 2);
+          BBPointF tempPoint2 = pDocumentCanvas.PDFToScreen(mpThirdPoint);
+          pGraphics.DrawLine(selectPen, tempPoint2.X - 2, tempPoint2.Y - 2, tempPoint2.X + 2, tempPoint2.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint2.X + 2, tempPoint2.Y - 2, tempPoint2.X - 2, tempPoint2.Y + 2);
+          BBPointF tempPoint3 = pDocumentCanvas.PDFToScreen(mpMovePoint);
+          pGraphics.DrawLine(selectPen, tempPoint3.X - 2, tempPoint3.Y - 2, tempPoint3.X + 2, tempPoint3.Y + 2);
+          pGraphics.DrawLine(selectPen, tempPoint3.X + 2, tempPoint3.Y - 2, tempPoint3.X - 2, tempPoint3.Y + 2);
 
           // Before any valid move, the third point is still empty and there is no circle to draw,
           // so only the markers are shown.
           if (!mpMovePoint.IsEmpty)
           {
-            PointF tpt1 = pDocumentCanvas.PDFToScreen(mpStartPoint);
-            PointF tpt2 = pDocumentCanvas.PDFToScreen(mpThirdPoint);
-            PointF tpt3 = pDocumentCanvas.PDFToScreen(mpMovePoint);
-            PointF mp1 = GraphicUtil.MidPoint(tpt1, tpt2);
-            PointF mp2 = GraphicUtil.MidPoint(tpt2, tpt3);
-            PointF c = pDocumentCanvas.PDFToScreen(mpCenterPoint);
-            pGraphics.DrawLine(m_oSelectPen, tpt1, tpt2);
-            pGraphics.DrawLine(m_oSelectPen, tpt2, tpt3);
+            BBPointF tpt1 = pDocumentCanvas.PDFToScreen(mpStartPoint);
+            BBPointF tpt2 = pDocumentCanvas.PDFToScreen(mpThirdPoint);
+            BBPointF tpt3 = pDocumentCanvas.PDFToScreen(mpMovePoint);
+            BBPointF mp1 = GraphicUtil.MidPoint(tpt1, tpt2);
+            BBPointF mp2 = GraphicUtil.MidPoint(tpt2, tpt3);
+            BBPointF c = pDocumentCanvas.PDFToScreen(mpCenterPoint);
+            pGraphics.DrawLine(selectPen, tpt1, tpt2);
+            pGraphics.DrawLine(selectPen, tpt2, tpt3);
             // Lines from each chord midpoint to the centre show the construction used to find it.
-            pGraphics.DrawLine(m_oSelectPen, mp1, c);
-            pGraphics.DrawLine(m_oSelectPen, mp2, c);
+            pGraphics.DrawLine(selectPen, mp1, c);
+            pGraphics.DrawLine(selectPen, mp2, c);
 
             // The radius is taken in screen space from the first point, so the circle runs through
             // all three points as shown at the current zoom.
             float radius = GraphicUtil.LineLength(tpt1, c);
-            pGraphics.DrawEllipse(m_oSelectPen, new RectangleF(c.X - radius, c.Y - radius, radius * 2, radius * 2));
+            pGraphics.DrawEllipse(selectPen, new BBRectangleF(c.X - radius, c.Y - radius, radius * 2, radius * 2));
           }
           break;
       }
