@@ -52,6 +52,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab LoadThumbnails(string pKey, string pText)
+        {
+            // The thumbnails tab takes the program's extender: its page drag and drop, paste and
+            // page moves between running programs.
+            DockTabThumbnailsEx extender = new DockTabThumbnailsEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected virtual DockTab LoadFileManager(string pKey, string pText)
         {
             DockTab tab = new DockTabFileManager();

@@ -13,7 +13,6 @@ using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Support;
-using Thumbnail = Mirilix.Framework.Tabs.Thumbnail;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -58,7 +57,7 @@ namespace Mirilix.Windows.Tabs
 			dtList.ThumbnailView.MouseMove += new MouseEventHandler(OnMouseMoveTL);
 			dtList.ThumbnailView.OnScrollView += new MouseEventHandler(OnScrollView);
 
-			Revu.Application.GetPipeServer().RegisterCommand("RDP", new Mirilix.Utilities.PipeUtil.PipeCommand(ApplyRemotePaste));
+			Revu.MultiRevuManager.RegisterCommand("RDP", new Mirilix.Core.Utilities.PipeUtil.PipeCommand(ApplyRemotePaste));
 
 			return dtList;
 		}
@@ -82,10 +81,10 @@ namespace Mirilix.Windows.Tabs
 				{
 					// The page delete is wrapped in a transaction, and TransactionEnd sits in
 					// finally. This keeps the transaction balanced even if PageDelete throws.
-					adoc.TransactionStart(Resources.StrReorderPages, DocTransRebuildEnum.DOC_TRANS_REBUILD_CURRENT, null);
+					adoc.TransactionStart(Resources.StrReorderPages, DocTransRebuildEnum.Rebuild);
 					try
 					{
-						adoc.DocCatalog.PageDelete(selectedPages, false);
+						adoc.DocCatalog.Pages.Delete(selectedPages, false, out _);
 					}
 					finally
 					{
@@ -102,7 +101,7 @@ namespace Mirilix.Windows.Tabs
 			// pageData is still null here.
 			pageData = pageData.Replace("\\", "\\\\");  // NOTICE: required to properly sent the clip data 
 			dict["PD"] = pageData;
-			Revu.Application.GetPipeServer().Send(sender, "RDPR", dict);  // return responce
+			Revu.MultiRevuManager.Send(sender, "RDPR", dict);  // return responce
 
 			this.DockTabThumbnails.ThumbnailView.SelectLocationEnd();
 			Redline.Core.RefreshDisplay();
@@ -114,7 +113,7 @@ namespace Mirilix.Windows.Tabs
 		/// </summary>
 		private void OnScrollView(object sender, MouseEventArgs e)
 		{
-			Thumbnail.ThumbnailView view = this.DockTabThumbnails.ThumbnailView;
+			Mirilix.Framework.Tabs.Thumbnail.ThumbnailView view = this.DockTabThumbnails.ThumbnailView;
 
 			if (PageClipboardUtil.CanPastePages())
 			{
@@ -154,7 +153,7 @@ namespace Mirilix.Windows.Tabs
 			if (_LastMouseLocation != e.Location)
 			{
 				_LastMouseLocation = e.Location;
-				Thumbnail.ThumbnailView view = this.DockTabThumbnails.ThumbnailView;
+				Mirilix.Framework.Tabs.Thumbnail.ThumbnailView view = this.DockTabThumbnails.ThumbnailView;
 
 				// While a button is held, for example during a drag, the paste marker is not
 				// shown. OnDragOver tracks the location instead.
@@ -422,7 +421,7 @@ namespace Mirilix.Windows.Tabs
 								{
 									try
 									{
-										Redline.Core.Documents.Open(path, ref result);
+										Redline.Core.Documents.Open(path, out result);
 									}
 									catch (PDF.PDFFileFormateException err)
 									{
@@ -446,9 +445,9 @@ namespace Mirilix.Windows.Tabs
 					{
 						object dataObj = e.Data.GetData(formats[0]);
 
-						if (dataObj is Thumbnail.ThumbnailView.PageDragData)
+						if (dataObj is Mirilix.Framework.Tabs.Thumbnail.ThumbnailView.PageDragData)
 						{
-							Thumbnail.ThumbnailView.PageDragData di = dataObj as Thumbnail.ThumbnailView.PageDragData;
+							Mirilix.Framework.Tabs.Thumbnail.ThumbnailView.PageDragData di = dataObj as Mirilix.Framework.Tabs.Thumbnail.ThumbnailView.PageDragData;
 							// Only drags that started in this same process are reordered in place.
 							// A matching ProcessID means the page indices refer to the active
 							// document.
@@ -496,7 +495,7 @@ namespace Mirilix.Windows.Tabs
 		/// </summary>
 		private void RemotePasteRequest(int pid)
 		{
-			Dictionary<string, string> dict = Revu.Application.GetPipeServer().SendWaitForResponse(pid.ToString(), "RDP", "RDPR", new Dictionary<string, string>());
+			Dictionary<string, string> dict = Revu.MultiRevuManager.SendWaitForResponse(pid.ToString(), "RDP", "RDPR", new Dictionary<string, string>());
 
 			int loc = this.DockTabThumbnails.ThumbnailView.GetSelectedLocation();
 			string pageData;
@@ -506,7 +505,7 @@ namespace Mirilix.Windows.Tabs
 
 				int numOfPages;
 				string savedClipFilePath;
-				if (PageClipboardUtil.PastePages(dc.Document, loc, pageData, Resources.StrReorderPages, out numOfPages, out savedClipFilePath))
+				if (PageClipboardUtil.PastePages(dc.Document, loc, pageData, Resources.StrReorderPages, out numOfPages, out savedClipFilePath, Redline.Core.InputManager))
 				{
 					Redline.Core.RefreshDocumentAndTabs(dc.Document);
 					// Pages are inserted after loc, so the first pasted page sits at loc + 1.
@@ -675,7 +674,7 @@ namespace Mirilix.Windows.Tabs
 						// treated as a page move.
 						object dataObj = e.Data.GetData(formats[0]);
 
-						if (dataObj is Thumbnail.ThumbnailView.PageDragData)
+						if (dataObj is Mirilix.Framework.Tabs.Thumbnail.ThumbnailView.PageDragData)
 						{
 							e.Effect = DragDropEffects.Move;
 						}
