@@ -71,6 +71,7 @@ namespace Mirilix.Windows
 
             wpf.Register<Mirilix.Windows.Dialogs.Bookmarks.DialogExportBookmarksViewModel>(() => new Mirilix.Windows.Dialogs.Bookmarks.DialogExportBookmarks());
             wpf.Register<MessageBoxViewModel>(() => new BBMessageBox());
+            wpf.Register<Mirilix.Windows.Dialogs.OCR.DialogDocOCROptionsViewModel>(() => new Mirilix.Windows.OCR.DialogDocOCROptions());
             wpf.Register<InputBoxViewModel>(() => new BBInputBox());
             wpf.Register<MultilineInputBoxViewModel>(() => new BBMultilineInputBox());
             // The compare and overlay step-two view models both open

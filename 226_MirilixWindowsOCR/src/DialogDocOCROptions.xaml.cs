@@ -15,7 +15,6 @@ using DradeZa.PDFTypes;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Dialogs.DocumentProperties;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Windows.UI.Revu.DialogService;
@@ -24,6 +23,10 @@ using Mirilix.Windows.Utilities;
 
 namespace Mirilix.Windows.OCR
 {
+    using LanguageItem = ZenneTra.LanguageItem;
+    using OCRUtilities = Mirilix.Windows.Dialogs.OCR.OCRUtilities;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Edit-action file validator for the OCR batch operation. Only the feature security check is
     /// overridden.
@@ -121,7 +124,8 @@ namespace Mirilix.Windows.OCR
                                                        pActivePage,
                                                        pSelectedPages,
                                                        lpageRangeFlags,
-                                                       BatchOperationEnu.eOCR,
+                                                       BatchOperationEnu.OCR,
+                                                       Redline.Core.DMSManager,
                                                        Title,
                                                        null,
                                                        null,
@@ -135,7 +139,7 @@ namespace Mirilix.Windows.OCR
             // token. Only the OK path passes true and a token.
             CleanupClosingCommand = new RelayCommand<object>(e =>
             {
-                FilesViewModel.Close(false, null, Document.SaveTypeEnum.eSaveTypeStandard);
+                FilesViewModel.Close(false, null);
                 RequestClose(BBDialogResult.Cancel);
             });
         }
@@ -144,7 +148,7 @@ namespace Mirilix.Windows.OCR
 
         protected override void OnCancelExecute(object arg)
         {
-            this.FilesViewModel.Close(false, null, Document.SaveTypeEnum.eSaveTypeStandard);
+            this.FilesViewModel.Close(false, null);
             base.OnCancelExecute(arg);
         }
 
@@ -540,7 +544,7 @@ namespace Mirilix.Windows.OCR
                             {
                                 // When the check reports no image size (-1), the page is sent with
                                 // a generic image type at a fixed 300 DPI.
-                                lOkImageTypes.Add(ImageTypeEnum.eImageTypeOther);
+                                lOkImageTypes.Add(ImageTypeEnum.None);
                                 int lLowQualityOcrDpi = 300;
                                 lOkDpis.Add(lLowQualityOcrDpi);
                             }
@@ -586,7 +590,7 @@ namespace Mirilix.Windows.OCR
                 {
                     // The transaction groups all OCR changes to this document. The finally block
                     // closes it even when ApplyOCR throws or the cancel break leaves the loop.
-                    lDoc.TransactionStart(Resources.StrOCR, DocTransRebuildEnum.eDocTransRebuildPageRangeOps);
+                    lDoc.TransactionStart(Resources.StrOCR, DocTransRebuildEnum.TransWindowRender);
 
                     try
                     {
@@ -653,10 +657,10 @@ namespace Mirilix.Windows.OCR
             // The display is refreshed once, after all documents.
             Redline.Core.RefreshDisplay();
 
-            lOCRUtilities = new OCRUtilities();
+            lOCRUtilities = new OCRUtilities(Redline.Core);
             lOCRUtilities.DisplayReport(lProcessCanceled, lReportErrors);
             // Passes true and the check-in token, unlike the cancel paths.
-            this.FilesViewModel.Close(true, lCheckInToken, Document.SaveTypeEnum.eSaveTypeStandard);
+            this.FilesViewModel.Close(true, lCheckInToken);
             return true;
         }
 
@@ -674,12 +678,12 @@ namespace Mirilix.Windows.OCR
                               out bool processCanceled,
                               out List<OCRReportItem> reportItems)
         {
-            OCRUtilities lOCRUtilities = new OCRUtilities();
+            OCRUtilities lOCRUtilities = new OCRUtilities(Redline.Core);
             lOCRUtilities.FinereaderOCRConfig = this._frConfig;
             lOCRUtilities.CurrentDocumentIndex = documentIndex;
             lOCRUtilities.DocumentCount = documentCount;
             lOCRUtilities.IsSilent = (documentCount > 1);
-            lOCRUtilities.OCRPageRange(pDoc, pages, dpis, imageTypes, out processCanceled, out reportItems);
+            lOCRUtilities.OCRPageRange(pDoc, pages, dpis, imageTypes, out processCanceled, out reportItems, Redline.Core.InputManager);
         }
     }
 

@@ -401,7 +401,7 @@ namespace Mirilix.Windows.Dialogs.OCR
             if (!this.SelectedLanguages.Any())
             {
                 // at least one language must be selected
-                this.SelectedLanguages.Add(this.Languages.First(s => s.LangKey == "en"));
+                this.SelectedLanguages.Add(this.Languages.First(s => s.LangKey == "English"));
             }
         }
 
