@@ -14,7 +14,7 @@ namespace Mirilix.Studio.Client.SDK
     /// while online, the authenticated connection that their sessions and projects talk through.
     /// Offline, AuthenticatedConnection is null.
     /// </summary>
-    public class StudioUser
+    public partial class StudioUser
     {
         public StudioUser(StudioUserInfo info, string email, string userAgent, IStudioBehaviors behaviors,
                           ServerConfiguration serverConfiguration, IStudioLogger logger)

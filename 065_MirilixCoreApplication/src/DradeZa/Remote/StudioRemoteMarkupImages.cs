@@ -30,13 +30,13 @@ namespace DradeZa.Remote
                 {
                     return "Status";
                 }
-                else if (markupAnnot is AnnotationFreeText && (markupAnnot as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Cloud9)
+                else if (markupAnnot is AnnotationFreeText && (markupAnnot as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
                     return "Cloud9";
                 }
                 else if (markupAnnot is AnnotationMeasureCount)
                 {
-                    return AnnotationTypeEnu.AnnotationMeasureCount.ToString();
+                    return AnnotationTypeEnu.MeasureCount.ToString();
                 }
                 else if (markupAnnot is AnnotationCaret)
                 {

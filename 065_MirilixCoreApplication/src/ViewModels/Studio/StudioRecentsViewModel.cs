@@ -603,10 +603,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Async void: exceptions after the first await cannot reach the caller, so every failure
-        /// is caught and shown as an error message.
+        /// The create-project dialog awaits this with the name it was given; every failure is
+        /// caught and shown as an error message.
         /// </summary>
-        private async void CreateNewProject(string pProjectName)
+        private async Task CreateNewProject(string pProjectName)
         {
             try
             {
