@@ -11,6 +11,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		Attendee,
 		Alert,
 		System,
-		LoadMore
+		LoadMore,
+		SessionNote
 	}
 }

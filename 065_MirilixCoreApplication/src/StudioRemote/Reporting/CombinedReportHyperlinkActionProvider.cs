@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     return position.CreateAction(m_oDocSummary, null, m_oDocSummary.DocCatalog.Pages[pageIndex + position.PageIndex]);
                 }
 
-                var action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.eGoTo) as ActionGoTo;
+                var action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                 action.EditFit(m_oDocSummary.DocCatalog.Pages[pageIndex]);
                 return action;
             }

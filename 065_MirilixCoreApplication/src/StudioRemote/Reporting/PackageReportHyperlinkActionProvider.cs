@@ -28,7 +28,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     return position.CreateAction(pSourceDoc, destDoc, destDoc.DocCatalog.Pages[position.PageIndex]);
                 }
 
-                var action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.eGoToE) as ActionGoToE;
+                var action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
                 // Without a position, the link opens the attached document fitted to its first
                 // page (index 0).
                 action.EditFit(pSourceDoc, destDoc, 0, false);

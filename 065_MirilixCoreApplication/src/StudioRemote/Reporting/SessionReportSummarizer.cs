@@ -492,7 +492,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
                 var docID = chat.DocumentID;
 
-                if (String.IsNullOrEmpty(docID))
+                if (docID <= 0)
                 {
                     if (m_oOptions.ColumnDocument)
                     {
@@ -506,9 +506,8 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                 else
                 {
                     // The session documents are fetched for each chat that has a document id and
-                    // matched by the id's string form. When there is no match the document cell is
-                    // left empty.
-                    var doc = (await m_oSession.Documents.GetDocuments()).FirstOrDefault(a => a.Id.value.ToString() == docID);
+                    // matched by the id. When there is no match the document cell is left empty.
+                    var doc = (await m_oSession.Documents.GetDocuments()).FirstOrDefault(a => a.Id.value == docID);
 
                     if (m_oOptions.ColumnDocument)
                     {
@@ -677,7 +676,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                             // stored page position.
                             var record = recordItems[pRow];
                             var docID = record.DocumentID;
-                            if (!string.IsNullOrEmpty(docID))
+                            if (docID > 0)
                             {
                                 var oAction = HyperlinkActionProvider.CreateAction(m_oOptions, m_oDoc, docID.ToString(), record.PagePosition);
                                 if (oAction != null)
@@ -848,9 +847,9 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
         {
             // The page is inserted right after the previous report page. Its size is given in
             // inches, points divided by 72, so Letter becomes 612/72 = 8.5 by 792/72 = 11.
-            m_oDoc.DocCatalog.Pages.Insert(++m_iCurrentIndex, m_fWidth / 72, m_fHeight / 72, 1);
+            m_oDoc.DocCatalog.Pages.Insert(++m_iCurrentIndex, m_fWidth / 72, m_fHeight / 72, 1, PDF.Page.PageStyleEnum.Default);
             m_oCurrentPage = m_oDoc.DocCatalog.Pages[m_iCurrentIndex];
-            m_oCurrentPage.Annotations.Load(loadMarkups: false, loadAllOtherAnnots: true);
+            m_oCurrentPage.Annotations.Load();
             // Resource names belong to one page's resource dictionary, so every cached name is
             // dropped here. The icon objects themselves are kept and are registered on the new
             // page the next time they are asked for.
@@ -1114,7 +1113,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     case AnnotationTypeEnu.Line:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_line;
                         break;
-                    case AnnotationTypeEnu.Dimension:
+                    case AnnotationTypeEnu.LineDimension:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_dimension;
                         break;
                     case AnnotationTypeEnu.Arrow:
@@ -1126,25 +1125,25 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     case AnnotationTypeEnu.Circle:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_circle;
                         break;
-                    case AnnotationTypeEnu.DiameterMeasurement:
+                    case AnnotationTypeEnu.MeasureDiameter:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_diameter_measurement;
                         break;
-                    case AnnotationTypeEnu.CountMeasurement:
+                    case AnnotationTypeEnu.MeasureCount:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_count_measurement;
                         break;
-                    case AnnotationTypeEnu.ArcMeasurement:
+                    case AnnotationTypeEnu.Arc:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_arc;
                         break;
-                    case AnnotationTypeEnu.PolyLine:
+                    case AnnotationTypeEnu.Polyline:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_polyline;
                         break;
-                    case AnnotationTypeEnu.PerimeterMeasurement:
+                    case AnnotationTypeEnu.MeasurePerimeter:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_perimeter_measurement;
                         break;
-                    case AnnotationTypeEnu.AngleMeasurement:
+                    case AnnotationTypeEnu.MeasureAngle:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_angle_measurement;
                         break;
-                    case AnnotationTypeEnu.RadiusMeasurement:
+                    case AnnotationTypeEnu.MeasureRadius:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_radius_measurement;
                         break;
                     case AnnotationTypeEnu.Polygon:
@@ -1154,13 +1153,13 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_cloud;
                         break;
                     case AnnotationTypeEnu.Cloud9Cloud:
-                    case AnnotationTypeEnu.Cloud9Rectangle:
+                    case AnnotationTypeEnu.Cloud9Callout:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_cloud9;
                         break;
                     case AnnotationTypeEnu.Ink:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_ink;
                         break;
-                    case AnnotationTypeEnu.Text:
+                    case AnnotationTypeEnu.FreeText:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_text_box;
                         break;
                     case AnnotationTypeEnu.Typewriter:
@@ -1169,37 +1168,37 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     case AnnotationTypeEnu.Callout:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_callout;
                         break;
-                    case AnnotationTypeEnu.Note:
+                    case AnnotationTypeEnu.Text:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_note;
                         break;
                     case AnnotationTypeEnu.Image:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_image;
                         break;
-                    case AnnotationTypeEnu.AreaMeasurement:
+                    case AnnotationTypeEnu.MeasureArea:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_area_measurement;
                         break;
-                    case AnnotationTypeEnu.VolumeMeasurement:
+                    case AnnotationTypeEnu.MeasureVolume:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_volume_measurement;
                         break;
-                    case AnnotationTypeEnu.DistanceMeasurement:
+                    case AnnotationTypeEnu.MeasureLength:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_length_measurement;
                         break;
                     case AnnotationTypeEnu.FileAttachment:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_file_attachment;
                         break;
-                    case AnnotationTypeEnu.Redaction:
+                    case AnnotationTypeEnu.Redact:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_redaction;
                         break;
-                    case AnnotationTypeEnu.Snapshot:
+                    case AnnotationTypeEnu.SnapShot:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_snapshot;
                         break;
                     case AnnotationTypeEnu.Stamp:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_stamp;
                         break;
-                    case AnnotationTypeEnu.Hightlighter:
+                    case AnnotationTypeEnu.Highlight:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_highlighter;
                         break;
-                    case AnnotationTypeEnu.TextHighlighter:
+                    case AnnotationTypeEnu.TextHighlight:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_text_highlighter;
                         break;
                     case AnnotationTypeEnu.Underline:
@@ -1211,22 +1210,22 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     case AnnotationTypeEnu.StrikeOut:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_strikeout;
                         break;
-                    case AnnotationTypeEnu.InsertText:
+                    case AnnotationTypeEnu.TextInsert:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_insert_text;
                         break;
-                    case AnnotationTypeEnu.ReplaceText:
+                    case AnnotationTypeEnu.TextReplace:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.vector_replace_text;
                         break;
-                    case AnnotationTypeEnu.SketchRectangle:
+                    case AnnotationTypeEnu.RectangleSketchToScale:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.studio_report_sketch_rectangle;
                         break;
-                    case AnnotationTypeEnu.SketchEllipse:
+                    case AnnotationTypeEnu.EllipseSketchToScale:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.studio_report_sketch_ellipse;
                         break;
-                    case AnnotationTypeEnu.SketchPolygon:
+                    case AnnotationTypeEnu.PolygonSketchToScale:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.studio_report_sketch_polygon;
                         break;
-                    case AnnotationTypeEnu.SketchPolyline:
+                    case AnnotationTypeEnu.PolylineSketchToScale:
                         bytes = global::Mirilix.Core.Application.Properties.Resources.studio_report_sketch_polyline;
                         break;
                     default:
