@@ -193,9 +193,9 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
                     var tempDocument = await CreateTempDocument(sessionDocument);
                     // Very important - commit and save remote changes so that info like page offsets works correctly
-                    tempDocument.RemoteDocument.CommitMarkups(tempDocument);
+                    tempDocument.RemoteDocument.CommitMarkups(tempDocument, null);
                     tempDocument.RemoteDetachSave();
-                    docSummary.DocCatalog.Pages.Insert(pageOffset, tempDocument);
+                    docSummary.DocCatalog.Pages.Insert(pageOffset, tempDocument, true, true, true, true, false);
                     _tempDocuments.Close(tempDocument);
                 }
 
@@ -209,8 +209,8 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
                 // Summary pages get no page numbers and are moved to the front.
                 var summaryPages = Enumerable.Range(summaryOffset, docSummary.DocCatalog.Pages.Count - summaryOffset).ToList();
-                docSummary.DocCatalog.SetPageLabels(summaryPages, Mirilix.Types.Core.SequenceStyle.NoNumbering, "", 0);
-                docSummary.DocCatalog.Pages.Move(-1, summaryPages);
+                docSummary.DocCatalog.SetPageLabels(summaryPages, Mirilix.Types.Core.SequenceStyle.None, "", 0, false);
+                docSummary.DocCatalog.Pages.Move(-1, summaryPages, false);
             }
             finally
             {
@@ -235,14 +235,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
         private async Task<PDF.Document> CreateTempDocument(StudioSessionDocument pSessionDocument)
         {
-            var remoteDocument = new DradeZa.Remote.StudioRemoteDocument(
-                _tempDocuments,
-                pSessionDocument,
-                _ => { },
-                _ => { },
-                () => { },
-                _ => { });
-            await remoteDocument.OpenDocument();
+            var remoteDocument = await pSessionDocument.OpenRemoteDocument(_tempDocuments);
             return remoteDocument.Document;
         }
     }
