@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     /// events that Data receives come back here as the Do... calls, which raise this session's
     /// events.
     /// </summary>
-    public class StudioSession
+    public partial class StudioSession
     {
         internal readonly StudioUser user;
 

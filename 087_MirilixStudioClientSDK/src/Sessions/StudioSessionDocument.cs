@@ -10,7 +10,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
     /// made with events disabled is a snapshot for a single use (a lost-permission report, for
     /// one) and raises nothing.
     /// </summary>
-    public class StudioSessionDocument : IEquatable<StudioSessionDocument>
+    public partial class StudioSessionDocument : IEquatable<StudioSessionDocument>
     {
         public readonly StudioSessionDocuments documents;
 
