@@ -91,7 +91,8 @@ namespace Mirilix.Tests.StudioClientSDK
                 try
                 {
                     var session = Join(server, cacheDir);
-                    Assert.True(Eventually(() => session.Documents.Any()));
+                    // The session downloads its documents when joined; the jobs start once that is done.
+                    Assert.True(Eventually(() => session.MyPermissions != null && session.Documents.Any() && session.Documents.Single().IsFileDownloaded().Result));
                     string copy = Path.Combine(cacheDir, "copy.pdf");
                     var documents = new Documents();
                     var handler = new DialogServicePermissionLostHandler((IStudioDialogService)new Dialogs(copy).GetTransparentProxy(), documents, new MainThreadInvokerDefault());
@@ -129,7 +130,8 @@ namespace Mirilix.Tests.StudioClientSDK
                 try
                 {
                     var session = Join(server, cacheDir);
-                    Assert.True(Eventually(() => session.Documents.Any()));
+                    // The session downloads its documents when joined; the jobs start once that is done.
+                    Assert.True(Eventually(() => session.MyPermissions != null && session.Documents.Any() && session.Documents.Single().IsFileDownloaded().Result));
                     var options = new SessionReportOptions
                     {
                         ReportType = ReportTypeEnum.CombineFiles, FullPath = Path.Combine(cacheDir, "report.pdf"), Title = "Tower review",
@@ -140,7 +142,7 @@ namespace Mirilix.Tests.StudioClientSDK
                     var run = new SessionReportGenerator(session, documents).CreateReport(options, null, null);
 
                     var stopped = Assert.Throws<AggregateException>(() => run.Wait(TimeSpan.FromSeconds(60)));
-                    Assert.Contains("Standard14", stopped.InnerException.StackTrace);
+                    Assert.Contains("Standard14", stopped.InnerException.ToString());
                     Document report = documents.GetActiveAndInactiveDocuments().Single();
                     Page sheet = report.Pages[0];
                     Assert.Equal(100, sheet.MediaBox.Height, 1);
