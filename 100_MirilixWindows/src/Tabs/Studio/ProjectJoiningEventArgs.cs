@@ -1,9 +1,9 @@
 using System;
-using Mirilix.Framework.ExceptionManagement;
-using Mirilix.Utilities.Extensions;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
+
     /// <summary>
     /// This carries the project context that is being joined.
     /// </summary>

@@ -2,6 +2,8 @@ using System;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
+
     /// <summary>
     /// This carries the project context that is being left.
     /// </summary>
