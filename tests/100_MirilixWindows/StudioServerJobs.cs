@@ -72,6 +72,50 @@ namespace Mirilix.Tests.Part100
             }
         }
 
+        [Fact]
+        public void A_joined_projects_document_comes_down_from_the_server_to_its_working_path()
+        {
+            byte[] document = Encoding.ASCII.GetBytes("%PDF-1.4\n%plan of the tower\n%%EOF\n");
+            var projects = new MirilixCollaborationResponse();
+            projects.Projects.Add(new Project { PublicID = "111-222-333", Name = "Tower", OwnerEmail = "bob@example.com", ContentHost = "db" });
+
+            using (var server = new SoapServer(op =>
+            {
+                switch (op.Name)
+                {
+                    case "GetUserToken": return "<GetUserTokenResult>tok-1</GetUserTokenResult><errorCode>0</errorCode>";
+                    case "GetProjectsJoined": return SoapServer.Result(op, Serialization.SerializeObjectToXML(projects));
+                    case "DownloadProjectFile": return "<DownloadProjectFileResult>" + Convert.ToBase64String(document) + "</DownloadProjectFileResult><errorCode>0</errorCode>";
+                    case "GetErrorMessage": return SoapServer.Result(op, "The operation completed.");
+                    default: return null;
+                }
+            }))
+            using (new PanelServer(server.Host))
+            {
+                var webService = (StudioWebService)StudioContainer.Instance.ResolveWebServiceReference();
+                var project = new revu100::Mirilix.Windows.Tabs.Studio.Models.Project(webService.GetProjectsJoined().Projects.Single(), Mirilix.Studio.Client.ProjectType.Joined);
+                var file = (revu100::Mirilix.Windows.Tabs.Studio.Models.ProjectFile)project.CreateFile(0, "plan.pdf");
+                file.ID = 42;
+                file.Size = document.Length;
+                var context = new ProjectContext(StudioContainer.Instance.ResolveCredentialsProvider(), project, webService);
+
+                string path = Path.Combine(Path.GetTempPath(), "g13-" + Guid.NewGuid().ToString("N") + ".pdf");
+                try
+                {
+                    context.DownloadProjectFileTo(path, file);
+                    Assert.Equal(document, File.ReadAllBytes(path));
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
+                // a file below one chunk comes in one call, named by its project and item
+                var download = server.Seen.Single(o => o.Name == "DownloadProjectFile");
+                Assert.Contains(">111-222-333<", download.Body);
+                Assert.Contains(">42<", download.Body);
+            }
+        }
+
         /// <summary>
         /// The program's studio host, account and user code for the time of a test; the
         /// container's web service is built again on the next resolve.
