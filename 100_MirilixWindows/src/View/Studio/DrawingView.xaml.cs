@@ -2,7 +2,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio.Drawings;
 using Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Services.V2.Reports.Drawings;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
 using System.Windows;

@@ -2,7 +2,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio.Issues;
 using Mirilix.Revu.ViewModel.Core.Studio.Issues.MenuItems;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Services.V2.Reports.Issues;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
 using System.Windows.Controls;

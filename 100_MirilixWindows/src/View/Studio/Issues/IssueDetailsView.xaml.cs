@@ -2,7 +2,6 @@ using Mirilix.Admin.Library;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Revu.ViewModel.Core.Studio.Issues;
-using Mirilix.Windows.Licensing;
 using Mirilix.Windows.Tabs.Studio;
 using System.Windows;
 using System.Windows.Controls;
