@@ -36,6 +36,33 @@ namespace Mirilix.Windows.Properties
             return ResourceManager.GetString("FinishedTaskText", resourceCulture);
         }
 
+        /// <summary>
+        /// The change password dialog's title and the captions of its three password boxes.
+        /// </summary>
+        public static string StrChangePassword {
+            get {
+                return ResourceManager.GetString("StrChangePassword", resourceCulture);
+            }
+        }
+
+        public static string StrCurrentPassword {
+            get {
+                return ResourceManager.GetString("StrCurrentPassword", resourceCulture);
+            }
+        }
+
+        public static string StrNewPassword {
+            get {
+                return ResourceManager.GetString("StrNewPassword", resourceCulture);
+            }
+        }
+
+        public static string StrConfirmNewPassword {
+            get {
+                return ResourceManager.GetString("StrConfirmNewPassword", resourceCulture);
+            }
+        }
+
         public static string StrAddFiles {
             get {
                 // This key is separate from StrAddFilesAndFolders, StrAddFilesToSession and

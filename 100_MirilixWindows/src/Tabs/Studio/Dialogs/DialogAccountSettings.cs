@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
             // Stored locally only after the server update succeeded, so the preference never holds
             // a name the server rejected.
-            PreferenceKeg.SessionUserName = userName;
+            APreferences.Keg.SessionUserName = userName;
         }
 
         protected override void Dispose( bool disposing )
