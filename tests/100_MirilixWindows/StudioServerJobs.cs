@@ -18,6 +18,8 @@ using RevuProgram = revu100::Mirilix.Windows.Revu;
 using revu100::Mirilix.Windows.Tabs.Studio.Models;
 using Project = Mirilix.Studio.Data.ResponseObjects.Project;
 using Session = Mirilix.Studio.Data.ResponseObjects.Session;
+using ProjectType = Mirilix.Studio.Client.ProjectType;
+using StorageLocationType = revu100::Mirilix.Windows.Tabs.Studio.StorageLocationType;
 using Xunit;
 
 namespace Mirilix.Tests.Part100
@@ -31,11 +33,13 @@ namespace Mirilix.Tests.Part100
     public class StudioServerJobs
     {
         [Fact]
-        public void The_panel_lists_the_joined_projects_and_a_projects_sessions_from_the_server()
+        public void The_panel_lists_the_projects_and_a_projects_sessions_from_the_server()
         {
-            var projects = new MirilixCollaborationResponse();
-            projects.Projects.Add(new Project { PublicID = "111-222-333", Name = "Tower", OwnerEmail = "bob@example.com" });
-            projects.Projects.Add(new Project { PublicID = "444-555-666", Name = "Bridge", OwnerEmail = "ann@example.com" });
+            var owned = new MirilixCollaborationResponse();
+            owned.Projects.Add(new Project { PublicID = "111-222-333", Name = "Tower", OwnerEmail = "ann@example.com", ContentHost = "db" });
+            var joined = new MirilixCollaborationResponse();
+            joined.Projects.Add(new Project { PublicID = "111-222-333", Name = "Tower", OwnerEmail = "ann@example.com", ContentHost = "db" });
+            joined.Projects.Add(new Project { PublicID = "444-555-666", Name = "Bridge", OwnerEmail = "bob@example.com", ContentHost = "s3" });
             var sessions = new MirilixCollaborationResponse();
             sessions.Sessions.Add(new Session { PublicID = "123-456-789", Name = "Review", OwnerEmail = "bob@example.com" });
 
@@ -44,7 +48,8 @@ namespace Mirilix.Tests.Part100
                 switch (op.Name)
                 {
                     case "GetUserToken": return "<GetUserTokenResult>tok-1</GetUserTokenResult><errorCode>0</errorCode>";
-                    case "GetProjectsJoined": return SoapServer.Result(op, Serialization.SerializeObjectToXML(projects));
+                    case "GetProjectsOwned": return SoapServer.Result(op, Serialization.SerializeObjectToXML(owned));
+                    case "GetProjectsJoined": return SoapServer.Result(op, Serialization.SerializeObjectToXML(joined));
                     case "GetProjectSessions": return SoapServer.Result(op, Serialization.SerializeObjectToXML(sessions));
                     case "GetErrorMessage": return SoapServer.Result(op, "The operation completed.");
                     default: return null;
@@ -52,23 +57,26 @@ namespace Mirilix.Tests.Part100
             }))
             using (new PanelServer(server.Host))
             {
-                var webService = (StudioWebService)StudioContainer.Instance.ResolveWebServiceReference();
+                var client = StudioContainer.Instance.ResolveStudioClient();
 
-                MirilixCollaborationResponse joined = webService.GetProjectsJoined();
-                Assert.Equal(new[] { "Tower", "Bridge" }, joined.Projects.Select(p => p.Name));
-                Assert.Equal("111-222-333", joined.Projects[0].PublicID);
+                // the owned projects first; a joined project that is also owned is listed once
+                var projects = client.GetProjects();
+                Assert.Equal(new[] { "Tower", "Bridge" }, projects.Select(p => p.Name));
+                Assert.Equal(new[] { ProjectType.Created, ProjectType.Joined }, projects.Select(p => p.Type).ToArray());
+                Assert.Equal(new[] { StorageLocationType.StudioServerDB, StorageLocationType.AmazonS3Cloud }, projects.Select(p => p.StorageLocation).ToArray());
 
-                MirilixCollaborationResponse listed = webService.GetProjectSessions("111-222-333");
-                Assert.Equal("Review", listed.Sessions.Single().Name);
+                var listed = client.GetSessionsForProject("111-222-333").Single();
+                Assert.Equal("Review", listed.Name);
+                Assert.Equal("123-456-789", listed.PublicID);
 
                 // signed in once with the preferences' account; each call carries the token; code 0 is
                 // outside the facade's list of known error codes, so each answer is followed by a
                 // message lookup, whose text the facade drops
-                Assert.Equal(new[] { "GetUserToken", "GetProjectsJoined", "GetErrorMessage", "GetProjectSessions", "GetErrorMessage" },
+                Assert.Equal(new[] { "GetUserToken", "GetProjectsOwned", "GetErrorMessage", "GetProjectsJoined", "GetErrorMessage", "GetProjectSessions", "GetErrorMessage" },
                     server.Seen.Select(o => o.Name));
                 Assert.Contains("ann@example.com", server.Seen[0].Body);
                 Assert.Contains(">tok-1<", server.Seen[1].Body);
-                Assert.Contains(">111-222-333<", server.Seen[3].Body);
+                Assert.Contains(">111-222-333<", server.Seen[5].Body);
             }
         }
 
@@ -93,7 +101,7 @@ namespace Mirilix.Tests.Part100
             using (new PanelServer(server.Host))
             {
                 var webService = (StudioWebService)StudioContainer.Instance.ResolveWebServiceReference();
-                var project = new revu100::Mirilix.Windows.Tabs.Studio.Models.Project(webService.GetProjectsJoined().Projects.Single(), Mirilix.Studio.Client.ProjectType.Joined);
+                var project = new revu100::Mirilix.Windows.Tabs.Studio.Models.Project(webService.GetProjectsJoined().Projects.Single(), ProjectType.Joined);
                 var file = (revu100::Mirilix.Windows.Tabs.Studio.Models.ProjectFile)project.CreateFile(0, "plan.pdf");
                 file.ID = 42;
                 file.Size = document.Length;
@@ -142,6 +150,7 @@ namespace Mirilix.Tests.Part100
 
             private static void Release()
             {
+                StudioContainer.Instance.ReleaseStudioClient();
                 StudioContainer.Instance.ReleaseWebServiceReference();
                 StudioContainer.Instance.ReleaseStudioCacheService();
                 StudioContainer.Instance.ReleaseCredentialsProvider();
