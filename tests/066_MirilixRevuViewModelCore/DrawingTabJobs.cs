@@ -232,6 +232,7 @@ namespace Mirilix.Tests.RevuViewModelCore
                 var sheet = tab.Explorer.Items.OfType<IDrawingItemViewModel>().Single(d => d.VersionInfo.Id == "v-2");
 
                 var open = MenuItem<OpenDrawingMenuItemViewModel>(tab.Explorer, sheet);
+                ViewModel.SetDefaultDialogService(Fake<IDialogService>.Of(("ShowModalAsync", _ => new TaskCompletionSource<BBDialogResult>().Task)));
                 Assert.False(project.Online());
                 Assert.True(open.Command.CanExecute(null));
                 open.Command.Execute(null);
