@@ -373,7 +373,7 @@ namespace Mirilix.Studio.Client
 
     public class AlertArgs
     {
-        public AlertArgs(int[] recipients, string[] groups, AlertSubject[] subjects, string displayValue, string pagePosition, string sessionPublicID, List<string> chatMessage)
+        public AlertArgs(int[] recipients, string[] groups, Mirilix.Studio.Data.AlertSubject[] subjects, string displayValue, string pagePosition, string sessionPublicID, List<string> chatMessage)
         {
             Recipients = recipients;
             Groups = groups;
@@ -388,7 +388,7 @@ namespace Mirilix.Studio.Client
 
         public string[] Groups { get; private set; }
 
-        public AlertSubject[] Subjects { get; private set; }
+        public Mirilix.Studio.Data.AlertSubject[] Subjects { get; private set; }
 
         public string DisplayValue { get; private set; }
 

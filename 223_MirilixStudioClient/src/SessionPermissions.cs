@@ -5,6 +5,7 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Data.ResponseObjects;
 using Newtonsoft.Json;
 using Permission = Mirilix.Studio.Data.ResponseObjects.Permission;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 namespace Mirilix.Studio.Client
 {

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Collaboration.UserAgent;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Studio.Client.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
 using static Mirilix.Studio.Client.Sessions.SessionEventHandlers;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Studio.Client.Utilities;
@@ -26,6 +27,8 @@ using System.Security.Authentication;
 using System.Timers;
 using Newtonsoft.Json;
 using User = Mirilix.Studio.Data.ResponseObjects.User;
+using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
+using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
 
 namespace Mirilix.Studio.Client
 {
@@ -3284,7 +3287,7 @@ namespace Mirilix.Studio.Client
         /// is recorded with the alert manager first.
         /// </summary>
         private void AlertAttendeeMarkup(IStudioSessionAttendee[] attendees, OrganizationUnit[] groups,
-            IEnumerable<StudioServiceReference.AlertSubject> subjects, string value, string pagePosition, List<string> alertMessages)
+            IEnumerable<Mirilix.Studio.Data.AlertSubject> subjects, string value, string pagePosition, List<string> alertMessages)
         {
             if (ActiveSession == null)
             {
@@ -3404,15 +3407,15 @@ namespace Mirilix.Studio.Client
 
             foreach(var subject in subjects)
             {
-                var subjectData = new List<AlertSubjectData>();
-                subjectData.Add(new AlertSubjectData{Key="DocumentName", Value = subject.Annot.GetDocumentFileName()});
-                subjectData.Add(new AlertSubjectData { Key = "MarkupComment", Value = subject.Annot.GetCommentText() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupStatus", Value = subject.Annot.GetLatestStatusText() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupSpace", Value = subject.Annot.GetSpace() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupLayer", Value = subject.Annot.GetLayerName() });
-                subjectData.Add(new AlertSubjectData { Key = "PageLabel", Value = subject.Annot.Page.PageLabel() });
-                var newSubject = new StudioServiceReference.AlertSubject { Type = subject.Type, Value = subject.Value, Data = subjectData.ToArray()};
-                List<StudioServiceReference.AlertSubject> sendMe = new List<StudioServiceReference.AlertSubject> { newSubject };
+                var subjectData = new List<Mirilix.Studio.Data.AlertSubjectData>();
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData{Key="DocumentName", Value = subject.Annot.GetDocumentFileName()});
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupComment", Value = subject.Annot.GetCommentText() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupStatus", Value = subject.Annot.GetLatestStatusText() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupSpace", Value = subject.Annot.GetSpace() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupLayer", Value = subject.Annot.GetLayerName() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "PageLabel", Value = subject.Annot.Page.PageLabel() });
+                var newSubject = new Mirilix.Studio.Data.AlertSubject { Type = subject.Type, Value = subject.Value, Data = subjectData};
+                List<Mirilix.Studio.Data.AlertSubject> sendMe = new List<Mirilix.Studio.Data.AlertSubject> { newSubject };
                 // A subject is sent only when at least one receiver other than self produced
                 // messages for it.
                 if (alertMessages.ContainsKey(subject.Value))

@@ -1,8 +1,6 @@
-using Mirilix.Windows.Tabs.Studio.Projects;
 using System;
-using Mirilix.Studio.Client;
 
-namespace Mirilix.Windows.Tabs.Studio
+namespace Mirilix.Studio.Client
 {
 	public class UnloadingActiveProjectEventArgs : EventArgs
 	{
