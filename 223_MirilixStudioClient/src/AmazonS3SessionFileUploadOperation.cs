@@ -10,6 +10,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Util;
 using Mirilix.Studio.Data.ResponseObjects;
 using Amazon.S3.Model;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {
@@ -26,7 +27,7 @@ namespace Mirilix.Studio.Client
         private readonly int _retryTimeOutInSeconds;
         private readonly int _downloadTimeOutInSeconds;
         private readonly int _delayBetweenUploadAttempts;
-        private Data.ResponseObjects.MirilixCollaborationResponse _result;
+        private MirilixCollaborationResponse _result;
         private int _documentID;
 
         public event EventHandler<TransferEventArgs> UploadProgressEvent;

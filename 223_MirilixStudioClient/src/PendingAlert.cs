@@ -56,7 +56,7 @@ namespace Mirilix.Studio.Client
             {
                 // Negative markup IDs are still pending; each is swapped for its server ID in
                 // place, so a later call skips subjects already resolved.
-                foreach (AlertSubject subject in from s in alert.Subjects where s.Type == "MarkupID" && s.Value < 0 select s)
+                foreach (Mirilix.Studio.Data.AlertSubject subject in from s in alert.Subjects where s.Type == "MarkupID" && s.Value < 0 select s)
                 {
                     subject.Value = Uploader.GetNonPendingID(subject.Value);
                     if (subject.Value < 0)

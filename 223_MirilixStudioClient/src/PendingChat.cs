@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Client
         /// Only public chats are listed as pending; other chat types still upload.
         /// </summary>
         [IgnoreDataMember]
-        public override bool ShowInPending { get { return ChatType == CCommands.ChatTypeEnum.PUBLIC; } }
+        public override bool ShowInPending { get { return ChatType == CCommands.ChatTypeEnum.Public; } }
 		
         public override Task<PendingUploadResult> GetUploadTask(CancellationToken cancelToken)
         {

@@ -6,6 +6,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Newtonsoft.Json;
 using Permission = Mirilix.Studio.Data.ResponseObjects.Permission;
 using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {

@@ -10,6 +10,7 @@ using DradeZa.Annotations;
 using DradeZa.Remote;
 using DradeZa.Sequences;
 using Mirilix.Studio.Data;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {
@@ -108,7 +109,7 @@ namespace Mirilix.Studio.Client
                 {
                     try
                     {
-                        Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse response =
+                        MirilixCollaborationResponse response =
                             webService.GetDocumentSequencesNew(m_StudioSessionDocument.DocumentID);
 
                         if (response != null)

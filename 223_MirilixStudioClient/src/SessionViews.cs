@@ -5,6 +5,7 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Client.Sessions;
 using System.IO;
 using DradeZa.Util;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {

@@ -29,6 +29,7 @@ using Newtonsoft.Json;
 using User = Mirilix.Studio.Data.ResponseObjects.User;
 using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
 using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {
@@ -1949,22 +1950,22 @@ namespace Mirilix.Studio.Client
 
         public void Chat(string pMessage)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatText, null, pMessage, null);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Chat, null, pMessage, null);
         }
 
         public void ChatMarkups(string pMessage, HashSet<Annotation> pMarkups)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatMarkup, null, pMessage, pMarkups);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Markup, null, pMessage, pMarkups);
         }
 
         public ChatArgs BuildMarkupChatArgs(string pMessage, HashSet<Annotation> pMarkups)
         {
-            return StudioContainer.Instance.BuildChatArgs(CCommands.ChatTypeEnum.ChatMarkup, this.ActiveSession, null, pMessage, pMarkups);
+            return StudioContainer.Instance.BuildChatArgs(CCommands.ChatTypeEnum.Markup, this.ActiveSession, null, pMessage, pMarkups);
         }
 
         public void ChatDocument(string pMessage, string pDocumentID)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatDocument, pDocumentID, pMessage, null);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Document, pDocumentID, pMessage, null);
         }
 
         /// <summary>
@@ -3278,7 +3279,7 @@ namespace Mirilix.Studio.Client
             StudioWebService.SendAlert(args);
             foreach (String m in args.ChatMessages)
             {
-                ChatTextOrMarkup(CCommands.ChatTypeEnum.MarkupAlert, null, m, null);
+                ChatTextOrMarkup(CCommands.ChatTypeEnum.Alert, null, m, null);
             }
         }
 

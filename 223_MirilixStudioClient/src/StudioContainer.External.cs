@@ -16,6 +16,11 @@ namespace Mirilix.Studio.Client
     /// </summary>
     public partial class StudioContainer
     {
+        /// <summary>
+        /// The separator of an attendee's cursor position ("x|y") and of the status list kept in the cache.
+        /// </summary>
+        public const char PIPE_CHAR = '|';
+
         public virtual bool Reader
         {
             get { return false; }

@@ -15,6 +15,7 @@ using Mirilix.Studio.Client.Sessions;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Remote;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {

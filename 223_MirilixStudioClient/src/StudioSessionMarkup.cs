@@ -7,6 +7,7 @@ namespace Mirilix.Studio.Client
     using System.Text;
     using DradeZa.Remote;
     using DradeZa.Util;
+    using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
     /// <summary>
     /// Client-side wrapper around one StudioRemoteMarkup: writes its data to the local cache,
@@ -301,7 +302,7 @@ namespace Mirilix.Studio.Client
                     if (rtn == null)
                     {
                         // Get all Markup Resources for this Markup
-                        Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse resp = webServices.GetMarkupResources(_studioRemoteMarkup.MarkupID);
+                        MirilixCollaborationResponse resp = webServices.GetMarkupResources(_studioRemoteMarkup.MarkupID);
                         if (resp != null)
                         {
                             // Select is lazy, and rtn is enumerated several times below, so each

@@ -10,6 +10,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.Services
     using Mirilix.Windows.Tabs.Studio.Transfers;
     using IDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.IDownloadOperation;
     using StudioDBSessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.StudioDBSessionFileDownloadOperation;
+    using AmazonS3SessionFileDownloadOperation = Mirilix.Windows.Tabs.Studio.Transfers.AmazonS3SessionFileDownloadOperation;
     using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
     using StorageLocationType = Mirilix.Windows.Tabs.Studio.StorageLocationType;
 
