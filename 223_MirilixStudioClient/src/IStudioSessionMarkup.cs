@@ -25,8 +25,8 @@ namespace Mirilix.Studio.Client
         bool HasResources { get; }
 
         void UpdatePopup(string pPopup);
-        void Update(Markup pData);
-        Markup GetData();
+        void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData);
+        Mirilix.Studio.Data.ResponseObjects.Markup GetData();
 
         string GetPopupString();
         int GetSize();
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Client
         /// <summary>
         /// The overload downloads only the resources passed in rtn.
         /// </summary>
-        bool DownloadResources(IEnumerable<MarkupResource> rtn);
+        bool DownloadResources(IEnumerable<Mirilix.Studio.Data.ResponseObjects.MarkupResource> rtn);
         bool DownloadRequired();
         StudioRemoteMarkupResource FindRemoteResource(string pID);
         /// <summary>
@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Client
         /// <summary>
         /// Updates the markup from server data but keeps its current resource list.
         /// </summary>
-        void UpdateExceptResources(Markup pData);
+        void UpdateExceptResources(Mirilix.Studio.Data.ResponseObjects.Markup pData);
         bool DownloadResource(StudioRemoteMarkupResource item2);
     }
 }

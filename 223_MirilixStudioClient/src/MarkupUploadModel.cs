@@ -30,11 +30,11 @@ namespace Mirilix.Studio.Client
 
 		private IStudioSession m_Session;
 
-		private List<MarkupResource> m_MarkupResources = new List<MarkupResource>();
+		private List<Mirilix.Studio.Data.ResponseObjects.MarkupResource> m_MarkupResources = new List<Mirilix.Studio.Data.ResponseObjects.MarkupResource>();
 
 		private string m_localServerURL;
 
-		private Markup m_tGenericMarkup;
+		private Mirilix.Studio.Data.ResponseObjects.Markup m_tGenericMarkup;
 
 		private string m_blob;
 
@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Client
 
 		private int m_oldMarkupID;
 
-		public Markup Markup => m_tGenericMarkup;
+		public Mirilix.Studio.Data.ResponseObjects.Markup Markup => m_tGenericMarkup;
 
 		private int UserID => StudioManager.Client.UserID;
 
@@ -95,7 +95,7 @@ namespace Mirilix.Studio.Client
 			m_SessionMarkup = pSessionMarkup;
 			m_nDocumentID = pDocumentID;
 			m_Session = pSession;
-			m_MarkupResources = new List<MarkupResource>();
+			m_MarkupResources = new List<Mirilix.Studio.Data.ResponseObjects.MarkupResource>();
 			m_blob = m_markup.GetDataForExport();
 			m_blobArray = PDFUtil.StringToZippedByteArray(m_blob);
 			MemoryStream stream = new MemoryStream(m_blobArray);
@@ -165,7 +165,7 @@ namespace Mirilix.Studio.Client
 			if (m_tGenericMarkup.MarkupResources != null)
 			{
 				byte[] resourceData;
-				foreach (MarkupResource markupResource in m_tGenericMarkup.MarkupResources)
+				foreach (Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource in m_tGenericMarkup.MarkupResources)
 				{
 					resourceData = GetMarkupResourceData(markupResource);
 					if (resourceData != null)
@@ -202,7 +202,7 @@ namespace Mirilix.Studio.Client
 
 		public void UploadResources()
 		{
-			foreach (MarkupResource pResource in m_MarkupResources)
+			foreach (Mirilix.Studio.Data.ResponseObjects.MarkupResource pResource in m_MarkupResources)
 			{
 				UploadMarkupResource(pResource, m_tGenericMarkup);
 			}
@@ -225,7 +225,7 @@ namespace Mirilix.Studio.Client
 			return result;
 		}
 
-		private void commitMarkupResource(MarkupResource resource, int oldID, byte[] blob)
+		private void commitMarkupResource(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource, int oldID, byte[] blob)
 		{
 			// The old resource file is found under m_oldMarkupID and the old resource ID, the new
 			// one under the current IDs.
@@ -246,7 +246,7 @@ namespace Mirilix.Studio.Client
 			fileStream.Close();
 		}
 
-		private void commitMarkup(Markup transaction, int oldID)
+		private void commitMarkup(Mirilix.Studio.Data.ResponseObjects.Markup transaction, int oldID)
 		{
 			try
 			{
@@ -281,7 +281,7 @@ namespace Mirilix.Studio.Client
 			return m_Session.SessionUploader.GetNewPendingID();
 		}
 
-		private Markup BuildTransaction(DradeZa.Annotations.AnnotationMarkup pMarkup, int pDocumentID, IStudioSessionMarkup pSessionMarkup)
+		private Mirilix.Studio.Data.ResponseObjects.Markup BuildTransaction(DradeZa.Annotations.AnnotationMarkup pMarkup, int pDocumentID, IStudioSessionMarkup pSessionMarkup)
 		{
 			Nullable<double> nullable = null;
 			DradeZa.Remote.StudioRemoteDocument studioRemoteDocument = m_SessionDoc.Document.RemoteDocument as DradeZa.Remote.StudioRemoteDocument;
@@ -310,7 +310,7 @@ namespace Mirilix.Studio.Client
 				}
 			}
 			int markupID;
-			Markup markup;
+			Mirilix.Studio.Data.ResponseObjects.Markup markup;
 			if (pSessionMarkup != null)
 			{
 				markup = pSessionMarkup.GetData();
@@ -346,11 +346,11 @@ namespace Mirilix.Studio.Client
 			}
 			if (markup.MarkupResources == null)
 			{
-				markup.MarkupResources = new List<MarkupResource>();
+				markup.MarkupResources = new List<Mirilix.Studio.Data.ResponseObjects.MarkupResource>();
 			}
 			foreach (string id in globalResList)
 			{
-				MarkupResource markupResource = markup.MarkupResources.FirstOrDefault((MarkupResource @as) => @as.Name == id);
+				Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource = markup.MarkupResources.FirstOrDefault((Mirilix.Studio.Data.ResponseObjects.MarkupResource @as) => @as.Name == id);
 				if (markupResource != null)
 				{
 					markup.ResourceSize += markupResource.Size;
@@ -362,7 +362,7 @@ namespace Mirilix.Studio.Client
 					}
 					continue;
 				}
-				MarkupResource markupResource2 = CreateMarkupResource(pDocumentID, pSessionMarkup, pMarkup, ref markup, id);
+				Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource2 = CreateMarkupResource(pDocumentID, pSessionMarkup, pMarkup, ref markup, id);
 				if (markupResource2 != null)
 				{
 					markup.MarkupResources.Add(markupResource2);
@@ -378,7 +378,7 @@ namespace Mirilix.Studio.Client
 			return m_Session.SessionUploader.GetNewPendingID();
 		}
 
-		private bool GetGlobalResourceOutOfDate(MarkupResource resource, DradeZa.Annotations.AnnotationMarkup markup, string resourceName)
+		private bool GetGlobalResourceOutOfDate(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource, DradeZa.Annotations.AnnotationMarkup markup, string resourceName)
 		{
 			string value;
 			if (markup == null || !markup.Document.Documents.GlobalPDFRes.Get(resourceName, out value))
@@ -391,7 +391,7 @@ namespace Mirilix.Studio.Client
 			return resource.CRC != cRC;
 		}
 
-		private MarkupResource CreateMarkupResource(int pDocumentID, IStudioSessionMarkup pSessionMarkup, DradeZa.Annotations.AnnotationMarkup pMarkup, ref Markup guiMarkup, string pName)
+		private Mirilix.Studio.Data.ResponseObjects.MarkupResource CreateMarkupResource(int pDocumentID, IStudioSessionMarkup pSessionMarkup, DradeZa.Annotations.AnnotationMarkup pMarkup, ref Mirilix.Studio.Data.ResponseObjects.Markup guiMarkup, string pName)
 		{
 			string value;
 			if (!pMarkup.Document.Documents.GlobalPDFRes.Get(pName, out value))
@@ -424,7 +424,7 @@ namespace Mirilix.Studio.Client
 					markupResourceID = GetNewResourceID();
 					modifiedTicks = DateTime.UtcNow.Ticks;
 				}
-				MarkupResource markupResource = new MarkupResource();
+				Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource = new Mirilix.Studio.Data.ResponseObjects.MarkupResource();
 				markupResource.CRC = cRC;
 				markupResource.DocumentID = pDocumentID;
 				markupResource.MarkupID = guiMarkup.MarkupID;
@@ -444,7 +444,7 @@ namespace Mirilix.Studio.Client
 			return null;
 		}
 
-		private void UploadMarkupResource(MarkupResource resource, Markup transaction)
+		private void UploadMarkupResource(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource, Mirilix.Studio.Data.ResponseObjects.Markup transaction)
 		{
 			// Reads the cached file, which also refreshes the resource's CRC and Size.
 			byte[] array = GetResourceBlob(resource);
@@ -471,7 +471,7 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
-		private byte[] GetMarkupResourceData(MarkupResource resource)
+		private byte[] GetMarkupResourceData(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource)
 		{
 			if (m_markup != null)
 			{
@@ -485,12 +485,12 @@ namespace Mirilix.Studio.Client
 			return null;
 		}
 
-		private byte[] GetResourceBlob(MarkupResource resource)
+		private byte[] GetResourceBlob(Mirilix.Studio.Data.ResponseObjects.MarkupResource resource)
 		{
 			return GetResourceBlob(resource, m_localServerURL, m_Session.SessionID, UserID, m_oldMarkupID);
 		}
 
-		public static byte[] GetResourceBlob(MarkupResource pResource, string ServerURL, string SessionID, int UserID, int OldMarkupID)
+		public static byte[] GetResourceBlob(Mirilix.Studio.Data.ResponseObjects.MarkupResource pResource, string ServerURL, string SessionID, int UserID, int OldMarkupID)
 		{
 			// Looks up under the markup ID from before the last upload, matching where
 			// commitMarkupResource last wrote.
@@ -515,7 +515,7 @@ namespace Mirilix.Studio.Client
 			return result;
 		}
 
-		private bool TransactMarkup(ref Markup markup)
+		private bool TransactMarkup(ref Mirilix.Studio.Data.ResponseObjects.Markup markup)
 		{
 			// A negative markup ID still marks a pending add, so this is an add notice; otherwise
 			// an update.
@@ -536,7 +536,7 @@ namespace Mirilix.Studio.Client
 					markup.SortKey = currentKey;
 					if (markup.MarkupResources != null && markup.MarkupResources.Any())
 					{
-						foreach (MarkupResource markupResource in markup.MarkupResources)
+						foreach (Mirilix.Studio.Data.ResponseObjects.MarkupResource markupResource in markup.MarkupResources)
 						{
 							// Resources follow the markup's new ID so their later uploads and
 							// cache files use it.
@@ -556,7 +556,7 @@ namespace Mirilix.Studio.Client
 			return true;
 		}
 
-		public static UploadMarkupParams BuildUploadParams(byte[] markupBlob, int pDocID, string pSessionID, Markup markup, List<Tuple<MarkupResource, byte[]>> pResources)
+		public static UploadMarkupParams BuildUploadParams(byte[] markupBlob, int pDocID, string pSessionID, Mirilix.Studio.Data.ResponseObjects.Markup markup, List<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> pResources)
 		{
 			// -1.0 means no sort key and is sent as null.
 			Nullable<double> markupSortKey = (markup.SortKey != -1.0) ? new Nullable<double>(markup.SortKey) : default(Nullable<double>);
@@ -564,7 +564,7 @@ namespace Mirilix.Studio.Client
 			return uploadMarkupParams;
 		}
 
-		private static List<Tuple<Mirilix.Studio.API.Model.Sessions.MarkupResourceRestDto, byte[]>> GetResourceList(IEnumerable<Tuple<MarkupResource, byte[]>> pResources)
+		private static List<Tuple<Mirilix.Studio.API.Model.Sessions.MarkupResourceRestDto, byte[]>> GetResourceList(IEnumerable<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> pResources)
 		{
 			if (pResources != null)
 			{

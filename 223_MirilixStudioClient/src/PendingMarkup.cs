@@ -23,7 +23,7 @@ namespace Mirilix.Studio.Client
 		 */
 
         [DataMember]
-        public Markup Markup;
+        public Mirilix.Studio.Data.ResponseObjects.Markup Markup;
 
         /// <summary>
         /// Resolved at construction if the document is already uploaded; otherwise stays negative
@@ -38,7 +38,7 @@ namespace Mirilix.Studio.Client
         [JsonConstructor]
         public PendingMarkup() {}
 
-        public PendingMarkup(SessionPendingUploader uploader, Markup markup, int documentID, int? viewID) : base(uploader)
+        public PendingMarkup(SessionPendingUploader uploader, Mirilix.Studio.Data.ResponseObjects.Markup markup, int documentID, int? viewID) : base(uploader)
         {
             Markup = markup;
             // Initialize hashes DocumentID, so it must be resolved before that call; ViewID is set

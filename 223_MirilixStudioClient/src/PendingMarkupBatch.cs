@@ -183,13 +183,13 @@ namespace Mirilix.Studio.Client
                     // differ from the cached copy, are sent.
                     if (activePendingItem.Markup.MarkupResources != null)
 					{
-						IEnumerable<Tuple<MarkupResource, byte[]>> resources = activePendingItem.Markup.MarkupResources
+						IEnumerable<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> resources = activePendingItem.Markup.MarkupResources
                                 .Select(resource =>
                                 {
                                     FixMarkupResourceIDs(resource);
                                     return resource;
                                 })
-                                .Select(resource => new Tuple<MarkupResource, byte[]>(resource, MarkupUploadModel.GetResourceBlob(resource, serverURL, Session.SessionID, userID, activePendingItem.Markup.MarkupID)))
+                                .Select(resource => new Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>(resource, MarkupUploadModel.GetResourceBlob(resource, serverURL, Session.SessionID, userID, activePendingItem.Markup.MarkupID)))
                                 .Where(a => Uploader.GetNonPendingID(a.Item1.MarkupResourceID) < 0 || ShouldUploadResource(a.Item1));
                         
 						requests.Add(MarkupUploadModel.BuildUploadParams(activePendingItem.Blob, Uploader.GetNonPendingID(activePendingItem.DocumentID),Session.SessionID, activePendingItem.Markup, resources.ToList()));
@@ -292,7 +292,7 @@ namespace Mirilix.Studio.Client
 		});
 	}
 
-        private MarkupResource FixMarkupResourceIDs(MarkupResource a)
+        private Mirilix.Studio.Data.ResponseObjects.MarkupResource FixMarkupResourceIDs(Mirilix.Studio.Data.ResponseObjects.MarkupResource a)
         {
             a.DocumentID = Uploader.GetNonPendingID(a.DocumentID);
             a.MarkupID = Uploader.GetNonPendingID(a.MarkupID);
@@ -303,10 +303,10 @@ namespace Mirilix.Studio.Client
         /// <summary>
         /// If the cached markup has no resource with this name, the resource is uploaded.
         /// </summary>
-        private bool ShouldUploadResource(MarkupResource pendingResource)
+        private bool ShouldUploadResource(Mirilix.Studio.Data.ResponseObjects.MarkupResource pendingResource)
 	    {
-            MarkupResource currentResourceSnapShot = pendingResource;
-	        Markup existingMarkup = Uploader.Cache.GetMarkup(Uploader.Email, Uploader.Session.SessionID, currentResourceSnapShot.DocumentID, currentResourceSnapShot.UserID, Uploader.GetNonPendingID(currentResourceSnapShot.MarkupID));
+            Mirilix.Studio.Data.ResponseObjects.MarkupResource currentResourceSnapShot = pendingResource;
+	        Mirilix.Studio.Data.ResponseObjects.Markup existingMarkup = Uploader.Cache.GetMarkup(Uploader.Email, Uploader.Session.SessionID, currentResourceSnapShot.DocumentID, currentResourceSnapShot.UserID, Uploader.GetNonPendingID(currentResourceSnapShot.MarkupID));
 	        var existingResource =
 	            existingMarkup.MarkupResources.FirstOrDefault(b => b.Name == currentResourceSnapShot.Name);
 	        if (existingResource == null)
@@ -366,7 +366,7 @@ namespace Mirilix.Studio.Client
             return this.GetMarkupIDDependencies().Count();
         }
 
-	    public IEnumerable<Markup> GetMarkups()
+	    public IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> GetMarkups()
 	    {
             return m_oConstituents.ToList().Select(a => a.Markup);
 	    }

@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Client
 		/// Markup to be deleted.
 		/// </summary>
 		[DataMemberAttribute]
-		public Markup markup;
+		public Mirilix.Studio.Data.ResponseObjects.Markup markup;
 		
 		/// <summary>
 		/// ID of the document the markup is in.
@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Client
 
         }
 
-		public PendingMarkupDeletion(SessionPendingUploader uploader, Markup Markup, int DocumentID) : base(uploader)
+		public PendingMarkupDeletion(SessionPendingUploader uploader, Mirilix.Studio.Data.ResponseObjects.Markup Markup, int DocumentID) : base(uploader)
 		{
 			markup = Markup;
 			documentID = DocumentID;

@@ -14,7 +14,7 @@ namespace Mirilix.Studio.Client
 	public class PendingMarkupPopupUpdate : PendingItem
 	{
 		[DataMemberAttribute]
-		public Markup Markup;
+		public Mirilix.Studio.Data.ResponseObjects.Markup Markup;
 		[DataMemberAttribute]
 		public bool Open;
 		[DataMemberAttribute]
@@ -33,7 +33,7 @@ namespace Mirilix.Studio.Client
         {
         }
 
-        public PendingMarkupPopupUpdate(SessionPendingUploader uploader, Markup getData, int documentID, bool open, float X, float Y, float Width, float Height)
+        public PendingMarkupPopupUpdate(SessionPendingUploader uploader, Mirilix.Studio.Data.ResponseObjects.Markup getData, int documentID, bool open, float X, float Y, float Width, float Height)
 			: base(uploader)
 		{
 			this.Markup = getData;

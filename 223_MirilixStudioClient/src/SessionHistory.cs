@@ -267,7 +267,7 @@ namespace Mirilix.Studio.Client
 
 			// If the service returns null, the last cached copy is used; a non-null result
 			// refreshes that cache.
-			IEnumerable<Chat> chats = client.StudioWebService.GetSessionChatHistoryPage(sessionID, aboveChatID, size, loadFromCache);
+			IEnumerable<Mirilix.Studio.Data.ResponseObjects.Chat> chats = client.StudioWebService.GetSessionChatHistoryPage(sessionID, aboveChatID, size, loadFromCache);
 			if (chats != null)
 			{
 				_session.SessionCacheService.SaveSessionChatHistory(email, sessionID, chats);
@@ -311,7 +311,7 @@ namespace Mirilix.Studio.Client
 		}
 
 
-		private List<ChatEntry> Process(IEnumerable<Chat> chats)
+		private List<ChatEntry> Process(IEnumerable<Mirilix.Studio.Data.ResponseObjects.Chat> chats)
 		{
 			var history = new List<ChatEntry>();
 

@@ -135,7 +135,7 @@ namespace Mirilix.Studio.Client
 			return AddMyMarkup(data);
 		}
 
-		public IStudioSessionMarkup AddMyMarkupOrUpdate(Markup data, int oldID)
+		public IStudioSessionMarkup AddMyMarkupOrUpdate(Mirilix.Studio.Data.ResponseObjects.Markup data, int oldID)
 		{
 			IStudioSessionMarkup m;
 			lock (_sessionMarkups)
@@ -173,7 +173,7 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
-		public IStudioSessionMarkup AddMyMarkup(Markup data)
+		public IStudioSessionMarkup AddMyMarkup(Mirilix.Studio.Data.ResponseObjects.Markup data)
 		{
 			IStudioSessionMarkup m = new StudioSessionMarkup(this, _remoteDocument, data);
 			// Data is fetched before the markup is added to the map, so lookups never find a
@@ -364,7 +364,7 @@ namespace Mirilix.Studio.Client
 								continue;
 							}
 
-							cacheService.DeleteMarkup(user, session.SessionID, this.SessionDocument.DocumentID, new Markup()
+							cacheService.DeleteMarkup(user, session.SessionID, this.SessionDocument.DocumentID, new Mirilix.Studio.Data.ResponseObjects.Markup()
 							{
 								MarkupID = batchInfo.MarkupID,
 								UserID = mi.UserID
@@ -426,9 +426,9 @@ namespace Mirilix.Studio.Client
 		/// <param name="pResCount">The count for the amount of resources.</param>
 		/// <param name="pSortKey">The default sort value for the markup.</param>
 		/// <returns></returns>
-		public static Markup BuildData(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
+		public static Mirilix.Studio.Data.ResponseObjects.Markup BuildData(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			return new Markup()
+			return new Mirilix.Studio.Data.ResponseObjects.Markup()
 			{
 				MarkupID = pMarkupID,
 				PageNumber = pPageNumber,
@@ -701,7 +701,7 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
-		private bool DownloadMarkupsList(out IEnumerable<Markup> o)
+		private bool DownloadMarkupsList(out IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> o)
 		{
 			lock (_syncRoot)
 			{
@@ -733,7 +733,7 @@ namespace Mirilix.Studio.Client
 			return true;
 		}
 
-		private MarkupDownloadSpecification CreateSpec(IEnumerable<Markup> documentMarkups)
+		private MarkupDownloadSpecification CreateSpec(IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> documentMarkups)
 		{
 			var totalMarkupSize = documentMarkups.Sum(x => x.Size);
 			var totalResourceSize = documentMarkups.Sum(x => x.ResourceSize);

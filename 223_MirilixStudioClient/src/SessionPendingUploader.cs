@@ -193,7 +193,7 @@ namespace Mirilix.Studio.Client
             }
         }
 
-        public void UploadMarkupPopup(Markup getData, int DocumentID, bool open, float X, float Y, float Width, float Height)
+        public void UploadMarkupPopup(Mirilix.Studio.Data.ResponseObjects.Markup getData, int DocumentID, bool open, float X, float Y, float Width, float Height)
         {
             EnqueueForUpload(new PendingMarkupPopupUpdate(this, getData, DocumentID, open, X, Y, Width, Height));
         }
@@ -286,7 +286,7 @@ namespace Mirilix.Studio.Client
             }
         }
 
-        public void DeleteMarkup(int documentID, Markup markup, bool dontUpload = false)
+        public void DeleteMarkup(int documentID, Mirilix.Studio.Data.ResponseObjects.Markup markup, bool dontUpload = false)
         {
 			Cache.DeleteMarkup(Email, Session.SessionID, documentID, markup);
 
@@ -595,7 +595,7 @@ namespace Mirilix.Studio.Client
         /// </summary>
         private void HandleSaveAs(List<PendingItem> OfferSaveAs)
         {
-            var pendingMarkups = new Dictionary<int, List<Markup>>();
+            var pendingMarkups = new Dictionary<int, List<Mirilix.Studio.Data.ResponseObjects.Markup>>();
 
             bool PermissionDenied = false;
 
@@ -605,7 +605,7 @@ namespace Mirilix.Studio.Client
                 {
                     var pendingMarkup = pendingItem as PendingMarkup;
                     var pendingDocID = pendingMarkup.DocumentID;
-                    var newMarkupList = pendingMarkups.ContainsKey(pendingDocID) ? pendingMarkups[pendingDocID] : new List<Markup>();
+                    var newMarkupList = pendingMarkups.ContainsKey(pendingDocID) ? pendingMarkups[pendingDocID] : new List<Mirilix.Studio.Data.ResponseObjects.Markup>();
                     newMarkupList.Add(pendingMarkup.Markup);
                     if(pendingMarkups.ContainsKey(pendingDocID))
                         pendingMarkups.Remove(pendingDocID);
@@ -615,7 +615,7 @@ namespace Mirilix.Studio.Client
                 {
                     var pendingMarkupBatch = pendingItem as PendingMarkupBatch;
                     var pendingDocID = pendingMarkupBatch.GetDocumentID();
-                    var newMarkupList = pendingMarkups.ContainsKey(pendingDocID) ? pendingMarkups[pendingDocID] : new List<Markup>();
+                    var newMarkupList = pendingMarkups.ContainsKey(pendingDocID) ? pendingMarkups[pendingDocID] : new List<Mirilix.Studio.Data.ResponseObjects.Markup>();
                     newMarkupList.AddRange(pendingMarkupBatch.GetMarkups());
                     if (pendingMarkups.ContainsKey(pendingDocID))
                         pendingMarkups.Remove(pendingDocID);
@@ -743,7 +743,7 @@ namespace Mirilix.Studio.Client
             return sequence.SequenceID;
         }
 
-        public void MergeSequences(int documentID, List<Sequence> sequences)
+        public void MergeSequences(int documentID, List<Mirilix.Studio.Data.ResponseObjects.Sequence> sequences)
         {
             // first, load up the existing set of sequences and merge anything
             var cached = Cache.LoadDocumentSequences(Email, Session.SessionID, documentID);
@@ -809,11 +809,11 @@ namespace Mirilix.Studio.Client
 
         public struct PendingMarkupState
         {
-            public List<Markup> Deletions;
-            public List<Markup> Markups;
+            public List<Mirilix.Studio.Data.ResponseObjects.Markup> Deletions;
+            public List<Mirilix.Studio.Data.ResponseObjects.Markup> Markups;
         }
 
-        public List<Markup> GetPendingMarkupDeletions(int pDocumentID)
+        public List<Mirilix.Studio.Data.ResponseObjects.Markup> GetPendingMarkupDeletions(int pDocumentID)
         {
             var pending = _PendingItems.Where(a => a is PendingMarkupDeletion).Cast<PendingMarkupDeletion>().ToList();
             if (_ActiveUpload is PendingMarkupDeletion)
@@ -822,16 +822,16 @@ namespace Mirilix.Studio.Client
             return pending.Where(a => a.documentID == pDocumentID).Select(a => fixMarkupID(a.markup)).ToList();
         }
 
-        public Markup fixMarkupID(Markup source)
+        public Mirilix.Studio.Data.ResponseObjects.Markup fixMarkupID(Mirilix.Studio.Data.ResponseObjects.Markup source)
         {
             // Changes the given markup in place as well as returning it.
             source.MarkupID = GetNonPendingID(source.MarkupID);
             return source;
         }
 
-        public List<Markup> GetPendingMarkups(int pDocumentID)
+        public List<Mirilix.Studio.Data.ResponseObjects.Markup> GetPendingMarkups(int pDocumentID)
         {
-            var toReturn = new List<Markup>();
+            var toReturn = new List<Mirilix.Studio.Data.ResponseObjects.Markup>();
             var markups = _PendingItems.Where(a => a is PendingMarkup).Cast<PendingMarkup>().ToList();
             if (_ActiveUpload is PendingMarkup)
                 markups.Add(_ActiveUpload as PendingMarkup);
@@ -844,7 +844,7 @@ namespace Mirilix.Studio.Client
             toReturn.AddRange(batches.Where(a => a.GetDocumentID() == pDocumentID).SelectMany(a => a.GetMarkups()));
 
             // There may be duplicate markup ids. In those cases, remove the entries whose local file is corrupt.
-            var dupes = toReturn.Where(a => toReturn.Except(new List<Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
+            var dupes = toReturn.Where(a => toReturn.Except(new List<Mirilix.Studio.Data.ResponseObjects.Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
             foreach (var dupe in dupes)
             {
                 var path = StudioRemoteMarkup.GetLocalFileName(StudioContainer.Instance.ResolveServerProvider().URL,
@@ -854,13 +854,13 @@ namespace Mirilix.Studio.Client
                 if (!CRC32.CRCCheck(path, dupe.CRC)) toReturn.Remove(dupe); //check if it's corrupt 
             }
 
-            var stillDupes = toReturn.Where(a => toReturn.Except(new List<Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
+            var stillDupes = toReturn.Where(a => toReturn.Except(new List<Mirilix.Studio.Data.ResponseObjects.Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
             //now, remove the remaining duplicates.
             while (stillDupes.Any())
             {
                 toReturn.Remove(stillDupes.First());
 
-                stillDupes = toReturn.Where(a => toReturn.Except(new List<Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
+                stillDupes = toReturn.Where(a => toReturn.Except(new List<Mirilix.Studio.Data.ResponseObjects.Markup> { a }).Any(b => a.MarkupID == b.MarkupID)).ToList();
             }
             
             return toReturn;

@@ -41,7 +41,7 @@ namespace Mirilix.Studio.Client
             get { return api.SessionDocument; }
         }
 
-        public StudioSessionMarkup(SessionMarkups pSessionMarkups, StudioRemoteDocument pRemoteDocument, Markup pData)
+        public StudioSessionMarkup(SessionMarkups pSessionMarkups, StudioRemoteDocument pRemoteDocument, Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
             api = pSessionMarkups;
             // The remote markup is keyed by document, session and server URL, so the same MarkupID
@@ -57,7 +57,7 @@ namespace Mirilix.Studio.Client
             return (_studioRemoteMarkup).GetPopupString();
         }
 
-        public void UpdateExceptResources(Markup pData)
+        public void UpdateExceptResources(Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
             (_studioRemoteMarkup).Update(pData.Convert());
         }
@@ -66,7 +66,7 @@ namespace Mirilix.Studio.Client
         /// Unlike UpdateExceptResources, this also fetches resources whenever the updated data
         /// lists at least one, which makes a server call.
         /// </summary>
-        public void Update(Markup pData)
+        public void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
             UpdateExceptResources(pData);
 
@@ -76,7 +76,7 @@ namespace Mirilix.Studio.Client
             }
         }
 
-        public Markup GetData()
+        public Mirilix.Studio.Data.ResponseObjects.Markup GetData()
         {
             return Markup.Convert(_studioRemoteMarkup.GetData());
         }
@@ -285,7 +285,7 @@ namespace Mirilix.Studio.Client
         /// Downloads all resources for a markup as identified by the given collection of resources.
         /// </summary>
         /// <param name="rtn"></param>
-        public bool DownloadResources(IEnumerable<MarkupResource> rtn)
+        public bool DownloadResources(IEnumerable<Mirilix.Studio.Data.ResponseObjects.MarkupResource> rtn)
         {
             try
             {
