@@ -55,7 +55,7 @@ namespace Mirilix.Studio.Client
                     // drops this item so it is not retried.
                     StudioContainer.Instance.Dialogs.DoErrorMessage(string.Format(StudioContainer.Instance.Strings.StrFileAlreadyExistsCanNotAdd, ssd.Name));
                     Session.SessionUploader.DeleteDocument(ssd.DocumentID, ssd.Name, false);
-                    Session.SessionDocuments.RemovePendingDocument(ssd);
+                    Session.SessionDocuments.RemoveFromList(ssd);
                     Session.SessionUploader.StartUploading();
                     return PendingUploadResult.Success;
                 }
@@ -91,7 +91,7 @@ namespace Mirilix.Studio.Client
 
 						// doc comes from FindSessionDocument and is used without a null check.
 						Session.SessionUploader.DeleteDocument(doc.DocumentID, doc.Name, false);
-						Session.SessionDocuments.RemovePendingDocument(doc);
+						Session.SessionDocuments.RemoveFromList(doc);
 
 						return PendingUploadResult.Success;
 					}

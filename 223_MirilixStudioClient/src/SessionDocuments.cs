@@ -248,7 +248,7 @@ namespace Mirilix.Studio.Client
                     StudioRemoteDocument remote = sessionDocument.Document.RemoteDocument as StudioRemoteDocument;
                     // Only documents that are already open and have a positive, server-assigned ID
                     // get their dynamic content downloaded again.
-                    if (remote != null && remote.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open && sessionDocument.DocumentID > 0)
+                    if (remote != null && remote.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && sessionDocument.DocumentID > 0)
                     {
                         sessionDocument.DownloadDynamicContent(m_session.TransferCancelToken, false);
                     }
@@ -297,7 +297,7 @@ namespace Mirilix.Studio.Client
                             if (sessionDocument.VerifyDocument(cancellationToken) && sessionDocument.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Stopped) sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Offline;
                         }
                         else if (sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Online
-                                 && sessionDocument.OpenStatus != StudioRemoteDocument.OpenStatusEnum.open) //Doc is marked as online
+                                 && sessionDocument.OpenStatus != StudioRemoteDocument.OpenStatusEnum.Open) //Doc is marked as online
                         {
                             if (m_mapCachySHA != null)
                             {
@@ -410,13 +410,13 @@ namespace Mirilix.Studio.Client
 
             // A document that is already open, with no page or 3D position requested, only needs
             // to be brought to the front.
-            if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open && string.IsNullOrEmpty(pPagePosition) && string.IsNullOrEmpty(p3DPosition) &&
+            if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && string.IsNullOrEmpty(pPagePosition) && string.IsNullOrEmpty(p3DPosition) &&
                 pSessionDocument.Document != null)
             {
                 // Attempt to open the document through the WindowManager before falling back to the normal method of document opening
                 StudioEventPublisher.Instance.PublishDocumentActivationRequiredEvent(new SessionDocumentActivationRequiredEventArgs(pSessionDocument.Document));
             }
-            else if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open)
+            else if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
             {
                 pSessionDocument.SetPagePosition(pPagePosition, p3DPosition, pFollowing, true);
             }
@@ -443,7 +443,7 @@ namespace Mirilix.Studio.Client
                 // this call and running it.
                 if (sessionDocument == null ||
                     sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Pending ||
-                    sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open)
+                    sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                 {
                     return;
                 }
@@ -817,7 +817,7 @@ namespace Mirilix.Studio.Client
         {
             // The current document is closed on the client only when exactly one document is still
             // open after this close.
-            if (this.Items.Count(sessionDocument => sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open) == 1)
+            if (this.Items.Count(sessionDocument => sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open) == 1)
                 StudioManager.Client.CloseCurrentDocument();
         }
 

@@ -334,7 +334,7 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                SessionDocuments.ShutDown();
+                SessionDocuments.ClearAll();
 
                 // Cancelling the transfer source also cancels the linked TransferCancelToken and
                 // ExitSessionCancelToken.
@@ -342,8 +342,8 @@ namespace Mirilix.Studio.Client
 
                 m_EventHandlers.UnregisterEvents();
 
-                SessionAttendees.ShutDown();
-                SessionHistory.ShutDown();
+                SessionAttendees.Unsubscribe();
+                SessionHistory.Destroy();
                 return true;
             }
             catch (Exception ex)

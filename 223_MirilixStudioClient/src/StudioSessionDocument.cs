@@ -68,7 +68,7 @@ namespace Mirilix.Studio.Client
                 switch (TransferStatus)
                 {
                     case TransferStatusEnum.Downloading:
-                    case TransferStatusEnum.UploadCanceled:
+                    case TransferStatusEnum.UploadCancelled:
                     case TransferStatusEnum.UploadFailed:
                     case TransferStatusEnum.Uploading:
                     case TransferStatusEnum.WaitingUpload:
@@ -208,7 +208,7 @@ namespace Mirilix.Studio.Client
                 switch (mDocument.OpenStatus)
                 {
                     case OpenStatusEnum.Opening:
-                    case OpenStatusEnum.Opened:
+                    case OpenStatusEnum.Open:
                         builder.Append(StudioContainer.Instance.Strings.StrOpen);
                         break;
 
@@ -216,7 +216,7 @@ namespace Mirilix.Studio.Client
                         builder.Append(StudioContainer.Instance.Strings.StrClosed);
                         break;
 
-                    case OpenStatusEnum.PasswordFailed:
+                    case OpenStatusEnum.FailedPassword:
                         builder.Append(StudioContainer.Instance.Strings.StrPasswordFailed);
                         break;
                 }
@@ -227,7 +227,7 @@ namespace Mirilix.Studio.Client
                 {
                     #region Tell user we canceled
 
-                    case TransferStatusEnum.DownloadCanceled:
+                    case TransferStatusEnum.DownloadCancelled:
                         builder.Append(StudioContainer.Instance.Strings.StrDownloadCanceled);
                         break;
                     case TransferStatusEnum.DownloadFailed:
@@ -269,7 +269,7 @@ namespace Mirilix.Studio.Client
 
 
                     #region Tell user we canceled
-                    case TransferStatusEnum.UploadCanceled:
+                    case TransferStatusEnum.UploadCancelled:
                         builder.Append(StudioContainer.Instance.Strings.StrUploadCanceled);
                         break;
                     case TransferStatusEnum.UploadFailed:
@@ -355,7 +355,7 @@ namespace Mirilix.Studio.Client
 
             // The document is removed from the list before any files are touched, so other code
             // stops seeing it even if a later step fails.
-            SessionDocuments.Remove(this);
+            SessionDocuments.RemoveFromList(this);
 
             foreach (IStudioSessionMarkup Markup in SessionMarkups)
             {
@@ -514,7 +514,7 @@ namespace Mirilix.Studio.Client
                 // This first check runs without the semaphore, so a document that is already open
                 // returns at once. The check is repeated after Wait because another caller may
                 // have opened it while this one was waiting.
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open)
                 {
                     return true;
                 }
@@ -524,7 +524,7 @@ namespace Mirilix.Studio.Client
                 semaphoreAcquired = true;
 
                 // This document might already be open on explicit open
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open)
                 {
                     return true;
                 }
@@ -591,7 +591,7 @@ namespace Mirilix.Studio.Client
 
                 // Returns true only if OpenDocument actually reached Opened. Any other status is a
                 // failure, and the finally block resets Opening to Closed.
-                return mDocument.OpenStatus == OpenStatusEnum.Opened;
+                return mDocument.OpenStatus == OpenStatusEnum.Open;
             }
             finally
             {
@@ -627,7 +627,7 @@ namespace Mirilix.Studio.Client
                 }
 
                 //we are already open, no need to download. 
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened || mDocument.TransferStatus == TransferStatusEnum.Downloading)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open || mDocument.TransferStatus == TransferStatusEnum.Downloading)
                 {
                     return false;
                 }
@@ -687,7 +687,7 @@ namespace Mirilix.Studio.Client
             catch (OperationCanceledException)
             {
                 // Download canceled, not an error state necessarily
-                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCanceled;
+                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCancelled;
                 mDocument.OpenStatus = OpenStatusEnum.Closed;
                 return false;
             }
@@ -776,7 +776,7 @@ namespace Mirilix.Studio.Client
 
                     // Always attempt to get the sequence set of the document
                     DownloadProgress = StudioSessionDocument.DownloadingStage.Sequences;
-                    mSessionSequences.Download();
+                    mSessionSequences.DownloadSequences();
 
                     pCancellationToken.ThrowIfCancellationRequested();
 
@@ -818,13 +818,13 @@ namespace Mirilix.Studio.Client
 
         public void OnDocClose()
         {
-            mSessionMarkups.OnDocClose();
+            mSessionMarkups.ReleaseSessionMarkups();
         }
 
         public void OnDocClosed()
         {
             mDocument.OpenStatus = OpenStatusEnum.Closed;
-            mSessionMarkups.OnDocClosed();
+            mSessionMarkups.Close();
         }
 
         #endregion //Markup Callbacks
@@ -1259,7 +1259,7 @@ namespace Mirilix.Studio.Client
 
                 // Always attempt to get the sequence set of the document
                 DownloadProgress = StudioSessionDocument.DownloadingStage.Sequences;
-                mSessionSequences.Download();
+                mSessionSequences.DownloadSequences();
 
                 pCancellationToken.ThrowIfCancellationRequested();
 

@@ -49,7 +49,7 @@ namespace Mirilix.Studio.Client
             _studioRemoteMarkup = new StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, StudioContainer.Instance.ResolveServerProvider().URL, pData.Convert());
             // Registers this wrapper with the owning SessionMarkups under MarkupID, so MarkupID
             // must already be set from pData at this point.
-            api.AddTracking(MarkupID, this);
+            api.AddWaiting(MarkupID, this);
         }
 
         public string GetPopupString()

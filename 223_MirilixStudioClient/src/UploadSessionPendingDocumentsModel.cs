@@ -153,7 +153,7 @@ namespace Mirilix.Studio.Client
                 {
                     //Remove from document list if a duplicate document is detected
                     var sessionDocuments = pDocument.SessionDocuments;
-                    sessionDocuments.RemoveSessionDocument(pDocument);
+                    sessionDocuments.RemoveFromList(pDocument);
                     StudioContainer.Instance.Dialogs.DoErrorMessage(string.Format(StudioContainer.Instance.Strings.StrFileAlreadyExistsCanNotAdd, pDocument.FileName));
                     // Returning true means a duplicate does not fail the batch, because it has
                     // already been removed from the session.

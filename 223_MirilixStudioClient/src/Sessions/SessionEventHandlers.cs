@@ -219,7 +219,7 @@ namespace Mirilix.Studio.Client.Sessions
 			var sDoc = _session.SessionDocuments.FindSessionDocument(e.DocumentID);
 			if (sDoc != null)
 			{
-				sDoc.SessionSequences.Reload();
+				sDoc.SessionSequences.DownloadSequences();
 			}
 		}
 
