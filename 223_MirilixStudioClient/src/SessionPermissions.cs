@@ -4,9 +4,11 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Data.ResponseObjects;
 using Newtonsoft.Json;
-using Permission = Mirilix.Studio.Data.ResponseObjects.Permission;
+using Permission = Mirilix.Studio.Client.SDK.Data.Permission;
 using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using GroupPermissions = Mirilix.Studio.Client.SDK.Data.GroupPermissions;
+using UserPermissions = Mirilix.Studio.Client.SDK.Data.UserPermissions;
 
 namespace Mirilix.Studio.Client
 {

@@ -26,10 +26,13 @@ using Mirilix.Studio.Data.ResponseObjects;
 using System.Security.Authentication;
 using System.Timers;
 using Newtonsoft.Json;
-using User = Mirilix.Studio.Data.ResponseObjects.User;
+using User = Mirilix.Studio.Client.SDK.Data.User;
 using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
 using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;
+using Session = Mirilix.Studio.Client.SDK.Data.Session;
+using Configuration = Mirilix.Studio.Client.SDK.Data.Configuration;
 
 namespace Mirilix.Studio.Client
 {
