@@ -300,7 +300,7 @@ namespace Mirilix.Studio.Client
 							var existingMarkup = FindMarkup(mi.MarkupID);
 							if (existingMarkup == null)
 							{
-								var newMarkup = Markup.Convert(mi.BuildData());
+								var newMarkup = mi.BuildData();
 								cacheService.AddMarkup(user, session.SessionID, this.SessionDocument.DocumentID, newMarkup);
 								var sessionMarkup = new StudioSessionMarkup(this, _remoteDocument, newMarkup);
 
@@ -341,7 +341,7 @@ namespace Mirilix.Studio.Client
 								continue;
 							}
 
-							var markupForUpdate = Markup.Convert(mi.BuildData());
+							var markupForUpdate = mi.BuildData();
 							cacheService.UpdateMarkup(user, session.SessionID, this.SessionDocument.DocumentID, markupForUpdate);
 							existingMarkupForUpdate.Update(markupForUpdate);
 							if (_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && existingMarkupForUpdate.DownloadRequired())

@@ -141,7 +141,7 @@ namespace Mirilix.Studio.Client
                 {
                     foreach (var sequence in loadedSequences)
                     {
-                        m_RemoteDocument.AddSequence(sequence.Convert());
+                        m_RemoteDocument.AddSequence(sequence);
                     }
 
                     // Both paths return true. Only an exception gives false.

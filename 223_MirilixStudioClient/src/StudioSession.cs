@@ -452,7 +452,7 @@ namespace Mirilix.Studio.Client
 
                     if (sm.RemoteMarkup != null)
                     {
-                        SessionUploader.UploadMarkupPopup(Markup.Convert(sm.RemoteMarkup.GetData()), pSessionDocument.DocumentID, pPopup.Open,
+                        SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), pSessionDocument.DocumentID, pPopup.Open,
                             pPopup.Rectangle.X, pPopup.Rectangle.Y, pPopup.Rectangle.Width, pPopup.Rectangle.Height);
                     }
                 }
@@ -490,7 +490,7 @@ namespace Mirilix.Studio.Client
 
                         if (sm.RemoteMarkup != null)
                         {
-                            SessionUploader.UploadMarkupPopup(Markup.Convert(sm.RemoteMarkup.GetData()), doc.DocumentID, false,
+                            SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), doc.DocumentID, false,
                                 BBRectangleF.Empty.X, BBRectangleF.Empty.Y, BBRectangleF.Empty.Width, BBRectangleF.Empty.Height);
                         }
                     }

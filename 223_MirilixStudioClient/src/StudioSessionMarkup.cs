@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Client
             api = pSessionMarkups;
             // The remote markup is keyed by document, session and server URL, so the same MarkupID
             // in another session or server gets a separate cache entry.
-            _studioRemoteMarkup = new StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, StudioContainer.Instance.ResolveServerProvider().URL, pData.Convert());
+            _studioRemoteMarkup = new StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, StudioContainer.Instance.ResolveServerProvider().URL, pData);
             // Registers this wrapper with the owning SessionMarkups under MarkupID, so MarkupID
             // must already be set from pData at this point.
             api.AddWaiting(MarkupID, this);
@@ -59,7 +59,7 @@ namespace Mirilix.Studio.Client
 
         public void UpdateExceptResources(Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
-            (_studioRemoteMarkup).Update(pData.Convert());
+            (_studioRemoteMarkup).Update(pData);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Mirilix.Studio.Client
 
         public Mirilix.Studio.Data.ResponseObjects.Markup GetData()
         {
-            return Markup.Convert(_studioRemoteMarkup.GetData());
+            return _studioRemoteMarkup.GetData();
         }
 
         public void UpdatePopup(string pPopup)
@@ -326,7 +326,7 @@ namespace Mirilix.Studio.Client
                     var downloadedFiles = new HashSet<string>();
 
                     List<StudioRemoteMarkupResource> remoteMarkResources = rtn.Select(resource => new StudioRemoteMarkupResource
-                        (RemoteMarkup, serverURL, session.SessionID, resource.Convert())).ToList();
+                        (RemoteMarkup, serverURL, session.SessionID, resource)).ToList();
                     // Negative ResourceIDs are never downloaded, and DownloadRequired leaves out
                     // resources whose cached copy is already valid.
                     List< StudioRemoteMarkupResource > filteredMarkResources = remoteMarkResources.Where(a => a.ResourceID >= 0 && a.DownloadRequired()).ToList();
