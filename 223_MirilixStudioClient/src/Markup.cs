@@ -138,5 +138,24 @@ namespace Mirilix.Studio.Client
 		/// </summary>
 		[XmlElement("UID")]
 		public Int32 UserID { get; set; }
+
+		/// <summary>
+		/// A markup resource as the web service lists it (the SDK's form), in the server's form that
+		/// the session cache and the engine's remote markups keep (int ids).
+		/// </summary>
+		public static Mirilix.Studio.Data.ResponseObjects.MarkupResource Convert(Mirilix.Studio.Client.SDK.Data.MarkupResource pResource)
+		{
+			return new Mirilix.Studio.Data.ResponseObjects.MarkupResource
+			{
+				MarkupResourceID = checked((int)pResource.MarkupResourceID),
+				Size = pResource.Size,
+				CRC = pResource.CRC,
+				Name = pResource.Name,
+				Modified = pResource.Modified,
+				MarkupID = pResource.MarkupID,
+				DocumentID = pResource.DocumentID,
+				UserID = pResource.UserID
+			};
+		}
 	}
 }

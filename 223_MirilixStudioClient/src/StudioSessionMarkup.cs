@@ -111,19 +111,19 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING) &&
+                if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading) &&
                         !session.ExitSessionCancelToken.IsCancellationRequested)
                 {
                     // Status is set before the lock is taken, so a second caller that arrives now
                     // sees TRANSFERRING and returns instead of queuing on the lock.
-                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
                     lock (this._studioRemoteMarkup)
                     {
                         // Null data leaves Status at ERRORED and returns before the cache file is
                         // created, so any older file stays in place.
                         if (markupData == null)
                         {
-                            this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                            this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                             return;
                         }
                         bool complete = false;
@@ -134,7 +134,7 @@ namespace Mirilix.Studio.Client
                             try
                             {
                                 stream.Write(markupData, 0, markupData.Length);
-                                _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                 complete = true;
                             }
                             finally
@@ -154,13 +154,13 @@ namespace Mirilix.Studio.Client
                     }
                     // This also runs when the session was cancelled after the check; it resets
                     // Status from TRANSFERRING so later calls are not blocked.
-                    _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                    _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                 }
             }
             catch (Exception ex) //FB156178
             {
                 PDFUtil.Report.Err(ex);
-                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
             }
         }
 
@@ -187,10 +187,10 @@ namespace Mirilix.Studio.Client
                 {
                     byte[] markupData = null;
 
-                    if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING)
+                    if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading)
                         && !session.ExitSessionCancelToken.IsCancellationRequested)
                     {
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
                         lock (this._studioRemoteMarkup)
                         {
                             bool complete = false;
@@ -205,11 +205,11 @@ namespace Mirilix.Studio.Client
                                     // empty file because complete is still false.
                                     if (markupData == null)
                                     {
-                                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                                         return;
                                     }
                                     stream.Write(markupData, 0, markupData.Length);
-                                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                     complete = true;
                                 }
                                 finally
@@ -228,13 +228,13 @@ namespace Mirilix.Studio.Client
 
                         // Reached only on success; early returns and exceptions leave Status as
                         // ERRORED.
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                     }
                 }
                 catch (Exception ex) //FB155814
                 {
                     PDFUtil.Report.Err(ex);
-                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace Mirilix.Studio.Client
                     FileInfo fi = new FileInfo(remoteFileName);
                     if ((fi.Length == this._studioRemoteMarkup.Size) && this.ckValid())
                     {
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                         return false;
                     }
                     File.Delete(remoteFileName);
@@ -330,7 +330,7 @@ namespace Mirilix.Studio.Client
                     // Negative ResourceIDs are never downloaded, and DownloadRequired leaves out
                     // resources whose cached copy is already valid.
                     List< StudioRemoteMarkupResource > filteredMarkResources = remoteMarkResources.Where(a => a.ResourceID >= 0 && a.DownloadRequired()).ToList();
-                    var retMarkupResources = webServices.DownloadMarkupResourceBatch(api.SessionDocument.DocumentID, filteredMarkResources.Select(a => a.ResourceID).ToList());
+                    var retMarkupResources = webServices.DownloadMarkupResourceBatch(api.SessionDocument.DocumentID, filteredMarkResources.Select(a => (long)a.ResourceID).ToList());
 
                     foreach (var result in retMarkupResources)
                     {
@@ -402,10 +402,10 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                if ((pRemoteMarkupRes.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING)
+                if ((pRemoteMarkupRes.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading)
                     && !session.ExitSessionCancelToken.IsCancellationRequested)
                 {
-                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
 
                     byte[] markupResourceData = null;
 
@@ -418,7 +418,7 @@ namespace Mirilix.Studio.Client
                             // size on disk, so progress matches the real download total.
                             if (!pRemoteMarkupRes.DownloadRequired()) //if no download required on cache file.  validate CRC case FB:109194
                             {
-                                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                 if (StudioContainer.Instance.ResourceProgressEnabled)
                                 {
                                     FileInfo fi = new FileInfo(fileName);
@@ -432,7 +432,7 @@ namespace Mirilix.Studio.Client
                         markupResourceData = webServices.DownloadMarkupResource(session.SessionID, _studioRemoteMarkup.MarkupID, pRemoteMarkupRes.ResourceID);
                         if (markupResourceData == null)
                         {
-                            pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                            pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                             return false;
                         }
 
@@ -450,7 +450,7 @@ namespace Mirilix.Studio.Client
                         StudioEventPublisher.Instance.Publish(new SessionDownloadResourceProgressUpdatedEventArgs(_studioRemoteMarkup.MarkupID, progress));
                     }
 
-                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
 
                     return true;
                 }
@@ -460,7 +460,7 @@ namespace Mirilix.Studio.Client
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex);
-                pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
             }
 
             return false;
