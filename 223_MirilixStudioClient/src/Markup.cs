@@ -92,6 +92,32 @@ namespace Mirilix.Studio.Client
 		/// other field uses a short code.
 		/// </summary>
 		public string IconType { get; set; }
+
+		/// <summary>
+		/// A markup as the web service lists it (the SDK's form), in the server's form that the
+		/// session cache and the engine's remote markups keep (int ids), with its resources.
+		/// </summary>
+		public static Mirilix.Studio.Data.ResponseObjects.Markup Convert(Mirilix.Studio.Client.SDK.Data.Markup pMarkup)
+		{
+			return new Mirilix.Studio.Data.ResponseObjects.Markup
+			{
+				MarkupID = checked((int)pMarkup.MarkupID),
+				Size = pMarkup.Size,
+				CRC = pMarkup.CRC,
+				Modified = pMarkup.Modified,
+				UserID = pMarkup.UserID,
+				PageNumber = pMarkup.PageNumber,
+				Type = pMarkup.Type,
+				ResourceCount = pMarkup.ResourceCount,
+				ResourceSize = pMarkup.ResourceSize,
+				SortKey = pMarkup.SortKey,
+				Popup = pMarkup.Popup,
+				MarkupResources = pMarkup.MarkupResources == null ? null : pMarkup.MarkupResources.ConvertAll(MarkupResource.Convert),
+				Blob = pMarkup.Blob,
+				IconType = pMarkup.IconType,
+				IsPendingUpload = pMarkup.IsPendingUpload
+			};
+		}
 	}
 	/// <summary>
 	/// Unlike Markup, Modified here is an Int64, not a DateTime.

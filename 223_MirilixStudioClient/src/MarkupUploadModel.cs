@@ -107,8 +107,8 @@ namespace Mirilix.Studio.Client
 			m_tGenericMarkup = BuildTransaction(m_markup, m_nDocumentID, m_SessionMarkup);
 			// With no existing session markup this is an add; TransactMarkup later resets it from
 			// the ID's sign.
-			notifyType = ((m_SessionMarkup == null) ? CCommands.MarkupNotifyTypeEnum.MarkupNotifyAdd : CCommands.MarkupNotifyTypeEnum.MarkupNotifyUpdate);
-			if (notifyType == CCommands.MarkupNotifyTypeEnum.MarkupNotifyAdd)
+			notifyType = ((m_SessionMarkup == null) ? CCommands.MarkupNotifyTypeEnum.Add : CCommands.MarkupNotifyTypeEnum.Update);
+			if (notifyType == CCommands.MarkupNotifyTypeEnum.Add)
 			{
 				m_transactionText = StudioContainer.Instance.Strings.StrAdd + ' ' + m_markup.DisplayText;
 				if (m_markup != null && !string.IsNullOrEmpty(m_markup.Contents))
@@ -519,7 +519,7 @@ namespace Mirilix.Studio.Client
 		{
 			// A negative markup ID still marks a pending add, so this is an add notice; otherwise
 			// an update.
-			notifyType = ((markup.MarkupID < 0) ? CCommands.MarkupNotifyTypeEnum.MarkupNotifyAdd : CCommands.MarkupNotifyTypeEnum.MarkupNotifyUpdate);
+			notifyType = ((markup.MarkupID < 0) ? CCommands.MarkupNotifyTypeEnum.Add : CCommands.MarkupNotifyTypeEnum.Update);
 			// Kept so the cached files under the earlier ID can be found and removed after the
 			// server assigns a new one.
 			m_oldMarkupID = markup.MarkupID;

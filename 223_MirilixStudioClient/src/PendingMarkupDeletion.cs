@@ -70,7 +70,7 @@ namespace Mirilix.Studio.Client
                 }
 
                 // The notification uses the markup ID as stored, not the mapped one.
-                client.NotifyMarkup(MarkupNotifyTypeEnum.Deleted, markup.MarkupID, documentID, markup.PageNumber,
+                client.NotifyMarkup(MarkupNotifyTypeEnum.Delete, markup.MarkupID, documentID, markup.PageNumber,
 					markup.Size, markup.CRC, markup.Type, markup.ResourceCount, markup.SortKey, Session.SessionID);
 
 				return PendingUploadResult.Success;

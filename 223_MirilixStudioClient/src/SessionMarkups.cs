@@ -192,14 +192,14 @@ namespace Mirilix.Studio.Client
 
 		public void AddMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Added, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Add, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			this.MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
 
 		public void UpdateMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Updated, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Update, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			this.MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
@@ -235,7 +235,7 @@ namespace Mirilix.Studio.Client
 
 		public void DeleteMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Deleted, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Delete, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
@@ -296,7 +296,7 @@ namespace Mirilix.Studio.Client
 					var markupNotifyType = mi.NotifyType;
 					switch (markupNotifyType)
 					{
-						case CCommands.MarkupNotifyTypeEnum.Added:
+						case CCommands.MarkupNotifyTypeEnum.Add:
 							var existingMarkup = FindMarkup(mi.MarkupID);
 							if (existingMarkup == null)
 							{
@@ -331,7 +331,7 @@ namespace Mirilix.Studio.Client
 
 							break;
 
-						case CCommands.MarkupNotifyTypeEnum.Updated:
+						case CCommands.MarkupNotifyTypeEnum.Update:
 							// Updates, deletes and resource updates wait for the markup to show up
 							// in the CRC map. If it does not arrive in time, the item is dropped
 							// from the event but still sent to ProcessBatchMarkups.
@@ -357,7 +357,7 @@ namespace Mirilix.Studio.Client
 							addedMarkups.Add(existingMarkupForUpdate.RemoteMarkup.Markup);
 							break;
 
-						case CCommands.MarkupNotifyTypeEnum.Deleted:
+						case CCommands.MarkupNotifyTypeEnum.Delete:
 							var existingMarkupForDelete = FindMarkupWait(mi.MarkupID);
 							if (existingMarkupForDelete == null)
 							{
