@@ -53,5 +53,19 @@ namespace Mirilix.Studio.Client
 				this.Data = value.OuterXml;
 			}
 		}
+
+		/// <summary>
+		/// A sequence as the web service lists it (the SDK's form), in the server's form that the
+		/// session cache and the engine's remote documents keep.
+		/// </summary>
+		public static Mirilix.Studio.Data.ResponseObjects.Sequence Convert(Mirilix.Studio.Client.SDK.Data.Sequence pSequence)
+		{
+			return new Mirilix.Studio.Data.ResponseObjects.Sequence
+			{
+				SequenceID = pSequence.SequenceID,
+				UserID = pSequence.UserID,
+				Data = pSequence.Data
+			};
+		}
 	}
 }

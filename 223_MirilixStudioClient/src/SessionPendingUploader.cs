@@ -730,7 +730,7 @@ namespace Mirilix.Studio.Client
         public int AddSequence(int userID, int documentID, string sequenceData, int sequenceID)
         {
             var sequence = new PendingSequence(this, userID, documentID, sequenceData, sequenceID);
-            var cacheSequence = new Sequence
+            var cacheSequence = new Mirilix.Studio.Data.ResponseObjects.Sequence
             {
                 Data = sequenceData,
                 SequenceID = sequence.SequenceID,
@@ -757,8 +757,8 @@ namespace Mirilix.Studio.Client
                     if (matchingCached != null)
                     {
                         // merge the two
-                        var innerSet1 = Serialization.DeserializeObjectFromXML<SessionCacheService.InnerSequences>(matchingCached.Data);
-                        var innerSet2 = Serialization.DeserializeObjectFromXML<SessionCacheService.InnerSequences>(sequence.Data);
+                        var innerSet1 = Serialization.Serializer.DeserializeObjectFromXML<SessionCacheService.InnerSequences>(matchingCached.Data);
+                        var innerSet2 = Serialization.Serializer.DeserializeObjectFromXML<SessionCacheService.InnerSequences>(sequence.Data);
 
                         // For example, incoming instances {1,2} and cached {2,3} give {1,2,3},
                         // with instance 2 taken from the incoming data.
@@ -774,7 +774,7 @@ namespace Mirilix.Studio.Client
                         {
                             sequence = sequenceDict.Select(a => a.Value).ToList()
                         };
-                        sequence.Data = Serialization.SerializeObjectToXML(newInner);
+                        sequence.Data = Serialization.Serializer.SerializeObjectToXml(newInner);
                     }
                 }
 

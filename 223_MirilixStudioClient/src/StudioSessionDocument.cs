@@ -16,6 +16,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using static DradeZa.Remote.StudioRemoteDocument;
+using StudioPathString = Mirilix.Core.Application.ViewModels.Studio.Utils.StudioPathString;
 
 namespace Mirilix.Studio.Client
 {

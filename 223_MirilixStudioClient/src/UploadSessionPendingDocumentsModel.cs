@@ -176,7 +176,7 @@ namespace Mirilix.Studio.Client
 
             if (Session.StorageLocation == StorageLocationType.AmazonS3Cloud)
                 uploadOp = new AmazonS3SessionFileUploadOperation(Session.StudioWebService, Session.SessionID, filename, sourcePath, 60, 86400, 500);
-            else if (Session.StorageLocation == StorageLocationType.Database)
+            else if (Session.StorageLocation == StorageLocationType.StudioServerDB)
                 uploadOp = new StudioDBSessionFileUploadOperation(Session.SessionID, filename, sourcePath, Session.StudioWebService, CancelToken);
 
             return uploadOp;
