@@ -158,7 +158,7 @@ namespace Mirilix.Studio.Client
             {
                 // Runs on both success and failure, so whatever was loaded is applied and the
                 // event still fires, as long as the document opened.
-                if (m_RemoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Successful)
+                if (m_RemoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                 {
                     m_RemoteDocument.ApplySequences();
 

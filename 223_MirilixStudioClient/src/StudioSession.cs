@@ -227,7 +227,7 @@ namespace Mirilix.Studio.Client
             m_Expired = pExpired;
             switch (Version)
             {
-                case StudioServerVersions.V1:
+                case StudioServerVersions.Version1_0:
                     // V1 permissions are cached per session and user: a supplied value is saved,
                     // and a missing one is read back from the cache; the loaded value must be
                     // non-null or Value throws.
@@ -241,7 +241,7 @@ namespace Mirilix.Studio.Client
                     }
                     SessionPermissions = new V1SessionPermissions(this, pHostOfSession, pPermissions.Value);
                     break;
-                case StudioServerVersions.V2:
+                case StudioServerVersions.Version2_0:
                     SessionPermissions = new V2SessionPermissions(this, pHostOfSession);
                     break;
             }
