@@ -588,7 +588,7 @@ namespace Mirilix.Studio.Client
 				text = "Status";
 			}
 			// Markup annotations with group children show a Group icon.
-			if (text == "Markup" && a.GroupChildren != null && a.GroupChildren.Count > 0)
+			if (text == "Markup" && a.GetGroupChildren() != null && a.GetGroupChildren().Count > 0)
 			{
 				text = "Group";
 			}

@@ -28,6 +28,7 @@ using System.Timers;
 using Newtonsoft.Json;
 using User = Mirilix.Studio.Client.SDK.Data.User;
 using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
+using PDF = DradeZa;
 using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;

@@ -556,9 +556,9 @@ namespace Mirilix.Studio.Client
         private List<AnnotationMarkup> GetRecurisveMarkups(AnnotationMarkup markup)
         {
             var markups = new List<AnnotationMarkup>() { markup };
-            if (markup.GroupChildren != null)
+            if (markup.GetGroupChildren() != null)
             {
-                markups.AddRange(markup.GroupChildren.SelectMany(GetRecurisveMarkups));
+                markups.AddRange(markup.GetGroupChildren().SelectMany(GetRecurisveMarkups));
             }
             return markups;
         }
