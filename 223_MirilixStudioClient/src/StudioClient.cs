@@ -786,12 +786,12 @@ namespace Mirilix.Studio.Client
 
             // The 30000 passed here is a constructor argument of the socket client; it is
             // unrelated to the 30000 return code used for offline.
-            mSocketClient = new SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000, mStudioWebService.AuthenticationHeader);
+            mSocketClient = new SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000, mStudioWebService.AuthenticationHeader, CancellationToken.None, new Mirilix.Studio.Client.SDK.StudioLogger(nameof(StudioClient)));
             mSocketClient.Error += signalRError;
             // After SignalR reports a reconnect, a fresh Connect is forced. If that fails, it is
             // handled as a connection problem.
             mSocketClient.Reconnected += ForceSetupSocketConnection;
-            mSocketClient.SignalRSilentDeath += SignalRSilentDeath;
+            mSocketClient.LostSessionConnection += SignalRSilentDeath;
         }
 
         private void RegisterCommands()

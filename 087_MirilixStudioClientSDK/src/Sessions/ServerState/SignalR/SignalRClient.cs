@@ -301,6 +301,15 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		#endregion
 
 		/// <summary>
+		/// Connects and waits for the outcome of ConnectAsync, run on the thread pool so that a
+		/// caller on the UI thread does not wait on its own context.
+		/// </summary>
+		public bool Connect()
+		{
+			return Task.Run(() => ConnectAsync()).GetAwaiter().GetResult();
+		}
+
+		/// <summary>
 		/// Returns true only if Start completes within the timeout. Timeouts and failures are
 		/// logged and return false instead of throwing.
 		/// </summary>
