@@ -1189,7 +1189,7 @@ namespace Mirilix.Studio.Client
         {
             if (!StudioContainer.Instance.ResolveServerProvider().StudioDisabled)
             {
-                mStudioWebService.GoOnline(GetUserAgent());
+                mStudioWebService.GoOnline();
 
                 // LoggingIn leaves mSignalRConnectionActive unchanged.
                 Mode = StudioClientMode.LoggingInMode;
@@ -1243,7 +1243,7 @@ namespace Mirilix.Studio.Client
             //Set at beginning, so RequestFilter has reference to the necessary strings
             String userAgent = mUserAgentProvider.GetUserAgent();
 
-            mStudioWebService.GoOnline(userAgent);
+            mStudioWebService.GoOnline();
 
             bool successfulSignIn = false;
             try
