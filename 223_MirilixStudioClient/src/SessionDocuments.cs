@@ -224,7 +224,7 @@ namespace Mirilix.Studio.Client
             //have happened while offline, but valid sessionDocs only.
             foreach (var sessionDocument in this.Where(d => d.DocumentID > 0))
             {
-                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Online;
+                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadRequired;
             }
 
             // A non-null empty map sends the transfer loop into the cached-state branch, where
@@ -260,10 +260,10 @@ namespace Mirilix.Studio.Client
         {
             // ToList takes a snapshot before VerifyDocument is called on each item, so the status
             // changes below cannot affect the enumeration.
-            foreach (var sessionDocument in this.Where( d => d.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Offline).ToList().
+            foreach (var sessionDocument in this.Where( d => d.TransferStatus != StudioRemoteDocument.TransferStatusEnum.WaitingDownload).ToList().
                                                  Where(d => d.VerifyDocument(default(System.Threading.CancellationToken))))
             {
-                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Offline;
+                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
             }
         }
 
@@ -279,7 +279,7 @@ namespace Mirilix.Studio.Client
                 // started a transfer and some document is still Online. For example, a document
                 // added by a refresh during the first pass is downloaded in the second.
                 while (repeat && !cancellationToken.IsCancellationRequested &&
-                    Items.Any(d => d.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Online))
+                    Items.Any(d => d.TransferStatus == StudioRemoteDocument.TransferStatusEnum.DownloadRequired))
                 {
                     repeat = false;
 
@@ -294,9 +294,9 @@ namespace Mirilix.Studio.Client
                         //If going offline, check all status to see if any where still online
                         if (StudioManager.Client.Mode == StudioClientMode.OfflineMode)
                         {
-                            if (sessionDocument.VerifyDocument(cancellationToken) && sessionDocument.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Stopped) sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Offline;
+                            if (sessionDocument.VerifyDocument(cancellationToken) && sessionDocument.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Stopped) sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
                         }
-                        else if (sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Online
+                        else if (sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.DownloadRequired
                                  && sessionDocument.OpenStatus != StudioRemoteDocument.OpenStatusEnum.Open) //Doc is marked as online
                         {
                             if (m_mapCachySHA != null)
@@ -403,7 +403,7 @@ namespace Mirilix.Studio.Client
         {
             // There is nothing to open yet.  This situation can arise when navigating a shortcut to a document in the Sessions To Join folder.
             // This case will arise if the user asks to open the document before the transfer  starts opening it
-            if (pSessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Pending)
+            if (pSessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.UploadRequired)
             {
                 return;
             }
@@ -442,7 +442,7 @@ namespace Mirilix.Studio.Client
                 // The state is checked again here because it may have changed between queueing
                 // this call and running it.
                 if (sessionDocument == null ||
-                    sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Pending ||
+                    sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.UploadRequired ||
                     sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                 {
                     return;

@@ -305,7 +305,7 @@ namespace Mirilix.Studio.Client
 								var sessionMarkup = new StudioSessionMarkup(this, _remoteDocument, newMarkup);
 
 								if (_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open ||
-									_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Downloading ||
+									_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Opening ||
 									_sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Downloading)
 								{
 									if (sessionMarkup.DownloadRequired()) { sessionMarkup.Download(); }
@@ -482,9 +482,9 @@ namespace Mirilix.Studio.Client
 				var transferStopped = false;
 				switch (_remoteDocument.TransferStatus)
 				{
-					case StudioRemoteDocument.TransferStatusEnum.Failed:
+					case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
 					case StudioRemoteDocument.TransferStatusEnum.Obsolete:
-					case StudioRemoteDocument.TransferStatusEnum.Canceled:
+					case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 						transferStopped = true;
 						break;
 				}
@@ -503,10 +503,9 @@ namespace Mirilix.Studio.Client
 				{
 					default:
 						return null;
-					case StudioRemoteMarkup.MarkupStatusEnum.Created:
-					case StudioRemoteMarkup.MarkupStatusEnum.ResourceUpdated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Ready:
 						return m;
-					case StudioRemoteMarkup.MarkupStatusEnum.Updated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Downloading:
 						pCancellationToken.WaitHandle.WaitOne(100);
 						break;
 				}
@@ -557,10 +556,9 @@ namespace Mirilix.Studio.Client
 				{
 					default:
 						return null;
-					case StudioRemoteMarkup.MarkupStatusEnum.Created:
-					case StudioRemoteMarkup.MarkupStatusEnum.ResourceUpdated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Ready:
 						return m;
-					case StudioRemoteMarkup.MarkupStatusEnum.Updated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Downloading:
 						Thread.Sleep(100);
 						break;
 				}
@@ -1047,7 +1045,7 @@ namespace Mirilix.Studio.Client
 				markupResourcesToDownload.Add(allMarkupResourcesToDownload.First());
 			}
 
-			var downloadResourcesResponses = StudioManager.Client.StudioWebService.DownloadMarkupResourceBatch(this.SessionDocument.DocumentID, markupResourcesToDownload.Select(a => a.Item2.ResourceID).ToList());
+			var downloadResourcesResponses = StudioManager.Client.StudioWebService.DownloadMarkupResourceBatch(this.SessionDocument.DocumentID, markupResourcesToDownload.Select(a => (long)a.Item2.ResourceID).ToList());
 			// The loop runs over a copy because matched entries are removed from the list itself.
 			// Whatever remains after the loop was not returned and is handed back for another
 			// round.

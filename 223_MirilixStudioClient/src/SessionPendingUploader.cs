@@ -653,7 +653,7 @@ namespace Mirilix.Studio.Client
                     // deletions for changes the server has already refused.
                     foreach (var markup in pair.Value)
                         DeleteMarkup(pair.Key, markup, true);
-                    sessionDoc.TransferStatus = StudioRemoteDocument.TransferStatusEnum.PermissionDenied;
+                    sessionDoc.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Local;
                     if (sessionDoc.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                     {
                         // Closing and reopening an open document makes the PermissionDenied

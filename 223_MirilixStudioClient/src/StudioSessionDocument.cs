@@ -189,7 +189,7 @@ namespace Mirilix.Studio.Client
             {
                 switch (TransferStatus)
                 {
-                    case TransferStatusEnum.Uploaded:
+                    case TransferStatusEnum.Ready:
                         return true;
                 }
                 return false;
@@ -234,7 +234,7 @@ namespace Mirilix.Studio.Client
                     case TransferStatusEnum.DownloadFailed:
                         builder.Append(StudioContainer.Instance.Strings.StrDownloadFailed);
                         break;
-                    case TransferStatusEnum.Waiting:
+                    case TransferStatusEnum.WaitingDownload:
                         builder.Append(StudioContainer.Instance.Strings.StrWaitingDownload);
                         break;
 
@@ -284,7 +284,7 @@ namespace Mirilix.Studio.Client
                         break;
                     #endregion //Tell user we canceled
 
-                    case TransferStatusEnum.Uploaded:
+                    case TransferStatusEnum.Ready:
                         builder.Append(StudioContainer.Instance.Strings.StrReady);
                         break;
                 }
@@ -712,7 +712,7 @@ namespace Mirilix.Studio.Client
                 // StatusString shows it as waiting to download.
                 if (e.ErrorCode == 30000)
                 {
-                    mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Waiting;
+                    mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
                     mDocument.OpenStatus = OpenStatusEnum.Closed;
                     return false;
                 }
@@ -795,7 +795,7 @@ namespace Mirilix.Studio.Client
 
                 // Uploaded is the status IsLocal and StatusString treat as ready. It is set only
                 // after every piece of dynamic content has arrived without cancellation.
-                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Uploaded;
+                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Ready;
                 if (Document != null)
                     StudioEventPublisher.Instance.RaiseSessionDownloadDynamicContentCompleted(new SessionDownloadDynamicContentCompletedEventArgs(Document));
             }

@@ -113,11 +113,11 @@ namespace Mirilix.Studio.Client
                     if (upLoadOp.Upload(tempFileStream, crc, tempFileStream.Length, CancelToken) && upLoadOp.DocumentID > 0)
                     {
                         pDocument.DocumentID = upLoadOp.DocumentID;
-                        pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Uploaded;
+                        pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Ready;
 
                         return true;
                     }
-					pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Pending;
+					pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 	                return false;
                 }
             }
@@ -142,7 +142,7 @@ namespace Mirilix.Studio.Client
             {
                 // Cancelling puts the document back in Pending so a later run uploads it again,
                 // then lets the cancellation reach the caller.
-                pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Pending;
+                pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
                 throw;
             }
             catch (Mirilix.Core.Utilities.Collaboration.StudioException ex)
