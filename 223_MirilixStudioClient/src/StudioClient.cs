@@ -2795,7 +2795,7 @@ namespace Mirilix.Studio.Client
 
             switch (bootType)
             {
-                case CCommands.AttendeeBootTypeEnum.Finalized:
+                case CCommands.AttendeeBootTypeEnum.Finalize:
                     StudioContainer.Instance.Dialogs.DoMessage(StudioContainer.Instance.Strings.StrSessionHostHasFinalized);
                     break;
                 case CCommands.AttendeeBootTypeEnum.DuplicateLogin:

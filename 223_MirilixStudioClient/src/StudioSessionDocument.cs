@@ -555,7 +555,7 @@ namespace Mirilix.Studio.Client
 
                 // 3D markup views are turned on only for StudioDatabaseVersion sessions, which
                 // matches the rule in UpdatePermissions.
-                mDocument.Enable3DMarkupViews = SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion;
+                mDocument.Enable3DMarkupViews = SessionDocuments.Session.Version == StudioServerVersions.Version2_0;
 
                 // Only open the document without activating it if we need to follow, otherwise fully activate it.
                 mDocument.OpenDocument(StudioContainer.Instance.GetInvoker(), mLocalFileName, !followWhenOpened, () =>
@@ -765,7 +765,7 @@ namespace Mirilix.Studio.Client
                     // We will need to download markups if they are out of sync and the markup cache is invalidated
                     pCancellationToken.ThrowIfCancellationRequested();
 
-                    if (SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion)
+                    if (SessionDocuments.Session.Version == StudioServerVersions.Version2_0)
                     {
                         DownloadProgress = StudioSessionDocument.DownloadingStage.SessionViews;
                         // On the initial join this receives false. When this is a later refresh it
@@ -881,10 +881,10 @@ namespace Mirilix.Studio.Client
             mDocument.UpdatePermissions(pPermissions);
             switch (SessionDocuments.Session.Version)
             {
-                case StudioServerVersions.StudioVersion:
+                case StudioServerVersions.Version1_0:
                     mDocument.Enable3DMarkupViews = false;
                     break;
-                case StudioServerVersions.StudioDatabaseVersion:
+                case StudioServerVersions.Version2_0:
                     mDocument.Enable3DMarkupViews = true;
                     break;
             }
@@ -1250,7 +1250,7 @@ namespace Mirilix.Studio.Client
                 pCancellationToken.ThrowIfCancellationRequested();
 
                 //only non-live versions have views
-                if (SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion)
+                if (SessionDocuments.Session.Version == StudioServerVersions.Version2_0)
                 {
                     DownloadProgress = StudioSessionDocument.DownloadingStage.SessionViews;
                     mSessionView.Download(!pInitialJoin);
