@@ -29,6 +29,7 @@ using Newtonsoft.Json;
 using User = Mirilix.Studio.Client.SDK.Data.User;
 using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
 using PDF = DradeZa;
+using SessionData = Mirilix.Studio.Data.SessionData;
 using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;
