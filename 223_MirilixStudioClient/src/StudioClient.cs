@@ -30,6 +30,7 @@ using User = Mirilix.Studio.Client.SDK.Data.User;
 using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
 using PDF = DradeZa;
 using SessionData = Mirilix.Studio.Data.SessionData;
+using SessionNode = Mirilix.Studio.Client.SDK.Data.SessionNode;
 using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;

@@ -20,5 +20,29 @@ namespace Mirilix.Studio.Client.Cache
         /// The user's privileges on the project, as the server's response XML.
         /// </summary>
         string GetProjectUserPrivileges(string userEmail, string publicProjectID);
+
+        /// <summary>
+        /// The user's id on the server as last saved for the account (the session client reads
+        /// it when signing in offline).
+        /// </summary>
+        int GetUserID(string userEmail);
+
+        void SaveUserID(string userEmail, int userID);
+
+        /// <summary>
+        /// The name the user attends sessions under, saved for the account.
+        /// </summary>
+        void SaveDefaultName(string userEmail, string defaultName);
+
+        /// <summary>
+        /// The account's cached entry of the session, or null when the account has none.
+        /// </summary>
+        Mirilix.Studio.Client.SDK.Data.SessionNode GetSessionInfo(string userEmail, string publicSessionID);
+
+        /// <summary>
+        /// Adds the session to the account's cached sessions (an entry with the same public id is
+        /// replaced).
+        /// </summary>
+        void Add(string userEmail, Mirilix.Studio.Client.SDK.Data.SessionNode sessionNode);
     }
 }

@@ -39,6 +39,31 @@ namespace Mirilix.Studio.Client.Cache.Services
         /// </summary>
         public ProjectCacheService ProjectCacheService => projectCacheService;
 
+        public int GetUserID(string userEmail)
+        {
+            return AccountCacheService.GetUserID(userEmail);
+        }
+
+        public void SaveUserID(string userEmail, int userID)
+        {
+            AccountCacheService.SaveUserID(userEmail, userID);
+        }
+
+        public void SaveDefaultName(string userEmail, string defaultName)
+        {
+            AccountCacheService.SaveDefaultName(userEmail, defaultName);
+        }
+
+        public SessionNode GetSessionInfo(string userEmail, string publicSessionID)
+        {
+            return AccountCacheService.LoadSessionNodes(userEmail)?.FirstOrDefault(node => node.PublicID == publicSessionID);
+        }
+
+        public void Add(string userEmail, SessionNode sessionNode)
+        {
+            AccountCacheService.AddSessionNode(userEmail, sessionNode);
+        }
+
         private ProjectHierarchyCacheService Hierarchy => projectCacheService.HierarchyCacheService as ProjectHierarchyCacheService;
 
         /// <summary>
