@@ -117,5 +117,27 @@ namespace Mirilix.Studio.Client
 		/// </summary>
 		[XmlElement("IT")]
 		public string IconType { get; set; }
+
+		/// <summary>
+		/// A chat as the web service lists it, in the server's form that the session cache keeps.
+		/// </summary>
+		public static Mirilix.Studio.Data.ResponseObjects.Chat Convert(Chat pChat)
+		{
+			return new Mirilix.Studio.Data.ResponseObjects.Chat
+			{
+				TimeStamp = pChat.TimeStamp,
+				ChatText = pChat.ChatText,
+				UserName = pChat.UserName,
+				DocumentID = pChat.DocumentID,
+				PagePosition = pChat.PagePosition,
+				UserID = pChat.UserID,
+				Type = pChat.Type,
+				MarkupIDs = pChat.MarkupIDs,
+				HistoryID = pChat.HistoryID,
+				SequenceID = pChat.SequenceID,
+				ThreeDPosition = pChat.ThreeDPosition,
+				IconType = pChat.IconType
+			};
+		}
 	}
 }

@@ -63,6 +63,18 @@ namespace Mirilix.Studio.Client
 			_password = pPassword;
 			_tempPassword = pPassword;
 		}
+		public void UpdateCredentials(string pUserName, string pPassword, bool pRememberPassword, RequestedAuthenticationMode pMode)
+		{
+			_email = pUserName;
+			RequestedAuthMode = pMode == RequestedAuthenticationMode.ActiveDirectoryCredentialsOnly
+				? StudioCredentialType.ActiveDirectoryCredentialsOnly
+				: StudioCredentialType.StudioCredentialsOnly;
+			if (pPassword != null)
+			{
+				_password = pRememberPassword ? pPassword : "";
+				_tempPassword = pPassword;
+			}
+		}
 		public bool IsValid()
 		{
 			bool flag = true;

@@ -19,6 +19,11 @@ namespace Mirilix.Studio.Client
         StudioCredentialType RequestedAuthMode { get; set; }
         void UpdateCredentials(String pEmail, String pPassword);
         /// <summary>
+        /// Stores the sign-in details under the requested mode; a null password keeps the stored one,
+        /// and a password not remembered is kept for this session only.
+        /// </summary>
+        void UpdateCredentials(String pUserName, String pPassword, Boolean pRememberPassword, RequestedAuthenticationMode pMode);
+        /// <summary>
         /// Forgets the password only; the e-mail stays for the next sign-in.
         /// </summary>
         void ClearPassword();

@@ -174,6 +174,14 @@ namespace Mirilix.Studio.Client
         void MarkAlertUnread(int[] alertIDs);
         AlertResponse[] GetAlerts();
         /// <summary>
+        /// Sends an alert of session markups to attendees and groups.
+        /// </summary>
+        void SendAlert(AlertArgs alertArgs);
+        /// <summary>
+        /// Posts a chat message to the session; the server's error code is returned (0 when posted).
+        /// </summary>
+        int Chat(PendingChat pChat);
+        /// <summary>
         /// A null pPermissions or pExpirationDate leaves that setting unset.
         /// </summary>
         SessionData CreateSession(string pSessionName, bool pEmailNotifications, bool pRestrictAttendees, int pVersion, int? pPermissions, DateTime? pExpirationDate);

@@ -7,7 +7,7 @@ using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.Sessions;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -287,7 +287,7 @@ namespace Mirilix.Studio.Client
 			DradeZa.Remote.StudioRemoteDocument studioRemoteDocument = m_SessionDoc.Document.RemoteDocument as DradeZa.Remote.StudioRemoteDocument;
 			if (studioRemoteDocument != null)
 			{
-				studioRemoteDocument.TryGetOldSortkey(pMarkup.Page.Index, pMarkup.NameID, ref nullable);
+				studioRemoteDocument.TryGetOldSortkey(pMarkup.Page.Index, pMarkup.NameID, out nullable);
 			}
 			// An old sort key remembered by the remote document for this page and name wins over
 			// both the existing markup's key and a fresh one.
@@ -564,12 +564,12 @@ namespace Mirilix.Studio.Client
 			return uploadMarkupParams;
 		}
 
-		private static List<Tuple<Mirilix.Studio.API.Model.Sessions.MarkupResourceRestDto, byte[]>> GetResourceList(IEnumerable<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> pResources)
+		private static List<Tuple<Mirilix.Studio.API.Client.Model.Sessions.MarkupResourceRestDto, byte[]>> GetResourceList(IEnumerable<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> pResources)
 		{
 			if (pResources != null)
 			{
 				return (from a in pResources
-					select new Tuple<Mirilix.Studio.API.Model.Sessions.MarkupResourceRestDto, byte[]>(MarkupConvertUtilities.fromMarkupResource(a.Item1), a.Item2)).ToList();
+					select new Tuple<Mirilix.Studio.API.Client.Model.Sessions.MarkupResourceRestDto, byte[]>(MarkupConvertUtilities.fromMarkupResource(a.Item1), a.Item2)).ToList();
 			}
 			return null;
 		}

@@ -130,7 +130,7 @@ namespace Mirilix.Studio.Client
             {
                 // Save-as is granted only for the duration of the SaveAs call, then the session's
                 // own permissions are restored.
-                sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions | OldSessionPermissions.SaveAsAllowed);
+                sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions | (int)DradeZa.Remote.StudioRemoteDocument.PermissionsEnum.CanSave);
                 sessionDoc.SaveAs(FileName, true);
                 sessionDoc.UpdatePermissions(Session.SessionPermissions.Permissions); // By writing back only the Permissions field, we will not affect changes from the server (to the Remark field for example)
             });

@@ -8,8 +8,8 @@ using Mirilix.Core.Utilities;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using DradeZa.Remote;
 using DradeZa.Util;
-using Mirilix.Studio.API.Model.SessionMarkups;
-using Mirilix.Studio.API.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
+using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.Client.Cache;
 using Newtonsoft.Json;
 
@@ -223,14 +223,14 @@ namespace Mirilix.Studio.Client
 				            UploadMarkupParams request = requests[i];
 				            var result = response[i];
 
-				            int originalMarkupID = request.MarkupID;
+				            int originalMarkupID = (int)request.MarkupID;
 
 				            // Update Markup ID on the request and the local client markup
 				            request.Markup.MarkupID = result.Markup.MarkupID;
 
 				            // This will set the new ID, if it has not already been set.
 				            if ( originalMarkupID != result.Markup.MarkupID )
-                                StudioRemoteMarkup.MoveCachedFile(Session.SessionID, StudioManager.Client.UserID, originalMarkupID, result.Markup.MarkupID);
+                                StudioRemoteMarkup.MoveCachedFile(Session.SessionID, StudioManager.Client.UserID, originalMarkupID, (int)result.Markup.MarkupID);
 
 				            if ( request.ResourcesToUpload != null )
 				            {
@@ -241,31 +241,31 @@ namespace Mirilix.Studio.Client
 				                        result.Resources.FirstOrDefault(
 				                            a => a.Name == thisRequestResource.Name);
 
-				                    int originalResourceID = thisRequestResource.MarkupResourceID;
+				                    int originalResourceID = (int)thisRequestResource.MarkupResourceID;
 
 				                    // Resources are paired with the response by name; a resource
 				                    // with no match keeps its old ID.
 				                    if ( responseResource != null )
 				                    {
 				                        UpdateResourceRequestWithResponse(request, responseResource.Name,
-				                            result.Markup.MarkupID, responseResource.MarkupResourceID);
+				                            (int)result.Markup.MarkupID, (int)responseResource.MarkupResourceID);
 
 				                        StudioRemoteMarkupResource.MoveCachedFile(Session.SessionID,
-				                            StudioManager.Client.UserID, originalMarkupID, result.Markup.MarkupID,
-				                            originalResourceID, responseResource.MarkupResourceID);
+				                            StudioManager.Client.UserID, originalMarkupID, (int)result.Markup.MarkupID,
+				                            originalResourceID, (int)responseResource.MarkupResourceID);
 
 				                        // The pending resource ID is reported as replaced so that
 				                        // later items depending on it resolve to the server ID.
-				                        Uploader.PendingItemIsNowUploaded(markup.Item1.MarkupResourceID,
-				                            responseResource.MarkupResourceID);
+				                        Uploader.PendingItemIsNowUploaded((int)markup.Item1.MarkupResourceID,
+				                            (int)responseResource.MarkupResourceID);
 				                    }
 				                }
 				            }
 
 				            Uploader.Cache.PendingMarkupIsNowUploaded(Uploader.Email, Uploader.Session.SessionID, docID,
-				                originalMarkupID, MarkupConvertUtilities.fromDto(request.Markup));
-				            Uploader.PendingItemIsNowUploaded(originalMarkupID, result.Markup.MarkupID);
-				            sessionDoc.SessionMarkups.AddMyMarkupOrUpdate(MarkupConvertUtilities.fromDto(request.Markup), originalMarkupID);
+				                originalMarkupID, MarkupConvertUtilities.toServerMarkup(request.Markup));
+				            Uploader.PendingItemIsNowUploaded(originalMarkupID, (int)result.Markup.MarkupID);
+				            sessionDoc.SessionMarkups.AddMyMarkupOrUpdate(MarkupConvertUtilities.toServerMarkup(request.Markup), originalMarkupID);
 				        }
 				    }
 				    catch ( Exception )

@@ -276,7 +276,7 @@ namespace Mirilix.Studio.Client {
 			var sessionId = m_Session.SessionID;
 
 			if(attendees != null) {
-				m_StudioSessionAttendees = attendees.SessionAttendees;
+				m_StudioSessionAttendees = SessionCacheForms.Convert(attendees.SessionAttendees);
 				m_Session.SessionCacheService.SaveAttendees(email, sessionId, m_StudioSessionAttendees);
 			}
 			else {

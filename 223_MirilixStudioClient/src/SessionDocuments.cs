@@ -142,7 +142,7 @@ namespace Mirilix.Studio.Client
                     // The server reply is written to the cache, and the list below is always built
                     // from the cache, so when the request returns null the last saved list for
                     // this user and session is used instead.
-                    m_session.SessionCacheService.SaveDocuments(email, sessionId, response.FileProperties);
+                    m_session.SessionCacheService.SaveDocuments(email, sessionId, SessionCacheForms.Convert(response.FileProperties));
                 }
                 var cachedfileProperties = m_session.SessionCacheService.LoadDocuments(email, sessionId);
 

@@ -267,7 +267,7 @@ namespace Mirilix.Studio.Client
 
 			// If the service returns null, the last cached copy is used; a non-null result
 			// refreshes that cache.
-			IEnumerable<Mirilix.Studio.Data.ResponseObjects.Chat> chats = client.StudioWebService.GetSessionChatHistoryPage(sessionID, aboveChatID, size, loadFromCache);
+			IEnumerable<Mirilix.Studio.Data.ResponseObjects.Chat> chats = client.StudioWebService.GetSessionChatHistoryPage(sessionID, aboveChatID, size, loadFromCache)?.Select(Mirilix.Studio.Client.Chat.Convert).ToList();
 			if (chats != null)
 			{
 				_session.SessionCacheService.SaveSessionChatHistory(email, sessionID, chats);

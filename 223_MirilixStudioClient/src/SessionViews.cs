@@ -171,7 +171,7 @@ namespace Mirilix.Studio.Client
                 List<Annotation3DView> lst;
                 if(viewInfo != null)
                 {
-                    lst = viewInfo.Annotation3DViews;
+                    lst = SessionCacheForms.Convert(viewInfo.Annotation3DViews);
                     sessionObj.SessionCacheService.SaveDocument3DViews(sessionObj.SessionUploader.Email, sessionObj.SessionID, _SessionDocument.DocumentID, lst);
                 }
                 // The list is always read back from the cache, so when the server returns nothing

@@ -36,6 +36,7 @@ using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixColla
 using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;
 using Session = Mirilix.Studio.Client.SDK.Data.Session;
 using Configuration = Mirilix.Studio.Client.SDK.Data.Configuration;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 namespace Mirilix.Studio.Client
 {
@@ -2367,8 +2368,8 @@ namespace Mirilix.Studio.Client
 
             this.ActiveSession.SessionPermissions.SessionUpdated(resp.Permission);
 
-            // A stored RestrictAttendees value of 0 means false; any other value means true.
-            this.ActiveSession.RestrictAttendees = resp.RestrictAttendees == 0 ? false : true;
+            // A stored RestrictAttendees value (the session's Type) of 0 means false; any other value means true.
+            this.ActiveSession.RestrictAttendees = resp.Type == 0 ? false : true;
         }
 
         public void FinalizeSession()
@@ -3185,7 +3186,7 @@ namespace Mirilix.Studio.Client
 
             MirilixCollaborationResponse resp = StudioWebService.GetProjectSessions(pPublicProjectID);
 
-            foreach (Data.ResponseObjects.Session session in resp.Sessions)
+            foreach (Session session in resp.Sessions)
             {
                 SessionDTO newSession = new SessionDTO();
                 newSession.Name = session.Name;

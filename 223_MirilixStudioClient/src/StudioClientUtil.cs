@@ -4,6 +4,8 @@ using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Utilities;
 using System.Net.Http;
 using Mirilix.Studio.Client.Services;
+using IBytePrinter = Mirilix.Studio.API.Model.IBytePrinter;
+using BytePrinter = Mirilix.Studio.API.Model.BytePrinter;
 
 namespace Mirilix.Studio.Client
 {

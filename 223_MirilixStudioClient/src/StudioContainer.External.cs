@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa;
+using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Sessions;
 
 namespace Mirilix.Studio.Client
@@ -155,6 +156,31 @@ namespace Mirilix.Studio.Client
         public virtual IPendingChangesService CreatePendingChangesService(IProjectContext projectContext)
         {
             throw HostRequired(nameof(CreatePendingChangesService));
+        }
+
+        /// <summary>
+        /// The server's web service (REST) that the session and project calls reach online.
+        /// </summary>
+        public virtual IStudioWebService ResolveRestWebService(ICredentialsProvider credentials, IUserAgentProvider userAgentProvider)
+        {
+            throw HostRequired(nameof(ResolveRestWebService));
+        }
+
+        /// <summary>
+        /// The web service that answers from the local cache while the client is offline.
+        /// </summary>
+        public virtual IStudioWebService ResolveCacheReader(IStudioCacheService cacheService, ICredentialsProvider credentials, ISidToEmailMappingService emailService)
+        {
+            throw HostRequired(nameof(ResolveCacheReader));
+        }
+
+        /// <summary>
+        /// The online web service as the client calls it: the server's answers, which the host's form also
+        /// writes to the local cache. On its own the container calls the server's web service as it is.
+        /// </summary>
+        public virtual IStudioWebService ResolveCacheWriter(IStudioWebService webService, IStudioCacheService cacheService, ICredentialsProvider credentials, ISidToEmailMappingService emailService)
+        {
+            return webService;
         }
 
         public virtual void DoEvents()

@@ -279,9 +279,9 @@ namespace Mirilix.Studio.Client
                 var credentialsProvider = this.ResolveCredentialsProvider();
                 var studioCacheService = this.ResolveStudioCacheService();
                 var emailService = this.ResolveEmailMappingService();
-                IStudioWebService restWebService = new StudioRestService(credentialsProvider, userAgentProvider);
-                IStudioWebService cacheReader = new Mirilix.Studio.Client.Cache.StudioWebServiceCacheReader(studioCacheService, credentialsProvider, emailService);
-                IStudioWebService cacheWriter = new Mirilix.Studio.Client.Cache.StudioWebServiceCacheWriter(restWebService, studioCacheService, credentialsProvider, emailService);
+                IStudioWebService restWebService = this.ResolveRestWebService(credentialsProvider, userAgentProvider);
+                IStudioWebService cacheReader = this.ResolveCacheReader(studioCacheService, credentialsProvider, emailService);
+                IStudioWebService cacheWriter = this.ResolveCacheWriter(restWebService, studioCacheService, credentialsProvider, emailService);
                 this.studioWebService = new Mirilix.Studio.Client.Cache.StudioWebServiceCache(cacheReader, cacheWriter);
             }
 
@@ -414,13 +414,13 @@ namespace Mirilix.Studio.Client
         {
             if (this.userCodeProvider is null)
             {
-                IUserCodePathProvider userCodePathProvider = new Revu12UserCodePathProvider();
+                IPathProvider userCodePathProvider = new DefaultUserCodeProviderPath();
                 IUserAgentProvider userAgentProvider = this.ResolveUserAgentProvider();
                 string cacheAgent = "Mirilix-Studio-Cache/3.0";
                 string restAgent = userAgentProvider.GetUserAgent();
                 // Reads Reader from the shared singleton rather than this object, which matters if
                 // SetInstance has installed a different container.
-                this.userCodeProvider = new Revu12UserCodeProvider(StudioContainer.Instance.Reader, userCodePathProvider, cacheAgent, restAgent);
+                this.userCodeProvider = new DefaultUserCodeProviderService(StudioContainer.Instance.Reader, userCodePathProvider, new Mirilix.Studio.Client.UserAgents.UserAgentFactory(cacheAgent, restAgent));
             }
 
             return this.userCodeProvider;

@@ -309,7 +309,7 @@ namespace Mirilix.Studio.Client
 
     public class ChatReceivedEventArgs : EventArgs
     {
-        private readonly CCommands.ChatTypeEnum m_oChatType;
+        private readonly Mirilix.Core.Utilities.Collaboration.CCommands.ChatTypeEnum m_oChatType;
         private readonly DateTime m_oTimeStamp;
         private readonly int m_iUserID;
         private readonly int m_iChatID;
@@ -325,7 +325,7 @@ namespace Mirilix.Studio.Client
         private readonly String m_sIconType;
         private readonly int m_iSequenceID;
 
-        public ChatReceivedEventArgs(CCommands.ChatTypeEnum pChatType, DateTime pTimeStamp, int pUserID, int pChatID, String pMessage, String pDocumentID, string pPagePosition, string pPosition3D, int[] pMarkupIDs, string pIconType, int pSequenceID)
+        public ChatReceivedEventArgs(Mirilix.Core.Utilities.Collaboration.CCommands.ChatTypeEnum pChatType, DateTime pTimeStamp, int pUserID, int pChatID, String pMessage, String pDocumentID, string pPagePosition, string pPosition3D, int[] pMarkupIDs, string pIconType, int pSequenceID)
         {
             m_oChatType = pChatType;
             m_oTimeStamp = pTimeStamp;
@@ -340,7 +340,7 @@ namespace Mirilix.Studio.Client
             m_iSequenceID = pSequenceID;
         }
 
-        public CCommands.ChatTypeEnum ChatType
+        public Mirilix.Core.Utilities.Collaboration.CCommands.ChatTypeEnum ChatType
         {
             get { return m_oChatType; }
         }
@@ -435,18 +435,18 @@ namespace Mirilix.Studio.Client
 
     public class MarkupBatchedEventArgs : EventArgs
     {
-        private readonly CCommands.MarkupNotifyBatchTypeEnum m_oNotifyType;
+        private readonly Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyBatchTypeEnum m_oNotifyType;
         private readonly int m_iDocumentID;
         private readonly int m_iUserID;
 
-        public MarkupBatchedEventArgs(CCommands.MarkupNotifyBatchTypeEnum pNotifyType, int pDocumentID, int pUserID)
+        public MarkupBatchedEventArgs(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyBatchTypeEnum pNotifyType, int pDocumentID, int pUserID)
         {
             m_oNotifyType = pNotifyType;
             m_iDocumentID = pDocumentID;
             m_iUserID = pUserID;
         }
 
-        public CCommands.MarkupNotifyBatchTypeEnum NotifyType
+        public Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyBatchTypeEnum NotifyType
         {
             get { return m_oNotifyType; }
         }
@@ -464,7 +464,7 @@ namespace Mirilix.Studio.Client
 
     public class MarkupUpdatedEventArgs : EventArgs
     {
-        private readonly MarkupNotifyTypeEnum m_oNotifyType;
+        private readonly Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum m_oNotifyType;
         private readonly int m_iMarkupID;
         private readonly int m_iDocumentID;
         private readonly int m_iPageNumber;
@@ -476,7 +476,7 @@ namespace Mirilix.Studio.Client
         private readonly int m_iResCount;
         private readonly double m_dSortKey;
 
-        public MarkupUpdatedEventArgs(MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID, int pPageNumber, int pMarkupSize, String pCRC, DateTime pModified, int pUserID, String pType, int pResCount, double pSortKey)
+        public MarkupUpdatedEventArgs(Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum pNotifyType, int pMarkupID, int pDocumentID, int pPageNumber, int pMarkupSize, String pCRC, DateTime pModified, int pUserID, String pType, int pResCount, double pSortKey)
         {
             m_oNotifyType = pNotifyType;
             m_iMarkupID = pMarkupID;
@@ -491,7 +491,7 @@ namespace Mirilix.Studio.Client
             m_dSortKey = pSortKey;
         }
 
-        public MarkupNotifyTypeEnum NotifyType
+        public Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum NotifyType
         {
             get { return m_oNotifyType; }
         }

@@ -16,6 +16,8 @@ using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Remote;
 using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using SessionStatus = Mirilix.Studio.Client.SDK.Sessions.StudioSessionInfo.SessionStatus;
+using SessionNode = Mirilix.Studio.Client.SDK.Data.SessionNode;
 
 namespace Mirilix.Studio.Client
 {
@@ -279,7 +281,7 @@ namespace Mirilix.Studio.Client
                     LastConnected = DateTime.UtcNow.Ticks,
                     ExpirationDate = DateTime.UtcNow.AddDays(1000).Ticks,
                     Owner = pHostOfSession ? 1 : 0,
-                    Status = SessionStatus.PendingFullStatus,
+                    Status = (int)SessionStatus.PendingFullStatus,
                     StatusMessage = string.Empty,
                     Version = pVersion
                 });
@@ -301,7 +303,7 @@ namespace Mirilix.Studio.Client
             {
                 // Called when the network is available
                 SessionUploader.StartUploading();
-                SessionAttendees.RefreshSessionAttendeeList(forceUpdate: true);
+                SessionAttendees.RefreshSessionAttendeeList(true);
                 SessionDocuments.GoOnline();
                 SessionHistory.UpdateHistoryToLatest();
             }

@@ -26,7 +26,7 @@ namespace DradeZa.Remote
         public delegate double MoveRemoteMarkupHandler(int pDocumentID, int pSource, int pTarget);
 
         public enum OpenStatusEnum { FailedPassword, Opening, Open, Closed, FullForSession };
-        public enum TransferStatusEnum { Initial = -1, UploadRequired, Uploading, UploadCancelled, UploadFailed, DownloadRequired, Downloading, DownloadCancelled, DownloadFailed, Ready, WaitingUpload, WaitingDownload, Excluded, Local };
+        public enum TransferStatusEnum { Initial = -1, UploadRequired, Uploading, UploadCancelled, UploadFailed, DownloadRequired, Downloading, DownloadCancelled, DownloadFailed, Ready, WaitingUpload, WaitingDownload, Excluded, Local, Stopped, Obsolete };
         /// <summary>
         /// The permissions are bit flags, so several rights can be held at once. For example, 6
         /// means CanPrint plus CanMarkup.

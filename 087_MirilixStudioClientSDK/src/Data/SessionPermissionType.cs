@@ -15,5 +15,10 @@ namespace Mirilix.Studio.Client.SDK.Data
 		ManageAttendees = 7,
 		FullControl = 8,
 		MarkupAlert = 9,
+		Main = 10,
+		ChangePermissions = 11,
+		ChangeAttendees = 12,
+		ChangeHost = 13,
+		ChangeDocumentChecked = 14,
 	}
 }

@@ -136,7 +136,12 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             Archived = 2,
             Finalizing = 3,
             Deleted = 4,
-            Purged = 5
+            Purged = 5,
+            /// <summary>
+            /// A session entry cached before the server has given its full status (the values up to 10
+            /// are the server's session states).
+            /// </summary>
+            PendingFullStatus = 11
         }
 
         [IgnoreDataMember]

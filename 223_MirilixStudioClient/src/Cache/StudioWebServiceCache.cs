@@ -687,6 +687,17 @@ namespace Mirilix.Studio.Client.Cache
             return result;
         }
 
+        public void SendAlert(AlertArgs alertArgs)
+        {
+            active.SendAlert(alertArgs);
+        }
+
+        public int Chat(PendingChat pChat)
+        {
+            var result = active.Chat(pChat);
+            return result;
+        }
+
         public SessionData CreateSession(string pSessionName, bool pEmailNotifications, bool pRestrictAttendees, int pVersion, int? pPermissions, DateTime? pExpirationDate)
         {
             var result = active.CreateSession(pSessionName, pEmailNotifications, pRestrictAttendees, pVersion, pPermissions, pExpirationDate);

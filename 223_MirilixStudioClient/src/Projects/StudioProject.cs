@@ -90,6 +90,23 @@ namespace Mirilix.Studio.Client.Projects
             Privileges = new ProjectPrivileges();
         }
 
+        public StudioProject(String pPublicID)
+        {
+            PublicID = pPublicID;
+            Statistics = new ProjectStatisticsDTO();
+            Privileges = new ProjectPrivileges();
+        }
+
+        /// <summary>
+        /// A project as the server lists it, of the given type (created or joined by the user).
+        /// </summary>
+        public StudioProject(SDK.Data.Project pSource, ProjectType pProjectType)
+            : this(pSource.PublicID)
+        {
+            UpdatePropertiesFrom(pSource);
+            Type = pProjectType;
+        }
+
         #endregion
     }
 }

@@ -102,7 +102,7 @@ namespace Mirilix.Studio.Client.Sessions
 
 				var page = doc.DocCatalog.Pages[e.PageIndex];
 
-				var markup = page.FindAnnotation(p => p is Annotation3D && (p as Annotation3D).ID == e.AnnotationID) as Annotation3D;
+				var markup = page.Annotations.Find(p => p is Annotation3D && (p as Annotation3D).ID == e.AnnotationID) as Annotation3D;
 
 				View3D view = null;
 				// Use Legacy behavior for no remoteID, or use default behavior if we find the view

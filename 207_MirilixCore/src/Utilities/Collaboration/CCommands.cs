@@ -243,7 +243,9 @@ namespace Mirilix.Core.Utilities.Collaboration
             Delete,
             ParentUpdate,
             ZorderUpdate,
-            Correction
+            Correction,
+            ResourceUpdated,
+            PlaceHolder
         }
 
         public enum MarkupNotifyBatchTypeEnum

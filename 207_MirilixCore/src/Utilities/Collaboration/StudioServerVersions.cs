@@ -28,6 +28,14 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// Studio Server 2014, with 3D markup views
 		/// </summary>
-		_2014
+		_2014,
+		/// <summary>
+		/// Studio Server whose new sessions take their permissions when created
+		/// </summary>
+		EnhancedPackage,
+		/// <summary>
+		/// Studio Server with granular session permissions (main, permissions, attendees, host, checked documents)
+		/// </summary>
+		GranularPermissions
 	}
 }
