@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Mirilix.Studio.Client;
 using revu100::Mirilix.Windows.Tabs.Studio;
 using Xunit;
+using StudioEventPublisher = revu100::Mirilix.Windows.Tabs.Studio.StudioEventPublisher;
 
 namespace Mirilix.Tests.Part100
 {

@@ -15,6 +15,7 @@ using IProject = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProje
 using IProjectFile = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFile;
 using IProjectFolder = revu100::Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectFolder;
 using ProjectItemRepository = revu100::Mirilix.Windows.Tabs.Studio.Models.ProjectItemRepository;
+using StudioClientUtil = revu100::Mirilix.Windows.Tabs.Studio.StudioClientUtil;
 
 namespace Mirilix.Tests.Part100
 {

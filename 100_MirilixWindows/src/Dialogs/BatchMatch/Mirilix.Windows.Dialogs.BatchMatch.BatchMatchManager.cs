@@ -51,6 +51,7 @@ using Redline = Mirilix.Framework.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DMSCheckInToken = Mirilix.Framework.DMS.DMSCheckInToken;
 using UniqueID = DradeZa.UniqueID;
+using StudioManager = Mirilix.Windows.Tabs.Studio.StudioManager;
 
 public partial class BatchMatchManager
 {

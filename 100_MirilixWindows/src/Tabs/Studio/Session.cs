@@ -50,6 +50,7 @@ namespace Mirilix.Windows.Tabs.Studio
     using SessionPrivilegesDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.SessionPrivilegesDTO;
     using Redline = Mirilix.Framework.Redline;
     using UploadSessionDocumentsModel = Mirilix.Windows.Tabs.Studio.UIModels.UploadSessionDocumentsModel;
+    using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
     public class Session : ISession
     {
         public const int PERMISSIONS_ALLOW_ALL = 7;

@@ -67,6 +67,8 @@ using Mirilix.Utilities.Cryptography;
 using Mirilix.Windows;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Transitions;
+using ISessionMarkupAlertManager = Mirilix.Windows.Tabs.Studio.Sessions.ISessionMarkupAlertManager;
+using StudioSessionAttendee = Mirilix.Studio.Client.SDK.Sessions.StudioSessionAttendee;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -10,6 +10,7 @@ using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {

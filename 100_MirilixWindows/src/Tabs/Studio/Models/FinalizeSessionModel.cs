@@ -13,6 +13,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Framework.DocComponents;
     using DradeZa;
     using DradeZa.Util;
+    using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Data.ResponseObjects;
     using Mirilix.Windows.Tabs.Studio.Projects.DMS;

@@ -3,6 +3,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -12,6 +12,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
     using Mirilix.Studio.Client;
     using Mirilix.Studio.Client.Specifications;
     using Mirilix.Windows.Tabs.Studio.Specifications;
+    using StudioManager = Mirilix.Windows.Tabs.Studio.StudioManager;
 
     /// <summary>
     /// Each method answers whether one context-menu command is enabled for the given nodes,

@@ -22,6 +22,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
     using Mirilix.Windows.Tabs.Studio.Specifications;
     using Redline = Mirilix.Framework.Redline;
     using IProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.IProjectDialogPromptService;
+    using StudioContainer = Mirilix.Windows.Tabs.Studio.Models.StudioContainer;
     /// <summary>
     /// Checks out one or more project files as a single batch.
     /// </summary>

@@ -9,6 +9,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using IStudioClient = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioClient;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
