@@ -8,8 +8,8 @@ using Mirilix.Core.Utilities;
 using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using DradeZa.Remote;
 using DradeZa.Util;
-using Mirilix.Studio.API.Model.SessionMarkups;
-using Mirilix.Studio.API.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
+using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.Client.Cache;
 using Newtonsoft.Json;
 
@@ -183,13 +183,13 @@ namespace Mirilix.Studio.Client
                     // differ from the cached copy, are sent.
                     if (activePendingItem.Markup.MarkupResources != null)
 					{
-						IEnumerable<Tuple<MarkupResource, byte[]>> resources = activePendingItem.Markup.MarkupResources
+						IEnumerable<Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>> resources = activePendingItem.Markup.MarkupResources
                                 .Select(resource =>
                                 {
                                     FixMarkupResourceIDs(resource);
                                     return resource;
                                 })
-                                .Select(resource => new Tuple<MarkupResource, byte[]>(resource, MarkupUploadModel.GetResourceBlob(resource, serverURL, Session.SessionID, userID, activePendingItem.Markup.MarkupID)))
+                                .Select(resource => new Tuple<Mirilix.Studio.Data.ResponseObjects.MarkupResource, byte[]>(resource, MarkupUploadModel.GetResourceBlob(resource, serverURL, Session.SessionID, userID, activePendingItem.Markup.MarkupID)))
                                 .Where(a => Uploader.GetNonPendingID(a.Item1.MarkupResourceID) < 0 || ShouldUploadResource(a.Item1));
                         
 						requests.Add(MarkupUploadModel.BuildUploadParams(activePendingItem.Blob, Uploader.GetNonPendingID(activePendingItem.DocumentID),Session.SessionID, activePendingItem.Markup, resources.ToList()));
@@ -223,14 +223,14 @@ namespace Mirilix.Studio.Client
 				            UploadMarkupParams request = requests[i];
 				            var result = response[i];
 
-				            int originalMarkupID = request.MarkupID;
+				            int originalMarkupID = (int)request.MarkupID;
 
 				            // Update Markup ID on the request and the local client markup
 				            request.Markup.MarkupID = result.Markup.MarkupID;
 
 				            // This will set the new ID, if it has not already been set.
 				            if ( originalMarkupID != result.Markup.MarkupID )
-                                StudioRemoteMarkup.MoveCachedFile(Session.SessionID, StudioManager.Client.UserID, originalMarkupID, result.Markup.MarkupID);
+                                StudioRemoteMarkup.MoveCachedFile(Session.SessionID, StudioManager.Client.UserID, originalMarkupID, (int)result.Markup.MarkupID);
 
 				            if ( request.ResourcesToUpload != null )
 				            {
@@ -241,31 +241,31 @@ namespace Mirilix.Studio.Client
 				                        result.Resources.FirstOrDefault(
 				                            a => a.Name == thisRequestResource.Name);
 
-				                    int originalResourceID = thisRequestResource.MarkupResourceID;
+				                    int originalResourceID = (int)thisRequestResource.MarkupResourceID;
 
 				                    // Resources are paired with the response by name; a resource
 				                    // with no match keeps its old ID.
 				                    if ( responseResource != null )
 				                    {
 				                        UpdateResourceRequestWithResponse(request, responseResource.Name,
-				                            result.Markup.MarkupID, responseResource.MarkupResourceID);
+				                            (int)result.Markup.MarkupID, (int)responseResource.MarkupResourceID);
 
 				                        StudioRemoteMarkupResource.MoveCachedFile(Session.SessionID,
-				                            StudioManager.Client.UserID, originalMarkupID, result.Markup.MarkupID,
-				                            originalResourceID, responseResource.MarkupResourceID);
+				                            StudioManager.Client.UserID, originalMarkupID, (int)result.Markup.MarkupID,
+				                            originalResourceID, (int)responseResource.MarkupResourceID);
 
 				                        // The pending resource ID is reported as replaced so that
 				                        // later items depending on it resolve to the server ID.
-				                        Uploader.PendingItemIsNowUploaded(markup.Item1.MarkupResourceID,
-				                            responseResource.MarkupResourceID);
+				                        Uploader.PendingItemIsNowUploaded((int)markup.Item1.MarkupResourceID,
+				                            (int)responseResource.MarkupResourceID);
 				                    }
 				                }
 				            }
 
 				            Uploader.Cache.PendingMarkupIsNowUploaded(Uploader.Email, Uploader.Session.SessionID, docID,
-				                originalMarkupID, MarkupConvertUtilities.fromDto(request.Markup));
-				            Uploader.PendingItemIsNowUploaded(originalMarkupID, result.Markup.MarkupID);
-				            sessionDoc.SessionMarkups.AddMyMarkupOrUpdate(MarkupConvertUtilities.fromDto(request.Markup), originalMarkupID);
+				                originalMarkupID, MarkupConvertUtilities.toServerMarkup(request.Markup));
+				            Uploader.PendingItemIsNowUploaded(originalMarkupID, (int)result.Markup.MarkupID);
+				            sessionDoc.SessionMarkups.AddMyMarkupOrUpdate(MarkupConvertUtilities.toServerMarkup(request.Markup), originalMarkupID);
 				        }
 				    }
 				    catch ( Exception )
@@ -292,7 +292,7 @@ namespace Mirilix.Studio.Client
 		});
 	}
 
-        private MarkupResource FixMarkupResourceIDs(MarkupResource a)
+        private Mirilix.Studio.Data.ResponseObjects.MarkupResource FixMarkupResourceIDs(Mirilix.Studio.Data.ResponseObjects.MarkupResource a)
         {
             a.DocumentID = Uploader.GetNonPendingID(a.DocumentID);
             a.MarkupID = Uploader.GetNonPendingID(a.MarkupID);
@@ -303,10 +303,10 @@ namespace Mirilix.Studio.Client
         /// <summary>
         /// If the cached markup has no resource with this name, the resource is uploaded.
         /// </summary>
-        private bool ShouldUploadResource(MarkupResource pendingResource)
+        private bool ShouldUploadResource(Mirilix.Studio.Data.ResponseObjects.MarkupResource pendingResource)
 	    {
-            MarkupResource currentResourceSnapShot = pendingResource;
-	        Markup existingMarkup = Uploader.Cache.GetMarkup(Uploader.Email, Uploader.Session.SessionID, currentResourceSnapShot.DocumentID, currentResourceSnapShot.UserID, Uploader.GetNonPendingID(currentResourceSnapShot.MarkupID));
+            Mirilix.Studio.Data.ResponseObjects.MarkupResource currentResourceSnapShot = pendingResource;
+	        Mirilix.Studio.Data.ResponseObjects.Markup existingMarkup = Uploader.Cache.GetMarkup(Uploader.Email, Uploader.Session.SessionID, currentResourceSnapShot.DocumentID, currentResourceSnapShot.UserID, Uploader.GetNonPendingID(currentResourceSnapShot.MarkupID));
 	        var existingResource =
 	            existingMarkup.MarkupResources.FirstOrDefault(b => b.Name == currentResourceSnapShot.Name);
 	        if (existingResource == null)
@@ -366,7 +366,7 @@ namespace Mirilix.Studio.Client
             return this.GetMarkupIDDependencies().Count();
         }
 
-	    public IEnumerable<Markup> GetMarkups()
+	    public IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> GetMarkups()
 	    {
             return m_oConstituents.ToList().Select(a => a.Markup);
 	    }

@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Client
 		/// Markup to be deleted.
 		/// </summary>
 		[DataMemberAttribute]
-		public Markup markup;
+		public Mirilix.Studio.Data.ResponseObjects.Markup markup;
 		
 		/// <summary>
 		/// ID of the document the markup is in.
@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Client
 
         }
 
-		public PendingMarkupDeletion(SessionPendingUploader uploader, Markup Markup, int DocumentID) : base(uploader)
+		public PendingMarkupDeletion(SessionPendingUploader uploader, Mirilix.Studio.Data.ResponseObjects.Markup Markup, int DocumentID) : base(uploader)
 		{
 			markup = Markup;
 			documentID = DocumentID;
@@ -70,7 +70,7 @@ namespace Mirilix.Studio.Client
                 }
 
                 // The notification uses the markup ID as stored, not the mapped one.
-                client.NotifyMarkup(MarkupNotifyTypeEnum.Deleted, markup.MarkupID, documentID, markup.PageNumber,
+                client.NotifyMarkup(MarkupNotifyTypeEnum.Delete, markup.MarkupID, documentID, markup.PageNumber,
 					markup.Size, markup.CRC, markup.Type, markup.ResourceCount, markup.SortKey, Session.SessionID);
 
 				return PendingUploadResult.Success;

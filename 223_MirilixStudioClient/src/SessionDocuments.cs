@@ -142,7 +142,7 @@ namespace Mirilix.Studio.Client
                     // The server reply is written to the cache, and the list below is always built
                     // from the cache, so when the request returns null the last saved list for
                     // this user and session is used instead.
-                    m_session.SessionCacheService.SaveDocuments(email, sessionId, response.FileProperties);
+                    m_session.SessionCacheService.SaveDocuments(email, sessionId, SessionCacheForms.Convert(response.FileProperties));
                 }
                 var cachedfileProperties = m_session.SessionCacheService.LoadDocuments(email, sessionId);
 
@@ -224,7 +224,7 @@ namespace Mirilix.Studio.Client
             //have happened while offline, but valid sessionDocs only.
             foreach (var sessionDocument in this.Where(d => d.DocumentID > 0))
             {
-                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Online;
+                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadRequired;
             }
 
             // A non-null empty map sends the transfer loop into the cached-state branch, where
@@ -248,7 +248,7 @@ namespace Mirilix.Studio.Client
                     StudioRemoteDocument remote = sessionDocument.Document.RemoteDocument as StudioRemoteDocument;
                     // Only documents that are already open and have a positive, server-assigned ID
                     // get their dynamic content downloaded again.
-                    if (remote != null && remote.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open && sessionDocument.DocumentID > 0)
+                    if (remote != null && remote.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && sessionDocument.DocumentID > 0)
                     {
                         sessionDocument.DownloadDynamicContent(m_session.TransferCancelToken, false);
                     }
@@ -260,10 +260,10 @@ namespace Mirilix.Studio.Client
         {
             // ToList takes a snapshot before VerifyDocument is called on each item, so the status
             // changes below cannot affect the enumeration.
-            foreach (var sessionDocument in this.Where( d => d.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Offline).ToList().
+            foreach (var sessionDocument in this.Where( d => d.TransferStatus != StudioRemoteDocument.TransferStatusEnum.WaitingDownload).ToList().
                                                  Where(d => d.VerifyDocument(default(System.Threading.CancellationToken))))
             {
-                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Offline;
+                sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
             }
         }
 
@@ -279,7 +279,7 @@ namespace Mirilix.Studio.Client
                 // started a transfer and some document is still Online. For example, a document
                 // added by a refresh during the first pass is downloaded in the second.
                 while (repeat && !cancellationToken.IsCancellationRequested &&
-                    Items.Any(d => d.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Online))
+                    Items.Any(d => d.TransferStatus == StudioRemoteDocument.TransferStatusEnum.DownloadRequired))
                 {
                     repeat = false;
 
@@ -294,10 +294,10 @@ namespace Mirilix.Studio.Client
                         //If going offline, check all status to see if any where still online
                         if (StudioManager.Client.Mode == StudioClientMode.OfflineMode)
                         {
-                            if (sessionDocument.VerifyDocument(cancellationToken) && sessionDocument.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Stopped) sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Offline;
+                            if (sessionDocument.VerifyDocument(cancellationToken) && sessionDocument.TransferStatus != StudioRemoteDocument.TransferStatusEnum.Stopped) sessionDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
                         }
-                        else if (sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Online
-                                 && sessionDocument.OpenStatus != StudioRemoteDocument.OpenStatusEnum.open) //Doc is marked as online
+                        else if (sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.DownloadRequired
+                                 && sessionDocument.OpenStatus != StudioRemoteDocument.OpenStatusEnum.Open) //Doc is marked as online
                         {
                             if (m_mapCachySHA != null)
                             {
@@ -403,20 +403,20 @@ namespace Mirilix.Studio.Client
         {
             // There is nothing to open yet.  This situation can arise when navigating a shortcut to a document in the Sessions To Join folder.
             // This case will arise if the user asks to open the document before the transfer  starts opening it
-            if (pSessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Pending)
+            if (pSessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.UploadRequired)
             {
                 return;
             }
 
             // A document that is already open, with no page or 3D position requested, only needs
             // to be brought to the front.
-            if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open && string.IsNullOrEmpty(pPagePosition) && string.IsNullOrEmpty(p3DPosition) &&
+            if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && string.IsNullOrEmpty(pPagePosition) && string.IsNullOrEmpty(p3DPosition) &&
                 pSessionDocument.Document != null)
             {
                 // Attempt to open the document through the WindowManager before falling back to the normal method of document opening
                 StudioEventPublisher.Instance.PublishDocumentActivationRequiredEvent(new SessionDocumentActivationRequiredEventArgs(pSessionDocument.Document));
             }
-            else if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open)
+            else if (pSessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
             {
                 pSessionDocument.SetPagePosition(pPagePosition, p3DPosition, pFollowing, true);
             }
@@ -442,8 +442,8 @@ namespace Mirilix.Studio.Client
                 // The state is checked again here because it may have changed between queueing
                 // this call and running it.
                 if (sessionDocument == null ||
-                    sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Pending ||
-                    sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open)
+                    sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.UploadRequired ||
+                    sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                 {
                     return;
                 }
@@ -817,7 +817,7 @@ namespace Mirilix.Studio.Client
         {
             // The current document is closed on the client only when exactly one document is still
             // open after this close.
-            if (this.Items.Count(sessionDocument => sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.open) == 1)
+            if (this.Items.Count(sessionDocument => sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open) == 1)
                 StudioManager.Client.CloseCurrentDocument();
         }
 

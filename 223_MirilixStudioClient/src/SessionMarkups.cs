@@ -135,7 +135,7 @@ namespace Mirilix.Studio.Client
 			return AddMyMarkup(data);
 		}
 
-		public IStudioSessionMarkup AddMyMarkupOrUpdate(Markup data, int oldID)
+		public IStudioSessionMarkup AddMyMarkupOrUpdate(Mirilix.Studio.Data.ResponseObjects.Markup data, int oldID)
 		{
 			IStudioSessionMarkup m;
 			lock (_sessionMarkups)
@@ -173,7 +173,7 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
-		public IStudioSessionMarkup AddMyMarkup(Markup data)
+		public IStudioSessionMarkup AddMyMarkup(Mirilix.Studio.Data.ResponseObjects.Markup data)
 		{
 			IStudioSessionMarkup m = new StudioSessionMarkup(this, _remoteDocument, data);
 			// Data is fetched before the markup is added to the map, so lookups never find a
@@ -192,14 +192,14 @@ namespace Mirilix.Studio.Client
 
 		public void AddMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Added, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Add, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			this.MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
 
 		public void UpdateMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Updated, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Update, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			this.MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
@@ -235,7 +235,7 @@ namespace Mirilix.Studio.Client
 
 		public void DeleteMarkup(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Deleted, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
+			var batchData = new StudioRemoteMarkupBatchItem(CCommands.MarkupNotifyTypeEnum.Delete, pMarkupID, pPageNumber, pMarkupSize, pCRC, pModified, pUserID, pType, pResCount, pSortKey);
 			MarkupProcessingQueue.Enqueue(batchData);
 			StartProcessingMarkups();
 		}
@@ -296,16 +296,16 @@ namespace Mirilix.Studio.Client
 					var markupNotifyType = mi.NotifyType;
 					switch (markupNotifyType)
 					{
-						case CCommands.MarkupNotifyTypeEnum.Added:
+						case CCommands.MarkupNotifyTypeEnum.Add:
 							var existingMarkup = FindMarkup(mi.MarkupID);
 							if (existingMarkup == null)
 							{
-								var newMarkup = Markup.Convert(mi.BuildData());
+								var newMarkup = mi.BuildData();
 								cacheService.AddMarkup(user, session.SessionID, this.SessionDocument.DocumentID, newMarkup);
 								var sessionMarkup = new StudioSessionMarkup(this, _remoteDocument, newMarkup);
 
 								if (_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open ||
-									_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Downloading ||
+									_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Opening ||
 									_sessionDocument.TransferStatus == StudioRemoteDocument.TransferStatusEnum.Downloading)
 								{
 									if (sessionMarkup.DownloadRequired()) { sessionMarkup.Download(); }
@@ -331,7 +331,7 @@ namespace Mirilix.Studio.Client
 
 							break;
 
-						case CCommands.MarkupNotifyTypeEnum.Updated:
+						case CCommands.MarkupNotifyTypeEnum.Update:
 							// Updates, deletes and resource updates wait for the markup to show up
 							// in the CRC map. If it does not arrive in time, the item is dropped
 							// from the event but still sent to ProcessBatchMarkups.
@@ -341,7 +341,7 @@ namespace Mirilix.Studio.Client
 								continue;
 							}
 
-							var markupForUpdate = Markup.Convert(mi.BuildData());
+							var markupForUpdate = mi.BuildData();
 							cacheService.UpdateMarkup(user, session.SessionID, this.SessionDocument.DocumentID, markupForUpdate);
 							existingMarkupForUpdate.Update(markupForUpdate);
 							if (_sessionDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open && existingMarkupForUpdate.DownloadRequired())
@@ -357,14 +357,14 @@ namespace Mirilix.Studio.Client
 							addedMarkups.Add(existingMarkupForUpdate.RemoteMarkup.Markup);
 							break;
 
-						case CCommands.MarkupNotifyTypeEnum.Deleted:
+						case CCommands.MarkupNotifyTypeEnum.Delete:
 							var existingMarkupForDelete = FindMarkupWait(mi.MarkupID);
 							if (existingMarkupForDelete == null)
 							{
 								continue;
 							}
 
-							cacheService.DeleteMarkup(user, session.SessionID, this.SessionDocument.DocumentID, new Markup()
+							cacheService.DeleteMarkup(user, session.SessionID, this.SessionDocument.DocumentID, new Mirilix.Studio.Data.ResponseObjects.Markup()
 							{
 								MarkupID = batchInfo.MarkupID,
 								UserID = mi.UserID
@@ -426,9 +426,9 @@ namespace Mirilix.Studio.Client
 		/// <param name="pResCount">The count for the amount of resources.</param>
 		/// <param name="pSortKey">The default sort value for the markup.</param>
 		/// <returns></returns>
-		public static Markup BuildData(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
+		public static Mirilix.Studio.Data.ResponseObjects.Markup BuildData(int pMarkupID, int pPageNumber, int pMarkupSize, string pCRC, DateTime pModified, int pUserID, string pType, int pResCount, double pSortKey)
 		{
-			return new Markup()
+			return new Mirilix.Studio.Data.ResponseObjects.Markup()
 			{
 				MarkupID = pMarkupID,
 				PageNumber = pPageNumber,
@@ -482,9 +482,9 @@ namespace Mirilix.Studio.Client
 				var transferStopped = false;
 				switch (_remoteDocument.TransferStatus)
 				{
-					case StudioRemoteDocument.TransferStatusEnum.Failed:
+					case StudioRemoteDocument.TransferStatusEnum.DownloadFailed:
 					case StudioRemoteDocument.TransferStatusEnum.Obsolete:
-					case StudioRemoteDocument.TransferStatusEnum.Canceled:
+					case StudioRemoteDocument.TransferStatusEnum.DownloadCancelled:
 						transferStopped = true;
 						break;
 				}
@@ -503,10 +503,9 @@ namespace Mirilix.Studio.Client
 				{
 					default:
 						return null;
-					case StudioRemoteMarkup.MarkupStatusEnum.Created:
-					case StudioRemoteMarkup.MarkupStatusEnum.ResourceUpdated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Ready:
 						return m;
-					case StudioRemoteMarkup.MarkupStatusEnum.Updated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Downloading:
 						pCancellationToken.WaitHandle.WaitOne(100);
 						break;
 				}
@@ -557,10 +556,9 @@ namespace Mirilix.Studio.Client
 				{
 					default:
 						return null;
-					case StudioRemoteMarkup.MarkupStatusEnum.Created:
-					case StudioRemoteMarkup.MarkupStatusEnum.ResourceUpdated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Ready:
 						return m;
-					case StudioRemoteMarkup.MarkupStatusEnum.Updated:
+					case StudioRemoteMarkup.MarkupStatusEnum.Downloading:
 						Thread.Sleep(100);
 						break;
 				}
@@ -701,7 +699,7 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
-		private bool DownloadMarkupsList(out IEnumerable<Markup> o)
+		private bool DownloadMarkupsList(out IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> o)
 		{
 			lock (_syncRoot)
 			{
@@ -733,7 +731,7 @@ namespace Mirilix.Studio.Client
 			return true;
 		}
 
-		private MarkupDownloadSpecification CreateSpec(IEnumerable<Markup> documentMarkups)
+		private MarkupDownloadSpecification CreateSpec(IEnumerable<Mirilix.Studio.Data.ResponseObjects.Markup> documentMarkups)
 		{
 			var totalMarkupSize = documentMarkups.Sum(x => x.Size);
 			var totalResourceSize = documentMarkups.Sum(x => x.ResourceSize);
@@ -1047,7 +1045,7 @@ namespace Mirilix.Studio.Client
 				markupResourcesToDownload.Add(allMarkupResourcesToDownload.First());
 			}
 
-			var downloadResourcesResponses = StudioManager.Client.StudioWebService.DownloadMarkupResourceBatch(this.SessionDocument.DocumentID, markupResourcesToDownload.Select(a => a.Item2.ResourceID).ToList());
+			var downloadResourcesResponses = StudioManager.Client.StudioWebService.DownloadMarkupResourceBatch(this.SessionDocument.DocumentID, markupResourcesToDownload.Select(a => (long)a.Item2.ResourceID).ToList());
 			// The loop runs over a copy because matched entries are removed from the list itself.
 			// Whatever remains after the loop was not returned and is handed back for another
 			// round.

@@ -10,6 +10,7 @@ using DradeZa.Annotations;
 using DradeZa.Remote;
 using DradeZa.Sequences;
 using Mirilix.Studio.Data;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
 namespace Mirilix.Studio.Client
 {
@@ -108,7 +109,7 @@ namespace Mirilix.Studio.Client
                 {
                     try
                     {
-                        Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse response =
+                        MirilixCollaborationResponse response =
                             webService.GetDocumentSequencesNew(m_StudioSessionDocument.DocumentID);
 
                         if (response != null)
@@ -140,7 +141,7 @@ namespace Mirilix.Studio.Client
                 {
                     foreach (var sequence in loadedSequences)
                     {
-                        m_RemoteDocument.AddSequence(sequence.Convert());
+                        m_RemoteDocument.AddSequence(sequence);
                     }
 
                     // Both paths return true. Only an exception gives false.
@@ -157,7 +158,7 @@ namespace Mirilix.Studio.Client
             {
                 // Runs on both success and failure, so whatever was loaded is applied and the
                 // event still fires, as long as the document opened.
-                if (m_RemoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Successful)
+                if (m_RemoteDocument.OpenStatus == StudioRemoteDocument.OpenStatusEnum.Open)
                 {
                     m_RemoteDocument.ApplySequences();
 

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Collaboration.UserAgent;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Studio.Client.Sessions;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
 using static Mirilix.Studio.Client.Sessions.SessionEventHandlers;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Studio.Client.Utilities;
@@ -25,7 +26,17 @@ using Mirilix.Studio.Data.ResponseObjects;
 using System.Security.Authentication;
 using System.Timers;
 using Newtonsoft.Json;
-using User = Mirilix.Studio.Data.ResponseObjects.User;
+using User = Mirilix.Studio.Client.SDK.Data.User;
+using CErrorCodes = Mirilix.Studio.Client.Utilities.CErrorCodes;
+using PDF = DradeZa;
+using SessionData = Mirilix.Studio.Data.SessionData;
+using SessionNode = Mirilix.Studio.Client.SDK.Data.SessionNode;
+using HandlerRCommand = Mirilix.Studio.Client.Utilities.HandlerRCommand;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using GroupNode = Mirilix.Studio.Client.SDK.Data.GroupNode;
+using Session = Mirilix.Studio.Client.SDK.Data.Session;
+using Configuration = Mirilix.Studio.Client.SDK.Data.Configuration;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 namespace Mirilix.Studio.Client
 {
@@ -778,12 +789,12 @@ namespace Mirilix.Studio.Client
 
             // The 30000 passed here is a constructor argument of the socket client; it is
             // unrelated to the 30000 return code used for offline.
-            mSocketClient = new SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000, mStudioWebService.AuthenticationHeader);
+            mSocketClient = new SignalRClient(StudioManager.HostnameProvider.SignalRHostname, 30000, mStudioWebService.AuthenticationHeader, CancellationToken.None, new Mirilix.Studio.Client.SDK.StudioLogger(nameof(StudioClient)));
             mSocketClient.Error += signalRError;
             // After SignalR reports a reconnect, a fresh Connect is forced. If that fails, it is
             // handled as a connection problem.
             mSocketClient.Reconnected += ForceSetupSocketConnection;
-            mSocketClient.SignalRSilentDeath += SignalRSilentDeath;
+            mSocketClient.LostSessionConnection += SignalRSilentDeath;
         }
 
         private void RegisterCommands()
@@ -1181,7 +1192,7 @@ namespace Mirilix.Studio.Client
         {
             if (!StudioContainer.Instance.ResolveServerProvider().StudioDisabled)
             {
-                mStudioWebService.GoOnline(GetUserAgent());
+                mStudioWebService.GoOnline();
 
                 // LoggingIn leaves mSignalRConnectionActive unchanged.
                 Mode = StudioClientMode.LoggingInMode;
@@ -1235,7 +1246,7 @@ namespace Mirilix.Studio.Client
             //Set at beginning, so RequestFilter has reference to the necessary strings
             String userAgent = mUserAgentProvider.GetUserAgent();
 
-            mStudioWebService.GoOnline(userAgent);
+            mStudioWebService.GoOnline();
 
             bool successfulSignIn = false;
             try
@@ -1946,22 +1957,22 @@ namespace Mirilix.Studio.Client
 
         public void Chat(string pMessage)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatText, null, pMessage, null);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Chat, null, pMessage, null);
         }
 
         public void ChatMarkups(string pMessage, HashSet<Annotation> pMarkups)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatMarkup, null, pMessage, pMarkups);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Markup, null, pMessage, pMarkups);
         }
 
         public ChatArgs BuildMarkupChatArgs(string pMessage, HashSet<Annotation> pMarkups)
         {
-            return StudioContainer.Instance.BuildChatArgs(CCommands.ChatTypeEnum.ChatMarkup, this.ActiveSession, null, pMessage, pMarkups);
+            return StudioContainer.Instance.BuildChatArgs(CCommands.ChatTypeEnum.Markup, this.ActiveSession, null, pMessage, pMarkups);
         }
 
         public void ChatDocument(string pMessage, string pDocumentID)
         {
-            ChatTextOrMarkup(CCommands.ChatTypeEnum.ChatDocument, pDocumentID, pMessage, null);
+            ChatTextOrMarkup(CCommands.ChatTypeEnum.Document, pDocumentID, pMessage, null);
         }
 
         /// <summary>
@@ -2357,8 +2368,8 @@ namespace Mirilix.Studio.Client
 
             this.ActiveSession.SessionPermissions.SessionUpdated(resp.Permission);
 
-            // A stored RestrictAttendees value of 0 means false; any other value means true.
-            this.ActiveSession.RestrictAttendees = resp.RestrictAttendees == 0 ? false : true;
+            // A stored RestrictAttendees value (the session's Type) of 0 means false; any other value means true.
+            this.ActiveSession.RestrictAttendees = resp.Type == 0 ? false : true;
         }
 
         public void FinalizeSession()
@@ -2787,7 +2798,7 @@ namespace Mirilix.Studio.Client
 
             switch (bootType)
             {
-                case CCommands.AttendeeBootTypeEnum.Finalized:
+                case CCommands.AttendeeBootTypeEnum.Finalize:
                     StudioContainer.Instance.Dialogs.DoMessage(StudioContainer.Instance.Strings.StrSessionHostHasFinalized);
                     break;
                 case CCommands.AttendeeBootTypeEnum.DuplicateLogin:
@@ -3175,7 +3186,7 @@ namespace Mirilix.Studio.Client
 
             MirilixCollaborationResponse resp = StudioWebService.GetProjectSessions(pPublicProjectID);
 
-            foreach (Data.ResponseObjects.Session session in resp.Sessions)
+            foreach (Session session in resp.Sessions)
             {
                 SessionDTO newSession = new SessionDTO();
                 newSession.Name = session.Name;
@@ -3275,7 +3286,7 @@ namespace Mirilix.Studio.Client
             StudioWebService.SendAlert(args);
             foreach (String m in args.ChatMessages)
             {
-                ChatTextOrMarkup(CCommands.ChatTypeEnum.MarkupAlert, null, m, null);
+                ChatTextOrMarkup(CCommands.ChatTypeEnum.Alert, null, m, null);
             }
         }
 
@@ -3284,7 +3295,7 @@ namespace Mirilix.Studio.Client
         /// is recorded with the alert manager first.
         /// </summary>
         private void AlertAttendeeMarkup(IStudioSessionAttendee[] attendees, OrganizationUnit[] groups,
-            IEnumerable<StudioServiceReference.AlertSubject> subjects, string value, string pagePosition, List<string> alertMessages)
+            IEnumerable<Mirilix.Studio.Data.AlertSubject> subjects, string value, string pagePosition, List<string> alertMessages)
         {
             if (ActiveSession == null)
             {
@@ -3404,15 +3415,15 @@ namespace Mirilix.Studio.Client
 
             foreach(var subject in subjects)
             {
-                var subjectData = new List<AlertSubjectData>();
-                subjectData.Add(new AlertSubjectData{Key="DocumentName", Value = subject.Annot.GetDocumentFileName()});
-                subjectData.Add(new AlertSubjectData { Key = "MarkupComment", Value = subject.Annot.GetCommentText() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupStatus", Value = subject.Annot.GetLatestStatusText() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupSpace", Value = subject.Annot.GetSpace() });
-                subjectData.Add(new AlertSubjectData { Key = "MarkupLayer", Value = subject.Annot.GetLayerName() });
-                subjectData.Add(new AlertSubjectData { Key = "PageLabel", Value = subject.Annot.Page.PageLabel() });
-                var newSubject = new StudioServiceReference.AlertSubject { Type = subject.Type, Value = subject.Value, Data = subjectData.ToArray()};
-                List<StudioServiceReference.AlertSubject> sendMe = new List<StudioServiceReference.AlertSubject> { newSubject };
+                var subjectData = new List<Mirilix.Studio.Data.AlertSubjectData>();
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData{Key="DocumentName", Value = subject.Annot.GetDocumentFileName()});
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupComment", Value = subject.Annot.GetCommentText() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupStatus", Value = subject.Annot.GetLatestStatusText() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupSpace", Value = subject.Annot.GetSpace() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "MarkupLayer", Value = subject.Annot.GetLayerName() });
+                subjectData.Add(new Mirilix.Studio.Data.AlertSubjectData { Key = "PageLabel", Value = subject.Annot.Page.PageLabel() });
+                var newSubject = new Mirilix.Studio.Data.AlertSubject { Type = subject.Type, Value = subject.Value, Data = subjectData};
+                List<Mirilix.Studio.Data.AlertSubject> sendMe = new List<Mirilix.Studio.Data.AlertSubject> { newSubject };
                 // A subject is sent only when at least one receiver other than self produced
                 // messages for it.
                 if (alertMessages.ContainsKey(subject.Value))

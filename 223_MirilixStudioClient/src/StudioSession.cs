@@ -15,6 +15,9 @@ using Mirilix.Studio.Client.Sessions;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Remote;
+using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
+using SessionStatus = Mirilix.Studio.Client.SDK.Sessions.StudioSessionInfo.SessionStatus;
+using SessionNode = Mirilix.Studio.Client.SDK.Data.SessionNode;
 
 namespace Mirilix.Studio.Client
 {
@@ -226,7 +229,7 @@ namespace Mirilix.Studio.Client
             m_Expired = pExpired;
             switch (Version)
             {
-                case StudioServerVersions.V1:
+                case StudioServerVersions.Version1_0:
                     // V1 permissions are cached per session and user: a supplied value is saved,
                     // and a missing one is read back from the cache; the loaded value must be
                     // non-null or Value throws.
@@ -240,7 +243,7 @@ namespace Mirilix.Studio.Client
                     }
                     SessionPermissions = new V1SessionPermissions(this, pHostOfSession, pPermissions.Value);
                     break;
-                case StudioServerVersions.V2:
+                case StudioServerVersions.Version2_0:
                     SessionPermissions = new V2SessionPermissions(this, pHostOfSession);
                     break;
             }
@@ -278,7 +281,7 @@ namespace Mirilix.Studio.Client
                     LastConnected = DateTime.UtcNow.Ticks,
                     ExpirationDate = DateTime.UtcNow.AddDays(1000).Ticks,
                     Owner = pHostOfSession ? 1 : 0,
-                    Status = SessionStatus.PendingFullStatus,
+                    Status = (int)SessionStatus.PendingFullStatus,
                     StatusMessage = string.Empty,
                     Version = pVersion
                 });
@@ -300,7 +303,7 @@ namespace Mirilix.Studio.Client
             {
                 // Called when the network is available
                 SessionUploader.StartUploading();
-                SessionAttendees.RefreshSessionAttendeeList(forceUpdate: true);
+                SessionAttendees.RefreshSessionAttendeeList(true);
                 SessionDocuments.GoOnline();
                 SessionHistory.UpdateHistoryToLatest();
             }
@@ -333,7 +336,7 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                SessionDocuments.ShutDown();
+                SessionDocuments.ClearAll();
 
                 // Cancelling the transfer source also cancels the linked TransferCancelToken and
                 // ExitSessionCancelToken.
@@ -341,8 +344,8 @@ namespace Mirilix.Studio.Client
 
                 m_EventHandlers.UnregisterEvents();
 
-                SessionAttendees.ShutDown();
-                SessionHistory.ShutDown();
+                SessionAttendees.Unsubscribe();
+                SessionHistory.Destroy();
                 return true;
             }
             catch (Exception ex)
@@ -451,7 +454,7 @@ namespace Mirilix.Studio.Client
 
                     if (sm.RemoteMarkup != null)
                     {
-                        SessionUploader.UploadMarkupPopup(Markup.Convert(sm.RemoteMarkup.GetData()), pSessionDocument.DocumentID, pPopup.Open,
+                        SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), pSessionDocument.DocumentID, pPopup.Open,
                             pPopup.Rectangle.X, pPopup.Rectangle.Y, pPopup.Rectangle.Width, pPopup.Rectangle.Height);
                     }
                 }
@@ -489,7 +492,7 @@ namespace Mirilix.Studio.Client
 
                         if (sm.RemoteMarkup != null)
                         {
-                            SessionUploader.UploadMarkupPopup(Markup.Convert(sm.RemoteMarkup.GetData()), doc.DocumentID, false,
+                            SessionUploader.UploadMarkupPopup(sm.RemoteMarkup.GetData(), doc.DocumentID, false,
                                 BBRectangleF.Empty.X, BBRectangleF.Empty.Y, BBRectangleF.Empty.Width, BBRectangleF.Empty.Height);
                         }
                     }
@@ -555,9 +558,9 @@ namespace Mirilix.Studio.Client
         private List<AnnotationMarkup> GetRecurisveMarkups(AnnotationMarkup markup)
         {
             var markups = new List<AnnotationMarkup>() { markup };
-            if (markup.GroupChildren != null)
+            if (markup.GetGroupChildren() != null)
             {
-                markups.AddRange(markup.GroupChildren.SelectMany(GetRecurisveMarkups));
+                markups.AddRange(markup.GetGroupChildren().SelectMany(GetRecurisveMarkups));
             }
             return markups;
         }

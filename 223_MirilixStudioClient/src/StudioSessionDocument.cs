@@ -16,6 +16,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using static DradeZa.Remote.StudioRemoteDocument;
+using StudioPathString = Mirilix.Core.Application.ViewModels.Studio.Utils.StudioPathString;
 
 namespace Mirilix.Studio.Client
 {
@@ -68,7 +69,7 @@ namespace Mirilix.Studio.Client
                 switch (TransferStatus)
                 {
                     case TransferStatusEnum.Downloading:
-                    case TransferStatusEnum.UploadCanceled:
+                    case TransferStatusEnum.UploadCancelled:
                     case TransferStatusEnum.UploadFailed:
                     case TransferStatusEnum.Uploading:
                     case TransferStatusEnum.WaitingUpload:
@@ -188,7 +189,7 @@ namespace Mirilix.Studio.Client
             {
                 switch (TransferStatus)
                 {
-                    case TransferStatusEnum.Uploaded:
+                    case TransferStatusEnum.Ready:
                         return true;
                 }
                 return false;
@@ -208,7 +209,7 @@ namespace Mirilix.Studio.Client
                 switch (mDocument.OpenStatus)
                 {
                     case OpenStatusEnum.Opening:
-                    case OpenStatusEnum.Opened:
+                    case OpenStatusEnum.Open:
                         builder.Append(StudioContainer.Instance.Strings.StrOpen);
                         break;
 
@@ -216,7 +217,7 @@ namespace Mirilix.Studio.Client
                         builder.Append(StudioContainer.Instance.Strings.StrClosed);
                         break;
 
-                    case OpenStatusEnum.PasswordFailed:
+                    case OpenStatusEnum.FailedPassword:
                         builder.Append(StudioContainer.Instance.Strings.StrPasswordFailed);
                         break;
                 }
@@ -227,13 +228,13 @@ namespace Mirilix.Studio.Client
                 {
                     #region Tell user we canceled
 
-                    case TransferStatusEnum.DownloadCanceled:
+                    case TransferStatusEnum.DownloadCancelled:
                         builder.Append(StudioContainer.Instance.Strings.StrDownloadCanceled);
                         break;
                     case TransferStatusEnum.DownloadFailed:
                         builder.Append(StudioContainer.Instance.Strings.StrDownloadFailed);
                         break;
-                    case TransferStatusEnum.Waiting:
+                    case TransferStatusEnum.WaitingDownload:
                         builder.Append(StudioContainer.Instance.Strings.StrWaitingDownload);
                         break;
 
@@ -269,7 +270,7 @@ namespace Mirilix.Studio.Client
 
 
                     #region Tell user we canceled
-                    case TransferStatusEnum.UploadCanceled:
+                    case TransferStatusEnum.UploadCancelled:
                         builder.Append(StudioContainer.Instance.Strings.StrUploadCanceled);
                         break;
                     case TransferStatusEnum.UploadFailed:
@@ -283,7 +284,7 @@ namespace Mirilix.Studio.Client
                         break;
                     #endregion //Tell user we canceled
 
-                    case TransferStatusEnum.Uploaded:
+                    case TransferStatusEnum.Ready:
                         builder.Append(StudioContainer.Instance.Strings.StrReady);
                         break;
                 }
@@ -355,7 +356,7 @@ namespace Mirilix.Studio.Client
 
             // The document is removed from the list before any files are touched, so other code
             // stops seeing it even if a later step fails.
-            SessionDocuments.Remove(this);
+            SessionDocuments.RemoveFromList(this);
 
             foreach (IStudioSessionMarkup Markup in SessionMarkups)
             {
@@ -514,7 +515,7 @@ namespace Mirilix.Studio.Client
                 // This first check runs without the semaphore, so a document that is already open
                 // returns at once. The check is repeated after Wait because another caller may
                 // have opened it while this one was waiting.
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open)
                 {
                     return true;
                 }
@@ -524,7 +525,7 @@ namespace Mirilix.Studio.Client
                 semaphoreAcquired = true;
 
                 // This document might already be open on explicit open
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open)
                 {
                     return true;
                 }
@@ -554,7 +555,7 @@ namespace Mirilix.Studio.Client
 
                 // 3D markup views are turned on only for StudioDatabaseVersion sessions, which
                 // matches the rule in UpdatePermissions.
-                mDocument.Enable3DMarkupViews = SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion;
+                mDocument.Enable3DMarkupViews = SessionDocuments.Session.Version == StudioServerVersions.Version2_0;
 
                 // Only open the document without activating it if we need to follow, otherwise fully activate it.
                 mDocument.OpenDocument(StudioContainer.Instance.GetInvoker(), mLocalFileName, !followWhenOpened, () =>
@@ -591,7 +592,7 @@ namespace Mirilix.Studio.Client
 
                 // Returns true only if OpenDocument actually reached Opened. Any other status is a
                 // failure, and the finally block resets Opening to Closed.
-                return mDocument.OpenStatus == OpenStatusEnum.Opened;
+                return mDocument.OpenStatus == OpenStatusEnum.Open;
             }
             finally
             {
@@ -627,7 +628,7 @@ namespace Mirilix.Studio.Client
                 }
 
                 //we are already open, no need to download. 
-                if (mDocument.OpenStatus == OpenStatusEnum.Opened || mDocument.TransferStatus == TransferStatusEnum.Downloading)
+                if (mDocument.OpenStatus == OpenStatusEnum.Open || mDocument.TransferStatus == TransferStatusEnum.Downloading)
                 {
                     return false;
                 }
@@ -687,7 +688,7 @@ namespace Mirilix.Studio.Client
             catch (OperationCanceledException)
             {
                 // Download canceled, not an error state necessarily
-                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCanceled;
+                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.DownloadCancelled;
                 mDocument.OpenStatus = OpenStatusEnum.Closed;
                 return false;
             }
@@ -711,7 +712,7 @@ namespace Mirilix.Studio.Client
                 // StatusString shows it as waiting to download.
                 if (e.ErrorCode == 30000)
                 {
-                    mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Waiting;
+                    mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.WaitingDownload;
                     mDocument.OpenStatus = OpenStatusEnum.Closed;
                     return false;
                 }
@@ -764,7 +765,7 @@ namespace Mirilix.Studio.Client
                     // We will need to download markups if they are out of sync and the markup cache is invalidated
                     pCancellationToken.ThrowIfCancellationRequested();
 
-                    if (SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion)
+                    if (SessionDocuments.Session.Version == StudioServerVersions.Version2_0)
                     {
                         DownloadProgress = StudioSessionDocument.DownloadingStage.SessionViews;
                         // On the initial join this receives false. When this is a later refresh it
@@ -776,7 +777,7 @@ namespace Mirilix.Studio.Client
 
                     // Always attempt to get the sequence set of the document
                     DownloadProgress = StudioSessionDocument.DownloadingStage.Sequences;
-                    mSessionSequences.Download();
+                    mSessionSequences.DownloadSequences();
 
                     pCancellationToken.ThrowIfCancellationRequested();
 
@@ -794,7 +795,7 @@ namespace Mirilix.Studio.Client
 
                 // Uploaded is the status IsLocal and StatusString treat as ready. It is set only
                 // after every piece of dynamic content has arrived without cancellation.
-                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Uploaded;
+                mDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Ready;
                 if (Document != null)
                     StudioEventPublisher.Instance.RaiseSessionDownloadDynamicContentCompleted(new SessionDownloadDynamicContentCompletedEventArgs(Document));
             }
@@ -818,13 +819,13 @@ namespace Mirilix.Studio.Client
 
         public void OnDocClose()
         {
-            mSessionMarkups.OnDocClose();
+            mSessionMarkups.ReleaseSessionMarkups();
         }
 
         public void OnDocClosed()
         {
             mDocument.OpenStatus = OpenStatusEnum.Closed;
-            mSessionMarkups.OnDocClosed();
+            mSessionMarkups.Close();
         }
 
         #endregion //Markup Callbacks
@@ -880,10 +881,10 @@ namespace Mirilix.Studio.Client
             mDocument.UpdatePermissions(pPermissions);
             switch (SessionDocuments.Session.Version)
             {
-                case StudioServerVersions.StudioVersion:
+                case StudioServerVersions.Version1_0:
                     mDocument.Enable3DMarkupViews = false;
                     break;
-                case StudioServerVersions.StudioDatabaseVersion:
+                case StudioServerVersions.Version2_0:
                     mDocument.Enable3DMarkupViews = true;
                     break;
             }
@@ -1249,7 +1250,7 @@ namespace Mirilix.Studio.Client
                 pCancellationToken.ThrowIfCancellationRequested();
 
                 //only non-live versions have views
-                if (SessionDocuments.Session.Version == StudioServerVersions.StudioDatabaseVersion)
+                if (SessionDocuments.Session.Version == StudioServerVersions.Version2_0)
                 {
                     DownloadProgress = StudioSessionDocument.DownloadingStage.SessionViews;
                     mSessionView.Download(!pInitialJoin);
@@ -1259,7 +1260,7 @@ namespace Mirilix.Studio.Client
 
                 // Always attempt to get the sequence set of the document
                 DownloadProgress = StudioSessionDocument.DownloadingStage.Sequences;
-                mSessionSequences.Download();
+                mSessionSequences.DownloadSequences();
 
                 pCancellationToken.ThrowIfCancellationRequested();
 

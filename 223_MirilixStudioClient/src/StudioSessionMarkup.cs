@@ -7,6 +7,7 @@ namespace Mirilix.Studio.Client
     using System.Text;
     using DradeZa.Remote;
     using DradeZa.Util;
+    using MirilixCollaborationResponse = Mirilix.Studio.Client.SDK.Data.MirilixCollaborationResponse;
 
     /// <summary>
     /// Client-side wrapper around one StudioRemoteMarkup: writes its data to the local cache,
@@ -40,15 +41,15 @@ namespace Mirilix.Studio.Client
             get { return api.SessionDocument; }
         }
 
-        public StudioSessionMarkup(SessionMarkups pSessionMarkups, StudioRemoteDocument pRemoteDocument, Markup pData)
+        public StudioSessionMarkup(SessionMarkups pSessionMarkups, StudioRemoteDocument pRemoteDocument, Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
             api = pSessionMarkups;
             // The remote markup is keyed by document, session and server URL, so the same MarkupID
             // in another session or server gets a separate cache entry.
-            _studioRemoteMarkup = new StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, StudioContainer.Instance.ResolveServerProvider().URL, pData.Convert());
+            _studioRemoteMarkup = new StudioRemoteMarkup(pRemoteDocument.DocumentID, pSessionMarkups.SessionDocument.SessionDocuments.Session.SessionID, StudioContainer.Instance.ResolveServerProvider().URL, pData);
             // Registers this wrapper with the owning SessionMarkups under MarkupID, so MarkupID
             // must already be set from pData at this point.
-            api.AddTracking(MarkupID, this);
+            api.AddWaiting(MarkupID, this);
         }
 
         public string GetPopupString()
@@ -56,16 +57,16 @@ namespace Mirilix.Studio.Client
             return (_studioRemoteMarkup).GetPopupString();
         }
 
-        public void UpdateExceptResources(Markup pData)
+        public void UpdateExceptResources(Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
-            (_studioRemoteMarkup).Update(pData.Convert());
+            (_studioRemoteMarkup).Update(pData);
         }
 
         /// <summary>
         /// Unlike UpdateExceptResources, this also fetches resources whenever the updated data
         /// lists at least one, which makes a server call.
         /// </summary>
-        public void Update(Markup pData)
+        public void Update(Mirilix.Studio.Data.ResponseObjects.Markup pData)
         {
             UpdateExceptResources(pData);
 
@@ -75,9 +76,9 @@ namespace Mirilix.Studio.Client
             }
         }
 
-        public Markup GetData()
+        public Mirilix.Studio.Data.ResponseObjects.Markup GetData()
         {
-            return Markup.Convert(_studioRemoteMarkup.GetData());
+            return _studioRemoteMarkup.GetData();
         }
 
         public void UpdatePopup(string pPopup)
@@ -110,19 +111,19 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING) &&
+                if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading) &&
                         !session.ExitSessionCancelToken.IsCancellationRequested)
                 {
                     // Status is set before the lock is taken, so a second caller that arrives now
                     // sees TRANSFERRING and returns instead of queuing on the lock.
-                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
                     lock (this._studioRemoteMarkup)
                     {
                         // Null data leaves Status at ERRORED and returns before the cache file is
                         // created, so any older file stays in place.
                         if (markupData == null)
                         {
-                            this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                            this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                             return;
                         }
                         bool complete = false;
@@ -133,7 +134,7 @@ namespace Mirilix.Studio.Client
                             try
                             {
                                 stream.Write(markupData, 0, markupData.Length);
-                                _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                 complete = true;
                             }
                             finally
@@ -153,13 +154,13 @@ namespace Mirilix.Studio.Client
                     }
                     // This also runs when the session was cancelled after the check; it resets
                     // Status from TRANSFERRING so later calls are not blocked.
-                    _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                    _studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                 }
             }
             catch (Exception ex) //FB156178
             {
                 PDFUtil.Report.Err(ex);
-                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
             }
         }
 
@@ -186,10 +187,10 @@ namespace Mirilix.Studio.Client
                 {
                     byte[] markupData = null;
 
-                    if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING)
+                    if ((this._studioRemoteMarkup.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading)
                         && !session.ExitSessionCancelToken.IsCancellationRequested)
                     {
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
                         lock (this._studioRemoteMarkup)
                         {
                             bool complete = false;
@@ -204,11 +205,11 @@ namespace Mirilix.Studio.Client
                                     // empty file because complete is still false.
                                     if (markupData == null)
                                     {
-                                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                                         return;
                                     }
                                     stream.Write(markupData, 0, markupData.Length);
-                                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                     complete = true;
                                 }
                                 finally
@@ -227,13 +228,13 @@ namespace Mirilix.Studio.Client
 
                         // Reached only on success; early returns and exceptions leave Status as
                         // ERRORED.
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                     }
                 }
                 catch (Exception ex) //FB155814
                 {
                     PDFUtil.Report.Err(ex);
-                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                    this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                 }
             }
         }
@@ -252,7 +253,7 @@ namespace Mirilix.Studio.Client
                     FileInfo fi = new FileInfo(remoteFileName);
                     if ((fi.Length == this._studioRemoteMarkup.Size) && this.ckValid())
                     {
-                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                        this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                         return false;
                     }
                     File.Delete(remoteFileName);
@@ -284,7 +285,7 @@ namespace Mirilix.Studio.Client
         /// Downloads all resources for a markup as identified by the given collection of resources.
         /// </summary>
         /// <param name="rtn"></param>
-        public bool DownloadResources(IEnumerable<MarkupResource> rtn)
+        public bool DownloadResources(IEnumerable<Mirilix.Studio.Data.ResponseObjects.MarkupResource> rtn)
         {
             try
             {
@@ -301,7 +302,7 @@ namespace Mirilix.Studio.Client
                     if (rtn == null)
                     {
                         // Get all Markup Resources for this Markup
-                        Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse resp = webServices.GetMarkupResources(_studioRemoteMarkup.MarkupID);
+                        MirilixCollaborationResponse resp = webServices.GetMarkupResources(_studioRemoteMarkup.MarkupID);
                         if (resp != null)
                         {
                             // Select is lazy, and rtn is enumerated several times below, so each
@@ -325,11 +326,11 @@ namespace Mirilix.Studio.Client
                     var downloadedFiles = new HashSet<string>();
 
                     List<StudioRemoteMarkupResource> remoteMarkResources = rtn.Select(resource => new StudioRemoteMarkupResource
-                        (RemoteMarkup, serverURL, session.SessionID, resource.Convert())).ToList();
+                        (RemoteMarkup, serverURL, session.SessionID, resource)).ToList();
                     // Negative ResourceIDs are never downloaded, and DownloadRequired leaves out
                     // resources whose cached copy is already valid.
                     List< StudioRemoteMarkupResource > filteredMarkResources = remoteMarkResources.Where(a => a.ResourceID >= 0 && a.DownloadRequired()).ToList();
-                    var retMarkupResources = webServices.DownloadMarkupResourceBatch(api.SessionDocument.DocumentID, filteredMarkResources.Select(a => a.ResourceID).ToList());
+                    var retMarkupResources = webServices.DownloadMarkupResourceBatch(api.SessionDocument.DocumentID, filteredMarkResources.Select(a => (long)a.ResourceID).ToList());
 
                     foreach (var result in retMarkupResources)
                     {
@@ -401,10 +402,10 @@ namespace Mirilix.Studio.Client
 
             try
             {
-                if ((pRemoteMarkupRes.Status != StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING)
+                if ((pRemoteMarkupRes.Status != StudioRemoteMarkup.MarkupStatusEnum.Downloading)
                     && !session.ExitSessionCancelToken.IsCancellationRequested)
                 {
-                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_TRANSFERRING;
+                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.Downloading;
 
                     byte[] markupResourceData = null;
 
@@ -417,7 +418,7 @@ namespace Mirilix.Studio.Client
                             // size on disk, so progress matches the real download total.
                             if (!pRemoteMarkupRes.DownloadRequired()) //if no download required on cache file.  validate CRC case FB:109194
                             {
-                                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                                this._studioRemoteMarkup.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
                                 if (StudioContainer.Instance.ResourceProgressEnabled)
                                 {
                                     FileInfo fi = new FileInfo(fileName);
@@ -431,7 +432,7 @@ namespace Mirilix.Studio.Client
                         markupResourceData = webServices.DownloadMarkupResource(session.SessionID, _studioRemoteMarkup.MarkupID, pRemoteMarkupRes.ResourceID);
                         if (markupResourceData == null)
                         {
-                            pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                            pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
                             return false;
                         }
 
@@ -449,7 +450,7 @@ namespace Mirilix.Studio.Client
                         StudioEventPublisher.Instance.Publish(new SessionDownloadResourceProgressUpdatedEventArgs(_studioRemoteMarkup.MarkupID, progress));
                     }
 
-                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_OK;
+                    pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.Ready;
 
                     return true;
                 }
@@ -459,7 +460,7 @@ namespace Mirilix.Studio.Client
             catch (Exception ex)
             {
                 PDFUtil.Report.Err(ex);
-                pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.MKST_ERRORED;
+                pRemoteMarkupRes.Status = StudioRemoteMarkup.MarkupStatusEnum.DownloadFailed;
             }
 
             return false;

@@ -113,11 +113,11 @@ namespace Mirilix.Studio.Client
                     if (upLoadOp.Upload(tempFileStream, crc, tempFileStream.Length, CancelToken) && upLoadOp.DocumentID > 0)
                     {
                         pDocument.DocumentID = upLoadOp.DocumentID;
-                        pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Uploaded;
+                        pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Ready;
 
                         return true;
                     }
-					pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Pending;
+					pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
 	                return false;
                 }
             }
@@ -142,7 +142,7 @@ namespace Mirilix.Studio.Client
             {
                 // Cancelling puts the document back in Pending so a later run uploads it again,
                 // then lets the cancellation reach the caller.
-                pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.Pending;
+                pDocument.TransferStatus = StudioRemoteDocument.TransferStatusEnum.UploadRequired;
                 throw;
             }
             catch (Mirilix.Core.Utilities.Collaboration.StudioException ex)
@@ -153,7 +153,7 @@ namespace Mirilix.Studio.Client
                 {
                     //Remove from document list if a duplicate document is detected
                     var sessionDocuments = pDocument.SessionDocuments;
-                    sessionDocuments.RemoveSessionDocument(pDocument);
+                    sessionDocuments.RemoveFromList(pDocument);
                     StudioContainer.Instance.Dialogs.DoErrorMessage(string.Format(StudioContainer.Instance.Strings.StrFileAlreadyExistsCanNotAdd, pDocument.FileName));
                     // Returning true means a duplicate does not fail the batch, because it has
                     // already been removed from the session.
@@ -176,7 +176,7 @@ namespace Mirilix.Studio.Client
 
             if (Session.StorageLocation == StorageLocationType.AmazonS3Cloud)
                 uploadOp = new AmazonS3SessionFileUploadOperation(Session.StudioWebService, Session.SessionID, filename, sourcePath, 60, 86400, 500);
-            else if (Session.StorageLocation == StorageLocationType.Database)
+            else if (Session.StorageLocation == StorageLocationType.StudioServerDB)
                 uploadOp = new StudioDBSessionFileUploadOperation(Session.SessionID, filename, sourcePath, Session.StudioWebService, CancelToken);
 
             return uploadOp;
