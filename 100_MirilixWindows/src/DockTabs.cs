@@ -52,6 +52,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab LoadBookmarks(string pKey, string pText)
+        {
+            // The bookmarks tab takes the program's extender: adding, deleting, renaming, dragging
+            // and the actions and properties of bookmarks.
+            DockTabBookmarksEx extender = new DockTabBookmarksEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected override DockTab LoadThumbnails(string pKey, string pText)
         {
             // The thumbnails tab takes the program's extender: its page drag and drop, paste and

@@ -7,24 +7,29 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
+using Mirilix.Framework;
 using Mirilix.Framework.Tabs;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Outlines;
 using DradeZa.Security;
-using Mirilix.Utilities.GTools;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Utilities.GArrays;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Windows.Dialogs.Bookmarks;
-using Mirilix.Windows.Forms.GControls;
 using Mirilix.Windows.Properties;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Core.Localization;
+using Mirilix.Core.Utilities.GUI;
+using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
 namespace Mirilix.Windows.Tabs
 {
+    using static Mirilix.Framework.Redline;
+    using Redline = Mirilix.Framework.Redline;
+
     public class DockTabBookmarksEx : ADockTabExtender, IDockTabBookmarksExtender
     {
         private ToolStripButton mSaveNodesExpansionToolStripButton;
@@ -158,12 +163,12 @@ namespace Mirilix.Windows.Tabs
             DockTabBookmarks dtb = this.DockTabBookmarks;
             Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip toolStrip = dtb.BuildToolStrip();
 
-            this.mSaveNodesExpansionToolStripButton = new ToolStripButton(Resources.bookmarks_save);
+            this.mSaveNodesExpansionToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksSave);
             this.mSaveNodesExpansionToolStripButton.ToolTipText = Resources.StrSaveCollapseState;
             this.mSaveNodesExpansionToolStripButton.Click += new EventHandler(this.SaveNodesExpansionToolStripButton_Click);
             ToolStripButton sortTreeToolStripButton = (ToolStripButton)
             Core.FeatureManager["Document.CreateBookmarks"].BuildToolbarButton();
-            this.mAddBookmarkToolStripSplitButton = new NorraReltripSplitButton(Resources.bookmarks_add);
+            this.mAddBookmarkToolStripSplitButton = new NorraReltripSplitButton(BBTheme.Theme.Images.BookmarksAdd);
             this.mAddBookmarkToolStripSplitButton.ButtonClick += new EventHandler(this.AddBookmarkToolStripSplitButton_ButtonClick);
             this.mAddBeforeToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddBefore);
             this.mAddBeforeToolStripMenuItem.Click += new EventHandler(this.AddBeforeToolStripMenuItem_Click);
@@ -174,16 +179,16 @@ namespace Mirilix.Windows.Tabs
             this.mAddBookmarkToolStripSplitButton.DropDownItems.AddRange(new ToolStripItem[] {
             this.mAddBeforeToolStripMenuItem,this.mAddAfterToolStripMenuItem,this.mAddChildToolStripMenuItem});
             this.mAddBookmarkToolStripSplitButton.DropDownOpening += new EventHandler(this.AddBookmarkToolStripSplitButton_DropDownOpening);
-            this.mDeleteBookmarkToolStripButton = new ToolStripButton(Resources.bookmarks_delete);
+            this.mDeleteBookmarkToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksRemove);
             this.mDeleteBookmarkToolStripButton.ToolTipText = Resources.StrDelete;
             this.mDeleteBookmarkToolStripButton.Click += new EventHandler(this.DeleteBookmarkToolStripButton_Click);
-            this.mBookmarkActionsToolStripButton = new ToolStripButton(Resources.actions);
+            this.mBookmarkActionsToolStripButton = new ToolStripButton(BBTheme.Theme.Images.Actions);
             this.mBookmarkActionsToolStripButton.ToolTipText = Resources.StrAction;
             this.mBookmarkActionsToolStripButton.Click += new EventHandler(this.BookmarkActionsToolStripButton_Click);
             this.mBookmarkPropertiesToolStripButton = new ToolStripButton(Resources.properties);
             this.mBookmarkPropertiesToolStripButton.ToolTipText = Resources.StrProperties;
             this.mBookmarkPropertiesToolStripButton.Click += new EventHandler(this.BookmarkPropertiesToolStripButton_Click);
-            this.mBookmarkAuditToolStripButton = new ToolStripButton(Resources.bookmarks_audit);
+            this.mBookmarkAuditToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksAudit);
             this.mBookmarkAuditToolStripButton.ToolTipText = Resources.StrAuditBookmarks;
             this.mBookmarkAuditToolStripButton.Click += new EventHandler(this.AuditBookmarkToolStripButton_Click);
 
@@ -213,11 +218,11 @@ namespace Mirilix.Windows.Tabs
                 dtb.DoAction();} );
             this.mActionsSetToCurrentViewToolStripMenuItem = new ToolStripMenuItem(
                 Resources.StrSetToCurrentView,
-                Resources.actions);
+                BBTheme.Theme.Images.Actions);
             this.mActionsSetToCurrentViewToolStripMenuItem.Click += new EventHandler(this.BookmarkToCurrentView_Click);
             this.mAdvancedAddBookmarkToolStripMenuItem = new ToolStripMenuItem(
                 Resources.StrAdd,
-                Resources.bookmarks_add);
+                BBTheme.Theme.Images.BookmarksAdd);
             this.mAdvancedAddBeforeToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddBefore);
             this.mAdvancedAddBeforeToolStripMenuItem.Click += new EventHandler(this.AddBeforeToolStripMenuItem_Click);
             this.mAdvancedAddAfterToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddAfter);
@@ -228,13 +233,13 @@ namespace Mirilix.Windows.Tabs
             this.mAdvancedAddBeforeToolStripMenuItem,this.mAdvancedAddAfterToolStripMenuItem,this.mAdvancedAddChildToolStripMenuItem});
             this.mAdvancedDeleteToolStripMenuItem = new ToolStripMenuItem(
                 Resources.StrDelete,
-                Resources.bookmarks_delete);
+                BBTheme.Theme.Images.BookmarksRemove);
             this.mAdvancedDeleteToolStripMenuItem.Click += new EventHandler(this.DeleteBookmarkToolStripButton_Click);
             this.mAdvancedRenameToolStripMenuItem = new ToolStripMenuItem(Resources.StrRename);
             this.mAdvancedRenameToolStripMenuItem.Click += new EventHandler(this.AdvancedRename_Click);
             this.mAdvancedActionsToolStripMenuItem = new ToolStripMenuItem(
                 Resources.StrAction,
-                Resources.actions);
+                BBTheme.Theme.Images.Actions);
             this.mAdvancedActionsToolStripMenuItem.Click += new EventHandler(this.BookmarkActionsToolStripButton_Click);
             this.mAdvancedPropertiesToolStripMenuItem = new ToolStripMenuItem(
                 Resources.StrProperties,
@@ -275,7 +280,7 @@ namespace Mirilix.Windows.Tabs
             {
                 // The transaction opened here is always closed in the finally block, even if
                 // writing a count throws.
-                document.TransactionStart(Resources.StrSaveCollapseState, DocTransRebuildEnum.cDocTransAddRemove, null);
+                document.TransactionStart(Resources.StrSaveCollapseState, DocTransRebuildEnum.Bookmarks, null);
 
                 int nSaveCount = 0;
                 foreach (TLNode node in dtb.TLView.Nodes)
@@ -376,7 +381,7 @@ namespace Mirilix.Windows.Tabs
                 TLNode tlNewNode = null;
                 try
                 {
-                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.cDocTransAddRemove, null);
+                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.Bookmarks, null);
                     Page page = dc.ActivePage;
                     AAction action = dc.GenerateActionForCurrentView();
 
@@ -483,7 +488,7 @@ namespace Mirilix.Windows.Tabs
                 TLNode tlNewNode = null;
                 try
                 {
-                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.cDocTransAddRemove, null);
+                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.Bookmarks, null);
 
                     if (tlNode == null)
                     {
@@ -573,7 +578,7 @@ namespace Mirilix.Windows.Tabs
                 Document document = Core.ActiveDocument;
                 try
                 {
-                    document.TransactionStart(Resources.StrDeleteBookmarks, DocTransRebuildEnum.cDocTransAddRemove, null);
+                    document.TransactionStart(Resources.StrDeleteBookmarks, DocTransRebuildEnum.Bookmarks, null);
 
                     foreach (TLNode tlNode in lstNodesToRemove)
                     {
@@ -664,7 +669,7 @@ namespace Mirilix.Windows.Tabs
                 Document document = Core.ActiveDocument;
                 try
                 {
-                    document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.cDocTransAddRemove, null);
+                    document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
 
                     // The first selected item gets the generated action object itself. Every other
                     // selected item gets a copy through CopyAction, so no two items share one
@@ -722,7 +727,7 @@ namespace Mirilix.Windows.Tabs
         {
             bool bImageUpdated = false;
             DockTabBookmarks dtb = this.DockTabBookmarks;
-            CoreInteractionLockMgr coreILockMgr = Core.InputManager;
+            Mirilix.Framework.View.Input.InputManager coreILockMgr = Core.InputManager;
             // If the input manager will not return to its default interaction, the dialog is not
             // shown.
             if (!coreILockMgr.SetDefaultInteractionAndClearInputFlags())
@@ -742,7 +747,7 @@ namespace Mirilix.Windows.Tabs
                     bool bCompletedTransaction = false;
                     try
                     {
-                        document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.cDocTransAddRemove, null);
+                        document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
 
                         OutlineItem outlineItem = lstSelectedNodes[0].Tag as OutlineItem;
                         AAction actionOld = null;
@@ -753,7 +758,7 @@ namespace Mirilix.Windows.Tabs
                             actionOld = outlineItem.Action;
                         }
 
-                        AAction action = DialogActions.GetAction(document, actionOld); //get the action from the common action dialog
+                        AAction action = ActionsViewModel.GetAction(document, actionOld, Core); //get the action from the common action dialog
                         if (action != null)
                         {
                             outlineItem.Action = action;
@@ -823,7 +828,7 @@ namespace Mirilix.Windows.Tabs
 
         private void AdvancedProperties()
         {
-            CoreInteractionLockMgr coreILockMgr = Core.InputManager;
+            Mirilix.Framework.View.Input.InputManager coreILockMgr = Core.InputManager;
             if (!coreILockMgr.SetDefaultInteractionAndClearInputFlags())
             {
                 return;
@@ -839,31 +844,31 @@ namespace Mirilix.Windows.Tabs
                     lstOutlineItems.Add(tlNode.Tag as OutlineItem);
                 }
                 DockTabBookmarks.TLSubItemBookmark tlSubItem;
-                DialogBookmarkProperties bookmarkProps = new DialogBookmarkProperties(lstOutlineItems);
-                if (bookmarkProps.ShowDialog(Core.ParentWindow) == DialogResult.OK)
+                IBookmarkPropertiesViewModel bookmarkProps = BookmarkPropertiesViewModelBuilder.BuildBookmarkPropertiesViewModel(lstOutlineItems);
+                if (bookmarkProps.DialogService.ShowModal(bookmarkProps, Core.ParentWindow) == BBDialogResult.OK)
                 {
                     Document document = Core.ActiveDocument;
                     try
                     {
                         document.TransactionStart(Resources.StrEditBookmarkProperties,
-                            DocTransRebuildEnum.cDocTransAddRemove, null);
+                            DocTransRebuildEnum.Bookmarks, null);
 
                         // Only the properties the dialog reports as set are written. This lets one
                         // dialog edit many bookmarks without overwriting the fields the user left
                         // alone.
                         foreach (OutlineItem oi in lstOutlineItems)
                         {
-                            if (bookmarkProps.ColorSet)
+                            if (bookmarkProps.IsColorSet)
                             {
-                                oi.Color = WinExtentions.ToBBColor(bookmarkProps.Color);
+                                oi.Color = bookmarkProps.Color;
                             }
-                            if (bookmarkProps.FlagsSet)
+                            if (bookmarkProps.AreFlagsSet)
                             {
-                                oi.Flags = bookmarkProps.Flags;
+                                oi.Flags = OutlineItemFlagEnuHelper.BuildFlags(bookmarkProps.IsBold, bookmarkProps.IsItalic);
                             }
-                            if (bookmarkProps.TitleSet)
+                            if (bookmarkProps.IsTitleSet)
                             {
-                                oi.Title = bookmarkProps.Title;
+                                oi.Title = bookmarkProps.BookmarkTitle;
                             }
                         }
                     }
@@ -926,7 +931,7 @@ namespace Mirilix.Windows.Tabs
 
             // When no links are broken, the message shows the "no" resource string in place of a
             // count.
-            Core.DoWarningMessage(String.Format(Resources.WarnStrBrokenBookmarks, (nBrokenCount > 0) ? nBrokenCount.ToString() : Resources.StrNoAlternateMeaning));
+            Core.DoWarningMessage(String.Format(CoreLoc.Translated.WarnStrBrokenBookmarks, (nBrokenCount > 0) ? nBrokenCount.ToString() : Resources.StrNoAlternateMeaning));
         }
 
         /// <summary>
@@ -1115,7 +1120,7 @@ namespace Mirilix.Windows.Tabs
                         try
                         {
                             document.TransactionStart(Resources.StrEditBookmarkText,
-                                DocTransRebuildEnum.cDocTransAddRemove, null);
+                                DocTransRebuildEnum.Bookmarks, null);
 
                             oi.Title = m_oTextBoxPhantom.Text;
                             ((TLSubItemTextbox)tlSubItem).Text = m_oTextBoxPhantom.Text;
@@ -1201,17 +1206,17 @@ namespace Mirilix.Windows.Tabs
                     lstNodesToSelect.AddRange(lstNodes);
 
                     // Assume lstNodes.Count > 0.
-                    if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone)
+                    if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None)
                     {
                         try
                         {
                             activeDocument.TransactionStart(Resources.StrReorderBookmarks,
-                                DocTransRebuildEnum.cDocTransAddRemove, null);
+                                DocTransRebuildEnum.Bookmarks, null);
 
                             // Use target to make roots.
                             switch (tlSubItemTarget.DragTarget)
                             {
-                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cBefore:
+                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Phantom:
                                 {
                                     OutlineItem outlineItemLast = outlineItemTarget;
                                     List<OutlineItem> newOutlineItems = new List<OutlineItem>();
@@ -1268,7 +1273,7 @@ namespace Mirilix.Windows.Tabs
                                 }
                                     break;
 
-                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cChild:
+                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Child:
                                     // Dropping a single node onto its own parent, when it is
                                     // already that parent's first child, is a no-op and is
                                     // skipped.
@@ -1368,7 +1373,7 @@ namespace Mirilix.Windows.Tabs
                                     }
                                     break;
 
-                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cAfter:
+                                case DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Sibling:
                                     // A single node dropped after the sibling it already follows
                                     // would not move, so nothing is done.
                                     if (lstNodes.Count == 1 && tlNodeTarget.Parent != null)
@@ -1468,7 +1473,7 @@ namespace Mirilix.Windows.Tabs
                             }
                         }
 
-                        tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone;
+                        tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None;
                         Core.RefreshDisplay();
                         RefreshDisplay();
 
@@ -1527,9 +1532,9 @@ namespace Mirilix.Windows.Tabs
             if (_oDragNode != null)
             {
                 DockTabBookmarks.TLSubItemBookmark tlSubItemTarget = _oDragNode.GetSubItem(0) as DockTabBookmarks.TLSubItemBookmark;
-                if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone)
+                if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None)
                 {
-                    tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone;
+                    tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None;
                     DockTabBookmarks.TLView.Invalidate();
                 }
             }
@@ -1556,9 +1561,9 @@ namespace Mirilix.Windows.Tabs
                     {
                         _oExpandTimer.Enabled = false;
                         tlSubItemTarget = _oDragNode.GetSubItem(0) as DockTabBookmarks.TLSubItemBookmark;
-                        if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone)
+                        if (tlSubItemTarget.DragTarget != DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None)
                         {
-                            tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone;
+                            tlSubItemTarget.DragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None;
                             bInvalidate = true; // Actually refresh.
                         }
                     }
@@ -1614,22 +1619,22 @@ namespace Mirilix.Windows.Tabs
 
                     _oDragNode = oTLNode;
 
-                    DockTabBookmarks.TLSubItemBookmark.DragTargetEnum eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cNone;
+                    DockTabBookmarks.TLSubItemBookmark.DragTargetEnum eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.None;
                     // Prevent children from becoming root nodes.
                     if (bRootNode)
                     {
-                        eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cBefore;
+                        eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Phantom;
                     }
-                    else if (nodePos == Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.cAfter)
+                    else if (nodePos == Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.DeadZone)
                     {
-                        eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cAfter;
+                        eDragTarget = DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Sibling;
                     }
                     else
                     {
                         Rectangle rect = tlSubItemTarget.Rectangle;
                         // If the pointer is right of the label's left edge, the drop makes a
                         // child. Otherwise the drop goes after the node.
-                        eDragTarget = (rect.X < pt.X) ? DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cChild : DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.cAfter;
+                        eDragTarget = (rect.X < pt.X) ? DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Child : DockTabBookmarks.TLSubItemBookmark.DragTargetEnum.Sibling;
                     }
 
                     if (tlSubItemTarget.DragTarget != eDragTarget)
@@ -1712,7 +1717,7 @@ namespace Mirilix.Windows.Tabs
         private TLNode newTLNodeFromPoint(TLNode oTLNode, Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum nodePos)
         {
             DockTabBookmarks dtb = this.DockTabBookmarks;
-            if (nodePos == Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.cAfter)
+            if (nodePos == Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.DeadZone)
             {
                 int nNodeCount = dtb.TLView.Nodes.Count;
                 if (nNodeCount == 0)
@@ -1730,9 +1735,9 @@ namespace Mirilix.Windows.Tabs
                 switch (nodePos)
                 {
                     // This returns the previous node as the insertion target instead.
-                    case Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.cBefore:
+                    case Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.FirstHalf:
                         return oTLNode.PrevNode;
-                    case Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.cAbove:
+                    case Mirilix.Utilities.GUI.TreeListView.TLView.MouseNodePositionEnum.LastHalf:
                         return oTLNode;
                     default:
                         return null;
