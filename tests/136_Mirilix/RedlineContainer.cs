@@ -133,7 +133,8 @@ namespace Mirilix.Tests.Framework
             return ctx != null && ctx.Document == pDoc ? new List<DocumentContext> { ctx } : new List<DocumentContext>();
         }
 
-        public List<DocumentContext> GetInactiveDocumentContexts(Document pDoc) { return null; }
+        // The host shows one document at a time: a loaded document has no inactive contexts.
+        public List<DocumentContext> GetInactiveDocumentContexts(Document pDoc) { return new List<DocumentContext>(); }
 
         // The view's context, or (as the canvas cannot take one under Mono) the one last loaded.
         public DocumentContext FindDocumentContext(Document pDoc)

@@ -164,32 +164,32 @@ namespace Mirilix.Windows.Tabs
             Mirilix.Utilities.GUI.Support.ColorUtil.MirilixToolStrip toolStrip = dtb.BuildToolStrip();
 
             this.mSaveNodesExpansionToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksSave);
-            this.mSaveNodesExpansionToolStripButton.ToolTipText = Resources.StrSaveCollapseState;
+            this.mSaveNodesExpansionToolStripButton.ToolTipText = CoreLoc.Translated.StrSaveCollapseState;
             this.mSaveNodesExpansionToolStripButton.Click += new EventHandler(this.SaveNodesExpansionToolStripButton_Click);
             ToolStripButton sortTreeToolStripButton = (ToolStripButton)
             Core.FeatureManager["Document.CreateBookmarks"].BuildToolbarButton();
             this.mAddBookmarkToolStripSplitButton = new NorraReltripSplitButton(BBTheme.Theme.Images.BookmarksAdd);
             this.mAddBookmarkToolStripSplitButton.ButtonClick += new EventHandler(this.AddBookmarkToolStripSplitButton_ButtonClick);
-            this.mAddBeforeToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddBefore);
+            this.mAddBeforeToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddBefore);
             this.mAddBeforeToolStripMenuItem.Click += new EventHandler(this.AddBeforeToolStripMenuItem_Click);
-            this.mAddAfterToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddAfter);
+            this.mAddAfterToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddAfter);
             this.mAddAfterToolStripMenuItem.Click += new EventHandler(this.AddAfterToolStripMenuItem_Click);
-            this.mAddChildToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddChild);
+            this.mAddChildToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddChild);
             this.mAddChildToolStripMenuItem.Click += new EventHandler(this.AddChildToolStripMenuItem_Click);
             this.mAddBookmarkToolStripSplitButton.DropDownItems.AddRange(new ToolStripItem[] {
             this.mAddBeforeToolStripMenuItem,this.mAddAfterToolStripMenuItem,this.mAddChildToolStripMenuItem});
             this.mAddBookmarkToolStripSplitButton.DropDownOpening += new EventHandler(this.AddBookmarkToolStripSplitButton_DropDownOpening);
             this.mDeleteBookmarkToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksRemove);
-            this.mDeleteBookmarkToolStripButton.ToolTipText = Resources.StrDelete;
+            this.mDeleteBookmarkToolStripButton.ToolTipText = CoreLoc.Translated.StrDelete;
             this.mDeleteBookmarkToolStripButton.Click += new EventHandler(this.DeleteBookmarkToolStripButton_Click);
             this.mBookmarkActionsToolStripButton = new ToolStripButton(BBTheme.Theme.Images.Actions);
-            this.mBookmarkActionsToolStripButton.ToolTipText = Resources.StrAction;
+            this.mBookmarkActionsToolStripButton.ToolTipText = CoreLoc.Translated.StrAction;
             this.mBookmarkActionsToolStripButton.Click += new EventHandler(this.BookmarkActionsToolStripButton_Click);
             this.mBookmarkPropertiesToolStripButton = new ToolStripButton(Resources.properties);
             this.mBookmarkPropertiesToolStripButton.ToolTipText = Resources.StrProperties;
             this.mBookmarkPropertiesToolStripButton.Click += new EventHandler(this.BookmarkPropertiesToolStripButton_Click);
             this.mBookmarkAuditToolStripButton = new ToolStripButton(BBTheme.Theme.Images.BookmarksAudit);
-            this.mBookmarkAuditToolStripButton.ToolTipText = Resources.StrAuditBookmarks;
+            this.mBookmarkAuditToolStripButton.ToolTipText = CoreLoc.Translated.StrAuditBookmarks;
             this.mBookmarkAuditToolStripButton.Click += new EventHandler(this.AuditBookmarkToolStripButton_Click);
 
             toolStrip.Items.AddRange(new ToolStripItem[] {
@@ -213,32 +213,32 @@ namespace Mirilix.Windows.Tabs
         {		
             DockTabBookmarks dtb = this.DockTabBookmarks;
 
-            this.mActionsGotoBookmarkToolStripMenuItem = new ToolStripMenuItem(Resources.StrGoToBookmark);
+            this.mActionsGotoBookmarkToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrGoToBookmark);
             this.mActionsGotoBookmarkToolStripMenuItem.Click += new EventHandler((object sender, EventArgs e) => {
                 dtb.DoAction();} );
             this.mActionsSetToCurrentViewToolStripMenuItem = new ToolStripMenuItem(
-                Resources.StrSetToCurrentView,
+                CoreLoc.Translated.StrSetToCurrentView,
                 BBTheme.Theme.Images.Actions);
             this.mActionsSetToCurrentViewToolStripMenuItem.Click += new EventHandler(this.BookmarkToCurrentView_Click);
             this.mAdvancedAddBookmarkToolStripMenuItem = new ToolStripMenuItem(
-                Resources.StrAdd,
+                CoreLoc.Translated.StrAdd,
                 BBTheme.Theme.Images.BookmarksAdd);
-            this.mAdvancedAddBeforeToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddBefore);
+            this.mAdvancedAddBeforeToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddBefore);
             this.mAdvancedAddBeforeToolStripMenuItem.Click += new EventHandler(this.AddBeforeToolStripMenuItem_Click);
-            this.mAdvancedAddAfterToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddAfter);
+            this.mAdvancedAddAfterToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddAfter);
             this.mAdvancedAddAfterToolStripMenuItem.Click += new EventHandler(this.AddAfterToolStripMenuItem_Click);
-            this.mAdvancedAddChildToolStripMenuItem = new ToolStripMenuItem(Resources.StrAddChild);
+            this.mAdvancedAddChildToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.StrAddChild);
             this.mAdvancedAddChildToolStripMenuItem.Click += new EventHandler(this.AddChildToolStripMenuItem_Click);
             this.mAdvancedAddBookmarkToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
             this.mAdvancedAddBeforeToolStripMenuItem,this.mAdvancedAddAfterToolStripMenuItem,this.mAdvancedAddChildToolStripMenuItem});
             this.mAdvancedDeleteToolStripMenuItem = new ToolStripMenuItem(
-                Resources.StrDelete,
+                CoreLoc.Translated.StrDelete,
                 BBTheme.Theme.Images.BookmarksRemove);
             this.mAdvancedDeleteToolStripMenuItem.Click += new EventHandler(this.DeleteBookmarkToolStripButton_Click);
             this.mAdvancedRenameToolStripMenuItem = new ToolStripMenuItem(Resources.StrRename);
             this.mAdvancedRenameToolStripMenuItem.Click += new EventHandler(this.AdvancedRename_Click);
             this.mAdvancedActionsToolStripMenuItem = new ToolStripMenuItem(
-                Resources.StrAction,
+                CoreLoc.Translated.StrAction,
                 BBTheme.Theme.Images.Actions);
             this.mAdvancedActionsToolStripMenuItem.Click += new EventHandler(this.BookmarkActionsToolStripButton_Click);
             this.mAdvancedPropertiesToolStripMenuItem = new ToolStripMenuItem(
@@ -280,7 +280,7 @@ namespace Mirilix.Windows.Tabs
             {
                 // The transaction opened here is always closed in the finally block, even if
                 // writing a count throws.
-                document.TransactionStart(Resources.StrSaveCollapseState, DocTransRebuildEnum.Bookmarks, null);
+                document.TransactionStart(CoreLoc.Translated.StrSaveCollapseState, DocTransRebuildEnum.Bookmarks, null);
 
                 int nSaveCount = 0;
                 foreach (TLNode node in dtb.TLView.Nodes)
@@ -381,7 +381,7 @@ namespace Mirilix.Windows.Tabs
                 TLNode tlNewNode = null;
                 try
                 {
-                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.Bookmarks, null);
+                    document.TransactionStart(CoreLoc.Translated.StrAddBookmark, DocTransRebuildEnum.Bookmarks, null);
                     Page page = dc.ActivePage;
                     AAction action = dc.GenerateActionForCurrentView();
 
@@ -394,7 +394,7 @@ namespace Mirilix.Windows.Tabs
                             // When the page has no label, the title falls back to the page string
                             // plus the one-based page number. For example, Index 4 gives "Page 5"
                             // if that is what the resource holds.
-                            strText = Resources.StrPage + " " + (page.Index + 1);
+                            strText = CoreLoc.Translated.StrPage + " " + (page.Index + 1);
                         }
                     }
                     else
@@ -488,7 +488,7 @@ namespace Mirilix.Windows.Tabs
                 TLNode tlNewNode = null;
                 try
                 {
-                    document.TransactionStart(Resources.StrAddBookmarks, DocTransRebuildEnum.Bookmarks, null);
+                    document.TransactionStart(CoreLoc.Translated.StrAddBookmark, DocTransRebuildEnum.Bookmarks, null);
 
                     if (tlNode == null)
                     {
@@ -511,7 +511,7 @@ namespace Mirilix.Windows.Tabs
                         strText = page.PageLabel(false);
                         if (strText == null)
                         {
-                            strText = Resources.StrPage + " " + (page.Index + 1);
+                            strText = CoreLoc.Translated.StrPage + " " + (page.Index + 1);
                         }
                     }
                     OutlineItem newOutlineItem = null;
@@ -578,7 +578,7 @@ namespace Mirilix.Windows.Tabs
                 Document document = Core.ActiveDocument;
                 try
                 {
-                    document.TransactionStart(Resources.StrDeleteBookmarks, DocTransRebuildEnum.Bookmarks, null);
+                    document.TransactionStart(CoreLoc.Translated.StrDeleteBookmarks, DocTransRebuildEnum.Bookmarks, null);
 
                     foreach (TLNode tlNode in lstNodesToRemove)
                     {
@@ -669,7 +669,7 @@ namespace Mirilix.Windows.Tabs
                 Document document = Core.ActiveDocument;
                 try
                 {
-                    document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
+                    document.TransactionStart(CoreLoc.Translated.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
 
                     // The first selected item gets the generated action object itself. Every other
                     // selected item gets a copy through CopyAction, so no two items share one
@@ -747,7 +747,7 @@ namespace Mirilix.Windows.Tabs
                     bool bCompletedTransaction = false;
                     try
                     {
-                        document.TransactionStart(Resources.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
+                        document.TransactionStart(CoreLoc.Translated.StrEditBookmarkAction, DocTransRebuildEnum.Bookmarks, null);
 
                         OutlineItem outlineItem = lstSelectedNodes[0].Tag as OutlineItem;
                         AAction actionOld = null;
@@ -850,7 +850,7 @@ namespace Mirilix.Windows.Tabs
                     Document document = Core.ActiveDocument;
                     try
                     {
-                        document.TransactionStart(Resources.StrEditBookmarkProperties,
+                        document.TransactionStart(CoreLoc.Translated.StrEditBookmarkProperties,
                             DocTransRebuildEnum.Bookmarks, null);
 
                         // Only the properties the dialog reports as set are written. This lets one
@@ -1119,7 +1119,7 @@ namespace Mirilix.Windows.Tabs
                         Document document = Core.ActiveDocument;
                         try
                         {
-                            document.TransactionStart(Resources.StrEditBookmarkText,
+                            document.TransactionStart(CoreLoc.Translated.StrEditBookmarkText,
                                 DocTransRebuildEnum.Bookmarks, null);
 
                             oi.Title = m_oTextBoxPhantom.Text;
@@ -1210,7 +1210,7 @@ namespace Mirilix.Windows.Tabs
                     {
                         try
                         {
-                            activeDocument.TransactionStart(Resources.StrReorderBookmarks,
+                            activeDocument.TransactionStart(CoreLoc.Translated.StrReorderBookmarks,
                                 DocTransRebuildEnum.Bookmarks, null);
 
                             // Use target to make roots.

@@ -1,0 +1,82 @@
+extern alias revu100;
+using System;
+using System.IO;
+using System.Reflection;
+using System.Resources;
+using DradeZa;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View;
+using Mirilix.Tests.Framework;
+using revu100::Mirilix.Windows.Tabs;
+using Xunit;
+
+namespace Mirilix.Tests.Part100
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    // The bookmarks tab as the program's DockTabs loads it: 136's tab with the program's extender.
+    [Collection("Redline.Core")]
+    public class BookmarksTabJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "t100-bookmarks-" + Guid.NewGuid().ToString("N"));
+        private readonly RedlineContainer m_oHost;
+
+        public BookmarksTabJobs()
+        {
+            m_oHost = RedlineContainer.Host;
+            // The theme's toolbar images (057's Resources) have no resources in this tree: its
+            // resource manager is given a set that answers no image, as a missing image reads.
+            FieldInfo themeResources = Type.GetType("Mirilix.Windows.UI.Properties.Resources, Mirilix.Windows.UI")
+                .GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
+            if (themeResources.GetValue(null) == null)
+            {
+                themeResources.SetValue(null, new ResourceManager("Mirilix.Framework.Tabs.DockTabBookmarks", typeof(DockTabBookmarks).Assembly));
+            }
+            // The program's features register the toolbar's "create bookmarks" command (Features.9.cs).
+            try
+            {
+                Assert.NotNull(Redline.Core.FeatureManager["Document.CreateBookmarks"]);
+            }
+            catch (System.Collections.Generic.KeyNotFoundException)
+            {
+                Redline.Core.FeatureManager.Register("Document.CreateBookmarks", "Create Bookmarks", (s, e) => { });
+            }
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            m_oHost.Unload();
+            Directory.Delete(m_sDir, true);
+        }
+
+        /// <summary>
+        /// Adding a bookmark to a document without bookmarks makes its outline and writes the
+        /// bookmark there, with its title, and a second one goes after the first.
+        /// </summary>
+        [Fact]
+        public void AddBookmarkWritesItIntoTheDocumentsOutline()
+        {
+            DocumentContext ctx = m_oHost.Load(SamplePdf.Write(Path.Combine(m_sDir, "page.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] >>",
+            }));
+            m_oHost.Activate(ctx);
+            var extender = (DockTabBookmarksEx)Activator.CreateInstance(typeof(DockTabBookmarksEx), true);
+            DockTab tab = extender.Create();
+            tab.Initialize("Bookmarks", "Bookmarks", extender);
+
+            extender.AddBookmark("Chapter 1");
+            extender.AddBookmark("Chapter 2");
+
+            Document doc = ctx.Document;
+            Assert.NotNull(doc.DocCatalog.Outline);
+            Assert.Equal(2, doc.DocCatalog.Outline.Count);
+            Assert.Equal("Chapter 1", doc.DocCatalog.Outline.First.Title);
+            Assert.Equal("Chapter 2", doc.DocCatalog.Outline.Last.Title);
+        }
+    }
+}
