@@ -6,13 +6,13 @@ using System.Drawing;
 using System.Xml;
 using Mirilix.Core.Application;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Windows.Bookmarks.Template;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.Utilities.UI.TreeListView;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Utilities.GUI.TreeListView;
+using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using DradeZa;
 using DradeZa.Security;
 using DradeZa.Util;
@@ -23,6 +23,10 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Bookmarks
 {
+    using static Mirilix.Framework.Redline;
+    using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
+
     /// <summary>
     /// Docking tab that stacks a template panel above the bookmark tree. Clicking a template
     /// entry's plus button inserts that entry and any missing ancestors into the document outline,
@@ -116,7 +120,7 @@ namespace Mirilix.Windows.Bookmarks
         /// </summary>
         public override void Initialize()
         {
-            BookmarkTemplateManager pTemplateManager = ModuleBookmarks.Module.TemplateManager;
+            BookmarkTemplateManager pTemplateManager = BookmarksManager.Module.TemplateManager;
             pTemplateManager.OnActiveTemplateChange += new BookmarkTemplateManager.HandlerBookmarkTemplate(TemplateManager_OnActiveTemplateChange);
             pTemplateManager.OnTemplatesUpdate += new PDF.Handler(TemplateManager_OnTemplatesUpdate);
             // Handlers are attached before Register, so any change Register raises is already
@@ -159,7 +163,7 @@ namespace Mirilix.Windows.Bookmarks
             m_oTLViewTemplate = new TLView();
 
             m_oTLViewTemplate.Dock = DockStyle.Fill;
-            m_oTLViewTemplate.GroupStyle = TLView.GroupStyleEnum.Primary;
+            m_oTLViewTemplate.GroupStyle = TLView.GroupStyleEnum.Manual;
             m_oTLViewTemplate.AllowTreeSelection = false;
             m_oTLViewTemplate.ShowHeader = false;
             // Add on column
@@ -236,8 +240,8 @@ namespace Mirilix.Windows.Bookmarks
             // gives it a window handle before it is first shown.
             m_oCollapsePanelTemplates.Controls.SetChildIndex(m_oTextBoxDyanmic, 0);
 
-            Core.OnBeforeDocumentContextClose += new Mirilix.Core.Application.HandlerDocumentContext(Core_OnBeforeDocumentContextClose);
-            Core.OnBeforeDocumentContextSwitch += new Mirilix.Core.Application.HandlerDocumentContext2(Core_OnBeforeDocumentContextSwitch);
+            Core.OnBeforeDocumentContextClose += new Mirilix.Framework.View.HandlerDocumentContext(Core_OnBeforeDocumentContextClose);
+            Core.OnBeforeDocumentContextSwitch += new Mirilix.Framework.View.HandlerDocumentContext2(Core_OnBeforeDocumentContextSwitch);
             Core.OnColorUpdate += new PDF.Handler(Core_OnColorUpdate);
 
             
@@ -406,7 +410,7 @@ namespace Mirilix.Windows.Bookmarks
             {
                 m_bLoading = true;
                 BookmarkTemplate pSelectedTemplate = m_oComboBoxTemplate.SelectedItem as BookmarkTemplate;
-                BookmarkTemplateManager pManager = ModuleBookmarks.Module.TemplateManager;
+                BookmarkTemplateManager pManager = BookmarksManager.Module.TemplateManager;
                 // Ensures a default template exists before the list is read.
                 pManager.GuaranteeDefault();
 
@@ -568,7 +572,7 @@ namespace Mirilix.Windows.Bookmarks
             {
                 // All outline changes go into one transaction, ended in finally even if an
                 // insertion throws.
-                pDocument.TransactionStart(Properties.Resources.StrAddBookmark, DocTransRebuildEnum.Outlines, null);
+                pDocument.TransactionStart(Properties.Resources.StrAddBookmark, DocTransRebuildEnum.Bookmarks, null);
                 if (pDocument.DocCatalog.Outline == null)
                     pDocument.DocCatalog.CreateOutline();
 
@@ -784,14 +788,14 @@ namespace Mirilix.Windows.Bookmarks
                 return;
             // Set the manager active template
             BookmarkTemplate pTemplate = m_oComboBoxTemplate.SelectedItem as BookmarkTemplate;
-            BookmarkTemplateManager pManager = ModuleBookmarks.Module.TemplateManager;
+            BookmarkTemplateManager pManager = BookmarksManager.Module.TemplateManager;
             // Making sure the manager's event gets fired
             pManager.ActiveTemplate = pTemplate;
         }
 
         private void OnManageBookmarkTemplates(object sender, EventArgs e)
         {
-            ModuleBookmarks.Module.TemplateManager.ManageTemplates();
+            BookmarksManager.Module.TemplateManager.ManageTemplates();
         }
 
         #endregion
@@ -823,7 +827,7 @@ namespace Mirilix.Windows.Bookmarks
             Boolean bInvalidate = false;
             TLView.MouseNodePositionEnum res;
             TLNode pNode = m_oTLViewTemplate.FindNodeFromPoint(e.Location, out res);
-            if (res != TLView.MouseNodePositionEnum.NoWhere)
+            if (res != TLView.MouseNodePositionEnum.DeadZone)
             {
                 ATLSubItem pSubItem = pNode.GetSubItem(0);
                 TLSubItemTemplate pNext = pSubItem as TLSubItemTemplate;
