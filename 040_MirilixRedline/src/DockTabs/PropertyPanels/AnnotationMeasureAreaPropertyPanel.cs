@@ -3,9 +3,13 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
     using DradeZa.Annotations;
     using DradeZa.Fonts.RichText;
     using DradeZa.Fonts.Type1.Standard14;
-    using Mirilix.Redline.Support.Annotations.DropDown;
-    using Mirilix.Redline.Support.Annotations.RichText;
-    using Mirilix.Utilities.GUI.Support.FormsUtil;
+    using Mirilix.Core.Localization;
+    using Mirilix.Framework.Support.Annotations.RichText;
+    using Mirilix.Utilities.GUI.DropDown;
+    using Mirilix.Windows.Utilities.UI.DropDown;
+    using Mirilix.Windows.Tabs.PropertyPanels;
+    using static Mirilix.Utilities.GUI.Support.FormsUtil;
+    using Redline = Mirilix.Framework.Redline;
     using System;
     using System.ComponentModel;
     using System.Drawing;
@@ -39,7 +43,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.toolStripFontStyle.BackColor = SystemColors.Control;
             // Transparency is off and custom colours are on for caption text. The handler runs
             // only when the picked colour differs from the button's current BackColor.
-            ColorDropDown.AttachButton(this.buttonTextColor, false, true, new ColorDropDownControl.ColorHandler(this.buttonTextColor_OnSelection));
+            ColorDropDown.AttachButton(this.buttonTextColor, false, true, false, new ColorDropDownControl.ColorHandler(this.buttonTextColor_OnSelection));
         }
 
         /// <summary>
@@ -48,15 +52,15 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// </summary>
         private void buttonTextColor_OnSelection(Color pColor)
         {
-            RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
+            RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
             if (activeEditor != null)
             {
-                base.m_oRedline.ActiveDoc.RichTextManager.SetTextColor(pColor);
+                Redline.Core.EditTextManager.SetTextColor(pColor.ToBBColor());
                 activeEditor.RichTextContainer.FocusJump();
             }
             else
             {
-                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.FullText, pColor);
+                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.TextColor, pColor.ToBBColor());
             }
         }
 
@@ -163,22 +167,22 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             this.toolStripFontStyle.Name = "toolStripFontStyle";
             this.toolStripFontStyle.RenderMode = System.Windows.Forms.ToolStripRenderMode.System;
             this.toolStripButtonFontBold.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonFontBold.Image = global::Mirilix.Redline.Properties.Resources.iDIYFontBold;
+            this.toolStripButtonFontBold.Image = global::Mirilix.Redline.Properties.Resources.ToolStripButtonBoldImage;
             resources.ApplyResources(this.toolStripButtonFontBold, "toolStripButtonFontBold");
             this.toolStripButtonFontBold.Name = "toolStripButtonFontBold";
             this.toolStripButtonFontBold.Click += new System.EventHandler(this.toolStripButtonFontBold_Click);
             this.toolStripButtonFontItalic.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonFontItalic.Image = global::Mirilix.Redline.Properties.Resources.iDIYFontItalic;
+            this.toolStripButtonFontItalic.Image = global::Mirilix.Redline.Properties.Resources.ToolStripButtonItalicImage;
             resources.ApplyResources(this.toolStripButtonFontItalic, "toolStripButtonFontItalic");
             this.toolStripButtonFontItalic.Name = "toolStripButtonFontItalic";
             this.toolStripButtonFontItalic.Click += new System.EventHandler(this.toolStripButtonFontItalic_Click);
             this.toolStripButtonFontUnderline.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonFontUnderline.Image = global::Mirilix.Redline.Properties.Resources.iDIYFontUnderline;
+            this.toolStripButtonFontUnderline.Image = global::Mirilix.Redline.Properties.Resources.ToolStripButtonUnderlineImage;
             resources.ApplyResources(this.toolStripButtonFontUnderline, "toolStripButtonFontUnderline");
             this.toolStripButtonFontUnderline.Name = "toolStripButtonFontUnderline";
             this.toolStripButtonFontUnderline.Click += new System.EventHandler(this.toolStripButtonFontUnderline_Click);
             this.toolStripButtonFontStrikeThrough.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
-            this.toolStripButtonFontStrikeThrough.Image = global::Mirilix.Redline.Properties.Resources.iDIYFontStrikeThrough;
+            this.toolStripButtonFontStrikeThrough.Image = global::Mirilix.Redline.Properties.Resources.FontStrike;
             resources.ApplyResources(this.toolStripButtonFontStrikeThrough, "toolStripButtonFontStrikeThrough");
             this.toolStripButtonFontStrikeThrough.Name = "toolStripButtonFontStrikeThrough";
             this.toolStripButtonFontStrikeThrough.Click += new System.EventHandler(this.toolStripButtonFontStrikeThrough_Click);
@@ -233,37 +237,37 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             try
             {
                 this.m_bLoading = true;
-                this.RefreshEnabled();
+                RefreshEnabledStatusEnu enabled = this.RefreshEnabled();
                 AnnotationMeasureArea activeAnnotation = this.ActiveAnnotation as AnnotationMeasureArea;
                 if (activeAnnotation != null)
                 {
                     // Any other intent leaves the caption unchanged.
                     switch (activeAnnotation.MeasureIntent)
                     {
-                        case PolygonMeasureIntentEnum.Area:
-                            this.PanelCaption = Properties.Resources.strAreaMeasurementPropertiesCaption;
+                        case PolygonMeasureIntentEnum.MeasureArea:
+                            this.PanelCaption = CoreLoc.Translated.StrAreaMeasurementProperties;
                             break;
 
-                        case PolygonMeasureIntentEnum.Volume:
-                            this.PanelCaption = Properties.Resources.strVolumeMeasurementPropertiesCaption;
+                        case PolygonMeasureIntentEnum.MeasureVolume:
+                            this.PanelCaption = CoreLoc.Translated.StrVolumeMeasurementProperties;
                             break;
                     }
                     // Opacities are stored as 0 to 1 and shown as percentages, so 0.75 shows as
                     // 75. NumericUpDown.Value throws if the result falls outside the control's
                     // Minimum and Maximum.
                     this.numericUpDownOpacity.Value = ((decimal)activeAnnotation.Opacity) * 100M;
-                    this.numericUpDownFillOpacity.Value = ((decimal)activeAnnotation.BackgroundOpacity) * 100M;
-                    this.buttonFillColor.BackColor = activeAnnotation.InteriorColor;
+                    this.numericUpDownFillOpacity.Value = ((decimal)activeAnnotation.OpacityFill) * 100M;
+                    this.buttonFillColor.BackColor = activeAnnotation.InteriorColor.ToGDIColor();
                     this.numericUpDownThickness.Value = (decimal)activeAnnotation.BorderWidth;
                     // The editor may be null. The refresh calls receive it so they can read the
                     // style from the editor or from the annotation.
-                    RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
-                    this.RefreshFont(activeEditor, activeAnnotation);
-                    this.RefreshFontSize(activeEditor, activeAnnotation);
-                    this.RefreshFontStyle(activeEditor, activeAnnotation, this.toolStripButtonFontItalic, this.toolStripButtonFontBold);
-                    this.RefreshTextColor(activeEditor, activeAnnotation, this.buttonTextColor);
-                    this.RefreshFontUnderline(activeEditor, activeAnnotation, this.toolStripButtonFontUnderline);
-                    this.RefreshFontStrikeThrough(activeEditor, activeAnnotation, this.toolStripButtonFontStrikeThrough);
+                    RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
+                    this.RefreshFont(activeEditor, activeAnnotation, enabled);
+                    this.RefreshFontSize(activeEditor, activeAnnotation, enabled);
+                    this.RefreshFontStyle(activeEditor, activeAnnotation, this.toolStripButtonFontItalic, this.toolStripButtonFontBold, enabled);
+                    this.RefreshTextColor(activeEditor, activeAnnotation, this.buttonTextColor, enabled);
+                    this.RefreshFontUnderline(activeEditor, activeAnnotation, this.toolStripButtonFontUnderline, enabled);
+                    this.RefreshFontStrikeThrough(activeEditor, activeAnnotation, this.toolStripButtonFontStrikeThrough, enabled);
                     this.checkBoxCaption.Checked = activeAnnotation.Caption;
                     // The caption font and colour controls are enabled only while the annotation
                     // shows a caption.
@@ -295,7 +299,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             get
             {
                 // With neither button checked, the result is Regular.
-                FontStyleEnu regular = FontStyleEnu.Regular;
+                FontStyleEnu regular = FontStyleEnu.None;
                 if (this.toolStripButtonFontBold.Checked)
                 {
                     regular |= FontStyleEnu.Bold;
@@ -314,14 +318,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // includes this click.
             this.toolStripButtonFontBold.Checked = !this.toolStripButtonFontBold.Checked;
             FontStyleEnu fStyle = this.SelectedFontStyle;
-            RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
+            RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
             if (activeEditor != null)
             {
-                base.m_oRedline.ActiveDoc.RichTextManager.SetFontStyle(fStyle);
+                Redline.Core.EditTextManager.SetFontStyle(fStyle);
             }
             else
             {
-                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.TypeFace, fStyle);
+                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.FontStyle, fStyle);
             }
         }
 
@@ -331,14 +335,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // The combined bold and italic style is sent, not only the italic bit, so bold is
             // kept.
             FontStyleEnu fStyle = this.SelectedFontStyle;
-            RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
+            RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
             if (activeEditor != null)
             {
-                base.m_oRedline.ActiveDoc.RichTextManager.SetFontStyle(fStyle);
+                Redline.Core.EditTextManager.SetFontStyle(fStyle);
             }
             else
             {
-                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.TypeFace, fStyle);
+                base.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.FontStyle, fStyle);
             }
         }
 
@@ -348,10 +352,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             // sent to the editor or the annotation.
             bool fStrikeThrough = !this.toolStripButtonFontStrikeThrough.Checked;
             this.toolStripButtonFontStrikeThrough.Checked = fStrikeThrough;
-            RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
+            RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
             if (activeEditor != null)
             {
-                base.m_oRedline.ActiveDoc.RichTextManager.SetFontStrikeThrough(fStrikeThrough);
+                Redline.Core.EditTextManager.SetFontStrikeThrough(fStrikeThrough);
             }
             else
             {
@@ -363,10 +367,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         {
             bool fUnderline = !this.toolStripButtonFontUnderline.Checked;
             this.toolStripButtonFontUnderline.Checked = fUnderline;
-            RichTextEditor activeEditor = base.m_oRedline.ActiveDoc.RichTextManager.ActiveEditor;
+            RichTextEditor activeEditor = Redline.Core.EditTextManager.ActiveEditor as RichTextEditor;
             if (activeEditor != null)
             {
-                base.m_oRedline.ActiveDoc.RichTextManager.SetFontUnderline(fUnderline);
+                Redline.Core.EditTextManager.SetFontUnderline(fUnderline);
             }
             else
             {
@@ -386,8 +390,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             {
                 // Maps percent to a fraction: 100 gives 1.0 and 40 gives 0.4.
                 area.Opacity = ((float)this.numericUpDownOpacity.Value) / 100f;
-                area.BackgroundOpacity = ((float)this.numericUpDownFillOpacity.Value) / 100f;
-                area.InteriorColor = this.buttonFillColor.BackColor;
+                area.OpacityFill = ((float)this.numericUpDownFillOpacity.Value) / 100f;
+                area.InteriorColor = this.buttonFillColor.BackColor.ToBBColor();
                 area.BorderWidth = (float)this.numericUpDownThickness.Value;
                 area.Caption = this.checkBoxCaption.Checked;
                 base.UpdateAnnotationData(pAnn);
