@@ -1,14 +1,18 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Mirilix.Redline.Dialogs;
-using Mirilix.Redline.Properties;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Core.Localization;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Redline;
 using Mirilix.Utilities.GUI.Support;
+using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Revu = Mirilix.Windows.Revu;
+
 	/// <summary>
 	/// Dialog for adding a hatch set, either as a new file named after the typed title or as an
 	/// existing file.
@@ -178,32 +182,31 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 				// Resetting DialogResult in the click handler keeps the dialog open after a
 				// validation failure.
 				DialogResult = DialogResult.None;
-				m_oRedline.DoErrorMessage( Resources.HatchSetWithInvalidFilePath );
+				Redline.Core.DoErrorMessage( CoreLoc.Translated.StrNoHatchSetFileLocationSelected );
 				return;
 			}
 			if ( radioButtonNew.Checked && textBoxTitle.Text == "" )
 			{
 				DialogResult = DialogResult.None;
-				m_oRedline.DoErrorMessage( Resources.HatchSetWithInvalidTitle );
+				Redline.Core.DoErrorMessage( CoreLoc.Translated.StrNoHatchSetTitleSelected );
 				return;
 			}
 			string fullpath = FullPath;
 			if ( radioButtonNew.Checked && System.IO.File.Exists( fullpath ) )
 			{
 				DialogQuestion question = new DialogQuestion();
-				question.SetRedline( m_oRedline );
-				question.SetupQuestion( Resources.OverwriteHatchSet, string.Format( Resources.ConfirmHatchSetOverwrite, System.IO.Path.GetFileName( fullpath ) ), DialogQuestion.DialogQuestionEnum.Yes_No );
-				if ( question.ShowDialog( m_oRedline ) != DialogResult.Yes )
+				question.SetupQuestion( CoreLoc.Translated.StrOverwriteHatchSet, string.Format( CoreLoc.Translated.StrAreYouSureYouWantToOverwriteExistingHatchSet, System.IO.Path.GetFileName( fullpath ) ), DialogQuestion.DialogQuestionEnum.Yes_No );
+				if ( question.ShowDialog( Redline.Core.ParentWindow ) != DialogResult.Yes )
 				{
 					DialogResult = DialogResult.None;
 					return;
 				}
 				// An already loaded set for this file is reloaded only after the user confirms the
 				// overwrite; null means it is not loaded.
-				HatchSet oExistingSet = m_oRedline.GetResManager().GetHatchSet( fullpath );
+				HatchSet oExistingSet = Revu.Application.HatchSetManager.FindHatchSetByPath( fullpath );
 				if ( oExistingSet != null )
 				{
-					m_oRedline.GetResManager().ReloadHatchSet( oExistingSet );
+					Revu.Application.HatchSetManager.ReloadHatchSet( oExistingSet );
 				}
 			}
 		}

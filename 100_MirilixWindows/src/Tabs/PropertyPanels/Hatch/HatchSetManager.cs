@@ -253,6 +253,15 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
             return null;
         }
 
+        /// <summary>
+        /// Drops a loaded set's patterns and reads its file again.
+        /// </summary>
+        internal void ReloadHatchSet(HatchSet pHatchSet)
+        {
+            pHatchSet.Unload();
+            pHatchSet.Load();
+        }
+
         internal HatchSet AddSet(string pTitle, string pFileName)
         {
             HatchSet set = new HatchSet(pTitle, pFileName);
