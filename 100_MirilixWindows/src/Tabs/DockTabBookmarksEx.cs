@@ -235,7 +235,7 @@ namespace Mirilix.Windows.Tabs
                 CoreLoc.Translated.StrDelete,
                 BBTheme.Theme.Images.BookmarksRemove);
             this.mAdvancedDeleteToolStripMenuItem.Click += new EventHandler(this.DeleteBookmarkToolStripButton_Click);
-            this.mAdvancedRenameToolStripMenuItem = new ToolStripMenuItem(Resources.StrRename);
+            this.mAdvancedRenameToolStripMenuItem = new ToolStripMenuItem(CoreLoc.Translated.strRename);
             this.mAdvancedRenameToolStripMenuItem.Click += new EventHandler(this.AdvancedRename_Click);
             this.mAdvancedActionsToolStripMenuItem = new ToolStripMenuItem(
                 CoreLoc.Translated.StrAction,
@@ -931,7 +931,7 @@ namespace Mirilix.Windows.Tabs
 
             // When no links are broken, the message shows the "no" resource string in place of a
             // count.
-            Core.DoWarningMessage(String.Format(CoreLoc.Translated.WarnStrBrokenBookmarks, (nBrokenCount > 0) ? nBrokenCount.ToString() : Resources.StrNoAlternateMeaning));
+            Core.DoWarningMessage(String.Format(CoreLoc.Translated.WarnStrBrokenBookmarks, (nBrokenCount > 0) ? nBrokenCount.ToString() : CoreLoc.Translated.StrNo));
         }
 
         /// <summary>
