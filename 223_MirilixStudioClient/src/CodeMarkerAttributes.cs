@@ -31,4 +31,11 @@ namespace Mirilix.Studio.Client
     public class HasValidationLogicAttribute : DocumentationAttribute
     {
     }
+
+    /// <summary>
+    /// Marks a member that waits for the user to answer a dialog before it returns.
+    /// </summary>
+    public class WaitsForUserInputAttribute : DocumentationAttribute
+    {
+    }
 }

@@ -11,6 +11,11 @@ namespace Mirilix.Studio.Client
         LoggedOffMode,
         LoggingInMode,
         OnlineMode,
-        OfflineMode
+        OfflineMode,
+
+        /// <summary>
+        /// Signed in to a hosted server, whose web pages (notifications, shared links) open in a web tab.
+        /// </summary>
+        Hosted
     }
 }

@@ -95,6 +95,13 @@ namespace Mirilix.Studio.Client
         {
         }
 
+        /// <summary>
+        /// Redraws the host's view of the active session; a host without one has nothing to redraw.
+        /// </summary>
+        public virtual void InvalidateSessionView()
+        {
+        }
+
         public virtual List<AlertSubject> GetAlertSubjects(IStudioSession ActiveSession, out IStudioSessionDocument sd)
         {
             throw HostRequired(nameof(GetAlertSubjects));

@@ -7,6 +7,7 @@ using DradeZa;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Discovery;
+using StudioContainer = Mirilix.Studio.Client.StudioContainer;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -3,14 +3,11 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Services;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.Client.Common;
-using Mirilix.Studio.Client.Common.SessionStyle;
 using Mirilix.Studio.Client.Sessions;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
@@ -26,7 +23,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
-	using Core = Mirilix.Framework.Redline.Core;
+	using static Mirilix.Framework.Redline;
+	using ISessionMarkupAlertManager = Mirilix.Studio.Client.ISessionMarkupAlertManager;
 
 	public sealed class RevuStudioContainer : StudioContainer
 	{
@@ -667,7 +665,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		[HasAmbientContextDependencies]
 		[HasValidationLogic]
 		[RequiresMainThread]
-		public override List<IStudioSessionDocument> HandleAddFiles(SessionDocuments pDocuments, Document pDocument)
+		public override List<IStudioSessionDocument> HandleAddFiles(Mirilix.Studio.Client.SessionDocuments pDocuments, Document pDocument)
 		{
 			// the document comes from a DMS
 			if (pDocument.DMSDocument != null)

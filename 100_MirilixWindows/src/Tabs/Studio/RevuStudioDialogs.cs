@@ -6,7 +6,6 @@ using System.Threading;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Client.ProjectSync;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;

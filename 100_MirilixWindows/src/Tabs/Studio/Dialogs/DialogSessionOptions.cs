@@ -69,7 +69,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // The restrict-attendees flag is sent to the server here but never written back to
             // _session, so a later Init still shows the session's old value until the session
             // object itself is updated.
-            StudioManager.Client.UpdateSession(textBoxSessionName.Text, _session.SessionPermissions.Permissions, checkBoxRescrictAttendees.Checked);
+            Mirilix.Studio.Client.StudioManager.Client.UpdateSession(textBoxSessionName.Text, _session.SessionPermissions.Permissions, checkBoxRescrictAttendees.Checked, null);
         }
 
         // Ensures that this dialog does not close unless session name is valid

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
 using Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration;
 using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

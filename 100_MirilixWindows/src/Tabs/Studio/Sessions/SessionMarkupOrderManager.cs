@@ -4,10 +4,12 @@ using Mirilix.Framework;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Remote;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
     using Redline = Mirilix.Framework.Redline;
+    using MarkupOrderUpdatedEventArgs = Mirilix.Studio.Client.MarkupOrderUpdatedEventArgs;
 
     /// <summary>
     /// Changes the stacking order of the selected markups of a session document through the server

@@ -1,11 +1,14 @@
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using System;
 using System.Text;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using StudioClientMode = Mirilix.Studio.Client.StudioClientMode;
+
     /// <summary>
     /// Opens the notifications web page for a session, a project, or the account, but only for a
     /// signed-in hosted client; otherwise it does nothing.

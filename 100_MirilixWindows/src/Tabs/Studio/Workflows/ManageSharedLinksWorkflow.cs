@@ -1,10 +1,13 @@
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Windows.Tabs.Studio.Services;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using System;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using StudioClientMode = Mirilix.Studio.Client.StudioClientMode;
+
     /// <summary>
     /// Opens the shared-links web page for a signed-in hosted client; otherwise it does nothing.
     /// </summary>

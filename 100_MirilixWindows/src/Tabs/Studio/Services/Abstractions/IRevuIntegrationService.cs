@@ -41,6 +41,11 @@ namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
         bool AutoSave(System.Collections.Generic.IEnumerable<Document> documents);
 
         /// <summary>
+        /// Opens a web tab that posts the given bytes to the URL.
+        /// </summary>
+        void AddWebTabPost(string pUrl, byte[] pPostData);
+
+        /// <summary>
         /// Pair each call with DisplayDefaultCursor, or the wait cursor stays on.
         /// </summary>
         void DisplayWaitCursor();
