@@ -206,6 +206,11 @@ namespace Mirilix.Studio.Client
         void DeleteMarkupResource(int pMarkupID, int pMarkupResourceID);
         void UpdateMarkupPopup(int pDocumentID, int pMarkupID, string pMarkupPopup);
         /// <summary>
+        /// Moves the markup to the place after pAfterMarkupID (0: the start of the document) and
+        /// returns its new sort key.
+        /// </summary>
+        double MoveMarkup(int pMarkupID, int pAfterMarkupID);
+        /// <summary>
         /// The server returns the sort key of the new markup through pSortKey.
         /// </summary>
         int UploadMarkup(UploadMarkupParams uploadMarkupParams, out double pSortKey);

@@ -790,6 +790,11 @@ namespace Mirilix.Studio.Client.Cache
             return result;
         }
 
+        public double MoveMarkup(int pMarkupID, int pAfterMarkupID)
+        {
+            return active.MoveMarkup(pMarkupID, pAfterMarkupID);
+        }
+
         public int UploadMarkup(UploadMarkupParams uploadMarkupParams, out double pSortKey)
         {
             // The sort key comes straight back from the active service's out parameter. It is
