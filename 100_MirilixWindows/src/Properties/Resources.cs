@@ -37,6 +37,28 @@ namespace Mirilix.Windows.Properties
         }
 
         /// <summary>
+        /// The session texts of the program's container and its dialogs: a session document being checked in
+        /// already, a project copy that cannot be updated, and a session without the active document.
+        /// </summary>
+        public static string WarnStrServerCheckinInProgress {
+            get {
+                return ResourceManager.GetString("WarnStrServerCheckinInProgress", resourceCulture);
+            }
+        }
+
+        public static string ErrStrCannotUpdatProjectCopy {
+            get {
+                return ResourceManager.GetString("ErrStrCannotUpdatProjectCopy", resourceCulture);
+            }
+        }
+
+        public static string ErrStrTheSessionDoesNotContainTheActiveDocument {
+            get {
+                return ResourceManager.GetString("ErrStrTheSessionDoesNotContainTheActiveDocument", resourceCulture);
+            }
+        }
+
+        /// <summary>
         /// The change password dialog's title and the captions of its three password boxes.
         /// </summary>
         public static string StrChangePassword {

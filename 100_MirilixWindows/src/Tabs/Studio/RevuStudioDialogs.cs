@@ -31,7 +31,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public bool ShowLeaveSessionPendingActivityWarning()
         {
-            return Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OKCancel, DialogMessage.DialogMessageEnum.Information, Properties.Resources.StrPendingActivityConfirmation, "LeaveSessionWhileUploading") == DialogResult.OK;
+            return Framework.Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK_Cancel, DialogMessage.DialogMessageEnum.Msg, Properties.Resources.StrPendingActivityConfirmation, "LeaveSessionWhileUploading") == DialogResult.OK;
         }
 
         public void ShowUploadDocumentPermissionDeniedSaveAs(string DocumentName, Action<string> OkAction)
@@ -44,7 +44,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 queryDialog.SetupQuestion(Properties.Resources.StrPermissionDenied, string.Format(
                     Properties.Resources.StrCantUploadDocumentsPermissionDenied,
                     DocumentName), DialogQuestion.DialogQuestionEnum.YesNo);
-                queryDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Error;
+                queryDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Err;
 
                 if (queryDialog.ShowDialog(Framework.Redline.Core.ParentWindow) == DialogResult.Yes)
                 {
@@ -155,7 +155,7 @@ namespace Mirilix.Windows.Tabs.Studio
             {
                 // The same dialog is reused for the second question, so the type, title and
                 // buttons are all set again before showing it.
-                queryDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Information;
+                queryDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Msg;
                 question = string.Format(this.Strings.StrWouldYouLikeToSaveALocalCopy, FileName);
                 queryDialog.SetupQuestion(this.Strings.StrRemoveFileFromSession, question, DialogQuestion.DialogQuestionEnum.YesNoCancel);
 
@@ -221,7 +221,7 @@ namespace Mirilix.Windows.Tabs.Studio
             string question = string.Format(Properties.Resources.WarnStrServerCheckinInProgress, documentName);
 
             var warningDialog = new DialogQuestion();
-            warningDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Information;
+            warningDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Msg;
             warningDialog.SetupQuestion(Properties.Resources.StrInProgress, question, DialogQuestion.DialogQuestionEnum.OK);
 
             warningDialog.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm);
@@ -235,7 +235,7 @@ namespace Mirilix.Windows.Tabs.Studio
             string question = string.Format(Properties.Resources.ErrStrSessionDocumentXDisconnectedFromProjectCantServerCheckin, documentName);
 
             var errorDialog = new DialogQuestion();
-            errorDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Error;
+            errorDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Err;
             errorDialog.SetupQuestion(Properties.Resources.ErrStrCannotUpdatProjectCopy, question, DialogQuestion.DialogQuestionEnum.OK);
 
             errorDialog.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm);
@@ -249,7 +249,7 @@ namespace Mirilix.Windows.Tabs.Studio
             string question = string.Format(Properties.Resources.StrServerCheckinRequestComplete, documentName);
 
             var successDialog = new DialogQuestion();
-            successDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Information;
+            successDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Msg;
             successDialog.SetupQuestion(Properties.Resources.StrRequestReceived, question, DialogQuestion.DialogQuestionEnum.OK);
 
             successDialog.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm);
@@ -322,7 +322,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 SessionDocumentSaveAs(checkout, false, new HashSet<string>(pUserSet), (DradeZa.Remote.StudioRemoteDocument)pRemoteDocument, DownloadAndOpen, Close);
             }
 
-            Framework.Documents.DocumentOpenResultEnum openResultEnum;
+            DradeZa.Documents.DocumentOpenResultEnu openResultEnum;
             // pCloseFile takes precedence: the document is closed and not reopened, even for a DMS
             // session.
             if (pCloseFile)
@@ -445,7 +445,7 @@ namespace Mirilix.Windows.Tabs.Studio
             if (pHasSaveAsPermission)
             {
                 var warningDialog = new DialogQuestion();
-                warningDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Error;
+                warningDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Err;
                 warningDialog.SetupQuestion(this.Strings.StrPermissionDenied, string.Format(this.Strings.StrMarkupUploadPermissionDenied, pSessionDocName), DialogQuestion.DialogQuestionEnum.YesNo);
 
                 if (warningDialog.ShowDialog(Framework.Redline.Core.ParentWindow) == DialogResult.Yes)
@@ -491,7 +491,7 @@ namespace Mirilix.Windows.Tabs.Studio
         [WaitsForUserInput]
         public void DoBroadcastMessage(string message)
         {
-            var informationDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Information, message);
+            var informationDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, message);
             informationDialog.Text = Mirilix.Utilities.Brand.BrandManager.CompanyNameShort + " " + Properties.Resources.StrStudio;
             informationDialog.ShowDialog(Framework.Redline.Core.DMSManager.ParentForm);
         }
