@@ -71,7 +71,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			if (mUserAgentProvider == null)
 			{
-				mUserAgentProvider = new DefaultUserAgentProvider();
+				mUserAgentProvider = new Models.DefaultUserAgentProvider();
 			}
 
 			return mUserAgentProvider;
@@ -532,7 +532,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		public override void InitializeStudioManager()
 		{
 			DockTabStudio dockTabStudio = Core.DockTabs["Studio"] as DockTabStudio;
-			dockTabStudio.StudioClient = StudioManager.Client;//Link the one from studio container with the Studio DockTab
+			dockTabStudio.StudioClient = Mirilix.Studio.Client.StudioManager.Client;//Link the one from studio container with the Studio DockTab
 			ResolveDMSConfig();
 		}
 
@@ -614,7 +614,7 @@ namespace Mirilix.Windows.Tabs.Studio
 				im.ChangeActiveServer(pNewServerURL);
 
 				// Re-initialize studio manager for the new URL
-				StudioManager.Initialize();
+				Mirilix.Studio.Client.StudioManager.Initialize();
 
 				if (pLogin)
 				{
@@ -708,7 +708,7 @@ namespace Mirilix.Windows.Tabs.Studio
 
 		public override IPendingChangesService CreatePendingChangesService(IProjectContext projectContext)
 		{
-			return new PendingChangesService(StudioManager.PendingChangesCacheService, projectContext, ResolveWebServiceReference());
+			return new PendingChangesService(Mirilix.Studio.Client.StudioManager.PendingChangesCacheService, projectContext, ResolveWebServiceReference());
 		}
 
 		public override void DoEvents()

@@ -5,7 +5,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     /// <summary>
     /// Reports the reader's web identity with a fixed product token appended.
     /// </summary>
-    public class DefaultUserAgentProvider : IUserAgentProvider
+    public class DefaultUserAgentProvider : IUserAgentProvider, Mirilix.Studio.Client.IUserAgentProvider
     {
         public string GetUserAgent()
         {
