@@ -1,19 +1,13 @@
-using DradeZa.Core;
 using Mirilix.Revu.Model.Core;
-using Mirilix.Revu.Model.Core.Alerts;
-using Mirilix.Revu.Model.Core.Preferences.Studio;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio.Drawings;
 using Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Types;
-using Mirilix.Windows.Licensing;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.Input;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
-using Mirilix.Windows.ViewModel.Alerts;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
@@ -23,14 +17,9 @@ using System.Drawing.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using Mirilix.Core.Utilities.Dependencies;
-using DradeZa.ObjectFactory;
 using Mirilix.Windows;
-using Mirilix.Studio.API.Client.Models;
 using Mirilix.Studio.Client;
-using Mirilix.Studio.API.Client.DTO.DrawingDTO;
 using Mirilix.Core.Framework;
-using Mirilix.Core.Framework.ImageFormats;
-using WinFormsFilters;
 
 namespace Mirilix.Windows.View.Studio
 {
