@@ -6,6 +6,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Principal;
+using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
@@ -62,6 +63,8 @@ namespace Mirilix.Tests.StudioData
 
         private static T Run<T, TRequest>(AStudioOperation<TRequest> op, MemoryContext context, string method)
         {
+            // A pool thread can carry an aborted ambient transaction that Mono's WCF host left behind; the operation's own scope would join it.
+            Transaction.Current = null;
             typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
             try
             {

@@ -6,6 +6,7 @@ using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.Reflection;
 using System.Security.Principal;
+using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
@@ -181,6 +182,8 @@ namespace Mirilix.Tests.StudioData
 
         private static object Run(object op, string method, params object[] args)
         {
+            // A pool thread can carry an aborted ambient transaction that Mono's WCF host left behind; the operation's own scope would join it.
+            Transaction.Current = null;
             try { return op.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, args); }
             catch (TargetInvocationException e) { throw e.InnerException; }
         }

@@ -4,6 +4,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Reflection;
 using System.Security.Principal;
+using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
@@ -77,6 +78,8 @@ namespace Mirilix.Tests.StudioData
 
         private static object Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
         {
+            // A pool thread can carry an aborted ambient transaction that Mono's WCF host left behind; the operation's own scope would join it.
+            Transaction.Current = null;
             var opParams = new StudioOperationParams<TRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(user.Email) };
             var op = (TOp)Activator.CreateInstance(typeof(TOp), opParams);
             typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Principal;
+using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.Authentication;
@@ -77,6 +78,8 @@ namespace Mirilix.Tests.StudioData
         // The operation's work behind its client check.
         private static T Run<T>(object op, string method)
         {
+            // A pool thread can carry an aborted ambient transaction that Mono's WCF host left behind; the operation's own scope would join it.
+            Transaction.Current = null;
             try
             {
                 return (T)op.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
