@@ -29,6 +29,7 @@ namespace Mirilix.Tests.RevuViewModelCore
 {
     // Drawing a viewport on a page: the scale dialog is shown for the new viewport, and when the user names it
     // and presses OK the viewport stands on the page with the scale chosen there.
+    [Collection("Default dialog service")]   // ViewModel's default dialog service is process-wide: each class here sets it
     public class CreateViewportJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "viewport066-" + Guid.NewGuid().ToString("N"));

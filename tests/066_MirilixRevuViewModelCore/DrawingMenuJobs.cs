@@ -40,6 +40,7 @@ namespace Mirilix.Tests.RevuViewModelCore
     // tooltip; Files Ready for Review counts the upload batches the drawings service holds (the project's filing cabinet
     // provider, refreshed by the project's services updater) and opens the web app's review page; Download Settings lists
     // "latest" and "all" versions checked by the project's setting and stores the pick.
+    [Collection("Default dialog service")]   // ViewModel's default dialog service is process-wide: each class here sets it
     public class DrawingMenuJobs : IDisposable
     {
         private sealed class CacheRoot : ICacheRootPathProvider

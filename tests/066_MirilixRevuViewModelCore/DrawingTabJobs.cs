@@ -42,6 +42,7 @@ namespace Mirilix.Tests.RevuViewModelCore
     // the server's own DTOs (DrawingSheetVersionInfoListDto): the sheets and versions listed; a sheet opened from the
     // explorer's Open item through 065's StudioProjectViewModel, from the project's drawing cache into the documents as
     // a DrawingRemoteDocument; a version deleted through the Delete item, after which the tab asks the server again.
+    [Collection("Default dialog service")]   // ViewModel's default dialog service is process-wide: each class here sets it
     public class DrawingTabJobs : IDisposable
     {
         private sealed class CacheRoot : ICacheRootPathProvider

@@ -23,6 +23,7 @@ namespace Mirilix.Tests.RevuViewModelCore
 {
     // The custom columns dialog: Add opens the add-column dialog, the user fills its number page (currency format,
     // three places, a default) and presses OK, and OK on the custom columns dialog puts the column into the document.
+    [Collection("Default dialog service")]   // ViewModel's default dialog service is process-wide: each class here sets it
     public class NumberColumnJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "number066-" + Guid.NewGuid().ToString("N"));

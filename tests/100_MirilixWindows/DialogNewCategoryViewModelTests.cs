@@ -15,6 +15,7 @@ namespace Mirilix.Tests.Part100
 {
     // The sets template's category dialog: OK adds a category only with a name and a filter, and
     // an edited entry replaces its own row, so it is not taken for a duplicate of itself.
+    [Collection("Default dialog service")]   // ViewModel's default dialog service is process-wide: each class here sets it
     public class DialogNewCategoryViewModelTests : IDisposable
     {
         private readonly Alerts m_oAlerts = new Alerts();
