@@ -236,9 +236,18 @@ namespace Mirilix.Tests.RevuViewModelCore
                 ViewModel.SetDefaultDialogService(Fake<IDialogService>.Of(("ShowModalAsync", _ => new TaskCompletionSource<BBDialogResult>().Task)));
                 Assert.False(project.Online());
                 Assert.True(open.Command.CanExecute(null));
-                open.Command.Execute(null);
-
-                Assert.True(SpinWait.SpinUntil(() => documents.Count == 1, TimeSpan.FromSeconds(20)));
+                // The open continues on the thread that started it, as on the program's window thread.
+                var windowThread = new WindowThreadContext();
+                SynchronizationContext.SetSynchronizationContext(windowThread);
+                try
+                {
+                    open.Command.Execute(null);
+                    Assert.True(SpinWait.SpinUntil(() => { windowThread.RunPosted(); return documents.Count == 1; }, TimeSpan.FromSeconds(20)));
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(null);
+                }
                 var drawing = Assert.IsType<DrawingRemoteDocument>(documents[0].RemoteDocument);
                 Assert.Equal("v-2", drawing.Sheet.Id);
                 Assert.Equal("A-101 - Plan A-101", drawing.RemoteDisplayName);
@@ -267,6 +276,21 @@ namespace Mirilix.Tests.RevuViewModelCore
                 Assert.True(SpinWait.SpinUntil(() => versionLists > lists && !tab.IsUpdating, TimeSpan.FromSeconds(20)));
                 Assert.Equal(new[] { Mirilix.Core.Localization.CoreLoc.Translated.StrDeleteDrawingVersion }, alerts);
                 Assert.Equal(new[] { "v-3" }, deleted);
+            }
+        }
+
+        private sealed class WindowThreadContext : SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback Work, object State)> _posted = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue((d, state));
+
+            public void RunPosted()
+            {
+                while (_posted.TryDequeue(out var posted))
+                {
+                    posted.Work(posted.State);
+                }
             }
         }
 
