@@ -7,7 +7,7 @@ namespace Mirilix.Studio.Client.SDK
     /// <summary>
     /// The SDK's on-disk cache of sessions, projects and their contents.
     /// </summary>
-    public partial class StudioCache
+    public class StudioCache
     {
         /// <summary>
         /// A path provider made from two parts: a root folder and the path of a key below it.
