@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Web;
 using CefSharp;
+using IWebBrowser = CefSharp.IWebBrowser;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -15,6 +15,20 @@ namespace Mirilix.Core.Utilities.Parser
 
         public bool CanContinue { get; set; } = false;
 
+        /// <summary>
+        /// The parsers run in order; a subclass's constructor adds them here.
+        /// </summary>
+        public List<Parser> Elements => m_listParsers ?? (m_listParsers = new List<Parser>());
+
+        /// <summary>
+        /// Makes the output from the children's results; without it the output is the results list.
+        /// </summary>
+        public Func<List<object>, object> ReturnObjectCallback
+        {
+            get => m_funcCreate;
+            set => m_funcCreate = value;
+        }
+
         /* This empty constructor is meant for implementations of child classes
          * to make more customized constructors and pass their own values to
          * this SequenceParser level. Without the constructor, since child classes'
