@@ -90,7 +90,7 @@ namespace Mirilix.Tests.CollabClient
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var socket = new TcpListener(IPAddress.Loopback, 0);
             socket.Start();
