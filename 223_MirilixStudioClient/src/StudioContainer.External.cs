@@ -173,23 +173,6 @@ namespace Mirilix.Studio.Client
             throw HostRequired(nameof(ResolveRestWebService));
         }
 
-        /// <summary>
-        /// The web service that answers from the local cache while the client is offline.
-        /// </summary>
-        public virtual IStudioWebService ResolveCacheReader(IStudioCacheService cacheService, ICredentialsProvider credentials, ISidToEmailMappingService emailService)
-        {
-            throw HostRequired(nameof(ResolveCacheReader));
-        }
-
-        /// <summary>
-        /// The online web service as the client calls it: the server's answers, which the host's form also
-        /// writes to the local cache. On its own the container calls the server's web service as it is.
-        /// </summary>
-        public virtual IStudioWebService ResolveCacheWriter(IStudioWebService webService, IStudioCacheService cacheService, ICredentialsProvider credentials, ISidToEmailMappingService emailService)
-        {
-            return webService;
-        }
-
         public virtual void DoEvents()
         {
             Application.DoEvents();

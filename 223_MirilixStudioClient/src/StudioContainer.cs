@@ -280,8 +280,8 @@ namespace Mirilix.Studio.Client
                 var studioCacheService = this.ResolveStudioCacheService();
                 var emailService = this.ResolveEmailMappingService();
                 IStudioWebService restWebService = this.ResolveRestWebService(credentialsProvider, userAgentProvider);
-                IStudioWebService cacheReader = this.ResolveCacheReader(studioCacheService, credentialsProvider, emailService);
-                IStudioWebService cacheWriter = this.ResolveCacheWriter(restWebService, studioCacheService, credentialsProvider, emailService);
+                IStudioWebService cacheReader = new Mirilix.Studio.Client.Cache.StudioWebServiceCacheReader(studioCacheService, credentialsProvider, emailService);
+                IStudioWebService cacheWriter = new Mirilix.Studio.Client.Cache.StudioWebServiceCacheWriter(restWebService, studioCacheService, credentialsProvider, emailService);
                 this.studioWebService = new Mirilix.Studio.Client.Cache.StudioWebServiceCache(cacheReader, cacheWriter);
             }
 

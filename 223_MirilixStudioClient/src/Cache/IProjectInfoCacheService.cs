@@ -24,5 +24,10 @@ namespace Mirilix.Studio.Client.Cache
         IEnumerable<User> LoadMembers(string userEmail, string publicProjectID);
         IEnumerable<Session> LoadSessions(string userEmail, string publicProjectID);
         IEnumerable<UserAccessSetting> LoadRestrictedUsers(string userEmail, string publicProjectID);
+
+        /// <summary>
+        /// Removes everything cached for the user email and project ID pair.
+        /// </summary>
+        void DeleteProject(string userEmail, string publicProjectID);
     }
 }

@@ -10,15 +10,15 @@ using Mirilix.Studio.Client.Cache.Exceptions;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.StudioServiceReference;
 using Mirilix.Studio.Client.Utilities;
-using Mirilix.Studio.Client.Projects.ProjectFolderPermissions;
-using Mirilix.Studio.Client.StudioRestService;
-using Mirilix.Studio.API.Model;
+using static Mirilix.Studio.Client.Projects.ProjectFolderPermissions;
+using static Mirilix.Studio.Client.StudioRestService;
+using SessionData = Mirilix.Studio.Data.SessionData;
+using GetIdentityResponse = Mirilix.Studio.Data.GetIdentityResponse;
 using Chat = Mirilix.Studio.Client.Chat;
 using Mirilix.Studio.Client.Serialization;
-using Mirilix.Studio.API.Model.Sessions;
-using Mirilix.Studio.API.Model.SessionMarkups;
+using Mirilix.Studio.API.Client.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Feature = Mirilix.Studio.Client.Feature;
-using Mirilix.Studio.API.Common;
 
 namespace Mirilix.Studio.Client.Cache
 {
@@ -530,14 +530,13 @@ namespace Mirilix.Studio.Client.Cache
 
         /// <summary>
         /// This follows the same rule as IsProject, but for sessions. Any failure while reading the
-        /// cached session info gives false.
+        /// cached session info, or a session the account has not cached, gives false.
         /// </summary>
         public bool IsSession(string pStudioID)
         {
             try
             {
-                cache.GetSessionInfo(credentials.Email, pStudioID);
-                return true;
+                return cache.GetSessionInfo(credentials.Email, pStudioID) != null;
             }
             catch
             {
@@ -987,7 +986,17 @@ namespace Mirilix.Studio.Client.Cache
             throw new LegacyStudioException(LegacyError.ServerError);
         }
 
-        public void Chat(ChatCreateDto pChat)
+        public int Chat(PendingChat pChat)
+        {
+            throw new LegacyStudioException(LegacyError.ServerError);
+        }
+
+        public void SendAlert(AlertArgs alertArgs)
+        {
+            throw new LegacyStudioException(LegacyError.ServerError);
+        }
+
+        public double MoveMarkup(int pMarkupID, int pAfterMarkupID)
         {
             throw new LegacyStudioException(LegacyError.ServerError);
         }
@@ -1072,7 +1081,7 @@ namespace Mirilix.Studio.Client.Cache
             throw new LegacyStudioException(LegacyError.ServerError);
         }
 
-        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<int> resourceIDs)
+        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<long> resourceIDs)
         {
             throw new LegacyStudioException(LegacyError.ServerError);
         }

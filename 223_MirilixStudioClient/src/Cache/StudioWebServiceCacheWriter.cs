@@ -3,15 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Threading;
-using Mirilix.Studio.API.Model;
-using Mirilix.Studio.API.Model.Sessions;
-using Mirilix.Studio.API.Model.SessionMarkups;
+using Mirilix.Studio.API.Client.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.Client.Iterators;
-using Mirilix.Studio.Client.Markups;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Studio.Client.StudioRestService;
+using static Mirilix.Studio.Client.StudioRestService;
 using Mirilix.Studio.Client.StudioServiceReference;
+using SessionData = Mirilix.Studio.Data.SessionData;
+using GetIdentityResponse = Mirilix.Studio.Data.GetIdentityResponse;
 
 namespace Mirilix.Studio.Client.Cache
 {
@@ -1012,6 +1012,16 @@ namespace Mirilix.Studio.Client.Cache
             source.SetStatus(pPublicSessionID,statusMessage);
         }
 
+        public void SendAlert(AlertArgs alertArgs)
+        {
+            source.SendAlert(alertArgs);
+        }
+
+        public int Chat(PendingChat pChat)
+        {
+            return source.Chat(pChat);
+        }
+
         public void DeleteFileByID(string pSessionID, int pDocumentID)
         {
             source.DeleteFileByID(pSessionID, pDocumentID);
@@ -1030,6 +1040,11 @@ namespace Mirilix.Studio.Client.Cache
         public void UpdateMarkupPopup(int pDocumentID, int pMarkupID, string pMarkupPopup)
         {
             source.UpdateMarkupPopup(pDocumentID, pMarkupID, pMarkupPopup);
+        }
+
+        public double MoveMarkup(int pMarkupID, int pAfterMarkupID)
+        {
+            return source.MoveMarkup(pMarkupID, pAfterMarkupID);
         }
 
         /// <summary>
@@ -1091,7 +1106,7 @@ namespace Mirilix.Studio.Client.Cache
             source.UpdateProjectUserFolderPermission(pPublicProjectID, pUserEmail, pPermissions);
         }
 
-        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<int> resourceIDs)
+        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<long> resourceIDs)
         {
             return source.DownloadMarkupResourceBatch(pDocumentID, resourceIDs);
         }

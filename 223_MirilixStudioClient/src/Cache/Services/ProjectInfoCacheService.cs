@@ -252,5 +252,22 @@ namespace Mirilix.Studio.Client.Cache.Services
             return metadata.Translate();
         }
         #endregion
+
+        #region Delete
+        /// <summary>
+        /// Deletes the project's details, members, privileges, sessions and restricted users; a kind
+        /// with nothing cached is passed over.
+        /// </summary>
+        public void DeleteProject(string userEmail, string publicProjectID)
+        {
+            var key = new ProjectKey(this.hostnameProvider, userEmail, publicProjectID);
+
+            this.projectInfoRepository.Delete(key);
+            this.projectMembersRespository.Delete(key);
+            this.projectPrivilegesRepository.Delete(key);
+            this.projectSessionsRepository.Delete(key);
+            this.projectRestrictedUsersRepository.Delete(key);
+        }
+        #endregion
     }
 }
