@@ -18,6 +18,12 @@ namespace Mirilix.Windows.Tabs
         public StudioPanel StudioPanel { get; }
         public DockTabStudioViewModel DockStudioViewModel { get; }
 
+        /// <summary>
+        /// The client of 223's session layer that the program's container links with this tab when
+        /// the Studio manager starts.
+        /// </summary>
+        public Mirilix.Studio.Client.IStudioClient StudioClient { get; set; }
+
         public DockTabStudio(System.Windows.UIElement wpfElement) : base(wpfElement)
         {
             // Both properties stay null when the element is not a DockTabStudioView; OnOpen

@@ -35,6 +35,16 @@ namespace Mirilix.Studio.Client.Cache
         void SaveDefaultName(string userEmail, string defaultName);
 
         /// <summary>
+        /// Keeps the account's alerts as the server last gave them, for reading offline.
+        /// </summary>
+        void SaveAlerts(string userEmail, Mirilix.Studio.Client.StudioServiceReference.AlertResponse[] alerts);
+
+        /// <summary>
+        /// The account's alerts as last kept, or null when none were kept.
+        /// </summary>
+        Mirilix.Studio.Client.StudioServiceReference.AlertResponse[] LoadAlerts(string userEmail);
+
+        /// <summary>
         /// The account's cached entry of the session, or null when the account has none.
         /// </summary>
         Mirilix.Studio.Client.SDK.Data.SessionNode GetSessionInfo(string userEmail, string publicSessionID);

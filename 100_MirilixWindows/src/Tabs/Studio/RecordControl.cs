@@ -15,6 +15,7 @@ using Mirilix.Windows.Tabs.Studio.Sessions;
 namespace Mirilix.Windows.Tabs.Studio
 {
     using Redline = Mirilix.Framework.Redline;
+    using ProgessStateEnum = Mirilix.Studio.Client.ProgessStateEnum;
     public class RecordControl : UserControl
     {
         public static readonly int ICON_OFFSET = FormsUtil.ScaleUIHiRes(22);

@@ -523,7 +523,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			DockTabStudio dockTabStudio = Core.DockTabs["Studio"] as DockTabStudio;
 			if (dockTabStudio != null)
 			{
-				return dockTabStudio.StudioPanel.SessionView.SessionHistoryPanel.GetItems(includeFilteredReportItems);
+				return dockTabStudio.StudioPanel.SessionView.RecordControl.GetItems(includeFilteredReportItems);
 			}
 
 			return new List<ARecordItem>();
@@ -692,18 +692,7 @@ namespace Mirilix.Windows.Tabs.Studio
 			// their new location.
 			SessionCacheMigrationToLocalAppData.PerformMigration();
 
-			IWorkflow migrationWorkflow = new MigrationWorkflow(
-				ResolveUserCodeProvider(),
-				ResolveHostnameProvider(),
-				ResolveUserAgentProvider(),
-				ResolveCredentialsProvider(),
-				ResolvePendingChangesCacheService()
-				);
-
-			// The workflow runs inside SafeWorkflowContext rather than being executed directly.
-			migrationWorkflow = new SafeWorkflowContext(migrationWorkflow);
-
-			migrationWorkflow.Execute();
+			StudioManager.Instance.DoMigrationWorkflow();
 		}
 
 		public override IPendingChangesService CreatePendingChangesService(IProjectContext projectContext)

@@ -1162,6 +1162,8 @@ namespace Mirilix.Windows.Tabs.Studio
 
         public void Initialize()
         {   
+            // the program's container answers what 223's session layer asks its host
+            new RevuStudioContainer();
             RegisterAdmsConfig();
         }
 

@@ -47,7 +47,7 @@ namespace Mirilix.Windows.Tabs.Studio {
     /// <summary>
     /// This class controls the floating tab UI for Mirilix Studio.
     /// </summary>
-    public class StudioPanel : UserControl, IItemPreviewContainer, IGradientContainer {
+    public class StudioPanel : UserControl, IItemPreviewContainer, IGradientContainer, IPendingPanel {
         /// <summary>
         /// Key name for the saved welcome flag. It is used both in ReadNode and in WriteFloatNodes.
         /// </summary>
@@ -136,6 +136,31 @@ namespace Mirilix.Windows.Tabs.Studio {
         public Mirilix.Windows.DMS.IWinDMSManager DMSManager { get; private set; }
 
         public Views.ProjectViewContext ActiveProjectView { get; private set; }
+
+        /// <summary>
+        /// Where the session's uploads still waiting are shown: the help tip of this panel.
+        /// </summary>
+        public IPendingPanel PendingPanel {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Lists the upload under way and those waiting, one name a line, in the panel's help tip;
+        /// with none left the tip is taken off. May be called from the uploader's thread.
+        /// </summary>
+        public void Update(PendingState ps) {
+            if ( Revu.Application.InvokeRequired) {
+                Revu.Application.BeginInvoke(new Action<PendingState>(Update), ps);
+                return;
+            }
+
+            var names = new List<string>();
+            if (ps.ActiveUpload != null)
+                names.Add(ps.ActiveUpload.Name);
+            if (ps.PendingItems != null)
+                names.AddRange(ps.PendingItems.ConvertAll(item => item.Name));
+            HelpTip.SetToolTip(this, string.Join(Environment.NewLine, names));
+        }
         
         #region Public methods
 

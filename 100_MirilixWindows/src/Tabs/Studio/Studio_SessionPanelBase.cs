@@ -25,7 +25,7 @@ namespace Mirilix.Windows.Tabs.Studio
 	/// One chat or event row in a session panel. Layout data (Lines, Rectangle, LabelWidth) stays
 	/// unset until CalculateLabel runs.
 	/// </summary>
-	public abstract class ARecordItem
+	public abstract class ARecordItem : Mirilix.Studio.Client.Sessions.IARecordItem
 	{
 		protected ISession			m_oSession;
 		protected DateTime			m_oTimeStamp;

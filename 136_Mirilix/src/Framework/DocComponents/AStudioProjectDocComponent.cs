@@ -39,7 +39,10 @@ namespace Mirilix.Framework.DocComponents
             WorkingFile,
             UndoCheckedOutFile,
             OtherUndoCheckedOutFile,
-            AutoCheckedOutFile
+            AutoCheckedOutFile,
+            WIP,
+            StudioOnly,
+            StudioOnlyMarkup
         }
         #endregion /* Constants */
 

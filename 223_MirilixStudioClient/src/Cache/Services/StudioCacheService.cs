@@ -54,6 +54,16 @@ namespace Mirilix.Studio.Client.Cache.Services
             AccountCacheService.SaveDefaultName(userEmail, defaultName);
         }
 
+        public void SaveAlerts(string userEmail, StudioServiceReference.AlertResponse[] alerts)
+        {
+            AccountCacheService.SaveAlerts(userEmail, alerts);
+        }
+
+        public StudioServiceReference.AlertResponse[] LoadAlerts(string userEmail)
+        {
+            return AccountCacheService.LoadAlerts(userEmail);
+        }
+
         public SessionNode GetSessionInfo(string userEmail, string publicSessionID)
         {
             return AccountCacheService.LoadSessionNodes(userEmail)?.FirstOrDefault(node => node.PublicID == publicSessionID);

@@ -27,6 +27,13 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
         private readonly AlertAttendeeOrGroupViewModel m_oViewModel;
 
+        /// <summary>
+        /// Over the attendees and groups of the Studio tab's view model.
+        /// </summary>
+        public DialogAlertAttendee() : this(new AlertAttendeeOrGroupViewModel(StudioManager.Instance.StudioViewModel))
+        {
+        }
+
         public DialogAlertAttendee(AlertAttendeeOrGroupViewModel pViewModel)
         {
             InitializeComponent();

@@ -32,6 +32,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
 	using IPendingChangesService = Mirilix.Windows.Tabs.Studio.Services.Abstractions.IPendingChangesService;
+	using PendingChangesService = Mirilix.Windows.Tabs.Studio.Services.PendingChangesService;
 	using UIState = Mirilix.Studio.Client.UIState;
 	using IProjectItemRepository = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IProjectItemRepository;
 	using ProjectStatisticsDTO = Mirilix.Windows.Tabs.Studio.DataTransferObjects.ProjectStatisticsDTO;

@@ -11,6 +11,11 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects
 {
+    using static Mirilix.Framework.Redline;
+    using StudioManager = Mirilix.Studio.Client.StudioManager;
+    using UIState = Mirilix.Studio.Client.UIState;
+    using ProjectPermissionType = Mirilix.Studio.Client.SDK.Data.ProjectPermissionType;
+
     /// <summary>
     /// Context under which a Studio Project is active
     /// This object will correspond one-to-one with a ConferenceForProject 
@@ -26,7 +31,105 @@ namespace Mirilix.Windows.Tabs.Studio.Projects
         /// <param name="project"> The project to enter </param>
         /// <param name="webService"> The web service to use for project items </param>
         public ProjectContext(ICredentialsProvider credentials, IStudioProject project, IStudioWebService webService) :
- 			base(credentials, project, webService) { }  
+ 			base(credentials, project, webService)
+        {
+            m_oCredentials = credentials;
+        }
+
+        private readonly ICredentialsProvider m_oCredentials;
+
+        private IPendingChangesService m_oPendingChangesService;
+
+        public override string Email
+        {
+            get { return m_oCredentials.Email; }
+        }
+
+        /// <summary>
+        /// Made by the container on first use (the program's, over its pending-changes cache).
+        /// </summary>
+        public override IPendingChangesService PendingChangesService
+        {
+            get { return m_oPendingChangesService ?? (m_oPendingChangesService = StudioContainer.Instance.CreatePendingChangesService(this)); }
+            set { m_oPendingChangesService = value; }
+        }
+
+        public override Mirilix.Studio.Client.Cache.IStudioCacheService CacheService
+        {
+            get { return StudioManager.StudioCacheService; }
+        }
+
+        /// <summary>
+        /// The project and working copies of the files, at the user's cache paths for this server.
+        /// </summary>
+        public override IStudioProjectFileSystem GetFileSystem()
+        {
+            return new Mirilix.Studio.Client.Projects.Services.HierarchicalProjectFileSystem(
+                new HierarchicalPathProvider(PendingChangesService, StudioManager.UserCodeProvider, m_oCredentials, StudioManager.HostnameProvider));
+        }
+
+        /// <summary>
+        /// The new session's id, or null when the server did not make it.
+        /// </summary>
+        public override string CreateSessionAndJoin(string pSessionName)
+        {
+            try
+            {
+                return StudioManager.Client.CreateProjectSession(PublicID, pSessionName, false, true).GetAwaiter().GetResult();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Puts the project file into the session on the server; when this user is in that session,
+        /// its documents are listed again.
+        /// </summary>
+        public override void CheckoutFileToSession(IStudioProjectFile pProjectFile, string pSessionID)
+        {
+            m_oStudioWebService.CheckoutProjectFileToSession(PublicID, pProjectFile.ID, pSessionID);
+            if (StudioManager.Client.ActivelyInSession(pSessionID))
+            {
+                StudioManager.Client.RefreshDocuments();
+            }
+        }
+
+        /// <summary>
+        /// Sends every setting of each entry marked for creating or updating (the project-wide
+        /// entry, a group, a user); a group or user marked for deleting has its settings put back to
+        /// Default. Clean entries are not sent.
+        /// </summary>
+        public override bool UpdatePermissions(System.Collections.Generic.Dictionary<OrganizationUnit, object> pPermissions)
+        {
+            var types = new[] { ProjectPermissionType.Invite, ProjectPermissionType.ManageParticipants, ProjectPermissionType.ManagePermissions, ProjectPermissionType.CreateSessions,
+                                ProjectPermissionType.UndoCheckouts, ProjectPermissionType.ShareItems, ProjectPermissionType.ManageDrawings, ProjectPermissionType.FullControl };
+            foreach (var entry in pPermissions.Where(p => p.Key.State != UIState.Clean))
+            {
+                bool reset = entry.Key.State == UIState.MarkedForDelete;
+                foreach (var type in types)
+                {
+                    // the settings objects name their properties after the permission types
+                    object setting = reset ? null : entry.Value.GetType().GetProperty(type.ToString()).GetValue(entry.Value);
+                    switch (entry.Key.Type)
+                    {
+                        case OrganizationUnitType.ProjectGroup:
+                            if (!reset)
+                                m_oStudioWebService.UpdateProjectPermission(PublicID, type, (RootPermissionSetting)setting);
+                            break;
+                        case OrganizationUnitType.Group:
+                            m_oStudioWebService.UpdateProjectGroupPermission(PublicID, entry.Key.Name, type, reset ? PermissionSetting.Default : (PermissionSetting)setting);
+                            break;
+                        case OrganizationUnitType.User:
+                            m_oStudioWebService.UpdateProjectUserPermission(PublicID, entry.Key.Name, type, reset ? PermissionSetting.Default : (PermissionSetting)setting);
+                            break;
+                    }
+                }
+            }
+
+            return true;
+        }
 
         public override void CopyInvitation()
         {
@@ -103,7 +206,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects
 
             var dmsDocs = docs.Select(x => x.DMSDocument as DMSStudioProjectDocument).ToList();
 
-            var files = dmsDocs.Select(x => x.ProjectFile).ToList();
+            var files = dmsDocs.Select(x => FindFileByID(x.ProjectFile.Id)).Where(x => x != null).ToList();
 
             // Each project file is looked up by state in the order WIP, StudioOnly, Markup,
             // StudioOnlyMarkup, and only the first match is closed.
@@ -168,6 +271,14 @@ namespace Mirilix.Windows.Tabs.Studio.Projects
             return GetOpenDocumentFor(targetFile, docType, Core.Documents);
         }
 
+        /// <summary>
+        /// Whether the document's Studio project component reports the state.
+        /// </summary>
+        private static bool IsOfType(DMSStudioProjectDocument pDocument, AStudioProjectDocComponent.DocType pDocType)
+        {
+            return pDocument.CreateDocComponentFactory().CreateStudioProjectComponent(pDocument.Document) is AStudioProjectDocComponent component && component.DocumentType == pDocType;
+        }
+
         public virtual DMSStudioProjectDocument GetOpenDocumentFor(IStudioProjectFile targetFile, AStudioProjectDocComponent.DocType docType, Documents documents)
         {
             DMSStudioProjectDocument validDocument = null;
@@ -180,7 +291,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects
                 validDocument = sets.PageSetDMSDocument as DMSStudioProjectDocument;
                 // A match needs both the same project file ID and the requested state, so one file
                 // open in two states is found separately per state.
-                if (validDocument != null && validDocument.ProjectFile.ID == targetFile.ID && validDocument.DocumentState == docType)
+                if (validDocument != null && validDocument.ProjectFile.Id == targetFile.ID && IsOfType(validDocument, docType))
                 {
                     return validDocument;
                 }
@@ -191,7 +302,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects
 
             // Inactive documents count too. With several matches, the first in the collection's
             // order is returned.
-            validDocument = dmsDocs.FirstOrDefault(p => p.ProjectFile.ID == targetFile.ID && p.DocumentState == docType);
+            validDocument = dmsDocs.FirstOrDefault(p => p.ProjectFile.Id == targetFile.ID && IsOfType(p, docType));
             return validDocument;
         }
     }

@@ -13,6 +13,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
     using static Mirilix.Framework.Redline;
+    using StudioManager = Mirilix.Studio.Client.StudioManager;
     /// <summary>
     /// Background task that takes the user from a session alert to its markups. Every alert value
     /// is assumed to belong to the document of the first one, and steps run in order: find or
@@ -127,7 +128,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 if (sessionDoc.Document != null)
                 {
                     // Wait at most one second for the asynchronous call to return
-                    Revu.Application.GetInvoker().BeginInvoke(new Action(() => Core.ActivateDocument(sessionDoc.Document))).AsyncWaitHandle.WaitOne(1000);
+                    Core.ParentControl.BeginInvoke(new Action(() => Core.ActivateDocument(sessionDoc.Document))).AsyncWaitHandle.WaitOne(1000);
                 }
                 else
                 {

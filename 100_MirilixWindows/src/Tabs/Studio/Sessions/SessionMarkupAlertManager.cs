@@ -26,7 +26,11 @@ using Mirilix.Windows.Tabs.Studio.Dialogs;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
-  public class SessionMarkupAlertManager : ISessionMarkupAlertManager
+  using StudioManager = Mirilix.Studio.Client.StudioManager;
+  using ISessionAttendee = Mirilix.Studio.Client.IStudioSessionAttendee;
+  using StudioClientMode = Mirilix.Studio.Client.StudioClientMode;
+
+  public class SessionMarkupAlertManager : Mirilix.Studio.Client.ISessionMarkupAlertManager
   {
     private List<OrganizationUnit> _groups;
     private List<ISessionAttendee> _attendees;

@@ -80,6 +80,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 		/// </summary>
 		public bool IsVisible { get; set; }
 
+		/// <summary>
+		/// Keeps the wait cursor off while ShowDialog waits its delay for the task.
+		/// </summary>
+		public bool SuppressWaitCursor { get; set; }
+
 		protected virtual void AddRows(TableLayoutPanel panel)
 		{
 			panel.Controls.Add(this.labelBottomMessage);
@@ -142,6 +147,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			this.Controller.Execute();
 			TimeSpan slice = TimeSpan.FromMilliseconds(250.0);
 			long slices = delay.Ticks / slice.Ticks;
+			if (!this.SuppressWaitCursor)
+			{
+				Cursor.Current = Cursors.WaitCursor;
+			}
 			for (long i = 0L; i < slices || !this.IsVisible; i++)
 			{
 				global::System.Windows.Forms.Application.DoEvents();

@@ -32,6 +32,65 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         {
             return pDoc.DocSecurityFlags.CanComment;
         }
+
+        /// <summary>
+        /// Adds documents of a document management system to a session of 223's session layer (see
+        /// AddToSession); an open document is found by its remote path.
+        /// </summary>
+        public static List<Mirilix.Studio.Client.IStudioSessionDocument> HandleAddFiles(Mirilix.Studio.Client.SessionDocuments pDocuments, List<Mirilix.Framework.DMS.ADMSDocument> pDMSDocuments)
+        {
+            return AddToSession(pDocuments, pDMSDocuments.Select(dms => (dms.LocalFileName, dms.RemoteFilePath, dms)));
+        }
+
+        /// <summary>
+        /// Adds files on disk to a session of 223's session layer (see AddToSession).
+        /// </summary>
+        public static List<Mirilix.Studio.Client.IStudioSessionDocument> HandleAddFiles(Mirilix.Studio.Client.SessionDocuments pDocuments, string[] pFiles)
+        {
+            return AddToSession(pDocuments, pFiles.Select(file => (file, file, (Mirilix.Framework.DMS.ADMSDocument)null)));
+        }
+
+        /// <summary>
+        /// Queues each file for upload to the session, as a document: one already open is taken as
+        /// it is, the others are opened here and closed again once queued. A name the session
+        /// already has is refused with a message; a file that does not open is left out.
+        /// </summary>
+        private static List<Mirilix.Studio.Client.IStudioSessionDocument> AddToSession(Mirilix.Studio.Client.SessionDocuments pDocuments, IEnumerable<(string Path, string OpenName, Mirilix.Framework.DMS.ADMSDocument DMSDocument)> pFiles)
+        {
+            var core = Mirilix.Framework.Redline.Core;
+            var docs = new Documents();
+            docs.OnPromptPassword += core.DocumentsOnPromptPassword;
+            try
+            {
+                var willUpload = new List<Document>();
+                foreach (var file in pFiles)
+                {
+                    string fileName = System.IO.Path.GetFileName(file.Path);
+                    if (pDocuments.FindSessionDocumentByName(fileName) != null)
+                    {
+                        core.DoErrorMessage(string.Format(Properties.Resources.StrFileAlreadyExistsCanNotAdd, fileName));
+                        continue;
+                    }
+
+                    Document document = core.Documents[file.OpenName];
+                    if (document == null)
+                    {
+                        document = docs.Open(file.Path, false, out Documents.DocumentOpenResultEnu openResult, file.DMSDocument);
+                        if (openResult != Documents.DocumentOpenResultEnu.Success)
+                            continue;
+                    }
+
+                    willUpload.Add(document);
+                }
+
+                return pDocuments.EnqueueDocumentsForUpload(willUpload);
+            }
+            finally
+            {
+                docs.OnPromptPassword -= core.DocumentsOnPromptPassword;
+                docs.CloseAll(false, false);
+            }
+        }
         public SessionDocumentsPanel(StudioSessionViewModel viewModel, IWinDMSManager dmsManager) : base(viewModel)
         {
             this._dmsManager = dmsManager;

@@ -21,6 +21,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
 	using Redline = Mirilix.Framework.Redline;
 	using ProjectDialogPromptService = Mirilix.Windows.Tabs.Studio.Projects.Services.ProjectDialogPromptService;
+	using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
 	/// <summary>
 	/// Checks in several project files at once. Execute runs these steps in order: readiness check,
 	/// comment prompt, cancel check, autosave of open dirty documents, then the check-in itself.

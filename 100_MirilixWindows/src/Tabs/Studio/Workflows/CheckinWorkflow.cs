@@ -23,6 +23,7 @@ using IRevuIntegrationService = Mirilix.Windows.Tabs.Studio.Services.Abstraction
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
     using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
     using StudioClientUtil = Mirilix.Studio.Client.SDK.ServerConfigurationManager;
     using static Mirilix.Framework.Redline;

@@ -10,6 +10,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
     /// <summary>
     /// Represents a workflow responsible for providing Save As functionality.
     /// </summary>

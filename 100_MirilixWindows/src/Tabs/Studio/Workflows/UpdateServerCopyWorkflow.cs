@@ -16,6 +16,7 @@ using Mirilix.Redline.Dialogs;
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
     using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
     using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
     using StudioClientUtil = Mirilix.Studio.Client.SDK.ServerConfigurationManager;
     using Redline = Mirilix.Framework.Redline;

@@ -58,9 +58,17 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.PendingChanges
                     // Marshalled through the application's invoker because this may run off the UI
                     // thread and the lock dialog is UI work; skipped when the project document has
                     // no PDF document loaded.
-                    Revu.Application.GetInvoker().Invoke(new System.Action<DradeZa.Document>(Revu.Application.CallLockDialog), oAssociatedDocument);
+                    Revu.Application.GetInvoker().Invoke(new System.Action<DradeZa.Document>(Revu.Application.RefreshDMSStatus), oAssociatedDocument);
                 }
             }
+        }
+
+        /// <summary>
+        /// The server's file state is worked out for this project's user.
+        /// </summary>
+        protected override IConflictDetector CreateConflictDetector(Mirilix.Studio.Client.Cache.Metadata.PendingChangeItemMetadata pendingChangeItem)
+        {
+            return new OnlineConflictDetector(pendingChangeItem, new Mirilix.Studio.Client.Projects.ProjectFileStateCalculator(m_oProjectContext.Email));
         }
         #endregion Methods
     }

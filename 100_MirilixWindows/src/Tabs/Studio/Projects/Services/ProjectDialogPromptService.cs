@@ -15,6 +15,7 @@ using Mirilix.Windows.Tabs.Studio.Models;
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {
     using Redline = Mirilix.Framework.Redline;
+    using ProjectContext = Mirilix.Windows.Tabs.Studio.Models.ProjectContext;
     /// <summary>
     /// Remembers a Cancel or failed save so a later ThrowIfPromptToSaveCanceled can abort the
     /// caller.
