@@ -16,6 +16,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
     /// <summary>
@@ -131,7 +133,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                 }
                 else
                 {
-                    FontControls.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.FontFamily, activeItem);
+                    FontControls.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.Font, activeItem);
                 }
             }
         }
@@ -160,7 +162,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                 object pQueuedItem;
                 // A font chosen but not yet applied to typed text takes priority over the fonts
                 // already in the selection.
-                if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontFamily, out pQueuedItem))
+                if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Font, out pQueuedItem))
                 {
                     if (pQueuedItem is AFontItem queuedAFontItem)
                     {

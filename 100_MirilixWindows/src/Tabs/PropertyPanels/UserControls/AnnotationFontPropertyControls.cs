@@ -16,6 +16,8 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using Redline = Mirilix.Framework.Redline;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 
@@ -242,7 +244,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 			float lineHeight = 1.0f;
 
 			// Check to see if the Annotation supports the line height property.
-			if ((pAnnMarkup.SupportedProperties & OptionalAnnotationProperties.EditableLineHeight) == OptionalAnnotationProperties.EditableLineHeight)
+			if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineHeight) == AnnotationPropertyEnu.LineHeight)
 			{
 				pLineHeightUpDown.Enabled = (pRefreshEnabled == AnnotationPropertyPanel.RefreshEnabledStatusEnu.None);
 

@@ -16,6 +16,7 @@ using Mirilix.Core.Entitlement;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using IRichTextEditor = Mirilix.Windows.Support.TSF.ITextEditor;
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 	/// <summary>
@@ -220,7 +221,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 			IRichTextEditor richTextEditor = EditTextManager.ActiveEditor;
 			if (!(richTextEditor is RichTextEditor))
 			{
-				FontControls.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.Strikethrough, isChecked);
+				FontControls.UpdateAnnotationRichText(PDFRichText.RichTextStyleSetEnu.StrikeThrough, isChecked);
 			}
 			else
 			{
@@ -420,7 +421,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 
 				// If there is an item in the queue then just use that one, else we need to find what is current
 				// in the selected text
-				if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Strikethrough, out checkValueObj))
+				if (pRichTextEditor.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.StrikeThrough, out checkValueObj))
 				{
 					checkValue = (bool)checkValueObj;
 				}

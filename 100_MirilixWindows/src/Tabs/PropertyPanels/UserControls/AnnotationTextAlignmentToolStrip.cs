@@ -16,6 +16,7 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
 	/// <summary>
@@ -249,7 +250,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 
 				markup.Rebuild();
 
-				RefreshView.DoViewRefresh( markup.Document, GraphicsUtil.RefreshFlags.View );
+				RefreshView.DoViewRefresh( markup.Document, GraphicsUtil.RefreshFlags.Refresh );
 				// Focus goes back to the canvas so keyboard input goes to the document rather than
 				// the toolbar.
 				this.PropertyPanel.FocusDocumentCanvas();
@@ -342,7 +343,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 		/// </summary>
 		public void RefreshFontVJustification( RichTextEditor pRichTextEditor, AnnotationMarkup pAnnMarkup, AnnotationPropertyPanel.RefreshEnabledStatusEnu pRefreshEnabled )
 		{
-			bool hasVAlignmentSupport = pAnnMarkup.SupportedProperties.HasFlag( AnnotationPropertyEnu.RichTextVJustification );
+			bool hasVAlignmentSupport = pAnnMarkup.SupportedProperties.HasFlag( AnnotationPropertyEnu.FontVAlignment );
 
 			var enabled = ( pRefreshEnabled == AnnotationPropertyPanel.RefreshEnabledStatusEnu.None
 			                && pRichTextEditor == null && hasVAlignmentSupport

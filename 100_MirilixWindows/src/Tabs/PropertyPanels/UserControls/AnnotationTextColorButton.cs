@@ -25,6 +25,8 @@ using Mirilix.Windows.UI.WinForms;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
+    using Redline = Mirilix.Framework.Redline;
+    using DockTabMarkup = Mirilix.Framework.Tabs.DockTabMarkup;
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
 
     /// <summary>
@@ -108,7 +110,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 		public void RefreshTextColor( RichTextEditor pRichTextEditor, AnnotationMarkup pAnnMarkup, AnnotationPropertyPanel.RefreshEnabledStatusEnu pRefreshEnabled )
         {
             BBColor clrColor = BBColor.Transparent;
-            if( ( pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.RichTextColor ) == AnnotationPropertyEnu.RichTextColor )
+            if( ( pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont ) == AnnotationPropertyEnu.ColorFont )
             {
 	            this.Enabled = pRefreshEnabled == AnnotationPropertyPanel.RefreshEnabledStatusEnu.None;
 
