@@ -314,22 +314,36 @@ namespace Mirilix.Windows
             }
         }
 
+        private Rover.RoverPromo m_oRoverPromo;
+
         /// <summary>
-        /// The promotion (src/Rover/RoverPromo.cs) waits on its service's client, which stands
-        /// nowhere: the Help menu offers no promotion.
+        /// The promotion shown in the Help menu and its announcement, made on first use with the
+        /// promotion service's client, the analytics and the entitlements.
         /// </summary>
-        internal bool ShouldShowPromoHelp()
+        private Rover.RoverPromo RoverPromo
         {
-            return false;
+            get
+            {
+                if (m_oRoverPromo == null)
+                    m_oRoverPromo = new Rover.RoverPromo(new Mirilix.Core.Application.Rover.RoverPromoClientFactory(), Analytics, EntitlementService);
+                return m_oRoverPromo;
+            }
         }
 
         /// <summary>
-        /// Without the promotion's service client (see ShouldShowPromoHelp) there is no promotion
-        /// page to browse.
+        /// The Help menu offers the promotion while one was announced and not yet ended.
+        /// </summary>
+        internal bool ShouldShowPromoHelp()
+        {
+            return RoverPromo.ShouldShowPromoInHelp();
+        }
+
+        /// <summary>
+        /// Opens the promotion's page (the Help menu's promotion item).
         /// </summary>
         internal System.Threading.Tasks.Task RoverPromoBrowse()
         {
-            return System.Threading.Tasks.Task.CompletedTask;
+            return RoverPromo.BrowsePromoUrl();
         }
 
         public void ShowWhatsNew()

@@ -18,6 +18,9 @@ using Mirilix.Core.Entitlement;
 
 namespace Mirilix.Windows.Rover
 {
+    using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
     public class RoverPromo
     {
         #region Private Variables

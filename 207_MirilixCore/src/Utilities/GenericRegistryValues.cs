@@ -822,5 +822,34 @@ namespace Mirilix.Core.Utilities
 			}
 			set { SetCurrentUserString("RoverPromoHelpMenuText", value); }
 		}
+
+		/// <summary>
+		/// When the promotion's "remind me later" was last chosen (DateTime.ToBinary), or 0.
+		/// </summary>
+		public static long RoverPromoTimeStamp
+		{
+			get { return GetCurrentUserValue("RoverPromoTimeStamp"); }
+			set { SetCurrentUserValue("RoverPromoTimeStamp", value); }
+		}
+
+		/// <summary>
+		/// False when the machine's DisableRoverPromo value is set (nonzero), or when it cannot be read.
+		/// </summary>
+		public static bool IsRoverPromoEnabled
+		{
+			get
+			{
+				bool isEnabled = false;
+				try
+				{
+					isEnabled = !Convert.ToBoolean(Convert.ToInt32(Microsoft.Win32.Registry.GetValue(StringConstants.REG_KEY_HKLM_BB_REVU_CURRENT, "DisableRoverPromo", 0)));
+				}
+				catch (Exception ex)
+				{
+					Logger?.Warn("GenericRegistryValues", "Unable to read promo settings: " + ex.GetType().Name);
+				}
+				return isEnabled;
+			}
+		}
 	}
 }

@@ -289,6 +289,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         // A Studio project's dashboard tracks its drawing log exports under the first, the drawing sheets it opens
         // (cached or downloaded, and how many versions back) under the second.
         Projects,
-        Sheets
+        Sheets,
+
+        // The promotion's announcement dialog tracks the answer given to it under this.
+        Announcement
     }
 }

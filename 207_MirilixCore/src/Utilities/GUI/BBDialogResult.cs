@@ -20,5 +20,7 @@ public enum BBDialogResult
     Help = 13,
     RequestedNonDMSFile = 14,
     RequestedDMSUpload = 15,
-    Accept = 16 // the drawings upload's retry prompt (rate limited or failed) goes on with the upload on it
+    Accept = 16, // the drawings upload's retry prompt (rate limited or failed) goes on with the upload on it
+    Positive = 17, // a promotion's announcement closed with its button (learn more)
+    Negative = 18 // a promotion's announcement closed with "don't show again"
 }
