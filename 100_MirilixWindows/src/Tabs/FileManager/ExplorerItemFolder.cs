@@ -13,6 +13,10 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
+    using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
+    using BBFileAccessChecker = Mirilix.Utilities.BBFileAccess;
+
     public class ExplorerItemFolder : ExplorerItem, IComparable
     {
         private ExplorerPanel m_oExplorerPanel;
@@ -109,7 +113,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 {
                     foreach (var button in m_oButtons)
                     {
-                        bProccesed |= button.CheckMouseUp(sender, e, pScrollOffset);
+                        bProccesed |= button.CheckMouseUp(sender as IItemPreviewContainer, e, pScrollOffset);
                     }
                 }
 
