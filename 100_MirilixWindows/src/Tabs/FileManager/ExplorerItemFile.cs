@@ -14,13 +14,9 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
-    using Redline = Mirilix.Framework.Redline;
-    using PDF = DradeZa;
-
     public class ExplorerItemFile : ExplorerItem, IComparable, IHyperlinkItem
     {
         private FileInfo m_oFileInfo;

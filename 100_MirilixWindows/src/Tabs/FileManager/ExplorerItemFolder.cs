@@ -13,10 +13,6 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
-    using Redline = Mirilix.Framework.Redline;
-    using PDF = DradeZa;
-    using BBFileAccessChecker = Mirilix.Utilities.BBFileAccess;
-
     public class ExplorerItemFolder : ExplorerItem, IComparable
     {
         private ExplorerPanel m_oExplorerPanel;
@@ -113,7 +109,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                 {
                     foreach (var button in m_oButtons)
                     {
-                        bProccesed |= button.CheckMouseUp(sender as IItemPreviewContainer, e, pScrollOffset);
+                        bProccesed |= button.CheckMouseUp(sender, e, pScrollOffset);
                     }
                 }
 

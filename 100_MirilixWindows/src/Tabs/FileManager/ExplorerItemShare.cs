@@ -116,7 +116,7 @@ namespace Mirilix.Windows.Tabs.FileManager
                     {
                         // The or-assignment lets every button see the click, even after one has
                         // already consumed it.
-                        bProccesed |= button.CheckMouseUp(sender as IItemPreviewContainer, e, pScrollOffset);
+                        bProccesed |= button.CheckMouseUp(sender, e, pScrollOffset);
                     }
                 }
 

@@ -27,14 +27,6 @@ namespace Mirilix.Windows.Tabs.FileManager
         private bool m_bOpen;
         private List<RecentItem> m_oSubItems;
 
-        /// <summary>
-        /// The folder icon, read from the current theme on each access, so it follows theme changes.
-        /// </summary>
-        public static Image ICON_FOLDER
-        {
-            get { return BBTheme.Theme.Images.Folder; }
-        }
-
         public RecentItemFolder(string pPath, bool pCategory, IShowMessage pMessageManager, IWinDMSManager pDMSManager) : base(pDMSManager)
         {
             m_sPath = pPath;
