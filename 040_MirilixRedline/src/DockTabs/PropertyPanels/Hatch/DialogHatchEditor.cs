@@ -15,8 +15,14 @@ using Mirilix.Utilities.GUI.Support;
 
 using DradeZa.Util;
 
+using Mirilix.Framework.Dialogs;
+using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
+using Mirilix.Windows.Support.Annotations.ComboBoxItems;
+
 namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 {
+    using Redline = Mirilix.Framework.Redline;
+
     //==========================================================================
     //
     //==========================================================================
@@ -56,6 +62,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
         private System.Windows.Forms.Label m_label_LineWidth;
         private System.Windows.Forms.NumericUpDown m_numericUpDown_LineWidth;
 
+        private Redline m_oRedline;
         private HatchSet m_oHatchSet;
         private TextureBrush m_previewBrush;
         private bool m_bNoRefresh;
@@ -446,10 +453,10 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
             m_oHatchSet = pHatchSet;
 
-            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.extraSmall));
-            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.Small));
-            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.Medium));
-            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.Large));
+            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.QuarterInch));
+            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.Centimeter));
+            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.HalfInch));
+            m_combobox_PatternSize.Items.Add(new PatternSizeItem(HatchPattern.HatchSizeEnu.Inch));
 
             m_toolStrip.Renderer = new FormsUtil.NorraReltripRenderer();
             m_toolStrip.BackColor = SystemColors.Control;
@@ -498,7 +505,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
             if (pCurrentPattern != null)
             {
-                m_previewBrush = pCurrentPattern.BuildPreviewTextureBrush();
+                m_previewBrush = new HatchPatternRenderer(pCurrentPattern).BuildPreviewTextureBrush(Color.Black);
             }
 
             // Every editor change marks the set dirty, even when the pattern has been cleared to
@@ -620,7 +627,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
                 if (previousIndex >= 0)
                 {
-                    m_oHatchSet.IndentUp(current.Hatch);
+                    m_oHatchSet.MoveUp(current.Hatch);
 
                     RefreshPatternList();
 
@@ -647,7 +654,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
 
                 if (nextIndex < m_listView_Patterns.Items.Count)
                 {
-                    m_oHatchSet.IndentDown(current.Hatch);
+                    m_oHatchSet.MoveDown(current.Hatch);
 
                     RefreshPatternList();
 
@@ -665,7 +672,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
         //======================================================================
         private void OnAdd(object sender, EventArgs e)
         {
-            DialogInputBox o = new DialogInputBox(m_oRedline, Resources.Add, "", Resources.Name + ":");
+            DialogInputBox o = new DialogInputBox(Resources.Add, "", Resources.Name + ":");
             o.Image = Dialog.DialogBoxImageEnu.Message;
 
             if (o.ShowDialog(this) == DialogResult.OK)
@@ -725,14 +732,14 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
             {
                 try
                 {
-                    List<PDF.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile> patterns =
-                        PDF.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile.Load(dialog.FileName);
+                    List<DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile> patterns =
+                        DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile.Load(dialog.FileName);
 
                     List<string> warnings = new List<string>();
 
                     List<string> errors = new List<string>();
 
-                    foreach (PDF.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile patFile in patterns)
+                    foreach (DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch.PATFile patFile in patterns)
                     {
                         if (patFile != null)
                         {
@@ -750,7 +757,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
                                 {
                                     // A failure on one pattern is logged and recorded by name, and
                                     // the loop moves on so the rest of the file still imports.
-                                    pattern = patFile.BuildHatchPattern();
+                                    pattern = patFile.BuildHatchPattern(patFile.Name);
                                 }
                                 catch (Exception ex)
                                 {
@@ -1132,16 +1139,16 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels.Hatch
             {
                 switch (m_eSize)
                 {
-                    case HatchPattern.HatchSizeEnu.extraSmall:
+                    case HatchPattern.HatchSizeEnu.QuarterInch:
                         return Resources.ExtraSmall;
 
-                    case HatchPattern.HatchSizeEnu.Small:
+                    case HatchPattern.HatchSizeEnu.Centimeter:
                         return Resources.Small;
 
-                    case HatchPattern.HatchSizeEnu.Medium:
+                    case HatchPattern.HatchSizeEnu.HalfInch:
                         return Resources.Medium;
 
-                    case HatchPattern.HatchSizeEnu.Large:
+                    case HatchPattern.HatchSizeEnu.Inch:
                         return Resources.Large;
 
                     // Any size value outside the four known ones is shown as extra small.
