@@ -3,14 +3,18 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.Redline;
 using IO = System.IO;
 
 namespace Mirilix.Redline.Dialogs
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Mirilix.Framework.Dialogs;
+
     public class DialogBatchDocumentBase : Dialog
     {
         #region Member Vars
+
+        protected Redline m_oRedline;
 
         // Documents that are opened but no longer used
         protected Documents m_oTmpDocuments;
@@ -77,7 +81,7 @@ namespace Mirilix.Redline.Dialogs
         /// </summary>
         protected bool Init(Redline pRedline, Document pDoc, bool pChangeSize)
         {
-            SetRedline(pRedline);
+            m_oRedline = pRedline;
 
             m_oDocument = pDoc; 
             
@@ -208,6 +212,14 @@ namespace Mirilix.Redline.Dialogs
         /// locations are relative to the group box, so they are turned into screen coordinates
         /// through the group box.
         /// </summary>
+        /// <summary>
+        /// The documents the batch runs on: every row of the list, in its order.
+        /// </summary>
+        internal List<BatchDocumentItem> GetSelectedItems()
+        {
+            return ListBatchDocumentItem;
+        }
+
         private void buttonBatchSort_Click(object sender, EventArgs e)
         {
             this.contextMenuStripSort.Show(this.groupBoxBatchFileList.PointToScreen(new System.Drawing.Point(this.buttonBatchSort.Location.X + buttonBatchSort.Size.Width, this.buttonBatchSort.Location.Y)));
@@ -368,7 +380,7 @@ namespace Mirilix.Redline.Dialogs
         /// </summary>
         private void filenameToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            BatchDocumentItem.SortBy = BatchDocumentItem.SortByEnum.Name;
+            BatchDocumentItem.m_eSortBy = BatchDocumentItem.SortByEnum.Name;
 
             List<BatchDocumentItem> list = new List<BatchDocumentItem>();
             foreach (BatchDocumentItem item in listViewBatchDocuments.Items)
@@ -389,7 +401,7 @@ namespace Mirilix.Redline.Dialogs
 
         private void fullPathToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            BatchDocumentItem.SortBy = BatchDocumentItem.SortByEnum.Path;
+            BatchDocumentItem.m_eSortBy = BatchDocumentItem.SortByEnum.Path;
 
             List<BatchDocumentItem> list = new List<BatchDocumentItem>();
             foreach (BatchDocumentItem item in listViewBatchDocuments.Items)
@@ -410,7 +422,7 @@ namespace Mirilix.Redline.Dialogs
 
         private void dateToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            BatchDocumentItem.SortBy = BatchDocumentItem.SortByEnum.Date;
+            BatchDocumentItem.m_eSortBy = BatchDocumentItem.SortByEnum.Date;
 
             List<BatchDocumentItem> list = new List<BatchDocumentItem>();
             foreach (BatchDocumentItem item in listViewBatchDocuments.Items)
@@ -431,7 +443,7 @@ namespace Mirilix.Redline.Dialogs
 
         private void bySizeToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            BatchDocumentItem.SortBy = BatchDocumentItem.SortByEnum.Size;
+            BatchDocumentItem.m_eSortBy = BatchDocumentItem.SortByEnum.Size;
 
             List<BatchDocumentItem> list = new List<BatchDocumentItem>();
             foreach (BatchDocumentItem item in listViewBatchDocuments.Items)
@@ -485,7 +497,7 @@ namespace Mirilix.Redline.Dialogs
         {
             // Give the Documents object a OnPromptPassword event handler so that we can open encrypted
             // documents - this handler will get called anytime we try to open an encrypted file
-            m_oTmpDocuments.OnPromptPassword += new Documents.PromptPasswordHandler(m_oRedline.PromptPassword);
+            m_oTmpDocuments.OnPromptPassword += new HandlerDocumentPassword(m_oRedline.DocumentsOnPromptPassword);
 
             List<Document> lstDocs;
             Documents.DocumentOpenResultEnu enuResult;
@@ -538,7 +550,7 @@ namespace Mirilix.Redline.Dialogs
                     catch (PDFFileFormateException ePFFE)
                     {
                         // yeah we have a bad file here...
-                       PDF.Util.PDFUtil.Report.Err(ePFFE);
+                       DradeZa.Util.PDFUtil.Report.Err(ePFFE);
                        m_oRedline.DoErrorMessage(ePFFE.Message);
                     }
                 }
@@ -568,7 +580,7 @@ namespace Mirilix.Redline.Dialogs
             }
             finally
             {
-                m_oTmpDocuments.OnPromptPassword -= new Documents.PromptPasswordHandler(m_oRedline.PromptPassword);
+                m_oTmpDocuments.OnPromptPassword -= new HandlerDocumentPassword(m_oRedline.DocumentsOnPromptPassword);
             }
 
             // True when at least one file passed CanChange, even if every one of them was already

@@ -8,6 +8,8 @@ using DradeZa;
 
 namespace Mirilix.Redline.Dialogs
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Exports the form field data of the selected PDFs into one CSV file.
 	/// </summary>
@@ -42,7 +44,7 @@ namespace Mirilix.Redline.Dialogs
 		private void OnGenCSVButtonClick(object pSender, EventArgs pEventArgs)
 		{
 			// Returns without exporting if ShowInProcess returns false.
-			if(!m_oRedline.RedlineApplicationController.ShowInProcess(this, false, Redline.PRODUCT_CODES, false))
+			if(!m_oRedline.ShowRegistration(false))
 				return;
 				
 			if(saveFileDialog.ShowDialog(this) == DialogResult.OK)
