@@ -8,6 +8,7 @@ using Amazon.S3;
 using Amazon.S3.Model;
 using System.IO;
 using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Core.Utilities.IO;
 using ProjectFile = Mirilix.Windows.Tabs.Studio.Models.ProjectFile;
 
 namespace Mirilix.Windows.Tabs.Studio
@@ -60,7 +61,7 @@ namespace Mirilix.Windows.Tabs.Studio
         {
             Stream responseStream = null;
             Stream outputFile = null;
-            AmazonS3 s3Client = null;
+            IAmazonS3 s3Client = null;
             GetObjectResponse response = null;
             GetObjectRequest request = null;
             AmazonS3Config s3Config = null;
@@ -72,7 +73,8 @@ namespace Mirilix.Windows.Tabs.Studio
                 var s3Object = new { BucketName = response1.S3Objects[0].BucketName, ObjectKey = response1.S3Objects[0].ObjectKey };
 
                 s3Config = new AmazonS3Config();
-                s3Config.CommunicationProtocol = Protocol.HTTPS;
+                s3Config.UseHttp = false;
+                s3Config.Timeout = TimeSpan.FromSeconds(DownloadTimeOutInSeconds);
                 var awsCredentials = new SessionAWSCredentials(awsAccessKey.AccessKey, awsAccessKey.SecretKey, awsAccessKey.SessionToken);
                 s3Client = new AmazonS3Client(awsCredentials, s3Config);
                 // FileMode.Create truncates an existing file, so a cancelled or failed download
@@ -81,8 +83,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 request = new GetObjectRequest
                 {
                     BucketName = s3Object.BucketName,
-                    Key = s3Object.ObjectKey,
-                    Timeout = (int)TimeSpan.FromSeconds(DownloadTimeOutInSeconds).TotalMilliseconds
+                    Key = s3Object.ObjectKey
                 };
 
                 response = s3Client.GetObject(request);
@@ -204,7 +205,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 ProjectFile.ID = response1.ProjectFiles[0].ID;
 
                 var s3Config = new AmazonS3Config();
-                s3Config.CommunicationProtocol = Protocol.HTTPS;
+                s3Config.UseHttp = false;
                 var awsCredentials = new SessionAWSCredentials(awsAccessKey.AccessKey, awsAccessKey.SecretKey, awsAccessKey.SessionToken);
                 s3Client = new AmazonS3Client(awsCredentials, s3Config);
                 
@@ -217,18 +218,18 @@ namespace Mirilix.Windows.Tabs.Studio
                 {
                     try
                     {
-                        EventHandler<PutObjectProgressArgs> progressHandler = null;
-                        using (var request = new PutObjectRequest
+                        EventHandler<StreamTransferProgressArgs> progressHandler = null;
+                        var request = new PutObjectRequest
                         {
                             BucketName = s3Object.BucketName,
                             Key = s3Object.ObjectKey,
-                            Timeout = (int)TimeSpan.FromSeconds(DownloadTimeOutInSeconds).TotalMilliseconds
-                        })
+                            Timeout = TimeSpan.FromSeconds(DownloadTimeOutInSeconds)
+                        };
                         using (request.InputStream = new FileStream(pFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                         {
                             // Cancelling closes the input stream under the running request, which
                             // then fails and ends up as the general catch below.
-                            request.PutObjectProgressEvent += progressHandler ?? (progressHandler = (sender, args) =>
+                            request.StreamTransferProgress += progressHandler ?? (progressHandler = (sender, args) =>
                              {
                                  var eArgs = new UploadEventArgs(args.TotalBytes, args.TransferredBytes);
 
@@ -370,15 +371,15 @@ namespace Mirilix.Windows.Tabs.Studio
                     try
                     {
 
-                        using (var request = new PutObjectRequest
+                        var request = new PutObjectRequest
                         {
                             BucketName = s3Object.BucketName,
                             Key = s3Object.ObjectKey,
-                            Timeout = (int)TimeSpan.FromSeconds(DownloadTimeOutInSeconds).TotalMilliseconds
-                        })
+                            Timeout = TimeSpan.FromSeconds(DownloadTimeOutInSeconds)
+                        };
                         using (request.InputStream = new FileStream(pFullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                         {
-                            request.PutObjectProgressEvent += delegate(object sender, PutObjectProgressArgs args)
+                            request.StreamTransferProgress += delegate(object sender, StreamTransferProgressArgs args)
                             {
                                 var args2 = new CheckInEventArgs(args.TotalBytes, args.TransferredBytes);
 

@@ -9,6 +9,7 @@ using DradeZa.Remote;
 using DradeZa.Util;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -131,8 +132,8 @@ namespace Mirilix.Windows.Tabs.Studio
             Stream writeStream = null;
             GetObjectRequest getRequest = null;
             GetObjectResponse response = null;
-            AmazonS3 s3 = null;
-            var config = new AmazonS3Config { CommunicationProtocol = Protocol.HTTPS };
+            IAmazonS3 s3 = null;
+            var config = new AmazonS3Config { UseHttp = false, Timeout = TimeSpan.FromSeconds(DownloadTimeOutInSeconds) };
 
             try
             {
@@ -156,14 +157,11 @@ namespace Mirilix.Windows.Tabs.Studio
                 // The expected CRC of the session document goes to TempFileStream, rather than the
                 // data being written straight to pFullPath.
                 writeStream = new TempFileStream(pFullPath, CRC, true, true);
-                // The 24-hour timeout becomes 86,400 s × 1000 = 86,400,000 ms, which fits in an
-                // int (max about 2.1 billion).
+                // The 24-hour timeout is the client configuration's.
                 getRequest = new GetObjectRequest
                 {
                     BucketName = s3ObjectInfo.BucketName,
-                    Key = s3ObjectInfo.ObjectKey,
-                    Timeout =
-                        (int) TimeSpan.FromSeconds(DownloadTimeOutInSeconds).TotalMilliseconds
+                    Key = s3ObjectInfo.ObjectKey
                 };
 
                 response = s3.GetObject(getRequest);
@@ -267,10 +265,10 @@ namespace Mirilix.Windows.Tabs.Studio
         /// <returns>true if the file was successfuly uploaded, false otherwise</returns>
         public bool Upload(string pFullPath, Action<UploadEventArgs> pCallback)
         {
-            AmazonS3 s3 = null;
+            IAmazonS3 s3 = null;
             
             // Calculate file hash value and length.
-            var crc = Utilities.IO.CRC32.CalculateCRC(pFullPath);
+            var crc = CRC32.CalculateCRC(pFullPath);
             // The CRC and length are computed before the service call because
             // BeginS3AddSessionDocument needs both.
             var size = new FileInfo(pFullPath).Length;
@@ -316,7 +314,7 @@ namespace Mirilix.Windows.Tabs.Studio
                 // Initializing an amazon s3 client.
                 AmazonS3Config config = new AmazonS3Config();
                 // Session documents always go over HTTPS.
-                config.CommunicationProtocol = Protocol.HTTPS;
+                config.UseHttp = false;
                 Amazon.Runtime.SessionAWSCredentials credentials = new SessionAWSCredentials(awsCredentials.AccessKey, awsCredentials.SecretKey, awsCredentials.SessionToken);
 
                 s3 = new AmazonS3Client(credentials, config);
@@ -342,8 +340,7 @@ namespace Mirilix.Windows.Tabs.Studio
                         {
                             BucketName = s3ObjectInfo.BucketName,
                             Key = s3ObjectInfo.ObjectKey,
-                            Timeout =
-                                (int) TimeSpan.FromSeconds(DownloadTimeOutInSeconds).TotalMilliseconds
+                            Timeout = TimeSpan.FromSeconds(DownloadTimeOutInSeconds)
                         };
 
                         // A fresh stream is opened on every attempt because a failed PutObject may
@@ -355,7 +352,7 @@ namespace Mirilix.Windows.Tabs.Studio
                             // On cancel the handler closes the input stream, so PutObject fails.
                             // The generic catch below turns that failure into an
                             // OperationCanceledException.
-                            EventHandler<PutObjectProgressArgs> progressEventHandler =
+                            EventHandler<StreamTransferProgressArgs> progressEventHandler =
                                 (sender, args) =>
                                     {
                                         var tempArgs = new UploadEventArgs(args.TotalBytes,
@@ -374,7 +371,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                         }
                                     };
 
-                            request.PutObjectProgressEvent += progressEventHandler;
+                            request.StreamTransferProgress += progressEventHandler;
                             s3.PutObject(request);
                         }
 

@@ -55,6 +55,22 @@ namespace Mirilix.Windows.Tabs.Studio
     {
         public const int PERMISSIONS_ALLOW_ALL = 7;
 
+        /// <summary>
+        /// Files of this size and larger come down in chunks of this size; smaller ones in one call.
+        /// </summary>
+        public static int Chunk_Size
+        {
+            get { return StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_DOWNLOAD; }
+        }
+
+        /// <summary>
+        /// Files of this size and larger go up in chunks of this size; smaller ones in one call.
+        /// </summary>
+        public static int Upload_Chunk_Size
+        {
+            get { return StudioClientUtil.FILE_TRANSFER_CHUNK_SIZE_UPLOAD; }
+        }
+
         private readonly string m_sSessionID;
         private string m_sSessionName;
         private readonly string m_sAttendeeName;

@@ -6,6 +6,7 @@ using DradeZa.Util;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Extensions;
+using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
@@ -158,7 +159,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public bool Upload(string pFullPath, Action<UploadEventArgs> pCallback)
         {
             // Calculate file hash value and length.
-            var crc = Utilities.IO.CRC32.CalculateCRC(pFullPath);
+            var crc = CRC32.CalculateCRC(pFullPath);
             var size = new FileInfo(pFullPath).Length;
 
             // If the file is small, just upload it one shot.
@@ -263,7 +264,7 @@ namespace Mirilix.Windows.Tabs.Studio
         public bool CheckIn(string pComment, string pFullPath, Action<CheckInEventArgs> pCallback)
         {
             // Calculate file hash value and length.
-            var crc = Utilities.IO.CRC32.CalculateCRC(pFullPath);
+            var crc = CRC32.CalculateCRC(pFullPath);
             var size = new FileInfo(pFullPath).Length;
 
             // If the file is small, just upload it one shot.
