@@ -128,7 +128,7 @@ namespace Mirilix.Tests.Part100
         /// The program's studio host, account and user code for the time of a test; the
         /// container's web service is built again on the next resolve.
         /// </summary>
-        private sealed class PanelServer : IDisposable
+        internal sealed class PanelServer : IDisposable
         {
             private readonly string m_url, m_email, m_password;
 
