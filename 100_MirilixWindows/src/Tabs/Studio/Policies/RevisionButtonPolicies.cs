@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;
+using ProjectFolderPermissionLevel = Mirilix.Studio.Client.SDK.Data.ProjectFolderPermissionLevel;
 
 namespace Mirilix.Windows.Tabs.Studio.Policies
 {
@@ -27,7 +28,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             bool available = true;
             available = available && StudioClientUtil.RevisioningEnabled;
             available = available && revision.RevisionAvailable;
-            available = available && mProjectContext.IsFeatureSupported(Feature.ProjectFileRevisions);
+            available = available && mProjectContext.IsFeatureSupported(Feature.ViewProjectFileVersionHistory);
 
             return available;
         }
@@ -37,7 +38,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
         {
             bool available = true;
             available = available && StudioClientUtil.RevisioningEnabled;
-            available = available && mProjectContext.IsFeatureSupported(Feature.ProjectFileRevisions);
+            available = available && mProjectContext.IsFeatureSupported(Feature.ViewProjectFileVersionHistory);
 
             return available;
         }
@@ -69,13 +70,13 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             available = available && revision.RevisionRestorable;
             // The revision is cast to a project file, so the object passed in must also implement
             // IStudioProjectFile or this throws; only files in the Open state can be restored.
-            available = available && ((IStudioProjectFile)revision).State == ProjectFileState.Open;
+            available = available && ((IStudioProjectFile)revision).State == ProjectFileState.Available;
             // A file with a pending change cannot be restored, so local edits are not overwritten.
             available = available && !mProjectContext.HasPendingChange((IStudioProjectFile)revision);
-            available = available && mProjectContext.IsFeatureSupported(Feature.ProjectFileRevisions);
+            available = available && mProjectContext.IsFeatureSupported(Feature.ViewProjectFileVersionHistory);
             // Restoring requires ManageFiles permission on the containing folder, while opening a
             // revision needs no folder check.
-            available = available && CheckFolderPermission.Check((IStudioProjectItem)revision, ProjectFolderPermissionLevel.ManageFiles);
+            available = available && CheckFolderPermission.Check((IStudioProjectItem)revision, ProjectFolderPermissionLevel.ReadWrite);
 
             return available;
         }
@@ -87,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio.Policies
             // may stay disabled.
             bool available = true;
             available = available && StudioClientUtil.RevisioningEnabled;
-            available = available && mProjectContext.IsFeatureSupported(Feature.ProjectFileRevisions);
+            available = available && mProjectContext.IsFeatureSupported(Feature.ViewProjectFileVersionHistory);
 
             return available;
         }
