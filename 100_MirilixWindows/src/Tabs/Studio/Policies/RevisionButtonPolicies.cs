@@ -5,6 +5,7 @@ using ProjectFolderPermissionLevel = Mirilix.Studio.Client.SDK.Data.ProjectFolde
 
 namespace Mirilix.Windows.Tabs.Studio.Policies
 {
+    using StudioClientUtil = Mirilix.Studio.Client.StudioClientUtil;
     //####################################################################################################################################################
     /// <summary>
     /// The policies used to determine whether buttons are available and visible for the Revision History.
