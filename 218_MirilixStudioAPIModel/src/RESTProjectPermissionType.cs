@@ -1,7 +1,7 @@
 namespace Mirilix.Studio.API.Model
 {
     /// <summary>
-    /// These numbers are the project permission type codes, running from 0 to 11.
+    /// These numbers are the project permission type codes, running from 0 to 12.
     /// </summary>
     public enum RESTProjectPermissionType
     {
@@ -17,6 +17,7 @@ namespace Mirilix.Studio.API.Model
         FullControl = 9,
         SaveCopy = 10,
         ShareItems = 11,
+        ManageDrawings = 12,
         // The SDK's project permissions (087 ProjectPermissions) check the same codes under these names
         CreateItems = AddItems,
         InviteParticipantsProjectLevel = Invite,

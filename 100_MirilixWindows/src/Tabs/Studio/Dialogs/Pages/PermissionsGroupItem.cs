@@ -5,15 +5,15 @@ using System.Windows.Controls;
 using System.Globalization;
 using Mirilix.Core.Application.ViewModels;
 using Mirilix.Core.Application;
-using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 using Mirilix.Core.Localization;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using System.Collections.Generic;
 using Mirilix.Studio.API.Client.Model;
+using RESTProjectPermissionType = Mirilix.Studio.API.Model.RESTProjectPermissionType;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Core.Application.ViewModels.Studio;
 using System;
-using Mirilix.Revu.Localization;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 {
@@ -282,8 +282,8 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 						case GroupTypeEnum.Default:
 							// project folder permissions - visibility applies to defaults as well
 							return _folderPermissions != null ? 
-								!permissionModel.Allow.Equals(Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Inherit)
-								: permissionModel.Allow.Equals(Mirilix.Studio.API.Client.Model.RESTPermissionSetting.Allow);
+								!permissionModel.Allow.Equals(Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.UnSet)
+								: permissionModel.Allow.Equals(Mirilix.Studio.API.Model.RESTPermissionSetting.Allow);
 
 						case GroupTypeEnum.Project:
 						case GroupTypeEnum.Session:
@@ -330,15 +330,15 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 			{
 				if (_permission != null)
 				{
-					_groupItem.ViewModel.UpdatePermission((Mirilix.Studio.API.Client.Model.RESTPermissionSetting) ((int) pValue), (int) _permission.Type, Group);
+					_groupItem.ViewModel.UpdatePermission((Mirilix.Studio.API.Model.RESTPermissionSetting) ((int) pValue), (int) _permission.Type, Group);
 				}
 				else if (_projectPermission != null)
 				{
-					_groupItem.ViewModel.UpdatePermission((Mirilix.Studio.API.Client.Model.RESTPermissionSetting)((int)pValue), _projectPermission.Type, Group);
+					_groupItem.ViewModel.UpdatePermission((Mirilix.Studio.API.Model.RESTPermissionSetting)((int)pValue), _projectPermission.Type, Group);
 				}
 				else
 				{
-					_groupItem.FolderViewModel.UpdatePermission((Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel) ((int) pValue), _folderPermissions.Type, Group);
+					_groupItem.FolderViewModel.UpdatePermission((Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel) ((int) pValue), _folderPermissions.Type, Group);
 				}
 
 			}
@@ -357,22 +357,22 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 			{
 				switch (pPermission.Type)
 				{
-					case SessionPermissionType.AllowSaveAs:
+					case SessionPermissionType.SaveCopy:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrFeatureSaveAs;
 					
-					case SessionPermissionType.AllowPrint:
+					case SessionPermissionType.PrintCopy:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrFeaturePrint;
 
-					case SessionPermissionType.AllowMarkup:
+					case SessionPermissionType.Markup:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrMarkup;
 					
-					case SessionPermissionType.AllowMarkupAlerts:
+					case SessionPermissionType.MarkupAlert:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrMarkupAlert;
 
-					case SessionPermissionType.AllowAddDocuments:
+					case SessionPermissionType.AddDocuments:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAddDocuments;
 
-					case SessionPermissionType.AllowFullControl:
+					case SessionPermissionType.FullControl:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrFullControl;
 
 					default:
@@ -382,46 +382,46 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 
 			private static string GetName(ProjectPermissionModel pPermission)
 			{
-				switch (pPermission.PermissionType)
+				switch ((RESTProjectPermissionType)pPermission.Type)
 				{
-					case RESTProjectPermissionType.AllowProjectFullControl:
+					case RESTProjectPermissionType.FullControl:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrFullControl;
 
 					// Download maps to the same label as the session Save As feature.
-					case RESTProjectPermissionType.AllowDownloadExistingProjectFiles:
+					case RESTProjectPermissionType.SaveCopy:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrFeatureSaveAs;
 
-					case RESTProjectPermissionType.AllowAddProjectFiles:
+					case RESTProjectPermissionType.AddItems:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAddItems;
 
-					case RESTProjectPermissionType.AllowCreateSessionsFromProjectFiles:
+					case RESTProjectPermissionType.CreateSessions:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrSendFilesToSessions;
 
-					case RESTProjectPermissionType.AllowDeleteProjectFiles:
+					case RESTProjectPermissionType.DeleteItems:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrDeleteItems;
 
-					case RESTProjectPermissionType.AllowInviteUsers:
+					case RESTProjectPermissionType.Invite:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrSendInvitations;
 
-					case RESTProjectPermissionType.AllowModifyProjectUserList:
+					case RESTProjectPermissionType.ManageParticipants:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrManageUserAccess;
 
-					case RESTProjectPermissionType.AllowModifyProjectPermissions:
+					case RESTProjectPermissionType.ManagePermissions:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrManagePermissions;
 
-					case RESTProjectPermissionType.AllowRenameProjectFiles:
+					case RESTProjectPermissionType.RenameItems:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrRenameItems;
 
-					case RESTProjectPermissionType.AllowCreateProjectLinks:
+					case RESTProjectPermissionType.ShareItems:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrShareItems;
 
-					case RESTProjectPermissionType.AllowModifyExistingProjectFiles:
+					case RESTProjectPermissionType.ReviseFiles:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrEditFiles;
 					
-					case RESTProjectPermissionType.AllowModifyOtherProjectFilesCheckouts:
+					case RESTProjectPermissionType.UndoCheckouts:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrRevokeCheckOut_1;
 
-					case RESTProjectPermissionType.AllowModifyDrawingFiles:
+					case RESTProjectPermissionType.ManageDrawings:
 
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrManageDrawings;
 
@@ -434,22 +434,22 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 			{
 				switch (pPermission.Type)
 				{
-					case SessionPermissionType.AllowSaveAs:
+					case SessionPermissionType.SaveCopy:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesHaveTheSaveAsOptionEnabledForAllSessionDocuments;
 
-					case SessionPermissionType.AllowPrint:
+					case SessionPermissionType.PrintCopy:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesCanPrintAllSessionDocuments;
 
-					case SessionPermissionType.AllowMarkup:
+					case SessionPermissionType.Markup:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesCanMarkupAllSessionDocuments;
 
-					case SessionPermissionType.AllowMarkupAlerts:
+					case SessionPermissionType.MarkupAlert:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesCanSendMarkupAlerts;
 
-					case SessionPermissionType.AllowAddDocuments:
+					case SessionPermissionType.AddDocuments:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesCanUploadDocumentsToASession;
 
-					case SessionPermissionType.AllowFullControl:
+					case SessionPermissionType.FullControl:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesHaveFullAdministrativeRights;
 
 					default:
@@ -459,56 +459,56 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 
 			private static string GetDescription(ProjectPermissionModel pPermission)
 			{
-				switch (pPermission.PermissionType)
+				switch ((RESTProjectPermissionType)pPermission.Type)
 				{
-					case RESTProjectPermissionType.AllowProjectFullControl:
+					case RESTProjectPermissionType.FullControl:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrAttendeesHaveFullAdministrativeRights;
 
 					// Adding files and creating sessions from files share one description.
-					case RESTProjectPermissionType.AllowAddProjectFiles:
-					case RESTProjectPermissionType.AllowCreateSessionsFromProjectFiles:
+					case RESTProjectPermissionType.AddItems:
+					case RESTProjectPermissionType.CreateSessions:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanSendProjectFilesToNewOrExistingSessions;
 
-					case RESTProjectPermissionType.AllowInviteUsers:
+					case RESTProjectPermissionType.Invite:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanInviteOthersToThisProject;
 
-					case RESTProjectPermissionType.AllowModifyProjectUserList:
+					case RESTProjectPermissionType.ManageParticipants:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanControlWhichUsersCanAccessThisProject;
 
-					case RESTProjectPermissionType.AllowModifyProjectPermissions:
+					case RESTProjectPermissionType.ManagePermissions:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanModifyThePermissionsOfOthers;
 
-					case RESTProjectPermissionType.AllowModifyOtherProjectFilesCheckouts:
+					case RESTProjectPermissionType.UndoCheckouts:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanPerformAnUndoCheckoutOnFilesTheyDidntCheckoutThemseleves;
 
-					case RESTProjectPermissionType.AllowCreateProjectLinks:
+					case RESTProjectPermissionType.ShareItems:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrUsersCanCreateLinkstoShareProjectFiles;
 
 					// These types have no description, so the grid shows an empty help text for
 					// them.
-					case RESTProjectPermissionType.AllowDownloadExistingProjectFiles:
-					case RESTProjectPermissionType.AllowDeleteProjectFiles:
-					case RESTProjectPermissionType.AllowModifyExistingProjectFiles:
-					case RESTProjectPermissionType.AllowModifyDrawingFiles:
-					case RESTProjectPermissionType.AllowRenameProjectFiles:
+					case RESTProjectPermissionType.SaveCopy:
+					case RESTProjectPermissionType.DeleteItems:
+					case RESTProjectPermissionType.ReviseFiles:
+					case RESTProjectPermissionType.ManageDrawings:
+					case RESTProjectPermissionType.RenameItems:
 					default:
 						return "";
 				}
 			}
 
-			private static string GetName(Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel permissionLevel)
+			private static string GetName(Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel permissionLevel)
 			{
 				switch (permissionLevel)
 				{
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Inherit:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.UnSet:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrInherit;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Hidden:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.Hidden:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrHidden;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Read:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.Read:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrRead;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.ReadWrite:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.ReadWrite:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrReadWrite;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.ReadWriteDelete:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.ReadWriteDelete:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrReadWriteDelete;
 					default:
 						return "";
@@ -519,15 +519,15 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 			{
 				switch (pPermission.PermissionLevel)
 				{
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Read:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.Read:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrReadDesc;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.ReadWrite:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.ReadWrite:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrReadWriteDesc;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.ReadWriteDelete:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.ReadWriteDelete:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrReadWriteDeleteDesc;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Hidden:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.Hidden:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrHiddenDesc;
-					case Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel.Inherit:
+					case Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel.UnSet:
 						return Mirilix.Core.Localization.CoreLoc.Translated.StrInheritDesc;
 					default:
 						return "";
@@ -604,9 +604,9 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 					// RESTProjectFolderPermissionLevel, which assumes they share numeric values.
 					// For example, an Inherit value from any of them maps to the same localized
 					// name.
-					if (pValue is Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel || pValue is RESTRootProjectFolderPermissionLevel || pValue is RESTDefaultRootProjectFolderPermissionLevel || pValue is RESTDefaultProjectFolderPermissionLevel || pValue is RESTProjectFolderPermissionLevel)
+					if (pValue is Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel || pValue is RESTRootProjectFolderPermissionLevel || pValue is RESTDefaultRootProjectFolderPermissionLevel || pValue is RESTDefaultProjectFolderPermissionLevel || pValue is RESTProjectFolderPermissionLevel)
 					{
-						return GetName((Mirilix.Studio.API.Client.Model.RESTProjectFolderPermissionLevel)pValue);
+						return GetName((Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel)pValue);
 					}
 
 					if (pToType == typeof(string))
