@@ -39,6 +39,7 @@ namespace Mirilix.Windows.Tabs.Studio
         private Form _agreementDialog;
         private Form _joinByIDDialog;
         private Form _addOrEditServerDialog;
+        private Form _sessionSettingsDialog;
         private WindowViewModel _createSessionDialog;
         private WindowViewModel _attendeeInvitationDialog;
 
@@ -567,13 +568,23 @@ namespace Mirilix.Windows.Tabs.Studio
             return OnMainThread(() => pViewModel.DialogService.ShowModal(pViewModel, Owner) == BBDialogResult.OK);
         }
 
+        /// <summary>
+        /// The settings dialog of a project (its folder permissions); a session's settings have no window.
+        /// </summary>
         public void PresentSessionSettingsDialog(SessionSettingsViewModel pViewModel)
         {
-            throw new NotSupportedException("No window shows SessionSettingsViewModel.");
+            if (!(pViewModel.Model is ProjectModel))
+                throw new NotSupportedException("No window shows a session's settings.");
+            OnMainThread(() =>
+            {
+                using (var dialog = new DialogSessionSettings(pViewModel))
+                    ShowKept(dialog, ref _sessionSettingsDialog);
+            });
         }
 
         public void DismissSessionSettingsDialog()
         {
+            CloseDialog(ref _sessionSettingsDialog);
         }
 
         public void PresentSelectUsersAndGroupsDialog(List<Group> pGroupNames, Func<List<Group>, Task> pCompleteAction)
