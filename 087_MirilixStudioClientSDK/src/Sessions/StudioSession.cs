@@ -224,6 +224,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions
             return Connection.SendSessionInvitation(Id, message, emails);
         }
 
+        public Task SendReminder(List<string> emails, string message)
+        {
+            return Connection.SendSessionInviteReminder(Id, emails, message);
+        }
+
         public async Task UpdateRestrictedAttendees(bool value)
         {
             await Connection.UpdateSessionRestrictedAttendees(Id, value);

@@ -39,6 +39,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             AlertSelectedCommand = new RelayCommand<int>(AlertSelectedCommandExecute);
             OpenSessionDocumentCommand = new RelayCommand<StudioSessionDocument>(document => SessionDocumentOpenRequested?.Invoke(this, document));
             FollowAttendeeCommand = new RelayCommandAsync<StudioSessionAttendee>(FollowAttendeeCommandExecute);
+            AttendeeSelectedCommand = new RelayCommandAsync<StudioSessionAttendee>(AttendeeSelectedCommandExecute);
             FollowMeCommand = new RelayCommandAsync<object>(o => Session?.Attendees.FollowMe() ?? Task.CompletedTask);
             InviteAttendeesCommand = new RelayCommand<object>(InviteAttendeesCommandExecute);
             SortDocumentsByDateCommand = new RelayCommand<object>(o => SortDocuments(true));
@@ -55,6 +56,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// Raised when one of the session's alerts is selected, so the host shows what it names.
         /// </summary>
         public event EventHandler<AlertDto> AlertSelected;
+
+        /// <summary>
+        /// Raised when one of the session's attendees is selected, so the host shows where the attendee is.
+        /// </summary>
+        public event EventHandler<StudioSessionAttendee> AttendeeSelected;
 
         /// <summary>
         /// Raised when a session document is to be opened; the host opens it.
@@ -190,6 +196,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public ICommand OpenSessionDocumentCommand { get; }
 
         public IAsyncCommand FollowAttendeeCommand { get; }
+
+        public IAsyncCommand AttendeeSelectedCommand { get; }
 
         public IAsyncCommand FollowMeCommand { get; }
 
@@ -356,6 +364,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 StudioViewModel?.RaiseEnableFollow();
             }
+        }
+
+        private Task AttendeeSelectedCommandExecute(StudioSessionAttendee pAttendee)
+        {
+            if (pAttendee != null && Session != null)
+            {
+                AttendeeSelected?.Invoke(this, pAttendee);
+            }
+            return Task.CompletedTask;
         }
 
         private void InviteAttendeesCommandExecute(object pParameter)

@@ -34,6 +34,34 @@ namespace Mirilix.Windows.Tabs.Studio
             return recordControl.Contains(pChatID);
         }
 
+        /// <summary>
+        /// Flashes the title of the attendees panel of the Studio panel this view stands in, for as
+        /// long as the panel's alert lasts.
+        /// </summary>
+        public void FlashAttendees()
+        {
+            var studioPanel = Parent as StudioPanel;
+            var attendeesPanel = studioPanel?.SessionAttendeesPanel;
+            if (attendeesPanel == null)
+                return;
+
+            attendeesPanel.Alert();
+            attendeesPanel.Flash = true;
+            studioPanel.Invalidate();
+
+            var timer = new Timer { Interval = 2500 };
+            timer.Tick += (sender, e) =>
+            {
+                attendeesPanel.Flash = !attendeesPanel.TryEndAlert();
+                if (!attendeesPanel.Flash)
+                {
+                    timer.Dispose();
+                }
+                studioPanel.Invalidate();
+            };
+            timer.Start();
+        }
+
         public void SetLoading(bool state)
         {
             // Always marshals to the application thread, because loading state can change from

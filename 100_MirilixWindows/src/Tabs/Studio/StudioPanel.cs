@@ -135,6 +135,21 @@ namespace Mirilix.Windows.Tabs.Studio {
         /// </summary>
         public Mirilix.Windows.DMS.IWinDMSManager DMSManager { get; private set; }
 
+        private Views.SessionAttendeesPanel _SessionAttendeesPanel;
+
+        /// <summary>
+        /// The attendees of the joined session as the Studio view model's session lists them, made
+        /// on first use; null for a panel without a view model.
+        /// </summary>
+        public Views.SessionAttendeesPanel SessionAttendeesPanel {
+            get {
+                if (_SessionAttendeesPanel == null && ViewModel != null) {
+                    _SessionAttendeesPanel = new Views.SessionAttendeesPanel(ViewModel.SessionViewModel, DMSManager, Invalidate);
+                }
+                return _SessionAttendeesPanel;
+            }
+        }
+
         public Views.ProjectViewContext ActiveProjectView { get; private set; }
 
         /// <summary>
