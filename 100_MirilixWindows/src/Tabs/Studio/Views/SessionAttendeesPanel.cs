@@ -91,7 +91,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                     // Rebuilds the rows whenever the new collection adds or removes items. The
                     // property change itself also rebuilds at once, because the collection
                     // instance was replaced.
-                    _viewModel.SessionAttendeesList.CollectionChanged += (_, _) => RefreshAttendeesList();
+                    if (_viewModel.SessionAttendeesList != null)
+                    {
+                        _viewModel.SessionAttendeesList.CollectionChanged += (_, _) => RefreshAttendeesList();
+                    }
                     RefreshAttendeesList();
                     UpdateFullControlButtons();
                     UpdateItemButtons();
