@@ -11,6 +11,8 @@ using Mirilix.Windows.Tabs.Studio.Models;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
+    using static Mirilix.Framework.Redline;
+    using StudioManager = Mirilix.Studio.Client.StudioManager;
     /// <summary>
     /// Background task that opens a markup link. It refreshes the session documents, makes sure the
     /// document's markups are downloaded, then opens and activates the document and selects the
@@ -84,7 +86,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             if (sessionDoc == null)
             {
                 Revu.Application.GetInvoker().Invoke(() =>
-                    new DialogMessage(DialogMessage.DialogMessageEnum.Ok, Resources.StrCannotFindTheDocument).ShowDialog(Core.ParentWindow));
+                    new DialogMessage(DialogMessage.DialogMessageEnum.ok, Resources.StrCannotFindTheDocument).ShowDialog(Core.ParentWindow));
                 return;
             }
 
@@ -93,12 +95,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             {
                 // Starts the download only if nobody has started it. Otherwise it waits for the
                 // download already in progress.
-                if (sessionDoc.SessionMarkups.DownloadProgress == SessionMarkupsDownloadProgress.NotStarted)
+                if (sessionDoc.SessionMarkups.DownloadProgress == SessionMarkupsDownloadProgress.Initial)
                     sessionDoc.SessionMarkups.DownloadMarkups(cancelToken, true);
 
                 // Relies on the enum order: every state up to Loading counts as unfinished. Any
                 // later state, a failed one included, ends the wait.
-                while (sessionDoc.SessionMarkups.DownloadProgress <= SessionMarkupsDownloadProgress.Loading)
+                while (sessionDoc.SessionMarkups.DownloadProgress <= SessionMarkupsDownloadProgress.Downloading_Markup_Blobs)
                 {
                     if (cancelToken.IsCancellationRequested)
                        return;
@@ -114,7 +116,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             if (!markups.Any())
             {
                 Revu.Application.GetInvoker().Invoke(() =>
-                    new DialogMessage(DialogMessage.DialogMessageEnum.Ok, Resources.StrCannotFindTheMarkup).ShowDialog(Core.ParentWindow));
+                    new DialogMessage(DialogMessage.DialogMessageEnum.ok, Resources.StrCannotFindTheMarkup).ShowDialog(Core.ParentWindow));
                 return;
             }
 
@@ -151,12 +153,12 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
                 if (currDoc != null && currDoc.Document != null)
                 {
                     // Wait at most one second for the asynchronous call to return
-                    Revu.Application.GetInvoker().BeginInvoke(new Action(() => Core.ActivateDocument(currDoc.Document))).AsyncWaitHandle.WaitOne(1000);
+                    Core.ParentControl.BeginInvoke(new Action(() => Core.ActivateDocument(currDoc.Document))).AsyncWaitHandle.WaitOne(1000);
                 }
                 else
                 {
                     Revu.Application.GetInvoker().Invoke(() =>
-                        new DialogMessage(DialogMessage.DialogMessageEnum.Ok,
+                        new DialogMessage(DialogMessage.DialogMessageEnum.ok,
                                           String.Format(Resources.StrErrOpeningFile, currDoc.FileName)).ShowDialog(Core.ParentWindow));
                     return;
                 }
@@ -164,7 +166,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
             else
             {
                 Revu.Application.GetInvoker().Invoke(() =>
-                    new DialogMessage(DialogMessage.DialogMessageEnum.Ok,
+                    new DialogMessage(DialogMessage.DialogMessageEnum.ok,
                                       String.Format(Resources.StrErrOpeningFile, currDoc.FileName)).ShowDialog(Core.ParentWindow));
                 return;
             }
