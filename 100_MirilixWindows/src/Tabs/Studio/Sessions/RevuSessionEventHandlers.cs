@@ -23,6 +23,9 @@ using Mirilix.Windows.View.Input.Add;
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
 	using Redline = Mirilix.Framework.Redline;
+	using StudioManager = Mirilix.Studio.Client.StudioManager;
+	using SessionViews = Mirilix.Studio.Client.SessionViews;
+	using Updated2DContextIn3DViewEventArgs = Mirilix.Studio.Client.Updated2DContextIn3DViewEventArgs;
 
 	/// <summary>
 	/// Mirrors local markup, 3D view and sequence events into the session held in session, and
@@ -103,7 +106,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			var interaction = Redline.Core.InputManager.CurrentInteraction;
 			if (interaction is AddFreeText || interaction is AddNote || interaction is AEditRichText ||
-				(interaction is AddLine && (interaction as AddLine).LineType == AnnotationLine.LineTypeEnum.Arrow))
+				(interaction is AddLine && (interaction as AddLine).LineType == AnnotationLine.LineTypeEnum.LineArrow))
 			{
 				annotationAdd = a as AnnotationMarkup;
 
@@ -211,7 +214,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// them are still uploaded.
 				if (doc.IsTempRemote)
 				{
-					remote = doc.RealRemoteDocument as StudioRemoteDocument;
+					remote = doc.RemoteDocument as StudioRemoteDocument;
 				}
 				else if (doc.IsRemote)
 				{
@@ -287,9 +290,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		private List<AnnotationMarkup> GetAnnotationMarkupThreadSafe(AnnotationMarkup a)
 		{
 			List<AnnotationMarkup> children = new List<AnnotationMarkup> { a };
-			if (a.GroupChildren != null)
+			if (a.GetGroupChildren() != null)
 			{
-				children.AddRange(a.GroupChildren.SelectMany(anno => GetAnnotationMarkupThreadSafe(anno)));
+				children.AddRange(a.GetGroupChildren().SelectMany(anno => GetAnnotationMarkupThreadSafe(anno)));
 			}
 
 			children.Sort(CompareMarkupDrawOrder);
@@ -299,8 +302,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private int CompareMarkupDrawOrder(AnnotationMarkup a, AnnotationMarkup b)
 		{
-			int nDrawOrderA = a.Page.IndexOfAnnotation(a);
-			int nDrawOrderB = b.Page.IndexOfAnnotation(b);
+			int nDrawOrderA = a.Page.Annotations.IndexOf(a);
+			int nDrawOrderB = b.Page.Annotations.IndexOf(b);
 
 			return nDrawOrderA.CompareTo(nDrawOrderB);
 		}
@@ -388,7 +391,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 								foreach (AnnotationMarkup child in children)
 								{
 									// Markups baked into the page content are not uploaded.
-									if (child.Page.BakedInAnnotNameIDs.Contains(child.NameID))
+									if (child.Page.Annotations.BakedInNameIDs.Contains(child.NameID))
 									{
 										continue;
 									}
@@ -500,7 +503,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						showChatAnnotations = false;
 					}
 				}
-				else if (Annotation.IsGroupOnly(processedAnnotations, ref parent, ref children) && ChatSingularAnnotation(parent))
+				else if (AnnotationMarkup.IsGroupOnly(processedAnnotations, out parent, out children) && ChatSingularAnnotation(parent))
 				{
 					showChatAnnotations = false;
 				}

@@ -543,7 +543,8 @@ namespace Mirilix.Framework.Support.Annotations
 			Add,
 			Update,
 			UpdateParent,
-			Delete
+			Delete,
+			Place
 		}
 
 		public enum BatchRebuildType
