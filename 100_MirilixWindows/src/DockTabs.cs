@@ -72,6 +72,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab LoadLayers(string pKey, string pText)
+        {
+            // The layers tab takes the program's extender: adding, deleting, exporting and
+            // importing layers, the active markup layer and reordering layers by dragging.
+            DockTabLayersEx extender = new DockTabLayersEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected virtual DockTab LoadFileManager(string pKey, string pText)
         {
             DockTab tab = new DockTabFileManager();

@@ -9,6 +9,42 @@ namespace Mirilix.Windows.Properties
     // with the /str option, or rebuild your VS project.
     public partial class Resources
     {
+        public static global::System.Drawing.Bitmap layers_add
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("layers_add", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap layers_add_configuration
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("layers_add_configuration", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap layers_create
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("layers_create", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap layers_delete
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("layers_delete", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static global::System.Drawing.Bitmap layers_delete_40x40
         {
             get

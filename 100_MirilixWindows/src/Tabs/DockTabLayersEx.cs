@@ -18,13 +18,16 @@ using DradeZa;
 using DradeZa.Util;
 using DradeZa.Security;
 using DradeZa.OptionalContent;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
 
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
+    using DialogProgress = Mirilix.Framework.Dialogs.DialogProgress;
+    using ITLSubItemLayer = Mirilix.Framework.Tabs.Layers.ITLSubItemLayer;
+    using LayerDragTargetEnum = Mirilix.Framework.Tabs.Layers.LayerDragTargetEnum;
 
     /// <summary>
     /// A <see cref="ADockTabExtender"/> for the <see cref="DockTabLayers"/> tab. Contains
@@ -579,7 +582,7 @@ namespace Mirilix.Windows.Tabs
                 // selected. "After" and "child" pass null, which AddLayers ignores.
                 if (tlAfter == null && DockTabLayers.TLView.Nodes.Count > 0) tlAfter = DockTabLayers.TLView.Nodes[0];
                 List<OCGroup> layersToAdd;
-                Revu.Application._AddLayersToAdd(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
+                Revu.Application.DocumentAddLayer(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
                 AddLayers(layersToAdd, tlAfter, true);
             }
         }
@@ -597,7 +600,7 @@ namespace Mirilix.Windows.Tabs
             {
                 TLNode tlAfter = DockTabLayers.TLView.SelectedNode;
                 List<OCGroup> layersToAdd;
-                Revu.Application._AddLayersToAdd(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
+                Revu.Application.DocumentAddLayer(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
                 AddLayers(layersToAdd, tlAfter, false);
             }
         }
@@ -616,7 +619,7 @@ namespace Mirilix.Windows.Tabs
                 DockTabLayers dockTabLayers = this.DockTabLayers;
                 TLNode tlAfter = DockTabLayers.TLView.SelectedNode;
                 List<OCGroup> layersToAdd;
-                Revu.Application._AddLayersToAdd(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
+                Revu.Application.DocumentAddLayer(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
                 this.AddLayers(layersToAdd, tlAfter);
             }
         }
@@ -702,7 +705,7 @@ namespace Mirilix.Windows.Tabs
             TLNode tlAfter = DockTabLayers.TLView.SelectedNode;
             if (tlAfter == null && DockTabLayers.TLView.Nodes.Count > 0)
                 tlAfter = DockTabLayers.TLView.Nodes[0];
-            dockTabLayers.CreateNewLayer(false, ref ocgNew);
+            dockTabLayers.CreateNewLayer(false, out ocgNew);
             if (ocgNew != null)
             {
                 List<OCGroup> allLayers = new List<OCGroup>() { ocgNew };
@@ -720,7 +723,7 @@ namespace Mirilix.Windows.Tabs
             DockTabLayers dockTabLayers = this.DockTabLayers;
             OCGroup ocgNew = null;
             TLNode tlAfter = DockTabLayers.TLView.SelectedNode;
-            dockTabLayers.CreateNewLayer(false, ref ocgNew);
+            dockTabLayers.CreateNewLayer(false, out ocgNew);
             if (ocgNew != null)
             {
                 List<OCGroup> allLayers = new List<OCGroup>() { ocgNew };
@@ -738,7 +741,7 @@ namespace Mirilix.Windows.Tabs
             DockTabLayers dockTabLayers = this.DockTabLayers;
             OCGroup ocgNew = null;
             TLNode tlAfter = DockTabLayers.TLView.SelectedNode;
-            dockTabLayers.CreateNewLayer(false, ref ocgNew);
+            dockTabLayers.CreateNewLayer(false, out ocgNew);
             if (ocgNew != null)
             {
                 List<OCGroup> allLayers = new List<OCGroup>() { ocgNew };
@@ -962,7 +965,7 @@ namespace Mirilix.Windows.Tabs
 
                     // Undefined means DragOver never accepted a position, or DragLeave cleared it,
                     // so nothing is moved.
-                    if (siTarget.DragTarget != LayerDragTargetEnum.Undefined)
+                    if (siTarget.DragTarget != LayerDragTargetEnum.None)
                     {
                         try
                         {
@@ -974,7 +977,7 @@ namespace Mirilix.Windows.Tabs
                             switch (siTarget.DragTarget)
                             {
                                 // Move it to the top
-                                case LayerDragTargetEnum.TopMost:
+                                case LayerDragTargetEnum.Phantom:
                                     // Inserting before the first node puts the dragged layer at
                                     // the very top, both in the configuration and as tree node 0.
                                     ordert.OCConfiguration.AddSibling(ordert, orders, true, true);
@@ -986,7 +989,7 @@ namespace Mirilix.Windows.Tabs
 
                                     break;
                                 // We are dragging into the selected node
-                                case LayerDragTargetEnum.Inward:
+                                case LayerDragTargetEnum.Child:
                                     // Dropping a node that is already the target's first child
                                     // would be a no-op, so it is skipped.
                                     if (!(tlTarget.Children.Count > 0 && tlActive == tlTarget.Children[0]))
@@ -1014,7 +1017,7 @@ namespace Mirilix.Windows.Tabs
                                     }
                                     break;
                                 // We are dragging next to the selected node
-                                case LayerDragTargetEnum.AboveHere:
+                                case LayerDragTargetEnum.Sibling:
                                     // A node that is already the immediate next sibling of the
                                     // target is left in place, avoiding a remove and re-insert
                                     // onto the same spot. Only nodes with a parent are checked
@@ -1049,7 +1052,7 @@ namespace Mirilix.Windows.Tabs
 
                         // The marker is cleared on the target's sub-item so the drop indicator is
                         // not painted after the move.
-                        siTarget.DragTarget = LayerDragTargetEnum.Undefined;
+                        siTarget.DragTarget = LayerDragTargetEnum.None;
                         Redline.Core.RefreshDisplay();
                         RefreshDisplay();
                         dockTabLayers.TLView.RebuildLocations(true);
@@ -1102,9 +1105,9 @@ namespace Mirilix.Windows.Tabs
                 ITLSubItemLayer siTarget = m_LayerDragTarget.GetSubItem(0) as ITLSubItemLayer;
                 // The tree is repainted only when a marker was actually shown, to avoid needless
                 // invalidation.
-                if (siTarget.DragTarget != LayerDragTargetEnum.Undefined)
+                if (siTarget.DragTarget != LayerDragTargetEnum.None)
                 {
-                    siTarget.DragTarget = LayerDragTargetEnum.Undefined;
+                    siTarget.DragTarget = LayerDragTargetEnum.None;
                     DockTabLayers.TLView.Invalidate();
                 }
             }
@@ -1124,7 +1127,7 @@ namespace Mirilix.Windows.Tabs
                 DockTabLayers dockTabLayers = DockTabLayers;
                 TLView.MouseNodePositionEnum position;
                 Point ptClient = DockTabLayers.TLView.PointToClient(new Point(e.X, e.Y));
-                TLNode tlTarget = dockTabLayers.TLView.FindNodeFromPoint(ptClient, out position);
+                TLNode tlTarget = dockTabLayers.TLView.FindNodeFromPoint(ptClient, out position, true);
                 // Over the upper quarter of a row, the target becomes the previous node, so "above
                 // here" resolves to "after the previous node". Below the last row, it is the last
                 // top-level node.
@@ -1145,9 +1148,9 @@ namespace Mirilix.Windows.Tabs
                         m_ExpandTimer.Enabled = false;
 
                         siTarget = m_LayerDragTarget.GetSubItem(0) as ITLSubItemLayer;
-                        if (siTarget.DragTarget != LayerDragTargetEnum.Undefined)
+                        if (siTarget.DragTarget != LayerDragTargetEnum.None)
                         {
-                            siTarget.DragTarget = LayerDragTargetEnum.Undefined;
+                            siTarget.DragTarget = LayerDragTargetEnum.None;
                             bNeedToInvalidate = true;
                         }
                     }
@@ -1191,19 +1194,19 @@ namespace Mirilix.Windows.Tabs
                     }
 
                     m_LayerDragTarget = tlTarget;
-                    LayerDragTargetEnum dragTarget = LayerDragTargetEnum.Undefined;
+                    LayerDragTargetEnum dragTarget = LayerDragTargetEnum.None;
 
                     if (bTopMost)
-                        dragTarget = LayerDragTargetEnum.TopMost;
+                        dragTarget = LayerDragTargetEnum.Phantom;
                     else if(position == TLView.MouseNodePositionEnum.BelowLast)
-                        dragTarget = LayerDragTargetEnum.AboveHere;
+                        dragTarget = LayerDragTargetEnum.Sibling;
                     else
                     {
                         // A drop more than BUTTON_WIDTH pixels right of the layer's left edge goes
                         // into the layer as its first child. Otherwise it lands as the next
                         // sibling after the target.
                         dragTarget = siTarget.Rectangle.X + BUTTON_WIDTH < ptClient.X ?
-                            LayerDragTargetEnum.Inward : LayerDragTargetEnum.AboveHere;
+                            LayerDragTargetEnum.Child : LayerDragTargetEnum.Sibling;
                     }
 
                     if (siTarget.DragTarget != dragTarget)
@@ -1295,9 +1298,9 @@ namespace Mirilix.Windows.Tabs
 
             switch (position)
             {
-                case TLView.MouseNodePositionEnum.UpperQuarter:
+                case TLView.MouseNodePositionEnum.Top:
                     return tlNode.PrevNode;
-                case TLView.MouseNodePositionEnum.MiddleHalf:
+                case TLView.MouseNodePositionEnum.Middle:
                     return tlNode;
                 // The lower quarter and other positions give no target, so DragOver treats them
                 // like empty space.
@@ -1445,7 +1448,7 @@ namespace Mirilix.Windows.Tabs
             else
             {
                 DocumentOpenResultEnu newDocResult = default(DocumentOpenResultEnu);
-                Redline.Core.Documents.Open(m_ExportPath, ref newDocResult);
+                Redline.Core.Documents.Open(m_ExportPath, out newDocResult);
                 // The open result overwrites the success flag, though it is not read again in this
                 // method.
                 m_ExportSucess = newDocResult == DocumentOpenResultEnu.Success;
@@ -1488,7 +1491,7 @@ namespace Mirilix.Windows.Tabs
             // layers.
             List<Int32> pagesToExport = new List<int>();
             pagesToExport.Add(m_ExportPage.Index);
-            m_ExportSucess = Redline.Core.ExtractPagesLayers(m_ExportPage.Document, pagesToExport, m_ExportLayers, m_ExportPath, PROGRESS_LAYERS_EXPORT);
+            m_ExportSucess = Revu.Application.ExtractPagesLayers(m_ExportPage.Document, pagesToExport, m_ExportLayers, m_ExportPath, PROGRESS_LAYERS_EXPORT);
         }
 
         /// <summary>
@@ -1503,7 +1506,7 @@ namespace Mirilix.Windows.Tabs
                 return;
             DockTabLayers dockTabLayers = this.DockTabLayers;
             List<OCGroup> layersToAdd;
-            Revu.Application._AddLayersFromPage(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
+            Revu.Application.DocumentImportLayer(documentContext.Document, documentContext.ActivePage, documentContext.GetSelectedPages(true), out layersToAdd);
             AddLayers(layersToAdd, dockTabLayers.TLView.SelectedNode, false);
         }
 
@@ -1534,7 +1537,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     OCOrder order = tlNodes[0].Tag as OCOrder;
                     doc.ActiveOCGroup = order.OCGroup;
-                    Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Continue, DialogMessage.DialogMessageEnum.Yes,
+                    Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg,
                         String.Format(Resources.MsgStrAcrtiveMarkupLayer, (doc.ActiveOCGroup).ToString()), "ActiveMarkupLayer");
                 }
                 else
@@ -1567,7 +1570,7 @@ namespace Mirilix.Windows.Tabs
                 }
 
                 DialogLayerProperties DLP = new DialogLayerProperties(ocProperties, ocgNames);
-                if (DLP.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+                if (DLP.ShowDialog(Redline.Core.ParentWindow) == true)
                 {
                     DocumentContext documentContext = Redline.Core.FindDocumentContext(ocProperties.Document);
                     if (documentContext != null)

@@ -77,7 +77,9 @@ namespace Mirilix.Utilities.GUI.TreeListView
             // The thirds of a node, reported by FindNodeFromPoint in thirds
             Top,
             Middle,
-            Bottom
+            Bottom,
+            // Below the last row, reported by FindNodeFromPoint in thirds
+            BelowLast
         }
 
         #endregion
@@ -2262,7 +2264,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         /// <summary>
         /// The node under pPoint; with pThirds the position tells the third of the node the point
-        /// is in (Top, Middle, Bottom), else its half (FirstHalf, LastHalf).
+        /// is in (Top, Middle, Bottom), or BelowLast under the last row, else its half (FirstHalf,
+        /// LastHalf).
         /// </summary>
         public TLNode FindNodeFromPoint(Point pPoint, out MouseNodePositionEnum pNodePosition, bool pThirds)
         {
@@ -2295,6 +2298,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
                     return found;
                 }
             }
+            if (pThirds && m_oNodes.Count > 0 && pPoint.Y >= m_oNodes[m_oNodes.Count - 1].RectangleWithChildern.Bottom)
+                pNodePosition = MouseNodePositionEnum.BelowLast;
             return null;
         }
 
