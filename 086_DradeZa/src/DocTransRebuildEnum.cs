@@ -61,5 +61,7 @@ public enum DocTransRebuildEnum : long
 	TransWindowRender = 0x4000000000,
 	ClearRender = 0x8000000000,
 	// The form fields tab's reorders (tab order, calculation order); passed to TransactionStart only
-	Refresh = 0x10000000000
+	Refresh = 0x10000000000,
+	// The markups tab's column-template transaction, whose tab is refreshed after it ends; passed to TransactionStart only
+	REBUILD_DEFERRED = 0x20000000000
 }

@@ -72,6 +72,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab LoadMarkup(string pKey, string pText)
+        {
+            // The markups tab takes the program's extender: editing cells in place, status,
+            // checkmarks, export and summary, columns and the markups' colours.
+            DockTabMarkupEx extender = new DockTabMarkupEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected override DockTab LoadLayers(string pKey, string pText)
         {
             // The layers tab takes the program's extender: adding, deleting, exporting and

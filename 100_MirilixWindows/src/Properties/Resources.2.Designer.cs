@@ -9,6 +9,33 @@ namespace Mirilix.Windows.Properties
     // with the /str option, or rebuild your VS project.
     public partial class Resources
     {
+        public static global::System.Drawing.Bitmap checkmark
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("checkmark", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap export
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("export", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap summary
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("summary", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static global::System.Drawing.Bitmap layers_add
         {
             get

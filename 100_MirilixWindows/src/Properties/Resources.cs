@@ -59,6 +59,22 @@ namespace Mirilix.Windows.Properties
         }
 
         /// <summary>
+        /// The markups tab's messages: a markup whose custom status keeps its colour in a session,
+        /// and the column template that must be applied before the status can be managed.
+        /// </summary>
+        public static string CantChangeAnnotationColorWhenItHasACustomStatusInASession {
+            get {
+                return ResourceManager.GetString("CantChangeAnnotationColorWhenItHasACustomStatusInASession", resourceCulture);
+            }
+        }
+
+        public static string WarnStrMustApplyColumnTempateBeforeContinuing {
+            get {
+                return ResourceManager.GetString("WarnStrMustApplyColumnTempateBeforeContinuing", resourceCulture);
+            }
+        }
+
+        /// <summary>
         /// The change password dialog's title and the captions of its three password boxes.
         /// </summary>
         public static string StrChangePassword {

@@ -23,17 +23,20 @@ using Mirilix.Utilities.Interop;
 using Mirilix.Windows.Dialogs.Markup;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Tabs.PropertyPanels.Multi;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using static Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Tabs
 {
+    using static Mirilix.Framework.Redline;
+    using User32 = Mirilix.Core.Utilities.Interop.User32;
+    using DialogColorProcessing2 = Mirilix.Windows.Dialogs.DialogColorProcessing2;
+    using DialogMultiAnnotationColorChanger = Mirilix.Redline.DockTabs.PropertyPanels.Multi.DialogMultiAnnotationColorChanger;
+
     /// <summary>
     /// The automated tab for markup.
     /// </summary>
@@ -143,7 +146,7 @@ namespace Mirilix.Windows.Tabs
             m_oCmsStatus.Renderer = ColorUtil.BB_RENDERER;
             // The status menu is registered with the application, which can fill it before it is
             // shown.
-            Revu.Application.PDFApplication.Register(m_oCmsStatus);
+            Revu.Application.AnnotationStateManager.Register(m_oCmsStatus);
 
             // DockTab controls.
             oDockTabMarkup.Controls.Add(m_oTbxEdit);
@@ -197,7 +200,7 @@ namespace Mirilix.Windows.Tabs
                 // button stays disabled through the default of no rights.
                 loaded =
                     Core.AnnotationManager.GetLoadStatus(docContext.Document) ==
-                    Mirilix.Framework.Support.Annotations.AnnotationManager.LoadStatus.AnnotaionsLoaded;
+                    Mirilix.Framework.Support.Annotations.AnnotationManager.LoadStatus.Complete;
             }
 
             DocSecurityFlags securityFlags = DocSecurityFlags.SECURITY_FLAGS_NONE;
@@ -246,7 +249,7 @@ namespace Mirilix.Windows.Tabs
             m_oBtnStatus = new NorraReltripDropDownButton(Properties.Resources.status);
             m_oBtnStatus.ToolTipText = Properties.Resources.StrStatus;
 
-            Revu.Application.PDFApplication.Register(m_oBtnStatus);
+            Revu.Application.AnnotationStateManager.Register(m_oBtnStatus);
             if (!reader)
             {
                 m_oBtnManageStatus = new ToolStripButton(Properties.Resources.properties);
@@ -347,7 +350,7 @@ namespace Mirilix.Windows.Tabs
 
             m_oLayer = new ToolStripMenuItem(Properties.Resources.StrFeatureLayer);
             m_oSetStatus = new ToolStripMenuItem(Properties.Resources.StrFeatureSetStatus);
-            Revu.Application.PDFApplication.Register(m_oSetStatus);
+            Revu.Application.AnnotationStateManager.Register(m_oSetStatus);
             ToolStripMenuItem oAttendingToStudioFeature = oFeatureManager["Markup.AlertAttendee"].BuildMenuItemAllowInvisible();
             StudioManager.Client.MarkupAlertManager.Register(oAttendingToStudioFeature);
             oContextMenu.Items.AddRange(new ToolStripItem[] {
@@ -695,7 +698,7 @@ namespace Mirilix.Windows.Tabs
                             // step. A lone markup is locked without a batch.
                             List<AnnotationMarkup> children = new List<AnnotationMarkup>();
                             children.Add(oAnnotation);
-                            children.AddRange(oAnnotation.GroupChildren);
+                            children.AddRange(oAnnotation.GetGroupChildren());
                             foreach (AnnotationMarkup child in children)
                             {
                                 child.Edit();
@@ -864,7 +867,7 @@ namespace Mirilix.Windows.Tabs
                         {
                             List<Annotation> oCorrespondingAnnotations = new List<Annotation>();
                             oCorrespondingAnnotations.Add(oMarkup);
-                            foreach (Annotation oChild in oMarkup.GroupChildren)
+                            foreach (Annotation oChild in oMarkup.GetGroupChildren())
                             {
                                 oCorrespondingAnnotations.Add(oChild);
                             }
@@ -957,7 +960,7 @@ namespace Mirilix.Windows.Tabs
                 }
                 else
                 {
-                    DialogMultiAnnotationColorChanger oDlg = new DialogMultiAnnotationColorChanger(annots);
+                    DialogMultiAnnotationColorChanger oDlg = new DialogMultiAnnotationColorChanger(annots, Revu.Application);
                     if (oDlg.ShowDialog(Core.ParentWindow) == DialogResult.OK)
                     {
                         Core.DoViewRefresh();
@@ -986,7 +989,7 @@ namespace Mirilix.Windows.Tabs
                         lstAnnotations.Add(oAnnotation);
                         if (oAnnotation.IsGroupedParent)
                         {
-                            lstAnnotations.AddRange(oAnnotation.GroupChildren);
+                            lstAnnotations.AddRange(oAnnotation.GetGroupChildren());
                         }
 
                         bool bClickAnnotHasIcon = false;
@@ -999,7 +1002,7 @@ namespace Mirilix.Windows.Tabs
                             {
                                 bClickAnnotHasIcon = true;
                             }
-                            else if (oCarrier is AnnotationFreeText && (oCarrier as AnnotationFreeText).FreeTextType != AnnotationFreeText.FreeTextTypeEnu.STAMP)
+                            else if (oCarrier is AnnotationFreeText && (oCarrier as AnnotationFreeText).FreeTextType != AnnotationFreeText.FreeTextTypeEnu.StampTextBox)
                             {
                                 AnnotationFreeText oAnnotationFreeText = oCarrier as AnnotationFreeText;
                                 oAnnotationFreeText.Edit();
@@ -1055,8 +1058,8 @@ namespace Mirilix.Windows.Tabs
                 oQuestionDlg.SetupQuestion(
                     Resources.StrApplyColumnTemplate,
                     Resources.WarnStrMustApplyColumnTempateBeforeContinuing,
-                    DialogQuestion.DialogQuestionEnum.YES_NO);
-                oQuestionDlg.Image = Dialog.DialogBoxImageEnu.QUESTION;
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
+                oQuestionDlg.Image = Dialog.DialogBoxImageEnu.Message;
 
                 if (oQuestionDlg.ShowDialog(Core.ParentWindow) == DialogResult.Yes)
                 {
@@ -1111,14 +1114,14 @@ namespace Mirilix.Windows.Tabs
                 oQuestionDlg.SetupQuestion(
                     Resources.StrJavaScriptDisabled,
                     Resources.StrJavaScriptIsRequiredForCustomStatusWouldYouLikeToEnable,
-                    DialogQuestion.DialogQuestionEnum.YES_NO);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
                 if (oQuestionDlg.ShowDialog(Core.ParentWindow) == DialogResult.No)
                     return;
                 DradeZa.APreferences.Keg.EnableJavaScript = true;
             }
 
             // State models are set up for the document before the dialog reads them.
-            Revu.Application.PDFApplication.InitializeStateModelsForDocument(oDocContext.Document);
+            Revu.Application.AnnotationStateManager.ApplyDefaultConfiguration(oDocContext.Document);
 
             DialogManageStatus oDialog = new DialogManageStatus(oDocContext.Document.StateModels);
             var result = oDialog.ShowDialog(Core.ParentWindow);
@@ -1158,7 +1161,7 @@ namespace Mirilix.Windows.Tabs
                             processedNodes.Add(node);
                         }
 
-                        foreach (AnnotationMarkup child in parentGroup.GroupChildren)
+                        foreach (AnnotationMarkup child in parentGroup.GetGroupChildren())
                         {
                             if (!processedAnnotations.Contains(child))
                             {
