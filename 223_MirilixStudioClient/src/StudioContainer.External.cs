@@ -166,14 +166,6 @@ namespace Mirilix.Studio.Client
         }
 
         /// <summary>
-        /// The server's web service (REST) that the session and project calls reach online.
-        /// </summary>
-        public virtual IStudioWebService ResolveRestWebService(ICredentialsProvider credentials, IUserAgentProvider userAgentProvider)
-        {
-            throw HostRequired(nameof(ResolveRestWebService));
-        }
-
-        /// <summary>
         /// The web service that answers from the local cache while the client is offline.
         /// </summary>
         public virtual IStudioWebService ResolveCacheReader(IStudioCacheService cacheService, ICredentialsProvider credentials, ISidToEmailMappingService emailService)

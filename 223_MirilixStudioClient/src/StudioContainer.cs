@@ -279,7 +279,7 @@ namespace Mirilix.Studio.Client
                 var credentialsProvider = this.ResolveCredentialsProvider();
                 var studioCacheService = this.ResolveStudioCacheService();
                 var emailService = this.ResolveEmailMappingService();
-                IStudioWebService restWebService = this.ResolveRestWebService(credentialsProvider, userAgentProvider);
+                IStudioWebService restWebService = new StudioRestService(credentialsProvider, userAgentProvider);
                 IStudioWebService cacheReader = this.ResolveCacheReader(studioCacheService, credentialsProvider, emailService);
                 IStudioWebService cacheWriter = this.ResolveCacheWriter(restWebService, studioCacheService, credentialsProvider, emailService);
                 this.studioWebService = new Mirilix.Studio.Client.Cache.StudioWebServiceCache(cacheReader, cacheWriter);

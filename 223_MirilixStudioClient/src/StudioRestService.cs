@@ -4,7 +4,7 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Studio.Client
 {
-	public class StudioRestService
+	public partial class StudioRestService
 	{
 		/// <summary>
 		/// Pairs a resource Id with its raw bytes from a batch fetch; data may be null if the item
