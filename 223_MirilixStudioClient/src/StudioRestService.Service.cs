@@ -109,7 +109,8 @@ namespace Mirilix.Studio.Client
 
 		private T Call<T>(Operation<T> pOperation, string pUserToken)
 		{
-			IStudioDataService service = new WCFServiceDecorator(new DefaultStudioServiceFactory().CreateDataService(this.Hostname, this.userAgentProvider.GetUserAgent()), null, this.credentialsProvider);
+			IDataService client = new DefaultStudioServiceFactory().CreateDataService(this.Hostname, this.userAgentProvider.GetUserAgent());
+			IStudioDataService service = new WCFServiceDecorator(client, null, this.credentialsProvider);
 			lock (this.pendingServices)
 			{
 				this.pendingServices.Add(service);
@@ -143,6 +144,34 @@ namespace Mirilix.Studio.Client
 				{
 					this.pendingServices.Remove(service);
 				}
+
+				Close((ICommunicationObject)client);
+			}
+		}
+
+		/// <summary>
+		/// A client whose call has ended gives up its connection; a faulted or aborted one is aborted.
+		/// </summary>
+		private static void Close(ICommunicationObject pClient)
+		{
+			try
+			{
+				if (pClient.State == CommunicationState.Opened || pClient.State == CommunicationState.Created)
+				{
+					pClient.Close();
+				}
+				else
+				{
+					pClient.Abort();
+				}
+			}
+			catch (CommunicationException)
+			{
+				pClient.Abort();
+			}
+			catch (TimeoutException)
+			{
+				pClient.Abort();
 			}
 		}
 

@@ -179,8 +179,8 @@ namespace Mirilix.Tests.Part100
             public string Name, Body;
         }
 
-        // a self-signed certificate for CN=localhost, made for the tests' loopback listeners only
-        internal const string Certificate =
+        // a self-signed certificate for CN=localhost, made for this loopback listener only
+        private const string Certificate =
             "MIIJQQIBAzCCCQcGCSqGSIb3DQEHAaCCCPgEggj0MIII8DCCA68GCSqGSIb3DQEHBqCCA6AwggOcAgEAMIIDlQYJKoZIhvcN" +
             "AQcBMBwGCiqGSIb3DQEMAQMwDgQI1Bkp8VILLisCAggAgIIDaI1aGiKjJ61Sb89o8KUO7lZZWa0jue44fB4PhgAZNLcoPVJm" +
             "PYHmVsP0ukA3DUXvlaxVyK1Wyphbf9DUvDFLrw5Z+Xh7UGAaaaTKa353KimFUkoRfUTUlQ6jkQLCk9XS4So1Emr/Jehr6FON" +
