@@ -408,9 +408,19 @@ namespace Mirilix.Studio.Client
 			}
 		}
 
+		/// <summary>
+		/// The server's text for an error code, asked with the token held (a failed sign-in asks with none);
+		/// a lookup that fails itself gives no text.
+		/// </summary>
 		public string GetErrorMessage(int pErrorCode)
 		{
-			return this.Call((IStudioDataService s, string t, out int e) => s.GetErrorMessage(out e, t, pErrorCode));
+			return this.Call((IStudioDataService s, string t, out int e) =>
+			{
+				int lookupError;
+				string message = s.GetErrorMessage(out lookupError, t, pErrorCode);
+				e = 0;
+				return lookupError == 0 ? message : null;
+			}, this.userToken);
 		}
 
 		public IEnumerable<Configuration> GetStudioConfiguration()
