@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using DradeZa;
 using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Cache;
+using Mirilix.Studio.Client.Cache.Services;
 using Mirilix.Tests.Part100;
 using Xunit;
 using Serialization = Mirilix.Studio.Data.ResponseObjects.Serialization;
@@ -61,6 +64,15 @@ namespace Mirilix.Tests.CollabClient
 
             public void Dispose()
             {
+                // the account's cache on this server, which the listed projects were written to
+                IUserCodeProvider codes = Container.ResolveUserCodeProvider();
+                string host = APreferences.Keg.StudioURL;
+                if (codes.HasUserCodeFor(host, "ann@example.com"))
+                {
+                    string cache = Path.Combine(Path.GetDirectoryName(new DefaultUserCodeProviderPath().GetPath()), codes.GetUserCodeFor(host, "ann@example.com").ToString());
+                    if (Directory.Exists(cache))
+                        Directory.Delete(cache, true);
+                }
                 StudioContainer.SetInstance(previous);
                 APreferences.Keg.StudioURL = url;
                 APreferences.Keg.StudioServerCache = servers;
