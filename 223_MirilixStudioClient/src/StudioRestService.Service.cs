@@ -30,6 +30,7 @@ using ChatCreateDto = Mirilix.Studio.API.Model.ChatCreateDto;
 using SessionDocumentRequestCheckinDto = Mirilix.Studio.API.Model.SessionDocumentRequestCheckinDto;
 using UpdateProjectFolderPermissionDto = Mirilix.Studio.API.Model.UpdateProjectFolderPermissionDto;
 using RESTProjectFolderPermissionLevel = Mirilix.Studio.API.Model.RESTProjectFolderPermissionLevel;
+using MarkupResourcesContentsRequest = Mirilix.Studio.API.Model.GetMarkupResourcesContentsBatchDto;
 
 namespace Mirilix.Studio.Client
 {
@@ -1028,6 +1029,9 @@ namespace Mirilix.Studio.Client
 			this.Call((s, t) => s.DeleteFileByID(t, pSessionID, pDocumentID));
 		}
 
+		/// <summary>
+		/// The REST route takes the comment and the major flag; a request is always made, so pForceRequest is not sent.
+		/// </summary>
 		public void RequestServerCheckinFromSession(string pPublicSessionID, int pDocumentID, string pComment, bool pIsMajor, bool pForceRequest)
 		{
 			this.Rest(client => client.Post($"sessions/{pPublicSessionID}/documents/{pDocumentID}/request-checkin", new SessionDocumentRequestCheckinDto { Comment = pComment, IsMajor = pIsMajor }));
@@ -1155,10 +1159,14 @@ namespace Mirilix.Studio.Client
 			return this.Call((IStudioDataService s, string t, out int e) => s.DownloadMarkupResource(out e, t, pSessionID, pMarkupID, pMarkupResourceID));
 		}
 
+		/// <summary>
+		/// The resources' contents in one request, the IDs sent as the server's route reads them; each
+		/// content comes back in base 64.
+		/// </summary>
 		public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<long> resourceIDs)
 		{
-			var request = new GetMarkupResourcesContentsBatchDto { MarkupResourceIDs = resourceIDs };
-			return this.Rest(client => client.Post<GetMarkupResourcesContentsBatchDto, List<SessionMarkupResourceContentsDto>>($"documents/{pDocumentID}/markupresources", request))
+			var request = new MarkupResourcesContentsRequest { MarkupResourceIDs = resourceIDs.Select(id => (int)id).ToList() };
+			return this.Rest(client => client.Post<MarkupResourcesContentsRequest, List<SessionMarkupResourceContentsDto>>($"documents/{pDocumentID}/markupresources", request))
 				.Select(r => new MarkupResourceBatchItemResult { MarkupResourceID = r.MarkupResourceID, data = r.Blob is null ? null : Convert.FromBase64String(r.Blob) }).ToList();
 		}
 
