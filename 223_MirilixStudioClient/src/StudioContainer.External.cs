@@ -165,14 +165,6 @@ namespace Mirilix.Studio.Client
             throw HostRequired(nameof(CreatePendingChangesService));
         }
 
-        /// <summary>
-        /// The server's web service (REST) that the session and project calls reach online.
-        /// </summary>
-        public virtual IStudioWebService ResolveRestWebService(ICredentialsProvider credentials, IUserAgentProvider userAgentProvider)
-        {
-            throw HostRequired(nameof(ResolveRestWebService));
-        }
-
         public virtual void DoEvents()
         {
             Application.DoEvents();
