@@ -33,7 +33,7 @@ namespace Mirilix.Tests.CollabClient
             var recorded = new object[call.ArgCount + 1];
             Array.Copy(call.Args, recorded, call.ArgCount);
             recorded[call.ArgCount] = call.MethodName;
-            m_oCalls.Add(recorded);
+            lock (m_oCalls) m_oCalls.Add(recorded);
             Func<object[], object> answer;
             if (!m_oAnswers.TryGetValue(call.MethodName, out answer))
                 return new ReturnMessage(Default(((MethodInfo)call.MethodBase).ReturnType), null, 0, call.LogicalCallContext, call);

@@ -165,7 +165,9 @@ namespace Mirilix.Tests.CollabClient
                     var session = client.ActiveSession;
                     Assert.Equal("444-555-666", session.SessionID);
                     Assert.Equal("Tower review", session.SessionName);
-                    Assert.Contains(calls, c => (string)c[c.Length - 1] == "SaveUserID" && (string)c[0] == "ann@example.com" && (int)c[1] == 4);
+                    object[][] seen;
+                    lock (calls) seen = calls.ToArray();
+                    Assert.Contains(seen, c => (string)c[c.Length - 1] == "SaveUserID" && (string)c[0] == "ann@example.com" && (int)c[1] == 4);
 
                     var uploader = session.SessionUploader;
                     var markup = new Markup { MarkupID = uploader.GetNewPendingID(), UserID = 4, PageNumber = 0, Type = "Square", Blob = "AAAA", SortKey = 1.0 };
