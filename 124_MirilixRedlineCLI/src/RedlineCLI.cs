@@ -1,5 +1,5 @@
 using System;
-using DradeZa.Script;
+using Mirilix.Script;
 using Mirilix.Registration;
 
 namespace Mirilix.Redline.CLI
@@ -21,6 +21,9 @@ namespace Mirilix.Redline.CLI
             // Stays -100 unless the licence check passes, so an unregistered run exits with -100
             // instead of a script result.
             int vRetCode = -100;
+
+            // The engine's log is opened through the utilities factory, so the factory is made first.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
 
             // Built before the licence check because its Out writer reports the failure.
             ScriptEngine vEngine = new ScriptEngine(pArgs);
