@@ -2,6 +2,11 @@ extern alias revu100;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Xml.Linq;
+using DradeZa;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.DataTransferObjects;
 using Mirilix.Tests.CollabClient;
@@ -11,15 +16,17 @@ using RevuStudioContainer = revu100::Mirilix.Windows.Tabs.Studio.RevuStudioConta
 using RevuStudioDialogs = revu100::Mirilix.Windows.Tabs.Studio.RevuStudioDialogs;
 using ProjectContext = revu100::Mirilix.Windows.Tabs.Studio.Projects.ProjectContext;
 using Resources = revu100::Mirilix.Windows.Properties.Resources;
+using RevuProgram = revu100::Mirilix.Windows.Revu;
+using NamedUserTokenCache = revu100::Mirilix.Windows.Support.NamedUserTokenCache;
+using RevuStudioManager = revu100::Mirilix.Windows.Tabs.Studio.StudioManager;
 
 namespace Mirilix.Tests.Part100
 {
     /// <summary>
-    /// The program's host of 223's session layer, made as the Studio manager's start makes it (the
-    /// manager itself is not made here: its constructor reads the brand's short product name,
-    /// which the test host's brand resources lack): what that layer asks its host (texts, dialogs,
-    /// the context of a project it joins, as StudioClient.JoinProject does) the program answers,
-    /// and the program's project context sends permission changes to the server.
+    /// The program's host of 223's session layer, made by the Studio manager's start as the
+    /// program's start calls it: what that layer asks its host (texts, dialogs, the context of a
+    /// project it joins, as StudioClient.JoinProject does) the program answers, and the program's
+    /// project context sends permission changes to the server.
     /// </summary>
     [Collection("Redline.Core")]
     public class StudioContainerStartJobs
@@ -29,9 +36,23 @@ namespace Mirilix.Tests.Part100
         {
             Assert.NotNull(RedlineContainer.Host);
             var before = StudioContainer.Instance;
+            // the running program, as far as the Studio manager reads it: its main thread (the host's)
+            // and its named-user token cache, made as Revu's constructor makes it
+            var program = (RevuProgram)FormatterServices.GetUninitializedObject(typeof(RevuProgram));
+            GC.SuppressFinalize(program);
+            void Set(string field, object value) => typeof(RevuProgram).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(program, value);
+            Set("m_oInvoker", Mirilix.Framework.Redline.Core.GetInvoker());
+            Set("<NamedUserTokenCache>k__BackingField", new NamedUserTokenCache(UtilitiesFactory.Worker.GetLogger(), UtilitiesFactory.Worker.GetEntitlementService()));
+            RevuProgram.Application = program;
+            // the preferences loaded, as the program's start loads the user's (none saved here)
+            if (!APreferences.Keg.Loaded)
+                APreferences.Keg.LoadUserSettings(new XElement("Preferences"), true, true);
             try
             {
-                new RevuStudioContainer();
+                RevuStudioManager.Instance.Initialize();
+
+                // the product name the session layer sends is the brand's short one
+                Assert.Equal("Mirilix-Revu", LegacyStudioContainer.ProductName);
 
                 Assert.IsType<RevuStudioContainer>(StudioContainer.Instance);
                 Assert.Equal(Resources.StrStudioRecordAddedDocument, StudioContainer.Instance.Strings.StrStudioRecordAddedDocument);
@@ -69,6 +90,7 @@ namespace Mirilix.Tests.Part100
             finally
             {
                 StudioContainer.SetInstance(before);
+                RevuProgram.Application = null;
             }
         }
     }
