@@ -228,7 +228,9 @@ namespace Mirilix.Tests.RevuViewModelCore
                 });
                 var documents = new Documents();
                 var descriptor = Fake<IStudioDescriptor>.Of(("get_Documents", _ => documents), ("get_MainThreadInvoker", _ => new MainThreadInvokerDefault()));
-                var projectViewModel = new StudioProjectViewModel(new StudioViewModel(descriptor, null, new StudioLogger(m => { })), project);
+                // the program keeps its studio view model; the project view model holds it only weakly
+                var studio = new StudioViewModel(descriptor, null, new StudioLogger(m => { }));
+                var projectViewModel = new StudioProjectViewModel(studio, project);
                 var tab = Tab(projectViewModel, project);
                 var sheet = tab.Explorer.Items.OfType<IDrawingItemViewModel>().Single(d => d.VersionInfo.Id == "v-2");
 
@@ -253,6 +255,7 @@ namespace Mirilix.Tests.RevuViewModelCore
                 Assert.Equal("A-101 - Plan A-101", drawing.RemoteDisplayName);
                 Assert.Same(tab, drawing.NavigationManager);
                 Assert.Equal(1, documents[0].Pages.Count);
+                GC.KeepAlive(studio);
             }
         }
 
