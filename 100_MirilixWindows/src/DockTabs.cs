@@ -92,6 +92,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab LoadSignatures(string pKey, string pText)
+        {
+            // The signatures tab takes the program's extender: the signing commands in its tool
+            // strip and the certificate panel's menu.
+            DockTabSignaturesEx extender = new DockTabSignaturesEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected virtual DockTab LoadFileManager(string pKey, string pText)
         {
             DockTab tab = new DockTabFileManager();

@@ -1,6 +1,8 @@
 extern alias revu100;
-using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Tests.Framework;
 using revu100::Mirilix.Windows.Tabs;
@@ -16,8 +18,9 @@ namespace Mirilix.Tests.Part100
         private static readonly string[] s_aSigningFeatures = { "Document.Sign", "Markup.DigitalSignature", "Document.SignatureCertify" };
 
         /// <summary>
-        /// The program's extender of the framework's signatures tab: it creates the tab and puts the
-        /// three signing commands first in the tab's tool strip, each button showing its feature.
+        /// The program's dock tabs load the framework's signatures tab with the program's extender,
+        /// which puts the three signing commands first in the tab's tool strip, each button showing
+        /// its feature.
         /// </summary>
         [Fact]
         public void SignaturesTabShowsTheSigningButtonsFirst()
@@ -30,12 +33,16 @@ namespace Mirilix.Tests.Part100
                     features.Register(key, key, (s, e) => { });
             }
 
-            var extender = (DockTabSignaturesEx)Activator.CreateInstance(typeof(DockTabSignaturesEx), true);
-            using (var tab = extender.Create())
+            // The program's dock tabs register their preferences before the framework loads; the
+            // shared host has loaded, so its signatures loader is called as the registry calls it.
+            var tabs = FormatterServices.GetUninitializedObject(typeof(revu100::Mirilix.Windows.DockTabs));
+            var load = tabs.GetType().GetMethod("LoadSignatures", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var tab = (DockTab)load.Invoke(tabs, new object[] { ADockTabs.Signatures, "Signatures" }))
             {
                 Assert.IsType<DockTabSignatures>(tab);
+                Assert.IsType<DockTabSignaturesEx>(tab.Extender);
 
-                var strip = extender.BuildToolStrip();
+                var strip = tab.ToolStrip;
                 Assert.True(strip.Items.Count > s_aSigningFeatures.Length);
                 for (int i = 0; i < s_aSigningFeatures.Length; i++)
                     Assert.Equal(features[s_aSigningFeatures[i]].ToolbarString, strip.Items[i].ToolTipText);
