@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Framework.Dock;
+using Mirilix.Windows.Bookmarks;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs;
 using DockTabProperties = Mirilix.Redline.DockTabs.DockTabProperties;
@@ -55,8 +56,9 @@ namespace Mirilix.Windows
         protected override DockTab LoadBookmarks(string pKey, string pText)
         {
             // The bookmarks tab takes the program's extender: adding, deleting, renaming, dragging
-            // and the actions and properties of bookmarks.
-            DockTabBookmarksEx extender = new DockTabBookmarksEx();
+            // and the actions and properties of bookmarks, with the structure templates' panel above
+            // the tree.
+            DockTabBookmarksEx extender = new DockTabBookmarksEx2();
             DockTab tab = extender.Create();
             tab.Initialize(pKey, pText, extender);
             return tab;
