@@ -944,7 +944,9 @@ namespace DradeZa.Annotations
 		TypeWriter,
 		// The kinds the session report gives icons of their own.
 		Group,
-		CloudPlusPolygon
+		CloudPlusPolygon,
+		// The stitching tab's matchline: a line with the Matchline intent (AnnotationMatchline).
+		Matchline
     }
     
     /// <summary>

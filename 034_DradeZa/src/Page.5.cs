@@ -364,6 +364,24 @@ namespace DradeZa
             this.m_oDoc.Pages.ResetCachedSummedHeight();
         }
 
+        /// <summary>
+        /// Makes the page the given area, in the space its annotations are placed in (PDF user
+        /// space at real size); the area may reach past the page on any side. The media and crop
+        /// boxes become the area and the other boxes follow the crop box; the content and the
+        /// annotations keep their places, so the page grows or shrinks around them.
+        /// </summary>
+        /// <param name="pArea">The new page area</param>
+        public void Resize(BBRectangleF pArea)
+        {
+            SetBox(KEY_MEDIABOX, pArea);
+            SetBox(KEY_CROPBOX, pArea);
+            // An empty box removes its key, so the trim, bleed and art boxes read the crop box.
+            SetBox(KEY_TRIMBOX, BBRectangleF.Empty);
+            SetBox(KEY_BLEEDBOX, BBRectangleF.Empty);
+            SetBox(KEY_ARTBOX, BBRectangleF.Empty);
+            this.m_oDoc.Pages.ResetCachedSummedHeight();
+        }
+
         internal void TotalImageSizeAdd(IRenderableBitmap pPDFBitmap, BBRectangleF pDrawRect)
         {
             if (pPDFBitmap != null)

@@ -63,5 +63,9 @@ public enum DocTransRebuildEnum : long
 	// The form fields tab's reorders (tab order, calculation order); passed to TransactionStart only
 	Refresh = 0x10000000000,
 	// The markups tab's column-template transaction, whose tab is refreshed after it ends; passed to TransactionStart only
-	REBUILD_DEFERRED = 0x20000000000
+	REBUILD_DEFERRED = 0x20000000000,
+	// The stitching tab's matchline transactions: new matchlines (AnnotsNew) and matchlines or
+	// spaces changed or removed (AnnotsDirty); passed to TransactionStart only
+	AnnotsNew = 0x40000000000,
+	AnnotsDirty = 0x80000000000
 }

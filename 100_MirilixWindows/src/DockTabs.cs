@@ -17,6 +17,7 @@ namespace Mirilix.Windows
         public const string PropertiesTab = "Properties";
         public const string FileManagerTab = "File Manager";
         public const string HyperlinksTab = "Hyperlinks";
+        public const string StitchingTab = "Stitching";
 
         private IShowMessage m_oMessageManager = null;
 
@@ -35,6 +36,9 @@ namespace Mirilix.Windows
 
             oTab = new DockTabItem(HyperlinksTab, CoreLoc.Translated.StrHyperlinks, null, Keys.None, null, false, LoadHyperlinks);
             Initialize(HyperlinksTab, oTab);
+
+            oTab = new DockTabItem(StitchingTab, CoreLoc.Translated.StrStitching, null, Keys.None, null, false, LoadStitching);
+            Initialize(StitchingTab, oTab);
         }//end ctor
 
         protected virtual DockTab LoadProperties(string pKey, string pText)
@@ -121,6 +125,13 @@ namespace Mirilix.Windows
         protected virtual DockTab LoadHyperlinks(string pKey, string pText)
         {
             DockTab tab = new DockTabHyperlinks();
+            tab.Initialize(pKey, pText, null);
+            return tab;
+        }
+
+        protected virtual DockTab LoadStitching(string pKey, string pText)
+        {
+            DockTab tab = new DockTabStitching();
             tab.Initialize(pKey, pText, null);
             return tab;
         }

@@ -44,6 +44,10 @@ namespace DradeZa.Annotations
 					oRetVal = new AnnotationLine(pParent, AnnotationLine.LineTypeEnum.LineArrow);
 					break;
 
+				case AnnotationTypeEnu.Matchline:
+					oRetVal = new AnnotationMatchline(pParent);
+					break;
+
 				case AnnotationTypeEnu.Square:
 					oRetVal = new AnnotationSquare(pParent);
 					break;
@@ -307,6 +311,10 @@ namespace DradeZa.Annotations
 							pAnnotType = AnnotationTypeEnu.Line;
 							break;
 					}
+					break;
+
+				case AnnotationMatchline.NAME:
+					pAnnotType = AnnotationTypeEnu.Matchline;
 					break;
 
 				case "DradeZa.Annotations.AnnotationMarkup":

@@ -369,6 +369,10 @@ namespace DradeZa.Annotations
 					// The branch order below must stay in step with GetType, which classifies the
 					// same dictionary keys with the same precedence.
 					case ANNOT_LINE:
+						// A line with the Matchline intent is the stitching tab's matchline.
+						it = dictionary[AnnotationMarkup.KEY_IT] as PDFName;
+						if (it != null && it.Value == AnnotationMatchline.KEY_MATCHLINEINTENT)
+							return new AnnotationMatchline(pParent, dictionary);
 						return new AnnotationLine(pParent, dictionary);
 
 					case ANNOT_POLYGON:
@@ -614,6 +618,9 @@ namespace DradeZa.Annotations
 				case ANNOT_LINK: return AnnotationTypeEnu.Link;
 
 				case ANNOT_LINE:
+					it = annotDict[AnnotationMarkup.KEY_IT] as PDFName;
+					if (it != null && it.Value == AnnotationMatchline.KEY_MATCHLINEINTENT)
+						return AnnotationTypeEnu.Matchline;
 					return AnnotationTypeEnu.Line;
 
 				case ANNOT_POLYGON:

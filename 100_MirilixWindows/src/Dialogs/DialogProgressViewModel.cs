@@ -211,6 +211,16 @@ namespace Mirilix.Windows.Dialogs
 			return UserCanceled ? BBDialogResult.Cancel : Result;
 		}
 
+		/// <summary>
+		/// Hides the dialog while the work waits on the user: the view shows the dialog while
+		/// IsInProgress is set. The work goes on; RunProgressTaskAsync shows the dialog again.
+		/// </summary>
+		public Task Hide()
+		{
+			IsInProgress = false;
+			return Task.CompletedTask;
+		}
+
 		/// <summary>Cancels the work: the handlers see UserCanceled and OnProgressCancel is raised.</summary>
 		public void Cancel()
 		{

@@ -7,12 +7,16 @@ namespace Mirilix.Windows.Tabs
     using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
-    /// The stitching tab. While the user places a stitched copy by hand, the stitching view model
-    /// (DockTabStitchingViewModel) keeps the placement here, where the stamp editing reads it: the
-    /// copy being placed and the matchline it is placed along.
+    /// The stitching tab, which hosts the stitching view model (DockTabStitchingViewModel: the
+    /// matchlines, the regions and the stitch run). While the user places a stitched copy by hand,
+    /// the view model keeps the placement here, where the stamp editing reads it: the copy being
+    /// placed and the matchline it is placed along.
     /// </summary>
     public class DockTabStitching : DockTab
     {
+        /// <summary>The tab's view model, made with the tab.</summary>
+        public DockTabStitchingViewModel ViewModel { get; } = new DockTabStitchingViewModel();
+
         /// <summary>True while the user places a copy by hand.</summary>
         public bool IsManualStitching { get; set; }
 
@@ -24,9 +28,10 @@ namespace Mirilix.Windows.Tabs
 
         /// <summary>
         /// True while the copy placed by hand is held to its matchline, so that it only moves along
-        /// it: a manual placement starts held to the line (the view model's LockToMatchline).
+        /// it: a manual placement starts held to the line, and the view model's LockToMatchline
+        /// holds or frees it.
         /// </summary>
-        public bool IsManualStitchingLocked => IsManualStitching;
+        public bool IsManualStitchingLocked => IsManualStitching && ViewModel.LockToMatchline;
 
         /// <summary>
         /// The tab shows the active document's stitching: it is drawn again when that document is
@@ -36,6 +41,7 @@ namespace Mirilix.Windows.Tabs
         {
             if (pDocument == Redline.Core.ActiveDocument)
             {
+                ViewModel.RefreshCanSaveLoadClear();
                 Refresh();
             }
         }

@@ -11,19 +11,15 @@ using DradeZa.Measurement.Vector;
 using DradeZa.PDFTypes;
 using DradeZa.Spaces;
 using DradeZa.Util;
-using Mirilix.Revu.Model.Core.ApplicationModels;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Revu.Revu.Util.Redlining;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Support.AutoAlignment;
-using Mirilix.Windows.Support.Licensing;
+using Mirilix.Windows.Support.Text;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
 using Mirilix.Windows.View.Input.Spaces;
-using Mirilix.Windows.View.Measurement;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -40,6 +36,9 @@ using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+	using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
 	public class DockTabStitchingViewModel : ViewModel, IDockTabDataContext
 	{
 		private string _topText = CoreLoc.Translated.StrStitchInitialMsg;
@@ -343,11 +342,11 @@ namespace Mirilix.Windows.Tabs
 		/// </summary>
 		private static bool HaveIntersectingPerimeters(Space space1, Space space2)
 		{
-			if (!space1.IntersectsWithSpace(space2))
+			if (!space1.IntersectsWithSpace(space2, 0f, 0f))
 			{
 				return false;
 			}
-			if (space1.InsideOfSpace(space2) || space1.EnclosesSpace(space2))
+			if (space1.InsideOfSpace(space2, 0f, 0f) || space1.EnclosesSpace(space2, 0f, 0f))
 			{
 				return false;
 			}
@@ -375,7 +374,7 @@ namespace Mirilix.Windows.Tabs
 			space2.Rebuild();
 			// Existing siblings that now lie inside the new space are moved under it, and the new
 			// space is rebuilt to take them in.
-			List<Space> list2 = list.Where((Space sibling) => sibling.InsideOfSpace(space2)).ToList();
+			List<Space> list2 = list.Where((Space sibling) => sibling.InsideOfSpace(space2, 0f, 0f)).ToList();
 			if (list2.Any())
 			{
 				page.ReparentSpaces(list2, space2);
@@ -435,7 +434,7 @@ namespace Mirilix.Windows.Tabs
 			TopText = CoreLoc.Translated.StrAddMatchlineMsg1;
 			// Two single-point picks are needed; cancelling either one restores the previous panel
 			// text.
-			if (!Mirilix.Revu.Application.GetPoints(1, withSpaceOrSnap: false, out var gpage, null, 0, useOsnapPoints: false, out var gpoints))
+			if (!Revu.Application.GetPoints(1, false, out var gpage, null, 0, false, out var gpoints))
 			{
 				TopText = topText;
 				return;
@@ -443,7 +442,7 @@ namespace Mirilix.Windows.Tabs
 			BBPointF p = gpoints.Single();
 			Document document = gpage.Document;
 			TopText = CoreLoc.Translated.StrAddMatchlineMsg2;
-			if (!Mirilix.Revu.Application.GetPoints(1, withSpaceOrSnap: false, out gpage, null, 0, useOsnapPoints: false, out gpoints))
+			if (!Revu.Application.GetPoints(1, false, out gpage, null, 0, false, out gpoints))
 			{
 				TopText = topText;
 				return;
@@ -543,7 +542,7 @@ namespace Mirilix.Windows.Tabs
 			_analytics.EventTrack(AnalyticsCategory.StitchingClick, "Add Space Clicked");
 			TopText = CoreLoc.Translated.StrAddStitchSpaceMsg;
 			Redline.Core.InputManager.CurrentInputAnnotation = null;
-			if (Mirilix.Revu.Application.GetSpace(out var page, out var space, (Page p) => p.Document.JavaScriptContext.JSDoc.documentFileName + ", " + p.PageLabel()))
+			if (Revu.Application.GetSpace(out var page, out var space, (Page p) => p.Document.JavaScriptContext.JSDoc.documentFileName + ", " + p.PageLabel()))
 			{
 				ImportSpace(page, space);
 			}
@@ -602,8 +601,8 @@ namespace Mirilix.Windows.Tabs
 					DocumentContext documentContext = Redline.Core.FindDocumentContext(line.Document);
 					if (documentContext != null && documentContext.ActivePage != line.Page)
 					{
-						documentContext.ZoomFitMarkup(line);
-						documentContext.ZoomFit(ZoomFitEnu.Document);
+						documentContext.ZoomFitMarkup(line, true);
+						documentContext.ZoomFit(ZoomFitEnu.Page);
 					}
 					DoAddRegion(null);
 				}
@@ -855,7 +854,7 @@ namespace Mirilix.Windows.Tabs
 									}
 									spaceToSnapshot[current2.Space] = snapshot2;
 									snapshotsCreated++;
-									ErrorCode autoAlignmentResult = ErrorCode.STATUS_FAILED;
+									ErrorCode autoAlignmentResult = ErrorCode.StitchingFailure;
 									BBMatrix matrix = GenerateStitchMatrix(current.Subject, snapshot1, snapshot2, ref autoAlignmentResult);
 									// A null matrix means auto alignment failed, so the user
 									// places the copy by hand.
@@ -898,7 +897,7 @@ namespace Mirilix.Windows.Tabs
 										{
 											snapshot2
 										});
-										documentContext.ZoomFitMarkup(snapshot2, doEvent: false);
+										documentContext.ZoomFitMarkup(snapshot2, true);
 										string text = string.Format(CoreLoc.Translated.ErrStrStitchManualFallback, snapshot1.Subject, snapshot2.Subject);
 										TopText = text;
 										Redline.Core.DoErrorMessage(text);
@@ -1047,7 +1046,7 @@ namespace Mirilix.Windows.Tabs
 				content.Inflate((float)scale * 100f, (float)scale * 100f);
 				outputPage.Resize(content);
 				Redline.Core.RefreshDocument(outputPage.Document);
-				Redline.Core.FindDocumentContext(outputPage.Document).ZoomFit();
+				Redline.Core.FindDocumentContext(outputPage.Document).ZoomFit(ZoomFitEnu.Page);
 			});
 		}
 
@@ -1074,7 +1073,7 @@ namespace Mirilix.Windows.Tabs
 
 		private BBMatrix GenerateStitchMatrix(string matchlineName, AnnotationBRXStamp snap1, AnnotationBRXStamp snap2, ref ErrorCode result)
 		{
-			AutoAlignmentManager autoAlignmentManager = Mirilix.Revu.Application.AutoAlignmentManager;
+			AutoAlignmentManager autoAlignmentManager = Revu.Application.AutoAlignmentManager;
 			PDFLineSegment matchline = snap1.Matchlines[matchlineName];
 			PDFLineSegment matchline2 = snap2.Matchlines[matchlineName];
 			return autoAlignmentManager.PerformAutostitching(matchline, snap1.GetVectorLineSegments(), matchline2, snap2.GetVectorLineSegments(), ref result);
@@ -1113,7 +1112,7 @@ namespace Mirilix.Windows.Tabs
 			// markups spanning left 50 to right 250 give a page starting at -50 with width 400.
 			BBRectangleF content = new BBRectangleF(left - 100f, top - 100f, 200f + right - left, 200f + bottom - top);
 			outputPage.Resize(content);
-			Redline.Core.FindDocumentContext(outputPage.Document).ZoomFit();
+			Redline.Core.FindDocumentContext(outputPage.Document).ZoomFit(ZoomFitEnu.Page);
 		}
 
 		/// <summary>
@@ -1142,7 +1141,7 @@ namespace Mirilix.Windows.Tabs
 					}
 					DocumentContext documentContext = Redline.Core.FindDocumentContext(space.Document);
 					List<Annotation> aPastedItems;
-					if (!bBCopyItem.PasteItem(p ?? space.Page, documentContext, point ?? new BBPointF(100f, 100f), scale: true, asStamp: true, out aPastedItems))
+					if (!bBCopyItem.PasteItem(p ?? space.Page, documentContext, point ?? new BBPointF(100f, 100f), pSelect: false, pSilent: false, out aPastedItems))
 					{
 						throw new Exception("Failed to instantiate snapshot for " + space.FullTitle);
 					}

@@ -1073,6 +1073,180 @@ namespace Mirilix.Core.Localization.Properties.Translated {
             }
         }
         
+        public static string ErrStrStitchManualFallback {
+            get {
+                return ResourceManager.GetString("ErrStrStitchManualFallback", resourceCulture);
+            }
+        }
+        
+        public static string ErrStrStitchSpaceConflict {
+            get {
+                return ResourceManager.GetString("ErrStrStitchSpaceConflict", resourceCulture);
+            }
+        }
+        
+        public static string ErrorStrXMatchlinesHaveSameName {
+            get {
+                return ResourceManager.GetString("ErrorStrXMatchlinesHaveSameName", resourceCulture);
+            }
+        }
+        
+        public static string StrAddMatchline {
+            get {
+                return ResourceManager.GetString("StrAddMatchline", resourceCulture);
+            }
+        }
+        
+        public static string StrAddMatchlineMsg1 {
+            get {
+                return ResourceManager.GetString("StrAddMatchlineMsg1", resourceCulture);
+            }
+        }
+        
+        public static string StrAddMatchlineMsg2 {
+            get {
+                return ResourceManager.GetString("StrAddMatchlineMsg2", resourceCulture);
+            }
+        }
+        
+        public static string StrAddMatchlineMsgName {
+            get {
+                return ResourceManager.GetString("StrAddMatchlineMsgName", resourceCulture);
+            }
+        }
+        
+        public static string StrAddMatchlineMsgNamePrompt {
+            get {
+                return ResourceManager.GetString("StrAddMatchlineMsgNamePrompt", resourceCulture);
+            }
+        }
+        
+        public static string StrAddStitchSpaceMsg {
+            get {
+                return ResourceManager.GetString("StrAddStitchSpaceMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrAfterStitchingMsg {
+            get {
+                return ResourceManager.GetString("StrAfterStitchingMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrClearMatchlines {
+            get {
+                return ResourceManager.GetString("StrClearMatchlines", resourceCulture);
+            }
+        }
+        
+        public static string StrExportMatchlinesAndSpacesFromX {
+            get {
+                return ResourceManager.GetString("StrExportMatchlinesAndSpacesFromX", resourceCulture);
+            }
+        }
+        
+        public static string StrFilterMatchlineAndSpaceJSON {
+            get {
+                return ResourceManager.GetString("StrFilterMatchlineAndSpaceJSON", resourceCulture);
+            }
+        }
+        
+        public static string StrImportMatchlines {
+            get {
+                return ResourceManager.GetString("StrImportMatchlines", resourceCulture);
+            }
+        }
+        
+        public static string StrImportMatchlinesAndSpacesIntoX {
+            get {
+                return ResourceManager.GetString("StrImportMatchlinesAndSpacesIntoX", resourceCulture);
+            }
+        }
+        
+        public static string StrNewMatchlineNoSpaceMsg {
+            get {
+                return ResourceManager.GetString("StrNewMatchlineNoSpaceMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrNewMatchlineWithSpaceMsg {
+            get {
+                return ResourceManager.GetString("StrNewMatchlineWithSpaceMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrNewSpaceNoMatchlinesMsg {
+            get {
+                return ResourceManager.GetString("StrNewSpaceNoMatchlinesMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrNewSpaceWithMatchlinesMsg {
+            get {
+                return ResourceManager.GetString("StrNewSpaceWithMatchlinesMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchInitialMsg {
+            get {
+                return ResourceManager.GetString("StrStitchInitialMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchReadyMsg {
+            get {
+                return ResourceManager.GetString("StrStitchReadyMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchWarningDisconnected {
+            get {
+                return ResourceManager.GetString("StrStitchWarningDisconnected", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchWarningExtraInstances {
+            get {
+                return ResourceManager.GetString("StrStitchWarningExtraInstances", resourceCulture);
+            }
+        }
+        
+        public static string StrStitching {
+            get {
+                return ResourceManager.GetString("StrStitching", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchingDot3X {
+            get {
+                return ResourceManager.GetString("StrStitchingDot3X", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchingFailedX {
+            get {
+                return ResourceManager.GetString("StrStitchingFailedX", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchingResult {
+            get {
+                return ResourceManager.GetString("StrStitchingResult", resourceCulture);
+            }
+        }
+        
+        public static string StrStitchingXSpacesProgressMsg {
+            get {
+                return ResourceManager.GetString("StrStitchingXSpacesProgressMsg", resourceCulture);
+            }
+        }
+        
+        public static string StrSwitchDirection {
+            get {
+                return ResourceManager.GetString("StrSwitchDirection", resourceCulture);
+            }
+        }
+        
         public static string WarnStrMarkForRedaction {
             get {
                 return ResourceManager.GetString("WarnStrMarkForRedaction", resourceCulture);

@@ -292,6 +292,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         Sheets,
 
         // The promotion's announcement dialog tracks the answer given to it under this.
-        Announcement
+        Announcement,
+
+        // The stitching tab tracks its clicks (matchlines, regions, import, export, clear) and its stitch runs under this.
+        StitchingClick
     }
 }
