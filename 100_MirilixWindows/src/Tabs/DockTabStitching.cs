@@ -14,8 +14,13 @@ namespace Mirilix.Windows.Tabs
     /// </summary>
     public class DockTabStitching : DockTab
     {
-        /// <summary>The tab's view model, made with the tab.</summary>
-        public DockTabStitchingViewModel ViewModel { get; } = new DockTabStitchingViewModel();
+        private DockTabStitchingViewModel m_oViewModel;
+
+        /// <summary>
+        /// The tab's view model, made on first use: its commands and texts are WPF bindings, so a
+        /// tab that is only asked about a manual placement does not make it.
+        /// </summary>
+        public DockTabStitchingViewModel ViewModel => m_oViewModel ?? (m_oViewModel = new DockTabStitchingViewModel());
 
         /// <summary>True while the user places a copy by hand.</summary>
         public bool IsManualStitching { get; set; }
@@ -41,7 +46,7 @@ namespace Mirilix.Windows.Tabs
         {
             if (pDocument == Redline.Core.ActiveDocument)
             {
-                ViewModel.RefreshCanSaveLoadClear();
+                m_oViewModel?.RefreshCanSaveLoadClear();
                 Refresh();
             }
         }
