@@ -386,6 +386,8 @@ namespace Mirilix.Core.Localization
 
         public string StrCycleViews => Properties.Translated.Resources.StrCycleViews;
 
+        public string StrCycleWithShiftSpace => Properties.Translated.Resources.StrCycleWithShiftSpace;
+
         public string StrCycleViewsDelayTimeColon => Properties.Translated.Resources.StrCycleViewsDelayTimeColon;
 
         public string StrDark => Properties.Translated.Resources.StrDark;

@@ -1,10 +1,14 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Redline.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Input box that asks for a second value below the first.
     /// </summary>
@@ -24,12 +28,17 @@ namespace Mirilix.Redline.Dialogs
             Prompt = pPrompt;
             textBoxPrompt2.UseSystemPasswordChar = pUserPasswordChar2;
             labelPrompt2.Text = pPrompt2;
+            // The second row sits under the first, its box ending where the first one ends.
+            labelPrompt2.AutoSize = true;
+            labelPrompt2.Location = new Point(labelPrompt.Left, labelPrompt.Top + textBox.Height + 8);
+            int iLeft2 = Math.Max(textBox.Left, labelPrompt2.Left + labelPrompt2.PreferredWidth + 4);
+            textBoxPrompt2.SetBounds(iLeft2, textBox.Bottom + 8, textBox.Right - iLeft2, textBox.Height);
 
             if (pNoImage)
             {
                 pictureBox.Visible = false;
                 // Reclaims the space of the hidden picture.
-                MoveLeft(64);
+                MoveLeft(labelPrompt.Left - pictureBox.Left);
             }
         }
 

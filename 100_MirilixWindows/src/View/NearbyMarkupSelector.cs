@@ -8,8 +8,9 @@ using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes.Extended;
-using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using DradeZa.Util;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using System;
 using System.Collections.Generic;
@@ -341,7 +342,7 @@ namespace Mirilix.Windows.View
                                 imageSize = image.Size.ToBB();
                             }
                             // Only the active markup's row gets the highlight band.
-                            if (annotation.ActivationState == Annotation.ActivationStateEnu.Active)
+                            if (annotation.ActivationState == Annotation.ActivationStateEnu.Activated)
                             {
                                 pGraphics.FillRectangle(pGraphics.CreateBrush(ExtendedGraphics.CalculateColorBlend(BBTheme.Theme.UIBackgroundColor, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.SelectedOpacity).ToBBColor()), selectorRect.Left, top, selectorRect.Width, spacing);
                             }
@@ -354,7 +355,7 @@ namespace Mirilix.Windows.View
                             // padding gaps, and is cut with an ellipsis at the right edge.
                             float textleft = left+ imageSize.Width + imageRight + padding * 5;
                             var textRect = new BBRectangleF(textleft, top, (selectorRect.Right - textleft - padding), spacing);
-                            pGraphics.DrawImage(image.ToRenderableBitmap(pGraphics.PDFGraphicsFactory), new BBRectangleF(left, top + (spacing - imageSize.Height) / 2, imageSize.Width, imageSize.Height), null, null, PixelSnapMode.MinBoundary);
+                            pGraphics.DrawImage(image.ToRenderableBitmap(pGraphics.PDFGraphicsFactory), new BBRectangleF(left, top + (spacing - imageSize.Height) / 2, imageSize.Width, imageSize.Height), null, null, PixelSnapMode.Round);
                             pGraphics.DrawString(markup.Subject, font, brush, BBRectangle.Round(textRect), BBTextFormatFlags.EndEllipsis | BBTextFormatFlags.VerticalCenter);
                             top += spacing;
                         }

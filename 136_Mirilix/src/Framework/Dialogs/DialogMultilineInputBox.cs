@@ -148,9 +148,10 @@ namespace Mirilix.Framework.Dialogs
     /// </summary>
     public class DialogInputBox : DialogMessage
     {
-        private Panel panelInput;
-        private Label labelPrompt;
-        private TextBox textBoxInput;
+        protected Label labelPrompt;
+        protected TextBox textBox;
+        // The statement text, under which the prompt and the text box sit.
+        protected Control labelStatement;
 
         /// <summary>
         /// Constructor with caption.
@@ -174,21 +175,28 @@ namespace Mirilix.Framework.Dialogs
         public DialogInputBox(string pCaption, string pStatement, string pPrompt)
             : base(DialogMessageEnum.Msg)
         {
+            labelStatement = textBoxStatement;
             labelPrompt = new Label();
             labelPrompt.AutoSize = true;
-            textBoxInput = new TextBox();
-            panelInput = new Panel();
-            panelInput.Controls.Add(labelPrompt);
-            panelInput.Controls.Add(textBoxInput);
-            panelInput.SetBounds(textBoxStatement.Left, 0, textBoxStatement.Width, textBoxInput.Height + 4);
-            panelInput.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
-            Controls.Add(panelInput);
+            textBox = new TextBox();
+            // The prompt stays level with the text box wherever Statement places it.
+            textBox.LocationChanged += textBox_LocationChanged;
+            Controls.Add(labelPrompt);
+            Controls.Add(textBox);
 
             Text = pCaption;
             Prompt = pPrompt;
             EnableCancel = true;
-            // Statement places the input panel under the text and grows the form to hold it.
+            // Statement places the text box under the text and grows the form to hold it.
             Statement = pStatement;
+        }
+
+        /// <summary>
+        /// Constructor of the framework's older dialogs, which hand over the Redline.
+        /// </summary>
+        public DialogInputBox(Redline pRedline, string pCaption, string pStatement, string pPrompt, bool pPassword)
+            : this(pCaption, pStatement, pPrompt, pPassword)
+        {
         }
 
         /// <summary>
@@ -197,7 +205,7 @@ namespace Mirilix.Framework.Dialogs
         public DialogInputBox(string pCaption, string pStatement, string pPrompt, int pMaxLength)
             : this(pCaption, pStatement, pPrompt)
         {
-            textBoxInput.MaxLength = pMaxLength;
+            textBox.MaxLength = pMaxLength;
         }
 
         /// <summary>
@@ -206,7 +214,7 @@ namespace Mirilix.Framework.Dialogs
         public DialogInputBox(string pCaption, string pStatement, string pPrompt, bool pPassword)
             : this(pCaption, pStatement, pPrompt)
         {
-            textBoxInput.UseSystemPasswordChar = pPassword;
+            textBox.UseSystemPasswordChar = pPassword;
         }
 
         #region Properties
@@ -219,10 +227,10 @@ namespace Mirilix.Framework.Dialogs
             set
             {
                 labelPrompt.Text = value;
-                int left = string.IsNullOrEmpty(value) ? 0 : labelPrompt.PreferredWidth + 4;
-                labelPrompt.Location = new System.Drawing.Point(0, (textBoxInput.Height - labelPrompt.PreferredHeight) / 2);
-                textBoxInput.SetBounds(left, 0, Math.Max(0, panelInput.Width - left), textBoxInput.Height);
-                textBoxInput.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
+                int left = textBoxStatement.Left + (string.IsNullOrEmpty(value) ? 0 : labelPrompt.PreferredWidth + 4);
+                labelPrompt.Left = textBoxStatement.Left;
+                textBox.SetBounds(left, textBox.Top, Math.Max(0, textBoxStatement.Right - left), textBox.Height);
+                textBox.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             }
         }
 
@@ -231,8 +239,8 @@ namespace Mirilix.Framework.Dialogs
         /// </summary>
         public string Value
         {
-            get { return textBoxInput.Text; }
-            set { textBoxInput.Text = value; }
+            get { return textBox.Text; }
+            set { textBox.Text = value; }
         }
 
         /// <summary>
@@ -240,7 +248,7 @@ namespace Mirilix.Framework.Dialogs
         /// </summary>
         public TextBox TextBox
         {
-            get { return textBoxInput; }
+            get { return textBox; }
         }
 
         /// <summary>
@@ -248,8 +256,8 @@ namespace Mirilix.Framework.Dialogs
         /// </summary>
         public bool UseSystemPasswordChar
         {
-            get { return textBoxInput.UseSystemPasswordChar; }
-            set { textBoxInput.UseSystemPasswordChar = value; }
+            get { return textBox.UseSystemPasswordChar; }
+            set { textBox.UseSystemPasswordChar = value; }
         }
         #endregion
 
@@ -258,18 +266,23 @@ namespace Mirilix.Framework.Dialogs
         /// </summary>
         public void SelectAll()
         {
-            textBoxInput.SelectAll();
+            textBox.SelectAll();
         }
 
         protected override Control AdditionalControl
         {
-            get { return panelInput; }
+            get { return textBox; }
+        }
+
+        private void textBox_LocationChanged(object sender, EventArgs e)
+        {
+            labelPrompt.Top = textBox.Top + (textBox.Height - labelPrompt.PreferredHeight) / 2;
         }
 
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
-            textBoxInput.Focus();
+            textBox.Focus();
         }
     }
 }

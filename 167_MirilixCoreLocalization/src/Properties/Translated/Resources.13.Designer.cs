@@ -1437,6 +1437,15 @@ namespace Mirilix.Core.Localization.Properties.Translated {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Shift+Space to cycle.
+        /// </summary>
+        public static string StrCycleWithShiftSpace {
+            get {
+                return ResourceManager.GetString("StrCycleWithShiftSpace", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cycle Views Delay Time:.
         /// </summary>
         public static string StrCycleViewsDelayTimeColon {

@@ -292,6 +292,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         Sheets,
 
         // The promotion's announcement dialog tracks the answer given to it under this.
-        Announcement
+        Announcement,
+
+        // The popup list of the markups under a click tracks a markup picked from it, or stepped to with the keyboard, under this.
+        Select
     }
 }
