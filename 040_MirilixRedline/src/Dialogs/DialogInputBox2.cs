@@ -33,6 +33,8 @@ namespace Mirilix.Redline.Dialogs
             labelPrompt2.Location = new Point(labelPrompt.Left, labelPrompt.Top + textBox.Height + 8);
             int iLeft2 = Math.Max(textBox.Left, labelPrompt2.Left + labelPrompt2.PreferredWidth + 4);
             textBoxPrompt2.SetBounds(iLeft2, textBox.Bottom + 8, textBox.Right - iLeft2, textBox.Height);
+            // The form grows, if it must, to keep the buttons 12 pixels below the second row.
+            Height += Math.Max(0, textBoxPrompt2.Bottom + 12 - buttonOK.Top);
 
             if (pNoImage)
             {

@@ -4,10 +4,9 @@ using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 
-using Mirilix.Framework.Support.Security.DigitalIDManager;
+using static Mirilix.Framework.Support.Security.DigitalIDManager;
 using DradeZa.Util;
 using Mirilix.Utilities;
-using Mirilix.Utilities.Conversion;
 using Mirilix.Properties;
 
 namespace Mirilix.Framework.Dialogs.Signatures
