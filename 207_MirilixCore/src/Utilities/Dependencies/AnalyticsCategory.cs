@@ -295,6 +295,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         Announcement,
 
         // The stitching tab tracks its clicks (matchlines, regions, import, export, clear) and its stitch runs under this.
-        StitchingClick
+        StitchingClick,
+
+        // The popup list of the markups under a click tracks a markup picked from it, or stepped to with the keyboard, under this.
+        Select
     }
 }
