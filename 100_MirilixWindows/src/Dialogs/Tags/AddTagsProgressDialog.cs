@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mirilix.Windows.Tabs.PageSet;
+using Mirilix.Framework.Tabs.PageSet;
+using DradeZa;
 using DradeZa.Tags;
 using Mirilix.Windows.AutoMark;
 using Mirilix.Core.Localization;
@@ -122,7 +124,7 @@ namespace Mirilix.Windows.Dialogs.Tags
 		/// <summary>
 		/// Builds a tag from the first text that yields one, using the extractor if given, otherwise the tag factory
 		/// </summary>
-		private Tag ExtractTagFromText(List<AutomarkOutput> textFromRgns, TagExtractor extractor, PDF.Page page)
+		private Tag ExtractTagFromText(List<AutomarkOutput> textFromRgns, TagExtractor extractor, Page page)
 		{
 			TagFactory factory = TagFactory.Get(_field.Type);
 			return
@@ -135,12 +137,12 @@ namespace Mirilix.Windows.Dialogs.Tags
 					string text = AutomarkUtil.StripLineBreaks(ao.Text);
 					return extractor != null ?
 						extractor.Extract(text, ao.IsFromOCR) :
-						factory.CreateByKey(page.Document, page, _field.Key, text);
+						factory.IsValid(text) ? factory.CreateByKey(_field.Key, text) : null;
 				})
 				.FirstOrDefault(t => t != null);
 		}
 
-		private Tag ExtractTagFromText(AutomarkOutput ao, PDF.Page page)
+		private Tag ExtractTagFromText(AutomarkOutput ao, Page page)
 		{
 			return ExtractTagFromText(new List<AutomarkOutput>() { ao }, page);
 		}
@@ -148,7 +150,7 @@ namespace Mirilix.Windows.Dialogs.Tags
 		/// <summary>
 		/// Builds a tag from the given text, trying the extractor for the field first and then the tag factory
 		/// </summary>
-		private Tag ExtractTagFromText(List<AutomarkOutput> textFromRgns, PDF.Page page)
+		private Tag ExtractTagFromText(List<AutomarkOutput> textFromRgns, Page page)
 		{
 			// First we try to use an extractor that is specifically tuned for this type of tag
 			Tag t = null;
@@ -164,7 +166,7 @@ namespace Mirilix.Windows.Dialogs.Tags
             return ExtractTagFromText (textFromRgns, null, page);
 		}
 
-		private Tag AutomarkTagField(PDF.Page page, TagEdits tagList, TagRegionCollection regions)
+		private Tag AutomarkTagField(Page page, TagEdits tagList, TagRegionCollection regions)
 		{
 			// Region lookup is by field key.
 			List<TagRegion> rgnList = regions.GetRegionsByKey(_field.Key, true);
@@ -192,7 +194,7 @@ namespace Mirilix.Windows.Dialogs.Tags
 		/// <param name="rectangles">The regions to read text from</param>
 		/// <param name="page">The page that provides the text or the image for OCR</param>
 		/// <returns>The extracted tag, or null if none was found</returns>
-		internal Tag ExtractTagFromRegions(List<TagRegion> rectangles, PDF.Page page)
+		internal Tag ExtractTagFromRegions(List<TagRegion> rectangles, Page page)
 		{
 			List<string> rgnList = _regionManager.GetPdfContentText(rectangles, page);
 			// Searchable text is preferred. OCR runs only when the regions contain no page text.
@@ -302,7 +304,7 @@ namespace Mirilix.Windows.Dialogs.Tags
                 if (tagList == null)
                     continue;
                 PageSetItem pageSetItem = tagList.PageSetItem;
-                PDF.Page page = pageSetItem.GetPage(false);
+                Page page = pageSetItem.GetPage(false);
                 // Items whose page cannot be loaded are passed over without a tag.
                 if (page == null)
                 {

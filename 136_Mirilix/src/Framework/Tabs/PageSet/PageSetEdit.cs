@@ -524,7 +524,7 @@ namespace Mirilix.Windows.Tabs.PageSet {
         // If a tag exists with another ID, adds the tag as new tag.
         // Flags the tag as dirty
         ////////////////////////////////////////////////////////////////////////////////
-        internal void AddTag(Tag tag, bool markasDirty = true)
+        public void AddTag(Tag tag, bool markasDirty = true)
         {
             // Matches by key, not ID, so an existing tag with that key is never replaced here;
             // ModifyTag removes it first for that reason.

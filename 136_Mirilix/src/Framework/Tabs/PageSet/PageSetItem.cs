@@ -102,6 +102,12 @@ namespace Mirilix.Framework.Tabs.PageSet {
             return System.Linq.Enumerable.Any(Tags, t => t.ID == id);
         }
         /// <summary>
+        /// Determines whether a tag of the tag's key already exists in the tags of the PageSet Item
+        /// </summary>
+        public bool HasTag(DradeZa.Tags.Tag tag) {
+            return System.Linq.Enumerable.Any(Tags, t => t.Key == tag.Key);
+        }
+        /// <summary>
         /// This is for subclasses such as category header rows. They have no page behind them, so
         /// the index is -1 and the labels are empty rather than null.
         /// </summary>

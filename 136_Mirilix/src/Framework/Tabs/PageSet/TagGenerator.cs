@@ -1,5 +1,7 @@
 using System;
+using System.Text.RegularExpressions;
 using DradeZa.Tags;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Tabs.PageSet
 {
@@ -12,6 +14,12 @@ namespace Mirilix.Windows.Tabs.PageSet
     public class TagGenerator
     {
         private const string KEY_SEPARATOR = "-from-";
+
+        // The discipline designator: the letters the sheet number starts with.
+        private static readonly Regex DISCIPLINE = new Regex(@"^\s*([A-Za-z]+)");
+
+        // The sheet type designator: the first digit after the discipline designator and its separator.
+        private static readonly Regex SHEET_TYPE = new Regex(@"^\s*[A-Za-z]*[\s._-]*(\d)");
 
         private TagGenerator(TagId pSource, TagId pDestination)
         {
@@ -49,6 +57,51 @@ namespace Mirilix.Windows.Tabs.PageSet
                 return null;
 
             return new TagGenerator(source, destination);
+        }
+
+        /// <summary>
+        /// Derives the destination tag from the source tag's value and puts it on the item's edits
+        /// (marked as edited). The sheet number gives, as the AIA standards lay it out, the
+        /// discipline (its leading letters: "A" of "A-101"), the sheet type (the first digit after
+        /// them: "1" of "A-101") and the revision number (the next revision of that sheet number in
+        /// the set; a revision the item already holds is kept). A destination with no such rule,
+        /// or a value that gives none, adds nothing.
+        /// </summary>
+        public void Generate(TagEdits pTagEdits, string pSourceValue, PageSetBEXFile pSet)
+        {
+            TagField field = TagField.Get(Destination);
+            if (pTagEdits == null || field == null || string.IsNullOrWhiteSpace(pSourceValue))
+                return;
+
+            Tag tag = TagFactory.Get(field.Type).Create(Destination);
+            switch (Destination)
+            {
+                case TagId.RevisionNumber:
+                    if (pTagEdits.HasTag(Destination) || pSet == null || pSet.TagFieldMgr == null)
+                        return;
+                    int? revision = pSet.TagFieldMgr.RevisionNumberTable.GenerateSheetNumber(pSourceValue.Trim());
+                    if (revision == null || !tag.ParseValue(revision.Value.ToString()))
+                        return;
+                    break;
+                case TagId.Discipline:
+                    Match discipline = DISCIPLINE.Match(pSourceValue);
+                    if (!discipline.Success || !tag.ParseValue(discipline.Groups[1].Value.ToUpperInvariant()))
+                        return;
+                    break;
+                case TagId.SheetType:
+                    Match sheetType = SHEET_TYPE.Match(pSourceValue);
+                    if (!sheetType.Success || !tag.ParseValue(sheetType.Groups[1].Value))
+                        return;
+                    break;
+                default:
+                    return;
+            }
+
+            Tag current = pTagEdits.GetTag(Destination);
+            if (current == null)
+                pTagEdits.AddTag(tag);
+            else if (current.ToString() != tag.ToString())
+                pTagEdits.ModifyTag(tag);
         }
     }
 }
