@@ -331,7 +331,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
         /// </summary>
         public void OnClose()
         {
-            AnnotationBombardmentFileSelectorVM.FilesViewModel.Close();      // Close Temp Documents
+            AnnotationBombardmentFileSelectorVM.FilesViewModel.Close(false);      // Close Temp Documents
         }
 
         /// <summary>

@@ -27,6 +27,9 @@ using static Mirilix.Windows.Dialogs.TestDialogs.BombardmentProcess;
  
 namespace Mirilix.Windows.Dialogs.TestDialogs
 {
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using Redline = Mirilix.Framework.Redline;
+
     internal class BombardmentProcess
     {
         #region "Constants"
@@ -136,14 +139,14 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
 
             if (_bombFlags.HasFlag(BombFlags.Arrow))
             {
-                _checkedList.Add(AnnotationTypeEnu.Arrow);
-                _templates[AnnotationTypeEnu.Arrow] = manager.GetDefaultAnnotation("AddArrow");
+                _checkedList.Add(AnnotationTypeEnu.LineArrow);
+                _templates[AnnotationTypeEnu.LineArrow] = manager.GetDefaultAnnotation("AddArrow");
             }
 
             if (_bombFlags.HasFlag(BombFlags.Polyline))
             {
-                _checkedList.Add(AnnotationTypeEnu.PolyLine);
-                _templates[AnnotationTypeEnu.PolyLine] = manager.GetDefaultAnnotation("AddPolyLine");
+                _checkedList.Add(AnnotationTypeEnu.Polyline);
+                _templates[AnnotationTypeEnu.Polyline] = manager.GetDefaultAnnotation("AddPolyLine");
             }
 
             if (_bombFlags.HasFlag(BombFlags.Polygon))
@@ -190,8 +193,8 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
 
             if (_bombFlags.HasFlag(BombFlags.Flag))
             {
-                _checkedList.Add(AnnotationTypeEnu.Stickie);
-                _templates[AnnotationTypeEnu.Stickie] = manager.GetDefaultAnnotation("AddFlag");
+                _checkedList.Add(AnnotationTypeEnu.Flag);
+                _templates[AnnotationTypeEnu.Flag] = manager.GetDefaultAnnotation("AddFlag");
             }
 
             if (_bombFlags.HasFlag(BombFlags.Callout))
@@ -208,60 +211,60 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
             
             if (_bombFlags.HasFlag(BombFlags.CloudPlus))
             {
-                _checkedList.Add(AnnotationTypeEnu.CloudPlus);
-                _templates[AnnotationTypeEnu.CloudPlus] = manager.GetDefaultAnnotation("AddCloud9Cloud");
+                _checkedList.Add(AnnotationTypeEnu.Cloud9Cloud);
+                _templates[AnnotationTypeEnu.Cloud9Cloud] = manager.GetDefaultAnnotation("AddCloud9Cloud");
                 _templates[AnnotationTypeEnu.Cloud9Callout] = manager.GetDefaultAnnotation("AddCloud9Callout");
             }
 
             if (_bombFlags.HasFlag(BombFlags.Image))
             {
-                _checkedList.Add(AnnotationTypeEnu.Image);
-                _templates[AnnotationTypeEnu.Image] = manager.GetDefaultAnnotation("AddImage");
+                _checkedList.Add(AnnotationTypeEnu.BBImage);
+                _templates[AnnotationTypeEnu.BBImage] = manager.GetDefaultAnnotation("AddImage");
             }
 
             if (_bombFlags.HasFlag(BombFlags.MeasureArea))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementArea);
+                _checkedList.Add(AnnotationTypeEnu.MeasureArea);
                 // Measurement types store a null template. The key is still needed because
                 // AddAnnotation reads every type through the dictionary indexer, which throws on a
                 // missing key.
-                _templates[AnnotationTypeEnu.MeasurementArea] = null;
+                _templates[AnnotationTypeEnu.MeasureArea] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasureLength))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementLength);
-                _templates[AnnotationTypeEnu.MeasurementLength] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasureLength);
+                _templates[AnnotationTypeEnu.MeasureLength] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasurePerimeter))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementPerimeter);
-                _templates[AnnotationTypeEnu.MeasurementPerimeter] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasurePerimeter);
+                _templates[AnnotationTypeEnu.MeasurePerimeter] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasureAngle))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementAngle);
-                _templates[AnnotationTypeEnu.MeasurementAngle] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasureAngle);
+                _templates[AnnotationTypeEnu.MeasureAngle] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasureRadius))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementRadius);
-                _templates[AnnotationTypeEnu.MeasurementRadius] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasureRadius);
+                _templates[AnnotationTypeEnu.MeasureRadius] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasureDiameter))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementDiameter);
-                _templates[AnnotationTypeEnu.MeasurementDiameter] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasureDiameter);
+                _templates[AnnotationTypeEnu.MeasureDiameter] = null;
             }
             
             if (_bombFlags.HasFlag(BombFlags.MeasureCount))
             {
-                _checkedList.Add(AnnotationTypeEnu.MeasurementCount);
-                _templates[AnnotationTypeEnu.MeasurementCount] = null;
+                _checkedList.Add(AnnotationTypeEnu.MeasureCount);
+                _templates[AnnotationTypeEnu.MeasureCount] = null;
             }
             
             // With no flags set, the run falls back to rectangles so that GetCheckedTypeEnum
@@ -445,7 +448,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                                 document = Redline.Core.Documents.GetActiveAndInactiveDocument(fileName);
                                 if (document != null)
                                 {
-                                    Redline.Core.Documents.Activate(document);
+                                    Redline.Core.Documents.ActivateNewDocument(document);
                                 }
                                 else
                                 {
@@ -561,15 +564,18 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                 // The defaults manager builds highlights as ink, so the Ink type is created with
                 // the highlight template.
                 var annotationType = pAnnotationType == AnnotationTypeEnu.Highlight ? AnnotationTypeEnu.Ink : pAnnotationType;    //Highlight is created as an Ink Highlight in the DefaultsManager.
+                // A length measurement is a line with the length subject and a measure, as the
+                // measure length tool makes it.
+                if (pAnnotationType == AnnotationTypeEnu.MeasureLength) annotationType = AnnotationTypeEnu.Line;
                 var annotation = pPage.Annotations.Add(annotationType, template);
 
                 switch (pAnnotationType)
                 {
-                    case AnnotationTypeEnu.MeasurementLength:
+                    case AnnotationTypeEnu.MeasureLength:
                         ((AnnotationLine)annotation).SetLinePoints(pLayoutRect.TopLeft, pLayoutRect.BottomRight, false);
-                        ((AnnotationMarkup)(AnnotationLine)annotation).SlopeType = (Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Rise : SlopeTypeEnum.Run;
-                        ((AnnotationMarkup)(AnnotationLine)annotation).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextJustification, HorizontalAlignmentEnum.Center);
-                        ((AnnotationMarkup)(AnnotationLine)annotation).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Text, BBColor.Red);
+                        ((AnnotationMarkup)(AnnotationLine)annotation).SlopeType = (Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Pitch : SlopeTypeEnum.Grade;
+                        ((AnnotationMarkup)(AnnotationLine)annotation).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
+                        ((AnnotationMarkup)(AnnotationLine)annotation).RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, BBColor.Red);
                         ((AnnotationLine)annotation).Caption = true;
                         ((AnnotationLine)annotation).BorderWidth = 1;
                         ((AnnotationLine)annotation).Color = BBColor.Red;
@@ -580,7 +586,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementPerimeter:
+                    case AnnotationTypeEnu.MeasurePerimeter:
                         ((AnnotationPolyBase)(AnnotationMeasurePerimeter)annotation).Points = new List<PolyPointItem>{new PolyPointItem(pLayoutRect.BottomLeft),
                                                                                                                        new PolyPointItem(pLayoutRect.BottomRight),
                                                                                                                        new PolyPointItem(pLayoutRect.TopRight),
@@ -592,15 +598,15 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementArea:
-                        ((AnnotationMeasureArea)annotation).MeasureIntent = PolygonMeasureIntentEnum.Area;
+                    case AnnotationTypeEnu.MeasureArea:
+                        ((AnnotationMeasureArea)annotation).MeasureIntent = PolygonMeasureIntentEnum.MeasureArea;
                         ((AnnotationMarkup)(AnnotationMeasureArea)annotation).Subject = AnnotationPolygon.MEASUREMENT_AREA;
                         ((AnnotationPolyBase)(AnnotationMeasureArea)annotation).Points = new List<PolyPointItem>{new PolyPointItem(pLayoutRect.BottomLeft),
                                                                                                                  new PolyPointItem(pLayoutRect.BottomRight),
                                                                                                                  new PolyPointItem(pLayoutRect.TopRight),
                                                                                                                  new PolyPointItem(pLayoutRect.TopLeft),
                                                                                                                  new PolyPointItem(pLayoutRect.CenterPoint)}; 
-                        ((AnnotationMarkup)(AnnotationMeasureArea)annotation).SlopeType = (Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Rise : SlopeTypeEnum.Run;
+                        ((AnnotationMarkup)(AnnotationMeasureArea)annotation).SlopeType = (Application.CurrentCulture.Name == "en-US") ? SlopeTypeEnum.Pitch : SlopeTypeEnum.Grade;
                         ((AnnotationMeasureArea)annotation).Caption = true;
                         ((AnnotationMarkup)(AnnotationMeasureArea)annotation).ShowLabel = true;
                         AddMeasureData(model, annotation as AnnotationMarkup, pLayoutRect);
@@ -608,7 +614,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                        bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementDiameter:
+                    case AnnotationTypeEnu.MeasureDiameter:
                         // The diameter measure needs a square box, so the cell is cut to its
                         // shorter side. A 100 by 60 cell becomes 60 by 60 at the same top-left
                         // corner.
@@ -621,7 +627,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementRadius:
+                    case AnnotationTypeEnu.MeasureRadius:
                         ((AnnotationMeasureRadius)annotation).Angle = 0;
                         ((AnnotationMeasureRadius)annotation).SetRadius(pLayoutRect.CenterPoint, pLayoutRect.CenterPoint.X - pLayoutRect.LeftMiddle.X, 45, 360);
                         ((AnnotationMeasureRadius)annotation).Caption = true;
@@ -630,7 +636,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementAngle:
+                    case AnnotationTypeEnu.MeasureAngle:
                         ((AnnotationPolyBase)(AnnotationMeasureAngle)annotation).Points = new List<PolyPointItem> {new PolyPointItem(pLayoutRect.BottomRight), new PolyPointItem(pLayoutRect.CenterPoint), new PolyPointItem(pLayoutRect.TopRight)};
                         ((AnnotationMeasureAngle)annotation).Caption = true;
                         ((AnnotationMarkup)(AnnotationMeasureAngle)annotation).ShowLabel = true;
@@ -638,7 +644,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         bChangedLocation = true;
                         break;
 
-                    case AnnotationTypeEnu.MeasurementCount:
+                    case AnnotationTypeEnu.MeasureCount:
                         var annotations = new List<Annotation>();
 
                         ((AnnotationMeasureCount)annotation).Center = pLayoutRect.CenterPoint;
@@ -646,25 +652,25 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         annotation.Rebuild();
                         annotations.Add(annotation);
 
-                        var annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasurementCount, null);
+                        var annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null);
                         annoCount.Center = pLayoutRect.TopRight;
                         AddMeasureData(model, annoCount, pLayoutRect);
                         annoCount.Rebuild();
                         annotations.Add(annoCount);
 
-                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasurementCount, null);
+                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null);
                         annoCount.Center = pLayoutRect.TopLeft;
                         AddMeasureData(model, annoCount, pLayoutRect);
                         annoCount.Rebuild();
                         annotations.Add(annoCount);
 
-                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasurementCount, null);
+                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null);
                         annoCount.Center = pLayoutRect.BottomLeft;
                         AddMeasureData(model, annoCount, pLayoutRect);
                         annoCount.Rebuild();
                         annotations.Add(annoCount);
 
-                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasurementCount, null);
+                        annoCount = (AnnotationMeasureCount)pPage.Annotations.Add(AnnotationTypeEnu.MeasureCount, null);
                         annoCount.Center = pLayoutRect.BottomRight;
                         AddMeasureData(model, annoCount, pLayoutRect);
                         annoCount.Rebuild();
@@ -715,11 +721,11 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         ((AnnotationLine)annotation).SetLinePoints(pLayoutRect.TopLeft, pLayoutRect.BottomRight, false);
                         break;
 
-                    case AnnotationTypeEnu.Arrow:
+                    case AnnotationTypeEnu.LineArrow:
                         ((AnnotationLine)annotation).SetLinePoints(pLayoutRect.TopRight, pLayoutRect.BottomLeft, false);
                         break;
 
-                    case AnnotationTypeEnu.PolyLine:
+                    case AnnotationTypeEnu.Polyline:
                         ((AnnotationPolyBase)(AnnotationPolyline)annotation).Points = new List<PolyPointItem> {new PolyPointItem(pLayoutRect.BottomLeft), new PolyPointItem(pLayoutRect.BottomRight), new PolyPointItem(pLayoutRect.TopRight), new PolyPointItem(pLayoutRect.TopLeft), new PolyPointItem(pLayoutRect.CenterPoint)};
                         break;
 
@@ -767,7 +773,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         ((AnnotationText)annotation).PointF = pLayoutRect.CenterPoint;
                         break;
 
-                    case AnnotationTypeEnu.Stickie:
+                    case AnnotationTypeEnu.Flag:
                         ((AnnotationFreeText)annotation).RectangleF = new BBRectangleF(pLayoutRect.TopLeft, new BBSizeF(pLayoutRect.Width, pLayoutRect.Height / 4));
                         break;
 
@@ -786,7 +792,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         ((AnnotationBRXStamp)annotation).RectangleF = new BBRectangleF(pLayoutRect.LeftMiddle, new BBSizeF(pLayoutRect.Width, pLayoutRect.Height / 3));
                         break;
 
-                    case AnnotationTypeEnu.CloudPlus:
+                    case AnnotationTypeEnu.Cloud9Cloud:
                         ((AnnotationPolyBase)(AnnotationPolygon)annotation).Points = new List<PolyPointItem> {new PolyPointItem(pLayoutRect.CenterPoint), new PolyPointItem(pLayoutRect.LeftMiddle), new PolyPointItem(pLayoutRect.TopLeft), new PolyPointItem(pLayoutRect.TopMiddle)};
                         // The cloud is rebuilt before the callout is added so that its geometry is
                         // complete before the two are grouped.
@@ -814,7 +820,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                         // UpdateAnnotation acts on a FreeText annotation.
                         return annotationCallout;
 
-                    case AnnotationTypeEnu.Image:
+                    case AnnotationTypeEnu.BBImage:
                         // Disposing the bitmap here relies on ToPDFBitmap having already produced
                         // the PDF bitmap from it. The image file is loaded again for every image
                         // cell.
@@ -824,7 +830,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                             // stored image is the right way up.
                             bitmap.RotateBasedOnOrientation();
                             ((AnnotationBBImage)annotation).PDFBitmap = bitmap.ToPDFBitmap();
-                            ((AnnotationBBImage)annotation).ImageType = IsJpeg(_imageFileName) ? ImageTypeEnum.Jpeg : ImageTypeEnum.Png;
+                            ((AnnotationBBImage)annotation).ImageType = IsJpeg(_imageFileName) ? ImageTypeEnum.JPEG : ImageTypeEnum.Png;
                             ((AnnotationRectBase)(AnnotationBBImage)annotation).RectangleF = pLayoutRect;
                         }
 
