@@ -11,7 +11,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
     {
         public BombTransDocument(Document pDocument, bool pSaveDocument, bool pCloseDocument)
         {
-            FileName = pDocument.FileName;
+            FileName = pDocument.FullFileName;
             SaveDocument = pSaveDocument;
             CloseDocument = pCloseDocument;
         }

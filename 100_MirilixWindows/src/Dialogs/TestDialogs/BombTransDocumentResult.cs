@@ -42,13 +42,14 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
         }
 
         /// <summary>
-        /// OK or Failed with the error, the seconds, then the step as the log writes it.
+        /// OK or Failed with the error that started it, the seconds, then the step as the log
+        /// writes it.
         /// </summary>
         public override string ToString()
         {
             using (var writer = new StringWriter(CultureInfo.InvariantCulture))
             {
-                writer.Write(string.Format(CultureInfo.InvariantCulture, "{0}\t{1:0.000}\t", Success ? "OK" : "Failed: " + _error?.Message, TotalSeconds));
+                writer.Write(string.Format(CultureInfo.InvariantCulture, "{0}\t{1:0.000}\t", Success ? "OK" : "Failed: " + _error?.GetBaseException().Message, TotalSeconds));
                 _bombTrans.ToTextWriter(writer);
                 return writer.ToString().TrimEnd();
             }

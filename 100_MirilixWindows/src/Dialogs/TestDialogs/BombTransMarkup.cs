@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
     {
         public BombTransMarkup(Document pDocument, int pDocumentPageIndex, AnnotationTypeEnu pAnnotType, AnnotationActionType pAnnotAction, BBRectangleF pAnnotLocation)
         {
-            FileName = pDocument.FileName;
+            FileName = pDocument.FullFileName;
             DocumentPageIndex = pDocumentPageIndex;
             AnnotType = pAnnotType;
             AnnotAction = pAnnotAction;
