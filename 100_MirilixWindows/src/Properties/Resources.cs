@@ -68,6 +68,22 @@ namespace Mirilix.Windows.Properties
             }
         }
 
+        /// <summary>
+        /// The cache migration's texts: the warning before it is cancelled and the error when the
+        /// account's cache cannot be tied to it.
+        /// </summary>
+        public static string WarnStrByChoosingNotToMigratePendingChangesMayBeLost {
+            get {
+                return ResourceManager.GetString("WarnStrByChoosingNotToMigratePendingChangesMayBeLost", resourceCulture);
+            }
+        }
+
+        public static string ErrStrUnableToMigrateData {
+            get {
+                return ResourceManager.GetString("ErrStrUnableToMigrateData", resourceCulture);
+            }
+        }
+
         public static string WarnStrMustApplyColumnTempateBeforeContinuing {
             get {
                 return ResourceManager.GetString("WarnStrMustApplyColumnTempateBeforeContinuing", resourceCulture);

@@ -692,7 +692,18 @@ namespace Mirilix.Windows.Tabs.Studio
 			// their new location.
 			SessionCacheMigrationToLocalAppData.PerformMigration();
 
-			StudioManager.Instance.DoMigrationWorkflow();
+			IWorkflow migrationWorkflow = new MigrationWorkflow(
+				ResolveUserCodeProvider(),
+				ResolveHostnameProvider(),
+				ResolveUserAgentProvider(),
+				ResolveCredentialsProvider(),
+				ResolvePendingChangesCacheService()
+				);
+
+			// The workflow runs inside SafeWorkflowContext rather than being executed directly.
+			migrationWorkflow = new SafeWorkflowContext(migrationWorkflow);
+
+			migrationWorkflow.Execute();
 		}
 
 		public override IPendingChangesService CreatePendingChangesService(IProjectContext projectContext)

@@ -5,8 +5,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System.Linq;
     using System.Threading;
     using Mirilix.Core.Localization;
-    using static Mirilix.Core.Utilities.Collaboration.StudioUtilitiesCommon;
-    using static Mirilix.Studio.Client.StudioUtilities;
+    using static Mirilix.Studio.Data.StudioUtilities;
     using static System.Math;
 
     /// <summary>
@@ -79,14 +78,14 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 foreach (Mirilix.Studio.Data.ResponseObjects.Project iProject in m_iThereAreOtherProjects)
                 {
                     cancelToken.ThrowIfCancellationRequested();
-                    IEnumerable<Mirilix.Studio.Data.ResponseObjects.ProjectFile> iProjectFiles = m_oMigrator.GetProjectFilesFor(iProject);
+                    IEnumerable<Mirilix.Studio.Client.SDK.Data.ProjectFile> iProjectFiles = m_oMigrator.GetProjectFilesFor(ToMigratorProject(iProject));
                     // Each file's share of the whole run, e.g. with 4 projects and 5 files in one
                     // project each file adds 0.25 / 5 = 0.05. A project with no files divides by
                     // zero into infinity, but the inner loop then never adds it.
                     double iProjectFileProgress = iProjectProgress / (double)iProjectFiles.Count();
                     int iProjectParsedFileCount = iProjectFiles.Count();
                     int iParsedFiles = 0;
-                    foreach (Mirilix.Studio.Data.ResponseObjects.ProjectFile iFile in iProjectFiles)
+                    foreach (Mirilix.Studio.Client.SDK.Data.ProjectFile iFile in iProjectFiles)
                     {
                         cancelToken.ThrowIfCancellationRequested();
                         // The counter is pre-incremented so the message reads 1 of N for the first
@@ -96,7 +95,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         {
                             // A missing source file counts as neither success nor failure, so the
                             // totals can add up to fewer than the number of files.
-                            m_oMigrator.MigrateFile(iProject, iFile);
+                            m_oMigrator.MigrateFile(ToMigratorProject(iProject), iFile);
                             iSuccessCount++;
                         }
                         catch (Mirilix.Studio.Client.Cache.Exceptions.SourceFileNotFoundException)
@@ -147,7 +146,26 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         /// </summary>
         /// <param name="sender">The sender of the event.</param>
         /// <param name="e">The event arguments, containing the message to be handled.</param>
-        private void HandleLogEvent(object sender, Mirilix.Studio.Client.LogEventArgs e) => RaiseBottomMessageUpdatedEvent(e.Message);
+        private void HandleLogEvent(object sender, Mirilix.Studio.Client.Cache.Migration.LogEventArgs e) => RaiseBottomMessageUpdatedEvent(e.Message);
+
+        /// <summary>
+        /// The migrator names projects by the SDK's form; the scheduled projects are the server's
+        /// response objects, carrying the same fields.
+        /// </summary>
+        private static Mirilix.Studio.Client.SDK.Data.Project ToMigratorProject(Mirilix.Studio.Data.ResponseObjects.Project pProject)
+        {
+            return new Mirilix.Studio.Client.SDK.Data.Project
+            {
+                Name = pProject.Name,
+                PublicID = pProject.PublicID,
+                OwnerEmail = pProject.OwnerEmail,
+                Created = pProject.Created,
+                Guid = pProject.Guid,
+                Notifications = pProject.Notifications,
+                Version = pProject.Version,
+                ContentHost = pProject.ContentHost
+            };
+        }
         #endregion Methods
     }
 }

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using Project = Mirilix.Studio.Data.ResponseObjects.Project;
+
     public interface IMigrationOptionsView : IView<IMigrationOptionsController>, IDialog
     {
         /// <summary>

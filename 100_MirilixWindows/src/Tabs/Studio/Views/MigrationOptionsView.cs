@@ -13,7 +13,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
     using Redline = Mirilix.Framework.Redline;
-    using Project = Mirilix.Windows.Tabs.Studio.Models.Project;
+    using Project = Mirilix.Studio.Data.ResponseObjects.Project;
     public partial class MigrationOptionsView : Dialog, IMigrationOptionsView
     {
         private readonly IMigrationOptionsModel model;

@@ -11,6 +11,8 @@ using IDataService = Mirilix.Studio.Client.StudioServiceReference.IDataService;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Migrator = Mirilix.Studio.Client.Cache.Migration.Migrator;
+
     /// <summary>
     /// Runs the cache migration: check whether an upgrade applies, let the user choose projects,
     /// then show the running migration.
@@ -148,12 +150,12 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
         public virtual IDataService CreateDataService()
         {
-            var clientFactory = new ClientFactory(destinationCredentials, destinationHostname);
+            var serviceFactory = new DefaultStudioServiceFactory();
 
             // The migrator tag is appended to the host's user agent so its requests can be told
             // apart.
             var userAgent = destinationUserAgent.GetUserAgent() + " Mirilix-StudioCacheMigrator/3.0";
-            return clientFactory.CreateClient(userAgent);
+            return serviceFactory.CreateDataService(destinationHostname.DisplayHostname, userAgent);
         }
 
         public virtual IMigrator CreateMigrator(CacheUpgradeConfig config, IDataService dataService)
