@@ -27,14 +27,14 @@ namespace Mirilix.Tests.Part100
         private sealed class Codes : IUserCodeProvider
         {
             public bool HasUserCodeFor(string pServerHostname, string pUserEmail) => true;
-            public int GetUserCodeFor(string pServerHostname, string pUserEmail) => 93;
+            public int GetUserCodeFor(string pServerHostname, string pUserEmail) => 73;
         }
 
         [Fact]
         public void An_older_cache_is_moved_into_the_current_cache_and_the_migration_is_logged()
         {
             string project = "M" + Guid.NewGuid().ToString("N");
-            string userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Mirilix", "93");
+            string userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Mirilix", "73");
             bool wasThere = Directory.Exists(userDir);
             var plan = new ProjectFile { ID = 41, Name = "plan.pdf", Path = "Drawings/plan.pdf", Guid = Guid.NewGuid() };
             var source = new Revu11PathFactory();
@@ -44,11 +44,11 @@ namespace Mirilix.Tests.Part100
                 // the older cache: the file's record, its working copy with pending edits and its backup copy
                 var record = new ProjectFileMetadata();
                 record.CopyFrom(plan);
-                using (var stream = File.Create(source.ProjectFileMetadata(93, project, 41)))
+                using (var stream = File.Create(source.ProjectFileMetadata(73, project, 41)))
                     new XmlSerializer(typeof(ProjectFileMetadata)).Serialize(stream, record);
-                File.WriteAllText(source.GetWorkingCopyPathFor(93, project, plan), "edited");
-                File.WriteAllText(source.GetBackupCopyPathFor(93, project, plan), "original");
-                var config = new CacheUpgradeConfig(new Codes(), "studio.example.com", "u@x.com", source, 93, destination, 93, null);
+                File.WriteAllText(source.GetWorkingCopyPathFor(73, project, plan), "edited");
+                File.WriteAllText(source.GetBackupCopyPathFor(73, project, plan), "original");
+                var config = new CacheUpgradeConfig(new Codes(), "studio.example.com", "u@x.com", source, 73, destination, 73, null);
 
                 // the workflow the container makes, past its options page: the user keeps the project checked
                 Type workflowType = typeof(RevuStudioContainer).Assembly.GetType("Mirilix.Windows.Tabs.Studio.Workflows.MigrationWorkflow");
@@ -61,9 +61,9 @@ namespace Mirilix.Tests.Part100
                 migration.ThrowIfFailed();
 
                 // the current cache holds both copies in its own layout, and the log tells the next start not to offer it again
-                Assert.Equal("edited", File.ReadAllText(destination.GetWorkingCopyPathFor(93, project, plan)));
-                Assert.Equal("original", File.ReadAllText(destination.GetBackupCopyPathFor(93, project, plan)));
-                Assert.Equal(destination.MigrationLogPath(93), migrator.MigrationLogPath);
+                Assert.Equal("edited", File.ReadAllText(destination.GetWorkingCopyPathFor(73, project, plan)));
+                Assert.Equal("original", File.ReadAllText(destination.GetBackupCopyPathFor(73, project, plan)));
+                Assert.Equal(destination.MigrationLogPath(73), migrator.MigrationLogPath);
                 Assert.True(File.Exists(migrator.MigrationLogPath));
             }
             finally
@@ -76,7 +76,7 @@ namespace Mirilix.Tests.Part100
                 {
                     foreach (string dir in new[] { Path.Combine(userDir, project), Path.Combine(userDir, "41") }.Where(Directory.Exists))
                         Directory.Delete(dir, true);
-                    File.Delete(destination.MigrationLogPath(93));
+                    File.Delete(destination.MigrationLogPath(73));
                 }
             }
         }
