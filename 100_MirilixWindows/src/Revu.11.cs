@@ -284,6 +284,41 @@ namespace Mirilix.Windows
 			return true;
 		}
 
+		public bool JSPrintDocParams(DradeZa.Document pDocument, DradeZa.JavaScript.JSPrintParams pJSPrintParams)
+		{
+			if (!this.InputManager.SetDefaultInteractionAndClearInputFlags())
+			{
+				return false;
+			}
+			try
+			{
+				if (pDocument != null)
+				{
+					try
+					{
+						int activePageIndex = -1;
+						if (pDocument == this.ActiveDocument)
+						{
+							activePageIndex = this.ActivePage.Index;
+						}
+						PrintViewModel printViewModel = new PrintViewModel(pDocument, activePageIndex, null, false, this.DMSManager, false);
+						return printViewModel.JSShowDialog(pJSPrintParams) == BBDialogResult.OK;
+					}
+					finally
+					{
+						this.RefreshDocument(pDocument, false);
+						this.DoViewRefresh(this.ActiveDocumentView);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.ErrSilent(ex);
+				return false;
+			}
+			return true;
+		}
+
 		private void m_oDocuments_OnFileAttachmentLaunch(FileAttachment pFileAttachment, FileAttachment.FileAttachmentLaunchMode pLaunchMode)
 		{
 			DialogFileExtract dialogFileExtract = new DialogFileExtract();

@@ -1,3 +1,4 @@
+extern alias v8;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,26 +10,29 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.PaperVisionAccess;
 using DradeZa;
-using DradeZa.Core.SpellCheck;
 using DradeZa.FDF;
 using DradeZa.JavaScript;
 using DradeZa.Util;
-using Mirilix.Revu.Theming;
-using Mirilix.Revu.ViewModel.Core.Interfaces.Titlebar;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Layout.Hlv;
 using Microsoft.ClearScript;
 using Mirilix.JavaScript;
 
 namespace Mirilix.Windows.JavaScript
 {
 	using Redline = Mirilix.Framework.Redline;
+	using Document = DradeZa.Document;
+	using PageLayoutEnum = DradeZa.PageLayoutEnum;
+	using ZoomFitEnu = Mirilix.Framework.View.ZoomFitEnu;
+	using JSError = v8::Mirilix.JavaScript.JSError;
+	using JSErrorEnum = v8::Mirilix.JavaScript.JSErrorEnum;
+	using Dialog = Mirilix.Framework.Dialogs.Dialog;
+	using DialogQuestion = Mirilix.Framework.Dialogs.DialogQuestion;
+	using SaveAsType = Mirilix.Framework.SaveAsType;
 
 	public class JSDocExtension
 	{
@@ -214,7 +218,7 @@ namespace Mirilix.Windows.JavaScript
 				DocumentContext docContext = Redline.Core.FindDocumentContext(m_oJSDoc.Document);
 				if (docContext != null)
 				{
-					docContext.SetScale((float)(value.Value / 100d), ZoomFitEnu.None, true);
+					docContext.SetScale((float)(value.Value / 100d), ZoomFitEnu.Custom, true);
 				}
 			}
 		}
@@ -228,13 +232,13 @@ namespace Mirilix.Windows.JavaScript
 				{
 					switch (docContext.ScaleType)
 					{
-						case (ZoomFitEnu.Fit_Page):
+						case (ZoomFitEnu.Page):
 							return "FitPage";
-						case (ZoomFitEnu.Fit_Width):
+						case (ZoomFitEnu.Width):
 							return "FitWidth";
-						case (ZoomFitEnu.Fit_Height):
+						case (ZoomFitEnu.Height):
 							return "FitHeight";
-						case (ZoomFitEnu.Fit_Preferred):
+						case (ZoomFitEnu.Actual):
 							return "Preferred";
 						default:
 							return "NoVary";
@@ -250,22 +254,22 @@ namespace Mirilix.Windows.JavaScript
 					switch (value)
 					{
 						case "NoVary":
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.None, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Custom, false);
 							break;
 						case "Preferred":
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.Fit_Preferred, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Actual, false);
 							break;
 						case "FitHeight":
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.Fit_Height, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Height, false);
 							break;
 						case "FitPage":
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.Fit_Page, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Page, false);
 							break;
 						case "FitWidth":
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.Fit_Width, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Width, false);
 							break;
 						default:
-							docContext.SetScale(docContext.Scale, ZoomFitEnu.None, false);
+							docContext.SetScale(docContext.Scale, ZoomFitEnu.Custom, false);
 							break;
 					}
 					m_oJSDoc.Document.JavaScriptContext.RefreshDocument = true;
@@ -297,7 +301,7 @@ namespace Mirilix.Windows.JavaScript
 		{
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanAssembleDocument)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			int start = (int)(nStart == null ? 0 : nStart);
@@ -358,11 +362,10 @@ namespace Mirilix.Windows.JavaScript
 
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanFillFormFields)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
-			var options = new SaveAsSettings(prompt, sPath, bNoPassword, fieldsToSave, null, false, false, false, false);
-			Redline.Core.SaveAs(m_oJSDoc.Document, bAnnotations ? SaveAsType.FDF_XFDF : SaveAsType.FDF, options);
+			Redline.Core.SaveAs(m_oJSDoc.Document, bAnnotations ? SaveAsType.FDF_FORMS_AND_ANNOTS : SaveAsType.FDF_FORMS, prompt, sPath, bNoPassword, fieldsToSave, null, false, false, false, false);
 		}
 
 		private static bool GetFileNameFromArgs(Document pDoc, string sPathVal, string pTag, string pFileExtension, bool pCheckPrivileges, out bool pPrompt, out string pFilePath)
@@ -374,7 +377,7 @@ namespace Mirilix.Windows.JavaScript
 			{
 				if (pCheckPrivileges && !pDoc.JavaScriptContext.HasPrivileges())
 				{
-					throw new JSError(JSErrorEnum.noPermission);
+					throw new JSError(JSErrorEnum.NoPermission);
 				}
 
 				if (System.IO.Path.GetExtension(pFilePath).ToLower() != pFileExtension)
@@ -419,7 +422,7 @@ namespace Mirilix.Windows.JavaScript
 		{
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanExtract)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			int start = 0;
@@ -450,12 +453,12 @@ namespace Mirilix.Windows.JavaScript
 			{
 				if (!m_oJSDoc.Document.JavaScriptContext.HasPrivileges())
 				{
-					throw new JSError(JSErrorEnum.noPermission);
+					throw new JSError(JSErrorEnum.NoPermission);
 				}
 
 				if (System.IO.Path.GetExtension(cPath).ToLower() != ".pdf")
 				{
-					throw new JSError(JSErrorEnum.noPermission);
+					throw new JSError(JSErrorEnum.NoPermission);
 				}
 			}
 
@@ -466,7 +469,7 @@ namespace Mirilix.Windows.JavaScript
 
 				newDoc.TransactionStart("*");
 				newDoc.CopyDocDataForExtract(m_oJSDoc.Document);
-				newDoc.DocCatalog.Pages.Insert(0, m_oJSDoc.Document, nPagesToExtract);
+				newDoc.DocCatalog.Pages.Insert(0, m_oJSDoc.Document, nPagesToExtract, false, false, false, false, false);
 				newDoc.TransactionEnd();
 
 				Redline.Core.GetInvoker().Invoke(new HandlerDocumentBool(Redline.Core.Documents.ActivateNewDocument), newDoc, true);
@@ -492,7 +495,7 @@ namespace Mirilix.Windows.JavaScript
 
 				newDoc.TransactionStart("*");
 				newDoc.CopyDocDataForExtract(m_oJSDoc.Document);
-				newDoc.DocCatalog.Pages.Insert(0, m_oJSDoc.Document, nPagesToExtract);
+				newDoc.DocCatalog.Pages.Insert(0, m_oJSDoc.Document, nPagesToExtract, false, false, false, false, false);
 				newDoc.TransactionEnd();
 
 				Mirilix.Core.Utilities.IMainThreadInvoker invoker = Redline.Core.GetInvoker();
@@ -511,7 +514,7 @@ namespace Mirilix.Windows.JavaScript
 		{
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanEdit || !m_oJSDoc.Document.DocSecurityFlags.CanSaveRemote)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			Document doc = m_oJSDoc.Document;
@@ -554,7 +557,7 @@ namespace Mirilix.Windows.JavaScript
 			FlattenMarkupOptions options = new FlattenMarkupOptions(doc.Documents, false, true);
 			for (int i = 0; i < nPagesToFlatten.Count; i++)
 			{
-				doc.DocCatalog.Pages[nPagesToFlatten[i]].FlattenMarkups(options, true);
+				doc.DocCatalog.Pages[nPagesToFlatten[i]].FlattenMarkups(options, true, -1, false, null);
 			}
 			doc.TransactionEnd();
 
@@ -572,7 +575,7 @@ namespace Mirilix.Windows.JavaScript
 		{
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanComment && !m_oJSDoc.Document.DocSecurityFlags.CanFillFormFields)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			string sPath = null;
@@ -596,7 +599,7 @@ namespace Mirilix.Windows.JavaScript
 
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanFillFormFields)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			FDFDocument fdfDoc = new FDFDocument(m_oJSDoc.Document, sPath);
@@ -614,17 +617,17 @@ namespace Mirilix.Windows.JavaScript
 			Document doc = m_oJSDoc.Document;
 			if (!doc.JavaScriptContext.HasPrivileges())
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			if (!doc.DocSecurityFlags.CanAssembleDocument)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 
 			if (!nPage.HasValue && cPath == null && !nStart.HasValue && !nEnd.HasValue)
 			{
-				throw new JSError(JSErrorEnum.tooFewArguments);
+				throw new JSError(JSErrorEnum.MissingArgError);
 			}
 
 			int page = 0;
@@ -657,7 +660,7 @@ namespace Mirilix.Windows.JavaScript
 					Documents.DocumentOpenResultEnu result;
 					Document extDoc;
 					extDoc = extDocs.Open(sPath, out result);
-					if (result == Documents.DocumentOpenResultEnu.Opened)
+					if (result == Documents.DocumentOpenResultEnu.Success)
 					{
 						int start = 0;
 						int end = extDoc.DocCatalog.Pages.Count - 1;
@@ -681,7 +684,7 @@ namespace Mirilix.Windows.JavaScript
 						}
 
 						doc.TransactionStart("*");
-						doc.DocCatalog.Pages.Insert(page + 1, extDoc, nPagesToInsert);
+						doc.DocCatalog.Pages.Insert(page + 1, extDoc, nPagesToInsert, false, false, false, false, false);
 						doc.TransactionEnd();
 
 						doc.TransactionSetRebuildDoc();
@@ -694,7 +697,7 @@ namespace Mirilix.Windows.JavaScript
 					extDocs.CloseAll();
 				}
 			}
-			throw new JSError(JSErrorEnum.fileNotFound);
+			throw new JSError(JSErrorEnum.IO);
 		}
 
 		public void mailDoc(ScriptObject so)
@@ -707,12 +710,12 @@ namespace Mirilix.Windows.JavaScript
 			Document doc = m_oJSDoc.Document;
 			if (!doc.DocSecurityFlags.CanSave)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 			try
 			{
 				string tempName = AFileSource.GetTempFile(doc.FullFileName, ".pdf");
-				if (doc.SaveAsTempFile(tempName))
+				if (doc.SaveAsTempFile(tempName, Document.SaveTypeEnum.Publish))
 				{
 					List<string> to = null;
 					if (!string.IsNullOrEmpty(cTo))
@@ -749,12 +752,12 @@ namespace Mirilix.Windows.JavaScript
 			Document doc = m_oJSDoc.Document;
 			if (!doc.DocSecurityFlags.CanSave)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 			try
 			{
 				string tempName = AFileSource.GetTempFile(doc.FullFileName, ".pdf");
-				if (new FDFDocument(doc).Export(tempName, true, false, true))
+				if (new FDFDocument(doc).Export(tempName, true, false, true, false, null, false))
 				{
 					List<string> to = null;
 					if (!string.IsNullOrEmpty(cTo))
@@ -779,7 +782,7 @@ namespace Mirilix.Windows.JavaScript
 			{
 				PDFUtil.Report.Err(ex);
 			}
-			throw new JSError(JSErrorEnum.errorFDFMerge);
+			throw new JSError(JSErrorEnum.GeneralError);
 		}
 
 		public void print(ScriptObject so)
@@ -802,19 +805,19 @@ namespace Mirilix.Windows.JavaScript
 		{
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanPrint)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
-			if (jsPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.showDialogAndBehaveSilently && !m_oJSDoc.Document.JavaScriptContext.HasPrivileges())
+			if (jsPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.automatic && !m_oJSDoc.Document.JavaScriptContext.HasPrivileges())
 			{
 				DialogQuestion dialogQuestion = new DialogQuestion();
 				dialogQuestion.SetupQuestion(CoreLoc.Translated.StrSecurityWarning, CoreLoc.Translated.WarnStrDocTryingToPrint, DialogQuestion.DialogQuestionEnum.Yes_No);
 				dialogQuestion.Image = Dialog.DialogBoxImageEnu.Warning;
 				if (dialogQuestion.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
 				{
-					throw new JSError(JSErrorEnum.noPermission);
+					throw new JSError(JSErrorEnum.NoPermission);
 				}
 			}
-			Redline.Core.JSPrintDocParams(m_oJSDoc.Document, jsPrintParams);
+			((Revu)Redline.Core).JSPrintDocParams(m_oJSDoc.Document, jsPrintParams);
 		}
 
 		public void print(bool bUI = true, int? nStart = null, int? nEnd = null, bool bSilent = false, bool bShrinkToFit = false, bool bPrintAsImage = false, bool bReverse = false, bool bAnnotations = true, ScriptObject printParms = null)
@@ -826,7 +829,7 @@ namespace Mirilix.Windows.JavaScript
 			}
 			if (!m_oJSDoc.Document.DocSecurityFlags.CanPrint)
 			{
-				throw new JSError(JSErrorEnum.noPermission);
+				throw new JSError(JSErrorEnum.NoPermission);
 			}
 			if (!bUI && !m_oJSDoc.Document.JavaScriptContext.HasPrivileges())
 			{
@@ -835,10 +838,10 @@ namespace Mirilix.Windows.JavaScript
 				dialogQuestion.Image = Dialog.DialogBoxImageEnu.Warning;
 				if (dialogQuestion.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
 				{
-					throw new JSError(JSErrorEnum.noPermission);
+					throw new JSError(JSErrorEnum.NoPermission);
 				}
 			}
-			Redline.Core.JSPrintDoc(m_oJSDoc.Document, bUI, nStart ?? -1, nEnd ?? -1, bSilent, bShrinkToFit, bPrintAsImage, bReverse, bAnnotations);
+			((Revu)Redline.Core).JSPrintDoc(m_oJSDoc.Document, bUI, nStart ?? -1, nEnd ?? -1, bSilent, bShrinkToFit, bPrintAsImage, bReverse, bAnnotations);
 		}
 	}
 

@@ -523,6 +523,14 @@ namespace Mirilix.Framework {
             }
         }
 
+        /// <summary>
+        /// Asks for a file to open with the shared open dialog; pFileExtension is the extension with its dot, such as ".pdf".
+        /// </summary>
+        public bool OpenFileNamePrompt(string pCaption, ref string pFilePath, string pFileExtension)
+        {
+            return ShowOpenFileDialog(pCaption, ref pFilePath, pFileExtension);
+        }
+
         internal bool ShowOpenFileDialog(string dialogTitle, ref string chosenFile, string filter)
         {
             bool result = false;
