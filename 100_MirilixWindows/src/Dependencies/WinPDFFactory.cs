@@ -56,7 +56,14 @@ namespace Mirilix.Windows.Dependencies
         #region Members
 
         private Lazy<WinPathResolver> m_oWinPathResolver = new Lazy<WinPathResolver>(() => new WinPathResolver());
-        private Lazy<WinJSAppProvider> m_oJSAppProviderResolver = new Lazy<WinJSAppProvider>(() => new WinJSAppProvider());
+        private Lazy<WinJSAppProvider> m_oJSAppProviderResolver = new Lazy<WinJSAppProvider>(() => new WinJSAppProvider
+        {
+            JSExtenders =
+            {
+                { typeof(JSIdentity), new JSIdentityExtender() },
+                { typeof(JSDoc), new JSDocExtender(Mirilix.Framework.Redline.Core?.InputManager) }
+            }
+        });
         private Lazy<IJSConsoleProvider> m_oJSConsoleProviderResolver = new Lazy<IJSConsoleProvider>(() => new JavaScriptConsoleViewModel());
 
         public WinPDFFactory()

@@ -9,9 +9,9 @@ namespace Mirilix.Windows.JavaScript
 {
     public class JSDocExtender : IJSExtender
     {
-        private readonly IInputManager _inputManager;
+        private readonly InputManager _inputManager;
 
-        public JSDocExtender(IInputManager inputManager)
+        public JSDocExtender(InputManager inputManager)
         {
             _inputManager = inputManager;
         }

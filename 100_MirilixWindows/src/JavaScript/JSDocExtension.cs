@@ -37,9 +37,9 @@ namespace Mirilix.Windows.JavaScript
 	public class JSDocExtension
 	{
 		private JSDoc m_oJSDoc;
-		private readonly IInputManager _inputManager;
+		private readonly InputManager _inputManager;
 
-		public JSDocExtension(IInputManager inputManager, JSDoc jsDoc)
+		public JSDocExtension(InputManager inputManager, JSDoc jsDoc)
 		{
 			_inputManager = inputManager;
 			m_oJSDoc = jsDoc;

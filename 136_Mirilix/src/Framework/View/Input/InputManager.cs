@@ -82,6 +82,14 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
     public Annotation CurrentInputAnnotation { get => inputAnnotation; set => inputAnnotation = value; }
 
     /// <summary>
+    /// Drops the annotation that input is currently working on.
+    /// </summary>
+    public void ClearCurrentInputAnnotation()
+    {
+        CurrentInputAnnotation = null;
+    }
+
+    /// <summary>
     /// The markup that the mouse last moved over or null if last MouseMove wasn't over one.
     /// </summary>
     public Annotation MouseOverAnnotation => mouseOver;
