@@ -251,40 +251,19 @@ namespace Mirilix.Windows
 
 		public bool JSPrintDoc(DradeZa.Document pDocument, bool pbUI, int pnStart, int pnEnd, bool pbSilent, bool pbShrinkToFit, bool pbPrintAsImage, bool pbReverse, bool pbAnnotations)
 		{
-			if (!this.InputManager.SetDefaultInteractionAndClearInputFlags())
-			{
-				return false;
-			}
-			try
-			{
-				if (pDocument != null)
-				{
-					try
-					{
-						int activePageIndex = -1;
-						if (pDocument == this.ActiveDocument)
-						{
-							activePageIndex = this.ActivePage.Index;
-						}
-						PrintViewModel printViewModel = new PrintViewModel(pDocument, activePageIndex, null, false, this.DMSManager, false);
-						return printViewModel.JSShowDialog(pbUI, pnStart, pnEnd, pbShrinkToFit, pbPrintAsImage, pbReverse) == BBDialogResult.OK;
-					}
-					finally
-					{
-						this.RefreshDocument(pDocument, false);
-						this.DoViewRefresh(this.ActiveDocumentView);
-					}
-				}
-			}
-			catch (Exception ex)
-			{
-				PDFUtil.Report.ErrSilent(ex);
-				return false;
-			}
-			return true;
+			return JSPrintDoc(pDocument, printViewModel => printViewModel.JSShowDialog(pbUI, pnStart, pnEnd, pbShrinkToFit, pbPrintAsImage, pbReverse));
 		}
 
 		public bool JSPrintDocParams(DradeZa.Document pDocument, DradeZa.JavaScript.JSPrintParams pJSPrintParams)
+		{
+			return JSPrintDoc(pDocument, printViewModel => printViewModel.JSShowDialog(pJSPrintParams));
+		}
+
+		/// <summary>
+		/// A script's print: the print view model of the document, on its active page when it is the
+		/// active document, shown as pShowDialog asks; the document and view are refreshed after.
+		/// </summary>
+		private bool JSPrintDoc(DradeZa.Document pDocument, Func<PrintViewModel, BBDialogResult> pShowDialog)
 		{
 			if (!this.InputManager.SetDefaultInteractionAndClearInputFlags())
 			{
@@ -302,7 +281,7 @@ namespace Mirilix.Windows
 							activePageIndex = this.ActivePage.Index;
 						}
 						PrintViewModel printViewModel = new PrintViewModel(pDocument, activePageIndex, null, false, this.DMSManager, false);
-						return printViewModel.JSShowDialog(pJSPrintParams) == BBDialogResult.OK;
+						return pShowDialog(printViewModel) == BBDialogResult.OK;
 					}
 					finally
 					{
