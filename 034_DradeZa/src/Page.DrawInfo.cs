@@ -32,7 +32,7 @@ namespace DradeZa
 					LoadPage(pProgressID);
 					LoadAnnotations(false);
 
-					var content = new PDFContent();
+					var content = new PDFContent(new CoreImageCache());
 					if (PageContentStream != null)
 					{
 						new PDFContentParse(PageContentStream).ParsePage(content, null, BBRectangleF.Scale(CropBox, 1 / UserUnit), CancellationToken.None);

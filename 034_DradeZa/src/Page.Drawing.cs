@@ -238,7 +238,7 @@ namespace DradeZa
 				var contents = new List<PDFContent>();
 				try
 				{
-					var content = new PDFContent();
+					var content = new PDFContent(new CoreImageCache());
 					contents.Add(content);
 					if (pDrawPage && PageContentStream != null
 						&& !new PDFContentParse(PageContentStream).ParsePage(content, null, BBRectangleF.Scale(CropBox, 1 / UserUnit), cancel))
@@ -333,7 +333,7 @@ namespace DradeZa
 			AppearanceStream appearance = pAnnotation.GetAppearanceStream();
 			if (appearance != null)
 			{
-				var content = new PDFContent();
+				var content = new PDFContent(new CoreImageCache());
 				pContents.Add(content);
 				pAnnotation.ParseAppearanceStream(new PDFContentParse(appearance.BaseStream), content, appearance.FormObject, cancel);
 				return new AppearanceStreamRender(content, appearance.AAMatrix, pAnnotation.Rect);

@@ -71,6 +71,29 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void APageIsDrawnWithItsImages()
+        {
+            // A red 2x2 RGB image (FlateDecode) drawn over 40x40 points at (140, 30).
+            string content = "q 40 0 0 40 140 30 cm /Im1 Do Q";
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
+                    + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
+            });
+            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => doc.Pages[0].Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+        }
+
+        [Fact]
         public void AThumbnailIsCachedAndDrawnFromTheCache()
         {
             Page page = OpenSamplePage();

@@ -80,6 +80,35 @@ namespace Mirilix.Tests.Script
         }
 
         [Fact]
+        public void AThumbnailCommandWritesThePageWithItsImage()
+        {
+            // A red 2x2 RGB image (FlateDecode) drawn over 40x40 points at (140, 30) of a 200x100 page.
+            string content = "q 40 0 0 40 140 30 cm /Im1 Do Q";
+            string sample = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
+                    + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
+            });
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nThumbnail(100, 50, \"" + Path.Combine(m_sDir, "thumb.png") + "\")\r\n");
+
+            Assert.Equal("Success", result.ErrorMessage);
+            string thumbnail = Assert.Single(Directory.GetFiles(m_sDir, "thumb*.png"));
+            using (var bitmap = new Bitmap(thumbnail))
+            {
+                Assert.Equal(new Size(100, 50), bitmap.Size);
+                // Drawn at half size: the image stands at (70, 15) - (90, 35).
+                Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(80, 25).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(25, 25).ToArgb());
+            }
+        }
+
+        [Fact]
         public void BadScriptsAreReportedWithTheirLineAndNothingIsSaved()
         {
             string sample = OnePagePdf("sample.pdf");
