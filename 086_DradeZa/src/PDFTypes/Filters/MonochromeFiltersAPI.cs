@@ -1,13 +1,14 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace DradeZa.PDFTypes.Filters
 {
     /// <summary>
     /// Entry points of the product's native monochrome filter library (CCITT fax and JBIG2 coding).
-    /// The native library is not part of this build, so its entry points are not known here: each
-    /// member that FilterCCITT, FilterJBig2, the JBIG2 GlobalContext and Image call throws
-    /// DllNotFoundException naming the native library, so a job that reaches it fails there, as with
-    /// the other native libraries that are absent here.
+    /// The JBIG2 decoding entry points that FilterJBig2, the JBIG2 GlobalContext and Image call are
+    /// the library's (stubs/MirilixMonochromeFilters); the CCITT fax coder is not part of this
+    /// build: each Ccitt member throws DllNotFoundException naming the native library, so a job that
+    /// reaches it fails there, as with the other native libraries that are absent here.
     /// </summary>
     internal static class MonochromeFiltersAPI
     {
@@ -65,7 +66,7 @@ namespace DradeZa.PDFTypes.Filters
 
         internal static class JBig2
         {
-            /// <summary>Outcome of a native JBIG2 call (the library's own codes are not known here).</summary>
+            /// <summary>Outcome of a native JBIG2 call: OK for a decoded page, Ignored for a stream without a page (JBIG2Globals), Failed.</summary>
             internal enum Status
             {
                 OK,
@@ -81,27 +82,25 @@ namespace DradeZa.PDFTypes.Filters
                 public uint Stride;
             }
 
-            internal static Status CreateGlobalContext(IntPtr pData, int pPosition, int pCount, out global::DradeZa.PDFTypes.Filters.JBig2.GlobalContext.Handle pContext)
-            {
-                throw NotPresent("CreateGlobalContext");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern Status CreateGlobalContext(IntPtr pData, int pPosition, int pCount, out global::DradeZa.PDFTypes.Filters.JBig2.GlobalContext.Handle pContext);
 
-            internal static void DeleteContext(IntPtr pContext)
-            {
-                throw NotPresent("DeleteContext");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern void DeleteContext(IntPtr pContext);
 
             /// <summary>Decodes the embedded JBIG2 page stream, with the JBIG2Globals context if there is one.</summary>
             internal static Status DecodeImage(IntPtr pData, int pPosition, int pCount, global::DradeZa.PDFTypes.Filters.JBig2.GlobalContext.Handle pGlobals,
                 out ImageDimensions pDimensions, out global::DradeZa.PDFTypes.Filters.JBig2.Image.Handle pImage)
             {
-                throw NotPresent("DecodeImage");
+                return DecodeImage(pData, pPosition, pCount, pGlobals != null ? pGlobals.DangerousGetHandle() : IntPtr.Zero, out pDimensions, out pImage);
             }
 
-            internal static void DeleteImageData(IntPtr pImage)
-            {
-                throw NotPresent("DeleteImageData");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            private static extern Status DecodeImage(IntPtr pData, int pPosition, int pCount, IntPtr pGlobals,
+                out ImageDimensions pDimensions, out global::DradeZa.PDFTypes.Filters.JBig2.Image.Handle pImage);
+
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern void DeleteImageData(IntPtr pImage);
         }
     }
 }
