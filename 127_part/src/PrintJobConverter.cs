@@ -27,6 +27,9 @@ class PrintJobConverter
         if (!File.Exists(inputPath))
             return;
 
+        // The plug-in framework and the Brewery read the brand and paths through the utilities factory.
+        Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+
         ConvertAndSave(inputPath, outputPath, extension, jobName, iniPath, color);
     }
 

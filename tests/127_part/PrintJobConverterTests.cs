@@ -8,14 +8,25 @@ namespace Mirilix.Tests.Part127
     public class PrintJobConverterTests
     {
         /// <summary>
-        /// The port monitor's helper run on a captured print job: the Brewery engine is not here (its stand-in's
-        /// converter refuses), so no PDF is written, and the captured input is deleted all the same.
+        /// The port monitor's helper run on a captured print job, with the printer driver's job options folder as the
+        /// installer leaves it: the job is added to the Brewery document and handed to its converter, which is the
+        /// engine's stand-in here and converts nothing, so the helper logs "SaveAs error", writes no PDF, and deletes
+        /// the captured input all the same.
         /// </summary>
         [Fact]
-        public void ACapturedJobIsDeletedAfterItsRunEvenWithoutTheEngine()
+        public void ACapturedJobReachesTheConverterAndIsDeletedAfterItsRun()
         {
             string dir = Path.Combine(Path.GetTempPath(), "printjob-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            string log = Path.Combine(Path.GetTempPath(), "Mirilix Lager", "PortMonitorHelper.log");
+            long logStart = File.Exists(log) ? new FileInfo(log).Length : 0;
+            string jobOptions = Path.Combine(Mirilix.Brewery.Utilities.GetBrewerySettingsFolder(), "Printer Driver");
+            string createdRoot = null;
+            for (string d = jobOptions; d != null && !Directory.Exists(d); d = Path.GetDirectoryName(d))
+                createdRoot = d;
+            Directory.CreateDirectory(jobOptions);
+            string jobOptionsFile = Path.Combine(jobOptions, "PrintJob-" + Guid.NewGuid().ToString("N") + ".joboptions");
+            File.WriteAllText(jobOptionsFile, "%HeightValue 1100\r\n%WidthValue 850\r\n");
             try
             {
                 string input = Path.Combine(dir, "job.ps");
@@ -26,9 +37,20 @@ namespace Mirilix.Tests.Part127
 
                 Assert.False(File.Exists(input));
                 Assert.False(File.Exists(Path.Combine(dir, "job.pdf")));
+                string written;
+                using (var stream = new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    stream.Seek(logStart, SeekOrigin.Begin);
+                    written = new StreamReader(stream).ReadToEnd();
+                }
+                Assert.Contains("SaveAs error", written);
+                Assert.DoesNotContain("Exception", written);
             }
             finally
             {
+                File.Delete(jobOptionsFile);
+                if (createdRoot != null)
+                    Directory.Delete(createdRoot, true);
                 Directory.Delete(dir, true);
             }
         }
