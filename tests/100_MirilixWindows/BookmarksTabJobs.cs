@@ -1,8 +1,6 @@
 extern alias revu100;
 using System;
 using System.IO;
-using System.Reflection;
-using System.Resources;
 using DradeZa;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
@@ -25,14 +23,6 @@ namespace Mirilix.Tests.Part100
         public BookmarksTabJobs()
         {
             m_oHost = RedlineContainer.Host;
-            // The theme's toolbar images (057's Resources) have no resources in this tree: its
-            // resource manager is given a set that answers no image, as a missing image reads.
-            FieldInfo themeResources = Type.GetType("Mirilix.Windows.UI.Properties.Resources, Mirilix.Windows.UI")
-                .GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
-            if (themeResources.GetValue(null) == null)
-            {
-                themeResources.SetValue(null, new ResourceManager("Mirilix.Framework.Tabs.DockTabBookmarks", typeof(DockTabBookmarks).Assembly));
-            }
             // The program's features register the toolbar's "create bookmarks" command (Features.9.cs).
             try
             {

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Resources;
 using System.Windows.Forms;
 using DradeZa.OptionalContent;
 using Mirilix.Framework.Dock;
@@ -28,14 +26,6 @@ namespace Mirilix.Tests.Part100
         public LayersTabJobs()
         {
             m_oHost = RedlineContainer.Host;
-            // The theme's toolbar images (057's Resources) have no resources in this tree: as in
-            // BookmarksTabJobs, a set that answers no image stands for them.
-            FieldInfo themeResources = Type.GetType("Mirilix.Windows.UI.Properties.Resources, Mirilix.Windows.UI")
-                .GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
-            if (themeResources.GetValue(null) == null)
-            {
-                themeResources.SetValue(null, new ResourceManager("Mirilix.Framework.Tabs.DockTabBookmarks", typeof(DockTabBookmarks).Assembly));
-            }
             Directory.CreateDirectory(m_sDir);
         }
 
