@@ -35,6 +35,13 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		private PRCGraphicsData m_oCurrentGraphics = new PRCGraphicsData(-1, -1, (ushort)65535);
 
 		/// <summary>
+		/// The reader's table of frequent doubles and exponents in the order WriteDouble walks it:
+		/// by exponent, each exponent's frequent values before its exponent entry.
+		/// </summary>
+		private static readonly PRCCodageOfFrequentDoubleOrExponent[] acofdoeWriter = PRCReader.acofdoeReader
+			.OrderBy(c => GetExponent(c.u2uod.Value)).ThenBy(c => c.Type).ToArray();
+
+		/// <summary>
 		/// Creates a new binary writer to the specified stream.
 		/// </summary>
 		/// <param name="pStream">Stream.</param>
@@ -337,9 +344,9 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			// Finds the first table entry with the same exponent, then moves through the known
 			// constants after it looking for an exact match of the magnitude.
 			pomIndex = GetCofdoeIndex(pomCofdoe);
-			while (PRCReader.acofdoeReader[pomIndex].Type == 0)
+			while (acofdoeWriter[pomIndex].Type == 0)
 			{
-				pomD = PRCReader.acofdoeReader[pomIndex].u2uod.Value;
+				pomD = acofdoeWriter[pomIndex].u2uod.Value;
 				if (Math.Abs(pValue) == pomD)
 				{
 					break;
@@ -347,7 +354,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				pomIndex += 1;
 			}
 
-			PRCCodageOfFrequentDoubleOrExponent codage = PRCReader.acofdoeReader[pomIndex];
+			PRCCodageOfFrequentDoubleOrExponent codage = acofdoeWriter[pomIndex];
 			// Writes the entry's code, most significant bit first, using exactly NumberOfBits
 			// bits.
 			for (int bitMask = (1 << codage.NumberOfBits - 1); bitMask >= 1; bitMask >>= 1)
@@ -437,22 +444,22 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			WriteBits(pom.GetByteAt(toIndex), 8);
 		}
 
-		private int GetExponent(double pValue)
+		private static int GetExponent(double pValue)
 		{
 			return (int)((BitConverter.ToUInt64(BitConverter.GetBytes(pValue), 0) & 0x7FF0000000000000) >> 52) - 1023;
 		}
 
 		/// <summary>
-		/// Returns the index of the first entry in the global array of
-		/// PRCCodageOfFrequentDoubleOrExponent whose exponent matches the exponent
-		/// of the given one, or -1 if there is none.
+		/// Returns the index of the first entry in acofdoeWriter whose exponent
+		/// matches the exponent of the given PRCCodageOfFrequentDoubleOrExponent,
+		/// or -1 if there is none.
 		/// </summary>
 		/// <param name="pCofdoe">PRCCodageOfFrequentDoubleOrExponent.</param>
 		private int GetCofdoeIndex(PRCCodageOfFrequentDoubleOrExponent pCofdoe)
 		{
 			for (int i = 0; i < 2077; i++)
 			{
-				var codage = PRCReader.acofdoeReader[i];
+				var codage = acofdoeWriter[i];
 				if (GetExponent(codage.u2uod.Value) == GetExponent(pCofdoe.u2uod.Value))
 				{
 					return i;

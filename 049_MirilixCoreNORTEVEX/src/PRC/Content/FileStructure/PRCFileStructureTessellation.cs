@@ -7,7 +7,7 @@ using Mirilix.Core.NORTEVEX.PRC.Types.Tess;
 namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     /// <summary>
-    /// Tessellation section: type tag, base content, version, the tessellations, then user data.
+    /// Tessellation section: type tag, base content, the tessellations, then user data.
     /// </summary>
     [DebuggerDisplay("Tessellation Count = {TessellationCount}")]
     public class PRCFileStructureTessellation : PRCDataType
@@ -85,10 +85,6 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
             PRCFileStructureTessellation tempObject = new PRCFileStructureTessellation();
 
             tempObject.ContentPRCBase = PRCContentPRCBase.Read(prcReader, tempObject.IsReferenceable, tempObject);
-
-            // The version is read and discarded, but Write emits no version, so what is written
-            // and what is read back differ in layout here.
-            prcReader.ReadUnsignedInteger("Version");
 
             uint tessCount = prcReader.ReadUnsignedInteger("TessellationCount");
 
