@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mirilix.Core.NORTEVEX;
+using Mirilix.Core.NORTEVEX.PRC;
+using Mirilix.Core.NORTEVEX.PRC.Content.FileStructure;
+using Mirilix.Core.NORTEVEX.PRC.Types.Tess;
+using Mirilix.Core.Utilities.IO;
+using Xunit;
+
+namespace Mirilix.Tests.Nortevex
+{
+    // PRC files made by another writer (asymptote; the .asy sources are in the issue), read and
+    // written through 049's PRCFile.
+    public class PrcFileTests
+    {
+        // mesh.prc: two triangles over these four points.
+        internal static readonly double[] MeshCoordinates = { 0, 0, 0, 2, 0, 0, 0, 3, 0.5, 1.25, -1, 0.75 };
+
+        internal static Stream Sample(string pName)
+        {
+            return typeof(PrcFileTests).Assembly.GetManifestResourceStream("Mirilix.Tests.Prc." + pName);
+        }
+
+        private static PRCFile Read(Stream pStream)
+        {
+            bool cancel = false;
+            return new PRCFile(pStream, ref cancel);
+        }
+
+        private static IEnumerable<PRCTess3D> Tessellations(PRCFile pFile)
+        {
+            return pFile.FileStructures.SelectMany(fs => fs.FileStructureTessellation.Tessellations).OfType<PRCTess3D>();
+        }
+
+        // Job: a 3D annotation's PRC stream is read as 034's Stream3D.GetPRCFile reads it: every file
+        // structure the header names is read whole, and mesh.prc's tessellation holds its points.
+        [Theory]
+        [InlineData("mesh.prc")]
+        [InlineData("tri.prc")]
+        [InlineData("cube.prc")]
+        public void Samples_EachFileStructureIsRead(string pName)
+        {
+            PRCFile file = Read(Sample(pName));
+
+            Assert.NotNull(file.ModelFile);
+            Assert.NotEmpty(file.FileHeader.FileStructureDescriptions);
+            Assert.Equal(file.FileHeader.FileStructureDescriptions.Count, file.FileStructures.Count);
+            foreach (PRCFileStructure fs in file.FileStructures)
+            {
+                // PRCFileStructure.Read leaves a section that fails to read null.
+                Assert.NotNull(fs.FileStructureHeader);
+                Assert.NotNull(fs.FileStructureGlobals);
+                Assert.NotNull(fs.FileStructureTree);
+                Assert.NotNull(fs.FileStructureTessellation);
+                Assert.NotNull(fs.FileStructureGeometry);
+                Assert.NotNull(fs.FileStructureExtraGeometry);
+            }
+            if (pName == "mesh.prc")
+            {
+                PRCTess3D tess = Assert.Single(Tessellations(file));
+                Assert.Equal(MeshCoordinates.Length, tess.Coordinates.Length);
+                for (int i = 0; i < MeshCoordinates.Length; i++)
+                {
+                    Assert.InRange(tess.Coordinates[i], MeshCoordinates[i] - 1e-9, MeshCoordinates[i] + 1e-9);
+                }
+            }
+        }
+
+        // Writes to a folder of its own whatever path PRCFile.Write names.
+        private sealed class FolderFileSourceFactory : IFileSourceFactory
+        {
+            private readonly string m_sFolder;
+            public string LastPath;
+
+            public FolderFileSourceFactory(string pFolder) { m_sFolder = pFolder; }
+
+            public IFileSource Create(string pFilePath, bool pGetFullPath = false)
+            {
+                LastPath = Path.Combine(m_sFolder, pFilePath.Split('\\', '/').Last());
+                return new FileSource(LastPath);
+            }
+
+            public IFileSource Create(params string[] pFilePathParts) { return Create(Path.Combine(pFilePathParts)); }
+
+            public IFileSource CreateTempFile() { return Create(Path.GetRandomFileName()); }
+        }
+
+        // Job: PRCWriter writes each double through the format's table of frequent doubles: a
+        // tessellation of 0, 1, -1, 0.5, 25.4, -1234.5678 and 1e-7 is added to mesh.prc's file
+        // structure, the file is written by PRCFile.Write and read back with both tessellations.
+        [Fact]
+        public void Write_DoublesAndFileReadBack()
+        {
+            double[] values = { 0, 1, -1, 0.5, 25.4, -1234.5678, 1e-7, 0, 1 };
+            var points = new List<BBVector3> { new BBVector3(0, 1, -1), new BBVector3(0.5, 25.4, -1234.5678), new BBVector3(1e-7, 0, 1) };
+            PRCFile read = Read(Sample("mesh.prc"));
+            double[] mesh = Tessellations(read).Single().Coordinates;
+            read.FileStructures[0].FileStructureTessellation.Tessellations.Add(new PRCTess3D(points, new[] { 0, 1, 2 }));
+
+            string folder = Path.Combine(Path.GetTempPath(), "prc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var factory = new FolderFileSourceFactory(folder);
+                var written = new PRCFile(factory);
+                written.FileStructures.AddRange(read.FileStructures);
+                written.Write("out.prc");
+
+                PRCFile back = Read(new MemoryStream(File.ReadAllBytes(factory.LastPath)));
+                Assert.Equal(read.FileStructures.Count, back.FileStructures.Count);
+                PRCTess3D[] tess = Tessellations(back).ToArray();
+                Assert.Equal(2, tess.Length);
+                Assert.Equal(mesh, tess[0].Coordinates);
+                Assert.Equal(values, tess[1].Coordinates);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
