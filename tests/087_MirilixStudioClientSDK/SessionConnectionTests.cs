@@ -404,7 +404,7 @@ namespace Mirilix.Tests.StudioClientSDK
                     var session = Join(server, cacheDir);
                     Assert.True(Eventually(() => session.Documents.Any()));
                     var documentId = session.Documents.Single().Id;
-                    Assert.True(session.Documents.GetDynamicContentState(documentId).Refresh().Wait(TimeSpan.FromSeconds(10)));
+                    // the document's markup state is not made first: queuing the batch makes it
                     var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
                     {
                         MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,

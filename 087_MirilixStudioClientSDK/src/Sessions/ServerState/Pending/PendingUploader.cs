@@ -120,6 +120,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 
         public async Task EnqueueForUpload(PendingItem item)
         {
+            // A markup batch's document state reads this queue under sync in its first refresh,
+            // which Enqueued awaits, so that refresh is made and finished before sync is taken.
+            if (item is PendingMarkups markups)
+                await sessionServerState.Documents.GetDynamicContentState(markups.markupsData.SessionDocumentId).Markups.InitialRefresh;
             try
             {
                 item.UploadError = null;
