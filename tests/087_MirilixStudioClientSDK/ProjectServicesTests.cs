@@ -164,6 +164,24 @@ namespace Mirilix.Tests.StudioClientSDK
             }
         }
 
+        // The drawings service refuses the request (403): the project's lost-permission handler reads the user's
+        // permissions in the project again.
+        [Fact]
+        public void A_drawings_request_the_server_refuses_has_the_project_read_its_permissions_again()
+        {
+            using (Serve(out string url, true))
+            {
+                var project = Project(url);
+                Assert.False(project.ProjectModulePermissionsProvider.DrawingPermissions.ViewDrawings);
+
+                var drawings = Assert.IsType<FilingCabinetService>(project.ServicesClientFactory.CreateDrawings());
+                Assert.ThrowsAny<Exception>(() => drawings.GetUserLimits().Wait());
+
+                Assert.True(SpinWait.SpinUntil(() => project.ProjectModulePermissionsProvider.DrawingPermissions.ViewDrawings, TimeSpan.FromSeconds(10)));
+                lock (requests) Assert.Contains("/permissions/projects/Tw7Kq/user/permissions bearer token-1", requests);
+            }
+        }
+
         [Fact]
         public void A_refused_limits_request_marks_the_limit_reached_and_a_reopened_project_starts_from_the_cached_permissions()
         {

@@ -27,12 +27,18 @@ namespace Mirilix.Studio.Services.Handlers
         {
             try
             {
-                return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+                var response = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+                // The primary handler passes a refusal on as a reply: both 403 and 426 count as lost
+                // access, and the reply goes on to the caller untouched.
+                if (response.StatusCode == HttpStatusCode.Forbidden || response.StatusCode == HttpStatusCode.UpgradeRequired)
+                {
+                    _onLostPermission.Invoke();
+                }
+                return response;
             }
             catch (HttpRequestResponseException exception)
             {
-                // Both 403 and 426 count as lost access, and any other status passes through
-                // untouched.
+                // A handler below that throws for the status is treated the same way.
                 if (exception?.StatusCode == HttpStatusCode.Forbidden || exception?.StatusCode == HttpStatusCode.UpgradeRequired)
                 {
                     _onLostPermission.Invoke();
