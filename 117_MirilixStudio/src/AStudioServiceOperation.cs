@@ -195,12 +195,12 @@ namespace Mirilix.Studio
 
         protected bool ValidateUdpUser( Dictionary<string, string> pData, out ServerUser pUser, out int pErrorCode, out string pErrorMessage )
         {
-            var userID = CCommands.GetInt( pData, CProtocol.UserID, -1 );
+            var userToken = CCommands.GetInt( pData, cHandlerParams.USER_TOKEN, -1 );
 
             pUser = null;
             pErrorCode = 0;
             pErrorMessage = null;
-            var user = Cache.ServerUsers.Find( userID );
+            var user = Cache.ServerUsers.Find( userToken );
             if ( user != null )
             {
                 pUser = user;
@@ -214,11 +214,11 @@ namespace Mirilix.Studio
 
         protected bool ValidateUser( EndPoint pEndPoint, Dictionary<string, string> pData, string pCommandResponse, out ServerUser pUser, out int pErrorCode, out string pErrorMessage )
         {
-            var userID = CCommands.GetInt( pData, CProtocol.UserID, -1 );
+            var userToken = CCommands.GetInt( pData, cHandlerParams.USER_TOKEN, -1 );
 
             pUser = null;
             var found = false;
-            var user = Cache.ServerUsers.Find( userID );
+            var user = Cache.ServerUsers.Find( userToken );
             if ( user != null )
             {
                 found = user.EndPoint == pEndPoint.ToString();

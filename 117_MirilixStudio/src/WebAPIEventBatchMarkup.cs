@@ -94,7 +94,7 @@ namespace Mirilix.Studio
                             {
                                 var dataAll = new Dictionary<string, string>()
                                 {
-                                    { Key.NotificationType, ((int)markupNotification.NotifyType).ToString() },
+                                    { CCommands.KEY_MARKUP_NOTIFY_TYPE, ((int)markupNotification.NotifyType).ToString() },
                                     { StringData.MarkupID, markupNotification.MarkupID.ToString() },
                                     { StringData.DocumentID, markupNotification.documentID.ToString() },
                                     { StringData.PageNumber, markupNotification.pageNumber.ToString() },

@@ -48,7 +48,7 @@ namespace Mirilix.Tests.CollabServer
 
         class MemoryCache : CacheContext
         {
-            public readonly ListSet<ServerUser> users = new ListSet<ServerUser>(u => u.UserID);
+            public readonly ListSet<ServerUser> users = new ListSet<ServerUser>(u => u.Token);
             public readonly ListSet<ServerSession> sessions = new ListSet<ServerSession>(s => s.PublicID);
             public int Saves;
             public MemoryCache() : base("Data Source=(none)") { }
@@ -97,9 +97,10 @@ namespace Mirilix.Tests.CollabServer
             return user;
         }
 
+        // A request names its user by the token the login gave (the cache's key), as the clients send it.
         static Dictionary<string, string> Request(int userID, string publicSessionID)
         {
-            return new Dictionary<string, string> { { CCommands.KEY_USER_ID, userID.ToString() }, { CCommands.KEY_SESSION_ID, publicSessionID } };
+            return new Dictionary<string, string> { { CCommands.KEY_USER_TOKEN, (100 + userID).ToString() }, { CCommands.KEY_SESSION_ID, publicSessionID } };
         }
 
         [Fact]
@@ -184,6 +185,8 @@ namespace Mirilix.Tests.CollabServer
             var replies = Replies();
             Assert.All(replies, r => Assert.Equal("C:xyz", r.Item1));
             Assert.Equal(new[] { "EBMA", CCommands.CMD_EVENT_MARKUP_NOTIFY, CCommands.CMD_EVENT_MARKUP_NOTIFY, "EBMA" }, replies.Select(r => r.Item2.Command));
+            Assert.Equal(new[] { "0", "1" }, new[] { replies[0], replies[3] }.Select(r => r.Item2.Data[CCommands.KEY_MARKUP_NOTIFY_BATCH_TYPE]));
+            Assert.Equal(((int)CCommands.MarkupNotifyTypeEnum.Update).ToString(), replies[2].Item2.Data[CCommands.KEY_MARKUP_NOTIFY_TYPE]);
             Assert.Equal("41", replies[1].Item2.Data[CCommands.KEY_MARKUP_ID]);
             Assert.Equal("20", replies[1].Item2.Data[CCommands.KEY_DOCUMENT_ID]);
             Assert.Equal("42", replies[2].Item2.Data[CCommands.KEY_MARKUP_ID]);
