@@ -257,8 +257,11 @@ namespace Mirilix.Windows.Tabs
                 TLView.MouseNodePositionEnum pos;
                 Point mouseOverPoint = dockpage.TLViewManageViews.PointToClient(new Point(b.X, b.Y));
                 TLNode node = dockpage.TLViewManageViews.FindNodeFromPoint(mouseOverPoint, out pos);
-                // Turns a position between nodes into the node the drop would land below.
-                node = overAdjust(node, pos);
+                // Turns a position between nodes into the node the drop would land below. The tree
+                // list reports the header strip as DeadZone too, so only below it is DeadZone taken
+                // for below the last row; the header strip is handled below.
+                if (pos != TLView.MouseNodePositionEnum.DeadZone || mouseOverPoint.Y >= dockpage.TLViewManageViews.StandardTextHeight)
+                    node = overAdjust(node, pos);
                 TLSubItemView3D overSi = null;
                 // Starts true, so the list is repainted on every DragOver, even when nothing
                 // changed.

@@ -363,7 +363,7 @@ namespace Mirilix.Framework.Tabs {
       // The edit and delete annotation buttons and the view settings button are shown only when
       // the key passes this check. Any other key hides them again, and the result also drives
       // _mouseDownTL.
-      apo = (pKey ^ 0x474e454) == 777777777;
+      apo = (pKey ^ 74731092) == 777777777;
       aqe.Visible     = apo;
       aqf.Visible  = apo;
       aqj.Visible   = apo;
