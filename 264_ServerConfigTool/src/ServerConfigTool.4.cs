@@ -58,10 +58,13 @@ namespace Server_Config_Tool
 		/// <summary>
 		/// Every tab refresh runs with m_bRefreshing set, so the control change events they raise
 		/// do not write back into curWatched or mark the config dirty. The flag must be cleared
-		/// again at the end, or later user edits would be ignored.
+		/// again at the end, or later user edits would be ignored. With no watched folder there is
+		/// nothing to show (the folder settings stay disabled).
 		/// </summary>
 		private void RefreshWatchedDisplay()
 		{
+			if (curWatched == null)
+				return;
 			m_bRefreshing = true;
 
 			RefreshInputOutputTab();

@@ -595,8 +595,9 @@ namespace Server_Wizard
         szXml = new StringBuilder(Resources.watchedDirectoryTemplate2);
       else
         szXml = new StringBuilder(Resources.watchedDirectoryTemplate);
-      szXml.Replace(XML_BASE_DIRECTORY, m_oData.WatchedFolderPath);
-      szXml.Replace(XML_OUTPUT_DIRECTORY, m_oData.OutputFolderPath);
+      // The folder paths go into attribute values, so characters such as '&' are escaped.
+      szXml.Replace(XML_BASE_DIRECTORY, System.Security.SecurityElement.Escape(m_oData.WatchedFolderPath));
+      szXml.Replace(XML_OUTPUT_DIRECTORY, System.Security.SecurityElement.Escape(m_oData.OutputFolderPath));
       // bool.ToString gives "True" or "False", so it is lowered to match the XML literals used
       // below.
       szXml.Replace(XML_RECURSIVE, m_oData.bScanSubFolders.ToString().ToLower());

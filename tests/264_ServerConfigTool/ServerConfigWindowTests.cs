@@ -101,6 +101,17 @@ namespace Mirilix.Tests.Part264
                     Assert.Equal(450m, ((NumericUpDown)window.Controls.Find("numericUpDownTimeout", true).Single()).Value);
                     window.Close();
                 }
+
+                // a watched-folder file that lists no folder opens with the folder settings disabled
+                File.WriteAllText(files[1], "<watchedDirectory baseDirectory=\"" + folder + "/watched\"/>");
+                using (var window = new ServerConfigTool())
+                {
+                    window.Show();
+                    Application.DoEvents();
+                    Assert.True(window.Visible);
+                    Assert.False(window.Controls.Find("tabControlFolderSettings", true).Single().Enabled);
+                    window.Close();
+                }
             }
             finally
             {

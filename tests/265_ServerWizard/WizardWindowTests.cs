@@ -154,7 +154,7 @@ namespace Mirilix.Tests.ServerWizard
         [Fact]
         public void InPlacePathwayScansByIntervalAndMirrorsTheSourceTree()
         {
-            string existing = Path.Combine(Path.GetTempPath(), "existing-" + Guid.NewGuid().ToString("N"));
+            string existing = Path.Combine(Path.GetTempPath(), "R&D-" + Guid.NewGuid().ToString("N"));   // '&' is escaped in the XML
             var asked = new List<string>();
             string folder = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
