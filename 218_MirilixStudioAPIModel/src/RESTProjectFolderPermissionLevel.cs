@@ -17,10 +17,11 @@ namespace Mirilix.Studio.API.Model
         Review = 2,
         Access = 3,
         DeleteFolder = 4,
-        // A folder whose files carry their own permissions: each file's permission decides, not the folder's
-        FileOnly = 5,
+        // A folder whose files carry their own permissions: each file's permission decides, not the folder's;
+        // below every level, so the folder itself passes no folder check
+        FileOnly = -1,
         // The same level as the permission checks name it: the folder has no permission of its own
-        Missing = 5,
+        Missing = -1,
         // What the Web API's folder permission updates send for a folder whose level is cleared: no level, as UnSet
         None = 0,
         // The context-menu policy's names: adding files needs write, moving items out of a folder needs delete as well
