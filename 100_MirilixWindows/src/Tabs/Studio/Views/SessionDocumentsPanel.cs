@@ -39,7 +39,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         /// </summary>
         public static List<Mirilix.Studio.Client.IStudioSessionDocument> HandleAddFiles(Mirilix.Studio.Client.SessionDocuments pDocuments, List<Mirilix.Framework.DMS.ADMSDocument> pDMSDocuments)
         {
-            return AddToSession(pDocuments, pDMSDocuments.Select(dms => (dms.LocalFileName, dms.RemoteFilePath, dms)));
+            return AddToSession(pDocuments, pDMSDocuments.Select(dms => (dms.LocalFileName, dms.RemoteFilePath, dms)).ToList());
         }
 
         /// <summary>
@@ -47,17 +47,26 @@ namespace Mirilix.Windows.Tabs.Studio.Views
         /// </summary>
         public static List<Mirilix.Studio.Client.IStudioSessionDocument> HandleAddFiles(Mirilix.Studio.Client.SessionDocuments pDocuments, string[] pFiles)
         {
-            return AddToSession(pDocuments, pFiles.Select(file => (file, file, (Mirilix.Framework.DMS.ADMSDocument)null)));
+            return AddToSession(pDocuments, pFiles.Select(file => (file, file, (Mirilix.Framework.DMS.ADMSDocument)null)).ToList());
         }
 
         /// <summary>
         /// Queues each file for upload to the session, as a document: one already open is taken as
-        /// it is, the others are opened here and closed again once queued. A name the session
-        /// already has is refused with a message; a file that does not open is left out.
+        /// it is, the others are opened here and closed again once queued. Files that would take
+        /// the session over its file count limit are all refused. A name the session already has, a
+        /// file over the size limit, a package and a PDF/A document are refused with a message; a
+        /// secured file that takes no markups is queued with a warning; a file that does not open is
+        /// left out.
         /// </summary>
-        private static List<Mirilix.Studio.Client.IStudioSessionDocument> AddToSession(Mirilix.Studio.Client.SessionDocuments pDocuments, IEnumerable<(string Path, string OpenName, Mirilix.Framework.DMS.ADMSDocument DMSDocument)> pFiles)
+        private static List<Mirilix.Studio.Client.IStudioSessionDocument> AddToSession(Mirilix.Studio.Client.SessionDocuments pDocuments, List<(string Path, string OpenName, Mirilix.Framework.DMS.ADMSDocument DMSDocument)> pFiles)
         {
             var core = Mirilix.Framework.Redline.Core;
+            if (pFiles.Count + pDocuments.Count > StudioClientUtil.FILE_COUNT_LIMIT)
+            {
+                core.DoErrorMessage(string.Format(Properties.Resources.ErrStrSessionFileLimitReached, StudioClientUtil.FILE_COUNT_LIMIT));
+                return new List<Mirilix.Studio.Client.IStudioSessionDocument>();
+            }
+
             var docs = new Documents();
             docs.OnPromptPassword += core.DocumentsOnPromptPassword;
             try
@@ -65,22 +74,53 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 var willUpload = new List<Document>();
                 foreach (var file in pFiles)
                 {
-                    string fileName = System.IO.Path.GetFileName(file.Path);
-                    if (pDocuments.FindSessionDocumentByName(fileName) != null)
+                    try
                     {
-                        core.DoErrorMessage(string.Format(Properties.Resources.StrFileAlreadyExistsCanNotAdd, fileName));
-                        continue;
-                    }
-
-                    Document document = core.Documents[file.OpenName];
-                    if (document == null)
-                    {
-                        document = docs.Open(file.Path, false, out Documents.DocumentOpenResultEnu openResult, file.DMSDocument);
-                        if (openResult != Documents.DocumentOpenResultEnu.Success)
+                        string fileName = System.IO.Path.GetFileName(file.Path);
+                        if (pDocuments.FindSessionDocumentByName(fileName) != null)
+                        {
+                            core.DoErrorMessage(string.Format(Properties.Resources.StrFileAlreadyExistsCanNotAdd, fileName));
                             continue;
-                    }
+                        }
 
-                    willUpload.Add(document);
+                        Document document = core.Documents[file.OpenName];
+                        if (document == null)
+                        {
+                            document = docs.Open(file.Path, false, out Documents.DocumentOpenResultEnu openResult, file.DMSDocument);
+                            if (openResult != Documents.DocumentOpenResultEnu.Success)
+                                continue;
+                        }
+
+                        long fileSize = new System.IO.FileInfo(file.Path).Length;
+                        if (fileSize > StudioClientUtil.FILE_SIZE_LIMIT)
+                        {
+                            core.DoErrorMessage(string.Format(Properties.Resources.ErrStudioFileLimitExceeded, System.IO.Path.GetFileName(document.FileName),
+                                StudioClientUtil.FormatByteSize(fileSize), StudioClientUtil.FormatByteSize(StudioClientUtil.FILE_SIZE_LIMIT)));
+                            continue;
+                        }
+
+                        if (document.SecurityEnabled && !SecurityCheck(document))
+                            core.DoWarningMessage(string.Format(Properties.Resources.StrCanNotMarkupFile, System.IO.Path.GetFileName(document.FileName)));
+
+                        if (document.IsPackage)
+                        {
+                            core.DoErrorMessage(Properties.Resources.StrCanNotAddPackageToSession);
+                            continue;
+                        }
+
+                        if (!string.IsNullOrEmpty(document.DocCatalog.PDFArchiveFormat))
+                        {
+                            core.DoErrorMessage(string.Format(Properties.Resources.StrCannotAddThePDFADocumentXToASession, document.FileName));
+                            continue;
+                        }
+
+                        willUpload.Add(document);
+                    }
+                    catch (PDFFileFormateException e)
+                    {
+                        PDFUtil.Report.Err(e);
+                        core.DoErrorMessage(e.Message);
+                    }
                 }
 
                 return pDocuments.EnqueueDocumentsForUpload(willUpload);
