@@ -118,8 +118,7 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         // The combined report takes each session document with its session markups committed, then writes the
-        // summary after them; the summary's text needs the engine's standard 14 font programs, which are not in
-        // the tree, so the run stops there with the documents combined.
+        // summary, which stands as the report's first page.
         [Fact]
         public void A_session_report_combines_its_documents_with_their_session_markups_before_the_summary()
         {
@@ -141,10 +140,11 @@ namespace Mirilix.Tests.StudioClientSDK
 
                     var run = new SessionReportGenerator(session, documents).CreateReport(options, null, null);
 
-                    var stopped = Assert.Throws<AggregateException>(() => run.Wait(TimeSpan.FromSeconds(60)));
-                    Assert.Contains("Standard14", stopped.InnerException.ToString());
+                    Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
                     Document report = documents.GetActiveAndInactiveDocuments().Single();
-                    Page sheet = report.Pages[0];
+                    Assert.Equal(2, report.Pages.Count);
+                    Assert.Contains("Tower review", report.Pages[0].TextData.GetText(c => true, ch => true));
+                    Page sheet = report.Pages[1];
                     Assert.Equal(100, sheet.MediaBox.Height, 1);
                     sheet.Annotations.Load(false, true);
                     Assert.Equal(60, Assert.Single(sheet.Annotations.OfType<AnnotationSquare>()).RectangleF.Width, 1);

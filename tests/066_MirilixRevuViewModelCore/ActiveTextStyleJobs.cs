@@ -21,8 +21,7 @@ using Xunit;
 namespace Mirilix.Tests.RevuViewModelCore
 {
     // The application's active text style (RevuContextModel.ActiveTextStyleModel, what the text toolbars
-    // bind to) over the selected text boxes of the open document. (Writing a size rebuilds the boxes, which
-    // needs the standard 14 font programs, not in the tree.)
+    // bind to) over the selected text boxes of the open document.
     public class ActiveTextStyleJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "style066-" + Guid.NewGuid().ToString("N"));

@@ -42,9 +42,7 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void TheTextUnderARedactionMarkupIsGoneFromTheSavedPage()
         {
-            // The engine's standard 14 font programs (its DradeZa.Fonts.Type1.Standard14.*.zip
-            // resources) are not in this tree, so a Helvetica text is not parsed here; the text is
-            // set in a Type 3 font, whose glyphs stand in the file.
+            // The text is set in a Type 3 font, whose glyphs stand in the file.
             string content = "BT /F1 20 Tf 50 200 Td (SECRET) Tj ET BT /F1 20 Tf 50 100 Td (PUBLIC) Tj ET";
             string path = SamplePdf.Write(Path.Combine(m_sDir, "letter.pdf"), new[]
             {

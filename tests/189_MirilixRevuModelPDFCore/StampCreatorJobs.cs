@@ -11,8 +11,7 @@ using Xunit;
 namespace Mirilix.Tests.RevuModelPDFCore
 {
     // The create-stamp dialog makes a new stamp file through PDFStampCreator: one page whose art box is
-    // the stamp, the stamp's properties in its document info, and the new document opened. (The
-    // templates with text need the standard 14 font programs, which are not in the tree.)
+    // the stamp, the stamp's properties in its document info, and the new document opened.
     public class StampCreatorJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "stampcreator-" + Guid.NewGuid().ToString("N"));

@@ -550,15 +550,15 @@ namespace DradeZa.PDFGraphicsWin
                 // sin, -sin, cos), but avoid the float sine and cosine error that would leave tiny
                 // nonzero terms. Like RotateTransform, MultiplyTransform prepends by default.
                 // Other multiples, such as -90 or 450, go through the general path.
-                m_oBackgroundGraphics.MultiplyTransform(new System.Drawing.Drawing2D.Matrix( 0,  1, -1, 0, 0, 0));
+                PrependTransform(m_oBackgroundGraphics, new System.Drawing.Drawing2D.Matrix( 0,  1, -1, 0, 0, 0));
             }
             else if (angle == 180)
             {
-                m_oBackgroundGraphics.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(-1,  0,  0,-1, 0, 0));
+                PrependTransform(m_oBackgroundGraphics, new System.Drawing.Drawing2D.Matrix(-1,  0,  0,-1, 0, 0));
             }
             else if (angle == 270)
             {
-                m_oBackgroundGraphics.MultiplyTransform(new System.Drawing.Drawing2D.Matrix( 0, -1,  1, 0, 0, 0));
+                PrependTransform(m_oBackgroundGraphics, new System.Drawing.Drawing2D.Matrix( 0, -1,  1, 0, 0, 0));
             }
             else
             {
@@ -585,10 +585,22 @@ namespace DradeZa.PDFGraphicsWin
         /// <param name="m">The matrix to multiply the transform matrix by</param>
         public override void MultiplyTransform(BBMatrix m)
         {
-            m_oBackgroundGraphics.MultiplyTransform(m.ToGDI());
+            PrependTransform(m_oBackgroundGraphics, m.ToGDI());
             m_oClipScan = null;
 
             m_oCurrentGraphicsState.NormalizeLineWidths(this, m_oStrokePen);
+        }
+
+        /// <summary>
+        /// Prepends pMatrix to the graphics' transform, as Graphics.MultiplyTransform does, by
+        /// setting the product whole: libgdiplus moves the clip the wrong way on
+        /// MultiplyTransform, which clips away what is drawn under the new transform.
+        /// </summary>
+        protected static void PrependTransform(System.Drawing.Graphics pGraphics, System.Drawing.Drawing2D.Matrix pMatrix)
+        {
+            System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
+            lTransform.Multiply(pMatrix);
+            pGraphics.Transform = lTransform;
         }
 
         /// <summary>
@@ -608,7 +620,7 @@ namespace DradeZa.PDFGraphicsWin
             // keeping that CM in step with the GDI transform. Both use prepend order, so the two
             // stay consistent.
             m_oCurrentGraphicsState.CM.MultiplyPrepend(pMatrix);
-            m_oBackgroundGraphics.MultiplyTransform(pMatrix.ToGDI());
+            PrependTransform(m_oBackgroundGraphics, pMatrix.ToGDI());
             m_oClipScan = null;
             m_oCurrentGraphicsState.NormalizeLineWidths(this, m_oStrokePen);
         }

@@ -471,9 +471,9 @@ namespace DradeZa.PDFGraphicsWin
             if (angle == 90)
             {
                 Matrix lGDIMatrix = new Matrix(0, 1, -1, 0, 0, 0);
-                m_oBackgroundGraphics.MultiplyTransform(lGDIMatrix);
+                PrependTransform(m_oBackgroundGraphics, lGDIMatrix);
                 if (m_oForegroundGraphics != null)
-                    m_oForegroundGraphics.MultiplyTransform(lGDIMatrix);
+                    PrependTransform(m_oForegroundGraphics, lGDIMatrix);
                 // A copy is needed because each new element reads an old element that this block
                 // has already overwritten. The 180-degree case negates elements in place and needs
                 // no copy.
@@ -486,9 +486,9 @@ namespace DradeZa.PDFGraphicsWin
             else if (angle == 180)
             {
                 Matrix lGDIMatrix = new Matrix(-1, 0, 0, -1, 0, 0);
-                m_oBackgroundGraphics.MultiplyTransform(lGDIMatrix);
+                PrependTransform(m_oBackgroundGraphics, lGDIMatrix);
                 if (m_oForegroundGraphics != null)
-                    m_oForegroundGraphics.MultiplyTransform(lGDIMatrix);
+                    PrependTransform(m_oForegroundGraphics, lGDIMatrix);
                 m_oMatrixElements[0] = -m_oMatrixElements[0];
                 m_oMatrixElements[1] = -m_oMatrixElements[1];
                 m_oMatrixElements[2] = -m_oMatrixElements[2];
@@ -497,9 +497,9 @@ namespace DradeZa.PDFGraphicsWin
             else if (angle == 270)
             {
                 Matrix lGDIMatrix = new Matrix(0, -1, 1, 0, 0, 0);
-                m_oBackgroundGraphics.MultiplyTransform(lGDIMatrix);
+                PrependTransform(m_oBackgroundGraphics, lGDIMatrix);
                 if (m_oForegroundGraphics != null)
-                    m_oForegroundGraphics.MultiplyTransform(lGDIMatrix);
+                    PrependTransform(m_oForegroundGraphics, lGDIMatrix);
                 float[] oldMatrix = (float[])m_oMatrixElements.Clone();
                 m_oMatrixElements[0] = -oldMatrix[2];
                 m_oMatrixElements[1] = -oldMatrix[3];
@@ -548,10 +548,10 @@ namespace DradeZa.PDFGraphicsWin
             m_oMatrixElements
                 = GraphicUtil.MatrixMultiply(m_oMatrixElements, m.Elements);
             Matrix lGDIMatrix = m.ToGDI();
-            m_oBackgroundGraphics.MultiplyTransform(lGDIMatrix);
+            PrependTransform(m_oBackgroundGraphics, lGDIMatrix);
 
             if (m_oForegroundGraphics != null)
-                m_oForegroundGraphics.MultiplyTransform(lGDIMatrix);
+                PrependTransform(m_oForegroundGraphics, lGDIMatrix);
 
             m_oClipScan = null;
             m_oCurrentGraphicsState.NormalizeLineWidths(this, m_oStrokePen);
@@ -575,10 +575,10 @@ namespace DradeZa.PDFGraphicsWin
         public override void PDFMultiplyTransform(BBMatrix pMatrix)
         {
             Matrix lGDIMatrix = pMatrix.ToGDI();
-            m_oBackgroundGraphics.MultiplyTransform(lGDIMatrix);
+            PrependTransform(m_oBackgroundGraphics, lGDIMatrix);
 
             if (m_oForegroundGraphics != null)
-                m_oForegroundGraphics.MultiplyTransform(lGDIMatrix);
+                PrependTransform(m_oForegroundGraphics, lGDIMatrix);
 
             // The combined matrix is read back from GDI+ rather than computed, so the graphics
             // state CM and the cached array equal the device transform exactly. Unlike

@@ -68,7 +68,8 @@ namespace DradeZa.Fonts.Cache
 
 		internal static string GetFolderPath(int pFolder)
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			// SHGetPathFromIDList writes up to MAX_PATH (260) characters into the buffer.
+			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(260);
 			try
 			{
 				Shell32.ITEMIDLIST idList;

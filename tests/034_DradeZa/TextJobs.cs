@@ -1,0 +1,166 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.Dependencies;
+using DradeZa.PDFGraphics.Cleanse;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphicsWin.GDI;
+using Mirilix.Core.Graphics;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    // Page text through the engine: the standard 14 fonts (the Type 1 programs embedded under the
+    // engine's resource names), an embedded TrueType font, DeviceCMYK colour, free text markups and
+    // redaction of text.
+    public class TextJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "text-" + Guid.NewGuid().ToString("N"));
+        private readonly Documents m_oDocuments;
+
+        public TextJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+            m_oDocuments = new Documents();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        private const string HelveticaFont = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>";
+        private const string TimesFont = "<< /Type /Font /Subtype /Type1 /BaseFont /Times-Roman /Encoding /WinAnsiEncoding >>";
+
+        // A 200x100 page whose content and fonts (objects 5 on) are given.
+        private Document OpenPage(string pContent, string pFonts, params string[] pMore)
+        {
+            var objects = new System.Collections.Generic.List<string>
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /Font << " + pFonts + " >> >> >>",
+                "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
+            };
+            objects.AddRange(pMore);
+            return Open(SamplePdf.Write(Path.Combine(m_sDir, "page.pdf"), objects.ToArray()));
+        }
+
+        private Document Open(string pPath)
+        {
+            Document doc = m_oDocuments.Open(pPath, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            return doc;
+        }
+
+        // "Hello" in Helvetica on the upper half, "World" in Times-Roman on the lower half.
+        private Document OpenHelloWorld()
+        {
+            return OpenPage("BT /F1 24 Tf 10 60 Td (Hello) Tj ET BT /F2 24 Tf 10 15 Td (World) Tj ET",
+                "/F1 5 0 R /F2 6 0 R", HelveticaFont, TimesFont);
+        }
+
+        private static Bitmap Draw(Page pPage, bool pAnnotations = false)
+        {
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(pPage.Draw(g, -1, 1f, 1f, pAnnotations, false));
+            }
+            return ((PDFBitmapGDI)surface).Bitmap;
+        }
+
+        // Dark pixels in a part of the bitmap (y down).
+        private static int DarkPixels(Bitmap pBitmap, Rectangle pArea)
+        {
+            int count = 0;
+            for (int y = pArea.Top; y < pArea.Bottom; y++)
+                for (int x = pArea.Left; x < pArea.Right; x++)
+                    if (pBitmap.GetPixel(x, y).GetBrightness() < 0.5f)
+                        count++;
+            return count;
+        }
+
+        private static string PageText(Page pPage)
+        {
+            return pPage.TextData.GetText(c => true, ch => true);
+        }
+
+        [Fact]
+        public void HelveticaAndTimesWordsDrawAndReadBack()
+        {
+            Page page = OpenHelloWorld().Pages[0];
+
+            Bitmap bitmap = Draw(page);
+            Assert.True(DarkPixels(bitmap, new Rectangle(0, 20, 200, 25)) > 100);     // "Hello"
+            Assert.True(DarkPixels(bitmap, new Rectangle(0, 62, 200, 28)) > 100);     // "World"
+            string text = PageText(page);
+            Assert.Contains("Hello", text);
+            Assert.Contains("World", text);
+        }
+
+        [Fact]
+        public void ACyanFillDrawsCyan()
+        {
+            Page page = OpenPage("1 0 0 0 k 10 10 80 80 re f", "").Pages[0];
+
+            Color color = Draw(page).GetPixel(50, 50);
+            Assert.True(color.R < 40 && color.G > 215 && color.B > 215, color.ToString());
+        }
+
+        [Fact]
+        public void AFreeTextMarkupInHelveticaIsSavedAndDrawnFromTheSavedFile()
+        {
+            Document doc = OpenPage("", "");
+            doc.Pages[0].Annotations.Add(AnnotationTypeEnu.FreeText, "<< /Subtype /FreeText /Rect [10 20 190 80] /Contents (Note) /DA (0 g /Helv 24 Tf) >>");
+            string saved = Path.Combine(m_sDir, "freetext.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Page page = Open(saved).Pages[0];
+            page.Annotations.Load(false, true);
+            Assert.Equal("Note", page.Annotations[0].Contents);
+            Assert.True(DarkPixels(Draw(page, true), new Rectangle(13, 23, 174, 54)) > 100);    // inside its border
+        }
+
+        [Fact]
+        public void ARedactionOverTheHelveticaWordRemovesItFromTheSavedPage()
+        {
+            Document doc = OpenHelloWorld();
+            Page page = doc.Pages[0];
+            page.Annotations.Add(AnnotationTypeEnu.Redact, "<< /Subtype /Redact /Rect [5 50 100 90] >>");
+            Assert.True(page.RedactContent(new RedactionOptions(), -1, CancellationToken.None));
+            string saved = Path.Combine(m_sDir, "redacted.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            string text = PageText(Open(saved).Pages[0]);
+            Assert.DoesNotContain("Hello", text);
+            Assert.Contains("World", text);
+        }
+
+        [Fact]
+        public void AWordInAnEmbeddedTrueTypeFontDrawsAndReadsBack()
+        {
+            // DejaVu Sans (fonts-dejavu-core) as the page's FontFile2.
+            var latin1 = System.Text.Encoding.GetEncoding("iso-8859-1");
+            string program = latin1.GetString(File.ReadAllBytes("/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf"));
+            Page page = OpenPage("BT /F1 24 Tf 10 40 Td (Hello) Tj ET", "/F1 5 0 R",
+                "<< /Type /Font /Subtype /TrueType /BaseFont /DejaVuSans /Encoding /WinAnsiEncoding /FontDescriptor 6 0 R >>",
+                "<< /Type /FontDescriptor /FontName /DejaVuSans /Flags 32 /FontBBox [-1021 -463 1793 1232] /ItalicAngle 0 /Ascent 928 /Descent -236 /CapHeight 729 /StemV 80 /FontFile2 7 0 R >>",
+                "<< /Length " + program.Length + " /Length1 " + program.Length + " >>\nstream\n" + program + "\nendstream").Pages[0];
+
+            Bitmap bitmap = Draw(page);
+            Assert.True(DarkPixels(bitmap, new Rectangle(0, 35, 200, 30)) > 100);
+            // DejaVu Sans' wider letters run to x = 69; Helvetica, which replaces a font that fails
+            // to load, ends at 63.
+            Assert.True(DarkPixels(bitmap, new Rectangle(66, 35, 10, 30)) > 0);
+            Assert.Contains("Hello", PageText(page));
+        }
+    }
+}
