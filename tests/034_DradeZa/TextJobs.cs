@@ -162,5 +162,18 @@ namespace Mirilix.Tests.Engine
             Assert.True(DarkPixels(bitmap, new Rectangle(66, 35, 10, 30)) > 0);
             Assert.Contains("Hello", PageText(page));
         }
+
+        [Fact]
+        public void ANonEmbeddedFontThatMatchesNoInstalledFontDrawsWithTheFallback()
+        {
+            // No name or metrics to match: the font falls to the multiple master substitute, which
+            // is not embedded here, and the catalog puts Helvetica in its place.
+            Page page = OpenPage("BT /F1 24 Tf 10 40 Td (Hello) Tj ET", "/F1 5 0 R",
+                "<< /Type /Font /Subtype /TrueType /BaseFont /Qwxyz /Encoding /WinAnsiEncoding /FontDescriptor 6 0 R >>",
+                "<< /Type /FontDescriptor /FontName /Qwxyz /Flags 32 /FontBBox [0 0 0 0] /ItalicAngle 0 /Ascent 0 /Descent 0 /CapHeight 0 /StemV 80 >>").Pages[0];
+
+            Assert.True(DarkPixels(Draw(page), new Rectangle(0, 35, 200, 30)) > 100);
+            Assert.Contains("Hello", PageText(page));
+        }
     }
 }
