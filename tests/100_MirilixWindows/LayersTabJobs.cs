@@ -1,6 +1,5 @@
 extern alias revu100;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -47,7 +46,8 @@ namespace Mirilix.Tests.Part100
 
         /// <summary>
         /// The layers tab's Delete opens the delete dialog on the selected layers' orders; its OK
-        /// takes the layer out of the document and leaves the other layer.
+        /// takes the layer out of the document, leaves the other layer and refreshes the document
+        /// (every framework tab reloads).
         /// </summary>
         [Fact]
         public void DeleteOnTheSelectedLayerTakesItOutOfTheDocument()
@@ -65,13 +65,25 @@ namespace Mirilix.Tests.Part100
             DockTab tab = extender.Create();
             tab.Initialize("Layers", "Layers", extender);
             TLNode walls = extender.DockTabLayers.TLView.Nodes.First(n => (n.Tag as OCOrder)?.OCGroup?.Name == "Walls");
+            extender.DockTabLayers.TLView.UpdateSelectedNode(walls, false);
 
-            using (var dialog = new DialogDeleteLayer())
+            bool accepted = false;
+            using (var accept = new Timer { Interval = 50 })
             {
-                Assert.True(dialog.SetParameters(new HashSet<OCOrder>(((OCOrder)walls.Tag).GetOCOrders())));
-                dialog.Shown += (s, e) => ((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
-                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                accept.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.OfType<DialogDeleteLayer>().FirstOrDefault(f => f.Visible);
+                    if (dialog == null)
+                        return;
+                    accept.Stop();
+                    accepted = true;
+                    ((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
+                };
+                accept.Start();
+                Internals.Call(extender, "OnLayerDelete", null, EventArgs.Empty);
             }
+
+            Assert.True(accepted);
 
             Assert.Equal(new[] { "Doors" }, ctx.Document.DocCatalog.OCProperties.GetOCGroups().Select(g => g.Name));
         }

@@ -7,9 +7,7 @@ using Xunit;
 namespace Mirilix.Tests.FrameworkHB
 {
     // Jobs of Mirilix.Framework (136) brought in by task HB: the non-client hook's hit-test passthrough and the
-    // markup-name read that the RebuildMarkup script command rests on. (The numeric column panel and the formula
-    // auto-complete drop-down also compile now, but creating them needs AColumnPanel.resources and
-    // Mirilix.Properties.Resources, which are not written yet.)
+    // markup-name read that the RebuildMarkup script command rests on.
     public class HBFrameworkTests
     {
         public HBFrameworkTests() { Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true); }

@@ -211,11 +211,17 @@ namespace Mirilix.Tests.Framework
 
         private DocumentContext m_oActive;
 
+        // Closes the documents the tests opened; the framework's temp document (made once at start, whose
+        // catalog the markups tab falls back on) stays open, as in the program.
         public void Unload()
         {
             m_oLoaded = null;
             m_oActive = null;
-            Redline.Core.Documents.CloseAll(false, false);
+            foreach (Document doc in Redline.Core.Documents.GetActiveAndInactiveDocuments())
+            {
+                if (doc != Redline.Core.TempDocument)
+                    Redline.Core.Documents.Close(doc, false, false);
+            }
         }
     }
 }
