@@ -108,6 +108,16 @@ namespace Mirilix.Windows
             return tab;
         }
 
+        protected override DockTab Load3DModelTree(string pKey, string pText)
+        {
+            // The 3D model tree tab takes the program's extender: its view edit buttons unlocked
+            // and the views reordered by dragging in the manage-views list.
+            DockTabModel3DTreeEx extender = new DockTabModel3DTreeEx();
+            DockTab tab = extender.Create();
+            tab.Initialize(pKey, pText, extender);
+            return tab;
+        }
+
         protected virtual DockTab LoadFileManager(string pKey, string pText)
         {
             DockTab tab = new DockTabFileManager();
