@@ -41,11 +41,12 @@ namespace Mirilix.Tests.Redline
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R 7 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R 7 0 R 8 0 R] >>",
                 "<< /Type /Annot /Subtype /StrikeOut /Rect [10 10 110 30] /QuadPoints [10 30 110 30 10 10 110 10] /Subj (Cross-Out) /T (J. Smith) /Contents (drop this) /C [1 0 0] /CA 0.5 >>",
                 "<< /Type /Annot /Subtype /Caret /Rect [150 10 170 30] /Subj (Inserted Text) /T (A. Jones) /C [0 0 1] /CA 0.75 >>",
                 "<< /Type /Annot /Subtype /Text /Rect [200 100 220 120] /Name /Key /Subj (Note) /T (A. Jones) /Contents (see sheet 4) /C [1 1 0] /CA 0.6 >>",
                 "<< /Type /Annot /Subtype /Line /Rect [150 190 250 210] /L [150 200 250 200] /Subj (Line) /T (A. Jones) /C [0 0 1] /CA 0.8 /BS << /W 2 >> >>",
+                "<< /Type /Annot /Subtype /Ink /Rect [20 200 120 280] /InkList [[20 200 60 240] [80 240 120 280]] /Subj (Pen) /T (A. Jones) /C [0 1 0] /CA 0.9 /BS << /W 3 >> >>",
             }));
             m_oHost.Activate(ctx);
             ctx.ActivePageIndex = 0;
@@ -180,6 +181,28 @@ namespace Mirilix.Tests.Redline
                 Redline.Core.ActiveDocumentContext.ProcessMultiSelectAnnotation(caret);
                 panel.RefreshDisplay();
                 Assert.False(Find<TextBox>(panel, "textBoxSubject").Enabled);
+            }
+        }
+
+        /// <summary>
+        /// The ink panel (the properties tab's panel for pen drawings) shows a drawing's width and
+        /// opacity, offers to break a drawing of two strokes apart and writes a changed width back.
+        /// </summary>
+        [Fact]
+        public void TheInkPanelShowsADrawingsWidthAndWritesAChangedOne()
+        {
+            AnnotationInk ink = LoadPage().Annotations.OfType<AnnotationInk>().Single();
+
+            using (AnnotationInkPropertyPanel panel = Show<AnnotationInkPropertyPanel>(ink))
+            {
+                Assert.Equal(3m, Find<NumericUpDown>(panel, "numericUpDownThickness").Value);
+                Assert.Equal(90m, Find<NumericUpDown>(panel, "numericUpDownOpacity").Value);
+                Assert.True(Find<Button>(panel, "buttonBreakApart").Enabled);
+
+                Find<NumericUpDown>(panel, "numericUpDownThickness").Value = 5m;
+
+                Assert.Equal(5f, ink.BorderWidth);
+                Assert.Equal(0.9f, ink.Opacity, 3);
             }
         }
 

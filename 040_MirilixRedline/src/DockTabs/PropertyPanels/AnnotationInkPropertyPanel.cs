@@ -213,8 +213,8 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 			// 
 			this.collapsePanelOptions.Controls.Add(this.buttonBreakApart);
 			resources.ApplyResources(this.collapsePanelOptions, "collapsePanelOptions");
-			this.collapsePanelOptions.Controls.SetChildIndex(this.buttonAddToMyTools, 0);
-			this.collapsePanelOptions.Controls.SetChildIndex(this.buttonSetAsDefault, 0);
+			this.panelGeneralLower.Controls.SetChildIndex(this.buttonAddToMyTools, 0);
+			this.panelGeneralLower.Controls.SetChildIndex(this.buttonSetAsDefault, 0);
 			this.collapsePanelOptions.Controls.SetChildIndex(this.buttonBreakApart, 0);
 			// 
 			// collapsePanelLayout

@@ -171,11 +171,12 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
         /// <summary>
         /// Writes the panel to every selected markup in one undoable step of its document; with
         /// pFocusCanvas the focus then goes back to the document canvas, unless focus stealing is
-        /// prevented.
+        /// prevented. Nothing is written before the panel is created, so the control values that its
+        /// constructors set do not reach the markup selected when it is made.
         /// </summary>
         protected void UpdateAnnotation(bool pFocusCanvas)
         {
-            if (m_bLoading)
+            if (m_bLoading || !Created)
                 return;
 
             foreach (Annotation oAnnot in ActiveAnnotations)
