@@ -110,7 +110,36 @@ namespace Mirilix.Tests.Framework
         public string LogFileName => Path.Combine(Path.GetTempPath(), "t136-framework.log");
         public int[] ProductCodes => new[] { 370, 505, 204, 400, 170 };
         public IWin32Window ParentWindow => this;
-        public IMainThreadInvoker GetInvoker() { return new WinMainThreadInvoker(this); }
+        public IMainThreadInvoker GetInvoker() { return new HostInvoker(this); }
+
+        // The tests drive the host one at a time from the thread that runs each test, which is not
+        // always the thread that made the host's window; that thread pumps no messages once its own
+        // test is over, so a call handed to it would wait for ever. Calls the framework makes through
+        // the invoker run on the calling thread then, as they do on the window's own thread.
+        private class HostInvoker : IMainThreadInvoker
+        {
+            private readonly Control m_oWindow;
+            private readonly WinMainThreadInvoker m_oInvoker;
+
+            public HostInvoker(Control pWindow)
+            {
+                m_oWindow = pWindow;
+                m_oInvoker = new WinMainThreadInvoker(pWindow);
+            }
+
+            public void BeginInvoke(Action pAction) { m_oInvoker.BeginInvoke(pAction); }
+            public void BeginInvoke(Delegate pDelegate, params object[] pArgs) { m_oInvoker.BeginInvoke(pDelegate, pArgs); }
+            public void Invoke(Action pAction) { Invoke((Delegate)pAction); }
+            public T Invoke<T>(Func<T> pFunc) { return (T)Invoke((Delegate)pFunc); }
+
+            public object Invoke(Delegate pDelegate, params object[] pArgs)
+            {
+                return m_oWindow.InvokeRequired ? pDelegate.DynamicInvoke(pArgs) : m_oInvoker.Invoke(pDelegate, pArgs);
+            }
+
+            public bool InvokeRequired => false;
+            public bool CanInvoke => m_oInvoker.CanInvoke;
+        }
         public IFactory CreateFactory() { return new WinFactoryBase(); }
         public IDocComponentFactory CreateDocComponentFactory() { return new DefaultDocComponentFactory(); }
         public void OnInitialize() { }
