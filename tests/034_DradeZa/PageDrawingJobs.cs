@@ -70,11 +70,10 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());
         }
 
-        [Fact]
-        public void APageIsDrawnWithItsImages()
+        // A 200x100 page whose content draws a red 2x2 RGB image (FlateDecode) under pContent's cm.
+        private Page OpenImagePage(string pContent)
         {
-            // A red 2x2 RGB image (FlateDecode) drawn over 40x40 points at (140, 30).
-            string content = "q 40 0 0 40 140 30 cm /Im1 Do Q";
+            string content = "q " + pContent + " cm /Im1 Do Q";
             string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
@@ -86,11 +85,31 @@ namespace Mirilix.Tests.Engine
             });
             Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            return doc.Pages[0];
+        }
 
-            Bitmap bitmap = DrawOnSurface(200, 100, g => doc.Pages[0].Draw(g, -1, 1f, 1f, true, false));
+        [Fact]
+        public void APageIsDrawnWithItsImages()
+        {
+            // The image drawn over 40x40 points at (140, 30).
+            Page page = OpenImagePage("40 0 0 40 140 30");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
 
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+        }
+
+        [Fact]
+        public void AnImageIsDrawnOnlyWhereItIsPlaced()
+        {
+            // The image covers the page's right half: the left half stays white.
+            Page page = OpenImagePage("100 0 0 100 100 0");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(150, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
         }
 
         [Fact]

@@ -244,6 +244,27 @@ namespace Mirilix
             }
         }
 
+        /// <summary>
+        /// Locks a sub-rectangle of the bitmap through a lock from the corner (0, 0), with Scan0
+        /// moved on to the rectangle's top-left pixel, as libgdiplus misplaces a sub-rectangle lock
+        /// in the bitmap's own pixel format. Released with UnlockBitsAt and the same rectangle.
+        /// </summary>
+        public static System.Drawing.Imaging.BitmapData LockBitsAt(this Bitmap bmp, Rectangle rect, System.Drawing.Imaging.ImageLockMode mode, ProjectedPixelFormat format)
+        {
+            var data = bmp.LockBits(new Rectangle(0, 0, rect.Right, rect.Bottom), mode, format);
+            data.Scan0 += rect.Y * data.Stride + rect.X * Image.GetPixelFormatSize(format) / 8;
+            return data;
+        }
+
+        /// <summary>
+        /// Puts Scan0 of a LockBitsAt lock back at the corner and unlocks the bitmap.
+        /// </summary>
+        public static void UnlockBitsAt(this Bitmap bmp, System.Drawing.Imaging.BitmapData data, Rectangle rect)
+        {
+            data.Scan0 -= rect.Y * data.Stride + rect.X * Image.GetPixelFormatSize(data.PixelFormat) / 8;
+            bmp.UnlockBits(data);
+        }
+
         #region PDFGraphics.Rendering.PDFBitmap Extensions
 
         /// <summary>

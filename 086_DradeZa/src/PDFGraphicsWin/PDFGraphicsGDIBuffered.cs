@@ -1841,7 +1841,7 @@ namespace DradeZa.PDFGraphicsWin
                 byte[] lSMaskData = m_oCurrentGraphicsState.SMaskData;
                 Rectangle lRectGDI = pBlendRect.ToGDI();
                 lForegroundData =
-                    m_oForeground.LockBits(lRectGDI, ImageLockMode.ReadWrite,
+                    m_oForeground.LockBitsAt(lRectGDI, ImageLockMode.ReadWrite,
                                            PixelFormat.Format32bppPArgb);
                 lBackgroundData =
                     m_oBackground.LockBits(lRectGDI, ImageLockMode.ReadWrite,
@@ -1914,7 +1914,7 @@ namespace DradeZa.PDFGraphicsWin
             finally
             {
                 if (lForegroundData != null)
-                    m_oForeground.UnlockBits(lForegroundData);
+                    m_oForeground.UnlockBitsAt(lForegroundData, pBlendRect.ToGDI());
                 if (lBackgroundData != null)
                     m_oBackground.UnlockBits(lBackgroundData);
                 lForegroundData = null;

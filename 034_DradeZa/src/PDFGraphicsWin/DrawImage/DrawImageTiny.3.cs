@@ -170,12 +170,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             try
             {
-                // Only the clipped area is locked, so pixel (0,0) of oDataDest is the top-left
+                // The clipped area is locked, so pixel (0,0) of oDataDest is the top-left
                 // corner of pIntercestRect, not of the bitmap. The loops must offset by that
                 // rectangle and step rows by iDestStride. The lock always uses 32bpp ARGB,
                 // whatever the source image format is, so every loop writes four bytes per
                 // destination pixel.
-                oDataDest = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBits(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                oDataDest = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBitsAt(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                 iDestStride = oDataDest.Stride;
 
                 switch (pOrthogonalEnum)
@@ -644,7 +644,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // background bitmap would stay locked.
                 if (oDataDest != null)
                 {
-                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBits(oDataDest);
+                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBitsAt(oDataDest, pIntercestRect.ToGDI());
                     oDataDest = null;
                 }
             }

@@ -111,11 +111,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             try
             {
                 // LockBits runs inside the try, so if it throws, _DstData stays null and the
-                // finally block does not call UnlockBits. Only the section in pIntercestRect is
+                // finally block does not call UnlockBits. The section in pIntercestRect is
                 // locked. The loops always see 32 bits per pixel whatever the bitmap's own format,
                 // because GDI+ converts on lock and writes the data back on unlock in ReadWrite
                 // mode.
-                _DstData = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBits(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                _DstData = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBitsAt(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                 // Rows of the locked data are Stride bytes apart, and every loop steps from row to
                 // row by this value.
                 _Stride = _DstData.Stride;
@@ -838,7 +838,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // Unlock bitmap.
                 if (_DstData != null)
                 {
-                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBits(_DstData);
+                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBitsAt(_DstData, pIntercestRect.ToGDI());
                     // After UnlockBits, the locked data no longer points at the bitmap, so the
                     // reference is dropped.
                     _DstData = null;

@@ -68,7 +68,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // Rows of bgmapData start at the intersection's top-left, so the loops address row
                 // y as Scan0 + y * stride rather than in page coordinates. The rectangle must lie
                 // inside the background bitmap for LockBits to succeed.
-                bgmapData = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBits(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                bgmapData = (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.LockBitsAt(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                 iIntercesRectStride = bgmapData.Stride;
 
                 // Orientation values not listed here draw nothing, but the region is still
@@ -282,7 +282,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // background bitmap is never left locked.
                 if (bgmapData != null)
                 {
-                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBits(bgmapData);
+                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBitsAt(bgmapData, pIntercestRect.ToGDI());
                     bgmapData = null;
                 }
             }

@@ -150,10 +150,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // type gives null and fails on the line that locks the bitmap.
                 PDFGraphicsGDIBuffered loPDFGraphicsGDIBuffered = pPDFGraphics as PDFGraphicsGDIBuffered;
 
-                // Only the intersect rectangle is locked, so row i and column j are relative to
+                // The intersect rectangle is locked, so row i and column j are relative to
                 // its corner. UnlockBits in finally releases the lock even when an exception is
                 // thrown.
-                loBitmapData = loPDFGraphicsGDIBuffered.BackgroundBitmap.LockBits(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+                loBitmapData = loPDFGraphicsGDIBuffered.BackgroundBitmap.LockBitsAt(pIntercestRect.ToGDI(), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
                 loBitmapStride = loBitmapData.Stride;
 
                 // The opacity and dimming are applied to m_iColor before the colour type is
@@ -289,7 +289,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 if (loBitmapData != null)
                 {
-                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBits(loBitmapData);
+                    (pPDFGraphics as PDFGraphicsGDIBuffered).BackgroundBitmap.UnlockBitsAt(loBitmapData, pIntercestRect.ToGDI());
                 }
             }
         }
