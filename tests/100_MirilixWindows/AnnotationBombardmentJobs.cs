@@ -87,7 +87,8 @@ namespace Mirilix.Tests.Part100
             try
             {
                 typeof(AnnotationBombardmentViewModel).GetMethod("StartBombardmentProcess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewModel, null);
-                // The window thread's messages are pumped until the run has written its report.
+                // The window thread's messages are pumped until the run has written its report
+                // (the file stands, empty, until the report's writer is closed).
                 var watch = Stopwatch.StartNew();
                 do
                 {
@@ -95,7 +96,7 @@ namespace Mirilix.Tests.Part100
                     Thread.Sleep(10);
                     written = Directory.GetFiles(logFolder, "AnnotationBombardment *").Except(before).ToArray();
                 }
-                while (!written.Any(f => f.EndsWith(" Report.log")) && watch.Elapsed < TimeSpan.FromSeconds(120));
+                while (!written.Any(f => f.EndsWith(" Report.log") && ReadShared(f).Contains(" steps, ")) && watch.Elapsed < TimeSpan.FromSeconds(120));
             }
             finally
             {
@@ -124,6 +125,12 @@ namespace Mirilix.Tests.Part100
                 File.Delete(steps);
                 File.Delete(report);
             }
+        }
+
+        private static string ReadShared(string path)
+        {
+            using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                return reader.ReadToEnd();
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using DradeZa;
 using DradeZa.Dependencies;
@@ -66,6 +68,48 @@ namespace Mirilix.Tests.WindowsPDF
                 Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), saved.GetPixel(30, 75).ToArgb());   // the red rectangle (y 10..40 from the bottom)
                 Assert.Equal(Color.White.ToArgb(), saved.GetPixel(150, 50).ToArgb());
             }
+        }
+
+        // An image the engine hands over as bytes keeps its pixels after a collection: GDI+ holds
+        // the address of the bitmap's copy, so the copy must not move.
+        [Fact]
+        public void AnImageMadeFromBytesKeepsItsPixelsAfterACollection()
+        {
+            Factory.Create(new WinFactoryBase());
+            using (IPDFBitmap bitmap = RedImage())
+            {
+                List<byte[]> churn = CollectAndAllocate();
+                Assert.True(bitmap.IsSolidColor(out BBColor colour));
+                Assert.Equal(BBColor.FromArgb(255, 255, 0, 0).ToArgb(), colour.ToArgb());
+                GC.KeepAlive(churn);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static List<byte[]> CollectAndAllocate()
+        {
+            GC.Collect();
+            var blocks = new List<byte[]>();
+            for (int i = 0; i < 20000; i++)
+            {
+                byte[] block = new byte[400];
+                for (int j = 0; j < block.Length; j++)
+                    block[j] = 0x11;
+                blocks.Add(block);
+            }
+            return blocks;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static IPDFBitmap RedImage()
+        {
+            byte[] pixels = new byte[10 * 10 * 4];
+            for (int i = 0; i < pixels.Length; i += 4)
+            {
+                pixels[i + 2] = 255;
+                pixels[i + 3] = 255;
+            }
+            return Factory.Worker.CreatePDFBitmap(10, 10, PDFPixelFormat.Format32bppArgb, pixels, null);
         }
     }
 }

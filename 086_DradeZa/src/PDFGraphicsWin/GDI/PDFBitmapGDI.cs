@@ -307,14 +307,16 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     /// A second LockBits before UnlockBits throws. The whole bitmap is locked read-write in its own
     /// format.
     /// </summary>
-    public nint LockBits()
+    public nint LockBits() => LockBits(ImageLockMode.ReadWrite);
+
+    private nint LockBits(ImageLockMode pMode)
     {
         if (m_oLockedBitmapData != null)
             throw new InvalidOperationException("PDFImageGDI is already locked!");
 
         m_oLockedBitmapData = m_oBitmap.LockBits(
             new System.Drawing.Rectangle(0, 0, Width, Height),
-            ImageLockMode.ReadWrite,
+            pMode,
             ConvertFormat(m_ePDFPixelFormat));
 
         return m_oLockedBitmapData.Scan0;
@@ -335,7 +337,9 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     {
         try
         {
-            var ptr     = LockBits();
+            // Read only: the bytes are only copied out, and a writable lock of a 24 bpp bitmap
+            // over m_oData is written back past the buffer's end by libgdiplus.
+            var ptr     = LockBits(ImageLockMode.ReadOnly);
             // Sized by the computed Stride, e.g. Height 3 and Stride 12 give 36 bytes. The single
             // copy relies on locked rows lying Stride bytes apart.
             var arrSize = Height * Stride;

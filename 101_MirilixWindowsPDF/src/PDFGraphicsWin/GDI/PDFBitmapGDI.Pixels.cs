@@ -32,8 +32,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    m_iHeight = pBitmap.Height;
    m_iStride = pBitmap.Stride;
    m_ePDFPixelFormat = pBitmap.PDFPixelFormat;
-   m_PixelData = null;
    old.Dispose();
+   if (m_PixelHandle.IsAllocated) {
+    m_PixelHandle.Free();
+   }
+   m_PixelData = null;
   }
 
   private T Change<T>(Func<PDFBitmap, T> pOperation) {

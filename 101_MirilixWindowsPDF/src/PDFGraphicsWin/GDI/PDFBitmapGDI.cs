@@ -7,6 +7,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   private System.Drawing.Bitmap m_Bitmap;
   private System.Drawing.Imaging.BitmapData m_BitmapData;
   private byte[] m_PixelData;
+  private System.Runtime.InteropServices.GCHandle m_PixelHandle;
   /// <summary>
   /// Converts each palette entry to a packed ARGB int at the same index. An empty palette gives an
   /// empty array.
@@ -66,15 +67,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    this.m_BitmapData = null;
    this.m_Bitmap = pBmp;
   }
-  public unsafe PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, int[] pPaletteEntries = null) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pWidth, pHeight, pPixelFormat, 1f) {
+  public PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, int[] pPaletteEntries = null) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pWidth, pHeight, pPixelFormat, 1f) {
    this.m_BitmapData = null;
    // The input array is cloned so later changes by the caller do not reach the bitmap. The clone
-   // is kept in a field so it stays referenced. Rows are read with the base-class stride, so pData
-   // must be laid out with that stride.
+   // is kept in a field and pinned until Dispose, as GDI+ keeps its address. Rows are read with
+   // the base-class stride, so pData must be laid out with that stride.
    this.m_PixelData = (byte[])pData.Clone();
-   fixed (byte* ptr = m_PixelData) {
-    this.m_Bitmap = new System.Drawing.Bitmap(pWidth, pHeight, this.m_iStride, ToGDIPixelFormat(pPixelFormat), (System.IntPtr)(void*)ptr);
-   }
+   this.m_PixelHandle = System.Runtime.InteropServices.GCHandle.Alloc(this.m_PixelData, System.Runtime.InteropServices.GCHandleType.Pinned);
+   this.m_Bitmap = new System.Drawing.Bitmap(pWidth, pHeight, this.m_iStride, ToGDIPixelFormat(pPixelFormat), this.m_PixelHandle.AddrOfPinnedObject());
    switch (this.m_ePDFPixelFormat)
    {
     default:
@@ -106,6 +106,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   public override void Dispose() {
    if (this.m_Bitmap != null) {
     this.m_Bitmap.Dispose();
+   }
+   if (this.m_PixelHandle.IsAllocated) {
+    this.m_PixelHandle.Free();
    }
    this.m_PixelData = null;
    this.m_Bitmap = null;
@@ -225,10 +228,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// bitmap is locked read/write in its own pixel format.
   /// </summary>
   public override System.IntPtr LockBits() {
+   return this.LockBits(System.Drawing.Imaging.ImageLockMode.ReadWrite);
+  }
+  private System.IntPtr LockBits(System.Drawing.Imaging.ImageLockMode pMode) {
    if (this.m_BitmapData != null) {
     throw new System.InvalidOperationException("PDFImageGDI is already locked!");
    }
-   this.m_BitmapData = this.m_Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, this.m_iWidth, this.m_iHeight), System.Drawing.Imaging.ImageLockMode.ReadWrite, ToGDIPixelFormat(this.m_ePDFPixelFormat));
+   this.m_BitmapData = this.m_Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, this.m_iWidth, this.m_iHeight), pMode, ToGDIPixelFormat(this.m_ePDFPixelFormat));
    return this.m_BitmapData.Scan0;
   }
   /// <summary>
@@ -247,7 +253,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// </summary>
   public override byte[] LockBitsByteArr() {
    try {
-    System.IntPtr scan0 = this.LockBits();
+    // Read only: the bytes are only copied out, and a writable lock of a 24 bpp bitmap over the
+    // caller's memory is written back past its end by libgdiplus.
+    System.IntPtr scan0 = this.LockBits(System.Drawing.Imaging.ImageLockMode.ReadOnly);
     int length = this.m_iHeight * this.m_iStride;
     byte[] data = new byte[length];
     System.Runtime.InteropServices.Marshal.Copy(scan0, data, 0, length);
@@ -269,7 +277,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
     throw new System.InvalidOperationException("PDFImageGDI is already locked!");
    }
    try {
-    this.m_BitmapData = this.m_Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, this.m_iWidth, this.m_iHeight), System.Drawing.Imaging.ImageLockMode.ReadWrite, ToGDIPixelFormat(pPDFPixelFormat));
+    this.m_BitmapData = this.m_Bitmap.LockBits(new System.Drawing.Rectangle(0, 0, this.m_iWidth, this.m_iHeight), System.Drawing.Imaging.ImageLockMode.ReadOnly, ToGDIPixelFormat(pPDFPixelFormat));
     int length = this.m_iHeight * this.m_BitmapData.Stride;
     byte[] data = new byte[length];
     System.Runtime.InteropServices.Marshal.Copy(this.m_BitmapData.Scan0, data, 0, length);
