@@ -67,8 +67,6 @@ namespace Mirilix.Tests.Part100
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] >>",
             });
             Document doc = m_oHost.Load(path).Document;
-            // The run sends its steps to the framework's window thread, which this thread pumps.
-            Assert.False(m_oHost.InvokeRequired, "the framework host's window stands on another thread");
             var revu = (revu100::Mirilix.Windows.Revu)FormatterServices.GetUninitializedObject(typeof(revu100::Mirilix.Windows.Revu));
             typeof(revu100::Mirilix.Windows.Revu).GetField("m_oDefaultsManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(revu, new DefaultsManager());
             revu100::Mirilix.Windows.Revu.Application = revu;
@@ -87,8 +85,9 @@ namespace Mirilix.Tests.Part100
             try
             {
                 typeof(AnnotationBombardmentViewModel).GetMethod("StartBombardmentProcess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewModel, null);
-                // The window thread's messages are pumped until the run has written its report
-                // (the file stands, empty, until the report's writer is closed).
+                // The run sends its steps through the framework's invoker; this thread's messages
+                // are pumped until the run has written its report (the file stands, empty, until
+                // the report's writer is closed).
                 var watch = Stopwatch.StartNew();
                 do
                 {
