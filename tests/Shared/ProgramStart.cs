@@ -9,6 +9,13 @@ namespace Mirilix.Tests
         [ModuleInitializer]
         internal static void CreateUtilitiesFactory()
         {
+            // Mono's Windows Forms posts the quit of an Application.Exit made outside a message loop to the thread
+            // it started on, whichever thread exits; the next message box or dialog there ends at once, unseen.
+            // Started on a thread of its own, it leaves the quits of the programs' exits that tests drive where no
+            // test runs (the tests run on pool threads, the one that runs this among them).
+            var forms = new System.Threading.Thread(() => System.Windows.Forms.Application.DoEvents());
+            forms.Start();
+            forms.Join();
             Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
         }
     }
