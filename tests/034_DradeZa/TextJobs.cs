@@ -16,8 +16,8 @@ using Xunit;
 namespace Mirilix.Tests.Engine
 {
     // Page text through the engine: the standard 14 fonts (the Type 1 programs embedded under the
-    // engine's resource names), an embedded TrueType font, DeviceCMYK colour, free text markups and
-    // redaction of text.
+    // engine's resource names), an embedded TrueType font, an embedded Type 1 font with a ToUnicode
+    // CMap (and pdfTeX's libtasn1.pdf), DeviceCMYK colour, free text markups and redaction of text.
     public class TextJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "text-" + Guid.NewGuid().ToString("N"));
@@ -67,9 +67,9 @@ namespace Mirilix.Tests.Engine
                 "/F1 5 0 R /F2 6 0 R", HelveticaFont, TimesFont);
         }
 
-        private static Bitmap Draw(Page pPage, bool pAnnotations = false)
+        private static Bitmap Draw(Page pPage, bool pAnnotations = false, int pWidth = 200, int pHeight = 100)
         {
-            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(pWidth, pHeight);
             using (APDFGraphics g = APDFGraphics.FromImage(surface))
             {
                 Assert.True(pPage.Draw(g, -1, 1f, 1f, pAnnotations, false));
@@ -161,6 +161,57 @@ namespace Mirilix.Tests.Engine
             // to load, ends at 63.
             Assert.True(DarkPixels(bitmap, new Rectangle(66, 35, 10, 30)) > 0);
             Assert.Contains("Hello", PageText(page));
+        }
+
+        [Fact]
+        public void AWordInAnEmbeddedType1FontWithAToUnicodeCMapDrawsAndReadsBack()
+        {
+            // Nimbus Sans (fonts-urw-base35) as the page's FontFile, with a ToUnicode CMap as pdfTeX
+            // writes them.
+            var latin1 = System.Text.Encoding.GetEncoding("iso-8859-1");
+            string program = latin1.GetString(File.ReadAllBytes("/usr/share/fonts/type1/urw-base35/NimbusSans-Regular.t1"));
+            int clear = program.IndexOf("currentfile eexec") + 18;
+            string cmap = "/CIDInit /ProcSet findresource begin 12 dict begin begincmap /CMapName /TeX-T1-0 def /CMapType 2 def "
+                + "1 begincodespacerange <00> <FF> endcodespacerange 2 beginbfrange <48> <48> <0048> <65> <6F> <0065> endbfrange "
+                + "endcmap CMapName currentdict /CMap defineresource pop end end";
+            Page page = OpenPage("BT /F1 24 Tf 10 40 Td [(Hel)-10(lo)] TJ ET", "/F1 5 0 R",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /NimbusSans-Regular /FirstChar 72 /LastChar 111 /Widths [722 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 556 0 0 0 0 0 0 222 0 0 556] "
+                    + "/Encoding << /Type /Encoding /Differences [72 /H 101 /e 108 /l 111 /o] >> /FontDescriptor 6 0 R /ToUnicode 8 0 R >>",
+                "<< /Type /FontDescriptor /FontName /NimbusSans-Regular /Flags 4 /FontBBox [-210 -299 1032 1075] /ItalicAngle 0 /Ascent 1075 /Descent -299 /CapHeight 729 /StemV 80 /FontFile 7 0 R >>",
+                "<< /Length " + program.Length + " /Length1 " + clear + " /Length2 " + (program.Length - clear) + " /Length3 0 >>\nstream\n" + program + "\nendstream",
+                "<< /Length " + cmap.Length + " >>\nstream\n" + cmap + "\nendstream").Pages[0];
+
+            Assert.True(DarkPixels(Draw(page), new Rectangle(0, 35, 200, 30)) > 100);
+            Assert.Contains("Hello", PageText(page));
+        }
+
+        // libtasn1.pdf's first page (pdfTeX: object streams, Type 1 subset fonts with ToUnicode CMaps).
+        private Page OpenLibtasn1()
+        {
+            string path = Path.Combine(m_sDir, "libtasn1.pdf");
+            using (Stream pdf = typeof(TextJobs).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
+            using (FileStream file = File.Create(path))
+            {
+                pdf.CopyTo(file);
+            }
+            return Open(path).Pages[0];
+        }
+
+        // Its title and authors read back.
+        [Fact]
+        public void ThePdfTeXFilesFirstPageReadsBack()
+        {
+            string text = PageText(OpenLibtasn1());
+            Assert.Contains("Libtasn1", text);
+            Assert.Contains("Josefsson", text);
+        }
+
+        // Its title draws at scale 1.
+        [Fact]
+        public void ThePdfTeXFilesTitleDrawsDark()
+        {
+            Bitmap bitmap = Draw(OpenLibtasn1(), false, 612, 792);
+            Assert.True(DarkPixels(bitmap, new Rectangle(85, 210, 100, 25)) > 100);    // "Libtasn1"
         }
 
         [Fact]

@@ -331,8 +331,8 @@ namespace Mirilix.PostScript
                 var stream = pProvider.LoadCMap(pName);
                 var pDict = LoadCmap(pProvider, stream, pName);
                 // The stream is not closed when loading throws; the in-progress name is still
-                // released by the finally block.
-                pProvider.CloseStream(stream);
+                // released by the finally block. A CMap the provider does not have comes as null.
+                if (stream != null) pProvider.CloseStream(stream);
 
                 return pDict;
             }

@@ -106,9 +106,9 @@ namespace DradeZa.Dependencies
                     if (dirExists == false)
                         Directory.CreateDirectory(CMAP_LOCATION);
 
-                    var memStream = new MemoryStream(DradeZa.Properties.Resources.CMap);
                     try
                     {
+                        var memStream = new MemoryStream(DradeZa.Properties.Resources.CMap);
                         var inputStream = new ZipInputStream(memStream);
                         ZipEntry entry;
                         while ((entry = inputStream.GetNextEntry()) != null)
@@ -159,8 +159,9 @@ namespace DradeZa.Dependencies
                     }
                     catch (Exception ex)
                     {
-                        // A failed unpack returns false, but files already written stay. A partly
-                        // filled folder is not empty, so later calls treat it as deployed.
+                        // A missing archive or a failed unpack returns false, but files already
+                        // written stay. A partly filled folder is not empty, so later calls treat
+                        // it as deployed.
                         PDFUtil.Report.ErrSilent(ex);
                         return false;
                     }
