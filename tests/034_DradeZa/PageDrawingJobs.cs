@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using DradeZa;
+using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -110,6 +111,54 @@ namespace Mirilix.Tests.Engine
 
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(150, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        // A 200x100 page with the given content and resources.
+        private Page OpenPage(string pContent, string pResources)
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "page.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources " + pResources + " >>",
+                "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
+            });
+            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            return doc.Pages[0];
+        }
+
+        [Fact]
+        public void AHighlightOverAWordDrawsYellowAndLeavesTheWordDark()
+        {
+            // "Hello" in Helvetica 24 from x 20; the highlight covers it and reaches on to x 90.
+            Page page = OpenPage("BT /F1 24 Tf 20 60 Td (Hello) Tj ET",
+                "<< /Font << /F1 << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> >> >>");
+            page.Annotations.Add(AnnotationTypeEnu.Highlight, "<< /Subtype /Highlight /Rect [15 50 90 85] /QuadPoints [15 85 90 85 15 50 90 50] /C [1 1 0] >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 255, 0).ToArgb(), bitmap.GetPixel(85, 30).ToArgb());   // beside the word
+            int dark = 0;
+            for (int x = 20; x < 75; x++)
+                for (int y = 20; y < 42; y++)
+                    if (bitmap.GetPixel(x, y).GetBrightness() < 0.3f)
+                        dark++;
+            Assert.True(dark > 100, dark.ToString());    // the word under it
+        }
+
+        [Fact]
+        public void AMultiplyFillOverAnotherColourDrawsTheirProduct()
+        {
+            // Cyan from x 10 to 110, then yellow multiplied over x 60 to 160: green where they overlap.
+            Page page = OpenPage("0 1 1 rg 10 10 100 80 re f /GS1 gs 1 1 0 rg 60 10 100 80 re f",
+                "<< /ExtGState << /GS1 << /BM /Multiply >> >> >>");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 0, 255, 255).ToArgb(), bitmap.GetPixel(35, 50).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 0, 255, 0).ToArgb(), bitmap.GetPixel(85, 50).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 255, 0).ToArgb(), bitmap.GetPixel(135, 50).ToArgb());
         }
 
         [Fact]

@@ -1746,9 +1746,11 @@ namespace DradeZa.PDFGraphicsWin
                     = new Bitmap(m_oBackground.Width, m_oBackground.Height,
                                  PixelFormat.Format32bppPArgb);
                 // Matching the resolution keeps DPI-dependent sizes, such as point-sized fonts and
-                // images drawn at their own resolution, the same size on both buffers.
-                m_oForeground.SetResolution(m_oBackground.HorizontalResolution,
-                                                     m_oBackground.VerticalResolution);
+                // images drawn at their own resolution, the same size on both buffers. It is read
+                // from the background's Graphics, which draws at it: libgdiplus reports 0 for a new
+                // bitmap's own resolution.
+                m_oForeground.SetResolution(m_oBackgroundGraphics.DpiX,
+                                                     m_oBackgroundGraphics.DpiY);
                 m_oForegroundGraphics
                     = System.Drawing.Graphics.FromImage(m_oForeground);
                 m_oForegroundGraphics.Clear(System.Drawing.Color.FromArgb(0, 0, 0, 0));
@@ -1848,20 +1850,23 @@ namespace DradeZa.PDFGraphicsWin
                                            PixelFormat.Format32bppPArgb);
                 int* lBackgroundCorrner = (int*)lBackgroundData.Scan0;
                 int* lForegroundCorrner = (int*)lForegroundData.Scan0;
-                // One stride serves both locks because EnableBlendMode creates the foreground with
-                // the background's width, height and pixel format.
+                // Each lock is read with its own stride: the foreground's lock runs from the
+                // bitmap's corner in its own format, while libgdiplus converts the background's lock
+                // into a buffer as wide as the rectangle.
                 int lStride = unchecked(lForegroundData.Stride >> 2);
+                int lBackgroundStride = unchecked(lBackgroundData.Stride >> 2);
 
                 int lX;
                 byte lSMaskValue;
 
                 var lBlendMode = BlendMode;
-                int x, y, lY;
+                int x, y, lY, lBY;
                 if (lSMaskData == null)
                 {
                     for (y = pBlendRect.Height - 1; y >= 0; y--)
                     {
                         lY = y * lStride;
+                        lBY = y * lBackgroundStride;
                         for (x = pBlendRect.Width - 1; x >= 0; x--)
                         {
                             int lLoc = lY + x;
@@ -1870,7 +1875,7 @@ namespace DradeZa.PDFGraphicsWin
                             // draw and are skipped. Only drawn pixels reach ProcessColor.
                             if ((lFore & unchecked((int)0xFF000000)) != 0)
                             {
-                                lBackgroundCorrner[lLoc] = ProcessColor(lBackgroundCorrner[lLoc],
+                                lBackgroundCorrner[lBY + x] = ProcessColor(lBackgroundCorrner[lBY + x],
                                                                         lFore, lBlendMode);
                                 // Zeroing each composited foreground pixel keeps the buffer
                                 // transparent between draws. A later Blend over an overlapping box
@@ -1889,6 +1894,7 @@ namespace DradeZa.PDFGraphicsWin
                     // 0 of the lock at mask index 10 * 200 + 40 = 2040.
                     lX = (pBlendRect.Y + y) * m_oBackgroundRect.Width + pBlendRect.X;
                     lY = y * lStride;
+                    lBY = y * lBackgroundStride;
                     for (x = pBlendRect.Width - 1; x >= 0; x--)
                     {
                         int lLoc = lY + x;
@@ -1900,8 +1906,8 @@ namespace DradeZa.PDFGraphicsWin
                             // foreground pixel is still cleared below, so the masked-out drawing
                             // is discarded rather than deferred.
                             if (lSMaskValue > 0)
-                                lBackgroundCorrner[lLoc] = ProcessColor(
-                                            lBackgroundCorrner[lLoc],
+                                lBackgroundCorrner[lBY + x] = ProcessColor(
+                                            lBackgroundCorrner[lBY + x],
                                             lSMaskValue,
                                             lFore,
                                             lBlendMode,
