@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using DradeZa;
+using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
+using DradeZa.Outlines;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -255,6 +258,71 @@ namespace Mirilix.Tests.Engine
             reread.Annotations.Load(false, true);
             Assert.Equal(0, reread.Annotations.Count);
             Assert.DoesNotContain("/Square", File.ReadAllText(saved));
+        }
+
+        // libtasn1.pdf (pdfTeX): its outline's GoTo actions name their destinations, held in the
+        // catalog's Dests name tree, whose names sort in byte order.
+        private string WriteLibtasn1()
+        {
+            string path = Path.Combine(m_sDir, "libtasn1.pdf");
+            using (Stream resource = typeof(DocumentJobs).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
+            using (Stream file = File.Create(path))
+            {
+                resource.CopyTo(file);
+            }
+            return path;
+        }
+
+        private static void CollectItems(Outline pOutline, List<OutlineItem> pItems)
+        {
+            for (OutlineItem item = pOutline.First; item != null; item = item.Next)
+            {
+                pItems.Add(item);
+                CollectItems(item, pItems);
+            }
+        }
+
+        // Job: clicking a bookmark goes to its page. Each of the 21 outline items of libtasn1.pdf
+        // names a destination in the Dests tree and resolves to a page, in reading order; "3
+        // Utilities" names (Utilities), in a leaf whose names run from (Utilities) to
+        // (asn1_create_element) in byte order, and goes to the chapter's first page (index 7,
+        // printed page 5, as "1 Introduction" is index 3, printed page 1).
+        [Fact]
+        public void EachBookmarkGoesToItsPage()
+        {
+            Document doc = Open(WriteLibtasn1());
+            var items = new List<OutlineItem>();
+            CollectItems(doc.DocCatalog.Outline, items);
+            Assert.Equal(21, items.Count);
+
+            var pages = new Dictionary<string, int>();
+            int previous = 0;
+            foreach (OutlineItem item in items)
+            {
+                Destination dest = Assert.IsType<ActionGoTo>(item.Action).Destination;
+                Assert.True(dest?.Page != null, item.Title);
+                Assert.InRange(dest.Page.Index, previous, 35);
+                previous = dest.Page.Index;
+                pages[item.Title] = previous;
+            }
+            Assert.Equal(3, pages["1 Introduction"]);
+            Assert.Equal(7, pages["3 Utilities"]);
+        }
+
+        // Job: a one-page document inserted into libtasn1.pdf after its first page (the bookmarks'
+        // destinations are rebuilt on the way) gives 36 + 1 pages, saved and read back.
+        [Fact]
+        public void ADocumentIsInsertedIntoAFileWithNamedDestinationsAndSaved()
+        {
+            Document doc = Open(WriteLibtasn1());
+            Assert.True(doc.Pages.Insert(1, Open(WriteSample()), false, false, false, false, false));
+            Assert.Equal(37, doc.Pages.Count);
+
+            string saved = Path.Combine(m_sDir, "inserted.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+            Document reread = Open(saved);
+            Assert.Equal(37, reread.Pages.Count);
+            Assert.Equal(200f, reread.Pages[1].Width);
         }
 
         [Fact]

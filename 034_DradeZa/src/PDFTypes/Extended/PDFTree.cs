@@ -786,8 +786,8 @@ namespace DradeZa.PDFTypes.Extended
                     for (int i = 0; i < this.m_oChildren.Count; i++)
                     {
                         Tuple<TKey2, TKey2> t = this.m_oChildren[i].ValidateLimits(pForceUnicode);
-                        if (oMin.CompareTo(t.Item1) > 0) oMin = t.Item1;
-                        if (oMax.CompareTo(t.Item2) < 0) oMax = t.Item2;
+                        if (CompareTo(oMin, t.Item1) > 0) oMin = t.Item1;
+                        if (CompareTo(oMax, t.Item2) < 0) oMax = t.Item2;
                     }
                     CheckAndUpdateLimits(oMin, oMax, pForceUnicode);
                     return new Tuple<TKey2, TKey2>(oMin, oMax);
@@ -795,8 +795,8 @@ namespace DradeZa.PDFTypes.Extended
                 else
                 {
                     if (this.m_oDataDict.Keys.Count == 0) return new Tuple<TKey2, TKey2>(this.m_Low, this.m_High);
-                    TKey2 oMin = this.m_oDataDict.Keys.Min();
-                    TKey2 oMax = this.m_oDataDict.Keys.Max();
+                    TKey2 oMin = this.m_oDataDict.Keys.Aggregate((a, b) => CompareTo(a, b) <= 0 ? a : b);
+                    TKey2 oMax = this.m_oDataDict.Keys.Aggregate((a, b) => CompareTo(a, b) >= 0 ? a : b);
                     CheckAndUpdateLimits(oMin, oMax, pForceUnicode);
                     return new Tuple<TKey2, TKey2>(oMin, oMax);
                 }
