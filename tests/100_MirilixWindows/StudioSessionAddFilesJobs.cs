@@ -12,13 +12,15 @@ using Mirilix.Tests.Framework;
 using Xunit;
 using Resources = revu100::Mirilix.Windows.Properties.Resources;
 using SessionDocumentsPanel = revu100::Mirilix.Windows.Tabs.Studio.Views.SessionDocumentsPanel;
+using StudioClientUtil = revu100::Mirilix.Windows.Tabs.Studio.StudioClientUtil;
 
 namespace Mirilix.Tests.Part100
 {
     /// <summary>
     /// Files added to a session (the program's container hands 223's SessionDocuments.AddDocument to
-    /// SessionDocumentsPanel.HandleAddFiles): files that would take the session past its file count and
-    /// a PDF/A document are refused with a message, before anything is queued.
+    /// SessionDocumentsPanel.HandleAddFiles): files that would take the session past its file count, a
+    /// file over the session's size limit and a PDF/A document are refused with a message, before
+    /// anything is queued.
     /// </summary>
     [Collection("Redline.Core")]
     public class StudioSessionAddFilesJobs : IDisposable
@@ -81,6 +83,30 @@ namespace Mirilix.Tests.Part100
             }
             finally
             {
+                Mirilix.Framework.Redline.Core.InterceptDialogMessages -= intercept;
+            }
+        }
+
+        // The server's MaxFileSize setting, which the program keeps in FILE_SIZE_LIMIT, is smaller
+        // than the file: the file is refused with its size and the limit, and nothing is queued.
+        [Fact]
+        public void A_file_over_the_sessions_size_limit_is_refused()
+        {
+            string plain = Pdf("plan.pdf");
+            var messages = new List<string>();
+            HandlerErrMessage intercept = (kind, text) => messages.Add(text);
+            Mirilix.Framework.Redline.Core.InterceptDialogMessages += intercept;
+            long limit = StudioClientUtil.FILE_SIZE_LIMIT;
+            StudioClientUtil.FILE_SIZE_LIMIT = 100;
+            try
+            {
+                Assert.Empty(SessionDocumentsPanel.HandleAddFiles(Session(), new[] { plain }));
+                Assert.Equal(new[] { string.Format(Resources.ErrStudioFileLimitExceeded, "plan.pdf",
+                    StudioClientUtil.FormatByteSize(new FileInfo(plain).Length), "100 bytes") }, messages);
+            }
+            finally
+            {
+                StudioClientUtil.FILE_SIZE_LIMIT = limit;
                 Mirilix.Framework.Redline.Core.InterceptDialogMessages -= intercept;
             }
         }

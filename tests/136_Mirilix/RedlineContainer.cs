@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Actions;
@@ -52,6 +53,10 @@ namespace Mirilix.Tests.Framework
                 {
                     if (s_oHost == null)
                     {
+                        // Mono's Control constructor installs WinForms' synchronization context on the
+                        // calling thread, a test's pool thread that pumps no messages: xunit posts its
+                        // steps after the test there, where they never run, so the thread's own is put back.
+                        SynchronizationContext context = SynchronizationContext.Current;
                         WinUtilitiesFactory.Create(true);
                         // The process's registration, made once on the refusing licensing stand-in.
                         Assert.NotNull(Mirilix.Tests.CoreRegistration.RegistrationHost.Registration);
@@ -63,6 +68,7 @@ namespace Mirilix.Tests.Framework
                         s_oHost.InitializeComponent();
                         s_oHost.CreateControl();
                         Redline.Core.DoLoad();
+                        SynchronizationContext.SetSynchronizationContext(context);
                     }
                     return s_oHost;
                 }
