@@ -73,13 +73,18 @@ namespace Mirilix.Tests.Engine
         // A 200x100 page whose content draws a red 2x2 RGB image (FlateDecode) under pContent's cm.
         private Page OpenImagePage(string pContent)
         {
-            string content = "q " + pContent + " cm /Im1 Do Q";
+            return OpenPage("200 100", "q " + pContent + " cm /Im1 Do Q");
+        }
+
+        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 in its resources.
+        private Page OpenPage(string pSize, string pContent)
+        {
             string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
-                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + pSize + "] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
                     + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
             });
@@ -110,6 +115,32 @@ namespace Mirilix.Tests.Engine
 
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(150, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        [Fact]
+        public void AClippedFillIsDrawnOnlyInsideItsClip()
+        {
+            // The blue fill covers the page; the clip keeps 50x50 points of it at (10, 10).
+            Page page = OpenPage("200 100", "q 10 10 50 50 re W n 0 0 1 rg 0 0 200 100 re f Q");
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(30, 70).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+        }
+
+        [Fact]
+        public void AFillAndAnImageAreDrawnAtScale2()
+        {
+            // A 300x300 page drawn on 600x600 pixels: a blue square at (10, 10), the image over
+            // 100x100 points at (150, 150).
+            Page page = OpenPage("300 300", "0 0 1 rg 10 10 50 50 re f q 100 0 0 100 150 150 cm /Im1 Do Q");
+
+            Bitmap bitmap = DrawOnSurface(600, 600, g => page.Draw(g, -1, 2f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(70, 530).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(400, 200).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(200, 400).ToArgb());
         }
 
         [Fact]

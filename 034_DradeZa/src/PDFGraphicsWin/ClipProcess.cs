@@ -44,7 +44,11 @@ namespace DradeZa.PDFGraphicsWin
             //thus antialising the edge would place vertical edge half way through a no anti-aliased pixel
             float[] adjMatrix = GraphicUtil.MatrixMultiply(ClipProcess.SCALE_MATRIX_10X, pMatrixElements);
 
-            BBRectangleF[] scans = WinGraphicUtil.Convert(pClip.GetRegionScans(WinExtentions.ToGDI(new BBMatrix(adjMatrix))));
+            // libgdiplus scans a region under a matrix through a bitmap of at most 256 KB and gives no
+            // scans for a larger one (a 300x300 page at scale 1.7); a region of rectangles moved by
+            // Transform first stays rectangles, which it scans without the bitmap.
+            pClip.Transform(WinExtentions.ToGDI(new BBMatrix(adjMatrix)));
+            BBRectangleF[] scans = WinGraphicUtil.Convert(pClip.GetRegionScans(new System.Drawing.Drawing2D.Matrix()));
             
             var finalList = new List<BBRectangle>();
                         

@@ -345,7 +345,7 @@ namespace DradeZa.PDFGraphicsWin
             m_oCurrentGraphicsState.SetClipCM(this);	// Store initial clip in CM
 
             m_oRenderBounds = pClipRect;
-            m_oBackgroundGraphics.Clip = new System.Drawing.Region(pClipRect.ToGDI());
+            SetClip(m_oBackgroundGraphics, pClipRect, System.Drawing.Drawing2D.CombineMode.Replace);
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace DradeZa.PDFGraphicsWin
         public override void IntersectClip(BBRectangleF pRect)
         {
             m_oClipScan = null;
-            m_oBackgroundGraphics.IntersectClip(pRect.ToGDI());
+            SetClip(m_oBackgroundGraphics, pRect, System.Drawing.Drawing2D.CombineMode.Intersect);
         }
 
         /// <summary>
@@ -600,6 +600,25 @@ namespace DradeZa.PDFGraphicsWin
         {
             System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
             lTransform.Multiply(pMatrix);
+            pGraphics.Transform = lTransform;
+        }
+
+        /// <summary>
+        /// Replaces or intersects the graphics' clip with pRect, as Graphics.SetClip does. libgdiplus
+        /// maps a rectangle through a transform that turns an axis over (as a page's transform
+        /// does) to one of negative height or width, which it takes for empty when it intersects or
+        /// scans clips; under a transform without rotation the rectangle is mapped here and set in
+        /// device space.
+        /// </summary>
+        protected static void SetClip(System.Drawing.Graphics pGraphics, BBRectangleF pRect, System.Drawing.Drawing2D.CombineMode pMode)
+        {
+            System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
+            if (lTransform.Elements[1] == 0 && lTransform.Elements[2] == 0)
+            {
+                pRect = PDFRectangle.TransformRectangle(lTransform.Elements, pRect);
+                pGraphics.ResetTransform();
+            }
+            pGraphics.SetClip(pRect.ToGDI(), pMode);
             pGraphics.Transform = lTransform;
         }
 

@@ -307,10 +307,9 @@ namespace DradeZa.PDFGraphicsWin
 
             m_oRenderBounds = pClipRect;
 
-            RectangleF lGDIClipRect = pClipRect.ToGDI();
-            m_oBackgroundGraphics.Clip = new Region(lGDIClipRect);
+            SetClip(m_oBackgroundGraphics, pClipRect, CombineMode.Replace);
             if (m_oForegroundGraphics != null)
-                m_oForegroundGraphics.Clip = new Region(lGDIClipRect);
+                SetClip(m_oForegroundGraphics, pClipRect, CombineMode.Replace);
             m_oClipScan = null;
         }
 
@@ -339,11 +338,10 @@ namespace DradeZa.PDFGraphicsWin
         public override void IntersectClip(BBRectangleF pRect)
         {
             m_oClipScan = null;
-            RectangleF lRect = pRect.ToGDI();
-            m_oBackgroundGraphics.IntersectClip(lRect);
+            SetClip(m_oBackgroundGraphics, pRect, CombineMode.Intersect);
 
             if (m_oForegroundGraphics != null)
-                m_oForegroundGraphics.IntersectClip(lRect);
+                SetClip(m_oForegroundGraphics, pRect, CombineMode.Intersect);
 
         }
 
