@@ -77,14 +77,14 @@ namespace Mirilix.Tests.Engine
             return OpenPage("200 100", "q " + pContent + " cm /Im1 Do Q");
         }
 
-        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 in its resources.
-        private Page OpenPage(string pSize, string pContent)
+        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 and pResources' entries in its resources.
+        private Page OpenPage(string pSize, string pContent, string pResources = "")
         {
             string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + pSize + "] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + pSize + "] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> " + pResources + " >> >>",
                 "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
                     + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
@@ -118,27 +118,12 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
         }
 
-        // A 200x100 page with the given content and resources.
-        private Page OpenPage(string pContent, string pResources)
-        {
-            string path = SamplePdf.Write(Path.Combine(m_sDir, "page.pdf"), new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources " + pResources + " >>",
-                "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
-            });
-            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            return doc.Pages[0];
-        }
-
         [Fact]
         public void AHighlightOverAWordDrawsYellowAndLeavesTheWordDark()
         {
             // "Hello" in Helvetica 24 from x 20; the highlight covers it and reaches on to x 90.
-            Page page = OpenPage("BT /F1 24 Tf 20 60 Td (Hello) Tj ET",
-                "<< /Font << /F1 << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> >> >>");
+            Page page = OpenPage("200 100", "BT /F1 24 Tf 20 60 Td (Hello) Tj ET",
+                "/Font << /F1 << /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >> >>");
             page.Annotations.Add(AnnotationTypeEnu.Highlight, "<< /Subtype /Highlight /Rect [15 50 90 85] /QuadPoints [15 85 90 85 15 50 90 50] /C [1 1 0] >>");
 
             Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
@@ -156,8 +141,8 @@ namespace Mirilix.Tests.Engine
         public void AMultiplyFillOverAnotherColourDrawsTheirProduct()
         {
             // Cyan from x 10 to 110, then yellow multiplied over x 60 to 160: green where they overlap.
-            Page page = OpenPage("0 1 1 rg 10 10 100 80 re f /GS1 gs 1 1 0 rg 60 10 100 80 re f",
-                "<< /ExtGState << /GS1 << /BM /Multiply >> >> >>");
+            Page page = OpenPage("200 100", "0 1 1 rg 10 10 100 80 re f /GS1 gs 1 1 0 rg 60 10 100 80 re f",
+                "/ExtGState << /GS1 << /BM /Multiply >> >>");
 
             Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
 
