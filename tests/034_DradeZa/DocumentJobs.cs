@@ -260,19 +260,6 @@ namespace Mirilix.Tests.Engine
             Assert.DoesNotContain("/Square", File.ReadAllText(saved));
         }
 
-        // libtasn1.pdf (pdfTeX): its outline's GoTo actions name their destinations, held in the
-        // catalog's Dests name tree, whose names sort in byte order.
-        private string WriteLibtasn1()
-        {
-            string path = Path.Combine(m_sDir, "libtasn1.pdf");
-            using (Stream resource = typeof(DocumentJobs).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
-            using (Stream file = File.Create(path))
-            {
-                resource.CopyTo(file);
-            }
-            return path;
-        }
-
         private static void CollectItems(Outline pOutline, List<OutlineItem> pItems)
         {
             for (OutlineItem item = pOutline.First; item != null; item = item.Next)
@@ -290,7 +277,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void EachBookmarkGoesToItsPage()
         {
-            Document doc = Open(WriteLibtasn1());
+            Document doc = Open(SamplePdf.WriteLibtasn1(m_sDir));
             var items = new List<OutlineItem>();
             CollectItems(doc.DocCatalog.Outline, items);
             Assert.Equal(21, items.Count);
@@ -314,7 +301,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void ADocumentIsInsertedIntoAFileWithNamedDestinationsAndSaved()
         {
-            Document doc = Open(WriteLibtasn1());
+            Document doc = Open(SamplePdf.WriteLibtasn1(m_sDir));
             Assert.True(doc.Pages.Insert(1, Open(WriteSample()), false, false, false, false, false));
             Assert.Equal(37, doc.Pages.Count);
 

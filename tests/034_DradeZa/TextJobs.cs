@@ -185,32 +185,21 @@ namespace Mirilix.Tests.Engine
             Assert.Contains("Hello", PageText(page));
         }
 
-        // libtasn1.pdf's first page (pdfTeX: object streams, Type 1 subset fonts with ToUnicode CMaps).
-        private Page OpenLibtasn1()
-        {
-            string path = Path.Combine(m_sDir, "libtasn1.pdf");
-            using (Stream pdf = typeof(TextJobs).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
-            using (FileStream file = File.Create(path))
-            {
-                pdf.CopyTo(file);
-            }
-            return Open(path).Pages[0];
-        }
-
-        // Its title and authors read back.
+        // libtasn1.pdf's first page (pdfTeX: object streams, Type 1 subset fonts with ToUnicode
+        // CMaps): its title and authors read back.
         [Fact]
         public void ThePdfTeXFilesFirstPageReadsBack()
         {
-            string text = PageText(OpenLibtasn1());
+            string text = PageText(Open(SamplePdf.WriteLibtasn1(m_sDir)).Pages[0]);
             Assert.Contains("Libtasn1", text);
             Assert.Contains("Josefsson", text);
         }
 
-        // Its title draws at scale 1.
+        // libtasn1.pdf's first page: its title draws at scale 1.
         [Fact]
         public void ThePdfTeXFilesTitleDrawsDark()
         {
-            Bitmap bitmap = Draw(OpenLibtasn1(), false, 612, 792);
+            Bitmap bitmap = Draw(Open(SamplePdf.WriteLibtasn1(m_sDir)).Pages[0], false, 612, 792);
             Assert.True(DarkPixels(bitmap, new Rectangle(85, 210, 100, 25)) > 100);    // "Libtasn1"
         }
 

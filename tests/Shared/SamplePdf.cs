@@ -30,5 +30,17 @@ namespace Mirilix.Tests
             File.WriteAllBytes(pPath, Encoding.GetEncoding("iso-8859-1").GetBytes(pdf.ToString()));
             return pPath;
         }
+
+        // Writes libtasn1.pdf (pdfTeX, PDF 1.5), embedded in the test assembly, into pDir.
+        public static string WriteLibtasn1(string pDir)
+        {
+            string path = Path.Combine(pDir, "libtasn1.pdf");
+            using (Stream resource = typeof(SamplePdf).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
+            using (Stream file = File.Create(path))
+            {
+                resource.CopyTo(file);
+            }
+            return path;
+        }
     }
 }
