@@ -613,9 +613,10 @@ namespace DradeZa.PDFGraphicsWin
         protected static void SetClip(System.Drawing.Graphics pGraphics, BBRectangleF pRect, System.Drawing.Drawing2D.CombineMode pMode)
         {
             System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
-            if (lTransform.Elements[1] == 0 && lTransform.Elements[2] == 0)
+            float[] lElements = lTransform.Elements;
+            if (lElements[1] == 0 && lElements[2] == 0)
             {
-                pRect = PDFRectangle.TransformRectangle(lTransform.Elements, pRect);
+                pRect = PDFRectangle.TransformRectangle(lElements, pRect);
                 pGraphics.ResetTransform();
             }
             pGraphics.SetClip(pRect.ToGDI(), pMode);
