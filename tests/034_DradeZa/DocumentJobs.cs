@@ -277,7 +277,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void EachBookmarkGoesToItsPage()
         {
-            Document doc = Open(SamplePdf.WriteLibtasn1(m_sDir));
+            Document doc = Open(SamplePdf.WriteEmbedded(m_sDir, "libtasn1.pdf"));
             var items = new List<OutlineItem>();
             CollectItems(doc.DocCatalog.Outline, items);
             Assert.Equal(21, items.Count);
@@ -301,7 +301,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void ADocumentIsInsertedIntoAFileWithNamedDestinationsAndSaved()
         {
-            Document doc = Open(SamplePdf.WriteLibtasn1(m_sDir));
+            Document doc = Open(SamplePdf.WriteEmbedded(m_sDir, "libtasn1.pdf"));
             Assert.True(doc.Pages.Insert(1, Open(WriteSample()), false, false, false, false, false));
             Assert.Equal(37, doc.Pages.Count);
 

@@ -190,7 +190,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void ThePdfTeXFilesFirstPageReadsBack()
         {
-            string text = PageText(Open(SamplePdf.WriteLibtasn1(m_sDir)).Pages[0]);
+            string text = PageText(Open(SamplePdf.WriteEmbedded(m_sDir, "libtasn1.pdf")).Pages[0]);
             Assert.Contains("Libtasn1", text);
             Assert.Contains("Josefsson", text);
         }
@@ -199,7 +199,7 @@ namespace Mirilix.Tests.Engine
         [Fact]
         public void ThePdfTeXFilesTitleDrawsDark()
         {
-            Bitmap bitmap = Draw(Open(SamplePdf.WriteLibtasn1(m_sDir)).Pages[0], false, 612, 792);
+            Bitmap bitmap = Draw(Open(SamplePdf.WriteEmbedded(m_sDir, "libtasn1.pdf")).Pages[0], false, 612, 792);
             Assert.True(DarkPixels(bitmap, new Rectangle(85, 210, 100, 25)) > 100);    // "Libtasn1"
         }
 

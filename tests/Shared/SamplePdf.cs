@@ -31,11 +31,11 @@ namespace Mirilix.Tests
             return pPath;
         }
 
-        // Writes libtasn1.pdf (pdfTeX, PDF 1.5), embedded in the test assembly, into pDir.
-        public static string WriteLibtasn1(string pDir)
+        // Writes pName, one of the PDFs embedded in the test assembly (tests/034_DradeZa/data), into pDir.
+        public static string WriteEmbedded(string pDir, string pName)
         {
-            string path = Path.Combine(pDir, "libtasn1.pdf");
-            using (Stream resource = typeof(SamplePdf).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf.libtasn1.pdf"))
+            string path = Path.Combine(pDir, pName);
+            using (Stream resource = typeof(SamplePdf).Assembly.GetManifestResourceStream("Mirilix.Tests.Pdf." + pName))
             using (Stream file = File.Create(path))
             {
                 resource.CopyTo(file);
