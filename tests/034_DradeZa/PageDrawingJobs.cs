@@ -177,6 +177,31 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(200, 400).ToArgb());
         }
 
+        [Theory]
+        [InlineData("3 w [10 5] 0 d")]
+        [InlineData("[10 5] 0 d 3 w")]
+        public void ADashPatternIsDrawnInPointsWhicheverWidthIsSetFirst(string pDashAndWidth)
+        {
+            // A 260-point line from x 20 to 280 at y 20: 17 dashes 10 long, then one of 5.
+            Page page = OpenPage("300 40", pDashAndWidth + " 20 20 m 280 20 l S");
+
+            Bitmap bitmap = DrawOnSurface(300, 40, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            int dashes = 0, run = 0;
+            for (int x = 0; x <= 300; x++)
+            {
+                if (x < 300 && bitmap.GetPixel(x, 20).GetBrightness() < 0.5f)
+                    run++;
+                else
+                {
+                    if (run >= 9 && run <= 11)
+                        dashes++;
+                    run = 0;
+                }
+            }
+            Assert.Equal(17, dashes);
+        }
+
         [Fact]
         public void AThumbnailIsCachedAndDrawnFromTheCache()
         {

@@ -173,6 +173,9 @@ namespace DradeZa.PDFGraphics.Rendering
                 // Each stroke setter changes both the state and the cached pen, so a restore
                 // through Apply and direct drawing agree.
                 m_oStrokePen.Width = value;
+                // The pen holds a custom dash in multiples of its width, so both are set again from the state.
+                if (StrokeDashStyle == PDFDashStyle.Custom)
+                    NormalizeLineWidths();
             }
         }
 
@@ -212,7 +215,7 @@ namespace DradeZa.PDFGraphics.Rendering
             set
             {
                 m_oCurrentGraphicsState.StrokeDashOffset = value;
-                m_oStrokePen.SetDashPattern(m_oStrokePen.DashPattern, value);
+                NormalizeLineWidths();
             }
         }
 
