@@ -4,20 +4,13 @@ using System.Runtime.InteropServices;
 namespace DradeZa.PDFTypes.Filters
 {
     /// <summary>
-    /// Entry points of the product's native monochrome filter library (CCITT fax and JBIG2 coding).
-    /// The JBIG2 decoding entry points that FilterJBig2, the JBIG2 GlobalContext and Image call are
-    /// the library's (stubs/MirilixMonochromeFilters); the CCITT fax coder is not part of this
-    /// build: each Ccitt member throws DllNotFoundException naming the native library, so a job that
-    /// reaches it fails there, as with the other native libraries that are absent here.
+    /// Entry points of the product's native monochrome filter library (CCITT fax and JBIG2 coding,
+    /// stubs/MirilixMonochromeFilters): the CCITT fax coder that FilterCCITT calls and the JBIG2
+    /// decoding that FilterJBig2, the JBIG2 GlobalContext and Image call.
     /// </summary>
     internal static class MonochromeFiltersAPI
     {
         internal const string LIBRARY = "Mirilix Monochrome Filters Library.dll";
-
-        private static Exception NotPresent(string pEntryPoint)
-        {
-            return new DllNotFoundException("The native library '" + LIBRARY + "' (" + pEntryPoint + ") is not part of this build.");
-        }
 
         /// <summary>Receives a block of coded or decoded bytes: pBuffer[pOffset .. pOffset + pCount).</summary>
         internal delegate void DataHandler(IntPtr pBuffer, int pOffset, int pCount);
@@ -46,22 +39,16 @@ namespace DradeZa.PDFTypes.Filters
             }
 
             /// <summary>Encodes a 1 bpp bitmap (rows pStride bytes apart) as CCITT fax data.</summary>
-            internal static void FaxEncode(IntPtr pBitmap, uint pWidth, uint pHeight, uint pStride, DataHandler pOutput)
-            {
-                throw NotPresent("FaxEncode");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern void FaxEncode(IntPtr pBitmap, uint pWidth, uint pHeight, uint pStride, DataHandler pOutput);
 
             /// <summary>Decodes rows until the coded data ends; rows are handed out as they are produced.</summary>
-            internal static void FaxDecodeBuffered(IntPtr pData, int pPosition, int pCount, int pColumns, Params pParams, DataHandler pOutput)
-            {
-                throw NotPresent("FaxDecodeBuffered");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern void FaxDecodeBuffered(IntPtr pData, int pPosition, int pCount, int pColumns, Params pParams, DataHandler pOutput);
 
             /// <summary>Decodes exactly pRows rows.</summary>
-            internal static void FaxDecode(IntPtr pData, int pPosition, int pCount, int pColumns, int pRows, Params pParams, DataHandler pOutput)
-            {
-                throw NotPresent("FaxDecode");
-            }
+            [DllImport(LIBRARY, CallingConvention = CallingConvention.Cdecl)]
+            internal static extern void FaxDecode(IntPtr pData, int pPosition, int pCount, int pColumns, int pRows, Params pParams, DataHandler pOutput);
         }
 
         internal static class JBig2
