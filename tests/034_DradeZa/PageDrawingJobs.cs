@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -77,8 +78,9 @@ namespace Mirilix.Tests.Engine
             return OpenPage("200 100", "q " + pContent + " cm /Im1 Do Q");
         }
 
-        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 and pResources' entries in its resources.
-        private Page OpenPage(string pSize, string pContent, string pResources = "")
+        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 and pResources' entries in its
+        // resources; pObjects are written after the image, from object 6.
+        private Page OpenPage(string pSize, string pContent, string pResources = "", params string[] pObjects)
         {
             string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
             {
@@ -88,7 +90,7 @@ namespace Mirilix.Tests.Engine
                 "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
                     + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
-            });
+            }.Concat(pObjects).ToArray());
             Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
             return doc.Pages[0];
@@ -175,6 +177,38 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(70, 530).ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(400, 200).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(200, 400).ToArgb());
+        }
+
+        // Draws a 300x300 page that fills a blue square at (20, 20) under the soft mask pMask (its /S, with /G 6 0 R),
+        // whose group, object 6, draws pGroup: the square's left half stays blue and its right half white, on each row.
+        private void AssertASoftMaskKeepsTheLeftHalf(string pMask, string pGroup)
+        {
+            Page page = OpenPage("300 300", "q /GS1 gs 0 0 1 rg 20 20 260 260 re f Q",
+                "/ExtGState << /GS1 << /Type /ExtGState /SMask << /Type /Mask " + pMask + " /G 6 0 R >> >> >>",
+                "<< /Type /XObject /Subtype /Form /BBox [0 0 300 300] /Group << /S /Transparency /CS /DeviceGray >> /Length "
+                    + pGroup.Length + " >>\nstream\n" + pGroup + "\nendstream");
+
+            Bitmap bitmap = DrawOnSurface(300, 300, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            for (int y = 25; y < 280; y += 5)
+            {
+                Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(80, y).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(220, y).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void ALuminositySoftMaskKeepsTheFillWhereItsGroupIsWhite()
+        {
+            // The group is white over the page's left half and black over its right half.
+            AssertASoftMaskKeepsTheLeftHalf("/S /Luminosity", "1 g 0 0 150 300 re f 0 g 150 0 150 300 re f");
+        }
+
+        [Fact]
+        public void AnAlphaSoftMaskKeepsTheFillWhereItsGroupPaints()
+        {
+            // The group paints the page's left half only.
+            AssertASoftMaskKeepsTheLeftHalf("/S /Alpha", "0 0 0 rg 0 0 150 300 re f");
         }
 
         [Fact]

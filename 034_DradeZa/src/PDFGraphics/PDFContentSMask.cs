@@ -184,7 +184,8 @@ namespace DradeZa.PDFGraphics
                     fixed (byte* pBytes = bitmap.GetBytes())
                     {
 
-                        APDFGraphics pBitmapGraphics = APDFGraphics.FromImage(bitmap.GetRenderSurface(pSourceGraphics.PDFGraphicsFactory, new IntPtr(pBytes)), APDFGraphicsType.Normal, 1.0f);
+                        Rendering.PDFGraphicsTypes.IRenderSurface maskSurface = bitmap.GetRenderSurface(pSourceGraphics.PDFGraphicsFactory, new IntPtr(pBytes));
+                        APDFGraphics pBitmapGraphics = APDFGraphics.FromImage(maskSurface, APDFGraphicsType.Normal, 1.0f);
 
                         switch(m_eSubtype)
                         {
@@ -239,6 +240,7 @@ namespace DradeZa.PDFGraphics
                         pBitmapGraphics.SmoothingMode = pSourceGraphics.SmoothingMode;
                         pBitmapGraphics.DrawRenderSurface(tmpgr.GetRenderSurface(), rect, PDFTypes.Extended.PixelSnapMode.Round);
                         pBitmapGraphics.Dispose();
+                        maskSurface.Flush();
                         // The layer is disposed once it has been copied, before the pixels are
                         // read back, so it is never reused.
                         tmpgr.Dispose(true);

@@ -1613,10 +1613,10 @@ namespace DradeZa.PDFGraphicsWin
                     {
                         for (y = lHeight - 1; y >= 0; y--)
                         {
-                            // The mask row offset multiplies by the background stride in ints. For
-                            // a 32-bit format this equals the bitmap width, the same row length
-                            // BlendImage uses with m_oBackgroundRect.Width.
-                            lX = (pIntercestRect.Y + y) * lStride + pIntercestRect.X;
+                            // The mask's rows are the bitmap's width long, as in BlendImage; the
+                            // lock's stride is not: libgdiplus converts a sub-rectangle lock in
+                            // another pixel format into a buffer as wide as the rectangle.
+                            lX = (pIntercestRect.Y + y) * m_oBackgroundRect.Width + pIntercestRect.X;
                             int* lYPos = (int*)lBackgroundData.Scan0 + y * lStride;
                             for (x = 0; x < lWidth; x++)
                             {

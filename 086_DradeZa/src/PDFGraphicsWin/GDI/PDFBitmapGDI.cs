@@ -399,9 +399,12 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     public PDFBitmap GetPDFBitmap() => this.ToPDFBitmap();
 
     /// <summary>
-    /// GDI+ draws straight into the bitmap's pixels, so nothing is left pending.
+    /// Locks and unlocks the bitmap: libgdiplus draws a 32 bpp ARGB bitmap into a premultiplied
+    /// copy of its pixels and writes them back to the bitmap's memory only when it is locked.
     /// </summary>
     public void Flush()
     {
+        LockBits(ImageLockMode.ReadOnly);
+        UnlockBits();
     }
 }
