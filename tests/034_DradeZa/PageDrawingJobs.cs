@@ -164,6 +164,20 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void AnOpenCircleClipFillsOnlyItsDisc()
+        {
+            // A disc of radius 80 at (150, 150) whose last curve is not closed by h clips a blue fill
+            // of the page: (80, 80) stands inside the disc's square but outside the disc.
+            Page page = OpenPage("300 300", "q 230 150 m 230 194.18 194.18 230 150 230 c 105.82 230 70 194.18 70 150 c "
+                + "70 105.82 105.82 70 150 70 c 194.18 70 230 105.82 230 150 c W n 0 0 1 rg 0 0 300 300 re f Q");
+
+            Bitmap bitmap = DrawOnSurface(300, 300, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(150, 150).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 80).ToArgb());
+        }
+
+        [Fact]
         public void AFillAndAnImageAreDrawnAtScale2()
         {
             // A 300x300 page drawn on 600x600 pixels: a blue square at (10, 10), the image over

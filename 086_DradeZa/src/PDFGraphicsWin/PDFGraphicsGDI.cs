@@ -435,8 +435,11 @@ namespace DradeZa.PDFGraphicsWin
         {
             m_oClipScan = null;
             // pPDFGraphicsPath must be a PDFGraphicsPathGDI. The cached clip scan is dropped
-            // before the clip changes.
-            m_oBackgroundGraphics.IntersectClip(new System.Drawing.Region(((PDFGraphicsPathGDI)pPDFGraphicsPath).GraphicsPath));
+            // before the clip changes. A clip closes each subpath, as a fill does: libgdiplus takes
+            // a path whose last figure is open for an empty region when it intersects clips.
+            System.Drawing.Drawing2D.GraphicsPath lPath = (System.Drawing.Drawing2D.GraphicsPath)((PDFGraphicsPathGDI)pPDFGraphicsPath).GraphicsPath.Clone();
+            lPath.CloseAllFigures();
+            m_oBackgroundGraphics.IntersectClip(new System.Drawing.Region(lPath));
         }
 
         /// <summary>

@@ -351,7 +351,11 @@ namespace DradeZa.PDFGraphicsWin
         public override void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath)
         {
             m_oClipScan = null;
-            Region lRegion = new Region((pPDFGraphicsPath as PDFGraphicsPathGDI).GraphicsPath);
+            // A clip closes each subpath, as a fill does: libgdiplus takes a path whose last
+            // figure is open for an empty region when it intersects clips.
+            GraphicsPath lPath = (GraphicsPath)(pPDFGraphicsPath as PDFGraphicsPathGDI).GraphicsPath.Clone();
+            lPath.CloseAllFigures();
+            Region lRegion = new Region(lPath);
             m_oBackgroundGraphics.IntersectClip(lRegion);
             if (m_oForegroundGraphics != null)
                 m_oForegroundGraphics.IntersectClip(lRegion);
