@@ -44,7 +44,12 @@ namespace Mirilix.Tests.Engine
                 "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
                 "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (first note) /C [0 0 1] >>",
             }, 0, "");
-            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            return OpenFirstPage(path);
+        }
+
+        private Page OpenFirstPage(string pPath)
+        {
+            Document doc = m_oDocuments.Open(pPath, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
             return doc.Pages[0];
         }
@@ -89,9 +94,7 @@ namespace Mirilix.Tests.Engine
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
                     + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
             });
-            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
-            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
-            return doc.Pages[0];
+            return OpenFirstPage(path);
         }
 
         [Fact]
@@ -175,6 +178,21 @@ namespace Mirilix.Tests.Engine
 
             Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(150, 150).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(80, 80).ToArgb());
+        }
+
+        [Fact]
+        public void ARotatedSheetDrawsItsTitleBlockAndPictureAtScale1()
+        {
+            // rotated.pdf, a Letter page with /Rotate 90, on 792x612 pixels: its light blue title
+            // block stands at x 600 to 660, y 72 to 372, its picture at x 380 to 530, y 72 to 272.
+            Page page = OpenFirstPage(SamplePdf.WriteEmbedded(m_sDir, "rotated.pdf"));
+
+            Bitmap bitmap = DrawOnSurface(792, 612, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Color block = bitmap.GetPixel(630, 300);
+            Assert.True(block.R > 170 && block.R < 175 && block.G == 216 && block.B == 230, block.ToString());   // 0.678 0.847 0.902 rg
+            Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(455, 170).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(455, 300).ToArgb());
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using Mirilix;
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
@@ -10,13 +9,6 @@ namespace DradeZa.PDFGraphicsWin
    public static class ClipProcess
    {        
         #region Rebuild
-        /// <summary>
-        /// Scales both axes by 3; each scan coordinate is divided by 3 again when the device
-        /// rectangles are built.
-        /// </summary>
-        private static float[] SCALE_MATRIX_10X = { 3.0f, 0.0f, 0.0f, 3.0f, 0.0f, 0.0f };
-
-
         /// <summary>
         /// Orders by Y, then X, then wider first, so in FlattenRow a wider rectangle sharing a left
         /// edge is seen before narrower ones.
@@ -34,33 +26,28 @@ namespace DradeZa.PDFGraphicsWin
 
         //We have to be careful about rebuilding into rows too thin to contain
         //anti-aliased pen strokes/antialiased text.
-        public static BBRectangle[] Rebuild(Region pClip, float[] pMatrixElements)
+        public static BBRectangle[] Rebuild(Graphics pGraphics)
         {
-            //we have to rescale everything 3x for the Region.GetRegionScans consumer.
-            //Region.GetRegionScans will give us in device coordinates
-            //We must rescale it, and return that rescaled version.
-            //Otherwise the antialiasing code, will (effectively) give
-            //us recctangles whoms' edges lie at 0.5 pixel (in device)
-            //thus antialising the edge would place vertical edge half way through a no anti-aliased pixel
-            float[] adjMatrix = GraphicUtil.MatrixMultiply(ClipProcess.SCALE_MATRIX_10X, pMatrixElements);
-
-            // libgdiplus scans a region under a matrix through a bitmap of at most 256 KB and gives no
-            // scans for a larger one (a 300x300 page at scale 1.7); a region of rectangles moved by
-            // Transform first stays rectangles, which it scans without the bitmap.
-            pClip.Transform(WinExtentions.ToGDI(new BBMatrix(adjMatrix)));
-            BBRectangleF[] scans = WinGraphicUtil.Convert(pClip.GetRegionScans(new System.Drawing.Drawing2D.Matrix()));
+            // The clip is scanned in device space, where libgdiplus holds it: libgdiplus moves a
+            // region of paths (a clip of curves, or any clip under a rotation) by drawing each path
+            // again through a bitmap of at most 256 KB, so the clip moved to three times the device
+            // size gave no scans for a page above about 480 pixels a side.
+            System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
+            pGraphics.ResetTransform();
+            BBRectangleF[] scans = WinGraphicUtil.Convert(pGraphics.Clip.GetRegionScans(new System.Drawing.Drawing2D.Matrix()));
+            pGraphics.Transform = lTransform;
             
             var finalList = new List<BBRectangle>();
                         
             foreach (BBRectangleF scan in scans)
             {
-                // Worked example: a scan at X=30, Width=60 gives X=round(9.5)=10 and
+                // Worked example: a scan at X=10, Width=20 gives X=round(9.5)=10 and
                 // Width=round(21)=21, so each edge is padded by about half a pixel to cover
                 // anti-aliased edges.
-                finalList.Add(new BBRectangle((int)Math.Round((scan.X / 3) - 0.5f),
-                                              (int)Math.Round((scan.Y / 3) - 0.5f),
-                                              (int)Math.Round((scan.Width / 3) + 1),
-                                              (int)Math.Round((scan.Height / 3) + 1)));
+                finalList.Add(new BBRectangle((int)Math.Round(scan.X - 0.5f),
+                                              (int)Math.Round(scan.Y - 0.5f),
+                                              (int)Math.Round(scan.Width + 1),
+                                              (int)Math.Round(scan.Height + 1)));
             }
                         
             // Sorting happens inside CheckOverlap, so the row pass below relies on finalList

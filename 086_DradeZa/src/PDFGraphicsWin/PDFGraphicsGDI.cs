@@ -400,7 +400,7 @@ namespace DradeZa.PDFGraphicsWin
                 // until a clip, transform or blend-mode change sets it back to null.
                 if (m_oClipScan == null)
                 {
-                    return m_oClipScan = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oBackgroundGraphics.Transform.Elements);
+                    return m_oClipScan = ClipProcess.Rebuild(m_oBackgroundGraphics);
                 }
                 else
                 {
@@ -413,7 +413,7 @@ namespace DradeZa.PDFGraphicsWin
         {
             if (m_oClipScan == null)
             {
-                m_oClipScan = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oBackgroundGraphics.Transform.Elements);
+                m_oClipScan = ClipProcess.Rebuild(m_oBackgroundGraphics);
             }
         }
 
@@ -610,14 +610,14 @@ namespace DradeZa.PDFGraphicsWin
         /// Replaces or intersects the graphics' clip with pRect, as Graphics.SetClip does. libgdiplus
         /// maps a rectangle through a transform that turns an axis over (as a page's transform
         /// does) to one of negative height or width, which it takes for empty when it intersects or
-        /// scans clips; under a transform without rotation the rectangle is mapped here and set in
-        /// device space.
+        /// scans clips; under a transform without rotation or with a quarter turn, which keep a
+        /// rectangle a rectangle, the rectangle is mapped here and set in device space.
         /// </summary>
         protected static void SetClip(System.Drawing.Graphics pGraphics, BBRectangleF pRect, System.Drawing.Drawing2D.CombineMode pMode)
         {
             System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
             float[] lElements = lTransform.Elements;
-            if (lElements[1] == 0 && lElements[2] == 0)
+            if (lElements[1] == 0 && lElements[2] == 0 || lElements[0] == 0 && lElements[3] == 0)
             {
                 pRect = PDFRectangle.TransformRectangle(lElements, pRect);
                 pGraphics.ResetTransform();

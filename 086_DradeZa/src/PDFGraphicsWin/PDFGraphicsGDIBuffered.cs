@@ -380,7 +380,7 @@ namespace DradeZa.PDFGraphicsWin
             {
                 if (m_oClipScan == null)
                     return m_oClipScan
-                        = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oMatrixElements);
+                        = ClipProcess.Rebuild(m_oBackgroundGraphics);
                 return m_oClipScan;
             }
         }
@@ -389,7 +389,7 @@ namespace DradeZa.PDFGraphicsWin
         {
             if (m_oClipScan == null)
                 m_oClipScan
-                    = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oMatrixElements);
+                    = ClipProcess.Rebuild(m_oBackgroundGraphics);
         }
 
         /// <summary>
