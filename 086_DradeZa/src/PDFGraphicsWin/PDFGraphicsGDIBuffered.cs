@@ -351,7 +351,11 @@ namespace DradeZa.PDFGraphicsWin
         public override void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath)
         {
             m_oClipScan = null;
-            Region lRegion = new Region((pPDFGraphicsPath as PDFGraphicsPathGDI).GraphicsPath);
+            // A clip closes each subpath, as a fill does: libgdiplus takes a path whose last
+            // figure is open for an empty region when it intersects clips.
+            GraphicsPath lPath = (GraphicsPath)(pPDFGraphicsPath as PDFGraphicsPathGDI).GraphicsPath.Clone();
+            lPath.CloseAllFigures();
+            Region lRegion = new Region(lPath);
             m_oBackgroundGraphics.IntersectClip(lRegion);
             if (m_oForegroundGraphics != null)
                 m_oForegroundGraphics.IntersectClip(lRegion);
@@ -376,7 +380,7 @@ namespace DradeZa.PDFGraphicsWin
             {
                 if (m_oClipScan == null)
                     return m_oClipScan
-                        = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oMatrixElements);
+                        = ClipProcess.Rebuild(m_oBackgroundGraphics);
                 return m_oClipScan;
             }
         }
@@ -385,7 +389,7 @@ namespace DradeZa.PDFGraphicsWin
         {
             if (m_oClipScan == null)
                 m_oClipScan
-                    = ClipProcess.Rebuild(m_oBackgroundGraphics.Clip, m_oMatrixElements);
+                    = ClipProcess.Rebuild(m_oBackgroundGraphics);
         }
 
         /// <summary>
