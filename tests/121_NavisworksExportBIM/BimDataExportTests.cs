@@ -104,7 +104,8 @@ namespace Mirilix.Tests.NavisworksExportBim
                         new List<string> { "Architectural", "MEP" });
                     generator.GenerateBimData(3000, 0);
 
-                    Assert.True(new FileInfo(Path.Combine(dir, "3d", "m1.glb")).Length > 0);
+                    // Each object's one triangle: three positions in its mesh.
+                    Assert.All(SharpGLTF.Schema2.ModelRoot.Load(Path.Combine(dir, "3d", "m1.glb")).LogicalAccessors, a => Assert.Equal(3, a.Count));
                     var model = JObject.Parse(File.ReadAllText(Path.Combine(dir, "model.json")));
                     Assert.Equal("House", (string)model["Name"]);
                     Assert.Equal("L1", (string)model["Levels"][0]["Name"]);

@@ -236,7 +236,7 @@ namespace NavisworksExportBIM.Metadata
 					fixed (float* pointsArr = pointListFloat)
 					{
 						if (pointListFloat.Length != 0)
-							gltfWriter.SaveGeometry(byteEntityId2, (uint)count, pointsArr, (element3D.ActiveColor.R / 255f), (element3D.ActiveColor.G / 255f), (element3D.ActiveColor.B / 255f), element3D.Opacity); // input variable
+							gltfWriter.SaveGeometry(byteEntityId2, (uint)count / 3, pointsArr, (element3D.ActiveColor.R / 255f), (element3D.ActiveColor.G / 255f), (element3D.ActiveColor.B / 255f), element3D.Opacity); // input variable
 					}
 				}
 
