@@ -1,9 +1,11 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
+using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
@@ -77,8 +79,9 @@ namespace Mirilix.Tests.Engine
             return OpenPage("200 100", "q " + pContent + " cm /Im1 Do Q");
         }
 
-        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1 and pResources' entries in its resources.
-        private Page OpenPage(string pSize, string pContent, string pResources = "")
+        // A page of pSize points drawing pContent, with the red 2x2 image as /Im1, pResources' entries in its
+        // resources and pObjects from object 6 on.
+        private Page OpenPage(string pSize, string pContent, string pResources = "", params string[] pObjects)
         {
             string path = SamplePdf.Write(Path.Combine(m_sDir, "image.pdf"), new[]
             {
@@ -88,7 +91,7 @@ namespace Mirilix.Tests.Engine
                 "<< /Length " + pContent.Length + " >>\nstream\n" + pContent + "\nendstream",
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length 13 >>\nstream\n"
                     + "x\u009C\u00FB\u00CF\u00C0\u00F0\u001F\u0086\u0000\u001D\u00EE\u0003\u00FD\nendstream",
-            });
+            }.Concat(pObjects).ToArray());
             Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
             return doc.Pages[0];
@@ -175,6 +178,43 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(70, 530).ToArgb());
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(400, 200).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(200, 400).ToArgb());
+        }
+
+        [Fact]
+        public void ATilingPatternFillDrawsItsCells()
+        {
+            // A blue and yellow checker of 40-point cells (blue at the cell's lower left, yellow at
+            // its upper right) fills 200x200 points at (50, 50).
+            const string cell = "0 0 1 rg 0 0 20 20 re f 1 1 0 rg 20 20 20 20 re f";
+            Page page = OpenPage("300 300", "/Pattern cs /P1 scn 50 50 200 200 re f", "/Pattern << /P1 6 0 R >>",
+                "<< /PatternType 1 /PaintType 1 /TilingType 1 /BBox [0 0 40 40] /XStep 40 /YStep 40 /Resources << >> /Length "
+                    + cell.Length + " >>\nstream\n" + cell + "\nendstream");
+
+            Bitmap bitmap = DrawOnSurface(300, 300, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(90, 210).ToArgb());    // (90, 90) points
+            Assert.Equal(Color.FromArgb(255, 255, 255, 0).ToArgb(), bitmap.GetPixel(110, 190).ToArgb()); // (110, 110) points
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(90, 190).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 270).ToArgb());
+        }
+
+        [Fact]
+        public void AHatchedSquareMarkupDrawsItsHatchInside()
+        {
+            // A hatch of one vertical line across the middle of its 18-point cell, in its default red:
+            // lines every 18 points from x 27 to 171 on row 50.
+            Page page = OpenPage("200 100", "");
+            var square = (AnnotationSquare)page.Annotations.Add(AnnotationTypeEnu.Square, "<< /Subtype /Square /Rect [20 10 180 90] /C [0 0 1] >>");
+            var hatch = new HatchPattern("Vertical", "");
+            hatch.AddLine(new BBPointF(0.5f, 0), new BBPointF(0.5f, 1));
+            square.SetHatchPattern(hatch);
+            square.Rebuild();
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(27, 50).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(171, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(36, 50).ToArgb());
         }
 
         [Fact]

@@ -82,6 +82,9 @@ namespace DradeZa.PDFGraphicsWin
             m_oBackgroundGraphics = System.Drawing.Graphics.FromImage(m_oBackground);
             m_oBackgroundRect = new BBRectangle(BBPoint.Empty, m_oBackground.Size.ToBB());
             SetupGraphicsState(pBasePDFGraphics, pUsedTileGraphicsState);
+            // The state cloned from the base carries no matrix (a full clone copies none): it takes
+            // the layer's own transform.
+            m_oCurrentGraphicsState.SetClipCM(this);
             // When the inherited graphics state already uses a non-normal blend mode, the
             // foreground buffer is created now, because every blended draw writes to
             // m_oForegroundGraphics.
