@@ -178,6 +178,21 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void ARadialShadingDrawsItsColours()
+        {
+            // A disc of radius 100 points at (150, 150), drawn at scale 2: red in the middle, blue at the rim, nothing outside.
+            Page page = OpenPage("300 300", "/Sh1 sh", "/Shading << /Sh1 << /ShadingType 3 /ColorSpace /DeviceRGB /Coords [150 150 0 150 150 100] "
+                + "/Function << /FunctionType 2 /Domain [0 1] /C0 [1 0 0] /C1 [0 0 1] /N 1 >> /Extend [false false] >> >>");
+
+            Bitmap bitmap = DrawOnSurface(600, 600, g => page.Draw(g, -1, 2f, 1f, true, false));
+
+            Color centre = bitmap.GetPixel(300, 300), rim = bitmap.GetPixel(490, 300);
+            Assert.True(centre.R > 200 && centre.B < 50, centre.ToString());
+            Assert.True(rim.B > 200 && rim.R < 50, rim.ToString());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
+        }
+
+        [Fact]
         public void AThumbnailIsCachedAndDrawnFromTheCache()
         {
             Page page = OpenSamplePage();

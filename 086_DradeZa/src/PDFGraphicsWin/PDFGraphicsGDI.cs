@@ -378,13 +378,16 @@ namespace DradeZa.PDFGraphicsWin
         }
 
         /// <summary>
-        /// Get the bounding rectangle of the current clip region.
+        /// Get the bounding rectangle of the current clip region, of positive width and height.
+        /// libgdiplus maps the clip's corners back through the transform, which gives a negative
+        /// height under a page's flipping transform.
         /// </summary>
         public override BBRectangleF ClipBounds
         {
             get
             {
-                return m_oBackgroundGraphics.ClipBounds.ToBB();
+                BBRectangleF lBounds = m_oBackgroundGraphics.ClipBounds.ToBB();
+                return new BBRectangleF(lBounds.TopLeft, lBounds.BottomRight);
             }
         }
 

@@ -851,11 +851,11 @@ namespace DradeZa.PDFGraphicsWin
                     {
                         if (IsBlendModeNormal)
                         {
-                            m_oBackgroundGraphics.DrawImage(lBitMap, destPoints);
+                            DrawBitmap(m_oBackgroundGraphics, lBitMap, destPoints, null);
                         }
                         else
                         {
-                            m_oForegroundGraphics.DrawImage(lBitMap, destPoints);
+                            DrawBitmap(m_oForegroundGraphics, lBitMap, destPoints, null);
                             Blend(x, y, width, height);
                         }
                     }
@@ -866,16 +866,13 @@ namespace DradeZa.PDFGraphicsWin
                         // overwritten on each call.
                         m_oColorMatrix.Matrix33 = FillOpacity / 255.0f;
                         m_oImageAttrib.SetColorMatrix(m_oColorMatrix);
-                        RectangleF lBitMapRect = new RectangleF(PointF.Empty, lBitMap.Size);
                         if (IsBlendModeNormal)
                         {
-                            m_oBackgroundGraphics.DrawImage(lBitMap, destPoints, lBitMapRect,
-                                                              GraphicsUnit.Pixel, m_oImageAttrib);
+                            DrawBitmap(m_oBackgroundGraphics, lBitMap, destPoints, m_oImageAttrib);
                         }
                         else
                         {
-                            m_oForegroundGraphics.DrawImage(lBitMap, destPoints, lBitMapRect,
-                                                              GraphicsUnit.Pixel, m_oImageAttrib);
+                            DrawBitmap(m_oForegroundGraphics, lBitMap, destPoints, m_oImageAttrib);
 
                             Blend(x, y, width, height);
                         }
@@ -884,6 +881,21 @@ namespace DradeZa.PDFGraphicsWin
             }
         }
 
+
+        /// <summary>
+        /// Draws pBitmap whole onto the parallelogram of pDestPoints (its upper-left, upper-right and
+        /// lower-left corners in user space), through pAttributes when given. libgdiplus places an
+        /// image drawn at points in device space, leaving out the graphics' transform; the points are
+        /// mapped here and the bitmap drawn under no transform.
+        /// </summary>
+        private static void DrawBitmap(Graphics pGraphics, Bitmap pBitmap, PointF[] pDestPoints, ImageAttributes pAttributes)
+        {
+            Matrix lTransform = pGraphics.Transform;
+            lTransform.TransformPoints(pDestPoints);
+            pGraphics.ResetTransform();
+            pGraphics.DrawImage(pBitmap, pDestPoints, new RectangleF(PointF.Empty, pBitmap.Size), GraphicsUnit.Pixel, pAttributes);
+            pGraphics.Transform = lTransform;
+        }
 
         public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBPointF[] destPoints)
         {
