@@ -438,11 +438,20 @@ namespace DradeZa.PDFGraphicsWin
         {
             m_oClipScan = null;
             // pPDFGraphicsPath must be a PDFGraphicsPathGDI. The cached clip scan is dropped
-            // before the clip changes. A clip closes each subpath, as a fill does: libgdiplus takes
-            // a path whose last figure is open for an empty region when it intersects clips.
+            // before the clip changes.
+            m_oBackgroundGraphics.IntersectClip(ClipRegion(pPDFGraphicsPath));
+        }
+
+        /// <summary>
+        /// The region a clip path encloses, each subpath closed as for a fill: libgdiplus takes a
+        /// path whose last figure is open for an empty region when it intersects clips. The path
+        /// itself is left open (a cached path may be stroked again).
+        /// </summary>
+        protected static System.Drawing.Region ClipRegion(IPDFGraphicsPath pPDFGraphicsPath)
+        {
             System.Drawing.Drawing2D.GraphicsPath lPath = (System.Drawing.Drawing2D.GraphicsPath)((PDFGraphicsPathGDI)pPDFGraphicsPath).GraphicsPath.Clone();
             lPath.CloseAllFigures();
-            m_oBackgroundGraphics.IntersectClip(new System.Drawing.Region(lPath));
+            return new System.Drawing.Region(lPath);
         }
 
         /// <summary>

@@ -354,11 +354,7 @@ namespace DradeZa.PDFGraphicsWin
         public override void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath)
         {
             m_oClipScan = null;
-            // A clip closes each subpath, as a fill does: libgdiplus takes a path whose last
-            // figure is open for an empty region when it intersects clips.
-            GraphicsPath lPath = (GraphicsPath)(pPDFGraphicsPath as PDFGraphicsPathGDI).GraphicsPath.Clone();
-            lPath.CloseAllFigures();
-            Region lRegion = new Region(lPath);
+            Region lRegion = ClipRegion(pPDFGraphicsPath);
             m_oBackgroundGraphics.IntersectClip(lRegion);
             if (m_oForegroundGraphics != null)
                 m_oForegroundGraphics.IntersectClip(lRegion);
