@@ -213,12 +213,13 @@ namespace Mirilix.Tests.Engine
         }
 
         [Theory]
-        [InlineData("3 w [10 5] 0 d")]
-        [InlineData("[10 5] 0 d 3 w")]
-        public void ADashPatternIsDrawnInPointsWhicheverWidthIsSetFirst(string pDashAndWidth)
+        [InlineData("3 w [10 5] 0 d 20 20 m 280 20 l S")]
+        [InlineData("[10 5] 0 d 3 w 20 20 m 280 20 l S")]
+        [InlineData("q [10 5] 0 d 3 w 20 20 m 280 20 l S Q")]
+        public void ADashPatternIsDrawnInPointsWhicheverWidthIsSetFirst(string pContent)
         {
             // A 260-point line from x 20 to 280 at y 20: 17 dashes 10 long, then one of 5.
-            Page page = OpenPage("300 40", pDashAndWidth + " 20 20 m 280 20 l S");
+            Page page = OpenPage("300 40", pContent);
 
             Bitmap bitmap = DrawOnSurface(300, 40, g => page.Draw(g, -1, 1f, 1f, true, false));
 

@@ -365,8 +365,9 @@ namespace DradeZa.PDFGraphicsWin.GDI
             pPen.Width = pPDFGraphics.CheckWidth(m_fStrokeWidth);
 
             // The scale is floored at 0.001 so the division below never divides by zero. A scale
-            // of 0 gives an adjustment factor of 1000.
-            var minSize = Math.Max(GraphicUtil.GetScale(CM), 0.001f); // 1/1000 of a point is pretty small
+            // of 0 gives an adjustment factor of 1000. A state cloned without its matrix (as q
+            // clones it) reads the graphics' own transform.
+            var minSize = Math.Max(GraphicUtil.GetScale(CM ?? pPDFGraphics.Transform), 0.001f); // 1/1000 of a point is pretty small
             // The pen uses this factor only when its width is 0. With smoothing, lengths are
             // divided by 1/scale, so a scale of 0.5 turns [4, 2] into [2, 1]. Without smoothing,
             // lengths are kept as given.
