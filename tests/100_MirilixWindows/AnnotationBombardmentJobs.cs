@@ -1,9 +1,11 @@
 extern alias revu100;
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
@@ -17,23 +19,48 @@ using Xunit;
 
 namespace Mirilix.Tests.Part100
 {
-    using Redline = Mirilix.Framework.Redline;
-
     // The debug Annotation Bombarder (Features' DebugAnnotationBombarder opens its WPF window,
     // which does not run under Mono): the window's Start hands the view model's options to
     // BombardmentProcess, which is started here from the view model; the run sends its steps to
-    // the framework's window thread, which the test thread pumps. The markup templates come from
+    // the test thread, which runs them between its pumps. The markup templates come from
     // the program's DefaultsManager, here an empty one on a program object that is otherwise not
     // started.
     [Collection("Redline.Core")]
     public class AnnotationBombardmentJobs : IDisposable
     {
-        // The program's thread as the run sends to it: the framework host's window thread.
+        // The program's window thread as the run sends to it, and as the host's invoker posts and
+        // sends to it from the run's worker: each step waits until the thread that pumps the
+        // messages runs it between two pumps, one at a time, as the window thread runs it in the
+        // program.
         private class HostThreadContext : SynchronizationContext
         {
+            private readonly ConcurrentQueue<Action> m_oSent = new ConcurrentQueue<Action>();
+
             public override void Send(SendOrPostCallback d, object state)
             {
-                Redline.Core.GetInvoker().Invoke(d, state);
+                Exception error = null;
+                using (var done = new ManualResetEventSlim())
+                {
+                    m_oSent.Enqueue(() =>
+                    {
+                        try { d(state); }
+                        catch (Exception e) { error = e; }
+                        finally { done.Set(); }
+                    });
+                    done.Wait();
+                }
+                if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                m_oSent.Enqueue(() => d(state));
+            }
+
+            public void RunSent()
+            {
+                Action step;
+                while (m_oSent.TryDequeue(out step)) step();
             }
         }
 
@@ -80,17 +107,20 @@ namespace Mirilix.Tests.Part100
             string logFolder = UtilitiesFactory.Worker.LogFolder;
             var before = Directory.Exists(logFolder) ? Directory.GetFiles(logFolder, "AnnotationBombardment *") : new string[0];
             SynchronizationContext previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new HostThreadContext());
+            var context = new HostThreadContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            m_oHost.PumpFor(context);
             string[] written;
             try
             {
                 typeof(AnnotationBombardmentViewModel).GetMethod("StartBombardmentProcess", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewModel, null);
-                // The run sends its steps through the framework's invoker; this thread's messages
-                // are pumped until the run has written its report (the file stands, empty, until
-                // the report's writer is closed).
+                // This thread runs the steps the run sends and pumps its messages until the run
+                // has written its report (the file stands, empty, until the report's writer is
+                // closed).
                 var watch = Stopwatch.StartNew();
                 do
                 {
+                    context.RunSent();
                     Application.DoEvents();
                     Thread.Sleep(10);
                     written = Directory.GetFiles(logFolder, "AnnotationBombardment *").Except(before).ToArray();
@@ -99,6 +129,7 @@ namespace Mirilix.Tests.Part100
             }
             finally
             {
+                m_oHost.PumpFor(null);
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
 

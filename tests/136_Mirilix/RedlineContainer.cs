@@ -118,32 +118,58 @@ namespace Mirilix.Tests.Framework
         public IWin32Window ParentWindow => this;
         public IMainThreadInvoker GetInvoker() { return new HostInvoker(this); }
 
+        private SynchronizationContext m_oPump;
+        private Thread m_oPumpThread;
+
+        // A test that runs a worker of the program's pumps its own thread as the window's: while it
+        // does, the calls the worker hands to the invoker are sent or posted there, as the program's
+        // window thread takes them; null ends it.
+        public void PumpFor(SynchronizationContext pPump)
+        {
+            m_oPump = pPump;
+            m_oPumpThread = Thread.CurrentThread;
+        }
+
         // The tests drive the host one at a time from the thread that runs each test, which is not
         // always the thread that made the host's window; that thread pumps no messages once its own
         // test is over, so a call handed to it would wait for ever. Calls the framework makes through
         // the invoker run on the calling thread then, as they do on the window's own thread.
         private class HostInvoker : IMainThreadInvoker
         {
-            private readonly Control m_oWindow;
+            private readonly RedlineContainer m_oWindow;
             private readonly WinMainThreadInvoker m_oInvoker;
 
-            public HostInvoker(Control pWindow)
+            public HostInvoker(RedlineContainer pWindow)
             {
                 m_oWindow = pWindow;
                 m_oInvoker = new WinMainThreadInvoker(pWindow);
             }
 
-            public void BeginInvoke(Action pAction) { m_oInvoker.BeginInvoke(pAction); }
-            public void BeginInvoke(Delegate pDelegate, params object[] pArgs) { m_oInvoker.BeginInvoke(pDelegate, pArgs); }
+            public void BeginInvoke(Action pAction) { BeginInvoke(pAction, null); }
+
+            public void BeginInvoke(Delegate pDelegate, params object[] pArgs)
+            {
+                if (InvokeRequired)
+                    m_oWindow.m_oPump.Post(s => pDelegate.DynamicInvoke(pArgs), null);
+                else
+                    m_oInvoker.BeginInvoke(pDelegate, pArgs);
+            }
+
             public void Invoke(Action pAction) { Invoke((Delegate)pAction); }
             public T Invoke<T>(Func<T> pFunc) { return (T)Invoke((Delegate)pFunc); }
 
             public object Invoke(Delegate pDelegate, params object[] pArgs)
             {
+                if (InvokeRequired)
+                {
+                    object result = null;
+                    m_oWindow.m_oPump.Send(s => result = pDelegate.DynamicInvoke(pArgs), null);
+                    return result;
+                }
                 return m_oWindow.InvokeRequired ? pDelegate.DynamicInvoke(pArgs) : m_oInvoker.Invoke(pDelegate, pArgs);
             }
 
-            public bool InvokeRequired => false;
+            public bool InvokeRequired => m_oWindow.m_oPump != null && Thread.CurrentThread != m_oWindow.m_oPumpThread;
             public bool CanInvoke => m_oInvoker.CanInvoke;
         }
         public IFactory CreateFactory() { return new WinFactoryBase(); }
