@@ -1331,6 +1331,21 @@ namespace DradeZa.PDFGraphicsWin
         }//DrawImageIndex
 
         /// <summary>
+        /// Draws pBitmap whole onto the parallelogram of pDestPoints (its upper-left, upper-right and
+        /// lower-left corners in user space), through pAttributes when given. libgdiplus places an
+        /// image drawn at points in device space, leaving out the graphics' transform; the points are
+        /// mapped here and the bitmap drawn under no transform.
+        /// </summary>
+        protected static void DrawBitmap(System.Drawing.Graphics pGraphics, System.Drawing.Bitmap pBitmap, System.Drawing.PointF[] pDestPoints, System.Drawing.Imaging.ImageAttributes pAttributes)
+        {
+            System.Drawing.Drawing2D.Matrix lTransform = pGraphics.Transform;
+            lTransform.TransformPoints(pDestPoints);
+            pGraphics.ResetTransform();
+            pGraphics.DrawImage(pBitmap, pDestPoints, new System.Drawing.RectangleF(System.Drawing.PointF.Empty, pBitmap.Size), System.Drawing.GraphicsUnit.Pixel, pAttributes);
+            pGraphics.Transform = lTransform;
+        }
+
+        /// <summary>
         /// Draw a render surface (for now, only bitmaps) to the current graphics context within the given region.
         /// </summary>
         /// <param name="pPDFBitmap">The render surface to be drawn</param>
@@ -1367,9 +1382,7 @@ namespace DradeZa.PDFGraphicsWin
                         new System.Drawing.PointF(x + width, y),
                         new System.Drawing.PointF(x, y + height)
                     };
-                    System.Drawing.RectangleF srcRect = new System.Drawing.RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
-
-                    m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, srcRect, System.Drawing.GraphicsUnit.Pixel, attributes);
+                    DrawBitmap(m_oBackgroundGraphics, ((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, attributes);
                 }
             }
         }
@@ -1407,9 +1420,7 @@ namespace DradeZa.PDFGraphicsWin
                         new System.Drawing.PointF(pDestRect.X + pDestRect.Width, pDestRect.Y),
                         new System.Drawing.PointF(pDestRect.X, pDestRect.Y + pDestRect.Height)
                     };
-                    System.Drawing.RectangleF srcRect = new System.Drawing.RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
-
-                    m_oBackgroundGraphics.DrawImage(((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, srcRect, System.Drawing.GraphicsUnit.Pixel, attributes);
+                    DrawBitmap(m_oBackgroundGraphics, ((PDFBitmapGDI)pPDFBitmap).Bitmap, destPoints, attributes);
                 }
             }
         }

@@ -885,21 +885,6 @@ namespace DradeZa.PDFGraphicsWin
         }
 
 
-        /// <summary>
-        /// Draws pBitmap whole onto the parallelogram of pDestPoints (its upper-left, upper-right and
-        /// lower-left corners in user space), through pAttributes when given. libgdiplus places an
-        /// image drawn at points in device space, leaving out the graphics' transform; the points are
-        /// mapped here and the bitmap drawn under no transform.
-        /// </summary>
-        private static void DrawBitmap(Graphics pGraphics, Bitmap pBitmap, PointF[] pDestPoints, ImageAttributes pAttributes)
-        {
-            Matrix lTransform = pGraphics.Transform;
-            lTransform.TransformPoints(pDestPoints);
-            pGraphics.ResetTransform();
-            pGraphics.DrawImage(pBitmap, pDestPoints, new RectangleF(PointF.Empty, pBitmap.Size), GraphicsUnit.Pixel, pAttributes);
-            pGraphics.Transform = lTransform;
-        }
-
         public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBPointF[] destPoints)
         {
             if (m_bOCFlag)
@@ -912,11 +897,11 @@ namespace DradeZa.PDFGraphicsWin
                     {
                         if (IsBlendModeNormal)
                         {
-                            m_oBackgroundGraphics.DrawImage(lBitMap, destPoints.ToGDI());
+                            DrawBitmap(m_oBackgroundGraphics, lBitMap, destPoints.ToGDI(), null);
                         }
                         else
                         {
-                            m_oForegroundGraphics.DrawImage(lBitMap, destPoints.ToGDI());
+                            DrawBitmap(m_oForegroundGraphics, lBitMap, destPoints.ToGDI(), null);
                             Blend(PDFRectangle.FindBoundingBox(destPoints));
                         }
                     }
@@ -924,16 +909,13 @@ namespace DradeZa.PDFGraphicsWin
                     {
                         m_oColorMatrix.Matrix33 = FillOpacity / 255.0f;
                         m_oImageAttrib.SetColorMatrix(m_oColorMatrix);
-                        RectangleF lBitMapRect = new RectangleF(PointF.Empty, lBitMap.Size);
                         if (IsBlendModeNormal)
                         {
-                            m_oBackgroundGraphics.DrawImage(lBitMap, destPoints.ToGDI(), lBitMapRect,
-                                                              GraphicsUnit.Pixel, m_oImageAttrib);
+                            DrawBitmap(m_oBackgroundGraphics, lBitMap, destPoints.ToGDI(), m_oImageAttrib);
                         }
                         else
                         {
-                            m_oForegroundGraphics.DrawImage(lBitMap, destPoints.ToGDI(), lBitMapRect,
-                                                              GraphicsUnit.Pixel, m_oImageAttrib);
+                            DrawBitmap(m_oForegroundGraphics, lBitMap, destPoints.ToGDI(), m_oImageAttrib);
 
                             Blend(PDFRectangle.FindBoundingBox(destPoints));
                         }
@@ -984,20 +966,13 @@ namespace DradeZa.PDFGraphicsWin
                                   new PointF(pDestRect.X+pDestRect.Width,pDestRect.Y),
                                   new PointF(pDestRect.X,pDestRect.Y+pDestRect.Height)
                               };
-                    RectangleF lSource = new RectangleF(0, 0, pPDFBitmap.Width, pPDFBitmap.Height);
                     if (IsBlendModeNormal)
                     {
-                        m_oBackgroundGraphics.DrawImage((pPDFBitmap as PDFBitmapGDI).Bitmap,
-                                                                lDest, lSource,
-                                                                GraphicsUnit.Pixel,
-                                                                lImageAttrib);
+                        DrawBitmap(m_oBackgroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib);
                     }
                     else
                     {
-                        m_oForegroundGraphics.DrawImage((pPDFBitmap as PDFBitmapGDI).Bitmap,
-                                                                lDest, lSource,
-                                                                GraphicsUnit.Pixel,
-                                                                lImageAttrib);
+                        DrawBitmap(m_oForegroundGraphics, (pPDFBitmap as PDFBitmapGDI).Bitmap, lDest, lImageAttrib);
                         Blend((BBRectangleF)pDestRect);
                     }
                 }
