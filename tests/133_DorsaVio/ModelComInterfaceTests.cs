@@ -1,8 +1,9 @@
 extern alias dorsavio;
 using System.IO;
 using System.Text;
-using System.Threading.Tasks;
 using dorsavio::DorsaVio;
+using Mirilix.Core.Logger;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -27,10 +28,12 @@ namespace Mirilix.Tests.DorsaVio
             File.Delete(u3d);
             File.Delete(pdf);
 
-            var model = new ModelComInterface();
-            bool stop = false;
+            IUtilitiesFactory before = UtilitiesFactory.Worker;
+            var worker = new U3DReadingFactory(u3d);
+            UtilitiesFactory.Worker = worker;
             try
             {
+                var model = new ModelComInterface();
                 model.SetOptions(pdf, false);
                 model.SetCamera("5,5,40|5,5,0|0,1,0|false|35|20");
                 model.AddLayer("Layer0", true, "", "200,10,10", 1.0);
@@ -43,33 +46,53 @@ namespace Mirilix.Tests.DorsaVio
                 model.EndFace("Red", "", "Layer0", 1, false);
                 model.EndComponent();
 
-                // The exporter deletes its U3D once the converter step ends, so its head is read while it stands.
-                string head = null;
-                var watch = Task.Run(() =>
-                {
-                    while (head == null && !stop)
-                    {
-                        try
-                        {
-                            using (var s = new FileStream(u3d, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
-                            {
-                                var b = new byte[4];
-                                if (s.Read(b, 0, 4) == 4) head = Encoding.ASCII.GetString(b);
-                            }
-                        }
-                        catch (IOException) { }
-                    }
-                });
                 model.GeneratePDF();
 
-                Assert.True(watch.Wait(5000));
-                Assert.Equal("U3D\0", head);
+                Assert.Equal("U3D\0", worker.Head);
                 Assert.False(File.Exists(pdf));
             }
             finally
             {
-                stop = true;
+                UtilitiesFactory.Worker = before;
                 dorsavio::AssemblyResolver.Disconnect();
+            }
+        }
+
+        // The exporter deletes its U3D once the converter step ends. The add-in logs through the
+        // program's factory, and this factory's logger reads the U3D's head at the first line
+        // logged while the U3D stands.
+        private sealed class U3DReadingFactory : WinUtilitiesFactory
+        {
+            private readonly U3DReadingLogger m_oLogger;
+
+            public U3DReadingFactory(string u3d)
+            {
+                m_oLogger = new U3DReadingLogger(u3d);
+            }
+
+            public string Head => m_oLogger.Head;
+
+            public override ILogger GetLogger() => m_oLogger;
+        }
+
+        private sealed class U3DReadingLogger : DiskLogger, ILogger
+        {
+            private readonly string m_sU3D;
+            public string Head;
+
+            public U3DReadingLogger(string u3d)
+            {
+                m_sU3D = u3d;
+            }
+
+            void ILogger.Debug(string pLocation, string pMessage)
+            {
+                if (Head == null && File.Exists(m_sU3D))
+                {
+                    byte[] b = File.ReadAllBytes(m_sU3D);
+                    if (b.Length >= 4) Head = Encoding.ASCII.GetString(b, 0, 4);
+                }
+                Debug(pLocation, pMessage);
             }
         }
     }

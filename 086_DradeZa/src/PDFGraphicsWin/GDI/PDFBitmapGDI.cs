@@ -117,8 +117,9 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     }
 
     /// <summary>
-    /// Copies the bytes into unmanaged memory owned by this instance and freed in Dispose; rows are
-    /// read m_iStride apart, so pData needs at least Height * Stride bytes.
+    /// Copies the bytes into unmanaged memory owned by this instance and freed in Dispose (a 24 bpp
+    /// bitmap into its own memory); rows are read m_iStride apart, so pData needs at least Height *
+    /// Stride bytes.
     /// </summary>
     public PDFBitmapGDI(int pWidth, int pHeight, PDFPixelFormat pPixelFormat, byte[] pData, int[] pPaletteEntries = null)
     {
@@ -126,10 +127,24 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
         m_iStride = PDFBitmap.StrideSize(pWidth, pPixelFormat);
         m_oLockedBitmapData = null;
 
-        m_oData = Marshal.AllocHGlobal(pData.Length);
-        Marshal.Copy(pData, 0, m_oData, pData.Length);
-        
-        m_oBitmap = new System.Drawing.Bitmap(pWidth, pHeight, m_iStride, ConvertFormat(pPixelFormat), m_oData);
+        if (pPixelFormat == PDFPixelFormat.Format24bppRgb)
+        {
+            // libgdiplus reads and writes a 24 bpp bitmap over the caller's memory 4 bytes a pixel
+            // when it draws it through a colour matrix or ends a writable lock, past the memory's
+            // end, so this bitmap keeps the pixels in its own memory.
+            m_oBitmap = new System.Drawing.Bitmap(pWidth, pHeight, PixelFormat.Format24bppRgb);
+            BitmapData oData = m_oBitmap.LockBits(new System.Drawing.Rectangle(0, 0, pWidth, pHeight), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+            for (int y = 0; y < pHeight; y++)
+                Marshal.Copy(pData, y * m_iStride, oData.Scan0 + y * oData.Stride, m_iStride);
+            m_oBitmap.UnlockBits(oData);
+        }
+        else
+        {
+            m_oData = Marshal.AllocHGlobal(pData.Length);
+            Marshal.Copy(pData, 0, m_oData, pData.Length);
+
+            m_oBitmap = new System.Drawing.Bitmap(pWidth, pHeight, m_iStride, ConvertFormat(pPixelFormat), m_oData);
+        }
 
         switch(m_ePDFPixelFormat)
         {
@@ -338,7 +353,7 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
         try
         {
             // Read only: the bytes are only copied out, and a writable lock of a 24 bpp bitmap
-            // over m_oData is written back past the buffer's end by libgdiplus.
+            // over a caller's memory is written back past the memory's end by libgdiplus.
             var ptr     = LockBits(ImageLockMode.ReadOnly);
             // Sized by the computed Stride, e.g. Height 3 and Stride 12 give 36 bytes. The single
             // copy relies on locked rows lying Stride bytes apart.
