@@ -128,6 +128,7 @@ namespace Mirilix.SyneZa
                 {
                     msg = "InnerException = " + ex.InnerException.Message;
                 }
+                PushbuttonPub.log.Err(null, msg, null);
             }
         }
 
@@ -149,8 +150,9 @@ namespace Mirilix.SyneZa
                 //Set our Hwnd to the one created during OnConnection
                 m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
             }
-            catch
+            catch (Exception ex)
             {
+                PushbuttonPub.log.Err(null, null, ex);
             }
 
         }
