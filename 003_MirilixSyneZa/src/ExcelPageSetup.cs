@@ -254,7 +254,14 @@ namespace Mirilix.SyneZa
                                 pTempPageSetup.BottomMargin = pBottomMargin;
                             }
                             object oCurrentZoom = pTempPageSetup.Zoom;
-                            if (!(oCurrentZoom is int && (int)oCurrentZoom == pZoom))
+                            if (!GetBool(@"UseZoom" + _sSuffix))
+                            {
+                                // Fit-to-pages is applied as in SaveNativePageSetup. A count of 0 is passed as false.
+                                pTempPageSetup.Zoom = false;
+                                pTempPageSetup.FitToPagesWide = pagesWide != 0 ? (object)pagesWide : false;
+                                pTempPageSetup.FitToPagesTall = pagesTall != 0 ? (object)pagesTall : false;
+                            }
+                            else if (!(oCurrentZoom is int && (int)oCurrentZoom == pZoom))
                             {
                                 // The zoom value won't match if we set use zoom and the number of pages tall*wide so
                                 // we'll only try setting the zoom value if it wasn't already.
@@ -425,12 +432,13 @@ namespace Mirilix.SyneZa
                     {
                         if (pMedia.MediaName == GetString("MediaName"))
                         {
-                            // The media size is multiplied by 72 to get points. This assumes the
-                            // media list gives sizes in inches; for example, 8.5 x 11 becomes 612
-                            // x 792. There is no break, so if several entries share the name, the
-                            // last match wins.
-                            width = pMedia.Width * 72;
-                            height = pMedia.Height * 72;
+                            // The media size is converted to points: inches are multiplied by 72
+                            // and millimetres by 72 / 25.4; for example, 8.5 x 11 inches becomes
+                            // 612 x 792. There is no break, so if several entries share the name,
+                            // the last match wins.
+                            double dScale = pMedia.Units == MediaUnits.Millimeters ? 72 / 25.4 : 72;
+                            width = pMedia.Width * dScale;
+                            height = pMedia.Height * dScale;
                         }
                     }
                 }
@@ -527,6 +535,7 @@ namespace Mirilix.SyneZa
                         {
                             // If the preset can't be loaded, the sheet's own setup is used, and
                             // the setup is marked as unset ("0").
+                            m_epbPageSetupType = pbPageSetupTypeEnu.pbNoPageSetup;
                             m_bIsInitialed = GetNativePageSetup((ExcelNativeDoc)pNativeDoc, pSheetName);
                             Set("UsePageSetup", "0");
                         }
@@ -693,7 +702,8 @@ namespace Mirilix.SyneZa
                     pPageSetup.HeaderMargin = GetDouble("PaperMarginHeader");
                     pPageSetup.BlackAndWhite = GetBool("DrawingColor");
                     pPageSetup.Draft = GetBool("DraftQuality");
-                    pPageSetup.PrintComments = (XlPrintLocation)GetInt("PrintComments");
+                    int iPrintComments = GetInt("PrintComments");
+                    pPageSetup.PrintComments = iPrintComments == 0 ? XlPrintLocation.xlPrintNoComments : (XlPrintLocation)iPrintComments;
                     // PrintErrors is not set when Is2k() is true.
                     if (!pExcelNativeDoc.Is2k())
                     {
@@ -781,8 +791,9 @@ namespace Mirilix.SyneZa
                     {
                         if (pMedia.MediaName == GetString("MediaName"))
                         {
-                            nWidth = pMedia.Width * 72;
-                            nHeight = pMedia.Height * 72;
+                            double dScale = pMedia.Units == MediaUnits.Millimeters ? 72 / 25.4 : 72;
+                            nWidth = pMedia.Width * dScale;
+                            nHeight = pMedia.Height * dScale;
 
                             try
                             {
@@ -905,6 +916,8 @@ namespace Mirilix.SyneZa
 
                         pPageSetup = GetPageSetupFromSheet(oSheet);
                         GetNativePageSetupFromSheet(pExcelNativeDoc, oSheet, pPageSetup, sSuffix);
+                        pExcelNativeDoc.ReleaseObject(pPageSetup);
+                        pPageSetup = null;
                     }
                 }
             }
@@ -914,7 +927,7 @@ namespace Mirilix.SyneZa
             }
             finally
             {
-                // Only the PageSetup from the last sheet handled is released here.
+                // A PageSetup still held when an error stopped the loop is released here.
                 if (pPageSetup != null)
                 {
                     pExcelNativeDoc.ReleaseObject(pPageSetup);

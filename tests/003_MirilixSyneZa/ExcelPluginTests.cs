@@ -95,18 +95,8 @@ namespace Mirilix.Tests.Part003
 		public void CreatePdfLoadsTheExcelPluginWhichConvertsTheOpenWorkbook()
 		{
 			var app = new ExcelHost();
-			app.Bars.List.Add(new OfficeHost.Bar { Name = "Worksheet Menu Bar" });
-			app.Bars.List.Add(new OfficeHost.Bar { Name = "Chart Menu Bar" });
 			var book = new HostWorkbook { File = MakeXlsx(), Name = "Budget.xlsx", Application = app };
-			app.ActiveWorkbook = book;
-			var addin = new SyneZaAddin();
-			Array custom = new object[0];
-			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
-
-			Assert.True(app.Bars.List[0].Items[0].Items[0].Press());
-
-			var pub = (PushbuttonPub)typeof(Mirilix.Office.Library.AddinShared)
-				.GetField("m_oPushbuttonPub", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(addin);
+			var pub = PressCreatePdf(app, book);
 			var plugin = Assert.IsType<ExcelPlugin>(pub.Plugin);
 			Assert.True(app.HasOpenHandler);
 			Assert.Empty(Directory.GetFiles(m_sDir, "*.pdf"));
@@ -125,6 +115,40 @@ namespace Mirilix.Tests.Part003
 			Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
 			try { Assert.Equal(2, pdf.Pages.Count); }
 			finally { documents.Close(pdf); }
+		}
+
+		// Connects the add-in to the host with the workbook open and presses its Create PDF item, which loads the plug-in.
+		private static PushbuttonPub PressCreatePdf(ExcelHost app, HostWorkbook book)
+		{
+			app.Bars.List.Add(new OfficeHost.Bar { Name = "Worksheet Menu Bar" });
+			app.Bars.List.Add(new OfficeHost.Bar { Name = "Chart Menu Bar" });
+			app.ActiveWorkbook = book;
+			var addin = new SyneZaAddin();
+			Array custom = new object[0];
+			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+
+			Assert.True(app.Bars.List[0].Items[0].Items[0].Press());
+
+			return (PushbuttonPub)typeof(Mirilix.Office.Library.AddinShared)
+				.GetField("m_oPushbuttonPub", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(addin);
+		}
+
+		// The page setup's paper is chosen from the list, where A4 is given in millimetres: the page is 210 x 297 mm in
+		// points.
+		[Fact]
+		public void APaperSizeInMillimetresGivesThePageSizeInPoints()
+		{
+			var app = new ExcelHost();
+			var pub = PressCreatePdf(app, new HostWorkbook { File = MakeXlsx(), Name = "Budget.xlsx", Application = app });
+			var doc = (ExcelNativeDoc)pub.Plugin.GetActiveDoc();
+			var setup = (ExcelPageSetup)doc.PageSetup;
+
+			setup.Set("PlotSizeType", 1);
+			setup.Set("PageOrientation", 1);
+			setup.Set("MediaName", OfficePageSettings.ExcelPaperSizes.Find(m => m.ID == 9).MediaName);
+			Assert.True(setup.GetPageSize(doc, out double width, out double height, out _));
+			Assert.Equal(595.3, width, 1);
+			Assert.Equal(841.9, height, 1);
 		}
 	}
 }
