@@ -263,7 +263,7 @@ namespace Mirilix.SyneZa
       bool lRetVal = true;
       Excel.Workbook lWorkbook = null;
       Excel.XlWindowView lViewType = XlWindowView.xlNormal;
-      bool originalSaved = m_oExcelApp.ActiveWorkbook.Saved;
+      bool originalSaved = m_oExcelApp.ActiveWorkbook?.Saved ?? false;
       try
       {
         //
@@ -411,7 +411,7 @@ namespace Mirilix.SyneZa
           }
           else
           {
-            if (pPromptFileName || Path.GetDirectoryName(lOutputFile).Length == 0)
+            if (pPromptFileName || Path.GetDirectoryName(lOutputFile).Length == 0 || Path.GetDirectoryName(lOutputFile) == "\\")
             {
               // Default save as folder to My Documents
               string dirName = Path.GetDirectoryName(lOutputFile);
@@ -481,9 +481,11 @@ namespace Mirilix.SyneZa
                 try
                 {
                   FileInfo fi = new FileInfo(lOutputFile);
-                  FileStream fs = fi.Create();
+                  bool existed = fi.Exists;
+                  FileStream fs = existed ? fi.Open(FileMode.Open, FileAccess.Write) : fi.Create();
                   fs.Close();
-                  File.Delete(lOutputFile);
+                  if (!existed)
+                    File.Delete(lOutputFile);
 
                   break;
                 }
@@ -1240,8 +1242,8 @@ namespace Mirilix.SyneZa
             version = 2013;
             break;
           case "16.0":
-            double build = (double)m_oExcelApp.GetType().InvokeMember("Build",
-              BindingFlags.GetProperty, null, m_oExcelApp, null);
+            double build = Convert.ToDouble(m_oExcelApp.GetType().InvokeMember("Build",
+              BindingFlags.GetProperty, null, m_oExcelApp, null));
             if (build >= 11901)
             {
               version = 2019;
@@ -1265,8 +1267,8 @@ namespace Mirilix.SyneZa
       {
         string productVersion = (string)m_oExcelApp.GetType().InvokeMember("Version",
               BindingFlags.GetProperty, null, m_oExcelApp, null);
-        double build = (double)m_oExcelApp.GetType().InvokeMember("Build",
-            BindingFlags.GetProperty, null, m_oExcelApp, null);
+        double build = Convert.ToDouble(m_oExcelApp.GetType().InvokeMember("Build",
+            BindingFlags.GetProperty, null, m_oExcelApp, null));
         return string.Format("{0} {1}.{2}", GetProductName(), productVersion, build);
       }
       catch (Exception ex)
@@ -1320,7 +1322,7 @@ namespace Mirilix.SyneZa
     {
       // check for open document and just pull it from the open objects
       var oDoc = GetActiveDoc() as ExcelNativeDoc;
-      if (oDoc != null)
+      if (oDoc != null && string.Equals(oDoc.FullName, filename, StringComparison.OrdinalIgnoreCase))
       {
         AddDistilleryDoc(oDoc, pages, stamps, settings, jobOptions);
         return;
