@@ -313,6 +313,7 @@ namespace Mirilix.CalsaNia
 
         m_oPageHandler = new PageHandler(this);
         m_oPageHandler.BuildSections();
+        WaitUntilFileIsUnlocked(pPSFileName);
         pPubDoc.AddPage(pPSFileName, SheetCount, pJobOptions, 0);
       }
 
