@@ -228,8 +228,9 @@ namespace Mirilix.CalsaNia
                         }
                         else
                         {
+                            m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                             m_bIsInitialed = 
-                                GetNativePageSetup((OutlookNativeDoc)pNativeDoc, 1);
+                                GetNativePageSetup((OutlookNativeDoc)pNativeDoc, m_iSection);
 
                             Set("UsePageSetup", "0");
                         }
@@ -1156,9 +1157,8 @@ namespace Mirilix.CalsaNia
                     sBottomMargin = pageSetup.BottomMargin.ToString(PushbuttonPub.NFI);
                     sLeftMargin = pageSetup.LeftMargin.ToString(PushbuttonPub.NFI);
                     sRightMargin = pageSetup.RightMargin.ToString(PushbuttonPub.NFI);
-                    // The gutter is formatted with the current culture, unlike the margins, which
-                    // use PushbuttonPub.NFI.
-                    sGutter = pageSetup.Gutter.ToString();
+                    // The gutter is formatted with PushbuttonPub.NFI, like the margins.
+                    sGutter = pageSetup.Gutter.ToString(PushbuttonPub.NFI);
                 }
                 catch(Exception)
                 {
