@@ -314,7 +314,9 @@ namespace Mirilix.CalsaNia
 					catch (Exception ex)
 					{
 						PushbuttonPub.log.Err(null, null, ex);
+						var mailItemPath = m_sMailItemPath;
 						Reset();
+						m_sMailItemPath = mailItemPath;
 					}
 					finally
 					{
@@ -433,6 +435,7 @@ namespace Mirilix.CalsaNia
 			if (!bRetVal)
 			{
 				PushbuttonPub.log.Log(null, "Failed Initializing Page Setup");
+				(status as IProgressCallback)?.End();
 				return;
 			}
 
@@ -451,7 +454,7 @@ namespace Mirilix.CalsaNia
 			{
 				PushbuttonPub.log.Log(null, "SEHException.ErrorCode = " + ex.ErrorCode);
 				PushbuttonPub.log.Log(null, "SEHException.Message = " + ex.Message);
-				PushbuttonPub.log.Log(null, "SEHException.InnerException.Message = " + ex.InnerException.Message);
+				PushbuttonPub.log.Log(null, "SEHException.InnerException.Message = " + ex.InnerException?.Message);
 				PushbuttonPub.log.Log(null, "SEHException.InnerException.ToString() = " + ex.ToString());
 				PushbuttonPub.log.Err(CLASS_NAME + "DoProcessPlotSheets", null, ex);
 			}
@@ -1203,7 +1206,10 @@ namespace Mirilix.CalsaNia
 						BreakFilenameTies(ref saveFolderPath);
 					}
 				}
-				catch {}
+				catch
+				{
+					return string.Empty;
+				}
 			}
 
 			return saveFolderPath;
@@ -1421,7 +1427,11 @@ namespace Mirilix.CalsaNia
 			// Get all mail items from subfolders
             foreach(Folder subFolder in pFolder.Folders)
 			{
-				GetMailItemsFromRightClickFolder(subFolder, pHwnd);
+				returnValue = GetMailItemsFromRightClickFolder(subFolder, pHwnd);
+				if (!returnValue)
+				{
+					break;
+				}
 			}
 
 			bool bReleaseMailItems = m_oGlobalConversionSettings.GetBool("ReleaseMailItems");
@@ -1469,6 +1479,10 @@ namespace Mirilix.CalsaNia
                 }
 
                 returnValue = GetMailItemsFromSelectedFolders(outlookFolder.Folders, pFoldersToConvert, pHwnd);
+                if (!returnValue)
+                {
+                    break;
+                }
 
                 bool bReleaseMailItems = m_oGlobalConversionSettings.GetBool("ReleaseMailItems");
                 if (bReleaseMailItems)
@@ -1798,6 +1812,7 @@ namespace Mirilix.CalsaNia
 			if (pdfKey != null)
 			{
 				chkValue = (string)pdfKey.GetValue("AppendMode", "0");
+				pdfKey.Close();
 			}
 
 			return chkValue == "0" ? true : false;
@@ -1926,7 +1941,7 @@ namespace Mirilix.CalsaNia
 			{
 				// Take the outlook folder name of the first pdf package folder
 				var index = m_sMailItemPath.IndexOf(@"\");
-				var rootFolder = m_sMailItemPath.Substring(0, index);
+				var rootFolder = index < 0 ? m_sMailItemPath : m_sMailItemPath.Substring(0, index);
 				originFolder = System.IO.Path.Combine(m_sTempPDFPackageFolder, rootFolder);
 			}
 			else
