@@ -174,41 +174,52 @@ namespace Mirilix.CalsaNia
         {
             string folderName = System.IO.Path.GetFileName(path);
             PbPDF.PackageFolder newPackageFolder = packageFolder.AddSubFolder(folderName);
-            string[] files = Directory.GetFiles(path);
-            foreach (string file in files)
+            int firstAttachment = fileAttachmentList.Count;
+            try
             {
-                if (_progressCanceled)
-                {
-                    break;
-                }
-                // Thumbs.db is skipped, but it still counts toward progress because
-                // CountFilesInFolders included it.
-                if (System.IO.Path.GetFileName(file).ToLower() != "thumbs.db")
-                {
-                    PbPDF.FileAttachment fa = newPackageFolder.AddFileAtachment(file);
-                    if (fa != null)
-                    {
-                        fileAttachmentList.Add(fa);
-                    }
-                }
-                if (_dialogProgress != null)
-                {
-                    // The pre-increment counts this file before dividing, so the last file gives
-                    // 1.0 when the total matches the count.
-                    _dialogProgress.Progress = (float)++_progressCurrentFile / (float)_progressTotalFiles;
-                }
-            }
-            if (!_progressCanceled)
-            {
-                string[] paths = Directory.GetDirectories(path);
-                foreach (string p in paths)
+                string[] files = Directory.GetFiles(path);
+                foreach (string file in files)
                 {
                     if (_progressCanceled)
                     {
                         break;
                     }
-                    AddExistingFolder_loopInner(newPackageFolder, p, fileAttachmentList);
+                    // Thumbs.db is skipped, but it still counts toward progress because
+                    // CountFilesInFolders included it.
+                    if (System.IO.Path.GetFileName(file).ToLower() != "thumbs.db")
+                    {
+                        PbPDF.FileAttachment fa = newPackageFolder.AddFileAtachment(file);
+                        if (fa != null)
+                        {
+                            fileAttachmentList.Add(fa);
+                        }
+                    }
+                    if (_dialogProgress != null)
+                    {
+                        // The pre-increment counts this file before dividing, so the last file gives
+                        // 1.0 when the total matches the count.
+                        _dialogProgress.Progress = (float)++_progressCurrentFile / (float)_progressTotalFiles;
+                    }
                 }
+                if (!_progressCanceled)
+                {
+                    string[] paths = Directory.GetDirectories(path);
+                    foreach (string p in paths)
+                    {
+                        if (_progressCanceled)
+                        {
+                            break;
+                        }
+                        AddExistingFolder_loopInner(newPackageFolder, p, fileAttachmentList);
+                    }
+                }
+            }
+            catch
+            {
+                // Deleting the folder drops the attachments added beneath it.
+                fileAttachmentList.RemoveRange(firstAttachment, fileAttachmentList.Count - firstAttachment);
+                newPackageFolder.DeleteFolder();
+                throw;
             }
             return newPackageFolder;
         }
