@@ -254,8 +254,8 @@ namespace Mirilix.BelnoTia
 		/// <returns></returns>
 		public static string GetGlobalSetting( string pKey, string pDefault )
 		{
-			// Returns an empty string, not pDefault, when the plugin key does not exist yet.
-			string stringValue = "";
+			// Returns pDefault when the plugin key does not exist yet.
+			string stringValue = pDefault;
 			RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(PPTConversionSettings.PLUGINS_PPT_SETTINGS_KEY);
 			if(key != null) 
 			{  
