@@ -165,6 +165,7 @@ namespace Mirilix.BelnoTia
                             // If the named global setup cannot be loaded, the document's own print
                             // options are used, and "UsePageSetup" is reset so that a later save
                             // records native.
+                            m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                             m_bIsInitialed = GetNativePageSetup((PPTNativeDoc)pNativeDoc);
                             Set("UsePageSetup", DEFAULT_USE_PAGE_SETUP);
                         }
