@@ -194,6 +194,13 @@ namespace Mirilix.BelnoTia
                         string outputExtension = "";
                         // This is the name of the ppt file to become the pdf.
                         string sPathAndFile = poNativeDoc.FullName;
+                        // A presentation with an empty FullName has no folder to save beside, so
+                        // the conversion stops with false before the name work, and nothing has
+                        // been written yet.
+                        if (sPathAndFile == @"") // if this is a new, unsaved presentation, stop
+                        {
+                            return false;
+                        }
                         // This is the name of the ppt file without the extension
                         string sNameWithoutExt = poNativeDoc.Name;
 
@@ -252,14 +259,6 @@ namespace Mirilix.BelnoTia
                             }
                         }
 
-                        // A presentation with an empty FullName has no folder to save beside, so
-                        // the conversion stops with false. This check comes after the name work,
-                        // so nothing has been written yet.
-                        if (sPathAndFile == @"") // if this is a new, unsaved presentation, stop
-                        {
-                            return false;
-                        }
-
                         // A target with no folder also forces the prompt, even when prompting is
                         // turned off.
                         if (pPromtFileName || Path.GetDirectoryName(sFileName).Length == 0)
@@ -285,16 +284,18 @@ namespace Mirilix.BelnoTia
                                 try
                                 {
                                     // Creating and then deleting the target file is a write-access
-                                    // probe. An existing file of that name is truncated and then
-                                    // removed here, before any conversion starts. On failure the
+                                    // probe. An existing file of that name is only opened for
+                                    // writing, so it is kept if the conversion fails. On failure the
                                     // user gets a retry prompt. The loop repeats until the probe
                                     // succeeds or the user picks Cancel, which ends the conversion
                                     // with false.
                                     FileInfo fi = new FileInfo(sFileName);
-                                    FileStream fi_stream = fi.Create();
+                                    bool bExisted = fi.Exists;
+                                    FileStream fi_stream = bExisted ? fi.Open(FileMode.Open, FileAccess.Write) : fi.Create();
                                     fi_stream.Close();
 
-                                    File.Delete(sFileName);
+                                    if (!bExisted)
+                                        File.Delete(sFileName);
                                     bRepeatIt = false;
                                 }
                                 catch (Exception)
