@@ -70,28 +70,30 @@ namespace Mirilix.Server.Service
       {
 
         // Without this key no helpers are launched, and the service keeps running.
-        RegistryKey keyServiceCheck = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\Server", false);
-        if (keyServiceCheck == null)
+        using (RegistryKey keyServiceCheck = Registry.LocalMachine.OpenSubKey(@"Software\Mirilix Software\Server", false))
         {
-          eventLog.WriteEntry(@"Could not open key HKLM\Software\Mirilix Software\Server", EventLogEntryType.Error);
-          return;
-        }
-
-        // Helpers are read from serviceHelperApplication0 up to serviceHelperApplication9; the
-        // first missing value ends the list, so a gap hides every later entry.
-        for (int d = 0; d < 10; d++)
-        {
-          string applicationKey = "serviceHelperApplication" + d.ToString();
-
-          string exe = (string)keyServiceCheck.GetValue(applicationKey);
-          if (null == exe)
-              break;
-
-          // Process.Start can return null when no new process is started; that is only logged for
-          // entries after the first, so entry 0 never logs a failure.
-          if (null == Process.Start(exe) && d != 0)
+          if (keyServiceCheck == null)
           {
-            eventLog.WriteEntry("Server Process Failed to start", EventLogEntryType.Error);
+            eventLog.WriteEntry(@"Could not open key HKLM\Software\Mirilix Software\Server", EventLogEntryType.Error);
+            return;
+          }
+
+          // Helpers are read from serviceHelperApplication0 up to serviceHelperApplication9; the
+          // first missing value ends the list, so a gap hides every later entry.
+          for (int d = 0; d < 10; d++)
+          {
+            string applicationKey = "serviceHelperApplication" + d.ToString();
+
+            string exe = (string)keyServiceCheck.GetValue(applicationKey);
+            if (null == exe)
+                break;
+
+            // Process.Start can return null when no new process is started; that is only logged for
+            // entries after the first, so entry 0 never logs a failure.
+            if (null == Process.Start(exe) && d != 0)
+            {
+              eventLog.WriteEntry("Server Process Failed to start", EventLogEntryType.Error);
+            }
           }
         }
       }
@@ -107,7 +109,7 @@ namespace Mirilix.Server.Service
         catch
         {
           // Failing that, write it to a log file in the working directory
-          StreamWriter writer = new StreamWriter(File.OpenWrite("MirilixService.log"));
+          StreamWriter writer = new StreamWriter(File.Create("MirilixService.log"));
           writer.WriteLine(e.ToString());
           writer.Close();
         }
