@@ -73,9 +73,9 @@ namespace Mirilix.WelvoDor
             }
             catch (System.Exception ex)
             {
-                // The exception is logged here, so the command still reports success unless
-                // ChangeSettings itself throws.
+                // The exception is logged here, and the command reports failure.
                 SelviDex.PushbuttonPub.log.Err("ChangeSettingsCommand.ChangeSettings", null, ex);
+                bRetval = false;
             }
             return bRetval;
         }
