@@ -205,6 +205,7 @@ namespace Mirilix.WelvoDor.Dialogs
             // filled.
             m_bDisableUpdates = true;
 
+            m_bLandscape = threeDSettings.Landscape;
             radioButtonLandscape.Checked = threeDSettings.Landscape;
             radioButtonPortrait.Checked = !threeDSettings.Landscape;
             checkBoxUseSectionBox.Checked = threeDSettings.UseSectionBox;
@@ -213,8 +214,13 @@ namespace Mirilix.WelvoDor.Dialogs
             checkBoxExportAdv3DViews.Checked = threeDSettings.AddAdvanced3DViews;
             checkBoxExportLinkedModels.Checked = threeDSettings.ExportLinkedModels;
 
+            m_fWidth = threeDSettings.Width;
+            m_fHeight = threeDSettings.Height;
             textBoxWidth.Text = threeDSettings.Width.ToString();
             textBoxHeight.Text = threeDSettings.Height.ToString();
+            SetWidthText();
+            SetHeightText();
+            m_bDisableUpdates = true;
 
             // Fills the list and selects an item while updates are still suppressed, so that
             // selection does not recompute the sizes.
@@ -524,6 +530,12 @@ namespace Mirilix.WelvoDor.Dialogs
                             float.TryParse(textBoxHeight.Text, out m_fHeight);
                             float.TryParse(textBoxWidth.Text, out m_fWidth);
                         }
+
+                        if (m_eCurrentUnits == UnitsEnu.Centimeters)
+                        {
+                            m_fWidth = m_fWidth / 2.54f;
+                            m_fHeight = m_fHeight / 2.54f;
+                        }
                     }
                     else
                     {
@@ -549,6 +561,12 @@ namespace Mirilix.WelvoDor.Dialogs
                         {
                             float.TryParse(textBoxHeight.Text, out m_fHeight);
                             float.TryParse(textBoxWidth.Text, out m_fWidth);
+                        }
+
+                        if (m_eCurrentUnits == UnitsEnu.Centimeters)
+                        {
+                            m_fWidth = m_fWidth / 2.54f;
+                            m_fHeight = m_fHeight / 2.54f;
                         }
                     }
                     else
