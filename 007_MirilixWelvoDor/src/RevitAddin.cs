@@ -24,7 +24,8 @@ namespace Mirilix.WelvoDor
         #region IExternalApplication Members
 
         /// <summary>
-        /// Any startup error makes Revit mark the add-in as failed, and the message is dropped.
+        /// Any startup error makes Revit mark the add-in as failed, and the error is written to the
+        /// trace output.
         /// </summary>
         public Result OnStartup(UIControlledApplication application)
         {
@@ -35,7 +36,7 @@ namespace Mirilix.WelvoDor
             }
             catch (Exception e)
             {
-                string message = e.Message;
+                System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + e.ToString());
                 return Result.Failed;
             }
         }
