@@ -57,9 +57,11 @@ namespace Mirilix.WelvoDor
             // Main 3D PDF functionality.
             try
             {
-                // The bool result is ignored, so a cancelled or failed export still returns
-                // Succeeded.
-                this.GeneratePDFFile();
+                // A false result means the export did not complete.
+                if (!this.GeneratePDFFile())
+                {
+                    return Result.Failed;
+                }
             }
             catch
             {
