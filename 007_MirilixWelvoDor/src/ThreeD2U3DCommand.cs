@@ -144,6 +144,7 @@ namespace Mirilix.WelvoDor
             {
                 _analytics?.HandledException(ex2, "Error creating 3D U3D from Revit");
                 PushbuttonPub.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, ex2);
+                throw;
             }
 
             return;
