@@ -412,7 +412,7 @@ namespace Mirilix.WelvoDor.U3D
 
             if (success)
             {
-                return null;
+                return parentObject;
             }
 
             if (parentObject != null && _mONewObject != null)
@@ -1116,6 +1116,7 @@ namespace Mirilix.WelvoDor.U3D
                     var vertices = vertexArray.ToArray();
 
                     var sectionBox = _mOActiveView.GetSectionBox();
+                    TransformLinkPoints(DataTransform, ref vertices);
 
                     // Intersect lines with section box
                     if (m_bUseSectionBox && sectionBox != null && sectionBox.Enabled && vertices != null && vertices.Length != 0)
@@ -1126,6 +1127,8 @@ namespace Mirilix.WelvoDor.U3D
                             MeshUtility.IntersectLines(planes, ref vertices);
                         }
                     }
+
+                    TransformLinkPoints(DataTransform.Inverse, ref vertices);
 
                     // Add the curve data only if it is not empty
                     if (vertices.Length != 0)
@@ -2056,9 +2059,9 @@ namespace Mirilix.WelvoDor.U3D
             }
 
             var symbolGeometry = geometryInstance.SymbolGeometry;
-            // Transforming by identity returns a copy of the symbol geometry that can be walked
-            // separately from the instance.
-            var sGeo = symbolGeometry.GetTransformed(Autodesk.Revit.DB.Transform.Identity);
+            // Transforming by the instance transform returns a copy of the symbol geometry placed
+            // where the instance is.
+            var sGeo = symbolGeometry.GetTransformed(geometryInstance.Transform);
             var transform = geometryInstance.Transform;
             // Combines the document transform with the instance's own placement, then applies the
             // accumulated parent matrix so nested instances compound.

@@ -350,7 +350,7 @@ namespace Mirilix.WelvoDor.U3D
             // false, so this branch is taken only if the object was written out directly.
             if (ProcessParts(element, geoObject, u3D, true))
             {
-                return null;
+                return parentObject;
             }
 
             // Add the child to the parent if both are set.
@@ -1035,8 +1035,10 @@ namespace Mirilix.WelvoDor.U3D
                 // ReSharper disable once PossibleNullReferenceException
                 var sectionBox = _mOActiveView.GetSectionBox();
                 
-                // This clip is the line counterpart of the mesh clip below. Unlike meshes, these
-                // points are not passed through TransformLinkPoints first.
+                // This clip is the line counterpart of the mesh clip below. As for meshes, these
+                // points are moved into host space first and back afterwards.
+                TransformLinkPoints(DataTransform, ref localVertices);
+
                 if (m_bUseSectionBox && sectionBox != null && sectionBox.Enabled && localVertices != null && localVertices.Length > 0)
                 {
                     // Call MeshUtility.IntersectLines to wrap the boundings
@@ -1045,6 +1047,8 @@ namespace Mirilix.WelvoDor.U3D
                             GetBoundingPlanes(sectionBox),
                             ref localVertices);
                 }
+
+                TransformLinkPoints(DataTransform.Inverse, ref localVertices);
 
                 if (localVertices.Length != 0)
                 {
@@ -1941,9 +1945,9 @@ namespace Mirilix.WelvoDor.U3D
                 parentObject = new Revit3DObject(element.Name, category, element);
             }
 
-            // Takes the symbol geometry untransformed; the instance placement is combined below,
-            // combined first with DataTransform and then with the parent matrix.
-            var geometryElement = geometryInstance.SymbolGeometry.GetTransformed(Transform.Identity);
+            // Takes the symbol geometry placed by the instance transform; the placement is also
+            // combined below, first with DataTransform and then with the parent matrix.
+            var geometryElement = geometryInstance.SymbolGeometry.GetTransformed(geometryInstance.Transform);
             var nativeTransform = geometryInstance.Transform;
 
             nativeTransform = DataTransform.Multiply(nativeTransform);
