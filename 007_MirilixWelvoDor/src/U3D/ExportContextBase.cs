@@ -69,8 +69,7 @@ namespace Mirilix.WelvoDor.U3D
 
         /// <summary>
         /// This overload never assigns _u3DFile or _callback. Finish and ApplySunSettings
-        /// dereference _u3DFile directly, and Finish calls _callback.Begin directly, so only the
-        /// other constructor supports a full export.
+        /// dereference _u3DFile directly, so only the other constructor supports a full export.
         /// </summary>
         public ExportContextBase(UIDocument doc, string fileName, bool convertToPdf)
         {
@@ -121,10 +120,10 @@ namespace Mirilix.WelvoDor.U3D
 
                     // Prepare the base matrix
                     var eye3 = new BBVector3(view3D.GetOrientation().EyePosition.X, view3D.GetOrientation().EyePosition.Y, view3D.GetOrientation().EyePosition.Z);
-                    // This passes the forward direction, not a point, as the LookAt target. It
-                    // differs from Start, where the active camera's target is computed as eye
+                    // The LookAt target is the eye moved one unit along the forward direction,
+                    // matching Start, where the active camera's target is computed as eye
                     // minus view direction.
-                    var target = new BBVector3(view3D.GetOrientation().ForwardDirection.X, view3D.GetOrientation().ForwardDirection.Y, view3D.GetOrientation().ForwardDirection.Z);
+                    var target = eye3 + new BBVector3(view3D.GetOrientation().ForwardDirection.X, view3D.GetOrientation().ForwardDirection.Y, view3D.GetOrientation().ForwardDirection.Z);
                     var up = new BBVector3(view3D.UpDirection.X, view3D.UpDirection.Y, view3D.UpDirection.Z);
                     // A yaw of pi turns the look-at basis half a turn about the vertical axis. It
                     // is applied to every camera built here and in Start, so all views stay
@@ -256,8 +255,8 @@ namespace Mirilix.WelvoDor.U3D
             var progressCount = 0;
 
             ChangeTitle(Resources.StrCreateU3DFile);
-            // Begin is called without a null check, even though the loop below guards _callback.
-            _callback.Begin(0, _u3DData.Count);
+            // Begin is called only when there is a callback, as the loop below also checks.
+            _callback?.Begin(0, _u3DData.Count);
 
             foreach (var elementData in _u3DData.Values)
             {
@@ -520,7 +519,7 @@ namespace Mirilix.WelvoDor.U3D
                     return RenderNodeAction.Skip;
                 }
                 _progressPercent = _progressPercent == 100 ? 0 : _progressPercent + 10;
-                _callback.StepTo(_progressPercent);
+                _callback?.StepTo(_progressPercent);
                 Application.DoEvents();
             }
             return RenderNodeAction.Proceed;
@@ -659,7 +658,6 @@ namespace Mirilix.WelvoDor.U3D
                             #region Process nested GeometryInstances
 
                             Transform localTransform = ((GeometryInstance)geoObjectNew).Transform;
-                            localTransform = elementData.DataTransform.Multiply(localTransform);
                             BBMatrix44 localbbTransform = GetTransformationMatrix(localTransform);
                             // The nested matrix is multiplied after the outer one, because these
                             // matrices use row vectors with translation in M41 to M43.
@@ -885,6 +883,10 @@ namespace Mirilix.WelvoDor.U3D
             if (_tDSettings == null || !_tDSettings.RemoveCharacters)
             {
                 Revit3DObject.EscapeCharacters = false;
+            }
+            else
+            {
+                Revit3DObject.EscapeCharacters = true;
             }
 
             _activeView = _exportedDocument.ActiveView as View3D;
@@ -1167,13 +1169,19 @@ namespace Mirilix.WelvoDor.U3D
 
         /// <summary>
         /// The U3D file must already exist under "&lt;_fileName&gt;.u3d", as written by Finish when
-        /// PDF conversion is on. The PDF is opened even if the conversion reported failure.
+        /// PDF conversion is on. The PDF is opened only if the conversion reported success.
         /// </summary>
         public bool Convert()
         {
             var u3DFileName = _fileName + ".u3d";
 
-            RunConversion(u3DFileName, _fileName);
+            var converted = RunConversion(u3DFileName, _fileName);
+
+            if (!converted)
+            {
+                DeleteFile(u3DFileName);
+                return false;
+            }
 
             OpenPdfFile(_fileName);
 
@@ -1205,10 +1213,12 @@ namespace Mirilix.WelvoDor.U3D
                 string parameter = string.Empty;
                 // The converter path comes from HKLM. If the key or value is missing, the path is
                 // empty, Start throws, and the method returns false.
-                RegistryKey regKeyU3D2Pdf = Registry.LocalMachine.OpenSubKey(REG_KEY_PLUGINS);
-                if (regKeyU3D2Pdf != null)
+                using (RegistryKey regKeyU3D2Pdf = Registry.LocalMachine.OpenSubKey(REG_KEY_PLUGINS))
                 {
-                    parameter = (string)regKeyU3D2Pdf.GetValue(U3D2PDF_CONVERTER);
+                    if (regKeyU3D2Pdf != null)
+                    {
+                        parameter = (string)regKeyU3D2Pdf.GetValue(U3D2PDF_CONVERTER);
+                    }
                 }
 
                 string inputXmlFile = SaveInput2Xml(inputU3DFileName, outputPdfFileName);
