@@ -293,7 +293,7 @@ namespace Mirilix.WelvoDor.U3D
         }
 
         /// <summary>
-        /// Returns 1 regardless of the model call's outcome.
+        /// Returns 1 when the model call succeeds and -1 when it fails.
         /// </summary>
         internal int GenerateU3DFile(IProgressCallback callback)
         {
@@ -302,7 +302,7 @@ namespace Mirilix.WelvoDor.U3D
             bool bResult = false;
 
             bResult = model.GenerateU3DFileStub(m_sU3DFileName, m_iU3DProcessingType, (FormProgress)callback);
-            return 1;
+            return bResult ? 1 : -1;
         }
 
         protected void DeleteFile(string fileName)
@@ -348,6 +348,7 @@ namespace Mirilix.WelvoDor.U3D
         /// </summary>
         public bool RunConversion(string inputU3DFileName, string outputPDFFileName)
         {
+            string sFilename = null;
             try
             {
                 String sPath = String.Empty;
@@ -356,9 +357,12 @@ namespace Mirilix.WelvoDor.U3D
                 RegistryKey subKey = Registry.LocalMachine.OpenSubKey(REG_KEY_PLUGINS);
 
                 if (subKey != null)
+                {
                     sPath = (String)subKey.GetValue(U3D2PDF_CONVERTER);
+                    subKey.Close();
+                }
 
-                string sFilename = SaveInput2XML(inputU3DFileName, outputPDFFileName);
+                sFilename = SaveInput2XML(inputU3DFileName, outputPDFFileName);
 
                 m_bResponding = true;
 
@@ -397,10 +401,10 @@ namespace Mirilix.WelvoDor.U3D
 
                 int iErrorCode = 0;
                 // Each 10 s wait with no output increments the counter; any output resets it.
-                // Leaving the loop requires exit or 10000 silent intervals.
+                // Leaving the loop requires exit or 30 silent intervals.
                 while (!m_oU3D2PDFProcess.HasExited)
                 {
-                    if (iErrorCode >= 10000)
+                    if (iErrorCode >= 30)
                         break;
 
                     m_bResponding = false;
@@ -419,7 +423,7 @@ namespace Mirilix.WelvoDor.U3D
                     }
                 }
 
-                // After 10000 silent intervals the counter is above 30, so the process is killed
+                // After 30 silent intervals the counter has reached 30, so the process is killed
                 // and false returned.
                 if (!m_oU3D2PDFProcess.HasExited)
                 {
@@ -447,6 +451,11 @@ namespace Mirilix.WelvoDor.U3D
             {
                 MessageBox.Show(BbW.StrConversionErrorMessage, BbW.StrConversionError, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 PushbuttonPub.log.Err("-> U3D to PDF conversion error:", null, exc);
+            }
+            finally
+            {
+                if (sFilename != null)
+                    DeleteFile(sFilename);
             }
             return false;
 
