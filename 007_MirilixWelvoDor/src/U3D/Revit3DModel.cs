@@ -66,10 +66,11 @@ namespace Mirilix.WelvoDor.U3D
             m_bExportPolyLines   = m_oTDSettings.ExportPolyLines;              //Set whether we should export PolyLines or not
             m_bExportProperties  = m_oTDSettings.ExportProperties;             //Set whether to generate Meta properties for the model
             // Revit3DObject.EscapeCharacters is static, so this setting affects every
-            // Revit3DObject in the process, not just this exporter. It is only ever switched off
-            // here, never back on.
+            // Revit3DObject in the process, not just this exporter.
             if (m_oTDSettings != null && !m_oTDSettings.RemoveCharacters)       //Set whether we should strip out special characters
                 Revit3DObject.EscapeCharacters = false;
+            else
+                Revit3DObject.EscapeCharacters = true;
         }
         #endregion
         #region Variables
@@ -785,10 +786,8 @@ namespace Mirilix.WelvoDor.U3D
             // through this form.
             m_oCallback = pCallback;
             // Export runs through the progress form, which raises GenerateU3DEvent. This stub
-            // returns true whatever the export result is.
-            pCallback.Invoke(GenerateU3DEvent, fileName, postprocessing);
-
-            return true;
+            // returns the export result.
+            return (bool)pCallback.Invoke(GenerateU3DEvent, fileName, postprocessing);
         }
 
         /// <summary>
@@ -1096,6 +1095,8 @@ namespace Mirilix.WelvoDor.U3D
                         m_oMaterialMap = null;
 
                         isSuccessful = Generate3DObjects(u3d, linkedElements);
+                        if (!isSuccessful)
+                            return false;
                     }
                 }
 
@@ -1552,6 +1553,7 @@ namespace Mirilix.WelvoDor.U3D
                     #region Geometric Primitives
                     foreach (GeometryObject geoObject in transformedGeoElement)
                     {
+                        m_oTransformMatrix = BBMatrix44.Identity;
                         if (geoObject is GeometryInstance)
                         {
                             GeometryInstance instance = (geoObject as GeometryInstance);
@@ -1586,7 +1588,6 @@ namespace Mirilix.WelvoDor.U3D
                                     else if (geomObjInstance is GeometryInstance)
                                     {
                                         Transform currentTransformSub = (geomObjInstance as GeometryInstance).Transform;
-                                        currentTransformSub = m_oCurrentTransform.Multiply(currentTransformSub);
                                         BBMatrix44 matrixSub = GetTransformationMatrix(currentTransformSub);
                                         // Nested instance matrix combined with the outer instance
                                         // matrix in row-vector order, inner first.
@@ -1696,17 +1697,16 @@ namespace Mirilix.WelvoDor.U3D
             GeometryElement transformedGeoElement2 = element2.GetTransformed(Transform.Identity);
 
             Transform currentTransform = geometryInstance.Transform;
-            currentTransform = m_oCurrentTransform.Multiply(currentTransform);
             BBMatrix44 matrixSub = GetTransformationMatrix(currentTransform);
 
-            // Accumulates nested transforms. Meshes and solids added here are passed no matrix and
-            // use the shared instance matrix.
+            // Accumulates nested transforms. Meshes and solids added here are passed the
+            // accumulated matrix.
             matrixSub *= parentMatrix;
             foreach (GeometryObject geomObjInstanceSub in transformedGeoElement2)
             {
                 if (geomObjInstanceSub is Mesh)
                 {
-                    parentObject = Add3DObject(element, (Mesh)geomObjInstanceSub, u3d, geoObject, parentObject);
+                    parentObject = Add3DObject(element, (Mesh)geomObjInstanceSub, u3d, geoObject, parentObject, matrixSub);
                 }
                 else if (geomObjInstanceSub is GeometryInstance)
                 {
@@ -1714,7 +1714,7 @@ namespace Mirilix.WelvoDor.U3D
                 }
                 else if (geomObjInstanceSub is Solid)
                 {
-                    parentObject = Add3DObject(element, geomObjInstanceSub, u3d, geoObject, parentObject);
+                    parentObject = Add3DObject(element, geomObjInstanceSub, u3d, geoObject, parentObject, matrixSub);
                 }
 
             }
