@@ -72,7 +72,7 @@ namespace Mirilix.WelvoDor
         #region Others
 
         /// <summary>
-        /// Always returns true. Exceptions are logged but do not fail the command.
+        /// Returns false if showing the settings fails. Exceptions are logged and fail the command.
         /// </summary>
         private bool ChangeSettings()
         {
@@ -91,6 +91,7 @@ namespace Mirilix.WelvoDor
             catch( Exception ex )
             {
                 PushbuttonPub.log.Err( "ChangeSettingsCommand.ChangeSettings", null, ex );
+                ret = false;
             }
 
             return ret;
