@@ -348,6 +348,7 @@ namespace Mirilix.WelvoDor.U3D
 
             // When hasParent is true, ProcessParts stores its result in _mONewObject and returns
             // false, so this branch is taken only if the object was written out directly.
+            _mONewObject = null;
             if (ProcessParts(element, geoObject, u3D, true))
             {
                 return parentObject;
@@ -1965,7 +1966,7 @@ namespace Mirilix.WelvoDor.U3D
                 {
                     // Each call returns the parent object used further on. When parentObject is
                     // set it is returned unchanged, so all pieces gather under one parent.
-                    parentObject = Add3DObject(element, (Mesh)go, u3D, geoObject, parentObject);
+                    parentObject = Add3DObject(element, (Mesh)go, u3D, geoObject, parentObject, xfrm);
                 }
                 else if (go is GeometryInstance)
                 {
