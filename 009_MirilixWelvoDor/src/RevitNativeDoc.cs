@@ -242,7 +242,7 @@ namespace Mirilix.WelvoDor
 			IList<Element> viewList = viewCollector.ToElements();
 			foreach (Element elem in viewList)
 			{
-				if (elem is View)
+				if (elem is View && !(elem is ViewSheet))
 				{
 					View view = (View)elem;
 					if (view.CanBePrinted)
@@ -415,9 +415,11 @@ namespace Mirilix.WelvoDor
 
 				if (File.Exists(path))
 				{
-					FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
-					parameters = (BBParameters)serializer.Deserialize(stream);
-					stream.Close();
+					using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						parameters = (BBParameters)serializer.Deserialize(stream);
+						stream.Close();
+					}
 				}
 
 				BBParameter param = parameters.GetParameter(pKey);
@@ -504,9 +506,11 @@ namespace Mirilix.WelvoDor
 
 				if (File.Exists(path))
 				{
-					FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
-					parameters = (BBParameters)serializer.Deserialize(stream);
-					stream.Close();
+					using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						parameters = (BBParameters)serializer.Deserialize(stream);
+						stream.Close();
+					}
 				}
 
 				BBParameter param = parameters.GetParameter(pKey);
