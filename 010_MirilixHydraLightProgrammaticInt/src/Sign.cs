@@ -30,8 +30,14 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 		{
 			if (echoHandler != null)
 			{
-				IAsyncResult async = echoHandler.BeginInvoke(this, null, null, null);
-				return async.AsyncWaitHandle.WaitOne(System.Threading.Timeout.Infinite * 0 + 1000, false);
+				foreach (EventHandler handler in echoHandler.GetInvocationList())
+				{
+					IAsyncResult async = handler.BeginInvoke(this, null, null, null);
+					if (!async.AsyncWaitHandle.WaitOne(System.Threading.Timeout.Infinite * 0 + 1000, false))
+						return false;
+					handler.EndInvoke(async);
+				}
+				return true;
 			}
 			return false;
 		}

@@ -107,6 +107,11 @@ namespace Mirilix.Tests.HydraLightProgrammaticInterface
             ITask task = TaskManager.CreateNewTask();
             Assert.True(task.ClientSign.echo());
             Assert.False(new Sign(null).echo());
+
+            // A second subscriber is answered as well.
+            var sign = new Sign((s, e) => { });
+            sign.echoEvent += (s, e) => { };
+            Assert.True(sign.echo());
         }
 
         [Fact]
