@@ -258,6 +258,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 			}
 			catch (RemotingException)
 			{
+				((HttpChannel)channel).StopListening(null);
 			}
 			controller = (ITaskController)RemotingServices.Connect(typeof(ITaskController), "http://" + hostname + "/Acrobat/Controller.soap");
 		}
