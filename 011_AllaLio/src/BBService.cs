@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
@@ -55,9 +56,7 @@ namespace AllaLio {
             OptionsReader or = new OptionsReader( args, options.ToArray() );
             if (!or.Valid) {
                 EventLog.WriteEvent( new System.Diagnostics.EventInstance( 0, 0 ), or.Error );
-                if (!processMode) {
-                    Stop();
-                }
+                DoStop();
                 return;
             }
 
@@ -110,6 +109,10 @@ namespace AllaLio {
                     break;
                 } catch( WebException ) {
                     Thread.Sleep( 3000 );
+                } catch( SocketException ) {
+                    Thread.Sleep( 3000 );
+                } catch( RemotingException ) {
+                    Thread.Sleep( 3000 );
                 }
             }
 
@@ -131,6 +134,17 @@ namespace AllaLio {
             OnStart( args );
         }
 
+        private static string EntryAssemblyFileName() {
+            FileStream[] files = Assembly.GetEntryAssembly().GetFiles();
+            try {
+                return files[ 0 ].Name;
+            } finally {
+                foreach (FileStream file in files) {
+                    file.Dispose();
+                }
+            }
+        }
+
         protected void Run( string[] args ) {
             // the service's log and paths come from the utilities factory
             Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create( true );
@@ -148,7 +162,7 @@ namespace AllaLio {
                         if (or.Valid) {
                             string name = or["servicename"];
                             ServiceMaintenance.RemoveServiceN( name );
-                            ServiceMaintenance.InstallServiceN( name, or["displayname"], Assembly.GetEntryAssembly().GetFiles()[ 0 ].Name, or[ "username" ], or[ "password" ], int.Parse( or[ "count" ] ) );
+                            ServiceMaintenance.InstallServiceN( name, or["displayname"], EntryAssemblyFileName(), or[ "username" ], or[ "password" ], int.Parse( or[ "count" ] ) );
                         } else {
                             MessageBox.Show( or.Error );
                             Console.Out.Flush();
