@@ -148,9 +148,12 @@ namespace Mirilix.AltaTia
 				{
 					int theErrors = 0;
 					int theWarnings = 0;
-					// Errors and warnings from the silent save are not checked, and the document
-					// is closed whatever they hold.
-					m_oSwDoc.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref theErrors, ref theWarnings);
+					// If the silent save fails or reports errors, the document stays open and
+					// false is returned.
+					if (!m_oSwDoc.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref theErrors, ref theWarnings) || theErrors != 0)
+					{
+						return false;
+					}
 					oApp.CloseDoc(m_oSwDoc.GetTitle());
 				}
 				else
@@ -591,7 +594,9 @@ namespace Mirilix.AltaTia
                 {
                     // A missing value reads as "". Boolean.Parse("") throws, the catch logs it,
                     // and enableProperties stays true.
-                    enableProperties = Boolean.Parse((string)rkFileProperties.GetValue(KEY_ENABLE_FILE_PROPERTIES, "")); 
+                    string theValue = (string)rkFileProperties.GetValue(KEY_ENABLE_FILE_PROPERTIES, "");
+                    rkFileProperties.Close();
+                    enableProperties = Boolean.Parse(theValue); 
 				}
 			}
 			catch(Exception e)
