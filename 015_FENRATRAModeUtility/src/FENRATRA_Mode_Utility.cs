@@ -508,7 +508,11 @@ namespace FENRATRA_Mode_Utility
                 createShortcut( m_sScStop, true );
                 createShortcut( m_sScStart, true );
                 
-                getValidAccountInfo( _adv );
+                if ( !getValidAccountInfo( _adv ) )
+                {
+                    changeFailed( "Problem validating service account." );
+                    return;
+                }
 
                 prepareSvcArgs();
                 int _result = installBBService( true );
@@ -1089,6 +1093,7 @@ namespace FENRATRA_Mode_Utility
                 _reg.DeleteValue( SERVICE_HELPER_APP1, false );
                 _reg.DeleteValue( SERVER_PROGRAM_PATH0, false );
                 _reg.DeleteValue( SERVER_PROGRAM_PATH1, false );
+                _reg.Close();
             }
         }
 
@@ -1275,8 +1280,8 @@ namespace FENRATRA_Mode_Utility
         /// </summary>
         private bool checkUsername( string pUser, string pPw )
         {
-            string _error = "";
             const int errorMessageSize = 4096;
+            string _error = new string( ' ', errorMessageSize );
             int _result;
             if ( m_bWin2k )
             {
@@ -1324,11 +1329,15 @@ namespace FENRATRA_Mode_Utility
             	if ( m_bWin2k && pPerm != PERM_ACT_OS )
             	{
             		// Win2k also needs the ability to set SeTcb
+            		bool _hadTcb = HasAccess( Environment.UserName, errorMessageSize, PERM_ACT_OS ) != 0;
             		if ( !checkPermission( Environment.UserName, PERM_ACT_OS ) )
             		{
             			return false;
             		}
-            		m_bAddedSeTcb = true;
+            		if ( !_hadTcb )
+            		{
+            			m_bAddedSeTcb = true;
+            		}
             	}
             	
                 if ( AddAccess( pUser, errorMessageSize, pPerm, ref hadAccess ) == 0 )
