@@ -278,12 +278,14 @@ namespace Mirilix.Admin.Library
                     {
                         IBBRegistryKey key = _registry.CurrentUser.OpenSubKey(REG_KEY_MIRILIX, true);
                         key.SetValue("AutoCheckOut", value, RegistryValueKind.DWord);
+                        key.Close();
                         // On 64-bit Windows the value is also written under the Wow6432Node path
                         // so 32-bit and 64-bit readers see the same setting.
                         if (Environment.Is64BitOperatingSystem)
                         {
                             key = _registry.CurrentUser.CreateSubKey(REG_KEY_MIRILIX_WOW);
                             key.SetValue("AutoCheckOut", value, RegistryValueKind.DWord);
+                            key.Close();
                         }
                         _AutoCheckOutEnabled = value;
                     }
@@ -1240,7 +1242,10 @@ namespace Mirilix.Admin.Library
                 }
 
                 if (!newbuild)
+                {
+                    k.Close();
                     return;
+                }
 
                 dominantRevu = "";
                 string revuLocation = GetInstallFolderPath();
@@ -1271,7 +1276,10 @@ namespace Mirilix.Admin.Library
                 }
 
                 if (!newbuild)
+                {
+                    key.Close();
                     return;
+                }
 
                 string dominantRevu = "";
                 string revuLocation = GetInstallFolderPath();
@@ -1332,8 +1340,9 @@ namespace Mirilix.Admin.Library
             //check both local machine and Wow6432Node keys in order to find the install folder, 
             //in an attempt to help support people who install 32 bit Revu PDF on 64 bit machines.
             string installFolder = "";
-            // On 64-bit Windows the Wow6432Node key is tried first; on 32-bit it is skipped.
-            installFolder = GetSpecificInstallFolderPath(DominantRevuVersion, !Environment.Is64BitOperatingSystem);
+            // On 64-bit Windows with 32-bit Revu the Wow6432Node key is tried first; otherwise it
+            // is skipped.
+            installFolder = GetSpecificInstallFolderPath(DominantRevuVersion, Environment.Is64BitOperatingSystem && !IsRevu64Bit);
             if (string.IsNullOrEmpty(installFolder))
             {
                 //One last final check...
@@ -1358,6 +1367,7 @@ namespace Mirilix.Admin.Library
                 // The native key is used when the Wow6432Node key is missing or fromWOW is false.
                 if (key == null || fromWOW == false)
                 {
+                    if (key != null) key.Close();
                     subKeyWOW = subKey;
                     key = _registry.LocalMachine.OpenSubKey(subKey);
                 }
@@ -1503,14 +1513,19 @@ namespace Mirilix.Admin.Library
         public static string LatestRemainingVersion()
         {
             string latest = "";
+            int latestYear = -1;
             foreach (string year in RevuVersions)
             {
-                // Returns the first listed version other than this product year, in registry
-                // enumeration order, which is not necessarily the newest; empty when none remain.
+                // Returns the newest listed version other than this product year; empty when
+                // none remain.
                 if (!year.Equals(UtilitiesFactory.Worker.GetBrand().ProductYear))
                 {
-                    latest = year;
-                    break;
+                    int fullYear;
+                    if (int.TryParse(year.Length == 2 ? "20" + year : year, out fullYear) && fullYear > latestYear)
+                    {
+                        latestYear = fullYear;
+                        latest = year;
+                    }
                 }
             }
             return latest;
@@ -1586,7 +1601,7 @@ namespace Mirilix.Admin.Library
             {
                 runKey = _registry.LocalMachine.OpenSubKey(REG_RUN_KEY, true);
                 string[] localParts = new string[] {Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles)
-                    ,"Mirilix Software","Mirilix Revu ","2016","Brewery","V45","Printer Support",BB_PRINT_MON_EXE};
+                    ,"Mirilix Software","Mirilix Revu","2016","Brewery","V45","Printer Support",BB_PRINT_MON_EXE};
                 string currPath = Path.Combine(localParts);
                 runKey.SetValue(printMonKey, currPath);
             }
@@ -1988,6 +2003,7 @@ namespace Mirilix.Admin.Library
                         // later.
                         if (string.IsNullOrEmpty(cachedHash) || cachedHash != userChoiceHash)
                             hashKey.SetValue(REG_HASH_CACHE, userChoiceHash, RegistryValueKind.String);
+                        hashKey.Close();
                     }
                 }
             }
@@ -2028,40 +2044,46 @@ namespace Mirilix.Admin.Library
                     // Logs.zip is overwritten each time and is skipped by the "*.log" pattern.
                     FileStream fs = new FileStream(zip, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                     ICSharpCode.SharpZipLib.Zip.ZipOutputStream s = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(fs);
-                    // Level 9 is the highest compression.
-                    s.SetLevel(9);
-                    foreach (string file in logs)
+                    try
                     {
-                        AddFileToLogZip(file, s);
-                    }
+                        // Level 9 is the highest compression.
+                        s.SetLevel(9);
+                        foreach (string file in logs)
+                        {
+                            AddFileToLogZip(file, s);
+                        }
 
-                    if (pConversionServer)
+                        if (pConversionServer)
+                        {
+                            //also add the conversion server config files
+                            try
+                            {
+                                // A missing config file is skipped by AddFileToLogZip; other failures
+                                // stop the rest of the list.
+                                string path = Path.GetDirectoryName(Application.StartupPath) + "\\Conversion Server\\"; 
+                                AddFileToLogZip(path + "basicconfig.xml", s);
+                                AddFileToLogZip(path + "watchedDirectory.xml", s);
+                                AddFileToLogZip(path + "DbConnectionString.xml", s);
+                                AddFileToLogZip(path + "BBServiceAcad.exe.config", s);
+                                AddFileToLogZip(path + "BBServiceSolidWorks.exe.config", s);
+                                AddFileToLogZip(path + "BBServiceWord.exe.config", s);
+                                AddFileToLogZip(path + "BBServiceOutlook.exe.config", s);
+                                AddFileToLogZip(path + "BBServiceExcel.exe.config", s);
+                                AddFileToLogZip(path + "BBServicePowerPoint.exe.config", s);
+                            }
+                            catch
+                            {
+                                //those are the only conversion server specific logs we could find.
+                            }
+                        }
+
+                        s.Finish();
+                        return zip;
+                    }
+                    finally
                     {
-                        //also add the conversion server config files
-                        try
-                        {
-                            // A missing config file is skipped by AddFileToLogZip; other failures
-                            // stop the rest of the list.
-                            string path = Path.GetDirectoryName(Application.StartupPath) + "\\Conversion Server\\"; 
-                            AddFileToLogZip(path + "basicconfig.xml", s);
-                            AddFileToLogZip(path + "watchedDirectory.xml", s);
-                            AddFileToLogZip(path + "DbConnectionString.xml", s);
-                            AddFileToLogZip(path + "BBServiceAcad.exe.config", s);
-                            AddFileToLogZip(path + "BBServiceSolidWorks.exe.config", s);
-                            AddFileToLogZip(path + "BBServiceWord.exe.config", s);
-                            AddFileToLogZip(path + "BBServiceOutlook.exe.config", s);
-                            AddFileToLogZip(path + "BBServiceExcel.exe.config", s);
-                            AddFileToLogZip(path + "BBServicePowerPoint.exe.config", s);
-                        }
-                        catch
-                        {
-                            //those are the only conversion server specific logs we could find.
-                        }
+                        s.Close();
                     }
-
-                    s.Finish();
-                    s.Close();
-                    return zip;
                 }
             }
             catch (Exception e)
@@ -2332,10 +2354,10 @@ namespace Mirilix.Admin.Library
                         if (!string.IsNullOrEmpty(subFolder))
                         {
                             string dir = Path.Combine(strDocFolder, subFolder);
-                            // Directory.Delete without recursion fails if files outside the
-                            // backed-up patterns remain; the exception is logged and the reset
-                            // reports false.
-                            Directory.Delete(dir);
+                            // A folder that still holds entries outside the backed-up patterns
+                            // is kept.
+                            if (Directory.GetFileSystemEntries(dir).Length == 0)
+                                Directory.Delete(dir);
                         }
                     }
                     return true;
@@ -2363,6 +2385,7 @@ namespace Mirilix.Admin.Library
             {
                 if (key.GetValue("WorkflowsInitialized") != null)
                     key.DeleteValue("WorkflowsInitialized");
+                key.Close();
             }
         }
 
