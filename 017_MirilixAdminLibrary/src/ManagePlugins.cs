@@ -1592,11 +1592,12 @@ namespace Mirilix.Admin.Library
             }
 
             // With a product name, only that product's InstallRoot is checked. Otherwise Word,
-            // Excel or PowerPoint in that order is enough. officeKey is not closed on this
-            // early-return path.
+            // Excel or PowerPoint in that order is enough.
             if (!string.IsNullOrEmpty(officeProduct))
             {
-                return checkOfficeKey(officeKey, officeProduct);
+                lroot = checkOfficeKey(officeKey, officeProduct);
+                officeKey.Close();
+                return lroot;
             }
 
             lroot = checkOfficeKey(officeKey, "word");
@@ -1646,8 +1647,12 @@ namespace Mirilix.Admin.Library
                                 if (Array.FindIndex(genKeySubs, k => k.Equals(sldwRegKeyGeneral)) > -1)
                                 {
                                     genKey = _registry.LocalMachine.OpenSubKey("Software\\SolidWorks" + @"\" + version + @"\General");
-                                    if (genKey.GetValue(sldwRegKeyShowWelcomeScreen) != null)
-                                        swCaptchaYears.Add(version);
+                                    if (genKey != null)
+                                    {
+                                        if (genKey.GetValue(sldwRegKeyShowWelcomeScreen) != null)
+                                            swCaptchaYears.Add(version);
+                                        genKey.Close();
+                                    }
                                 }
                             }
                         }
