@@ -234,9 +234,8 @@ namespace Mirilix.Admin.Library
                     // CreateSubKey on the user hive makes the key if it is absent, so a first run
                     // reads every default below instead of failing.
                     lPrinterDriverKey = this._registry.CurrentUser.CreateSubKey(lPrinterDriverKeyPath);
-                    // OpenSubKey on the machine hive returns no key when it is absent; the Close
-                    // and GetValue calls on it then throw and the inner catch logs it, leaving the
-                    // fields already read in place.
+                    // OpenSubKey on the machine hive returns no key when it is absent; the
+                    // context-menu flag then takes its default.
                     lPrinterDriverKeyLM = this._registry.LocalMachine.OpenSubKey(lPrinterDriverKeyPath);
                     // Each flag is true only for the exact string "1"; a missing value defaults to
                     // "1", so a fresh user sees all three options on.
@@ -246,12 +245,13 @@ namespace Mirilix.Admin.Library
                     // The context-menu flag is read from the machine hive, not the user hive,
                     // because the shell extension is shared by every user.
                     m_bStaplerContextMenuHandler = ("1" ==
-                        (string)lPrinterDriverKeyLM.GetValue("StaplerContextMenuHandler", "1"));
+                        (string)(lPrinterDriverKeyLM != null ? lPrinterDriverKeyLM.GetValue("StaplerContextMenuHandler", "1") : "1"));
                     m_sUseLastFolder = (string)lPrinterDriverKey.GetValue("UseLastFolder", "0");
                     m_sProjectsFolder = (string)lPrinterDriverKey.GetValue("ProjectsFolder", AdminConst.BREW_DEFAULT_PROJECTS_FOLDER);
                     m_sDefaultPage = (string)lPrinterDriverKey.GetValue("DefaultPageSize", AdminConst.BREW_DEFAULT_DEFAULT_PAGE_SIZE);
                     lPrinterDriverKey.Close();
-                    lPrinterDriverKeyLM.Close();
+                    if (lPrinterDriverKeyLM != null)
+                        lPrinterDriverKeyLM.Close();
                 }
                 catch (Exception e)
                 {
@@ -398,7 +398,7 @@ namespace Mirilix.Admin.Library
             // depending on the value of the form's checkbox to
             // fix bug #31722.
             bool stateRegKeyEnabled =
-                ("1" == (string)lPrinterDriverKey.GetValue("StaplerContextMenuHandler", "1"));
+                ("1" == (string)(lPrinterDriverKey != null ? lPrinterDriverKey.GetValue("StaplerContextMenuHandler", "1") : "1"));
             // A non-admin cannot write the machine key, so only a changed value is reported and
             // nothing is written or renamed.
             if (!IsUserAdministrator())
@@ -407,10 +407,12 @@ namespace Mirilix.Admin.Library
                 {
                     MessageBox.Show(CoreLoc.Translated.MsgErrorSettingContextMenuHandler, UtilitiesFactory.Worker.GetBrand().SubProductAdmin, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
-                lPrinterDriverKey.Close();
+                if (lPrinterDriverKey != null)
+                    lPrinterDriverKey.Close();
                 return;
             }
-            lPrinterDriverKey.Close();
+            if (lPrinterDriverKey != null)
+                lPrinterDriverKey.Close();
             // Reopened with CreateSubKey because the key from OpenSubKey is read-only and SetValue
             // would fail.
             lPrinterDriverKey = Registry.LocalMachine.CreateSubKey(printerDriverKeyPath);
@@ -859,7 +861,7 @@ namespace Mirilix.Admin.Library
             // the general helper returns.
             if (string.Compare(revuYear, "2016") == 0)
             {
-                string[] revu2016InstallDllFolder = { Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "Mirilix Software", "Mirilix Revu ", "2016", "System32", INSTALL_PRINTER_DLL };
+                string[] revu2016InstallDllFolder = { Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), "Mirilix Software", "Mirilix Revu", "2016", "System32", INSTALL_PRINTER_DLL };
                 lSourceFileName = Path.Combine(revu2016InstallDllFolder);
             }
 

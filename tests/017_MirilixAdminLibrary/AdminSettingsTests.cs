@@ -8,7 +8,7 @@ namespace Mirilix.Tests.AdminLibrary
 {
     /// <summary>
     /// The administrator's settings as the plug-ins administrator's checkboxes read and write them: the Office
-    /// plug-in's converter choice (Plugins\Office UseAspose) and Revu's auto check-out.
+    /// plug-in's converter choice (Plugins\Office UseAspose), Revu's auto check-out and the printer's page size.
     /// </summary>
     public class AdminSettingsTests : IDisposable
     {
@@ -29,6 +29,13 @@ namespace Mirilix.Tests.AdminLibrary
                 key?.DeleteValue("UseAspose", false);
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(AdminManager.REG_KEY_MIRILIX, true))
                 key?.DeleteValue("AutoCheckOut", false);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(PrinterKey(), true))
+                key?.DeleteValue("DefaultPageSize", false);
+        }
+
+        private static string PrinterKey()
+        {
+            return @"Software\Mirilix Software\" + AdminManager.DominantRevuVersion + @"\Brewery\V45\Printer Driver";
         }
 
         [Fact]
@@ -60,6 +67,17 @@ namespace Mirilix.Tests.AdminLibrary
 
             AdminManager.AutoCheckOutEnabled = false;
             Assert.False(AdminManager.AutoCheckOutEnabled);
+        }
+
+        [Fact]
+        public void PageSizeIsReadWhereOnlyTheUserKeyIs()
+        {
+            ManagePrinter printer = new AdminManager(null) { Silent = true }.ManagePrinter;
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(PrinterKey()))
+                key.SetValue("DefaultPageSize", "A3");
+
+            Assert.True(printer.Load()); // no Printer Driver key under the machine's hive
+            Assert.Equal("A3", printer.DefaultPage);
         }
     }
 }
