@@ -84,12 +84,18 @@ namespace Mirilix.Admin.Library
                 IBBRegistryKey mediaKey = _registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + pAppName + "\\" + pMediaName);
                 if (mediaKey != null)
                 {
-                    string localName = (string)mediaKey.GetValue("LocalName");
-                    double width = double.Parse((string)mediaKey.GetValue("Width"), NFI);
-                    double height = double.Parse((string)mediaKey.GetValue("Height"),NFI);
-                    bool display= (mediaKey.GetValue("Display", "1").ToString() == "1");
-                    init(pAppName, pMediaName, localName, width,height,display);                                        
-                    mediaKey.Close();
+                    try
+                    {
+                        string localName = (string)mediaKey.GetValue("LocalName");
+                        double width = double.Parse((string)mediaKey.GetValue("Width"), NFI);
+                        double height = double.Parse((string)mediaKey.GetValue("Height"),NFI);
+                        bool display= (mediaKey.GetValue("Display", "1").ToString() == "1");
+                        init(pAppName, pMediaName, localName, width,height,display);
+                    }
+                    finally
+                    {
+                        mediaKey.Close();
+                    }
                 }
             }
             catch (Exception)
@@ -156,7 +162,7 @@ namespace Mirilix.Admin.Library
                 {
                     m_eUnits = MediaUnits.Inches;
                 }
-                else if (m_sLocalName.IndexOf("MM", 0) > -1)
+                else if (m_sLocalName.IndexOf("MM", 0, StringComparison.OrdinalIgnoreCase) > -1)
                 {
                     m_eUnits = MediaUnits.Millimeters;
                 }

@@ -59,11 +59,11 @@ namespace Mirilix.Tests.AdminLibrary
             Assert.Equal("Letter", letter.FormName);
             Assert.Null(letter.FormType);
             Assert.Equal(MediaUnits.Unknown, letter.Units);
-            // units named in upper case only; the given units apply when the name names none
+            // millimetres named as "MM" or "mm"; the given units apply when the name names none
             var iso = new Media(_app, "ISO_A0", "ISO A0 (841.00 x 1189.00 MM)", 33.11, 46.81, true);
             Assert.Equal(Media.ISO_FORM_TYPE, iso.FormType);
             Assert.Equal(MediaUnits.Millimeters, iso.Units);
-            Assert.Equal(MediaUnits.Unknown, new Media(_app, "A1", "A1 (594 x 841 mm)", 23.4, 33.1, true).Units);
+            Assert.Equal(MediaUnits.Millimeters, new Media(_app, "A1", "A1 (594 x 841 mm)", 23.4, 33.1, true).Units);
             var given = new Media(_app, "ARCH_E1", 30, 42, true, MediaUnits.Inches);
             Assert.Equal("ARCH E1", given.LocalName);
             Assert.Equal(Media.ARCH_FORM_TYPE, given.FormType);
