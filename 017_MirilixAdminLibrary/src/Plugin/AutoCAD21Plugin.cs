@@ -111,21 +111,26 @@ namespace Mirilix.Admin.Library.Plugin
                         {
                             // only applies in new installer
                             List<IBBRegistryKey> userSubKeys = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (IBBRegistryKey userSubKey in userSubKeys)
                             {
-                                m_sAcadCurrUserPath = (string)userSubKey.GetValue("RoamableRootFolder");
+                                if (!bFound)
+                                {
+                                    m_sAcadCurrUserPath = (string)userSubKey.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
+                                }
                                 userSubKey.Close();
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath)) { break; }
                             }
                         }
                         else
                         {
                             // Old Installer
-                            regKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            // This assumes the current-user key exists; if it is missing, this
-                            // throws, the catch logs it and Init returns false.
-                            m_sAcadCurrUserPath = (string)regKey.GetValue("RoamableRootFolder");
-                            regKey.Close();
+                            IBBRegistryKey cuRegKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (cuRegKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)cuRegKey.GetValue("RoamableRootFolder");
+                                cuRegKey.Close();
+                            }
                         }
 
                         // check if the cuix fils is in root\Support
