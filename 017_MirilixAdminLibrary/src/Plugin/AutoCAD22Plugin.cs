@@ -105,21 +105,26 @@ namespace Mirilix.Admin.Library.Plugin
                             List<IBBRegistryKey> userSubKeys = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
                             // The first non-empty RoamableRootFolder wins; if every user lacks
                             // one, the cuix check below fails.
+                            bool bFound = false;
                             foreach (IBBRegistryKey userSubKey in userSubKeys)
                             {
-                                m_sAcadCurrUserPath = (string)userSubKey.GetValue("RoamableRootFolder");
+                                if (!bFound)
+                                {
+                                    m_sAcadCurrUserPath = (string)userSubKey.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
+                                }
                                 userSubKey.Close();
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath)) { break; }
                             }
                         }
                         else
                         {
                             // Old Installer
-                            regKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            // A missing current-user key throws here; the catch logs it and Init
-                            // returns false.
-                            m_sAcadCurrUserPath = (string)regKey.GetValue("RoamableRootFolder");
-                            regKey.Close();
+                            IBBRegistryKey cuKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (cuKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)cuKey.GetValue("RoamableRootFolder");
+                                cuKey.Close();
+                            }
                         }
 
                         // check if the cuix fils is in root\Support
