@@ -104,24 +104,26 @@ namespace Mirilix.Admin.Library.Plugin
                         if (EnvironmentUtil.IsUserSYSTEM)
                         {
                             List<IBBRegistryKey> pfKeys = OpenUserSubKey(m_sRegKeyPathCU, false);
+                            bool bFound = false;
                             
                             foreach (IBBRegistryKey pfKey in pfKeys)
                             {
-                                m_sAcadCurrUserPath = (string)pfKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                                pfKey.Close();
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)pfKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                pfKey.Close();
                             }
                         }
                         else
                         {
-                            // In the non-SYSTEM branch, a missing current-user key makes GetValue
-                            // throw, and Init is not completed.
-                            regKeyAcadApp = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)regKeyAcadApp.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                            regKeyAcadApp.Close();
+                            IBBRegistryKey regKeyAcadUser = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (regKeyAcadUser != null)
+                            {
+                                m_sAcadCurrUserPath = (string)regKeyAcadUser.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                regKeyAcadUser.Close();
+                            }
                         }
 
                         // If RoamableRootFolder already ends in a backslash, this gives a double
