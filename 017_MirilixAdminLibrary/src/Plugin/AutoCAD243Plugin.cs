@@ -92,23 +92,28 @@ namespace Mirilix.Admin.Library.Plugin
 							if (EnvironmentUtil.IsUserSYSTEM)
 							{
 								List<IBBRegistryKey> regKeys = OpenUserSubKey(m_sRegKeyPathCU, false);
+								bool bFound = false;
 								foreach (IBBRegistryKey regKey in regKeys)
 								{
-									// The first user with a non-empty roamable folder wins. Each
-									// key is closed before the loop can break.
-									m_sAcadCurrUserPath = (string)regKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+									// The first user with a non-empty roamable folder wins. Every
+									// key in the list is closed.
+									if (!bFound)
+									{
+										m_sAcadCurrUserPath = (string)regKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+										bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
+									}
 
 									regKey.Close();
-
-									if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
-										break;
 								}
 							}
 							else
 							{
-								reg = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-								m_sAcadCurrUserPath = (string)reg.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-								reg.Close();
+								IBBRegistryKey cregUser = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+								if (cregUser != null)
+								{
+									m_sAcadCurrUserPath = (string)cregUser.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+									cregUser.Close();
+								}
 							}
 
 							// A roamable root of "C:\R" gives "C:\R\Support\PbPDF.cuix". A null
@@ -186,7 +191,7 @@ namespace Mirilix.Admin.Library.Plugin
 			// Clearing the flag turns later AddMenus and DeleteMenus calls into no-ops.
 			m_bCanProcess = false;
 
-			return m_bCanProcess;
+			return result;
 		}
         public override void UninstallMenus()
 		{
