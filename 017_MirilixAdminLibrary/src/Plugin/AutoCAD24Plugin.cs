@@ -105,22 +105,25 @@ namespace Mirilix.Admin.Library.Plugin
                         {
                             // check our roaming directory
                             List<IBBRegistryKey> listOfSubKeys = OpenUserSubKey(m_sRegKeyPathCU, false);
+                            bool bFound = false;
                             foreach (var subKey in listOfSubKeys)
                             {
-                                m_sAcadCurrUserPath = (string)subKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                                subKey.Close();
-
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)subKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                subKey.Close();
                             }
                         }
                         else
                         {
-                            registryKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)registryKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                            registryKey.Close();
+                            currUserKey = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (currUserKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)currUserKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                currUserKey.Close();
+                            }
                         }
 
                         // When no roaming root folder was found, m_sAcadCurrUserPath is null and
@@ -149,8 +152,6 @@ namespace Mirilix.Admin.Library.Plugin
                         // cannot affect m_bInitSelected.
                         CleanupRegistry(bRemove, sLoader);
                     }
-                    // registryKey may be the current-user key reopened and closed in the
-                    // non-SYSTEM branch, so this closes a key that is already closed there.
                     registryKey.Close();
                 }
             }
@@ -201,10 +202,10 @@ namespace Mirilix.Admin.Library.Plugin
             }
 
             AdminManager.log.Begin(GetType().Name + ".DeleteMenus");
-            DoDeleteMenus("");
+            bool success = DoDeleteMenus("");
             m_bCanProcess = false;
-            // This always returns false, because m_bCanProcess was cleared on the line before.
-            return m_bCanProcess;
+            // The delete outcome is returned; m_bCanProcess is cleared after one pass.
+            return success;
         }
         public override void UninstallMenus()
         {
