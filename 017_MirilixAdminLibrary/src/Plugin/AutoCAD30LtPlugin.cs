@@ -74,20 +74,22 @@ namespace Mirilix.Admin.Library.Plugin
                         }
                         else
                         {
-                            regKeyAcadApp = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            pfKeys.Add(regKeyAcadApp);
+                            IBBRegistryKey regKeyAcadCU = _registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (regKeyAcadCU != null)
+                                pfKeys.Add(regKeyAcadCU);
                         }
 
+                        bool bRoamableFound = false;
                         foreach (IBBRegistryKey pfKey in pfKeys)
                         {
                             // The first hive with a non-empty RoamableRootFolder wins. Every key
                             // is closed whether or not it matched.
-                            m_sAcadCurrUserPath = (string)pfKey.GetValue("RoamableRootFolder");
-                            pfKey.Close();
-                            if (!String.IsNullOrEmpty(m_sAcadCurrUserPath))
+                            if (!bRoamableFound)
                             {
-                                break;
+                                m_sAcadCurrUserPath = (string)pfKey.GetValue("RoamableRootFolder");
+                                bRoamableFound = !String.IsNullOrEmpty(m_sAcadCurrUserPath);
                             }
+                            pfKey.Close();
                         }
 
                         // The path is concatenated with no separator, so RoamableRootFolder must
@@ -99,8 +101,8 @@ namespace Mirilix.Admin.Library.Plugin
                         m_bIsInitialized = true;
                     }
 
-                    // Reached on both branches, so on the success path this closes the
-                    // current-user key opened above, not the machine key.
+                    // Reached on both branches; on the success path the machine key was
+                    // already closed above.
                     regKeyAcadApp.Close();
                 }
             }
