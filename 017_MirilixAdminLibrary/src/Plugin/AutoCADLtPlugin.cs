@@ -61,11 +61,12 @@ namespace Mirilix.Admin.Library.Plugin
 
         public override bool Init()
         {
+            IBBRegistryKey regKeyAcadApp = null;
             try
             {
                 AdminManager.log.Begin("AutoCADLtPlugin.Init");
 
-                IBBRegistryKey regKeyAcadApp = _registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                regKeyAcadApp = _registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
 
                 if (regKeyAcadApp != null)
                 {
@@ -93,6 +94,8 @@ namespace Mirilix.Admin.Library.Plugin
             catch (Exception e)
             {
                 AdminManager.log.Err(null, null, e);
+                if (regKeyAcadApp != null)
+                    regKeyAcadApp.Close();
             }
             finally
             {
@@ -279,6 +282,9 @@ namespace Mirilix.Admin.Library.Plugin
                         // it by that path.
                         ProcessCUI(acadMenuFile, partialPDFCuiFile, true);
 
+                        for (int i = pfKeys.IndexOf(pfKey) + 1; i < pfKeys.Count; i++)
+                            pfKeys[i].Close();
+
                         return true;
                     }
                 }
@@ -337,6 +343,8 @@ namespace Mirilix.Admin.Library.Plugin
                     // The menu is registered only after the menu files are in place, because the
                     // registered value points at the copied .mns base name.
                     AddRegMenu(sMenuDestFolder);
+                    for (int i = pfKeys.IndexOf(pfKey) + 1; i < pfKeys.Count; i++)
+                        pfKeys[i].Close();
                     return true;
                 }
             }
@@ -468,6 +476,8 @@ namespace Mirilix.Admin.Library.Plugin
                             if (data.StartsWith(ACAD_MENU_NAME))
                             {
                                 pfKey.Close();
+                                for (int i = pfKeys.IndexOf(pfKey) + 1; i < pfKeys.Count; i++)
+                                    pfKeys[i].Close();
                                 return true;
                             }
                         }
@@ -575,12 +585,12 @@ namespace Mirilix.Admin.Library.Plugin
                             }
                         }
                     }
-                    // The variable is not reset between keys, so a match in an earlier hive is
-                    // deleted again from later hives. A missing value there would make DeleteValue
-                    // throw, and the remaining keys would be skipped.
+                    // The variable is reset after each delete, so a match in an earlier hive is
+                    // not deleted again from later hives.
                     if (entryToDelete != null)
                     {
                         pfKey.DeleteValue(entryToDelete);
+                        entryToDelete = null;
                     }
                     pfKey.Close();
                 }
