@@ -820,7 +820,7 @@ namespace Mirilix.Admin.Library.Plugin
 
 		private static string DoGetRegValue(IBBRegistryKey pKey, string pValue, string pDefault)
 		{
-			string sRet = string.Empty;
+			string sRet = pDefault;
 			if(pKey != null)
 			{
 				sRet = (string)pKey.GetValue(pValue, pDefault);
@@ -1256,8 +1256,10 @@ namespace Mirilix.Admin.Library.Plugin
 				try
 				{
 					string sToRemove = "PushbuttonPDF" + year;
-					if(pRegDest.OpenSubKey(sToRemove, false) != null)
+					IBBRegistryKey regSubKey = pRegDest.OpenSubKey(sToRemove, false);
+					if(regSubKey != null)
 					{
+						regSubKey.Close();
 						pRegDest.DeleteSubKeyTree(sToRemove);//if this fails, so be it.
 					}
 				}
