@@ -37,10 +37,11 @@ namespace Mirilix.Admin.Library.Plugin
 			}
 			else
 			{
-				// The partial file path is passed for both arguments; removal changes the main
+				// The partial file path and its menu group name are passed; removal changes the main
 				// file only when the partial menu was attached, and the save below checks for
 				// that.
-				cuiMainAcad.GetType().InvokeMember("RemovePartialMenu", BindingFlags.InvokeMethod, null, cuiMainAcad, new object[]{pPartialCUIFile, pPartialCUIFile});
+				object partialGroupName = cuiSourcePartial.GetType().InvokeMember("MenuGroupName", BindingFlags.GetProperty, null, cuiSourcePartial, null);
+				cuiMainAcad.GetType().InvokeMember("RemovePartialMenu", BindingFlags.InvokeMethod, null, cuiMainAcad, new object[]{pPartialCUIFile, partialGroupName});
 			}
 			
 			// Save the Acad CUI if it has changed 
