@@ -353,20 +353,20 @@ namespace Mirilix.Admin.Library.Plugin
             if (!m_bCanProcess)
                 return false;
 
-            bool bMenusRemoved = false;
+            bool bMenusRemoved = true;
 
             try
             {
                 AdminManager.log.Begin("ExcelLinkPlugin.DeleteMenus");
 
                 // CreateSubKey makes sure the key exists. On a key that has just been created the
-                // value is null, and ToString would throw into the catch, which returns false.
+                // value is null, which reads as an empty string.
                 RegistryKey key = Registry.LocalMachine.CreateSubKey(m_sPushbuttonPDFKey);
                 if (key != null)
                 {
                     // grab the value so we remember if we already did this job
 
-                    String sInstalled = key.GetValue(KEY_MIRILIX_OFFICE).ToString();
+                    String sInstalled = Convert.ToString(key.GetValue(KEY_MIRILIX_OFFICE));
 
                     if (sInstalled == "0")
                     {
@@ -412,8 +412,7 @@ namespace Mirilix.Admin.Library.Plugin
                 AdminManager.log.End();
             }
 
-            // bMenusRemoved is never set to true, so this method returns false even after the keys
-            // are deleted.
+            // bMenusRemoved is false when the add-in was already marked as removed.
             return bMenusRemoved;
         }
 
@@ -466,6 +465,7 @@ namespace Mirilix.Admin.Library.Plugin
             }
 
             // Use no year for this install until they've moved to a revu that supports side by side
+            string sYear = m_sYear;
             m_sYear = string.Empty;
 
             Init();
@@ -476,6 +476,7 @@ namespace Mirilix.Admin.Library.Plugin
                 DeleteMenus();
                 m_bCanProcess = bCanProcess;
             }
+            m_sYear = sYear;
         }
 
         #endregion
