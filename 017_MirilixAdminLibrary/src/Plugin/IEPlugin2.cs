@@ -103,15 +103,22 @@ namespace Mirilix.Admin.Library.Plugin
                 rgSubkeys = Registry.Users.GetSubKeyNames();
                 foreach (string subkey in rgSubkeys)
                 {
-                    // Throws if a hive cannot be opened; the catch ends the loop for the remaining
-                    // users.
-                    RegistryKey key = Registry.Users.OpenSubKey(subkey, true);
-                    if (enable)
+                    // A hive that cannot be opened is logged and skipped; the remaining users
+                    // are still processed.
+                    try
                     {
-                        AddAttachmentExecuteRegistryKey(key);
-                    }
+                        RegistryKey key = Registry.Users.OpenSubKey(subkey, true);
+                        if (enable)
+                        {
+                            AddAttachmentExecuteRegistryKey(key);
+                        }
 
-                    key.Close();
+                        key.Close();
+                    }
+                    catch (Exception e)
+                    {
+                        AdminManager.log.Err("EnableShim", null, e);
+                    }
                 }
             }
             catch (Exception e)
@@ -126,9 +133,16 @@ namespace Mirilix.Admin.Library.Plugin
                 {
                     foreach (string subkey in rgSubkeys)
                     {
-                        RegistryKey key = Registry.Users.OpenSubKey(subkey, true);
-                        AddRegistryKeyValue(key, regSubPath);
-                        key.Close();
+                        try
+                        {
+                            RegistryKey key = Registry.Users.OpenSubKey(subkey, true);
+                            AddRegistryKeyValue(key, regSubPath);
+                            key.Close();
+                        }
+                        catch (Exception e)
+                        {
+                            AdminManager.log.Err("EnableShim", null, e);
+                        }
                     }
                 }
                 catch (Exception e)
@@ -159,14 +173,23 @@ namespace Mirilix.Admin.Library.Plugin
                                     // update header to all users
                                     foreach (string subkey in rgSubkeys)
                                     {
-                                        dstKey = Registry.Users.OpenSubKey(subkey, true);
-                                        if (dstKey != null)
+                                        try
                                         {
-                                            object oldValue = dstKey.GetValue(IEPlugin2.OldSubKeyName);
-                                            if (string.IsNullOrEmpty((string)oldValue))
+                                            dstKey = Registry.Users.OpenSubKey(subkey, true);
+                                            if (dstKey != null)
                                             {
-                                                dstKey.SetValue(IEPlugin2.OldSubKeyName, oldClsId);
+                                                object oldValue = dstKey.GetValue(IEPlugin2.OldSubKeyName);
+                                                if (string.IsNullOrEmpty((string)oldValue))
+                                                {
+                                                    dstKey.SetValue(IEPlugin2.OldSubKeyName, oldClsId);
+                                                }
+                                                dstKey.Close();
+                                                dstKey = null;
                                             }
+                                        }
+                                        catch (Exception e)
+                                        {
+                                            AdminManager.log.Err("EnableShim", null, e);
                                         }
                                     }
                                 }
@@ -188,11 +211,13 @@ namespace Mirilix.Admin.Library.Plugin
                             userChoiceKey.SetValue(OldProgidValue, progidValue);
                             userChoiceKey.DeleteValue(ProgidValue);
                         }
+                        userChoiceKey.Close();
                     }
                     return;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    AdminManager.log.Err("EnableShim", null, e);
                 }
                 finally
                 {
@@ -208,6 +233,27 @@ namespace Mirilix.Admin.Library.Plugin
                 }
 
                 return;
+            }
+
+            // Restore each user's key
+            if (rgSubkeys != null)
+            {
+                foreach (string subkey in rgSubkeys)
+                {
+                    try
+                    {
+                        RegistryKey key = Registry.Users.OpenSubKey(subkey, true);
+                        if (key != null)
+                        {
+                            RestoreRegistryKeyValue(key, regSubPath);
+                            key.Close();
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        AdminManager.log.Err("EnableShim", null, e);
+                    }
+                }
             }
 
             // Restore from the Local Machine key
@@ -230,6 +276,7 @@ namespace Mirilix.Admin.Library.Plugin
                     key.SetValue(ProgidValue, oldProgid);
                     key.DeleteValue(OldProgidValue);
                 }
+                key.Close();
             }
 
             return;
@@ -267,6 +314,7 @@ namespace Mirilix.Admin.Library.Plugin
                     // The value name alone is the marker; an empty binary payload is stored.
                     byte[] empty = new byte[0];
                     createKey.SetValue(valueName, empty, RegistryValueKind.Binary);
+                    createKey.Close();
                 }
 
                 return;
@@ -355,8 +403,9 @@ namespace Mirilix.Admin.Library.Plugin
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err("AddRegistryKeyValue", null, e);
             }
             finally
             {
@@ -407,17 +456,17 @@ namespace Mirilix.Admin.Library.Plugin
                         key.SetValue("CLSID", old_clsid);
                     }
 
-                    // DeleteValue throws if no backup exists. The catch then skips the UserChoice
-                    // restore and returns false.
-                    key.DeleteValue(IEPlugin2.OldSubKeyName);
+                    // The backup value is removed if it exists.
+                    key.DeleteValue(IEPlugin2.OldSubKeyName, false);
                 }
 
                 IEPlugin2.RestoreUserChoiceKeyValue(rootKey);
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err("RestoreRegistryKeyValue", null, e);
             }
             finally
             {
