@@ -401,11 +401,13 @@ namespace Mirilix.Admin.Library.Plugin
                 AdminManager.log.Begin("MirilixPlugin.FileAppend");
 
                 // Appends the whole text of File2 to the end of File1.
-                StreamWriter w1 = File.AppendText(File1);
-                StreamReader r2 = new StreamReader(File.OpenRead(File2));
-                w1.Write(r2.ReadToEnd());
-                w1.Close();
-                r2.Close();
+                using (StreamWriter w1 = File.AppendText(File1))
+                using (StreamReader r2 = new StreamReader(File.OpenRead(File2)))
+                {
+                    w1.Write(r2.ReadToEnd());
+                    w1.Close();
+                    r2.Close();
+                }
             }
             catch (Exception e)
             {
@@ -456,11 +458,9 @@ namespace Mirilix.Admin.Library.Plugin
 
                     if (registryKey != null)
                     {
-                        // The parent user key is closed only when the subkey opened; otherwise it
-                        // stays open.
-                        key.Close();
                         ret.Add(registryKey);
                     }
+                    key.Close();
                 }
             }
 
@@ -566,13 +566,18 @@ namespace Mirilix.Admin.Library.Plugin
                 IBBRegistryKey viewerPluginKey = this._registry.LocalMachine.OpenSubKey(subKey);
                 if (viewerPluginKey != null)
                 {
-                    string storedVersionPlugin = (string)viewerPluginKey.GetValue("VersionPlugin");
-                    // A missing or malformed VersionPlugin value throws here; it is logged and the
-                    // result stays false.
-                    result = (Version.Parse(storedVersionPlugin) >= Version.Parse(revuSupportedVersion));
-
-                    // always remember to close registrykey
-                    viewerPluginKey.Close();
+                    try
+                    {
+                        string storedVersionPlugin = (string)viewerPluginKey.GetValue("VersionPlugin");
+                        // A missing or malformed VersionPlugin value throws here; it is logged and the
+                        // result stays false.
+                        result = (Version.Parse(storedVersionPlugin) >= Version.Parse(revuSupportedVersion));
+                    }
+                    finally
+                    {
+                        // always remember to close registrykey
+                        viewerPluginKey.Close();
+                    }
                 }
             }
             catch (Exception e)
