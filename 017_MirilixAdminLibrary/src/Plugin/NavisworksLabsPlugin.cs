@@ -97,8 +97,9 @@ namespace Mirilix.Admin.Library.Plugin
 
                 success = File.Exists(destinationFilePath);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err(null, null, e);
             }
 
             return success;
