@@ -251,6 +251,8 @@ namespace Mirilix.Admin.Library.Plugin
                     // For a culture like "de-DE", files from "de" are copied first so they win
                     // over the English fallback. The shared set makes later copies skip any file
                     // name that is already present.
+                    // Files already shipped in the culture folder are recorded first so they are kept as they are
+                    CopyFilesFromFolder(currentCultureDirectory, currentCultureDirectory, filesCopied);
                     CopyFilesFromFolder(currentLanguageDirectory, currentCultureDirectory, filesCopied); // It is possible language and culture directory are the same - use hash to prevent duplicates
 
                     // Always copy English as a fallback
@@ -260,8 +262,9 @@ namespace Mirilix.Admin.Library.Plugin
 
                 success = File.Exists(destinationFilePath);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err(null, null, e);
             }
             
             return success;
