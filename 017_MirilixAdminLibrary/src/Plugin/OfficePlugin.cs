@@ -631,7 +631,7 @@ namespace Mirilix.Admin.Library.Plugin
                     // If the stored flag was already "0", the plugin was not selected, and the
                     // method returns false. The registry keys are still cleaned up below. Note
                     // that "0" is written back in either case.
-                    string sSelected = rKey.GetValue(KEY_MIRILIX_OFFICE).ToString();
+                    string sSelected = Convert.ToString(rKey.GetValue(KEY_MIRILIX_OFFICE));
                     if (sSelected == "0")
                         bReturn = false;
                     
@@ -907,6 +907,7 @@ namespace Mirilix.Admin.Library.Plugin
             // Clearing the year makes RegKeyOffice return the base key names, such as
             // "MireVia.Addin", so the delete below targets the unversioned keys rather than
             // those of this version.
+            string sYear = m_sYear;
             m_sYear = string.Empty;
             // Init is run again so the selection and product fields are read afresh. It also
             // resets m_sProductName and m_sDescription without the year that the constructor
@@ -922,6 +923,7 @@ namespace Mirilix.Admin.Library.Plugin
                 DeleteMenus();
                 m_bCanProcess = bCanProcess;
             }
+            m_sYear = sYear;
         }
 
         #region Constants
