@@ -24,12 +24,19 @@ namespace Mirilix.Admin.Library.Plugin
             // Starts false so that a registry read which throws leaves tracking off.
             Tracking = false;
 
-            var registryHelper = new WinAnalyticsRegistryHelper(
-             "HKEY_LOCAL_MACHINE\\Software\\Mirilix Software\\",
-             "HKEY_CURRENT_USER\\Software\\Mirilix Software\\",
-             new BBRegistry());
+            try
+            {
+                var registryHelper = new WinAnalyticsRegistryHelper(
+                 "HKEY_LOCAL_MACHINE\\Software\\Mirilix Software\\",
+                 "HKEY_CURRENT_USER\\Software\\Mirilix Software\\",
+                 new BBRegistry());
 
-            Tracking = registryHelper.AnalyticsEnabled;
+                Tracking = registryHelper.AnalyticsEnabled;
+            }
+            catch (Exception)
+            {
+                // not important enough to affect the Revu or Robot user so just ignore.
+            }
         }
 
         #region Public Properties
