@@ -43,10 +43,11 @@ namespace Mirilix.Admin.Library.Plugin
         /// </summary>
         public override bool Init()
         {
+            IBBRegistryKey subkey = null;
             try
             {
                 AdminManager.log.Begin("ProjectWisePlugin.Init");
-                IBBRegistryKey subkey = _registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                subkey = _registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
 
                 if (subkey != null)
                 {
@@ -74,7 +75,6 @@ namespace Mirilix.Admin.Library.Plugin
                         m_sProductVersion = 
 						  (string)subkey.GetValue("Version");
                     }
-                    subkey.Close();
                 }
             }
             catch (Exception e)
@@ -83,6 +83,8 @@ namespace Mirilix.Admin.Library.Plugin
             }
             finally
             {
+                if (subkey != null)
+                    subkey.Close();
                 AdminManager.log.End(m_bIsInitialized.ToString());
             }
             return this.m_bIsInitialized;
@@ -124,9 +126,12 @@ namespace Mirilix.Admin.Library.Plugin
                         pName = pwPath + "\\" + vers[highestVersion] + "\\CustomModules";
 
                     }
+                    subkey.Close();
                     //double check to see if this key exists
-                    if (_registry.LocalMachine.OpenSubKey(pName) != null)
+                    IBBRegistryKey checkKey = _registry.LocalMachine.OpenSubKey(pName);
+                    if (checkKey != null)
                     {
+                        checkKey.Close();
                         return pName;
                     }
                 }
