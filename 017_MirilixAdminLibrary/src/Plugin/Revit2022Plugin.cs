@@ -26,11 +26,20 @@ namespace Mirilix.Admin.Library.Plugin
 
 		public override void EnableLatestRemainingVersion(string pLatestRemainingVersion)
 		{
-			// Only versions of two characters or fewer, such as "21", reach the base class. A
-			// four-digit year like "2021" is ignored here.
-			if (pLatestRemainingVersion.Length > 2)
+			// A two-character version such as "21" is widened to "2021"; versions before 2020
+			// are not enabled.
+			if (pLatestRemainingVersion.Length == 2)
+			{
+				pLatestRemainingVersion = "20" + pLatestRemainingVersion;
+			}
+			if (int.Parse(pLatestRemainingVersion) < 2020)
 			{
 				return;
+			}
+			// Fix for revit plugin upgrade within PbA since addin name will not match with upgraded plugin
+			if (m_sYear != pLatestRemainingVersion && m_sAddinsFileName.Contains("Addin" + m_sYear))
+			{
+				m_sAddinsFileName = m_sAddinsFileName.Replace("Addin" + m_sYear, "Addin" + pLatestRemainingVersion);
 			}
 			base.EnableLatestRemainingVersion(pLatestRemainingVersion);
 		}
