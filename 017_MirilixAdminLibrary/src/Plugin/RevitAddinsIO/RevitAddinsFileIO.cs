@@ -42,6 +42,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             }
         }
         protected List<RevitAddinNode> m_oRevitAddinNodes = new List<RevitAddinNode>();
+        private bool m_bLastSaveFailed = false;
 
         // Constructors
         public RevitAddinsFileIO()
@@ -79,13 +80,13 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                     XmlNode xNode;
                     foreach (XmlNode xAddin in xAddinNodes)
                     {
+                        if (xAddin.NodeType != XmlNodeType.Element) { continue; }
                         RevitAddinNode revitAddinNode = new RevitAddinNode();
                         // The entry is added before its fields are read, so a child with no
                         // matching elements still counts as an entry with null fields.
                         revitAddinNodes.Add(revitAddinNode);
 
-                        // Attributes is null for comment or text children, which throws and stops
-                        // the loop; entries already added are kept.
+                        // Only element children reach this point, so Attributes is not null.
                         XmlAttribute xAttr = xAddin.Attributes["Type"];
                         if (xAttr != null) { revitAddinNode.Type = xAttr.InnerText; }
 
@@ -126,13 +127,14 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
         {
             try
             {
+                m_bLastSaveFailed = false;
                 string sTab = "   ";
                 string sTabTab = sTab + sTab;
 
                 StringBuilder sb = new StringBuilder();
-                // The text is built by hand, so the declared encoding does not have to match the
-                // bytes WriteAllText produces.
-                sb.AppendLine("<?xml version=\"1.0\" encoding=\"utf-16\" standalone=\"no\"?>");
+                // The text is built by hand; the declared encoding matches the UTF-8 bytes
+                // WriteAllText produces.
+                sb.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\" standalone=\"no\"?>");
                 sb.AppendLine("<RevitAddIns>");
                 if (m_oRevitAddinNodes != null)
                 {
@@ -160,6 +162,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             }
             catch (Exception )
             {
+                m_bLastSaveFailed = true;
             }
 
         }
@@ -188,26 +191,25 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
         }
 
         /// <summary>
-        /// Each pass overwrites the result, so only the last entry's Year decides it; an empty list
-        /// gives false.
+        /// True when any entry's Year matches; an empty list gives false.
         /// </summary>
         public bool IsYearMatch(string pYear)
         {
             bool bMatchExists = false;
             foreach (RevitAddinNode addinNode in m_oRevitAddinNodes)
             {
-                bMatchExists = (addinNode.Year == pYear);
+                if (addinNode.Year == pYear) { bMatchExists = true; break; }
             }
             return bMatchExists;
         }
 
         /// <summary>
-        /// Removes only the first entry whose class name matches, ignoring case, and always returns
-        /// true even when nothing matched or the save failed.
+        /// Removes only the first entry whose class name matches, ignoring case, and returns
+        /// false when nothing matched or the save failed.
         /// </summary>
         public bool UnregisterAddin(string fullClassName)
         {
-            bool bRes = true;
+            bool bRes = false;
             if (m_oRevitAddinNodes == null) { return true; }
 
             try
@@ -218,6 +220,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                     string sFullClass = addinNode.FullClassName; if (sFullClass != null) { sFullClass = sFullClass.ToLower(); }
                     if (sFullClass == fullClassName)
                     {
+                        bRes = true;
                         m_oRevitAddinNodes.Remove(addinNode);
                         // The break is needed because removing from a List while enumerating it
                         // throws on the next step.
@@ -232,10 +235,12 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 else
                 {
                     Save2XMLFile(m_sXMLFile);
+                    if (m_bLastSaveFailed) { bRes = false; }
                 }
             }
             catch (Exception xe1)
             {
+                bRes = false;
                 AdminManager.log.Err("RevitAddinsFileIO::UnregisterAddin", "", xe1);
             }
 
@@ -283,9 +288,9 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 m_oRevitAddinNodes = new List<RevitAddinNode>();
             }
             m_oRevitAddinNodes.Add(newAddin);
-            // Returns true even if saving fails, because Save2XMLFile hides its own errors.
+            // Returns false if saving fails; Save2XMLFile records its own errors.
             Save2XMLFile(m_sXMLFile);
-            return true;
+            return !m_bLastSaveFailed;
         }
     }
 
