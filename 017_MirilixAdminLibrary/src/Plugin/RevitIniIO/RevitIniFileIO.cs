@@ -124,8 +124,8 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             m_iLastNodeID = 0;
             List<ExternalApplicationNode> nodes = new List<ExternalApplicationNode>();
             ExternalApplicationNode node = null;
-            // If slots 1 to max-1 are all taken, this default of 1 stays, so a new entry would
-            // overwrite slot 1.
+            // If slots 1 to max-1 are all taken, this default of 1 stays, and WriteExternalApplication
+            // then finds slot 1 in use and writes nothing.
             m_iNextAvailableNodeID = 1; //Revit specific default setting and needed for iterator logic.
 
             // IDs are not contiguous, so every slot is probed rather than stopping at the first
@@ -205,6 +205,10 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             // cached values do not matter.
             ReadExternalApplicationCount();
             ReadExternalApplicationNodes();
+            if (ReadExternalApplicationNode(m_iNextAvailableNodeID) != null)
+            {
+                return false;
+            }
 
             // Increment only if it does not exist
             m_iExternalAppCount++;
@@ -465,16 +469,16 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
                                             // continues.
                                             if (displayName.Contains("architecture"))
                                             {
-                                                // This early return skips closing subKey and key.
-                                                return "Revit " + year + " Architecture";
+                                                // The name is returned once subKey and key are closed.
+                                                name = "Revit " + year + " Architecture";
                                             }
                                             else if (displayName.Contains("mep"))
                                             {
-                                                return "Revit " + year + " MEP";
+                                                name = "Revit " + year + " MEP";
                                             }
                                             else if (displayName.Contains("structure"))
                                             {
-                                                return "Revit " + year + " Structure";
+                                                name = "Revit " + year + " Structure";
                                             }
                                         }
                                     }
@@ -483,6 +487,11 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
                             }
 
                             subKey.Close();
+                            if (name != null)
+                            {
+                                key.Close();
+                                return name;
+                            }
                         }
                     }
 
