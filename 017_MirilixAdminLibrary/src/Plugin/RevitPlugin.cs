@@ -159,13 +159,19 @@ namespace Mirilix.Admin.Library.Plugin
 
             if (subkey != null)
             {
-                addinDllPath = (string)subkey.GetValue(REVIT + m_sProductVersion);
+                try
+                {
+                    addinDllPath = (string)subkey.GetValue(REVIT + m_sProductVersion);
 
-                // FB28381 - switch the dll path in the registry
-                int revitIndex = addinDllPath.IndexOf(REVIT);
-                addinDllPath = addinDllPath.Substring(0, revitIndex) + addinDllPath.Substring(revitIndex).Replace("Plugin", "Addin");
-
-                subkey.Close();
+                    // FB28381 - switch the dll path in the registry
+                    int revitIndex = addinDllPath.IndexOf(REVIT);
+                    if (revitIndex >= 0)
+                        addinDllPath = addinDllPath.Substring(0, revitIndex) + addinDllPath.Substring(revitIndex).Replace("Plugin", "Addin");
+                }
+                finally
+                {
+                    subkey.Close();
+                }
             }
             return addinDllPath;
         }
