@@ -169,12 +169,14 @@ namespace Mirilix.Admin.Library.Plugin
                                 key.Close();
                             }
                             // Both exits from the SYSTEM branch jump past the machine-key block,
-                            // so regKeySwApp is not closed on this path.
+                            // so regKeySwApp is closed here before the jump.
+                            regKeySwApp.Close();
                             goto DONE;
                         }
                         catch (Exception exc)
                         {
                             AdminManager.log.Err("Init", null, exc);
+                            regKeySwApp.Close();
                             goto DONE;
                         }
                     }
@@ -414,10 +416,11 @@ namespace Mirilix.Admin.Library.Plugin
                     clsIds.ForEach(keyValue =>
                     {
                         // The current clsId is in the list too, but only the version-independent
-                        // AddIns and startup entries are removed, not the product-specific key or
-                        // the per-user keys written for SYSTEM.
+                        // AddIns and startup entries are removed, not the product-specific key,
+                        // the per-user keys written for SYSTEM, or the startup key just written.
                         RemoveDuplicateVersionKeys(keyValue);
-                        RemoveDuplicateStartupKeys(keyValue);
+                        if (keyValue != clsId)
+                            RemoveDuplicateStartupKeys(keyValue);
                     });
 
                     regKeySwApp.Close();
@@ -487,7 +490,7 @@ namespace Mirilix.Admin.Library.Plugin
 
         /// <summary>
         /// Same as RemoveKey, but presence is tested by opening the subkey, and that opened handle
-        /// is not closed. pRegKey is closed after the attempt.
+        /// is closed before deletion. pRegKey is closed after the attempt.
         /// </summary>
         private void RemoveRegKey(IBBRegistryKey pRegKey, string pClsID)
         {
@@ -496,8 +499,10 @@ namespace Mirilix.Admin.Library.Plugin
 
             try
             {
-                if (pRegKey.OpenSubKey(pClsID, true) != null)
+                IBBRegistryKey clsKey = pRegKey.OpenSubKey(pClsID, true);
+                if (clsKey != null)
                 {
+                    clsKey.Close();
                     pRegKey.DeleteSubKeyTree(pClsID);
                 }
             }
