@@ -114,7 +114,14 @@ namespace Mirilix.Admin.Library
                     // One unparsable entry throws and stops the loop, so any certificates after it
                     // are not added.
                     X509Certificate2 certificate = new X509Certificate2(cert);
-                    store.Add(certificate);
+                    try
+                    {
+                        store.Add(certificate);
+                    }
+                    finally
+                    {
+                        certificate.Reset();
+                    }
                 }
             }
             finally
