@@ -26,6 +26,7 @@ namespace Mirilix.ThreeD.IFC
         public event ProgressProcess Error;
         public event ProgressProcess Success;
         private Thread m_oWorkerThread;
+        private volatile bool m_bCancelled;
         private System.ComponentModel.IContainer components = null;
         private Label labelMessage;
         private ProgressBar progressBar;
@@ -83,20 +84,32 @@ namespace Mirilix.ThreeD.IFC
             }
             finally
             {
-                // Error or Success is raised even if Cancel already fired, and the handler raised
-                // last decides the exit code.
-                DialogResult = DialogResult.OK;
-                if (ErrorHappend)
+                // Error or Success is raised on the UI thread, and only if Cancel has not fired.
+                Action finish = () =>
                 {
-                    OnError();
+                    if (m_bCancelled)
+                        return;
+                    DialogResult = DialogResult.OK;
+                    if (ErrorHappend)
+                    {
+                        OnError();
+                    }
+                    else
+                    {
+                        OnSuccess();
+                    }
+                    this.Close();
+                };
+                try
+                {
+                    if (!m_bCancelled)
+                        this.Invoke(finish);
                 }
-                else
+                catch (InvalidOperationException)
                 {
-                    OnSuccess();
+                    // The dialog was closed by Cancel before the result could be reported.
                 }
             }
-            // Called from the worker thread.
-            this.Close();
             
         }
 
@@ -133,6 +146,8 @@ namespace Mirilix.ThreeD.IFC
         {
             // Progress is the reader's position in the underlying stream; it can run ahead of the
             // lines parsed because of buffering.
+            if (m_bCancelled)
+                throw new OperationCanceledException();
             double percentage = (double)sr.BaseStream.Position / (double)sr.BaseStream.Length;
             this.Percentage = percentage;
             string message = string.Format(CoreLoc.Translated.StrParsing, (int)(percentage * 100));
@@ -142,6 +157,8 @@ namespace Mirilix.ThreeD.IFC
         protected void IfcEntityTokenized(int index, int itemCount)
         {
             // An itemCount of 0 gives NaN or infinity, which the bar cannot take.
+            if (m_bCancelled)
+                throw new OperationCanceledException();
             double percentage = (double)index / (double)itemCount;
             this.Percentage = percentage;
             string message = string.Format(CoreLoc.Translated.StrCreatingIFCObjects, (int)(percentage * 100));
@@ -150,6 +167,8 @@ namespace Mirilix.ThreeD.IFC
 
         protected void ProcessingIfcObject(IFCBasicObject ifcObject, int index, int itemCount)
         {
+            if (m_bCancelled)
+                throw new OperationCanceledException();
             double percentage = (double)index / (double)itemCount;
             this.Percentage = percentage;
             string message = string.Format(CoreLoc.Translated.StrCreatingU3DObjects, (int)(percentage * 100));
@@ -163,7 +182,8 @@ namespace Mirilix.ThreeD.IFC
 
         private void buttonCancel_Click(object sender, EventArgs e)
         {
-            // Cancel only closes the dialog; the background worker is not stopped.
+            // Cancel closes the dialog; the background worker stops at its next progress report.
+            m_bCancelled = true;
             OnCancel();
             Close();
         }
