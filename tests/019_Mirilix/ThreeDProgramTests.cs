@@ -62,8 +62,8 @@ namespace Mirilix.Tests.Part019
             finally { File.Delete(ifcPath); File.Delete(u3dPath); }
         }
 
-        // Rule: the request XML names URL-encoded paths, and a request without its PDF name keeps
-        // the source read so far and no destination.
+        // Rule: the request XML names URL-encoded paths, and a request without its PDF name is
+        // refused, keeping the source read so far and no destination.
         [Fact]
         public void Request_PathsAreDecodedAndAMissingElementStopsTheRead()
         {
@@ -80,7 +80,7 @@ namespace Mirilix.Tests.Part019
 
                 File.WriteAllText(xml, "<Root><U3DFileName>a.u3d</U3DFileName><APP>Navisworks</APP></Root>");
                 config = new ConverterConfiguration();
-                config.LoadFromXMLFile(xml);
+                Assert.ThrowsAny<System.Exception>(() => config.LoadFromXMLFile(xml));
                 Assert.Equal("a.u3d", config.U3DFileName);
                 Assert.Equal(string.Empty, config.PDFFileName);
                 Assert.Equal(string.Empty, config.Application);

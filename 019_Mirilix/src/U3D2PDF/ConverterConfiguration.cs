@@ -72,8 +72,8 @@ namespace Mirilix.U3D2PDF
         }
 
         /// <summary>
-        /// U3DFileName and PDFFileName are required; a missing element throws inside the try and is
-        /// swallowed, leaving the earlier fields as they were. APP and ApplyBooleanOperation are
+        /// U3DFileName and PDFFileName are required; a missing element throws inside the try and the
+        /// exception is passed on to the caller. APP and ApplyBooleanOperation are
         /// optional. Parse errors from a malformed file are thrown before the try and reach the
         /// caller.
         /// </summary>
@@ -113,6 +113,7 @@ namespace Mirilix.U3D2PDF
             }
             catch
             {
+                throw;
             }
         }
 
