@@ -141,12 +141,13 @@ namespace Mirilix.Adaptors {
 				ANativeDoc doc = m_oPlugin.GetActiveDoc();
 				APageSetup setup = doc.PageSetup;
 				// Commits the page setup to the document under the "Custom" name. Errors are
-				// logged and not passed up to the caller.
+				// logged and then passed up to the caller.
 				setup.Update(doc, "Custom");
 
 			}
 			catch (Exception ex) {
 				m_oLog.Err("Mirilix.Adaptors.APluginAdaptor.EndPageSetup", null, ex);
+				throw;
 			}
 		}
 		/// <summary>
@@ -221,6 +222,7 @@ namespace Mirilix.Adaptors {
 					m_oLog.Err("Mirilix.Adaptors.APluginAdaptor.Set", "Failed on Key: " + pKey, ex);
 				else
 					m_oLog.Err("Mirilix.Adaptors.APluginAdaptor.Set", null, ex);
+				throw;
 			}
 		}
 
