@@ -233,7 +233,7 @@ namespace Mirilix.Adaptors {
 				oSetup.Set(PageSetupConst.USE_ZOOM, true);
 				// The value is taken as a fraction and truncated, not rounded, so 0.755 becomes
 				// 75. The setter has no try/catch, so exceptions go to the caller.
-				int gdPercent = (int)(value * 100);
+				int gdPercent = (int)Math.Round(value * 100, 9);
 				oSetup.Set(PageSetupConst.ZOOM, gdPercent);
 
 				EndPageSetup();
