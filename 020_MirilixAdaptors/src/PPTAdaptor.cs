@@ -386,7 +386,7 @@ namespace Mirilix.Adaptors
 
         public static PageSize ISO_B0 = new PageSize("ISO_B0_(1000.00_x_1414.00_MM)", 39.37, 55.67);
         public static PageSize ISO_B1 = new PageSize("ISO_B1_(707.00_x_1000.00_MM)", 27.83, 39.37);
-        public static PageSize ISO_B2 = new PageSize("ISO_B2_(500.00_x_707.00_MM)", 16.8, 27.83);
+        public static PageSize ISO_B2 = new PageSize("ISO_B2_(500.00_x_707.00_MM)", 19.69, 27.83);
         public static PageSize ISO_B3 = new PageSize("ISO_B3_(353.00_x_500.00_MM)", 13.9, 19.68);
         public static PageSize ISO_B4 = new PageSize("ISO_B4_(250.00_x_353.00_MM)", 9.85, 13.9);
 
@@ -440,7 +440,7 @@ namespace Mirilix.Adaptors
 
         public static PageSize HEIDI_ISO_B0 = new PageSize("ISO B0 (1000.00 x 1414.00 MM)", 39.37, 55.67);
         public static PageSize HEIDI_ISO_B1 = new PageSize("ISO B1 (707.00 x 1000.00 MM)", 27.83, 39.37);
-        public static PageSize HEIDI_ISO_B2 = new PageSize("ISO B2 (500.00 x 707.00 MM)", 16.8, 27.83);
+        public static PageSize HEIDI_ISO_B2 = new PageSize("ISO B2 (500.00 x 707.00 MM)", 19.69, 27.83);
         public static PageSize HEIDI_ISO_B3 = new PageSize("ISO B3 (353.00 x 500.00 MM)", 13.9, 19.68);
         public static PageSize HEIDI_ISO_B4 = new PageSize("ISO B4 (250.00 x 353.00 MM)", 9.85, 13.9);
 
@@ -739,13 +739,13 @@ namespace Mirilix.Adaptors
         }
 
         /// <summary>
-        /// The hash comes from the object reference, so two PageSize instances that Equals calls
-        /// equal will usually hash differently. Keep that in mind before using PageSize as a
-        /// dictionary key or in a hash set.
+        /// The hash is a constant, because Equals uses a tolerance and any dimension-based hash
+        /// could separate instances that Equals calls equal. Dictionary and hash set lookups stay
+        /// correct but fall back to linear comparison.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
         #endregion
 
