@@ -103,9 +103,9 @@ namespace Mirilix.Adaptors
 					if (oMedia.LocalName == oNewPageSize.Name)
 					{
 						oPageSetup.SetMedia(oMedia);
-						// After a match the setter returns at once, so EndPageSetup is reached
-						// only when no medium matched.
-						return;
+						// After a match the search stops, and EndPageSetup is reached in every
+						// case.
+						break;
 					}
 				}
 
@@ -208,9 +208,9 @@ namespace Mirilix.Adaptors
 				APageSetup iPageSetup	= m_oPlugin.GetActiveDoc().PageSetup;
 				double nNumer			= iPageSetup.GetDouble("ScaleNumer");
 				double nDenom			= iPageSetup.GetDouble("ScaleDenom");
-				// The result is a percentage: a ratio of 1/2 gives 50. A zero denominator gives
-				// infinity or NaN rather than an exception.
-				double nScale			= nNumer / nDenom * 100;
+				// The result is the ratio itself: a ratio of 1/2 gives 0.5. A zero denominator
+				// gives infinity or NaN rather than an exception.
+				double nScale			= nNumer / nDenom;
 				return nScale;
 			}
 			set
@@ -220,8 +220,8 @@ namespace Mirilix.Adaptors
 					BeginPageSetup();
 					APageSetup iPageSetup	= m_oPlugin.GetActiveDoc().PageSetup;
 					double nParamValue		= value;
-					// The value is stored as value/1, so reading it back returns value * 100.
-					// Writing 50 reads back as 5000.
+					// The value is stored as value/1, so reading it back returns the value
+					// written: 0.5 reads back as 0.5.
 					double nNumer			= nParamValue;
 					double nDenom			= 1;
 					iPageSetup.Set("ScaleNumer",		nNumer);
