@@ -213,13 +213,7 @@ namespace Mirilix.Common.Utilities.Authenticators
                     expire,
                     code);
 
-                RefreshToken = (await GetTokenAsync(
-                    Config.TokenEndpoint,
-                    code,
-                    Setting.ClientId,
-                    RESPONSE_URL,
-                    verifier,
-                    Setting.Secret)).RefreshToken;
+                RefreshToken = retrievedToken.RefreshToken;
 
                 // The refresh procedure captures this sign-in's code and verifier. It is replaced
                 // on every interactive sign-in.
