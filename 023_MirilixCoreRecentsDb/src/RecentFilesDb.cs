@@ -495,7 +495,9 @@ namespace Mirilix.Core.RecentsDb
     /// </summary>
     public PinnedItemType Delete(PinnedFileOrFolderDbItem pItem)
     {
-      _mutex.WaitOne();
+      if (!_mutex.WaitOne())
+        return PinnedItemType.None;
+
       try
       {
         Dictionary<long, PinnedFileOrFolderDbItem> pinnedFiles, pinnedFolders;
@@ -549,7 +551,9 @@ namespace Mirilix.Core.RecentsDb
 
     public PinnedFileOrFolderDbItem AddNewPinnedFolder(string pPath, PinnedItemType pType)
     {
-      _mutex.WaitOne();
+      if (!_mutex.WaitOne())
+        return null;
+
       try
       {
         var pinnedItem = new PinnedFileOrFolderDbItem(GetUniqueID(), pPath, pType == PinnedItemType.Category, false);
@@ -801,7 +805,7 @@ namespace Mirilix.Core.RecentsDb
         return true;
       }
 
-      return (pDt > pStart && pDt < pFinish);
+      return (pDt > pStart && (pFinish == DateTime.MinValue || pDt < pFinish));
     }
 
     // initialize the incremental counter to the current ticks - over time, we may drift forward
@@ -903,8 +907,18 @@ namespace Mirilix.Core.RecentsDb
       // change is applied to it.
       if (_closedFolders == null)
       {
-        Dictionary<long, PinnedFileOrFolderDbItem> pinnedFiles = new Dictionary<long, PinnedFileOrFolderDbItem>(), pinnedFolders = new Dictionary<long, PinnedFileOrFolderDbItem>();
-        LoadPinnedItems(out pinnedFiles, out pinnedFolders);
+        if (!_mutex.WaitOne())
+          return;
+
+        try
+        {
+          Dictionary<long, PinnedFileOrFolderDbItem> pinnedFiles = new Dictionary<long, PinnedFileOrFolderDbItem>(), pinnedFolders = new Dictionary<long, PinnedFileOrFolderDbItem>();
+          LoadPinnedItems(out pinnedFiles, out pinnedFolders);
+        }
+        finally
+        {
+          _mutex.ReleaseMutex();
+        }
       }
 
       pFolder.IsClosed = pIsClosed;

@@ -48,6 +48,7 @@ namespace Mirilix.Tests.RecentsDb
             Assert.Null(db.FindRecentFile(@"C:\plans", "b.pdf"));
             Assert.Equal(2, db.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate).Count);
             Assert.Equal(3, db.GetFileAccesses().Count); // the adds of a and c and the reopen of a; b's goes with b
+            Assert.Equal(3, db.GetFileAccesses(DateTime.Now.AddHours(-1)).Count); // a start alone leaves no upper bound
             db.Close();
 
             var next = Open();
