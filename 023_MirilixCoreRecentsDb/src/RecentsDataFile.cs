@@ -65,8 +65,8 @@ namespace Mirilix.Core.RecentsDb
 
             using (var r = new BinaryReader(pFileSource.OpenFile(BBFileMode.Open), enc))
             {
-                // Load always passes 1 here, so any other version stored in the file throws
-                // regardless of pVersion.
+                // Load passes the requested version here, so any other version stored in the file
+                // throws.
                 if (r.ReadUInt32() != pVersionExpected)
                     throw new Exception("Version mismatch in " + pFileSource);
 
@@ -112,7 +112,7 @@ namespace Mirilix.Core.RecentsDb
             {
                 // Nothing is read at all when no insert callback is given, so the last cleaning
                 // time stays at its default.
-                List<T> items = LoadItems(pFileSource, 1, pDb);
+                List<T> items = LoadItems(pFileSource, (int)pVersion, pDb);
                 pFnInsert(items);
             }
         }
@@ -194,8 +194,8 @@ namespace Mirilix.Core.RecentsDb
                     // Positions are reset so each item records where it now lands at the end of
                     // the file.
                     item.ClearFilePosition();
-                    // Writing starts right after the 16-byte header, so items are placed from
-                    // offset 16 onward.
+                    // Writing starts at the end of the file, so items are placed after any
+                    // already stored.
                     item.Write(w);
                 }
 
