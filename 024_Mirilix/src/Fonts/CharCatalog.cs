@@ -103,12 +103,12 @@ namespace Mirilix.Fonts
 		/// </summary>
 		public static int EncodeSymbolicChar(char c)
 		{
-			// Only 0xF000 through 0xF0FE are shifted down, for example 0xF041 becomes 0x41.
+			// Only 0xF000 through 0xF0FF are shifted down, for example 0xF041 becomes 0x41.
 			// Everything else passes through unchanged. Because the result of a shift is below
 			// 0x100 and so can never re-enter the shifted range, applying the method twice gives
 			// the same result.
 			int wan = c;
-			if ((wan >= 0xF000) && (wan < 0xF0FF))
+			if ((wan >= 0xF000) && (wan <= 0xF0FF))
 				wan -= 0xF000;
 			return wan;
 		}
@@ -449,7 +449,7 @@ namespace Mirilix.Fonts
 			AddCharMap("Atilde", 0, 204, 195, 195);
 			AddCharMap("B", 66, 66, 66, 66);
 			AddCharMap("C", 67, 67, 67, 67);
-			AddCharMap("Ccedilla", 0, 230, 199, 199);
+			AddCharMap("Ccedilla", 0, 130, 199, 199);
 			AddCharMap("D", 68, 68, 68, 68);
 			AddCharMap("E", 69, 69, 69, 69);
 			AddCharMap("Eacute", 0, 131, 201, 201);
