@@ -38,8 +38,9 @@ namespace Mirilix.Fonts
 		/// <param name="pCMapLang">Language for sorting the results by CMap coverage.</param>
 		public FontComparer(FontLanguageEnu pCMapLang)
 		{
-			// With a language set, _ranges stays null, so Compare must return before touching it.
+			// With a language set, _ranges stays empty, so Compare returns before using it.
 			_cMapLang = pCMapLang;
+			_ranges = new List<UnicodeRangeEnu>();
 			
 		}
 
