@@ -109,14 +109,14 @@ namespace Mirilix.Fonts.TrueType
         }
 
         /// <summary>
-        /// The first short holds the integer part and the second holds the fraction times 16384, so
-        /// 1.5 writes 1 then 8192. The cast truncates toward zero, so a negative value gives a
+        /// The first short holds the integer part and the second holds the fraction times 65536, so
+        /// 1.5 writes 1 then 0x8000. The cast truncates toward zero, so a negative value gives a
         /// negative fraction too.
         /// </summary>
         public void WriteFixed(float pVersion)
         {
             short v1 = (short)pVersion;
-            short v2 = (short)((pVersion - v1) * 16384);            
+            short v2 = (short)(int)((pVersion - v1) * 65536);            
             WriteShort(v1);
             WriteShort(v2);
         }
