@@ -1221,7 +1221,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg2 = Pop();
                         uarg1 = Pop();
-                        Push((uint)(uarg1 < uarg2 ? 1 : 0));
+                        Push((uint)((int)uarg1 < (int)uarg2 ? 1 : 0));
 
                         break;
 
@@ -1229,7 +1229,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg2 = Pop();
                         uarg1 = Pop();
-                        Push((uint)(uarg1 <= uarg2 ? 1 : 0));
+                        Push((uint)((int)uarg1 <= (int)uarg2 ? 1 : 0));
 
                         break;
 
@@ -1237,7 +1237,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg2 = Pop();
                         uarg1 = Pop();
-                        Push((uint)(uarg1 > uarg2 ? 1 : 0));
+                        Push((uint)((int)uarg1 > (int)uarg2 ? 1 : 0));
 
                         break;
 
@@ -1245,7 +1245,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg2 = Pop();
                         uarg1 = Pop();
-                        Push((uint)(uarg1 >= uarg2 ? 1 : 0));
+                        Push((uint)((int)uarg1 >= (int)uarg2 ? 1 : 0));
 
                         break;
 
@@ -1309,6 +1309,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
                         if (uarg1 == 0)
                         {
                             bool bEnd = false;
+                            int nIfDepth = 0;
 
                             while (!bEnd)
                             {
@@ -1318,9 +1319,14 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                                 switch (newInstructionItem.Instruction)
                                 {
+                                    case InstructionEnu.IF:
+                                        nIfDepth++;
+                                        break;
                                     case InstructionEnu.EIF:
+                                        bEnd = nIfDepth-- == 0;
+                                        break;
                                     case InstructionEnu.ELSE:
-                                        bEnd = true;
+                                        bEnd = nIfDepth == 0;
                                         break;
                                 }
                             }
@@ -1332,6 +1338,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                     {
                         InstructionEnu newInstruction;
+                        int nElseDepth = 0;
                         
                         do
                         {
@@ -1339,21 +1346,22 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
                             int newCode;
                             FindNextInstruction(pReadStream, out newInstructionItem, out newCode);
                             newInstruction = newInstructionItem.Instruction;
+
+                            if (newInstruction == InstructionEnu.IF)
+                            {
+                                nElseDepth++;
+                            }
                         }
-                        while (newInstruction != InstructionEnu.EIF);
+                        while (newInstruction != InstructionEnu.EIF || nElseDepth-- > 0);
 
                         break;
                     }
 
                     case InstructionEnu.JMPR:
 
-                        uarg1 = Pop();
                         arg1 = (int)Pop();
 
-                        if (uarg1 > 0)
-                        {
-                            pReadStream.Position += arg1 - 1;
-                        }
+                        pReadStream.Position += arg1 - 1;
 
                         break;
 
@@ -1420,7 +1428,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg1 = Pop();
                         uarg2 = Pop();
-                        Push(uarg1 > uarg2 ? uarg1 : uarg2);
+                        Push((int)uarg1 > (int)uarg2 ? uarg1 : uarg2);
 
                         break;
 
@@ -1428,7 +1436,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
 
                         uarg1 = Pop();
                         uarg2 = Pop();
-                        Push(uarg1 < uarg2 ? uarg1 : uarg2);
+                        Push((int)uarg1 < (int)uarg2 ? uarg1 : uarg2);
 
                         break;
 
@@ -1800,7 +1808,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
             {
                 get
                 {
-                    return ((uint)m_iX) & 0xFFFF;
+                    return (uint)m_iX;
                 }
             }
 
@@ -1808,7 +1816,7 @@ namespace Mirilix.Fonts.TrueType.Table.Instructions
             {
                 get
                 {
-                    return ((uint)m_iY) & 0xFFFF;
+                    return (uint)m_iY;
                 }
             }
 
