@@ -116,7 +116,7 @@ namespace Mirilix.Fonts.Type1.BuildChar
                     int value = -(opcode - 251) * 256 - data2 - 108;
                     PushDouble(value);
                 }
-                else if (opcode == 255) // 5 byte fixed as integer / 65535
+                else if (opcode == 255) // 5 byte fixed as integer / 65536
                 {
                     short num1 = 0;
                     ushort num2 = 0;
@@ -128,7 +128,7 @@ namespace Mirilix.Fonts.Type1.BuildChar
                     num1 += (short)x2;
                     num2 += (ushort)(x3 << 8);
                     num2 += (ushort)x4;
-                    double result = num1 + (num2 / 65535.0);
+                    double result = num1 + (num2 / 65536.0);
                     PushDouble(result);
                 }
                 else if (opcode == 28) // 3 byte signed int
@@ -711,9 +711,11 @@ namespace Mirilix.Fonts.Type1.BuildChar
                                     if (Math.Abs(fll) > Math.Abs(flr))
                                     {
                                         fl12 = fl11;
+                                        fl13 = -flr;
                                     }
                                     else
                                     {
+                                        fl12 = -fll;
                                         fl13 = fl11;
                                     }
 
