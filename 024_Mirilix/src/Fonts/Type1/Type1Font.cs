@@ -9,6 +9,7 @@ namespace Mirilix.Fonts.Type1
 	using Mirilix.PostScript.Support;
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.IO;
 	using System.Linq;
 	using System.Text;
@@ -1192,9 +1193,9 @@ namespace Mirilix.Fonts.Type1
 						iInteger += (short)bCh3;
 						iFraction += (ushort)(bCh4 << 8);
 						iFraction += (ushort)bCh5;
-						// The integer part is signed and the fraction is divided by 65535;
-						// 0x0001,0x8000 gives about 1.5.
-						var value = iInteger + (iFraction / 65535.0);
+						// The integer part is signed and the fraction is divided by 65536;
+						// 0x0001,0x8000 gives 1.5.
+						var value = iInteger + (iFraction / 65536.0);
 						stack.Push(value);
 					}
 					else
@@ -1286,11 +1287,10 @@ namespace Mirilix.Fonts.Type1
 							{
 								stack.Pop();
 								stack.Pop();
+								++pHintCount;
 							}
-							// Counts one stem for the first pair and one more for all remaining
-							// pairs together. The HINTMASK/CNTRMASK byte count depends on this
-							// total.
-							++pHintCount;
+							// Counts one stem per pair. The HINTMASK/CNTRMASK byte count depends
+							// on this total.
 							break;
 						case VSTEMHM:
 							if (stack.Count % 2 != 0) stack.Pop();
@@ -1513,7 +1513,7 @@ namespace Mirilix.Fonts.Type1
 				offsets.Add(offsets[offsets.Count - 1] + object_data.Count);
 			}
 			byte offsetSize = 0;
-			if (content.Count <= 255)
+			if (content.Count < 255)
 			{
 				offsetSize = 1;
 			}
@@ -1584,7 +1584,7 @@ namespace Mirilix.Fonts.Type1
 				offsets.Add(offsets[offsets.Count - 1] + object_data.Length);
 			}
 			byte offsetSize = 0;
-			if (content.Count <= 255)
+			if (content.Count < 255)
 			{
 				offsetSize = 1;
 			}
@@ -1723,9 +1723,10 @@ namespace Mirilix.Fonts.Type1
 		{
 			byte bTempValue = 0;
 			List<byte> final_data = new List<byte>();
-			string pString = Convert.ToString(pReal);
+			string pString = Convert.ToString(pReal, CultureInfo.InvariantCulture);
 			final_data.Add(30);
 			int iCounter = -1;
+			int iNibbles = 0;
 			while (++iCounter < pString.Length)
 			{
 				if (pString[iCounter] >= '0' && pString[iCounter] <= '9')
@@ -1756,7 +1757,7 @@ namespace Mirilix.Fonts.Type1
 				{
 					return new byte[] { 30, 15 };
 				}
-				if (iCounter % 2 == 0)
+				if (iNibbles++ % 2 == 0)
 				{
 					bTempValue <<= 4;
 				}
@@ -1767,7 +1768,7 @@ namespace Mirilix.Fonts.Type1
 				}
 			}
 
-			if (iCounter % 2 == 0)
+			if (iNibbles % 2 == 0)
 			{
 				final_data.Add((byte)(0xff));
 			}
@@ -1805,14 +1806,15 @@ namespace Mirilix.Fonts.Type1
 				case "PostScript":
 				case KEY_BASEFONTNAME:
 					var pStr = (PSString)(pDict[pOperator] as PSString);
+					string sStr = (pStr != null) ? pStr.Decoded : ((PSName)pDict[pOperator]).Name;
 					// every sid gets encoded as a nonstandard index where the first standard index is 391 (since 391 exist in the standard stringlist)
-					if (pStringIndexList.Contains(pStr.Decoded))
+					if (pStringIndexList.Contains(sStr))
 					{
-						final_data.AddRange(this.EncodeCFFInteger(CFFStringIndex.NSTDSTRINGS + (pStringIndexList.IndexOf(pStr.Decoded))));
+						final_data.AddRange(this.EncodeCFFInteger(CFFStringIndex.NSTDSTRINGS + (pStringIndexList.IndexOf(sStr))));
 					}
 					else
 					{
-						pStringIndexList.Add(pStr.Decoded);
+						pStringIndexList.Add(sStr);
 						final_data.AddRange(this.EncodeCFFInteger(CFFStringIndex.NSTDSTRINGS + pStringIndexList.Count - 1));
 					}
 					break;
@@ -1985,6 +1987,10 @@ namespace Mirilix.Fonts.Type1
 				case "ExpansionFactor":
 				case "InitialRandomSeed":
 					var pNum = (PSNumber)(pDict[pOperator] as PSNumber);
+					if (pNum == null && pDict[pOperator] is PSArray)
+					{
+						pNum = ((PSArray)pDict[pOperator])[0] as PSNumber;
+					}
 					if (pNum.IsInteger)
 					{
 						final_data.AddRange(this.EncodeCFFInteger(pNum.ValueInt));
@@ -2272,6 +2278,7 @@ namespace Mirilix.Fonts.Type1
 				retData.AddRange(this.SaveCFFIndex(pTopDictIndexData));
 			}
 			// global subrs
+			retData.Add(0);
 			retData.Add(0);
 
 			// charsets
