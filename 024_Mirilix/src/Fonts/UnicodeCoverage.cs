@@ -309,8 +309,14 @@ namespace Mirilix.Fonts
 		/// <returns>true if the code point is convered; false otherwise</returns>
 		public bool IsCovered(string pString)
 		{
-			foreach (char c in pString)
+			for (int i = 0; i < pString.Length; i++)
 			{
+				int c = pString[i];
+				if (char.IsSurrogatePair(pString, i))
+				{
+					c = char.ConvertToUtf32(pString, i);
+					i++;
+				}
 				if (!IsCovered(c))
 				{
 					return false;
