@@ -54,6 +54,23 @@ namespace Mirilix.Tests.Fonts
         }
 
         [Fact]
+        public void AStopInsideALoopEndsTheEnclosingStopped()
+        {
+            var ps = new PSInterpreter();
+            ps.Run("{ 0 1 2 { pop stop } for } stopped\n", true);
+            Assert.True(Assert.IsType<PSBool>(ps.Pop()).Value);
+        }
+
+        [Fact]
+        public void CviConvertsOnlyTheCopyItIsGiven()
+        {
+            var ps = new PSInterpreter();
+            ps.Run("2.5 dup cvi\n", true);
+            Assert.Equal(2.0, PopNumber(ps));
+            Assert.Equal(2.5, PopNumber(ps), 5);
+        }
+
+        [Fact]
         public void BadOperandsAndUnderflowFailButUnknownNamesAreSkipped()
         {
             var ps = new PSInterpreter();

@@ -651,6 +651,10 @@ namespace Mirilix.PostScript.Dictionaries
                                 PSObject.ExecuteReturnEnum esResult = psProc.Execute(pInterpreter, false);
                                 if (esResult != PSObject.ExecuteReturnEnum.None)
                                 {
+                                    if (esResult == PSObject.ExecuteReturnEnum.Stop)
+                                    {
+                                        retVal = esResult;
+                                    }
                                     break;
                                 }
                             }
@@ -668,6 +672,10 @@ namespace Mirilix.PostScript.Dictionaries
                                     PSObject.ExecuteReturnEnum esResult = psProc.Execute(pInterpreter, false);
                                     if (esResult != PSObject.ExecuteReturnEnum.None)
                                     {
+                                        if (esResult == PSObject.ExecuteReturnEnum.Stop)
+                                        {
+                                            retVal = esResult;
+                                        }
                                         break;
                                     }
                                 }
@@ -1228,6 +1236,10 @@ namespace Mirilix.PostScript.Dictionaries
                                 PSObject.ExecuteReturnEnum esResult = psProc.Execute(pInterpreter, false);
                                 if (esResult != PSObject.ExecuteReturnEnum.None)
                                 {
+                                    if (esResult == PSObject.ExecuteReturnEnum.Stop)
+                                    {
+                                        retVal = esResult;
+                                    }
                                     break;
                                 }
                             }
@@ -1240,6 +1252,10 @@ namespace Mirilix.PostScript.Dictionaries
                                 PSObject.ExecuteReturnEnum esResult = psProc.Execute(pInterpreter, false);
                                 if (esResult != PSObject.ExecuteReturnEnum.None)
                                 {
+                                    if (esResult == PSObject.ExecuteReturnEnum.Stop)
+                                    {
+                                        retVal = esResult;
+                                    }
                                     break;
                                 }
                             }
@@ -1263,6 +1279,10 @@ namespace Mirilix.PostScript.Dictionaries
                             PSObject.ExecuteReturnEnum esResult = psTargetProc.Execute(pInterpreter, false);
                             if (esResult != PSObject.ExecuteReturnEnum.None)
                             {
+                                if (esResult == PSObject.ExecuteReturnEnum.Stop)
+                                {
+                                    retVal = esResult;
+                                }
                                 break;
                             }
                         }
@@ -1282,6 +1302,10 @@ namespace Mirilix.PostScript.Dictionaries
                         while (psResult == PSObject.ExecuteReturnEnum.None)
                         {
                             psResult = psTargetProc.Execute(pInterpreter, false);
+                        }
+                        if (psResult == PSObject.ExecuteReturnEnum.Stop)
+                        {
+                            retVal = psResult;
                         }
                     }
                     else
@@ -1414,8 +1438,9 @@ namespace Mirilix.PostScript.Dictionaries
                     PSObject oTop = pInterpreter.OperandStack.Pop();
                     if (oTop is PSNumber)
                     {
-                        (oTop as PSNumber).IsInteger = true;
-                        pInterpreter.OperandStack.Push(oTop);
+                        PSNumber oNumber = new PSNumber((oTop as PSNumber).ValueDouble);
+                        oNumber.IsInteger = true;
+                        pInterpreter.OperandStack.Push(oNumber);
                     }
                     else if (oTop is PSString)
                     {
@@ -1448,8 +1473,9 @@ namespace Mirilix.PostScript.Dictionaries
                     PSObject oTop = pInterpreter.OperandStack.Pop();
                     if (oTop is PSNumber)
                     {
-                        (oTop as PSNumber).IsInteger = false;
-                        pInterpreter.OperandStack.Push(oTop);
+                        PSNumber oNumber = new PSNumber((oTop as PSNumber).ValueDouble);
+                        oNumber.IsInteger = false;
+                        pInterpreter.OperandStack.Push(oNumber);
                     }
                     else if (oTop is PSString)
                     {
@@ -1593,6 +1619,14 @@ namespace Mirilix.PostScript.Dictionaries
                         {
                             pInterpreter.OperandStack.Push(pInterpreter.CIDInit);
                         }
+                        else
+                        {
+                            throw new Exception("findresource Command resource not found");
+                        }
+                    }
+                    else
+                    {
+                        throw new Exception("findresource Command Invalid Arguments");
                     }
                 }
                 else if (nmName == COMMAND_RESOURCE_DEFINERESOURCE || nmName == COMMAND_RESOURCE_DEFINERESOURCE_ALTERNATE)
@@ -1677,8 +1711,8 @@ namespace Mirilix.PostScript.Dictionaries
                         float tx = (psMatrix[4] as PSNumber).ValueFloat;
                         float ty = (psMatrix[5] as PSNumber).ValueFloat;
 
-                        float resultX = a * psX.ValueFloat + c * psY.ValueFloat + tx;
-                        float resultY = b * psX.ValueFloat + d * psY.ValueFloat + ty;
+                        float resultX = a * psX.ValueFloat + c * psY.ValueFloat;
+                        float resultY = b * psX.ValueFloat + d * psY.ValueFloat;
 
                         pInterpreter.OperandStack.Push(new PSNumber(resultX));
                         pInterpreter.OperandStack.Push(new PSNumber(resultY));
