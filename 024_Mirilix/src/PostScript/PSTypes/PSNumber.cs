@@ -162,11 +162,21 @@ namespace Mirilix.PostScript.PSTypes
                             {
                                 case '+':
                                     {
+                                        if (iIter != 0)
+                                        {
+                                            return false;
+                                        }
+
                                         break;
                                     }
 
                                 case '-':
                                     {
+                                        if (iIter != 0)
+                                        {
+                                            return false;
+                                        }
+
                                         bIsNeg = true;
                                         break;
                                     }
@@ -373,7 +383,7 @@ namespace Mirilix.PostScript.PSTypes
 
                     case NumberParseState.FindingRadix:
                         {
-                            if (char.IsDigit(cChar) == true)
+                            if (char.IsDigit(cChar) == true || (Uri.IsHexDigit(cChar) == true && oNum?.ToString() == "16"))
                             {
                                 oLow?.Append(cChar);
                             }
@@ -391,9 +401,11 @@ namespace Mirilix.PostScript.PSTypes
 
             if (oNum != null)
             {
-                // Integer digits are parsed as a long; more than 19 digits throw OverflowException
-                // rather than returning false.
-                iNum = long.Parse(oNum.ToString());
+                // Integer digits are parsed as a long; a value too large for a long is rejected.
+                if (long.TryParse(oNum.ToString(), out iNum) == false)
+                {
+                    return false;
+                }
             }
 
             switch (eParseState)
@@ -406,7 +418,7 @@ namespace Mirilix.PostScript.PSTypes
                         }
 
                         pVal = iNum;
-                        pIsInteger = true;
+                        pIsInteger = (iNum >= int.MinValue) && (iNum <= int.MaxValue);
                         
                         return true;
                     }
@@ -419,7 +431,7 @@ namespace Mirilix.PostScript.PSTypes
                         {
                             // The fraction digits are scaled by 10^-length: "1.25" gives 1 + 25 *
                             // 0.01 = 1.25. The float factor can add small rounding error.
-                            fFlHi = (double)long.Parse(oHi.ToString()) * (double)GetInvPow10f(oHi.Length);
+                            fFlHi = (double)double.Parse(oHi.ToString(), PSInterpreter.NFI) * (double)GetInvPow10f(oHi.Length);
                         }
 
                         double fFlLow = 1;
