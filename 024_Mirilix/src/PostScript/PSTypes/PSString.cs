@@ -144,7 +144,7 @@ namespace Mirilix.PostScript.PSTypes
 		#region Misc Functions
 		/// <summary>
 		/// Reads hex pairs up to '&gt;', skipping whitespace. Example "&lt;4A 6&gt;" gives 0x4A
-		/// ('J'); the lone trailing 6 is dropped.
+		/// ('J') and 0x60; the lone trailing 6 is padded with a zero digit.
 		/// </summary>
 		private void ParseHexString(PSInterpreter pInterpreter)
         {
@@ -217,11 +217,11 @@ namespace Mirilix.PostScript.PSTypes
                     case 'F':
                         bByte = 15;
                         break;
-                    // '>' still falls through to the pair logic below, but bSecondDigit is forced
-                    // false so no byte is added.
+                    // '>' still falls through to the pair logic below as a zero digit, so a lone
+                    // pending digit becomes a byte with low nibble 0.
                     case '>':
                         bDone = true;
-                        bSecondDigit = false;
+                        bByte = 0;
                         break;
                     default:
                         // Any other character stops parsing, sets IsString false and keeps the
