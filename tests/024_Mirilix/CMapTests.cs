@@ -41,5 +41,18 @@ namespace Mirilix.Tests.Fonts
             Assert.Equal("A", found[0x24]);
             Assert.Equal("c", found[0x46]);
         }
+
+        [Fact]
+        public void KeepsTheNotdefRangesOfEveryBlock()
+        {
+            const string cmap = "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n/CMapName /Test def\n" +
+                "1 beginnotdefrange\n<00> <1f> 1\nendnotdefrange\n1 beginnotdefrange\n<80> <9f> 2\nendnotdefrange\n" +
+                "endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n";
+            var ps = new PSInterpreter();
+            ps.CMap = true;
+            var dict = ps.LoadCmap(null, new MemoryStream(Encoding.ASCII.GetBytes(cmap)), "Test");
+
+            Assert.Equal(2, ((PSArray)dict["notdefrange"]).Count);
+        }
     }
 }

@@ -209,7 +209,10 @@ namespace Mirilix.PostScript.Resources.ProcSet
 						m_iTempCount = beginNotDefRangeNumber.ValueInt;
 						break;
 					case (COMMAND_ENDNOTDEFRANGE_STR):
-						this.m_oNotDefRange = new PSArray(m_iTempCount);
+						if (this.m_oNotDefRange == null)
+						{
+							this.m_oNotDefRange = new PSArray(m_iTempCount);
+						}
 						for (int i = 0; i < m_iTempCount; i++)
 						{
 							PSNumber endNDR_cid = pInterpreter.OperandStack.Pop() as PSNumber;
