@@ -49,8 +49,8 @@ namespace Mirilix.PostScript.Streams
 
 			// An LF right after a CR is dropped, so CR LF reads as one line break.
 			if (c == '\n' && m_bCarriageReturn)
-				return m_oStream.ReadByte();
-			else if (c == '\r')
+				c = m_oStream.ReadByte();
+			if (c == '\r')
 				m_bCarriageReturn = true;
 			else
 				m_bCarriageReturn = false;
