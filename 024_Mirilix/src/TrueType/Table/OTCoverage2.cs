@@ -59,8 +59,9 @@ namespace Mirilix.TrueType.Table
         public int GetGIDindex(int pGID)
         {
             int StartRec = 0;
-            // With zero records EndRec is -1 and the index at the range check throws, so an empty
-            // range list is not handled here.
+            // With zero records no glyph is covered, so an empty range list returns -1 here.
+            if (_rangeRecord.Length == 0)
+                return -1;
             int EndRec = _rangeRecord.Length - 1;
             int MidRec = (StartRec + EndRec) / 2;
 
