@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data.Common.Value;
 
@@ -118,9 +119,9 @@ namespace Mirilix.IFC.Data.Common
             if (entityToken != null)
             {
                 tmpStr = entityToken.EntityTokenBuffer;
-                // Parses with the current culture, so a value such as "2.5" can fail under a
-                // culture that uses a comma as the decimal separator.
-                float.TryParse(tmpStr, out tmpNum);
+                // Parses with the invariant culture, so a value such as "2.5" reads the same
+                // under a culture that uses a comma as the decimal separator.
+                float.TryParse(tmpStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpNum);
             }
             m_oXDim = new IFCPositiveLengthMeasure(tmpNum);
 
@@ -129,7 +130,7 @@ namespace Mirilix.IFC.Data.Common
             if (entityToken != null)
             {
                 tmpStr = entityToken.EntityTokenBuffer;
-                float.TryParse(tmpStr, out tmpNum);
+                float.TryParse(tmpStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpNum);
             }
             m_oYDim = new IFCPositiveLengthMeasure(tmpNum);
 
@@ -138,7 +139,7 @@ namespace Mirilix.IFC.Data.Common
             if (entityToken != null)
             {
                 tmpStr = entityToken.EntityTokenBuffer;
-                float.TryParse(tmpStr, out tmpNum);
+                float.TryParse(tmpStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmpNum);
             }
             m_oZDim = new IFCPositiveLengthMeasure(tmpNum);
         }
