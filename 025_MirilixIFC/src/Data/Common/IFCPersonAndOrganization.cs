@@ -72,9 +72,8 @@ namespace Mirilix.IFC.Data.Common
                 return new IFCUnknownObject(index);
             }
 
-            // Built without the index argument, so the object keeps the default index of -1 rather
-            // than the entity's index.
-            IFCPersonAndOrganization oIFCPersonAndOrganization = new IFCPersonAndOrganization(null, null);
+            // Built with the entity's index.
+            IFCPersonAndOrganization oIFCPersonAndOrganization = new IFCPersonAndOrganization(null, null, index);
 
             //	IfcPersonAndOrganization will now look like the following:
             //				
@@ -128,12 +127,12 @@ namespace Mirilix.IFC.Data.Common
             if (Person != null && Person.IsReference())
             {
                 iIndex = Person.ObjectReference.ReferenceIndex;
-                // An unknown person index returns before the organization is looked at.
-                if (!objectDictionary.ContainsKey(iIndex))
+                // An unknown person index leaves the person as a reference; the organization is
+                // still looked at.
+                if (objectDictionary.ContainsKey(iIndex))
                 {
-                    return;
+                    Person = objectDictionary[iIndex] as IFCPerson;
                 }
-                Person = objectDictionary[iIndex] as IFCPerson;
             }
             if (Organization != null && Organization.IsReference())
             {
