@@ -47,7 +47,7 @@ namespace Mirilix.IFC.Data.Common.Unit
 			{
 				// Entries that are already real objects are left alone, so calling this twice does
 				// no harm.
-				if (!this.Units[nPos].IsReference())
+				if (this.Units[nPos] == null || !this.Units[nPos].IsReference())
 				{
 					continue;
 				}
