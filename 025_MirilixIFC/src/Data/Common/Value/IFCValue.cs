@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Mirilix.IFC.Base;
 
 namespace Mirilix.IFC.Data.Common.Value
@@ -26,9 +27,9 @@ namespace Mirilix.IFC.Data.Common.Value
                 return null;
             }
             int iMaximumPosition = entityTokens.Count;
-            // Requires position to be at most Count - 3. For example, with Count 5, position 2
-            // passes and position 3 returns null.
-            if (position + 1 >= iMaximumPosition - 1)
+            // Requires position to be at most Count - 2. For example, with Count 5, position 3
+            // passes and position 4 returns null.
+            if (position + 1 >= iMaximumPosition)
             {
                 return null;
             }
@@ -63,7 +64,7 @@ namespace Mirilix.IFC.Data.Common.Value
                 case "IFCREAL":
                     {
                         float fValue = 0.0f;
-                        float.TryParse(valueBuffer, out fValue);
+                        float.TryParse(valueBuffer, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fValue);
                         return new IFCReal(fValue);
                     }
                 case "IFCLABEL":
