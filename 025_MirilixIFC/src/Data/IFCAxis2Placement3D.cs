@@ -63,14 +63,13 @@ namespace Mirilix.IFC.Data
             if (Axis != null && Axis.IsReference())
             {
                 int iReferenceIndex = Axis.ObjectReference.ReferenceIndex;
-                // A missing target ends the method, so a later RefDirection is left unresolved as
-                // well.
-                if (!objectDictionary.ContainsKey(iReferenceIndex))
-                    return;
-
-                // The 'as' cast gives null when the target is not an IFCDirection, so the
-                // reference is lost rather than kept.
-                Axis = objectDictionary[iReferenceIndex] as IFCDirection;
+                // A missing target leaves Axis as an unresolved reference.
+                if (objectDictionary.ContainsKey(iReferenceIndex))
+                {
+                    // The 'as' cast gives null when the target is not an IFCDirection, so the
+                    // reference is lost rather than kept.
+                    Axis = objectDictionary[iReferenceIndex] as IFCDirection;
+                }
             }
 
             if (RefDirection != null && RefDirection.IsReference())
@@ -96,12 +95,11 @@ namespace Mirilix.IFC.Data
         {
             base.GenerateMembersFromEntityTokens(entityTokens);
 
-            // With fewer than two parameters RefDirection keeps its earlier value and only Axis
-            // and Location are cleared.
+            // With fewer than two parameters Axis and RefDirection are cleared.
             if (entityTokens == null || entityTokens.Count < 2)
             {
                 Axis = null;
-                Location = null;
+                RefDirection = null;
                 return;
             }
 
@@ -124,11 +122,10 @@ namespace Mirilix.IFC.Data
                 }
             }
 
-            // Location is cleared here, and RefDirection is not set when there are exactly two
-            // parameters.
+            // RefDirection is cleared when there are exactly two parameters.
             if (iCountOfTokens == 2)
             {
-                Location = null;
+                RefDirection = null;
                 return;
             }
 
