@@ -91,21 +91,16 @@ namespace Mirilix.IFC.Data
             if( (ElevationOfRefHeight != null) && ElevationOfRefHeight.IsReference())
             {
                 int index = ElevationOfRefHeight.ObjectReference.ReferenceIndex;
-                // A missing index returns from the whole method, so later members stay unresolved
-                // placeholders.
-                if (!objectDictionary.ContainsKey(index))
-                    return;
-
-                ElevationOfRefHeight = objectDictionary[index] as IFCLengthMeasure;
+                // A missing index leaves this member as an unresolved placeholder.
+                if (objectDictionary.ContainsKey(index))
+                    ElevationOfRefHeight = objectDictionary[index] as IFCLengthMeasure;
             }
 
             if ((ElevationOfTerrain != null) && ElevationOfTerrain.IsReference())
             {
                 int index = ElevationOfTerrain.ObjectReference.ReferenceIndex;
-                if (!objectDictionary.ContainsKey(index))
-                    return;
-
-                ElevationOfTerrain = objectDictionary[index] as IFCLengthMeasure;
+                if (objectDictionary.ContainsKey(index))
+                    ElevationOfTerrain = objectDictionary[index] as IFCLengthMeasure;
             }
 
             if ((BuildingAddress != null) && BuildingAddress.IsReference())
