@@ -2,6 +2,7 @@ using Mirilix.IFC.Base;
 using Mirilix.IFC.Data.Common.Value;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Mirilix.IFC.Data
 {
@@ -53,7 +54,7 @@ namespace Mirilix.IFC.Data
             // Elevation is read as an inline number, not a reference; unparsable text stays 0
             // because the TryParse result is ignored.
             float fTemp = 0f;
-            float.TryParse(strElevation, out fTemp);
+            float.TryParse(strElevation, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fTemp);
 
             m_oElevation = new IFCLengthMeasure(fTemp);
         }
