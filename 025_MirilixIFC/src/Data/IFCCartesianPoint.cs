@@ -1,6 +1,7 @@
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data.Common.Value;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Mirilix.IFC.Data
 {
@@ -57,7 +58,7 @@ namespace Mirilix.IFC.Data
             foreach (IFCEntityToken oToken in oDimension.Children)
             {
                 float fValue = 0f;
-                float.TryParse(oToken.EntityTokenBuffer, out fValue);
+                float.TryParse(oToken.EntityTokenBuffer, NumberStyles.Float, CultureInfo.InvariantCulture, out fValue);
                 oCartesianPoint.Dimensions[iIndex++] = fValue;
                 if (iIndex == 3)
                     break;
