@@ -83,7 +83,7 @@ namespace Mirilix.IFC.Data
             {
                 // A ratio that fails to parse is stored as 0, because TryParse sets tmp to 0 on
                 // failure.
-                float.TryParse(e.EntityTokenBuffer, out tmp);
+                float.TryParse(e.EntityTokenBuffer, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out tmp);
                 result.DirectionRatios[pCnt++] = tmp;
                 // At most three ratios are read; any further tokens are ignored, so the fixed
                 // array cannot overflow.
