@@ -95,6 +95,7 @@ namespace Mirilix.IFC.Data
 
                     // Skips a colour whose sub-properties have no value, leaving any earlier
                     // result in place.
+                    if (r == null || g == null || b == null) { continue; }
                     if (r.NominalValue == null || g.NominalValue == null || b.NominalValue == null) { continue; }
 
                     result = new IFCColor();
@@ -116,6 +117,7 @@ namespace Mirilix.IFC.Data
         protected void SetColorValue(IFCColor color,IFCPropertySingleValue p)
         {
             IFCInteger value = p.NominalValue as IFCInteger;
+            if (value == null) { return; }
             if (p.Name.Value.ToUpper() == "'RED'")
             {
                 color.Red = value.Value;
