@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data.Common;
 
@@ -72,7 +73,7 @@ namespace Mirilix.IFC.Data
             entityToken = entityTokens[3];
             buffer = entityToken.EntityTokenBuffer;
             float tmp = 0;
-            float.TryParse(buffer, out tmp);
+            float.TryParse(buffer, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tmp);
             m_oDepth = new IFCPositiveLengthMeasure(tmp);
         }
 
