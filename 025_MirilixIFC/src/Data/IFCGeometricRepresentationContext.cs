@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data.Common;
 using Mirilix.IFC.Data.Common.Value;
@@ -171,7 +172,7 @@ namespace Mirilix.IFC.Data
             // Set the member variable
             float fVal = 0.0f;
             // A token that does not parse as a float leaves the precision at 0.0.
-            float.TryParse(strEntityTokenBuffer, out fVal);
+            float.TryParse(strEntityTokenBuffer, NumberStyles.Float, CultureInfo.InvariantCulture, out fVal);
             m_fPrecision = fVal;
             if (nTokens < 5)
                 return;
