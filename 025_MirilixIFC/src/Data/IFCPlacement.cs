@@ -101,6 +101,7 @@ namespace Mirilix.IFC.Data
                 return new IFCUnknownObject(index);
 
             IFCPlacement placement = new IFCPlacement(index);
+            placement.GenerateMembersFromEntityTokens(entityTokenList.Children);
             return placement;
         }
         #endregion
