@@ -87,8 +87,10 @@ namespace Mirilix.IFC.Data
             if (entityTokenList == null)
                 return new IFCUnknownObject(index);
 
-            // The polygon is the first child of the attribute list. This reads Children[0] with no
-            // count check, so that child must exist.
+            // The polygon is the first child of the attribute list. Without that child the entity
+            // is unknown.
+            if (entityTokenList.Children == null || entityTokenList.Children.Count == 0)
+                return new IFCUnknownObject(index);
             entityTokenList = entityTokenList.Children[0] as IFCEntityTokenList;
             if (entityTokenList == null)
                 return new IFCUnknownObject(index);
