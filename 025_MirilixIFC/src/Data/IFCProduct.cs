@@ -52,7 +52,7 @@ namespace Mirilix.IFC.Data
 
         /// <summary>
         /// This does not call the base resolver, so references kept by base types are not resolved
-        /// here. An index that is not found returns at once and leaves Representation unresolved.
+        /// here. An index that is not found leaves that member unresolved.
         /// </summary>
         public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)
         {
@@ -63,10 +63,8 @@ namespace Mirilix.IFC.Data
             if (ObjectPlacement != null && ObjectPlacement.IsReference())
             {
                 referenceIndex = ObjectPlacement.ObjectReference.ReferenceIndex;
-                if (!objectDictionary.ContainsKey(referenceIndex))
-                    return;
-
-                ObjectPlacement = objectDictionary[referenceIndex] as IFCObjectPlacement;
+                if (objectDictionary.ContainsKey(referenceIndex))
+                    ObjectPlacement = objectDictionary[referenceIndex] as IFCObjectPlacement;
             }
 
             if (Representation != null && Representation.IsReference())
