@@ -111,8 +111,12 @@ namespace Mirilix.IFC.Data
                     tokenIndex += 2;//one for IFCValue Entity Token another for the value entity token
                 }
             }
+            else
+            {
+                ++tokenIndex;//Missing value consumes 1 entity token
+            }
 
-            // A missing value does not move tokenIndex forward, so the unit is then read from
+            // A missing value moves tokenIndex forward by one, so the unit is then read from
             // index 3.
             if (entityTokens.Count <= tokenIndex)
             {
