@@ -1,6 +1,7 @@
 namespace Mirilix.IFC.Data
 {
     using System.Collections.Generic;
+    using System.Globalization;
 
     using Mirilix.IFC.Base;
     using Mirilix.IFC.Data.Common;
@@ -114,9 +115,9 @@ namespace Mirilix.IFC.Data
             string buffer = paramToken.EntityTokenBuffer;
 
             float fXDim = 0.0f;
-            // TryParse uses the current culture and gives 0 on failure, so text that cannot be
+            // TryParse uses the invariant culture and gives 0 on failure, so text that cannot be
             // read produces a size of 0 rather than null.
-            float.TryParse(buffer, out fXDim);
+            float.TryParse(buffer, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fXDim);
             // A measure is always created once four parameters exist, whether or not parsing
             // succeeded.
             m_oXDim = new IFCPositiveLengthMeasure(fXDim);
@@ -133,7 +134,7 @@ namespace Mirilix.IFC.Data
 
             float fYDim = 0.0f;
             // The same rule applies as for XDim: a failed parse gives 0.
-            float.TryParse(buffer, out fYDim);
+            float.TryParse(buffer, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fYDim);
             m_oYDim = new IFCPositiveLengthMeasure(fYDim);
         }
         #endregion
