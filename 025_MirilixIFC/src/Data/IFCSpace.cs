@@ -1,7 +1,7 @@
 namespace Mirilix.IFC.Data
 {
     /// <summary>
-    /// Space: interior/exterior flag at index 11 and elevation-with-flooring reference at index 12.
+    /// Space: interior/exterior flag at index 9 and elevation-with-flooring reference at index 10.
     /// </summary>
     public class IFCSpace : IFCSpatialStructureElement
     {
@@ -57,20 +57,20 @@ namespace Mirilix.IFC.Data
                 return;
             }
             int count = entityTokens.Count;
-            if (count < 12)
+            if (count < 10)
             {
                 return;
             }
-            IFCEntityToken entityToken = entityTokens[11];
-            // Token at index 11 is read without a null check, unlike the other parsers here.
+            IFCEntityToken entityToken = entityTokens[9];
+            // Token at index 9 is read without a null check, unlike the other parsers here.
             string buffer = entityToken.EntityTokenBuffer;
             m_eInteriorOrExteriorSpace = String2IFCInternalOrExternalEnum(buffer);
 
-            if (count < 13)
+            if (count < 11)
             {
                 return;
             }
-            entityToken = entityTokens[12];
+            entityToken = entityTokens[10];
             buffer = entityToken.EntityTokenBuffer;
             // Only a reference is kept; a literal number in this position leaves the elevation
             // null.
@@ -111,7 +111,7 @@ namespace Mirilix.IFC.Data
             {
                 return type;
             }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".INTERNAL.":
