@@ -155,15 +155,16 @@ namespace Mirilix.IFC
             {
                 return;
             }
-            ManualResetEvent resetEvent = new ManualResetEvent(false);
-
-            for (int i = 0; i < itemCount; i++)
+            using (ManualResetEvent resetEvent = new ManualResetEvent(false))
             {
-                ThreadPool.QueueUserWorkItem(ThreadPoolCallback, new ThreadContext() { IfcEntity  = ifcEntity[i], ResetEvent = resetEvent });
-            }
+                for (int i = 0; i < itemCount; i++)
+                {
+                    ThreadPool.QueueUserWorkItem(ThreadPoolCallback, new ThreadContext() { IfcEntity  = ifcEntity[i], ResetEvent = resetEvent });
+                }
 
-            // This blocks until every queued entity has been tokenized and converted.
-            resetEvent.WaitOne();
+                // This blocks until every queued entity has been tokenized and converted.
+                resetEvent.WaitOne();
+            }
         }
         #endregion
 
