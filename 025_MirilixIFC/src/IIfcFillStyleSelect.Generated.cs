@@ -75,6 +75,7 @@ namespace Mirilix.IFC
             base.ResolveReferences(objectDictionary);
 
             int iReferenceIndex = 0;
+            IFCBasicObject oReferenced = null;
 
             // Resolves only when this select's own index is a key in the dictionary.
             iReferenceIndex = this.m_iIndex;
@@ -83,16 +84,15 @@ namespace Mirilix.IFC
                 return;
             }
         
-            // Each member is resolved independently through the unchecked indexer. Every empty
+            // Each member is resolved independently and cleared when its number is absent. Every empty
             // member is also filled from this select's own index whenever the stored object
             // matches that member's type.
             if (m_oIfcFillAreaStyleHatching != null && m_oIfcFillAreaStyleHatching.IsReference())
             {
-                iReferenceIndex = m_oIfcFillAreaStyleHatching.ObjectReference.ReferenceIndex;
-                // After this assignment iReferenceIndex holds the member's number rather than the
-                // select's own index. Every later "fill empty member" branch then looks up that
-                // number instead.
-                m_oIfcFillAreaStyleHatching = objectDictionary[iReferenceIndex] as IfcFillAreaStyleHatching;
+                // The member's number is looked up directly, so iReferenceIndex keeps the
+                // select's own index for every later "fill empty member" branch.
+                objectDictionary.TryGetValue(m_oIfcFillAreaStyleHatching.ObjectReference.ReferenceIndex, out oReferenced);
+                m_oIfcFillAreaStyleHatching = oReferenced as IfcFillAreaStyleHatching;
             }
             else if (m_oIfcFillAreaStyleHatching == null)
             {
@@ -101,8 +101,8 @@ namespace Mirilix.IFC
 
             if (m_oIfcFillAreaStyleTiles != null && m_oIfcFillAreaStyleTiles.IsReference())
             {
-                iReferenceIndex = m_oIfcFillAreaStyleTiles.ObjectReference.ReferenceIndex;
-                m_oIfcFillAreaStyleTiles = objectDictionary[iReferenceIndex] as IfcFillAreaStyleTiles;
+                objectDictionary.TryGetValue(m_oIfcFillAreaStyleTiles.ObjectReference.ReferenceIndex, out oReferenced);
+                m_oIfcFillAreaStyleTiles = oReferenced as IfcFillAreaStyleTiles;
             }
             else if (m_oIfcFillAreaStyleTiles == null)
             {
@@ -111,8 +111,8 @@ namespace Mirilix.IFC
 
             if (m_oIfcColour != null && m_oIfcColour.IsReference())
             {
-                iReferenceIndex = m_oIfcColour.ObjectReference.ReferenceIndex;
-                m_oIfcColour = objectDictionary[iReferenceIndex] as IfcColour;
+                objectDictionary.TryGetValue(m_oIfcColour.ObjectReference.ReferenceIndex, out oReferenced);
+                m_oIfcColour = oReferenced as IfcColour;
             }
             else if (m_oIfcColour == null)
             {
@@ -121,8 +121,8 @@ namespace Mirilix.IFC
 
             if (m_oIfcExternallyDefinedHatchStyle != null && m_oIfcExternallyDefinedHatchStyle.IsReference())
             {
-                iReferenceIndex = m_oIfcExternallyDefinedHatchStyle.ObjectReference.ReferenceIndex;
-                m_oIfcExternallyDefinedHatchStyle = objectDictionary[iReferenceIndex] as IfcExternallyDefinedHatchStyle;
+                objectDictionary.TryGetValue(m_oIfcExternallyDefinedHatchStyle.ObjectReference.ReferenceIndex, out oReferenced);
+                m_oIfcExternallyDefinedHatchStyle = oReferenced as IfcExternallyDefinedHatchStyle;
                 return;
             }
 
