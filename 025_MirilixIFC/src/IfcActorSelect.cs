@@ -108,7 +108,8 @@ namespace Mirilix.IFC
                 return;
             }
             if (m_oIfcOrganization != null
-                && m_oIfcOrganization.IsReference())
+                && m_oIfcOrganization.IsReference()
+                && objectDictionary.ContainsKey(m_oIfcOrganization.ObjectReference.ReferenceIndex))
             {
                 referenceIndex = m_oIfcOrganization.ObjectReference.ReferenceIndex;
                 m_oIfcOrganization = objectDictionary[referenceIndex] as IfcOrganization;
@@ -118,7 +119,8 @@ namespace Mirilix.IFC
                 m_oIfcOrganization = objectDictionary[referenceIndex] as IfcOrganization;
             }
             if (m_oIfcPerson != null
-                && m_oIfcPerson.IsReference())
+                && m_oIfcPerson.IsReference()
+                && objectDictionary.ContainsKey(m_oIfcPerson.ObjectReference.ReferenceIndex))
             {
                 referenceIndex = m_oIfcPerson.ObjectReference.ReferenceIndex;
                 m_oIfcPerson = objectDictionary[referenceIndex] as IfcPerson;
@@ -128,7 +130,8 @@ namespace Mirilix.IFC
                 m_oIfcPerson = objectDictionary[referenceIndex] as IfcPerson;
             }
             if (m_oIfcPersonAndOrganization != null
-                && m_oIfcPersonAndOrganization.IsReference())
+                && m_oIfcPersonAndOrganization.IsReference()
+                && objectDictionary.ContainsKey(m_oIfcPersonAndOrganization.ObjectReference.ReferenceIndex))
             {
                 referenceIndex = m_oIfcPersonAndOrganization.ObjectReference.ReferenceIndex;
                 m_oIfcPersonAndOrganization = objectDictionary[referenceIndex] as IfcPersonAndOrganization;
@@ -147,14 +150,17 @@ namespace Mirilix.IFC
         {
             if (obj is IfcOrganization)
             {
+                Reset();
                 m_oIfcOrganization = obj as IfcOrganization;
             }
             if (obj is IfcPerson)
             {
+                Reset();
                 m_oIfcPerson = obj as IfcPerson;
             }
             if (obj is IfcPersonAndOrganization)
             {
+                Reset();
                 m_oIfcPersonAndOrganization = obj as IfcPersonAndOrganization;
             }
         }
