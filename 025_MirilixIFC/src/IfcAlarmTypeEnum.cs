@@ -88,9 +88,9 @@ namespace Mirilix.IFC
             if (type == "IFCALARMTYPEENUM")
             {
                 position++;
-                IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
+                IFCEntityTokenList childTokenList = position < entityTokens.Count ? entityTokens[position] as IFCEntityTokenList : null;
                 // If the child list is missing, null is returned and position is left on the token
-                // that was not a list.
+                // that was not a list, or at the end of the list.
                 if (childTokenList == null) { return null; }
                 int subTokenPosition = 0;
                 ret.GenerateMembersFromEntityTokens(childTokenList.Children, ref subTokenPosition);
@@ -124,7 +124,7 @@ namespace Mirilix.IFC
 
             if(!string.IsNullOrEmpty(enumTypeName))
             {
-                 enumTypeName = enumTypeName.Trim().ToUpper();
+                 enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {
