@@ -94,7 +94,7 @@ namespace Mirilix.IFC
                 referenceIndex = m_oIfcAxis2Placement2D.ObjectReference.ReferenceIndex;
                 // The cast yields null when the referenced record is not a 2D placement, clearing
                 // the field.
-                m_oIfcAxis2Placement2D = objectDictionary[referenceIndex] as IfcAxis2Placement2D;
+                m_oIfcAxis2Placement2D = objectDictionary.ContainsKey(referenceIndex) ? objectDictionary[referenceIndex] as IfcAxis2Placement2D : null;
             }
             else if (m_oIfcAxis2Placement2D == null)
                 m_oIfcAxis2Placement2D = objectDictionary[referenceIndex] as IfcAxis2Placement2D;
@@ -103,10 +103,10 @@ namespace Mirilix.IFC
             if (m_oIfcAxis2Placement3D != null && m_oIfcAxis2Placement3D.IsReference())
             {
                 referenceIndex = m_oIfcAxis2Placement3D.ObjectReference.ReferenceIndex;
-                m_oIfcAxis2Placement3D = objectDictionary[referenceIndex] as IfcAxis2Placement3D;
+                m_oIfcAxis2Placement3D = objectDictionary.ContainsKey(referenceIndex) ? objectDictionary[referenceIndex] as IfcAxis2Placement3D : null;
             }
             else if (m_oIfcAxis2Placement3D == null)
-                m_oIfcAxis2Placement3D = objectDictionary[referenceIndex] as IfcAxis2Placement3D;
+                m_oIfcAxis2Placement3D = objectDictionary.ContainsKey(referenceIndex) ? objectDictionary[referenceIndex] as IfcAxis2Placement3D : null;
         }
 
         public override void SetValue(IFCBasicObject obj)
