@@ -66,6 +66,10 @@ namespace Mirilix.IFC
 			if ( type == "IFCBOUNDARYFACECONDITION" )
 			{
 				position++;
+				if ( position >= entityTokens.Count )
+				{
+					return null;
+				}
 			}
 			else
 			{
