@@ -38,17 +38,17 @@ namespace Mirilix.IFC
 
         public double X
         {
-            get { if (Coordinates != null && Coordinates.Count > 0) return Coordinates[0].Value; return 0; }
+            get { if (Coordinates != null && Coordinates.Count > 0 && Coordinates[0] != null) return Coordinates[0].Value; return 0; }
         }
 
         public double Y
         {
-            get { if (Coordinates != null && Coordinates.Count > 1) return Coordinates[1].Value; return 0; }
+            get { if (Coordinates != null && Coordinates.Count > 1 && Coordinates[1] != null) return Coordinates[1].Value; return 0; }
         }
 
         public double Z
         {
-            get { if (Coordinates != null && Coordinates.Count > 2) return Coordinates[2].Value; return 0; }
+            get { if (Coordinates != null && Coordinates.Count > 2 && Coordinates[2] != null) return Coordinates[2].Value; return 0; }
         }
 
         public IfcCartesianPoint(int index = -1) : base(index) { }
