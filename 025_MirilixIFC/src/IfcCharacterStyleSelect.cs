@@ -61,7 +61,8 @@ namespace Mirilix.IFC
             if ((m_oIfcTextStyleForDefinedFont != null) && m_oIfcTextStyleForDefinedFont.IsReference())
             {
                 index = m_oIfcTextStyleForDefinedFont.ObjectReference.ReferenceIndex;
-                m_oIfcTextStyleForDefinedFont = objectDictionary[index] as IfcTextStyleForDefinedFont;
+                objectDictionary.TryGetValue(index, out IFCBasicObject referenced);
+                m_oIfcTextStyleForDefinedFont = referenced as IfcTextStyleForDefinedFont;
             }
             else if (m_oIfcTextStyleForDefinedFont == null) m_oIfcTextStyleForDefinedFont = objectDictionary[index] as IfcTextStyleForDefinedFont;
         }
