@@ -36,7 +36,7 @@ namespace Mirilix.IFC
             this.NotationFacets = new List<IfcClassificationNotationFacet>();
             // Advances past the list token whether or not it is a list, keeping the caller
             // aligned.
-            listToken = entityTokens[position++] as IFCEntityTokenList;
+            listToken = position < entityTokens.Count ? entityTokens[position++] as IFCEntityTokenList : null;
             if (listToken != null && listToken.Children != null)
             {
                 i = 0;
@@ -75,6 +75,7 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONNOTATION")
             {
                 position++; // step over the type token
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {
