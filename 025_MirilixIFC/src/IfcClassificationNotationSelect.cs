@@ -90,8 +90,9 @@ namespace Mirilix.IFC
                 return;
             if (this.m_oIfcClassificationNotation != null && this.m_oIfcClassificationNotation.IsReference())
             {
-                indx = this.m_oIfcClassificationNotation.ObjectReference.ReferenceIndex;
-                this.m_oIfcClassificationNotation = objectDictionary[indx] as IfcClassificationNotation;
+                int refIndx = this.m_oIfcClassificationNotation.ObjectReference.ReferenceIndex;
+                if (objectDictionary.ContainsKey(refIndx))
+                    this.m_oIfcClassificationNotation = objectDictionary[refIndx] as IfcClassificationNotation;
             }
             else if (this.m_oIfcClassificationNotation == null)
                 this.m_oIfcClassificationNotation = objectDictionary[indx] as IfcClassificationNotation;
@@ -99,7 +100,8 @@ namespace Mirilix.IFC
             if (this.m_oIfcClassificationReference != null && this.m_oIfcClassificationReference.IsReference())
             {
                 indx = this.m_oIfcClassificationReference.ObjectReference.ReferenceIndex;
-                this.m_oIfcClassificationReference = objectDictionary[indx] as IfcClassificationReference;
+                if (objectDictionary.ContainsKey(indx))
+                    this.m_oIfcClassificationReference = objectDictionary[indx] as IfcClassificationReference;
             }
             else if (this.m_oIfcClassificationReference == null)
                 this.m_oIfcClassificationReference = objectDictionary[indx] as IfcClassificationReference;
@@ -111,9 +113,15 @@ namespace Mirilix.IFC
         public override void SetValue(IFCBasicObject obj)
         {
             if (obj is IfcClassificationNotation)
+            {
+                Reset();
                 this.m_oIfcClassificationNotation = obj as IfcClassificationNotation;
+            }
             if (obj is IfcClassificationReference)
+            {
+                Reset();
                 this.m_oIfcClassificationReference = obj as IfcClassificationReference;
+            }
         }
 
         public override IFCBasicObject GetValue()
