@@ -97,16 +97,18 @@ namespace Mirilix.IFC
             // replaced by the typed dictionary entry.
             if (m_oIfcBooleanResult != null && m_oIfcBooleanResult.IsReference())
             {
-                objectIndex = m_oIfcBooleanResult.ObjectReference.ReferenceIndex;
-                m_oIfcBooleanResult = objectDictionary[objectIndex] as IfcBooleanResult;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcBooleanResult.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcBooleanResult = resolved as IfcBooleanResult;
             }
             else if (null == m_oIfcBooleanResult)
                 m_oIfcBooleanResult = objectDictionary[objectIndex] as IfcBooleanResult;
 
             if (m_oIfcCsgPrimitive3D != null && m_oIfcCsgPrimitive3D.IsReference())
             {
-                objectIndex = m_oIfcCsgPrimitive3D.ObjectReference.ReferenceIndex;
-                m_oIfcCsgPrimitive3D = objectDictionary[objectIndex] as IfcCsgPrimitive3D;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCsgPrimitive3D.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCsgPrimitive3D = resolved as IfcCsgPrimitive3D;
             }
             else if (null == m_oIfcCsgPrimitive3D)
                 m_oIfcCsgPrimitive3D = objectDictionary[objectIndex] as IfcCsgPrimitive3D;
