@@ -96,10 +96,12 @@ namespace Mirilix.IFC
 
 			if (m_oIfcPreDefinedCurveFont != null && m_oIfcPreDefinedCurveFont.IsReference() == true)
 			{
-				keyValue = m_oIfcPreDefinedCurveFont.ObjectReference.ReferenceIndex;
-				// The indexer throws if the member's reference index is not in the dictionary,
-				// since only m_iIndex was checked.
-				m_oIfcPreDefinedCurveFont = objectDictionary[keyValue] as IfcPreDefinedCurveFont;
+				int referenceIndex = m_oIfcPreDefinedCurveFont.ObjectReference.ReferenceIndex;
+				// The member's reference index is checked separately from m_iIndex.
+				if (objectDictionary.ContainsKey(referenceIndex))
+				{
+					m_oIfcPreDefinedCurveFont = objectDictionary[referenceIndex] as IfcPreDefinedCurveFont;
+				}
 			}
 			else if (m_oIfcPreDefinedCurveFont == null)
 			{
@@ -110,8 +112,11 @@ namespace Mirilix.IFC
 
 			if (m_oIfcCurveStyleFont != null && m_oIfcCurveStyleFont.IsReference() == true)
 			{
-				keyValue = m_oIfcCurveStyleFont.ObjectReference.ReferenceIndex;
-				m_oIfcCurveStyleFont = objectDictionary[keyValue] as IfcCurveStyleFont;
+				int referenceIndex = m_oIfcCurveStyleFont.ObjectReference.ReferenceIndex;
+				if (objectDictionary.ContainsKey(referenceIndex))
+				{
+					m_oIfcCurveStyleFont = objectDictionary[referenceIndex] as IfcCurveStyleFont;
+				}
 			}
 			else if (m_oIfcCurveStyleFont == null)
 			{
@@ -128,10 +133,12 @@ namespace Mirilix.IFC
 			if (obj is IfcPreDefinedCurveFont)
 			{
 				m_oIfcPreDefinedCurveFont = obj as IfcPreDefinedCurveFont;
+				m_oIfcCurveStyleFont = null;
 			}
 			if (obj is IfcCurveStyleFont)
 			{
 				m_oIfcCurveStyleFont = obj as IfcCurveStyleFont;
+				m_oIfcPreDefinedCurveFont = null;
 			}
 		}
 
