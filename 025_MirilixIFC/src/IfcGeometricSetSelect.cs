@@ -102,8 +102,7 @@ namespace Mirilix.IFC
 
             if (m_oIfcPoint != null && m_oIfcPoint.IsReference())
             {
-                referenceIndex = m_oIfcPoint.ObjectReference.ReferenceIndex;
-                m_oIfcPoint = objectDictionary[referenceIndex] as IfcPoint;
+                m_oIfcPoint = objectDictionary[m_oIfcPoint.ObjectReference.ReferenceIndex] as IfcPoint;
             }
             else if (m_oIfcPoint == null)
             {
@@ -112,8 +111,7 @@ namespace Mirilix.IFC
 
             if (m_oIfcCurve != null && m_oIfcCurve.IsReference())
             {
-                referenceIndex = m_oIfcCurve.ObjectReference.ReferenceIndex;
-                m_oIfcCurve = objectDictionary[referenceIndex] as IfcCurve;
+                m_oIfcCurve = objectDictionary[m_oIfcCurve.ObjectReference.ReferenceIndex] as IfcCurve;
             }
             else if (m_oIfcCurve == null)
             {
@@ -123,8 +121,7 @@ namespace Mirilix.IFC
 
             if (m_oIfcSurface != null && m_oIfcSurface.IsReference())
             {
-                referenceIndex = m_oIfcSurface.ObjectReference.ReferenceIndex;
-                m_oIfcSurface = objectDictionary[referenceIndex] as IfcSurface;
+                m_oIfcSurface = objectDictionary[m_oIfcSurface.ObjectReference.ReferenceIndex] as IfcSurface;
             }
             else if (m_oIfcSurface == null)
             {
