@@ -77,7 +77,7 @@ namespace Mirilix.IFC {
 			IfcLoadGroupTypeEnumEnum enumTypeConstant = IfcLoadGroupTypeEnumEnum.EMPTY_STRING;
 			// Matching ignores case and surrounding spaces: " .load_case. " maps to LOAD_CASE.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			// Null, empty or unknown text, including a literal without its dots, falls through to
 			// EMPTY_STRING.
 			switch (enumTypeName) {
