@@ -475,8 +475,8 @@ namespace Mirilix.ZenroRel
                     }
                     else
                     {
-                        // When no dialog is shown, an existing output file is tested by recreating
-                        // it and then deleting it. This surfaces a lock early, before the plot
+                        // When no dialog is shown, an existing output file is tested by opening it
+                        // for writing, which keeps it. This surfaces a lock early, before the plot
                         // runs. The user can retry until the file is free, or cancel and end the
                         // run.
                         while (true)
@@ -487,9 +487,8 @@ namespace Mirilix.ZenroRel
                                 if (File.Exists(sOutputFile))
                                 {
                                     FileInfo oFi = new FileInfo(sOutputFile);
-                                    FileStream oStream = oFi.Create();
+                                    FileStream oStream = oFi.Open(FileMode.Open, FileAccess.Write);
                                     oStream.Close();
-                                    File.Delete(sOutputFile);
                                 }
                             }
                             catch (Exception oEx)

@@ -277,9 +277,8 @@ namespace Mirilix.MireVia
 		//
 		public static String GetGlobalSetting(String pKey, String pDefault)
 		{
-			// Returns "" when the key does not exist, not pDefault. pDefault applies only when the
-			// key exists but the value does not.
-			String value = "";
+			// Returns pDefault when the key or the value does not exist.
+			String value = pDefault;
 
 			// Opens the key read-only and, unlike Reload, never creates it.
 			RegistryKey regKey1 = Registry.CurrentUser.OpenSubKey(PLUGINS_WORD_SETTINGS_KEY);

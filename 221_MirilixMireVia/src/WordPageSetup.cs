@@ -313,7 +313,7 @@ namespace Mirilix.MireVia
                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                   string currentGlobal = GetString("GlobalPageSetupSelected");
                   // A missing, empty or unknown selected global name falls back to "Global". If
-                  // that cannot be loaded either, the native setup of section 1 is used and
+                  // that cannot be loaded either, the native setup of the section is used and
                   // UsePageSetup is reset to "0".
                   if (currentGlobal == null || currentGlobal == "" || !ContainsGlobalPageSetup(currentGlobal))
                      currentGlobal = "Global";
@@ -326,7 +326,8 @@ namespace Mirilix.MireVia
                   }
                   else
                   {
-                     m_bIsInitialed = GetNativePageSetup(((WordNativeDoc)pNativeDoc), 1);
+                     m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
+                     m_bIsInitialed = GetNativePageSetup(((WordNativeDoc)pNativeDoc), m_iSection);
                      Set("UsePageSetup", "0");
                   }
                   break;
@@ -1194,7 +1195,7 @@ namespace Mirilix.MireVia
                   sPaperMarginBottom = oPageSetup.BottomMargin.ToString(PushbuttonPub.NFI);
                   sPaperMarginLeft = oPageSetup.LeftMargin.ToString(PushbuttonPub.NFI);
                   sPaperMarginRight = oPageSetup.RightMargin.ToString(PushbuttonPub.NFI);
-                  sPaperGutter = oPageSetup.Gutter.ToString();
+                  sPaperGutter = oPageSetup.Gutter.ToString(PushbuttonPub.NFI);
                }
                catch (Exception)
                {

@@ -479,17 +479,20 @@ namespace Mirilix.MireVia
         }
         else
         {
-          // Writability is tested by creating and then deleting the target file; the loop repeats
-          // until the test passes or the user chooses Cancel.
+          // Writability is tested by creating and then deleting the target file, or by opening an
+          // existing one for writing; the loop repeats until the test passes or the user chooses
+          // Cancel.
           while (true)
           {
             try
             {
               FileInfo oInfo = new FileInfo(path);
 
-              FileStream oStream = oInfo.Create();
+              bool bExisted = oInfo.Exists;
+              FileStream oStream = bExisted ? oInfo.Open(FileMode.Open, FileAccess.Write) : oInfo.Create();
               oStream.Close();
-              System.IO.File.Delete(path);
+              if (!bExisted)
+                System.IO.File.Delete(path);
               break;
             }
             catch (Exception except)
@@ -1381,10 +1384,10 @@ namespace Mirilix.MireVia
     public override void AddDistilleryDoc(string filenameWord, string pages, List<Batch.BatchStampModel> stamps, string settings,
       JobOpts jobOptions, bool isFilenameBookmarks = false)
     {
-      // While Word has an active document, that document is converted and filenameWord is ignored;
-      // the filename bookmark flag is also not passed on in that case.
+      // While Word has filenameWord as its active document, that document is converted; the
+      // filename bookmark flag is not passed on in that case.
       WordNativeDoc doc = GetActiveDoc() as WordNativeDoc;
-      if (doc != null)
+      if (doc != null && string.Equals(doc.FullName, filenameWord, StringComparison.OrdinalIgnoreCase))
       {
         AddDistilleryDoc(doc, pages, stamps, settings, jobOptions);
         return;

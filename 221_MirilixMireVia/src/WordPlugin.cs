@@ -476,9 +476,11 @@ namespace Mirilix.MireVia
                                     try
                                     {
                                         System.IO.FileInfo f = new System.IO.FileInfo(sOutputFilename);
-                                        System.IO.FileStream fs = f.Create();
+                                        bool existed = f.Exists;
+                                        System.IO.FileStream fs = existed ? f.Open(System.IO.FileMode.Open, System.IO.FileAccess.Write) : f.Create();
                                         fs.Close();
-                                        System.IO.File.Delete(sOutputFilename);
+                                        if (!existed)
+                                            System.IO.File.Delete(sOutputFilename);
                                         break;
                                     }
                                     catch (Exception)
@@ -1494,9 +1496,8 @@ namespace Mirilix.MireVia
         public override void AddDistilleryDoc(string filenameWord, string pages, List<BatchStampModel> stamps, string settings, JobOpts jobOptions, bool isFilenameBookmarks = false)
         {
             WordNativeDoc doc = GetActiveDoc() as WordNativeDoc;
-            // An active Word document takes precedence: it is passed to the overload above and
-            // filenameWord is not used.
-            if (doc != null)
+            // An active Word document of that name is passed to the overload above.
+            if (doc != null && string.Equals(doc.FullName, filenameWord, StringComparison.OrdinalIgnoreCase))
             {
                 AddDistilleryDoc(doc, pages, stamps, settings, jobOptions);
                 return;

@@ -597,10 +597,10 @@ namespace Mirilix.Tab
 
         private string GetGlobalSetting(string pKey, string pDefault)
         {
-            string oValue = "";
+            string oValue = pDefault;
 
             // The key path includes the brand's product year, so each year keeps its own value. If
-            // the key is missing, the result is "" and not pDefault.
+            // the key is missing, the result is pDefault.
             IBBRegistryKey oKey = BBRegistryFactory.GetRegistry().CurrentUser.OpenSubKey(
                 @"Software\Mirilix Software\" + UtilitiesFactory.Worker.GetBrand().ProductYear.ToString() + @"\Plugins\AutoCAD");
 

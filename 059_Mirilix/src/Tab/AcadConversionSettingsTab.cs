@@ -520,9 +520,9 @@ namespace Mirilix.Tab
 
 		private string GetGlobalSetting(string pKey, string pDefault)
 		{
-			string result = "";
+			string result = pDefault;
 			// The values live under the current user's key for the brand's product year. If that
-			// key is missing, the result is "" and not pDefault.
+			// key is missing, the result is pDefault.
 			IBBRegistryKey iBBRegistryKey = BBRegistryFactory.GetRegistry().CurrentUser.OpenSubKey("Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Plugins\\AutoCAD");
 			if (iBBRegistryKey != null)
 			{

@@ -79,8 +79,9 @@ namespace Mirilix.DistilleryMS.PowerPoint
 
                     if (standardMedia != null)
                     {
-                        width = standardMedia.Width * 72;
-                        height = standardMedia.Height * 72;
+                        double scale = standardMedia.Units == MediaUnits.Millimeters ? 72 / 25.4 : 72;
+                        width = standardMedia.Width * scale;
+                        height = standardMedia.Height * scale;
 
                         _doc.PageSetup.SlideWidth = (float)width;
                         _doc.PageSetup.SlideHeight = (float)height;

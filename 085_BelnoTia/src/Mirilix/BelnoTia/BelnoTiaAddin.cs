@@ -82,13 +82,13 @@ namespace Mirilix.BelnoTia
         {
             try
             {
-                // Failures are swallowed, so the field may hold a plugin whose native app was
+                // Failures are logged, and the field may hold a plugin whose native app was
                 // never set.
                 m_oPushbuttonPub = new PushbuttonPub();
                 m_oPushbuttonPub.SetNativeApp("PowerPoint", CoreLoc.Translated.SubProductPowerPoint, m_oPowerPointApp);
                 m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
             }
-            catch (Exception) { }
+            catch (Exception ex) { PushbuttonPub.log.Err(null, null, ex); }
         }
 
         public void OnDisconnection(ext_DisconnectMode disconnectMode, ref System.Array custom)

@@ -66,7 +66,7 @@ namespace Mirilix.MireVia
         }
 
         /// <summary>
-        /// Exceptions are swallowed, so m_oPushbuttonPub may stay null or be only partly set up.
+        /// Exceptions are logged, and m_oPushbuttonPub may stay null or be only partly set up.
         /// </summary>
         protected override void CreatePlugin()
         {
@@ -76,7 +76,7 @@ namespace Mirilix.MireVia
                 m_oPushbuttonPub.SetNativeApp("Word", CoreLoc.Translated.SubProductWord, m_oWordApp);
                 m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
             }
-            catch { }
+            catch (Exception ex) { PushbuttonPub.log.Err(null, null, ex); }
         }
 
         private void m_oWordApp_WindowActivate(Document Doc, Window Wn)
