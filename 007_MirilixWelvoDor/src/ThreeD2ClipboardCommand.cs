@@ -56,9 +56,11 @@ namespace Mirilix.WelvoDor
             // Main 3D U3D functionality.
             try
             {
-                // The bool result is ignored, so a copy that fails and is logged still returns
-                // Succeeded.
-                Copy3DToClipboard();
+                // A false result means nothing was copied.
+                if (!Copy3DToClipboard())
+                {
+                    return Result.Failed;
+                }
             }
             catch
             {

@@ -68,8 +68,7 @@ namespace Mirilix.WelvoDor
         }
 
         /// <summary>
-        /// Always returns true: an exception is logged but bOk is not set to false, so Execute
-        /// reports Succeeded even then.
+        /// Returns false if an exception is logged, so Execute reports Failed then.
         /// </summary>
         private bool ChangeSettings()
         {
@@ -87,6 +86,7 @@ namespace Mirilix.WelvoDor
             catch (System.Exception e)
             {
                 PushbuttonPub.log.Err("ChangeSettingsCommand.ChangeSettings", null, e);
+                bOk = false;
             }
 
             return bOk;

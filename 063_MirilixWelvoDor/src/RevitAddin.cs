@@ -12,9 +12,8 @@ namespace Mirilix.WelvoDor
     public class RevitAddin : IExternalApplication
     {
         /// <summary>
-        /// Revit calls this once at load; any exception while building the ribbon is swallowed and
-        /// reported as Failed, so a missing image or a bad resource stops the whole panel from
-        /// appearing with no message.
+        /// Revit calls this once at load; any exception while building the ribbon is written to
+        /// the trace output and reported as Failed.
         /// </summary>
         public Autodesk.Revit.UI.Result OnStartup(UIControlledApplication application)
         {
@@ -23,7 +22,10 @@ namespace Mirilix.WelvoDor
                 Initialize(application);
                 return Autodesk.Revit.UI.Result.Succeeded;
             }
-            catch (Exception) { }
+            catch (Exception e)
+            {
+                System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + e.ToString());
+            }
 
             return Autodesk.Revit.UI.Result.Failed;
         }

@@ -468,7 +468,10 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                GeneratePDFFile();
+                if (!GeneratePDFFile())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {
@@ -579,7 +582,10 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                GenerateU3DFile();
+                if (!GenerateU3DFile())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {
@@ -678,7 +684,10 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                Copy3DToClipboard();
+                if (!Copy3DToClipboard())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {

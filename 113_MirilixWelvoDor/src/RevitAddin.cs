@@ -42,7 +42,7 @@ namespace Mirilix.WelvoDor
 			}
 			catch(Exception e) 
 			{ 
-				string str = e.Message;
+				System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + e.ToString());
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}

@@ -48,8 +48,7 @@ namespace Mirilix.WelvoDor
             // Initializes stuff and stores relevant data for the entire document
             try
             {
-                // GeneratePDFFile catches and logs its own exceptions, so this catch only sees
-                // what escapes that handler.
+                // GeneratePDFFile logs its own exceptions and passes them on to this catch.
                 this.GeneratePDFFile();
             }
             catch
@@ -195,9 +194,9 @@ namespace Mirilix.WelvoDor
                     progress.Export();
                 }
             } catch (Exception e) {
-                // Errors are logged rather than rethrown, so the caller's catch and its failure
-                // message are not reached from here.
+                // Errors are logged and rethrown, so the caller's catch reports the failure.
                 PushbuttonPub.log.Err("ThreeD2PDFCommand.GeneratePDFFile", null, e);
+                throw;
             }
         }
         /// <summary>

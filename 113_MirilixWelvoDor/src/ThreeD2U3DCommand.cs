@@ -119,8 +119,9 @@ namespace Mirilix.WelvoDor
             }
             catch (Exception e)
             {
-                // Logged and swallowed, so Execute still reports Succeeded after a failed export.
+                // Logged and rethrown, so Execute reports Failed after a failed export.
                 PushbuttonPub.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, e);
+                throw;
             }
         }
 		/// <summary>

@@ -46,9 +46,12 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                // GeneratePDFFile catches and logs its own exceptions, and its bool result is
-                // discarded. A cancelled or failed export still reports Succeeded to Revit.
-                GeneratePDFFile();
+                // GeneratePDFFile catches and logs its own exceptions; a false result means the
+                // export did not complete.
+                if (!GeneratePDFFile())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {
@@ -306,7 +309,7 @@ namespace Mirilix.WelvoDor
 
         /// <summary>
         /// Mirrors GeneratePDFFile, but writes U3D without PDF conversion. All exceptions are
-        /// logged and reported here, and none reach Execute.
+        /// logged and reported here, then passed on to Execute.
         /// </summary>
         private void GenerateU3DFile()
         {
@@ -372,6 +375,7 @@ namespace Mirilix.WelvoDor
             {
                 _analytics?.HandledException(e, RevitConstants.ERROR_CREATING_3D_U3D);
                 SDK.PushbuttonPub.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, e);
+                throw;
             }
         }
 

@@ -819,8 +819,7 @@ namespace Mirilix.WelvoDor.U3D
         {
             m_oCallback = (IProgressCallback)pCallback;
 
-            pCallback.Invoke(this.GenerateU3DEvent, fileName, postprocessing);
-            return true;
+            return (bool)pCallback.Invoke(this.GenerateU3DEvent, fileName, postprocessing);
         }
         /// <summary>
         /// Exports the active 3D view; returns false when the view is not 3D, the user cancels or

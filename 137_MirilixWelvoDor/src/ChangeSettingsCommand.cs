@@ -36,8 +36,7 @@ namespace Mirilix.WelvoDor
 
 			try
 			{
-				// ChangeSettings always returns true, so this path only fails through an exception
-				// here.
+				// ChangeSettings returns false when showing the settings failed.
 				if (!this.ChangeSettings())
 				{
 					return Result.Failed;
@@ -69,9 +68,9 @@ namespace Mirilix.WelvoDor
 			}
 			catch (Exception ex)
 			{
-				// An exception is logged but the result stays true, so the command still reports
-				// success.
+				// An exception is logged and the command reports failure.
 				PushbuttonPub.log.Err("ChangeSettingsCommand.ChangeSettings", null, ex);
+				result = false;
 			}
 		
 			return result;

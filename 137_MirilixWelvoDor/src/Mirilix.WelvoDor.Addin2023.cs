@@ -26,9 +26,9 @@ namespace Mirilix.WelvoDor
 			}
 			catch( Exception ex )
 			{
-				// Any startup failure is caught and reported to the host as Failed, so no
-				// exception escapes into the host.
-				string message = string.Concat(ex.Message, "\n", ex.StackTrace);
+				// Any startup failure is written to the trace output and reported to the host as
+				// Failed, so no exception escapes into the host.
+				System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + ex.ToString());
 				return Result.Failed;
 			}
 

@@ -42,8 +42,11 @@ namespace Mirilix.WelvoDor
 
             try
 			{
-				// The false result is ignored; only exceptions turn into Failed.
-				this.Copy3DToClipboard();
+				// A false result means nothing was copied.
+				if (!this.Copy3DToClipboard())
+				{
+					return Result.Failed;
+				}
 			}
 			catch
 			{

@@ -34,14 +34,14 @@ namespace Mirilix.WelvoDor
 		{
 			try
 			{
-				// Any exception while building the ribbon fails the startup; the message is read
-				// but not shown or logged.
+				// Any exception while building the ribbon fails the startup and is written to the
+				// trace output.
 				Initialize(application);
 				return Autodesk.Revit.UI.Result.Succeeded;
 			}
 			catch (System.Exception e)
 			{
-				string exceptionMessage = e.Message;
+				System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + e.ToString());
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 		}

@@ -63,12 +63,15 @@ namespace Mirilix.WelvoDor
 				return Autodesk.Revit.UI.Result.Failed;
 			}
 
-			// The export result is not used; the command reports Succeeded even when the export
-			// returned false, and Failed only if an exception escapes.
+			// A false export result, like an exception, makes the command report Failed.
 			try
 			{
 				// Generate the PDF File.
 				bool bResult = GeneratePDFFile();
+				if (!bResult)
+				{
+					return Autodesk.Revit.UI.Result.Failed;
+				}
 			}
 			catch
 			{

@@ -141,8 +141,9 @@ namespace Mirilix.WelvoDor
 			}
 			catch (System.Exception E)
 			{
-				// Exceptions are logged and swallowed here, so Execute still reports Succeeded.
+				// Exceptions are logged here and rethrown, so Execute reports Failed.
 				StartupPath.log.Err("ThreeD2U3DCommand.GenerateU3DFile", null, E);
+				throw;
 			}
 		}//GenerateU3DFile
 		#endregion

@@ -416,10 +416,12 @@ namespace Mirilix.WelvoDor
                 FileStream oFileStream;
                 if (File.Exists(filename))
                 {
-                    oFileStream = new FileStream(filename,
-                        FileMode.Open, FileAccess.Read, FileShare.Read);
-                    oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
-                    oFileStream.Close();
+                    using (oFileStream = new FileStream(filename,
+                        FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
+                        oFileStream.Close();
+                    }
                 }
 
                 BBParameter oBBParameter = oBBParameters.GetParameter(pKey);
@@ -510,10 +512,12 @@ namespace Mirilix.WelvoDor
                 FileStream oFileStream;
                 if (File.Exists(filename))
                 {
-                    oFileStream = new FileStream(filename,
-                        FileMode.Open, FileAccess.Read, FileShare.Read);
-                    oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
-                    oFileStream.Close();
+                    using (oFileStream = new FileStream(filename,
+                        FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
+                        oFileStream.Close();
+                    }
                 }
 
                 BBParameter oBBParameter = oBBParameters.GetParameter(pKey);

@@ -162,14 +162,20 @@ namespace TorraBex
       // run until the text boxes hold the saved size.
       m_bDisableUpdates = true;
 
+      m_bLandscape = threeDSettings.Landscape;
       this.radioButtonLandscape.Checked = threeDSettings.Landscape;
       this.radioButtonPortrait.Checked = !threeDSettings.Landscape;
       this.checkBoxShowSaveAs.Checked = threeDSettings.ShowSaveAs;
       this.checkBoxOpenInRevu.Checked = threeDSettings.OpenInRevu;
       this.checkBoxExportPolyLines.Checked = threeDSettings.ExportPolyLines;
 
+      m_fWidth = threeDSettings.Width;
+      m_fHeight = threeDSettings.Height;
       this.textBoxWidth.Text = threeDSettings.Width.ToString();
       this.textBoxHeight.Text = threeDSettings.Height.ToString();
+      this.SetWidthText();
+      this.SetHeightText();
+      m_bDisableUpdates = true;
 
       RefreshComboBox();
 
@@ -430,6 +436,12 @@ namespace TorraBex
               float.TryParse(this.textBoxHeight.Text, out m_fHeight);
               float.TryParse(this.textBoxWidth.Text, out m_fWidth);
             }
+
+            if (m_eCurrentUnits == UnitsEnu.Metric)
+            {
+              m_fWidth = m_fWidth / 2.54f;
+              m_fHeight = m_fHeight / 2.54f;
+            }
           }
           else
           {
@@ -454,6 +466,12 @@ namespace TorraBex
             {
               float.TryParse(this.textBoxHeight.Text, out m_fHeight);
               float.TryParse(this.textBoxWidth.Text, out m_fWidth);
+            }
+
+            if (m_eCurrentUnits == UnitsEnu.Metric)
+            {
+              m_fWidth = m_fWidth / 2.54f;
+              m_fHeight = m_fHeight / 2.54f;
             }
           }
           else

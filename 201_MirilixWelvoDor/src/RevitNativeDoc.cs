@@ -422,9 +422,11 @@ namespace Mirilix.WelvoDor
                 // parsed throws to the outer catch, so nothing is written.
                 if (File.Exists(xmlName))
                 {
-                    FileStream fileStream = new FileStream(xmlName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    ht = (BbParameters)serializer.Deserialize(fileStream);
-                    fileStream.Close();
+                    using (FileStream fileStream = new FileStream(xmlName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        ht = (BbParameters)serializer.Deserialize(fileStream);
+                        fileStream.Close();
+                    }
                 }
 
                 BbParameter parameter = ht.GetParameter(pKey);
@@ -509,9 +511,11 @@ namespace Mirilix.WelvoDor
 
             if (File.Exists(pathName))
             {
-                FileStream fileStream = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                ht = (BbParameters)serializer.Deserialize(fileStream);
-                fileStream.Close();
+                using (FileStream fileStream = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    ht = (BbParameters)serializer.Deserialize(fileStream);
+                    fileStream.Close();
+                }
             }
 
             BbParameter parameter = ht.GetParameter(pKey);

@@ -397,10 +397,12 @@ namespace Mirilix.WelvoDor
                 // The whole file is read and then rewritten, so keys other than pKey are kept.
                 if (File.Exists(filename))
                 {
-                    FileStream fs = new FileStream(
-                       filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    parameters = (BBParameters)serializer.Deserialize(fs);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(
+                       filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        parameters = (BBParameters)serializer.Deserialize(fs);
+                        fs.Close();
+                    }
                 }
                 var parameter = parameters.GetParameter(pKey);
                 if (parameter == null)
@@ -470,10 +472,12 @@ namespace Mirilix.WelvoDor
                 var parameters = new BBParameters();
                 if (File.Exists(filename))
                 {
-                    FileStream fs = new FileStream(
-                       filename, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    parameters = (BBParameters)serializer.Deserialize(fs);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(
+                       filename, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        parameters = (BBParameters)serializer.Deserialize(fs);
+                        fs.Close();
+                    }
                 }
                 var parameter = parameters.GetParameter(pKey);
                 // Returns null both when the key is absent and when reading fails, so callers

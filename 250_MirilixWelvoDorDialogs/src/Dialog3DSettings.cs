@@ -256,6 +256,7 @@ namespace Mirilix.WelvoDor.Dialogs
 			// Raised so that checking the radio buttons and refilling the page-size combo do not
 			// run the page-size handler with half-loaded settings.
 			this.m_bDisableUpdates = true;
+			this.m_bLandscape = threeDSettings.Landscape;
 			this.radioButtonLandscape.Checked = threeDSettings.Landscape;
 			this.radioButtonPortrait.Checked = !threeDSettings.Landscape;
 			this.checkBoxUseSectionBox.Checked = threeDSettings.UseSectionBox;
@@ -264,8 +265,13 @@ namespace Mirilix.WelvoDor.Dialogs
 			this.checkBoxExportAdv3DViews.Checked = threeDSettings.AddAdvanced3DViews;
 			this.checkBoxExportLinkedModels.Checked = threeDSettings.ExportLinkedModels;
 
+			this.m_fWidth = threeDSettings.Width;
+			this.m_fHeight = threeDSettings.Height;
 			this.textBoxWidth.Text = threeDSettings.Width.ToString();
 			this.textBoxHeight.Text = threeDSettings.Height.ToString();
+			this.SetWidthText();
+			this.SetHeightText();
+			this.m_bDisableUpdates = true;
 
 			this.RefreshComboBox();
 
@@ -537,6 +543,12 @@ namespace Mirilix.WelvoDor.Dialogs
 							float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
 							float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
 						}
+
+						if (this.m_eCurrentUnits == UnitsEnu.Metric)
+						{
+							this.m_fWidth = this.m_fWidth / 2.54f;
+							this.m_fHeight = this.m_fHeight / 2.54f;
+						}
 					}
 					else
 					{
@@ -561,6 +573,12 @@ namespace Mirilix.WelvoDor.Dialogs
 						{
 							float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
 							float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
+						}
+
+						if (this.m_eCurrentUnits == UnitsEnu.Metric)
+						{
+							this.m_fWidth = this.m_fWidth / 2.54f;
+							this.m_fHeight = this.m_fHeight / 2.54f;
 						}
 					}
 					else

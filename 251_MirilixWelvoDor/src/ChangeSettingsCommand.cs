@@ -59,8 +59,7 @@ namespace Mirilix.WelvoDor
 		}
 
 		/// <summary>
-		/// result starts true and is not changed in the catch block, so an exception from
-		/// ShowAllTabs is logged and the method still returns true.
+		/// An exception from ShowAllTabs is logged and the method returns false.
 		/// </summary>
 		private bool ChangeSettings()
 		{
@@ -74,6 +73,7 @@ namespace Mirilix.WelvoDor
 			catch (Exception ex)
 			{
 				SelviDex.PushbuttonPub.log.Err("ChangeSettingsCommand.ChangeSettings", null, ex);
+				result = false;
 			}
 			return result;
 		}

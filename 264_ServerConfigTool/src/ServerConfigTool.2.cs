@@ -39,7 +39,11 @@ namespace Server_Config_Tool
 				createShortcut(m_sScStop,true);
 				createShortcut(m_sScStart,true);
 
-				getValidAccountInfo(bAdv);
+				if ( !getValidAccountInfo(bAdv) )
+				{
+					changeFailed("Problem validating service account.");
+					return;
+				}
 				prepareSvcArgs();
 
 				int iError = installBBService(true);
@@ -633,6 +637,7 @@ namespace Server_Config_Tool
 				oRegKey.DeleteValue(SERVICE_HELPER_APP1,false);
 				oRegKey.DeleteValue(SERVER_PROGRAM_PATH0,false);
 				oRegKey.DeleteValue(SERVER_PROGRAM_PATH1,false);
+				oRegKey.Close();
 			}
 		}
 
@@ -829,10 +834,10 @@ namespace Server_Config_Tool
 
 		private bool checkUsername(string pUser,string pPw)
 		{
-			string sUserName = "";
 			// A result of zero from either native check means the logon failed. On Windows 2000 a
 			// different validation call is used.
 			int iBufLen = 4096;
+			string sUserName = new string(' ', iBufLen);
 			int iSuccess;
 
 			if ( m_bWin2k )
@@ -878,10 +883,12 @@ namespace Server_Config_Tool
 					// If we're on Win2k and add primary token to a user, 
 					// we need to give ourselves act on OS otherwise we can't 
 					// validate the username.
+					bool bHadTcb = HasAccess(Environment.UserName, iBufLen, PERM_ACT_OS) != 0;
 					if ( !checkPermission(Environment.UserName, PERM_ACT_OS) )
 						return false;
 						
-					m_bAddedSeTcb = true;
+					if ( !bHadTcb )
+						m_bAddedSeTcb = true;
 				}
 				
 				iSuccess = AddAccess(pUser, iBufLen, pPerm, ref bAddedPriv);

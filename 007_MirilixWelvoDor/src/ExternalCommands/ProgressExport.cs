@@ -71,8 +71,11 @@ namespace Mirilix.WelvoDor.ExternalCommands
                 if (formProgress.Result != -1)
                 {
                     // -1 here means failure; conversion only runs for a non-cancelled, non-failed
-                    // export.
-                    _context.Convert();
+                    // export, and a failed conversion fails the export.
+                    if (!_context.Convert())
+                    {
+                        return false;
+                    }
                 }
             }
 

@@ -175,6 +175,7 @@ namespace Mirilix.WelvoDor.Dialogs
 			// height with printer sizes.
 			m_bDisableUpdates = true;
 
+			m_bLandscape = threeDSettings.Landscape;
 			radioButtonLandscape.Checked = threeDSettings.Landscape;
 			radioButtonPortrait.Checked = !threeDSettings.Landscape;
 			checkBoxUseSectionBox.Checked = threeDSettings.UseSectionBox;

@@ -364,11 +364,10 @@ namespace Mirilix.WelvoDor.U3D
             // Setup U3D settings parameters
             Revit3DModel model3D = new Revit3DModel(m_oApplication);
             // The progress callback doubles as the owner form passed to the model export.
-            model3D.GenerateU3DFileStub(m_sU3DFileName, m_iU3DProcessingType, (Form)callback);
+            bool result = model3D.GenerateU3DFileStub(m_sU3DFileName, m_iU3DProcessingType, (Form)callback);
 
-            // Always 1, so a run without exception or cancel ends with Result 1, which
-            // ConvertToU3D treats as success.
-            return 1;
+            // 1 is success and -1 a failed generation, as ConvertToU3D reads them.
+            return result ? 1 : -1;
         }
 
 
@@ -437,6 +436,7 @@ namespace Mirilix.WelvoDor.U3D
         /// <returns></returns>
         public bool RunConversion(string inputU3DFileName, string outputPDFFileName)
         {
+            string xmlFileName = null;
             try
             {
                 // If the registry key or value is missing, the converter name stays empty or null,
@@ -446,10 +446,11 @@ namespace Mirilix.WelvoDor.U3D
                 if (oKey != null)
                 {
                     converterFileName = (string)oKey.GetValue(U3D2PDF_CONVERTER);
+                    oKey.Close();
                 }
 
 
-                string xmlFileName = SaveInput2XML(inputU3DFileName, outputPDFFileName);
+                xmlFileName = SaveInput2XML(inputU3DFileName, outputPDFFileName);
 
 
 
@@ -488,7 +489,7 @@ namespace Mirilix.WelvoDor.U3D
                 readThread.Start(m_oU3D2PDFProcess.StandardOutput);
 
                 int unresponsiveTimeout = 0;
-                int maxUnresponsive = 10000;
+                int maxUnresponsive = 30;
                 // Each pass waits up to 10 s for the converter to exit. The counter only grows
                 // when a whole wait passed with no output line, and any output resets it to 0.
                 while (!m_oU3D2PDFProcess.HasExited && unresponsiveTimeout < maxUnresponsive)
@@ -538,6 +539,13 @@ namespace Mirilix.WelvoDor.U3D
                                 MessageBoxIcon.Error);
                 PushbuttonPub.log.Err("-> U3D to PDF conversion error:", null, ex);
                 return false;
+            }
+            finally
+            {
+                if (xmlFileName != null)
+                {
+                    DeleteFile(xmlFileName);
+                }
             }
 
             return true;

@@ -77,6 +77,10 @@ namespace Mirilix.WelvoDor.U3D
             {
                 Revit3DObject.EscapeCharacters = false;
             }
+            else
+            {
+                Revit3DObject.EscapeCharacters = true;
+            }
         }
 
         public string GetName(string name, Autodesk.Revit.DB.Element element)
@@ -599,19 +603,20 @@ namespace Mirilix.WelvoDor.U3D
 
         /// <summary>
         /// Sets the callback first, because generation reads it. The run is then marshalled onto
-        /// the form's UI thread with Invoke, which blocks until generation finishes, while the
-        /// method always returns true.
+        /// the form's UI thread with Invoke, which blocks until generation finishes, and the
+        /// method returns the generation result.
         /// </summary>
         public bool GenerateU3DFileStub(string fileName, int postprocessing, Form pCallback)
         {
             m_oCallback = (IProgressCallback)pCallback;
 
+            bool result = false;
             pCallback.Invoke((MethodInvoker)delegate
             {
-                GenerateU3DEvent(fileName, postprocessing);
+                result = GenerateU3DEvent(fileName, postprocessing);
             });
 
-            return true;
+            return result;
         }
 
         public bool GenerateU3DFile(string fileName, int postprocessing)

@@ -298,14 +298,13 @@ namespace Mirilix.WelvoDor.U3D
 
             // hasParent is true here, so in split mode ProcessParts stores the built object in
             // _newObject instead of inserting it.
+            _newObject = null;
             var hasChildren = ProcessParts(element, geoObject, u3D, hasParent: true);
 
             // True means the object was already inserted into the file, as in the OneObject
             // strategy, so nothing is left to attach.
-            if (hasChildren) return null;
+            if (hasChildren) return parentObject;
 
-            // _newObject may still hold an object from an earlier call if this solid produced no
-            // faces, because it is not reset here.
             if (parentObject != null && _newObject != null)
             {
                 parentObject.Children.Add(_newObject);
@@ -1677,9 +1676,9 @@ namespace Mirilix.WelvoDor.U3D
                 parentObject = new Revit3DObject(fullName, categoryName, element);
             }
             var geometryElement = geometryInstance.SymbolGeometry;
-            // The identity transform gives a copy of the symbol geometry in symbol space.
-            // Placement comes only from the matrix built below.
-            var symbolGeometry = geometryElement.GetTransformed(Transform.Identity);
+            // The instance transform gives a copy of the symbol geometry placed where the
+            // instance is.
+            var symbolGeometry = geometryElement.GetTransformed(geometryInstance.Transform);
             var transform = geometryInstance.Transform;
             transform = DataTransform.Multiply(transform);
             var transformationMatrix = GetTransformationMatrix(transform);

@@ -65,9 +65,9 @@ namespace Mirilix.WelvoDor.ExternalCommands
                 CoreLoc.Translated.MsgComplete);
 
             // Conversion runs only if requested, the context's ExportResult is not 2, and the
-            // progress run did not end in Error.
-            if (_convertToPdf && _context.ExportResult != 2 && dlg.Result != (int)ConversionProgressConstants.Error)
-                _context.Convert();
+            // progress run did not end in Error; a failed conversion fails the export.
+            if (_convertToPdf && _context.ExportResult != 2 && dlg.Result != (int)ConversionProgressConstants.Error && !_context.Convert())
+                return false;
 
             return (dlg.Result != (int)ConversionProgressConstants.Cancel) && (dlg.Result >= 0);
         }

@@ -140,10 +140,10 @@ namespace Mirilix.WelvoDor.U3D
                         var camNode3 = new U3DBlockViewNode(viewName, @"camera_revit"); //referenced by animation block
 
                         var eye = new BBVector3(view3D.GetOrientation().EyePosition.X, view3D.GetOrientation().EyePosition.Y, view3D.GetOrientation().EyePosition.Z);
-                        var direction = new BBVector3(view3D.GetOrientation().ForwardDirection.X, view3D.GetOrientation().ForwardDirection.Y, view3D.GetOrientation().ForwardDirection.Z);
+                        var target = eye + new BBVector3(view3D.GetOrientation().ForwardDirection.X, view3D.GetOrientation().ForwardDirection.Y, view3D.GetOrientation().ForwardDirection.Z);
                         var up = new BBVector3(view3D.UpDirection.X, view3D.UpDirection.Y, view3D.UpDirection.Z);
                         BBMatrix44 mM = BBMatrix44.RotationYawPitchRoll(Math.PI, 0, 0);
-                        var viewMatrix = BBMatrix44.LookAtLH(eye, direction, up);
+                        var viewMatrix = BBMatrix44.LookAtLH(eye, target, up);
                         viewMatrix = viewMatrix * mM;
                         viewMatrix.Invert();
                         var pN3 = new U3DParentNode(@"", viewMatrix);
@@ -819,9 +819,11 @@ namespace Mirilix.WelvoDor.U3D
 
             if (_tDSettings == null || !_tDSettings.RemoveCharacters)
             {
-                // This static flag is only ever cleared here, so it stays off for later exports in
-                // the same session.
                 Revit3DObject.EscapeCharacters = false;
+            }
+            else
+            {
+                Revit3DObject.EscapeCharacters = true;
             }
 
             _activeView = _exportedDocument.ActiveView as View3D;
@@ -1069,7 +1071,11 @@ namespace Mirilix.WelvoDor.U3D
         public bool Convert()
         {
             string u3dFileName = _fileName + @".u3d";
-            RunConversion(u3dFileName, _fileName);
+            if (!RunConversion(u3dFileName, _fileName))
+            {
+                DeleteFile(u3dFileName);
+                return false;
+            }
 
             OpenPdfFile(_fileName);
 
@@ -1095,10 +1101,12 @@ namespace Mirilix.WelvoDor.U3D
 
                 // The converter path comes from the machine-wide plugin key for the current
                 // product year.
-                var regKeyPlugins = Registry.LocalMachine.OpenSubKey(REG_KEY_PLUGINS);
-                if (regKeyPlugins != null)
+                using (var regKeyPlugins = Registry.LocalMachine.OpenSubKey(REG_KEY_PLUGINS))
                 {
-                    exePath = (string)regKeyPlugins.GetValue(U3D2PDF_CONVERTER);
+                    if (regKeyPlugins != null)
+                    {
+                        exePath = (string)regKeyPlugins.GetValue(U3D2PDF_CONVERTER);
+                    }
                 }
 
                 string inputFileName = SaveInput2Xml(inputU3DFileName, outputPdfFileName);

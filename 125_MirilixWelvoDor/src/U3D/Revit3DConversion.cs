@@ -294,15 +294,14 @@ namespace Mirilix.WelvoDor.U3D
         }
 
         /// <summary>
-        /// Always reports 1, which the caller treats as success unless progress reporting changed
-        /// Result first.
+        /// Reports 1 when the model call succeeds and -1 when it fails.
         /// </summary>
         internal int GenerateU3DFile( IProgressCallback callback )
         {
             Revit3DModel model = new Revit3DModel( m_oApplication );
-            model.GenerateU3DFileStub(m_sU3DFileName, m_iU3DProcessingType, (FormProgress)callback);
+            bool result = model.GenerateU3DFileStub(m_sU3DFileName, m_iU3DProcessingType, (FormProgress)callback);
 
-            return 1;
+            return result ? 1 : -1;
         }
 
         protected void DeleteFile(string fileName)
@@ -350,6 +349,7 @@ namespace Mirilix.WelvoDor.U3D
 
         public bool RunConversion(string inputU3DFileName, string outputPDFFileName)
         {
+            string tempXmlFile = null;
             try
             {
                 string u3d2pdfconverter = string.Empty;
@@ -360,9 +360,10 @@ namespace Mirilix.WelvoDor.U3D
                 if (localRegKey != null)
                 {
                     u3d2pdfconverter = (string)localRegKey.GetValue(U3D2PDF_CONVERTER);
+                    localRegKey.Close();
                 }
 
-                string tempXmlFile = SaveInput2XML(inputU3DFileName, outputPDFFileName);
+                tempXmlFile = SaveInput2XML(inputU3DFileName, outputPDFFileName);
 
                 m_bResponding = true;
 
@@ -441,6 +442,13 @@ namespace Mirilix.WelvoDor.U3D
                 System.Windows.Forms.MessageBox.Show(CoreLoc.Translated.StrConversionErrorMessage, CoreLoc.Translated.StrConversionError,
                        MessageBoxButtons.OK, MessageBoxIcon.Error);
                 SelviDex.PushbuttonPub.log.Err("-> U3D to PDF conversion error:", null, ex);
+            }
+            finally
+            {
+                if (tempXmlFile != null)
+                {
+                    DeleteFile(tempXmlFile);
+                }
             }
             return false;
         }

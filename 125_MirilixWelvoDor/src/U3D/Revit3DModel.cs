@@ -101,11 +101,14 @@ namespace Mirilix.WelvoDor.U3D
 			m_bUseSectionBox = m_oTDSettings.UseSectionBox;
 			m_bExportPolyLines = m_oTDSettings.ExportPolyLines;
 			m_bExportProperties = m_oTDSettings.ExportProperties;
-			// The static EscapeCharacters flag is only ever cleared here, so it keeps whatever
-			// value it had for other instances.
+			// The static EscapeCharacters flag is set here for every instance.
 			if (m_oTDSettings == null || !m_oTDSettings.RemoveCharacters)
 			{
 				Revit3DObject.EscapeCharacters = false;
+			}
+			else
+			{
+				Revit3DObject.EscapeCharacters = true;
 			}
 		}
 
@@ -609,10 +612,9 @@ namespace Mirilix.WelvoDor.U3D
 		public bool GenerateU3DFileStub(string fileName, int postprocessing, FormProgress pCallback)
 		{
 			m_oCallback = pCallback;
-			// The progress form runs the GenerateU3DEvent handlers. This stub always returns true,
-			// whatever they report.
-			m_oCallback.Invoke(this.GenerateU3DEvent, fileName, postprocessing);
-			return true;
+			// The progress form runs the GenerateU3DEvent handlers. This stub returns what they
+			// report.
+			return (bool)m_oCallback.Invoke(this.GenerateU3DEvent, fileName, postprocessing);
 		}
 
 		protected List<string> GetLinkedRevitFiles(View activeView)
@@ -822,7 +824,10 @@ namespace Mirilix.WelvoDor.U3D
 						// Clearing the map makes GetMaterial reload materials from this linked
 						// document, because element ids differ between documents.
 						m_oMaterialMap = null;
-						Generate3DObjects(u3d, elements);
+						if (!Generate3DObjects(u3d, elements))
+						{
+							return false;
+						}
 					}
 				}
 				m_oCallback.SetText(CoreLoc.Translated.StrSaveU3DFile);
@@ -1236,6 +1241,7 @@ namespace Mirilix.WelvoDor.U3D
 					GenerateMetadata(element);
 					foreach (GeometryObject geometryObject in transformedGeometry)
 					{
+						m_oTransformMatrix = BBMatrix44.Identity;
 						if (geometryObject is GeometryInstance)
 						{
 							GeometryElement symbolGeometry = ((GeometryInstance)geometryObject).SymbolGeometry;
@@ -1261,7 +1267,6 @@ namespace Mirilix.WelvoDor.U3D
 								else if (symbolObject is GeometryInstance)
 								{
 									Transform nestedTransform = ((GeometryInstance)symbolObject).Transform;
-									nestedTransform = m_oCurrentTransform.Multiply(nestedTransform);
 									BBMatrix44 nestedMatrix = GetTransformationMatrix(nestedTransform);
 									// The matrices hold the basis in rows and the origin in the
 									// fourth row, which is the row-vector layout. Multiplying
@@ -1358,18 +1363,17 @@ namespace Mirilix.WelvoDor.U3D
 				}
 				parentObject = new Revit3DObject(element.Name, categoryName, element);
 			}
-			// The accumulated matrix passes down only to nested instances, and each level
-			// multiplies its own transform by its parent's.
+			// The accumulated matrix passes down to the meshes, solids and nested instances, and
+			// each level multiplies its own transform by its parent's.
 			GeometryElement instanceGeometry = geometryInstance.SymbolGeometry.GetTransformed(Transform.Identity);
 			instanceTransform = geometryInstance.Transform;
-			instanceTransform = m_oCurrentTransform.Multiply(instanceTransform);
 			instanceMatrix = GetTransformationMatrix(instanceTransform);
 			instanceMatrix *= parentMatrix;
 			foreach (GeometryObject geometryObject in instanceGeometry)
 			{
 				if (geometryObject is Autodesk.Revit.DB.Mesh)
 				{
-					parentObject = Add3DObject(element, (Autodesk.Revit.DB.Mesh)geometryObject, u3d, geoObject, parentObject);
+					parentObject = Add3DObject(element, (Autodesk.Revit.DB.Mesh)geometryObject, u3d, geoObject, parentObject, instanceMatrix);
 				}
 				else if (geometryObject is GeometryInstance)
 				{
@@ -1377,7 +1381,7 @@ namespace Mirilix.WelvoDor.U3D
 				}
 				else if (geometryObject is Solid)
 				{
-					parentObject = Add3DObject(element, geometryObject, u3d, geoObject, parentObject);
+					parentObject = Add3DObject(element, geometryObject, u3d, geoObject, parentObject, instanceMatrix);
 				}
 			}
 			return parentObject;

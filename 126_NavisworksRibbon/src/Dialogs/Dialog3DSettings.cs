@@ -206,11 +206,17 @@ namespace NavisworksRibbon.Dialogs
             // flag keeps the page-size handler from recomputing sizes while the controls are only
             // half filled.
             m_bDisableUpdates = true;
+            m_bLandscape = threeDSettings.Landscape;
             this.radioButtonLandscape.Checked = threeDSettings.Landscape;
             this.radioButtonPortrait.Checked = !threeDSettings.Landscape;
 
+            m_fWidth = threeDSettings.Width;
+            m_fHeight = threeDSettings.Height;
             this.textBoxWidth.Text = threeDSettings.Width.ToString();
             this.textBoxHeight.Text = threeDSettings.Height.ToString();
+            this.SetWidthText();
+            this.SetHeightText();
+            m_bDisableUpdates = true;
 
             // The refresh selects index 0 (Custom) while updates are still off, so the text boxes
             // keep the values just loaded.
@@ -499,6 +505,12 @@ namespace NavisworksRibbon.Dialogs
                             float.TryParse(this.textBoxHeight.Text, out m_fHeight);
                             float.TryParse(this.textBoxWidth.Text, out m_fWidth);
                         }
+
+                        if (m_eCurrentUnits == UnitsEnu.eCentimeters)
+                        {
+                            m_fWidth = m_fWidth / 2.54f;
+                            m_fHeight = m_fHeight / 2.54f;
+                        }
                     }
                     else
                     {
@@ -524,6 +536,12 @@ namespace NavisworksRibbon.Dialogs
                         {
                             float.TryParse(this.textBoxHeight.Text, out m_fHeight);
                             float.TryParse(this.textBoxWidth.Text, out m_fWidth);
+                        }
+
+                        if (m_eCurrentUnits == UnitsEnu.eCentimeters)
+                        {
+                            m_fWidth = m_fWidth / 2.54f;
+                            m_fHeight = m_fHeight / 2.54f;
                         }
                     }
                     else

@@ -186,6 +186,7 @@ namespace Mirilix.NavisworksPlugin2011.Dialogs
             // controls are filled. RefreshComboBox sets SelectedIndex to 0, which would otherwise
             // run the page size logic against half-loaded values.
             m_bDisableUpdates = true;
+            m_bLandscape = threeDSettings.Landscape;
             radioButtonLandscape.Checked = threeDSettings.Landscape;
             radioButtonPortrait.Checked = !threeDSettings.Landscape;
             textBoxWidth.Text = threeDSettings.Width.ToString();

@@ -39,9 +39,9 @@ namespace Mirilix.WelvoDor
             }
             catch (Exception ex)
             {
-                // Any startup exception is swallowed and reported to Revit only as Failed. The
-                // message is not shown.
-                string message = ex.Message;
+                // Any startup exception is written to the trace output and reported to Revit as
+                // Failed.
+                System.Diagnostics.Trace.WriteLine("Mirilix add-in startup failed: " + ex.ToString());
                 return Result.Failed;
             }
         }

@@ -42,9 +42,11 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                // The return value is ignored. Warnings shown to the user and logged errors still
-                // give Result.Succeeded.
-                Copy3DToClipboard();
+                // A false result means nothing was copied.
+                if (!Copy3DToClipboard())
+                {
+                    return Result.Failed;
+                }
             }
             catch
             {

@@ -196,12 +196,16 @@ namespace NavisworksRibbon2014.Dialogs
 
       // Page settings
       m_bDisableUpdates = true;
+      m_bLandscape = threeDSettings.Landscape;
       radioButtonLandscape.Checked = threeDSettings.Landscape;
       radioButtonPortrait.Checked = !threeDSettings.Landscape;
-      // The stored settings are shown here as raw numbers without unit conversion. They are
-      // reformatted only after the user edits a box or changes the page or orientation.
+      m_fWidth = threeDSettings.Width;
+      m_fHeight = threeDSettings.Height;
       textBoxWidth.Text = threeDSettings.Width.ToString();
       textBoxHeight.Text = threeDSettings.Height.ToString();
+      SetWidthText();
+      SetHeightText();
+      m_bDisableUpdates = true;
       RefreshComboBox();
       m_bDisableUpdates = false;
 
@@ -443,8 +447,7 @@ namespace NavisworksRibbon2014.Dialogs
             if (m_bLandscape)
             {
               // The displayed box values are read back into the width and height fields, swapped
-              // when the orientation flips. The box text is still in display units at this point,
-              // so in centimetre mode these fields hold centimetres until the next edit or save.
+              // when the orientation flips, and converted from centimetres below.
               float.TryParse(textBoxHeight.Text, out m_fWidth);
               float.TryParse(textBoxWidth.Text, out m_fHeight);
             }
@@ -452,6 +455,12 @@ namespace NavisworksRibbon2014.Dialogs
             {
               float.TryParse(textBoxHeight.Text, out m_fHeight);
               float.TryParse(textBoxWidth.Text, out m_fWidth);
+            }
+
+            if (m_eCurrentUnits == Mirilix.Types.Core.Enums.UnitsEnu.Centimeters)
+            {
+              m_fWidth = m_fWidth / 2.54f;
+              m_fHeight = m_fHeight / 2.54f;
             }
           }
           else
@@ -483,6 +492,12 @@ namespace NavisworksRibbon2014.Dialogs
             {
               float.TryParse(textBoxHeight.Text, out m_fHeight);
               float.TryParse(textBoxWidth.Text, out m_fWidth);
+            }
+
+            if (m_eCurrentUnits == Mirilix.Types.Core.Enums.UnitsEnu.Centimeters)
+            {
+              m_fWidth = m_fWidth / 2.54f;
+              m_fHeight = m_fHeight / 2.54f;
             }
           }
           else

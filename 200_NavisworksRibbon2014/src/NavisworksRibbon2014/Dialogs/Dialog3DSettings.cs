@@ -323,12 +323,18 @@ namespace NavisworksRibbon2014.Dialogs
             m_bDisableUpdates = true;
 
 
+            this.m_bLandscape = threeDSettings.Landscape;
             this.radioButtonLandscape.Checked = threeDSettings.Landscape;
             this.radioButtonPortrait.Checked = !threeDSettings.Landscape;
 
-            // The values are stored in inches and written here without any centimetre conversion.
+            // The values are stored in inches and shown in the current units.
+            this.m_fWidth = threeDSettings.Width;
+            this.m_fHeight = threeDSettings.Height;
             this.textBoxWidth.Text = threeDSettings.Width.ToString();
             this.textBoxHeight.Text = threeDSettings.Height.ToString();
+            this.SetWidthText();
+            this.SetHeightText();
+            this.m_bDisableUpdates = true;
 
             // RefreshComboBox sets SelectedIndex to 0 while updates are disabled. The selection
             // below then runs with updates enabled, so selecting a size there fills the width,
@@ -619,9 +625,8 @@ namespace NavisworksRibbon2014.Dialogs
                     {
                         if (m_bLandscape)
                         {
-                            // The text box values are parsed in display units, with no conversion
-                            // from centimetres back to inches, and a failed TryParse leaves zero
-                            // in the field.
+                            // The text box values are parsed in display units and converted from
+                            // centimetres below; a failed TryParse leaves zero in the field.
                             float.TryParse(this.textBoxHeight.Text, out this.m_fWidth);
                             float.TryParse(this.textBoxWidth.Text, out this.m_fHeight);
                         }
@@ -629,6 +634,12 @@ namespace NavisworksRibbon2014.Dialogs
                         {
                             float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
                             float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
+                        }
+
+                        if (this.m_eCurrentUnits == UnitsEnu.ubsCentimeters)
+                        {
+                            this.m_fWidth = this.m_fWidth / 2.54f;
+                            this.m_fHeight = this.m_fHeight / 2.54f;
                         }
                     }
                     else
@@ -658,6 +669,12 @@ namespace NavisworksRibbon2014.Dialogs
                         {
                             float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
                             float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
+                        }
+
+                        if (this.m_eCurrentUnits == UnitsEnu.ubsCentimeters)
+                        {
+                            this.m_fWidth = this.m_fWidth / 2.54f;
+                            this.m_fHeight = this.m_fHeight / 2.54f;
                         }
                     }
                     else

@@ -155,10 +155,16 @@ namespace NavisworksRibbon2014.Dialogs
 			// in, so the Leave and SelectedIndexChanged handlers don't recompute sizes from
 			// half-loaded values. This matters because RefreshComboBox sets SelectedIndex to 0.
 			this.m_bDisableUpdates = true;
+			this.m_bLandscape = threeDSettings.Landscape;
 			this.radioButtonLandscape.Checked = threeDSettings.Landscape;
 			this.radioButtonPortrait.Checked = !threeDSettings.Landscape;
+			this.m_fWidth = threeDSettings.Width;
+			this.m_fHeight = threeDSettings.Height;
 			this.textBoxWidth.Text = threeDSettings.Width.ToString();
 			this.textBoxHeight.Text = threeDSettings.Height.ToString();
+			this.SetWidthText();
+			this.SetHeightText();
+			this.m_bDisableUpdates = true;
 			this.RefreshComboBox();
 			this.m_bDisableUpdates = false;
 			selectedIndex = 0;
@@ -384,6 +390,12 @@ namespace NavisworksRibbon2014.Dialogs
 							float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
 							float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
 						}
+
+						if (this.m_eCurrentUnits == UnitsEnu.METRIC)
+						{
+							this.m_fWidth = this.m_fWidth / 2.54f;
+							this.m_fHeight = this.m_fHeight / 2.54f;
+						}
 					}
 					else
 					{
@@ -408,6 +420,12 @@ namespace NavisworksRibbon2014.Dialogs
 						{
 							float.TryParse(this.textBoxHeight.Text, out this.m_fHeight);
 							float.TryParse(this.textBoxWidth.Text, out this.m_fWidth);
+						}
+
+						if (this.m_eCurrentUnits == UnitsEnu.METRIC)
+						{
+							this.m_fWidth = this.m_fWidth / 2.54f;
+							this.m_fHeight = this.m_fHeight / 2.54f;
 						}
 					}
 					else
