@@ -118,15 +118,12 @@ namespace Mirilix.Adaptors {
 				List<SelviDex.Media> mediasHash = (List<SelviDex.Media>)m_oPlugin.GetActiveDoc().PageSetup.Get(MEDIAS);
 				foreach (SelviDex.Media media in mediasHash) {
 					if (media.LocalName == pageSizeToUse.Name) {
-						// When a match is found the setter returns at once and EndPageSetup is
-						// skipped, so the chosen media is not written back through Update in that
-						// path.
+						// When a match is found the search stops, and the chosen media is written
+						// back through EndPageSetup below.
 						oSetup.SetMedia(media);
-						return;
+						break;
 					}
 				}
-				// This is reached only when no media has the requested name, so it commits an
-				// unchanged setup.
 				EndPageSetup();
 			}
 		}
@@ -219,9 +216,9 @@ namespace Mirilix.Adaptors {
 				double gdNum = oSetup.GetDouble("ScaleNumer");
 				double gdDenom = oSetup.GetDouble("ScaleDenom");
 
-				// The scale is read back as a percentage, so 1/2 gives 50 and 2/1 gives 200. A
+				// The scale is read back as the ratio itself, so 1/2 gives 0.5 and 2/1 gives 2. A
 				// zero denominator gives infinity or NaN instead of throwing.
-				double gdPerc = ( gdNum / gdDenom ) * 100;
+				double gdPerc = gdNum / gdDenom;
 				return gdPerc;
 			}
 			set {
@@ -229,9 +226,8 @@ namespace Mirilix.Adaptors {
 					BeginPageSetup();
 					SelviDex.APageSetup oSetup = m_oPlugin.GetActiveDoc().PageSetup;
 
-					// The value is stored as a numerator over a denominator of 1, so 50 is written
-					// as 50:1. The getter then returns (50/1)*100 = 5000, so a value does not read
-					// back the same as it was set.
+					// The value is stored as a numerator over a denominator of 1, so 0.5 is written
+					// as 0.5:1, and the getter reads back 0.5.
 					double gdPercentage = value;
 					double gdNum = gdPercentage;
 					double gdDenom = 1;

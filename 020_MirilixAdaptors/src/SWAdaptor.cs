@@ -289,7 +289,7 @@ namespace Mirilix.Adaptors
 				iPageSetup.Set("UseScaleToFit", false);
 
 				// Adjust scale factor (100 == 100%, 50 == 50%, 25 == 25%)
-				int nScale = (int)(value * 100);
+				int nScale = (int)Math.Round(value * 100, 9);
 				iPageSetup.Set("DrawingScale",	nScale.ToString());
 				
 				EndPageSetup();

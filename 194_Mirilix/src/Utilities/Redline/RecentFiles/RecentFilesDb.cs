@@ -1179,13 +1179,12 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         /// <returns></returns>
         static bool InRange(DateTime pDt, DateTime pStart, DateTime pFinish)
         {
-            // Both bounds at default mean no filter; when only one is set, the other still takes
-            // part, so an unset finish matches nothing.
+            // Both bounds at default mean no filter; an unset finish leaves no upper bound.
             if (pStart == DateTime.MinValue && pFinish == DateTime.MinValue)
                 return true;
 
             // Both bounds are exclusive: an access exactly at pStart or pFinish is left out.
-            return pDt > pStart && pDt < pFinish;
+            return pDt > pStart && (pFinish == DateTime.MinValue || pDt < pFinish);
         }
 
         static long lastId = -1;
