@@ -75,9 +75,9 @@ namespace DradeZa.Fonts
 		static public int EncodeSymbolicChar(char c)
 		{
 			int vcode = c;
-			// Shifts U+F000..U+F0FE down to 0x00..0xFE, e.g. U+F041 becomes 0x41. The upper bound
-			// is exclusive, so U+F0FF and every other character come back unchanged.
-			if (vcode >= 0xf000 && vcode < 0xf000 + 0xff)
+			// Shifts U+F000..U+F0FF down to 0x00..0xFF, e.g. U+F041 becomes 0x41. Every other
+			// character comes back unchanged.
+			if (vcode >= 0xf000 && vcode <= 0xf000 + 0xff)
 			{
 				vcode -= 0xf000;
 			}
@@ -364,7 +364,7 @@ namespace DradeZa.Fonts
 			AddCharMap("Atilde", 0, 204, 195, 195);
 			AddCharMap("B", 66, 66, 66, 66);
 			AddCharMap("C", 67, 67, 67, 67);
-			AddCharMap("Ccedilla", 0, 230, 199, 199);
+			AddCharMap("Ccedilla", 0, 130, 199, 199);
 			AddCharMap("D", 68, 68, 68, 68);
 			AddCharMap("E", 69, 69, 69, 69);
 			AddCharMap("Eacute", 0, 131, 201, 201);

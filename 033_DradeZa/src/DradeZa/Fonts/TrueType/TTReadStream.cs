@@ -188,10 +188,10 @@ namespace Mirilix.Fonts.TrueType
 			Int16 before = (Int16) (	b1
 									+	b0 * (1 << 8)
 									);
-			Int16 after = (Int16) (	b3
+			UInt16 after = (UInt16) (	b3
 									+	b2 * (1 << 8)
 									);
-			return (float)before + ((float)after) / MAX_FRACTION;
+			return (float)before + ((float)after) / 0x10000;
 		}
 
 		// *****************************************************************************

@@ -127,9 +127,9 @@ namespace DradeZa.Fonts.TrueType
 		public void WriteFixed(float pVersion)
 		{
 			// Writes the layout ReadFixed expects, so values round-trip. Example: 1.5 gives whole
-			// 1 and fraction 0.5 * 0x4000 = 0x2000; casts truncate toward zero.
+			// 1 and fraction 0.5 * 0x10000 = 0x8000; casts truncate toward zero.
 			Int16 whole = (Int16) pVersion;
-			Int16 fraction	= (Int16) ((pVersion - whole) * TTReadStream.MAX_FRACTION);
+			Int16 fraction	= (Int16) (int) ((pVersion - whole) * 0x10000);
 			WriteShort(whole);
 			WriteShort(fraction);			
 		}

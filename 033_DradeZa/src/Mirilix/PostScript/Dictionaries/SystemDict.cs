@@ -567,6 +567,10 @@ namespace Mirilix.PostScript.Dictionaries
                 PSObject.ExecuteReturnEnum r = ps.Execute(pInterpreter, false);//forall
                 if (r != PSObject.ExecuteReturnEnum.None)
                 {
+                  if (r == PSObject.ExecuteReturnEnum.Stop)
+                  {
+                    executeReturnEnum = r;
+                  }
                   break;
                 }
               }
@@ -584,6 +588,10 @@ namespace Mirilix.PostScript.Dictionaries
                   PSObject.ExecuteReturnEnum r = ps.Execute(pInterpreter, false);//forall
                   if (r != PSObject.ExecuteReturnEnum.None)
                   {
+                    if (r == PSObject.ExecuteReturnEnum.Stop)
+                    {
+                      executeReturnEnum = r;
+                    }
                     break;
                   }
                 }
@@ -1115,6 +1123,10 @@ namespace Mirilix.PostScript.Dictionaries
                 PSObject.ExecuteReturnEnum ret = (proc as PSProcedure).Execute(pInterpreter, false);	//for
                 if (ret != PSObject.ExecuteReturnEnum.None)	//for
                 {
+                  if (ret == PSObject.ExecuteReturnEnum.Stop)
+                  {
+                    executeReturnEnum = ret;
+                  }
                   break;
                 }
               }
@@ -1127,6 +1139,10 @@ namespace Mirilix.PostScript.Dictionaries
                 PSObject.ExecuteReturnEnum ret = (proc as PSProcedure).Execute(pInterpreter, false);	//for
                 if (ret != PSObject.ExecuteReturnEnum.None)	//for
                 {
+                  if (ret == PSObject.ExecuteReturnEnum.Stop)
+                  {
+                    executeReturnEnum = ret;
+                  }
                   break;
                 }
               }
@@ -1151,6 +1167,10 @@ namespace Mirilix.PostScript.Dictionaries
               PSObject.ExecuteReturnEnum ret = ps.Execute(pInterpreter, false);	//repeat
               if (ret != PSObject.ExecuteReturnEnum.None)	//repeat
               {
+                if (ret == PSObject.ExecuteReturnEnum.Stop)
+                {
+                  executeReturnEnum = ret;
+                }
                 break;
               }
             }
@@ -1171,6 +1191,10 @@ namespace Mirilix.PostScript.Dictionaries
             while (ret == PSObject.ExecuteReturnEnum.None)	//loop
             {
               ret = ps.Execute(pInterpreter, false);	//loop
+            }
+            if (ret == PSObject.ExecuteReturnEnum.Stop)
+            {
+              executeReturnEnum = ret;
             }
           }
           else
@@ -1301,8 +1325,9 @@ namespace Mirilix.PostScript.Dictionaries
           PSObject pso = pInterpreter.GetOperandStack().Pop();
           if (pso is PSNumber)
           {
-            (pso as PSNumber).SetInteger(true);
-            pInterpreter.GetOperandStack().Push(pso);
+            PSNumber psnum = new PSNumber((pso as PSNumber).ValueDouble);
+            psnum.SetInteger(true);
+            pInterpreter.GetOperandStack().Push(psnum);
           }
           else if (pso is PSString)
           {
@@ -1337,8 +1362,9 @@ namespace Mirilix.PostScript.Dictionaries
           PSObject pso = pInterpreter.GetOperandStack().Pop();
           if (pso is PSNumber)
           {
-            (pso as PSNumber).SetInteger(false);
-            pInterpreter.GetOperandStack().Push(pso);
+            PSNumber psnum = new PSNumber((pso as PSNumber).ValueDouble);
+            psnum.SetInteger(false);
+            pInterpreter.GetOperandStack().Push(psnum);
           }
           else if (pso is PSString)
           {
@@ -1472,9 +1498,20 @@ namespace Mirilix.PostScript.Dictionaries
                   case "CIDInit":
                     pInterpreter.GetOperandStack().Push(pInterpreter.GetCIDInitDict());
                     break;
+                  default:
+                    throw new System.InvalidProgramException(
+                      "findresource Command resource not found");
                 }
                 break;
+              default:
+                throw new System.InvalidProgramException(
+                  "findresource Command resource not found");
             }
+          }
+          else
+          {
+            throw new System.InvalidProgramException(
+              "findresource Command Invalid Arguments");
           }
         }
         else if (psname == DefineResourceName || psname == DifineResourceName)//defineresourse or difineresource
@@ -1548,7 +1585,7 @@ namespace Mirilix.PostScript.Dictionaries
             float d = (ctm[3] as PSNumber).ValueFloat;
             float tx = (ctm[4] as PSNumber).ValueFloat;
             float ty = (ctm[5] as PSNumber).ValueFloat;
-            Matrix m = new Matrix(a,b,c,d,tx,ty);//ctm
+            Matrix m = new Matrix(a,b,c,d,0,0);//ctm
             PointF[] pfs = new PointF[] { new PointF(x.ValueFloat,y.ValueFloat) };//dtransform the point
             GraphicUtil.TransformPoints(m, pfs);//dtransform transform the point
             x = new PSNumber(pfs[0].X);

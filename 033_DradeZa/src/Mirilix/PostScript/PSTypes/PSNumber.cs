@@ -82,7 +82,7 @@ namespace Mirilix.PostScript.PSTypes
 
         /// <summary>
         /// Parses sign, digits, '.', an exponent, or base#digits. Example: "-1.5e2" gives -150.
-        /// "16#FF" fails, because only digits are accepted after '#'.
+        /// "16#FF" gives 255.
         /// </summary>
         internal static bool ValidNumber(string pString, out double pNum, out bool pIsInteger)
         {
@@ -105,10 +105,14 @@ namespace Mirilix.PostScript.PSTypes
                     case NumberParseState.Begin:
                         switch (c)
                         {
-                            // A leading '+' is ignored. More than one sign is allowed, and the
-                            // last '-' wins.
-                            case '+': break;
+                            // A leading '+' is ignored. A sign after the first character is refused.
+                            case '+':
+                                if (i != 0)
+                                    return false;
+                                break;
                             case '-':
+                                if (i != 0)
+                                    return false;
                                 bNeg = true;
                                 break;
                             case '.':
@@ -200,7 +204,7 @@ namespace Mirilix.PostScript.PSTypes
                         }
                         break;
                     case NumberParseState.FindingRadix:
-                        if (Char.IsDigit(c))
+                        if (Char.IsDigit(c) || (Uri.IsHexDigit(c) && oFull.ToString() == "16"))
                             oExponentStr.Append(c);
                         else
                             return false;
@@ -213,7 +217,9 @@ namespace Mirilix.PostScript.PSTypes
 
             // Example: "5e2" fails on 'e' before this point, because an exponent is read only
             // after a '.'.
-            int nBase = int.Parse(oFull.ToString());
+            int nBase;
+            if (!int.TryParse(oFull.ToString(), out nBase))
+                return false;
 
             switch (oState)
             {
@@ -226,7 +232,7 @@ namespace Mirilix.PostScript.PSTypes
                 case NumberParseState.FindingReal:
                     double dDecimals = 0.0;
                     if (oFractionalStr.Length > 0)
-                        dDecimals = int.Parse(oFractionalStr.ToString()) * PDFNumber.GetInvPow10f(oFractionalStr.Length);
+                        dDecimals = double.Parse(oFractionalStr.ToString(), PDFUtil.NFI) * PDFNumber.GetInvPow10f(oFractionalStr.Length);
                     double dPower = 1.0;
                     if (oExponentStr.Length > 0)
                         dPower = PDFNumber.GetPow10f(int.Parse(oExponentStr.ToString())); 

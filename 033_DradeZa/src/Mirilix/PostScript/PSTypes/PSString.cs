@@ -353,9 +353,9 @@ namespace Mirilix.PostScript.PSTypes
 
 					case 0x3E: // '>'
 						l3_bDone = true;
-						// Clearing the flag lets the shared code below treat '>' as a first digit,
-						// so an odd trailing digit is dropped, not padded with zero.
-						l3_bLastWhack = false;
+						// '>' goes to the shared code below as a zero digit, so an odd trailing
+						// digit is padded with zero.
+						l3_nByte = ( Byte )0x00;
 						break;
 
 					default:

@@ -42,9 +42,9 @@ namespace Mirilix.PostScript.Streams
 			// An LF right after a CR is skipped, so a CR LF pair reads as one CR.
 			if( l1_nInt == 0x0A && m_bCarriageReturn )
 			{
-				return m_oStream.ReadByte();
+				l1_nInt = m_oStream.ReadByte();
 			}
-			else if( l1_nInt == 0x0D )
+			if( l1_nInt == 0x0D )
 			{
 				m_bCarriageReturn = true;
 			}

@@ -158,13 +158,11 @@ namespace DradeZa.Fonts.Type1.BuildChar
                     
                     // The four bytes form a signed 16.16 fixed-point value: the first two are the
                     // signed integer part, the last two the fraction. Example: bytes 00 01 80 00
-                    // give 1 + 32768/65535, about 1.5.
+                    // give 1 + 32768/65536, 1.5.
                     short lInteger = (short)((a << 8) + c);
                     ushort lFraction = (ushort)((c1 << 8) + c2);
                 
-                    // The fraction is divided by 65535 rather than 65536, so 0x8000 gives about
-                    // 0.500008 instead of exactly 0.5.
-                    double d = lInteger + (lFraction / (double)ushort.MaxValue);
+                    double d = lInteger + (lFraction / 65536.0);
 
                     PushDouble(d);
 #endregion
@@ -954,7 +952,7 @@ namespace DradeZa.Fonts.Type1.BuildChar
                                 float c = 0;
                                 float d = 0;
                                 // flex1's last operand lies along whichever axis has the larger
-                                // total travel; the other axis closes at zero offset. A tie puts
+                                // total travel; the other axis returns to the start. A tie puts
                                 // it on y.
                                 float c9 = a + a2 + a4 + a6 + a8;
                                 float d2 = a1 + a3 + a5 + a7 + a9;
@@ -962,9 +960,11 @@ namespace DradeZa.Fonts.Type1.BuildChar
                                 if(System.Math.Abs(c9) > System.Math.Abs(d2))
                                 {
                                     c = a10;
+                                    d = -d2;
                                 }
                                 else
                                 {
+                                    c = -c9;
                                     d = a10;
                                 }
 

@@ -202,8 +202,11 @@ namespace Mirilix.PostScript.Resources.ProcSet
 				}
 				else if( pKey == m_oKey_EndNotDefRange )
 				{
-					// Each notdef entry uses three operands: low string, high string and CID.
-					m_oNotDefRange = new PSArray( RangeCapacity( pInterpreter, 3 ) );
+					if( m_oNotDefRange == null )
+					{
+						// Each notdef entry uses three operands: low string, high string and CID.
+						m_oNotDefRange = new PSArray( RangeCapacity( pInterpreter, 3 ) );
+					}
 
 					for( Int32 i = 0; i < m_nRangeLength; i++ )
 					{

@@ -215,12 +215,12 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 
 			public uint X
 			{
-				get { return unchecked((uint)(_x & 0x0000FFFF)); }
+				get { return unchecked((uint)_x); }
 			}
 
 			public uint Y
 			{
-				get { return unchecked((uint)(_y & 0x0000FFFF)); }
+				get { return unchecked((uint)_y); }
 			}
 
 			#endregion
@@ -1616,7 +1616,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument2 = PopStack();
 							argument1 = PopStack();
-							PushStack((uint)(argument1 < argument2 ? 1 : 0));
+							PushStack((uint)((int)argument1 < (int)argument2 ? 1 : 0));
 						}
 						break;
 
@@ -1624,7 +1624,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument2 = PopStack();
 							argument1 = PopStack();
-							PushStack((uint)(argument1 <= argument2 ? 1 : 0));
+							PushStack((uint)((int)argument1 <= (int)argument2 ? 1 : 0));
 						}
 						break;
 
@@ -1632,7 +1632,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument2 = PopStack();
 							argument1 = PopStack();
-							PushStack((uint)(argument1 > argument2 ? 1 : 0));
+							PushStack((uint)((int)argument1 > (int)argument2 ? 1 : 0));
 						}
 						break;
 
@@ -1640,7 +1640,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument2 = PopStack();
 							argument1 = PopStack();
-							PushStack((uint)(argument1 >= argument2 ? 1 : 0));
+							PushStack((uint)((int)argument1 >= (int)argument2 ? 1 : 0));
 						}
 						break;
 
@@ -1705,6 +1705,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 							if (argument1 == 0)
 							{
 								bool done = false;
+								int ifDepth = 0;
 
 								while (done == false)
 								{
@@ -1713,11 +1714,20 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 									SkipToNextInstruction(pBuffer, out theItem, out instIndex);
 									switch (theItem.Instruction)
 									{
-										// if we skipped to an else instruction then execute the else statement
+										case InstructionEnu.IF:
+											{
+												ifDepth++;
+											}
+											break;
 										case InstructionEnu.EIF:
+											{
+												done = ifDepth-- == 0;
+											}
+											break;
+										// if we skipped to an else instruction then execute the else statement
 										case InstructionEnu.ELSE:
 											{
-												done = true;
+												done = ifDepth == 0;
 											}
 											break;
 									}
@@ -1731,24 +1741,25 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 							// we hit this statement only if we're in the IF, so skip to the EIF
 							InstructionEnu instruction;
 							int instIndex;
+							int ifDepth = 0;
 
 							do
 							{
 								InstructionItem theItem;
 								SkipToNextInstruction(pBuffer, out theItem, out instIndex);
 								instruction = theItem.Instruction;
-							} while (instruction != InstructionEnu.EIF);
+								if (instruction == InstructionEnu.IF)
+								{
+									ifDepth++;
+								}
+							} while (instruction != InstructionEnu.EIF || ifDepth-- > 0);
 						}
 						break;
 
 					case InstructionEnu.JMPR:
 						{
-							valCVT = PopStack();
 							int val = (int)PopStack();
-							if (valCVT > 0)
-							{
-								pBuffer.Position += (val - 1);
-							}
+							pBuffer.Position += (val - 1);
 						}
 						break;
 
@@ -1810,7 +1821,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument1 = PopStack();
 							argument2 = PopStack();
-							PushStack((argument1 > argument2) ? argument1 : argument2);
+							PushStack(((int)argument1 > (int)argument2) ? argument1 : argument2);
 						}
 						break;
 
@@ -1818,7 +1829,7 @@ namespace DradeZa.Fonts.TrueType.Table.Instructions
 						{
 							argument1 = PopStack();
 							argument2 = PopStack();
-							PushStack((argument1 < argument2) ? argument1 : argument2);
+							PushStack(((int)argument1 < (int)argument2) ? argument1 : argument2);
 						}
 						break;
 
