@@ -115,14 +115,14 @@ namespace Mirilix.IFC
 
             
             // Each slot is handled in turn. A reference slot is looked up by its own number. An
-            // empty slot is looked up by refIndex, which at that point may still be this object's
-            // index or the number left by an earlier slot. A failed cast leaves the slot null.
+            // empty slot is looked up by refIndex, which stays this object's index. A failed cast
+            // leaves the slot null.
             if (m_oIfcRatioMeasure != null && m_oIfcRatioMeasure.IsReference())
             {
-                refIndex = m_oIfcRatioMeasure.ObjectReference.ReferenceIndex;
-                // The indexer throws KeyNotFoundException if the slot's reference number is not in
-                // the map.
-                m_oIfcRatioMeasure = objectDictionary[refIndex] as IfcRatioMeasure;
+                // A reference number that is not in the map leaves the slot as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRatioMeasure = resolved as IfcRatioMeasure;
             }
             else if (m_oIfcRatioMeasure == null)
             {
@@ -131,8 +131,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcMeasureWithUnit != null && m_oIfcMeasureWithUnit.IsReference())
             {
-                refIndex = m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex;
-                m_oIfcMeasureWithUnit = objectDictionary[refIndex] as IfcMeasureWithUnit;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMeasureWithUnit = resolved as IfcMeasureWithUnit;
             }
             else if (m_oIfcMeasureWithUnit == null)
             {
@@ -141,8 +142,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcMonetaryMeasure != null && m_oIfcMonetaryMeasure.IsReference())
             {
-                refIndex = m_oIfcMonetaryMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMonetaryMeasure = objectDictionary[refIndex] as IfcMonetaryMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMonetaryMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMonetaryMeasure = resolved as IfcMonetaryMeasure;
             }
             else if (m_oIfcMonetaryMeasure == null)
             {

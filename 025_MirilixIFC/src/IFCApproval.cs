@@ -72,6 +72,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVAL")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

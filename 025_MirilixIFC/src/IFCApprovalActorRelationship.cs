@@ -61,6 +61,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALACTORRELATIONSHIP")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -85,6 +85,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALPROPERTYRELATIONSHIP")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

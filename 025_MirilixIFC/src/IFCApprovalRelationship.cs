@@ -63,6 +63,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALRELATIONSHIP")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

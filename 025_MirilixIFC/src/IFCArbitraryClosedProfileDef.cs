@@ -55,6 +55,7 @@ namespace Mirilix.IFC
             if (type == "IFCARBITRARYCLOSEDPROFILEDEF")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -54,6 +54,7 @@ namespace Mirilix.IFC
             if (type == "IFCARBITRARYOPENPROFILEDEF")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

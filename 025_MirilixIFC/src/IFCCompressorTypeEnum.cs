@@ -90,6 +90,7 @@ namespace Mirilix.IFC
 					if (type == "IFCCOMPRESSORTYPEENUM")
 					{
 						position++;
+						if (position >= entityTokens.Count) { return null; }
 						IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 						if (iFCEntityTokenList == null)
 						{
@@ -132,7 +133,7 @@ namespace Mirilix.IFC
 			// .rotary. " gives ROTARY; null and empty skip this and fall to the default.
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

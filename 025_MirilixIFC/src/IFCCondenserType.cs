@@ -54,6 +54,7 @@ namespace Mirilix.IFC
 					if (type == "IFCCONDENSERTYPE")
 					{
 						position++;
+						if (position >= entityTokens.Count) { return null; }
 					}
 					else
 					{

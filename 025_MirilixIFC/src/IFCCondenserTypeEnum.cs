@@ -74,6 +74,7 @@ namespace Mirilix.IFC
 					if (type == "IFCCONDENSERTYPEENUM")
 					{
 						position++;
+						if (position >= entityTokens.Count) { return null; }
 						IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 						if (iFCEntityTokenList == null)
 						{
@@ -114,7 +115,7 @@ namespace Mirilix.IFC
 			{
 				// Matching ignores case and surrounding spaces, so ".aircooled." gives AIRCOOLED;
 				// anything else, including null, gives EMPTY_STRING.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

@@ -94,8 +94,9 @@ namespace Mirilix.IFC
 			}
 			if (m_oIfcLabel != null && m_oIfcLabel.IsReference())
 			{
-				referenceIndex = m_oIfcLabel.ObjectReference.ReferenceIndex;
-				m_oIfcLabel = objectDictionary[referenceIndex] as IfcLabel;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcLabel.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcLabel = resolved as IfcLabel;
 			}
 			else if (m_oIfcLabel == null)
 			{
@@ -105,8 +106,9 @@ namespace Mirilix.IFC
 			}
 			if (m_oIfcMeasureWithUnit != null && m_oIfcMeasureWithUnit.IsReference())
 			{
-				referenceIndex = m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex;
-				m_oIfcMeasureWithUnit = objectDictionary[referenceIndex] as IfcMeasureWithUnit;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcMeasureWithUnit = resolved as IfcMeasureWithUnit;
 			}
 			else if (m_oIfcMeasureWithUnit == null)
 			{

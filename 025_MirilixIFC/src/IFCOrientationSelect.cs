@@ -102,16 +102,18 @@ namespace Mirilix.IFC
 
             if (m_oIfcPlaneAngleMeasure != null && m_oIfcPlaneAngleMeasure.IsReference())
             {
-                nIndex = m_oIfcPlaneAngleMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcPlaneAngleMeasure = objectDictionary[nIndex] as IfcPlaneAngleMeasure;
+                Base.IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPlaneAngleMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPlaneAngleMeasure = resolved as IfcPlaneAngleMeasure;
             }
             else if (m_oIfcPlaneAngleMeasure == null)
                 m_oIfcPlaneAngleMeasure = objectDictionary[nIndex] as IfcPlaneAngleMeasure;
 
             if (m_oIfcDirection != null && m_oIfcDirection.IsReference())
             {
-                nIndex = m_oIfcDirection.ObjectReference.ReferenceIndex;
-                m_oIfcDirection = objectDictionary[nIndex] as IfcDirection;
+                Base.IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDirection.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDirection = resolved as IfcDirection;
             }
             else if (m_oIfcDirection == null)
                 m_oIfcDirection = objectDictionary[nIndex] as IfcDirection;

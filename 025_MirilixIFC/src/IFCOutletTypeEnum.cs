@@ -117,7 +117,7 @@ namespace Mirilix.IFC
             // Null or empty input skips trimming and falls to the default case, giving
             // EMPTY_STRING.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

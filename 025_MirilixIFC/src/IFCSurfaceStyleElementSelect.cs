@@ -124,9 +124,8 @@ namespace Mirilix.IFC
             if (objectDictionary == null) { return; }
             base.ResolveReferences(objectDictionary);
 
-            // referencedIndex starts as this object's index and is replaced by each alternative's
-            // reference index as they resolve. Later fallback lookups use whichever index was set
-            // last.
+            // referencedIndex is this object's index and every fallback lookup uses it; each
+            // reference alternative is looked up by its own reference index.
             int referencedIndex = 0;
             referencedIndex = m_iIndex;
             if (!objectDictionary.ContainsKey(referencedIndex)) { return; }
@@ -135,8 +134,9 @@ namespace Mirilix.IFC
             // null when the entry has another type.
             if (m_oIfcSurfaceStyleShading != null && m_oIfcSurfaceStyleShading.IsReference())
             {
-                referencedIndex = m_oIfcSurfaceStyleShading.ObjectReference.ReferenceIndex;
-                m_oIfcSurfaceStyleShading = objectDictionary[referencedIndex] as IfcSurfaceStyleShading;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSurfaceStyleShading.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSurfaceStyleShading = resolved as IfcSurfaceStyleShading;
             }
             else if(m_oIfcSurfaceStyleShading == null)
             {
@@ -145,8 +145,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcSurfaceStyleLighting != null && m_oIfcSurfaceStyleLighting.IsReference())
             {
-                referencedIndex = m_oIfcSurfaceStyleLighting.ObjectReference.ReferenceIndex;
-                m_oIfcSurfaceStyleLighting = objectDictionary[referencedIndex] as IfcSurfaceStyleLighting;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSurfaceStyleLighting.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSurfaceStyleLighting = resolved as IfcSurfaceStyleLighting;
             }
             else if (m_oIfcSurfaceStyleLighting == null)
             {
@@ -155,8 +156,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcSurfaceStyleWithTextures != null && m_oIfcSurfaceStyleWithTextures.IsReference())
             {
-                referencedIndex = m_oIfcSurfaceStyleWithTextures.ObjectReference.ReferenceIndex;
-                m_oIfcSurfaceStyleWithTextures = objectDictionary[referencedIndex] as IfcSurfaceStyleWithTextures;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSurfaceStyleWithTextures.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSurfaceStyleWithTextures = resolved as IfcSurfaceStyleWithTextures;
             }
             else if (m_oIfcSurfaceStyleWithTextures == null)
             {
@@ -165,8 +167,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcExternallyDefinedSurfaceStyle != null && m_oIfcExternallyDefinedSurfaceStyle.IsReference())
             {
-                referencedIndex = m_oIfcExternallyDefinedSurfaceStyle.ObjectReference.ReferenceIndex;
-                m_oIfcExternallyDefinedSurfaceStyle = objectDictionary[referencedIndex] as IfcExternallyDefinedSurfaceStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcExternallyDefinedSurfaceStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcExternallyDefinedSurfaceStyle = resolved as IfcExternallyDefinedSurfaceStyle;
             }
             else if (m_oIfcExternallyDefinedSurfaceStyle == null)
             {
@@ -175,8 +178,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcSurfaceStyleRefraction != null && m_oIfcSurfaceStyleRefraction.IsReference())
             {
-                referencedIndex = m_oIfcSurfaceStyleRefraction.ObjectReference.ReferenceIndex;
-                m_oIfcSurfaceStyleRefraction = objectDictionary[referencedIndex] as IfcSurfaceStyleRefraction;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSurfaceStyleRefraction.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSurfaceStyleRefraction = resolved as IfcSurfaceStyleRefraction;
                 // Returning early is equivalent here, since refraction is the last alternative.
                 return;
             }

@@ -78,10 +78,10 @@ namespace Mirilix.IFC
         
             if (m_oIfcFillAreaStyleTileSymbolWithStyle != null && m_oIfcFillAreaStyleTileSymbolWithStyle.IsReference())
             {
-                iReferenceIndex = m_oIfcFillAreaStyleTileSymbolWithStyle.ObjectReference.ReferenceIndex;
-                // Uses the indexer without a key check, so a reference number missing from the
-                // dictionary throws KeyNotFoundException.
-                m_oIfcFillAreaStyleTileSymbolWithStyle = objectDictionary[iReferenceIndex] as IfcFillAreaStyleTileSymbolWithStyle;
+                // A reference number missing from the dictionary leaves the member as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcFillAreaStyleTileSymbolWithStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcFillAreaStyleTileSymbolWithStyle = resolved as IfcFillAreaStyleTileSymbolWithStyle;
                 return;
             }
 

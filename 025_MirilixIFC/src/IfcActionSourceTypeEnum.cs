@@ -197,7 +197,7 @@ namespace Mirilix.IFC
             // Null or empty text skips normalising and falls to the default case.
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -173,7 +173,7 @@ namespace Mirilix.IFC
             IfcActionTypeEnumEnum enumType = IfcActionTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -64,6 +64,7 @@ namespace Mirilix.IFC
             if (type == "IFCACTUATORTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -84,6 +84,7 @@ namespace Mirilix.IFC
             {
                 // Consume type
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList currentTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (currentTokenList == null)
                 {
@@ -125,7 +126,7 @@ namespace Mirilix.IFC
             IfcActuatorTypeEnumEnum value = IfcActuatorTypeEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -66,6 +66,7 @@ namespace Mirilix.IFC
             if (type == "IFCADDRESS")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

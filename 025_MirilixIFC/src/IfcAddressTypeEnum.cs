@@ -80,6 +80,7 @@ namespace Mirilix.IFC
             {
                 // Consume type
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList currentTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (currentTokenList == null)
                 {
@@ -118,7 +119,7 @@ namespace Mirilix.IFC
             IfcAddressTypeEnumEnum value = IfcAddressTypeEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -78,6 +78,7 @@ namespace Mirilix.IFC
             {
                 // Consume type
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList currentTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (currentTokenList == null)
                 {
@@ -117,7 +118,7 @@ namespace Mirilix.IFC
             IfcAheadOrBehindEnum value = IfcAheadOrBehindEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -86,6 +86,7 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALBOXTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If a child list is missing, null is returned with position left on the offending
                 // token, so the caller sees no value for this field.
@@ -124,7 +125,7 @@ namespace Mirilix.IFC
 
             if(!string.IsNullOrEmpty(enumTypeName))
             {
-                 enumTypeName = enumTypeName.Trim().ToUpper();
+                 enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

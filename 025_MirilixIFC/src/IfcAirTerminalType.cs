@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
 
             else

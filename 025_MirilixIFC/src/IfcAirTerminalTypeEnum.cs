@@ -89,6 +89,7 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If the child list is missing, null is returned and position is left on the token
                 // that was not a list.
@@ -126,7 +127,7 @@ namespace Mirilix.IFC
 
             if(!string.IsNullOrEmpty(enumTypeName))
             {
-                 enumTypeName = enumTypeName.Trim().ToUpper();
+                 enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTOAIRHEATRECOVERYTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
 
             else

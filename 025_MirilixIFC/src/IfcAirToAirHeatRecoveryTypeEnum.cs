@@ -92,6 +92,7 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTOAIRHEATRECOVERYTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If the child list is missing, null is returned with position left on the token
                 // that was not a list.
@@ -131,7 +132,7 @@ namespace Mirilix.IFC
 
             if(!string.IsNullOrEmpty(enumTypeName))
             {
-                 enumTypeName = enumTypeName.Trim().ToUpper();
+                 enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -115,7 +115,7 @@ namespace Mirilix.IFC
 			{
 				// Input is upper-cased and trimmed, so ".loading_3d. " still matches; the
 				// surrounding dots must be present.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

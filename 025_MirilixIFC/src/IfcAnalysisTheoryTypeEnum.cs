@@ -116,7 +116,7 @@ namespace Mirilix.IFC
 			{
 				// Input is upper-cased and trimmed, so lower-case or padded names still match; the
 				// surrounding dots must be present.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

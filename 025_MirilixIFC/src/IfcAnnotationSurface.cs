@@ -96,6 +96,7 @@ namespace Mirilix.IFC
             if (type == "IFCANNOTATIONSURFACE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

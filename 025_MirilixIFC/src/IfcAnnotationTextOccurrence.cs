@@ -74,6 +74,7 @@ namespace Mirilix.IFC
             if (type == "IFCANNOTATIONTEXTOCCURRENCE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

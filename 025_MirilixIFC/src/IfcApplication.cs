@@ -78,6 +78,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLICATION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -118,6 +118,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLIEDVALUE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

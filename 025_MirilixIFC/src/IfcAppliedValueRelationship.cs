@@ -134,6 +134,7 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLIEDVALUERELATIONSHIP")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

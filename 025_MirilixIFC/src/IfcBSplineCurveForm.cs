@@ -115,7 +115,7 @@ namespace Mirilix.IFC
             {
                 // Trim and uppercase make the match tolerant of case and surrounding whitespace; a
                 // null or empty name falls to the default case.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -223,7 +223,7 @@ namespace Mirilix.IFC
         {
             IfcBeamTypeEnumEnum enumType;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             // A null or empty name falls through to the default case.
             switch (enumTypeName)

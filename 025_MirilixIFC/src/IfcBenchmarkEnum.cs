@@ -101,7 +101,7 @@ namespace Mirilix.IFC
         {
             IfcBenchmarkEnumEnum enumType;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -217,7 +217,7 @@ namespace Mirilix.IFC
         {
             IfcBoilerTypeEnumEnum enumType;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -103,10 +103,11 @@ namespace Mirilix.IFC
 
             if ((null != m_oIfcSolidModel) && (m_oIfcSolidModel.IsReference()))
             {
-                // This overwrites the fallback index, so members checked later that are still null
-                // are looked up under the last reference index rather than this object's index.
-                iLinkReferenceIndex = m_oIfcSolidModel.ObjectReference.ReferenceIndex;
-                this.m_oIfcSolidModel = objectDictionary[iLinkReferenceIndex] as IfcSolidModel;
+                // The member's number is looked up directly, so members checked later that are still
+                // null are looked up under this object's index.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSolidModel.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcSolidModel = resolved as IfcSolidModel;
             }
             else if (null == m_oIfcSolidModel)
             {
@@ -117,8 +118,9 @@ namespace Mirilix.IFC
 
             if ((null != m_oIfcHalfSpaceSolid) && (m_oIfcHalfSpaceSolid.IsReference()))
             {
-                iLinkReferenceIndex = m_oIfcHalfSpaceSolid.ObjectReference.ReferenceIndex;
-                this.m_oIfcHalfSpaceSolid = objectDictionary[iLinkReferenceIndex] as IfcHalfSpaceSolid;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcHalfSpaceSolid.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcHalfSpaceSolid = resolved as IfcHalfSpaceSolid;
             }
             else if (null == m_oIfcHalfSpaceSolid)
             {
@@ -127,8 +129,9 @@ namespace Mirilix.IFC
 
             if ((null != m_oIfcBooleanResult) && (m_oIfcBooleanResult.IsReference()))
             {
-                iLinkReferenceIndex = m_oIfcBooleanResult.ObjectReference.ReferenceIndex;
-                this.m_oIfcBooleanResult = objectDictionary[iLinkReferenceIndex] as IfcBooleanResult;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcBooleanResult.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcBooleanResult = resolved as IfcBooleanResult;
             }
             else if (null == m_oIfcBooleanResult)
             {
@@ -137,8 +140,9 @@ namespace Mirilix.IFC
 
             if ((null != m_oIfcCsgPrimitive3D) && (m_oIfcCsgPrimitive3D.IsReference()))
             {
-                iLinkReferenceIndex = m_oIfcCsgPrimitive3D.ObjectReference.ReferenceIndex;
-                this.m_oIfcCsgPrimitive3D = objectDictionary[iLinkReferenceIndex] as IfcCsgPrimitive3D;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCsgPrimitive3D.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcCsgPrimitive3D = resolved as IfcCsgPrimitive3D;
             }
             else if (null == m_oIfcCsgPrimitive3D)
             {

@@ -99,7 +99,7 @@ namespace Mirilix.IFC
 
             // Trimmed and upper-cased so spacing and case do not matter; null or empty goes to the
             // default case.
-            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

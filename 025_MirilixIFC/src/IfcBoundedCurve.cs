@@ -55,6 +55,7 @@ namespace Mirilix.IFC
 			if ( type == "IFCBOUNDEDCURVE" )
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -116,7 +116,7 @@ namespace Mirilix.IFC
             {
                 // Trim and uppercase normalise the text; null or empty input falls to the default
                 // case.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -103,7 +103,7 @@ namespace Mirilix.IFC
 			IfcCableCarrierFittingTypeEnumEnum result = IfcCableCarrierFittingTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			// A null name reaches the switch unchanged and falls to the default case.

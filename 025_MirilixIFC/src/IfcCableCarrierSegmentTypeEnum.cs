@@ -102,7 +102,7 @@ namespace Mirilix.IFC
 			IfcCableCarrierSegmentTypeEnumEnum result = IfcCableCarrierSegmentTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

@@ -100,7 +100,7 @@ namespace Mirilix.IFC
 			IfcCableSegmentTypeEnumEnum result = IfcCableSegmentTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

@@ -44,6 +44,7 @@ namespace Mirilix.IFC
             if (type == "IFCCARTESIANTRANSFORMATIONOPERATOR2DNONUNIFORM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

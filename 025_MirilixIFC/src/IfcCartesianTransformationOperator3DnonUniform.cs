@@ -46,6 +46,7 @@ namespace Mirilix.IFC
             if (type == "IFCCARTESIANTRANSFORMATIONOPERATOR3DNONUNIFORM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

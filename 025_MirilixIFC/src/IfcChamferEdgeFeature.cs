@@ -46,6 +46,7 @@ namespace Mirilix.IFC
             if (type == "IFCCHAMFEREDGEFEATURE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

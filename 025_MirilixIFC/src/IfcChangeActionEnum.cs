@@ -49,6 +49,7 @@ namespace Mirilix.IFC
             if (type == "IFCCHANGEACTIONENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 // With the type name present, the value sits in the following list, which is read
                 // with its own cursor and then skipped.
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
@@ -81,7 +82,7 @@ namespace Mirilix.IFC
         {
             IfcChangeActionEnumEnum enumType = IfcChangeActionEnumEnum.EMPTY_STRING;
             // Null is not trimmed here, so the switch sees null and falls to the default.
-            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".NOCHANGE.": enumType = IfcChangeActionEnumEnum.NOCHANGE; break;

@@ -43,6 +43,7 @@ namespace Mirilix.IFC
             if (type == "IFCCHILLERTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

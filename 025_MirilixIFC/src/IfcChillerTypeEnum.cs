@@ -51,6 +51,7 @@ namespace Mirilix.IFC
                 // With the type name present, the literal is read from the next list, which is
                 // then skipped as one token.
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList is null) return null;
 
@@ -80,7 +81,7 @@ namespace Mirilix.IFC
         public static IfcChillerTypeEnumEnum String2EnumType(string enumTypeName)
         {
             IfcChillerTypeEnumEnum enumType = IfcChillerTypeEnumEnum.EMPTY_STRING;
-            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".AIRCOOLED.": enumType = IfcChillerTypeEnumEnum.AIRCOOLED; break;

@@ -53,6 +53,7 @@ namespace Mirilix.IFC
             if (type == "IFCCIRCLE")
             {
                 position++; // step over the type token
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

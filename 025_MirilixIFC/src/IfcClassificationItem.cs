@@ -59,6 +59,7 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONITEM")
             {
                 position++; // step over the type token
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -71,6 +71,7 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONITEMRELATIONSHIP")
             {
                 position++; // step over the type token
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -63,6 +63,7 @@ namespace Mirilix.IFC
             if (type == "IFCCLOSEDSHELL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -101,6 +101,7 @@ namespace Mirilix.IFC
                 #region * if generate from entity using class data
 
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 // After the type name, the value is inside a token list; a missing list gives
                 // null, with position left on the token after the name.
                 var tokenList = entityTokens[position] as IFCEntityTokenList;
@@ -148,7 +149,7 @@ namespace Mirilix.IFC
 
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

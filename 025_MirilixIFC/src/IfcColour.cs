@@ -116,8 +116,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcColourSpecification != null && m_oIfcColourSpecification.IsReference())
             {
-                index = m_oIfcColourSpecification.ObjectReference.ReferenceIndex;
-                m_oIfcColourSpecification = objectDictionary[index] as IfcColourSpecification;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcColourSpecification.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcColourSpecification = resolved as IfcColourSpecification;
             }
             else if (m_oIfcColourSpecification == null)
             {
@@ -127,8 +128,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcPreDefinedColour != null && m_oIfcPreDefinedColour.IsReference())
             {
-                index = m_oIfcPreDefinedColour.ObjectReference.ReferenceIndex;
-                m_oIfcPreDefinedColour = objectDictionary[index] as IfcPreDefinedColour;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPreDefinedColour.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPreDefinedColour = resolved as IfcPreDefinedColour;
             }
             else if (m_oIfcPreDefinedColour == null)
             {

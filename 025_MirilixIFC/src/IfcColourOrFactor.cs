@@ -113,8 +113,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcColourRgb != null && m_oIfcColourRgb.IsReference())
             {
-                index = m_oIfcColourRgb.ObjectReference.ReferenceIndex;
-                m_oIfcColourRgb = objectDictionary[index] as IfcColourRgb;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcColourRgb.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcColourRgb = resolved as IfcColourRgb;
             }
             else if (m_oIfcColourRgb == null)
             {
@@ -124,8 +125,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcNormalisedRatioMeasure != null && m_oIfcNormalisedRatioMeasure.IsReference())
             {
-                index = m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcNormalisedRatioMeasure = objectDictionary[index] as IfcNormalisedRatioMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcNormalisedRatioMeasure = resolved as IfcNormalisedRatioMeasure;
             }
             else if (m_oIfcNormalisedRatioMeasure == null)
             {

@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if (type == "IFCCOLOURRGB")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -58,6 +58,7 @@ namespace Mirilix.IFC
             if (type == "IFCCOLUMN")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -104,7 +104,7 @@ namespace Mirilix.IFC
 			IfcColumnTypeEnumEnum enumType = IfcColumnTypeEnumEnum.EMPTY_STRING;
 			
 			if (!String.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			
 			switch (enumTypeName)
 			{

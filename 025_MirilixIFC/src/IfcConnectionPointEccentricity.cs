@@ -70,6 +70,7 @@ namespace Mirilix.IFC
 			if (type == "IFCCONNECTIONPOINTECCENTRICITY")
 			{
 				++position;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

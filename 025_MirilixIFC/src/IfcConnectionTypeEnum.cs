@@ -76,6 +76,7 @@ namespace Mirilix.IFC
 			if (type == "IFCCONNECTIONTYPEENUM")
 			{
 				++position;
+				if (position >= entityTokens.Count) { return null; }
 				// The wrapped form has the keyword inside a list; after reading it, position moves
 				// past that list too.
 				IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
@@ -108,7 +109,7 @@ namespace Mirilix.IFC
 		{
             IfcConnectionTypeEnumEnum type = IfcConnectionTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				case ".ATPATH.": 

@@ -81,6 +81,7 @@ namespace Mirilix.IFC
             if (type == "IFCCONSTRAINTAGGREGATIONRELATIONSHIP")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -108,7 +108,7 @@ namespace Mirilix.IFC
         {
             IfcConstraintEnumEnum tempEnumType = IfcConstraintEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

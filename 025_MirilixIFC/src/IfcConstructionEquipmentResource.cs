@@ -48,6 +48,7 @@ namespace Mirilix.IFC
             if (type == "IFCCONSTRUCTIONEQUIPMENTRESOURCE")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -118,7 +118,7 @@ namespace Mirilix.IFC
         {
             IfcControllerTypeEnumEnum result = IfcControllerTypeEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".FLOATING.":

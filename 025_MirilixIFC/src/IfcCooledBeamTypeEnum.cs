@@ -95,7 +95,7 @@ namespace Mirilix.IFC
 			// Matching ignores case and surrounding spaces, so " .active. " gives ACTIVE; null or
 			// empty gives EMPTY_STRING.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				case ".ACTIVE.":

@@ -96,7 +96,7 @@ namespace Mirilix.IFC
 			// Case and surrounding spaces are ignored; null or empty input falls to the default
 			// case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				case ".NATURALDRAFT.":

@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if( type == "IFCCOSTSCHEDULETYPEENUM" )
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // In the typed form the code sits inside the next token's child list, parsed with
                 // its own position starting at zero.
@@ -139,7 +140,7 @@ namespace Mirilix.IFC
 
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             else {
                 enumTypeConstant = IfcCostScheduleTypeEnumEnum.EMPTY_STRING;

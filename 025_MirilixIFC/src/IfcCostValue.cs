@@ -57,6 +57,7 @@ namespace Mirilix.IFC
             if (type == "IFCCOSTVALUE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(firstToken);

@@ -55,6 +55,7 @@ namespace Mirilix.IFC
             if (type == "IFCCOVERING")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(firstToken);

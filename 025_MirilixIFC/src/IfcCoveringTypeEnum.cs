@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if( type == "IFCCOVERINGTYPEENUM" )
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // In the typed form the code sits in the next token's child list, read with its
                 // own position starting at zero.
@@ -138,7 +139,7 @@ namespace Mirilix.IFC
 
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             else {
                 enumTypeConstant = IfcCoveringTypeEnumEnum.EMPTY_STRING;

@@ -162,6 +162,7 @@ namespace Mirilix.IFC
 			if (type == "IFCCURRENCYENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 				// A missing argument list returns null, and the position has already moved past
 				// the type name.
 				IFCEntityTokenList etl = entityTokens[position] as IFCEntityTokenList;
@@ -199,7 +200,7 @@ namespace Mirilix.IFC
 			// apart from an absent one.
 			IfcCurrencyEnum.IfcCurrencyEnumEnum returnEnumTypeConstant = IfcCurrencyEnum.IfcCurrencyEnumEnum.EMPTY_STRING;
 			// The match ignores case and outer spaces: " .usd. " becomes ".USD." and maps to USD.
-			if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+			if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			// Each case includes the dots around the code, so a bare "USD" does not match and
 			// gives EMPTY_STRING.
 			switch (enumTypeName)

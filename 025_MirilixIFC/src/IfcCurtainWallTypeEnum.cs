@@ -118,7 +118,7 @@ namespace Mirilix.IFC
             IfcCurtainWallTypeEnumEnum eConstant = IfcCurtainWallTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

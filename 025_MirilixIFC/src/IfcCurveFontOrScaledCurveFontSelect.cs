@@ -109,9 +109,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcCurveStyleFontSelect != null && m_oIfcCurveStyleFontSelect.IsReference())
             {
-                referenceIndex = m_oIfcCurveStyleFontSelect.ObjectReference.ReferenceIndex;
-
-                m_oIfcCurveStyleFontSelect = objectDictionary[referenceIndex] as IfcCurveStyleFontSelect;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCurveStyleFontSelect.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCurveStyleFontSelect = resolved as IfcCurveStyleFontSelect;
 
             }
             else if (m_oIfcCurveStyleFontSelect == null)
@@ -125,17 +125,16 @@ namespace Mirilix.IFC
 
             if (m_oIfcCurveStyleFontAndScaling != null && m_oIfcCurveStyleFontAndScaling.IsReference())
             {
-                referenceIndex = m_oIfcCurveStyleFontAndScaling.ObjectReference.ReferenceIndex;
-
-                m_oIfcCurveStyleFontAndScaling = objectDictionary[referenceIndex] as IfcCurveStyleFontAndScaling;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCurveStyleFontAndScaling.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCurveStyleFontAndScaling = resolved as IfcCurveStyleFontAndScaling;
                 // Returns early once the scaling reference is resolved, after the font select has
                 // already been handled.
                 return;
             }
             else if (m_oIfcCurveStyleFontAndScaling == null)
             {
-                // referenceIndex may still hold the font select's target here, not the select's
-                // own index.
+                // referenceIndex is still the select's own index here.
                 m_oIfcCurveStyleFontAndScaling = objectDictionary[referenceIndex] as IfcCurveStyleFontAndScaling;
             }
         }

@@ -104,11 +104,10 @@ namespace Mirilix.IFC
 
             if (m_oIfcBoundedCurve != null && m_oIfcBoundedCurve.IsReference())
             {
-                referenceIndex = m_oIfcBoundedCurve.ObjectReference.ReferenceIndex;
-
-                // Uses the indexer directly. The reference index is not checked against the
-                // dictionary first.
-                m_oIfcBoundedCurve = objectDictionary[referenceIndex] as IfcBoundedCurve;
+                // A reference index missing from the dictionary leaves the member as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcBoundedCurve.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcBoundedCurve = resolved as IfcBoundedCurve;
 
             }
             else if (m_oIfcBoundedCurve == null)
@@ -122,15 +121,14 @@ namespace Mirilix.IFC
 
             if (m_oIfcEdgeCurve != null && m_oIfcEdgeCurve.IsReference())
             {
-                referenceIndex = m_oIfcEdgeCurve.ObjectReference.ReferenceIndex;
-
-                m_oIfcEdgeCurve = objectDictionary[referenceIndex] as IfcEdgeCurve;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcEdgeCurve.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcEdgeCurve = resolved as IfcEdgeCurve;
                 return;
             }
             else if (m_oIfcEdgeCurve == null)
             {
-                // referenceIndex may still hold the bounded curve's target here rather than the
-                // select's own index.
+                // referenceIndex is still the select's own index here.
                 m_oIfcEdgeCurve = objectDictionary[referenceIndex] as IfcEdgeCurve;
             }
         }

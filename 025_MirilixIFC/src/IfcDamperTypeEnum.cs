@@ -119,7 +119,7 @@ namespace Mirilix.IFC
 			{
 				// Trim and upper-case mean " .firedamper. " maps to FIREDAMPER; null or empty fall
 				// through to EMPTY_STRING.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

@@ -107,7 +107,7 @@ namespace Mirilix.IFC
 			if (String.IsNullOrEmpty(enumTypeName) == false)
 			{
 				// Case and surrounding spaces are normalised, so ".simulated." maps to SIMULATED.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

@@ -104,24 +104,27 @@ namespace Mirilix.IFC
 
             if (m_oIfcCalendarDate != null && m_oIfcCalendarDate.IsReference())
             {
-                ii = m_oIfcCalendarDate.ObjectReference.ReferenceIndex;
-                m_oIfcCalendarDate = objectDictionary[ii] as IfcCalendarDate;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCalendarDate.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCalendarDate = resolved as IfcCalendarDate;
             }
             else if(m_oIfcCalendarDate == null)
                 m_oIfcCalendarDate = objectDictionary[ii] as IfcCalendarDate;
 
             if (m_oIfcLocalTime != null && m_oIfcLocalTime.IsReference())
             {
-                ii = m_oIfcLocalTime.ObjectReference.ReferenceIndex;
-                m_oIfcLocalTime = objectDictionary[ii] as IfcLocalTime;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLocalTime.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLocalTime = resolved as IfcLocalTime;
             }
             else if(m_oIfcLocalTime == null)
                 m_oIfcLocalTime = objectDictionary[ii] as IfcLocalTime;
 
             if (m_oIfcDateAndTime != null && m_oIfcDateAndTime.IsReference())
             {
-                ii = m_oIfcDateAndTime.ObjectReference.ReferenceIndex;
-                m_oIfcDateAndTime = objectDictionary[ii] as IfcDateAndTime;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDateAndTime.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDateAndTime = resolved as IfcDateAndTime;
             }
             else if(m_oIfcDateAndTime == null)
                 m_oIfcDateAndTime = objectDictionary[ii] as IfcDateAndTime;

@@ -93,16 +93,18 @@ namespace Mirilix.IFC
 
             if (m_oIfcPreDefinedSymbol != null && m_oIfcPreDefinedSymbol.IsReference())
             {
-                ii = m_oIfcPreDefinedSymbol.ObjectReference.ReferenceIndex;
-                m_oIfcPreDefinedSymbol = objectDictionary[ii] as IfcPreDefinedSymbol;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPreDefinedSymbol.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPreDefinedSymbol = resolved as IfcPreDefinedSymbol;
             }
             else if(m_oIfcPreDefinedSymbol == null)
                 m_oIfcPreDefinedSymbol = objectDictionary[ii] as IfcPreDefinedSymbol;
 
             if (m_oIfcExternallyDefinedSymbol != null && m_oIfcExternallyDefinedSymbol.IsReference())
             {
-                ii = m_oIfcExternallyDefinedSymbol.ObjectReference.ReferenceIndex;
-                m_oIfcExternallyDefinedSymbol = objectDictionary[ii] as IfcExternallyDefinedSymbol;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcExternallyDefinedSymbol.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcExternallyDefinedSymbol = resolved as IfcExternallyDefinedSymbol;
             }
             else if(m_oIfcExternallyDefinedSymbol == null)
                 m_oIfcExternallyDefinedSymbol = objectDictionary[ii] as IfcExternallyDefinedSymbol;

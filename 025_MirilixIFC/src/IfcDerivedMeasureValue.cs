@@ -602,11 +602,11 @@ namespace Mirilix.IFC
             if (m_oIfcVolumetricFlowRateMeasure != null && m_oIfcVolumetricFlowRateMeasure.IsReference())
             {
                 // A field that still holds a reference is replaced with the dictionary entry at
-                // the referenced index. The dictionary indexer throws KeyNotFoundException if that
-                // index is missing. The "as" cast sets the field to null if the entry has a
-                // different type.
-                iIndex = m_oIfcVolumetricFlowRateMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcVolumetricFlowRateMeasure = objectDictionary[iIndex] as IfcVolumetricFlowRateMeasure;
+                // the referenced index, and keeps the reference if that index is missing. The
+                // "as" cast sets the field to null if the entry has a different type.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcVolumetricFlowRateMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcVolumetricFlowRateMeasure = resolved as IfcVolumetricFlowRateMeasure;
             }
             else if (m_oIfcVolumetricFlowRateMeasure == null)
             {
@@ -619,8 +619,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcTimeStamp != null && m_oIfcTimeStamp.IsReference())
             {
-                iIndex = m_oIfcTimeStamp.ObjectReference.ReferenceIndex;
-                m_oIfcTimeStamp = objectDictionary[iIndex] as IfcTimeStamp;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTimeStamp.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTimeStamp = resolved as IfcTimeStamp;
             }
             else if (m_oIfcTimeStamp == null)
             {
@@ -630,8 +631,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcThermalTransmittanceMeasure != null && m_oIfcThermalTransmittanceMeasure.IsReference())
             {
-                iIndex = m_oIfcThermalTransmittanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcThermalTransmittanceMeasure = objectDictionary[iIndex] as IfcThermalTransmittanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcThermalTransmittanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcThermalTransmittanceMeasure = resolved as IfcThermalTransmittanceMeasure;
             }
             else if (m_oIfcThermalTransmittanceMeasure == null)
             {
@@ -641,8 +643,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcThermalResistanceMeasure != null && m_oIfcThermalResistanceMeasure.IsReference())
             {
-                iIndex = m_oIfcThermalResistanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcThermalResistanceMeasure = objectDictionary[iIndex] as IfcThermalResistanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcThermalResistanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcThermalResistanceMeasure = resolved as IfcThermalResistanceMeasure;
             }
             else if (m_oIfcThermalResistanceMeasure == null)
             {
@@ -652,8 +655,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcThermalAdmittanceMeasure != null && m_oIfcThermalAdmittanceMeasure.IsReference())
             {
-                iIndex = m_oIfcThermalAdmittanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcThermalAdmittanceMeasure = objectDictionary[iIndex] as IfcThermalAdmittanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcThermalAdmittanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcThermalAdmittanceMeasure = resolved as IfcThermalAdmittanceMeasure;
             }
             else if (m_oIfcThermalAdmittanceMeasure == null)
             {
@@ -663,8 +667,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcPressureMeasure != null && m_oIfcPressureMeasure.IsReference())
             {
-                iIndex = m_oIfcPressureMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcPressureMeasure = objectDictionary[iIndex] as IfcPressureMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPressureMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPressureMeasure = resolved as IfcPressureMeasure;
             }
             else if (m_oIfcPressureMeasure == null)
             {
@@ -674,8 +679,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcPowerMeasure != null && m_oIfcPowerMeasure.IsReference())
             {
-                iIndex = m_oIfcPowerMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcPowerMeasure = objectDictionary[iIndex] as IfcPowerMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPowerMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPowerMeasure = resolved as IfcPowerMeasure;
             }
             else if (m_oIfcPowerMeasure == null)
             {
@@ -685,8 +691,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMassFlowRateMeasure != null && m_oIfcMassFlowRateMeasure.IsReference())
             {
-                iIndex = m_oIfcMassFlowRateMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMassFlowRateMeasure = objectDictionary[iIndex] as IfcMassFlowRateMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMassFlowRateMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMassFlowRateMeasure = resolved as IfcMassFlowRateMeasure;
             }
             else if (m_oIfcMassFlowRateMeasure == null)
             {
@@ -696,8 +703,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMassDensityMeasure != null && m_oIfcMassDensityMeasure.IsReference())
             {
-                iIndex = m_oIfcMassDensityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMassDensityMeasure = objectDictionary[iIndex] as IfcMassDensityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMassDensityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMassDensityMeasure = resolved as IfcMassDensityMeasure;
             }
             else if (m_oIfcMassDensityMeasure == null)
             {
@@ -707,8 +715,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLinearVelocityMeasure != null && m_oIfcLinearVelocityMeasure.IsReference())
             {
-                iIndex = m_oIfcLinearVelocityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLinearVelocityMeasure = objectDictionary[iIndex] as IfcLinearVelocityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLinearVelocityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLinearVelocityMeasure = resolved as IfcLinearVelocityMeasure;
             }
             else if (m_oIfcLinearVelocityMeasure == null)
             {
@@ -718,8 +727,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcKinematicViscosityMeasure != null && m_oIfcKinematicViscosityMeasure.IsReference())
             {
-                iIndex = m_oIfcKinematicViscosityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcKinematicViscosityMeasure = objectDictionary[iIndex] as IfcKinematicViscosityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcKinematicViscosityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcKinematicViscosityMeasure = resolved as IfcKinematicViscosityMeasure;
             }
             else if (m_oIfcKinematicViscosityMeasure == null)
             {
@@ -729,8 +739,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcIntegerCountRateMeasure != null && m_oIfcIntegerCountRateMeasure.IsReference())
             {
-                iIndex = m_oIfcIntegerCountRateMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcIntegerCountRateMeasure = objectDictionary[iIndex] as IfcIntegerCountRateMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcIntegerCountRateMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcIntegerCountRateMeasure = resolved as IfcIntegerCountRateMeasure;
             }
             else if (m_oIfcIntegerCountRateMeasure == null)
             {
@@ -740,8 +751,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcHeatFluxDensityMeasure != null && m_oIfcHeatFluxDensityMeasure.IsReference())
             {
-                iIndex = m_oIfcHeatFluxDensityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcHeatFluxDensityMeasure = objectDictionary[iIndex] as IfcHeatFluxDensityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcHeatFluxDensityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcHeatFluxDensityMeasure = resolved as IfcHeatFluxDensityMeasure;
             }
             else if (m_oIfcHeatFluxDensityMeasure == null)
             {
@@ -751,8 +763,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcFrequencyMeasure != null && m_oIfcFrequencyMeasure.IsReference())
             {
-                iIndex = m_oIfcFrequencyMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcFrequencyMeasure = objectDictionary[iIndex] as IfcFrequencyMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcFrequencyMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcFrequencyMeasure = resolved as IfcFrequencyMeasure;
             }
             else if (m_oIfcFrequencyMeasure == null)
             {
@@ -762,8 +775,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcEnergyMeasure != null && m_oIfcEnergyMeasure.IsReference())
             {
-                iIndex = m_oIfcEnergyMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcEnergyMeasure = objectDictionary[iIndex] as IfcEnergyMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcEnergyMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcEnergyMeasure = resolved as IfcEnergyMeasure;
             }
             else if (m_oIfcEnergyMeasure == null)
             {
@@ -773,8 +787,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcElectricVoltageMeasure != null && m_oIfcElectricVoltageMeasure.IsReference())
             {
-                iIndex = m_oIfcElectricVoltageMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcElectricVoltageMeasure = objectDictionary[iIndex] as IfcElectricVoltageMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcElectricVoltageMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcElectricVoltageMeasure = resolved as IfcElectricVoltageMeasure;
             }
             else if (m_oIfcElectricVoltageMeasure == null)
             {
@@ -784,8 +799,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcDynamicViscosityMeasure != null && m_oIfcDynamicViscosityMeasure.IsReference())
             {
-                iIndex = m_oIfcDynamicViscosityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcDynamicViscosityMeasure = objectDictionary[iIndex] as IfcDynamicViscosityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDynamicViscosityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDynamicViscosityMeasure = resolved as IfcDynamicViscosityMeasure;
             }
             else if (m_oIfcDynamicViscosityMeasure == null)
             {
@@ -795,8 +811,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcCompoundPlaneAngleMeasure != null && m_oIfcCompoundPlaneAngleMeasure.IsReference())
             {
-                iIndex = m_oIfcCompoundPlaneAngleMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcCompoundPlaneAngleMeasure = objectDictionary[iIndex] as IfcCompoundPlaneAngleMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCompoundPlaneAngleMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCompoundPlaneAngleMeasure = resolved as IfcCompoundPlaneAngleMeasure;
             }
             else if (m_oIfcCompoundPlaneAngleMeasure == null)
             {
@@ -806,8 +823,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcAngularVelocityMeasure != null && m_oIfcAngularVelocityMeasure.IsReference())
             {
-                iIndex = m_oIfcAngularVelocityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcAngularVelocityMeasure = objectDictionary[iIndex] as IfcAngularVelocityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAngularVelocityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAngularVelocityMeasure = resolved as IfcAngularVelocityMeasure;
             }
             else if (m_oIfcAngularVelocityMeasure == null)
             {
@@ -817,8 +835,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcThermalConductivityMeasure != null && m_oIfcThermalConductivityMeasure.IsReference())
             {
-                iIndex = m_oIfcThermalConductivityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcThermalConductivityMeasure = objectDictionary[iIndex] as IfcThermalConductivityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcThermalConductivityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcThermalConductivityMeasure = resolved as IfcThermalConductivityMeasure;
             }
             else if (m_oIfcThermalConductivityMeasure == null)
             {
@@ -828,8 +847,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMolecularWeightMeasure != null && m_oIfcMolecularWeightMeasure.IsReference())
             {
-                iIndex = m_oIfcMolecularWeightMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMolecularWeightMeasure = objectDictionary[iIndex] as IfcMolecularWeightMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMolecularWeightMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMolecularWeightMeasure = resolved as IfcMolecularWeightMeasure;
             }
             else if (m_oIfcMolecularWeightMeasure == null)
             {
@@ -839,8 +859,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcVaporPermeabilityMeasure != null && m_oIfcVaporPermeabilityMeasure.IsReference())
             {
-                iIndex = m_oIfcVaporPermeabilityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcVaporPermeabilityMeasure = objectDictionary[iIndex] as IfcVaporPermeabilityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcVaporPermeabilityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcVaporPermeabilityMeasure = resolved as IfcVaporPermeabilityMeasure;
             }
             else if (m_oIfcVaporPermeabilityMeasure == null)
             {
@@ -850,8 +871,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMoistureDiffusivityMeasure != null && m_oIfcMoistureDiffusivityMeasure.IsReference())
             {
-                iIndex = m_oIfcMoistureDiffusivityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMoistureDiffusivityMeasure = objectDictionary[iIndex] as IfcMoistureDiffusivityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMoistureDiffusivityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMoistureDiffusivityMeasure = resolved as IfcMoistureDiffusivityMeasure;
             }
             else if (m_oIfcMoistureDiffusivityMeasure == null)
             {
@@ -861,8 +883,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcIsothermalMoistureCapacityMeasure != null && m_oIfcIsothermalMoistureCapacityMeasure.IsReference())
             {
-                iIndex = m_oIfcIsothermalMoistureCapacityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcIsothermalMoistureCapacityMeasure = objectDictionary[iIndex] as IfcIsothermalMoistureCapacityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcIsothermalMoistureCapacityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcIsothermalMoistureCapacityMeasure = resolved as IfcIsothermalMoistureCapacityMeasure;
             }
             else if (m_oIfcIsothermalMoistureCapacityMeasure == null)
             {
@@ -872,8 +895,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcSpecificHeatCapacityMeasure != null && m_oIfcSpecificHeatCapacityMeasure.IsReference())
             {
-                iIndex = m_oIfcSpecificHeatCapacityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcSpecificHeatCapacityMeasure = objectDictionary[iIndex] as IfcSpecificHeatCapacityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSpecificHeatCapacityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSpecificHeatCapacityMeasure = resolved as IfcSpecificHeatCapacityMeasure;
             }
             else if (m_oIfcSpecificHeatCapacityMeasure == null)
             {
@@ -883,8 +907,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMonetaryMeasure != null && m_oIfcMonetaryMeasure.IsReference())
             {
-                iIndex = m_oIfcMonetaryMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMonetaryMeasure = objectDictionary[iIndex] as IfcMonetaryMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMonetaryMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMonetaryMeasure = resolved as IfcMonetaryMeasure;
             }
             else if (m_oIfcMonetaryMeasure == null)
             {
@@ -894,8 +919,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMagneticFluxDensityMeasure != null && m_oIfcMagneticFluxDensityMeasure.IsReference())
             {
-                iIndex = m_oIfcMagneticFluxDensityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMagneticFluxDensityMeasure = objectDictionary[iIndex] as IfcMagneticFluxDensityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMagneticFluxDensityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMagneticFluxDensityMeasure = resolved as IfcMagneticFluxDensityMeasure;
             }
             else if (m_oIfcMagneticFluxDensityMeasure == null)
             {
@@ -905,8 +931,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMagneticFluxMeasure != null && m_oIfcMagneticFluxMeasure.IsReference())
             {
-                iIndex = m_oIfcMagneticFluxMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMagneticFluxMeasure = objectDictionary[iIndex] as IfcMagneticFluxMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMagneticFluxMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMagneticFluxMeasure = resolved as IfcMagneticFluxMeasure;
             }
             else if (m_oIfcMagneticFluxMeasure == null)
             {
@@ -916,8 +943,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLuminousFluxMeasure != null && m_oIfcLuminousFluxMeasure.IsReference())
             {
-                iIndex = m_oIfcLuminousFluxMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLuminousFluxMeasure = objectDictionary[iIndex] as IfcLuminousFluxMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLuminousFluxMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLuminousFluxMeasure = resolved as IfcLuminousFluxMeasure;
             }
             else if (m_oIfcLuminousFluxMeasure == null)
             {
@@ -927,8 +955,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcForceMeasure != null && m_oIfcForceMeasure.IsReference())
             {
-                iIndex = m_oIfcForceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcForceMeasure = objectDictionary[iIndex] as IfcForceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcForceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcForceMeasure = resolved as IfcForceMeasure;
             }
             else if (m_oIfcForceMeasure == null)
             {
@@ -938,8 +967,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcInductanceMeasure != null && m_oIfcInductanceMeasure.IsReference())
             {
-                iIndex = m_oIfcInductanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcInductanceMeasure = objectDictionary[iIndex] as IfcInductanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcInductanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcInductanceMeasure = resolved as IfcInductanceMeasure;
             }
             else if (m_oIfcInductanceMeasure == null)
             {
@@ -949,8 +979,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcIlluminanceMeasure != null && m_oIfcIlluminanceMeasure.IsReference())
             {
-                iIndex = m_oIfcIlluminanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcIlluminanceMeasure = objectDictionary[iIndex] as IfcIlluminanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcIlluminanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcIlluminanceMeasure = resolved as IfcIlluminanceMeasure;
             }
             else if (m_oIfcIlluminanceMeasure == null)
             {
@@ -960,8 +991,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcElectricResistanceMeasure != null && m_oIfcElectricResistanceMeasure.IsReference())
             {
-                iIndex = m_oIfcElectricResistanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcElectricResistanceMeasure = objectDictionary[iIndex] as IfcElectricResistanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcElectricResistanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcElectricResistanceMeasure = resolved as IfcElectricResistanceMeasure;
             }
             else if (m_oIfcElectricResistanceMeasure == null)
             {
@@ -971,8 +1003,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcElectricConductanceMeasure != null && m_oIfcElectricConductanceMeasure.IsReference())
             {
-                iIndex = m_oIfcElectricConductanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcElectricConductanceMeasure = objectDictionary[iIndex] as IfcElectricConductanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcElectricConductanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcElectricConductanceMeasure = resolved as IfcElectricConductanceMeasure;
             }
             else if (m_oIfcElectricConductanceMeasure == null)
             {
@@ -982,8 +1015,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcElectricChargeMeasure != null && m_oIfcElectricChargeMeasure.IsReference())
             {
-                iIndex = m_oIfcElectricChargeMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcElectricChargeMeasure = objectDictionary[iIndex] as IfcElectricChargeMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcElectricChargeMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcElectricChargeMeasure = resolved as IfcElectricChargeMeasure;
             }
             else if (m_oIfcElectricChargeMeasure == null)
             {
@@ -993,8 +1027,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcDoseEquivalentMeasure != null && m_oIfcDoseEquivalentMeasure.IsReference())
             {
-                iIndex = m_oIfcDoseEquivalentMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcDoseEquivalentMeasure = objectDictionary[iIndex] as IfcDoseEquivalentMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDoseEquivalentMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDoseEquivalentMeasure = resolved as IfcDoseEquivalentMeasure;
             }
             else if (m_oIfcDoseEquivalentMeasure == null)
             {
@@ -1004,8 +1039,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcElectricCapacitanceMeasure != null && m_oIfcElectricCapacitanceMeasure.IsReference())
             {
-                iIndex = m_oIfcElectricCapacitanceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcElectricCapacitanceMeasure = objectDictionary[iIndex] as IfcElectricCapacitanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcElectricCapacitanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcElectricCapacitanceMeasure = resolved as IfcElectricCapacitanceMeasure;
             }
             else if (m_oIfcElectricCapacitanceMeasure == null)
             {
@@ -1015,8 +1051,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcAbsorbedDoseMeasure != null && m_oIfcAbsorbedDoseMeasure.IsReference())
             {
-                iIndex = m_oIfcAbsorbedDoseMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcAbsorbedDoseMeasure = objectDictionary[iIndex] as IfcAbsorbedDoseMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAbsorbedDoseMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAbsorbedDoseMeasure = resolved as IfcAbsorbedDoseMeasure;
             }
             else if (m_oIfcAbsorbedDoseMeasure == null)
             {
@@ -1026,8 +1063,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcRadioActivityMeasure != null && m_oIfcRadioActivityMeasure.IsReference())
             {
-                iIndex = m_oIfcRadioActivityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcRadioActivityMeasure = objectDictionary[iIndex] as IfcRadioActivityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRadioActivityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRadioActivityMeasure = resolved as IfcRadioActivityMeasure;
             }
             else if (m_oIfcRadioActivityMeasure == null)
             {
@@ -1037,8 +1075,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcRotationalFrequencyMeasure != null && m_oIfcRotationalFrequencyMeasure.IsReference())
             {
-                iIndex = m_oIfcRotationalFrequencyMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcRotationalFrequencyMeasure = objectDictionary[iIndex] as IfcRotationalFrequencyMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRotationalFrequencyMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRotationalFrequencyMeasure = resolved as IfcRotationalFrequencyMeasure;
             }
             else if (m_oIfcRotationalFrequencyMeasure == null)
             {
@@ -1048,8 +1087,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcTorqueMeasure != null && m_oIfcTorqueMeasure.IsReference())
             {
-                iIndex = m_oIfcTorqueMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcTorqueMeasure = objectDictionary[iIndex] as IfcTorqueMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTorqueMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTorqueMeasure = resolved as IfcTorqueMeasure;
             }
             else if (m_oIfcTorqueMeasure == null)
             {
@@ -1059,8 +1099,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcAccelerationMeasure != null && m_oIfcAccelerationMeasure.IsReference())
             {
-                iIndex = m_oIfcAccelerationMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcAccelerationMeasure = objectDictionary[iIndex] as IfcAccelerationMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAccelerationMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAccelerationMeasure = resolved as IfcAccelerationMeasure;
             }
             else if (m_oIfcAccelerationMeasure == null)
             {
@@ -1070,8 +1111,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLinearForceMeasure != null && m_oIfcLinearForceMeasure.IsReference())
             {
-                iIndex = m_oIfcLinearForceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLinearForceMeasure = objectDictionary[iIndex] as IfcLinearForceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLinearForceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLinearForceMeasure = resolved as IfcLinearForceMeasure;
             }
             else if (m_oIfcLinearForceMeasure == null)
             {
@@ -1081,8 +1123,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLinearStiffnessMeasure != null && m_oIfcLinearStiffnessMeasure.IsReference())
             {
-                iIndex = m_oIfcLinearStiffnessMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLinearStiffnessMeasure = objectDictionary[iIndex] as IfcLinearStiffnessMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLinearStiffnessMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLinearStiffnessMeasure = resolved as IfcLinearStiffnessMeasure;
             }
             else if (m_oIfcLinearStiffnessMeasure == null)
             {
@@ -1092,8 +1135,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcModulusOfSubgradeReactionMeasure != null && m_oIfcModulusOfSubgradeReactionMeasure.IsReference())
             {
-                iIndex = m_oIfcModulusOfSubgradeReactionMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcModulusOfSubgradeReactionMeasure = objectDictionary[iIndex] as IfcModulusOfSubgradeReactionMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcModulusOfSubgradeReactionMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcModulusOfSubgradeReactionMeasure = resolved as IfcModulusOfSubgradeReactionMeasure;
             }
             else if (m_oIfcModulusOfSubgradeReactionMeasure == null)
             {
@@ -1103,8 +1147,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcModulusOfElasticityMeasure != null && m_oIfcModulusOfElasticityMeasure.IsReference())
             {
-                iIndex = m_oIfcModulusOfElasticityMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcModulusOfElasticityMeasure = objectDictionary[iIndex] as IfcModulusOfElasticityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcModulusOfElasticityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcModulusOfElasticityMeasure = resolved as IfcModulusOfElasticityMeasure;
             }
             else if (m_oIfcModulusOfElasticityMeasure == null)
             {
@@ -1114,8 +1159,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMomentOfInertiaMeasure != null && m_oIfcMomentOfInertiaMeasure.IsReference())
             {
-                iIndex = m_oIfcMomentOfInertiaMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMomentOfInertiaMeasure = objectDictionary[iIndex] as IfcMomentOfInertiaMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMomentOfInertiaMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMomentOfInertiaMeasure = resolved as IfcMomentOfInertiaMeasure;
             }
             else if (m_oIfcMomentOfInertiaMeasure == null)
             {
@@ -1125,8 +1171,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcPlanarForceMeasure != null && m_oIfcPlanarForceMeasure.IsReference())
             {
-                iIndex = m_oIfcPlanarForceMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcPlanarForceMeasure = objectDictionary[iIndex] as IfcPlanarForceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPlanarForceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPlanarForceMeasure = resolved as IfcPlanarForceMeasure;
             }
             else if (m_oIfcPlanarForceMeasure == null)
             {
@@ -1136,8 +1183,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcRotationalStiffnessMeasure != null && m_oIfcRotationalStiffnessMeasure.IsReference())
             {
-                iIndex = m_oIfcRotationalStiffnessMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcRotationalStiffnessMeasure = objectDictionary[iIndex] as IfcRotationalStiffnessMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRotationalStiffnessMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRotationalStiffnessMeasure = resolved as IfcRotationalStiffnessMeasure;
             }
             else if (m_oIfcRotationalStiffnessMeasure == null)
             {
@@ -1147,8 +1195,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcShearModulusMeasure != null && m_oIfcShearModulusMeasure.IsReference())
             {
-                iIndex = m_oIfcShearModulusMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcShearModulusMeasure = objectDictionary[iIndex] as IfcShearModulusMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcShearModulusMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcShearModulusMeasure = resolved as IfcShearModulusMeasure;
             }
             else if (m_oIfcShearModulusMeasure == null)
             {
@@ -1158,8 +1207,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLinearMomentMeasure != null && m_oIfcLinearMomentMeasure.IsReference())
             {
-                iIndex = m_oIfcLinearMomentMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLinearMomentMeasure = objectDictionary[iIndex] as IfcLinearMomentMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLinearMomentMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLinearMomentMeasure = resolved as IfcLinearMomentMeasure;
             }
             else if (m_oIfcLinearMomentMeasure == null)
             {
@@ -1169,8 +1219,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcLuminousIntensityDistributionMeasure != null && m_oIfcLuminousIntensityDistributionMeasure.IsReference())
             {
-                iIndex = m_oIfcLuminousIntensityDistributionMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcLuminousIntensityDistributionMeasure = objectDictionary[iIndex] as IfcLuminousIntensityDistributionMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLuminousIntensityDistributionMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLuminousIntensityDistributionMeasure = resolved as IfcLuminousIntensityDistributionMeasure;
             }
             else if (m_oIfcLuminousIntensityDistributionMeasure == null)
             {
@@ -1180,8 +1231,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcCurvatureMeasure != null && m_oIfcCurvatureMeasure.IsReference())
             {
-                iIndex = m_oIfcCurvatureMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcCurvatureMeasure = objectDictionary[iIndex] as IfcCurvatureMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCurvatureMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCurvatureMeasure = resolved as IfcCurvatureMeasure;
             }
             else if (m_oIfcCurvatureMeasure == null)
             {
@@ -1191,8 +1243,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcMassPerLengthMeasure != null && m_oIfcMassPerLengthMeasure.IsReference())
             {
-                iIndex = m_oIfcMassPerLengthMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcMassPerLengthMeasure = objectDictionary[iIndex] as IfcMassPerLengthMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMassPerLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMassPerLengthMeasure = resolved as IfcMassPerLengthMeasure;
             }
             else if (m_oIfcMassPerLengthMeasure == null)
             {
@@ -1202,8 +1255,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcModulusOfLinearSubgradeReactionMeasure != null && m_oIfcModulusOfLinearSubgradeReactionMeasure.IsReference())
             {
-                iIndex = m_oIfcModulusOfLinearSubgradeReactionMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcModulusOfLinearSubgradeReactionMeasure = objectDictionary[iIndex] as IfcModulusOfLinearSubgradeReactionMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcModulusOfLinearSubgradeReactionMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcModulusOfLinearSubgradeReactionMeasure = resolved as IfcModulusOfLinearSubgradeReactionMeasure;
             }
             else if (m_oIfcModulusOfLinearSubgradeReactionMeasure == null)
             {
@@ -1213,8 +1267,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcModulusOfRotationalSubgradeReactionMeasure != null && m_oIfcModulusOfRotationalSubgradeReactionMeasure.IsReference())
             {
-                iIndex = m_oIfcModulusOfRotationalSubgradeReactionMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcModulusOfRotationalSubgradeReactionMeasure = objectDictionary[iIndex] as IfcModulusOfRotationalSubgradeReactionMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcModulusOfRotationalSubgradeReactionMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcModulusOfRotationalSubgradeReactionMeasure = resolved as IfcModulusOfRotationalSubgradeReactionMeasure;
             }
             else if (m_oIfcModulusOfRotationalSubgradeReactionMeasure == null)
             {
@@ -1224,8 +1279,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcRotationalMassMeasure != null && m_oIfcRotationalMassMeasure.IsReference())
             {
-                iIndex = m_oIfcRotationalMassMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcRotationalMassMeasure = objectDictionary[iIndex] as IfcRotationalMassMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRotationalMassMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRotationalMassMeasure = resolved as IfcRotationalMassMeasure;
             }
             else if (m_oIfcRotationalMassMeasure == null)
             {
@@ -1235,8 +1291,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcSectionalAreaIntegralMeasure != null && m_oIfcSectionalAreaIntegralMeasure.IsReference())
             {
-                iIndex = m_oIfcSectionalAreaIntegralMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcSectionalAreaIntegralMeasure = objectDictionary[iIndex] as IfcSectionalAreaIntegralMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSectionalAreaIntegralMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSectionalAreaIntegralMeasure = resolved as IfcSectionalAreaIntegralMeasure;
             }
             else if (m_oIfcSectionalAreaIntegralMeasure == null)
             {
@@ -1246,8 +1303,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcSectionModulusMeasure != null && m_oIfcSectionModulusMeasure.IsReference())
             {
-                iIndex = m_oIfcSectionModulusMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcSectionModulusMeasure = objectDictionary[iIndex] as IfcSectionModulusMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSectionModulusMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSectionModulusMeasure = resolved as IfcSectionModulusMeasure;
             }
             else if (m_oIfcSectionModulusMeasure == null)
             {
@@ -1257,8 +1315,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcTemperatureGradientMeasure != null && m_oIfcTemperatureGradientMeasure.IsReference())
             {
-                iIndex = m_oIfcTemperatureGradientMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcTemperatureGradientMeasure = objectDictionary[iIndex] as IfcTemperatureGradientMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTemperatureGradientMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTemperatureGradientMeasure = resolved as IfcTemperatureGradientMeasure;
             }
             else if (m_oIfcTemperatureGradientMeasure == null)
             {
@@ -1268,8 +1327,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcThermalExpansionCoefficientMeasure != null && m_oIfcThermalExpansionCoefficientMeasure.IsReference())
             {
-                iIndex = m_oIfcThermalExpansionCoefficientMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcThermalExpansionCoefficientMeasure = objectDictionary[iIndex] as IfcThermalExpansionCoefficientMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcThermalExpansionCoefficientMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcThermalExpansionCoefficientMeasure = resolved as IfcThermalExpansionCoefficientMeasure;
             }
             else if (m_oIfcThermalExpansionCoefficientMeasure == null)
             {
@@ -1279,8 +1339,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcWarpingConstantMeasure != null && m_oIfcWarpingConstantMeasure.IsReference())
             {
-                iIndex = m_oIfcWarpingConstantMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcWarpingConstantMeasure = objectDictionary[iIndex] as IfcWarpingConstantMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcWarpingConstantMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcWarpingConstantMeasure = resolved as IfcWarpingConstantMeasure;
             }
             else if (m_oIfcWarpingConstantMeasure == null)
             {
@@ -1290,8 +1351,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcWarpingMomentMeasure != null && m_oIfcWarpingMomentMeasure.IsReference())
             {
-                iIndex = m_oIfcWarpingMomentMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcWarpingMomentMeasure = objectDictionary[iIndex] as IfcWarpingMomentMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcWarpingMomentMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcWarpingMomentMeasure = resolved as IfcWarpingMomentMeasure;
             }
             else if (m_oIfcWarpingMomentMeasure == null)
             {
@@ -1301,8 +1363,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcSoundPowerMeasure != null && m_oIfcSoundPowerMeasure.IsReference())
             {
-                iIndex = m_oIfcSoundPowerMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcSoundPowerMeasure = objectDictionary[iIndex] as IfcSoundPowerMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSoundPowerMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSoundPowerMeasure = resolved as IfcSoundPowerMeasure;
             }
             else if (m_oIfcSoundPowerMeasure == null)
             {
@@ -1312,8 +1375,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcSoundPressureMeasure != null && m_oIfcSoundPressureMeasure.IsReference())
             {
-                iIndex = m_oIfcSoundPressureMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcSoundPressureMeasure = objectDictionary[iIndex] as IfcSoundPressureMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSoundPressureMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSoundPressureMeasure = resolved as IfcSoundPressureMeasure;
             }
             else if (m_oIfcSoundPressureMeasure == null)
             {
@@ -1323,8 +1387,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcHeatingValueMeasure != null && m_oIfcHeatingValueMeasure.IsReference())
             {
-                iIndex = m_oIfcHeatingValueMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcHeatingValueMeasure = objectDictionary[iIndex] as IfcHeatingValueMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcHeatingValueMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcHeatingValueMeasure = resolved as IfcHeatingValueMeasure;
             }
             else if (m_oIfcHeatingValueMeasure == null)
             {
@@ -1334,8 +1399,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcPHMeasure != null && m_oIfcPHMeasure.IsReference())
             {
-                iIndex = m_oIfcPHMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcPHMeasure = objectDictionary[iIndex] as IfcPHMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPHMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPHMeasure = resolved as IfcPHMeasure;
             }
             else if (m_oIfcPHMeasure == null)
             {
@@ -1345,8 +1411,9 @@ namespace Mirilix.IFC
             //Derived Entity
             if (m_oIfcIonConcentrationMeasure != null && m_oIfcIonConcentrationMeasure.IsReference())
             {
-                iIndex = m_oIfcIonConcentrationMeasure.ObjectReference.ReferenceIndex;
-                m_oIfcIonConcentrationMeasure = objectDictionary[iIndex] as IfcIonConcentrationMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcIonConcentrationMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcIonConcentrationMeasure = resolved as IfcIonConcentrationMeasure;
             }
             else if (m_oIfcIonConcentrationMeasure == null)
             {

@@ -69,6 +69,7 @@ namespace Mirilix.IFC
             if (type == "IFCDIMENSIONEXTENTUSAGE")
             {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 var entityTokenValues = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenValues == null)
                 {
@@ -103,7 +104,7 @@ namespace Mirilix.IFC
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
 				// Matching ignores case and surrounding space, so " .origin. " maps to ORIGIN.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
             switch (enumTypeName)
             {

@@ -65,6 +65,7 @@ namespace Mirilix.IFC
             if (type == "IFCDIRECTIONSENSEENUM")
             {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 var entityTokenValues = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenValues == null)
                 {
@@ -98,7 +99,7 @@ namespace Mirilix.IFC
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
 				// Matching ignores case and surrounding space, so ".negative." maps to NEGATIVE.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
             switch (enumTypeName)
             {

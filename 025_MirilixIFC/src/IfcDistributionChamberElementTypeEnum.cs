@@ -102,6 +102,7 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONCHAMBERELEMENTTYPEENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type name, so a null here leaves it one slot
                 // ahead.
@@ -138,7 +139,7 @@ namespace Mirilix.IFC
             if (!string.IsNullOrEmpty(enumTypeName))
             {
                 // Matching ignores case and surrounding whitespace, so " .sump. " maps to SUMP.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -75,6 +75,7 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONCONTROLELEMENT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

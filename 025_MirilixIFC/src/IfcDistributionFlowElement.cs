@@ -67,6 +67,7 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONFLOWELEMENT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -69,6 +69,7 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONPORT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

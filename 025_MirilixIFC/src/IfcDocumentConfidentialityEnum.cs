@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if (type == "IFCDOCUMENTCONFIDENTIALITYENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type name, so returning here leaves it one
                 // slot ahead.
@@ -130,7 +131,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores case and surrounding whitespace, so " .public. " maps to
                 // PUBLIC.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -66,9 +66,9 @@ namespace Mirilix.IFC
 			if(!objectDictionary.ContainsKey(index)) { return; }
 			// A null member is filled by casting the entry at this select's index, so only the
 			// member matching that entry's type ends up non-null.
-			if(m_oIfcDocumentReference != null && m_oIfcDocumentReference.IsReference()){ index = m_oIfcDocumentReference.ObjectReference.ReferenceIndex; m_oIfcDocumentReference = objectDictionary[index] as IfcDocumentReference; }
+			if(m_oIfcDocumentReference != null && m_oIfcDocumentReference.IsReference()){ IFCBasicObject resolved; if(objectDictionary.TryGetValue(m_oIfcDocumentReference.ObjectReference.ReferenceIndex, out resolved)) m_oIfcDocumentReference = resolved as IfcDocumentReference; }
 			else if(m_oIfcDocumentReference == null){ m_oIfcDocumentReference = objectDictionary[index] as IfcDocumentReference; }
-			if(m_oIfcDocumentInformation != null && m_oIfcDocumentInformation.IsReference()){ index = m_oIfcDocumentInformation.ObjectReference.ReferenceIndex; m_oIfcDocumentInformation = objectDictionary[index] as IfcDocumentInformation; }
+			if(m_oIfcDocumentInformation != null && m_oIfcDocumentInformation.IsReference()){ IFCBasicObject resolved; if(objectDictionary.TryGetValue(m_oIfcDocumentInformation.ObjectReference.ReferenceIndex, out resolved)) m_oIfcDocumentInformation = resolved as IfcDocumentInformation; }
 			else if(m_oIfcDocumentInformation == null){ m_oIfcDocumentInformation = objectDictionary[index] as IfcDocumentInformation; }
 		}
 		public override void SetValue(IFCBasicObject obj)

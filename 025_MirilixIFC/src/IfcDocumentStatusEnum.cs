@@ -169,7 +169,7 @@ namespace Mirilix.IFC
 
 			if(!String.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 						
 			switch(enumTypeName)

@@ -157,7 +157,7 @@ namespace Mirilix.IFC
 
 			if(!String.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 						
 			switch(enumTypeName)

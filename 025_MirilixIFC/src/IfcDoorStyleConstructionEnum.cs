@@ -148,7 +148,7 @@ namespace Mirilix.IFC
 			// Matching ignores surrounding spaces and letter case, so " .steel. " maps to STEEL.
 			// Null and empty fall through to default.
 			if ( !String.IsNullOrEmpty( enumTypeName ) )
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
 			// The names keep their enclosing dots; "STEEL" without dots is not matched and gives
 			// EMPTY_STRING.

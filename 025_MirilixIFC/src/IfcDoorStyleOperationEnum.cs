@@ -157,7 +157,7 @@ namespace Mirilix.IFC
 			// Trimming and upper-casing make ".single_swing_left." match. Null is never trimmed
 			// and reaches default.
 			if ( !String.IsNullOrEmpty( enumTypeName ) )
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
 			// Every case label carries the enclosing dots of the token text. An undotted name maps
 			// to EMPTY_STRING.

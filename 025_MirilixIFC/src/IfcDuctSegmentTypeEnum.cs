@@ -174,7 +174,7 @@ namespace Mirilix.IFC {
                 // Trim and upper-casing let " .rigidsegment. " match the same case as
                 // ".RIGIDSEGMENT.". Null and empty strings skip this step and fall to the default
                 // case.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // Matches need the surrounding dots of the file format, so a bare "RIGIDSEGMENT" falls

@@ -173,7 +173,7 @@ namespace Mirilix.IFC {
             if (!String.IsNullOrEmpty(enumTypeName)) {
                 // Normalising lets " .round. " match ".ROUND."; null or empty input skips this
                 // step and falls to the default.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // The cases include the format's surrounding dots, so "ROUND" without dots gives

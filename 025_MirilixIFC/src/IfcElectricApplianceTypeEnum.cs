@@ -92,6 +92,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICAPPLIANCETYPEENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 
@@ -126,7 +127,7 @@ namespace Mirilix.IFC
                 IfcElectricApplianceTypeEnum.IfcElectricApplianceTypeEnumEnum.EMPTY_STRING;
 
             // Null is left as is, and the switch on a null string falls through to default.
-            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpper(); }
+            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
 
             switch (enumTypeName)
             {

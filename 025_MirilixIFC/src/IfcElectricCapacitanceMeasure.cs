@@ -41,6 +41,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCAPACITANCEMEASURE")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 

@@ -45,6 +45,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCONDUCTANCEMEASURE")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 

@@ -63,6 +63,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCURRENTENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // A missing bracketed list returns null with position left on the bad token, so
                 // the caller must not assume progress.
@@ -95,7 +96,7 @@ namespace Mirilix.IFC
             // Null and empty input skip normalisation and fall to the default case, so both map to
             // EMPTY_STRING.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             // Matching is case-insensitive after trimming, so " .direct. " gives DIRECT; the dots
             // are part of the token.
             switch (enumTypeName)

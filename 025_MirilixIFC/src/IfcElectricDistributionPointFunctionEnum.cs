@@ -62,6 +62,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICDISTRIBUTIONPOINTFUNCTIONENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without consuming the non-list token, so position stays on it.
                 if (tokenList == null) return null;
@@ -95,7 +96,7 @@ namespace Mirilix.IFC
             IfcElectricDistributionPointFunctionEnumEnum retVal = IfcElectricDistributionPointFunctionEnumEnum.EMPTY_STRING;
             // Null and empty skip normalisation and fall to the default case, EMPTY_STRING.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             // Text is trimmed and upper-cased first, so ".switchboard." matches SWITCHBOARD; the
             // surrounding dots are required.
             switch (enumTypeName)

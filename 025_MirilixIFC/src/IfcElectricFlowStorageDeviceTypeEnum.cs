@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICFLOWSTORAGEDEVICETYPEENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without consuming the non-list token.
                 if (tokenList == null) return null;
@@ -92,7 +93,7 @@ namespace Mirilix.IFC
             IfcElectricFlowStorageDeviceTypeEnumEnum retVal = IfcElectricFlowStorageDeviceTypeEnumEnum.EMPTY_STRING;
             // Null and empty skip normalisation and become EMPTY_STRING by the default case.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             // Trimmed and upper-cased first, so " .ups. " gives UPS; the dots are part of each
             // case.
             switch (enumTypeName)

@@ -57,6 +57,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICGENERATORTYPE")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -129,7 +129,7 @@ namespace Mirilix.IFC
                  IfcElectricGeneratorTypeEnumEnum result = IfcElectricGeneratorTypeEnumEnum.EMPTY_STRING;
                  if (!string.IsNullOrEmpty(enumTypeName))
                  {
-                    enumTypeName = enumTypeName.Trim().ToUpper();
+                    enumTypeName = enumTypeName.Trim().ToUpperInvariant();
                  }
                  switch (enumTypeName)
                  {									

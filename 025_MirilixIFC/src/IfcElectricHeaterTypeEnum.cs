@@ -127,7 +127,7 @@ namespace Mirilix.IFC
                  IfcElectricHeaterTypeEnumEnum result = IfcElectricHeaterTypeEnumEnum.EMPTY_STRING;
                  if (!string.IsNullOrEmpty(enumTypeName))
                  {
-                    enumTypeName = enumTypeName.Trim().ToUpper();
+                    enumTypeName = enumTypeName.Trim().ToUpperInvariant();
                  }
                  switch (enumTypeName)
                  {									

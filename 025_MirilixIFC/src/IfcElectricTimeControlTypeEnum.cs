@@ -126,7 +126,7 @@ namespace Mirilix.IFC
                  IfcElectricTimeControlTypeEnumEnum result = IfcElectricTimeControlTypeEnumEnum.EMPTY_STRING;
                  if (!string.IsNullOrEmpty(enumTypeName))
                  {
-                    enumTypeName = enumTypeName.Trim().ToUpper();
+                    enumTypeName = enumTypeName.Trim().ToUpperInvariant();
                  }
                  switch (enumTypeName)
                  {									

@@ -97,6 +97,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTASSEMBLYTYPEENUM")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;
@@ -132,7 +133,7 @@ namespace Mirilix.IFC
         {
 			IfcElementAssemblyTypeEnumEnum enumType = IfcElementAssemblyTypeEnum.IfcElementAssemblyTypeEnumEnum.EMPTY_STRING;
 			if(!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch(enumTypeName)
 			{
 				case ".ACCESSORY_ASSEMBLY." : enumType = IfcElementAssemblyTypeEnum.IfcElementAssemblyTypeEnumEnum.ACCESSORY_ASSEMBLY;

@@ -58,6 +58,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTCOMPONENT")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

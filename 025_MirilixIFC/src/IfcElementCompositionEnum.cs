@@ -86,6 +86,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTCOMPOSITIONENUM")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;
@@ -121,7 +122,7 @@ namespace Mirilix.IFC
         {
 			IfcElementCompositionEnumEnum enumType = IfcElementCompositionEnum.IfcElementCompositionEnumEnum.EMPTY_STRING;
 			if(!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch(enumTypeName)
 			{
 				case ".COMPLEX." : enumType = IfcElementCompositionEnum.IfcElementCompositionEnumEnum.COMPLEX;

@@ -95,6 +95,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTQUANTITY")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

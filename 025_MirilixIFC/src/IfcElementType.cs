@@ -65,6 +65,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTTYPE")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

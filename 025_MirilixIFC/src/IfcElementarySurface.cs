@@ -67,6 +67,7 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTARYSURFACE")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -112,7 +112,7 @@ namespace Mirilix.IFC
 			IfcEnergySequenceEnumEnum enumTypeConstant = IfcEnergySequenceEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

@@ -119,7 +119,7 @@ namespace Mirilix.IFC
 			IfcEnvironmentalImpactCategoryEnumEnum enumTypeConstant = IfcEnvironmentalImpactCategoryEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

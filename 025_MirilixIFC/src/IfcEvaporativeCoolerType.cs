@@ -276,7 +276,7 @@ namespace Mirilix.IFC
          if (!string.IsNullOrEmpty(enumTypeName))
          {
             // Matching ignores case and surrounding spaces; " .notdefined. " gives NOTDEFINED.
-            enumTypeName = enumTypeName.Trim().ToUpper();
+            enumTypeName = enumTypeName.Trim().ToUpperInvariant();
          }
          switch (enumTypeName)
          {

@@ -260,7 +260,7 @@ namespace Mirilix.IFC
          {
             // Matching ignores case and surrounding spaces; null or empty input falls to the
             // default case.
-            enumTypeName = enumTypeName.Trim().ToUpper();
+            enumTypeName = enumTypeName.Trim().ToUpperInvariant();
          }
          switch (enumTypeName)
          {

@@ -73,6 +73,7 @@ namespace Mirilix.IFC
             if (type == "IFCEXTERNALREFERENCE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -57,6 +57,7 @@ namespace Mirilix.IFC
             if (type == "IFCEXTERNALLYDEFINEDTEXTFONT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -84,6 +84,7 @@ namespace Mirilix.IFC
             if (type == "IFCFACE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

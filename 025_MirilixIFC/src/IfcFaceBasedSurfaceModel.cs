@@ -82,6 +82,7 @@ namespace Mirilix.IFC
             if (type == "IFCFACEBASEDSURFACEMODEL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,6 +68,7 @@ namespace Mirilix.IFC
             if (type == "IFCFACEBOUND")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -53,6 +53,7 @@ namespace Mirilix.IFC
             if (type == "IFCFACETEDBREP")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

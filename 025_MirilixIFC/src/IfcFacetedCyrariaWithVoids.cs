@@ -85,6 +85,7 @@ namespace Mirilix.IFC
             if (type == "IFCFACETEDBREPWITHVOIDS")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

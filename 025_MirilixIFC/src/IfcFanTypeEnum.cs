@@ -105,7 +105,7 @@ namespace Mirilix.IFC
 			IfcFanTypeEnumEnum EnumTypeConstant = IfcFanTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

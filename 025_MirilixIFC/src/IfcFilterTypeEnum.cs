@@ -134,6 +134,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFILTERTYPEENUM")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 				// The child list is read from its own start, independent of the outer position.
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position is left on the list token, already one past
@@ -179,7 +180,7 @@ namespace Mirilix.IFC
             // Trimming and upper-casing make the match case-insensitive, so ".strainer." maps to
             // STRAINER; null skips this and falls to the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             // Cases include the surrounding dots, so bare "STRAINER" without dots maps to
             // EMPTY_STRING.

@@ -133,6 +133,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFIRESUPPRESSIONTERMINALTYPEENUM")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 				// The child list is parsed from its own start, independent of the outer position.
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position stays on the list token, one past the type
@@ -178,7 +179,7 @@ namespace Mirilix.IFC
             // Trim and upper-case make matching case-insensitive; null bypasses this and reaches
             // the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             // Case labels include the dots, so "SPRINKLER" without them maps to EMPTY_STRING.
             switch (enumTypeName)

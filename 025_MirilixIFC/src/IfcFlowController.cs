@@ -78,6 +78,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWCONTROLLER")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

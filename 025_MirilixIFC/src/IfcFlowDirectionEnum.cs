@@ -122,6 +122,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWDIRECTIONENUM")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position stays on the list token, one past the type
 				// name.
@@ -164,7 +165,7 @@ namespace Mirilix.IFC
             // Trim and upper-case make matching case-insensitive; null bypasses this and reaches
             // the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             // Labels include the dots, so "SINK" alone maps to EMPTY_STRING.
             switch (enumTypeName)

@@ -80,6 +80,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWFITTINGTYPE")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

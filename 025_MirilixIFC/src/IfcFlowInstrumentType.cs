@@ -89,6 +89,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWINSTRUMENTTYPE")
 			{
 				position++; // This is valid only if it is one of these
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (type == "IFCFLOWINSTRUMENTTYPEENUM")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 				if (!(entityTokens[position] is IFCEntityTokenList entityTokenListSelect)) return null;
 				int posSelect = 0;
 				IfcFlowInstrumentTypeEnum ifcFlowInstrumentTypeEnum = new IfcFlowInstrumentTypeEnum(index);
@@ -93,7 +94,7 @@ namespace Mirilix.IFC
 			IfcFlowInstrumentTypeEnumEnum enumTypeConstant = IfcFlowInstrumentTypeEnumEnum.EMPTY_STRING;
 			// Null and empty input skip normalisation and fall through to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch(enumTypeName)
             {
 				case ".PRESSUREGAUGE.":

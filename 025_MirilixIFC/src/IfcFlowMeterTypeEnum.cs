@@ -59,6 +59,7 @@ namespace Mirilix.IFC
             if (type == "IFCFLOWMETERTYPEENUM")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 				if (!(entityTokens[position] is IFCEntityTokenList entityTokenListSelect)) return null;
 				int posSelect = 0;
 				IfcFlowMeterTypeEnum ifcFlowMeterTypeEnum = new IfcFlowMeterTypeEnum(index);
@@ -90,7 +91,7 @@ namespace Mirilix.IFC
         {
 			IfcFlowMeterTypeEnumEnum enumTypeConstant = IfcFlowMeterTypeEnumEnum.EMPTY_STRING;
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch(enumTypeName)
             {
 				case ".ELECTRICMETER.":

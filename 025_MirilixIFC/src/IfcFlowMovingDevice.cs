@@ -41,6 +41,7 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWMOVINGDEVICE")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -41,6 +41,7 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWSEGMENT")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -40,6 +40,7 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWSEGMENTTYPE")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

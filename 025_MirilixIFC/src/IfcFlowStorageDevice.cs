@@ -41,6 +41,7 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWSTORAGEDEVICE")
             {
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -72,6 +72,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCFLOWTREATMENTDEVICETYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

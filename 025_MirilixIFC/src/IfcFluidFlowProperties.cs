@@ -111,6 +111,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLUIDFLOWPROPERTIES")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -74,6 +74,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCFOOTING")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

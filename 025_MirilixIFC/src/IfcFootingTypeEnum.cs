@@ -103,6 +103,7 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFOOTINGTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // Get the entity token list.
                 var entityTokenList = entityTokens[position] as IFCEntityTokenList;
@@ -145,7 +146,7 @@ namespace Mirilix.IFC
 			if (!string.IsNullOrEmpty(enumTypeName))
 			{
 				// Trimming and upper-casing let " .pile_cap. " match ".PILE_CAP.".
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			
 			// The names must keep their surrounding dots; "PILE_CAP" without them gives

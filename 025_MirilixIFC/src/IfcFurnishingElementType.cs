@@ -61,6 +61,7 @@ namespace Mirilix.IFC
             if (type == "IFCFURNISHINGELEMENTTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -65,6 +65,7 @@ namespace Mirilix.IFC
             if (type == "IFCFURNITURESTANDARD")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

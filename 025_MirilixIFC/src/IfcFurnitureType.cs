@@ -73,6 +73,7 @@ namespace Mirilix.IFC
             if (type == "IFCFURNITURETYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

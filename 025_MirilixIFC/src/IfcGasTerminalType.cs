@@ -72,6 +72,7 @@ namespace Mirilix.IFC
             if (type == "IFCGASTERMINALTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

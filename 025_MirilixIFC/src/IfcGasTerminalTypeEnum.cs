@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if (type == "IFCGASTERMINALTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // Copy over values
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
@@ -130,7 +131,7 @@ namespace Mirilix.IFC
             // Trimming and upper-casing make, for example, " .gasBurner. " match ".GASBURNER."; a
             // null or empty name falls through to EMPTY_STRING.
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".GASAPPLIANCE.":

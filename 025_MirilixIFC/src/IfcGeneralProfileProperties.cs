@@ -144,6 +144,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGENERALPROFILEPROPERTIES")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -133,6 +133,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICCURVESET")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -120,6 +120,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICPROJECTIONENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)
@@ -162,7 +163,7 @@ namespace Mirilix.IFC
             // A null or empty input skips the normalisation. The switch then falls to the default
             // case, because null matches no case label.
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -101,6 +101,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONCONTEXT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

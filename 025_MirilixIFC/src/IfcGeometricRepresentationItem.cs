@@ -136,6 +136,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONITEM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

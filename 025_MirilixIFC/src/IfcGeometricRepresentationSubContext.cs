@@ -127,6 +127,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONSUBCONTEXT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

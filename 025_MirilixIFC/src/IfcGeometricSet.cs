@@ -171,6 +171,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICSET")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

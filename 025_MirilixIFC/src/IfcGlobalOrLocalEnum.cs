@@ -66,6 +66,7 @@ namespace Mirilix.IFC
             if (type == "IFCGLOBALORLOCALENUM") // type
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null) return null;
 
@@ -100,7 +101,7 @@ namespace Mirilix.IFC
             IfcGlobalOrLocalEnumEnum enumTypeConstant = IfcGlobalOrLocalEnumEnum.EMPTY_STRING;
 
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -95,6 +95,7 @@ namespace Mirilix.IFC
             if (type == "IFCGRID") // type
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

@@ -49,6 +49,7 @@ namespace Mirilix.IFC
             if (type == "IFCGRIDAXIS") // type
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

@@ -42,6 +42,7 @@ namespace Mirilix.IFC
             if (type == "IFCGROUP") // type
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

@@ -90,8 +90,9 @@ namespace Mirilix.IFC
 
 			if (m_oIfcOneDirectionRepeatFactor != null && m_oIfcOneDirectionRepeatFactor.IsReference())
 			{
-				index = m_oIfcOneDirectionRepeatFactor.ObjectReference.ReferenceIndex;
-				m_oIfcOneDirectionRepeatFactor = objectDictionary[index] as IfcOneDirectionRepeatFactor;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcOneDirectionRepeatFactor.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcOneDirectionRepeatFactor = resolved as IfcOneDirectionRepeatFactor;
 			}
 			else if (m_oIfcOneDirectionRepeatFactor == null)
 			{
@@ -99,8 +100,9 @@ namespace Mirilix.IFC
 			}
 			if (m_oIfcPositiveLengthMeasure != null && m_oIfcPositiveLengthMeasure.IsReference())
 			{
-				index = m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex;
-				m_oIfcPositiveLengthMeasure = objectDictionary[index] as IfcPositiveLengthMeasure;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcPositiveLengthMeasure = resolved as IfcPositiveLengthMeasure;
 			}
 			else if (m_oIfcPositiveLengthMeasure == null)
 			{

@@ -74,6 +74,7 @@ namespace Mirilix.IFC
 			if (type == "IFCHEATEXCHANGERTYPEENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 
 				IFCEntityTokenList oIFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				if (oIFCEntityTokenList == null)
@@ -109,7 +110,7 @@ namespace Mirilix.IFC
         {
             var enumTypeConstant = IfcHeatExchangerTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             // Null or empty input matches no case and falls through to EMPTY_STRING.
             switch (enumTypeName)
             {

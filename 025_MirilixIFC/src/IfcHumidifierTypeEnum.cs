@@ -85,6 +85,7 @@ namespace Mirilix.IFC
 			if (type == "IFCHUMIDIFIERTYPEENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 
 				IFCEntityTokenList oIFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				if (oIFCEntityTokenList == null)
@@ -120,7 +121,7 @@ namespace Mirilix.IFC
         {
             var enumTypeConstant = IfcHumidifierTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             // Null or empty input matches no case and falls through to EMPTY_STRING.
             switch (enumTypeName)
             {

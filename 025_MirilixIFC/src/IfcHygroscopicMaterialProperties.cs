@@ -126,6 +126,7 @@ namespace Mirilix.IFC
             if (type == "IFCHYGROSCOPICMATERIALPROPERTIES")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -65,6 +65,7 @@ namespace Mirilix.IFC
             if (type == "IFCINDUCTANCEMEASURE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList getTypeEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (getTypeEntityTokenList == null)
                 {

@@ -118,7 +118,7 @@ namespace Mirilix.IFC
             IfcInternalOrExternalEnumEnum enumInstance = IfcInternalOrExternalEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -159,6 +159,7 @@ namespace Mirilix.IFC
             if (type == "IFCINVENTORY")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

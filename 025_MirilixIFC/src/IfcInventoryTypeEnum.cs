@@ -156,7 +156,7 @@ namespace Mirilix.IFC
 			// Trimming and upper-casing make " .assetinventory. " match ".ASSETINVENTORY.", while
 			// null or empty input falls to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-			{ enumTypeName = enumTypeName.Trim().ToUpper(); }
+			{ enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
 
 			switch (enumTypeName)
 			{

@@ -149,7 +149,7 @@ namespace Mirilix.IFC
 			// Matching ignores case and surrounding whitespace, and null or empty input gives
 			// EMPTY_STRING.
 			if (!string.IsNullOrEmpty(enumTypeName))
-			{ enumTypeName = enumTypeName.Trim().ToUpper(); }
+			{ enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
 
 			switch (enumTypeName)
 			{

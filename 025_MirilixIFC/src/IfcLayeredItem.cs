@@ -87,10 +87,11 @@ public class IfcLayeredItem : IFCSelectType
 
             if (m_oIfcRepresentationItem != null && m_oIfcRepresentationItem.IsReference())
             {
-                nRef = m_oIfcRepresentationItem.ObjectReference.ReferenceIndex;
-                // This indexer throws if the referenced index is missing, because only m_iIndex
+                // A missing referenced index leaves the member as it is, because only m_iIndex
                 // was checked.
-                m_oIfcRepresentationItem = objectDictionary[nRef] as IfcRepresentationItem;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRepresentationItem.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRepresentationItem = resolved as IfcRepresentationItem;
             }
             else if (m_oIfcRepresentationItem == null)
             {
@@ -100,8 +101,9 @@ public class IfcLayeredItem : IFCSelectType
             }
             if (m_oIfcRepresentation != null && m_oIfcRepresentation.IsReference())
             {
-                nRef = m_oIfcRepresentation.ObjectReference.ReferenceIndex;
-                m_oIfcRepresentation = objectDictionary[nRef] as IfcRepresentation;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcRepresentation.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcRepresentation = resolved as IfcRepresentation;
             }
             else if (m_oIfcRepresentation == null)
             {

@@ -96,8 +96,9 @@ namespace Mirilix.IFC
             //SELECT (IfcLibraryReference, IfcLibraryInformation);
             if (m_oIfcLibraryReference != null && m_oIfcLibraryReference.IsReference())
             {
-                refIndex = m_oIfcLibraryReference.ObjectReference.ReferenceIndex;
-                m_oIfcLibraryReference = objectDictionary[refIndex] as IfcLibraryReference;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLibraryReference.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLibraryReference = resolved as IfcLibraryReference;
             }
             else if (m_oIfcLibraryReference == null)
             {
@@ -105,8 +106,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcLibraryInformation != null && m_oIfcLibraryInformation.IsReference())
             {
-                refIndex = m_oIfcLibraryInformation.ObjectReference.ReferenceIndex;
-                m_oIfcLibraryInformation = objectDictionary[refIndex] as IfcLibraryInformation;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLibraryInformation.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLibraryInformation = resolved as IfcLibraryInformation;
             }
             else if (m_oIfcLibraryInformation == null)
             {

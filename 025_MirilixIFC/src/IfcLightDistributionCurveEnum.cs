@@ -93,7 +93,7 @@ namespace Mirilix.IFC
             // Null or empty input skips normalising and falls through to EMPTY_STRING.
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // Matching needs the surrounding dots, so ".type_a. " becomes ".TYPE_A." and maps to
             // TYPE_A, while "TYPE_A" maps to EMPTY_STRING.

@@ -93,8 +93,9 @@ namespace Mirilix.IFC
             //SELECT (IfcExternalReference, IfcLightIntensityDistribution);
             if (m_oIfcExternalReference != null && m_oIfcExternalReference.IsReference())
             {
-                refIndex = m_oIfcExternalReference.ObjectReference.ReferenceIndex;
-                m_oIfcExternalReference = objectDictionary[refIndex] as IfcExternalReference;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcExternalReference.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcExternalReference = resolved as IfcExternalReference;
             }
             else if (m_oIfcExternalReference == null)
             {
@@ -102,8 +103,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcLightIntensityDistribution != null && m_oIfcLightIntensityDistribution.IsReference())
             {
-                refIndex = m_oIfcLightIntensityDistribution.ObjectReference.ReferenceIndex;
-                m_oIfcLightIntensityDistribution = objectDictionary[refIndex] as IfcLightIntensityDistribution;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLightIntensityDistribution.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLightIntensityDistribution = resolved as IfcLightIntensityDistribution;
             }
             else if (m_oIfcLightIntensityDistribution == null)
             {

@@ -92,7 +92,7 @@ namespace Mirilix.IFC
             // Null or empty input is not normalised and falls to EMPTY_STRING.
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // Only dotted, upper-cased names match, so " .led. " style spellings must equal a full
             // case label after trimming.

@@ -112,7 +112,7 @@ namespace Mirilix.IFC
         {
             IfcLightFixtureTypeEnumEnum enumTypeConstant;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (type == "IFCLOGICALOPERATORENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityList = entityTokens[position] as IFCEntityTokenList;
                 if (entityList == null) return null;
                 int position1 = 0;
@@ -85,7 +86,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores case and surrounding spaces, so " .logicaland. " maps to
                 // LOGICALAND.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // A null or empty name falls through to the default case.
             switch (enumTypeName)

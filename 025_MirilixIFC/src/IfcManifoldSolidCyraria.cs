@@ -42,6 +42,7 @@ namespace Mirilix.IFC
             // falls through to the list check below.
             if ( type == "IFCMANIFOLDSOLIDBREP" ){
                 position++; // type
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -201,9 +201,9 @@ namespace Mirilix.IFC
         /// <summary>
         /// Links this select value to parsed objects. Nothing happens unless this object's own
         /// index is a key in the dictionary. Members holding a reference are replaced by the entry
-        /// at their reference index; the dictionary indexer throws KeyNotFoundException if that
-        /// index is absent. Null members are filled from the entry at nIndex, cast with "as", so
-        /// only members whose type the entry can be cast to receive it.
+        /// at their reference index, and keep the reference if that index is absent. Null members
+        /// are filled from the entry at nIndex, cast with "as", so only members whose type the
+        /// entry can be cast to receive it.
         /// </summary>
         public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)
         {
@@ -213,17 +213,16 @@ namespace Mirilix.IFC
 
             int nIndex = 0;
             nIndex = this.m_iIndex;
-            // nIndex starts as this object's index. It is overwritten whenever a member reference
-            // is followed, and the later null-member fills below then read whichever index was
-            // stored last.
+            // nIndex is this object's index. Member references are looked up by their own index,
+            // so the null-member fills below all read this index.
             if (!objectDictionary.ContainsKey(nIndex)) return;
-            // Every member is visited in this fixed order, and each step may change nIndex for the
-            // steps after it, so reordering these blocks changes which entry later null members
-            // receive.
+            // Every member is visited in this fixed order; no step changes nIndex for the steps
+            // after it.
             if (this.m_oIfcVolumeMeasure != null && this.m_oIfcVolumeMeasure.IsReference())
             {
-                nIndex = this.m_oIfcVolumeMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcVolumeMeasure = objectDictionary[nIndex] as IfcVolumeMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcVolumeMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcVolumeMeasure = resolved as IfcVolumeMeasure;
             }
             else if (this.m_oIfcVolumeMeasure == null)
             {
@@ -233,8 +232,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcTimeMeasure != null && this.m_oIfcTimeMeasure.IsReference())
             {
-                nIndex = this.m_oIfcTimeMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcTimeMeasure = objectDictionary[nIndex] as IfcTimeMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcTimeMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcTimeMeasure = resolved as IfcTimeMeasure;
             }
             else if (this.m_oIfcTimeMeasure == null)
             {
@@ -242,8 +242,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcThermodynamicTemperatureMeasure != null && this.m_oIfcThermodynamicTemperatureMeasure.IsReference())
             {
-                nIndex = this.m_oIfcThermodynamicTemperatureMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcThermodynamicTemperatureMeasure = objectDictionary[nIndex] as IfcThermodynamicTemperatureMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcThermodynamicTemperatureMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcThermodynamicTemperatureMeasure = resolved as IfcThermodynamicTemperatureMeasure;
             }
             else if (this.m_oIfcThermodynamicTemperatureMeasure == null)
             {
@@ -251,8 +252,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcSolidAngleMeasure != null && this.m_oIfcSolidAngleMeasure.IsReference())
             {
-                nIndex = this.m_oIfcSolidAngleMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcSolidAngleMeasure = objectDictionary[nIndex] as IfcSolidAngleMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcSolidAngleMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcSolidAngleMeasure = resolved as IfcSolidAngleMeasure;
             }
             else if (this.m_oIfcSolidAngleMeasure == null)
             {
@@ -260,8 +262,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcPositiveRatioMeasure != null && this.m_oIfcPositiveRatioMeasure.IsReference())
             {
-                nIndex = this.m_oIfcPositiveRatioMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcPositiveRatioMeasure = objectDictionary[nIndex] as IfcPositiveRatioMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPositiveRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPositiveRatioMeasure = resolved as IfcPositiveRatioMeasure;
             }
             else if (this.m_oIfcPositiveRatioMeasure == null)
             {
@@ -269,8 +272,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcRatioMeasure != null && this.m_oIfcRatioMeasure.IsReference())
             {
-                nIndex = this.m_oIfcRatioMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcRatioMeasure = objectDictionary[nIndex] as IfcRatioMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcRatioMeasure = resolved as IfcRatioMeasure;
             }
             else if (this.m_oIfcRatioMeasure == null)
             {
@@ -278,8 +282,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcPositivePlaneAngleMeasure != null && this.m_oIfcPositivePlaneAngleMeasure.IsReference())
             {
-                nIndex = this.m_oIfcPositivePlaneAngleMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcPositivePlaneAngleMeasure = objectDictionary[nIndex] as IfcPositivePlaneAngleMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPositivePlaneAngleMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPositivePlaneAngleMeasure = resolved as IfcPositivePlaneAngleMeasure;
             }
             else if (this.m_oIfcPositivePlaneAngleMeasure == null)
             {
@@ -287,8 +292,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcPlaneAngleMeasure != null && this.m_oIfcPlaneAngleMeasure.IsReference())
             {
-                nIndex = this.m_oIfcPlaneAngleMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcPlaneAngleMeasure = objectDictionary[nIndex] as IfcPlaneAngleMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPlaneAngleMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPlaneAngleMeasure = resolved as IfcPlaneAngleMeasure;
             }
             else if (this.m_oIfcPlaneAngleMeasure == null)
             {
@@ -296,8 +302,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcParameterValue != null && this.m_oIfcParameterValue.IsReference())
             {
-                nIndex = this.m_oIfcParameterValue.ObjectReference.ReferenceIndex;
-                this.m_oIfcParameterValue = objectDictionary[nIndex] as IfcParameterValue;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcParameterValue.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcParameterValue = resolved as IfcParameterValue;
             }
             else if (this.m_oIfcParameterValue == null)
             {
@@ -305,8 +312,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcNumericMeasure != null && this.m_oIfcNumericMeasure.IsReference())
             {
-                nIndex = this.m_oIfcNumericMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcNumericMeasure = objectDictionary[nIndex] as IfcNumericMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcNumericMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcNumericMeasure = resolved as IfcNumericMeasure;
             }
             else if (this.m_oIfcNumericMeasure == null)
             {
@@ -314,8 +322,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcMassMeasure != null && this.m_oIfcMassMeasure.IsReference())
             {
-                nIndex = this.m_oIfcMassMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcMassMeasure = objectDictionary[nIndex] as IfcMassMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcMassMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcMassMeasure = resolved as IfcMassMeasure;
             }
             else if (this.m_oIfcMassMeasure == null)
             {
@@ -323,8 +332,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcPositiveLengthMeasure != null && this.m_oIfcPositiveLengthMeasure.IsReference())
             {
-                nIndex = this.m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcPositiveLengthMeasure = objectDictionary[nIndex] as IfcPositiveLengthMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPositiveLengthMeasure = resolved as IfcPositiveLengthMeasure;
             }
             else if (this.m_oIfcPositiveLengthMeasure == null)
             {
@@ -332,8 +342,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcLengthMeasure != null && this.m_oIfcLengthMeasure.IsReference())
             {
-                nIndex = this.m_oIfcLengthMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcLengthMeasure = objectDictionary[nIndex] as IfcLengthMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcLengthMeasure = resolved as IfcLengthMeasure;
             }
             else if (this.m_oIfcLengthMeasure == null)
             {
@@ -341,8 +352,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcElectricCurrentMeasure != null && this.m_oIfcElectricCurrentMeasure.IsReference())
             {
-                nIndex = this.m_oIfcElectricCurrentMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcElectricCurrentMeasure = objectDictionary[nIndex] as IfcElectricCurrentMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcElectricCurrentMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcElectricCurrentMeasure = resolved as IfcElectricCurrentMeasure;
             }
             else if (this.m_oIfcElectricCurrentMeasure == null)
             {
@@ -350,8 +362,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcDescriptiveMeasure != null && this.m_oIfcDescriptiveMeasure.IsReference())
             {
-                nIndex = this.m_oIfcDescriptiveMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcDescriptiveMeasure = objectDictionary[nIndex] as IfcDescriptiveMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcDescriptiveMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcDescriptiveMeasure = resolved as IfcDescriptiveMeasure;
             }
             else if (this.m_oIfcDescriptiveMeasure == null)
             {
@@ -359,8 +372,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcCountMeasure != null && this.m_oIfcCountMeasure.IsReference())
             {
-                nIndex = this.m_oIfcCountMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcCountMeasure = objectDictionary[nIndex] as IfcCountMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcCountMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcCountMeasure = resolved as IfcCountMeasure;
             }
             else if (this.m_oIfcCountMeasure == null)
             {
@@ -368,8 +382,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcContextDependentMeasure != null && this.m_oIfcContextDependentMeasure.IsReference())
             {
-                nIndex = this.m_oIfcContextDependentMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcContextDependentMeasure = objectDictionary[nIndex] as IfcContextDependentMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcContextDependentMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcContextDependentMeasure = resolved as IfcContextDependentMeasure;
             }
             else if (this.m_oIfcContextDependentMeasure == null)
             {
@@ -377,8 +392,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcAreaMeasure != null && this.m_oIfcAreaMeasure.IsReference())
             {
-                nIndex = this.m_oIfcAreaMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcAreaMeasure = objectDictionary[nIndex] as IfcAreaMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcAreaMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcAreaMeasure = resolved as IfcAreaMeasure;
             }
             else if (this.m_oIfcAreaMeasure == null)
             {
@@ -386,8 +402,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcAmountOfSubstanceMeasure != null && this.m_oIfcAmountOfSubstanceMeasure.IsReference())
             {
-                nIndex = this.m_oIfcAmountOfSubstanceMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcAmountOfSubstanceMeasure = objectDictionary[nIndex] as IfcAmountOfSubstanceMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcAmountOfSubstanceMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcAmountOfSubstanceMeasure = resolved as IfcAmountOfSubstanceMeasure;
             }
             else if (this.m_oIfcAmountOfSubstanceMeasure == null)
             {
@@ -395,8 +412,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcLuminousIntensityMeasure != null && this.m_oIfcLuminousIntensityMeasure.IsReference())
             {
-                nIndex = this.m_oIfcLuminousIntensityMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcLuminousIntensityMeasure = objectDictionary[nIndex] as IfcLuminousIntensityMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcLuminousIntensityMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcLuminousIntensityMeasure = resolved as IfcLuminousIntensityMeasure;
             }
             else if (this.m_oIfcLuminousIntensityMeasure == null)
             {
@@ -404,8 +422,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcNormalisedRatioMeasure != null && this.m_oIfcNormalisedRatioMeasure.IsReference())
             {
-                nIndex = this.m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex;
-                this.m_oIfcNormalisedRatioMeasure = objectDictionary[nIndex] as IfcNormalisedRatioMeasure;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcNormalisedRatioMeasure = resolved as IfcNormalisedRatioMeasure;
             }
             else if (this.m_oIfcNormalisedRatioMeasure == null)
             {
@@ -413,8 +432,9 @@ namespace Mirilix.IFC
             }
             if (this.m_oIfcComplexNumber != null && this.m_oIfcComplexNumber.IsReference())
             {
-                nIndex = this.m_oIfcComplexNumber.ObjectReference.ReferenceIndex;
-                this.m_oIfcComplexNumber = objectDictionary[nIndex] as IfcComplexNumber;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcComplexNumber.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcComplexNumber = resolved as IfcComplexNumber;
             }
             else if (this.m_oIfcComplexNumber == null)
             {

@@ -254,7 +254,7 @@ namespace Mirilix.IFC
             if (!string.IsNullOrEmpty(enumTypeName))
             {
                 // Null and empty text skip normalising and fall through to the default case.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

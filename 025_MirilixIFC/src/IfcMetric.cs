@@ -306,8 +306,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcDateTimeSelect != null && m_oIfcDateTimeSelect.IsReference())
             {
-                index = m_oIfcDateTimeSelect.ObjectReference.ReferenceIndex;
-                m_oIfcDateTimeSelect = objectDictionary[index] as IfcDateTimeSelect;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDateTimeSelect.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDateTimeSelect = resolved as IfcDateTimeSelect;
             }
             else if (m_oIfcDateTimeSelect == null)
             {
@@ -318,8 +319,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcMeasureWithUnit != null && m_oIfcMeasureWithUnit.IsReference())
             {
-                index = m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex;
-                m_oIfcMeasureWithUnit = objectDictionary[index] as IfcMeasureWithUnit;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMeasureWithUnit.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMeasureWithUnit = resolved as IfcMeasureWithUnit;
             }
             else if (m_oIfcMeasureWithUnit == null)
             {
@@ -328,8 +330,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcTable != null && m_oIfcTable.IsReference())
             {
-                index = m_oIfcTable.ObjectReference.ReferenceIndex;
-                m_oIfcTable = objectDictionary[index] as IfcTable;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTable.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTable = resolved as IfcTable;
             }
             else if (m_oIfcTable == null)
             {
@@ -338,8 +341,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcText != null && m_oIfcText.IsReference())
             {
-                index = m_oIfcText.ObjectReference.ReferenceIndex;
-                m_oIfcText = objectDictionary[index] as IfcText;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcText.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcText = resolved as IfcText;
             }
             else if (m_oIfcText == null)
             {
@@ -348,8 +352,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcTimeSeries != null && m_oIfcTimeSeries.IsReference())
             {
-                index = m_oIfcTimeSeries.ObjectReference.ReferenceIndex;
-                m_oIfcTimeSeries = objectDictionary[index] as IfcTimeSeries;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTimeSeries.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTimeSeries = resolved as IfcTimeSeries;
             }
             else if (m_oIfcTimeSeries == null)
             {
@@ -358,8 +363,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcCostValue != null && m_oIfcCostValue.IsReference())
             {
-                index = m_oIfcCostValue.ObjectReference.ReferenceIndex;
-                m_oIfcCostValue = objectDictionary[index] as IfcCostValue;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCostValue.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCostValue = resolved as IfcCostValue;
             }
             else if (m_oIfcCostValue == null)
             {

@@ -111,7 +111,7 @@ namespace Mirilix.IFC
         {
             IfcNullStyleEnum type = IfcNullStyleEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             if (enumTypeName == ".NULL.")
             {

@@ -107,7 +107,7 @@ namespace Mirilix.IFC
             // Trimming and upper-casing make " .designintent. " match ".DESIGNINTENT."; null or
             // empty input falls to the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

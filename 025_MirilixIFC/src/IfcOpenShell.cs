@@ -37,6 +37,7 @@ namespace Mirilix.IFC
             if (type == "IFCOPENSHELL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

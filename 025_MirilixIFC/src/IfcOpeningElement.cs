@@ -39,6 +39,7 @@ namespace Mirilix.IFC
             if (type == "IFCOPENINGELEMENT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -84,6 +84,7 @@ namespace Mirilix.IFC
             if (type == "IFCORGANIZATION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

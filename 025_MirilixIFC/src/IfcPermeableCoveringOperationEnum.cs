@@ -153,7 +153,7 @@ namespace Mirilix.IFC
             // example " .grill. " becomes ".GRILL.". Null skips this step and falls to default.
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -205,6 +205,7 @@ namespace Mirilix.IFC
             if (type == "IFCPERSON")
             {
                 position++;//skip the type keyword 
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -103,6 +103,7 @@ namespace Mirilix.IFC
             if (type == "IFCPHYSICALCOMPLEXQUANTITY")
             {
                 position++;//skip the type keyword 
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -83,6 +83,7 @@ namespace Mirilix.IFC
         	if (type == "IFCPHYSICALORVIRTUALENUM")
         	{
         	    position++;//skip the type keyword 
+        	    if (position >= entityTokens.Count) { return null; }
         	    IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
         	    if (entityTokenList == null)
         	    {
@@ -123,7 +124,7 @@ namespace Mirilix.IFC
             {
                 // Matching is case-insensitive and ignores surrounding whitespace, so " .physical.
                 // " gives PHYSICAL.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // A null name reaches the switch unchanged and goes to the default case.
             switch (enumTypeName)

@@ -99,7 +99,7 @@ namespace Mirilix.IFC
             IfcPileConstructionEnumEnum typeConstant = IfcPileConstructionEnumEnum.EMPTY_STRING;      
             // The comparison ignores case and surrounding spaces, so " .composite. " maps to
             // COMPOSITE. Null or empty text falls to the default.
-            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpper(); }
+            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
             switch (enumTypeName)
             {
                 case ".CAST_IN_PLACE." : typeConstant = IfcPileConstructionEnumEnum.CAST_IN_PLACE; break;

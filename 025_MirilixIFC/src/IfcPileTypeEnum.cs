@@ -97,7 +97,7 @@ namespace Mirilix.IFC
             IfcPileTypeEnumEnum typeConstant = IfcPileTypeEnumEnum.EMPTY_STRING;      
             // Trims and upper-cases first, so ".friction." matches FRICTION. Null or unmatched
             // text gives EMPTY_STRING.
-            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpper(); }
+            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
             switch (enumTypeName)
             {
                 case ".COHESION." : typeConstant = IfcPileTypeEnumEnum.COHESION; break;

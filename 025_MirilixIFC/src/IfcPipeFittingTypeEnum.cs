@@ -102,7 +102,7 @@ namespace Mirilix.IFC
             IfcPipeFittingTypeEnumEnum typeConstant = IfcPipeFittingTypeEnumEnum.EMPTY_STRING;      
             // The match ignores case and trims whitespace, but the surrounding dots are required.
             // "BEND" alone gives EMPTY_STRING.
-            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpper(); }
+            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
             switch (enumTypeName)
             {
                 case ".BEND." : typeConstant = IfcPipeFittingTypeEnumEnum.BEND; break;

@@ -98,7 +98,7 @@ namespace Mirilix.IFC
             IfcPipeSegmentTypeEnumEnum typeConstant = IfcPipeSegmentTypeEnumEnum.EMPTY_STRING;      
             // Trimming and upper-casing make " .spool. " map to SPOOL. Null, empty or undotted
             // text gives EMPTY_STRING.
-            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpper(); }
+            if (!string.IsNullOrEmpty(enumTypeName)) { enumTypeName = enumTypeName.Trim().ToUpperInvariant(); }
             switch (enumTypeName)
             {
                 case ".FLEXIBLESEGMENT." : typeConstant = IfcPipeSegmentTypeEnumEnum.FLEXIBLESEGMENT; break;

@@ -77,6 +77,7 @@ namespace Mirilix.IFC
             if(type == "IFCPIXELTEXTURE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -45,6 +45,7 @@ namespace Mirilix.IFC
             if(type == "IFCPLACEMENT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -47,6 +47,7 @@ namespace Mirilix.IFC
             if(type == "IFCPLANAREXTENT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -41,6 +41,7 @@ namespace Mirilix.IFC
             if(type == "IFCPLATE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -44,6 +44,7 @@ namespace Mirilix.IFC
             if(type == "IFCPLATETYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

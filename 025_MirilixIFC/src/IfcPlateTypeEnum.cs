@@ -61,6 +61,7 @@ namespace Mirilix.IFC
             if(type == "IFCPLATETYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if(tokenList == null)
                 {
@@ -94,7 +95,7 @@ namespace Mirilix.IFC
             if(!string.IsNullOrEmpty(enumTypeName))
             {
                 // Null or empty text skips normalisation and falls to the default case.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch(enumTypeName)
             {

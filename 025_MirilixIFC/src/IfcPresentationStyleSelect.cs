@@ -131,50 +131,56 @@ namespace Mirilix.IFC
 
             if (m_oIfcNullStyle != null && m_oIfcNullStyle.IsReference())
             {
-                index = m_oIfcNullStyle.ObjectReference.ReferenceIndex;
-                // Index is overwritten here, so branches checked later that are still null look up
-                // this reference number instead of the select's own index.
-                m_oIfcNullStyle = objectDictionary[index] as IfcNullStyle;
+                // The reference number is looked up directly, so branches checked later that are
+                // still null look up the select's own index.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcNullStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcNullStyle = resolved as IfcNullStyle;
             }
             else if (m_oIfcNullStyle == null)
                 m_oIfcNullStyle = objectDictionary[index] as IfcNullStyle;
 
             if (m_oIfcCurveStyle != null && m_oIfcCurveStyle.IsReference())
             {
-                index = m_oIfcCurveStyle.ObjectReference.ReferenceIndex;
-                m_oIfcCurveStyle = objectDictionary[index] as IfcCurveStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCurveStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCurveStyle = resolved as IfcCurveStyle;
             }
             else if (m_oIfcCurveStyle == null)
                 m_oIfcCurveStyle = objectDictionary[index] as IfcCurveStyle;
 
             if (m_oIfcSymbolStyle != null && m_oIfcSymbolStyle.IsReference())
             {
-                index = m_oIfcSymbolStyle.ObjectReference.ReferenceIndex;
-                m_oIfcSymbolStyle = objectDictionary[index] as IfcSymbolStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSymbolStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSymbolStyle = resolved as IfcSymbolStyle;
             }
             else if (m_oIfcSymbolStyle == null)
                 m_oIfcSymbolStyle = objectDictionary[index] as IfcSymbolStyle;
 
             if (m_oIfcFillAreaStyle != null && m_oIfcFillAreaStyle.IsReference())
             {
-                index = m_oIfcFillAreaStyle.ObjectReference.ReferenceIndex;
-                m_oIfcFillAreaStyle = objectDictionary[index] as IfcFillAreaStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcFillAreaStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcFillAreaStyle = resolved as IfcFillAreaStyle;
             }
             else if (m_oIfcFillAreaStyle == null)
                 m_oIfcFillAreaStyle = objectDictionary[index] as IfcFillAreaStyle;
 
             if (m_oIfcTextStyle != null && m_oIfcTextStyle.IsReference())
             {
-                index = m_oIfcTextStyle.ObjectReference.ReferenceIndex;
-                m_oIfcTextStyle = objectDictionary[index] as IfcTextStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTextStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTextStyle = resolved as IfcTextStyle;
             }
             else if (m_oIfcTextStyle == null)
                 m_oIfcTextStyle = objectDictionary[index] as IfcTextStyle;
 
             if (m_oIfcSurfaceStyle != null && m_oIfcSurfaceStyle.IsReference())
             {
-                index = m_oIfcSurfaceStyle.ObjectReference.ReferenceIndex;
-                m_oIfcSurfaceStyle = objectDictionary[index] as IfcSurfaceStyle;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSurfaceStyle.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSurfaceStyle = resolved as IfcSurfaceStyle;
             }
             else if (m_oIfcSurfaceStyle == null)
                 m_oIfcSurfaceStyle = objectDictionary[index] as IfcSurfaceStyle;

@@ -76,6 +76,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROCEDURETYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (iFCEntityTokenList == null)
                 {
@@ -112,7 +113,7 @@ namespace Mirilix.IFC
             IfcProcedureTypeEnum.IfcProcedureTypeEnumEnum result = IfcProcedureTypeEnum.IfcProcedureTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

@@ -39,7 +39,7 @@ namespace Mirilix.IFC
                                     var p1 = cp.HasProperties[0] as IfcPropertySingleValue;
                                     var p2 = cp.HasProperties[1] as IfcPropertySingleValue;
                                     var p3 = cp.HasProperties[2] as IfcPropertySingleValue;
-                                    if (p1.NominalValue != null && p2.NominalValue != null && p3.NominalValue != null)
+                                    if (p1 != null && p2 != null && p3 != null && p1.NominalValue != null && p2.NominalValue != null && p3.NominalValue != null)
                                     {
                                         color = new IFCColor();
                                         SetColorValue(color, p1);
@@ -128,6 +128,7 @@ namespace Mirilix.IFC
             if (type == "IFCPRODUCT")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {
@@ -252,6 +253,7 @@ namespace Mirilix.IFC
             if (type == "IFCREPRESENTATIONITEM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {
@@ -346,6 +348,7 @@ namespace Mirilix.IFC
             if (type == "IFCVECTOR")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -49,6 +49,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROFILEDEF")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

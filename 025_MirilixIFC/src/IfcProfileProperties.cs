@@ -50,6 +50,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROFILEPROPERTIES")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

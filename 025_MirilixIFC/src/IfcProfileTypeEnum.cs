@@ -95,7 +95,7 @@ namespace Mirilix.IFC
             IfcProfileTypeEnum.IfcProfileTypeEnumEnum result = IfcProfileTypeEnum.IfcProfileTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             if (enumTypeName != null)
             {

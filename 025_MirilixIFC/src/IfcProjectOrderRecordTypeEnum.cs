@@ -126,7 +126,7 @@ namespace Mirilix.IFC
             IfcProjectOrderRecordTypeEnum.IfcProjectOrderRecordTypeEnumEnum result = IfcProjectOrderRecordTypeEnum.IfcProjectOrderRecordTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
                 switch (enumTypeName)
                 {
                     case ".CHANGE.":

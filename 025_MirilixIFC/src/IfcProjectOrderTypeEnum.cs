@@ -121,6 +121,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROJECTORDERTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // When the type name is not followed by a list, null is returned and position is
@@ -161,7 +162,7 @@ namespace Mirilix.IFC
             // Matching ignores case and surrounding spaces, so " .moveorder. " maps to MOVEORDER.
             // Null and empty input skip normalising and fall through to the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -128,7 +128,7 @@ namespace Mirilix.IFC
             IfcProjectedOrTrueLengthEnum.IfcProjectedOrTrueLengthEnumEnum result = IfcProjectedOrTrueLengthEnum.IfcProjectedOrTrueLengthEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
                 switch (enumTypeName)
                 {
                     case ".PROJECTED_LENGTH.":

@@ -93,6 +93,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYBOUNDEDVALUE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -124,6 +124,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYCONSTRAINTRELATIONSHIP")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

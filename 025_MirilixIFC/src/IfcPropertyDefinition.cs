@@ -76,6 +76,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYDEFINITION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

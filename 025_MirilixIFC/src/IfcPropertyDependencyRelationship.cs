@@ -94,6 +94,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYDEPENDENCYRELATIONSHIP")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -111,6 +111,7 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYENUMERATEDVALUE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -109,6 +109,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYENUMERATION" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

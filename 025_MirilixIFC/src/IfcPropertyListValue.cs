@@ -97,6 +97,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYLISTVALUE" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

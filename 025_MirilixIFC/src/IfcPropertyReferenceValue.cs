@@ -70,6 +70,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYREFERENCEVALUE" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -88,6 +88,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSET" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -56,6 +56,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSETDEFINITION" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,6 +68,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSINGLEVALUE" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -95,6 +95,7 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSOURCEENUM" == type )
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
 
                 // Typed form: the value sits inside the next list token, which is consumed after
                 // its children are read.
@@ -136,7 +137,7 @@ namespace Mirilix.IFC
 
             if( !String.IsNullOrEmpty( enumTypeName ) )
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null input reaches the switch unchanged and falls to default.

@@ -151,7 +151,7 @@ namespace Mirilix.IFC
             if (string.IsNullOrEmpty(enumTypeName) == false)
             {
                 // Trimming and uppercasing make " .handrail. " match ".HANDRAIL.".
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // Literals must keep their surrounding dots; "HANDRAIL" without dots falls through to

@@ -83,6 +83,7 @@ namespace Mirilix.IFC
             if (type == "IFCRAMPFLIGHTTYPEENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;
@@ -120,7 +121,7 @@ namespace Mirilix.IFC
             // Matching is case-insensitive and ignores surrounding whitespace; null and empty fall
             // through to the default.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

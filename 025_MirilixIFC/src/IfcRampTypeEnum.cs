@@ -87,6 +87,7 @@ namespace Mirilix.IFC
             if (type == "IFCRAMPTYPEENUM")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;
@@ -124,7 +125,7 @@ namespace Mirilix.IFC
             // Case and surrounding whitespace are ignored; null or empty input reaches the default
             // branch.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

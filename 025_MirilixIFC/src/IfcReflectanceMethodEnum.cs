@@ -110,7 +110,7 @@ public class IfcReflectanceMethodEnum : IFCBasicObject {
 	public static IfcReflectanceMethodEnumEnum String2EnumType(string enumTypeName) {
 		IfcReflectanceMethodEnumEnum retVal = IfcReflectanceMethodEnumEnum.EMPTY_STRING;
 		if (!string.IsNullOrEmpty(enumTypeName)) {
-			enumTypeName = enumTypeName.Trim().ToUpper();
+			enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 		}
 		switch (enumTypeName) {
 		case ".BLINN.":retVal = IfcReflectanceMethodEnumEnum.BLINN;break;

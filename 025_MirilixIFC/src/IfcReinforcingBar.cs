@@ -110,6 +110,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBAR")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

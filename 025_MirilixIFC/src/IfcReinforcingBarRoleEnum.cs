@@ -99,6 +99,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBARROLEENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList child = (entityTokens[position] as IFCEntityTokenList);
 				if (child == null)
 				{
@@ -132,7 +133,7 @@ namespace Mirilix.IFC
 			{
 				// Matching ignores case and surrounding spaces, so " .main. " maps to MAIN; the
 				// surrounding dots are still required.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

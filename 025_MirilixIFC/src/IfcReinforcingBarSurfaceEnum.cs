@@ -94,6 +94,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBARSURFACEENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList child = (entityTokens[position] as IFCEntityTokenList);
 				if (child == null)
 				{
@@ -126,7 +127,7 @@ namespace Mirilix.IFC
 			if (!String.IsNullOrEmpty(enumTypeName))
 			{
 				// Matching ignores case and surrounding spaces, so ".plain." maps to PLAIN.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 
 			switch (enumTypeName)

@@ -69,6 +69,7 @@ namespace Mirilix.IFC
             if( typeName == "IFCREINFORCINGMESH" ) //Expect to hit this case
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

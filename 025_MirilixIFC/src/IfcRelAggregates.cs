@@ -44,6 +44,7 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELAGGREGATES" ) //Expect to hit this case
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,6 +68,7 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNS" ) //Expect to hit this case
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

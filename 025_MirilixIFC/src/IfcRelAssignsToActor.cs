@@ -49,6 +49,7 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTOACTOR" ) //Expect to hit this case
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -46,6 +46,7 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTOCONTROL" ) //Expect to hit this case
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -70,6 +70,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSIGNSTOPRODUCT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -60,6 +60,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSIGNSTOPROJECTORDER")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

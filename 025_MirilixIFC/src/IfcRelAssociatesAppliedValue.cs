@@ -71,6 +71,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESAPPLIEDVALUE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

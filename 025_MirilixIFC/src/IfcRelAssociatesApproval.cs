@@ -67,6 +67,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESAPPROVAL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,6 +68,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESLIBRARY")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,6 +68,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESMATERIAL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -101,6 +101,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSSTRUCTURALACTIVITY")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -119,6 +119,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSSTRUCTURALMEMBER")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -100,6 +100,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSWITHECCENTRICITY")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

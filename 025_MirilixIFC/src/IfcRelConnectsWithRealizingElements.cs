@@ -115,6 +115,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSWITHREALIZINGELEMENTS")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

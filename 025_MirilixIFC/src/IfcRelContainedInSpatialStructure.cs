@@ -116,6 +116,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONTAINEDINSPATIALSTRUCTURE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -107,6 +107,7 @@ namespace Mirilix.IFC
             if (type == "IFCRELCOVERSBLDGELEMENTS")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -95,6 +95,7 @@ namespace Mirilix.IFC
                     return new IfcRelCoversSpaces(new Data.IFCObjectReference(referenceId));
                 }
             }
+            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

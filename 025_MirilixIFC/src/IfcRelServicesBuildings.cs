@@ -66,6 +66,7 @@ namespace Mirilix.IFC
 			if (type == "IFCRELSERVICESBUILDINGS")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

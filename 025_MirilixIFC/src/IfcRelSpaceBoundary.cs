@@ -51,6 +51,7 @@ namespace Mirilix.IFC
 			if (type == "IFCRELSPACEBOUNDARY")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -64,6 +64,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATION")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

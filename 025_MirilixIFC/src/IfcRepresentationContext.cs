@@ -44,6 +44,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATIONCONTEXT")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

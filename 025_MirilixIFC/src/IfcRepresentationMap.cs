@@ -43,6 +43,7 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATIONMAP")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -36,6 +36,7 @@ namespace Mirilix.IFC
 			if (type == "IFCRESOURCE")
 			{
 				position += 1;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -74,6 +74,7 @@ namespace Mirilix.IFC
             if (type == "IFCRESOURCECONSUMPTIONENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // check
                 if (!(entityTokens[position] is IFCEntityTokenList))
@@ -111,7 +112,7 @@ namespace Mirilix.IFC
             IfcResourceConsumptionEnumEnum enumResult = IfcResourceConsumptionEnumEnum.EMPTY_STRING;
 
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

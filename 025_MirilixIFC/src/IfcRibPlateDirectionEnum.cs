@@ -72,6 +72,7 @@ namespace Mirilix.IFC
             if (type == "IFCRIBPLATEDIRECTIONENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // check
                 if (!(entityTokens[position] is IFCEntityTokenList))
@@ -107,7 +108,7 @@ namespace Mirilix.IFC
             IfcRibPlateDirectionEnumEnum enumResult = IfcRibPlateDirectionEnumEnum.EMPTY_STRING;
 
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

@@ -99,6 +99,7 @@ namespace Mirilix.IFC
             if (type == "IFCRIBPLATEPROFILEPROPERTIES")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -80,6 +80,7 @@ namespace Mirilix.IFC
             if (type == "IFCRIGHTCIRCULARCYLINDER")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -115,6 +115,7 @@ namespace Mirilix.IFC
             if (type == "IFCROLEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type token here, so a null return leaves the
                 // caller one token ahead.
@@ -149,7 +150,7 @@ namespace Mirilix.IFC
         {
             var enumTypeConstant = IfcRoleEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".SUPPLIER.":

@@ -100,6 +100,7 @@ namespace Mirilix.IFC
             if (type == "IFCROOFTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;
                 if (tokenListSimpleDataType == null)
                     return null;
@@ -133,7 +134,7 @@ namespace Mirilix.IFC
             var enumTypeConstant = IfcRoofTypeEnumEnum.EMPTY_STRING;
             // Trim would throw on null, so null skips normalization and takes the default branch.
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".FLAT_ROOF.":

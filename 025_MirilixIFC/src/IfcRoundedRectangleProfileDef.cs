@@ -59,6 +59,7 @@ namespace Mirilix.IFC
             if (type == "IFCROUNDEDRECTANGLEPROFILEDEF")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

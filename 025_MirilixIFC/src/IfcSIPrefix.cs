@@ -93,6 +93,7 @@ namespace Mirilix.IFC
             if (type == "IFCSIPREFIX")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 // generate from entity token List
                 IFCEntityTokenList inner = entityTokens[position] as IFCEntityTokenList;
                 // A type word not followed by a token list gives null, and position then points at
@@ -135,7 +136,7 @@ namespace Mirilix.IFC
 
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

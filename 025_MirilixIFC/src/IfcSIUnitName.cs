@@ -106,6 +106,7 @@ namespace Mirilix.IFC
             if (type == "IFCSIUNITNAME")
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 // generate from entity token List
                 IFCEntityTokenList inner = entityTokens[position] as IFCEntityTokenList;
                 // A type word with no token list after it gives null and leaves position on the
@@ -147,7 +148,7 @@ namespace Mirilix.IFC
 
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // Each case string must match the enumeration member name between the dots, or

@@ -56,6 +56,7 @@ namespace Mirilix.IFC
             if (type == "IFCSANITARYTERMINALTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

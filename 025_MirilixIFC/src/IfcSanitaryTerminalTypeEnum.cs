@@ -77,6 +77,7 @@ namespace Mirilix.IFC
             if (type == "IFCSANITARYTERMINALTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
 
                 // Typed form: the value sits in the list that follows the type name, and that list
                 // token is skipped afterwards.
@@ -119,7 +120,7 @@ namespace Mirilix.IFC
             {
                 // Matching is case-insensitive and ignores surrounding whitespace, so " .bath. "
                 // gives BATH.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null or empty input falls to the default and yields EMPTY_STRING.

@@ -113,6 +113,7 @@ namespace Mirilix.IFC
             if (type == "IFCSCHEDULETIMECONTROL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

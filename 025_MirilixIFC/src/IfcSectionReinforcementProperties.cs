@@ -149,6 +149,7 @@ namespace Mirilix.IFC
                 if (type == "IFCSECTIONREINFORCEMENTPROPERTIES")
                 {
                     position = position + 1;
+                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

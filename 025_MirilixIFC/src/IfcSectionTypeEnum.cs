@@ -95,6 +95,7 @@ namespace Mirilix.IFC
             if (type == "IFCSECTIONTYPEENUM")
             {
                 position = position + 1;
+                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // A type name without a following list gives null after consuming the name.
@@ -138,7 +139,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores case and surrounding spaces: " .uniform. " becomes ".UNIFORM."
                 // and maps to UNIFORM.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null name reaches the switch unchanged and falls to default.

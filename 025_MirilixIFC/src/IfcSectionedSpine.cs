@@ -136,6 +136,7 @@ namespace Mirilix.IFC
                 if (type == "IFCSECTIONEDSPINE")
                 {
                     position = position + 1;
+                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

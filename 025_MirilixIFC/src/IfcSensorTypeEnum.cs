@@ -159,7 +159,7 @@ namespace Mirilix.IFC
 			IfcSensorTypeEnumEnum ifcSensorTypeEnum;
 			// Null or empty input skips normalising and falls through to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				case ".CO2SENSOR.":

@@ -138,7 +138,7 @@ namespace Mirilix.IFC
 			IfcSequenceEnumEnum ifcSequenceEnum;
 			// Null and empty strings fall to the default case without normalising.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				// Case and whitespace are ignored, e.g. " .finish_start. " gives FINISH_START.

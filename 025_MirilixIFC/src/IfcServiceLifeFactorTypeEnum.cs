@@ -142,7 +142,7 @@ namespace Mirilix.IFC
 			IfcServiceLifeFactorTypeEnumEnum ifcServicelifefactortypeEnum;
 			// Null and empty input go straight to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				// Comparison is on trimmed upper-case text, so ".a_qualityofcomponents." also

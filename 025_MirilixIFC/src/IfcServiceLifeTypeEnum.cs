@@ -137,7 +137,7 @@ namespace Mirilix.IFC
 			IfcServiceLifeTypeEnumEnum ifcServicelifetypeEnum;
 			// Null or empty text is not normalised and falls to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 				// Trimmed, case-insensitive match on dotted text, e.g. ".expectedservicelife."

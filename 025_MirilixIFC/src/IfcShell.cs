@@ -81,10 +81,11 @@ namespace Mirilix.IFC
 
             if (m_oIfcClosedShell != null && m_oIfcClosedShell.IsReference())
             {
-                referenceIndex = m_oIfcClosedShell.ObjectReference.ReferenceIndex;
                 // A member that is a reference is replaced by the dictionary object, or null if it
                 // is of another type.
-                m_oIfcClosedShell = objectDictionary[referenceIndex] as IfcClosedShell;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcClosedShell.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcClosedShell = resolved as IfcClosedShell;
             }
             else if (m_oIfcClosedShell == null)
             {
@@ -92,8 +93,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcOpenShell != null && m_oIfcOpenShell.IsReference())
             {
-                referenceIndex = m_oIfcOpenShell.ObjectReference.ReferenceIndex;
-                m_oIfcOpenShell = objectDictionary[referenceIndex] as IfcOpenShell;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcOpenShell.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcOpenShell = resolved as IfcOpenShell;
             }
             else if (m_oIfcOpenShell == null)
             {

@@ -117,8 +117,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcInteger != null && m_oIfcInteger.IsReference())
             {
-                referenceIndex = m_oIfcInteger.ObjectReference.ReferenceIndex;
-                m_oIfcInteger = objectDictionary[referenceIndex] as IfcInteger;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcInteger.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcInteger = resolved as IfcInteger;
             }
             else if (m_oIfcInteger == null)
             {
@@ -128,8 +129,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcReal != null && m_oIfcReal.IsReference())
             {
-                referenceIndex = m_oIfcReal.ObjectReference.ReferenceIndex;
-                m_oIfcReal = objectDictionary[referenceIndex] as IfcReal;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcReal.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcReal = resolved as IfcReal;
             }
             else if (m_oIfcReal == null)
             {
@@ -137,8 +139,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcBoolean != null && m_oIfcBoolean.IsReference())
             {
-                referenceIndex = m_oIfcBoolean.ObjectReference.ReferenceIndex;
-                m_oIfcBoolean = objectDictionary[referenceIndex] as IfcBoolean;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcBoolean.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcBoolean = resolved as IfcBoolean;
             }
             else if (m_oIfcBoolean == null)
             {
@@ -146,8 +149,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcIdentifier != null && m_oIfcIdentifier.IsReference())
             {
-                referenceIndex = m_oIfcIdentifier.ObjectReference.ReferenceIndex;
-                m_oIfcIdentifier = objectDictionary[referenceIndex] as IfcIdentifier;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcIdentifier.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcIdentifier = resolved as IfcIdentifier;
             }
             else if (m_oIfcIdentifier == null)
             {
@@ -155,8 +159,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcText != null && m_oIfcText.IsReference())
             {
-                referenceIndex = m_oIfcText.ObjectReference.ReferenceIndex;
-                m_oIfcText = objectDictionary[referenceIndex] as IfcText;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcText.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcText = resolved as IfcText;
             }
             else if (m_oIfcText == null)
             {
@@ -164,8 +169,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcLabel != null && m_oIfcLabel.IsReference())
             {
-                referenceIndex = m_oIfcLabel.ObjectReference.ReferenceIndex;
-                m_oIfcLabel = objectDictionary[referenceIndex] as IfcLabel;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLabel.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLabel = resolved as IfcLabel;
             }
             else if (m_oIfcLabel == null)
             {
@@ -173,8 +179,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcLogical != null && m_oIfcLogical.IsReference())
             {
-                referenceIndex = m_oIfcLogical.ObjectReference.ReferenceIndex;
-                m_oIfcLogical = objectDictionary[referenceIndex] as IfcLogical;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcLogical.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcLogical = resolved as IfcLogical;
             }
             else if (m_oIfcLogical == null)
             {

@@ -134,10 +134,11 @@ namespace Mirilix.IFC
             if (m_oIfcRatioMeasure != null && m_oIfcRatioMeasure.IsReference())
             {
             	// A field that holds a reference is replaced by the object under that index; a
-            	// missing key makes the indexer throw rather than set null.
-            	referenceIndex = m_oIfcRatioMeasure.ObjectReference.ReferenceIndex;
+            	// missing key leaves the reference in place.
             	
-            	m_oIfcRatioMeasure = objectDictionary[referenceIndex] as IFC.IfcRatioMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcRatioMeasure = resolved as IFC.IfcRatioMeasure;
             }
             else if (m_oIfcRatioMeasure == null)
             {
@@ -147,9 +148,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcLengthMeasure != null && m_oIfcLengthMeasure.IsReference())
             {
-            	referenceIndex = m_oIfcLengthMeasure.ObjectReference.ReferenceIndex;
-            	
-            	m_oIfcLengthMeasure = objectDictionary[referenceIndex] as IFC.IfcLengthMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcLengthMeasure = resolved as IFC.IfcLengthMeasure;
             }
             else if (m_oIfcLengthMeasure == null)
             {
@@ -157,9 +158,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcDescriptiveMeasure != null && m_oIfcDescriptiveMeasure.IsReference())
             {
-            	referenceIndex = m_oIfcDescriptiveMeasure.ObjectReference.ReferenceIndex;
-            	
-            	m_oIfcDescriptiveMeasure = objectDictionary[referenceIndex] as IFC.IfcDescriptiveMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcDescriptiveMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcDescriptiveMeasure = resolved as IFC.IfcDescriptiveMeasure;
             }
             else if (m_oIfcDescriptiveMeasure == null)
             {
@@ -167,9 +168,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcPositiveLengthMeasure != null && m_oIfcPositiveLengthMeasure.IsReference())
             {
-            	referenceIndex = m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex;
-            	
-            	m_oIfcPositiveLengthMeasure = objectDictionary[referenceIndex] as IFC.IfcPositiveLengthMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcPositiveLengthMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcPositiveLengthMeasure = resolved as IFC.IfcPositiveLengthMeasure;
             }
             else if (m_oIfcPositiveLengthMeasure == null)
             {
@@ -177,9 +178,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcNormalisedRatioMeasure != null && m_oIfcNormalisedRatioMeasure.IsReference())
             {
-            	referenceIndex = m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex;
-            	
-            	m_oIfcNormalisedRatioMeasure = objectDictionary[referenceIndex] as IFC.IfcNormalisedRatioMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcNormalisedRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcNormalisedRatioMeasure = resolved as IFC.IfcNormalisedRatioMeasure;
             }
             else if (m_oIfcNormalisedRatioMeasure == null)
             {
@@ -187,9 +188,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcPositiveRatioMeasure != null && m_oIfcPositiveRatioMeasure.IsReference())
             {
-            	referenceIndex = m_oIfcPositiveRatioMeasure.ObjectReference.ReferenceIndex;
-            	
-            	m_oIfcPositiveRatioMeasure = objectDictionary[referenceIndex] as IFC.IfcPositiveRatioMeasure;
+            	IFC.Base.IFCBasicObject resolved;
+            	if (objectDictionary.TryGetValue(m_oIfcPositiveRatioMeasure.ObjectReference.ReferenceIndex, out resolved))
+            		m_oIfcPositiveRatioMeasure = resolved as IFC.IfcPositiveRatioMeasure;
             }
             else if (m_oIfcPositiveRatioMeasure == null)
             {

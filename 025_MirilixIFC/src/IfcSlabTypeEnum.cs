@@ -101,7 +101,7 @@ namespace Mirilix.IFC
         {
             IfcSlabTypeEnumEnum enumTypeConstant = IfcSlabTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".FLOOR.":

@@ -100,7 +100,7 @@ namespace Mirilix.IFC
         {
             IfcSoundScaleEnumEnum enumTypeConstant = IfcSoundScaleEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".DBA.":

@@ -62,6 +62,7 @@ namespace Mirilix.IFC
             {
                 // Skips the type-name token so the next token is its attribute list.
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

@@ -53,6 +53,7 @@ namespace Mirilix.IFC
             if (type == "IFCSPACEHEATERTYPE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

@@ -71,6 +71,7 @@ namespace Mirilix.IFC
             if (type == "IFCSPACEHEATERTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 // After the type name the value sits inside a child list, parsed from index zero
                 // of its children.
                 IFCEntityTokenList refTokenListBase = entityTokens[position] as IFCEntityTokenList;
@@ -114,7 +115,7 @@ namespace Mirilix.IFC
             IfcSpaceHeaterTypeEnumEnum enumTypeConstant = IfcSpaceHeaterTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -70,7 +70,7 @@ namespace Mirilix.IFC
 			{
 				// Matching ignores case and surrounding whitespace, so " .userdefined. " maps to
 				// USERDEFINED. Null or empty input falls to the default.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

@@ -53,8 +53,9 @@ namespace Mirilix.IFC
 			if (!objectDictionary.ContainsKey(nRef)) { return; }
 			if (m_oIfcSpecularExponent != null && m_oIfcSpecularExponent.IsReference())
 			{
-				nRef = m_oIfcSpecularExponent.ObjectReference.ReferenceIndex;
-				m_oIfcSpecularExponent = objectDictionary[nRef] as IfcSpecularExponent;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcSpecularExponent.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcSpecularExponent = resolved as IfcSpecularExponent;
 			}
 			else if (m_oIfcSpecularExponent == null)
 			{
@@ -62,8 +63,9 @@ namespace Mirilix.IFC
 			}
 			if (m_oIfcSpecularRoughness != null && m_oIfcSpecularRoughness.IsReference())
 			{
-				nRef = m_oIfcSpecularRoughness.ObjectReference.ReferenceIndex;
-				m_oIfcSpecularRoughness = objectDictionary[nRef] as IfcSpecularRoughness;
+				IFCBasicObject resolved;
+				if (objectDictionary.TryGetValue(m_oIfcSpecularRoughness.ObjectReference.ReferenceIndex, out resolved))
+					m_oIfcSpecularRoughness = resolved as IfcSpecularRoughness;
 			}
 			else if (m_oIfcSpecularRoughness == null)
 			{

@@ -161,7 +161,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores surrounding spaces and letter case; for example " .cowl. "
                 // becomes ".COWL." and gives COWL.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // Literals keep the surrounding dots they have in the file, so "COWL" without them
             // gives EMPTY_STRING.

@@ -166,7 +166,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores surrounding spaces and letter case; for example " .winder. "
                 // becomes ".WINDER." and gives WINDER.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // Literals must keep their surrounding dots, so "STRAIGHT" without them gives
             // EMPTY_STRING.

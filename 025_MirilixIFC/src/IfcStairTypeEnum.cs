@@ -73,6 +73,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCSTAIRTYPEENUM")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already advanced past the type name here, so a malformed list
                 // returns null with position one token further on.
@@ -108,7 +109,7 @@ namespace Mirilix.IFC
             IfcStairTypeEnumEnum enumType = IfcStairTypeEnumEnum.EMPTY_STRING;
             // Matching ignores case and surrounding spaces, so " .spiral_stair. " maps to
             // SPIRAL_STAIR; null or empty input falls through to the default.
-            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".STRAIGHT_RUN_STAIR.": enumType = IfcStairTypeEnumEnum.STRAIGHT_RUN_STAIR; break;

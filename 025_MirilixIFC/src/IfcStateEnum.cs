@@ -55,6 +55,7 @@ namespace Mirilix.IFC
             if (typeName == "IFCSTATEENUM")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // A missing list returns null after position has moved past the type name.
                 if (subEntityTokenList == null) return null;
@@ -86,7 +87,7 @@ namespace Mirilix.IFC
         {
             IfcStateEnumEnum enumType = IfcStateEnumEnum.EMPTY_STRING;
             // Matching trims and upper-cases, so ".readonly." maps to READONLY.
-            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if (!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".READWRITE.": enumType = IfcStateEnumEnum.READWRITE; break;

@@ -66,17 +66,18 @@ namespace Mirilix.IFC
 
             if (this.m_oIfcStructuralItem != null && this.m_oIfcStructuralItem.IsReference())
             {
-                referenceIndex = this.m_oIfcStructuralItem.ObjectReference.ReferenceIndex;
-                this.m_oIfcStructuralItem = objectDictionary[referenceIndex] as IfcStructuralItem;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcStructuralItem.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcStructuralItem = resolved as IfcStructuralItem;
             }
             else if (this.m_oIfcStructuralItem == null) { this.m_oIfcStructuralItem = objectDictionary[referenceIndex] as IfcStructuralItem; }
 
             if (this.m_oIfcElement != null && this.m_oIfcElement.IsReference())
             {
-                referenceIndex = this.m_oIfcElement.ObjectReference.ReferenceIndex;
-                // Unlike the attribute resolvers elsewhere, the indexer is used without a
-                // ContainsKey check on this index.
-                this.m_oIfcElement = objectDictionary[referenceIndex] as IfcElement;
+                // A reference index missing from the dictionary leaves the member as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcElement.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcElement = resolved as IfcElement;
             }
             else if (this.m_oIfcElement == null) { this.m_oIfcElement = objectDictionary[referenceIndex] as IfcElement; }
         }

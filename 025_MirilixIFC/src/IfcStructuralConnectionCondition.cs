@@ -52,6 +52,7 @@ public class IfcStructuralConnectionCondition : Mirilix.IFC.Base.IFCBasicObject
         if (type == "IFCSTRUCTURALCONNECTIONCONDITION")
         {
             position = position + 1;
+            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

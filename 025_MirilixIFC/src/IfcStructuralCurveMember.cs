@@ -49,6 +49,7 @@ public class IfcStructuralCurveMember : Mirilix.IFC.IfcStructuralMember
         if (type == "IFCSTRUCTURALCURVEMEMBER")
         {
             position = position + 1;
+            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

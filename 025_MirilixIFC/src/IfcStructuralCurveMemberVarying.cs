@@ -44,6 +44,7 @@ public class IfcStructuralCurveMemberVarying : Mirilix.IFC.IfcStructuralCurveMem
         if (type == "IFCSTRUCTURALCURVEMEMBERVARYING")
         {
             position = position + 1;
+            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

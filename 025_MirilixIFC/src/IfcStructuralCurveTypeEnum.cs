@@ -68,6 +68,7 @@ public class IfcStructuralCurveTypeEnum : Mirilix.IFC.Base.IFCBasicObject
             // A type-name token must be followed by a nested list holding the enum token; position
             // then moves past that list.
             position = position + 1;
+            if (position >= entityTokens.Count) { return null; }
             Mirilix.IFC.IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)
             {
@@ -100,7 +101,7 @@ public class IfcStructuralCurveTypeEnum : Mirilix.IFC.Base.IFCBasicObject
         IfcStructuralCurveTypeEnumEnum result = IfcStructuralCurveTypeEnum.IfcStructuralCurveTypeEnumEnum.EMPTY_STRING;
         if (!string.IsNullOrEmpty(enumTypeName))
         {
-            enumTypeName = enumTypeName.Trim().ToUpper();
+            enumTypeName = enumTypeName.Trim().ToUpperInvariant();
         }
         switch(enumTypeName)
         {

@@ -48,6 +48,7 @@ public class IfcStructuralLoad : Mirilix.IFC.Base.IFCBasicObject
         if (type == "IFCSTRUCTURALLOAD")
         {
             position = position + 1;
+            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

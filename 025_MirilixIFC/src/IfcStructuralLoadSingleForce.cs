@@ -128,6 +128,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSINGLEFORCE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -97,6 +97,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSINGLEFORCEWARPING")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

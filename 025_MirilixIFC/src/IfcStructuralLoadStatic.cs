@@ -92,6 +92,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSTATIC")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

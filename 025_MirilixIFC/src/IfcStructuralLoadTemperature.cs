@@ -107,6 +107,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADTEMPERATURE")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

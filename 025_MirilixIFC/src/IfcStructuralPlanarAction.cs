@@ -96,6 +96,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPLANARACTION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

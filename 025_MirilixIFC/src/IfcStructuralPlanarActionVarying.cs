@@ -125,6 +125,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPLANARACTIONVARYING")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -90,6 +90,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPOINTACTION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

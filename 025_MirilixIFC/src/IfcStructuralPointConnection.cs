@@ -91,6 +91,7 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPOINTCONNECTION")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -145,6 +145,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALPROFILEPROPERTIES")
 			{
 				++position;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -51,6 +51,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALREACTION")
 			{
 				++position;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -48,6 +48,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALSURFACECONNECTION")
 			{
 				++position;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

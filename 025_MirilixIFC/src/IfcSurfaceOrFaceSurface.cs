@@ -106,10 +106,11 @@ namespace Mirilix.IFC
             // type matches none of the three leaves all of them null.
             if (this.m_oIfcSurface != null && this.m_oIfcSurface.IsReference())
             {
-                referenceIndex = this.m_oIfcSurface.ObjectReference.ReferenceIndex;
-                // The indexer throws KeyNotFoundException when the member's own index is absent;
-                // only the wrapper's index was checked above.
-                this.m_oIfcSurface = objectDictionary[referenceIndex] as IfcSurface;
+                // The member keeps its reference when the member's own index is absent; only the
+                // wrapper's index was checked above.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcSurface.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcSurface = resolved as IfcSurface;
             }
             else if (m_oIfcSurface == null)
             {
@@ -118,8 +119,9 @@ namespace Mirilix.IFC
 
             if (this.m_oIfcFaceSurface != null && this.m_oIfcFaceSurface.IsReference())
             {
-                referenceIndex = this.m_oIfcFaceSurface.ObjectReference.ReferenceIndex;
-                this.m_oIfcFaceSurface = objectDictionary[referenceIndex] as IfcFaceSurface;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcFaceSurface.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcFaceSurface = resolved as IfcFaceSurface;
             }
             else if (m_oIfcFaceSurface == null)
             {
@@ -129,8 +131,9 @@ namespace Mirilix.IFC
 
             if (this.m_oIfcFaceBasedSurfaceModel != null && this.m_oIfcFaceBasedSurfaceModel.IsReference())
             {
-                referenceIndex = this.m_oIfcFaceBasedSurfaceModel.ObjectReference.ReferenceIndex;
-                this.m_oIfcFaceBasedSurfaceModel = objectDictionary[referenceIndex] as IfcFaceBasedSurfaceModel;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcFaceBasedSurfaceModel.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcFaceBasedSurfaceModel = resolved as IfcFaceBasedSurfaceModel;
             }
             else if (m_oIfcFaceBasedSurfaceModel == null)
             {

@@ -115,7 +115,7 @@ namespace Mirilix.IFC
             IfcSurfaceSideEnum result =  IfcSurfaceSideEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // Switching on a null string goes to the default branch, so no exception is thrown.
             switch (enumTypeName)

@@ -79,6 +79,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACESTYLEWITHTEXTURES")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -62,6 +62,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACETEXTURE")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

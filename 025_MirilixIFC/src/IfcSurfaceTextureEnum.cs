@@ -73,6 +73,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACETEXTUREENUM")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 
 				//Handle List
 				IFCEntityTokenList list = entityTokens[position] as IFCEntityTokenList;
@@ -112,7 +113,7 @@ namespace Mirilix.IFC
 			{
 				// Matching ignores case and surrounding spaces, so " .bump. " becomes BUMP; a null
 				// or empty name skips trimming and falls to default.
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			}
 			switch (enumTypeName)
 			{

@@ -52,6 +52,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSWEPTAREASOLID")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -52,6 +52,7 @@ namespace Mirilix.IFC
 			if (type == "IFCSWEPTSURFACE")
 			{
 				position++;
+				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -181,7 +181,7 @@ namespace Mirilix.IFC
       if (!string.IsNullOrEmpty(enumTypeName))
       {
         // Matching ignores case and surrounding spaces, so " .contactor. " maps to CONTACTOR.
-        enumTypeName = enumTypeName.Trim().ToUpper();
+        enumTypeName = enumTypeName.Trim().ToUpperInvariant();
       }
 
       switch (enumTypeName)

@@ -115,10 +115,11 @@ namespace Mirilix.IFC
 
       if (this.m_oIfcColour != null && this.m_oIfcColour.IsReference())
       {
-        iObjRef = this.m_oIfcColour.ObjectReference.ReferenceIndex;
         // A linked colour is swapped for its target; a target of another type leaves the member
         // null.
-        this.m_oIfcColour = objectDictionary[iObjRef] as IfcColour;
+        IFCBasicObject resolved;
+        if (objectDictionary.TryGetValue(this.m_oIfcColour.ObjectReference.ReferenceIndex, out resolved))
+          this.m_oIfcColour = resolved as IfcColour;
         return;
       }
 

@@ -170,7 +170,7 @@ namespace Mirilix.IFC
       if (!string.IsNullOrEmpty(enumTypeName))
       {
         // Case and surrounding spaces are ignored, so ".expansion." maps to EXPANSION.
-        enumTypeName = enumTypeName.Trim().ToUpper();
+        enumTypeName = enumTypeName.Trim().ToUpperInvariant();
       }
 
       switch (enumTypeName)

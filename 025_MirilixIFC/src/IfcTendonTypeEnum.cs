@@ -103,7 +103,7 @@ namespace Mirilix.IFC
             var strResult = IfcTendonTypeEnumEnum.EMPTY_STRING;
 			// Null and empty skip trimming and fall to the default case.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
 			switch (enumTypeName)
 			{

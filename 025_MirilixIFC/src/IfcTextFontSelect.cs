@@ -76,9 +76,10 @@ namespace Mirilix.IFC
             }
             if (null != m_oIfcPreDefinedTextFont && m_oIfcPreDefinedTextFont.IsReference())
             {
-                objectIndex = m_oIfcPreDefinedTextFont.ObjectReference.ReferenceIndex;
                 // The as-cast leaves the field null when the entry found is of another type.
-                m_oIfcPreDefinedTextFont = objectDictionary[objectIndex] as IfcPreDefinedTextFont;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcPreDefinedTextFont.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcPreDefinedTextFont = resolved as IfcPreDefinedTextFont;
             }
             else if (null == m_oIfcPreDefinedTextFont)
             {
@@ -88,15 +89,14 @@ namespace Mirilix.IFC
             }
             if (null != m_oIfcExternallyDefinedTextFont && m_oIfcExternallyDefinedTextFont.IsReference())
             {
-                objectIndex = m_oIfcExternallyDefinedTextFont.ObjectReference.ReferenceIndex;
-                // The objectIndex may have been changed by the branch above, so this lookup uses
-                // this field's own reference index.
-                m_oIfcExternallyDefinedTextFont = objectDictionary[objectIndex] as IfcExternallyDefinedTextFont;
+                // This lookup uses this field's own reference index; objectIndex is left unchanged.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcExternallyDefinedTextFont.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcExternallyDefinedTextFont = resolved as IfcExternallyDefinedTextFont;
             }
             else if (null == m_oIfcExternallyDefinedTextFont)
             {
-                // This may use the predefined font's reference index rather than this object's
-                // index, if that branch changed objectIndex.
+                // This uses this object's own index, which the branches above leave unchanged.
                 m_oIfcExternallyDefinedTextFont = objectDictionary[objectIndex] as IfcExternallyDefinedTextFont;
             }
         }

@@ -101,7 +101,7 @@ namespace Mirilix.IFC
             IfcTextPathEnum textPathEnum = IfcTextPathEnum.EMPTY_STRING;
 
             if (!string.IsNullOrEmpty(enumTypeName))
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

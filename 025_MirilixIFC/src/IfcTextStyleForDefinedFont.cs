@@ -83,6 +83,7 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLEFORDEFINEDFONT")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -112,10 +112,10 @@ namespace Mirilix.IFC
 
             if (m_oIfcTextStyleWithBoxCharacteristics != null && m_oIfcTextStyleWithBoxCharacteristics.IsReference())
             {
-                index = m_oIfcTextStyleWithBoxCharacteristics.ObjectReference.ReferenceIndex;
-                // The indexer here has no ContainsKey guard, so a reference index that is not in
-                // the dictionary throws KeyNotFoundException.
-                m_oIfcTextStyleWithBoxCharacteristics = objectDictionary[index] as IfcTextStyleWithBoxCharacteristics;
+                // A reference index that is not in the dictionary leaves the field as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTextStyleWithBoxCharacteristics.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTextStyleWithBoxCharacteristics = resolved as IfcTextStyleWithBoxCharacteristics;
             }
             else if (m_oIfcTextStyleWithBoxCharacteristics == null)
             {
@@ -126,8 +126,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcTextStyleTextModel != null && m_oIfcTextStyleTextModel.IsReference())
             {
-                index = m_oIfcTextStyleTextModel.ObjectReference.ReferenceIndex;
-                m_oIfcTextStyleTextModel = objectDictionary[index] as IfcTextStyleTextModel;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcTextStyleTextModel.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcTextStyleTextModel = resolved as IfcTextStyleTextModel;
             }
             else if (m_oIfcTextStyleTextModel == null)
             {

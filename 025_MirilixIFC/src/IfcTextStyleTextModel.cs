@@ -111,6 +111,7 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLETEXTMODEL")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

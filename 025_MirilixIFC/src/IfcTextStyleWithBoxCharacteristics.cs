@@ -96,6 +96,7 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLEWITHBOXCHARACTERISTICS")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

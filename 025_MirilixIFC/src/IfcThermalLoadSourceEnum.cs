@@ -76,6 +76,7 @@ namespace Mirilix.IFC
             if (type == "IFCTHERMALLOADSOURCEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)
                     return null;
@@ -106,7 +107,7 @@ namespace Mirilix.IFC
 
             // Matching ignores case and surrounding spaces: " .people. " maps to PEOPLE.
             if (String.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             // A null name reaches the switch unchanged and falls to default, giving EMPTY_STRING.
             switch (enumTypeName)

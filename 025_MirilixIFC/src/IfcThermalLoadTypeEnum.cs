@@ -76,6 +76,7 @@ namespace Mirilix.IFC
             if (type == "IFCTHERMALLOADTYPEENUM")
             {
                 position++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)
                     return null;
@@ -107,7 +108,7 @@ namespace Mirilix.IFC
             // Trim and upper-case make " .latent. " match LATENT; null skips this step and falls
             // to default.
             if (String.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch (enumTypeName)
             {

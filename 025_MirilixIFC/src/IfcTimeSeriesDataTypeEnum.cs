@@ -108,7 +108,7 @@ namespace Mirilix.IFC
 
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null name falls through to default, because switch on a null string matches no

@@ -91,7 +91,7 @@ namespace Mirilix.IFC
 			// Comparison ignores case and surrounding spaces: " .weekly. " maps to WEEKLY; null or
 			// empty text falls to the default.
 			if (!string.IsNullOrEmpty(enumTypeName))
-				enumTypeName = enumTypeName.Trim().ToUpper();
+				enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 			switch (enumTypeName)
 			{
 			    case ".ANNUAL.":

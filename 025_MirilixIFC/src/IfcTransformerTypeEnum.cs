@@ -42,6 +42,7 @@ namespace Mirilix.IFC {
             // bracketed list, then skip the list too.
             if(type == "IFCTRANSFORMERTYPEENUM") {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without restoring position, which is left pointing at the token
                 // after the type name.
@@ -65,7 +66,7 @@ namespace Mirilix.IFC {
             IfcTransformerTypeEnumEnum enumTypeResult = IfcTransformerTypeEnumEnum.EMPTY_STRING;
             // Matching ignores case and surrounding spaces: " .voltage. " maps to VOLTAGE. Null
             // skips this and falls to the default case.
-            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch(enumTypeName) {
                 case "." + "CURRENT" + ".": enumTypeResult = IfcTransformerTypeEnumEnum.CURRENT; break;

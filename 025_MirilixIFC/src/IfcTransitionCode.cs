@@ -37,6 +37,7 @@ namespace Mirilix.IFC {
             // the parenthesised list that holds the literal.
             if(type == "IFCTRANSITIONCODE") {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Returning here leaves position on the token after the type name.
                 if(subList == null) return null;
@@ -58,7 +59,7 @@ namespace Mirilix.IFC {
             IfcTransitionCodeEnum enumTypeResult = IfcTransitionCodeEnum.EMPTY_STRING;
             // Case and whitespace are normalised first, so ".continuous. " matches CONTINUOUS;
             // unknown text yields EMPTY_STRING.
-            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch(enumTypeName) {
                 case "." + "DISCONTINUOUS" + ".": enumTypeResult = IfcTransitionCodeEnum.DISCONTINUOUS; break;

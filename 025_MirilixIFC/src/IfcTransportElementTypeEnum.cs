@@ -37,6 +37,7 @@ namespace Mirilix.IFC {
             // bracketed list.
             if(type == "IFCTRANSPORTELEMENTTYPEENUM") {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // On this early return position has moved past the type name only.
                 if(subList == null) return null;
@@ -59,7 +60,7 @@ namespace Mirilix.IFC {
             IfcTransportElementTypeEnumEnum enumTypeResult = IfcTransportElementTypeEnumEnum.EMPTY_STRING;
             // Trim and upper-case first so ".movingwalkway." matches; null or unknown text gives
             // EMPTY_STRING.
-            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch(enumTypeName) {
                 case "." + "ELEVATOR" + ".": enumTypeResult = IfcTransportElementTypeEnumEnum.ELEVATOR; break;

@@ -36,6 +36,7 @@ namespace Mirilix.IFC {
             // are skipped.
             if(type == "IFCTRIMMINGPREFERENCE") {
                 position ++;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Early return leaves position just after the type name.
                 if(subList == null) return null;
@@ -57,7 +58,7 @@ namespace Mirilix.IFC {
             IfcTrimmingPreferenceEnum enumTypeResult = IfcTrimmingPreferenceEnum.EMPTY_STRING;
             // Input is trimmed and upper-cased, so " .cartesian." maps to CARTESIAN; null or
             // unmatched text yields EMPTY_STRING.
-            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpper();
+            if(!string.IsNullOrEmpty(enumTypeName)) enumTypeName = enumTypeName.Trim().ToUpperInvariant();
 
             switch(enumTypeName) {
                 case "." + "CARTESIAN" + ".": enumTypeResult = IfcTrimmingPreferenceEnum.CARTESIAN; break;

@@ -125,10 +125,11 @@ namespace Mirilix.IFC
 
             if (null != m_oIfcCartesianPoint && m_oIfcCartesianPoint.IsReference())
             {
-                resolvedIndex = m_oIfcCartesianPoint.ObjectReference.ReferenceIndex;
                 // The "as" cast yields null when the entry is of another type, so a mismatched
                 // reference clears the field.
-                m_oIfcCartesianPoint = objectDictionary[resolvedIndex] as IfcCartesianPoint;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcCartesianPoint.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcCartesianPoint = resolved as IfcCartesianPoint;
             }
             else if (null == m_oIfcCartesianPoint)
             {
@@ -140,10 +141,10 @@ namespace Mirilix.IFC
             // IfcParameterValue
             if (null != m_oIfcParameterValue && m_oIfcParameterValue.IsReference())
             {
-                // resolvedIndex may still hold the point's reference index here, which the null
-                // branch below would then use instead of m_iIndex.
-                resolvedIndex = m_oIfcParameterValue.ObjectReference.ReferenceIndex;
-                m_oIfcParameterValue = objectDictionary[resolvedIndex] as IfcParameterValue;
+                // resolvedIndex still holds m_iIndex here, which the null branch below uses.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcParameterValue.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcParameterValue = resolved as IfcParameterValue;
             }
             else if (null == m_oIfcParameterValue)
             {

@@ -113,7 +113,7 @@ namespace Mirilix.IFC
             IfcTubeBundleTypeEnumEnum enumType = IfcTubeBundleTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

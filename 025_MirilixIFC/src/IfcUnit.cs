@@ -114,11 +114,11 @@ namespace Mirilix.IFC
 
             if (m_oIfcDerivedUnit != null && m_oIfcDerivedUnit.IsReference())
             {
-                // Reusing iIndex here changes the index that later null slots are filled from.
-                iIndex = m_oIfcDerivedUnit.ObjectReference.ReferenceIndex;
-                // Indexing the dictionary directly throws KeyNotFoundException if the referenced
-                // index is absent.
-                m_oIfcDerivedUnit = objectDictionary[iIndex] as IfcDerivedUnit;
+                // The reference is looked up by its own index, so later null slots are still filled
+                // from iIndex. A referenced index that is absent leaves the slot as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDerivedUnit.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDerivedUnit = resolved as IfcDerivedUnit;
             }
             else if(m_oIfcDerivedUnit == null)
             {
@@ -127,8 +127,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcNamedUnit != null && m_oIfcNamedUnit.IsReference())
             {
-                iIndex = m_oIfcNamedUnit.ObjectReference.ReferenceIndex;
-                m_oIfcNamedUnit = objectDictionary[iIndex] as IfcNamedUnit;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcNamedUnit.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcNamedUnit = resolved as IfcNamedUnit;
             }
             else if (m_oIfcNamedUnit == null)
             {
@@ -137,8 +138,9 @@ namespace Mirilix.IFC
 
             if (m_oIfcMonetaryUnit != null && m_oIfcMonetaryUnit.IsReference())
             {
-                iIndex = m_oIfcMonetaryUnit.ObjectReference.ReferenceIndex;
-                m_oIfcMonetaryUnit = objectDictionary[iIndex] as IfcMonetaryUnit;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMonetaryUnit.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMonetaryUnit = resolved as IfcMonetaryUnit;
             }
             else if (m_oIfcMonetaryUnit == null)
             {

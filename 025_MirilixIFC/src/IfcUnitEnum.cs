@@ -169,7 +169,7 @@ namespace Mirilix.IFC
             // throws.
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -123,7 +123,7 @@ namespace Mirilix.IFC
             IfcUnitaryEquipmentTypeEnumEnum enumTypeValue = IfcUnitaryEquipmentTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -91,9 +91,11 @@ namespace Mirilix.IFC
 
             if (m_oIfcMeasureValue != null && m_oIfcMeasureValue.IsReference())
             {
-                referenceindex = m_oIfcMeasureValue.ObjectReference.ReferenceIndex;
-                // Unlike the entity readers, a missing index here throws instead of becoming null.
-                m_oIfcMeasureValue = objectDictionary[referenceindex] as IfcMeasureValue;
+                // Unlike the entity readers, a missing index here keeps the reference instead of
+                // becoming null.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcMeasureValue.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcMeasureValue = resolved as IfcMeasureValue;
             }
             else if (m_oIfcMeasureValue == null)
             {
@@ -101,8 +103,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcSimpleValue != null && m_oIfcSimpleValue.IsReference())
             {
-                referenceindex = m_oIfcSimpleValue.ObjectReference.ReferenceIndex;
-                m_oIfcSimpleValue = objectDictionary[referenceindex] as IfcSimpleValue;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcSimpleValue.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcSimpleValue = resolved as IfcSimpleValue;
             }
             else if (m_oIfcSimpleValue == null)
             {
@@ -110,8 +113,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcDerivedMeasureValue != null && m_oIfcDerivedMeasureValue.IsReference())
             {
-                referenceindex = m_oIfcDerivedMeasureValue.ObjectReference.ReferenceIndex;
-                m_oIfcDerivedMeasureValue = objectDictionary[referenceindex] as IfcDerivedMeasureValue;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDerivedMeasureValue.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDerivedMeasureValue = resolved as IfcDerivedMeasureValue;
             }
             else if (m_oIfcDerivedMeasureValue == null)
             {

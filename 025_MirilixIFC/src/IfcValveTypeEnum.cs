@@ -90,6 +90,7 @@ namespace Mirilix.IFC
             if (datatype == "IFCVALVETYPEENUM")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList datalist = entityTokens[position] as IFCEntityTokenList;
                 if (datalist == null)
                     return null;
@@ -123,7 +124,7 @@ namespace Mirilix.IFC
             IfcValveTypeEnumEnum type = IfcValveTypeEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // A null name reaches the switch unchanged and falls to the default branch.
             switch (enumTypeName)

@@ -47,6 +47,7 @@ namespace Mirilix.IFC
             if (datatype == "IFCVAPORPERMEABILITYMEASURE")
             {
                 position += 1;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList datalist = entityTokens[position] as IFCEntityTokenList;
                 if (datalist == null)
                     return null;

@@ -84,9 +84,10 @@ namespace Mirilix.IFC
 
             if (m_oIfcDirection != null && m_oIfcDirection.IsReference())
             {
-                referenceindex = m_oIfcDirection.ObjectReference.ReferenceIndex;
-                // A reference index missing from the dictionary throws here.
-                m_oIfcDirection = objectDictionary[referenceindex] as IfcDirection;
+                // A reference index missing from the dictionary leaves the member as it is.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcDirection.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcDirection = resolved as IfcDirection;
             }
             else if (m_oIfcDirection == null)
             {
@@ -94,8 +95,9 @@ namespace Mirilix.IFC
             }
             if (m_oIfcVector != null && m_oIfcVector.IsReference())
             {
-                referenceindex = m_oIfcVector.ObjectReference.ReferenceIndex;
-                m_oIfcVector = objectDictionary[referenceindex] as IfcVector;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcVector.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcVector = resolved as IfcVector;
             }
             else if (m_oIfcVector == null)
             {

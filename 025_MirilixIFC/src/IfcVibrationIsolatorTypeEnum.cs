@@ -125,7 +125,7 @@ namespace Mirilix.IFC
             IfcVibrationIsolatorTypeEnumEnum obj = IfcVibrationIsolatorTypeEnumEnum.EMPTY_STRING;
             if (!String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             // A null name reaches the switch unchanged and falls through to the default case.
             switch (enumTypeName)

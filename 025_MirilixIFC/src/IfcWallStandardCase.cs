@@ -59,6 +59,7 @@ namespace Mirilix.IFC
             if ("IFCWALLSTANDARDCASE" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

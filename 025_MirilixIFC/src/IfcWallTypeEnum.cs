@@ -114,6 +114,7 @@ namespace Mirilix.IFC
             if ("IFCWALLTYPEENUM" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;
@@ -149,7 +150,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores case and surrounding spaces, so " .shear. " gives SHEAR; the
                 // dots are kept and must be present.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null or empty text reaches the switch unchanged and ends in default, giving

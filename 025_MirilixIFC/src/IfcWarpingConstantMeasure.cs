@@ -69,6 +69,7 @@ namespace Mirilix.IFC
             if ("IFCWARPINGCONSTANTMEASURE" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;

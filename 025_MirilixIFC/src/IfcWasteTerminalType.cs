@@ -72,6 +72,7 @@ namespace Mirilix.IFC
             if ("IFCWASTETERMINALTYPE" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -119,6 +119,7 @@ namespace Mirilix.IFC
             if ("IFCWASTETERMINALTYPEENUM" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;
@@ -154,7 +155,7 @@ namespace Mirilix.IFC
             {
                 // Matching ignores case and surrounding spaces, so " .roofdrain. " gives
                 // ROOFDRAIN; the enclosing dots are required.
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // A null or empty text goes to default and gives EMPTY_STRING.

@@ -107,6 +107,7 @@ namespace Mirilix.IFC
             if ("IFCWATERPROPERTIES" == typeName)
             {
                 ++position;
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -111,7 +111,7 @@ namespace Mirilix.IFC
 
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             // Null and empty input fall through to the default case and give EMPTY_STRING.

@@ -34,7 +34,7 @@ namespace Mirilix.IFC
         {
             IfcWindowStyleConstructionEnumEnum returnType = IfcWindowStyleConstructionEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".ALUMINIUM.":

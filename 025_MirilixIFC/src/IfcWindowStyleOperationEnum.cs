@@ -37,7 +37,7 @@ namespace Mirilix.IFC
         {
             IfcWindowStyleOperationEnumEnum returnType = IfcWindowStyleOperationEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".SINGLE_PANEL.":

@@ -31,7 +31,7 @@ namespace Mirilix.IFC
         {
             IfcWorkControlTypeEnumEnum returnType = IfcWorkControlTypeEnumEnum.EMPTY_STRING;
             if (string.IsNullOrEmpty(enumTypeName) == false)
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             switch (enumTypeName)
             {
                 case ".ACTUAL.":

@@ -663,12 +663,12 @@ namespace Mirilix.IFC
             {
                 if (m_oIfcMaterial.IsReference())
                 {
-                    // rIndx is reassigned whenever a slot holds a reference. Every empty slot
-                    // checked after this one looks up that reassigned index rather than m_iIndex.
-                    rIndx = m_oIfcMaterial.ObjectReference.ReferenceIndex;
-                    // The indexer is used without a ContainsKey check on this index. A missing key
-                    // throws KeyNotFoundException instead of leaving the slot null.
-                    m_oIfcMaterial = objectDictionary[rIndx] as IfcMaterial;
+                    // The slot's own reference index is looked up directly, so every empty slot
+                    // checked after this one still looks up m_iIndex. A missing key leaves the
+                    // slot as it is.
+                    IFCBasicObject resolved;
+                    if (objectDictionary.TryGetValue(m_oIfcMaterial.ObjectReference.ReferenceIndex, out resolved))
+                        m_oIfcMaterial = resolved as IfcMaterial;
                 }
             }
             else
@@ -682,8 +682,9 @@ namespace Mirilix.IFC
             {
                 if (m_oIfcMaterialList.IsReference())
                 {
-                    rIndx = m_oIfcMaterialList.ObjectReference.ReferenceIndex;
-                    m_oIfcMaterialList = objectDictionary[rIndx] as IfcMaterialList;
+                    IFCBasicObject resolved;
+                    if (objectDictionary.TryGetValue(m_oIfcMaterialList.ObjectReference.ReferenceIndex, out resolved))
+                        m_oIfcMaterialList = resolved as IfcMaterialList;
                 }
             }
             else
@@ -697,8 +698,9 @@ namespace Mirilix.IFC
             {
                 if (m_oIfcMaterialLayerSetUsage.IsReference())
                 {
-                    rIndx = m_oIfcMaterialLayerSetUsage.ObjectReference.ReferenceIndex;
-                    m_oIfcMaterialLayerSetUsage = objectDictionary[rIndx] as IfcMaterialLayerSetUsage;
+                    IFCBasicObject resolved;
+                    if (objectDictionary.TryGetValue(m_oIfcMaterialLayerSetUsage.ObjectReference.ReferenceIndex, out resolved))
+                        m_oIfcMaterialLayerSetUsage = resolved as IfcMaterialLayerSetUsage;
                 }
             }
             else
@@ -712,8 +714,9 @@ namespace Mirilix.IFC
             {
                 if (m_oIfcMaterialLayerSet.IsReference())
                 {
-                    rIndx = m_oIfcMaterialLayerSet.ObjectReference.ReferenceIndex;
-                    m_oIfcMaterialLayerSet = objectDictionary[rIndx] as IfcMaterialLayerSet;
+                    IFCBasicObject resolved;
+                    if (objectDictionary.TryGetValue(m_oIfcMaterialLayerSet.ObjectReference.ReferenceIndex, out resolved))
+                        m_oIfcMaterialLayerSet = resolved as IfcMaterialLayerSet;
                 }
             }
             else
@@ -727,8 +730,9 @@ namespace Mirilix.IFC
             {
                 if (m_oIfcMaterialLayer.IsReference())
                 {
-                    rIndx = m_oIfcMaterialLayer.ObjectReference.ReferenceIndex;
-                    m_oIfcMaterialLayer = objectDictionary[rIndx] as IfcMaterialLayer;
+                    IFCBasicObject resolved;
+                    if (objectDictionary.TryGetValue(m_oIfcMaterialLayer.ObjectReference.ReferenceIndex, out resolved))
+                        m_oIfcMaterialLayer = resolved as IfcMaterialLayer;
                 }
             }
             else

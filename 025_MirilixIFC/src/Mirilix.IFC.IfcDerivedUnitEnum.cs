@@ -106,7 +106,7 @@ namespace Mirilix.IFC
             IfcDerivedUnitEnumEnum enumType = IfcDerivedUnitEnumEnum.EMPTY_STRING;
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
             switch (enumTypeName)
             {

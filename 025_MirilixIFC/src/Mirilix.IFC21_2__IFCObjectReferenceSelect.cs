@@ -223,9 +223,8 @@ namespace Mirilix.IFC
 
             base.ResolveReferences(objectDictionary);
 
-            // Note that m_iIndex is used as the lookup key. When a field is a placeholder,
-            // referenceIndex is overwritten, and the later null-field branches then use that
-            // overwritten value rather than m_iIndex.
+            // Note that m_iIndex is used as the lookup key for the null-field branches. A field
+            // that is a placeholder is looked up by its own index, leaving referenceIndex as is.
             var referenceIndex = 0;
             referenceIndex = this.m_iIndex;
             // If this select's own index is missing from the dictionary, none of the fields are
@@ -238,10 +237,11 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcMaterial) &&
                 (true == this.m_oIfcMaterial.IsReference()))
             {
-                // This indexer throws KeyNotFoundException when the placeholder's index is absent,
-                // because only m_iIndex was checked above.
-                referenceIndex = this.m_oIfcMaterial.ObjectReference.ReferenceIndex;
-                this.m_oIfcMaterial = objectDictionary[referenceIndex] as IfcMaterial;
+                // The placeholder is kept when its index is absent, because only m_iIndex was
+                // checked above.
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcMaterial.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcMaterial = resolved as IfcMaterial;
             }
             else if (null == this.m_oIfcMaterial)
             {
@@ -253,8 +253,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcPerson) &&
                 (true == this.m_oIfcPerson.IsReference()))
             {
-                referenceIndex = this.m_oIfcPerson.ObjectReference.ReferenceIndex;
-                this.m_oIfcPerson = objectDictionary[referenceIndex] as IfcPerson;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPerson.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPerson = resolved as IfcPerson;
             }
             else if (null == this.m_oIfcPerson)
             {
@@ -264,8 +265,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcDateAndTime) &&
                 (true == this.m_oIfcDateAndTime.IsReference()))
             {
-                referenceIndex = this.m_oIfcDateAndTime.ObjectReference.ReferenceIndex;
-                this.m_oIfcDateAndTime = objectDictionary[referenceIndex] as IfcDateAndTime;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcDateAndTime.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcDateAndTime = resolved as IfcDateAndTime;
             }
             else if (null == this.m_oIfcDateAndTime)
             {
@@ -275,8 +277,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcMaterialList) &&
                 (true == this.m_oIfcMaterialList.IsReference()))
             {
-                referenceIndex = this.m_oIfcMaterialList.ObjectReference.ReferenceIndex;
-                this.m_oIfcMaterialList = objectDictionary[referenceIndex] as IfcMaterialList;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcMaterialList.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcMaterialList = resolved as IfcMaterialList;
             }
             else if (null == this.m_oIfcMaterialList)
             {
@@ -286,8 +289,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcOrganization) &&
                 (true == this.m_oIfcOrganization.IsReference()))
             {
-                referenceIndex = this.m_oIfcOrganization.ObjectReference.ReferenceIndex;
-                this.m_oIfcOrganization = objectDictionary[referenceIndex] as IfcOrganization;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcOrganization.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcOrganization = resolved as IfcOrganization;
             }
             else if (null == this.m_oIfcOrganization)
             {
@@ -297,8 +301,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcCalendarDate) &&
                 (true == this.m_oIfcCalendarDate.IsReference()))
             {
-                referenceIndex = this.m_oIfcCalendarDate.ObjectReference.ReferenceIndex;
-                this.m_oIfcCalendarDate = objectDictionary[referenceIndex] as IfcCalendarDate;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcCalendarDate.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcCalendarDate = resolved as IfcCalendarDate;
             }
             else if (null == this.m_oIfcCalendarDate)
             {
@@ -308,8 +313,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcLocalTime) &&
                 (true == this.m_oIfcLocalTime.IsReference()))
             {
-                referenceIndex = this.m_oIfcLocalTime.ObjectReference.ReferenceIndex;
-                this.m_oIfcLocalTime = objectDictionary[referenceIndex] as IfcLocalTime;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcLocalTime.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcLocalTime = resolved as IfcLocalTime;
             }
             else if (null == this.m_oIfcLocalTime)
             {
@@ -319,8 +325,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcPersonAndOrganization) &&
                 (true == this.m_oIfcPersonAndOrganization.IsReference()))
             {
-                referenceIndex = this.m_oIfcPersonAndOrganization.ObjectReference.ReferenceIndex;
-                this.m_oIfcPersonAndOrganization = objectDictionary[referenceIndex] as IfcPersonAndOrganization;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcPersonAndOrganization.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcPersonAndOrganization = resolved as IfcPersonAndOrganization;
             }
             else if (null == this.m_oIfcPersonAndOrganization)
             {
@@ -330,8 +337,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcMaterialLayer) &&
                 (true == this.m_oIfcMaterialLayer.IsReference()))
             {
-                referenceIndex = this.m_oIfcMaterialLayer.ObjectReference.ReferenceIndex;
-                this.m_oIfcMaterialLayer = objectDictionary[referenceIndex] as IfcMaterialLayer;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcMaterialLayer.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcMaterialLayer = resolved as IfcMaterialLayer;
             }
             else if (null == this.m_oIfcMaterialLayer)
             {
@@ -341,8 +349,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcExternalReference) &&
                (true == this.m_oIfcExternalReference.IsReference()))
             {
-                referenceIndex = this.m_oIfcExternalReference.ObjectReference.ReferenceIndex;
-                this.m_oIfcExternalReference = objectDictionary[referenceIndex] as IfcExternalReference;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcExternalReference.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcExternalReference = resolved as IfcExternalReference;
             }
             else if (null == this.m_oIfcExternalReference)
             {
@@ -352,8 +361,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcTimeSeries) &&
                (true == this.m_oIfcTimeSeries.IsReference()))
             {
-                referenceIndex = this.m_oIfcTimeSeries.ObjectReference.ReferenceIndex;
-                this.m_oIfcTimeSeries = objectDictionary[referenceIndex] as IfcTimeSeries;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcTimeSeries.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcTimeSeries = resolved as IfcTimeSeries;
             }
             else if (null == this.m_oIfcTimeSeries)
             {
@@ -363,8 +373,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcAddress) &&
                (true == this.m_oIfcAddress.IsReference()))
             {
-                referenceIndex = this.m_oIfcAddress.ObjectReference.ReferenceIndex;
-                this.m_oIfcAddress = objectDictionary[referenceIndex] as IfcAddress;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcAddress.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcAddress = resolved as IfcAddress;
             }
             else if (null == this.m_oIfcAddress)
             {
@@ -374,8 +385,9 @@ namespace Mirilix.IFC
             if ((null != this.m_oIfcAppliedValue) &&
                (true == this.m_oIfcAppliedValue.IsReference()))
             {
-                referenceIndex = this.m_oIfcAppliedValue.ObjectReference.ReferenceIndex;
-                this.m_oIfcAppliedValue = objectDictionary[referenceIndex] as IfcAppliedValue;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(this.m_oIfcAppliedValue.ObjectReference.ReferenceIndex, out resolved))
+                    this.m_oIfcAppliedValue = resolved as IfcAppliedValue;
             }
             else if (null == this.m_oIfcAppliedValue)
             {

@@ -129,7 +129,7 @@ namespace Mirilix.IFC
             var enumTypeConstant = IfcObjectTypeEnumEnum.EMPTY_STRING;
             if (false == String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

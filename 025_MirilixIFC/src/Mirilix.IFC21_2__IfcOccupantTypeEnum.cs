@@ -126,7 +126,7 @@ namespace Mirilix.IFC
             var enumTypeConstant = IfcOccupantTypeEnumEnum.EMPTY_STRING;
             if (false == String.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

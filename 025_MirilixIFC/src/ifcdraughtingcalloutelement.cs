@@ -116,20 +116,22 @@ namespace Mirilix.IFC
             // reference index; if that entry is another type, the cast leaves the field null.
             if ((null != m_oIfcAnnotationCurveOccurrence) && m_oIfcAnnotationCurveOccurrence.IsReference())
             {
-                iReferenceIndex = m_oIfcAnnotationCurveOccurrence.ObjectReference.ReferenceIndex;
-                m_oIfcAnnotationCurveOccurrence = objectDictionary[iReferenceIndex] as IfcAnnotationCurveOccurrence;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAnnotationCurveOccurrence.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAnnotationCurveOccurrence = resolved as IfcAnnotationCurveOccurrence;
             }
             else if (null == m_oIfcAnnotationCurveOccurrence)
             {
-                // An unset field is looked up under the most recent iReferenceIndex, which is this
-                // wrapper's own index unless an earlier branch reassigned it.
+                // An unset field is looked up under iReferenceIndex, which is this wrapper's own
+                // index.
                 m_oIfcAnnotationCurveOccurrence = objectDictionary[iReferenceIndex] as IfcAnnotationCurveOccurrence;
             }
 
             if ((null != m_oIfcAnnotationTextOccurrence) && m_oIfcAnnotationTextOccurrence.IsReference())
             {
-                iReferenceIndex = m_oIfcAnnotationTextOccurrence.ObjectReference.ReferenceIndex;
-                m_oIfcAnnotationTextOccurrence = objectDictionary[iReferenceIndex] as IfcAnnotationTextOccurrence;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAnnotationTextOccurrence.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAnnotationTextOccurrence = resolved as IfcAnnotationTextOccurrence;
             }
             else if (null == m_oIfcAnnotationTextOccurrence)
             {
@@ -138,8 +140,9 @@ namespace Mirilix.IFC
 
             if ((null != m_oIfcAnnotationSymbolOccurrence) && m_oIfcAnnotationSymbolOccurrence.IsReference())
             {
-                iReferenceIndex = m_oIfcAnnotationSymbolOccurrence.ObjectReference.ReferenceIndex;
-                m_oIfcAnnotationSymbolOccurrence = objectDictionary[iReferenceIndex] as IfcAnnotationSymbolOccurrence;
+                IFCBasicObject resolved;
+                if (objectDictionary.TryGetValue(m_oIfcAnnotationSymbolOccurrence.ObjectReference.ReferenceIndex, out resolved))
+                    m_oIfcAnnotationSymbolOccurrence = resolved as IfcAnnotationSymbolOccurrence;
             }
             else if (null == m_oIfcAnnotationSymbolOccurrence)
             {

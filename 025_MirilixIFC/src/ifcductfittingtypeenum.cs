@@ -125,7 +125,7 @@ namespace Mirilix.IFC
             // exception.
             if (!string.IsNullOrEmpty(enumTypeName))
             {
-                enumTypeName = enumTypeName.Trim().ToUpper();
+                enumTypeName = enumTypeName.Trim().ToUpperInvariant();
             }
 
             switch (enumTypeName)

@@ -44,6 +44,7 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMAPPEDITEM" ){
                 position++; // type
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

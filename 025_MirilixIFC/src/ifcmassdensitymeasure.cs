@@ -46,6 +46,7 @@ namespace Mirilix.IFC
             if ( type == "IFCMASSDENSITYMEASURE" )
             {
                 position++; // type
+                if (position >= entityTokens.Count) { return null; }
 
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList)) return null;
 

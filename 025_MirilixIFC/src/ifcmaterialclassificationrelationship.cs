@@ -66,6 +66,7 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMATERIALCLASSIFICATIONRELATIONSHIP" ){
                 position++; // type
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

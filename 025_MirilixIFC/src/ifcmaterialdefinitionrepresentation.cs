@@ -45,6 +45,7 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMATERIALDEFINITIONREPRESENTATION" ){
                 position++; // type
+                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

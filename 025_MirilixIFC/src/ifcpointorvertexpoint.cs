@@ -125,9 +125,9 @@ namespace Mirilix.IFC
             //Select type attribute.
             if ( m_oIfcPoint != null && m_oIfcPoint.IsReference() )
             {
-                nRefID = m_oIfcPoint.ObjectReference.ReferenceIndex;
-            
-                m_oIfcPoint = objectDictionary[ nRefID ] as IfcPoint;
+                IFCBasicObject resolved;
+                if ( objectDictionary.TryGetValue( m_oIfcPoint.ObjectReference.ReferenceIndex, out resolved ) )
+                    m_oIfcPoint = resolved as IfcPoint;
             }
             else if ( m_oIfcPoint == null )
             {
@@ -137,9 +137,9 @@ namespace Mirilix.IFC
             //Select type attribute.
             if ( m_oIfcVertexPoint != null && m_oIfcVertexPoint.IsReference() )
             {
-                nRefID = m_oIfcVertexPoint.ObjectReference.ReferenceIndex;
-            
-                m_oIfcVertexPoint = objectDictionary[ nRefID ] as IfcVertexPoint;
+                IFCBasicObject resolved;
+                if ( objectDictionary.TryGetValue( m_oIfcVertexPoint.ObjectReference.ReferenceIndex, out resolved ) )
+                    m_oIfcVertexPoint = resolved as IfcVertexPoint;
             }
             else if ( m_oIfcVertexPoint == null )
             {

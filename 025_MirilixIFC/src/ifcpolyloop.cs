@@ -69,7 +69,7 @@ namespace Mirilix.IFC
             Polygon = new List<IfcCartesianPoint>();
 
             // The vertex list takes exactly one token from the record.
-            tokenList = entityTokens[ position++ ] as IFCEntityTokenList;
+            tokenList = position < entityTokens.Count ? entityTokens[ position++ ] as IFCEntityTokenList : null;
 
             if ( tokenList != null && tokenList.Children != null )
             {

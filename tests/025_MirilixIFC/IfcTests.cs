@@ -80,7 +80,8 @@ namespace Mirilix.Tests.Ifc
 
         // Rules the reader rests on: the thread-pool reader builds the same objects as the sequential one;
         // a ';' inside a quoted string does not end the record; a reference to a record that is not in
-        // the file resolves to null; an unknown record type still takes its number; a comment is skipped.
+        // the file resolves to null; an unknown record type still takes its number; a comment is skipped;
+        // a poly loop without its points or a notation without its facets is read with none.
         [Fact]
         public void Read_ParallelStringsDanglingReferencesAndUnknownTypes()
         {
@@ -95,13 +96,29 @@ namespace Mirilix.Tests.Ifc
 
             string broken = SampleIfc.Wall
                 .Replace("#21=IFCEXTRUDEDAREASOLID(#20,", "#21=IFCEXTRUDEDAREASOLID(#99,")
-                .Replace("#18=IFCCARTESIANPOINT((0.,0.));", "#18=IFCNOSUCHTHING((0.,0.));");
+                .Replace("#18=IFCCARTESIANPOINT((0.,0.));", "#18=IFCNOSUCHTHING((0.,0.));")
+                .Replace("#25=", "#26=IFCPOLYLOOP();\n#25=")
+                .Replace("#24=", "#27=IFCCLASSIFICATIONNOTATION();\n#24=");
             IFCFile file = Load(broken);
+            Assert.Empty(One<IfcPolyLoop>(file).Polygon);
+            Assert.Empty(One<IfcClassificationNotation>(file).NotationFacets);
             IfcExtrudedAreaSolid solid = One<IfcExtrudedAreaSolid>(file);
             Assert.Null(solid.SweptArea);
             Assert.Equal(3000.0, solid.Depth.Value);
             var unknown = file.IFCObjects.OfType<IFCUnknownObject>().Single();
             Assert.Equal(18, unknown.Index);
+        }
+
+        // A product's colour is its 'Color' property of three single values; one with another kind of
+        // entry gives no colour.
+        [Fact]
+        public void Read_ColourWithAnotherKindOfEntryGivesNone()
+        {
+            IFCFile file = Load(SampleIfc.Wall.Replace("#25=", "#30=IFCPROPERTYSINGLEVALUE('Red',$,IFCINTEGER(255),$);\n"
+                + "#31=IFCPROPERTYSINGLEVALUE('Green',$,IFCINTEGER(0),$);\n#32=IFCPROPERTYENUMERATEDVALUE('Blue',$,(IFCLABEL('x')),$);\n"
+                + "#33=IFCCOMPLEXPROPERTY('Color',$,'Color',(#30,#31,#32));\n#34=IFCPROPERTYSET('5YvctVUKr0kugbFTf53O9L',#5,'Pset',$,(#33));\n"
+                + "#35=IFCRELDEFINESBYPROPERTIES('6YvctVUKr0kugbFTf53O9L',#5,$,$,(#24),#34);\n#25="));
+            Assert.Null(One<IfcWallStandardCase>(file).GetColor());
         }
     }
 }

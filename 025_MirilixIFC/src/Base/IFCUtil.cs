@@ -103,7 +103,7 @@ namespace Mirilix.IFC.Base
             {
                 return true;
             }
-            string val = entityToken.EntityTokenBuffer.Trim().ToUpper();
+            string val = entityToken.EntityTokenBuffer.Trim().ToUpperInvariant();
             if (val == ".T.")
             {
                 return true;

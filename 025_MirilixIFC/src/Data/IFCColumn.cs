@@ -48,7 +48,7 @@ namespace Mirilix.IFC.Data
             if (string.IsNullOrEmpty(buffer))
                 return ePredefinedType;
 
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             switch (buffer)
             {

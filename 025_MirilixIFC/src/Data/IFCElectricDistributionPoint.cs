@@ -115,7 +115,7 @@ namespace Mirilix.IFC.Data
         {
             IFCElectricDistributionPointFunctionEnum result = IFCElectricDistributionPointFunctionEnum.NULL;
             if (string.IsNullOrEmpty(buffer)) { return result; }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             switch (buffer)
             {

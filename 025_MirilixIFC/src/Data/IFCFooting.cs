@@ -54,7 +54,7 @@ namespace Mirilix.IFC.Data
         {
             IFCFootingTypeEnum result = IFCFootingTypeEnum.NULL;
             if (string.IsNullOrEmpty(buffer)) { return result; }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             switch(buffer)
             {

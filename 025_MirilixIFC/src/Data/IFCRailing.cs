@@ -97,7 +97,7 @@ namespace Mirilix.IFC.Data
             }
             // Trimming and upper-casing makes the match ignore spaces and letter case, so "
             // .handrail. " gives HANDRAIL.
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             // Values must keep their surrounding dots; "HANDRAIL" without them gives NULL.
             switch (buffer)

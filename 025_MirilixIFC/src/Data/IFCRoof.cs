@@ -64,7 +64,7 @@ namespace Mirilix.IFC.Data
             {
                 return type;
             }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".FLAT_ROOF.":

@@ -54,7 +54,7 @@ namespace Mirilix.IFC.Data
             {
                 return type;
             }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".FLOOR.":

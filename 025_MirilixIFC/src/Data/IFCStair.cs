@@ -67,7 +67,7 @@ namespace Mirilix.IFC.Data
                 return eRes;
             }
 
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".STRAIGHT_RUN_STAIR.":

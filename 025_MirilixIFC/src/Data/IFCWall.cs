@@ -76,7 +76,7 @@ namespace Mirilix.IFC.Data
                 return eRes;
             }
 
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".STANDARD.":

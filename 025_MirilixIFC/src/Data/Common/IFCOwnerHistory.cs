@@ -109,7 +109,7 @@ namespace Mirilix.IFC.Data.Common
             {
                 return eIFCStateEnum;
             }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             switch (buffer)
             {
@@ -158,7 +158,7 @@ namespace Mirilix.IFC.Data.Common
                 return eIFCChangeActionEnum;
             }
 
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
             switch (buffer)
             {
                 case ".NOCHANGE.":

@@ -128,7 +128,7 @@ namespace Mirilix.IFC.Data.Common
             {
                 return eIFCProfileTypeEnum;
             }
-            buffer = buffer.Trim().ToUpper();
+            buffer = buffer.Trim().ToUpperInvariant();
 
             switch (buffer)
             {

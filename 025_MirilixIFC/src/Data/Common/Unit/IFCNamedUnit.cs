@@ -72,7 +72,7 @@ namespace Mirilix.IFC.Data.Common.Unit
 				return eValue;
 			}
 
-			buffer = buffer.Trim().ToUpper();
+			buffer = buffer.Trim().ToUpperInvariant();
 			switch (buffer)
 			{
 				case ".ABSORBEDDOSEUNIT.":

@@ -121,7 +121,7 @@ namespace Mirilix.IFC.Data.Common.Unit
 				return eValue;
 			}
 
-			buffer = buffer.Trim().ToUpper();
+			buffer = buffer.Trim().ToUpperInvariant();
 			switch (buffer)
 			{
 				case ".EXA.":
@@ -225,7 +225,7 @@ namespace Mirilix.IFC.Data.Common.Unit
 				return eValue;
 			}
 
-			buffer = buffer.Trim().ToUpper();
+			buffer = buffer.Trim().ToUpperInvariant();
 			switch (buffer)
 			{
 				case ".AMPERE.":
