@@ -219,12 +219,14 @@ namespace Mirilix.Admin.Library
                 {
                     RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(AdminManager.REG_KEY_MIRILIX, true);
                     registryKey.SetValue("AutoCheckOut", (object)value, RegistryValueKind.DWord);
+                    registryKey.Close();
                     // On 64-bit Windows the flag is mirrored under the WOW6432Node key, so that
                     // 32-bit readers see the same value.
                     if (Environment.Is64BitOperatingSystem)
                     {
                         registryKey = Registry.CurrentUser.CreateSubKey(AdminManager.REG_KEY_MIRILIX_WOW);
                         registryKey.SetValue("AutoCheckOut", (object)value, RegistryValueKind.DWord);
+                        registryKey.Close();
                     }
                     AdminManager._AutoCheckOutEnabled = value;
                 }
@@ -697,7 +699,11 @@ namespace Mirilix.Admin.Library
             // A named product is checked alone. Otherwise Word, Excel and PowerPoint are tried in
             // that order until one is found.
             if (!string.IsNullOrEmpty(officeProduct))
-                return checkOfficeKey(officeVerKey1, officeProduct);
+            {
+                flag = checkOfficeKey(officeVerKey1, officeProduct);
+                officeVerKey1.Close();
+                return flag;
+            }
             flag = checkOfficeKey(officeVerKey1, "word");
             if (!flag)
                 flag = checkOfficeKey(officeVerKey1, "excel");
@@ -905,6 +911,7 @@ namespace Mirilix.Admin.Library
                         string valueOrDefault = (string)registryKey1.GetValue("UserChoiceHashCache", (object)"");
                         if (string.IsNullOrEmpty(valueOrDefault) || valueOrDefault != str)
                             registryKey1.SetValue("UserChoiceHashCache", (object)str, RegistryValueKind.String);
+                        registryKey1.Close();
                     }
                 }
             }
@@ -1052,7 +1059,10 @@ namespace Mirilix.Admin.Library
                 {
                 }
                 if (!flag)
+                {
+                    registryKey.Close();
                     return;
+                }
                 installFolder = this.GetInstallFolderPath();
                 string path = Path.Combine(installFolder, "Mirilix Admin User.exe");
                 registryKey.SetValue(BB_INSTALL_USER_KEY, (object)path);
@@ -1082,7 +1092,10 @@ namespace Mirilix.Admin.Library
                 {
                 }
                 if (!flag)
+                {
+                    registryKey.Close();
                     return;
+                }
                 string installFolder = this.GetInstallFolderPath();
                 string path = Path.Combine(installFolder, "Revu", BB_PRINT_MON_EXE);
                 registryKey.SetValue(BB_PRINT_MONITOR_KEY, (object)path);
@@ -1270,12 +1283,17 @@ namespace Mirilix.Admin.Library
         public static string LatestRemainingVersion()
         {
             string version = "";
+            int latestYear = -1;
             foreach (string revuVersion in AdminManager.RevuVersions)
             {
                 if (!revuVersion.Equals(UtilitiesFactory.Worker.GetBrand().ProductYear))
                 {
-                    version = revuVersion;
-                    break;
+                    int fullYear;
+                    if (int.TryParse(revuVersion.Length == 2 ? "20" + revuVersion : revuVersion, out fullYear) && fullYear > latestYear)
+                    {
+                        latestYear = fullYear;
+                        version = revuVersion;
+                    }
                 }
             }
             return version;
@@ -1692,7 +1710,8 @@ namespace Mirilix.Admin.Library
                         if (!string.IsNullOrEmpty(key))
                         {
                             string path3 = Path.Combine(preferenceCanLocation, key);
-                            Directory.Delete(path3);
+                            if (Directory.GetFileSystemEntries(path3).Length == 0)
+                                Directory.Delete(path3);
                         }
                     }
                     return true;
@@ -1712,9 +1731,11 @@ namespace Mirilix.Admin.Library
         private void DeleteFirstTimeUserExpRegistryKey()
         {
             RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Revu", true);
-            if (registryKey == null || registryKey.GetValue("WorkflowsInitialized") == null)
+            if (registryKey == null)
                 return;
-            registryKey.DeleteValue("WorkflowsInitialized");
+            if (registryKey.GetValue("WorkflowsInitialized") != null)
+                registryKey.DeleteValue("WorkflowsInitialized");
+            registryKey.Close();
         }
 
         private bool WaitForRevuToClose()
@@ -1932,33 +1953,39 @@ namespace Mirilix.Admin.Library
                     string path = Path.Combine(logFolder, "Logs.zip");
                     FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
                     ZipOutputStream zs = new ZipOutputStream((Stream)fileStream);
-                    zs.SetLevel(9);
-                    foreach (string file in filesSafe)
-                        this.AddFileToLogZip(file, zs);
-                    if (pConversionServer)
+                    try
                     {
-                        try
+                        zs.SetLevel(9);
+                        foreach (string file in filesSafe)
+                            this.AddFileToLogZip(file, zs);
+                        if (pConversionServer)
                         {
-                            // The Conversion Server configs sit in a sibling folder of the startup
-                            // folder. Missing files are skipped by AddFileToLogZip.
-                            string str = Path.GetDirectoryName(Application.StartupPath) + "\\Conversion Server\\";
-                            this.AddFileToLogZip(str + "basicconfig.xml", zs);
-                            this.AddFileToLogZip(str + "watchedDirectory.xml", zs);
-                            this.AddFileToLogZip(str + "DbConnectionString.xml", zs);
-                            this.AddFileToLogZip(str + "BBServiceAcad.exe.config", zs);
-                            this.AddFileToLogZip(str + "BBServiceSolidWorks.exe.config", zs);
-                            this.AddFileToLogZip(str + "BBServiceWord.exe.config", zs);
-                            this.AddFileToLogZip(str + "BBServiceOutlook.exe.config", zs);
-                            this.AddFileToLogZip(str + "BBServiceExcel.exe.config", zs);
-                            this.AddFileToLogZip(str + "BBServicePowerPoint.exe.config", zs);
+                            try
+                            {
+                                // The Conversion Server configs sit in a sibling folder of the startup
+                                // folder. Missing files are skipped by AddFileToLogZip.
+                                string str = Path.GetDirectoryName(Application.StartupPath) + "\\Conversion Server\\";
+                                this.AddFileToLogZip(str + "basicconfig.xml", zs);
+                                this.AddFileToLogZip(str + "watchedDirectory.xml", zs);
+                                this.AddFileToLogZip(str + "DbConnectionString.xml", zs);
+                                this.AddFileToLogZip(str + "BBServiceAcad.exe.config", zs);
+                                this.AddFileToLogZip(str + "BBServiceSolidWorks.exe.config", zs);
+                                this.AddFileToLogZip(str + "BBServiceWord.exe.config", zs);
+                                this.AddFileToLogZip(str + "BBServiceOutlook.exe.config", zs);
+                                this.AddFileToLogZip(str + "BBServiceExcel.exe.config", zs);
+                                this.AddFileToLogZip(str + "BBServicePowerPoint.exe.config", zs);
+                            }
+                            catch
+                            {
+                            }
                         }
-                        catch
-                        {
-                        }
+                        zs.Finish();
+                        return path;
                     }
-                    zs.Finish();
-                    zs.Close();
-                    return path;
+                    finally
+                    {
+                        zs.Close();
+                    }
                 }
             }
             catch (Exception ex)

@@ -87,7 +87,14 @@ namespace Mirilix.Admin.Library
 					// but certificates already added stay in the store.
 					X509Certificate2 certificate = new X509Certificate2 ( cert );
 
-					store.Add ( certificate );
+					try
+					{
+						store.Add ( certificate );
+					}
+					finally
+					{
+						certificate.Reset ();
+					}
 				}
 			}
 			finally

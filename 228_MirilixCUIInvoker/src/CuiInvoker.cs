@@ -27,8 +27,8 @@ namespace Mirilix.CUIInvoker
 			}
 			else
 			{
-				// The partial file path is passed as both arguments of RemovePartialMenu.
-				acustsec.GetType().InvokeMember("RemovePartialMenu", BindingFlags.InvokeMethod, null, acustsec, new object[] { pPartialCUIFile, pPartialCUIFile });
+				object partialGroupName = pcustsec.GetType().InvokeMember("MenuGroupName", BindingFlags.GetProperty, null, pcustsec, null);
+				acustsec.GetType().InvokeMember("RemovePartialMenu", BindingFlags.InvokeMethod, null, acustsec, new object[] { pPartialCUIFile, partialGroupName });
 			}
 
 			// Save runs only when the section reports a change, so an add or remove that changes

@@ -33,7 +33,8 @@ class Program
             else
             {
                 mainMenuCustomizationSection.GetType().InvokeMember("RemovePartialMenu", 
-                    System.Reflection.BindingFlags.InvokeMethod, null, mainMenuCustomizationSection, [displayKey, displayKey]);
+                    System.Reflection.BindingFlags.InvokeMethod, null, mainMenuCustomizationSection, [displayKey,
+                    mirilixMenuCustomizationSection.GetType().InvokeMember("MenuGroupName", System.Reflection.BindingFlags.GetProperty, null, mirilixMenuCustomizationSection, null)]);
             }
 
             // Saves the main file only when adding or removing changed it.

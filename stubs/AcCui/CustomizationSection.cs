@@ -32,6 +32,9 @@ namespace Autodesk.AutoCAD.Customization
             }
         }
 
+        /// <summary>The name of the file's menu group.</summary>
+        public string MenuGroupName => MenuGroup.Name;
+
         /// <summary>The element with the given UID anywhere in the menu group, or null.</summary>
         public object LookupElement(string elementId)
         {

@@ -123,21 +123,25 @@ namespace Mirilix.Admin.Library.Plugin
             if ( IEPlugin2.IsUserSYSTEM )
             {
               List<RegistryKey> userKeys = MirilixPlugin.OpenUserSubKey( m_sRegKeyPathCU, false );
+              bool bFound = false;
               foreach (RegistryKey userKey in userKeys)
               {
-                m_sRoamableFolder = (string)userKey.GetValue( "RoamableRootFolder" );
+                if (!bFound)
+                {
+                  m_sRoamableFolder = (string)userKey.GetValue( "RoamableRootFolder" );
+                  bFound = !string.IsNullOrEmpty(m_sRoamableFolder);
+                }
                 userKey.Close();
-                if (!string.IsNullOrEmpty(m_sRoamableFolder))
-                  break;
               }
             }
             else
             {
-              // Throws if the per-user product key is absent; the catch logs it and the plugin
-              // stays uninitialized.
               RegistryKey key = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-              m_sRoamableFolder = (string)key.GetValue("RoamableRootFolder");
-              key.Close();
+              if (key != null)
+              {
+                m_sRoamableFolder = (string)key.GetValue("RoamableRootFolder");
+                key.Close();
+              }
             }
 
             string sRibbonCUI = m_sRoamableFolder + @"\Support\PbPDF.cui";

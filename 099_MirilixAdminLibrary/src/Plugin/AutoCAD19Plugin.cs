@@ -81,24 +81,25 @@ namespace Mirilix.Admin.Library.Plugin
                         if (EnvironmentUtil.IsUserSYSTEM)
                         {
                             List<RegistryKey> autoCadRegKeyPathCu = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (var registry in autoCadRegKeyPathCu)
                             {
-                                m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
-                                registry.Close();
-
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                registry.Close();
                             }
                         }
                         else
                         {
-                            // The machine key variable is reused for the user key, so the later
-                            // Close on it closes this user key again.
-                            autoCadRegKeyPathLM = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)autoCadRegKeyPathLM.GetValue("RoamableRootFolder");
-                            autoCadRegKeyPathLM.Close();
+                            RegistryKey currUserKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (currUserKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)currUserKey.GetValue("RoamableRootFolder");
+                                currUserKey.Close();
+                            }
                         }
 
                         string sPath = m_sAcadCurrUserPath + @"\Support\PbPDF.cuix";

@@ -70,24 +70,25 @@ namespace Mirilix.Admin.Library.Plugin
                         if (EnvironmentUtil.IsUserSYSTEM)
                         {
                             List<RegistryKey> autoCadRegKeyPathCu = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (var registry in autoCadRegKeyPathCu)
                             {
-                                m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
-                                registry.Close();
-
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                registry.Close();
                             }
                         }
                         else
                         {
-                            // The machine key variable is reused here, so the Close after the if
-                            // block acts on this user key, not the machine key.
-                            autoCadRegKeyPathLM = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)autoCadRegKeyPathLM.GetValue("RoamableRootFolder");
-                            autoCadRegKeyPathLM.Close();
+                            RegistryKey currUserKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (currUserKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)currUserKey.GetValue("RoamableRootFolder");
+                                currUserKey.Close();
+                            }
                         }
 
                         // An empty roamable root yields a relative path that File.Exists checks
@@ -167,12 +168,10 @@ namespace Mirilix.Admin.Library.Plugin
             
             AdminManager.log.Begin("AutoCAD20Plugin.DeleteMenus");
 
-            // The returned value is the flag that was just cleared, so a call that does the work
-            // returns false.
             bool ret = DoDeleteMenus("");
             m_bCanProcess = false;
 
-            return m_bCanProcess;
+            return ret;
         }
 
         public override void UninstallMenus()

@@ -67,29 +67,29 @@ namespace Mirilix.Admin.Library.Plugin
                             HandleRegKeySel(autocadRegKeyPathCu, REG_KEY_ARX21_LOADER, REG_KEY_ARX21_REMOVE, REG_KEY_ARX_DESCRIPTION, ref sLoader, ref bRemove, ref pYear);
                         }
 
-                        // Under SYSTEM the first user with a non-empty roamable root folder wins,
-                        // and the keys after it are not closed.
+                        // Under SYSTEM the first user with a non-empty roamable root folder wins.
                         if (EnvironmentUtil.IsUserSYSTEM)
                         {
                             List<RegistryKey> autoCadRegKeyPathCu = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (var registry in autoCadRegKeyPathCu)
                             {
-                                m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
-                                registry.Close();
-
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)registry.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                registry.Close();
                             }
                         }
                         else
                         {
-                            // The machine key variable now holds the user key, so the Close at the
-                            // end of the block closes it a second time.
-                            autoCadRegKeyPathLM = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)autoCadRegKeyPathLM.GetValue("RoamableRootFolder");
-                            autoCadRegKeyPathLM.Close();
+                            RegistryKey currUserKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (currUserKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)currUserKey.GetValue("RoamableRootFolder");
+                                currUserKey.Close();
+                            }
                         }
 
                         string sPath = m_sAcadCurrUserPath + @"\Support\PbPDF.cuix";
@@ -164,12 +164,10 @@ namespace Mirilix.Admin.Library.Plugin
 
             AdminManager.log.Begin("AutoCAD21Plugin.DeleteMenus");
 
-            // The return value below is the flag that was just cleared, so a call that does the
-            // work returns false.
             bool ret = DoDeleteMenus("");
             m_bCanProcess = false;
 
-            return m_bCanProcess; 
+            return ret;
         }
 
         public override void UninstallMenus()

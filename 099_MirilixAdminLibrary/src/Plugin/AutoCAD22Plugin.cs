@@ -112,23 +112,25 @@ namespace Mirilix.Admin.Library.Plugin
                         if (EnvironmentUtil.IsUserSYSTEM == true)
                         {
                             List<RegistryKey> regKeys = OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (RegistryKey regKey in regKeys)
                             {
-                                m_sAcadCurrUserPath = (string)regKey.GetValue("RoamableRootFolder");
-                                regKey.Close();
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)regKey.GetValue("RoamableRootFolder");
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                regKey.Close();
                             }
                         }
                         else
                         {
                             regKeyCU = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            // Throws if the per-user key is absent; the catch logs it and Init
-                            // returns false, leaving the plugin uninitialized.
-                            m_sAcadCurrUserPath = (string)regKeyCU.GetValue("RoamableRootFolder");
-                            regKeyCU.Close();
+                            if (regKeyCU != null)
+                            {
+                                m_sAcadCurrUserPath = (string)regKeyCU.GetValue("RoamableRootFolder");
+                                regKeyCU.Close();
+                            }
                         }
 
                         //check to see if the cui file was loaded
@@ -223,12 +225,10 @@ namespace Mirilix.Admin.Library.Plugin
 
             AdminManager.log.Begin("AutoCAD22Plugin.DeleteMenus");
 
-            // The result of the delete is not what gets returned; the method returns
-            // m_bCanProcess, which is false at that point.
             bool bResult = DoDeleteMenus("");
 
             m_bCanProcess = false;
-            return m_bCanProcess;
+            return bResult;
         }
 
         public override void UninstallMenus()

@@ -79,28 +79,25 @@ namespace Mirilix.Admin.Library.Plugin
                         if (EnvironmentUtil.IsUserSYSTEM)
                         {
                             List<RegistryKey> autoCadRegKeyPathCu = MirilixPlugin.OpenUserSubKey(m_sRegKeyPathCU);
+                            bool bFound = false;
                             foreach (var registry in autoCadRegKeyPathCu)
                             {
-                                // The first user with a non-empty roamable root folder wins; the
-                                // remaining keys in the list are left unclosed once the loop
-                                // breaks.
-                                m_sAcadCurrUserPath = (string)registry.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                                registry.Close();
-
-                                if (!string.IsNullOrEmpty(m_sAcadCurrUserPath))
+                                if (!bFound)
                                 {
-                                    break;
+                                    m_sAcadCurrUserPath = (string)registry.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                    bFound = !string.IsNullOrEmpty(m_sAcadCurrUserPath);
                                 }
+                                registry.Close();
                             }
                         }
                         else
                         {
-                            // This reuses the machine key variable for the user key, so the later
-                            // Close on it closes this user key a second time rather than the
-                            // machine key.
-                            autoCadRegKeyPathLM = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            m_sAcadCurrUserPath = (string)autoCadRegKeyPathLM.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
-                            autoCadRegKeyPathLM.Close();
+                            RegistryKey currUserKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                            if (currUserKey != null)
+                            {
+                                m_sAcadCurrUserPath = (string)currUserKey.GetValue(REG_KEY_ROAMABLE_ROOT_FOLDER_VALUE);
+                                currUserKey.Close();
+                            }
                         }
 
                         // If no roamable root was found this becomes "\Support\PbPDF.cuix", and
@@ -183,12 +180,10 @@ namespace Mirilix.Admin.Library.Plugin
 
             AdminManager.log.Begin(GetType().Name + ".DeleteMenus");
 
-            // The return value is the flag just cleared, so a call that does the work returns
-            // false and a skipped call returns true.
             bool ret = DoDeleteMenus("");
             m_bCanProcess = false;
 
-            return m_bCanProcess; 
+            return ret;
         }
 
         public override void UninstallMenus()

@@ -62,11 +62,12 @@ namespace Mirilix.Admin.Library.Plugin
         /// </summary>
         public override bool Init()
         {
+            RegistryKey regKeyLM = null;
             try
             {
                 AdminManager.log.Begin("AutoCADLtPlugin.Init");
 
-                RegistryKey regKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                regKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
 
                 if (regKeyLM != null)
                 {
@@ -93,6 +94,8 @@ namespace Mirilix.Admin.Library.Plugin
             catch (System.Exception ex)
             {
                 AdminManager.log.Err(ex);
+                if (regKeyLM != null)
+                    regKeyLM.Close();
             }
             finally
             {
@@ -286,7 +289,8 @@ namespace Mirilix.Admin.Library.Plugin
 
                         this.ProcessCUI(sAcadLTMenuProfileCuiPathName, sBBLTMenuFileSrcPathName, true);
 
-
+                        for (int i = menuKeys.IndexOf(regKey) + 1; i < menuKeys.Count; i++)
+                            menuKeys[i].Close();
 
                         return true;
                     }
@@ -345,6 +349,8 @@ namespace Mirilix.Admin.Library.Plugin
                     // Registers the group value only after the menu files have been copied into
                     // the folder it points to.
                     AddRegMenu(sMenuDestFolder);
+                    for (int i = menuKeys.IndexOf(regKey) + 1; i < menuKeys.Count; i++)
+                        menuKeys[i].Close();
 
                     return true;
                 }
@@ -465,6 +471,8 @@ namespace Mirilix.Admin.Library.Plugin
                             {
                                 // Got us!
                                 menuKey.Close();
+                                for (int i = menuKeys.IndexOf(menuKey) + 1; i < menuKeys.Count; i++)
+                                    menuKeys[i].Close();
                                 return true;
                             }
 
@@ -536,9 +544,8 @@ namespace Mirilix.Admin.Library.Plugin
             // Check for the LT menu group.
             try
             {
-                // Declared outside the loop, so once a match is found that name is also deleted in
-                // later user keys that lack it; DeleteValue then throws and the remaining keys are
-                // skipped.
+                // Reset after each delete, so a match in one user key is not deleted again from
+                // later ones.
                 string sValueToDel = null;
 
                 List<RegistryKey> menuKeys = new List<RegistryKey>();
@@ -574,6 +581,7 @@ namespace Mirilix.Admin.Library.Plugin
                     if (sValueToDel != null)
                     {
                         menuKey.DeleteValue(sValueToDel);
+                        sValueToDel = null;
                     }
 
                     menuKey.Close();

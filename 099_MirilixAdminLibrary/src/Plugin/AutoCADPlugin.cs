@@ -619,8 +619,7 @@ namespace Mirilix.Admin.Library.Plugin
         }
         static String DoGetRegValue(RegistryKey pKey, string pValue, string pDefault)
         {
-            // A null key yields String.Empty rather than pDefault.
-            string sRetrun = String.Empty;
+            string sRetrun = pDefault;
             if (pKey != null)
             {
                 sRetrun = (string)pKey.GetValue(pValue, pDefault);
@@ -1026,8 +1025,12 @@ namespace Mirilix.Admin.Library.Plugin
                     string sDelete = "PushbuttonPDF" + year;
                     // The subkey name is "PushbuttonPDF" plus the year. An empty year targets the
                     // bare "PushbuttonPDF" key.
-                    if (pRegDest.OpenSubKey(sDelete, false) != null)
+                    RegistryKey regSubKey = pRegDest.OpenSubKey(sDelete, false);
+                    if (regSubKey != null)
+                    {
+                        regSubKey.Close();
                         pRegDest.DeleteSubKeyTree(sDelete);
+                    }
                 }
                 catch (Exception ex)
                 {

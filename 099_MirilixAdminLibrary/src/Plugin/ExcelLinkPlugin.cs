@@ -335,7 +335,7 @@ namespace Mirilix.Admin.Library.Plugin
         return false;
       }
 
-      bool lRetVal = false;
+      bool lRetVal = true;
 
       try
       {
@@ -344,8 +344,7 @@ namespace Mirilix.Admin.Library.Plugin
         RegistryKey lKeyPushbuttonPDF = Registry.LocalMachine.CreateSubKey(m_sPushbuttonPDFKey);
         if (lKeyPushbuttonPDF != null)
         {
-          // Throws if the value is absent, and the outer catch then reports failure.
-          string lDeleted = lKeyPushbuttonPDF.GetValue(ExcelLinkPlugin.KEY_MIRILIX_OFFICE).ToString();
+          string lDeleted = Convert.ToString(lKeyPushbuttonPDF.GetValue(ExcelLinkPlugin.KEY_MIRILIX_OFFICE));
           if (lDeleted == "0")
           {
             lRetVal = false;
@@ -392,7 +391,6 @@ namespace Mirilix.Admin.Library.Plugin
         AdminManager.log.End();
       }
 
-      // Stays false even when the deletion succeeds.
       return lRetVal;
     }
 
@@ -436,6 +434,7 @@ namespace Mirilix.Admin.Library.Plugin
         return;
       }
 
+      string lYear = m_sYear;
       m_sYear = string.Empty; //lets reinitialize with the previous version (year.. 15).
       Init();
   
@@ -446,6 +445,8 @@ namespace Mirilix.Admin.Library.Plugin
         DeleteMenus();
         m_bCanProcess = lOldCanProcess;
       }
+      m_sYear = lYear;
+      UpdatePushbuttonPDFKey();
     }
   }
 }

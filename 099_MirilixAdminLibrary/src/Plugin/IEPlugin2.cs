@@ -89,14 +89,21 @@ namespace Mirilix.Admin.Library.Plugin
 
                     foreach (string sSubkeyName in usrSubKeyNames)
                     {
-                        RegistryKey regKey = Registry.Users.OpenSubKey(sSubkeyName, true);
-
-                        if (enable)
+                        try
                         {
-                            AddAttachmentExecuteRegistryKey(regKey);
-                        }
+                            RegistryKey regKey = Registry.Users.OpenSubKey(sSubkeyName, true);
 
-                        regKey.Close();
+                            if (enable)
+                            {
+                                AddAttachmentExecuteRegistryKey(regKey);
+                            }
+
+                            regKey.Close();
+                        }
+                        catch (Exception e)
+                        {
+                            AdminManager.log.Err("EnableShim", null, e);
+                        }
                     }
                 }
                 catch (Exception e)
@@ -119,18 +126,25 @@ namespace Mirilix.Admin.Library.Plugin
                     {
                         foreach (string sSubkeyName in usrSubKeyNames)
                         {
-                            RegistryKey regKey = Registry.Users.OpenSubKey(sSubkeyName, true);
-
-                            if (enable)
+                            try
                             {
-                                AddRegistryKeyValue(regKey, sSubKeyPath);
-                            }
-                            else
-                            {
-                                RestoreRegistryKeyValue(regKey, sSubKeyPath);
-                            }
+                                RegistryKey regKey = Registry.Users.OpenSubKey(sSubkeyName, true);
 
-                            regKey.Close();
+                                if (enable)
+                                {
+                                    AddRegistryKeyValue(regKey, sSubKeyPath);
+                                }
+                                else
+                                {
+                                    RestoreRegistryKeyValue(regKey, sSubKeyPath);
+                                }
+
+                                regKey.Close();
+                            }
+                            catch (Exception e)
+                            {
+                                AdminManager.log.Err("EnableShim", null, e);
+                            }
                         }
                     }
                     catch (Exception e)
@@ -170,6 +184,8 @@ namespace Mirilix.Admin.Library.Plugin
                                             {
                                                 localHkcuSubKey.SetValue(OldSubKeyName, sOldCLSID);
                                             }
+                                            localHkcuSubKey.Close();
+                                            localHkcuSubKey = null;
                                         }
                                     }
                                 }
@@ -201,11 +217,13 @@ namespace Mirilix.Admin.Library.Plugin
                             userHkcuSubKey.SetValue(OldProgidValue, oProgidValue);
                             userHkcuSubKey.DeleteValue(ProgidValue);
                         }
+                        userHkcuSubKey.Close();
                     }
                     return;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    AdminManager.log.Err("EnableShim", null, e);
                     return ;
                 }
                 finally
@@ -219,6 +237,13 @@ namespace Mirilix.Admin.Library.Plugin
             if (!EnvironmentUtil.IsUserSYSTEM)
             {
                 RestoreRegistryKeyValue(Registry.CurrentUser, sSubKeyPath);
+            }
+            else if (usrSubKeyNames != null)
+            {
+                foreach (string sSubkeyName in usrSubKeyNames)
+                {
+                    RestoreRegistryKeyValue(Registry.Users, sSubkeyName + @"\" + sSubKeyPath);
+                }
             }
             RestoreRegistryKeyValue(Registry.LocalMachine, sSubKeyPath);
         }
@@ -234,6 +259,7 @@ namespace Mirilix.Admin.Library.Plugin
                     userChoiceSubKey.SetValue(ProgidValue, oOldProgidValue);
                     userChoiceSubKey.DeleteValue(OldProgidValue);
                 }
+                userChoiceSubKey.Close();
             }
         }
 
@@ -262,6 +288,7 @@ namespace Mirilix.Admin.Library.Plugin
                 if (oSubKey != null)
                 {
                     oSubKey.SetValue(sValueName, new byte[]{}, RegistryValueKind.Binary);
+                    oSubKey.Close();
                 }
 
                 return;
@@ -329,8 +356,9 @@ namespace Mirilix.Admin.Library.Plugin
                 oSubKey.SetValue("CLSID", sMirilixIEADe_CLSID);
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err("AddRegistryKeyValue", null, e);
             }
             finally
             {
@@ -370,13 +398,14 @@ namespace Mirilix.Admin.Library.Plugin
                         oSubKey.SetValue("CLSID", sStaleKey);
                     }
 
-                    oSubKey.DeleteValue(OldSubKeyName);
+                    oSubKey.DeleteValue(OldSubKeyName, false);
                 }
                 RestoreUserChoiceKeyValue(rootKey);
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AdminManager.log.Err("RestoreRegistryKeyValue", null, e);
             }
             finally
             {

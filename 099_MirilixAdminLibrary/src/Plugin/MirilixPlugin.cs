@@ -367,12 +367,11 @@ namespace Mirilix.Admin.Library.Plugin
       {
         AdminManager.log.Begin("MirilixPlugin.FileAppend");
 
-        StreamWriter lSWriter = File.AppendText(File1);
-        StreamReader lSReader = new StreamReader(File.OpenRead(File2));
-
-        lSWriter.Write(lSReader.ReadToEnd());
-        lSWriter.Close();
-        lSReader.Close();
+        using (StreamWriter lSWriter = File.AppendText(File1))
+        using (StreamReader lSReader = new StreamReader(File.OpenRead(File2)))
+        {
+          lSWriter.Write(lSReader.ReadToEnd());
+        }
       }
       catch (Exception lExcept)
       {
@@ -412,12 +411,11 @@ namespace Mirilix.Admin.Library.Plugin
         {
           lSubKey = lTemp.OpenSubKey(pSubPath, pWriteable);
 
-          // The parent hive key is closed only when the subkey was found.
           if (lSubKey != null)
           {
-            lTemp.Close();
             lKeys.Add(lSubKey);
           }
+          lTemp.Close();
         }
       }
 

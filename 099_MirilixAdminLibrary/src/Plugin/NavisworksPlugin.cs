@@ -217,9 +217,10 @@ namespace Mirilix.Admin.Library.Plugin
                     string destLanguageResFolder = destPluginFolder + "\\" + currentLanguageName;
                     var filesCopied = new HashSet<string>();
 
-                    // Language files go into the full culture folder first so they take priority
-                    // over English fallbacks below.
-                    int pluginFilesCopied = CopyFilesFromFolder(destLanguageResFolder, destCultureResFolder, filesCopied);
+                    // Files already shipped in the culture folder are kept; language files then go
+                    // into it so they take priority over English fallbacks below.
+                    int pluginFilesCopied = CopyFilesFromFolder(destCultureResFolder, destCultureResFolder, filesCopied);
+                    pluginFilesCopied = CopyFilesFromFolder(destLanguageResFolder, destCultureResFolder, filesCopied);
 
                     // the last thing we do is copy the english files over. This forces
                     // all plugins to minimally have english.  
@@ -231,8 +232,10 @@ namespace Mirilix.Admin.Library.Plugin
 
                 success = File.Exists(destinationFilePath);
             }
-            catch (Exception )
-            { }
+            catch (Exception ex)
+            {
+                AdminManager.log.Err(null, null, ex);
+            }
 
             return success;
         }

@@ -21,8 +21,12 @@ namespace Mirilix.Admin.Library.Plugin
         static PluginAnalytics()
         {
             Tracking = false;
-            WinAnalyticsRegistryHelper regHelper = new WinAnalyticsRegistryHelper("HKEY_LOCAL_MACHINE\\Software\\Mirilix Software\\", "HKEY_CURRENT_USER\\Software\\Mirilix Software\\", new BBRegistry());
-            Tracking = regHelper.AnalyticsEnabled;
+            try
+            {
+                WinAnalyticsRegistryHelper regHelper = new WinAnalyticsRegistryHelper("HKEY_LOCAL_MACHINE\\Software\\Mirilix Software\\", "HKEY_CURRENT_USER\\Software\\Mirilix Software\\", new BBRegistry());
+                Tracking = regHelper.AnalyticsEnabled;
+            }
+            catch (Exception) { }
         }
 
         public static void LogAnalyticsToFile(string pluginEntry)

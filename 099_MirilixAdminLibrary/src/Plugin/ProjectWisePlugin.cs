@@ -48,11 +48,12 @@ namespace Mirilix.Admin.Library.Plugin
 
         public override bool Init()
         {
+            RegistryKey pKey = null;
             try
             {
                 AdminManager.log.Begin("ProjectWisePlugin.Init");
                 // m_sRegKeyPathLM comes from the key path given to the base constructor.
-                RegistryKey pKey = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                pKey = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
 
                 if (pKey != null)
                 {
@@ -78,8 +79,6 @@ namespace Mirilix.Admin.Library.Plugin
 
                         m_sProductVersion = (string)pKey.GetValue("Version");
                     }
-
-                    pKey.Close();
                 }
             }
             catch (Exception ex)
@@ -88,6 +87,8 @@ namespace Mirilix.Admin.Library.Plugin
             }
             finally
             {
+                if (pKey != null)
+                    pKey.Close();
                 AdminManager.log.End(m_bIsInitialized.ToString());
             }
 
@@ -124,9 +125,11 @@ namespace Mirilix.Admin.Library.Plugin
                         }
                     }
                     string rightPWKey = regPath + @"\" + sSubKeyNames[lastPWKey] + @"\CustomModules";
+                    regKey.Close();
                     RegistryKey pattern = Registry.LocalMachine.OpenSubKey(rightPWKey);
                     if (pattern != null)
                     {
+                        pattern.Close();
                         return rightPWKey;
                     }
                 }

@@ -277,13 +277,14 @@ namespace Mirilix.Admin.Library.Plugin
                         regKeySwStartup.Close();
                     }
                     // After registering, the current and both older CLSIDs are removed from the
-                    // shared machine AddIns key and the current user's startup key so earlier
-                    // versions do not load as well.
+                    // shared machine AddIns key, and the older ones from the current user's startup
+                    // key, so earlier versions do not load as well.
                     List<String> validClsIDLocations = new List<String> { sKeyVal, CLSID_2017, CLSID_2016};
                     validClsIDLocations.ForEach(keyValue =>
                                            {
                                                RemoveDuplicateVersionKeys(keyValue);
-                                               RemoveDuplicateStartupKeys(keyValue);
+                                               if (keyValue != sKeyVal)
+                                                   RemoveDuplicateStartupKeys(keyValue);
                                            });
                     regKeySwApp.Close();
                 }
@@ -357,6 +358,7 @@ namespace Mirilix.Admin.Library.Plugin
                 RegistryKey oSubKey = pRegKey.OpenSubKey(pClsID, true);
                 if (oSubKey != null)
                 {
+                    oSubKey.Close();
                     pRegKey.DeleteSubKeyTree(pClsID);
                 }
             }

@@ -32,10 +32,10 @@ namespace Mirilix.PbMngr5
 
 		public override bool Init()
 		{
+			RegistryKey key = null;
 			try
 			{
 				FormPbMngr.log.Begin("AutoCADLtPlugin.Init");
-				RegistryKey key;
 				key = Registry.LocalMachine.OpenSubKey(this.m_sRegKeyPath);
 				if (key != null)
 				{
@@ -58,6 +58,8 @@ namespace Mirilix.PbMngr5
 			catch (Exception ex)
 			{
 				FormPbMngr.log.Err(ex);
+				if (key != null)
+					key.Close();
 			}
 			finally
 			{

@@ -46,14 +46,20 @@ namespace Mirilix.PbMngr5
         RegistryKey hKeyApp = Registry.CurrentUser.OpenSubKey(REG_KEY_MEDIA + pAppName + "\\" + pMediaName);
         if (hKeyApp != null)
         {
-          string sLocalName = (string)hKeyApp.GetValue("LocalName");
-          // A missing or non-numeric value throws and is swallowed, leaving every field unset,
-          // including a null FormName.
-          double dWidth  = double.Parse((string)hKeyApp.GetValue("Width"), NFI);
-          double dHeight = double.Parse((string)hKeyApp.GetValue("Height"), NFI);
-          bool bDisplay  = (string)hKeyApp.GetValue("Display", "1") == "1";
-          Init(pAppName, pMediaName, sLocalName, dWidth, dHeight, bDisplay);
-          hKeyApp.Close();
+          try
+          {
+            string sLocalName = (string)hKeyApp.GetValue("LocalName");
+            // A missing or non-numeric value throws and is swallowed, leaving every field unset,
+            // including a null FormName.
+            double dWidth  = double.Parse((string)hKeyApp.GetValue("Width"), NFI);
+            double dHeight = double.Parse((string)hKeyApp.GetValue("Height"), NFI);
+            bool bDisplay  = (string)hKeyApp.GetValue("Display", "1") == "1";
+            Init(pAppName, pMediaName, sLocalName, dWidth, dHeight, bDisplay);
+          }
+          finally
+          {
+            hKeyApp.Close();
+          }
         }
       }
       catch (Exception) { }
@@ -107,9 +113,9 @@ namespace Mirilix.PbMngr5
             m_sFormType = ISO_FORM_TYPE;
           }
         }
-        // Unit matching is case-sensitive: "Inches" and "MM" only.
+        // "Inches" is matched as written, "MM" in either case.
         if (m_sLocalName.IndexOf("Inches", 0) > -1)        m_eUnits = MediaUnits.Inches;
-        else if (m_sLocalName.IndexOf("MM", 0) > -1)  m_eUnits = MediaUnits.Millimeters;
+        else if (m_sLocalName.IndexOf("MM", 0, StringComparison.OrdinalIgnoreCase) > -1)  m_eUnits = MediaUnits.Millimeters;
       }
       catch (Exception)
       {

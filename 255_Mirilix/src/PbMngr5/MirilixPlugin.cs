@@ -135,13 +135,12 @@ namespace Mirilix.PbMngr5
       try
       {
         FormPbMngr.log.Begin("MirilixPlugin.FileAppend");
-        // Appends File2's whole text to File1, creating File1 if missing; an exception leaves the
-        // streams unclosed.
-        StreamWriter sw = File.AppendText(File1);
-        StreamReader sr = new StreamReader(File.OpenRead(File2));
-        sw.Write(sr.ReadToEnd());
-        sw.Close();
-        sr.Close();
+        // Appends File2's whole text to File1, creating File1 if missing.
+        using (StreamWriter sw = File.AppendText(File1))
+        using (StreamReader sr = new StreamReader(File.OpenRead(File2)))
+        {
+          sw.Write(sr.ReadToEnd());
+        }
       }
       catch (Exception ex)
       {

@@ -77,6 +77,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
     {
         protected string m_sXMLFile = string.Empty;
         protected List<RevitAddinNode> m_oRevitAddinNodes = new List<RevitAddinNode>();
+        private bool m_bLastSaveFailed = false;
 
         public string XMLFile
         {
@@ -122,7 +123,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                     return manager;
                 }
 
-                // Every child of the root becomes an add-in, whatever its element name. A missing
+                // Every element child of the root becomes an add-in, whatever its name. A missing
                 // root makes the indexer fail, and that failure ends up in the catch block below.
                 var addInNodeList = addInsNodeList[0].ChildNodes;
 
@@ -130,6 +131,11 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 {
                     foreach (XmlNode revitAddInNode in addInNodeList)
                     {
+                        if (revitAddInNode.NodeType != XmlNodeType.Element)
+                        {
+                            continue;
+                        }
+
                         // Fields that are missing from the XML keep the defaults defined in
                         // RevitAddinNode, not empty values. For example, an entry without a
                         // ClientId element takes the built-in client ID.
@@ -197,14 +203,14 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
         {
             try
             {
+                m_bLastSaveFailed = false;
                 string oneTab = "   ";
                 string twoTab = oneTab + oneTab;
 
                 StringBuilder sb = new StringBuilder();
 
-                // The header declares UTF-16, so the file reader must honor that declaration when
-                // reading the manifest.
-                sb.AppendLine(@"<?xml version=""1.0"" encoding=""utf-16"" standalone=""no""?>");
+                // The header declares the UTF-8 that WriteAllText writes.
+                sb.AppendLine(@"<?xml version=""1.0"" encoding=""utf-8"" standalone=""no""?>");
                 sb.AppendLine("<RevitAddIns>");
 
                 if (m_oRevitAddinNodes != null)
@@ -251,6 +257,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             }
             catch (System.Exception)
             {
+                m_bLastSaveFailed = true;
             }
         }
 
@@ -302,7 +309,11 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             bool match = false;
             foreach (var pi in m_oRevitAddinNodes)
             {
-                match = (pi.Year == pYear);
+                if (pi.Year == pYear)
+                {
+                    match = true;
+                    break;
+                }
             }
 
             return match;
@@ -310,7 +321,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
 
         public bool UnregisterAddin(string fullClassName)
         {
-            bool removed = true;
+            bool removed = false;
             if (m_oRevitAddinNodes == null)
             {
                 return true;
@@ -339,6 +350,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                     // Only the first match is removed. The loop breaks right away, which also
                     // avoids changing the list while it is still being enumerated.
                     m_oRevitAddinNodes.Remove(addPluginNode);
+                    removed = true;
                     break;
                 }
 
@@ -353,17 +365,17 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 {
                     // save to file
                     Save2XMLFile(m_sXMLFile);
+                    removed = removed && !m_bLastSaveFailed;
                 }
             }
             catch (Exception ex)
             {
+                removed = false;
                 AdminManager.log.Err("RevitAddinsFileIO::UnregisterAddin", "", ex);
             }
 
 
 
-            // Always returns true, even when nothing matched or the file operation failed.
-            // Failures are only logged.
             return removed;
         }
 
@@ -405,7 +417,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             // be set before this is called.
             Save2XMLFile(m_sXMLFile);
 
-            return true;
+            return !m_bLastSaveFailed;
         }
     }
 }

@@ -113,7 +113,8 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
 
             // This picks the lowest free ID, not LastNodeID + 1. With nodes 1, 2 and 4 present,
             // the result is 3, so a new entry fills the gap. If every slot from 1 to 99 is taken,
-            // the value stays at 1, which is set before the scan.
+            // the value stays at 1, which is set before the scan, and WriteExternalApplication
+            // then writes nothing.
             for (int i = 1; i < m_iMaxExternalAppCount; i++)
             {
                 if (nodeID[i] == 0)
@@ -169,6 +170,10 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             // just read.
             ReadExternalApplicationCount();
             ReadExternalApplicationNodes();
+            if (ReadExternalApplicationNode(m_iNextAvailableNodeID) != null)
+            {
+                return false;
+            }
 
             m_iExternalAppCount++;
 
@@ -454,21 +459,26 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
                                             }
                                             if (displayName.Contains("architecture"))
                                             {
-                                                return "Revit " + ryear + " Architecture";
+                                                packageVersion = "Revit " + ryear + " Architecture";
                                             }
-                                            if (displayName.Contains("mep"))
+                                            else if (displayName.Contains("mep"))
                                             {
-                                                return "Revit " + ryear + " MEP";
+                                                packageVersion = "Revit " + ryear + " MEP";
                                             }
-                                            if (displayName.Contains("structure"))
+                                            else if (displayName.Contains("structure"))
                                             {
-                                                return "Revit " + ryear + " Structure";
+                                                packageVersion = "Revit " + ryear + " Structure";
                                             }
                                         }
                                     }
                                 }
                             }
                             revitKey.Close();
+                            if (packageVersion != null)
+                            {
+                                subKey.Close();
+                                return packageVersion;
+                            }
                         }
                     }
 

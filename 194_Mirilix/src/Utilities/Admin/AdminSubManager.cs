@@ -950,10 +950,11 @@ namespace Mirilix.Utilities.Admin
                                 if (!String.IsNullOrEmpty(lKey))
                                 {
                                     String lPath = Path.Combine(lLocation, lKey);
-                                    // Directory.Delete without the recursive flag throws if the
-                                    // folder still holds files not in the list. The outer catch
-                                    // then returns false.
-                                    Directory.Delete(lPath);
+                                    // A folder that still holds files not in the list is kept.
+                                    if (Directory.GetFileSystemEntries(lPath).Length == 0)
+                                    {
+                                        Directory.Delete(lPath);
+                                    }
                                 }
                             }
                             return true;
@@ -1306,9 +1307,17 @@ namespace Mirilix.Utilities.Admin
                     ZipOutputStream lZIP = new ZipOutputStream(lFS);
                     lZIP.SetLevel(9);
 
-                    foreach (string lFile in lFiles)
+                    try
                     {
-                        AddZipEntry(lFile, lZIP);
+                        foreach (string lFile in lFiles)
+                        {
+                            AddZipEntry(lFile, lZIP);
+                        }
+                    }
+                    catch
+                    {
+                        lZIP.Close();
+                        throw;
                     }
 
                     if (pConversionServer)

@@ -89,14 +89,21 @@ namespace Mirilix.Utilities.Admin
 
 					foreach (string sid in sids)
 					{
-						RegistryKey userKey = Registry.Users.OpenSubKey(sid, true);
-
-						if (enable)
+						try
 						{
-							RemoveIncorrectShimKey32(userKey);
-						}
+							RegistryKey userKey = Registry.Users.OpenSubKey(sid, true);
 
-						userKey.Close();
+							if (enable)
+							{
+								RemoveIncorrectShimKey32(userKey);
+							}
+
+							userKey.Close();
+						}
+						catch (Exception ex)
+						{
+							AdminSubManager.log.Err("registry", null, ex);
+						}
 					}
 				}
 				catch (Exception ex)
@@ -124,19 +131,25 @@ namespace Mirilix.Utilities.Admin
 					{
 						foreach (string sid in sids)
 						{
-
-							RegistryKey sidKey = Registry.Users.OpenSubKey(sid, true);
-
-							if (enable)
+							try
 							{
-								CreateShim(sidKey, szRootPath);
-							}
-							else
-							{
-								DeleteShim(sidKey, szRootPath);
-							}
+								RegistryKey sidKey = Registry.Users.OpenSubKey(sid, true);
 
-							sidKey.Close();
+								if (enable)
+								{
+									CreateShim(sidKey, szRootPath);
+								}
+								else
+								{
+									DeleteShim(sidKey, szRootPath);
+								}
+
+								sidKey.Close();
+							}
+							catch (Exception ex)
+							{
+								AdminSubManager.log.Err("registry", null, ex);
+							}
 						}
 					}
 					catch (Exception ex)
@@ -188,7 +201,8 @@ namespace Mirilix.Utilities.Admin
 												userKey.SetValue("AppPath", appPath);
 											}
 
-
+											userKey.Close();
+											userKey = null;
 										}
 									}
 								}
@@ -217,8 +231,9 @@ namespace Mirilix.Utilities.Admin
 						}
 					}
 				}
-				catch (System.Exception)
+				catch (System.Exception ex)
 				{
+					AdminSubManager.log.Err("registry", null, ex);
 				}
 				finally
 				{
@@ -235,6 +250,13 @@ namespace Mirilix.Utilities.Admin
 				if (!IsUserSYSTEM)
 				{
 					DeleteShim(Registry.CurrentUser, szRootPath);
+				}
+				else if (sids != null)
+				{
+					foreach (string sid in sids)
+					{
+						DeleteShim(Registry.Users, sid + @"\" + szRootPath);
+					}
 				}
 
 				DeleteShim(Registry.LocalMachine, szRootPath);
@@ -273,6 +295,7 @@ namespace Mirilix.Utilities.Admin
 				{
 					// so it's not empty.
 					writeKey.SetValue("Mirilix", new byte[] { }, RegistryValueKind.Binary);
+					writeKey.Close();
 				}
 
 				return;
@@ -365,8 +388,9 @@ namespace Mirilix.Utilities.Admin
 
 				return true;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				AdminSubManager.log.Err("registry", null, ex);
 			}
 			finally
 			{
@@ -415,13 +439,14 @@ namespace Mirilix.Utilities.Admin
 						key.SetValue(AdminSubManager.IE_COM_GUID, sOldValueTest);
 					}
 
-					key.DeleteValue("AppPath");
+					key.DeleteValue("AppPath", false);
 				}
 
 				return true;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				AdminSubManager.log.Err("registry", null, ex);
 			}
 			finally
 			{
