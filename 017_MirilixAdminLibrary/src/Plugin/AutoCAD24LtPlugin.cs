@@ -70,7 +70,10 @@ namespace Mirilix.Admin.Library.Plugin
                         if (!EnvironmentUtil.IsUserSYSTEM)
                         {
                             rk = (IBBRegistryKey)_registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                            rkList.Add(rk);
+                            if (rk != null)
+                            {
+                                rkList.Add(rk);
+                            }
                         } else
                         {
                             // Under the SYSTEM account there is no meaningful current user, so the
@@ -78,16 +81,17 @@ namespace Mirilix.Admin.Library.Plugin
                             rkList = OpenUserSubKey(m_sRegKeyPathCU, false);
                         }
 
+                        Boolean bFound = false;
                         foreach (IBBRegistryKey rkDir in rkList)
                         {
                             // The first key with a non-empty roamable folder wins; later profiles
                             // are closed without being read.
-                            m_sAcadCurrUserPath = (String)rkDir.GetValue("RoamableRootFolder");
-                            rkDir.Close();
-                            if (!String.IsNullOrEmpty(m_sAcadCurrUserPath))
+                            if (!bFound)
                             {
-                                break;
+                                m_sAcadCurrUserPath = (String)rkDir.GetValue("RoamableRootFolder");
+                                bFound = !String.IsNullOrEmpty(m_sAcadCurrUserPath);
                             }
+                            rkDir.Close();
                         }
 
                         // The menu counts as installed when the ribbon cuix is already present,
@@ -98,7 +102,10 @@ namespace Mirilix.Admin.Library.Plugin
                     }
                     // rk now refers to the user key, or to the LocalMachine key when the location
                     // check failed, so a second Close may hit an already closed key.
-                    rk.Close();
+                    if (rk != null)
+                    {
+                        rk.Close();
+                    }
                 }
             }
             catch (Exception e)
