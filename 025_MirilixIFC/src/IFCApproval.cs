@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVAL")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

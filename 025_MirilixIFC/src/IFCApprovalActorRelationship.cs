@@ -61,7 +61,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALACTORRELATIONSHIP")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

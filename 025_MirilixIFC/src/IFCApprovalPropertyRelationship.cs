@@ -85,7 +85,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALPROPERTYRELATIONSHIP")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -63,7 +63,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPROVALRELATIONSHIP")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -55,7 +55,6 @@ namespace Mirilix.IFC
             if (type == "IFCARBITRARYCLOSEDPROFILEDEF")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -54,7 +54,6 @@ namespace Mirilix.IFC
             if (type == "IFCARBITRARYOPENPROFILEDEF")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -90,7 +90,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCOMPRESSORTYPEENUM")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 						IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 						if (iFCEntityTokenList == null)
 						{

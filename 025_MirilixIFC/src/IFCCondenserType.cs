@@ -54,7 +54,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCONDENSERTYPE")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 					}
 					else
 					{

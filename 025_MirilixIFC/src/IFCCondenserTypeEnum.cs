@@ -74,7 +74,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCONDENSERTYPEENUM")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 						IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 						if (iFCEntityTokenList == null)
 						{

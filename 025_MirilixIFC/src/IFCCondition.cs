@@ -45,7 +45,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCONDITION")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 					}
 					else
 					{

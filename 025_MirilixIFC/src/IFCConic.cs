@@ -50,7 +50,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCONIC")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 					}
 					else
 					{

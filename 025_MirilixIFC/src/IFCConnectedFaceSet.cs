@@ -66,7 +66,6 @@ namespace Mirilix.IFC
 					if (type == "IFCCONNECTEDFACESET")
 					{
 						position++;
-						if (position >= entityTokens.Count) { return null; }
 					}
 					else
 					{

@@ -66,7 +66,6 @@ namespace Mirilix.IFC
             if (type == "IFCADDRESS")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -80,7 +80,6 @@ namespace Mirilix.IFC
             {
                 // Consume type
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList currentTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (currentTokenList == null)
                 {

@@ -86,7 +86,6 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALBOXTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If a child list is missing, null is returned with position left on the offending
                 // token, so the caller sees no value for this field.

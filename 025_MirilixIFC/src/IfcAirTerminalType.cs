@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
 
             else

@@ -89,7 +89,6 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTERMINALTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If the child list is missing, null is returned and position is left on the token
                 // that was not a list.

@@ -92,7 +92,6 @@ namespace Mirilix.IFC
             if (type == "IFCAIRTOAIRHEATRECOVERYTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList childTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If the child list is missing, null is returned with position left on the token
                 // that was not a list.

@@ -78,7 +78,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLICATION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

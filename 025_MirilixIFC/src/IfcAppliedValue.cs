@@ -118,7 +118,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLIEDVALUE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

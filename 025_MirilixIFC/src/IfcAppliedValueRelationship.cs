@@ -134,7 +134,6 @@ namespace Mirilix.IFC
             if (type == "IFCAPPLIEDVALUERELATIONSHIP")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

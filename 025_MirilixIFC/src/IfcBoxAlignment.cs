@@ -54,7 +54,6 @@ namespace Mirilix.IFC
 			if ( type == "IFCBOXALIGNMENT" )
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				// With the type name matched, the following token must be the argument list,
 				// otherwise null is returned.
 				IFCEntityTokenList list = entityTokens[ position ] as IFCEntityTokenList;

@@ -58,7 +58,6 @@ namespace Mirilix.IFC
 			if ( type == "IFCBOXEDHALFSPACE" )
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

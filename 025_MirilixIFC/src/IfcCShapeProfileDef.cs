@@ -83,7 +83,6 @@ namespace Mirilix.IFC
 					return new IfcCShapeProfileDef(new IFCObjectReference(refIndex));
 				}
 			}
-			if (position >= entityTokens.Count) return null;
 
 			// If no argument list follows the type name, the result is null and the position stays
 			// on the list token.

@@ -55,7 +55,6 @@ namespace Mirilix.IFC
             if (type == "IFCCARTESIANTRANSFORMATIONOPERATOR")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if (type == "IFCCARTESIANTRANSFORMATIONOPERATOR2DNONUNIFORM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

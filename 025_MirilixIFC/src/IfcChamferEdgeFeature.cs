@@ -46,7 +46,6 @@ namespace Mirilix.IFC
             if (type == "IFCCHAMFEREDGEFEATURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

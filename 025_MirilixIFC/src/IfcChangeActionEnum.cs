@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             if (type == "IFCCHANGEACTIONENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 // With the type name present, the value sits in the following list, which is read
                 // with its own cursor and then skipped.
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -51,7 +51,6 @@ namespace Mirilix.IFC
                 // With the type name present, the literal is read from the next list, which is
                 // then skipped as one token.
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList is null) return null;
 

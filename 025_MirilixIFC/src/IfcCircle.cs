@@ -53,7 +53,6 @@ namespace Mirilix.IFC
             if (type == "IFCCIRCLE")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -54,7 +54,6 @@ namespace Mirilix.IFC
             if (type == "IFCCIRCLEHOLLOWPROFILEDEF")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

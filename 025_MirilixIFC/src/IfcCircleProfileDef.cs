@@ -53,7 +53,6 @@ namespace Mirilix.IFC
             if (type == "IFCCIRCLEPROFILEDEF")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATION")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -59,7 +59,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONITEM")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

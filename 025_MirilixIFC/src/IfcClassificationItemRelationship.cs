@@ -71,7 +71,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONITEMRELATIONSHIP")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

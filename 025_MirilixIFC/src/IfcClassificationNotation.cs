@@ -75,7 +75,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONNOTATION")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

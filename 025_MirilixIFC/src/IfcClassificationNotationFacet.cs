@@ -52,7 +52,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONNOTATIONFACET")
             {
                 position++; // step over the type token
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -76,7 +76,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLASSIFICATIONREFERENCE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -63,7 +63,6 @@ namespace Mirilix.IFC
             if (type == "IFCCLOSEDSHELL")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -101,7 +101,6 @@ namespace Mirilix.IFC
                 #region * if generate from entity using class data
 
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 // After the type name, the value is inside a token list; a missing list gives
                 // null, with position left on the token after the name.
                 var tokenList = entityTokens[position] as IFCEntityTokenList;

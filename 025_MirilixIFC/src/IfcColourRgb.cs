@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if (type == "IFCCOLOURRGB")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             { 

@@ -70,7 +70,6 @@ namespace Mirilix.IFC
 			if (type == "IFCCONNECTIONPOINTECCENTRICITY")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

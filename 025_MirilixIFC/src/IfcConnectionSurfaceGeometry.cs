@@ -67,7 +67,6 @@ namespace Mirilix.IFC
 			if (type == "IFCCONNECTIONSURFACEGEOMETRY")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

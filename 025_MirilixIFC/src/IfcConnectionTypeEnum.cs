@@ -76,7 +76,6 @@ namespace Mirilix.IFC
 			if (type == "IFCCONNECTIONTYPEENUM")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 				// The wrapped form has the keyword inside a list; after reading it, position moves
 				// past that list too.
 				IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

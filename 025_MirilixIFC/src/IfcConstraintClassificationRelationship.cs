@@ -64,7 +64,6 @@ namespace Mirilix.IFC
             if (type == "IFCCONSTRAINTCLASSIFICATIONRELATIONSHIP")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -48,7 +48,6 @@ namespace Mirilix.IFC
             if (type == "IFCCONSTRUCTIONEQUIPMENTRESOURCE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if( type == "IFCCOSTSCHEDULETYPEENUM" )
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // In the typed form the code sits inside the next token's child list, parsed with
                 // its own position starting at zero.

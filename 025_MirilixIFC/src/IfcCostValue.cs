@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (type == "IFCCOSTVALUE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(firstToken);

@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (type=="IFCCOUNTMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // After the type name the next token must be a child list; otherwise null is
                 // returned with position already moved past the name.

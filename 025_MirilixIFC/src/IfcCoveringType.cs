@@ -55,7 +55,6 @@ namespace Mirilix.IFC
             if (type == "IFCCOVERINGTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(firstToken);

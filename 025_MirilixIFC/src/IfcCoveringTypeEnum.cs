@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if( type == "IFCCOVERINGTYPEENUM" )
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // In the typed form the code sits in the next token's child list, read with its
                 // own position starting at zero.

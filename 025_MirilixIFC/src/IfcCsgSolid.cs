@@ -74,7 +74,6 @@ namespace Mirilix.IFC
 					return new IfcCsgSolid(new IFCObjectReference(refIndex));
 				}
 			}
-			if (position >= entityTokens.Count) return null;
 
 			// After a type name the next token must be the parenthesised argument list; if it is
 			// not, nothing is built.

@@ -162,7 +162,6 @@ namespace Mirilix.IFC
 			if (type == "IFCCURRENCYENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				// A missing argument list returns null, and the position has already moved past
 				// the type name.
 				IFCEntityTokenList etl = entityTokens[position] as IFCEntityTokenList;

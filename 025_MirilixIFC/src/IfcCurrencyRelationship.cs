@@ -79,7 +79,6 @@ namespace Mirilix.IFC
 					return new IfcCurrencyRelationship(new IFCObjectReference(refIndex));
 				}
 			}
-			if (position >= entityTokens.Count) return null;
 
 			// If no argument list follows the type name, nothing is built and the result is null.
 			IFCEntityTokenList etl = entityTokens[position] as IFCEntityTokenList;

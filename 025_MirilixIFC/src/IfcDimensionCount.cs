@@ -52,7 +52,6 @@ namespace Mirilix.IFC
             if (type == "IFCDIMENSIONCOUNT")
             {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 // After the type name the next token must be the parenthesised value list;
                 // anything else returns null and leaves position just past the type name.
                 var entityTokenValues = entityTokens[position] as IFCEntityTokenList;

@@ -69,7 +69,6 @@ namespace Mirilix.IFC
             if (type == "IFCDIMENSIONEXTENTUSAGE")
             {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 var entityTokenValues = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenValues == null)
                 {

@@ -65,7 +65,6 @@ namespace Mirilix.IFC
             if (type == "IFCDIRECTIONSENSEENUM")
             {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 var entityTokenValues = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenValues == null)
                 {

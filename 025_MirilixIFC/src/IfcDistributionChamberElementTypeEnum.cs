@@ -102,7 +102,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONCHAMBERELEMENTTYPEENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type name, so a null here leaves it one slot
                 // ahead.

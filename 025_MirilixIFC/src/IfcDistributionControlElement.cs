@@ -75,7 +75,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONCONTROLELEMENT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

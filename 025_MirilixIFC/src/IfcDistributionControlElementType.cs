@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONCONTROLELEMENTTYPE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

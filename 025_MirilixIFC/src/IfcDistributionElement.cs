@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONELEMENT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -61,7 +61,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONELEMENTTYPE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

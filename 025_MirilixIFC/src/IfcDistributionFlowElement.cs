@@ -67,7 +67,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONFLOWELEMENT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONFLOWELEMENTTYPE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -69,7 +69,6 @@ namespace Mirilix.IFC
             if (type == "IFCDISTRIBUTIONPORT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

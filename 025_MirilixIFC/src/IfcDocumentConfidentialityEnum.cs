@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if (type == "IFCDOCUMENTCONFIDENTIALITYENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type name, so returning here leaves it one
                 // slot ahead.

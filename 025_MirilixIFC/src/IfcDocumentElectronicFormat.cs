@@ -58,7 +58,6 @@ namespace Mirilix.IFC
 					return new IfcDocumentElectronicFormat(new IFCObjectReference(refIndex));
 				}
 			}
-			if(position >= entityTokens.Count) { return null; }
 
 			// After the type name, the next token has to be the bracketed attribute list; anything
 			// else gives null.

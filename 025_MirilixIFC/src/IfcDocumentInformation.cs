@@ -120,7 +120,6 @@ namespace Mirilix.IFC
 					return new IfcDocumentInformation(new IFCObjectReference(refIndex));
 				}
 			}
-			if(position >= entityTokens.Count) { return null; }
 
 			if(!(entityTokens[position] is IFCEntityTokenList entityTokenList)) { return null; }
 

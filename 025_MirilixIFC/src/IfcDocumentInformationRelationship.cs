@@ -74,7 +74,6 @@ namespace Mirilix.IFC
 					return new IfcDocumentInformationRelationship(new IFCObjectReference(refIndex));
 				}
 			}
-			if(position >= entityTokens.Count) { return null; }
 
 			if(!(entityTokens[position] is IFCEntityTokenList entityTokenList)) { return null; }
 

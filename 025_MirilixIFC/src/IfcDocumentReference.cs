@@ -48,7 +48,6 @@ namespace Mirilix.IFC
 					return new IfcDocumentReference(new IFCObjectReference(refIndex));
 				}
 			}
-			if(position >= entityTokens.Count) { return null; }
 
 			if(!(entityTokens[position] is IFCEntityTokenList entityTokenList)) { return null; }
 

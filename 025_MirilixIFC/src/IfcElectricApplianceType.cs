@@ -50,7 +50,6 @@ namespace Mirilix.IFC
                     return new IfcElectricApplianceType(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) { return null; }
 
             var subList = entityTokens[position] as IFCEntityTokenList;
             if (subList == null) { return null; }

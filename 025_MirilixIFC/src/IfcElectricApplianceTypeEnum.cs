@@ -92,7 +92,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICAPPLIANCETYPEENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 

@@ -41,7 +41,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCAPACITANCEMEASURE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 

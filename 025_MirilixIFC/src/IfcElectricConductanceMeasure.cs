@@ -45,7 +45,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCONDUCTANCEMEASURE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 var subList = entityTokens[position] as IFCEntityTokenList;
                 if (subList == null) { return null; }
 

@@ -63,7 +63,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCURRENTENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // A missing bracketed list returns null with position left on the bad token, so
                 // the caller must not assume progress.

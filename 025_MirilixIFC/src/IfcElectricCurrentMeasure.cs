@@ -52,7 +52,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICCURRENTMEASURE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null) return null;
                 int tmpPos = 0;

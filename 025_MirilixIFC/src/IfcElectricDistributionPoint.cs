@@ -67,7 +67,6 @@ namespace Mirilix.IFC
                 // The type name is skipped and the bracketed attribute list that follows is parsed
                 // below.
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

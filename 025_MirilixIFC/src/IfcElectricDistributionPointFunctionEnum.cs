@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICDISTRIBUTIONPOINTFUNCTIONENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without consuming the non-list token, so position stays on it.
                 if (tokenList == null) return null;

@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICFLOWSTORAGEDEVICETYPEENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without consuming the non-list token.
                 if (tokenList == null) return null;

@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCELECTRICGENERATORTYPE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -77,7 +77,6 @@ namespace Mirilix.IFC
                     return new IfcElectricalBaseProperties(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) { return null; }
 
             // For a token that is neither this type name nor a reference, the token itself must be
             // an argument list.

@@ -45,7 +45,6 @@ namespace Mirilix.IFC
                     return new IfcElectricalCircuit(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) { return null; }
 
             // The token at position must be an argument list, either after the type name or in
             // place of it.

@@ -74,7 +74,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTASSEMBLY")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -97,7 +97,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTASSEMBLYTYPEENUM")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

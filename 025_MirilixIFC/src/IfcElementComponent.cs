@@ -58,7 +58,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTCOMPONENT")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTCOMPONENTTYPE")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -86,7 +86,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTCOMPOSITIONENUM")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

@@ -95,7 +95,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTQUANTITY")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -65,7 +65,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTTYPE")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -67,7 +67,6 @@ namespace Mirilix.IFC
             if (type == "IFCELEMENTARYSURFACE")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

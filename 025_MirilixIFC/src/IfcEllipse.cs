@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (type == "IFCELLIPSE")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

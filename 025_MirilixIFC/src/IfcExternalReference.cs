@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (type == "IFCEXTERNALREFERENCE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

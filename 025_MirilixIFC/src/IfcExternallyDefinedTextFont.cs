@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (type == "IFCEXTERNALLYDEFINEDTEXTFONT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -82,7 +82,6 @@ namespace Mirilix.IFC
             if (type == "IFCFACEBASEDSURFACEMODEL")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -55,7 +55,6 @@ namespace Mirilix.IFC
             if (type == "IFCFACEOUTERBOUND")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -53,7 +53,6 @@ namespace Mirilix.IFC
             if (type == "IFCFACETEDBREP")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

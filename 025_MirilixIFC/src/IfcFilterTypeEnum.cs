@@ -134,7 +134,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFILTERTYPEENUM")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 				// The child list is read from its own start, independent of the outer position.
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position is left on the list token, already one past

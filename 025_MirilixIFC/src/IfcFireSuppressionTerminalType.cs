@@ -90,7 +90,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFIRESUPPRESSIONTERMINALTYPE")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

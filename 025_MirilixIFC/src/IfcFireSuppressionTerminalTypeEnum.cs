@@ -133,7 +133,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFIRESUPPRESSIONTERMINALTYPEENUM")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 				// The child list is parsed from its own start, independent of the outer position.
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position stays on the list token, one past the type

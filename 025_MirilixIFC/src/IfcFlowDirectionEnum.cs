@@ -122,7 +122,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWDIRECTIONENUM")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList childEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				// On a malformed typed value position stays on the list token, one past the type
 				// name.

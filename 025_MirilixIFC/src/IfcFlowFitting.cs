@@ -78,7 +78,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWFITTING")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -80,7 +80,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWFITTINGTYPE")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -89,7 +89,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLOWINSTRUMENTTYPE")
 			{
 				position++; // This is valid only if it is one of these
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (type == "IFCFLOWINSTRUMENTTYPEENUM")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				if (!(entityTokens[position] is IFCEntityTokenList entityTokenListSelect)) return null;
 				int posSelect = 0;
 				IfcFlowInstrumentTypeEnum ifcFlowInstrumentTypeEnum = new IfcFlowInstrumentTypeEnum(index);

@@ -43,7 +43,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWMETERTYPE")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -59,7 +59,6 @@ namespace Mirilix.IFC
             if (type == "IFCFLOWMETERTYPEENUM")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				if (!(entityTokens[position] is IFCEntityTokenList entityTokenListSelect)) return null;
 				int posSelect = 0;
 				IfcFlowMeterTypeEnum ifcFlowMeterTypeEnum = new IfcFlowMeterTypeEnum(index);

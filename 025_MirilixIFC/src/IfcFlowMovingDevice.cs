@@ -41,7 +41,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWMOVINGDEVICE")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -39,7 +39,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWMOVINGDEVICETYPE")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -41,7 +41,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWSEGMENT")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -40,7 +40,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWTERMINALTYPE")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

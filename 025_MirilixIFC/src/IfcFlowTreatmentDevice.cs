@@ -41,7 +41,6 @@ namespace Mirilix.IFC
 			if (type == "IFCFLOWTREATMENTDEVICE")
             {
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

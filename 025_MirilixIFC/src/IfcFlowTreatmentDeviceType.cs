@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCFLOWTREATMENTDEVICETYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

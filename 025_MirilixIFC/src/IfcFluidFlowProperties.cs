@@ -111,7 +111,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFLUIDFLOWPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

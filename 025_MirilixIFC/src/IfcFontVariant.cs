@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCFONTVARIANT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Get the entity token list.
                 var entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -74,7 +74,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCFOOTING")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

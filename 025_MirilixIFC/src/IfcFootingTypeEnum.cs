@@ -103,7 +103,6 @@ namespace Mirilix.IFC
 			if (typeName == "IFCFOOTINGTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Get the entity token list.
                 var entityTokenList = entityTokens[position] as IFCEntityTokenList;

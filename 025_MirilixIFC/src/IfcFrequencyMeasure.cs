@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if (type == "IFCFREQUENCYMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Copy over values
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -81,7 +81,6 @@ namespace Mirilix.IFC
             if (type == "IFCFUELPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -65,7 +65,6 @@ namespace Mirilix.IFC
             if (type == "IFCFURNITURESTANDARD")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (type == "IFCFURNITURETYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

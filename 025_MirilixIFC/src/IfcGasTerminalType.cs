@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if (type == "IFCGASTERMINALTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

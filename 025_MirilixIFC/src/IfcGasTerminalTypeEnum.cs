@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if (type == "IFCGASTERMINALTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Copy over values
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -74,7 +74,6 @@ namespace Mirilix.IFC
             if (type == "IFCGENERALMATERIALPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

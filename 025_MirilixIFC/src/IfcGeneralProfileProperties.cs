@@ -144,7 +144,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGENERALPROFILEPROPERTIES")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

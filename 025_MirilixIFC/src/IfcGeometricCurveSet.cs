@@ -133,7 +133,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICCURVESET")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

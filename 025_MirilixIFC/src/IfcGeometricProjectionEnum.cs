@@ -120,7 +120,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICPROJECTIONENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)

@@ -101,7 +101,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONCONTEXT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

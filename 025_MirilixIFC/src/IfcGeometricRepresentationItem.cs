@@ -136,7 +136,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONITEM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

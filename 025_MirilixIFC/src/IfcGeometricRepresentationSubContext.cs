@@ -127,7 +127,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICREPRESENTATIONSUBCONTEXT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

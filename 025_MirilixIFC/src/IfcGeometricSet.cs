@@ -171,7 +171,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCGEOMETRICSET")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

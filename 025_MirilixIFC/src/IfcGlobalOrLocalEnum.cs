@@ -66,7 +66,6 @@ namespace Mirilix.IFC
             if (type == "IFCGLOBALORLOCALENUM") // type
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null) return null;
 

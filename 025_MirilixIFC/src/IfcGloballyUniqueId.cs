@@ -52,7 +52,6 @@ namespace Mirilix.IFC
             if (type == "IFCGLOBALLYUNIQUEID") // type
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null) return null;
 

@@ -95,7 +95,6 @@ namespace Mirilix.IFC
             if (type == "IFCGRID") // type
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

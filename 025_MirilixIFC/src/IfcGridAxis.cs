@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             if (type == "IFCGRIDAXIS") // type
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

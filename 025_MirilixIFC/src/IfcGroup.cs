@@ -42,7 +42,6 @@ namespace Mirilix.IFC
             if (type == "IFCGROUP") // type
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

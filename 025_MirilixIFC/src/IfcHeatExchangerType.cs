@@ -50,7 +50,6 @@ namespace Mirilix.IFC
 				// Skips the type name so that position lands on the token list holding the
 				// members.
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

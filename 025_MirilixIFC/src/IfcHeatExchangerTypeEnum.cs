@@ -74,7 +74,6 @@ namespace Mirilix.IFC
 			if (type == "IFCHEATEXCHANGERTYPEENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 
 				IFCEntityTokenList oIFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				if (oIFCEntityTokenList == null)

@@ -47,7 +47,6 @@ namespace Mirilix.IFC
             if (type == "IFCHEATINGVALUEMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // The type name must be followed by a bracketed list; otherwise null is returned
                 // with position already past the name.

@@ -85,7 +85,6 @@ namespace Mirilix.IFC
 			if (type == "IFCHUMIDIFIERTYPEENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 
 				IFCEntityTokenList oIFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
 				if (oIFCEntityTokenList == null)

@@ -126,7 +126,6 @@ namespace Mirilix.IFC
             if (type == "IFCHYGROSCOPICMATERIALPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -64,7 +64,6 @@ namespace Mirilix.IFC
             if (type == "IFCIDENTIFIER")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 // If the typed name is the last token, this index is past the end and the list
                 // access throws.
                 IFCEntityTokenList getTypeEntityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -65,7 +65,6 @@ namespace Mirilix.IFC
             if (type == "IFCILLUMINANCEMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList getTypeEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (getTypeEntityTokenList == null)
                 {

@@ -159,7 +159,6 @@ namespace Mirilix.IFC
             if (type == "IFCINVENTORY")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

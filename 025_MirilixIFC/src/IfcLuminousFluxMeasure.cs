@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             if (type == "IFCLUMINOUSFLUXMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityList = entityTokens[position] as IFCEntityTokenList;
                 if (entityList == null) return null;
                 int position1 = 0;

@@ -42,7 +42,6 @@ namespace Mirilix.IFC
             // falls through to the list check below.
             if ( type == "IFCMANIFOLDSOLIDBREP" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if ( type == "IFCMASSPERLENGTHMEASURE" )
             {
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
 
                 // A missing list returns null, although the type token has already been consumed.
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList)) return null;

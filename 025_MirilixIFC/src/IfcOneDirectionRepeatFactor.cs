@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if (type == "IFCONEDIRECTIONREPEATFACTOR")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

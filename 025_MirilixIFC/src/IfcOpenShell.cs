@@ -37,7 +37,6 @@ namespace Mirilix.IFC
             if (type == "IFCOPENSHELL")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

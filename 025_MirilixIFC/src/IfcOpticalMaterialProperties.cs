@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             if (type == "IFCOPTICALMATERIALPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

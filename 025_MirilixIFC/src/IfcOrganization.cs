@@ -84,7 +84,6 @@ namespace Mirilix.IFC
             if (type == "IFCORGANIZATION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -71,7 +71,6 @@ namespace Mirilix.IFC
         	if (type == "IFCPHMEASURE")
         	{
         	    position++;//skip the type keyword 
-        	    if (position >= entityTokens.Count) { return null; }
         	    // The typed form, for example IFCPHMEASURE(7.0), has its value inside the list
         	    // that follows.
         	    IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -205,7 +205,6 @@ namespace Mirilix.IFC
             if (type == "IFCPERSON")
             {
                 position++;//skip the type keyword 
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

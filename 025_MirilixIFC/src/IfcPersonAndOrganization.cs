@@ -100,7 +100,6 @@ namespace Mirilix.IFC
             if (type == "IFCPERSONANDORGANIZATION")
             {
                 position++;//skip the type keyword 
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

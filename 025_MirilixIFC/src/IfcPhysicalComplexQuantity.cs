@@ -103,7 +103,6 @@ namespace Mirilix.IFC
             if (type == "IFCPHYSICALCOMPLEXQUANTITY")
             {
                 position++;//skip the type keyword 
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -83,7 +83,6 @@ namespace Mirilix.IFC
         	if (type == "IFCPHYSICALORVIRTUALENUM")
         	{
         	    position++;//skip the type keyword 
-        	    if (position >= entityTokens.Count) { return null; }
         	    IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
         	    if (entityTokenList == null)
         	    {

@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (type == "IFCPHYSICALQUANTITY")
             {
                 position++;//skip the type keyword 
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

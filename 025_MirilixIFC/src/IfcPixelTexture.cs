@@ -77,7 +77,6 @@ namespace Mirilix.IFC
             if(type == "IFCPIXELTEXTURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -47,7 +47,6 @@ namespace Mirilix.IFC
             if(type == "IFCPLANAREXTENT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -48,7 +48,6 @@ namespace Mirilix.IFC
             if(type == "IFCPLANARFORCEMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if(tokenList == null)
                 {

@@ -41,7 +41,6 @@ namespace Mirilix.IFC
             if(type == "IFCPLANE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if(type == "IFCPLATETYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

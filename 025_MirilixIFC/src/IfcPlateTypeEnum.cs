@@ -61,7 +61,6 @@ namespace Mirilix.IFC
             if(type == "IFCPLATETYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if(tokenList == null)
                 {

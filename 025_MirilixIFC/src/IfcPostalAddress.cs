@@ -94,7 +94,6 @@ namespace Mirilix.IFC
                     return new IfcPostalAddress(new Data.IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             if (!(entityTokens[position] is IFCEntityTokenList entries))
                 return null;

@@ -50,7 +50,6 @@ namespace Mirilix.IFC
                 // The typed form spans two tokens: the type name and its parenthesised list, both
                 // of which are consumed.
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList))
                     return null;
                 int pos = 0;

@@ -52,7 +52,6 @@ namespace Mirilix.IFC
                     return new IfcPreDefinedColour(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             if (!(entityTokens[position] is IFCEntityTokenList entries))
                 return null;

@@ -58,7 +58,6 @@ namespace Mirilix.IFC
                     return new IfcPreDefinedItem(new Data.IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             if (!(entityTokens[position] is IFCEntityTokenList entries))
                 return null;

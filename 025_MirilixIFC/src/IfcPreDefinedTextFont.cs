@@ -52,7 +52,6 @@ namespace Mirilix.IFC
                     return new IfcPreDefinedTextFont(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             if (!(entityTokens[position] is IFCEntityTokenList entries))
                 return null;

@@ -48,7 +48,6 @@ namespace Mirilix.IFC
                 // The typed form spans two tokens, the type name and its list, and both are
                 // consumed.
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList))
                     return null;
                 int pos = 0;

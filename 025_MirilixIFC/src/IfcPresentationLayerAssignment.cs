@@ -121,7 +121,6 @@ namespace Mirilix.IFC
                     return new IfcPresentationLayerAssignment(new IFCObjectReference(refIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // When the type name matched, position now points at the parenthesised attribute list
             // that follows it.

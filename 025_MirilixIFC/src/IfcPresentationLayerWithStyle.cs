@@ -116,7 +116,6 @@ namespace Mirilix.IFC
                     return new IfcPresentationLayerWithStyle(new IFCObjectReference(refIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList ifcEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             if (ifcEntityTokenList == null)

@@ -59,7 +59,6 @@ namespace Mirilix.IFC
                     return new IfcPresentationStyle(new IFCObjectReference(refIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // A type name that is neither this one nor a reference is treated as if the next token
             // were this entity's attribute list.

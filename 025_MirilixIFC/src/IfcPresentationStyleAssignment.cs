@@ -90,7 +90,6 @@ namespace Mirilix.IFC
                     return new IfcPresentationStyleAssignment(new IFCObjectReference(refIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList ifcEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             if (ifcEntityTokenList == null)

@@ -84,7 +84,6 @@ namespace Mirilix.IFC
             if (type == "IFCPRESSUREMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList ifcEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (ifcEntityTokenList == null)
                     return null;

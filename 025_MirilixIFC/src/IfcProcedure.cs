@@ -109,7 +109,6 @@ namespace Mirilix.IFC
                     return new IfcProcedure(new IFCObjectReference(refIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // Generate IfcProcess, IfcProcedure Members
             IFCEntityTokenList ifcEntityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -76,7 +76,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROCEDURETYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList iFCEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (iFCEntityTokenList == null)
                 {

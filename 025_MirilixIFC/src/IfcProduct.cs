@@ -128,7 +128,6 @@ namespace Mirilix.IFC
             if (type == "IFCPRODUCT")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {
@@ -253,7 +252,6 @@ namespace Mirilix.IFC
             if (type == "IFCREPRESENTATIONITEM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {
@@ -348,7 +346,6 @@ namespace Mirilix.IFC
             if (type == "IFCVECTOR")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -45,7 +45,6 @@ namespace Mirilix.IFC
             if (type == "IFCPRODUCTDEFINITIONSHAPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

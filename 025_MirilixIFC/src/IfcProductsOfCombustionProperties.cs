@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (type == "IFCPRODUCTSOFCOMBUSTIONPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

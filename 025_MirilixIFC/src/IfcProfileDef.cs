@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROFILEDEF")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -50,7 +50,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROFILEPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -121,7 +121,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROJECTORDERTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // When the type name is not followed by a list, null is returned and position is

@@ -90,7 +90,6 @@ namespace Mirilix.IFC
                 // After the type name is consumed, the same list handling below applies as for a
                 // bare list.
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

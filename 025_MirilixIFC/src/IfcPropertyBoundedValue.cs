@@ -93,7 +93,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYBOUNDEDVALUE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -124,7 +124,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYCONSTRAINTRELATIONSHIP")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -94,7 +94,6 @@ namespace Mirilix.IFC
             if (type == "IFCPROPERTYDEPENDENCYRELATIONSHIP")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

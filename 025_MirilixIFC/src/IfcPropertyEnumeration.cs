@@ -109,7 +109,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYENUMERATION" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

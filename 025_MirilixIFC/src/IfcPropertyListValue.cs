@@ -97,7 +97,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYLISTVALUE" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

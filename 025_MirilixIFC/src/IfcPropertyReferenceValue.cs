@@ -70,7 +70,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYREFERENCEVALUE" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -88,7 +88,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSET" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

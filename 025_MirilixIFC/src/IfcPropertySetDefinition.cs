@@ -56,7 +56,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSETDEFINITION" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,7 +68,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSINGLEVALUE" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

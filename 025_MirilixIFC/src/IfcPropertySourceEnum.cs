@@ -95,7 +95,6 @@ namespace Mirilix.IFC
             if( "IFCPROPERTYSOURCEENUM" == type )
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Typed form: the value sits inside the next list token, which is consumed after
                 // its children are read.

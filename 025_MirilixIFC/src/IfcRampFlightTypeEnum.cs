@@ -83,7 +83,6 @@ namespace Mirilix.IFC
             if (type == "IFCRAMPFLIGHTTYPEENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

@@ -87,7 +87,6 @@ namespace Mirilix.IFC
             if (type == "IFCRAMPTYPEENUM")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

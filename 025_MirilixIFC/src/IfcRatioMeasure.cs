@@ -57,7 +57,6 @@ namespace Mirilix.IFC
             if (type == "IFCRATIOMEASURE")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

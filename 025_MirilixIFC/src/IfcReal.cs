@@ -56,7 +56,6 @@ namespace Mirilix.IFC
             if (type == "IFCREAL")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
                 if (tokenList == null)
                     return null;

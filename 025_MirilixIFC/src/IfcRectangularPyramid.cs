@@ -59,7 +59,6 @@ namespace Mirilix.IFC
             {
                 // Typed form: skip the type name so position lands on the attribute list.
                 ++position;                
-                if (position >= entityTokens.Count) { return null; }
             }
             else // try to resolve by reference or string/value
             {

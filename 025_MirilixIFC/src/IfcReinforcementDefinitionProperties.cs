@@ -111,7 +111,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCEMENTDEFINITIONPROPERTIES")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -110,7 +110,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBAR")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

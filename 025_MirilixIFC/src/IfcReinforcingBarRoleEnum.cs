@@ -99,7 +99,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBARROLEENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList child = (entityTokens[position] as IFCEntityTokenList);
 				if (child == null)
 				{

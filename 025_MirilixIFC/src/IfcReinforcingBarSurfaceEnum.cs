@@ -94,7 +94,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREINFORCINGBARSURFACEENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 				IFCEntityTokenList child = (entityTokens[position] as IFCEntityTokenList);
 				if (child == null)
 				{

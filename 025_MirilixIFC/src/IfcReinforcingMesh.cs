@@ -69,7 +69,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCREINFORCINGMESH" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

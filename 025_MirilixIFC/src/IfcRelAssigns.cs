@@ -68,7 +68,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNS" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -48,7 +48,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTASKS" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

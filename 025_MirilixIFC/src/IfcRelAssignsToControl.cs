@@ -46,7 +46,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTOCONTROL" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

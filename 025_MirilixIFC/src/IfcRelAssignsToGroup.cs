@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTOGROUP" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             if( typeName == "IFCRELASSIGNSTOPROCESS" ) //Expect to hit this case
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -70,7 +70,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSIGNSTOPRODUCT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -70,7 +70,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSIGNSTORESOURCE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -71,7 +71,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESAPPLIEDVALUE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

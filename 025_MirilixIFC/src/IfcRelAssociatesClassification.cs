@@ -67,7 +67,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESCLASSIFICATION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -68,7 +68,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELASSOCIATESLIBRARY")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

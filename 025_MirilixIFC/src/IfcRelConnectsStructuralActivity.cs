@@ -101,7 +101,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSSTRUCTURALACTIVITY")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

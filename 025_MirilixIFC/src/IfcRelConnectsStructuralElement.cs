@@ -95,7 +95,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSSTRUCTURALELEMENT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -119,7 +119,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSSTRUCTURALMEMBER")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

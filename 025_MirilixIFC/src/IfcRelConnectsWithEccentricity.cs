@@ -100,7 +100,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSWITHECCENTRICITY")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

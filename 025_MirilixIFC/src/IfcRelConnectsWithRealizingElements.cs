@@ -115,7 +115,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONNECTSWITHREALIZINGELEMENTS")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -116,7 +116,6 @@ namespace Mirilix.IFC
             if (type == "IFCRELCONTAINEDINSPATIALSTRUCTURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -95,7 +95,6 @@ namespace Mirilix.IFC
                     return new IfcRelCoversSpaces(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

@@ -86,7 +86,6 @@ namespace Mirilix.IFC
                     return new IfcRelDecomposes(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

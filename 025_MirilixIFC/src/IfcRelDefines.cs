@@ -81,7 +81,6 @@ namespace Mirilix.IFC
                     return new IfcRelDefines(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

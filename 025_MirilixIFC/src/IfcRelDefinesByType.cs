@@ -60,7 +60,6 @@ namespace Mirilix.IFC
                     return new IfcRelDefinesByType(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

@@ -65,7 +65,6 @@ namespace Mirilix.IFC
                     return new IfcRelFillsElement(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

@@ -89,7 +89,6 @@ namespace Mirilix.IFC
                     return new IfcRelFlowControlElements(new Data.IFCObjectReference(referenceId));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)

@@ -66,7 +66,6 @@ namespace Mirilix.IFC
 			if (type == "IFCRELSERVICESBUILDINGS")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

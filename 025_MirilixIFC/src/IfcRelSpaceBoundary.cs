@@ -51,7 +51,6 @@ namespace Mirilix.IFC
 			if (type == "IFCRELSPACEBOUNDARY")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
 			if (type == "IFCRELVOIDSELEMENT")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

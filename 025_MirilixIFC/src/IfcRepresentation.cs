@@ -64,7 +64,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATION")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

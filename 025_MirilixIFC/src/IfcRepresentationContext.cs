@@ -44,7 +44,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATIONCONTEXT")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -43,7 +43,6 @@ namespace Mirilix.IFC
 			if (type == "IFCREPRESENTATIONMAP")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -36,7 +36,6 @@ namespace Mirilix.IFC
 			if (type == "IFCRESOURCE")
 			{
 				position += 1;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

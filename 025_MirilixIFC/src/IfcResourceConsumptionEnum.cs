@@ -74,7 +74,6 @@ namespace Mirilix.IFC
             if (type == "IFCRESOURCECONSUMPTIONENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // check
                 if (!(entityTokens[position] is IFCEntityTokenList))

@@ -85,7 +85,6 @@ namespace Mirilix.IFC
             if (type == "IFCREVOLVEDAREASOLID")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if (type == "IFCRIBPLATEDIRECTIONENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // check
                 if (!(entityTokens[position] is IFCEntityTokenList))

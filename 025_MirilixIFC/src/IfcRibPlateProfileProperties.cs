@@ -99,7 +99,6 @@ namespace Mirilix.IFC
             if (type == "IFCRIBPLATEPROFILEPROPERTIES")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -80,7 +80,6 @@ namespace Mirilix.IFC
             if (type == "IFCRIGHTCIRCULARCYLINDER")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

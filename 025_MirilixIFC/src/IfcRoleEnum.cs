@@ -115,7 +115,6 @@ namespace Mirilix.IFC
             if (type == "IFCROLEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;
                 // Position has already moved past the type token here, so a null return leaves the
                 // caller one token ahead.

@@ -69,7 +69,6 @@ namespace Mirilix.IFC
                     return new IfcRoof(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
             // Reached for the typed form, and also for a token that is neither that type nor a
             // reference, which is then expected to be the attribute list itself.
             var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;

@@ -100,7 +100,6 @@ namespace Mirilix.IFC
             if (type == "IFCROOFTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;
                 if (tokenListSimpleDataType == null)
                     return null;

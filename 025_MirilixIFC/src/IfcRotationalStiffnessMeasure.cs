@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (type == "IFCROTATIONALSTIFFNESSMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;
                 if (tokenListSimpleDataType == null)
                     return null;

@@ -67,7 +67,6 @@ namespace Mirilix.IFC
                     return new IfcRoundedEdgeFeature(new IFCObjectReference(referenceIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
             // Reached for the typed form and for an untyped non-reference token, which must then
             // be the attribute list.
             var tokenListSimpleDataType = entityTokens[position] as IFCEntityTokenList;

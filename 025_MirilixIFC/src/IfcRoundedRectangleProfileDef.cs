@@ -59,7 +59,6 @@ namespace Mirilix.IFC
             if (type == "IFCROUNDEDRECTANGLEPROFILEDEF")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

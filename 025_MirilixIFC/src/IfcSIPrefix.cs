@@ -93,7 +93,6 @@ namespace Mirilix.IFC
             if (type == "IFCSIPREFIX")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 // generate from entity token List
                 IFCEntityTokenList inner = entityTokens[position] as IFCEntityTokenList;
                 // A type word not followed by a token list gives null, and position then points at

@@ -106,7 +106,6 @@ namespace Mirilix.IFC
             if (type == "IFCSIUNITNAME")
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 // generate from entity token List
                 IFCEntityTokenList inner = entityTokens[position] as IFCEntityTokenList;
                 // A type word with no token list after it gives null and leaves position on the

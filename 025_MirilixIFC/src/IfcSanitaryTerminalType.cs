@@ -56,7 +56,6 @@ namespace Mirilix.IFC
             if (type == "IFCSANITARYTERMINALTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -77,7 +77,6 @@ namespace Mirilix.IFC
             if (type == "IFCSANITARYTERMINALTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 // Typed form: the value sits in the list that follows the type name, and that list
                 // token is skipped afterwards.

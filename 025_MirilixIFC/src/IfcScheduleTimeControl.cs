@@ -113,7 +113,6 @@ namespace Mirilix.IFC
             if (type == "IFCSCHEDULETIMECONTROL")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -54,7 +54,6 @@ namespace Mirilix.IFC
             if (type == "IFCSECONDINMINUTE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
 
                 var tokenList = entityTokens[position] as IFCEntityTokenList;
 

@@ -70,7 +70,6 @@ namespace Mirilix.IFC
             {
                 // The typed form is a type name followed by a token list holding the value.
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // If the type name is not followed by a list, the result is null and the type

@@ -97,7 +97,6 @@ namespace Mirilix.IFC
                 if (type == "IFCSECTIONPROPERTIES")
                 {
                     position = position + 1;
-                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

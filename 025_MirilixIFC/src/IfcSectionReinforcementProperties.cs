@@ -149,7 +149,6 @@ namespace Mirilix.IFC
                 if (type == "IFCSECTIONREINFORCEMENTPROPERTIES")
                 {
                     position = position + 1;
-                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

@@ -95,7 +95,6 @@ namespace Mirilix.IFC
             if (type == "IFCSECTIONTYPEENUM")
             {
                 position = position + 1;
-                if (position >= entityTokens.Count) { return null; }
 
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // A type name without a following list gives null after consuming the name.

@@ -136,7 +136,6 @@ namespace Mirilix.IFC
                 if (type == "IFCSECTIONEDSPINE")
                 {
                     position = position + 1;
-                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

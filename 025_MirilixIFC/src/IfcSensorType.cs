@@ -75,7 +75,6 @@ namespace Mirilix.IFC
                 if (type == "IFCSENSORTYPE")
                 {
                     position = position + 1;
-                    if (position >= entityTokens.Count) { return null; }
                 }
                 else
                 {

@@ -62,7 +62,6 @@ namespace Mirilix.IFC
             {
                 // Skips the type-name token so the next token is its attribute list.
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

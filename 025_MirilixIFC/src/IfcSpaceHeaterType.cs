@@ -53,7 +53,6 @@ namespace Mirilix.IFC
             if (type == "IFCSPACEHEATERTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 
             }
             else

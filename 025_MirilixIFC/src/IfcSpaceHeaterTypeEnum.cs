@@ -71,7 +71,6 @@ namespace Mirilix.IFC
             if (type == "IFCSPACEHEATERTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 // After the type name the value sits inside a child list, parsed from index zero
                 // of its children.
                 IFCEntityTokenList refTokenListBase = entityTokens[position] as IFCEntityTokenList;

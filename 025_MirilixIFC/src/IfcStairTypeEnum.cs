@@ -73,7 +73,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCSTAIRTYPEENUM")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // Position has already advanced past the type name here, so a malformed list
                 // returns null with position one token further on.

@@ -55,7 +55,6 @@ namespace Mirilix.IFC
             if (typeName == "IFCSTATEENUM")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // A missing list returns null after position has moved past the type name.
                 if (subEntityTokenList == null) return null;

@@ -43,7 +43,6 @@ namespace Mirilix.IFC
                 // A bare reference returns a placeholder without reading any attributes.
                 if (referenceIndex >= 0) { position += 1; return new IfcStructuralAction(new IFCObjectReference(referenceIndex)); }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             // Without a bracketed attribute list nothing is built and position is not advanced

@@ -47,7 +47,6 @@ namespace Mirilix.IFC
                 // resolution.
                 if (referenceIndex >= 0) { position += 1; return new IfcStructuralActivity(new IFCObjectReference(referenceIndex)); }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             // The attribute list must immediately follow the type name; otherwise null is

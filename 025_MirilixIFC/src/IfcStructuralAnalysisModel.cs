@@ -82,7 +82,6 @@ namespace Mirilix.IFC
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(entityTokenBuffer);
                 if (referenceIndex >= 0) { position += 1; return new IfcStructuralAnalysisModel(new IFCObjectReference(referenceIndex)); }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             if (subEntityTokenList == null) return null;

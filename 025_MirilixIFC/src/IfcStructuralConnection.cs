@@ -45,7 +45,6 @@ namespace Mirilix.IFC
                 // A reference becomes a placeholder and no attributes are read.
                 if (referenceIndex >= 0) { position += 1; return new IfcStructuralConnection(new IFCObjectReference(referenceIndex)); }
             }
-            if (position >= entityTokens.Count) return null;
 
             IFCEntityTokenList subEntityTokenList = entityTokens[position] as IFCEntityTokenList;
             // If no bracketed list follows, null is returned and position stays on that token.

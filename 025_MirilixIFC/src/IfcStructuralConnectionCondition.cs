@@ -52,7 +52,6 @@ public class IfcStructuralConnectionCondition : Mirilix.IFC.Base.IFCBasicObject
         if (type == "IFCSTRUCTURALCONNECTIONCONDITION")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

@@ -45,7 +45,6 @@ public class IfcStructuralCurveConnection : Mirilix.IFC.IfcStructuralConnection
         if (type == "IFCSTRUCTURALCURVECONNECTION")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

@@ -49,7 +49,6 @@ public class IfcStructuralCurveMember : Mirilix.IFC.IfcStructuralMember
         if (type == "IFCSTRUCTURALCURVEMEMBER")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

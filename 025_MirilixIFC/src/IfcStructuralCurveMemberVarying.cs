@@ -44,7 +44,6 @@ public class IfcStructuralCurveMemberVarying : Mirilix.IFC.IfcStructuralCurveMem
         if (type == "IFCSTRUCTURALCURVEMEMBERVARYING")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

@@ -68,7 +68,6 @@ public class IfcStructuralCurveTypeEnum : Mirilix.IFC.Base.IFCBasicObject
             // A type-name token must be followed by a nested list holding the enum token; position
             // then moves past that list.
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
             Mirilix.IFC.IFCEntityTokenList tokenList = entityTokens[position] as IFCEntityTokenList;
             if (tokenList == null)
             {

@@ -44,7 +44,6 @@ public class IfcStructuralItem : Mirilix.IFC.IfcProduct
         if (type == "IFCSTRUCTURALITEM")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

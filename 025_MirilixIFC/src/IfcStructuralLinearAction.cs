@@ -49,7 +49,6 @@ public class IfcStructuralLinearAction : Mirilix.IFC.IfcStructuralAction
         if (type == "IFCSTRUCTURALLINEARACTION")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

@@ -73,7 +73,6 @@ public class IfcStructuralLinearActionVarying : Mirilix.IFC.IfcStructuralLinearA
         if (type == "IFCSTRUCTURALLINEARACTIONVARYING")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

@@ -48,7 +48,6 @@ public class IfcStructuralLoad : Mirilix.IFC.Base.IFCBasicObject
         if (type == "IFCSTRUCTURALLOAD")
         {
             position = position + 1;
-            if (position >= entityTokens.Count) { return null; }
         }
         else
         {

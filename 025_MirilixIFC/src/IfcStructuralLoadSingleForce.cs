@@ -128,7 +128,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSINGLEFORCE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

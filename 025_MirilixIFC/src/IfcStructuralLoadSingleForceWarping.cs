@@ -97,7 +97,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSINGLEFORCEWARPING")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -92,7 +92,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADSTATIC")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -107,7 +107,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALLOADTEMPERATURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

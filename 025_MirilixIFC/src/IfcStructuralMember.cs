@@ -90,7 +90,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALMEMBER")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -125,7 +125,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPLANARACTIONVARYING")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

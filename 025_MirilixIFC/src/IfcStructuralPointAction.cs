@@ -90,7 +90,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPOINTACTION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -91,7 +91,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPOINTCONNECTION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

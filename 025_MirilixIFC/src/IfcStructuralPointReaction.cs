@@ -90,7 +90,6 @@ namespace Mirilix.IFC
             if (type == "IFCSTRUCTURALPOINTREACTION")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -145,7 +145,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALPROFILEPROPERTIES")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -51,7 +51,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALREACTION")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

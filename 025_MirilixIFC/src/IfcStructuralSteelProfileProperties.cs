@@ -72,7 +72,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALSTEELPROFILEPROPERTIES")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -48,7 +48,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSTRUCTURALSURFACECONNECTION")
 			{
 				++position;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

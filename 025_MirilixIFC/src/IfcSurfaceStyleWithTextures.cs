@@ -79,7 +79,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACESTYLEWITHTEXTURES")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

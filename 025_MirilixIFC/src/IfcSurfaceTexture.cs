@@ -62,7 +62,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACETEXTURE")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -73,7 +73,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSURFACETEXTUREENUM")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 
 				//Handle List
 				IFCEntityTokenList list = entityTokens[position] as IFCEntityTokenList;

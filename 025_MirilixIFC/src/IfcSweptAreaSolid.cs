@@ -52,7 +52,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSWEPTAREASOLID")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

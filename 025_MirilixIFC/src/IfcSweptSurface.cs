@@ -52,7 +52,6 @@ namespace Mirilix.IFC
 			if (type == "IFCSWEPTSURFACE")
 			{
 				position++;
-				if (position >= entityTokens.Count) { return null; }
 			}
 			else
 			{

@@ -83,7 +83,6 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLEFORDEFINEDFONT")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -111,7 +111,6 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLETEXTMODEL")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

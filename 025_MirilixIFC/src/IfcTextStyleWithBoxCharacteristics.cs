@@ -96,7 +96,6 @@ namespace Mirilix.IFC
             if (type == "IFCTEXTSTYLEWITHBOXCHARACTERISTICS")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -63,7 +63,6 @@ namespace Mirilix.IFC
                 // The wrapped form is a type name followed by an attribute list. Both tokens are
                 // used, so position moves on by two in total.
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 // A type name with no attribute list after it returns null, with position already
                 // moved past the name.

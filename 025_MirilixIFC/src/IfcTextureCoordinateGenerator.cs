@@ -104,7 +104,6 @@ namespace Mirilix.IFC
                     return new IfcTextureCoordinateGenerator(new IFCObjectReference(objectIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // After the type name, the next token must be the bracketed attribute list; anything
             // else yields null, with position left on that token.

@@ -90,7 +90,6 @@ namespace Mirilix.IFC
                     return new IfcTextureMap(new IFCObjectReference(objectIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // The token after the type name must be the attribute list, or null is returned.
             IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -90,7 +90,6 @@ namespace Mirilix.IFC
                     return new IfcTextureVertex(new IFCObjectReference(objectIndex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // The attribute list must follow the type name; otherwise null is returned with
             // position on that token.

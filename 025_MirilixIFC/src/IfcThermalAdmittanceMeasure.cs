@@ -69,7 +69,6 @@ namespace Mirilix.IFC
             if (type == "IFCTHERMALADMITTANCEMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 // The wrapped form must be followed by a bracketed list; otherwise null is
                 // returned and position is left on that token.
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;

@@ -67,7 +67,6 @@ namespace Mirilix.IFC
             if (type == "IFCTHERMALCONDUCTIVITYMEASURE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)
                     return null;

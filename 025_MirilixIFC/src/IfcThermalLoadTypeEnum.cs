@@ -76,7 +76,6 @@ namespace Mirilix.IFC
             if (type == "IFCTHERMALLOADTYPEENUM")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (entityTokenList == null)
                     return null;

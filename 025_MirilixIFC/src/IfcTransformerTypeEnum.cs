@@ -42,7 +42,6 @@ namespace Mirilix.IFC {
             // bracketed list, then skip the list too.
             if(type == "IFCTRANSFORMERTYPEENUM") {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Returns null without restoring position, which is left pointing at the token
                 // after the type name.

@@ -37,7 +37,6 @@ namespace Mirilix.IFC {
             // the parenthesised list that holds the literal.
             if(type == "IFCTRANSITIONCODE") {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Returning here leaves position on the token after the type name.
                 if(subList == null) return null;

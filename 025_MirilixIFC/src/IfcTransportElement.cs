@@ -41,7 +41,6 @@ namespace Mirilix.IFC {
                 // in by ResolveReferences later.
                 if(objTokenIndex >= 0) { position ++; return new IfcTransportElement(new IFCObjectReference(objTokenIndex)); }
             }
-            if(position >= entityTokens.Count) return null;
             // Also reached when the token is neither the type name nor a reference, in which case
             // it must already be the attribute list.
             IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;

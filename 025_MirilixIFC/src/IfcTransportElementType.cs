@@ -34,7 +34,6 @@ namespace Mirilix.IFC {
                 // ResolveReferences.
                 if(objTokenIndex >= 0) { position ++; return new IfcTransportElementType(new IFCObjectReference(objTokenIndex)); }
             }
-            if(position >= entityTokens.Count) return null;
             // Other tokens must already be the attribute list, otherwise null is returned.
             IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
             if(subList == null) return null;

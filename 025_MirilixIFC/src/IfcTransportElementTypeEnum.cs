@@ -37,7 +37,6 @@ namespace Mirilix.IFC {
             // bracketed list.
             if(type == "IFCTRANSPORTELEMENTTYPEENUM") {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // On this early return position has moved past the type name only.
                 if(subList == null) return null;

@@ -45,7 +45,6 @@ namespace Mirilix.IFC {
                 // when references are resolved.
                 if(objTokenIndex >= 0) { position ++; return new IfcTrapeziumProfileDef(new IFCObjectReference(objTokenIndex)); }
             }
-            if(position >= entityTokens.Count) return null;
             // Any other token must itself be the attribute list, else null.
             IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
             if(subList == null) return null;

@@ -36,7 +36,6 @@ namespace Mirilix.IFC {
             // are skipped.
             if(type == "IFCTRIMMINGPREFERENCE") {
                 position ++;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList subList = entityTokens[position] as IFCEntityTokenList;
                 // Early return leaves position just after the type name.
                 if(subList == null) return null;

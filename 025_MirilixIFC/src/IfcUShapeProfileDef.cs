@@ -96,7 +96,6 @@ namespace Mirilix.IFC
                     return new IfcUShapeProfileDef(new IFCObjectReference(referenceindex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // When the token was neither a type name nor a reference, position was not advanced
             // and this token itself must be the argument list.

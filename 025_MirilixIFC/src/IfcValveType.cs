@@ -57,7 +57,6 @@ namespace Mirilix.IFC
                     return new IfcValveType(new IFCObjectReference(referenceindex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // If the token was neither a type name nor a reference, position was not moved and
             // this token must be the argument list.

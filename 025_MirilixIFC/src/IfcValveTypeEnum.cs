@@ -90,7 +90,6 @@ namespace Mirilix.IFC
             if (datatype == "IFCVALVETYPEENUM")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList datalist = entityTokens[position] as IFCEntityTokenList;
                 if (datalist == null)
                     return null;

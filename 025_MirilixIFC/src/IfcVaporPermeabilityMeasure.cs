@@ -47,7 +47,6 @@ namespace Mirilix.IFC
             if (datatype == "IFCVAPORPERMEABILITYMEASURE")
             {
                 position += 1;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList datalist = entityTokens[position] as IFCEntityTokenList;
                 if (datalist == null)
                     return null;

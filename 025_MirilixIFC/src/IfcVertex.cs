@@ -51,7 +51,6 @@ namespace Mirilix.IFC
                     return new IfcVertex(new IFCObjectReference(referenceindex));
                 }
             }
-            if (position >= entityTokens.Count) return null;
 
             // Without a following bracketed list the vertex cannot be read and null is returned.
             IFCEntityTokenList datalist = entityTokens[position] as IFCEntityTokenList;

@@ -59,7 +59,6 @@ namespace Mirilix.IFC
             if ("IFCWALLSTANDARDCASE" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

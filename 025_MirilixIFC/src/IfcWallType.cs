@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if ("IFCWALLTYPE" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

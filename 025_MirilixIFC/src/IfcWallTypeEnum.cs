@@ -114,7 +114,6 @@ namespace Mirilix.IFC
             if ("IFCWALLTYPEENUM" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;

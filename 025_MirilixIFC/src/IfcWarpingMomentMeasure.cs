@@ -69,7 +69,6 @@ namespace Mirilix.IFC
             if ("IFCWARPINGMOMENTMEASURE" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;

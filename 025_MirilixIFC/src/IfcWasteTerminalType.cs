@@ -72,7 +72,6 @@ namespace Mirilix.IFC
             if ("IFCWASTETERMINALTYPE" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

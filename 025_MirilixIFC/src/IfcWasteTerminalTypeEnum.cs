@@ -119,7 +119,6 @@ namespace Mirilix.IFC
             if ("IFCWASTETERMINALTYPEENUM" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
                 IFCEntityTokenList entityTokenList = entityTokens[position] as IFCEntityTokenList;
                 if (null == entityTokenList)
                     return null;

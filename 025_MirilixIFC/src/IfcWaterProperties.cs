@@ -107,7 +107,6 @@ namespace Mirilix.IFC
             if ("IFCWATERPROPERTIES" == typeName)
             {
                 ++position;
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

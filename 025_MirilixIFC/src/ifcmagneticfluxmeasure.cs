@@ -48,7 +48,6 @@ namespace Mirilix.IFC
             if ( type == "IFCMAGNETICFLUXMEASURE" )
             {
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
 
                 // When no list follows the type name, null is returned with the type token already
                 // consumed.

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMAPPEDITEM" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -46,7 +46,6 @@ namespace Mirilix.IFC
             if ( type == "IFCMASSDENSITYMEASURE" )
             {
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
 
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList)) return null;
 

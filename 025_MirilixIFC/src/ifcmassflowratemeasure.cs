@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if ( type == "IFCMASSFLOWRATEMEASURE" )
             {
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
 
                 // A missing list returns null, but the type token is already consumed.
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList)) return null;

@@ -44,7 +44,6 @@ namespace Mirilix.IFC
             if ( type == "IFCMASSMEASURE" )
             {
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
 
                 // A missing list returns null with the type token already consumed.
                 if (!(entityTokens[position] is IFCEntityTokenList tokenList)) return null;

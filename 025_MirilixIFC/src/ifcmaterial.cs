@@ -42,7 +42,6 @@ namespace Mirilix.IFC
             // followed by a data list.
             if ( type == "IFCMATERIAL" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

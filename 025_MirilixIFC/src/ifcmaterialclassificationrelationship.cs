@@ -66,7 +66,6 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMATERIALCLASSIFICATIONRELATIONSHIP" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -45,7 +45,6 @@ namespace Mirilix.IFC
 
             if ( type == "IFCMATERIALDEFINITIONREPRESENTATION" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

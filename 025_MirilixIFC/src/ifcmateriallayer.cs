@@ -49,7 +49,6 @@ namespace Mirilix.IFC
             // Without the type name, a non-reference token falls through to the data list check.
             if ( type == "IFCMATERIALLAYER" ){
                 position++; // type
-                if (position >= entityTokens.Count) { return null; }
             }
             else
             {

@@ -81,7 +81,8 @@ namespace Mirilix.Tests.Ifc
         // Rules the reader rests on: the thread-pool reader builds the same objects as the sequential one;
         // a ';' inside a quoted string does not end the record; a reference to a record that is not in
         // the file resolves to null; an unknown record type still takes its number; a comment is skipped;
-        // a poly loop without its points or a notation without its facets is read with none.
+        // a poly loop without its points or a notation without its facets is read with none; a record
+        // with no argument list gives no object and the load goes on.
         [Fact]
         public void Read_ParallelStringsDanglingReferencesAndUnknownTypes()
         {
@@ -98,8 +99,9 @@ namespace Mirilix.Tests.Ifc
                 .Replace("#21=IFCEXTRUDEDAREASOLID(#20,", "#21=IFCEXTRUDEDAREASOLID(#99,")
                 .Replace("#18=IFCCARTESIANPOINT((0.,0.));", "#18=IFCNOSUCHTHING((0.,0.));")
                 .Replace("#25=", "#26=IFCPOLYLOOP();\n#25=")
-                .Replace("#24=", "#27=IFCCLASSIFICATIONNOTATION();\n#24=");
+                .Replace("#24=", "#27=IFCCLASSIFICATIONNOTATION();\n#28=IFCWALL;\n#24=");
             IFCFile file = Load(broken);
+            Assert.DoesNotContain(file.IFCObjects, o => o != null && o.Index == 28);
             Assert.Empty(One<IfcPolyLoop>(file).Polygon);
             Assert.Empty(One<IfcClassificationNotation>(file).NotationFacets);
             IfcExtrudedAreaSolid solid = One<IfcExtrudedAreaSolid>(file);

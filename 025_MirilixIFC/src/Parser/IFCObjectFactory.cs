@@ -226,6 +226,11 @@ namespace Mirilix.IFC.Parser
                     return oIfcDataObject;
                 }
 
+                // A record with no argument list ("#5=IFCWALL;") holds only its type token, which
+                // every reader steps past; it gives no object.
+                if (ifcEntity.EntityTokens.Count < 2)
+                    return null;
+
                 // The transformation delegate advances this position through the token list as it
                 // consumes tokens; it starts at the first token.
                 int iCurrentTokenIndex = 0;
