@@ -374,8 +374,8 @@ namespace Mirilix.Redline.Support.Undo
             {
                 UndoItem NewUI = new UndoItem( this.cTool, this, pTran );
 
-                // This sets the redo flag even though the item goes into the undo list.
-                this.cRedoHasVisible |= pTran.Visible;
+                // This sets the undo flag, since the item goes into the undo list.
+                this.cUndoHasVisible |= pTran.Visible;
                 // Inserting at index 0 puts the item at the oldest end of the list, since the
                 // newest item is always the last element.
                 this.cListUndo.Insert( 0, NewUI );               // insert at the "top" of the list, as in "top" of the as-seen-in-undo-menu list.
