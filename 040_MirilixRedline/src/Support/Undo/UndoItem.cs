@@ -109,9 +109,9 @@ namespace Mirilix.Redline.Support.Undo
         // Methods
         public DocTransRebuildEnum Undo()
         {
-          if ((this.m_oRedline.ActiveViewManager.ActiveTab is PDFDocumentTab))
+          if ((this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document) is PDFDocumentTab))
           {
-            ((PDFDocumentTab) this.m_oRedline.ActiveViewManager.ActiveTab).DocumentView.SetPagePosition(this.m_oDocTrans.GetPagePosition());
+            ((PDFDocumentTab) this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document)).DocumentView.SetPagePosition(this.m_oDocTrans.GetPagePosition());
           }
           return this.m_oDocTrans.Undo();
         }
