@@ -101,7 +101,7 @@ namespace Mirilix.Redline.Support.Units
 
 		/// <summary>
 		/// Returns null when there is no content snap, so callers must handle an empty result. The
-		/// 10x10 box around the point is grown to 12x12 so the repaint covers the marker. The
+		/// 11x11 box around the point is grown to 13x13 so the repaint covers the marker. The
 		/// marker is drawn shifted one pixel right and down, and its top edge starts one pixel left
 		/// of the box.
 		/// </summary>
@@ -111,7 +111,7 @@ namespace Mirilix.Redline.Support.Units
 			if (this._lastSnapContent)
 			{
 				Point point = Point.Round(pDocumentView.PDFToScreen(this._lastSnapContentPDFPoint));
-				Rectangle rectangle = (new Rectangle(point.X - 5, point.Y - 5, 10, 10));
+				Rectangle rectangle = (new Rectangle(point.X - 5, point.Y - 5, 11, 11));
 				rectangle.Inflate(1, 1);
 				region = new Region(rectangle);
 			}
@@ -294,6 +294,7 @@ namespace Mirilix.Redline.Support.Units
 							else
 							{
 								region.Union(source);
+								source.Dispose();
 							}
 						}
 						result = this._lastSnapContentPDFPoint;
@@ -361,6 +362,7 @@ namespace Mirilix.Redline.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentView.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -446,6 +448,7 @@ namespace Mirilix.Redline.Support.Units
 								else
 								{
 									region.Union(source);
+									source.Dispose();
 								}
 							}
 							result = Point.Round(pDocumentView.PDFToScreen(this._lastSnapContentPDFPoint));
@@ -535,6 +538,7 @@ namespace Mirilix.Redline.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentView.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -582,6 +586,7 @@ namespace Mirilix.Redline.Support.Units
 								else
 								{
 									region.Union(source);
+									source.Dispose();
 								}
 							}
 							result = pDocumentView.PDFToScreen(this._lastSnapContentPDFPoint);
@@ -658,6 +663,7 @@ namespace Mirilix.Redline.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentView.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -705,6 +711,7 @@ namespace Mirilix.Redline.Support.Units
 								else
 								{
 									region.Union(source);
+									source.Dispose();
 								}
 							}
 							Point point = Point.Round(pDocumentView.PDFToScreen(this._lastSnapContentPDFPoint));
@@ -782,6 +789,7 @@ namespace Mirilix.Redline.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentView.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
