@@ -409,8 +409,8 @@ namespace Mirilix.Redline.Support.Web
 
             // Address and Title are required. A missing node throws here, outside the try, and
             // stops the whole file loading.
-            String Adr = ANode.FirstChild.Value;
-            String Txt = TNode.FirstChild.Value;
+            String Adr = ANode.InnerText;
+            String Txt = TNode.InnerText;
             ListViewItem Ret = new ListViewItem( Txt );
             Ret.ToolTipText = Adr;
 
@@ -1013,9 +1013,10 @@ namespace Mirilix.Redline.Support.Web
                                 Ico = new Icon( MS );
                             else
                                 Img = Image.FromStream( MS );
-                            // The stream is closed after building the image, which GDI+ may still
-                            // need for non-icon formats.
-                            MS.Close();
+                            // The stream is closed only for icons. GDI+ needs it for the life
+                            // of images in other formats.
+                            if ( IsIco )
+                                MS.Close();
                         }
                     }
                     if ( IsIco )
