@@ -45,7 +45,10 @@ namespace Mirilix.Redline.View.Controls
         public void Invalidate()
         {
             if (!m_bSuspendInvalidate)
-                m_oRedline.ActiveViewManager.DocumentView.Invalidate(new Region(m_rBounds));
+            {
+                using (Region oRegion = new Region(m_rBounds))
+                    m_oRedline.ActiveViewManager.DocumentView.Invalidate(oRegion);
+            }
         }
 
         public void SuspendRefresh()
