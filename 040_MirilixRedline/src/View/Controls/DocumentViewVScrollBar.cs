@@ -604,8 +604,12 @@ namespace Mirilix.Redline.View.Controls
 
                 pGraphics.FillRectangle(enabledColorBrush, pUpRect);
                 pGraphics.FillRectangle(enabledColorBrush, pDownRect);
-                pGraphics.FillPath(enabledBrushArrow, GetUpArrowpath(pUpRect));
-                pGraphics.FillPath(enabledBrushArrow, GetDownArrow(pDownRect));
+                using (System.Drawing.Drawing2D.GraphicsPath upPath = GetUpArrowpath(pUpRect))
+                using (System.Drawing.Drawing2D.GraphicsPath downPath = GetDownArrow(pDownRect))
+                {
+                    pGraphics.FillPath(enabledBrushArrow, upPath);
+                    pGraphics.FillPath(enabledBrushArrow, downPath);
+                }
 
                 // An empty slider rect, as PaintDisabled passes, draws the bar with no slider.
                 if (!pSliderRect.IsEmpty)
@@ -638,8 +642,12 @@ namespace Mirilix.Redline.View.Controls
 
                 pGraphics.FillRectangle(Brushes.DarkGray, pUpRect);
                 pGraphics.FillRectangle(Brushes.DarkGray, pDownRect);
-                pGraphics.FillPath(Brushes.White, GetUpArrowpath(pUpRect));
-                pGraphics.FillPath(Brushes.White, GetDownArrow(pDownRect));
+                using (System.Drawing.Drawing2D.GraphicsPath upPath = GetUpArrowpath(pUpRect))
+                using (System.Drawing.Drawing2D.GraphicsPath downPath = GetDownArrow(pDownRect))
+                {
+                    pGraphics.FillPath(Brushes.White, upPath);
+                    pGraphics.FillPath(Brushes.White, downPath);
+                }
             }
         }
 
