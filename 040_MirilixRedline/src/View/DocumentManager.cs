@@ -297,13 +297,13 @@ namespace Mirilix.Redline.View
                         DoUnsplitEmpty(manager);
                     }
                 }
+                if (specialCaseClose)
+                {
+                    SetActiveViewManager(mViewManagers[0]);
+                }
                 if (mViewManagers.Count == 1 && mViewManagers[0].ᐋ().Count == 0)
                 {
                     ShowStartPage();
-                }
-                else if (specialCaseClose)
-                {
-                    SetActiveViewManager(mViewManagers[0]);
                 }
                 mRedline.ᐴ();
                 PDFNavBar.ClearHistory();
@@ -352,6 +352,7 @@ namespace Mirilix.Redline.View
                 {
                     case PageLayoutEnum.TwoPageRight:
                     case PageLayoutEnum.TwoColumnRight:
+                    case PageLayoutEnum.TwoColumnLeft:
                     case PageLayoutEnum.TwoPageLeft:
                         switch (DradeZa.PreferenceKeg.DocumentContinuousDisplay)
                         {
@@ -439,7 +440,8 @@ namespace Mirilix.Redline.View
         }
         /// <summary>
         /// Returns the first visible document view under a screen point, or null. Each view's
-        /// Bounds is compared with the point converted into that view's client coordinates.
+        /// client rectangle is compared with the point converted into that view's client
+        /// coordinates.
         /// </summary>
         public DocumentView GetDocumentViewFromPoint(
           Point pScreenPoint)
@@ -450,7 +452,7 @@ namespace Mirilix.Redline.View
                 if (documentView.Visible)
                 {
                     Point pt = documentView.PointToClient(pScreenPoint);
-                    if (documentView.Bounds.Contains(pt))
+                    if (documentView.ClientRectangle.Contains(pt))
                     {
                         return documentView;
                     }
@@ -1739,7 +1741,7 @@ namespace Mirilix.Redline.View
         /// </summary>
         internal void CloseAll()
         {
-            if (IsSplit)
+            while (IsSplit)
             {
                 DoUnsplit();
             }
@@ -2030,7 +2032,7 @@ namespace Mirilix.Redline.View
             }
         }
         /// <summary>
-        /// Runs one action and then its Next chain recursively. Chained actions run without the
+        /// Runs one action and then its Next chain recursively. Chained actions run with the same
         /// trust check, and the recursion depth equals the chain length.
         /// </summary>
         internal void ExecuteAction(global::DradeZa.Actions.AAction pAction, JavaScriptEvent pJavaScriptEvent, 
@@ -2169,7 +2171,7 @@ namespace Mirilix.Redline.View
             AAction next = pAction.Next;
             if (next != null)
             {
-                this.ExecuteAction(next, pJavaScriptEvent, false);
+                this.ExecuteAction(next, pJavaScriptEvent, pCheckTrust);
             }
         }
         internal void UpdateHorizontalScrollbars()
