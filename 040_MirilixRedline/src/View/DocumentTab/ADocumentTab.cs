@@ -279,6 +279,8 @@ namespace Mirilix.Redline.View.DocumentTab
         {
             lock (m_oTimer)
             {
+                if (!m_oTimer.Enabled)
+                    return;
                 m_oTimer.Interval = 80;
                 m_bTimerRunning = true;
                 m_iTimerImage++;
@@ -290,15 +292,18 @@ namespace Mirilix.Redline.View.DocumentTab
         }
 
         /// <summary>
-        /// Stops the spinner and clears the fill. It takes no lock, unlike the Progress setter.
+        /// Stops the spinner and clears the fill. It takes the same lock as the Progress setter.
         /// </summary>
         public void ResetProgress()
         {
-            m_oTimer.Stop();
-            m_bTimerRunning = false;
-            m_iProgress = 0;
-            if (IsHandleCreated)
-                BeginInvoke(new RefreshHandler(Refresh));
+            lock (m_oTimer)
+            {
+                m_oTimer.Stop();
+                m_bTimerRunning = false;
+                m_iProgress = 0;
+                if (IsHandleCreated)
+                    BeginInvoke(new RefreshHandler(Refresh));
+            }
         }
 
         public ProgressModeEnu ProgressMode
@@ -535,7 +540,9 @@ namespace Mirilix.Redline.View.DocumentTab
             GraphicsPath backgroundPath = GraphicUtil.BuildRoundedTab(
                 new RectangleF(0, 0, Width, Height), 8f);
             e.Graphics.FillPath(brush, backgroundPath);
-            e.Graphics.Clip = new Region(backgroundPath);
+            using (Region clipRegion = new Region(backgroundPath))
+                e.Graphics.Clip = clipRegion;
+            backgroundPath.Dispose();
 
             int width = 0;
             Brush progressImg = null;
@@ -571,6 +578,7 @@ namespace Mirilix.Redline.View.DocumentTab
                 }
 
                 e.Graphics.FillPath(progressImg, path);
+                path.Dispose();
             }
             e.Graphics.ResetClip();
 
