@@ -141,10 +141,16 @@ namespace Mirilix.Redline.View.DocumentTab
     public void Dispose()
     {
       m_Document.OnAnnotationRefresh -= Document_AnnotationRefresh;
+      m_Redline.Documents.OnProgressDraw -= Documents_ProgressDraw;
+      m_Redline.Documents.OnOptionalContentChanged -= Documents_OptionalContentChanged;
       StopTimers();
       // Forced, unlimited retries: Dispose keeps aborting document drawing until the buffer lock
-      // is won, so the Monitor.Exit in the finally always matches an entry.
-      AcquireBufferLock(-1, true);
+      // is won; if an abort fails it waits for the lock, so the Monitor.Exit in the finally always
+      // matches an entry.
+      if (!AcquireBufferLock(-1, true))
+      {
+        Monitor.Enter(m_BufferLock);
+      }
       try
       {
         if (m_PageBuffers != null)
@@ -156,8 +162,20 @@ namespace Mirilix.Redline.View.DocumentTab
           m_PageBuffers.Clear();
           m_PageBuffers = null;
         }
+        if (m_ScreenGraphics != null)
+        {
+          m_ScreenGraphics.Dispose();
+          m_ScreenGraphics = null;
+        }
+        if (m_ScreenBitmap != null)
+        {
+          m_ScreenBitmap.Dispose();
+          m_ScreenBitmap = null;
+        }
       }
       finally { Monitor.Exit(m_BufferLock); }
+      m_BufferTimer.Dispose();
+      m_HistoryTimer.Dispose();
     }
 
     public void StopTimers()
@@ -248,7 +266,25 @@ namespace Mirilix.Redline.View.DocumentTab
     {
       if (pReset)
       {
-        m_PageBuffers = new Dictionary<Page, PageBuffer>();
+        if (!AcquireBufferLock(-1, false))
+        {
+          Monitor.Enter(m_BufferLock);
+        }
+        try
+        {
+          if (m_PageBuffers != null)
+          {
+            foreach (PageBuffer pageBuffer in m_PageBuffers.Values)
+            {
+              pageBuffer.Dispose();
+            }
+          }
+          m_PageBuffers = new Dictionary<Page, PageBuffer>();
+        }
+        finally
+        {
+          Monitor.Exit(m_BufferLock);
+        }
       }
     }
 
@@ -296,7 +332,18 @@ namespace Mirilix.Redline.View.DocumentTab
 
       PDFTabInfo pdfTabInfo = m_DocumentTab.ᐁ();
       pages = pdfTabInfo.GetFitPages(m_DocumentView.Height);
-      SyncPageBuffers(pages);
+      if (!AcquireBufferLock(-1, false))
+      {
+        Monitor.Enter(m_BufferLock);
+      }
+      try
+      {
+        SyncPageBuffers(pages);
+      }
+      finally
+      {
+        Monitor.Exit(m_BufferLock);
+      }
 
       // At most two tries. Painting goes ahead even without the lock, but then selections are not
       // drawn and no buffer timer is started, because BufferPages may be writing the page buffers
@@ -851,8 +898,8 @@ namespace Mirilix.Redline.View.DocumentTab
         {
           return;
         }
-        // Blocks until Paint releases the buffer lock; Paint takes it only with TryEnter, so the
-        // two never run over the page buffers together.
+        // Blocks until Paint releases the buffer lock, so the two never run over the page buffers
+        // together.
         Monitor.Enter(m_BufferLock);
         try
         {
@@ -1076,6 +1123,10 @@ namespace Mirilix.Redline.View.DocumentTab
               else
               {
                 m_BufferFailCount++;
+                if (bitmap != null)
+                {
+                  bitmap.Dispose();
+                }
               }
             }
           }
