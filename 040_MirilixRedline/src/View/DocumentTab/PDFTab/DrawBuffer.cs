@@ -174,10 +174,15 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
         public void Dispose()
         {
             mDocument.OnAnnotationRefresh-=new Document.AnnotationHandler(Document_OnAnnotationRefresh);
+            mRedline.Documents.OnProgressDraw -= new Documents.ProgressPageHandler(Documents_OnProgressDraw);
+            mRedline.Documents.OnOptionalContentChanged -= new Documents.DocumentHandler(Document_OnAnnotationRefresh);
             this.StopTimers();
             // Waits without limit, so the page buffers are only disposed while no checkpoint build
             // holds the monitor.
-            AttemptLockAttainEnter(-1, true);
+            if (!AttemptLockAttainEnter(-1, true))
+            {
+                System.Threading.Monitor.Enter(this.mTempBufferLock);
+            }
             try
             {
                 if (Pages != null)
@@ -264,51 +269,62 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
             //Deletes any PageBuffers that are no longer in the PageSet or creates a new Page buffer
             //if needed
             PDFTabInfo currentInfo = this.mDocumentTab.GetCurrentTabInfo();
-            // Any pass with firstTime false clears the cached images, and so does a rotation
-            // change. Buffers are kept only while the checkpoint path is in use.
-            if (mOldRotation != currentInfo.Rotation || !firstTime)
+            if (!AttemptLockAttainEnter(-1, false))
             {
-                foreach (PageBuffer pageBuff in Pages.Values)
-                {
-                    pageBuff.ClearImage();
-                }
-                mOldRotation = currentInfo.Rotation;
+                System.Threading.Monitor.Enter(this.mTempBufferLock);
             }
-            List<Page> addPages = new List<Page>();
-            foreach (PageView pageView in fitList)
+            try
             {
-                Page activePage = pageView.Page;
-                addPages.Add(activePage);
-                if (!Pages.ContainsKey(activePage))
+                // Any pass with firstTime false clears the cached images, and so does a rotation
+                // change. Buffers are kept only while the checkpoint path is in use.
+                if (mOldRotation != currentInfo.Rotation || !firstTime)
                 {
-                    this.Pages.Add(activePage, new PageBuffer(activePage));
+                    foreach (PageBuffer pageBuff in Pages.Values)
+                    {
+                        pageBuff.ClearImage();
+                    }
+                    mOldRotation = currentInfo.Rotation;
+                }
+                List<Page> addPages = new List<Page>();
+                foreach (PageView pageView in fitList)
+                {
+                    Page activePage = pageView.Page;
+                    addPages.Add(activePage);
+                    if (!Pages.ContainsKey(activePage))
+                    {
+                        this.Pages.Add(activePage, new PageBuffer(activePage));
+                    }
+                }
+
+                List<Page> removePages = new List<Page>();
+                // Removal is collected in a separate list, because the dictionary cannot change while
+                // its keys are being listed.
+                foreach (Page page in this.Pages.Keys)
+                {
+                    if (!addPages.Contains(page))
+                    {
+                        PageBuffer currentBuffer = Pages[page];
+                        removePages.Add(page);
+                        currentBuffer.Dispose();
+                        currentBuffer = null;
+                    }
+                }
+
+                // Aborts pending redraw work before dropping buffers, so a render that is still
+                // running does not write into pages that are going away.
+                if (removePages.Count > 0)
+                {
+                    currentInfo.Document.PriorityLockAbort(ID_PDF_REDRAW_LOCK, false);
+
+                    foreach (Page removePage in removePages)
+                    {
+                        this.Pages.Remove(removePage);
+                    }
                 }
             }
-
-            List<Page> removePages = new List<Page>();
-            // Removal is collected in a separate list, because the dictionary cannot change while
-            // its keys are being listed.
-            foreach (Page page in this.Pages.Keys)
+            finally
             {
-                if (!addPages.Contains(page))
-                {
-                    PageBuffer currentBuffer = Pages[page];
-                    removePages.Add(page);
-                    currentBuffer.Dispose();
-                    currentBuffer = null;
-                }
-            }
-
-            // Aborts pending redraw work before dropping buffers, so a render that is still
-            // running does not write into pages that are going away.
-            if (removePages.Count > 0)
-            {
-                currentInfo.Document.PriorityLockAbort(ID_PDF_REDRAW_LOCK, false);
-
-                foreach (Page removePage in removePages)
-                {
-                    this.Pages.Remove(removePage);
-                }
+                System.Threading.Monitor.Exit(this.mTempBufferLock);
             }
         }
 
@@ -1258,6 +1274,12 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
                                             this.mCanBuildCheckpointBufferCrossRef = renderID;
                                             drawn = drawPage.Draw(bufferGraph, RectangleF.Empty, renderID, rotation, drawScale, Redline.BaseScaleX, false, mDocumentView.Dimmer);
                                         }
+                                        catch
+                                        {
+                                            bufferGraph.Dispose();
+                                            bufferImage.Dispose();
+                                            throw;
+                                        }
                                         finally
                                         {
                                             this.mCanBuildCheckpointBufferCrossRef = -1;
@@ -1299,6 +1321,10 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
                                 else
                                 {
                                     mCheckpointDrawFailures++;
+                                    if (bufferImage != null)
+                                    {
+                                        bufferImage.Dispose();
+                                    }
                                 }
                             }
                         }
