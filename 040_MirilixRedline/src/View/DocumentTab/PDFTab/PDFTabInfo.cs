@@ -1014,11 +1014,11 @@ namespace Mirilix.Redline.View.DocumentTab.PDFTab
 				case ZoomFitEnu.Width:
 					// For width fit the horizontal offset is fixed at 5 and only the vertical one
 					// follows the point; height fit does the mirror image.
-					pNewScreenPoint = new PointF(-pNewScreenPoint.X + 5, -pNewScreenPoint.Y + 5);
+					pNewScreenPoint = new PointF(this.pOffset.X - pNewScreenPoint.X + 5, this.pOffset.Y - pNewScreenPoint.Y + 5);
 					pNewScreenPoint.X = 5;
 					break;
 				case ZoomFitEnu.Height:
-					pNewScreenPoint = new PointF(-pNewScreenPoint.X + 5, -pNewScreenPoint.Y + 5);
+					pNewScreenPoint = new PointF(this.pOffset.X - pNewScreenPoint.X + 5, this.pOffset.Y - pNewScreenPoint.Y + 5);
 					pNewScreenPoint.Y = 5;
 					break;
 				default:
