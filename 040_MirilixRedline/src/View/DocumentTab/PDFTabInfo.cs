@@ -57,7 +57,7 @@ namespace Mirilix.Redline.View.DocumentTab
 					mPageLayout = PageLayoutEnum.TwoPageLeft;
 					break;
 				case (int)PreferenceEnum.Document_PageLayout_TwoColumnRight:
-					mPageLayout = PageLayoutEnum.TwoColumnLeft;
+					mPageLayout = PageLayoutEnum.TwoPageRight;
 					break;
 				default:
 				// Any stored value that is not recognised falls through to here. The layout of the
