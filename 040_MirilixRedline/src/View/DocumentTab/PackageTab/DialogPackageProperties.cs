@@ -271,8 +271,14 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                         DialogMessage oDialogMessage = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Err, Resources.RFM_PackageProps_FileNameInvalid);
                         oDialogMessage.ShowDialog(this);
 
+                        int iCaret = textBoxName.SelectionStart;
+                        string sPrefix = textBoxName.Text.Substring(0, Math.Min(iCaret, textBoxName.Text.Length));
                         foreach (char oChar in oCharList)
+                        {
                             textBoxName.Text = textBoxName.Text.Replace(new string(oChar, 1), "");
+                            sPrefix = sPrefix.Replace(new string(oChar, 1), "");
+                        }
+                        textBoxName.Select(sPrefix.Length, 0);
                     }
 
                 }
