@@ -113,7 +113,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                 this.SizerRect = new Rectangle(myHeaderRect.Right - 3, myHeaderRect.Top, 5, 25);
             // The sort arrow is 12 x 8 and sits 14 pixels left of the resize grip, 8 pixels below
             // the header top.
-            sortRect = new Rectangle(this.SizerRect.Left - 8 - 6, myHeaderRect.Y + 8, 12, 8);
+            sortRect = new Rectangle(myHeaderRect.Right - 3 - 8 - 6, myHeaderRect.Y + 8, 12, 8);
         }
         internal void Fix(int paramLeft)
         {
@@ -123,7 +123,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
 
             if (sizeable)
                 this.SizerRect = new Rectangle(myHeaderRect.Right - 3, myHeaderRect.Top, 5, 25);
-            sortRect = new Rectangle(this.SizerRect.Left - 8 - 6, myHeaderRect.Y + 8, 12, 8);
+            sortRect = new Rectangle(myHeaderRect.Right - 3 - 8 - 6, myHeaderRect.Y + 8, 12, 8);
         }
         private Rectangle myHeaderRect;
         private Rectangle sortRect;
