@@ -110,6 +110,12 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             {
                 components.Dispose();
             }
+            if (disposing && m_redline != null)
+            {
+                m_redline.Documents.OnDocSave -= new Documents.DocumentHandler(Documents_OnDocSave);
+                m_redline.Documents.OnDocSaved -= new Documents.DocumentHandler(Documents_OnDocSaved);
+                m_redline.OnColorUpdate -= new Redline.RedlineHandler(Documents_OnColorUpdate);
+            }
             base.Dispose(disposing);
         }
         #endregion
@@ -1375,6 +1381,12 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             }
         }
 
+        private bool CanModifyPackage()
+        {
+            DocumentPerms perms = this.m_ParentTab.Document;
+            return (perms != null) ? perms.DocSecurityFlags.CanComment : false;
+        }
+
         internal void DeselectAll()
         {
             if (m_rows != null)
@@ -2089,17 +2101,17 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                         OpenAllFiles();
                     }
 
-                    if (m_btnInsertFile.Mouse_Down(scrollPoint))
+                    if (m_btnInsertFile.Mouse_Down(scrollPoint) && CanModifyPackage())
                     {
                         InsertFilesAt();
                     }
 
-                    if (m_btnExistingFolder.Mouse_Down(scrollPoint))
+                    if (m_btnExistingFolder.Mouse_Down(scrollPoint) && CanModifyPackage())
                     {
                         AddExistingFolder();
                     }
 
-                    if (m_btnNewFolder.Mouse_Down(scrollPoint))
+                    if (m_btnNewFolder.Mouse_Down(scrollPoint) && CanModifyPackage())
                     {
                         CreateNewFolder();
                     }
@@ -2212,7 +2224,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                     SetTable(true);
                 }
                 else if (m_rows != null &&
-                    GraphicUtil.LineLength(e.Location, m_mouseDownLocation) < 5)
+                    GraphicUtil.LineLength(e.Location, m_mouseDownLocation) >= 5)
                 {
                     //we didn't resize a column, so start a drag and drop of the rows
                     //under the mouse down location
@@ -2252,7 +2264,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
 
                 if (vScrollBar.Value + panY > (vScrollBar.Maximum - vScrollBar.LargeChange))
                 {
-                    vScrollBar.Value = vScrollBar.Maximum - vScrollBar.LargeChange;
+                    vScrollBar.Value = Math.Max(vScrollBar.Minimum, vScrollBar.Maximum - vScrollBar.LargeChange);
                 }
                 else if (vScrollBar.Value + panY < vScrollBar.Minimum)
                 {
@@ -2264,7 +2276,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                 }
                 if (hScrollBar.Value + panX > (hScrollBar.Maximum - hScrollBar.LargeChange))
                 {
-                    hScrollBar.Value = hScrollBar.Maximum - hScrollBar.LargeChange;
+                    hScrollBar.Value = Math.Max(hScrollBar.Minimum, hScrollBar.Maximum - hScrollBar.LargeChange);
                 }
                 else if (hScrollBar.Value + panX < hScrollBar.Minimum)
                 {
@@ -2652,7 +2664,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             //open/save
             openFileToolStripMenuItem.Enabled = (enableAttachFunction) ? enableAttachFunction : singleFolder;
             saveFileToolStripMenuItem.Enabled = (enableAttachFunction) ? enableAttachFunction : false;
-            deleteToolStripMenuItem.Enabled = isSelected;
+            deleteToolStripMenuItem.Enabled = userCanDelete && isSelected;
 
             //properties
             toolStripSeparator3.Visible = (rows.Count == 1);
@@ -2716,7 +2728,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
                 {
                     //file drag and drop
                     string[] list = e.Data.GetData(DataFormats.FileDrop) as string[];
-                    if (list != null)
+                    if (list != null && CanModifyPackage())
                     {
                         InsertFilesAt(list);
                     }
