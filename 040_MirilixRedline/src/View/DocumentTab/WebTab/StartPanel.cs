@@ -750,19 +750,22 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 						oHTMLPrefsThread.Start();
 					}
 
-					if (!File.Exists(m_strTipManifest))
+					lock (m_oUserPrefsTipsLock)
 					{
-						// default to embedded tips.xml 
-
-						LocalizationUtil.CopyLocalizedFile(m_strTipsLocation + "\\Tips.xml", m_strTipManifest);
-					}
-					else
-					{
-						// is local version of tips.xml up-to-date?
-						if (!CheckTipManifestVersion())
+						if (!File.Exists(m_strTipManifest))
 						{
-							LockTipsXMLAccess();
+							// default to embedded tips.xml 
+
 							LocalizationUtil.CopyLocalizedFile(m_strTipsLocation + "\\Tips.xml", m_strTipManifest);
+						}
+						else
+						{
+							// is local version of tips.xml up-to-date?
+							if (!CheckTipManifestVersion())
+							{
+								LockTipsXMLAccess();
+								LocalizationUtil.CopyLocalizedFile(m_strTipsLocation + "\\Tips.xml", m_strTipManifest);
+							}
 						}
 					}
 
@@ -973,10 +976,12 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 
 				filePath.Append("...");
 
+				someFont.Dispose();
 				return filePath.ToString();
 			}
 			else
 			{
+				someFont.Dispose();
 				return pFilePath;
 			}
 		}
@@ -1013,8 +1018,15 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 
 					if (bSuccess)
 					{
-						ExtractZipFile(tempFileName, m_strTipsBase);
-						m_bNewTipsAvailable = true;
+						try
+						{
+							ExtractZipFile(tempFileName, m_strTipsBase);
+							m_bNewTipsAvailable = true;
+						}
+						catch (Exception e)
+						{
+							PDFUtil.Report.Err(e);
+						}
 					}
 				}
 
@@ -1039,8 +1051,11 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 
 					if (!bFailed && !m_bBrowserDisposed && !webBrowser.Disposing)
 					{
-						m_bStartNewsBeingLoaded = true;
-						webBrowser.Navigate(GetPath(SF_HTML.News), SF_HTML.News);
+						this.BeginInvoke((MethodInvoker)delegate
+						{
+							m_bStartNewsBeingLoaded = true;
+							webBrowser.Navigate(GetPath(SF_HTML.News), SF_HTML.News);
+						});
 					}
 				}
 			}
@@ -1062,23 +1077,26 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 
 				// Get remote tips
 				byte[] remoteTips = ReadOnlineFileToBytes(m_strTipsURL);
-				LockTipsXMLAccess();
-
-				// overwrite 
-				WriteBytesToFile(remoteTips, m_strTipManifest);
-
-				// if new file is bad (probably because online, 
-				// but www cannot be reached), revert to current file
-				if (!File.Exists(m_strTipManifest) || !CheckTipManifestVersion())
+				lock (m_oUserPrefsTipsLock)
 				{
 					LockTipsXMLAccess();
-					if (existing != null)
+
+					// overwrite 
+					WriteBytesToFile(remoteTips, m_strTipManifest);
+
+					// if new file is bad (probably because online, 
+					// but www cannot be reached), revert to current file
+					if (!File.Exists(m_strTipManifest) || !CheckTipManifestVersion())
 					{
-						WriteStringToFile(existing, m_strTipManifest);
-					}
-					else
-					{
-						LocalizationUtil.CopyLocalizedFile(m_strTipsLocation + "\\Tips.xml", m_strTipManifest);
+						LockTipsXMLAccess();
+						if (existing != null)
+						{
+							WriteStringToFile(existing, m_strTipManifest);
+						}
+						else
+						{
+							LocalizationUtil.CopyLocalizedFile(m_strTipsLocation + "\\Tips.xml", m_strTipManifest);
+						}
 					}
 				}
 			}
@@ -1245,8 +1263,18 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 				Stream fs = LocalizationUtil.OpenLocalizedFile(m_strTipsLocation + "\\Tips\\" + tipID + ".zip");
 				if (fs != null)
 				{
-					ExtractZipFile(fs, zip);
-					fs.Close();
+					try
+					{
+						ExtractZipFile(fs, zip);
+					}
+					catch (Exception e)
+					{
+						PDFUtil.Report.Err(e);
+					}
+					finally
+					{
+						fs.Close();
+					}
 				}
 				else
 				{
@@ -1460,13 +1488,21 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			// Now copy the Tip content
 			if (!bFailed && !m_bBrowserDisposed && !webBrowser.Disposing)
 			{
-				m_bStartDidYouKnowHeaderBeingLoaded = true;
-				m_bStartDidYouKnowBeingLoaded = true;
+				MethodInvoker navigateTips = delegate
+				{
+					m_bStartDidYouKnowHeaderBeingLoaded = true;
+					m_bStartDidYouKnowBeingLoaded = true;
 
-				webBrowser.Navigate(GetPath(SF_HTML.DidYouKnowHeader), SF_HTML.DidYouKnowHeader);
+					webBrowser.Navigate(GetPath(SF_HTML.DidYouKnowHeader), SF_HTML.DidYouKnowHeader);
 
-				// Now copy the Tip content
-				webBrowser.Navigate(GetPath(SF_HTML.DidYouKnow), SF_HTML.DidYouKnow);
+					// Now copy the Tip content
+					webBrowser.Navigate(GetPath(SF_HTML.DidYouKnow), SF_HTML.DidYouKnow);
+				};
+
+				if (this.InvokeRequired)
+					this.BeginInvoke(navigateTips);
+				else
+					navigateTips();
 			}
 		}
 
@@ -1496,24 +1532,26 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 							continue;
 						else
 						{
-							FileStream stream = File.Create(fileName);
-							int size = 2048;
-							byte[] data = new byte[2048];
-
-							while (true)
+							using (FileStream stream = File.Create(fileName))
 							{
-								size = zipinputstream.Read(data, 0, data.Length);
-								if (size > 0)
-								{
-									stream.Write(data, 0, size);
-								}
-								else
-								{
-									break;
-								}
-							}
+								int size = 2048;
+								byte[] data = new byte[2048];
 
-							stream.Close();
+								while (true)
+								{
+									size = zipinputstream.Read(data, 0, data.Length);
+									if (size > 0)
+									{
+										stream.Write(data, 0, size);
+									}
+									else
+									{
+										break;
+									}
+								}
+
+								stream.Close();
+							}
 						}
 					}
 				}
@@ -1521,6 +1559,7 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			catch (Exception e)
 			{
 				PDFUtil.Report.Err(e);
+				throw;
 			}
 		}
 
@@ -1530,10 +1569,15 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 				throw new Exception(Resources.Exception_downloading);
 
 			Stream oSourceStream = File.OpenRead(pSourceFile);
-			ExtractZipFile(oSourceStream, pOutput);
-
-			if (oSourceStream != null)
-				oSourceStream.Close();
+			try
+			{
+				ExtractZipFile(oSourceStream, pOutput);
+			}
+			finally
+			{
+				if (oSourceStream != null)
+					oSourceStream.Close();
+			}
 		}
 
 		private void CheckHTMLVersion(string pFile, int pVersion)
@@ -1585,25 +1629,40 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			{
 				WriteRecentsHTML();
 
-				bool bFailed = false;
-				int i = 0;
-				while (m_bStartRecentsBeingLoaded || m_bStartRevuStartPageBeingLoaded)
+				Thread oRecentsThread = new Thread(new ThreadStart(delegate
 				{
-					if (i++ > 100)
+					try
 					{
-						bFailed = true;
-						PDFUtil.Report.Err("Problem with recent files frame navigation.");
-						break;
+						bool bFailed = false;
+						int i = 0;
+						while (m_bStartRecentsBeingLoaded || m_bStartRevuStartPageBeingLoaded)
+						{
+							if (i++ > 100)
+							{
+								bFailed = true;
+								PDFUtil.Report.Err("Problem with recent files frame navigation.");
+								break;
+							}
+
+							Thread.Sleep(20);
+						}
+
+						if (!bFailed && !m_bBrowserDisposed && !webBrowser.Disposing)
+						{
+							this.BeginInvoke((MethodInvoker)delegate
+							{
+								m_bStartRecentsBeingLoaded = true;
+								webBrowser.Navigate(GetPath(SF_HTML.Recents), SF_HTML.Recents);
+							});
+						}
 					}
-
-					Thread.Sleep(20);
-				}
-
-				if (!bFailed && !m_bBrowserDisposed && !webBrowser.Disposing)
-				{
-					m_bStartRecentsBeingLoaded = true;
-					webBrowser.Navigate(GetPath(SF_HTML.Recents), SF_HTML.Recents);
-				}
+					catch (Exception ex)
+					{
+						PDFUtil.Report.Err(ex);
+					}
+				}));
+				oRecentsThread.IsBackground = true;
+				oRecentsThread.Start();
 			}
 			else
 			{
