@@ -115,9 +115,10 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
         {
             string sDocumentTitle = m_oWebPanel.WebBrowser.DocumentTitle;
 
-            if (string.IsNullOrEmpty(sDocumentTitle))
+            if (string.IsNullOrEmpty(sDocumentTitle)
+                && m_oWebPanel.WebBrowser.Url != null)
             {
-                // Url is read without a null check here, unlike in GetToolTipText.
+                // Url is read only when an address is loaded, as in GetToolTipText.
                 sDocumentTitle = m_oWebPanel.WebBrowser.Url.AbsoluteUri;
             }
 
@@ -207,6 +208,18 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 
         internal override void Cleanup()
         {
+            // The start tab is kept and shown again after Cleanup, so it stays subscribed.
+            if (m_oRedline != null && !(this is StartPanelDocumentTab))
+            {
+                m_oRedline.OnBeforeDocumentTabSwitch -=
+                    new Redline.DocumentTabHandler2(
+                        OnBeforeDocumentTabSwitch);
+
+                m_oRedline.OnBeforeDocumentTabClose -=
+                    new Redline.DocumentTabHandler(
+                        RedlineOnBeforeDocumentTabCloseEventHandler);
+            }
+
             base.Cleanup();
 
             // Dispose the web browser.
