@@ -141,7 +141,15 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 					if (array != null)
 					{
 						DownloadPDFFileClass.Filename = Path.Combine(DownloadPDFFileClass.TempPath, Path.GetFileName(pB_URL));
-						WebPanel.WriteBytesToFile(array, DownloadPDFFileClass.Filename);
+						try
+						{
+							File.WriteAllBytes(DownloadPDFFileClass.Filename, array);
+						}
+						catch (Exception error)
+						{
+							PDFUtil.Report.Err(error);
+							WebPanel.s_bDownloadPDFFileCancel = true;
+						}
 						return;
 					}
 					WebPanel.s_bDownloadPDFFileCancel = true;
@@ -468,18 +476,10 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			try
 			{
 				Stream stream = File.Open(pFile, FileMode.Open, FileAccess.Read, FileShare.Read);
-				StringBuilder stringBuilder = new StringBuilder((int)stream.Length);
-				while (true)
-				{
-					int value = stream.ReadByte();
-					if (value < 0)
-					{
-						break;
-					}
-					stringBuilder.Append((char)value);
-				}
-				stream.Close();
-				return stringBuilder.ToString();
+				StreamReader streamReader = new StreamReader(stream, Encoding.UTF8, true);
+				string text = streamReader.ReadToEnd();
+				streamReader.Close();
+				return text;
 			}
 			catch (Exception error)
 			{
@@ -512,6 +512,7 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			WebResponse webResponse = null;
 			Stream stream = null;
 			byte[] result = null;
+			System.Threading.Timer timer = null;
 			try
 			{
 				if (!WebUtil.TryReadURL(pURL, pTimeout, pRetry, out webResponse, out stream))
@@ -526,7 +527,6 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 					{
 						timerCallback = new TimerCallback(WebPanel.DownloadPDFFileClass.CheckProgress);
 					}
-					System.Threading.Timer timer = null;
 					if (timerCallback != null)
 					{
 						try
@@ -580,6 +580,10 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 			}
 			finally
 			{
+				if (timer != null)
+				{
+					timer.Dispose();
+				}
 				if (webResponse != null)
 				{
 					webResponse.Close();
@@ -972,6 +976,7 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 		{
 			this.m_bBrowserDisposed = true;
 			this.m_oRedline.DragEnter -= new DragEventHandler(this.Main_DragEnter);
+			this.m_oRedline.OnColorUpdate -= new Redline.RedlineHandler(this.OnColorUpdate);
 			if(this.webBrowser.bScriptClosedWindow)
 			{
 				try
@@ -999,16 +1004,7 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 				text = match.Groups["link"].Value;
 				if(text != "" && !text.StartsWith("http") && !text.StartsWith("ftp"))
 				{
-					if(!text.StartsWith("/"))
-					{
-						text = text.Insert(0, "/");
-					}
-					string url = this.webBrowser.Url.OriginalString;
-					if(url.Contains("?"))
-					{
-						url = url.Remove(url.IndexOf("?"));
-					}
-					text = url.Replace(this.webBrowser.Url.LocalPath, text);
+					text = new Uri(this.webBrowser.Url, text).AbsoluteUri;
 				}
 			}
 			return text;
@@ -1281,7 +1277,11 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(this.GetHref());
+				Uri hrefUri;
+				if (Uri.TryCreate(this.GetHref(), UriKind.Absolute, out hrefUri) && (hrefUri.Scheme == Uri.UriSchemeHttp || hrefUri.Scheme == Uri.UriSchemeHttps || hrefUri.Scheme == Uri.UriSchemeFtp))
+				{
+					System.Diagnostics.Process.Start(hrefUri.AbsoluteUri);
+				}
 			}
 			catch(Exception error)
 			{
@@ -1340,19 +1340,32 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 		}
 		private void copyImageToolStripMenuItem_Click(object sender, EventArgs e)
 		{
+			WebResponse webResponse = null;
+			Stream pIStream = null;
 			try
 			{
-				WebResponse webResponse;
-				Stream pIStream;
 				if(WebUtil.TryReadURL(this.GetSrc(), 5000, 3, out webResponse, out pIStream))
 				{
-					Bitmap src_img = Image.FromStream(pIStream) as Bitmap;
-					this.SetClipboardImage(src_img);
+					using(Bitmap src_img = Image.FromStream(pIStream) as Bitmap)
+					{
+						this.SetClipboardImage(src_img);
+					}
 				}
 			}
 			catch(Exception error)
 			{
 				PDFUtil.Report.Err(error);
+			}
+			finally
+			{
+				if(pIStream != null)
+				{
+					pIStream.Close();
+				}
+				if(webResponse != null)
+				{
+					webResponse.Close();
+				}
 			}
 		}
 		private unsafe void SetClipboardImage(Bitmap src_img)
@@ -1464,7 +1477,8 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 				try
 				{
 					string text = Path.GetTempPath() + "Mirilix Software\\ViewSourceTemp.txt";
-					this.WriteStringToFile(this.webBrowser.DocumentText, text);
+					Directory.CreateDirectory(Path.GetDirectoryName(text));
+					File.WriteAllText(text, this.webBrowser.DocumentText, Encoding.UTF8);
 					System.Diagnostics.Process.Start(text);
 				}
 				catch(Exception error)
