@@ -136,6 +136,7 @@ namespace Mirilix.Redline.View
             // Rows.Add inserts ahead of the placeholder, so the added row sits at Count - 2.
             dataGridView1.Rows.Add( );
             dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[0].Value = value.Key;
+            dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[0].Tag = value.Key;
             dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[1].Value = value.Value;
         }
 
@@ -144,7 +145,7 @@ namespace Mirilix.Redline.View
         /// </summary>
         public void DeleteSelected()
         {
-			if (!doc.DocSecurityFlags.CanEdit)
+			if (doc == null || !doc.DocSecurityFlags.CanEdit)
 			{
 				return;
 			}
@@ -242,6 +243,7 @@ namespace Mirilix.Redline.View
 				dataGridView1.Rows[row].Cells[1].Value = dialog.Value;
 
 			}
+			dialog.Dispose();
         }
 
         private void dataGridView1_ColumnHeaderMouseClick( object sender, DataGridViewCellMouseEventArgs e )
@@ -285,6 +287,7 @@ namespace Mirilix.Redline.View
                     // if reading fails.
                     loading = true;
                     doc     = value;
+                    deletedKeys.Clear( );
 
                     dataGridView1.Rows.Clear( );
                     if( value != null )
@@ -374,6 +377,7 @@ namespace Mirilix.Redline.View
                         }
 
                         doc.TransactionEnd( );
+                        deletedKeys.Clear( );
                     }
                 }
 
@@ -409,14 +413,21 @@ namespace Mirilix.Redline.View
             if( ApplyChanges && e.RowIndex >= 0 && e.RowIndex < dataGridView1.Rows.Count )
             {
                 KeyValuePair<string, string> p = GetPair( e.RowIndex );
-                if( doc.DocumentInfo.GetInfo( p.Key ) != p.Value )
+                string oldKey = e.ColumnIndex == 0 ? (string)dataGridView1.Rows[e.RowIndex].Cells[0].Tag : null;
+                bool renamed = oldKey != null && oldKey != p.Key;
+                if( renamed || doc.DocumentInfo.GetInfo( p.Key ) != p.Value )
                 {
                     doc.TransactionStart( Resources.EditCustomProperty, DocTransRebuildEnum.RebuildAll );
+                    if( renamed )
+                    {
+                        doc.DocumentInfo.RemoveCustomInfo( oldKey );
+                    }
                     doc.DocumentInfo.SetCustomInfo( p.Key, p.Value );
                     doc.TransactionEnd();
 
                     redline.RedrawAnnots();
                 }
+                dataGridView1.Rows[e.RowIndex].Cells[0].Tag = p.Key;
             }
         }
 
