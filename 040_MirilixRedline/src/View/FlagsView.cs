@@ -389,7 +389,8 @@ namespace Mirilix.Redline.View
 			if (pE.KeyCode == Keys.Delete)
 			{
 				pE.Handled = true;
-				RemoveSelectedFlag();
+				if ((_VisibleDocument != null) && _VisibleDocument.Document.DocSecurityFlags.CanAssembleDocument)
+					RemoveSelectedFlag();
 			}
 			else
 				_Redline.CurrentInteractionMode.KeyDown(pE);
@@ -1193,6 +1194,9 @@ namespace Mirilix.Redline.View
 				pDoc.TransactionEnd();
 			}
 
+			_MarkedFlag = null;
+			UpdateToolbarStateForInputMode();
+
 			_Redline.UpdateView(_ViewManager);
 		}
 
@@ -1269,7 +1273,8 @@ namespace Mirilix.Redline.View
 			{
 				_NoFlagUpdate = true;
 
-				DialogBookmarkProperties properties = new DialogBookmarkProperties(_MarkedFlag);
+				using (DialogBookmarkProperties properties = new DialogBookmarkProperties(_MarkedFlag))
+				{
 				properties.SetRedline(_Redline);
 				properties.Text = Properties.Resources.PropertiesTextCoreFlag;
 
@@ -1292,6 +1297,7 @@ namespace Mirilix.Redline.View
 					{
 						doc.TransactionEnd();
 					}
+				}
 				}
 			}
 			finally
