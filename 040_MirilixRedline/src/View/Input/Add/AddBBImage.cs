@@ -206,10 +206,18 @@ namespace Mirilix.Redline.View.Input.Add
                 pIsJpeg = false;
             }
             // The ADrawImage is built inside the using block, before the bitmap is disposed.
-            using ( Bitmap tmpBitmap = new Bitmap( ImageFileDialog.FileName ) )
+            try
             {
-                pImageDPI = tmpBitmap.HorizontalResolution;
-                pDrawImage = ADrawImage.FromBitmap( tmpBitmap, true );
+                using ( Bitmap tmpBitmap = new Bitmap( ImageFileDialog.FileName ) )
+                {
+                    pImageDPI = tmpBitmap.HorizontalResolution;
+                    pDrawImage = ADrawImage.FromBitmap( tmpBitmap, true );
+                }
+            }
+            catch ( ArgumentException )
+            {
+                pDrawImage = null;
+                return false;
             }
 
             return true;
@@ -322,7 +330,7 @@ namespace Mirilix.Redline.View.Input.Add
                     // On a view turned 90 or 270 degrees the image appears sideways, so the
                     // page-space width and height are swapped. The origin is also shifted so the
                     // box grows from the click point.
-                    int nTotalRotation = oPDFDocumentTab.Viewer.Rotation + m_oRedline.ActivePage.Rotate % 360;
+                    int nTotalRotation = (oPDFDocumentTab.Viewer.Rotation + m_oRedline.ActivePage.Rotate) % 360;
                     switch (nTotalRotation)
                     {
                         case 90:
@@ -333,7 +341,7 @@ namespace Mirilix.Redline.View.Input.Add
                         case 180:
                             szTemp = new SizeF(fWidth, fHeight);
 
-                            rProcessedScreenRect = oDV.PDFToScreen(new RectangleF(new PointF(PDFStartPoint.X - fHeight, PDFStartPoint.Y), szTemp));
+                            rProcessedScreenRect = oDV.PDFToScreen(new RectangleF(new PointF(PDFStartPoint.X - fWidth, PDFStartPoint.Y), szTemp));
                             break;
                         case 270:
                             szTemp = new SizeF(fHeight, fWidth);
@@ -425,11 +433,14 @@ namespace Mirilix.Redline.View.Input.Add
 						{
 							// The interior is filled before the image is drawn, so the image
 							// covers it and only the border area shows the fill.
-							pGraphics.FillRectangle(
-								new SolidBrush(tempannot.InteriorColor),
-								fMinX, fMinY, 
-								fXDiff, fYDiff 
-								);
+							using (SolidBrush oInteriorBrush = new SolidBrush(tempannot.InteriorColor))
+							{
+								pGraphics.FillRectangle(
+									oInteriorBrush,
+									fMinX, fMinY, 
+									fXDiff, fYDiff 
+									);
+							}
 						}
 
 						// The total border width is > than the image so bail
