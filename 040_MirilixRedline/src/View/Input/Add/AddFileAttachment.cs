@@ -29,18 +29,20 @@ namespace Mirilix.Redline.View.Input.Add
         {
             base.Init();
 
-            OpenFileDialog dlg = new OpenFileDialog();
-            dlg.Title = Resources.EmbedAFile;
-            dlg.Multiselect = false;
-            if (dlg.ShowDialog(m_oRedline) == DialogResult.OK)
+            using (OpenFileDialog dlg = new OpenFileDialog())
             {
-                m_pFileName = dlg.FileName;
-            }
-            else
-            {
-                // Cancelling the file dialog returns to the default mode, so no click places an
-                // annotation.
-                m_oRedline.CurrentInteractionMode = m_oRedline.StampHelper.DefaultInterractionMode;
+                dlg.Title = Resources.EmbedAFile;
+                dlg.Multiselect = false;
+                if (dlg.ShowDialog(m_oRedline) == DialogResult.OK)
+                {
+                    m_pFileName = dlg.FileName;
+                }
+                else
+                {
+                    // Cancelling the file dialog returns to the default mode, so no click places an
+                    // annotation.
+                    m_oRedline.CurrentInteractionMode = m_oRedline.StampHelper.DefaultInterractionMode;
+                }
             }
         }
 
