@@ -35,6 +35,7 @@ namespace Mirilix.Redline.View.Input.Add
             base.Reset();
             m_oLastItem = null;
             m_oLastPoint = PointF.Empty;
+            if (m_lastRegion != null) m_lastRegion.Dispose();
             m_lastRegion = null;
         }
 
