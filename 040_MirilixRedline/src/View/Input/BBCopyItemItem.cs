@@ -47,6 +47,10 @@ namespace Mirilix.Redline.View.Input
             this.m_oAnnotation.Normalize(oParent.Rotate, true);
             this.m_sRawData = this.m_oAnnotation.GetData();
             this.m_oGlobalResList = this.m_oAnnotation.GlobalResList;
+            if (this.m_oAnnotation is AnnotationPolyBase)
+            {
+                this.m_oAnnotation.MoveTo(new PointF(0f, 0f), true, true);
+            }
         }
 
         /// <summary>
