@@ -150,6 +150,7 @@ namespace Mirilix.Redline.View.Input.Edit
                 _PreviewRectangle = lView.PDFToScreen(lCircleAnnotation.CalculateNewRectangle(pControlPoint, liP));
                 liR.Union(GetScreenPreviewRectangle());
                 lView.Invalidate(liR);
+                liR.Dispose();
             }
         }
 
