@@ -183,8 +183,8 @@ namespace Mirilix.Redline.View.Input.Edit
             oRect.MoveControlPoint( pControlPoint, ptPoint );
             m_oCachedScreenPoint = PointF.Empty;
             m_oPaintEllipseRect = RectangleF.Empty;
-            // The document is copied to the clipboard after each successful resize.
-            m_oRedline.ClipboardCopy(oPDFTab.Document);
+            // The view is repainted after each successful resize.
+            oDocumentView.Invalidate();
         }
 
         public override void PaintControlPoint(APDFGraphics pGraphics, ControlPoint pControlPoint)
