@@ -112,6 +112,7 @@ namespace Mirilix.Redline.View.Input.Edit
 			}
 
 			m_iInitialIndex = oComboBox.SelectedIndex;
+			m_iEntryIndex = m_iInitialIndex;
 			m_bOpened = false;
 			m_bReverse = false;
 			m_bBlockChange = false;
@@ -149,7 +150,7 @@ namespace Mirilix.Redline.View.Input.Edit
 				AcroFormFieldChoiceComboBox oComboBox = m_oFormField.FormField as AcroFormFieldChoiceComboBox;
 				if (oComboBox != null && !m_bBlockChange)
 				{
-					oComboBox.SelectedIndex = m_iInitialIndex;
+					oComboBox.SelectedIndex = m_iEntryIndex;
 				}
 
 				m_oFormField = null;
@@ -284,7 +285,7 @@ namespace Mirilix.Redline.View.Input.Edit
 				m_oVScrollBar.Maximum = iMaximum;
 				m_oVScrollBar.LargeChange = iMinimum;
 				// One small step is one option row: the font size times the 1.15 line spacing.
-				m_oVScrollBar.SmallChange = fFontSize * 1.15f;
+				m_oVScrollBar.SmallChange = fFontSize * 1.15f * fZoom;
 
 				int iScrollTop = this.DropDownButtonWidth;
 
@@ -576,7 +577,7 @@ namespace Mirilix.Redline.View.Input.Edit
 			{
 				if (m_bOpened)
 				{
-					if (m_oVScrollBar.Bounds.Contains(e.Location))
+					if (m_oVScrollBar.Visible && m_oVScrollBar.Bounds.Contains(e.Location))
 					{
 						m_oVScrollBar.MouseDownLeft(e);
 						return;
@@ -608,9 +609,9 @@ namespace Mirilix.Redline.View.Input.Edit
 
 						// A negative index means nothing is selected, so the previous export value
 						// stays empty.
-						if (m_iInitialIndex >= 0)
+						if (m_iEntryIndex >= 0)
 						{
-							sPrevValue = oComboBox.Options[m_iInitialIndex].Value;
+							sPrevValue = oComboBox.Options[m_iEntryIndex].Value;
 						}
 
 						string sChangeValue = oComboBox.Options[i].Option;
@@ -623,11 +624,26 @@ namespace Mirilix.Redline.View.Input.Edit
 						// The keystroke script only gets a committing mouse key when the field
 						// commits on selection change. Otherwise it runs as a plain keystroke.
 						var eCommitMode = oComboBox.CommitOnSelChange ? CommitKeyEnu.Mouse : CommitKeyEnu.None;
-						oComboBox.ProcessKeystroke(sPrevValue, null, eCommitMode, bShiftPressed, bCtrlPressed, ref sChangeValue, ref sChangeExportValue, ref oRichTextItem, ref iSelStart, ref iSelEnd);
+						if (!oComboBox.ProcessKeystroke(sPrevValue, null, eCommitMode, bShiftPressed, bCtrlPressed, ref sChangeValue, ref sChangeExportValue, ref oRichTextItem, ref iSelStart, ref iSelEnd))
+						{
+							return;
+						}
+
+						if (sChangeValue != oComboBox.Options[i].Option)
+						{
+							for (int k = 0; k < oComboBox.Options.Count; k++)
+							{
+								if (oComboBox.Options[k].Option == sChangeValue)
+								{
+									i = k;
+									break;
+								}
+							}
+						}
 
 						if (oComboBox.CommitOnSelChange)
 						{
-							// Stops Reset from restoring m_iInitialIndex over the value just
+							// Stops Reset from restoring the entry selection over the value just
 							// committed, since leaving the mode follows next.
 							m_bBlockChange = true;
 
@@ -644,7 +660,7 @@ namespace Mirilix.Redline.View.Input.Edit
 							// later, through CommitText.
 							m_iInitialIndex = i;
 
-							string sText = oComboBox.Options[m_iInitialIndex].Option;
+							string sText = sChangeValue;
 
 							this.m_oRichTextEditor.Clear(0, -1, true);
 							this.RichText.LoadFlatText(sText);
@@ -705,7 +721,7 @@ namespace Mirilix.Redline.View.Input.Edit
 		public override void MouseMove(DocumentView pDocumentView, MouseEventArgs e, Annotation pAnnotation)
 		{
 			RectangleF oScrollBarRect = m_oVScrollBar.Bounds;
-			if (oScrollBarRect.Contains(e.Location))
+			if (m_bOpened && m_oVScrollBar.Visible && oScrollBarRect.Contains(e.Location))
 			{
 				m_oVScrollBar.MouseMove(e);
 				return;
@@ -725,7 +741,7 @@ namespace Mirilix.Redline.View.Input.Edit
 					int i = HitTest(pDocumentView.ScreenToPDF(e.Location));
 
 					// Hovering moves the highlight by reusing m_iInitialIndex, so the hovered row
-					// also becomes the one Reset or KeyDown start from.
+					// also becomes the one KeyDown starts from.
 					if (i >= 0 && i != m_iInitialIndex)
 					{
 						m_iInitialIndex = i;
@@ -1245,6 +1261,7 @@ namespace Mirilix.Redline.View.Input.Edit
 		private bool m_bDoingLeftMouseDown;
 
 		private int m_iInitialIndex;
+		private int m_iEntryIndex;
 		private Cursor m_eCursor;
 
 		#endregion
