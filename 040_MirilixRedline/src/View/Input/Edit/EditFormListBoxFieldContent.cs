@@ -310,9 +310,9 @@ namespace Mirilix.Redline.View.Input.Edit
 
                m_oVScrollBar.Maximum                                                 = iContentHeight;
                m_oVScrollBar.LargeChange                                             = iVisibleHeight;
-               // One arrow step moves by one line pitch at PDF scale. LargeChange pages by the
+               // One arrow step moves by one line pitch in screen pixels. LargeChange pages by the
                // visible height in pixels.
-               m_oVScrollBar.SmallChange                                             = fFontSize * 1.15f;
+               m_oVScrollBar.SmallChange                                             = fFontSize * 1.15f * fScale;
 
             int                                                iScrollValue                                                  = this.GetScrollValue ();
 
@@ -458,7 +458,7 @@ namespace Mirilix.Redline.View.Input.Edit
       public override void MouseDownLeft ( MouseEventArgs args_oEvent, Annotation args_oAnnotation )
       {
          // Clicks on the scroll bar go only to the bar and never change the selection.
-         if ( m_oVScrollBar.Bounds.Contains ( args_oEvent.Location ) )
+         if ( m_oVScrollBar.Visible && m_oVScrollBar.Bounds.Contains ( args_oEvent.Location ) )
          {
             m_oVScrollBar.MouseDownLeft ( args_oEvent );
 
@@ -508,6 +508,7 @@ namespace Mirilix.Redline.View.Input.Edit
             // here.
             oListBox.ProcessKeystroke ( sOldValue, null, CommitKeyEnu.UserMouse, bShift, bCtrl, ref sOption, ref sValue, ref oRichText, ref iSelStart, ref iSelEnd );
                      m_iEndHighlightPoint                                                  = iOption;
+            m_bReseting = false;
 
             // A plain click, or any click in a single-select list, replaces the selection with the
             // clicked row and moves the anchor to it.
@@ -557,6 +558,11 @@ namespace Mirilix.Redline.View.Input.Edit
 
                if ( m_iEndHighlightPoint >= 0 )
                {
+                  if ( m_iStartHighlightPoint < 0 )
+                  {
+                     m_iStartHighlightPoint = m_iEndHighlightPoint;
+                  }
+
                   for ( int iIndex = Math.Min(m_iStartHighlightPoint, m_iEndHighlightPoint); iIndex <= Math.Max(m_iStartHighlightPoint, m_iEndHighlightPoint); iIndex++ )
                   {
                      m_iSelectedIndices.Add ( iIndex );
@@ -579,7 +585,7 @@ namespace Mirilix.Redline.View.Input.Edit
 
       public override void MouseMove ( DocumentView args_oDocumentView, MouseEventArgs args_oEvent, Annotation args_oAnnotation )
       {
-         if ( m_oVScrollBar.Bounds.Contains (args_oEvent.Location ) )
+         if ( m_oVScrollBar.Visible && m_oVScrollBar.Bounds.Contains (args_oEvent.Location ) )
          {
             m_oVScrollBar.MouseMove ( args_oEvent );
             return;
@@ -664,6 +670,8 @@ namespace Mirilix.Redline.View.Input.Edit
                   return;
                }
 
+               m_bReseting = false;
+
                if ( m_iSelectedIndices.Contains(m_iEndHighlightPoint) )
                {
                   m_iSelectedIndices.Remove ( m_iEndHighlightPoint );
@@ -701,6 +709,7 @@ namespace Mirilix.Redline.View.Input.Edit
                 ref sOption, ref sValue, ref oRichText, ref iSelStart, ref iSelEnd );
 
                      m_iEndHighlightPoint                                                  = iNewHighlight;
+            m_bReseting = false;
 
             if ( ! bShift && ! bCtrl || ! m_bMultiSelect )
             {
@@ -722,6 +731,11 @@ namespace Mirilix.Redline.View.Input.Edit
             else if ( bShift )
             {
                m_iSelectedIndices.Clear ();
+
+               if ( m_iStartHighlightPoint < 0 )
+               {
+                  m_iStartHighlightPoint = m_iEndHighlightPoint;
+               }
 
                int                                                iFirst                                                  = Math.Min ( m_iStartHighlightPoint, m_iEndHighlightPoint );
                int                                                iLast                                                  = Math.Max ( m_iStartHighlightPoint, m_iEndHighlightPoint );
