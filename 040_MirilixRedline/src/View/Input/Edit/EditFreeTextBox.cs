@@ -164,6 +164,7 @@ namespace Mirilix.Redline.View.Input.Edit
 						Region l_oInvalidate = new Region(new RectangleF(l_fMinX - 5, l_fMinY - 5, l_fMaxX - l_fMinX + 10, l_fMaxY - l_fMinY + 10));
 
 						l_oDocView.Invalidate(l_oInvalidate);
+						l_oInvalidate.Dispose();
 						#endregion
 					}
 				}
@@ -239,7 +240,7 @@ namespace Mirilix.Redline.View.Input.Edit
 						float l_fPinchAdjustX = l_oMouseDownPoint.X - (l_oMouseUpPoint.X + l_fOriginalOffsetX);
 						float l_fPinchAdjustY = l_oMouseDownPoint.Y - (l_oMouseUpPoint.Y + l_fOriginalOffsetY);
 
-						RectangleF l_oRectFPDF = l_oPDFTab.GetAnnotationScreenRectangle(l_oAnnotationFreeText);
+						RectangleF l_oRectFPDF = l_oAnnotationFreeText.RectangleF;
 
 						PointF l_oNewPoint = new PointF(l_oRectFPDF.X - l_fPinchAdjustX, l_oRectFPDF.Y - l_fPinchAdjustY);
 
