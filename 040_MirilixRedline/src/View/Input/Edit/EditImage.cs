@@ -156,7 +156,8 @@ namespace Mirilix.Redline.View.Input.Edit
 
             pGraphics.DrawRectangle(Pens.Black, rectNewSquare);
             // Fill the interior color first so the image is painted over it.
-            pGraphics.FillRectangle(new SolidBrush(oAnnot.InteriorColor), rectNewSquare);
+            using (SolidBrush oInteriorBrush = new SolidBrush(oAnnot.InteriorColor))
+                pGraphics.FillRectangle(oInteriorBrush, rectNewSquare);
             PointF center = GraphicUtil.FindCenter(rectNewSquare);
             
             // Mirror about the center so a flipped image still fills the same rectangle. The
