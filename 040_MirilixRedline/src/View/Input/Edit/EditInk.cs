@@ -170,6 +170,7 @@ namespace Mirilix.Redline.View.Input.Edit
             }
 
             oDV.Invalidate(oRect);
+            oRect.Dispose();
         }
 
         private RectangleF InkBoundsPadding(RectangleF rect)
