@@ -156,9 +156,15 @@ namespace Mirilix.Redline.View.Input.Edit
 				PointF oNewPoint = doc.ScreenToPDF( TrySnapPoint( pScreenPoint, m_eSelectedPoint, false ) );
 
 				// Releasing onto either existing end would make a zero-length line, so the edit is
-				// dropped without Reset.
+				// dropped and the preview cleared.
 				if ( GraphicUtil.ComparePoints( line.StartPoint, oNewPoint ) || GraphicUtil.ComparePoints( line.EndPoint, oNewPoint ) )
 				{
+					RectangleF rOld = GetBoundingBox();
+					this.Reset();
+					using ( Region rgnOld = new Region( rOld ) )
+					{
+						doc.Invalidate( rgnOld );
+					}
 					return;
 				}
 
@@ -330,13 +336,18 @@ namespace Mirilix.Redline.View.Input.Edit
 				// repaint.
 				if ( rNew.Contains( r ) )
 				{
-					doc.Invalidate( new Region( rNew ) );
+					using ( Region rgnNew = new Region( rNew ) )
+					{
+						doc.Invalidate( rgnNew );
+					}
 				}
 				else
 				{
-					Region rgn = new Region( r );
-					rgn.Union( rNew );
-					doc.Invalidate( rgn );
+					using ( Region rgn = new Region( r ) )
+					{
+						rgn.Union( rNew );
+						doc.Invalidate( rgn );
+					}
 				}
 			}
 
