@@ -378,8 +378,12 @@ namespace Mirilix.Redline.View.Input.Edit
 				pScreenPoint = activeDocumentView.PDFToScreen(this.GetShiftPointGroup(activeDocumentView.ScreenToPDF(pScreenPoint), activeDocumentView.ScreenToPDF(p)));
 				this.m_rGroupRect = this.BuildRectangleFromPoints(p, pScreenPoint);
 			}
-			region.Union(this.GetGroupRectRegion(rotation));
+			using (Region newRegion = this.GetGroupRectRegion(rotation))
+			{
+				region.Union(newRegion);
+			}
 			activeDocumentView.Invalidate(region);
+			region.Dispose();
 		}
 		
 		
@@ -414,6 +418,7 @@ namespace Mirilix.Redline.View.Input.Edit
 			Matrix matrix = new Matrix();
 			matrix.RotateAt(-pRotation, pointF);
 			matrix.TransformPoints(array);
+			matrix.Dispose();
 			pFirst = array[0];
 			pSecond = array[1];
 		}
@@ -427,6 +432,7 @@ namespace Mirilix.Redline.View.Input.Edit
 			Matrix matrix = new Matrix();
 			matrix.RotateAt(pRotation, pCenter);
 			matrix.TransformPoints(array);
+			matrix.Dispose();
 			return array[0];
 		}
 		
@@ -614,6 +620,7 @@ namespace Mirilix.Redline.View.Input.Edit
 								region.Union(invalidateRect2);
 							}
 							activeDocumentView.Invalidate(region);
+							region.Dispose();
 						}
 					}
 				}
@@ -1029,7 +1036,10 @@ namespace Mirilix.Redline.View.Input.Edit
 				}
 				RectangleF rect = new RectangleF(pCenterPoint, SizeF.Empty);
 				rect.Inflate(lineLength + 24f, lineLength + 24f);
-				this.ActiveDocumentView.Invalidate(new Region(rect));
+				using (Region region = new Region(rect))
+				{
+					this.ActiveDocumentView.Invalidate(region);
+				}
 			}
 		}
 		
@@ -1140,7 +1150,16 @@ namespace Mirilix.Redline.View.Input.Edit
 						{
 							// Labels round the same way as the commit, and %= 360 shows 360 as 0,
 							// so the text matches the value applied on release.
-							degrees = (int)((float)degrees / 15f + 0.5f) * 15;
+							float wrappedRotation = deltaAngle + rotation;
+							if (wrappedRotation < 0f)
+							{
+								wrappedRotation += 360f;
+							}
+							if (wrappedRotation > 360f)
+							{
+								wrappedRotation -= 360f;
+							}
+							degrees = (int)(wrappedRotation / 15f + 0.5f) * 15;
 						}
 						degrees %= 360;
 						string s = degrees.ToString() + "°";
