@@ -575,7 +575,7 @@ namespace Mirilix.Redline.View.Input.Edit
                                 pPointPdf = pXAxis;
                                 pFoundCP = true;
                             }
-                            else if ((Math.Abs(pPointPdf.X - pYAxis.X) < 10) && (Math.Abs(pPointPdf.Y - pYAxis.Y) < pSensitity))
+                            else if ((Math.Abs(pPointPdf.X - pYAxis.X) < pSensitity) && (Math.Abs(pPointPdf.Y - pYAxis.Y) < 10))
                             {
                                 pPointPdf = pYAxis;
                                 pFoundCP = true;
@@ -684,10 +684,12 @@ namespace Mirilix.Redline.View.Input.Edit
                     pView.Invalidate(recAfter);
                 else
                 {
-                    Region rgn = new Region(recBefore);
-                    rgn.Union(recAfter);
+                    using (Region rgn = new Region(recBefore))
+                    {
+                        rgn.Union(recAfter);
 
-                    pView.Invalidate(rgn);
+                        pView.Invalidate(rgn);
+                    }
                 }
             }
 
@@ -754,9 +756,9 @@ namespace Mirilix.Redline.View.Input.Edit
 
             float pXRelative = rectDest.X - rectBox.X;
             float pYRelative = rectDest.Y - rectBox.Y;
-            // A zero-width or zero-height box makes these factors infinite or NaN.
-            float pWidthFactor = rectDest.Width / rectBox.Width;
-            float pHeightFactor = rectDest.Height / rectBox.Height;
+            // A zero-width or zero-height box keeps its scale on that axis.
+            float pWidthFactor = !PDFUtil.CompareFloat(rectBox.Width, 0) ? rectDest.Width / rectBox.Width : 1;
+            float pHeightFactor = !PDFUtil.CompareFloat(rectBox.Height, 0) ? rectDest.Height / rectBox.Height : 1;
 
             AnnotationPolyBase.MoveToBoundingBox(rectBox, pXRelative, pYRelative, pWidthFactor, pHeightFactor, arrPoints);
 
@@ -770,10 +772,12 @@ namespace Mirilix.Redline.View.Input.Edit
                     pView.Invalidate(recAfter);
                 else
                 {
-                    Region rgn = new Region(recBefore);
-                    rgn.Union(recAfter);
+                    using (Region rgn = new Region(recBefore))
+                    {
+                        rgn.Union(recAfter);
 
-                    pView.Invalidate(rgn);
+                        pView.Invalidate(rgn);
+                    }
                 }
             }
 
@@ -783,6 +787,7 @@ namespace Mirilix.Redline.View.Input.Edit
         protected override void MouseUpControlPointGroup(ControlPoint pControlPoint, PointF pScreenPoint)
         {
             DocumentView pView = ActiveDocumentView;
+            bool bUndoBegun = false;
 
             try
             {
@@ -795,6 +800,7 @@ namespace Mirilix.Redline.View.Input.Edit
                 PDFDocumentTab pTab = m_oRedline.ActiveViewManager.ActiveTab as PDFDocumentTab;
                 PagePosition pPosition = pTab != null ? pTab.PageView.GetCurrentPagePosition() : null;
                 m_oRedline.BeginNamedUndo(pControlPoint.Annotation.Doc, Resources.AnnEdit, pPosition);
+                bUndoBegun = true;
 
                 AnnotationPolyBase pAnnPoly = pControlPoint.Annotation as AnnotationPolyBase;
                 if (pAnnPoly == null)
@@ -824,10 +830,11 @@ namespace Mirilix.Redline.View.Input.Edit
             }
             finally
             {
-                // The finally block always closes the named undo opened above, including on the
-                // early returns.
+                // The finally block closes the named undo when it was opened above, including on
+                // the early returns.
                 m_rGroupRect = Rectangle.Empty;
-                m_oRedline.EndNamedUndo(pControlPoint.Annotation.Doc);
+                if (bUndoBegun)
+                    m_oRedline.EndNamedUndo(pControlPoint.Annotation.Doc);
 
                 pView.Invalidate();
             }
