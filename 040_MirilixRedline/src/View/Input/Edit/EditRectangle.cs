@@ -168,6 +168,7 @@ namespace Mirilix.Redline.View.Input.Edit
             oRegion.Union(GetMagicRect());
 
             oDocView.Invalidate(oRegion);
+            oRegion.Dispose();
         }
 
         /// <summary>
