@@ -118,6 +118,7 @@ namespace Mirilix.Redline.View.Input.Edit
 			oOldDirty.Union(GetRubberRect());
 
 			oView.Invalidate(oOldDirty);
+			oOldDirty.Dispose();
 		}
 
 		private RectangleF GetRubberRect()
@@ -154,6 +155,8 @@ namespace Mirilix.Redline.View.Input.Edit
 			ControlPoint oOppositeControlPoint = pControlPoint.Annotation.GetOppositeControlPoint(pControlPoint);
 
 			PointF oPt = m_oRedline.Input.GetSnapPointPDF(oView, oView.ScreenToPDF(pScreenPoint));
+
+			m_oFinalBRXStamp = oAnnot;
 
 			if (!SHIFTDown && (pControlPoint.BallType != ControlPoint.TypeEnum.BBOX))
 			{
