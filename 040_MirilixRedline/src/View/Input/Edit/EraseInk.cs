@@ -77,9 +77,6 @@ namespace Mirilix.Redline.View.Input.Edit
       base.Init();
       m_oRedline.PenPluginAux.SetStylusDefaults(APenPlugin.PenStylusModeEnu.Erasing);
 
-      // Run one tick before the timer starts so the cursor is right at once, not 100 ms later.
-      Tick( false );
-
       m_oTimer_.Enabled = true;
       // Mark the cursor dirty in every open view so each rebuilds its ink cursor on the next tick.
       foreach ( ViewManager oViewManager in m_oRedline.DockContainer.DocumentManager )
@@ -87,6 +84,9 @@ namespace Mirilix.Redline.View.Input.Edit
         APenPlugin penPlugin = oViewManager.DocumentView.PenPlugin;
         penPlugin.CursorDirty = true;
       }
+
+      // Run one tick now so the cursor is right at once, not 100 ms later.
+      Tick( false );
       SetEraseItems();
     }
 
@@ -174,7 +174,7 @@ namespace Mirilix.Redline.View.Input.Edit
                 if ( ai_oDocView.Cursor != oCursor ) { ai_oDocView.Cursor = oCursor; }
 
                 // The old ink cursor is freed only while the mouse is inside the view.
-                if ( ai_oDocView.RectangleToScreen( ai_oDocView.Bounds ).Contains( Cursor.Position ) )
+                if ( ai_oDocView.RectangleToScreen( ai_oDocView.ClientRectangle ).Contains( Cursor.Position ) )
                 {
                   pp.FreeOldCursor();
                 }
@@ -266,7 +266,7 @@ namespace Mirilix.Redline.View.Input.Edit
       DocumentView dv = ActiveDocumentView;
       // Called when the stylus lifts, so one stroke of the eraser becomes one undo step.
       dv.PenPlugin.ClearDeletedStrokes();
-      foreach ( APenPlugin.PenEraseItem oEraseItem in m_oEraseItems_ )
+      foreach ( APenPlugin.PenEraseItem oEraseItem in m_oEraseItems_ ?? new List<APenPlugin.PenEraseItem>() )
       {
         if ( oEraseItem.Dirty )
         {
