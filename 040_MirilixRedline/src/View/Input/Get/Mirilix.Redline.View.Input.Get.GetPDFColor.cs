@@ -92,7 +92,7 @@ namespace Mirilix.Redline.View.Input.Get
     {
       // Repaints only when the colour changes; the region is inflated 8 pixels to cover the swatch
       // outline and antialiasing.
-      if (PixelColor(e.X, e.Y).ToArgb() != m_oPDFColor.ToArgb())
+      if (m_eStatus == GetStatusEnu.InProgress && PixelColor(e.X, e.Y).ToArgb() != m_oPDFColor.ToArgb())
       {
         m_oPDFColor = PixelColor(e.X, e.Y);
 
@@ -171,6 +171,7 @@ namespace Mirilix.Redline.View.Input.Get
       pGraphics.DrawPath(Pens.Black, path);
 
       brush.Dispose();
+      path.Dispose();
     }
 
     public override void Init()
