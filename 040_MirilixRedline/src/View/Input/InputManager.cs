@@ -801,7 +801,7 @@ namespace Mirilix.Redline.View.Input
 			{
 				if (ActiveInteraction.AllowAnnotationSelection)
 				{
-					_current = _app.ActivePage.OverAnnotation(pdfpoint, tabinfo.Rotation, tabinfo.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
+					_current = (tabinfo != null) ? _app.ActivePage.OverAnnotation(pdfpoint, tabinfo.Rotation, tabinfo.Scale * Redline.BaseScaleX, Redline.BaseScaleX) : null;
 					if (tabinfo != null)
 					{
 						if (_current != null)
@@ -2691,7 +2691,7 @@ namespace Mirilix.Redline.View.Input
 						IntPtr handle = User32.GetClipboardData(CF_ENHMETAFILE);
 						if (handle != IntPtr.Zero)
 						{
-							var metafile = new Metafile(handle, true);
+							var metafile = new Metafile(handle, false);
 							float resolution = PreferenceKeg.SnapshotResolution;
 							if (resolution < 0f)
 								resolution = Redline.BaseScaleX * 72f;
@@ -2701,6 +2701,7 @@ namespace Mirilix.Redline.View.Input
 							Graphics g = Graphics.FromImage(bmp);
 							g.DrawImage(metafile, new RectangleF(0f, 0f, width, height));
 							g.Dispose();
+							metafile.Dispose();
 							return PasteBitmap(pdfdoctab, bmp, pointPDF);
 						}
 					}
@@ -3463,7 +3464,7 @@ namespace Mirilix.Redline.View.Input
 					}
 					else if (ptscreen.X > ax - 25)
 					{
-						zx = -Math.Min(ptscreen.X - (ax - 25), 25f);
+						zx = -Math.Min((ptscreen.X - (ax - 25)) / 2f, 25f);
 
 						if (ptscreen.Y < 25)
 						{
