@@ -107,7 +107,10 @@ namespace Mirilix.Redline.View.Input.Measure
 				RectangleF rRect = GraphicUtil.FindBoundingBoxPoints(m_oPDFVerts);
 				RectangleF rRectS = oDocumentView.PDFToScreen(rRect);
 				rRectS.Inflate(2, 2);			
-				oDocumentView.Invalidate(new Region(rRectS));
+				using (Region oRegion = new Region(rRectS))
+				{
+					oDocumentView.Invalidate(oRegion);
+				}
 			}
 		}
 
