@@ -103,7 +103,7 @@ namespace Mirilix.Redline.View.Input.Measure
         {
             base.SetScreenEndPoint(endPoint);
             // The tab's circle reading is refreshed each time the end point moves.
-            MeasureTab.SetCircle(PDFStartPoint, PDFMousePoint);
+            MeasureTab.SetCircle(PDFStartPoint, PDFEndPoint);
         }
 
         void IAddAnnotation.BuildTempAnnotation()
