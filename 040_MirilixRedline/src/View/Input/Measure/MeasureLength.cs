@@ -339,6 +339,7 @@ namespace Mirilix.Redline.View.Input.Measure
 			this.MeasureTab.SetLength(this.PDFStartPoint, this.PDFEndPoint);
 			this.MeasureTab.SetAngle(this.PDFStartPoint, this.PDFEndPoint);
 			activeDocumentView.Invalidate(region);
+			region.Dispose();
 		}
 
 		/// <summary>
