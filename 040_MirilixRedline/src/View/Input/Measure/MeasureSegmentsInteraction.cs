@@ -66,7 +66,7 @@ namespace Mirilix.Redline.View.Input.Measure
                 }
                 else if (e.KeyCode == Keys.C)
                 {
-                    MeasureTab.AddPoint(GetScreenPoint(0));
+                    MeasureTab.AddPoint(GetPDFPoint(0));
                     SetScreenPoint(PointCount, GetScreenPoint(0));
                     ActiveDocumentView.Invalidate();
                     FinishDrawing();
