@@ -71,6 +71,11 @@ namespace Mirilix.Redline.View.Input.Measurement
             if (oPDFTab == null) return;
 
             ViewPort oViewPort = this.m_oDockTabMeasureViewport.ActiveViewPort;
+            if (oViewPort == null)
+            {
+                base.MouseDownLeft(e, pAnnotation);
+                return;
+            }
 
             DocSecurityFlags oSecFlags = oViewPort.Doc.DocSecurityFlags;
             // Measurements are writable with edit rights, or with comment rights when remote
@@ -177,6 +182,12 @@ namespace Mirilix.Redline.View.Input.Measurement
         {
             PDFDocumentTab oPDFTab = pDocumentView.DocumentTab as PDFDocumentTab;
             if (oPDFTab == null) return;
+
+            if (this.m_oDockTabMeasureViewport.ActiveViewPort == null)
+            {
+                base.MouseMove(pDocumentView, e, pAnnotation);
+                return;
+            }
 
             float fScaleX = oPDFTab.GetDrawBuffer().Scale * Redline.BaseScaleX;
             float fScaleY = oPDFTab.GetDrawBuffer().Scale * Redline.BaseScaleY;
@@ -346,7 +357,8 @@ namespace Mirilix.Redline.View.Input.Measurement
                 pGraphics.DrawPath(this.m_oSelectPen, oPath);
 
                 // The label is clipped to the viewport so long names do not draw outside it.
-                pGraphics.Clip = new Region(oPath);
+                Region oClip = new Region(oPath);
+                pGraphics.Clip = oClip;
 
                 AFontItem oFontItem = this.m_oRedline.GetFontManager().DefaultFontItem;
                 AFont oFont = oFontItem.Font;
@@ -369,6 +381,7 @@ namespace Mirilix.Redline.View.Input.Measurement
                 // coordinates.
                 pGraphics.ResetTransform();
                 pGraphics.ResetClip();
+                oClip.Dispose();
             }
 
             this.PaintKnob(pGraphics, oViewport, (new PointF(ptWC_LL.X, ptWC_LL.Y)));
