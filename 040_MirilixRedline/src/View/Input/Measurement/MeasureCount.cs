@@ -166,8 +166,8 @@ namespace Mirilix.Redline.View.Input.Measurement
          }
          finally {
             // End runs even if grouping fails, so the undo step opened by Begin is always closed.
-            // The undo text and image come from the created annotation.
-            m_oRedline.UndoManager.End(oDoc, RC.UndoMeasureCount + " " + oCreatedAnnot.Subject, m_oRedline.GetAnnotationImage(oCreatedAnnot));
+            // The undo text and image come from the created annotation, when one was created.
+            m_oRedline.UndoManager.End(oDoc, RC.UndoMeasureCount + " " + (oCreatedAnnot != null ? oCreatedAnnot.Subject : ""), oCreatedAnnot != null ? m_oRedline.GetAnnotationImage(oCreatedAnnot) : null);
          }
       }
 
@@ -224,7 +224,7 @@ namespace Mirilix.Redline.View.Input.Measurement
       {
          // A resumed count holds itself plus its group children, so it adds children + 1. For
          // example, a resumed group with 3 children and 2 new clicks shows 2 + 4 = 6.
-         int iGroupChildrenCount = __oAnnotation != null ? __oAnnotation.GroupChildren.Count + 1 : 0;
+         int iGroupChildrenCount = __oAnnotation != null ? (__oAnnotation.GroupChildren != null ? __oAnnotation.GroupChildren.Count : 0) + 1 : 0;
          MeasureTab.SetCountResult(__aPoints.Count + iGroupChildrenCount);
          MeasureTab.UpdateLabels();
       }
