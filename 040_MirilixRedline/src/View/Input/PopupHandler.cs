@@ -238,6 +238,7 @@ namespace Mirilix.Redline.View.Input
             pathBrush.Dispose();
 
             pGraphics.ResetClip();
+            region.Dispose();
             region = new Region();
             region.MakeInfinite();
             // The clip now excludes only the text area, so filling the outline in the annotation
@@ -254,7 +255,8 @@ namespace Mirilix.Redline.View.Input
 
 
             //SetClip Text
-            pGraphics.Clip = new Region(richTextRectangle);
+            Region textRegion = new Region(richTextRectangle);
+            pGraphics.Clip = textRegion;
 
             //Adjust the rectangle (close button on right)
             richTextRectangle.Width -= POPUP_CLOSE_SIZE;
@@ -300,6 +302,8 @@ namespace Mirilix.Redline.View.Input
             // The clip and transform are reset because the header parts below use device pixels.
             pGraphics.ResetClip();
             pGraphics.ResetTransform();
+            region.Dispose();
+            textRegion.Dispose();
 
             //Need to paint over behind scroll bar
             if (!pPopup.Editing)
@@ -313,7 +317,7 @@ namespace Mirilix.Redline.View.Input
 
             // Both the close image and the subject colour follow DarkColorTest on the header
             // colour.
-            Bitmap closeImage = tooDark ? Properties.Resources.ClosePopup : Properties.Resources.ClosePopupWhite;
+            Bitmap closeImage = tooDark ? Properties.Resources.ClosePopupWhite : Properties.Resources.ClosePopup;
 
             pGraphics.DrawImage(closeImage, closeRectangle.X, closeRectangle.Y, closeRectangle.Width, closeRectangle.Height);
 
@@ -421,6 +425,7 @@ namespace Mirilix.Redline.View.Input
                 triangleBrush.Dispose();
 
                 pGraphics.ResetClip();
+                region.Dispose();
 
             }
 
