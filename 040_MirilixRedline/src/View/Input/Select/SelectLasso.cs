@@ -111,6 +111,7 @@ namespace Mirilix.Windows.View.Input.Tablet
 				}
 
 				Region lassoRegion = new Region(path);
+				path.Dispose();
 
 				DocumentContext pdfView = view.DocumentContext;
 				if (pdfView != null)
