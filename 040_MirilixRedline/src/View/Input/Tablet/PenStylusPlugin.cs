@@ -164,7 +164,7 @@ namespace Mirilix.Redline.View.Input.Tablet
                     PointF[] oInkPoints = oInkStrokes[j];
                     int[] oPressurePoints = null;
                     // An empty pressure list is treated as no pressure for every stroke.
-                    if ((oPressureStrokes != null) && (oPressureStrokes.Count > 0))
+                    if ((oPressureStrokes != null) && (j < oPressureStrokes.Count))
                         oPressurePoints = oPressureStrokes[j];
 
                     int length = oInkPoints.Length;
@@ -190,7 +190,7 @@ namespace Mirilix.Redline.View.Input.Tablet
                             oFlatPoints[i * 3 + 1] = point.Y;
                             // Missing pressure values are padded with the middle level; 1024
                             // levels gives 512.
-                            if (i < oPressurePoints.Length)
+                            if ((oPressurePoints != null) && (i < oPressurePoints.Length))
                                 oFlatPoints[i * 3 + 2] = oPressurePoints[i];
                             else
                                 oFlatPoints[i * 3 + 2] = nPressureLevels / 2;
