@@ -461,8 +461,10 @@ namespace Mirilix.Redline.View.Input.Text {
 					m_bCursorToggle = true;
 
 				// Both cached page images are cleared so the page is redrawn in the correct mode.
-				mEditPage.SetCachedImage(null, -1.0f, PageCachedImageType.Editing);
-				mEditPage.SetCachedImage(null, -1.0f, PageCachedImageType.NonEditing);
+				if (mEditPage != null) {
+					mEditPage.SetCachedImage(null, -1.0f, PageCachedImageType.Editing);
+					mEditPage.SetCachedImage(null, -1.0f, PageCachedImageType.NonEditing);
+				}
 
 				mMisspelledWords.Clear();
 				CheckSpelling(null);
@@ -599,7 +601,7 @@ namespace Mirilix.Redline.View.Input.Text {
 				return false;
 
 			// Line breaks and tabs are stripped from pasted text; "a\r\nb\tc" becomes "abc".
-			copiedText = copiedText.Replace("\r\n", "\r");
+			copiedText = copiedText.Replace("\r\n", "\r").Replace('\n', '\r');
 
 			var num = copiedText.IndexOf('\t');
 
@@ -1199,7 +1201,7 @@ namespace Mirilix.Redline.View.Input.Text {
 		}
 
 		private void CheckSpelling(PDFTextChar pStartingPoint) {
-			if (!PreferenceKeg.SpellingEnableSpellCheck)
+			if (!PreferenceKeg.SpellingEnableSpellCheck || mEditPage == null)
 				return;
 
 			var oldWords = new List<SpellChecker.PDFTextDataSpellingWord>(mMisspelledWords);
