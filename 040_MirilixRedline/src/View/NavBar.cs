@@ -301,7 +301,7 @@ namespace Mirilix.Redline.View
                     pageCount = currentTab.Document.DocCatalog.Pages.Count;
                     // An empty label still takes the "label (n of m)" form. Only a null label
                     // gives the bare "n of m".
-                    pageLabel = (currentPage != null) ? currentPage.PageLabel(false) : "";
+                    pageLabel = (currentPage != null) ? currentPage.PageLabel(false) : null;
 
                     toolStripButtonPrev.Enabled = currentPageNumber > 0; //toolStripPrev navigates to previous document page (not necessarily document page - 1)
                     toolStripButtonNext.Enabled = currentPageNumber < pageCount - 1; //toolStripNext navigates to next document page (not necessarily document page + 1)
@@ -589,7 +589,7 @@ namespace Mirilix.Redline.View
                 if (pKeyEvent.KeyCode == Keys.Return)
                 {
                     PDFDocumentTab currentTab = docManager.ActiveViewManager.ActiveTab as PDFDocumentTab;
-                    int index = currentTab.Document.FindPageIndex(toolStripTextBoxPage.Text);
+                    int index = (currentTab != null) ? currentTab.Document.FindPageIndex(toolStripTextBoxPage.Text) : -1;
                     bool success = false;
                     if (index != -1)
                     {
