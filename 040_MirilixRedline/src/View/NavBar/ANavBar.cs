@@ -43,8 +43,10 @@ namespace Mirilix.Redline.View.NavBar
                 return;
             }
             DialogManageProfiles ManageProfiles;
-            ManageProfiles = new DialogManageProfiles(m_oRedline);
-            ManageProfiles.ShowDialog(m_oRedline);
+            using (ManageProfiles = new DialogManageProfiles(m_oRedline))
+            {
+                ManageProfiles.ShowDialog(m_oRedline);
+            }
         }
         /// <summary>
         /// Empty here; subclasses override it to enable or disable their buttons.
