@@ -98,8 +98,8 @@ namespace Mirilix.Redline.View.NavBar
                 toolStripButtonLargerPreview.Enabled = oPackageTab.FileAttachmentViewer.CanZoomIn();
                 return;
             }
-            // Without a package tab every action button is disabled; the larger-preview button is
-            // left as it was.
+            // Without a package tab every action button is disabled, including the larger-preview
+            // button.
             toolStripButtonAddFile.Enabled = false;
             toolStripButtonAddFolder.Enabled = false;
             toolStripButtonAddNewFolder.Enabled = false;
@@ -107,6 +107,7 @@ namespace Mirilix.Redline.View.NavBar
             toolStripButtonSaveFileAs.Enabled = false;
             toolStripButtonRemoveFile.Enabled = false;
             toolStripButtonSmallerPreview.Enabled = false;
+            toolStripButtonLargerPreview.Enabled = false;
         }
         public override void UpdateSizes()
         {
