@@ -50,7 +50,7 @@ namespace Mirilix.Redline.View.NavBar
 			toolStripButtonForward.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Resources.forward_44x : Resources.forward);
 			toolStripDropDownButtonFavorites.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Resources.New_favorites_44x : Resources.favorites);
 			toolStripSplitButtonHome.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Resources.home_44x : Resources.home);
-			toolStripButtonRefresh.Image = (ColorUtil.USE_ALTERNATE_ICONS ? Resources.reload_44x : Resources.history);
+			toolStripButtonRefresh.Image = bIsStopState ? (ColorUtil.USE_ALTERNATE_ICONS ? Resources.close_44x : Resources.close) : (ColorUtil.USE_ALTERNATE_ICONS ? Resources.reload_44x : Resources.history);
 			
 			// Buttons which might not be visible already have the proper colors at this point, so we can set only the display settings
 			RefreshDisplay();
