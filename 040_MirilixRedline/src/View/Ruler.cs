@@ -80,9 +80,12 @@ namespace Mirilix.Redline.View
         /// <param name="pRedline">new redline</param>
         public void SetRedline(Redline pRedline)
         {
+            if (mRedline != null)
+                mRedline.OnColorUpdate -= new Redline.RedlineHandler(this.OnColorUpdate);
             mRedline = pRedline;
-            // Each call adds another handler, so calling this more than once repaints and
-            // recolours more than once per event.
+            // Handlers are removed before being added, so calling this more than once keeps a
+            // single handler per event.
+            PreferenceKeg.OnUnitsChanged -= new PreferenceKeg.UnitsHandler(OnUnitsChanged);
             PreferenceKeg.OnUnitsChanged += new PreferenceKeg.UnitsHandler(OnUnitsChanged);
             mRedline.OnColorUpdate += new Redline.RedlineHandler(this.OnColorUpdate);
         }
@@ -354,9 +357,8 @@ namespace Mirilix.Redline.View
 
                     if (mViewManager.DocumentView.Bounds.Contains(p))
                     {
-                        // Stores the sender's own e.X/e.Y, not the position converted into
-                        // view-manager coordinates.
-                        mMousePosition = new Point(e.X, e.Y);
+                        // Stores the position converted into document view coordinates.
+                        mMousePosition = mViewManager.DocumentView.PointToClient(vp);
                     }
                 }
             }
@@ -496,9 +498,13 @@ namespace Mirilix.Redline.View
                     }
                 }
 
-                // Returns with mViewManager still set if the DocumentView is null, so a later tick
-                // does not search again and does not subscribe.
-                if ((mViewManager == null) || (mViewManager.DocumentView == null)) return;
+                // Clears mViewManager if the DocumentView is null, so a later tick searches again
+                // and subscribes.
+                if ((mViewManager == null) || (mViewManager.DocumentView == null))
+                {
+                    mViewManager = null;
+                    return;
+                }
                 //listen for things I can't preemptively tell you I care about
                 mRedline.View.MouseMoveEvent += new MouseEventHandler(OnMouseMove);
                 mRedline.OnViewRefresh += new Redline.ViewHandler(this.OnRefresh);
@@ -575,8 +581,16 @@ namespace Mirilix.Redline.View
         protected override void Dispose(bool disposing)
         {
             if (disposing)
+            {
                 if (components != null)
                     components.Dispose();
+                mTimer.Dispose();
+                if (mFont != null)
+                    mFont.Dispose();
+                PreferenceKeg.OnUnitsChanged -= new PreferenceKeg.UnitsHandler(OnUnitsChanged);
+                if (mRedline != null)
+                    mRedline.OnColorUpdate -= new Redline.RedlineHandler(this.OnColorUpdate);
+            }
 
             base.Dispose(disposing);
         }
