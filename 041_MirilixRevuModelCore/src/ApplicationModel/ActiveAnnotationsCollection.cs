@@ -98,6 +98,8 @@ public sealed class ActiveAnnotationsCollection : PropertyChangedNotifier
       CollectionChanged?.Invoke(this, e);
       // AnnotationsWithGroups returns the sub-selection while it is non-empty, so views bound to
       // the grouped list must refresh when it changes.
+      _activeAnnotationsWithGroupsReSyncRequired = true;
+      ResyncAnnotationGroups();
       _activeAnnotationsWithGroups.ForceResetNotification();
     }
   }
