@@ -55,16 +55,19 @@ namespace Mirilix.Revu.Model.Core
                 }
             }
 
-            // Flushes the last open run. With an empty list nothing was opened, and this still
-            // appends rangeStart + 1, which is 0.
-            if (!isFirstRangeProcessed)
-                builder.Append(", ");
-
-            builder.Append(rangeStart + 1);
-            if (rangeLength > 0)
+            // Flushes the last open run. With an empty list nothing was opened, so nothing is
+            // appended.
+            if (pPages.Count > 0)
             {
-                builder.Append('-');
-                builder.Append(rangeStart + rangeLength + 1);
+                if (!isFirstRangeProcessed)
+                    builder.Append(", ");
+
+                builder.Append(rangeStart + 1);
+                if (rangeLength > 0)
+                {
+                    builder.Append('-');
+                    builder.Append(rangeStart + rangeLength + 1);
+                }
             }
 
             if (pSuffix != null)
