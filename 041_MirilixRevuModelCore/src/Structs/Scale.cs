@@ -94,18 +94,14 @@ namespace Mirilix.Revu.Model.Core.Structs
 		}
 
 		/// <summary>
-		/// The hash uses the raw values and units, while Equals compares labels. Equal scales can
-		/// therefore hash differently, and this throws when a unit is null.
+		/// The hash uses the formatted label, as Equals does, so equal scales hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
 			unchecked
 			{
 				var hashCode = 13;
-				hashCode = (hashCode*397) ^ BaseValue.GetHashCode();
-				hashCode = (hashCode*397) ^ BaseUnit.GetHashCode();
-				hashCode = (hashCode*397) ^ TargetValue.GetHashCode();
-				hashCode = (hashCode*397) ^ TargetUnit.GetHashCode();
+				hashCode = (hashCode*397) ^ ToString().GetHashCode();
 				return hashCode;
 			}
 		}
