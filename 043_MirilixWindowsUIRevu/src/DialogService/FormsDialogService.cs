@@ -126,12 +126,13 @@ namespace Mirilix.Windows.UI.Revu.DialogService
                 Bind(form, pWindowVM);
             }
 
-            // Closing always reports Cancel whatever the user did, and the form is disposed before
-            // the completion runs.
+            // Closing reports the view model's Result, else the form's DialogResult, and the form is
+            // disposed before the completion runs.
             form.FormClosed += (s, e) =>
             {
+                var result = pWindowVM?.Result ?? form.DialogResult.ToBB();
                 form.Dispose();
-                pCompletion?.Invoke(new ClosedEventArgs(pViewModel, BBDialogResult.Cancel));
+                pCompletion?.Invoke(new ClosedEventArgs(pViewModel, result));
             };
             
             form.Show(pParent is Window w ? new Windows.UI.WPF.Wpf32Window(w) : pParent as IWin32Window ?? GetParentWindow());
@@ -281,9 +282,9 @@ namespace Mirilix.Windows.UI.Revu.DialogService
 
                     if (pPath != null)
                     {
-                        // The folder dialog starts at the folder containing pPath, not at pPath
-                        // itself.
-                        dialog.SelectedPath = System.IO.Path.GetDirectoryName(pPath);
+                        // An existing folder path is selected as is; otherwise the folder dialog
+                        // starts at the folder containing pPath.
+                        dialog.SelectedPath = System.IO.Directory.Exists(pPath) ? pPath : System.IO.Path.GetDirectoryName(pPath);
                     }
 
                     dialog.AllowMultiselect = pIsMultiSelect;
@@ -316,8 +317,8 @@ namespace Mirilix.Windows.UI.Revu.DialogService
                 catch (Exception)
                 {
                     ShowAlert(CoreLoc.Translated.StrSelectFolder, CoreLoc.Translated.WarnStrTheSelectedFolderCantBeUsed, AlertButtons.Ok, AlertIcons.Error);
-                    // Each retry starts again from the folder containing the original path.
-                    dialog.SelectedPath = System.IO.Path.GetDirectoryName(path);
+                    // Each retry starts again from the original path as ShowOpenFolder chose it.
+                    dialog.SelectedPath = System.IO.Directory.Exists(path) ? path : System.IO.Path.GetDirectoryName(path);
                     response = dialog.ShowDialog(GetParentWindow());
                 }
             }
