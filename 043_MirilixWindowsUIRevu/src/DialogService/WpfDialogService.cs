@@ -182,12 +182,12 @@ namespace Mirilix.Windows.UI.Revu.DialogService
             }
 
             EventHandler onClosed = null;
-            // Removes itself on the first Closed. The completion always reports Cancel, whatever
-            // closed the window.
+            // Removes itself on the first Closed. The completion reports the window view model's
+            // Result, or Cancel when there is none.
             onClosed = (s, e) =>
             {
                 window.Closed -= onClosed;
-                pCompletion?.Invoke(new ClosedEventArgs(pViewModel, BBDialogResult.Cancel));
+                pCompletion?.Invoke(new ClosedEventArgs(pViewModel, viewModel?.Result ?? BBDialogResult.Cancel));
             };
 
             // Hooked before Show so that even an immediate close reaches the completion.
@@ -333,9 +333,9 @@ namespace Mirilix.Windows.UI.Revu.DialogService
 
                 if (!string.IsNullOrEmpty(pPath))
                 {
-                    // This starts at the parent of pPath, so a folder path starts one level up.
-                    // For example, "C:\Docs\Sub" selects "C:\Docs".
-                    dialog.SelectedPath = Path.GetDirectoryName(pPath);
+                    // An existing folder path is selected as is; otherwise this starts at the
+                    // parent of pPath. For example, "C:\Docs\a.pdf" selects "C:\Docs".
+                    dialog.SelectedPath = Directory.Exists(pPath) ? pPath : Path.GetDirectoryName(pPath);
                 }
 
                 dialog.AllowMultiselect = pIsMultiSelect;
@@ -369,9 +369,9 @@ namespace Mirilix.Windows.UI.Revu.DialogService
                 catch(Exception)
                 {
                     ShowAlert(CoreLoc.Translated.StrSelectFolder, CoreLoc.Translated.WarnStrTheSelectedFolderCantBeUsed, AlertButtons.Ok, AlertIcons.Error);
-                    // This reopens at the parent of the original path, not at the rejected folder.
-                    // For example, "C:\Docs\Sub" reopens at "C:\Docs".
-                    dialog.SelectedPath = Path.GetDirectoryName(path);
+                    // This reopens at the original path as ShowOpenFolder chose it, not at the
+                    // rejected folder.
+                    dialog.SelectedPath = Directory.Exists(path) ? path : Path.GetDirectoryName(path);
                     response = dialog.ShowDialog(GetTopWin32Window());
                 }
             } 
