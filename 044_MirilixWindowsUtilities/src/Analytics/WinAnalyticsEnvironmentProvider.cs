@@ -195,22 +195,27 @@ namespace Mirilix.Windows.Utilities.Analytics
             var props = new Dictionary<string, string>();
             try
             {
-                var driveQuery = new ManagementObjectSearcher("SELECT * FROM " + prop);
-
-                foreach (ManagementObject queryObj in driveQuery.Get())
+                using (var driveQuery = new ManagementObjectSearcher("SELECT * FROM " + prop))
+                using (var results = driveQuery.Get())
                 {
-                    foreach (var term in queryObj.Properties)
+                    foreach (ManagementObject queryObj in results)
                     {
-                        // Each object has the same property names, so a repeated name marks the
-                        // start of the next object and the finished dictionary is stored.
-                        if (props.ContainsKey(term.Name))
+                        using (queryObj)
                         {
-                            output.Add(props);
-                            props = new Dictionary<string, string>();
-                        }
+                            foreach (var term in queryObj.Properties)
+                            {
+                                // Each object has the same property names, so a repeated name marks the
+                                // start of the next object and the finished dictionary is stored.
+                                if (props.ContainsKey(term.Name))
+                                {
+                                    output.Add(props);
+                                    props = new Dictionary<string, string>();
+                                }
 
-                        // value is a property type that toString's to he actual thing we want to read
-                        props.Add(term.Name, term.Value?.ToString() ?? "null");
+                                // value is a property type that toString's to he actual thing we want to read
+                                props.Add(term.Name, term.Value?.ToString() ?? "null");
+                            }
+                        }
                     }
                 }
                 // Stores the last object. With no results, the list holds one empty dictionary.
@@ -227,19 +232,24 @@ namespace Mirilix.Windows.Utilities.Analytics
         }
 
         /// <summary>
-        /// Requires all four keys. A dictionary lacking one, such as an empty or error result,
-        /// throws KeyNotFoundException.
+        /// Copies all four keys. A key that is missing, such as in an empty or error result,
+        /// becomes "null".
         /// </summary>
         private Dictionary<string, string> GetGPUInfo(Dictionary<string, string> props)
         {
             var dictionary = new Dictionary<string, string>
             {
-                ["Description"] = props["Description"],
-                ["AdapterRAM"] = props["AdapterRAM"],
-                ["DriverVersion"] = props["DriverVersion"],
-                ["VideoModeDescription"] = props["VideoModeDescription"]
+                ["Description"] = GetValueOrNull(props, "Description"),
+                ["AdapterRAM"] = GetValueOrNull(props, "AdapterRAM"),
+                ["DriverVersion"] = GetValueOrNull(props, "DriverVersion"),
+                ["VideoModeDescription"] = GetValueOrNull(props, "VideoModeDescription")
             };
             return dictionary;
+        }
+
+        private static string GetValueOrNull(Dictionary<string, string> props, string key)
+        {
+            return props.TryGetValue(key, out var value) ? value : "null";
         }
 
         public List<Dictionary<string, string>> GetGpuInfos()
@@ -271,9 +281,9 @@ namespace Mirilix.Windows.Utilities.Analytics
             var output = new List<string>();
             foreach (var info in gpu)
             {
-                var bits = info["CurrentBitsPerPixel"];
-                var name = info["Description"];
-                if (bits != null && name != null)
+                info.TryGetValue("CurrentBitsPerPixel", out var bits);
+                info.TryGetValue("Description", out var name);
+                if (bits != null && bits != "null" && name != null)
                 {
                     output.Add(name);
                 }
