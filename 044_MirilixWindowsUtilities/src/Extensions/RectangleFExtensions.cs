@@ -135,8 +135,8 @@ namespace Mirilix.Windows.Utilities.Extensions
             float newWidth = result.Width * scale;
             float newHeight = result.Height * scale;
 
-            float widthDeltaHalf = newWidth / 2;
-            float heightDeltaHalf = newHeight / 2;
+            float widthDeltaHalf = System.Math.Abs(newWidth - result.Width) / 2;
+            float heightDeltaHalf = System.Math.Abs(newHeight - result.Height) / 2;
 
             if (scale < 1.0f)
             {
