@@ -80,7 +80,7 @@ namespace Mirilix.Windows.Utilities.Interop
         /// <summary>
         /// The StartDocPrinter function notifies the spooler that a document is to be spooled for printing.
         /// </summary>
-        [DllImport(WINSPOOL_DRV, SetLastError = true)]
+        [DllImport(WINSPOOL_DRV, SetLastError = true, CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.U4)]
         public static extern Int32 StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] Int32 Level, DOC_INFO_1 pDocInfo);
 
@@ -144,13 +144,19 @@ namespace Mirilix.Windows.Utilities.Interop
 
                 // The processor name is passed to the spooler as read from the registry, without
                 // changing its case.
-                string printProcessor = instance.GetValue("Print Processor") as string;
+                string printProcessor;
+                try
+                {
+                    printProcessor = instance.GetValue("Print Processor") as string;
+                }
+                finally
+                {
+                    instance.Close();
+                }
                 if (string.IsNullOrEmpty(printProcessor))
                 {
                     return null;
                 }
-
-                instance.Close();
 
                 // Get the list of data types from unmanaged api
                 int pBytesNeeded = 0;
