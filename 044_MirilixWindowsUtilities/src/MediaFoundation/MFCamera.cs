@@ -41,6 +41,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
         private CameraResolution m_eResolution;
         private DeviceOrientation m_eRotation;
         private bool m_bFlipOnPortrait;
+        private Thread m_oReleaseThread;
 
         public DeviceOrientation Rotation { get { return m_eRotation; } set { m_eRotation = value; } }
         public CameraResolution Resolution { get { return m_eResolution; } set { m_eResolution = value; } }
@@ -303,6 +304,8 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                 MarshalledLogCallback = Marshal.GetFunctionPointerForDelegate(DelegateLogCallback);
             }
 
+            if (m_oReleaseThread != null)
+                m_oReleaseThread.Join();
             return (MFCameraAPI.BBMFError)MFCameraAPI.Startup(MarshalledImageSampleCallback, MarshalledAudioSampleCallback,
                 MarshalledLogCallback,
                 pRecordVideo ? ActiveCameraIndex : -1,
@@ -327,7 +330,18 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             // With ThreadedRelease the native shutdown runs on a new thread and this call returns
             // before it finishes.
             if (ThreadedRelease)
-                new Thread(new ThreadStart(MFCameraAPI.Shutdown)).Start();
+            {
+                Thread oPrevious = m_oReleaseThread;
+                object[] oKeepAlive = { DelegateImageSampleCallback, DelegateAudioSampleCallback };
+                m_oReleaseThread = new Thread(new ThreadStart(delegate()
+                {
+                    if (oPrevious != null)
+                        oPrevious.Join();
+                    MFCameraAPI.Shutdown();
+                    GC.KeepAlive(oKeepAlive);
+                }));
+                m_oReleaseThread.Start();
+            }
             else
                 MFCameraAPI.Shutdown();
             // The log callback is not cleared here. Playback in EndVideoCapture still uses
@@ -425,10 +439,15 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             m_ePictureReadyEvent.Reset();
             m_pSnapshotBuffer = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(Math.Abs(m_nStride) * m_oVideoPreviewSize.Height);
             m_bWaitingForImage = true;
-            // On timeout, m_bWaitingForImage stays true. The next frame then still copies into
-            // this buffer.
+            // On timeout the wait is cancelled and the buffer freed, under the same lock that the
+            // frame copy takes.
             if (!m_ePictureReadyEvent.WaitOne(9000, false))
             {
+                lock (m_oSyncRoot)
+                {
+                    m_bWaitingForImage = false;
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(m_pSnapshotBuffer);
+                }
                 return null;
             }
             lock (m_oSyncRoot)
@@ -436,8 +455,8 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                 // Releases the preview frame so painting stops while the snapshot is built.
                 ReleaseBufferImage();
             }
-            // The bitmap uses m_pSnapshotBuffer without copying it. The buffer must live as long
-            // as the returned bitmap, so it is freed only on the scaled path after drawing.
+            // The bitmap uses m_pSnapshotBuffer without copying it, so the buffer is freed only
+            // after the result has been drawn or copied.
             Bitmap tmpBitmap = new Bitmap(m_oVideoPreviewSize.Width, m_oVideoPreviewSize.Height, Math.Abs(m_nStride), GetPixelFormat(), m_pSnapshotBuffer);
             if (m_bRequiresFlip)
                 tmpBitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
@@ -447,7 +466,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             // Medium becomes 640x360.
             if (m_oVideoPreviewSize.Width > PreferredImageWidth)
             {
-                float fRatio = m_oVideoPreviewSize.Height / (float)m_oVideoPreviewSize.Width;
+                float fRatio = tmpBitmap.Height / (float)tmpBitmap.Width;
                 int nFinalWidth = PreferredImageWidth;
                 int nFinalHeight = (int)(nFinalWidth * fRatio);
 
@@ -465,7 +484,12 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                 return tmpFinalBitmap;
             }
             else
-                return tmpBitmap;
+            {
+                Bitmap tmpCopy = new Bitmap(tmpBitmap);
+                tmpBitmap.Dispose();
+                System.Runtime.InteropServices.Marshal.FreeCoTaskMem(m_pSnapshotBuffer);
+                return tmpCopy;
+            }
         }
 
         private PixelFormat GetPixelFormat()
@@ -571,7 +595,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                 m_oImageTimoutTimer.Start();
             }
             int nSize = Math.Abs(pStride) * pHeight;
-            if (CurrentPlayState == PlayState.Running)
+            if (CurrentPlayState == PlayState.Running && m_oVideoPreviewSize.Width > 0)
             {                
                 // Each frame is copied into its own unmanaged block so the bitmap outlives the
                 // native buffer. That block is freed in ReleaseBufferImage.
@@ -592,11 +616,14 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
             }
             // The raw, unrotated frame is copied for TakeSnapshot. TakeSnapshot then applies the
             // flip and rotation itself.
-            if (m_bWaitingForImage)
+            lock (m_oSyncRoot)
             {
-                m_bWaitingForImage = false;
-                CopyMemory(m_pSnapshotBuffer, pBuffer, nSize);
-                m_ePictureReadyEvent.Set();  // release waiting thread
+                if (m_bWaitingForImage)
+                {
+                    m_bWaitingForImage = false;
+                    CopyMemory(m_pSnapshotBuffer, pBuffer, nSize);
+                    m_ePictureReadyEvent.Set();  // release waiting thread
+                }
             }
         }
 
