@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Utilities.Paths
             // File URIs are turned back into a backslash path. Other schemes keep their URI text,
             // unescaped.
             string lFilePath = lUrl.IsFile
-                ? Uri.UnescapeDataString(lUriDir.AbsolutePath).Replace("/", "\\")
+                ? lUriDir.LocalPath.Replace("/", "\\")
                 : Uri.UnescapeDataString(lUriDir.ToString());
 
             // Trailing separators are removed, so "C:/a/b/c.txt" gives "C:\a\b".
