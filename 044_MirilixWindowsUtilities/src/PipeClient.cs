@@ -76,7 +76,16 @@ namespace Mirilix.Windows.Utilities
         {
             // read it
             PipeUtil.PipeReadObj pPipeReadObj = pRes.AsyncState as PipeUtil.PipeReadObj;
-            int read = pPipeReadObj.Pipe.EndRead(pRes);
+            int read;
+            try
+            {
+                read = pPipeReadObj.Pipe.EndRead(pRes);
+            }
+            catch (Exception)
+            {
+                CleanupPipe(pPipeReadObj);
+                return;
+            }
             if (read > 0)
             {
                 bool end = (pPipeReadObj.Process(_invokeControl, _invoke, read, _commands) == PipeUtil.PipeReadObj.PipeReadStatus.End);
@@ -207,7 +216,8 @@ namespace Mirilix.Windows.Utilities
                     _invoke = false;
                     Send(data);
 
-                    _sendAndWaitNotifier.WaitOne(30000);
+                    if (!_sendAndWaitNotifier.WaitOne(30000))
+                        _responseData = null;
 
                     UnregisterCommand(pResponseCommand);
 
