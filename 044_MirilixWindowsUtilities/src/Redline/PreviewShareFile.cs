@@ -218,7 +218,7 @@ namespace Mirilix.Windows.Utilities.Redline
                             {
                                 // An entry whose data cannot be read or parsed is removed, so it
                                 // does not fail on every later check.
-                                pKey.DeleteValue(pData.ID, false);
+                                pKey.DeleteValue(pName, false);
                             }
                         }// foreach
                         pKey.Close();
