@@ -79,10 +79,10 @@ namespace Mirilix.Windows.Utilities.SensorAPI
   interface IPortableDeviceValues
   {
     /// <summary>
-    /// pCelt is passed by value and is not declared out, so no count comes back through it.
+    /// pCelt is declared out, so the count comes back through it.
     /// </summary>
     [PreserveSig]
-    int GetCount([In] int pCelt);
+    int GetCount([Out] out int pCelt);
     [PreserveSig]
     int GetAt([In] int pIndex, [In] PropertyKey pKey, [Out] out object pValue);
     [PreserveSig]
@@ -98,9 +98,9 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     [PreserveSig]
     int GetUnsignedIntegerValue([In] PropertyKey pKey, [Out] out System.UInt64 pValue);
     [PreserveSig]
-    int SetSignedIntegerValue([In] PropertyKey pKey, [In] System.UInt64 pValue);
+    int SetSignedIntegerValue([In] PropertyKey pKey, [In] System.Int32 pValue);
     [PreserveSig]
-    int GetSignedIntegerValue([In] PropertyKey pKey, [Out] out System.Int64 pValue);
+    int GetSignedIntegerValue([In] PropertyKey pKey, [Out] out System.Int32 pValue);
     [PreserveSig]
     int SetUnsignedLargeIntegerValue([In] PropertyKey pKey, [In] System.UInt64 pValue);
     [PreserveSig]
@@ -108,15 +108,14 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     [PreserveSig]
     int SetSignedLargeIntegerValue([In] PropertyKey pKey, [In] System.Int64 pValue);
     /// <summary>
-    /// This parameter has no out modifier, so the value is passed in by copy and nothing is read
-    /// back.
+    /// This parameter has an out modifier, so the value is read back.
     /// </summary>
     [PreserveSig]
-    int GetSignedLargeIntegerValue([In] PropertyKey pKey, [Out] System.Int64 pValue);
+    int GetSignedLargeIntegerValue([In] PropertyKey pKey, [Out] out System.Int64 pValue);
     [PreserveSig]
     int SetFloatValue([In] PropertyKey pKey, [In] float pValue);
     [PreserveSig]
-    int GetFloatValue([In] PropertyKey pKey, [Out] float pValue);
+    int GetFloatValue([In] PropertyKey pKey, [Out] out float pValue);
     [PreserveSig]
     int SetErrorValue([In] PropertyKey pKey, [In] System.Int32 pValue);
     [PreserveSig]
@@ -140,11 +139,11 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     [PreserveSig]
     int SetBufferValue([In] PropertyKey pKey, [In] [MarshalAs(UnmanagedType.LPArray)] byte[] pValue, [In] Int32 pcbValue);
     /// <summary>
-    /// The buffer and the size are both passed in, so the returned length is not visible to the
+    /// The buffer and the size are both returned, so the returned length is visible to the
     /// caller.
     /// </summary>
     [PreserveSig]
-    int GetBufferValue([In] PropertyKey pKey, [Out] [MarshalAs(UnmanagedType.LPArray)] byte[] pValue, [Out] Int32 pcbValue);
+    int GetBufferValue([In] PropertyKey pKey, [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] out byte[] pValue, [Out] out Int32 pcbValue);
     [PreserveSig]
     int SetIPortableDeviceValuesValue([In] PropertyKey pKey, [In] IPortableDeviceValues pValue);
     [PreserveSig]
@@ -160,7 +159,7 @@ namespace Mirilix.Windows.Utilities.SensorAPI
     [PreserveSig]
     int SetIPortableDeviceValuesCollectionValue([In] PropertyKey pKey, [In] IPortableDeviceValuesCollection pValue);
     [PreserveSig]
-    int GetIPortableDeviceValuesCollectionValue([In] PropertyKey pKey, [Out] IPortableDeviceValuesCollection pValue);
+    int GetIPortableDeviceValuesCollectionValue([In] PropertyKey pKey, [Out] out IPortableDeviceValuesCollection pValue);
     [PreserveSig]
     int RemoveValue([In] PropertyKey pKey);
     [PreserveSig]
@@ -201,12 +200,12 @@ namespace Mirilix.Windows.Utilities.SensorAPI
   interface IPortableDeviceKeyCollection
   {
     /// <summary>
-    /// pElems is passed by value, so the count cannot be read from this declaration.
+    /// pElems is declared out, so the count is read back through it.
     /// </summary>
     [PreserveSig]
-    int GetCount(int pElems);
+    int GetCount(out int pElems);
     [PreserveSig]
-    int GetAt([In] int dwIndex, [In] PropertyKey pKey);
+    int GetAt([In] int dwIndex, [Out] out PropertyKey pKey);
     [PreserveSig]
     int Add([In] PropertyKey pKey);
     [PreserveSig]
@@ -222,7 +221,7 @@ namespace Mirilix.Windows.Utilities.SensorAPI
   interface IPortableDevicePropVariantCollection
   {
     [PreserveSig]
-    int GetCount(int pcElems);
+    int GetCount(out int pcElems);
     /// <summary>
     /// pValue points to unmanaged memory supplied by the caller.
     /// </summary>
@@ -249,11 +248,8 @@ namespace Mirilix.Windows.Utilities.SensorAPI
   [Guid("6e3f2d79-4e07-48c4-8208-d8c2e5af4a99")]
   interface IPortableDeviceValuesCollection
   {
-    /// <summary>
-    /// As in the other collections, the count parameter is passed in by value.
-    /// </summary>
     [PreserveSig]
-    int GetCount(int pcElems);
+    int GetCount(out int pcElems);
     [PreserveSig]
     int GetAt(int pIndex, out IPortableDeviceValues pValues);
     [PreserveSig]
