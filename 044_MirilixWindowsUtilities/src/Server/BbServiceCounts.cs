@@ -438,7 +438,7 @@ namespace Mirilix.Windows.Utilities.Server
             }
             set
             {
-                if (value >= 0 && value <= 4)
+                if (value >= 0 && value <= 2)
                 {
                     m_iDwf = value;
                 }
