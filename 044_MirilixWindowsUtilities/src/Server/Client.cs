@@ -83,7 +83,7 @@ namespace Mirilix.Windows.Utilities.Server
         public void Start()
         {
             // Started is raised before reading begins. If BeginRead fails, the connection
-            // reference is dropped so IsStopped reports true, without raising Disconnect.
+            // is closed and its reference dropped so IsStopped reports true, without raising Disconnect.
             try
             {
                 OnStart();
@@ -92,6 +92,8 @@ namespace Mirilix.Windows.Utilities.Server
             }
             catch (Exception)
             {
+                if (tc != null)
+                    tc.Close();
                 tc = null;
             }
         }
@@ -256,8 +258,8 @@ namespace Mirilix.Windows.Utilities.Server
 
         /// <summary>
         /// Data already available is drained synchronously before the next read is started. A
-        /// zero-byte read means the remote side closed, which triggers Stop. Exceptions are
-        /// swallowed, which ends the read loop without calling Stop.
+        /// zero-byte read means the remote side closed, which triggers Stop. An exception ends
+        /// the read loop and calls Stop if the connection is still open.
         /// </summary>
         private void DoRead(IAsyncResult result)
         {
@@ -285,6 +287,16 @@ namespace Mirilix.Windows.Utilities.Server
             }
             catch (Exception)
             {
+                if (tc != null)
+                {
+                    try
+                    {
+                        this.Stop();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
         }
 
