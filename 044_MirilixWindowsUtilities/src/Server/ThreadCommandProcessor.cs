@@ -34,6 +34,7 @@ namespace Mirilix.Windows.Utilities.Server
         /// </summary>
         private ManualResetEvent                    m_oFinishTrigger;
         private bool                                m_bCallDirectly;
+        private readonly object                     m_oExecuteLock = new object();
 
         public ThreadCommandProcessor()
         {
@@ -72,6 +73,8 @@ namespace Mirilix.Windows.Utilities.Server
                 throw new Exception("Cannot run commands on a closed Command Processor");
             }
 
+            lock(m_oExecuteLock)
+            {
             // Clear the previous result so a stale value or exception is never returned.
             m_oCurrentRetVal    = null;
             m_oCurrentException = null;
@@ -128,6 +131,7 @@ namespace Mirilix.Windows.Utilities.Server
                 // A null current command marks the processor as idle for ExecuteImmediately.
                 m_oCurrentCommand = null;
             }
+            }
         }
 
         /*
@@ -141,15 +145,16 @@ namespace Mirilix.Windows.Utilities.Server
                 throw new Exception("Cannot run commands on a closed Command Processor");
             }
 
-            // The current command is non-null only while a worker run is in progress, so in direct
-            // mode this never returns false.
-            if(m_oCurrentCommand != null)
+            // Returns false while a worker run is in progress or another thread is executing a
+            // command.
+            if(m_oCurrentCommand != null || !Monitor.TryEnter(m_oExecuteLock))
             {
                 // server is busy busy
                 return false;
             }
 
-            pReturn = Execute(pCommand, pParameters);
+            try { pReturn = Execute(pCommand, pParameters); }
+            finally { Monitor.Exit(m_oExecuteLock); }
 
             return true;
         }
