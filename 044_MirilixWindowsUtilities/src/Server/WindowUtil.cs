@@ -95,14 +95,23 @@ namespace Mirilix.Windows.Utilities.Server
             // A zero thread id means the window could not be resolved to a process.
             if (User32.GetWindowThreadProcessId(hwnd, ref processID) > 0)
             {
-                Process process = Process.GetProcessById(processID);
-                if (process != null)
+                using (Process process = Process.GetProcessById(processID))
                 {
-                    string fname = process.MainModule.FileName;
-                    if (fname.Length > 0)
-                        return Path.GetFileName(fname);
-                    else
-                        return process.ProcessName + ".exe";
+                    if (process != null)
+                    {
+                        string fname = "";
+                        try
+                        {
+                            fname = process.MainModule.FileName;
+                        }
+                        catch (System.ComponentModel.Win32Exception)
+                        {
+                        }
+                        if (fname.Length > 0)
+                            return Path.GetFileName(fname);
+                        else
+                            return process.ProcessName + ".exe";
+                    }
                 }
             }
             return "";
