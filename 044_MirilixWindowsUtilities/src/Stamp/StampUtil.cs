@@ -213,7 +213,15 @@ namespace Mirilix.Windows.Utilities.Stamp
                         if (!Directory.Exists(sFolder))
                         {
                             // throw an except this time around if we can't create it.
-                            Directory.CreateDirectory(sFolder);
+                            try
+                            {
+                                Directory.CreateDirectory(sFolder);
+                            }
+                            catch
+                            {
+                                oKey.Close();
+                                throw;
+                            }
                         }
                     }
                 }
@@ -329,7 +337,15 @@ namespace Mirilix.Windows.Utilities.Stamp
                         if (!Directory.Exists(sFolder))
                         {
                             // throw an except this time around if we can't create it.
-                            Directory.CreateDirectory(sFolder);
+                            try
+                            {
+                                Directory.CreateDirectory(sFolder);
+                            }
+                            catch
+                            {
+                                oKey.Close();
+                                throw;
+                            }
                         }
                     }
                 }
