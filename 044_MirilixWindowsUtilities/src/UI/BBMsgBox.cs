@@ -285,7 +285,7 @@ namespace Mirilix.Windows.Utilities.UI
             switch (m_mbi)
             {
                 case MessageBoxIcon.Information:
-                    Text = ERROR;
+                    Text = INFORMATION;
                     // Image indexes follow the order of the imageList resource stream, 0 to 3.
                     // Adding or reordering images there changes which icon appears.
                     pictureBox.Image = imageList.Images[0];
@@ -299,7 +299,7 @@ namespace Mirilix.Windows.Utilities.UI
                     pictureBox.Image = imageList.Images[2];
                     break;
                 case MessageBoxIcon.Warning:
-                    Text = INFORMATION;
+                    Text = WARNING;
                     pictureBox.Image = imageList.Images[3];
                     break;
                 default:
@@ -418,7 +418,8 @@ namespace Mirilix.Windows.Utilities.UI
             Graphics g;
             // A 1x1 bitmap provides a Graphics object for measuring text without needing a window
             // handle.
-            g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bmp = new Bitmap(1, 1);
+            g = Graphics.FromImage(bmp);
             newTextWidth = 368;
             SizeF elementSize;
             foreach (string line in textBoxMsg.Lines)
@@ -427,6 +428,8 @@ namespace Mirilix.Windows.Utilities.UI
                 if (elementSize.Width > newTextWidth)
                     newTextWidth = (int)elementSize.Width;
             }
+            g.Dispose();
+            bmp.Dispose();
 
             //Note that since the autosize is false i have to increase the height to the number of lines.
             textBoxMsg.Height = numLines * (textBoxMsg.Font.Height + 1);
