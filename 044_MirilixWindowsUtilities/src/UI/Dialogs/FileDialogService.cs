@@ -32,13 +32,16 @@ namespace Mirilix.Windows.Utilities.UI.Dialogs
             };
 
 
-            var dr = openDialog.ShowDialog(_window);
-            return Task.FromResult(
-                new OpenDialogResult()
-                {
-                    OK = dr == DialogResult.OK,
-                    FilePaths = new List<string>(openDialog.FileNames)
-                });
+            using (openDialog)
+            {
+                var dr = openDialog.ShowDialog(_window);
+                return Task.FromResult(
+                    new OpenDialogResult()
+                    {
+                        OK = dr == DialogResult.OK,
+                        FilePaths = new List<string>(openDialog.FileNames)
+                    });
+            }
         }
 
         public Task<SaveDialogResult> ShowSaveFileDialog(
@@ -48,25 +51,26 @@ namespace Mirilix.Windows.Utilities.UI.Dialogs
             string pDialogTitle = null
             )
         {
-            SaveFileDialog saveDialog = new SaveFileDialog
+            using (SaveFileDialog saveDialog = new SaveFileDialog
             {
                 FileName = pFileName,
                 InitialDirectory = pInitialDirectory,                
                 Title = pDialogTitle,
-            };
+            })
+            {
+                // Some client need save with any extensions,
+                if (pAllowedExtensions != null)
+                    saveDialog.Filter = BuildFilterListFromExtensions(pAllowedExtensions);
 
-            // Some client need save with any extensions,
-            if (pAllowedExtensions != null)
-                saveDialog.Filter = BuildFilterListFromExtensions(pAllowedExtensions);
+                var dr = saveDialog.ShowDialog(_window);
 
-            var dr = saveDialog.ShowDialog(_window);
-
-            return Task.FromResult(
-                new SaveDialogResult()
-                {
-                    OK = dr == DialogResult.OK,
-                    FileName = saveDialog.FileName
-                });
+                return Task.FromResult(
+                    new SaveDialogResult()
+                    {
+                        OK = dr == DialogResult.OK,
+                        FileName = saveDialog.FileName
+                    });
+            }
         }
 
         /// <summary>
