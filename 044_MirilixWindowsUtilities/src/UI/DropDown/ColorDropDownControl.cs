@@ -334,9 +334,8 @@ namespace Mirilix.Windows.Utilities.UI.DropDown
 
             if (m_bTransparentAllowed == true)
             {
-                // With the shift, this x equals the painted tile x minus midGap only while
-                // PANEL_GAPPER is even (22 + 8 = 30 against 30 + 8 - 3 = 35 would need midGap 3).
-                x = (iCorrection > 0) ? PANEL_WIDTH + PANEL_GAPPER + PANEL_BORDER : PANEL_BORDER - midGap;
+                // With or without the shift, this x equals the painted tile x minus midGap.
+                x = (iCorrection > 0) ? PANEL_WIDTH + PANEL_GAPPER + PANEL_BORDER - midGap : PANEL_BORDER - midGap;
                 y = m_iRows * (PANEL_HEIGHT + PANEL_GAPPER) + PANEL_BORDER - midGap;
 
                 if (pPoint.X > x && pPoint.Y > y && pPoint.X < x + PANEL_WIDTH + PANEL_GAPPER && pPoint.Y < y + PANEL_HEIGHT + PANEL_GAPPER)
@@ -611,6 +610,7 @@ namespace Mirilix.Windows.Utilities.UI.DropDown
                 if (m_eActiveMode == ActiveItemEnu.CustomButton)
                 {
                     e.Graphics.FillRectangle(SELECTION_BRUSH, x, y, w + 1, PANEL_HEIGHT + 1);
+                    customStringColor = Color.Transparent;
                 }
                 TextRenderer.DrawText(e.Graphics, Resources.StrCustom, CUSTOM_FONT, new Rectangle(x, y, w, PANEL_HEIGHT), Color.Black, customStringColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
                 
