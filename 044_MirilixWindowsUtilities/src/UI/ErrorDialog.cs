@@ -131,7 +131,10 @@ namespace Mirilix.Windows.Utilities.UI
 			}
 			else
 			{
-				return x.ShowDialog( owner );
+				using ( x )
+				{
+					return x.ShowDialog( owner );
+				}
 			}
 		}
 
@@ -154,7 +157,10 @@ namespace Mirilix.Windows.Utilities.UI
 				return  (DialogResult)parent.Invoke( new ShowDialogXDelegate( ShowDialogX ), new object[] { window, parent } ) ;
 			}
 
-			return window.ShowDialog( parent );
+			using ( window )
+			{
+				return window.ShowDialog( parent );
+			}
 		}
 
 		private void ErrorDialog_Load(object sender, System.EventArgs e)
