@@ -43,10 +43,9 @@ namespace Mirilix.Windows.Utilities.UI
                     // Will determine if it was on our prohibited area
                     // If so, the result will not be passed to the window proc, so no action will be performed
                     var nYPos = (short)(m.LParam.ToInt32() >> 16 & 0xffff);
-                    // RectangleToScreen treats Bounds as client coordinates, so the strip is
-                    // offset by the control's own Location; for a top-level form the result may
-                    // not match its on-screen edge.
-                    var screen_area = pContol.RectangleToScreen(pContol.Bounds);
+                    // Bounds are in the parent's client coordinates, or already in screen
+                    // coordinates when the control has no parent.
+                    var screen_area = pContol.Parent == null ? pContol.Bounds : pContol.Parent.RectangleToScreen(pContol.Bounds);
                     if (nYPos < screen_area.Y + BORDER_WIDTH) {
                         // -1 is HTTRANSPARENT: the system passes the hit test on to the window
                         // underneath, so a top-edge resize never begins here.
