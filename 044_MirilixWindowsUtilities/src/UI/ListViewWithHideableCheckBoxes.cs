@@ -14,6 +14,7 @@ namespace Mirilix.Windows.Utilities.UI
         /// state image.
         /// </summary>
         private HashSet<ListViewItem> _hiddenListViewItems;
+        private HashSet<ListViewItem> _hiddenCheckedListViewItems = new HashSet<ListViewItem>();
         private bool _isInWmCreate;
 
         /// <summary>
@@ -63,16 +64,23 @@ namespace Mirilix.Windows.Utilities.UI
         {
             // The set is updated on both sides of the state image change so it matches the last
             // call. Hiding an item twice is harmless because the HashSet ignores duplicates.
+            bool isChecked = IsCheckboxVisible(lvi) ? lvi.Checked : _hiddenCheckedListViewItems.Contains(lvi);
+            _hiddenCheckedListViewItems.Remove(lvi);
+
             if (visible)
             {
                 _hiddenListViewItems.Remove(lvi);
             }
 
-            lvi.StateImageIndex = (visible) ? 0 : 3;
+            lvi.StateImageIndex = (visible) ? (isChecked ? 1 : 0) : 3;
 
             if (!visible)
             {
                 _hiddenListViewItems.Add(lvi);
+                if (isChecked)
+                {
+                    _hiddenCheckedListViewItems.Add(lvi);
+                }
             }
         }
 
