@@ -64,12 +64,13 @@ namespace Mirilix.Windows.Utilities.UI.Support
         public void DoDragDrop(object pData, DragDropEffects pDragEffects)
         {
             _currentlyDragging = true;
+            _firedLeave = false;
             _dataObject = new DataObject(pData);
             _effect = pDragEffects;
 
             // Coordinates are the cursor's screen position, as with real drag events; the key
             // state is always reported as the left button.
-            OnDragEnter(new DragEventArgs(_dataObject, (int)MouseButtons.Left, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
+            OnDragEnter(new DragEventArgs(_dataObject, 1, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
         }
 
         private void TargetControlOnMouseUp(object pSender, MouseEventArgs pMouseEventArgs)
@@ -80,7 +81,7 @@ namespace Mirilix.Windows.Utilities.UI.Support
 
                 // A drop fires on mouse-up even after DragLeave, wherever the cursor is, since the
                 // control receives the mouse-up.
-                OnDragDrop(new DragEventArgs(_dataObject, (int)MouseButtons.Left, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
+                OnDragDrop(new DragEventArgs(_dataObject, 1, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
             }
         }
 
@@ -88,18 +89,18 @@ namespace Mirilix.Windows.Utilities.UI.Support
         {
             if (_currentlyDragging)
             {
-                // DisplayRectangle is in client coordinates, matching the mouse event's X and Y.
-                if (TargetControl.DisplayRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
+                // ClientRectangle is in client coordinates, matching the mouse event's X and Y.
+                if (TargetControl.ClientRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
                 {
                     // After a leave, re-entering raises DragEnter again before the DragOver events
                     // resume.
                     if (_firedLeave)
                     {
-                        OnDragEnter(new DragEventArgs(_dataObject, (int)MouseButtons.Left, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
+                        OnDragEnter(new DragEventArgs(_dataObject, 1, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
                         _firedLeave = false;
                     }
 
-                    OnDragOver(new DragEventArgs(_dataObject, (int)MouseButtons.Left, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
+                    OnDragOver(new DragEventArgs(_dataObject, 1, Control.MousePosition.X, Control.MousePosition.Y, DragDropEffects.All, _effect));
                 }
                 else
                 {
