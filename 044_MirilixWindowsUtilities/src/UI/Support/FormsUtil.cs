@@ -380,7 +380,7 @@ namespace Mirilix.Windows.Utilities.UI.Support
             // lboundary is 20, which keeps the last 17 characters.
             float lScale = lWidthInPixel / lS.Width;
 
-            int lboundary = (int)(retString.Length * lScale);
+            int lboundary = Math.Max(3, (int)(retString.Length * lScale));
 
             return "..." + (retString.Substring(retString.Length - (lboundary - 3)));
         }
