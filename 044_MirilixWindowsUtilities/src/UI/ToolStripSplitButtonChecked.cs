@@ -79,8 +79,8 @@ namespace Mirilix.Windows.Utilities.UI
         {
             set
             {
-                // This setter never calls Invalidate. Indeterminate counts as checked, so Checked
-                // is true for both Checked and Indeterminate.
+                // This setter calls Invalidate when the state changes. Indeterminate counts as
+                // checked, so Checked is true for both Checked and Indeterminate.
                 if (m_eCheckState != value)
                 {
                     m_eCheckState = value; //Value changed
@@ -95,6 +95,7 @@ namespace Mirilix.Windows.Utilities.UI
                             m_bChecked = false;
                             break;
                     }
+                    Invalidate();
                 }
             }
             get { return m_eCheckState; }
