@@ -454,8 +454,8 @@ namespace Mirilix.Windows.Utilities
         public static bool ComparePaths(string pPath1, string pPath2)
         {
             // Normalize our file paths and convert to lowercase
-            string path1 = Path.Combine(pPath1.ToLower(), "x");
-            string path2 = Path.Combine(pPath2.ToLower(), "x");
+            string path1 = Path.Combine(pPath1.ToLower().Replace('/', '\\'), "x");
+            string path2 = Path.Combine(pPath2.ToLower().Replace('/', '\\'), "x");
 
             return (path1 == path2);
         }
@@ -763,6 +763,10 @@ namespace Mirilix.Windows.Utilities
                     catch (Exception)
                     {
                         // In case of access denied or something, keep on going
+                    }
+                    finally
+                    {
+                        child.Dispose();
                     }
                 }
             }
