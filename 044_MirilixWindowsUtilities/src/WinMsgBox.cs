@@ -340,7 +340,7 @@ namespace Mirilix.Windows.Utilities
 				// Warning, so these labels also catch those flags. Image indexes follow the
 				// imageList order.
 				case MessageBoxIcon.Asterisk:
-					this.Text = "Error";
+					this.Text = "Information";
 					pictureBox.Image = imageList.Images[0] as Image;
 					break;
 
@@ -355,7 +355,7 @@ namespace Mirilix.Windows.Utilities
 					break;
 
 				case MessageBoxIcon.Exclamation:
-					this.Text = "Information";
+					this.Text = "Warning";
 					pictureBox.Image = imageList.Images[3] as Image;
 					break;
 
@@ -524,6 +524,9 @@ namespace Mirilix.Windows.Utilities
 					nWidth = (int) size.Width;
 				}
 			}
+
+			g.Dispose();
+			image.Dispose();
 
 			// Allows one font height plus one pixel per line. Three lines at 13 px give 42.
 			textBoxMsg.Height = nLines * (textBoxMsg.Font.Height + 1);
