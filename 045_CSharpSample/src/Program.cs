@@ -65,7 +65,7 @@ namespace CSharp_Sample
 
 
             //Save the brx stamp to the stamps folder
-	    myBrxStamp.SaveToFile(@"C:\Documents and Settings\All Users\Application Data\Mirilix Software\Pushbutton PDF\Samples\Stamps");
+	    myBrxStamp.SaveToFile(@"C:\Documents and Settings\All Users\Application Data\Mirilix Software\Pushbutton PDF\Samples\Stamps\myNewTestStamp.brx");
 
             // The stamp below is added by file name, so the saved .brx has to exist in the stamps
             // folder first; the fixed three-second wait is all that orders the two steps.
