@@ -113,7 +113,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
 
             {
 
-                if (_modelError)
+                if (_modelError && !_displayContext.Scene.Initialized)
 
                     _displayContext.Transition3DState(BB3DState.Error);
 
