@@ -46,8 +46,11 @@ namespace Mirilix.Core.Application.Rendering.BB3D
 
             base.OnSelectabilityChanged(allowed);
 
-            // Any selectability change, even one to false, moves to Selectable.
-            _displayContext.Transition3DState(BB3DState.Selectable);
+            // A selectability change to true moves to Selectable.
+            if (allowed)
+            {
+                _displayContext.Transition3DState(BB3DState.Selectable);
+            }
 
         }
 
