@@ -142,7 +142,7 @@ namespace Mirilix.Q.API.DataModel.Operations.ConversionTasks
 			StringBuilder sb = new StringBuilder();
 
 			sb.Append(this.Command + ",");
-			sb.Append(this.Options.ToParamString());
+			sb.Append((this.ConversionOptions ?? this.Options).ToParamString());
 			sb.Append(",");
 
 			return sb.ToString();
