@@ -130,15 +130,14 @@ namespace Mirilix.Q.API.DataModel.Operations.Results.Base
                 }
 
                 string s = pDictionary[key];
-                // Doubled single quotes collapse to one before escaping, so '' in a value comes
-                // back as a single quote.
-                s = s.Replace("\'\'", "\'");
+                // A CRLF pair is collapsed first so it becomes one "|r" rather than two.
+                s = s.Replace("\r\n", "\r");
 
                 sb.Append('\'');
-                // In keys only single quotes get the '|' escape.
+                // In keys quotes and pipes get the '|' escape.
                 foreach (char c in key)
                 {
-                    if (c == '\'')
+                    if (c == '\'' || c == '"' || c == '|')
                     {
                         sb.Append('|');
                     }
