@@ -23,7 +23,7 @@ namespace Mirilix.Q.API.DataModel.Operations.Results
         /// <returns>JobResult of the proper derived type.</returns>
         public static JobResult GenerateTypedJobResult(JobResult jobResult)
         {
-            JobResult typedJobResult = null;
+            JobResult typedJobResult = jobResult;
             // An empty or missing payload cannot be typed, so the original result is returned as
             // it is.
             if (string.IsNullOrEmpty(jobResult.ResultJson))
