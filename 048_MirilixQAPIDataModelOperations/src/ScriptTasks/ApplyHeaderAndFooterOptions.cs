@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using Mirilix.Q.API.DataModel.Operations.Base;
 
 namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
@@ -173,16 +174,15 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             options.Append(", \"" + this.FooterTextBottomCenter + "\"");
             options.Append(", \"" + this.FooterTextBottomRight + "\"");
 
-            // Floats are turned into text with the current culture, so under a culture that uses a
-            // comma for decimals a margin of 72.5 prints as "72,5" and adds an extra comma to the
-            // list.
-            options.Append(", " + this.MarginLeft);
-            options.Append(", " + this.MarginTop);
-            options.Append(", " + this.MarginRight);
-            options.Append(", " + this.MarginBottom);
+            // Floats are turned into text with the invariant culture, so a margin of 72.5 always
+            // prints as "72.5" whatever the current culture.
+            options.Append(", " + this.MarginLeft.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.MarginTop.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.MarginRight.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.MarginBottom.ToString(CultureInfo.InvariantCulture));
 
             options.Append(", \"" + this.Font + "\"");
-            options.Append(", " + this.FontSize);
+            options.Append(", " + this.FontSize.ToString(CultureInfo.InvariantCulture));
             // A bool prints as "True" or "False", capitalised, not as lowercase true or false.
             options.Append(", " + this.Bold);
             options.Append(", " + this.Italic);
