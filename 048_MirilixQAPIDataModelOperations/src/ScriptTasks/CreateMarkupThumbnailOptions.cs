@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -76,10 +77,10 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             // not quoted.
             options.Append(this.PageIndex);
             options.Append(", \"" + this.MarkupId + "\"");
-            // The float values use the current culture's decimal separator, which can be a comma.
-            options.Append(", " + this.Width);
-            options.Append(", " + this.Height);
-            options.Append(", " + this.Percentage);
+            // The float values always use a period as the decimal separator.
+            options.Append(", " + this.Width.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.Height.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.Percentage.ToString(CultureInfo.InvariantCulture));
             // A bool prints as "True" or "False".
             options.Append(", " + this.IncludePageContent);
             options.Append(", \"" + this.OutputFileName + "\"");
