@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Mirilix.Q.API.DataModel.Operations.Base;
@@ -61,10 +62,10 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 
             StringBuilder options = new StringBuilder();
 
-            // Width and Height are left at 0 unless they are set, and they print using the current
+            // Width and Height are left at 0 unless they are set, and they print using the invariant
             // culture's decimal separator.
-            options.Append(this.Width);
-            options.Append(", " + this.Height);
+            options.Append(this.Width.ToString(CultureInfo.InvariantCulture));
+            options.Append(", " + this.Height.ToString(CultureInfo.InvariantCulture));
             options.Append(", \"" + this.OutputFileName + "\"");
             // PageFormat is passed through exactly as set, so its value is not checked against
             // "JPEG" or "PNG".
