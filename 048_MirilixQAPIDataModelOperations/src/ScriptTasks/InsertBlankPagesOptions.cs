@@ -1,6 +1,7 @@
 #region Using Directives
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using Mirilix.Q.API.DataModel.Operations.Base;
 #endregion
 
@@ -59,15 +60,15 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 
         /// <summary>
         /// Order is index, width, height, count and style number, none of them quoted. Example with
-        /// defaults: 0, 8.5, 11, 1, 0 if Blank is 0. Floats use the current culture, so a comma
-        /// decimal separator would add extra separators.
+        /// defaults: 0, 8.5, 11, 1, 0 if Blank is 0. Floats use the invariant culture, so the
+        /// decimal separator is always a period.
         /// </summary>
         public override string ToParamString()
         {
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(PageIndex);
-            stringBuilder.Append(", " + Width);
-            stringBuilder.Append(", " + Height);
+            stringBuilder.Append(", " + Width.ToString(CultureInfo.InvariantCulture));
+            stringBuilder.Append(", " + Height.ToString(CultureInfo.InvariantCulture));
             stringBuilder.Append(", " + PageCount);
             stringBuilder.Append(", " + (int)PageStyle);
 
