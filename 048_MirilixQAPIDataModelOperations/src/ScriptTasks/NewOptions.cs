@@ -1,5 +1,6 @@
 namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 {
+    using System.Globalization;
     using System.Text;
     using Base;
 
@@ -41,8 +42,8 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 
             StringBuilder arrayString = new StringBuilder();
 
-            arrayString.Append(Width + ",");
-            arrayString.Append(Height + ",");
+            arrayString.Append(Width.ToString(CultureInfo.InvariantCulture) + ",");
+            arrayString.Append(Height.ToString(CultureInfo.InvariantCulture) + ",");
             arrayString.Append(PageCount + ",");
             arrayString.Append((int)PageStyle);
 
