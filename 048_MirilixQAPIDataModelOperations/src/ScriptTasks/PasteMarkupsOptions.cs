@@ -1,5 +1,6 @@
 namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 {
+    using System.Globalization;
     using System.Text;
     using Base;
 
@@ -37,8 +38,8 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             // The markup file name is wrapped in single quotes, unlike the double quotes used in
             // the other options classes.
             arrayBuilder.Append(",'" + MarkupDataXmlFileName + "'");
-            arrayBuilder.Append("," + XCoordinate);
-            arrayBuilder.Append("," + YCoordinate);
+            arrayBuilder.Append("," + XCoordinate.ToString(CultureInfo.InvariantCulture));
+            arrayBuilder.Append("," + YCoordinate.ToString(CultureInfo.InvariantCulture));
 
             paramString = arrayBuilder.ToString();
 
