@@ -108,12 +108,8 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             // them.
             matchingFile.AddRange(System.IO.Directory.GetFiles(actualPath).Where(n => n.Contains(modifiedFileName)));
             matchingFile.Sort();
-            // When more than one file matches, the last one after sorting is dropped before the
-            // name is picked.
-            if (matchingFile.Count > 1)
-                matchingFile.Remove(matchingFile.Last());
-
-            String matchingFileName = matchingFile.Last();
+            // The file with the highest number suffix is the one the name is picked from.
+            String matchingFileName = matchingFile.OrderBy(n => Convert.ToInt32(GetFilename(n).Trim('_'))).Last();
 
             modifiedFileName += GetFilename(matchingFileName);
 
@@ -129,7 +125,7 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             String tempFile = path.Substring(path.LastIndexOf('\\'));
 
             //regex to extract the last number from which we can calc the next file name
-            string rgx = "(_\\d_\\d_\\d$)|(_\\d_\\d$)|(_\\d$)|(\\d)";
+            string rgx = "_(\\d+)_\\.[^.]*$";
 
             //Create the regex object
             Regex r = new Regex(rgx);
@@ -137,11 +133,11 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             //Match the regex pattern in file name
             MatchCollection mc = r.Matches(tempFile);
 
-            //File without any suffix eg test.txt has only one match
+            //File with a number suffix eg test_1_.txt has only one match
             if (mc.Count == 1)
             {
                 //incrementing the file index by 1 and appending to file name
-                return "_" + (Convert.ToInt32(mc[0].Value) + 1) + "_";
+                return "_" + (Convert.ToInt32(mc[0].Groups[1].Value) + 1) + "_";
             }
             else
             {
