@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using Mirilix.Q.API.DataModel.Operations.Base;
 
@@ -55,13 +56,13 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
 
             sb.Append("'" + StampFileName + "'");
             sb.Append(",'" + StampOrigin2String(Origin) + "'");
-            // Floats format with the current culture, so a culture using a comma decimal separator
-            // turns 0.5 into "0,5", which adds an argument in a comma-separated list.
-            sb.Append("," + XOffset);
-            sb.Append("," + YOffset);
-            sb.Append("," + Rotation);
-            sb.Append("," + Scale);
-            sb.Append("," + Opacity);
+            // Floats format with the invariant culture, so 0.5 is always "0.5" and never adds an
+            // argument in a comma-separated list.
+            sb.Append("," + XOffset.ToString(CultureInfo.InvariantCulture));
+            sb.Append("," + YOffset.ToString(CultureInfo.InvariantCulture));
+            sb.Append("," + Rotation.ToString(CultureInfo.InvariantCulture));
+            sb.Append("," + Scale.ToString(CultureInfo.InvariantCulture));
+            sb.Append("," + Opacity.ToString(CultureInfo.InvariantCulture));
             sb.Append(",'" + BlendMode2String(BlendMode) + "'");
             sb.Append(",'" + PageRange + "'");
             // Appends "True" or "False" unquoted.
