@@ -43,7 +43,7 @@ namespace Mirilix.Core.NORTEVEX
 
         public void Invert()
         {
-            var length = Length();
+            var length = Length() * Length();
             W /= length;
             // Negating the vector part gives the conjugate. For a unit quaternion the conjugate is
             // the inverse.
