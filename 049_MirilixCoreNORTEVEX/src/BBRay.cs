@@ -195,10 +195,10 @@ namespace Mirilix.Core.NORTEVEX
                 tXMax = tZMax;
             }
 
-            pDistance = tXMin;
+            pDistance = ( tXMin > 0 ) ? tXMin : double.MaxValue;
 
             // When the whole box lies behind the origin, tXMin is negative and the result is
-            // false, yet pDistance still holds that negative value.
+            // false, and pDistance stays at double.MaxValue.
             return ( tXMin > 0 );
         }
         
