@@ -16,8 +16,8 @@ namespace Mirilix.Core.NORTEVEX
         public class BBVector2Comparer : EqualityComparer<BBVector2>
         {
             /// <summary>
-            /// Hash grid size for Comparer, shared by all instances. It is public and mutable, so
-            /// changing it while a hash set built with Comparer is live breaks its lookups.
+            /// Hash grid size, shared by all instances. It is public and mutable. Comparer's hash
+            /// does not depend on it.
             /// </summary>
             public static double tPrecision = 1e-12; // 1 picometer - should be precise enough and super coarse for flt
 
@@ -28,10 +28,9 @@ namespace Mirilix.Core.NORTEVEX
 
             public override int GetHashCode( BBVector2 obj )
             {
-                // Each coordinate is snapped down to a multiple of tPrecision before hashing. Two
-                // values the tolerant Equals accepts as equal can still land on opposite sides of
-                // a grid line and hash differently.
-                return ( obj.X - obj.X % tPrecision ).GetHashCode() + ( obj.Y - obj.Y % tPrecision ).GetHashCode();
+                // Tolerant equality is not transitive, so no grid snapping can give equal values
+                // equal hashes. A constant hash keeps hashed collections consistent with Equals.
+                return 0;
             }
         }
 
