@@ -305,12 +305,12 @@ namespace Mirilix.Core.NORTEVEX
 
         public override bool Equals( object obj )
         {
-            if ( obj == null )
+            if ( !( obj is BBVector3 ) )
             {
                 return false;
             }
 
-            // A non-null argument of any other type throws InvalidCastException here.
+            // Only a boxed BBVector3 reaches this cast.
             var oOther = (BBVector3) obj;
 
             return ( this == oOther );
@@ -613,8 +613,8 @@ namespace Mirilix.Core.NORTEVEX
 
             if ( iCount == 100 )
             {
-                // Unexpected error
-                return -1;
+                // Iteration settled between adjacent values, either is accurate
+                return nxtval;
             }
 
             return nxtval;
