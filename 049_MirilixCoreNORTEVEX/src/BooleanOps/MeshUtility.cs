@@ -504,7 +504,11 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         public static bool Intersect(ref BBVector3[] pSrcVerts, ref int[] pSrcIndexs, BBVector3[] pCutVerts, int[] pCutIndexs)
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
+            {
+                pSrcVerts = new BBVector3[0];
+                pSrcIndexs = new int[0];
                 return true;
+            }
 
             PartFace.Counter = 0;
 
@@ -538,7 +542,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         public static bool Union(ref BBVector3[] pSrcVerts, ref int[] pSrcIndexs, BBVector3[] pCutVerts, int[] pCutIndexs)
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
+            {
+                int lnSrcVertCount = pSrcVerts.Length;
+                pSrcIndexs = pSrcIndexs.Concat(pCutIndexs.Select(lnIdx => lnIdx + lnSrcVertCount)).ToArray();
+                pSrcVerts = pSrcVerts.Concat(pCutVerts).ToArray();
                 return true;
+            }
 
             PartFace.Counter = 0;
 
