@@ -1596,7 +1596,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                         // A correctly oriented neighbour runs the shared edge in the opposite
                         // direction. Without that, the neighbour is reversed, which may happen
                         // more than once for one neighbour.
-                        if(neighbor.FindCoEdge(ce.End, ce.Start) == null)
+                        if(neighbor != this && neighbor.FindCoEdge(ce.End, ce.Start) == null)
                         {
                             neighbor.Reverse();
                         }
