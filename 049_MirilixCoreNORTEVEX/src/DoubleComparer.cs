@@ -93,9 +93,9 @@ namespace Mirilix.Core.NORTEVEX
         /// <param name="obj">double value.</param>
         public override Int32 GetHashCode (Double obj)
         {
-            // Hashes the fifteen-digit truncation, while Equals uses a looser tolerance, so equal
-            // values are not guaranteed to hash the same.
-            return Denoise (obj).GetHashCode ();
+            // Equals uses a tolerance that is not transitive, so every value hashes the same to
+            // guarantee that equal values always hash the same.
+            return 0;
         }
 
         /// <summary>
