@@ -54,9 +54,9 @@ namespace Mirilix.Core.NORTEVEX
 
         public override Int32 GetHashCode (Single obj)
         {
-            // The hash code is taken from the six-digit truncation. Values that compare equal but
-            // truncate to different digits get different hashes.
-            return Denoise(obj).GetHashCode ();
+            // Equality uses a tolerance, so values that compare equal may differ in any digit;
+            // every value therefore gets the same hash code.
+            return 0;
         }
         #endregion Inherited methods
 
