@@ -342,13 +342,13 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             {
                 oRad = BBVector3.RotateAxisAngle(-m_oAxisDirection,
                                                  BBVector3.Cross(m_oZeroRadius, m_oAxisDirection),
-                                                 (Math.PI - m_fSemiAngle));
+                                                 (Math.PI / 2 - m_fSemiAngle));
             }
             else
             {
                 oRad = BBVector3.RotateAxisAngle(m_oAxisDirection,
                                                  -BBVector3.Cross(m_oZeroRadius, m_oAxisDirection),
-                                                 (Math.PI - m_fSemiAngle));
+                                                 (Math.PI / 2 - m_fSemiAngle));
             }
 
             // The normal is built at angle zero and then rotated around the axis by U.
