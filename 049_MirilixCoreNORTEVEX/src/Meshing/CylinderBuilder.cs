@@ -14,6 +14,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         private BBVector3 m_oAxisPoint;
         private BBVector3 m_oZeroRadius;
         private double m_fMaxZ;
+        private double m_fRadius;
 
         #region FACTORY
 
@@ -180,6 +181,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             BBVector3 oCenterPoint = m_oAxisPoint + m_oAxisDirection*BBVector3.Dot(m_oAxisDirection, oAxisPerpPoint);
             m_oZeroRadius = oPoint - oCenterPoint;
+            m_fRadius = Math.Sqrt(BBVector3.Dot(m_oZeroRadius, m_oZeroRadius));
             m_oZeroRadius.Normalize();
 
             base.SetTrimLoops(pParameterizedTrimLoops);
@@ -193,6 +195,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             BBVector3 oCenterPoint = m_oAxisPoint + m_oAxisDirection*BBVector3.Dot(m_oAxisDirection, oAxisPerpPoint);
             m_oZeroRadius = oPoint - oCenterPoint;
+            m_fRadius = Math.Sqrt(BBVector3.Dot(m_oZeroRadius, m_oZeroRadius));
             m_oZeroRadius.Normalize();
 
             base.SetTrimLoops(pTrimLoops);
@@ -200,9 +203,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
         public override BBVector3 ConvertFromUV(BBVector2 pUV)
         {
-            // The radius vector is never multiplied by a cylinder radius, so the rebuilt points
-            // lie at unit distance from the axis. V undoes the rescale to -5..5.
-            return m_oAxisPoint + BBVector3.RotateAxisAngle(m_oZeroRadius, m_oAxisDirection, pUV.X) +
+            // The unit radius vector is scaled by the cylinder radius, so the rebuilt points
+            // lie on the cylinder surface. V undoes the rescale to -5..5.
+            return m_oAxisPoint + BBVector3.RotateAxisAngle(m_oZeroRadius, m_oAxisDirection, pUV.X)*m_fRadius +
                    (pUV.Y*m_fMaxZ/5)*m_oAxisDirection;
         }
 
