@@ -563,7 +563,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                         {
                             // we finished flipping all of the edges that intersect the loop edge and so are done.
                             pEdgesToFlip.Remove(checkEdgeNode);
-                            break;
+                            return;
                         }
 
                         // we need to check if we should keep this edge in the list, or if it should be removed as the flip has caused
@@ -571,7 +571,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                         BBVector2 closest;
                         if (checkEdge.StartIndex == pLoopEdge.StartIndex || 
                             checkEdge.EndIndex == pLoopEdge.StartIndex ||
-                            checkEdge.EndIndex == pLoopEdge.StartIndex ||
+                            checkEdge.StartIndex == pLoopEdge.EndIndex ||
                             checkEdge.EndIndex == pLoopEdge.EndIndex ||
                             !MeshBuilder.LinesCross(m_oVertices[checkEdge.StartIndex].Position, m_oVertices[checkEdge.EndIndex].Position,
                             m_oVertices[pLoopEdge.StartIndex].Position, m_oVertices[pLoopEdge.EndIndex].Position, true, out closest, false, true))
@@ -776,7 +776,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                             }
 						}
 
-						totalSum += flips;
+						totalSum += tri.flipCount;
 						stdDev += (tri.flipCount - avg) * (tri.flipCount - avg);
 					}
 				}
