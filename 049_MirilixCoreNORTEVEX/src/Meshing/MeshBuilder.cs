@@ -1020,12 +1020,11 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             {
                 BBVector2 _beginUV = _uComponents[i];
                 BBVector2 _endUV = _uComponents[i + 1];
-                // If both ends of a pair share the ray coordinate, the pair is zero width. The end
-                // then moves to the next crossing instead.
+                // If both ends of a pair share the ray coordinate, the pair is zero width. Such a
+                // pair holds no span, so it is skipped.
                 if ((_vBuckets && FloatUtil.Equals(_beginUV.X, _endUV.X)) || (!_vBuckets && FloatUtil.Equals(_beginUV.Y, _endUV.Y)))
                 {
-                    i++;
-                    _endUV = _uComponents[i + 1];
+                    continue;
                 }
                 AdaptiveSurfaceEvaluator _eval;
                 if (_vBuckets)
