@@ -314,9 +314,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             BBVector3 vec2 = m_oPoints[pTriangle.c].Position - m_oPoints[pTriangle.a].Position;
             vec1.Normalize();
             vec2.Normalize();
-            // Acos yields NaN when the dot product drifts slightly beyond [-1, 1] through
-            // rounding, or when an edge has zero length.
-            return Math.Acos( BBVector3.Dot( vec1, vec2 ) );
+            // The dot product is clamped to [-1, 1] so rounding cannot make Acos yield NaN.
+            return Math.Acos( Math.Max( -1.0, Math.Min( 1.0, BBVector3.Dot( vec1, vec2 ) ) ) );
         }
 
         private double Get3DAngleB( Triangle pTriangle ) {
@@ -324,7 +323,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             BBVector3 vec2 = m_oPoints[pTriangle.c].Position - m_oPoints[pTriangle.b].Position;
             vec1.Normalize();
             vec2.Normalize();
-            return Math.Acos( BBVector3.Dot( vec1, vec2 ) );
+            return Math.Acos( Math.Max( -1.0, Math.Min( 1.0, BBVector3.Dot( vec1, vec2 ) ) ) );
         }
 
         private double Get3DAngleC( Triangle pTriangle ) {
@@ -332,7 +331,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             BBVector3 vec2 = m_oPoints[pTriangle.b].Position - m_oPoints[pTriangle.c].Position;
             vec1.Normalize();
             vec2.Normalize();
-            return Math.Acos( BBVector3.Dot( vec1, vec2 ) );
+            return Math.Acos( Math.Max( -1.0, Math.Min( 1.0, BBVector3.Dot( vec1, vec2 ) ) ) );
         }
 
         /// <summary>
