@@ -554,13 +554,13 @@ public class NurbsBuilder : MeshBuilder
         // An empty loop-set range in either direction falls back to the full knot range.
         if (FloatUtil.Equals(minU, maxU))
         {
-            minU = m_oMinKnotValues.X;
-            maxU = m_oMaxKnotValues.X;
+            minU = m_oMinKnotValues.X * LengthU;
+            maxU = m_oMaxKnotValues.X * LengthU;
         }
         if (FloatUtil.Equals(minV, maxV))
         {
-            minV = m_oMinKnotValues.Y;
-            maxV = m_oMaxKnotValues.Y;
+            minV = m_oMinKnotValues.Y * LengthV;
+            maxV = m_oMaxKnotValues.Y * LengthV;
         }
 
         // construct a Quadtree from this list of nurbs.
