@@ -14,8 +14,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
     /// </summary>
     private static double EPSILON = 1e-6;
     /// <summary>
-    /// A leaf splits once it holds more than this many points; a run of points within EPSILON of
-    /// one center can make every child overflow again and keep splitting.
+    /// A leaf splits once it holds more than this many points, unless its half-size is already
+    /// within EPSILON on both axes, since its children would then each receive every point.
     /// </summary>
     private static int MAX_COUNT = 8;
     private HashSet<AAdaptiveSurfaceEvaluator<BBVector2, BBVector3>.SurfacePoint> m_oPoints;
@@ -54,7 +54,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
       if (m_bIsLeaf)
       {
         m_oPoints.Add(pPoint);
-        if (m_oPoints.Count > MAX_COUNT)
+        if (m_oPoints.Count > MAX_COUNT &&
+            (m_oCenter.X - m_oMin.X > EPSILON || m_oCenter.Y - m_oMin.Y > EPSILON))
         {
           // The leaf flag is cleared before the stored points are re-added, so the recursive
           // AddPoint calls go to the sub-nodes instead of back into this set.
