@@ -79,9 +79,14 @@ namespace Mirilix.Core.NORTEVEX.Meshing.ParameterizedLoops
             {
                 BBVector2 pnuv1 = pTotalPoints[node.Value].UV;
                 BBVector2 pnuv2 = pTotalPoints[MeshBuilder.advanceNode(node).Value].UV;
-                BBVector2 pnuv3 = pTotalPoints[MeshBuilder.retreatNode(node).Value].UV;
+                LinkedListNode<int> prevU = MeshBuilder.retreatNode(node);
+                while (prevU != node && dc.Equals(pTotalPoints[prevU.Value].UV.X, CenterValue))
+                {
+                    prevU = MeshBuilder.retreatNode(prevU);
+                }
+                BBVector2 pnuv3 = pTotalPoints[prevU.Value].UV;
                 // The edge counts when its start is on one side and its end strictly on the other.
-                // A start lying on the line counts only when the point before it is off the line,
+                // A start lying on the line is judged by the nearest earlier point off the line,
                 // so a run of points along the line does not add a crossing at each point.
                 if (
                     (
@@ -120,7 +125,12 @@ namespace Mirilix.Core.NORTEVEX.Meshing.ParameterizedLoops
             {
                 BBVector2 pnuv1 = pTotalPoints[node.Value].UV;
                 BBVector2 pnuv2 = pTotalPoints[MeshBuilder.advanceNode(node).Value].UV;
-                BBVector2 pnuv3 = pTotalPoints[MeshBuilder.retreatNode(node).Value].UV;
+                LinkedListNode<int> prevV = MeshBuilder.retreatNode(node);
+                while (prevV != node && dc.Equals(pTotalPoints[prevV.Value].UV.Y, CenterValue))
+                {
+                    prevV = MeshBuilder.retreatNode(prevV);
+                }
+                BBVector2 pnuv3 = pTotalPoints[prevV.Value].UV;
                 if (
                     (
                         (pnuv1.Y < CenterValue || (dc.Equals(pnuv1.Y, CenterValue) && !dc.Equals(pnuv3.Y, CenterValue))) && (pnuv2.Y > CenterValue && !dc.Equals(pnuv2.Y, CenterValue))
