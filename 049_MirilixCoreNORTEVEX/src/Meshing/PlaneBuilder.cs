@@ -121,7 +121,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
       if (pIndexLoops.Count == 0 || pIndexLoops[0].Count < 3)
         return new List<Int32>(0);
 
-      var normal    = CalculateNormal(pVertexList, pIndexLoops[0]);
+      var normal    = CalculateNormal(pVertexList, pIndexLoops[0], pMaterialToLeft);
       if (pReverseWinding)
         normal      = -normal;
       var yAxis     = pVertexList[pIndexLoops[0][0]];
