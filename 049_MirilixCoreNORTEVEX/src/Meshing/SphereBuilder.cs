@@ -61,8 +61,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 			// normal and no intermediate points.
 			if (FloatUtil.Equals(System.Math.Abs(v), HalfPI))
 			{
-				first.Normal = new BBVector3(0, 0, v / System.Math.Abs(v));
-				last.Normal = new BBVector3(0, 0, v / System.Math.Abs(v));
+				first.Normal = new BBVector3(0, 0, (OutwardFacingNormals ? 1 : -1) * v / System.Math.Abs(v));
+				last.Normal = new BBVector3(0, 0, (OutwardFacingNormals ? 1 : -1) * v / System.Math.Abs(v));
 				return;
 			}
 
@@ -70,9 +70,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 			double max = System.Math.Max(first.UV.X, last.UV.X);
 
 			BBVector3 localUDir = new BBVector3(0, 0, 1);
-			BBVector3 circleCenter = m_oCenter + (localUDir*m_fRadius*System.Math.Cos(v));
+			BBVector3 circleCenter = m_oCenter + (localUDir*m_fRadius*System.Math.Sin(v));
 			
-			BBVector3 localX = new BBVector3(1, 0, 0) * (m_fRadius * System.Math.Sin(v));
+			BBVector3 localX = new BBVector3(1, 0, 0) * (m_fRadius * System.Math.Cos(v));
 			if(!pIncreasingValues)
 				localUDir = -localUDir;
 
@@ -113,7 +113,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 		{
 			// One meridian sampled at tolerance supplies the V rows for the interior grid, from
 			// the north pole down to the south pole.
-			List<BBVector3> pointsOnHalfCircle = PRCCompressedCircle.CreateHalfCircle(m_oCenter, m_oCenter + new BBVector3(0, 0, m_fRadius), m_oCenter - new BBVector3(0, 0, m_fRadius), new BBVector3(1, 0, 0), new BBVector3(0, m_fRadius, 0), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
+			List<BBVector3> pointsOnHalfCircle = PRCCompressedCircle.CreateHalfCircle(m_oCenter, m_oCenter + new BBVector3(0, 0, m_fRadius), m_oCenter - new BBVector3(0, 0, m_fRadius), new BBVector3(1, 0, 0), m_oCenter + new BBVector3(0, m_fRadius, 0), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
 			List<PositionNormalUV> normalizedPoints = m_oLoopSet.ConvertPoints(pointsOnHalfCircle, true, BBVector2.Zero);
 
 			//sort by v
