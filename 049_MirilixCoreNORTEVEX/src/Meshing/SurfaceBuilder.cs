@@ -20,9 +20,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 		{
 			PositionNormalUV pnuv = ConvertToUV(pPosition);
 			// The normal from ConvertToUV is already flipped for inward-facing normals, so
-			// negating it again here cancels that flip.
+			// it is returned here without further negation.
 			if (!OutwardFacingNormals)
-				return -pnuv.Normal;
+				return pnuv.Normal;
 			return pnuv.Normal;
 		}
 
