@@ -240,7 +240,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                     result.FileStructureHeader = PRCFileStructureHeader.Read(prcReader);
                 }
             }
-            catch(Exception) { }
+            catch(Exception) { throw; }
 
 #endregion
 
@@ -259,7 +259,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
                     contentPRCReader.Close();
                 }
             }
-            catch(Exception) { }
+            catch(Exception) { throw; }
 
 #endregion
 
