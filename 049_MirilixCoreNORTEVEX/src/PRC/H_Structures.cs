@@ -170,7 +170,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
                 long Code = pCodes[i];
                 for (int j = 1; j < CodeLength; ++j)
                 {
-                    long Mask = 1 << CodeLength >> j;
+                    long Mask = 1L << CodeLength >> j;
 
                     if ((Code & Mask) > 0)
                     {
@@ -236,7 +236,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
             }
             // Wrapping the last node as the right child of a new root gives every code a leading
             // 1. A single distinct value then still gets the 1-bit code "1".
-            Root = new TreeNode(null, ValueQueue[0]);
+            Root = new TreeNode(null, ValueQueue.Count > 0 ? ValueQueue[0] : null);
             MaxDepth = Root.GetDepthAndSetCodes(0, 0);
         }
 
