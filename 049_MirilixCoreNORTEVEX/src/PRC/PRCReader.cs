@@ -2203,6 +2203,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
         public void Position(int position)
         {
             m_oBinaryReader.BaseStream.Position = position;
+            uRemainder = 0;
             // Setting 8 marks the current byte as used up, so the next bit read fetches the byte
             // at the new position.
             iRemainderBits = 8;
