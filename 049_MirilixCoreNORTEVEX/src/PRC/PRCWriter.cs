@@ -278,7 +278,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		/// </summary>
 		public void WriteCharacter(char pChar)
 		{
-			WriteBits((uint)pChar, 8);
+			WriteBits((uint)pChar & 0xFFu, 8);
 		}
 
 		/// <summary>
@@ -552,7 +552,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 
 				// Accumulates the zero-padding bits added to reach a word boundary, so the
 				// trailing count gives the used bits in the last word.
-				pRemainingBits += (uint)((4 - (memStream.Length % 4)) * 8);
+				pRemainingBits += (uint)(((4 - (memStream.Length % 4)) % 4) * 8);
 
 				for (int i = memStream.Length % 4; i > 0 && i < 4; i++)
 				{
