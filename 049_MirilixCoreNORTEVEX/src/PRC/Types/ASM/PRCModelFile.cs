@@ -45,11 +45,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             Base.Write(pWriter, false);
             pWriter.WriteBoolean(HasUnitsFromCADFile);
 
-            // The units double is written only when the flag is set.
-            if (HasUnitsFromCADFile)
-            {
-                pWriter.WriteDouble(UnitsFromCADFile);
-            }
+            // The units double follows the flag whether or not the flag is set, as Read expects.
+            pWriter.WriteDouble(UnitsFromCADFile);
 
             pWriter.WriteUnsignedInteger((uint)RootProductOccurrences.Count);
 
@@ -82,8 +79,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             retVal.Base = PRCContentPRCBase.Read(prcReader, false, null);
             retVal.HasUnitsFromCADFile = prcReader.ReadBoolean("HasUnitsFromCADFile");
 
-            // The double is read whether or not the flag is set, unlike Write, which skips it when
-            // the flag is false.
+            // The double follows the flag whether or not the flag is set.
             retVal.UnitsFromCADFile = prcReader.ReadDouble("UnitsFromCADFile");
             int rootProductOccurrencesCount = (int)prcReader.ReadUnsignedInteger("RootProductOccurrencesCount");
             retVal.RootProductOccurrences = new List<PRCProductOccurrenceReference>();
