@@ -158,6 +158,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
         internal override BBVector3 GetPoint(double pParam)
         {
             double param = this.Parameterization.EvaluateImplicitParameter(pParam);
+            points.Clear();
 
             DoubleComparer cmp = new DoubleComparer();
 
@@ -178,6 +179,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
                 ++i;
             }
 
+            if (this.Crossings.Length < 2)
+            {
+                return this.Crossings.Length == 1 ? this.Crossings[0].Position : this.StartLimit;
+            }
+
+            i = Math.Max(1, Math.Min(i, this.Crossings.Length - 1));
             PRCCrossingPoint pNaiveCrossingPoint = this.Crossings[i-1];
             PRCCrossingPoint nCrossingPoint = this.Crossings[i];
 
