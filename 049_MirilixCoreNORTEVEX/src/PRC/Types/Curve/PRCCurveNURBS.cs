@@ -378,7 +378,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 		{
 			DoubleComparer comparer = new DoubleComparer();
 			int low = (int)Degree;
-			int high = (int)ControlPointCount + 1;
+			int high = (int)Math.Min(ControlPointCount + 1, KnotCount - 1);
 
 			if (comparer.Equals(pParam, Knots[high]))
 			{
@@ -680,6 +680,27 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 			derivative.Extend = Extend;
 			derivative.CurveForm = CurveForm;
 			derivative.BaseGeometry = null;
+
+			if (Degree == 0)
+			{
+				// the derivative of a piecewise constant curve vanishes
+				derivative.Degree = 0;
+				derivative.ControlPointCount = ControlPointCount;
+				derivative.ControlPoints = new PRCControlPointNURBS[ControlPointCount];
+				for (uint i = 0; i < ControlPointCount; ++i)
+				{
+					PRCControlPointNURBS zeroPoint = new PRCControlPointNURBS();
+					zeroPoint.X = 0;
+					zeroPoint.Y = 0;
+					zeroPoint.Z = 0;
+					zeroPoint.W = 1;
+					derivative.ControlPoints[i] = zeroPoint;
+				}
+				derivative.KnotCount = KnotCount;
+				derivative.Knots = (double[])Knots.Clone();
+				derivative.CalculateMultiplicities();
+				return derivative;
+			}
 
 			derivative.Degree = Degree - 1;
 			derivative.ControlPointCount = ControlPointCount - 1;
