@@ -168,7 +168,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
 
             rObject.ApplicationMode = (TextureApplicationModeEnum)prcReader.ReadCharacter(null);
             prcReader.WriteString("ApplicationMode: " + rObject.ApplicationMode);
-            if (rObject.ApplicationMode == TextureApplicationModeEnum.AlphaTest)
+            if ((rObject.ApplicationMode & TextureApplicationModeEnum.AlphaTest) != 0)
             {
                 rObject.AlphaTest = prcReader.ReadInteger("AlphaTest");
                 rObject.AlphaTestReference = prcReader.ReadDouble("AlphaTestReference");
