@@ -123,15 +123,19 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
 			pWriter.WriteBoolean(this.HasSceneDisplayParameters);
 			if (this.HasSceneDisplayParameters)
 				this.SceneDisplayParameters.Write(pWriter);
-			pWriter.WriteBoolean(this.IsAnnotationView);
-			pWriter.WriteBoolean(this.IsDefaultView);
-			pWriter.WriteBoolean(this.IsDirectionOnly);
-			pWriter.WriteUnsignedInteger(this.LinkedItemCount);
-			foreach (PRCReferenceOnPRCBase linkedItemsId in this.LinkedItemIds)
-				linkedItemsId.Write(pWriter);
-			pWriter.WriteUnsignedInteger(this.DisplayFilterCount);
-			foreach (PRCFilter displayFilter in this.DisplayFilters)
-				displayFilter.Write(pWriter);
+			if (this.LinkedItemIds != null)
+			{
+				pWriter.WriteBoolean(this.IsAnnotationView);
+				pWriter.WriteBoolean(this.IsDefaultView);
+				pWriter.WriteBoolean(this.IsDirectionOnly);
+				pWriter.WriteUnsignedInteger(this.LinkedItemCount);
+				foreach (PRCReferenceOnPRCBase linkedItemsId in this.LinkedItemIds)
+					linkedItemsId.Write(pWriter);
+				pWriter.WriteUnsignedInteger(this.DisplayFilterCount);
+				foreach (PRCFilter displayFilter in this.DisplayFilters)
+					displayFilter.Write(pWriter);
+			}
+			this.UserData.Write(pWriter);
 		}
 		#endregion
 		#endregion
