@@ -84,7 +84,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
             retAttribute.Title = PRCAttributeEntry.Read(prcReader);
             retAttribute.m_uiKeyValuePairCount = prcReader.ReadUnsignedInteger("KeyValuePairCount");
-            List<PRCAttributeKeyValue> KeyValues = null;
+            List<PRCAttributeKeyValue> KeyValues = new List<PRCAttributeKeyValue>();
             Int32 nKeyValues = (Int32)retAttribute.m_uiKeyValuePairCount;
             if (nKeyValues > 0)
             {
