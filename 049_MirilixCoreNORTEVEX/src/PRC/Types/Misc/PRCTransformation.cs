@@ -26,6 +26,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public PRCTransformation( BBMatrix44 pMatrix )
         {
             this.TransformMatrix = pMatrix;
+            this.m_oTransform = new double[4, 4] {
+                { pMatrix.M11, pMatrix.M12, pMatrix.M13, pMatrix.M14 },
+                { pMatrix.M21, pMatrix.M22, pMatrix.M23, pMatrix.M24 },
+                { pMatrix.M31, pMatrix.M32, pMatrix.M33, pMatrix.M34 },
+                { pMatrix.M41, pMatrix.M42, pMatrix.M43, pMatrix.M44 }
+            };
         }
 
         public static PRCTransformation Read( PRCReader prcReader, bool pIs2D = false )
