@@ -6,8 +6,7 @@ using Mirilix.Core.NORTEVEX.PRC.Types.Misc;
 namespace Mirilix.Core.NORTEVEX.PRC.Types
 {
 	/// <summary>
-	/// Attribute list with its count. The count written is AttributeCount, not the list size, so
-	/// the two must agree.
+	/// Attribute list with its count. Write takes the count from the list size.
 	/// </summary>
 	public class PRCAttributeData
 	{
@@ -126,6 +125,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types
 
 		internal void Write(PRCWriter pWriter)
 		{
+			AttributeCount = Attributes == null ? 0 : (uint) Attributes.Count;
 			pWriter.WriteUnsignedInteger(AttributeCount);
 			for (var i = 0; i < AttributeCount; i++)
 			{
