@@ -91,22 +91,17 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
                 angle = 2.0 * Math.PI - angle;
             }
             radius -= BottomRadius;
-            bool isBelow = local.Z < 0.0;
-            double height = Math.Abs(local.Z);
-            double elevation = Math.Atan(height / radius);
-            double remaining = Math.PI / 2.0 - SemiAngle - elevation;
-            double v = height / Math.Sin(elevation) * Math.Cos(remaining) * Math.Sin(remaining + elevation);
-            if (isBelow)
-            {
-                v = -v;
-            }
+            // v is the height of the point's projection onto the cone's line in its meridian
+            // plane, so a point off the surface maps to its nearest surface point.
+            double v = (radius * Math.Sin(SemiAngle) + local.Z * Math.Cos(SemiAngle)) * Math.Cos(SemiAngle);
             return UVParameterization.EvaluateExplicitParameters(new BBVector2(angle, v));
         }
 
         internal override BBVector3 GetNormal(double pU, double pV)
         {
+            BBVector2 uv = UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 normal;
-            if (pV > 0.0)
+            if (uv.Y > 0.0)
             {
                 normal = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, 1.0, 0.0), Math.PI / 2.0 - SemiAngle);
             }
@@ -114,8 +109,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             {
                 normal = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, 1.0), new BBVector3(0.0, -1.0, 0.0), Math.PI / 2.0 - SemiAngle);
             }
-            normal = BBVector3.RotateAxisAngle(normal, new BBVector3(0.0, 0.0, 1.0), pU);
-            return Transform.TransformVector(normal);
+            normal = BBVector3.RotateAxisAngle(normal, new BBVector3(0.0, 0.0, 1.0), uv.X);
+            return Transform.RotateVector(normal);
         }
     }
 }
