@@ -48,7 +48,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             ret.Parameterization = PRCSurfaceUVParameterization.Read(prcReader, false);
 
             // cache calculated normal
-            ret.m_oNormal = ret.Transformation.TransformVector(new BBVector3(0.0, 0.0, 1.0));
+            ret.m_oNormal = ret.Transformation.RotateVector(new BBVector3(0.0, 0.0, 1.0));
             prcReader.Dedent("SurfacePlane");
             return ret;
         }
