@@ -174,7 +174,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             // cross seems wrong here but it's actually normal
             BBVector3 cross = BBVector3.Cross(t, yAxis);    // normal to both base curve and radius, which are conveniently orthogonal
             cross.Normalize();
-            return BBVector3.RotateAxisAngle(cross, this.ZAxis, uv.X);
+            BBVector3 normal = Transform.TransformVector(BBVector3.RotateAxisAngle(cross, this.ZAxis, uv.X)) - Transform.TransformVector(BBVector3.Zero);
+            normal.Normalize();
+            return normal;
         }
 
         internal override List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, Meshing.ParameterizedLoops.ParameterizedLoopSet pLoopSet)
