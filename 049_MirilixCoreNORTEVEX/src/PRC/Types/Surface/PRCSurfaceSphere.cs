@@ -81,11 +81,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
         {
             var pt = Transform.InverseTransformVector(pPoint);
 
-            // Asin needs |z| ≤ Radius; rounding beyond that gives NaN. Atan(y/x) only returns
-            // −π/2..π/2, so points with x<0 map to the opposite longitude, and x=0 divides by
-            // zero.
-            var v = Math.Asin(pt.Z / Radius);
-            var u = Math.Atan(pt.Y / pt.X);
+            // Asin needs |z| ≤ Radius, so the ratio is clamped against rounding. Atan2 covers
+            // the full −π..π longitude range, and gives 0 at the poles.
+            var v = Math.Asin(Math.Max(-1.0, Math.Min(1.0, pt.Z / Radius)));
+            var u = Math.Atan2(pt.Y, pt.X);
 
             return UVParameterization.EvaluateExplicitParameters(new BBVector2(u, v));
         }
