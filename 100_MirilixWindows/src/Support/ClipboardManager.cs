@@ -1282,7 +1282,7 @@ namespace Mirilix.Windows.Support
                                     IntPtr pMemoryPointer = User32.GetClipboardData((uint)CFormats.CF_ENHMETAFILE);
                                     if (pMemoryPointer != IntPtr.Zero)
                                     {
-                                        Metafile pMeta = new Metafile(pMemoryPointer, true);
+                                        Metafile pMeta = new Metafile(pMemoryPointer, false);
 
                                         float pResolution = APreferences.Keg.SnapshotResolution;
                                         if (pResolution < 0f) pResolution = Redline.BaseScaleX * 72f;
@@ -1294,6 +1294,7 @@ namespace Mirilix.Windows.Support
                                         Graphics graphics = Graphics.FromImage(pBitmap);
                                         graphics.DrawImage(pMeta, new SD.RectangleF(0f, 0f, pWidth, pHeight));
                                         graphics.Dispose();
+                                        pMeta.Dispose();
 
                                         return ProcessPasteBitmap(pDocumentCanvasContext, pBitmap, pPoint);
                                     }

@@ -145,7 +145,8 @@ namespace Mirilix.Framework.View.Controls
 			// ResumeRefresh(true) to repaint afterwards.
 			if (!m_bSuspendRefresh)
 			{
-				Redline.Core.ActiveDocumentCanvas.Invalidate(new Region((WinExtentions.ToGDI(m_rBounds))));
+				using (Region oRegion = new Region(WinExtentions.ToGDI(m_rBounds)))
+					Redline.Core.ActiveDocumentCanvas.Invalidate(oRegion);
 			}
 		}
 
@@ -933,8 +934,12 @@ namespace Mirilix.Framework.View.Controls
                 pGraphics.FillRectangle(pBrush, pUpRect);
                 pGraphics.FillRectangle(pBrush, pDownRect);
                 // draw arrows
-                pGraphics.FillPath(pArrowBrush, CreateUpPath(pGraphics, pUpRect));
-                pGraphics.FillPath(pArrowBrush, CreateDownPath(pGraphics, pDownRect));
+                using (var upPath = CreateUpPath(pGraphics, pUpRect))
+                using (var downPath = CreateDownPath(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(pArrowBrush, upPath);
+                    pGraphics.FillPath(pArrowBrush, downPath);
+                }
                 if (!pSliderRect.IsEmpty)
                 {
                     pGraphics.FillRectangle(pBrush, pSliderRect);
@@ -963,8 +968,12 @@ namespace Mirilix.Framework.View.Controls
                 pGraphics.FillRectangle(pSliderBrush, pUpRect);
                 pGraphics.FillRectangle(pSliderBrush, pDownRect);
                 // draw arrows
-                pGraphics.FillPath(pArrowBrush, CreateUpPath(pGraphics, pUpRect));
-                pGraphics.FillPath(pArrowBrush, CreateDownPath(pGraphics, pDownRect));
+                using (var upPath = CreateUpPath(pGraphics, pUpRect))
+                using (var downPath = CreateDownPath(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(pArrowBrush, upPath);
+                    pGraphics.FillPath(pArrowBrush, downPath);
+                }
                 pTopBrush.Dispose();
                 pSliderBrush.Dispose();
                 pArrowBrush.Dispose();

@@ -822,9 +822,9 @@ namespace Mirilix.Windows.View.NavBar
                     
 
                     int pageCount = pTab.Document.DocCatalog.Pages.Count;
-                    // An empty label is used when there is no current page. A null label from
-                    // PageLabel drops the parentheses; a non-null label gives "label (n of m)".
-                    string label = pPage != null ? pPage.PageLabel(false) : "";
+                    // A null label, from PageLabel or when there is no current page, drops the
+                    // parentheses; a non-null label gives "label (n of m)".
+                    string label = pPage != null ? pPage.PageLabel(false) : null;
 
                     // CurrentPageNumber is zero-based, while the text shows page + 1. With 10
                     // pages, page 9 disables Next and Last.
@@ -1062,7 +1062,7 @@ namespace Mirilix.Windows.View.NavBar
                     // The typed text is resolved through the document's page lookup, so it can be
                     // a page label as well as a number. A result of -1 means no match, and the
                     // page is left alone.
-                    int search = pTab.Document.Pages.FindPageIndex(toolStripTextBoxPage.Text);
+                    int search = pTab != null ? pTab.Document.Pages.FindPageIndex(toolStripTextBoxPage.Text) : -1;
                     bool setText = false;
                     if ( search != -1 )
                     {

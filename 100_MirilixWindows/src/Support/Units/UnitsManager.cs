@@ -430,6 +430,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         // Only one of the two flags can be set after a successful snap, because
@@ -456,6 +457,7 @@ namespace Mirilix.Windows.Support.Units
                     if (oWidgetRegion != null)
                     {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                     }
                 }
             }
@@ -494,6 +496,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         if (m_bLastSnapContent)
@@ -517,6 +520,7 @@ namespace Mirilix.Windows.Support.Units
                 {
                     if (oWidgetRegion != null)
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                 }
             }
         }
@@ -670,6 +674,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         if (m_bLastSnapContent)
@@ -696,6 +701,7 @@ namespace Mirilix.Windows.Support.Units
                     if (oWidgetRegion != null)
                     {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                     }
                 }
             }
@@ -801,6 +807,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         if (m_bLastSnapContent)
@@ -822,6 +829,7 @@ namespace Mirilix.Windows.Support.Units
                     if (oWidgetRegion != null)
                     {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                     }
                 }
             }
@@ -932,6 +940,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         if (m_bLastSnapContent)
@@ -953,6 +962,7 @@ namespace Mirilix.Windows.Support.Units
                     if (oWidgetRegion != null)
                     {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                     }
                 }
             }
@@ -1058,6 +1068,7 @@ namespace Mirilix.Windows.Support.Units
                             else
                             {
                                 oWidgetRegion.Union(oNewWidgetRegion);
+                                oNewWidgetRegion.Dispose();
                             }
                         }
                         BBPoint oTmp;
@@ -1088,6 +1099,7 @@ namespace Mirilix.Windows.Support.Units
                     if (oWidgetRegion != null)
                     {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
+                        oWidgetRegion.Dispose();
                     }
                 }
             }

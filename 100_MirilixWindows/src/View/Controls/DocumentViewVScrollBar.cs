@@ -717,8 +717,12 @@ namespace Mirilix.Windows.View.Controls
                 pGraphics.FillRectangle(oSolidBrush, pUpRect);
                 pGraphics.FillRectangle(oSolidBrush, pDownRect);
 
-                pGraphics.FillPath(oContrastSolidBrush, GetUpScrollArrow(pGraphics, pUpRect));
-                pGraphics.FillPath(oContrastSolidBrush, GetDownScrollArrow(pGraphics, pDownRect));
+                using (var upPath = GetUpScrollArrow(pGraphics, pUpRect))
+                using (var downPath = GetDownScrollArrow(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(oContrastSolidBrush, upPath);
+                    pGraphics.FillPath(oContrastSolidBrush, downPath);
+                }
 
                 if(!pSliderRect.IsEmpty)
                 {
@@ -757,8 +761,12 @@ namespace Mirilix.Windows.View.Controls
                 pGraphics.FillRectangle(oSecondaryBrush, pUpRect);
                 pGraphics.FillRectangle(oSecondaryBrush, pDownRect);
 
-                pGraphics.FillPath(oBlackBrush, GetUpScrollArrow(pGraphics, pUpRect));
-                pGraphics.FillPath(oBlackBrush, GetDownScrollArrow(pGraphics, pDownRect));
+                using (var upPath = GetUpScrollArrow(pGraphics, pUpRect))
+                using (var downPath = GetDownScrollArrow(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(oBlackBrush, upPath);
+                    pGraphics.FillPath(oBlackBrush, downPath);
+                }
 
                 oSolidBrush.Dispose();
                 oSecondaryBrush.Dispose();

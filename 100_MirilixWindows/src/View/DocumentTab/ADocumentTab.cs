@@ -187,6 +187,8 @@ namespace Mirilix.Windows.View.DocumentTab
         {
             lock (this.m_oTimerProgress)
             {
+                if (!this.m_oTimerProgress.Enabled)
+                    return;
                 // We cannot control the anti aliasing of the timer's refresh so
                 // make sure the faster cycle is slow enough to look reasonable.
                 this.m_oTimerProgress.Interval = 80.0;
@@ -203,15 +205,18 @@ namespace Mirilix.Windows.View.DocumentTab
             }
         }
         /// <summary>
-        /// This does not take the timer lock that SetProgress and the Elapsed handler use.
+        /// This takes the same timer lock as SetProgress and the Elapsed handler.
         /// </summary>
         public void ResetProgress()
         {
-            this.m_oTimerProgress.Stop();
-            this.m_bCyclingImage = false;
-            this.m_nProgress = 0;
-            if (this.IsHandleCreated)
-                this.BeginInvoke(new RefreshHandler(this.Refresh));
+            lock (this.m_oTimerProgress)
+            {
+                this.m_oTimerProgress.Stop();
+                this.m_bCyclingImage = false;
+                this.m_nProgress = 0;
+                if (this.IsHandleCreated)
+                    this.BeginInvoke(new RefreshHandler(this.Refresh));
+            }
         }
 
         internal void SetTabTopOverflow(int nTabTopOffset)
@@ -437,7 +442,8 @@ namespace Mirilix.Windows.View.DocumentTab
 
             // The clip limits the progress fill to the tab rectangle, and it is reset once the
             // fill is done.
-            g.Clip = new Region(oRectTab);
+            using (Region oClipRegion = new Region(oRectTab))
+                g.Clip = oClipRegion;
 
             // Layout the progress bar
             int nWidthProgress = 0;
@@ -470,6 +476,7 @@ namespace Mirilix.Windows.View.DocumentTab
                         break;
                 }
                 g.FillPath(oProgressBrush, oPath);
+                oPath.Dispose();
             }
             g.SmoothingMode = SmoothingMode.AntiAlias;
 

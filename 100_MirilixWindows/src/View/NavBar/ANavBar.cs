@@ -34,7 +34,10 @@ namespace Mirilix.Windows.View.NavBar
 			// The profile dialog opens only if input could be reset to the default interaction.
 			if (Redline.Core.InputManager.SetDefaultInteractionAndClearInputFlags())
 			{
-				new DialogManageProfiles().ShowDialog(Redline.Core.ParentWindow);
+				using (DialogManageProfiles dialog = new DialogManageProfiles())
+				{
+					dialog.ShowDialog(Redline.Core.ParentWindow);
+				}
 			}
 		}
 

@@ -430,9 +430,12 @@ namespace Mirilix.Framework.View
 			Redline.Core.Documents.OnProgressDraw -= this.OnPageProgressDraw;
 			Redline.Core.Documents.OnOptionalContentChanged -= this.OnOptionalContentChanged;
 			this.StopTimers();
-			// Dispose forces the abort and waits with no try limit, so the Monitor.Exit in the
-			// finally below matches a lock this call actually holds.
-			this.TryLockDraw(-1, true);
+			// Dispose forces the abort and waits with no try limit; if an abort is refused it waits
+			// for the lock, so the Monitor.Exit in the finally below matches a lock this call holds.
+			if (!this.TryLockDraw(-1, true))
+			{
+				Monitor.Enter(mDrawLock);
+			}
 			try
 			{
 				if (mPageBuffers != null)

@@ -88,6 +88,7 @@ using Mirilix.Properties;
             // Rows.Add inserts above the placeholder, so the added row sits at Count - 2, not at
             // the last index.
             dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[0].Value = value.Key;
+            dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[0].Tag = value.Key;
             dataGridView1.Rows[dataGridView1.Rows.Count - 2].Cells[1].Value = value.Value;
         }
 
@@ -96,8 +97,7 @@ using Mirilix.Properties;
         /// </summary>
         public void DeleteSelected()
         {
-            // Throws when no document is set; callers must assign Document first.
-            if (!consumedDocument.DocSecurityFlags.CanEdit)
+            if (consumedDocument == null || !consumedDocument.DocSecurityFlags.CanEdit)
             {
                 return;
             }
@@ -203,6 +203,7 @@ using Mirilix.Properties;
                 dataGridView1.Rows[row].Cells[0].Value = dialog.Key;
                 dataGridView1.Rows[row].Cells[1].Value = dialog.Value;
             }
+            dialog.Dispose();
         }
 
         private void dataGridView1_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
@@ -239,6 +240,7 @@ using Mirilix.Properties;
                     // document while the grid is filled.
                     duringLoad = true;
                     consumedDocument = value;
+                    deletes.Clear();
                     dataGridView1.Rows.Clear();
                     if (value != null)
                     {
@@ -332,6 +334,7 @@ using Mirilix.Properties;
                             consumedDocument.DocumentInfo.RemoveCustomInfo(deletes[i]);
                         }
                         consumedDocument.TransactionEnd();
+                        deletes.Clear();
                     }
                 }
                 // Set last, after flushing, so the flush above sees the old staged state.
@@ -364,15 +367,22 @@ using Mirilix.Properties;
             if (ApplyChanges && e.RowIndex >= 0 && e.RowIndex < dataGridView1.Rows.Count)
             {
                 KeyValuePair<string, string> pair = GetPair(e.RowIndex);
-                // The document is written only when the value really changes, each in its own undo
-                // transaction.
-                if (consumedDocument.DocumentInfo.GetInfo(pair.Key) != pair.Value)
+                string oldKey = e.ColumnIndex == 0 ? (string)dataGridView1.Rows[e.RowIndex].Cells[0].Tag : null;
+                bool renamed = oldKey != null && oldKey != pair.Key;
+                // The document is written only when the key or the value really changes, each in
+                // its own undo transaction; a renamed key is removed under its old name.
+                if (renamed || consumedDocument.DocumentInfo.GetInfo(pair.Key) != pair.Value)
                 {
                     consumedDocument.TransactionStart(Resources.StrUpdatedDocumentProperties, DocTransRebuildEnum.info, null);
+                    if (renamed)
+                    {
+                        consumedDocument.DocumentInfo.RemoveCustomInfo(oldKey);
+                    }
                     consumedDocument.DocumentInfo.SetCustomInfo(pair.Key, pair.Value);
                     consumedDocument.TransactionEnd();
                     Redline.Core.RefreshDisplay();
                 }
+                dataGridView1.Rows[e.RowIndex].Cells[0].Tag = pair.Key;
             }
         }
 

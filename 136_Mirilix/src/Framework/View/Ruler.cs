@@ -515,6 +515,16 @@ namespace Mirilix.Framework.View
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                Keg.OnUnitsChanged -= this.UnitsChanged;
+                if (Redline.Core != null)
+                {
+                    Redline.Core.OnColorUpdate -= this.ColorUpdated;
+                    Redline.Core.OnAnnotationsSwitch -= this.AnnotationsSwitched;
+                }
+                rulerFont?.Dispose();
+            }
 
             base.Dispose( disposing );
         }

@@ -510,6 +510,16 @@ namespace Mirilix.Framework.View
 				{
 					components.Dispose();
 				}
+				PreferenceKeg.OnUnitsChanged -= new PreferenceKeg.UnitsHandler(OnUnitsChanged);
+				if(Redline.Core != null)
+				{
+					Redline.Core.OnColorUpdate -= new Handler(OnColorUpdated);
+					Redline.Core.OnAnnotationsSwitch -= new HandlerAnnotationList(Core_OnAnnotationsSwitch);
+				}
+				if(m_fReadFont != null)
+				{
+					m_fReadFont.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}

@@ -77,7 +77,7 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         private void WebBrowser_DocumentTitleChanged(object sender, EventArgs e)
         {
             string title = m_oWebPanel.WebBrowser.DocumentTitle;
-            if (string.IsNullOrEmpty(title))
+            if (string.IsNullOrEmpty(title) && m_oWebPanel.WebBrowser.Url != null)
             {
                 // Falls back to the full URL when the page has no title, so the tab text is not
                 // left blank.

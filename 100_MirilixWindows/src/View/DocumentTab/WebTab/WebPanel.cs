@@ -187,8 +187,8 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         }
 
         /// <summary>
-        /// Each byte becomes one char, so the text is read as Latin-1 rather than decoded UTF-8.
-        /// Any error is reported and an empty string is returned.
+        /// The text is decoded as UTF-8, as WriteStringToFile writes it, unless a byte-order mark
+        /// names another encoding. Any error is reported and an empty string is returned.
         /// </summary>
         public static string ReadFileToString(string pFile)
         {
@@ -196,12 +196,10 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
             try
             {
                 Stream oFileStream = File.Open(pFile, FileMode.Open, FileAccess.Read, FileShare.Read);
-                StringBuilder sb = new StringBuilder((int)oFileStream.Length);   
-                int i;
-                while((i = oFileStream.ReadByte()) >= 0) 
-                    sb.Append((char)i);
-                oFileStream.Close();
-                return(sb.ToString());
+                StreamReader oStreamReader = new StreamReader(oFileStream, Encoding.UTF8, true);
+                string sText = oStreamReader.ReadToEnd();
+                oStreamReader.Close();
+                return(sText);
             }
             catch(Exception e)
             {
@@ -706,13 +704,15 @@ namespace Mirilix.Windows.View.DocumentTab.WebTab
         }
         
         /// <summary>
-        /// Disposal unhooks the drag handler. When a script closed the window, the hosting tab is
-        /// removed too.
+        /// Disposal unhooks the drag and colour handlers. When a script closed the window, the
+        /// hosting tab is removed too.
         /// </summary>
         void webBrowser_Disposed(object sender, EventArgs e)
         {
             m_bBrowserDisposed = true;
             Revu.Application.RevuControl.DragEnter -= new DragEventHandler(RevuControl_DragEnter);
+            if (Redline.Core != null)
+                Redline.Core.OnColorUpdate -= OnColorUpdate;
             if (webBrowser.bScriptClosedWindow)
             {
                 try

@@ -682,7 +682,7 @@ namespace Mirilix.Windows.View.Input.Add
                             break;
                         case 180:
                             l_pdfSize = new BBSizeF(l_pdfWidth, l_pdfHeight);
-                            l_screenRect = lCanvas.PDFToScreen(new BBRectangleF(new BBPointF(_pdfStartPoint.X - l_pdfHeight, _pdfStartPoint.Y), l_pdfSize));
+                            l_screenRect = lCanvas.PDFToScreen(new BBRectangleF(new BBPointF(_pdfStartPoint.X - l_pdfWidth, _pdfStartPoint.Y), l_pdfSize));
                             break;
                         case 270:
                             l_pdfSize = new BBSizeF(l_pdfHeight, l_pdfWidth);

@@ -93,6 +93,7 @@ namespace Mirilix.Windows.View.Input.Add
 						this.m_sFileName = openFileDialog.FileName;
 					else
 						this.InputManager.SetDefaultInteraction(false);
+					openFileDialog.Dispose();
 					break;
 				case DialogResult.Cancel:
 					this.InputManager.SetDefaultInteraction(false);

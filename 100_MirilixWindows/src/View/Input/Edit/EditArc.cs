@@ -234,6 +234,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 pAnnCircle.CalculateNewRectangle(pControlPoint, pPointF));
             pRegion.Union(CreateInvalidRect().ToGDI());
             pActiveDocumentCanvas.Invalidate(pRegion);
+            pRegion.Dispose();
         }
 
         /// <summary>

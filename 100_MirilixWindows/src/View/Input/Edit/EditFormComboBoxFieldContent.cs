@@ -38,6 +38,7 @@ namespace Mirilix.Windows.View.Input.Edit
 		private	bool								m_bCommittedValue = false;
 		private	bool								m_bSkipMouseUp = false;
 		private	int									m_iActiveItem;
+		private	int									m_iEntryItem;
 		private Cursor								m_oCursor = Cursors.Default;
 
 		#endregion
@@ -136,6 +137,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			// The field's current index is the starting active item. Reset restores it from here
 			// when nothing is committed.
 			m_iActiveItem			= oComboBoxField.SelectedIndex;
+			m_iEntryItem			= m_iActiveItem;
 			m_bDropped				= false;
 			m_bFlipPopup			= false;
 			m_bCommittedValue		= false;
@@ -173,14 +175,14 @@ namespace Mirilix.Windows.View.Input.Edit
 				AcroFormFieldChoiceComboBox oComboBoxField = m_oWidget.FormField as AcroFormFieldChoiceComboBox;
 				if (oComboBoxField != null)
 				{
-					// Unless a value was committed, the field's selection goes back to the last
-					// active item. When both are -1 nothing is written.
+					// Unless a value was committed, the field's selection goes back to the one at
+					// entry. When both are -1 nothing is written.
 					if (!m_bCommittedValue)
 					{
 						// This skips a needless assignment when neither side has a selection.
-						if ((oComboBoxField.SelectedIndex != -1) || (m_iActiveItem != -1))
+						if ((oComboBoxField.SelectedIndex != -1) || (m_iEntryItem != -1))
 						{
-							oComboBoxField.SelectedIndex = m_iActiveItem;
+							oComboBoxField.SelectedIndex = m_iEntryItem;
 						}
 					}
 				}
@@ -316,7 +318,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 m_oScrollBar.Maximum = iHeight;
 				m_oScrollBar.LargeChange = iDropDownHeight;
                 // One arrow step moves one row, matching the 1.15 row pitch.
-                m_oScrollBar.SmallChange = fFontSize * 1.15f;
+                m_oScrollBar.SmallChange = fFontSize * 1.15f * fScale;
 
 				// The offset is clamped so the last page stays filled after the list shrinks or
 				// the zoom changes.
@@ -561,7 +563,7 @@ namespace Mirilix.Windows.View.Input.Edit
 					// The scroll bar bounds are in screen pixels, so this test uses the raw mouse
 					// location, not the PDF point.
 					oDropDownRect = m_oScrollBar.Bounds;
-					if (oDropDownRect.Contains(e.Location.ToBB()))
+					if (m_oScrollBar.Visible && oDropDownRect.Contains(e.Location.ToBB()))
 					{
 						m_oScrollBar.MouseDownLeft(e);
 
@@ -590,8 +592,8 @@ namespace Mirilix.Windows.View.Input.Edit
 							bool bShift = this.SHIFTDown;
 							bool bCTRL = this.CTRLDown;
 							String sOldValue = "";
-							if (m_iActiveItem >= 0)
-								sOldValue = oComboBoxField.Options[m_iActiveItem].Value;
+							if (m_iEntryItem >= 0)
+								sOldValue = oComboBoxField.Options[m_iEntryItem].Value;
 							String sOption = oComboBoxField.Options[iIndex].Option;
 							String sValue = oComboBoxField.Options[iIndex].Value;
 							int iSelStart = -1;
@@ -599,7 +601,19 @@ namespace Mirilix.Windows.View.Input.Edit
 							IRichTextCopyItem oRichTextCopyItem = null;
 							// The pick is passed through the field's keystroke scripts first. A
 							// script may rewrite sOption and sValue through the ref parameters.
-							oComboBoxField.ProcessKeystroke(sOldValue, null, CommitKeyEnu.Initial, bShift, bCTRL, ref sOption, ref sValue, ref oRichTextCopyItem, ref iSelStart, ref iSelEnd);
+							if (!oComboBoxField.ProcessKeystroke(sOldValue, null, CommitKeyEnu.Initial, bShift, bCTRL, ref sOption, ref sValue, ref oRichTextCopyItem, ref iSelStart, ref iSelEnd))
+								return;
+							if (sOption != oComboBoxField.Options[iIndex].Option)
+							{
+								for (int k = 0; k < oComboBoxField.Options.Count; k++)
+								{
+									if (oComboBoxField.Options[k].Option == sOption)
+									{
+										iIndex = k;
+										break;
+									}
+								}
+							}
 							// With commit-on-change the value is stored at once and the editor
 							// exits. Otherwise the text only shows the choice until commit or
 							// Reset.
@@ -620,7 +634,7 @@ namespace Mirilix.Windows.View.Input.Edit
 							else
 							{
 								m_iActiveItem = iIndex;
-								String sTemp = oComboBoxField.Options[m_iActiveItem].Option;
+								String sTemp = sOption;
 
 								m_oRichTextEditor.UpdateCursor(0, -1, true);
 
@@ -685,7 +699,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			BBPoint oPoint = e.Location.ToBB();
 			BBRectangleF oScrollBarRect = m_oScrollBar.Bounds;
 			
-			if (oScrollBarRect.Contains(oPoint))
+			if (m_bDropped && m_oScrollBar.Visible && oScrollBarRect.Contains(oPoint))
 			{
 				m_oScrollBar.MouseMove(e, this.InputManager);
 			}

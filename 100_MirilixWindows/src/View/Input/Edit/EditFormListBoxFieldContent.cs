@@ -301,7 +301,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 				m_oScrollBar.Maximum = (int)(iPreferredHeight);
 				m_oScrollBar.LargeChange = (int)(iListBoxHeight);
-				m_oScrollBar.SmallChange = fFontSize * 1.15f;
+				m_oScrollBar.SmallChange = fFontSize * 1.15f * fScale;
 
 				// The offset is clamped so the last page of rows cannot scroll past the bottom.
 				// This matters after a zoom or resize shrinks the content range.
@@ -440,7 +440,7 @@ namespace Mirilix.Windows.View.Input.Edit
 			var oPointer = e.Location.ToBB();
 
 			var oScrollBarRect = m_oScrollBar.Bounds;
-			if (oScrollBarRect.Contains(oPointer))
+			if (m_oScrollBar.Visible && oScrollBarRect.Contains(oPointer))
 			{
 				m_oScrollBar.MouseDownLeft(e);
 				return;
@@ -491,6 +491,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				// The clicked row becomes the focused row. It is -1 when empty space was clicked
 				// in multi-select mode.
 				m_iPivotIndex = iHoverIndex;
+				m_bCommittedValue = false;
 
 				// A plain click, or any click in single-select mode, replaces the selection and
 				// resets the range anchor.
@@ -544,6 +545,11 @@ namespace Mirilix.Windows.View.Input.Edit
 						{
 							// The range runs from the anchor to the clicked row inclusive, in
 							// either direction. Example: anchor 5 and click 2 selects 2, 3, 4, 5.
+							if (m_iCursorIndex < 0)
+							{
+								m_iCursorIndex = m_iPivotIndex;
+							}
+
 							var iStart = m_iCursorIndex;
 							var iEnd = m_iPivotIndex;
 
@@ -585,7 +591,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 		public override void MouseMove(Controls.DocumentCanvas pDocumentCanvas, MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
 		{
-			if (m_oScrollBar.Bounds.Contains(e.Location.ToBB()))
+			if (m_oScrollBar.Visible && m_oScrollBar.Bounds.Contains(e.Location.ToBB()))
 			{
 				m_oScrollBar.MouseMove(e, InputManager);
 				return;
@@ -662,6 +668,8 @@ namespace Mirilix.Windows.View.Input.Edit
 						return true;
 					}
 
+					m_bCommittedValue = false;
+
 					if (m_oActiveIndices.Contains(m_iPivotIndex))
 					{
 						m_oActiveIndices.Remove(m_iPivotIndex);
@@ -695,6 +703,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				oListBox.ProcessKeystroke(oolValue, null, CommitKeyEnu.V_FormField_KeyStroke, bShift, bControl, ref oItem, ref oValue, ref oRichText, ref iStartIndex, ref iEndIndex);
 
 				m_iPivotIndex = iHoverIndex;
+				m_bCommittedValue = false;
 
 				if ((!bShift && !bControl) || !m_bMultiSelect)
 				{
@@ -718,6 +727,11 @@ namespace Mirilix.Windows.View.Input.Edit
 					// Shift with arrows rebuilds the selection as the range from the anchor to the
 					// new focused row. Control alone moves focus without changing the selection.
 					m_oActiveIndices.Clear();
+
+					if (m_iCursorIndex < 0)
+					{
+						m_iCursorIndex = m_iPivotIndex;
+					}
 
 					var iStart = m_iCursorIndex;
 					var iEnd = m_iPivotIndex;

@@ -158,6 +158,7 @@ public class EditInk : EditRectangle
                 invalidRegion = new Region(CreateInvalidRect(m_oTempPath.GetBounds()).ToGDI());
 
             documentCanvas.Invalidate(invalidRegion);
+            invalidRegion.Dispose();
         }
     }
 

@@ -334,7 +334,11 @@ namespace Mirilix.Windows.View.Input.Edit
                 // the line can never collapse to zero length.
                 if (GraphicUtil.ComparePoints(oAnnotationLine.StartPoint, oPendPDF) == true ||
                     GraphicUtil.ComparePoints(oAnnotationLine.EndPoint, oPendPDF) == true)
+                {
+                    Reset();
+                    ((IRefreshView)Redline.Core).DoViewRefresh(oDocumentContext.Document, GraphicsUtil.RefreshFlags.OnlyRefreshView);
                     return;
+                }
 
                 oAnnotationLine.Edit();
                 oAnnotationLine.MoveControlPoint(pControlPoint, oPendPDF);
@@ -588,12 +592,16 @@ namespace Mirilix.Windows.View.Input.Edit
                 // When the new bounds already hold the old ones, invalidating the new bounds alone
                 // is enough.
                 if (oNewBB.Contains(oOldBB))
-                    oDocumentCanvas.Invalidate(new Region(oNewBB.ToGDI()));
+                {
+                    using (Region oNewRegion = new Region(oNewBB.ToGDI()))
+                        oDocumentCanvas.Invalidate(oNewRegion);
+                }
                 else
                 {
                     Region oRegion = new Region(oOldBB.ToGDI());
                     oRegion.Union(oNewBB.ToGDI());
                     oDocumentCanvas.Invalidate(oRegion);
+                    oRegion.Dispose();
                 }
             }
 

@@ -445,8 +445,10 @@ namespace Mirilix.Windows.View.Input.Edit
             }
             // The region before the change and the region after it are unioned, so the previous
             // frame's rectangle is erased as well as the new one drawn.
-            oInvalidationRegion.Union(CreateInvalidGroupRegion(fRotation));
+            using (Region oNewRegion = CreateInvalidGroupRegion(fRotation))
+                oInvalidationRegion.Union(oNewRegion);
             pDC.Invalidate(oInvalidationRegion);
+            oInvalidationRegion.Dispose();
         }
 
         private Region CreateInvalidGroupRegion(float pRotation)
@@ -1737,7 +1739,8 @@ namespace Mirilix.Windows.View.Input.Edit
                 BBRectangleF oRectF = new BBRectangleF(oCenterPoint, BBSizeF.Empty);
                 oRectF.Inflate(fLineLength + 24, fLineLength + 24); //offset for arc
 
-                ActiveDocumentCanvas.Invalidate(new Region(oRectF.ToGDI()));
+                using (Region oRegion = new Region(oRectF.ToGDI()))
+                    ActiveDocumentCanvas.Invalidate(oRegion);
             }
         }
 
@@ -1883,7 +1886,14 @@ namespace Mirilix.Windows.View.Input.Edit
                     // The label rounds with the same 15-degree rule as the commit. The % 360 below
                     // turns a value rounded up to 360 into 0.
                     if (SHIFTDown == false)
-                        nNewDelta = (int)((nNewDelta) / 15f + .5f) * 15;
+                    {
+                        float fNewAngle = fDeltaAngle + fRotation;
+                        if (fNewAngle < 0)
+                            fNewAngle += 360;
+                        if (fNewAngle > 360)
+                            fNewAngle -= 360;
+                        nNewDelta = (int)(fNewAngle / 15f + .5f) * 15;
+                    }
 
                     nNewDelta = nNewDelta % 360;
 

@@ -766,7 +766,7 @@ namespace Mirilix.Windows.View.Input.Edit
 								pt = ptP1;
 								bProcessed = true;
 							}
-							else if (Math.Abs (pt.X - ptP2.X) < ADD_SENSITIVITY && Math.Abs (pt.Y - ptP2.Y) < fLenSens)
+							else if (Math.Abs (pt.X - ptP2.X) < fLenSens && Math.Abs (pt.Y - ptP2.Y) < ADD_SENSITIVITY)
 							{
 								pt = ptP2;
 								bProcessed = true;
@@ -878,7 +878,7 @@ namespace Mirilix.Windows.View.Input.Edit
 		/// <summary>
 		/// Scaling works in annotation space. It fits the bounding box between the dragged corner
 		/// and the opposite corner, then maps the points back to page space into m_oPoints. A
-		/// zero-width or zero-height original box makes the scale infinite or NaN.
+		/// zero-width or zero-height original box keeps its scale on that axis.
 		/// </summary>
 		private BBPointF ProcessPointScale (AnnotationPolyBase pAnn, ControlPoint pControlPoint, BBPointF pScreenPoint, bool pInvalidate)
 		{
@@ -904,8 +904,8 @@ namespace Mirilix.Windows.View.Input.Edit
 			BBRectangleF rctNew = BuildRectangleFromPoints (pt, ptOpposite);
 			float fDeltaX = rctNew.X - rctBack.X;
 			float fDeltaY = rctNew.Y - rctBack.Y;
-			float fScaleX = rctNew.Width / rctBack.Width;
-			float fScaleY = rctNew.Height / rctBack.Height;
+			float fScaleX = !rctBack.Width.IsZero () ? rctNew.Width / rctBack.Width : 1;
+			float fScaleY = !rctBack.Height.IsZero () ? rctNew.Height / rctBack.Height : 1;
 			AnnotationPolyBase.MoveToBoundingBox (rctBack, fDeltaX, fDeltaY, fScaleX, fScaleY, lpItems);
 			ProcessPointsThroughTheAAMatrix (pAnn, lpItems);
 			if (pInvalidate)

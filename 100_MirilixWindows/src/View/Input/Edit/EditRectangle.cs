@@ -188,6 +188,7 @@ namespace Mirilix.Windows.View.Input.Edit
             invalid.Union(CreateInvalidRect().ToGDI());
             //force a refresh
             documentView.Invalidate(invalid);
+            invalid.Dispose();
         }
 
         /// <summary>

@@ -110,6 +110,7 @@ namespace Mirilix.Windows.View.Input.Edit
             invalidRegion.Union(CreateInvalidRect().ToGDI());
 
             aCanvas.Invalidate(invalidRegion);
+            invalidRegion.Dispose();
         }
 
         public override void MouseUpLeft(MouseEventArgs e, Annotation pAnnotation)
@@ -146,6 +147,7 @@ namespace Mirilix.Windows.View.Input.Edit
             if (aDocumentContext == null) return;
 
             var aStampAnnotation = pControlPoint.Annotation as AnnotationBRXStamp;
+            m_oAnnotationStamp = aStampAnnotation;
             var aOpposite = pControlPoint.Annotation.GetOppositeControlPoint(pControlPoint);
             var aPDFPoint = UnitsManager.GetSnapPointPDF(aCanvas, aCanvas.ScreenToPDF(pScreenPoint));
 

@@ -137,6 +137,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             // Invalidate
             documentCanvas.Invalidate(region);
+            region.Dispose();
         }
 
         /// <summary>
@@ -201,6 +202,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             // Calculate the resized annotation
             var lAnnotationStamp = pControlPoint.Annotation as AnnotationBRXStamp;
+            m_oAnnotationStamp = lAnnotationStamp;
             var newPointLocation = UnitsManager.GetSnapPointPDF(documentCanvas, documentCanvas.ScreenToPDF(pScreenPoint));
             ControlPoint pControlPointOpposite = pControlPoint.Annotation.GetOppositeControlPoint(pControlPoint);
             // The same proportional constraint as during the drag, so the result matches the

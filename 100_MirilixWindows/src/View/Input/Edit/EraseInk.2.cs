@@ -87,10 +87,10 @@ namespace Mirilix.Windows.View.Input.Edit
             Revu.Application.SetPenPluginMode(APenPlugin.PenStylusModeEnu.Erasing);
 
             //Setup a timer here to make sure we are always still using the correct cursor for erasing ink.
-            UpdateCursor(false);
             m_oCursorUpdateTimer.Enabled = true;
             foreach (WorkspaceControl aWorkspaceControl in Revu.Application.MainWorkspaceContainerControl)
                 aWorkspaceControl.PenPlugin.CursorDirty = true;
+            UpdateCursor(false);
 
             InitPage();
 
@@ -162,7 +162,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
                     // The old plugin cursor is freed only while the pointer is over the canvas,
                     // which is the point where the new cursor has taken over.
-                    if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.Bounds).Contains(Cursor.Position))
+                    if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.ClientRectangle).Contains(Cursor.Position))
                         aPenPlugin.FreeOldCursor();
                 }
             }

@@ -112,7 +112,6 @@ namespace Mirilix.Windows.View.Input.Edit
 			// The pen plugin is put into erasing mode before the cursor and erase items are set
 			// up.
 			Revu.Application.SetPenPluginMode(APenPlugin.PenStylusModeEnu.Erasing);
-			UpdateCursor(false);
 			m_oCursorUpdateTimer.Enabled = true;
 			// Because the mode is changing, make sure that a new cursor gets generated when in this tool
 			foreach (var ws in Revu.Application.MainWorkspaceContainerControl)
@@ -121,6 +120,7 @@ namespace Mirilix.Windows.View.Input.Edit
 				// has changed.
 				ws.PenPlugin.CursorDirty = true;
 			}
+			UpdateCursor(false);
 
 			// get the erase paths
 			InitPage();
@@ -197,7 +197,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         pDocumentCanvas.Cursor = planeCursor;
 					
 					// free the previous cursor once the mouse is over the document canvas
-                    if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.Bounds).Contains(Cursor.Position))
+                    if (pDocumentCanvas.RectangleToScreen(pDocumentCanvas.ClientRectangle).Contains(Cursor.Position))
 					{
 						PenPlugin.FreeOldCursor();
 					}

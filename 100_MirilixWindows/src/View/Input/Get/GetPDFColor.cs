@@ -88,6 +88,9 @@ namespace Mirilix.Windows.View.Input.Get {
     }
 
     public override void MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, PDF.Annotations.Annotation pAnnotation) {
+      if (m_eStatus != GetStatusEnu.InProgress) {
+        return;
+      }
       // On the Skia path this value is not stored; the colour is read again in PaintDone, after
       // the repaint.
       BBColor color = GetColor(e.X, e.Y);

@@ -501,6 +501,7 @@ namespace Mirilix.Framework.Support.Units
 								else
 								{
 									region.Union(snapContentWidgetRegion);
+									snapContentWidgetRegion.Dispose();
 								}
 							}
 							if (this._contentSnapped)
@@ -524,6 +525,7 @@ namespace Mirilix.Framework.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentCanvas.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -677,6 +679,7 @@ namespace Mirilix.Framework.Support.Units
 									else
 									{
 										region.Union(snapContentWidgetRegion);
+										snapContentWidgetRegion.Dispose();
 									}
 								}
 								if (this._contentSnapped)
@@ -699,6 +702,7 @@ namespace Mirilix.Framework.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentCanvas.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -816,6 +820,7 @@ namespace Mirilix.Framework.Support.Units
 									else
 									{
 										region.Union(snapContentWidgetRegion);
+										snapContentWidgetRegion.Dispose();
 									}
 								}
 								if (this._contentSnapped)
@@ -838,6 +843,7 @@ namespace Mirilix.Framework.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentCanvas.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;
@@ -949,6 +955,7 @@ namespace Mirilix.Framework.Support.Units
 									else
 									{
 										region.Union(snapContentWidgetRegion);
+										snapContentWidgetRegion.Dispose();
 									}
 								}
 								if (this._contentSnapped)
@@ -975,6 +982,7 @@ namespace Mirilix.Framework.Support.Units
 				if (pInvalidate && region != null)
 				{
 					pDocumentCanvas.Invalidate(region);
+					region.Dispose();
 				}
 			}
 			return result;

@@ -97,6 +97,8 @@ namespace Mirilix.Framework.View.Input
       this.m_sData = this.m_oAnnotation.GetData(pGetDataFlgs);
       // Resource names are kept so GetLength can add their sizes.
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      if (this.m_oAnnotation is AnnotationPolyBase)
+        this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
     }
 
     public BBCopyItemItem(BBCopyItem pParent, AnnotationWidget pAnnotation, BBRectangleF pBoundingBox)

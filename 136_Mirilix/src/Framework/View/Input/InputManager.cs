@@ -525,8 +525,7 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
         {
             if (CurrentInteraction.AllowAnnotationSelection)
             {
-                // ctx is dereferenced here before the null check below.
-                var newInputAnnot = ctx.ActivePage.Annotations.OverAnnotation(mousePos, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
+                var newInputAnnot = ctx?.ActivePage.Annotations.OverAnnotation(mousePos, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
                 inputAnnotation = newInputAnnot;
                 if (ctx != null)
                 {
@@ -1166,9 +1165,7 @@ public class InputManager : Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
                 }
                 else if (mouse.X > width - 25)
                 {
-                    // On the right edge the distance is not halved, unlike the other edges.
-                    // mouse.X = width - 5 gives -20.
-                    deltaX = -Math.Min(mouse.X - (width - 25), 25f);
+                    deltaX = -Math.Min((mouse.X - (width - 25)) / 2, 25f);
                     if (mouse.Y < 25)
                         deltaY = Math.Min((25 - mouse.Y) / 2, 25f);
                     else if (mouse.Y > height - 25)

@@ -169,8 +169,14 @@ namespace Mirilix.Framework.View.PackageView
                         m.ShowDialog(this);
                         // Disallowed characters are removed after the message is closed, so the
                         // user sees the cleaned name.
+                        int iCaret = textBox_name.SelectionStart;
+                        string sPrefix = textBox_name.Text.Substring(0, Math.Min(iCaret, textBox_name.Text.Length));
                         foreach (char i in lInvalidFileName)
+                        {
                             textBox_name.Text = textBox_name.Text.Replace(new string(i, 1), "");
+                            sPrefix = sPrefix.Replace(new string(i, 1), "");
+                        }
+                        textBox_name.Select(sPrefix.Length, 0);
                     }
                 }
                 finally

@@ -151,7 +151,7 @@ namespace Mirilix.Framework.View.PackageView
             }
             // The sort arrow sits 6 px left of the grip and is centred vertically in the title
             // bar.
-            m_pSortRect = new BBRectangle(m_pResizeRect.Left - SortSize - FormsUtil.ScaleUIHiRes(6), m_pTitleRect.Y + (TitleHeight - SortSize) / 2,
+            m_pSortRect = new BBRectangle(m_pTitleRect.Right - FormsUtil.ScaleUIHiRes(3) - SortSize - FormsUtil.ScaleUIHiRes(6), m_pTitleRect.Y + (TitleHeight - SortSize) / 2,
                                     SortSize + FormsUtil.ScaleUIHiRes(4), SortSize);
         }
 
@@ -165,7 +165,7 @@ namespace Mirilix.Framework.View.PackageView
                 m_pResizeRect = new BBRectangle(m_pTitleRect.Right - FormsUtil.ScaleUIHiRes(3), m_pTitleRect.Top,
                                         FormsUtil.ScaleUIHiRes(5), TitleHeight);
             }
-            m_pSortRect = new BBRectangle(m_pResizeRect.Left - SortSize - FormsUtil.ScaleUIHiRes(6), m_pTitleRect.Y + (TitleHeight - SortSize) / 2,
+            m_pSortRect = new BBRectangle(m_pTitleRect.Right - FormsUtil.ScaleUIHiRes(3) - SortSize - FormsUtil.ScaleUIHiRes(6), m_pTitleRect.Y + (TitleHeight - SortSize) / 2,
                                         SortSize + FormsUtil.ScaleUIHiRes(4), SortSize);
         }
         

@@ -1689,7 +1689,7 @@ namespace Mirilix.Framework.View.PackageView
                 // view would show empty space past the last row or column.
                 if (vScrollBar.Value + aChangeY > vScrollBar.Maximum - vScrollBar.LargeChange)
                 {
-                    vScrollBar.Value = vScrollBar.Maximum - vScrollBar.LargeChange;
+                    vScrollBar.Value = Math.Max(vScrollBar.Minimum, vScrollBar.Maximum - vScrollBar.LargeChange);
                 }
                 else if(vScrollBar.Value + aChangeY < vScrollBar.Minimum)
                 {
@@ -1702,7 +1702,7 @@ namespace Mirilix.Framework.View.PackageView
 
                 if (hScrollBar.Value + aChangeX > hScrollBar.Maximum - hScrollBar.LargeChange)
                 {
-                    hScrollBar.Value = hScrollBar.Maximum - hScrollBar.LargeChange;
+                    hScrollBar.Value = Math.Max(hScrollBar.Minimum, hScrollBar.Maximum - hScrollBar.LargeChange);
                 }
                 else if (hScrollBar.Value + aChangeX < hScrollBar.Minimum)
                 {
@@ -2266,6 +2266,12 @@ namespace Mirilix.Framework.View.PackageView
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing && Redline.Core != null)
+			{
+				Redline.Core.Documents.OnDocSave -= new HandlerDocument(this.Documents_OnDocSave);
+				Redline.Core.Documents.OnDocSaved -= new HandlerDocument(this.Documents_OnDocSaved);
+				Redline.Core.OnColorUpdate -= new Handler(this.RefreshDisplay);
 			}
 			base.Dispose(disposing);
 		}

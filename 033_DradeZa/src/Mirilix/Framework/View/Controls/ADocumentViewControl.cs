@@ -54,7 +54,8 @@ namespace Mirilix.Framework.View.Controls
             {
                 // Only this control's rectangle is invalidated on the shared canvas, not the whole
                 // view.
-                ActiveDocumentCanvas.Invalidate(new Region(m_rBounds));
+                using (Region oRegion = new Region(m_rBounds))
+                    ActiveDocumentCanvas.Invalidate(oRegion);
             }
         }
 

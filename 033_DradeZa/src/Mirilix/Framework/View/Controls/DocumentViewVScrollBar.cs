@@ -636,8 +636,12 @@ namespace Mirilix.Framework.View.Controls
 				pGraphics.FillRectangle(brush, pUpRect);
 				pGraphics.FillRectangle(brush, pDownRect);
 
-                pGraphics.FillPath(arrowBrush, PaintArrowUp(pGraphics, pUpRect));
-                pGraphics.FillPath(arrowBrush, PaintArrowDown(pGraphics, pDownRect));
+                using (var upPath = PaintArrowUp(pGraphics, pUpRect))
+                using (var downPath = PaintArrowDown(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(arrowBrush, upPath);
+                    pGraphics.FillPath(arrowBrush, downPath);
+                }
 
 				if (!pSliderRect.IsEmpty)
 				{
@@ -687,8 +691,12 @@ namespace Mirilix.Framework.View.Controls
 				pGraphics.FillRectangle(grayBrush, pUpRect);
 				pGraphics.FillRectangle(grayBrush, pDownRect);
 
-                pGraphics.FillPath(whiteBrush, PaintArrowUp(pGraphics, pUpRect));
-                pGraphics.FillPath(whiteBrush, PaintArrowDown(pGraphics, pDownRect));
+                using (var upPath = PaintArrowUp(pGraphics, pUpRect))
+                using (var downPath = PaintArrowDown(pGraphics, pDownRect))
+                {
+                    pGraphics.FillPath(whiteBrush, upPath);
+                    pGraphics.FillPath(whiteBrush, downPath);
+                }
 
 				lightGrayBrush.Dispose();
 				grayBrush.Dispose();

@@ -95,6 +95,10 @@ namespace Mirilix.Framework.View.Input
             this.m_oAnnotation.Normalize(page.Rotate, true);
             this.m_sData = this.m_oAnnotation.GetData();
             this.m_oGlobalResList = this.m_oAnnotation.GlobalResList;
+            if (this.m_oAnnotation is AnnotationPolyBase)
+            {
+                this.m_oAnnotation.MoveTo(new PointF(0f, 0f), true, true);
+            }
         }
 
         public BBCopyItemItem(BBCopyItem pParent, DradeZa.Annotations.AnnotationWidget pAnnotation, RectangleF pBoundingBox)

@@ -182,12 +182,16 @@ namespace Mirilix.Framework.View.PackageView
                             Mirilix.Properties.Resources.StrInvalidCharacterSave);
                         Dlg.ShowDialog(this);
 
+                        int iCaret = this.textBoxName.SelectionStart;
+                        String sPrefix = this.textBoxName.Text.Substring(0, Math.Min(iCaret, this.textBoxName.Text.Length));
                         foreach (char c in invalidFileNameChars)
                         {
                             // Each Replace raises TextChanged, which the recursion guard turns
                             // into a no-op.
                             this.textBoxName.Text = this.textBoxName.Text.Replace(new String(c, 1), "");
+                            sPrefix = sPrefix.Replace(new String(c, 1), "");
                         }
+                        this.textBoxName.Select(sPrefix.Length, 0);
                     }
                 }
                 finally

@@ -189,10 +189,9 @@ namespace Mirilix.Framework.View.PackageView
             {
                 cSizerRectangle = new Rectangle(cHeaderRectangle.Right - FormsUtil.ScaleUIHiRes(3), cHeaderRectangle.Top, FormsUtil.ScaleUIHiRes(5), sColumnHeaderHeight);
             }
-            // The sort arrow sits just left of the grip, sort-size plus 6 pixels in, and is
-            // centred vertically in the header. For a column that cannot be resized the grip is
-            // empty, so its Left is 0 and the arrow is placed at the left of the control instead.
-            cColumnSortRectangle = new Rectangle(cSizerRectangle.Left - sColumnSortSize - FormsUtil.ScaleUIHiRes(6), cHeaderRectangle.Y + (sColumnHeaderHeight - sColumnSortSize) / 2, sColumnSortSize + FormsUtil.ScaleUIHiRes(4), sColumnSortSize);
+            // The sort arrow sits just left of where the grip starts, sort-size plus 6 pixels in,
+            // and is centred vertically in the header, whether or not the column can be resized.
+            cColumnSortRectangle = new Rectangle(cHeaderRectangle.Right - FormsUtil.ScaleUIHiRes(3) - sColumnSortSize - FormsUtil.ScaleUIHiRes(6), cHeaderRectangle.Y + (sColumnHeaderHeight - sColumnSortSize) / 2, sColumnSortSize + FormsUtil.ScaleUIHiRes(4), sColumnSortSize);
         }
 
         /// <summary>
@@ -206,7 +205,7 @@ namespace Mirilix.Framework.View.PackageView
             {
                 cSizerRectangle = new Rectangle(cHeaderRectangle.Right - FormsUtil.ScaleUIHiRes(3), cHeaderRectangle.Top, FormsUtil.ScaleUIHiRes(5), sColumnHeaderHeight);
             }
-            cColumnSortRectangle = new Rectangle(cSizerRectangle.Left - sColumnSortSize - FormsUtil.ScaleUIHiRes(6), cHeaderRectangle.Y + (sColumnHeaderHeight - sColumnSortSize) / 2, sColumnSortSize + FormsUtil.ScaleUIHiRes(4), sColumnSortSize);
+            cColumnSortRectangle = new Rectangle(cHeaderRectangle.Right - FormsUtil.ScaleUIHiRes(3) - sColumnSortSize - FormsUtil.ScaleUIHiRes(6), cHeaderRectangle.Y + (sColumnHeaderHeight - sColumnSortSize) / 2, sColumnSortSize + FormsUtil.ScaleUIHiRes(4), sColumnSortSize);
         }
 
         /// <summary>

@@ -1540,7 +1540,7 @@ namespace Mirilix.Framework.View.PackageView
                 // The value is clamped to Maximum - LargeChange, the highest position reachable
                 // from the scroll bar itself.
                 if ((this.vScrollBar.Value + num2) > (this.vScrollBar.Maximum - this.vScrollBar.LargeChange)){
-                    this.vScrollBar.Value = this.vScrollBar.Maximum - this.vScrollBar.LargeChange;
+                    this.vScrollBar.Value = Math.Max(this.vScrollBar.Minimum, this.vScrollBar.Maximum - this.vScrollBar.LargeChange);
                 }
                 else if ((this.vScrollBar.Value + num2) < this.vScrollBar.Minimum){
                     this.vScrollBar.Value = this.vScrollBar.Minimum;
@@ -1549,7 +1549,7 @@ namespace Mirilix.Framework.View.PackageView
                     this.vScrollBar.Value += num2;
                 }
                 if ((this.hScrollBar.Value + num) > (this.hScrollBar.Maximum - this.hScrollBar.LargeChange)){
-                    this.hScrollBar.Value = this.hScrollBar.Maximum - this.hScrollBar.LargeChange;
+                    this.hScrollBar.Value = Math.Max(this.hScrollBar.Minimum, this.hScrollBar.Maximum - this.hScrollBar.LargeChange);
                 }
                 else if ((this.hScrollBar.Value + num) < this.hScrollBar.Minimum){
                     this.hScrollBar.Value = this.hScrollBar.Minimum;
@@ -2018,6 +2018,12 @@ namespace Mirilix.Framework.View.PackageView
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
+            }
+            if (disposing && Redline.Core != null)
+            {
+                Redline.Core.Documents.OnDocSave -= new HandlerDocument(this.OnDocumentSaving);
+                Redline.Core.Documents.OnDocSaved -= new HandlerDocument(this.OnDocumentSaved);
+                Redline.Core.OnColorUpdate -= new Handler(this.RefreshColors);
             }
             base.Dispose(disposing);
         }

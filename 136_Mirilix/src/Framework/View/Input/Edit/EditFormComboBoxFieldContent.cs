@@ -37,6 +37,7 @@ namespace Mirilix.Framework.View.Input.Edit
 		private bool m_bCommitted;
 		private bool m_bIgnoreMouseUp;
 		private int m_iSelectedIndex;
+		private int m_iEntryIndex;
 		private Cursor m_oCursor;
 
 		public EditFormComboBoxFieldContent(string pKey)
@@ -127,6 +128,7 @@ namespace Mirilix.Framework.View.Input.Edit
 			}
 
 			this.m_iSelectedIndex = acb.SelectedIndex;
+			this.m_iEntryIndex = this.m_iSelectedIndex;
 			this.m_bDropDownOpen = false;
 			this.m_bDropUp = false;
 			this.m_bCommitted = false;
@@ -166,9 +168,9 @@ namespace Mirilix.Framework.View.Input.Edit
 				{
 					// Restores the selection captured in Init when editing ends without a commit;
 					// skipped when both are -1 so an unselected field is not rewritten.
-					if (acb.SelectedIndex != -1 || this.m_iSelectedIndex != -1)
+					if (acb.SelectedIndex != -1 || this.m_iEntryIndex != -1)
 					{
-						acb.SelectedIndex = this.m_iSelectedIndex;
+						acb.SelectedIndex = this.m_iEntryIndex;
 					}
 				}
 
@@ -663,7 +665,7 @@ namespace Mirilix.Framework.View.Input.Edit
 				{
 					// Clicks on the scroll bar are forwarded before any text or option hit test,
 					// since the bar overlaps the list.
-					if (this.m_oScrollBar.Bounds.Contains(e.Location.ToBB()))
+					if (this.m_oScrollBar.Visible && this.m_oScrollBar.Bounds.Contains(e.Location.ToBB()))
 					{
 						this.m_oScrollBar.MouseDownLeft(e);
 						return;
@@ -693,9 +695,9 @@ namespace Mirilix.Framework.View.Input.Edit
 						bool ctrl = this.CTRLDown;
 						string lastText = "";
 
-						if (this.m_iSelectedIndex >= 0)
+						if (this.m_iEntryIndex >= 0)
 						{
-							lastText = acb.Options[this.m_iSelectedIndex].Value;
+							lastText = acb.Options[this.m_iEntryIndex].Value;
 						}
 
 						string nextText = acb.Options[hit].Option;
@@ -707,7 +709,7 @@ namespace Mirilix.Framework.View.Input.Edit
 						// Option clicks run through the field's keystroke script with the display
 						// text and export value, so script formatting and validation apply as for
 						// typing.
-						acb.ProcessKeystroke(
+						if (!acb.ProcessKeystroke(
 							lastText,
 							null,
 							CommitKeyEnu.NotCommitted,
@@ -718,7 +720,22 @@ namespace Mirilix.Framework.View.Input.Edit
 							ref rtci,
 							ref selStart,
 							ref selEnd
-							);
+							))
+						{
+							return;
+						}
+
+						if (nextText != acb.Options[hit].Option)
+						{
+							for (int k = 0; k < acb.Options.Count; k++)
+							{
+								if (acb.Options[k].Option == nextText)
+								{
+									hit = k;
+									break;
+								}
+							}
+						}
 
 						// Fields that commit on selection change apply the choice immediately and
 						// leave edit mode; m_bCommitted stops Reset from restoring the old
@@ -740,7 +757,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
 						this.m_iSelectedIndex = hit;
 
-						string ntext = acb.Options[this.m_iSelectedIndex].Option;
+						string ntext = nextText;
 
 						this.m_oRichTextEditor.UpdateCursor(0, -1, true);
 						this.RichText.LoadFlatText(ntext);
@@ -803,7 +820,7 @@ namespace Mirilix.Framework.View.Input.Edit
 			BBPoint screenPoint = e.Location.ToBB();
 			BBRectangleF sbounds = this.m_oScrollBar.Bounds;
 
-			if (sbounds.Contains(screenPoint))
+			if (this.m_bDropDownOpen && this.m_oScrollBar.Visible && sbounds.Contains(screenPoint))
 			{
 				this.m_oScrollBar.MouseMove(e);
 				return;

@@ -127,9 +127,8 @@ namespace Mirilix.Framework.View.Input.Edit
         public override void Reset()
         {
             base.Reset();
-            // Writes the selection and top index on exit only when nothing was written during the
-            // session. Once CommitOnSelChange has committed, later Ctrl or Shift changes are not
-            // saved here.
+            // Writes the selection and top index on exit unless a CommitOnSelChange write was the
+            // last change of the session.
             if (_targetWidgetAnnotation != null && !_hasCommittedOnce)
             {
                 AcroFormFieldChoiceListBox f = _targetWidgetAnnotation.FormField as AcroFormFieldChoiceListBox;
@@ -239,7 +238,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 _vScrollBar.Maximum = contentHeightScreen;
                 _vScrollBar.LargeChange = axisPointHeight;
-                _vScrollBar.SmallChange = fontSize * 1.15f;
+                _vScrollBar.SmallChange = fontSize * 1.15f * scale;
 
                 int wheelPosistion = _Position;
                 // Clamps the offset after a zoom or resize, so the last page of options cannot
@@ -395,7 +394,7 @@ namespace Mirilix.Framework.View.Input.Edit
         {           
             BBPoint deviceLocation = e.Location.ToBB();
 
-            if (_vScrollBar.Bounds.Contains(deviceLocation))
+            if (_vScrollBar.Visible && _vScrollBar.Bounds.Contains(deviceLocation))
             {
                 _vScrollBar.MouseDownLeft(e);
                 return;
@@ -437,6 +436,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 field.ProcessKeystroke(currentOptionValue, valueCopyItal, CommitKeyEnu.NotCommitted, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItal, ref selStart, ref selEnd);
 
                 _findEndIndex = optionIndex;
+                _hasCommittedOnce = false;
 
                 // A plain click, or any click in single-select mode, resets the anchor and selects
                 // just this option.
@@ -473,6 +473,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                     if (_findEndIndex >= 0)
                     {
+                        if (_findStartIndex < 0) { _findStartIndex = _findEndIndex; }
 
                         int startIndex = _findStartIndex;
                         int endIndex = _findEndIndex;
@@ -515,7 +516,7 @@ namespace Mirilix.Framework.View.Input.Edit
         }
         public override void MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
         {
-            if (_vScrollBar.Bounds.Contains(e.Location.ToBB()))
+            if (_vScrollBar.Visible && _vScrollBar.Bounds.Contains(e.Location.ToBB()))
             {
                 _vScrollBar.MouseMove(e);
                 return;
@@ -583,6 +584,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 case Keys.Space:
                 {
                     if (_NormalFunction == false || _findEndIndex < 0) { return true; }
+                    _hasCommittedOnce = false;
                     if (_selectedIndices.Contains(_findEndIndex)) { _selectedIndices.Remove(_findEndIndex); }
                     else { _selectedIndices.Add(_findEndIndex); _selectedIndices.Sort(); }
                     break;
@@ -608,6 +610,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 field.ProcessKeystroke(currentOptionValue, null, DradeZa.JavaScript.CommitKeyEnu.NotCommitted, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItem, ref selStart, ref selEnd);
 
                 _findEndIndex = optionIndex;
+                _hasCommittedOnce = false;
 
                 if ((!shiftDown && !controlDown) || !_NormalFunction)
                 {
@@ -625,6 +628,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 else if (shiftDown)
                 {
                     _selectedIndices.Clear();
+                    if (_findStartIndex < 0) { _findStartIndex = _findEndIndex; }
                     int startIndex = _findStartIndex;
                     int endIndex = _findEndIndex;
 

@@ -141,7 +141,7 @@ namespace Mirilix.Framework.View.Input.Get
             BBColor backgroundColor = GetBackgroundColorAtPoint(e.X, e.Y);
             // Comparing ARGB values means the preview is redrawn only when the sampled colour
             // changes. The 8 px margin also covers the preview's outline.
-            if (backgroundColor.ToArgb() != oColor.ToArgb())
+            if (eStatus == GetStatusEnu.InProgress && backgroundColor.ToArgb() != oColor.ToArgb())
             {
                 oColor = backgroundColor;
                 RectangleF rect = GetPreviewCircleRect().ToGDI();

@@ -283,7 +283,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 this.mScrollBar.Maximum = num3;
                 this.mScrollBar.LargeChange = num2;
-                this.mScrollBar.SmallChange = (float)num5 * 1.15f;
+                this.mScrollBar.SmallChange = (float)num5 * 1.15f * num;
 
                 int val = this.ScrollValue;
                 // Clamp the offset so the last page of content stays visible, for example after a
@@ -423,7 +423,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
         public override void MouseDownLeft(MouseEventArgs e, Annotation pAnnotation)
         {
-            if (this.mScrollBar.Bounds.Contains(e.Location))
+            if (this.mScrollBar.Visible && this.mScrollBar.Bounds.Contains(e.Location))
             {
                 this.mScrollBar.MouseDownLeft(e);
                 return;
@@ -467,6 +467,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 RichTextCopyItem richTextValue = null;
                 acroFormFieldChoiceListBox.ProcessKeystroke(originalValue, null, CommitKeyEnu.CommittedMouse, flag, flag2, ref keystrokeValue, ref willCommitValue, ref richTextValue, ref selStart, ref selEnd);
                 this.mFocusIndex = optionIndex;
+                this.mCommitted = false;
 
                 // Without modifiers, or in single-select mode, the click replaces the selection
                 // and becomes the new anchor for later Shift-extension.
@@ -514,6 +515,10 @@ namespace Mirilix.Framework.View.Input.Edit
                     }
                     if (this.mFocusIndex >= 0)
                     {
+                        if (this.mAnchorIndex < 0)
+                        {
+                            this.mAnchorIndex = this.mFocusIndex;
+                        }
                         int num3 = this.mAnchorIndex;
                         int num5 = this.mFocusIndex;
                         if (num3 > num5)
@@ -552,7 +557,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
         public override void MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation)
         {
-            if (this.mScrollBar.Bounds.Contains(e.Location))
+            if (this.mScrollBar.Visible && this.mScrollBar.Bounds.Contains(e.Location))
             {
                 this.mScrollBar.MouseMove(e);
                 return;
@@ -628,6 +633,7 @@ namespace Mirilix.Framework.View.Input.Edit
                     {
                         return true;
                     }
+                    this.mCommitted = false;
                     if (this.mSelectedIndices.Contains(this.mFocusIndex))
                     {
                         this.mSelectedIndices.Remove(this.mFocusIndex);
@@ -659,6 +665,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 string willCommitValue = acroFormFieldChoiceListBox.Options[optionIndex].Value;
                 acroFormFieldChoiceListBox.ProcessKeystroke(originalValue, null, CommitKeyEnu.CommittedMouse, flag, flag2, ref keystrokeValue, ref willCommitValue, ref richTextValue, ref selStart, ref selEnd);
                 this.mFocusIndex = optionIndex;
+                this.mCommitted = false;
 
                 if ((!flag && !flag2) || !this.mMultiSelect)
                 {
@@ -678,6 +685,10 @@ namespace Mirilix.Framework.View.Input.Edit
                 else if (flag)
                 {
                     this.mSelectedIndices.Clear();
+                    if (this.mAnchorIndex < 0)
+                    {
+                        this.mAnchorIndex = this.mFocusIndex;
+                    }
                     int num = this.mAnchorIndex;
                     int num2 = this.mFocusIndex;
                     if (num > num2)
