@@ -60,17 +60,20 @@ namespace Mirilix.Core.Utilities
                 isFirst = false;
             }
 
-            if (!isFirst)
+            // With an empty list no run was opened, so only prefix and suffix are written.
+            if (pPages.Count > 0)
             {
-                rangeBuilder.Append(", ");
-            }
+                if (!isFirst)
+                {
+                    rangeBuilder.Append(", ");
+                }
 
-            // With an empty list range stays -1, so the output is "0" between prefix and suffix.
-            rangeBuilder.Append(range + 1);
-            if (last > 0)
-            {
-                rangeBuilder.Append("-");
-                rangeBuilder.Append(range + last + 1);
+                rangeBuilder.Append(range + 1);
+                if (last > 0)
+                {
+                    rangeBuilder.Append("-");
+                    rangeBuilder.Append(range + last + 1);
+                }
             }
 
             if (pSuffix != null)

@@ -61,7 +61,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
                 // Priority on re-enable is build error, then focus, bounds, selectability, markup,
                 // and finally the default. The error state uses the same order after its
                 // preference check.
-                if (_modelError)
+                if (_modelError && !_displayContext.Scene.Initialized)
                     _displayContext.Transition3DState(BB3DState.Error);
                 else if (!_displayContext.HasFocus)
                     _displayContext.Transition3DState(BB3DState.OutOfFocus);

@@ -25,7 +25,8 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         {
             base.OnSelectabilityChanged(allowed);
 
-            _displayContext.Transition3DState(BB3DState.Selectable);
+            if (allowed)
+                _displayContext.Transition3DState(BB3DState.Selectable);
         }
 
         internal override void OnPreferencesUpdated()

@@ -1918,19 +1918,22 @@ namespace DradeZa.Util
 				}
 			}
 
-			// The final open run is flushed after the loop. An empty list leaves iBase at -1, so
-			// "0" is written.
-			if (!bFirst)
+			// The final open run is flushed after the loop. An empty list opened no run, so
+			// nothing is written.
+			if (pPages.Count > 0)
 			{
-				sb.Append(", ");
-			}
+				if (!bFirst)
+				{
+					sb.Append(", ");
+				}
 
-			sb.Append(iBase + 1);
+				sb.Append(iBase + 1);
 
-			if (iRange > 0)
-			{
-				sb.Append('-');
-				sb.Append(iBase + iRange + 1);
+				if (iRange > 0)
+				{
+					sb.Append('-');
+					sb.Append(iBase + iRange + 1);
+				}
 			}
 
 			if (pSuffix != null)

@@ -739,8 +739,6 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
             {
                 stringBuilder.Append(pPrefix);
             }
-            // An empty list is not special-cased, so rangeStart stays -1 and the method appends
-            // "0".
             int rangeStart = -1;
             int rangeLength = 0;
             bool isFirst = true;
@@ -773,15 +771,19 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
                     isFirst = false;
                 }
             }
-            if (!isFirst)
+            // An empty list opened no range, so nothing is written for it.
+            if (pPages.Count > 0)
             {
-                stringBuilder.Append(", ");
-            }
-            stringBuilder.Append(rangeStart + 1);
-            if (rangeLength > 0)
-            {
-                stringBuilder.Append('-');
-                stringBuilder.Append(rangeStart + rangeLength + 1);
+                if (!isFirst)
+                {
+                    stringBuilder.Append(", ");
+                }
+                stringBuilder.Append(rangeStart + 1);
+                if (rangeLength > 0)
+                {
+                    stringBuilder.Append('-');
+                    stringBuilder.Append(rangeStart + rangeLength + 1);
+                }
             }
             if (pSuffix != null)
             {

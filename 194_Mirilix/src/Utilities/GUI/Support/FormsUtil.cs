@@ -611,14 +611,17 @@ namespace Mirilix.Utilities.GUI.Support
             }
 
             // Writes the last open range, which the loop never flushes. For example, pages 0, 1,
-            // 2, 5 give "1-3, 6".
-            if (!firstRange)
-                sb.Append(@", ");
-            sb.Append(rangeStart + 1);
-            if (rangeCount > 0)
+            // 2, 5 give "1-3, 6". An empty list opened no range, so nothing is written.
+            if (pPages.Count > 0)
             {
-                sb.Append('-');
-                sb.Append(rangeStart + rangeCount + 1);
+                if (!firstRange)
+                    sb.Append(@", ");
+                sb.Append(rangeStart + 1);
+                if (rangeCount > 0)
+                {
+                    sb.Append('-');
+                    sb.Append(rangeStart + rangeCount + 1);
+                }
             }
 
             if (pSuffix != null)
