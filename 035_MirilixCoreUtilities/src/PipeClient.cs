@@ -73,7 +73,16 @@ namespace Mirilix.Core.Utilities
             var rObj = (PipeUtil.PipeReadObj)pRes.AsyncState;
             // Zero bytes means the server closed the pipe; the read loop then ends and the pipe is
             // disposed.
-            Int32 nBytes = rObj.Pipe.EndRead( pRes );
+            Int32 nBytes;
+            try
+            {
+                nBytes = rObj.Pipe.EndRead( pRes );
+            }
+            catch ( Exception )
+            {
+                CleanupPipe( rObj );
+                return;
+            }
 
             if ( nBytes > 0 )
             {
@@ -231,7 +240,8 @@ namespace Mirilix.Core.Utilities
                     Send( data );
 
                     // Wait for a response
-                    _sendAndWaitNotifier.WaitOne( 30000 );
+                    if ( !_sendAndWaitNotifier.WaitOne( 30000 ) )
+                        _responseData = null;
                     UnregisterCommand( pResponseCommand );
 
                     // Save the response

@@ -465,8 +465,8 @@ namespace Mirilix.Core.Utilities
             // Appending a file name makes "C:\a" and "C:\a\" combine to the same string. The
             // comparison is lower-case text only, so "C:\a\..\a" and a mapped drive do not match
             // their equivalents.
-            var file1 = Path.Combine(pPath1.ToLower(), "x");
-            var file2 = Path.Combine(pPath2.ToLower(), "x");
+            var file1 = Path.Combine(pPath1.ToLower().Replace('/', '\\'), "x");
+            var file2 = Path.Combine(pPath2.ToLower().Replace('/', '\\'), "x");
 
             return file1 == file2;
         }
@@ -783,6 +783,10 @@ namespace Mirilix.Core.Utilities
                     }
                     catch (Exception)
                     {
+                    }
+                    finally
+                    {
+                        lProcess.Dispose();
                     }
                 }
             }

@@ -73,7 +73,7 @@ SuppressUnmanagedCodeSecurity]
 internal interface IItemCollection
 {
 	[MethodImpl(MethodImplOptions.PreserveSig)]
-	int GetCount(int pcElems);
+	int GetCount(out int pcElems);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
 	int GetAt(int pIndex, out IDeviceValues pValues);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
@@ -93,7 +93,7 @@ SuppressUnmanagedCodeSecurity]
 internal interface IValueCollection
 {
 	[MethodImpl(MethodImplOptions.PreserveSig)]
-	int GetCount(int pcElems);
+	int GetCount(out int pcElems);
 	[MethodImpl(MethodImplOptions.PreserveSig)]
 	int GetAt(int pIndex, IntPtr pValue);
 	[MethodImpl(MethodImplOptions.PreserveSig)]

@@ -175,10 +175,10 @@ internal interface ISensorEvents
 internal interface IPropertyKeyCollection 
 {
     [PreserveSig]
-    int GetCount(int pElems);
+    int GetCount(out int pElems);
 
     [PreserveSig]
-    int GetAt([In] int dwIndex, [In] PropertyKey pKey);
+    int GetAt([In] int dwIndex, out PropertyKey pKey);
 
     [PreserveSig]
     int Add([In] PropertyKey pKey);
@@ -199,7 +199,7 @@ internal interface IPropertyKeyCollection
 internal interface IDeviceValues 
 {
     [PreserveSig]
-    int GetCount(int pCelt);
+    int GetCount(out int pCelt);
 
     [PreserveSig]
     int GetAt(int pIndex, PropertyKey pKey, out object pValue);
@@ -223,10 +223,10 @@ internal interface IDeviceValues
     int GetUnsignedIntegerValue(PropertyKey pKey, out UInt64 pValue);
 
     [PreserveSig]
-    int SetSignedIntegerValue(PropertyKey pKey, System.UInt64 pValue);
+    int SetSignedIntegerValue(PropertyKey pKey, Int32 pValue);
 
     [PreserveSig]
-    int GetSignedIntegerValue(PropertyKey pKey, out Int64 pValue);
+    int GetSignedIntegerValue(PropertyKey pKey, out Int32 pValue);
 
     [PreserveSig]
     int SetUnsignedLargeIntegerValue(PropertyKey pKey, UInt64 pValue);
@@ -238,13 +238,13 @@ internal interface IDeviceValues
     int SetSignedLargeIntegerValue(PropertyKey pKey, Int64 pValue);
 
     [PreserveSig]
-    int GetSignedLargeIntegerValue(PropertyKey pKey, [Out] Int64 pValue);
+    int GetSignedLargeIntegerValue(PropertyKey pKey, out Int64 pValue);
 
     [PreserveSig]
     int SetFloatValue(PropertyKey pKey, System.Single pValue);
 
     [PreserveSig]
-    int GetFloatValue(PropertyKey pKey, [Out] System.Single pValue);
+    int GetFloatValue(PropertyKey pKey, out System.Single pValue);
 
     [PreserveSig]
     int SetErrorValue(PropertyKey pKey, Int32 pValue);
@@ -282,7 +282,7 @@ internal interface IDeviceValues
     int SetBufferValue(PropertyKey pKey, [In, MarshalAs(UnmanagedType.LPArray)] Byte[] pValue, [In] int pcbValue);
 
     [PreserveSig]
-    int GetBufferValue(PropertyKey pKey, [Out, MarshalAs(UnmanagedType.LPArray)] Byte[] pValue, [Out] int pcbValue);
+    int GetBufferValue(PropertyKey pKey, [Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] out Byte[] pValue, out int pcbValue);
 
     [PreserveSig]
     int SetIPortableDeviceValuesValue(PropertyKey pKey, [In] IDeviceValues pValue);
@@ -306,7 +306,7 @@ internal interface IDeviceValues
     int SetIPortableDeviceValuesCollectionValue(PropertyKey pKey, IItemCollection pValue);
 
     [PreserveSig]
-    int GetIPortableDeviceValuesCollectionValue(PropertyKey pKey, [Out] IItemCollection pValue);
+    int GetIPortableDeviceValuesCollectionValue(PropertyKey pKey, out IItemCollection pValue);
 
     [PreserveSig]
     int RemoveValue(PropertyKey pKey);

@@ -96,7 +96,7 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(WINSPOOL_DRV, EntryPoint = "DeviceCapabilitiesW", SetLastError = true, ExactSpelling = true, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         public static extern int DeviceCapabilitiesW([MarshalAs(UnmanagedType.LPWStr)] string pDeviceName, [MarshalAs(UnmanagedType.LPWStr)] string pPort, DeviceCapibilitiesFlag fwCapability, IntPtr pOutput, IntPtr pDevMode);
 
-        [DllImport(WINSPOOL_DRV, EntryPoint = "StartDocPrinter", SetLastError = true)]
+        [DllImport(WINSPOOL_DRV, EntryPoint = "StartDocPrinter", SetLastError = true, CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.U4)]
         public static extern int StartDocPrinter(IntPtr hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, DOC_INFO_1 pDocInfo);
 
@@ -134,13 +134,12 @@ namespace Mirilix.Core.Utilities.Interop
                 }
 
                 var printProcessor = key.GetValue("Print Processor") as string;
+                key.Close();
 
                 if (string.IsNullOrEmpty(printProcessor))
                 {
                     return null;
                 }
-
-                key.Close();
 
                 var bufSize = 0;
                 var needed = 0;

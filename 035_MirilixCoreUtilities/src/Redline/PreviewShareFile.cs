@@ -205,10 +205,8 @@ namespace Mirilix.Core.Utilities.Redline
 						}
 						catch
 						{
-							// Runs with an empty ID when the constructor threw before assignment.
-							// DeleteValue then targets the default value, and the bad entry is
-							// kept.
-							lkey.DeleteValue(pfd.ID, false);
+							// An entry that cannot be read or parsed is removed.
+							lkey.DeleteValue(s, false);
 						}
 					}
 					lkey.Close();

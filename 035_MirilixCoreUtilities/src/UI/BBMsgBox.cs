@@ -308,7 +308,7 @@ namespace Mirilix.Core.Utilities.UI
                     pictureBox.Image = null;
                     break;
                 case System.Windows.Forms.MessageBoxIcon.Asterisk:
-                    this.Text = ERROR;
+                    this.Text = INFORMATION;
                     pictureBox.Image = imageList.Images[0];
                     break;
                 case System.Windows.Forms.MessageBoxIcon.Hand:
@@ -320,7 +320,7 @@ namespace Mirilix.Core.Utilities.UI
                     pictureBox.Image = imageList.Images[2];
                     break;
                 case System.Windows.Forms.MessageBoxIcon.Exclamation:
-                    this.Text = INFORMATION;
+                    this.Text = WARNING;
                     pictureBox.Image = imageList.Images[3];
                     break;
             }
@@ -436,7 +436,8 @@ namespace Mirilix.Core.Utilities.UI
         {
             int lineCount = textBoxMsg.Lines.Length;
             // The 1x1 bitmap only supplies a Graphics object for MeasureString.
-            Graphics graphics = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bitmap = new Bitmap(1, 1);
+            Graphics graphics = Graphics.FromImage(bitmap);
             int controlWidth = 368;
             foreach (string line in textBoxMsg.Lines)
             {
@@ -446,6 +447,8 @@ namespace Mirilix.Core.Utilities.UI
                     controlWidth = (int)sz.Width;
                 }
             }
+            graphics.Dispose();
+            bitmap.Dispose();
             textBoxMsg.Height = lineCount * (textBoxMsg.Font.Height + 1);
             textBoxMsg.Width = controlWidth;
 

@@ -20,6 +20,7 @@ namespace Mirilix.Core.Registration.Dialogs
         const string ERROR = "Error";
         const string INFORMATION = "Information";
         const string QUESTION = "Question";
+        const string WARNING = "Warning";
 
         protected string              m_sHelpFile;
         string                m_sTitle;
@@ -158,10 +159,10 @@ namespace Mirilix.Core.Registration.Dialogs
             switch ( m_mbi) {
             case MessageBoxIcon.None:
             default:                 this.Text = INFORMATION; pictureBox.Image = null; break;
-            case MessageBoxIcon.Asterisk:    this.Text = ERROR;       pictureBox.Image = imageList.Images[0];  break;
+            case MessageBoxIcon.Asterisk:    this.Text = INFORMATION; pictureBox.Image = imageList.Images[0];  break;
             case MessageBoxIcon.Hand:        this.Text = ERROR;       pictureBox.Image = imageList.Images[1];  break;
             case MessageBoxIcon.Question:    this.Text = QUESTION;    pictureBox.Image = imageList.Images[2];  break;
-            case MessageBoxIcon.Exclamation: this.Text = INFORMATION; pictureBox.Image = imageList.Images[3];  break;
+            case MessageBoxIcon.Exclamation: this.Text = WARNING;     pictureBox.Image = imageList.Images[3];  break;
             }
 
             if ( m_sTitle != null)
@@ -302,7 +303,8 @@ namespace Mirilix.Core.Registration.Dialogs
             int iLines = textBoxMsg.Lines.Length;
 
             // get the maximum width of the text area
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage( new Bitmap(1, 1));
+            Bitmap bmp = new Bitmap(1, 1);
+            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage( bmp);
             int     x = 368;
             SizeF   sz;
 
@@ -312,6 +314,8 @@ namespace Mirilix.Core.Registration.Dialogs
                 if ( sz.Width > x)
                     x = (int) sz.Width;
             }
+            g.Dispose();
+            bmp.Dispose();
 
             // set the control width and height
             this.textBoxMsg.Height = iLines * (this.textBoxMsg.Font.Height + 1);

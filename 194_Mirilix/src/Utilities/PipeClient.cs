@@ -45,7 +45,16 @@ namespace Mirilix.Utilities
             PipeUtil.PipeReadObj prObj = pResult.AsyncState as PipeUtil.PipeReadObj;
 
             // A zero-byte read means the server closed the pipe, so the client shuts down.
-            int conBytesRead = prObj.Pipe.EndRead(pResult);
+            int conBytesRead;
+            try
+            {
+                conBytesRead = prObj.Pipe.EndRead(pResult);
+            }
+            catch (Exception)
+            {
+                Close(prObj);
+                return;
+            }
             if (conBytesRead > 0)
             {
                 // m_bListen is read at the time of each chunk; while a blocking request is waiting
@@ -150,9 +159,9 @@ namespace Mirilix.Utilities
                     m_bListen = false;
                     Send(byteData);
 
-                    // After 30 seconds with no reply, whatever is in m_ResponseData is returned,
-                    // which can be null.
-                    m_AwaitResponse.WaitOne(30000);
+                    // After 30 seconds with no reply, null is returned.
+                    if (!m_AwaitResponse.WaitOne(30000))
+                        m_ResponseData = null;
                     UnregisterCommand(pResponseCommand);
 
                     Dictionary<string, string> tcs = m_ResponseData;

@@ -267,8 +267,8 @@ namespace Mirilix.Utilities
         public static bool ComparePaths(string pPath1, string pPath2)
         {
             // ensure no trailing slash
-            string lPath1 = Path.Combine(pPath1.ToLower(), "_");
-            string lPath2 = Path.Combine(pPath2.ToLower(), "_");
+            string lPath1 = Path.Combine(pPath1.ToLower().Replace('/', '\\'), "_");
+            string lPath2 = Path.Combine(pPath2.ToLower().Replace('/', '\\'), "_");
 
             return lPath1 == lPath2;
         }
@@ -452,6 +452,10 @@ namespace Mirilix.Utilities
                     }
                     catch (Exception lEx)
                     {
+                    }
+                    finally
+                    {
+                        proc.Dispose();
                     }
                 }
             }

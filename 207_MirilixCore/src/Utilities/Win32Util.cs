@@ -361,10 +361,10 @@ namespace Mirilix.Core.Utilities
                 return true;
             else if (pPath1 == null || pPath2 == null)
                 return false;
-            // Appending "x" makes "C:\a" and "C:\a\" compare equal. Case is ignored, but ".." and
-            // '/' aren't normalised.
-            pPath1 = System.IO.Path.Combine(pPath1.ToLower(), "x");
-            pPath2 = System.IO.Path.Combine(pPath2.ToLower(), "x");
+            // Appending "x" makes "C:\a" and "C:\a\" compare equal. Case is ignored and '/' is
+            // read as '\', but ".." isn't normalised.
+            pPath1 = System.IO.Path.Combine(pPath1.ToLower().Replace('/', '\\'), "x");
+            pPath2 = System.IO.Path.Combine(pPath2.ToLower().Replace('/', '\\'), "x");
             return pPath1 == pPath2;
         }
 
@@ -528,6 +528,7 @@ namespace Mirilix.Core.Utilities
                         }
                     }
                     catch (Exception) { }
+                    finally { thisProc.Dispose(); }
                 }
             }
 

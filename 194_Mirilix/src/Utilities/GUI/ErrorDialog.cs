@@ -319,7 +319,8 @@ namespace Mirilix.Utilities.GUI
             if (owner2 != null)
                 return ConformDialog(dlg, owner2);
 
-            return dlg.ShowDialog(owner);
+            using (dlg)
+                return dlg.ShowDialog(owner);
         }
 
         #endregion
@@ -345,7 +346,8 @@ namespace Mirilix.Utilities.GUI
                     new ShowDialogDelegate(ConformDialog), window, parent);
             }
 
-            return window.ShowDialog(parent);
+            using (window)
+                return window.ShowDialog(parent);
         }
         #endregion
 

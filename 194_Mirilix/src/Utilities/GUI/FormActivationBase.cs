@@ -95,10 +95,9 @@ namespace Mirilix.Utilities.GUI
                         // cast keeps negative values on multi-monitor layouts, for example 0xFFF6
                         // becomes -10.
                         int intY = unchecked((short)((int)(((uint)(intLParam)) >> 16) & 0xFFFF));
-                        // RectangleToScreen on Bounds treats the parent-relative bounds as client
-                        // coordinates, so the top used here is offset from the control's own
-                        // client origin.
-                        Rectangle rectScreen = pContol.RectangleToScreen(pContol.Bounds);
+                        // Bounds are in the parent's client coordinates, or already in screen
+                        // coordinates when the control has no parent.
+                        Rectangle rectScreen = pContol.Parent == null ? pContol.Bounds : pContol.Parent.RectangleToScreen(pContol.Bounds);
                         // Ignore the events from the taskbar not part of the
                         // window.
                         if (intY < rectScreen.Y + BORDER_WIDTH)

@@ -81,6 +81,7 @@ namespace Mirilix.Utilities.GUI
 							isChecked = false;
 							break;
 					}
+					Invalidate();
 				}
 			}
 		}

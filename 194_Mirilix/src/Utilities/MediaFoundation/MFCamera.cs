@@ -37,6 +37,7 @@ namespace Mirilix.Utilities.MediaFoundation
 		private string captureFilePath;
 		private int activeCameraIndex;
 		private bool threadedRelease;
+		private Thread releaseThread;
 
 		/// <summary>
 		/// Occurs when a debug message is logged.
@@ -499,6 +500,10 @@ namespace Mirilix.Utilities.MediaFoundation
 			// Audio-only startup passes -1 as the device index instead of a camera index. Rotation
 			// and width limit are fixed here, so changing orientation or resolution takes effect
 			// only on the next start.
+			if (releaseThread != null)
+			{
+				releaseThread.Join();
+			}
 			Int32 result = (Int32)MFCameraAPI.Startup(this.imageCallbackPtr, this.audioCallbackPtr, this.logCallbackPtr, a ? ActiveCameraIndex : -1, RotationAngle, MaxImageWidth);
 			return (MFCameraAPI.BBMFError)result;
 		}
@@ -524,7 +529,18 @@ namespace Mirilix.Utilities.MediaFoundation
 			{
 				// With ThreadedRelease set, Shutdown runs on a new thread and this method returns
 				// without waiting for it.
-				new Thread(MFCameraAPI.Shutdown).Start();
+				Thread previous = releaseThread;
+				object[] keepAlive = { imageCallback, audioCallback };
+				releaseThread = new Thread(() =>
+				{
+					if (previous != null)
+					{
+						previous.Join();
+					}
+					MFCameraAPI.Shutdown();
+					GC.KeepAlive(keepAlive);
+				});
+				releaseThread.Start();
 			}
 			else
 			{
@@ -633,7 +649,14 @@ namespace Mirilix.Utilities.MediaFoundation
 
 		    // Waits up to 9 seconds for a frame and returns null if none arrives.
 		    if (!snapshotEvent.WaitOne(9000, false))
+		    {
+		        lock (imageLock)
+		        {
+		            snapshotRequested = false;
+		            Marshal.FreeCoTaskMem(snapshotBuffer);
+		        }
 		        return null;
+		    }
 
 		    Bitmap image;
 			lock (imageLock)
@@ -657,7 +680,7 @@ namespace Mirilix.Utilities.MediaFoundation
 			{
 				// Keeps the aspect ratio when scaling down. For example, 1280x720 at Medium
 				// resolution becomes 640 wide and (int)(640 * 0.5625) = 360 high.
-				float aspectRatio = (float)videoSize.Height / videoSize.Width;
+				float aspectRatio = (float)image.Height / image.Width;
 				var width = MaxImageWidth;
 				var height = (int)(width * aspectRatio);
 				var resizedImage = new Bitmap(width, height);
@@ -679,7 +702,10 @@ namespace Mirilix.Utilities.MediaFoundation
 				return resizedImage;
 			}
 
-		    return image;
+		    var copy = new Bitmap(image);
+		    image.Dispose();
+		    Marshal.FreeCoTaskMem(snapshotBuffer);
+		    return copy;
 		}
 
 		private PixelFormat GetPixelFormat()

@@ -50,7 +50,7 @@ namespace Mirilix.Utilities.Paths
                 Uri dirUri = new Uri(uri, LookupStrings.DecodeString("ᒗ"));
                 // File URIs give a local path with the separators converted; other schemes keep
                 // their full URI text.
-                string unescapedDirUri = uri.IsFile ? Uri.UnescapeDataString(dirUri.AbsolutePath).Replace(LookupStrings.DecodeString("ᒘ"), LookupStrings.DecodeString("ᓅ")) : Uri.UnescapeDataString(dirUri.ToString());
+                string unescapedDirUri = uri.IsFile ? dirUri.LocalPath.Replace(LookupStrings.DecodeString("ᒘ"), LookupStrings.DecodeString("ᓅ")) : Uri.UnescapeDataString(dirUri.ToString());
                 return unescapedDirUri.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             }
 

@@ -223,8 +223,12 @@ namespace Mirilix.Utilities.Server
 			}
 			catch (Exception)
 			{
-				// A failed start is recorded only as IsStopped() becoming true; no Disconnect or
-				// Stopped event fires.
+				// A failed start closes the connection and is recorded only as IsStopped() becoming
+				// true; no Disconnect or Stopped event fires.
+				if (tcpClient != null)
+				{
+					tcpClient.Close();
+				}
 				tcpClient = null;
 			}
 		}
@@ -467,13 +471,23 @@ namespace Mirilix.Utilities.Server
 						OnRead(buffer, read);
 					}
 
-					// Re-arms the read chain; any exception, including a disposed stream after
-					// Stop, is swallowed below and simply ends the chain.
+					// Re-arms the read chain; an exception ends the chain and stops the client if the
+					// connection is still open.
 					tcpClient.GetStream().BeginRead(buffer, 0, 4100, new AsyncCallback(ReadCallback), tcpClient);
 				}
 			}
 			catch (Exception)
 			{
+				if (tcpClient != null)
+				{
+					try
+					{
+						Stop();
+					}
+					catch (Exception)
+					{
+					}
+				}
 			}
 		}
 

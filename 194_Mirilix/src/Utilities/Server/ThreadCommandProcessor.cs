@@ -93,8 +93,9 @@ namespace Mirilix.Utilities.Server
 				throw new Exception( "Excute called on a ThreadCommandProcessor that has exited." );
 			}
 
-			// Shared per-call state with no lock: overlapping Execute calls from several threads
-			// would overwrite each other's handler, parameters and result.
+			// Per-call state is shared, so one Execute runs at a time.
+			lock ( executeLock )
+			{
 			returnObject = null;		// reset things before kickoff
 			handlerException = null;
 			currentHandler = null;
@@ -154,6 +155,7 @@ namespace Mirilix.Utilities.Server
 			{
 				currentHandler = null;
 			}
+			}
 		}
 
 
@@ -172,9 +174,16 @@ namespace Mirilix.Utilities.Server
 			}
 
 			// only proceed if the thread is not currently busy
-			if ( currentHandler == null )
+			if ( currentHandler == null && Monitor.TryEnter( executeLock ) )
 			{
-				pReturn = Execute( pCommand, pParameters );
+				try
+				{
+					pReturn = Execute( pCommand, pParameters );
+				}
+				finally
+				{
+					Monitor.Exit( executeLock );
+				}
 
 				return true;
 			}
@@ -315,6 +324,11 @@ namespace Mirilix.Utilities.Server
 		/// Do we call the command handler directly, or should we split off onto another thread for safety reasons?
 		/// </summary>
 		private bool callDirectly;
+
+		/// <summary>
+		/// Held while a command runs, so calls from several threads do not overwrite each other.
+		/// </summary>
+		private readonly Object executeLock = new Object();
 
 		#endregion
 

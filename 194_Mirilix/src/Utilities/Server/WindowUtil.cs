@@ -32,12 +32,18 @@ namespace Mirilix.Utilities.Server
 			// A return of 0 means an invalid window; the empty string is returned then.
 			if ( User32.GetWindowThreadProcessId( hwnd, ref pid ) > 0 )
 			{
-				System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById( pid );
-				if ( p != null )
+				using ( System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById( pid ) )
 				{
-					// MainModule can throw for protected processes or across 32/64-bit boundaries,
-					// and that exception reaches the caller.
-					string path = p.MainModule.FileName;
+					// MainModule can throw for protected processes or across 32/64-bit boundaries;
+					// the process name is used then.
+					string path = "";
+					try
+					{
+						path = p.MainModule.FileName;
+					}
+					catch ( System.ComponentModel.Win32Exception )
+					{
+					}
 					if ( path.Length > 0 )
 					{
 						return Path.GetFileName( path );

@@ -162,7 +162,15 @@ namespace Mirilix.Utilities.Stamp
                         val = defaultStamp;
                         if (!Directory.Exists(val))
                         {
-                            Directory.CreateDirectory(val);
+                            try
+                            {
+                                Directory.CreateDirectory(val);
+                            }
+                            catch
+                            {
+                                key.Close();
+                                throw;
+                            }
                         }
                     }
                 }

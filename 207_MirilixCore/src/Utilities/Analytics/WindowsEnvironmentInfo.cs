@@ -283,19 +283,24 @@ namespace Mirilix.Core.Utilities.Analytics
             try
             { 
                 // The class name is concatenated straight into the WQL query.
-                ManagementObjectSearcher mos = new ManagementObjectSearcher("SELECT * FROM " + prop);
-
-                foreach (ManagementObject mo in mos.Get())
+                using (ManagementObjectSearcher mos = new ManagementObjectSearcher("SELECT * FROM " + prop))
+                using (ManagementObjectCollection results = mos.Get())
                 {
-                    foreach (PropertyData propertyData in mo.Properties)
+                    foreach (ManagementObject mo in results)
                     {
-                        if (propComponent.ContainsKey(propertyData.Name))
+                        using (mo)
                         {
-                            propList.Add(propComponent);
-                            propComponent = new Dictionary<string, string>();
+                            foreach (PropertyData propertyData in mo.Properties)
+                            {
+                                if (propComponent.ContainsKey(propertyData.Name))
+                                {
+                                    propList.Add(propComponent);
+                                    propComponent = new Dictionary<string, string>();
+                                }
+                                // Null property values are stored as the string "null".
+                                propComponent.Add(propertyData.Name, propertyData.Value?.ToString() ?? "null");
+                            }
                         }
-                        // Null property values are stored as the string "null".
-                        propComponent.Add(propertyData.Name, propertyData.Value?.ToString() ?? "null");
                     }
                 }
                 // The last instance is added after the loop because no repeated key follows it.
@@ -366,8 +371,8 @@ namespace Mirilix.Core.Utilities.Analytics
                 vc.TryGetValue("CurrentBitsPerPixel", out bitsPerPixel);
                 vc.TryGetValue("Description", out description);
 
-                // A controller is listed when both properties are present in its dictionary.
-                if (bitsPerPixel != null && description != null)
+                // A controller is listed when both properties are present and its bits per pixel is not null.
+                if (bitsPerPixel != null && bitsPerPixel != "null" && description != null)
                 {
                     usedGpus.Add(description);
                 }

@@ -119,7 +119,7 @@ public static class WinSpool
     /// Returns the new job id, or zero on failure. The calls must run in order: StartDocPrinter,
     /// StartPagePrinter, WritePrinter, EndPagePrinter, EndDocPrinter.
     /// </summary>
-    [DllImport(WINSPOOL_DRV, SetLastError = true)]
+    [DllImport(WINSPOOL_DRV, SetLastError = true, CharSet = CharSet.Auto)]
     [return : MarshalAs(UnmanagedType.U4)]
     public static extern int StartDocPrinter(nint hPrinter, [MarshalAs(UnmanagedType.U4)] int Level, DOC_INFO_1 pDocInfo);
 
@@ -175,12 +175,11 @@ public static class WinSpool
 
             // Name of the print processor that the data types are enumerated for.
             var printerProcessor = printerKey.GetValue("Print Processor") as string;
+            printerKey.Close();
             if (string.IsNullOrEmpty(printerProcessor))
             {
                 return null;
             }
-
-            printerKey.Close();
 
             var numBytesNeeded = 0;
             var numDatatypesConfigured = 0;

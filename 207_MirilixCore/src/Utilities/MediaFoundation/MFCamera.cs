@@ -46,6 +46,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
         private CameraResolution m_eResolution;
         private DeviceOrientation m_eRotation;
         private bool m_bFlipOnPortrait;
+        private Thread m_oReleaseThread;
 
         public AudioSampleHandler OnAudioSample;
 
@@ -495,6 +496,10 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 MarshalledLogCallback = Marshal.GetFunctionPointerForDelegate(DelegateLogCallback);
             }
 
+            if (m_oReleaseThread != null)
+            {
+                m_oReleaseThread.Join();
+            }
             // Example: a rear camera at Orientation_90 and Medium passes ActiveCameraIndex, 90 and
             // 640.
             return (MFCameraAPI.BBMFError)MFCameraAPI.Startup(MarshalledImageSampleCallback, MarshalledAudioSampleCallback, MarshalledLogCallback, pRecordVideo ? ActiveCameraIndex : -1, CompensationRotationAmount, PreferredImageWidth);
@@ -522,7 +527,18 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 // With ThreadedRelease this method returns before the native shutdown finishes.
                 if (ThreadedRelease)
                 {
-                    new Thread(MFCameraAPI.Shutdown).Start();
+                    Thread previous = m_oReleaseThread;
+                    object[] keepAlive = { DelegateImageSampleCallback, DelegateAudioSampleCallback };
+                    m_oReleaseThread = new Thread(() =>
+                    {
+                        if (previous != null)
+                        {
+                            previous.Join();
+                        }
+                        MFCameraAPI.Shutdown();
+                        GC.KeepAlive(keepAlive);
+                    });
+                    m_oReleaseThread.Start();
                 }
                 else
                 {
@@ -645,8 +661,8 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     // Drops the current preview frame under the same lock PaintBufferImage uses.
                     this.ReleaseBufferImage();
                 }
-                // The bitmap wraps the snapshot buffer without copying, so the buffer must outlive
-                // it. An unscaled result still points into m_pSnapshotBuffer.
+                // The bitmap wraps the snapshot buffer without copying, so the buffer is freed only
+                // after the result has been drawn or copied.
                 Bitmap bitmap = new Bitmap(m_oVideoPreviewSize.Width, m_oVideoPreviewSize.Height, Math.Abs(m_nStride), GetPixelFormat(), m_pSnapshotBuffer);
 
                 // Rotate180FlipY equals RotateNoneFlipX, a left-right mirror. It is applied before
@@ -660,7 +676,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 // Example: 1920×1080 at High becomes 1280×720.
                 if (m_oVideoPreviewSize.Width > PreferredImageWidth)
                 {
-                    float aspectRatio = (float)m_oVideoPreviewSize.Height / m_oVideoPreviewSize.Width;
+                    float aspectRatio = (float)bitmap.Height / bitmap.Width;
                     int newWidth = PreferredImageWidth;
                     int newHeight = (int)(newWidth * aspectRatio);
 
@@ -685,12 +701,20 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                 }
                 else
                 {
-                    return bitmap;
+                    Bitmap copy = new Bitmap(bitmap);
+                    bitmap.Dispose();
+                    Marshal.FreeCoTaskMem(m_pSnapshotBuffer);
+                    return copy;
                 }
                 
             }
             else
             {
+                lock (m_oSyncRoot)
+                {
+                    m_bWaitingForImage = false;
+                    Marshal.FreeCoTaskMem(m_pSnapshotBuffer);
+                }
                 return null;
             }
         }
@@ -838,7 +862,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             // handles a negative stride.
             int nSize = Math.Abs(pStride) * pHeight;
 
-            if (CurrentPlayState == PlayState.Running)
+            if (CurrentPlayState == PlayState.Running && m_oVideoPreviewSize.Width > 0)
             {
                 // The frame is copied into memory owned by the new bitmap through Tag rather than
                 // wrapping pBuffer.
@@ -870,11 +894,14 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 
             // The snapshot gets the raw frame before flip or rotation; TakeSnapshot applies both
             // itself.
-            if (m_bWaitingForImage)
+            lock (m_oSyncRoot)
             {
-                m_bWaitingForImage = false;
-                CopyMemory(m_pSnapshotBuffer, pBuffer, nSize);
-                m_ePictureReadyEvent.Set();
+                if (m_bWaitingForImage)
+                {
+                    m_bWaitingForImage = false;
+                    CopyMemory(m_pSnapshotBuffer, pBuffer, nSize);
+                    m_ePictureReadyEvent.Set();
+                }
             }
         }
 

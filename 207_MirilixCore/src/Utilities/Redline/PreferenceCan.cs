@@ -801,7 +801,7 @@ namespace Mirilix.Core.Utilities.Redline {
             }
             catch {
               // Entries that fail to read are removed.
-              lKey.DeleteValue(lData.ID, false);
+              lKey.DeleteValue(lsID, false);
             }
           }
           lKey.Close();

@@ -26,6 +26,7 @@ namespace Mirilix.Core.Utilities.Server
         private ManualResetEvent m_oFinishTrigger = new ManualResetEvent(false);
 
         private Boolean m_bCallDirectly = false;
+        private readonly Object m_oExecuteLock = new Object();
 
         public delegate Object TCPCommandHandler(
             Object[] pParameters);
@@ -69,6 +70,8 @@ namespace Mirilix.Core.Utilities.Server
                 throw new Exception("Cannot run commands on a closed Command Processor");
             }
 
+            lock (m_oExecuteLock)
+            {
             m_oCurrentRetVal = null;
             m_oCurrentException = null;
             m_oCurrentCommand = null;
@@ -124,6 +127,7 @@ namespace Mirilix.Core.Utilities.Server
                 // Clearing this lets ExecuteImmediately see the processor as idle again.
                 m_oCurrentCommand = null;
             }
+            }
         }
 
         /// <summary>
@@ -142,14 +146,21 @@ namespace Mirilix.Core.Utilities.Server
                 throw new Exception("Cannot run commands on a closed Command Processor");
             }
 
-            if (m_oCurrentCommand != null)
+            if (m_oCurrentCommand != null || !Monitor.TryEnter(m_oExecuteLock))
             {
                 return false;
             }
 
-            pReturn = Execute(
-                pCommand,
-                pParameters);
+            try
+            {
+                pReturn = Execute(
+                    pCommand,
+                    pParameters);
+            }
+            finally
+            {
+                Monitor.Exit(m_oExecuteLock);
+            }
             return true;
         }
 

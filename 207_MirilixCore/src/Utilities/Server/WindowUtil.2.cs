@@ -103,10 +103,16 @@ namespace Mirilix.Core.Utilities.Server
             int lpdwProcessId = 0;
             if (User32.GetWindowThreadProcessId(hwnd, ref lpdwProcessId) > 0)
             {
-                Process p = Process.GetProcessById(lpdwProcessId);
-                if (p != null)
+                using (Process p = Process.GetProcessById(lpdwProcessId))
                 {
-                    String sFileName = p.MainModule.FileName;
+                    String sFileName = "";
+                    try
+                    {
+                        sFileName = p.MainModule.FileName;
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                    }
                     if (sFileName.Length > 0)
                         return Path.GetFileName(sFileName);
                     return p.ProcessName + ".exe";

@@ -150,12 +150,18 @@ namespace Mirilix.Core.Utilities.Server
             // A return of zero means the handle did not resolve to a thread.
             if (User32.GetWindowThreadProcessId(hwnd, ref processId) > 0)
             {
-                // Process.GetProcessById throws if the process has exited, and MainModule can
-                // throw for a process this one cannot inspect. Callers receive those exceptions.
-                Process process = Process.GetProcessById(processId);
-                if (process != null)
+                // Process.GetProcessById throws if the process has exited. When MainModule cannot
+                // be read for a process this one cannot inspect, the process name is used.
+                using (Process process = Process.GetProcessById(processId))
                 {
-                    String path = process.MainModule.FileName;
+                    String path = "";
+                    try
+                    {
+                        path = process.MainModule.FileName;
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                    }
                     if (path.Length > 0)
                     {
                         return System.IO.Path.GetFileName(path);

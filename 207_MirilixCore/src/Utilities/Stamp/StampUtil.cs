@@ -232,7 +232,15 @@ namespace Mirilix.Core.Utilities.Stamp
                         ret = defaultFolder;
                         if (!Directory.Exists(ret))
                         {
-                            Directory.CreateDirectory(ret);
+                            try
+                            {
+                                Directory.CreateDirectory(ret);
+                            }
+                            catch
+                            {
+                                key.Close();
+                                throw;
+                            }
                         }
                     }
                 }
@@ -342,7 +350,15 @@ namespace Mirilix.Core.Utilities.Stamp
                         ret = defaultFolder;
                         if (!Directory.Exists(ret))
                         {
-                            Directory.CreateDirectory(ret);
+                            try
+                            {
+                                Directory.CreateDirectory(ret);
+                            }
+                            catch
+                            {
+                                key.Close();
+                                throw;
+                            }
                         }
                     }
                 }

@@ -363,7 +363,7 @@ namespace Mirilix.Core.Utilities.UI
 					pictureBox.Image = imageList.Images[1];
                     break;
                 case MessageBoxIcon.Exclamation:
-                    this.Text = BBMsgBox.INFORMATION;
+                    this.Text = BBMsgBox.WARNING;
                     pictureBox.Image = imageList.Images[3];
                     break;
                 case MessageBoxIcon.Question:
@@ -371,7 +371,7 @@ namespace Mirilix.Core.Utilities.UI
                     pictureBox.Image = imageList.Images[2];
                     break;
                 case MessageBoxIcon.Information:
-                    this.Text = BBMsgBox.ERROR;
+                    this.Text = BBMsgBox.INFORMATION;
                     pictureBox.Image = imageList.Images[0];
                     break;
                 default:
@@ -485,7 +485,8 @@ namespace Mirilix.Core.Utilities.UI
         {
             // Two extra lines of height are added as padding below the text.
             int linecount = this.textBoxMsg.Lines.Length + 2;
-            using (Graphics graphics = Graphics.FromImage(new Bitmap(1, 1)))
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 // The text box is never narrower than 368, and it widens to the longest measured
                 // line.

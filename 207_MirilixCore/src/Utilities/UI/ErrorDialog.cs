@@ -112,7 +112,8 @@ namespace Mirilix.Core.Utilities.UI
 			// Any other IWin32Window owner is shown on the calling thread.
 			if (owner is Form)
 				return ShowDialogX(dlg, owner as Form);
-			return dlg.ShowDialog(owner);
+			using (dlg)
+				return dlg.ShowDialog(owner);
 		}
 
 		private delegate DialogResult ShowDialogXDelegate(Form window, Form parent);
@@ -129,7 +130,8 @@ namespace Mirilix.Core.Utilities.UI
 
 			// Reached only on the parent's own thread, either directly or through the Invoke
 			// above.
-			return window.ShowDialog(parent);
+			using (window)
+				return window.ShowDialog(parent);
 		}
 
 		#endregion Static Public Methods

@@ -42,8 +42,8 @@ namespace Mirilix.Core.Utilities.UI
 		public const int BORDER_WIDTH = 3;
 
 		/// <summary>
-		/// Answers a hit test within BORDER_WIDTH pixels of the top of
-		/// control.RectangleToScreen(control.Bounds) with -1 (HTTRANSPARENT). The y coordinate is
+		/// Answers a hit test within BORDER_WIDTH pixels of the control's top edge on screen
+		/// with -1 (HTTRANSPARENT). The y coordinate is
 		/// the signed high word of LParam, so negative multi-monitor positions keep their sign.
 		/// </summary>
 		public static bool TopBorderWndProc(Control control, ref Message m)
@@ -53,7 +53,7 @@ namespace Mirilix.Core.Utilities.UI
 			if (m.Msg == WM_NCHITTEST)
 			{
 				short yPos = (short)((m.LParam.ToInt32() >> 0x10) & 0xffff);
-				Rectangle screenRect = control.RectangleToScreen(control.Bounds);
+				Rectangle screenRect = control.Parent == null ? control.Bounds : control.Parent.RectangleToScreen(control.Bounds);
 
 				if (yPos < screenRect.Y + BORDER_WIDTH)
 				{

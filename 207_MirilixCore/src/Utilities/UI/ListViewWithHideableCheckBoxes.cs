@@ -8,6 +8,7 @@ public class ListViewWithHideableCheckBoxes : ListViewDoubleClick
 	#region Fields
 
 	private HashSet<ListViewItem> _hiddenListViewItems;
+	private HashSet<ListViewItem> _hiddenCheckedListViewItems = new HashSet<ListViewItem>();
 
 	private bool _isInWmCreate;
 
@@ -53,15 +54,22 @@ public class ListViewWithHideableCheckBoxes : ListViewDoubleClick
 
 	public void SetCheckboxVisibility(ListViewItem lvi, bool visible)
 	{
+		bool isChecked = IsCheckboxVisible( lvi ) ? lvi.Checked : _hiddenCheckedListViewItems.Contains( lvi );
+		_hiddenCheckedListViewItems.Remove( lvi );
 		if ( visible )
 		{
 			_hiddenListViewItems.Remove( lvi );
 		}
-		// Hidden items get state image 3. The set tracks hidden items by reference.
-		lvi.StateImageIndex = visible ? 0 : 0 + 3;
+		// Hidden items get state image 3 and shown items their kept checked state. The sets
+		// track hidden items by reference.
+		lvi.StateImageIndex = visible ? ( isChecked ? 1 : 0 ) : 3;
 		if ( !visible )
 		{
 			_hiddenListViewItems.Add( lvi );
+			if ( isChecked )
+			{
+				_hiddenCheckedListViewItems.Add( lvi );
+			}
 		}
 	}
 

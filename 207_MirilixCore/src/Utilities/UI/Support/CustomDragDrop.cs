@@ -87,6 +87,7 @@ namespace Mirilix.Core.Utilities.UI.Support
         public void DoDragDrop(object pData, DragDropEffects pDragEffects)
         {
             this._currentlyDragging = true;
+            this._firedLeave = false;
             this._dataObject = new DataObject(pData);
             this._effect = pDragEffects;
 
@@ -125,8 +126,8 @@ namespace Mirilix.Core.Utilities.UI.Support
             if (!this._currentlyDragging)
                 return;
 
-            // DisplayRectangle is in client coordinates, which matches the mouse event's X and Y.
-            if (TargetControl.DisplayRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
+            // ClientRectangle is in client coordinates, which matches the mouse event's X and Y.
+            if (TargetControl.ClientRectangle.Contains(pMouseEventArgs.X, pMouseEventArgs.Y))
             {
                 // Coming back inside after a leave raises DragEnter once, then DragOver.
                 if (this._firedLeave)
