@@ -239,9 +239,9 @@ namespace Mirilix.NORTEVEX
 
             // pDistance is the entry parameter in units of Direction's length, not a Euclidean
             // distance unless Direction is unit length.
-            pDistance = txmin;
+            pDistance = (txmin > 0) ? txmin : Double.MaxValue;
 
-            return pDistance > 0;
+            return txmin > 0;
         }
 
 

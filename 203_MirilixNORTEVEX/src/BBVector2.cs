@@ -22,10 +22,9 @@ namespace Mirilix.NORTEVEX
 
             public override int GetHashCode(BBVector2 obj)
             {
-                // Subtracting the remainder truncates toward zero. Values that are equal within
-                // tolerance but fall either side of a multiple still hash differently.
-                var mod = obj.X - (obj.X % tPrecision);
-                return mod.GetHashCode() + (obj.Y - (obj.Y % tPrecision)).GetHashCode();
+                // Tolerant equality is not transitive, so no grid snapping can give equal values
+                // equal hashes. A constant hash keeps hashed collections consistent with Equals.
+                return 0;
             }
         }
         public double X;

@@ -173,7 +173,7 @@ namespace Mirilix.NORTEVEX {
         }
 
         public override bool Equals(object obj) {
-            return this == (BBVector3)obj;
+            return obj is BBVector3 && this == (BBVector3)obj;
         }
         
         /// <summary>
@@ -437,13 +437,11 @@ namespace Mirilix.NORTEVEX {
             int i1;
             for (i1 = 0; i1 != 100; i1++) {
                 tX1 = (tX0 + tNumber / tX0) / 2.0;
-                // Stops at an exact fixed point. After 100 steps without one it returns -1, which
-                // is not a length.
+                // Stops at an exact fixed point. After 100 steps without one, the iteration has
+                // settled between adjacent values and the last one is returned.
                 if (tX1 == tX0) break;
                 tX0 = tX1;
             }
-            if (i1 == 100)
-                return -1;
             return tX1;
         }
 

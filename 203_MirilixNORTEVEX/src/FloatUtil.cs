@@ -126,9 +126,9 @@ namespace Mirilix.NORTEVEX {
         * @param obj The object to get the hash code for.
         */
         public override int GetHashCode(float obj) {
-            // Values are hashed after truncation to six digits, but two values equal within
-            // tolerance can straddle a truncation step and hash differently.
-            return Denoise(obj).GetHashCode();
+            // Equality uses a tolerance, so values that compare equal may differ in any digit;
+            // every value therefore gets the same hash code.
+            return 0;
         }
 
         public static float Denoise(float x) {
@@ -245,7 +245,8 @@ namespace Mirilix.NORTEVEX {
         * @param obj The object to get the hash code for.
         */
         public override int GetHashCode(double obj) {
-            return Denoise(obj).GetHashCode();
+            // Equals uses a tolerance that is not transitive, so every value hashes the same.
+            return 0;
         }
 
         /// <summary>

@@ -748,6 +748,8 @@ namespace Mirilix.NORTEVEX.BooleanOps
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
             {
+                pSrcVerts = new BBVector3[0];
+                pSrcIndexs = new int[0];
                 return true;
             }
 
@@ -775,6 +777,9 @@ namespace Mirilix.NORTEVEX.BooleanOps
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
             {
+                int lnSrcVertCount = pSrcVerts.Length;
+                pSrcIndexs = pSrcIndexs.Concat(pCutIndexs.Select(lnIdx => lnIdx + lnSrcVertCount)).ToArray();
+                pSrcVerts = pSrcVerts.Concat(pCutVerts).ToArray();
                 return true;
             }
 

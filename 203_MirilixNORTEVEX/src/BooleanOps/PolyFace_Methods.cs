@@ -1559,7 +1559,7 @@ namespace Mirilix.NORTEVEX.BooleanOps
                         // A neighbour is reversed when it has no co-edge running opposite to this
                         // one, so shared edges are walked in opposite directions. If a neighbour
                         // appears on several edges it can be reversed more than once.
-                        if (oFace.FindCoEdge(oEdge.End, oEdge.Start) == null)
+                        if (oFace != this && oFace.FindCoEdge(oEdge.End, oEdge.Start) == null)
                         {
                             oFace.Reverse();
                         }

@@ -263,9 +263,9 @@ namespace Mirilix.NORTEVEX.Meshing
 
 		public override BBVector3 GetNormal(BBVector2 pUV)
 		{
-			// Tilts the axis by PI minus the half angle toward the reference direction, with the
+			// Tilts the axis by PI/2 minus the half angle toward the reference direction, with the
 			// sign chosen by which side of the apex V lies on, then turns it by U around the axis.
-			var v1 = (pUV.Y > 0.0) ? BBVector3.Rotate(-m_bbMajorAxis, BBVector3.Cross(m_bbMajorAxis2, m_bbMajorAxis), System.Math.PI - m_dSemiAngle) : BBVector3.Rotate(m_bbMajorAxis, -BBVector3.Cross(m_bbMajorAxis2, m_bbMajorAxis), System.Math.PI - m_dSemiAngle);
+			var v1 = (pUV.Y > 0.0) ? BBVector3.Rotate(-m_bbMajorAxis, BBVector3.Cross(m_bbMajorAxis2, m_bbMajorAxis), System.Math.PI / 2 - m_dSemiAngle) : BBVector3.Rotate(m_bbMajorAxis, -BBVector3.Cross(m_bbMajorAxis2, m_bbMajorAxis), System.Math.PI / 2 - m_dSemiAngle);
 			return BBVector3.Rotate(OutwardFacingNormals ? v1 : (-v1), m_bbMajorAxis, pUV.X);
 		}
 

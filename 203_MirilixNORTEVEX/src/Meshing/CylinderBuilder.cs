@@ -153,6 +153,7 @@ namespace Mirilix.NORTEVEX.Meshing
 			// The radial direction of the first loop point becomes angle zero, placing the first
 			// point at U = 0.
 			m_v1 = meshPt - (m_bbPointOnMajorAxis + (m_bbMajorAxis*BBVector3.Dot(m_bbMajorAxis, ptDistFromAxis)));
+			m_dRadius = Math.Sqrt(BBVector3.Dot(m_v1, m_v1));
 			m_v1.Normalize();
 			base.SetTrimLoops(pParameterizedTrimLoops);
 		}
@@ -165,15 +166,16 @@ namespace Mirilix.NORTEVEX.Meshing
 			//find min for rotation
 			var ptDistFromAxis = meshPt - m_bbPointOnMajorAxis;
 			m_v1 = meshPt - (m_bbPointOnMajorAxis + (m_bbMajorAxis*BBVector3.Dot(m_bbMajorAxis, ptDistFromAxis)));
+			m_dRadius = Math.Sqrt(BBVector3.Dot(m_v1, m_v1));
 			m_v1.Normalize();
 			base.SetTrimLoops(pTrimLoops);
 		}
 
 		public override BBVector3 ConvertFromUV(BBVector2 pUV)
 		{
-			// The radius comes from m_v1 alone, and m_v1 is normalized, so the points returned lie
-			// at unit distance from the axis; V is scaled back by the largest |V| / 5.
-			var _center = m_bbPointOnMajorAxis + (BBVector3.Rotate(m_v1, m_bbMajorAxis, pUV.X)) + (((pUV.Y*m_dMaxRadSq)/5.0)*m_bbMajorAxis);
+			// The unit m_v1 is scaled by the cylinder radius, so the points returned lie on the
+			// cylinder; V is scaled back by the largest |V| / 5.
+			var _center = m_bbPointOnMajorAxis + (BBVector3.Rotate(m_v1, m_bbMajorAxis, pUV.X)*m_dRadius) + (((pUV.Y*m_dMaxRadSq)/5.0)*m_bbMajorAxis);
 			return _center;
 		}
 
@@ -186,6 +188,7 @@ namespace Mirilix.NORTEVEX.Meshing
 		BBVector3 m_bbPointOnMajorAxis;
 		BBVector3 m_bbMajorAxis;
 		BBVector3 m_v1;
+		double m_dRadius;
 
 		public static Stopwatch timer = new Stopwatch();
 		public static int BuildCount = 0;

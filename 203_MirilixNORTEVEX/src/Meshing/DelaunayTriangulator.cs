@@ -427,7 +427,7 @@ namespace Mirilix.NORTEVEX.Meshing
                         }
                         if (pNeighbor != null && pNeighbor.flipCount >= uFlipLimit) WriteLine("***CA.over limit " + uFlipLimit);
                     }
-                    uFlipTotal += uFlips;
+                    uFlipTotal += pTri.flipCount;
                     dVariance += (pTri.flipCount - dMeanFlips) * (pTri.flipCount - dMeanFlips);
                 }
 

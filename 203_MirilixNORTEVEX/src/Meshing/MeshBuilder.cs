@@ -1659,14 +1659,11 @@ namespace Mirilix.NORTEVEX.Meshing
         BBVector2 lowerBound = crossingPoints[i];
         BBVector2 upperBound = crossingPoints[i + 1];
 
-        // A pair with equal coordinates along the sort axis spans nothing, so the pairing is
-        // shifted by one. If i + 1 is then the last entry, crossingPoints[i + 1] is out of range.
+        // A pair with equal coordinates along the sort axis spans nothing, so it is skipped.
         if ((isUSearch && FloatUtil.Equals(lowerBound.X, upperBound.X))
             || (!isUSearch && FloatUtil.Equals(lowerBound.Y, upperBound.Y)))
         {
-          // chances are this isn't fatal
-          i++;
-          upperBound = crossingPoints[i + 1];
+          continue;
         }
 
         AAdaptiveEvaluator<BBVector2, BBVector3>.PointEvaluator uvMapping = ConvertFromUV;

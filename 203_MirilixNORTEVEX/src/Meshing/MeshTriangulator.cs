@@ -287,9 +287,8 @@ namespace Mirilix.NORTEVEX.Meshing
         }
 
         /// <summary>
-        /// This is the 3D interior angle at corner a in radians, even though the name says X. Acos
-        /// of a dot product that rounds past 1 gives NaN, and so does a zero-length edge once
-        /// normalized.
+        /// This is the 3D interior angle at corner a in radians, even though the name says X. The
+        /// dot product is clamped to [-1, 1] so rounding cannot make Acos yield NaN.
         /// </summary>
         private double GetXCurvature(Triangle tri)
         {
@@ -298,7 +297,7 @@ namespace Mirilix.NORTEVEX.Meshing
             edge1.Normalize();
             edge2.Normalize();
 
-            return System.Math.Acos(BBVector3.Dot(edge1, edge2));
+            return System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, BBVector3.Dot(edge1, edge2))));
         }
 
         /// <summary>
@@ -311,7 +310,7 @@ namespace Mirilix.NORTEVEX.Meshing
             edge1.Normalize();
             edge2.Normalize();
 
-            return System.Math.Acos(BBVector3.Dot(edge1, edge2));
+            return System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, BBVector3.Dot(edge1, edge2))));
         }
 
         /// <summary>
@@ -324,7 +323,7 @@ namespace Mirilix.NORTEVEX.Meshing
             edge1.Normalize();
             edge2.Normalize();
 
-            return System.Math.Acos(BBVector3.Dot(edge1, edge2));
+            return System.Math.Acos(System.Math.Max(-1.0, System.Math.Min(1.0, BBVector3.Dot(edge1, edge2))));
         }
 
         /// <summary>

@@ -597,13 +597,13 @@ namespace Mirilix.NORTEVEX.Meshing
             double vMax = m_oLoopSet.MaxV;
             if (FloatUtil.Equals(uMin, uMax))
             {
-                uMin = uvStart.X;
-                uMax = uvEnd.X;
+                uMin = uvStart.X * LengthU;
+                uMax = uvEnd.X * LengthU;
             }
             if (FloatUtil.Equals(vMin, vMax))
             {
-                vMin = uvStart.Y;
-                vMax = uvEnd.Y;
+                vMin = uvStart.Y * LengthV;
+                vMax = uvEnd.Y * LengthV;
             }
 
             List<AAdaptiveSurfaceEvaluator<BBVector2, BBVector3>.SurfacePoint> vertices = EvaluateDomainPoints(uMin, uMax, vMin, vMax);

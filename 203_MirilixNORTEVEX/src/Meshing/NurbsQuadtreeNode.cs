@@ -45,8 +45,10 @@ namespace Mirilix.NORTEVEX.Meshing
                 points.Add(pPoint);
 
                 // Moving the points into the children may split a child again if all of them fall
-                // in one quadrant. Points at the same spot would recurse without end.
-                if (points.Count > POINTCOUNT)
+                // in one quadrant. A leaf whose half-size is within EPSILON on both axes no longer
+                // splits, since its children would each receive every point.
+                if (points.Count > POINTCOUNT &&
+                    (mid.X - min.X > EPSILON || mid.Y - min.Y > EPSILON))
                 {
                     isLeaf = false;
                     children = new NurbsQuadtreeNode[4];

@@ -126,7 +126,7 @@ namespace Mirilix.NORTEVEX.Meshing
 
             // pMaterialToLeft is not passed here, so the normal is computed with the default of
             // false, unlike in the loop-list form.
-            var norm = CalculateNormal(pVertexList, pIndexLoops[0]);
+            var norm = CalculateNormal(pVertexList, pIndexLoops[0], pMaterialToLeft);
             if (pReverseWinding) { norm = -norm; }
 
             var origin = pVertexList[pIndexLoops[0][0]];

@@ -83,11 +83,12 @@ namespace Mirilix.NORTEVEX.Meshing
             double theta = start.UV.Y;
 
             // An edge at either pole has collapsed to a single point, so no samples are added.
-            // Both ends get the axis normal, +Z at the north pole and -Z at the south.
+            // Both ends get the axis normal, +Z at the north pole and -Z at the south, negated
+            // when normals face inward.
             if (FloatUtil.Equals(Math.Abs(theta), Math.PI / 2.0d))
             {
-                start.Normal = new BBVector3(0d, 0d, theta / Math.Abs(theta));
-                end.Normal = new BBVector3(0d, 0d, theta / Math.Abs(theta));
+                start.Normal = new BBVector3(0d, 0d, (OutwardFacingNormals ? 1 : -1) * theta / Math.Abs(theta));
+                end.Normal = new BBVector3(0d, 0d, (OutwardFacingNormals ? 1 : -1) * theta / Math.Abs(theta));
                 return;
             }
 
@@ -96,9 +97,9 @@ namespace Mirilix.NORTEVEX.Meshing
 
             BBVector3 normal = new BBVector3(0.0d, 0.0d, 1.0d);
             // The latitude circle for theta. Example: theta = 0 gives center m_center and radius
-            // m_radius * sin(0) = 0, as the code is written here.
-            BBVector3 center = m_center + normal * m_radius * Math.Cos(theta);
-            BBVector3 xDir = new BBVector3(1.0d, 0.0d, 0.0d) * (m_radius * Math.Sin(theta));
+            // m_radius * cos(0) = m_radius.
+            BBVector3 center = m_center + normal * m_radius * Math.Sin(theta);
+            BBVector3 xDir = new BBVector3(1.0d, 0.0d, 0.0d) * (m_radius * Math.Cos(theta));
 
             // Reversing the circle's normal reverses the sampling direction so the samples match
             // the edge's traversal order.
@@ -149,7 +150,7 @@ namespace Mirilix.NORTEVEX.Meshing
         {
             // Interior candidates are taken from one half circle between the poles and then sorted
             // by V before Filter drops those outside the trim loops.
-            PRCCompressedCircle circle = PRCCompressedCircle.CreateHalfCircle(m_center, m_center + new BBVector3(0.0d, 0.0d, m_radius), m_center - new BBVector3(0.0d, 0.0d, m_radius), new BBVector3(1d, 0d, 0d), new BBVector3(0d, m_radius, 0d), m_fTolerance);
+            PRCCompressedCircle circle = PRCCompressedCircle.CreateHalfCircle(m_center, m_center + new BBVector3(0.0d, 0.0d, m_radius), m_center - new BBVector3(0.0d, 0.0d, m_radius), new BBVector3(1d, 0d, 0d), m_center + new BBVector3(0d, m_radius, 0d), m_fTolerance);
             List<BBVector3> points = circle.SamplePoints(m_fTolerance, false);
             List<PositionNormalUV> convertedPoints = m_oLoopSet.ConvertPoints(points, true, BBVector2.Zero);
             convertedPoints.Sort(new PNUVSorter_IncreasingV());

@@ -28,12 +28,9 @@ namespace Mirilix.NORTEVEX.Meshing
 
         public override BBVector3 GetNormal(BBVector3 pPosition)
         {
-            // Inside ConvertToUV the normal has already been flipped once for inward normals, so
-            // flipping it again here returns the outward normal.
+            // Inside ConvertToUV the normal has already been flipped for inward normals, so it is
+            // returned without further negation.
             var point = ConvertToUV(pPosition);
-
-            if (!OutwardFacingNormals)
-                return -point.Normal;
 
             return point.Normal;
         }

@@ -186,7 +186,7 @@ namespace Mirilix.NORTEVEX.PRC
                 // Go through code bits
                 for (int j = 1; j < pCodeLength; j++)
                 {
-                    long bit = 1 << pCodeLength >> j;
+                    long bit = 1L << pCodeLength >> j;
                     if ((pCode & bit) > 0)
                     {
                         // Check for existing branch

@@ -109,6 +109,7 @@ namespace Mirilix.NORTEVEX.PRC
         public void Position(int position)
         {
             m_s.BaseStream.Position = position;
+            uRemainder = 0;
             // A value of 8 marks the held byte as fully used, so the next bit read moves on to the
             // byte at the new position.
             iRemainderBits = 8;

@@ -333,7 +333,7 @@ namespace Mirilix.NORTEVEX.PRC
         {
             // Only the low 8 bits of each UTF-16 char are written; higher bits are shifted out and
             // lost.
-            WriteBits(pChar, 8);
+            WriteBits(pChar & 0xFFu, 8);
         }
 
         /// <summary>
@@ -623,9 +623,9 @@ namespace Mirilix.NORTEVEX.PRC
                     WriteByte(PRCReader.ReverseBits(data[i]));
 
                 // Adds the padding bits to the count of unused bits; with a length already a
-                // multiple of 4 this adds 32. The final value written tells the reader how many
+                // multiple of 4 nothing is added. The final value written tells the reader how many
                 // bits of the last word are valid.
-                remainder += (uint)(((4 - (data.Length % 4)) * 8));
+                remainder += (uint)((((4 - (data.Length % 4)) % 4) * 8));
                 // Pads with zero bytes to the next 32-bit word; no padding when the length is
                 // already a multiple of 4.
                 for (int i = data.Length % 4; i > 0 && i < 4; ++i)

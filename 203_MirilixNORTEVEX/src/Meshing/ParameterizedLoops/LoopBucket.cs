@@ -85,11 +85,16 @@ namespace Mirilix.NORTEVEX.Meshing.ParameterizedLoops
                 // advanceNode and retreatNode supply the neighbours of a node, so the closing edge
                 // of a loop is tested too.
                 var after = pTotalPoints[MeshBuilder.advanceNode(node).Value].UV;
-                var before = pTotalPoints[MeshBuilder.retreatNode(node).Value].UV;
+                var beforeNode = MeshBuilder.retreatNode(node);
+                while (beforeNode != node && comparer.Equals(pTotalPoints[beforeNode.Value].UV.X, this.CenterValue))
+                {
+                    beforeNode = MeshBuilder.retreatNode(beforeNode);
+                }
+                var before = pTotalPoints[beforeNode.Value].UV;
 
                 // An edge counts when it goes from below the center to strictly above, or from
-                // above to strictly below. A start exactly on the line counts only if the node
-                // before is off it, so a vertex on the line is not counted twice.
+                // above to strictly below. A start exactly on the line is judged by the nearest
+                // earlier node off the line, so a run of nodes along the line counts once.
                 if ((current.X < this.CenterValue ||
                     (comparer.Equals(current.X, this.CenterValue) && !comparer.Equals(before.X, this.CenterValue)))
                     && (after.X > this.CenterValue && !comparer.Equals(after.X, this.CenterValue)) ||
@@ -127,7 +132,12 @@ namespace Mirilix.NORTEVEX.Meshing.ParameterizedLoops
             {
                 var current = pTotalPoints[node.Value].UV;
                 var after = pTotalPoints[MeshBuilder.advanceNode(node).Value].UV;
-                var before = pTotalPoints[MeshBuilder.retreatNode(node).Value].UV;
+                var beforeNode = MeshBuilder.retreatNode(node);
+                while (beforeNode != node && comparer.Equals(pTotalPoints[beforeNode.Value].UV.Y, this.CenterValue))
+                {
+                    beforeNode = MeshBuilder.retreatNode(beforeNode);
+                }
+                var before = pTotalPoints[beforeNode.Value].UV;
 
                 // Same test as the U-bucket case, with Y in place of X.
                 if ((current.Y < this.CenterValue ||

@@ -545,6 +545,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
             {
+                pSrcVerts = new BBVector3[0];
+                pSrcIndexs = new int[0];
                 return true;
             }
             PartFace.Counter = 0;
@@ -585,6 +587,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         {
             if (!PartFace.CheckBounds(pSrcVerts, pCutVerts))
             {
+                int lnSrcVertCount = pSrcVerts.Length;
+                pSrcIndexs = pSrcIndexs.Concat(pCutIndexs.Select(lnIdx => lnIdx + lnSrcVertCount)).ToArray();
+                pSrcVerts = pSrcVerts.Concat(pCutVerts).ToArray();
                 return true;
             }
             PartFace.Counter = 0;

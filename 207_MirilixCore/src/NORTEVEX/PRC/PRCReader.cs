@@ -98,6 +98,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
         public void Position(int position)
         {
             m_oBinaryReader.BaseStream.Position = (long)position;
+            uRemainder = 0;
 
             //reset the remainder bytes since we set a new current byte.
             iRemainderBits = 8;

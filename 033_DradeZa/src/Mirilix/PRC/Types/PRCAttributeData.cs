@@ -5,8 +5,8 @@ using Mirilix.PRC.Types.Misc;
 namespace Mirilix.PRC.Types
 {
     /// <summary>
-    /// Named or numbered attribute entries attached to a PRC entity. AttributeCount is kept
-    /// separately from the list and is what Write iterates over.
+    /// Named or numbered attribute entries attached to a PRC entity. Write sets AttributeCount
+    /// from the list before iterating over it.
     /// </summary>
     public class PRCAttributeData
     {
@@ -119,11 +119,12 @@ namespace Mirilix.PRC.Types
         }
 
         /// <summary>
-        /// Relies on Attributes holding at least AttributeCount items. A read with count 0 leaves
-        /// the list null, and the loop then does not touch it.
+        /// Takes the count from the list size. A read with count 0 leaves the list null, and the
+        /// loop then does not touch it.
         /// </summary>
         internal void Write(PRCWriter pWriter)
         {
+            this.AttributeCount = this.Attributes == null ? 0 : (uint)this.Attributes.Count;
             pWriter.WriteUnsignedInteger(this.AttributeCount);
             for (int i = 0; (long)i < (long)((ulong)this.AttributeCount); i++)
             {

@@ -40,9 +40,8 @@ namespace Mirilix.Util._3D {
         /// <param name="obj">The <see cref="T:System.Object"/> for which a hash code is to be returned.</param><exception cref="T:System.ArgumentNullException">The type of <paramref name="obj"/> is a reference type and <paramref name="obj"/> is null.</exception>
         /// <filterpriority>2</filterpriority>
         public override int GetHashCode(float obj) {
-            var r = Denoise(obj);
-            var hashCode = r.GetHashCode();
-            return hashCode;    
+            // Equality uses a tolerance, so every value gets the same hash code.
+            return 0;
         }
 
         public static float Denoise(float x) {
@@ -91,9 +90,8 @@ namespace Mirilix.Util._3D {
         /// <param name="obj">The <see cref="T:System.Object"/> for which a hash code is to be returned.</param><exception cref="T:System.ArgumentNullException">The type of <paramref name="obj"/> is a reference type and <paramref name="obj"/> is null.</exception>
         /// <filterpriority>2</filterpriority>
         public override int GetHashCode(double obj) {
-            var r = Denoise(obj);
-            var hashCode = r.GetHashCode();
-            return hashCode;
+            // Equality uses a tolerance, so every value gets the same hash code.
+            return 0;
         }
 
         public static double Denoise(double x) {
@@ -124,14 +122,10 @@ namespace Mirilix.Util._3D {
         }
 
         /// <summary>
-        /// Snaps each coordinate down to a 1e-12 grid before hashing.
+        /// Equality uses a tolerance, so every pair gets the same hash code.
         /// </summary>
         public override int GetHashCode(UVPair obj) {
-
-            var codeU = obj.U - (obj.U % tPrecision);
-            var codeV = obj.V - (obj.V % tPrecision);
-
-            return (codeU.GetHashCode() + codeV.GetHashCode());
+            return 0;
         }
 
     }

@@ -360,11 +360,11 @@ namespace Mirilix.Util._3D
             // toward which m_vAxis points.
             if (pUV.V > 0.0)
             {
-                binormal = PRCVector3d.Rotate(-m_vAxis, PRCVector3d.CrossProduct(m_xAxis, m_vAxis), Math.PI - m_fSemiAngle);
+                binormal = PRCVector3d.Rotate(-m_vAxis, PRCVector3d.CrossProduct(m_xAxis, m_vAxis), Math.PI / 2 - m_fSemiAngle);
             }
             else
             {
-                binormal = PRCVector3d.Rotate(m_vAxis, -PRCVector3d.CrossProduct(m_xAxis, m_vAxis), Math.PI - m_fSemiAngle);
+                binormal = PRCVector3d.Rotate(m_vAxis, -PRCVector3d.CrossProduct(m_xAxis, m_vAxis), Math.PI / 2 - m_fSemiAngle);
             }
 
             // Sweeps the normal built in the m_xAxis plane around the axis by U.

@@ -24,6 +24,7 @@ namespace Mirilix.Util._3D
         PRCVector3d axisDir;
         PRCVector3d axisPoint;
         PRCVector3d refVect;
+        double radius;
         double maxV;
 
         public CylinderBuilder(Vector3 pAxisDirection, Vector3 pAxisPoint, float pTolerance, bool pOutwardFacingNormals = true, bool pOuterLoopFirst = false)
@@ -184,6 +185,7 @@ namespace Mirilix.Util._3D
             var point = pParameterizedTrimLoops[0][0].Position;
             var vect = point - axisPoint;
             refVect = (point - (axisPoint + axisDir * PRCVector3d.Dot(axisDir, vect)));
+            radius = Math.Sqrt(PRCVector3d.Dot(refVect, refVect));
             refVect.Normalize();
             base.SetTrimLoops(pParameterizedTrimLoops);
         }
@@ -197,6 +199,7 @@ namespace Mirilix.Util._3D
             var point = MeshInfo.Points[pTrimLoops[0][0]];
             var vect = point - axisPoint;
             refVect = (point - (axisPoint + axisDir * PRCVector3d.Dot(axisDir, vect)));
+            radius = Math.Sqrt(PRCVector3d.Dot(refVect, refVect));
             refVect.Normalize();
             base.SetTrimLoops(pTrimLoops);
         }
@@ -204,9 +207,8 @@ namespace Mirilix.Util._3D
         public override PRCVector3d ConvertFromUV(UVPair pUV)
         {
             // Undoes the V scaling with maxV / 5 (e.g. V = 2.5, maxV = 4 gives height 2). The
-            // radius comes from the length of refVect, which is normalized, so this places points
-            // at unit distance from the axis.
-            return axisPoint + PRCVector3d.Rotate(refVect, axisDir, pUV.U) +pUV.V * maxV/5d* axisDir;
+            // unit refVect is scaled by the cylinder radius, so points lie on the cylinder.
+            return axisPoint + PRCVector3d.Rotate(refVect, axisDir, pUV.U) * radius +pUV.V * maxV/5d* axisDir;
         }
 
         /// <summary>

@@ -1539,13 +1539,11 @@ namespace Mirilix.Util._3D
 
                 UVPair end = vertexGoals[i + 1];
 
-                // A zero-length pair is skipped by moving the window forward one. This reads one
-                // element past the pair, so it needs a further goal to exist.
+                // A zero-length pair holds no span, so it is skipped.
                 if ((dividerVert && m_oDC.Equals(start.U, end.U)) || 
                     (!dividerVert && m_oDC.Equals(start.V, end.V )))
                 {
-                    i++;
-                    end = vertexGoals[i + 1];
+                    continue;
                 }
 
                 AdaptiveSurfaceEvaluator aseInterior;

@@ -567,13 +567,13 @@ namespace Mirilix.Util._3D
             double cutoffMaxV = this.m_oLoopSet.MaxV;
             if (m_oDC.Equals(cutoffMinU, cutoffMaxU))
             {
-                cutoffMinU = m_nurbsLowerLimit.U;
-                cutoffMaxU = m_nurbsUpperLimit.U;
+                cutoffMinU = m_nurbsLowerLimit.U * this.LengthU;
+                cutoffMaxU = m_nurbsUpperLimit.U * this.LengthU;
             }
             if (m_oDC.Equals(cutoffMinV, cutoffMaxV))
             {
-                cutoffMinV = m_nurbsLowerLimit.V;
-                cutoffMaxV = m_nurbsUpperLimit.V;
+                cutoffMinV = m_nurbsLowerLimit.V * this.LengthV;
+                cutoffMaxV = m_nurbsUpperLimit.V * this.LengthV;
             }
             var tempNurbsPoints = this.CreateRegion(cutoffMinU, cutoffMaxU, cutoffMinV, cutoffMaxV);
             // The quadtree is used to find refinement points near each trim segment without

@@ -43,7 +43,8 @@ namespace Mirilix.Util._3D
             if (m_isLeaf)
             {
                 m_points.Add(pPoint);
-                if (m_points.Count > NodeCount)
+                if (m_points.Count > NodeCount &&
+                    (m_center.U - m_boundingMin.U > Epsilon || m_center.V - m_boundingMin.V > Epsilon))
                 {
                     //Split!
                     m_isLeaf = false;

@@ -80,8 +80,8 @@ namespace Mirilix.Util._3D
 			if (m_oDC.Equals(Math.Abs(v), Math.PI / 2))
 			{
 				//very degenerate edge along u
-				pnuv1.Normal = new PRCVector3d(0, 0, v / Math.Abs(v));
-				pnuv2.Normal = new PRCVector3d(0, 0, v / Math.Abs(v));
+				pnuv1.Normal = new PRCVector3d(0, 0, (OutwardFacingNormals ? 1 : -1) * v / Math.Abs(v));
+				pnuv2.Normal = new PRCVector3d(0, 0, (OutwardFacingNormals ? 1 : -1) * v / Math.Abs(v));
 				return;
 			}
 			double minU = Math.Min(pnuv1.UV.U, pnuv2.UV.U);
@@ -90,11 +90,9 @@ namespace Mirilix.Util._3D
 			//get a full circle about our sphere at this level
 			PRCVector3d normal = new PRCVector3d(0, 0, 1);
 
-			// The circle's height uses Cos(v) and its radius uses Sin(v), while ConvertFromUV uses
-			// Sin(v) for height; the sampled points are mapped back through ConvertPoints before
-			// insertion.
-			PRCVector3d center = m_vCenter + normal * m_fRadius * Math.Cos(v);
-			PRCVector3d xaxis = new PRCVector3d(1, 0, 0) * (m_fRadius * Math.Sin(v));
+			// The circle's height uses Sin(v) and its radius uses Cos(v), as in ConvertFromUV.
+			PRCVector3d center = m_vCenter + normal * m_fRadius * Math.Sin(v);
+			PRCVector3d xaxis = new PRCVector3d(1, 0, 0) * (m_fRadius * Math.Cos(v));
 
 			// Flipping the circle normal reverses the sampling direction, so the points follow the
 			// edge's direction of travel in u.
@@ -177,7 +175,7 @@ namespace Mirilix.Util._3D
 			// Interior samples are taken along one pole-to-pole meridian and sorted by increasing
 			// v before they are merged with the loop points.
 			PRCCompressedCircle circle = PRCCompressedCircle.CreateHalfCircle(m_vCenter, m_vCenter + new PRCVector3d(0, 0, m_fRadius), m_vCenter - new PRCVector3d(0, 0, m_fRadius), 
-				new PRCVector3d(1, 0, 0), new PRCVector3d(0, m_fRadius, 0), m_fTolerance);
+				new PRCVector3d(1, 0, 0), m_vCenter + new PRCVector3d(0, m_fRadius, 0), m_fTolerance);
 			List<PRCVector3d> middlePoints = circle.GetPointList(m_fTolerance, false);
 			List<PositionNormalUV> pnuvs = m_oLoopSet.ConvertPoints(middlePoints, true, UVPair.Zero);
 			pnuvs.Sort(new PNUVSorter_IncreasingV());

@@ -78,9 +78,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
             pWriter.WriteUnsignedInteger(301);
             Base.Write(pWriter, false);
             pWriter.WriteBoolean(HasUnitsFromCADFile);
-            // The double is written only when the flag is set.
-            if (HasUnitsFromCADFile)
-                pWriter.WriteDouble(UnitsFromCADFile);
+            // The double follows the flag whether or not the flag is set, as Read expects.
+            pWriter.WriteDouble(UnitsFromCADFile);
             pWriter.WriteUnsignedInteger((uint)RootProductOccurrences.Count);
             for (int i = 0; i < RootProductOccurrences.Count; ++i)
             {
@@ -106,8 +105,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.ASM
             modelFile.ParentFile = pFile;
             modelFile.Base = PRCContentPRCBase.Read(pReader, false, null);
             modelFile.HasUnitsFromCADFile = pReader.ReadBoolean("HasUnitsFromCADFile");
-            // The double is read whatever the flag says, while Write leaves it out when the flag
-            // is false; such a stream goes out of step here.
+            // The double is read whatever the flag says.
             modelFile.UnitsFromCADFile = pReader.ReadDouble("UnitsFromCADFile");
             
             // One count covers both following arrays, references first and indexes second.

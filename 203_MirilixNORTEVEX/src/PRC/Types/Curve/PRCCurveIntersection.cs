@@ -254,6 +254,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
         internal override BBVector3 GetPoint(double pParam)
         {
             double paramInCRV = Parameterization.InverseInterval(pParam);
+            _debug.Clear();
 
             DoubleComparer comparer = new DoubleComparer();
             int j = 0;

@@ -472,7 +472,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
             int degree = (int)Degree;
 
             // this +1 seems to not match the documentation, but getting a non-containing result if it is removed.
-            int high = (int)ControlPointCount + 1;
+            int high = (int)Math.Min(ControlPointCount + 1, KnotCount - 1);
 
             if (comparer.Equals(t, Knots[high]))
             {
@@ -806,6 +806,28 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
             bSplineCurve.Extend = this.Extend;
             bSplineCurve.CurveForm = this.CurveForm;
             bSplineCurve.BaseGeometry = null;
+
+            if (Degree == 0)
+            {
+                // the derivative of a piecewise constant curve vanishes
+                bSplineCurve.Degree = 0;
+                bSplineCurve.ControlPointCount = this.ControlPointCount;
+                bSplineCurve.ControlPoints = new PRCControlPointNURBS[bSplineCurve.ControlPointCount];
+                for (int i = 0; i < bSplineCurve.ControlPointCount; i++)
+                {
+                    PRCControlPointNURBS point = new PRCControlPointNURBS();
+                    point.X = 0;
+                    point.Y = 0;
+                    point.Z = 0;
+                    point.W = 1;
+                    bSplineCurve.ControlPoints[i] = point;
+                }
+                bSplineCurve.KnotCount = this.KnotCount;
+                bSplineCurve.Knots = (double[])Knots.Clone();
+                bSplineCurve.AnalyzeKnots();
+                return bSplineCurve;
+            }
+
             bSplineCurve.Degree = (Degree - 1);
 
             // subtract 1 for the derivative

@@ -344,10 +344,10 @@ namespace Mirilix.NORTEVEX.PRC.Types.Graphics
                 almeliaPrcTextureDefinition.BlendDstAlpha = (TextureBlendParameterEnum)pReader.ReadInteger("BlendDestAlpha");
 
             // The mode is stored as a single character, not an integer. The extra alpha-test
-            // values follow only when it equals AlphaTest exactly.
+            // values follow when its AlphaTest bit is set.
             almeliaPrcTextureDefinition.ApplicationMode = (TextureApplicationModeEnum)pReader.ReadCharacter();
             pReader.WriteString("ApplicationMode: " + almeliaPrcTextureDefinition.ApplicationMode);
-            if (TextureApplicationModeEnum.AlphaTest == almeliaPrcTextureDefinition.ApplicationMode)
+            if ((almeliaPrcTextureDefinition.ApplicationMode & TextureApplicationModeEnum.AlphaTest) != 0)
             {
                 almeliaPrcTextureDefinition.AlphaTest = pReader.ReadInteger("AlphaTest");
                 almeliaPrcTextureDefinition.AlphaTestReference = pReader.ReadDouble("AlphaTestReference");

@@ -341,27 +341,30 @@ namespace Mirilix.NORTEVEX.PRC.Types.Markup
                 //  endif
             }
 
-            //  Boolean                     : IsAnnotationView
-            pPRCWriter.WriteBoolean(IsAnnotationView);
-            //  Boolean                     : IsDefaultView
-            pPRCWriter.WriteBoolean(IsDefaultView);
-            //  Boolean                     : IsDirectionOnly
-            pPRCWriter.WriteBoolean(IsDirectionOnly);
-            //  if(isAnnotationView)
-            //   Unsigned Integer           : LinkedItemsCount
-            pPRCWriter.WriteUnsignedInteger(LinkedItemCount);
-            //   PRCReferenceOnPRCBase[]    : LinkedItemsIds[LinkedItemsCount]
-            foreach (var linkedItemsId in LinkedItemIds)
+            if (LinkedItemIds != null)
             {
-                linkedItemsId.Write(pPRCWriter);
-            }
-            //  endif
-            //  Unsigned Integer            : DisplayFilterCount
-            pPRCWriter.WriteUnsignedInteger(DisplayFilterCount);
-            //  PRCFilter[]                 : DisplayFilters
-            foreach (var displayFilter in DisplayFilters)
-            {
-                displayFilter.Write(pPRCWriter);
+                //  Boolean                     : IsAnnotationView
+                pPRCWriter.WriteBoolean(IsAnnotationView);
+                //  Boolean                     : IsDefaultView
+                pPRCWriter.WriteBoolean(IsDefaultView);
+                //  Boolean                     : IsDirectionOnly
+                pPRCWriter.WriteBoolean(IsDirectionOnly);
+                //  if(isAnnotationView)
+                //   Unsigned Integer           : LinkedItemsCount
+                pPRCWriter.WriteUnsignedInteger(LinkedItemCount);
+                //   PRCReferenceOnPRCBase[]    : LinkedItemsIds[LinkedItemsCount]
+                foreach (var linkedItemsId in LinkedItemIds)
+                {
+                    linkedItemsId.Write(pPRCWriter);
+                }
+                //  endif
+                //  Unsigned Integer            : DisplayFilterCount
+                pPRCWriter.WriteUnsignedInteger(DisplayFilterCount);
+                //  PRCFilter[]                 : DisplayFilters
+                foreach (var displayFilter in DisplayFilters)
+                {
+                    displayFilter.Write(pPRCWriter);
+                }
             }
             //  PRCUserData                 : UserData
             UserData.Write(pPRCWriter);

@@ -94,18 +94,8 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
             //subtract bottom radius part to get a direct line to the cone's corner
             radius -= BottomRadius;
 
-            //flip z-axis if point is below topology
-            bool flip = wcsPoint.Z < 0;
-            double Zabs = Math.Abs(wcsPoint.Z);
-
-            //Calculate the distance along the cone generator.
-            double angle = Math.Atan(Zabs / radius);
-            double h = 1.5707963267948966 - SemiAngle - angle;
-            double h_len = Zabs / Math.Sin(angle);
-            double f = h_len * Math.Cos(h);
-            double v = f * Math.Sin(h + angle);
-            if (flip)
-                v = - v;
+            //v is the height of the point's projection onto the cone generator in its meridian plane.
+            double v = (radius * Math.Sin(SemiAngle) + wcsPoint.Z * Math.Cos(SemiAngle)) * Math.Cos(SemiAngle);
 
             BBVector2 result = new BBVector2(radPart, v);
 
@@ -114,8 +104,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetNormal(double pU, double pV)
         {
+            BBVector2 uv = UVParameterization.Project(new BBVector2(pU, pV));
             BBVector3 normal;
-            if (pV > 0)
+            if (uv.Y > 0)
             {
                 normal = BBVector3.Rotate(new BBVector3(0, 0, -1), new BBVector3(0, 1, 0), PRCConstants.PI / 2 - SemiAngle);
             }
@@ -124,9 +115,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
                 normal = BBVector3.Rotate(new BBVector3(0, 0, 1), new BBVector3(0, -1, 0), PRCConstants.PI / 2 - SemiAngle);
             }
 
-            normal = BBVector3.Rotate(normal, new BBVector3(0.0, 0.0, 1.0), pU);
+            normal = BBVector3.Rotate(normal, new BBVector3(0.0, 0.0, 1.0), uv.X);
 
-            return Transform.TransformVector(normal);
+            return Transform.RotateVector(normal);
         }
         #endregion
     }

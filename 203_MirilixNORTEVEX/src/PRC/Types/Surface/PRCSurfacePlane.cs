@@ -61,7 +61,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
       // Parameterization is read with false here, unlike the other surfaces, which pass true.
       result.Parameterization = PRCSurfaceUVParameterization.Read(pPRCReader, false);
       // The normal is computed once, since it is the same everywhere on the plane.
-      result.m_oNormal3D = result.Transformation.TransformVector(new BBVector3(0, 0, 1));
+      result.m_oNormal3D = result.Transformation.RotateVector(new BBVector3(0, 0, 1));
       pPRCReader.Dedent("SurfacePlane");
       return result;
     }

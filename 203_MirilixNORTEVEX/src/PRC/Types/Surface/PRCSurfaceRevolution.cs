@@ -225,7 +225,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
       BBVector3 normal = BBVector3.Cross(tangent, cross);
       normal.Normalize();
 
-      return BBVector3.AxisRotate(normal, this.ZAxis, pUV2.X);
+      normal = this.Transform.RotateVector(BBVector3.AxisRotate(normal, this.ZAxis, pUV2.X));
+      normal.Normalize();
+      return normal;
     }
 
     internal override List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, ParameterizedLoops.ParameterizedLoopSet pLoopSet)

@@ -115,9 +115,9 @@ namespace Mirilix.NORTEVEX.PRC.Types.Surface
     {
       BBVector3 localized = this.Transform.InverseTransformVector(pPoint);
 
-      // Asin needs |z/r| ≤ 1; points slightly off the sphere beyond that give NaN. A zero radius
-      // also gives NaN.
-      double v = Math.Asin(localized.Z / this.Radius);
+      // Asin needs |z/r| ≤ 1, so the ratio is clamped against rounding. A zero radius still
+      // gives NaN.
+      double v = Math.Asin(Math.Max(-1.0, Math.Min(1.0, localized.Z / this.Radius)));
       // Atan2 returns −π to π, so the longitude may be negative.
       double u = Math.Atan2(localized.Y, localized.X);
       return this.UVParameterization.ApplyInverse(new BBVector2(u, v));

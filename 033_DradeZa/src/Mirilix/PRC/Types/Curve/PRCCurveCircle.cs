@@ -125,7 +125,7 @@ namespace Mirilix.PRC.Types.Curve
         internal override double Parameterize(PRCVector3d pPoint)
         {
             // InverseTransformation is only set when HasTransform is true.
-            var p = InverseTransformation.TransformVector(pPoint);
+            var p = HasTransform ? InverseTransformation.TransformVector(pPoint) : pPoint;
             p.Normalize();
             var t = Math.Acos(p.X);
             // Acos gives 0 to pi; points below the X axis are mapped to pi to 2pi, so a local

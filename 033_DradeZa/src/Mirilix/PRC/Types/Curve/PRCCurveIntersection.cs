@@ -122,6 +122,7 @@ namespace Mirilix.PRC.Types.Curve
             // Crossing parameters are compared against the evaluation-space value, not the raw
             // parameter passed in.
             double t = Parameterization.ConvertControlPointToEvaluationPoint(pParam);
+            this.cachedpoints.Clear();
 
             Mirilix.Util._3D.DoubleComparer comparer = new Mirilix.Util._3D.DoubleComparer(1e11f);
 
@@ -144,8 +145,13 @@ namespace Mirilix.PRC.Types.Curve
                 minIndex++;
             }
 
-            // Needs t above the first crossing and below the last; a t outside that span gives an
-            // index of -1 or past the end.
+            // With fewer than two crossings there is no segment; otherwise minIndex is clamped so
+            // that a t outside the stored span extrapolates from the first or last segment.
+            if (this.Crossings.Length < 2)
+            {
+                return this.Crossings.Length == 1 ? this.Crossings[0].Position : this.StartLimit;
+            }
+            minIndex = Math.Max(1, Math.Min(minIndex, this.Crossings.Length - 1));
             PRCCrossingPoint previousCrossingLocal = this.Crossings[minIndex - 1];
             PRCCrossingPoint nextCrossingPoint = this.Crossings[minIndex];
 

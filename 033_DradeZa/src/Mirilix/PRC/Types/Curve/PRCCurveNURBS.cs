@@ -350,7 +350,7 @@ namespace Mirilix.PRC.Types.Curve
             Mirilix.Util._3D.DoubleComparer dc = new DoubleComparer(100000000000);
 
             int p = (int)Degree;
-            int high = (int)ControlPointCount + 1;
+            int high = (int)Math.Min(ControlPointCount + 1, KnotCount - 1);
             if (dc.Equals(pParam, Knots[high]))
             {
                 int spot = (int)ControlPointCount - 1;
@@ -674,6 +674,26 @@ namespace Mirilix.PRC.Types.Curve
             derivativeCurve.Extend = Extend;
             derivativeCurve.CurveForm = CurveForm;
             derivativeCurve.BaseGeometry = null;
+            if (Degree == 0)
+            {
+                // the derivative of a piecewise constant curve vanishes
+                derivativeCurve.Degree = 0;
+                derivativeCurve.ControlPointCount = ControlPointCount;
+                derivativeCurve.ControlPoints = new PRCControlPointNURBS[ControlPointCount];
+                for (int i = 0; i < derivativeCurve.ControlPointCount; i++)
+                {
+                    PRCControlPointNURBS point = new PRCControlPointNURBS();
+                    point.X = 0;
+                    point.Y = 0;
+                    point.Z = 0;
+                    point.W = 1;
+                    derivativeCurve.ControlPoints[i] = point;
+                }
+                derivativeCurve.KnotCount = KnotCount;
+                derivativeCurve.Knots = (double[])Knots.Clone();
+                derivativeCurve.PopulateMultiplicities();
+                return derivativeCurve;
+            }
             // Compute the parameters of the derivative curve by applying
             // the formula p*(Q_i - Q_(i-1))/(u_(i+p) - u_i)
             //Curve Degree

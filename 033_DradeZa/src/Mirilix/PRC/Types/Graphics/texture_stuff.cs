@@ -128,7 +128,7 @@ namespace Mirilix.PRC.Types.Graphics
             }
             definition.ApplicationMode = (TextureApplicationModeEnum) prcReader.ReadCharacter(null);
             prcReader.WriteString("ApplicationMode: " + definition.ApplicationMode);
-            if (definition.ApplicationMode == TextureApplicationModeEnum.AlphaTest)
+            if ((definition.ApplicationMode & TextureApplicationModeEnum.AlphaTest) != 0)
             {
                 definition.AlphaTest = new int?(prcReader.ReadInteger("AlphaTest"));
                 definition.AlphaTestReference = new double?(prcReader.ReadDouble("AlphaTestReference"));

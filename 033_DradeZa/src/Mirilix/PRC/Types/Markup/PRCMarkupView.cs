@@ -257,19 +257,23 @@ namespace Mirilix.PRC.Types.Markup
             pWriter.Write(HasSceneDisplayParameters);
             if(HasSceneDisplayParameters)
                 SceneDisplayParameters.Write(pWriter);
-            pWriter.Write(IsAnnotationView);
-            pWriter.Write(IsDefaultView);
-            pWriter.Write(IsDirectionOnly);
-            pWriter.WriteUnsignedInteger(LinkedItemCount);
-            foreach(PRCReferenceOnPRCBase pRef in LinkedItemIds)
+            if(LinkedItemIds != null)
             {
-                pRef.Write(pWriter);
+                pWriter.Write(IsAnnotationView);
+                pWriter.Write(IsDefaultView);
+                pWriter.Write(IsDirectionOnly);
+                pWriter.WriteUnsignedInteger(LinkedItemCount);
+                foreach(PRCReferenceOnPRCBase pRef in LinkedItemIds)
+                {
+                    pRef.Write(pWriter);
+                }
+                pWriter.WriteUnsignedInteger(DisplayFilterCount);
+                foreach(PRCFilter filter in DisplayFilters)
+                {
+                    filter.Write(pWriter);
+                }
             }
-            pWriter.WriteUnsignedInteger(DisplayFilterCount);
-            foreach(PRCFilter filter in DisplayFilters)
-            {
-                filter.Write(pWriter);
-            }
+            UserData.Write(pWriter);
         }
 
         #endregion

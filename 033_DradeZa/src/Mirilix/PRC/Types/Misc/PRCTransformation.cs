@@ -182,12 +182,18 @@ namespace Mirilix.PRC.Types.Misc
         { }
 
         /// <summary>
-        /// Sets only TransformMatrix. The double array stays null and every component property
-        /// keeps its default.
+        /// Sets TransformMatrix and the double array from it. Every component property keeps its
+        /// default.
         /// </summary>
         public PRCTransformation(Matrix pMatrix)
         {
             this.TransformMatrix = pMatrix;
+            this.matrixValues = new double[4, 4] {
+                { pMatrix.M11, pMatrix.M12, pMatrix.M13, pMatrix.M14 },
+                { pMatrix.M21, pMatrix.M22, pMatrix.M23, pMatrix.M24 },
+                { pMatrix.M31, pMatrix.M32, pMatrix.M33, pMatrix.M34 },
+                { pMatrix.M41, pMatrix.M42, pMatrix.M43, pMatrix.M44 }
+            };
         }
 
         /// <summary>

@@ -90,20 +90,9 @@ namespace Mirilix.PRC.Types.Surface
                 num2 = 6.2831853071795862 - num2;
             }
             num -= this.BottomRadius;
-            bool flag = vectord.Z < 0.0;
-            double num3 = Math.Abs(vectord.Z);
-            // The following steps take the angle to the point from the bottom circle and project
-            // that distance onto the slant to recover V.
-            double semiAngle = Math.Atan(num3 / num);
-            double num12 = 1.5707963267948966 - this.SemiAngle - semiAngle;
-            double num13 = num3 / Math.Sin(semiAngle);
-            double num14 = num13 * Math.Cos(num12);
-            double v = num14 * Math.Sin(num12 + semiAngle);
-            // Only |Z| was used above, so the sign of Z is put back here.
-            if (flag)
-            {
-                v = -v;
-            }
+            // V is the height of the point's projection onto the slant in its meridian plane, so
+            // a point off the surface maps to its nearest surface point.
+            double v = ((num * Math.Sin(this.SemiAngle)) + (vectord.Z * Math.Cos(this.SemiAngle))) * Math.Cos(this.SemiAngle);
             // The result is in local angle and height and is mapped back to the stored UV range.
             return this.UVParameterization.Invert(new UVPair(num2, v));
         }
@@ -114,8 +103,9 @@ namespace Mirilix.PRC.Types.Surface
         /// </summary>
         internal override PRCVector3d GetNormal(double pU, double pV)
         {
+            UVPair pair = this.UVParameterization.Evaluate(new UVPair(pU, pV));
             PRCVector3d vectord;
-            if (pV > 0.0)
+            if (pair.V > 0.0)
             {
                 vectord = PRCVector3d.Rotate(new PRCVector3d(0.0, 0.0, -1.0), new PRCVector3d(0.0, 1.0, 0.0), 1.5707963267948966 - this.SemiAngle);
             }
@@ -125,8 +115,8 @@ namespace Mirilix.PRC.Types.Surface
             }
             // The profile normal is rotated by U about the axis so it follows the angle around the
             // cone.
-            vectord = PRCVector3d.Rotate(vectord, new PRCVector3d(0.0, 0.0, 1.0), pU);
-            return this.Transform.TransformVector(vectord);
+            vectord = PRCVector3d.Rotate(vectord, new PRCVector3d(0.0, 0.0, 1.0), pair.U);
+            return this.Transform.RotateVector(vectord);
         }
 
         public PRCSurfaceTransformation Transform

@@ -39,7 +39,7 @@ namespace Mirilix.PRC.Types.Surface
 
             // The plane normal is the local +Z axis mapped through the transformation; it does not
             // depend on (u, v).
-            mySurfacePlane.normal = mySurfacePlane.Transformation.TransformVector(new PRCVector3d(0.0, 0.0, 1));
+            mySurfacePlane.normal = mySurfacePlane.Transformation.RotateVector(new PRCVector3d(0.0, 0.0, 1));
 
             pReader.Dedent("SurfacePlane");
             return (mySurfacePlane);

@@ -174,11 +174,13 @@ namespace Mirilix.PRC.Types.Surface
             PRCVector3d curveTangentOnBase = this.BaseCurve.GetTangent(normalParameterization.V);
             PRCVector3d zAxisVector = PRCVector3d.CrossProduct(this.ZAxis, basePointVector);
             // The normal is the tangent of the curve crossed with the direction of rotation at
-            // angle zero, then rotated by U about Z; the transformation is not applied.
+            // angle zero, then rotated by U about Z and by the transformation.
             PRCVector3d orthogonal = PRCVector3d.CrossProduct(curveTangentOnBase, zAxisVector);
             orthogonal.Normalize();
 
-            return (PRCVector3d.Rotate(orthogonal, ZAxis, normalParameterization.U));
+            orthogonal = this.Transform.RotateVector(PRCVector3d.Rotate(orthogonal, ZAxis, normalParameterization.U));
+            orthogonal.Normalize();
+            return orthogonal;
         }
 
         internal override List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops,

@@ -74,11 +74,10 @@ namespace Mirilix.PRC.Types.Surface
         {
             PRCVector3d tempPoint = this.Transform.InverseTransformVector(pPoint);
 
-            // Asin needs |Z| ≤ Radius, so points off the sphere past the poles give NaN.
-            double v = Math.Asin(tempPoint.Z / Radius);
-            // Atan of Y/X only returns -π/2..π/2, so points with negative X map to the opposite
-            // longitude, and X=0 divides by zero.
-            double u = Math.Atan((tempPoint.Y / tempPoint.X));
+            // Asin needs |Z| ≤ Radius, so the ratio is clamped against rounding. Atan2 covers
+            // the full -π..π longitude range, and gives 0 at the poles.
+            double v = Math.Asin(Math.Max(-1.0, Math.Min(1.0, tempPoint.Z / Radius)));
+            double u = Math.Atan2(tempPoint.Y, tempPoint.X);
 
             return(this.UVParameterization.Invert(new UVPair(u, v)));
         }

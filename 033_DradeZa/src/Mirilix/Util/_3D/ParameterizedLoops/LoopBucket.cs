@@ -91,11 +91,14 @@ namespace Mirilix.Util._3D.ParameterizedLoops
                 // Each node is checked as the edge from c to its next node d; previous is used to
                 // decide cases where c lies on the line.
                 UVPair d = pTotalPoints[MeshBuilder.advanceNode(listItem).Value].UV;
-                UVPair previous = pTotalPoints[MeshBuilder.retreatNode(listItem).Value].UV;
+                LinkedListNode<int> previousNode = MeshBuilder.retreatNode(listItem);
+                while (previousNode != listItem && comparer.Equals(pTotalPoints[previousNode.Value].UV.U, CenterValue))
+                    previousNode = MeshBuilder.retreatNode(previousNode);
+                UVPair previous = pTotalPoints[previousNode.Value].UV;
                 
-                // The edge counts only if d is strictly on the other side. A c on the line counts
-                // only when the node before it was off the line, so a run of points along the line
-                // is counted once.
+                // The edge counts only if d is strictly on the other side. A c on the line is
+                // judged by the nearest earlier node off the line, so a run of points along the
+                // line is counted once.
                 bool significantSegment = (
                     (c.U < CenterValue || (comparer.Equals(c.U, CenterValue) && !comparer.Equals(previous.U, CenterValue))) &&
                     (d.U > CenterValue && !comparer.Equals(d.U, CenterValue)))
@@ -135,7 +138,10 @@ namespace Mirilix.Util._3D.ParameterizedLoops
             {
                 UVPair c = pTotalPoints[listItem.Value].UV;
                 UVPair d = pTotalPoints[MeshBuilder.advanceNode(listItem).Value].UV;
-                UVPair previous = pTotalPoints[MeshBuilder.retreatNode(listItem).Value].UV;
+                LinkedListNode<int> previousNode = MeshBuilder.retreatNode(listItem);
+                while (previousNode != listItem && comparer.Equals(pTotalPoints[previousNode.Value].UV.V, CenterValue))
+                    previousNode = MeshBuilder.retreatNode(previousNode);
+                UVPair previous = pTotalPoints[previousNode.Value].UV;
                 
                 bool significantSegment = (
                     (c.V < CenterValue || (comparer.Equals(c.V, CenterValue) && !comparer.Equals(previous.V, CenterValue))) &&

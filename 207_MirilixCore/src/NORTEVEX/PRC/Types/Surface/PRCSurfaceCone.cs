@@ -99,22 +99,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             }
 
             dRadius -= this.BottomRadius;
-            Boolean bBelowXYPlane = false;
 
-            if (TPoint.Z < 0)
-            {
-                bBelowXYPlane = true;
-            }
-
-            double Zabs = Math.Abs(TPoint.Z);
-            double U = Math.Atan(Zabs / dRadius);
-            double V = (Math.PI / 2) - this.SemiAngle - U;
-            double Z = (Zabs / Math.Sin(U)) * Math.Cos(V) * Math.Sin(V + U);
-
-            if (bBelowXYPlane)
-            {
-                Z *= -1;
-            }
+            // Z is the height of the point's projection onto the cone's line in its meridian
+            // plane, so a point off the surface maps to its nearest surface point.
+            double Z = ((dRadius * Math.Sin(this.SemiAngle)) + (TPoint.Z * Math.Cos(this.SemiAngle))) * Math.Cos(this.SemiAngle);
 
 
             return this.UVParameterization.EvaluateExplicitParameters(new BBVector2(dUVParam1, Z));
@@ -123,9 +111,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
         internal override BBVector3 GetNormal(double pU, double pV)
         {
+            BBVector2 Parameters = this.UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
             BBVector3 normBase;
 
-            if (pV > 0)
+            if (Parameters.Y > 0)
             {
                 normBase = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, -1.0), new BBVector3(0.0, 1.0, 0.0), (Math.PI / 2d) - this.SemiAngle);
             }
@@ -134,9 +123,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
                 normBase = BBVector3.RotateAxisAngle(new BBVector3(0.0, 0.0, 1.0), new BBVector3(0.0, -1.0, 0.0), (Math.PI / 2d) - this.SemiAngle);
             }
 
-            normBase = BBVector3.RotateAxisAngle(normBase, new BBVector3(0.0, 0.0, 1.0), pU);
+            normBase = BBVector3.RotateAxisAngle(normBase, new BBVector3(0.0, 0.0, 1.0), Parameters.X);
 
-            return Transform.TransformVector(normBase);
+            return Transform.RotateVector(normBase);
         }
     }
 }
