@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Events;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers;
 using Xunit;
 
@@ -79,6 +81,39 @@ namespace Mirilix.Tests.RevuModelCore
             public IPagesCollection Pages => null;
             public ILayersModel Layers => null;
             public void SetScale(float pScale) { }
+        }
+    }
+
+    // The selected markups (041's ActiveAnnotationsCollection): a sub-selection inside the selection is shown in
+    // place of it while it lasts.
+    public class ActiveAnnotationsCollectionTests
+    {
+        [Fact]
+        public void Clearing_the_sub_selection_shows_the_whole_selection_again_after_it_changed()
+        {
+            var a = new Note("a");
+            var b = new Note("b");
+            var c = new Note("c");
+            var active = new ActiveAnnotationsCollection();
+            active.Add(a);
+            active.Add(b);
+            active.AddSubSelect(a);
+            active.Add(c);
+
+            active.ClearSubSelect();
+
+            Assert.Equal(new IAnnotationModel[] { a, b, c }, active.AnnotationsWithGroups);
+        }
+
+        private class Note : IAnnotationModel
+        {
+            public Note(string pKey) { Key = pKey; }
+            public string Key { get; }
+            public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+            public AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Note;
+            public bool IsCreatedByMe => true;
+            public bool IsEditable => true;
+            public ILayerModel Layer { get; set; }
         }
     }
 }

@@ -62,6 +62,18 @@ namespace Mirilix.Tests.QAPIDataModelOperations
         }
 
         [Fact]
+        public void PageSizesAreSentWithAPointUnderACommaCulture()
+        {
+            var old = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("0, 8.5, 11, 1, 0", new InsertBlankPagesOptions().ToParamString());
+            }
+            finally { Thread.CurrentThread.CurrentCulture = old; }
+        }
+
+        [Fact]
         public void ConversionTaskSplitsPathsAndSendsOptionsAsBody()
         {
             string input = Path.Combine(Path.GetTempPath(), "in", "a.ps");
@@ -123,8 +135,9 @@ namespace Mirilix.Tests.QAPIDataModelOperations
 
             var empty = new JobResult { ResultCode = 3, ResultJson = "" };
             Assert.Same(empty, JobResultParser.GenerateTypedJobResult(empty));
-            // A payload that is not a script result gives no result at all.
-            Assert.Null(JobResultParser.GenerateTypedJobResult(new JobResult { ResultJson = "{\"ResultType\":\"Other\"}" }));
+            // A payload that is not a script result keeps the original result too.
+            var other = new JobResult { ResultJson = "{\"ResultType\":\"Other\"}" };
+            Assert.Same(other, JobResultParser.GenerateTypedJobResult(other));
         }
 
         [Fact]
@@ -202,8 +215,8 @@ namespace Mirilix.Tests.QAPIDataModelOperations
             string enc = ScriptUtilities.EncodeDictionary(d);
             var back = ScriptUtilities.DecodeDictionary(enc);
             Assert.Equal("it's \"q\" a|b, c:d {e}", back["k'ey"]);
-            // CR and LF each become one CR.
-            Assert.Equal("one\r\rtwo", back["line"]);
+            // A CRLF line break comes back as one CR.
+            Assert.Equal("one\rtwo", back["line"]);
 
             Assert.Empty(ScriptUtilities.DecodeDictionary(null));
             Assert.Empty(ScriptUtilities.DecodeDictionary("{}"));

@@ -201,5 +201,54 @@ namespace Mirilix.Tests.Nortevex
             Mirilix.Core.NORTEVEX.BooleanOps.Context.Subtract(cube, tris, new List<BBVector3[]> { corner }, new List<int[]> { tris }, out verts, out idx);
             Assert.InRange(Volume(verts, idx), 0.875 - 1e-6, 0.875 + 1e-6);
         }
+
+        // Job: combine two solids (boolean union and intersection): solids that lie apart keep
+        // both in the union, and their intersection is empty.
+        [Fact]
+        public void BooleanOps_UnionAndIntersectOfSolidsThatLieApart()
+        {
+            BBVector3 V(double x, double y, double z) => new BBVector3(x, y, z);
+            var cube = new[] { V(0, 0, 0), V(1, 0, 0), V(1, 1, 0), V(0, 1, 0), V(0, 0, 1), V(1, 0, 1), V(1, 1, 1), V(0, 1, 1) };
+            var tris = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 2, 3, 7, 2, 7, 6, 1, 2, 6, 1, 6, 5, 0, 4, 7, 0, 7, 3 };
+            var far = cube.Select(v => V(v.X + 5, v.Y, v.Z)).ToArray();
+
+            var verts = cube;
+            var idx = tris;
+            Assert.True(Mirilix.Core.NORTEVEX.BooleanOps.MeshUtility.Union(ref verts, ref idx, far, tris));
+            Assert.InRange(Volume(verts, idx), 2 - 1e-6, 2 + 1e-6);
+
+            verts = cube;
+            idx = tris;
+            Mirilix.Core.NORTEVEX.BooleanOps.MeshUtility.Intersect(ref verts, ref idx, far, tris);
+            Assert.Empty(idx);
+        }
+
+        // Job: orient the 3D camera (quaternion math): a quaternion times its inverse is the
+        // identity, also when it is not of unit length.
+        [Fact]
+        public void Quaternion_TimesItsInverseIsTheIdentity()
+        {
+            var q = new BBQuaternion(1, 2, 3, 4);
+            var inverse = q;
+            inverse.Invert();
+            BBQuaternion product = BBQuaternion.Multiply(q, inverse);
+            Assert.InRange(product.W, 1 - Eps, 1 + Eps);
+            Assert.InRange(product.X, -Eps, Eps);
+            Assert.InRange(product.Y, -Eps, Eps);
+            Assert.InRange(product.Z, -Eps, Eps);
+        }
+
+        // Job: pick the nearest part under the cursor (ray casting): a box behind the ray's origin
+        // is a miss at distance double.MaxValue, and a vector compared with another kind of
+        // object is simply not equal.
+        [Fact]
+        public void Ray_BoxBehindTheOriginIsAMissAndVectorEqualsOtherTypes()
+        {
+            var ray = new BBRay(new BBVector3(0, 0, 0), new BBVector3(1, 0, 0));
+            Assert.False(ray.Intersect(new BBBoundingBox(new BBVector3(-5, -1, -1), new BBVector3(-3, 1, 1)), out double distance));
+            Assert.Equal(double.MaxValue, distance);
+
+            Assert.False(new BBVector3(1, 2, 3).Equals((object)"1, 2, 3"));
+        }
     }
 }

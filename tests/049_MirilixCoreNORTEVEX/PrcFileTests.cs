@@ -120,5 +120,39 @@ namespace Mirilix.Tests.Nortevex
                 Directory.Delete(folder, true);
             }
         }
+
+        // Job: a section is entered with PRCReader.Position right after a whole byte was read (as
+        // PRCFileStructure.Read moves between sections); a bit read there takes the new byte's
+        // first bit.
+        [Fact]
+        public void Reader_BitReadAfterPosition_ReadsTheNewByte()
+        {
+            var reader = new PRCReader(new byte[] { 0xFF, 0x00, 0x80 });
+            Assert.Equal(0xFF, reader.ReadCharacter());
+            reader.Position(1);
+            Assert.False(reader.ReadBoolean());
+            reader.Position(2);
+            Assert.True(reader.ReadBoolean());
+        }
+
+        // Job: an entity name holding a character above 255 is written by PRCWriter (one byte per
+        // character) and the fields after it read back unchanged.
+        [Fact]
+        public void Writer_NameWithCharacterAbove255_KeepsTheFollowingFields()
+        {
+            var stream = new MemoryStream();
+            var writer = new PRCWriter(stream);
+            writer.WriteBit(1);
+            writer.WriteString("\u0141odz");
+            writer.WriteUnsignedInteger(300);
+            writer.WriteString("part");
+            writer.Close();
+
+            var reader = new PRCReader(stream.ToArray());
+            Assert.True(reader.ReadBoolean());
+            Assert.Equal(4, reader.ReadString().Length);
+            Assert.Equal(300u, reader.ReadUnsignedInteger());
+            Assert.Equal("part", reader.ReadString());
+        }
     }
 }
