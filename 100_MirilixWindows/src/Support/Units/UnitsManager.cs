@@ -519,8 +519,10 @@ namespace Mirilix.Windows.Support.Units
                 if (pInvalidate)
                 {
                     if (oWidgetRegion != null)
+                    {
                         pDocumentCanvas.Invalidate(oWidgetRegion);
                         oWidgetRegion.Dispose();
+                    }
                 }
             }
         }
