@@ -97,10 +97,9 @@ public sealed class ActiveAnnotationsCollection : PropertyChangedNotifier
     {
       CollectionChanged?.Invoke(this, e);
       // AnnotationsWithGroups returns the sub-selection while it is non-empty, so views bound to
-      // the grouped list must refresh when it changes.
+      // the grouped list must refresh when it changes. The rebuild raises that Reset.
       _activeAnnotationsWithGroupsReSyncRequired = true;
       ResyncAnnotationGroups();
-      _activeAnnotationsWithGroups.ForceResetNotification();
     }
   }
   void ActiveAnnotations_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)

@@ -104,10 +104,8 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             modifiedFileName = modifiedFileName.Remove(modifiedFileName.LastIndexOf('.'));
 
             List<string> matchingFile = new List<string>();
-            // Collects every file in the folder whose full path contains the base name, then sorts
-            // them.
+            // Collects every file in the folder whose full path contains the base name.
             matchingFile.AddRange(System.IO.Directory.GetFiles(actualPath).Where(n => n.Contains(modifiedFileName)));
-            matchingFile.Sort();
             // The file with the highest number suffix is the one the name is picked from.
             String matchingFileName = matchingFile.OrderBy(n => Convert.ToInt32(GetFilename(n).Trim('_'))).Last();
 

@@ -109,24 +109,27 @@ namespace Mirilix.Redline.Support.Undo
         // Methods
         public DocTransRebuildEnum Undo()
         {
-          if ((this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document) is PDFDocumentTab))
-          {
-            ((PDFDocumentTab) this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document)).DocumentView.SetPagePosition(this.m_oDocTrans.GetPagePosition());
-          }
+          ShowPagePosition();
           return this.m_oDocTrans.Undo();
         }
 
-        /// <summary>
-        /// Redo looks up the tab of this document rather than the active tab, so the position is
-        /// restored on the right view.
-        /// </summary>
         public DocTransRebuildEnum Redo()
         {
-          if ((this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document) is PDFDocumentTab))
-          {
-            ((PDFDocumentTab) this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document)).DocumentView.SetPagePosition(this.m_oDocTrans.GetPagePosition());
-          }
+          ShowPagePosition();
           return this.m_oDocTrans.Redo();
+        }
+
+        /// <summary>
+        /// Looks up the tab of this document rather than the active tab, so the position is
+        /// restored on the right view.
+        /// </summary>
+        private void ShowPagePosition()
+        {
+          PDFDocumentTab oTab = this.m_oRedline.ActiveViewManager.GetTab(this.m_oUndoDocument.Document) as PDFDocumentTab;
+          if (oTab != null)
+          {
+            oTab.DocumentView.SetPagePosition(this.m_oDocTrans.GetPagePosition());
+          }
         }
     }
 }

@@ -144,13 +144,8 @@ namespace Mirilix.Redline.View.DocumentTab
       m_Redline.Documents.OnProgressDraw -= Documents_ProgressDraw;
       m_Redline.Documents.OnOptionalContentChanged -= Documents_OptionalContentChanged;
       StopTimers();
-      // Forced, unlimited retries: Dispose keeps aborting document drawing until the buffer lock
-      // is won; if an abort fails it waits for the lock, so the Monitor.Exit in the finally always
-      // matches an entry.
-      if (!AcquireBufferLock(-1, true))
-      {
-        Monitor.Enter(m_BufferLock);
-      }
+      // Forced: Dispose keeps aborting document drawing until the buffer lock is won.
+      EnterBufferLock(true);
       try
       {
         if (m_PageBuffers != null)
@@ -266,10 +261,7 @@ namespace Mirilix.Redline.View.DocumentTab
     {
       if (pReset)
       {
-        if (!AcquireBufferLock(-1, false))
-        {
-          Monitor.Enter(m_BufferLock);
-        }
+        EnterBufferLock(false);
         try
         {
           if (m_PageBuffers != null)
@@ -285,6 +277,18 @@ namespace Mirilix.Redline.View.DocumentTab
         {
           Monitor.Exit(m_BufferLock);
         }
+      }
+    }
+
+    /// <summary>
+    /// Takes m_BufferLock in every case, so the caller must call Monitor.Exit. Document drawing is
+    /// aborted with unlimited retries; if an abort fails, this waits for the lock.
+    /// </summary>
+    private void EnterBufferLock(bool pForce)
+    {
+      if (!AcquireBufferLock(-1, pForce))
+      {
+        Monitor.Enter(m_BufferLock);
       }
     }
 
@@ -332,10 +336,7 @@ namespace Mirilix.Redline.View.DocumentTab
 
       PDFTabInfo pdfTabInfo = m_DocumentTab.ᐁ();
       pages = pdfTabInfo.GetFitPages(m_DocumentView.Height);
-      if (!AcquireBufferLock(-1, false))
-      {
-        Monitor.Enter(m_BufferLock);
-      }
+      EnterBufferLock(false);
       try
       {
         SyncPageBuffers(pages);

@@ -1310,10 +1310,7 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
         #region Delete/Select/Properties File Functions
         internal void DeleteSelectedFiles()
         {
-            DocumentPerms perms = this.m_ParentTab.Document;
-            // Deletion needs the comment permission, and a null document counts as no permission.
-            bool userCanDelete = (perms != null) ? perms.DocSecurityFlags.CanComment : false;
-            if (userCanDelete == false)
+            if (!CanModifyPackage())
             {
                 return;
             }
@@ -1381,6 +1378,10 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             }
         }
 
+        /// <summary>
+        /// Adding and deleting need the comment permission, and a null document counts as no
+        /// permission.
+        /// </summary>
         private bool CanModifyPackage()
         {
             DocumentPerms perms = this.m_ParentTab.Document;
@@ -2664,7 +2665,6 @@ namespace Mirilix.Redline.View.DocumentTab.PackageTab
             //open/save
             openFileToolStripMenuItem.Enabled = (enableAttachFunction) ? enableAttachFunction : singleFolder;
             saveFileToolStripMenuItem.Enabled = (enableAttachFunction) ? enableAttachFunction : false;
-            deleteToolStripMenuItem.Enabled = userCanDelete && isSelected;
 
             //properties
             toolStripSeparator3.Visible = (rows.Count == 1);
