@@ -43,13 +43,14 @@ namespace Mirilix.Core.NORTEVEX
 
         public void Invert()
         {
-            var length = Length() * Length();
-            W /= length;
-            // Negating the vector part gives the conjugate. For a unit quaternion the conjugate is
-            // the inverse.
-            X /= -length;
-            Y /= -length;
-            Z /= -length;
+            var length = Length();
+            var lengthSquared = length * length;
+            W /= lengthSquared;
+            // Negating the vector part gives the conjugate, and the conjugate divided by the
+            // squared length is the inverse.
+            X /= -lengthSquared;
+            Y /= -lengthSquared;
+            Z /= -lengthSquared;
         }
 
         public static BBQuaternion Lerp(BBQuaternion pStart, BBQuaternion pEnd, double pAmount)

@@ -15,12 +15,6 @@ namespace Mirilix.Core.NORTEVEX
 
         public class BBVector2Comparer : EqualityComparer<BBVector2>
         {
-            /// <summary>
-            /// Hash grid size, shared by all instances. It is public and mutable. Comparer's hash
-            /// does not depend on it.
-            /// </summary>
-            public static double tPrecision = 1e-12; // 1 picometer - should be precise enough and super coarse for flt
-
             public override bool Equals( BBVector2 x, BBVector2 y )
             {
                 return FloatUtil.Equals( x.X, y.X ) && ( FloatUtil.Equals( x.Y, y.Y ) );

@@ -611,12 +611,7 @@ namespace Mirilix.Core.NORTEVEX
             }
             while ( iCount < 100 );
 
-            if ( iCount == 100 )
-            {
-                // Iteration settled between adjacent values, either is accurate
-                return nxtval;
-            }
-
+            // After 100 steps the iteration has settled between adjacent values, either is accurate
             return nxtval;
         }
 

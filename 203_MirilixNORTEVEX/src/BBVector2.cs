@@ -9,12 +9,11 @@ namespace Mirilix.NORTEVEX
     public struct BBVector2
     {
         /// <summary>
-        /// Tolerant comparer for hashing containers. Equals uses FloatUtil's tolerance, while the
-        /// hash snaps each coordinate down to a multiple of tPrecision.
+        /// Tolerant comparer for hashing containers. Equals uses FloatUtil's tolerance, and every
+        /// value gets the same hash.
         /// </summary>
         public class BBVector2Comparer : EqualityComparer<BBVector2>
         {
-            public static double tPrecision = 0.000000000001;
             public override bool Equals(BBVector2 x, BBVector2 y)
             {
                 return FloatUtil.Equals(x.X, y.X) && FloatUtil.Equals(x.Y, y.Y);

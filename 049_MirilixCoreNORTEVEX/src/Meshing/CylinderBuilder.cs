@@ -181,7 +181,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             BBVector3 oCenterPoint = m_oAxisPoint + m_oAxisDirection*BBVector3.Dot(m_oAxisDirection, oAxisPerpPoint);
             m_oZeroRadius = oPoint - oCenterPoint;
-            m_fRadius = Math.Sqrt(BBVector3.Dot(m_oZeroRadius, m_oZeroRadius));
+            m_fRadius = m_oZeroRadius.Length();
             m_oZeroRadius.Normalize();
 
             base.SetTrimLoops(pParameterizedTrimLoops);
@@ -195,7 +195,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             BBVector3 oCenterPoint = m_oAxisPoint + m_oAxisDirection*BBVector3.Dot(m_oAxisDirection, oAxisPerpPoint);
             m_oZeroRadius = oPoint - oCenterPoint;
-            m_fRadius = Math.Sqrt(BBVector3.Dot(m_oZeroRadius, m_oZeroRadius));
+            m_fRadius = m_oZeroRadius.Length();
             m_oZeroRadius.Normalize();
 
             base.SetTrimLoops(pTrimLoops);

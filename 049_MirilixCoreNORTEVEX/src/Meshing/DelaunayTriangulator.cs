@@ -696,7 +696,6 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 				TrianglesAligned = true;
 				foreach (Triangle tri in m_oTriangles)
 				{
-					int flips = 0;
                     WriteLine("-----\n\n***flip triangle: " + tri);
                     if (tri.flipCount >= triangleFlipFlag || tri.Ignored)
 					{
@@ -726,7 +725,6 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 									{
 										OutputDebugDraw();
 										TrianglesAligned = false;
-										flips++;
 									}
 								}
 								if(neighbor.flipCount >= triangleFlipFlag)
@@ -747,7 +745,6 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 									{
 										OutputDebugDraw();
 										TrianglesAligned = false;
-										flips++;
 									}
 								}
                                 if(neighbor.flipCount >= triangleFlipFlag)
@@ -768,7 +765,6 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 									{
 										OutputDebugDraw();
 										TrianglesAligned = false;
-										flips++;
 									}
 								}
                                 if (neighbor.flipCount >= triangleFlipFlag)

@@ -21,8 +21,6 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 			PositionNormalUV pnuv = ConvertToUV(pPosition);
 			// The normal from ConvertToUV is already flipped for inward-facing normals, so
 			// it is returned here without further negation.
-			if (!OutwardFacingNormals)
-				return pnuv.Normal;
 			return pnuv.Normal;
 		}
 

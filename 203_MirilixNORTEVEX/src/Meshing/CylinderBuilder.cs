@@ -153,7 +153,7 @@ namespace Mirilix.NORTEVEX.Meshing
 			// The radial direction of the first loop point becomes angle zero, placing the first
 			// point at U = 0.
 			m_v1 = meshPt - (m_bbPointOnMajorAxis + (m_bbMajorAxis*BBVector3.Dot(m_bbMajorAxis, ptDistFromAxis)));
-			m_dRadius = Math.Sqrt(BBVector3.Dot(m_v1, m_v1));
+			m_dRadius = m_v1.Length();
 			m_v1.Normalize();
 			base.SetTrimLoops(pParameterizedTrimLoops);
 		}
@@ -166,7 +166,7 @@ namespace Mirilix.NORTEVEX.Meshing
 			//find min for rotation
 			var ptDistFromAxis = meshPt - m_bbPointOnMajorAxis;
 			m_v1 = meshPt - (m_bbPointOnMajorAxis + (m_bbMajorAxis*BBVector3.Dot(m_bbMajorAxis, ptDistFromAxis)));
-			m_dRadius = Math.Sqrt(BBVector3.Dot(m_v1, m_v1));
+			m_dRadius = m_v1.Length();
 			m_v1.Normalize();
 			base.SetTrimLoops(pTrimLoops);
 		}

@@ -380,7 +380,6 @@ namespace Mirilix.NORTEVEX.Meshing
                         continue;
                     }
 
-                    int uFlips = 0;
                     Triangle pNeighbor;
                     if (!pTri.EdgeAB.IsLoopEdge)
                     {
@@ -392,7 +391,6 @@ namespace Mirilix.NORTEVEX.Meshing
                             if (TryFlip(pTri, pNeighbor, ref pEdgeAB))
                             {
                                 bDone = false;
-                                uFlips++;
                             }
                         }
                         if (pNeighbor != null && pNeighbor.flipCount >= uFlipLimit) WriteLine("***AB.over limit " + uFlipLimit);
@@ -407,7 +405,6 @@ namespace Mirilix.NORTEVEX.Meshing
                             if (TryFlip(pTri, pNeighbor, ref pEdgeBC))
                             {
                                 bDone = false;
-                                uFlips++;
                             }
                         }
                         if (pNeighbor != null && pNeighbor.flipCount >= uFlipLimit) WriteLine("***BC.over limit " + uFlipLimit);
@@ -422,7 +419,6 @@ namespace Mirilix.NORTEVEX.Meshing
                             if (TryFlip(pTri, pNeighbor, ref pEdgeCA))
                             {
                                 bDone = false;
-                                uFlips++;
                             }
                         }
                         if (pNeighbor != null && pNeighbor.flipCount >= uFlipLimit) WriteLine("***CA.over limit " + uFlipLimit);

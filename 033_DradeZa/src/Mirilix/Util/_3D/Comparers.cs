@@ -115,8 +115,6 @@ namespace Mirilix.Util._3D {
 
     class UVPairComparer : EqualityComparer<UVPair> {
 
-        public static double tPrecision = 0.000000000001;
-
         public override bool Equals(UVPair x, UVPair y) {
 			return DoubleComparer.Equals(x.U, y.U, DoubleComparer.Precision) && DoubleComparer.Equals(x.V, y.V, DoubleComparer.Precision);
         }

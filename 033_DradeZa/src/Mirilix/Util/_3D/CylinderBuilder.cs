@@ -185,7 +185,7 @@ namespace Mirilix.Util._3D
             var point = pParameterizedTrimLoops[0][0].Position;
             var vect = point - axisPoint;
             refVect = (point - (axisPoint + axisDir * PRCVector3d.Dot(axisDir, vect)));
-            radius = Math.Sqrt(PRCVector3d.Dot(refVect, refVect));
+            radius = refVect.Length();
             refVect.Normalize();
             base.SetTrimLoops(pParameterizedTrimLoops);
         }
@@ -199,7 +199,7 @@ namespace Mirilix.Util._3D
             var point = MeshInfo.Points[pTrimLoops[0][0]];
             var vect = point - axisPoint;
             refVect = (point - (axisPoint + axisDir * PRCVector3d.Dot(axisDir, vect)));
-            radius = Math.Sqrt(PRCVector3d.Dot(refVect, refVect));
+            radius = refVect.Length();
             refVect.Normalize();
             base.SetTrimLoops(pTrimLoops);
         }

@@ -231,35 +231,27 @@ namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 
 #region Header Data
 
-            try
+            prcReader.Position(headerDataStartOffset);
             {
-                prcReader.Position(headerDataStartOffset);
-                {
-                    result.m_iIndex = pFileStructureIndex;
-                    prcReader.CurrentFileStructure = result;
-                    result.FileStructureHeader = PRCFileStructureHeader.Read(prcReader);
-                }
+                result.m_iIndex = pFileStructureIndex;
+                prcReader.CurrentFileStructure = result;
+                result.FileStructureHeader = PRCFileStructureHeader.Read(prcReader);
             }
-            catch(Exception) { throw; }
 
 #endregion
 
 #region Global And Schema Data
 
             PRCReader contentPRCReader = null;
-            try
+            prcReader.Position(schemaAndGlobalDataStartOffset);
             {
-                prcReader.Position(schemaAndGlobalDataStartOffset);
-                {
-                    byte[] zLibBuffer = ZLibDecompress(prcReader.ReadBytes(treeDataStartOffset - schemaAndGlobalDataStartOffset));
-                    contentPRCReader = prcReader.CreatePRCReader(zLibBuffer);
-                    result.FileStructureSchema = PRCFileStructureSchema.Read(contentPRCReader);
-                    result.FileStructureGlobals = PRCFileStructureGlobals.Read(contentPRCReader);
+                byte[] zLibBuffer = ZLibDecompress(prcReader.ReadBytes(treeDataStartOffset - schemaAndGlobalDataStartOffset));
+                contentPRCReader = prcReader.CreatePRCReader(zLibBuffer);
+                result.FileStructureSchema = PRCFileStructureSchema.Read(contentPRCReader);
+                result.FileStructureGlobals = PRCFileStructureGlobals.Read(contentPRCReader);
 
-                    contentPRCReader.Close();
-                }
+                contentPRCReader.Close();
             }
-            catch(Exception) { throw; }
 
 #endregion
 

@@ -108,7 +108,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 
         internal override double Parameterize(BBVector3 pPoint)
         {
-            var uStuff = this.HasTransform ? this.InverseTransformation.TransformVector(pPoint) : 1.0 * pPoint;
+            var uStuff = this.HasTransform ? this.InverseTransformation.TransformVector(pPoint) : pPoint;
             uStuff.Normalize();
             var uAngle = Math.Acos(uStuff.X);
             if (uStuff.Y < 0.0)

@@ -689,12 +689,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
 				derivative.ControlPoints = new PRCControlPointNURBS[ControlPointCount];
 				for (uint i = 0; i < ControlPointCount; ++i)
 				{
-					PRCControlPointNURBS zeroPoint = new PRCControlPointNURBS();
-					zeroPoint.X = 0;
-					zeroPoint.Y = 0;
-					zeroPoint.Z = 0;
-					zeroPoint.W = 1;
-					derivative.ControlPoints[i] = zeroPoint;
+					derivative.ControlPoints[i] = new PRCControlPointNURBS(0, 0, 0, 1);
 				}
 				derivative.KnotCount = KnotCount;
 				derivative.Knots = (double[])Knots.Clone();

@@ -86,14 +86,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
             retAttribute.m_uiKeyValuePairCount = prcReader.ReadUnsignedInteger("KeyValuePairCount");
             List<PRCAttributeKeyValue> KeyValues = new List<PRCAttributeKeyValue>();
             Int32 nKeyValues = (Int32)retAttribute.m_uiKeyValuePairCount;
-            if (nKeyValues > 0)
+            for (Int32 i = 0; i < nKeyValues; i++)
             {
-                KeyValues = new List<PRCAttributeKeyValue>();
-                for (Int32 i = 0; i < nKeyValues; i++)
-                {
-                    PRCAttributeKeyValue nextKeyValue = PRCAttributeKeyValue.Read(prcReader);
-                    KeyValues.Add(nextKeyValue);
-                }
+                PRCAttributeKeyValue nextKeyValue = PRCAttributeKeyValue.Read(prcReader);
+                KeyValues.Add(nextKeyValue);
             }
             retAttribute.m_KeyValuePairs = KeyValues;
 

@@ -815,12 +815,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Curve
                 bSplineCurve.ControlPoints = new PRCControlPointNURBS[bSplineCurve.ControlPointCount];
                 for (int i = 0; i < bSplineCurve.ControlPointCount; i++)
                 {
-                    PRCControlPointNURBS point = new PRCControlPointNURBS();
-                    point.X = 0;
-                    point.Y = 0;
-                    point.Z = 0;
-                    point.W = 1;
-                    bSplineCurve.ControlPoints[i] = point;
+                    bSplineCurve.ControlPoints[i] = new PRCControlPointNURBS(0, 0, 0, 1);
                 }
                 bSplineCurve.KnotCount = this.KnotCount;
                 bSplineCurve.Knots = (double[])Knots.Clone();

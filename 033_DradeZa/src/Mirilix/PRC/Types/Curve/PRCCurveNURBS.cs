@@ -682,12 +682,7 @@ namespace Mirilix.PRC.Types.Curve
                 derivativeCurve.ControlPoints = new PRCControlPointNURBS[ControlPointCount];
                 for (int i = 0; i < derivativeCurve.ControlPointCount; i++)
                 {
-                    PRCControlPointNURBS point = new PRCControlPointNURBS();
-                    point.X = 0;
-                    point.Y = 0;
-                    point.Z = 0;
-                    point.W = 1;
-                    derivativeCurve.ControlPoints[i] = point;
+                    derivativeCurve.ControlPoints[i] = new PRCControlPointNURBS(0, 0, 0, 1);
                 }
                 derivativeCurve.KnotCount = KnotCount;
                 derivativeCurve.Knots = (double[])Knots.Clone();
