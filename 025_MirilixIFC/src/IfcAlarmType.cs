@@ -60,7 +60,6 @@ namespace Mirilix.IFC
             if (type == "IFCALARMTYPE")
             {
                 position++;
-                if (position >= entityTokens.Count) { return null; }
             }
 
             else

@@ -66,10 +66,6 @@ namespace Mirilix.IFC
 			if ( type == "IFCBOUNDARYFACECONDITION" )
 			{
 				position++;
-				if ( position >= entityTokens.Count )
-				{
-					return null;
-				}
 			}
 			else
 			{
