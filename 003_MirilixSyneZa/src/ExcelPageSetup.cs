@@ -201,7 +201,8 @@ namespace Mirilix.SyneZa
                     { _sSuffix = sSuffix; }
 
                     int pagesWide, pagesTall;
-                    if (GetBool(@"UseZoom" + _sSuffix))
+                    bool bUseZoom = GetBool(@"UseZoom" + _sSuffix);
+                    if (bUseZoom)
                     {
                         // With zoom, there is no page count in either direction, so breaks are
                         // recorded both across and down.
@@ -254,7 +255,7 @@ namespace Mirilix.SyneZa
                                 pTempPageSetup.BottomMargin = pBottomMargin;
                             }
                             object oCurrentZoom = pTempPageSetup.Zoom;
-                            if (!GetBool(@"UseZoom" + _sSuffix))
+                            if (!bUseZoom)
                             {
                                 // Fit-to-pages is applied as in SaveNativePageSetup. A count of 0 is passed as false.
                                 pTempPageSetup.Zoom = false;

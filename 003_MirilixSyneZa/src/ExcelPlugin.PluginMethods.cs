@@ -411,10 +411,10 @@ namespace Mirilix.SyneZa
           }
           else
           {
-            if (pPromptFileName || Path.GetDirectoryName(lOutputFile).Length == 0 || Path.GetDirectoryName(lOutputFile) == "\\")
+            string dirName = Path.GetDirectoryName(lOutputFile);
+            if (pPromptFileName || dirName.Length == 0 || dirName == "\\")
             {
               // Default save as folder to My Documents
-              string dirName = Path.GetDirectoryName(lOutputFile);
               if (string.IsNullOrEmpty(dirName) || dirName == "\\")
               {
                 lOutputFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),

@@ -418,7 +418,6 @@ namespace Mirilix.WelvoDor
 					using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
 						parameters = (BBParameters)serializer.Deserialize(stream);
-						stream.Close();
 					}
 				}
 
@@ -509,7 +508,6 @@ namespace Mirilix.WelvoDor
 					using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
 						parameters = (BBParameters)serializer.Deserialize(stream);
-						stream.Close();
 					}
 				}
 

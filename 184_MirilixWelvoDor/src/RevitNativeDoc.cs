@@ -420,7 +420,6 @@ namespace Mirilix.WelvoDor
                         FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
-                        oFileStream.Close();
                     }
                 }
 
@@ -516,7 +515,6 @@ namespace Mirilix.WelvoDor
                         FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         oBBParameters = (BBParameters)oXmlSerializer.Deserialize(oFileStream);
-                        oFileStream.Close();
                     }
                 }
 

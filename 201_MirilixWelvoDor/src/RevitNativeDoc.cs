@@ -425,7 +425,6 @@ namespace Mirilix.WelvoDor
                     using (FileStream fileStream = new FileStream(xmlName, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         ht = (BbParameters)serializer.Deserialize(fileStream);
-                        fileStream.Close();
                     }
                 }
 
@@ -514,7 +513,6 @@ namespace Mirilix.WelvoDor
                 using (FileStream fileStream = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     ht = (BbParameters)serializer.Deserialize(fileStream);
-                    fileStream.Close();
                 }
             }
 

@@ -401,7 +401,6 @@ namespace Mirilix.WelvoDor
                        filename, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         parameters = (BBParameters)serializer.Deserialize(fs);
-                        fs.Close();
                     }
                 }
                 var parameter = parameters.GetParameter(pKey);
@@ -476,7 +475,6 @@ namespace Mirilix.WelvoDor
                        filename, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         parameters = (BBParameters)serializer.Deserialize(fs);
-                        fs.Close();
                     }
                 }
                 var parameter = parameters.GetParameter(pKey);

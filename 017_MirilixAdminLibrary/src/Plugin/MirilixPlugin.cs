@@ -405,8 +405,6 @@ namespace Mirilix.Admin.Library.Plugin
                 using (StreamReader r2 = new StreamReader(File.OpenRead(File2)))
                 {
                     w1.Write(r2.ReadToEnd());
-                    w1.Close();
-                    r2.Close();
                 }
             }
             catch (Exception e)

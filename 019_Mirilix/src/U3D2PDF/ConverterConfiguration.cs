@@ -72,10 +72,9 @@ namespace Mirilix.U3D2PDF
         }
 
         /// <summary>
-        /// U3DFileName and PDFFileName are required; a missing element throws inside the try and the
-        /// exception is passed on to the caller. APP and ApplyBooleanOperation are
-        /// optional. Parse errors from a malformed file are thrown before the try and reach the
-        /// caller.
+        /// U3DFileName and PDFFileName are required; a missing element throws to the caller,
+        /// leaving the fields read before it. APP and ApplyBooleanOperation are optional. Parse
+        /// errors from a malformed file also reach the caller.
         /// </summary>
         public void LoadFromXMLFile(string xmlFileName)
         {
@@ -86,34 +85,25 @@ namespace Mirilix.U3D2PDF
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(sXML);
 
-            XmlNodeList Nodes = null;
-            try
+            XmlNodeList Nodes = doc.SelectNodes("/Root/U3DFileName");
+            U3DFileName = Nodes[0].InnerText;
+            // Paths arrive URL-encoded in the XML and are decoded before use.
+            U3DFileName = WebUtil.BBUrlDecode(U3DFileName);
+
+            Nodes = doc.SelectNodes("/Root/PDFFileName");
+            PDFFileName = Nodes[0].InnerText;
+            PDFFileName = WebUtil.BBUrlDecode(PDFFileName);
+
+            Nodes = doc.SelectNodes("/Root/APP");
+            if (Nodes != null && Nodes.Count > 0)
             {
-                Nodes = doc.SelectNodes("/Root/U3DFileName");
-                U3DFileName = Nodes[0].InnerText;
-                // Paths arrive URL-encoded in the XML and are decoded before use.
-                U3DFileName = WebUtil.BBUrlDecode(U3DFileName);
-
-                Nodes = doc.SelectNodes("/Root/PDFFileName");
-                PDFFileName = Nodes[0].InnerText;
-                PDFFileName = WebUtil.BBUrlDecode(PDFFileName);
-
-                Nodes = doc.SelectNodes("/Root/APP");
-                if (Nodes != null && Nodes.Count > 0)
-                {
-                    Application = Nodes[0].InnerText;
-                }
-
-                Nodes = doc.SelectNodes("/Root/ApplyBooleanOperation");
-                if (Nodes != null && Nodes.Count > 0)
-                {
-                    ApplyBooleanOperation = Nodes[0].InnerText;
-                }
-
+                Application = Nodes[0].InnerText;
             }
-            catch
+
+            Nodes = doc.SelectNodes("/Root/ApplyBooleanOperation");
+            if (Nodes != null && Nodes.Count > 0)
             {
-                throw;
+                ApplyBooleanOperation = Nodes[0].InnerText;
             }
         }
 

@@ -42,7 +42,6 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             }
         }
         protected List<RevitAddinNode> m_oRevitAddinNodes = new List<RevitAddinNode>();
-        private bool m_bLastSaveFailed = false;
 
         // Constructors
         public RevitAddinsFileIO()
@@ -121,13 +120,12 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
 
         /// <summary>
         /// Writes every entry with Type "Application" regardless of the stored Type value, and
-        /// swallows all write errors.
+        /// swallows all write errors, returning false for them.
         /// </summary>
-        public void Save2XMLFile(string xmlFileName)
+        public bool Save2XMLFile(string xmlFileName)
         {
             try
             {
-                m_bLastSaveFailed = false;
                 string sTab = "   ";
                 string sTabTab = sTab + sTab;
 
@@ -159,10 +157,11 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 string sFile = sb.ToString(); 
 
                 System.IO.File.WriteAllText(xmlFileName, sFile);
+                return true;
             }
             catch (Exception )
             {
-                m_bLastSaveFailed = true;
+                return false;
             }
 
         }
@@ -234,8 +233,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 }
                 else
                 {
-                    Save2XMLFile(m_sXMLFile);
-                    if (m_bLastSaveFailed) { bRes = false; }
+                    if (!Save2XMLFile(m_sXMLFile)) { bRes = false; }
                 }
             }
             catch (Exception xe1)
@@ -288,9 +286,8 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 m_oRevitAddinNodes = new List<RevitAddinNode>();
             }
             m_oRevitAddinNodes.Add(newAddin);
-            // Returns false if saving fails; Save2XMLFile records its own errors.
-            Save2XMLFile(m_sXMLFile);
-            return !m_bLastSaveFailed;
+            // Returns false if saving fails; Save2XMLFile swallows its own errors.
+            return Save2XMLFile(m_sXMLFile);
         }
     }
 

@@ -77,7 +77,6 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
     {
         protected string m_sXMLFile = string.Empty;
         protected List<RevitAddinNode> m_oRevitAddinNodes = new List<RevitAddinNode>();
-        private bool m_bLastSaveFailed = false;
 
         public string XMLFile
         {
@@ -199,11 +198,10 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
             return manager;
         }
 
-        public void Save2XMLFile(string xmlFileName)
+        public bool Save2XMLFile(string xmlFileName)
         {
             try
             {
-                m_bLastSaveFailed = false;
                 string oneTab = "   ";
                 string twoTab = oneTab + oneTab;
 
@@ -254,10 +252,11 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 string contents = sb.ToString();
 
                 System.IO.File.WriteAllText(xmlFileName, contents);
+                return true;
             }
             catch (System.Exception)
             {
-                m_bLastSaveFailed = true;
+                return false;
             }
         }
 
@@ -364,8 +363,10 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
                 else
                 {
                     // save to file
-                    Save2XMLFile(m_sXMLFile);
-                    removed = removed && !m_bLastSaveFailed;
+                    if (!Save2XMLFile(m_sXMLFile))
+                    {
+                        removed = false;
+                    }
                 }
             }
             catch (Exception ex)
@@ -415,9 +416,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitAddinsIO
 
             // The file is rewritten on each registration using the XMLFile path, so XMLFile must
             // be set before this is called.
-            Save2XMLFile(m_sXMLFile);
-
-            return !m_bLastSaveFailed;
+            return Save2XMLFile(m_sXMLFile);
         }
     }
 }
