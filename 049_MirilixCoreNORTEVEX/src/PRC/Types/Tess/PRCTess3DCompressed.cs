@@ -1166,13 +1166,27 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                 pWriter.WriteDouble(this.m_dCreaseAngle);
                 pWriter.WriteByte(0);
             }
+            else
+            {
+                pWriter.WriteByte(this.NormalAngleBitCount);
+                pWriter.WriteUnsignedInteger(this.NormalBinaryDataCount);
+                for (int i = 0; i < this.NormalBinaryDataCount; i++)
+                {
+                    pWriter.WriteBoolean(this.NormalBinaryData[i]);
+                }
+                pWriter.WriteShortArray(this.NormalAngles, this.NormalAngleBitCount);
+                for (int i = 0; i < this.m_iFaceCount; i++)
+                {
+                    pWriter.WriteBoolean(this.IsFacePlanar[i]);
+                }
+            }
 
             pWriter.WriteBoolean(this.IsPointColor);
             if (this.IsPointColor)
             {
                 for (int i = 0; i < this.m_iFaceCount; i++)
                 {
-                    pWriter.WriteBoolean(false);
+                    pWriter.WriteBoolean(this.IsPointColorOnFace[i]);
                 }
                 pWriter.WriteCharacterArray(this.PointColors, 8);
             }
@@ -1182,7 +1196,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
             {
                 for (int i = 0; i < this.m_iFaceCount; i++)
                 {
-                    pWriter.WriteBoolean(false);
+                    pWriter.WriteBoolean(this.IsMultipleLineAttributeOnFace[i]);
                 }
             }
             pWriter.WriteShortArray(this.LineAttributes, 16);
