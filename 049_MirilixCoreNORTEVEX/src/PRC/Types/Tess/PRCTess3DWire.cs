@@ -183,18 +183,22 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 
         /// <summary>
         /// Writes one index per point as i*3 restarting at 0 in each strip, so every strip
-        /// references the coordinates from the start of the array. The loop takes one strip per
-        /// WireIndexCount entry, so LineStrips needs at least that many items.
+        /// references the coordinates from the start of the array. The written count covers each
+        /// strip header and its indices.
         /// </summary>
         internal override void Write(PRCWriter pWriter)
         {
             pWriter.WriteUnsignedInteger((uint)175u);
             WriteBase(pWriter);
-            pWriter.WriteUnsignedInteger(WireIndexCount);
+            uint wireIndexCount = 0;
+            if (WireIndexCount > 0)
+                foreach (var strip in LineStrips)
+                    wireIndexCount += (uint)strip.Count + 1;
+            pWriter.WriteUnsignedInteger(wireIndexCount);
 
-            for (uint j = 0; j < WireIndexCount; j++)
+            for (int j = 0; wireIndexCount > 0 && j < LineStrips.Count; j++)
             {
-                var lineStripCount = LineStrips[(int)j].Count;
+                var lineStripCount = LineStrips[j].Count;
                 pWriter.WriteInteger(lineStripCount);
 
                 for (int i = 0; i < lineStripCount; i++)
