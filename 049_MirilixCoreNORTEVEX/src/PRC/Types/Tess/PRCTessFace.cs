@@ -187,7 +187,50 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 					uint entityFlag = availableUsedEntities.Dequeue();
 					switch (entityFlag) {
 						case PRC_FACETESSDATA_TriangleFan:
-							break;
+							{
+								// Do Fans
+								uint count = tessface.TriangulatedData[i];
+								for (int j = 0; j < count; j++) {
+									if (i + 1 >= tessface.TriangulatedDataCount) {
+										sane = false;
+										break;
+									}
+									uint inner = tessface.TriangulatedData[++i];
+									List<TriangleCorner> corners = new List<TriangleCorner>();
+
+									for (int k = 0; k < inner; k++) {
+										TriangleCorner currentCorner = new TriangleCorner();
+
+										if (index >= tessface.Tess3D.TriangulatedIndexCount) {
+											sane = false;
+											break;
+										}
+										if (!pTess3D.MustCalculateNormals) {
+											currentCorner.NormalIndex = tessface.Tess3D.TriangulatedIndices[index++] / 3;
+										}
+										if (index >= tessface.Tess3D.TriangulatedIndexCount) {
+											sane = false;
+											break;
+										}
+										currentCorner.PositionIndex = tessface.Tess3D.TriangulatedIndices[index++] / 3;
+										if (tessface.HasVertexColors) {
+											currentCorner.DiffuseIndex = diffuseIndex++;
+										}
+
+										corners.Add(currentCorner);
+										if (corners.Count >= 3) {
+											TriangleFace triangle = new TriangleFace();
+											triangle.Corners = new[]{corners[0], corners[corners.Count - 2], corners[corners.Count - 1]};
+											tessface.TriangleFaces.Add(triangle);
+										}
+									}
+
+									if (!sane) {
+										break;
+									}
+								}
+								break;
+							}
 						case PRC_FACETESSDATA_TriangleStripe:
 							{
 								// Do Stripes
