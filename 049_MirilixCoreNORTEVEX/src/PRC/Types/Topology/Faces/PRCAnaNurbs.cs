@@ -28,6 +28,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             }
             catch (Exception)
             {
+                prcReader.Dedent("AnaNurbs " + face.m_iCount);
+                throw;
             }
             prcReader.Dedent("AnaNurbs " + face.m_iCount);
             return face;
