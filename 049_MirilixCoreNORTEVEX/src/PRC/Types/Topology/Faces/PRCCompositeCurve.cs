@@ -69,7 +69,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             BBVector3 newStart = pNewStart;
             for (int i = 0; i < CurveCount; i++)
             {
-                curve.Curves[i] = Curves[i].GetInvertedCloneWithNewStartPosition(newStart);
+                curve.Curves[i] = Curves[(int)CurveCount - 1 - i].GetInvertedCloneWithNewStartPosition(newStart);
                 newStart = curve.Curves[i].End;
             }
             return curve;
