@@ -38,6 +38,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
 		BBVector3 m_oEndOffset;
 		double m_fTolerance;
+		double m_fSubdivideTolerance;
 
 		public static PRCCompressedCircle CreateFullCircle(BBVector3 pCenter, BBVector3 pRadius,
 			BBVector3 pNormal, double pTolerance)
@@ -310,7 +311,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 			BBVector3 midpoint = GetPoint(midParam);
 			BBVector3 if_middle_value = (pPair.NodeA.Value.OutValue + pPair.NodeB.Value.OutValue) / 2.0;
 
-			if (((midpoint - if_middle_value).LengthSquared() > m_fTolerance ||
+			if (((midpoint - if_middle_value).LengthSquared() > m_fSubdivideTolerance ||
 				 (Math.Abs(pPair.NodeA.Value.ParameterValue * m_fPeriodLength -
 						   pPair.NodeB.Value.ParameterValue * m_fPeriodLength) > (2.0 * Math.PI / 3.0))))
 			{
@@ -338,11 +339,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 				return result;
 			}
 
-			// The stored tolerance is used here, not pTolerance, and pReverse is not applied, so
-			// the callers' scaling of the tolerance has no effect on the output.
+			// The requested tolerance drives the subdivision, and pReverse flips the output order.
+			this.m_fSubdivideTolerance = pTolerance;
 			AdaptiveCurveEvaluator evaluator = new AdaptiveCurveEvaluator(GetPoint,
-				0.0, 1.0, this.m_fTolerance);
-			return evaluator.EvaluateToValueList(Subdivide);
+				0.0, 1.0, pTolerance);
+			List<BBVector3> points = evaluator.EvaluateToValueList(Subdivide);
+			if (pReverse)
+				points.Reverse();
+			return points;
 		}
 
 		internal BBVector3 GetPoint(double pParam)
@@ -450,6 +454,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 		/// </summary>
 		protected override void OnSetStartPoint()
 		{
+			this.Radius = this.m_oStartEndData.Start - this.Center;
 			this.m_fPeriodLength = GetPeriodLength();
 			this.CalculateEndOffset();
 		}
