@@ -78,6 +78,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 			catch( Exception exception )
 			{
                 prcReader.WriteString(exception.Message);
+                throw;
             }
 
             for (int startIndex = 3; startIndex < 7; ++startIndex)
