@@ -8,7 +8,6 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 		public static int m_iIsoPlaneCount;
 
 		public PRCContentCompressedIsoFace Boundary { get; private set; }
-		private System.Threading.ManualResetEvent onBuilt = new System.Threading.ManualResetEvent( false );
 		private double NormalX;
 		private double NormalY;
 		private bool PositiveNormalZ;
