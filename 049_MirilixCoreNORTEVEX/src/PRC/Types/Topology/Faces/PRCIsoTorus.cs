@@ -16,7 +16,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 		// STATICS
 		internal static PRCIsoTorus Read( PRCReader prcReader, PRCCompressedShell pShell, bool pReadType = true )
 		{
-			if( pReadType && prcReader.ReadCompressedEntityType() != 3 ) return null;
+			if( pReadType && prcReader.ReadCompressedEntityType() != 4 ) return null;
 
 			prcReader.Indent( "IsoTorus" );
 
