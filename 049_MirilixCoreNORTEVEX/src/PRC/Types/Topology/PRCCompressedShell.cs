@@ -41,6 +41,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
                 if (currentType.FaceCount > 100000)
                 {
                     currentType.FaceCount = 0;
+                    prcReader.Dedent("CompressedShell");
                     return currentType;
                 }
             }
