@@ -80,14 +80,20 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology
         internal static PRCTopoLoop ReadTopoLoop(PRCReader prcReader, PRCTopoContext pContext, PRCTopoFace pFace)
         {
             PRCTopoLoop loop = Read(prcReader, pContext) as PRCTopoLoop;
-            loop.ParentFace = pFace;
+            if (loop != null)
+            {
+                loop.ParentFace = pFace;
+            }
             return loop;
         }
 
         internal static PRCTopoCoEdge ReadTopoCoEdge(PRCReader prcReader, PRCTopoContext pContext, PRCTopoLoop pLoop)
         {
             PRCTopoCoEdge coEdge = Read(prcReader, pContext) as PRCTopoCoEdge;
-            coEdge.ParentLoop = pLoop;
+            if (coEdge != null)
+            {
+                coEdge.ParentLoop = pLoop;
+            }
             return coEdge;
         }
     }
