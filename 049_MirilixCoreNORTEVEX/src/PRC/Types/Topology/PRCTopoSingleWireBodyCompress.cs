@@ -20,7 +20,7 @@ using Mirilix.Core.NORTEVEX.PRC.Content.Data;
         }
 
         public PRCTopoSingleWireBodyCompress()
-            : base(0x9c)
+            : base(0x9B)
         {
 
         }
