@@ -117,6 +117,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             MeshDescription.Write(this, writeExtraFace);
             m_oCLODDescription.Write(this);
             ResourceDescription.Write(this);
+            m_oSkeletonDescription.Write(this);
         }
         #endregion
         #region ToJson

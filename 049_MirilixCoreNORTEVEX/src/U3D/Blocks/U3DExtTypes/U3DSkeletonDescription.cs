@@ -25,5 +25,10 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 		{
 			return 4; //only the boneCount
 		}
+
+		public void Write( IU3DWriter writer )
+		{
+			writer.WriteU32( ( uint )Bones.Count );
+		}
 	}
 }
