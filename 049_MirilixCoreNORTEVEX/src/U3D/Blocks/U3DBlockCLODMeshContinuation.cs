@@ -205,14 +205,14 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             writer.WriteEndArray(); writer.Formatting = Formatting.Indented;
 
             writer.WritePropertyName("Diffuse Colors"); writer.Formatting = Formatting.None; writer.WriteStartArray();
-            foreach (BBColor4 c in MeshData.DiffuseColors)
+            foreach (BBColor4 c in MeshData.DiffuseColors ?? new BBColor4[0])
             {
                 writer.WriteColorValue(c);
             }
             writer.WriteEndArray(); writer.Formatting = Formatting.Indented;
 
             writer.WritePropertyName("Specular Colors"); writer.Formatting = Formatting.None; writer.WriteStartArray();
-            foreach (BBColor4 c in MeshData.SpecularColors)
+            foreach (BBColor4 c in MeshData.SpecularColors ?? new BBColor4[0])
             {
                 writer.WriteColorValue(c);
             }
@@ -308,6 +308,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             else
             {
                 Logging.DoMessageDebug("Invalid CLODMeshDeclaration");
+                throw new InvalidDataException("Invalid CLODMeshDeclaration");
             }
 
             this.MeshData.Positions = new BBVector3[(int)CLODMesh.MeshDescription.PositionCount];
