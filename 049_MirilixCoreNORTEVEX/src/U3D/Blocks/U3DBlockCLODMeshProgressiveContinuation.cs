@@ -370,6 +370,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             else
             {
                 Logging.DoMessageDebug("Invalid CLODMeshDeclaration");
+                throw new InvalidDataException("Invalid CLODMeshDeclaration");
             }
 
             var meshDesc = CLODMesh.MeshDescription;
