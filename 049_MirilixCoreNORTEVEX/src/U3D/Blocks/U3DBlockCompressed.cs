@@ -213,7 +213,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
         public override void WriteF64(double f64)
         {
-            m_oBitStreamWriter.WriteF32((float)f64);
+            m_oBitStreamWriter.WriteU64((UInt64)BitConverter.DoubleToInt64Bits(f64));
         }
 
         public override void WriteString(string inputString)
