@@ -131,7 +131,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             m_iCharactorEncoding = (uint)obj["Character Encoding"];
             if ((m_oProfileIdentifier & ProfileIdentiferFlags.DefinedUnits) != 0)
             {
-                m_fUnitsScalingFactor = (float)((float)obj["Unit Scaling Factor"]);
+                m_fUnitsScalingFactor = (double)obj["Unit Scaling Factor"];
             }
         }
     }
