@@ -138,6 +138,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             this.WriteU32(tempValue);
             this.WriteU32(tempValue);
             this.WriteU32(tempValue);
+            this.m_oSkeletonDescription.Write(this);
         }
 
         public override string ToString()
