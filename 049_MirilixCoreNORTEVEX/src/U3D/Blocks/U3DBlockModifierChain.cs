@@ -88,7 +88,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         public override void SetName(string name)
         {
             this.Name = name;
-            foreach (U3DBlock block in this.U3DModifierDeclarationList)
+            foreach (U3DBlock block in this)
             {
                 block.SetName(name);
             }
@@ -177,18 +177,18 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         public override string ToString()
         {
             StringBuilder retval = new StringBuilder();
-            foreach (U3DBlock block in this.U3DModifierDeclarationList)
+            foreach (U3DBlock block in this)
             {
                 retval.Append(", ");
                 retval.Append(block.ToString());
             }
-            return "Block ModifierChain: " + this.U3DModifierDeclarationList.Count.ToString() + " " + retval.ToString();
+            return "Block ModifierChain: " + this.Length.ToString() + " " + retval.ToString();
         }
 
         public IEnumerator<U3DBlock> GetEnumerator()
         {
             // Logic to control what is returned
-            for (int i = 0; i < this.U3DModifierDeclarationList.Count; i++)
+            for (int i = 0; this.U3DModifierDeclarationList != null && i < this.U3DModifierDeclarationList.Count; i++)
             {
                 yield return this.U3DModifierDeclarationList[i];
             }
@@ -197,7 +197,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         IEnumerator IEnumerable.GetEnumerator()
         {
             // Logic to control what is returned
-            for (int i = 0; i < this.U3DModifierDeclarationList.Count; i++)
+            for (int i = 0; this.U3DModifierDeclarationList != null && i < this.U3DModifierDeclarationList.Count; i++)
             {
                 yield return this.U3DModifierDeclarationList[i];
             }
@@ -205,12 +205,12 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
 
 
-        public int Length { get { return this.U3DModifierDeclarationList.Count; } }
+        public int Length { get { return this.U3DModifierDeclarationList == null ? 0 : this.U3DModifierDeclarationList.Count; } }
         public U3DBlock this[int pIndex]
         {
             get
             {
-                if (this.U3DModifierDeclarationList.Count <= pIndex)
+                if (this.Length <= pIndex)
                 {
                     return null;
                 }
