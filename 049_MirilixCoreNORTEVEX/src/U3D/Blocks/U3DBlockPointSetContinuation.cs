@@ -156,10 +156,12 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
         public override void ToJSON(JsonTextWriter writer)
         {
+            writer.WriteStartObject();
             writer.WritePropertyValue("Name", Name);
             writer.WritePropertyValue("Chain Index", m_iChainIndex);
             writer.WritePropertyValue("Resolution Start", m_iResolutionStart);
             writer.WritePropertyValue("Resolution End", m_iResolutionEnd);
+            writer.WriteEndObject();
         }
 
         public void RemoveVertexColors()
