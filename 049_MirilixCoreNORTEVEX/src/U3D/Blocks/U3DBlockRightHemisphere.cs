@@ -397,7 +397,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
             public static EncodedFloatArray ReadArray(IU3DReader reader, uint count)
             {
-                var encoding = new FloatArrayEncodingType2(0, new UIntArrayEncodingStandard());
+                var encoding = new FloatArrayEncodingType2(DefaultNumQuants, new UIntArrayEncodingStandard());
                 var array = new float[count];
                 var min = reader.ReadF32();
                 var max = reader.ReadF32();
@@ -635,7 +635,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 int encodingType;
                 uint maxValue = 0;
                 var isUniform = true;
-                var firstValue = array.First();
+                var firstValue = array.FirstOrDefault();
                 foreach(var value in array)
                 {
                     maxValue = Math.Max(maxValue, value);
@@ -974,6 +974,9 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 var arrayWriter = new BinaryWriter(arrayWriterStream);
 
                 var uOffset = 0U;
+
+                if(array.Length == 0)
+                    return new UIntEncodingResult() { Type = 7, EncodedBytes = new byte[0] };
 
                 var reng = new RangeEncoding(uOffset, array[0], array[0], 0, 1U);
 
@@ -1993,7 +1996,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                 uint textureLayerAttributes = ReadUIntFromBytes(coordDimComponentSize);
 
                 shading.TextureCoordDimensions = new List<uint>((int)textureLayerAttributes);
-                if(textureLayerAttributes > 0)
+                for(var layer = 0; layer < textureLayerAttributes; ++layer)
                     shading.TextureCoordDimensions.Add(numDimensions);
 
                 int originalShadingIDComponentSize = ((attributesAndDim & 0x0C) >> 2) + 1;
