@@ -147,11 +147,11 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
             }
 
             pU3DBlock.WriteCompressedU8( pCxSign , pSignMask );
-            // The cast to UInt32 truncates toward zero, so 3.9 steps is written as 3.
-            pU3DBlock.WriteCompressedU32( pCxR , (UInt32) pDiffR );
-            pU3DBlock.WriteCompressedU32( pCxG , (UInt32) pDiffG );
-            pU3DBlock.WriteCompressedU32( pCxB , (UInt32) pDiffB );
-            pU3DBlock.WriteCompressedU32( pCxA , (UInt32) pDiffA );
+            // Each step count is rounded to the nearest whole number, so 3.9 steps is written as 4.
+            pU3DBlock.WriteCompressedU32( pCxR , (UInt32) Math.Round( pDiffR ) );
+            pU3DBlock.WriteCompressedU32( pCxG , (UInt32) Math.Round( pDiffG ) );
+            pU3DBlock.WriteCompressedU32( pCxB , (UInt32) Math.Round( pDiffB ) );
+            pU3DBlock.WriteCompressedU32( pCxA , (UInt32) Math.Round( pDiffA ) );
         }
 
         #endregion WriteRGBAQuantitized
