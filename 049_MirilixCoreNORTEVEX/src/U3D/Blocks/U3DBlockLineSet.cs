@@ -167,6 +167,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
         internal List<UInt32> GetConnectivityLines(UInt32 pIndex)
         {
+            if (this.m_oLineSetAnalyzer == null)
+                return new List<UInt32>();
             if (this.m_oLineSetAnalyzer.m_oPosInfo[pIndex] == null)
                 this.m_oLineSetAnalyzer.m_oPosInfo[pIndex] = new U3DLineSetAnalyzer.U3DPositionConnectivity();
             return this.m_oLineSetAnalyzer.m_oPosInfo[pIndex].m_LineIndex;
@@ -174,6 +176,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 
         internal List<UInt32> GetConnectivityEnds(UInt32 pIndex)
         {
+            if (this.m_oLineSetAnalyzer == null)
+                return new List<UInt32>();
             if (this.m_oLineSetAnalyzer.m_oPosInfo[pIndex] == null)
                 this.m_oLineSetAnalyzer.m_oPosInfo[pIndex] = new U3DLineSetAnalyzer.U3DPositionConnectivity();
             return this.m_oLineSetAnalyzer.m_oPosInfo[pIndex].m_EndPosIndex;

@@ -66,7 +66,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                     else
                     {
                         pU3DBlock.WriteCompressedU8(U3DContexts.cVertColorDupType, 0);
-                        BBColor4 pDiffuseColorPred = new BBColor4(0f, 0f, 0f);
+                        BBColor4 pDiffuseColorPred = pU3DBlock.CalculatePredictedColorAtSplitPos(true, pCurPos, pSplitPosIndex);
                         //If we write the position as writtenAhead we do not know what the following position is and what colors to reference.
 
                         //The logic for writing differential versus direct colors is in the WriteRGBA function.
