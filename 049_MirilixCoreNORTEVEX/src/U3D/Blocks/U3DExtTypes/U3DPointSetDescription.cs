@@ -95,7 +95,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                 int pShadingIDIndex = 0;
                 if (!this.m_oShadingIDDict.TryGetValue(pShadingID, out pShadingIDIndex))
                 {
-                    pShadingIDIndex = m_oShadingIDDict.Count;
+                    pShadingIDIndex = pShadingID < (uint)this.ShadingDescriptions.Count ? (int)pShadingID : 0;
                     m_oShadingIDDict.Add(pShadingID, pShadingIDIndex);
                 }
                 if (pShadingIDIndex < this.ShadingDescriptions.Count)
