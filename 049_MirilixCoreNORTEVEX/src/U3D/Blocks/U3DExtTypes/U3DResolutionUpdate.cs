@@ -288,7 +288,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                             case IndexTypeEnum.New:
                                 {
                                     changeValue = pU3DBlock.ReadCompressedU32(U3DContexts.cDiffuseChangeIndexNew);
-                                    incrValue = changeValue + pU3DBlock.CLODMesh.MeshDescription.DiffuseColorCount;
+                                    incrValue = changeValue + pU3DBlock.CurrentMeshDesc.DiffuseColorCount;
                                     break;
                                 }
                             case IndexTypeEnum.Local:
@@ -330,7 +330,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                             case IndexTypeEnum.New:
                                 {
                                     changeValue = pU3DBlock.ReadCompressedU32(U3DContexts.cSpecularChangeIndexNew);
-                                    incrValue = changeValue + pU3DBlock.CLODMesh.MeshDescription.SpecularColorCount;
+                                    incrValue = changeValue + pU3DBlock.CurrentMeshDesc.SpecularColorCount;
                                     break;
                                 }
                             case IndexTypeEnum.Local:
