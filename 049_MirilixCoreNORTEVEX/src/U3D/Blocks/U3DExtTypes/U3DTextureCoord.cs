@@ -148,7 +148,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 
 		public override bool Equals( object obj )
 		{
-			return this.Equals( this, ( U3DTextureCoord )obj );
+			U3DTextureCoord other = obj as U3DTextureCoord;
+			return other != null && this.Equals( this, other );
 		}
 
 		public override int GetHashCode()
