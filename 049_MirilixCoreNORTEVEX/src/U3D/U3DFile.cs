@@ -130,8 +130,14 @@ namespace Mirilix.Core.NORTEVEX.U3D
             var fileStream = fileSourceFactory.Create(m_sFileName).OpenFile(BBFileMode.Open);
             m_oBinaryReader = new BinaryReader(fileStream, Encoding.UTF8);
             // The reader must exist before Parse, because every Read* helper goes through it.
-            Parse();
-            m_oBinaryReader.Dispose();
+            try
+            {
+                Parse();
+            }
+            finally
+            {
+                m_oBinaryReader.Dispose();
+            }
         }
 
         /// <summary>
@@ -888,7 +894,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
         }
 
         /// <summary>
-        /// The prefix is the character count, capped by the ushort cast. Null and empty strings
+        /// The prefix is the UTF-8 byte count, capped by the ushort cast. Null and empty strings
         /// both write a zero length and no characters.
         /// </summary>
         public virtual void WriteString(String inputString)
@@ -896,7 +902,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
             var length = (UInt16)(0);
             if (!String.IsNullOrEmpty(inputString))
             {
-                length = (UInt16)inputString.Length;
+                length = (UInt16)Encoding.UTF8.GetByteCount(inputString);
             }
             WriteU16(length);
             if (length > 0)
@@ -1013,6 +1019,9 @@ namespace Mirilix.Core.NORTEVEX.U3D
             {
                 m_oBinaryReader.BaseStream.Seek(blockPointer.ByteOffset, SeekOrigin.Begin);
                 var block = U3DBlock.ParseBlock(this, this);
+                String addedModelName = null;
+                U3DBlock previousModel = null;
+                var hadPreviousModel = false;
                 if (block is U3DBlockModifierChain)
                 {
                     var modifierChain = block as U3DBlockModifierChain;
@@ -1020,6 +1029,8 @@ namespace Mirilix.Core.NORTEVEX.U3D
                     // looked up by name during its change actions.
                     if (modifierChain[0] is U3DBlockCLODMesh || modifierChain[0] is U3DBlockLineSet || modifierChain[0] is U3DBlockPointSet)
                     {
+                        addedModelName = modifierChain[0].Name;
+                        hadPreviousModel = m_oModelResourcePalette.TryGetValue(addedModelName, out previousModel);
                         AddBlock(block);
                     }
                 }
@@ -1056,6 +1067,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
                 foreach(var keyValue in continuationBlocks){
                     var localContinuationPointer = keyValue.Key;
                     var localContinuationBlock = keyValue.Value;
+                    var continuationOffset = outStream.Position;
                     if(localContinuationBlock != null){
                         if (_skeleton.BlockChanges.TryGetValue(localContinuationPointer, out var continuationBlockChanges))
                         {
@@ -1065,6 +1077,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
                             }
                         }
                         localContinuationBlock.WriteBlock(this);
+                        localContinuationPointer.Size = localContinuationBlock.Size;
                     }
                     else
                     {
@@ -1072,10 +1085,21 @@ namespace Mirilix.Core.NORTEVEX.U3D
                         var copyBytes = m_oBinaryReader.ReadBytes(localContinuationPointer.Size);
                         outStream.Write(copyBytes, 0, localContinuationPointer.Size);
                     }
+                    localContinuationPointer.ByteOffset = continuationOffset;
                 }
-                // The temporary model entry added above is removed once the block has been
-                // written.
-                m_oModelResourcePalette.Remove(block.Name);
+                // The temporary model entry added above is removed, or the entry it replaced is
+                // restored, once the block has been written.
+                if (addedModelName != null)
+                {
+                    if (hadPreviousModel)
+                    {
+                        m_oModelResourcePalette[addedModelName] = previousModel;
+                    }
+                    else
+                    {
+                        m_oModelResourcePalette.Remove(addedModelName);
+                    }
+                }
                 Skeleton.TryChangeBlockPointerName(blockPointer,block.Name);
                 // The pointer now describes the block in the output stream, with its new offset
                 // and its rewritten size.
