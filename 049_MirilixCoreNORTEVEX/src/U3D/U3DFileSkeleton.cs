@@ -28,6 +28,11 @@ namespace Mirilix.Core.NORTEVEX.U3D
             if (Continuations.Where((t, i) => !t.AgreesWith(oldSkeleton.Continuations[i])).Any())
                 return false;
             //Check that our palettes agree
+            if (NodePalette.Count != oldSkeleton.NodePalette.Count || ModelPalette.Count != oldSkeleton.ModelPalette.Count ||
+                MaterialPalette.Count != oldSkeleton.MaterialPalette.Count || TexturePalette.Count != oldSkeleton.TexturePalette.Count ||
+                ShaderPalette.Count != oldSkeleton.ShaderPalette.Count || ViewNodePalette.Count != oldSkeleton.ViewNodePalette.Count ||
+                LightPalette.Count != oldSkeleton.LightPalette.Count)
+                return false;
             foreach (var pair in NodePalette)
             {
                 string id = pair.Key;
@@ -160,6 +165,8 @@ namespace Mirilix.Core.NORTEVEX.U3D
         {
             U3DBlockPointer pointer = block.Pointer;
             BlockPointers.Remove(pointer);
+            if (block is U3DBlockModifierChain)
+                block = (block as U3DBlockModifierChain).U3DModifierDeclarationList[0];
             // Dispatch order must match RegisterBlock so each block type is removed from the same
             // palette it was added to.
             if (block is U3DBlockGroupNode)
@@ -332,20 +339,24 @@ namespace Mirilix.Core.NORTEVEX.U3D
                 return;
             blockPointer.Name = newName;
             //Try to change name in the dictionaries that use the name as the key.
-            if (NodePalette.Remove(originalName))
-                NodePalette.Add(newName, blockPointer);
-            else if (ModelPalette.Remove(originalName))
-                ModelPalette.Add(newName, blockPointer);
-            else if (TexturePalette.Remove(originalName))
-                TexturePalette.Add(newName, blockPointer);
-            else if (MaterialPalette.Remove(originalName))
-                MaterialPalette.Add(newName, blockPointer);
-            else if (ShaderPalette.Remove(originalName))
-                ShaderPalette.Add(newName, blockPointer);
-            else if (ViewNodePalette.Remove(originalName))
-                ViewNodePalette.Add(newName, blockPointer);
-            else if (LightPalette.Remove(originalName))
-                LightPalette.Add(newName, blockPointer);
+            _ = RenamePaletteKey(NodePalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(ModelPalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(TexturePalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(MaterialPalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(ShaderPalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(ViewNodePalette, originalName, newName, blockPointer)
+                || RenamePaletteKey(LightPalette, originalName, newName, blockPointer);
+        }
+
+        private static bool RenamePaletteKey(Dictionary<string, U3DBlockPointer> palette, string originalName,
+            string newName, U3DBlockPointer blockPointer)
+        {
+            U3DBlockPointer existing;
+            if (!palette.TryGetValue(originalName, out existing) || !ReferenceEquals(existing, blockPointer))
+                return false;
+            palette.Remove(originalName);
+            palette.Add(newName, blockPointer);
+            return true;
         }
         #endregion
     }
