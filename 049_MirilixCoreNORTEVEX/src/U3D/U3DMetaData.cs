@@ -169,7 +169,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
                 // string
 
                 // update value if the serialized dictionary has changed
-                if (RHAdobeMetaData != null)
+                if (RHAdobeMetaData != null && !RHAdobeMetaData.UnchangedSinceFailedParse)
                 {
                     m_oValue = RHAdobeMetaData.Serialize();
                 }
@@ -184,6 +184,20 @@ namespace Mirilix.Core.NORTEVEX.U3D
         /// </summary>
         public class RHAdobeMetaDataDict : Dictionary<string, string>
         {
+            /// <summary>
+            /// Set only when a non-empty string failed to parse: what was read of it, serialized.
+            /// </summary>
+            private string m_sFailedParseSnapshot;
+
+            /// <summary>
+            /// True while a dictionary whose string failed to parse is unedited, so the original
+            /// string is written back instead of the partial dictionary.
+            /// </summary>
+            internal bool UnchangedSinceFailedParse
+            {
+                get { return m_sFailedParseSnapshot != null && m_sFailedParseSnapshot == Serialize(); }
+            }
+
             public RHAdobeMetaDataDict(string xmlString)
             {
                 try
@@ -225,6 +239,10 @@ namespace Mirilix.Core.NORTEVEX.U3D
                 catch (Exception)
                 {
                     // cannot parse RHAdobe metadata
+                    if (!String.IsNullOrEmpty(xmlString))
+                    {
+                        m_sFailedParseSnapshot = Serialize();
+                    }
                 }
             }
 
