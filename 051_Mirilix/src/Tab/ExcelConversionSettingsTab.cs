@@ -96,7 +96,8 @@ namespace Mirilix.Tab
             this.HelpContextID = 40;
             // LoadSettings reads this image's size to fit the picture box, so it must be set
             // before LoadSettings runs.
-            this.pictureBoxGraphic.Image = (Image)(UtilitiesFactory.Worker.GetBrand().LogoLong);
+            if (UtilitiesFactory.Worker != null)
+                this.pictureBoxGraphic.Image = (Image)(UtilitiesFactory.Worker.GetBrand().LogoLong);
         }
         /// <summary>
         /// This runs after InitializeComponent so the translated strings replace the texts applied
@@ -557,6 +558,7 @@ namespace Mirilix.Tab
                 {
                 }
             }
+            oAdvancedForm.Dispose();
         }
 
         public override void Init(APlugin pPlugin)
@@ -578,10 +580,11 @@ namespace Mirilix.Tab
         {
             // The form gets the shared settings object and the USE_LAST_FOLDER key; nothing is
             // read back here after it closes.
-            FolderOptionsForm oFolderForm = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, ExcelConversionSettingsTab.USE_LAST_FOLDER);
-
-            //Launch our form
-            oFolderForm.ShowDialog(this);
+            using (FolderOptionsForm oFolderForm = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, ExcelConversionSettingsTab.USE_LAST_FOLDER))
+            {
+                //Launch our form
+                oFolderForm.ShowDialog(this);
+            }
         }
     }
 }
