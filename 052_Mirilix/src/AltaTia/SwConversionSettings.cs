@@ -145,9 +145,7 @@ namespace Mirilix.AltaTia
 				this.LoadSetting("EnableBookmarks", "1");
 				this.LoadSetting("WhatToPlot", DEFAULT_WHAT_TO_PLOT);
 				this.LoadSetting(DUMMY_INCLUDE_MODEL_SPACE, DEFAULT_DUMMY_INCLUDE_MODEL_SPACE);
-				// UseLastFolder falls back to the empty last-folder default, not
-				// DEFAULT_USE_LAST_FOLDER, so on a first run it loads as an empty string.
-				this.LoadSetting("UseLastFolder", DEFAULT_LAST_FOLDER);
+				this.LoadSetting("UseLastFolder", DEFAULT_USE_LAST_FOLDER);
 				this.LoadSetting("LastFolder", DEFAULT_LAST_FOLDER);
 				this.LoadSetting("ProjectsFolder", DEFAULT_PROJECTS_FOLDER);
 
