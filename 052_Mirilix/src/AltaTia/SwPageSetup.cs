@@ -651,8 +651,7 @@ namespace Mirilix.AltaTia
                     LoadSetting(USE_SCALE_TO_FIT, DEFAULT_USE_SCALE_TO_FIT);
                     LoadSetting(DRAWING_SCALE, DEFAULT_DRAWING_SCALE);
                     LoadSetting(USE_PRINT_WINDOW, DEFAULT_USE_PRINT_WINDOW);
-                    // The print window scale default here is "1", not DEFAULT_PRINT_WINDOW_SCALE.
-                    LoadSetting(PRINT_WINDOW_SCALE, @"1");
+                    LoadSetting(PRINT_WINDOW_SCALE, DEFAULT_PRINT_WINDOW_SCALE);
                     LoadSetting(PAGE_ORIENTATION, DEFAULT_PAGE_ORIENTATION);
                     LoadSetting(DRAWING_COLOR, DEFAULT_DRAWING_COLOR);
                     LoadSetting(PLOT_SIZE_TYPE, DEFAULT_PLOT_SIZE_TYPE);
