@@ -39,7 +39,13 @@ namespace Mirilix.AltaTia
         /// </summary>
         ~SwStream()
         {
-            this.Close();
+            try
+            {
+                this.Close();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
@@ -166,24 +172,24 @@ namespace Mirilix.AltaTia
         /// </summary>
         public override void Close()
         {
-            // Close is also reached from the finalizer, so every exception is swallowed and a
-            // failure never escapes it.
-            try
+            // Close is also reached from the finalizer, which swallows any exception so a failure
+            // never escapes it there.
+            if (this.m_oOrigStream != null)
             {
-                if (this.m_oOrigStream != null)
+                try
                 {
                     this.m_oOrigStream.Commit(0);
+                }
+                finally
+                {
                     // The reference is released and then nulled, so a second Close does nothing
                     // and later calls raise ObjectDisposedException.
                     Marshal.ReleaseComObject(this.m_oOrigStream);
                     this.m_oOrigStream = null;
-                    // Finalization is suppressed only after a real release. If Commit throws, the
-                    // field stays set and the finalizer will try again.
+                    // Finalization is suppressed once the reference is released, even if Commit
+                    // throws.
                     GC.SuppressFinalize(this);
                 }
-            }
-            catch (Exception)
-            {
             }
         }
 
