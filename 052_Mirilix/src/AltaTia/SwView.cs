@@ -316,6 +316,7 @@ namespace Mirilix.AltaTia
             }
             catch (Exception e)
             {
+                this.m_oViewState = ViewState.IDLE;
                 return false;
             }
         }
@@ -345,6 +346,7 @@ namespace Mirilix.AltaTia
                     // the rectangle outline.
                     g.DrawImage(this.m_oBackBuffer, 0, 0);
                 }
+                g.Dispose();
                 return true;
             }
             catch (Exception e)
@@ -386,8 +388,9 @@ namespace Mirilix.AltaTia
                 case WM_DESTROY:
                     // Unhooks before the window goes away. Resetting to IDLE also ends a pending
                     // GetPoint or GetRectangle as cancelled.
+                    IntPtr oldProc = this.m_oOldHookProc;
                     this.ResetWndProc();
-                    return 0;
+                    return Core.Utilities.Interop.User32.CallWindowProc(oldProc, hwnd, msg, wParam, lParam);
                 case WM_MOUSELEAVE:
                     return this.OnMouseLeave();
                 case WM_MOUSEMOVE:
@@ -438,6 +441,7 @@ namespace Mirilix.AltaTia
             {
                 Drawing.Graphics g = Drawing.Graphics.FromHwnd(this.m_hWnd);
                 g.DrawImage(this.m_oBackBuffer, 0, 0);
+                g.Dispose();
                 this.m_oBackBuffer = null;
                 this.m_bTracking = false;
                 this.ShowCursor();
@@ -480,8 +484,15 @@ namespace Mirilix.AltaTia
                 int width = rect.right - rect.left;
                 int height = rect.bottom - rect.top;
                 this.m_oBackBuffer = new Drawing.Bitmap(width, height);
+                if (this.m_oWorkingBuffer != null)
+                {
+                    this.m_oWorkingBuffer.Dispose();
+                }
                 this.m_oWorkingBuffer = new Drawing.Bitmap(width, height);
-                this.CopyImage(Drawing.Graphics.FromImage(this.m_oBackBuffer), wnd, width, height, 0, 0);
+                using (Drawing.Graphics capture = Drawing.Graphics.FromImage(this.m_oBackBuffer))
+                {
+                    this.CopyImage(capture, wnd, width, height, 0, 0);
+                }
             }
 
             Drawing.Graphics backBuffer = Drawing.Graphics.FromImage(this.m_oBackBuffer);
@@ -504,6 +515,7 @@ namespace Mirilix.AltaTia
                     this.m_oRectanglePoint1
                 };
                 workBuffer.DrawPolygon(rectanglePen, corners);
+                rectanglePen.Dispose();
                 // The outline uses the previous corner and is then updated, so it trails the mouse
                 // by one move.
                 this.m_oRectanglePoint2.X = pPoint.X + this.m_oHotSpot.X;
@@ -531,6 +543,9 @@ namespace Mirilix.AltaTia
             workBuffer.DrawImage(this.m_oCursor, new Drawing.Rectangle(new Drawing.Point(this.m_iOffsetX, this.m_iOffsetY), new Drawing.Size(actualWidth, actualHeight)));
 
             wnd.DrawImage(this.m_oWorkingBuffer, 0, 0);
+            wnd.Dispose();
+            backBuffer.Dispose();
+            workBuffer.Dispose();
 
             // Kept so that a repaint can redraw the overlay where the mouse last was.
             this.m_oBackupPoint = pPoint;
