@@ -176,6 +176,7 @@ namespace Mirilix.AcadAddin
             {
                 Application.UserConfigurationManager.CurrentProfileReset -= UserConfigurationManager_CurrentProfileReset;
                 Application.UserConfigurationManager.CurrentProfileChanged -= UserConfigurationManager_CurrentProfileChanged;
+                Application.DocumentManager.DocumentActivated -= DocumentManager_DocumentActivated;
                 if(m_bBBPbPub)
                 {
 
@@ -916,6 +917,7 @@ namespace Mirilix.AcadAddin
             }
             catch
             {
+                bPluginInstalled = false;
             }
             m_bIsPluginInstalled = bPluginInstalled;
         }
@@ -928,6 +930,11 @@ namespace Mirilix.AcadAddin
         private bool Export()
         {
             bool isCancel;
+            if (m_daInitViewDirection.IsZeroLength())
+            {
+                ViewTableRecord liveView = Application.DocumentManager.MdiActiveDocument?.Editor?.GetCurrentView();
+                m_daInitViewDirection = liveView != null ? liveView.ViewDirection : new Vector3d(1, 1, 1);
+            }
             using (var progress = Dialogs.FormProgressAcad.ProgressShow(new WinWrapper(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle), 
                        DoProcessGenerateU3DFile, CoreLoc.Translated.STR_GENERATING_U3D))
             {
