@@ -185,12 +185,15 @@ namespace Mirilix.AcadAddin.Dialogs
             // changing the radio buttons re-runs the page size handler, which would overwrite the
             // text boxes.
             _disableUpdates = true;
+            _width = threeDSettings.Width;
+            _height = threeDSettings.Height;
+            _landscape = threeDSettings.Landscape;
             radioButtonLandscapeAcad.Checked = threeDSettings.Landscape;
             radioButtonPortraitAcad.Checked = !threeDSettings.Landscape;
             checkboxExportPolyLines.Checked = threeDSettings.ExportPolyLines;
 
-            textboxWidth.Text = threeDSettings.Width.ToString();
-            textboxHeight.Text = threeDSettings.Height.ToString();
+            textboxWidth.Text = (_currentUnits == UnitsEnu.Centimeters ? threeDSettings.Width * 2.54f : threeDSettings.Width).ToString();
+            textboxHeight.Text = (_currentUnits == UnitsEnu.Centimeters ? threeDSettings.Height * 2.54f : threeDSettings.Height).ToString();
 
             RefreshComboBox();
             // Updates are re-enabled before the page size is matched, so selecting a matching
@@ -646,6 +649,8 @@ namespace Mirilix.AcadAddin.Dialogs
                             float.TryParse(textboxHeight.Text, out _height);
                             float.TryParse(textboxWidth.Text, out _width);
                         }
+                        _width = ToInches(_width);
+                        _height = ToInches(_height);
                     }
                     else
                     {
@@ -671,6 +676,8 @@ namespace Mirilix.AcadAddin.Dialogs
                             float.TryParse(textboxHeight.Text, out _height);
                             float.TryParse(textboxWidth.Text, out _width);
                         }
+                        _width = ToInches(_width);
+                        _height = ToInches(_height);
                     }
                     else
                     {
@@ -704,6 +711,11 @@ namespace Mirilix.AcadAddin.Dialogs
                 int h = (int)Math.Round(_height * 25.4f);
                 _height = h / 25.4f;
             }
+        }
+
+        private float ToInches(float pValue)
+        {
+            return _currentUnits == UnitsEnu.Centimeters ? pValue / 2.54f : pValue;
         }
 
         // Get the text content onto all controls to support language localizaion
