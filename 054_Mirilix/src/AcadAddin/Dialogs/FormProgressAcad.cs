@@ -162,10 +162,16 @@ namespace Mirilix.AcadAddin.Dialogs
 
         public void End()
         {
-            if (requiresClose && this.Visible)
+            try
             {
-                Invoke(new MethodInvoker(DoEnd));
+                // Wait for the window to load so an early End still closes the dialog.
+                initEvent.WaitOne();
+                if (requiresClose)
+                {
+                    Invoke(new MethodInvoker(DoEnd));
+                }
             }
+            catch { }
         }
 
         public void DoInvoke(ProgressCallbackHandler pHandler)
@@ -208,7 +214,10 @@ namespace Mirilix.AcadAddin.Dialogs
             this.progressBar.Value = minimum;
             // Captures the current title so each update appends the percentage to it instead of
             // stacking.
-            titleRoot = base.Text;
+            if (titleRoot.Length == 0 || !base.Text.StartsWith(titleRoot + " - ", StringComparison.Ordinal))
+            {
+                titleRoot = base.Text;
+            }
         }
 
         void DoEnd()
@@ -257,7 +266,7 @@ namespace Mirilix.AcadAddin.Dialogs
         {
             // Integer percent, e.g. Minimum 0, Maximum 200, Value 50 gives 25%. Maximum must
             // differ from Minimum, or this divides by zero.
-            base.Text = titleRoot + string.Format(" - {0:0}% " + CoreLoc.Translated.MSG_COMPLETE, progressBar.Value * 100 / (progressBar.Maximum - progressBar.Minimum));
+            base.Text = titleRoot + string.Format(" - {0:0}% " + CoreLoc.Translated.MSG_COMPLETE, (progressBar.Value - progressBar.Minimum) * 100 / (progressBar.Maximum - progressBar.Minimum));
         }
 
         private void AbortWork()
