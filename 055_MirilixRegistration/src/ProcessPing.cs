@@ -79,6 +79,7 @@ namespace Mirilix.Registration
 										{
 											numDays = 7;
 										}
+										key.Close();
 									}
 								}
 								catch( Exception e )
