@@ -60,6 +60,8 @@ namespace Mirilix.Studio.API.Client
                 }
 
                 RethrowIfStudioErrorDetectedInHeader(response.Headers, e);
+                RethrowIfStudioError(e);
+                throw;
             }
 
             return token;
@@ -110,6 +112,8 @@ namespace Mirilix.Studio.API.Client
                 }
 
                 RethrowIfStudioErrorDetectedInHeader(response.Headers, e);
+                RethrowIfStudioError(e);
+                throw;
             }
 
             return token;
@@ -218,7 +222,7 @@ namespace Mirilix.Studio.API.Client
         {
             try
             {
-                var response = await client.PostAsJsonAsync(query, new StringContent(string.Empty)).ConfigureAwait(false);
+                var response = await client.PostAsync(query, new StringContent(string.Empty)).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 return await response.Content.ReadAsAsync<TResponse>();
             }
