@@ -122,9 +122,12 @@ namespace Mirilix.Windows.UI.Controls
             IntPtr hwndParent = new WindowInteropHelper(Application.Current.MainWindow).Handle;
             InvalidateRect(hwndParent, IntPtr.Zero, true);
 
-            // Closing the popup without picking anything still assigns its SelectedColor, which
-            // defaults to the all-zero Color value.
-            SelectedColor = m_oDropDown.SelectedColor;
+            // Closing the popup without picking anything leaves its SelectedColor at the all-zero
+            // Color value, so the current colour is kept in that case.
+            if (m_oDropDown.SelectedColor != default(Color))
+            {
+                SelectedColor = m_oDropDown.SelectedColor;
+            }
         }
     }
 }
