@@ -31,9 +31,13 @@ namespace Mirilix.Windows.UI.Controls.CustomFrame
 
         public void Destroy()
         {
-            // Destroy does not remove the StateChanged handler, so the window still holds a
+            // Destroy also removes the StateChanged handler, so the window no longer holds a
             // reference to this control afterwards.
             m_oStateHelper.UnregisterWindow();
+            if (m_oParentWindow != null)
+            {
+                m_oParentWindow.StateChanged -= ParentWindow_StateChanged;
+            }
         }
         
 
@@ -45,9 +49,13 @@ namespace Mirilix.Windows.UI.Controls.CustomFrame
             }
             set
             {
+                if (m_oParentWindow != null)
+                {
+                    m_oParentWindow.StateChanged -= ParentWindow_StateChanged;
+                }
                 m_oParentWindow = value;
-                // Assigning null keeps the old helper registration and handler in place; assigning
-                // a second window adds a handler on that window as well.
+                // Assigning null keeps the old helper registration in place; the StateChanged
+                // handler is moved from the previous window to the new one.
                 if (m_oParentWindow != null)
                 {
                     m_oStateHelper.RegisterWindow(m_oParentWindow);
