@@ -179,7 +179,7 @@ namespace Mirilix.Windows.UI.Controls
             base.OnApplyTemplate();
 
             // Attach the button's event.
-            OpenDropButton = GetTemplateChild(PART_DropdownButton) as Button;
+            OpenDropButton = GetTemplateChild(PART_DropdownButton) as ButtonBase;
 
             m_oContentPresenter = GetTemplateChild(PART_ContentPresenter) as ContentPresenter;
 
