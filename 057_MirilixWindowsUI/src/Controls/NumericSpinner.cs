@@ -89,12 +89,15 @@ namespace Mirilix.Windows.UI.Controls
                 {
                     m_oTextBox.Text = Value.ToString("N" + Precision.ToString());
                 }
+                m_sShownText = m_oTextBox.Text;
             }
         }
         #endregion
         #region Events
 
         private TextBox m_oTextBox = null;
+
+        private string m_sShownText = null;
 
         private ButtonBase m_oUpButton = null;
 
@@ -144,7 +147,7 @@ namespace Mirilix.Windows.UI.Controls
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
             // Return commits the typed text and then also passes through the key filter below.
-            if (e.Key == System.Windows.Input.Key.Return)
+            if (e.Key == System.Windows.Input.Key.Return && m_oTextBox.Text != m_sShownText)
             {
                 decimal d;
                 // TryParse, using the current culture, leaves d at 0 on failure. Empty or
@@ -173,6 +176,8 @@ namespace Mirilix.Windows.UI.Controls
 
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (m_oTextBox.Text == m_sShownText)
+                return;
             decimal d;
             Decimal.TryParse(m_oTextBox.Text, out d);
             // Leaving the text box commits the text the same way Return does.
