@@ -62,7 +62,10 @@ namespace Mirilix.Windows.UI.Themes
 			var vectorImage = _vectorImages.GetImage(name);
 			if (vectorImage != null)
 			{
-				return vectorImage.ToSKImage(_size).ToBitmap();
+				using (var skImage = vectorImage.ToSKImage(_size))
+				{
+					return skImage.ToBitmap();
+				}
 			}
 
 			return null;
