@@ -122,6 +122,7 @@ public static class AspectRatioKeeperBehavior
         // Skips only when both actual sizes are zero, so an element not yet laid out is left alone
         // until its first SizeChanged.
         if (!(element.ActualWidth > 0) && !(element.ActualHeight > 0)) return;
+        if (!GetMaintainAspectRatio(element)) return;
 
         double widthRatio = GetWidthRatio(element);
         double heightRatio = GetHeightRatio(element);
