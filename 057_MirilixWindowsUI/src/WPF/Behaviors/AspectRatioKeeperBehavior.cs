@@ -115,7 +115,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
             // them with local values.
             element.SetCurrentValue(FrameworkElement.WidthProperty, width);
             element.SetCurrentValue(FrameworkElement.HeightProperty, height);
-            element.SizeChanged += OnSizeChanged;
+            if (GetMaintainAspectRatio(element)) element.SizeChanged += OnSizeChanged;
         }
     }
 }
