@@ -111,7 +111,7 @@ public static class ComboBoxEditableNumericOnly
         {
             ComboBox cb = sender as ComboBox;
             if (cb is null) return;
-            TextBox tb = e.Source as TextBox;
+            TextBox tb = e.OriginalSource as TextBox;
             // Only input into the focused inner TextBox of the editable ComboBox is checked.
             if (tb is not {IsKeyboardFocused: true}) return;
 
@@ -134,7 +134,9 @@ public static class ComboBoxEditableNumericOnly
 
             double min = GetMinValue(cb);
             double max = GetMaxValue(cb);
-            if (val < min || val > max)
+            // A non-negative value below the minimum may still be the start of a valid number
+            // (e.g. "1" before "15"), so only negative values are refused for being below it.
+            if ((val < min && val < 0) || val > max)
             {
                 e.Handled = true;
                 return;
