@@ -67,7 +67,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
             {
                 // Only text typed into the editable text box while it has keyboard focus is
                 // checked.
-                if (sender is ComboBox cb && e.Source is TextBox info && info.IsKeyboardFocused)
+                if (sender is ComboBox cb && e.OriginalSource is TextBox info && info.IsKeyboardFocused)
                 {
                     // Convert.ToChar needs a one-character separator; otherwise it throws, and the
                     // catch below logs and lets the input through.
@@ -86,9 +86,10 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                         return;
                     }
                     
-                    // The range is checked on each keystroke, with defaults 0 to 100. With
-                    // MinValue 10, typing "5" as the first digit is refused because 5 < 10.
-                    if (System.Convert.ToDouble(txt) < GetMinValue(cb) || (System.Convert.ToDouble(txt) > GetMaxValue(cb)))
+                    // The range is checked on each keystroke, with defaults 0 to 100. A value
+                    // below MinValue is refused only when negative, since a positive partial
+                    // entry such as "5" may still grow to reach a MinValue of 10.
+                    if ((System.Convert.ToDouble(txt) < GetMinValue(cb) && System.Convert.ToDouble(txt) < 0) || (System.Convert.ToDouble(txt) > GetMaxValue(cb)))
                     {
                         e.Handled = true;
                         return;
