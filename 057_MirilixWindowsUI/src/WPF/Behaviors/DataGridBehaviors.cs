@@ -10,15 +10,20 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
     /// </summary>
     public sealed class DataGridBehaviors
     {
+        private static readonly DependencyProperty IsRowDoubleClickHookedProperty =
+            DependencyProperty.RegisterAttached("IsRowDoubleClickHooked",
+                typeof(bool), typeof(DataGridBehaviors), new PropertyMetadata(false));
+
         public static readonly DependencyProperty RowDoubleClickCommandProperty = 
             DependencyProperty.RegisterAttached("RowDoubleClickCommand", 
                 typeof(string), typeof(DataGridBehaviors), new PropertyMetadata(
                     new PropertyChangedCallback(delegate (DependencyObject o, DependencyPropertyChangedEventArgs e) {
-                        // Every change of the command name builds a new instance that hooks row
-                        // events again, so changing the value more than once runs the command once
-                        // per hook.
-                        if (o is DataGrid dataGrid)
+                        // Row events are hooked only once per grid; the handler reads the current
+                        // command name on each double-click.
+                        if (o is DataGrid dataGrid && !(bool)dataGrid.GetValue(IsRowDoubleClickHookedProperty)) {
+                            dataGrid.SetValue(IsRowDoubleClickHookedProperty, true);
                             new DataGridBehaviors(dataGrid);
+                        }
                     })));
 
         public static readonly DependencyProperty DeselectOnEmptySpaceClickProperty = 
@@ -33,8 +38,8 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                 // DataContext type using the property name.
                 if (sender is DataGridRow row && row.IsSelected) {
                     string commandName = GetRowDoubleClickCommand(dataGrid);
-                    var itemType = row.DataContext.GetType();
-                    var commandObj = itemType.GetProperty(commandName).GetValue(row.DataContext) as ICommand;
+                    var itemType = row.DataContext?.GetType();
+                    var commandObj = commandName == null ? null : itemType?.GetProperty(commandName)?.GetValue(row.DataContext) as ICommand;
                     // Executed with a null parameter, and only when CanExecute(null) allows it.
                     if (commandObj != null && commandObj.CanExecute(null)){
                         commandObj.Execute(null);
