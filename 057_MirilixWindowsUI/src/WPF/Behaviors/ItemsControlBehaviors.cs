@@ -153,7 +153,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                         // instead.
                         _skippedSelection = true;
                     }
-                    else
+                    else if (!(item is ListBoxItem))
                         _lastMouseDown = DateTime.Now;
 
                     // ListViewItem derives from ListBoxItem, so list views take this branch too.
@@ -169,7 +169,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                         e.Handled = true;
                         _skippedSelection = true;
                     }
-                    else
+                    else if (!(item is DataGridRow))
                         _lastMouseDown = DateTime.Now;
                 }
             }
@@ -242,7 +242,8 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                             for (int i = minIndex; i <= maxIndex; i++)
                             {
                                 DataGridRow row = data.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow;
-                                row.IsSelected = true;
+                                if (row != null)
+                                    row.IsSelected = true;
                             }
                         }
                     }
@@ -272,7 +273,8 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                             for (int i = minIndex; i <= maxIndex; i++)
                             {
                                 ListBoxItem row = listbox.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
-                                row.IsSelected = true;
+                                if (row != null)
+                                    row.IsSelected = true;
                             }
                         }
                     }
