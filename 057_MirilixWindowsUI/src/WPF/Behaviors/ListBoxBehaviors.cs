@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -34,13 +35,26 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
 			{
 				HitTestResult result = VisualTreeHelper.HitTest(lb, e.GetPosition(lb));
 
-				// Any press of any button that does not land on a TextBlock clears the selection,
-				// including presses on item padding.
-				if(!(result.VisualHit is TextBlock))
+				// Any press of any button that does not land on an item or a scrollbar clears the
+				// selection.
+				if(!IsInsideItemOrScrollBar(result?.VisualHit, lb))
 				{
 					lb.SelectedItem = null;
 				}
 			}
+		}
+
+		private static bool IsInsideItemOrScrollBar(DependencyObject hit, ListBox lb)
+		{
+			while (hit != null && hit != lb)
+			{
+				if (hit is ListBoxItem || hit is ScrollBar)
+				{
+					return true;
+				}
+				hit = VisualTreeHelper.GetParent(hit);
+			}
+			return false;
 		}
 	}
 }
