@@ -29,8 +29,6 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
 				{
 					m.Click += MenuItemClick;
 				}
-
-				m.IsChecked = !m.IsChecked;
 			}
 		}
 
