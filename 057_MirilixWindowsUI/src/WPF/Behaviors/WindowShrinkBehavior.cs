@@ -39,7 +39,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
             var screen = System.Windows.Forms.Screen.FromHandle(windowHandle);
             var workingArea = screen.WorkingArea;
 
-            Matrix transformToDevice = PresentationSource.FromVisual(System.Windows.Application.Current.MainWindow)
+            Matrix transformToDevice = PresentationSource.FromVisual(window)
                                         ?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
 
             return workingArea.Height / transformToDevice.M11;
