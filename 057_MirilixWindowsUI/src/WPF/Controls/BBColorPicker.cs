@@ -320,8 +320,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
         private void PopupOnClosed(object sender, EventArgs eventArgs)
         {
             // Colours are persisted, IsExpanded reset and focus moved only when a set handler is
-            // attached. OnPopupClosed is raised either way.
-            if (BBColorPicker.OnCustomColorSet != null)
+            // attached and the template has the picker part. OnPopupClosed is raised either way.
+            if (BBColorPicker.OnCustomColorSet != null && this.popupContent != null)
             {
                 // This relies on popupContent having been set in OnApplyTemplate. The array keeps
                 // the swatch order.
@@ -379,14 +379,14 @@ namespace Mirilix.Windows.UI.WPF.Controls
                 }
             }
 
-            this.ColorPicker.CustomColors = source;
-
             var picker = this.GetTemplateChild(BBColorPicker.PART_ColorPicker) as IBBColorPickerPopup;
 
             if (picker == null)
             {
                 return;
             }
+
+            picker.CustomColors = source;
 
             // Removing before adding keeps one subscription per earlier add, so reopening the
             // popup does not stack handlers.
