@@ -115,7 +115,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
 			_advancedArea = GetTemplateChild(PART_Advanced) as Grid;
 			if (_advancedArea is { })
 			{
-				_advancedArea.Visibility = Visibility.Collapsed;
+				_advancedArea.Visibility = ShowAdvanced ? Visibility.Visible : Visibility.Collapsed;
 			}
 
 			_rUpDown = GetTemplateChild(PART_R) as BBNumericUpDown;
@@ -812,7 +812,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
 				encoder.Save(memoryStream);
 				memoryStream.Seek(0, SeekOrigin.Begin);
 
-				Bitmap bitmap = new Bitmap(memoryStream);
+				using Bitmap bitmap = new Bitmap(memoryStream);
 				var    pixel  = bitmap.GetPixel((int)point.X, (int)point.Y);
 				// Alpha is dropped, so a spectrum pick is always opaque.
 				return Color.FromRgb(pixel.R, pixel.G, pixel.B);
