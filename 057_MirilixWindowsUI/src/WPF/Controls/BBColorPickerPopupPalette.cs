@@ -37,6 +37,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
         private ListBox _listBox;
 
+        private bool _isSyncingSelection;
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -161,7 +163,15 @@ namespace Mirilix.Windows.UI.WPF.Controls
             }
 
             // A colour not in the list gives IndexOf -1, which clears the list selection.
-            _listBox.SelectedIndex = _listBox.Items.IndexOf(newColor);
+            _isSyncingSelection = true;
+            try
+            {
+                _listBox.SelectedIndex = _listBox.Items.IndexOf(newColor);
+            }
+            finally
+            {
+                _isSyncingSelection = false;
+            }
         }
 
         #endregion
@@ -172,7 +182,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
         {
             // Clearing the selection (including the -1 case from SelectColorFromList) must not
             // close the popup.
-            if (_listBox.SelectedItem is null)
+            if (_listBox.SelectedItem is null || _isSyncingSelection)
             {
                 return;
             }
