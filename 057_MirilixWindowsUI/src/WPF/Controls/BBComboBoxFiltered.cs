@@ -73,7 +73,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
                     // nothing is chosen.
                     if (Items.Count == 1)
                     {
-                        SelectedValue = Items[0];
+                        SelectedItem = Items[0];
                     }
 
                     IsDropDownOpen = false;
@@ -81,7 +81,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
                 case Key.Return:
                     if (Items.Count == 1)
                     {
-                        SelectedValue = Items[0];
+                        SelectedItem = Items[0];
                     }
 
                     SearchString = string.Empty;
@@ -112,6 +112,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
             }
 
             SearchString += nextChar.ToString();
+            e.Handled = true;
             FilterItems();
         }
 
