@@ -174,7 +174,10 @@ namespace Mirilix.Windows.UI.WPF.Controls
         {
             if (d is BBNumericUpDown numeric)
             {
-                numeric.UpdateText();
+                if (numeric.TextBox != null && numeric.TextBox.IsKeyboardFocused)
+                    numeric.TextBox.Text = numeric.Value.ToString();
+                else
+                    numeric.UpdateText();
                 numeric.ValueChanged?.Invoke(numeric, EventArgs.Empty);
             }
         }
@@ -303,6 +306,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
         private static void OnPrecisionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var numeric = (BBNumericUpDown)d;
+            UpdateTextBoxSize(numeric, numeric.MaxValue);
             numeric.UpdateText();
         }
 
@@ -318,6 +322,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
         private static void TrimTrailingDecimalZerosChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var numeric = (BBNumericUpDown)d;
+            UpdateTextBoxSize(numeric, numeric.MaxValue);
             numeric.UpdateText();
         }
 
