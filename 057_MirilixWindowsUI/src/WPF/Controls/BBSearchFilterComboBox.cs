@@ -122,7 +122,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
                         // Items is the filtered view, so Count is the number of matches. A filter
                         // of "ban" over "apple" and "banana" leaves one item, and banana is
                         // chosen.
-                        SelectedValue = Items[0];
+                        SelectedItem = Items[0];
                     }
 
                     // close the dropdown
