@@ -44,7 +44,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
                         // base.SelectedItem is read-only on TreeView, so this property shadows it
                         // with a settable dependency property that bindings can use in both
                         // directions.
-                        SetValue(BBTreeListView.SelectedItemProperty, base.SelectedItem);
+                        SetCurrentValue(BBTreeListView.SelectedItemProperty, base.SelectedItem);
                     }
                     finally
                     {
