@@ -81,8 +81,11 @@ namespace Mirilix.Windows.UI.WPF.Controls
             if (WindowState == WindowState.Maximized)
             {
                 //Save the current minimum WxH
-                _currentMinHeight = MinHeight;
-                _currentMinWidth = MinWidth;
+                if (!_minSizeSaved)
+                {
+                    _currentMinHeight = MinHeight;
+                    _currentMinWidth = MinWidth;
+                }
                 // Lets the Normal branch restore only after a maximize. Otherwise it would write
                 // the initial zeros.
                 _minSizeSaved = true;
@@ -95,9 +98,12 @@ namespace Mirilix.Windows.UI.WPF.Controls
                 GetMonitorInfo(monitor, monitorInfo);
 
                 //Set the new minimum WxH <= desktop size
-                if (MinHeight > monitorInfo.rcWork.Height) MinHeight = monitorInfo.rcWork.Height;
+                var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+                var workHeight = monitorInfo.rcWork.Height * fromDevice.M22;
+                var workWidth = monitorInfo.rcWork.Width * fromDevice.M11;
+                if (MinHeight > workHeight) MinHeight = workHeight;
                 // For example, a MinHeight of 1200 on a 1040-high work area becomes 1040.
-                if (MinWidth > monitorInfo.rcWork.Width) MinWidth = monitorInfo.rcWork.Width;
+                if (MinWidth > workWidth) MinWidth = workWidth;
 
                 //Move the window to the desktop location, needed for multi-monitor setups
                 MoveWindow(new WindowInteropHelper(this).Handle, monitorInfo.rcWork.left, monitorInfo.rcWork.top, monitorInfo.rcWork.Width, monitorInfo.rcWork.Height, false);
