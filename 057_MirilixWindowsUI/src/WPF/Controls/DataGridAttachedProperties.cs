@@ -48,6 +48,13 @@ namespace Mirilix.Windows.UI.WPF.Controls {
             //this will only be removed on changed if it exists, and re-added below if new value is valid
             oDataGrid.SelectionChanged -= DataGrid_SelectionChanged;
 
+            var oldObservable = e.OldValue as INotifyCollectionChanged;
+            DataGrid oldDataGrid;
+            if (oldObservable != null && _boundObservables.TryGetValue(oldObservable, out oldDataGrid) && oldDataGrid == oDataGrid) {
+                oldObservable.CollectionChanged -= ObservableCollection_CollectionChanged;
+                _boundObservables.Remove(oldObservable);
+            }
+
             //documents will be passed down as either an IList or ObservableCollection
             if (e.NewValue != null && e.NewValue is ICollection) {
                 ICollection oValues = e.NewValue as ICollection;
@@ -73,8 +80,10 @@ namespace Mirilix.Windows.UI.WPF.Controls {
                 oDataGrid.SelectionChanged += DataGrid_SelectionChanged;
                 // Unloaded drops the collection registration, and Loaded registers it again when
                 // the grid returns to the tree.
+                oDataGrid.Unloaded -= DataGrid_Unloaded;
                 oDataGrid.Unloaded += DataGrid_Unloaded;
                 
+                oDataGrid.Loaded -= DataGridOnLoaded;
                 oDataGrid.Loaded += DataGridOnLoaded;
             }
         }
@@ -179,7 +188,7 @@ namespace Mirilix.Windows.UI.WPF.Controls {
                                 try {
                                     // This needs a public parameterless constructor. For an array
                                     // or interface type it throws, the exception is reported, and
-                                    // newList stays null. That null is what gets assigned below.
+                                    // newList stays null, and the source property is left as it is.
                                     newList = Activator.CreateInstance(propertyType) as IList;
                                     if (newList != null) {
                                         foreach (var addedItem in dataGrid.SelectedItems) {
@@ -192,8 +201,9 @@ namespace Mirilix.Windows.UI.WPF.Controls {
                                 }
                                 
                                 PropertyInfo oProperty = resolvedSourceType.GetProperty(bindingExpression.ResolvedSourcePropertyName);
-                                // Read-only source properties are left untouched.
-                                if (oProperty.CanWrite) {
+                                // Read-only source properties, and those no list could be built
+                                // for, are left untouched.
+                                if (oProperty.CanWrite && newList != null) {
                                     oProperty.SetValue(bindingExpression.ResolvedSource, newList);
                                 }
                             }
