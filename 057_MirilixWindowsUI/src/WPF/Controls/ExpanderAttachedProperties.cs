@@ -20,7 +20,10 @@ namespace Mirilix.Windows.UI.WPF.Controls {
                 return;
             }
 
-            expander.IsVisibleChanged += Expander_IsVisibleChanged;
+            expander.IsVisibleChanged -= Expander_IsVisibleChanged;
+            if (e.NewValue is bool enabled && enabled) {
+                expander.IsVisibleChanged += Expander_IsVisibleChanged;
+            }
         }
 
         /// <summary>
