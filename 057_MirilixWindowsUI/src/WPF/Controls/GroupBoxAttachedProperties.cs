@@ -62,6 +62,9 @@ namespace Mirilix.Windows.UI.WPF.Controls {
                 // Every handler is removed before it is added, so repeated property changes leave
                 // exactly one subscription each.
                 descriptor.RemoveValueChanged(gb, GroupBox_HeaderChanged);
+                if (e.Property == HeaderTextTrimmingPositionProperty && (TextTrimmingPosition)e.NewValue == TextTrimmingPosition.None) {
+                    gb.ClearValue(HeaderedContentControl.HeaderTemplateProperty);
+                }
                 gb.SizeChanged -= GroupBox_SizeChanged;
                 gb.Unloaded -= GroupBoxOnUnloaded;
                 UpdateHeaderTrimmingProperties(gb);
