@@ -65,6 +65,14 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
       ctrl.SelectionChanged -= ListBox_SelectionChanged;
 
+      var oldObsCol = e.OldValue as INotifyCollectionChanged;
+
+      if (oldObsCol != null && _boundObservables.ContainsKey(oldObsCol) &&
+        _boundObservables[oldObsCol] == ctrl) {
+        oldObsCol.CollectionChanged -= ObservableCollection_CollectionChanged;
+        _boundObservables.Remove(oldObsCol);
+      }
+
       if (e.NewValue != null && e.NewValue is ICollection) {
         var col = e.NewValue as ICollection;
         // The new collection replaces the whole selection, so the selection starts equal to the
@@ -84,9 +92,11 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
         ctrl.SelectionChanged += ListBox_SelectionChanged;
 
-        // Loaded and Unloaded are added on every qualifying change without a prior removal, so
-        // each reassignment adds another subscription.
+        // Loaded and Unloaded are removed before being added, so each reassignment leaves one
+        // subscription.
+        ctrl.Unloaded -= ListBox_Unloaded;
         ctrl.Unloaded += ListBox_Unloaded;
+        ctrl.Loaded -= ListBox_Loaded;
         ctrl.Loaded += ListBox_Loaded;
       }
     }
@@ -98,6 +108,11 @@ namespace Mirilix.Windows.UI.WPF.Controls
     private static void ListBox_Loaded(object sender, RoutedEventArgs e) {
       var ctrl = sender as ListBox;
       var obsCol = GetBindableSelectedItems(ctrl) as INotifyCollectionChanged;
+
+      if (GetBindableSelectedItems(ctrl) is ICollection) {
+        ctrl.SelectionChanged -= ListBox_SelectionChanged;
+        ctrl.SelectionChanged += ListBox_SelectionChanged;
+      }
 
       if (obsCol != null && !_boundObservables.ContainsKey(obsCol)) {
         obsCol.CollectionChanged += ObservableCollection_CollectionChanged;
@@ -194,7 +209,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
             if (bindingExpression != null) {
               // Needs a parameterless constructor on the bound property's type; a type that is not
-              // an IList leaves lst null and assigns null to the property.
+              // an IList leaves lst null and the property is left as it is.
               var type = bindingExpression.ResolvedSource.GetType();
               var lst = Activator.CreateInstance(type.GetProperty(
                   bindingExpression.ResolvedSourcePropertyName).PropertyType) as IList;
@@ -203,10 +218,10 @@ namespace Mirilix.Windows.UI.WPF.Controls
                 foreach (object o in listBox.SelectedItems) {
                   lst.Add(o);
                 }
-              }
 
-              type.GetProperty(bindingExpression.ResolvedSourcePropertyName).SetValue(
-                bindingExpression.ResolvedSource, lst, null);
+                type.GetProperty(bindingExpression.ResolvedSourcePropertyName).SetValue(
+                  bindingExpression.ResolvedSource, lst, null);
+              }
             }
           }
         }
