@@ -145,6 +145,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
         DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty, typeof(TextBlock)).RemoveValueChanged(textBlock, TextBlock_TextChanged);
         textBlock.SizeChanged -= TextBlock_SizeChanged;
         textBlock.Loaded -= TextBlockOnLoaded;
+        textBlock.Unloaded -= TextBlockOnUnloaded;
 
         var trimPosition = GetTextTrimmingPosition(textBlock);
         if (trimPosition != TextTrimmingPosition.None)
@@ -176,8 +177,9 @@ namespace Mirilix.Windows.UI.WPF.Controls
     }
 
     /// <summary>
-    /// Resets Loaded (removed first so it is added once) so trimming reruns on reload, and stops
-    /// watching Text while detached.
+    /// Resets Loaded (removed first so it is added once) so trimming reruns on reload, stops
+    /// watching Text while detached, and puts the full text back so the reload reads it as the
+    /// source.
     /// </summary>
     private static void TextBlockOnUnloaded(object sender, RoutedEventArgs routedEventArgs)
     {
@@ -187,6 +189,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
       textBlock.Loaded += TextBlockOnLoaded;
       DependencyPropertyDescriptor.FromProperty(TextBlock.TextProperty,
         typeof(TextBlock)).RemoveValueChanged(textBlock, TextBlock_TextChanged);
+      textBlock.SetCurrentValue(TextBlock.TextProperty, GetCachedTextBlockText(textBlock));
     }
 
     private static void TextBlockOnLoaded(object sender, RoutedEventArgs routedEventArgs)
