@@ -13,6 +13,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
     {
         private TextBox _textBox;
 
+        private bool _committedOnTab;
+
         /// <summary>
         /// Handlers go on tb here. IsSearchBox is not known until Loaded, so the move to sb happens
         /// there.
@@ -93,8 +95,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
         /// <summary>
         /// The key is not marked handled, so the TextBox still processes it and Tab still moves
-        /// focus. A focus change after Tab also commits, so OnTextEnteredCommand can run twice for
-        /// one entry.
+        /// focus. The focus change that follows a Tab commit does not commit again, so
+        /// OnTextEnteredCommand runs once for one entry.
         /// </summary>
         private void TextBoxOnPreviewKeyDown(object sender, KeyEventArgs keyEventArgs)
         {
@@ -116,6 +118,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
                             return;
                         }
+
+                        _committedOnTab = keyEventArgs.Key == Key.Tab;
 
                         // Now handle the tab/enter firing a property change
                         if (AutoCompleteDropdown.SelectedItem?.DisplayValue != null)
@@ -161,10 +165,18 @@ namespace Mirilix.Windows.UI.WPF.Controls
             {
                 AutoCompleteDropdown.IsDropdownOpen = false;
 
-                if (_textBox.Text != null)
+                if (_committedOnTab)
+                {
+                    _committedOnTab = false;
+                }
+                else if (_textBox.Text != null)
                 {
                     AutoCompleteDropdown.OnTextEnteredCommand.Execute(_textBox.Text);
                 }
+            }
+            else if (_textBox.IsKeyboardFocusWithin)
+            {
+                _committedOnTab = false;
             }
         }
     }
