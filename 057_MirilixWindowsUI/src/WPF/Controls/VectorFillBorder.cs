@@ -148,7 +148,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
         private BitmapSource BitmapSourceFromBrush(DrawingBrush drawingBrush, Size size, double scaling = 1.0)
         {
             // RenderTargetBitmap rejects zero pixel dimensions.
-            if (size.Width == 0 || size.Height == 0)
+            if ((int) (size.Width * scaling) == 0 || (int) (size.Height * scaling) == 0)
             {
                 return null;
             }
