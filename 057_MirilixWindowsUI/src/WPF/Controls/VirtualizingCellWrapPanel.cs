@@ -372,8 +372,8 @@ namespace Mirilix.Windows.UI.WPF.Controls
         public void LineLeft() { /* Not Implemented */ }
         public void LineRight() { /* Not Implemented */ }
 
-        public void PageUp() { SetVerticalOffset(_offsetPixels - _cellSize.Height); }
-        public void PageDown() { SetVerticalOffset(_offsetPixels + _cellSize.Height); }
+        public void PageUp() { SetVerticalOffset(_offsetPixels - _viewportPixels.Height); }
+        public void PageDown() { SetVerticalOffset(_offsetPixels + _viewportPixels.Height); }
 
         public void PageLeft() { /* Not Implemented */ }
         public void PageRight() { /* Not Implemented */ }
