@@ -431,6 +431,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
 
 			var elementBounds = new Rect(new Point(0, 0), element.RenderSize);
 			var childPosViewPort = element.TransformToAncestor(this).TransformBounds(elementBounds);
+			childPosViewPort.Offset(-HorizontalOffset, -VerticalOffset);
 
 			if (childPosViewPort.Bottom > m_viewport.Height)
 			{
