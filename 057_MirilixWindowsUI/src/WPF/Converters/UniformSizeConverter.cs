@@ -28,7 +28,7 @@ namespace Mirilix.Windows.UI.WPF.Converters
             // An empty value set yields 0.
             if (values.Length == 0)
             {
-                return 0;
+                return 0.0;
             }
 
             // Only the first value is read. The remaining MultiBinding sources are not read, but a
@@ -53,7 +53,7 @@ namespace Mirilix.Windows.UI.WPF.Converters
                 return val;
             }
 
-            return 0;
+            return 0.0;
         }
 
         /// <summary>
