@@ -80,13 +80,13 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             {
                 // The arrow sits 10 pixels into its box; for a box 30 high, Y is 30 / 2 - 5 = 10,
                 // which centers the 10-pixel-tall triangle.
-                this.DrawRightArrow(pGraphics, new Point(this.Arrow.X + 10, this.Arrow.Height / 2 - 5));
+                this.DrawRightArrow(pGraphics, new Point(this.Arrow.X + 10, this.Arrow.Height / 2 - 5)).Dispose();
             }
             else if (this.ArrowState == ArrowState.Down && this.Arrow != Rectangle.Empty)
             {
                 // The down triangle is only 5 pixels tall, so it is raised by 2 instead of 5 to
                 // sit near the middle.
-                this.DrawDownArrow(pGraphics, new Point(this.Arrow.X + 10, this.Arrow.Height / 2 - 2));
+                this.DrawDownArrow(pGraphics, new Point(this.Arrow.X + 10, this.Arrow.Height / 2 - 2)).Dispose();
             }
 
         }
@@ -147,7 +147,7 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             lPath.AddLine(new Point(pLocation.X, pLocation.Y), new Point(pLocation.X, pLocation.Y + 10));
             lPath.AddLine(new Point(pLocation.X, pLocation.Y), new Point(pLocation.X + 5, pLocation.Y + 5));
             lPath.AddLine(new Point(pLocation.X + 5, pLocation.Y + 5), new Point(pLocation.X, pLocation.Y + 10));
-            pGraphics.FillPath(new SolidBrush(Color.Black), lPath);
+            pGraphics.FillPath(Brushes.Black, lPath);
             return lPath;
         }
 
@@ -161,7 +161,7 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             lPath.AddLine(new Point(pLocation.X, pLocation.Y), new Point(pLocation.X + 10, pLocation.Y));
             lPath.AddLine(new Point(pLocation.X + 10, pLocation.Y), new Point(pLocation.X + 5, pLocation.Y + 5));
             lPath.AddLine(new Point(pLocation.X + 5, pLocation.Y + 5), new Point(pLocation.X, pLocation.Y));
-            pGraphics.FillPath(new SolidBrush(Color.Black), lPath);
+            pGraphics.FillPath(Brushes.Black, lPath);
             return lPath;
         }
     }
