@@ -280,6 +280,7 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     }
                     xd += oCrumb.TextBoundingBox.Width + oCrumb.Arrow.Width;
                 }
+                m_iTotalWidth = xd;
             }
         }
 
@@ -368,6 +369,10 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                 // user step forward again along that path.
                 bHasFolders = BrowseDirectories ? oDirInfo.GetDirectories().Length != 0 : pIndex != m_oOriginalParts.Count-1;
             }
+            catch (UnauthorizedAccessException)
+            {
+                // The folder cannot be listed, so its crumb is shown without an arrow.
+            }
             catch (IOException)
             {                
                 // This usually happens if the drive is ejected/changed while browsing
@@ -439,7 +444,6 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             try
             {
                 var oGraphics = e.Graphics;
-                new SolidBrush(Color.Blue);
 
                 if (m_bDrawChevron)
                 {
@@ -482,6 +486,10 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             oGraphicsMatrix.Translate(5, 0);
             oChevron.Transform(oGraphicsMatrix);
             pGraphics.DrawPath(oBlackPen, oChevron);
+            oGraphicsMatrix.Dispose();
+            oBlackPen.Dispose();
+            oSolidBlackBrush.Dispose();
+            oChevron.Dispose();
 
             // The hit area is set only while painting, so the chevron becomes clickable after its
             // first paint. It covers the EdgeBuffer strip reserved in UpdateButtonLocations.
@@ -516,8 +524,9 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     {
                         var bStateChanged = false;
                         var oClickState = MouseClickState.None;
-                        foreach (var oCrumb in m_oCrumbs)
+                        for (var i = m_iPivotIndex; i < m_oCrumbs.Count; i++)
                         {
+                            var oCrumb = m_oCrumbs[i];
                             oClickState = oCrumb.ProcessOnMouseClick(e);
                             if (oClickState == MouseClickState.Arrow)
                             {
@@ -531,8 +540,8 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                             }
 
                             // Stop at the first hit. Directory clicks and non-browse arrow clicks
-                            // set Path, which rebuilds m_oCrumbs, and continuing the foreach over
-                            // a changed list would throw.
+                            // set Path, which rebuilds m_oCrumbs, so the loop must not go on over
+                            // the changed list.
                             if (bStateChanged)
                             {
                                 Invalidate();
@@ -553,8 +562,8 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             m_oDirectoryText.Visible = true;
             m_oDirectoryText.Focus();
             m_oDirectoryText.BringToFront();
-            m_oDirectoryText.SelectAll();
             m_oDirectoryText.Text = Path;
+            m_oDirectoryText.SelectAll();
         }
 
         private void HandleChevronClick()
@@ -699,6 +708,10 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     // Assumes the current path is a prefix of the original, so crumb indices line
                     // up with m_oOriginalParts.
                     var iIndex = pCrumb.Index;
+                    if (iIndex + 1 >= m_oOriginalParts.Count)
+                    {
+                        return;
+                    }
                     var sNextPath = Utilities.BuildPath(pCrumb.Path, m_oOriginalParts[iIndex + 1]);
                     var xLoc = pCrumb.TextBoundingBox.Location.X +
                                (pCrumb.TextBoundingBox.Size.Width + pCrumb.Arrow.Size.Width);
@@ -864,10 +877,10 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     return;
                 }
                 
-                foreach (var oCrumb in m_oCrumbs)
+                for (var i = m_iPivotIndex; i < m_oCrumbs.Count; i++)
                 {
                     // Repaint only when a crumb reports a change, and stop at the first one.
-                    if (oCrumb.ProcessOnMouseMove(e))
+                    if (m_oCrumbs[i].ProcessOnMouseMove(e))
                     {
                         m_bHighlightChevron = false;
                         Invalidate();
