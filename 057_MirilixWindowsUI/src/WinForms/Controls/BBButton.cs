@@ -332,6 +332,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
                         img = img.SetImageOpacity((float)UI.Themes.BBTheme.Theme.DisabledTextOpacity);
 
                     e.Graphics.DrawImage(img, imageBounds);
+                    if (!ReferenceEquals(img, Image))
+                        img.Dispose();
                 }
 
                 // Draw the text
