@@ -34,9 +34,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
 			AutoSize = true;
 			ParentChanged += (sender, args) => UpdateColors();
-			// The handler on the static event keeps every button reachable for the life of the
-			// process.
-			UI.Themes.BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+			UI.Themes.BBTheme.ThemeChanged += OnThemeChanged;
+		}
+
+		private void OnThemeChanged(object sender, EventArgs args)
+		{
+			UpdateToCurrentTheme();
 		}
 
 		public object CommandParameter { get; set; }
@@ -203,6 +206,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		{
 			if (disposing && components != null)
 				components.Dispose();
+
+			if (disposing)
+				UI.Themes.BBTheme.ThemeChanged -= OnThemeChanged;
+
+			if (disposing && _command != null)
+				_command.CanExecuteChanged -= _command_CanExecuteChanged;
 
 			base.Dispose(disposing);
 		}
