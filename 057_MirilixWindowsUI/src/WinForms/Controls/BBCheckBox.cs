@@ -31,13 +31,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
             AutoSize = true;
 
-            // The subscription is never removed, so the static ThemeChanged event keeps this
-            // control reachable after disposal.
-            BBTheme.ThemeChanged += (sender, args) =>
-            {
-                UpdateToCurrentTheme();
-            };
+            // The subscription is removed in Dispose, so the static ThemeChanged event does not
+            // keep this control reachable after disposal.
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 		}
+
+        private void BBTheme_ThemeChanged(object sender, System.EventArgs args)
+        {
+            UpdateToCurrentTheme();
+        }
 
 		#endregion
 
@@ -350,6 +352,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
                 : _theme.Images.CheckMark.SetImageOpacity((float)_theme.DisabledTextOpacity);
 
             g.DrawImage(checkMark, pCheckboxArea);
+            if (!Enabled)
+            {
+                checkMark.Dispose();
+            }
         }
 
         public static void DrawDash(Graphics g, Rectangle pCheckboxArea)
@@ -440,6 +446,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                _toolTip.Dispose();
+                if (_command != null)
+                {
+                    _command.CanExecuteChanged -= _command_CanExecuteChanged;
+                }
             }
             base.Dispose(disposing);
         }
