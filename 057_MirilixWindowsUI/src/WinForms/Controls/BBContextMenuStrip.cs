@@ -34,9 +34,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
             InitializeComponent();
             ImageScalingSize = FormsUtil.ImageScalingSize;
-            // The handler is never removed, so the global theme event keeps a reference to every
-            // menu ever created.
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            // The handler is removed in Dispose, so the global theme event does not keep the menu
+            // alive.
+            BBTheme.ThemeChanged += OnThemeChanged;
             Opened += OnOpened;
         }
 
@@ -115,6 +115,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             Theme = BBTheme.Theme;
         }
 
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
+        }
+
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ITheme Theme
@@ -166,6 +171,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
             }
             
             base.Dispose(disposing);
