@@ -51,7 +51,21 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
 
             //change theme when global theme change
-            BBTheme.ThemeChanged += (o, e) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += OnGlobalThemeChanged;
+        }
+
+        private void OnGlobalThemeChanged(object sender, EventArgs e)
+        {
+            UpdateToCurrentTheme();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnGlobalThemeChanged;
+            }
+            base.Dispose(disposing);
         }
 
         private void UpdateToCurrentTheme()
