@@ -45,7 +45,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
 
             // change theme when the application's theme changes
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += OnThemeChanged;
         }
 
         protected override void OnParentBackColorChanged(EventArgs e)
@@ -59,6 +59,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         [Browsable(false)]
@@ -461,6 +466,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
+
             if (disposing && (components != null))
             {
                 components.Dispose();
