@@ -122,9 +122,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
             InitControls();
 
-            // This static subscription is never removed, so the event keeps a reference to every
-            // control created.
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            // This static subscription is removed on disposal.
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
             _dropDownBorderTimer = new Timer();
             _dropDownBorderTimer.Interval = 1;
@@ -279,6 +278,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         /// <summary>
@@ -764,12 +768,6 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             int cornerY = Height / 2 + ArrowSize / 3;
             int cornerX = TextBufferSize + ArrowSize / 2;
 
-            var updatedImage = CheckMark;
-            if (!this.Enabled)
-            {
-                updatedImage = updatedImage.SetImageOpacity((float)_theme.DisabledTextOpacity);
-            }
-
             ExtendedGraphics.DrawTriangleArrow(g, ForeColor, TriangleDirectionEnu.Down, new Point(Width - cornerX, cornerY), FormsUtil.ScaleUIHiRes(4));
         }
 
@@ -1090,6 +1088,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         {
             // The components container is created once in InitializeComponent and disposed only on
             // explicit disposal.
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                if (_command != null)
+                {
+                    _command.CanExecuteChanged -= _command_CanExecuteChanged;
+                }
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
