@@ -39,7 +39,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
             UpdateToCurrentTheme();
 
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
             bbTextBox.TextChanged += TextboxTextChanged;
             bbTextBox.KeyDown += TextBox_KeyDown;
             bbTextBox.KeyPress += TextBox_KeyPress;
@@ -212,6 +212,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         [RefreshProperties(RefreshProperties.All)]
@@ -550,6 +555,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                if (_command != null)
+                {
+                    _command.CanExecuteChanged -= _command_CanExecuteChanged;
+                }
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
