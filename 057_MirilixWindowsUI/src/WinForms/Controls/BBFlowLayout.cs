@@ -27,10 +27,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
             AutoSize = true;
 
-            // The static event holds this handler, and through it the control, for as long as the
-            // event lives; nothing shown removes it, even on dispose.
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            // The static event holds this handler, and through it the control, until the control
+            // is disposed.
+            BBTheme.ThemeChanged += OnThemeChanged;
 
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         private void UpdateToCurrentTheme()
@@ -142,6 +147,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
+
             if (disposing && (components != null))
             {
                 components.Dispose();
