@@ -36,11 +36,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
             InitializeComponent();
 
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += OnThemeChanged;
 
             // The border width and text gap are scaled to the display DPI before the first paint,
             // not only when OnPaint runs.
-            UpdateSizes(CreateGraphics().DpiX);
+            using (Graphics graphics = CreateGraphics())
+            {
+                UpdateSizes(graphics.DpiX);
+            }
 
             // Set after the theme has already set Font, so the first UpdateText run from that Font
             // setter does nothing. Truncation starts with the next font change or paint.
@@ -52,6 +55,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
     
 
@@ -152,12 +160,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             get => AutoElipsis && _isElipsisOn ? _tempText : base.Text;
             set
             {
-                // While truncated, an assigned value only changes the display copy. base.Text
-                // keeps its old value, and the next UpdateText rebuilds the display copy from
-                // base.Text.
+                // While truncated, the assigned value is stored in base.Text and the display copy
+                // is rebuilt from it.
                 if (AutoElipsis && _isElipsisOn)
                 {
-                    _tempText = value;
+                    base.Text = value;
+                    UpdateText();
                 }
                 else
                 {
@@ -274,6 +282,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
