@@ -40,7 +40,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
             // Every theme switch sets the new theme again, which reapplies colours and font and
             // repaints.
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+        }
+
+        /// <summary>
+        /// Handles a theme switch
+        /// </summary>
+        private void BBTheme_ThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         /// <summary>
@@ -225,6 +233,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
