@@ -30,7 +30,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             // The theme is applied before InitializeComponent, as in the other themed controls.
             UpdateToCurrentTheme();
             InitializeComponent();
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         /// <summary>
@@ -201,6 +206,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                BBTheme.ThemeChanged -= OnThemeChanged;
             if (disposing && (components != null))
             {
                 components.Dispose();
