@@ -49,7 +49,15 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 DrawMode = DrawMode.OwnerDrawFixed;
             }
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        /// <summary>
+        /// Applies the new global theme when it changes.
+        /// </summary>
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         /// <summary>
@@ -234,7 +242,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             // for DPI.
             using (Pen p = new Pen(this.Focused ? Theme.ItemFocusedColor : this.Theme.ControlOutlineColor, _borderWidth))
             {
-                pe.Graphics.DrawRectangle(p, this.Bounds);
+                pe.Graphics.DrawRectangle(p, new Rectangle(0, 0, this.ClientSize.Width - 1, this.ClientSize.Height - 1));
             }
         }
 
@@ -303,6 +311,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
