@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -21,6 +22,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         private bool _hasSetColumnWidth;
 
+        private readonly HashSet<ListViewItem> _invalidatedItems = new HashSet<ListViewItem>();
+
         /// <summary>
         /// Constructor
         /// </summary>
@@ -29,7 +32,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             // BBTheme.Theme must be non-null here: the Theme setter reads FontFactory without a
             // null check.
             UpdateToCurrentTheme();
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
             // OwnerDraw sends every item, subitem and header through the overrides below.
             OwnerDraw = true;
@@ -46,6 +49,20 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, object args)
+        {
+            UpdateToCurrentTheme();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -113,7 +130,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             }
 
             // In Details view the text is drawn per subitem. Other views draw it here using column
-            // 0's alignment, so at least one column must exist.
+            // 0's alignment, or left alignment when there are no columns.
             if (View != View.Details)
             {
                 DrawText(e.Graphics, e.Bounds, e.Item.Text, 0);
@@ -185,13 +202,13 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         {
             base.OnMouseMove(e);
 
-            // The Tag marks an item as already invalidated, so hovering repaints each item once
-            // until OnInvalidated clears the marks. Any Tag set by callers is overwritten.
+            // _invalidatedItems marks an item as already invalidated, so hovering repaints each
+            // item once until OnInvalidated clears the marks. Item Tags are left to callers.
             var item = GetItemAt(e.X, e.Y);
-            if (item != null && item.Tag == null)
+            if (item != null && !_invalidatedItems.Contains(item))
             {
                 Invalidate(item.Bounds);
-                item.Tag = "tagged";
+                _invalidatedItems.Add(item);
             }
         }
 
@@ -203,13 +220,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         {
             base.OnInvalidated(e);
 
-            // Every invalidation clears the Tag of every item, including the partial invalidations
+            // Every invalidation clears the mark of every item, including the partial invalidations
             // started from OnMouseMove.
-            foreach (ListViewItem item in Items)
-            {
-                if (item == null) { return; }
-                item.Tag = null;
-            }
+            _invalidatedItems.Clear();
         }
 
         /// <summary>
@@ -230,7 +243,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         {
             // Any alignment not listed falls back to MiddleLeft.
             var alignment = ContentAlignment.MiddleLeft;    //default is left
-            switch (Columns[columnIndex].TextAlign)
+            switch (columnIndex < Columns.Count ? Columns[columnIndex].TextAlign : HorizontalAlignment.Left)
             {
                 case HorizontalAlignment.Center:
                     alignment = ContentAlignment.MiddleCenter;
