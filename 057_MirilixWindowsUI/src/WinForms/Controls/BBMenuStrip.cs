@@ -30,7 +30,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             IsMainMenuStrip = isMainMenuStrip;
             UpdateToCurrentTheme();
             // Every theme change restyles the strip through the Theme setter.
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += OnThemeChanged;
             UpdateSizes(ExtendedGraphics.CurrentDPI);
             // The vertical padding is zeroed and the horizontal padding kept, so height comes from
             // the items' own padding.
@@ -61,6 +61,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
 
@@ -134,6 +139,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         protected ToolStripItem CreateDefaultItem(string text, string imageName, EventHandler onClick)
         {
             var result = new NorraReltripMenuItem(text, imageName);
+            result.Click += onClick;
             return result;
         }
 
@@ -233,6 +239,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
