@@ -27,9 +27,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
             InitializeComponent();
 
-            // The handler is never removed, so the static ThemeChanged event keeps a reference to
-            // every panel created.
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            // The handler is removed in Dispose so the static ThemeChanged event does not keep
+            // disposed panels alive.
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, System.EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         private void UpdateToCurrentTheme()
@@ -134,6 +139,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
