@@ -27,7 +27,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		{
 			InitializeComponent();
 			Theme = BBTheme.Theme;
-			BBTheme.ThemeChanged += ((o, e) => { Theme = BBTheme.Theme; });
+			BBTheme.ThemeChanged += OnThemeChanged;
+		}
+
+		private void OnThemeChanged(object sender, System.EventArgs e)
+		{
+			Theme = BBTheme.Theme;
 		}
 
 		private ITheme Theme
@@ -83,6 +88,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				BBTheme.ThemeChanged -= OnThemeChanged;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
