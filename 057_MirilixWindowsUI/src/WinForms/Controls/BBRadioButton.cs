@@ -40,7 +40,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			UpdateToCurrentTheme();
 			InitializeComponent();
 
-			BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+			BBTheme.ThemeChanged += OnThemeChanged;
+		}
+
+		private void OnThemeChanged(object sender, object args)
+		{
+			UpdateToCurrentTheme();
 		}
 
 		public object CommandParameter
@@ -332,6 +337,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				BBTheme.ThemeChanged -= OnThemeChanged;
+				if (_command != null)
+				{
+					_command.CanExecuteChanged -= _command_CanExecuteChanged;
+				}
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
