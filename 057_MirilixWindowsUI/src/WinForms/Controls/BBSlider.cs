@@ -49,7 +49,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
             InitializeComponent();
 
-            BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
         #endregion
 
@@ -335,9 +340,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             var endPoint = points[1];
 
             int sliderRange = Maximum - Minimum;
-            // If Maximum equals Minimum, the double division gives NaN, which affects where the
-            // thumb is placed.
-            double valuePercentage = (double)(Value - Minimum) / sliderRange;
+            // If Maximum equals Minimum, the thumb is placed at the start of the track.
+            double valuePercentage = sliderRange == 0 ? 0d : (double)(Value - Minimum) / sliderRange;
 
             Point thumbLocation = (int) Orientation == (int) Orientation.Horizontal
                 ? new Point(startPoint.X + (int)Math.Round(trackLength*valuePercentage), centerTrackOffset)
@@ -451,6 +455,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				BBTheme.ThemeChanged -= OnThemeChanged;
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
