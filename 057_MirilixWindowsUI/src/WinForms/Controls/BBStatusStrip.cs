@@ -52,6 +52,17 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             // A one-pixel line along the top edge separates the strip from the content above it.
             e.Graphics.DrawLine(_borderPen, 0, 0, this.Width, 0);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= UpdateToCurrentTheme;
+                _borderPen?.Dispose();
+                _borderPen = null;
+            }
+            base.Dispose(disposing);
+        }
         #endregion
 
         #region Private methods
@@ -77,8 +88,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             this.ForeColor = _theme.PrimaryTextColor;
             this.ImageScalingSize = Mirilix.Core.Utilities.UI.Support.FormsUtil.ImageScalingSize;
 
-            // A new pen is created on every theme change and the previous one is not disposed
+            // A new pen is created on every theme change and the previous one is disposed
             // here.
+            _borderPen?.Dispose();
             _borderPen = new Pen(_theme.RecessedUIColor);
         }
 
