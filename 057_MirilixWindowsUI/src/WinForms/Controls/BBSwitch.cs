@@ -51,10 +51,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
 
             // Each instance re-reads the shared theme whenever the global theme changes.
-            BBTheme.ThemeChanged += (sender, args) =>
-            {
-                UpdateToCurrentTheme();
-            };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         #endregion Constructor
@@ -346,6 +348,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                if (_command != null)
+                {
+                    _command.CanExecuteChanged -= _command_CanExecuteChanged;
+                }
             }
             base.Dispose(disposing);
         }
