@@ -54,7 +54,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
             // Every instance follows later global theme changes for as long as the static event
             // holds this handler.
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+            Disposed += (sender, args) => { BBTheme.ThemeChanged -= BBTheme_ThemeChanged; };
 
             _textbox.MouseEnter += _textbox_MouseEnter;
             _textbox.MouseLeave += _textbox_MouseLeave;
@@ -105,7 +106,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
                 _textbox.Left = (int) (_textbox.Left * factor.Width);
 
-                _textbox.Width = (int) (_textbox.Width * factor.Width);
+                _textbox.Width = Width - (_textbox.Left * 2);
             }
         }
 
@@ -663,6 +664,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             Theme = BBTheme.Theme;
         }
 
+        private void BBTheme_ThemeChanged(object sender, object args)
+        {
+            UpdateToCurrentTheme();
+        }
+
         protected override void OnEnabledChanged(EventArgs e)
         {
             base.OnEnabledChanged(e);
@@ -983,7 +989,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 ScrollBarRenderer.DrawRightHorizontalTrack(g, new Rectangle(_textbox.Left, _textbox.Bottom - horizontalScrollbarOffset, _textbox.Width, horizontalScrollbarOffset), System.Windows.Forms.VisualStyles.ScrollBarState.Disabled);
                 ScrollBarRenderer.DrawArrowButton(g, new Rectangle(_textbox.Left, _textbox.Bottom - horizontalScrollbarOffset, 18, horizontalScrollbarOffset), System.Windows.Forms.VisualStyles.ScrollBarArrowButtonState.LeftDisabled);
-                ScrollBarRenderer.DrawArrowButton(g, new Rectangle(_textbox.ClientRectangle.Right - 12, _textbox.Bottom - horizontalScrollbarOffset, 12, horizontalScrollbarOffset), System.Windows.Forms.VisualStyles.ScrollBarArrowButtonState.RightDisabled);
+                ScrollBarRenderer.DrawArrowButton(g, new Rectangle(_textbox.Left + _textbox.ClientRectangle.Right - 12, _textbox.Bottom - horizontalScrollbarOffset, 12, horizontalScrollbarOffset), System.Windows.Forms.VisualStyles.ScrollBarArrowButtonState.RightDisabled);
             }
         }
 
@@ -1007,11 +1013,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
                 var rect = new Rectangle(_textbox.Left + position.X, _textbox.Top, _textbox.Width - position.X, _textbox.Height);
                 // The clip keeps the partly visible first character, and any text past the right
                 // edge, inside the text box bounds.
+                var original = g.Clip;
                 using (var region = new Region(new Rectangle(_textbox.Left, _textbox.Top, _textbox.Width, _textbox.Height)))
                 {
                     g.Clip = region;
                 }
                 TextRenderer.DrawText(g, _textbox.Text.Substring(index), this.Font, rect, textColor, TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.TextBoxControl | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform | TextFormatFlags.NoPadding);
+                g.Clip = original;
+                original.Dispose();
             }
         }
 
