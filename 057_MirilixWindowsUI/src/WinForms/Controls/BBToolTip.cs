@@ -54,7 +54,7 @@ public class BBToolTip : ToolTip
         InitializeComponent();
         // The theme is read again each time BBTheme.ThemeChanged fires. This reapplies colours and
         // the font.
-        BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+        BBTheme.ThemeChanged += OnThemeChanged;
         ShowAlways = true;
         // Without OwnerDraw the Draw event never fires, so OnDraw and the theme colours would not
         // be used.
@@ -66,6 +66,11 @@ public class BBToolTip : ToolTip
     private void UpdateToCurrentTheme()
     {
         Theme = BBTheme.Theme;
+    }
+
+    private void OnThemeChanged(object sender, EventArgs args)
+    {
+        UpdateToCurrentTheme();
     }
 
 	#endregion Constructor(s)
@@ -220,6 +225,12 @@ public class BBToolTip : ToolTip
         if (disposing && (components != null))
         {
             components.Dispose();
+        }
+        if (disposing)
+        {
+            BBTheme.ThemeChanged -= OnThemeChanged;
+            _font?.Dispose();
+            _font = null;
         }
         base.Dispose(disposing);
     }
