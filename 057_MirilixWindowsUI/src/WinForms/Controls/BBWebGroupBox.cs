@@ -30,6 +30,7 @@ public class BBWebGroupBox : GroupBox
 	private int _verticalTextBuffer = DEFAULT_VERTICAL_TEXT_BUFFER;
 	private int _verticalContentOffset = DEFAULT_VERTICAL_CONTENT_OFFSET;
 	private System.ComponentModel.IContainer components;
+	private Font _themeFont;
 
 	#endregion Private Variables
 
@@ -39,7 +40,7 @@ public class BBWebGroupBox : GroupBox
 	{
 		UpdateToCurrentTheme();
 		InitializeComponent();
-		BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+		BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
 		// The top padding is the content offset, so child controls start below the title. Left,
 		// right and bottom use the horizontal buffer, for example 6, 24, 6, 6 at the default
@@ -50,6 +51,11 @@ public class BBWebGroupBox : GroupBox
 	private void UpdateToCurrentTheme()
 	{
 		Theme = BBTheme.Theme;
+	}
+
+	private void BBTheme_ThemeChanged(object sender, EventArgs args)
+	{
+		UpdateToCurrentTheme();
 	}
 
 	#endregion Constructor(s)
@@ -87,7 +93,10 @@ public class BBWebGroupBox : GroupBox
 			BackColor = _theme.UIForegroundColor;
 			ForeColor = _theme.PrimaryTextColor;
 
-			Font = _theme.FontFactory.CreateBoldFont();
+			var previousFont = _themeFont;
+			_themeFont = _theme.FontFactory.CreateBoldFont();
+			Font = _themeFont;
+			previousFont?.Dispose();
 		}
 	}
 
@@ -170,6 +179,10 @@ public class BBWebGroupBox : GroupBox
 
 	protected override void Dispose(bool disposing)
 	{
+		if (disposing)
+		{
+			BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+		}
 		if (disposing && (components != null))
 		{
 			components.Dispose();
