@@ -57,7 +57,7 @@ public class CollapsePanel : Panel
         DoubleBuffered = true;
         m_oDownTop = -1;
         UpdateToCurrentTheme();
-        BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+        BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
 		// The header is at least 35 scaled pixels, and taller if the font's standard text height
 		// is larger.
@@ -94,6 +94,18 @@ public class CollapsePanel : Panel
 
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public bool DisableCollapse { get; set; }
+
+	private void BBTheme_ThemeChanged(object sender, EventArgs args)
+	{
+		UpdateToCurrentTheme();
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing)
+			BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+		base.Dispose(disposing);
+	}
 
 	private void UpdateToCurrentTheme()
 	{
@@ -154,7 +166,7 @@ public class CollapsePanel : Panel
 
 	private void m_oParent_Scroll(object sender, ScrollEventArgs e)
 	{
-        var r = new Rectangle(0, 0, Width, this.m_iHeaderHeight);
+        var r = new Rectangle(0, 0, Width, PaddingTop);
 
 		// Only the header strip is invalidated, and Update paints it at once while scrolling.
 		Invalidate(r);
