@@ -25,10 +25,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             InitializeComponent();
 
             // Each instance follows later global theme changes.
-            BBTheme.ThemeChanged += (sender, args) =>
-            {
-                UpdateToCurrentTheme();
-            };
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
 
@@ -123,6 +125,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 components.Dispose();
             }
+            if (disposing) BBTheme.ThemeChanged -= OnThemeChanged;
             base.Dispose(disposing);
         }
 
@@ -154,10 +157,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
             InitializeComponent();
 
-            BBTheme.ThemeChanged += (sender, args) =>
-            {
-                UpdateToCurrentTheme();
-            };
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         #endregion Constructor
@@ -221,6 +226,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 components.Dispose();
             }
+            if (disposing) BBTheme.ThemeChanged -= OnThemeChanged;
             base.Dispose(disposing);
         }
 
