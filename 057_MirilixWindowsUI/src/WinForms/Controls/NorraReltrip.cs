@@ -54,9 +54,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void Init()
         {
             Theme = BBTheme.Theme;
-            // The handler is never removed, so the static ThemeChanged event keeps this toolstrip
-            // reachable for the life of the theme.
-            BBTheme.ThemeChanged += (o, e) => { Theme = BBTheme.Theme; };
+            // ThemeChanged holds this toolstrip weakly; Dispose removes the handler, so a disposed
+            // toolstrip is not restyled before it is collected.
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
             ImageScalingSize = FormsUtil.ImageScalingSize;
             Margin = new Padding(0);
             Padding = new Padding(0);
@@ -77,6 +77,20 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             Int32 val1 = (Int32)fieldInfo.GetValue(overflow);
             Object propertyStore1 = propertyInfo.GetValue(overflow);
             methodInfo.Invoke(propertyStore1, new Object[] { val1, ToolTip });
+        }
+
+        private void BBTheme_ThemeChanged(object sender, EventArgs e)
+        {
+            Theme = BBTheme.Theme;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>
