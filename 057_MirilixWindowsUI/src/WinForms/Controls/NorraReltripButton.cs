@@ -107,7 +107,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void Init(string toolTipText, string text)
         {
             Theme = BBTheme.Theme;
-            BBTheme.ThemeChanged += (o, e) => { Theme = BBTheme.Theme; };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
             Padding = new Padding(FormsUtil.ScaleUIHiRes(6));
             Margin = new Padding(0);
             Text = text;
@@ -278,8 +278,21 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             Enabled = _command.CanExecute(CommandParameter);
         }
 
+        private void BBTheme_ThemeChanged(object sender, EventArgs e)
+        {
+            Theme = BBTheme.Theme;
+        }
+
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                if (_command != null)
+                {
+                    _command.CanExecuteChanged -= new System.EventHandler(_command_CanExecuteChanged);
+                }
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
