@@ -182,6 +182,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 components.Dispose();
             }
+            if (disposing && _colorPickerDropDown != null)
+            {
+                _colorPickerDropDown.Dispose();
+            }
             base.Dispose(disposing);
         }
 
