@@ -43,8 +43,23 @@ namespace Mirilix.Windows.UI.WinForms.Controls
         private void Init()
         {
             Theme = BBTheme.Theme;
-            // The subscription is never removed, so the static theme event keeps this item alive.
-            BBTheme.ThemeChanged += (o, e) => { Theme = BBTheme.Theme; };
+            // The theme event holds this item weakly; Dispose removes the handler, so a disposed
+            // item is not restyled before it is collected.
+            BBTheme.ThemeChanged += OnThemeChanged;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs e)
+        {
+            Theme = BBTheme.Theme;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+            }
+            base.Dispose(disposing);
         }
 
         private ITheme Theme
