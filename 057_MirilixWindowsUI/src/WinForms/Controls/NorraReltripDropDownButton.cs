@@ -152,9 +152,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             IsActive = true;
 
 			Theme = BBTheme.Theme;
-            // The anonymous handler can never be unsubscribed, so the static event keeps every
-            // button alive for as long as the event is.
-            BBTheme.ThemeChanged += delegate { Theme = BBTheme.Theme; };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
             Padding = new Padding(FormsUtil.ScaleUIHiRes(6));
             Margin = new Padding(0);
 
@@ -254,8 +252,17 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             NorraReltripMenuItem.SetToolStripItemViewMode(DropDownItems, isViewMode);
         }
 
+        private void BBTheme_ThemeChanged(object sender, EventArgs e)
+        {
+            Theme = BBTheme.Theme;
+        }
+
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+            }
             if (disposing && components != null)
             {
                 components.Dispose();
