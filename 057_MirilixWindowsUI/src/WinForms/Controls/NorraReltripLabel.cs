@@ -36,12 +36,17 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			UpdateToCurrentTheme();
 			InitializeComponent();
 
-			BBTheme.ThemeChanged += (sender, args) => UpdateToCurrentTheme();
+			BBTheme.ThemeChanged += OnThemeChanged;
 			Padding = new Padding(Core.Utilities.UI.Support.FormsUtil.ScaleUIHiRes(6));
 			Margin = new Padding(0);
 		}
 		#endregion Designer generated constructor
 
+
+		private void OnThemeChanged(object sender, System.EventArgs args)
+		{
+			UpdateToCurrentTheme();
+		}
 
 		private void UpdateToCurrentTheme()
 		{
@@ -208,6 +213,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				BBTheme.ThemeChanged -= OnThemeChanged;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
