@@ -108,12 +108,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			ImageScaling = ToolStripItemImageScaling.SizeToFit;
 			DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
 
-			// This constructor skips Initialize, so its items get no multi-select or
-			// height-adjustment handling and no view-mode defaults; IsActive stays false.
-			ImageName = pImageName;
+			// The items passed in were added before Initialize hooked ItemAdded, so their
+			// heights are flagged for adjustment here.
+			Initialize();
+			DropDownNeedsHeightAdjustment = true;
 
-			Theme = BBTheme.Theme;
-			BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+			ImageName = pImageName;
 		}
 		#endregion Designer generated constructor
 
@@ -287,6 +287,14 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+				if (_command != null)
+				{
+					_command.CanExecuteChanged -= _command_CanExecuteChanged;
+				}
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
