@@ -42,6 +42,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 	    private static void BBTheme_ThemeChanged(object sender, EventArgs e)
 	    {
 		    // The cached pen is cleared so it is rebuilt with the new theme's colour.
+		    _penHilite?.Dispose();
 		    _penHilite = null;
 		    PIN_IMAGE = BBTheme.Theme.Images.Pin;
 	    }
@@ -291,6 +292,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             {
                 base.OnMouseUp(e);
             }
+
+            m_bPinMouseDown = false;
         }
 
         protected override void OnPaint(PaintEventArgs e)
