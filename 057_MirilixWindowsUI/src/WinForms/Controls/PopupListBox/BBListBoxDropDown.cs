@@ -37,9 +37,36 @@ namespace Mirilix.Windows.UI.WinForms.Controls.PopupListBox
       m_oControl.OnSelectedItem += new BBListBox.SelectedItemHandler(m_oControl_OnSelectedItem);
 
       Theme = BBTheme.Theme;
-      // The handler is attached to a static event, so it keeps this drop-down referenced after it
-      // closes.
-      BBTheme.ThemeChanged += (o, e) => Theme = BBTheme.Theme;
+      // The handler is attached to a static event; it is detached while the drop-down is closed.
+      BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+    }
+
+    private void BBTheme_ThemeChanged(object sender, System.EventArgs e)
+    {
+      Theme = BBTheme.Theme;
+    }
+
+    protected override void OnOpening(System.ComponentModel.CancelEventArgs e)
+    {
+      BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+      BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+      Theme = BBTheme.Theme;
+      base.OnOpening(e);
+    }
+
+    protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+    {
+      BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+      base.OnClosed(e);
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+      }
+      base.Dispose(disposing);
     }
 
     private ITheme Theme
