@@ -25,12 +25,23 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 			SetStyle(ControlStyles.Opaque, true);
 			UpdateToCurrentTheme();
 
-			// The lambda keeps this panel referenced by the static event for as long as that event
-			// lives.
-			BBTheme.ThemeChanged += (sender, args) =>
-									{
-										UpdateToCurrentTheme();
-									};
+			// The handler is removed from the static event when the panel is disposed.
+			BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+		}
+
+		private void BBTheme_ThemeChanged(object sender, EventArgs args)
+		{
+			UpdateToCurrentTheme();
+		}
+
+		///<summary>
+		/// Releases resources and detaches from theme changes.
+		///</summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+			base.Dispose(disposing);
 		}
 
 		private void UpdateToCurrentTheme()
@@ -69,9 +80,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls
 		///<param name="e">Mouse wheel event arguments.</param>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			// Bounds is in parent coordinates while e.Location is in client coordinates, so this
-			// test compares the two as they stand.
-			if (Bounds.Contains(e.Location))
+			// ClientRectangle and e.Location are both in client coordinates.
+			if (ClientRectangle.Contains(e.Location))
 				base.OnMouseWheel(e);
 		}
 
