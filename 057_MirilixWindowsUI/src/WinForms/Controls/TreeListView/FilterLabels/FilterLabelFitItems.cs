@@ -120,7 +120,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
         }
       }
 
-      // Everything fits; any marker from an earlier call is left as it was.
+      // Everything fits; any marker from an earlier call is cleared.
+      _filterLabelMoreIndicator = null;
       return _filterLabelItems.Length;
     }
 
