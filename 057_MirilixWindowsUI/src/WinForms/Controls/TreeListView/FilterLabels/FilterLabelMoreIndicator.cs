@@ -59,11 +59,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
     */
     public Rectangle DrawAt(Graphics pGraphics, Font pFont, Color pColor, Rectangle pBoundingBox)
     {
-      int lPadding = FormsUtil.ScaleUIHiRes(3);
       Size lLabelSize = GetSize(pGraphics, pFont, pBoundingBox);
       // Its bounds are stored so hover checks can test the mouse position against the drawn
       // marker.
-      _boundingBox = new Rectangle(pBoundingBox.X + lPadding, pBoundingBox.Y, lLabelSize.Width, lLabelSize.Height);
+      _boundingBox = new Rectangle(pBoundingBox.X, pBoundingBox.Y, lLabelSize.Width, lLabelSize.Height);
 
       using (Brush lBrush = new SolidBrush(pColor))
       {
@@ -94,7 +93,6 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
     */
     public Size GetSize(Graphics pGraphics, Font pFont, Rectangle pBoundingBox)
     {
-      // Same padding as DrawAt so the measured and drawn sizes agree.
       int lPadding = FormsUtil.ScaleUIHiRes(3);
       Size lTextSize = DrawingUtil.MeasureText(pGraphics, pFont, _moreLabel, pBoundingBox.Width + lPadding * 2, TextFormatFlags.NoPadding);
       // Width has padding on both sides, height one padding: 20 x 14 text with 3-pixel padding
