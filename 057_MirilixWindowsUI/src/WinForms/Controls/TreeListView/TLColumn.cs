@@ -347,8 +347,17 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                             g.FillRectangle(b, headerButton.Bounds);
                         }
                     }
-                    headerImage = m_oTLView.Enabled ? headerImage : headerImage.SetImageOpacity((float)BBTheme.Theme.DisabledTextOpacity);
-                    g.DrawImage(headerImage, new Rectangle(cp.X, cp.Y, imageWidth, imageHeight));
+                    if (m_oTLView.Enabled)
+                    {
+                        g.DrawImage(headerImage, new Rectangle(cp.X, cp.Y, imageWidth, imageHeight));
+                    }
+                    else
+                    {
+                        using (var fadedImage = headerImage.SetImageOpacity((float)BBTheme.Theme.DisabledTextOpacity))
+                        {
+                            g.DrawImage(fadedImage, new Rectangle(cp.X, cp.Y, imageWidth, imageHeight));
+                        }
+                    }
                     // Each visible button adds its width plus 2 px, so the caption text ends
                     // before the buttons.
                     stringOffset += r.Width + 2;
