@@ -379,10 +379,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
 
                 // Created after InitializeComponent because it needs the vertical scroll bar.
                 _scrollingAnimator = new ScrollBarAnimator(VScrollBar, vScrollBar_Scroll);
-                BBTheme.ThemeChanged += (sender, args) =>
-                {
-                    UpdateThemeColors();
-                };
+                BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+            }
+
+            private void BBTheme_ThemeChanged(object sender, EventArgs args)
+            {
+                UpdateThemeColors();
             }
 
             public void ShowToolTip(PointF pScreenPosition, string pToolTipText)
@@ -416,16 +418,30 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
             private void UpdateThemeColors()
             {
                 BackColor = BBTheme.Theme.UIBackgroundColor;
+                SolidBrush oldBackgroundBrush = UIBackgroundBrush;
+                SolidBrush oldSelectionBrush = SelectionBrush;
+                SolidBrush oldOutlineBrush = OutlineBrush;
+                Font oldThemeFont = m_oThemeFont;
+                Font oldBoldFont = BoldFont;
+                Pen oldHighlightPen = HIGHLIGHT_PEN;
                 UIBackgroundBrush = new SolidBrush(BBTheme.Theme.UIBackgroundColor);
                 SelectionBrush = new SolidBrush(ExtendedGraphics.CalculateColorBlend(BBTheme.Theme.UIBackgroundColor, BBTheme.Theme.ItemFocusedColor, BBTheme.Theme.SelectedOpacity));
                 OutlineBrush = new SolidBrush(BBTheme.Theme.ControlOutlineColor);
-                Font = BBTheme.Theme.FontFactory.CreateBodyFont();
+                m_oThemeFont = BBTheme.Theme.FontFactory.CreateBodyFont();
+                Font = m_oThemeFont;
                 BoldFont = BBTheme.Theme.FontFactory.CreateBoldFont(BBTheme.Theme.FontFactory.BodySize);
                 HIGHLIGHT_PEN = new Pen(BBTheme.Theme.ControlOutlineColor);
 
                 // refresh any nodes' theme
                 foreach (var node in AllNodes)
                     node.UpdateThemeColors();
+
+                oldBackgroundBrush?.Dispose();
+                oldSelectionBrush?.Dispose();
+                oldOutlineBrush?.Dispose();
+                oldThemeFont?.Dispose();
+                oldBoldFont?.Dispose();
+                oldHighlightPen?.Dispose();
             }
 
             public SolidBrush UIBackgroundBrush { get; set; }
@@ -1004,7 +1020,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                         return;
                     }
                     if (value >= this.m_oColumns.Count) {
-                        this.m_iActiveColumn = this.m_oColumns.Count - 1;
+                        this.m_iActiveColumn = Math.Max(0, this.m_oColumns.Count - 1);
                     }
                     else if (value < 0) {
                         this.m_iActiveColumn = 0;
@@ -2648,7 +2664,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
             /// <summary>
             /// From a selectable root tree, the previous root is returned when it is collapsed,
             /// otherwise its last child. The first member of a group steps to the group itself when
-            /// trees are selectable, else to the last member of the previous root.
+            /// trees are selectable, else to the last member of the nearest previous root that is
+            /// not a collapsed group.
             /// </summary>
             private TLNode GetPrevTopLevelNode(TLNode pNode) {
                 if (!pNode.IsRootNode()) return null;
@@ -2677,7 +2694,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                             }
                             if (i == 0) return null;
 
-                            TLNode prevNode = this.m_oNodes[i - 1];
+                            int prevIndex = i - 1;
+                            while (prevIndex >= 0 && this.m_oNodes[prevIndex] is TLTree && this.m_oNodes[prevIndex].Collapsed) prevIndex--;
+                            if (prevIndex < 0) return null;
+
+                            TLNode prevNode = this.m_oNodes[prevIndex];
                             return prevNode.Children[prevNode.Children.Count - 1];
                         }
                         return node.Children[index - 1];
@@ -2718,8 +2739,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
     
                     else if (node.Children.Contains(pNode)) {
                         // pNode is a direct member of this root group. The last member steps to
-                        // the next root when trees are selectable, or into that root's first
-                        // member when the next root is a TLTree and they are not.
+                        // the next root when trees are selectable, or else to the nearest
+                        // following root that is not a collapsed group, into its first member
+                        // when it is a TLTree.
                         int index = node.Children.IndexOf(pNode);
                         if (index == node.Children.Count - 1) {
                             if (this.m_bAllowTreeSelection) {
@@ -2727,8 +2749,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                                 return this.m_oNodes[i + 1];
                             }
                             else {
-                                if (i == this.m_oNodes.Count - 1) return null;
-                                TLNode nextNode = this.m_oNodes[i + 1];
+                                int nextIndex = i + 1;
+                                while (nextIndex < this.m_oNodes.Count && this.m_oNodes[nextIndex] is TLTree && this.m_oNodes[nextIndex].Collapsed) nextIndex++;
+                                if (nextIndex == this.m_oNodes.Count) return null;
+                                TLNode nextNode = this.m_oNodes[nextIndex];
                                 if (nextNode is TLTree) {
                                     return nextNode.Children[0];
                                 }
@@ -2817,7 +2841,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                         // Rows are clipped to the area below the header, so rows scrolled upward
                         // do not draw over it. The clip is reset before the header itself is
                         // painted.
-                        e.Graphics.Clip = new Region(new Rectangle(0, this.FullHeaderHeight, this.AdjustedWidth, this.Height - this.FullHeaderHeight));
+                        using (Region clipRegion = new Region(new Rectangle(0, this.FullHeaderHeight, this.AdjustedWidth, this.Height - this.FullHeaderHeight))) {
+                            e.Graphics.Clip = clipRegion;
+                        }
                     }
 
                     foreach (TLNode node in m_oNodes)
@@ -3932,6 +3958,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
 
             protected override void Dispose(bool disposing)
             {
+                if (disposing)
+                {
+                    BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                }
                 if (disposing && (components != null))
                 {
                     components.Dispose();
@@ -4014,6 +4044,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
             private bool m_bDrawTreeSeparators;
             private bool _useBoldInTLTree;
             private Font _boldFont;
+            private Font m_oThemeFont;
             private int m_iPreferredHeight;
             private ToolTip m_oToolTip;
             protected override AccessibleObject CreateAccessibilityInstance()
@@ -4124,21 +4155,22 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView
                 }
 
                 /// <summary>
-                /// When the node has any sub-items, the first TLColumns.Count indexes are its cells
-                /// and the rest its child rows. With 3 columns and 2 children, 0..2 are cells and
-                /// 3..4 are rows. GetChildCount counts SubItems.Count instead, so the two agree
-                /// only when the node has one sub-item per column.
+                /// When the node has any sub-items, the first SubItems.Count indexes are its cells,
+                /// null for an empty padded cell, and the rest its child rows. With 3 sub-items and
+                /// 2 children, 0..2 are cells and 3..4 are rows, matching GetChildCount.
                 /// </summary>
                 public override AccessibleObject GetChild(int index)
                 {
                     int countOffset = 0;
                     if(_tlNode.SubItemCount > 0)
                     {
-                        countOffset = _tlNode.TLView.TLColumns.Count;
+                        countOffset = _tlNode.SubItems.Count;
                     }
                     if (index < countOffset)
                     {
-                        return SubItemAccessibleObjectFactory.CreateAccessibleObject(_tlNode.SubItems[index], null, _owner);
+                        ATLSubItem subItem = _tlNode.SubItems[index];
+                        if (subItem == null) return null;
+                        return SubItemAccessibleObjectFactory.CreateAccessibleObject(subItem, null, _owner);
                     }
                     else
                     {
