@@ -124,7 +124,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 				// Bold is used only when the Tag holds no data. With data, the item's own font
 				// replaces it.
 				Font font = new Font(e.Item.Font, FontStyle.Bold);
-				// The pen and the bold font are created on every paint and never disposed.
+				// The pen and the bold font are created on every paint and disposed after drawing.
 				Pen pen = new Pen(LightTheme.ControlFillColor, 1.0f);
 				var flags = TextFormatFlags.Default;
 				string subject = string.Empty;
@@ -136,6 +136,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 					subject = data["subject"] as string;
 					label = data["label"] as string;
 
+					font.Dispose();
 					font = e.Item.Font;
 				}
 
@@ -156,6 +157,10 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 				lineStart = new Point(rect.Left, 0);
 				lineEnd = new Point(rect.Left, rect.Height);
 				e.Graphics.DrawLine(pen, lineStart, lineEnd);
+				pen.Dispose();
+				if (data == null) {
+					font.Dispose();
+				}
 			}
 		}
 	}
