@@ -120,14 +120,16 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 				// If we are have not finished the scrolling motion
 				//  - move a specified amount (based on frame)
 				int movement = GetFrameChange();
+				int oldValue = _scrollBar.Value;
+				int targetValue = oldValue + _targetChange;
 				// The handler may change NewValue, and the bar is set to whatever the handler
 				// leaves there.
-				ScrollEventArgs args = new ScrollEventArgs(ScrollEventType.SmallIncrement, _scrollBar.Value, _scrollBar.Value + movement);
+				ScrollEventArgs args = new ScrollEventArgs(movement < 0 ? ScrollEventType.SmallDecrement : ScrollEventType.SmallIncrement, _scrollBar.Value, _scrollBar.Value + movement);
 				_scrollEvent(_scrollBar, args);
 				//  - set to the new scroll value
 				_scrollBar.Value = args.NewValue;
 				//  - update remaining movement counter
-				_targetChange -= movement;
+				_targetChange = _scrollBar.Value == oldValue ? 0 : targetValue - _scrollBar.Value;
 			} else {
 				// If we are finished scrolling,
 				//  - stop the timer
