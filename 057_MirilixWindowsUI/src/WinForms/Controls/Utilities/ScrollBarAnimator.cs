@@ -66,7 +66,12 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 		private void AnimationTimer_Tick(object sender, EventArgs e) {
 			if (this._targetChange != 0) {
 				var change = this.GetFrameChange();
-				var eArgs = new ScrollEventArgs(ScrollEventType.SmallIncrement, this._scrollBar.Value, this._scrollBar.Value + change);
+				if (change == 0) {
+					this._targetChange = 0;
+					this._animationTimer.Stop();
+					return;
+				}
+				var eArgs = new ScrollEventArgs(change < 0 ? ScrollEventType.SmallDecrement : ScrollEventType.SmallIncrement, this._scrollBar.Value, this._scrollBar.Value + change);
 				this._scrollEvent(this._scrollBar, eArgs);
 				// The handler may alter eArgs.NewValue, and that value is applied. The remaining
 				// target is still reduced by the computed change.
