@@ -34,7 +34,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 			}
 
 			if (this.m_oNativeParent == null) {
-				this.m_oNativeParent = new NativeParent(this, this.Parent, this.m_iHandle);
+				if (this.Parent != null) {
+					this.m_oNativeParent = new NativeParent(this, this.Parent, this.m_iHandle);
+				}
 			} else {
 				this.m_oNativeParent.UpdateParent(this.Parent);
 			}
@@ -110,7 +112,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 					this.m_oControl = pNewParent;
 
 					this.ReleaseHandle();
-					this.AssignHandle(this.m_oControl.Handle);
+					if (this.m_oControl != null) {
+						this.AssignHandle(this.m_oControl.Handle);
+					}
 				}
 			}
 
@@ -180,14 +184,17 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 
 									// The hint text starts two scaled pixels to the right of the
 									// icon.
-									var left = offset + searchImage.Width + FormsUtil.ScaleUIHiRes(2);
+									var left = offset + searchImageSize.Width + FormsUtil.ScaleUIHiRes(2);
 									var color = isEnabled ? BBTheme.Theme.PrimaryTextColor : BBTheme.Theme.DisabledColor;
-									bitmapGraphics.DrawString(this.SearchText, this.m_oTextBoxSearch.Font, new SolidBrush(color), new Rectangle(left, 0, width - left, height), stringFormat);
+									using (var textBrush = new SolidBrush(color)) {
+										bitmapGraphics.DrawString(this.SearchText, this.m_oTextBoxSearch.Font, textBrush, new Rectangle(left, 0, width - left, height), stringFormat);
+									}
 									bitmapGraphics.Dispose();
 
 									var bitmapHandle = this.m_oBitmap.GetHbitmap();
 									// This brush is owned here and deleted before each rebuild.
 									this.m_iHBrush = GDI32.CreatePatternBrush(bitmapHandle);
+									GDI32.DeleteObject(bitmapHandle);
 								}
 							}
 
