@@ -62,17 +62,7 @@ namespace Mirilix.Windows.UI.WinForms.Dialogs
 
             // The buttons take their background from the title bar, so they are set again after
             // the theme recolours it.
-            BBTheme.ThemeChanged += (sender, args) =>
-            {
-                UpdateToCurrentTheme();
-
-                closeButton.BackgroundColor = titleBarPanel.BackColor;
-                closeButton.ImageName = "CloseWindow";
-                minimizeButton.BackgroundColor = titleBarPanel.BackColor;
-                minimizeButton.ImageName = "MinimizeWindow";
-                maximizeRestoreButton.BackgroundColor = titleBarPanel.BackColor;
-                maximizeRestoreButton.ImageName = (WindowState == FormWindowState.Maximized) ? "RestoreWindow" : "MaximizeWindow";
-            };
+            BBTheme.ThemeChanged += BaseDialog_ThemeChanged;
 
             _resizeTimer = new Timer();
             // While resizing, layout stays suspended and this timer flushes it every 100 ms.
@@ -104,6 +94,18 @@ namespace Mirilix.Windows.UI.WinForms.Dialogs
             maximizeRestoreButton.BackgroundColor = titleBarPanel.BackColor;
             maximizeRestoreButton.ImageName = (WindowState == FormWindowState.Maximized) ? "RestoreWindow" : "MaximizeWindow";
             maximizeRestoreButton.ToolTipText = CoreLoc.Translated.StrMaximizeRestore;
+        }
+
+        private void BaseDialog_ThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
+
+            closeButton.BackgroundColor = titleBarPanel.BackColor;
+            closeButton.ImageName = "CloseWindow";
+            minimizeButton.BackgroundColor = titleBarPanel.BackColor;
+            minimizeButton.ImageName = "MinimizeWindow";
+            maximizeRestoreButton.BackgroundColor = titleBarPanel.BackColor;
+            maximizeRestoreButton.ImageName = (WindowState == FormWindowState.Maximized) ? "RestoreWindow" : "MaximizeWindow";
         }
 
         protected override void OnClientSizeChanged(EventArgs e)
@@ -329,7 +331,7 @@ namespace Mirilix.Windows.UI.WinForms.Dialogs
                 // edge stays put.
                 if (Height != oldHeight)
                 {
-                    Top = Top + pLocation.Y - _resizeMouseDownY;
+                    Top = Top + oldHeight - Height;
                 }
             }
             else if ((_resizeDirection & ResizeDirection.Down) == ResizeDirection.Down)
@@ -347,7 +349,7 @@ namespace Mirilix.Windows.UI.WinForms.Dialogs
                 Width = Width - pLocation.X + _resizeMouseDownX;
                 if (Width != oldWidth)
                 {
-                    Left = Left + pLocation.X - _resizeMouseDownX;
+                    Left = Left + oldWidth - Width;
                 }
             }
             else if ((_resizeDirection & ResizeDirection.Right) == ResizeDirection.Right)
@@ -452,6 +454,10 @@ namespace Mirilix.Windows.UI.WinForms.Dialogs
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BaseDialog_ThemeChanged;
+            }
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
