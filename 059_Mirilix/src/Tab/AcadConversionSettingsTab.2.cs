@@ -469,6 +469,7 @@ namespace Mirilix.Tab
             // 
             resources.ApplyResources(checkBoxTransferBlockAttributeData, "checkBoxTransferBlockAttributeData");
             checkBoxTransferBlockAttributeData.Name = "checkBoxTransferBlockAttributeData";
+            checkBoxTransferBlockAttributeData.CheckedChanged += new EventHandler(checkBoxTransferBlockAttributeData_CheckedChanged);
             // 
             // checkBoxHLinks
             // 
@@ -676,12 +677,14 @@ namespace Mirilix.Tab
                 {
                 }
             }
+            f.Dispose();
         }
 
         private void buttonFolderOptions_Click(object sender, EventArgs e)
         {
             FolderOptionsForm oForm = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_PDF_FOLDER);
             oForm.ShowDialog(this);
+            oForm.Dispose();
         }
 
         private void buttonConfigure_Click(object sender, EventArgs e)
@@ -702,6 +705,7 @@ namespace Mirilix.Tab
                 m_oPlugin.GlobalConversionSettings.SetString(PLOT_IN_ALPHABETICAL_ORDER, oForm.m_bAlphabeticalOrder);
                 m_oPlugin.GlobalConversionSettings.SetString(DELIMITER, oForm.m_sDelimiter);
             }
+            oForm.Dispose();
         }
         private void LocalizeTextContent()
         {
