@@ -89,6 +89,7 @@ namespace Mirilix.Studio.MSMQ
                     AccessControlEntryType.Allow);
                 newQueue.SetPermissions(StringEncryptor.Decrypt("ᒼᓂᒼᒽᒮᒶ"), MessageQueueAccessRights.FullControl, AccessControlEntryType.Allow);
                 newQueue.SetPermissions(StringEncryptor.Decrypt("ᒪᓍᓖᓒᓗᓒᓜᓝᓛᓊᓝᓘᓛᓜ"), MessageQueueAccessRights.FullControl);
+                newQueue.Dispose();
 
                 Log.InfoFormat(StringEncryptor.Decrypt("ᒺᓞᓎᓞᓎᒉᓤᒙᓦᒉᓌᓛᓎᓊᓝᓎᓍ"), queuePath);
             }
