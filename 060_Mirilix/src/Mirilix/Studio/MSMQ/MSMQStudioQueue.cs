@@ -47,22 +47,30 @@ namespace Mirilix.Studio.MSMQ
         public void DeclareQueue(string queueName)
         {
             string localQueuePath = GetLocalQueuePath(queueName);
-            _subscriber[queueName] = CreateMessageQueue(localQueuePath);
+            lock (_subscriber)
+            {
+                _subscriber[queueName] = CreateMessageQueue(localQueuePath);
+            }
         }
 
         public void Send(string pQueue, string pCorrelationId, byte [] pBuffer, int pBytes)
         {
-            if (!_subscriber.ContainsKey(pQueue))
+            MessageQueue queue;
+            lock (_subscriber)
             {
-                DeclareQueue(pQueue);
+                if (!_subscriber.ContainsKey(pQueue))
+                {
+                    DeclareQueue(pQueue);
+                }
+                queue = _subscriber[pQueue];
             }
 
-            Message message = new Message() { BodyStream = new MemoryStream(pBuffer) };
+            Message message = new Message() { BodyStream = new MemoryStream(pBuffer, 0, pBytes) };
             if (pCorrelationId != null)
             {
                 message.Label = pCorrelationId;
             }
-            _subscriber[pQueue].Send(message);
+            queue.Send(message);
         }
 
         public void Send(string pQueue, byte[] pBuffer, int pBytes)
@@ -72,9 +80,14 @@ namespace Mirilix.Studio.MSMQ
 
         public void BeginReceive(string pQueue, Action<string, byte[]> pOnReceive)
         {
-            if (!_subscriber.ContainsKey(pQueue))
+            MessageQueue queue;
+            lock (_subscriber)
             {
-                DeclareQueue(pQueue);
+                if (!_subscriber.ContainsKey(pQueue))
+                {
+                    DeclareQueue(pQueue);
+                }
+                queue = _subscriber[pQueue];
             }
 
             Task.Run(() =>
@@ -83,7 +96,7 @@ namespace Mirilix.Studio.MSMQ
                 {
                     try
                     {
-                        Message message = _subscriber[pQueue].Receive();
+                        Message message = queue.Receive(TimeSpan.FromSeconds(1));
                         if (message == null)
                         {
                             continue;
@@ -95,9 +108,17 @@ namespace Mirilix.Studio.MSMQ
                             pOnReceive(message.Label, body);
                         }
                     }
+                    catch (MessageQueueException e) when (e.MessageQueueErrorCode == MessageQueueErrorCode.IOTimeout)
+                    {
+                    }
                     catch (Exception e)
                     {
                         Log.Error(StringEncryptor.Decrypt("ᒮᓡᓌᓎᓙᓝᓒᓘᓗᒉᓒᓗᒉ") + pQueue, e);
+                        if (_cancelToken.IsCancellationRequested)
+                        {
+                            break;
+                        }
+                        _cancelToken.WaitHandle.WaitOne(TimeSpan.FromSeconds(1));
                     }
                 }
             }, _cancelToken);
