@@ -522,8 +522,9 @@ namespace Mirilix.WelvoDor
 			textBoxPrefix.Enabled = enable;
 			textBoxSuffix.Enabled = enable;
 			checkBoxFileName.Enabled = enable;
-			checkBoxSheetNumberOnly.Enabled = enable;
+			checkBoxSheetNumberOnly.Enabled = enable && radioButtonLayoutName.Checked;
 			radioButtonLayoutName.Enabled = enable;
+			buttonChangeFolder.Enabled = enable;
 			radioButtonPageNumber.Enabled = enable;
 			buttonCancel.Enabled = enable;
 			buttonStart.Enabled = enable;
