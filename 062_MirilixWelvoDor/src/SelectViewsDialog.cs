@@ -233,7 +233,7 @@ namespace Mirilix.WelvoDor
 
 			// The set active when the dialog opened. buttonSave calls SaveSelection only while
 			// this set is shown.
-			m_originalSelection = comboBoxSets.Text;
+			m_originalSelection = viewSet[0];
 
 			// Build list of all view types
 			String[] viewNames = System.Enum.GetNames(typeof(ViewType));
@@ -1411,18 +1411,18 @@ namespace Mirilix.WelvoDor
 				String displayText = listViewSelectedViewsSheets.Items[selectedIndex + 1].SubItems[0].Text;
 				bool bIsChecked = (bool)listViewSelectedViewsSheets.Items[selectedIndex + 1].Checked;
 
-				listViewSelectedViewsSheets.Items[selectedIndex + 1].SubItems[0].Text = listViewSelectedViewsSheets.Items[selectedIndex].SubItems[0].Text;
-				listViewSelectedViewsSheets.Items[selectedIndex + 1].Checked = (bool)listViewSelectedViewsSheets.Items[selectedIndex].Checked;
-
-				listViewSelectedViewsSheets.Items[selectedIndex].SubItems[0].Text = displayText;
-				listViewSelectedViewsSheets.Items[selectedIndex].Checked = bIsChecked;
-
-
 				listViewSelectedViewsSheets.Items[selectedIndex].Name = name2;
 				listViewSelectedViewsSheets.Items[selectedIndex + 1].Name = name1;
 
 				listViewSelectedViewsSheets.Items[selectedIndex].Tag = tag2;
 				listViewSelectedViewsSheets.Items[selectedIndex + 1].Tag = tag1;
+
+
+				listViewSelectedViewsSheets.Items[selectedIndex + 1].SubItems[0].Text = listViewSelectedViewsSheets.Items[selectedIndex].SubItems[0].Text;
+				listViewSelectedViewsSheets.Items[selectedIndex + 1].Checked = (bool)listViewSelectedViewsSheets.Items[selectedIndex].Checked;
+
+				listViewSelectedViewsSheets.Items[selectedIndex].SubItems[0].Text = displayText;
+				listViewSelectedViewsSheets.Items[selectedIndex].Checked = bIsChecked;
 
 
 				listViewSelectedViewsSheets.Items[selectedIndex + 1].Selected = true;
