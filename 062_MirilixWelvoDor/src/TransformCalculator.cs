@@ -7,6 +7,7 @@ namespace Mirilix.WelvoDor
     using System.Drawing.Drawing2D;
     using System.Linq;
     using System;
+    using System.Globalization;
 
     /// <summary>
     /// Calculates the transformations for printing a Revit view.
@@ -329,8 +330,8 @@ namespace Mirilix.WelvoDor
                         {
                             // If the width parses but the height throws, the parsed width is kept
                             // with the default height of 11.
-                            pdfPageWidthDefault = Double.Parse(paperDimensions[0]);
-                            pdfPageHeightDefault = Double.Parse(paperDimensions[1]);
+                            pdfPageWidthDefault = Double.Parse(paperDimensions[0], CultureInfo.InvariantCulture);
+                            pdfPageHeightDefault = Double.Parse(paperDimensions[1], CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
