@@ -181,6 +181,8 @@ namespace Mirilix.WelvoDor.Dialogs
 			checkBoxUseSectionBox.Checked = threeDSettings.UseSectionBox;
 			checkBoxExportProperties.Checked = threeDSettings.ExportProperties;
 
+			m_fWidth = threeDSettings.Width;
+			m_fHeight = threeDSettings.Height;
 			this.textBoxWidth.Text = threeDSettings.Width.ToString();
 			this.textBoxHeight.Text = threeDSettings.Height.ToString();
 
