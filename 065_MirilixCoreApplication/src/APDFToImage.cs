@@ -72,7 +72,7 @@ namespace Mirilix.Core.Application
                     _exportDPI = 120;
                 }
 
-                String extension = Path.GetExtension(pDestPath).ToLower();
+                String extension = Path.GetExtension(pDestPath).ToLowerInvariant();
                 ImageType outImageType = ResolveExtensionToImageType(extension);
 
                 pDocument.Pages.PriorityLockEnter(1f, true);
@@ -398,7 +398,10 @@ namespace Mirilix.Core.Application
                 }
                 catch (OutOfMemoryException)
                 {
-                    dpiIndex++;
+                    while (dpiIndex < DPI_ARRAY.Length && DPI_ARRAY[dpiIndex] >= oldDpi)
+                    {
+                        dpiIndex++;
+                    }
                     if (dpiIndex == DPI_ARRAY.Length)
                     {
                         pError = "Page size too large to complete OCR operation on a 32 bit system";
