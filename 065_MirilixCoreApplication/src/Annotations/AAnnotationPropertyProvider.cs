@@ -443,6 +443,8 @@ namespace Mirilix.Core.Application.Annotations
                     var factory = new MeasurementTypeFactory();
                     var mType = factory.CreateMeasurementType(pAnnotation);
                     AnnotationMarkup aMarkup = pAnnotation as AnnotationMarkup;
+                    if (aMarkup == null || mType == null)
+                        break;
 
                     if (showAllMeasurements)
                     {
@@ -969,6 +971,9 @@ namespace Mirilix.Core.Application.Annotations
             }
             set
             {
+                if (ActiveAnnotation.Locked || !ActiveAnnotation.Document.DocSecurityFlags.CanComment)
+                    return;
+
                 m_oBatchAnnotationManager.Begin(ActiveAnnotation.Document, "Edit Comments");
 
                 foreach (Annotation pAnnotation in ActiveAnnotations)
@@ -1214,7 +1219,7 @@ namespace Mirilix.Core.Application.Annotations
                         else
                         {
                             if (fontAlignment.GetValueOrDefault() != ann.RichText.Body.Justification || !fontAlignment.HasValue)
-                                fontAlignment = null;
+                                return Annotation.JustificationEnu.Left;
                         }
                     }
                 }
@@ -1401,7 +1406,7 @@ namespace Mirilix.Core.Application.Annotations
                     if (!degree.HasValue)
                         degree = val;
                     else if (degree.GetValueOrDefault() != val || !degree.HasValue)
-                        degree = null;
+                        return 0.0F;
                 }
 
                 return degree != null ? degree : 0.0F;
@@ -2093,7 +2098,7 @@ namespace Mirilix.Core.Application.Annotations
                         if (!cloudSize.HasValue)
                             cloudSize = ann.BorderEffectIntensity;
                         else if (cloudSize.GetValueOrDefault() != ann.BorderEffectIntensity || !cloudSize.HasValue)
-                            cloudSize = null;
+                            return 2.0F;
                     }
                 }
                 return (cloudSize.HasValue) ? cloudSize.Value : 2.0F;
@@ -2132,7 +2137,7 @@ namespace Mirilix.Core.Application.Annotations
                     m_oBatchAnnotationManager.Begin(pAnnotationMarkup.Document, string.Format("Invert '{0}'", pAnnotationMarkup.DisplayText));
 
                     pAnnotation.Edit();
-                    pAnnotation.BorderEffectInverted = !pAnnotation.BorderEffectInverted;
+                    pAnnotation.BorderEffectInverted = value;
                     pAnnotation.Rebuild();
                 }
                 finally
@@ -2240,7 +2245,7 @@ namespace Mirilix.Core.Application.Annotations
                         else
                         {
                             if (fontVAlignment.GetValueOrDefault() != ann.RichText.Body.VJustification || !fontVAlignment.HasValue)
-                                fontVAlignment = null;
+                                return PDFRichText.VJustificationEnu.Top;
                         }
                     }
                 }
