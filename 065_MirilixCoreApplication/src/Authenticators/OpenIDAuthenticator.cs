@@ -191,6 +191,10 @@ namespace Mirilix.Core.Application.Authenticators
                 // of throwing.
                 return null;
             }
+            finally
+            {
+                client.Dispose();
+            }
             
 
             var authorizeRequest = new RequestUrl(config.AuthorizationEndpoint);
@@ -215,17 +219,18 @@ namespace Mirilix.Core.Application.Authenticators
                 if (string.IsNullOrEmpty(url))
                     return BrowserNavigationResult.Ignore;
 
-                parsed = HttpUtility.ParseQueryString(url);
-                // The redirect URL with the query must reach this callback; ParseQueryString on a
-                // full URL keys the first pair as "base?name".
+                var urlQueryStart = url.IndexOf('?');
+                parsed = HttpUtility.ParseQueryString(urlQueryStart >= 0 ? url.Substring(urlQueryStart + 1) : url);
+                // The redirect URL with the query must reach this callback; only the part after '?'
+                // is parsed, so the first pair keeps its own name.
                 if (url.Contains("Error 400") && parsed.Count <= 1)
                     return BrowserNavigationResult.CloseImmediately;
 
                 return parsed.Count > 1 && parsed.AllKeys.Contains("code") ? BrowserNavigationResult.CloseImmediately : BrowserNavigationResult.Continue;
             });
             
-            parsed = HttpUtility.ParseQueryString(title);
             var queryStart = title.IndexOf('?');
+            parsed = HttpUtility.ParseQueryString(queryStart >= 0 ? title.Substring(queryStart + 1) : title);
             // State is read from the query part after '?', because parsing the whole title would
             // attach the base URL to the first key.
             var returnedState = HttpUtility.ParseQueryString(queryStart >= 0 ? title.Substring(queryStart + 1) : title)["state"];
