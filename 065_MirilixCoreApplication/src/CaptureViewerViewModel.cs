@@ -26,8 +26,8 @@ namespace Mirilix.Core.Application
     {
         #region Privates
 
-        private List<FileAttachment> _supportedAttachmentsList;
-        private List<FileAttachment> _allAttachmentsList;
+        private List<FileAttachment> _supportedAttachmentsList = new List<FileAttachment>();
+        private List<FileAttachment> _allAttachmentsList = new List<FileAttachment>();
         private int _currentIndex = 0;
         private AnnotationMarkup _markup;
         private CaptureViewModel _captureViewModel;
