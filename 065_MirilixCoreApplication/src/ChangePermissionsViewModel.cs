@@ -442,6 +442,7 @@ namespace Mirilix.Core.Application
                 // Selecting a preset replaces every field with that model's values; the index must
                 // be valid for SavedModels or this throws.
                 LoadModel(SavedModels[value]);
+                ValidatePassword();
                 NotifyPropertyChanged();
             }
         }
