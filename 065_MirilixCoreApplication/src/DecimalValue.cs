@@ -136,6 +136,10 @@ namespace Mirilix.Core.Application
 
         public override int GetHashCode()
         {
+            if (_value == 0)
+            {
+                return 0;
+            }
             return _value.GetHashCode() ^ (Unit?.GetHashCode() ?? 0);
         }
 
