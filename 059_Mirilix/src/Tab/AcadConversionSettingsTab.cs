@@ -440,6 +440,7 @@ namespace Mirilix.Tab
 			this.checkBoxTransferCustProps.Name = "checkBoxTransferCustProps";
 			resources.ApplyResources(this.checkBoxTransferBlockAttributeData, "checkBoxTransferBlockAttributeData");
 			this.checkBoxTransferBlockAttributeData.Name = "checkBoxTransferBlockAttributeData";
+			this.checkBoxTransferBlockAttributeData.CheckedChanged += new System.EventHandler(checkBoxTransferBlockAttributeData_CheckedChanged);
 			resources.ApplyResources(this.checkBoxHLinks, "checkBoxHLinks");
 			this.checkBoxHLinks.Name = "checkBoxHLinks";
 			this.groupBoxPDFQuality.Controls.Add(this.label1);
@@ -590,11 +591,15 @@ namespace Mirilix.Tab
 				{
 				}
 			}
+			advancedSettingsForm.Dispose();
 		}
 
 		private void buttonFolderOptions_Click(object sender, EventArgs e)
 		{
-			new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, "UseLastPDFFolder").ShowDialog(this);
+			using (FolderOptionsForm folderOptionsForm = new FolderOptionsForm(m_oPlugin.GlobalConversionSettings, "UseLastPDFFolder"))
+			{
+				folderOptionsForm.ShowDialog(this);
+			}
 		}
 
 		private void buttonConfigure_Click(object sender, EventArgs e)
@@ -615,6 +620,7 @@ namespace Mirilix.Tab
 				m_oPlugin.GlobalConversionSettings.SetString("AlphabeticalOrder", whatToPlotForm.m_bAlphabeticalOrder);
 				m_oPlugin.GlobalConversionSettings.SetString("Delimiter", whatToPlotForm.m_sDelimiter);
 			}
+			whatToPlotForm.Dispose();
 		}
 
 		private void LocalizeTextContent()
