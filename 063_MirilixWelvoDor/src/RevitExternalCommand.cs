@@ -336,7 +336,10 @@ namespace Mirilix.WelvoDor
             // block releases it on success and on failure.
             try
             {
-                Show3DSettings();
+                if (!Show3DSettings())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {
