@@ -83,6 +83,7 @@ namespace Mirilix.WelvoDor.U3D
             bool success = ConvertToU3D(u3dFileName, (int)IDC_3D_OPTION_ID.BB_WHOLE_MODEL);
             if (!success)
             {
+                DeleteFile(u3dFileName);
                 return false;
             }
 
