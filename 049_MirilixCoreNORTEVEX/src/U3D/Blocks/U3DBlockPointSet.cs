@@ -117,6 +117,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             WriteU32(Final);
             WriteU32(Base);
             WriteU32(Delta);
+            m_oSkeletonDescription.Write(this);
         }
 
         // ====================================================================

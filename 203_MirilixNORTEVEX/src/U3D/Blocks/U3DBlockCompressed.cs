@@ -334,13 +334,11 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
         }
 
         /// <summary>
-        /// Write 64-bit floating point number (double) as a 32bit float
+        /// Write 64-bit floating point number (double)
         /// </summary>
         public override void WriteF64(double f64)
         {
-            // The value is narrowed to single precision, so precision beyond a float is lost and
-            // ReadF64 on the same data will not match this layout.
-            m_oBitStreamWrite.WriteF32((float)f64);
+            m_oBitStreamWrite.WriteU64((UInt64)BitConverter.DoubleToInt64Bits(f64));
         }
 
         /// <summary>

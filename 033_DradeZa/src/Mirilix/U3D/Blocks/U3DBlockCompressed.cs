@@ -232,7 +232,7 @@ namespace Mirilix.U3D.Blocks
         /// </summary>
         public override void WriteF64(double f64)
         {
-            m_oBitStreamWrite.WriteF32((float)f64);
+            m_oBitStreamWrite.WriteU64((ulong)BitConverter.DoubleToInt64Bits(f64));
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			int index = 0;
 			if (!m_oShadingIDDict.TryGetValue(pShadingID, out index))
 			{
-				index = m_oShadingIDDict.Count;
+				index = pShadingID < (uint)ShadingDescriptions.Count ? (int)pShadingID : 0;
 				m_oShadingIDDict.Add(pShadingID, index);
 			}
 

@@ -190,17 +190,21 @@ namespace Mirilix.NORTEVEX.PRC.Types.Tess
 
         /// <summary>
         /// Writes each strip as a count followed by indices j*3. This assumes the points were
-        /// stored consecutively in Coordinates, and no flags are ever written. The loop runs
-        /// WireIndexCount times, one pass per strip.
+        /// stored consecutively in Coordinates, and no flags are ever written. The written count
+        /// covers each strip header and its indices.
         /// </summary>
         internal override void Write(PRCWriter pWriter)
         {
             pWriter.WriteUnsignedInteger(175); // TESS_3D_WIRE_BASE_TYPE = 175
             WriteBase(pWriter);
 
-            pWriter.WriteUnsignedInteger(WireIndexCount);
+            uint wireIndexCount = 0;
+            if (WireIndexCount > 0)
+                foreach (var strip in LineStrips)
+                    wireIndexCount += (uint)strip.Count + 1;
+            pWriter.WriteUnsignedInteger(wireIndexCount);
 
-            for (int i = 0; i < (long)(ulong)WireIndexCount; i++)
+            for (int i = 0; wireIndexCount > 0 && i < LineStrips.Count; i++)
             {
                 int count = LineStrips[i].Count;
                 pWriter.Write(count);

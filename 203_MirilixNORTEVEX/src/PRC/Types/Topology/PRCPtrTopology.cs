@@ -67,14 +67,16 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology
 		internal static PRCTopoLoop ReadFile(PRCReader pContent, PRCTopoContext pTopoContext, PRCTopoFace pFace)
 		{
 			PRCTopoLoop loop = PRCPtrTopology.ReadFile(pContent, pTopoContext) as PRCTopoLoop;
-			loop.ParentFace = pFace;
+			if (loop != null)
+				loop.ParentFace = pFace;
 			return loop;
 		}
 
 		internal static PRCTopoCoEdge ReadFile(PRCReader pContent, PRCTopoContext pTopoContext, PRCTopoLoop pLoop)
 		{
 			PRCTopoCoEdge pTopo = PRCPtrTopology.ReadFile(pContent, pTopoContext) as PRCTopoCoEdge;
-			pTopo.ParentLoop = pLoop;
+			if (pTopo != null)
+				pTopo.ParentLoop = pLoop;
 			return pTopo;
 		}
 	}

@@ -5,11 +5,10 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology {
         public double CurveTolerance { get; private set; }
         public APRCCompressedCurve Curve { get; private set; }
         public PRCTopoSingleWireBodyCompress()
-            : base(156u) {
+            : base(155u) {
         }
         internal static PRCTopoSingleWireBodyCompress Read(PRCReader pReader, PRCTopoContext pContext,
             bool bReadType = true) {
-            // The tag checked here is 155, while the constructor passes 156 to the base.
             if (bReadType &&
                 pReader.ReadUnsignedInteger() != 155u)
                 return null;

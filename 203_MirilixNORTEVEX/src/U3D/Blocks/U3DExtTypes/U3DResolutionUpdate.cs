@@ -469,7 +469,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                             case IndexTypeEnum.New:
                                 lNewDiffuseColorIndex = pU3DBlock.ReadCompressedU32(U3DContexts.cDiffuseChangeIndexNew);
                                 lDiffuseColorIndex = lNewDiffuseColorIndex +
-                                                     pU3DBlock.CLODMesh.MeshDescription.DiffuseColorCount;
+                                                     pU3DBlock.CurrentMeshDesc.DiffuseColorCount;
 
                                 break;
                             case IndexTypeEnum.Local:
@@ -530,7 +530,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                                     pU3DBlock.ReadCompressedU32(
                                         U3DContexts.cSpecularChangeIndexNew);
                                 lSpecularColorIndex = lNewSpecularColorIndex +
-                                                      pU3DBlock.CLODMesh.MeshDescription.SpecularColorCount;
+                                                      pU3DBlock.CurrentMeshDesc.SpecularColorCount;
 
                                 break;
                             case IndexTypeEnum.Local:

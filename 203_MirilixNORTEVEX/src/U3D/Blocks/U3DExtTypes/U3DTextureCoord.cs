@@ -184,8 +184,8 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
 		/// <returns>True if they're equal, false otherwise.</returns>
 		public override bool Equals(object obj)
 		{
-			// The cast throws for an object that is not a U3DTextureCoord.
-			return this.Equals(this, (U3DTextureCoord)obj);
+			U3DTextureCoord other = obj as U3DTextureCoord;
+			return other != null && this.Equals(this, other);
 		}
 		/// <summary>
 		/// Gets a hash code for the texture coordinate

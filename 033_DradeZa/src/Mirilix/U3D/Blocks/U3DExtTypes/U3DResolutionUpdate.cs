@@ -350,7 +350,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
                         {
                             case IndexTypeEnum.New:
                                 checkzk = this.mBlock.ReadCompressedU32(U3DContexts.cDiffuseChangeIndexNew);
-                                octt = checkzk + this.mBlock.CLODMesh.MeshDescription.DiffuseColorCount;
+                                octt = checkzk + this.mBlock.CurrentMeshDesc.DiffuseColorCount;
                                 break;
                             case IndexTypeEnum.Local:
                                 checkzk = this.mBlock.ReadCompressedU32(U3DContexts.cDiffuseChangeIndexLocal);
@@ -395,7 +395,7 @@ namespace Mirilix.U3D.Blocks.U3DExtTypes
                         {
                             case IndexTypeEnum.New:
                                 fromdf = this.mBlock.ReadCompressedU32(U3DContexts.cSpecularChangeIndexNew);
-                                lastts = fromdf + this.mBlock.CLODMesh.MeshDescription.SpecularColorCount;
+                                lastts = fromdf + this.mBlock.CurrentMeshDesc.SpecularColorCount;
                                 break;
                             case IndexTypeEnum.Local:
                                 fromdf = this.mBlock.ReadCompressedU32(U3DContexts.cSpecularChangeIndexLocal);

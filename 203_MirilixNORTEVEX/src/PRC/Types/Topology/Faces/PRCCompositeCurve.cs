@@ -168,7 +168,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
             BBVector3 newStartPosition = pNewStart;
             for (int count = 0; count < CurveCount; count++)
             {
-                cloneCurve.Curves[count] = Curves[count].GetInvertedCloneWithNewStartPosition(newStartPosition);
+                cloneCurve.Curves[count] = Curves[(int)CurveCount - 1 - count].GetInvertedCloneWithNewStartPosition(newStartPosition);
 
                 newStartPosition = cloneCurve.Curves[count].End;
             }

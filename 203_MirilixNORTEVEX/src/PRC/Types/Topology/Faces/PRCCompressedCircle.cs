@@ -405,6 +405,7 @@ namespace Mirilix.NORTEVEX.PRC.Types.Topology.Faces
 
         protected override void OnSetStartPoint()
         {
+            Radius = m_oStartEndData.Start - Center;
             m_dAngle = GetAngle();
             InitializeAfterCommonMembers(m_dTolerance);
         }

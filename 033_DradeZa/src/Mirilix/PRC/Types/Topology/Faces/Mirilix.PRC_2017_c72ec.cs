@@ -178,7 +178,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
 			PRCVector3d pNewStart2 = pNewStart;
 			for (int i = 0; i < CurveCount; i++)
 			{
-				pRCCompositeCurve.Curves[i] = Curves[i].GetInvertedCloneWithNewStartPosition(pNewStart2);
+				pRCCompositeCurve.Curves[i] = Curves[(int)CurveCount - 1 - i].GetInvertedCloneWithNewStartPosition(pNewStart2);
 				pNewStart2 = pRCCompositeCurve.Curves[i].End;
 			}
 			return pRCCompositeCurve;

@@ -376,6 +376,7 @@ namespace Mirilix.PRC.Types.Topology.Faces
         /// </summary>
         protected override void OnSetStartPoint()
         {
+            this.Radius = m_oStartEndData.Start - this.Center;
             this.m_dAngle = this.__GetAngle();
             __InitializeProperties();
         }

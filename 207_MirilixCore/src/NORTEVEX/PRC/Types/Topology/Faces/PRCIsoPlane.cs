@@ -13,8 +13,6 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         public BBVector3 Normal;
         public PRCContentCompressedIsoFace Boundary { get; private set; } = null;
 
-        private System.Threading.ManualResetEvent onBuilt = new System.Threading.ManualResetEvent(false);
-
         public PRCIsoPlane(PRCCompressedShell pShell) : base(2, pShell)
         {
         }

@@ -10,13 +10,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         {
         }
 
-        /// <summary>
-        /// The tag checked here is 3 while the base constructor is given 4, so the two numbers must
-        /// not be assumed equal when this is changed.
-        /// </summary>
         internal static PRCIsoTorus Read(PRCReader prcReader, PRCCompressedShell pShell, bool pReadType = true)
         {
-            if (pReadType && prcReader.ReadCompressedEntityType() != 3)
+            if (pReadType && prcReader.ReadCompressedEntityType() != 4)
                 return null;
             prcReader.Indent("IsoTorus");
             PRCIsoTorus pRCIsoTorus = new PRCIsoTorus(pShell);
