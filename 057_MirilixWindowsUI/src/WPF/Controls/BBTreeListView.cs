@@ -57,7 +57,7 @@ namespace Mirilix.Windows.UI.WPF.Controls
                 _inSelectedItemChanged = true;
                 try
                 {
-                    SetValue(SelectedItemProperty, base.SelectedItem);
+                    SetCurrentValue(SelectedItemProperty, base.SelectedItem);
                 }
                 finally
                 {

@@ -20,12 +20,26 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             UpdateToCurrentTheme();
 
             // Every theme switch sets the new theme again, which reapplies colours and font.
-            BBTheme.ThemeChanged += (sender, args) => { UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, System.EventArgs args)
+        {
+            UpdateToCurrentTheme();
         }
 
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

@@ -58,9 +58,11 @@ namespace Mirilix.Plugins.UI.Themes
             if (svg != null)
             {
                 // Every image is rasterized to the single size fixed at construction.
-                var skImage = svg.ToSKImage(_size);
-                var bitmap = skImage.ToBitmap();
-                return bitmap;
+                using (var skImage = svg.ToSKImage(_size))
+                {
+                    var bitmap = skImage.ToBitmap();
+                    return bitmap;
+                }
             }
 
             return null;

@@ -40,9 +40,7 @@ namespace Mirilix.Plugins.UI.WinForms
             UpdateToCurrentTheme();
             InitializeComponent();
 
-            // The subscription is anonymous and is never removed, so the static theme event keeps
-            // this tooltip alive.
-            BBTheme.ThemeChanged += delegate { this.UpdateToCurrentTheme(); };
+            BBTheme.ThemeChanged += OnThemeChanged;
 
             ShowAlways = true;
             OwnerDraw = true;
@@ -53,6 +51,11 @@ namespace Mirilix.Plugins.UI.WinForms
         private void UpdateToCurrentTheme()
         {
             this.Theme = BBTheme.Theme;
+        }
+
+        private void OnThemeChanged(object sender, EventArgs args)
+        {
+            this.UpdateToCurrentTheme();
         }
 
         [Browsable(false)]
@@ -205,6 +208,15 @@ namespace Mirilix.Plugins.UI.WinForms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= OnThemeChanged;
+                if (_font != null)
+                {
+                    _font.Dispose();
+                    _font = null;
+                }
             }
             base.Dispose(disposing);
         }

@@ -113,6 +113,8 @@ namespace Mirilix.Windows.Tabs.FileManager
             Size size = new Size(Math.Min(image.Width, Width), Math.Min(image.Height, Height));
             Point at = new Point(Bounds.X + (Width - size.Width) / 2, Bounds.Y + (Height - size.Height) / 2);
             pGraphics.DrawImage(image, new Rectangle(at, size));
+            if (!Enabled)
+                image.Dispose();
         }
 
         public bool CheckMouseDown(IItemPreviewContainer pPanel, MouseEventArgs e, int pScrollOffset = 0)

@@ -43,7 +43,10 @@ namespace Mirilix.Utilities.GUI
 			// go to the containing control.
 			if (searchIconWindow == null)
 			{
-				searchIconWindow = new SearchIconWindow(this, Parent, textBoxHandle);
+				if (Parent != null)
+				{
+					searchIconWindow = new SearchIconWindow(this, Parent, textBoxHandle);
+				}
 			}
 			else
 			{
@@ -141,7 +144,10 @@ namespace Mirilix.Utilities.GUI
 				{
 					parentControl = pParent;
 					ReleaseHandle();
-					AssignHandle(parentControl.Handle);
+					if (parentControl != null)
+					{
+						AssignHandle(parentControl.Handle);
+					}
 				}
 			}
 
@@ -223,12 +229,16 @@ namespace Mirilix.Utilities.GUI
 								oFormat.FormatFlags &= (~StringFormatFlags.NoWrap); //Make sure wrapping is on so there's a vertical scrollbar to appear if there is too much text
 								// The hint starts 2 pixels right of the icon.
 								int iLeft = iTopCorner + oPaintImage.Width + 2;
-								g.DrawString(string.IsNullOrEmpty(SearchText) ? Resources.BT4859() : SearchText, textBox.Font, new SolidBrush(SystemColors.GrayText), new Rectangle(iLeft, 0, iWidth - iLeft, iHeight), oFormat);
+								using (SolidBrush oTextBrush = new SolidBrush(SystemColors.GrayText))
+								{
+									g.DrawString(string.IsNullOrEmpty(SearchText) ? Resources.BT4859() : SearchText, textBox.Font, oTextBrush, new Rectangle(iLeft, 0, iWidth - iLeft, iHeight), oFormat);
+								}
 							}
 							g.Dispose();
 
 							IntPtr DIBFORM = backgroundBitmap.GetHbitmap();
 							backgroundBrush = GDI32.CreatePatternBrush(DIBFORM);
+							GDI32.DeleteObject(DIBFORM);
 						}
 
 						// The brush stays owned by this window and is reused across messages. It

@@ -38,6 +38,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities
 				img = img.SetImageOpacity(_theme.DisabledColor.A);
 
 			e.Graphics.DrawImage(img, e.ImageRectangle);
+			if (!e.Item.Enabled)
+				img.Dispose();
 		}
 
 		///<summary>

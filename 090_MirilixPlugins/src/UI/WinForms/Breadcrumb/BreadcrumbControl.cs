@@ -252,6 +252,7 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 
 					iXLocation += oCrumb.TextBoundingBox.Width + oCrumb.Arrow.Width;
 				}
+				m_iTotalWidth = iXLocation;
 			}
 		}
 
@@ -337,6 +338,10 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 				// with three original parts Index 0 and 1 have arrows and Index 2 has none.
 				bHasChildDirs = BrowseDirectories ? oDirInfo.GetDirectories().Length > 0 : (m_oOriginalParts.Count - 1 != pIndex);
 			}
+			catch ( UnauthorizedAccessException )
+			{
+				// The folder cannot be listed, so its crumb is shown without an arrow.
+			}
 			catch ( IOException )
 			{
 				// An unreadable folder gets no crumb; the returned crumb still has empty boxes, so
@@ -406,7 +411,6 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			try
 			{
 				Graphics g = e.Graphics;
-				SolidBrush contextLineBrush = new SolidBrush(Color.Blue);
 
 				if ( m_bDrawChevron )
 				{
@@ -440,14 +444,17 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			GraphicsPath gpChevron = new GraphicsPath();
 			gpChevron.AddLine( new Point( iOffset + 2, iYLocation - 3 ), new Point( iOffset - 3, iYLocation ) );			// Left to Top
 			gpChevron.AddLine( new Point( iOffset - 2, iYLocation ), new Point( iOffset + 2, iYLocation + 3 ) );			// Left to Bottom
-			pGraphics.DrawPath( new Pen( new SolidBrush( Color.Black ) ), gpChevron );
+			pGraphics.DrawPath( Pens.Black, gpChevron );
 
 			// move over the chevron and draw again
-			Matrix oTransform = new Matrix();
-			oTransform.Translate( 5, 0 );
-			gpChevron.Transform( oTransform );
+			using ( Matrix oTransform = new Matrix() )
+			{
+				oTransform.Translate( 5, 0 );
+				gpChevron.Transform( oTransform );
+			}
 
-			pGraphics.DrawPath( new Pen( new SolidBrush( Color.Black ) ), gpChevron );
+			pGraphics.DrawPath( Pens.Black, gpChevron );
+			gpChevron.Dispose();
 
 			// The chevron hit area is only set while painting, so clicks and hover over it work
 			// only after a paint with the chevron shown; UpdateButtonLocations empties it
@@ -485,8 +492,9 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 				if ( m_oCrumbs != null )
 				{
 					bool bRefreshWindow = false;
-					foreach ( Crumb oCurrentCrumb in m_oCrumbs )
+					for ( int i = this.m_iPivotIndex; i < m_oCrumbs.Count; i++ )
 					{
+						Crumb oCurrentCrumb = m_oCrumbs[i];
 						MouseClickState eClickState = oCurrentCrumb.ProcessOnMouseClick( e );
 						if ( eClickState == MouseClickState.Arrow )
 						{
@@ -518,8 +526,8 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			this.m_oDirectoryText.Visible = true;
 			this.m_oDirectoryText.Focus();
 			this.m_oDirectoryText.BringToFront();
-			this.m_oDirectoryText.SelectAll();
 			this.m_oDirectoryText.Text = this.Path;
+			this.m_oDirectoryText.SelectAll();
 		}
 
 		private void HandleChevronClick()
@@ -652,6 +660,10 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 				else
 				{
 					int index = pCrumb.Index;
+					if ( index + 1 >= m_oOriginalParts.Count )
+					{
+						return;
+					}
 
 					// Steps one part deeper along the original path, e.g. original "C:\A\B" and a
 					// click on the arrow of "A" (Index 1) goes to "B".
@@ -820,9 +832,9 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 					return;
 				}
 
-				foreach ( Crumb oCurrentCrumb in m_oCrumbs )
+				for ( int i = this.m_iPivotIndex; i < m_oCrumbs.Count; i++ )
 				{
-					if ( oCurrentCrumb.ProcessOnMouseMove( e ) )
+					if ( m_oCrumbs[i].ProcessOnMouseMove( e ) )
 					{
 						this.m_bHighlightChevron = false;
 						this.Invalidate();
@@ -956,11 +968,11 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			{
 				// Arrow boxes start at Y 0 after layout, so with Height 25 the right arrow spans Y
 				// 7 to 17 and sits 10 pixels into the arrow area.
-				DrawRightArrow( g, new Point( Arrow.X + 10, Arrow.Height / 2 - 5 ) );
+				DrawRightArrow( g, new Point( Arrow.X + 10, Arrow.Height / 2 - 5 ) ).Dispose();
 			}
 			else if ( ArrowState == ArrowState.Down && Arrow != Rectangle.Empty )
 			{
-				DrawDownArrow( g, new Point( Arrow.X + 10, Arrow.Height / 2 - 2 ) );
+				DrawDownArrow( g, new Point( Arrow.X + 10, Arrow.Height / 2 - 2 ) ).Dispose();
 			}
 		}
 
@@ -970,7 +982,7 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			gpRight.AddLine( new Point( pLocation.X, pLocation.Y ), new Point( pLocation.X, pLocation.Y + 10 ) );
 			gpRight.AddLine( new Point( pLocation.X, pLocation.Y ), new Point( pLocation.X + 5, pLocation.Y + 5 ) );
 			gpRight.AddLine( new Point( pLocation.X + 5, pLocation.Y + 5 ), new Point( pLocation.X, pLocation.Y + 10 ) );
-			pGraphics.FillPath( new SolidBrush( Color.Black ), gpRight );
+			pGraphics.FillPath( Brushes.Black, gpRight );
 			return gpRight;
 		}
 
@@ -980,7 +992,7 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 			gpDown.AddLine( new Point( pLocation.X, pLocation.Y ), new Point( pLocation.X + 10, pLocation.Y ) );
 			gpDown.AddLine( new Point( pLocation.X + 10, pLocation.Y ), new Point( pLocation.X + 5, pLocation.Y + 5 ) );
 			gpDown.AddLine( new Point( pLocation.X + 5, pLocation.Y + 5 ), new Point( pLocation.X, pLocation.Y ) );
-			pGraphics.FillPath( new SolidBrush( Color.Black ), gpDown );
+			pGraphics.FillPath( Brushes.Black, gpDown );
 			return gpDown;
 		}
 

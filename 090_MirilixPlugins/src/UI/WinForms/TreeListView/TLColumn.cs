@@ -236,8 +236,17 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
             }
           }
           // When the view is disabled, the icon is drawn faded with the theme's disabled opacity.
-          image = m_oTLView.Enabled ? image : (Bitmap)ExtendedGraphics.SetImageOpacity(image, (float)BBTheme.Theme.DisabledTextOpacity);
-          g.DrawImage(image, new Rectangle(fcPoint.X, fcPoint.Y, imageWidth, imageHeight));
+          if (m_oTLView.Enabled)
+          {
+            g.DrawImage(image, new Rectangle(fcPoint.X, fcPoint.Y, imageWidth, imageHeight));
+          }
+          else
+          {
+            using (var fadedImage = ExtendedGraphics.SetImageOpacity(image, (float)BBTheme.Theme.DisabledTextOpacity))
+            {
+              g.DrawImage(fadedImage, new Rectangle(fcPoint.X, fcPoint.Y, imageWidth, imageHeight));
+            }
+          }
           // Two extra pixels per button keep the caption from touching it.
           rightSidePadding += bounds.Width + 2;
         }

@@ -283,7 +283,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 {
                     // Clipping below the header keeps scrolled rows from painting over it; the
                     // header is drawn after ResetClip.
-                    e.Graphics.Clip = new Region(new Rectangle(0, StandardTextHeight, AdjustedWidth, this.Height - StandardTextHeight));
+                    using (Region clipRegion = new Region(new Rectangle(0, StandardTextHeight, AdjustedWidth, this.Height - StandardTextHeight)))
+                    {
+                        e.Graphics.Clip = clipRegion;
+                    }
                 }
 
                 foreach (TLNode node in m_oNodes)
@@ -2125,7 +2128,12 @@ namespace Mirilix.Utilities.GUI.TreeListView
                             return root;
                         if (i == 0)
                             return null;
-                        TLNode prevRoot = m_oNodes[i - 1];
+                        int prevIndex = i - 1;
+                        while (prevIndex >= 0 && m_oNodes[prevIndex] is TLTree && m_oNodes[prevIndex].Collapsed)
+                            prevIndex--;
+                        if (prevIndex < 0)
+                            return null;
+                        TLNode prevRoot = m_oNodes[prevIndex];
                         return prevRoot.Children[prevRoot.Children.Count - 1];
                     }
                     return root.Children[tindex - 1];
@@ -2136,7 +2144,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         /// <summary>
         /// A TLTree child in the last position continues into the next root: the root itself in
-        /// tree selection mode, otherwise its first child.
+        /// tree selection mode, otherwise the first child of the next root that is not a collapsed
+        /// group.
         /// </summary>
         private TLNode GetNextRootNode(TLNode pNode)
         {
@@ -2181,9 +2190,12 @@ namespace Mirilix.Utilities.GUI.TreeListView
                                 return null;
                             return m_oNodes[i + 1];
                         }
-                        if (i == m_oNodes.Count - 1)
+                        int nextIndex = i + 1;
+                        while (nextIndex < m_oNodes.Count && m_oNodes[nextIndex] is TLTree && m_oNodes[nextIndex].Collapsed)
+                            nextIndex++;
+                        if (nextIndex == m_oNodes.Count)
                             return null;
-                        TLNode nextRoot = m_oNodes[i + 1];
+                        TLNode nextRoot = m_oNodes[nextIndex];
                         if (nextRoot is TLTree)
                         {
                             return nextRoot.Children[0];
