@@ -44,9 +44,10 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                // The result is ignored; a cancelled or failed settings dialog still returns
-                // Succeeded.
-                bool result = Show3DSettings();
+                if (!Show3DSettings())
+                {
+                    return Result.Failed;
+                }
             }
             catch
             {

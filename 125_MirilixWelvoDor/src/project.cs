@@ -440,7 +440,10 @@ namespace Mirilix.WelvoDor
 
             try
             {
-                Show3DSettings();
+                if (!Show3DSettings())
+                {
+                    return Autodesk.Revit.UI.Result.Failed;
+                }
             }
             catch
             {
@@ -452,7 +455,8 @@ namespace Mirilix.WelvoDor
         }
 
         /// <summary>
-        /// Returns the result of Set3DSettings, or false when it throws. Execute ignores the value.
+        /// Returns the result of Set3DSettings, or false when it throws. Execute reports Failed
+        /// on false.
         /// </summary>
         private bool Show3DSettings()
         {

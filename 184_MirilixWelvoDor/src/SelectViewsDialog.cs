@@ -255,7 +255,7 @@ namespace Mirilix.WelvoDor
                 buttonDelete.Enabled = false;
             }
 
-            m_originalSelection = comboBoxSets.Text;
+            m_originalSelection = activeViewSet[0];
 
             String[] namesList = System.Enum.GetNames(typeof(Autodesk.Revit.Enums.ViewType));
             System.Array.Sort<String>(namesList);
@@ -1354,14 +1354,14 @@ namespace Mirilix.WelvoDor
                 String textFrom = listViewSelectedViewsSheets.Items[indexLast + 1].SubItems[0].Text;
                 bool bChecked = listViewSelectedViewsSheets.Items[indexLast + 1].Checked;
 
+                listViewSelectedViewsSheets.Items[indexLast].Name = name;
+                listViewSelectedViewsSheets.Items[indexLast + 1].Name = nameFirst;
+
                 listViewSelectedViewsSheets.Items[indexLast + 1].SubItems[0].Text = listViewSelectedViewsSheets.Items[indexLast].SubItems[0].Text;
                 listViewSelectedViewsSheets.Items[indexLast + 1].Checked = listViewSelectedViewsSheets.Items[indexLast].Checked;
 
                 listViewSelectedViewsSheets.Items[indexLast].SubItems[0].Text = textFrom;
                 listViewSelectedViewsSheets.Items[indexLast].Checked = bChecked;
-
-                listViewSelectedViewsSheets.Items[indexLast].Name = name;
-                listViewSelectedViewsSheets.Items[indexLast + 1].Name = nameFirst;
 
                 listViewSelectedViewsSheets.Items[indexLast + 1].Selected = true;
                 listViewSelectedViewsSheets.Items[indexLast].Selected = false;

@@ -450,11 +450,12 @@ namespace Mirilix.WelvoDor
             textBoxSuffix.Enabled = enable;
             // Checkboxes
             checkBoxFileName.Enabled = enable;
-            checkBoxSheetNumberOnly.Enabled = enable;
+            checkBoxSheetNumberOnly.Enabled = enable && radioButtonLayoutName.Checked;
             // Radio buttons
             radioButtonLayoutName.Enabled = enable;
             radioButtonPageNumber.Enabled = enable;
             // Buttons
+            buttonChangeFolder.Enabled = enable;
             buttonCancel.Enabled = enable;
             buttonStart.Enabled = enable;
             // Labels

@@ -174,7 +174,7 @@ namespace Mirilix.WelvoDor
                 buttonDelete.Enabled = false;
             }
 
-            m_originalSelection = comboBoxSets.Text;
+            m_originalSelection = activeViewSet[0];
 
             // view types
             string[] viewTypeNames = Enum.GetNames(typeof(ViewType));
@@ -1361,16 +1361,17 @@ namespace Mirilix.WelvoDor
                 string text = listViewSelectedViewsSheets.Items[selectedItem + 1].SubItems[0].Text;
                 bool check = listViewSelectedViewsSheets.Items[selectedItem + 1].Checked;
 
-                listViewSelectedViewsSheets.Items[selectedItem + 1].SubItems[0].Text = listViewSelectedViewsSheets.Items[selectedItem].SubItems[0].Text;
-                listViewSelectedViewsSheets.Items[selectedItem + 1].Checked = listViewSelectedViewsSheets.Items[selectedItem].Checked;
-
-                listViewSelectedViewsSheets.Items[selectedItem].SubItems[0].Text = text;
-                listViewSelectedViewsSheets.Items[selectedItem].Checked = check;
                 listViewSelectedViewsSheets.Items[selectedItem].Name = nextItemName;
                 listViewSelectedViewsSheets.Items[selectedItem + 1].Name = curSelItemName;
 
                 listViewSelectedViewsSheets.Items[selectedItem].Tag = nextItemTag;
                 listViewSelectedViewsSheets.Items[selectedItem + 1].Tag = curSelItemTag;
+
+                listViewSelectedViewsSheets.Items[selectedItem + 1].SubItems[0].Text = listViewSelectedViewsSheets.Items[selectedItem].SubItems[0].Text;
+                listViewSelectedViewsSheets.Items[selectedItem + 1].Checked = listViewSelectedViewsSheets.Items[selectedItem].Checked;
+
+                listViewSelectedViewsSheets.Items[selectedItem].SubItems[0].Text = text;
+                listViewSelectedViewsSheets.Items[selectedItem].Checked = check;
 
                 listViewSelectedViewsSheets.Items[selectedItem + 1].Selected = true;
                 listViewSelectedViewsSheets.Items[selectedItem].Selected = false;

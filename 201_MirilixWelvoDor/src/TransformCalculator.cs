@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.Linq;
 using Autodesk.Revit.DB;
 using SelviDex;
@@ -177,8 +178,8 @@ namespace Mirilix.WelvoDor
                         // parsed before the failure is kept.
                         try
                         {
-                            width = double.Parse(vals[0]);
-                            height = double.Parse(vals[1]);
+                            width = double.Parse(vals[0], CultureInfo.InvariantCulture);
+                            height = double.Parse(vals[1], CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {

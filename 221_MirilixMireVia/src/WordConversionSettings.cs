@@ -179,9 +179,7 @@ namespace Mirilix.MireVia
 				LoadSetting("WhatToPlot", DEFAULT_WHAT_TO_PLOT);
 				LoadSetting("PrintMarkup", DEFAULT_PRINT_MARKUP);
 				LoadSetting(DUMMY_INCLUDE_MODEL_SPACE, DEFAULT_DUMMY_INCLUDE_MODEL_SPACE);
-				// Unlike the other entries this uses an empty string rather than
-				// DEFAULT_USE_LAST_FOLDER, so a missing value loads as "" and not "1".
-				LoadSetting("UseLastFolder", "");
+				LoadSetting("UseLastFolder", DEFAULT_USE_LAST_FOLDER);
 				LoadSetting("LastFolder", DEFAULT_LAST_FOLDER);
 				LoadSetting("ProjectsFolder", DEFAULT_PROJECTS_FOLDER);
 				LoadSetting("PlotPages", DEFAULT_PLOT_PAGES);

@@ -67,8 +67,8 @@ namespace Mirilix.WelvoDor.U3D
         }
 
         /// <summary>
-        /// The U3D is written to a temp file that is not deleted here, since the clipboard copy
-        /// refers to it.
+        /// The U3D is written to a temp file that is deleted here only on failure, since the
+        /// clipboard copy refers to it.
         /// </summary>
         public bool Copy3DToClipboard()
         {
@@ -77,7 +77,10 @@ namespace Mirilix.WelvoDor.U3D
             bool res = ConvertToU3D(sFile);
 
             if (res == false)
+            {
+                DeleteFile(sFile);
                 return false;
+            }
 
             U3DClipboardUtil.CopyToClipboard(sFile);
 

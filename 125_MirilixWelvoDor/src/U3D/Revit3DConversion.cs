@@ -68,6 +68,7 @@ namespace Mirilix.WelvoDor.U3D
                 U3DClipboardUtil.CopyToClipboard( tempU3DFile );
                 return true;
             }
+            DeleteFile( tempU3DFile );
             return false;
         }
 

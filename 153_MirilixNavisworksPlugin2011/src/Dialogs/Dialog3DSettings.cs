@@ -189,6 +189,8 @@ namespace Mirilix.NavisworksPlugin2011.Dialogs
             m_bLandscape = threeDSettings.Landscape;
             radioButtonLandscape.Checked = threeDSettings.Landscape;
             radioButtonPortrait.Checked = !threeDSettings.Landscape;
+            m_fWidth = threeDSettings.Width;
+            m_fHeight = threeDSettings.Height;
             textBoxWidth.Text = threeDSettings.Width.ToString();
             textBoxHeight.Text = threeDSettings.Height.ToString();
             RefreshComboBox();

@@ -204,6 +204,9 @@ namespace Mirilix.AcadAddin
                 Application.UserConfigurationManager.CurrentProfileChanged -=
                     UserConfigurationManager_CurrentProfileChanged;
 
+                Application.DocumentManager.DocumentActivated -=
+                    DocumentManager_DocumentActivated;
+
                 // Disconnect happens only when the plugin flag is set, the same flag that gates
                 // every command.
                 if (m_bBBPbPub)
@@ -930,6 +933,7 @@ namespace Mirilix.AcadAddin
             }
             catch
             {
+                bRegIssue = false;
             }
             m_bIsPluginInstalled = bRegIssue;
         }
@@ -939,6 +943,11 @@ namespace Mirilix.AcadAddin
         /// </summary>
         private bool Export()
         {
+            if (m_daInitViewDirection.Length == 0)
+            {
+                ViewTableRecord view = Application.DocumentManager.MdiActiveDocument?.Editor?.GetCurrentView();
+                m_daInitViewDirection = view != null ? view.ViewDirection : new Vector3d(1, 1, 1);
+            }
             using (FormProgressAcad oProgress = FormProgressAcad.ProgressShow(
                 new WinWrapper(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle),
                 new System.Threading.WaitCallback(DoProcessGenerateU3DFile),

@@ -136,6 +136,9 @@ namespace Mirilix.AcadAddin.Dialogs
             // fields that are only half set up.
             _disableUpdates = true;
 
+            _width = threeDSettings.Width;
+            _height = threeDSettings.Height;
+            _landscape = threeDSettings.Landscape;
             radioButtonLandscapeAcad.Checked = threeDSettings.Landscape;
             radioButtonPortraitAcad.Checked = !threeDSettings.Landscape;
             checkboxExportPolyLines.Checked = threeDSettings.ExportPolyLines;

@@ -176,10 +176,18 @@ namespace Mirilix.AcadAddin.Dialogs
 
 		public void End()
 		{
-			// OnClosing clears requiresClose, so a dialog the user already closed is not closed a
-			// second time.
-			if (requiresClose && Visible)
-				Invoke(new MethodInvoker(DoEnd));
+			try
+			{
+				// Waits for the window to load so an early End still closes the dialog. OnClosing
+				// clears requiresClose, so a dialog the user already closed is not closed a second
+				// time.
+				initEvent.WaitOne();
+				if (requiresClose)
+					Invoke(new MethodInvoker(DoEnd));
+			}
+			catch
+			{
+			}
 		}
 
 		#endregion
@@ -243,7 +251,10 @@ namespace Mirilix.AcadAddin.Dialogs
 
 			// The title at this point is kept so each percent suffix is appended to it, not to the
 			// previous one.
-			titleRoot = this.Text;
+			if (titleRoot.Length == 0 || !this.Text.StartsWith(titleRoot + " - ", StringComparison.Ordinal))
+			{
+				titleRoot = this.Text;
+			}
 		}
 
 		private void DoEnd()
@@ -304,7 +315,7 @@ namespace Mirilix.AcadAddin.Dialogs
 		{
 			// Maximum must be above Minimum. With Minimum 0, Maximum 60 and Value 30 the suffix is
 			// 50%.
-			this.Text = titleRoot + string.Format(" - {0:0}% " + CoreLoc.Translated.MSG_COMPLETE, (progressBar.Value * 100) / (progressBar.Maximum - progressBar.Minimum));
+			this.Text = titleRoot + string.Format(" - {0:0}% " + CoreLoc.Translated.MSG_COMPLETE, ((progressBar.Value - progressBar.Minimum) * 100) / (progressBar.Maximum - progressBar.Minimum));
 		}
 		#endregion
 

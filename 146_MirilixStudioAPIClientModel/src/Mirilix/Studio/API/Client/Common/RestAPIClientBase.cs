@@ -84,9 +84,9 @@ namespace Mirilix.Studio.API.Client.Common
                         throw;
                     }
 
-                    // If the reply has no error header, the failure ends here and token is
-                    // returned as it stands.
                     this.RethrowIfStudioErrorDetectedInHeader(response.Headers, e);
+                    this.RethrowIfStudioError(e);
+                    throw;
                 }
             }
             return token;
@@ -148,9 +148,9 @@ namespace Mirilix.Studio.API.Client.Common
                         throw;
                     }
 
-                    // If the reply has no error header, the failure ends here and token is
-                    // returned as it stands.
                     this.RethrowIfStudioErrorDetectedInHeader(response.Headers, e);
+                    this.RethrowIfStudioError(e);
+                    throw;
                 }
             }
             return token;
@@ -299,7 +299,7 @@ namespace Mirilix.Studio.API.Client.Common
             try
             {
                 var queryContent = new StringContent(string.Empty);
-                var response =  await this.client.PostAsJsonAsync(query, queryContent).ConfigureAwait(false);
+                var response =  await this.client.PostAsync(query, queryContent).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 return await response.Content.ReadAsAsync<TResponse>();
             }
