@@ -40,5 +40,18 @@ namespace Mirilix.Tests.AltaTia
             Assert.Equal(0, hostSetup.PrinterPaperWidth);
             Assert.Equal("", drawing.Printer);
         }
+
+        // On a first run nothing is stored yet, so the global setup takes the built-in defaults:
+        // the part and assembly window prints at 100 percent.
+        [Fact]
+        public void SwPageSetup_FirstRunDefaults_PrintTheWindowAtFullScale()
+        {
+            string key = @"Software\Mirilix Software\" + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Plugins\SolidWorks";
+            using (var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(key)) k.DeleteValue(SwPageSetup.PRINT_WINDOW_SCALE, false);
+            var setup = new SwPageSetup();
+
+            Assert.True(setup.LoadDefaultGlobalPageSetup());
+            Assert.Equal("100", setup.GetString(SwPageSetup.PRINT_WINDOW_SCALE));
+        }
     }
 }

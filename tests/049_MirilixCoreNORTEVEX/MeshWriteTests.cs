@@ -42,5 +42,22 @@ namespace Mirilix.Tests.Nortevex
             Assert.True(System.Text.RegularExpressions.Regex.Matches(text, "Tetra").Count >= 2);
             Assert.True(bytes.Length > empty.Length + 4 * 3 * 4);
         }
+
+        // Edge: a mesh resource with positions but no faces (an empty face index array) is still
+        // written.
+        [Fact]
+        public void U3d_MeshWithoutFacesIsWritten()
+        {
+            var corners = new[] { new BBVector3(0, 0, 0), new BBVector3(1, 0, 0), new BBVector3(0, 1, 0) };
+            var u3d = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            u3d.ModelResourcePalette.Add("Empty", new U3DBlockRightHemisphere(u3d, "Empty",
+                new List<U3DShadingDescription> { new U3DShadingDescription() }, corners, null,
+                new U3DBaseFace[0], new BBColor4[0], new BBColor4[0], new U3DTextureCoord[0]));
+
+            var ms = new MemoryStream();
+            u3d.WriteToStream(ms);
+
+            Assert.Contains("Empty", System.Text.Encoding.ASCII.GetString(ms.ToArray()));
+        }
     }
 }

@@ -148,6 +148,30 @@ namespace Mirilix.Tests.Nortevex
             Assert.Same(read.NodePalette[""], read.NodePalette["PDF3D Scene"]);
         }
 
+        // Job: U3D export: part metadata that is not well formed (an item without a value) is
+        // written back as it was read, while an edited entry is written with the edit.
+        [Fact]
+        public void U3d_MetadataThatDoesNotParseIsWrittenBackUnchanged()
+        {
+            const string original = "<namespace><item name=\"Part\" value=\"A1\"/><item name=\"Note\"/></namespace>";
+            var scene = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            var group = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockGroupNode("Solids");
+            group.AddMetaData(new U3DMetaData(original));
+            var edited = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockGroupNode("Lines");
+            var added = new U3DMetaData(new U3DMetaData.RHAdobeMetaDataDict(""));
+            added.RHAdobeMetaData["Layer"] = "Red";
+            edited.AddMetaData(added);
+            scene.NodePalette.Add("Solids", group);
+            scene.NodePalette.Add("Lines", edited);
+
+            var ms = new MemoryStream();
+            scene.WriteToStream(ms);
+            string text = System.Text.Encoding.UTF8.GetString(ms.ToArray());
+
+            Assert.Contains(original, text);
+            Assert.Contains("name=\"Layer\" value=\"Red\"", text);
+        }
+
         // Rule: a cancelled load reads nothing and leaves the scene without palettes.
         [Fact]
         public void U3d_CancelledLoadReadsNothing()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.PRC;
 using Mirilix.Core.NORTEVEX.PRC.Content.FileStructure;
@@ -153,6 +154,69 @@ namespace Mirilix.Tests.Nortevex
             Assert.Equal(4, reader.ReadString().Length);
             Assert.Equal(300u, reader.ReadUnsignedInteger());
             Assert.Equal("part", reader.ReadString());
+        }
+
+        // Job: a face tessellation whose used entities are a triangle fan is read by PRCTessFace:
+        // a fan over four points gives the triangles (0,1,2) and (0,2,3).
+        [Fact]
+        public void TessFace_TriangleFanGivesItsTriangles()
+        {
+            var points = new List<BBVector3> { new BBVector3(0, 0, 0), new BBVector3(1, 0, 0), new BBVector3(1, 1, 0), new BBVector3(0, 1, 0) };
+            var tess = new PRCTess3D(points, new[] { 0, 1, 2, 3 });
+            var stream = new MemoryStream();
+            var writer = new PRCWriter(stream);
+            // type, line attributes, wire start, wire sizes, used entities, triangulated start,
+            // triangulated data (one fan of four points), texture coordinate count
+            foreach (uint value in new uint[] { 174, 0, 0, 0, PRCTessFace.PRC_FACETESSDATA_TriangleFan, 0, 2, 1, 4, 0 })
+            {
+                writer.WriteUnsignedInteger(value);
+            }
+            writer.WriteBit(0);
+            writer.Close();
+
+            MethodInfo read = typeof(PRCTessFace).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(PRCReader), typeof(PRCTess3D) }, null);
+            var face = (PRCTessFace)read.Invoke(null, new object[] { new PRCReader(stream.ToArray()), tess });
+
+            Assert.Equal(new[] { "0 1 2", "0 2 3" }, face.TriangleFaces.Select(t => string.Join(" ", t.Corners.Select(c => c.PositionIndex))));
+        }
+
+        private static PRCTess3DWire ReadWire(byte[] pBytes)
+        {
+            MethodInfo read = typeof(PRCTess3DWire).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic);
+            return (PRCTess3DWire)read.Invoke(null, new object[] { new PRCReader(pBytes), true });
+        }
+
+        // Job: a wire tessellation read with two strips of two points is written by PRCTess3DWire
+        // and read back with both strips.
+        [Fact]
+        public void Wire_ReadWithStripsIsWrittenAndReadBack()
+        {
+            var stream = new MemoryStream();
+            var writer = new PRCWriter(stream);
+            writer.WriteUnsignedInteger(175);
+            writer.WriteBit(0);
+            writer.WriteUnsignedInteger(12);
+            MethodInfo writeDouble = typeof(PRCWriter).GetMethod("WriteDouble", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = 0; i < 12; i++)
+            {
+                writeDouble.Invoke(writer, new object[] { (double)i });
+            }
+            // index count (two strip counts and four indices), then each strip's count and indices
+            foreach (uint value in new uint[] { 6, 2, 0, 3, 2, 6, 9 })
+            {
+                writer.WriteUnsignedInteger(value);
+            }
+            writer.WriteBit(0);
+            writer.Close();
+            PRCTess3DWire wire = ReadWire(stream.ToArray());
+
+            var written = new MemoryStream();
+            var wireWriter = new PRCWriter(written);
+            typeof(PRCTess3DWire).GetMethod("Write", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wire, new object[] { wireWriter });
+            wireWriter.Close();
+
+            PRCTess3DWire back = ReadWire(written.ToArray());
+            Assert.Equal(new[] { 2, 2 }, back.LineStrips.Select(s => s.Count));
         }
     }
 }

@@ -121,5 +121,18 @@ namespace Mirilix.Tests.StudioAPIClient
             Assert.Equal("Not found", mapped.Value);
             Assert.Equal(-1, RestAPIClientBase.MapError("no code here").Key);
         }
+
+        [Fact]
+        public async Task AWrongPasswordWithoutAnErrorHeaderIsRaisedNotReturnedAsNoToken()
+        {
+            using (var server = new LocalServer((req, body) => Tuple.Create(400, "{\"error\":\"invalid_grant\"}", (string)null)))
+            {
+                var client = new SessionsClient(server.Url + "api/", server.Url + "auth/");
+
+                await Assert.ThrowsAsync<RestApiException>(() => client.Authenticate("ann", "wrong"));
+                await Assert.ThrowsAsync<RestApiException>(() => client.Authenticate("user-token-1"));
+                Assert.False(client.IsAuthenticated());
+            }
+        }
     }
 }

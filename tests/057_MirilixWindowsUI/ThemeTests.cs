@@ -66,5 +66,53 @@ namespace Mirilix.Tests.WindowsUI
                 BBTheme.Theme = null;
             }
         }
+
+        private class CountingCommand : System.Windows.Input.ICommand
+        {
+            public int Listeners;
+            public event EventHandler CanExecuteChanged { add { Listeners++; } remove { Listeners--; } }
+            public bool CanExecute(object parameter) => true;
+            public void Execute(object parameter) { }
+        }
+
+        [Fact]
+        public void A_disposed_switch_lets_go_of_its_command()
+        {
+            var command = new CountingCommand();
+            var toggle = new BBSwitch { Command = command };
+            Assert.Equal(1, command.Listeners);
+
+            toggle.Dispose();
+            Assert.Equal(0, command.Listeners);
+        }
+
+        private static Rectangle ThumbBounds(BBSlider slider)
+        {
+            using (var bitmap = new Bitmap(slider.Width, slider.Height))
+            {
+                slider.DrawToBitmap(bitmap, new Rectangle(0, 0, slider.Width, slider.Height));
+                int thumb = slider.ThumbColor.ToArgb(), minX = int.MaxValue, minY = int.MaxValue, maxX = -1, maxY = -1;
+                for (int x = 0; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        if (bitmap.GetPixel(x, y).ToArgb() == thumb)
+                        {
+                            minX = Math.Min(minX, x); maxX = Math.Max(maxX, x);
+                            minY = Math.Min(minY, y); maxY = Math.Max(maxY, y);
+                        }
+                return maxX < 0 ? Rectangle.Empty : Rectangle.FromLTRB(minX, minY, maxX + 1, maxY + 1);
+            }
+        }
+
+        [Fact]
+        public void A_slider_whose_minimum_equals_its_maximum_draws_its_thumb_at_the_track_start()
+        {
+            using (var empty = new BBSlider { Minimum = 0, Maximum = 0, Width = 120, Height = 30 })
+            using (var atStart = new BBSlider { Minimum = 0, Maximum = 10, Value = 0, Width = 120, Height = 30 })
+            {
+                Rectangle expected = ThumbBounds(atStart);
+                Assert.NotEqual(Rectangle.Empty, expected);
+                Assert.Equal(expected, ThumbBounds(empty));
+            }
+        }
     }
 }

@@ -70,6 +70,17 @@ namespace Mirilix.Tests.CoreApplication
             Assert.Equal(new[] { "Begin", "End" }, m_oCalls.ToArray());
         }
 
+        [Fact]
+        public void A_viewer_without_a_markup_has_no_captures_to_step_through()
+        {
+            var capture = new CaptureViewModel(CaptureStateEnum.Viewer, Fake<ICaptureSession>.Make(m_oCalls));
+            var viewer = new CaptureViewerViewModel(capture, null, null, null, Fake<IBatchAnnotationManager>.Make(m_oCalls));
+            Assert.False(viewer.MarkupHasValidAttachments());
+            Assert.Empty(viewer.CaptureAttachmentList);
+            Assert.False(viewer.NextPhotoCommand.CanExecute(null));
+            Assert.False(viewer.DeleteCaptureCommand.CanExecute(null));
+        }
+
         // An interface whose every call is recorded by name and returns nothing.
         private class Fake<T> : RealProxy
         {

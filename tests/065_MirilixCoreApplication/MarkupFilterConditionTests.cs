@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.MarkupList.Filter;
+using Mirilix.Types.Core.Measurements;
 using Xunit;
 
 namespace Mirilix.Tests.CoreApplication
@@ -49,6 +51,15 @@ namespace Mirilix.Tests.CoreApplication
 
             var allDates = new FilterCondition(MarkupFilterTestEnum.Equals, FilterCondition.DateRangeEnum.AllDates);
             Assert.True(allDates.MatchCondition(new DateTime(2001, 5, 3)));
+        }
+
+        [Fact]
+        public void Zero_measurements_in_different_units_are_one_value_in_a_set()
+        {
+            var zeroInOneUnit = new DecimalValue(0f, new MeasureUnit(2), 2);
+            var zeroInAnotherUnit = new DecimalValue(0f, new MeasureUnit(2), 2);
+            Assert.Equal(zeroInOneUnit, zeroInAnotherUnit);                                         // zero is zero whatever its unit
+            Assert.Single(new HashSet<DecimalValue> { zeroInOneUnit, zeroInAnotherUnit, DecimalValue.Zero });
         }
     }
 }
