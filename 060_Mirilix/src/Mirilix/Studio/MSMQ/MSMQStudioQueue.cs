@@ -53,17 +53,21 @@ namespace Mirilix.Studio.MSMQ
             }
         }
 
-        public void Send(string pQueue, string pCorrelationId, byte [] pBuffer, int pBytes)
+        private MessageQueue GetQueue(string pQueue)
         {
-            MessageQueue queue;
             lock (_subscriber)
             {
                 if (!_subscriber.ContainsKey(pQueue))
                 {
                     DeclareQueue(pQueue);
                 }
-                queue = _subscriber[pQueue];
+                return _subscriber[pQueue];
             }
+        }
+
+        public void Send(string pQueue, string pCorrelationId, byte [] pBuffer, int pBytes)
+        {
+            MessageQueue queue = GetQueue(pQueue);
 
             Message message = new Message() { BodyStream = new MemoryStream(pBuffer, 0, pBytes) };
             if (pCorrelationId != null)
@@ -80,15 +84,7 @@ namespace Mirilix.Studio.MSMQ
 
         public void BeginReceive(string pQueue, Action<string, byte[]> pOnReceive)
         {
-            MessageQueue queue;
-            lock (_subscriber)
-            {
-                if (!_subscriber.ContainsKey(pQueue))
-                {
-                    DeclareQueue(pQueue);
-                }
-                queue = _subscriber[pQueue];
-            }
+            MessageQueue queue = GetQueue(pQueue);
 
             Task.Run(() =>
             {
@@ -114,10 +110,6 @@ namespace Mirilix.Studio.MSMQ
                     catch (Exception e)
                     {
                         Log.Error(StringEncryptor.Decrypt("ᒮᓡᓌᓎᓙᓝᓒᓘᓗᒉᓒᓗᒉ") + pQueue, e);
-                        if (_cancelToken.IsCancellationRequested)
-                        {
-                            break;
-                        }
                         _cancelToken.WaitHandle.WaitOne(TimeSpan.FromSeconds(1));
                     }
                 }
