@@ -174,7 +174,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             // cross seems wrong here but it's actually normal
             BBVector3 cross = BBVector3.Cross(t, yAxis);    // normal to both base curve and radius, which are conveniently orthogonal
             cross.Normalize();
-            BBVector3 normal = Transform.TransformVector(BBVector3.RotateAxisAngle(cross, this.ZAxis, uv.X)) - Transform.TransformVector(BBVector3.Zero);
+            BBVector3 normal = Transform.RotateVector(BBVector3.RotateAxisAngle(cross, this.ZAxis, uv.X));
             normal.Normalize();
             return normal;
         }
