@@ -233,7 +233,7 @@ namespace Mirilix.Core.Application.Authenticators
             parsed = HttpUtility.ParseQueryString(queryStart >= 0 ? title.Substring(queryStart + 1) : title);
             // State is read from the query part after '?', because parsing the whole title would
             // attach the base URL to the first key.
-            var returnedState = HttpUtility.ParseQueryString(queryStart >= 0 ? title.Substring(queryStart + 1) : title)["state"];
+            var returnedState = parsed["state"];
             // The code is redeemed only when a code is present and the returned state matches the
             // one sent, compared ordinally; any other redirect yields null.
             if (parsed.Count != 0 && parsed["code"] != null && string.Equals(returnedState, state, StringComparison.Ordinal))
