@@ -188,7 +188,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         public IEnumerator<U3DBlock> GetEnumerator()
         {
             // Logic to control what is returned
-            for (int i = 0; this.U3DModifierDeclarationList != null && i < this.U3DModifierDeclarationList.Count; i++)
+            for (int i = 0; i < this.Length; i++)
             {
                 yield return this.U3DModifierDeclarationList[i];
             }
@@ -197,7 +197,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         IEnumerator IEnumerable.GetEnumerator()
         {
             // Logic to control what is returned
-            for (int i = 0; this.U3DModifierDeclarationList != null && i < this.U3DModifierDeclarationList.Count; i++)
+            for (int i = 0; i < this.Length; i++)
             {
                 yield return this.U3DModifierDeclarationList[i];
             }

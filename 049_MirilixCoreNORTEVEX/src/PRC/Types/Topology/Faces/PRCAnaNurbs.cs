@@ -1,4 +1,3 @@
-using System;
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 {
     /** Compressed analytic parameteric surface */
@@ -26,12 +25,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             {
                 face.Surface = PRCCompressedNurbs.Read(prcReader, pShell.CyrariaData, false);
             }
-            catch (Exception)
+            finally
             {
                 prcReader.Dedent("AnaNurbs " + face.m_iCount);
-                throw;
             }
-            prcReader.Dedent("AnaNurbs " + face.m_iCount);
             return face;
         }
     }
