@@ -103,11 +103,10 @@ namespace Mirilix.Q.API.DataModel.Operations.ScriptTasks
             string modifiedFileName = FileName.Substring(FileName.LastIndexOf('\\'));
             modifiedFileName = modifiedFileName.Remove(modifiedFileName.LastIndexOf('.'));
 
-            List<string> matchingFile = new List<string>();
-            // Collects every file in the folder whose full path contains the base name.
-            matchingFile.AddRange(System.IO.Directory.GetFiles(actualPath).Where(n => n.Contains(modifiedFileName)));
-            // The file with the highest number suffix is the one the name is picked from.
-            String matchingFileName = matchingFile.OrderBy(n => Convert.ToInt32(GetFilename(n).Trim('_'))).Last();
+            // Of every file in the folder whose full path contains the base name, the one with the
+            // highest number suffix is the one the name is picked from.
+            String matchingFileName = System.IO.Directory.GetFiles(actualPath).Where(n => n.Contains(modifiedFileName))
+                .OrderBy(n => Convert.ToInt32(GetFilename(n).Trim('_'))).Last();
 
             modifiedFileName += GetFilename(matchingFileName);
 

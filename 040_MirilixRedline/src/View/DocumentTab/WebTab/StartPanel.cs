@@ -1549,8 +1549,6 @@ namespace Mirilix.Redline.View.DocumentTab.WebTab
 										break;
 									}
 								}
-
-								stream.Close();
 							}
 						}
 					}
