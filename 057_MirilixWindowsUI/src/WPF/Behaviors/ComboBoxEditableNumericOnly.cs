@@ -80,7 +80,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                     txt = txt.Insert(info.CaretIndex, e.Text);
                     // Text that does not parse as a double under the current culture is rejected,
                     // including partial entries such as a lone "-".
-                    if (!double.TryParse(txt, out _))
+                    if (!double.TryParse(txt, out double val))
                     {
                         e.Handled = true;
                         return;
@@ -89,7 +89,7 @@ namespace Mirilix.Windows.UI.WPF.Behaviors
                     // The range is checked on each keystroke, with defaults 0 to 100. A value
                     // below MinValue is refused only when negative, since a positive partial
                     // entry such as "5" may still grow to reach a MinValue of 10.
-                    if ((System.Convert.ToDouble(txt) < GetMinValue(cb) && System.Convert.ToDouble(txt) < 0) || (System.Convert.ToDouble(txt) > GetMaxValue(cb)))
+                    if ((val < GetMinValue(cb) && val < 0) || (val > GetMaxValue(cb)))
                     {
                         e.Handled = true;
                         return;

@@ -227,8 +227,6 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     }
                 }
 
-                m_iTotalWidth = iCrumbX;
-
                 UpdatePivotIndex();
                 UpdateButtonLocations();
 
@@ -310,8 +308,6 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                         break;
                     }                
                 }
-                
-                m_iTotalWidth = xd;
             }
 
             return xd;
@@ -477,9 +473,7 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             oChevron.AddLine(new Point(iChevronX + 2, iChevronY - 3), new Point(iChevronX - 3, iChevronY));
             oChevron.AddLine(new Point(iChevronX - 2, iChevronY), new Point(iChevronX + 2, iChevronY + 3));
 
-            var oSolidBlackBrush = new SolidBrush(System.Drawing.Color.Black);
-
-            var oBlackPen = new Pen(oSolidBlackBrush);
+            var oBlackPen = Pens.Black;
             pGraphics.DrawPath(oBlackPen, oChevron);
 
             var oGraphicsMatrix = new Matrix();
@@ -487,8 +481,6 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
             oChevron.Transform(oGraphicsMatrix);
             pGraphics.DrawPath(oBlackPen, oChevron);
             oGraphicsMatrix.Dispose();
-            oBlackPen.Dispose();
-            oSolidBlackBrush.Dispose();
             oChevron.Dispose();
 
             // The hit area is set only while painting, so the chevron becomes clickable after its

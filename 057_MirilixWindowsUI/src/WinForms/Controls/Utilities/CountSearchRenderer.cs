@@ -122,8 +122,8 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 				// The item's Tag holds the row's subject and label
 				Dictionary<string, object> data = e.Item.Tag as Dictionary<string, object>;
 				// Bold is used only when the Tag holds no data. With data, the item's own font
-				// replaces it.
-				Font font = new Font(e.Item.Font, FontStyle.Bold);
+				// is used instead.
+				Font font = data == null ? new Font(e.Item.Font, FontStyle.Bold) : e.Item.Font;
 				// The pen and the bold font are created on every paint and disposed after drawing.
 				Pen pen = new Pen(LightTheme.ControlFillColor, 1.0f);
 				var flags = TextFormatFlags.Default;
@@ -135,9 +135,6 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 					// throws.
 					subject = data["subject"] as string;
 					label = data["label"] as string;
-
-					font.Dispose();
-					font = e.Item.Font;
 				}
 
 				// Draw subject text

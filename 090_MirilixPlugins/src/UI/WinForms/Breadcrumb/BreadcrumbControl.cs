@@ -210,7 +210,6 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 					iXLocation += oCrumb.TextBoundingBox.Width + oCrumb.Arrow.Width;
 				}
 			}
-			m_iTotalWidth = iXLocation;
 
 			// The pivot must be known before positioning, as positions start at the pivot crumb.
 			UpdatePivotIndex();
@@ -283,9 +282,6 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 						break;
 					}
 				}
-				// This also replaces m_iTotalWidth, which OnMouseClick uses as the left edge of
-				// the area that opens the text box.
-				m_iTotalWidth = iTotalWidth;
 			}
 			return iTotalWidth;
 		}
