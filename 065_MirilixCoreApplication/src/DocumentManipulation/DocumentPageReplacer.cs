@@ -91,10 +91,9 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     pDestDoc.DocCatalog.Pages.Insert(num, pSrcDoc, pInsertPages, pCopyBookmarks: false, pCopyFileAttach: false, pMergeDocProp: false, pMergeLayers: false, pUseFileNameAsPageLabel: false, pProgressID);
                     if (list != null)
                     {
-                        // Reapplying tags by position reads list[i] for each inserted page, so it
-                        // needs at least as many replaced pages as inserted ones or it throws and
-                        // the transaction is cancelled.
-                        for (int i = 0; i < pInsertPages.Count; i++)
+                        // Reapplying tags by position reads list[i] for each inserted page that has
+                        // a matching replaced page; any further inserted pages keep their own tags.
+                        for (int i = 0; i < pInsertPages.Count && i < list.Count; i++)
                         {
                             int index2 = num + i;
                             pDestDoc.DocCatalog.Pages[index2].DeleteTags();
