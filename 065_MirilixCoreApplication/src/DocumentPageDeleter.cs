@@ -28,6 +28,7 @@ namespace Mirilix.Core.Application
                 PDFUtil.Report.Err(pException);
                 // The transaction is still ended in finally after being cancelled here.
                 pDoc.TransactionCancel(true);
+                throw;
             }
             finally
             {
