@@ -12,7 +12,7 @@ namespace Mirilix.Core.Application
     public class FileExporterHandler : IFileExporterHandler
     {
         /// <summary>
-        /// Keys are matched ignoring case in the current culture, so ".TIF" and ".tif" find the
+        /// Keys are matched ignoring case, independent of culture, so ".TIF" and ".tif" find the
         /// same exporter.
         /// </summary>
         private readonly Dictionary<String, IPDFToFile> _fileSavers;
@@ -24,7 +24,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         public FileExporterHandler(IPDFToFile pPDFToImage, HandlerRetBool pRegistrationCheck, HandlerString pShowErrorAction)
         {
-            _fileSavers = new Dictionary<string, IPDFToFile>(System.StringComparer.CurrentCultureIgnoreCase);
+            _fileSavers = new Dictionary<string, IPDFToFile>(System.StringComparer.OrdinalIgnoreCase);
             _showErrorAction = pShowErrorAction;
             _registrationCheck = pRegistrationCheck;
 
