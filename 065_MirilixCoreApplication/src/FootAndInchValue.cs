@@ -81,7 +81,7 @@ namespace Mirilix.Core.Application
             m_fDecimalInches = 0;
             // An improper fraction carries whole inches. For example, 2 with 7/4 becomes 3 3/4,
             // and 2 with 8/4 becomes 4 inches in decimal form.
-            if (m_nNumerator >= m_nDenominator)
+            if (m_nNumerator >= m_nDenominator || m_nNumerator == 0)
             {
                 m_nInches += m_nNumerator / m_nDenominator;
                 m_nNumerator = m_nNumerator % m_nDenominator;
@@ -204,7 +204,7 @@ namespace Mirilix.Core.Application
         public string Text {
             get {
                 // The feet value is supposed to have a minus in it, the inches are just a separate part of the value.
-                int nFeet = m_nSign * m_nFeet;
+                string nFeet = (m_nSign < 0 ? "-" : "") + m_nFeet;
                 // The dash is a separator, not a sign. For example, -2.5 feet is shown as -2'-6".
                 return string.Format("{0}'-{1}", nFeet, m_oInches.ToString());
             }
