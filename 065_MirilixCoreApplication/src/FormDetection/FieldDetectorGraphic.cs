@@ -199,7 +199,7 @@ namespace Mirilix.Core.Application.FormDetection
                         // marks it as ink. Later blank tests then reject candidates that hold
                         // text. Page Y runs upward and image Y runs downward, so the top is the
                         // page height minus the box's top edge.
-                        img.FillRectangle(BBColor.Black, new BBRectangle((int)(textElement.Rect.X * scale), (int)((pageHeight - (textElement.Rect.Y + textElement.Rect.Height)) * scale), (int)(textElement.Rect.Width * scale), (int)(textElement.Rect.Height * scale)));
+                        img.FillRectangle(BBColor.Black, new BBRectangle((int)(shrunkRect.X * scale), (int)((pageHeight - (shrunkRect.Y + shrunkRect.Height)) * scale), (int)(shrunkRect.Width * scale), (int)(shrunkRect.Height * scale)));
                     }
                 }
 
