@@ -284,8 +284,10 @@ namespace Mirilix.Core.Application
                 // The page index is looked up through the doc item's page list, so it is -1 when
                 // page i is not in that list.
                 int pageIndex = pCurrentDocItem.Pages.IndexOf(i);
+                if (pageIndex < 0)
+                    continue;
                 xmlString = PageHeaderFooter.GetHeaderFooterXML(
-                    pCurrentDocItem.Document.DocCatalog.Pages[pageIndex],
+                    pCurrentDocItem.Document.DocCatalog.Pages[i],
                     pCurrentDocItem.Document);
                 if (!string.IsNullOrEmpty(xmlString))
                 {
