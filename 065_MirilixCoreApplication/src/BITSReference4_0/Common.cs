@@ -19,6 +19,25 @@ namespace BITSReference4_0
 
 	#endregion BG_JOB_TYPE enum
 
+	#region BG_JOB_STATE enum
+	[
+	  TypeIdentifier("BB6DF56A-CACE-11DC-9992-0019B93A3A84", "BITSReference4_0.BG_JOB_STATE")
+	]
+	public enum BG_JOB_STATE
+	{
+		BG_JOB_STATE_QUEUED = 0,
+		BG_JOB_STATE_CONNECTING = 1,
+		BG_JOB_STATE_TRANSFERRING = 2,
+		BG_JOB_STATE_SUSPENDED = 3,
+		BG_JOB_STATE_ERROR = 4,
+		BG_JOB_STATE_TRANSIENT_ERROR = 5,
+		BG_JOB_STATE_TRANSFERRED = 6,
+		BG_JOB_STATE_ACKNOWLEDGED = 7,
+		BG_JOB_STATE_CANCELLED = 8
+	} // BG_JOB_STATE
+
+	#endregion BG_JOB_STATE enum
+
 	#region GUID structure
 	/// <summary>
 	/// Sequential layout with SizeConst 8 gives the 16-byte native GUID; Data4 must hold exactly 8

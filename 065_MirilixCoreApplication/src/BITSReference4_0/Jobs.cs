@@ -54,7 +54,7 @@ namespace BITSReference4_0
 	#region IBackgroundCopyJob interface
 	/// <summary>
 	/// Methods are in vtable order after IUnknown; the _VtblGap members hold the slots of the
-	/// methods not called here (AddFileSet; EnumFiles, Suspend; GetId, GetType; GetState to
+	/// methods not called here (AddFileSet; EnumFiles, Suspend; GetType; GetError to
 	/// GetPriority; GetNotifyFlags).
 	/// </summary>
 	[
@@ -81,7 +81,12 @@ namespace BITSReference4_0
 
 		void Complete();
 
-		void _VtblGap3_2();
+		void GetId
+		(
+		  out GUID pVal
+		);
+
+		void _VtblGap3_1();
 
 		void GetProgress
 		(
@@ -93,7 +98,12 @@ namespace BITSReference4_0
 		  out _BG_JOB_TIMES pVal
 		);
 
-		void _VtblGap4_9();
+		void GetState
+		(
+		  out BG_JOB_STATE pVal
+		);
+
+		void _VtblGap4_8();
 
 		void SetNotifyFlags
 		(

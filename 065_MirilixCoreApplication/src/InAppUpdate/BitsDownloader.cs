@@ -182,12 +182,24 @@ namespace Mirilix.Core.Application.InAppUpdate
 
                 m_strJobGuidFile = Path.Combine(dirPath, GUILD_FILENAME);
                 GUID jobId = new GUID();
+                if (_job != null)
+                {
+                    _job.GetState(out BG_JOB_STATE state);
+                    if (state == BG_JOB_STATE.BG_JOB_STATE_CANCELLED || state == BG_JOB_STATE.BG_JOB_STATE_ACKNOWLEDGED)
+                    {
+                        _job = null;
+                    }
+                }
                 if (_job == null)
                 {
                     m_oManager.CreateJob(productName, BG_JOB_TYPE.BG_JOB_TYPE_DOWNLOAD, out jobId, out _job);
 
                     // Add File
                     _job.AddFile(URL, filename);
+                }
+                else
+                {
+                    _job.GetId(out jobId);
                 }
 
                 // Clears the stored resume offsets before starting a fresh download.
@@ -207,7 +219,7 @@ namespace Mirilix.Core.Application.InAppUpdate
                     if (retryCount < MAX_RETRY)
                     {
                         retryCount++;
-                        await DownloadFileAsync(URL, filename, productName, null);
+                        result = await DownloadFileAsync(URL, filename, productName, null);
                     }
                 }
 
