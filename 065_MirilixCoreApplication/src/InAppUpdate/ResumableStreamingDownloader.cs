@@ -37,7 +37,7 @@ namespace Mirilix.Core.Application.InAppUpdate
         private MemoryMappedFile _memoryMappedFile;
         private ILogger _logger;
         private readonly IProgressNoUIViewModel _progressStatus;
-        private CancellationToken _cancellationToken => _progressStatus.CancellationToken;
+        private CancellationToken _cancellationToken => _progressStatus?.CancellationToken ?? CancellationToken.None;
         private readonly AutoResetEvent _eventDataAvailable = new AutoResetEvent(false);
         private DownloadPartsData[] _downloadPartsArray = new DownloadPartsData[MAX_TASK_COUNT];
         private readonly Queue<DownloadedReportData> _queDownloadsData = new Queue<DownloadedReportData>();
@@ -103,6 +103,7 @@ namespace Mirilix.Core.Application.InAppUpdate
                     UseProxy = true,
                     UseDefaultCredentials = true
                 };
+                _client?.Dispose();
                 _client = new HttpClient(handler);
 
                 if (!File.Exists(_destinationFilename))
@@ -116,19 +117,20 @@ namespace Mirilix.Core.Application.InAppUpdate
 
                 using (_memoryMappedFile = MemoryMappedFile.CreateFromFile(_destinationFilename, FileMode.Open))
                 {
-                    _progressStatus.Message = CoreLoc.Translated.StrDownloading1 + " "+ _updateInfo.ProductName;
+                    if (_progressStatus != null)
+                        _progressStatus.Message = CoreLoc.Translated.StrDownloading1 + " "+ _updateInfo.ProductName;
+                    _tasksRunning = MAX_TASK_COUNT;
                     var tasks = new List<Task>();
                     for (int i = 0; i < MAX_TASK_COUNT; i++)
                     {
                         int j = i;
-                        tasks.Add(Task.Run(() => FilePartDownloader(j, _progressStatus.CancellationToken), _cancellationToken));
+                        tasks.Add(Task.Run(() => FilePartDownloader(j, _cancellationToken), _cancellationToken));
                     }
 
                     tasks.Add(Task.Run(UpdateProgress, _cancellationToken));
 
                     try
                     {
-                        _tasksRunning = MAX_TASK_COUNT;
                         await Task.WhenAll(tasks);
                     }
                     catch (Exception exc)
@@ -180,13 +182,13 @@ namespace Mirilix.Core.Application.InAppUpdate
             var resumingDataStr = "";
             foreach (var arr in _downloadPartsArray)
             {
-                if (arr.OffsetTo - arr.OffsetFrom > 0)
+                if (arr.OffsetTo - arr.OffsetFrom >= 0)
                 {
                     resumingDataStr += $"{arr.OffsetFrom}:{arr.OffsetTo},";
                 }
                 else
                 {
-                    resumingDataStr += $"{arr.OffsetTo}:{arr.OffsetTo},"; //for zero length part, tricking value with: offsetTo == offsetFrom for completed task
+                    resumingDataStr += $"{arr.OffsetTo + 1}:{arr.OffsetTo},"; //for zero length part, tricking value with: offsetFrom past offsetTo for completed task
                     completeTasks++;
                 }
             }
@@ -230,7 +232,7 @@ namespace Mirilix.Core.Application.InAppUpdate
                 _progressReportData._totalMilliseconds += data.DownloadTimeMilliSeconds;
             } while (cnt > 0);
 
-            if (_tasksRunning > 0)
+            if (_tasksRunning > 0 && _progressStatus != null)
             {
                 UpdateProgressMessages();
             }
@@ -247,7 +249,7 @@ namespace Mirilix.Core.Application.InAppUpdate
                 float percentageComplete = (float)_progressReportData._downloadedTotalFileSize / (float)_updateInfo.FileSize * 100;
                 _progressStatus.Progress = percentageComplete;
 
-                _progressReportData._averageBPms = _progressReportData._downloadedFileSizeBytesInThisSession / (_progressReportData._totalMilliseconds * 1.0);
+                _progressReportData._averageBPms = _progressReportData._downloadedFileSizeBytesInThisSession / (_progressReportData._totalMilliseconds * 1.0) * _tasksRunning;
                 //smoothing out averageBPms value
                 if (Math.Abs(_progressReportData._averageSettledBPms - _progressReportData._averageBPms) >= 2)
                 {
@@ -293,7 +295,7 @@ namespace Mirilix.Core.Application.InAppUpdate
         {
             var downloadInfo = _downloadPartsArray[downloadPartIndex];
 
-            if (downloadInfo.OffsetTo <= downloadInfo.OffsetFrom) //probably reached completed state
+            if (downloadInfo.OffsetTo < downloadInfo.OffsetFrom) //probably reached completed state
                 return;
 
             var request = new HttpRequestMessage() { RequestUri = _uri };
