@@ -36,17 +36,15 @@ namespace Mirilix.Core.Application.InAppUpdate {
 
 		private static async Task<string> CalculateMultipartETag(string path, int chunkCount, string hashName) {
 			var length = new System.IO.FileInfo(path).Length;
-			var estimatedChunkSizeInMB = Convert.ToInt32(length / (1024f * 1024f) / chunkCount);
+			var estimatedChunkSizeInMB = Math.Max(1, Convert.ToInt32(length / (1024f * 1024f) / chunkCount));
 			var chunkSize = estimatedChunkSizeInMB * 1024 * 1024;
 
 			var taskList = new List<Task<byte[]>>();
-			var offset = 0;
+			long offset = 0;
 
 			var semaphore = new SemaphoreSlim(10, 10);
 			while (offset < length) {
-				var nextChunk = (int)(length - offset);
-				if (nextChunk >= chunkSize)
-					nextChunk = chunkSize;
+				var nextChunk = (int)Math.Min(length - offset, chunkSize);
 
 				await semaphore.WaitAsync();
 				taskList.Add(ComputeHashAsync(path, offset, nextChunk, hashName));
@@ -72,7 +70,7 @@ namespace Mirilix.Core.Application.InAppUpdate {
 			}
 		}
 
-		private static async Task<byte[]> ComputeHashAsync(string path, int offset, int chunkSize, string hashName) {
+		private static async Task<byte[]> ComputeHashAsync(string path, long offset, int chunkSize, string hashName) {
 			using (var hashAlgorithm = HashAlgorithm.Create(hashName)) {
 				if (hashAlgorithm == null) {
 					throw new ArgumentException("must pass valid hash name", nameof(hashName));
