@@ -107,11 +107,19 @@ namespace Mirilix.Core.Application.MarkupList
         }
 
         /// <summary>
-        /// DecimalValue and string data hash by their own value; any other data hashes by ToString
-        /// text.
+        /// Blank string data and zero DecimalValue data share one hash; other DecimalValue and string
+        /// data hash by their own value; any other data hashes by ToString text.
         /// </summary>
         public override int GetHashCode()
         {
+            string ownText = Data as string;
+            if (ownText != null && string.IsNullOrEmpty(ownText))
+                return 0;
+
+            DecimalValue ownDec = Data as DecimalValue;
+            if (ownDec != null && ownDec.NumericValue == 0)
+                return 0;
+
             if (Data is DecimalValue || Data is string)
                 return Data.GetHashCode();
 
