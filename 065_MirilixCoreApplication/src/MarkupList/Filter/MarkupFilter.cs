@@ -71,9 +71,10 @@ namespace Mirilix.Core.Application.MarkupList.Filter
             if (AndConditions.Count != other.AndConditions.Count)
                 return false;
 
-            // Equality rests only on the condition count and the XOR of the condition hashes, so
-            // the order of the conditions never matters.
-            return GetHashCode() == other.GetHashCode();
+            // Equality compares the sorted condition hashes, so the order of the conditions never
+            // matters and duplicated conditions are counted.
+            return AndConditions.Select(c => c.GetHashCode()).OrderBy(h => h)
+                .SequenceEqual(other.AndConditions.Select(c => c.GetHashCode()).OrderBy(h => h));
         }
 
         public override int GetHashCode()
