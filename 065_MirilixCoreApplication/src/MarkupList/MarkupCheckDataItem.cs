@@ -34,7 +34,7 @@ namespace Mirilix.Core.Application.MarkupList
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ((bool)base.Data).GetHashCode();
         }
 
         /// <summary>
@@ -59,8 +59,8 @@ namespace Mirilix.Core.Application.MarkupList
         }
 
         /// <summary>
-        /// The text comes from localized strings, so it changes with the UI language. The base hash
-        /// uses it as well.
+        /// The text comes from localized strings, so it changes with the UI language. The hash
+        /// uses only the boolean value.
         /// </summary>
         public override string ToString()
         {
