@@ -51,13 +51,13 @@ namespace Mirilix.Core.Application.MarkupList
         public void HideAll()
         {
             // Visible is set without raising change events per item. The single notification
-            // afterward carries null event args.
+            // afterward is a Reset.
             foreach (MarkupListColumnDefinition column in this)
             {
                 column.Visible = false;
             }
             // Tell our task list onto the list of columns was updated so we can update the task display.
-            OnCollectionChanged(null);
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
         /// <summary>
