@@ -152,7 +152,10 @@ namespace Mirilix.Core.Application.MarkupList
 
         public object Clone()
         {
-            return this;
+            MarkupFilterInfo copy = (MarkupFilterInfo)MemberwiseClone();
+            copy.m_oColumnsFiltered = new Dictionary<MarkupListColumnDefinition, bool>(m_oColumnsFiltered);
+            copy.m_oFilter3Dict = new Dictionary<MarkupListColumnDefinition, MarkupFilter>(m_oFilter3Dict);
+            return copy;
         }
         #endregion ICloneable Members
     }
