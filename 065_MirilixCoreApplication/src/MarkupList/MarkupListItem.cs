@@ -991,8 +991,9 @@ namespace Mirilix.Core.Application.MarkupList
                             _attachments.Add(tmp);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    PDFUtil.Report.Err(ex);
                 }
 
                 // From here on, counts and bitmaps come from the stored copies and IsEditable is
