@@ -204,13 +204,14 @@ namespace Mirilix.Core.Application
                         {
                             new RealParser(8, 0),
                             new WhiteSpaceParser(),
-                            new FractionParser()
+                            new FractionParser(),
+                            new EndOfLineParser()
                         },
                         (List<object> list) =>
                         {
                             // Returns null unless all three pieces came back in the expected
                             // shapes.
-                            if (list.Count == 3 && list[0] is float lead &&
+                            if (list.Count >= 3 && list[0] is float lead &&
                                 list[2] is KeyValuePair<int, int> fraction)
                             {
                                 return new DecimalValue(lead + ((float) fraction.Key / fraction.Value), null,
@@ -224,7 +225,8 @@ namespace Mirilix.Core.Application
                     new SequenceParser(
                         new List<Parser>
                         {
-                            new FractionParser()
+                            new FractionParser(),
+                            new EndOfLineParser()
                         },
                         (List<object> list) =>
                         {
