@@ -139,7 +139,7 @@ namespace Mirilix.Core.Application
                     progress.Progress = (float)completedTask / total;
 
                     // query next task to finish
-                    await task.task;
+                    await Task.WhenAny(task.task);
                     completedTask++;
                     progress.Progress = (float)completedTask / total;
                 }
