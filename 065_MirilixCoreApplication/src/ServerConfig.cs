@@ -123,7 +123,7 @@ namespace Mirilix.Core.Application
             {
                 var index = Servers.FindIndex(server => server.ServerURL == pDest.ServerURL);
                 Servers[index] = pSource;
-                if (Active.ServerURL == pSource.ServerURL)
+                if (Active.ServerURL == pDest.ServerURL)
                 {
                     SetActive(pSource.ServerURL);
                 }
