@@ -178,7 +178,7 @@ namespace Mirilix.Core.Application
                     }
                     _serverList.Servers[index] = pSource;
                     // Re-selects the active server so Active points at the replacement object.
-                    if (_serverList.Active.ServerUrl == pSource.ServerUrl)
+                    if (_serverList.Active.ServerUrl == pDest.ServerUrl)
                     {
                         SetActive(pSource.ServerUrl);
                     }
