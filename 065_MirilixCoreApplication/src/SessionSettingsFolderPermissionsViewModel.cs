@@ -166,9 +166,8 @@ namespace Mirilix.Core.Application
 			{
 				foreach(var perm		in addedGroup.NewPermissions.Where(permission => permission.Type == 0))	//Get all of the root folder permissions
 				{
-					// This task is not awaited, so the next group's update can start before it
-					// finishes.
-					perm.Update(rootFolderSetting);																//And update them.
+					// Each update finishes before the next group's update starts.
+					await perm.Update(rootFolderSetting);														//And update them.
 				}
 			}
 			// The base adds the groups only after their root setting has been copied over.
