@@ -77,7 +77,7 @@ namespace Mirilix.Core.Application
             }
         }
 
-        protected override void RefreshChoicesAndPermissions(Group pGroup)
+        protected override async void RefreshChoicesAndPermissions(Group pGroup)
         {
             var choices = new List<RESTPermissionSetting>
             {
@@ -108,9 +108,9 @@ namespace Mirilix.Core.Application
             {
                 if (!Equals(permission.Allow, RESTPermissionSetting.Allow) && Equals(fullControl.Allow, RESTPermissionSetting.Allow))
                 {
-                    // This Update is not awaited, so the list below may be assigned before the
+                    // This Update is awaited, so the list below is assigned only after the
                     // change completes.
-                    fullControl.Update(RESTPermissionSetting.Deny);
+                    await fullControl.Update(RESTPermissionSetting.Deny);
                     break;
                 }
             }
