@@ -175,7 +175,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
             _whitespaceChars = new Regex("[\\s]");
             // Every character that is invalid in a file name is placed inside a single character
             // class. RemoteFileName replaces each such character with '-'.
-            _invalidFileNameChars = new Regex("[" + new string(Path.GetInvalidFileNameChars()) + "]");
+            _invalidFileNameChars = new Regex("[" + Regex.Escape(new string(Path.GetInvalidFileNameChars())) + "]");
 
             Sheet = pSheet;
             ProjectViewModel = pViewModel;
@@ -263,10 +263,10 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
         protected override void Close()
         {
             // When an open is in progress, the lock is already held by OpenDocument, and waiting
-            // on it here would block until that open finished. The same IsOpening test is repeated
-            // in the finally block, so Wait and Release stay paired as long as OpenStatus does not
-            // change in between.
-            if (!IsOpening)
+            // on it here would block until that open finished. The result of the IsOpening test is
+            // kept, so the finally block releases only a lock that was taken here.
+            var tookLock = !IsOpening;
+            if (tookLock)
             {
                 OpenLock.Wait();
             }
@@ -285,7 +285,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
             }
             finally
             {
-                if (!IsOpening)
+                if (tookLock)
                 {
                     OpenLock.Release();
                 }
@@ -342,13 +342,14 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                     var tmpFirstCompleted = await Task.WhenAny(getSheetTask, dialogTask);
                     if (tmpFirstCompleted == dialogTask)
                     {
+                        AbandonOpen(getSheetTask);
                         return;
                     }
                     progressVM.CloseProgress();
-                    // When the user cancels, the download task is not awaited and the status stays
-                    // Opening.
+                    // When the user cancels, the open is abandoned in the same way.
                     if (progressVM.CancellationToken.IsCancellationRequested)
                     {
+                        AbandonOpen(getSheetTask);
                         return;
                     }
                 }
@@ -363,6 +364,12 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
             {
                 OpenLock.Release();
             }
+        }
+
+        private void AbandonOpen(Task pSheetTask)
+        {
+            OpenStatus = OpenStatusEnum.Closed;
+            pSheetTask.ContinueWith(t => { var ignored = t.Exception; }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private void OnProjectOnlineChanged(object sender, EventArgs e) {
@@ -444,14 +451,13 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
 
         private void OnServiceUpdateInitiated(object sender, UpdateInitiatedEventArgs e) {
             IsUpdating = true;
-            // Invoked without a null check, so this throws when no handler is subscribed to
-            // OnUpdateStatusChanged.
-            OnUpdateStatusChanged.Invoke(this, EventArgs.Empty);
+            // Invoked only when a handler is subscribed to OnUpdateStatusChanged.
+            OnUpdateStatusChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnServiceUpdateCompleted(object sender, UpdateCompletedEventArgs e) {
             IsUpdating = false;
-            OnUpdateStatusChanged.Invoke(this, EventArgs.Empty);
+            OnUpdateStatusChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private IEnumerable<DrawingSheetVersionInfo> GetPublishedAlternateVersions()
@@ -733,7 +739,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
                         //if not cached make sure we are online
                         result = isCached | ProjectViewModel.Project.Online();
                     }
-                    else if (Sheet.PublishVersion.Value != version)
+                    else if ((Sheet.PublishVersion ?? -1) != version)
                     {
                         result = true;
                     }
