@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
 
         public string BuildShortFileNameWithoutExtension()
         {
-            return _doc.FileName;
+            return System.IO.Path.GetFileNameWithoutExtension(_doc.FileName);
         }
 
         public string BuildUniqueDocumentIdentifier()
