@@ -317,12 +317,12 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
             File.Copy(sourcePath, destinationPath, true);
 
-            // This branch clears ReadOnly again instead of restoring it, so the copied file stays
-            // writable.
+            // This branch restores ReadOnly, so the copied file keeps the destination's original
+            // attribute.
             if (fileWasReadOnly)
             {
                 var fileAttributes = File.GetAttributes(destinationPath);
-                File.SetAttributes(destinationPath, fileAttributes & ~FileAttributes.ReadOnly);
+                File.SetAttributes(destinationPath, fileAttributes | FileAttributes.ReadOnly);
             }
         }
 
