@@ -99,6 +99,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
             var pdfPackage = _tempDocuments.CreateNewPackage();
 
             Dictionary<string, FileAttachment> fileAttachmentMap = new Dictionary<string, FileAttachment>();
+            var tempPaths = new List<string>();
 
             var pdfPackageFolder = pdfPackage.DocCatalog.PackageFolderRoot.AddSubFolder(CoreLoc.Translated.StrDocuments);
 
@@ -115,7 +116,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                 if (tempDocument.IsSigned || !tempDocument.DocSecurityFlags.CanSave)
                 {
                     _tempDocuments.Close(tempDocument, false);
-                    var fileStream = await sessionDocument.GetFileStream();
+                    using (var fileStream = await sessionDocument.GetFileStream())
                     using (var localFile = File.Create(tempPath))
                     {
                         fileStream.CopyTo(localFile);
@@ -124,11 +125,13 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                 else
                 {
                     var tempPathMarkups = Path.GetTempFileName();
+                    tempPaths.Add(tempPathMarkups);
                     tempDocument.SaveAs(tempPathMarkups, PDF.Document.SaveTypeEnum.Flattened);
                     tempDocument.SaveAsTempFile(tempPath, PDF.Document.SaveTypeEnum.Flattened);
                 }
 
                 var docSummaryAttachment = pdfPackageFolder.AddFileAtachment(tempPath);
+                tempPaths.Add(tempPath);
                 docSummaryAttachment.Password = tempDocument.Password;
 
                 _tempDocuments.Close(tempDocument);
@@ -168,6 +171,10 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 
             pdfPackage.SaveAs(pOptions.FullPath, APreferences.Keg.DocumentSaveMode);
             pdfPackage.Documents.Close(pdfPackage);
+            foreach (var path in tempPaths)
+            {
+                File.Delete(path);
+            }
 
             _userVisibleDocuments.Open(pOptions.FullPath, out var _);
         }
