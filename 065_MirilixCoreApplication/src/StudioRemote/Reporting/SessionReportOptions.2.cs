@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                 ColumnPage = PDF.APreferences.Keg.StudioSessionReportColumnPage_Default,
 
                 ReportType = (ReportTypeEnum)PDF.APreferences.Keg.StudioSessionReportReportType_Default,
-                PageSize = (PageSizeEnum)PDF.APreferences.Keg.StudioSessionReportPageSize
+                PageSize = (PageSizeEnum)PDF.APreferences.Keg.StudioSessionReportPageSize_Default
             };
         }
 
