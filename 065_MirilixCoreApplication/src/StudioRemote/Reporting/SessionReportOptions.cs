@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
 				ColumnDocument = APreferences.Keg.StudioSessionReportColumnDocument_Default,
 				ColumnPageNumber = APreferences.Keg.StudioSessionReportColumnPage_Default,
 				ReportType = (ReportTypeEnum)APreferences.Keg.StudioSessionReportReportType_Default,
-				PageSize = (PageSizeEnum)APreferences.Keg.StudioSessionReportPageSize
+				PageSize = (PageSizeEnum)APreferences.Keg.StudioSessionReportPageSize_Default
 			};
 		}
 
