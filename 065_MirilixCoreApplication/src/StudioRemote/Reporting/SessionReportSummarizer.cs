@@ -304,7 +304,8 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                         {
                             m_oCurrentPage.ReuseFont(font, out strFontResourceName);
                         }
-                        fOffsetY = m_fCurrentYOffset - fontSize * 1.15f;
+                        m_fCurrentYOffset -= (fontSize * 1.15f);
+                        fOffsetY = m_fCurrentYOffset;
                         m_oPCB.BeginText();
                         m_oPCB.SetTextFont(strFontResourceName, fontSize);
                         m_oPCB.TextStartLine(x, fOffsetY);
@@ -702,6 +703,10 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
                     {
                         m_oCurrentPage.ReuseFont(fontData, out strFontResourceNameData);
                     }
+                    if (fontHeaders != m_oPRIVATE_HelvFont)
+                    {
+                        m_oCurrentPage.ReuseFont(fontHeaders, out strFontResourceNameHeaders);
+                    }
                     // Icon references are rewritten only for the rows not yet drawn, using the new
                     // page's resource names.
                     UpdateRecordResources(recordItems, iLastdRowDrawn, data);
@@ -1009,7 +1014,7 @@ namespace Mirilix.Core.Application.StudioRemote.Reporting
             }
             if (strType == "Group")
             {
-                return GetStatusIcon(out resName);
+                return GetIcon(AnnotationTypeEnu.Group, out resName);
             }
             if (strType == "FailedToParse")
             {
