@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.DocumentView;
@@ -142,7 +143,9 @@ namespace Mirilix.Core.Application.StudioRemote
                     PDFUtil.Report.Debug(Convert.ToString(delCount) + " markups deleted due to user " + pText);
                 }
 
-                remoteDoc.AnnotationBatchUpdate(annToDelete, isUndoRedo, pText);
+                remoteDoc.AnnotationBatchUpdate(annToDelete, isUndoRedo, pText).ContinueWith(
+                    t => Session?.Logger?.WarnException("Unexpected exception on Rebuilding Remote Document Annotations", t.Exception),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
@@ -161,6 +164,8 @@ namespace Mirilix.Core.Application.StudioRemote
                 return;
 
             var annotationMarkup = pAnnotation as AnnotationMarkup;
+            if (annotationMarkup == null)
+                return;
             if (annotationMarkup.RemoteMarkup != null) // this can happen with a cancelled command
             {
                 Documents_OnAnnotationUpdate(pAnnotation);
@@ -189,7 +194,7 @@ namespace Mirilix.Core.Application.StudioRemote
                 return;
             }
 
-            if ((pAnnotation as AnnotationMarkup).RemoteMarkup is StudioRemoteMarkup)
+            if ((pAnnotation as AnnotationMarkup)?.RemoteMarkup is StudioRemoteMarkup)
             {
                 (document.RemoteDocument as StudioRemoteDocument).UpdateRemoteMarkup(pAnnotation as AnnotationMarkup, editedText);
             }
