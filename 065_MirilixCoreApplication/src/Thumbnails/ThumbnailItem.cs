@@ -133,8 +133,9 @@ namespace Mirilix.Core.Application.Thumbnails
 					}
 				}
 
-				// The cached label is updated even when SetPageLabels reports failure.
-				m_sPageLabel = pLabel;
+				// The cached label is updated only when SetPageLabels reports success.
+				if (success)
+					m_sPageLabel = pLabel;
 			}
 		}
 
