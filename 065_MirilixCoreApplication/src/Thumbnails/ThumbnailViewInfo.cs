@@ -179,8 +179,9 @@ namespace Mirilix.Core.Application.Thumbnails
 			var model_index = 0;
 			// Half the spare width centres the single column of items in the view.
 			var col = (this.ColumnPadding / 2);
-			// Each row holds exactly one item, placed at row times the item height below the top
+			// Each row holds exactly one item, placed below the previous item plus the vertical
 			// padding.
+			var y = (float)VERTICAL_PADDING;
 			for (var row = 0; row < this.Rows; row++)
 			{
 				if (model_index < m_oThumbnailList.Count)
@@ -188,7 +189,8 @@ namespace Mirilix.Core.Application.Thumbnails
 					var model = m_oThumbnailList[model_index++];
 					model.Location = new PointF(
 						HORIZONTAL_PADDING + col,
-						row * model.Height + VERTICAL_PADDING);
+						y);
+					y += model.Height + VERTICAL_PADDING;
 				}
 			}
 		}
@@ -215,6 +217,7 @@ namespace Mirilix.Core.Application.Thumbnails
 		/// <param name="pDisplayLabel">P display label.</param>
 		public void SetBoxSize(IThumbnailView pThumbnailView, int pSize, bool pDisplayLabel)
 		{
+			m_iBoxSize = pSize;
 			foreach (ThumbnailItem item in m_oThumbnailList)
 				item.SetBoxSize(pSize);
 			// The first item stands for all items, as they share one box size; with no items the
