@@ -115,6 +115,7 @@ namespace Mirilix.Core.Application.ViewModels.Layers
 
             Configurations = pProperties != null ? GetConfigList(pProperties) : new List<OCConfiguration>();
             _activeConfig = pProperties != null ? pProperties.ActiveConfiguration : null;
+            NotifyPropertyChanged("ActiveConfig");
             // The layer tree always comes from the default configuration's Order, whichever
             // configuration is active.
             LayerTree = (pProperties != null && pProperties.DefaultConfiguration.Order != null)
