@@ -432,12 +432,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // The everyone entry sorts before any other entry; after that, lower enum values of
             // GroupTypeEnum come first and names break ties. A null argument makes g null and
             // throws.
-            if (Name == CoreLoc.Translated.StrAttendees ||
-                Type < g.Type)
+            var isAll = Name == CoreLoc.Translated.StrAttendees;
+            var otherIsAll = g.Name == CoreLoc.Translated.StrAttendees;
+            if (isAll != otherIsAll)
+            {
+                return isAll ? -1 : 1;
+            }
+            if (Type < g.Type)
             {
                 return -1;
             }
-            if (g.Name == CoreLoc.Translated.StrAttendees || g.Type < Type)
+            if (g.Type < Type)
             {
                 return 1;
             }
