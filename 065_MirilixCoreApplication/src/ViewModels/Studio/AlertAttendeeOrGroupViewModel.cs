@@ -24,7 +24,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
             // This call is not awaited, so the lists fill in after the constructor returns and
             // bindings pick them up through change notifications.
-            LoadAttendeesAndGroupsAsync();
+            LoadAttendeesAndGroupsAsync().ContinueWith(t => System.Diagnostics.Trace.TraceError($"Loading attendees and groups failed: {t.Exception}"), TaskContinuationOptions.OnlyOnFaulted);
             SendAlertCommand = new RelayCommandAsync<object>(SendAlertCommandExecute, SendAlertCommandCanExecute);
         }
 
