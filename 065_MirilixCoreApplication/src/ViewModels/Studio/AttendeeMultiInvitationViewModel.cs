@@ -456,6 +456,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             }));
 
                             double num = 0;
+                            try
+                            {
                             foreach (DomainEmail email in Emails)
                             {
                                 // Progress text is posted to the UI thread. The counter advances
@@ -477,7 +479,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                                 await _model.Invite(Message, email.Email);
                             }
-                            progressVm.CloseProgress();
+                            }
+                            finally
+                            {
+                                progressVm.CloseProgress();
+                            }
                         }
 
                         // These statistics are recorded only when at least one address remained
@@ -535,6 +541,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 catch (Exception e)
                 {
                     _analyticsAccumulator.AddOrAppend("exception", e.GetType().Name);
+                    throw;
                 }
                 finally
                 {
