@@ -114,6 +114,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                 return false;
             }
+            finally
+            {
+                CloseStreams();
+            }
         }
 
         //=================================================
@@ -282,6 +286,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     }
                 }
 
+                CloseStreams();
+
                 // Temp copies are removed only after every upload has ended or stopped.
                 foreach (var path in TempPathList)
                 {
@@ -373,6 +379,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
 
             return commentWasSet;
+        }
+
+        private void CloseStreams()
+        {
+            foreach (var stream in FileStreamMap.Values)
+            {
+                stream?.Close();
+            }
         }
 
         private List<CheckinFileArgs> _fileArgsList;
