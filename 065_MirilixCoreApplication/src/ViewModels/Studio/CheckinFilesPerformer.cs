@@ -109,6 +109,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 DialogService.PresentMessage(Ex.Message, DialogMessageEnum.Err);
                 return false;
             }
+            finally
+            {
+                foreach (FileStream openStream in FileStreamMap.Values)
+                {
+                    openStream?.Close();
+                }
+            }
         }
 
         private async Task Setup()
@@ -271,6 +278,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                 // Reached after a break as well, so temp copies are removed on cancel or on a
                 // false result too.
+                foreach (FileStream openStream in FileStreamMap.Values)
+                {
+                    openStream?.Close();
+                }
+
                 foreach (string item in TempPathList)
                 {
                     StudioProjectViewModel.FileDelete(item);
