@@ -285,7 +285,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             // A cancel here returns from the whole lambda, not just this file, so
                             // any remaining files are skipped.
                             if (userCancelled)
+                            {
+                                if (progressViewModel != null)
+                                    progressViewModel.Finished = true;
                                 return;
+                            }
                         }
 
                         var fileWasDownloaded = false;
