@@ -15,7 +15,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public DomainEmail(String pEmail)
         {
             Email = pEmail;
-            Domain = pEmail.Substring(Email.LastIndexOf("@", StringComparison.InvariantCulture)).ToLower();
+            Domain = pEmail.Substring(Email.LastIndexOf("@", StringComparison.InvariantCulture) + 1).ToLower();
         }
 
         /// <summary>
