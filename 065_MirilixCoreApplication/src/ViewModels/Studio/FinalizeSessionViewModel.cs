@@ -158,6 +158,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             NotifyPropertyChanged("Attendees");
             // Not awaited; with a list supplied it runs synchronously anyway, since no fetch is
             // needed.
+            AttendeeList.Clear();
             SetAttendeeList(sAttendees);
             return true;
         }
@@ -212,6 +213,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // For a session named "Review" with id 42, this gives "Review - 42.pdf" in the given
             // folder.
             var sFileName = String.Format("{0}.pdf", SessionIdentity);
+            foreach (var c in Path.GetInvalidFileNameChars()) sFileName = sFileName.Replace(c, '_');
             return Path.Combine(pFolderPath, sFileName);
         }
 
