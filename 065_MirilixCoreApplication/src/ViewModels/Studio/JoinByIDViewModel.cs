@@ -181,8 +181,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// Returns true when the ID matches a session or a project, and false only when neither
-        /// exists.
+        /// Returns true when the ID matches a project, or matches a session that is joined, and
+        /// false when neither exists or the session join fails.
         /// </summary>
         private async Task<bool> JoinOffline(string pPublicId)
         {
@@ -190,10 +190,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             {
                 var sessionId = new StudioSessionId(StudioViewModel.Endpoint, pPublicId);
 
-                // The result of JoinStudioSession is not used here. Matching a session counts as
-                // joined.
-                await StudioViewModel.JoinStudioSession(sessionId, StudioViewModel.StudioUser, false);
-                return true;
+                // The result of JoinStudioSession decides whether the session counts as joined.
+                return await StudioViewModel.JoinStudioSession(sessionId, StudioViewModel.StudioUser, false);
             }
             else if (await StudioViewModel.StudioUser.ProjectExists(pPublicId))
             {
