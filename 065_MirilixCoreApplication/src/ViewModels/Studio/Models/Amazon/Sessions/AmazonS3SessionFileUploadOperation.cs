@@ -89,7 +89,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 
 				var awsCredentials = new SessionAWSCredentials(data.AccessKey.AccessKeyID, data.AccessKey.SecretKey, data.AccessKey.SessionToken);
 
-				IAmazonS3 s3 = new AmazonS3Client(awsCredentials, config);
+				using (IAmazonS3 s3 = new AmazonS3Client(awsCredentials, config))
+				{
 				var start = DateTime.UtcNow;
 				bool transferEventFired = false;
 				while (!CancelToken.IsCancellationRequested)
@@ -106,9 +107,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 							BucketName = data.S3Object.BucketName,
 							Key = data.S3Object.ObjectKey,
 							ServerSideEncryptionMethod = ServerSideEncryptionMethod.AES256,
+							AutoCloseStream = false,
 						};
 
-						using (putRequest.InputStream = inputStream)
+						putRequest.InputStream = inputStream;
 						{
 							putRequest.StreamTransferProgress += delegate (object sender, StreamTransferProgressArgs args)
 							{
@@ -159,6 +161,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 						// also treats by calling CancelAction.
 						throw new OperationCanceledException("Canceled by User", e);
 					}
+				}
 				}
 
 				// The loop exits either by break after a successful put or by cancellation; this
