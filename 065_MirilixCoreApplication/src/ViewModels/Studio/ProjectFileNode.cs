@@ -200,16 +200,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         }
 
         /// <summary>
-        /// OpenOrCreate keeps existing bytes, so a shorter download leaves the old file's tail
-        /// after the new content.
+        /// Create truncates any existing working copy, so only the new content remains.
         /// </summary>
         public async Task Download()
         {
             var workingCopyPath = await ProjectFile.GetWorkingCopyPath();
-            var stream = new FileStream(workingCopyPath, FileMode.OpenOrCreate);
-
-            await ProjectFile.Download(stream);
-            stream.Close();
+            using (var stream = new FileStream(workingCopyPath, FileMode.Create))
+            {
+                await ProjectFile.Download(stream);
+                stream.Close();
+            }
         }
 
         public async Task<bool> WasDownloaded()
