@@ -71,7 +71,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 		{
 			get
 			{
-				var sessionViewModel = StudioViewModel.SessionViewModel;
+				var sessionViewModel = StudioViewModel?.SessionViewModel;
+				if (sessionViewModel == null)
+					return string.Empty;
 				var statusEnum = sessionViewModel.GetOpenStatus(_document);
 				switch (statusEnum)
 				{
