@@ -507,10 +507,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                         return;
                     }
 
-                    // Each non-null assignment adds these handlers again and only a null
-                    // assignment removes DocClosed; ConnectionStateChanged is never removed here,
-                    // so reassigning the same or another project can leave duplicate or stale
-                    // subscriptions.
+                    // DocClosed is removed before it is added so reassignment keeps a single
+                    // subscription; the old project's ConnectionStateChanged handler is removed in
+                    // UnhookProjectEvents.
+                    Documents.OnDocClosed -= DocClosed;
                     Documents.OnDocClosed += DocClosed;
                     _project.ConnectionStateChanged += OnConnectionStateChanged;
                 }
@@ -595,6 +595,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             if (pProject != null)
             {
                 pProject.Updated -= Project_Updated;
+                pProject.ConnectionStateChanged -= OnConnectionStateChanged;
                 pProject.PendingChanges.Items.CollectionChanged -= PendingChanges_CollectionChanged;
             }
         }
