@@ -235,9 +235,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         private bool OpenProjectFileCommandCanExecute(object pObject)
         {
-            if(pObject is List<IProjectItemNode> pList)
+            if(pObject is IList<IProjectItemNode> pList)
             {
-                return CanExecuteAll(pList, OpenProjectFileCommandCanExecute);
+                return CanExecuteAll(pList.ToList(), OpenProjectFileCommandCanExecute);
             }
 
             var projectFile = pObject as IProjectFileNode;
