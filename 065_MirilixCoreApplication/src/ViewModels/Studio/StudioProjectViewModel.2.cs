@@ -201,13 +201,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
 		private async Task LeaveProjectCommandExecute(object pObject)
 		{
-			// No matter what, lets cancel all uploads
-			foreach (var uploadBatch in _uploads)
-			{
-				uploadBatch.Dispose();
-			}
-			_uploads.Clear();
-
 			var projectsAreDisabled = this.StudioViewModel.StudioUser.Behaviors.ProjectsDisabled;
 			if (projectsAreDisabled)
 			{
@@ -226,6 +219,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 					return;
 				}
 			}
+
+			// The leave can no longer be cancelled, so all uploads are cancelled now
+			foreach (var uploadBatch in _uploads)
+			{
+				uploadBatch.Dispose();
+			}
+			_uploads.Clear();
 
 			// Leave it
 			AnalyticsData.LogAndReset(Analytics);
@@ -421,6 +421,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
 			// Pending changes load after FileTree is assigned, because LoadPendingChanges expands
 			// paths in this new tree.
+			Project.PendingChanges.Items.CollectionChanged -= PendingChanges_CollectionChanged;
 			await LoadPendingChanges();
 			Project.PendingChanges.Items.CollectionChanged += PendingChanges_CollectionChanged;			
 		}
@@ -602,9 +603,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 				return true;
 			}
 
-			// Only expanded folders are searched, so open files under a collapsed folder are not
-			// found.
-			foreach (IProjectFolderNode childFolder in pParentFolder.ChildFolders.Where(p => p.IsExpanded))
+			// All subfolders are searched, whether expanded or collapsed.
+			foreach (IProjectFolderNode childFolder in pParentFolder.ChildFolders)
 			{
 				if (CheckIfAnyChildrenOpen(childFolder))
 				{
@@ -805,9 +805,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
 				await downloadTask;
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				Project?.Logger?.ErrorException("Exception downloading studio project file copy.", e);
 				progressViewModel.Finished = true;
+				await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
 			}
 		}
 
@@ -893,10 +895,15 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 				}
 				catch (Exception e)
 				{
-					// Only disk-full errors are shown to the user. Other errors are dropped here,
-					// and the collected errors are still displayed afterwards.
+					// A failure from the walk is shown to the user, and the collected errors are
+					// still displayed afterwards.
 					if (IsDiskFull(e))
 					{
+						await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
+					}
+					else
+					{
+						Project?.Logger?.ErrorException("Exception downloading studio project files.", e);
 						await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
 					}
 				}
