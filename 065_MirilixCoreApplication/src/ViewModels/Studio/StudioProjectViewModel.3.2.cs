@@ -117,14 +117,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
         private async Task LeaveProjectCommandExecute(object pObject)
         {
-            // Uploads are disposed and cleared before the user can still cancel below, so a leave
-            // that is cancelled later does not bring them back.
-            foreach (ProjectUploadBatch batch in _uploads)
-            {
-                batch.Dispose();
-            }
-            _uploads.Clear();
-
             var projectsDisabled = StudioViewModel.StudioUser.Behaviors.ProjectsDisabled;
             var leaveProject = true;
             if (projectsDisabled)
@@ -143,6 +135,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     return;
             }
             
+            // Uploads are disposed and cleared only once the leave can no longer be cancelled.
+            foreach (ProjectUploadBatch batch in _uploads)
+            {
+                batch.Dispose();
+            }
+            _uploads.Clear();
+
             // Log events and reset analytics data
             AnalyticsData.LogAndReset(Analytics);
 
@@ -324,6 +323,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                     await LoadPendingChanges();
                     // get changes from the pending changes already there after all files are illustrated in the proper folders
+                    Project.PendingChanges.Items.CollectionChanged -= PendingChanges_CollectionChanged;
                     Project.PendingChanges.Items.CollectionChanged += PendingChanges_CollectionChanged;
                 }
             }
@@ -482,9 +482,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             if (pParentFolder.ChildFiles.Any(p => p.IsOpen))
                 return true;
 
-            // Only expanded subfolders are searched. A collapsed folder is not looked into, so its
-            // files count as closed.
-            foreach (var folder in pParentFolder.ChildFolders.Where(p => p.IsExpanded))
+            // All subfolders are searched, whether expanded or collapsed.
+            foreach (var folder in pParentFolder.ChildFolders)
             {
                 if (CheckIfAnyChildrenOpen(folder))
                     return true;
@@ -638,11 +637,13 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                 await downloadTask;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure only marks the progress as finished so the dialog can end. The
-                // exception is not rethrown, and callers see a normal completion.
+                // Any failure marks the progress as finished so the dialog can end, and the
+                // error is logged and shown to the user.
                 progressViewModel.Finished = true;
+                Project?.Logger?.ErrorException("Exception downloading studio project file copy.", ex);
+                await DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
             }
         }
 
@@ -709,11 +710,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 }
                 catch (Exception e)
                 {
-                    // Only a full disk is reported here. Any other failure from the walk is
-                    // dropped at this point, and per-file failures are reported through the error
-                    // list below.
+                    // A failure from the walk is reported here, and per-file failures are reported
+                    // through the error list below.
                     if (IsDiskFull(e))
                     {
+                        await this.StudioViewModel.Descriptor.DialogService.PresentMessage(e.Message,
+                            DialogMessageEnum.Err);
+                    }
+                    else
+                    {
+                        Project?.Logger?.ErrorException("Exception downloading studio project files.", e);
                         await this.StudioViewModel.Descriptor.DialogService.PresentMessage(e.Message,
                             DialogMessageEnum.Err);
                     }
