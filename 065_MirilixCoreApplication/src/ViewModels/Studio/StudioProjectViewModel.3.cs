@@ -185,14 +185,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                             string ms = pDownloadCopyArgs.GetMessage(file);
                             Mirilix.Core.Utilities.Diagnostics.Stopwatch.StartTime("DEBUG_CopyFileToStream");
                             Mirilix.Core.Utilities.Diagnostics.Stopwatch.StartTime("CopyFileToStream");
-                            var t = file.CopyFileToStream(File.OpenWrite(pDownloadCopyArgs.DownloadFilesPathDict[file]), progressViewModel, ms, pDownloadCopyArgs.Messages[file], default(CancellationToken));
+                            var t = file.CopyFileToStream(File.Create(pDownloadCopyArgs.DownloadFilesPathDict[file]), progressViewModel, ms, pDownloadCopyArgs.Messages[file], default(CancellationToken));
                             await t;
                             Mirilix.Core.Utilities.Diagnostics.Stopwatch.StopTime("DEBUG_CopyFileToStream");
                             Mirilix.Core.Utilities.Diagnostics.Stopwatch.StopTime("CopyFileToStream");
                         }
                         else
                         {
-                            var t = file.CopyFileToStream(File.OpenWrite(pDownloadCopyArgs.DownloadFilesPathDict[file]));
+                            var t = file.CopyFileToStream(File.Create(pDownloadCopyArgs.DownloadFilesPathDict[file]));
                             await t;
                         }
 
@@ -608,7 +608,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             if (pArgs.Parent == null)
             {
-                return;
+                throw new InvalidOperationException("Folder has no parent folder node.");
             }
 
             try
@@ -655,7 +655,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             catch (PermissionDeniedException deleteException)
             {
                 await StudioViewModel.Descriptor.DialogService.PresentMessage(deleteException.Message, DialogMessageEnum.Err);
-                return;
+                throw;
             }
         }
 
@@ -712,7 +712,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             catch (Exception error)
             {
                 await StudioViewModel.Descriptor.DialogService.PresentMessage(error.Message, DialogMessageEnum.Err);
-                return;
+                throw;
             }
         }
 
