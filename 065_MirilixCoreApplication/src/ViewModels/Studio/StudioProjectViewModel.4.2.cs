@@ -548,7 +548,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private async Task DeleteFolder(DeleteProjectFolderArgs pArgs)
         {
             if (pArgs.Parent == null)
-                return;
+                throw new InvalidOperationException("Folder has no parent folder node.");
 
             try
             {
@@ -590,6 +590,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             catch (PermissionDeniedException ex)
             {
                 await StudioViewModel.Descriptor.DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                throw;
             }
         }
 
@@ -648,10 +649,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             catch (Exception ex)
             {
-                // Any other failure is shown to the user and not rethrown, so the caller still
-                // runs its tree update.
+                // Any other failure is shown to the user and rethrown, so the caller skips
+                // its tree update.
                 await StudioViewModel.Descriptor.DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
-                return;
+                throw;
             }
         }
 
