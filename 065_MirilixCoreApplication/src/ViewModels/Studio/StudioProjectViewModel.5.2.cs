@@ -85,6 +85,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                         // When folder creation fails, the batch is dropped from the running set.
                         // Files already collected in filesToAdd are never uploaded.
                         _uploads.Remove(uploadBatch);
+                        Activity.RemoveActivity(uploadBatch.ID);
+                        uploadBatch.FileAdded        -= UploadBatch_FileAdded;
+                        uploadBatch.UploadAdded      -= UploadBatch_UploadAdded;
+                        uploadBatch.UploadBatchCompleted -= UploadBatch_UploadBatchCompleted;
+                        uploadBatch.Dispose();
                         return;
                     }
                 }
