@@ -126,7 +126,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 						return false;
 				}
 				if (node is ProjectUploadNode)
-					return true;
+					continue;
 				if (!PresentDeleteItemsDialogCommand.CanExecute(node))
 					return false;
 			}
