@@ -132,11 +132,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     }
                 }
 
-                // An upload placeholder ends the scan with true, so items after it in the list are
-                // never checked; items before it were already vetted by the checks above.
+                // An upload placeholder passes without the dialog check, and the scan goes on to
+                // the items after it.
                 if (projectItemNode is ProjectUploadNode)
                 {
-                    return true;
+                    continue;
                 }
 
                 // Every other node must pass the delete dialog's own check; one failing item
