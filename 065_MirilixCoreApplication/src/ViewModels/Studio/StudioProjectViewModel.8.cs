@@ -46,7 +46,17 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 forceTokenRefresh = true;
             }
 
-            (string userToken, string accessToken) = await studioConnection.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(studioConnection.HostnameProvider, forceTokenRefresh);
+            string userToken;
+            string accessToken;
+            try
+            {
+                (userToken, accessToken) = await studioConnection.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(studioConnection.HostnameProvider, forceTokenRefresh);
+            }
+            catch (Exception ex)
+            {
+                Project?.Logger?.ErrorException("Exception retrieving tokens for cloud search.", ex);
+                return;
+            }
 
             string mirilixCloudEndpoint = this.StudioViewModel.StudioClient.MirilixCloudUri();
 
@@ -123,7 +133,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     if (IsDiskFull(ex))
                     {
                         _ = _filesWithDownloadErrors.Add(projectFile.Info.Name);
-                        Project?.Logger.ErrorException("exception while downloading file: " + projectFile.Info.Path, ex);
+                        Project?.Logger?.ErrorException("exception while downloading file: " + projectFile.Info.Path, ex);
                         progressViewModel.Finished = true;
                         throw;
                     }
