@@ -582,9 +582,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                     break;
             }
 
-            await StudioViewModel.LoginCheckCredentials(connect, false, false);
-
-            IsBusy = false;
+            try
+            {
+                await StudioViewModel.LoginCheckCredentials(connect, false, false);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         private void JoinByIDCommandExecute(object pObject)
