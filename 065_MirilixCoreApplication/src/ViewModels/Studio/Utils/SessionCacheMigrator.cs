@@ -180,9 +180,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
                 foreach (var pendingDoc in pendingDocuments)
                 {
                     var pendingDocName = Path.GetFileNameWithoutExtension(pendingDoc.Name);
-                    // This is a substring match, so a short document name can match the JSON of a
-                    // different document that has a longer name.
-                    var jsonDoc = pendingDocumentJsons.FirstOrDefault(p => p.Name.Contains(pendingDocName));
+                    // This is a substring match; a JSON whose name also contains a longer pending
+                    // document name belongs to that longer document and is skipped here.
+                    var jsonDoc = pendingDocumentJsons.FirstOrDefault(p => p.Name.Contains(pendingDocName)
+                        && !pendingDocuments.Select(o => Path.GetFileNameWithoutExtension(o.Name))
+                            .Any(n => n.Length > pendingDocName.Length && p.Name.Contains(n)));
 
                     if (jsonDoc != null)
                     {
