@@ -150,10 +150,10 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
             foreach (var file in pFolder.GetFiles())
             {
                 //whats in the pending changes list should get in the download list this is used when working with the offline session
-                bool shouldAddToSyncList = (_projectViewModel.Project.PendingChanges.GetById(file.Info.Id.Value) == null && _projectViewModel.Project.SyncIncludeMap != null);
-                // Files with pending local changes are left out here. FileNeedsDownload is checked
+                bool shouldAddToSyncList = (_projectViewModel.Project.PendingChanges.GetById(file.Info.Id.Value) != null || _projectViewModel.Project.SyncIncludeMap == null);
+                // Files with pending local changes are kept here. FileNeedsDownload is checked
                 // only for files without them.
-                if (shouldAddToSyncList)
+                if (!shouldAddToSyncList)
                 {
                     shouldAddToSyncList = await FileNeedsDownload(file);
                 }
