@@ -14,7 +14,7 @@ namespace Mirilix.Core.Application
             WhiteList = pWhiteList;
             // Null list, null Servers or an empty list all leave the service disabled; only a list
             // with at least one server enables it.
-            IsStudioEnabled = (pWhiteList?.Servers.Any()).GetValueOrDefault(false);
+            IsStudioEnabled = (pWhiteList?.Servers?.Any()).GetValueOrDefault(false);
         }
 
         public bool HasWhiteList => true;
