@@ -86,12 +86,11 @@ namespace Mirilix.Revu.ViewModel.Core.AnalyticsHelpers
             if (pLineStyle == null)
                 return MARKUP_LINESTYLE_SOURCE_UNKNOWN;
 
-            // Built-in is tested before advanced, so a built-in style is reported as Standard
-            // whatever IsAdvanced says.
-            if (pLineStyle.IsBuiltIn)
+            // A built-in style is reported as Standard unless it is flagged advanced.
+            if (pLineStyle.IsBuiltIn && !pLineStyle.IsAdvanced)
                 return MARKUP_LINESTYLE_SOURCE_STANDARD;
 
-            // What remains is a non-built-in style. It is Custom unless it is flagged advanced.
+            // What remains is an advanced built-in style or a non-built-in style. It is Custom unless it is flagged advanced.
             if (!pLineStyle.IsAdvanced)
                 return MARKUP_LINESTYLE_SOURCE_CUSTOM;
 
