@@ -189,7 +189,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
                 {
                     // Pixels within the margin band on any side are skipped and counted as no
                     // difference; a margin of zero skips nothing.
-                    if (x < ignoreMarginPixels || y < ignoreMarginPixels || x > lowestWidth - ignoreMarginPixels || y > lowestHeight - ignoreMarginPixels)
+                    if (x < ignoreMarginPixels || y < ignoreMarginPixels || x >= lowestWidth - ignoreMarginPixels || y >= lowestHeight - ignoreMarginPixels)
                     {
                         continue;
                     }
