@@ -83,7 +83,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
         /// <returns>True if inside the image, false if otherwise</returns>
         protected bool IsInBounds(int x, int y)
         {
-            return x < _width || x >= 0 || y <= _height || y >= 0;
+            return x < _width && x >= 0 && y < _height && y >= 0;
         }
 
         /// <summary>
