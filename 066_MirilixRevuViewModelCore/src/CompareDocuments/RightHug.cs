@@ -39,9 +39,10 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
             BBPointF current = pWrapper.Next(pStart, direction);
 
             // A closed outline cannot have more vertices than the grid has cells times a small
-            // factor; once the list grows past the cell count the trace is abandoned with an empty
+            // factor; once the list grows past that bound the trace is abandoned with an empty
             // result, which prevents an endless loop.
-            int gridMostItems = pHistogram.Data.GetLength(0) * pHistogram.Data.GetLength(1);
+            // Each cell contributes at most four unit edges to an outline.
+            int gridMostItems = 4 * pHistogram.Data.GetLength(0) * pHistogram.Data.GetLength(1);
             try
             {
                 // NOTE: Use counter to not have to project changes into a hashmap over every outer pixel
