@@ -102,6 +102,12 @@ public class DynamicPropertiesToolbarFactory : IDynamicPropertiesToolbarFactory
                 // The source document comes from the first markup only. Every later toolbar in
                 // this branch uses it for the whole selection.
                 var documentModel = this._documentLocator.Find(markups.First());
+                // Every toolbar below edits through that document; with none found the selection
+                // gets the default toolbar, as a single markup does.
+                if (documentModel is null)
+                {
+                    return new DefaultDynamicPropertiesToolbar();
+                }
 
                 var hyperlinks = markups.OfType<IAnnotationHyperlinkModel>();
                 // The hyperlink toolbar is used only when every selected markup is a hyperlink. A
