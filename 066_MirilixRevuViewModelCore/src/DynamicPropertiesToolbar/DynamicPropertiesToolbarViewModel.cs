@@ -63,7 +63,10 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar
 			{
 				_revuContext.Documents.DocumentModelServices.EventDispatcher.OnAnnotationTypeChanged += annotationModel =>
 				{
-					ReloadToolbar();
+					if (!DoesInteractionHaveToolbar(_activeInteraction))
+					{
+						ReloadToolbar();
+					}
 				};
 			}
 			// Set after the handlers are attached and after UpdateActiveContext has run, so that
@@ -200,10 +203,10 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar
 			if (_activeContext is IDocumentContextModel documentContext)
 			{
 				// While calibrating, the document toolbar is shown even with markups selected.
-				// CurrentInteraction is dereferenced here without a null check.
+				// A missing CurrentInteraction counts as not calibrating.
 				if (documentContext.ActiveAnnotations.Count > 0
 					&& 
-					!"Calibrate".Equals(_interactionManager.CurrentInteraction.Key))
+					!"Calibrate".Equals(_interactionManager.CurrentInteraction?.Key))
 					activeObject = documentContext.ActiveAnnotations.AnnotationsWithGroups;
 			}
 			return activeObject;
