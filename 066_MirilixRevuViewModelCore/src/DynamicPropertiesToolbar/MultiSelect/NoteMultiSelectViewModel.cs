@@ -89,6 +89,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -132,6 +133,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -172,6 +174,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -210,6 +213,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -248,6 +252,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
