@@ -131,8 +131,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
             // one of them matches. For example, line 0.5 and fill 0.5 give 0.5, while line 0.5 and
             // fill 1 give null.
             var opacities = _opacitables.Select(x => x.Opacity)
-                                        .Union(_lineOpacitables.Select(x => x.LineOpacity))
-                                        .Union(_fillOpacitables.Select(x => x.FillOpacity));
+                                        .Union(_lineOpacitables.Where(x => x != null).Select(x => x.LineOpacity))
+                                        .Union(_fillOpacitables.Where(x => x != null).Select(x => x.FillOpacity));
 
             // The count is taken from the union already built, so the First call below runs only
             // when one value exists; an empty selection gives null.
