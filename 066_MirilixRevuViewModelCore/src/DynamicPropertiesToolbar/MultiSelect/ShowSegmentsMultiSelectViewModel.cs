@@ -98,10 +98,11 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 {
                     if (segmentable is ISupportsSlope supportsSlope)
                     {
-                        // The slopes add up until the total goes above zero, so a negative slope
-                        // that comes before a positive one is counted in. For example, -1 then 3
-                        // gives 2, not 3.
-                        slope += supportsSlope.Slope;
+                        // Only a positive slope is taken; negative and zero slopes are skipped.
+                        if (supportsSlope.Slope > 0)
+                        {
+                            slope = supportsSlope.Slope;
+                        }
                     }
 
                     if (slope > 0)
