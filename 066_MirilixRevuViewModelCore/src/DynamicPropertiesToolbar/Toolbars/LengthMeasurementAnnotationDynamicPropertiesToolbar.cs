@@ -42,8 +42,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
             // The units view model receives the measurement as a one-element selection.
             var measureUnits = new MeasureUnitsViewModel(new[] { length }, batchManager, activeDocument, length);
-            // Index 4 places the units control right after the caption flyout and before the font
-            // controls; it depends on the initializer order above and must move if entries are
+            // Index 4 places the units control right after the highlight and before the caption
+            // flyout; it depends on the initializer order above and must move if entries are
             // added or removed before it.
             components.Insert(4, new MeasureUnitsDynamicPropertiesToolbarComponent(measureUnits, "IsEditable"));
 
