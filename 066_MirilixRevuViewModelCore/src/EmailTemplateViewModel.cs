@@ -463,6 +463,7 @@ namespace Mirilix.Revu.ViewModel.Core
             }
             //At this point there is either no _emailTemplateService or TemplateFolderLocation is empty or emailTemplateModels is null.
             TemplateList = new ObservableCollection<EmailTemplateModel>();
+            SelectedEmailTemplateModel = null;
         }
     }
 }
