@@ -268,8 +268,11 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
                 }
                 else if (AllowParenthesisAndBrackets && (_stringValue[i] == '(' || _stringValue[i] == ')'))
                 {
-                    start = i + 1;
-                    partOfTerm = true;
+                    if (!partOfTerm)
+                    {
+                        start = i + 1;
+                        partOfTerm = true;
+                    }
                     break;
                 }
                 else if (ExpressionEvaluator.Operators.Contains(_stringValue[i].ToString()) && !partOfTerm)
