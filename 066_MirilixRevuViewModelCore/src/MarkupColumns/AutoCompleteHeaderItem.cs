@@ -26,9 +26,8 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 
 		public int CompareTo(object obj)
 		{
-			// Only compares with AutoCompleteDropdownItem of the same T; another header item casts
-			// to null and throws.
-			return DisplayValue.CompareTo((obj as AutoCompleteDropdownItem<T>).DisplayValue);
+			// Compares with AutoCompleteDropdownItem or AutoCompleteHeaderItem of the same T.
+			return DisplayValue.CompareTo((obj as AutoCompleteDropdownItem<T>)?.DisplayValue ?? (obj as AutoCompleteHeaderItem<T>)?.DisplayValue);
 		}
 	}
 }
