@@ -127,7 +127,8 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 
             CustomColumns.RebuildFromSource();
             foreach (var cc in CustomColumns)
-                Items.Add(cc);
+                if (!Items.Contains(cc))
+                    Items.Add(cc);
 
             OnPropertyChanged(new PropertyChangedEventArgs("Items"));
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
