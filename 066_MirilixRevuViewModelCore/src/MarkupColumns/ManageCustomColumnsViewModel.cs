@@ -463,6 +463,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
             // Saving a template can change whether one exists, which both profile commands depend
             // on.
             DeleteFromProfileCommand.RaiseCanExecuteChanged();
+            SaveToProfileCommand.RaiseCanExecuteChanged();
         }
 
         private void OnDeleteFromProfileExecute(object pArg)
@@ -478,6 +479,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 
             _tempDocumentModel.CustomColumns.ClearColumns();
             DeleteFromProfileCommand.RaiseCanExecuteChanged();
+            SaveToProfileCommand.RaiseCanExecuteChanged();
         }
 
         #endregion
