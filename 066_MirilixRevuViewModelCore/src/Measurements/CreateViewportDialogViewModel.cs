@@ -29,13 +29,15 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
             // ScaleValid is worked out once here and is not recomputed when SelectedScale changes
             // later.
             ScaleValid = SelectedScale != null;
+            if (x != null)
+                PrecisionList = x.TargetUnit.LastMeasureUnit.Fraction ? MeasureUnitHelper.PrecisionsFraction : MeasureUnitHelper.PrecisionsDecimal;
             Precision = precision;
         }        
 
         public CreateViewportDialogViewModel(APrecision pCurrentPrecision, Mirilix.Types.Core.Measurements.Scale currentScale)
         {
             // This is assigned through the property before Precision below, so PrecisionList is
-            // already filled when the fallback lookup runs.
+            // already filled when the fallback lookup runs, unless no current scale is given.
             SelectedScale = currentScale;
             _name = CoreLoc.Translated.StrViewport;
             SuccessfulXCalibration = false;
@@ -49,8 +51,8 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
             });
             ScaleValid = SelectedScale != null;
             // With no current precision, the first entry whose PrecisionDecimalAlternate is 100 is
-            // used. If the list has no such entry, Precision stays null.
-            Precision = pCurrentPrecision ?? PrecisionList.FirstOrDefault(p => p.PrecisionDecimalAlternate == 100);
+            // used. If the list is missing or has no such entry, Precision stays null.
+            Precision = pCurrentPrecision ?? PrecisionList?.FirstOrDefault(p => p.PrecisionDecimalAlternate == 100);
         }
 
         public override string Title
