@@ -98,6 +98,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
 
         if (PresetScales != null && PresetScales.Scales != null)
         {
+            PresetScales.Scales.CollectionChanged -= PresetScales_CollectionChanged;
             PresetScales.Scales.CollectionChanged += PresetScales_CollectionChanged;
         }
     }
@@ -482,7 +483,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
                 var cachedPrecision = Precision;
                 // The list is rebuilt only on the first selection or when the target unit switches
                 // between fraction and decimal. Within one kind the precision is kept.
-                if (_selectedScale == null || _selectedScale.TargetUnit.LastMeasureUnit.Fraction != value.TargetUnit.LastMeasureUnit.Fraction)
+                if (value != null && (_selectedScale == null || _selectedScale.TargetUnit.LastMeasureUnit.Fraction != value.TargetUnit.LastMeasureUnit.Fraction))
                 {
                     cachedChanged = true;
                     PrecisionList = value.TargetUnit.LastMeasureUnit.Fraction
