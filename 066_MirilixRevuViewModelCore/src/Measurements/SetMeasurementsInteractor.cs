@@ -396,8 +396,8 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
 
         public void UndoAddToTotalCount()
         {
-            // This always removes two, and nothing stops TotalCount from going below zero.
-            _totalsModel.TotalCount -= 2;
+            // This removes one, and nothing stops TotalCount from going below zero.
+            _totalsModel.TotalCount--;
         }
 
         public void ResetCurrentLength()
