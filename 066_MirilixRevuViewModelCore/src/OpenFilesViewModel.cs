@@ -131,6 +131,7 @@ namespace Mirilix.Revu.ViewModel.Core
 
 			// OK depends on the item count, so it is requeried after every batch.
 			OkCommand.RaiseCanExecuteChanged();
+			AddCommand.RaiseCanExecuteChanged();
 		}
 
 		/// <summary>
@@ -151,6 +152,7 @@ namespace Mirilix.Revu.ViewModel.Core
 			}
 
 			OkCommand.RaiseCanExecuteChanged();
+			AddCommand.RaiseCanExecuteChanged();
 		}
 
 		public string[] GetPaths()
