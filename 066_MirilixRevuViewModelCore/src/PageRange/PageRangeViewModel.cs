@@ -550,7 +550,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
                     var item = _availableOptions.FirstOrDefault(ao => ao.DisplayValue == value);
 
                     RangeType = item?.Value ?? PageRangeFlags.Custom;
-                    if (_rangeType == PageRangeFlags.Custom)
+                    if (item == null)
                     {
                         CustomRange = value;
                     }
