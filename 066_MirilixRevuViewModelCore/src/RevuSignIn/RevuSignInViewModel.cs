@@ -207,11 +207,19 @@ namespace Mirilix.Revu.ViewModel.Core.RevuSignIn
         {
             if (!Equals(_selectedRegion, region))
             {
-                UtilitiesFactory.Worker.GetLogger().Debug("RevuSignInViewModel.SetSelectedRegion", "switching from " + _selectedRegion?.TokenRegion + " to " + region.TokenRegion);
+                UtilitiesFactory.Worker.GetLogger().Debug("RevuSignInViewModel.SetSelectedRegion", "switching from " + _selectedRegion?.TokenRegion + " to " + region?.TokenRegion);
                 _selectedRegion = region;
-                RaisePropertyChanged(nameof(SetSelectedRegion));
+                RaisePropertyChanged(nameof(SelectedRegion));
                 LoadingPage = true;
-                Url = await _selectedRegion.RegionConfig.GetSignInURL();
+                try
+                {
+                    Url = await _selectedRegion.RegionConfig.GetSignInURL();
+                }
+                catch (Exception ex)
+                {
+                    LoadingPage = false;
+                    UtilitiesFactory.Worker.GetLogger().Debug("RevuSignInViewModel.SetSelectedRegion", "could not load sign-in URL: " + ex.Message);
+                }
             }
         }
 
