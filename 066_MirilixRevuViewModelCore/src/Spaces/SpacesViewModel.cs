@@ -82,7 +82,7 @@ namespace Mirilix.Revu.ViewModel.Core.Spaces
                 differentContents = true;
             }
 
-            if (!differentContents) return;
+            if (!differentContents || _spacesContext == null) return;
 
             var modelSet = new HashSet<ISpaceModel>();
             foreach (var spaceNode in pNewSelectedSpaces)
@@ -125,6 +125,8 @@ namespace Mirilix.Revu.ViewModel.Core.Spaces
             Pages = newTree;
 
             RaisePropertyChanged("Pages");
+
+            SyncSelectedWithModel();
         }
 
         private void AddToDictionary(SpaceViewModel pSpace)
