@@ -17,12 +17,16 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Components.Comparers
             var yVersion = (y as IDrawingItemViewModel).VersionInfo;
             var xIssued = xVersion.IssuedUtc;
             var yIssued = yVersion.IssuedUtc;
-            // Dated items sort after undated ones; ties between two undated items fall to the
-            // drawing number.
+            // Dated items sort after undated ones; ties between two undated items or two equal
+            // dates fall to the drawing number.
             if (xIssued != null && yIssued != null)
             {
                 // The one with a more recent date is ordered last
-                return _dateComparer.Compare(xIssued.Value, yIssued.Value);
+                var dateResult = _dateComparer.Compare(xIssued.Value, yIssued.Value);
+                if (dateResult != 0)
+                {
+                    return dateResult;
+                }
             }
             else if (xIssued != null)
             {
@@ -35,8 +39,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Components.Comparers
                 return -1;
             }
 
-            // Only reached when neither item has an issued date; two items with equal dates are
-            // not compared by number.
+            // Reached when neither item has an issued date or both items have equal dates.
             return _drawingNumberComparer.Compare(xVersion.DrawingNumber, yVersion.DrawingNumber);
         }
 
