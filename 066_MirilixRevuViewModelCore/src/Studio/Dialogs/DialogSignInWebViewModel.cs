@@ -6,6 +6,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Web;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Authenticators;
+using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
 {
@@ -74,10 +75,30 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
 			{
 				_selectedRegion = region;
 				RaisePropertyChanged(nameof(SelectedRegion));
+				if (region == null)
+				{
+					LoadingPage = false;
+					return;
+				}
                 // Set before the URL fetch and cleared by FrameLoadedIntercept when the new page
-                // finishes loading.
+                // finishes loading, or when the fetch fails.
                 LoadingPage = true;
-				Url = await _selectedRegion.RegionConfig.GetSignInURL();
+				try
+				{
+					var url = await region.RegionConfig.GetSignInURL();
+					if (object.Equals(_selectedRegion, region))
+					{
+						Url = url;
+					}
+				}
+				catch (Exception ex)
+				{
+					UtilitiesFactory.Worker?.GetLogger()?.Debug("DialogSignInWebViewModel.SetSelectedRegion", "could not load sign-in URL: " + ex.Message);
+					if (object.Equals(_selectedRegion, region))
+					{
+						LoadingPage = false;
+					}
+				}
 			}
 		}
 
