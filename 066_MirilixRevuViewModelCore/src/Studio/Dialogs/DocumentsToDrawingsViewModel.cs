@@ -222,6 +222,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
         {
             // Notifications are held until the batch ends so the view refreshes once instead of
             // per item.
+            var replaced = false;
             using (_items.SuspendNotification())
             {
                 foreach (var node in pNodes)
@@ -242,14 +243,15 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
                             // re-adding the newer node.
                             RemoveDocument(existing);
                             AddDocument(item);
+                            replaced = true;
                         }
                     }
                 }
             }
 
-            // Warnings are only recounted when a cap is exceeded, since adding within the caps
-            // sets no flags.
-            if (HasDocsOverLimit || HasFoldersOverLimit)
+            // Warnings are only recounted when a cap is exceeded or an item was replaced, since
+            // adding new items within the caps sets no flags.
+            if (replaced || HasDocsOverLimit || HasFoldersOverLimit)
             {
                 UpdateWarningMessage();
             }
