@@ -216,9 +216,9 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
          var dirs = await pDir.GetDirectories();
          items.AddRange(dirs);
 
-         // Files are read from CurrentDir, not from pDir, after the await. The two are only the
-         // same while no other navigation happens during the directory load.
-         var files = await CurrentDir.GetFiles();
+         // Files are read from pDir as well, so folders and files always come from the same
+         // directory even if navigation happens during the directory load.
+         var files = await pDir.GetFiles();
          // Files are kept only when they are FileViewModel instances that pass the filter. Folders
          // are never filtered.
          items.AddRange(files.Where(x => x is FileViewModel fVM && _fileFilter(fVM.FileNode)));
