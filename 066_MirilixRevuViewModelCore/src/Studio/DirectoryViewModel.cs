@@ -71,8 +71,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
         public override string CleanName
         {
-            // Cached on first read and never cleared, so after a label change Name updates but
-            // CleanName keeps the old text.
+            // Cached on first read and cleared when the label changes.
             get { return (_cleanName ?? (_cleanName = Name.CleanHiddenCharacters())); }
         }
 
@@ -297,7 +296,9 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
         protected virtual void OnProjectFolderLabelChanged()
         {
+            _cleanName = null;
             RaisePropertyChanged("Name");
+            RaisePropertyChanged("CleanName");
         }
 
         protected virtual void OnProjectFolderIncludeInSyncChanged()
