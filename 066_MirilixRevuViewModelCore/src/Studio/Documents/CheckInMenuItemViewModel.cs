@@ -18,7 +18,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
         public override string Text => CoreLoc.Translated.StrCheckin;
         public override string Icon => CoreLoc.Const.StrDmsCheckinImage;
 
-        public override string ToolTip => CoreLoc.Translated.StrCheckOutSelectedFiles;
+        public override string ToolTip => CoreLoc.Translated.StrCheckin;
 
         /// <summary>
         /// Asked again each time the command is re-evaluated, so the enabled state follows
