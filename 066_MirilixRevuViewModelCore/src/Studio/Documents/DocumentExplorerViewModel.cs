@@ -408,6 +408,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
                 newValue.ChildrenReset += OnCurrentFolderChildrenReset;
             }
 
+            RaisePropertyChanged(nameof(AllowDrop));
             CurrentFolderChanged?.Invoke(this, EventArgs.Empty);
 
             // Reloads the items asynchronously. A null folder yields a null source.
