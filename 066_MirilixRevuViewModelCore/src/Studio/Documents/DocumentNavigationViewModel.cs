@@ -341,8 +341,12 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
         private void Root_ChildRemoved(object sender, StudioItemChildEventArgs e)
         {
             // A removed child may still be in the cached selection, so the cache is dropped and
-            // rebuilt on next request.
-            _selectedItems = null;
+            // rebuilt on next request when stored event args exist to rebuild it from, or when the
+            // removed child is the single selected item.
+            if (_selectionChangedEventArgs != null || _selectedItems?.Contains(e.Child) == true)
+            {
+                _selectedItems = null;
+            }
         }
 
         private void OnActivityStarted(object sender, ActivityEventArgs e)
