@@ -34,18 +34,11 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
 			return true;
 		}
 
-		protected override void OnExecute(object obj)
+		protected override async void OnExecute(object obj)
 		{
-			// Only a faulted task reaches the continuation, which rethrows the AggregateException
-			// on a pool thread.
-			ExpandAll(Root).ContinueWith(t =>
-			{
-				if (t.Exception != null)
-				{
-					throw t.Exception;
-				}
-
-			}, TaskContinuationOptions.OnlyOnFaulted);
+			// Awaiting the walk lets a failure rethrow on the calling context instead of being
+			// lost on an unobserved task.
+			await ExpandAll(Root);
 		}
 
 		private async Task ExpandAll(IDocumentCollectionViewModel root)
