@@ -190,9 +190,11 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         private void OnInfoChanged(DrawingSheetVersionInfo oldValue, DrawingSheetVersionInfo newValue)
         {
             RaisePropertyChanged(nameof(Name));
+            RaisePropertyChanged(nameof(DrawingTitle));
             RaisePropertyChanged(nameof(Created));
             RaisePropertyChanged(nameof(CreatedBy));
             RaisePropertyChanged(nameof(Discipline));
+            RaisePropertyChanged(nameof(DisciplineDisplay));
 
             RaisePropertyChanged(nameof(CreatedDisplay));
             RaisePropertyChanged(nameof(IssuedDisplay));
