@@ -260,12 +260,14 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         {
             // The log lists AllItems while the explorer lists Items; both are read on a worker
             // thread.
-            return await Task.Run(() => Drawings.AllItems);
+            var drawings = Drawings;
+            return await Task.Run(() => drawings.AllItems);
         }
 
         private async Task<IEnumerable<IStudioItemViewModel>> CreateExplorerItems()
         {
-            return await Task.Run(() => Drawings.Items);
+            var drawings = Drawings;
+            return await Task.Run(() => drawings.Items);
         }
 
         private IEnumerable<IDrawingsChildTabViewModel> CreateTabs()
