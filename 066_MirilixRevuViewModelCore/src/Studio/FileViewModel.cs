@@ -116,18 +116,17 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         /// Exactly one of _fileNode and _uploadNode is set at any time; each constructor sets one,
         /// and finishing an upload swaps the upload node for the file node.
         /// </summary>
-        public override string Name => _fileNode == null ? _uploadNode.ProjectUpload.FileName : _fileNode.ProjectFile.Info.Name;
+        public override string Name => _fileNode == null ? _uploadNode.ProjectUpload?.FileName ?? string.Empty : _fileNode.ProjectFile.Info.Name;
 
         /// <summary>
-        /// Cached once and never reset, so a rename reported through ProjectFile still shows the
-        /// earlier cleaned name here.
+        /// Cached once and cleared when ProjectFile changes, so a rename shows the new cleaned name.
         /// </summary>
         public override string CleanName => _cleanName ?? (_cleanName = Name.CleanHiddenCharacters());
 
         /// <summary>
         /// While an upload has an error, the error text replaces the name as the tooltip.
         /// </summary>
-        public override string ToolTip => _uploadNode != null && !String.IsNullOrEmpty(_uploadNode.ProjectUpload.UploadError) ? _uploadNode.ProjectUpload.UploadError : this.Name;
+        public override string ToolTip => _uploadNode != null && !String.IsNullOrEmpty(_uploadNode.ProjectUpload?.UploadError) ? _uploadNode.ProjectUpload.UploadError : this.Name;
 
         public IProjectFileNode FileNode => _fileNode;
 
@@ -196,7 +195,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         /// Progress is a fraction; it is scaled to a percentage and clamped to 0..100, so 0.42
         /// shows as 42 and 1.3 shows as 100.
         /// </summary>
-        public float UploadProgress => _uploadNode == null ? 0 : Math.Max(0, Math.Min(100f, _uploadNode.ProjectUpload.Progress * 100));
+        public float UploadProgress => _uploadNode?.ProjectUpload == null ? 0 : Math.Max(0, Math.Min(100f, _uploadNode.ProjectUpload.Progress * 100));
         
         #region Overrides
 
@@ -261,6 +260,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         
         protected virtual void OnFileNodeProjectFileChanged()
         {
+            _cleanName = null;
             this.RaisePropertyChanged(nameof(this.Name));
             this.RaisePropertyChanged(nameof(this.ToolTip));
             this.RaisePropertyChanged(nameof(this.Created));
