@@ -64,8 +64,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             {
                 // Only the calendar date counts here. A due date of today is not overdue, but any
                 // earlier day is.
-                var dueDate = DueDate?.Date;
-                var today = DateTime.UtcNow.Date;
+                var dueDate = DueDate?.ToLocalTime().Date;
+                var today = DateTime.Now.Date;
 
                 var daysLeft = dueDate - today;
 
