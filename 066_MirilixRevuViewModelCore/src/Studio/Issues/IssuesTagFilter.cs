@@ -18,7 +18,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Issues
         {
             var inactive = !IsSelected || !FilterToggle;
 
-            return item => { return inactive || (item as IIssueItemViewModel).Tags.Contains(Name); };
+            return item => { return inactive || (item as IIssueItemViewModel).Tags?.Contains(Name) == true; };
         }
     }
 }
