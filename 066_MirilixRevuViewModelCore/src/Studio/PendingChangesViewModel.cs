@@ -185,6 +185,14 @@ namespace Mirilix.Revu.ViewModel.Core.Studio {
 
                         RaisePropertyChanged("IsVisible");
                         break;
+
+                    case NotifyCollectionChangedAction.Reset:
+                        _items.Clear();
+                        foreach (var i in Project.PendingChanges) {
+                            _items.Add(new FileViewModel(i));
+                        }
+                        RaisePropertyChanged("IsVisible");
+                        break;
                 }
             });
         }
