@@ -68,7 +68,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
     {
         get
         {
-            if(ViewModel is not null)
+            if(ViewModel?.Project is not null)
             {
                 // A node with no parent folder gets no rights. In a FileOnly folder the file's own
                 // permission decides; otherwise the folder's does.
@@ -88,7 +88,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
     {
         get
         {
-            if(ViewModel is not null)
+            if(ViewModel?.Project is not null)
             {
                 var folder = GetParentProjectFolder();
 
@@ -127,7 +127,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
     {
         get
         {
-            if(ViewModel is not null)
+            if(ViewModel?.Project is not null)
             {
                 return ViewModel.Project.Permissions.CanRevokeCheckout();
             }
@@ -148,7 +148,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
     /// </summary>
     public string SessionName => $"\"{ProjectFile.Info.SessionName}\" - {ProjectFile.Info.SessionId?.Value}";
 
-    public bool CanCreateSession => ViewModel is not null && ViewModel.Project.Permissions.CanCreateSessions();
+    public bool CanCreateSession => ViewModel?.Project is not null && ViewModel.Project.Permissions.CanCreateSessions();
 
     public string WorkingCopyPath { get; set; }
 
@@ -219,11 +219,15 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
         // Create mode overwrites any existing working copy before the download writes into it.
         Stream             f                 = fileSource.OpenFile(BBFileMode.Create);
 
-        // The stream is disposed only after the download returns; if the download throws, it is
-        // not disposed here.
-        await ProjectFile.Download(f, default, timeout: TimeSpan.FromMinutes(5));
-
-        f.Dispose();
+        // The stream is disposed once the download returns or throws.
+        try
+        {
+            await ProjectFile.Download(f, default, timeout: TimeSpan.FromMinutes(5));
+        }
+        finally
+        {
+            f.Dispose();
+        }
     }
 
     public async Task<bool> WasDownloaded()
