@@ -91,7 +91,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             set
             {
                 _isExpanded = value;
-                if(Parent != null)
+                if(value && Parent != null)
                 {
                     // Expanding a node forces every ancestor open, which cascades up to the root;
                     // collapsing does not propagate.
