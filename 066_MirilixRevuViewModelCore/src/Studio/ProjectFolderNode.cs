@@ -71,10 +71,10 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         /// <summary>
         /// "== true" turns a missing view model or project into false rather than throwing.
         /// </summary>
-        public override bool CanRename => ViewModel?.Project.Permissions.CanRename(ProjectFolder) == true;
-        public override bool CanDelete => ViewModel?.Project.Permissions.CanDelete(ProjectFolder) == true;
-        public bool CanUpload => ViewModel?.Project.Permissions.CanUpload(ProjectFolder) == true;
-        public bool CanWrite => ViewModel?.Project.Permissions.CanWrite(ProjectFolder) == true;
+        public override bool CanRename => ViewModel?.Project?.Permissions.CanRename(ProjectFolder) == true;
+        public override bool CanDelete => ViewModel?.Project?.Permissions.CanDelete(ProjectFolder) == true;
+        public bool CanUpload => ViewModel?.Project?.Permissions.CanUpload(ProjectFolder) == true;
+        public bool CanWrite => ViewModel?.Project?.Permissions.CanWrite(ProjectFolder) == true;
 
 
         /// <summary>
