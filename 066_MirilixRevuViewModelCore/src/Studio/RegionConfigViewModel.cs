@@ -38,7 +38,9 @@ public class RegionConfigViewModel : MenuItemViewModel
         Text = RegionName;
         IsActiveServer = isActive;
         // The handler is never removed here, so the entitlement service keeps this item alive.
-        UtilitiesFactory.Worker.GetEntitlementService().EntitlementChanged += this.Entitlement_EntitlementChanged;
+        var entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
+        if (entitlementService != null)
+            entitlementService.EntitlementChanged += this.Entitlement_EntitlementChanged;
     }
 
     #endregion
