@@ -34,13 +34,14 @@ public class ServerConfigViewModel : MenuItemViewModel
         this._externalSwitchServerCommand = externalSwitchServerCommand;
         SwitchServerCommand = new RelayCommandAsync<object>(this.SwitchServerCommandExecute, this.SwitchServerCommandCanExecute);
         Command = new RelayCommand<object>(this.CommandExecute, this.CommandCanExecute);
-        // ServerUrl is captured once, so UpdateServerConfig changes the name and icon but never
-        // the URL the command switches to.
+        // ServerUrl is captured here and refreshed by UpdateServerConfig together with the name and icon.
         ServerUrl = serverConfig.ServerUrl;
         Text = ServerUrlWithRegionName;
         IsActiveServer = isActive;
         // Never unsubscribed here, so the entitlement service holds a reference to this item.
-        UtilitiesFactory.Worker.GetEntitlementService().EntitlementChanged += this.Entitlement_EntitlementChanged;
+        var entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
+        if (entitlementService != null)
+            entitlementService.EntitlementChanged += this.Entitlement_EntitlementChanged;
     }
 
     #endregion
@@ -59,7 +60,7 @@ public class ServerConfigViewModel : MenuItemViewModel
 
     public ServerConfig ServerConfig { get; private set; }
 
-    public String ServerUrl { get; }
+    public String ServerUrl { get; private set; }
 
     /// <summary>
     /// For example "East (studio-us.example)"; a blank or whitespace-only name shows only the URL.
@@ -164,6 +165,7 @@ public class ServerConfigViewModel : MenuItemViewModel
     public void UpdateServerConfig(ServerConfig primaryServerConfig)
     {
         this.ServerConfig = primaryServerConfig;
+        this.ServerUrl = primaryServerConfig.ServerUrl;
         this.Text = ServerUrlWithRegionName;
     }
     #endregion
