@@ -33,10 +33,20 @@ public class StudioCollectionViewModel<T> : StudioItemViewModel where T : IStudi
 
     public virtual void ResetItems()
     {
-        // Clearing the task makes the next read of Items reload. Old items are not detached here.
+        // Clearing the task makes the next read of Items reload. Loaded items are detached after
+        // the reset is raised, so handlers can still walk up from them to this node.
+        RangeObservableCollection<T> oldItems = _items?.Result;
         _items = null;
         RaisePropertyChanged(nameof(Items));
         RaiseChildrenReset(new StudioItemEventArgs(this));
+
+        if (oldItems is not null)
+        {
+            foreach (T item in oldItems)
+            {
+                Detach(item);
+            }
+        }
     }
 
     private async Task<RangeObservableCollection<T>> CreateItems()
