@@ -205,7 +205,7 @@ namespace Mirilix.Revu.ViewModel.Core
 		private void SelectNewItem(IAutoCompleteDropdownItem newItem)
 		{
 			if (newItem == null)
-				newItem = DropdownCollection.First(x => x != null);
+				newItem = DropdownCollection.FirstOrDefault(x => x != null);
 
 			SelectedItem = newItem;
 		}
