@@ -52,7 +52,7 @@ namespace Mirilix.Revu.ViewModel.Core
 		public WebTabViewModel(string url)
 		{
 			Header = url;
-			ToolTip = Icon;
+			ToolTip = url;
 		}
 
 		public void OnTabOpened()
