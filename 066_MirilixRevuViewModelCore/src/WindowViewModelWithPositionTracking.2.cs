@@ -88,10 +88,10 @@ namespace Mirilix.Revu.ViewModel.Core
             else
             {
                 PDFUtil.Report.Msg("WindowVMWithPositionTracking - WinForms main window");
-                // Throws if the handle does not belong to a WinForms control, because FromHandle
-                // then returns null.
+                // Falls back to the default area if the handle does not belong to a WinForms control,
+                // because FromHandle then returns null.
                 var control = Control.FromHandle(pApplicationHandle);
-                var myForm = control.FindForm();
+                var myForm = control != null ? control.FindForm() : null;
                 if (myForm != null)
                 {
                     appWindowRect = (BBRectangleF) myForm.Bounds.ToBB();
