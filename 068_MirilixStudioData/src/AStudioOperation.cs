@@ -109,10 +109,10 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
-        /// Matches "Studio" plus one or two characters plus "Operation" in type names, for example
+        /// Matches "Studio" plus up to two characters plus "Operation" in type names, for example
         /// "StudioOperation" or "StudioXOperation".
         /// </summary>
-        private static readonly Regex RegEx = new Regex("Studio..?Operation", RegexOptions.Compiled);
+        private static readonly Regex RegEx = new Regex("Studio.{0,2}Operation", RegexOptions.Compiled);
 
         private readonly PerformanceData _performanceData;
 
