@@ -142,7 +142,12 @@ namespace Mirilix.Studio.Data.Authentication
             bool isMapped = true; //SID based logins always come from active directory, no need for any additional validation.
             DirectoryEntryDto dto = this.WindowsIdentityResolver.GetUserDirectoryEntry(userSid);
 
-            // dto is dereferenced without a null check, unlike the account-name overload.
+            // A missing directory entry returns -1, like the account-name overload.
+            if (dto == null)
+            {
+                return -1;
+            }
+
             if (string.IsNullOrEmpty(dto.Email))
             {
                 //This is probably some sort of service account that does not have an email associated to it.
@@ -429,7 +434,8 @@ namespace Mirilix.Studio.Data.Authentication
                     }
                 case AuthenticationModeEnu.StudioCredentialsOnly:
                     {
-                        canCreate = true;
+                        // Studio-only servers allow only non-mapped accounts.
+                        canCreate = !isMappedAccount;
                         break;
                     }
             }
