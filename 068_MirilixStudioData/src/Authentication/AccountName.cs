@@ -1,4 +1,5 @@
 using Mirilix.Studio.Data.EntityModel;
+using System;
 using System.Linq;
 
 namespace Mirilix.Studio.Data.Authentication
@@ -38,9 +39,10 @@ namespace Mirilix.Studio.Data.Authentication
             {
                 if (!string.IsNullOrEmpty(_userDomain))
                 {
-                    // A substring test, so a short user domain such as "corp" matches a server
-                    // domain "corp.example.com"; the comparison is case-sensitive.
-                    _domainsMatch = ServerDomain.Contains(_userDomain);
+                    // The whole domain or its first label, so a short user domain such as "corp" matches a server
+                    // domain "corp.example.com"; the comparison ignores case.
+                    _domainsMatch = string.Equals(ServerDomain, _userDomain, StringComparison.OrdinalIgnoreCase)
+                        || ServerDomain.StartsWith(_userDomain + ".", StringComparison.OrdinalIgnoreCase);
                 }
                 return _domainsMatch;
             }
