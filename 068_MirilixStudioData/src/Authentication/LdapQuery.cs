@@ -61,10 +61,10 @@ namespace Mirilix.Studio.Data.Authentication
             {                
                 // The search root is bound with the principal credentials given to the
                 // constructor, not with the caller's own identity.
-                DirectoryEntry entry = new DirectoryEntry(ldapProvider, principalName, principalPassword);
                 // The SID is formatted without escaping; its Value string is written by
                 // SecurityIdentifier.
                 string filter = string.Format(StringEncryptor.Encrypt("ᒑᓘᓋᓓᓎᓌᓝᒼᓒᓍᒦᓤᒙᓦᒒ"), userSid.Value);
+                using (DirectoryEntry entry = new DirectoryEntry(ldapProvider, principalName, principalPassword))
                 using (DirectorySearcher searcher = new DirectorySearcher(entry, filter))
                 {                    
                     // Only need the first directory entry.
@@ -93,10 +93,10 @@ namespace Mirilix.Studio.Data.Authentication
 
             if (!string.IsNullOrEmpty(userId))
             {                
-                DirectoryEntry entry = new DirectoryEntry(ldapProvider, principalName, principalPassword);
                 // userId is escaped before it goes into the filter, so wildcards or parentheses in
                 // it are matched as literal characters instead of changing the query.
                 string filter = string.Format(StringEncryptor.Encrypt("ᒑᓥᒑᓞᓜᓎᓛᒹᓛᓒᓗᓌᓒᓙᓊᓕᒷᓊᓖᓎᒦᓤᒙᓦᒒᒑᒷᒽᒪᓌᓌᓘᓞᓗᓝᒷᓊᓖᓎᒦᓤᒙᓦᒒᒑᓖᓊᓒᓕᒦᓤᒙᓦᒒᒑᓜᒪᒶᒪᓌᓌᓘᓞᓗᓝᒷᓊᓖᓎᒦᓤᒙᓦᒒᒒ"), EscapeFilterValue(userId));
+                using (DirectoryEntry entry = new DirectoryEntry(ldapProvider, principalName, principalPassword))
                 using (DirectorySearcher searcher = new DirectorySearcher(entry, filter))
                 {                    
                     // Only need the first directory entry.
