@@ -78,6 +78,8 @@ namespace Mirilix.Studio.Data.Authentication
 			// The order is fixed: the Windows identity first, then domain credentials, then the
 			// Studio password. The first one that succeeds decides which authenticator the later
 			// calls use.
+			_UsingAdAuthenticator = false;
+			_UsingDcAuthenticator = false;
 			var isAuthenticated = _AdAuthenticator.IsAuthenticated();
 
 			if (isAuthenticated)
