@@ -46,6 +46,7 @@ namespace Mirilix.Studio.Data.Authentication
         private List<DomainGroup> _authorizedDomainGroups;
         private StudioDbContext _dbContext;
         private bool _useGroups;
+        private bool _useGroupsSet;
 
 
         /// <summary>
@@ -121,7 +122,7 @@ namespace Mirilix.Studio.Data.Authentication
                 {
                     _userEntryDto = value;
                 }
-                else if (_userEntryDto.Guid != value.Guid)
+                else if (value == null || _userEntryDto.Guid != value.Guid)
                 {
                     _userEntryDto = value;
                 }
@@ -245,10 +246,13 @@ namespace Mirilix.Studio.Data.Authentication
         {
             get
             {
-                _useGroups = DomainConfig.UseGroups;
+                if (!_useGroupsSet)
+                {
+                    _useGroups = DomainConfig.UseGroups;
+                }
                 return _useGroups;
             }
-            set { _useGroups = value; }
+            set { _useGroups = value; _useGroupsSet = true; }
         }
 
         /// <summary>
@@ -455,11 +459,9 @@ namespace Mirilix.Studio.Data.Authentication
                             using (var userPrincipal = UserPrincipal.FindByIdentity(principalContext,
                                 IdentityType.SamAccountName, fakeAccountName.SAMAccountName))
                             {
-                                // The directory UPN is matched with a case-sensitive Contains
-                                // against the lowercased parsed UPN. A directory UPN stored with
-                                // uppercase letters is rejected even when the credentials were
-                                // valid.
-                                if (!userPrincipal.UserPrincipalName.Contains(fakeAccountName.UserPrincipalName.ToLowerInvariant()))
+                                // The lowercased directory UPN is matched with Contains against
+                                // the lowercased parsed UPN, so letter case does not matter.
+                                if (userPrincipal == null || !userPrincipal.UserPrincipalName.ToLowerInvariant().Contains(fakeAccountName.UserPrincipalName.ToLowerInvariant()))
                                 {
                                     //Throw Exception with reason for rejection: User does not exist in provided Active Directory Domain.
                                     throw new
@@ -541,9 +543,9 @@ namespace Mirilix.Studio.Data.Authentication
             bool validUser = false;
             try
             {
-                // The escaped byte string goes inside "<GUID=...>" and is used as the search
+                // The escaped byte string is matched against objectguid in the search
                 // filter. The GUID must not be passed in its dashed text form here.
-                string requestUri = string.Format("<GUID={0}>", ToLdapByteString(userGuid));
+                string requestUri = string.Format(LDAP_REQUEST_URI, ToLdapByteString(userGuid));
 
                 string[] userProperties = new string[] { "displayName" };
 
@@ -667,7 +669,7 @@ namespace Mirilix.Studio.Data.Authentication
                     try
                     {
                         //Get the DirectorySearcher using the right filter for the sid string
-                        string requestUri = string.Format("<SID={0}>", sid.Value);
+                        string requestUri = string.Format("(objectSid={0})", sid.Value);
 
                         //Search for the profile property SID whose value matches the search string.
                         using (DirectoryEntry entry = new DirectoryEntry(LdapProviderPath, StudioPrincipalName, StudioPrincipalPassword))
@@ -787,6 +789,11 @@ namespace Mirilix.Studio.Data.Authentication
                             "(|(userPrincipalName={0})(name={1})(samAccountName={2})(|(displayName={2})))",
                             EscapeLdapFilterValue(fakeAccountName.UserPrincipalName), EscapeLdapFilterValue(fakeAccountName.NTAccountName),
                             EscapeLdapFilterValue(userAccountName), EscapeLdapFilterValue(fakeAccountName.SAMAccountName));
+                        if (_searcher != null)
+                        {
+                            _searcher.SearchRoot.Dispose();
+                            _searcher.Dispose();
+                        }
                         // The searcher is kept in a field so the DirectorySearcher property
                         // exposes the last account-name search.
                         _searcher = new DirectorySearcher(entry, requestUri);
@@ -895,7 +902,7 @@ namespace Mirilix.Studio.Data.Authentication
             {
                 using (var user = UserPrincipal.FindByIdentity(principalContext, IdentityType.Sid, userSid.ToString()))
                 {
-                    authorized = authorizedCheckNoSid(user.DistinguishedName);
+                    authorized = authorized || authorizedCheckNoSid(user.DistinguishedName);
                 }
             }
             return authorized;
@@ -916,7 +923,7 @@ namespace Mirilix.Studio.Data.Authentication
             {
                 using (var user = UserPrincipal.FindByIdentity(principalContext, IdentityType.Guid, userGuid.ToString()))
                 {
-                    authorized = authorizedCheckNoSid(user.DistinguishedName);
+                    authorized = authorized || (user != null && authorizedCheckNoSid(user.DistinguishedName));
                 }
             }
             return authorized;
@@ -937,7 +944,7 @@ namespace Mirilix.Studio.Data.Authentication
             {
                 using (var user = UserPrincipal.FindByIdentity(principalContext, IdentityType.Guid, userGuid.ToString()))
                 {
-                    authorized = authorizedCheckNoSid(user.DistinguishedName);
+                    authorized = authorized || (user != null && authorizedCheckNoSid(user.DistinguishedName));
                 }
             }
             return authorized;
@@ -976,12 +983,12 @@ namespace Mirilix.Studio.Data.Authentication
             {
                 searcher.PropertiesToLoad.Add("memberOf");
                 searcher.SearchScope = SearchScope.Subtree;
-                searcher.Filter = string.Format(LDAP_REQUEST_URI, DistinguishedName);
+                searcher.Filter = string.Format("(distinguishedName={0})", EscapeLdapFilterValue(DistinguishedName));
                 IEnumerable<SearchResult> response = SafeFindAll(searcher);
                 // Building the HashSet enumerates SafeFindAll completely, which disposes the
-                // result collection. Each search result adds only its first memberOf value, and a
-                // result with no memberOf adds null.
-                HashSet<string> usersGroupsSet = new HashSet<string>(response.Select((a) => { return GetProperty<string>(a, "memberOf"); }));
+                // result collection. Each search result adds all of its memberOf values, and a
+                // result with no memberOf adds none.
+                HashSet<string> usersGroupsSet = new HashSet<string>(response.SelectMany((a) => { return a.Properties.Contains("memberOf") ? a.Properties["memberOf"].Cast<string>() : Enumerable.Empty<string>(); }));
 
                 IEnumerable<string> authorisedGroups = this.AuthorizedGroups.Select((a) => { return a.GroupName; });
                 // Intersect streams the first sequence and builds a set from the second, so only
@@ -1041,17 +1048,17 @@ namespace Mirilix.Studio.Data.Authentication
             try
             {
                 // Indexing [0] on a missing attribute throws, and the catch below turns that into
-                // a null result. A user lacking any one of these attributes (for example no mail
-                // or no userPrincipalName) therefore yields null, and callers treat that the same
-                // as "not found".
+                // a null result. A user lacking objectGUID, objectSID or sAMAccountName therefore
+                // yields null, and callers treat that the same as "not found". Missing mail,
+                // displayName or userPrincipalName give null fields.
                 Guid guid = new Guid(result.Properties["objectGUID"][0] as byte[]);
                 string sidString;
                 byte[] sidProperty = result.Properties["objectSID"][0] as byte[];
-                string email = result.Properties["mail"][0] as string;
-                string displayName = result.Properties["displayName"][0] as string;
+                string email = GetProperty<string>(result, "mail");
+                string displayName = GetProperty<string>(result, "displayName");
                 string ntAccountName = GetNTAccountName(sidProperty, out sidString);
                 string samAccountName = result.Properties["sAMAccountName"][0] as string;
-                string userPrincipalName = result.Properties["userPrincipalName"][0] as string;
+                string userPrincipalName = GetProperty<string>(result, "userPrincipalName");
 
                 return new DirectoryEntryDto()
                 {
