@@ -14,7 +14,13 @@ namespace Mirilix.Studio.Data
 
         public static int Decode(string value)
         {
-            return HashIdEncoder.Decode(value)[0];
+            var numbers = HashIdEncoder.Decode(value);
+            if (numbers.Length == 0)
+            {
+                throw new System.ArgumentException("Invalid share code.", nameof(value));
+            }
+
+            return numbers[0];
         }
     }
 }
