@@ -93,7 +93,7 @@ namespace Mirilix.Studio.Data
                 // This IN list has to be kept in step with the codes inserted by
                 // InsertStudioDataErrors. Otherwise a reseed leaves duplicate rows, and
                 // GetErrorMessage then picks one arbitrarily.
-                string SQLstmt = "DELETE FROM LocalizedErrorMessages WHERE ErrorCode IN (9999, 9998, 11000, 11002, 11003, 11004, 11005, 11006, 11007, 11008, 11009, 11010, 12000, 12001, 12002, 12003, 12004, 12006, 12007, 12008, 12009, 12010, 12011, 12012, 13000, 13001, 14000, 14001, 14002, 15001, 15002, 15003, 15004, 16000, 16001, 16002, 16003, 16004, 17000, 18000, 19001, 19002) AND [Language] = @Language";
+                string SQLstmt = "DELETE FROM LocalizedErrorMessages WHERE ErrorCode IN (99999, 99998, 9999, 9998, 11000, 11002, 11003, 11004, 11005, 11006, 11007, 11008, 11009, 11010, 12000, 12001, 12002, 12003, 12004, 12006, 12007, 12008, 12009, 12010, 12011, 12012, 13000, 13001, 14000, 14001, 14002, 15001, 15002, 15003, 15004, 16000, 16001, 16002, 16003, 16004, 17000, 18000, 19001, 19002) AND [Language] = @Language";
 
                 SqlCommand dbCmd = new SqlCommand(SQLstmt, dbCn);
                 dbCmd.Parameters.Add(@"Language", SqlDbType.NVarChar).Value = language;
