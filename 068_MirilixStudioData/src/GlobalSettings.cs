@@ -977,8 +977,8 @@ namespace Mirilix.Studio.Data
                 {
                     // The ID is assigned here from the current highest ID plus one. If the largest
                     // ID is 41, the new row gets 42.
-                    int nextCfgId = dbContext.Configurations
-                        .Max(c => c.ID) + 1;
+                    int nextCfgId = (dbContext.Configurations
+                        .Max(c => (int?)c.ID) ?? 0) + 1;
 
                     cfg = new Configuration();
                     cfg.ID = nextCfgId;
