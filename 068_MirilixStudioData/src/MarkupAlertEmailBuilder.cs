@@ -27,7 +27,15 @@ namespace Mirilix.Studio.Data
 
         public static List<MarkupAlertEmailEntry> GetSessionMarkupAlertReport(int sessionID, int recipientID, List<Alert> alerts)
         {
-            return new MarkupAlertEmailBuilder(sessionID, recipientID, alerts).BuildMarkupAlertReport();
+            var builder = new MarkupAlertEmailBuilder(sessionID, recipientID, alerts);
+            try
+            {
+                return builder.BuildMarkupAlertReport();
+            }
+            finally
+            {
+                builder.context.Dispose();
+            }
         }
 
         public List<MarkupAlertEmailEntry> BuildMarkupAlertReport()
