@@ -113,8 +113,9 @@ namespace Mirilix.Utilities.Collaboration
                 mail.ReplyToList.Add(new System.Net.Mail.MailAddress(_replyTo));
                 mail.Subject = pSubject;
 
-                // The HTML body is encoded as ASCII, so characters outside ASCII do not survive.
-                var htmlView = System.Net.Mail.AlternateView.CreateAlternateViewFromString(body.Body, Encoding.ASCII, "text/html");
+                // The HTML body is encoded as UTF-8, so characters outside ASCII survive.
+                var htmlView = System.Net.Mail.AlternateView.CreateAlternateViewFromString(body.Body, Encoding.UTF8, "text/html");
+                mail.AlternateViews.Add(htmlView);
                 mail.Headers[Constants.BB_EMAIL_HEADER_TOKEN] = GenerateEmailSecurityToken();
 
                 foreach (var attachment in body.Attachments)
@@ -122,13 +123,11 @@ namespace Mirilix.Utilities.Collaboration
                   // Each file is linked inline by its AttachmentID as content ID, so the HTML
                   // refers to it as cid:ID and it is named ID.png.
                   var inlineLinkedAttachment = new System.Net.Mail.LinkedResource(attachment.AttachmentFilepath);
-                  inlineLinkedAttachment.ContentType.MediaType = "application/png";
+                  inlineLinkedAttachment.ContentType.MediaType = "image/png";
                   inlineLinkedAttachment.ContentId = attachment.AttachmentID;
                   inlineLinkedAttachment.ContentType.Name = attachment.AttachmentID + ".png";
                   htmlView.LinkedResources.Add(inlineLinkedAttachment);
                 }
-
-                mail.AlternateViews.Add(htmlView);
 
                 email.Send(mail);
               }
