@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
                 lRetval.Append('"');
                 foreach (char lChar in lKey)
                 {
-                    // Only quote and backslash are escaped, and every value is written as a JSON
+                    // Only quote and backslash are escaped in keys, and every value is written as a JSON
                     // string, so numbers and booleans arrive as text.
                     if (lChar == '\"' || lChar == '\\') lRetval.Append('\\');
                     lRetval.Append(lChar);
@@ -46,6 +46,7 @@ namespace Mirilix.Studio.Data
                 // enumerated.
                 foreach (char lChar in lVal)
                 {
+                    if (lChar < ' ') { lRetval.Append("\\u").Append(((int)lChar).ToString("x4")); continue; }
                     if (lChar == '\"' || lChar == '\\') lRetval.Append('\\');
                     lRetval.Append(lChar);
                 }
