@@ -124,6 +124,7 @@ namespace Mirilix.Studio.Data
             }
             else if (
                TimeSpan.Zero < timeRemaining && // Zero is excluded because if you don't logout... other sessionMonitor worker takes care of the situation.
+               timeRemaining <= LastReminder &&
                !session.LastReminder
                )
             {
