@@ -55,11 +55,11 @@ namespace Mirilix.Studio.Data {
 
       using (var context = StudioUtilities.CreateStudioDbContext()) {
         var attendees = context.Attendees.Where(a => a.Status == AttendeeStatus.In);
-        var sessions = attendees.Select(a => a.Session.SessionID);
+        var sessions = attendees.Select(a => a.User.UserID);
 
-        // Without Distinct this counts connected attendee rows, so a user in two sessions counts
-        // twice.
-        count = sessions.Count();
+        // Distinct is needed because otherwise this counts connected attendee rows, so a user in two
+        // sessions would count twice.
+        count = sessions.Distinct().Count();
       }
 
       return count;
