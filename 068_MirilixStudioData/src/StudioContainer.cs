@@ -90,10 +90,11 @@ namespace Mirilix.Studio.Data
                     if (this.WebAPIEventQueue == null)
                     {
                         logger.Info("Creating Realtime Event queue.");
-                        // The field is assigned before Initialize runs, so a thread skipping the
-                        // outer check can see a queue that is not yet initialized.
-                        this.WebAPIEventQueue = new MSMQStudioQueue();
-                        this.WebAPIEventQueue.Initialize(Mirilix.Studio.Settings.GetFromCache().QueueConnectionString, CancellationToken.None);
+                        // The field is assigned only after Initialize succeeds, so a thread skipping
+                        // the outer check never sees a queue that is not yet initialized.
+                        IStudioQueue queue = new MSMQStudioQueue();
+                        queue.Initialize(Mirilix.Studio.Settings.GetFromCache().QueueConnectionString, CancellationToken.None);
+                        this.WebAPIEventQueue = queue;
                     }
                 }
             }
