@@ -119,7 +119,7 @@ namespace Mirilix.Studio.Data
 
             // Get last chat
             int documentID = -1;
-            if (!Int32.TryParse(this.Request.DocumentID, out documentID))
+            if (!string.IsNullOrEmpty(this.Request.DocumentID) && !Int32.TryParse(this.Request.DocumentID, out documentID))
             {
                 return result;
             }
