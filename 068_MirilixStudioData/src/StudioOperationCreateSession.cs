@@ -1,7 +1,7 @@
 #region
 
 using System;
-using System.Data.Entity.Core;
+using System.Data.Entity.Infrastructure;
 using System.Data.SqlClient;
 using System.Linq;
 using Mirilix.Core.Utilities.Collaboration;
@@ -130,9 +130,10 @@ namespace Mirilix.Studio.Data {
 
         var response = BuildSessionDataFromEntity(session, user.UserID);
         return response;
-      } catch (UpdateException ex) {
+      } catch (DbUpdateException ex) {
         // Check whether or not the sql error code is due to a duplicate row entry.
-        if (ex.InnerException is SqlException && ((SqlException)ex.InnerException).Number == 2601) {
+        var sqlEx = ex.GetBaseException() as SqlException;
+        if (sqlEx != null && sqlEx.Number == 2601) {
           throw new StudioException(CErrorCodes.ERROR_C_SESSION_EXISTS);
         }
         throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
