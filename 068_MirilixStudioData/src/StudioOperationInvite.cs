@@ -93,7 +93,7 @@ namespace Mirilix.Studio.Data
       }
 
       // HTML encode the message
-      Request.Message = HttpUtility.HtmlEncode( Request.Message ).Replace( StringEncryptor.ᐁ("ᑶᑳ"), StringEncryptor.ᐁ("ᒥᓋᓛᒧ") );
+      Request.Message = HttpUtility.HtmlEncode( Request.Message ?? String.Empty ).Replace( StringEncryptor.ᐁ("ᑶᑳ"), StringEncryptor.ᐁ("ᒥᓋᓛᒧ") );
       
       string notificationBody = GlobalSettings.FeatureSettings.NewSessionLinksEnabled
                                   ? StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᓗᓟᓒᓝᓊᓝᓒᓘᓗᒗᒚᒛᒗᒞ")
