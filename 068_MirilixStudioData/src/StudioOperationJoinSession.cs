@@ -102,7 +102,7 @@ namespace Mirilix.Studio.Data
                 // Check if user limit on session has been reached
                 Int32 numberOfAttendees = DbContext.Attendees.Where( a => a.Session.SessionID == _session.SessionID ).Count();
                 Int32 maximumAttendees = -1;
-                Int32.TryParse( userConfig[GlobalSettings.ChatSettingKeyMaximumAttendees], out maximumAttendees );
+                if ( !Int32.TryParse( userConfig[GlobalSettings.ChatSettingKeyMaximumAttendees], out maximumAttendees ) ) maximumAttendees = -1;
 
                 if ( ( maximumAttendees >= 0 ) && ( numberOfAttendees >= maximumAttendees ) )
                 {
