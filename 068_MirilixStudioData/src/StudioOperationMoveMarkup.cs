@@ -68,7 +68,7 @@ namespace Mirilix.Studio.Data
                 {
                     double currentSmallSortKeyInRange = DbContext.Markups.Where(m => m.DocumentID == documentID).
                                                                           Where(m => m.PageNumber == pageNumber).
-                                                                          GroupBy(m => m.SortKey, m => m.SortKey).
+                                                                          GroupBy(m => m.DocumentID, m => m.SortKey).
                                                                           Select(g => new { MinSortKey = g.Min() }).
                                                                           Select(p => p.MinSortKey).DefaultIfEmpty(-1).FirstOrDefault();
                     if (currentSmallSortKeyInRange == (double)-1)
@@ -88,7 +88,7 @@ namespace Mirilix.Studio.Data
                     double currentSmallSortKeyInRange = DbContext.Markups.Where(m => m.DocumentID == documentID).
                                                                           Where(m => m.PageNumber == pageNumber).
                                                                           Where(m => m.SortKey > afterSortKey).
-                                                                          GroupBy(m => m.SortKey, m => m.SortKey).
+                                                                          GroupBy(m => m.DocumentID, m => m.SortKey).
                                                                           Select(g => new { MinSortKey = g.Min() }).
                                                                           Select(p => p.MinSortKey).DefaultIfEmpty(-1).FirstOrDefault();
 
