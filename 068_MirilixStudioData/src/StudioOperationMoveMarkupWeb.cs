@@ -65,7 +65,7 @@ namespace Mirilix.Studio.Data
                     var firstMarkup = DbContext.Markups.Where(m=>m.DocumentID == documentID && m.PageNumber == pageNumber);
 
                     var minSortKeyQuery = from markup in firstMarkup
-                           group markup.SortKey by markup.SortKey into g
+                           group markup.SortKey by markup.DocumentID into g
                             select new {MinSortKey = g.Min()};
 
                     // The -1 default marks an empty page. Keys assigned here stay positive, so -1
@@ -93,7 +93,7 @@ namespace Mirilix.Studio.Data
                     // the anchor's. It then becomes its own lower neighbour.
                     var belowPage = DbContext.Markups.Where(m=> m.DocumentID == documentID && m.PageNumber == pageNumber && m.SortKey > afterSortKey);
                     var minSortKeyQuery = from markup in belowPage
-                                          group markup.SortKey by markup.SortKey into g
+                                          group markup.SortKey by markup.DocumentID into g
                                           select new { MinSortKey = g.Min() };
                     var belowKey = minSortKeyQuery.Select(g => g.MinSortKey).DefaultIfEmpty(-1).FirstOrDefault();
                     if (belowKey == -1)
