@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             var document = StudioUtilities.GetSessionDocument(DbContext, Request.DocumentID);
 
-            if (!StudioUtilities.UserIsSessionOwnerOrHasFullControl(DbContext, user, session))
+            if (document.Session.PublicID != session.PublicID || !StudioUtilities.UserIsSessionOwnerOrHasFullControl(DbContext, user, session))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
