@@ -63,9 +63,9 @@ namespace Mirilix.Studio.Data
 
             var alertRecipientsFromGroup = GetAlertRecipientsFromGroups(sender, Request.RecipientGroups);
 
-            var alertRecipientsFromSession = GetAlertRecipientsFromSession(sender, session, alertRecipientsFromGroup);
+            var alertRecipientsFromSession = GetAlertRecipientsFromSession(sender, session, alertRecipients.Union(alertRecipientsFromGroup).AsQueryable());
 
-            var recipients = alertRecipients.Union(alertRecipientsFromSession).ToList();
+            var recipients = alertRecipientsFromSession.ToList();
 
             foreach (var recipient in recipients)
             {
