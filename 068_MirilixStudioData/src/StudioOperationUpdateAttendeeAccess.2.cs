@@ -47,6 +47,10 @@ namespace Mirilix.Studio.Data
                 {
                     attendeeEmail = attendee.User.Email;
                 }
+                else
+                {
+                    throw new StudioException(CErrorCodes.ERROR_C_NOATTENDEE);
+                }
             }
             attendeeEmail = attendeeEmail.Trim();
 
