@@ -52,6 +52,10 @@ namespace Mirilix.Studio.Data
                 {
                     attendeeEmail = attendee.User.Email;
                 }
+                else
+                {
+                    throw new StudioException("The specified attendee user ID does not match any attendee of this session.");
+                }
             }
 
             attendeeEmail = attendeeEmail.Trim();
