@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Data
                     .Where(pg => pg.GroupID == group.GroupID)
                     .Select(pg => pg.Project)
                     .SelectMany(p => p.CachedProjectFolderPermission);
-                DbContext.CachedProjectPermissions.RemoveRange(projectCachedPermissions);
+                DbContext.CachedProjectFolderPermissions.RemoveRange(fProjectCachedPermissions);
 
                 DbContext.SaveChanges();
                 scope.Complete();
