@@ -221,6 +221,10 @@ namespace Mirilix.Studio.Data
                     if (subRequest.Item1.MarkupID < 0)
                     {
                         InsertMarkup(subRequest, user, session, document, maxSortkey, notifications, response);
+                        if (!subRequest.Item1.SortKey.HasValue)
+                        {
+                            maxSortkey++;
+                        }
                     }
                     else
                     {
