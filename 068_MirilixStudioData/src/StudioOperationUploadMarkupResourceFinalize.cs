@@ -79,6 +79,11 @@ namespace Mirilix.Studio.Data
 
                 var markup = DbContext.Markups.Where(m => m.MarkupID == metadata.MarkupID).FirstOrDefault();
 
+                if (markup == null)
+                {
+                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_NOMARKUP);
+                }
+
                 markup.ResourceCount++;
                 markup.ResourcesSize += markupResource.Size;
                 markup.ResourcesSizeTotal += markupResource.Size;
