@@ -108,7 +108,7 @@ namespace Mirilix.Studio.Data {
                     newResource = CreateMarkupResource(markupResourceBlob, session, u);
                 } else {
                     MarkupResource existing = DbContext.MarkupResources.Where(x => x.MarkupResourceID == Request.MarkupResourceID).FirstOrDefault();
-                    if (existing != null && existing.SessionID != session.SessionID) {
+                    if (existing == null || existing.SessionID != session.SessionID) {
                         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                     }
 
@@ -138,9 +138,12 @@ namespace Mirilix.Studio.Data {
                 };
 
 
-                DbContext.MarkupResources.Add(resource);
-
                 Markup markup = DbContext.Markups.Where(x => x.MarkupID == Request.MarkupID).FirstOrDefault();
+                if (markup == null) {
+                    throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
+                }
+
+                DbContext.MarkupResources.Add(resource);
 
                 markup.ResourceCount = markup.ResourceCount + 1;
                 markup.ResourcesSize += resource.Size;
@@ -165,7 +168,7 @@ namespace Mirilix.Studio.Data {
                 resource.Blob = blob;
                 resource.Name = Request.Name;
 
-                Markup markup = DbContext.Markups.Where(x => x.MarkupID == Request.MarkupID).FirstOrDefault();
+                Markup markup = DbContext.Markups.Where(x => x.MarkupID == resource.MarkupID).FirstOrDefault();
 
                 markup.ResourcesSize = markup.ResourcesSize - oldSize + resource.Size;
                 markup.ResourcesSizeTotal = markup.ResourcesSizeTotal + resource.Size;
