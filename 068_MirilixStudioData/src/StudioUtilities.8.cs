@@ -290,30 +290,38 @@ namespace Mirilix.Studio.Data
                 // Any failure reading the status gives this value rather than an exception.
                 return "CANT-DETECT";
             }
+            finally
+            {
+                service.Dispose();
+            }
         }
         
         public static void StartService(string serviceName)
         {
-            ServiceController service = new ServiceController(serviceName);
-            string status = GetServiceStatus(serviceName);
-
-            // Starts only from the stopped state; a paused, pending or undetectable service is
-            // left alone.
-            if (status.ToLower() == "stopped")
+            using (ServiceController service = new ServiceController(serviceName))
             {
-                service.Start();
+                string status = GetServiceStatus(serviceName);
+
+                // Starts only from the stopped state; a paused, pending or undetectable service is
+                // left alone.
+                if (status.ToLower() == "stopped")
+                {
+                    service.Start();
+                }
             }
         }
 
         public static void StopService(string serviceName)
         {
-            ServiceController service = new ServiceController(serviceName);
-            string status = GetServiceStatus(serviceName);
-
-            // A service whose status can't be read also passes this check, so CanStop decides.
-            if (status.ToLower() != "stopped" && service.CanStop)
+            using (ServiceController service = new ServiceController(serviceName))
             {
-                service.Stop();
+                string status = GetServiceStatus(serviceName);
+
+                // A service whose status can't be read also passes this check, so CanStop decides.
+                if (status.ToLower() != "stopped" && service.CanStop)
+                {
+                    service.Stop();
+                }
             }
         }
         #endregion
