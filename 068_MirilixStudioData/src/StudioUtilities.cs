@@ -182,7 +182,13 @@ namespace Mirilix.Studio.Data
             if (headerKeys.Any(key => key.ToLower() == Demeanor.StringEncryptor.ᐁ("ᒪᓌᓌᓎᓙᓝᒖᒵᓊᓗᓐᓞᓊᓐᓎ")))
             {
                 string csiHeader = WebOperationContext.Current.IncomingRequest.Headers[Demeanor.StringEncryptor.ᐁ("ᒪᓌᓌᓎᓙᓝᒖᒵᓊᓗᓐᓞᓊᓐᓎ")];
-                language = new CultureInfo(csiHeader).TwoLetterISOLanguageName.ToUpper();
+                try
+                {
+                    language = new CultureInfo(csiHeader.Split(',', ';')[0].Trim()).TwoLetterISOLanguageName.ToUpper();
+                }
+                catch (ArgumentException)
+                {
+                }
             }
 
             // Get the current action (requestUri is preferred, but its been empty sometimes).
