@@ -25,6 +25,7 @@ namespace Mirilix.Studio.Data
         private static readonly ThreadLocal<HMAC> hmac;
         private static string secretName;
         private static Func<HMAC> hmacFactory;
+        private static readonly object keyLock = new object();
 
         /// <summary>
         /// Loads the stored secret, or creates and saves it if it is missing. The key is the first
@@ -32,7 +33,7 @@ namespace Mirilix.Studio.Data
         /// </summary>
         private static byte[] DeriveKey(string keyMaterial)
         {
-            var studioContext = StudioUtilities.CreateStudioDbContext();
+            using var studioContext = StudioUtilities.CreateStudioDbContext();
             var secret = studioContext.Configurations.FirstOrDefault(i => i.Name == secretName);
             string secretString;
 
@@ -108,6 +109,7 @@ namespace Mirilix.Studio.Data
 
         private static HMAC CreateHmac()
         {
+            lock (keyLock)
             return new HMACSHA1(DeriveKey(Demeanor.StringEncryptor.Decrypt("ᒺᒢᓛᓜᒴᒠᒢᓙᒭᒺᒯᒚᓠᓘᒙᒞᒲᒷᒰᒴᒰᒴᓞᒺᓎᓎᒚᒜᓀᓔᓕᓙᓔᒯᒭᓡᒠᒭᒫᒻᒜᒲᒾᓡᓕᓖᓙᓏᓁᒵᓌᓁᓚᒼᓜᓐᓙᒡᓗᒙᒺᓎᓕᓟᓊᒿᒹᒠᓑᒢᒺᒼᓜᒺᒭᒜᒞᒜᓗᓚᒜᒬᓞᓙᒺᒲᓕᒹᓗᒬᒠᓚᒜᓙᒵᒢᒮᓗᒡᒠᓓᒝᒟᓣᒳᓡᒚᓢᓞᒯᒿᒽᓐᓃᓢᓖᓛᒪᒦᒦ")));
         }
     }
