@@ -101,7 +101,10 @@ public class ChangePassword : StudioPortalPage
             Response.Redirect("PermissionError.aspx", endResponse: true);
         }
 
-        this.m_oUser = StudioUtilities.GetUserFromEmail(StudioUtilities.CreateStudioDbContext(), queryString);
+        using (var userCtx = StudioUtilities.CreateStudioDbContext())
+        {
+            this.m_oUser = StudioUtilities.GetUserFromEmail(userCtx, queryString);
+        }
         
         if (this.m_oUser == null)
         {
@@ -198,9 +201,12 @@ public class ChangePassword : StudioPortalPage
                 {
                     ctx.SaveChanges();
                 }
-                catch
+                catch (Exception ex)
                 {
-                    exceptionCode = System.Runtime.InteropServices.Marshal.GetExceptionCode();
+                    System.Diagnostics.Trace.TraceError(ex.ToString());
+                    exceptionCode = System.Runtime.InteropServices.Marshal.GetHRForException(ex);
+                    if (exceptionCode == 0)
+                        exceptionCode = -1;
                 }
 
                 if (exceptionCode != 0)
