@@ -212,7 +212,7 @@ public partial class Controls_projectitemundeletetable : System.Web.UI.UserContr
 
         string[] colSortNames = new string[] {"",
                               "Name",
-                              "Item Deleted ID",
+                              "ProjectItemDeletedID",
                               "ProjectID",
                               "IsFolder",
                               "Uploader",
@@ -389,14 +389,14 @@ public partial class Controls_projectitemundeletetable : System.Web.UI.UserContr
                     docQuery = docQuery.OrderBy(dl => dl.Name);
                 break;
 
-            case "PublicID":
+            case "ProjectID":
                 if (dlv_sdir == "desc")
                     docQuery = docQuery.OrderByDescending(dl => dl.ProjectID);
                 else
                     docQuery = docQuery.OrderBy(dl => dl.ProjectID);
                 break;
 
-            case "Owner":
+            case "Uploader":
                 if (dlv_sdir == "desc")
                     docQuery = docQuery.OrderByDescending(dl => dl.Uploader);
                 else
