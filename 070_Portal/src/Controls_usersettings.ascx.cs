@@ -164,16 +164,18 @@ public partial class Controls_usersettings : System.Web.UI.UserControl
     protected void btnUpdateData_Click(object sender, EventArgs e)
     {        
         User userWithRoles = null;
-        string email = GetUser().Email;
+        User currentUser = GetUser();
+        if (currentUser == null) return;
+        string email = currentUser.Email;
 
         using (var db = StudioUtilities.CreateStudioDbContext())
         {
             userWithRoles = db.Users.FirstOrDefault(u => u.Email == email); //get the latest data from DB
             if (userWithRoles != null)
             {
-                // Counts every holder of role 1, whatever their status. "More than one" means
+                // Counts the other holders of role 1 whose status is Active. Any such holder means
                 // removing or restricting this user still leaves an administrator.
-                bool moreThanOneEnabledAdmin = db.UserRoles.Count(ur => ur.Role.RoleID == 1) > 1;
+                bool moreThanOneEnabledAdmin = db.UserRoles.Count(ur => ur.Role.RoleID == 1 && ur.User.UserID != userWithRoles.UserID && ur.User.UserStatus == Mirilix.Studio.Data.UserStatus.Active) > 0;
                 bool isAdmin = UserSecurity.IsInRole("Administrator");
                 
                 userWithRoles.DefaultName = txtDefaultName.Text;
@@ -193,6 +195,7 @@ public partial class Controls_usersettings : System.Web.UI.UserControl
                 if (userWithRoles.UserRoles.Any(ur => ur.Role.RoleID == 1) && !userWithRoles.ServerAccess && !moreThanOneEnabledAdmin)
                 {
                     userWithRoles.UserStatus = Mirilix.Studio.Data.UserStatus.Active;
+                    userWithRoles.ServerAccess = true;
                     serverAccessDropDown.SelectedIndex = 0;
                     updateDataErrorMsg.Text = "There must always be at least one active Studio Administrator account.";
                 }
@@ -244,15 +247,15 @@ public partial class Controls_usersettings : System.Web.UI.UserControl
                 }
                 }
 
-                // A failed save is silently ignored, and the notification cleanup below still
-                // runs.
+                // A failed save shows a message and stops before the notification cleanup below.
                 try
                 {
                     db.SaveChanges();
                 }
                 catch
                 {
-                    
+                    updateDataErrorMsg.Text = "The user settings could not be saved.";
+                    return;
                 }
 
                 // Restricted or unvalidated users lose their notification subscriptions and rules.
