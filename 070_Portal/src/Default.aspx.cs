@@ -167,8 +167,9 @@ public partial class _Default : Mirilix.Studio.Portal.StudioPortalPage
             errorMessage = exc.Message;
             return null;
         }
-        catch
+        catch (Exception exc)
         {
+            log.Error("Failed to resolve user by token", exc);
             errorCode = 99998;
             errorMessage = CErrorCodes.Lookup(99998);
             return null;
