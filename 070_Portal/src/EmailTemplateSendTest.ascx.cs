@@ -98,5 +98,10 @@ public class emailtemplatesendtest : System.Web.UI.UserControl
             this.lblErrorMessage.Visible = true;
             this.lblErrorMessage.Text = errorMessage;
         }
+        else
+        {
+            this.lblErrorMessage.Visible = false;
+            this.lblErrorMessage.Text = string.Empty;
+        }
     }
 }
