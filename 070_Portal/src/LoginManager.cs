@@ -153,7 +153,7 @@ internal class LoginManager
         // after issue.
         var ticket = new FormsAuthenticationTicket(
                 1,
-                HttpContext.Current.User.Identity.Name,
+                email,
                 DateTime.UtcNow,
                 DateTime.UtcNow.AddHours(1.0),
                 false,
@@ -169,7 +169,7 @@ internal class LoginManager
         // The cookie goes into the request collection, not the response, so it is only seen later
         // in this request.
         HttpContext.Current.Request.Cookies.Add(cookie);
-        HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(HttpContext.Current.User.Identity, roles);
+        HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new FormsIdentity(ticket), roles);
 
         return user;
     }
