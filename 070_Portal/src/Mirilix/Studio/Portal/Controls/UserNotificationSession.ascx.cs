@@ -78,6 +78,10 @@ namespace Mirilix.Studio.Portal.Controls
       {
         NotificationSubscriptionController controller = new NotificationSubscriptionController(context);
         var user = GetUser(context);
+        if (user == null)
+        {
+          return;
+        }
         // Subscriptions are stored by property name and value, here "SessionID" and the session
         // ID.
         controller.Set(user.UserID, SESSION_ID_PROPERTY, id, isEnabled);
