@@ -167,10 +167,10 @@ namespace Mirilix.Core.Application.FormDetection
                         var r = el.Rect;
                         r.Inflate(-SAMPLE_DENSITY, -SAMPLE_DENSITY);
                         bitmap.FillRectangle(BBColor.Black, new BBRectangle(
-                            (int)(el.Rect.X * rat),
-                            (int)((ph - (el.Rect.Y + el.Rect.Height)) * rat),
-                            (int)(el.Rect.Width * rat),
-                            (int)(el.Rect.Height * rat)));
+                            (int)(r.X * rat),
+                            (int)((ph - (r.Y + r.Height)) * rat),
+                            (int)(r.Width * rat),
+                            (int)(r.Height * rat)));
                     }
                 }
                 // The bytes are read again so that the square and rectangle tests below see the

@@ -72,7 +72,7 @@ namespace Mirilix.Windows.Controls.MeasureInput
       this.denominator = denominator / g;
       this.number = 0;
 
-      if (this.numerator >= this.denominator)
+      if (this.numerator >= this.denominator || this.numerator == 0)
       {
         this.goodForNothing += this.numerator / this.denominator;
         this.numerator %= this.denominator;
@@ -195,6 +195,6 @@ namespace Mirilix.Windows.Controls.MeasureInput
     /// <summary>
     /// Feet are printed with their sign, followed by the inch text; for example, 2'-6".
     /// </summary>
-    public string Text { get { return String.Format("{0}'-{1}", m_nSign * m_nFeet, m_oInches.ToString()); } }
+    public string Text { get { return String.Format("{0}'-{1}", (m_nSign < 0 ? "-" : "") + m_nFeet, m_oInches.ToString()); } }
   }
 }

@@ -167,7 +167,8 @@ namespace Mirilix.Windows.Controls.MeasureInput
           new SequenceParser(
             steps: new List<Parser>
             {
-              new FractionParser()
+              new FractionParser(),
+              new EndOfLineParser()
             },
             create: a =>
             {

@@ -724,7 +724,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 						// Tags are cleared first so the inserted page ends up with only the
 						// captured set.
 						if (tags != null) {
-							for (int i = 0; i < group.Item2.Count; i++) {
+							for (int i = 0; i < group.Item2.Count && i < tags.Count; i++) {
 								int targetIndex = firstPage + i;
 								pDestDoc.DocCatalog.Pages[targetIndex].DeleteTags();
 								pDestDoc.DocCatalog.Pages[targetIndex].AddTags(tags[i]);

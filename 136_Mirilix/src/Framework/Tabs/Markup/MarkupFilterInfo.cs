@@ -146,11 +146,14 @@ namespace Mirilix.Framework.Tabs.Markup
         }
 
         /// <summary>
-        /// Returns the same instance, not a copy, so changes to a "clone" affect the original.
+        /// Copies the flags and both dictionaries, so changes to the clone leave the original as it is.
         /// </summary>
         public object Clone()
         {
-            return this;
+            MarkupFilterInfo copy = (MarkupFilterInfo)MemberwiseClone();
+            copy.m_dictColumnFilterCount = new Dictionary<TLColumn, bool>(m_dictColumnFilterCount);
+            copy.m_dictColumnFilter = new Dictionary<TLColumn, MarkupFilter>(m_dictColumnFilter);
+            return copy;
         }
 
         private Dictionary<TLColumn, bool> m_dictColumnFilterCount;
