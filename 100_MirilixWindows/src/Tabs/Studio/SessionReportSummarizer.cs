@@ -478,7 +478,8 @@ namespace Mirilix.Windows.Tabs.Studio {
                                 this.page.ReuseFont(contentFont, out resourceName);
                             }
 
-                            firstLineOffsetY = this.offsetY - SessionReportSummarizer_NormalLineSpacing;
+                            this.offsetY -= SessionReportSummarizer_NormalLineSpacing;
+                            firstLineOffsetY = this.offsetY;
                             this.content.BeginText();
                             this.content.SetTextFont(resourceName, 10);
                             this.content.TextStartLine(notesMargin, firstLineOffsetY);
@@ -787,6 +788,9 @@ namespace Mirilix.Windows.Tabs.Studio {
                     // font, because resource names are per page.
                     if (font != this.normalFontObject) {
                         this.page.ReuseFont(font, out fontResourceName);
+                    }
+                    if (headerFont != this.normalFontObject) {
+                        this.page.ReuseFont(headerFont, out resourceName);
                     }
 
                     // Icon resource names were cleared by BeginSummaryPage, so icon cells from row

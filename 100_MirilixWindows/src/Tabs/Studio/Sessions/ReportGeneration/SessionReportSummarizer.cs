@@ -338,7 +338,8 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                         {
                             mPage.ReuseFont(lcNotesFont, out lcNotesFontName);
                         }
-                        lcY = mY - 11.5f;
+                        mY -= 11.5f;
+                        lcY = mY;
                         mContent.BeginText();
                         mContent.SetTextFont(lcNotesFontName, 10);
                         mContent.TextStartLine(lcX, lcY);
@@ -708,6 +709,10 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
                     if(lcTableFont != mRegularFont)
                     {
                         mPage.ReuseFont(lcTableFont, out lcTableFontName);
+                    }
+                    if(lcFont != mRegularFont)
+                    {
+                        mPage.ReuseFont(lcFont, out lcFontName);
                     }
                     AddHyperlinks(lcRecordItems, lcTableCount2, lcTable);
                 }
