@@ -24,9 +24,8 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 
 		public int CompareTo(object obj)
 		{
-			// Comparing against anything other than another AutoCompleteDropdownItem of the same T
-			// makes the cast null and throws.
-			return DisplayValue.CompareTo((obj as AutoCompleteDropdownItem<T>).DisplayValue);
+			// Compares with AutoCompleteDropdownItem or AutoCompleteHeaderItem of the same T.
+			return DisplayValue.CompareTo((obj as AutoCompleteDropdownItem<T>)?.DisplayValue ?? (obj as AutoCompleteHeaderItem<T>)?.DisplayValue);
 		}
 	}
 }

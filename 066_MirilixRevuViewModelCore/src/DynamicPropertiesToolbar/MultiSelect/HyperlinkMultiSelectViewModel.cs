@@ -64,11 +64,12 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         foreach (var hyperlink in _hyperlinks)
                         {
                             // Read-only hyperlinks are skipped, so after this the selection may
-                            // still hold mixed layers while the panel shows the new one.
+                            // still hold mixed layers, which the refresh after the batch shows.
                             if (!hyperlink.IsEditable) continue;
                             hyperlink.Layer = value;
                         }
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -104,6 +105,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                             hyperlink.LineColor = value.Value;
                         }
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -138,6 +140,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                             hyperlink.LineWeight = value.Value;
                         }
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -172,6 +175,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                             hyperlink.HyperlinkStyle = value.Value;
                         }
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {

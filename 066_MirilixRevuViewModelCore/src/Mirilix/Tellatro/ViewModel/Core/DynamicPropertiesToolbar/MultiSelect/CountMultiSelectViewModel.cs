@@ -96,6 +96,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -143,6 +144,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -180,6 +182,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -220,6 +223,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -259,6 +263,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -296,6 +301,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -337,6 +343,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -374,6 +381,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -411,6 +419,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -448,6 +457,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                         }
 
                         _batchManager.End(_document);
+                        UpdateDisplayedData();
                     }
                     catch
                     {
@@ -468,7 +478,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 
         #region Protected Methods
         /// <summary>
-        /// This runs from the constructor and after a failed batch to bring each field back in line
+        /// This runs from the constructor and after every batch to bring each field back in line
         /// with the current markups.
         /// </summary>
         protected override void UpdateDisplayedData()
