@@ -96,10 +96,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             get { return _isExpanded; }
             set
             {
-                // Expanding a node also expands every ancestor, and the flag is forced true even
-                // when a node is collapsed.
+                // Expanding a node also expands every ancestor; collapsing does not propagate.
                 _isExpanded = value;
-                if (Parent != null)
+                if (value && Parent != null)
                 {
                     Parent.IsExpanded = true;
                 }
