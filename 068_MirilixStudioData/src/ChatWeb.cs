@@ -213,10 +213,10 @@ namespace Mirilix.Studio.Data
         {
             bool dupe = false;
 
-            int documentID;
-            // With no numeric DocumentID nothing is checked, so such messages are never treated as
-            // repeats.
-            if (!int.TryParse(request.DocumentID, out documentID))
+            int documentID = -1;
+            // A session-level message (no DocumentID) is compared under -1, the id it is stored
+            // with; a DocumentID that is not a number is never treated as a repeat.
+            if (!string.IsNullOrEmpty(request.DocumentID) && !int.TryParse(request.DocumentID, out documentID))
             {
                 return false;
             }

@@ -136,7 +136,7 @@ namespace Mirilix.Studio.Data
             fromEmail = "|" + user.Email;
 
             // The following ensures that safe hyperlinks which are encoded are not processed by the HTML sanitizer.
-            this.Request.Message = HttpUtility.HtmlEncode(this.Request.Message).Replace("&#39;<a ", "<a ");
+            this.Request.Message = HttpUtility.HtmlEncode(this.Request.Message ?? string.Empty).Replace("&#39;<a ", "<a ");
 
             // Queue Emails
             string messageID = GlobalSettings.FeatureSettings.NewSessionLinksEnabled ? "JOIN_SESSION_INVITE_RESTRICTED" : "JOIN_SESSION_INVITE";
