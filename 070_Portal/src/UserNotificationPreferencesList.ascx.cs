@@ -116,6 +116,7 @@ public class Controls_usernotificationpreferenceslist : System.Web.UI.UserContro
         {
             NotificationRuleController controller = new NotificationRuleController(context);
             var user = GetUser(context);
+            if (user == null) return;
             controller.Set(user.UserID, notificationName, "email", isEnabled);
         }
     }

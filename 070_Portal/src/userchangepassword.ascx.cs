@@ -136,9 +136,12 @@ public partial class Controls_userchangepassword : System.Web.UI.UserControl
                     if (user.UserID == sessionUser.UserID)
                         Session["User"] = user;
                 }
-                catch
+                catch (Exception ex)
                 {
-                    ierr = Marshal.GetExceptionCode();
+                    System.Diagnostics.Trace.TraceError(ex.ToString());
+                    ierr = Marshal.GetHRForException(ex);
+                    if (ierr == 0)
+                        ierr = -1;
                 }
 
                 if (ierr == 0)

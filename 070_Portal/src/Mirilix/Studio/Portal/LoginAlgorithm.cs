@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Portal
             string[] r = roles.ToArray();
             var authTicket = new FormsAuthenticationTicket(
                 1, 
-                this.httpContext.User.Identity.Name, 
+                userData.Email, 
                 DateTime.UtcNow, 
                 DateTime.UtcNow.AddHours(1),
                 false, // Disabling persistence means cookie wll be removed when the browser is closed.
@@ -81,7 +81,7 @@ namespace Mirilix.Studio.Portal
             cookie.Secure = true;
             
             this.httpContext.Request.Cookies.Add(cookie);
-            this.httpContext.User = new GenericPrincipal(this.httpContext.User.Identity, r);
+            this.httpContext.User = new GenericPrincipal(new FormsIdentity(authTicket), r);
         }
     }
 }

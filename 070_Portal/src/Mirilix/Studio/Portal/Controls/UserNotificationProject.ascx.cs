@@ -78,6 +78,7 @@ namespace Mirilix.Studio.Portal.Controls
       {
         NotificationSubscriptionController controller = new NotificationSubscriptionController(context);
         var user = GetUser(context);
+        if (user == null) return;
         // Subscriptions are stored by property name and value, here "ProjectID" and the project
         // ID.
         controller.Set(user.UserID, PROJECT_ID_PROPERTY, id, isEnabled);

@@ -91,6 +91,7 @@ namespace Mirilix.Studio.Portal.Controls
       {
         NotificationSubscriptionController controller = new NotificationSubscriptionController(context);
         var user = GetUser(context);
+        if (user == null) return;
         controller.Set(user.UserID, SESSION_ID_PROPERTY, id, isEnabled);
       }
     }
