@@ -183,9 +183,9 @@ namespace Mirilix.Studio.Data
                 SessionData data = BuildSessionDataFromEntity( session, user.UserID );
                 return data;
             }
-            catch( System.Data.Entity.Core.UpdateException e )
+            catch( System.Data.Entity.Infrastructure.DbUpdateException e )
             {
-                var sqlException = e.InnerException as System.Data.SqlClient.SqlException;
+                var sqlException = e.GetBaseException() as System.Data.SqlClient.SqlException;
                 // SQL Server error 2601 means a duplicate key in a unique index and is reported as
                 // 11000. All other update failures become 99999.
                 if( sqlException != null && sqlException.Number == 2601 )

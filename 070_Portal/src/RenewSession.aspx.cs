@@ -130,9 +130,12 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
             {
                 dbContext.SaveChanges();
             }
-            catch
+            catch (Exception ex)
             {
-                errCode = Marshal.GetExceptionCode();
+                System.Diagnostics.Trace.TraceError(ex.ToString());
+                errCode = Marshal.GetHRForException(ex);
+                if (errCode == 0)
+                    errCode = -1;
             }
 
             if (errCode == 0)
