@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Application;
+using Mirilix.Core.Application.MarkupList;
 using Mirilix.Core.Application.MarkupList.Filter;
 using Mirilix.Types.Core.Measurements;
 using Xunit;
@@ -60,6 +61,20 @@ namespace Mirilix.Tests.CoreApplication
             var zeroInAnotherUnit = new DecimalValue(0f, new MeasureUnit(2), 2);
             Assert.Equal(zeroInOneUnit, zeroInAnotherUnit);                                         // zero is zero whatever its unit
             Assert.Single(new HashSet<DecimalValue> { zeroInOneUnit, zeroInAnotherUnit, DecimalValue.Zero });
+        }
+
+        [Fact]
+        public void A_cloned_filter_state_keeps_its_column_filter_when_the_original_is_cleared()
+        {
+            var subject = new MarkupListColumnDefinition("Subject", MarkupListColumnType.Text, "Subject");
+            var info = new MarkupFilterInfo(1);
+            info.SetFilter3(subject, new MarkupFilter("Cloud"));
+
+            var backup = (MarkupFilterInfo)info.Clone();
+            info.Clear();
+
+            Assert.Null(info.GetFilter3(subject));
+            Assert.NotNull(backup.GetFilter3(subject));
         }
     }
 }

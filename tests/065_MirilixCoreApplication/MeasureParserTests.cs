@@ -28,5 +28,22 @@ namespace Mirilix.Tests.CoreApplication
             Assert.Equal(2.5f, value.NumericValue, 3);
             Assert.Same(decimalUnit, value.Unit);
         }
+
+        [Fact]
+        public void Minus_half_a_foot_keeps_its_minus_and_whole_inches_show_without_a_fraction()
+        {
+            Assert.Equal("-0'-6\"", new FootAndInchValue(-0.5f).Text);
+            Assert.Equal("5'-6\"", new FootAndInchValue(5, new Inches(6, 0, 8)).Text);
+        }
+
+        [Fact]
+        public void A_fraction_or_mixed_number_followed_by_other_text_is_refused_in_decimal_mode()
+        {
+            MeasureUnit decimalUnit = MeasureUnitHelper.TargetMeasureUnits.First(u => !u.IsFootAndInch);
+            var decimals = new MeasureParser(new List<MeasureUnit> { decimalUnit }, 100);
+            Assert.Equal(1.5f, decimals.Parse("1 1/2").NumericValue, 3);
+            Assert.Null(decimals.Parse("1 1/2 boxes"));
+            Assert.Null(decimals.Parse("1/2 boxes"));
+        }
     }
 }

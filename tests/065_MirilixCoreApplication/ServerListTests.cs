@@ -1,4 +1,7 @@
+using DradeZa;
+using DradeZa.Dependencies;
 using Mirilix.Core.Application;
+using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
 namespace Mirilix.Tests.CoreApplication
@@ -26,6 +29,36 @@ namespace Mirilix.Tests.CoreApplication
             var listed = list.Servers[0];
             Assert.True(list.ValidateServer(out message, new ServerConfig("studio.example.test", "me@example.test"), listed));
             Assert.True(new ServerConfig("STUDIO.example.test").Equals(listed));
+        }
+
+        [Fact]
+        public void Editing_the_address_of_the_active_server_makes_the_edited_server_active()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            var keg = APreferences.Keg;
+            string urlBefore = keg.StudioURL, emailBefore = keg.SessionUserEmail, passwordBefore = keg.SessionUserPassword;
+            string cacheBefore = keg.StudioServerCache;
+            try
+            {
+                var list = new ServerConfigs();
+                var listed = new ServerConfig("studio.example.test", "me@example.test");
+                list.AddServer(listed);
+                list.SetActive("studio.example.test");
+
+                var edited = new ServerConfig("studio2.example.test", "me@example.test");
+                Assert.True(list.EditServer(edited, listed));
+
+                Assert.Same(edited, list.Active);
+                Assert.Equal("studio2.example.test", keg.StudioURL);
+            }
+            finally
+            {
+                keg.StudioURL = urlBefore;
+                keg.SessionUserEmail = emailBefore;
+                keg.SessionUserPassword = passwordBefore;
+                keg.StudioServerCache = cacheBefore;
+            }
         }
 
         [Fact]

@@ -73,7 +73,35 @@ namespace Mirilix.Tests.CoreApplication
             IThumbnailModel first = info.ThumbnailItems[0], second = info.ThumbnailItems[1];
             Assert.True(first.Width > first.Height);
             Assert.Equal(first.Location.X, second.Location.X);
-            Assert.Equal(first.Height, second.Location.Y - first.Location.Y);
+            // the next thumbnail starts below the previous one plus the 8-point padding
+            Assert.Equal(first.Height + 8, second.Location.Y - first.Location.Y);
+        }
+
+        [Fact]
+        public void Thumbnails_of_landscape_and_portrait_pages_are_stacked_without_overlap()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "mixed.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R] /Count 3 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 100 200] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            });
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            var info = new ThumbnailViewInfo(100);
+            info.SetDocumentContext(Fake<IDocumentContextCore>.Make(new Dictionary<string, Func<object>>
+            {
+                { "get_Document", () => doc },
+                { "get_ActivePageIndex", () => 0 },
+            }));
+
+            info.UpdateLayout(new View { Width = 150, Height = 400 });
+
+            var items = info.ThumbnailItems;
+            for (int i = 1; i < items.Count; i++)
+                Assert.True(items[i].Location.Y >= items[i - 1].Location.Y + items[i - 1].Height, "thumbnail " + i + " overlaps the one above it");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
@@ -56,6 +57,23 @@ namespace Mirilix.Tests.RevuViewModelCore
 
             online = false;
             Assert.False(explorer.AllowDrop);
+        }
+
+        [Fact]
+        public void A_renamed_folder_shows_its_new_clean_name()
+        {
+            var label = "Plans";
+            PropertyChangedEventHandler changed = null;
+            var folderNode = Fake<IProjectFolderNode>.Of(
+                ("get_Label", _ => label),
+                ("add_PropertyChanged", args => { changed += (PropertyChangedEventHandler)args[0]; return null; }));
+            var folder = new DirectoryViewModel(folderNode);
+            Assert.Equal("Plans", folder.CleanName);
+
+            label = "Sections";
+            changed(folderNode, new PropertyChangedEventArgs("Label"));
+
+            Assert.Equal("Sections", folder.CleanName);
         }
 
         private static IProjectFileNode FileNode(string pName)

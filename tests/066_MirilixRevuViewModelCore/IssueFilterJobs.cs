@@ -42,6 +42,14 @@ namespace Mirilix.Tests.RevuViewModelCore
             Assert.False(filters.GetFilter()(later));
         }
 
+        [Fact]
+        public void A_ticked_tag_leaves_out_an_issue_without_tags()
+        {
+            var filter = new IssuesTagFilter("Electrical") { FilterToggle = true, IsSelected = true };
+
+            Assert.False(filter.GetFilter()(Issue(null)));
+        }
+
         private static IIssueItemViewModel Issue(IPriority pPriority)
         {
             return (IIssueItemViewModel)new IssueFake(pPriority).GetTransparentProxy();

@@ -74,6 +74,31 @@ namespace Mirilix.Tests.RevuViewModelCore
             Assert.Equal(1, doc.DocCatalog.BSIColumns.Count);
         }
 
+        [Fact]
+        public void Rebuilding_the_column_list_from_the_document_lists_each_custom_column_once()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "rebuild.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+            });
+            var documents = new Documents();
+            var models = new PDFDocumentsCollection(documents);
+            var batches = new Batches();
+            models.InitializeServices(batches, new RefreshViewDispatcher(batches));
+            IDocumentModel model = models.Find(documents.Open(path, true, out Documents.DocumentOpenResultEnu result));
+            ViewModel.SetDefaultDialogService((IDialogService)new Dialogs().GetTransparentProxy());
+            var columns = new ColumnListModel(new ColumnListItem2[0], new IColumnItem[0], model);
+            var manage = new ManageCustomColumnsViewModel(columns, new ColumnFormulaTermData[0], model, null, batches, null);
+            manage.AddCommand.Execute(null);
+            manage.OkCommand.Execute(null);
+
+            columns.RebuildCustomColumnsFromSource();
+
+            Assert.Equal(new[] { "Cost" }, columns.Where(c => !c.BuiltIn).Select(c => c.Text).ToArray());
+        }
+
         // The dialog service: in the add-column dialog the user names the column, picks the number page, sets it and presses OK.
         private class Dialogs : RealProxy
         {

@@ -209,6 +209,44 @@ namespace Mirilix.Tests.StudioData
         }
 
         [Fact]
+        public void A_session_chat_without_a_document_sent_twice_is_stored_once()
+        {
+            var context = SessionOf(ann, ann);
+            var request = new ChatRequest { UserEmail = "ann@example.com", PublicSessionID = "123-456-789", ChatMessage = "see this", MarkupIDs = new[] { 3 } };
+
+            Run<StudioOperationChat, ChatRequest>(request, context, ann, "AssembleResponse");
+            var again = (ChatResponse)Run<StudioOperationChat, ChatRequest>(request, context, ann, "AssembleResponse");
+
+            Assert.True(again.Duplicate);
+            Assert.Equal(-1, Assert.Single(context.chats.Rows).DocumentID);
+        }
+
+        [Fact]
+        public void A_web_session_chat_sent_twice_is_stored_once_and_its_line_breaks_reach_the_realtime_event_as_valid_json()
+        {
+            var context = SessionOf(ann, ann);
+            var session = context.sessions.Rows.Single();
+            var request = new ChatWebRequest { PublicSessionID = "123-456-789", ChatType = ChatTypeEnum.Chat, ChatMessage = "line one\nline two\tend", MarkupIDs = new[] { 3 } };
+            var queue = new RecordingQueue();
+            StudioContainer.Instance.WebAPIEventQueue = queue;
+            try
+            {
+                StudioOperationChatWeb.ChatWorker(ann, session, request, context);
+                Assert.True(StudioOperationChatWeb.ChatWorker(ann, session, request, context).Duplicate);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Single(context.chats.Rows);
+            var sent = Assert.Single(queue.Sent);
+            Assert.DoesNotContain("\n", sent);
+            Assert.DoesNotContain("\t", sent);
+            Assert.Equal("line one\nline two\tend", Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(sent)["Msg"]);
+        }
+
+        [Fact]
         public void Markup_resources_come_as_base64_text_only_for_the_asked_document_and_only_with_data()
         {
             var context = SessionOf(ann);
@@ -533,6 +571,47 @@ namespace Mirilix.Tests.StudioData
             Assert.Equal("1", sent[CCommands.KEY_USER_ID]);
             var told = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MarkupNotification>>(sent[CCommands.KEY_MARKUP_LIST]);
             Assert.Equal(new[] { "Add", "Update", "Add" }, told.Select(n => n.NotifyType.ToString()));
+        }
+
+        [Fact]
+        public void New_markups_of_one_batch_without_a_sort_key_each_get_their_own_place_after_the_last()
+        {
+            var context = SessionOf(ann, ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows.Single() };
+            context.documents.Rows.Add(document);
+            context.markups.Rows.Add(MarkupOf(document, 3));
+            var request = new UploadBatchMarkupRequest();
+            foreach (var crc in new[] { "a", "b" })
+            {
+                request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = -1, Blob = new byte[] { 9 }, CRC = crc, Type = "Circle", PageNumber = 1 }, new List<UploadMarkupResourceRequest>()));
+            }
+            StudioContainer.Instance.WebAPIEventQueue = new RecordingQueue();
+            try
+            {
+                Run<StudioOperationUploadBatchMarkup, UploadBatchMarkupRequest>(request, context, ann, "ExecuteInner");
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Equal(new[] { 4.0, 5.0 }, context.markups.Rows.Where(m => m.CRC == "a" || m.CRC == "b").Select(m => m.SortKey));
+        }
+
+        [Fact]
+        public void A_markup_moved_to_the_top_of_its_page_or_after_another_lands_right_there()
+        {
+            var context = SessionOf(ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows.Single() };
+            Func<int, double, Markup> keyed = (id, key) => { var markup = MarkupOf(document, id); markup.SortKey = key; return markup; };
+            var moved = keyed(4, 9);
+            context.markups.Rows.AddRange(new[] { keyed(1, 8), keyed(2, 5), keyed(3, 2), moved });
+
+            Run<StudioOperationMoveMarkup, MoveMarkupRequest>(new MoveMarkupRequest { MarkupID = 4, AfterMarkupID = -1 }, context, ann, "MoveMarkup");
+            Assert.Equal(1.0, moved.SortKey);
+
+            Run<StudioOperationMoveMarkup, MoveMarkupRequest>(new MoveMarkupRequest { MarkupID = 4, AfterMarkupID = 3 }, context, ann, "MoveMarkup");
+            Assert.Equal(3.5, moved.SortKey);
         }
 
         [Fact]

@@ -66,6 +66,28 @@ namespace Mirilix.Tests.StudioPortal
         }
 
         [Fact]
+        public void Deleted_items_sorted_by_project_id_or_uploader_email_come_in_that_order()
+        {
+            var rows = new[] { Row("plan.pdf", "bbb-bbb-bbb", 1), Row("cut.pdf", "ccc-ccc-ccc", 3), Row("site.pdf", "aaa-aaa-aaa", 2) }.AsQueryable();
+            rows.First().Uploader = "zed@example.com";
+            var table = new ItemTable { Page = new Page() };
+            var session = NewSession();
+            try
+            {
+                session["dlv_dir"] = "asc";
+                session["dlv_f"] = "ProjectID";
+                Assert.Equal(new[] { "site.pdf", "plan.pdf", "cut.pdf" }, table.Search(rows).Select(r => r.Name));
+                session["dlv_dir"] = "desc";
+                session["dlv_f"] = "Uploader";
+                Assert.Equal("plan.pdf", table.Search(rows).First().Name);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        [Fact]
         public void A_whole_projects_undelete_stops_at_the_servers_database_whose_provider_is_a_hidden_name_and_answers_with_the_error_text()
         {
             var table = new Controls_projectwholeundeletetable { Page = new Page() };
