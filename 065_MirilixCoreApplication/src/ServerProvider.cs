@@ -13,7 +13,7 @@ namespace Mirilix.Core.Application
             WhiteList = pWhiteList;
             HasWhiteList = pWhiteList != null;
             // blocked if there is a whitelist, but it is empty
-            IsStudioBlocked = (pWhiteList != null) && (!pWhiteList.Servers.Any());
+            IsStudioBlocked = (pWhiteList != null) && (!(pWhiteList.Servers?.Any() ?? false));
         }
 
         public bool HasWhiteList { get; }

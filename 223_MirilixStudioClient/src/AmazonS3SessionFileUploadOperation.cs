@@ -160,12 +160,13 @@ namespace Mirilix.Studio.Client
                         {
                             BucketName = objectTupple.BucketName,
                             Key = objectTupple.ObjectKey,
-                            ServerSideEncryptionMethod = ServerSideEncryptionMethod.AES256
+                            ServerSideEncryptionMethod = ServerSideEncryptionMethod.AES256,
+                            AutoCloseStream = false
                         };
 
-                        // The using block disposes the caller's stream after the first attempt, so
-                        // a retry after an access error runs against a disposed stream.
-                        using (request.InputStream = pFileStream)
+                        // The caller's stream stays open, so a retry after an access error can
+                        // read it again.
+                        request.InputStream = pFileStream;
                         {
                             request.StreamTransferProgress += progressHandler;
                             client.PutObjectAsync(request, cancelToken).ConfigureAwait(false).GetAwaiter().GetResult();

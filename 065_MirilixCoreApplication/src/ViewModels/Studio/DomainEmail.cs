@@ -8,7 +8,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         public DomainEmail(string pEmail)
         {
             Email = pEmail;
-            Domain = pEmail.Substring(Email.LastIndexOf("@", StringComparison.InvariantCulture)).ToLower();
+            Domain = pEmail.Substring(Email.LastIndexOf("@", StringComparison.InvariantCulture) + 1).ToLower();
         }
 
         public string Domain { get; }

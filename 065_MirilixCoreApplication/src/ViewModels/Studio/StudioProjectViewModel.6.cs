@@ -49,7 +49,16 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 if (authenticator.TokenResult.ExpiresOn <= NtpClock.UtcNowOffset(900)) // 15 min
                     needsNewToken = true;
             }
-            var usertokens = await user.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(user.HostnameProvider, needsNewToken);
+            Tuple<string, string> usertokens;
+            try
+            {
+                usertokens = await user.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(user.HostnameProvider, needsNewToken);
+            }
+            catch (Exception ex)
+            {
+                Project?.Logger?.ErrorException("Exception retrieving tokens for cloud search.", ex);
+                return;
+            }
             var idToken = usertokens.Item1;
             var accessToken = usertokens.Item2;
             var idpUrl = user.HostnameProvider.MirilixCloud;

@@ -199,11 +199,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         private bool OpenProjectFileCommandCanExecute(object pObject)
         {
             {
-                // Only a concrete List<IProjectItemNode> is handled as a batch; each item is
-                // checked by this same method.
-                if (pObject is List<IProjectItemNode> list)
+                // Any IList<IProjectItemNode> is handled as a batch; each item is checked by this
+                // same method.
+                if (pObject is IList<IProjectItemNode> list)
                 {
-                    return CanExecuteAll(list, OpenProjectFileCommandCanExecute);
+                    return CanExecuteAll(list.ToList(), OpenProjectFileCommandCanExecute);
                 }
             }
 

@@ -163,13 +163,13 @@
                                 {
                                     BucketName = data.S3Object.BucketName,
                                     Key = data.S3Object.ObjectKey,
-                                    ServerSideEncryptionMethod = ServerSideEncryptionMethod.AES256
+                                    ServerSideEncryptionMethod = ServerSideEncryptionMethod.AES256,
+                                    AutoCloseStream = false
                                 };
 
-                                // The using disposes the caller's stream after the first attempt.
-                                // A retry after an access error therefore reuses a stream that has
-                                // already been disposed.
-                                using (request.InputStream = inputStream)
+                                // The caller's stream stays open, so a retry after an access
+                                // error can read it again.
+                                request.InputStream = inputStream;
                                 {
                                     request.StreamTransferProgress += (sender, args) =>
                                     {

@@ -132,6 +132,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         private string CreateReportPath(string pPath)
         {
             var fileName = string.Format("{0}.pdf", SessionIdentity);
+            foreach (var c in Path.GetInvalidFileNameChars()) fileName = fileName.Replace(c, '_');
             return Path.Combine(pPath, fileName);
         }
 
