@@ -117,9 +117,8 @@ public class DynamicPropertiesToolbarFactory : IDynamicPropertiesToolbarFactory
                     return new HyperlinkAnnotationDynamicPropertiesToolbar(new HyperlinkMultiSelectViewModel(hyperlinks, this._revuContext.ActiveDocumentContextModel.DocumentModel, this._batchManager, documentModel), this._revuContext.ActiveDocumentContextModel.DocumentModel, documentModel.TransactionManager);
                 }
 
-                // A null document counts as not temporary. The markup counts as temporary only
-                // when a document was found and it is not the active one.
-                var isTempDocument = documentModel != this._revuContext.ActiveDocumentContextModel?.DocumentModel && documentModel != null;
+                // The markup counts as temporary when its document is not the active one.
+                var isTempDocument = documentModel != this._revuContext.ActiveDocumentContextModel?.DocumentModel;
 
                 var notes = markups.OfType<IAnnotationNoteModel>();
                 if (notes.Count() == markups.Count)
