@@ -209,6 +209,10 @@ namespace Mirilix.Studio.Portal.Controls
                 catch { }
 
                 userObj = context.Users.FirstOrDefault(u => u.UserID == id);
+                if (userObj == null)
+                {
+                    throw new HttpException(404, "User not found");
+                }
             }
 
             return userObj;
