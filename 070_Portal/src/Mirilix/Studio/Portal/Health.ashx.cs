@@ -18,7 +18,12 @@ namespace Mirilix.Studio.Portal
             try
             {
                 var checker = new HealthChecker();
-                checker.IsHealthy();
+                if (!checker.IsHealthy())
+                {
+                    this.log.Error("Health check failed");
+                    this.Response.StatusCode = 500;
+                    return;
+                }
 
                 this.Response.ContentType = "text/plain";
                 this.Response.StatusCode = 200;
