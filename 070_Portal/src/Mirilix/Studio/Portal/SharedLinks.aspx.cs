@@ -68,6 +68,11 @@ namespace Mirilix.Studio.Portal
                                 newValue = loginControlState.Item1 + 1;
                             }
                         }
+                        else
+                        {
+                            log.ErrorFormat("Login not allowed for {0} from {1}", email, Request.UserHostAddress);
+                            return;
+                        }
 
                         int authenticationStatus;
                         User user = lman.Login(Session, email, password, out authenticationStatus);
