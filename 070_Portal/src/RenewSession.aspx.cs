@@ -14,6 +14,7 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
 
     User m_oUser = null;
     Session m_oMeeting = null;
+    bool m_bRenewAllowed = false;
 
 
     protected void Page_Load(object sender, EventArgs e)
@@ -22,7 +23,8 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
         m_sEmailValidationKey = Request.Params["rid"];
         var validationKey = new Token<EmailTokenContent>(m_sEmailValidationKey);
 
-        m_oUser = StudioUtilities.GetUserFromEmail(StudioUtilities.CreateStudioDbContext(), m_sEmail);
+        using (var dbContext = StudioUtilities.CreateStudioDbContext())
+            m_oUser = StudioUtilities.GetUserFromEmail(dbContext, m_sEmail);
         if (m_oUser == null)
         {
             panelRenewMeeting.Visible = false;
@@ -35,7 +37,8 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
 
         m_sSessionPublicID = Request.Params["mid"];
 
-        m_oMeeting = StudioUtilities.GetSession(StudioUtilities.CreateStudioDbContext(), m_sSessionPublicID);
+        using (var dbContext = StudioUtilities.CreateStudioDbContext())
+            m_oMeeting = StudioUtilities.GetSession(dbContext, m_sSessionPublicID);
         if (m_oMeeting == null)
         {
             panelRenewMeeting.Visible = false;
@@ -51,9 +54,12 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
             m_oUser.Email != validationKey.obj.Email ||
             m_oUser.UserID != validationKey.obj.UserID)
         {
+            panelRenewMeeting.Visible = false;
             panelError.Visible = true;
+            panelSuccess.Visible = false;
+            panelFailed.Visible = false;
             lblErrorMessage.Text = "Error: Provided user credentials do not match.";
-            throw new Exception("Invalid credentials");
+            return;
         }
             
         if (!Page.IsPostBack)//Default state
@@ -62,33 +68,39 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
             panelError.Visible = false;
             panelSuccess.Visible = false;
             panelFailed.Visible = false;
+        }
 
-            // Don't allow renewing of sessions in the DeleteFailed state. The email link that can do this 
-            // will not allow the user to Delete or Archive so won't be able to fix the failed state.
-            // Just display an error to the user.
-            if (m_oMeeting.Status != SessionStatus.Active &&
-                m_oMeeting.Status != SessionStatus.ArchiveFailed)
+        // Don't allow renewing of sessions in the DeleteFailed state. The email link that can do this 
+        // will not allow the user to Delete or Archive so won't be able to fix the failed state.
+        // Just display an error to the user.
+        if (m_oMeeting.Status != SessionStatus.Active &&
+            m_oMeeting.Status != SessionStatus.ArchiveFailed)
+        {
+            panelRenewMeeting.Visible = false;
+            panelError.Visible = true;
+
+            string statusName = ((SessionStatus)m_oMeeting.Status).ToString();
+            try
             {
-                panelError.Visible = true;
-
-                string statusName = ((SessionStatus)m_oMeeting.Status).ToString();
-                try
-                {
-                    statusName = ((SessionStatus)m_oMeeting.Status).ToString();
-                }
-                catch { }
-
-                lblErrorMessage.Text = "Error: Session " + m_oMeeting.PublicID + " is in state '" + statusName + "' that does not allow renewing.";
-                return;
+                statusName = ((SessionStatus)m_oMeeting.Status).ToString();
             }
+            catch { }
 
-            if (m_oMeeting.UserID != m_oUser.UserID)
-            {
-                panelError.Visible = true;
-                lblErrorMessage.Text = "Error: User " + m_oUser.Email + " has no ownership for session " + m_oMeeting.PublicID + ".";
-                return;
-            }
+            lblErrorMessage.Text = "Error: Session " + m_oMeeting.PublicID + " is in state '" + statusName + "' that does not allow renewing.";
+            return;
+        }
 
+        if (m_oMeeting.UserID != m_oUser.UserID)
+        {
+            panelRenewMeeting.Visible = false;
+            panelError.Visible = true;
+            lblErrorMessage.Text = "Error: User " + m_oUser.Email + " has no ownership for session " + m_oMeeting.PublicID + ".";
+            return;
+        }
+
+        m_bRenewAllowed = true;
+        if (!Page.IsPostBack)
+        {
             lblName.Text = m_oMeeting.Name;
             lblPublicID.Text = m_oMeeting.PublicID;
             lblHost.Text = m_oUser.Email;
@@ -107,6 +119,9 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
 
     protected void btnRenew_Click(object sender, EventArgs e)
     {
+        if (!m_bRenewAllowed)
+            return;
+
         int errCode = 0;
 
         using (var dbContext = StudioUtilities.CreateStudioDbContext())
@@ -116,7 +131,7 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
             if (m_oMeeting == null)
             {
                 panelRenewMeeting.Visible = false;
-                panelFailed.Visible = true;
+                panelError.Visible = true;
                 lblErrorMessage.Text = "Error: session '" + HttpUtility.HtmlEncode(m_sSessionPublicID) + "' does not exist.";
                 return;
             }
@@ -156,6 +171,7 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
             {
                 panelRenewMeeting.Visible = false;
                 panelFailed.Visible = true;
+                panelError.Visible = true;
                 lblErrorMessage.Text = "Failure: updating session '" + m_oMeeting.PublicID + "' returned error " + errCode + ".";
                 return;
             }
