@@ -77,6 +77,7 @@ public partial class Share : StudioPortalPage
             PublicLink.PasswordProtected = false;
 
             sharedLinkLoginChecker.SuccessfulLogin();
+            Session["ShareLinkAuth_" + id] = true;
         }
         catch (Exception ex)
         {
@@ -108,6 +109,11 @@ public partial class Share : StudioPortalPage
         using (var context = StudioUtilities.CreateStudioDbContext())
         {
             SharedItem shareLink = context.SharedItems.First(i => i.ShareLink == shareLinkID);
+            if (!shareLink.Enabled || (shareLink.PasswordProtected && !true.Equals(Session["ShareLinkAuth_" + shareLinkID])))
+            {
+                return;
+            }
+
             ProjectItem projectItem = shareLink.ProjectItem;
             ProjectItemContent content = projectItem.ProjectItemContent;
             var fileContents = content.Blob;
@@ -115,7 +121,7 @@ public partial class Share : StudioPortalPage
             using (MemoryStream buffer = new MemoryStream(fileContents))
             {
                 Response.ClearContent();
-                Response.AddHeader("Content-Disposition", "attachment; filename=" + projectItem.Name);
+                Response.AddHeader("Content-Disposition", "attachment; filename=\"" + projectItem.Name + "\"");
                 Response.AddHeader("Content-Length", content.Size.ToString());
                 Response.ContentType = System.Web.MimeMapping.GetMimeMapping(projectItem.Name);
 
