@@ -29,6 +29,10 @@ public class Controls_usernotificationpreferenceslist : System.Web.UI.UserContro
         {
             NotificationRuleController controller = new NotificationRuleController(context);
             User user = GetUser(context);
+            if (user == null)
+            {
+                return;
+            }
 
             List<NotificationModel> notificationModels = controller.Get(user.UserID);
 
