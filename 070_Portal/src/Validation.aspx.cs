@@ -83,6 +83,8 @@ public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
                     }
                     catch
                     {
+                        panelError.Visible = true;
+                        return;
                     }
                     panelSuccess.Visible = true;
                 }
