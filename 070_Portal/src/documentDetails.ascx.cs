@@ -37,9 +37,9 @@ public partial class Controls_documentdetails : System.Web.UI.UserControl
             if (!String.IsNullOrEmpty(m_sPrev))
             {
                 // Passes "prev" through so the session page can restore its own back link.
-                prev = "&prev=" + m_sPrev;
+                prev = "&prev=" + HttpUtility.UrlEncode(m_sPrev);
             }
-            Response.Redirect("SessionDetails.aspx?mid=" + m_sSessionID + prev, true);
+            Response.Redirect("SessionDetails.aspx?mid=" + HttpUtility.UrlEncode(m_sSessionID) + prev, true);
         }
         else
         {
