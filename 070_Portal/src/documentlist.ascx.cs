@@ -257,43 +257,42 @@ public class Controls_documentlist : System.Web.UI.UserControl
 
     protected IEnumerable<DocListItem> GetData(ref int from, ref int to, out int itemCount)
     {
-        StudioDbContext context = StudioUtilities.CreateStudioDbContext();
+        using (StudioDbContext context = StudioUtilities.CreateStudioDbContext())
+        {
+            var documentQuery = context.Documents;
 
-        var documentQuery = context.Documents;
+            var sessionQuery = context.Sessions;
 
-        var sessionQuery = context.Sessions;
+            // Documents are joined to sessions by SessionID. A document with no matching session does
+            // not appear in the list.
+            Expression<Func<Document, int>> keyDocument = document => document.Session.SessionID;
+            Expression<Func<Session, int>> keySession = session => session.SessionID;
 
-        // Documents are joined to sessions by SessionID. A document with no matching session does
-        // not appear in the list.
-        Expression<Func<Document, int>> keyDocument = document => document.Session.SessionID;
-        Expression<Func<Session, int>> keySession = session => session.SessionID;
+            var docItemQuery = documentQuery.Join(
+                sessionQuery,
+                keyDocument,
+                keySession,
+                (document, session) => new DocListItem
+                {
+                    DocumentID = document.DocumentID,
+                    Status = document.Status,
+                    SessionPublicID = session.PublicID,
+                    FileName = document.Name,
+                    Location = document.Location,
+                    Size = document.Size,
+                    CRC = document.CRC,
+                    Uploaded = document.Uploaded
+                });
 
-        var docItemQuery = documentQuery.Join(
-            sessionQuery,
-            keyDocument,
-            keySession,
-            (document, session) => new DocListItem
-            {
-                DocumentID = document.DocumentID,
-                Status = document.Status,
-                SessionPublicID = session.PublicID,
-                FileName = document.Name,
-                Location = document.Location,
-                Size = document.Size,
-                CRC = document.CRC,
-                Uploaded = document.Uploaded
-            });
+            docItemQuery = AddSearchOrderCriteria(docItemQuery);
 
-        docItemQuery = AddSearchOrderCriteria(docItemQuery);
+            // GridViewUtilities.GetPageGeneric receives from and to by reference and the session keys
+            // for the page index and page count.
+            IEnumerable<DocListItem> results =
+                GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, docItemQuery, "documentListPageCount", "documentListPage", Session);
 
-        // GridViewUtilities.GetPageGeneric receives from and to by reference and the session keys
-        // for the page index and page count.
-        IEnumerable<DocListItem> results =
-            GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, docItemQuery, "documentListPageCount", "documentListPage", Session);
-
-        context.Dispose();
-
-        return results;
+            return results;
+        }
     }
 
     protected IQueryable<DocListItem> AddSearchOrderCriteria(IQueryable<DocListItem> docQuery)
@@ -623,14 +622,8 @@ public class Controls_documentlist : System.Web.UI.UserControl
                 }
             }
 
-            try
-            {
-                // All changes for every selected document are saved in one call at the end.
-                context.SaveChanges();
-            }
-            catch
-            {
-            }
+            // All changes for every selected document are saved in one call at the end.
+            context.SaveChanges();
         }
     }
 
@@ -675,6 +668,11 @@ public class Controls_documentlist : System.Web.UI.UserControl
         {
             case "del":
                 DeleteSelectedDocuments();
+                int from;
+                int to;
+                int itemCount;
+                BindToGrid(out from, out to, out itemCount);
+                UpdateHeader(from, to, itemCount);
                 return;
         }
     }
