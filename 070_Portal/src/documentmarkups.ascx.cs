@@ -282,7 +282,7 @@ public partial class Controls_documentmarkups : System.Web.UI.UserControl
             symb = "▼";
         }
        
-        string[] headerText = { "Markup ID", "Document", "Session", "User", "Created " + m_sLocalTime, "Modified " + m_sLocalTime, "CRC", "Size", "Page", "Type", "Resource Count" };
+        string[] headerText = { "Markup ID", "Document", "Session", "User E-mail", "Created " + m_sLocalTime, "Modified " + m_sLocalTime, "CRC", "Size (bytes)", "Page", "Type", "Resource Count" };
         string[] headerData = { "MarkupID", "DocumentName", "SessionPublicID", "UserEmail", "Created", "Modified", "CRC", "Size", "PageNumber", "Type", "ResourceCount" };
 
         int count = headerText.Length;
@@ -462,8 +462,8 @@ public partial class Controls_documentmarkups : System.Web.UI.UserControl
             {
             }
 
-            // DateTime.ToString uses the current culture format.
-            criteria = criteria + andAssign + "T_MARKUP.Created >= '" + tempDateStartUtc.ToString() + "'";
+            // Dates are written in the culture-independent sortable format.
+            criteria = criteria + andAssign + "T_MARKUP.Created >= '" + tempDateStartUtc.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
             andAssign = " And ";
         }
 
@@ -483,7 +483,7 @@ public partial class Controls_documentmarkups : System.Web.UI.UserControl
                 tempDateEndUtc = new DateTime(1900, 1, 1);
             }
 
-            criteria = criteria + andAssign + "T_MARKUP.Created <= '" + tempDateEndUtc.ToString() + "'";
+            criteria = criteria + andAssign + "T_MARKUP.Created <= '" + tempDateEndUtc.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
             andAssign = " And ";
         }
         
@@ -501,7 +501,7 @@ public partial class Controls_documentmarkups : System.Web.UI.UserControl
             {
             }
 
-            criteria = criteria + andAssign + "T_MARKUP.Modified >= '" + tempDateStartUtc.ToString() + "'";
+            criteria = criteria + andAssign + "T_MARKUP.Modified >= '" + tempDateStartUtc.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
             andAssign = " And ";
         }
         
@@ -519,7 +519,7 @@ public partial class Controls_documentmarkups : System.Web.UI.UserControl
                 tempDateEndUtc = new DateTime(1900, 1, 1);
             }
             
-             criteria = criteria + andAssign + "T_MARKUP.Modified <= '" + tempDateEndUtc.ToString() + "'";
+             criteria = criteria + andAssign + "T_MARKUP.Modified <= '" + tempDateEndUtc.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
              andAssign = " And ";
         }
 
