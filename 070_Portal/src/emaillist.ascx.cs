@@ -200,7 +200,7 @@ public class Controls_emaillist : System.Web.UI.UserControl
         // Both arrays must line up index for index with emailGridView.Columns. Index 0 is the
         // leading column that is not added in CustomizeGrid, which is why its header and sort
         // expression are empty.
-        String[] HeaderText = new String[] {"", "ID", "User E-mail", "Email Template", "Session ID",
+        String[] HeaderText = new String[] {"", "ID", "User E-mail", "E-mail Template", "Session ID",
                 "Created " + m_sLocalTime, "Last Updated " + m_sLocalTime, "Status", "Priority"};
         String[] SortExpressions = new String[] {"", "EmailID", "EmailAddress", "EmailTemplateName",
                 "PublicID", "Created", "LastUpdated", "Status", "Priority" };
@@ -482,7 +482,7 @@ public class Controls_emaillist : System.Web.UI.UserControl
         if (e.Row.DataItem != null)
         {
             // The emid attribute is what the row click script reads to build the details URL.
-            String emid = e.Row.Cells[0].Text;
+            String emid = e.Row.Cells[1].Text;
             e.Row.Attributes.Add("emid", emid);
 
             // parse priority
@@ -533,12 +533,8 @@ public class Controls_emaillist : System.Web.UI.UserControl
                 }
             }
             // All status changes are saved in one call. If the save fails, none of them is stored
-            // and no error reaches the page.
-            try
-            {
-                context.SaveChanges();
-            }
-            catch { }
+            // and the error is passed on to the page.
+            context.SaveChanges();
         }
     }
 
