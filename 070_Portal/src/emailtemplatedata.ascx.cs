@@ -93,11 +93,11 @@ public partial class emailtemplatedata : System.Web.UI.UserControl
 
             // check if email template name have changed - if yes, create new email template
             string newName = txtTemplateName.Text.Trim();
-            // The typed name is compared trimmed, but the unchanged Text is assigned below.
+            // The typed name is compared trimmed, and the same trimmed name is assigned below.
             if (newName != emailTemplate.Name)
                 createNewString = true;
 
-            emailTemplate.Name = txtTemplateName.Text;
+            emailTemplate.Name = newName;
             emailTemplate.TemplateText = txtTemplateText.Text;
             emailTemplate.Subject = txtTemplateSubject.Text;
 
