@@ -112,6 +112,12 @@ public partial class Controls_login : System.Web.UI.UserControl
                 {
                     txtMessage.Text = "This account has been suspended.";
                 }
+                else
+                {
+                    ctrlLogin.SetLoginControl(failedAttempts, DateTime.UtcNow, db, email);
+                    log.Error(string.Format("Failed attempt to login {0} from {1}", email, Request.UserHostAddress), exc);
+                    txtMessage.Text = "Unknown error.";
+                }
                 // Closed or suspended accounts throw instead of returning null, so no failed
                 // attempt is recorded for them.
                 return;
