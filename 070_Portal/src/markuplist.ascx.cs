@@ -228,7 +228,7 @@ public partial class Controls_markuplist : System.Web.UI.UserControl
             "Markup ID",
             "Document",
             "Session",
-            "User",
+            "User E-mail",
             "Created " + m_sLocalTime,
             "Modified " + m_sLocalTime,
             "CRC",
