@@ -240,7 +240,7 @@ public partial class Controls_markupresourcelist : System.Web.UI.UserControl
 
         // These arrays are parallel to the grid's column order. Every header is reset before the
         // arrow is added, so arrows never pile up across sorts.
-        String[] map = new String[8] { "Markup ID", "Document", "Session", "User", "Created " + m_sLocalTime, "Modified " + m_sLocalTime, "CRC", "Size (bytes)" };
+        String[] map = new String[8] { "Markup ID", "Document", "Session", "User E-mail", "Created " + m_sLocalTime, "Modified " + m_sLocalTime, "CRC", "Size (bytes)" };
         String[] maps = new String[8] { "MarkupID", "DocumentName", "SessionPublicID", "UserEmail", "Created", "Modified", "CRC", "Size" };
 
         int count = map.Length;
@@ -459,7 +459,7 @@ public partial class Controls_markupresourcelist : System.Web.UI.UserControl
         if (String.IsNullOrEmpty(sortDir))
             sortDir = "desc";
 
-        // Size has no case here, so sorting on it falls to the default, which orders by Created.
+        // A field with no case here falls to the default, which orders by Created.
         switch (sortField)
         {
             case "UserEmail":
@@ -509,6 +509,13 @@ public partial class Controls_markupresourcelist : System.Web.UI.UserControl
                     markupResourceQuery = markupResourceQuery.OrderByDescending(mri => mri.DocumentName);
                 else
                     markupResourceQuery = markupResourceQuery.OrderBy(mri => mri.DocumentName);
+                break;
+
+            case "Size":
+                if (sortDir == "desc")
+                    markupResourceQuery = markupResourceQuery.OrderByDescending(mri => mri.Size);
+                else
+                    markupResourceQuery = markupResourceQuery.OrderBy(mri => mri.Size);
                 break;
 
             default:
