@@ -481,7 +481,8 @@ public partial class Controls_projectwholeundeletetable : UserControl
             e.Row.Cells[4].Text = Convert.ToDateTime(e.Row.Cells[4].Text).AddHours(m_iLocalTimeOffset).ToString();
 
             // format date deleted
-            e.Row.Cells[5].Text = Convert.ToDateTime(e.Row.Cells[5].Text).AddHours(m_iLocalTimeOffset).ToString();
+            var dateDeleted = Convert.ToDateTime(e.Row.Cells[5].Text);
+            e.Row.Cells[5].Text = (dateDeleted.Date == DateTime.MaxValue.Date ? dateDeleted : dateDeleted.AddHours(m_iLocalTimeOffset)).ToString();
         }
     }
 
