@@ -80,11 +80,11 @@ public partial class Controls_reporting : System.Web.UI.UserControl
     }
     
     dateFrom = new DateTimeOffset(defaultDateFrom).ToOffset(localOffset);
-    dateFrom = new DateTimeOffset(defaultDateFrom, localOffset);
+    dateFrom = new DateTimeOffset(DateTime.SpecifyKind(defaultDateFrom, DateTimeKind.Unspecified), localOffset);
     defaultDateFrom = dateFrom.DateTime.Date;
 
     dateTo = new DateTimeOffset(defaultDateTo).ToOffset(localOffset);
-    dateTo = new DateTimeOffset(defaultDateTo, localOffset);
+    dateTo = new DateTimeOffset(DateTime.SpecifyKind(defaultDateTo, DateTimeKind.Unspecified), localOffset);
     defaultDateTo = dateTo.DateTime.Date;
 
     // The range is inclusive of both ends: 1 to 3 gives dayCount 2 and three loop passes.
@@ -101,14 +101,13 @@ public partial class Controls_reporting : System.Web.UI.UserControl
       defaultDateTo = dateFromOriginal.AddDays(i + 1);
       dates.Add(defaultDateFrom);
 
-      // Converts the local midnight bounds to UTC and then truncates to the date. With a positive
-      // offset this moves the bound back a whole day; for example, local midnight at +2 h becomes
-      // 22:00 of the previous UTC day and then that day's 00:00.
+      // Converts the local midnight bounds to UTC, keeping the time of day; for example, local
+      // midnight at +2 h becomes 22:00 of the previous UTC day.
       dateFrom = new DateTimeOffset(defaultDateFrom, localOffset);
-      defaultDateFrom = dateFrom.UtcDateTime.Date;
+      defaultDateFrom = dateFrom.UtcDateTime;
       
       dateTo = new DateTimeOffset(defaultDateTo, localOffset);
-      defaultDateTo = dateTo.UtcDateTime.Date;
+      defaultDateTo = dateTo.UtcDateTime;
       
       int sessionCount = srb.GetSessionCount(defaultDateFrom, defaultDateTo);
       valuesCreated.Add(sessionCount);
