@@ -137,6 +137,7 @@ public class Controls_sessiondata : System.Web.UI.UserControl
                 }
                 catch
                 {
+                    lblUpdateMessage.Text = "The changes could not be saved.";
                 }
             }
         }
