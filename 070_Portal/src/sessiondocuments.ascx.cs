@@ -93,14 +93,14 @@ public class Controls_sessiondocuments : System.Web.UI.UserControl
         {
              string.Empty
             ,"Document ID" ,"Name", "Location"
-            ,"Size (bytes)", "CRC" ,"Uploaded " + m_sLocalTime ,"Source"
+            ,"Size (bytes)", "CRC" ,"Uploaded " + m_sLocalTime ,"Source" ,"Status"
         };
 
         string[] columns =
         {
              string.Empty
             ,"DocumentID"  ,"Name", "Location"
-            ,"Size"      ,"CRC"      ,"Uploaded"      ,"Source"
+            ,"Size"      ,"CRC"      ,"Uploaded"      ,"Source"      ,"Status"
         };
 
         int i;
