@@ -45,8 +45,10 @@ public partial class Controls_sessionlist : System.Web.UI.UserControl
         if (Session["vsid"] != null)
         {
             string vid = (string)Session["vsid"];
-            Mirilix.Studio.Data.EntityModel.Session session = StudioUtilities.GetSession(StudioUtilities.CreateStudioDbContext(), vid);
-            int sid = session.SessionID;
+            Mirilix.Studio.Data.EntityModel.Session session;
+            using (var db = StudioUtilities.CreateStudioDbContext())
+                session = StudioUtilities.GetSession(db, vid);
+            int sid = session != null ? session.SessionID : -1;
 
             string prev = (string)Session["vprev"];
             if (!string.IsNullOrEmpty(prev))
@@ -178,7 +180,9 @@ public partial class Controls_sessionlist : System.Web.UI.UserControl
             string id = e.Row.Cells[1].Text;
             // Opens a new context and queries once per bound row, so the cost grows with page
             // size.
-            Mirilix.Studio.Data.EntityModel.Session dev = StudioUtilities.GetSession(StudioUtilities.CreateStudioDbContext(), id);
+            Mirilix.Studio.Data.EntityModel.Session dev;
+            using (var db = StudioUtilities.CreateStudioDbContext())
+                dev = StudioUtilities.GetSession(db, id);
 
             // When no session matches the public ID, the row still gets mid -1 and remains
             // clickable.
