@@ -26,20 +26,15 @@ public partial class Controls_sessionreassignowner : UserControl
     public static int GetUserIDFromEmail(string email)
     {
         int userid = -1;
-        try
+        using (StudioDbContext ctx = StudioUtilities.CreateStudioDbContext())
         {
-            using (StudioDbContext ctx = StudioUtilities.CreateStudioDbContext())
-            {
-                var foundUser =
-                                    (from u in ctx.Users
-                                     where u.Email == email
-                                     select u).FirstOrDefault();
+            var foundUser =
+                                (from u in ctx.Users
+                                 where u.Email == email
+                                 select u).FirstOrDefault();
+            if (foundUser != null)
                 userid = foundUser.UserID;
-            }
-
-
         }
-        catch { }
         return userid;
     }
 
@@ -132,7 +127,7 @@ public partial class Controls_sessionreassignowner : UserControl
                 while (ctx.Groups.Any(gg => gg.Name == name))
                 {
                     index++;
-                    name = String.Format("Migrated #{0} " + migratedname, index);
+                    name = String.Format("Migrated #{0} {1}", index, migratedname);
                 }
                 
 
