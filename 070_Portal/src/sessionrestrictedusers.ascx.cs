@@ -76,8 +76,9 @@ public partial class Controls_sessionrestrictedusers : System.Web.UI.UserControl
 
     protected void BindToGrid(int sessionID)
     {
-        StudioDbContext studioDb = StudioUtilities.CreateStudioDbContext();
-        Session session = StudioUtilities.GetSession(studioDb, sessionID);
+        Session session;
+        using (StudioDbContext studioDb = StudioUtilities.CreateStudioDbContext())
+            session = StudioUtilities.GetSession(studioDb, sessionID);
 
         // An unknown session id binds nothing, so the grid keeps whatever rows it already had.
         if (session == null)
