@@ -161,8 +161,10 @@ public partial class Controls_userchangeemail : System.Web.UI.UserControl
                     return false;
                 }
             }
-            catch (StudioException)
+            catch (StudioException ex)
             {
+                log.Error(string.Format("Password check failed with an exception for \"{0}\"", email), ex);
+                lblChangeEmlMessage.Text = "Unknown error.";
                 return false;
             }
         }
