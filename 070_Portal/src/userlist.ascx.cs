@@ -270,7 +270,7 @@ public partial class Controls_userlist : System.Web.UI.UserControl
 
         var names = new string[]{"E-mail",
                                  "Default Name",
-                                 "Show Email",
+                                 "Show E-mail",
                                  ("Created " + m_sLocalTime),
                                  "User Status",
                                  "Email Validated"};
