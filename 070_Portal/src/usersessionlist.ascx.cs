@@ -67,6 +67,8 @@ public partial class Controls_usersessionlist : System.Web.UI.UserControl
 
             // Returns even when no session matches the public ID; the grid and header are then
             // left in their markup state for this request.
+            Session["vprev"] = null;
+            Session["vsid"] = null;
             return;
         }
 
@@ -207,11 +209,14 @@ public partial class Controls_usersessionlist : System.Web.UI.UserControl
         // add the session id for the item to the gridview, if it exists
         string sPublicID = e.Row.Cells[0].Text;
 
-        var session = StudioUtilities.GetSession(StudioUtilities.CreateStudioDbContext(), sPublicID);
         string sSID = "-1";
-        if (session != null)
+        using (var context = StudioUtilities.CreateStudioDbContext())
         {
-            sSID = session.SessionID.ToString();
+            var session = StudioUtilities.GetSession(context, sPublicID);
+            if (session != null)
+            {
+                sSID = session.SessionID.ToString();
+            }
         }
 
         e.Row.Attributes.Add("mid", sSID);
@@ -390,11 +395,13 @@ public partial class Controls_usersessionlist : System.Web.UI.UserControl
                     .FirstOrDefault();
 
                 if (statusTmp != null)
+                {
                     // send to the searchCriteria builder with numeric
                     sCriteria += sAnd + "Status = '" + statusTmp.Value + "'";
 
-                // add an AND for the next search item
-                sAnd = " And ";
+                    // add an AND for the next search item
+                    sAnd = " And ";
+                }
             }
         }
 
