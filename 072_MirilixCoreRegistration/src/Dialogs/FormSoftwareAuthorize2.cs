@@ -80,9 +80,11 @@ namespace Mirilix.Core.Registration.Dialogs
         {
             try
             {
-                Process process = new Process();
-                process.StartInfo.FileName = Properties.Resources.CompanyURL;
-                process.Start();
+                using (Process process = new Process())
+                {
+                    process.StartInfo.FileName = Properties.Resources.CompanyURL;
+                    process.Start();
+                }
             }
             catch (Exception exc)
             {
