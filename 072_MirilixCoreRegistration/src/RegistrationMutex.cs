@@ -13,6 +13,7 @@ namespace Mirilix.Core.Registration
 		private static bool bInternalFLDataStoreLock = true;
 
 		private Mutex mutex;
+		private bool bLocked;
 
 		public static string RegistrationCoreMutexKey
 		{
@@ -82,7 +83,8 @@ namespace Mirilix.Core.Registration
 
 		internal bool GetLock(int cRetry = 3)
 		{
-			if (bInternalRegistrationLock)
+			bLocked = bInternalRegistrationLock;
+			if (bLocked)
 			{
 				try
 				{
@@ -118,9 +120,10 @@ namespace Mirilix.Core.Registration
 
 		internal void FreeLock()
 		{
-			// Release is gated by the data-store flag, not the registration flag.
-			if (bInternalFLDataStoreLock)
+			// Release is gated by the data-store flag, and only a lock that GetLock took is released.
+			if (bInternalFLDataStoreLock && bLocked)
 			{
+				bLocked = false;
 				mutex.ReleaseMutex();
 			}
 		}
