@@ -51,11 +51,12 @@ namespace Mirilix.Studio.Administration.ControlPanel
 		}
 
 		/// <summary>
-		/// The thread starts before ShowDialog, so Dispatch events can arrive before the handle
-		/// exists; ShowDialog blocks until DismissDialog sets DialogResult.
+		/// The handle is created before the thread starts, so Dispatch events are marshalled to the
+		/// UI thread; ShowDialog blocks until DismissDialog sets DialogResult.
 		/// </summary>
 		public DialogResult DisplayExecute()
 		{
+			IntPtr handle = this.Handle;
 			cExecutionThread = new System.Threading.Thread(Execute);
 			cExecutionThread.Start();
 
@@ -70,6 +71,7 @@ namespace Mirilix.Studio.Administration.ControlPanel
 
 		public DialogResult DisplayExecuteNoRollback()
 		{
+			IntPtr handle = this.Handle;
 			cExecutionThread = new System.Threading.Thread(ExecuteSansRollback);
 			cExecutionThread.Start();
 
@@ -83,6 +85,7 @@ namespace Mirilix.Studio.Administration.ControlPanel
 
 		public DialogResult DisplayUnexecute()
 		{
+			IntPtr handle = this.Handle;
 			cExecutionThread = new System.Threading.Thread(Unexecute);
 			cExecutionThread.Start();
 
