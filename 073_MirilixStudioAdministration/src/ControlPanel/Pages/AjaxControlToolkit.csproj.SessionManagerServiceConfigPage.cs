@@ -411,7 +411,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilArchivingLabel.Name = "daysUntilArchivingLabel";
             this.daysUntilArchivingLabel.Size = new System.Drawing.Size(244, 23);
             this.daysUntilArchivingLabel.TabIndex = 22;
-            this.daysUntilArchivingLabel.Text = "Дней до архивирования сессив: ";
+            this.daysUntilArchivingLabel.Text = "Дней до архивирования уведомлений: ";
             this.daysUntilArchivingLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // daysUntilArchivingtNumericUpDown
@@ -443,7 +443,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilNotificationArchivingLabel.Name = "daysUntilNotificationArchivingLabel";
             this.daysUntilNotificationArchivingLabel.Size = new System.Drawing.Size(244, 23);
             this.daysUntilNotificationArchivingLabel.TabIndex = 20;
-            this.daysUntilNotificationArchivingLabel.Text = "Дней до архивирования уведомлений: ";
+            this.daysUntilNotificationArchivingLabel.Text = "Дней до удаления уведомлений: ";
             this.daysUntilNotificationArchivingLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // daysUntilDeletingtNumericUpDown
@@ -486,7 +486,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilNotificationDeletingLabel.Name = "daysUntilNotificationDeletingLabel";
             this.daysUntilNotificationDeletingLabel.Size = new System.Drawing.Size(244, 23);
             this.daysUntilNotificationDeletingLabel.TabIndex = 17;
-            this.daysUntilNotificationDeletingLabel.Text = "Дней до удаления уведомлений: ";
+            this.daysUntilNotificationDeletingLabel.Text = "Интервал опроса: ";
             this.daysUntilNotificationDeletingLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // daysUntilArchivingNotificationtNumericUpDown
@@ -573,7 +573,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilDeletingLabel.Name = "daysUntilDeletingLabel";
             this.daysUntilDeletingLabel.Size = new System.Drawing.Size(244, 23);
             this.daysUntilDeletingLabel.TabIndex = 12;
-            this.daysUntilDeletingLabel.Text = "Дней до удаления сессий: ";
+            this.daysUntilDeletingLabel.Text = "Дней до архивирования сессий: ";
             this.daysUntilDeletingLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // measurementLabel
@@ -601,7 +601,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilArchivingMeasurementLabel.Name = "daysUntilArchivingMeasurementLabel";
             this.daysUntilArchivingMeasurementLabel.Size = new System.Drawing.Size(71, 17);
             this.daysUntilArchivingMeasurementLabel.TabIndex = 25;
-            this.daysUntilArchivingMeasurementLabel.Text = "месяцев";
+            this.daysUntilArchivingMeasurementLabel.Text = "дней";
             // 
             // daysUntilNotificationArchivingMeasurementLabel
             // 
@@ -610,7 +610,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             this.daysUntilNotificationArchivingMeasurementLabel.Name = "daysUntilNotificationArchivingMeasurementLabel";
             this.daysUntilNotificationArchivingMeasurementLabel.Size = new System.Drawing.Size(71, 17);
             this.daysUntilNotificationArchivingMeasurementLabel.TabIndex = 26;
-            this.daysUntilNotificationArchivingMeasurementLabel.Text = "месяцев";
+            this.daysUntilNotificationArchivingMeasurementLabel.Text = "дней";
             // 
             // secondsMeasurementLabel
             // 
