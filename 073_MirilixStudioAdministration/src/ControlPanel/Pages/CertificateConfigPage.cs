@@ -155,16 +155,14 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
             // the settings file is written; changing the order would save the previous hash.
             Model.CertificateHash = m_txtCertificateHash.Text;
 
-            // Dirty is cleared before the file is read and saved, so if either call throws, the
-            // page is already marked clean and the Apply button is not re-enabled by this page.
-            Dirty = false;
-
             // The whole settings file is reloaded and only the certificate hash is replaced, so
             // other settings on disk are kept.
             var settings = Settings.ReadFromXML();
             settings.StudioService.CertificateHash = Model.CertificateHash;
 
             Settings.SaveToXML(settings);
+            // Cleared only once the file is saved, so a failed read or save leaves the page dirty.
+            Dirty = false;
 
             return true;
         }
@@ -179,13 +177,15 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 
         private void ChangeCertButton_OnClick(object sender, EventArgs e)
         {
-            var certDialog = new CertificateSelectionDialog {PreselectedCertificateHash = m_txtCertificateHash.Text};
-            // Only an OK result changes the hash and marks the page dirty; cancelling leaves both
-            // untouched.
-            if (certDialog.ShowDialog() == DialogResult.OK)
+            using (var certDialog = new CertificateSelectionDialog {PreselectedCertificateHash = m_txtCertificateHash.Text})
             {
-                m_txtCertificateHash.Text = certDialog.CertificateHash;
-                Dirty = true;
+                // Only an OK result changes the hash and marks the page dirty; cancelling leaves both
+                // untouched.
+                if (certDialog.ShowDialog() == DialogResult.OK)
+                {
+                    m_txtCertificateHash.Text = certDialog.CertificateHash;
+                    Dirty = true;
+                }
             }
         }
 
