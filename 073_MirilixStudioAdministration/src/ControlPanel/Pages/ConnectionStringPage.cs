@@ -311,8 +311,12 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
         void UpdateModel()
         {
             Model.Server = tbDatabaseServer.Text;
-            Model.User = tbUserName.Text;
-            Model.Password = tbPassword.Text;
+
+            if (rdbSQLAccount.Checked)
+            {
+                Model.User = tbUserName.Text;
+                Model.Password = tbPassword.Text;
+            }
         }
 
         /// <summary>Called when [apply].</summary>
