@@ -315,6 +315,20 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 			}
 		}
 
+		private void UserNameValidating(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			string text = this.userNameTextBox.Text;
+			if (string.IsNullOrEmpty(text))
+			{
+				this.errorProvider.SetError(this.userNameTextBox, "Enter a user name");
+				e.Cancel = true;
+			}
+			else
+			{
+				this.errorProvider.ClearError(this.userNameTextBox);
+			}
+		}
+
 		private void PasswordValidating(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			string text = this.passwordTextBox.Text;
@@ -627,7 +641,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 			this.userNameTextBox.Size = new System.Drawing.Size(185, 22);
 			this.userNameTextBox.TabIndex = 5;
 			this.userNameTextBox.TextChanged += new System.EventHandler(this.UserNameTextChanged);
-			this.userNameTextBox.Validating += new System.ComponentModel.CancelEventHandler(this.EmailAddressValidating);
+			this.userNameTextBox.Validating += new System.ComponentModel.CancelEventHandler(this.UserNameValidating);
 			this.userNameLabel.Location = new System.Drawing.Point(6, 137);
 			this.userNameLabel.Name = StringEncryptor.ᐁ("ᓖᓈᓘᒾᓜᓎᓛᓗᓊᓖᓎᒵᓊᓋᓎᓕ");
 			this.userNameLabel.Size = new System.Drawing.Size(244, 23);
