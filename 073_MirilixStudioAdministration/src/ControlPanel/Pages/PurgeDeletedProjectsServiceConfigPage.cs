@@ -125,7 +125,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
     {
       // ValidateChildren runs the Validating handlers first, so blank boxes are refilled from the
       // model before the values are copied.
-      if (ValidateChildren())
+      if (ValidateChildren() && nudDaysWaited.Value <= nudDaysWaitedDocument.Value)
       {
         // Values are copied from the controls into the model before the model is written to the
         // global settings; reversing the order would save the previous values.
@@ -340,7 +340,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
       // nudDaysWaitedDocument
       // 
       this.nudDaysWaitedDocument.Location = new Point(250, 90);
-      this.nudDaysWaitedDocument.Maximum = new decimal(new int[] { -294967296, 0, 0, 0 });
+      this.nudDaysWaitedDocument.Maximum = new decimal(int.MaxValue);
       this.nudDaysWaitedDocument.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
       this.nudDaysWaitedDocument.Name = "nudDaysWaitedDocument";
       this.nudDaysWaitedDocument.Size = new Size(74, 22);
@@ -353,7 +353,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
       // nudDaysWaited
       // 
       this.nudDaysWaited.Location = new Point(250, 131);
-      this.nudDaysWaited.Maximum = new decimal(new int[] { -294967296, 0, 0, 0 });
+      this.nudDaysWaited.Maximum = new decimal(int.MaxValue);
       this.nudDaysWaited.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
       this.nudDaysWaited.Name = "nudDaysWaited";
       this.nudDaysWaited.Size = new Size(74, 22);
@@ -366,7 +366,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
       // nudKeepRevisionsAmount
       // 
       this.nudKeepRevisionsAmount.Location = new Point(251, 214);
-      this.nudKeepRevisionsAmount.Maximum = new decimal(new int[] { -294967296, 0, 0, 0 });
+      this.nudKeepRevisionsAmount.Maximum = new decimal(int.MaxValue);
       this.nudKeepRevisionsAmount.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
       this.nudKeepRevisionsAmount.Name = "nudKeepRevisionsAmount";
       this.nudKeepRevisionsAmount.Size = new Size(74, 22);
