@@ -99,16 +99,16 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     }
 
     public void OnSetup () {
-      // A model value outside the control's Minimum..Maximum makes the Value setter throw. The
-      // empty catch then leaves the remaining controls at whatever they held, with no report.
+      // A model value outside the control's Minimum..Maximum is brought to the nearest bound, so
+      // every control is loaded and the Value setter does not throw.
       try {
-        MaxAttendees.Value = Model.MaxAttendees;
-        MaxStoredFileCount.Value = Model.MaxFileCount;
+        MaxAttendees.Value = InRange(MaxAttendees, Model.MaxAttendees);
+        MaxStoredFileCount.Value = InRange(MaxStoredFileCount, Model.MaxFileCount);
         // Sizes are stored in bytes and shown in megabytes; shifting right by 20 divides by
         // 1,048,576, so 262,144,000 bytes shows as 250. Any remainder below a whole megabyte is
         // dropped.
-        MaxStoredFileSize.Value = (Model.MaxFileSize >> 20);
-        MaxStoredMarkupSize.Value = (Model.MaxMarkupSize >> 20);
+        MaxStoredFileSize.Value = InRange(MaxStoredFileSize, (Model.MaxFileSize >> 20));
+        MaxStoredMarkupSize.Value = InRange(MaxStoredMarkupSize, (Model.MaxMarkupSize >> 20));
       }
       catch { }
 
@@ -152,6 +152,10 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     #endregion
 
     #region Helper Methods
+    private static decimal InRange (Mirilix.Studio.Administration.Controls.PersistentNumericUpDown control, decimal value) {
+      return Math.Max(control.Minimum, Math.Min(control.Maximum, value));
+    }
+
     private void MaxAttendees_ValueChanged (object sender, EventArgs e) {
       Dirty = true;
     }
@@ -234,7 +238,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         this.MaxStoredFileCountLabel.Name = "MaxStoredFileCountLabel";
         this.MaxStoredFileCountLabel.Size = new System.Drawing.Size(244, 23);
         this.MaxStoredFileCountLabel.TabIndex = 5;
-        this.MaxStoredFileCountLabel.Text = "Maximum Files Allowed Per Session:";
+        this.MaxStoredFileCountLabel.Text = "Maximum File Size Allowed Per Session:";
         this.MaxStoredFileCountLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
         // 
         // MaxStoredMarkupSizeLabel
@@ -243,7 +247,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
         this.MaxStoredMarkupSizeLabel.Name = "MaxStoredMarkupSizeLabel";
         this.MaxStoredMarkupSizeLabel.Size = new System.Drawing.Size(244, 23);
         this.MaxStoredMarkupSizeLabel.TabIndex = 6;
-        this.MaxStoredMarkupSizeLabel.Text = "Maximum File Size Allowed Per Session:";
+        this.MaxStoredMarkupSizeLabel.Text = "Maximum Files Allowed Per Session:";
         this.MaxStoredMarkupSizeLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
         // 
         // MaxAttendeesLabel
