@@ -215,8 +215,8 @@ namespace Mirilix.Studio.Administration.ControlPanel
       string sProductName = oExecutable.ProductName();
       string sVersion = oExecutable.GetName().Version.ToString();
 
-      AboutDialog oDlg = new AboutDialog(String.Format(Administration.Strings.AboutStudioAdmin, sProductName, sVersion));
-      oDlg.ShowDialog(this);
+      using (AboutDialog oDlg = new AboutDialog(String.Format(Administration.Strings.AboutStudioAdmin, sProductName, sVersion)))
+        oDlg.ShowDialog(this);
     }
 
     private void OpenFolderToolStripMenuItem_Click(object sender, EventArgs e)
