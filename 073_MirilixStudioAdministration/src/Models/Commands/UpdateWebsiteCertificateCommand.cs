@@ -96,28 +96,33 @@ namespace Mirilix.Studio.Administration.Models.Commands
                 // Setup self signed cert
                 var site = iisManager.Sites[SiteName];
 
-                // Only the first HTTPS binding decides the outcome: on port 443 it gets the hash,
-                // on any other port the command throws before committing. With no HTTPS binding
+                // The first HTTPS binding on port 443 gets the hash; if HTTPS bindings exist but
+                // none is on port 443, the command throws before committing. With no HTTPS binding
                 // nothing changes.
+                var foundHttps = false;
+                var updated = false;
                 foreach (var hBinding in site.Bindings)
                 {
                     // Cehck for https           
                     if (hBinding.Protocol.ToLower() == "https")
                     {
+                        foundHttps = true;
                         // Confirm correct port
                         if (hBinding.EndPoint.Port == 443)
                         {
                             // Setting the hash here is written to configuration only by
                             // CommitChanges below.
                             hBinding.CertificateHash = StrToByteArray(CertificateHash);
+                            updated = true;
                             // Stops after the first match, so later HTTPS bindings keep their
                             // certificate.
                             break;
                         }
-                        else
-                            throw new InvalidOperationException("Invoked with incomplete data. Defined HTTPS binding with port 443. Failed to locate this binding in Website Default bindings.");
                     }
                 }
+
+                if (foundHttps && !updated)
+                    throw new InvalidOperationException("Invoked with incomplete data. Defined HTTPS binding with port 443. Failed to locate this binding in Website Default bindings.");
 
                 // Commits even when no binding matched, which then writes nothing new.
                 iisManager.CommitChanges();
