@@ -74,13 +74,15 @@ namespace Mirilix.Studio.Administration.Models.Commands
         public void Execute()
         {
             // Go to service and check status even if not initially installed
-            var svc = new ServiceController(ServiceName);
-            // Start throws InvalidOperationException when the service is missing or already
-            // running; unlike undo, Execute does not catch it.
-            svc.Start();
-            // A timeout here throws, so a slow start fails the step even though the start request
-            // was sent.
-            svc.WaitForStatus(ServiceControllerStatus.Running, DelayStart);
+            using (var svc = new ServiceController(ServiceName))
+            {
+                // Start throws InvalidOperationException when the service is missing or already
+                // running; unlike undo, Execute does not catch it.
+                svc.Start();
+                // A timeout here throws, so a slow start fails the step even though the start
+                // request was sent.
+                svc.WaitForStatus(ServiceControllerStatus.Running, DelayStart);
+            }
        }
 
         /// <summary>
@@ -93,17 +95,18 @@ namespace Mirilix.Studio.Administration.Models.Commands
             try
             {
                 // Go to service and check status
-                var svc = new ServiceController(ServiceName);
-
-                // Stop if able to stop
-                if (svc.CanStop)
+                using (var svc = new ServiceController(ServiceName))
                 {
-                    // Only runs when CanStop is true, so a service that is already stopped is left
-                    // alone.
-                    svc.Stop();
-                    // A timeout exception here is not an InvalidOperationException and is not
-                    // caught.
-                    svc.WaitForStatus(ServiceControllerStatus.Stopped, DelayStop);
+                    // Stop if able to stop
+                    if (svc.CanStop)
+                    {
+                        // Only runs when CanStop is true, so a service that is already stopped is
+                        // left alone.
+                        svc.Stop();
+                        // A timeout exception here is not an InvalidOperationException and is not
+                        // caught.
+                        svc.WaitForStatus(ServiceControllerStatus.Stopped, DelayStop);
+                    }
                 }
             }
             catch (InvalidOperationException)
