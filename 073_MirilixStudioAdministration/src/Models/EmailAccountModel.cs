@@ -42,22 +42,25 @@ namespace Mirilix.Studio.Administration.Models
       {
         Cursor.Current = Cursors.WaitCursor;
 
-        SmtpClient client = new SmtpClient(Server, Port);
-        // SmtpClient.Timeout is in milliseconds: 30 s = 30000.
-        client.Timeout = (int)TimeSpan.FromSeconds(30).TotalMilliseconds;
-        client.UseDefaultCredentials = false;
-        client.Credentials = new NetworkCredential(UserName, Password);
-        client.EnableSsl = EnableSsl;
-        MailMessage mail = new MailMessage();
-
-        mail.From = new MailAddress(EmailAddress);
-        mail.To.Add(new MailAddress(EmailAddress));
-        // An empty ReplyToAddress makes MailAddress throw, so the test fails unless a reply-to is
-        // set.
-        mail.ReplyToList.Add(new MailAddress(ReplyToAddress));
-        mail.Subject = subject;
-        mail.Body = body;
-        client.Send(mail);
+        using (SmtpClient client = new SmtpClient(Server, Port))
+        {
+          // SmtpClient.Timeout is in milliseconds: 30 s = 30000.
+          client.Timeout = (int)TimeSpan.FromSeconds(30).TotalMilliseconds;
+          client.UseDefaultCredentials = false;
+          client.Credentials = new NetworkCredential(UserName, Password);
+          client.EnableSsl = EnableSsl;
+          using (MailMessage mail = new MailMessage())
+          {
+            mail.From = new MailAddress(EmailAddress);
+            mail.To.Add(new MailAddress(EmailAddress));
+            // A reply-to is added only when ReplyToAddress is set.
+            if (!string.IsNullOrEmpty(ReplyToAddress))
+              mail.ReplyToList.Add(new MailAddress(ReplyToAddress));
+            mail.Subject = subject;
+            mail.Body = body;
+            client.Send(mail);
+          }
+        }
 
         return true;
       }
