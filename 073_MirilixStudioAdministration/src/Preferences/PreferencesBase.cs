@@ -118,6 +118,9 @@ namespace Mirilix.Studio.Administration.Preferences
             // Add all the user controls for pages.
             //
             UserControl oControl;
+            m_oPreferencesPageListBox.SelectedValueChanged -= ListBox_ValueChanged;
+            m_oPreferencesPageListBox.Items.Clear();
+            m_oPreferencesPageListBox.SelectedValueChanged += ListBox_ValueChanged;
             // Every page control is added hidden and docked to fill the same panel; only the
             // selected one is made visible, so list index and Pages index must stay in step.
             foreach (IPreferencePage oPage in Pages)
