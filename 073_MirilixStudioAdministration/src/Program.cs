@@ -137,6 +137,7 @@ namespace Mirilix.Studio.Administration
         }
 
         lXPrefs.ShowDialog();
+        lXPrefs.Dispose();
         lRetVal = 0;
       }
       catch (FileNotFoundException)
