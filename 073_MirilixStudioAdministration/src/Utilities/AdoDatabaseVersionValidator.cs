@@ -139,7 +139,7 @@ namespace Mirilix.Studio.Administration.Utilities
                         {
                             //A simple query on the catalog determines existence.
                             sqlCommand.CommandText =
-                                string.Format(StringEncryptor.Decode("ᓜᓎᓕᓎᓌᓝᒉᓌᓘᓊᓕᓎᓜᓌᓎᒑᒱᒪᒼᓈᒭᒫᒪᒬᒬᒮᒼᒼᒑᒐᓤᒙᓦᒐᒒᒕᒉᒙᒒᒉᓊᓜᒉᒭᒫᓈᒮᓁᒲᒼᒽᒼ"), DatabaseName);
+                                string.Format(StringEncryptor.Decode("ᓜᓎᓕᓎᓌᓝᒉᓌᓘᓊᓕᓎᓜᓌᓎᒑᒱᒪᒼᓈᒭᒫᒪᒬᒬᒮᒼᒼᒑᒐᓤᒙᓦᒐᒒᒕᒉᒙᒒᒉᓊᓜᒉᒭᒫᓈᒮᓁᒲᒼᒽᒼ"), (DatabaseName ?? string.Empty).Replace("'", "''"));
 
                             var result = sqlCommand.ExecuteScalar();
 
