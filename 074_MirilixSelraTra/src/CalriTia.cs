@@ -224,6 +224,22 @@ namespace Mirilix.SelraTra
 		/// <param name="custom"></param>
 		public void OnDisconnection(ext_DisconnectMode disconnectMode, ref Array custom)
 		{
+			if (m_oExcelApp != null)
+			{
+				m_oExcelApp.SheetBeforeRightClick -= ExcelApp_SheetBeforeRightClick;
+			}
+			if (m_oExcelApiManager != null)
+			{
+				try {
+					m_oExcelApiManager.Release();
+				} catch (Exception e) {
+					NorveRelAPIManager.log.Err("OnDisconnection", "", e);
+				}
+			}
+			m_oExcelApiManager = null;
+			m_oExcelApp = null;
+			m_oApplicationObject = null;
+			m_oAddInInstance = null;
 			AssemblyResolver.Disconnect();
 		}
 

@@ -373,6 +373,20 @@ namespace Mirilix.SelraTra
 			}
 		}
 
+		/// <summary>
+		/// Stops the timer and lets go of Excel's events when the add-in unloads; the workbook keeps its setting.
+		/// </summary>
+		public void Release()
+		{
+			_liveLinkTimer.Stop();
+			_liveLinkTimer.Dispose();
+			Excel.Application app = ExcelApplication;
+			if (app != null)
+			{
+				app.WorkbookActivate -= ExcelApp_WorkbookActivate;
+			}
+		}
+
 		private void LiveLinkTimer_Tick(object sender, EventArgs e)
 		{
 			List<string> modifiedPdfs;
