@@ -586,10 +586,10 @@ namespace Mirilix.SelraTra
 					bool found = false;		//check for dups within list, this should be rare since we're identifying by path not nametag, multiple refs
 					foreach (PageRangeLiteDocItem existing in listViewLinkFiles.Items)
 					{
-						// Exact FileName match against items already in the list, including ones
+						// Case-insensitive UNC path match against items already in the list, including ones
 						// added earlier in this loop, so a duplicate within one batch is also
 						// skipped.
-						if (item.FileName == existing.FileName)
+						if (String.Compare(item.UNCFilename, existing.UNCFilename, true) == 0)
 						{
 							found = true;
 							break;
