@@ -345,7 +345,7 @@ namespace Mirilix.SelraTra
                             }
                             else if (tIsCheckmarkType)
                             {
-                                if (tValue == "Checked")
+                                if (tValue == "Checked" || tValue == CoreLoc.Translated.STR_Checked)
                                 {
                                     tItem = new CheckmarkSelectionToolStripMenuItem();
                                 }
@@ -397,6 +397,29 @@ namespace Mirilix.SelraTra
                 else
                 {
                     this.linkFilterSelectorOne.ZeroMode = true;
+                }
+
+                // Categories held by selectors stay hidden in the rebuilt menu.
+                if (pFiltersOnly)
+                {
+                    foreach (Control tControl in this.flowLayoutPanelMeasureFilters.Controls)
+                    {
+                        LinkFilterSelector tLFS = tControl as LinkFilterSelector;
+                        ToolStripMenuItem tHeld = tLFS != null ? tLFS.Tag as ToolStripMenuItem : null;
+
+                        if (tHeld != null)
+                        {
+                            foreach (ToolStripMenuItem tMI in this.contextMenuStripFilters.Items)
+                            {
+                                if (tMI.Text == tHeld.Text)
+                                {
+                                    tMI.Visible = false;
+                                    tLFS.Tag = tMI;
+                                    break;
+                                }
+                            }
+                        }
+                    }
                 }
             }
             catch (Exception tEx)
@@ -941,6 +964,10 @@ namespace Mirilix.SelraTra
                 components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing && this._fontRegular != null)
+            {
+                this._fontRegular.Dispose();
+            }
         }
 
         /// <summary>
@@ -1114,7 +1141,10 @@ namespace Mirilix.SelraTra
             {
                 base.OnPaint(e);
                 // The glyph is drawn over the item at (10, 3), next to the empty text.
-                e.Graphics.DrawImage(Properties.Resources.checkmark, new Point(10, 3));
+                using (Image tImage = Properties.Resources.checkmark)
+                {
+                    e.Graphics.DrawImage(tImage, new Point(10, 3));
+                }
             }
         }
 
