@@ -152,11 +152,17 @@ namespace Mirilix.SelraTra
 
         private void RefreshDisplay()
         {
-            // Emptying the list closes the dialog with OK. When pFiles is empty this already
-            // happens from the constructor.
+            // Emptying the list closes the dialog with OK. When pFiles is empty this
+            // happens once the form loads.
             if (listViewMissingFiles.Items.Count == 0) // don't ask anymore. We've addressed all files.
             {
                 _addressedAllFiles = true;
+                if (!this.IsHandleCreated)
+                {
+                    this.Load += (sender, e) => this.buttonOK_Click(null, null);
+                    return;
+                }
+
                 this.buttonOK_Click(null, null);
                 return;
             }
