@@ -3,6 +3,7 @@ namespace Mirilix.SelraTra
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
+    using System.Globalization;
     using Microsoft.Win32;
     using Draw = System.Drawing;
 
@@ -34,7 +35,7 @@ namespace Mirilix.SelraTra
                         if (regKey != null)
                         {
                             string curVersion = (string)regKey.GetValue("CurrentVersion");
-                            float curWinVer = float.Parse(curVersion);
+                            float curWinVer = float.Parse(curVersion, CultureInfo.InvariantCulture);
                             // True for CurrentVersion 6.3 or higher, so "6.2" gives false and
                             // "6.3" gives true. 6.2999 rather than 6.3 keeps a parsed "6.3" above
                             // the threshold despite float rounding.
@@ -67,6 +68,7 @@ namespace Mirilix.SelraTra
         private string _filterData;
         private Draw.Font _fontRegular;
         private Draw.Font _fontItalics;
+        private int? _colorBaseTop;
 
         #region WindowsFormDesigner
 
@@ -85,6 +87,11 @@ namespace Mirilix.SelraTra
             }
             
             base.Dispose(disposing);
+
+            if (disposing && (_fontRegular != null))
+            {
+                _fontRegular.Dispose();
+            }
         }
 
         private void InitializeComponent()
@@ -300,6 +307,7 @@ namespace Mirilix.SelraTra
         /// </summary>
         public void ShowImage(bool pChecked, bool pUnchecked, Draw.Color pColor)
         {
+            Draw.Image oldImage = pictureBoxColor.Image;
             if (pChecked == true)
             {
                 pictureBoxColor.Image = Properties.Resources.checkmark;
@@ -330,6 +338,11 @@ namespace Mirilix.SelraTra
                 return;
             }
 
+            if (oldImage != null && oldImage != pictureBoxColor.Image)
+            {
+                oldImage.Dispose();
+            }
+
             // The image sits just past the measured text. Text 60 px wide at scale factor 1.5
             // gives Left = 60 + 15 = 75.
             Draw.Size textSize = TextRenderer.MeasureText(textBoxFilterSelection.Text, textBoxFilterSelection.Font);
@@ -337,7 +350,11 @@ namespace Mirilix.SelraTra
 
             if (Mirilix.Core.Utilities.UI.Support.FormsUtil.ScaleFactorHiRes > 1.01f)
             {
-                pictureBoxColor.Top = pictureBoxColor.Top - 2;
+                if (!_colorBaseTop.HasValue)
+                {
+                    _colorBaseTop = pictureBoxColor.Top;
+                }
+                pictureBoxColor.Top = _colorBaseTop.Value - 2;
             }
 
             pictureBoxColor.Visible = true;
