@@ -109,7 +109,7 @@ namespace Mirilix.SelraTra
             else
             {
                 m_ePageRange = PageRangeEnum.SelectedPages;
-                if (Pages.Contains(pActivePage))
+                if (Pages.Contains(pActivePage) || Pages.Count == 0)
                 {
                     m_iStartPageRange = pActivePage + 1;
                 }
@@ -222,12 +222,14 @@ namespace Mirilix.SelraTra
         public bool ReplaceDocument(Document pDoc)
         {
             // A null document is rejected and the old one is kept. On success, the cached Pages
-            // and the display text stay as they were.
+            // is rebuilt and the display text is refreshed.
             if (pDoc == null)
             {
                 return false;
             }
             m_oDoc = pDoc;
+            m_oPages = null;
+            RefreshDisplay();
             return true;
         }
 
@@ -307,14 +309,15 @@ namespace Mirilix.SelraTra
                 if (m_sSelectedPagesText != value)
                 {
                     m_sSelectedPagesText = value;
+                    Page oCurPage = CurrentPage;
 
                     m_oSelectedPages = DradeZa.Util.PDFUtil.ParsePageRangestoList(m_oDoc, m_sSelectedPagesText);
 
-                    // The selection is never left empty: the current page index is added as its
+                    // The selection is never left empty: the current page is added as its
                     // only entry.
                     if (m_oSelectedPages.Count == 0)
                     {
-                        m_oSelectedPages.Add(m_iCurrentPageIndex);
+                        m_oSelectedPages.Add(oCurPage != null ? oCurPage.Index : 0);
                     }
                     // Only the selection changes, not m_ePageRange. In AllPages mode Pages still
                     // lists every page.
@@ -445,10 +448,10 @@ namespace Mirilix.SelraTra
 
             set
             {
-                this.m_ePageRange = value;
-                // Pages is rebuilt for the new range type before CurrentPage reads it.
-                m_oPages = null;
+                // CurrentPage is read from the old Pages before it is rebuilt for the new range type.
                 Page oCurPage = this.CurrentPage;
+                this.m_ePageRange = value;
+                m_oPages = null;
 
                 if (oCurPage != null)
                 {
