@@ -25,9 +25,9 @@ namespace Mirilix.SelraTra
             m_iNightRideInc++;
             if (m_iProgress >= m_iMaxProgress)
                 m_iProgress = 0;
-            // The counter runs 0..10, so it repeats every eleven ticks while k only has ten
-            // values.
-            if (m_iNightRideInc > NIGHT_RIDER_FINGERS)
+            // The counter runs 0..9, so it repeats every ten ticks, matching the ten values
+            // of k.
+            if (m_iNightRideInc >= NIGHT_RIDER_FINGERS)
                 m_iNightRideInc = 0;
         }
 
