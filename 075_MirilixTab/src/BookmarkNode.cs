@@ -98,6 +98,8 @@ namespace Mirilix.Tab
             tempNode.TextColor = TextColor;
             tempNode.Style = Style;
             tempNode.ParentPath = ParentPath;
+            tempNode.BookmarkName = BookmarkName;
+            tempNode.HashKey = HashKey;
             return tempNode;
         }
 
