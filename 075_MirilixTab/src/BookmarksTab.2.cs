@@ -459,7 +459,7 @@ namespace Mirilix.Tab
 				string[] data = m_oPlugin.GetActiveDoc().GetNativeData("Bookmarks");
 
 				checkBoxEnableBookmarks.Checked = settings.GetBool("EnableBookmarks");
-				int startIdx = 1;
+				int startIdx = 0;
                 // A non-empty "OpenReaderWithBookmarks" value under the current user's plugin key
                 // selects the global-settings path. Otherwise the options are read from the
                 // drawing's native data.
@@ -485,7 +485,7 @@ namespace Mirilix.Tab
                 {
                     // The per-document "Bookmarks" array holds 11 option slots (0..10) before the
                     // custom records begin, so the records start at index 11 here. On the settings
-                    // path they start at index 1 instead, because the options come from global
+                    // path they start at index 0 instead, because the options come from global
                     // settings.
                     startIdx = 11;
                     if(data != null && data.Length > 10)
@@ -612,6 +612,7 @@ namespace Mirilix.Tab
                 global.Set("DyanamicText", m_sDyanamicText != null ? m_sDyanamicText : "");
                 global.Set("IncludeFileExtension", checkBoxIncludeFileExtension.Checked ? "1" : "0");
                 m_oPlugin.GlobalConversionSettings.Update();
+				SaveCustomBookmarks();
 				// Only the four custom bookmark types are serialized. The field order must match
 				// the 13-field layout parsed in LoadSettings, and X2 comes before Y1 in both
 				// places.
@@ -656,7 +657,7 @@ namespace Mirilix.Tab
 
 				// The per-document array written here holds only custom records and no 11 option
 				// slots. Options are saved to global settings above, which is why LoadSettings
-				// starts at index 1 on that path.
+				// starts at index 0 on that path.
 				m_oPlugin.GetActiveDoc().SetNativeData("Bookmarks", (string[])data.ToArray(typeof(string)));
 			}
 			catch(Exception err) 
@@ -852,11 +853,15 @@ namespace Mirilix.Tab
 				}
 				
 
-				// m_iSheetCount counts pages within the current document. It is reset to -1 on a
-				// document change below, but that reset happens after this increment.
+				// m_iSheetCount counts pages within the current document. It restarts at 0 on
+				// the first page of a new document.
 				if(m_oPlugin.GetActiveDoc().Name == m_sCachedName) 
 				{
 					m_iSheetCount++;
+				}
+				else
+				{
+					m_iSheetCount = 0;
 				}
 
 				if(!m_bInBatch) 
@@ -903,7 +908,7 @@ namespace Mirilix.Tab
 					}
 					
 					m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-					m_iSheetCount =-1;
+					m_iSheetCount = 0;
 				}
 				if(IsIncludePage) 
 				{
@@ -1081,7 +1086,7 @@ namespace Mirilix.Tab
 		/// </summary>
 		public override void OnSaveAsNotify(PubDoc pPubDoc)
 		{
-			if(!checkBoxEnableBookmarks.Checked) 
+			if(!IsEnabled) 
 			{
 				return;
 			}
@@ -1665,9 +1670,9 @@ namespace Mirilix.Tab
 		private void treeViewStructure_AfterSelect(object sender, TreeViewEventArgs e)
 		{
 			BookmarkNode node = (BookmarkNode) treeViewStructure.SelectedNode;
-			// Adding under a structural node requires the tree to hold more than one node,
+			// Adding under a structural node requires the tree to hold at least one node,
 			// counting all levels.
-			if((treeViewStructure.GetNodeCount(true) > 1) && 
+			if((treeViewStructure.GetNodeCount(true) > 0) && 
 				(node.Type == BookmarkType.Layout || node.Type == BookmarkType.DrawingRoot || node.Type == BookmarkType.DrawingLayout)) 
 			{
 				buttonAdd.Enabled = true;
