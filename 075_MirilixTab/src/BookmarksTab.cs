@@ -1053,9 +1053,13 @@ namespace Mirilix.Tab
                 if (m_oPlugin.GetActiveDoc().Name == m_sCachedName)
                 {
                     // Counts the pages of the same document, starting from -1 so the first page
-                    // yields index 0 for the Views lookup below. The count is skipped on the page
-                    // where the document changes, because that branch resets it to -1 instead.
+                    // yields index 0 for the Views lookup below. On the page where the document
+                    // changes, the count starts again at index 0 for the new document.
                     m_iSheetCount++;
+                }
+                else
+                {
+                    m_iSheetCount = 0;
                 }
 
                 if ( !m_bInBatch )
@@ -1108,7 +1112,7 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = -1;
+                    m_iSheetCount = 0;
                 }
 
                 // Example: sheet "Layout1" on page 3 gives "Layout1, Page 3". In
@@ -1302,7 +1306,7 @@ namespace Mirilix.Tab
         /// <param name="pPubDoc">Current document</param>
         public override void OnSaveAsNotify( PubDoc pPubDoc )
         {
-            if ( !checkBoxEnableBookmarks.Checked ) return;
+            if ( !IsEnabled ) return;
 
             // Finishes the last document the same way OnAddPage finishes earlier ones: its
             // document-level custom bookmarks are attached and its root is moved into the holding
@@ -2018,9 +2022,9 @@ namespace Mirilix.Tab
             BookmarkNode node = ( treeViewStructure.SelectedNode ) as BookmarkNode;
 
             // GetNodeCount(true) counts every node in the tree, so Add stays off while the tree
-            // holds a single node. Custom bookmarks can be added only under generated drawing or
+            // is empty. Custom bookmarks can be added only under generated drawing or
             // sheet nodes.
-            if ( ( treeViewStructure.GetNodeCount( true ) > 1 ) &&
+            if ( ( treeViewStructure.GetNodeCount( true ) > 0 ) &&
                     ( node.Type == BookmarkType.Layout ||
                       node.Type == BookmarkType.DrawingRoot ||
                       node.Type == BookmarkType.DrawingLayout ) )
@@ -2108,7 +2112,7 @@ namespace Mirilix.Tab
             TreeNode root = treeViewStructure.SelectedNode.Parent;
             int idx = treeViewStructure.SelectedNode.Index;
             treeViewStructure.SelectedNode.Remove();
-            root.Nodes.Insert( idx, bNode );
+            ( ( root != null ) ? root.Nodes : treeViewStructure.Nodes ).Insert( idx, bNode );
         }
 
         /// <summary>
