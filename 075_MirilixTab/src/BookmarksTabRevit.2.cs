@@ -829,6 +829,10 @@ namespace Mirilix.Tab
                 {
                     m_iSheetCount++;
                 }
+                else
+                {
+                    m_iSheetCount = 0;
+                }
 
                 DataHash ppData;
                 if (!m_bInBatch)
@@ -880,7 +884,7 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = -1;
+                    m_iSheetCount = 0;
                 }
 
 
@@ -1033,7 +1037,7 @@ namespace Mirilix.Tab
         public override void OnSaveAsNotify(PubDoc pPubDoc)
         {
             //Cannot do this on AddPage due to return sheets feature in to the PDF (addDocument).
-            if (!checkBoxEnableBookmarks.Checked)
+            if (!IsEnabled)
                 return;
 
             // Flushes the last document's root, or its loose custom bookmarks, which OnAddPage
@@ -1703,6 +1707,7 @@ namespace Mirilix.Tab
 
             //Remove deleted bookmark from the pubdoc custom bookmark structure.
             PubDoc.pubDocCustomBookmarks.Remove(node.Title);
+            PubDoc.bookmarkViewInfo.Remove(node.Title);
 
             treeViewStructure.SelectedNode = parent;
             treeViewStructure.Focus();
