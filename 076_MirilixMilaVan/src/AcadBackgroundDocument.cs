@@ -236,8 +236,8 @@ namespace Mirilix.MilaVan
         /// <value>The name.</value>
         public override string Name
         {
-            // Returns FullName, not a short name, so Name and FullName are always equal here.
-            get { return m_oBackgoundDocument.FullName; }
+            // Returns the background document's short name, not its full path.
+            get { return m_oBackgoundDocument.Name; }
         }
 
         /// <summary>
