@@ -427,15 +427,17 @@ namespace Mirilix.MilaVan
                             ProcessStartInfo si = new ProcessStartInfo(strCommand, sbArgs.ToString());
                             si.CreateNoWindow = true;
                             si.UseShellExecute = false;
-                            Process p = Process.Start(si);
-                            // Waits for at most 30 seconds, then kills the process.
-                            p.WaitForExit(30000);
-                            if (!p.HasExited)
-                                p.Kill();
+                            using (Process p = Process.Start(si))
+                            {
+                                // Waits for at most 30 seconds, then kills the process.
+                                p.WaitForExit(30000);
+                                if (!p.HasExited)
+                                    p.Kill();
 
-                            // After a kill, the exit code is the one set by termination, which
-                            // normally gives false here.
-                            result = (p.ExitCode == 0);
+                                // After a kill, the exit code is the one set by termination, which
+                                // normally gives false here.
+                                result = (p.ExitCode == 0);
+                            }
                         }
                     }
                 }
