@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 using Mirilix.Interop.acad;
 using SelviDex;
@@ -147,6 +148,8 @@ namespace Mirilix.MilaVan
         internal override List<ComplexFileData > ProcessComplexFileTypeHelper(string filename)
         {
             List<ComplexFileData > sheetSetFiles = new List<ComplexFileData >();
+            Interfaces17.IAcSmSheetSetMgr pAcSmSheetSetMgr = null;
+            Interfaces17.AcSmDatabase pOpenedDatabase = null;
 
             try
             {
@@ -154,7 +157,7 @@ namespace Mirilix.MilaVan
                 // "AcSmComponents.AcSmSheetSetMgr.17", so each release binds to its own sheet-set
                 // component.
                 Type objSheetMgr = Type.GetTypeFromProgID("AcSmComponents.AcSmSheetSetMgr." + AcadPluginVersion);
-                Interfaces17.IAcSmSheetSetMgr pAcSmSheetSetMgr =
+                pAcSmSheetSetMgr =
                     Activator.CreateInstance(objSheetMgr) as Interfaces17.IAcSmSheetSetMgr;
 
                 Interfaces17.AcSmDatabase pDatabase = null;
@@ -176,6 +179,7 @@ namespace Mirilix.MilaVan
                         // The file is opened with false as the second argument; if this open
                         // fails, an empty list is returned at once.
                         pDatabase = pAcSmSheetSetMgr.OpenDatabase(filename, false);
+                        pOpenedDatabase = pDatabase;
                     }
                 }
                 catch (Exception exc)
@@ -191,6 +195,24 @@ namespace Mirilix.MilaVan
             {
                 PushbuttonPub.log.Err(
                     "MilaVan.AcadPlugin.17.ProcessComplexFileTypeHelper", null, exc);
+            }
+            finally
+            {
+                if (null != pOpenedDatabase)
+                {
+                    try
+                    {
+                        pAcSmSheetSetMgr.Close(pOpenedDatabase);
+                    }
+                    catch (Exception exc)
+                    {
+                        PushbuttonPub.log.Err(null, null, exc);
+                    }
+                }
+                if (null != pAcSmSheetSetMgr)
+                {
+                    Marshal.ReleaseComObject(pAcSmSheetSetMgr);
+                }
             }
             return sheetSetFiles;
         }
@@ -270,7 +292,7 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         Interfaces17.AcSmAcDbLayoutReference pLayout = (Interfaces17.AcSmAcDbLayoutReference)childComponent;
-                        ComplexFileData  sheetSetFile3 = CreateComplexFileData(pLayout.GetName(), pSubset);
+                        ComplexFileData  sheetSetFile3 = CreateComplexFileData(pLayout.GetFileName(), pSubset);
                         sheetSetFiles.Add(sheetSetFile3);
                         break;
                     // Unknown node types are logged and skipped, not treated as errors.

@@ -27,6 +27,7 @@ namespace Mirilix.MilaVan.Interfaces17
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmDatabase : IAcSmComponent
     {
