@@ -142,6 +142,7 @@ namespace Mirilix.MilaVan
                     as Interfaces18.IAcSmSheetSetMgr;
 
                 Interfaces18.AcSmDatabase pDatabase = null;
+                bool openedHere = false;
                 try
                 {
                     pDatabase = pAcSmSheetSetMgr.FindOpenDatabase(filename);
@@ -156,6 +157,7 @@ namespace Mirilix.MilaVan
                     if (null == pDatabase)
                     {
                         pDatabase = pAcSmSheetSetMgr.OpenDatabase(filename, false);
+                        openedHere = true;
                     }
                 }
                 catch (Exception exc)
@@ -164,8 +166,16 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData >();
                 }
 
-                Interfaces18.AcSmSheetSet pSS = pDatabase.GetSheetSet();
-                ProcessEnumerator(pSS.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                try
+                {
+                    Interfaces18.AcSmSheetSet pSS = pDatabase.GetSheetSet();
+                    ProcessEnumerator(pSS.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere)
+                        pAcSmSheetSetMgr.Close(pDatabase);
+                }
             }
             catch (Exception exc)
             {

@@ -16,6 +16,7 @@ namespace Mirilix.MilaVan.Interfaces18
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmEnumComponent
     {
