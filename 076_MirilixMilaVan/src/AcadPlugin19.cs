@@ -176,6 +176,7 @@ namespace Mirilix.MilaVan
         IAcSmSheetSetMgr oSheetMgr = Activator.CreateInstance(t1) as IAcSmSheetSetMgr;
 
         AcSmDatabase oSheetSetDbx = null;
+        bool bOpenedHere = false;
         try
         {
           // Reuses a database already open in the session before opening the file again.
@@ -190,7 +191,10 @@ namespace Mirilix.MilaVan
           // The open is attempted only when no open database was found. Its failure returns an
           // empty list.
           if (oSheetSetDbx == null)
+          {
             oSheetSetDbx = oSheetMgr.OpenDatabase(filename, false);
+            bOpenedHere = oSheetSetDbx != null;
+          }
         }
         catch (Exception e)
         {
@@ -198,9 +202,18 @@ namespace Mirilix.MilaVan
           return new List<ComplexFileData>();
         }
 
-        AcSmSheetSet oSheetSet = oSheetSetDbx.GetSheetSet();
+        try
+        {
+          AcSmSheetSet oSheetSet = oSheetSetDbx.GetSheetSet();
 
-        ProcessEnumerator(oSheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+          ProcessEnumerator(oSheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+        }
+        finally
+        {
+          // Only a database opened by this method is closed; one already open in the session stays open.
+          if (bOpenedHere)
+            oSheetMgr.Close(oSheetSetDbx);
+        }
       }
       catch (Exception e)
       {

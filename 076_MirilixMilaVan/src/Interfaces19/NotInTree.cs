@@ -16,6 +16,7 @@ namespace Mirilix.MilaVan.Interfaces19
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmSubset : IAcSmComponent
     {
