@@ -132,6 +132,7 @@ namespace Mirilix.MilaVan
 				Interfaces20.IAcSmSheetSetMgr acSmSheetSetMgr = Activator.CreateInstance(sheetSetMgrType) as Interfaces20.IAcSmSheetSetMgr;
 
 				Interfaces20.AcSmDatabase acSmDatabase = null;
+				bool bOpenedHere = false;
 				try
 				{
 					// A sheet set already open in the manager is reused; a failure here is only
@@ -150,6 +151,7 @@ namespace Mirilix.MilaVan
 						// The false argument is passed through to OpenDatabase as it stands. If
 						// opening fails, the method returns an empty list at once.
 						acSmDatabase = acSmSheetSetMgr.OpenDatabase(filename, false);
+						bOpenedHere = true;
 					}
 				}
 				catch (Exception ex)
@@ -160,11 +162,20 @@ namespace Mirilix.MilaVan
 				}
 
 
-				var sheetSet = acSmDatabase.GetSheetSet();
-				var iter = sheetSet.GetSheetEnumerator();
+				try
+				{
+					var sheetSet = acSmDatabase.GetSheetSet();
+					var iter = sheetSet.GetSheetEnumerator();
 
-				// Top-level sheets get an empty category; only subsets pass their name down.
-				ProcessEnumerator(iter, sheetSetFiles, string.Empty);
+					// Top-level sheets get an empty category; only subsets pass their name down.
+					ProcessEnumerator(iter, sheetSetFiles, string.Empty);
+				}
+				finally
+				{
+					// Only a database opened by this method is closed; one found already open stays open.
+					if (bOpenedHere)
+						acSmSheetSetMgr.Close(acSmDatabase);
+				}
             }
             catch (Exception ex)
             {
@@ -250,7 +261,7 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             Interfaces20.AcSmAcDbLayoutReference pAcdbLayoutRefAcsm = iterComp as Interfaces20.AcSmAcDbLayoutReference;
-                            ComplexFileData fileData = CreateComplexFileData(pAcdbLayoutRefAcsm.GetName(), pSubset);
+                            ComplexFileData fileData = CreateComplexFileData(pAcdbLayoutRefAcsm.GetFileName(), pSubset);
                             sheetSetFiles.Add(fileData);
                         }
                         break;

@@ -16,6 +16,7 @@ namespace Mirilix.MilaVan.Interfaces20
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
 
     // The type library's coclass names, used as parameter and return types.
