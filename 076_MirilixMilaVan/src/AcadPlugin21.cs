@@ -252,6 +252,7 @@ namespace Mirilix.MilaVan
                 //Params: [in]	A path to an existing .dst file.
                 //Retuns: AcSmDatabase (This interface provides some methods to work with a sheet set database. For example: Get a sheetset, lock a sheetset, and save changes to a sheetset database.)
                 Interfaces21.AcSmDatabase acSmDatabase = null;
+                bool bOpenedHere = false;
 
                 try
                 {
@@ -268,6 +269,7 @@ namespace Mirilix.MilaVan
                     {
                         //As of 2016 we need to open the database for non-exclusive access via IAcSmSheetSetMgr::OpenDatabase
                         acSmDatabase = acsret.OpenDatabase(filename, false);
+                        bOpenedHere = acSmDatabase != null;
                     }
                 }
                 catch (Exception ex)
@@ -278,11 +280,20 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData>();
                 }
 
-                //Ask for the database sheetset so we can iterate
-                var sheetset = acSmDatabase.GetSheetSet();
+                try
+                {
+                    //Ask for the database sheetset so we can iterate
+                    var sheetset = acSmDatabase.GetSheetSet();
 
-                //Iterate over hierarchies
-                this.ProcessEnumerator(sheetset.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+                    //Iterate over hierarchies
+                    this.ProcessEnumerator(sheetset.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+                }
+                finally
+                {
+                    // A database opened from disk here is closed through the manager.
+                    if (bOpenedHere)
+                        acsret.Close(acSmDatabase);
+                }
 
 
             }

@@ -7,6 +7,7 @@ namespace Mirilix.MilaVan.Interfaces21
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmComponent
     {
