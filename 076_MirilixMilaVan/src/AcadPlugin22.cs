@@ -363,8 +363,9 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                SDK.PushbuttonPub.log.Err(@"MilaVan.AcadPlugin.22.ProcessEnumerator", null, ex);
                             }
                             break;
                         }
@@ -380,9 +381,9 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             Interfaces22.AcSmAcDbLayoutReference cRef = (Interfaces22.AcSmAcDbLayoutReference)subItem;
-                            // The layout reference name is stored as the file name, and the layout
-                            // stays empty.
-                            ComplexFileData complexFile = CreateComplexFileData(cRef.GetName(), pSubset);
+                            // The layout reference file name is stored as the file name, and its
+                            // name as the layout.
+                            ComplexFileData complexFile = CreateComplexFileData(cRef.GetFileName(), pSubset, cRef.GetName());
                             sheetSetFiles.Add(complexFile);
                             break;
                         }
