@@ -145,6 +145,7 @@ namespace Mirilix.MilaVan
                 System.Type acSmSheetSetMgrType = System.Type.GetTypeFromProgID("AcSmComponents.AcSmSheetSetMgr." + AcadPluginVersion);
                 IAcSmSheetSetMgr sheetSetMgr = System.Activator.CreateInstance(acSmSheetSetMgrType) as IAcSmSheetSetMgr;
                 AcSmDatabase acSmDatabase = null;
+                bool openedHere = false;
                 try
                 {
                     // An already open database is reused if there is one; a failure here is only
@@ -161,6 +162,7 @@ namespace Mirilix.MilaVan
                     {
                         //forOpenFiles is set to false. This doesn't matter to our implementation, as we'll only open new databases
                         acSmDatabase = sheetSetMgr.OpenDatabase(filename, false);
+                        openedHere = true;
                     }
                 }
                 catch (System.Exception e)
@@ -171,8 +173,18 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData>();
                 }
 
-                AcSmSheetSet sheetSet = acSmDatabase.GetSheetSet();
-                ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                try
+                {
+                    AcSmSheetSet sheetSet = acSmDatabase.GetSheetSet();
+                    ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere)
+                    {
+                        sheetSetMgr.Close(acSmDatabase);
+                    }
+                }
             }
             catch (System.Exception e)
             {
@@ -258,8 +270,8 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         AcSmAcDbLayoutReference dblayoutRef = (AcSmAcDbLayoutReference)comp;
-                        // The reference name goes into Filename, and the layout is left empty.
-                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetName(), pSubset, "");
+                        // The reference file goes into Filename, and its name into Layout.
+                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetFileName(), pSubset, dblayoutRef.GetName());
                         sheetSetFiles.Add(dblayoutRefSubset);
                         break;
                     default: // Unexpected; log it.
