@@ -147,6 +147,7 @@ namespace Mirilix.MilaVan
                 System.Type acSmSheetSetMgrType = System.Type.GetTypeFromProgID("AcSmComponents.AcSmSheetSetMgr.23");
                 IAcSmSheetSetMgr sheetSetMgr = System.Activator.CreateInstance(acSmSheetSetMgrType) as IAcSmSheetSetMgr;
                 AcSmDatabase acSmDatabase = null;
+                bool openedHere = false;
                 try
                 {
                     // An already open database is reused if there is one; a failure here is only
@@ -163,6 +164,7 @@ namespace Mirilix.MilaVan
                     {
                         //forOpenFiles is set to false. This doesn't matter to our implementation, as we'll only open new databases
                         acSmDatabase = sheetSetMgr.OpenDatabase(filename, false);
+                        openedHere = true;
                     }
                 }
                 catch (System.Exception e)
@@ -173,10 +175,20 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData>();
                 }
 
-                AcSmSheetSet sheetSet = acSmDatabase.GetSheetSet();
-                // Top-level sheets are given an empty category; only sheets inside a subset carry
-                // the subset name.
-                ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                try
+                {
+                    AcSmSheetSet sheetSet = acSmDatabase.GetSheetSet();
+                    // Top-level sheets are given an empty category; only sheets inside a subset carry
+                    // the subset name.
+                    ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere)
+                    {
+                        sheetSetMgr.Close(acSmDatabase);
+                    }
+                }
             }
             catch (System.Exception e)
             {
@@ -221,9 +233,9 @@ namespace Mirilix.MilaVan
                                 ProcessEnumerator(subEnum, sheetSetFiles, subsetName);
                             }
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-                            // ignore
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.231.ProcessEnumerator", null, e);
                         }
                         break;
 
@@ -267,8 +279,8 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         AcSmAcDbLayoutReference dblayoutRef = (AcSmAcDbLayoutReference)comp;
-                        // The reference name goes into Filename, and the layout is left empty.
-                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetName(), pSubset, "");
+                        // The drawing file goes into Filename, and the layout is left empty.
+                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetFileName(), pSubset, "");
                         sheetSetFiles.Add(dblayoutRefSubset);
                         break;
                     default: // Unexpected; log it.
