@@ -313,9 +313,10 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(cData);
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
-                            // Do nothing
+                            // Log and move on to the next component
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.241.ProcessEnumerator", null, ex);
                         }
 
                         break;
