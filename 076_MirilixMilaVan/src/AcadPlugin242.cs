@@ -160,6 +160,7 @@ namespace Mirilix.MilaVan
                 IAcSmSheetSetMgr prjObv = Activator.CreateInstance(prjObviousLyDynamicType) as IAcSmSheetSetMgr;
                 AcSmSheetSet pSheetSet;
                 AcSmDatabase acSmDat = null;
+                bool openedHere = false;
                 
                 try
                 {
@@ -174,7 +175,10 @@ namespace Mirilix.MilaVan
                 try
                 {
                     if (acSmDat == null)
+                    {
                         acSmDat = prjObv.OpenDatabase(filename, false);
+                        openedHere = true;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -183,9 +187,16 @@ namespace Mirilix.MilaVan
                     // are empty at this point.
                     return new List<ComplexFileData>();
                 }
-                pSheetSet = acSmDat.GetSheetSet();
-                var iter = pSheetSet.GetSheetEnumerator();
-                ProcessEnumerator(iter, pSheetSetList, string.Empty);
+                try
+                {
+                    pSheetSet = acSmDat.GetSheetSet();
+                    var iter = pSheetSet.GetSheetEnumerator();
+                    ProcessEnumerator(iter, pSheetSetList, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere) prjObv.Close(acSmDat);
+                }
             }
             catch (Exception ex)
             {
@@ -222,7 +233,7 @@ namespace Mirilix.MilaVan
 	                    }
 	                    catch (Exception ex)
 	                    {
-		
+		                    PushbuttonPub.log.Err("MilaVan.AcadPlugin.242.ProcessEnumerator", null, ex);
 	                    }
                         break;
                     case "AcSmSheet":
