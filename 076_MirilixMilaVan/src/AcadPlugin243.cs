@@ -150,6 +150,7 @@ namespace Mirilix.MilaVan
                 IAcSmSheetSetMgr prjObv = Activator.CreateInstance(prjObviousLyDynamicType) as IAcSmSheetSetMgr;
                 AcSmSheetSet pSheetSet;
                 AcSmDatabase acSmDat = null;
+                bool openedHere = false;
 
                 try
                 {
@@ -164,16 +165,26 @@ namespace Mirilix.MilaVan
                 try
                 {
                     if (acSmDat == null)
+                    {
                         acSmDat = prjObv.OpenDatabase(filename, false);
+                        openedHere = true;
+                    }
                 }
                 catch (Exception e)
                 {
                     PushbuttonPub.log.Err(null, null, e);
                     return new List<ComplexFileData>();
                 }
-                pSheetSet = acSmDat.GetSheetSet();
-                var iter = pSheetSet.GetSheetEnumerator();
-                ProcessEnumerator(iter, pSheetSetList, string.Empty);
+                try
+                {
+                    pSheetSet = acSmDat.GetSheetSet();
+                    var iter = pSheetSet.GetSheetEnumerator();
+                    ProcessEnumerator(iter, pSheetSetList, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere) { prjObv.Close(acSmDat); }
+                }
             }
             catch (Exception ex)
             {
@@ -206,7 +217,7 @@ namespace Mirilix.MilaVan
                         }
                         catch (Exception ex)
                         {
-
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.243.ProcessEnumerator", null, ex);
                         }
                         break;
                     case "AcSmSheet":
