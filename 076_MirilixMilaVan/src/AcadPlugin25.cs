@@ -123,6 +123,7 @@ namespace Mirilix.MilaVan
                 var sheetSetMgr = System.Activator.CreateInstance(type) as IAcSmSheetSetMgr;
 
                 AcSmDatabase pDatabase = null;
+                bool bOpenedHere = false;
                 try
                 {
                     // Reuses a database the sheet set manager already has open. A failure here is
@@ -140,6 +141,7 @@ namespace Mirilix.MilaVan
                     if (pDatabase is null)
                     {
                         pDatabase = sheetSetMgr.OpenDatabase(filename, false);
+                        bOpenedHere = true;
                     }
                 }
                 catch (Exception ex)
@@ -149,9 +151,19 @@ namespace Mirilix.MilaVan
                 }
                 
 
-                AcSmSheetSet pSheetSet = pDatabase.GetSheetSet();
-                // Top-level entries get an empty category; subsets pass their own name down.
-                ProcessEnumerator(pSheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                try
+                {
+                    AcSmSheetSet pSheetSet = pDatabase.GetSheetSet();
+                    // Top-level entries get an empty category; subsets pass their own name down.
+                    ProcessEnumerator(pSheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                }
+                finally
+                {
+                    if (bOpenedHere)
+                    {
+                        sheetSetMgr.Close(pDatabase);
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -218,7 +230,10 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                PushbuttonPub.log.Err("MilaVan.AcadPlugin.25.ProcessEnumerator", null, ex);
+                            }
                             break;
                         }
                     // This case has no local catch. An exception ends the walk of the current

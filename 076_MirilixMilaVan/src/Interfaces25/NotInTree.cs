@@ -14,6 +14,7 @@ namespace Mirilix.MilaVan.Interfaces25
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmComponent : IAcSmPersist
     {
