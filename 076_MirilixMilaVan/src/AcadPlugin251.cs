@@ -392,9 +392,8 @@ namespace Mirilix.MilaVan
 					case "AcSmAcDbLayoutReference":
 						{
 							AcSmAcDbLayoutReference reference = (AcSmAcDbLayoutReference)oComp;
-							// The reference's name, not a file name, goes into Filename, and the
-							// layout stays empty.
-							ComplexFileData cfd = CreateComplexFileData(reference.GetName(), pSubset);
+							// The reference's file name goes into Filename and its name into Layout.
+							ComplexFileData cfd = CreateComplexFileData(reference.GetFileName(), pSubset, reference.GetName());
 
 							sheetSetFiles.Add(cfd);
 						}
@@ -417,7 +416,7 @@ namespace Mirilix.MilaVan
 		/// <returns></returns>
 		private static ComplexFileData CreateComplexFileData(string pFileName, string pSubset, string pLayoutName = "")
 		{
-			// No caller here passes pLayoutName, so entries built here always have an empty
+			// Only layout references pass pLayoutName; other entries built here have an empty
 			// layout. Origin matches the "DST" used for sheets.
 			ComplexFileData cfd = new ComplexFileData()
 			{
