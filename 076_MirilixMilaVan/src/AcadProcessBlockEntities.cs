@@ -32,6 +32,7 @@ namespace Mirilix.MilaVan
         bool m_bXferSHXText;
         string m_sBlock;
         int counter;
+        int m_iSourcePage;
         bool m_bTranslateToPaperspace;
         bool m_bFallbackToOldProcessing;
         AcadNativeDoc outer;
@@ -78,6 +79,7 @@ namespace Mirilix.MilaVan
             System.GC.Collect();
             m_oPubDoc = pPubDoc;
             counter = 0;
+            m_iSourcePage = -1;
             try
             {
                 PushbuttonPub.log.Begin("MilaVan.AcadNativeDoc.PBE.process()");
@@ -106,6 +108,7 @@ namespace Mirilix.MilaVan
 
                     // Silent mode runs the same steps as DoWork, but on the calling thread with no
                     // progress window.
+                    m_sBlock = pBlock;
                     this.process(pBlock, false);
                     this.ProcessHyperlinksAndSHXText();
                 }
@@ -293,10 +296,10 @@ namespace Mirilix.MilaVan
 
                             double x, y;
 
-                            outer.TranslateCoordinates(text.LowerLeft.X, text.LowerLeft.Y, out x, out y, m_bTranslateToPaperspace);
+                            outer.TranslateCoordinates(text.LowerLeft.X, text.LowerLeft.Y, out x, out y, NeedToTranslate(text.IsOnModelSpace));
 
                             double Ex, Ey;
-                            outer.TranslateCoordinates(text.UpperRight.X, text.UpperRight.Y, out Ex, out Ey, m_bTranslateToPaperspace);
+                            outer.TranslateCoordinates(text.UpperRight.X, text.UpperRight.Y, out Ex, out Ey, NeedToTranslate(text.IsOnModelSpace));
 
                             // The fragments are changed on this copy, and the copy is what goes to
                             // AddShxText, while position and font file come from the source
@@ -351,7 +354,7 @@ namespace Mirilix.MilaVan
 
         /// <summary>
         /// Walks a block definition and, through processArrtibutes, every nested block reference.
-        /// With procesHLinksOldWay true it also reads hyperlinks from each entity.
+        /// With procesHLinksOldWay true it instead only reads hyperlinks from each entity of this block.
         /// </summary>
         private void process(string pBlock, Boolean procesHLinksOldWay)
         {
@@ -373,7 +376,10 @@ namespace Mirilix.MilaVan
                     {
                         this.ProcessHLinks(item);
                     }
-                    this.processArrtibutes(item);
+                    else
+                    {
+                        this.processArrtibutes(item);
+                    }
                 }
             }
             catch (Exception err)
@@ -519,7 +525,11 @@ namespace Mirilix.MilaVan
         {
             UpdateProgress();
 
-            int sourcePage = this.GetPageNumber();
+            if (m_iSourcePage < 0)
+            {
+                m_iSourcePage = this.GetPageNumber();
+            }
+            int sourcePage = m_iSourcePage;
             int commaIndex = link.URL.IndexOf(",");
             int poundIndex = link.URL.IndexOf("#");
 
