@@ -19,7 +19,7 @@ namespace Mirilix.MilaVan.Interfaces23
         /// every argument passed explicitly.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        AcSmDatabase CreateDatabase([In] [MarshalAs(UnmanagedType.BStr)] string filename, [In] [MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+        AcSmDatabase CreateDatabase([In] [MarshalAs(UnmanagedType.BStr)] string filename, [In] [MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
         /// <summary>
         /// With bFailIfAlreadyOpen left at true, opening a file that is already open fails instead
