@@ -150,8 +150,7 @@ namespace Mirilix
         {
           ProcessPaperspaceHyperlinks();
           // The entity walk here runs a second time over the block, this time only to collect
-          // hyperlinks. Its attribute export runs again as well, and the block reference counts
-          // keep rising from where the first walk left them.
+          // hyperlinks. Attributes are not exported again on this walk.
           if (m_bFallbackToOldProcessing)
           {
             process((string)m_sBlock, true);
@@ -261,10 +260,10 @@ namespace Mirilix
                 int iRotationAngle = 0;
 
                 double x1, y1;
-                outer.TranslateCoordinates(obj.LowerLeft.X, obj.LowerLeft.Y, out x1, out y1, m_bTranslateToPaperspace );
+                outer.TranslateCoordinates(obj.LowerLeft.X, obj.LowerLeft.Y, out x1, out y1, NeedToTranslate(obj.IsOnModelSpace));
 
                 double x2, y2;
-                outer.TranslateCoordinates(obj.UpperRight.X, obj.UpperRight.Y, out x2, out y2, m_bTranslateToPaperspace);
+                outer.TranslateCoordinates(obj.UpperRight.X, obj.UpperRight.Y, out x2, out y2, NeedToTranslate(obj.IsOnModelSpace));
 
                 TextData copyHlData = new TextData(obj);
                 foreach (TextFragment frag in copyHlData.Fragments)
@@ -335,7 +334,10 @@ namespace Mirilix
             {
               ProcessHLinks(item);
             }
-            processArrtibutes(item);
+            else
+            {
+              processArrtibutes(item);
+            }
           }
         }
         catch (Exception e)
