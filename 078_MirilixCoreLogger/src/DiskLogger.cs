@@ -218,6 +218,7 @@ namespace Mirilix.Core.Logger
             }
             catch (Exception)
             {
+                return false;
             }
 
             return true;
