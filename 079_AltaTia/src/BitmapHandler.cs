@@ -52,6 +52,7 @@ class BitmapHandler : IDisposable
         catch (Exception pEx)
         {
             Console.WriteLine(pEx.Message);
+            try { File.Delete(tempFilePath); } catch (Exception dEx) { Console.WriteLine(dEx.Message); }
             // A missing resource yields a null stream, which makes the Bitmap constructor throw.
             // Callers then receive an empty path instead of an exception.
             return "";
