@@ -366,8 +366,8 @@ namespace Mirilix.AltaTia
             ICommandGroup pICmdGroup = m_oCmdMgr.CreateCommandGroup(m_iMainCmdGroupID, Mirilix.AltaTia.Properties.Resources.CommandGroupTitle, "", "", -1);
 
             //https://help.solidworks.com/2019/English/api/sldworksapi/SOLIDWORKS.Interop.sldworks~SOLIDWORKS.Interop.sldworks.ICommandGroup~SetIconList.html
-            pICmdGroup.LargeIconList = pSmallImagePath;
-            pICmdGroup.SmallIconList = pLargeImagePath;
+            pICmdGroup.LargeIconList = pLargeImagePath;
+            pICmdGroup.SmallIconList = pSmallImagePath;
  
             int cmdCreate3DPDFIndex;
             int cmdConversionSettingsIndex;
