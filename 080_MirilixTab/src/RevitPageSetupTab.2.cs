@@ -421,8 +421,9 @@ namespace Mirilix.Tab
                     comboBoxPageSetup.Items.Add(new SelviDex.GUI.PageSetupListItem(SelviDex.pbPageSetupTypeEnu.PBPAGE_GLOBAL, GlobalPageSetupNames[i], i, !m_bGlobalIsWritable));
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                SelviDex.PushbuttonPub.log.Err("Tab.RevitPageSetupTab.LoadPageSetups()", null, e);
             }
         }
 
@@ -1083,7 +1084,7 @@ namespace Mirilix.Tab
         {
             try
             {
-                SelviDex.GUI.PageSetupManagementForm frm = new SelviDex.GUI.PageSetupManagementForm(m_oPlugin.GetActiveDoc());
+                using (SelviDex.GUI.PageSetupManagementForm frm = new SelviDex.GUI.PageSetupManagementForm(m_oPlugin.GetActiveDoc()))
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
                     // The selection is captured as display text before LoadPageSetups replaces
