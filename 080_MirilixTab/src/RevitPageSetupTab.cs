@@ -455,7 +455,7 @@ namespace Mirilix.Tab
       }
       catch (Exception ex)
       {
-
+        PushbuttonPub.log.Err("Tab.RevitPageSetupTab.LoadPageSetups()", null, ex);
       }
     }
     #endregion *** Private Functions ***
