@@ -99,9 +99,11 @@ namespace Revu
             {
                 return false;
             }
-            Process process = new Process();
-            process.StartInfo = new ProcessStartInfo(sRevuPath, pArguments);
-            process.Start();
+            using (Process process = new Process())
+            {
+                process.StartInfo = new ProcessStartInfo(sRevuPath, pArguments);
+                process.Start();
+            }
             return true;
         }
 
