@@ -89,11 +89,17 @@ namespace Mirilix.XFA.Common
         }
 
         /// <summary>
-        /// The serialization constructor does not restore ValidationFailedType, so it reads as its
-        /// default after deserializing.
+        /// The serialization constructor restores ValidationFailedType from the serialized data.
         /// </summary>
         protected ValidationFailedException( SerializationInfo info, StreamingContext context ) : base( info, context )
         {
+            this.ValidationFailedType = (ValidationFailedType)info.GetInt32( "ValidationFailedType" );
+        }
+
+        public override void GetObjectData( SerializationInfo info, StreamingContext context )
+        {
+            base.GetObjectData( info, context );
+            info.AddValue( "ValidationFailedType", (int)this.ValidationFailedType );
         }
     }
 }
