@@ -526,10 +526,7 @@ namespace Mirilix.XFA.DOMConfig
     /// </summary>
     public enum VersionControlSourceAbove
     {
-        /// <summary>
-        /// This spelling is the one written for this member, whatever its name.
-        /// </summary>
-        [XFAXMLEnum("update")]
+        [XFAXMLEnum("unknown")]
         unknown,
         [XFAXMLEnum("warn")]
         warn,
