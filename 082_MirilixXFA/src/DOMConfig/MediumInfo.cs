@@ -4,7 +4,7 @@ using Mirilix.XFA.DOMAbstractFactory;
 namespace Mirilix.XFA.DOMConfig
 {
     // Declares <mediumInfo>
-    [DOMXFAName("map")]
+    [DOMXFAName("mediumInfo")]
     internal class MediumInfo : ConfigurationElement
     {
         /// <summary>
