@@ -16,7 +16,7 @@ namespace Mirilix.XFA.DOMConfig
     /// <summary>
     /// This class provides the application XFA data Details
     /// </summary>
-    [DOMXFAName("date")]
+    [DOMXFAName("data")]
     class Data : ConfigurationElement
     {
         /// <summary>
