@@ -133,9 +133,9 @@ namespace Mirilix.XFA.DOMData
                 // The query reads CorrespondingXMLDOMNode on every child without a null check, so
                 // each child must have a node.
                 List<DataValue> nonMetadataChildren = ( from c in children where ! c.CorrespondingXMLDOMNode.IsAttribute select c ).ToList();
-                // Empty null type short-circuits to an empty string, before any text child is
-                // consulted.
-                if ( this.NullType == NullType.empty )
+                // Empty null type with no children and no content short-circuits to an empty
+                // string.
+                if ( this.NullType == NullType.empty && nonMetadataChildren.Count == 0 && String.IsNullOrEmpty( CorrespondingXMLDOMNode.DataValue ) )
                 {
                     return String.Empty;
                 }
