@@ -199,7 +199,7 @@ namespace Mirilix.XFA.DOMData
             get
             {
                 // Only element nodes report a content type; other kinds give an empty string.
-                if (CorrespondingXMLDOMNode.IsElement)
+                if (CorrespondingXMLDOMNode != null && CorrespondingXMLDOMNode.IsElement)
                     return CorrespondingXMLDOMNode.ContentType;
                 else
                     return string.Empty;
