@@ -80,6 +80,10 @@ namespace Mirilix.XFA.DOMForm
 
 			// The instance at position 0 is the one removed.
 			Mirilix.XFA.DOMForm.FormDOMElement formDOMElement = instanceManager.RemoveInstance(0);
+			if (formDOMElement == null)
+			{
+				return;
+			}
 			this.RemoveChildFormDOMElement(formDOMElement as FormDOMElementSubForm);
 
 			// Listeners are told about the deletion only after the child is detached from this
