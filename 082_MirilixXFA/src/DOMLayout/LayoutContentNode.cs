@@ -49,8 +49,7 @@ namespace Mirilix.XFA.DOMLayout
       protected bool _isWGrowable;
       protected bool _isHGrowable;
       /// <summary>
-      /// Set only through SetRichTextHelper; GetValidSplit calls it whenever Keep.Intact is None,
-      /// whether or not this node is rich text.
+      /// Set only through SetRichTextHelper; GetValidSplit calls it, when set, if Keep.Intact is None.
       /// </summary>
       private IXFARichTextMetrics _richTextMetricsHelper; // cache helper between splits so dont keep parsing
       #endregion
@@ -527,6 +526,11 @@ namespace Mirilix.XFA.DOMLayout
             if( startHeight >= ( AbsoluteH - _fde.NaturalHeightBottom ) )
             {
                return AbsoluteH - _fde.NaturalHeightBottom;
+            }
+
+            if( _richTextMetricsHelper == null )
+            {
+               return 0f;
             }
 
             int charIndex = 0;
