@@ -125,11 +125,13 @@ namespace Mirilix.XFA.DOMLayout
                         //is meant to be relative to the PageSet name (not the PageArea name!!!)
                         SOMExpression somExpr = new SOMExpression(overflow.Target.SOMExpressionPart);
                         // Relative SOM paths resolve against the current page set's form element,
-                        // as the note above says. First() throws when the expression matches
-                        // nothing; the explicit-address branch guards against that case and this
-                        // branch does not.
+                        // as the note above says. First() is only taken when the expression
+                        // matches something, as in the explicit-address branch.
                         IEnumerable<DOMElement> tempTarget = CurrentPageSet.FormDOMElement[somExpr];
-                        overFlowTarget = tempTarget.First() as FormDOMElement;
+                        if (tempTarget != null && tempTarget.Count() > 0)
+                        {
+                            overFlowTarget = tempTarget.First() as FormDOMElement;
+                        }
                     }
                     //If it's explicit addressing..
                     else if (overflow.Target.IsExplicitAddressing)
@@ -444,8 +446,9 @@ namespace Mirilix.XFA.DOMLayout
                 }
                 else if (breaker.TargetType == BreakPlacement.PageArea)
                 {
-                    // Unlike the content-area case, _overallIndex is not incremented before
+                    // As in the content-area case, _overallIndex is incremented before
                     // GoToNextPage here.
+                    _overallIndex++;
                     if (!CurrentPageSet.GoToNextPage(_overallIndex))
                     {
                         LayoutPageSetNode newPageSet = LayoutPageSetNode.CreatePageSet(CurrentPageSet.FormDOMElement, _nextPageEven, _richTextMetricsHelper);
@@ -1305,6 +1308,7 @@ namespace Mirilix.XFA.DOMLayout
                             (curParentNode as RowSubformLayoutContentNode).AdjustRows();
                         }
                         HandleBreakAfter(newSubformContent, ref curParentNode);
+                        curParentNode = curParentNode.ImmediateParent as SubformLayoutContentNode;
                     }
                 }
                 else if (child.TemplateElement is Mirilix.XFA.DOMTemplate.SubFormSet)
