@@ -354,7 +354,7 @@ namespace Mirilix.XFA.DOMLayout
         {
             int flag = 0;
             if (_relation == Relation.simplexPaginated)
-                flag = FLAG_LAST;
+                flag = FLAG_ODD | FLAG_LAST;
             else
                 if (_nextPageEven._value)
                     flag = FLAG_EVEN | FLAG_LAST;
