@@ -319,8 +319,16 @@ namespace Mirilix.XFA.DOMLayout
             return result;
          }
 
-         // Fixed-size content that passed the bounds checks above fits without any change to this
-         // node.
+         // Fixed-size content that passed the bounds checks above fits without any change to the
+         // size of this node; only its row state moves on.
+         if( newRowMax != -1 )
+         {
+            _rowMax = newRowMax;
+         }
+         if( newRowWidth != -1 )
+         {
+            this._rowWidth = newRowWidth;
+         }
          return true;
       }
 
@@ -529,11 +537,11 @@ namespace Mirilix.XFA.DOMLayout
             {
                return AbsoluteH;
             }
-            if( splitHeight > ( AbsoluteH - MarginTopInset ) )
+            if( splitHeight > ( AbsoluteH - MarginBottomInset ) )
             {
-               return AbsoluteH - MarginTopInset;
+               return AbsoluteH - MarginBottomInset;
             }
-            if( splitHeight < this.MarginBottomInset )
+            if( splitHeight < this.MarginTopInset )
             {
                return 0;
             }
