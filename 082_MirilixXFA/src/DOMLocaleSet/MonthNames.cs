@@ -78,8 +78,8 @@ namespace Mirilix.XFA.DOMLocaleSet
 
             for (int x = 0; x < count; x++)
             {
-                // Any Abbr value other than Full, including an unset one, writes the short keys.
-                if (this.Abbr == Abbr.Full)
+                // Any Abbr value other than Zero writes the short keys.
+                if (this.Abbr == Abbr.Zero)
                 {
                     pLocaleDict.Add(_monthKeys_full[x], (string)months[x].Content);
                 }
