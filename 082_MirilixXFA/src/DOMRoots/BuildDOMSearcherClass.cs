@@ -10,7 +10,7 @@ namespace Mirilix.XFA.DOMRoots
 
     /// <summary>
     /// Depth-first search for the first form element whose template element is a T. The stack is a
-    /// field, so an instance carries leftover nodes between calls and is not for concurrent use.
+    /// field, cleared at the start of each call, so an instance is not for concurrent use.
     /// </summary>
     internal class SearchNodesDFS<T> where T : DOMElement
     {
@@ -21,6 +21,7 @@ namespace Mirilix.XFA.DOMRoots
             if (searchRoot == null)
                 throw new ArgumentNullException();
 
+            searchStack.Clear();
             searchStack.Push(searchRoot);
             return FindFirstRecur();
         }
@@ -69,31 +70,32 @@ namespace Mirilix.XFA.DOMRoots
             if (searchRoot == null)
                 throw new ArgumentNullException();
 
+            searchQueue.Clear();
             searchQueue.Enqueue(searchRoot);
             return FindFirstRecur();
         }
 
         /// <summary>
-        /// Recurses once per dequeued node, so depth of recursion grows with node count, not tree
+        /// Loops once per dequeued node, so call stack use does not grow with node count or tree
         /// depth.
         /// </summary>
         private FormDOMElement FindFirstRecur()
         {
-            if (searchQueue.Count == 0)
-                return null;
-
-            var curNode = searchQueue.Dequeue();
-            var match = (curNode.TemplateElement as T);
-            if (match != null)
-                return curNode;
-
-            if (curNode.Children != null)
+            while (searchQueue.Count > 0)
             {
-                foreach (var child in curNode.FormDOMElements)
-                    searchQueue.Enqueue(child);
+                var curNode = searchQueue.Dequeue();
+                var match = (curNode.TemplateElement as T);
+                if (match != null)
+                    return curNode;
+
+                if (curNode.Children != null)
+                {
+                    foreach (var child in curNode.FormDOMElements)
+                        searchQueue.Enqueue(child);
+                }
             }
 
-            return FindFirstRecur();
+            return null;
         }
     }
 }
