@@ -332,6 +332,11 @@ namespace Mirilix.XFA.DOMRoots
 
             /* ########## Match XFA Class Name ########## */
 
+            if (Children == null)
+            {
+                return matchedElems;
+            }
+
             if (classPart.IsAllChildrenPart)
             {
                 return Children;
@@ -472,7 +477,7 @@ namespace Mirilix.XFA.DOMRoots
                             if (String.Compare(elem.XFAName, parts[0].PartSingleName) == 0 &&
                                 elem.ClassIndex == parts[0].PartIndex)
                             {
-                                foundElems = elem.MatchAddress(parts, 1, inferredIndexes, inferScope);
+                                foundElems = parts.Count == 1 ? new List<DOMElement> { elem } : elem.MatchAddress(parts, 1, inferredIndexes, inferScope);
                             }
                         }
                         else
@@ -480,7 +485,7 @@ namespace Mirilix.XFA.DOMRoots
                             if (String.Compare((string)elem.Name, parts[0].PartSingleName) == 0 &&
                                 elem.Index == parts[0].PartIndex)
                             {
-                                foundElems = elem.MatchAddress(parts, 1, inferredIndexes, inferScope);
+                                foundElems = parts.Count == 1 ? new List<DOMElement> { elem } : elem.MatchAddress(parts, 1, inferredIndexes, inferScope);
                             }
                         }
 
@@ -621,7 +626,7 @@ namespace Mirilix.XFA.DOMRoots
         /// <returns>True if a child that is not INameable is found in the hierarchy.</returns>
         private bool HasNonTransparentChildElement(DOMElement elem)
         {
-            if (elem == null)
+            if (elem == null || elem.Children == null)
             {
                 return false;
             }
@@ -725,7 +730,7 @@ namespace Mirilix.XFA.DOMRoots
 
             // 2. Search transparent
             // Contents in <subformSet>, <area>, <breakAfter>, <breakBefore>, <overflow> are inside transparent parent.
-            if (!currentSOMPart.IsClassPart)
+            if (!currentSOMPart.IsClassPart && currentElement.Children != null)
             {
                 foreach (var child in currentElement.Children)
                 {
@@ -747,7 +752,7 @@ namespace Mirilix.XFA.DOMRoots
             List<DOMElement> matchedChildren = new List<DOMElement>();
             if (currentSOMPart.IsClassPart)
             {
-                foreach (var child in searchStartElement.Children)
+                foreach (var child in searchStartElement.Children ?? new List<DOMElement>())
                 {
                     if (String.Compare(currentSOMPart.PartSingleName, child.XFAName) == 0)
                     {
