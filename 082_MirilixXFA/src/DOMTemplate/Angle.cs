@@ -139,9 +139,9 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The tolerance is relative to this value. For 90 and 90.005 the difference 0.005 is less
-        /// than 0.009, so they are equal. For zero or negative values the bound is at most zero, so
-        /// no two such angles are ever equal, not even the same one.
+        /// The tolerance is relative to the larger magnitude of the two values. For 90 and 90.005
+        /// the difference 0.005 is less than 0.009, so they are equal. Identical values are always
+        /// equal, including zero and negative ones.
         /// </summary>
         public bool Equals( Angle m )
         {
@@ -150,7 +150,8 @@ namespace Mirilix.XFA.DOMTemplate
                 return false;
             }
 
-            return Math.Abs( (float)this.Value - (float)m.Value ) < ( (float)this.Value * epsilon );
+            return this.Value == m.Value
+                || Math.Abs( (float)this.Value - (float)m.Value ) < ( Math.Max( Math.Abs( this.Value ), Math.Abs( m.Value ) ) * epsilon );
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The tolerance is relative to a alone, so a == b and b == a can differ.
+        /// The tolerance is relative to the larger magnitude of a and b, so a == b and b == a agree.
         /// </summary>
         public static bool operator ==( Angle a, Angle b )
         {
@@ -178,7 +179,8 @@ namespace Mirilix.XFA.DOMTemplate
                 return false;
             }
 
-            return Math.Abs( (float)a.Value - (float)b.Value ) < ( (float)a.Value * epsilon );
+            return a.Value == b.Value
+                || Math.Abs( (float)a.Value - (float)b.Value ) < ( Math.Max( Math.Abs( a.Value ), Math.Abs( b.Value ) ) * epsilon );
         }
 
         public static bool operator !=( Angle a, Angle b )
