@@ -60,7 +60,7 @@ namespace Mirilix.XFA.DOMTemplate
             get { return subForms; }
         }
 
-        [XFAXMLChild( "subformset" )]
+        [XFAXMLChild( "subformSet" )]
         Children<SubFormSet> subFormSets = new Children<SubFormSet>();
         public Children<SubFormSet> SubFormSets
         {
