@@ -283,11 +283,11 @@ namespace Mirilix.XFA.DOMTemplate
         protected virtual bool IsTransparent() { return string.IsNullOrWhiteSpace((string)Name); }
 
         /// <summary>
-        /// True whenever a width is present; derived types may override this rule.
+        /// True whenever no width is present; derived types may override this rule.
         /// </summary>
-        public virtual bool IsGrowableWidth { get { return W != null; } }
+        public virtual bool IsGrowableWidth { get { return W == null; } }
 
-        public virtual bool IsGrowableHeight { get { return H != null; } }
+        public virtual bool IsGrowableHeight { get { return H == null; } }
 
         /// <summary>
         /// The base type has no rule for this and always throws NotSupportedException, so derived
