@@ -120,7 +120,7 @@ namespace Mirilix.XFA.DOMTemplate
         /// The shift of the glyphs from the designed position.
         /// This does not effect the layout occupied by a text block.
         /// </summary>
-        [XFAXMLProperty("baselineShiftInch")]
+        [XFAXMLProperty("baselineShift")]
         Measurement baselineShift = (Measurement)0f;
 
         /// <summary>
