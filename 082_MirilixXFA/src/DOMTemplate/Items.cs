@@ -18,16 +18,23 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// Counts only text and integer children, so it can be smaller than Children.Count when
-        /// other item types are present.
+        /// Counts children of every item type, so it matches Children.Count.
         /// </summary>
         public override int ChildrenCount
         {
             get
             {
                 int childrenCount = 0;
+                if (Booleans != null) childrenCount += Booleans.Count();
+                if (Dates != null) childrenCount += Dates.Count();
+                if (DateTimes != null) childrenCount += DateTimes.Count();
+                if (Decimals != null) childrenCount += Decimals.Count();
+                if (ExDatas != null) childrenCount += ExDatas.Count();
+                if (Floats != null) childrenCount += Floats.Count();
+                if (Images != null) childrenCount += Images.Count();
                 if (Texts != null) childrenCount += Texts.Count();
                 if (Integers != null) childrenCount += Integers.Count();
+                if (Times != null) childrenCount += Times.Count();
                 return childrenCount;
             }
         }
