@@ -58,10 +58,13 @@ namespace Mirilix.XFA.DOMTemplate
         {
             get
             {
-                // Example: "som(#pageArea)" yields "#pageArea". TrimEnd strips every trailing ')',
-                // not only the closing one.
+                // Example: "som(#pageArea)" yields "#pageArea". Only the single closing ')' is
+                // removed.
                 if (IsExplicitAddressing)
-                    return Target.Remove(0, somIndicator.Length).TrimEnd(')');
+                {
+                    string address = Target.Remove(0, somIndicator.Length);
+                    return address.EndsWith(")") ? address.Remove(address.Length - 1) : address;
+                }
 
                 throw new InvalidOperationException();
             }
