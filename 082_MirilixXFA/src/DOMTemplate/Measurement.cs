@@ -236,8 +236,7 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The tolerance is relative to this value. For 2 in it allows 0.0002 in, and for zero or
-        /// negative values nothing compares equal, so Equals(m) can disagree with ==.
+        /// Uses the same absolute 0.0001 in tolerance as ==, so Equals(m) agrees with ==.
         /// </summary>
         public bool Equals( Measurement m )
         {
@@ -248,7 +247,7 @@ namespace Mirilix.XFA.DOMTemplate
             }
 
             // Return true if the fields match:
-            return ( Math.Abs( this.ValueInInch - m.ValueInInch ) < this.ValueInInch * epsilon );
+            return ( Math.Abs( this.ValueInInch - m.ValueInInch ) < epsilon );
         }
 
         /// <summary>
