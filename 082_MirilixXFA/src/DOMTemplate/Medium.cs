@@ -17,8 +17,7 @@ namespace Mirilix.XFA.DOMTemplate
         private CData imagingBBox;
 
         /// <summary>
-        /// Both dimensions default to 0, so with nothing set Long equals Short and both getters
-        /// throw.
+        /// Both dimensions default to 0, so with nothing set Long equals Short.
         /// </summary>
         [XFAXMLProperty("long")]
         private Measurement _long = 0;
@@ -57,14 +56,14 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// Requires long to be strictly greater than short. Equal sizes (a square sheet) or swapped
+        /// Requires long to be at least short. Equal sizes (a square sheet) are accepted; swapped
         /// sizes throw InvalidOperationException.
         /// </summary>
         public Measurement Long
         {
             get
             {
-                if (this._long <= this._short)
+                if (!(this._short <= this._long))
                     throw new InvalidOperationException();
 
                 return this._long;
@@ -77,13 +76,13 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The same strict check as Long, so callers must be ready for it to throw.
+        /// The same check as Long, so callers must be ready for it to throw.
         /// </summary>
         public Measurement Short
         {
             get
             {
-                if (this._long <= this._short)
+                if (!(this._short <= this._long))
                     throw new InvalidOperationException();
 
                 return this._short;
