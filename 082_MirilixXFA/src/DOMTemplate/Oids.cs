@@ -9,9 +9,9 @@ namespace Mirilix.XFA.DOMTemplate
     internal class Oids : TemplateElement
     {
         /// <summary>
-        /// The type is declared as an XML element here, not as an attribute.
+        /// The type is declared as an XML attribute.
         /// </summary>
-        [XFAXMLElement("type")]
+        [XFAXMLProperty("type")]
         OptionlRequired type;
 
             
