@@ -453,12 +453,10 @@ namespace Mirilix.XFA.DOMTemplate
       public Children<PageSet> PageSets => this.pageSets;
 
       /// <summary>
-      /// Returns only a fixed subset of this prototype's collections: booleans, bookends,
-      /// bindItems, dateTimes, dates, barcodes, assists, corners, areas, arcs, appearanceFilters,
-      /// pageAreas, pageSets and contentAreas, in that order. Elements held only in the other
-      /// collections, such as fields, fonts or borders, never appear in this list. Anything that
-      /// walks the template through Children will not reach them. Adding a collection here changes
-      /// what a walk visits.
+      /// Returns this prototype's collections: booleans, bookends, bindItems, dateTimes, dates,
+      /// barcodes, assists, corners, areas, arcs, appearanceFilters, pageAreas, pageSets and
+      /// contentAreas, in that order, followed by every other collection in declaration order.
+      /// Adding a collection here changes what a walk visits.
       /// </summary>
       public override IReadOnlyList<DOMElement> Children
       {
@@ -528,8 +526,8 @@ namespace Mirilix.XFA.DOMTemplate
                list.AddRange(AppearanceFilters);
             }
 
-            // Page areas, page sets and content areas come after all the other included
-            // collections. So a walk reaches layout containers only after the value and appearance
+            // Page areas, page sets and content areas come after the collections above. So a
+            // walk reaches layout containers only after the value and appearance
             // elements above.
             if (this.PageAreas != null)
             {
@@ -540,12 +538,76 @@ namespace Mirilix.XFA.DOMTemplate
             {
                list.AddRange(PageSets);
             }
-            // ContentAreas is appended last, so content areas always follow page sets in the
-            // returned list.
+            // ContentAreas is appended after PageSets, so content areas always follow page sets in
+            // the returned list.
             if(this.ContentAreas != null)
             {
                list.AddRange(ContentAreas);
             }
+
+            list.AddRange(Borders);
+            list.AddRange(Breaks);
+            list.AddRange(BreakAfters);
+            list.AddRange(BreakBefores);
+            list.AddRange(Buttons);
+            list.AddRange(Calculates);
+            list.AddRange(Captions);
+            list.AddRange(Certificates);
+            list.AddRange(Certificatess);
+            list.AddRange(CheckButtons);
+            list.AddRange(ChoiceLists);
+            list.AddRange(Colors);
+            list.AddRange(Combs);
+            list.AddRange(Connects);
+            list.AddRange(DateTimeEdits);
+            list.AddRange(Decimals);
+            list.AddRange(DefaultUis);
+            list.AddRange(Descs);
+            list.AddRange(DigestMethods);
+            list.AddRange(DigestMethodss);
+            list.AddRange(Draws);
+            list.AddRange(Edges);
+            list.AddRange(Encodings);
+            list.AddRange(Encodingss);
+            list.AddRange(Encrypts);
+            list.AddRange(EncryptDatas);
+            list.AddRange(Encryptions);
+            list.AddRange(EncryptionMethods);
+            list.AddRange(EncryptionMethodss);
+            list.AddRange(Events);
+            list.AddRange(ExDatas);
+            list.AddRange(ExObjects);
+            list.AddRange(ExclGroups);
+            list.AddRange(Executes);
+            list.AddRange(Extrass);
+            list.AddRange(Fields);
+            list.AddRange(Fills);
+            list.AddRange(Filters);
+            list.AddRange(XFAFloats);
+            list.AddRange(Fonts);
+            list.AddRange(Formats);
+            list.AddRange(Handlers);
+            list.AddRange(Hyphenations);
+            list.AddRange(Images);
+            list.AddRange(ImageEdits);
+            list.AddRange(Integers);
+            list.AddRange(Issuerss);
+            list.AddRange(Itemss);
+            list.AddRange(Keeps);
+            list.AddRange(KeyUsages);
+            list.AddRange(Lines);
+            list.AddRange(Linears);
+            list.AddRange(LockDocuments);
+            list.AddRange(Manifests);
+            list.AddRange(Margins);
+            list.AddRange(Mdps);
+            list.AddRange(Mediums);
+            list.AddRange(Messages);
+            list.AddRange(NumericEdits);
+            list.AddRange(Occurs);
+            list.AddRange(Oids);
+            list.AddRange(Oidss);
+            list.AddRange(Overflows);
 
             return list;
          }
