@@ -18,7 +18,7 @@ namespace Mirilix.XFA.DOMTemplate
             get { return contentType; }
         }
 
-        [Mirilix.XFA.DOMAbstractFactory.XFAXMLProperty("runat")]
+        [Mirilix.XFA.DOMAbstractFactory.XFAXMLProperty("runAt")]
         private Runat runat;
         public Runat Runat 
         {
