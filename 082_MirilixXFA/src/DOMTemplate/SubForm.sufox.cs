@@ -138,7 +138,7 @@ namespace Mirilix.XFA.DOMTemplate {
         }
 
         public Calculate Calculate {
-            get { return calculate; }
+            get { return calculate ?? (calculate = orderedChildren.Where(i => i is Calculate).FirstOrDefault() as Calculate); }
         }
 
         /// <summary>
@@ -228,10 +228,10 @@ namespace Mirilix.XFA.DOMTemplate {
                 // No occur element means exactly one instance, so the section is static.
                 if (Occur == null) return true;
                 // A max of -1 is unbounded repetition.
-                if (Occur.Max.Value == -1) return false;
+                if (GetOccurMaxLogic(Occur) == -1) return false;
                 // Static only when min, max and initial all agree, for example 1/1/1. Min 1 with
                 // max 3 is dynamic.
-                return Occur.Min == Occur.Max && Occur.Max == Occur.Initial;
+                return GetOccurMinLogic(Occur) == GetOccurMaxLogic(Occur) && GetOccurMaxLogic(Occur) == GetOccurInitialLogic(Occur);
             }
         }
 
