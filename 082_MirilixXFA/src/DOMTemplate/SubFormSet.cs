@@ -81,10 +81,10 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The child element name here is all lowercase "subformset", so an element spelled
-        /// "subformSet" does not match this mapping.
+        /// The child element name here is "subformSet", matching the element spelling used
+        /// for nested subform sets.
         /// </summary>
-        [XFAXMLChild("subformset")]
+        [XFAXMLChild("subformSet")]
         private Mirilix.XFA.DOMRoots.Children<SubFormSet> subFormSets = new DOMRoots.Children<SubFormSet>();
         public Mirilix.XFA.DOMRoots.Children<SubFormSet> SubFormSets
         {
