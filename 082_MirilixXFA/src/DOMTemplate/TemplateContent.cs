@@ -66,7 +66,7 @@ namespace Mirilix.XFA.DOMTemplate
         {
             get
             {
-                return PCData.ToString();
+                return PCData == null ? null : PCData.ToString();
             }
         }
 
