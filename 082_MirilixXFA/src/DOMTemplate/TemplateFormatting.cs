@@ -190,9 +190,8 @@ namespace Mirilix.XFA.DOMTemplate
         {
             get
             {
-                // Throws if no preserve attribute was parsed, unlike the cast used for TabDefault
-                // and TabStops.
-                return Preserve.ToString();
+                // Returns null if no preserve attribute was parsed.
+                return Preserve == null ? null : Preserve.ToString();
             }
         }
 
