@@ -4,11 +4,11 @@ namespace Mirilix.XFA.DOMTemplate
     using DOMAbstractFactory;
 
     /// <summary>
-    /// Time-stamp options; its type is read from an element, not an attribute.
+    /// Time-stamp options; its type is read from an attribute.
     /// </summary>
     internal class TimeStamp : TemplateElement
     {
-        [XFAXMLElement("type")]
+        [XFAXMLProperty("type")]
         private OptionlRequired type;
 
         public TimeStamp(TemplateElement parent) : base(parent) { }
