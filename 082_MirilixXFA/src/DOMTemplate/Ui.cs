@@ -75,10 +75,10 @@ namespace Mirilix.XFA.DOMTemplate
         }
 
         /// <summary>
-        /// The element name here is "dafaultUi". The loader only maps a child with exactly that
+        /// The element name here is "defaultUi". The loader only maps a child with exactly that
         /// name.
         /// </summary>
-        [XFAXMLElement("dafaultUi")]
+        [XFAXMLElement("defaultUi")]
         private DefaultUi defaultUi;
 
         public DefaultUi DefaultUi
