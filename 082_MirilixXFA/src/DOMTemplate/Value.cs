@@ -31,7 +31,7 @@ namespace Mirilix.XFA.DOMTemplate
 		private XFABoolean boolean;
 		[XFAXMLElement("date")]
 		private XFADate date;
-		[XFAXMLElement("datetime")]
+		[XFAXMLElement("dateTime")]
 		private XFADateTime dateTime;
 		[XFAXMLElement("decimal")]
 		private XFADecimal _decimal;
