@@ -7,7 +7,7 @@ namespace Mirilix.XFA.DOMTemplate
 	/// <summary>
 	/// Combined date-time value content, held as text.
 	/// </summary>
-	[DOMXFAName ("datetime")]
+	[DOMXFAName ("dateTime")]
 	internal class XFADateTime : Content
 	{
 		public XFADateTime () : base (null) { }
