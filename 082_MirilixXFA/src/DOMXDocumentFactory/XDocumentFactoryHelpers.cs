@@ -28,6 +28,11 @@ namespace Mirilix.XFA.DOMXDocumentFactory
                 return true;
             }
 
+            if (attr.Value.Trim() == "0")
+            {
+                return false;
+            }
+
             Boolean boolVal = false;
             if (Boolean.TryParse(attr.Value, out boolVal))
             {
