@@ -196,7 +196,8 @@ namespace Mirilix.XFA.DOMXDocumentSerializer
                 // attribute in the data namespace.
                 if (formElement.ContentType.StartsWith("image/"))
                 {
-                    formNode.Add(new XAttribute("href", formElement.RawValue));
+                    if (formElement.RawValue != null)
+                        formNode.Add(new XAttribute("href", formElement.RawValue));
                     formNode.Add(new XAttribute(BaseDataNamespace + "contentType", formElement.ContentType));
                 }
                 else if (formElement.IsDataGroup && formElement.ChildrenCount == 0)
