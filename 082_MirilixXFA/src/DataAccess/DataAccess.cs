@@ -67,15 +67,23 @@ namespace Mirilix.XFA.DataAccess
             this.odbcConn = new OdbcConnection(this.ConnParams.ToString());
             this.odbcConn.Open();
             this.IsOpen = true;
-            if (source.Commands.Count != 1)
+            try
             {
-                throw new NotImplementedException("More than one source command");
-            }
+                if (source.Commands.Count != 1)
+                {
+                    throw new NotImplementedException("More than one source command");
+                }
 
-            this.Command = source.Commands[0];
-            this.Field2RefMap = BuildFrom2RefMap(this.Source, this.Command.Query);
-            this.PrepareCommand();
-            this.ExecuteCommand();
+                this.Command = source.Commands[0];
+                this.Field2RefMap = BuildFrom2RefMap(this.Source, this.Command.Query);
+                this.PrepareCommand();
+                this.ExecuteCommand();
+            }
+            catch
+            {
+                this.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
@@ -182,18 +190,24 @@ namespace Mirilix.XFA.DataAccess
                 DataRecord record = new DataRecord();
                 int itemCounter = 0;
 
-                foreach (var map in this.Field2RefMap)
+                foreach (var map in this.Command.Query.Maps)
                 {
-                    var value = this.odbcReader[itemCounter].ToString();
-                    var field = map.Key;
-                    var reference = map.Value;
-                    DataItem item = new DataItem(value, field, reference);
-                    record.AddItem(item);
+                    string reference;
+                    if (this.Field2RefMap.TryGetValue((string)map.From, out reference))
+                    {
+                        var value = this.odbcReader[itemCounter].ToString();
+                        var field = (string)map.From;
+                        DataItem item = new DataItem(value, field, reference);
+                        record.AddItem(item);
+                    }
+
                     itemCounter++;
                 }
 
                 this.dataCache.AddRecord(record);
             }
+
+            this.odbcReader.Close();
         }
 
         /// <summary>
@@ -334,6 +348,11 @@ namespace Mirilix.XFA.DataAccess
         {
             get
             {
+                if (this.recordIndex < 0 || this.recordIndex >= this.dataCache.DataRecords.Count)
+                {
+                    return null;
+                }
+
                 return this.dataCache.DataRecords[recordIndex];
             }
         }
@@ -365,6 +384,16 @@ namespace Mirilix.XFA.DataAccess
             {
                 try
                 {
+                    if (this.odbcReader != null)
+                    {
+                        this.odbcReader.Dispose();
+                    }
+
+                    if (this.odbcCommand != null)
+                    {
+                        this.odbcCommand.Dispose();
+                    }
+
                     this.Close();
                 }
                 catch (Exception)
