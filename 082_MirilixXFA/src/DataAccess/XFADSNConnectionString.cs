@@ -10,13 +10,13 @@ namespace Mirilix.XFA.DataAccess
     internal class XFADSNConnectionString : IXFAConnectionString
     {
         /// DSN capture regex
-        public const string DSNCaptureRegex = "^.*Data Source=(?<DSN>.*?)\\;.*$";
+        public const string DSNCaptureRegex = "^.*Data Source=(?<DSN>.*?)(?:\\;.*)?$";
 
         /// UID capture regex
-        public const string UIDCaptureRegex = "^.*User Id=(?<UID>.*?)\\;.*$";
+        public const string UIDCaptureRegex = "^.*User Id=(?<UID>.*?)(?:\\;.*)?$";
 
         /// PSW capture regex
-        public const string PSWCaptureRegex = "^.*Password=(?<PSW>.*?)\\;.*$";
+        public const string PSWCaptureRegex = "^.*Password=(?<PSW>.*?)(?:\\;.*)?$";
 
         /// Default user name.
         public const string DefaultUserName = "Admin";
