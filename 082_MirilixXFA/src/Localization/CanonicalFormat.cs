@@ -89,7 +89,7 @@ namespace Mirilix.XFA.Localization
 			{
 				if (string.IsNullOrWhiteSpace (data)) return false;
 				var parser = TimeCanonicalFormatRegex.Match (data);
-				if (parser == null) return false;
+				if (parser == null || !parser.Success) return false;
 
 				if (!string.IsNullOrWhiteSpace (parser.Groups [TimeCanonicalFormatRegex_Hour_GroupName].Value))
 					hour = int.Parse (parser.Groups [TimeCanonicalFormatRegex_Hour_GroupName].Value, XFAUtil.NFI);
@@ -158,7 +158,7 @@ namespace Mirilix.XFA.Localization
 			{
 				if (string.IsNullOrWhiteSpace(data)) return false;
 				var parser = NumberCanonicalFormatRegex.Match(data);
-				if (parser == null) return false;
+				if (parser == null || !parser.Success) return false;
 
 				sign = 1;
 				if (parser.Groups[NumberCanonicalFormatRegex_Sign_GroupName].Value == "-") { sign = -1; }
