@@ -411,6 +411,9 @@ namespace Mirilix.XFA.Localization
             if (clause == null)
                 throw new FormatException();
             
+            if (arg == null)
+                return string.Empty;
+
             return clause.OutputFormat(arg.ToString());
         }
     }
