@@ -170,11 +170,11 @@ namespace Mirilix.XFA
 
                     if (colspan == -1)
                     {
-                        // RemoveChild at the same index each pass shifts the later cells down; the
-                        // pre-increment steps through the count as it changes.
-                        while (++childrenCount < ChildrenCount)
+                        // RemoveChild at the same index each pass shifts the later cells down, so
+                        // the index just after this cell is removed until no cells follow it.
+                        while (childrenCount + 1 < ChildrenCount)
                         {
-                            RemoveChild(childrenCount);
+                            RemoveChild(childrenCount + 1);
                         }
 
                         break;
