@@ -67,10 +67,10 @@ namespace Mirilix.XFA.Scripting.FormCalcParser
                     if (demandedValues.Count() > 1) // demanding a list of symbols; that includes repeating objects, 
                     {
                         FSharpList<symbolValue> symbolValues = FSharpList<symbolValue>.Empty;
-                        foreach (string value in demandedValues)
+                        foreach (string value in demandedValues.Reverse())
                         {
-                            // Prepending reverses the order, so the list holds the matches
-                            // last-to-first.
+                            // Prepending in reverse keeps the list in the matches'
+                            // first-to-last order.
                             symbolValues = new FSharpList<symbolValue>(new SymbolValue(value).Value, symbolValues);
                         }
                         return symbolValue.NewSymbolList(symbolValues);
