@@ -18,7 +18,7 @@ namespace Mirilix.XFA.SpiderMonkey
             string editionKey = "Edition";
             int defaultEdition = 0;
             // An absent Edition value yields 0, which selects the Revu folder below.
-            object bbEdition = Registry.GetValue(installFolderKeyPath, editionKey, defaultEdition);
+            object bbEdition = Registry.GetValue(installFolderKeyPath, editionKey, defaultEdition) ?? defaultEdition;
             // Only edition 98 loads the wrapper from the Vu folder; every other edition uses Revu.
             if ((int)bbEdition != 98)
             {
