@@ -250,8 +250,8 @@ namespace Mirilix.XFA
 				return false;
 			}
 
-			// Check main subform
-			var fieldEvent = TemplateDOM.SubForms[0].FieldEvents.FirstOrDefault(e => e.FieldEventActivity == fieldEventActivity);
+			// Check every subform
+			var fieldEvent = TemplateDOM.SubForms.SelectMany(s => s.FieldEvents).FirstOrDefault(e => e.FieldEventActivity == fieldEventActivity);
 
 			return (fieldEvent != null);
 		}
@@ -339,6 +339,10 @@ namespace Mirilix.XFA
             {
                 var returnList = new List<IXFAFormPage>();
                 // LayoutDOM is created only for dynamic forms.
+                if (LayoutDOM == null)
+                {
+                    return returnList;
+                }
                 foreach (var page in LayoutDOM.PageList)
                 {
                     // Each layout page is wrapped in a new object on every read, so repeated reads
