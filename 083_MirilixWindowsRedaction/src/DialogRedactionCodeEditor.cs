@@ -302,10 +302,11 @@ namespace Mirilix.Windows.Redaction
 				{
 					// FileMode.Create replaces an existing file at the chosen path. FileShare.Read
 					// lets others read the file while it is being written.
+					FileStream oFileStream = null;
 					try
 					{
 						//Create the stream and XML writer objects to create the Xml file.
-						FileStream oFileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
+						oFileStream = new System.IO.FileStream(saveFileDialog.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Read);
 						XmlTextWriter oXmlWriter = new System.Xml.XmlTextWriter(oFileStream, System.Text.Encoding.UTF8);
 						//Set formatting for the document that is about to be saved.
 						oXmlWriter.Formatting = System.Xml.Formatting.Indented;
@@ -321,6 +322,8 @@ namespace Mirilix.Windows.Redaction
 					}
 					catch
 					{
+						if (oFileStream != null)
+							oFileStream.Close();
 						Redline.Core.DoErrorMessage(Resources.StrCouldNotExportRedactionCodeSetTo + sFileName);
 					}
 				}
