@@ -391,7 +391,10 @@ namespace Mirilix.Windows.Redaction
 			DialogQuestion oDialog = new DialogQuestion();
 			oDialog.SetupQuestion( Resources.StrApplyRedaction, Resources.StrApplyRedactionNow, DialogQuestion.DialogQuestionEnum.YESNO );
 			
-			if( oDialog.ShowDialog( Redline.Core.ParentWindow ) == DialogResult.Yes )
+			DialogResult eQuestionResult = oDialog.ShowDialog( Redline.Core.ParentWindow );
+			oDialog.Dispose();
+
+			if( eQuestionResult == DialogResult.Yes )
 			{
 				// The dialog opens on the first processed document, which must be active so the
 				// active context below refers to it; the remaining documents are added as a batch
@@ -603,8 +606,8 @@ namespace Mirilix.Windows.Redaction
 		private void FeatureSelectedTextMarkForRedaction( object sender, EventArgs e )
 		{
 			DocumentCanvas dvActive = Redline.Core.ActiveDocumentCanvas;
-			// Reads ActiveDocumentCanvas without a null check; only the context is checked.
-			DocumentContext dcActive = dvActive.DocumentContext;
+			// With no active canvas the context is null and nothing is done.
+			DocumentContext dcActive = ( dvActive != null ) ? dvActive.DocumentContext : null;
 
 			if( dcActive == null )
 				return;
