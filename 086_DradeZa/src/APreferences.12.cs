@@ -532,8 +532,8 @@ namespace DradeZa
 
         public bool SignSealAllowMarkupRecoveryDate
         {
-            get { return this.Get<bool>("SignSeal.AllowSealRecovery", true); }
-            set { this.Set("SignSeal.AllowSealRecovery", value); }
+            get { return this.Get<bool>("SignSeal.AllowMarkupRecoveryDate", true); }
+            set { this.Set("SignSeal.AllowMarkupRecoveryDate", value); }
         }
 
         public bool SignSealFlattenDate
