@@ -422,7 +422,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     {
         get
         {
-            return (RecentFileMaxDaysEnum)Get(KEY_RECENT_FILE_HISTORY_LIMIT, DEFAULT_LAST_PAGE_ROTATION);
+            return (RecentFileMaxDaysEnum)Get(KEY_RECENT_FILE_HISTORY_LIMIT, (int)RecentFileMaxDays_Default);
         }
         set
         {
