@@ -105,9 +105,9 @@ namespace DradeZa {
             DEFAULT_SPELLING_DICTIONARY = CultureInfo.CurrentCulture.Name;
             DEFAULT_SPELLING_MARKUP_COLOR = BBColor.Red.ToArgb();
 
-            // Metric regions default to A0 and all others to Letter, based on the region at
+            // Metric regions default to A4 and all others to Letter, based on the region at
             // start-up.
-            DEFAULT_MARKUP_SUMMARY_PAGE_SIZE = RegionInfo.CurrentRegion.IsMetric ? (int)Mirilix.Types.Core.Enums.PageSizeOption.A0 : (int)Mirilix.Types.Core.Enums.PageSizeOption.Letter;
+            DEFAULT_MARKUP_SUMMARY_PAGE_SIZE = RegionInfo.CurrentRegion.IsMetric ? (int)Mirilix.Types.Core.Enums.PageSizeOption.A4 : (int)Mirilix.Types.Core.Enums.PageSizeOption.Letter;
 
             DEFAULT_COMPARE_MARKUP_COLOR = BBColor.Red.ToArgb();
             DEFAULT_COMPARE_MARKUP_FILL_COLOR = BBColor.OrangeRed.ToArgb();

@@ -152,6 +152,6 @@ namespace Mirilix.Types.Core.Enums
     public enum PageSizeOption
     {
         Letter = 0,
-        A0 = 4
+        A4 = 4
     }
 }
