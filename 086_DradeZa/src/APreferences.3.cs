@@ -34,7 +34,7 @@ namespace DradeZa
         //--------------------------------------------
         public bool DMSSharePointUseLegacyAuthentication_Default { get { return Get(KEY_DMS_SHAREPOINT_DEFAULT_USE_LEGACY_AUTHENTICATION, false); } }
 
-        public bool DMSSharePointUseLegacyAuthenticationGet(int pIndex) { return Get(KEY_DMS_SHAREPOINT_USE_LEGACY_AUTHENTICATION + OS_LABEL + pIndex.ToString(), DMSItemCheckoutOnOpenFromHyperlinks_Default); }
+        public bool DMSSharePointUseLegacyAuthenticationGet(int pIndex) { return Get(KEY_DMS_SHAREPOINT_USE_LEGACY_AUTHENTICATION + OS_LABEL + pIndex.ToString(), DMSSharePointUseLegacyAuthentication_Default); }
 
         public void DMSSharePointUseLegacyAuthenticationSet(int pIndex, bool pValue) { Set(KEY_DMS_SHAREPOINT_USE_LEGACY_AUTHENTICATION + OS_LABEL + pIndex.ToString(), pValue); }
 
@@ -710,7 +710,7 @@ namespace DradeZa
         public WordReconstructionEnu ExportWordReconstructionMode { get { return (WordReconstructionEnu)Get(KEY_EXPORT_WORD_RECONSTRUCTION_MODE, (int)WordReconstructionEnu.Flowing); } set { Set(KEY_EXPORT_WORD_RECONSTRUCTION_MODE, (int)value); } }
 
         public WordHeadersFooters ExportWordHeadersFooters_Default { get { return WordHeadersFooters.Retain; } }
-        public WordHeadersFooters ExportWordHeadersFooters { get { return (WordHeadersFooters)Get(KEY_EXPORT_WORD_HEADERS_FOOTERS, (int)WordReconstructionEnu.Flowing); } set { Set(KEY_EXPORT_WORD_HEADERS_FOOTERS, (int)value); } }
+        public WordHeadersFooters ExportWordHeadersFooters { get { return (WordHeadersFooters)Get(KEY_EXPORT_WORD_HEADERS_FOOTERS, (int)WordHeadersFooters.Retain); } set { Set(KEY_EXPORT_WORD_HEADERS_FOOTERS, (int)value); } }
 
         public int ExportWordImageAnchoring_Default { get { return 0; } }
 
