@@ -531,8 +531,8 @@ namespace DradeZa
 #if REPEATED_DECLARATION // repeats P SignSealAllowMarkupRecoveryDate kept in 086_DradeZa/src/APreferences.12.cs
         public bool SignSealAllowMarkupRecoveryDate
         {
-            get { return Get("SignSeal.AllowSealRecovery", true); }
-            set { Set("SignSeal.AllowSealRecovery", value); }
+            get { return Get("SignSeal.AllowMarkupRecoveryDate", true); }
+            set { Set("SignSeal.AllowMarkupRecoveryDate", value); }
         }
 #endif // REPEATED_DECLARATION
 
