@@ -243,7 +243,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 #if REPEATED_DECLARATION // repeats P OffsetDistance kept in 086_DradeZa/src/APreferences.2.2.cs
   public float OffsetDistance {
     // Default : APreferences.DEFAULT_OFFSET_DISTANCE
-    get { return (uint)this.Get(APreferences.KEY_OFFSET_DISTANCE, APreferences.DEFAULT_OFFSET_DISTANCE); }
+    get { return this.Get(APreferences.KEY_OFFSET_DISTANCE, APreferences.DEFAULT_OFFSET_DISTANCE); }
     set { this.Set(APreferences.KEY_OFFSET_DISTANCE, value); }
   }
 #endif // REPEATED_DECLARATION
