@@ -2996,7 +2996,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     /// <summary>
     /// Property key.
     /// </summary>
-    private const string KEY_SIGN_SEAL_ALLOW_MARKUP_RECOVERY_DATE = "SignSeal.AllowSealRecovery";
+    private const string KEY_SIGN_SEAL_ALLOW_MARKUP_RECOVERY_DATE = "SignSeal.AllowMarkupRecoveryDate";
     /// <summary>
     /// Default value for key.
     /// </summary>
