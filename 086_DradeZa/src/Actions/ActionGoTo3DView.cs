@@ -157,7 +157,7 @@ namespace DradeZa.Actions
                                         nCurrentView = -1;
                                         break;
                                     }
-                                    if (vViews.Count  < nCurrentView)
+                                    if (vViews.Count <= nCurrentView)
                                     {
                                         nCurrentView = 0;
                                     }
