@@ -554,7 +554,7 @@ namespace DradeZa.Actions
                     string sValue = aff.GetFDFValue();
                     if (sValue != null)
                     {
-                        aValuePairs.Add(sFieldName + "=" + WebUtil.BBUrlEncode(sValue));
+                        aValuePairs.Add(WebUtil.BBUrlEncode(sFieldName) + "=" + WebUtil.BBUrlEncode(sValue));
                     }
                     continue;
                 }
@@ -583,7 +583,7 @@ namespace DradeZa.Actions
                     string sValue = aff.GetFDFValue();
                     if (sValue != null)
                     {
-                        aValuePairs.Add(sFieldName + "=" + WebUtil.BBUrlEncode(sValue));
+                        aValuePairs.Add(WebUtil.BBUrlEncode(sFieldName) + "=" + WebUtil.BBUrlEncode(sValue));
                     }
                 }
             }
@@ -621,7 +621,7 @@ namespace DradeZa.Actions
         /// <summary>
         /// Saves the document to a temp file and sends it as an e-mail attachment
         /// </summary>
-        /// <returns>false if the mail link could not be processed, true otherwise</returns>
+        /// <returns>false if the document could not be saved or the mail link could not be processed, true otherwise</returns>
         private bool MailTo()
         {
             /// save this documents current state off to a temp file so we can ensure
@@ -629,7 +629,7 @@ namespace DradeZa.Actions
             string sAttachment = AFileSource.GetTempFile(m_oDoc.FileName, ".pdf");
             if (!m_oDoc.SaveAsTempFile(sAttachment, Document.SaveTypeEnum.Publish))
             {
-                return true;
+                return false;
             }
 
             return SubmitMail(m_oPDFFileSpec.ValueURI, sAttachment);
@@ -699,25 +699,30 @@ namespace DradeZa.Actions
                     IFileSource oPubFile = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(
                         AFileSource.GetTempFile(m_oDoc.FileName, ".pdf"), false);
 
-                    if (m_oDoc.SaveAsTempFile(oPubFile.FilePath, Document.SaveTypeEnum.Publish))
+                    try
                     {
-                        using (Stream fileStream = oPubFile.OpenFile(BBFileMode.Open,
-                            BBFileAccess.Read, BBFileShare.Read))
+                        if (m_oDoc.SaveAsTempFile(oPubFile.FilePath, Document.SaveTypeEnum.Publish))
                         {
-                            int nLen = (int)fileStream.Length;
-                            byte[] bytArray = new byte[nLen];
-                            int nTotalBytesRead = 0;
-                            int nCount = -1;
-
-                            while (nCount != 0)
+                            using (Stream fileStream = oPubFile.OpenFile(BBFileMode.Open,
+                                BBFileAccess.Read, BBFileShare.Read))
                             {
-                                nCount = fileStream.Read(bytArray, nTotalBytesRead, nLen - nTotalBytesRead);
-                                nTotalBytesRead += nCount;
+                                int nLen = (int)fileStream.Length;
+                                byte[] bytArray = new byte[nLen];
+                                int nTotalBytesRead = 0;
+                                int nCount = -1;
+
+                                while (nCount != 0)
+                                {
+                                    nCount = fileStream.Read(bytArray, nTotalBytesRead, nLen - nTotalBytesRead);
+                                    nTotalBytesRead += nCount;
+                                }
+                                m_oDoc.Documents.DoSubmitHTMLPost(m_oPDFFileSpec.ValueURI, bytArray, "pdf");
                             }
-                            m_oDoc.Documents.DoSubmitHTMLPost(m_oPDFFileSpec.ValueURI, bytArray, "pdf");
+                            bReturn = true;
                         }
-                        bReturn = true;
-                        
+                    }
+                    finally
+                    {
                         // Clean up the temp file.
                         if (oPubFile.FileExists())
                         {
