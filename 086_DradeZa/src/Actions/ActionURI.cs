@@ -126,7 +126,7 @@ namespace DradeZa.Actions
 
         private byte[] ConvertOctalEscapesToBytes(string input)
         {
-            MatchCollection matches = Regex.Matches(input, @"\\(\d{3})");
+            MatchCollection matches = Regex.Matches(input, @"\\\\|\\([0-7]{3})");
             List<byte> byteArray = new List<byte>();
 
             int lastIndex = 0;
@@ -140,8 +140,16 @@ namespace DradeZa.Actions
                     byteArray.AddRange(Encoding.UTF8.GetBytes(nonEscapedText));
                 }
 
+                if (!match.Groups[1].Success)
+                {
+                    // Keep escaped backslash as is
+                    byteArray.AddRange(Encoding.UTF8.GetBytes(match.Value));
+                    lastIndex = match.Index + match.Length;
+                    continue;
+                }
+
                 // Add character from octal escape
-                byte octalByte = Convert.ToByte(match.Groups[1].Value, 8); // Convert octal to byte
+                byte octalByte = (byte)Convert.ToInt32(match.Groups[1].Value, 8); // Convert octal to byte
                 byteArray.Add(octalByte);
 
                 lastIndex = match.Index + match.Length;
