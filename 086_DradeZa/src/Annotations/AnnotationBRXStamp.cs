@@ -1374,8 +1374,8 @@ namespace DradeZa.Annotations
             bool bFileCreated = false;
 
             // With no usable path, the embedded stream is written to a temp file so the stamp can
-            // be opened like any other file. That temp file is deleted once its content has been
-            // copied.
+            // be opened like any other file. That temp file is deleted once the stamp has been
+            // processed.
             if (psFileName == null)
             {
                 PDFStream oPDFStream = m_oDoc.GetXRefItem(m_oDict[KEY_TMP_BRX_STREAM]) as PDFStream;
@@ -1466,130 +1466,135 @@ namespace DradeZa.Annotations
                 bool bOpen;
                 StampWrapper oStamp;
 
-                // A wrapper supplied through ApplyStamp is opened as it is, without the document
-                // name, user name or document info.
-                if (m_oBRXStampWrapper != null)
+                try
                 {
-                    oStamp = m_oBRXStampWrapper;
-                    bOpen = oStamp.Open(out oResultCode);
-                }
-                else
-                {
-                    oStamp = new StampWrapper(psFileName);
-                    bOpen = oStamp.Open(documentName, documentPath, APreferences.Keg.UserName,
-                                        m_oDoc.DocumentInfo != null ? m_oDoc.DocumentInfo.GetBuiltAllInInfo() : new Dictionary<string, string>(),
-                                        out oResultCode);
-                }
-
-                // If the stamp cannot be opened, oFormObject stays null and the branch further
-                // down rebuilds from the existing form content.
-                if (bOpen)
-                {
-                    Page oStampPage = oStamp.Document.DocCatalog.Pages[0];
-
-                    m_sName = oStamp.StampName;
-                    m_sSubject = oStamp.StampName;
-
-
-                    // Once the flag key exists, whatever its value, later rebuilds keep the
-                    // current opacity instead of the stamp file default.
-                    if (!m_oDict.ContainsKey(KEY_SET_OPACITY_FROM_STAMP_FILE))
+                    // A wrapper supplied through ApplyStamp is opened as it is, without the document
+                    // name, user name or document info.
+                    if (m_oBRXStampWrapper != null)
                     {
-                        m_fOpacity = oStamp.DefaultOpacity;
-                        m_oDict[KEY_SET_OPACITY_FROM_STAMP_FILE] = new PDFBool(false);
-                    }
-
-                    // A blend mode set through the BlendMode property wins for one rebuild.
-                    // Otherwise the stamp file default is used.
-                    if (!m_bForceBlendMode)
-                    {
-                        m_eBlendMode = oStamp.DefaultBlendMode;
-                    }
-
-                    // The group form objects are told whether opacity, blend mode, fill or border
-                    // have to be drawn. The later check on the fallback path also counts a cloudy
-                    // border.
-                    bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
-                        (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
-                        (!IsColorTransparent(m_oInteriorColor) ||
-                        (m_fBorderWidth > 0f));
-
-                    GetGroupFormObjects(bStrokeAndFill, out oFormObject, out oFormObjectWrapper, out bNewFormObject, out bNewWrapper);
-                    oFormObject.AddProcsetItem(RES_KEY_PROCSET_TEXT);
-
-                    float fNewWidth = oStamp.StampWidth;
-                    float fNewHeight = oStamp.StampHeight;
-                    int iPageRotationMod = oStampPage.Rotate % 360;
-                    // A stamp page rotated 90 or 270 swaps width and height. A 200 by 100 stamp
-                    // gives a 100 by 200 appearance box.
-                    if (iPageRotationMod == 90 || iPageRotationMod == 270)
-                    {
-                        float fSwapBoundBoxX = fNewWidth;
-                        fNewWidth = fNewHeight;
-                        fNewHeight = fSwapBoundBoxX;
-                    }
-
-                    BBSizeF szStampDimensions = new BBSizeF(fNewWidth, fNewHeight);
-                    m_rAPBBox = new BBRectangleF(BBPointF.Empty, szStampDimensions);
-                    m_rRectangle = m_rAPBBox;
-
-                    // The stamp page rotation is added only once. For example, 300 plus 90 gives
-                    // 390, which is stored as 30. The flag stops a later rebuild from adding it
-                    // again.
-                    if (!m_oDict.ContainsKey(KEY_STAMP_PAGE_ROTATION_APPLIED))
-                    {
-                        m_fRotation += oStampPage.Rotate;
-                        m_fRotation %= 360;
-                        m_oDict[KEY_STAMP_PAGE_ROTATION_APPLIED] = new PDFBool(true);
-                    }
-
-                    // The first placement takes the stamp's own size.
-                    if (m_rRectBox.IsEmpty)
-                        m_rRectBox = m_rRectangle;
-
-                    float fOldWidth = m_rRectBox.Width;
-                    float fOldHeight = m_rRectBox.Height;
-
-                    // On a page rotated 90 or 270 the rect box is measured in page orientation, so
-                    // width and height are swapped before being compared with the stamp's box.
-                    iPageRotationMod = m_oPage.Rotate % 360;
-                    if (iPageRotationMod == 90 || iPageRotationMod == 270)
-                    {
-                        float fSwapBound = fOldWidth;
-                        fOldWidth = fOldHeight;
-                        fOldHeight = fSwapBound;
-                    }
-
-                    if (bNewFormObject)
-                    {
-                        if (bNewScale)
-                        {
-                            // For example, a placed box 150 wide over a stamp 100 wide gives a
-                            // scale of 1.5.
-                            m_fScaleX = fOldWidth / m_rAPBBox.Width;
-                            m_fScaleY = fOldHeight / m_rAPBBox.Height;
-                        }
+                        oStamp = m_oBRXStampWrapper;
+                        bOpen = oStamp.Open(out oResultCode);
                     }
                     else
                     {
-                        // The old font, graphics state, XObject and pattern resources are dropped
-                        // before PageToPCB fills the reused form with the new content.
-                        oFormObject.RemoveResources(RES_KEY_FONT);
-                        oFormObject.RemoveResources(RES_KEY_EXTGSTATE);
-                        oFormObject.RemoveResources(RES_KEY_XOBJECT);
-                        oFormObject.RemoveResources(RES_KEY_PATTERN);
+                        oStamp = new StampWrapper(psFileName);
+                        bOpen = oStamp.Open(documentName, documentPath, APreferences.Keg.UserName,
+                                            m_oDoc.DocumentInfo != null ? m_oDoc.DocumentInfo.GetBuiltAllInInfo() : new Dictionary<string, string>(),
+                                            out oResultCode);
                     }
 
-                    // Scripts run and fields are flattened before the page is copied, so the copy
-                    // shows their results.
-                    oStamp.RunJavaScript(m_oDoc);
-                    oStamp.Flatten(m_oDoc);
+                    // If the stamp cannot be opened, oFormObject stays null and the branch further
+                    // down rebuilds from the existing form content.
+                    if (bOpen)
+                    {
+                        Page oStampPage = oStamp.Document.DocCatalog.Pages[0];
 
-                    // This reads from oStamp.Document, so it must run before Close.
-                    oPCB = m_oDoc.DocCatalog.PageToPCB(oStamp.Document, 0, oFormObject, oStampPage.CropBox);
+                        m_sName = oStamp.StampName;
+                        m_sSubject = oStamp.StampName;
 
-                    oStamp.Close();
 
+                        // Once the flag key exists, whatever its value, later rebuilds keep the
+                        // current opacity instead of the stamp file default.
+                        if (!m_oDict.ContainsKey(KEY_SET_OPACITY_FROM_STAMP_FILE))
+                        {
+                            m_fOpacity = oStamp.DefaultOpacity;
+                            m_oDict[KEY_SET_OPACITY_FROM_STAMP_FILE] = new PDFBool(false);
+                        }
+
+                        // A blend mode set through the BlendMode property wins for one rebuild.
+                        // Otherwise the stamp file default is used.
+                        if (!m_bForceBlendMode)
+                        {
+                            m_eBlendMode = oStamp.DefaultBlendMode;
+                        }
+
+                        // The group form objects are told whether opacity, blend mode, fill or border
+                        // have to be drawn. The later check on the fallback path also counts a cloudy
+                        // border.
+                        bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
+                            (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+                            (!IsColorTransparent(m_oInteriorColor) ||
+                            (m_fBorderWidth > 0f));
+
+                        GetGroupFormObjects(bStrokeAndFill, out oFormObject, out oFormObjectWrapper, out bNewFormObject, out bNewWrapper);
+                        oFormObject.AddProcsetItem(RES_KEY_PROCSET_TEXT);
+
+                        float fNewWidth = oStamp.StampWidth;
+                        float fNewHeight = oStamp.StampHeight;
+                        int iPageRotationMod = oStampPage.Rotate % 360;
+                        // A stamp page rotated 90 or 270 swaps width and height. A 200 by 100 stamp
+                        // gives a 100 by 200 appearance box.
+                        if (iPageRotationMod == 90 || iPageRotationMod == 270)
+                        {
+                            float fSwapBoundBoxX = fNewWidth;
+                            fNewWidth = fNewHeight;
+                            fNewHeight = fSwapBoundBoxX;
+                        }
+
+                        BBSizeF szStampDimensions = new BBSizeF(fNewWidth, fNewHeight);
+                        m_rAPBBox = new BBRectangleF(BBPointF.Empty, szStampDimensions);
+                        m_rRectangle = m_rAPBBox;
+
+                        // The stamp page rotation is added only once. For example, 300 plus 90 gives
+                        // 390, which is stored as 30. The flag stops a later rebuild from adding it
+                        // again.
+                        if (!m_oDict.ContainsKey(KEY_STAMP_PAGE_ROTATION_APPLIED))
+                        {
+                            m_fRotation += oStampPage.Rotate;
+                            m_fRotation %= 360;
+                            m_oDict[KEY_STAMP_PAGE_ROTATION_APPLIED] = new PDFBool(true);
+                        }
+
+                        // The first placement takes the stamp's own size.
+                        if (m_rRectBox.IsEmpty)
+                            m_rRectBox = m_rRectangle;
+
+                        float fOldWidth = m_rRectBox.Width;
+                        float fOldHeight = m_rRectBox.Height;
+
+                        // On a page rotated 90 or 270 the rect box is measured in page orientation, so
+                        // width and height are swapped before being compared with the stamp's box.
+                        iPageRotationMod = m_oPage.Rotate % 360;
+                        if (iPageRotationMod == 90 || iPageRotationMod == 270)
+                        {
+                            float fSwapBound = fOldWidth;
+                            fOldWidth = fOldHeight;
+                            fOldHeight = fSwapBound;
+                        }
+
+                        if (bNewFormObject)
+                        {
+                            if (bNewScale)
+                            {
+                                // For example, a placed box 150 wide over a stamp 100 wide gives a
+                                // scale of 1.5.
+                                m_fScaleX = fOldWidth / m_rAPBBox.Width;
+                                m_fScaleY = fOldHeight / m_rAPBBox.Height;
+                            }
+                        }
+                        else
+                        {
+                            // The old font, graphics state, XObject and pattern resources are dropped
+                            // before PageToPCB fills the reused form with the new content.
+                            oFormObject.RemoveResources(RES_KEY_FONT);
+                            oFormObject.RemoveResources(RES_KEY_EXTGSTATE);
+                            oFormObject.RemoveResources(RES_KEY_XOBJECT);
+                            oFormObject.RemoveResources(RES_KEY_PATTERN);
+                        }
+
+                        // Scripts run and fields are flattened before the page is copied, so the copy
+                        // shows their results.
+                        oStamp.RunJavaScript(m_oDoc);
+                        oStamp.Flatten(m_oDoc);
+
+                        // This reads from oStamp.Document, so it must run before Close.
+                        oPCB = m_oDoc.DocCatalog.PageToPCB(oStamp.Document, 0, oFormObject, oStampPage.CropBox);
+
+                        oStamp.Close();
+                    }
+                }
+                finally
+                {
                     if (bFileCreated)
                     {
                         try
@@ -1656,14 +1661,16 @@ namespace DradeZa.Annotations
                     if (!bNewFormObject)
                     {
                         //  Grabbing content from the page being used to create stamp
-                        Stream oStream = oFormObject.PDFStream.DeCompress(m_oDoc);
-                        byte[] buffer = new byte[4096];
-                        int bytesRead = -1;
-
-                        while (bytesRead != 0)
+                        using (Stream oStream = oFormObject.PDFStream.DeCompress(m_oDoc))
                         {
-                            bytesRead = oStream.Read(buffer, 0, 4096);
-                            oPCB.Write(buffer, 0, bytesRead);
+                            byte[] buffer = new byte[4096];
+                            int bytesRead = -1;
+
+                            while (bytesRead != 0)
+                            {
+                                bytesRead = oStream.Read(buffer, 0, 4096);
+                                oPCB.Write(buffer, 0, bytesRead);
+                            }
                         }
                     }
                 }
