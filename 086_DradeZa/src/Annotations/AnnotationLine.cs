@@ -847,8 +847,8 @@ namespace DradeZa.Annotations
             m_sLastContents = m_sContents;
 
             var oBM = m_oDict[KEY_BLENDMODE] as PDFName;
-            // Enum.Parse throws on a blend mode name that does not match the enum.
-            m_eBlendMode = oBM != null ? (BlendModeEnum)Enum.Parse(typeof(BlendModeEnum), oBM.Value) : BlendModeEnum.Normal;
+            // A blend mode name that does not match the enum falls back to Normal.
+            m_eBlendMode = oBM != null && Enum.TryParse(oBM.Value, out BlendModeEnum eBlendMode) ? eBlendMode : BlendModeEnum.Normal;
 
             var oLineStyle = m_oDoc.GetXRefItem(m_oDict["LineStyle"]) as PDFArray;
             if (oLineStyle != null)
@@ -1679,6 +1679,7 @@ namespace DradeZa.Annotations
 
                 pPDFGraphics.DrawPath(pPen, oPathS);
                 pPDFGraphics.DrawPath(pPen, oPathE);
+                pPen.Dispose();
             }
         }
 
@@ -3207,8 +3208,8 @@ namespace DradeZa.Annotations
                 if (usesBlendModesOrCompositing)
                 {
                     g.EnableBlendMode();
-                    // Opacity is converted to a byte: 0.5 gives 127.
-                    g.SetTransparencyState(m_eBlendMode, (byte)(m_fOpacity * 255f), (byte)(m_fOpacity * 255f));
+                    // Opacity is applied through the colour alpha below.
+                    g.SetTransparencyState(m_eBlendMode, 255, 255);
                 }
 
                 IPDFBrush pInteriorBrush = null;
@@ -3428,7 +3429,7 @@ namespace DradeZa.Annotations
 
                 BBRectangleF tb = BBRectangleF.Empty;
 
-                bool doesntInterset = false;
+                bool doesntInterset = true;
 
                 bool outsideEndpoints = false;
 
@@ -3467,10 +3468,7 @@ namespace DradeZa.Annotations
                         captionCenter = GraphicUtil.MidPoint(this.StartMidPoint, this.EndMidPoint);
                     }
 
-                    // Adjust caption position relative to the offset and set the default caption position.
-                    captionCenter = new BBPointF(captionCenter.X - CaptionOffset.X, captionCenter.Y - CaptionOffset.Y);
-                    // Here the offset is taken away before the value is stored as the default, and
-                    // CaptionPosition then takes it away a second time.
+                    // Set the default caption position; CaptionPosition applies the offset.
                     CaptionDefaultPosition = captionCenter;
 
                     captionCenter = CaptionPosition;
