@@ -3906,7 +3906,7 @@ namespace DradeZa.Annotations
 
                 if (pArray[0] is PDFString)
                 {
-                    pNodeAdd.NodeSubject = (pArray[0] as PDFString).Value;
+                    pNodeAdd.NodeSubject = new PDFTextString(pArray[0] as PDFString).Value;
                 }
 
                 int i = 1;
@@ -4383,7 +4383,7 @@ namespace DradeZa.Annotations
         public int? Get3DViewID()
         {
             return m_oMarkup3DExternalData != null
-                ? m_oMarkup3DExternalData.View3D.RemoteID
+                ? m_oMarkup3DExternalData.View3D?.RemoteID
                 : null;
         }
 
