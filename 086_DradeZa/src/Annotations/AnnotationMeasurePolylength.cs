@@ -62,7 +62,7 @@ public class AnnotationMeasurePolylength : AnnotationMeasurePerimeter
     }
 
     internal AnnotationMeasurePolylength(Page pParent, PolylineMeasureIntentEnum pIntent = PolylineMeasureIntentEnum.MeasurePerimeter)
-        : base(pParent, PolylineMeasureIntentEnum.MeasurePerimeter)
+        : base(pParent, pIntent)
     {
         // Just the base class
     }
