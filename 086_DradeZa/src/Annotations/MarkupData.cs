@@ -236,6 +236,7 @@ namespace DradeZa.Annotations
                         if (childMarkup is AnnotationMeasureArea)
                         {
                             if (((AnnotationMeasureArea)childMarkup).MeasureIntent == PolygonMeasureIntentEnum.DefaultPolygonIntent ||
+                                ((AnnotationMeasureArea)childMarkup).MeasureIntent == PolygonMeasureIntentEnum.MeasureArea ||
                                 AnnotationMeasureArea.IsSketchToScaleIntent(((AnnotationMeasureArea)childMarkup).MeasureIntent))
                             {
                                 measurementType = GroupMeasurementMeasureType.Area;
@@ -375,7 +376,8 @@ namespace DradeZa.Annotations
                             {                                    
                                 // we need to divide the current converted value by this childs target conversion,
                                 // and then multiply by the parent target conversion
-                                value *= measureParent.TargetUnitConversion / measure.TargetUnitConversion;
+                                value *= (float)Math.Pow(measureParent.TargetUnitConversion / measure.TargetUnitConversion,
+                                    measurementType == GroupMeasurementMeasureType.Area ? 2 : (measurementType == GroupMeasurementMeasureType.Volume ? 3 : 1));
                             }
 
                             pScaledValue += value;
