@@ -179,7 +179,7 @@ namespace DradeZa.Capture
         //// try raw file
         try
         {
-          if (oFile.FileExists())
+          if (oFile.FileExists() && IsImageFile(oFile.GetFileExtension()))
           {
             oFile.ProcessStart(string.Empty);
             return oDoc;
@@ -191,6 +191,16 @@ namespace DradeZa.Capture
         }
       }
       return null;
+    }
+
+    private static readonly HashSet<string> s_oImageExtensions = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase)
+    {
+      ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".tif", ".tiff", ".mp4", ".m4a", ".mov"
+    };
+
+    private static bool IsImageFile(string strExtension)
+    {
+      return strExtension != null && s_oImageExtensions.Contains(strExtension);
     }
 
     //// Study will call this to save the file.
