@@ -125,7 +125,7 @@ namespace DradeZa.Dependencies.HitTesters
                             return new HitTestResult(pCurrentState, intersection, false, difference);
                         }
                     }
-                    else
+                    else if (!intersects)
                     {
                         return new HitTestResult(false);
                     }
@@ -202,7 +202,7 @@ namespace DradeZa.Dependencies.HitTesters
                             return new HitTestResult(pCurrentState, intersection, false, difference);
                         }
                     }
-                    else
+                    else if (!intersects)
                     {
                         return new HitTestResult(false);
                     }
