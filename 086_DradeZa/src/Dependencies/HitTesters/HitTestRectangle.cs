@@ -151,9 +151,9 @@ namespace DradeZa.Dependencies.HitTesters
                     }
                     else
                     {
-                        // Reached both for full containment and for no overlap at all, and both
-                        // return false.
-                        return new HitTestResult(false);
+                        // Reached both for full containment and for no overlap at all; full
+                        // containment keeps the prior state, no overlap returns false.
+                        return new HitTestResult(contains && pCurrentState);
                     }
 
                     break;
@@ -244,7 +244,7 @@ namespace DradeZa.Dependencies.HitTesters
                     }
                     else
                     {
-                        return new HitTestResult(false);
+                        return new HitTestResult(contains && pCurrentState);
                     }
 
                     break;
