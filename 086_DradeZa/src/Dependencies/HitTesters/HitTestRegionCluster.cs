@@ -364,24 +364,25 @@ namespace DradeZa.Dependencies.HitTesters
         /// Adds each of the interiors of another HitTestRegionCluster to the end of the list.
         /// </summary>
         /// <param name="other">The HitTestRegionCluster to add to construct a HitTestRegionCluster made up of regions of hit test regions</param>
-        /// <remarks>Note use of the multiple lock to acquire access to both HitTestRegionClusters.</remarks>
+        /// <remarks>Note the two locks are taken one after the other, never held together.</remarks>
         public void Union(HitTestRegionCluster other)
         {
-            // Locks are taken in this-then-other order. Two clusters unioning into each other at
-            // the same time could deadlock.
+            // The other cluster's regions are cloned under its lock first and added under this
+            // lock afterwards, so the two locks are never held at the same time.
             var otherCluster = other;
+            var clones = new List<CountedRegion>();
+            lock (otherCluster._syncRoot)
+            {
+                foreach (var region in otherCluster._countedRegions)
+                {
+                    // Each region is cloned so the two clusters never share a GDI+ Region that
+                    // one of them could dispose.
+                    clones.Add(region.Clone());
+                }
+            }
             lock (_syncRoot)
             {
-                lock (otherCluster._syncRoot)
-                {
-                    //we cannot use AddRange here as we need to clone the individual regions inside
-                    foreach (var region in otherCluster._countedRegions)
-                    {
-                        // Each region is cloned so the two clusters never share a GDI+ Region that
-                        // one of them could dispose.
-                        _countedRegions.Add(region.Clone());
-                    }
-                }
+                _countedRegions.AddRange(clones);
             }
         }
 
@@ -462,6 +463,7 @@ namespace DradeZa.Dependencies.HitTesters
 
                 // The lock is re-entrant on the same thread, so this nested Union call is allowed.
                 Union(rectangleRegion);
+                rectangleRegion.Dispose();
             }
         }
 
@@ -483,6 +485,7 @@ namespace DradeZa.Dependencies.HitTesters
                 }
 
                 Union(pathRegion);
+                pathRegion.Dispose();
             }
         }
 
