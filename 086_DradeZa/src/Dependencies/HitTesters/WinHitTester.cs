@@ -114,16 +114,17 @@ namespace DradeZa.Dependencies.HitTesters
         /// </summary>
         public void UnionEllipses(BBPointF[] pCenters, float pRadius)
         {
-            GraphicsPath path = new GraphicsPath();
-
-            foreach (BBPointF pt in pCenters)
+            using (GraphicsPath path = new GraphicsPath())
             {
-                // Each center becomes a circle whose bounding box is offset by the radius, for
-                // example center (10,10) with radius 2 gives the box (8,8,4,4).
-                path.AddEllipse(pt.X - pRadius, pt.Y - pRadius, pRadius * 2, pRadius * 2);
-            }
+                foreach (BBPointF pt in pCenters)
+                {
+                    // Each center becomes a circle whose bounding box is offset by the radius, for
+                    // example center (10,10) with radius 2 gives the box (8,8,4,4).
+                    path.AddEllipse(pt.X - pRadius, pt.Y - pRadius, pRadius * 2, pRadius * 2);
+                }
 
-            RegionCluster.Union(path);
+                RegionCluster.Union(path);
+            }
         }
 
         /// <summary>
@@ -181,19 +182,21 @@ namespace DradeZa.Dependencies.HitTesters
             }
             else
             {
-                var path = new GraphicsPath();
-                // Consecutive points are joined and CloseFigure links the last point back to the
-                // first, so an open polyline is hit-tested as a filled polygon. Fewer than two
-                // points add no lines.
-                for (int i = 0; i < pPoints.Length - 1; i++)
+                using (var path = new GraphicsPath())
                 {
-                    var plOne = pPoints[i];
-                    var plTwo = pPoints[i + 1];
-                    path.AddLine(plOne.X, plOne.Y, plTwo.X, plTwo.Y);
-                }
+                    // Consecutive points are joined and CloseFigure links the last point back to the
+                    // first, so an open polyline is hit-tested as a filled polygon. Fewer than two
+                    // points add no lines.
+                    for (int i = 0; i < pPoints.Length - 1; i++)
+                    {
+                        var plOne = pPoints[i];
+                        var plTwo = pPoints[i + 1];
+                        path.AddLine(plOne.X, plOne.Y, plTwo.X, plTwo.Y);
+                    }
 
-                path.CloseFigure();
-                RegionCluster.Union(path);
+                    path.CloseFigure();
+                    RegionCluster.Union(path);
+                }
             }
         }
 
