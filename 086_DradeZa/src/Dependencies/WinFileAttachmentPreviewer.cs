@@ -68,6 +68,7 @@ namespace DradeZa.Dependencies
                                 var ms = new MemoryStream();
                                 attachment.CopyTo(ms);
                                 attachment.Close();
+                                ms.Position = 0;
                                 pAttachmentStream = ms;
 
                                 var image = new Bitmap(pAttachmentStream);
@@ -84,20 +85,41 @@ namespace DradeZa.Dependencies
                             // The playback session opens by file name, so the video is written to
                             // a temp file and closed before the session opens it.
                             var tempFileName = AFileSource.GetTempFile("capturepreviewtemp", ".mp4");
+                            m_oTempFiles.Add(tempFileName);
                             var tempFileStream = new FileStream(tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                            attachment.CopyTo(tempFileStream);
-                            tempFileStream.Position = 0;
-                            tempFileStream.Close();
+                            try
+                            {
+                                attachment.CopyTo(tempFileStream);
+                                tempFileStream.Position = 0;
+                            }
+                            finally
+                            {
+                                tempFileStream.Close();
+                                if (attachment != null)
+                                {
+                                    attachment.Close();
+                                }
+                            }
                             
                             var session = new MFPlaybackSession(IntPtr.Zero, null);
-                            session.Open(tempFileName);
-                            var image = session.PreviewFrame;
-                            session.Close();
-                            // The caller reads from the temp file, so the file is only recorded
-                            // for deletion and not removed here.
-                            pAttachmentStream = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                            m_oTempFiles.Add(tempFileName);
-                            return WinGraphicUtil.ToPDFBitmap(image);
+                            try
+                            {
+                                session.Open(tempFileName);
+                                var image = session.PreviewFrame;
+                                session.Close();
+                                session = null;
+                                // The caller reads from the temp file, so it is not removed here;
+                                // it was recorded for deletion above.
+                                pAttachmentStream = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                                return WinGraphicUtil.ToPDFBitmap(image);
+                            }
+                            finally
+                            {
+                                if (session != null)
+                                {
+                                    session.Close();
+                                }
+                            }
                         }
 
                     case ".m4a":
@@ -108,6 +130,7 @@ namespace DradeZa.Dependencies
                                 var ms = new MemoryStream();
                                 attachment.CopyTo(ms);
                                 attachment.Close();
+                                ms.Position = 0;
                                 pAttachmentStream = ms;
                             }
 
