@@ -48,8 +48,14 @@ namespace DradeZa.Dependencies
                 try
                 {
                     var requestStream = httpRequest.GetRequestStream();
-                    requestStream.Write(pRequest, 0, pRequest.Length);
-                    requestStream.Close();
+                    try
+                    {
+                        requestStream.Write(pRequest, 0, pRequest.Length);
+                    }
+                    finally
+                    {
+                        requestStream.Close();
+                    }
                 }
                 catch (WebException e)
                 {
@@ -97,6 +103,12 @@ namespace DradeZa.Dependencies
                 // Non-2xx statuses arrive as WebException; the response is kept for status and
                 // headers, but responseData stays null in that case.
                 httpResponse = ex.Response as HttpWebResponse;
+                if (httpResponse == null)
+                {
+                    var status = (int)ex.Status;
+                    if (status == (int)WebExceptionStatus.NameResolutionFailure) status = -6;
+                    error = new HTTPException(status, null);
+                }
             }
 
             string finalUri = null;
@@ -116,6 +128,8 @@ namespace DradeZa.Dependencies
                 {
                     headers.Add(new Tuple<string, string>(key, httpResponse.Headers[key]));
                 }
+
+                httpResponse.Close();
             }
 
             // responseData is null when no body was read, and finalUri and headers are null when
