@@ -247,26 +247,27 @@ public partial class Controls_sessionrestricteduserlist : System.Web.UI.UserCont
     {
         // The context is disposed before returning, so the query has to be fully materialised
         // inside GetPageGeneric.
-        var context = StudioUtilities.CreateStudioDbContext();
-        var sessions = context.Sessions;
-        var restrictedUsers = context.SessionRestrictedUsers;
+        using (var context = StudioUtilities.CreateStudioDbContext())
+        {
+            var sessions = context.Sessions;
+            var restrictedUsers = context.SessionRestrictedUsers;
 
-        IQueryable<SessionRestrictedUserItem> sessionRestrictedUserQuery = sessions.Join(restrictedUsers, session => session.SessionID, restrictedUser => restrictedUser.Session.SessionID,
-            (session, restrictedUser) => new SessionRestrictedUserItem()
-            {
-                PublicID = session.PublicID,
-                Email = restrictedUser.Email,
-                Created = restrictedUser.Created,
-                Status = restrictedUser.Status,
-                Message = restrictedUser.Message
-            });
+            IQueryable<SessionRestrictedUserItem> sessionRestrictedUserQuery = sessions.Join(restrictedUsers, session => session.SessionID, restrictedUser => restrictedUser.Session.SessionID,
+                (session, restrictedUser) => new SessionRestrictedUserItem()
+                {
+                    PublicID = session.PublicID,
+                    Email = restrictedUser.Email,
+                    Created = restrictedUser.Created,
+                    Status = restrictedUser.Status,
+                    Message = restrictedUser.Message
+                });
 
-        sessionRestrictedUserQuery = AddSearchCriteria(sessionRestrictedUserQuery);
+            sessionRestrictedUserQuery = AddSearchCriteria(sessionRestrictedUserQuery);
 
-        // now page the resulting query
-        List<SessionRestrictedUserItem> currentPageData = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, sessionRestrictedUserQuery, "ruserListPageCount", "ruserListPage", Session);
-        context.Dispose();
-        return currentPageData;
+            // now page the resulting query
+            List<SessionRestrictedUserItem> currentPageData = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, sessionRestrictedUserQuery, "ruserListPageCount", "ruserListPage", Session);
+            return currentPageData;
+        }
     }
 
     protected IQueryable<SessionRestrictedUserItem> AddSearchCriteria(IQueryable<SessionRestrictedUserItem> sessionRestrictedUserQuery)

@@ -252,33 +252,33 @@ public class Controls_attendeelist : System.Web.UI.UserControl
 
     protected List<AttendeeListItem> GetData( ref int from, ref int to, out int itemCount )
     {
-        StudioDbContext sdc = StudioUtilities.CreateStudioDbContext();
-        var attendeeQuery = sdc.Attendees.Join( sdc.Users, 
-                                                    attendee => attendee.User.UserID, 
-                                                    user => user.UserID, ( attendee, user ) => new { attendee, user } )
-                                             .Join( sdc.Sessions, 
-                                                    attendeeUser => attendeeUser.attendee.Session.SessionID, 
-                                                    session => session.SessionID, 
-                                                    ( attendeeUser, session ) => new AttendeeListItem
-                                                            {
-                                                                UserEmail = attendeeUser.user.Email,
-                                                                SessionPublicID = session.PublicID,
-                                                                Name = attendeeUser.attendee.Name,
-                                                                Status = (int)attendeeUser.attendee.Status,
-                                                                LastConnected = attendeeUser.attendee.LastConnected
-                                                            } );
+        using (StudioDbContext sdc = StudioUtilities.CreateStudioDbContext())
+        {
+            var attendeeQuery = sdc.Attendees.Join( sdc.Users, 
+                                                        attendee => attendee.User.UserID, 
+                                                        user => user.UserID, ( attendee, user ) => new { attendee, user } )
+                                                 .Join( sdc.Sessions, 
+                                                        attendeeUser => attendeeUser.attendee.Session.SessionID, 
+                                                        session => session.SessionID, 
+                                                        ( attendeeUser, session ) => new AttendeeListItem
+                                                                {
+                                                                    UserEmail = attendeeUser.user.Email,
+                                                                    SessionPublicID = session.PublicID,
+                                                                    Name = attendeeUser.attendee.Name,
+                                                                    Status = (int)attendeeUser.attendee.Status,
+                                                                    LastConnected = attendeeUser.attendee.LastConnected
+                                                                } );
 
-        // Add the search criteria
-        attendeeQuery = AddSearchCriteria( attendeeQuery );
+            // Add the search criteria
+            attendeeQuery = AddSearchCriteria( attendeeQuery );
 
-        // from and to are passed by ref, so the values UpdateHeader shows are the ones this call
-        // leaves behind. The page and page count are kept in session under the two named keys.
-        var attendees = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, attendeeQuery, "attendeeListPageCount", "attendeeListPage", Session);
-        // The context is disposed right after paging, so the rows must already be loaded into the
-        // returned list by this point.
-        sdc.Dispose();
-
-        return attendees;
+            // from and to are passed by ref, so the values UpdateHeader shows are the ones this call
+            // leaves behind. The page and page count are kept in session under the two named keys.
+            var attendees = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, attendeeQuery, "attendeeListPageCount", "attendeeListPage", Session);
+            // The context is disposed right after paging, so the rows must already be loaded into the
+            // returned list by this point.
+            return attendees;
+        }
     }
 
     protected IQueryable<AttendeeListItem> AddSearchCriteria(IQueryable<AttendeeListItem> attendeeQuery)

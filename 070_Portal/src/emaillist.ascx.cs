@@ -256,39 +256,38 @@ public class Controls_emaillist : System.Web.UI.UserControl
     {
         Settings portalSettings = Settings.GetFromCache();
         String connectionString = portalSettings.ConnectionString;
-        StudioDbContext dbContext = StudioUtilities.CreateStudioDbContext();
+        using (StudioDbContext dbContext = StudioUtilities.CreateStudioDbContext())
+        {
+            // This is a left join, so e-mails without a matching session are still listed, with
+            // PublicID null.
+            var emailQuery = from email in dbContext.Emails
+                join session in dbContext.Sessions on email.SessionID equals session.SessionID
+                into emailSession
+                from es in emailSession.DefaultIfEmpty()
+                select new EmailItem()
+                  {
+                      EmailID = email.EmailID,
+                      EmailAddress = email.EmailAddress,
+                      EmailTemplateName = email.EmailTemplateName,
+                      Created = email.Created,
+                      LastUpdated = email.LastUpdated,
+                      Status = (int)email.Status,
+                      Priority = (int)email.Priority,
+                      PublicID = es.PublicID
+                  };
 
-        // This is a left join, so e-mails without a matching session are still listed, with
-        // PublicID null.
-        var emailQuery = from email in dbContext.Emails
-            join session in dbContext.Sessions on email.SessionID equals session.SessionID
-            into emailSession
-            from es in emailSession.DefaultIfEmpty()
-            select new EmailItem()
-              {
-                  EmailID = email.EmailID,
-                  EmailAddress = email.EmailAddress,
-                  EmailTemplateName = email.EmailTemplateName,
-                  Created = email.Created,
-                  LastUpdated = email.LastUpdated,
-                  Status = (int)email.Status,
-                  Priority = (int)email.Priority,
-                  PublicID = es.PublicID
-              };
 
+            // Filters and ordering must be composed before paging, since GetPageGeneric pages whatever
+            // order the query carries.
+            emailQuery = AddSearchCriteria(emailQuery);
 
-        // Filters and ordering must be composed before paging, since GetPageGeneric pages whatever
-        // order the query carries.
-        emailQuery = AddSearchCriteria(emailQuery);
+            List<EmailItem> result = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, emailQuery, "emailListPageCount", 
+                "emailListPage", Session);
 
-        List<EmailItem> result = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, emailQuery, "emailListPageCount", 
-            "emailListPage", Session);
-
-        // The context is disposed only after GetPageGeneric has run the query and materialised the
-        // list. Disposing earlier would break enumeration of the deferred query.
-        dbContext.Dispose();
-
-        return result;
+            // The context is disposed only after GetPageGeneric has run the query and materialised the
+            // list. Disposing earlier would break enumeration of the deferred query.
+            return result;
+        }
     }
 
     public sealed class EmailItem

@@ -249,31 +249,31 @@ public partial class Controls_projectwholeundeletetable : UserControl
     {
         // The context is disposed before returning, so the paging helper has to have materialized
         // the page by then; a lazily evaluated result would fail when the grid enumerates it.
-        var context = StudioUtilities.CreateStudioDbContext();
-
-        // join to users on project owner to arrive at e-mail for user
-        IQueryable<ProjListItem> prjQuery = 
-            from project in context.Projects
-            join owner in context.Users on project.UserID equals owner.UserID
-            where project.Status == (int)ProjectStatus.Deleted
-        select new ProjListItem
+        using (var context = StudioUtilities.CreateStudioDbContext())
         {
-            Name = project.Name,
-            PublicID = project.PublicID,
-            Owner = owner.Email,
-            DateCreated = project.Created,
-            DateDeleted = project.Deleted ?? DateTime.MaxValue
-        };
+            // join to users on project owner to arrive at e-mail for user
+            IQueryable<ProjListItem> prjQuery = 
+                from project in context.Projects
+                join owner in context.Users on project.UserID equals owner.UserID
+                where project.Status == (int)ProjectStatus.Deleted
+            select new ProjListItem
+            {
+                Name = project.Name,
+                PublicID = project.PublicID,
+                Owner = owner.Email,
+                DateCreated = project.Created,
+                DateDeleted = project.Deleted ?? DateTime.MaxValue
+            };
 
-        prjQuery = AddSearchOrderCriteria(prjQuery);
+            prjQuery = AddSearchOrderCriteria(prjQuery);
 
-        var projects = GridViewUtilities.GetPageGeneric(
-                                        ref from, ref to, m_ItemsPerPage,
-                                        out itemCount, prjQuery, 
-                                        "projectWholeUnDeleteTablePageCount", 
-                                        "projectWholeUnDeleteTablePage", Session);
-        context.Dispose();
-        return projects;
+            var projects = GridViewUtilities.GetPageGeneric(
+                                            ref from, ref to, m_ItemsPerPage,
+                                            out itemCount, prjQuery, 
+                                            "projectWholeUnDeleteTablePageCount", 
+                                            "projectWholeUnDeleteTablePage", Session);
+            return projects;
+        }
     }
 
     /// <summary>

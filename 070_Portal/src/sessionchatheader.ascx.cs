@@ -143,7 +143,7 @@ public partial class Controls_sessionchatheader : System.Web.UI.UserControl
     string postFix = string.Empty;
     if ( !string.IsNullOrEmpty( m_sPrev ) )
     {
-      postFix = "&prev=" + m_sPrev;
+      postFix = "&prev=" + HttpUtility.UrlEncode(m_sPrev);
     }
 
     Response.Redirect("SessionDetails.aspx?mid=" + m_sSessionID + postFix, true);

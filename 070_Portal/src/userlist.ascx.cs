@@ -342,22 +342,20 @@ public partial class Controls_userlist : System.Web.UI.UserControl
     protected List<User> GetData(ref int from, ref int to, out int itemCount)
     {
         // Create a database connection
-        var dbContext = StudioUtilities.CreateStudioDbContext();
+        using (var dbContext = StudioUtilities.CreateStudioDbContext())
+        {
+            var userQuery = dbContext.Users.Select(user => user);
 
-        var userQuery = dbContext.Users.Select(user => user);
+            // Add in the search criteria.
+            userQuery = AddSearchCriteria(userQuery);
 
-        // Add in the search criteria.
-        userQuery = AddSearchCriteria(userQuery);
+            // Get the result.
+            var result = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, userQuery, "userListPageCount", "userListPage", this.Session);
 
-        // Get the result.
-        var result = GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, userQuery, "userListPageCount", "userListPage", this.Session);
-
-        // The context is disposed before returning, so the list handed to the grid must already be
-        // materialized.
-        dbContext.Dispose();
-       
-
-        return result;
+            // The context is disposed before returning, so the list handed to the grid must already be
+            // materialized.
+            return result;
+        }
     }
     protected IQueryable<User> AddSearchCriteria(IQueryable<User> userQuery)
     {

@@ -433,7 +433,7 @@ public partial class Controls_usersessionlist : System.Web.UI.UserControl
             }
             catch { }
 
-            sCriteria += sAnd + "T_SESSION.Created >= '" + dtDateFrom.ToString() + "'";
+            sCriteria += sAnd + "T_SESSION.Created >= '" + dtDateFrom.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
 
             // add an AND for the next search item
             sAnd = " And ";
@@ -459,7 +459,7 @@ public partial class Controls_usersessionlist : System.Web.UI.UserControl
                 dtDateTo = new DateTime(1900, 1, 1);
             }
 
-            sCriteria += sAnd + "T_SESSION.Created <= '" + dtDateTo.ToString() + "'";
+            sCriteria += sAnd + "T_SESSION.Created <= '" + dtDateTo.ToString("s", System.Globalization.CultureInfo.InvariantCulture) + "'";
 
             // add an AND for the next search item
             sAnd = " And ";
