@@ -230,7 +230,7 @@ namespace Mirilix.MilaVan
                 switch (nodeType)
                 {
                     case "AcSmSubset":
-                        // A subset that throws is skipped silently so one bad node does not stop
+                        // A subset that throws is logged and skipped so one bad node does not stop
                         // the rest of the walk.
                         try
                         {
@@ -246,14 +246,14 @@ namespace Mirilix.MilaVan
                             }
 
                         }
-                        catch
+                        catch (Exception exc)
                         {
-                            // Do Nothing.
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.17.ProcessEnumerator", null, exc);
                         }
                         break;
                     case "AcSmSheet":
-                        // A sheet that throws, for example one without a layout, is skipped
-                        // silently.
+                        // A sheet that throws, for example one without a layout, is logged and
+                        // skipped.
                         try
                         {
                             // AcSmSheet
@@ -276,9 +276,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(sheetSetFile);
                             }
                         }
-                        catch
+                        catch (Exception exc)
                         {
-                            // Do Nothing.
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.17.ProcessEnumerator", null, exc);
                         }
 
                         break;
@@ -292,7 +292,7 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         Interfaces17.AcSmAcDbLayoutReference pLayout = (Interfaces17.AcSmAcDbLayoutReference)childComponent;
-                        ComplexFileData  sheetSetFile3 = CreateComplexFileData(pLayout.GetFileName(), pSubset);
+                        ComplexFileData  sheetSetFile3 = CreateComplexFileData(pLayout.GetFileName(), pSubset, pLayout.GetName());
                         sheetSetFiles.Add(sheetSetFile3);
                         break;
                     // Unknown node types are logged and skipped, not treated as errors.

@@ -212,9 +212,9 @@ namespace Mirilix.MilaVan
                             }
 
                         }
-                        catch
+                        catch (Exception exc)
                         {
-                            // Do Nothing.
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.18.ProcessEnumerator", null, exc);
                         }
                         break;
                     case "AcSmSheet":
@@ -239,9 +239,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(sheetSetFile);
                             }
                         }
-                        catch
+                        catch (Exception exc)
                         {
-                            // Do Nothing.
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.18.ProcessEnumerator", null, exc);
                         }
 
                         break;
@@ -252,7 +252,7 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         Interfaces18.AcSmAcDbLayoutReference pLayout = (Interfaces18.AcSmAcDbLayoutReference)childComponent;
-                        ComplexFileData sheetSetFile3 = CreateComplexFileData(pLayout.GetName(), pSubset);
+                        ComplexFileData sheetSetFile3 = CreateComplexFileData(pLayout.GetFileName(), pSubset, pLayout.GetName());
                         sheetSetFiles.Add(sheetSetFile3);
                         break;
                     default:

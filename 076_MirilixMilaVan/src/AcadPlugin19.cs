@@ -253,8 +253,11 @@ namespace Mirilix.MilaVan
                   ProcessEnumerator(iter2, sheetSetFiles, strSubsetName);
                 }
               }
-              catch { }
-              // Errors inside a subset are swallowed, so one bad subset does not stop its
+              catch (Exception e)
+              {
+                SDK.PushbuttonPub.log.Err("MilaVan.AcadPlugin." + this.AcadPluginVersion + ".ProcessEnumerator", null, e);
+              }
+              // Errors inside a subset are logged, so one bad subset does not stop its
               // siblings.
               break;
             }
@@ -281,7 +284,10 @@ namespace Mirilix.MilaVan
                   sheetSetFiles.Add(cfd);
                 }
               }
-              catch { }
+              catch (Exception e)
+              {
+                SDK.PushbuttonPub.log.Err("MilaVan.AcadPlugin." + this.AcadPluginVersion + ".ProcessEnumerator", null, e);
+              }
               break;
             }
           // Unlike the sheet case, these casts are not wrapped, so a failure ends the whole walk
@@ -298,8 +304,8 @@ namespace Mirilix.MilaVan
             {
               Mirilix.MilaVan.Interfaces19.AcSmAcDbLayoutReference oTempRef =
       (Mirilix.MilaVan.Interfaces19.AcSmAcDbLayoutReference)oTempComp;
-              // The reference's name is stored as the file name, with no layout.
-              var cfd = CreateComplexFileData(oTempRef.GetName(), pSubset);
+              // The reference's drawing file is stored as the file name, and its name as the layout.
+              var cfd = CreateComplexFileData(oTempRef.GetFileName(), pSubset, oTempRef.GetName());
               sheetSetFiles.Add(cfd);
               break;
             }

@@ -202,7 +202,7 @@ namespace Mirilix.MilaVan
                 switch (sCompType)
                 {
                     // A subset that overrides sheet publishing is skipped with all its contents,
-                    // and an unnamed subset is not entered. Errors within one subset are swallowed
+                    // and an unnamed subset is not entered. Errors within one subset are logged
                     // so the other components still get listed.
                     case "AcSmSubset":
                         try
@@ -220,7 +220,10 @@ namespace Mirilix.MilaVan
                                 ProcessEnumerator(subsetIter, sheetSetFiles, sName);
                             }
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.20.ProcessEnumerator", null, ex);
+                        }
                         break;
                     case "AcSmSheet":
                         try
@@ -245,7 +248,10 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(fileData);
                             }
                         }
-                        catch { }
+                        catch (Exception ex)
+                        {
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.20.ProcessEnumerator", null, ex);
+                        }
                         break;
                     case "AcSmFileReference":
                         {
@@ -261,7 +267,7 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             Interfaces20.AcSmAcDbLayoutReference pAcdbLayoutRefAcsm = iterComp as Interfaces20.AcSmAcDbLayoutReference;
-                            ComplexFileData fileData = CreateComplexFileData(pAcdbLayoutRefAcsm.GetFileName(), pSubset);
+                            ComplexFileData fileData = CreateComplexFileData(pAcdbLayoutRefAcsm.GetFileName(), pSubset, pAcdbLayoutRefAcsm.GetName());
                             sheetSetFiles.Add(fileData);
                         }
                         break;

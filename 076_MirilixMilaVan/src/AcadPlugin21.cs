@@ -326,7 +326,7 @@ namespace Mirilix.MilaVan
                         {
                             try
                             {
-                                // A failure on one subset is swallowed so the remaining items at
+                                // A failure on one subset is logged so the remaining items at
                                 // this level are still listed.
                                 Interfaces21.AcSmSubset cSubset = (Interfaces21.AcSmSubset)subItem;
                                 String cSubsetName = cSubset.GetName();
@@ -353,8 +353,9 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                SDK.PushbuttonPub.log.Err(@"MilaVan.AcadPlugin.21.ProcessEnumerator", null, ex);
                             }
                             break;
                         }
@@ -363,7 +364,7 @@ namespace Mirilix.MilaVan
                             try
                             {
                                 // A sheet that throws here, such as one without a layout, is
-                                // skipped silently.
+                                // logged and skipped.
                                 Interfaces21.IAcSmSheet cSet = (Interfaces21.IAcSmSheet)subItem;
                                 String cSetName = cSet.GetName();
 
@@ -389,8 +390,9 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                SDK.PushbuttonPub.log.Err(@"MilaVan.AcadPlugin.21.ProcessEnumerator", null, ex);
                             }
                             break;
                         }
@@ -406,9 +408,9 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             Interfaces21.AcSmAcDbLayoutReference cRef = (Interfaces21.AcSmAcDbLayoutReference)subItem;
-                            // The layout reference name is stored as the file name, and the layout
-                            // stays empty.
-                            ComplexFileData complexFile = CreateComplexFileData(cRef.GetName(), pSubset);
+                            // The layout reference file name is stored as the file name, and its
+                            // name as the layout.
+                            ComplexFileData complexFile = CreateComplexFileData(cRef.GetFileName(), pSubset, cRef.GetName());
                             sheetSetFiles.Add(complexFile);
                             break;
                         }

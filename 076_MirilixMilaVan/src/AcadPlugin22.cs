@@ -246,6 +246,7 @@ namespace Mirilix.MilaVan
                 //Params: [in]	A path to an existing .dst file.
                 //Retuns: AcSmDatabase (This interface provides some methods to work with a sheet set database. For example: Get a sheetset, lock a sheetset, and save changes to a sheetset database.)
                 Interfaces22.AcSmDatabase acSmDatabase = null;
+                bool bOpenedHere = false;
 
                 try
                 {
@@ -261,6 +262,7 @@ namespace Mirilix.MilaVan
                     {
                         //As of 2016 we need to open the database for non-exclusive access via IAcSmSheetSetMgr::OpenDatabase
                         acSmDatabase = acsret.OpenDatabase(filename, false);
+                        bOpenedHere = acSmDatabase != null;
                     }
                 }
                 catch (Exception ex)
@@ -270,11 +272,20 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData>();
                 }
 
-                //Ask for the database sheetset so we can iterate
-                var sheetset = acSmDatabase.GetSheetSet();
+                try
+                {
+                    //Ask for the database sheetset so we can iterate
+                    var sheetset = acSmDatabase.GetSheetSet();
 
-                //Iterate over hierarchies
-                this.ProcessEnumerator(sheetset.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+                    //Iterate over hierarchies
+                    this.ProcessEnumerator(sheetset.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+                }
+                finally
+                {
+                    // A database opened from disk here is closed through the manager.
+                    if (bOpenedHere)
+                        acsret.Close(acSmDatabase);
+                }
 
 
             }
@@ -304,7 +315,7 @@ namespace Mirilix.MilaVan
                         {
                             try
                             {
-                                // A failure on one subset is swallowed so the remaining items at
+                                // A failure on one subset is logged so the remaining items at
                                 // this level are still listed.
                                 Interfaces22.AcSmSubset cSubset = (Interfaces22.AcSmSubset)subItem;
                                 String cSubsetName = cSubset.GetName();
@@ -331,8 +342,9 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch
+                            catch (Exception ex)
                             {
+                                SDK.PushbuttonPub.log.Err(@"MilaVan.AcadPlugin.22.ProcessEnumerator", null, ex);
                             }
                             break;
                         }

@@ -227,9 +227,9 @@ namespace Mirilix.MilaVan
                                 ProcessEnumerator(subEnum, sheetSetFiles, subsetName);
                             }
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-                            // ignore
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.23.ProcessEnumerator", null, e);
                         }
                         break;
 
@@ -256,9 +256,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(subsetData);
                             }
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-                            // ignore
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.23.ProcessEnumerator", null, e);
                         }
 
                         break;

@@ -264,9 +264,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(subsetData);
                             }
                         }
-                        catch
+                        catch (System.Exception e)
                         {
-                            // ignore
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.231.ProcessEnumerator", null, e);
                         }
 
                         break;
@@ -279,8 +279,8 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         AcSmAcDbLayoutReference dblayoutRef = (AcSmAcDbLayoutReference)comp;
-                        // The drawing file goes into Filename, and the layout is left empty.
-                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetFileName(), pSubset, "");
+                        // The drawing file goes into Filename, and the layout name into Layout.
+                        ComplexFileData dblayoutRefSubset = CreateComplexFileData(dblayoutRef.GetFileName(), pSubset, dblayoutRef.GetName());
                         sheetSetFiles.Add(dblayoutRefSubset);
                         break;
                     default: // Unexpected; log it.

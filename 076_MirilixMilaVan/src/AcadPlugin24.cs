@@ -158,6 +158,7 @@ namespace Mirilix.MilaVan
                 Type t = Type.GetTypeFromProgID("AcSmComponents.AcSmSheetSetMgr." + this.AcadPluginVersion);
                 IAcSmSheetSetMgr fsiface = Activator.CreateInstance(t) as IAcSmSheetSetMgr;
                 AcSmDatabase db = null;
+                bool openedHere = false;
                 try
                 {
                     // Reuses a database already open in the manager before opening the file. A
@@ -175,6 +176,7 @@ namespace Mirilix.MilaVan
                     {
                         // The false argument is passed through to OpenDatabase unchanged.
                         db = fsiface.OpenDatabase(filename, false);
+                        openedHere = true;
                     }
                 }
                 catch (Exception e)
@@ -183,8 +185,18 @@ namespace Mirilix.MilaVan
                     return new List<ComplexFileData>();
                 }
 
-                AcSmSheetSet sheetSet = db.GetSheetSet();
-                this.ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                try
+                {
+                    AcSmSheetSet sheetSet = db.GetSheetSet();
+                    this.ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, string.Empty);
+                }
+                finally
+                {
+                    if (openedHere)
+                    {
+                        fsiface.Close(db);
+                    }
+                }
             }
             catch (Exception e)
             {
@@ -227,8 +239,9 @@ namespace Mirilix.MilaVan
                                 ProcessEnumerator(subIter, sheetSetFiles, subset);
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.24.ProcessEnumerator", null, e);
                         }
                         break;
                     case "AcSmSheet":
@@ -253,8 +266,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(tempData);
                             }
                         }
-                        catch
+                        catch (Exception e)
                         {
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.24.ProcessEnumerator", null, e);
                         }
                         break;
                     // File and layout references have no layout name, so the layout is left as an
@@ -269,7 +283,7 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             AcSmAcDbLayoutReference fileReference = (AcSmAcDbLayoutReference)component;
-                            ComplexFileData tempData = CreateComplexFileData(fileReference.GetName(), pSubset);
+                            ComplexFileData tempData = CreateComplexFileData(fileReference.GetFileName(), pSubset, fileReference.GetName());
                             sheetSetFiles.Add(tempData);
                             break;
                         }

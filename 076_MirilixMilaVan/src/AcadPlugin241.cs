@@ -208,6 +208,7 @@ namespace Mirilix.MilaVan
                 var activateInstance = Activator.CreateInstance(acSmSheetMgrType);
                 var sheetSetMgr = activateInstance as IAcSmSheetSetMgr;
                 AcSmDatabase db = null;
+                bool openedHere = false;
                 try
                 {
                     // An already open database is reused first, because opening it a second time
@@ -224,6 +225,7 @@ namespace Mirilix.MilaVan
                     {
                         // If the database is already open, this will throw an exception.
                         db = sheetSetMgr.OpenDatabase(filename, false);
+                        openedHere = true;
                     }
                 }
                 catch (Exception ex)
@@ -236,8 +238,18 @@ namespace Mirilix.MilaVan
 
                 // Any failure from here on is caught by the outer handler, which returns whatever
                 // entries were collected before it.
-                AcSmSheetSet sheetSpec = db.GetSheetSet();
-                ProcessEnumerator(iter: sheetSpec.GetSheetEnumerator(), sheetSetFiles: sheetSetFiles, pSubset: string.Empty);
+                try
+                {
+                    AcSmSheetSet sheetSpec = db.GetSheetSet();
+                    ProcessEnumerator(iter: sheetSpec.GetSheetEnumerator(), sheetSetFiles: sheetSetFiles, pSubset: string.Empty);
+                }
+                finally
+                {
+                    if (openedHere)
+                    {
+                        sheetSetMgr.Close(db);
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -283,10 +295,9 @@ namespace Mirilix.MilaVan
                                 ProcessEnumerator(subEnumerator, sheetSetFiles, name);
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
-                            // Do nothing
-                            // Sadly, no AutoCAD error logging here.
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.241.ProcessEnumerator", null, ex);
                         }
 
                         break;
@@ -322,14 +333,13 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmFileReference":
                         var fileRef = (AcSmFileReference)component;
-                        // File and layout references get an empty layout name; a layout reference
-                        // stores its name in Filename.
+                        // File references get an empty layout name.
                         var cfileData = CreateComplexFileData(fileRef.GetFileName(), pSubset);
                         sheetSetFiles.Add(cfileData);
                         break;
                     case "AcSmAcDbLayoutReference":
                         var layoutRef = (AcSmAcDbLayoutReference)component;
-                        var cfileData2 = CreateComplexFileData(layoutRef.GetName(), pSubset);
+                        var cfileData2 = CreateComplexFileData(layoutRef.GetFileName(), pSubset, layoutRef.GetName());
                         sheetSetFiles.Add(cfileData2);
                         break;
                     default:

@@ -256,9 +256,9 @@ namespace Mirilix.MilaVan
 				                sheetSetFiles.Add(data);
 			                }
 	                    }
-	                    catch
+	                    catch (Exception ex)
 	                    {
-		
+	                        PushbuttonPub.log.Err("MilaVan.AcadPlugin.242.ProcessEnumerator", null, ex);
 	                    }
                         break;
                     // File references are added with no plot or name filtering and with an empty
@@ -270,9 +270,9 @@ namespace Mirilix.MilaVan
                         break;
                 	case "AcSmAcDbLayoutReference":
 			            AcSmAcDbLayoutReference fileLayout = (AcSmAcDbLayoutReference)component;
-                        // For a layout reference, GetName is stored as the Filename and Layout
-                        // stays empty.
-                        ComplexFileData fileLayoutData = CreateComplexFileData(fileLayout.GetName(), pSubset);
+                        // For a layout reference, GetFileName is stored as the Filename and GetName
+                        // as the Layout.
+                        ComplexFileData fileLayoutData = CreateComplexFileData(fileLayout.GetFileName(), pSubset, fileLayout.GetName());
 			            sheetSetFiles.Add(fileLayoutData);
                         break;
                     default:

@@ -237,9 +237,9 @@ namespace Mirilix.MilaVan
                                 sheetSetFiles.Add(data);
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
-
+                            PushbuttonPub.log.Err("MilaVan.AcadPlugin.243.ProcessEnumerator", null, ex);
                         }
                         break;
                     case "AcSmFileReference":
@@ -249,8 +249,8 @@ namespace Mirilix.MilaVan
                         break;
                     case "AcSmAcDbLayoutReference":
                         AcSmAcDbLayoutReference fileLayout = (AcSmAcDbLayoutReference)component;
-                        // A layout reference's name is stored as the Filename.
-                        ComplexFileData fileLayoutData = CreateComplexFileData(fileLayout.GetName(), pSubset);
+                        // A layout reference's file name is stored as the Filename, its name as the Layout.
+                        ComplexFileData fileLayoutData = CreateComplexFileData(fileLayout.GetFileName(), pSubset, fileLayout.GetName());
                         sheetSetFiles.Add(fileLayoutData);
                         break;
                     default:

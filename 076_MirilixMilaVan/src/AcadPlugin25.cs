@@ -186,7 +186,7 @@ namespace Mirilix.MilaVan
                 switch (compTypeName)
                 {
                     // A subset that overrides sheet publishing, or has no name, is skipped along
-                    // with all its sheets. An error inside a subset is swallowed, which ends that
+                    // with all its sheets. An error inside a subset is logged, which ends that
                     // subset's walk but lets its siblings go on.
                     case "AcSmSubset":
                         {
@@ -205,7 +205,10 @@ namespace Mirilix.MilaVan
                                     }
                                 }
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                PushbuttonPub.log.Err("MilaVan.AcadPlugin.25.ProcessEnumerator", null, ex);
+                            }
                             break;
                         }
                     case "AcSmSheet":
@@ -249,9 +252,9 @@ namespace Mirilix.MilaVan
                     case "AcSmAcDbLayoutReference":
                         {
                             AcSmAcDbLayoutReference pAcDbLayoutRef = (AcSmAcDbLayoutReference)thisComp;
-                            // The layout reference's name is stored as the file name, with an
-                            // empty layout.
-                            var fileData = CreateComplexFileData(pAcDbLayoutRef.GetName(), pSubset);
+                            // The layout reference's file name is stored as the file name, and its
+                            // name as the layout.
+                            var fileData = CreateComplexFileData(pAcDbLayoutRef.GetFileName(), pSubset, pAcDbLayoutRef.GetName());
                             sheetSetFiles.Add(fileData);
                             break;
                         }

@@ -249,6 +249,7 @@ namespace Mirilix.MilaVan
 				IAcSmSheetSetMgr oMgr = Activator.CreateInstance(oFileMgr) as IAcSmSheetSetMgr;
 
 				AcSmDatabase sMgrDb = null;
+				bool bOpenedHere = false;
 
 				try
 				{
@@ -269,6 +270,7 @@ namespace Mirilix.MilaVan
 						// Opened only when no held database was found. If opening fails, the
 						// method ends with an empty list.
 						sMgrDb = oMgr.OpenDatabase(filename, false);
+						bOpenedHere = true;
 					}
 				}
 				catch (Exception eOpenErr)
@@ -276,9 +278,19 @@ namespace Mirilix.MilaVan
 					PushbuttonPub.log.Err(null, null, eOpenErr);
 					return new List<ComplexFileData>();
 				}
-				AcSmSheetSet sheetSet = sMgrDb.GetSheetSet();
-				// Passing an empty string as a subset since this is the starting root subset
-				ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+				try
+				{
+					AcSmSheetSet sheetSet = sMgrDb.GetSheetSet();
+					// Passing an empty string as a subset since this is the starting root subset
+					ProcessEnumerator(sheetSet.GetSheetEnumerator(), sheetSetFiles, String.Empty);
+				}
+				finally
+				{
+					if (bOpenedHere)
+					{
+						oMgr.Close(sMgrDb);
+					}
+				}
 			}
 			catch (Exception e)
 			{
@@ -311,7 +323,7 @@ namespace Mirilix.MilaVan
 				{
 					case "AcSmSubset":
 						// Any exception on this subset, including one from deeper recursion, is
-						// swallowed without logging. Entries added before it stay in the list, and
+						// logged. Entries added before it stay in the list, and
 						// the loop moves on.
 						try
 						{
@@ -337,8 +349,9 @@ namespace Mirilix.MilaVan
 							}
 
 						}
-						catch (Exception)
+						catch (Exception e)
 						{
+							PushbuttonPub.log.Err("MilaVan.AcadPlugin.251.ProcessEnumerator", null, e);
 						}
 						break;
 
@@ -373,8 +386,9 @@ namespace Mirilix.MilaVan
 								sheetSetFiles.Add(cfd);
 							}
 						}
-						catch (Exception)
+						catch (Exception e)
 						{
+							PushbuttonPub.log.Err("MilaVan.AcadPlugin.251.ProcessEnumerator", null, e);
 						}
 						break;
 

@@ -326,16 +326,17 @@ namespace Mirilix.ZenroRel
 						ProcessStartInfo startupInfo = new ProcessStartInfo(bbDwfPath, args.ToString());
 						startupInfo.CreateNoWindow = true;
 						startupInfo.UseShellExecute = false;
-						Process p = Process.Start(startupInfo);
-						
-						// Wait for the process to exit
-						p.WaitForExit(30 * 1000);	// 30 seconds
-						if (!p.HasExited)
-							p.Kill();
+						using (Process p = Process.Start(startupInfo))
+						{
+							// Wait for the process to exit
+							p.WaitForExit(30 * 1000);	// 30 seconds
+							if (!p.HasExited)
+								p.Kill();
 
-						// After a kill the exit code is whatever the killed process reports, so a
-						// timeout is treated as failure unless that code happens to be 0.
-						return p.ExitCode == 0;
+							// After a kill the exit code is whatever the killed process reports, so a
+							// timeout is treated as failure unless that code happens to be 0.
+							return p.ExitCode == 0;
+						}
 					}
 				}
 			}

@@ -363,15 +363,16 @@ namespace Mirilix.GalveVo
                                 sPath, sb.ToString());
                             psi.CreateNoWindow = true;
                             psi.UseShellExecute = false;
-                            Process proc = Process.Start(psi);
+                            using (Process proc = Process.Start(psi))
+                            {
+                                // Wait for it to spawn and then terminate
+                                proc.WaitForExit(30000);
+                                if (!proc.HasExited)
+                                    proc.Kill();
 
-                            // Wait for it to spawn and then terminate
-                            proc.WaitForExit(30000);
-                            if (!proc.HasExited)
-                                proc.Kill();
-
-                            // Return status
-                            return (proc.ExitCode == 0);
+                                // Return status
+                                return (proc.ExitCode == 0);
+                            }
                         }
                     }
 

@@ -28,6 +28,7 @@ namespace Mirilix.MilaVan.Interfaces22
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmDatabase : IAcSmComponent
     {

@@ -17,7 +17,7 @@ namespace Mirilix.MilaVan.Interfaces231
 		/// no defaults.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.Interface)]
-		AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+		AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
 		/// <summary>
 		/// The default of true is supplied only to C# callers that omit the argument.

@@ -224,12 +224,12 @@ namespace Mirilix.MilaVan.Interfaces24
     public interface IAcSmSheetSetMgr
     {
         /// <summary>
-        /// When a caller omits the arguments, the template name "0" and bAlwaysCreate true are
+        /// When a caller omits the arguments, an empty template name and bAlwaysCreate true are
         /// compiled into the call site. Changing these defaults has no effect on already-built
         /// callers until they are recompiled.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
         /// <summary>
         /// With bFailIfAlreadyOpen left true, opening a database that is already open fails and

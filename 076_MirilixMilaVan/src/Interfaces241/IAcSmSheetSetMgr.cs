@@ -14,10 +14,10 @@ namespace Mirilix.MilaVan.Interfaces241
     {
         /// <summary>
         /// The defaults are applied by the C# compiler at the call site. A caller that omits them
-        /// passes "0" as the template name and true for bAlwaysCreate.
+        /// passes an empty template name and true for bAlwaysCreate.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
         /// <summary>
         /// If the argument is omitted, true is passed for bFailIfAlreadyOpen.

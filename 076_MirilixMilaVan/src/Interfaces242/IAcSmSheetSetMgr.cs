@@ -16,11 +16,11 @@ namespace Mirilix.MilaVan.Interfaces242
     {
         /// <summary>
         /// The default parameter values exist only for C# callers. Native code always receives
-        /// whatever the caller passes, so the "0" template name is sent literally when the caller
+        /// whatever the caller passes, so an empty template name is sent literally when the caller
         /// omits it.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        AcSmDatabase CreateDatabase([In] [MarshalAs(UnmanagedType.BStr)] string filename, [In] [MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+        AcSmDatabase CreateDatabase([In] [MarshalAs(UnmanagedType.BStr)] string filename, [In] [MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
         /// <summary>
         /// With bFailIfAlreadyOpen left at true, opening a file that is already open is expected to

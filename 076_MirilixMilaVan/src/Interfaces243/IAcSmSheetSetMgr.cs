@@ -16,7 +16,7 @@ namespace Mirilix.MilaVan.Interfaces243
         /// receives whatever string is passed.
         /// </summary>
         [return: MarshalAs(UnmanagedType.Interface)]
-        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "0", [In] bool bAlwaysCreate = true);
+        AcSmDatabase CreateDatabase([In][MarshalAs(UnmanagedType.BStr)] string filename, [In][MarshalAs(UnmanagedType.BStr)] string templatefilename = "", [In] bool bAlwaysCreate = true);
 
         /// <summary>
         /// With bFailIfAlreadyOpen true, opening a file that is already open fails; use

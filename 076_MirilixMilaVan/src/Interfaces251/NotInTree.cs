@@ -13,6 +13,7 @@ namespace Mirilix.MilaVan.Interfaces251
     {
         AcSmDatabase FindOpenDatabase(string bstrFilename);
         AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+        void Close(AcSmDatabase db);
     }
     public interface IAcSmComponent : IAcSmPersist
     {

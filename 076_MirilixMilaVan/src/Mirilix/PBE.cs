@@ -28,6 +28,7 @@ namespace Mirilix
       private bool m_bXferSHXText;
       string m_sBlock;
       int counter;
+      int m_iSourcePage;
       Hashtable m_oHashtable;
       AcadPlugin m_oPlugin;
       Dictionary<LayoutKey, int> m_oOccurrenceTracker;
@@ -77,6 +78,7 @@ namespace Mirilix
 
         m_oPubDoc = pPubDoc;
         counter = 0;
+        m_iSourcePage = -1;
         try
         {
           PushbuttonPub.log.Begin("MilaVan.AcadNativeDoc.PBE.process()");
@@ -99,6 +101,7 @@ namespace Mirilix
             }
             else
             {
+              m_sBlock = pBlock;
               process((string)pBlock, false);
               ProcessHyperlinksAndSHXText();
             }
@@ -458,7 +461,11 @@ namespace Mirilix
       private void CreateHyperlinks(HyperLinkData link, double X1, double Y1, double X2, double Y2)
       {
         UpdateProgress();
-        int sourcePage = GetPageNumber();
+        if (m_iSourcePage < 0)
+        {
+          m_iSourcePage = GetPageNumber();
+        }
+        int sourcePage = m_iSourcePage;
 
         // A URL with a comma and no '#' names a layout after the comma. For "Front,Layout1", the
         // view is "Front" and the layout is "Layout1". For ",Layout1", the comma sits at index 0,
