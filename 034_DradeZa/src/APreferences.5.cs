@@ -139,8 +139,8 @@ namespace DradeZa
 
 		public bool SignSealAllowMarkupRecoveryDate
 		{
-			get { return Get("SignSeal.AllowSealRecovery", true); }
-			set { Set("SignSeal.AllowSealRecovery", value); }
+			get { return Get("SignSeal.AllowMarkupRecoveryDate", true); }
+			set { Set("SignSeal.AllowMarkupRecoveryDate", value); }
 		}
 
 		public bool SignSealFlattenDate

@@ -918,11 +918,7 @@ namespace DradeZa
         private const string KEY_SIGN_SEAL_FLATTEN_SEAL = "SignSeal.FlattenSeal";
         private const bool DEFAULT_KEY_SIGN_SEAL_FLATTEN_SEAL = false;
 
-        /// <summary>
-        /// This shares the stored key "SignSeal.AllowSealRecovery" with
-        /// KEY_SIGN_SEAL_ALLOW_RECOVERY, so both settings read and write the same value.
-        /// </summary>
-        private const string KEY_SIGN_SEAL_ALLOW_MARKUP_RECOVERY_DATE = "SignSeal.AllowSealRecovery";
+        private const string KEY_SIGN_SEAL_ALLOW_MARKUP_RECOVERY_DATE = "SignSeal.AllowMarkupRecoveryDate";
         private const bool DEFAULT_KEY_SIGN_SEAL_ALLOW_MARKUP_RECOVERY_DATE = true;
         private const string KEY_SIGN_SEAL_FLATTEN_DATE = "SignSeal.FlattenDate";
         private const bool DEFAULT_KEY_SIGN_SEAL_FLATTEN_DATE = false;

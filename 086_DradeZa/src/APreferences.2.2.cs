@@ -147,10 +147,7 @@ namespace DradeZa
 
 		public float OffsetDistance
 		{
-			// The stored float passes through uint before returning, so any fractional part is
-			// dropped. For example, 2.75f reads back as 2.0f, although the setter keeps the full
-			// value.
-			get { return (float)(uint)Get<float>(KEY_OFFSET_DISTANCE, DEFAULT_OFFSET_DISTANCE); }
+			get { return Get<float>(KEY_OFFSET_DISTANCE, DEFAULT_OFFSET_DISTANCE); }
 			set { Set(KEY_OFFSET_DISTANCE, value); }
 		}
 

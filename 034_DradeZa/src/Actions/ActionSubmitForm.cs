@@ -440,7 +440,7 @@ namespace DradeZa.Actions
                                 // NOTE: According to the PDF 32000-1:2008 Spec, field values should be utf-16,
                                 // first 2-bytes should be a unicode marker (0xFEFF). We are not doing this atm.
                                 string sEncodedValue = WebUtil.BBUrlEncode(sFDFValue);
-                                lstQueryParms.Add(sFDFName + "=" + sEncodedValue);
+                                lstQueryParms.Add(WebUtil.BBUrlEncode(sFDFName) + "=" + sEncodedValue);
                             }
                         }
                     }
@@ -479,15 +479,14 @@ namespace DradeZa.Actions
         }
 
         /// <summary>
-        /// Saves a publish copy to a temp file and e-mails it. A failed save returns true, so the
-        /// caller sees success even though no mail is sent.
+        /// Saves a publish copy to a temp file and e-mails it.
         /// </summary>
         private bool MailTo()
         {
             var sTempFile = AFileSource.GetTempFile(m_oDoc.FileName, ".pdf");
             if (!m_oDoc.SaveAsTempFile(sTempFile, Document.SaveTypeEnum.Publish))
             {
-                return true;
+                return false;
             }
 
             return SubmitMail(m_oPDFFileSpec.ValueURI, sTempFile);
@@ -553,30 +552,33 @@ namespace DradeZa.Actions
                 {
                     var sTempFile = AFileSource.GetTempFile(m_oDoc.FileName, ".pdf");
                     var tempFile = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sTempFile, false);
-                    if (m_oDoc.SaveAsTempFile(tempFile.FilePath, Document.SaveTypeEnum.Publish))
+                    try
                     {
-                        using (var fs = tempFile.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read))
+                        if (m_oDoc.SaveAsTempFile(tempFile.FilePath, Document.SaveTypeEnum.Publish))
                         {
-                            byte[] ba;
-                            int nLength = (int)fs.Length;
-                            ba = new byte[nLength];
-                            int nBytesRead = 0;
-                            int nReadAmount = -1;
-                            // Read until a read returns 0, since one Read may return fewer bytes
-                            // than asked. The int cast limits the file to 2 GB.
-                            while (nReadAmount != 0)
+                            using (var fs = tempFile.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read))
                             {
-                                nReadAmount = fs.Read(ba, nBytesRead, nLength - nBytesRead);
-                                nBytesRead += nReadAmount;
+                                byte[] ba;
+                                int nLength = (int)fs.Length;
+                                ba = new byte[nLength];
+                                int nBytesRead = 0;
+                                int nReadAmount = -1;
+                                // Read until a read returns 0, since one Read may return fewer bytes
+                                // than asked. The int cast limits the file to 2 GB.
+                                while (nReadAmount != 0)
+                                {
+                                    nReadAmount = fs.Read(ba, nBytesRead, nLength - nBytesRead);
+                                    nBytesRead += nReadAmount;
+                                }
+
+                                m_oDoc.Documents.DoSubmitHTMLPost(m_oPDFFileSpec.ValueURI, ba, "pdf");
                             }
 
-                            m_oDoc.Documents.DoSubmitHTMLPost(m_oPDFFileSpec.ValueURI, ba, "pdf");
+                            bSuccess = true;
                         }
-
-                        // The temp file is deleted only after a successful post. A save failure
-                        // leaves bSuccess false, and exceptions are reported, not thrown.
-                        bSuccess = true;
-
+                    }
+                    finally
+                    {
                         if (tempFile.FileExists())
                         {
                             tempFile.DeleteFile();

@@ -1378,101 +1378,107 @@ namespace DradeZa.Annotations
                 DradeZa.Stamp.StampWrapper stampDoc;
                 bool opened;
                 Documents.DocumentOpenResultEnu openStatus;
-                if (m_oBRXStampWrapper != null)
+                try
                 {
-                    stampDoc = m_oBRXStampWrapper;
-                    opened = stampDoc.Open(out openStatus);
-                }
-                else
-                {
-                    stampDoc = new DradeZa.Stamp.StampWrapper(fileName, null);
-                    opened = stampDoc.Open(stPath, originalPath, APreferences.Keg.UserName, m_oDoc.DocumentInfo != null ? m_oDoc.DocumentInfo.GetBuiltAllInInfo() : new Dictionary<String, String>(), out openStatus);
-                }
-                if (opened)
-                {
-                    Page page = stampDoc.Document.DocCatalog.Pages[0];
-                    m_sName = stampDoc.StampName;
-                    m_sSubject = stampDoc.StampName;
-                    // Assign default opacity if this is a new stamp.
-                    if (!m_oDict.ContainsKey(KEY_SET_OPACITY_FROM_STAMP_FILE))
+                    if (m_oBRXStampWrapper != null)
                     {
-                        m_fOpacity = stampDoc.DefaultOpacity;
-                        m_oDict[KEY_SET_OPACITY_FROM_STAMP_FILE] = new PDFBool(false);
-                    }
-                    if (!m_bForceBlendMode)
-                    {
-                        m_eBlendMode = stampDoc.DefaultBlendMode;
-                    }
-                    bool bGS = !BBMath.Equals(m_fOpacity, 1f) || (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) || !IsColorTransparent(m_oInteriorColor) || m_fBorderWidth > 0;
-                    GetGroupFormObjects(bGS, out fox, out foWrapper, out rebuildNewFormObject, out rebuildNewWrapper);
-
-                    fox.AddProcsetItem(RES_KEY_PROCSET_TEXT);
-
-                    float stampWidth = stampDoc.StampWidth;
-                    float stampHeight = stampDoc.StampHeight;
-
-                    int rotate = page.Rotate % 360;
-                    if (rotate == 90 || rotate == 270)
-                    {
-                        float junk = stampWidth;
-                        stampWidth = stampHeight;
-                        stampHeight = junk;
-                    }
-                    // stampWidth and stampHeight are already adjusted for rotation, don't reinvert it
-                    BBSizeF sizeBBox = new BBSizeF(stampWidth, stampHeight);
-                    m_rAPBBox = new BBRectangleF(BBPointF.Empty, sizeBBox);
-
-                    //This is the saved size of the object, the width and height for rotated in brx files are flipped.
-                    m_rRectangle = m_rAPBBox;
-                    /* 432598 -- Stamp rotate factored twice when outside its initial page:
-                     * This code block is only relevant to 9.6 compatibility. Stamps only used
-                     * to rotate by the m_fRotation, but since the m_fRotation is not normalized
-                     * to any offset based on the page rotation, we pickup a second rotation
-                     * here with the m_oPage.Rotate.
-                     */
-                    if (!m_oDict.ContainsKey(KEY_STAMP_PAGE_ROTATION_APPLIED))
-                    {
-                        m_fRotation += page.Rotate;
-                        m_fRotation %= 360;
-                        m_oDict[KEY_STAMP_PAGE_ROTATION_APPLIED] = new PDFBool(true);
-                    }
-                    //Actual app size of the snapshot, note that the height/width are flipped when dealing with rotation 90 or 270.
-                    //RectBox needs to be flipped if rotate mod 180 equals 90, likewise with AP Rectangle
-                    if (m_rRectBox.IsEmpty)
-                    {
-                        m_rRectBox = m_rRectangle;
-                    }
-                    float nRectBoxWidth = m_rRectBox.Width;
-                    float nRectBoxHeight = m_rRectBox.Height;
-                    rotate = m_oPage.Rotate % 360;
-                    if (rotate == 90 || rotate == 270)
-                    {
-                        float junk = nRectBoxWidth;
-                        nRectBoxWidth = nRectBoxHeight;
-                        nRectBoxHeight = junk;
-                    }
-                    if (rebuildNewFormObject)
-                    {
-                        if (oldDictUnscaled)
-                        {
-                            m_fScaleX = nRectBoxWidth / m_rAPBBox.Width;
-                            m_fScaleY = nRectBoxHeight / m_rAPBBox.Height;
-                        }
+                        stampDoc = m_oBRXStampWrapper;
+                        opened = stampDoc.Open(out openStatus);
                     }
                     else
                     {
-                        fox.RemoveResources(RES_KEY_FONT);
-                        fox.RemoveResources(RES_KEY_EXTGSTATE);
-                        fox.RemoveResources(RES_KEY_XOBJECT);
-                        fox.RemoveResources(RES_KEY_PATTERN);
+                        stampDoc = new DradeZa.Stamp.StampWrapper(fileName, null);
+                        opened = stampDoc.Open(stPath, originalPath, APreferences.Keg.UserName, m_oDoc.DocumentInfo != null ? m_oDoc.DocumentInfo.GetBuiltAllInInfo() : new Dictionary<String, String>(), out openStatus);
                     }
-                    stampDoc.RunJavaScript(m_oDoc);
+                    if (opened)
+                    {
+                        Page page = stampDoc.Document.DocCatalog.Pages[0];
+                        m_sName = stampDoc.StampName;
+                        m_sSubject = stampDoc.StampName;
+                        // Assign default opacity if this is a new stamp.
+                        if (!m_oDict.ContainsKey(KEY_SET_OPACITY_FROM_STAMP_FILE))
+                        {
+                            m_fOpacity = stampDoc.DefaultOpacity;
+                            m_oDict[KEY_SET_OPACITY_FROM_STAMP_FILE] = new PDFBool(false);
+                        }
+                        if (!m_bForceBlendMode)
+                        {
+                            m_eBlendMode = stampDoc.DefaultBlendMode;
+                        }
+                        bool bGS = !BBMath.Equals(m_fOpacity, 1f) || (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) || !IsColorTransparent(m_oInteriorColor) || m_fBorderWidth > 0;
+                        GetGroupFormObjects(bGS, out fox, out foWrapper, out rebuildNewFormObject, out rebuildNewWrapper);
 
-                    stampDoc.Flatten(m_oDoc);
+                        fox.AddProcsetItem(RES_KEY_PROCSET_TEXT);
 
-                    //Fix for the clipping.
-                    pcb = m_oDoc.DocCatalog.PageToPCB(stampDoc.Document, 0, fox, page.CropBox, null, false, -1);
-                    stampDoc.Close();
+                        float stampWidth = stampDoc.StampWidth;
+                        float stampHeight = stampDoc.StampHeight;
+
+                        int rotate = page.Rotate % 360;
+                        if (rotate == 90 || rotate == 270)
+                        {
+                            float junk = stampWidth;
+                            stampWidth = stampHeight;
+                            stampHeight = junk;
+                        }
+                        // stampWidth and stampHeight are already adjusted for rotation, don't reinvert it
+                        BBSizeF sizeBBox = new BBSizeF(stampWidth, stampHeight);
+                        m_rAPBBox = new BBRectangleF(BBPointF.Empty, sizeBBox);
+
+                        //This is the saved size of the object, the width and height for rotated in brx files are flipped.
+                        m_rRectangle = m_rAPBBox;
+                        /* 432598 -- Stamp rotate factored twice when outside its initial page:
+                         * This code block is only relevant to 9.6 compatibility. Stamps only used
+                         * to rotate by the m_fRotation, but since the m_fRotation is not normalized
+                         * to any offset based on the page rotation, we pickup a second rotation
+                         * here with the m_oPage.Rotate.
+                         */
+                        if (!m_oDict.ContainsKey(KEY_STAMP_PAGE_ROTATION_APPLIED))
+                        {
+                            m_fRotation += page.Rotate;
+                            m_fRotation %= 360;
+                            m_oDict[KEY_STAMP_PAGE_ROTATION_APPLIED] = new PDFBool(true);
+                        }
+                        //Actual app size of the snapshot, note that the height/width are flipped when dealing with rotation 90 or 270.
+                        //RectBox needs to be flipped if rotate mod 180 equals 90, likewise with AP Rectangle
+                        if (m_rRectBox.IsEmpty)
+                        {
+                            m_rRectBox = m_rRectangle;
+                        }
+                        float nRectBoxWidth = m_rRectBox.Width;
+                        float nRectBoxHeight = m_rRectBox.Height;
+                        rotate = m_oPage.Rotate % 360;
+                        if (rotate == 90 || rotate == 270)
+                        {
+                            float junk = nRectBoxWidth;
+                            nRectBoxWidth = nRectBoxHeight;
+                            nRectBoxHeight = junk;
+                        }
+                        if (rebuildNewFormObject)
+                        {
+                            if (oldDictUnscaled)
+                            {
+                                m_fScaleX = nRectBoxWidth / m_rAPBBox.Width;
+                                m_fScaleY = nRectBoxHeight / m_rAPBBox.Height;
+                            }
+                        }
+                        else
+                        {
+                            fox.RemoveResources(RES_KEY_FONT);
+                            fox.RemoveResources(RES_KEY_EXTGSTATE);
+                            fox.RemoveResources(RES_KEY_XOBJECT);
+                            fox.RemoveResources(RES_KEY_PATTERN);
+                        }
+                        stampDoc.RunJavaScript(m_oDoc);
+
+                        stampDoc.Flatten(m_oDoc);
+
+                        //Fix for the clipping.
+                        pcb = m_oDoc.DocCatalog.PageToPCB(stampDoc.Document, 0, fox, page.CropBox, null, false, -1);
+                        stampDoc.Close();
+                    }
+                }
+                finally
+                {
                     if (extractedStreamToTemp)
                     {
                         try
@@ -1532,13 +1538,15 @@ namespace DradeZa.Annotations
 
                     if (!rebuildNewFormObject)
                     {
-                        Stream sStream = fox.PDFStream.DeCompress(m_oDoc);
-                        byte[] abyData = new byte[4096];
-                        int iDataCall = -1;
-                        while (0 != iDataCall)
+                        using (Stream sStream = fox.PDFStream.DeCompress(m_oDoc))
                         {
-                            iDataCall = sStream.Read(abyData, 0, 4096);
-                            pcb.Write(abyData, 0, iDataCall);
+                            byte[] abyData = new byte[4096];
+                            int iDataCall = -1;
+                            while (0 != iDataCall)
+                            {
+                                iDataCall = sStream.Read(abyData, 0, 4096);
+                                pcb.Write(abyData, 0, iDataCall);
+                            }
                         }
                     }
                 }

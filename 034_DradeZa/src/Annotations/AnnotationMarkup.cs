@@ -4288,7 +4288,7 @@ namespace DradeZa.Annotations
                     // there's optionally a string to be used as the subject for this particular group node; could be nothing to let UI code sub in accordingly.
                     if (pChildArray[0] is PDFString)
                     {
-                        childNode.NodeSubject = (pChildArray[0] as PDFString).Value;
+                        childNode.NodeSubject = new PDFTextString(pChildArray[0] as PDFString).Value;
                     }
 
                     int i = 1;
@@ -4766,8 +4766,7 @@ namespace DradeZa.Annotations
         {
             if (m_oMarkup3DExternalData != null)
             {
-                // This assumes a 3D link always has a view.
-                return m_oMarkup3DExternalData.View3D.RemoteID;
+                return m_oMarkup3DExternalData.View3D?.RemoteID;
             }
             return null;
         }

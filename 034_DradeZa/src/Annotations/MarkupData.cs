@@ -207,9 +207,9 @@ namespace DradeZa.Annotations
                     {
                         if (pAnnMarkupChild is AnnotationMeasureArea measureArea)
                         {
-                            // Sketch-to-scale intents are grouped with plain area; any other
+                            // Default and sketch-to-scale intents are grouped with plain area; any other
                             // polygon intent is treated as volume.
-                            if (measureArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureArea || AnnotationMeasureArea.IsSketchToScaleIntent(measureArea.MeasureIntent))
+                            if (measureArea.MeasureIntent == PolygonMeasureIntentEnum.DefaultPolygonIntent || measureArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureArea || AnnotationMeasureArea.IsSketchToScaleIntent(measureArea.MeasureIntent))
                             {
                                 measureType = GroupMeasurementMeasureType.Area;
                                 pTargetUnits = pAnnMarkupChild.MeasureUnit;
@@ -332,10 +332,11 @@ namespace DradeZa.Annotations
                             if (measure.TargetUnitConversion != pMeasureFirst.TargetUnitConversion)
                             {
                                 // Each child is rescaled to the first child's target unit, so a
-                                // child with conversion 12 joining a group whose first conversion
-                                // is 1 is multiplied by 1/12. The ratio is linear even for area
-                                // and volume groups here.
-                                childMeasureScaledValue = childMeasureScaledValue * (pMeasureFirst.TargetUnitConversion / measure.TargetUnitConversion);
+                                // length child with conversion 12 joining a group whose first
+                                // conversion is 1 is multiplied by 1/12; area and volume use the
+                                // square and cube of that ratio.
+                                childMeasureScaledValue = childMeasureScaledValue * (float)Math.Pow(pMeasureFirst.TargetUnitConversion / measure.TargetUnitConversion,
+                                    measureType == GroupMeasurementMeasureType.Area ? 2 : (measureType == GroupMeasurementMeasureType.Volume ? 3 : 1));
                             }
 
                             pScaledValue += childMeasureScaledValue;

@@ -259,19 +259,22 @@ namespace DradeZa.Dependencies
 
         /// <summary>
         /// Clones are stored, so other keeps ownership of its regions and each clone keeps its
-        /// source's count. Locks are taken on this cluster first, then on other.
+        /// source's count. The clones are taken under other's lock and added under this one, so
+        /// the two locks are never held together.
         /// </summary>
         public void Union(RegionCluster other)
         {
+            var clones = new List<CountedRegion>();
+            lock (other._syncRoot)
+            {
+                foreach (var reg in other._countedRegions)
+                {
+                    clones.Add(reg.Clone());
+                }
+            }
             lock (_syncRoot)
             {
-                lock (other._syncRoot)
-                {
-                    foreach (var reg in other._countedRegions)
-                    {
-                        _countedRegions.Add(reg.Clone());
-                    }
-                }
+                _countedRegions.AddRange(clones);
             }
         }
 
@@ -341,6 +344,7 @@ namespace DradeZa.Dependencies
                 // Union(Region) clones xorRegion and takes _syncRoot again, which works because
                 // Monitor locks are re-entrant.
                 Union(xorRegion);
+                xorRegion.Dispose();
             }
         }
 
@@ -355,6 +359,7 @@ namespace DradeZa.Dependencies
                     reg.Exclude(gp);
                 }
                 Union(xorRegion);
+                xorRegion.Dispose();
             }
         }
 

@@ -130,13 +130,13 @@ namespace DradeZa.Dependencies {
 			// Each ellipse has width and height 2 × pRadius around its center; radius 3 at (10,10)
 			// gives the box (7,7,6,6). An empty center array unions an empty path and leaves the
 			// cluster unchanged.
-			var oGP = new GraphicsPath();
+			using (var oGP = new GraphicsPath()) {
+				foreach (var item in pCenters) {
+					oGP.AddEllipse(item.X - pRadius, item.Y - pRadius, (pRadius * 2), (pRadius * 2));
+				}
 
-			foreach (var item in pCenters) {
-				oGP.AddEllipse(item.X - pRadius, item.Y - pRadius, (pRadius * 2), (pRadius * 2));
+				RegionCluster.Union(oGP);
 			}
-
-			RegionCluster.Union(oGP);
 		}
 
 		/// <summary>
@@ -182,16 +182,17 @@ namespace DradeZa.Dependencies {
 		/// </summary>
 		/// <param name="pPoints">The points of the Region</param>
 		public void UnionPointArray(BBPointF[] pPoints) {
-			var gp = new GraphicsPath();
-			// Consecutive points are joined in order; fewer than two points add no lines, and
-			// CloseFigure then joins the last point back to the first.
-			for (var i = 0; i < pPoints.Length - 1; i++) {
-				var p1 = pPoints[i];
-				var p2 = pPoints[i + 1];
-				gp.AddLine(p1.X, p1.Y, p2.X, p2.Y);
+			using (var gp = new GraphicsPath()) {
+				// Consecutive points are joined in order; fewer than two points add no lines, and
+				// CloseFigure then joins the last point back to the first.
+				for (var i = 0; i < pPoints.Length - 1; i++) {
+					var p1 = pPoints[i];
+					var p2 = pPoints[i + 1];
+					gp.AddLine(p1.X, p1.Y, p2.X, p2.Y);
+				}
+				gp.CloseFigure();
+				RegionCluster.Union(gp);
 			}
-			gp.CloseFigure();
-			RegionCluster.Union(gp);
 		}
 
 		/// <summary>

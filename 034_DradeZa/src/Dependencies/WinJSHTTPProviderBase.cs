@@ -73,8 +73,11 @@ namespace DradeZa.Dependencies {
                     // The request body is written only when given, so requests without a body
                     // never open a request stream.
                     Stream rqStream = rq.GetRequestStream();
-                    rqStream.Write(pRequest, 0, pRequest.Length);
-                    rqStream.Close();
+                    try {
+                        rqStream.Write(pRequest, 0, pRequest.Length);
+                    } finally {
+                        rqStream.Close();
+                    }
                 } catch (WebException wE) {
                     var wStatus = (int)wE.Status;
                     // WebExceptionStatus value 1 means the name could not be resolved; it is
@@ -114,6 +117,13 @@ namespace DradeZa.Dependencies {
                 // Error responses such as 404 come through the exception, so their status and
                 // headers are still reported; msResponse then stays null.
                 rsp = wE.Response as HttpWebResponse;
+                if (rsp == null) {
+                    var wStatus = (int)wE.Status;
+                    if (wStatus == 1) {
+                        wStatus = -6;
+                    }
+                    oEx = new HTTPException(wStatus, null);
+                }
             }
 
             string uri = null;
@@ -127,9 +137,9 @@ namespace DradeZa.Dependencies {
                 foreach (string item in rsp.Headers.AllKeys) {
                     Headers.Add(new Tuple<string, string>(item, rsp.Headers[item]));
                 }
+                rsp.Close();
             }
-            // When no response arrived at all, the handler gets null for body, URI, error and
-            // headers.
+            // When no response arrived at all, the handler gets null for body, URI and headers.
             pHandler(msResponse, uri, oEx, Headers);
         }
     }

@@ -76,6 +76,7 @@ namespace Mirilix.Windows.PDF.Dependencies
                             MemoryStream lClonedStream = new MemoryStream();
                             lSteam.CopyTo(lClonedStream);
                             lSteam.Close();
+                            lClonedStream.Position = 0;
                             pAttachmentStream = lClonedStream;
                             Bitmap lBitmap = new Bitmap(pAttachmentStream);
                             // GDI+ reads the stream while building the bitmap. Rewinding lets the
@@ -98,25 +99,46 @@ namespace Mirilix.Windows.PDF.Dependencies
                         //lets generate a temporary file, because video playback does not play memory streams very well.
                         string lTemporaryFile = PDFUtil.GetTempFile("capturepreviewtemp", ".mp4");
 
-                        FileStream lTemporaryStream = 
-                            new FileStream(lTemporaryFile, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                        lSteam.CopyTo(lTemporaryStream);
-                        lTemporaryStream.Position = 0; //reset the pointer
-                        // Closed before playback so the session can open the file by path.
-                        lTemporaryStream.Close();
-
-                        MFPlaybackSession lPlaybackSession = new MFPlaybackSession(IntPtr.Zero, null);
-                        lPlaybackSession.Open(lTemporaryFile);
-                        Bitmap lBitmap = lPlaybackSession.PreviewFrame;
-                        lPlaybackSession.Close();
-
-                        //MUST return an actual file for the action -- opening a video memory stream does nothing.
-                        pAttachmentStream = new FileStream(lTemporaryFile, FileMode.Open, FileAccess.Read, FileShare.Read);
-
                         // The file stays on disk until Dispose, because the returned FileStream
                         // still reads from it.
                         m_ToBeDeletedFromDisk.Add(lTemporaryFile);
-                        return new PDFBitmapGDI(lBitmap, 1.0f);
+
+                        FileStream lTemporaryStream = 
+                            new FileStream(lTemporaryFile, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                        try
+                        {
+                            lSteam.CopyTo(lTemporaryStream);
+                            lTemporaryStream.Position = 0; //reset the pointer
+                        }
+                        finally
+                        {
+                            // Closed before playback so the session can open the file by path.
+                            lTemporaryStream.Close();
+                            if (lSteam != null)
+                            {
+                                lSteam.Close();
+                            }
+                        }
+
+                        MFPlaybackSession lPlaybackSession = new MFPlaybackSession(IntPtr.Zero, null);
+                        try
+                        {
+                            lPlaybackSession.Open(lTemporaryFile);
+                            Bitmap lBitmap = lPlaybackSession.PreviewFrame;
+                            lPlaybackSession.Close();
+                            lPlaybackSession = null;
+
+                            //MUST return an actual file for the action -- opening a video memory stream does nothing.
+                            pAttachmentStream = new FileStream(lTemporaryFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+                            return new PDFBitmapGDI(lBitmap, 1.0f);
+                        }
+                        finally
+                        {
+                            if (lPlaybackSession != null)
+                            {
+                                lPlaybackSession.Close();
+                            }
+                        }
                     }
 
                     case ".m4a":
@@ -127,6 +149,7 @@ namespace Mirilix.Windows.PDF.Dependencies
                             MemoryStream lClonedStream = new MemoryStream();
                             lSteam.CopyTo(lClonedStream);
                             lSteam.Close();
+                            lClonedStream.Position = 0;
                             pAttachmentStream = lClonedStream;
                         }
 

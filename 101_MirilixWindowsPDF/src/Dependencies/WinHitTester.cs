@@ -102,15 +102,17 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public void UnionEllipses(BBPointF[] pCenters, float pRadius)
         {
-            var path = new GraphicsPath();
-            foreach (BBPointF point in pCenters)
+            using (var path = new GraphicsPath())
             {
-                // Each circle is given by its bounding box. Centre (10,10) with radius 3 gives the
-                // box (7,7,6,6).
-                path.AddEllipse(point.X - pRadius, point.Y - pRadius, pRadius * 2, pRadius * 2);
-            }
+                foreach (BBPointF point in pCenters)
+                {
+                    // Each circle is given by its bounding box. Centre (10,10) with radius 3 gives
+                    // the box (7,7,6,6).
+                    path.AddEllipse(point.X - pRadius, point.Y - pRadius, pRadius * 2, pRadius * 2);
+                }
 
-            Region.Union(path);
+                Region.Union(path);
+            }
         }
 
         public void UnionTextCommand(DradeZa.Fonts.TextData.TextCommand.APDFTextCommand pTextCommand)
@@ -137,18 +139,20 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public void UnionPointArray(BBPointF[] pPoints)
         {
-            var path = new GraphicsPath();
-            // Joins consecutive points. With fewer than two points no line is added.
-            for (int i = 0; i < pPoints.Length - 1; ++i)
+            using (var path = new GraphicsPath())
             {
-                BBPointF lCurPoint = pPoints[i];
-                BBPointF lNextPoint = pPoints[i + 1];
+                // Joins consecutive points. With fewer than two points no line is added.
+                for (int i = 0; i < pPoints.Length - 1; ++i)
+                {
+                    BBPointF lCurPoint = pPoints[i];
+                    BBPointF lNextPoint = pPoints[i + 1];
 
-                path.AddLine(lCurPoint.X, lCurPoint.Y, lNextPoint.X, lNextPoint.Y);
+                    path.AddLine(lCurPoint.X, lCurPoint.Y, lNextPoint.X, lNextPoint.Y);
+                }
+                // Joins the last point back to the first, so the region covers the enclosed area.
+                path.CloseFigure();
+                Region.Union(path);
             }
-            // Joins the last point back to the first, so the region covers the enclosed area.
-            path.CloseFigure();
-            Region.Union(path);
         }
 
         public void UnionPolygon(Polygon pPolygonClip, BBMatrix pMatrix)

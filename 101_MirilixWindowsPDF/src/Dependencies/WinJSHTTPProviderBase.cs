@@ -47,8 +47,14 @@ namespace Mirilix.Windows.PDF.Dependencies
 				try
 				{
 					var stream = request.GetRequestStream();
-					stream.Write(pRequest, 0, pRequest.Length);
-					stream.Close();
+					try
+					{
+						stream.Write(pRequest, 0, pRequest.Length);
+					}
+					finally
+					{
+						stream.Close();
+					}
 				}
 				catch (WebException we)
 				{
@@ -91,6 +97,13 @@ namespace Mirilix.Windows.PDF.Dependencies
 				// On an HTTP error status the error response is kept for its status and headers,
 				// and ms stays null.
 				resp = webe.Response as HttpWebResponse;
+				if (resp == null)
+				{
+					var status = (int)webe.Status;
+					if (status == (int)WebExceptionStatus.NameResolutionFailure)
+						status = -6;
+					ex = new HTTPException(status, null);
+				}
 			}
 
 			string uristr = null;
@@ -106,6 +119,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 				headers = new List<Tuple<string, string>>();
 				foreach (var key in resp.Headers.AllKeys)
 					headers.Add(new Tuple<string, string>(key, resp.Headers[key]));
+				resp.Close();
 			}
 
 			pHandler(ms, uristr, ex, headers);

@@ -730,9 +730,7 @@ namespace DradeZa.Actions
                             // A field whose FDF value is null produces no pair.
                             if (value != null)
                             {
-                                // Only the value passes through BBUrlEncode; the key is added as
-                                // it stands.
-                                pairs.Add(mapping + "=" + Util.WebUtil.BBUrlEncode(value));
+                                pairs.Add(Util.WebUtil.BBUrlEncode(mapping) + "=" + Util.WebUtil.BBUrlEncode(value));
                             }
                         }
                     }
@@ -793,8 +791,9 @@ namespace DradeZa.Actions
                     String.Format(
                         Mirilix.Properties.Resources.StrSubmitEmailContents,
                         prodName).Replace("\\r", "\r"), temp);
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -821,33 +820,37 @@ namespace DradeZa.Actions
                     {
                         string temp = Util.PDFUtil.GetTempFile(m_oDoc.FileName);
                     
-                        if (m_oDoc.SaveAsTempFile(temp, Document.SaveTypeEnum.Publish))
+                        try
                         {
-                            Stream stream = new FileStream(temp, FileMode.Open, FileAccess.Read, FileShare.Read);
-                            // The whole saved file is read into memory. The Int32 cast limits this
-                            // path to files shorter than 2 GB.
-                            Int32 bufsize = (Int32)stream.Length;
-                            byte[] bytes = new byte[bufsize];
-                            Int32 bufptr = 0, count = -1;
-
-                            // Read may return fewer bytes than requested, so the loop continues
-                            // until Read returns 0. Once the buffer is full, the request is for 0
-                            // bytes, which returns 0 and ends the loop.
-                            while (count != 0)
+                            if (m_oDoc.SaveAsTempFile(temp, Document.SaveTypeEnum.Publish))
                             {
-                                count = stream.Read(bytes, bufptr, bufsize - bufptr);
-                                bufptr += count;
+                                Stream stream = new FileStream(temp, FileMode.Open, FileAccess.Read, FileShare.Read);
+                                // The whole saved file is read into memory. The Int32 cast limits this
+                                // path to files shorter than 2 GB.
+                                Int32 bufsize = (Int32)stream.Length;
+                                byte[] bytes = new byte[bufsize];
+                                Int32 bufptr = 0, count = -1;
+
+                                // Read may return fewer bytes than requested, so the loop continues
+                                // until Read returns 0. Once the buffer is full, the request is for 0
+                                // bytes, which returns 0 and ends the loop.
+                                while (count != 0)
+                                {
+                                    count = stream.Read(bytes, bufptr, bufsize - bufptr);
+                                    bufptr += count;
+                                }
+                                // The read handle is closed before the upload and the delete. It was
+                                // opened without FileShare.Delete, so File.Delete would fail while it
+                                // stays open.
+                                stream.Close();
+
+                                m_oDoc.Documents.Submit(bkp.ValueURI, bytes, "pdf");
+                                // This is set once Submit returns, before the temp file is deleted.
+                                bOutput = true;
                             }
-                            // The read handle is closed before the upload and the delete. It was
-                            // opened without FileShare.Delete, so File.Delete would fail while it
-                            // stays open.
-                            stream.Close();
-
-                            m_oDoc.Documents.Submit(bkp.ValueURI, bytes, "pdf");
-                            // This is set once Submit returns, before the temp file is deleted.
-                            bOutput = true;
-
-                            //Delete temp file after we are done.
+                        }
+                        finally
+                        {
                             if (File.Exists(temp))
                             {
                                 File.Delete(temp);

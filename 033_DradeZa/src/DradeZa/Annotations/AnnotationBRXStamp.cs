@@ -1337,15 +1337,17 @@ namespace DradeZa.Annotations
                     pcb = new PDFContentBuilder();
                     if (!noDrawingData)
                     {
-                        Stream str = cropFO.GetStreamObject().DeCompress(m_oDoc);
-                        byte[] buf = new byte[4096];
-                        int read = -1;
-                        // Copy the existing content into the pcb so we can override
-                        // any problems
-                        while (read != 0)
+                        using (Stream str = cropFO.GetStreamObject().DeCompress(m_oDoc))
                         {
-                            read = str.Read(buf, 0, 4096);
-                            pcb.Write(buf, 0, read);
+                            byte[] buf = new byte[4096];
+                            int read = -1;
+                            // Copy the existing content into the pcb so we can override
+                            // any problems
+                            while (read != 0)
+                            {
+                                read = str.Read(buf, 0, 4096);
+                                pcb.Write(buf, 0, read);
+                            }
                         }
                     }
                 }

@@ -778,8 +778,9 @@ namespace DradeZa.Annotations
             m_sReformatContents = m_sContents;
 
             PDFName l_oBlendMode = bmc[KEY_BLENDMODE] as PDFName;
-            // Enum.Parse throws on a BM name that matches no BlendModeEnum member.
-            m_eBlendMode = l_oBlendMode != null ? (BlendModeEnum)Enum.Parse(typeof(BlendModeEnum), l_oBlendMode.Value) : BlendModeEnum.Normal;
+            // A BM name that matches no BlendModeEnum member falls back to Normal.
+            BlendModeEnum l_eBlendMode;
+            m_eBlendMode = l_oBlendMode != null && Enum.TryParse(l_oBlendMode.Value, out l_eBlendMode) ? l_eBlendMode : BlendModeEnum.Normal;
 
             PDFArray l_oLineStyle = m_oDoc.ResolveObject(bmc["LineStyle"]) as PDFArray;
             if (l_oLineStyle != null)
@@ -2458,9 +2459,7 @@ namespace DradeZa.Annotations
                 if (m_eBlendMode != BlendModeEnum.Normal)
                 {
                     g.EnableBlendMode();
-                    // A plain line with a blend mode also carries its opacity in the transparency
-                    // state, not only in the colours.
-                    g.SetTransparencyState(m_eBlendMode, (byte)(m_fOpacity * 0xFF), (byte)(m_fOpacity * 0xFF));
+                    g.SetTransparencyState(m_eBlendMode, 0xFF, 0xFF);
                 }
 
                 IPDFBrush l_oInteriorBrush = null;

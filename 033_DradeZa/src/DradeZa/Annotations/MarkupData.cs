@@ -361,9 +361,8 @@ namespace DradeZa.Annotations
                 // Convert to the same units as the parent measurement
                 if (childMeas.TargetUnitConversion != parentMeas.TargetUnitConversion)
                 {
-                  // Area and volume children are rescaled by the same linear ratio as lengths. The
-                  // factor is not squared or cubed.
-                  childValue *= parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion;
+                  childValue *= (float)Math.Pow(parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion,
+                    parentMeasureType == GroupMeasurementMeasureType.Area ? 2 : (parentMeasureType == GroupMeasurementMeasureType.Volume ? 3 : 1));
                 }
 
                 pScaledValue += childValue;
@@ -643,7 +642,7 @@ namespace DradeZa.Annotations
               // Convert to the same units as the parent measurement
               if (childMeas.TargetUnitConversion != parentMeas.TargetUnitConversion)
               {
-                childValue *= parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion;
+                childValue *= (float)Math.Pow(parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion, 2);
               }
 
               pScaledValue += childValue;
@@ -771,7 +770,7 @@ namespace DradeZa.Annotations
               // Convert to the same units as the parent measurement
               if (childMeas.TargetUnitConversion != parentMeas.TargetUnitConversion)
               {
-                childValue *= parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion;
+                childValue *= (float)Math.Pow(parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion, 2);
               }
 
               pScaledValue += childValue;
@@ -882,7 +881,7 @@ namespace DradeZa.Annotations
               // Convert to the same units as the parent measurement
               if (childMeas.TargetUnitConversion != parentMeas.TargetUnitConversion)
               {
-                childValue *= parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion;
+                childValue *= (float)Math.Pow(parentMeas.TargetUnitConversion / childMeas.TargetUnitConversion, 3);
               }
 
               pScaledValue += childValue;

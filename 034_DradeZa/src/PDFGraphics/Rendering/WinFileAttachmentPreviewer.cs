@@ -64,6 +64,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             MemoryStream ms = new MemoryStream();
                             oAttachmentStream.CopyTo(ms);
                             oAttachmentStream.Close();
+                            ms.Position = 0;
                             pAttachmentStream = ms;
                             var img2 = new System.Drawing.Bitmap(pAttachmentStream);
                             Mirilix.Core.Utilities.Extensions.ImageExtensions.RotateBasedOnOrientation(img2);
@@ -78,19 +79,41 @@ namespace DradeZa.PDFGraphics.Rendering
                         // The playback session opens a file by name, so the video is written to a
                         // temp file first. The stream is closed before Open.
                         string tempFileName = AFileSource.GetTempFile("capturepreviewtemp", ".mp4");
-                        FileStream stream = new FileStream(tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                        oAttachmentStream.CopyTo(stream);
-                        stream.Position = 0;
-                        stream.Close();
-                        MFPlaybackSession oPlaybackSession = new MFPlaybackSession(IntPtr.Zero, null);
-                        oPlaybackSession.Open(tempFileName);
-                        var img = oPlaybackSession.PreviewFrame;
-                        oPlaybackSession.Close();
-                        // Reopened read-only for the caller. The name is kept so Dispose can
-                        // delete the file; delete errors there are ignored.
-                        pAttachmentStream = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                        // The name is kept so Dispose can delete the file; delete errors there are
+                        // ignored.
                         m_oTempFiles.Add(tempFileName);
-                        return WinGraphicUtil.ToPDFBitmap(img);
+                        FileStream stream = new FileStream(tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+                        try
+                        {
+                            oAttachmentStream.CopyTo(stream);
+                            stream.Position = 0;
+                        }
+                        finally
+                        {
+                            stream.Close();
+                            if (oAttachmentStream != null)
+                            {
+                                oAttachmentStream.Close();
+                            }
+                        }
+                        MFPlaybackSession oPlaybackSession = new MFPlaybackSession(IntPtr.Zero, null);
+                        try
+                        {
+                            oPlaybackSession.Open(tempFileName);
+                            var img = oPlaybackSession.PreviewFrame;
+                            oPlaybackSession.Close();
+                            oPlaybackSession = null;
+                            // Reopened read-only for the caller.
+                            pAttachmentStream = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                            return WinGraphicUtil.ToPDFBitmap(img);
+                        }
+                        finally
+                        {
+                            if (oPlaybackSession != null)
+                            {
+                                oPlaybackSession.Close();
+                            }
+                        }
                     case ".m4a":
                         oAttachmentStream = pFileAttachment.FileStream;
                         if (oAttachmentStream != null)
@@ -98,6 +121,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             MemoryStream ms = new MemoryStream();
                             oAttachmentStream.CopyTo(ms);
                             oAttachmentStream.Close();
+                            ms.Position = 0;
                             pAttachmentStream = ms;
                         }
                         // Audio always gets the fixed image. The bytes are passed back only when
