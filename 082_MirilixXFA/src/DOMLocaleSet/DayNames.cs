@@ -66,8 +66,8 @@ namespace Mirilix.XFA.DOMLocaleSet
 
             for(int x = 0; x < count; x++)
             {
-                // Any Abbr other than Full, including an unset one, selects the short keys.
-                if (this.Abbr == Abbr.Full)
+                // Any Abbr other than Zero selects the short keys.
+                if (this.Abbr == Abbr.Zero)
                 {
                     pLocaleDict.Add(_dayKeys_full[x], (string)days[x].Content);
                 }

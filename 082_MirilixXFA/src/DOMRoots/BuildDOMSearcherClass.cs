@@ -27,34 +27,34 @@ namespace Mirilix.XFA.DOMRoots
         }
 
         /// <summary>
-        /// Recurses once per visited node, so a very large tree can overflow the call stack.
+        /// Loops once per visited node, so call stack use does not grow with node count.
         /// </summary>
         private FormDOMElement FindFirstRecur()
         {
-            if (searchStack.Count == 0)
-                return null;
-
-            var curNode = searchStack.Pop();
-            var match = (curNode.TemplateElement as T);
-            if (match != null)
-                return curNode;
-
-            // Checks Children for null but enumerates FormDOMElements; the two are assumed to be
-            // present together.
-            if (curNode.Children != null)
+            while (searchStack.Count > 0)
             {
-                // Children are pushed onto a temporary stack first so that the search stack pops
-                // them in document order, giving a left-to-right preorder.
-                Stack<FormDOMElement> pushOrder = new Stack<FormDOMElement>();
+                var curNode = searchStack.Pop();
+                var match = (curNode.TemplateElement as T);
+                if (match != null)
+                    return curNode;
 
-                foreach (var child in curNode.FormDOMElements)
-                    pushOrder.Push(child);
+                // Checks Children for null but enumerates FormDOMElements; the two are assumed to be
+                // present together.
+                if (curNode.Children != null)
+                {
+                    // Children are pushed onto a temporary stack first so that the search stack pops
+                    // them in document order, giving a left-to-right preorder.
+                    Stack<FormDOMElement> pushOrder = new Stack<FormDOMElement>();
 
-                foreach (var child in pushOrder)
-                    searchStack.Push(child);
+                    foreach (var child in curNode.FormDOMElements)
+                        pushOrder.Push(child);
+
+                    foreach (var child in pushOrder)
+                        searchStack.Push(child);
+                }
             }
 
-            return FindFirstRecur();
+            return null;
         }
     }
 

@@ -42,9 +42,13 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         public string ExplicitAddress
         {
             get {
-                // "som(a.b)" gives "a.b". TrimEnd removes every trailing ')', so "som(f(x))" gives
-                // "f(x".
-                if (IsExplicitAddressing) return Target.Remove(0, somIndicator.Length).TrimEnd(')');
+                // "som(a.b)" gives "a.b". Only the closing ')' is removed, so "som(f(x))" gives
+                // "f(x)".
+                if (IsExplicitAddressing)
+                {
+                    string address = Target.Remove(0, somIndicator.Length);
+                    return address.EndsWith(")") ? address.Remove(address.Length - 1) : address;
+                }
                 throw new InvalidOperationException();
             }
         }

@@ -478,7 +478,12 @@ namespace Mirilix.Core.XFA.DOMLayout
             }
 
             // A subform that is fixed in both dimensions but already large enough accepts the
-            // child without changing any sizes.
+            // child without changing any sizes; only its row state moves on.
+            if (expand)
+            {
+                if (rowMax != -1) _rowMax = rowMax;
+                if (rowWidth != -1) _rowWidth = rowWidth;
+            }
             return true;
         }
 
@@ -717,18 +722,17 @@ namespace Mirilix.Core.XFA.DOMLayout
             // 0, which means no valid split inside this subform.
             if (_keep.intact == Mirilix.Core.XFA.DOMHierarchy.AreaConstraint.none) //no intact constraint
             {
-                // A split below the subform's end means it fits whole. A split within the top
-                // margin is pulled back to exclude it. A split within the bottom margin height
-                // gives 0.
+                // A split below the subform's end means it fits whole. A split within the bottom
+                // margin is pulled back to exclude it. A split within the top margin gives 0.
                 if (splitHeight > AbsoluteH)
                 {
                     return AbsoluteH;
                 }
-                else if (splitHeight > new Measurement((float)AbsoluteH - (float)MarginTopInset))
+                else if (splitHeight > new Measurement((float)AbsoluteH - (float)MarginBottomInset))
                 {
-                    return new Measurement((float)AbsoluteH - (float)MarginTopInset);
+                    return new Measurement((float)AbsoluteH - (float)MarginBottomInset);
                 }
-                else if (splitHeight < MarginBottomInset)
+                else if (splitHeight < MarginTopInset)
                 {
                     return new Measurement(0);
                 }

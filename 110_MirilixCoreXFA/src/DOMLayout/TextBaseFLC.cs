@@ -174,9 +174,9 @@ namespace Mirilix.Core.XFA.DOMLayout
         }
 
         /// <summary>
-        /// Returns zero when no split is allowed or the break falls in the top margins, full height
-        /// when all fits, and stops before the bottom margin when only margins would remain;
-        /// otherwise a line break from text metrics.
+        /// Returns zero when no split is allowed, the break falls in the top margins or no text
+        /// metrics helper is set, full height when all fits, and stops before the bottom margin
+        /// when only margins would remain; otherwise a line break from text metrics.
         /// </summary>
         public override Measurement GetValidSplit(Measurement startHeight)
         {
@@ -193,6 +193,10 @@ namespace Mirilix.Core.XFA.DOMLayout
                 if (startHeight >= AbsoluteH - (NaturalHeightBottom + InnerNaturalHeightBottom))
                 {
                     return AbsoluteH - NaturalHeightBottom;
+                }
+                if (_richTextMetricsHelper == null)
+                {
+                    return Measurement.ZERO;
                 }
                 int splitCharIndex = 0;
                 float split = _richTextMetricsHelper.FindSplitPoint(this,

@@ -210,6 +210,9 @@ namespace Mirilix.Core.XFA.DOMLayout
                 if (startHeight >= AbsoluteH - (NaturalHeightBottom + InnerNaturalHeightBottom))
                     return AbsoluteH - NaturalHeightBottom;
 
+                if (_richTextMetricsHelper == null)
+                    return 0;
+
                 return new Measurement(_richTextMetricsHelper.FindSplitPoint(this,
                                                                              AbsoluteW.ValueInPoints - NaturalWidth.ValueInPoints - InnerNaturalWidth.ValueInPoints,
                                                                              ContentH.ValueInPoints - InnerNaturalHeight.ValueInPoints,

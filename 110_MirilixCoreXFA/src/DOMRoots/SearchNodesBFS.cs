@@ -10,8 +10,7 @@ namespace Mirilix.Core.XFA.DOMRoots
     internal class SearchNodesBFS<T> where T : XFATreeNode
     {
         /// <summary>
-        /// The queue is a field and is not cleared, so a second FindFirst on the same instance
-        /// starts with whatever the last search left behind.
+        /// The queue is a field, cleared at the start of each FindFirst.
         /// </summary>
         Queue<XFANode> searchQueue = new Queue<XFANode>();
 
@@ -22,6 +21,7 @@ namespace Mirilix.Core.XFA.DOMRoots
                 throw new ArgumentNullException();
             }
 
+            searchQueue.Clear();
             searchQueue.Enqueue(searchRoot);
 
             return FindFirstRecur();
@@ -31,28 +31,25 @@ namespace Mirilix.Core.XFA.DOMRoots
         {
             // A null at the front of the queue ends the search with null, even if other nodes are
             // still queued.
-            if (searchQueue.Count == 0 || searchQueue.Peek() == null)
+            while (searchQueue.Count > 0 && searchQueue.Peek() != null)
             {
-                return null;
-            }
-
-            XFANode dequeuedRoot = searchQueue.Dequeue();
-            if (dequeuedRoot.TemplateRef is T)
-            {
-                return dequeuedRoot;
-            }
-
-            // Checks DirectChildren for null but enqueues XFANodes. Each dequeued node adds one
-            // level of recursion, so a large tree makes the call stack deep.
-            if (dequeuedRoot.DirectChildren != null)
-            {
-                foreach (XFANode child in dequeuedRoot.XFANodes)
+                XFANode dequeuedRoot = searchQueue.Dequeue();
+                if (dequeuedRoot.TemplateRef is T)
                 {
-                    searchQueue.Enqueue(child);
+                    return dequeuedRoot;
+                }
+
+                // Checks DirectChildren for null but enqueues XFANodes.
+                if (dequeuedRoot.DirectChildren != null)
+                {
+                    foreach (XFANode child in dequeuedRoot.XFANodes)
+                    {
+                        searchQueue.Enqueue(child);
+                    }
                 }
             }
 
-            return FindFirstRecur();
+            return null;
         }
 
     }
