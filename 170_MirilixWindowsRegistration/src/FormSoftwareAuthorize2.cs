@@ -64,9 +64,11 @@ namespace Mirilix.Windows.Registration
             {
                 if (be != null)
                 {
-                    Process GoURL = new Process();
-                    GoURL.StartInfo.FileName = be.CompanyURL;
-                    GoURL.Start();
+                    using (Process GoURL = new Process())
+                    {
+                        GoURL.StartInfo.FileName = be.CompanyURL;
+                        GoURL.Start();
+                    }
                 }
             }
             catch(Exception ex) { RegistrationCoreVM.log.Err("Registration.FormSoftAuth2.pictureBoxLogo_Click", null, ex); }
