@@ -160,17 +160,14 @@ namespace Mirilix.Core.XFA
         }
 
         /// <summary>
-        /// Returns false in every case, whether or not the template's first subform has an event
-        /// for the activity.
+        /// True when any of the template's subforms has an event for the activity.
         /// </summary>
         public bool SupportsEvent(EventActivity EventActivity)
         {
             if (!XFARoot.GetNode(XFAFactory.DomTitleTemplate).GetNodes("subform").Any())
                 return false;
 
-            XFARoot.GetNode(XFAFactory.DomTitleTemplate).GetNode("subform").GetNodes("event").Cast<Event>().ToList().FirstOrDefault(e => e.activity == EventActivity);
-
-            return false;
+            return XFARoot.GetNode(XFAFactory.DomTitleTemplate).GetNodes("subform").SelectMany(s => s.GetNodes("event")).Cast<Event>().Any(e => e.activity == EventActivity);
         }
 
         /// <summary>

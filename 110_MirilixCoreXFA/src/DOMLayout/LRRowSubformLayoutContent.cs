@@ -136,12 +136,11 @@ namespace Mirilix.Core.XFA.DOMLayout
 
                 if (columns == -1)
                 {
-                    // After a cell spanning the rest, the later children are removed. The index is
-                    // not moved back after each removal, so with more than one later child this
-                    // walks the list as it shrinks.
-                    while (++i < ChildrenCount)
+                    // After a cell spanning the rest, the later children are removed. Each removal
+                    // shifts the next child down to the index just after this cell.
+                    while (i + 1 < ChildrenCount)
                     {
-                        RemoveChild(i);
+                        RemoveChild(i + 1);
                     }
                     break;
                 }

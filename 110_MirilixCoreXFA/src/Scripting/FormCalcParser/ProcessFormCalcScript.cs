@@ -54,12 +54,11 @@ namespace Mirilix.Core.XFA.Scripting.FormCalcParser
                                                                             return new SymbolValue(null).Value;
 
                                                                         // Several matches become a SymbolList. Prepending
-                                                                        // while enumerating reverses the order, so matches
-                                                                        // A, B, C arrive as C, B, A.
+                                                                        // from the last match keeps the matches' order.
                                                                         if (notSingleSymbolResult.Count() > 1)
                                                                         {
                                                                             FSharpList<BM_FormCalc_SymbolTable.symbolValue> symbolValueList = FSharpList<BM_FormCalc_SymbolTable.symbolValue>.Empty;
-                                                                            foreach (string item in notSingleSymbolResult)
+                                                                            foreach (string item in notSingleSymbolResult.Reverse())
                                                                             {
                                                                                 symbolValueList = new FSharpList<BM_FormCalc_SymbolTable.symbolValue>(new SymbolValue(item).Value, symbolValueList);
                                                                             }
