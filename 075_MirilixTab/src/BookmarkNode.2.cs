@@ -47,7 +47,6 @@ namespace Mirilix.Tab
 		{
 			// base.Clone builds the copy with the parameterless constructor, so every field is
 			// reset and must be copied here; a new field left out of this list is lost on copy.
-			// BookmarkName and HashKey are not copied.
 			BookmarkNode oNode	= (BookmarkNode)base.Clone();
 			oNode.Title = Title;
 			oNode.Text = Text;
@@ -65,6 +64,8 @@ namespace Mirilix.Tab
 			oNode.TextColor	= TextColor;
 			oNode.Style	= Style;
 			oNode.ParentPath = ParentPath;
+			oNode.BookmarkName = BookmarkName;
+			oNode.HashKey = HashKey;
 
 			return oNode;
 		}

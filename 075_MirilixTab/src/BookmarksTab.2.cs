@@ -1731,8 +1731,8 @@ namespace Mirilix.Tab
 		}
 
 		/// <summary>
-		/// Swaps the edited bookmark into the selected node's position. This relies on the
-		/// selection having a parent, and a root-level custom node would make p null.
+		/// Swaps the edited bookmark into the selected node's position, under its parent or
+		/// among the top-level nodes.
 		/// </summary>
 		private void Replace(BookmarkNode bNode) 
 		{
@@ -1742,7 +1742,7 @@ namespace Mirilix.Tab
 			int index 	= treeViewStructure.SelectedNode.Index;
 
 			treeViewStructure.SelectedNode.Remove();
-			p.Nodes.Insert(index, bNode);
+			((p != null) ? p.Nodes : treeViewStructure.Nodes).Insert(index, bNode);
 		}
 
 		private void buttonDelete_Click(object sender, EventArgs e)

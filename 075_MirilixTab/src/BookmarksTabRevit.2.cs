@@ -1616,7 +1616,7 @@ namespace Mirilix.Tab
             BookmarkNode node = (BookmarkNode)treeViewStructure.SelectedNode;
 
             //Only the root file, layout nodes can be selected.
-            if ((treeViewStructure.GetNodeCount(true) > 1) && (node.Type == BookmarkType.Layout || node.Type == BookmarkType.DrawingRoot || node.Type == BookmarkType.DrawingLayout))
+            if ((treeViewStructure.GetNodeCount(true) > 0) && (node.Type == BookmarkType.Layout || node.Type == BookmarkType.DrawingRoot || node.Type == BookmarkType.DrawingLayout))
             {
                 buttonAdd.Enabled = true;
                 comboBoxSelectType.Enabled = true;

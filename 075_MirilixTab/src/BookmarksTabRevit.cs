@@ -668,6 +668,10 @@ namespace Mirilix.Tab
                 {
                     ++m_iSheetCount;
                 }
+                else
+                {
+                    m_iSheetCount = 0;
+                }
 
                 // get the name of the views or layouts based on what options are set
                 if (!m_bInBatch)
@@ -715,7 +719,7 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = -1;
+                    m_iSheetCount = 0;
                 }
 
                 string strPageNum;
@@ -888,7 +892,7 @@ namespace Mirilix.Tab
         public override void OnSaveAsNotify(PubDoc pPubDoc)
         {
             //handle disabled bookmarks
-            if (!checkBoxEnableBookmarks.Checked)
+            if (!IsEnabled)
             {
                 return;
             }
@@ -1476,9 +1480,8 @@ namespace Mirilix.Tab
         {
             BookmarkNode BN = (BookmarkNode)treeViewStructure.SelectedNode;
 
-            // Adding needs more than one node in the whole tree, and is only allowed under sheet
-            // or root nodes.
-            if (treeViewStructure.GetNodeCount(true) > 1)
+            // Adding needs a node in the tree, and is only allowed under sheet or root nodes.
+            if (treeViewStructure.GetNodeCount(true) > 0)
             {
                 if (BN.Type == BookmarkType.Layout || BN.Type == BookmarkType.DrawingRoot || BN.Type == BookmarkType.DrawingLayout)
                 {
@@ -1582,6 +1585,7 @@ namespace Mirilix.Tab
             pNode.Remove();
             // Because the dictionaries are shared, this also drops the title from customBookmarks.
             PubDoc.pubDocCustomBookmarks.Remove(pNode.Title);
+            PubDoc.bookmarkViewInfo.Remove(pNode.Title);
             treeViewStructure.SelectedNode = pParent;
             treeViewStructure.Focus();
         }

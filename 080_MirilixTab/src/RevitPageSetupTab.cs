@@ -1153,7 +1153,7 @@ namespace Mirilix.Tab
     {
       try
       {
-        PageSetupManagementForm form = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc());
+        using (PageSetupManagementForm form = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc()))
         if (form.ShowDialog(this) == DialogResult.OK)
         {
 

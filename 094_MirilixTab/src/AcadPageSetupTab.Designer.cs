@@ -1553,7 +1553,7 @@ namespace Mirilix.Tab
 	    {
 		    try
 		    {
-			    var form = new SDK.GUI.PageSetupManagementForm(m_oPlugin.GetActiveDoc());
+			    using (var form = new SDK.GUI.PageSetupManagementForm(m_oPlugin.GetActiveDoc()))
 			    if (form.ShowDialog(this) == DialogResult.OK)
 			    {
 				    m_bDisableCombBoxSelectEvent = true;

@@ -2114,8 +2114,7 @@ namespace Mirilix.Tab
 		{
 			try
 			{
-				PageSetupManagementForm psmForm = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc());
-
+				using (PageSetupManagementForm psmForm = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc()))
 				if (psmForm.ShowDialog(this) == DialogResult.OK)
 				{
 					// Refilling the combo would otherwise fire the selection handler for each

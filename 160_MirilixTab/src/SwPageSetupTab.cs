@@ -779,7 +779,7 @@ namespace Mirilix.Tab
 		{
 			try
 			{
-				PageSetupManagementForm pageSetupManagementForm = new PageSetupManagementForm(m_oPlugin.GetActiveDoc());
+				using (PageSetupManagementForm pageSetupManagementForm = new PageSetupManagementForm(m_oPlugin.GetActiveDoc()))
 				if (pageSetupManagementForm.ShowDialog(this) == DialogResult.OK)
 				{
 					this.m_bDisableCombBoxSelectEvent = true;

@@ -1537,7 +1537,7 @@ namespace Mirilix.Tab
         {
             try
             {
-                PageSetupManagementForm oDlg = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc());
+                using (PageSetupManagementForm oDlg = new PageSetupManagementForm(this.m_oPlugin.GetActiveDoc()))
                 if (oDlg.ShowDialog(this) == DialogResult.OK)
                 {
                     this.m_bDisableComboBoxSelect = true;

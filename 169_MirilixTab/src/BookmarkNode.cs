@@ -76,6 +76,8 @@ namespace Mirilix.Tab
 			pBookmarkNode.TextColor = TextColor;
 			pBookmarkNode.Style = Style;
 			pBookmarkNode.ParentPath = ParentPath;
+			pBookmarkNode.BookmarkName = BookmarkName;
+			pBookmarkNode.HashKey = HashKey;
 
 			return pBookmarkNode;
 		}

@@ -702,9 +702,13 @@ namespace Mirilix.Tab
 				if(m_oPlugin.GetActiveDoc().Name == m_sCurrentDrawingName)
 				{
 					// m_nBatchCounter starts at -1, so the first page of a drawing becomes index 0
-					// into the "Views" list used below. It is reset to -1 when the drawing
-					// changes.
+					// into the "Views" list used below. It starts again at 0 on the first page of
+					// the next drawing.
 					m_nBatchCounter ++;
+				}
+				else
+				{
+					m_nBatchCounter = 0;
 				}
 
 				if (m_bBatchCreation == false)
@@ -753,7 +757,7 @@ namespace Mirilix.Tab
 						this.m_bnDrawingRoot = new BookmarkNode(m_oPlugin.GetActiveDoc().Name, BookmarkType.DrawingRoot, m_nLayoutCounter);	
 
 					m_sCurrentDrawingName = m_oPlugin.GetActiveDoc().Name;
-					m_nBatchCounter = -1;
+					m_nBatchCounter = 0;
 				}
 
 				// now let's check to see if we have any extra bookmark information
@@ -1571,12 +1575,12 @@ namespace Mirilix.Tab
 				return;
 			}
 
-			// The edited node replaces the selected one at the same index under the same parent. A
-			// top-level selection has a null Parent and would fail here.
+			// The edited node replaces the selected one at the same index under the same parent,
+			// or among the top-level nodes.
 			TreeNode tn = (TreeNode)treeViewStructure.SelectedNode.Parent;
 			int index = (int)treeViewStructure.SelectedNode.Index;
 			treeViewStructure.SelectedNode.Remove();
-			tn.Nodes.Insert(index, bn); 
+			((tn != null) ? tn.Nodes : treeViewStructure.Nodes).Insert(index, bn); 
 		}
 
 		private void buttonDelete_Click(object sender, System.EventArgs e)

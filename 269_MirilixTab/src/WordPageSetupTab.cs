@@ -1192,9 +1192,8 @@ namespace Mirilix.Tab
         {
             try
             {
-                PageSetupManagementForm dlg = new PageSetupManagementForm( m_oPlugin.GetActiveDoc() );
-
                 //refresh combo
+                using( PageSetupManagementForm dlg = new PageSetupManagementForm( m_oPlugin.GetActiveDoc() ) )
                 if( dlg.ShowDialog( this ) == DialogResult.OK )
                 {
                     // Reloading the list raises selection events; they are suppressed while the

@@ -31,9 +31,8 @@ namespace Mirilix.Windows.Support
 
             if (m_iProgress >= m_iMaxProgress)
                 m_iProgress = 0;
-            // The check is ">" not ">=", so the index takes eleven values 0..10 before wrapping;
-            // at 10 the shade pattern matches 0.
-            if (m_iNightRideInc > NIGHT_RIDER_FINGERS)
+            // The index takes ten values 0..9 before wrapping, one for each shade.
+            if (m_iNightRideInc >= NIGHT_RIDER_FINGERS)
                 m_iNightRideInc = 0;
         }
 

@@ -34,8 +34,8 @@ namespace Mirilix.Windows.Support
         #region Methods
 
         /// <summary>
-        /// The spoke offset runs from 0 through 10 before wrapping, and offsets 0 and 10 give
-        /// identical colours. m_iProgress runs 0, 10, ..., 90 and then wraps to 0.
+        /// The spoke offset runs from 0 through 9 before wrapping, one for each spoke.
+        /// m_iProgress runs 0, 10, ..., 90 and then wraps to 0.
         /// </summary>
         public void Tick()
         {
@@ -46,7 +46,7 @@ namespace Mirilix.Windows.Support
             {
                 m_iProgress = 0;
             }
-            if (m_iNightRideInc > NIGHT_RIDER_FINGERS)
+            if (m_iNightRideInc >= NIGHT_RIDER_FINGERS)
             {
                 m_iNightRideInc = 0;
             }

@@ -255,11 +255,13 @@ namespace Mirilix.Windows.Dialogs.Redaction
                 return;
             }
 
-            var oDialog = new DialogQuestion();
-            oDialog.SetupQuestion(Core.Localization.CoreLoc.Translated.StrApplyRedaction, Core.Localization.CoreLoc.Translated.StrApplyRedactionNow, DialogQuestion.DialogQuestionEnum.Yes_No);
-            if (oDialog.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
+            using (var oDialog = new DialogQuestion())
             {
-                return;
+                oDialog.SetupQuestion(Core.Localization.CoreLoc.Translated.StrApplyRedaction, Core.Localization.CoreLoc.Translated.StrApplyRedactionNow, DialogQuestion.DialogQuestionEnum.Yes_No);
+                if (oDialog.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
+                {
+                    return;
+                }
             }
             var processedDoc = pProcessedDocs[0];
             ((IActiveDataOLD)Redline.Core).ActivateDocument(processedDoc);
@@ -336,7 +338,7 @@ namespace Mirilix.Windows.Dialogs.Redaction
         /// </summary>
         private void FeatureSelectedTextMarkForRedaction(object sender, EventArgs e)
         {
-            DocumentContext ctx = Redline.Core.ActiveDocumentCanvas.DocumentContext;
+            DocumentContext ctx = Redline.Core.ActiveDocumentCanvas?.DocumentContext;
             if (ctx == null)
             {
                 return; // Do nothing, no active doc.

@@ -38,9 +38,8 @@ namespace Mirilix.Framework.Support
             if (m_iProgressMarker >= m_iMaxProgress)
                 m_iProgressMarker = 0;
 
-            // The step runs 0 to 10, eleven values, while Draw takes it modulo 10, so 0 and 10
-            // look the same.
-            if (m_iSpinnerCurrentStep > 10)
+            // The step runs 0 to 9, one value for each of Draw's ten shades.
+            if (m_iSpinnerCurrentStep >= 10)
                 m_iSpinnerCurrentStep = 0;
         }
 
