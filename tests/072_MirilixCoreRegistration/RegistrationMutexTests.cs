@@ -61,5 +61,45 @@ namespace Mirilix.Tests.CoreRegistration
                 RM.GetMethod("TurnOnMutexes", Any).Invoke(null, null);
             }
         }
+
+        [Fact]
+        public void A_lock_skipped_while_exit_waits_for_a_holder_is_freed_without_error()
+        {
+            RM.GetMethod("TurnOnMutexes", Any).Invoke(null, null);
+            var held = new ManualResetEventSlim();
+            var done = new ManualResetEventSlim();
+            var holder = new Thread(() =>
+            {
+                using (var other = new Mutex(false, Key))
+                {
+                    other.WaitOne();
+                    held.Set();
+                    done.Wait();
+                    other.ReleaseMutex();
+                }
+            });
+            var exit = (Action<object, EventArgs>)RM.GetProperty("ApplicationExitHandler", Any).GetValue(null);
+            var exiting = new Thread(() => exit(null, EventArgs.Empty));
+            try
+            {
+                holder.Start();
+                held.Wait();
+                // Exit switches registration locking off, then waits for the holder.
+                exiting.Start();
+                while ((bool)RM.GetField("bInternalRegistrationLock", Any).GetValue(null))
+                    Thread.Sleep(10);
+
+                object m = New();
+                Assert.False(GetLock(m));
+                FreeLock(m);
+            }
+            finally
+            {
+                done.Set();
+                holder.Join();
+                exiting.Join();
+                RM.GetMethod("TurnOnMutexes", Any).Invoke(null, null);
+            }
+        }
     }
 }

@@ -73,5 +73,28 @@ namespace Mirilix.Tests.SelraTra
             item.EndPageSet(1, false);
             Assert.Equal(2, item.StartPage);
         }
+
+        // The user views page 2 of all pages, then switches to the typed range "2-3": page 2 stays in view.
+        [Fact]
+        public void ChangingTheRangeTypeKeepsTheViewedPage()
+        {
+            var item = new PageRangeLiteDocItem(OpenThreePages(), null, -1, false);
+            item.CurrentPageIndex = 1;
+            item.SelectedPagesText = "2-3";
+            item.PageRangeType = PageRangeEnum.SelectedPages;
+            Assert.Equal(1, item.CurrentPage.Index);
+        }
+
+        // Viewing page 3 of the range "2-3", the user types a range naming no page: page 3 is kept.
+        [Fact]
+        public void EmptyRangeKeepsTheViewedPage()
+        {
+            var item = new PageRangeLiteDocItem(OpenThreePages(), null, -1, false);
+            item.SelectedPagesText = "2-3";
+            item.PageRangeType = PageRangeEnum.SelectedPages;
+            item.CurrentPageIndex = 1;
+            item.SelectedPagesText = "9";
+            Assert.Equal(new List<int> { 2 }, item.Pages);
+        }
     }
 }

@@ -63,5 +63,14 @@ namespace Mirilix.Tests.BookmarksTab
             Assert.Equal(1, copy.Style);
             Assert.Equal("View", copy.Title);
         }
+
+        [Fact]
+        public void CloneKeepsTheBookmarkNameAndHashKey()
+        {
+            var node = new BookmarkNode("Sheet A", BookmarkType.Layout, 2) { BookmarkName = "PlanSheet A", HashKey = "k1" };
+            var copy = (BookmarkNode)node.Clone();
+            Assert.Equal("PlanSheet A", copy.BookmarkName);
+            Assert.Equal("k1", copy.HashKey);
+        }
     }
 }

@@ -128,5 +128,17 @@ namespace Mirilix.Tests.CoreLogger
             Assert.Equal(Path.Combine(_dir, "Revu_1.log"), log.OpenLogFilePath);
             Assert.Contains(Lines(log.OpenLogFilePath), l => l.EndsWith("moved"));
         }
+
+        [Fact]
+        public void OpenReportsFailureWhenTheLogFolderCannotBeMade()
+        {
+            // The folder would have to be made under a plain file.
+            Directory.CreateDirectory(_dir);
+            var file = Path.Combine(_dir, "taken");
+            File.WriteAllText(file, "");
+            ILogger log = new DiskLogger();
+            Assert.False(log.Open(Path.Combine(file, "sub", "Revu.log"), "Co", "2024", "P", "1", null));
+            Assert.False(log.IsAvailable());
+        }
     }
 }
