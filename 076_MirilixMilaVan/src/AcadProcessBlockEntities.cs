@@ -93,11 +93,11 @@ namespace Mirilix.MilaVan
                     // Reset on every call; ProcessPaperspaceHyperlinks sets it again when the
                     // service returns nothing for model space.
                     this.m_bFallbackToOldProcessing = false;
+                    // DoWork and the silent steps read m_sBlock, so it must be set before either
+                    // starts the work.
+                    m_sBlock = pBlock;
                     if (m_bSilent == false)
                     {
-                        // DoWork reads m_sBlock, so it must be set before ShowDialog starts the
-                        // work.
-                        m_sBlock = pBlock;
                         this.Text = CoreLoc.Translated.MsgProcessTransferData;
                         this.ShowDialog(new WinWrapper(outer.AutocadPlugin.Hwnd));
                         System.Threading.Thread.Sleep(100);
@@ -108,7 +108,6 @@ namespace Mirilix.MilaVan
 
                     // Silent mode runs the same steps as DoWork, but on the calling thread with no
                     // progress window.
-                    m_sBlock = pBlock;
                     this.process(pBlock, false);
                     this.ProcessHyperlinksAndSHXText();
                 }

@@ -87,10 +87,10 @@ namespace Mirilix
           if (m_bXferHlinks || m_bXferAtributes || m_bXferSHXText)
           {
             m_bFallbackToOldProcessing = false;
+            m_sBlock = pBlock;
 
             if (!m_bSilent)
             {
-              m_sBlock = pBlock;
               Text = Properties.Resources.MsgProcessTransferData;
               WinWrapper win = new WinWrapper(outer.AutocadPlugin.Hwnd);
               ShowDialog(win);
@@ -101,7 +101,6 @@ namespace Mirilix
             }
             else
             {
-              m_sBlock = pBlock;
               process((string)pBlock, false);
               ProcessHyperlinksAndSHXText();
             }
