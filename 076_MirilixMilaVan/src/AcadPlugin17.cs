@@ -282,7 +282,7 @@ namespace Mirilix.MilaVan
                         }
 
                         break;
-                    // File and layout references carry no subset name and get an empty layout;
+                    // File and layout references carry no subset name, and file references get an empty layout;
                     // these cases are not wrapped in try, so a failure here ends the whole walk
                     // and is caught by the caller.
                     case "AcSmFileReference":

@@ -256,7 +256,7 @@ namespace Mirilix.MilaVan
                     case "AcSmFileReference":
                         {
                             Interfaces20.AcSmFileReference pFileReferenceAcsm = iterComp as Interfaces20.AcSmFileReference;
-                            // File and layout references carry no layout name, so the default
+                            // File references carry no layout name, so the default
                             // empty layout applies. Unlike sheets and subsets, an exception here
                             // is not caught in the loop and ends the whole listing in the outer
                             // catch.

@@ -271,7 +271,7 @@ namespace Mirilix.MilaVan
                             PushbuttonPub.log.Err("MilaVan.AcadPlugin.24.ProcessEnumerator", null, e);
                         }
                         break;
-                    // File and layout references have no layout name, so the layout is left as an
+                    // File references have no layout name, so the layout is left as an
                     // empty string.
                     case "AcSmFileReference":
                         {
