@@ -48,7 +48,7 @@ public partial class Controls_sessionlist : System.Web.UI.UserControl
             Mirilix.Studio.Data.EntityModel.Session session;
             using (var db = StudioUtilities.CreateStudioDbContext())
                 session = StudioUtilities.GetSession(db, vid);
-            int sid = session != null ? session.SessionID : -1;
+            int sid = session.SessionID;
 
             string prev = (string)Session["vprev"];
             if (!string.IsNullOrEmpty(prev))
