@@ -1112,7 +1112,6 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = 0;
                 }
 
                 // Example: sheet "Layout1" on page 3 gives "Layout1, Page 3". In

@@ -884,7 +884,6 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = 0;
                 }
 
 

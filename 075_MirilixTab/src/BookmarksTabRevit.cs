@@ -719,7 +719,6 @@ namespace Mirilix.Tab
                     }
 
                     m_sCachedName = m_oPlugin.GetActiveDoc().Name;
-                    m_iSheetCount = 0;
                 }
 
                 string strPageNum;

@@ -757,7 +757,6 @@ namespace Mirilix.Tab
 						this.m_bnDrawingRoot = new BookmarkNode(m_oPlugin.GetActiveDoc().Name, BookmarkType.DrawingRoot, m_nLayoutCounter);	
 
 					m_sCurrentDrawingName = m_oPlugin.GetActiveDoc().Name;
-					m_nBatchCounter = 0;
 				}
 
 				// now let's check to see if we have any extra bookmark information
