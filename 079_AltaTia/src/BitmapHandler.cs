@@ -41,8 +41,6 @@ class BitmapHandler : IDisposable
     {
         Stream		stream;
         Bitmap		bitmap;
-        // GetTempFileName creates an empty file on disk at once, before the resource is read.
-        string		tempFilePath = Path.GetTempFileName();
 
         try
         {
@@ -52,12 +50,14 @@ class BitmapHandler : IDisposable
         catch (Exception pEx)
         {
             Console.WriteLine(pEx.Message);
-            try { File.Delete(tempFilePath); } catch (Exception dEx) { Console.WriteLine(dEx.Message); }
             // A missing resource yields a null stream, which makes the Bitmap constructor throw.
             // Callers then receive an empty path instead of an exception.
             return "";
         }
 
+        // GetTempFileName creates an empty file on disk at once, so it is asked for only once the
+        // resource has been read.
+        string		tempFilePath = Path.GetTempFileName();
         try
         {
             bitmap.Save(tempFilePath);
