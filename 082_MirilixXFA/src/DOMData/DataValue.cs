@@ -135,7 +135,7 @@ namespace Mirilix.XFA.DOMData
                 List<DataValue> nonMetadataChildren = ( from c in children where ! c.CorrespondingXMLDOMNode.IsAttribute select c ).ToList();
                 // Empty null type with no children and no content short-circuits to an empty
                 // string.
-                if ( this.NullType == NullType.empty && nonMetadataChildren.Count == 0 && String.IsNullOrEmpty( CorrespondingXMLDOMNode.DataValue ) )
+                if ( this.NullType == NullType.empty && nonMetadataChildren.Count == 0 && String.IsNullOrEmpty( CorrespondingXMLDOMNode?.DataValue ) )
                 {
                     return String.Empty;
                 }
