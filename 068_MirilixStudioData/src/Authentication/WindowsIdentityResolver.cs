@@ -45,8 +45,7 @@ namespace Mirilix.Studio.Data.Authentication
         private DirectorySearcher _searcher;
         private List<DomainGroup> _authorizedDomainGroups;
         private StudioDbContext _dbContext;
-        private bool _useGroups;
-        private bool _useGroupsSet;
+        private bool? _useGroups;
 
 
         /// <summary>
@@ -246,13 +245,9 @@ namespace Mirilix.Studio.Data.Authentication
         {
             get
             {
-                if (!_useGroupsSet)
-                {
-                    _useGroups = DomainConfig.UseGroups;
-                }
-                return _useGroups;
+                return _useGroups ?? DomainConfig.UseGroups;
             }
-            set { _useGroups = value; _useGroupsSet = true; }
+            set { _useGroups = value; }
         }
 
         /// <summary>
