@@ -173,9 +173,9 @@ public partial class Controls_usersettings : System.Web.UI.UserControl
             userWithRoles = db.Users.FirstOrDefault(u => u.Email == email); //get the latest data from DB
             if (userWithRoles != null)
             {
-                // Counts the other holders of role 1 whose status is Active. Any such holder means
+                // Looks for another holder of role 1 whose status is Active. Any such holder means
                 // removing or restricting this user still leaves an administrator.
-                bool moreThanOneEnabledAdmin = db.UserRoles.Count(ur => ur.Role.RoleID == 1 && ur.User.UserID != userWithRoles.UserID && ur.User.UserStatus == Mirilix.Studio.Data.UserStatus.Active) > 0;
+                bool moreThanOneEnabledAdmin = db.UserRoles.Any(ur => ur.Role.RoleID == 1 && ur.User.UserID != userWithRoles.UserID && ur.User.UserStatus == Mirilix.Studio.Data.UserStatus.Active);
                 bool isAdmin = UserSecurity.IsInRole("Administrator");
                 
                 userWithRoles.DefaultName = txtDefaultName.Text;
