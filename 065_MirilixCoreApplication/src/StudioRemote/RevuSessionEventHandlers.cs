@@ -2,13 +2,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Framework.Support.Annotations;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Studio.Log;
+using Mirilix.Core.Utilities.Threading;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
@@ -143,9 +143,8 @@ namespace Mirilix.Core.Application.StudioRemote
                     PDFUtil.Report.Debug(Convert.ToString(delCount) + " markups deleted due to user " + pText);
                 }
 
-                remoteDoc.AnnotationBatchUpdate(annToDelete, isUndoRedo, pText).ContinueWith(
-                    t => Session?.Logger?.WarnException("Unexpected exception on Rebuilding Remote Document Annotations", t.Exception),
-                    TaskContinuationOptions.OnlyOnFaulted);
+                remoteDoc.AnnotationBatchUpdate(annToDelete, isUndoRedo, pText).Ignore(
+                    ex => Session?.Logger?.WarnException("Unexpected exception on Rebuilding Remote Document Annotations", ex));
             }
             catch (Exception ex)
             {

@@ -369,7 +369,7 @@ namespace Mirilix.Core.Application.StudioRemote.Drawings
         private void AbandonOpen(Task pSheetTask)
         {
             OpenStatus = OpenStatusEnum.Closed;
-            pSheetTask.ContinueWith(t => { var ignored = t.Exception; }, TaskContinuationOptions.OnlyOnFaulted);
+            pSheetTask.Ignore(_ => { });
         }
 
         private void OnProjectOnlineChanged(object sender, EventArgs e) {

@@ -1,4 +1,5 @@
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Core.Utilities.Threading;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;
@@ -24,7 +25,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
             // This call is not awaited, so the lists fill in after the constructor returns and
             // bindings pick them up through change notifications.
-            LoadAttendeesAndGroupsAsync().ContinueWith(t => System.Diagnostics.Trace.TraceError($"Loading attendees and groups failed: {t.Exception}"), TaskContinuationOptions.OnlyOnFaulted);
+            LoadAttendeesAndGroupsAsync().Ignore(ex => System.Diagnostics.Trace.TraceError($"Loading attendees and groups failed: {ex}"));
             SendAlertCommand = new RelayCommandAsync<object>(SendAlertCommandExecute, SendAlertCommandCanExecute);
         }
 
