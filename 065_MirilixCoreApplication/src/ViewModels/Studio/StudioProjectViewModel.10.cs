@@ -686,7 +686,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         /// <summary>
         /// Stops at the first item that fails; an empty list returns true.
         /// </summary>
-        private bool CanExecuteAll<T>(List<T> pList, Func<object, bool> pCanExecute)
+        private bool CanExecuteAll<T>(IEnumerable<T> pList, Func<object, bool> pCanExecute)
         {
             foreach (T item in pList)
             {

@@ -237,7 +237,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
         {
             if(pObject is IList<IProjectItemNode> pList)
             {
-                return CanExecuteAll(pList.ToList(), OpenProjectFileCommandCanExecute);
+                return CanExecuteAll(pList, OpenProjectFileCommandCanExecute);
             }
 
             var projectFile = pObject as IProjectFileNode;

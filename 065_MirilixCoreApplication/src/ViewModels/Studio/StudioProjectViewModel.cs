@@ -203,7 +203,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 // same method.
                 if (pObject is IList<IProjectItemNode> list)
                 {
-                    return CanExecuteAll(list.ToList(), OpenProjectFileCommandCanExecute);
+                    return CanExecuteAll(list, OpenProjectFileCommandCanExecute);
                 }
             }
 
