@@ -897,15 +897,11 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 				{
 					// A failure from the walk is shown to the user, and the collected errors are
 					// still displayed afterwards.
-					if (IsDiskFull(e))
-					{
-						await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
-					}
-					else
+					if (!IsDiskFull(e))
 					{
 						Project?.Logger?.ErrorException("Exception downloading studio project files.", e);
-						await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
 					}
+					await this.StudioViewModel.Descriptor.DialogService.PresentMessage((e.Message), DialogMessageEnum.Err);
 				}
 
 				DisplayDownloadErrors();

@@ -712,17 +712,12 @@ namespace Mirilix.Core.Application.ViewModels.Studio
                 {
                     // A failure from the walk is reported here, and per-file failures are reported
                     // through the error list below.
-                    if (IsDiskFull(e))
-                    {
-                        await this.StudioViewModel.Descriptor.DialogService.PresentMessage(e.Message,
-                            DialogMessageEnum.Err);
-                    }
-                    else
+                    if (!IsDiskFull(e))
                     {
                         Project?.Logger?.ErrorException("Exception downloading studio project files.", e);
-                        await this.StudioViewModel.Descriptor.DialogService.PresentMessage(e.Message,
-                            DialogMessageEnum.Err);
                     }
+                    await this.StudioViewModel.Descriptor.DialogService.PresentMessage(e.Message,
+                        DialogMessageEnum.Err);
                 }
 
                 // Errors are shown even when the walk stopped early, covering every file that had
