@@ -111,10 +111,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
             finally
             {
-                foreach (FileStream openStream in FileStreamMap.Values)
-                {
-                    openStream?.Close();
-                }
+                CloseStreams();
             }
         }
 
@@ -278,10 +275,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
 
                 // Reached after a break as well, so temp copies are removed on cancel or on a
                 // false result too.
-                foreach (FileStream openStream in FileStreamMap.Values)
-                {
-                    openStream?.Close();
-                }
+                CloseStreams();
 
                 foreach (string item in TempPathList)
                 {
@@ -382,6 +376,14 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             }
 
             return commentWasSet;
+        }
+
+        private void CloseStreams()
+        {
+            foreach (var stream in FileStreamMap.Values)
+            {
+                stream?.Close();
+            }
         }
 
         private List<CheckinFileArgs> _fileArgsList;
