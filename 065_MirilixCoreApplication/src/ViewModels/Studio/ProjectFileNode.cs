@@ -208,7 +208,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             using (var stream = new FileStream(workingCopyPath, FileMode.Create))
             {
                 await ProjectFile.Download(stream);
-                stream.Close();
             }
         }
 
