@@ -169,6 +169,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
                 return;
             }
 
+            var pendingDocNames = pendingDocuments.Select(o => Path.GetFileNameWithoutExtension(o.Name)).ToList();
+
             foreach (var directory in activityInfo.GetDirectories().ToList())
             {
                 var pendingDocumentJsons = directory.EnumerateFiles().ToList();
@@ -183,8 +185,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
                     // This is a substring match; a JSON whose name also contains a longer pending
                     // document name belongs to that longer document and is skipped here.
                     var jsonDoc = pendingDocumentJsons.FirstOrDefault(p => p.Name.Contains(pendingDocName)
-                        && !pendingDocuments.Select(o => Path.GetFileNameWithoutExtension(o.Name))
-                            .Any(n => n.Length > pendingDocName.Length && p.Name.Contains(n)));
+                        && !pendingDocNames.Any(n => n.Length > pendingDocName.Length && p.Name.Contains(n)));
 
                     if (jsonDoc != null)
                     {
