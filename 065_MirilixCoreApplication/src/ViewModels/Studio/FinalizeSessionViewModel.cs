@@ -1,6 +1,7 @@
 using Mirilix.Core.Application.StudioRemote.Reporting;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Localization;
+using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System;
@@ -213,7 +214,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio
             // For a session named "Review" with id 42, this gives "Review - 42.pdf" in the given
             // folder.
             var sFileName = String.Format("{0}.pdf", SessionIdentity);
-            foreach (var c in Path.GetInvalidFileNameChars()) sFileName = sFileName.Replace(c, '_');
+            Win32Util.RemoveInvalidFilenameCharacters(ref sFileName);
             return Path.Combine(pFolderPath, sFileName);
         }
 

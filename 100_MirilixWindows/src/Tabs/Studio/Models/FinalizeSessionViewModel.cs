@@ -4,6 +4,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using Mirilix.Core.Utilities;
     using Mirilix.Studio.Client;
     using Mirilix.Windows.Properties;
     using Mirilix.Windows.Tabs.Studio.Sessions.Finalization;
@@ -132,7 +133,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
         private string CreateReportPath(string pPath)
         {
             var fileName = string.Format("{0}.pdf", SessionIdentity);
-            foreach (var c in Path.GetInvalidFileNameChars()) fileName = fileName.Replace(c, '_');
+            Win32Util.RemoveInvalidFilenameCharacters(ref fileName);
             return Path.Combine(pPath, fileName);
         }
 
