@@ -34,8 +34,6 @@ public class ServerConfigViewModel : MenuItemViewModel
         this._externalSwitchServerCommand = externalSwitchServerCommand;
         SwitchServerCommand = new RelayCommandAsync<object>(this.SwitchServerCommandExecute, this.SwitchServerCommandCanExecute);
         Command = new RelayCommand<object>(this.CommandExecute, this.CommandCanExecute);
-        // ServerUrl is captured here and refreshed by UpdateServerConfig together with the name and icon.
-        ServerUrl = serverConfig.ServerUrl;
         Text = ServerUrlWithRegionName;
         IsActiveServer = isActive;
         // Never unsubscribed here, so the entitlement service holds a reference to this item.
@@ -60,7 +58,7 @@ public class ServerConfigViewModel : MenuItemViewModel
 
     public ServerConfig ServerConfig { get; private set; }
 
-    public String ServerUrl { get; private set; }
+    public String ServerUrl => ServerConfig.ServerUrl;
 
     /// <summary>
     /// For example "East (studio-us.example)"; a blank or whitespace-only name shows only the URL.
@@ -165,7 +163,6 @@ public class ServerConfigViewModel : MenuItemViewModel
     public void UpdateServerConfig(ServerConfig primaryServerConfig)
     {
         this.ServerConfig = primaryServerConfig;
-        this.ServerUrl = primaryServerConfig.ServerUrl;
         this.Text = ServerUrlWithRegionName;
     }
     #endregion
