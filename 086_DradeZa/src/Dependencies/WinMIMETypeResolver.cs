@@ -84,7 +84,8 @@ namespace DradeZa.Dependencies
                 IntPtr mimeTypePointer;
                 // The registry type is passed as the proposed type, so the sniffed result can
                 // agree with or override it.
-                FindMimeFromData(0, null, buffer, 256, out_mimeType, 0, out mimeTypePointer, 0);
+                if (FindMimeFromData(0, null, buffer, 256, out_mimeType, 0, out mimeTypePointer, 0) != 0 || mimeTypePointer == IntPtr.Zero)
+                    return out_mimeType;
                 string isMimeType = Marshal.PtrToStringUni(mimeTypePointer);
                 // The returned string is allocated by COM, so it must be freed with FreeCoTaskMem
                 // after copying.
