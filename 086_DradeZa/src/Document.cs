@@ -583,7 +583,7 @@ namespace DradeZa
                 //                  
                 pNewDoc = null;
 
-                if (pSaveType == SaveTypeEnum.IncrimentalUpdate && !m_oDocCatalog.AcroForm.IsXFAForm)
+                if (pSaveType == SaveTypeEnum.IncrimentalUpdate && (pAcroForm == null || !pAcroForm.IsXFAForm))
                 {
                     pNewDoc = new Document(pRevuDocuments, pTmpFileName, true);
                     pNewDoc.m_oDocCatalog = null;   // speedy change 
@@ -622,7 +622,7 @@ namespace DradeZa
 
                 pNewDoc.m_oXRefList = this.m_oXRefList.Clone(pNewDoc);
 
-                if (pSaveType == SaveTypeEnum.IncrimentalUpdate && !m_oDocCatalog.AcroForm.IsXFAForm)
+                if (pSaveType == SaveTypeEnum.IncrimentalUpdate && (pAcroForm == null || !pAcroForm.IsXFAForm))
                 {
                     pNewDoc.m_oTrailer = new Trailer(this, pNewDoc.m_oTrailer);
                     pNewDoc.m_oTrailer.CopySubXRefList(this.m_oTrailer);
@@ -2735,22 +2735,22 @@ namespace DradeZa
                 IFileSource pFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName);
                 CheckFileAccess(pFileSource);
 
-                Stream pStream = pFileSource.OpenFile(BBFileMode.Create, BBFileAccess.Write);
-
-                RemoteDetachSave();
-                DoDocSave();
-
-                if (RevertData(pStream, pRevisionNumber) == false)
+                using (Stream pStream = pFileSource.OpenFile(BBFileMode.Create, BBFileAccess.Write))
                 {
-                    pStream.Dispose();
-                    pFileSource.DeleteFile();
-                    m_oDocuments.DoDocError(this, Properties.Resources.ErrMsgErrorRevertingFile);
-                    return false;
-                }
-                else
-                {
-                    m_oDocuments.DoDocPublishedBeforeCopy(this);
-                    pStream.Dispose();
+                    RemoteDetachSave();
+                    DoDocSave();
+
+                    if (RevertData(pStream, pRevisionNumber) == false)
+                    {
+                        pStream.Dispose();
+                        pFileSource.DeleteFile();
+                        m_oDocuments.DoDocError(this, Properties.Resources.ErrMsgErrorRevertingFile);
+                        return false;
+                    }
+                    else
+                    {
+                        m_oDocuments.DoDocPublishedBeforeCopy(this);
+                    }
                 }
 
                 //
@@ -3357,15 +3357,8 @@ namespace DradeZa
 
                 if (this.IsMipDocument)
                 {
-                    try
-                    {
-                        var decryptedStream = Documents.DoDecryptIfMipEncrypted(this, m_oFileReadOnlyStream);
-                        m_oFileReadOnlyStream = new FileStreamThreadSafe(decryptedStream);
-                    }
-                    catch (Exception decryptException)
-                    {
-                        PDFUtil.Report.Err(decryptException);
-                    }
+                    var decryptedStream = Documents.DoDecryptIfMipEncrypted(this, m_oFileReadOnlyStream);
+                    m_oFileReadOnlyStream = new FileStreamThreadSafe(decryptedStream);
                 }
 
 
@@ -4108,9 +4101,10 @@ namespace DradeZa
 
         private Boolean SaveDataDynamicXFA(Stream pStream, String tempFileName, Boolean pCheckUpdateMetadata, int pProgressID)
         {
+            Document docXfa = null;
             try
             {
-                Document docXfa = new Document(this.Documents, tempFileName, true, false);
+                docXfa = new Document(this.Documents, tempFileName, true, false);
                 docXfa.Initialize();
                 
                 if (docXfa.m_oDocumentInfo != null)
@@ -4128,11 +4122,10 @@ namespace DradeZa
                 docXfa.m_oTrailer.Save(pStream);
                 docXfa.m_oDocumentInfo = new DocumentInfo(this, m_oTrailer.Information);
                 Documents.DoPropertyChanged(this, this, "DocumentInfo");
-
-                docXfa.Close(false, true);
             }
             finally
             {
+                docXfa?.Close(false, true);
                 m_oDocuments.DoProgressReset(this, pProgressID);
                 m_oTrailer.ResetDirty();
             }
@@ -4768,6 +4761,8 @@ namespace DradeZa
             try
             {
                 EnterWriteLock();
+                FontCatalog pOldFontCatalog = m_oFontCatalog;
+                Dictionary<long, GlobalContext> pOldJBIG2Catalog = m_oJBIG2Catalog;
                 m_oFontCatalog = new FontCatalog(this);
                 m_oJBIG2Catalog = new Dictionary<long, GlobalContext>();
                 if (m_oDocCatalog != null)
@@ -4780,6 +4775,14 @@ namespace DradeZa
                     m_oDocCatalog.Dispose();
                 }
                 m_oDocCatalog = null;
+                pOldFontCatalog?.Dispose();
+                if (pOldJBIG2Catalog != null)
+                {
+                    foreach (GlobalContext pGlobal in pOldJBIG2Catalog.Values)
+                    {
+                        pGlobal.Dispose();
+                    }
+                }
                 PDFDictionary pRoot = GetXRefItem(m_oTrailer.Root) as PDFDictionary;
                 m_oDocCatalog = new DocCatalog(this, pRoot);
                 m_oAnnotations = new DocumentAnnotations(this);
@@ -5204,9 +5207,18 @@ namespace DradeZa
 
                         DocSecurityManager pOld = (m_oDocSecurityHandlerNew ?? m_oDocSecurityHandler);
 
-                        PublishData(pStreamWrite, IsCompressed, m_bSavingPDFA, pProgressID);
-                        pSignature.EndSign(pSigner, pStreamWrite);
-                        pStreamWrite.Flush();
+                        try
+                        {
+                            PublishData(pStreamWrite, IsCompressed, m_bSavingPDFA, pProgressID);
+                            pSignature.EndSign(pSigner, pStreamWrite);
+                            pStreamWrite.Flush();
+                        }
+                        catch
+                        {
+                            pStreamWrite.Dispose();
+                            pTmp.DeleteFile();
+                            throw;
+                        }
 
                         m_oDocuments.DoDocPublishedBeforeCopy(this);
                         DocumentSaveService.CacheTempToXml(pTmp, m_oFileSource);
@@ -5337,7 +5349,7 @@ namespace DradeZa
             {
                 try
                 {
-                    string tempFolder = GetTempFolder(false);
+                    string tempFolder = Path.Combine(m_oDocuments.TempPath, m_sTempFolder);
                     if (!string.IsNullOrEmpty(tempFolder) && System.IO.Directory.Exists(tempFolder))
                     {
                         System.IO.Directory.Delete(tempFolder, true);
@@ -5594,7 +5606,9 @@ namespace DradeZa
                         }
                         catch (UnauthorizedAccessException)
                         {
-                            //Do nothing, we were able to find the file, so is probably a permissions issue.
+                            //We were able to find the file, so is probably a permissions issue; continue without the lock check.
+                            m_oFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName);
+                            openSucceeded = true;
                         }
                         catch (IOException)
                         {
