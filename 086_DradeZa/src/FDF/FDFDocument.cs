@@ -132,7 +132,15 @@ namespace DradeZa.FDF
             m_oFileSourceFactory = UtilitiesFactory.Worker.CreateFileSourceFactory();
             m_sFileName = pFilePath;
             m_eFDFType = FDFType.ReadOnly;
-            Open();
+            try
+            {
+                Open();
+            }
+            catch
+            {
+                Reset();
+                throw;
+            }
             m_bNoPasswords = true;
         }
 
@@ -161,7 +169,7 @@ namespace DradeZa.FDF
         public int CompareTo(FDFDocument pOther)
         {
             if (pOther == null)
-                return -1;
+                return 1;
             return FileName.CompareTo(pOther.FileName);
         }
         #endregion
@@ -260,7 +268,7 @@ namespace DradeZa.FDF
                 int nObj;
                 if ((nSpaceIndex > 0) && Int32.TryParse(sLine.Substring(0, nSpaceIndex), out nObj))
                 {
-                    if (sLine.IndexOf(" 0 obj", nSpaceIndex, 6) > -1)
+                    if (sLine.IndexOf(" 0 obj", nSpaceIndex, Math.Min(6, sLine.Length - nSpaceIndex)) > -1)
                     {
                         m_oXRefList.SetData(nObj, new PDFXRef(nObj, (uint)nLineStart, 0, 'n'));
                         m_oXRefList.AddItemPosition(nLineStart);
@@ -368,7 +376,7 @@ namespace DradeZa.FDF
                         {
                             var sFileName = Path.GetFileNameWithoutExtension(Path.GetFileName(oFileSpec.Value)) + "_Result.pdf";
                             sFileName = Path.Combine(m_oDocuments.TempPath, sFileName);
-                            using (Stream targetStream = fileSourceFactory.Create(sFileName, false).OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.ReadWrite, BBFileShare.None))
+                            using (Stream targetStream = fileSourceFactory.Create(sFileName, false).OpenFile(BBFileMode.Create, BBFileAccess.ReadWrite, BBFileShare.None))
                             {
                                 string sContentType = "";
                                 string sLocalName = "";
@@ -399,7 +407,7 @@ namespace DradeZa.FDF
                                 oISource = fileSourceFactory.Create(oISource.GetFileName(), false);
                                 if (!oISource.FileExists())
                                 {
-                                    oISource = fileSourceFactory.Create(Path.GetFileNameWithoutExtension(m_sFileName) + ".pdf", false);
+                                    oISource = fileSourceFactory.Create(Path.ChangeExtension(m_sFileName, ".pdf"), false);
                                     if (!oISource.FileExists()) // Default to same base name as FDF file
                                         ThrowFDFOpeningFDF(108, sPath);
                                 }
@@ -446,6 +454,7 @@ namespace DradeZa.FDF
                 {
                     PDFUtil.Report.Err(e);
                     m_oDocument.TransactionCancel(true);
+                    return false;
                 }
             }
             finally
@@ -637,6 +646,7 @@ namespace DradeZa.FDF
             {
                 PDFUtil.Report.Err(e, "Error Exporting '" + pFileName + "'!");
                 m_oDocuments.DoDocError(m_oDocument, e.Message);
+                return false;
             }
             finally
             {
@@ -669,6 +679,7 @@ namespace DradeZa.FDF
             }
             finally
             {
+                m_oBufStream = null;
                 Close();
             }
 
