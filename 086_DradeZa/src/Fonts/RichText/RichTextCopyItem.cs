@@ -309,6 +309,7 @@ namespace DradeZa.Fonts.RichText
                 if (lLastProcessedChar != null)
                 {
                     lLastProcessedChar.Text += '\r';
+                    ++this.m_oCopyItem.m_iTextLength;
                 }
                 else
                 {
