@@ -108,9 +108,14 @@ namespace DradeZa.Fonts.RichText
                 case FieldType.textInput:
                     if (pXFAInfo.Field != null)
                     {
-                        // Margin is read without a null check here, unlike GetRichTextHeight.
-                        Measurement lTopMargin = pXFAInfo.Field.Margin.TopInset;
-                        Measurement lFieldMargin = pXFAInfo.Field.Margin.LeftInset + pXFAInfo.Field.Margin.RightInset;
+                        // Margin may be absent, as in GetRichTextHeight; insets then count as zero.
+                        Measurement lTopMargin = new Measurement(0);
+                        Measurement lFieldMargin = new Measurement(0);
+                        if (pXFAInfo.Field.Margin != null)
+                        {
+                            lTopMargin = pXFAInfo.Field.Margin.TopInset;
+                            lFieldMargin = pXFAInfo.Field.Margin.LeftInset + pXFAInfo.Field.Margin.RightInset;
+                        }
 
                         // Labels on top need to be accounted for in the location metrics
                         if (pXFAInfo.Field.Caption != null && pXFAInfo.Field.Caption.Placement == Placement.top)
