@@ -135,7 +135,7 @@ namespace DradeZa.Forms.Signature
             {
                 X509Chain x509chain = null;
                 byte[] signedHash = SI.GetSignature();
-                Org.BouncyCastle.Asn1.Cms.Attribute attr = SI.UnsignedAttributes[new DerObjectIdentifier(ID_TIME_STAMP_TOKEN)];
+                Org.BouncyCastle.Asn1.Cms.Attribute attr = SI.UnsignedAttributes == null ? null : SI.UnsignedAttributes[new DerObjectIdentifier(ID_TIME_STAMP_TOKEN)];
                 if (attr != null)
                 {
                     // Only the first value of the attribute is read; further tokens in the set are
