@@ -76,8 +76,8 @@ namespace DradeZa.Forms.Signature
         }
 
         /// <summary>
-        /// Returns false on any load failure, but the open mode has already been set, so a later
-        /// Close in read and write mode still rewrites the file from whatever is in memory.
+        /// Returns false on any load failure and leaves the open mode read-only, so a later Close
+        /// does not rewrite the file from whatever is in memory.
         /// </summary>
         public bool Open(TrustedIdentityOpenMode pOpenMode)
         {
@@ -111,7 +111,7 @@ namespace DradeZa.Forms.Signature
                 }
             }
 
-            m_eOpenMode = pOpenMode;
+            m_eOpenMode = TrustedIdentityOpenMode.ReadOnly;
             try
             {
                 // Cleared before loading so reopening never duplicates entries.
@@ -145,6 +145,7 @@ namespace DradeZa.Forms.Signature
                     TrustedID trustedID = new TrustedID(trustedIDXml);
                     m_oTrustedIDs.Add(trustedID);
                 }
+                m_eOpenMode = pOpenMode;
                 return true;
             }
             catch (Exception exception)
