@@ -20,18 +20,21 @@ namespace DradeZa.Forms.Signature
         private static bool VerifySignatures(CmsSignedData sp)
         {
             bool verifies = true;
+            bool anySigner = false;
 
             IStore<X509Certificate> X509Certs = sp.GetCertificates();
             foreach (SignerInformation signer in sp.GetSignerInfos().GetSigners())
             {
-                // Takes the first certificate matching the signer; if none matches, Current is
-                // null and Verify fails.
+                // Takes the first certificate matching the signer; if none matches, the
+                // signature is not valid.
+                anySigner = true;
                 IEnumerator<X509Certificate> certEnumerator = X509Certs.EnumerateMatches(signer.SignerID).GetEnumerator();
-                certEnumerator.MoveNext();
+                if (!certEnumerator.MoveNext())
+                    return false;
                 X509Certificate cert = certEnumerator.Current;
                 verifies &= signer.Verify(cert);
             }
-            return verifies;
+            return verifies && anySigner;
         }
     }
 }
