@@ -243,6 +243,10 @@ namespace DradeZa.Forms.XFA
 		internal override void OnMouseUp()
 		{
 			base.OnMouseUp();
+			if (this.m_oXFAField == null)
+			{
+				return;
+			}
 			if (base.Radio)
 			{
 				this.SetValue(base.Value);
