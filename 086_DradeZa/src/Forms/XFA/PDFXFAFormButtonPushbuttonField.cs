@@ -205,9 +205,8 @@ namespace DradeZa.Forms.XFA
 		internal override void OnMouseUp()
 		{
 			base.OnMouseUp();
-			// There is no null check on the XFA field, so a push button with no XFA match throws
-			// here.
-			if (this.m_oXFAField.IsImageEdit)
+			// A push button with no XFA match skips the image-edit branch.
+			if (this.m_oXFAField != null && this.m_oXFAField.IsImageEdit)
 			{
 				// Cancelling the file dialog returns without raising Click or MousePush.
 				string text = this.PickImageFile();
