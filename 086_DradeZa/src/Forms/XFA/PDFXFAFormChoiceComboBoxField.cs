@@ -210,6 +210,11 @@ namespace DradeZa.Forms.XFA
 
 		public override void SetValue(string newValue)
 		{
+			if (this.m_oXFAField == null)
+			{
+				base.SetValue(CommitKeyEnu.CommittedEnter, new List<string> { newValue }, true, false);
+				return;
+			}
 			((IPDFXFAFormField)this).Value = newValue;
 		}
 
@@ -230,7 +235,11 @@ namespace DradeZa.Forms.XFA
 			// only the first entry is used.
 			if (base.SetValue(pCommitKey, pValue, pProcessIndicies, pCascaded) && pValue != null && pValue.Count > 0)
 			{
-				if (this.m_oXFAField == null || pValue[0] == null)
+				if (this.m_oXFAField == null)
+				{
+					return true;
+				}
+				if (pValue[0] == null)
 				{
 					return false;
 				}
