@@ -190,7 +190,7 @@ namespace DradeZa.Forms.XFA
                 {
                     // The value is pushed into the PDF before the handlers are attached, so this
                     // first copy raises no ValueChanged callback here.
-                    this.SetValue(m_oXFAFormField.FormattedValue);
+                    base.SetValue(CommitKeyEnu.CommittedEnter, new List<string> { m_oXFAFormField.FormattedValue }, true, false);
                 }
                 m_oXFAFormField.ValueChanged += new EventHandler<ValueChangedEventArgs>(HandleValueChanged);
                 m_oXFAFormField.JavaSriptCalculationTriggered += new EventHandler(mSole_JavaSriptCalculationTriggered);
@@ -336,6 +336,7 @@ namespace DradeZa.Forms.XFA
                         return true;
                     }
                 }
+                return true;
             }
             return false;
         }
@@ -375,7 +376,8 @@ namespace DradeZa.Forms.XFA
         /// </summary>
         void IPDFXFAFormField.CalculateDependentFields()
         {
-            // Unlike the other members this has no null guard and expects the field to be bound.
+            // Like the other members, this is a no-op while the field is unbound.
+            if (m_oXFAFormField == null) return;
             m_oXFAFormField.CalculateDependentFields();
         }
 
