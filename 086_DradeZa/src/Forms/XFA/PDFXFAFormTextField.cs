@@ -156,13 +156,11 @@ namespace DradeZa.Forms.XFA
                 {
                     // No write when the XFA raw value already matches, which avoids another round
                     // of validation and change events.
-                    if (m_oXFAFormField.RawValue == m_sRichText) return;
-                    SetValue(m_sRichText);
+                    if (m_oXFAFormField.RawValue != m_sRichText) SetValue(m_sRichText);
                 }
                 else
                 {
-                    if (m_oXFAFormField.RawValue == m_sValue) return;
-                    SetValue(m_sValue);
+                    if (m_oXFAFormField.RawValue != m_sValue) SetValue(m_sValue);
                 }
             }
             catch (ValidationFailedException p_oEx)
