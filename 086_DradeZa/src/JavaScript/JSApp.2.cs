@@ -127,13 +127,32 @@ namespace DradeZa.JavaScript
 #if REPEATED_DECLARATION // repeats M alert(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public int alert(ScriptObject alertObject)
         {
-            return alert(
+            var checkboxValue = alertObject.GetOptional<object>("oCheckbox");
+            var oCheckbox = checkboxValue as Checkbox;
+            var checkboxObject = checkboxValue as ScriptObject;
+            if (checkboxObject != null)
+            {
+                oCheckbox = new Checkbox
+                {
+                    cMsg = checkboxObject.GetOptional<string>("cMsg"),
+                    bInitialValue = checkboxObject.GetOptional("bInitialValue", false)
+                };
+            }
+
+            var result = alert(
                 (string)alertObject.GetProperty("cMsg"), 
                 alertObject.GetOptional("nIcon", 0), 
                 alertObject.GetOptional("nType", 0), 
                 alertObject.GetOptional<string>("cTitle"),
                 alertObject.GetOptional<object>("oDoc"), 
-                alertObject.GetOptional<Checkbox>("oCheckbox"));
+                oCheckbox);
+
+            if (checkboxObject != null)
+            {
+                checkboxObject.SetProperty("bAfterValue", oCheckbox.bAfterValue);
+            }
+
+            return result;
         }
 #endif // REPEATED_DECLARATION
 
