@@ -492,7 +492,7 @@ namespace DradeZa.JavaScript
 #if REPEATED_DECLARATION // repeats M response(string,string,string,bool,string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public string response(string cQuestion, string cTitle = null, string cDefault = "", bool bPassword = false, string cLabel = "")
 		{
-			cQuestion = cQuestion.Replace("\n", "\r\n");
+			cQuestion = cQuestion.Replace("\r\n", "\n").Replace("\n", "\r\n");
 
 			if ( cTitle == null )
 			{
