@@ -306,7 +306,7 @@ namespace DradeZa.JavaScript
         public void createChild(ScriptObject parameterObject)
         {
 			// parameter parsing (default because of error reporting)
-            createChild(parameterObject.GetOptional<string>("cName", null), parameterObject.GetOptional<string>("cExpr", ""), parameterObject.GetOptional<int>("nIndex", 0));
+            createChild(parameterObject.GetOptional<string>("cName", null), parameterObject.GetOptional<string>("cExpr", ""), parameterObject.GetOptional<int>("nIndex", int.MaxValue));
         }
 		
 		/// <summary>
@@ -318,7 +318,7 @@ namespace DradeZa.JavaScript
 		/// consist of one or more lines in JavaScript. Pass the empty string to remove the existing action.</param>
 		/// <param name="nIndex">The 0-based index (integer) where the new Bookmark should be created. If this parameter is omitted, 
 		/// the new Bookmark is placed as the last child.</param>
-        public void createChild(string cName = null, string cExpr = "", int nIndex = 0)
+        public void createChild(string cName = null, string cExpr = "", int nIndex = int.MaxValue)
         {
 			// parameter checks
 			if (cName is null)
@@ -504,9 +504,12 @@ namespace DradeZa.JavaScript
 				
 				ActionJavaScript action = null;
 				// Each call replaces the item's action with a new JavaScript action built from
-				// cScript.
-				action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.JavaScript) as ActionJavaScript;
-				action.EditJavaScriptCode(cScript);
+				// cScript, or removes it when cScript is empty.
+				if (cScript.Length > 0)
+				{
+					action = AAction.CreateAction(_doc, AAction.ActionTypeEnu.JavaScript) as ActionJavaScript;
+					action.EditJavaScriptCode(cScript);
+				}
 				item.Action = action;
 				_doc.TransactionEnd();
 				_doc.JavaScriptContext.RefreshDocument = true;
