@@ -896,6 +896,10 @@ namespace DradeZa.JavaScript
 
             // Check Coordinates
             lWidgetRect = ArrayToRectangle(oCoords.Select(Convert.ToDouble).ToList());
+            if (!lWidgetRect.HasValue)
+            {
+                throw new JSError(JSErrorEnum.BadValueError);
+            }
 
 
             // Create field and widget
@@ -2184,9 +2188,13 @@ namespace DradeZa.JavaScript
             else
             {
                 iStart = 0;
+                if (iEnd == -1)
+                {
+                    iEnd = 0;
+                }
             }
 
-            BBRectangleF? lRect = ArrayToRectangle(rBox.Select(Convert.ToDouble).ToList());
+            BBRectangleF? lRect = ArrayToRectangle(rBox?.Select(Convert.ToDouble).ToList());
             if (!lRect.HasValue)
             {
                 throw new JSError(JSErrorEnum.BadPageNumError);
@@ -2203,35 +2211,41 @@ namespace DradeZa.JavaScript
             }
 
             m_oDoc.TransactionStart("*");
-            for (int pageIterator = iStart; pageIterator <= iEnd; pageIterator++)
+            try
             {
-                Page lPage = m_oDoc.DocCatalog.Pages[pageIterator];
-
-                // The same user-space box is converted per page, because crop box and rotation can
-                // differ from page to page.
-                BBRectangleF lPageRectangle = ConvertFromUserSpaceRect(lPage, lRectangle);
-                switch (sBox)
+                for (int pageIterator = iStart; pageIterator <= iEnd; pageIterator++)
                 {
-                    case "Art":
-                        lPage.SetBox("ArtBox", lPageRectangle);
-                        break;
-                    case "Bleed":
-                        lPage.SetBox("BleedBox", lPageRectangle);
-                        break;
-                    case "Crop":
-                        lPage.SetBox("CropBox", lPageRectangle);
-                        break;
-                    case "Media":
-                        lPage.SetBox("MediaBox", lPageRectangle);
-                        break;
-                    case "Trim":
-                        lPage.SetBox("TrimBox", lPageRectangle);
-                        break;
-                    default:
-                        throw new JSError(JSErrorEnum.BadPageNumError);
+                    Page lPage = m_oDoc.DocCatalog.Pages[pageIterator];
+
+                    // The same user-space box is converted per page, because crop box and rotation can
+                    // differ from page to page.
+                    BBRectangleF lPageRectangle = ConvertFromUserSpaceRect(lPage, lRectangle);
+                    switch (sBox)
+                    {
+                        case "Art":
+                            lPage.SetBox("ArtBox", lPageRectangle);
+                            break;
+                        case "Bleed":
+                            lPage.SetBox("BleedBox", lPageRectangle);
+                            break;
+                        case "Crop":
+                            lPage.SetBox("CropBox", lPageRectangle);
+                            break;
+                        case "Media":
+                            lPage.SetBox("MediaBox", lPageRectangle);
+                            break;
+                        case "Trim":
+                            lPage.SetBox("TrimBox", lPageRectangle);
+                            break;
+                        default:
+                            throw new JSError(JSErrorEnum.BadPageNumError);
+                    }
                 }
             }
-            m_oDoc.TransactionEnd();
+            finally
+            {
+                m_oDoc.TransactionEnd();
+            }
             m_oDoc.TransactionSetRebuildDoc();
             m_oDoc.JavaScriptContext.RefreshDocument = true;
         }
@@ -2321,40 +2335,45 @@ namespace DradeZa.JavaScript
             }
 
             m_oDoc.TransactionStart("*");
-            // A null style, including a missing label array, clears the labels of the page instead
-            // of setting one.
-            if (lStyle != null)
+            try
             {
-                switch (lStyle)
+                // A null style, including a missing label array, clears the labels of the page instead
+                // of setting one.
+                if (lStyle != null)
                 {
-                    case "":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.None, lPrefix, lStart, true);
-                        break;
-                    case "D":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.Number, lPrefix, lStart, true);
-                        break;
-                    case "A":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterBig, lPrefix, lStart, true);
-                        break;
-                    case "a":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterSmall, lPrefix, lStart, true);
-                        break;
-                    case "R":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanBig, lPrefix, lStart, true);
-                        break;
-                    case "r":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanSmall, lPrefix, lStart, true);
-                        break;
-                    default:
-                        throw new JSError(JSErrorEnum.BadPageNumError);
+                    switch (lStyle)
+                    {
+                        case "":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.None, lPrefix, lStart, true);
+                            break;
+                        case "D":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.Number, lPrefix, lStart, true);
+                            break;
+                        case "A":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterBig, lPrefix, lStart, true);
+                            break;
+                        case "a":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterSmall, lPrefix, lStart, true);
+                            break;
+                        case "R":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanBig, lPrefix, lStart, true);
+                            break;
+                        case "r":
+                            m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanSmall, lPrefix, lStart, true);
+                            break;
+                        default:
+                            throw new JSError(JSErrorEnum.BadPageNumError);
+                    }
+                }
+                else
+                {
+                    m_oDoc.DocCatalog.ClearPageLabels(iPages);
                 }
             }
-            else
+            finally
             {
-                m_oDoc.DocCatalog.ClearPageLabels(iPages);
+                m_oDoc.TransactionEnd();
             }
-
-            m_oDoc.TransactionEnd();
             m_oDoc.TransactionSetRebuildDoc();
             m_oDoc.JavaScriptContext.RefreshDocument = true;
         }
