@@ -514,10 +514,13 @@ namespace DradeZa.JavaScript
                             {
                                 foreach (var sPattern in sTrustedPaths)
                                 {
-                                    // This is a plain string prefix test with no path-segment
-                                    // awareness. A pattern "c:\trusted" also matches
+                                    // This is a string prefix test that must end on a path-segment
+                                    // boundary. A pattern "c:\trusted" does not match
                                     // "c:\trustedother\x.pdf".
-                                    if (sPath.StartsWith(sPattern.ToLower()))
+                                    var sTrusted = sPattern.ToLower();
+                                    if (sPath.StartsWith(sTrusted) &&
+                                        (sPath.Length == sTrusted.Length || sTrusted.EndsWith("\\") || sTrusted.EndsWith("/") ||
+                                         sPath[sTrusted.Length] == '\\' || sPath[sTrusted.Length] == '/'))
                                     {
                                         bPrivileges = true;
                                         break;
@@ -812,10 +815,10 @@ namespace DradeZa.JavaScript
                 case "change":
                     // Any value is stored through ToString, so a number 5 becomes "5" and the flag
                     // for "change" is set.
-                    Change = value.ToString();
+                    Change = value?.ToString();
                     return true;
                 case "value":
-                    Value = value.ToString();
+                    Value = value?.ToString();
                     return true;
                 case "rc":
                     // A non-bool goes through Convert.ToBoolean. Strings other than "True" or
