@@ -2746,7 +2746,8 @@ namespace DradeZa.JavaScript
             #endregion
 
             // Registered for every field type. On a field that is not a choice field,
-            // ProcessGetField returns null as AcroFormFieldChoice, so the call fails.
+            // ProcessGetField returns null as AcroFormFieldChoice, so the call raises
+            // NotSupportedFieldType.
             BuildMethod((Action<System.Int32>)DeleteItemAt, "deleteItemAt", 0);
 
             #region CheckBox & RadioButton Specific
@@ -3137,6 +3138,8 @@ namespace DradeZa.JavaScript
             }
 
             AcroFormFieldChoice pField = ProcessGetField(m_oField) as AcroFormFieldChoice;
+            if (pField == null)
+                throw new JSError(JSErrorEnum.NotSupportedFieldType);
             if (nIdx == -1)
             {
                 // -1, the default, means the currently selected item. When nothing is selected,
