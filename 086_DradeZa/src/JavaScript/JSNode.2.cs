@@ -125,7 +125,7 @@ namespace DradeZa.JavaScript
                 case "null":
                 case null:
                 case "evaluate":
-                
+                case "TryGet":
                 case "TrySet":
                 case "hasOwnProperty":
                     return true;
@@ -149,13 +149,18 @@ namespace DradeZa.JavaScript
 
             if (_XFAObject.GetMethods().Select(tuple => tuple.Item1).ToList().Contains(name))
                 return true;
-	        // The name must be removed again after the read; if the read throws, it stays in the
-	        // list and later lookups of that name return false.
+	        // The name must be removed again after the read, also when the read throws.
 	        _checking.Add(name);
 
-            var val = _scriptEngine.Global[name];
-
-	        _checking.Remove(name);
+            object val;
+            try
+            {
+                val = _scriptEngine.Global[name];
+            }
+            finally
+            {
+	            _checking.Remove(name);
+            }
 			return !(val is Undefined);
         }
 
@@ -230,8 +235,14 @@ namespace DradeZa.JavaScript
                         return true;
                 }
 	            _checking.Add(expr);
-	            _scriptEngine.Global[expr] = value;
-	            _checking.Remove(expr);
+	            try
+	            {
+	                _scriptEngine.Global[expr] = value;
+	            }
+	            finally
+	            {
+	                _checking.Remove(expr);
+	            }
 	            return true;
             }
             catch (Exception)
@@ -385,8 +396,8 @@ namespace DradeZa.JavaScript
                 switch (retVal.JSRetType)
                 {
                     case jsXFAType.T_String:
-                        // Throws if JSValue is null; the catch then returns false.
-                        return retVal.JSValue.ToString();
+                        // A null JSValue is returned as null.
+                        return retVal.JSValue?.ToString();
                     case jsXFAType.T_Object:
                         if (retVal.JSValue is IJSXFANode node)
                             return _JSManager.GetProxy(node, false, false);
