@@ -87,7 +87,7 @@ namespace DradeZa.JavaScript
     {
         if (!t2.TrySet(prop,value))
             return Reflect.set(...arguments);
-        return value;
+        return true;
     },
   has: function(target2, prop) 
     {
@@ -171,8 +171,15 @@ namespace DradeZa.JavaScript
             // Reading the global can reach HasMember again through the proxy; while the name is
             // listed, that nested call returns false.
             _checking.Add(name);
-            var result = _scriptEngine.Global.GetProperty(name);
-            _checking.Remove(name);
+            object result;
+            try
+            {
+                result = _scriptEngine.Global.GetProperty(name);
+            }
+            finally
+            {
+                _checking.Remove(name);
+            }
 
             // Undefined means the member is absent; any other value, including null, counts as
             // present.
@@ -259,8 +266,14 @@ namespace DradeZa.JavaScript
                 // listed name makes that call return false, so Reflect.set stores the value on the
                 // global.
                 _checking.Add(expr);
-                _scriptEngine.Global[expr] = value;
-                _checking.Remove(expr);
+                try
+                {
+                    _scriptEngine.Global[expr] = value;
+                }
+                finally
+                {
+                    _checking.Remove(expr);
+                }
 
                 return true;
             }
