@@ -58,9 +58,10 @@ namespace DradeZa.JavaScript
             this.fontFamily = pScriptObject.GetProperty("fontFamily") as ScriptObject;
             this.fontStretch = pScriptObject.GetProperty("fontStretch") as string;
             this.fontStyle = pScriptObject.GetProperty("fontStyle") as string;
-            // A script number that is not a boxed double yields null, which later counts as not
-            // bold.
-            this.fontWeight = pScriptObject.GetProperty("fontWeight") as Double?;
+            // A script value that is neither a boxed int nor a boxed double yields null, which
+            // later counts as not bold.
+            var fontWeight = pScriptObject.GetProperty("fontWeight");
+            this.fontWeight = fontWeight is int intWeight ? intWeight : fontWeight as Double?;
 
             // Missing or non-boolean flags fall back to false rather than failing.
             this.strikethrough = (pScriptObject.GetProperty("strikethrough") as bool?) ?? false;
