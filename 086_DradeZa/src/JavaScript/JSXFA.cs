@@ -154,8 +154,9 @@ namespace DradeZa.JavaScript
 		    IntPtr jsObject = IntPtr.Zero;
 		    SOMExpression scriptSOM = new SOMExpression(pNodeExpression);
 
-		    // The cache is checked first, so a repeated expression returns the same JS object.
-		    if (m_oNodes.TryGetValue(pNodeExpression, out pJSNode))
+		    // The cache is checked first when there is no current field, so a repeated root
+		    // expression returns the same JS object.
+		    if (currentField == null && m_oNodes.TryGetValue(pNodeExpression, out pJSNode))
 		    {
 			    return pJSNode.Pointer;
 		    }
@@ -198,6 +199,10 @@ namespace DradeZa.JavaScript
 			    {
 				    return IntPtr.Zero;
 			    }
+			    if (m_oVariablePointers.ContainsKey(scriptSOM.ToString()))
+			    {
+				    return m_oVariablePointers[scriptSOM.ToString()];
+			    }
 
 			    pJSNode = new JSVariables(m_iContext, this, null, pNodeExpression);
 			    jsObject = pJSNode.JSNewObject(m_iContext);
@@ -220,9 +225,11 @@ namespace DradeZa.JavaScript
 			    // same path reuse the same object.
 			    pNodeExpression = pXFAFormField.SOMAddress.RawExpressionText;
 		    }
-		    // Adding an expression that is already a key would throw, which is why both branches
-		    // check the caches above first.
-		    m_oNodes.Add(pNodeExpression, pJSNode);
+		    // Adding an expression that is already a key would throw, so an existing entry is kept.
+		    if (!m_oNodes.ContainsKey(pNodeExpression))
+		    {
+			    m_oNodes.Add(pNodeExpression, pJSNode);
+		    }
 
 		    return jsObject;
 	    }
