@@ -28,7 +28,7 @@ namespace DradeZa.Legend
         /// Gets all loaded <see cref="MarkupLegend"/> objects. This includes legends that have been
         /// unified through split/merged.
         /// </summary>
-        public IEnumerable<MarkupLegend> Legends => _stampToLegend.Values;
+        public IEnumerable<MarkupLegend> Legends { get { lock (_syncRoot) { return _stampToLegend.Values.ToList(); } } }
 
         /// <summary>
         /// Adds a legend to this collection. The legend will also need to be registered with
@@ -149,9 +149,9 @@ namespace DradeZa.Legend
             {
                 if (_nameIDToLegends.TryGetValue(legend.NameID, out var legends))
                 {
-                    // The internal set itself is returned rather than a copy, so it reflects later
+                    // A copy of the internal set is returned, so it does not reflect later
                     // adds and removes.
-                    return legends;
+                    return legends.ToList();
                 }
                 // A legend that is not in the collection still counts as linked to itself.
                 return new List<MarkupLegend> { legend };
@@ -168,7 +168,7 @@ namespace DradeZa.Legend
             {
                 if (_pageToLegends.TryGetValue(page, out var legends))
                 {
-                    return legends;
+                    return legends.ToList();
                 }
                 return new List<MarkupLegend>();
             }
@@ -185,9 +185,8 @@ namespace DradeZa.Legend
                 if (_pageToLegends.TryGetValue(page, out var legends))
                 {
                     // A legend can track pages other than the one it sits on. Only those whose
-                    // Page is this page are kept. The filter runs when the caller enumerates,
-                    // after the lock is released.
-                    return legends.Where(l => l.Page == page);
+                    // Page is this page are kept. The filter runs while the lock is held.
+                    return legends.Where(l => l.Page == page).ToList();
                 }
                 return new List<MarkupLegend>();
             }
