@@ -217,8 +217,8 @@ namespace DradeZa.Measurement.Vector
             if (TrySnapPointGridRegion(pGridRegion, pPoint, pSnapAngle, fSensitivity, out pSnapPoint, out pEndPoint, out oVector, out bIntersection))
                 return true;
 
-            float fOffsetX = pPoint.X - nGridX * GRID_SIZE;
-            float fOffsetY = pPoint.Y - nGridY * GRID_SIZE;
+            float fOffsetX = oPoint.X - nGridX * GRID_SIZE;
+            float fOffsetY = oPoint.Y - nGridY * GRID_SIZE;
 
             // At most one horizontal and one vertical neighbour is tried, never a diagonal one. A
             // hit in the home cell always wins over the neighbours.
