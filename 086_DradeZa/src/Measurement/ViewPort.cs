@@ -325,6 +325,7 @@ namespace DradeZa.Measurement
 			GetDataItem(oExport, KEY_NAME);
 			GetGlobalDataItemRecursive(oExport, KEY_MEASURE); 
             GetDataItem(oExport, KEY_NM);
+            GetDataItem(oExport, KEY_REVIT_VIEWPORT_ID);
             GetDataItem(oExport, KEY_REMOTE_ID);
 
             return oExport.ToPDFString();
