@@ -155,6 +155,7 @@ namespace DradeZa
          pMidPoint = BBPointF.Empty;
          if (!pAnnotationPolyBase.TryGetSnappedCaptionData(pPpi1, pPpi2, out float captionRotation, out BBPointF captionCenterPoint))
          {
+            pPcb.Push();
             return BBRectangleF.Empty;
          }
 
@@ -438,7 +439,7 @@ namespace DradeZa
          }
 
          int segIndex = pIndex == -1 ? pSegmentTextOffsets.Count - 1 : pIndex;
-         if (!pDelete && GetSegmentTextOffset(pSegmentTextOffsets, segIndex) != BBPointF.Empty)
+         if (!pDelete && segIndex >= 0 && GetSegmentTextOffset(pSegmentTextOffsets, segIndex) != BBPointF.Empty)
          {
             SetSegmentTextOffset(segIndex, BBPointF.Empty, ref pSegmentTextOffsets);
          }
@@ -590,8 +591,8 @@ namespace DradeZa
          rotationMatrix.TransformPoints(pts);
 
          //Find the scaled radius and at units. Units do not have to be the same
-         float width = GraphicUtil.LineLengthScaled(center, radiusA, pMeasure);
-         float height = GraphicUtil.LineLengthScaled(center, radiusB, pMeasure);
+         float width = GraphicUtil.LineLengthScaled(center, pts[0], pMeasure);
+         float height = GraphicUtil.LineLengthScaled(center, pts[1], pMeasure);
          return (float)(Math.PI * width * height);
       }
 
