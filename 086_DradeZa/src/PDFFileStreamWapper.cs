@@ -56,7 +56,7 @@ namespace DradeZa
             if (pIsPDFFileStreamWapper || bOpenShared)
             {
                 PDFFileStreamWapper oPDFStreamWapper = PDFFileStreamWapper.Create(oStream);
-                if (bOpenShared)
+                if (oPDFStreamWapper != null && bOpenShared)
                 {
                     oPDFStreamWapper.AllowSharing(pOpenSharedID, pFileSource);
                 }
@@ -119,10 +119,15 @@ namespace DradeZa
                             return (new PDFFileStreamWapper(pStream, iRead));
                         }
                     }
-                    // Advances by the full block size, so the running total matches the block
-                    // start only while each read fills the whole block.
-                    iRead += DEFAULT_BUFFER_SIZE;
+                    // Each next block starts one byte less than the marker length before the end
+                    // of the previous full block, so a marker across the boundary is still found.
+                    iRead += DEFAULT_BUFFER_SIZE - (PDFFileStreamWapper.HEADER_MARKER.Length - 1);
+                    if (oBlock != null)
+                    {
+                        pStream.Position = iRead;
+                    }
                 } while (oBlock != null);
+                pStream.Dispose();
             }
             return (null);
         }
@@ -232,18 +237,17 @@ namespace DradeZa
                 CheckShared();
                 switch (origin)
                 {
-                    // Current and End seeks pass straight through, and the returned absolute
-                    // position is not shifted by the offset.
+                    // Current and End seeks pass straight through, and the returned position is
+                    // shifted by the offset.
                     case SeekOrigin.Current:
-                        return (m_oStream.Seek(offset, origin));
+                        return (m_oStream.Seek(offset, origin) - m_iOffset);
 
                     case SeekOrigin.End:
-                        return (m_oStream.Seek(offset, origin));
+                        return (m_oStream.Seek(offset, origin) - m_iOffset);
 
                     default:
-                        // Begin seeks are shifted by the offset; the returned value is still
-                        // absolute.
-                        return (m_oStream.Seek(offset + m_iOffset, origin));
+                        // Begin seeks are shifted by the offset, and so is the returned value.
+                        return (m_oStream.Seek(offset + m_iOffset, origin) - m_iOffset);
                 }
             }
         }
