@@ -286,7 +286,7 @@ namespace DradeZa.PDFGraphics
                     m_bParseComplete = true;
                     // Data that ends without whitespace still yields its last token rather than
                     // dropping it.
-                    if (iStart < m_oDataBlock.PositionInt)
+                    if (!bNormalChar && iStart < m_oDataBlock.PositionInt)
                     {
                         return m_oDataBlock.SubBlockEndPos(iStart);
                     }
@@ -456,10 +456,18 @@ namespace DradeZa.PDFGraphics
                                         catch (OutOfMemoryException)
                                         {
                                             // One collection is forced and the allocation retried
-                                            // once; a second OutOfMemoryException reaches the
-                                            // outer catch, which reports it and returns false.
+                                            // once; a second OutOfMemoryException is reported and
+                                            // false is returned.
                                             GC.Collect();
-                                            bData = new byte[iByteArraySize];
+                                            try
+                                            {
+                                                bData = new byte[iByteArraySize];
+                                            }
+                                            catch (OutOfMemoryException lOutOfMemory)
+                                            {
+                                                PDFUtil.Report.Err(lOutOfMemory);
+                                                return false;
+                                            }
                                         }
                                     }
                                     // read into the byte array buffer 32k at a time.
@@ -474,7 +482,7 @@ namespace DradeZa.PDFGraphics
                                     // eof, at the end of the data stream we should check for lots of trailing 0
                                     // to the end
                                     int iDataBlockArrayLen = bData.Length;
-                                    while (iDataBlockArrayLen > 0 && bData[--iDataBlockArrayLen] == 0) ;
+                                    while (iDataBlockArrayLen > 0 && bData[iDataBlockArrayLen - 1] == 0) iDataBlockArrayLen--;
                                     iByteArrayPos = iDataBlockArrayLen;
                                     // Only an "Unexpected EOF" message is treated as the
                                     // trailing-zero case; any other exception is reported and
