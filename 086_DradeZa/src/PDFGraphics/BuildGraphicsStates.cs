@@ -95,7 +95,7 @@ namespace DradeZa.PDFGraphics
             if (m_oCommandList != null)
             {
                 m_oCommandList.Add(oClone.m_oGCmdGS);
-                PushCommandIndex = m_oCommandList.Count - 1;
+                oClone.PushCommandIndex = m_oCommandList.Count - 1;
             }
             return oClone;
         }
