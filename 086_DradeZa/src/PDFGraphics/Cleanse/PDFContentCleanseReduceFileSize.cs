@@ -466,8 +466,9 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                 {
                     // If one command fails, the error is logged and the scan moves on to the next
                     // token, so a single malformed command does not abort the whole stream. The
-                    // operand count is not reset on this path.
+                    // operand count is reset on this path as well.
                     PDFUtil.Report.Err(exc);
+                    operandCount = 0;
                 }
                 commandCount++;
             }
