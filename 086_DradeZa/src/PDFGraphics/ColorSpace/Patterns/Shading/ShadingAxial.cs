@@ -146,9 +146,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 
         /// <summary>
         /// Replaces the function with a linear FuncExpo over 0 to 1 holding the colours as RGB
-        /// fractions, e.g. 255 becomes 1 and 51 becomes 0.2. The editor is told about the owning
-        /// object before the dictionary changes. m_oFunctions is cleared so Calculate uses the new
-        /// function.
+        /// fractions, e.g. 255 becomes 1 and 51 becomes 0.2, and resets the shading's Domain to 0
+        /// to 1 to match. The editor is told about the owning object before the dictionary changes.
+        /// m_oFunctions is cleared so Calculate uses the new function.
         /// </summary>
         internal override void SetColors(IDocumentEditor pEditor, BBColor pColorStart, BBColor pColorEnd)
         {
@@ -158,6 +158,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                 m_oFunction = new FuncExpo(m_oPtrResolver, new float[] { 0f, 1f }, new float[] { pColorStart.R / 255f, pColorStart.G / 255f, pColorStart.B / 255f }, new float[] { pColorEnd.R / 255f, pColorEnd.G / 255f, pColorEnd.B / 255f }, 1f);
                 pEditor.Edit(this.m_oDict.PDFXRefPtrParentRoot);
                 this.m_oDict[KEY_FUNCTION] = m_oFunction.Dict;
+                this.m_oDict.Remove(KEY_DOMAIN);
+                m_fDomain = new float[] { 0f, 1f };
             }
         }
 
@@ -253,8 +255,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                 float tmp = 1024f / (scaledHeight > scaledWidth ? scaledHeight : scaledWidth);
                 // Both sides shrink by the same factor to keep the aspect ratio, e.g. 2048 by 512
                 // becomes 1024 by 256.
-                scHeight = (int)(scaledHeight * tmp);
-                scWidth = (int)(scaledWidth * tmp);
+                scHeight = Math.Max(1, (int)(scaledHeight * tmp));
+                scWidth = Math.Max(1, (int)(scaledWidth * tmp));
             }
 
             //Colors at both ends of the function domain, used for the extended areas.
