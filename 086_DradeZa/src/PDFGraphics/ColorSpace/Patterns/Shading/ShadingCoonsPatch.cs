@@ -199,14 +199,10 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                         }
                         break;
                     case 1:
-                        // The previous patch's v = 1 edge becomes this patch's v = 0 edge. Its
-                        // colours at (0,1) and (1,1) become the new (0,0) and (1,0).
-                        curve = new BezierCurve();
-                        curve.A = ReadCoordinate(reader);
-                        curve.B = ReadCoordinate(reader);
-                        curve.C = ReadCoordinate(reader);
-                        curve.D = ReadCoordinate(reader);
-                        patch.D1 = curve;
+                        // The previous patch's v = 1 edge becomes this patch's u = 0 edge, in the
+                        // same direction. Its colours at (0,1) and (1,1) become the new (0,0) and
+                        // (0,1).
+                        patch.D1 = previous.C2;
                         curve = new BezierCurve();
                         curve.A = patch.D1.D;
                         curve.B = ReadCoordinate(reader);
@@ -219,8 +215,14 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                         curve.B = ReadCoordinate(reader);
                         curve.A = ReadCoordinate(reader);
                         patch.D2 = curve;
-                        patch.C1 = previous.C2;
+                        curve = new BezierCurve();
+                        curve.D = patch.D2.A;
+                        curve.C = ReadCoordinate(reader);
+                        curve.B = ReadCoordinate(reader);
+                        curve.A = patch.D1.A;
+                        patch.C1 = curve;
                         patch.Components.Add(previous.Components[1]);
+                        patch.Components.Add(previous.Components[2]);
                         for (int i = 0; i < 2; i++)
                         {
                             color = new float[m_oComponentDomains.Length];
@@ -230,7 +232,6 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                             }
                             patch.Components.Add(color);
                         }
-                        patch.Components.Add(previous.Components[2]);
                         break;
                     case 2:
                         // The previous patch's u = 1 edge becomes this patch's u = 0 edge. Its
