@@ -69,7 +69,7 @@ namespace DradeZa.PDFGraphics
                     }
 
                     int iRGBRes = ((iLuminance*Value) >> 8) + 0xFF - Value;
-                    return BBColor.FromArgb(iRGBRes, iRGBRes, iRGBRes);
+                    return BBColor.FromArgb(pColor.A, iRGBRes, iRGBRes, iRGBRes);
                 }
                 case DimType.BlackAndWhite:
                 {
@@ -180,7 +180,7 @@ namespace DradeZa.PDFGraphics
                     int iLuminance = Math.Min((((bLowBlue * 77) + (bLowGreen * 151) + (bLowRed * 28)) + (1 << 7)) >> 8, 0xFF);
                     if (FixedColor && iLuminance < 240)
                     {
-                        return Color.ToArgb();
+                        return (Color.ToArgb() & 0x00FFFFFF) | pAlphaMask;
                     }
                     bLowRed = (byte)(((0xFF - iLuminance) * Color.R >> 8) + iLuminance);
                     bLowGreen = (byte)(((0xFF - iLuminance) * Color.G >> 8) + iLuminance);
@@ -227,7 +227,7 @@ namespace DradeZa.PDFGraphics
                     byte bLowBlue = (byte)(pColor >>= 8);
                     byte bHighAlpha = (byte)(pColor >> 8);
                     int iLuminance = Math.Min((((bLowBlue * 77) + (bLowGreen * 151) + (bLowRed * 28)) + (1 << 7)) >> 8, 0xFF);
-                    if (FixedColor)
+                    if (FixedColor && iLuminance < 240)
                     {
                         return Color.ToRGB(bHighAlpha);
                     }
@@ -247,7 +247,7 @@ namespace DradeZa.PDFGraphics
         /// <returns>True if equal, otherwise false.</returns>
         public bool Equals(DimParams pDimParams)
         {
-            return DimType == pDimParams.DimType && Value == pDimParams.Value && Color == pDimParams.Color;
+            return DimType == pDimParams.DimType && Value == pDimParams.Value && FixedColor == pDimParams.FixedColor && Color == pDimParams.Color;
         }
     }
 }
