@@ -49,7 +49,7 @@ namespace DradeZa.PDFGraphics
                     // 128, black gives 127 and white gives 127+127 = 254. Larger Value keeps more
                     // contrast.
                     gray = ( ( ( Math.Min( (int)( pColor.R * 0.30f + pColor.G * 0.59f + pColor.B * 0.11f ), 255 ) ) * this.Value ) >> 8 ) + ( 255 - this.Value );
-                    return BBColor.FromArgb( gray, gray, gray );
+                    return BBColor.FromArgb( pColor.A, gray, gray, gray );
                 case DimType.BlackAndWhite:
                     gray = Math.Min( (int)( pColor.R * 0.30f + pColor.G * 0.59f + pColor.B * 0.11f ), 255 );
                     return BBColor.FromArgb( pColor.A, gray, gray, gray );
@@ -146,7 +146,7 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
                     b = (byte)( 255 - (byte)( pColor >>= 8 ) );
-                    return unchecked((int)0xFF000000) | ( r << 8 | g ) << 8 | b;
+                    return unchecked((int)0xFF000000) | ( b << 8 | g ) << 8 | r;
                 case DimType.InvertedValueBased:
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
@@ -205,7 +205,7 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
                     b = (byte)( 255 - (byte)( pColor >>= 8 ) );
-                    return pAlphaMask | ( r << 8 | g ) << 8 | b;
+                    return pAlphaMask | ( b << 8 | g ) << 8 | r;
                 case DimType.InvertedValueBased:
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
@@ -256,7 +256,7 @@ namespace DradeZa.PDFGraphics
                     b = (byte)( pColor >>= 8 );
                     a = (byte)( pColor >>= 8 );
                     int gray = Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 );
-                    if ( FixedColor )
+                    if ( FixedColor && gray < 240 )
                     {
                         return Color.ToRGB( a );
                     }
@@ -268,13 +268,13 @@ namespace DradeZa.PDFGraphics
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
                     b = (byte)( 255 - (byte)( pColor >>= 8 ) );
-                    a = (byte)( 255 - (byte)( pColor >>= 8 ) );
-                    return a << 24 | ( r << 8 | g ) << 8 | b;
+                    a = (byte)( pColor >>= 8 );
+                    return a << 24 | ( b << 8 | g ) << 8 | r;
                 case DimType.InvertedValueBased:
                     r = (byte)( 255 - (byte)pColor );
                     g = (byte)( 255 - (byte)( pColor >>= 8 ) );
                     b = (byte)( 255 - (byte)( pColor >>= 8 ) );
-                    a = (byte)( 255 - (byte)( pColor >>= 8 ) );
+                    a = (byte)( pColor >>= 8 );
                     r = (byte)( ( ( ( Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 ) ) * Value ) >> 8 ) +
                                ( 255 - Value ) );
                     return a << 24 | ( r << 8 | r ) << 8 | r;
@@ -293,6 +293,7 @@ namespace DradeZa.PDFGraphics
         {
             return DimType == pDimParams.DimType
                    && Value == pDimParams.Value
+                   && FixedColor == pDimParams.FixedColor
                    && Color == pDimParams.Color;
         }
     }
