@@ -95,7 +95,11 @@ namespace DradeZa.PDFGraphics
                 AnnotationDimInfo = AnnotationDimInfo,
                 ClipPath = ClipPath,
                 SkipInitPageGraphics = SkipInitPageGraphics,
-                ContentFilter = ContentFilter
+                ContentFilter = ContentFilter,
+                PostTransformMatrix = PostTransformMatrix,
+                DrawHiddenDimmed = DrawHiddenDimmed,
+                Draw3DSynchronous = Draw3DSynchronous,
+                Annotation3DDrawStates = Annotation3DDrawStates
             };
         }
 
