@@ -1330,6 +1330,7 @@ namespace DradeZa.PDFGraphics
                                         gpath = g.CreateGraphicsPath();
                                         gpath.AddRectangle(rect);
                                         pattern.FillPath(g, mat, gpath, pDrawParams.DimParams, cancel);
+                                        gpath.Dispose();
 
                                         if (clipOp != ClippingEnum.None)
                                         {
@@ -1363,6 +1364,7 @@ namespace DradeZa.PDFGraphics
                                         gpath = g.CreateGraphicsPath();
                                         gpath.AddRectangle(rect);
                                         pattern.FillPath(g, mat, gpath, pDrawParams.DimParams, cancel);
+                                        gpath.Dispose();
 
                                         g.DrawRectangle(rect);
                                         if (clipOp != ClippingEnum.None)
@@ -1395,7 +1397,7 @@ namespace DradeZa.PDFGraphics
                                             g.IntersectClip(g.CurrentTextState.WorkingClipPath);
                                         }
                                         g.CurrentTextState.EndText();
-                                        fillSmoothingMode = APreferences.Keg.FillAntialiasing ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
+                                        fillSmoothingMode = (APreferences.Keg.FillAntialiasing && !pDrawParams.NoSmoothing) ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
                                         break;
                                     case GCommandEnum.TextCharSpace:
                                         g.CurrentTextState.CharSpace = (float)dropablesUpTo.CommandData[0];
@@ -1534,9 +1536,9 @@ namespace DradeZa.PDFGraphics
                                             ShowTextCharVertical stcv = TjVert[i];
                                             g.TranslateTransform(0.0f, stcv.Spacing);
                                             // The text-state translation is kept in step with the
-                                            // graphics translation, using ScaleY to convert to
+                                            // graphics translation. The spacing is already in
                                             // text-matrix units.
-                                            g.CurrentTextState.TextTranslate(0f, stcv.Spacing * ScaleY3);
+                                            g.CurrentTextState.TextTranslate(0f, stcv.Spacing);
 
                                             BBMatrix tempTextMatrix3 = new BBMatrix(ScaleX3, 0, 0, ScaleY3,
                                                 stcv.OffsetX * ScaleX3, (ScaleY3 * stcv.OffsetY) + rise3);
@@ -1551,7 +1553,7 @@ namespace DradeZa.PDFGraphics
                                             tempTextMatrix3.Invert();
                                             g.MultiplyTransform(tempTextMatrix3);
                                             g.TranslateTransform(0.0f, stcv.Displacement);
-                                            g.CurrentTextState.TextTranslate(0f, stcv.Displacement * ScaleY3);
+                                            g.CurrentTextState.TextTranslate(0f, stcv.Displacement);
                                         }
 
 
@@ -1625,6 +1627,13 @@ namespace DradeZa.PDFGraphics
                                             int imageAnalyticSpot = dropablesUpTo.CommandEnum == GCommandEnum.ImageDo ? 2 : 3;
                                             analytics = dropablesUpTo.CommandData[imageAnalyticSpot] as ImageCommandAnalytics;
                                             bool wasJustBuilt = false;
+                                            // SetElements resets the striped-draw state for this
+                                            // command. This must happen before the bitmap is
+                                            // decoded, because striped draws may run during the
+                                            // decode, and before Initalize, because the drawer's
+                                            // Initialize only transforms once per command.
+                                            if (lid != null)
+                                                lid.SetElements(dropablesUpTo);
                                             // GetCachedBitmap builds each xref once. A caller on
                                             // another thread waits on the same task, and
                                             // wasJustBuilt stays false for it, so that caller
@@ -1701,13 +1710,6 @@ namespace DradeZa.PDFGraphics
                                             // and transforms its points.
                                             if (bitmap != null && wasJustBuilt == false)
                                                 bitmap = bitmap.Clone();
-
-                                            // SetElements resets the striped-draw state for this
-                                            // command. This must happen before Initalize, because
-                                            // the drawer's Initialize only transforms once per
-                                            // command.
-                                            if (lid != null)
-                                                lid.SetElements(dropablesUpTo);
                                              
                                             if (bitmap != null)
                                             {
@@ -1726,6 +1728,7 @@ namespace DradeZa.PDFGraphics
                                                     // change how the image is drawn.
                                                     if (mask.Width > image.Width || mask.Height > image.Height)
                                                         analytics.LargeMask = true;
+                                                    mask.Dispose();
                                                 }
                                                 pdfMaskStream = _doc.GetXRefItem(pdfStream["Mask"]) as PDFStream;
                                                 if (pdfMaskStream != null)
@@ -1735,7 +1738,9 @@ namespace DradeZa.PDFGraphics
                                                     mask.ParseHeight();
                                                     if (mask.Width > image.Width || mask.Height > image.Height)
                                                         analytics.LargeMask = true;
+                                                    mask.Dispose();
                                                 }
+                                                image.Dispose();
 
                                                 analytics.ImageType = pdfStream.GetFilterForAnalytics(_doc);
 
@@ -1835,15 +1840,8 @@ namespace DradeZa.PDFGraphics
                                         
                                             g.FlattenLayer(layer, bounds, bitmap);
                                             layer.Dispose(true);
-                                            // This return does not run the interpolation reset
-                                            // below, so an interpolated image leaves bicubic on
-                                            // until the next change.
-                                            break;
                                         }
-                                        else
-                                        {
-                                            gpath.Dispose();
-                                        }
+                                        gpath.Dispose();
 
                                         clipOp = ClippingEnum.None;
 
@@ -1911,13 +1909,13 @@ namespace DradeZa.PDFGraphics
                                             {
                                                 g.StrokeDashStyle = PDFDashStyle.Custom;
                                                 int ImL = dashSet.Length;
-                                                // An odd-length dash array is cut to even length, so
-                                                // the last entry is dropped. Example: [3 2 1]
-                                                // becomes [3 2].
-                                                ImL -= ImL % 2;
-                                                float[] dashPattern = new float[ImL];
-                                                for (int i = 0; i < ImL; ++i)
-                                                    dashPattern[i] = (dashSet[i] as PDFNumber).ValueFloat;
+                                                // An odd-length dash array is repeated once to reach
+                                                // even length. Example: [3 2 1] becomes
+                                                // [3 2 1 3 2 1].
+                                                int patternLength = (ImL % 2 == 0) ? ImL : ImL * 2;
+                                                float[] dashPattern = new float[patternLength];
+                                                for (int i = 0; i < patternLength; ++i)
+                                                    dashPattern[i] = (dashSet[i % ImL] as PDFNumber).ValueFloat;
                                                 g.StrokeDashPattern = dashPattern;
 
                                                 //If we are printing with a lower res this dash offset screws it up, so don't offset.
@@ -2028,6 +2026,12 @@ namespace DradeZa.PDFGraphics
                                             if (pDrawParams.ContentFilter?.Invoke(content) == true)
                                                 break;
 
+                                            // The header/footer check comes before the
+                                            // layered-group path, so a group drawn in a layer is
+                                            // also hidden by this flag.
+                                            if (pDrawParams.HideHeaderFooter && content.IsHeaderFooter)
+                                                break;
+
                                             // The nested content gets a clone of the params with
                                             // Initialize set, so it sets up its own clip and
                                             // smoothing. With FirstDraw false, its image masks are
@@ -2053,12 +2057,6 @@ namespace DradeZa.PDFGraphics
                                                     }
                                                 }
                                             }
-
-                                            // The header/footer check comes after the
-                                            // layered-group path, so a group drawn in a layer is
-                                            // never hidden by this flag.
-                                            if (pDrawParams.HideHeaderFooter && content.IsHeaderFooter)
-                                                break;
 
                                             content.Draw(g, BBRectangleF.Empty, cancel, null, newDrawParams, pauseEvent);
                                         }
