@@ -465,7 +465,7 @@ namespace DradeZa.PDFGraphics
 
                         // Checked before every command, so a cancel or a closed document stops the
                         // draw between commands.
-                        if (cancel.IsCancellationRequested || _doc.IsClosed)
+                        if (cancel.IsCancellationRequested || (_doc != null && _doc.IsClosed))
                             return DrawResult.Cancelled;
 
                         if (pauseEvent != null)
@@ -783,7 +783,7 @@ namespace DradeZa.PDFGraphics
                                         if (g.CurrentTextState.WorkingClipPath != null)
                                             g.IntersectClip(g.CurrentTextState.WorkingClipPath);
                                         g.CurrentTextState.EndText();
-                                        smoothingMode = APreferences.Keg.FillAntialiasing ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
+                                        smoothingMode = APreferences.Keg.FillAntialiasing && !pDrawParams.NoSmoothing ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
                                         break;
                                     case GCommandEnum.TextCharSpace:
                                         g.CurrentTextState.CharSpace = (float)gc.CommandData[0];
@@ -916,7 +916,6 @@ namespace DradeZa.PDFGraphics
                                         if (!pDrawParams.DrawText)
                                             break;
                                         {
-                                            g.PushGS(GSCloneEnum.Matrix);
                                             var textChars = gc.CommandData[0] as ShowTextCharVertical[];
                                             var horizScale = (float)gc.CommandData[1];
                                             var verticalScale = (float)gc.CommandData[2];
@@ -925,31 +924,38 @@ namespace DradeZa.PDFGraphics
                                             var finalOffset = (float)gc.CommandData[5];
                                             var showPattern = (APattern)gc.CommandData[6];
 
-                                            g.MultiplyTransform(g.CurrentTextState.TM);
-                                            for (var i = 0; i < textChars.Length; i++)
+                                            g.PushGS(GSCloneEnum.Matrix);
+                                            try
                                             {
-                                                var textChar = textChars[i];
-                                                g.TranslateTransform(0.0f, textChar.Spacing);
-                                                // The text state moves along with each glyph, so
-                                                // after PopGS it already sits past the run, and
-                                                // finalOffset then adds the trailing shift.
-                                                g.CurrentTextState.TextTranslate(0.0f, textChar.Spacing * verticalScale);
-                                                var textMatrix = new BBMatrix(horizScale, 0, 0, verticalScale, textChar.OffsetX * horizScale, fRise + textChar.OffsetY * verticalScale);
-                                                g.MultiplyTransform(textMatrix);
-                                                if (textChar.Glyph is IGlyphDrawable drawable)
+                                                g.MultiplyTransform(g.CurrentTextState.TM);
+                                                for (var i = 0; i < textChars.Length; i++)
                                                 {
-                                                    DrawGlyph(drawable, g, cancel, 0.0f, textMatrix, fMode, pDrawParams.DimParams, showPattern, ctm, _imageCache);
+                                                    var textChar = textChars[i];
+                                                    g.TranslateTransform(0.0f, textChar.Spacing);
+                                                    // The text state moves along with each glyph, so
+                                                    // after PopGS it already sits past the run, and
+                                                    // finalOffset then adds the trailing shift.
+                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Spacing * verticalScale);
+                                                    var textMatrix = new BBMatrix(horizScale, 0, 0, verticalScale, textChar.OffsetX * horizScale, fRise + textChar.OffsetY * verticalScale);
+                                                    g.MultiplyTransform(textMatrix);
+                                                    if (textChar.Glyph is IGlyphDrawable drawable)
+                                                    {
+                                                        DrawGlyph(drawable, g, cancel, 0.0f, textMatrix, fMode, pDrawParams.DimParams, showPattern, ctm, _imageCache);
+                                                    }
+                                                    // Multiplying by the inverse removes this glyph's
+                                                    // scale and position vector, leaving g at the glyph
+                                                    // origin for the displacement step.
+                                                    textMatrix.Invert();
+                                                    g.MultiplyTransform(textMatrix);
+                                                    g.TranslateTransform(0, textChar.Displacement);
+                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Displacement * verticalScale);
                                                 }
-                                                // Multiplying by the inverse removes this glyph's
-                                                // scale and position vector, leaving g at the glyph
-                                                // origin for the displacement step.
-                                                textMatrix.Invert();
-                                                g.MultiplyTransform(textMatrix);
-                                                g.TranslateTransform(0, textChar.Displacement);
-                                                g.CurrentTextState.TextTranslate(0.0f, textChar.Displacement * verticalScale);
                                             }
-                                            g.PopGS();
-                                            g.CurrentTextState.TextTranslate(0.0f, finalOffset);
+                                            finally
+                                            {
+                                                g.PopGS();
+                                                g.CurrentTextState.TextTranslate(0.0f, finalOffset);
+                                            }
                                             break;
                                         }
 
@@ -1128,6 +1134,7 @@ namespace DradeZa.PDFGraphics
                                                         // in the analytics.
                                                         if (sMask.Width > pImage.Width || sMask.Height > pImage.Height)
                                                             imageCommandDataForAnalytics.LargeMask = true;
+                                                        sMask.Dispose();
                                                     }
                                                     if (_doc.GetXRefItem(pdfStream["Mask"]) is PDFStream maskStream)
                                                     {
@@ -1136,8 +1143,10 @@ namespace DradeZa.PDFGraphics
                                                         mask.ParseHeight(); // avoid cloning
                                                         if (mask.Width > pImage.Width || mask.Height > pImage.Height)
                                                             imageCommandDataForAnalytics.LargeMask = true;
+                                                        mask.Dispose();
                                                     }
 
+                                                    pImage.Dispose();
                                                     imageCommandDataForAnalytics.ImageType = pdfStream.GetFilterForAnalytics(_doc);
 
                                                     LargeImageDraw.Initalize(lid,gc, gPDFImage);
@@ -1221,6 +1230,9 @@ namespace DradeZa.PDFGraphics
                                                 mgtm.SetLayerMaskColor();
                                             g.FlattenLayer(l, bounds, mgtm);
                                             l.Dispose(true);
+                                            rangeClippingState = ClippingEnum.None;
+                                            if (mgtm.Interpolate)
+                                                g.InterpolationMode = fastInterpolation;
                                             break;
                                         }
                                         else
@@ -1414,6 +1426,9 @@ namespace DradeZa.PDFGraphics
                                         dp.Initialize = true;
                                         dp.FirstDraw = false;
 
+                                        if (pDrawParams.HideHeaderFooter && content.IsHeaderFooter)
+                                            break;
+
                                         // For form XObjects with a Group transparency need transparency groups and therfore a new allocation for immediate blending
                                         if (content.FormGroupTransparency)
                                         {
@@ -1437,9 +1452,6 @@ namespace DradeZa.PDFGraphics
                                                 }
                                             }
                                         }
-
-                                        if (pDrawParams.HideHeaderFooter && content.IsHeaderFooter)
-                                            break;
 
                                         // The nested result is ignored. Both draws share the
                                         // cancellation token, so this draw sees a cancel at its
@@ -1640,7 +1652,7 @@ namespace DradeZa.PDFGraphics
         /// </summary>
         internal string CommandListWindow(List<GCommand> pCommandList,int markIndex,int preCommandCount,int postCommandCount)
         {
-            var countIndex = Math.Max(-preCommandCount, -markIndex + 1);
+            var countIndex = Math.Max(-preCommandCount, -markIndex);
             var mcm = Math.Min(postCommandCount, pCommandList.Count - 1 - markIndex);
             var sb = new StringBuilder();
             sb.Append("cc = " + markIndex + "\n");
