@@ -374,9 +374,11 @@ namespace DradeZa.PDFGraphics.Rendering
                         // the pixel count along the side that edge covers. The divisor is never
                         // zero here, because both sides are over 25.
                         upX = Math.Abs(upX / (Int32)Height);
+                        upY = Math.Abs(upY / (Int32)Width);
                         break;
                     default:
                         upX = Math.Abs(upX / (Int32)Width);
+                        upY = Math.Abs(upY / (Int32)Height);
                         break;
                 }
 
@@ -395,18 +397,18 @@ namespace DradeZa.PDFGraphics.Rendering
                     rvData[0].X += rvData[0].X > rvData[1].X ? upX : -upX;
                 }
 
-                // The same outward move is applied along Y, using the same one-pixel amount.
+                // The same outward move is applied along Y, using the one-pixel amount along Y.
                 if (BBMath.Compare(rvData[0].Y, rvData[1].Y) == 0)
                 {
-                    rvData[2].Y += rvData[2].Y > rvData[0].Y ? upX : -upX;
+                    rvData[2].Y += rvData[2].Y > rvData[0].Y ? upY : -upY;
                 }
                 else if (BBMath.Compare(rvData[0].Y, rvData[2].Y) == 0)
                 {
-                    rvData[1].Y += rvData[1].Y > rvData[0].Y ? upX : -upX;
+                    rvData[1].Y += rvData[1].Y > rvData[0].Y ? upY : -upY;
                 }
                 else
                 {
-                    rvData[0].Y += rvData[0].Y > rvData[1].Y ? upX : -upX;
+                    rvData[0].Y += rvData[0].Y > rvData[1].Y ? upY : -upY;
                 }
             }
 
