@@ -365,10 +365,8 @@ namespace DradeZa.PDFGraphics.Rendering
             }
             else
             {
-                m_oData = pSourceBitmap.m_oData;
+                m_oData = pSourceBitmap.GetBytes();
             }
-
-            m_oData = pSourceBitmap.GetBytes();
 
             // Now reset all of the other member variables
             m_eTransparencyFlags = pMaskType;
@@ -709,7 +707,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             // returns null.
                             if (m_oPaletteEntries.Length == 2)
                             {
-                                int arrayWriteMaxWidth = m_iStride/8 + (m_iStride%8 > 0 ? 1 : 0);
+                                int arrayWriteMaxWidth = m_iStride/8;
                                 for (i = 0; i < arrayWriteMaxWidth; i++)
                                 {
                                     rowData[i] =
@@ -718,6 +716,16 @@ namespace DradeZa.PDFGraphics.Rendering
                                              m_oData[j++])
                                             << 1 | m_oData[j++]) << 1 | m_oData[j++]) << 1 | m_oData[j++]) << 1 |
                                          m_oData[j++]);
+                                }
+                                int iRemainingPixels = m_iStride%8;
+                                if (iRemainingPixels > 0)
+                                {
+                                    int iBits = 0;
+                                    for (int h = 0; h < 8; h++)
+                                    {
+                                        iBits = iBits << 1 | (h < iRemainingPixels ? m_oData[j++] : 0);
+                                    }
+                                    rowData[i] = (byte) iBits;
                                 }
 
                                 return rowData;
@@ -811,7 +819,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                         }
                                     }
 
-                                    if (iSourceIndex > j && (iSourceIndex/3)%8 == 0)
+                                    if (iSourceIndex > j && ((iSourceIndex - j)/3)%8 == 0)
                                     {
                                         rowData[i++] = bits;
                                         bits = 0;
@@ -822,9 +830,9 @@ namespace DradeZa.PDFGraphics.Rendering
                                     }
                                 }
 
-                                if ((iSourceIndex/3)%8 != 0)// finish byte
+                                if (((iSourceIndex - j)/3)%8 != 0)// finish byte
                                 {
-                                    bits <<= 7 - (iSourceIndex/3)%8;
+                                    bits <<= 7 - ((iSourceIndex - j)/3)%8;
                                     rowData[i++] = bits;
                                 }
                                 return rowData;
@@ -996,7 +1004,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                     }
                                     if (iCopyWidth%8 != 0)// finish byte
                                     {
-                                        pixelByte <<= 7 - iCopyWidth/3%8;
+                                        pixelByte <<= 7 - iCopyWidth%8;
                                         m_oData[iDestinationStride] = pixelByte;
                                     }
                                 }
@@ -1049,7 +1057,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                     }
                                     if (iCopyWidth%8 != 0)// finish byte
                                     {
-                                        pixelByte <<= 7 - iCopyWidth/3%8;
+                                        pixelByte <<= 7 - iCopyWidth%8;
                                         m_oData[iDestinationStride] = pixelByte;
                                     }
                                 }
@@ -1099,7 +1107,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                     }
                                     if (iCopyWidth%8 != 0)// finish byte
                                     {
-                                        pixelByte <<= 7 - iCopyWidth/4%8;
+                                        pixelByte <<= 7 - iCopyWidth%8;
                                         m_oData[iDestinationStride] = pixelByte;
                                     }
                                 }
@@ -1468,9 +1476,9 @@ namespace DradeZa.PDFGraphics.Rendering
                         for (iCopyWidth = 0; iCopyWidth < m_iWidth; iCopyWidth++)
                         {
                             int step = iPalletteCopy[byDataPointer[iSourceStride + iCopyWidth]];
-                            m_oData[iDestinationStride + iCopyWidth] = (byte) (0.11f*(byte) (step >> 16) +
+                            m_oData[iDestinationStride + iCopyWidth] = (byte) (0.3f*(byte) (step >> 16) +
                                                                                0.59f*(byte) (step >> 8) +
-                                                                               0.3f*(byte) (step));
+                                                                               0.11f*(byte) (step));
                         }
                     }
 
@@ -1571,9 +1579,9 @@ namespace DradeZa.PDFGraphics.Rendering
                         for (iCopyWidth = 0; iCopyWidth < m_iWidth; iCopyWidth++)
                         {
                             int step = iPalletteCopy[byDataPointer[iSourceStride + iCopyWidth]];
-                            m_oData[iDestinationStride + iCopyWidth] = (byte)(0.11f * (byte)(step >> 16) +
+                            m_oData[iDestinationStride + iCopyWidth] = (byte)(0.3f * (byte)(step >> 16) +
                                                                                0.59f * (byte)(step >> 8) +
-                                                                               0.3f * (byte)(step));
+                                                                               0.11f * (byte)(step));
                         }
                     }
 
@@ -1925,9 +1933,9 @@ namespace DradeZa.PDFGraphics.Rendering
                     else
                     {
                         byte alpha = mask[maskOffset];
-                        int red = ((image[destOffset++] - matteColor.B)*255)/alpha - matteColor.B;
-                        int green = ((image[destOffset++] - matteColor.G)*255)/alpha - matteColor.G;
-                        int blue = ((image[destOffset] - matteColor.R)*255)/alpha - matteColor.R;
+                        int red = ((image[destOffset++] - matteColor.B)*255)/alpha + matteColor.B;
+                        int green = ((image[destOffset++] - matteColor.G)*255)/alpha + matteColor.G;
+                        int blue = ((image[destOffset] - matteColor.R)*255)/alpha + matteColor.R;
 
                         desData[streamOffset++] = (byte) BBMath.Clamp(red, 0, 255);
                         desData[streamOffset++] = (byte) BBMath.Clamp(green, 0, 255);
@@ -2810,7 +2818,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             var iLeftIndex = iLeft + offset;
                             var iRightIndex = offset + iRight;
 
-                            if ((iRemainderStart > 0) && (iLeft > 0))
+                            if ((iRemainderStart > 0) && (iLeft >= 0))
                             {
                                 if (iFillColor > 0)
                                 {
