@@ -184,7 +184,8 @@ namespace DradeZa.PDFGraphics3D
 					m_bTransparent = value;
 					if( m_oDictionary != null )
 					{
-						m_oAnnotation3D.Document.Edit( m_oDictionary );
+						if( m_oAnnotation3D.Document != null )
+							m_oAnnotation3D.Document.Edit( m_oDictionary );
 						m_oDictionary[KEY_TRANSPARENT] = new DradeZa.PDFTypes.PDFBool( m_bTransparent );
 					}
 				}
