@@ -96,7 +96,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
 			if (newHeight == 0)
 				newHeight = 1;
 
-			if (pWidth > RESOLUTION_LIMIT && pWidth > pHeight)
+			if (pWidth > RESOLUTION_LIMIT && pWidth >= pHeight)
 			{
 				float aspect = pHeight == 0.0f ? 1.0f : pHeight / pWidth;
 				newWidth = RESOLUTION_LIMIT;
