@@ -236,9 +236,12 @@ namespace DradeZa.PDFGraphics3D.Scene
             // ToList copies the renderer set first, because ReleaseGraphics removes entries from
             // the dictionary whose keys Renderers returns, and changing it while enumerating its
             // keys would throw.
-            foreach (A3DRenderer renderer in Renderers.ToList())
+            if (disposing)
             {
-                ReleaseGraphics(renderer);
+                foreach (A3DRenderer renderer in Renderers.ToList())
+                {
+                    ReleaseGraphics(renderer);
+                }
             }
 
             _disposed = true;
@@ -282,7 +285,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            yield return this;
+            return GetEnumerator();
         }
         #endregion Accessors
 
