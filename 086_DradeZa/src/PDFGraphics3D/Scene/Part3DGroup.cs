@@ -687,7 +687,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 {
                     transition.NextPosition = GetPosition();
 
-                    if (transition.NextViewNode != null)
+                    if (transition.NextViewNode != null || pEndViewNodeArrayReset)
                     {
                         if (pEndViewNodeArrayReset)
                         {
