@@ -44,20 +44,23 @@ public class SceneData : IDisposable
         if (_disposed)
             return;
 
-        PartTree?.Dispose();
-
-        if (ShaderDict != null)
+        if (disposing)
         {
-            foreach (var kvp in ShaderDict)
-                kvp.Value?.Dispose();
+            PartTree?.Dispose();
 
-            ShaderDict?.Clear();
-        }
+            if (ShaderDict != null)
+            {
+                foreach (var kvp in ShaderDict)
+                    kvp.Value?.Dispose();
 
-        if (m_oRenderers != null)
-        {
-            foreach (var renderer in m_oRenderers)
-                renderer?.Dispose();
+                ShaderDict?.Clear();
+            }
+
+            if (m_oRenderers != null)
+            {
+                foreach (var renderer in m_oRenderers)
+                    renderer?.Dispose();
+            }
         }
 
 
@@ -98,10 +101,13 @@ public class SceneData : IDisposable
             // to the part tree are not reflected in it.
             GroupDict = new();
             // The root goes in first, so it keeps its entry if a group shares its name.
-            GroupDict.Add(PartTree!.InternalName, PartTree);
-            foreach (var node in PartTree.AllGroups)
-                if (!GroupDict.ContainsKey(node.InternalName))
-                    GroupDict.Add(node.InternalName, node);
+            if (PartTree != null)
+            {
+                GroupDict.Add(PartTree.InternalName, PartTree);
+                foreach (var node in PartTree.AllGroups)
+                    if (!GroupDict.ContainsKey(node.InternalName))
+                        GroupDict.Add(node.InternalName, node);
+            }
         }
 
         GroupDict.TryGetValue(internalName, out oResult);
