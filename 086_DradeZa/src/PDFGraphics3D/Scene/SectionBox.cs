@@ -259,9 +259,8 @@ namespace DradeZa.PDFGraphics3D.Scene
             m_oManager.ReleaseGraphics();
 
             pPlanes.Clear();
-            // The slot order is fixed as PZ=0, NZ=1, PX=2, NX=3, PY=4, NY=5. BuildParts and the
-            // Get*OffsetPercent methods read these slots by number, so the order must stay as it
-            // is.
+            // The slot order is fixed as PZ=0, NZ=1, PX=2, NX=3, PY=4, NY=5. The Get*OffsetPercent
+            // methods read these slots by number, so the order must stay as it is.
             PZIndex = 0;
             SectionPlane pPlane = new SectionPlane(pManager, pSceneBB.Center, PZIndex);
             // default to planes with length of the BB...
@@ -325,14 +324,14 @@ namespace DradeZa.PDFGraphics3D.Scene
             if (pSceneBoxNode == null && pPlanes != null)
             {
                 BBVector3 pCenter = pParts.WorldBB.Center;
-                // The slot numbers follow the layout set up by SetupPlanes: 2/3 are X, 4/5 are Y
-                // and 0/1 are Z. Only each plane's own axis is kept.
-                BBVector3 pX1Offset = new BBVector3((pPlanes[2].Center - pCenter).X, 0, 0);
-                BBVector3 pX2Offset = new BBVector3((pPlanes[3].Center - pCenter).X, 0, 0);
-                BBVector3 pY1Offset = new BBVector3(0, (pPlanes[4].Center - pCenter).Y, 0);
-                BBVector3 pY2Offset = new BBVector3(0, (pPlanes[5].Center - pCenter).Y, 0);
-                BBVector3 pZ1Offset = new BBVector3(0, 0, (pPlanes[0].Center - pCenter).Z);
-                BBVector3 pZ2Offset = new BBVector3(0, 0, (pPlanes[1].Center - pCenter).Z);
+                // The slots are looked up through the *Index properties, so X, Y and Z planes are
+                // found wherever they are stored. Only each plane's own axis is kept.
+                BBVector3 pX1Offset = new BBVector3((pPlanes[PXIndex].Center - pCenter).X, 0, 0);
+                BBVector3 pX2Offset = new BBVector3((pPlanes[NXIndex].Center - pCenter).X, 0, 0);
+                BBVector3 pY1Offset = new BBVector3(0, (pPlanes[PYIndex].Center - pCenter).Y, 0);
+                BBVector3 pY2Offset = new BBVector3(0, (pPlanes[NYIndex].Center - pCenter).Y, 0);
+                BBVector3 pZ1Offset = new BBVector3(0, 0, (pPlanes[PZIndex].Center - pCenter).Z);
+                BBVector3 pZ2Offset = new BBVector3(0, 0, (pPlanes[NZIndex].Center - pCenter).Z);
 
                 // Each offset is clamped to the largest allowed distance from the center. For
                 // example, an X offset of 30 with a maximum of 20 becomes 20, and its sign is
@@ -378,17 +377,17 @@ namespace DradeZa.PDFGraphics3D.Scene
                 pVertices.Add(pCenter + pX2Offset + pY2Offset + pZ2Offset);
                 // Each plane is moved to the center of its face of the clamped box, so the planes
                 // agree with the drawn mesh.
-                pPlanes[0].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + (pY1Offset.Y + 
+                pPlanes[PZIndex].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + (pY1Offset.Y + 
                     pY2Offset.Y) / 2.0F, pCenter.Z + pZ1Offset.Z), pParts.WorldBB, true);
-                pPlanes[1].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + (pY1Offset.Y + 
+                pPlanes[NZIndex].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + (pY1Offset.Y + 
                     pY2Offset.Y) / 2.0F, pCenter.Z + pZ2Offset.Z), pParts.WorldBB, true);
-                pPlanes[2].SetCenter(new BBVector3(pCenter.X + pX1Offset.X, pCenter.Y + (pY1Offset.Y + pY2Offset.Y) / 2.0F, 
+                pPlanes[PXIndex].SetCenter(new BBVector3(pCenter.X + pX1Offset.X, pCenter.Y + (pY1Offset.Y + pY2Offset.Y) / 2.0F, 
                     pCenter.Z + (pZ1Offset.Z + pZ2Offset.Z) / 2.0F), pParts.WorldBB, true);
-                pPlanes[3].SetCenter(new BBVector3(pCenter.X + pX2Offset.X, pCenter.Y + (pY1Offset.Y + pY2Offset.Y) / 2.0F, 
+                pPlanes[NXIndex].SetCenter(new BBVector3(pCenter.X + pX2Offset.X, pCenter.Y + (pY1Offset.Y + pY2Offset.Y) / 2.0F, 
                     pCenter.Z + (pZ1Offset.Z + pZ2Offset.Z) / 2.0F), pParts.WorldBB, true);
-                pPlanes[4].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + pY1Offset.Y, 
+                pPlanes[PYIndex].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + pY1Offset.Y, 
                     pCenter.Z + (pZ1Offset.Z + pZ2Offset.Z) / 2.0F), pParts.WorldBB, true);
-                pPlanes[5].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + pY2Offset.Y, 
+                pPlanes[NYIndex].SetCenter(new BBVector3(pCenter.X + (pX1Offset.X + pX2Offset.X) / 2.0F, pCenter.Y + pY2Offset.Y, 
                     pCenter.Z + (pZ1Offset.Z + pZ2Offset.Z) / 2.0F), pParts.WorldBB, true);
 
                 // There are twelve triangles, two for each of the six faces, all indexing the
