@@ -119,7 +119,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             // Items with equal keys let two shaders share one exported shader resource when their
             // material names also match. First() throws InvalidOperationException when no texture
             // is held.
-            return this.TextureIndex.ToString() + " " + m_oTextureDict.First().GetHashCode().ToString() + " " + this.TextureModeTypeReflection.ToString() + " " + this.BlendConstant.ToString() + " " + this.BlendFunction.ToString() + " " + this.HasTransparency.ToString() + " " + this.Dimension.ToString();
+            return this.TextureIndex.ToString() + " " + m_oTextureDict.First().Value.GetHashCode().ToString() + " " + this.TextureModeTypeReflection.ToString() + " " + this.BlendConstant.ToString() + " " + this.BlendFunction.ToString() + " " + this.HasTransparency.ToString() + " " + this.Dimension.ToString();
         }
 
         public void SetTexture(Rendering.A3DTexture texture)
@@ -351,7 +351,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             if (_disposed)
                 return;
 
-            if (m_oTextureItemList != null)
+            if (disposing && m_oTextureItemList != null)
             {
                 foreach (TextureItem oTextureItem in m_oTextureItemList)
                 {
