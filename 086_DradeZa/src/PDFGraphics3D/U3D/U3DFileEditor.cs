@@ -84,7 +84,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                 kvp.Value?.Dispose();
             }
             
-            _shaderRepresentations.Clear();
+            CleanSkeletonOfUnusedBlocks();
 
             foreach (var kvp in _shaderRepresentations)
             {
@@ -104,7 +104,6 @@ namespace DradeZa.PDFGraphics3D.U3D
             }
             _groupRepresentations.Clear();
             
-            CleanSkeletonOfUnusedBlocks();
             Skeleton.ClearChanges();
 
             _disposed = true;
