@@ -291,6 +291,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 				{
 					m_oRenderer.Context.Rasterizer.State = m_oRasterizerState;
 				}
+				this.CurrentFillMode = pMode;
 			}
 		}
 
