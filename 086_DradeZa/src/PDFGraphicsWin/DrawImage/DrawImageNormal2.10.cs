@@ -526,7 +526,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (((((int)(fSum4 * fAccum)) & unchecked((int)0xff000000)) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode);
 							break;
 						case ColorType.Full:
-							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (oSMaskData == null) ? (byte)255 : oSMaskData[i_Index + i_program], (((((int)(fSum4 * fAccum)) & unchecked((int)0xff000000)) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode, pDimParams);
+							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (oSMaskData == null) ? (byte)255 : oSMaskData[i_Index + i_program], (((((int)(fSum4 * fAccum)) & unchecked((int)0xff000000)) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode, DimParams.None);
 							break;
 						default:
 							break;
