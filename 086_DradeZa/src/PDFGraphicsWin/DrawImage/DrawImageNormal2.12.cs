@@ -410,12 +410,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             for (var s = 0; s < tempPalette.Length; s++)
             {
                 var entry = tempPalette[s];
-                // Each channel is kept in its final bit position, so a weighted average can be
+                // Each colour channel is kept in its final bit position, so a weighted average can be
                 // masked straight back into place. R 0x80 is stored as 0x800000.
                 paletteR[s] = (entry & 0x00FF0000);
                 paletteG[s] = (entry & 0x0000FF00);
                 paletteB[s] = (entry & 0x000000FF);
-                paletteA[s] = (entry & unchecked((int)0xFF000000));
+                paletteA[s] = (entry >> 24) & 0xFF;
             }
 
 
@@ -478,10 +478,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             color = unchecked((int)0xFF000000) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF);
                             break;
                         case ColorType.Mid:
-                            color = APDFGraphics.ProcessColor(pointer[r], ((int)(multA * total_multiplier) & unchecked((int)0xFF000000)) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode);
+                            color = APDFGraphics.ProcessColor(pointer[r], ((((int)(multA * total_multiplier)) & 0xFF) << 24) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode);
                             break;
                         case ColorType.Full:
-                            color = APDFGraphics.ProcessColor(pointer[r], mask_data != null ? mask_data[i + r] : (byte)255, ((int)(multA * total_multiplier) & unchecked((int)0xFF000000)) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode, pDimParams);
+                            color = APDFGraphics.ProcessColor(pointer[r], mask_data != null ? mask_data[i + r] : (byte)255, ((((int)(multA * total_multiplier)) & 0xFF) << 24) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode, pDimParams);
                             break;
                         default:
                             continue;
