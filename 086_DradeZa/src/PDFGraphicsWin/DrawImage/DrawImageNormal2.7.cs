@@ -632,6 +632,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     {
                                         // A fully transparent average leaves the background
                                         // untouched.
+                                        sampleLine[colIndex1] = 1.0f;
+                                        sampleLine[colIndex2] = 1.0f;
+                                        scanLine[rowIndex1] = 1.0f;
+                                        scanLine[rowIndex2] = 1.0f;
                                         continue;
                                     }
                                     if (alpha2 == 0xFF)
@@ -704,6 +708,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     alpha2 = (byte)(flagAlpha / a);
                                     if (alpha2 == 0)
                                     {
+                                        sampleLine[colIndex1] = 1.0f;
+                                        sampleLine[colIndex2] = 1.0f;
+                                        scanLine[rowIndex1] = 1.0f;
+                                        scanLine[rowIndex2] = 1.0f;
                                         continue;
                                     }
                                     if (alpha2 == 255)
