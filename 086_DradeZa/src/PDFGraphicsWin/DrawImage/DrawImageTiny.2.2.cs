@@ -395,13 +395,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     plScan0 = (int*)((byte*)bmpData.Scan0 + dy * stride);
                     tempY = offsetY + dy;
                     tempX = offsetX - 1;
-                    xArray = (cmTwo * tempY) + cmFour;
-                    yArray = (cmThree * tempY) + cmFive;
+                    float rowX = (cmTwo * tempY) + cmFour;
+                    float rowY = (cmThree * tempY) + cmFive;
                     for (int dx = 0; dx < width; dx++)
                     {
                         tempX++;
-                        panternX = (int)(xArray = (cmOne * tempX) + xArray);
-                        panternY = (int)(yArray = (cmZero * tempX) + yArray);
+                        panternX = (int)(xArray = (cmOne * tempX) + rowX);
+                        panternY = (int)(yArray = (cmZero * tempX) + rowY);
                         if ((xArray >= 0) && (yArray >= 0) && (xArray < m_iWidth) && (yArray < m_iHeight))
                         {
                             byteIndex = (panternY * m_iStride << 3) + panternX;
@@ -425,13 +425,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     plScan0 = (int*)((byte*)bmpData.Scan0 + dy * stride);
                     tempY = offsetY + dy;
                     tempX = offsetX - 1;
-                    xArray = (cmTwo * tempY) + cmFour;
-                    yArray = (cmThree * tempY) + cmFive;
+                    float rowX = (cmTwo * tempY) + cmFour;
+                    float rowY = (cmThree * tempY) + cmFive;
                     for (loc = 0; loc < width; loc++)
                     {
                         tempX++;
-                        panternX = (int)(xArray = (cmOne * tempX) + xArray);
-                        panternY = (int)(yArray = (cmZero * tempX) + yArray);
+                        panternX = (int)(xArray = (cmOne * tempX) + rowX);
+                        panternY = (int)(yArray = (cmZero * tempX) + rowY);
                         if ((xArray >= 0) && (yArray >= 0) && (xArray < m_iWidth) && (yArray < m_iHeight))
                         {
                             byteIndex = (panternY * m_iStride << 3) + panternX;
