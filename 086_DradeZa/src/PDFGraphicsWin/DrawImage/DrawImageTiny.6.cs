@@ -398,9 +398,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     for (int i = 0; i < this.m_iHeight; ++i)
                     {
                         iRow = i * this.m_iStride;
-                        // This loop runs across the full stride, so padding bytes at the end of
-                        // each row are compared as well.
-                        for (int j = 0; j < this.m_iStride; ++j)
+                        // This loop runs across the pixel width only, so padding bytes at the end
+                        // of each row are not compared.
+                        for (int j = 0; j < this.m_iWidth; ++j)
                         {
                             if (this.m_oData[iRow + j] == pValue)
                                 return true;
