@@ -78,51 +78,55 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 				// Load the TDL2 format iamge
 				System.IO.Compression.DeflateStream oDeflateStream = new System.IO.Compression.DeflateStream(pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read), System.IO.Compression.CompressionMode.Decompress);
 				BinaryReader reader = new BinaryReader(oDeflateStream);
+				try
+				{
+					// The whole file is one deflate stream holding height, width, stride, pixel
+					// format, palette count, that many ARGB ints, then height rows of stride bytes.
+					Int32 iHeight = reader.ReadInt32();
+					Int32 iWidth = reader.ReadInt32();
+					Int32 iStride = reader.ReadInt32();
 
-				// The whole file is one deflate stream holding height, width, stride, pixel
-				// format, palette count, that many ARGB ints, then height rows of stride bytes.
-				Int32 iHeight = reader.ReadInt32();
-				Int32 iWidth = reader.ReadInt32();
-				Int32 iStride = reader.ReadInt32();
+					PDFPixelFormat ePF = (PDFPixelFormat)reader.ReadInt32();
+					Int32 nPalLen = reader.ReadInt32();
 
-				PDFPixelFormat ePF = (PDFPixelFormat)reader.ReadInt32();
-				Int32 nPalLen = reader.ReadInt32();
+					// Indexed formats hold at most 256 palette entries, and each row must be able to hold the full image width
+					long lDataLen = (long)iHeight * iStride;
+					if (iHeight < 0 || iWidth < 0 || iStride < 0 || nPalLen < 0 || nPalLen > 0x100
+						|| iStride < PDFBitmap.StrideSize(iWidth, ePF) || lDataLen > int.MaxValue)
+					{
+						throw new InvalidDataException("Invalid TDL2 image header.");
+					}
 
-				// Indexed formats hold at most 256 palette entries, and each row must be able to hold the full image width
-				long lDataLen = (long)iHeight * iStride;
-				if (iHeight < 0 || iWidth < 0 || iStride < 0 || nPalLen < 0 || nPalLen > 0x100
-					|| iStride < PDFBitmap.StrideSize(iWidth, ePF) || lDataLen > int.MaxValue)
+					Int32[] palette = new int[nPalLen];
+					for (int i = 0; i < nPalLen; i++)
+					{
+						palette[i] = reader.ReadInt32();
+					}
+
+					// The cast cannot overflow, because the header check above rejects any stride
+					// times height over int.MaxValue. For example, height 1000 and stride 3000 give
+					// 3,000,000 bytes.
+					int len = (int)lDataLen;
+					byte[] data = new byte[len];
+					int n = 0;
+					// DeflateStream.Read may return fewer bytes than asked, so reading loops until the
+					// buffer is full. A stream that ends early stops the loop and leaves the remaining
+					// bytes zero.
+					while (n < len)
+					{
+						int iRead = oDeflateStream.Read(data, n, len - n);
+						if (iRead <= 0)
+						{
+							break;
+						}
+						n += iRead;
+					}
+					oNewObj = new DrawImageNormal2(iWidth, iHeight, ePF, palette, data);
+				}
+				finally
 				{
 					oDeflateStream.Close();
-					throw new InvalidDataException("Invalid TDL2 image header.");
 				}
-
-				Int32[] palette = new int[nPalLen];
-				for (int i = 0; i < nPalLen; i++)
-				{
-					palette[i] = reader.ReadInt32();
-				}
-
-				// The cast cannot overflow, because the header check above rejects any stride
-				// times height over int.MaxValue. For example, height 1000 and stride 3000 give
-				// 3,000,000 bytes.
-				int len = (int)lDataLen;
-				byte[] data = new byte[len];
-				int n = 0;
-				// DeflateStream.Read may return fewer bytes than asked, so reading loops until the
-				// buffer is full. A stream that ends early stops the loop and leaves the remaining
-				// bytes zero.
-				while (n < len)
-				{
-					int iRead = oDeflateStream.Read(data, n, len - n);
-					if (iRead <= 0)
-					{
-						break;
-					}
-					n += iRead;
-				}
-				oDeflateStream.Close();
-				oNewObj = new DrawImageNormal2(iWidth, iHeight, ePF, palette, data);
 			}
 			else
 			{
@@ -130,11 +134,17 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 				Stream stream = pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read);
 				// GDI+ needs the source stream open for the bitmap's lifetime, so the stream is
 				// closed only after FromBitmap has copied the pixels.
-				using (Bitmap bitmap = Bitmap.FromStream(stream, false, false) as Bitmap)
+				try
 				{
-					oNewObj = DrawImageTiny.FromBitmap( bitmap, pInterpolate );
+					using (Bitmap bitmap = Bitmap.FromStream(stream, false, false) as Bitmap)
+					{
+						oNewObj = DrawImageTiny.FromBitmap( bitmap, pInterpolate );
+					}
 				}
-				stream.Close();
+				finally
+				{
+					stream.Close();
+				}
 			}
 
 			return oNewObj;
@@ -157,13 +167,19 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			
 			// Load the bitmap
 			System.IO.FileStream fs = new System.IO.FileStream( pFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read );
-			using ( Bitmap bitmap = Bitmap.FromStream(fs, false, false) as Bitmap )
+			try
 			{
-				// Only the horizontal resolution is reported as the DPI.
-				pDPI = bitmap.HorizontalResolution;
-				oNewObj = DrawImageTiny.FromBitmap( bitmap, pInterpolate );
+				using ( Bitmap bitmap = Bitmap.FromStream(fs, false, false) as Bitmap )
+				{
+					// Only the horizontal resolution is reported as the DPI.
+					pDPI = bitmap.HorizontalResolution;
+					oNewObj = DrawImageTiny.FromBitmap( bitmap, pInterpolate );
+				}
 			}
-			fs.Close();
+			finally
+			{
+				fs.Close();
+			}
 
 			return oNewObj;
 		}
@@ -410,7 +426,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			}
 			
 
-			this.m_oData = oSourceBitmap.LockBitsByteArr();
+			if ( pFullCopy == false )
+			{
+				this.m_oData = oSourceBitmap.LockBitsByteArr();
+			}
 			this.m_eTransparencyFlags = pMaskType;
 			this.m_ePDFPixelFormat = oSourceBitmap.PDFPixelFormat;		
 			this.m_iHeight = oSourceBitmap.m_iHeight;
