@@ -92,73 +92,81 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read),
                CompressionMode.Decompress);
             BinaryReader oBR = new BinaryReader(oDeflateStream);
-
-            // The .TDL2 layout after inflation is height, width, stride, pixel format, palette
-            // count, that many palette ints, then height * stride raw row bytes. BinaryReader
-            // reads the ints little-endian.
-            Int32 iHeigth = oBR.ReadInt32();
-            Int32 iWidth = oBR.ReadInt32();
-            Int32 iStride = oBR.ReadInt32();
-            PDFPixelFormat ePDFPixelFormat = (PDFPixelFormat)oBR.ReadInt32();
-            Int32 iNumColors = oBR.ReadInt32();
-
-            // The palette count is capped at 256 before the array is allocated.
-            if (iNumColors < 0 || iNumColors > 256)
+            try
             {
-               oDeflateStream.Close();
-               throw new InvalidDataException("Invalid palette size in image file.");
-            }
+               // The .TDL2 layout after inflation is height, width, stride, pixel format, palette
+               // count, that many palette ints, then height * stride raw row bytes. BinaryReader
+               // reads the ints little-endian.
+               Int32 iHeigth = oBR.ReadInt32();
+               Int32 iWidth = oBR.ReadInt32();
+               Int32 iStride = oBR.ReadInt32();
+               PDFPixelFormat ePDFPixelFormat = (PDFPixelFormat)oBR.ReadInt32();
+               Int32 iNumColors = oBR.ReadInt32();
 
-            int[] oColors = new int[iNumColors];
-            for (int i = 0; i < iNumColors; i++)
-            {
-               oColors[i] = oBR.ReadInt32(); 
-            }
+               // The palette count is capped at 256 before the array is allocated.
+               if (iNumColors < 0 || iNumColors > 256)
+               {
+                  throw new InvalidDataException("Invalid palette size in image file.");
+               }
 
-            // The stride must cover at least one full row in the stated format, so every row read
-            // later stays inside its own slice.
-            if (iHeigth < 0 || iWidth < 0 || iStride < 0 ||
-                iStride < PDFBitmap.StrideSize(iWidth, ePDFPixelFormat))
-            {
-               oDeflateStream.Close();
-               throw new InvalidDataException("Invalid image dimensions in image file.");
-            }
+               int[] oColors = new int[iNumColors];
+               for (int i = 0; i < iNumColors; i++)
+               {
+                  oColors[i] = oBR.ReadInt32(); 
+               }
 
-            // Multiplied as long so a large header cannot wrap around. For example, 50000 rows *
-            // 50000 bytes is 2.5e9, which exceeds int.MaxValue.
-            long lTotalSize = (long)iHeigth * iStride;
-            if (lTotalSize > 0x7FFFFFC7) // Array.MaxLength, which net48 does not name
-            {
-               oDeflateStream.Close();
-               throw new InvalidDataException("Invalid image size in image file.");
-            }
+               // The stride must cover at least one full row in the stated format, so every row read
+               // later stays inside its own slice.
+               if (iHeigth < 0 || iWidth < 0 || iStride < 0 ||
+                   iStride < PDFBitmap.StrideSize(iWidth, ePDFPixelFormat))
+               {
+                  throw new InvalidDataException("Invalid image dimensions in image file.");
+               }
 
-            int iTotalSize = (int)lTotalSize;
-            byte[] oData = new byte[iTotalSize];
-            int iTotalRead = 0;
-            // DeflateStream.Read may return fewer bytes than asked for, so this loops until full.
-            // If the stream ends early, the remaining bytes stay zero.
-            while (iTotalRead < iTotalSize)
-            {
-               int iRead = oDeflateStream.Read(oData, iTotalRead, iTotalSize - iTotalRead);
-               if (iRead <= 0)
-                  break;
-               iTotalRead = iTotalRead + iRead;
-            }
-            oDeflateStream.Close();
+               // Multiplied as long so a large header cannot wrap around. For example, 50000 rows *
+               // 50000 bytes is 2.5e9, which exceeds int.MaxValue.
+               long lTotalSize = (long)iHeigth * iStride;
+               if (lTotalSize > 0x7FFFFFC7) // Array.MaxLength, which net48 does not name
+               {
+                  throw new InvalidDataException("Invalid image size in image file.");
+               }
+
+               int iTotalSize = (int)lTotalSize;
+               byte[] oData = new byte[iTotalSize];
+               int iTotalRead = 0;
+               // DeflateStream.Read may return fewer bytes than asked for, so this loops until full.
+               // If the stream ends early, the remaining bytes stay zero.
+               while (iTotalRead < iTotalSize)
+               {
+                  int iRead = oDeflateStream.Read(oData, iTotalRead, iTotalSize - iTotalRead);
+                  if (iRead <= 0)
+                     break;
+                  iTotalRead = iTotalRead + iRead;
+               }
             
-            oImageRet = new DrawImageNormal2(iWidth, iHeigth, ePDFPixelFormat, oColors, oData);
+               oImageRet = new DrawImageNormal2(iWidth, iHeigth, ePDFPixelFormat, oColors, oData);
+            }
+            finally
+            {
+               oDeflateStream.Close();
+            }
          }
          else
          {
             Stream oStreamFile = pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read);
-            // The file stream is closed only after the Bitmap is disposed, because a GDI+ image
-            // built from a stream keeps reading from it.
-            using (Bitmap bitmap = Image.FromStream(oStreamFile, false, false) as Bitmap)
+            try
             {
-               oImageRet = FromBitmap(bitmap, pInterpolate);
+               // The file stream is closed only after the Bitmap is disposed, because a GDI+ image
+               // built from a stream keeps reading from it.
+               using (Bitmap bitmap = Image.FromStream(oStreamFile, false, false) as Bitmap)
+               {
+                  oImageRet = FromBitmap(bitmap, pInterpolate);
+               }
             }
-            oStreamFile.Close();
+            finally
+            {
+               oStreamFile.Close();
+            }
          }
          return oImageRet;
       }
@@ -178,15 +186,20 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
          }
 
          FileStream oFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-
-         using (Bitmap pBitmap = Image.FromStream(oFileStream, false, false) as Bitmap)
+         try
          {
-            // Only the horizontal resolution is reported as the DPI.
-            pDPI = pBitmap.HorizontalResolution;
-            oImageRet = DrawImageTiny.FromBitmap(pBitmap, pInterpolate);
-         }
+            using (Bitmap pBitmap = Image.FromStream(oFileStream, false, false) as Bitmap)
+            {
+               // Only the horizontal resolution is reported as the DPI.
+               pDPI = pBitmap.HorizontalResolution;
+               oImageRet = DrawImageTiny.FromBitmap(pBitmap, pInterpolate);
+            }
 
-         oFileStream.Close();
+         }
+         finally
+         {
+            oFileStream.Close();
+         }
    
          return oImageRet;
       }
@@ -376,7 +389,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             m_oData = oDrawImageTiny.m_oData;
          }
 
-         m_oData = oDrawImageTiny.LockBitsByteArr();
+         if (!pFullCopy)
+            m_oData = oDrawImageTiny.LockBitsByteArr();
 
          m_eTransparencyFlags = pMaskType;
          m_ePDFPixelFormat = oDrawImageTiny.PDFPixelFormat;
