@@ -221,9 +221,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 loRowX++;
 
                                 // Pixels that map outside the unit square are left unchanged.
-                                // Points with a coordinate of 0 or less are also skipped, even
-                                // though a coordinate of 0 lies inside the square.
-                                if (loTX > 0 && loTY > 0 && loRectangle.Contains((int)loTX, (int)loTY))
+                                // Points with a negative coordinate are also skipped, since the
+                                // integer cast would otherwise truncate them to 0.
+                                if (loTX >= 0 && loTY >= 0 && loRectangle.Contains((int)loTX, (int)loTY))
                                 {
                                     switch (loColorType)
                                     {
