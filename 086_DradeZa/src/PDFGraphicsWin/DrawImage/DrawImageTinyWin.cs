@@ -354,7 +354,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 						for (int y = 0; y < m_iHeight; y++)
 						{
 							iPos = y * m_iStride;
-							for (int x = 0; x < m_iStride; x++)
+							for (int x = 0; x < m_iWidth; x++)
 								if (m_oData[iPos + x] == pValue)
 									return true;
 						}
