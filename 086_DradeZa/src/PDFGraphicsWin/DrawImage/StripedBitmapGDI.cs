@@ -209,7 +209,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 					if( pCancel != null && pCancel.Value.IsCancellationRequested )
 					{ return; }
 
-					stripe.Bitmap.DrawTo( pPDFGraphics, transform, pDimParams, pProgressUpdate, pCancel, PixelSnapMode.Grow );
+					stripe.Bitmap.DrawTo( pPDFGraphics, transform, pDimParams, pProgressUpdate, pCancel, pSnapMode );
 				}
 
 				// One progress call per stripe, including culled ones, so the count of calls
@@ -249,7 +249,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
 		/// <summary>
 		/// Stripes are placed last to first, each below the ones already drawn. For heights
-		/// 100,100,50, the last stripe goes at y 0, the middle at 50 and the first at 150.
+		/// 100,100,50, relative to pPoint the last stripe goes at y 0, the middle at 50 and the first at 150.
 		/// </summary>
 		public void DrawUnscaled( APDFGraphics pGraphics, BBPoint pPoint )
 		{
@@ -261,7 +261,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 				var stripe = _stripes[i];
 				int height = stripe.Height;
 			
-				stripe.Bitmap.DrawUnscaled( pGraphics, new BBPoint( 0, sumHeights ) );
+				stripe.Bitmap.DrawUnscaled( pGraphics, new BBPoint( pPoint.X, pPoint.Y + sumHeights ) );
 				sumHeights += height;
 			}
 		}
