@@ -163,7 +163,7 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     /// <summary>
     /// The copy gets its own pixel memory, so it never shares m_oData.
     /// </summary>
-    public PDFBitmapGDI Clone() => new PDFBitmapGDI(new System.Drawing.Bitmap(m_oBitmap));
+    public PDFBitmapGDI Clone() => new PDFBitmapGDI(m_oBitmap.Clone(new System.Drawing.Rectangle(0, 0, Width, Height), m_oBitmap.PixelFormat));
 
     public virtual void Dispose()
     {
@@ -268,27 +268,45 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
 
 		case PDFImageFormat.Bmp:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
         		m_oBitmap.Save(fileStream, ImageFormat.Bmp);
+            }
 			break;
 		case PDFImageFormat.Gif:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
         		m_oBitmap.Save(fileStream, ImageFormat.Gif);
+            }
 			break;
 		case PDFImageFormat.Jpeg:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
     			m_oBitmap.Save(fileStream, ImageFormat.Jpeg);
+            }
 			break;
 		case PDFImageFormat.Png:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
 			    m_oBitmap.Save(fileStream, ImageFormat.Png);
+            }
 			break;
 		case PDFImageFormat.Tiff:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
 				m_oBitmap.Save(fileStream, ImageFormat.Tiff);
+            }
 			break;
 		default:
             using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+            {
+                fileStream.SetLength(0);
             	m_oBitmap.Save(fileStream, ImageFormat.Bmp);
+            }
 			break;
 		}
 	}
@@ -360,14 +378,14 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
             var arrSize = Height * Stride;
             var arr     = new byte[arrSize];
 
-            if (m_oLockedBitmapData.Stride > 0)
+            if (m_oLockedBitmapData.Stride == Stride)
             {
                 Marshal.Copy(ptr, arr, 0, arrSize);
             }
             else
             {
-                // A negative stride means rows are stored bottom-up; walking the pointer row by
-                // row still fills the array top-down.
+                // Rows lie a different distance apart, or bottom-up with a negative stride; walking
+                // the pointer row by row still fills the array top-down.
                 for (var y = 0; y < Height; y++)
                 {
                     Marshal.Copy(ptr, arr, Stride * y, Stride);
@@ -390,11 +408,9 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
 
     public void FillRectangle(BBColor pColor, BBRectangle pRectangle)
     {
-        var g = System.Drawing.Graphics.FromImage(m_oBitmap);
-
-        g.FillRectangle(new System.Drawing.SolidBrush(pColor.ToGDIColor()), pRectangle.ToGDI());
-
-        g.Dispose();
+        using (var g = System.Drawing.Graphics.FromImage(m_oBitmap))
+        using (var brush = new System.Drawing.SolidBrush(pColor.ToGDIColor()))
+            g.FillRectangle(brush, pRectangle.ToGDI());
     }
     
     public string ComputeChecksum()
