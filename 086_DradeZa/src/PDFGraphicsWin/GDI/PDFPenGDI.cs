@@ -11,8 +11,8 @@ using Mirilix;
 namespace DradeZa.PDFGraphicsWin.GDI
 {
     /// <summary>
-    /// Wraps a GDI+ Pen that is either owned and disposed here, or a shared stock pen that is never
-    /// disposed here. m_bBrushDisposable records which.
+    /// Wraps a GDI+ Pen that is owned and disposed here. Shared stock pens are copied rather than
+    /// used directly. m_bBrushDisposable records ownership.
     /// </summary>
     public class PDFPenGDI : IPDFPen, IDisposable
     {
@@ -43,8 +43,8 @@ namespace DradeZa.PDFGraphicsWin.GDI
         {
             m_bBrushDisposable = false;
 
-            // Stock and system pens are shared objects and stay undisposed. Only the cloned pens
-            // below set the flag.
+            // Stock and system pens are shared, read-only objects. They are copied after the
+            // switch, so only copies are modified and disposed.
             switch (pColor)
             {
                 case PDFColors.White:
@@ -131,6 +131,12 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 default:
                     Pen = Pens.Black;
                     break;
+            }
+
+            if (!m_bBrushDisposable)
+            {
+                Pen = (Pen)Pen.Clone();
+                m_bBrushDisposable = true;
             }
         }
 
