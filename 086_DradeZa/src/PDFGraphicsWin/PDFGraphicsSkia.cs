@@ -710,9 +710,9 @@ namespace DradeZa.PDFGraphicsWin
                 if (valueOpacity < 0f) valueOpacity = 0f;
                 var colors = new[]
                 {
-                    0.30f, 0.59f, 0.11f, 0, valueOpacity*255,
-                    0.30f, 0.59f, 0.11f, 0, valueOpacity*255,
-                    0.30f, 0.59f, 0.11f, 0, valueOpacity*255,
+                    0.30f, 0.59f, 0.11f, 0, valueOpacity,
+                    0.30f, 0.59f, 0.11f, 0, valueOpacity,
+                    0.30f, 0.59f, 0.11f, 0, valueOpacity,
                     0,  0,  0,  1, 0
                 };
                 p.ImageFilter = SKImageFilter.CreateColorFilter(SKColorFilter.CreateColorMatrix(colors));
@@ -772,6 +772,7 @@ namespace DradeZa.PDFGraphicsWin
                     tempSurface.Dispose();
                 }
 
+                cfp.Dispose();
                 _skCanvas.Restore();
             }
         }
@@ -958,7 +959,7 @@ namespace DradeZa.PDFGraphicsWin
                 }
                 else if (pIndex == 0)
                 {
-                    DrawImage(pPDFBitmap);
+                    DrawImage(pPDFBitmap, pDimParams);
                 }
                 else
                 {
@@ -1399,7 +1400,7 @@ namespace DradeZa.PDFGraphicsWin
             for (int i = pBlendRect.Height - 1; i >= 0; i--)
             {
                 int distIndex = (pBlendRect.Y + i) * m_oBackgroundRect.Width + pBlendRect.X;
-                int distIndexFG = i * fgRowIntLength;
+                int distIndexFG = (pBlendRect.Y + i) * fgRowIntLength + pBlendRect.X;
                 for (int j = pBlendRect.Width - 1; j >= 0; j--)
                 {
                     int distIndexFGpx = distIndexFG + j;
@@ -1559,7 +1560,6 @@ namespace DradeZa.PDFGraphicsWin
             IRenderableBitmap pMask)
         {
             var clipRect = ReClip(pClipRect);
-            m_iLayerCount--;
             if (topLayer == this)
             {
                 return;
@@ -1569,7 +1569,8 @@ namespace DradeZa.PDFGraphicsWin
 
             using (new SKAutoCanvasRestore(_skCanvas, true))
             {
-                var destinationBmp = SKBitmap.FromImage(flattenSurface);
+                using var snapshotBmp = SKBitmap.FromImage(flattenSurface);
+                var destinationBmp = snapshotBmp;
                 if (pMask != null)
                 {
                     var merge = new PDFBitmapSk(destinationBmp);
