@@ -534,9 +534,12 @@ namespace DradeZa.PDFGraphicsWin.Skia
 
         public PDFBitmap GetPDFBitmap()
         {
-            // Bitmap.Bytes copies the pixels in the bitmap's own colour type, even though the
-            // result is labelled 32bpp ARGB.
-            return new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, Bitmap.Bytes);
+            // Bitmap.Bytes copies the pixels in the bitmap's own colour type, so bitmaps with
+            // fewer than four bytes per pixel are first converted to the platform colour type.
+            if (Bitmap.BytesPerPixel == 4)
+                return new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, Bitmap.Bytes);
+            using (var converted = Bitmap.Copy(SKImageInfo.PlatformColorType))
+                return new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, converted.Bytes);
         }
 
         public void InitalizeImageMask(bool pFirstObjDrawn)
@@ -656,12 +659,18 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     // A parallelogram with zero width or height draws nothing and would divide by
                     // zero in the scale test.
                     if (scaleVector.X == 0 || scaleVector.Y == 0)
+                    {
+                        if (paint != pPaint)
+                            paint.Dispose();
                         return;
+                    }
 
                     var bitmapToDraw = GetBitmapToDraw(scaleVector, ref paint);
 
                     if (bitmapToDraw != null)
                         pCanvas.DrawBitmap(bitmapToDraw, new SKRect(0, 0, 1, 1), paint);
+                    if (paint != pPaint)
+                        paint.Dispose();
                 }
             }
             finally
@@ -713,12 +722,15 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     {
                         // Drawn through a shader so an Alpha8 mask takes its colour from the
                         // paint.
-                        using (SKShader shader = SKImage.FromBitmap(bitmap).ToShader())
+                        using (SKImage image = SKImage.FromBitmap(bitmap))
+                        using (SKShader shader = image.ToShader())
                         {
                             paint1.Shader = shader;
                             pCanvas.DrawRect(SKRect.Create(1, 1), paint1);
                         }
                     }
+                    if (paint1 != paint)
+                        paint1.Dispose();
                 }
             }
             finally
