@@ -18,7 +18,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
         public static SKRect ToSKRect(this BBRectangle pRect) => new(pRect.Left, pRect.Top, pRect.Right, pRect.Bottom);
 
         public static SKRectI ToSKRectI(this BBRectangle pRect) => new(pRect.Left, pRect.Top, pRect.Right, pRect.Bottom);
-        public static BBRectangle ToBBRect(this SKRect r) => new((int)r.Left, (int)r.Bottom, (int)(r.Right - r.Left), (int)(r.Top - r.Bottom));
+        public static BBRectangle ToBBRect(this SKRect r) => new((int)r.Left, (int)r.Top, (int)(r.Right - r.Left), (int)(r.Bottom - r.Top));
         /// <summary>
         /// Edges become origin plus size, for example Left 10, Top 20, Right 50, Bottom 80 gives
         /// (10, 20, 40, 60).
