@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -163,7 +164,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             if (pattern == null || pattern.Length == 0)
                 _skPaint.PathEffect = null;
             else
-                _skPaint.PathEffect = SKPathEffect.CreateDash(pattern, offset);
+                _skPaint.PathEffect = SKPathEffect.CreateDash(pattern.Length % 2 == 0 ? pattern : pattern.Concat(pattern).ToArray(), offset);
         }
 
         /// <summary>
