@@ -38,7 +38,7 @@ public class StripedBitmapSk : DradeZa.PDFGraphics.Rendering.StripedBitmap<IRend
         foreach (Stripe<IRenderableBitmapSk> stripe in _stripes)
         {
             if (pCancel?.IsCancellationRequested == true)
-                return;
+                break;
 
             // Cloned because TransformPoints works in place and would otherwise change the
             // stripe's stored corners.
@@ -61,7 +61,7 @@ public class StripedBitmapSk : DradeZa.PDFGraphics.Rendering.StripedBitmap<IRend
                 continue;
 
             if (pCancel?.IsCancellationRequested == true)
-                return;
+                break;
 
             pProgressUpdate.Invoke();
         }
@@ -98,7 +98,7 @@ public class StripedBitmapSk : DradeZa.PDFGraphics.Rendering.StripedBitmap<IRend
         foreach (Stripe<IRenderableBitmapSk> stripe in _stripes)
         {
             if (pCancel?.IsCancellationRequested == true)
-                return;
+                break;
 
             ((ISkBitmapWriter)stripe.Bitmap).DrawMask(pCanvas, pPaint, pProgressUpdate, pCancel);
 
@@ -106,7 +106,7 @@ public class StripedBitmapSk : DradeZa.PDFGraphics.Rendering.StripedBitmap<IRend
                 continue;
 
             if (pCancel?.IsCancellationRequested == true)
-                return;
+                break;
 
             pProgressUpdate.Invoke();
         }
