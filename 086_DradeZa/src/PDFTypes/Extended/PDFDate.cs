@@ -95,9 +95,9 @@ namespace DradeZa.PDFTypes.Extended
       oBuilder.Append(m_oDateTime.Minute.ToString("00"));
       oBuilder.Append(m_oDateTime.Second.ToString("00"));
 
-      // The local zone's offset for that particular date, so daylight saving follows the date
-      // rather than the current time.
-      TimeSpan oOffset = TimeZoneInfo.Local.GetUtcOffset(m_oDateTime);
+      // The local zone's offset for that particular date (zero for a UTC value), so daylight saving
+      // follows the date rather than the current time.
+      TimeSpan oOffset = m_oDateTime.Kind == DateTimeKind.Utc ? TimeSpan.Zero : TimeZoneInfo.Local.GetUtcOffset(m_oDateTime);
       int iHours = oOffset.Hours;
       // The sign is already written as the prefix, so only absolute values follow. For example, an
       // offset of -03:30 gives "-03'30'".
@@ -228,6 +228,7 @@ namespace DradeZa.PDFTypes.Extended
               break;
             default:
               m_oDateTime = oTime.ToLocalTime();
+              m_bIsPDFDate = true;
               return;
           }
           int iOffsetHours = ParseWord(sutf16, 15, 0) * iOffsetRelation;
@@ -258,7 +259,7 @@ namespace DradeZa.PDFTypes.Extended
 
     #region XMP
 
-    public string XMLString => DateTime.ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture);
+    public string XMLString => (DateTime.Kind == DateTimeKind.Local ? DateTime.ToUniversalTime() : DateTime).ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture);
 
     /// <summary>
     /// Whether or not this date time object was parsed from a PDF Date type
