@@ -203,6 +203,10 @@ namespace DradeZa.PDFTypes.Extended
                             aiWidth[1] = MaxWidth(oXRef.Position, aiWidth[1]);
                             aiWidth[2] = MaxWidth(oXRef.Generation, aiWidth[2]);
                         }
+                        else
+                        {
+                            aiWidth[2] = MaxWidth(0xFFFF, aiWidth[2]);
+                        }
                     }
                 }
                 m_oStream[KEY_XREFOBJ_INDEX] = oIndices;
@@ -332,7 +336,9 @@ namespace DradeZa.PDFTypes.Extended
                             }
                             switch (aiDatum[0])
                             {
-                                case 0: //skip
+                                case 0: //free
+                                    aiNewWidth[1] = MaxWidth(aiDatum[1], aiNewWidth[1]);
+                                    aiNewWidth[2] = MaxWidth(aiDatum[2], aiNewWidth[2]);
                                     break;
                                 case 1: //active
                                     PDFXRef oXRef = pXRefList[iID];
