@@ -68,6 +68,7 @@ namespace DradeZa.PDFTypes.Filters
             private void LoadData(Stream pStream)
             {
                 byte[] buffer = null;
+                int bufferLength = 0;
                 if (pStream is PDFBlockStream)
                 {
                     PDFBlockStream stream = pStream as PDFBlockStream;
@@ -95,6 +96,7 @@ namespace DradeZa.PDFTypes.Filters
                         // built over an array it may not expose. The fallback below then copies by
                         // reading. The array starts at index 0 whatever the stream Position is.
                         buffer = (pStream as MemoryStream).GetBuffer();
+                        bufferLength = (int)pStream.Length;
                     }
                     catch
                     {
@@ -117,8 +119,9 @@ namespace DradeZa.PDFTypes.Filters
                     }
                     tempStream.Position = 0;
                     buffer = tempStream.GetBuffer();
+                    bufferLength = (int)tempStream.Length;
                 }
-                m_iDataLength = buffer.Length;
+                m_iDataLength = bufferLength;
 
                 m_iDataOffset = 0;
 
@@ -167,6 +170,13 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 catch
                 {
+                    if (m_iContext != IntPtr.Zero)
+                    {
+                        EndDecodeJpeg(m_iContext);
+                        m_iContext = IntPtr.Zero;
+                    }
+                    Marshal.FreeHGlobal(m_iData);
+                    m_iData = IntPtr.Zero;
                     m_bSynchronized = false;
                     Monitor.Exit(SYNC_ROOT);
                     throw;
@@ -481,7 +491,7 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 tempStream.Position = 0;
                 buffer = tempStream.GetBuffer();
-                bufLength = buffer.Length;
+                bufLength = (int)tempStream.Length;
             }
         }
     }
