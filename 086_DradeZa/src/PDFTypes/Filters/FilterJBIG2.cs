@@ -331,109 +331,128 @@ namespace DradeZa.PDFTypes.Filters
                     {
                         throw new Exception("JPX Error (Compress Start): " + jb2Error.ToString());
                     }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Width, (uint)m_oPDFBitmap.Width);
-                    if (jb2Error != JB2_Error.OK)
+                    try
                     {
-                        throw new Exception("JB2 Error (Set Width): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Height, (uint)m_oPDFBitmap.Height);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Height): " + jb2Error.ToString());
-                    }
-                    // 39.37008 converts dots per inch to dots per metre, so 300 DPI becomes 11811.
-                    // The default DPI of -1 gives a negative product before the cast to uint.
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Resolution_X, (uint)(m_iDPI * 39.37008f));
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Resolution X): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Resolution_Y, (uint)(m_iDPI * 39.37008f));
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Resolution Y): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Generic_Coder, (uint)20);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Generic Coder): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Generic_Template, (uint)0);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Generic Template): " + jb2Error.ToString());
-                    }
-
-                    // At 300 DPI and above a different symbol matching method and encoding mode
-                    // are chosen, both with value 1; below 300 both are 0.
-                    bool bHighRes = m_iDPI >= 300;
-                    JB2_Match_Method eMatcher = (JB2_Match_Method)(bHighRes ? 1 : 0);
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Matching, (uint)eMatcher);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Matching): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Matching_Quality, (uint)5);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Matching Quality): " + jb2Error.ToString());
-                    }
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Template, (uint)0);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Template): " + jb2Error.ToString());
-                    }
-
-                    int iEncodeMode = bHighRes ? 1 : 0;
-                    jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Encoding_Mode, (uint)iEncodeMode);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Encoding Mode): " + jb2Error.ToString());
-                    }
-
-                    // The line buffer holds one packed 1-bit row and is reused for every row; each
-                    // row is copied into unmanaged memory before it is passed to the encoder.
-                    int iStride = APDFBitmap.StrideSize(m_oPDFBitmap.Width, PDFPixelFormat.Format1bppIndexed);
-                    IntPtr pBuffer = Marshal.AllocHGlobal(iStride);
-                    byte[] aBytes = new byte[iStride];
-                    for (int y = 0; y < m_oPDFBitmap.Height; y++)
-                    {
-                        aBytes = m_oPDFBitmap.ConvertPixelFormatRow(aBytes, PDFPixelFormat.Format1bppIndexed, y);
-
-                        // Need to invert our bits for JBIG2 encoder
-                        for (int i = 0; i < aBytes.Length; i++)
-                            aBytes[i] = (byte)~aBytes[i];
-
-                        Marshal.Copy(aBytes, 0, pBuffer, iStride);
-                        
-                        jb2Error = JB2API.JB2_Compress_Line(m_oCompressData.Handle, pBuffer);
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Width, (uint)m_oPDFBitmap.Width);
                         if (jb2Error != JB2_Error.OK)
                         {
-                            throw new Exception("JB2 Error (Compress Line): " + jb2Error.ToString());
+                            throw new Exception("JB2 Error (Set Width): " + jb2Error.ToString());
+                        }
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Height, (uint)m_oPDFBitmap.Height);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Height): " + jb2Error.ToString());
+                        }
+                        // 39.37008 converts dots per inch to dots per metre, so 300 DPI becomes 11811.
+                        // A DPI that is not positive, such as the default of -1, leaves the resolution unset.
+                        if (m_iDPI > 0)
+                        {
+                            jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Resolution_X, (uint)(m_iDPI * 39.37008f));
+                            if (jb2Error != JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Set Resolution X): " + jb2Error.ToString());
+                            }
+                            jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Page_Resolution_Y, (uint)(m_iDPI * 39.37008f));
+                            if (jb2Error != JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Set Resolution Y): " + jb2Error.ToString());
+                            }
+                        }
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Generic_Coder, (uint)20);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Generic Coder): " + jb2Error.ToString());
+                        }
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Generic_Template, (uint)0);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Generic Template): " + jb2Error.ToString());
+                        }
+
+                        // At 300 DPI and above a different symbol matching method and encoding mode
+                        // are chosen, both with value 1; below 300 both are 0.
+                        bool bHighRes = m_iDPI >= 300;
+                        JB2_Match_Method eMatcher = (JB2_Match_Method)(bHighRes ? 1 : 0);
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Matching, (uint)eMatcher);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Matching): " + jb2Error.ToString());
+                        }
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Matching_Quality, (uint)5);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Matching Quality): " + jb2Error.ToString());
+                        }
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Symbol_Template, (uint)0);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Template): " + jb2Error.ToString());
+                        }
+
+                        int iEncodeMode = bHighRes ? 1 : 0;
+                        jb2Error = JB2API.JB2_Compress_Set_Property(m_oCompressData.Handle, JB2_Property_Key.Encoding_Mode, (uint)iEncodeMode);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Encoding Mode): " + jb2Error.ToString());
+                        }
+
+                        // The line buffer holds one packed 1-bit row and is reused for every row; each
+                        // row is copied into unmanaged memory before it is passed to the encoder.
+                        int iStride = APDFBitmap.StrideSize(m_oPDFBitmap.Width, PDFPixelFormat.Format1bppIndexed);
+                        IntPtr pBuffer = Marshal.AllocHGlobal(iStride);
+                        try
+                        {
+                            byte[] aBytes = new byte[iStride];
+                            for (int y = 0; y < m_oPDFBitmap.Height; y++)
+                            {
+                                aBytes = m_oPDFBitmap.ConvertPixelFormatRow(aBytes, PDFPixelFormat.Format1bppIndexed, y);
+
+                                // Need to invert our bits for JBIG2 encoder
+                                for (int i = 0; i < aBytes.Length; i++)
+                                    aBytes[i] = (byte)~aBytes[i];
+
+                                Marshal.Copy(aBytes, 0, pBuffer, iStride);
+                        
+                                jb2Error = JB2API.JB2_Compress_Line(m_oCompressData.Handle, pBuffer);
+                                if (jb2Error != JB2_Error.OK)
+                                {
+                                    throw new Exception("JB2 Error (Compress Line): " + jb2Error.ToString());
+                                }
+                            }
+                        }
+                        finally
+                        {
+                            // The line buffer is freed even when an exception is thrown above.
+                            Marshal.FreeHGlobal(pBuffer);
+                        }
+
+                        JB2_Compress oCompressed;
+                        jb2Error = JB2API.JB2_Compress_End(m_oCompressData, out oCompressed);
+                        if (jb2Error != JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Compress End): " + jb2Error.ToString());
+                        }
+
+                        try
+                        {
+                            jb2Error = JB2API.JB2_Document_Export_Document(oCompressed, Write,
+                                IntPtr.Zero, JB2_Export_Format.Stream_For_PDF);
+                            if (jb2Error != JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Export Document): " + jb2Error.ToString());
+                            }
+                        }
+                        finally
+                        {
+                            JB2API.JB2_Document_End(oCompressed);
+                            oCompressed.Close();
                         }
                     }
-                    // When an exception is thrown above, this free and the Close calls that follow
-                    // are skipped.
-                    Marshal.FreeHGlobal(pBuffer);
-
-                    JB2_Compress oCompressed;
-                    jb2Error = JB2API.JB2_Compress_End(m_oCompressData, out oCompressed);
-                    if (jb2Error != JB2_Error.OK)
+                    finally
                     {
-                        throw new Exception("JB2 Error (Compress End): " + jb2Error.ToString());
+                        m_oCompressData.Close();
                     }
-
-                    jb2Error = JB2API.JB2_Document_Export_Document(oCompressed, Write,
-                        IntPtr.Zero, JB2_Export_Format.Stream_For_PDF);
-                    if (jb2Error != JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Export Document): " + jb2Error.ToString());
-                    }
-
-                    JB2API.JB2_Document_End(oCompressed);
-                    oCompressed.Close();
                 }
-                m_oCompressData.Close();
 
                 // The output stream is rewound so callers read the encoded data from the
                 // beginning.
