@@ -121,8 +121,8 @@ namespace DradeZa.PDFTypes.Filters.JBIG2
             m_iColumnBytes = (pWidth) / 8 + (pWidth % 8 == 0 ? 0 : 1);
 
             m_oImageBuffer = new byte[BufferSize(pWidth, pHeight, m_iColumnBytes)];
-            m_bCleared = true;
             LoadStream(pStream);
+            m_bCleared = false;
         }
 
         /// <summary>
