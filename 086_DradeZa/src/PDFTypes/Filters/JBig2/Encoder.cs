@@ -132,28 +132,34 @@ namespace DradeZa.PDFTypes.Filters.JBig2
         // One unmanaged row buffer is reused for every scan line. It is lStride bytes, the 1bpp
         // stride for the page width.
         IntPtr lRow = Marshal.AllocHGlobal(lStride);
-        byte[] lBytes = new byte[lStride];
-
-        for (int i = 0; i < m_oPDFBitmap.Height; i++)
+        try
         {
-          // The returned array replaces lBytes, and Marshal.Copy below reads lStride bytes from
-          // it. So the converted row must be at least that long.
-          lBytes = m_oPDFBitmap.ConvertPixelFormatRow(lBytes, PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed, i);
-          for (int j = 0; j < lBytes.Length; j++)
+          byte[] lBytes = new byte[lStride];
+
+          for (int i = 0; i < m_oPDFBitmap.Height; i++)
           {
-            // Every bit is flipped before the row is handed over. Without this, black and white
-            // swap in the output.
-            lBytes[j] = (byte)(~lBytes[j]);
-          }
-          Marshal.Copy(lBytes, 0, lRow, lStride);
-          // Rows go in top to bottom, one call per row, Height calls in total.
-          tErr = JBig2EncoderAPI.JB2_Compress_Line(m_oCompressData.Handle, lRow);
-          if (tErr != JBig2EncoderAPI.JB2_Error.OK)
-          {
-            throw new Exception("JB2 Error (Compress Line): " + tErr.ToString());
+            // The returned array replaces lBytes, and Marshal.Copy below reads lStride bytes from
+            // it. So the converted row must be at least that long.
+            lBytes = m_oPDFBitmap.ConvertPixelFormatRow(lBytes, PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed, i);
+            for (int j = 0; j < lBytes.Length; j++)
+            {
+              // Every bit is flipped before the row is handed over. Without this, black and white
+              // swap in the output.
+              lBytes[j] = (byte)(~lBytes[j]);
+            }
+            Marshal.Copy(lBytes, 0, lRow, lStride);
+            // Rows go in top to bottom, one call per row, Height calls in total.
+            tErr = JBig2EncoderAPI.JB2_Compress_Line(m_oCompressData.Handle, lRow);
+            if (tErr != JBig2EncoderAPI.JB2_Error.OK)
+            {
+              throw new Exception("JB2 Error (Compress Line): " + tErr.ToString());
+            }
           }
         }
-        Marshal.FreeHGlobal(lRow);
+        finally
+        {
+          Marshal.FreeHGlobal(lRow);
+        }
 
         // Ending compression yields a separate document handle, which is what is exported and then
         // ended.
@@ -169,6 +175,7 @@ namespace DradeZa.PDFTypes.Filters.JBig2
           IntPtr.Zero, JBig2EncoderAPI.JB2_Export_Format.Stream_For_PDF);
         if (tErr != JBig2EncoderAPI.JB2_Error.OK)
         {
+          JBig2EncoderAPI.JB2_Document_End(lDocument);
           throw new Exception("JB2 Error (Export Document): " + tErr.ToString());
         }
 
@@ -364,7 +371,9 @@ namespace DradeZa.PDFTypes.Filters.JBig2
           refExportWriteFunctionPtr = Marshal.GetFunctionPointerForDelegate<JB2_Write_Callback>(refExportWriteFunction);
         }
 
-        return JB2_Document_Export_Document(tDocument.Handle, refExportWriteFunctionPtr, pExportWriteParam, tExportFormat);
+        var oRet = JB2_Document_Export_Document(tDocument.Handle, refExportWriteFunctionPtr, pExportWriteParam, tExportFormat);
+        GC.KeepAlive(refExportWriteFunction);
+        return oRet;
       }
 
       public static JB2_Error JB2_Document_End(JB2_Compress ptDocument)
