@@ -138,7 +138,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
 					break;
 				}
 
-				if(pFilterJBIG2.FileOrganization != FilterJBIG2.JBIG2FileOrganization.Sequential && seg != null) {
+				if(pFilterJBIG2.FileOrganization != FilterJBIG2.JBIG2FileOrganization.RandomAccess && seg != null) {
 					// Each segment is decoded when it is read from the stream
 					//  (immediately).
 					seg.StoreDecodeDataPosition();
@@ -157,7 +157,7 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
 			}
 			finally {
 				// Seek the stream to the end of the segment
-				if(pFilterJBIG2.FileOrganization != FilterJBIG2.JBIG2FileOrganization.Sequential && lPositionNext != -1 &&
+				if(pFilterJBIG2.FileOrganization != FilterJBIG2.JBIG2FileOrganization.RandomAccess && lPositionNext != -1 &&
 							pJBIG2Stream.Position != lPositionNext) {
 					pJBIG2Stream.Position = lPositionNext;
 				}
