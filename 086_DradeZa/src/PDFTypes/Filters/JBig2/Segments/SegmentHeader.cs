@@ -73,6 +73,9 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
 
 				// But if we had to assemble it that way, then we also have to figure out the actual size
 				iRetainBit = 4 + (int) ((numSegmentReferred + 1) / 8);
+				for(int i = 0; i < (numSegmentReferred + 8) / 8; i++) {
+					m_oJBIG2Stream.ReadByte();
+				}
 			}
 			else {
 				throw new InvalidOperationException(Resources.ErrMsgErrorParsingJBIG2SegmentHeader);
