@@ -535,6 +535,7 @@ namespace DradeZa.Remote
 		{
 			m_iSize       = pSize;
 			m_sCRC        = pCRC;
+			m_fSortKey    = pSortKey;
 			m_oModified   = DateTime.UtcNow;
 		}
 
