@@ -483,7 +483,9 @@ namespace DradeZa.Remote
             Dictionary<Int32, StudioRemoteMarkup> markups;
             if (m_oMarkups.TryGetValue(pPageIndex, out markups))
             {
-                var list = markups.Values.ToList();
+                List<StudioRemoteMarkup> list;
+                lock (markups)
+                    list = markups.Values.ToList();
                 list.Sort();
                 return list;
             }
@@ -663,7 +665,10 @@ namespace DradeZa.Remote
                     if (pPages != null && !pPages.Contains(pageIndex))
                         continue;
 
-                    List<StudioRemoteMarkup> markups = m_oMarkups[pageIndex].Values.ToList();
+                    Dictionary<Int32, StudioRemoteMarkup> pageMarkups = m_oMarkups[pageIndex];
+                    List<StudioRemoteMarkup> markups;
+                    lock (pageMarkups)
+                        markups = pageMarkups.Values.ToList();
                     markups.Sort();
 
                     Int32 pageNumber = pageIndex;
@@ -766,7 +771,9 @@ namespace DradeZa.Remote
                         Page page = m_oDocument.DocCatalog.Pages[pageIndex];
                         page.Annotations.Load(false);
 
-                        List<StudioRemoteMarkup> markups = page_markups.Values.ToList();
+                        List<StudioRemoteMarkup> markups;
+                        lock (page_markups)
+                            markups = page_markups.Values.ToList();
                         markups.Sort();
 
                         foreach (StudioRemoteMarkup m in markups)
@@ -795,7 +802,8 @@ namespace DradeZa.Remote
                                 // A markup that fails to load is dropped from the page, so later
                                 // passes never meet it. The loop runs over a sorted copy, so
                                 // removing it here is allowed.
-                                page_markups.Remove(m.MarkupID);
+                                lock (page_markups)
+                                    page_markups.Remove(m.MarkupID);
                             }
                         }
                     }
@@ -1044,7 +1052,11 @@ namespace DradeZa.Remote
             if (!m_oMarkups.TryGetValue(pageIndex, out page_markups))
                 return;
 
-            UpdateStatusMarkups(page_markups.Values.Select(a => a.Markup).Where(a => a != null).ToList(), false);
+            List<StudioRemoteMarkup> markups;
+            lock (page_markups)
+                markups = page_markups.Values.ToList();
+
+            UpdateStatusMarkups(markups.Select(a => a.Markup).Where(a => a != null).ToList(), false);
         }
 
         private void HandleStatusProperties(List<AnnotationMarkup> markups, bool CreateTransactions)
@@ -1252,12 +1264,15 @@ namespace DradeZa.Remote
 
 		        // When the ID is already present, the stored entry wins, and the rest of the
 		        // method works on that entry instead of the argument.
-		        if (!markups.ContainsKey(pMarkup.MarkupID))
+		        lock (markups)
 		        {
-			        markups.Add(pMarkup.MarkupID, pMarkup);
-		        }
+			        if (!markups.ContainsKey(pMarkup.MarkupID))
+			        {
+				        markups.Add(pMarkup.MarkupID, pMarkup);
+			        }
 
-		        pMarkup = markups[pMarkup.MarkupID];
+			        pMarkup = markups[pMarkup.MarkupID];
+		        }
 		  
 		        if (pLoad)
 		        {
@@ -1429,7 +1444,8 @@ namespace DradeZa.Remote
                         Dictionary<Int32, StudioRemoteMarkup> markups;
                         if (m_oMarkups.TryGetValue(markupPageIndex, out markups))
                         {
-                            markups.Remove(pRemoteMarkup.MarkupID);
+                            lock (markups)
+                                markups.Remove(pRemoteMarkup.MarkupID);
                         }
                     }
                 }
@@ -1543,11 +1559,11 @@ namespace DradeZa.Remote
                         Annotation active = pActiveAnnotations[0];
                         List<StudioRemoteMarkup> activeMarkups = this.BuildSortedMarkupListGroup(active, pPage);
 
-                        // The target is the markup two places below the group's lowest member in
+                        // The target is the markup directly below the group's lowest member in
                         // the page order. When there is no such markup, -1 is passed. The move
                         // handler returns the new sort key for the moved markup, and that key is
                         // stored locally and reported in the returned map.
-                        Int32 activeIndex = allPageMarkups.IndexOf(activeMarkups[0]) - 2;
+                        Int32 activeIndex = allPageMarkups.IndexOf(activeMarkups[0]) - 1;
                         Int32 target = activeIndex >= 0 ? allPageMarkups[activeIndex].MarkupID : -1;
                         foreach (StudioRemoteMarkup m in activeMarkups)
                         {
