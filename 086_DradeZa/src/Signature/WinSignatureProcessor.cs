@@ -128,10 +128,10 @@ namespace DradeZa.Signature
                     }
                     catch (CryptographicException cse)
                     {
-                        if(cse.Message.ToLower().Contains("the certificate is revoked"))
+                        if (cse.HResult == unchecked((int)0x80092010) || cse.Message.ToLower().Contains("the certificate is revoked"))
                             return DigitalSignature.CertificateStatus.Revoked;
 
-                        if (cse.Message.ToLower().Contains("certificate is not within its validity period"))
+                        if (cse.HResult == unchecked((int)0x800B0101) || cse.Message.ToLower().Contains("certificate is not within its validity period"))
                             if (pTimeStamp != null) // we have a revoked time stamp, so the signature should still be valid!
                                 if (pTimeStamp.Status == DigitalSignature.TimeStampStatus.Valid)
                                     return DigitalSignature.CertificateStatus.Valid;
@@ -240,7 +240,7 @@ namespace DradeZa.Signature
                 X509Chain cert_chain = new X509Chain();
                 cert_chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                 cert_chain.ChainPolicy.RevocationMode = X509RevocationMode.Offline; // we prefer offline processing
-                cert_chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid;
+                cert_chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                 cert_chain.ChainPolicy.VerificationTime = pSignatureModified;
                 for (int i = 1; i < pCertChain.Count; i++)
                     cert_chain.ChainPolicy.ExtraStore.Add(pCertChain[i]);
@@ -269,9 +269,6 @@ namespace DradeZa.Signature
                     return true;
 
                 if (LookInStore(pCertChain[0], StoreName.TrustedPeople))
-                    return true;
-
-                if (LookInStore(pCertChain[0], StoreName.AddressBook))
                     return true;
             }
 
