@@ -64,7 +64,11 @@ namespace DradeZa.Tags
                 if (string.IsNullOrEmpty(numChars))
                     return false;
 
-                return Int32.TryParse(numChars, out _value);
+                int parsed;
+                if (!Int32.TryParse(numChars, out parsed))
+                    return false;
+                _value = parsed;
+                return true;
             }
             catch (Exception)
             {
