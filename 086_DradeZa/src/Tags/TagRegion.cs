@@ -30,9 +30,9 @@ namespace DradeZa.Tags
 
         public override string ToString()
         {
-            // The text form is "x y w h | pageW pageH". The numbers are written in the current
-            // culture but read back with the invariant one.
-            return string.Format("{0} {1} {2} {3} | {4} {5}", this.Rect.X, this.Rect.Y, this.Rect.Width, this.Rect.Height, this.SourcePageSz.Width, this.SourcePageSz.Height);
+            // The text form is "x y w h | pageW pageH". The numbers are written and read back
+            // with the invariant culture.
+            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} | {4} {5}", this.Rect.X, this.Rect.Y, this.Rect.Width, this.Rect.Height, this.SourcePageSz.Width, this.SourcePageSz.Height);
         }
 
         public static TagRegion FromString(string str)
