@@ -205,7 +205,7 @@ namespace DradeZa.Util.Clipping
                     m_oVertexList.Remove(pCurrent.Previous);
 
             /*This may happen if there were zero length points at the end*/
-            while (m_oVertexList.Last.Value.PathType == VertexPathType.Start)
+            while (m_oVertexList.Last != null && m_oVertexList.Last.Value.PathType == VertexPathType.Start)
                 m_oVertexList.RemoveLast();
 
             //  Curently non zero windings vs odd-even is handled by Polygon.NonZeroToOddEven()
