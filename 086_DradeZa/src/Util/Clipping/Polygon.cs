@@ -972,10 +972,11 @@ namespace DradeZa.Util.Clipping
             if (!FindAllIntersections(pOther, out lPerturbed))
             {
                 bool lInside;
+                bool lFirstInside;
 
                 // FindAllIntersections found no crossings, so no intersection vertices were
                 // inserted and nothing needs resetting on this path.
-                CheckInsideAllFigures(pOther.m_oVertexList.First, out lInside);
+                lInside = CheckInsideAllFigures(pOther.m_oVertexList.First, out lFirstInside);
 
                 return lInside;
             }
@@ -1566,9 +1567,9 @@ namespace DradeZa.Util.Clipping
                 {
                     if (lNode1.Value.PathType == VertexPathType.Close || lNode2.Value.PathType == VertexPathType.Close)
                     {
-                        // When only the second figure closes first, it is a prefix of the first
-                        // figure, not a duplicate.
-                        return lNode1.Value.PathType == VertexPathType.Close;
+                        // When only one figure closes first, it is a prefix of the other figure,
+                        // not a duplicate.
+                        return lNode1.Value.PathType == VertexPathType.Close && lNode2.Value.PathType == VertexPathType.Close;
                     }
 
                     lNode1 = lNode1.Next;
