@@ -257,7 +257,7 @@ namespace DradeZa.Util
                 {
                     // The first grouped parent wins. Without one, the first item's annotation is
                     // returned, or null when the set is empty.
-                    if (pItem.Annotation.IsGroupedParent)
+                    if (pItem.Annotation != null && pItem.Annotation.IsGroupedParent)
                     {
                         return pItem.Annotation;
                     }
@@ -414,7 +414,7 @@ namespace DradeZa.Util
                 bool discardAnnot = false;
 
                 //Cannot paste an annotation on top of a 3D annotation
-                if (pPage.Document.RemoteDocument != null && !pPage.Document.RemoteDocument.Enable3DMarkupViews)
+                if (annot != null && pPage.Document.RemoteDocument != null && !pPage.Document.RemoteDocument.Enable3DMarkupViews)
                 {
                     // Pasted annotations from earlier loop iterations are on the page as well, but
                     // only Annotation3D entries are tested. The first overlap deletes the new
