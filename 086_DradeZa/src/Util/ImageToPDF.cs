@@ -44,6 +44,7 @@ namespace DradeZa.Util
     /// </summary>
     public Document GetPDFDocument(Documents pDocuments, bool pAllowDownsampling, bool pTrueColorAsJpeg, int pProgressID, params string[] pFileNames)
     {
+      Document oDocument = null;
       try
       {
         if (pFileNames == null) return null;
@@ -57,7 +58,7 @@ namespace DradeZa.Util
         float fVertDPI;
         DradeZa.PDFTypes.ImageTypeEnum iImageType;
         
-        Document oDocument = pDocuments.CreateNewDocument();
+        oDocument = pDocuments.CreateNewDocument();
 
         #region Progress Bar
 
@@ -86,9 +87,16 @@ namespace DradeZa.Util
 
               if (iFrameCount == 1)
               {
-                PDFBitmap oPDFBitmap = GetImage(0, pAllowDownsampling, pTrueColorAsJpeg, out iImageType, out fHorzDPI, out fVertDPI);
-                // The source is closed as soon as its only frame has been read.
-                CloseImage();
+                PDFBitmap oPDFBitmap;
+                try
+                {
+                  oPDFBitmap = GetImage(0, pAllowDownsampling, pTrueColorAsJpeg, out iImageType, out fHorzDPI, out fVertDPI);
+                }
+                finally
+                {
+                  // The source is closed as soon as its only frame has been read.
+                  CloseImage();
+                }
 
                 #region Progress Bar
 
@@ -148,7 +156,10 @@ namespace DradeZa.Util
                         pDocuments.Close(oDocument, false, false, false);
                         return null;
                       }
-                      oDocument.DocCatalog.Pages.Insert(iPageNum++, bmpPDF.Width / fHorzDPI, bmpPDF.Height / fVertDPI, 1, Page.PageStyleEnum.Image, bmpPDF, iImageType);
+                      if (bmpPDF != null)
+                      {
+                        oDocument.DocCatalog.Pages.Insert(iPageNum++, bmpPDF.Width / fHorzDPI, bmpPDF.Height / fVertDPI, 1, Page.PageStyleEnum.Image, bmpPDF, iImageType);
+                      }
                     }
 
                     #region Progress Bar
@@ -181,6 +192,10 @@ namespace DradeZa.Util
       }
       catch (Exception e)
       {
+        if (oDocument != null)
+        {
+          pDocuments.Close(oDocument, false, false, false);
+        }
         PDFUtil.Report.Err(e);
       }
 
@@ -205,6 +220,14 @@ namespace DradeZa.Util
       }
       catch (Exception e)
       {
+        if (m_oBitmap != null)
+        {
+          m_oBitmap.Dispose();
+        }
+        if (m_oBitmapStream != null)
+        {
+          m_oBitmapStream.Close();
+        }
         PDFUtil.Report.Err(e);
       }
       return false;
@@ -309,9 +332,10 @@ namespace DradeZa.Util
         pHorzDPI *= scale;
         pVertDPI *= scale;
 
+        PDFBitmap tempBitmap = null;
         try
         {
-          var tempBitmap = new PDFBitmap(iWidth, iHeight, PDFPixelFormat.Format32bppArgb);
+          tempBitmap = new PDFBitmap(iWidth, iHeight, PDFPixelFormat.Format32bppArgb);
           tempBitmap.AsPDFGraphics(factory, pdfGraphics =>
           {
             // A white fill first, so transparent source pixels come out white.
@@ -348,6 +372,12 @@ namespace DradeZa.Util
         {
           // On failure the unscaled bitmap is tried. If that also throws, null is returned. The
           // error is reported either way.
+          if (tempBitmap != null)
+          {
+            tempBitmap.Dispose();
+          }
+          pVertDPI = m_oBitmap.VerticalResolution;
+          pHorzDPI = m_oBitmap.HorizontalResolution;
           try
           {
             bmpRet = m_oBitmap.ToPDFBitmap(); // Try this out first to see if it'll work now without downsampling.
