@@ -364,15 +364,7 @@ namespace DradeZa.Util
               unsafe
               {
                 byte* scan = (byte*)data.Scan0;
-                bColor = *scan;
-                switch (bColor)
-                {
-                  case 0:
-                  case 255:
-                    break;
-                  default:
-                    return false;
-                }
+                bColor = (byte)((*scan & 0x80) != 0 ? 255 : 0);
 
                 lastColor = (byte)0;
                 if (extra > 0)
