@@ -438,8 +438,8 @@ namespace DradeZa.Util
         /// </summary>
         public static HashSet<string> GetStampList(string pPath, bool onlyPDFStamps = true)
         {
-            // By default only .pdf files are returned. The extension is compared with case, so
-            // ".pdf" matches but ".PDF" does not.
+            // By default only .pdf files are returned. The extension is compared without case, so
+            // ".pdf" and ".PDF" both match.
             var ret = new HashSet<string>();
             foreach (var ext in SUPPORTED_EXTENSIONS)
             {
@@ -450,7 +450,7 @@ namespace DradeZa.Util
                     {
                         ret.Add(path);
                     }
-                    else if (Path.GetExtension(path).Equals(".pdf"))
+                    else if (Path.GetExtension(path).Equals(".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         ret.Add(path);
                     }
