@@ -30,8 +30,9 @@ namespace DradeZa.Util._3D.Processing
 
         public List<PositionColored> GetFaceOutlines(int pColor)
         {
-            // Building the table again on each call adds the normals again into the existing
-            // edges, so the duplicate flags become set on a second call.
+            // The table is built afresh on each call, so normals from an earlier call are not
+            // counted again.
+            m_oEdgeDictionary.Clear();
             for (int i = 0; i < m_oIndexList.Count; i += 3)
             {
                 AddEdge(m_oIndexList[i], m_oIndexList[i + 1]);
