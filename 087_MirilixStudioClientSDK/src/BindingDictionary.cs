@@ -155,7 +155,11 @@ namespace Mirilix.Studio.Client.SDK
 
         public bool Remove(KeyValuePair<T_Key, T_Data> item)
         {
-            // Matches by key alone; the pair's value is not compared before removal.
+            // Removes only when both the key and the value match the stored entry.
+            if (!_dictionary.Contains(item))
+            {
+                return false;
+            }
             return Remove(item.Key);
         }
         #endregion
