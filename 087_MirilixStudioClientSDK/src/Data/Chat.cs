@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Client.SDK.Data
         /// <summary>
         /// The chat text
         /// </summary>
-        [XmlIgnore]
+        [XmlElement("T")]
         public string ChatText { get; set; }
 
         /// <summary>
