@@ -12,7 +12,7 @@ namespace Mirilix.Studio.Client.SDK
     /// <summary>
     /// Resolves each backend address from the discovery service, falling back to addresses built
     /// from the constructor's Uri. Members that wait on Initialized block until the first lookup
-    /// has filled m_oApis; the other members read the dictionary directly.
+    /// has finished; the other members read the dictionary under its lock.
     /// </summary>
     public class DiscoveryHostnameProvider : IHostnameProvider
     {
@@ -27,8 +27,8 @@ namespace Mirilix.Studio.Client.SDK
         private const string REST_SERVICE = "RestService1";
         private const string HTTP_SERVICE = "HttpService";
         private const string AUTH_SERVICE = "AuthSettings";
-        private const string WEBTAB_PROJECT_NOTIFICATIONS = "WebtabSessionNotifications";
-        private const string WEBTAB_SESSION_NOTIFICATIONS = "WebtabProjectNotifications";
+        private const string WEBTAB_PROJECT_NOTIFICATIONS = "WebtabProjectNotifications";
+        private const string WEBTAB_SESSION_NOTIFICATIONS = "WebtabSessionNotifications";
         private const string WEBTAB_SHARED_LINKS = "WebtabManageShareLinks";
         private const string IDENTITY_SERVER = "IdentityServer";
         private const string WAG_SERVER = "WAG";
@@ -68,7 +68,7 @@ namespace Mirilix.Studio.Client.SDK
             _logger = logger;
             m_oClient = new DiscoveryClient(Uri);
             // Discovery runs on a thread-pool task, so construction returns at once. Initialized
-            // is set only after every key has been added to m_oApis.
+            // is set once the lookup finishes, after every key has been added unless it faults.
             Task.Factory.StartNew(InitializeAsync);
         }
 
@@ -79,10 +79,15 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public void Reinitialize()
         {
+            // Wait for any lookup still running so two runs never overlap.
+            Initialized.WaitOne();
             // Reset must come before Clear, or a waiting reader could pass the event and then
             // index an empty dictionary and get KeyNotFoundException.
             Initialized.Reset();
-            m_oApis.Clear();
+            lock (m_oApis)
+            {
+                m_oApis.Clear();
+            }
             m_oClient.ClearCachedResponse();
             Task.Factory.StartNew(InitializeAsync);
         }
@@ -123,11 +128,11 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                // Blocks with no timeout. If the lookup task faults before Set, for example
-                // because DefaultUrl throws, this call never returns.
+                // Blocks with no timeout until the lookup task finishes, whether or not it
+                // faults.
                 Initialized.WaitOne();
-                // Always present after initialization because InitializeHostnames always adds this
-                // key, using the built-in default when discovery has no value.
+                // Present after a successful initialization because InitializeHostnames always adds
+                // this key, using the built-in default when discovery has no value.
                 return m_oApis[WEB_SERVICE];
             }
         }
@@ -245,7 +250,7 @@ namespace Mirilix.Studio.Client.SDK
         /// false even if discovery will supply a value. The same applies to the other members that
         /// lack WaitOne.
         /// </summary>
-        public bool HasAuthSettings => m_oApis.ContainsKey(AUTH_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[AUTH_SERVICE]);
+        public bool HasAuthSettings => Lookup(AUTH_SERVICE) != null;
 
         public bool HasIdentityServer
         {
@@ -268,43 +273,43 @@ namespace Mirilix.Studio.Client.SDK
             }
         }
 
-        public bool HasWAGServer => m_oApis.ContainsKey(WAG_SERVER) && !String.IsNullOrWhiteSpace(m_oApis[WAG_SERVER]);
+        public bool HasWAGServer => Lookup(WAG_SERVER) != null;
 
-        public string WAGServer => (m_oApis.ContainsKey(WAG_SERVER) && !String.IsNullOrWhiteSpace(m_oApis[WAG_SERVER]) ? m_oApis[WAG_SERVER] : null);
+        public string WAGServer => Lookup(WAG_SERVER);
 
-        public string MarkupsService => (m_oApis.ContainsKey(MARKUPS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[MARKUPS_SERVICE]) ? m_oApis[MARKUPS_SERVICE] : null);
+        public string MarkupsService => Lookup(MARKUPS_SERVICE);
 
-        public bool HasMarkupsService => m_oApis.ContainsKey(MARKUPS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[MARKUPS_SERVICE]);
+        public bool HasMarkupsService => Lookup(MARKUPS_SERVICE) != null;
 
-        public string DrawingsService => (m_oApis.ContainsKey(DRAWINGS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[DRAWINGS_SERVICE]) ? m_oApis[DRAWINGS_SERVICE] : null);
+        public string DrawingsService => Lookup(DRAWINGS_SERVICE);
 
-        public bool HasDrawingsService => m_oApis.ContainsKey(DRAWINGS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[DRAWINGS_SERVICE]);
+        public bool HasDrawingsService => Lookup(DRAWINGS_SERVICE) != null;
 
-        public string PermissionsService => (m_oApis.ContainsKey(PERMISSIONS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[PERMISSIONS_SERVICE]) ? m_oApis[PERMISSIONS_SERVICE] : null);
+        public string PermissionsService => Lookup(PERMISSIONS_SERVICE);
 
-        public bool HasPermissionsService => m_oApis.ContainsKey(PERMISSIONS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[PERMISSIONS_SERVICE]);
+        public bool HasPermissionsService => Lookup(PERMISSIONS_SERVICE) != null;
 
-        public string IssuesService => (m_oApis.ContainsKey(ISSUES_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[ISSUES_SERVICE]) ? m_oApis[ISSUES_SERVICE] : null);
+        public string IssuesService => Lookup(ISSUES_SERVICE);
 
-        public bool HasIssuesService => m_oApis.ContainsKey(ISSUES_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[ISSUES_SERVICE]);
+        public bool HasIssuesService => Lookup(ISSUES_SERVICE) != null;
 
-        public string UwaService => (m_oApis.ContainsKey(UWA_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[UWA_SERVICE]) ? m_oApis[UWA_SERVICE] : null);
+        public string UwaService => Lookup(UWA_SERVICE);
 
-        public string CloudToolsetsService => (m_oApis.ContainsKey(TOOLSETS_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[TOOLSETS_SERVICE]) ? m_oApis[TOOLSETS_SERVICE] : null);
+        public string CloudToolsetsService => Lookup(TOOLSETS_SERVICE);
 
-        public string MirilixSubscription => (m_oApis.ContainsKey(MIRILIX_SUBSCRIPTION) && !String.IsNullOrWhiteSpace(m_oApis[MIRILIX_SUBSCRIPTION]) ? m_oApis[MIRILIX_SUBSCRIPTION] : null);
+        public string MirilixSubscription => Lookup(MIRILIX_SUBSCRIPTION);
 
-        public string MirilixEstimatesService => (m_oApis.ContainsKey(MIRILIX_ESTIMATES_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[MIRILIX_ESTIMATES_SERVICE]) ? m_oApis[MIRILIX_ESTIMATES_SERVICE] : null);
+        public string MirilixEstimatesService => Lookup(MIRILIX_ESTIMATES_SERVICE);
 
-        public string Suggestions => (m_oApis.ContainsKey(SUGGESTIONS) && !String.IsNullOrWhiteSpace(m_oApis[SUGGESTIONS]) ? m_oApis[SUGGESTIONS] : null);
+        public string Suggestions => Lookup(SUGGESTIONS);
 
-        public string MirilixCloud => (m_oApis.ContainsKey(MIRILIX_CLOUD) && !String.IsNullOrWhiteSpace(m_oApis[MIRILIX_CLOUD]) ? m_oApis[MIRILIX_CLOUD] : null);
+        public string MirilixCloud => Lookup(MIRILIX_CLOUD);
 
-        public string AcquireSeatEndpoint => (m_oApis.ContainsKey(ACQUIRE_SEAT) && !String.IsNullOrWhiteSpace(m_oApis[ACQUIRE_SEAT]) ? m_oApis[ACQUIRE_SEAT] : null);
+        public string AcquireSeatEndpoint => Lookup(ACQUIRE_SEAT);
 
-        public string ReleaseSeatEndpoint => (m_oApis.ContainsKey(RELEASE_SEAT) && !String.IsNullOrWhiteSpace(m_oApis[RELEASE_SEAT]) ? m_oApis[RELEASE_SEAT] : null);
+        public string ReleaseSeatEndpoint => Lookup(RELEASE_SEAT);
 
-        public bool HasUwaService => m_oApis.ContainsKey(UWA_SERVICE) && !String.IsNullOrWhiteSpace(m_oApis[UWA_SERVICE]);
+        public bool HasUwaService => Lookup(UWA_SERVICE) != null;
 
         public string WinAuthWcfHostname
         {
@@ -316,13 +321,23 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
-        /// A fault in InitializeHostnames skips Set, so callers waiting on Initialized are never
-        /// released.
+        /// A fault in InitializeHostnames is logged and Set still runs, so callers waiting on
+        /// Initialized are released.
         /// </summary>
         private async Task InitializeAsync()
         {
-            await InitializeHostnames();
-            Initialized.Set();
+            try
+            {
+                await InitializeHostnames();
+            }
+            catch (Exception e)
+            {
+                _logger?.Error(e.ToString());
+            }
+            finally
+            {
+                Initialized.Set();
+            }
         }
 
         private async Task InitializeHostnames()
@@ -380,33 +395,45 @@ namespace Mirilix.Studio.Client.SDK
             // Dictionary.Add throws on a duplicate key. This is why Reinitialize must clear
             // m_oApis before another run. Two overlapping runs, for example a Reinitialize while
             // the constructor's lookup is still running, would collide here.
-            m_oApis.Add(WEB_SERVICE, wcfHostname);
-            m_oApis.Add(WINAUTH_WEB_SERVICE, winAuthWcfHostname);
-            m_oApis.Add(TCP_SERVICE, tcPprivateStuddioHostname);
-            m_oApis.Add(UDP_SERVICE, udpPrivateStuddioHostname);
-            m_oApis.Add(REDIRECT_SERVICE, redirectHostname);
-            m_oApis.Add(HYPERLINK_SERVICE, hyperlinkHostname);
-            m_oApis.Add(WEBTAB_SERVICE, webtabHostname);
-            m_oApis.Add(WEBTAB_SESSION_NOTIFICATIONS, webtabSessionNotificationsService);
-            m_oApis.Add(WEBTAB_PROJECT_NOTIFICATIONS, webtabProjectNotificationsService);
-            m_oApis.Add(WEBTAB_SHARED_LINKS, webtabSharedLinksService);
-            m_oApis.Add(SIGNALR_SERVICE, signalRHostname);
-            m_oApis.Add(REST_SERVICE, restHostname);
-            m_oApis.Add(HTTP_SERVICE, httpHostname);
-            m_oApis.Add(AUTH_SERVICE, authSettingsHostname);
-            m_oApis.Add(IDENTITY_SERVER, identityServerHostname);
-            m_oApis.Add(WAG_SERVER, wagServerHostname);
-            m_oApis.Add(MARKUPS_SERVICE, markupsServiceHostname);
-            m_oApis.Add(DRAWINGS_SERVICE, drawingsServiceHostname);
-            m_oApis.Add(PERMISSIONS_SERVICE, permissionsServiceHostname);
-            m_oApis.Add(ISSUES_SERVICE, issuesServiceHostname);
-            m_oApis.Add(UWA_SERVICE, uwaServiceHostname);
-            m_oApis.Add(TOOLSETS_SERVICE, cloudToolsetsServiceHostname);
-            m_oApis.Add(MIRILIX_SUBSCRIPTION, mirilixSubscriptionServiceHostname);
-            m_oApis.Add(MIRILIX_ESTIMATES_SERVICE, mirilixEstimatesServiceHostname);
-            m_oApis.Add(RELEASE_SEAT, releaseSeatEndpointHostname);
-            m_oApis.Add(ACQUIRE_SEAT, acquireSeatEndpointHostname);
-            m_oApis.Add(MIRILIX_CLOUD, mirilixCloudHostname);
+            lock (m_oApis)
+            {
+                m_oApis.Add(WEB_SERVICE, wcfHostname);
+                m_oApis.Add(WINAUTH_WEB_SERVICE, winAuthWcfHostname);
+                m_oApis.Add(TCP_SERVICE, tcPprivateStuddioHostname);
+                m_oApis.Add(UDP_SERVICE, udpPrivateStuddioHostname);
+                m_oApis.Add(REDIRECT_SERVICE, redirectHostname);
+                m_oApis.Add(HYPERLINK_SERVICE, hyperlinkHostname);
+                m_oApis.Add(WEBTAB_SERVICE, webtabHostname);
+                m_oApis.Add(WEBTAB_SESSION_NOTIFICATIONS, webtabSessionNotificationsService);
+                m_oApis.Add(WEBTAB_PROJECT_NOTIFICATIONS, webtabProjectNotificationsService);
+                m_oApis.Add(WEBTAB_SHARED_LINKS, webtabSharedLinksService);
+                m_oApis.Add(SIGNALR_SERVICE, signalRHostname);
+                m_oApis.Add(REST_SERVICE, restHostname);
+                m_oApis.Add(HTTP_SERVICE, httpHostname);
+                m_oApis.Add(AUTH_SERVICE, authSettingsHostname);
+                m_oApis.Add(IDENTITY_SERVER, identityServerHostname);
+                m_oApis.Add(WAG_SERVER, wagServerHostname);
+                m_oApis.Add(MARKUPS_SERVICE, markupsServiceHostname);
+                m_oApis.Add(DRAWINGS_SERVICE, drawingsServiceHostname);
+                m_oApis.Add(PERMISSIONS_SERVICE, permissionsServiceHostname);
+                m_oApis.Add(ISSUES_SERVICE, issuesServiceHostname);
+                m_oApis.Add(UWA_SERVICE, uwaServiceHostname);
+                m_oApis.Add(TOOLSETS_SERVICE, cloudToolsetsServiceHostname);
+                m_oApis.Add(MIRILIX_SUBSCRIPTION, mirilixSubscriptionServiceHostname);
+                m_oApis.Add(MIRILIX_ESTIMATES_SERVICE, mirilixEstimatesServiceHostname);
+                m_oApis.Add(RELEASE_SEAT, releaseSeatEndpointHostname);
+                m_oApis.Add(ACQUIRE_SEAT, acquireSeatEndpointHostname);
+                m_oApis.Add(MIRILIX_CLOUD, mirilixCloudHostname);
+            }
+        }
+
+        private string Lookup(string key)
+        {
+            lock (m_oApis)
+            {
+                string value;
+                return (m_oApis.TryGetValue(key, out value) && !String.IsNullOrWhiteSpace(value) ? value : null);
+            }
         }
 
         /// <summary>
