@@ -146,11 +146,13 @@ namespace Mirilix.Studio.Client.SDK.Drawings
                     op.Request.SetPriority(priority);
 
                     // Re-queue
-                    _downloadQueue.Enqueue(priority, new DownloadOperation
+                    var requeued = new DownloadOperation
                     {
                         Request = op.Request,
                         OnCompletion = op.OnCompletion
-                    });
+                    };
+                    _downloadQueue.Enqueue(priority, requeued);
+                    _queuedLookup[request] = requeued;
                 }
             }
         }
@@ -227,7 +229,8 @@ namespace Mirilix.Studio.Client.SDK.Drawings
                     if (_downloadQueue.Peek() != null)
                     {
                         request = _downloadQueue.Dequeue();
-                        _queuedLookup.Remove(request.Request);
+                        if (!request.Skip)
+                            _queuedLookup.Remove(request.Request);
                         DownloadOperationBegan?.Invoke(request);
                     }
                     else
