@@ -42,11 +42,12 @@ namespace Mirilix.Studio.Client.SDK.Drawings
 
             try
             {
-                // The field is assigned before Initialize completes, so if Initialize throws, the
-                // partly built object stays cached and later calls return it instead of retrying.
-                _drawingSheetVersions = new DrawingSheetVersions(Logger, this
-                                                                , SheetVersionsProvider);
-                await _drawingSheetVersions.Initialize(SheetVersionsProvider.GetSheetVersions);
+                // The field is assigned only after Initialize completes, so if Initialize throws,
+                // nothing is cached and later calls try the provider again.
+                var drawingSheetVersions = new DrawingSheetVersions(Logger, this
+                                                                   , SheetVersionsProvider);
+                await drawingSheetVersions.Initialize(SheetVersionsProvider.GetSheetVersions);
+                _drawingSheetVersions = drawingSheetVersions;
             }
             catch (Exception e)
             {
