@@ -204,7 +204,10 @@ namespace Mirilix.Studio.Client.SDK.Drawings
 
 			foreach (var url in urls)
 			{
-				int read = await stream.ReadAsync(buffer, 0, buffer.Length, cancellationToken);
+				int read = 0;
+				int n;
+				while (read < buffer.Length && (n = await stream.ReadAsync(buffer, read, buffer.Length - read, cancellationToken)) > 0)
+					read += n;
 				int s = sent;
 				IProgress<int> lognProgress = new Progress<int>(b =>
 				{
@@ -222,13 +225,14 @@ namespace Mirilix.Studio.Client.SDK.Drawings
 
 		async Task<string> UploadStream(System.Net.Http.HttpClient client, string url, Stream stream, IProgress<int> progress, System.Threading.CancellationToken cancellationToken)
 		{
-			var content = new Providers.ProgressStreamContent(stream, progress);
-			var response = await client.PutAsync(url, content, cancellationToken);
+			using (var content = new Providers.ProgressStreamContent(stream, progress))
+			using (var response = await client.PutAsync(url, content, cancellationToken))
+			{
+				response.ThrowOnNonSuccessCode();
 
-			response.ThrowOnNonSuccessCode();
-
-			// The ETag is returned with its quotes stripped, the form passed back on completion.
-			return response.Headers.ETag.Tag.Replace("\"", string.Empty);
+				// The ETag is returned with its quotes stripped, the form passed back on completion.
+				return response.Headers.ETag.Tag.Replace("\"", string.Empty);
+			}
 		}
 
 		/// <summary>
