@@ -38,8 +38,8 @@ namespace Mirilix.Studio.Client.SDK.Drawings
         private readonly WeakEventManager _weakEventManager = new WeakEventManager();
 
         /// <summary>
-        /// Changed without locking, so the count is exact only when exports start and finish on one
-        /// thread.
+        /// Changed atomically, so the count stays exact when exports start and finish on different
+        /// threads.
         /// </summary>
         private int _activeExports;
 
@@ -88,7 +88,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
         }
         public async Task<DrawingExportResponse> ExportPDF(IEnumerable<string> versionIds, Func<string> getSaveDest)
         {
-            _activeExports++;
+            System.Threading.Interlocked.Increment(ref _activeExports);
             RaiseUpdateInitiated();
             try
             {
@@ -154,7 +154,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
             {
                 // Runs on every return path, including the early Success, EmailRequired and
                 // Cancelled returns, so each start is paired with one completion event.
-                _activeExports--;
+                System.Threading.Interlocked.Decrement(ref _activeExports);
                 RaiseUpdateCompleted();
             }
             // Reached only when no earlier return happened: exception, empty ids, null client,
