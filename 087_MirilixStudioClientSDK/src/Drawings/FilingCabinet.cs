@@ -73,8 +73,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
       public async Task<DrawingDisciplines> GetDrawingDisciplines()
       {
          // Caches the first successful load for the object's lifetime, so later calls never
-         // reload. A failed load returns null without clearing the field, so the next call returns
-         // the partly initialized instance instead of retrying.
+         // reload. A failed load returns null and clears the field, so the next call retries.
          if (_drawingDisciplines != null)
          {
             return _drawingDisciplines;
@@ -95,6 +94,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
                string.Format(Localizer.LocalizeSubsystem("Unable_to_retrieve_list_of_the_disciplines_in_the_filing_cabinet_0"),
                   ex.Message));
             Logger.Error?.Invoke(ex.ToString());
+            _drawingDisciplines = null;
             return null;
          }
          return _drawingDisciplines;
@@ -103,7 +103,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
       public async Task<DrawingSheets> GetDrawingSheets()
       {
          // Same caching and failure behavior as the disciplines: loaded once, and a failed load is
-         // not retried.
+         // retried on the next call.
          if (_drawingSheets != null)
          {
             return _drawingSheets;
@@ -121,6 +121,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
                string.Format(Localizer.LocalizeSubsystem("Unable_to_retrieve_list_of_the_sheets_in_the_filing_cabinet_0"),
                   ex.Message));
             Logger.Error?.Invoke(ex.ToString());
+            _drawingSheets = null;
             return null;
          }
          return _drawingSheets;
@@ -136,9 +137,8 @@ namespace Mirilix.Studio.Client.SDK.Drawings
 
       public async Task<Stream> GetSheetVersion(IDrawingSheetVersion pSheet, CancellationToken pToken, Progress<TransferEventArgs> progress = null)
       {
-         // When no drawing provider is set, the awaited task is null and awaiting it throws a
-         // NullReferenceException.
-         return await (DrawingProvider?.GetFile(pSheet, pToken, progress));
+         // When no drawing provider is set, null is returned.
+         return DrawingProvider == null ? null : await DrawingProvider.GetFile(pSheet, pToken, progress);
       }
 
       public async Task<byte[]> GetThumbnail(IDrawingSheetVersion pSheet, CancellationToken pToken)
@@ -202,8 +202,9 @@ namespace Mirilix.Studio.Client.SDK.Drawings
       {
          DrawingSheets _DrawingSheets = await GetDrawingSheets();
 
-         // Throws NullReferenceException if the sheets failed to load, because GetDrawingSheets
+         // Returns without refreshing if the sheets failed to load, because GetDrawingSheets
          // returns null on failure.
+         if (_DrawingSheets == null) return;
          foreach (KeyValuePair<string, IDrawingSheet> kvp in _DrawingSheets)
          {
             // Each thumbnail fetch is started without awaiting, so this method can complete before
