@@ -44,7 +44,11 @@ public class NaturalComparer : Comparer<string>, IDisposable
 		{
 			if (x1[i] != y1[i])
 			{
-				return PartCompare(x1[i], y1[i]);
+				int result = PartCompare(x1[i], y1[i]);
+				if (result != 0)
+				{
+					return result;
+				}
 			}
 		}
 		// When all shared parts are equal, the string with fewer parts sorts after the other.
