@@ -69,6 +69,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 					await Project.Connection.GetProjectFolderPermissions(Project.Info.Id);
 				PopulateEveryoneProjectFolderPermissions();
 				PopulateGroupProjectFolderPermissions();
+				populateUserProjectFolderPermissions();
+				CombineProjectFolderPermissionSets();
 			}
 		}
 
@@ -147,13 +149,13 @@ namespace Mirilix.Studio.Client.SDK.Projects
 
 			foreach(var element in userPermissions)
 			{
-				if(_joinedGroups.Contains(element.Email))
+				if(Project.Connection.UserInfo.Id.Value == element.Email)
 				{
 					foreach(var folderPermission in element.FolderPermissions)
 					{
 						var level =
 							(RESTProjectFolderPermissionLevel) (int) folderPermission.Permission;
-						_groupProjectFolderPermissions[folderPermission.FolderID] = level;
+						_userProjectFolderPermissions[folderPermission.FolderID] = level;
 					}
 				}
 			}
