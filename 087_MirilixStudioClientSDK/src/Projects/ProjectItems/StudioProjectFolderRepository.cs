@@ -20,6 +20,11 @@ namespace Mirilix.Studio.Client.SDK.Projects.ProjectItems
                 throw new ArgumentException("folder.Info.Path");
             }
 
+            if (oldRelativePath != null && oldRelativePath != folder.Info.Path)
+            {
+                _foldersByPath.Remove(oldRelativePath);
+            }
+
             if (_foldersByPath.ContainsKey(folder.Info.Path))
             {
                 _foldersByPath[folder.Info.Path] = folder;
