@@ -106,7 +106,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 
         public async Task SendPermissionsUpdated()
         {
-            if (HasFullControl())
+            if (Project?.Connection != null && HasFullControl())
             {
                 await Project.Connection.UpdateProjectName(Project.Info.Id, Project.Info.Name);
             }
