@@ -89,6 +89,9 @@ namespace Mirilix.Studio.Client.SDK.Projects
                         if(settings.CacheCleanupIntervalMinutes > 0) CacheCleanupIntervalMinutes = settings.CacheCleanupIntervalMinutes;
                         if(settings.FileDeleteGracePeriodMinutes > 0) FileDeleteGracePeriodMinutes = settings.FileDeleteGracePeriodMinutes;
                         StartingTabKey = settings.StartingTabKey;
+                        IsDrawingsEnabled = settings.IsDrawingsEnabled;
+                        IsIssuesEnabled = settings.IsIssuesEnabled;
+                        IsMarkupsEnabled = settings.IsMarkupsEnabled;
 
                         // StudioSettings is not serialized, so the loaded preferences must get it
                         // back before replacing the current instance.
