@@ -370,12 +370,13 @@ namespace Mirilix.Studio.Client.SDK.Projects
                         File.Delete(outputFilePath);
                     }
 
-                    // ReadOnly is cleared for the move and then set again on the new path.
-                    // Assigning ReadOnly replaces all other flags.
+                    // The original attributes are cleared for the move and then restored on the
+                    // new path.
+                    FileAttributes originalAttributes = File.GetAttributes(inputFilePath);
                     File.SetAttributes(inputFilePath, FileAttributes.Normal);
                     FileSystemOperations fileSystemOperations = new FileSystemOperations();
                     await fileSystemOperations.Move(inputFilePath, outputFilePath);
-                    File.SetAttributes(outputFilePath, FileAttributes.ReadOnly);
+                    File.SetAttributes(outputFilePath, originalAttributes);
                 }
 
                 // If the server rename succeeded but a local file step threw, that exception
