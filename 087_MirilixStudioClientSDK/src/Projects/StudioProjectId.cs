@@ -130,7 +130,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// Gets a hash code for the current <see cref="StudioProjectId"/> instance.
 		/// </summary>
 		/// <returns>The hash code for this <see cref="StudioProjectId"/> instance.</returns>
-		public override int GetHashCode() => this.Endpoint.GetHashCode() ^ this.Value.GetHashCode();
+		public override int GetHashCode() => this.Endpoint.GetHashCode() ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.Value);
 
 		#endregion
 
