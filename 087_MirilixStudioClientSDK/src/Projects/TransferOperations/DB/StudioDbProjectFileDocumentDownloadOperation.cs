@@ -90,6 +90,11 @@ namespace Mirilix.Studio.Client.SDK.Projects.TransferOperations.DB
 			// The stream from GetData is disposed here, including on an early return.
 			using (var data = await this.GetData())
 			{
+				if (data.CanTimeout)
+				{
+					data.ReadTimeout = (int)Math.Min(this.Timeout.TotalMilliseconds, int.MaxValue);
+				}
+
 				var buffer = new byte[this.BufferSize];
 				long bytesSoFar = 0;
 				int length;
