@@ -39,16 +39,24 @@ namespace Mirilix.Studio.Client.SDK.Projects.TransferOperations.FileSystem
 
 			// Disposing the buffered wrapper also disposes inputStream, so the caller's stream is
 			// closed when this method returns or throws.
-			using (var tempStream = File.Open(
-				tempPath,
-				FileMode.OpenOrCreate,
-				FileAccess.Write,
-				FileShare.Write))
-			using (var bufferedTemp = new BufferedStream(tempStream))
-			using (var bufferedInput = new BufferedStream(inputStream))
+			try
 			{
-				// Cancellation surfaces as an OperationCanceledException, and no path is returned.
-				await bufferedInput.CopyToAsync(bufferedTemp, BufferSize, cancelToken).ConfigureAwait(false);
+				using (var tempStream = File.Open(
+					tempPath,
+					FileMode.OpenOrCreate,
+					FileAccess.Write,
+					FileShare.Write))
+				using (var bufferedTemp = new BufferedStream(tempStream))
+				using (var bufferedInput = new BufferedStream(inputStream))
+				{
+					// Cancellation surfaces as an OperationCanceledException, and no path is returned.
+					await bufferedInput.CopyToAsync(bufferedTemp, BufferSize, cancelToken).ConfigureAwait(false);
+				}
+			}
+			catch
+			{
+				File.Delete(tempPath);
+				throw;
 			}
 
 			return tempPath;
@@ -79,7 +87,15 @@ namespace Mirilix.Studio.Client.SDK.Projects.TransferOperations.FileSystem
 			var inputStream = await this.CopyToTemp(fs, cancelToken).ConfigureAwait(false);
 			// The data is written in full to a temp file first, and the destination is created by
 			// the move. File.Move throws IOException if outputFilePath already exists.
-			File.Move(inputStream, outputFilePath);
+			try
+			{
+				File.Move(inputStream, outputFilePath);
+			}
+			catch
+			{
+				File.Delete(inputStream);
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -104,7 +120,15 @@ namespace Mirilix.Studio.Client.SDK.Projects.TransferOperations.FileSystem
 			// This uses the same temp-file-then-move pattern as Copy. inputStream is closed by
 			// CopyToTemp, and the move fails if newFilePath already exists.
 			var tempFile = await this.CopyToTemp(inputStream, cancelToken).ConfigureAwait(false);
-			File.Move(tempFile, newFilePath);
+			try
+			{
+				File.Move(tempFile, newFilePath);
+			}
+			catch
+			{
+				File.Delete(tempFile);
+				throw;
+			}
 		}
 
 		/// <summary>
