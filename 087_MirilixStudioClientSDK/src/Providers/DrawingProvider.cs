@@ -137,7 +137,10 @@ namespace Mirilix.Studio.Client.SDK.Providers
       var key = fileSource?.FilePath;
       // Keyed by the cache file path, the same key GetIsCachedOrDownloaded uses, so PDF and
       // thumbnail requests for one version are distinct entries.
-      return _pendingRequests.TryGetValue(key, out var request) ? request.Response?.Request : null;
+      using (_sync.LockAsync().Result)
+      {
+        return _pendingRequests.TryGetValue(key, out var request) ? request.Response?.Request : null;
+      }
     }
 
     public async Task CancelAllPendingRequests()
@@ -162,9 +165,8 @@ namespace Mirilix.Studio.Client.SDK.Providers
 			var fileSource = await task.WithCancellation(token)
         .ContinueWith(t =>
         {
-	        // Result is read before Status is checked, so a faulted or cancelled antecedent
-	        // rethrows here instead of yielding null.
-	        if (t.Result && t.Status == TaskStatus.RanToCompletion)
+	        // Status is checked before Result, so a faulted or cancelled antecedent yields null.
+	        if (t.Status == TaskStatus.RanToCompletion && t.Result)
 	        {
 						var id = CreateVersionId(versionInfo);
 						return CreateFileSource(id, isThumbnail);
@@ -234,11 +236,10 @@ namespace Mirilix.Studio.Client.SDK.Providers
 	          }
 
 
-	          // The request token is linked to both this source and the caller's token, so either
-	          // CancelAllPendingRequests or the caller can stop the download.
+	          // The request token comes only from this source, so CancelAllPendingRequests can stop
+	          // the download; a caller's token only ends that caller's wait.
 	          var internetCts = new CancellationTokenSource();
-						var requestToken = CancellationTokenSource.CreateLinkedTokenSource(internetCts.Token, token);
-						var drawingDownloadRequest = CreateDownloadRequest(versionInfo, isThumbnail, downloadPriority, fileSource, requestToken.Token);
+						var drawingDownloadRequest = CreateDownloadRequest(versionInfo, isThumbnail, downloadPriority, fileSource, internetCts.Token);
 	          var downloadResponse = DrawingDownloader.EnqueueDownload(drawingDownloadRequest);
             request = new DrawingPendingRequest(downloadResponse, internetCts);
             _pendingRequests.Add(key, request);
@@ -246,7 +247,11 @@ namespace Mirilix.Studio.Client.SDK.Providers
 
             // Cleanup runs whatever way the download ends, removing the entry and recounting
             // progress, so the dictionary does not keep finished keys.
-            request.Response.OnDownloadComplete.ContinueWith(t => OnRequestCleanup(key, versionInfo, fileSource, isThumbnail)).Ignore();
+            request.Response.OnDownloadComplete.ContinueWith(async t =>
+            {
+              await OnRequestCleanup(key, versionInfo, fileSource, isThumbnail);
+              internetCts.Dispose();
+            }).Ignore();
           }
         }
 
