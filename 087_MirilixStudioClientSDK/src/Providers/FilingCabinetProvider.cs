@@ -297,6 +297,9 @@ namespace Mirilix.Studio.Client.SDK.Providers
 			}
             catch(Exception eAny)
             {
+                // the service time was not obtained, so there is no checkpoint to write.
+                if (allTask == null)
+                    throw;
                 // if any of the tasks faulted with the exception ...
                 if (allRequests.Any(x=>x.IsFaulted && (x != pendingAuditTask)))
                 {
