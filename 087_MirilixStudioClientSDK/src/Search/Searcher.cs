@@ -12,11 +12,10 @@ namespace Mirilix.Studio.Client.SDK.Search
         public System.TimeSpan SearchDelay { get; set; } = System.TimeSpan.FromSeconds(.5);
         public List<T> Search(IEnumerable<T> items, IEnumerable<IMatcher<T>> matchers)
         {
-            // An item is returned once for each matcher that accepts it, so two matching matchers
-            // give duplicates. No matchers gives an empty list.
+            // An item is returned once, and only if every matcher accepts it.
+            // No matchers returns every item.
             return items
-                .SelectMany(item => matchers, (item, matcher) => new { item, matcher })
-                .Where(a => a.matcher.IsMatch(a.item)).Select(a => a.item).ToList();
+                .Where(item => matchers.All(matcher => matcher.IsMatch(item))).ToList();
         }
 
         /// <summary>
