@@ -478,8 +478,9 @@ namespace Mirilix.Studio.Client.SDK
 
         private void ParseServerVersion(string pValue)
         {
-            // Null leaves the current version in place, so a reset does not clear a version read
-            // by an earlier update.
+            // Null clears the current version, so a reset does not keep a version read by an
+            // earlier update.
+            _serverVersion = null;
             if (pValue != null)
             {
                 // Version requires at least major.minor. A malformed value such as "3" or "abc"
