@@ -187,7 +187,7 @@ namespace Mirilix.Studio.Client.SDK.Services
             // turned into the exception below, which reports the status code.
             var updatedVersionsDto = await response.Content.ReadAsAsync<IEnumerable<DrawingSheetVersionInfoDto>>();
 
-            if (updatedVersionsDto.Any())
+            if (updatedVersionsDto != null && updatedVersionsDto.Any())
             {
                 // Every returned version must carry a Discipline, because its Title and Id are
                 // read here.
