@@ -50,16 +50,16 @@ namespace Mirilix.Studio.Client.SDK.Services
             // page of up to 100 markups.
             url.Append($"markups/sheet/{pSheetVersionId}?includeCheckpoint={pIncludeCheckpoint}");
             if (pCheckpoint != null)
-                url.Append("&checkpoint=" + pCheckpoint);
+                url.Append("&checkpoint=" + System.Uri.EscapeDataString(pCheckpoint));
             // Each status becomes its own repeated key, for example ["open","closed"] gives
             // "&status=open&status=closed". An empty sequence adds nothing, so it acts the same as
             // null.
             if (pStatus != null)
                 foreach (var status in pStatus)
-                    url.Append("&status=" + status);
+                    url.Append("&status=" + System.Uri.EscapeDataString(status));
             if (pType != null)
                 foreach (var type in pType)
-                    url.Append("&type=" + type);
+                    url.Append("&type=" + System.Uri.EscapeDataString(type));
             url.Append($"&limit={pLimit}&offset={pOffset}");
 
             // The response body is read as a bare array, not the ItemContainerDto wrapper that the
