@@ -57,9 +57,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Amazon
 			//The amazon s3 SDK url needs the region endpoint path to access the resource
 			var partition = s3Location.ObjectKey.Split ('?').FirstOrDefault ().Split ('/').FirstOrDefault ();
 			// Strips the first path segment from the key. For example, "part/docs/a.pdf?x" gives
-			// partition "part" and key "docs/a.pdf?x". Replace removes every "part/" occurrence,
-			// not only the leading one.
-			s3Location.ObjectKey = s3Location.ObjectKey.Replace ($"{partition}/", "");
+			// partition "part" and key "docs/a.pdf?x". Only the leading "part/" is removed.
+			if (s3Location.ObjectKey.StartsWith ($"{partition}/", StringComparison.Ordinal))
+				s3Location.ObjectKey = s3Location.ObjectKey.Substring (partition.Length + 1);
 
 
 			var endpoint = RegionEndpoint.GetBySystemName (s3Location.Region);
@@ -71,16 +71,19 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Amazon
 				s3Location.AwsKey.SecretAccessKey,
 				s3Location.AwsKey.Token);
 
-			var s3Client = new AmazonS3Client (credentials, amazonConfig);
+			using (var s3Client = new AmazonS3Client (credentials, amazonConfig))
+			{
+				var request = new GetObjectRequest ();
+				request.BucketName = s3Location.Bucket;
+				request.Key = s3Location.ObjectKey;
 
-			var request = new GetObjectRequest ();
-			request.BucketName = s3Location.Bucket;
-			request.Key = s3Location.ObjectKey;
-
-			var response = await s3Client.GetObjectAsync (request);
-			// The cancellation token only applies to the copy. The location fetch and
-			// GetObjectAsync run without it.
-			await response.ResponseStream.CopyToAsync (outputStream, 4092, CancelToken);
+				using (var response = await s3Client.GetObjectAsync (request))
+				{
+					// The cancellation token only applies to the copy. The location fetch and
+					// GetObjectAsync run without it.
+					await response.ResponseStream.CopyToAsync (outputStream, 4092, CancelToken);
+				}
+			}
 
 			return true;
 		}
