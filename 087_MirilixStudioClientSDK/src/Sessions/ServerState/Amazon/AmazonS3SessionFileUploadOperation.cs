@@ -113,7 +113,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Amazon
 
 
 			try {
-				var putObjectResponse = await s3Client.PutObjectAsync (putObjectRquest);
+				var putObjectResponse = await s3Client.PutObjectAsync (putObjectRquest, CancelToken);
 			} catch (AmazonS3Exception ex) {
 				if (ex.ErrorCode == GeneralStrings.AccessDenied)
 					return SessionDocumentUploadResult.AccessDenied;
@@ -131,6 +131,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Amazon
 				}
 				else
 					throw;
+			} finally {
+				s3Client.Dispose ();
 			}
 
 
