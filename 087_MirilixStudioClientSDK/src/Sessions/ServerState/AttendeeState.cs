@@ -406,20 +406,19 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
         }
 
         /// <summary>
-        /// An existing attendee counts as changed if any listed field differs. A null on the
-        /// existing side throws from Equals.
+        /// An existing attendee counts as changed if any listed field differs.
         /// </summary>
         protected override bool UpdateRequired(SessionAttendeeDto existing, SessionAttendeeDto other)
         {
             return !(
-                existing.DefaultName.Equals(other.DefaultName)
-                && existing.Email.Equals(other.Email)
+                Equals(existing.DefaultName, other.DefaultName)
+                && Equals(existing.Email, other.Email)
                 && existing.Host.Equals(other.Host)
                 && existing.RestrictedStatus.Equals(other.RestrictedStatus)
                 && existing.Self.Equals(other.Self)
-                && existing.SessionName.Equals(other.SessionName)
+                && Equals(existing.SessionName, other.SessionName)
                 && existing.Status.Equals(other.Status)
-                && existing.StatusMessage.Equals(other.StatusMessage)
+                && Equals(existing.StatusMessage, other.StatusMessage)
                 && existing.UserID.Equals(other.UserID));
         }
     }
