@@ -80,9 +80,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
             }
 
             // Remove files which are being renamed
-            if (!string.IsNullOrEmpty(relativePath))
+            if (!string.IsNullOrEmpty(relativePath) && relativePath.ToLower() != file.Info.Path.ToLower())
             {
-                _filesByPath.Remove(relativePath);
+                _filesByPath.Remove(relativePath.ToLower());
             }
         }
 
@@ -137,7 +137,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
             {
                 _filesByPath.Remove(file.Info.Path.ToLower());
             }
-            var folderMetadata = _folderRepository.Retrieve(file.Info.ParentFolderId.Value);
+            ProjectFolderMetadata folderMetadata = null;
+            if (file.Info.ParentFolderId != null)
+            {
+                folderMetadata = _folderRepository.Retrieve(file.Info.ParentFolderId.Value);
+            }
             if (folderMetadata != null)
             {
                 //Removes file from parent folder metadata if it exists there
