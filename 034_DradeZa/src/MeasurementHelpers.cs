@@ -134,6 +134,7 @@ namespace DradeZa
             pMidPoint = BBPointF.Empty;
             if (!pAnnotationPolyBase.TryGetSnappedCaptionData(pPpi1, pPpi2, out float angle, out BBPointF center))
             {
+                pPcb.Push();
                 return BBRectangleF.Empty;
             }
 
@@ -401,7 +402,7 @@ namespace DradeZa
                 return;
             }
             int index = pIndex == -1 ? pSegmentTextOffsets.Count - 1 : pIndex;
-            if (!pDelete && GetSegmentTextOffset(pSegmentTextOffsets, index) != BBPointF.Empty)
+            if (!pDelete && index >= 0 && GetSegmentTextOffset(pSegmentTextOffsets, index) != BBPointF.Empty)
             {
                 SetSegmentTextOffset(index, BBPointF.Empty, ref pSegmentTextOffsets);
             }
@@ -531,8 +532,8 @@ namespace DradeZa
             matrix.RotateAt(pRotation, centerPoint);
             matrix.TransformPoints(points);
 
-            float a = GraphicUtil.LineLengthScaled(centerPoint, r1, pMeasure);
-            float b = GraphicUtil.LineLengthScaled(centerPoint, r2, pMeasure);
+            float a = GraphicUtil.LineLengthScaled(centerPoint, points[0], pMeasure);
+            float b = GraphicUtil.LineLengthScaled(centerPoint, points[1], pMeasure);
 
             return (float)(Math.PI * a * b);
         }

@@ -23,9 +23,8 @@ namespace DradeZa
     public static Stream OpenRead( IFileSource pFileSource, string pOpenSharedID )
     {
       bool sharedAccess = !string.IsNullOrEmpty( pOpenSharedID );
-      Stream stream = new FileStreamThreadSafe( pFileSource, sharedAccess );
-      // Create may return null when no header is found anywhere.
-      stream = Create( stream, sharedAccess );
+      // Create may return null when no header is found anywhere; the file is closed then.
+      Stream stream = CreateOrClose( new FileStreamThreadSafe( pFileSource, sharedAccess ), sharedAccess );
 
       if ( sharedAccess )
       {
@@ -42,12 +41,20 @@ namespace DradeZa
 
     public static Stream OpenReadWrite( IFileSource pFileSource )
     {
-      return Create( pFileSource.OpenFile( BBFileMode.Open, BBFileAccess.ReadWrite ) );
+      return CreateOrClose( pFileSource.OpenFile( BBFileMode.Open, BBFileAccess.ReadWrite ) );
     }
 
     public static Stream OpenOrCreateReadWrite( IFileSource pFileSource )
     {
-      return Create( pFileSource.OpenFile( BBFileMode.OpenOrCreate, BBFileAccess.ReadWrite ) );
+      return CreateOrClose( pFileSource.OpenFile( BBFileMode.OpenOrCreate, BBFileAccess.ReadWrite ) );
+    }
+
+    private static Stream CreateOrClose( Stream pStream, bool pOpenShared = false )
+    {
+      Stream stream = Create( pStream, pOpenShared );
+      if ( stream == null )
+        pStream.Dispose();
+      return stream;
     }
 
     internal static Stream Create( Stream pStream, bool pOpenShared = false )
@@ -62,14 +69,15 @@ namespace DradeZa
         if ( !pOpenShared )
         {
           block = PDFObject.ReadBlock( pStream, HEADER_MARKER.Length );
-          if ( block.IndexOf( HEADER_MARKER ) == 0 )
+          if ( block != null && block.IndexOf( HEADER_MARKER ) == 0 )
           {
             pStream.Position = 0;
             return pStream;  // pStream (only PDF and not shared)
           }
         }
         pStream.Position = 0;
-        // Scans in 16384-byte blocks. A header split across two blocks is not found.
+        // Scans in 16384-byte blocks. Each block after the first starts HEADER_MARKER.Length - 1
+        // bytes before the end of the previous one, so a header split across two blocks is found.
         do
         {
           block = PDFObject.ReadBlock( pStream, 16384 );
@@ -85,7 +93,8 @@ namespace DradeZa
             }
           }
           // Advanced before the null check, harmless because the loop exits when block is null.
-          offset += 16384;
+          offset += 16384 - (HEADER_MARKER.Length - 1);
+          pStream.Position = offset;
         } while ( block != null );
       }
       return null;
@@ -206,14 +215,14 @@ namespace DradeZa
         {
           case SeekOrigin.Begin:
             // Only Begin needs the offset; Current and End are already relative to the underlying
-            // stream.
-            return m_oStream.Seek( offset + m_iOffset, origin );
+            // stream. The returned position is shifted by the offset, as Position is.
+            return m_oStream.Seek( offset + m_iOffset, origin ) - m_iOffset;
           case SeekOrigin.Current:
-            return m_oStream.Seek( offset, origin );
+            return m_oStream.Seek( offset, origin ) - m_iOffset;
           case SeekOrigin.End:
-            return m_oStream.Seek( offset, origin );
+            return m_oStream.Seek( offset, origin ) - m_iOffset;
         }
-        return m_oStream.Seek( offset + m_iOffset, origin );
+        return m_oStream.Seek( offset + m_iOffset, origin ) - m_iOffset;
       }
     }
 

@@ -3120,16 +3120,16 @@ namespace DradeZa
                 DetachRemote();
 
                 ProcessSave();
-                FileStream lFileWriteStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
-                if (!WriteRevision(lFileWriteStream, pRevisionNumber))
+                using (FileStream lFileWriteStream = new FileStream(pFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
                 {
-                    lFileWriteStream.Close();
-                    File.Delete(pFileName);
-                    mfDocuments.DoDocError(this, Resources.ErrMsgErrorRevertingFile);
-                    return false;
+                    if (!WriteRevision(lFileWriteStream, pRevisionNumber))
+                    {
+                        lFileWriteStream.Close();
+                        File.Delete(pFileName);
+                        mfDocuments.DoDocError(this, Resources.ErrMsgErrorRevertingFile);
+                        return false;
+                    }
                 }
-
-                lFileWriteStream.Close();
                 mfFileName = pFileName;
                 mfBaseFileName = pFileName;
 
@@ -5584,7 +5584,7 @@ namespace DradeZa
             {
                 try
                 {
-                    String lTempFolder = GetTempFolder();
+                    String lTempFolder = Path.Combine(Path.GetTempPath(), mfTempFolderName);
                     if (Directory.Exists(lTempFolder))
                     {
                         Directory.Delete(lTempFolder, true);

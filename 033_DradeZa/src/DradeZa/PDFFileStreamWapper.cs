@@ -56,10 +56,9 @@ namespace DradeZa
             lStream = new PDFFileStreamThreadSafe(pFileName, lOpenShared);
             if (pIsPDFFileStreamWapper || lOpenShared)
             {
-                // Create returns null when no header is found, so InitOpenShared on the next line
-                // would throw for a file with no "%PDF-".
-                PDFFileStreamWapper lPDFWapper = PDFFileStreamWapper.Create(lStream);
-                if (lOpenShared)
+                // Create returns null when no header is found; the file is closed then.
+                PDFFileStreamWapper lPDFWapper = CreateOrClose(lStream);
+                if (lPDFWapper != null && lOpenShared)
                     lPDFWapper.InitOpenShared(pOpenSharedID, pFileName);
                 return lPDFWapper;
             }
@@ -74,7 +73,7 @@ namespace DradeZa
             // unlike the read path.
             Stream lStream = new FileStream(pFileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
             if (pIsPDFFileStreamWapper)
-                return PDFFileStreamWapper.Create(lStream);
+                return CreateOrClose(lStream);
             else
                 return lStream;
         }
@@ -83,9 +82,17 @@ namespace DradeZa
         {
             Stream lStream = new FileStream(pFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
             if (pIsPDFFileStreamWapper)
-                return PDFFileStreamWapper.Create(lStream);
+                return CreateOrClose(lStream);
             else
                 return lStream;
+        }
+
+        private static PDFFileStreamWapper CreateOrClose(Stream pStream)
+        {
+            PDFFileStreamWapper lPDFWapper = Create(pStream);
+            if (lPDFWapper == null)
+                pStream.Dispose();
+            return lPDFWapper;
         }
 
         /// <summary>
@@ -104,15 +111,12 @@ namespace DradeZa
                 PDFBlock lStreamBlock;
                 do
                 {
-                    // The stream is scanned in 16384-byte blocks; lOffset advances by the full
-                    // block size each time, so the result is exact only when each read fills the
-                    // whole block. Example: a header at index 10 of the second block gives offset
-                    // 16394.
+                    // The stream is scanned in 16384-byte blocks; each block after the first
+                    // starts KW_HEADER.Length - 1 bytes before the end of the previous one, so a
+                    // header split across two blocks is still found.
                     lStreamBlock = PDFObject.ReadBlock(pStream, 16384);
                     if (lStreamBlock != null)
                     {
-                        // A header split across two blocks is not matched by IndexOf on either
-                        // block.
                         Int32 lIndex = lStreamBlock.IndexOf(KW_HEADER);
                         if (lIndex > -1)
                         {
@@ -121,7 +125,8 @@ namespace DradeZa
                         }
                     }
 
-                    lOffset += 16384;
+                    lOffset += 16384 - (KW_HEADER.Length - 1);
+                    pStream.Position = lOffset;
                 }
                 while (lStreamBlock != null);
                 return null;
@@ -319,17 +324,16 @@ namespace DradeZa
                 switch (origin)
                 {
                     case SeekOrigin.Begin:
-                        return m_InnerStream.Seek(offset + m_iOffset, origin);
+                        return m_InnerStream.Seek(offset + m_iOffset, origin) - m_iOffset;
                     case SeekOrigin.Current:
-                        // Current and End pass the offset through unchanged, and every branch
-                        // returns the raw inner position, not one shifted by m_iOffset as the
-                        // Position getter is.
-                        return m_InnerStream.Seek(offset, origin);
+                        // Current and End pass the offset through unchanged; every branch
+                        // returns the position shifted by m_iOffset, as the Position getter does.
+                        return m_InnerStream.Seek(offset, origin) - m_iOffset;
                     case SeekOrigin.End:
-                        return m_InnerStream.Seek(offset, origin);
+                        return m_InnerStream.Seek(offset, origin) - m_iOffset;
                 }
 
-                return m_InnerStream.Seek(offset + m_iOffset, origin);
+                return m_InnerStream.Seek(offset + m_iOffset, origin) - m_iOffset;
             }
             finally
             {

@@ -134,8 +134,9 @@ namespace DradeZa.Dependencies {
 
             try {
                 IntPtr pMimeOut;
-                // The HRESULT is ignored; when detection fails, pMimeOut may not be set.
-                FindMimeFromData(0, null, MIMETest, 256, defaultContentType, 0, out pMimeOut, 0);
+                // When detection fails, pMimeOut may not be set, so the default type is kept.
+                if (FindMimeFromData(0, null, MIMETest, 256, defaultContentType, 0, out pMimeOut, 0) != 0 || pMimeOut == IntPtr.Zero)
+                    return defaultContentType;
                 string strMime = Marshal.PtrToStringUni(pMimeOut);
                 // urlmon allocates the returned string with the COM allocator, so it is freed with
                 // FreeCoTaskMem after copying.

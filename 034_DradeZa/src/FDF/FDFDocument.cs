@@ -134,7 +134,15 @@ namespace DradeZa.FDF
             m_sFileName = pFilePath;
             m_eFDFType = FDFType.ReadOnly;
 
-            Open();
+            try
+            {
+                Open();
+            }
+            catch
+            {
+                Reset();
+                throw;
+            }
             m_bNoPasswords = true;
         }
 
@@ -175,7 +183,7 @@ namespace DradeZa.FDF
 
         public int CompareTo(FDFDocument pOther)
         {
-            if (pOther == null) { return -1;}
+            if (pOther == null) { return 1;}
 
             return FileName.CompareTo(pOther.FileName);
         }
@@ -291,7 +299,7 @@ namespace DradeZa.FDF
                 {
                     int objId;
 
-                    if (Int32.TryParse(line.Substring(0, j), out objId) && line.IndexOf(" 0 obj", j, 6) > -1)
+                    if (Int32.TryParse(line.Substring(0, j), out objId) && line.IndexOf(" 0 obj", j, Math.Min(6, line.Length - j)) > -1)
                     {
                         m_oXRefList.SetData(objId, new PDFXRef(objId, iPos, 0, 'n'));
                         m_oXRefList.AddItemPosition(iPos);
@@ -380,7 +388,7 @@ namespace DradeZa.FDF
                             string sTempFilePath = Path.GetFileNameWithoutExtension(Path.GetFileName(oFileSpec.Value)) + "_Result.pdf";
                             sTempFilePath = Path.Combine(m_oDocuments.TempPath, sTempFilePath);
 
-                            using (Stream oFileStream = oFileSourceFactory.Create(sTempFilePath, false).OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
+                            using (Stream oFileStream = oFileSourceFactory.Create(sTempFilePath, false).OpenFile(BBFileMode.Create, BBFileAccess.Write, BBFileShare.None))
                             {
                                 string mime;
                                 string mimeFileExtension;
@@ -404,7 +412,7 @@ namespace DradeZa.FDF
                                 oFileSource = oFileSourceFactory.Create(oFileSource.GetFileName(), false);
                                 if (!oFileSource.FileExists())
                                 {
-                                    oFileSource = oFileSourceFactory.Create(Path.GetFileNameWithoutExtension(m_sFileName) + ".pdf", false);
+                                    oFileSource = oFileSourceFactory.Create(Path.ChangeExtension(m_sFileName, ".pdf"), false);
                                     if (!oFileSource.FileExists())
                                     {
                                         ThrowFDFOpeningFDF(108, sFile);
@@ -447,6 +455,7 @@ namespace DradeZa.FDF
                 {
                     PDFUtil.Report.Err(ex);
                     m_oDocument.TransactionCancel(true);
+                    return false;
                 }
             }
             finally
@@ -648,6 +657,7 @@ namespace DradeZa.FDF
             {
                 PDFUtil.Report.Err(ex, "Error Exporting '" + pFileName + "'!");
                 m_oDocuments.DoDocError(m_oDocument, ex.Message);
+                return false;
             }
             finally
             {
@@ -693,6 +703,7 @@ namespace DradeZa.FDF
             }
             finally
             {
+                m_oBufStream = null;
                 Close();
             }
 

@@ -18,10 +18,9 @@ namespace DradeZa.Legend
         private object _syncRoot = new object();
 
         /// <summary>
-        /// Enumerates the live dictionary without the lock; Refresh copies it into a set before it
-        /// adds or removes anything.
+        /// A copy of the dictionary values, taken under the lock.
         /// </summary>
-        public IEnumerable<MarkupLegend> Legends => _stampToLegend.Values;
+        public IEnumerable<MarkupLegend> Legends { get { lock (_syncRoot) { return _stampToLegend.Values.ToList(); } } }
 
         public void AddLegend(MarkupLegend legend)
         {
@@ -119,9 +118,8 @@ namespace DradeZa.Legend
                 HashSet<MarkupLegend> legends;
                 if (_nameIDToLegends.TryGetValue(legend.NameID, out legends))
                 {
-                    // Returns the stored set itself, which later adds and removes will change; the
-                    // caller must not modify it.
-                    return legends;
+                    // Returns a copy of the stored set, so later adds and removes do not change it.
+                    return legends.ToList();
                 }
                 else
                 {
@@ -140,7 +138,7 @@ namespace DradeZa.Legend
                 {
                     // Holds every legend that tracks the page, including ones whose stamp sits on
                     // a different page.
-                    return legends;
+                    return legends.ToList();
                 }
                 return new List<MarkupLegend>();
             }
@@ -153,9 +151,8 @@ namespace DradeZa.Legend
                 HashSet<MarkupLegend> legends;
                 if (_pageToLegends.TryGetValue(page, out legends))
                 {
-                    // Filters lazily, so the page filter runs when the caller enumerates, after
-                    // the lock has been released.
-                    return legends.Where(l => l.Page == page); // Some only record the page
+                    // The page filter runs while the lock is held.
+                    return legends.Where(l => l.Page == page).ToList(); // Some only record the page
                 }
                 return new List<MarkupLegend>();
             }

@@ -86,9 +86,10 @@ namespace Mirilix.Windows.PDF.Dependencies
                 IntPtr lPtr;
 
                 // All 256 bytes are always passed, even when fewer were read, so the zero padding
-                // is sniffed as data. The HRESULT is not checked, and on failure the pointer may
-                // be zero, which yields a null result.
-                FindMimeFromData(0, null, lBuffer, 256, lContentType, 0, out lPtr, 0);
+                // is sniffed as data. On failure the pointer may be zero, so the proposed type is
+                // kept.
+                if (FindMimeFromData(0, null, lBuffer, 256, lContentType, 0, out lPtr, 0) != 0 || lPtr == IntPtr.Zero)
+                    return lContentType;
                 string lResult = Marshal.PtrToStringUni(lPtr);
                 Marshal.FreeCoTaskMem(lPtr);
 

@@ -171,8 +171,8 @@ namespace DradeZa.Measurement.Vector
             }
 
             //process window offsets for this point
-            Single iDeltaLeft = pPoint.X - iGridX * GRID_SIZE;
-            Single iDeltaTop = pPoint.Y - iGridY * GRID_SIZE;
+            Single iDeltaLeft = oPoint.X - iGridX * GRID_SIZE;
+            Single iDeltaTop = oPoint.Y - iGridY * GRID_SIZE;
             // Only one horizontal and one vertical neighbour are tried, chosen by which edge the
             // cursor is within sensitivity of; diagonal cells are never searched.
             if (iDeltaLeft < iSensitivity)

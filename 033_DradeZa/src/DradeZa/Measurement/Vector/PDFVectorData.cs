@@ -166,10 +166,8 @@ namespace DradeZa.Measurement.Vector
             {
                 return true;
             }
-            // These edge distances use pPoint as passed, while the cell indices come from the
-            // offset-free point.
-            float num5 = pPoint.X - (num * 0x48);
-            float num6 = pPoint.Y - (num2 * 0x48);
+            float num5 = point.X - (num * 0x48);
+            float num6 = point.Y - (num2 * 0x48);
             if (num5 < aMaxDistance)
             {
                 if (num > 0)

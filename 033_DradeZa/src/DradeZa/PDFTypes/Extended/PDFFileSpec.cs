@@ -947,7 +947,8 @@ namespace DradeZa.PDFTypes.Extended
             try
             {
                 System.IntPtr buffer;
-                FindMimeFromData(0, null, checkForMIMEType, 256, fileMIMEType, 0, out buffer, 0);
+                if (FindMimeFromData(0, null, checkForMIMEType, 256, fileMIMEType, 0, out buffer, 0) != 0 || buffer == System.IntPtr.Zero)
+                    return fileMIMEType;
 
                 string ret_value = Marshal.PtrToStringUni(buffer);
                 Marshal.FreeCoTaskMem(buffer);
