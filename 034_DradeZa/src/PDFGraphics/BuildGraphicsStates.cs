@@ -52,7 +52,7 @@ namespace DradeZa.PDFGraphics
 
 		/// <summary>
 		/// The clone's PUSH command is appended to the shared list here and its index is stored on
-		/// this instance, so a later PushCommand assignment replaces it in place.
+		/// the clone, so a later PushCommand assignment replaces it in place.
 		/// </summary>
 		public BuildGraphicsStates Clone()
 		{
@@ -65,7 +65,7 @@ namespace DradeZa.PDFGraphics
 			if (m_oCommandList != null)
 			{
 				m_oCommandList.Add(oClone.m_oGCmdGS);
-				this.PushCommandIndex = m_oCommandList.Count - 1;
+				oClone.PushCommandIndex = m_oCommandList.Count - 1;
 			}
 			return oClone;
 		}

@@ -97,9 +97,8 @@ namespace DradeZa.PDFGraphics
         }
 
         /// <summary>
-        /// Annotation3DDrawStates, Draw3DSynchronous, PostTransformMatrix and ColorOverride
-        /// settings other than those listed are not copied; AnnotationsToDraw and AnnotationDimInfo
-        /// are shared references.
+        /// ColorOverride settings other than those listed are not copied; AnnotationsToDraw,
+        /// AnnotationDimInfo and Annotation3DDrawStates are shared references.
         /// </summary>
         public DrawParams Clone()
         {
@@ -126,6 +125,9 @@ namespace DradeZa.PDFGraphics
             oRet.ColorOverrideImageOnly = this.ColorOverrideImageOnly;
             oRet.DrawPageBackgroundsTransparent = this.DrawPageBackgroundsTransparent;
             oRet.AnnotationDimInfo = this.AnnotationDimInfo;
+            oRet.PostTransformMatrix = this.PostTransformMatrix;
+            oRet.Draw3DSynchronous = this.Draw3DSynchronous;
+            oRet.Annotation3DDrawStates = this.Annotation3DDrawStates;
             return oRet;
         }
 

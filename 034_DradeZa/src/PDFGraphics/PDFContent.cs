@@ -453,8 +453,8 @@ namespace DradeZa.PDFGraphics
               _drawProgress = cc;
               for (; cc < updateTarget; cc++)
               {
-                // _doc must not be null here, because IsClosed is read for every command.
-                if (cancel.IsCancellationRequested || _doc.IsClosed)
+                // _doc can be null for forms, so IsClosed is read only when it is set.
+                if (cancel.IsCancellationRequested || (_doc != null && _doc.IsClosed))
                   return DrawResult.Cancelled;
 
                 if (pauseEvent != null)
@@ -733,6 +733,7 @@ namespace DradeZa.PDFGraphics
                         var path = g.CreateGraphicsPath();
                         path.AddRectangle(rect);
                         pat.FillPath(g, ctm, path, dim, dimValue, cancel);
+                        path.Dispose();
                         if (clipEnum == ClippingEnum.None)
                           break;
                         UpdateClipping(g, rect, clipEnum);
@@ -761,6 +762,7 @@ namespace DradeZa.PDFGraphics
                         var path = g.CreateGraphicsPath();
                         path.AddRectangle(rect);
                         pat.FillPath(g, ctm, path, dim, dimValue, cancel);
+                        path.Dispose();
                         g.DrawRectangle(rect);
                         if (clipEnum == ClippingEnum.None)
                           break;
@@ -802,7 +804,7 @@ namespace DradeZa.PDFGraphics
                         }
                         PDFTextState ts = g.CurrentTextState;
                         ts.EndText();
-                        textSmoothingMode = APreferences.Keg.FillAntialiasing ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
+                        textSmoothingMode = APreferences.Keg.FillAntialiasing && !pDrawParams.NoSmoothing ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
                       }
                       break;
 
@@ -959,7 +961,6 @@ namespace DradeZa.PDFGraphics
                     case GCommandEnum.ShowTextV:
                       {
                         if (!pDrawParams.DrawText) break;
-                        g.PushGS(GSCloneEnum.Matrix);
                         var textItems = lastgCommand.CommandData[0] as ShowTextCharVertical[];
                         var scaleX = (float)lastgCommand.CommandData[1];
                         var scaleY = (float)lastgCommand.CommandData[2];
@@ -968,31 +969,38 @@ namespace DradeZa.PDFGraphics
                         var displacement = (float)lastgCommand.CommandData[5];
                         var pat = (APattern)lastgCommand.CommandData[6];
 
-                        g.MultiplyTransform(g.CurrentTextState.TM);
-                        for (int i = 0; i < textItems.Length; i++)
+                        g.PushGS(GSCloneEnum.Matrix);
+                        try
                         {
-                          var charStats = textItems[i];
-                          g.TranslateTransform(0, charStats.Spacing);
-                          // Vertical runs move the text state glyph by glyph. Spacing and
-                          // Displacement are scaled by scaleY for the text state, but applied
-                          // unscaled to the graphics transform, which is already in text space.
-                          g.CurrentTextState.TextTranslate(0, charStats.Spacing * scaleY);
-                          var mx = new BBMatrix(scaleX, 0, 0, scaleY, charStats.OffsetX * scaleX, rise + charStats.OffsetY * scaleY);
-                          g.MultiplyTransform(mx);
-                          var glyph = charStats.Glyph as IGlyphDrawable;
-                          if (glyph != null)
+                          g.MultiplyTransform(g.CurrentTextState.TM);
+                          for (int i = 0; i < textItems.Length; i++)
                           {
-                            DrawGlyph(glyph, g, cancel, 0, mx, mode, dim, dimValue, pat, ctm, _imageCache);
+                            var charStats = textItems[i];
+                            g.TranslateTransform(0, charStats.Spacing);
+                            // Vertical runs move the text state glyph by glyph. Spacing and
+                            // Displacement are in text space, so the text state moves by the same
+                            // amount as the graphics transform, which is already in text space.
+                            g.CurrentTextState.TextTranslate(0, charStats.Spacing);
+                            var mx = new BBMatrix(scaleX, 0, 0, scaleY, charStats.OffsetX * scaleX, rise + charStats.OffsetY * scaleY);
+                            g.MultiplyTransform(mx);
+                            var glyph = charStats.Glyph as IGlyphDrawable;
+                            if (glyph != null)
+                            {
+                              DrawGlyph(glyph, g, cancel, 0, mx, mode, dim, dimValue, pat, ctm, _imageCache);
+                            }
+                            // The per-glyph offset matrix is undone after each glyph, so the
+                            // offsets do not add up along the column.
+                            mx.Invert();
+                            g.MultiplyTransform(mx);
+                            g.TranslateTransform(0, charStats.Displacement);
+                            g.CurrentTextState.TextTranslate(0, charStats.Displacement);
                           }
-                          // The per-glyph offset matrix is undone after each glyph, so the offsets
-                          // do not add up along the column.
-                          mx.Invert();
-                          g.MultiplyTransform(mx);
-                          g.TranslateTransform(0, charStats.Displacement);
-                          g.CurrentTextState.TextTranslate(0, charStats.Displacement * scaleY);
                         }
-                        g.PopGS();
-                        g.CurrentTextState.TextTranslate(0, displacement);
+                        finally
+                        {
+                          g.PopGS();
+                          g.CurrentTextState.TextTranslate(0, displacement);
+                        }
                         break;
                       }
 
@@ -1056,6 +1064,8 @@ namespace DradeZa.PDFGraphics
                       var imgAnalysis = (ImageCommandAnalytics)lastgCommand.CommandData[imgAnalysisIndex];
 
                       var wasJustBuilt = false;
+                      if (lid != null)
+                        lid.SetElements(lastgCommand);
                       // The bitmap is looked up in the image cache by cross-reference pointer. The
                       // builder delegate runs only on a cache miss and sets wasJustBuilt, so the
                       // code below can tell a fresh bitmap from a shared one.
@@ -1130,8 +1140,6 @@ namespace DradeZa.PDFGraphics
                       {
                         pdfBmp = pdfBmp.Clone();
                       }
-                      if (lid != null)
-                        lid.SetElements(lastgCommand);
                       if (pdfBmp != null)
                       {
                         var pdfImage = new PDFImage(_doc, pdfStream);
@@ -1149,6 +1157,7 @@ namespace DradeZa.PDFGraphics
                           {
                             imgAnalysis.LargeMask = true;
                           }
+                          pdfSMask.Dispose();
                         }
                         var mask = _doc.GetXRefItem(pdfStream["Mask"]) as PDFStream;
                         if (mask != null)
@@ -1160,7 +1169,9 @@ namespace DradeZa.PDFGraphics
                           {
                             imgAnalysis.LargeMask = true;
                           }
+                          pdfMask.Dispose();
                         }
+                        pdfImage.Dispose();
                         imgAnalysis.ImageType = pdfStream.GetFilterForAnalytics(_doc);
 
                         LargeImageDraw.Initalize(lid, lastgCommand, pdfBmp);
@@ -1239,11 +1250,8 @@ namespace DradeZa.PDFGraphics
                           g.FlatenLayer(gLayer, rect);
                           gLayer.Dispose(true);
                         }
-                        else
-                        {
-                          path.Dispose();
-                          clipEnum = ClippingEnum.None;
-                        }
+                        path.Dispose();
+                        clipEnum = ClippingEnum.None;
                         if (bitmap.Interpolate)
                           g.InterpolationMode = interpMode;
                       }
@@ -1305,12 +1313,11 @@ namespace DradeZa.PDFGraphics
                       {
                         g.StrokeDashStyle = PDFDashStyle.Custom;
                         var numOfItemsInDashArray = finalColorCommittedSpace.Length;
-                        // An odd number of entries loses its last one, so [3 2 1] draws as [3 2].
-                        numOfItemsInDashArray -= numOfItemsInDashArray % 2; //PDF only allows for even item counts.
-                        var pdfDashArray = new float[numOfItemsInDashArray];
-                        for (int index = 0; index < numOfItemsInDashArray; index++)
+                        // An odd number of entries is repeated once, so [3 2 1] draws as [3 2 1 3 2 1].
+                        var pdfDashArray = new float[numOfItemsInDashArray % 2 == 0 ? numOfItemsInDashArray : numOfItemsInDashArray * 2];
+                        for (int index = 0; index < pdfDashArray.Length; index++)
                         {
-                          pdfDashArray[index] = (finalColorCommittedSpace[index] as PDFNumber).ValueFloat;
+                          pdfDashArray[index] = (finalColorCommittedSpace[index % numOfItemsInDashArray] as PDFNumber).ValueFloat;
                         }
                         g.StrokeDashPattern = pdfDashArray;
                         // When printing, the dash phase is always zero.
@@ -1439,6 +1446,9 @@ namespace DradeZa.PDFGraphics
                       var drawParamsChild = pDrawParams.Clone();
                       drawParamsChild.Initialize = true;
                       drawParamsChild.FirstDraw = false;
+                      //If we're hiding hf's, check to see if this draw command is for one. Otherwise draw.
+                      if (pDrawParams.HideHeaderFooter && pdfContTopDraw.IsHeaderFooter)
+                        break;
                       if (pdfContTopDraw.FormGroupTransparency)
                       {
                         // A transparency group is drawn into its own layer and then flattened when
@@ -1456,14 +1466,7 @@ namespace DradeZa.PDFGraphics
                           }
                         }
                       }
-                      //If we're hiding hf's, check to see if this draw command is for one. Otherwise draw.
-                      if (pDrawParams.HideHeaderFooter && pdfContTopDraw.IsHeaderFooter)
-                      {
-                      }
-                      else
-                      {
-                        pdfContTopDraw.Draw(g, BBRectangleF.Empty, cancel, null, drawParamsChild, pauseEvent);
-                      }
+                      pdfContTopDraw.Draw(g, BBRectangleF.Empty, cancel, null, drawParamsChild, pauseEvent);
                       break;
                     }
 

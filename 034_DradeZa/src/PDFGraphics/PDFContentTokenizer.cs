@@ -169,9 +169,9 @@ namespace DradeZa.PDFGraphics
                 if (c == -1)
                 {
                     pParseComplete = true;
-                    // End of data ends a bare token that was still open; if nothing was read since
-                    // it started, there is no token to return.
-                    if (tokenStart >= pDataBlock.PositionInt)
+                    // End of data ends a bare token that was still open; if no token was open,
+                    // there is no token to return.
+                    if (bNeedMore || tokenStart >= pDataBlock.PositionInt)
                     {
                         break;
                     }

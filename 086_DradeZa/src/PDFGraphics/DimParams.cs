@@ -195,7 +195,7 @@ namespace DradeZa.PDFGraphics
                     int gray = Math.Min( ( r * 28 + g * 151 + b * 77 + 128 ) >> 8, 255 );
                     if ( FixedColor && gray < 240 )
                     {
-                        return Color.ToArgb();
+                        return ( Color.ToArgb() & 0x00FFFFFF ) | pAlphaMask;
                     }
                     r = (byte)( ( ( ( 255 - gray ) * Color.R ) >> 8 ) + gray );
                     g = (byte)( ( ( ( 255 - gray ) * Color.G ) >> 8 ) + gray );

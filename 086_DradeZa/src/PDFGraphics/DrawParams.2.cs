@@ -58,19 +58,10 @@ namespace DradeZa.PDFGraphics
 
         public bool RemoveTransparentBackground = true;
 
-        /// <summary>
-        /// Not copied by Clone; a clone starts again with the identity matrix.
-        /// </summary>
         public BBMatrix PostTransformMatrix = BBMatrix.Identity;
 
-        /// <summary>
-        /// Not copied by Clone; a clone starts with no 3D draw states.
-        /// </summary>
         public Dictionary<Annotation3D, DradeZa.Annotations.DrawInfo.Annotation3DDrawState> Annotation3DDrawStates;
 
-        /// <summary>
-        /// Not copied by Clone; a clone always draws 3D content the default way.
-        /// </summary>
         public bool Draw3DSynchronous = false;
 
         public bool ColorOverrideImageOnly = false;
@@ -81,9 +72,6 @@ namespace DradeZa.PDFGraphics
 
         public Func<object, bool> ContentFilter = null;
 
-        /// <summary>
-        /// Not copied by Clone; a clone starts with this set to false.
-        /// </summary>
         public bool DrawHiddenDimmed = false;
 
         public IAnnotationDimInfo AnnotationDimInfo;
@@ -149,7 +137,11 @@ namespace DradeZa.PDFGraphics
                 AnnotationDimInfo = AnnotationDimInfo,
                 ClipPath = ClipPath,
                 SkipInitPageGraphics = SkipInitPageGraphics,
-                ContentFilter = ContentFilter
+                ContentFilter = ContentFilter,
+                PostTransformMatrix = PostTransformMatrix,
+                DrawHiddenDimmed = DrawHiddenDimmed,
+                Draw3DSynchronous = Draw3DSynchronous,
+                Annotation3DDrawStates = Annotation3DDrawStates
             };
         }
 

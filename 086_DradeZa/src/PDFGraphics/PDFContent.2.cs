@@ -1018,7 +1018,7 @@ namespace DradeZa.PDFGraphics
                         while (cc < dropablesCount)
                         {
                             // check cancellation
-                            if (cancel.IsCancellationRequested || _doc.IsClosed)
+                            if (cancel.IsCancellationRequested || (_doc != null && _doc.IsClosed))
                                 return DrawResult.Cancelled;
 
                             // does this task have higher priority?
@@ -1519,8 +1519,6 @@ namespace DradeZa.PDFGraphics
                                     case GCommandEnum.ShowTextV:
                                         if (!pDrawParams.DrawText)
                                             break;
-                                        g.PushGS(GSCloneEnum.Matrix);
-
                                         TjVert = dropablesUpTo.CommandData[0] as ShowTextCharVertical[];
                                         float ScaleX3 = (float)dropablesUpTo.CommandData[1];
                                         float ScaleY3 = (float)dropablesUpTo.CommandData[2];
@@ -1529,36 +1527,41 @@ namespace DradeZa.PDFGraphics
                                         float skipExtra3 = (float)dropablesUpTo.CommandData[5];
                                         APattern fillPattern4 = (APattern)dropablesUpTo.CommandData[6];
 
-                                        g.MultiplyTransform(g.CurrentTextState.TM);
-
-                                        for (int i = 0; i < TjVert.Length; i++)
+                                        g.PushGS(GSCloneEnum.Matrix);
+                                        try
                                         {
-                                            ShowTextCharVertical stcv = TjVert[i];
-                                            g.TranslateTransform(0.0f, stcv.Spacing);
-                                            // The text-state translation is kept in step with the
-                                            // graphics translation. The spacing is already in
-                                            // text-matrix units.
-                                            g.CurrentTextState.TextTranslate(0f, stcv.Spacing);
+                                            g.MultiplyTransform(g.CurrentTextState.TM);
 
-                                            BBMatrix tempTextMatrix3 = new BBMatrix(ScaleX3, 0, 0, ScaleY3,
-                                                stcv.OffsetX * ScaleX3, (ScaleY3 * stcv.OffsetY) + rise3);
+                                            for (int i = 0; i < TjVert.Length; i++)
+                                            {
+                                                ShowTextCharVertical stcv = TjVert[i];
+                                                g.TranslateTransform(0.0f, stcv.Spacing);
+                                                // The text-state translation is kept in step with the
+                                                // graphics translation. The spacing is already in
+                                                // text-matrix units.
+                                                g.CurrentTextState.TextTranslate(0f, stcv.Spacing);
 
-                                            g.MultiplyTransform(tempTextMatrix3);
-                                            IGlyphDrawable glph = stcv.Glyph as IGlyphDrawable;
-                                            if (glph != null)
-                                                DrawGlyph(glph, g, cancel, 0, tempTextMatrix3, render3, pDrawParams.DimParams, fillPattern4, mat, _imageCache);
+                                                BBMatrix tempTextMatrix3 = new BBMatrix(ScaleX3, 0, 0, ScaleY3,
+                                                    stcv.OffsetX * ScaleX3, (ScaleY3 * stcv.OffsetY) + rise3);
 
-                                            // Undoing the per-glyph matrix keeps the next glyph's
-                                            // offset relative to the column and not to this glyph.
-                                            tempTextMatrix3.Invert();
-                                            g.MultiplyTransform(tempTextMatrix3);
-                                            g.TranslateTransform(0.0f, stcv.Displacement);
-                                            g.CurrentTextState.TextTranslate(0f, stcv.Displacement);
+                                                g.MultiplyTransform(tempTextMatrix3);
+                                                IGlyphDrawable glph = stcv.Glyph as IGlyphDrawable;
+                                                if (glph != null)
+                                                    DrawGlyph(glph, g, cancel, 0, tempTextMatrix3, render3, pDrawParams.DimParams, fillPattern4, mat, _imageCache);
+
+                                                // Undoing the per-glyph matrix keeps the next glyph's
+                                                // offset relative to the column and not to this glyph.
+                                                tempTextMatrix3.Invert();
+                                                g.MultiplyTransform(tempTextMatrix3);
+                                                g.TranslateTransform(0.0f, stcv.Displacement);
+                                                g.CurrentTextState.TextTranslate(0f, stcv.Displacement);
+                                            }
                                         }
-
-
-                                        g.PopGS();
-                                        g.CurrentTextState.TextTranslate(0f, skipExtra3);
+                                        finally
+                                        {
+                                            g.PopGS();
+                                            g.CurrentTextState.TextTranslate(0f, skipExtra3);
+                                        }
                                         break;
 
                                     case GCommandEnum.ImageBI:

@@ -728,6 +728,7 @@ namespace DradeZa.PDFGraphics
                                         var spatPath = g.CreateGraphicsPath();
                                         spatPath.AddRectangle(fillPatternRectPath);
                                         fillPattern.FillPath(g, ctm, spatPath,pDrawParams.DimParams, cancel);
+                                        spatPath.Dispose();
                                         if (rangeClippingState != ClippingEnum.None)
                                         {
                                             UpdateClipping(g, fillPatternRectPath, rangeClippingState);
@@ -754,6 +755,7 @@ namespace DradeZa.PDFGraphics
                                         var spatPath1 = g.CreateGraphicsPath();
                                         spatPath1.AddRectangle(fillStrokePattenRectPath);
                                         fillStrokePattern.FillPath(g, ctm, spatPath1, pDrawParams.DimParams, cancel);
+                                        spatPath1.Dispose();
                                         g.DrawRectangle(fillStrokePattenRectPath);
                                         if (rangeClippingState != ClippingEnum.None)
                                         {
@@ -935,7 +937,7 @@ namespace DradeZa.PDFGraphics
                                                     // The text state moves along with each glyph, so
                                                     // after PopGS it already sits past the run, and
                                                     // finalOffset then adds the trailing shift.
-                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Spacing * verticalScale);
+                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Spacing);
                                                     var textMatrix = new BBMatrix(horizScale, 0, 0, verticalScale, textChar.OffsetX * horizScale, fRise + textChar.OffsetY * verticalScale);
                                                     g.MultiplyTransform(textMatrix);
                                                     if (textChar.Glyph is IGlyphDrawable drawable)
@@ -948,7 +950,7 @@ namespace DradeZa.PDFGraphics
                                                     textMatrix.Invert();
                                                     g.MultiplyTransform(textMatrix);
                                                     g.TranslateTransform(0, textChar.Displacement);
-                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Displacement * verticalScale);
+                                                    g.CurrentTextState.TextTranslate(0.0f, textChar.Displacement);
                                                 }
                                             }
                                             finally
@@ -1042,6 +1044,13 @@ namespace DradeZa.PDFGraphics
                                                 // and is cloned before use.
                                                 bool wasJustBuilt = false;
 
+                                                // SetElements runs before the bitmap is built,
+                                                // because strips may be drawn during the build, and
+                                                // before Initalize, so the drawer holds this
+                                                // command's transform points when the bitmap is
+                                                // initialised.
+                                                if(lid != null)
+                                                    lid.SetElements(gc);
                                                 var bitmapTask = _imageCache.GetCachedBitmap(_doc, pdfStream.PDFXRefPtr, g.PDFGraphicsFactory, () => {
                                                     wasJustBuilt = true;
                                                     var img = new PDFImage(_docObject, pdfStream);
@@ -1113,11 +1122,6 @@ namespace DradeZa.PDFGraphics
                                                     gPDFImage = gPDFImage.Clone();
                                                 }
 
-                                                // SetElements runs before Initalize, so the drawer
-                                                // holds this command's transform points when the
-                                                // bitmap is initialised.
-                                                if(lid != null)
-                                                    lid.SetElements(gc);
                                                 if (gPDFImage != null)
                                                 {
                                                     var pImage = new PDFImage(_doc, pdfStream);
@@ -1230,17 +1234,8 @@ namespace DradeZa.PDFGraphics
                                                 mgtm.SetLayerMaskColor();
                                             g.FlattenLayer(l, bounds, mgtm);
                                             l.Dispose(true);
-                                            rangeClippingState = ClippingEnum.None;
-                                            if (mgtm.Interpolate)
-                                                g.InterpolationMode = fastInterpolation;
-                                            break;
                                         }
-                                        else
-                                        {
-                                            // Without a layer, nothing is drawn for this image and
-                                            // its path is released.
-                                            mgtmPath.Dispose();
-                                        }
+                                        mgtmPath.Dispose();
                                         rangeClippingState = ClippingEnum.None;
                                         if (mgtm.Interpolate)
                                             g.InterpolationMode = fastInterpolation;
@@ -1300,13 +1295,12 @@ namespace DradeZa.PDFGraphics
                                         }
                                         g.StrokeDashStyle = PDFDashStyle.Custom;
                                         var nPairs = array.Length;
-                                        // An odd count drops its last entry. Example: [3 2 1]
-                                        // becomes [3 2].
-                                        nPairs -= nPairs % 2;
-                                        var pPats = new float[nPairs];
-                                        for (var i = 0; i < nPairs; i++)
+                                        // An odd count is repeated once. Example: [3 2 1]
+                                        // becomes [3 2 1 3 2 1].
+                                        var pPats = new float[nPairs % 2 == 0 ? nPairs : nPairs * 2];
+                                        for (var i = 0; i < pPats.Length; i++)
                                         {
-                                            pPats[i] = (array[i] as PDFNumber).ValueFloat;
+                                            pPats[i] = (array[i % nPairs] as PDFNumber).ValueFloat;
                                         }
                                         g.StrokeDashPattern = pPats;
                                         g.StrokeDashOffset = g.IsPrinting ? 0 : fOffset; // Crashes and especially slow printing

@@ -327,7 +327,7 @@ namespace DradeZa.PDFGraphics
 
                     // We want to yield the token even if the block is incomplete.  This handles the Quick Crl cases that are missing the
                     // newlines, e.g. if inlining a comment, the stream is extracted, so the "Q" in the content stream is not read, next page read fails.
-                    if (lBeginBlockPos < m_oDataStream.PositionInt)
+                    if (!lIsWhitespaceEncountered && lBeginBlockPos < m_oDataStream.PositionInt)
                     {
                         return m_oDataStream.SubBlockEndPos(lBeginBlockPos);
                     }
@@ -510,10 +510,17 @@ namespace DradeZa.PDFGraphics
                                     catch (OutOfMemoryException)
                                     {
                                         // Allocation is retried once after a full collection; a
-                                        // second failure reaches the outer catch, which reports it
-                                        // and returns false.
+                                        // second failure is reported and false is returned.
                                         GC.Collect();
-                                        fByteArray = new byte[chunkLength];
+                                        try
+                                        {
+                                            fByteArray = new byte[chunkLength];
+                                        }
+                                        catch (OutOfMemoryException outOfMemory)
+                                        {
+                                            PDFUtil.Report.Err(outOfMemory);
+                                            return false;
+                                        }
                                     }
                                 }
 
@@ -529,7 +536,7 @@ namespace DradeZa.PDFGraphics
                                 // non-zero byte, so data read before the failure is kept; zero
                                 // bytes that were real data at the end are dropped as well.
                                 int last = fByteArray.Length;
-                                while (last > 0 && (fByteArray[--last] == '\0')) ;
+                                while (last > 0 && (fByteArray[last - 1] == '\0')) last--;
                                 curPointer = last;
 
                                 // Only an "Unexpected EOF" on a stream for which ozp() returns

@@ -585,13 +585,13 @@ namespace DradeZa.PDFGraphics.Cleanse
                         }
                         // The buffer is cleared after every recognised operator, so each operator
                         // sees only the operands written since the previous one. If an operator
-                        // throws, this line is skipped and its stale operands are carried into the
-                        // next one.
+                        // throws, the catch below clears it as well.
                         iStackCount = 0;
                     }
                     catch (Exception ex)
                     {
                         PDFUtil.Report.Err(ex);
+                        iStackCount = 0;
                     }
 
                     iCountCounter++;

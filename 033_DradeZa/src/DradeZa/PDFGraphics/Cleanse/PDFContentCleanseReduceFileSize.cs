@@ -482,7 +482,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 							catch (Exception ex)
 							{
 								PDFUtil.Report.Err(ex);
-
+								cmdCountInItems = 0;
 							}
 						}
 						else

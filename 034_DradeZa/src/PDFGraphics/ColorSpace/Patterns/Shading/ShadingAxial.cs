@@ -225,7 +225,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             if (f != null)
             {
                 // The new function maps [0 1] linearly (exponent 1) from the start RGB to the end
-                // RGB, each channel scaled from 0..255 to 0..1; for example R 255 becomes 1.0.
+                // RGB, each channel scaled from 0..255 to 0..1; for example R 255 becomes 1.0. The
+                // shading's Domain is reset to [0 1] to match.
                 m_oFunctions = null;
                 m_oFunction = new FuncExpo(
                     m_oPtrResolver,
@@ -238,6 +239,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                 // records the change against its parent root.
                 pEditor.Edit(m_oDict.PDFXRefPtrParentRoot);
                 m_oDict[KEY_FUNCTION] = m_oFunction.Dict;
+                m_oDict.Remove(KEY_DOMAIN);
+                m_fDomain = new float[] { 0f, 1f };
             }
         }
 
@@ -330,8 +333,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             else if (fWidth > 1024f || fHeight > 1024f)
             {
                 float scaler = 1024f / (fHeight > fWidth ? fHeight : fWidth);
-                scaledHeight = (int)(fHeight * scaler);
-                scaledWidth = (int)(fWidth * scaler);
+                scaledHeight = Math.Max(1, (int)(fHeight * scaler));
+                scaledWidth = Math.Max(1, (int)(fWidth * scaler));
             }
 
             int startColor = Calculate(m_fDomain[0]);

@@ -201,17 +201,11 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                             patch.Components.Add(components);
                         }
                         break;
-                    // Flag 1 takes the previous patch's C2 as this patch's C1; the previous corner
-                    // colours 1 and 2 stay at the ends of the new colour list, and two new colours
-                    // go between them.
+                    // Flag 1 takes the previous patch's C2 as this patch's D1; the previous corner
+                    // colours 1 and 2 come first, then two new ones.
                     case 1:
                         //Inherit 4 points and two components
-                        curve = new BezierCurve();
-                        curve.A = ReadCoordinate(reader);
-                        curve.B = ReadCoordinate(reader);
-                        curve.C = ReadCoordinate(reader);
-                        curve.D = ReadCoordinate(reader);
-                        patch.D1 = curve;
+                        patch.D1 = lastPatch.C2;
 
                         curve = new BezierCurve();
                         curve.A = patch.D1.D;
@@ -227,9 +221,15 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                         curve.A = ReadCoordinate(reader);
                         patch.D2 = curve;
 
-                        patch.C1 = lastPatch.C2;
+                        curve = new BezierCurve();
+                        curve.D = patch.D2.A;
+                        curve.C = ReadCoordinate(reader);
+                        curve.B = ReadCoordinate(reader);
+                        curve.A = patch.D1.A;
+                        patch.C1 = curve;
 
                         patch.Components.Add(lastPatch.Components[1]);
+                        patch.Components.Add(lastPatch.Components[2]);
                         for (int i = 0; i < 2; i++)
                         {
                             components = new float[m_oComponentDomains.Length];
@@ -239,7 +239,6 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                             }
                             patch.Components.Add(components);
                         }
-                        patch.Components.Add(lastPatch.Components[2]);
                         break;
                     // Flag 2 takes the previous patch's D2 as this patch's D1; the previous
                     // colours 3 and 2 come first, then two new ones.

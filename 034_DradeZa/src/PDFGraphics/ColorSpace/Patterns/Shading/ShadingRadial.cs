@@ -182,7 +182,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             if (m_oFunction is FuncExpo)
             {
                 m_oFunctions = null;
-                // The new function always interpolates three components over 0 to 1.
+                // The new function always interpolates three components over 0 to 1, and the
+                // shading's Domain is reset to 0 to 1 to match.
                 m_oFunction = new FuncExpo(m_oPtrResolver, new[] { 0.0f, 1.0f },
                     new[] { pColorStart.R / 255.0f, pColorStart.G / 255.0f, pColorStart.B / 255.0f },
                     new[] { pColorEnd.R / 255.0f, pColorEnd.G / 255.0f, pColorEnd.B / 255.0f }, 1.0f);
@@ -192,6 +193,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                 // changed.
                 pEditor.Edit(m_oDict.PDFXRefPtrParentRoot);
                 m_oDict[KEY_FUNCTION] = m_oFunction.Dict;
+                m_oDict.Remove(KEY_DOMAIN);
+                m_fDomain = new[] { 0.0f, 1.0f };
             }
         }
 
