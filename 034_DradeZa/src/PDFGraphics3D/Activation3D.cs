@@ -72,7 +72,8 @@ namespace DradeZa.PDFGraphics3D
             {
               // Edit is called before the entry is overwritten, so the document can track the
               // dictionary as changed.
-              m_oAnnotation3D.Document.Edit(m_oDictionary);
+              if (m_oAnnotation3D.Document != null)
+                m_oAnnotation3D.Document.Edit(m_oDictionary);
               m_oDictionary[KEY_TRANSPARENT] = new PDFBool(m_bTransparent);
             }
           }

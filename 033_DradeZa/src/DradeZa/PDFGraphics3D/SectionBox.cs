@@ -407,12 +407,12 @@ namespace DradeZa.PDFGraphics3D
 			{// we have no parts so build a new box to cut away the existing parts
 				// Each face offset keeps only its own axis component of the plane's distance from
 				// the model center. Corners are then sums of one X, one Y and one Z offset.
-				Vector3 xdirection = new Vector3((crossSections[2].Center - rootCenter).X, 0, 0);
-				Vector3 negativeXdirection = new Vector3((crossSections[3].Center - rootCenter).X, 0, 0);
-				Vector3 ydirection = new Vector3(0, (crossSections[4].Center - rootCenter).Y, 0);
-				Vector3 negativeYdirection = new Vector3(0, (crossSections[5].Center - rootCenter).Y, 0);
-				Vector3 zdirection = new Vector3(0, 0, (crossSections[0].Center - rootCenter).Z);
-				Vector3 negativeZdirection = new Vector3(0, 0, (crossSections[1].Center - rootCenter).Z);
+				Vector3 xdirection = new Vector3((crossSections[PXIndex].Center - rootCenter).X, 0, 0);
+				Vector3 negativeXdirection = new Vector3((crossSections[NXIndex].Center - rootCenter).X, 0, 0);
+				Vector3 ydirection = new Vector3(0, (crossSections[PYIndex].Center - rootCenter).Y, 0);
+				Vector3 negativeYdirection = new Vector3(0, (crossSections[NYIndex].Center - rootCenter).Y, 0);
+				Vector3 zdirection = new Vector3(0, 0, (crossSections[PZIndex].Center - rootCenter).Z);
+				Vector3 negativeZdirection = new Vector3(0, 0, (crossSections[NZIndex].Center - rootCenter).Z);
 
 				// The +Z plane's maximum offset caps all six directions. Any face farther than
 				// that is pulled back to exactly that distance, keeping its direction, so the box
@@ -458,12 +458,12 @@ namespace DradeZa.PDFGraphics3D
 				pts.Add(rootCenter + negativeXdirection + negativeYdirection + negativeZdirection); //-x,-y,-z
 
 				//rebuild the crosssections
-				crossSections[0].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + zdirection.Z), pParts, true);
-				crossSections[1].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + negativeZdirection.Z), pParts, true);
-				crossSections[2].SetPlane(new Vector3(rootCenter.X + xdirection.X, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
-				crossSections[3].SetPlane(new Vector3(rootCenter.X + negativeXdirection.X, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
-				crossSections[4].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + ydirection.Y, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
-				crossSections[5].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + negativeYdirection.Y, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
+				crossSections[PZIndex].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + zdirection.Z), pParts, true);
+				crossSections[NZIndex].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + negativeZdirection.Z), pParts, true);
+				crossSections[PXIndex].SetPlane(new Vector3(rootCenter.X + xdirection.X, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
+				crossSections[NXIndex].SetPlane(new Vector3(rootCenter.X + negativeXdirection.X, rootCenter.Y + (ydirection.Y + negativeYdirection.Y) / 2, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
+				crossSections[PYIndex].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + ydirection.Y, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
+				crossSections[NYIndex].SetPlane(new Vector3(rootCenter.X + (xdirection.X + negativeXdirection.X) / 2, rootCenter.Y + negativeYdirection.Y, rootCenter.Z + (zdirection.Z + negativeZdirection.Z) / 2), pParts, true);
 
 				//////////////////////////////////////////////////////////////////////
 				// this section builds the section box itself.

@@ -131,9 +131,11 @@ namespace DradeZa.PDFGraphics.Rendering
                         // In these orientations the image is turned a quarter, so page X runs
                         // along the image height.
                         fDeltaWidth = Math.Abs((fDeltaWidth / pSize.Height));
+                        fDeltaHeight = Math.Abs((fDeltaHeight / pSize.Width));
                         break;
                     default:
                         fDeltaWidth = Math.Abs((fDeltaWidth / pSize.Width));
+                        fDeltaHeight = Math.Abs((fDeltaHeight / pSize.Height));
                         break;
                 }
                 
@@ -152,19 +154,19 @@ namespace DradeZa.PDFGraphics.Rendering
                     oDrawPoints[0].X += (oDrawPoints[0].X > oDrawPoints[1].X) ? fDeltaWidth : -fDeltaWidth;
                 }
 
-                // The Y shift also uses the width-based amount. In the example, points 0 and 1
-                // share Y, so point 2 moves to Y -0.5, away from point 0.
+                // The Y shift uses the one-pixel amount along Y. In the example, points 0 and 1
+                // share Y, so point 2 moves away from point 0.
                 if (BBMath.Compare(oDrawPoints[0].Y, oDrawPoints[1].Y) == 0)
                 {
-                    oDrawPoints[2].Y += (oDrawPoints[2].Y > oDrawPoints[0].Y) ? fDeltaWidth : -fDeltaWidth;
+                    oDrawPoints[2].Y += (oDrawPoints[2].Y > oDrawPoints[0].Y) ? fDeltaHeight : -fDeltaHeight;
                 }
                 else if (BBMath.Compare(oDrawPoints[0].Y, oDrawPoints[2].Y) == 0)
                 {
-                    oDrawPoints[1].Y += (oDrawPoints[1].Y > oDrawPoints[0].Y) ? fDeltaWidth : -fDeltaWidth;
+                    oDrawPoints[1].Y += (oDrawPoints[1].Y > oDrawPoints[0].Y) ? fDeltaHeight : -fDeltaHeight;
                 }
 				else
 				{
-					oDrawPoints[0].Y += (oDrawPoints[0].Y > oDrawPoints[1].Y) ? fDeltaWidth : -fDeltaWidth;
+					oDrawPoints[0].Y += (oDrawPoints[0].Y > oDrawPoints[1].Y) ? fDeltaHeight : -fDeltaHeight;
 				}
             }
             return oDrawPoints;

@@ -306,10 +306,9 @@ namespace DradeZa.PDFGraphics.Rendering
             }
             else
             {
-                m_oData = pSourceBitmap.m_oData;
+                m_oData = pSourceBitmap.GetBytes();
             }
 
-            m_oData = pSourceBitmap.GetBytes();
             // This takes the source's flag from pMaskType and its size, layout, stride and
             // palette.
             m_eTransparencyFlags = pMaskType;
@@ -703,7 +702,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                             lNextBit++;
                                         }
 
-                                        if (i > lNewPixelIndex && ((i / 3) % 8) == 0)
+                                        if (i > lNewPixelIndex && (((i - lNewPixelIndex) / 3) % 8) == 0)
                                         {
                                             lRow[lNewRowIndex++] = lNextBit;
                                             lNextBit = 0;
@@ -713,9 +712,9 @@ namespace DradeZa.PDFGraphics.Rendering
                                             lNextBit <<= 1;
                                         }
                                     }
-                                    if (((i / 3) % 8) != 0)
+                                    if ((((i - lNewPixelIndex) / 3) % 8) != 0)
                                     {
-                                        lNextBit <<= 7 - ((i / 3) % 8);
+                                        lNextBit <<= 7 - (((i - lNewPixelIndex) / 3) % 8);
                                         lRow[lNewRowIndex] = lNextBit;
                                     }
 
@@ -861,7 +860,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                         }
                                         if (x % 8 != 0)
                                         {
-                                            lNextBit <<= 7 - ((x / 3) % 8);
+                                            lNextBit <<= 7 - (x % 8);
                                             m_oData[lStartOfRowIndex] = lNextBit;
                                         }
                                     }
@@ -909,7 +908,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                         }
                                         if (x % 8 != 0)
                                         {
-                                            lNextBit <<= 7 - ((x / 3) % 8);
+                                            lNextBit <<= 7 - (x % 8);
                                             m_oData[lStartOfRowIndex] = lNextBit;
                                         }
 
@@ -958,7 +957,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                         }
                                         if (x % 8 != 0)
                                         {
-                                            lNextBit <<= 7 - ((x / 4) % 8);
+                                            lNextBit <<= 7 - (x % 8);
                                             m_oData[lStartOfRowIndex] = lNextBit;
                                         }
 
@@ -1311,9 +1310,9 @@ namespace DradeZa.PDFGraphics.Rendering
                                 byte lGreen = (byte)(lColor >> 8);
                                 byte lBlue = (byte)lColor;
 
-                                // Here bits 16–23 of the entry take weight 0.11 and bits 0–7
-                                // weight 0.3.
-                                m_oData[lNewStep + lLocation] = (byte)(0.11f * lRed + 0.59f * lGreen + 0.3f * lBlue);
+                                // Here bits 16–23 of the entry take weight 0.3 and bits 0–7
+                                // weight 0.11.
+                                m_oData[lNewStep + lLocation] = (byte)(0.3f * lRed + 0.59f * lGreen + 0.11f * lBlue);
                             }
                         }
 
@@ -1409,7 +1408,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                 byte lGreen = (byte)(lColor >> 8);
                                 byte lBlue = (byte)lColor;
 
-                                m_oData[lNewStep + lLocation] = (byte)(0.11f * lRed + 0.59f * lGreen + 0.3f * lBlue);
+                                m_oData[lNewStep + lLocation] = (byte)(0.3f * lRed + 0.59f * lGreen + 0.11f * lBlue);
                             }
                         }
 
@@ -1769,9 +1768,9 @@ namespace DradeZa.PDFGraphics.Rendering
                     else
                     {
                         byte alpha = maskRow[x4];
-                        int r = (sr[x3++] - matteColor.B)* 255 / alpha  - matteColor.B;
-                        int g = (sr[x3++] - matteColor.G) * 255 / alpha - matteColor.G;
-                        int b = (sr[x3] - matteColor.R)* 255 / alpha  - matteColor.R;
+                        int r = (sr[x3++] - matteColor.B)* 255 / alpha  + matteColor.B;
+                        int g = (sr[x3++] - matteColor.G) * 255 / alpha + matteColor.G;
+                        int b = (sr[x3] - matteColor.R)* 255 / alpha  + matteColor.R;
                         // Clamped because the matte arithmetic can leave 0–255.
                         tDataNew[resultantRow++] = (byte)BBMath.Clamp(r, 0, 255);
                         tDataNew[resultantRow++] = (byte)BBMath.Clamp(g, 0, 255);
@@ -2628,7 +2627,7 @@ namespace DradeZa.PDFGraphics.Rendering
                                 int lRowStart = lRowIndex * m_iStride;
                                 int lRowIndexLeft = lRenderBoundaryLeft + lRowStart;
                                 int lRowIndexRight = lRowStart + lRenderBoundaryRight;
-                                if (lBeginningBit > 0 && lRenderBoundaryLeft > 0)
+                                if (lBeginningBit > 0 && lRenderBoundaryLeft >= 0)
                                 {
                                     // We need to do edge calculation.
                                     if (lFillGrayscale > 0)

@@ -334,8 +334,8 @@ namespace DradeZa.PDFGraphics3D.Scene
             BBVector3 offsetP = (pSceneBB.Maximum - pSceneBB.Center) * 1.1f;
             BBVector3 offsetN = (pSceneBB.Minimum - pSceneBB.Center) * 1.1f;
 
-            // The indices here are fixed at 0..5 in the order PZ, NZ, PX, NX, PY, NY. BuildParts
-            // and the Get*OffsetPercent methods read the list by these literal positions.
+            // The indices here are fixed at 0..5 in the order PZ, NZ, PX, NX, PY, NY. The
+            // Get*OffsetPercent methods read the list by these literal positions.
             PZIndex = 0;
             var cs = new SectionPlane(pManager, pSceneBB.Center, PZIndex);
             cs.SetAlignmentPlane(SectionPlane.PlaneAlignment.ZPlane, pSceneBB.Center + new BBVector3(0, 0, offsetP.Z));
@@ -397,14 +397,14 @@ namespace DradeZa.PDFGraphics3D.Scene
 
 				// Only the axis component of each plane center is kept, so each offset moves along
 				// a single axis from the part's center.
-				BBVector3 offsetPX = new BBVector3((listPlanes[2].Center - center).X, 0.0f, 0.0f);
-				BBVector3 offsetNX = new BBVector3((listPlanes[3].Center - center).X, 0.0f, 0.0f);
+				BBVector3 offsetPX = new BBVector3((listPlanes[PXIndex].Center - center).X, 0.0f, 0.0f);
+				BBVector3 offsetNX = new BBVector3((listPlanes[NXIndex].Center - center).X, 0.0f, 0.0f);
 
-				BBVector3 offsetPY = new BBVector3(0.0f, (listPlanes[4].Center - center).Y, 0.0f);
-				BBVector3 offsetNY = new BBVector3(0.0f, (listPlanes[5].Center - center).Y, 0.0f);
+				BBVector3 offsetPY = new BBVector3(0.0f, (listPlanes[PYIndex].Center - center).Y, 0.0f);
+				BBVector3 offsetNY = new BBVector3(0.0f, (listPlanes[NYIndex].Center - center).Y, 0.0f);
 
-				BBVector3 offsetPZ = new BBVector3(0.0f, 0.0f, (listPlanes[0].Center - center).Z);
-				BBVector3 offsetNZ = new BBVector3(0.0f, 0.0f, (listPlanes[1].Center - center).Z);
+				BBVector3 offsetPZ = new BBVector3(0.0f, 0.0f, (listPlanes[PZIndex].Center - center).Z);
+				BBVector3 offsetNZ = new BBVector3(0.0f, 0.0f, (listPlanes[NZIndex].Center - center).Z);
 
 				// Offsets longer than the limit are scaled back to it while keeping their sign, so
 				// the box never reaches further than GetMaxOffset allows.
@@ -450,14 +450,14 @@ namespace DradeZa.PDFGraphics3D.Scene
 
 				// Each plane is moved to the middle of its face, so its center matches the clamped
 				// box instead of the original offset.
-				listPlanes[0].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z)), pParts.WorldBB, true);
-				listPlanes[1].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetNZ.Z)), pParts.WorldBB, true);
+				listPlanes[PZIndex].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z)), pParts.WorldBB, true);
+				listPlanes[NZIndex].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetNZ.Z)), pParts.WorldBB, true);
 
-				listPlanes[2].SetCenter(new BBVector3(center.X + (offsetPX.X), center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
-				listPlanes[3].SetCenter(new BBVector3(center.X + (offsetNX.X), center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
+				listPlanes[PXIndex].SetCenter(new BBVector3(center.X + (offsetPX.X), center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
+				listPlanes[NXIndex].SetCenter(new BBVector3(center.X + (offsetNX.X), center.Y + (offsetPY.Y + offsetNY.Y) / 2.0f, center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
 
-				listPlanes[4].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y), center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
-				listPlanes[5].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetNY.Y), center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
+				listPlanes[PYIndex].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetPY.Y), center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
+				listPlanes[NYIndex].SetCenter(new BBVector3(center.X + (offsetPX.X + offsetNX.X) / 2.0f, center.Y + (offsetNY.Y), center.Z + (offsetPZ.Z + offsetNZ.Z) / 2.0f), pParts.WorldBB, true);
 
 
 				// Two triangles per face, twelve in all, indexing the eight vertices above; their

@@ -809,12 +809,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 					else
 					{
 						var curAlpha = maskRow[outColMask];
-						// This undoes premultiplication against the matte: (c - m) * 255 / a, then
-						// clamped to 0..255. The channels are in B, G, R order, but the matte is
-						// subtracted R, G, B and then subtracted a second time after the division.
-						var newPixelR = (((noMaskRow[outCol++] - matteColor.B) * 255) / curAlpha) - matteColor.B;
-						var newPixelG = (((noMaskRow[outCol++] - matteColor.G) * 255) / curAlpha) - matteColor.G;
-						var newPixelB = (((noMaskRow[outCol] - matteColor.R) * 255) / curAlpha) - matteColor.R;
+						// This undoes premultiplication against the matte: (c - m) * 255 / a + m, then
+						// clamped to 0..255.
+						var newPixelR = (((noMaskRow[outCol++] - matteColor.B) * 255) / curAlpha) + matteColor.B;
+						var newPixelG = (((noMaskRow[outCol++] - matteColor.G) * 255) / curAlpha) + matteColor.G;
+						var newPixelB = (((noMaskRow[outCol] - matteColor.R) * 255) / curAlpha) + matteColor.R;
 						retBytes[retPos++] = (byte)BBMath.Clamp(newPixelR, 0, 255);
 						retBytes[retPos++] = (byte)BBMath.Clamp(newPixelG, 0, 255);
 						retBytes[retPos++] = (byte)BBMath.Clamp(newPixelB, 0, 255);

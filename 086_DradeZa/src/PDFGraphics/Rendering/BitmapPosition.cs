@@ -142,7 +142,8 @@ namespace DradeZa.PDFGraphics.Rendering
 
 				// The correction is roughly one pixel in page units: the page extent divided by
 				// the pixel count. For example, 300 units across 600 pixels gives 0.5. For the
-				// orientations listed here, the pixel height is the divisor.
+				// orientations listed here, the pixel height divides the X extent and the pixel
+				// width the Y extent.
 				switch ( PDFRectangle.GetOrthogonalEnum( points ) )
 				{
 					case OrthogonalEnum.None:
@@ -155,11 +156,13 @@ namespace DradeZa.PDFGraphics.Rendering
 					case OrthogonalEnum.BottomRightUp:
 					{
 						fudge = Math.Abs( fudge / (float)pSize.Height );
+						fudgeY = Math.Abs( fudgeY / (float)pSize.Width );
 						break;
 					}
 					default:
 					{
 						fudge = Math.Abs( fudge / (float)pSize.Width );
+						fudgeY = Math.Abs( fudgeY / (float)pSize.Height );
 						break;
 					}
 				}
@@ -181,15 +184,15 @@ namespace DradeZa.PDFGraphics.Rendering
 
 				if ( BBMath.Compare( points[0].Y, points[1].Y ) == 0 )
 				{
-					points[2].Y += points[2].Y > points[0].Y ? fudge : -fudge;
+					points[2].Y += points[2].Y > points[0].Y ? fudgeY : -fudgeY;
 				}
 				else if ( BBMath.Compare( points[0].Y, points[2].Y ) == 0 )
 				{
-					points[1].Y += points[1].Y > points[0].Y ? fudge : -fudge;
+					points[1].Y += points[1].Y > points[0].Y ? fudgeY : -fudgeY;
 				}
 				else
 				{
-					points[0].Y += points[0].Y > points[1].Y ? fudge : -fudge;
+					points[0].Y += points[0].Y > points[1].Y ? fudgeY : -fudgeY;
 				}
 			}
 			return points;

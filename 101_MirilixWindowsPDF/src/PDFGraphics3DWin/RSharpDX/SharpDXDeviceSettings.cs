@@ -223,6 +223,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 {
                     mRenderer.Context.Rasterizer.State = mRS;
                 }
+                CurrentFillMode = b;
             }
         }
 
@@ -256,8 +257,6 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 {
                     mRenderer.Context.Rasterizer.State = mRS;
                 }
-                // CurrentFillMode is updated only here and in the render-mode helpers. SetFillMode
-                // does not update it.
                 CurrentFillMode = FillMode.Solid;
             }
         }

@@ -237,8 +237,8 @@ namespace Mirilix.Framework.View.BB3D
       // orphaned.
       _CSManager.ReleaseGraphics();
       planes.Clear();
-      // The list order 0 PZ, 1 NZ, 2 PX, 3 NX, 4 PY, 5 NY is relied on by BuildParts, which reads
-      // planes[0..5] directly. Keep both in step.
+      // The list order 0 PZ, 1 NZ, 2 PX, 3 NX, 4 PY, 5 NY is the default layout; BuildParts finds
+      // the planes through the *Index properties.
       PZIndex = 0;
       // create the section planes around the 3d object
       SectionPlane csI = new SectionPlane(pManager, parts, PZIndex);
@@ -309,12 +309,12 @@ namespace Mirilix.Framework.View.BB3D
       {
         // Each offset keeps a single axis, taken from the matching plane's center, so the box
         // stays axis-aligned.
-        BBVector3 leftOff = new BBVector3((planes[2].Center - center).X, 0, 0);
-        BBVector3 rightOff = new BBVector3((planes[3].Center - center).X, 0, 0);
-        BBVector3 topOff = new BBVector3(0, (planes[4].Center - center).Y, 0);
-        BBVector3 bottomOff = new BBVector3(0, (planes[5].Center - center).Y, 0);
-        BBVector3 frontOff = new BBVector3(0, 0, (planes[0].Center - center).Z);
-        BBVector3 backOff = new BBVector3(0, 0, (planes[1].Center - center).Z);
+        BBVector3 leftOff = new BBVector3((planes[PXIndex].Center - center).X, 0, 0);
+        BBVector3 rightOff = new BBVector3((planes[NXIndex].Center - center).X, 0, 0);
+        BBVector3 topOff = new BBVector3(0, (planes[PYIndex].Center - center).Y, 0);
+        BBVector3 bottomOff = new BBVector3(0, (planes[NYIndex].Center - center).Y, 0);
+        BBVector3 frontOff = new BBVector3(0, 0, (planes[PZIndex].Center - center).Z);
+        BBVector3 backOff = new BBVector3(0, 0, (planes[NZIndex].Center - center).Z);
         // A single limit, taken from plane 0, applies to all six sides.
         double maxDistance = planes[0].GetMaxDistance(pParts);
         double maxLengthSq = maxDistance * maxDistance;
@@ -361,22 +361,22 @@ namespace Mirilix.Framework.View.BB3D
 
         // The planes are re-placed at the centers of the clamped box faces, so clamping moves the
         // planes as well as the drawing.
-        planes[0].Init(
+        planes[PZIndex].Init(
           new BBVector3(center.X + (leftOff.X + rightOff.X) / 2, center.Y + (topOff.Y + bottomOff.Y) / 2,
             center.Z + frontOff.Z), pParts, true);
-        planes[1].Init(
+        planes[NZIndex].Init(
           new BBVector3(center.X + (leftOff.X + rightOff.X) / 2, center.Y + (topOff.Y + bottomOff.Y) / 2,
             center.Z + backOff.Z), pParts, true);
-        planes[2].Init(
+        planes[PXIndex].Init(
           new BBVector3(center.X + leftOff.X, center.Y + (topOff.Y + bottomOff.Y) / 2,
             center.Z + (frontOff.Z + backOff.Z) / 2), pParts, true);
-        planes[3].Init(
+        planes[NXIndex].Init(
           new BBVector3(center.X + rightOff.X, center.Y + (topOff.Y + bottomOff.Y) / 2,
             center.Z + (frontOff.Z + backOff.Z) / 2), pParts, true);
-        planes[4].Init(
+        planes[PYIndex].Init(
           new BBVector3(center.X + (leftOff.X + rightOff.X) / 2, center.Y + topOff.Y,
             center.Z + (frontOff.Z + backOff.Z) / 2), pParts, true);
-        planes[5].Init(
+        planes[NYIndex].Init(
           new BBVector3(center.X + (leftOff.X + rightOff.X) / 2, center.Y + bottomOff.Y,
             center.Z + (frontOff.Z + backOff.Z) / 2), pParts, true);
 

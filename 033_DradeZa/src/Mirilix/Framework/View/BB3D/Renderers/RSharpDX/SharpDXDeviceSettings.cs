@@ -203,6 +203,7 @@ namespace Mirilix.Framework.View.BB3D.Renderers.RSharpDX
                 {
                     sharpDXRenderer.Context.Rasterizer.State = rasterizerState;
                 }
+                CurrentFillMode = fillMode;
             }
         }
 
