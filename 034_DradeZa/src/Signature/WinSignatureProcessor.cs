@@ -121,9 +121,9 @@ namespace DradeZa.Signature
 					}
 					catch (CryptographicException e)
 					{
-						if (e.Message.ToLower().Contains("the certificate is revoked"))
+						if (e.HResult == unchecked((int)0x80092010) || e.Message.ToLower().Contains("the certificate is revoked"))
 							return DigitalSignature.CertificateStatus.Revoked;
-						else if (e.Message.ToLower().Contains("certificate is not within its validity period") && pTimeStamp != null
+						else if ((e.HResult == unchecked((int)0x800B0101) || e.Message.ToLower().Contains("certificate is not within its validity period")) && pTimeStamp != null
 							&& pTimeStamp.Status == SignatureTimeStamp.TimeStampStatus.Valid)
 							return DigitalSignature.CertificateStatus.Valid;
 						else
@@ -253,7 +253,7 @@ namespace DradeZa.Signature
 				X509Chain Chain = new X509Chain();
 				Chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
 				Chain.ChainPolicy.RevocationMode = X509RevocationMode.Offline;
-				Chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreNotTimeValid;
+				Chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
 				Chain.ChainPolicy.VerificationTime = pSignatureModified;
 				for (Int32 i = 1; i < pCertChain.Count; i++)
 				{

@@ -164,7 +164,7 @@ namespace DradeZa.Util
                 {
                     // The first grouped parent wins. Without one, the first item in list order is
                     // used, so the result depends on whether SortAnnotations has run.
-                    if (ciiItem.Annotation.IsGroupedParent)
+                    if (ciiItem.Annotation != null && ciiItem.Annotation.IsGroupedParent)
                         return ciiItem.Annotation;
                 }
 

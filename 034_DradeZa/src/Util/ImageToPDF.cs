@@ -46,6 +46,7 @@ namespace DradeZa.Util
         /// </summary>
         public Document GetPDFDocument( Documents pDocuments, Boolean pAllowDownsampling, Boolean pTrueColorAsJpeg, Int32 pProgressID, params String[] pFileNames)
         {
+            Document newDoc = null;
             try
             {
                 if (pFileNames == null)
@@ -54,7 +55,7 @@ namespace DradeZa.Util
                 // Each file gets an equal share of progress, e.g. 4 files give 0.25 per file.
                 float dividend = 1.0f / (pFileNames.Length);
 
-                Document newDoc = pDocuments.CreateNewDocument();
+                newDoc = pDocuments.CreateNewDocument();
                 if (newDoc != null)
                 {
                     float progress = 0.0f;
@@ -74,10 +75,19 @@ namespace DradeZa.Util
                             int framecount = this.ImageFrameCount;
                             if (framecount == 1)
                             {
-                                PDFBitmap image = GetImage(0, pAllowDownsampling, pTrueColorAsJpeg, out ImageTypeEnum imageType, out float horzDpi, out float vertDpi);
-                                // The single frame is already converted, so the file is released
-                                // before the page is inserted.
-                                this.CloseImage();
+                                PDFBitmap image;
+                                ImageTypeEnum imageType;
+                                float horzDpi, vertDpi;
+                                try
+                                {
+                                    image = GetImage(0, pAllowDownsampling, pTrueColorAsJpeg, out imageType, out horzDpi, out vertDpi);
+                                }
+                                finally
+                                {
+                                    // The single frame is already converted, so the file is released
+                                    // before the page is inserted.
+                                    this.CloseImage();
+                                }
                                 // Progress advances in two halves per file; with 4 files it
                                 // reports 0.125 after conversion and 0.25 after insertion.
                                 progress += 0.5f;
@@ -123,9 +133,11 @@ namespace DradeZa.Util
                                                 return null;
                                             }
 
-                                            // Unlike the single-frame path, a null image here
-                                            // throws and the catch ends the whole conversion.
-                                            newDoc.DocCatalog.Pages.Insert(pagecnt++, image.Width / horzDpi, image.Height / vertDpi, 1, Page.PageStyleEnum.Image, image, imageType);
+                                            // As in the single-frame path, a failed conversion skips the page.
+                                            if (image != null)
+                                            {
+                                                newDoc.DocCatalog.Pages.Insert(pagecnt++, image.Width / horzDpi, image.Height / vertDpi, 1, Page.PageStyleEnum.Image, image, imageType);
+                                            }
                                         }
                                         progress += progForPage;
                                         pDocuments.DoProgressDoc(newDoc, progress * dividend, pProgressID);
@@ -151,6 +163,10 @@ namespace DradeZa.Util
             }
             catch (Exception eErr)
             {
+                if (newDoc != null)
+                {
+                    pDocuments.Close(newDoc, false, false, false);
+                }
                 PDFUtil.Report.Err(eErr);
             }
             return null;
@@ -175,6 +191,14 @@ namespace DradeZa.Util
             }
             catch (Exception eErr)
             {
+                if (m_oBitmap != null)
+                {
+                    m_oBitmap.Dispose();
+                }
+                if (m_oBitmapStream != null)
+                {
+                    m_oBitmapStream.Close();
+                }
                 PDFUtil.Report.Err(eErr);
                 return false;
             }
@@ -275,9 +299,10 @@ namespace DradeZa.Util
                 pVertDPI = pVertDPI * fScale;
 
                 //Downsample the image
+                PDFBitmap newBitmap = null;
                 try
                 {
-                    var newBitmap = new PDFBitmap(width, height, PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb);
+                    newBitmap = new PDFBitmap(width, height, PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb);
                     newBitmap.AsPDFGraphics(gfxFactory, pdfGraphics =>
                     {
                         // NearestNeighbor is used in order to avoid blank pages in large images when mixing color and Black/White
@@ -305,6 +330,12 @@ namespace DradeZa.Util
                 }
                 catch (Exception eErr)
                 {
+                    if (newBitmap != null)
+                    {
+                        newBitmap.Dispose();
+                    }
+                    pVertDPI = m_oBitmap.VerticalResolution;
+                    pHorzDPI = m_oBitmap.HorizontalResolution;
                     try
                     {
                         // Falls back to the unconverted image when resampling fails; if that also

@@ -128,9 +128,9 @@ namespace DradeZa.Util
 						Int32 remainingBits = width % 8;
 						pImageData = pImage.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, pImage.PixelFormat);
 						ptr = (Byte*)pImageData.Scan0;
-						firstColor = *ptr;
-						// Only a first byte that is all zeros or all ones can start a solid 1-bit
-						// image.
+						// The first pixel's bit gives the colour, all zeros or all ones, that every
+						// byte is compared with.
+						firstColor = (Byte)((*ptr & 0x80) != 0 ? 255 : 0);
 						switch (firstColor)
 						{
 							// Start off with all white pixel all black pixel

@@ -150,7 +150,7 @@ namespace Mirilix.Windows.PDF.Signature
             }
             catch (CryptographicException lException)
             {
-              if (lException.Message.ToLower().Contains("the certificate is revoked"))
+              if (lException.HResult == unchecked((int)0x80092010) || lException.Message.ToLower().Contains("the certificate is revoked"))
               {
                 return DigitalSignature.CertificateStatus.REVOKED;
               }
@@ -288,11 +288,6 @@ namespace Mirilix.Windows.PDF.Signature
         }
 
         if (FindCertificate(pCertificates[0], StoreName.TrustedPeople))
-        {
-          return true;
-        }
-
-        if (FindCertificate(pCertificates[0], StoreName.AddressBook))
         {
           return true;
         }

@@ -299,7 +299,7 @@ namespace Mirilix.Windows.PDF.Util
                         oBitmap = pImage.LockBits(new Rectangle(0, 0, iWidth, iHeight), ImageLockMode.ReadOnly,
                                                   pImage.PixelFormat);
                         byte* iPixel = (byte*)(void*)oBitmap.Scan0;
-                        byte iColor = *iPixel;
+                        byte iColor = (byte)((*iPixel & 0x80) != 0 ? 255 : 0);
                         switch (iColor)
                         {
                             case 0:

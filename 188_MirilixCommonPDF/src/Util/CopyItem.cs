@@ -138,7 +138,7 @@ namespace Mirilix.Common.PDF.Util
 				// primary, and an empty list gives null.
 				foreach (CopyItemItem CII in _CIIList)
 				{
-					if (CII.Annotation.IsGroupedParent)
+					if (CII.Annotation != null && CII.Annotation.IsGroupedParent)
 					{
 						return CII.Annotation;
 					}

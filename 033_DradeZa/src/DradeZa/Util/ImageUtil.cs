@@ -480,7 +480,7 @@ namespace DradeZa.Util
 							vData = pImage.LockBits(new Rectangle(0, 0, vWidth, vHeight), ImageLockMode.ReadOnly, pImage.PixelFormat);
 
 							Byte* vPixel = (Byte*)vData.Scan0.ToPointer();
-							Byte  vPixelColor = *vPixel;
+							Byte  vPixelColor = (Byte)((*vPixel & 0x80) != 0 ? 0xFF : 0x00);
 
 							switch(vPixelColor)
 							{

@@ -97,9 +97,8 @@ namespace DradeZa.PDFTypes.Extended
             strBdr.Append(this.m_oDateTime.Minute.ToString("00"));
             strBdr.Append(this.m_oDateTime.Second.ToString("00"));
 
-            // The offset always comes from the local time zone, whatever the DateTime's Kind, so a
-            // Utc value still gets the local offset written after its fields.
-            TimeSpan oTimeZone = TimeZoneInfo.Local.GetUtcOffset(this.m_oDateTime);
+            // The offset comes from the local time zone, or is zero for a Utc value.
+            TimeSpan oTimeZone = this.m_oDateTime.Kind == DateTimeKind.Utc ? TimeSpan.Zero : TimeZoneInfo.Local.GetUtcOffset(this.m_oDateTime);
 
             int iHours = oTimeZone.Hours;
             // TimeSpan.Minutes is already within -59..59, so the modulo does nothing. Abs keeps
@@ -238,6 +237,7 @@ namespace DradeZa.PDFTypes.Extended
                             // Any other character here, typically 'Z', means the fields are
                             // already UTC.
                             this.m_oDateTime = dt.ToLocalTime();
+                            this.m_bIsPDFDate = true;
                             return;                            
                     }
                     // The hours sit at 15-16, and the minutes at 18-19 after the apostrophe. A
@@ -273,9 +273,8 @@ namespace DradeZa.PDFTypes.Extended
         {
             get
             {
-                // The result is always suffixed with a literal 'Z', even though the stored value
-                // is usually Local after ParseString. The format string does no UTC conversion.
-                return this.DateTime.ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ",CultureInfo.InvariantCulture);
+                // The result is suffixed with a literal 'Z', so a Local value is converted to UTC first.
+                return (this.DateTime.Kind == DateTimeKind.Local ? this.DateTime.ToUniversalTime() : this.DateTime).ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ",CultureInfo.InvariantCulture);
             }
         }
         /// <summary>

@@ -272,10 +272,13 @@ namespace DradeZa.PDFTypes.Extended
 					{
 						if (oItem != null)
 						{
-							// Null entries are left out of the width scan because they are written
-							// as 0, 0, 65535 further down.
 							paW[1] = MaxWidth(oItem.Position, paW[1]);
 							paW[2] = MaxWidth(oItem.Generation, paW[2]);
+						}
+						else
+						{
+							// Null entries are written as 0, 0, 65535 further down.
+							paW[2] = MaxWidth(0xFFFF, paW[2]);
 						}
 					}
 				}
@@ -314,8 +317,7 @@ namespace DradeZa.PDFTypes.Extended
 						{
 							pa[0] = 0;
 							pa[1] = 0;
-							// A null slot is written as a free entry with generation 65535, which
-							// needs a 2-byte third field; the first pass never widens for it.
+							// A null slot is written as a free entry with generation 65535.
 							pa[2] = 65535;
 						}
 
@@ -454,6 +456,8 @@ namespace DradeZa.PDFTypes.Extended
 									paW[2] = MaxWidth(pa2[2], paW[2]);
 									break;
 								case 0:
+									paW[1] = MaxWidth(pa2[1], paW[1]);
+									paW[2] = MaxWidth(pa2[2], paW[2]);
 									break;
 							}
 							// A copy is stored because pa2 is reused for every entry.

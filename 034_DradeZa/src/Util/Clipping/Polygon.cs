@@ -650,8 +650,7 @@ namespace DradeZa.Util.Clipping {
             if (!FindAllIntersections(pOther, out bPerturbed))      //No intersections found
             {
                 bool bInside;
-                CheckInsideAllFigures(pOther.m_oVertexList.First, out bInside);
-                return bInside;
+                return CheckInsideAllFigures(pOther.m_oVertexList.First, out bInside);
             }
             else                    //Intersections found, no containment
             {

@@ -393,8 +393,7 @@ namespace Mirilix.Core.Utilities.Stamp
 
         /// <summary>
         /// Returns full paths of files with supported extensions. With onlyPDFStamps, which is the
-        /// default, only ".pdf" is kept and the comparison is case-sensitive, so "A.PDF" is left
-        /// out.
+        /// default, only ".pdf" is kept and the comparison ignores case, so "A.PDF" is kept too.
         /// </summary>
         public static HashSet<String> GetStampList(String pPath, Boolean onlyPDFStamps = true)
         {
@@ -407,7 +406,7 @@ namespace Mirilix.Core.Utilities.Stamp
                     {
                         ret.Add(file);
                     }
-                    else if (System.IO.Path.GetExtension(file).Equals(".pdf"))
+                    else if (System.IO.Path.GetExtension(file).Equals(".pdf", StringComparison.OrdinalIgnoreCase))
                     {
                         ret.Add(file);
                     }

@@ -576,7 +576,7 @@ namespace DradeZa.Forms.Signature
 					}
 					catch (CryptographicException ex3)
 					{
-						if (ex3.Message.ToLower().Contains("the certificate is revoked"))
+						if (ex3.HResult == unchecked((int)0x80092010) || ex3.Message.ToLower().Contains("the certificate is revoked"))
 						{
 							certificateStatus = CertificateStatus.Revoked;
 						}
@@ -676,10 +676,6 @@ namespace DradeZa.Forms.Signature
 					return true;
 				}
 				if (IsInStore(certificates[0], StoreName.TrustedPeople))
-				{
-					return true;
-				}
-				if (IsInStore(certificates[0], StoreName.AddressBook))
 				{
 					return true;
 				}

@@ -141,7 +141,7 @@ namespace DradeZa.PDFTypes.Extended
 
 			//get the time zone
 			TimeZone time_zone		= TimeZone.CurrentTimeZone;
-			TimeSpan difference		= time_zone.GetUtcOffset(_Date);
+			TimeSpan difference		= _Date.Kind == DateTimeKind.Utc ? TimeSpan.Zero : time_zone.GetUtcOffset(_Date);
 			int hours				= difference.Hours;
             // The "% 60" never changes anything, because TimeSpan.Minutes already lies between -59
             // and 59.
@@ -292,6 +292,7 @@ namespace DradeZa.PDFTypes.Extended
 						default:
 							// just do GMT
 							_Date = utc.ToLocalTime();
+							mIsPDFDate = true;
 							return;
 						}
 
@@ -328,9 +329,8 @@ namespace DradeZa.PDFTypes.Extended
 		{
 			get
 			{
-				// The "Z" suffix is added even when the DateTime is local, so the time printed is
-				// not converted to UTC.
-				return DateTime.ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture);
+				// The "Z" suffix is added, so a local DateTime is converted to UTC first.
+				return (DateTime.Kind == DateTimeKind.Local ? DateTime.ToUniversalTime() : DateTime).ToString("yyyy-MM-ddTHH:mm:ss.fffffffZ", CultureInfo.InvariantCulture);
 			}
 		}
 		#endregion

@@ -407,139 +407,157 @@ namespace DradeZa.PDFTypes.Filters
                         throw new Exception("JPX Error (Compress Start): " + jb2Error);
                     }
 
-                    /// set the page width
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Width, (uint)this.drawImage.Width);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
+                    try
                     {
-                        throw new Exception("JB2 Error (Set Width): " + jb2Error);
-                    }
-
-                    /// set the page height
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Height, (uint)this.drawImage.Height);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Height): " + jb2Error);
-                    }
-
-                    /// Set horizontal resolution
-                    /// DPI * inches per meter
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Resolution_X, (uint)(this.dpi * 39.37008f));
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Resolution X): " + jb2Error);
-                    }
-
-                    /// Set vertical resolution
-                    /// DPI * inches per meter
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Resolution_Y, (uint)(this.dpi * 39.37008f));
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Resolution Y): " + jb2Error);
-                    }
-
-                    /// Set encoding to generic
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Generic_Coder, 20u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Generic Coder): " + jb2Error);
-                    }
-
-                    /// set the template
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Generic_Template, 0u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Generic Template): " + jb2Error);
-                    }
-
-                    /// Sets to use the symbol method
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Matching, 1u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Matching): " + jb2Error);
-                    }
-
-                    /// Set the symbol matching quality
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Matching_Quality, 5u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Matching Quality): " + jb2Error);
-                    }
-
-                    /// Set the symbol template to 0 because the generic region is 0
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Template, 0u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Symbol Template): " + jb2Error);
-                    }
-
-                    /// Set the encoding mode to use the symbol region
-                    jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Encoding_Mode, 1u);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Set Encoding Mode): " + jb2Error);
-                    }
-
-                    int strideSize = ADrawImage.StrideSize(this.drawImage.Width, PixelFormat.Format1bppIndexed);
-                    IntPtr biBuffer = Marshal.AllocHGlobal(strideSize);
-                    byte[] data = new byte[strideSize];
-
-                    /// compress row by row of the image
-                    for (int row = 0; row < this.drawImage.Height; row++)
-                    {
-                        data = this.drawImage.ConvertPixelFormatRow(data, PixelFormat.Format1bppIndexed, row);
-
-                        for (int i = 0; i < data.Length; i++)
-                        {
-                            data[i] = (byte)~data[i];
-                        }
-
-                        Marshal.Copy(data, 0, biBuffer, strideSize);
-                        jb2Error = JB2API.JB2_Compress_Line(this.compressor.Handle, biBuffer);
+                        /// set the page width
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Width, (uint)this.drawImage.Width);
 
                         if (jb2Error != JB2API.JB2_Error.OK)
                         {
-                            throw new Exception("JB2 Error (Compress Line): " + jb2Error);
+                            throw new Exception("JB2 Error (Set Width): " + jb2Error);
+                        }
+
+                        /// set the page height
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Height, (uint)this.drawImage.Height);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Height): " + jb2Error);
+                        }
+
+                        if (this.dpi > 0)
+                        {
+                            /// Set horizontal resolution
+                            /// DPI * inches per meter
+                            jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Resolution_X, (uint)(this.dpi * 39.37008f));
+
+                            if (jb2Error != JB2API.JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Set Resolution X): " + jb2Error);
+                            }
+
+                            /// Set vertical resolution
+                            /// DPI * inches per meter
+                            jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Page_Resolution_Y, (uint)(this.dpi * 39.37008f));
+
+                            if (jb2Error != JB2API.JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Set Resolution Y): " + jb2Error);
+                            }
+                        }
+
+                        /// Set encoding to generic
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Generic_Coder, 20u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Generic Coder): " + jb2Error);
+                        }
+
+                        /// set the template
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Generic_Template, 0u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Generic Template): " + jb2Error);
+                        }
+
+                        /// Sets to use the symbol method
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Matching, 1u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Matching): " + jb2Error);
+                        }
+
+                        /// Set the symbol matching quality
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Matching_Quality, 5u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Matching Quality): " + jb2Error);
+                        }
+
+                        /// Set the symbol template to 0 because the generic region is 0
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Symbol_Template, 0u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Symbol Template): " + jb2Error);
+                        }
+
+                        /// Set the encoding mode to use the symbol region
+                        jb2Error = JB2API.JB2_Compress_Set_Property(this.compressor.Handle, JB2API.JB2_Property_Key.Encoding_Mode, 1u);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Set Encoding Mode): " + jb2Error);
+                        }
+
+                        int strideSize = ADrawImage.StrideSize(this.drawImage.Width, PixelFormat.Format1bppIndexed);
+                        IntPtr biBuffer = Marshal.AllocHGlobal(strideSize);
+                        try
+                        {
+                            byte[] data = new byte[strideSize];
+
+                            /// compress row by row of the image
+                            for (int row = 0; row < this.drawImage.Height; row++)
+                            {
+                                data = this.drawImage.ConvertPixelFormatRow(data, PixelFormat.Format1bppIndexed, row);
+
+                                for (int i = 0; i < data.Length; i++)
+                                {
+                                    data[i] = (byte)~data[i];
+                                }
+
+                                Marshal.Copy(data, 0, biBuffer, strideSize);
+                                jb2Error = JB2API.JB2_Compress_Line(this.compressor.Handle, biBuffer);
+
+                                if (jb2Error != JB2API.JB2_Error.OK)
+                                {
+                                    throw new Exception("JB2 Error (Compress Line): " + jb2Error);
+                                }
+                            }
+                        }
+                        finally
+                        {
+                            Marshal.FreeHGlobal(biBuffer);
+                        }
+
+                        JB2API.JB2_Compress jb2Instance;
+                        jb2Error = JB2API.JB2_Compress_End(this.compressor, out jb2Instance);
+
+                        if (jb2Error != JB2API.JB2_Error.OK)
+                        {
+                            throw new Exception("JB2 Error (Compress End): " + jb2Error);
+                        }
+
+                        /// Export to a stream
+                        try
+                        {
+                            jb2Error = JB2API.JB2_Document_Export_Document(
+                                            jb2Instance,
+                                            this.WriteData,
+                                            IntPtr.Zero,
+                                            JB2API.JB2_Export_Format.Stream_For_PDF);
+
+                            if (jb2Error != JB2API.JB2_Error.OK)
+                            {
+                                throw new Exception("JB2 Error (Export Document): " + jb2Error);
+                            }
+                        }
+                        finally
+                        {
+                            JB2API.JB2_Document_End(jb2Instance);
+                            jb2Instance.Close();
                         }
                     }
-
-                    Marshal.FreeHGlobal(biBuffer);
-
-                    JB2API.JB2_Compress jb2Instance;
-                    jb2Error = JB2API.JB2_Compress_End(this.compressor, out jb2Instance);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
+                    finally
                     {
-                        throw new Exception("JB2 Error (Compress End): " + jb2Error);
+                        /// close the file to free everything
+                        this.compressor.Close();
                     }
-
-                    /// Export to a stream
-                    jb2Error = JB2API.JB2_Document_Export_Document(
-                                    jb2Instance,
-                                    this.WriteData,
-                                    IntPtr.Zero,
-                                    JB2API.JB2_Export_Format.Stream_For_PDF);
-
-                    if (jb2Error != JB2API.JB2_Error.OK)
-                    {
-                        throw new Exception("JB2 Error (Export Document): " + jb2Error);
-                    }
-
-                    JB2API.JB2_Document_End(jb2Instance);
-                    jb2Instance.Close();
                 }
-
-                /// close the file to free everything
-                this.compressor.Close();
 
                 this.OutStream.Seek(0, SeekOrigin.Begin);
             }

@@ -35,8 +35,7 @@ namespace DradeZa.PDFTypes.Filters.JBig2
         }
 
         /// <summary>
-        /// Any failing native call throws at once, which leaves the line buffer and the compression
-        /// handle unreleased.
+        /// Any failing native call throws at once, which leaves the compression handle unreleased.
         /// </summary>
         private void BeginEncode()
         {
@@ -106,28 +105,34 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 // One unmanaged row buffer of a single stride is reused for every line and freed
                 // only after the last line is passed.
                 IntPtr iBitmap = Marshal.AllocHGlobal(iLStride);
-                byte[] oBitmapData = new byte[iLStride];
-
-                for (int i = 0; i < m_oPDFBitmap.Height; i++)
+                try
                 {
-                    // The returned array is kept because the conversion may hand back a different
-                    // array than the one passed in.
-                    oBitmapData = m_oPDFBitmap.ConvertPixelFormatRow(oBitmapData, PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed, i);
-                    // Each byte is inverted so that set bits become black, the polarity JBIG2 uses
-                    // for 1.
-                    for (int j = 0; j < oBitmapData.Length; j++)
-                    {
-                        oBitmapData[j] = (byte)~oBitmapData[j];
-                    }
-                    // Exactly one stride is copied; the library reads a full row from this pointer
-                    // on each call.
-                    Marshal.Copy(oBitmapData, 0, iBitmap, iLStride);
+                    byte[] oBitmapData = new byte[iLStride];
 
-                    oRetVal = JBig2EncoderAPI.JB2_Compress_Line(m_oCompressData.Handle, iBitmap);
-                    if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
-                        throw new Exception("JB2 Error (Compress Line): " + oRetVal);
+                    for (int i = 0; i < m_oPDFBitmap.Height; i++)
+                    {
+                        // The returned array is kept because the conversion may hand back a different
+                        // array than the one passed in.
+                        oBitmapData = m_oPDFBitmap.ConvertPixelFormatRow(oBitmapData, PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed, i);
+                        // Each byte is inverted so that set bits become black, the polarity JBIG2 uses
+                        // for 1.
+                        for (int j = 0; j < oBitmapData.Length; j++)
+                        {
+                            oBitmapData[j] = (byte)~oBitmapData[j];
+                        }
+                        // Exactly one stride is copied; the library reads a full row from this pointer
+                        // on each call.
+                        Marshal.Copy(oBitmapData, 0, iBitmap, iLStride);
+
+                        oRetVal = JBig2EncoderAPI.JB2_Compress_Line(m_oCompressData.Handle, iBitmap);
+                        if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
+                            throw new Exception("JB2 Error (Compress Line): " + oRetVal);
+                    }
                 }
-                Marshal.FreeHGlobal(iBitmap);
+                finally
+                {
+                    Marshal.FreeHGlobal(iBitmap);
+                }
 
                 // The compress handle is finished and a separate document handle comes back, and
                 // the export and end calls use that handle.
@@ -139,7 +144,10 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 // referenced only for the duration of this call.
                 oRetVal = JBig2EncoderAPI.JB2_Document_Export_Document(oDocument, Write, IntPtr.Zero, JBig2EncoderAPI.JB2_Export_Format.Stream_For_PDF);
                 if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
+                {
+                    JBig2EncoderAPI.JB2_Document_End(oDocument);
                     throw new Exception("JB2 Error (Export Document): " + oRetVal);
+                }
 
                 JBig2EncoderAPI.JB2_Document_End(oDocument);
                 oDocument.Close();
@@ -322,7 +330,9 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 if (refExportWriteFunction != null)
                     pWriteCallback = Marshal.GetFunctionPointerForDelegate(refExportWriteFunction);
 
-                return JB2_Document_Export_Document(tDocument.Handle, pWriteCallback, pExportWriteParam, tExportFormat);
+                JB2_Error tError = JB2_Document_Export_Document(tDocument.Handle, pWriteCallback, pExportWriteParam, tExportFormat);
+                GC.KeepAlive(refExportWriteFunction);
+                return tError;
             }
 
             /// <summary>

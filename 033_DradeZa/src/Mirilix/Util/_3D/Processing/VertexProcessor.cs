@@ -26,8 +26,9 @@ namespace Mirilix.Util._3D.Processing
 
         public List<PositionColored> GetFaceOutlines(int pColor)
         {
-            // Edges are added again on every call, so normal sets and repeat flags pile up across
-            // repeated calls.
+            // The table is built afresh on each call, so normals from an earlier call are not
+            // counted again.
+            _edges.Clear();
             for (int i = 0; i < _indices.Count; i += 3)
             {
                 AddEdge(_indices[i], _indices[i + 1]);

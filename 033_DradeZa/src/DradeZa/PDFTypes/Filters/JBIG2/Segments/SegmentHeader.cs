@@ -99,6 +99,10 @@ namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
                 countReferredTo += countReferredToB << 8;
                 countReferredTo += countReferredToC;
                 segmentReferedToCountRetainFlags = (4 + ((countReferredTo + 1) / 8));
+                for (int i = 0; i < (countReferredTo + 8) / 8; i++)
+                {
+                    vJBIG2Stream.ReadByte();
+                }
             }
             else
             {
