@@ -101,8 +101,13 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public void Reinitialize()
         {
+            // Waits for any lookup still running so two runs never overlap.
+            Initialized.WaitOne();
             Initialized.Reset();
-            m_oApis.Clear();
+            lock (m_oApis)
+            {
+                m_oApis.Clear();
+            }
             // Without this the client could answer from its cached response instead of asking the
             // service again.
             m_oClient.ClearCachedResponse();
@@ -302,7 +307,7 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         public bool HasAuthSettings
         {
-            get { return m_oApis.ContainsKey(AUTH_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[AUTH_SERVICE]); }
+            get { return Lookup(AUTH_SERVICE) != null; }
         }
 
         /// <summary>
@@ -339,7 +344,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                return m_oApis.ContainsKey(WAG_SERVER) && !string.IsNullOrWhiteSpace(m_oApis[WAG_SERVER]);
+                return Lookup(WAG_SERVER) != null;
             }
         }
 
@@ -347,11 +352,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(WAG_SERVER) && !string.IsNullOrWhiteSpace(m_oApis[WAG_SERVER]))
-                {
-                    return m_oApis[WAG_SERVER];
-                }
-                return null;
+                return Lookup(WAG_SERVER);
             }
         }
 
@@ -363,79 +364,59 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(MARKUPS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[MARKUPS_SERVICE]))
-                {
-                    return m_oApis[MARKUPS_SERVICE];
-                }
-                return null;
+                return Lookup(MARKUPS_SERVICE);
             }
         }
 
         public bool HasMarkupsService
         {
-            get { return m_oApis.ContainsKey(MARKUPS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[MARKUPS_SERVICE]); }
+            get { return Lookup(MARKUPS_SERVICE) != null; }
         }
 
         public string DrawingsService
         {
             get
             {
-                if (m_oApis.ContainsKey(DRAWINGS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[DRAWINGS_SERVICE]))
-                {
-                    return m_oApis[DRAWINGS_SERVICE];
-                }
-                return null;
+                return Lookup(DRAWINGS_SERVICE);
             }
         }
 
         public bool HasDrawingsService
         {
-            get { return m_oApis.ContainsKey(DRAWINGS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[DRAWINGS_SERVICE]); }
+            get { return Lookup(DRAWINGS_SERVICE) != null; }
         }
 
         public string PermissionsService
         {
             get
             {
-                if (m_oApis.ContainsKey(PERMISSIONS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[PERMISSIONS_SERVICE]))
-                {
-                    return m_oApis[PERMISSIONS_SERVICE];
-                }
-                return null;
+                return Lookup(PERMISSIONS_SERVICE);
             }
         }
 
         public bool HasPermissionsService
         {
-            get { return m_oApis.ContainsKey(PERMISSIONS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[PERMISSIONS_SERVICE]); }
+            get { return Lookup(PERMISSIONS_SERVICE) != null; }
         }
 
         public string IssuesService
         {
             get
             {
-                if (m_oApis.ContainsKey(ISSUES_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[ISSUES_SERVICE]))
-                {
-                    return m_oApis[ISSUES_SERVICE];
-                }
-                return null;
+                return Lookup(ISSUES_SERVICE);
             }
         }
 
         public bool HasIssuesService
         {
-            get { return m_oApis.ContainsKey(ISSUES_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[ISSUES_SERVICE]); }
+            get { return Lookup(ISSUES_SERVICE) != null; }
         }
 
         public string UwaService
         {
             get
             {
-                if (m_oApis.ContainsKey(UWA_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[UWA_SERVICE]))
-                {
-                    return m_oApis[UWA_SERVICE];
-                }
-                return null;
+                return Lookup(UWA_SERVICE);
             }
         }
 
@@ -443,11 +424,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(TOOLSETS_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[TOOLSETS_SERVICE]))
-                {
-                    return m_oApis[TOOLSETS_SERVICE];
-                }
-                return null;
+                return Lookup(TOOLSETS_SERVICE);
             }
         }
 
@@ -455,11 +432,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(MIRILIX_SUBSCRIPTION) && !string.IsNullOrWhiteSpace(m_oApis[MIRILIX_SUBSCRIPTION]))
-                {
-                    return m_oApis[MIRILIX_SUBSCRIPTION];
-                }
-                return null;
+                return Lookup(MIRILIX_SUBSCRIPTION);
             }
         }
 
@@ -467,11 +440,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(MIRILIX_ESTIMATES_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[MIRILIX_ESTIMATES_SERVICE]))
-                {
-                    return m_oApis[MIRILIX_ESTIMATES_SERVICE];
-                }
-                return null;
+                return Lookup(MIRILIX_ESTIMATES_SERVICE);
             }
         }
 
@@ -479,11 +448,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(SUGGESTIONS) && !string.IsNullOrWhiteSpace(m_oApis[SUGGESTIONS]))
-                {
-                    return m_oApis[SUGGESTIONS];
-                }
-                return null;
+                return Lookup(SUGGESTIONS);
             }
         }
 
@@ -491,11 +456,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(MIRILIX_CLOUD) && !string.IsNullOrWhiteSpace(m_oApis[MIRILIX_CLOUD]))
-                {
-                    return m_oApis[MIRILIX_CLOUD];
-                }
-                return null;
+                return Lookup(MIRILIX_CLOUD);
             }
         }
 
@@ -503,11 +464,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(ACQUIRE_SEAT) && !string.IsNullOrWhiteSpace(m_oApis[ACQUIRE_SEAT]))
-                {
-                    return m_oApis[ACQUIRE_SEAT];
-                }
-                return null;
+                return Lookup(ACQUIRE_SEAT);
             }
         }
 
@@ -515,11 +472,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(ACQUIRE_SEAT_V2) && !string.IsNullOrWhiteSpace(m_oApis[ACQUIRE_SEAT_V2]))
-                {
-                    return m_oApis[ACQUIRE_SEAT_V2];
-                }
-                return null;
+                return Lookup(ACQUIRE_SEAT_V2);
             }
         }
 
@@ -527,11 +480,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(RELEASE_SEAT) && !string.IsNullOrWhiteSpace(m_oApis[RELEASE_SEAT]))
-                {
-                    return m_oApis[RELEASE_SEAT];
-                }
-                return null;
+                return Lookup(RELEASE_SEAT);
             }
         }
 
@@ -539,11 +488,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(RELEASE_SEAT_V2) && !string.IsNullOrWhiteSpace(m_oApis[RELEASE_SEAT_V2]))
-                {
-                    return m_oApis[RELEASE_SEAT_V2];
-                }
-                return null;
+                return Lookup(RELEASE_SEAT_V2);
             }
         }
 
@@ -551,11 +496,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(PUBLIC_KEY) && !string.IsNullOrWhiteSpace(m_oApis[PUBLIC_KEY]))
-                {
-                    return m_oApis[PUBLIC_KEY];
-                }
-                return null;
+                return Lookup(PUBLIC_KEY);
             }
         }
 
@@ -563,11 +504,7 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(ACCOUNTS_API) && !string.IsNullOrWhiteSpace(m_oApis[ACCOUNTS_API]))
-                {
-                    return m_oApis[ACCOUNTS_API];
-                }
-                return null;
+                return Lookup(ACCOUNTS_API);
             }
         }
 
@@ -575,18 +512,13 @@ namespace Mirilix.Studio.Client.SDK
         {
             get
             {
-                if (m_oApis.ContainsKey(CLOUD_TOOLSETS_SYNC_SERVER) &&
-                    !string.IsNullOrWhiteSpace(m_oApis[CLOUD_TOOLSETS_SYNC_SERVER]))
-                {
-                    return m_oApis[CLOUD_TOOLSETS_SYNC_SERVER];
-                }
-                return null;
+                return Lookup(CLOUD_TOOLSETS_SYNC_SERVER);
             }
         }
 
         public bool HasUwaService
         {
-            get { return m_oApis.ContainsKey(UWA_SERVICE) && !string.IsNullOrWhiteSpace(m_oApis[UWA_SERVICE]); }
+            get { return Lookup(UWA_SERVICE) != null; }
         }
 
         /// <summary>
@@ -594,10 +526,20 @@ namespace Mirilix.Studio.Client.SDK
         /// </summary>
         private async Task InitializeAsync()
         {
-            await InitializeHostnames();
-            // Reached even when discovery fails, because GetApis swallows errors. Waiting getters
-            // then see default or null values rather than blocking.
-            Initialized.Set();
+            try
+            {
+                await InitializeHostnames();
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error(ex.ToString());
+            }
+            finally
+            {
+                // Reached even when discovery or the lookup fails, so waiting getters never block
+                // for good.
+                Initialized.Set();
+            }
         }
 
         private async Task InitializeHostnames()
@@ -656,38 +598,50 @@ namespace Mirilix.Studio.Client.SDK
             // Entries are added only after every value is computed, so the map holds no partial
             // set from this pass. Add throws if a key already exists, so the map must be empty
             // before this point.
-            m_oApis.Add(WEB_SERVICE, wcfHostname);
-            m_oApis.Add(WINAUTH_WEB_SERVICE, winAuthWcfHostname);
-            m_oApis.Add(TCP_SERVICE, tcpHostname);
-            m_oApis.Add(UDP_SERVICE, udpHostname);
-            m_oApis.Add(REDIRECT_SERVICE, redirectHostname);
-            m_oApis.Add(HYPERLINK_SERVICE, hyperlinkHostname);
-            m_oApis.Add(WEBTAB_SERVICE, webtabHostname);
-            m_oApis.Add(WEBTAB_SESSION_NOTIFICATIONS, webtabSessionNotificationsHostname);
-            m_oApis.Add(WEBTAB_PROJECT_NOTIFICATIONS, webtabProjectNotificationsHostname);
-            m_oApis.Add(WEBTAB_SHARED_LINKS, webtabSharedLinksHostname);
-            m_oApis.Add(SIGNALR_SERVICE, signalRHostname);
-            m_oApis.Add(REST_SERVICE, restHostname);
-            m_oApis.Add(HTTP_SERVICE, httpHostname);
-            m_oApis.Add(AUTH_SERVICE, authSettings);
-            m_oApis.Add(IDENTITY_SERVER, identityServer);
-            m_oApis.Add(WAG_SERVER, wagServer);
-            m_oApis.Add(MARKUPS_SERVICE, markups);
-            m_oApis.Add(DRAWINGS_SERVICE, drawings);
-            m_oApis.Add(PERMISSIONS_SERVICE, permissions);
-            m_oApis.Add(ISSUES_SERVICE, issues);
-            m_oApis.Add(UWA_SERVICE, uwa);
-            m_oApis.Add(TOOLSETS_SERVICE, toolsets);
-            m_oApis.Add(MIRILIX_SUBSCRIPTION, bbsubscription);
-            m_oApis.Add(MIRILIX_ESTIMATES_SERVICE, bbestimates);
-            m_oApis.Add(RELEASE_SEAT, releaseSeat);
-            m_oApis.Add(RELEASE_SEAT_V2, releaseSeatEndpointV2);
-            m_oApis.Add(ACQUIRE_SEAT, acquireSeat);
-            m_oApis.Add(ACQUIRE_SEAT_V2, acquireSeatEndpointV2);
-            m_oApis.Add(PUBLIC_KEY, publicKeyEndpoint);
-            m_oApis.Add(MIRILIX_CLOUD, mirilixCloud);
-            m_oApis.Add(ACCOUNTS_API, accountsApi);
-            m_oApis.Add(CLOUD_TOOLSETS_SYNC_SERVER, toolsetSyncService);
+            lock (m_oApis)
+            {
+                m_oApis.Add(WEB_SERVICE, wcfHostname);
+                m_oApis.Add(WINAUTH_WEB_SERVICE, winAuthWcfHostname);
+                m_oApis.Add(TCP_SERVICE, tcpHostname);
+                m_oApis.Add(UDP_SERVICE, udpHostname);
+                m_oApis.Add(REDIRECT_SERVICE, redirectHostname);
+                m_oApis.Add(HYPERLINK_SERVICE, hyperlinkHostname);
+                m_oApis.Add(WEBTAB_SERVICE, webtabHostname);
+                m_oApis.Add(WEBTAB_SESSION_NOTIFICATIONS, webtabSessionNotificationsHostname);
+                m_oApis.Add(WEBTAB_PROJECT_NOTIFICATIONS, webtabProjectNotificationsHostname);
+                m_oApis.Add(WEBTAB_SHARED_LINKS, webtabSharedLinksHostname);
+                m_oApis.Add(SIGNALR_SERVICE, signalRHostname);
+                m_oApis.Add(REST_SERVICE, restHostname);
+                m_oApis.Add(HTTP_SERVICE, httpHostname);
+                m_oApis.Add(AUTH_SERVICE, authSettings);
+                m_oApis.Add(IDENTITY_SERVER, identityServer);
+                m_oApis.Add(WAG_SERVER, wagServer);
+                m_oApis.Add(MARKUPS_SERVICE, markups);
+                m_oApis.Add(DRAWINGS_SERVICE, drawings);
+                m_oApis.Add(PERMISSIONS_SERVICE, permissions);
+                m_oApis.Add(ISSUES_SERVICE, issues);
+                m_oApis.Add(UWA_SERVICE, uwa);
+                m_oApis.Add(TOOLSETS_SERVICE, toolsets);
+                m_oApis.Add(MIRILIX_SUBSCRIPTION, bbsubscription);
+                m_oApis.Add(MIRILIX_ESTIMATES_SERVICE, bbestimates);
+                m_oApis.Add(RELEASE_SEAT, releaseSeat);
+                m_oApis.Add(RELEASE_SEAT_V2, releaseSeatEndpointV2);
+                m_oApis.Add(ACQUIRE_SEAT, acquireSeat);
+                m_oApis.Add(ACQUIRE_SEAT_V2, acquireSeatEndpointV2);
+                m_oApis.Add(PUBLIC_KEY, publicKeyEndpoint);
+                m_oApis.Add(MIRILIX_CLOUD, mirilixCloud);
+                m_oApis.Add(ACCOUNTS_API, accountsApi);
+                m_oApis.Add(CLOUD_TOOLSETS_SYNC_SERVER, toolsetSyncService);
+            }
+        }
+
+        private string Lookup(string key)
+        {
+            lock (m_oApis)
+            {
+                string value;
+                return (m_oApis.TryGetValue(key, out value) && !string.IsNullOrWhiteSpace(value) ? value : null);
+            }
         }
 
         private async Task<List<Api>> GetApis()

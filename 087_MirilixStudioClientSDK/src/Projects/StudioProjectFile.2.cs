@@ -328,14 +328,15 @@ namespace Mirilix.Studio.Client.SDK.Projects
                         File.Delete( outputFilePath );
                     }
 
-                    // The cached copies are kept read-only. The flag is cleared so the move can
-                    // proceed and is set again on the new file.
+                    // The attributes are cleared so the move can proceed and are restored on the
+                    // new file.
+                    FileAttributes originalAttributes = File.GetAttributes( inputFilePath );
                     File.SetAttributes( inputFilePath, FileAttributes.Normal );
 
                     FileSystemOperations operations = new FileSystemOperations();
                     await operations.Move( inputFilePath, outputFilePath );
 
-                    File.SetAttributes( outputFilePath, FileAttributes.ReadOnly );
+                    File.SetAttributes( outputFilePath, originalAttributes );
                 }
 
                 // We can't raise the info changed event in base

@@ -19,6 +19,11 @@ namespace Mirilix.Studio.Client.SDK.Projects
                 throw new ArgumentNullException(nameof(file));
             }
 
+            if (relativePath != null && relativePath.ToLower() != file.Info.Path.ToLower())
+            {
+                _filesByPath.Remove(relativePath.ToLower());
+            }
+
             // Replaces any entry with the same lowercased path, so the newest object wins; a file
             // whose Info or Path is null throws before any change.
             if (_filesByPath.ContainsKey(file.Info.Path.ToLower()))

@@ -18,6 +18,9 @@ namespace Mirilix.Studio.Client.SDK.Projects
       if( file == null )
         throw new ArgumentNullException( "file" );
 
+      if( relativePath != null && relativePath.ToLower() != file.Info.Path.ToLower() )
+        _filesByPath.Remove( relativePath.ToLower() );
+
       // file.Info.Path must be non-null, because ToLower is called on it.
       if( _filesByPath.ContainsKey( file.Info.Path.ToLower() ) )
       {

@@ -55,7 +55,11 @@ namespace Mirilix.Studio.Client.SDK.Projects.ProjectItems
             {
                 if (x1[i] != y1[i])
                 {
-                    return PartCompare(x1[i], y1[i]);
+                    int result = PartCompare(x1[i], y1[i]);
+                    if (result != 0)
+                    {
+                        return result;
+                    }
                 }
             }
 
