@@ -86,15 +86,15 @@ namespace Mirilix.Studio.Client.SDK.Services
             // optional sheetVersionId filter.
             url.Append($"projects/{pProjectId}/markups?includeCheckpoint={pIncludeCheckpoint}");
             if (pCheckpoint != null)
-                url.Append("&checkpoint=" + pCheckpoint);
+                url.Append("&checkpoint=" + System.Uri.EscapeDataString(pCheckpoint));
             if (pSheetVersionId != null)
                 url.Append("&sheetVersionId=" + pSheetVersionId);
             if (pStatus != null)
                 foreach (var status in pStatus)
-                    url.Append("&status=" + status);
+                    url.Append("&status=" + System.Uri.EscapeDataString(status));
             if (pType != null)
                 foreach (var type in pType)
-                    url.Append("&type=" + type);
+                    url.Append("&type=" + System.Uri.EscapeDataString(type));
             url.Append($"&limit={pLimit}&offset={pOffset}");
 
             return await _client.GetAsync<IEnumerable<MarkupDto>>(url.ToString()).ConfigureAwait(false);

@@ -68,7 +68,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Amazon
 			var partition = s3Location.ObjectKey.Split ('?').FirstOrDefault ().Split ('/').FirstOrDefault ();
 			// Strips the leading key segment in the same way as the download operation, so both
 			// directions resolve the same object key.
-			s3Location.ObjectKey = s3Location.ObjectKey.Replace ($"{partition}/", "");
+			if (s3Location.ObjectKey.StartsWith ($"{partition}/", StringComparison.Ordinal))
+				s3Location.ObjectKey = s3Location.ObjectKey.Substring (partition.Length + 1);
 
 			//Fix the Xamarin form null execption
 			//http://forums.xamarin.com/discussion/31936/getting-nullpointerexception-in-uploadpart-with-amazon-s3-net-sdk

@@ -55,6 +55,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
       {
         using (var httpContentStream = await this.GetData())
         {
+          if (httpContentStream.CanTimeout)
+          {
+            httpContentStream.ReadTimeout = (int)Math.Min(this.Timeout.TotalMilliseconds, int.MaxValue);
+          }
+
           var buffer = new Byte[this.BufferSize];
           Int64 bytesDownloaded = 0;
           Int32 bytesRead = 0;
