@@ -478,9 +478,9 @@ namespace Mirilix.Core.PDFGraphicsSkia
                         // setup the color matrix for alpha overflow
                         var matrix = new []
                         {
-                            .3f, .59f, .11f, 0f, dim * 255f,
-                            .3f, .59f, .11f, 0f, dim * 255f,
-                            .3f, .59f, .11f, 0f, dim * 255f,
+                            .3f, .59f, .11f, 0f, dim,
+                            .3f, .59f, .11f, 0f, dim,
+                            .3f, .59f, .11f, 0f, dim,
                             0f,  0f,   0f,   1f, 0f
                         };
 
@@ -558,9 +558,9 @@ namespace Mirilix.Core.PDFGraphicsSkia
                     // setup the color matrix for alpha overflow
                     var matrix = new[]
                     {
-                        .3f, .59f, .11f, 0f, dim * 255f,
-                        .3f, .59f, .11f, 0f, dim * 255f,
-                        .3f, .59f, .11f, 0f, dim * 255f,
+                        .3f, .59f, .11f, 0f, dim,
+                        .3f, .59f, .11f, 0f, dim,
+                        .3f, .59f, .11f, 0f, dim,
                         0f,  0f,   0f,   1f, 0f
                     };
 

@@ -535,9 +535,9 @@ namespace DradeZa.PDFGraphicsWin
                     if (dimValue < 0.0f)
                         dimValue = 0.0f;
                     float[] dimMatrix = {
-                    .3f, .59f, .11f, 0, dimValue*255f,
-                    .3f, .59f, .11f, 0, dimValue*255f,
-                    .3f, .59f, .11f, 0, dimValue*255f,
+                    .3f, .59f, .11f, 0, dimValue,
+                    .3f, .59f, .11f, 0, dimValue,
+                    .3f, .59f, .11f, 0, dimValue,
                     0, 0, 0, 1, 0
                     };
                     paint.ImageFilter = SKImageFilter.CreateColorFilter(SKColorFilter.CreateColorMatrix(dimMatrix));
@@ -578,9 +578,9 @@ namespace DradeZa.PDFGraphicsWin
                     float dimValue = 1.0f - ((pDimValue.Value) / 255f) * 1.33f;
                     if (dimValue < 0) dimValue = 0;
                     float[] dimMatrix = {
-                    .3f, .59f, .11f, 0, dimValue*255f,
-                    .3f, .59f, .11f, 0, dimValue*255f,
-                    .3f, .59f, .11f, 0, dimValue*255f,
+                    .3f, .59f, .11f, 0, dimValue,
+                    .3f, .59f, .11f, 0, dimValue,
+                    .3f, .59f, .11f, 0, dimValue,
                     0, 0, 0, 1, 0
                     };
                     paint.ImageFilter = SKImageFilter.CreateColorFilter(SKColorFilter.CreateColorMatrix(dimMatrix));
@@ -634,6 +634,7 @@ namespace DradeZa.PDFGraphicsWin
                     surface.Dispose();
                 }
 
+                paint.Dispose();
                 _skCanvas.Restore();
             }
         }
@@ -1285,12 +1286,9 @@ namespace DradeZa.PDFGraphicsWin
             var blendMode = BlendMode;
             for (int y = pBlendRect.Height - 1; y >= 0; y--)
             {
-                // Mask offset uses the absolute surface row and column, while the foreground
-                // offset uses y and x relative to the blend rectangle. These agree only when the
-                // rectangle starts at the origin; moving the rectangle shifts the two indexings
-                // apart.
+                // Mask and foreground offsets both use the absolute surface row and column.
                 var smaskOffset = (pBlendRect.Y + y) * m_oBackgroundRect.Width + pBlendRect.X;
-                var foregroundOffset = y * rowBytes;
+                var foregroundOffset = (pBlendRect.Y + y) * rowBytes + pBlendRect.X;
                 for (int x = pBlendRect.Width - 1; x >= 0; x--)
                 {
                     var foregroundIndex = foregroundOffset + x;

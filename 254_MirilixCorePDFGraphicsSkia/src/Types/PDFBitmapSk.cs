@@ -608,6 +608,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				var scaleVector = ApplyDrawPointsTransform(pCanvas, pSnapMode);
 				if (scaleVector.X == 0 || scaleVector.Y == 0)
 				{
+					if (imagePaint != pPaint)
+						imagePaint.Dispose();
 					return;
 				}
 				//Base on the scale factor select the appropriate mip level.
@@ -616,6 +618,8 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				var bitmapToDraw = GetBitmapToDraw(scaleVector, pCancel, ref imagePaint);
 				if (bitmapToDraw != null)
 					pCanvas.DrawBitmap(bitmapToDraw, rectForScaling, imagePaint);
+				if (imagePaint != pPaint)
+					imagePaint.Dispose();
 			}
 		}
 
@@ -669,6 +673,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 			//Save the canvas transform to restore after drawing this image
 			using (var restoreContext = new SKAutoCanvasRestore(pCanvas, true))
 			{
+				var callerPaint = paint;
 				if (IsImageMaskColor)
 				{
 					paint = paint ?? new SKPaint();
@@ -682,12 +687,15 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 				var bitmapToDraw = GetBitmapToDraw(scaleVector, pCancel, ref paint);
 				if (bitmapToDraw != null)
 				{
-					using (var shader = SKImage.FromBitmap(bitmapToDraw).ToShader(SKShaderTileMode.Clamp, SKShaderTileMode.Clamp))
+					using (var image = SKImage.FromBitmap(bitmapToDraw))
+					using (var shader = image.ToShader(SKShaderTileMode.Clamp, SKShaderTileMode.Clamp))
 					{
 						paint.Shader = shader;
 						pCanvas.DrawRect(SKRect.Create(1, 1), paint);
 					}
 				}
+				if (paint != callerPaint)
+					paint.Dispose();
 			}
 		}
 

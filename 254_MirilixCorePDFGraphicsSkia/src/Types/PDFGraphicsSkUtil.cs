@@ -31,10 +31,10 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
         public static BBRectangle ToBBRect(this SKRect r)
         {
-            // The rectangle is taken from the bottom edge with the height Top minus Bottom, so a
-            // normal rect with Top less than Bottom gives a negative height. Casting to int cuts
+            // The rectangle is taken from the top edge with the height Bottom minus Top, so a
+            // normal rect with Top less than Bottom gives a positive height. Casting to int cuts
             // off the fraction.
-            return new BBRectangle((int)r.Left, (int)r.Bottom, (int)(r.Right - r.Left), (int)(r.Top - r.Bottom));
+            return new BBRectangle((int)r.Left, (int)r.Top, (int)(r.Right - r.Left), (int)(r.Bottom - r.Top));
         }
 
         public static BBRectangleF ToBBRectF(this SKRect r)

@@ -3,6 +3,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using SkiaSharp;
+using System.Linq;
 
 namespace Mirilix.Core.PDFGraphicsSkia.Types
 {
@@ -195,7 +196,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
             if (pattern == null || pattern.Length == 0)
                 _skPaint.PathEffect = null;
             else
-                _skPaint.PathEffect = SKPathEffect.CreateDash(pattern, offset);
+                _skPaint.PathEffect = SKPathEffect.CreateDash(pattern.Length % 2 == 0 ? pattern : pattern.Concat(pattern).ToArray(), offset);
         }
 
         /// <summary>

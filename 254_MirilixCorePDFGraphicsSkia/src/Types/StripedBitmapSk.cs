@@ -46,10 +46,10 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
             pCanvas.SetMatrix(totalMtx.ToSkMatrix());
             foreach (Stripe<IRenderableBitmapSk> stripe in _stripes)
             {
-                // Returning on cancel skips the Restore call, so the canvas stays with the Save
-                // and matrix set above.
+                // A cancel leaves the loop, so the Restore below still undoes the Save and
+                // matrix set above.
                 if (pCancel?.IsCancellationRequested == true)
-                    return;
+                    break;
 
                 // The stripe's points are cloned so that transforming them does not change the
                 // stripe's own points.
@@ -66,7 +66,7 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
                 if (pProgressUpdate != null)
                 {
                     if (pCancel?.IsCancellationRequested == true)
-                        return;
+                        break;
 
                     pProgressUpdate();
                 }
@@ -101,16 +101,16 @@ namespace Mirilix.Core.PDFGraphicsSkia.Types
 
             foreach (Stripe<IRenderableBitmapSk> stripe in _stripes)
             {
-                // As in Draw, a cancel here returns without restoring the canvas.
+                // As in Draw, a cancel leaves the loop and the canvas is still restored.
                 if (pCancel?.IsCancellationRequested == true)
-                    return;
+                    break;
 
                 stripe.Bitmap.DrawMask(pCanvas, pPaint, pProgressUpdate, pCancel);
 
                 if (pProgressUpdate != null)
                 {
                     if (pCancel?.IsCancellationRequested == true)
-                        return;
+                        break;
 
                     pProgressUpdate();
                 }

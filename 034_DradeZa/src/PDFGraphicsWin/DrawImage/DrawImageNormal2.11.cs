@@ -241,7 +241,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int[] paletteGreen = new int[0x100];
             int[] paletteBlue = new int[0x100];
             int[] paletteAlpha = new int[0x100];
-            // Each channel is kept at its own bit position, so the weighted sums can be masked
+            // Each colour channel is kept at its own bit position, so the weighted sums can be masked
             // straight back into place after scaling without shifting.
             for (int n = 0; n < palette.Length; n++)
             {
@@ -249,7 +249,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 paletteBlue[n] = entry & 0xff;
                 paletteGreen[n] = entry & 0xff00;
                 paletteRed[n] = entry & 0xff0000;
-                paletteAlpha[n] = entry & ((int)-16777216);
+                paletteAlpha[n] = (entry >> 24) & 0xff;
             }
             byte[] oData = m_oData;
             for (int j = height - 1; j >= 0; j--)
@@ -303,11 +303,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             scan[k] = ((int)-16777216) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00)) | (((int)(blue * weightScale)) & 0xff);
                             break;
                         case ColorType.Mid:
-                            scan[k] = APDFGraphics.ProcessColor(scan[k], ((((int)(alphaSum * weightScale)) & ((int)-16777216)) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode);
+                            scan[k] = APDFGraphics.ProcessColor(scan[k], (((((int)(alphaSum * weightScale)) & 0xff) << 24) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode);
                             break;
                         case ColorType.Full:
                             {
-                                scan[k] = APDFGraphics.ProcessColor(scan[k], (SMaskData != null) ? SMaskData[maskRowOffset + k] : (byte)255, ((((int)(alphaSum * weightScale)) & ((int)-16777216)) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode, pDimValue);
+                                scan[k] = APDFGraphics.ProcessColor(scan[k], (SMaskData != null) ? SMaskData[maskRowOffset + k] : (byte)255, (((((int)(alphaSum * weightScale)) & 0xff) << 24) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode, -1);
                                 break;
                             }
                     }
@@ -782,7 +782,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 paletteBlue[n] = entry & 0xff;
                 paletteGreen[n] = entry & 0xff00;
                 paletteRed[n] = entry & 0xff0000;
-                paletteAlpha[n] = entry & ((int)-16777216);
+                paletteAlpha[n] = (entry >> 24) & 0xff;
             }
             byte[] oData = m_oData;
             // Top-to-bottom rows, so only the horizontal axis is reversed.
@@ -833,11 +833,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             scan[k] = ((int)-16777216) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00)) | (((int)(blue * weightScale)) & 0xff);
                             break;
                         case ColorType.Mid:
-                            scan[k] = APDFGraphics.ProcessColor(scan[k], ((((int)(alphaSum * weightScale)) & ((int)-16777216)) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode);
+                            scan[k] = APDFGraphics.ProcessColor(scan[k], (((((int)(alphaSum * weightScale)) & 0xff) << 24) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode);
                             break;
                         case ColorType.Full:
                             {
-                                scan[k] = APDFGraphics.ProcessColor(scan[k], (SMaskData != null) ? SMaskData[maskRowOffset + k] : (byte)255, ((((int)(alphaSum * weightScale)) & ((int)-16777216)) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode, pDimValue);
+                                scan[k] = APDFGraphics.ProcessColor(scan[k], (SMaskData != null) ? SMaskData[maskRowOffset + k] : (byte)255, (((((int)(alphaSum * weightScale)) & 0xff) << 24) | ((((int)(red * weightScale)) & 0xff0000) | (((int)(green * weightScale)) & 0xff00))) | (((int)(blue * weightScale)) & 0xff), blendMode, -1);
                                 break;
                             }
                     }

@@ -527,15 +527,15 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             greenMask = new int[256];
             blueMask = new int[256];
             alphaMask = new int[256];
-            // Splits each palette entry into channel values kept at their bit positions. The
-            // weighted sums then stay in place, and masking after scaling recovers each channel.
+            // Splits each palette entry into colour channel values kept at their bit positions.
+            // The weighted sums then stay in place, and masking after scaling recovers each channel.
             for (int n = 0; n < tempPalette.Length; n++)
             {
                 int nn = tempPalette[n];
                 blueMask[n] = nn & 0xFF;
                 greenMask[n] = nn & 0xFF00;
                 redMask[n] = nn & 0xFF0000;
-                alphaMask[n] = nn & unchecked((int)0xFF000000);
+                alphaMask[n] = (nn >> 24) & 0xFF;
             }
 
             temp = offsetX;
@@ -599,10 +599,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         case ColorType.Mid:
                             // The alpha sum is scaled in place in the top byte. The float
                             // precision of large values makes this approximate.
-                            lpBmp[pt0] = APDFGraphics.ProcessColor(lpBmp[pt0], ((int)(sum3 * weightX) & unchecked((int)0xFF000000)) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode);
+                            lpBmp[pt0] = APDFGraphics.ProcessColor(lpBmp[pt0], ((((int)(sum3 * weightX)) & 0xFF) << 24) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode);
                             break;
                         case ColorType.Full:
-                            lpBmp[pt0] = APDFGraphics.ProcessColor(lpBmp[pt0], smask != null ? smask[currentDst + pt0] : (byte)255, ((int)(sum3 * weightX) & unchecked((int)0xFF000000)) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode, pDimValue);
+                            lpBmp[pt0] = APDFGraphics.ProcessColor(lpBmp[pt0], smask != null ? smask[currentDst + pt0] : (byte)255, ((((int)(sum3 * weightX)) & 0xFF) << 24) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode, -1);
                             break;
                     }
                 }
@@ -1243,15 +1243,15 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             greenMask = new int[256];
             blueMask = new int[256];
             alphaMask = new int[256];
-            // Splits each palette entry into per-channel values kept at their bit positions, for
-            // summing in place.
+            // Splits each palette entry into colour channel values kept at their bit positions,
+            // for summing in place.
             for (int n = 0; n < tempPalette.Length; n++)
             {
                 int nn = tempPalette[n];
                 blueMask[n] = nn & 0xFF;
                 greenMask[n] = nn & 0xFF00;
                 redMask[n] = nn & 0xFF0000;
-                alphaMask[n] = nn & unchecked((int)0xFF000000);
+                alphaMask[n] = (nn >> 24) & 0xFF;
             }
 
             temp = offsetX;
@@ -1311,10 +1311,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             rgb[pt0] = unchecked((int)0xFF000000) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF);
                             break;
                         case ColorType.Mid:
-                            rgb[pt0] = APDFGraphics.ProcessColor(rgb[pt0], ((int)(sum3 * weightX) & unchecked((int)0xFF000000)) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode);
+                            rgb[pt0] = APDFGraphics.ProcessColor(rgb[pt0], ((((int)(sum3 * weightX)) & 0xFF) << 24) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode);
                             break;
                         case ColorType.Full:
-                            rgb[pt0] = APDFGraphics.ProcessColor(rgb[pt0], smask != null ? smask[currentDst + pt0] : (byte)255, ((int)(sum3 * weightX) & unchecked((int)0xFF000000)) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode, pDimValue);
+                            rgb[pt0] = APDFGraphics.ProcessColor(rgb[pt0], smask != null ? smask[currentDst + pt0] : (byte)255, ((((int)(sum3 * weightX)) & 0xFF) << 24) | ((int)(sum2 * weightX) & 0x00FF0000) | ((int)(sum1 * weightX) & 0x0000FF00) | ((int)(sum0 * weightX) & 0x000000FF), blendMode, -1);
                             break;
                     }
                 }

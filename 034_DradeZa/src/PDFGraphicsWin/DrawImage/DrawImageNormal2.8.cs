@@ -699,11 +699,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 {
                                     aTemp = (byte)(iMask * totalValue);
 
-                                    // Fully transparent pixels are skipped. The continue also
-                                    // skips the weight reset below, so the edge cells of this box
-                                    // keep their fractional values.
+                                    // Fully transparent pixels are skipped once the edge cells
+                                    // of this box are reset.
                                     if (aTemp == 0)
+                                    {
+                                        xValsOthersHBC[x1] = 1;
+                                        xValsOthersHBC[x2] = 1;
+                                        yValsOthersHBC[y1] = 1;
+                                        yValsOthersHBC[y2] = 1;
                                         continue;
+                                    }
                                     else if (aTemp == 255)
                                         aTemp = fillOpacity * 256;
                                     else
@@ -775,7 +780,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     aTemp = (byte)((Int32)(iMask / total));
 
                                     if (aTemp == 0)
+                                    {
+                                        xValsOthersHBC[x1] = 1;
+                                        xValsOthersHBC[x2] = 1;
+                                        yValsOthersHBC[y1] = 1;
+                                        yValsOthersHBC[y2] = 1;
                                         continue;
+                                    }
                                     else if (aTemp == 255)
                                         aTemp = fillOpacity << 8;
                                     else

@@ -121,7 +121,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
           {
             iOffsetCrossed = i * m_iStride;
 
-            for (int j = 0; j < m_iStride; j++)
+            for (int j = 0; j < m_iWidth; j++)
             {
               if (m_oData[iOffsetCrossed + j] == pValue)
                 return true;

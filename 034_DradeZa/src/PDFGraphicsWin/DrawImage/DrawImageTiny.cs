@@ -75,72 +75,73 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     new DeflateStream(pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read),
                         CompressionMode.Decompress);
                 BinaryReader br = new BinaryReader(dfStream);
-
-                // The stream layout is fixed: height, width, stride, pixel format and palette
-                // count as 32-bit ints, then that many palette ints, then height times stride
-                // bytes of rows. Reordering these reads breaks every existing file.
-                int iHeight = br.ReadInt32();
-                int iWidth = br.ReadInt32();
-                int iStride = br.ReadInt32();
-                PDFPixelFormat ePDFPixelFormat = (PDFPixelFormat)br.ReadInt32();
-                int iPaletteSize = br.ReadInt32();
-
-                // The product is widened to long so that a large height times stride cannot wrap
-                // to a small or negative int and pass the check; for example 70000 rows of 40000
-                // bytes is about 2.8 billion, above int.MaxValue, and is rejected. The stride must
-                // also be at least the minimum row size for the declared width and format.
-                if (iHeight < 0 || iWidth < 0 || iStride < 0 || iPaletteSize < 0 ||
-                    iStride < PDFBitmap.StrideSize(iWidth, ePDFPixelFormat) ||
-                    (long)iHeight * iStride > int.MaxValue)
+                try
                 {
-                    dfStream.Close();
-                    throw new InvalidDataException("Invalid image header.");
-                }
+                    // The stream layout is fixed: height, width, stride, pixel format and palette
+                    // count as 32-bit ints, then that many palette ints, then height times stride
+                    // bytes of rows. Reordering these reads breaks every existing file.
+                    int iHeight = br.ReadInt32();
+                    int iWidth = br.ReadInt32();
+                    int iStride = br.ReadInt32();
+                    PDFPixelFormat ePDFPixelFormat = (PDFPixelFormat)br.ReadInt32();
+                    int iPaletteSize = br.ReadInt32();
 
-                // The starting capacity is capped at 256 so an oversized palette count in the
-                // header does not reserve a huge list before any entry is actually read.
-                List<int> oPaletteEntries = new List<int>(Math.Min(iPaletteSize, 256));
-
-                for (int i = 0; i < iPaletteSize; ++i)
-                {
-                    oPaletteEntries.Add(br.ReadInt32());
-                }
-
-                int[] aiPaletteEntries = oPaletteEntries.ToArray();
-
-                int iDataLength = iHeight * iStride;
-                byte[] aiData = new byte[iDataLength];
-                int piBytesRead = 0;
-
-                // A decompressing stream may return fewer bytes than asked, so reading repeats
-                // until the buffer is full. If the stream ends early the loop stops and the
-                // remaining bytes stay zero instead of raising an error.
-                while (piBytesRead < iDataLength)
-                {
-                    int iRead = dfStream.Read(aiData, piBytesRead, iDataLength - piBytesRead);
-
-                    if (iRead <= 0)
+                    // The product is widened to long so that a large height times stride cannot wrap
+                    // to a small or negative int and pass the check; for example 70000 rows of 40000
+                    // bytes is about 2.8 billion, above int.MaxValue, and is rejected. The stride must
+                    // also be at least the minimum row size for the declared width and format.
+                    if (iHeight < 0 || iWidth < 0 || iStride < 0 || iPaletteSize < 0 ||
+                        iStride < PDFBitmap.StrideSize(iWidth, ePDFPixelFormat) ||
+                        (long)iHeight * iStride > int.MaxValue)
                     {
-                        break;
+                        dfStream.Close();
+                        throw new InvalidDataException("Invalid image header.");
                     }
 
-                    piBytesRead += iRead;
+                    // The starting capacity is capped at 256 so an oversized palette count in the
+                    // header does not reserve a huge list before any entry is actually read.
+                    List<int> oPaletteEntries = new List<int>(Math.Min(iPaletteSize, 256));
+
+                    for (int i = 0; i < iPaletteSize; ++i)
+                    {
+                        oPaletteEntries.Add(br.ReadInt32());
+                    }
+
+                    int[] aiPaletteEntries = oPaletteEntries.ToArray();
+
+                    int iDataLength = iHeight * iStride;
+                    byte[] aiData = new byte[iDataLength];
+                    int piBytesRead = 0;
+
+                    // A decompressing stream may return fewer bytes than asked, so reading repeats
+                    // until the buffer is full. If the stream ends early the loop stops and the
+                    // remaining bytes stay zero instead of raising an error.
+                    while (piBytesRead < iDataLength)
+                    {
+                        int iRead = dfStream.Read(aiData, piBytesRead, iDataLength - piBytesRead);
+
+                        if (iRead <= 0)
+                        {
+                            break;
+                        }
+
+                        piBytesRead += iRead;
+                    }
+
+                    img = new DrawImageNormal2(iWidth, iHeight, ePDFPixelFormat, aiPaletteEntries, aiData);
                 }
-
-                dfStream.Close();
-
-                img = new DrawImageNormal2(iWidth, iHeight, ePDFPixelFormat, aiPaletteEntries, aiData);
+                finally
+                {
+                    dfStream.Close();
+                }
             }
             else
             {
-                Stream oFileStream = pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read);
-
+                using (Stream oFileStream = pFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read))
                 using (System.Drawing.Bitmap oImage = System.Drawing.Image.FromStream(oFileStream, false, false) as System.Drawing.Bitmap)
                 {
                     img = DrawImageTiny.FromBitmap(oImage, pInterpolate);
                 }
-
-                oFileStream.Close();
             }
 
             return img;
@@ -161,8 +162,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 pIsJpeg = false;
             }
 
-            FileStream oFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-
+            using (FileStream oFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (System.Drawing.Image oImage = System.Drawing.Image.FromStream(oFileStream, false, false) as System.Drawing.Bitmap)
             {
                 // Only the horizontal resolution is reported as the DPI.
@@ -171,7 +171,6 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 img = FromBitmap(((System.Drawing.Bitmap)oImage), pInterpolate);
             }
 
-            oFileStream.Close();
             return img;
         }
 
@@ -362,7 +361,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 m_oData = oSource.m_oData;
             }
 
-            m_oData = oSource.LockBitsByteArr();
+            if (!pFullCopy)
+                m_oData = oSource.LockBitsByteArr();
             m_eTransparencyFlags = pMaskType;
             m_ePDFPixelFormat = oSource.PDFPixelFormat;
             m_iHeight = oSource.m_iHeight;

@@ -188,9 +188,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
               float ptY = iMatrixElements[1] * fCurX + fRowY;
               fCurX++;
 
-              // The > 0 tests reject points such as -0.5, which truncate to 0 and would otherwise
-              // pass Contains. Only points inside (0,1) on both axes are painted.
-              if (ptX > 0 && ptY > 0 && oUnitRectangle.Contains((int)ptX, (int)ptY))
+              // The >= 0 tests reject points such as -0.5, which truncate to 0 and would otherwise
+              // pass Contains. Only points inside [0,1) on both axes are painted.
+              if (ptX >= 0 && ptY >= 0 && oUnitRectangle.Contains((int)ptX, (int)ptY))
               {
                 switch (eColorType)
                 {

@@ -137,7 +137,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
           if (pCancel.HasValue && pCancel.Value.IsCancellationRequested)
             return;
-          stripe.Bitmap.DrawTo(pPDFGraphics, composite, pDimValue, pProgressUpdate, pCancel);
+          stripe.Bitmap.DrawTo(pPDFGraphics, composite, pDimValue, pProgressUpdate, pCancel, pSnapMode);
         }
 
         if (pProgressUpdate != null)
@@ -164,14 +164,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
     {
       pGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
       int y = 0;
-      // Stripes are stacked downward, starting with the last one in the list at y = 0. Example:
+      // Stripes are stacked downward, starting with the last one in the list at pPoint. Example:
       // heights 100, 100 and 50 for stripes 0, 1 and 2 put stripe 2 at 0, stripe 1 at 50 and
       // stripe 0 at 150.
       for (int i = _stripes.Count - 1; i >= 0; i--)
       {
         var stripe = _stripes[i];
         int stripeHeight = stripe.Height;
-        stripe.Bitmap.DrawUnscaled(pGraphics, new BBPoint(0, y));
+        stripe.Bitmap.DrawUnscaled(pGraphics, new BBPoint(pPoint.X, pPoint.Y + y));
         y += stripeHeight;
       }
     }

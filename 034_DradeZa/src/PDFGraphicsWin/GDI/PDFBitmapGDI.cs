@@ -179,9 +179,9 @@ namespace DradeZa.PDFGraphicsWin.GDI
         
 		public PDFBitmapGDI Clone()
         {
-            // Uses the Bitmap copy constructor, which produces a separate image with its own pixel
-            // data.
-            return new PDFBitmapGDI(new System.Drawing.Bitmap(m_oBitmap));
+            // Clones in the bitmap's own pixel format, which produces a separate image with its own
+            // pixel data.
+            return new PDFBitmapGDI(m_oBitmap.Clone(new System.Drawing.Rectangle(0, 0, Width, Height), m_oBitmap.PixelFormat));
         }
 
         public virtual void Dispose()
@@ -391,10 +391,10 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 var bytes = Height * Stride;
                 var reval = new byte[bytes];
 
-                // A positive stride means the rows are stored top-down and contiguous, so one copy
-                // is enough. A negative stride means bottom-up rows, which are copied one at a
-                // time.
-                if (this.m_oLockedBitmapData.Stride > 0)
+                // Rows stored top-down exactly Stride bytes apart need only one copy. Rows lying a
+                // different distance apart, or bottom-up with a negative stride, are copied one at
+                // a time.
+                if (this.m_oLockedBitmapData.Stride == Stride)
                 {
                     Marshal.Copy(ptr, reval, 0, bytes);
                 }
@@ -424,9 +424,9 @@ namespace DradeZa.PDFGraphicsWin.GDI
         public void FillRectangle(BBColor pColor, BBRectangle pRectangle)
         {
             using (var oGraphics = System.Drawing.Graphics.FromImage(m_oBitmap))
+            using (var oBrush = new System.Drawing.SolidBrush(pColor.ToGDIColor()))
             {
-                // The SolidBrush made here is never disposed.
-                oGraphics.FillRectangle(new System.Drawing.SolidBrush(pColor.ToGDIColor()), pRectangle.ToGDI());
+                oGraphics.FillRectangle(oBrush, pRectangle.ToGDI());
             }
         }
 

@@ -121,6 +121,13 @@ namespace DradeZa.PDFGraphicsWin.GDI
 					Pen = Pens.Black;
 					break;
 			}
+
+			// Stock and system pens are shared and read-only, so a copy is kept instead.
+			if (!m_bBrushDisposable)
+			{
+				Pen = (Pen)Pen.Clone();
+				m_bBrushDisposable = true;
+			}
 		}
 
 		#endregion

@@ -466,7 +466,15 @@ namespace DradeZa.PDFGraphicsWin.Skia
             }
         }
 
-        public PDFBitmap GetPDFBitmap() => new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, Bitmap.Bytes);
+        public PDFBitmap GetPDFBitmap()
+        {
+            // Bitmaps with fewer than four bytes per pixel are first converted to the platform
+            // colour type, so the bytes match the 32bpp ARGB label.
+            if (Bitmap.BytesPerPixel == 4)
+                return new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, Bitmap.Bytes);
+            using (var converted = Bitmap.Copy(SKImageInfo.PlatformColorType))
+                return new PDFBitmap(Width, Height, PDFPixelFormat.Format32bppArgb, null, converted.Bytes);
+        }
 
         public void InitalizeImageMask(bool pFirstObjDrawn) => _isDrawableImageMask = true;
 
@@ -590,6 +598,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     // GetBitmapToDraw from dividing by zero.
                     if (scaleVector.X == 0 || scaleVector.Y == 0)
                     {
+                        if (paint != pPaint)
+                            paint.Dispose();
                         return;
                     }
 
@@ -598,6 +608,8 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     {
                         pCanvas.DrawBitmap(bmp, new SKRect(0, 0, 1, 1), paint);
                     }
+                    if (paint != pPaint)
+                        paint.Dispose();
                 }
             }
             finally
@@ -636,6 +648,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             {
                 using (new SKAutoCanvasRestore(pCanvas, true))
                 {
+                    SKPaint callerPaint = paint;
                     if (IsImageMaskColor)
                     {
                         paint = paint ?? new SKPaint();
@@ -648,12 +661,15 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     SKBitmap bmp = GetBitmapToDraw(scaleVector, ref paint);
                     if (bmp != null)
                     {
-                        using (SKShader shader = SKImage.FromBitmap(bmp).ToShader(SKShaderTileMode.Clamp, SKShaderTileMode.Clamp))
+                        using (SKImage image = SKImage.FromBitmap(bmp))
+                        using (SKShader shader = image.ToShader(SKShaderTileMode.Clamp, SKShaderTileMode.Clamp))
                         {
                             paint.Shader = shader;
                             pCanvas.DrawRect(SKRect.Create(1, 1), paint);
                         }
                     }
+                    if (paint != callerPaint)
+                        paint.Dispose();
                 }
             }
             finally

@@ -34,15 +34,15 @@ public static class PDFGraphicsSkUtil
 
     public static BBRectangle ToBBRect(this SKRect r)
     {
-        // The BB rectangle is built from the Skia Bottom edge with height Top minus Bottom, so a
-        // Skia rect with Top 10, Bottom 50 gives Y 50 and height -40; fractions are truncated
+        // The BB rectangle is built from the Skia Top edge with height Bottom minus Top, so a
+        // Skia rect with Top 10, Bottom 50 gives Y 10 and height 40; fractions are truncated
         // toward zero.
-        return new BBRectangle((int)r.Left, (int)r.Bottom, (int)(r.Right - r.Left), (int)(r.Top - r.Bottom));
+        return new BBRectangle((int)r.Left, (int)r.Top, (int)(r.Right - r.Left), (int)(r.Bottom - r.Top));
     }
 
     public static BBRectangleF ToBBRectF(this SKRect r)
     {
-        // Unlike ToBBRect this keeps Top as Y and a positive height, e.g. Top 10, Bottom 50 gives
+        // Like ToBBRect this keeps Top as Y and a positive height, e.g. Top 10, Bottom 50 gives
         // Y 10, height 40.
         return new BBRectangleF(r.Left, r.Top, r.Right - r.Left, r.Bottom - r.Top);
     }

@@ -4,6 +4,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using SkiaSharp;
 using System;
+using System.Linq;
 
 namespace DradeZa.PDFGraphicsWin.Skia;
 
@@ -148,7 +149,7 @@ internal class PDFPenSk : IPDFPen, IDisposable
         }
         else
         {
-            _skPaint.PathEffect = SKPathEffect.CreateDash(pattern, offset);
+            _skPaint.PathEffect = SKPathEffect.CreateDash(pattern.Length % 2 == 0 ? pattern : pattern.Concat(pattern).ToArray(), offset);
         }
     }
 

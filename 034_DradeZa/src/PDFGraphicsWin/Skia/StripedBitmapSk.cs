@@ -55,9 +55,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             {
                 if (pCancel?.IsCancellationRequested == true)
                 {
-                    // Returning here skips the Restore below, so a cancelled draw leaves the
-                    // canvas with this method's Save and matrix still on it.
-                    return;
+                    break;
                 }
 
                 // Clones the points because TransformPoints writes in place; without the copy the
@@ -78,7 +76,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 {
                     if (pCancel?.IsCancellationRequested == true)
                     {
-                        return;
+                        break;
                     }
 
                     pProgressUpdate();
@@ -128,7 +126,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             {
                 if (pCancel?.IsCancellationRequested == true)
                 {
-                    return;
+                    break;
                 }
 
                 stripe.Bitmap.DrawMask(pCanvas, pPaint, pProgressUpdate, pCancel);
@@ -137,7 +135,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 {
                     if (pCancel?.IsCancellationRequested == true)
                     {
-                        return;
+                        break;
                     }
 
                     pProgressUpdate();

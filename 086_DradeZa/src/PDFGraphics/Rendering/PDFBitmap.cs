@@ -3478,7 +3478,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     for (int iHeight = 0; iHeight < m_iHeight; iHeight++)
                     {
                         iIndex = iHeight * m_iStride;
-                        for (int iWidth = 0; iWidth < m_iStride; iWidth++)
+                        for (int iWidth = 0; iWidth < m_iWidth; iWidth++)
                         {
                             if (m_oData[iIndex + iWidth] == pValue)
                             {

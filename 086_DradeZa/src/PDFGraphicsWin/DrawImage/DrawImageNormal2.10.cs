@@ -452,7 +452,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			int[] oLowerMid						= new int[256];
 			int[] oTemp							= new int[256];
 			int[] oFullAlpha					= new int[256];
-			// Each channel is kept pre-masked in its own bit position, so weighted sums stay
+			// Each colour channel is kept pre-masked in its own bit position, so weighted sums stay
 			// there. This loop reuses i_X and i_Index; both are reset before they are read again.
 			for(i_X = 0; i_X < oTempPalette.Length; i_X++)
 			{
@@ -460,7 +460,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 				oTemp[i_X]						= i_Index & 0x00ff;
 				oLowerMid[i_X]					= i_Index & 0x0000ff00;
 				oUpperMid[i_X]					= i_Index & 0x00ff0000;
-				oFullAlpha[i_X]					= i_Index & unchecked((int)0xff000000);
+				oFullAlpha[i_X]					= (i_Index >> 24) & 0xff;
 			}
 
 			for (i_PositionY = height - 1; i_PositionY >= 0; i_PositionY--)
@@ -523,10 +523,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 							pRow[i_program]				= unchecked((int)0xff000000 | (((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00)) | (int)(fSum * fAccum) & 0xff));
 							break;
 						case ColorType.Mid:
-							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (((((int)(fSum4 * fAccum)) & unchecked((int)0xff000000)) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode);
+							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], ((((((int)(fSum4 * fAccum)) & 0xff) << 24) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode);
 							break;
 						case ColorType.Full:
-							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (oSMaskData == null) ? (byte)255 : oSMaskData[i_Index + i_program], (((((int)(fSum4 * fAccum)) & unchecked((int)0xff000000)) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode, DimParams.None);
+							pRow[i_program]				= APDFGraphics.ProcessColor(pRow[i_program], (oSMaskData == null) ? (byte)255 : oSMaskData[i_Index + i_program], ((((((int)(fSum4 * fAccum)) & 0xff) << 24) | ((((int)(fSum3 * fAccum)) & 0xff0000) | ((int)(fSum2 * fAccum) & 0xff00))) | (int)(fSum * fAccum) & 0xff), eBlendMode, DimParams.None);
 							break;
 						default:
 							break;

@@ -141,11 +141,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 {
                     t = PalettePixelIndexValues[i];
                     // Example: 0x80FF4020 gives blue 0x20, green 0x4000, red 0xFF0000 and alpha
-                    // 0x80000000, which is negative as an int.
+                    // 0x80, kept as 0-255 so that it stays positive.
                     BlueArray[i] = t & 0xff;
                     GreenArray[i] = t & 0xff00;
                     RedArray[i] = t & 0xff0000;
-                    AlphaArray[i] = t & unchecked((int)0xff000000);
+                    AlphaArray[i] = (t >> 24) & 0xff;
                 }
 
                 byte[] data = m_oData;
@@ -229,12 +229,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 ptrNewData[x] = unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff;
                                 break;
                             case ColorType.Mid:
-                                ptrNewData[x] = APDFGraphics.ProcessColor(ptrNewData[x], (int)(sumA * fScale) & unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode);
+                                ptrNewData[x] = APDFGraphics.ProcessColor(ptrNewData[x], ((int)(sumA * fScale) & 0xff) << 24 | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode);
                                 break;
                             case ColorType.Full:
                                 // The soft mask is indexed by page position (nAlphaIndex + x), not
                                 // by source position.
-                                ptrNewData[x] = APDFGraphics.ProcessColor(ptrNewData[x], SMask != null ? SMask[nAlphaIndex + x] : (byte)255, (int)(sumA * fScale) & unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode, pDimParams);
+                                ptrNewData[x] = APDFGraphics.ProcessColor(ptrNewData[x], SMask != null ? SMask[nAlphaIndex + x] : (byte)255, ((int)(sumA * fScale) & 0xff) << 24 | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode, DimParams.None);
                                 break;
                         }
                     }
@@ -952,7 +952,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                     BlueArray[i] = t & 0xff;
                     GreenArray[i] = t & 0xff00;
                     RedArray[i] = t & 0xff0000;
-                    AlphaArray[i] = t & unchecked((int)0xff000000);
+                    AlphaArray[i] = (t >> 24) & 0xff;
                 }
 
                 j = offsetX;
@@ -1032,12 +1032,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                 ptrNewData[r] = unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff;
                                 break;
                             case ColorType.Mid:
-                                ptrNewData[r] = APDFGraphics.ProcessColor(ptrNewData[r], (int)(sumA * fScale) & unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode);
+                                ptrNewData[r] = APDFGraphics.ProcessColor(ptrNewData[r], ((int)(sumA * fScale) & 0xff) << 24 | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode);
                                 break;
                             case ColorType.Full:
                                 // The soft mask is read at the page position of destination pixel
                                 // r in row c.
-                                ptrNewData[r] = APDFGraphics.ProcessColor(ptrNewData[r], SMask != null ? SMask[nAlphaIndex + r] : (byte)255, (int)(sumA * fScale) & unchecked((int)0xff000000) | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode, pDimParams);
+                                ptrNewData[r] = APDFGraphics.ProcessColor(ptrNewData[r], SMask != null ? SMask[nAlphaIndex + r] : (byte)255, ((int)(sumA * fScale) & 0xff) << 24 | (int)(sumr0 * fScale) & 0xff0000 | (int)(sumg0 * fScale) & 0xff00 | (int)(sumb0 * fScale) & 0xff, nBlendMode, DimParams.None);
                                 break;
                         }
                     }

@@ -481,7 +481,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             color = APDFGraphics.ProcessColor(pointer[r], ((((int)(multA * total_multiplier)) & 0xFF) << 24) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode);
                             break;
                         case ColorType.Full:
-                            color = APDFGraphics.ProcessColor(pointer[r], mask_data != null ? mask_data[i + r] : (byte)255, ((((int)(multA * total_multiplier)) & 0xFF) << 24) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode, pDimParams);
+                            color = APDFGraphics.ProcessColor(pointer[r], mask_data != null ? mask_data[i + r] : (byte)255, ((((int)(multA * total_multiplier)) & 0xFF) << 24) | ((int)(multR * total_multiplier) & 0x00FF0000) | ((int)(multG * total_multiplier) & 0x0000FF00) | ((int)(multB * total_multiplier) & 0x000000FF), blendMode, DimParams.None);
                             break;
                         default:
                             continue;

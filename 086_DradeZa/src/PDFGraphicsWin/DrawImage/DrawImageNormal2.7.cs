@@ -63,7 +63,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             var scanLine = new float[m_iHeight + 2];
             var sampleLine = new float[m_iWidth + 2];
 
-            // The channels are kept in their packed bit positions, for example green 0x80 is
+            // The colour channels are kept in their packed bit positions, for example green 0x80 is
             // stored as 0x8000. The weighted sum then divided by the area lands back in place, and
             // the mask strips the fraction bits that spill into lower channels.
             var tempPalette = BuildTempPalette(iFillOpacity, pDimParams);
@@ -78,7 +78,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 Blue4[temp] = (color4 & 0xFF);
                 Green4[temp] = (color4 & 0xFF00);
                 Red4[temp] = (color4 & 0xFF0000);
-                Alpha4[temp] = (color4 & -16777216); // 0xFF000000
+                Alpha4[temp] = (color4 >> 24) & 0xFF;
             }
 
             // clear array
@@ -207,10 +207,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     pScan0[x] = -16777216 | ((int)(flagRed * fRecipWidth) & 0xFF0000) | ((int)(flagGreen * fRecipWidth) & 0xFF00) | ((int)(flagBlue * fRecipWidth) & 0xFF);
                                     break;
                                 case ColorType.Mid:
-                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], ((int)(flagAlpha * fRecipWidth) & -16777216) | ((int)(flagRed * fRecipWidth) & 0xFF0000) | ((int)(flagGreen * fRecipWidth) & 0xFF00) | ((int)(flagBlue * fRecipWidth) & 0xFF), eBlendMode);
+                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], ((((int)(flagAlpha * fRecipWidth)) & 0xFF) << 24) | ((int)(flagRed * fRecipWidth) & 0xFF0000) | ((int)(flagGreen * fRecipWidth) & 0xFF00) | ((int)(flagBlue * fRecipWidth) & 0xFF), eBlendMode);
                                     break;
                                 case ColorType.Full:
-                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], (oSMaskData != null) ? oSMaskData[backgroundIndex + x] : (byte)255, ((int)(flagAlpha * fRecipWidth) & -16777216) | ((int)(flagRed * fRecipWidth) & 0xFF0000) | ((int)(flagGreen * fRecipWidth) & 0xFF00) | ((int)(flagBlue * fRecipWidth)) & 0xFF, eBlendMode, DimParams.None);
+                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], (oSMaskData != null) ? oSMaskData[backgroundIndex + x] : (byte)255, ((((int)(flagAlpha * fRecipWidth)) & 0xFF) << 24) | ((int)(flagRed * fRecipWidth) & 0xFF0000) | ((int)(flagGreen * fRecipWidth) & 0xFF00) | ((int)(flagBlue * fRecipWidth)) & 0xFF, eBlendMode, DimParams.None);
                                     break;
                           
                             }
@@ -249,10 +249,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                                     pScan0[x] = -16777216 | ((int)(flagRed / a) & 0xFF0000) | ((int)(flagGreen / a) & 0xFF00) | ((int)(flagBlue / a) & 0xFF);
                                     break;
                                 case ColorType.Mid:
-                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], ((int)(flagAlpha / a) & -16777216) | ((int)(flagRed / a) & 0xFF0000) | ((int)(flagGreen / a) & 0xFF00) | ((int)(flagBlue / a) & 0xFF), eBlendMode);
+                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], ((((int)(flagAlpha / a)) & 0xFF) << 24) | ((int)(flagRed / a) & 0xFF0000) | ((int)(flagGreen / a) & 0xFF00) | ((int)(flagBlue / a) & 0xFF), eBlendMode);
                                     break;
                                 case ColorType.Full:
-                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], (oSMaskData != null) ? oSMaskData[backgroundIndex + x] : (byte)255, ((int)(flagAlpha / a) & -16777216) | ((int)(flagRed / a) & 0xFF0000) | ((int)(flagGreen / a) & 0xFF00) | ((int)(flagBlue / a) & 0xFF), eBlendMode, pDimParams);
+                                    pScan0[x] = APDFGraphics.ProcessColor(pScan0[x], (oSMaskData != null) ? oSMaskData[backgroundIndex + x] : (byte)255, ((((int)(flagAlpha / a)) & 0xFF) << 24) | ((int)(flagRed / a) & 0xFF0000) | ((int)(flagGreen / a) & 0xFF00) | ((int)(flagBlue / a) & 0xFF), eBlendMode, DimParams.None);
                                     break;
                             }
                             sampleLine[colIndex1] = 1.0f;
@@ -974,7 +974,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             float yRaster = offsetY;
             byte[] oScanLineData = m_oData;
 
-            // The channels are stored in their packed positions so that the weighted sums can be
+            // The colour channels are stored in their packed positions so that the weighted sums can be
             // masked straight into 0xAARRGGBB. Alpha is summed only when the result is blended.
             int[] tempPalette = BuildTempPalette(iFillOpacity, pDimParams);
             var color4 = new int[256];
@@ -988,7 +988,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 Blue4[temp] = (color & 0xFF);
                 Green4[temp] = (color & 0xFF00);
                 Red4[temp] = (color & 0xFF0000);
-                color4[temp] = (color & -16777216); // 0xFF000000
+                color4[temp] = (color >> 24) & 0xFF;
             }
 
             for (int i1 = 0; i1 < height; ++i1)
@@ -1043,10 +1043,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pScan0[i2] = -16777216 | ((int)(result03 * recipWidth) & 0xFF0000) | ((int)(result02 * recipWidth) & 0xFF00) | ((int)(result01 * recipWidth) & 0xFF);
                             break;
                         case ColorType.Mid:
-                            pScan0[i2] = APDFGraphics.ProcessColor(pScan0[i2], ((int)(result04 * recipWidth) & -16777216) | ((int)(result03 * recipWidth) & 0xFF0000) | ((int)(result02 * recipWidth) & 0xFF00) | ((int)(result01 * recipWidth) & 0xFF), eBlendMode);
+                            pScan0[i2] = APDFGraphics.ProcessColor(pScan0[i2], ((((int)(result04 * recipWidth)) & 0xFF) << 24) | ((int)(result03 * recipWidth) & 0xFF0000) | ((int)(result02 * recipWidth) & 0xFF00) | ((int)(result01 * recipWidth) & 0xFF), eBlendMode);
                             break;
                         case ColorType.Full:
-                            pScan0[i2] = APDFGraphics.ProcessColor(pScan0[i2], (oSMaskData != null) ? oSMaskData[backgroundIndex + i2] : (byte)255, ((int)(result04 * recipWidth) & -16777216) | ((int)(result03 * recipWidth) & 0xFF0000) | ((int)(result02 * recipWidth) & 0xFF00) | ((int)(result01 * recipWidth) & 0xFF), eBlendMode, pDimParams);
+                            pScan0[i2] = APDFGraphics.ProcessColor(pScan0[i2], (oSMaskData != null) ? oSMaskData[backgroundIndex + i2] : (byte)255, ((((int)(result04 * recipWidth)) & 0xFF) << 24) | ((int)(result03 * recipWidth) & 0xFF0000) | ((int)(result02 * recipWidth) & 0xFF00) | ((int)(result01 * recipWidth) & 0xFF), eBlendMode, DimParams.None);
                             break;
                     }
                 }

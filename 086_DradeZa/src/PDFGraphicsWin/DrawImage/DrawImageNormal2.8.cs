@@ -510,7 +510,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 numArray10[index1] = num8 & (int)byte.MaxValue;
                 numArray9[index1] = num8 & 65280;
                 numArray8[index1] = num8 & 16711680;
-                numArray11[index1] = num8 & -16777216;
+                numArray11[index1] = (num8 >> 24) & (int)byte.MaxValue;
             }
             byte[] data = this.m_oData;
             for (int index1 = height - 1; index1 >= 0; --index1)
@@ -567,10 +567,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             numPtr[index4] = -16777216 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue;
                             break;
                         case ColorType.Mid:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], (int)((double)num15 * (double)num6) & -16777216 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode);
+                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], ((int)((double)num15 * (double)num6) & (int)byte.MaxValue) << 24 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode);
                             break;
                         case ColorType.Full:
-                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, (int)((double)num15 * (double)num6) & -16777216 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode, pDimParams);
+                            numPtr[index4] = APDFGraphics.ProcessColor(numPtr[index4], SMaskData != null ? SMaskData[num8 + index4] : byte.MaxValue, ((int)((double)num15 * (double)num6) & (int)byte.MaxValue) << 24 | (int)((double)num14 * (double)num6) & 16711680 | (int)((double)num13 * (double)num6) & 65280 | (int)((double)num12 * (double)num6) & (int)byte.MaxValue, blendMode, DimParams.None);
                             break;
                     }
                 }

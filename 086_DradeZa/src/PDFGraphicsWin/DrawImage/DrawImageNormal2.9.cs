@@ -97,7 +97,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 tempR[w] = (int)pax & 0x00FF;
                 temp16[w] = (int)pax & 0x0000FF00;
                 temp8[w] = (int)pax & 0x00FF0000;
-                tempA[w] = (int)pax & -16777216; // 0xFF000000
+                tempA[w] = ((int)pax >> 24) & 0xFF;
             }
             startI = 0;
             px = (float)offsetX;
@@ -156,12 +156,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pOut[x] = -16777216 /*0xFF000000*/ | (int)(ccy * oN) & 16711680 /*0x00FF0000*/ | (int)(ch * oN) & 65280  /*0x0000FF00*/ | (int)(p * oN) & 255; //0x000000FF;
                             break;
                         case ColorType.Mid:
-                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], (int)(ccx * oN) & -16777216 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode);
+                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], ((int)(ccx * oN) & 0xFF) << 24 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode);
                             break;
                         case ColorType.Full:
                             // In the Full case, with no mask, full coverage (255) is passed to the
                             // blend.
-                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], mask != null ? mask[maskIndex + x] : (byte)255, (int)(ccx * oN) & -16777216 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode, pDimParams);
+                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], mask != null ? mask[maskIndex + x] : (byte)255, ((int)(ccx * oN) & 0xFF) << 24 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode, DimParams.None);
                             break;
                     }
                 }
@@ -618,7 +618,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 tempR[w] = (int)pax & 0x00FF;
                 temp16[w] = (int)pax & 0x0000FF00;
                 temp8[w] = (int)pax & 0x00FF0000;
-                tempA[w] = (int)pax & -16777216; // 0xFF000000
+                tempA[w] = ((int)pax >> 24) & 0xFF;
             }
             startI = 0;
             px = (float)offsetX;
@@ -665,11 +665,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                             pOut[x] = -16777216 /*0xFF000000*/ | (int)(ccy * oN) & 16711680 /*0x00FF0000*/ | (int)(ch * oN) & 65280  /*0x0000FF00*/ | (int)(p * oN) & 255; //0x000000FF;
                             break;
                         case ColorType.Mid:
-                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], (int)(cch * oN) & -16777216 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode);
+                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], ((int)(cch * oN) & 0xFF) << 24 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode);
                             break;
                         case ColorType.Full:
                             // With no mask, full coverage (255) is passed to the blend.
-                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], mask != null ? mask[maskIndex + x] : (byte)255, (int)(cch * oN) & -16777216 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode, pDimParams);
+                            pOut[x] = APDFGraphics.ProcessColor(pOut[x], mask != null ? mask[maskIndex + x] : (byte)255, ((int)(cch * oN) & 0xFF) << 24 | (int)(ccy * oN) & 16711680 | (int)(ch * oN) & 65280 | (int)(p * oN) & 255, blendMode, DimParams.None);
                             break;
                     }
                 }

@@ -153,9 +153,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 								var ix2 = oMatrixArray[0] * iRealX + ix1;
 								var iy2 = oMatrixArray[1] * iRealX + iy1;
 								iRealX++;
-								// The > 0 tests stop values between -1 and 0 from truncating to 0
+								// The >= 0 tests stop values between -1 and 0 from truncating to 0
 								// and counting as inside the 1x1 square.
-								if (ix2 > 0 && iy2 > 0 && oImageByToRect.Contains((int)ix2, (int)iy2))
+								if (ix2 >= 0 && iy2 >= 0 && oImageByToRect.Contains((int)ix2, (int)iy2))
 								{
 									switch (oColorType)
 									{

@@ -162,14 +162,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 }
             } else
             {
-                FileStream fsIn = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Bitmap.FromStream needs its stream open while the bitmap is in use, so the file
                 // is only closed after the bitmap has been converted and disposed.
+                using (FileStream fsIn = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 using (Bitmap image = Bitmap.FromStream(fsIn, false, false) as Bitmap)
                 {
                     returnvalue = ADrawImage.FromBitmap(image, pInterpolate);
                 }
-                fsIn.Close();
             }
            
             return returnvalue;
@@ -189,7 +188,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 pIsJpeg = false;
             }
 
-            FileStream fsIn = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+            using (FileStream fsIn = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             using (Bitmap image = Bitmap.FromStream(fsIn, false, false) as Bitmap)
             {
                 // Only the horizontal resolution is reported as the DPI.
@@ -197,7 +196,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                 returnvalue = ADrawImage.FromBitmap(image, pInterpolate);
             }
 
-            fsIn.Close();
             return returnvalue;
         }
 

@@ -547,7 +547,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
           // data.
           if (m_oPDFContent != null && m_oPDFContent.CancelDraw) break;
 
-          lDI.DrawUnscaled(pGraphics, new BBPoint(0, lD));
+          lDI.DrawUnscaled(pGraphics, new BBPoint(pPoint.X, pPoint.Y + lD));
 
           lD += lH;
         }

@@ -530,14 +530,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
             for (Int32 yi3 = 0; yi3 < y22.Length; yi3++)
             {
                 Int32 y27 = y22[yi3];
-                // Each channel is kept in its original bit position (e.g. green as 0xGG00) so the
+                // Each colour channel is kept in its original bit position (e.g. green as 0xGG00) so the
                 // averaged value only has to be masked, not shifted, when repacked.
                 y25[yi3] = y27 & 255;
                 y24[yi3] = y27 & 65280;
                 y23[yi3] = y27 & 16711680;
-                // Alpha is stored as a signed top byte; sums of negative values still average back
-                // to the right top byte after the Int32 cast and mask.
-                y26[yi3] = y27 & unchecked((Int32)0xFF000000);
+                y26[yi3] = (y27 >> 24) & 255;
             }
             for (Int32 y28 = height - 1; y28 >= 0; y28--)
             {
@@ -593,12 +591,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                             }
                         case ColorType.Mid:
                             {
-                                yi4[z] = APDFGraphics.ProcessColor(yi4[z], ((Int32)(y36 * v) & unchecked((Int32)0xFF000000)) | ((Int32)(y35 * v) & 16711680) | ((Int32)(y34 * v) & 65280) | ((Int32)(y17_2 * v) & 255), m);
+                                yi4[z] = APDFGraphics.ProcessColor(yi4[z], (((Int32)(y36 * v) & 255) << 24) | ((Int32)(y35 * v) & 16711680) | ((Int32)(y34 * v) & 65280) | ((Int32)(y17_2 * v) & 255), m);
                                 break;
                             }
                         case ColorType.Full:
                             {
-                                yi4[z] = APDFGraphics.ProcessColor(yi4[z], (m_oSMask != null) ? (m_oSMask[(o + z)]) : (Byte)255, ((Int32)(y36 * v) & unchecked((Int32)0xFF000000)) | ((Int32)(y35 * v) & 16711680) | ((Int32)(y34 * v) & 65280) | ((Int32)(y17_2 * v) & 255), m, pDimValue);
+                                yi4[z] = APDFGraphics.ProcessColor(yi4[z], (m_oSMask != null) ? (m_oSMask[(o + z)]) : (Byte)255, (((Int32)(y36 * v) & 255) << 24) | ((Int32)(y35 * v) & 16711680) | ((Int32)(y34 * v) & 65280) | ((Int32)(y17_2 * v) & 255), m, -1);
                                 break;
                             }
                     }

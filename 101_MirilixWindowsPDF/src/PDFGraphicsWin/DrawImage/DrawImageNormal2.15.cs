@@ -97,15 +97,15 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 			int[] array9 = new int[256];
 			int[] array10 = new int[256];
 			int[] array11 = new int[256];
-			// Splits each palette entry into pre-masked channel lanes. The sums then keep the
-			// channels in place and only need masking after scaling.
+			// Splits each palette entry into pre-masked colour channel lanes. The sums then keep the
+			// colour channels in place and only need masking after scaling.
 			for(int j = 0; j < array7.Length; j++)
 			{
 				int num11 = array7[j];
 				array10[j] = (num11 & 0xFF);
 				array9[j] = (num11 & 0xFF00);
 				array8[j] = (num11 & 0xFF0000);
-				array11[j] = (num11 & -16777216);
+				array11[j] = (num11 >> 24) & 0xFF;
 			}
 			
 			float num12 = (float)offsetX;
@@ -162,12 +162,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 							ptr[num17] = -16777216 | ((int)(num20 * num3) & 0xFF0000 | (int)(num19 * num3) & 0xFF00 | (int)(num18 * num3) & 0xFF);
 							break;
 						case ColorType.Mid:
-							ptr[num17] = APDFGraphics.ProcessColor(ptr[num17], (int)(num21 * num3) & -16777216 | ((int)(num20 * num3) & 0xFF0000 | (int)(num19 * num3) & 0xFF00 | (int)(num18 * num3) & 0xFF), blendMode);
+							ptr[num17] = APDFGraphics.ProcessColor(ptr[num17], ((int)(num21 * num3) & 0xFF) << 24 | ((int)(num20 * num3) & 0xFF0000 | (int)(num19 * num3) & 0xFF00 | (int)(num18 * num3) & 0xFF), blendMode);
 							break;
 						case ColorType.Full:
 							// sMaskData is indexed by page-background position (num13), not by
 							// position in the locked rectangle.
-							ptr[num17] = APDFGraphics.ProcessColor(ptr[num17], (sMaskData == null) ? byte.MaxValue : sMaskData[num13 + num17], (int)(num21 * num3) & -16777216 | ((int)(num20 * num3) & 0xFF0000 | (int)(num19 * num3) & 0xFF00 | (int)(num18 * num3) & 0xFF), blendMode, pDimValue);
+							ptr[num17] = APDFGraphics.ProcessColor(ptr[num17], (sMaskData == null) ? byte.MaxValue : sMaskData[num13 + num17], ((int)(num21 * num3) & 0xFF) << 24 | ((int)(num20 * num3) & 0xFF0000 | (int)(num19 * num3) & 0xFF00 | (int)(num18 * num3) & 0xFF), blendMode, -1);
 							break;
 					}
 				}

@@ -151,7 +151,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
 					m_oData = lssc.m_oData;
 				}
 
-				m_oData = lssc.LockBitsByteArr();
+				if (!pFullCopy)
+					m_oData = lssc.LockBitsByteArr();
 				m_eTransparencyFlags = pMaskType;
 				m_ePDFPixelFormat = lssc.PDFPixelFormat;
 				m_iHeight = lssc.m_iHeight;

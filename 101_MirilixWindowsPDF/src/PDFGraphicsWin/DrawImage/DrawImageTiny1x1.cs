@@ -225,10 +225,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage
                                     float num6 = elements[0] * pX + num4;
                                     float num7 = elements[1] * pX + num5;
                                     pX += 1f;
-                                    // The positive checks are needed because (int) truncates
+                                    // The non-negative checks are needed because (int) truncates
                                     // toward zero, so values in (-1, 0) would otherwise fall
                                     // inside cell 0.
-                                    if (num6 > 0f && num7 > 0f && bBRectangle.Contains((int)num6, (int)num7))
+                                    if (num6 >= 0f && num7 >= 0f && bBRectangle.Contains((int)num6, (int)num7))
                                     {
                                         switch (colorType)
                                         {

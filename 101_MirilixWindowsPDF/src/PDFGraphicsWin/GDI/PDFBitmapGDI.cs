@@ -88,7 +88,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    }
   }
   public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Clone() {
-   return new PDFBitmapGDI(new System.Drawing.Bitmap(this.m_Bitmap), this.m_fRenderScale);
+   return new PDFBitmapGDI(this.m_Bitmap.Clone(new System.Drawing.Rectangle(0, 0, this.m_Bitmap.Width, this.m_Bitmap.Height), this.m_Bitmap.PixelFormat), this.m_fRenderScale);
   }
   /// <summary>
   /// With pFullClone false, the result wraps the same GDI bitmap object. Disposing either wrapper
@@ -96,7 +96,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// </summary>
   public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Clone(bool pFullClone) {
    if (pFullClone) {
-    return new PDFBitmapGDI(new System.Drawing.Bitmap(this.m_Bitmap), this.m_fRenderScale);
+    return new PDFBitmapGDI(this.m_Bitmap.Clone(new System.Drawing.Rectangle(0, 0, this.m_Bitmap.Width, this.m_Bitmap.Height), this.m_Bitmap.PixelFormat), this.m_fRenderScale);
    }
    return new PDFBitmapGDI(this.m_Bitmap, this.m_fRenderScale);
   }
@@ -311,9 +311,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    graphics.Dispose();
   }
   public override void FillRectangle(Mirilix.Core.Graphics.BBColor pColor, Mirilix.Core.Graphics.BBRectangle pRectangle) {
-   System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(this.m_Bitmap);
-   graphics.FillRectangle(new System.Drawing.SolidBrush(pColor.ToGDIColor()), pRectangle.ToGDI());
-   graphics.Dispose();
+   using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(this.m_Bitmap))
+   using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(pColor.ToGDIColor()))
+    graphics.FillRectangle(brush, pRectangle.ToGDI());
   }
   /// <summary>
   /// MD5 over the raw locked bytes, including the stride padding, returned as Base64. The 16-byte

@@ -11,8 +11,8 @@ using Mirilix.Windows.GUI.Drawing;
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 {
 	/// <summary>
-	/// Wraps a GDI+ Pen. The pen is disposed only when this wrapper created it. The shared stock,
-	/// system and table pens are never disposed.
+	/// Wraps a GDI+ Pen that is owned and disposed here. The shared stock, system and table pens
+	/// are copied rather than used directly, and never disposed.
 	/// </summary>
 	public class PDFPenGDI : IPDFPen, IDisposable
 	{
@@ -42,9 +42,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 		}
 
 		/// <summary>
-		/// Maps a named colour to a shared pen, with Black for unknown names. Setters on this
-		/// wrapper change that shared pen for every user, and the stock Pens and SystemPens raise
-		/// on change.
+		/// Maps a named colour to a copy of a shared pen, with Black for unknown names, so setters on
+		/// this wrapper change only the copy.
 		/// </summary>
 		public PDFPenGDI(PDFColors pColor)
 		{
@@ -162,7 +161,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 					break;
 				}
 			}
-			this.ownsPen = false;
+			this.Pen = (Pen)this.Pen.Clone();
+			this.ownsPen = true;
 		}
 
 		/// <summary>

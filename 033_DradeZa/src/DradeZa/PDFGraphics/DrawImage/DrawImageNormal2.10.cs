@@ -199,8 +199,10 @@ namespace DradeZa.PDFGraphics.DrawImage
 									alpha = (byte)(alphaSum * areaScale);
 									if (alpha == 0)
 									{
-										// The continue skips the weight reset below, so the edge
-										// weights of this box stay fractional for the next pixel.
+										colWeights[firstCol] = 1f;
+										colWeights[lastCol] = 1f;
+										rowWeights[firstRow] = 1f;
+										rowWeights[lastRow] = 1f;
 										continue;
 									}
 									if (alpha == 255)
@@ -281,6 +283,10 @@ namespace DradeZa.PDFGraphics.DrawImage
 									alpha = (byte)(alphaSum / weightSum);
 									if (alpha == 0)
 									{
+										colWeights[firstCol] = 1f;
+										colWeights[lastCol] = 1f;
+										rowWeights[firstRow] = 1f;
+										rowWeights[lastRow] = 1f;
 										continue;
 									}
 									if (alpha == 255)

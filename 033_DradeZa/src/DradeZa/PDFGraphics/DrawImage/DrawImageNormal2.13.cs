@@ -804,13 +804,13 @@ namespace DradeZa.PDFGraphics.DrawImage
          while (paletteIndex < palette.Length)
          {
             entry = palette[paletteIndex];
-            // Each channel stays in place inside the int, so the weighted sums can be masked back
+            // Each colour channel stays in place inside the int, so the weighted sums can be masked back
             // into ARGB with no shifts. The low bits of each sum hold rounding residue and are
             // removed by the & masks.
             blues[paletteIndex] = entry & 255;
             greens[paletteIndex] = entry & 65280;
             reds[paletteIndex] = entry & 16711680;
-            alphas[paletteIndex] = entry & -16777216;
+            alphas[paletteIndex] = (entry >> 24) & 255;
             paletteIndex++;
          }
          data = m_oData;
@@ -869,7 +869,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                      destRow[dest] = -16777216 | (int)(red * normalize) & 16711680 | (int)(green * normalize) & 65280 | (int)(blue * normalize) & 255;
                      break;
                   case ColorType.Mid:
-                     destRow[dest] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(destRow[dest], (int)(alpha * normalize) & -16777216 | (int)(red * normalize) & 16711680 | (int)(green * normalize) & 65280 | (int)(blue * normalize) & 255, blendMode);
+                     destRow[dest] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(destRow[dest], ((int)(alpha * normalize) & 255) << 24 | (int)(red * normalize) & 16711680 | (int)(green * normalize) & 65280 | (int)(blue * normalize) & 255, blendMode);
                      break;
                   case ColorType.Full:
                      {
@@ -883,7 +883,7 @@ namespace DradeZa.PDFGraphics.DrawImage
                         {
                            maskValue = sMask[maskOffset + dest];
                         }
-                        destRow[dest] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(current, maskValue, (int)(alpha * normalize) & -16777216 | (int)(red * normalize) & 16711680 | (int)(green * normalize) & 65280 | (int)(blue * normalize) & 255, blendMode, pDimValue);
+                        destRow[dest] = DradeZa.PDFGraphics.Rendering.APDFGraphics.BlendPixel(current, maskValue, ((int)(alpha * normalize) & 255) << 24 | (int)(red * normalize) & 16711680 | (int)(green * normalize) & 65280 | (int)(blue * normalize) & 255, blendMode, -1);
                         break;
                      }
                }

@@ -113,7 +113,7 @@ namespace DradeZa.PDFGraphics.DrawImage
             // Do palette lookup table.
             byte[] pixelData = m_oData;
 
-            // Palette entries are packed 32-bit colours; each channel is kept in place in its own
+            // Palette entries are packed 32-bit colours; each colour channel is kept in place in its own
             // table so weighted sums stay in position and are masked back out at the end.
             int[] paletteTable = BuildTempPalette(fillOpacity, pDimValue);
 
@@ -130,9 +130,9 @@ namespace DradeZa.PDFGraphics.DrawImage
                 paletteRTable[idx] = paletteEntry & 0x00ff;
                 paletteGTable[idx] = paletteEntry & 0xff00;
                 paletteBTable[idx] = paletteEntry & 0xff0000;
-                // Alpha is kept in the top byte, which makes the sum negative for alpha of 128 and
-                // up; it is masked with 0xff000000 after scaling.
-                paletteATable[idx] = paletteEntry & unchecked((int)0xff000000);
+                // Alpha is kept as 0-255, so the sum stays positive; it is shifted into the top
+                // byte after scaling.
+                paletteATable[idx] = (paletteEntry >> 24) & 0xff;
             }
 
 
@@ -237,14 +237,14 @@ namespace DradeZa.PDFGraphics.DrawImage
                             }
                         case ColorType.Mid:
                             {
-                                pBufferXY[pixelIdx] = PDFGraphicsGDIBuffered.BlendImage(pBufferXY[pixelIdx], ((int)(srcA * scale) & unchecked((int)0xff000000)) | ((int)(blue * scale) & 0xff0000) | ((int)(green * scale) & 0xff00) | ((int)(red * scale) & 0xff), blendMode);
+                                pBufferXY[pixelIdx] = PDFGraphicsGDIBuffered.BlendImage(pBufferXY[pixelIdx], ((((int)(srcA * scale)) & 0xff) << 24) | ((int)(blue * scale) & 0xff0000) | ((int)(green * scale) & 0xff00) | ((int)(red * scale) & 0xff), blendMode);
                                 break;
                             }
                         case ColorType.Full:
                             {
                                 // Without a page mask the full value 0xff is passed, so every
                                 // pixel is treated as unmasked.
-                                pBufferXY[pixelIdx] = PDFGraphicsGDIBuffered.BlendImage(pBufferXY[pixelIdx], maskData?[bitmapPos + pixelIdx] ?? 0xff, ((int)(srcA * scale) & unchecked((int)0xff000000)) | ((int)(blue * scale) & 0xff0000) | ((int)(green * scale) & 0xff00) | ((int)(red * scale) & 0xff), blendMode, pDimValue);
+                                pBufferXY[pixelIdx] = PDFGraphicsGDIBuffered.BlendImage(pBufferXY[pixelIdx], maskData?[bitmapPos + pixelIdx] ?? 0xff, ((((int)(srcA * scale)) & 0xff) << 24) | ((int)(blue * scale) & 0xff0000) | ((int)(green * scale) & 0xff00) | ((int)(red * scale) & 0xff), blendMode, -1);
                                 break;
                             }
                     }

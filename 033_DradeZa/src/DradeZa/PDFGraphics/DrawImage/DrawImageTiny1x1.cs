@@ -260,7 +260,7 @@ namespace DradeZa.PDFGraphics.DrawImage
 
                                 // Pixels whose back-mapped point falls outside the unit square
                                 // keep their existing colour.
-                                if (loop_posXF > 0 && loop_posYF > 0 && oDestUnitRect.Contains((int)loop_posXF, (int)loop_posYF))
+                                if (loop_posXF >= 0 && loop_posYF >= 0 && oDestUnitRect.Contains((int)loop_posXF, (int)loop_posYF))
                                 {
                                     switch (colorType)
                                     {

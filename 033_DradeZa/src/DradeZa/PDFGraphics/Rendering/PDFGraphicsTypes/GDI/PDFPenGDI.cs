@@ -46,9 +46,8 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI
 		/// </summary>
 		public PDFPenGDI(PDFColors pColor)
 		{
-			// These pens are shared static instances owned by GDI+ or ColorUtil, so Dispose must
-			// never release them. Setting Color or Width on the stock Pens or SystemPens throws,
-			// because those pens cannot be changed.
+			// These pens are shared static instances owned by GDI+ or ColorUtil, and the stock Pens
+			// and SystemPens cannot be changed, so a copy is kept and owned instead.
 			switch (pColor)
 			{
 				case PDFColors.White:
@@ -127,8 +126,9 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI
 					break;
 			}
 
-			// Shared pens are marked so that Dispose does not release them.
-			this.ADisposePen = false;
+			if (this.APen != null)
+				this.APen = (Pen)this.APen.Clone();
+			this.ADisposePen = true;
 		}
 
 		#region IPDFPen Members
