@@ -23,6 +23,14 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(unchecked((int)0x80FF7FB2), dim.GetColorARGB(unchecked((int)0x80FF0065)));
         }
 
+        [Fact]
+        public void InvertedTurnsOpaqueRedIntoOpaqueCyan()
+        {
+            var dim = new DimParams { DimType = DimType.Inverted };
+
+            Assert.Equal(unchecked((int)0xFF00FFFF), dim.GetColorARGB(unchecked((int)0xFFFF0000)));
+        }
+
         // The GDI graphics that prints dims an image through a colour matrix. A black RGB image
         // (24 bpp, drawn from a copy of its bytes) comes out mid grey over its whole box; before,
         // libgdiplus ran the matrix over the copy 4 bytes a pixel, wrote past its end and drew nothing.

@@ -364,5 +364,17 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(100, 50).ToArgb());   // the square's left border (blue)
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());                      // no fill inside it
         }
+
+        [Fact]
+        public void ClosingADocumentDeletesItsTempFolder()
+        {
+            Document doc = Open(WriteSample());
+            string folder = doc.GetTempFolder(true);
+            Assert.True(Directory.Exists(folder));
+
+            m_oDocuments.Close(doc);
+
+            Assert.False(Directory.Exists(folder));
+        }
     }
 }

@@ -257,6 +257,30 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void AnOddDashArrayIsRepeatedToAnEvenOne()
+        {
+            // [10 5 5] runs as [10 5 5 10 5 5], 40 points a period: a 260-point line from x 20 to
+            // 280 at y 20 gives 7 dashes 10 long, the others being 5 long.
+            Page page = OpenPage("300 40", "3 w [10 5 5] 0 d 20 20 m 280 20 l S");
+
+            Bitmap bitmap = DrawOnSurface(300, 40, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            int dashes = 0, run = 0;
+            for (int x = 0; x <= 300; x++)
+            {
+                if (x < 300 && bitmap.GetPixel(x, 20).GetBrightness() < 0.5f)
+                    run++;
+                else
+                {
+                    if (run >= 9 && run <= 11)
+                        dashes++;
+                    run = 0;
+                }
+            }
+            Assert.Equal(7, dashes);
+        }
+
+        [Fact]
         public void ALuminositySoftMaskKeepsTheFillWhereItsGroupIsWhite()
         {
             // The group is white over the page's left half and black over its right half.
@@ -320,6 +344,21 @@ namespace Mirilix.Tests.Engine
             Assert.True(centre.R > 200 && centre.B < 50, centre.ToString());
             Assert.True(rim.B > 200 && rim.R < 50, rim.ToString());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
+        }
+
+        [Fact]
+        public void ADiagonalAxialShadingFillsALongThinStrip()
+        {
+            // A strip 3000 points long and 2 high at y 4, shaded from red at x 0 to blue at x 3000
+            // along a slightly tilted axis.
+            Page page = OpenPage("3000 10", "0 4 3000 2 re W n /Sh1 sh", "/Shading << /Sh1 << /ShadingType 2 /ColorSpace /DeviceRGB /Coords [0 0 3000 10] "
+                + "/Function << /FunctionType 2 /Domain [0 1] /C0 [1 0 0] /C1 [0 0 1] /N 1 >> >> >>");
+
+            Bitmap bitmap = DrawOnSurface(3000, 10, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Color start = bitmap.GetPixel(300, 5), end = bitmap.GetPixel(2700, 5);
+            Assert.True(start.R > 200 && start.B < 50, start.ToString());
+            Assert.True(end.B > 200 && end.R < 50, end.ToString());
         }
 
         [Fact]

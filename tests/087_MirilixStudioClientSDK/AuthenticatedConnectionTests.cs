@@ -326,6 +326,23 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
+        public void A_server_that_stops_reporting_its_version_is_checked_by_its_provider_and_refused_when_older_than_3()
+        {
+            var settings = Settings("3.1");
+            using (var server = new StudioServer(r => Reply.Json(settings)))
+            {
+                var connection = server.Connect();
+                var configuration = new ServerConfiguration(new StudioLogger(m => { }));
+                configuration.Update(connection).Wait();
+
+                settings.RemoveAt(3);
+                settings[3].Value = "Mirilix-Studio-Enterprise/2.5";
+                var e = Assert.Throws<AggregateException>(() => configuration.Update(connection).Wait());
+                Assert.Equal(Exceptions.IncompatibleServer, ((StudioException)e.InnerException).ErrorCode);
+            }
+        }
+
+        [Fact]
         public void The_sdk_wide_settings_are_read_and_a_server_naming_no_provider_is_refused_after_they_apply()
         {
             var settings = new List<ConfigurationDto>

@@ -78,5 +78,51 @@ namespace Mirilix.Tests.StudioClientSDK
             }
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void A_waiting_download_moved_up_twice_is_fetched_once_and_the_downloader_goes_on_serving()
+        {
+            if (UtilitiesFactory.Worker == null) WinUtilitiesFactory.Create(true);
+            string dir = Path.Combine(Path.GetTempPath(), "g10-drawings-" + Guid.NewGuid().ToString("N"));
+            var release = new ManualResetEventSlim();
+            int fetched = 0;
+            string url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    if (ctx.Request.Url.AbsolutePath == "/held") release.Wait();
+                    if (ctx.Request.Url.AbsolutePath == "/sheet") Interlocked.Increment(ref fetched);
+                    ctx.Response.OutputStream.Write(Sheet, 0, Sheet.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            using (listener)
+            {
+                var downloader = new DrawingDownloader(null, () => new HttpClient(), 1);
+                var files = UtilitiesFactory.Worker.CreateFileSourceFactory();
+                DownloadRequest Request(string name, DownloadPriority priority) =>
+                    new DownloadRequest(priority, name, new Uri(url + name), files.Create(Path.Combine(dir, name + ".pdf")), CancellationToken.None);
+
+                var held = downloader.EnqueueDownload(Request("held", DownloadPriority.Immediate));
+                var waiting = Request("sheet", DownloadPriority.HistoricalSheet);
+                var sheet = downloader.EnqueueDownload(waiting);
+                downloader.ChangePriority(waiting, DownloadPriority.BackgroundSheet);
+                downloader.ChangePriority(waiting, DownloadPriority.Thumbnail);
+                release.Set();
+
+                Assert.True(held.OnDownloadComplete.Wait(TimeSpan.FromSeconds(20)));
+                Assert.True(sheet.OnDownloadComplete.Wait(TimeSpan.FromSeconds(20)));
+                var later = downloader.EnqueueDownload(Request("later", DownloadPriority.HistoricalSheet));
+                Assert.True(later.OnDownloadComplete.Wait(TimeSpan.FromSeconds(20)));
+                Assert.Equal(1, fetched);
+            }
+            Directory.Delete(dir, true);
+        }
     }
 }

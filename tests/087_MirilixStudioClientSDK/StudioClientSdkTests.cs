@@ -8,6 +8,8 @@ using System.Text;
 using System.Threading;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Search;
+using Mirilix.Studio.Client.SDK.Search.Interfaces;
 using Mirilix.Studio.Client.SDK.Services;
 using Mirilix.Studio.Services.Extensions;
 using Xunit;
@@ -39,6 +41,46 @@ namespace Mirilix.Tests.StudioClientSDK
                 var http404 = Assert.IsType<HttpRequestResponseException>(e.InnerException);
                 Assert.Equal(HttpStatusCode.NotFound, http404.StatusCode);
             }
+        }
+
+        [Fact]
+        public void Markups_service_sends_a_checkpoint_and_statuses_holding_reserved_characters_as_they_are()
+        {
+            System.Collections.Specialized.NameValueCollection query = null;
+            using (var server = new LocalHttpServer(r => { query = r.QueryString; return Tuple.Create(200, "[]"); }))
+            using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })
+            {
+                new MarkupsService(http).GetMarkupsForSheet("sv-1", "2026-01-05T09:30:00+01:00", new[] { "open&closed" }).Wait();
+
+                Assert.Equal("2026-01-05T09:30:00+01:00", query["checkpoint"]);
+                Assert.Equal(new[] { "open&closed" }, query.GetValues("status"));
+            }
+        }
+
+        private sealed class Matcher : IMatcher<string>
+        {
+            private readonly Func<string, bool> test;
+            public Matcher(Func<string, bool> test) { this.test = test; }
+            public bool IsMatch(string item) => test(item);
+        }
+
+        [Fact]
+        public void A_search_gives_once_each_item_that_every_matcher_accepts()
+        {
+            var matchers = new[] { new Matcher(s => s.StartsWith("A")), new Matcher(s => s.EndsWith("1")) };
+
+            Assert.Equal(new[] { "A-101" }, new Searcher<string>().Search(new[] { "A-101", "A-102", "S-201" }, matchers));
+        }
+
+        [Fact]
+        public void A_pair_leaves_a_binding_dictionary_only_when_its_value_is_the_stored_one()
+        {
+            var sheets = new BindingDictionary<string, string> { { "A-101", "rev 2" } };
+
+            Assert.False(sheets.Remove(new KeyValuePair<string, string>("A-101", "rev 1")));
+            Assert.Equal("rev 2", sheets["A-101"]);
+            Assert.True(sheets.Remove(new KeyValuePair<string, string>("A-101", "rev 2")));
+            Assert.Empty(sheets);
         }
 
         [Fact]

@@ -69,5 +69,28 @@ namespace Mirilix.Tests.PDFGraphicsSkia
                 Assert.Equal(SKColors.White, bitmap.GetPixel(150, 20));           // the cleared page
             }
         }
+
+        [Fact]
+        public void ALineWithAnOddDashArrayIsStroked()
+        {
+            // A border dash array of an annotation reaches the pen as it is, e.g. [12 6 6], which
+            // repeats as 12 on, 6 off, 6 on, 12 off, 6 on, 6 off.
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                g.Clear(BBColor.White);
+                IPDFPen pen = g.CreatePen(BBColor.FromArgb(0, 0, 255), 4f);
+                pen.SetDashPattern(new[] { 12f, 6f, 6f });
+                g.DrawLine(pen, 10f, 50f, 190f, 50f);
+            }
+
+            using (SKImage snapshot = ((RenderSurfaceSk)surface).Surface.Snapshot())
+            using (SKBitmap bitmap = SKBitmap.FromImage(snapshot))
+            {
+                Assert.Equal(new SKColor(0, 0, 255), bitmap.GetPixel(16, 50));    // inside the first dash
+                Assert.Equal(SKColors.White, bitmap.GetPixel(25, 50));            // the first gap
+                Assert.Equal(SKColors.White, bitmap.GetPixel(37, 50));            // the gap of the repeat
+            }
+        }
     }
 }

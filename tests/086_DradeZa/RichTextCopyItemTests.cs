@@ -1,0 +1,22 @@
+using DradeZa.Fonts.RichText;
+using Xunit;
+
+namespace Mirilix.Tests.Part086
+{
+    public class RichTextCopyItemTests
+    {
+        /// <summary>
+        /// A pasted single space followed by a paragraph mark is two characters, not a lone space.
+        /// </summary>
+        [Fact]
+        public void SpaceFollowedByParagraphIsNotASpaceChar()
+        {
+            RichTextCopyItem item = new RichTextCopyItem();
+            item.AddRTF(@"{\rtf1\ansi\pard  \par}");
+
+            Assert.Equal(" \r", item.GetText());
+            Assert.Equal(2, item.TextLength);
+            Assert.False(item.IsSpaceChar);
+        }
+    }
+}
