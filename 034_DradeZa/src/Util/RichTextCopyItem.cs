@@ -270,6 +270,7 @@ namespace DradeZa.Util
                 IRichTextCopyItemItem item = m_oCopyItem.Groups.LastOrDefault();
                 if(item != null){
                     item.Text += "\r";
+                    m_oCopyItem.m_iTextLength += 1;
                 } else {
                     //if there are no elements, we still need to create the first paragraph
                     m_iParagraphCount += 1;

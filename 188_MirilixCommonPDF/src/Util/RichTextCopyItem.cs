@@ -567,6 +567,7 @@ namespace Mirilix.Common.PDF.Util
 				if (lastItem != null)
 				{
 					lastItem.Text = lastItem.Text + '\r';
+					m_oCopyItem.m_iTextLength++;
 				}
 				else
 				{

@@ -152,7 +152,7 @@ namespace DradeZa.Forms.Signature
                 X509Chain chain = null;
                 byte[] signature = signer.GetSignature();
 
-                ASN1Attribute attr = signer.UnsignedAttributes[new DerObjectIdentifier(ID_TIME_STAMP_TOKEN)];
+                ASN1Attribute attr = signer.UnsignedAttributes == null ? null : signer.UnsignedAttributes[new DerObjectIdentifier(ID_TIME_STAMP_TOKEN)];
 
                 if (attr != null)
                 {

@@ -85,7 +85,7 @@ namespace DradeZa.Forms.Signature
                 return false;
             }
 
-            m_eOpenMode = pOpenMode;
+            m_eOpenMode = TrustedIdentityOpenMode.ReadOnly;
 
             try
             {
@@ -123,6 +123,7 @@ namespace DradeZa.Forms.Signature
                     m_oTrustedIDs.Add(oTrustedID);
                 }
 
+                m_eOpenMode = pOpenMode;
                 return true;
             }
             catch (Exception ex)

@@ -18,15 +18,18 @@ namespace DradeZa.Forms.Signature
         private static bool VerifySignatures(CmsSignedData sp)
 	    {
             bool valid = true;
+            bool anySigner = false;
 		    IX509Store x509s = sp.GetCertificates("Collection");
 		    foreach (SignerInformation signer in sp.GetSignerInfos().GetSigners())
 		    {
+			    anySigner = true;
 			    System.Collections.IEnumerator certIt = x509s.GetMatches(signer.SignerID).GetEnumerator();
-			    certIt.MoveNext();
+			    if (!certIt.MoveNext())
+			        return false;
 			    X509Certificate cert = (X509Certificate)certIt.Current;
 			    valid &= signer.Verify(cert);
 		    }
-            return valid;
+            return valid && anySigner;
 	    }
     }
 }

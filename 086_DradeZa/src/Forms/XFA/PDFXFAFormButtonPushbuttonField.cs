@@ -190,7 +190,10 @@ namespace DradeZa.Forms.XFA
 
 		void IPDFXFAFormField.CalculateDependentFields()
 		{
-			// No null check here, so this throws if Initialize found no XFA field.
+			if (this.m_oXFAField == null)
+			{
+				return;
+			}
 			this.m_oXFAField.CalculateDependentFields();
 		}
 

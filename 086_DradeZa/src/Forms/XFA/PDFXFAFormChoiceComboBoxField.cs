@@ -155,7 +155,7 @@ namespace DradeZa.Forms.XFA
 				{
 					// Any value already present in the XFA field is pushed in before the handlers
 					// are attached.
-					this.SetValue(this.m_oXFAField.FormattedValue);
+					base.SetValue(CommitKeyEnu.CommittedEnter, new List<string> { this.m_oXFAField.FormattedValue }, true, false);
 				}
 				this.m_oXFAField.ValueChanged += new EventHandler<ValueChangedEventArgs>(this.OnXFAValueChanged);
 				this.m_oXFAField.JavaSriptCalculationTriggered += new EventHandler(this.OnJavaScriptCalculationTriggered);
@@ -305,6 +305,10 @@ namespace DradeZa.Forms.XFA
 
 		void IPDFXFAFormField.CalculateDependentFields()
 		{
+			if (this.m_oXFAField == null)
+			{
+				return;
+			}
 			this.m_oXFAField.CalculateDependentFields();
 		}
 

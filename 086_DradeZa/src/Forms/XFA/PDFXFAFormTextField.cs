@@ -510,7 +510,7 @@ namespace DradeZa.Forms.XFA
         /// </summary>
         void IPDFXFAFormField.CalculateDependentFields()
         {
-            // No null guard here; calling this before the field is bound throws.
+            if (m_oXFAFormField == null) return;
             m_oXFAFormField.CalculateDependentFields();
         }
 
