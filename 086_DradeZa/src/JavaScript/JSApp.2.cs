@@ -459,7 +459,7 @@ namespace DradeZa.JavaScript
         /// <returns>null if user presses cancel or the users response.</returns>
         public string response(string cQuestion, string cTitle = null, string cDefault = "", bool bPassword = false, string cLabel = "")
         {
-            cQuestion = cQuestion.Replace("\n", "\r\n");
+            cQuestion = cQuestion.Replace("\r\n", "\n").Replace("\n", "\r\n");
 
             if (cTitle == null)
             {

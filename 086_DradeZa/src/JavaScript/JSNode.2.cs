@@ -73,7 +73,7 @@ namespace DradeZa.JavaScript
     {
         if (!t2.TrySet(prop,value))
             return Reflect.set(...arguments);
-        return value;
+        return true;
     },
   has: function(target2, prop) 
     {
@@ -334,8 +334,15 @@ namespace DradeZa.JavaScript
 					return new TryGetResult(new DelegateWrapper(this, md.Item1));
                 }
 	            _checking.Add(expr);
-	            var outObjE = _scriptEngine.Global[expr];
-	            _checking.Remove(expr);
+	            object outObjE;
+	            try
+	            {
+	                outObjE = _scriptEngine.Global[expr];
+	            }
+	            finally
+	            {
+	                _checking.Remove(expr);
+	            }
 				if (!(outObjE is Undefined))
 		           return new TryGetResult(outObjE);
 			}

@@ -395,8 +395,15 @@ namespace DradeZa.JavaScript
             _checking.Add(expr);
             // Needed because some scripts rely on global functions; the listed name stops the
             // proxy from calling back into TryGet.
-            var result2 = _scriptEngine.Global[expr];
-            _checking.Remove(expr);
+            object result2;
+            try
+            {
+                result2 = _scriptEngine.Global[expr];
+            }
+            finally
+            {
+                _checking.Remove(expr);
+            }
 
             if (!(result2 is Undefined))
                 return new TryGetResult(result2);

@@ -147,7 +147,7 @@ const handlers = {
     {
 	  if (!target.TrySet(prop,value))
         return Reflect.set(...arguments);
-      return value;
+      return true;
     },
    has(target2)
     {
