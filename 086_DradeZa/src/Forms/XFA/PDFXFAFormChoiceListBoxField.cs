@@ -189,8 +189,9 @@ namespace DradeZa.Forms.XFA
                 if (m_oXFAFormField.IsNull == false)
                 {
                     // The value is pushed into the PDF before the handlers are attached, so this
-                    // first copy raises no ValueChanged callback here.
-                    base.SetValue(CommitKeyEnu.CommittedEnter, new List<string> { m_oXFAFormField.FormattedValue }, true, false);
+                    // first copy raises no ValueChanged callback here. A multi-line value gives one
+                    // selection a line.
+                    base.SetValue(CommitKeyEnu.CommittedEnter, new List<string>(m_oXFAFormField.FormattedValue.Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries)), true, false);
                 }
                 m_oXFAFormField.ValueChanged += new EventHandler<ValueChangedEventArgs>(HandleValueChanged);
                 m_oXFAFormField.JavaSriptCalculationTriggered += new EventHandler(mSole_JavaSriptCalculationTriggered);
