@@ -131,7 +131,7 @@ namespace DradeZa.JavaScript
         {
             // A JSNode should always return 'HasMember' - only 'null' for legacy compat logic
             if (name == nameof(HasMember) || name == "null" || name == null 
-                    || name == "evaluate" ||
+                    || name == "evaluate" || name == nameof(TryGet) ||
                     name == nameof(TrySet) || name == "hasOwnProperty")
                 return true;
 
