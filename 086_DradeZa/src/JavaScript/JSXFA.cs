@@ -226,7 +226,7 @@ namespace DradeZa.JavaScript
 			    pNodeExpression = pXFAFormField.SOMAddress.RawExpressionText;
 		    }
 		    // Adding an expression that is already a key would throw, so an existing entry is kept.
-		    if (!m_oNodes.ContainsKey(pNodeExpression))
+		    if ((currentField == null || pXFAFormField != null) && !m_oNodes.ContainsKey(pNodeExpression))
 		    {
 			    m_oNodes.Add(pNodeExpression, pJSNode);
 		    }
