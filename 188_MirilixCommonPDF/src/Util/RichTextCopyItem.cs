@@ -433,8 +433,8 @@ namespace Mirilix.Common.PDF.Util
 		private Int32 m_iTextLength;
 
 		/// <summary>
-		/// Only this constructor and AddGroup update the length. Edits made through Groups or Text
-		/// afterwards leave TextLength stale.
+		/// Only this constructor, AddGroup and NewParagraph update the length. Other edits made
+		/// through Groups or Text afterwards leave TextLength stale.
 		/// </summary>
 		internal RichTextCopyItem(List<List<RTChar>> pCharGroups)
 		{

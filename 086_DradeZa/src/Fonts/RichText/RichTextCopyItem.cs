@@ -47,8 +47,8 @@ namespace DradeZa.Fonts.RichText
 
 
         /// <summary>
-        /// Kept in step by the constructor and AddGroup; text appended to a group's Text later is
-        /// not added to this count.
+        /// Kept in step by the constructor, AddGroup and NewParagraph; other text appended to a
+        /// group's Text later is not added to this count.
         /// </summary>
         public int TextLength
         {
