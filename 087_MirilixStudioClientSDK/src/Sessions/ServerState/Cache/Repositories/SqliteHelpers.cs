@@ -11,7 +11,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
             String directory = Path.GetDirectoryName(DatabasePath);
             // The parent folder is created first, so a database path inside a new folder can still
             // be opened.
-            if (!Directory.Exists(directory))
+            if (!String.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 Directory.CreateDirectory(directory);
 
             SQLiteConnection db = new SQLiteConnection(DatabasePath, false);
