@@ -495,6 +495,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
                 public async void ReceivedMarkupEvent(MarkupNotification notification)
                 {
+                    bool refreshRequired = false;
+
                     await InitialRefresh;
 
                     await refresher.SyncLock.WaitAsync();
@@ -568,36 +570,55 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                     }
                     catch (Exception e)
                     {
-                        Logger.Debug.Invoke("Error in receiving markup event " + e);
+                        Logger.ErrorException.Invoke("Error in receiving markup event ", e);
+                        refreshRequired = true;
                     }
                     finally
                     {
                         refresher.SyncLock.Release();
                     }
+
+                    // The markups are reloaded after the lock has been released, so the dropped
+                    // change is picked up from the server.
+                    if (refreshRequired)
+                        Refresh();
                 }
 
-                public void ReceivedMarkupOrderUpdateEvent(Dictionary<int, double> orderCache)
+                public async void ReceivedMarkupOrderUpdateEvent(Dictionary<int, double> orderCache)
                 {
-                    foreach (var newOrder in orderCache)
+                    await refresher.SyncLock.WaitAsync();
+
+                    try
                     {
-                        var key = new SessionMarkupId(documentId, newOrder.Key);
-                        if (!ContainsKey(key))
+                        foreach (var newOrder in orderCache)
                         {
-                            Logger.Warn.Invoke("Dropping sortkey update for markup with id " + key.value + " as it is missing");
-                            continue;
-                        }
+                            var key = new SessionMarkupId(documentId, newOrder.Key);
+                            if (!ContainsKey(key))
+                            {
+                                Logger.Warn.Invoke("Dropping sortkey update for markup with id " + key.value + " as it is missing");
+                                continue;
+                            }
 
-                        var markup = this[key];
+                            var markup = this[key];
 
-                        // A new sort key is stored only when it differs from the current one by
-                        // more than 0.00001. Example: 1.000004 against 1.0 is ignored, while
-                        // 1.00002 replaces it. This keeps the loop from repeating over
-                        // rounding-level differences.
-                        if (Math.Abs(markup.SortKey - newOrder.Value) > 0.00001) // want to avoid updating it beyond precisiion to avoid possible loops
-                        {
-                            markup.SortKey = newOrder.Value;
-                            this[key] = markup;
+                            // A new sort key is stored only when it differs from the current one by
+                            // more than 0.00001. Example: 1.000004 against 1.0 is ignored, while
+                            // 1.00002 replaces it. This keeps the loop from repeating over
+                            // rounding-level differences.
+                            if (Math.Abs(markup.SortKey - newOrder.Value) > 0.00001) // want to avoid updating it beyond precisiion to avoid possible loops
+                            {
+                                markup.SortKey = newOrder.Value;
+                                this[key] = markup;
+                            }
                         }
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.WarnException.Invoke("Error processing markup order update ", e);
+                    }
+                    finally
+                    {
+                        refresher.SyncLock.Release();
                     }
                 }
 
@@ -1109,7 +1130,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
         #region Fields
         /// <summary>
-        /// Guarded by _contentsModifyLock when adding entries and when taking snapshots.
+        /// Every read and change is guarded by _contentsModifyLock.
         /// </summary>
         private readonly Dictionary < StudioSessionDocumentId , DynamicContent > contents ;
 
@@ -1279,7 +1300,15 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
         {
             await serverState.Session.DeleteDocument ( info, markupsContentHash ) ;
             Remove ( info.id ) ;
-            contents.Remove ( info.id ) ;
+            await _contentsModifyLock.WaitAsync();
+            try
+            {
+                contents.Remove ( info.id ) ;
+            }
+            finally
+            {
+                _contentsModifyLock.Release();
+            }
         }
 
         public async Task PendingDocumentIsNowUploaded(Guid guid, SessionDocumentDto result)
@@ -1320,12 +1349,12 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
         public event Func<StudioSessionDocumentId, Task> ItemFailedToUpload;
         public async Task LostPendingDocumentPermission(StudioSessionDocumentId pendingDocumentId)
         {
+            // The document list is refreshed first, and only then are the upload failure
+            // handlers called while holding the lock.
+            await Refresh();
+            await refresher.SyncLock.WaitAsync();
             try
             {
-                // The document list is refreshed first, and only then are the upload failure
-                // handlers called while holding the lock.
-                await Refresh();
-                await refresher.SyncLock.WaitAsync();
                 if (ItemFailedToUpload != null)
                 {
                     await ItemFailedToUpload(pendingDocumentId);
@@ -1374,16 +1403,24 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
         public DynamicContent GetDynamicContentState ( StudioSessionDocumentId id )
         {
-            // Content for a document is created on first use. The check happens before the lock is
-            // taken.
-            if (!contents.ContainsKey(id))
+            // Content for a document is created on first use. The check happens while the lock is
+            // held.
+            _contentsModifyLock.Wait();
+            try
             {
-                _contentsModifyLock.Wait();
-                contents[id] = new DynamicContent(this, id);
+                DynamicContent content;
+                if (!contents.TryGetValue(id, out content))
+                {
+                    content = new DynamicContent(this, id);
+                    contents[id] = content;
+                }
+
+                return content;
+            }
+            finally
+            {
                 _contentsModifyLock.Release();
             }
-
-            return contents [ id ] ;
         }
 
         public async Task HandleMarkupOwnerUpdate(BatchMarkupTransferData data)
@@ -1399,10 +1436,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
             // Every loaded document gets the transfer, because the event does not say which
             // document the markups belong to.
-            foreach (var markupState in contentList)
-            {
-                markupState.Markups.HandleMarkupOwnerUpdate(data);
-            }
+            await Task.WhenAll(contentList.Select(markupState => markupState.Markups.HandleMarkupOwnerUpdate(data)));
         }
 
         protected override bool UpdateRequired(SessionDocumentDto existing, SessionDocumentDto other)
