@@ -75,12 +75,12 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
             // one step with respect to that state.
             await markupState.Execute(async () =>
             {
-                // A single server-known id sends the whole list, pending ids included. If every id
+                // Only server-known ids are sent; pending ids are left out. If every id
                 // is local-only, only the chat is sent, since none of those markups ever reached
                 // the server.
                 if (deletionData.sessionMarkupIds.Any(id => id.IsPending == false))
                 {
-                    await connection.DeleteMarkups(deletionData.sessionMarkupIds, deletionData.Chat);
+                    await connection.DeleteMarkups(deletionData.sessionMarkupIds.Where(id => id.IsPending == false).ToList(), deletionData.Chat);
                 }
                 else
                 {
