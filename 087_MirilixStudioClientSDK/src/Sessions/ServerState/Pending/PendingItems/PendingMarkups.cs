@@ -106,7 +106,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
                     await this.markupState.MarkupHasBeenUpdated(markupId, blobBytes);
 
                     // also, if there is any resource with content, update that as well
-                    var resources = markup.MarkupResourcesWithContent.Where(resource => resource.MarkupResourceID > 0);
+                    var resources = markup.MarkupResourcesWithContent?.Where(resource => resource.MarkupResourceID > 0) ?? Enumerable.Empty<SessionMarkupResourceWithContent>();
 
                     foreach (var r in resources)
                     {
@@ -223,9 +223,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
                     }
                 }
 
-                // If the delegate is null, this awaits a null task; only a null result falls back
-                // to the unfiltered ids.
-                var filtered = await FilterPendingDeletes?.Invoke(markupIds);
+                // If the delegate is null or returns null, this falls back to the unfiltered ids.
+                var filtered = FilterPendingDeletes != null ? await FilterPendingDeletes(markupIds) : null;
 
                 markupIds = filtered ?? markupIds;
 
