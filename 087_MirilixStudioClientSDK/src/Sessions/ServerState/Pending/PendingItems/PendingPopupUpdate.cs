@@ -33,7 +33,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
 
         internal override async Task Enqueued(SessionServerState serverState)
         {
-            DocumentState.DynamicContent content = serverState.Documents.GetDynamicContentState(popupData.markupId.document);
+            var content = serverState.Documents.GetDynamicContentState(popupData.markupId.document);
             await content.Markups.InitialRefresh;
             // If the markup is no longer in the state, the local update is skipped, but the upload
             // still runs.
