@@ -78,12 +78,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
         {
             var response = await connection.UploadSequence(sequenceData.SessionDocumentId, sequenceData.Dto);
 
-            // This changes only a temporary id; the cache update below builds a new id that is
-            // still pending.
+            // The server id is recorded for the pending guid, and the cache update below uses it.
             sequenceId.SetNonPending(response.SequenceID);
 
             // Update sequence local cache
-            _updateCache(sequenceId, sequenceData.Dto);
+            _updateCache(new SessionSequenceId(sequenceData.SessionDocumentId, response.SequenceID, sequenceData.Dto.UserID), sequenceData.Dto);
 
             // notify realtime connection
             await realtimeConnection.NotifySequences(sequenceData.SessionDocumentId);
