@@ -63,8 +63,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
                 ViewName = ViewData.Dto.Name,
             }, blob );
 
-            viewId.SetNonPending( serverId.AnnotationID );
-            realtimeConnection.Notify3DView( viewId, ViewData.Dto, connection.UserInfo.SessionUserID );
+            var uploadedViewId = viewId;
+            uploadedViewId.SetNonPending( serverId.AnnotationID );
+            realtimeConnection.Notify3DView( uploadedViewId, ViewData.Dto, connection.UserInfo.SessionUserID );
         }
         /// <summary>
         /// Carries the pending upload Guid so the view can be matched to this item while the upload
