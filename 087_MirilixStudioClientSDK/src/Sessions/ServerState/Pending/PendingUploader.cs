@@ -83,9 +83,21 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 	        get
 	        {
 	            // Cancelling either UploadCancelledSource or the session token cancels this token.
-	            // Each read links to whichever source is current, so replacing the source after
-	            // Cancel gives later reads an uncancelled token.
-	            return CancellationTokenSource.CreateLinkedTokenSource(UploadCancelledSource.Token, sessionServerState.LinkedCancelToken).Token;
+	            // The linked source follows whichever source is current, so replacing the source
+	            // after Cancel gives later reads an uncancelled token.
+	            lock (uploadTokenLock)
+	            {
+	                CancellationTokenSource source = UploadCancelledSource;
+	                CancellationToken sessionToken = sessionServerState.LinkedCancelToken;
+	                if (linkedUploadSource == null || linkedUploadBaseSource != source || linkedUploadSessionToken != sessionToken)
+	                {
+	                    linkedUploadSource?.Dispose();
+	                    linkedUploadSource = CancellationTokenSource.CreateLinkedTokenSource(source.Token, sessionToken);
+	                    linkedUploadBaseSource = source;
+	                    linkedUploadSessionToken = sessionToken;
+	                }
+	                return linkedUploadSource.Token;
+	            }
 	        }
 	    }
 
@@ -109,8 +121,18 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 
         public async Task Initialize()
         {
-            // Runs without sync, over the items loaded by the constructor.
-            foreach (PendingItem item in PendingItems)
+            // Runs over a copy of the queued items, taken under sync.
+            List<PendingItem> loadedItems;
+            await sync.WaitAsync();
+            try
+            {
+                loadedItems = PendingItems.ToList();
+            }
+            finally
+            {
+                sync.Release();
+            }
+            foreach (PendingItem item in loadedItems)
             {
                 await item.Enqueued(sessionServerState);
             }
@@ -310,21 +332,29 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 
 	    async Task StartUploading(bool pRetryActiveOnError = false)
 	    {
-	        // Waits for the running upload loop, so normally only one UploadItems loop runs at a
-	        // time.
-	        await FinishPreviousUpload();
-
-	        // Set on reconnect, so that an item that failed while offline is uploaded again before
-	        // the loop resumes.
-	        if (pRetryActiveOnError)
+	        // Callers take turns and each waits for the running upload loop, so only one
+	        // UploadItems loop runs at a time.
+	        await startSync.WaitAsync();
+	        try
 	        {
-	            if (active?.UploadError != null)
-	            {
-	                await RetryUpload(active);
-	            }
-	        }
+	            await FinishPreviousUpload();
 
-	        this.UploadTask = UploadItems();
+	            // Set on reconnect, so that an item that failed while offline is uploaded again before
+	            // the loop resumes.
+	            if (pRetryActiveOnError)
+	            {
+	                if (active?.UploadError != null)
+	                {
+	                    await RetryUpload(active);
+	                }
+	            }
+
+	            this.UploadTask = UploadItems();
+	        }
+	        finally
+	        {
+	            startSync.Release();
+	        }
 	    }
 
 	    async Task FinishPreviousUpload()
@@ -931,5 +961,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 	    public bool Initialized;
 	    private CancellationTokenSource UploadCancelledSource;
 	    private Task UploadTask;
+	    private readonly SemaphoreSlim startSync = new SemaphoreSlim(1);
+	    private readonly object uploadTokenLock = new object();
+	    private CancellationTokenSource linkedUploadSource;
+	    private CancellationTokenSource linkedUploadBaseSource;
+	    private CancellationToken linkedUploadSessionToken;
 	}
 }
