@@ -265,8 +265,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             var cachedMarkups = await GetBlobs(markupInfos);
             // Pending markups are left out of the expected count, and any other shortfall means a
             // non-pending markup has no cached blob yet. A null result from GetBlobs (a read
-            // error) throws here instead of reporting DownloadRequired.
-            if (cachedMarkups.Count() != markupInfos.Where(item => !item.id.IsPending).Count())
+            // error) also reports DownloadRequired.
+            if (cachedMarkups == null || cachedMarkups.Count() != markupInfos.Where(item => !item.id.IsPending).Count())
             {
                 return SessionDocumentStorage.DocumentCacheState.DownloadRequired;
             }
