@@ -558,6 +558,7 @@ namespace Mirilix.Studio.Client.SDK
             var realtime = new SessionRealtimeConnection(this, pSessionID, pLeaveSessionCancelToken, pLogger);
             if (!await realtime.Connect().ConfigureAwait(false))
             {
+                realtime.CleanupSignalRClient();
                 throw new Mirilix.Studio.Services.Interfaces.StudioOfflineException("The session's realtime connection could not be established");
             }
 

@@ -140,12 +140,14 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                 signalRClient.LostSessionConnection -= SignalRClientOnLostSessionConnection;
                 signalRClient.Close(true);
             }
+            linkedCancellationTokenSource.Dispose();
         }
 
         public event Action OnDisconnected;
 
         private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
         private readonly CancellationToken cancelToken;
+        private readonly CancellationTokenSource linkedCancellationTokenSource;
         private readonly IAuthenticatedStudioConnection connection;
         private readonly IStudioLogger logger;
         private readonly StudioSessionId sessionId;
@@ -155,7 +157,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
         public SessionRealtimeConnection(IAuthenticatedStudioConnection connection, StudioSessionId sessionId, CancellationToken pLeaveSessionCancelToken, IStudioLogger pLogger)
         {
             logger = pLogger;
-            cancelToken = CancellationTokenSource.CreateLinkedTokenSource(pLeaveSessionCancelToken, cancellationTokenSource.Token).Token; //we need to cancel for our own reasons (ExitSession) as well as when the session is left
+            linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(pLeaveSessionCancelToken, cancellationTokenSource.Token);
+            cancelToken = linkedCancellationTokenSource.Token; //we need to cancel for our own reasons (ExitSession) as well as when the session is left
             this.connection = connection;
             this.sessionId = sessionId;
             RealtimeEvents = new BlockingCollection<RealtimeEvent>();
@@ -202,6 +205,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                 // Runs whether or not the exit call succeeded, so the client is always closed
                 // after ExitSession.
                 signalRClient.Close(true);
+                linkedCancellationTokenSource.Dispose();
             }
         }
 
