@@ -93,6 +93,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             }
         }
 
+        private readonly object _linkedLock = new object();
+        private CancellationTokenSource _linkedSource;
+        private CancellationToken _linkedDisconnected;
+        private CancellationToken _linkedLeave;
+
         public CancellationToken LinkedCancelToken
         {
             get
@@ -102,12 +107,21 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                     return new CancellationToken(true);
                 }
 
-                // Cancels when either the connection drops or the session is left. Each read
-                // builds a new linked source.
-                CancellationTokenSource linked =
-                    CancellationTokenSource.CreateLinkedTokenSource(DisconnectedCanceltoken,
-                                                                    LeaveSessionCancelToken);
-                return linked.Token;
+                // Cancels when either the connection drops or the session is left. The linked
+                // source is reused while both parent tokens stay the same.
+                var disconnected = DisconnectedCanceltoken;
+                var leave = LeaveSessionCancelToken;
+                lock (_linkedLock)
+                {
+                    if (_linkedSource == null || _linkedDisconnected != disconnected || _linkedLeave != leave)
+                    {
+                        _linkedSource?.Dispose();
+                        _linkedSource = CancellationTokenSource.CreateLinkedTokenSource(disconnected, leave);
+                        _linkedDisconnected = disconnected;
+                        _linkedLeave = leave;
+                    }
+                    return _linkedSource.Token;
+                }
             }
         }
 
@@ -443,26 +457,32 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             }
             // make sure two copies are not running at the same time
             await _syncLock.WaitAsync(LinkedCancelToken);
-            // This way we don't need to worry about ending this while loop because it will
-            // only take what is in the queue at this time.
-            while (realtimeConnection.RealtimeEvents.TryTake(out var rt))
+            try
             {
-                // After cancellation, the remaining events stay in the queue.
-                if (LinkedCancelToken.IsCancellationRequested)
+                // This way we don't need to worry about ending this while loop because it will
+                // only take what is in the queue at this time.
+                while (realtimeConnection.RealtimeEvents.TryTake(out var rt))
                 {
-                    break;
-                }
+                    // After cancellation, the remaining events stay in the queue.
+                    if (LinkedCancelToken.IsCancellationRequested)
+                    {
+                        break;
+                    }
 
-                if (eventHandlers.ContainsKey(rt.Command))
-                {
-                    eventHandlers[rt.Command](rt);
-                }
-                else
-                {
-                    Logger.Warn($"Unhandled command {rt.Command}");
+                    if (eventHandlers.ContainsKey(rt.Command))
+                    {
+                        eventHandlers[rt.Command](rt);
+                    }
+                    else
+                    {
+                        Logger.Warn($"Unhandled command {rt.Command}");
+                    }
                 }
             }
-            _syncLock.Release();
+            finally
+            {
+                _syncLock.Release();
+            }
         }
 
         private void RegisterEvents()
