@@ -31,8 +31,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		readonly IStudioLogger logger;
 
 		/// <summary>
-		/// Keyed by command name. Registering the same name again overwrites the previous
-		/// subscription without disposing it.
+		/// Keyed by command name. Registering the same name again disposes the previous
+		/// subscription and replaces it.
 		/// </summary>
 		readonly Dictionary<string, IDisposable> m_oOutstandingCommands = new Dictionary<string, IDisposable> ();
 
@@ -51,6 +51,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		readonly SemaphoreSlim _heartbeatLock = new SemaphoreSlim(1);
 
 		Guid _ConnectionGuid;
+
+		bool m_bLogHandlersAdded;
 
 		internal Dictionary<string, string> TestConnectionData;
 
@@ -145,6 +147,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 			{
 				this.m_oHubConnection.Reconnected += handler;
 			}
+
+			if (m_bLogHandlersAdded)
+				return;
+			m_bLogHandlersAdded = true;
 
 			// log handlers
 			Error += (Exception e) =>
@@ -310,8 +316,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		}
 
 		/// <summary>
-		/// Returns true only if Start completes within the timeout. Timeouts and failures are
-		/// logged and return false instead of throwing.
+		/// Returns true only if Start succeeds; after the timeout it still waits for the attempt
+		/// to end. Failures are logged and return false instead of throwing.
 		/// </summary>
 		public async Task<bool> ConnectAsync (int? pTimeoutOverride = null)
 		{
@@ -406,7 +412,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 						// not stop the connect attempt. The await simply waits for that attempt to
 						// end.
 						cancelTokenSource.Cancel();
-						await connectTask;
+						if (await connectTask)
+						{
+							return true;
+						}
 					}
 					catch (TaskCanceledException)
 					{
@@ -496,6 +505,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		{
 			try
 			{
+				CleanUpTimer();
 				this.m_oHubConnection.Stop();
 
                 UnRegisterErrorHandlers();
@@ -519,6 +529,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		{
 			// Wrapping the handler means every incoming message refreshes _lastActivity, which the
 			// heartbeat uses to decide whether a test is needed.
+			IDisposable oPrevious;
+			if (this.m_oOutstandingCommands.TryGetValue(pResponseCommand, out oPrevious) && oPrevious != null)
+			{
+				oPrevious.Dispose();
+			}
 			this.m_oOutstandingCommands[pResponseCommand] =
 				this.m_oProxy.On<Dictionary<string, string>>(pResponseCommand, LogLatestActivity(pResponseHandler));
 		}
@@ -527,7 +542,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		{
 			// Throws KeyNotFoundException for a name that was never registered. The entry stays in
 			// the dictionary as null.
-			this.m_oOutstandingCommands[pResponseCommand].Dispose();
+			this.m_oOutstandingCommands[pResponseCommand]?.Dispose();
 			this.m_oOutstandingCommands[pResponseCommand] = null;
 		}
 
@@ -552,11 +567,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 				return;
 
 			// can't acquire the lock, so for simplicity, we consider the test to be passing
-			if (!_TestConnectionLock.Wait(TimeSpan.FromSeconds(15)))
+			if (!await _TestConnectionLock.WaitAsync(TimeSpan.FromSeconds(15)))
 			{
 				logger.Debug("Test Connection lock timedout");
 				return;
 			}
+
+			connected = false;
 
 			IDisposable registration = null;
             var testTimestamp = _lastActivity;
@@ -608,6 +625,11 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 						logger.Debug("Test task cancel");
 						LostConnection();
 					}
+				}
+				catch (Exception e)
+				{
+					logger.ErrorException("TestConnection", e);
+					LostConnection();
 				}
 				finally
 				{
@@ -676,8 +698,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		}
 
 		/// <summary>
-		/// Once ConnectionTestPassed sets this flag, nothing in this class resets it, so later
-		/// tests pass at once.
+		/// ConnectionTestPassed sets this flag; TestConnection clears it before each test.
 		/// </summary>
 		volatile bool connected = false;
 
