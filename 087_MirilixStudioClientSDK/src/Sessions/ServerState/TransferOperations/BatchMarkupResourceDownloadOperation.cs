@@ -73,9 +73,13 @@
                             return false;
                         }
 
-                        // Save runs before the completion bookkeeping, and its bool result is
-                        // ignored.
-                        await Save(results);
+                        // Save runs before the completion bookkeeping. A false result ends the
+                        // download as a failure.
+                        if (!await Save(results))
+                        {
+                            logger.Error("Failed to save " + results.Count + " markup resources");
+                            return false;
+                        }
 
                         // These are the ids requested but missing from the response. They stay in
                         // the work list and are requested again in a later batch.
