@@ -24,6 +24,7 @@
             private Func<List<SessionMarkupDto>, Task<bool>> Save;
 
             private int _downloaded = 0;
+            private bool _saveFailed = false;
 
             /// <summary>action(markups downloaded in this update, total markups downloaded, total markups to download)</summary>
             public event EventHandler<TransferEventArgs> DownloadProgressEvent;
@@ -58,6 +59,7 @@
 
                 this.DownloadRequired = downloadRequiredFunc;
                 this.Save = saveFunc;
+                this._saveFailed = false;
 
                 // Determine pages
                 var currentPage = new List<SessionMarkupInfo>();
@@ -97,7 +99,7 @@
                     // list object.
                     failed = await DownloadMarkupPages(pages);
                 }
-                return !failed.Any(a => a.Count > 0);
+                return !failed.Any(a => a.Count > 0) && !this._saveFailed;
             }
 
             private async Task<List<List<SessionMarkupInfo>>> DownloadMarkupPages(List<List<SessionMarkupInfo>> pages)
@@ -145,7 +147,7 @@
                         // matched. Only markups that never came back stay in the page.
                         page.Remove(requestedMarkup);
                     }
-                    await this.Save(downloaded);
+                    this._saveFailed |= !await this.Save(downloaded);
                 }
 
                 return pages;
