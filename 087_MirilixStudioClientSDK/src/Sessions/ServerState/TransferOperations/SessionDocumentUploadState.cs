@@ -129,7 +129,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
 
             if (errors.Length >= 2)
             {
-              throw new StudioException(Convert.ToInt32(errors[0]), errors[1] ?? "Unknown error");
+              using (webResponse)
+              {
+                throw new StudioException(Convert.ToInt32(errors[0]), errors[1] ?? "Unknown error");
+              }
             }
           }
 
