@@ -29,8 +29,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
         /// </summary>
         public async Task<SessionDocumentUploadResult> Upload(Stream inputStream)
         {
-            var uploadStream = await GetUploadStreamFunc();
             var newInputStream = await GetInputStreamFunc(inputStream);
+            var uploadStream = await GetUploadStreamFunc();
 
             var result = new SessionDocumentUploadResult();
             SessionDocumentDto response = null;
@@ -40,6 +40,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
             if (CancelToken.IsCancellationRequested)
             {
                 result.Cancelled = true;
+                uploadStream.Dispose();
             }
             else
             {
@@ -66,6 +67,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
                     // The buffer size is the whole stream length cast to int, so the copy aims to
                     // be one large write.
                     await progressStream.CopyToAsync(uploadStream, (int)progressStream.Length, CancelToken);
+                    uploadStream.Dispose();
 
                     // note: we are trying to avoid reading the response before our upload is done here because of what we found in some
                     // limited testing.  it looked like it was not reliably reporting the number of bytes that had streamed up
