@@ -48,19 +48,22 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         /// </summary>
         public Guid GetPendingGuidForNameId(string nameId)
         {
-            if (_pendingNameGuids == null)
+            lock (syncRoot)
             {
-                _pendingNameGuids = new Dictionary<string, Guid>();
-            }
+                if (_pendingNameGuids == null)
+                {
+                    _pendingNameGuids = new Dictionary<string, Guid>();
+                }
 
-            // look up the pending id in cache
-            // if id doesn't exist, generate a new guid for it
-            if (!_pendingNameGuids.ContainsKey(nameId))
-            {
-                _pendingNameGuids[nameId] = Guid.NewGuid();
-            }
+                // look up the pending id in cache
+                // if id doesn't exist, generate a new guid for it
+                if (!_pendingNameGuids.ContainsKey(nameId))
+                {
+                    _pendingNameGuids[nameId] = Guid.NewGuid();
+                }
 
-            return _pendingNameGuids[nameId];
+                return _pendingNameGuids[nameId];
+            }
         }
 
         public long GetNonPending(string value)
