@@ -70,23 +70,38 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 			// the first NumberOfDocumentsToDownload of them get downloaded just as live adds
 			// would.
 			int index = 0;
-			foreach (KeyValuePair<StudioSessionDocumentId, SessionDocumentDto> pair in state)
+			await SyncLock.WaitAsync();
+			try
 			{
-				DocumentsOnListChanged(this, new BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventArgs()
+				foreach (KeyValuePair<StudioSessionDocumentId, SessionDocumentDto> pair in state)
 				{
-					ChangeEventType = BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Add,
-					key = pair.Key,
-					value = pair.Value,
-					index = index++
-				});
-			}
+					try
+					{
+						await ApplyChange(new BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventArgs()
+						{
+							ChangeEventType = BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Add,
+							key = pair.Key,
+							value = pair.Value,
+							index = index++
+						});
+					}
+					catch (Exception ex)
+					{
+						Logger.WarnException(@"Session document change could not be applied", ex);
+					}
+				}
 
-			// Live events are subscribed only after the replay, so no document arrives both
-			// through the replay and through an event.
-			state.ItemAdded += DocumentsOnListChanged;
-			state.ItemRemoved += DocumentsOnListChanged;
-			state.ItemUpdated += DocumentsOnListChanged;
-			state.ItemFailedToUpload += DocumentsOnItemFailedToUpload;
+				// Live events are subscribed only after the replay, so no document arrives both
+				// through the replay and through an event.
+				state.ItemAdded += DocumentsOnListChanged;
+				state.ItemRemoved += DocumentsOnListChanged;
+				state.ItemUpdated += DocumentsOnListChanged;
+				state.ItemFailedToUpload += DocumentsOnItemFailedToUpload;
+			}
+			finally
+			{
+				SyncLock.Release();
+			}
 		}
 
 		private async Task DocumentsOnItemFailedToUpload(StudioSessionDocumentId id)
@@ -139,89 +154,114 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 			await SyncLock.WaitAsync();
 			try
 			{
-				switch (e.ChangeEventType)
-				{
-					case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Add:
-						if (Documents.ContainsKey(e.key))
-						{
-							throw new Exception("Received add for document which already exists");
-						}
-
-						SessionDocumentInfo newDocumentInfo = new SessionDocumentInfo(e.key, e.value);
-						StudioSessionDocument newDocument = new StudioSessionDocument(this, newDocumentInfo, false);
-						// Without a Downloader nothing fetches the file, so an absent local copy
-						// is only flagged as WaitingDownload.
-						if (Downloader == null)
-						{
-							//nobody downloaded it, mark it as needing a download
-							bool isDownloaded = await newDocument.IsFileDownloaded();
-							if (isDownloaded == false)
-							{
-								newDocument.Info.SetTransferName(DocumentTransferNameEnum.WaitingDownload);
-							}
-						}
-						else
-						{
-							// Pending uploads have no server copy to fetch, and only adds whose
-							// index falls below the configured count start a download; with a
-							// count of 3, indexes 0 to 2 download.
-							if (!e.key.IsPending && e.index < this.Session.user.Behaviors.NumberOfDocumentsToDownload)
-							{
-								try
-								{
-									Downloader.StartDownloading(new List<SessionDocumentInfo> { newDocumentInfo });
-								}
-								catch (TaskCanceledException ex)
-								{
-									Logger.WarnException(@"Session document download cancelled", ex);
-									// DON'T REROUTE THIS... It was cancelled, who cancelled it? Was it on purpose?
-								}
-							}
-							if (e.key.IsPending)
-							{
-								//  see if there is a pending upload
-								List<PendingDocument> pendingDocs = (await this.Session.Data.Uploader.GetPendingDocuments()).ToList();
-
-								// A pending id carries the Guid of its upload, which links the
-								// document to the in-progress upload operation when one is still
-								// queued.
-								PendingDocument thisPendingDoc = pendingDocs.FirstOrDefault(a => a.id.Guid == e.key.PendingUploadGuid);
-								if (thisPendingDoc != null)
-								{
-									newDocumentInfo.uploadOperation = thisPendingDoc.UploadOperation;
-								}
-							}
-						}
-
-						Documents.Add(e.key, newDocument);
-						break;
-					case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Update:
-						if (!Documents.TryGetValue(e.key, out StudioSessionDocument documentToUpdate))
-						{
-							throw new Exception("Received an update for document that hasn't been added. Consider creating anyway?");
-						}
-						documentToUpdate.Update(new SessionDocumentInfo(e.key, e.value));
-						break;
-					case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Remove:
-						{
-							// The indexer throws for an unknown key before the Remove check below
-							// is reached.
-							StudioSessionDocument docToRemove = Documents[e.key];
-							if (Documents.Remove(docToRemove.Id))
-							{
-								docToRemove.WasDeleted();
-							}
-							else
-							{
-								throw new Exception("Received a delete for document that hasn't been added. Consider not throwing this?");
-							}
-						}
-						break;
-				}
+				await ApplyChange(e);
+			}
+			catch (Exception ex)
+			{
+				Logger.WarnException(@"Session document change could not be applied", ex);
 			}
 			finally
 			{
 				SyncLock.Release();
+			}
+		}
+
+		private async Task ApplyChange(BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventArgs e)
+		{
+			switch (e.ChangeEventType)
+			{
+				case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Add:
+					if (Documents.ContainsKey(e.key))
+					{
+						throw new Exception("Received add for document which already exists");
+					}
+
+					SessionDocumentInfo newDocumentInfo = new SessionDocumentInfo(e.key, e.value);
+					StudioSessionDocument newDocument = new StudioSessionDocument(this, newDocumentInfo, false);
+					// Without a Downloader nothing fetches the file, so an absent local copy
+					// is only flagged as WaitingDownload.
+					if (Downloader == null)
+					{
+						//nobody downloaded it, mark it as needing a download
+						bool isDownloaded = await newDocument.IsFileDownloaded();
+						if (isDownloaded == false)
+						{
+							newDocument.Info.SetTransferName(DocumentTransferNameEnum.WaitingDownload);
+						}
+					}
+					else
+					{
+						// Pending uploads have no server copy to fetch, and only adds whose
+						// index falls below the configured count start a download; with a
+						// count of 3, indexes 0 to 2 download.
+						if (!e.key.IsPending && e.index < this.Session.user.Behaviors.NumberOfDocumentsToDownload)
+						{
+							try
+							{
+								_ = ObserveDownload(Downloader.StartDownloading(new List<SessionDocumentInfo> { newDocumentInfo }));
+							}
+							catch (TaskCanceledException ex)
+							{
+								Logger.WarnException(@"Session document download cancelled", ex);
+								// DON'T REROUTE THIS... It was cancelled, who cancelled it? Was it on purpose?
+							}
+						}
+						if (e.key.IsPending)
+						{
+							//  see if there is a pending upload
+							List<PendingDocument> pendingDocs = (await this.Session.Data.Uploader.GetPendingDocuments()).ToList();
+
+							// A pending id carries the Guid of its upload, which links the
+							// document to the in-progress upload operation when one is still
+							// queued.
+							PendingDocument thisPendingDoc = pendingDocs.FirstOrDefault(a => a.id.Guid == e.key.PendingUploadGuid);
+							if (thisPendingDoc != null)
+							{
+								newDocumentInfo.uploadOperation = thisPendingDoc.UploadOperation;
+							}
+						}
+					}
+
+					Documents.Add(e.key, newDocument);
+					break;
+				case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Update:
+					if (!Documents.TryGetValue(e.key, out StudioSessionDocument documentToUpdate))
+					{
+						throw new Exception("Received an update for document that hasn't been added. Consider creating anyway?");
+					}
+					documentToUpdate.Update(new SessionDocumentInfo(e.key, e.value));
+					break;
+				case BindingDictionary<StudioSessionDocumentId, SessionDocumentDto>.ChangeEventType.Remove:
+					{
+						// The indexer throws for an unknown key before the Remove check below
+						// is reached.
+						StudioSessionDocument docToRemove = Documents[e.key];
+						if (Documents.Remove(docToRemove.Id))
+						{
+							docToRemove.WasDeleted();
+						}
+						else
+						{
+							throw new Exception("Received a delete for document that hasn't been added. Consider not throwing this?");
+						}
+					}
+					break;
+			}
+		}
+
+		private async Task ObserveDownload(Task download)
+		{
+			try
+			{
+				await download;
+			}
+			catch (TaskCanceledException ex)
+			{
+				Logger.WarnException(@"Session document download cancelled", ex);
+			}
+			catch (Exception ex)
+			{
+				Logger.WarnException(@"Session document download failed", ex);
 			}
 		}
 
