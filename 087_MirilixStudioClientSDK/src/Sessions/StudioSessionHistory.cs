@@ -68,12 +68,16 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		/// <summary>
 		/// Sequence ids start at 1, so more entries exist on the server until the lowest loaded one
-		/// is 1. Min throws on an empty History.
+		/// is 1. An empty History reports none.
 		/// </summary>
 		public bool MoreHistoryItemsAvailable
 		{
 			get
 			{
+				if (!History.Values.Any())
+				{
+					return false;
+				}
 				int minSeqId = History.Values.Min(x => x.Index);
 				return minSeqId != 1;
 			}
@@ -128,7 +132,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		{
 			// The lock is released without try/finally, so an exception while copying would leave
 			// it held.
-			await SyncLock.WaitAsync();
+			await SyncLock.WaitAsync().ConfigureAwait(false);
 			List<StudioSessionChat> toReturn = History.Values.ToList();
 			SyncLock.Release();
 
