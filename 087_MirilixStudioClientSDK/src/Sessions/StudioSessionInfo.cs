@@ -337,7 +337,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions
         public void Update(SessionMarkupDto data)
         {
             this.info.data = data;
-            foreach (SessionMarkupResourceDto resource in data.MarkupResources)
+            foreach (SessionMarkupResourceDto resource in data.MarkupResources ??
+                                                          new List<SessionMarkupResourceDto>())
             {
                 var featuredResource =
                     this.Resources.FirstOrDefault(a => a.data.Name == resource.Name); //NOTE linear performance
