@@ -24,7 +24,7 @@ namespace Mirilix.AcadAECObjectHandler
             }
             
             // An open-close transaction opens objects without undo tracking; the entities it opens
-            // are returned read-only.
+            // are copied before being returned.
             using (OpenCloseTransaction trans = HostApplicationServices.WorkingDatabase.TransactionManager.StartOpenCloseTransaction())
             {
                 foreach ( ObjectId objectId in multiViewBlockAttributes.BlockInstancesIds)
@@ -53,7 +53,7 @@ namespace Mirilix.AcadAECObjectHandler
                             }
                             continue;
                         }
-                        blockEntities.Add(ent);
+                        blockEntities.Add((Entity)ent.Clone());
                     }
                 }
             }
@@ -84,6 +84,7 @@ namespace Mirilix.AcadAECObjectHandler
                 if (entity is BlockReference)
                 {
                     entities.AddRange(AddEntitiesFromReference(entity));
+                    entity.Dispose();
                     continue;
                 }
                 

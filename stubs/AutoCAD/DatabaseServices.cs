@@ -97,6 +97,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             copy.TransformBy(transform);
             return copy;
         }
+        /// <summary>A copy outside the drawing, as AutoCAD's RXObject.Clone gives.</summary>
+        public object Clone() => GetTransformedCopy(Autodesk.AutoCAD.Geometry.Matrix3d.Identity);
         /// <summary>Gives a memberwise copy its own point lists.</summary>
         protected virtual void CopyGeometry() { }
         /// <summary>Adds the pieces the entity breaks into; one that cannot be broken up is eInvalidInput.</summary>
