@@ -28,12 +28,12 @@ namespace Mirilix.AcadAECObjectHandler
             matrixGeo = entity.GeoEcs;
 
             // Builds a scale-only matrix: the diagonal takes the X, Y and Z scale factors and the
-            // other terms stay at 0, except a 1 in the last column of each row.
+            // other terms stay at 0, except a 1 in the bottom-right corner.
             var scale = entity.Scale.GetMatrix();
             double[] matrixArray = {
-                scale.CoordinateSystem3d.Xaxis.X, 0, 0, 1,
-                0, scale.CoordinateSystem3d.Yaxis.Y, 0, 1,
-                0, 0, scale.CoordinateSystem3d.Zaxis.Z, 1,
+                scale.CoordinateSystem3d.Xaxis.X, 0, 0, 0,
+                0, scale.CoordinateSystem3d.Yaxis.Y, 0, 0,
+                0, 0, scale.CoordinateSystem3d.Zaxis.Z, 0,
                 0, 0, 0, 1
             };
 
