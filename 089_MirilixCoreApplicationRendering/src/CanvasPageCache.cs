@@ -200,10 +200,6 @@ namespace Mirilix.Core.Application.Rendering
             // RequestPagesHaveValidCaches always sees either the build in progress or none.
             for (CanvasCacheBuildRequest request = GetNextRequest(); request != null; request = GetNextRequest())
             {
-                lock (_cacheBuildSyncRoot)
-                {
-                    _activeRequest = request;
-                }
                 try
                 {
                     GenerateCanvasCache(request);
@@ -229,7 +225,8 @@ namespace Mirilix.Core.Application.Rendering
                     return null;
                 }
                 
-                return _cacheBuildRequestQueue.Dequeue();
+                _activeRequest = _cacheBuildRequestQueue.Dequeue();
+                return _activeRequest;
             }
         }
 
@@ -288,6 +285,7 @@ namespace Mirilix.Core.Application.Rendering
 
                 if (!surface.GpuBacked)
                 {
+                    surface.Dispose();
                     surface = factory.CreateRenderSurface(renderWidth, renderHeight);
                 }
             }
@@ -512,7 +510,14 @@ namespace Mirilix.Core.Application.Rendering
                 }
                 if (!disposedViaFullRender)
                 {
-                    FullPageRender?.Dispose();
+                    if (usingGpu || FullPageRender?.GpuBacked != true)
+                    {
+                        FullPageRender?.Dispose();
+                    }
+                    else
+                    {
+                        _renderSurfaceDoNotDispose = FullPageRender;
+                    }
                 }
             }
 
