@@ -124,8 +124,8 @@ namespace Mirilix.Core.Application.Rendering
         }
 
         /// <summary>
-        /// Runs queued tasks strictly one after another. An exception in one task is rethrown by
-        /// the await and ends this loop, leaving _processTask set.
+        /// Runs queued tasks strictly one after another. An exception in one task is reported and
+        /// the loop moves on to the next task.
         /// </summary>
         private async Task ProcessQueue()
         {
@@ -134,7 +134,14 @@ namespace Mirilix.Core.Application.Rendering
             {
                 task.Start();
 
-                await task;
+                try
+                {
+                    await task;
+                }
+                catch (Exception e)
+                {
+                    PDFUtil.Report.ErrSilent(e);
+                }
 
                 task = GetNextTask();
             }
