@@ -146,7 +146,14 @@ namespace Mirilix.Core.Application.Rendering
                                 else
                                 {
                                     // parsing failed due to cancellation. Remove load task so that parse can be called again.
-                                    entry.ContentLoadTasks.Remove(graphicsFactoryName);
+                                    lock (_contentLoadTasksSyncRoot)
+                                    {
+                                        PageCacheEntry currentEntry;
+                                        if (_pageCacheEntries.TryGetValue(page, out currentEntry) && currentEntry == entry)
+                                        {
+                                            entry.ContentLoadTasks.Remove(graphicsFactoryName);
+                                        }
+                                    }
                                     // The entry is dropped so the next GetPageContent call starts
                                     // a fresh parse instead of returning this null result forever.
                                     return null;
@@ -182,6 +189,7 @@ namespace Mirilix.Core.Application.Rendering
                     _pageCacheEntries.Add(page, entry = new PageCacheEntry(page));
                     // The handler is attached only when the entry is first created, so a page
                     // never holds more than one subscription from this cache.
+                    page.Unloaded -= PageOnUnloaded;
                     page.Unloaded += PageOnUnloaded;
                 }
 
@@ -220,12 +228,13 @@ namespace Mirilix.Core.Application.Rendering
                 // release the loaded page content
                 foreach (var loadTask in ContentLoadTasks.Values)
                 {
-                    // Reading Result blocks until the load task finishes, so release waits for any
-                    // parse still in progress. Null results from cancelled or disposed loads are
-                    // skipped.
-                    if (loadTask.Result != null)
+                    // Waiting on the continuation blocks until the load task finishes, so release waits
+                    // for any parse still in progress. Null results from cancelled or disposed loads,
+                    // and faulted loads, are skipped.
+                    var content = loadTask.ContinueWith(t => t.Status == TaskStatus.RanToCompletion ? t.Result : null).Result;
+                    if (content != null)
                     {
-                        loadTask.Result.Dispose();
+                        content.Dispose();
                     }
                 }
 
@@ -267,11 +276,16 @@ namespace Mirilix.Core.Application.Rendering
         private class BitmapCache : IImageCache
         {
 
-            private class BitmapLookup : Dictionary<string, Task<IRenderableBitmap>> { }
+            private class BitmapLookup : Dictionary<string, Task<IRenderableBitmap>>
+            {
+                public PDFStream Stream;
+            }
 
             private class PDFXRefPtrLookup : Dictionary<PDFXRefPtr, BitmapLookup> { }
 
             private readonly PDFXRefPtrLookup _xRefLookup = new PDFXRefPtrLookup();
+
+            private readonly object _lookupSync = new object();
 
             private Queue<Task> _buildQueue = new Queue<Task>();
 
@@ -282,14 +296,17 @@ namespace Mirilix.Core.Application.Rendering
             public IRenderableBitmap GetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory)
             {
                 BitmapLookup bitmapLookup;
-
-                if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
-                {
-                    return null;
-                }
-
                 Task<IRenderableBitmap> result;
-                bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out result);
+
+                lock (_lookupSync)
+                {
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
+                    {
+                        return null;
+                    }
+
+                    bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out result);
+                }
 
                 // Result blocks if the bitmap is still being built. A missing factory key returns
                 // null.
@@ -310,24 +327,27 @@ namespace Mirilix.Core.Application.Rendering
                 }
 
                 BitmapLookup bitmapLookup;
+                Task<IRenderableBitmap> bitmapBuildTask;
 
-                if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
+                lock (_lookupSync)
                 {
-                    if (stream != null)
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
                     {
-                        // The stream is subscribed only when its lookup is first created. A data
-                        // change then discards every factory's bitmap for that object.
-                        stream.DataModified += StreamOnDataModified;
+                        if (stream != null)
+                        {
+                            // The stream is subscribed only when its lookup is first created. A data
+                            // change then discards every factory's bitmap for that object.
+                            stream.DataModified += StreamOnDataModified;
+                        }
+
+                        _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup { Stream = stream });
                     }
 
-                    _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup());
-                }
-
-                Task<IRenderableBitmap> bitmapBuildTask;
-                if (!bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out bitmapBuildTask))
-                {
-                    bitmapBuildTask = QueueBitmapBuild(buildMethod);
-                    bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), bitmapBuildTask);
+                    if (!bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out bitmapBuildTask))
+                    {
+                        bitmapBuildTask = QueueBitmapBuild(buildMethod);
+                        bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), bitmapBuildTask);
+                    }
                 }
 
                 // A continuation is attached on every call, including cache hits. A null build
@@ -399,97 +419,117 @@ namespace Mirilix.Core.Application.Rendering
 
             public bool ContainsKey(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory)
             {
-                BitmapLookup bitmapLookup;
-
-                if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
+                lock (_lookupSync)
                 {
-                    return false;
-                }
+                    BitmapLookup bitmapLookup;
 
-                return bitmapLookup.ContainsKey(pdfGraphicsFactory.GetStringKey());
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
+                    {
+                        return false;
+                    }
+
+                    return bitmapLookup.ContainsKey(pdfGraphicsFactory.GetStringKey());
+                }
             }
 
             public void SetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory, IRenderableBitmap pdfBitmap)
             {
-                BitmapLookup bitmapLookup;
-
-                if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
+                lock (_lookupSync)
                 {
-                    var stream = doc.GetXRefItem(xrefPtr) as PDFStream;
+                    BitmapLookup bitmapLookup;
 
-                    if (stream != null)
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out bitmapLookup))
                     {
-                        stream.DataModified += StreamOnDataModified;
+                        var stream = doc.GetXRefItem(xrefPtr) as PDFStream;
+
+                        if (stream != null)
+                        {
+                            stream.DataModified += StreamOnDataModified;
+                        }
+
+                        _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup { Stream = stream });
                     }
 
-                    _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup());
+                    // Dictionary.Add throws if a bitmap for this object and factory is already cached.
+                    // Callers check ContainsKey first.
+                    bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), Task.FromResult(pdfBitmap));
                 }
-
-                // Dictionary.Add throws if a bitmap for this object and factory is already cached.
-                // Callers check ContainsKey first.
-                bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), Task.FromResult(pdfBitmap));
             }
 
             private void StreamOnDataModified(PDFStream stream)
             {
                 if (stream == null) return;
 
-                BitmapLookup bitmaps;
-
-                if (!_xRefLookup.TryGetValue(stream.PDFXRefPtr, out bitmaps))
+                lock (_lookupSync)
                 {
-                    return;
-                }
+                    BitmapLookup bitmaps;
 
-                foreach (var loadTask in bitmaps.Values)
-                {
-                    // Disposal waits for builds still in flight. Bitmaps are never disposed while
-                    // being built, and bitmaps whose build has not finished are not lost.
-                    loadTask.ContinueWith(t =>
+                    if (!_xRefLookup.TryGetValue(stream.PDFXRefPtr, out bitmaps))
                     {
-                        t.Result?.Dispose();
-                    });
-                }
+                        return;
+                    }
 
-                // The entry is removed at once, so lookups made after this call miss and trigger a
-                // rebuild from the changed data.
-                _xRefLookup.Remove(stream.PDFXRefPtr);
-                stream.DataModified -= StreamOnDataModified;
+                    foreach (var loadTask in bitmaps.Values)
+                    {
+                        // Disposal waits for builds still in flight. Bitmaps are never disposed while
+                        // being built, and bitmaps whose build has not finished are not lost.
+                        loadTask.ContinueWith(t =>
+                        {
+                            t.Result?.Dispose();
+                        });
+                    }
+
+                    // The entry is removed at once, so lookups made after this call miss and trigger a
+                    // rebuild from the changed data.
+                    _xRefLookup.Remove(stream.PDFXRefPtr);
+                    stream.DataModified -= StreamOnDataModified;
+                }
             }
 
             public void Release(PDFXRefPtr xRefPtr)
             {
                 if (xRefPtr == null) return;
 
-                BitmapLookup bitmaps;
-
-                if (!_xRefLookup.TryGetValue(xRefPtr, out bitmaps))
+                lock (_lookupSync)
                 {
-                    return;
-                }
+                    BitmapLookup bitmaps;
 
-                foreach (var loadTask in bitmaps.Values)
-                {
-                    // As with data changes, each bitmap is disposed only after its build
-                    // completes.
-                    loadTask.ContinueWith(t =>
+                    if (!_xRefLookup.TryGetValue(xRefPtr, out bitmaps))
                     {
-                        t.Result?.Dispose();
-                    });
-                }
+                        return;
+                    }
 
-                _xRefLookup.Remove(xRefPtr);
+                    foreach (var loadTask in bitmaps.Values)
+                    {
+                        // As with data changes, each bitmap is disposed only after its build
+                        // completes.
+                        loadTask.ContinueWith(t =>
+                        {
+                            t.Result?.Dispose();
+                        });
+                    }
+
+                    _xRefLookup.Remove(xRefPtr);
+                    if (bitmaps.Stream != null)
+                    {
+                        bitmaps.Stream.DataModified -= StreamOnDataModified;
+                    }
+                }
             }
 
             public bool IsEmpty()
             {
                 // An empty cache lets ReleasePageContent drop the whole per-document cache.
-                return _xRefLookup.Count == 0;
+                lock (_lookupSync)
+                {
+                    return _xRefLookup.Count == 0;
+                }
             }
         }
 
         public void ReleasePageContent(Page page)
         {
+            Action releaseAction = null;
             lock (_contentLoadTasksSyncRoot)
             {
                 PageCacheEntry entry;
@@ -498,7 +538,7 @@ namespace Mirilix.Core.Application.Rendering
                 {
                     // remove the BitmapCache - otherwise when the doc is reloaded,
                     // the old bitmaps are still referenced in the page - causing incorrectly sized bitmaps to be used in the PageView.
-                    _disposeTaskRunner.RunTask(() =>
+                    releaseAction = () =>
                     {
                         // This runs on the dispose runner after the entry has left
                         // _pageCacheEntries. GetBitmapCache recreates the document's cache if it
@@ -512,18 +552,25 @@ namespace Mirilix.Core.Application.Rendering
                             // fresh BitmapCache instead of bitmaps sized for the old load.
                             ReleaseBitmapCache(page.Document);
                         }
-                    });
+                    };
 
                     // The entry is removed synchronously, so a GetPageContent call right after
                     // this starts a new load while the old content is still being released.
                     _pageCacheEntries.Remove(page);
                 }
             }
+
+            // The release runs outside the lock, since it waits for loads that take the lock when
+            // their parse is cancelled.
+            if (releaseAction != null)
+            {
+                _disposeTaskRunner.RunTask(releaseAction);
+            }
         }
 
         public bool HasPageContentEntry(Page page)
         {
-            lock (_annotationContentLoadTasksSyncRoot)
+            lock (_contentLoadTasksSyncRoot)
             {
                 return _pageCacheEntries.ContainsKey(page);
             }
@@ -673,8 +720,11 @@ namespace Mirilix.Core.Application.Rendering
         public ILargeImageTracker GetImageTracker(Page page)
         {
             PageCacheEntry entry;
-            // This is read without taking _contentLoadTasksSyncRoot.
-            _pageCacheEntries.TryGetValue(page, out entry);
+            // This is read under _contentLoadTasksSyncRoot.
+            lock (_contentLoadTasksSyncRoot)
+            {
+                _pageCacheEntries.TryGetValue(page, out entry);
+            }
             return entry;
         }
     }
