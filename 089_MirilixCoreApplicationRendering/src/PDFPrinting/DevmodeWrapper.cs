@@ -73,7 +73,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.N10X14, 2540d, 3556d });  // 10x14 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.N11X17, 2794d, 4318d });   // 11x17 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.NOTE, 2159d, 2794d });		// Note 
-			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.ENV_9, 387500, 887.5 });	// #9 Envelope 
+			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.ENV_9, 984.25, 2254.25 });	// #9 Envelope 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.ENV_10, 1047.75, 2413d });	// #10 Envelope 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.ENV_11, 1143d, 2635.25 });	// #11 Envelope 
 			m_oPaperSizesMap.Add(new object[] { DevModePaperSize.ENV_14, 1270d, 2921d });	// #14 Envelope 
@@ -127,7 +127,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 		{
 			// DEVMODEW stores its device name as 32 UTF-16 characters (64 bytes). The field
 			// offsets below are written as if that name took 32 bytes, so this extra 32 is added
-			// to every one of them.
+			// to every one of them; fields after the 32-character form name carry another 32.
 			m_devModeOffset = 32;
 			//opening the printer.
 			if (!WinSpool.OpenPrinter(PrinterName, out m_hPrinter, IntPtr.Zero))
@@ -500,7 +500,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				// copy.
 				iFields |= DevModeFields.DM_FORMNAME;
 				var formNameptr = Marshal.StringToHGlobalUni(value);
-				MemCopy(formNameptr, m_pDevModePtr + 70 + m_devModeOffset, 32 + m_devModeOffset);
+				MemCopy(formNameptr, m_pDevModePtr + 70 + m_devModeOffset, Math.Min(((value?.Length ?? 0) + 1) * 2, 32 + m_devModeOffset));
 				Marshal.FreeHGlobal(formNameptr);
 			}
 			get
@@ -590,12 +590,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_LOGPIXELS flag not set");
 				}
-				return Marshal.ReadInt16(m_pDevModePtr, 102 + m_devModeOffset);
+				return Marshal.ReadInt16(m_pDevModePtr, 134 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_LOGPIXELS;
-				Marshal.WriteInt16(m_pDevModePtr, 102 + m_devModeOffset, value);
+				Marshal.WriteInt16(m_pDevModePtr, 134 + m_devModeOffset, value);
 			}
 		}//end iLogPixels 
 
@@ -607,12 +607,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_BITSPERPEL flag not set");
 				}
-				return Marshal.ReadInt32(m_pDevModePtr, 104 + m_devModeOffset);
+				return Marshal.ReadInt32(m_pDevModePtr, 136 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_BITSPERPEL;
-				Marshal.WriteInt32(m_pDevModePtr, 104 + m_devModeOffset, value);
+				Marshal.WriteInt32(m_pDevModePtr, 136 + m_devModeOffset, value);
 			}
 		}//end iBitsPerPixel
 
@@ -624,12 +624,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_PELSWIDTH flag not set");
 				}
-				return Marshal.ReadInt32(m_pDevModePtr, 108 + m_devModeOffset);
+				return Marshal.ReadInt32(m_pDevModePtr, 140 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_PELSWIDTH;
-				Marshal.WriteInt32(m_pDevModePtr, 108 + m_devModeOffset, value);
+				Marshal.WriteInt32(m_pDevModePtr, 140 + m_devModeOffset, value);
 			}
 		}//end lPelsWidth
 
@@ -641,12 +641,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_PELSHEIGHT flag not set");
 				}
-				return Marshal.ReadInt32(m_pDevModePtr, 112 + m_devModeOffset);
+				return Marshal.ReadInt32(m_pDevModePtr, 144 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_PELSHEIGHT;
-				Marshal.WriteInt32(m_pDevModePtr, 112 + m_devModeOffset, value);
+				Marshal.WriteInt32(m_pDevModePtr, 144 + m_devModeOffset, value);
 			}
 		}//end lPelsHeight
 
@@ -658,12 +658,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_ICMMETHOD flag not set");
 				}
-				return Marshal.ReadInt32(m_pDevModePtr, 124 + m_devModeOffset);
+				return Marshal.ReadInt32(m_pDevModePtr, 156 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_ICMMETHOD;
-				Marshal.WriteInt32(m_pDevModePtr, 124 + m_devModeOffset, value);
+				Marshal.WriteInt32(m_pDevModePtr, 156 + m_devModeOffset, value);
 			}
 		}//end lICMMethod
 
@@ -675,12 +675,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_ICMINTENT flag not set");
 				}
-				return Marshal.ReadInt32(m_pDevModePtr, 128 + m_devModeOffset);
+				return Marshal.ReadInt32(m_pDevModePtr, 160 + m_devModeOffset);
 			}
 			set
 			{
 				iFields |= DevModeFields.DM_ICMINTENT;
-				Marshal.WriteInt32(m_pDevModePtr, 128 + m_devModeOffset, value);
+				Marshal.WriteInt32(m_pDevModePtr, 160 + m_devModeOffset, value);
 			}
 		}//end lICMIntent
 
@@ -689,7 +689,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			set
 			{
 				iFields |= DevModeFields.DM_MEDIATYPE;
-				Marshal.WriteInt32(m_pDevModePtr, 132 + m_devModeOffset, (Int32)value);
+				Marshal.WriteInt32(m_pDevModePtr, 164 + m_devModeOffset, (Int32)value);
 			}
 			get
 			{
@@ -697,7 +697,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_MEDIATYPE flag not set");
 				}
-				return (DevModeMediaType)Marshal.ReadInt32(m_pDevModePtr, 132 + m_devModeOffset);
+				return (DevModeMediaType)Marshal.ReadInt32(m_pDevModePtr, 164 + m_devModeOffset);
 			}
 
 		}//end lMediaType
@@ -707,7 +707,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 			set
 			{
 				iFields |= DevModeFields.DM_DITHERTYPE;
-				Marshal.WriteInt32(m_pDevModePtr, 136 + m_devModeOffset, (Int32)value);
+				Marshal.WriteInt32(m_pDevModePtr, 168 + m_devModeOffset, (Int32)value);
 			}
 			get
 			{
@@ -715,7 +715,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_DITHERTYPE flag not set");
 				}
-				return (DevModeDitherType)Marshal.ReadInt32(m_pDevModePtr, 136 + m_devModeOffset);
+				return (DevModeDitherType)Marshal.ReadInt32(m_pDevModePtr, 168 + m_devModeOffset);
 			}
 		}//end lDitherType
 
@@ -771,10 +771,10 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 						i = 32 + m_devModeOffset;
 					}
 				}
-				else if (i >= 70 + m_devModeOffset && i < 102 + m_devModeOffset)
+				else if (i >= 70 + m_devModeOffset && i < 102 + 2 * m_devModeOffset)
 				{
 					if (z1[i] == 0 && z2[i] == 0)
-						i = 102 + m_devModeOffset;
+						i = 102 + 2 * m_devModeOffset;
 				}
 				if (z1[i] != z2[i])
 				{
@@ -899,7 +899,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 					}
 					else
 					{
-						iPaperWidth = (Int16)((int)dims[1]);
+						iPaperWidth = (Int16)((int)dims[1] / 10);
 					}
 					if (dims[2].GetType() == typeof(double))
 					{
@@ -907,7 +907,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 					}
 					else
 					{
-						iPaperLength = (Int16)((int)dims[2]);
+						iPaperLength = (Int16)((int)dims[2] / 10);
 					}
 				}
 			}
