@@ -140,7 +140,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                             {
                                 bool bForceImage = false;
 
-                                if (m_oPDFPrintJob.IsCancelled)
+                                if (m_oPDFPrintJob.IsCancelled || cancel.IsCancellationRequested)
                                 {
                                     bStopPrinting = true;
                                     break;
@@ -184,13 +184,14 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                 // share a sheet keep one DC. A null result stops the job.
                                 if ( bResetDC && iMultipageInd == 0)
                                 {
-                                    hdc = GDI32.ResetDCW(hdc, m_oPDFPrintSetup.m_oDevmode.m_pDevModePtr);
-                                    if (hdc == IntPtr.Zero)
+                                    IntPtr hdcReset = GDI32.ResetDCW(hdc, m_oPDFPrintSetup.m_oDevmode.m_pDevModePtr);
+                                    if (hdcReset == IntPtr.Zero)
                                     {
                                         int iResult = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
                                         bStopPrinting = true;
                                         break;
                                     }
+                                    hdc = hdcReset;
                                 }
 
                                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc, m_oPDFPrintSetup.m_oDevmode.m_hPrinter))
@@ -331,7 +332,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                             iCount = 1;
 	                                        
 	                                        // RP-55485, PDFL-4748 - don't use raster print on all files
-                                            int iImageBandLimit = Math.Max(MIN_BAND_LIMIT, Math.Min(MAX_BAND_LIMIT, m_oPDFPrintSetup.ImageBandLimit)) * MAGABITE;
+                                            long iImageBandLimit = (long)Math.Max(MIN_BAND_LIMIT, Math.Min(MAX_BAND_LIMIT, m_oPDFPrintSetup.ImageBandLimit)) * MAGABITE;
 	                                        int iImageBandSize = Math.Max(MIN_BAND_SIZE, Math.Min(MAX_BAND_SIZE, m_oPDFPrintSetup.ImageBandSize)) * MAGABITE;
 
 	                                        // The strip count is based on the device pixel area. A
@@ -427,6 +428,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                            
 	                                            gg.Dispose();
 	                                        }	                       
+	                                        pdfBmpGDI.Dispose();
 	                                    }
 	                                    else
 	                                    {
@@ -485,7 +487,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                     {
                         // A cancelled job is aborted so the spooler discards it. Otherwise it is
                         // ended normally.
-                        if (m_oPDFPrintJob.IsCancelled)
+                        if (m_oPDFPrintJob.IsCancelled || cancel.IsCancellationRequested)
                             GDI32.AbortDoc(hdc);
                         else
                             GDI32.EndDoc(hdc);
