@@ -240,7 +240,9 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             // draw over it.
             if (pMultiPageIndex <= 0)
             {
-                g.FillRectangle(g.CreateBrush(PDFColors.White), 0, 0, width, height);
+                var oWhiteBrush = g.CreateBrush(PDFColors.White);
+                g.FillRectangle(oWhiteBrush, 0, 0, width, height);
+                ((IDisposable)oWhiteBrush).Dispose();
             }
 
             BBMatrix originalMatrix = g.Transform;
@@ -825,7 +827,9 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 if (m_oPDFPrintSetup.PagesPerSheetPrintBorder)
                 {
                     pGraphics.ResetClip();
-                    pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), oPage.CropBox);
+                    var oBorderPen = pGraphics.CreatePen(PDFColors.Black);
+                    pGraphics.DrawRectangle(oBorderPen, oPage.CropBox);
+                    ((IDisposable)oBorderPen).Dispose();
                 }
             }
 
