@@ -457,6 +457,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          ts.m_iImageBandSize = this.m_iImageBandSize;
          ts.m_fGridSize = this.m_fGridSize;
          ts.m_iRasterLevel = this.m_iRasterLevel;
+         ts.m_iDrawScalePercent = this.m_iDrawScalePercent;
+         ts.m_bReversePageOrder = this.m_bReversePageOrder;
          // Shares the cache. If the printer changes on either object without a reset, the list may
          // belong to the other printer.
          ts.m_oCachedPageSizes = this.m_oCachedPageSizes; //this can become unsynced if the user changes the printer name without calling updatepagesfromprinter
@@ -1793,8 +1795,15 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          // Only the paper number comes from the named printer. The list it is looked up in comes
          // from this object's current device capabilities.
          DevmodeWrapper devmode = new DevmodeWrapper(printerName);
-         List<PageSize> sizesAvailable = DeviceCapabilities.FilterPageSizes();
-         return GetPageSizeByNumber((short)devmode.iPaperSize, sizesAvailable);
+         try
+         {
+            List<PageSize> sizesAvailable = DeviceCapabilities.FilterPageSizes();
+            return GetPageSizeByNumber((short)devmode.iPaperSize, sizesAvailable);
+         }
+         finally
+         {
+            devmode.Dispose();
+         }
       }
 
       /// <summary>
