@@ -38,8 +38,8 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock(_thumbnailCache)
       {
-        // Matches on page only, whatever the request type.
-        return _thumbnailCache.Values.Any(r => r.Request.Page == renderRequest.Page);
+        // Only thumbnail requests can be served from the cache.
+        return renderRequest.Type == RenderRequestType.Thumbnail && _thumbnailCache.Values.Any(r => r.Request.Page == renderRequest.Page);
       }
     }
 
@@ -122,10 +122,13 @@ namespace Mirilix.Core.Application.Rendering
 
     public void Dispose()
     {
-      // With a limit of zero, ThinCache empties and disposes the whole cache. This runs without
+      // With a limit of zero, ThinCache empties and disposes the whole cache. This runs under
       // the lock.
-      _maxThumbnailCacheSize = 0;
-      ThinCache();
+      lock (_thumbnailCache)
+      {
+        _maxThumbnailCacheSize = 0;
+        ThinCache();
+      }
       DisconnectEvents();
     }
 
@@ -183,9 +186,9 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock (_thumbnailCache)
       {
-        // Stops after the first match because the dictionary has been modified during enumeration;
-        // later matches for the same page remain.
-        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache)
+        // Entries are copied first so that every match for the page can be removed during
+        // enumeration.
+        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == page)
           {
@@ -193,10 +196,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
@@ -210,7 +212,7 @@ namespace Mirilix.Core.Application.Rendering
       }
       lock (_thumbnailCache)
       {
-        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache)
+        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == page)
           {
@@ -218,10 +220,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
@@ -251,7 +252,7 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock (_thumbnailCache)
       {
-        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache)
+        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == pAnnot.Page)
           {
@@ -259,10 +260,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
