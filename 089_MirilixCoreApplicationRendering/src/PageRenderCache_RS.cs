@@ -48,9 +48,9 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock(_thumbnailCache)
       {
-        // Matches on page only, so any cached response for the page counts, whatever its request
-        // type or scale.
-        return _thumbnailCache.Values.Any(r => r.Request.Page == renderRequest.Page);
+        // Matches thumbnail requests on page only, so any cached response for the page counts,
+        // whatever its scale.
+        return renderRequest.RequestType == RenderRequestType.Thumbnail && _thumbnailCache.Values.Any(r => r.Request.Page == renderRequest.Page);
       }
     }
 
@@ -142,8 +142,11 @@ namespace Mirilix.Core.Application.Rendering
     {
       // A limit of zero makes ThinCache evict and dispose every entry.
       _maxThumbnailCacheSize = 0;
-      // Runs without taking the lock, unlike every other access to the dictionary.
-      ThinCache();
+      // Runs under the same lock as every other access to the dictionary.
+      lock (_thumbnailCache)
+      {
+        ThinCache();
+      }
       DisconnectEvents();
     }
 
@@ -206,10 +209,9 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock (_thumbnailCache)
       {
-        // Removes at most one entry and returns at once, because a dictionary cannot be enumerated
-        // further after it has been changed. Any other entries for the same page stay in the
-        // cache.
-        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache)
+        // Enumerates a copy of the entries, so every entry for the page is removed even though the
+        // dictionary changes during the loop.
+        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == page)
           {
@@ -217,10 +219,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderToBitmapResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
@@ -235,7 +236,7 @@ namespace Mirilix.Core.Application.Rendering
       }
       lock (_thumbnailCache)
       {
-        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache)
+        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == page)
           {
@@ -243,10 +244,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderToBitmapResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
@@ -281,7 +281,7 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock (_thumbnailCache)
       {
-        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache)
+        foreach (KeyValuePair<ulong, RenderToBitmapResponse> kvp in _thumbnailCache.ToList())
         {
           if (kvp.Value.Request.Page == pAnnot.Page)
           {
@@ -289,10 +289,9 @@ namespace Mirilix.Core.Application.Rendering
             RenderToBitmapResponse val = kvp.Value;
             if (val == null)
             {
-              return;
+              continue;
             }
             val.Dispose();
-            return;
           }
         }
       }
