@@ -32,12 +32,13 @@ namespace Mirilix.Core.Application.Rendering
             
             // At 90 or 270 degrees the page lies on its side, so the clip's width and height swap
             // in the bitmap size; a rotation of 450 counts as 90.
-            var isRotated = request.Page.Rotate%360 == 90 || request.Page.Rotate%360 == 270;
+            var invRotation = (request.DrawParams.DocRotation + request.Page.Rotate)%360;
+            var isRotated = invRotation == 90 || invRotation == 270;
             // Sizes are in device pixels, for example a 612 x 792 clip at scale 1.5 on a page
             // rotated 90 gives a 1188 x 918 surface.
             var clipWidth = (int)Math.Round((isRotated ? clipRectangle.Height : clipRectangle.Width)*request.Scale);
             var clipHeight = (int)Math.Round((isRotated ? clipRectangle.Width : clipRectangle.Height)*request.Scale);
-            if (clipWidth < 0 || clipHeight < 0)
+            if (clipWidth <= 0 || clipHeight <= 0)
                 return new Tuple<DrawResult, IRenderableBitmap>(DrawResult.GenericFailure, null);
             
             using (var surface = _factory.CreateRenderSurface(clipWidth, clipHeight))
@@ -53,7 +54,6 @@ namespace Mirilix.Core.Application.Rendering
 
                 // Document and page rotation add up; the translation is chosen only for 0, 90, 180
                 // and 270, and any other sum keeps the identity matrix.
-                var invRotation = (request.DrawParams.DocRotation + request.Page.Rotate) % 360;
                 if (invRotation == 0)
                 {
                     // With no rotation the y offset is measured from the top, as the distance from
