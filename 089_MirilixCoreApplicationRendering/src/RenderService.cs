@@ -407,6 +407,9 @@ namespace Mirilix.Core.Application.Rendering
 					if (request.CancellationToken.IsCancellationRequested)
 						return DrawResult.Canceled;
 
+					if (pageDrawInfo == null)
+						return DrawResult.Error;
+
 					// Read once, before the draw starts, so every progress callback reports the
 					// same value.
 					bool removeTransparencyBeforePaint = pageDrawInfo.RemoveTransparencyBeforePaint;
@@ -529,19 +532,16 @@ namespace Mirilix.Core.Application.Rendering
 				// The GPU context is made current on the worker thread for the whole run and
 				// released when the worker stops.
 				GpuContext?.MakeCurrent(true);
+				if (request.RenderTask == null)
+				{
+					_processTask = null;
+					GpuContext?.MakeCurrent(false);
+					return;
+				}
 			}
 
 			while (true)
 			{
-				if (request.RenderTask == null)
-				{
-					// This early exit clears _processTask without taking _syncRoot, unlike the
-					// exit inside the loop.
-					_processTask = null;
-					GpuContext?.MakeCurrent(false);
-					break;
-				}
-
 				// Sets the pause event before running, in case EnforceRunningTaskPriority reset it
 				// while the request waited.
 				request.Request.PauseEvent.Set();
