@@ -67,9 +67,12 @@ namespace Mirilix.Core.Application.Rendering
     /// </summary>
     public void Cancel()
     {
-      var currentTokenSource = GetCurrentTokenSource();
-      if (currentTokenSource != null && !currentTokenSource.IsCancellationRequested)
-        currentTokenSource.Cancel();
+      lock (_tokenSources)
+      {
+        var currentTokenSource = GetCurrentTokenSource();
+        if (currentTokenSource != null && !currentTokenSource.IsCancellationRequested)
+          currentTokenSource.Cancel();
+      }
     }
 
     /// <summary>
