@@ -69,7 +69,8 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
 
             return Page == request.Page && PDFBoundsVisible.Contains(request.PDFBoundsVisible) &&
                    BBMath.Equals(Scale, request.Scale) && DimPercent == request.DimPercent &&
-                   Factory == request.Factory && _layerStatesHash == request._layerStatesHash;
+                   Factory == request.Factory && _layerStatesHash == request._layerStatesHash &&
+                   PageRotation == request.PageRotation;
         }
     }
 }
