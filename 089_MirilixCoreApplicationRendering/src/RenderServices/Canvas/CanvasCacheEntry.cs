@@ -67,6 +67,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
             {
                 FullPageRender?.Dispose();
                 FullPageRender = null;
+                FullPageRenderedScale = 0;
             }
 
             RenderedScale = scale;
