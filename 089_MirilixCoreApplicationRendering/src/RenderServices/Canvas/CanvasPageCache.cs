@@ -33,8 +33,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
 
         /// <summary>
         /// Guards _pageCacheEntries; _cacheBuildSyncRoot guards the queue, _activeRequest and
-        /// _processTask. Where both are held, the build lock is taken second in
-        /// WaitForPagesToHaveValidCaches and first in RequestPagesHaveValidCaches.
+        /// _processTask. Where both are held, the build lock is taken first.
         /// </summary>
         private readonly Object _pageCacheEntriesSyncRoot = new Object();
 
@@ -170,10 +169,6 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
             // call starts a fresh task.
             for (CanvasCacheBuildRequest nextRequest = GetNextRequest(); nextRequest != null; nextRequest = GetNextRequest())
             {
-                lock (_cacheBuildSyncRoot)
-                {
-                    _activeRequest = nextRequest;
-                }
                 try
                 {
                     GenerateCanvasCache(nextRequest);
@@ -200,7 +195,8 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     _processTask = null;
                     return null;
                 }
-                return _cacheBuildRequestQueue.Dequeue();
+                _activeRequest = _cacheBuildRequestQueue.Dequeue();
+                return _activeRequest;
             }
         }
 
@@ -217,6 +213,8 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
             Page page = request.Page;
             float scale = request.Scale;
             IPDFGraphicsFactory factory = request.Factory;
+            IRenderSurface surface = null;
+            bool surfaceStored = false;
             try
             {
                 // While this render runs, unloading the page cancels it.
@@ -239,7 +237,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     // invalid dimensions, don't create the cache
                     return;
                 }
-                IRenderSurface surface = factory.CreateRenderSurface(width, height);
+                surface = factory.CreateRenderSurface(width, height);
                 var renderRequest = new RenderServiceRequest(page)
                 {
                     ClipRect = BBRectangleF.Empty, Scale = scale, BaseScale = 1f,
@@ -286,6 +284,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                             _pageCacheEntries.Add(page, cacheEntry);
                         }
                         cacheEntry.UpdateRenderCache(surface, scale, request, fullPageIsVisible);
+                        surfaceStored = true;
                     }
                     // Raised outside the lock, so handlers that read the cache do not block other
                     // threads.
@@ -297,6 +296,14 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     // Partial or cancelled draws are discarded and the old entry is kept.
                     surface.Dispose();
                 }
+            }
+            catch
+            {
+                if (!surfaceStored)
+                {
+                    surface?.Dispose();
+                }
+                throw;
             }
             finally
             {
@@ -353,7 +360,10 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
 
         public bool HasPendingRenders()
         {
-            return _activeRequest != null || _cacheBuildRequestQueue.Count > 0;
+            lock (_cacheBuildSyncRoot)
+            {
+                return _activeRequest != null || _cacheBuildRequestQueue.Count > 0;
+            }
         }
 
         /// <summary>
@@ -373,6 +383,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     task = _processTask;
                 }
                 task?.Wait();
+                lock (_cacheBuildSyncRoot)
                 lock (_pageCacheEntriesSyncRoot)
                 {
                     if (pages.All(page =>
@@ -382,12 +393,9 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                         {
                             return true;
                         }
-                        lock (_cacheBuildSyncRoot)
-                        {
-                            // A page with no queued request will not be built, so waiting for it
-                            // would never end.
-                            return _cacheBuildRequestQueue.All(request => request.Page != page);
-                        }
+                        // A page with no queued request will not be built, so waiting for it
+                        // would never end.
+                        return _cacheBuildRequestQueue.All(request => request.Page != page);
                     }))
                     {
                         break;
