@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using DradeZa.Util;
 
 namespace Mirilix.Core.Application.Rendering.RenderServices
 {
@@ -42,6 +43,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     if (_keyQueue.Count > 0) {
                         key = _keyQueue.Dequeue();
                         _actionLookup.TryGetValue(key, out action);
+                        _actionLookup.Remove(key);
                     } else {
                         _processTask = null;
                         break;
@@ -50,7 +52,11 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
                 // The action is invoked outside the lock, so QueueTask callers are not blocked
                 // while it runs.
-                action?.Invoke();
+                try {
+                    action?.Invoke();
+                } catch (Exception e) {
+                    PDFUtil.Report.ErrSilent(e);
+                }
             }
         }
     }
