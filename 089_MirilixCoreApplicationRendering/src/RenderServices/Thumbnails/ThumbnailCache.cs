@@ -70,6 +70,15 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
                 _documents.OnOptionalContentChanged -= DocumentsOnOnOptionalContentChanged;
                 _documents.OnPageRotate -= DocumentsOnOnPageRotate;
             }
+
+            lock (_pageCacheEntriesSyncRoot) {
+                foreach (var entry in _pageCacheEntries) {
+                    entry.Value.Page.Unloaded -= PageOnUnloaded;
+                    entry.Value.Dispose();
+                }
+
+                _pageCacheEntries.Clear();
+            }
         }
 
         private void OnDocClosed(Document pDocument, bool pExiting)
@@ -218,14 +227,14 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
 
             ThumbnailBuildRequest request;
             while ((request = GetNextRequest()) != null) {
-                lock (_thumbnailBuildSyncRoot) {
-                    _activeRequest = request;
-                }
-
                 // Holding this lock makes Clear wait for an in-progress build instead of disposing
                 // entries under it.
-                lock (_activeTaskSyncRoot) {
-                    GenerateThumbnail(request);
+                try {
+                    lock (_activeTaskSyncRoot) {
+                        GenerateThumbnail(request);
+                    }
+                } catch (Exception e) {
+                    PDFUtil.Report.ErrSilent(e);
                 }
 
                 lock (_thumbnailBuildSyncRoot) {
@@ -244,7 +253,8 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
                     return null;
                 }
 
-                return _thumbnailBuildRequestQueue.Dequeue();
+                _activeRequest = _thumbnailBuildRequestQueue.Dequeue();
+                return _activeRequest;
             }
         }
 
@@ -358,9 +368,10 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
 
             if (renderResult.DrawResult == DrawResult.Success) {
                 lock (_pageCacheEntriesSyncRoot) {
-                    // Subscribing only when no entry was replaced keeps a rebuild of the same page
-                    // from adding another Unloaded handler.
+                    // Unsubscribing before subscribing keeps a rebuild of the same page from adding
+                    // another Unloaded handler.
                     if (!ReleasePage(page)) {
+                        page.Unloaded -= PageOnUnloaded;
                         page.Unloaded += PageOnUnloaded;
                     }
 
@@ -444,7 +455,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
         public void WaitForThumbnailQueueToComplete()
         {
             Task task;
-            lock (_pageCacheEntriesSyncRoot) {
+            lock (_thumbnailBuildSyncRoot) {
                 task = _processTask;
             }
 
