@@ -9,6 +9,7 @@ using DradeZa.Dependencies;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.Util;
 
 namespace Mirilix.Core.Application.Rendering
 {
@@ -272,14 +273,17 @@ namespace Mirilix.Core.Application.Rendering
         {
             for (var nextRequest = GetNextRequest(); nextRequest != null; nextRequest = GetNextRequest())
             {
-                lock (_thumbnailBuildSyncRoot)
-                {
-                    _activeRequest = nextRequest;
-                }
                 // _activeTaskSyncRoot prevents modification to PageCacheEntries while making thumbnails
-                lock (_activeTaskSyncRoot)
+                try
                 {
-                    GenerateThumbnail(nextRequest);
+                    lock (_activeTaskSyncRoot)
+                    {
+                        GenerateThumbnail(nextRequest);
+                    }
+                }
+                catch (Exception e)
+                {
+                    PDFUtil.Report.ErrSilent(e);
                 }
                 lock (_thumbnailBuildSyncRoot)
                 {
@@ -297,7 +301,8 @@ namespace Mirilix.Core.Application.Rendering
                     _processTask = null;
                     return null;
                 }
-                return _thumbnailBuildRequestQueue.Dequeue();
+                _activeRequest = _thumbnailBuildRequestQueue.Dequeue();
+                return _activeRequest;
             }
         }
 
@@ -425,6 +430,7 @@ namespace Mirilix.Core.Application.Rendering
                     // entries for the page, and the lookup would then find only one of them.
                     if (!ReleasePage(page))
                     {                        
+                        page.Unloaded -= PageOnUnloaded;
                         page.Unloaded += PageOnUnloaded;
                     }
                     _pageCacheEntries.Add(++_index, new PageCacheEntry()
@@ -443,6 +449,10 @@ namespace Mirilix.Core.Application.Rendering
                 {
                     ThumbnailBuilt(page, thumbnail);
                 }
+            }
+            else
+            {
+                thumbnail.Dispose();
             }
         }
 
