@@ -75,9 +75,9 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     byte* pIn = pInput + (i * pBitmap.Stride);
                     for (int j = 0; j < width; j++)
                     {
-                        // The weights pair 0.11 with pIn[2] and 0.30 with pIn[0]. Their sum is
+                        // The weights pair 0.30 with pIn[2] and 0.11 with pIn[0]. Their sum is
                         // 1.0, so the result stays within 0..255.
-                        byte pixel = (byte)(pIn[2] * 0.11f + pIn[1] * 0.59f + pIn[0] * 0.30f);
+                        byte pixel = (byte)(pIn[2] * 0.30f + pIn[1] * 0.59f + pIn[0] * 0.11f);
                         *pOut++ = pixel;
                         pIn += 4;
                     }
@@ -134,7 +134,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     byte* pIn = (byte*)bits.Scan0 + (i * bits.Stride);
                     for (int j = 0; j < width; j++)
                     {
-                        byte pixel = (byte)(pIn[2] * 0.11f + pIn[1] * 0.59f + pIn[0] * 0.30f);
+                        byte pixel = (byte)(pIn[2] * 0.30f + pIn[1] * 0.59f + pIn[0] * 0.11f);
                         *pOut2++ = lut[pixel];
                         pIn += 4;
                     }
@@ -182,7 +182,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     byte* pIn = pInput + (i * pBitmap.Stride);
                     for (int j = 0; j < width; j++)
                     {
-                        byte indexByte = (byte)(pIn[2] * 0.11f + pIn[1] * 0.59f + pIn[0] * 0.30f);
+                        byte indexByte = (byte)(pIn[2] * 0.30f + pIn[1] * 0.59f + pIn[0] * 0.11f);
                         *pOut++ = lut[indexByte];
                         pIn += 4;
                     }
@@ -230,7 +230,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     byte* pIn = (byte*)bits.Scan0 + (i * bits.Stride);
                     for (int j = 0; j < width; j++)
                     {
-                        byte indexByte = (byte)(pIn[2] * 0.11f + pIn[1] * 0.59f + pIn[0] * 0.30f);
+                        byte indexByte = (byte)(pIn[2] * 0.30f + pIn[1] * 0.59f + pIn[0] * 0.11f);
                         *pOut++ = lut[indexByte];
                         pIn += 4;
                     }
@@ -306,8 +306,14 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             // The format comes from Bitmap.Save's default for this overload, not from the file
             // extension.
             Bitmap bm = Image2Bitmap();
-            bm.Save(fileName);
-            bm.Dispose();
+            try
+            {
+                bm.Save(fileName);
+            }
+            finally
+            {
+                bm.Dispose();
+            }
         }
 
         public unsafe ImageGrey Rotate180()
@@ -638,8 +644,8 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     }
                 }
 
-                // The top and bottom rows spread only horizontally within themselves, not into
-                // their neighbouring rows.
+                // The top and bottom rows spread horizontally within themselves here; their
+                // spread into neighbouring rows follows after the corners.
                 int i2 = height - 1;
                 byte* pImgOut1_1 = pImgOut + 1;
                 byte* pImgOut2_1 = pImgOut + dilationtion.RowsIndexes[i2] + 1;
@@ -659,8 +665,8 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     pImgIn2_1++;
                 }
 
-                // The first and last columns of the interior rows spread only vertically, into the
-                // same column.
+                // The first and last columns of the interior rows spread vertically here, into the
+                // same column; their inward spread follows after the corners.
                 int j2 = width - 1;
                 for (int i = 1; i < height - 1; i++)
                 {
@@ -676,8 +682,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     pOut[j2] = Math.Min(pOut[j2], pIn[j2]);
                 }
 
-                // The four corner pixels keep only their own value, by taking the minimum with
-                // themselves.
+                // The four corner pixels take the minimum with themselves here.
                 pIn = pImgIn;
                 pOut = pImgOut;
                 *pOut = Math.Min(*pOut, *pIn);
@@ -686,6 +691,30 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                 pIn = pImgIn + RowsIndexes[i2];
                 *pOut = Math.Min(*pOut, *pIn);
                 pOut[j2] = Math.Min(pOut[j2], pIn[j2]);
+
+                // Edge pixels also spread into their inner neighbours.
+                if (width > 1)
+                {
+                    for (int i = 0; i < height; i++)
+                    {
+                        pIn = pImgIn + RowsIndexes[i];
+                        pOut = pImgOut + dilationtion.RowsIndexes[i];
+                        pOut[1] = Math.Min(pOut[1], pIn[0]);
+                        pOut[j2 - 1] = Math.Min(pOut[j2 - 1], pIn[j2]);
+                    }
+                }
+                if (height > 1)
+                {
+                    byte* pTopIn = pImgIn;
+                    byte* pBottomIn = pImgIn + RowsIndexes[i2];
+                    byte* pSecondOut = pImgOut + dilationtion.RowsIndexes[1];
+                    byte* pBeforeLastOut = pImgOut + dilationtion.RowsIndexes[i2 - 1];
+                    for (int j = 0; j < width; j++)
+                    {
+                        pSecondOut[j] = Math.Min(pSecondOut[j], pTopIn[j]);
+                        pBeforeLastOut[j] = Math.Min(pBeforeLastOut[j], pBottomIn[j]);
+                    }
+                }
             }
 
             return dilationtion;
@@ -881,8 +910,8 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
                     GetRange(width, height, pTableX, pTableY, reversed, ref imin, ref imax);
                 }
 
-                // Returns null when the output span is empty or has a single column.
-                if (imin >= imax)
+                // Returns null when the output span is empty.
+                if (imin > imax)
                     return null;
                 long Length = imax - imin + 1;
                 outputImage = new ImageGrey((int)Length, height);
@@ -983,12 +1012,10 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
             for (int j = 0; j < height; j++)
             {
                 int i = 0;
-                int width2 = width - 1;
                 int position = pTableY[j];
                 int min = (pTableX[i] + position) >> 8;
-                // Uses the edge at width-1, not the one at width, so the final column's extent is
-                // not included.
-                int max = (pTableX[width2] + position) >> 8;
+                // Uses the edge at width, so the final column's extent is included.
+                int max = (position >> 8) + (pTableX[width] >> 8) + (reversed ? 1 : -1);
 
                 if (reversed)
                 {
