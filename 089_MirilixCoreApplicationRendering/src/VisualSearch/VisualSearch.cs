@@ -684,10 +684,10 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
 
                     for (int x = 0; x < iWidth; x++, index += 4)
                     {
-                        // Weights are applied to the stored bytes in memory order B, G, R as 0.30,
-                        // 0.59 and 0.11, and alpha is ignored, so transparent pixels read as their
+                        // Weights are applied to the stored bytes in memory order B, G, R as 0.11,
+                        // 0.59 and 0.30, and alpha is ignored, so transparent pixels read as their
                         // stored colour.
-                        byte b = (byte)(currentScan0[index + 2] * 0.11f + currentScan0[index + 1] * 0.59f + currentScan0[index] * 0.30f);
+                        byte b = (byte)(currentScan0[index + 2] * 0.30f + currentScan0[index + 1] * 0.59f + currentScan0[index] * 0.11f);
 
                         // Only near-white pixels keep their grey value; everything darker than
                         // WHITE becomes pure black, so later matching compares shapes, not shades.
@@ -1324,7 +1324,8 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                         }
                     }
                 }
-                else if (iModTopY <= pMatchRangeHeight)
+
+                if (iModTopY <= pMatchRangeHeight)
                 {
                     if (iHeightIndex > 0)
                         pCurrentMatch = FindCurrentMatch(m_oGridArray[iWidthIndex, iHeightIndex - 1], pX, pY, pMatchRangeWidth, pMatchRangeHeight, pCurrentMatch);
