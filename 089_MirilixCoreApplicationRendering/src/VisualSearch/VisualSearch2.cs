@@ -161,6 +161,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 maxGrey = WHITE_MIN;
 
             var sImage = new ImageGrey(sBitmap, minGrey, maxGrey);
+            sBitmap.Dispose();
             return sImage;
         }
         
@@ -262,6 +263,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 maxGrey = WHITE_MIN;
 
             var sImage = new ImageGrey(sBitmap, minGrey, maxGrey);
+            sBitmap.Dispose();
             return sImage;
         }
 
@@ -699,7 +701,11 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                         #endregion
                     }
                     catch (Exception)
-                    { }
+                    {
+                        int sCommonCount = Math.Min(templates.Count, templatesNoDilation.Count);
+                        templates.RemoveRange(sCommonCount, templates.Count - sCommonCount);
+                        templatesNoDilation.RemoveRange(sCommonCount, templatesNoDilation.Count - sCommonCount);
+                    }
                 }
             }
 
@@ -734,6 +740,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     if (pCancelChecker.Invoke() == true)
                     {
                         results = new List<MatchItem>();
+                        sMatches.Clear();
                         break;
                     }
 
@@ -1006,9 +1013,11 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 sPoints.Add(rect);
             }
 
+            List<MatchItem> sFilteredMatches = null;
             #region Verify if characteristic features are missing
             if (Configuration.FineTune && (sPotentialMatches.Count > 0) && (pCancelChecker.Invoke() == false))
             {
+                sFilteredMatches = new List<MatchItem>();
                 List<FeatureItem> sFeatures = null;
                 List<List<FeatureItem>> sAltFeatures = null;
                 if (pFirstPass && (sSensitivity < sSensitivityRange - 2))
@@ -1077,12 +1086,13 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                     if (sFound == false)
                     {
                         sPoints.Add(sChecker);
+                        sFilteredMatches.Add(sPoint);
                     }
                 }
             }
             #endregion
 
-            return sMatches2;
+            return sFilteredMatches == null ? sMatches2 : sFilteredMatches;
         }
 
         // Second Pass
@@ -1675,7 +1685,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 }
             }
 
-            if (sMinY == sHeight)
+            if (sMinY == -1)
             {
                 return inputImage;
             }           
@@ -1763,7 +1773,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 for (int i = 0; i < bitmapWidth; i++)
                 {
                     // There are complaints about loss in precision, unsure what would actually change in results
-                    byte sGray = (byte) (ptr[x + 2] * 0.11f + ptr[x + 1] * 0.59f + ptr[x] * 0.3f);
+                    byte sGray = (byte) (ptr[x + 2] * 0.3f + ptr[x + 1] * 0.59f + ptr[x] * 0.11f);
                     sImage[i, y] = sArray[sGray];
                     x += 4;
                 }
@@ -1786,7 +1796,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 for (int i = 0; i < width; i++)
                 {
                     // There are complaints about loss in precision, unsure what would actually change in results
-                    byte sGray = (byte) (ptr[x + 2] * 0.11f + ptr[x + 1] * 0.59f + ptr[x] * 0.3f);
+                    byte sGray = (byte) (ptr[x + 2] * 0.3f + ptr[x + 1] * 0.59f + ptr[x] * 0.11f);
                     sImage[i, y] = sGray;
                     x += 4;
                 }
@@ -1877,7 +1887,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             int sMatchHeight = sTempHeight / 2;
 
             int sGridWidth = sMatchWidth * 4;
-            int sGridHeight = sMatchWidth * 4;
+            int sGridHeight = Math.Max(sMatchWidth, sMatchHeight) * 4;
 
             double sColorCount = 0;
             for (int i = 0; i < sTempWidth; i++)
@@ -2023,7 +2033,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             int sMatchHeight = sTempHeight / 2;
 
             int sGridWidth = sMatchWidth * 4;
-            int sGridHeight = sMatchWidth * 4;
+            int sGridHeight = Math.Max(sMatchWidth, sMatchHeight) * 4;
 
             double sColorCount = 0;
             fixed (byte* pTemplateData = pTemplate.Data)
@@ -2582,7 +2592,8 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                         }
                     }
                 }
-                else if (sRemainderY <= pMatchRangeHeight)
+
+                if (sRemainderY <= pMatchRangeHeight)
                 {
                     if (sMatchY > 0)
                     {
