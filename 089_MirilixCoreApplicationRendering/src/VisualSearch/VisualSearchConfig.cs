@@ -85,6 +85,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             visualSearchConfig.Scale = Scale;
             visualSearchConfig.FilterLargeObjects = FilterLargeObjects;
             visualSearchConfig.FilterColors = FilterColors;
+            visualSearchConfig.FineTune = FineTune;
             visualSearchConfig.SearchMarkups = SearchMarkups;
             visualSearchConfig.SearchRotatedSymbols = SearchRotatedSymbols;
             visualSearchConfig.HistogramLeft = HistogramLeft;
