@@ -273,13 +273,14 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
                 return false;
             }
 
-            // Equality compares ToString text, while GetHashCode stays reference-based.
+            // Equality compares ToString text, and GetHashCode is based on the same text.
             return ToString() == tliOther.ToString();
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            string sText = ToString();
+            return sText == null ? 0 : sText.GetHashCode();
         }
 
         #region IComparable Members
