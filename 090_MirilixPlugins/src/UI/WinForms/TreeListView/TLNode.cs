@@ -803,12 +803,16 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
                 int lHeight = lRec.Height;
                 foreach (TLNode lNode in m_oChildren)
                 {
-                    // A collapsed child adds no height at all, not even its own row.
+                    // A collapsed child adds only its own row.
                     if (!lNode.Hidden)
                     {
                         if (!lNode.Collapsed)
                         {
                             lHeight += lNode.RectangleWithChildern.Height;
+                        }
+                        else
+                        {
+                            lHeight += lNode.Rectangle.Height;
                         }
                     }
                 }
@@ -1216,8 +1220,8 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
             //Widths are pulled from the tree columns
             Boolean lFirstItemMoved = true;
             // This loop walks the subitems, not the columns, and reads TLColumns at the same
-            // index. Every subitem index must therefore have a column, or the lookup throws.
-            for (int lIndex = 0; lIndex < m_oItems.Count; lIndex++)
+            // index. Subitems beyond the column count are skipped.
+            for (int lIndex = 0; lIndex < m_oItems.Count && lIndex < m_oTLView.TLColumns.Count; lIndex++)
             {
                 TLColumn lCol = m_oTLView.TLColumns[lIndex];
                 if (lCol.Visible)
@@ -1408,7 +1412,7 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
                 {
                     //If the image xbound is >= the first column width, dont draw.
                     // this is to make sure we dont draw over a toggle button
-                    if (lImageLoc.X + m_oImage.Width < lFirstVisibleColumn.Width)
+                    if (lImageLoc.X + m_oImageSize.Width < lFirstVisibleColumn.Width)
                     {
                         g.DrawImage(m_oImage, lImageLoc.X, lImageLoc.Y, m_oImageSize.Width, m_oImageSize.Height);
                     }
@@ -1438,6 +1442,7 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
                             g.IntersectClip(lSubItem.Rectangle);
                             lSubItem.Paint(g, lIsActiveNode);
                             g.Clip = savePaintClip;
+                            savePaintClip.Dispose();
                         }
                         else
                         {
