@@ -144,7 +144,7 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 					PointF[] aoPoints = new PointF[3];
 					// Angles 270, 150 and 30 degrees give an upward-pointing equilateral triangle,
 					// since screen Y grows downward.
-					double[] aoAngles = new double[] {3.0 * Math.PI / 2.0, Math.PI / 2.0 + Math.PI / 6.0, Math.PI / 6.0};
+					double[] aoAngles = new double[] {3.0 * Math.PI / 2.0, Math.PI - Math.PI / 6.0, Math.PI / 6.0};
 					for (int i = 0; i < 3; i ++)
 					{
 						double oAngle = aoAngles[i];
@@ -267,6 +267,7 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 		public override ATLSubItem Clone()
 		{
 			TLSubItemColor oRetVal = new TLSubItemColor(m_oColor);
+			oRetVal.m_eShape = m_eShape;
 			oRetVal.m_oTLView = m_oTLView;
 			oRetVal.m_oParent = null;
 			oRetVal.m_oLocation = m_oLocation;
