@@ -106,8 +106,8 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 					}
 				}
 
-				// The index is not reset here, so the supplemental note for the old index can
-				// still be shown.
+				// The index is reset too, so no supplemental note is shown.
+				m_iSelectedIndex = -1;
 				m_oSelectedItem = null;
 				m_sText = String.Empty;
 			}
