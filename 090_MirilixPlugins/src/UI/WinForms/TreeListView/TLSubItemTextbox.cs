@@ -175,8 +175,8 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 		/// </summary>
 		private string[] GetWordWrappedLines(bool pWordWrap, int pWidth)
 		{
-			// The cache is keyed only by wrap mode and width; setting Text does not clear it, so
-			// old lines are reused when those match.
+			// The cache is keyed by wrap mode and width; setting Text clears it, so
+			// lines are reused only for the same text when those match.
 			if (this.m_oCachedLines != null)
 			{
 				if (pWordWrap == this.m_bCachedWordwrap && pWidth == this.m_iCachedWidth)
@@ -213,6 +213,7 @@ namespace Mirilix.Plugins.UI.WinForms.TreeListView
 			set
 			{
 				m_sText = value;
+				m_oCachedLines = null;
 			}
 		}
 
