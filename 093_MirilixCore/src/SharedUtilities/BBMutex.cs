@@ -110,13 +110,19 @@ namespace Mirilix.Core.SharedUtilities
             // do not add names to the set while it is being iterated.
             EnabledWaitOne = false;
 
-            foreach (var idx in BBMutex.MutexUsedCounts)
+            List<string> keys;
+            lock (BBMutex.MutexUsedCounts)
+            {
+                keys = new List<string>(BBMutex.MutexUsedCounts);
+            }
+
+            foreach (var idx in keys)
             {
                 TurnOffMutex(idx);
             }
 
-            // Release is turned off only after every tracked mutex has been acquired and released
-            // once, so that cleanup's own ReleaseMutex calls are not blocked.
+            // Release is turned off only after every tracked mutex has been tried once, so that
+            // cleanup's own ReleaseMutex calls are not blocked.
             EnabledRelease = false;
         }
 
@@ -127,18 +133,19 @@ namespace Mirilix.Core.SharedUtilities
         static void TurnOffMutex(string MutexKey)
         {
             var m = new BBMutex(MutexKey, true);
+            var eState = MutexState.Disabled;
             try
             {
-                // Waits with no timeout, so shutdown blocks until any other holder of the named
-                // mutex releases it.
-                m.InternalRecursiveWait();
+                // Tries without waiting, so shutdown is not blocked while another holder owns
+                // the named mutex.
+                eState = m.InternalRecursiveWait(0);
                 // clear all abandoned mutex's
             }
             finally
             {
-                // This release runs even when the wait failed or returned Failed, in which case
-                // the thread does not own the mutex and ReleaseMutex throws.
-                m.m_oMutex.ReleaseMutex();
+                // Released only when the attempt above acquired the mutex.
+                if (eState == MutexState.Locked)
+                    m.m_oMutex.ReleaseMutex();
             }
         }
         #endregion
@@ -157,7 +164,10 @@ namespace Mirilix.Core.SharedUtilities
 
             if (BBMutex.EnabledWaitOne && bStoreForCleanup)
             {
-                BBMutex.MutexUsedCounts.Add(MutexKey);
+                lock (BBMutex.MutexUsedCounts)
+                {
+                    BBMutex.MutexUsedCounts.Add(MutexKey);
+                }
             }
         }
 
