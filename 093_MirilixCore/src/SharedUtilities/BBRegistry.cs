@@ -31,11 +31,11 @@ namespace Mirilix.Core.SharedUtilities
         {
             using (RegistryKey registryKey = RegistryKey.OpenBaseKey((RegistryHive) hive, RegistryView.Registry64))
             {
-                // CreateSubKey creates the key if it is missing, so even a read can leave an empty
-                // key behind. The key is opened without write access.
-                using (RegistryKey key = registryKey.CreateSubKey(subKeyName, false))
+                // OpenSubKey returns null if the key is missing, so a read leaves no key behind.
+                // The key is opened without write access.
+                using (RegistryKey key = registryKey.OpenSubKey(subKeyName, false))
                 {
-                    return key.GetValue(valueName, defaultValue);
+                    return key == null ? defaultValue : key.GetValue(valueName, defaultValue);
                 }
             }
         }
