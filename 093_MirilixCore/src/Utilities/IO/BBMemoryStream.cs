@@ -49,21 +49,21 @@ namespace Mirilix.Core.Utilities.IO
         {
             // The given array becomes the only segment and is kept as it is, not copied, so writes
             // through this stream change the caller's array. The segment size equals its length,
-            // so a zero-length array gives a zero segment size.
-            m_iDataSegmentSize = pData.Length;
+            // and a zero-length array gets the default segment size with a new empty segment.
+            m_iDataSegmentSize = (pData.Length > 0) ? pData.Length : 131072;
             m_oDataList        = new List<byte[]>();
 
             m_iCurrentDataIndex    = 0;
             m_iCurrentDataPosition = 0;
-            // The end fields hold the index of the last valid byte here, while AddNewDataSegment
-            // and the write paths store the count of bytes in the segment instead.
-            m_iCurrentDataEnd      = m_iDataSegmentSize - 1;
-            m_iLastDataEnd         = m_iDataSegmentSize - 1;
+            // The end fields hold the count of bytes in the segment, as AddNewDataSegment
+            // and the write paths do.
+            m_iCurrentDataEnd      = pData.Length;
+            m_iLastDataEnd         = pData.Length;
 
             m_bAtEnd = false;
 
             // Set up the list of data
-            m_oCurrentData = pData;
+            m_oCurrentData = (pData.Length > 0) ? pData : new byte[m_iDataSegmentSize];
             m_oDataList.Add(m_oCurrentData);
         }
 
@@ -244,7 +244,7 @@ namespace Mirilix.Core.Utilities.IO
                 if (iDataSegmentNum == iMaxSeg)
                     m_iCurrentDataEnd = m_iLastDataEnd;
                 else
-                    m_iCurrentDataEnd = m_iDataSegmentSize - 1;
+                    m_iCurrentDataEnd = m_iDataSegmentSize;
                 m_iCurrentDataPosition = iPosInDataSeg;
                 m_oCurrentData = m_oDataList[m_iCurrentDataIndex];
                 // The at-end flag is recomputed here, so the flag set during clamping above is
@@ -262,7 +262,7 @@ namespace Mirilix.Core.Utilities.IO
         /// </summary>
         public override int ReadByte()
         {
-            if (m_iCurrentDataPosition > m_iCurrentDataEnd)
+            while (m_iCurrentDataPosition >= m_iCurrentDataEnd)
             {
                 int iMaxSeg = m_oDataList.Count - 1;
                 // This is an assignment inside the test, so the at-end flag is updated as a side
@@ -273,7 +273,7 @@ namespace Mirilix.Core.Utilities.IO
                 if (++m_iCurrentDataIndex == iMaxSeg)
                     m_iCurrentDataEnd = m_iLastDataEnd;
                 else
-                    m_iCurrentDataEnd = m_iDataSegmentSize - 1;
+                    m_iCurrentDataEnd = m_iDataSegmentSize;
 
                 m_iCurrentDataPosition = 0;
                 m_oCurrentData = m_oDataList[m_iCurrentDataIndex];
@@ -296,14 +296,13 @@ namespace Mirilix.Core.Utilities.IO
             while (m_iCurrentDataPosition + count - iCurPos > m_iCurrentDataEnd)
             {
                 // Do a block copy of what it can to the given buffer.
-                int iCurSize = m_iCurrentDataEnd - m_iCurrentDataPosition + 1;
+                int iCurSize = m_iCurrentDataEnd - m_iCurrentDataPosition;
                 System.Buffer.BlockCopy(m_oCurrentData, m_iCurrentDataPosition, buffer, offset, iCurSize);
                 offset += iCurSize;
                 iCurPos += iCurSize;
 
-                // Adds the running total rather than this chunk's size, so after the first pass
-                // the in-segment position is not the plain count copied from this segment.
-                m_iCurrentDataPosition += iCurPos;
+                // Moves the in-segment position past the bytes copied from this segment.
+                m_iCurrentDataPosition += iCurSize;
 
                 // If at the end, return proper count. Otherwise get next segment.
                 if (m_bAtEnd = (m_iCurrentDataIndex == m_oDataList.Count - 1))
@@ -312,7 +311,7 @@ namespace Mirilix.Core.Utilities.IO
                 if (++m_iCurrentDataIndex == m_oDataList.Count - 1)
                     m_iCurrentDataEnd = m_iLastDataEnd;
                 else
-                    m_iCurrentDataEnd = m_iDataSegmentSize - 1;
+                    m_iCurrentDataEnd = m_iDataSegmentSize;
 
                 m_iCurrentDataPosition = 0;
                 m_oCurrentData         = m_oDataList[m_iCurrentDataIndex];
@@ -379,6 +378,8 @@ namespace Mirilix.Core.Utilities.IO
                 }
 
                 m_iLastDataEnd = iExtraBits;
+                // Refresh the current segment end and the at-end flag for the new length.
+                Position = Position;
             }
             else if (value < Length)
             {
@@ -394,6 +395,8 @@ namespace Mirilix.Core.Utilities.IO
                     m_oCurrentData         = m_oDataList[m_iCurrentDataIndex];
                     m_bAtEnd               = true;
                 }
+                else if (m_iCurrentDataIndex == iNumSegs)
+                    m_iCurrentDataEnd      = iExtraBits;
                 while (m_oDataList.Count - 1 > iNumSegs)
                     m_oDataList.RemoveAt(m_oDataList.Count - 1);
             }
@@ -421,7 +424,7 @@ namespace Mirilix.Core.Utilities.IO
                 // Length grows by one.
                 m_iCurrentDataEnd = m_iLastDataEnd = m_iCurrentDataPosition;
             }
-            else if (m_iCurrentDataPosition > m_iCurrentDataEnd)
+            else if (m_iCurrentDataPosition >= m_iCurrentDataEnd)
             {
                 int iMaxSeg = m_oDataList.Count - 1;
                 if (m_iCurrentDataIndex >= iMaxSeg)
@@ -438,7 +441,7 @@ namespace Mirilix.Core.Utilities.IO
                     if (++m_iCurrentDataIndex == iMaxSeg)
                         m_iCurrentDataEnd = m_iLastDataEnd;
                     else
-                        m_iCurrentDataEnd = m_iDataSegmentSize - 1;
+                        m_iCurrentDataEnd = m_iDataSegmentSize;
 
                     m_iCurrentDataPosition = 0;
                     m_oCurrentData = m_oDataList[m_iCurrentDataIndex];
