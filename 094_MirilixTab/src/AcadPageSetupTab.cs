@@ -2122,7 +2122,7 @@ namespace Mirilix.Tab
 					this.m_bDisableCombBoxSelectEvent = true;
 
 					// Retain select item after refresh combobox item
-					string sText = this.comboBoxPageSetupSelect.SelectedItem.ToString();
+					string sText = this.comboBoxPageSetupSelect.SelectedItem != null ? this.comboBoxPageSetupSelect.SelectedItem.ToString() : null;
 
 					// Retain the default item because after load page setup
 					// the default item will be select than change to the select item
