@@ -466,7 +466,8 @@ namespace Mirilix.Preview
                         // The message fills the area above the toolbar: the height equals the
                         // toolbar's top edge.
                         Rectangle bounds = new Rectangle(0, 0, Width, _toolBarContainer.Bounds.Top);
-                        _pdfPackageMessageDialog.Draw(e.Graphics, bounds, new Font(Font.FontFamily, 10), _previewHandlerViewModel.Theme, documentContext);
+                        using (var packageFont = new Font(Font.FontFamily, 10))
+                            _pdfPackageMessageDialog.Draw(e.Graphics, bounds, packageFont, _previewHandlerViewModel.Theme, documentContext);
                     }
                     else
                     {
@@ -499,7 +500,8 @@ namespace Mirilix.Preview
                     // With no document context, a centered loading message is drawn above the
                     // toolbar.
                     Rectangle bounds = new Rectangle(0, 0, Width, _toolBarContainer.Bounds.Top);
-                    GDIUtils.DrawStringCentered(e.Graphics, new Font(Font.FontFamily, 12), _previewHandlerViewModel.Theme.FontColor, bounds, CoreLoc.Translated.StrLoading);
+                    using (var loadingFont = new Font(Font.FontFamily, 12))
+                        GDIUtils.DrawStringCentered(e.Graphics, loadingFont, _previewHandlerViewModel.Theme.FontColor, bounds, CoreLoc.Translated.StrLoading);
                 }
 
                 if (ShowToolbar)
