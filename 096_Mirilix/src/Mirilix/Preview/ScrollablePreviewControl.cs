@@ -36,7 +36,7 @@ namespace Mirilix.Preview
         /// Highest value the user can reach by dragging; WinForms scrollbars stop at Maximum -
         /// LargeChange + 1, so e.g. Maximum 1000 and LargeChange 50 give 950 here.
         /// </summary>
-        private int MaximumScrollValue => _vScroll.Maximum - _vScroll.LargeChange;
+        private int MaximumScrollValue => Math.Max(_vScroll.Minimum, _vScroll.Maximum - _vScroll.LargeChange);
 
         #endregion Properties
 
