@@ -167,7 +167,7 @@ namespace Mirilix.Preview.Services
                 _pageQueueDict[pageContext.ContextID] = new QueuedRenderItem { RenderResponse = pRenderResponse, RenderResult = pRenderingResult };
                 // The worker clears _backgroundRenderTask under the same lock just before it
                 // exits, so a new worker starts only when none is draining the queue.
-                if (_backgroundRenderTask == null || _backgroundRenderTask.Status == TaskStatus.RanToCompletion)
+                if (_backgroundRenderTask == null || _backgroundRenderTask.IsCompleted)
                 {
                     _backgroundRenderTask = Task.Factory.StartNew(RenderBackground);
                 }
