@@ -29,6 +29,7 @@ namespace Mirilix.Preview.Services
         private readonly float          _drawPercent;
 
         private System.Threading.Timer   _delayNotificationTimer;
+        private readonly object          _stateLock = new object();
 
         private float   _internalProgress;
         private float   _progress;
@@ -87,53 +88,65 @@ namespace Mirilix.Preview.Services
 
         private void Reset()
         {
-            // A reset arriving mid-load is deferred so the timer keeps running into the draw
-            // phase; the timer callback or the next draw applies it.
-            if (_currentProgressState == ProgressStateEnum.LOADING)
+            lock (_stateLock)
             {
-                _currentProgressState = ProgressStateEnum.RESET_AFTER_LOADING;
-            }
-            else
-            {
-                _currentProgressState = ProgressStateEnum.RESET_AFTER_DRAWING;
-                // Stops the timer before zeroing so a pending tick cannot republish stale
-                // progress.
-                _delayNotificationTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
-                _internalProgress = 0.0f;
-                Progress = 0.0f;
+                // A reset arriving mid-load is deferred so the timer keeps running into the draw
+                // phase; the timer callback or the next draw applies it.
+                if (_currentProgressState == ProgressStateEnum.LOADING)
+                {
+                    _currentProgressState = ProgressStateEnum.RESET_AFTER_LOADING;
+                }
+                else
+                {
+                    _currentProgressState = ProgressStateEnum.RESET_AFTER_DRAWING;
+                    // Stops the timer before zeroing so a pending tick cannot republish stale
+                    // progress.
+                    _delayNotificationTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+                    _internalProgress = 0.0f;
+                    Progress = 0.0f;
+                }
             }
         }
 
         private void StartLoading()
         {
-            _delayNotificationTimer.Change(PROGRESS_DELAY_BEFORE_SHOWING, 
-                                           PROGRESS_REFRESH_INTERVAL);
-            _currentProgressState = ProgressStateEnum.LOADING;
+            lock (_stateLock)
+            {
+                _delayNotificationTimer.Change(PROGRESS_DELAY_BEFORE_SHOWING, 
+                                               PROGRESS_REFRESH_INTERVAL);
+                _currentProgressState = ProgressStateEnum.LOADING;
+            }
         }
 
         private void StartDrawing()
         {
-            // After a deferred reset the timer is already running, so restarting it would delay
-            // the display another second.
-            if (_currentProgressState != ProgressStateEnum.RESET_AFTER_LOADING)
-            { 
-                _delayNotificationTimer.Change(PROGRESS_DELAY_BEFORE_SHOWING, 
-                                               PROGRESS_REFRESH_INTERVAL);
+            lock (_stateLock)
+            {
+                // After a deferred reset the timer is already running, so restarting it would delay
+                // the display another second.
+                if (_currentProgressState != ProgressStateEnum.RESET_AFTER_LOADING)
+                { 
+                    _delayNotificationTimer.Change(PROGRESS_DELAY_BEFORE_SHOWING, 
+                                                   PROGRESS_REFRESH_INTERVAL);
+                }
+                
+                _currentProgressState = ProgressStateEnum.DRAWING;
             }
-            
-            _currentProgressState = ProgressStateEnum.DRAWING;
         }
 
         private void DelayUpdateTimer(object pObject)
         {
-            // The timer thread completes a reset that was deferred during loading.
-            if (_currentProgressState == ProgressStateEnum.RESET_AFTER_LOADING)
+            lock (_stateLock)
             {
-                Reset();
-            }
-            else
-            {
-                Progress = _internalProgress;
+                // The timer thread completes a reset that was deferred during loading.
+                if (_currentProgressState == ProgressStateEnum.RESET_AFTER_LOADING)
+                {
+                    Reset();
+                }
+                else
+                {
+                    Progress = _internalProgress;
+                }
             }
         }
 
