@@ -293,11 +293,10 @@ namespace Mirilix.Preview.View.Dialogs
             var textBounds = new Rectangle((bounds.Width - messageSize.Width) / 2, iconBounds.Bottom,
                 messageSize.Width, messageSize.Height);
             var format = StringFormat.GenericDefault;
-            format = StringFormat.GenericDefault;
             // NoWrap and Trimming.None keep the whole message on a single line. The box was sized
             // from one-line measurement, so wrapping or an ellipsis would not match the layout.
             format.FormatFlags = StringFormatFlags.NoFontFallback | StringFormatFlags.MeasureTrailingSpaces |
-                                 StringFormatFlags.NoWrap;
+                                 StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
             format.Trimming = StringTrimming.None;
             format.Alignment = StringAlignment.Center;
             // Centring in both directions places the string in the middle of textBounds, even if
@@ -309,15 +308,20 @@ namespace Mirilix.Preview.View.Dialogs
                 graphics.DrawString(message,
                     pFont, brush, textBounds, format);
             }
+            format.Dispose();
 
             // The caller's transform is saved before the icon transform replaces it, and is put
             // back at the end. Anything drawn afterwards on this Graphics is then not scaled into
             // the icon square.
             Matrix oldTransform = graphics.Transform;
+            Region oldClip = graphics.Clip;
             // Icon geometry is written in a 100 by 100 unit space, and every point in the three
             // paths falls inside it. This transform maps that square onto iconBounds, so the
             // shapes scale with the pane without changing the point data.
-            graphics.Transform = GDIUtils.CreateTransform(new Rectangle(0, 0, 100, 100), iconBounds);
+            using (Matrix iconTransform = GDIUtils.CreateTransform(new Rectangle(0, 0, 100, 100), iconBounds))
+            {
+                graphics.Transform = iconTransform;
+            }
             // Anti-aliasing smooths the curved edges of the scaled Bezier shapes.
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             foreach (var path in _paths)
@@ -326,8 +330,10 @@ namespace Mirilix.Preview.View.Dialogs
                 graphics.FillPath(theme.ButtonIconBrush(true), path);
             }
 
-            graphics.ResetClip();
             graphics.Transform = oldTransform;
+            oldTransform.Dispose();
+            graphics.Clip = oldClip;
+            oldClip.Dispose();
         }
     }
 }
