@@ -150,7 +150,8 @@ namespace Mirilix.Preview.View.Dialogs
 				rect.Inflate(1, 1);
 				using (Pen badPasswordPen = new Pen(Color.Red, 2))
 				{
-					e.Graphics.DrawPath(badPasswordPen, GDIUtils.CreateRoundedRect(rect, 3));
+					using (var roundedPath = GDIUtils.CreateRoundedRect(rect, 3))
+						e.Graphics.DrawPath(badPasswordPen, roundedPath);
 				}
 			}
 		}
@@ -167,7 +168,10 @@ namespace Mirilix.Preview.View.Dialogs
 				Invalidate();
 			}
 			else
+			{
+				_badPassword = false;
 				Visible = false;
+			}
 		}
 
 		private void PaintWarning(Graphics graphics, Rectangle bounds)
