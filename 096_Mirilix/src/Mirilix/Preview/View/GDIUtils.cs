@@ -82,7 +82,6 @@ namespace Mirilix.Preview.View
             // GenericDefault returns a new instance on each access, so changing its flags does not
             // affect other callers.
             StringFormat stringFormat = StringFormat.GenericDefault;
-            stringFormat = StringFormat.GenericDefault;
             stringFormat.FormatFlags = System.Drawing.StringFormatFlags.NoFontFallback |
                                               System.Drawing.StringFormatFlags.MeasureTrailingSpaces |
                                               System.Drawing.StringFormatFlags.NoWrap;
@@ -90,6 +89,7 @@ namespace Mirilix.Preview.View
             stringFormat.Alignment = System.Drawing.StringAlignment.Center;
             stringFormat.LineAlignment = System.Drawing.StringAlignment.Center;
 
+            using (stringFormat)
             using (Brush brush = new SolidBrush(pColor))
             {
                 graphics.DrawString(pText, pFont, brush, pBox, stringFormat);
