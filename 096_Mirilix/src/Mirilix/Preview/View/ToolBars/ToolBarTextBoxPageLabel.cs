@@ -86,7 +86,6 @@ namespace Mirilix.Preview.View.ToolBars
             var totalStringSize = TextRenderer.MeasureText(totalString, _parentControl.Font);
 
             StringFormat stringFormat = StringFormat.GenericDefault;
-            stringFormat = StringFormat.GenericDefault;
             stringFormat.FormatFlags =  StringFormatFlags.NoFontFallback | StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
             stringFormat.Trimming = StringTrimming.None;
             stringFormat.Alignment = StringAlignment.Center; 
@@ -117,6 +116,7 @@ namespace Mirilix.Preview.View.ToolBars
                 graphics.DrawString(totalString, _parentControl.Font, _theme.ButtonIconBrush(_enabled), new Rectangle(_bbox.X + System.Math.Max( 0, remainingLabelWidth), _bbox.Y, _bbox.Width - remainingLabelWidth, _bbox.Height), stringFormat);
             }
 
+            stringFormat.Dispose();
         }
 
         public float Progress
