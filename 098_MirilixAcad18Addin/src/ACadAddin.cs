@@ -875,7 +875,7 @@ namespace Mirilix.Acad18Addin
                             else
                             {
                                 Type t1 = typeof(Autodesk.AutoCAD.Customization.CustomizationSection);
-                                t1.InvokeMember("RemovePartialMenu", System.Reflection.BindingFlags.InvokeMethod, null, oLoaderCUIX, new object[] { sLoaderMenuGroup, sLoaderMenuGroup });
+                                t1.InvokeMember("RemovePartialMenu", System.Reflection.BindingFlags.InvokeMethod, null, oLoaderCUIX, new object[] { oPDFMenuGroup.MenuFileName, oPDFMenuGroup.Name });
                             }
                             // Saving happens only when the removal changed the main customization
                             // file, which avoids rewriting it needlessly.
