@@ -169,9 +169,12 @@ namespace Mirilix.Admin.Library.Brewery
                 // The first call only asks for the size of the value into lenData; the second call
                 // reads the text into a buffer of that size.
                 AdvApi32.RegQueryValueEx(res, "DefaultPageSize", 0, ref lpType, IntPtr.Zero, ref lenData);
-                StringBuilder sb = new StringBuilder(lenData);
-                AdvApi32.RegQueryValueEx(res, "DefaultPageSize", 0, ref lpType, sb, ref lenData);
-                ret = sb.ToString(); 
+                if (lenData > 0)
+                {
+                    StringBuilder sb = new StringBuilder(lenData);
+                    AdvApi32.RegQueryValueEx(res, "DefaultPageSize", 0, ref lpType, sb, ref lenData);
+                    ret = sb.ToString(); 
+                }
                 AdvApi32.RegCloseKey(res);    
             }
 
