@@ -72,7 +72,9 @@ namespace Mirilix.Admin.Library
          // Processes messages still queued from closing the modal dialog before the choice is
          // returned.
          Application.DoEvents();
-         return f.m_eCopyFiles;
+         CopyFilesEnum result = f.m_eCopyFiles;
+         f.Dispose();
+         return result;
       }
       public static CopyFilesEnum ProcessShow(IWin32Window pOwner, string pDestFolder)
       {
@@ -261,7 +263,7 @@ namespace Mirilix.Admin.Library
          }
          ImageResDPI irDPI2 = (Mirilix.Admin.Library.ImageResDPI) obj;
          if (m_iResDPI > irDPI2.m_iResDPI) return 1;
-         return (-1);
+         return m_iResDPI < irDPI2.m_iResDPI ? (-1) : 0;
       }
 
       #endregion
@@ -382,24 +384,29 @@ namespace Mirilix.Admin.Library
 
       public void Save()
       {
+         RegistryKey key = null;
          try
          {
             // Opens the key if it exists or creates it. Writing under LocalMachine needs
             // administrative rights, and a failure is only logged.
-            RegistryKey key = Registry.LocalMachine.CreateSubKey(m_sRegKeyPath);
+            key = Registry.LocalMachine.CreateSubKey(m_sRegKeyPath);
             if (key != null)
             {
                // Stored as the string "1" or "0", not as a DWORD.
                key.SetValue("IsMultitenant", m_bIsMultitenant ? "1" : "0");
-               key.SetValue("AppName", m_sMipAppName);
-               key.SetValue("AppVersion", m_sMipAppVersion);
-               key.SetValue("ClientId", m_sMipClientId);
-               key.SetValue("TenantId", m_sMipTenantId);
+               key.SetValue("AppName", m_sMipAppName ?? "");
+               key.SetValue("AppVersion", m_sMipAppVersion ?? "");
+               key.SetValue("ClientId", m_sMipClientId ?? "");
+               key.SetValue("TenantId", m_sMipTenantId ?? "");
                key.Close();
             }
          }
          catch (Exception ex)
          {
+            if (key != null)
+            {
+               key.Close();
+            }
             AdminManager.log.Err(CLASS_NAME + "Save", null, ex);
          }
       }
