@@ -67,10 +67,11 @@ namespace Mirilix.Admin.Library.Plugin
         // **************************************************
         public override bool Init()
         {
+            RegistryKey acadRegKeyLM = null;
             try
             {
                 AdminManager.log.Begin("AutoCAD16Plugin.Init");
-                RegistryKey acadRegKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                acadRegKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
                 if (acadRegKeyLM != null)
                 {
                     m_sAppFolder = (string)acadRegKeyLM.GetValue("AcadLocation");
@@ -100,9 +101,12 @@ namespace Mirilix.Admin.Library.Plugin
                             acadRegKey.Close();
                         }                        
 
-                        acadRegKeyLM = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
-                        m_sRoamableRootFolder = (string)acadRegKeyLM.GetValue("RoamableRootFolder");
-                        acadRegKeyLM.Close();
+                        acadRegKey = Registry.CurrentUser.OpenSubKey(m_sRegKeyPathCU);
+                        if (acadRegKey != null)
+                        {
+                            m_sRoamableRootFolder = (string)acadRegKey.GetValue("RoamableRootFolder");
+                            acadRegKey.Close();
+                        }
 
                         // Two missing values give two empty strings and count as selected.
                         m_bInitSelected = (sCurrentArx == sBbArx);
@@ -119,6 +123,8 @@ namespace Mirilix.Admin.Library.Plugin
             }
             finally
             {
+                if (acadRegKeyLM != null)
+                    acadRegKeyLM.Close();
                 AdminManager.log.End(m_bIsInitialized.ToString());
             }
             return m_bIsInitialized;
