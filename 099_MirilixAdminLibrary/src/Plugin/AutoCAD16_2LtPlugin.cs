@@ -30,10 +30,11 @@ namespace Mirilix.Admin.Library.Plugin
         // **************************************************
         public override bool Init()
         {
+            RegistryKey acadRegKeyLM = null;
             try
             {
                 AdminManager.log.Begin("AutoCAD16_2LtPlugin.Init");
-                RegistryKey acadRegKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
+                acadRegKeyLM = Registry.LocalMachine.OpenSubKey(m_sRegKeyPathLM);
                 if (acadRegKeyLM != null)
                 {
                     m_sAppFolder = (string)acadRegKeyLM.GetValue("Location");
@@ -67,6 +68,8 @@ namespace Mirilix.Admin.Library.Plugin
             }
             finally
             {
+                if (acadRegKeyLM != null)
+                    acadRegKeyLM.Close();
                 AdminManager.log.End(m_bIsInitialized.ToString());
             }
             return m_bIsInitialized;
