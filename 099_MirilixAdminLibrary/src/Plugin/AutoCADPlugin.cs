@@ -462,8 +462,6 @@ namespace Mirilix.Admin.Library.Plugin
         {
             try
             {
-                // read the acad.cui file for the "Mirilix.cui" file reference - don't want to add if already includes
-                if (CheckCUIFile(path, filename)) return (true);      // exists, works like add/replace
                 string sMenuFile = GetMenuFile(path, filename);
                 string sBackup = sMenuFile + "_BB.bak";
 
@@ -477,6 +475,8 @@ namespace Mirilix.Admin.Library.Plugin
                 StreamReader rV = new StreamReader(sMenuFile, Encoding.UTF8);
                 string sFile = rV.ReadToEnd();
                 rV.Close();
+                // read the acad.cui file for the "Mirilix.cui" file reference - don't want to add if already includes
+                if (sFile.IndexOf(bbCuiFile) > -1) return (true);      // exists, works like add/replace
                 ProcessAddCUIFile(ref sFile, bbCuiFile);
 
                 StreamWriter wV = new StreamWriter(sMenuFile, false, Encoding.UTF8);
