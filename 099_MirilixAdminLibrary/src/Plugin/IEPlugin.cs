@@ -153,9 +153,8 @@ namespace Mirilix.Admin.Library.Plugin
             bool ret = false;
             try
             {
-                // This opens the key with write access and creates it when it is missing, so
-                // merely checking can add an empty key.
-                RegistryKey Key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"Mime\Database\Content Type\application/pdf");
+                // This opens the key read-only; a missing key means the handler is not enabled.
+                RegistryKey Key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(@"Mime\Database\Content Type\application/pdf");
                 if (null == Key)
                     return false;
                 string sclsid = (string)Key.GetValue("CLSID");
@@ -163,8 +162,9 @@ namespace Mirilix.Admin.Library.Plugin
                     ret = true;
                 Key.Close();
             }
-            catch (Exception)
+            catch (Exception err)
             {
+                AdminManager.log.Err(null, null, err);
             }
             return ret;
         }
