@@ -87,7 +87,7 @@ namespace Mirilix.Admin.Library.Plugin
             Registry.LocalMachine.DeleteSubKey(pathLM, false);
         }
         /// <summary>
-        /// Builds a user SID and applies a new, empty RegistrySecurity to the key. Any failure is
+        /// Builds a user SID and adds a delete right for it to the key's security. Any failure is
         /// logged and swallowed, so the caller always goes on to close the key.
         /// </summary>
         private void SetRegKeyDeletionRights(RegistryKey pKey)
@@ -95,8 +95,9 @@ namespace Mirilix.Admin.Library.Plugin
             try
             {
                 // this is an attempt to allow us to delete this key when Mirilix is not being run from an admin account 
-                RegistrySecurity regSecurity = new RegistrySecurity();
+                RegistrySecurity regSecurity = pKey.GetAccessControl();
                 SecurityIdentifier securityId = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+                regSecurity.AddAccessRule(new RegistryAccessRule(securityId, RegistryRights.Delete, AccessControlType.Allow));
                 pKey.SetAccessControl(regSecurity);
             }
             catch (Exception ex)
@@ -162,6 +163,8 @@ namespace Mirilix.Admin.Library.Plugin
                 regKey.SetValue("Description", "Mirilix PDF Office Add-In");
                 regKey.SetValue("FriendlyName", "MirilixOfficeAddIn");
                 regKey.SetValue("LoadBehavior", 3);
+                regKey.Close();
+                regKey = Registry.LocalMachine.OpenSubKey(pathLM, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.ReadPermissions | System.Security.AccessControl.RegistryRights.ChangePermissions);
                 SetRegKeyDeletionRights(regKey);
                 regKey.Close();
             }
