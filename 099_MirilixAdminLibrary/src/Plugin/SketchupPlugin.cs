@@ -221,7 +221,7 @@ namespace Mirilix.Admin.Library.Plugin
         {
             // The 64-bit key ends in a backslash and the 32-bit key does not; Path.Combine accepts
             // both.
-            string regKeyName = IsSketchup32Bit(keyName) ?
+            string regKeyName = IsSketchup32Bit(keyName) && Environment.Is64BitOperatingSystem ?
                 @"SOFTWARE\Wow6432Node\Mirilix Software" :
                 @"Software\Mirilix Software\";
 
