@@ -160,9 +160,9 @@ namespace Mirilix.Windows.AutoMark
 				{
 					DeleteTempImageFiles(dictImgFilesToText.Keys);
 				}
-				// A region whose image produced no OCR result throws here on the dictionary
+				// A region whose image produced no OCR result is skipped before the dictionary
 				// lookup, since every image sent for recognition is looked up by its file name.
-				return source.Where((RegionProcessingOutput rpo) => !rpo.IsEmpty()).Select((RegionProcessingOutput rpo) => (!rpo.HasText && dictImgFilesToText != null) ? new AutomarkOutput(dictImgFilesToText[rpo.ImageFile], ocr: true) : new AutomarkOutput(rpo.Text, ocr: false)).ToList();
+				return source.Where((RegionProcessingOutput rpo) => !rpo.IsEmpty() && (rpo.HasText || dictImgFilesToText == null || dictImgFilesToText.ContainsKey(rpo.ImageFile))).Select((RegionProcessingOutput rpo) => (!rpo.HasText && dictImgFilesToText != null) ? new AutomarkOutput(dictImgFilesToText[rpo.ImageFile], ocr: true) : new AutomarkOutput(rpo.Text, ocr: false)).ToList();
 			}
 
 			public string EvaluateRegionString(string regionString, List<AutoMarkRegionItem> regions, BBSizeF szSourcePage, Page currentPage, bool useSampleText = false)
@@ -257,7 +257,7 @@ namespace Mirilix.Windows.AutoMark
 				{
 					return new Dictionary<string, string>();
 				}
-				return dictItemToImageToOcr.Keys.ToDictionary((string item) => item, (string item) => dictionary[dictItemToImageToOcr[item]]);
+				return dictItemToImageToOcr.Keys.Where((string item) => dictItemToImageToOcr[item] != null && dictionary.ContainsKey(dictItemToImageToOcr[item])).ToDictionary((string item) => item, (string item) => dictionary[dictItemToImageToOcr[item]]);
 			}
 
 			private static RegionProcessingOutput ProcessRegionForAutomark(Page page, BBRectangleF rectRgn)
@@ -278,6 +278,7 @@ namespace Mirilix.Windows.AutoMark
 				float rectHeight;
 				float rectWidth;
 				bool success;
+				Bitmap bitmap = null;
 				try
 				{
 					sourceX = rectRgn.X;
@@ -301,7 +302,7 @@ namespace Mirilix.Windows.AutoMark
 						rectHeight = swap;
 					}
 					success = false;
-					Bitmap bitmap = new Bitmap((int)(rectWidth * scale), (int)(rectHeight * scale), PixelFormat.Format32bppArgb);
+					bitmap = new Bitmap((int)(rectWidth * scale), (int)(rectHeight * scale), PixelFormat.Format32bppArgb);
 					bitmap.AsPDFGraphics(PDFFactory.Worker.GetActiveGraphicsFactory(), delegate(APDFGraphics graphics)
 					{
 						graphics.Clear(BBColor.White);
@@ -343,7 +344,10 @@ namespace Mirilix.Windows.AutoMark
 					string text = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".tiff");
 					if (success)
 					{
-						new ImageGrey(DarkenAndGrayImage(bitmap)).Image2Bitmap().Save(text, ImageFormat.Tiff);
+						using (var greyBitmap = new ImageGrey(DarkenAndGrayImage(bitmap)).Image2Bitmap())
+						{
+							greyBitmap.Save(text, ImageFormat.Tiff);
+						}
 					}
 					return text;
 				}
@@ -357,6 +361,7 @@ namespace Mirilix.Windows.AutoMark
 					// Unloads the page on every path, including errors, to release what rendering
 					// loaded.
 					page.UnloadPage(false);
+					bitmap?.Dispose();
 				}
 			}
 
