@@ -1263,6 +1263,10 @@ namespace Mirilix.Windows.DMS
                                         pDoc.TransactionEnd();
                                     }
                                 }
+                                catch (Exception pException)
+                                {
+                                    PDFUtil.Report.Err(pException);
+                                }
                                 finally
                                 {
                                     pDocs.CloseAll();
