@@ -544,7 +544,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
         static extern bool aaApi_RefreshDatasourceList();
 
         [DllImport(DMSCLI_FILENAME, CharSet = CharSet.Unicode, EntryPoint = "aaApi_CreateDocument2")]
-        static extern bool aaApi_CreateDocument2(AADOCCREATE_PARAM lpParam);
+        static extern bool aaApi_CreateDocument2(ref AADOCCREATE_PARAM lpParam);
 
         [DllImport(DMSCLI_FILENAME, CharSet = CharSet.Unicode, EntryPoint = "aaApi_FreeDocument")]
         static extern bool aaApi_FreeDocument(Int32 pProjectId, Int32 pDocumentId, Int32 pUserId);
@@ -559,7 +559,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
         static extern Int32 aaApi_SelectStoragesForProject(Int32 projectId);
 
         [DllImport(DMSCLI_FILENAME, CharSet = CharSet.Unicode, EntryPoint = "aaApi_SelectProjectsByStruct")]
-        static extern Int32 aaApi_SelectProjectsByStruct(Int32 pProjectId, AADMSPROJITEM lpCriteria);
+        static extern Int32 aaApi_SelectProjectsByStruct(Int32 pProjectId, ref AADMSPROJITEM lpCriteria);
 
         [DllImport(DMSCLI_FILENAME, CharSet = CharSet.Unicode, EntryPoint = "aaApi_SelectDatasources")]
         static extern Int32 aaApi_SelectDatasources();
@@ -1111,24 +1111,28 @@ namespace Mirilix.Windows.DMS.ProjectWise
                 {
                     lock (DLL_LOADER_SYNCROOT)
                     {
-                        if (DMSCLI_DLL == IntPtr.Zero)
+                        if (DMSCLI_DLL != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(DMSCLI_DLL);
+                            DMSCLI_DLL = IntPtr.Zero;
                         }
 
-                        if (DMAWIN_DLL == IntPtr.Zero)
+                        if (DMAWIN_DLL != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(DMAWIN_DLL);
+                            DMAWIN_DLL = IntPtr.Zero;
                         }
 
-                        if (DMSGEN_DLL == IntPtr.Zero)
+                        if (DMSGEN_DLL != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(DMSGEN_DLL);
+                            DMSGEN_DLL = IntPtr.Zero;
                         }
 
-                        if (DMACTRL_DLL == IntPtr.Zero)
+                        if (DMACTRL_DLL != IntPtr.Zero)
                         {
                             Kernel32.FreeLibrary(DMACTRL_DLL);
+                            DMACTRL_DLL = IntPtr.Zero;
                         }
 
                         // With the static path and its key cleared, the next initialize reads the
@@ -1160,7 +1164,10 @@ namespace Mirilix.Windows.DMS.ProjectWise
 
                 var subKey = registryKey.OpenSubKey("ProjectWise Explorer");
                 if (subKey == null)
+                {
+                    registryKey.Close();
                     return String.Empty;                                       //force to use PW 10
+                }
 
 
                 var projectWiseVer = subKey.GetValue("Version") as string;
@@ -1240,7 +1247,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
                             subKey.Close();
                         }
 
-                        if (String.IsNullOrEmpty(path) || File.Exists(Path.Combine(path, DMSCLI_FILENAME)))
+                        if (!String.IsNullOrEmpty(path) && File.Exists(Path.Combine(path, DMSCLI_FILENAME)))
                         {
                             if (regKeyTest == ("10.00"))
                             {
@@ -1668,7 +1675,13 @@ namespace Mirilix.Windows.DMS.ProjectWise
                     if (m_oDataSourceList.Count > 0)
                     {
                         PDFUtil.Report.Msg("ProjectWise: Logging out of Second Connection!");
-                        foreach (var dataPtr in m_oDataSourceList)
+                        IntPtr[] dataPtrs;
+                        lock (m_oDataSourceList)
+                        {
+                            dataPtrs = m_oDataSourceList.ToArray();
+                            m_oDataSourceList.Clear();
+                        }
+                        foreach (var dataPtr in dataPtrs)
                         {
                             aaApi_LogoutByHandle(dataPtr);
                         }
@@ -1765,9 +1778,12 @@ namespace Mirilix.Windows.DMS.ProjectWise
                             // tracked, so that logout also ends that session.
                             if (mode != IntPtr.Zero && active != IntPtr.Zero && mode != active)
                             {
-                                if (!m_oDataSourceList.Contains(active))
+                                lock (m_oDataSourceList)
                                 {
-                                    m_oDataSourceList.Add(active);
+                                    if (!m_oDataSourceList.Contains(active))
+                                    {
+                                        m_oDataSourceList.Add(active);
+                                    }
                                 }
                             }
                             else if (String.IsNullOrEmpty(m_sDataSource))
@@ -2516,7 +2532,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
             criteria.lptstrName = projectName;
             try
             {
-                projectCount = aaApi_SelectProjectsByStruct(projectId, criteria);
+                projectCount = aaApi_SelectProjectsByStruct(projectId, ref criteria);
                 if (projectCount > 0)		// found a project
                 {
                     rtnProject = aaApi_GetProjectId(0);
@@ -3225,9 +3241,8 @@ namespace Mirilix.Windows.DMS.ProjectWise
                     pRtnParam.guidProject = IntPtr.Zero;
                     pRtnParam.handledRelations = 0;
 
-                    // pRtnParam is passed by value, so nothing the call writes into it is visible
-                    // here. The new document id is looked up again by file name.
-                    if (aaApi_CreateDocument2(pRtnParam))
+                    // The new document id is looked up again by file name.
+                    if (aaApi_CreateDocument2(ref pRtnParam))
                     {
                         if (FileExists((pDMSFolder as DMSProjectWiseFolder).ProjectID, sFileName, out iDocumentID))
                         {
@@ -3357,7 +3372,7 @@ namespace Mirilix.Windows.DMS.ProjectWise
 
             try
             {
-                if ((lCount = aaApi_SelectProjectsByStruct(lProjectId, lpCriteria)) > 0)
+                if ((lCount = aaApi_SelectProjectsByStruct(lProjectId, ref lpCriteria)) > 0)
                 {
                     List<ADMSFolder> dmsFolderList = new List<ADMSFolder>();
 
