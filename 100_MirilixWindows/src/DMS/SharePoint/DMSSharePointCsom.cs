@@ -253,7 +253,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                 Microsoft.SharePoint.Client.File file = ClientContext.Web.GetFileByUrl(onlinePath);
                 ClientContext.Load(file, f => f.Exists);
                 ClientContext.ExecuteQuery();
-                Stream inputSaveBinStream = UtilitiesFactory.Worker.CreateFileSourceFactory()
+                using Stream inputSaveBinStream = UtilitiesFactory.Worker.CreateFileSourceFactory()
                     .Create(pLocalPath).OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.ReadWrite);
                 
                 // For a file that is not there yet, SaveBinaryDirect writes straight to the
@@ -469,6 +469,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                     // With no level name, the library is looked up by its id, and all of its items
                     // are listed.
                     library = ClientContext.Web.GetListById(rootLibraryId);
+                    ClientContext.Load(library);
                     allItems = GetAllListItemsRecursively(library);
                 }
 
