@@ -267,12 +267,14 @@ namespace Mirilix.Windows.DMS.SharePoint
             return credential;
 
             // Note that this assigns to the outer credential and authRecord. The credential it
-            // builds has no tenant or client id set, unlike the options above.
+            // builds uses the same tenant and client id as the options above.
             async Task<AuthenticationRecord> authenticateAsync()
             {
                 var authOptions = new InteractiveBrowserCredentialOptions
                 {
                     TokenCachePersistenceOptions = persistenceOptions,
+                    TenantId = tenantId,
+                    ClientId = clientId,
                     AuthorityHost = authorityHost
                 };
                 if (hasUsername)
@@ -751,7 +753,7 @@ namespace Mirilix.Windows.DMS.SharePoint
             {
                 var checkoutUser = await _site.Lists["User Information List"].Items[checkoutUserId.ToString()].Fields.Request().GetAsync();
                 // UserName is preferred and EMail is the fallback. The folder listing in
-                // ReadFolderIntoTable only tries UserName.
+                // ReadFolderIntoTable does the same.
                 if (checkoutUser.AdditionalData.TryGetValue("UserName", out object userName) || checkoutUser.AdditionalData.TryGetValue("EMail", out userName))  
                 {
                     _userIdToUserName.Add(checkoutUserId.ToString(), userName.ToString());
@@ -956,10 +958,10 @@ namespace Mirilix.Windows.DMS.SharePoint
                 driveItemRequestBuilder = driveItemRequestBuilder.ItemWithPath(parentPath);
             }
             var childrenRequest = driveItemRequestBuilder.Children.Request().Expand("listItem");
-            var children = await childrenRequest.GetAsync();
+            var children = await GetAllChildren(childrenRequest);
             // A second request for each folder is needed to get publication facets. The dictionary
             // keyed by id lets BuildRow match each child to its facet.
-            var checkoutChildren = await childrenRequest.Select("id,publication").GetAsync();
+            var checkoutChildren = await GetAllChildren(childrenRequest.Select("id,publication"));
             //Create a dict for books item publication
             var publicationDict = checkoutChildren.ToDictionary(result => result.Id, result => result.Publication);
 
@@ -969,7 +971,7 @@ namespace Mirilix.Windows.DMS.SharePoint
                         && !_userIdToUserName.ContainsKey(checkoutUserId.ToString()))
                 {
                     var checkoutUser = await _site.Lists["User Information List"].Items[checkoutUserId.ToString()].Fields.Request().GetAsync();
-                    if (checkoutUser.AdditionalData.TryGetValue("UserName", out object userName))
+                    if (checkoutUser.AdditionalData.TryGetValue("UserName", out object userName) || checkoutUser.AdditionalData.TryGetValue("EMail", out userName))
                     {
                         _userIdToUserName.Add(checkoutUserId.ToString(), userName.ToString());
                     }                    
@@ -983,6 +985,19 @@ namespace Mirilix.Windows.DMS.SharePoint
                 var row = BuildRow(dt, Path.Combine(libraryName, parentPath).Replace('\\', '/'), child, publicationDict);
                 dt.Rows.Add(row);
             }
+        }
+
+        private static async Task<List<DriveItem>> GetAllChildren(IDriveItemChildrenCollectionRequest request)
+        {
+            var items = new List<DriveItem>();
+            var page = await request.GetAsync();
+            items.AddRange(page);
+            while (page.NextPageRequest != null)
+            {
+                page = await page.NextPageRequest.GetAsync();
+                items.AddRange(page);
+            }
+            return items;
         }
 
         private DataRow BuildRow(DataTable dt, string libraryFolder, Microsoft.Graph.DriveItem child, Dictionary<string, PublicationFacet> publicationDict)
@@ -1330,6 +1345,10 @@ namespace Mirilix.Windows.DMS.SharePoint
 
         protected override Boolean DoRestoreOldVersion(string pCurFileName, string pVersion, out string innerXml)
         {
+            if (!UseGraphAPI)
+            {
+                return base.DoRestoreOldVersion(pCurFileName, pVersion, out innerXml);
+            }
             innerXml = null;
 
             bool error = false;
