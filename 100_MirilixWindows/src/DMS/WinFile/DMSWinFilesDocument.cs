@@ -27,7 +27,7 @@ namespace Mirilix.Windows.DMS.WinFile
         /// <param name="pCheckedOutState"></param>
         /// <param name="pFilePath"></param>
         public DMSWinFilesDocument(DMSWinFiles pDMS, ADMSCheckoutState pCheckedOutState, string pFilePath)
-            : base(pDMS, pCheckedOutState, null, false)
+            : base(pDMS, pCheckedOutState, pFilePath, false)
         { }
 
         #region ADMSDocument implementation
