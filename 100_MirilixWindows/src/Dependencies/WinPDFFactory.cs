@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Dependencies
                     return null;
                 }
                 pFilename = pFilename.ToLower();
-                if (!pFilename.IsPdfFileName())
+                if (!pFilename.IsPdfFileName() && pFilename.LastIndexOf('.') >= 0)
                 {
                     pFilename = pFilename.Substring(0, pFilename.LastIndexOf('.'));       //It seems the path class always returns with the .pdf, but opens example.pdf as example.
                 }
