@@ -440,13 +440,14 @@ namespace Mirilix.Windows.Dependencies
                                 }
                             }
                         }
+                        return true;
                     }
                 }
 
                 string outExtension = System.IO.Path.GetExtension(pDMSPath).ToLower();
                 if (outExtension.IndexOf(',') >= 0)  //For the case where there's a destination, remove it for the extension check.
                 {
-                    pDMSPath = pDMSPath.Substring(0, pDMSPath.Length - outExtension.Length);
+                    pDMSPath = pDMSPath.Substring(0, pDMSPath.Length - outExtension.Length + outExtension.IndexOf(','));
                     outExtension = System.IO.Path.GetExtension(pDMSPath).ToLower();
                 }
 
