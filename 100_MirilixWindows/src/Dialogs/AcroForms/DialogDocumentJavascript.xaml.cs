@@ -64,12 +64,12 @@ namespace Mirilix.Windows.Dialogs.AcroForms
         /// Empty strings mean a new script. The rename check treats any non-empty scriptName as an
         /// edit.
         /// </summary>
-        private void ShowScriptEditor(string scriptName = "", string code = "")
+        private void ShowScriptEditor(string scriptName = "", string code = "", string shownName = null)
         {
             DialogJavascriptEditor2 dlg = new DialogJavascriptEditor2();
 
             //populate with vars
-            dlg.ScriptName = scriptName;
+            dlg.ScriptName = shownName ?? scriptName;
             dlg.ScriptCode = code;
 
             dlg.Closed += (object sender, EventArgs args) =>
@@ -80,14 +80,14 @@ namespace Mirilix.Windows.Dialogs.AcroForms
                     Document pDoc = Redline.Core.ActiveDocument;
 
                     string pName = dlg.ScriptName;
-                    // && binds tighter than ||. The error applies to a duplicate name when adding,
+                    // && binds tighter than ||. The error applies to a name used by another script,
                     // or to an empty name in either case.
-                    if (pDoc.DocCatalog.HasJavaScript(pName) && scriptName == "" || string.IsNullOrEmpty(pName))
+                    if (pDoc.DocCatalog.HasJavaScript(pName) && pName != scriptName || string.IsNullOrEmpty(pName))
                     {
                         //error - script name already exists
                         _messageManager.DoErrorMessage(CoreLoc.Translated.ErrStrTheNameMustBeUnique);
                         //relaunch
-                        ShowScriptEditor(dlg.ScriptName, dlg.ScriptCode);
+                        ShowScriptEditor(scriptName, dlg.ScriptCode, pName);
                     }
                     else
                     {
@@ -107,6 +107,10 @@ namespace Mirilix.Windows.Dialogs.AcroForms
                             }
                             else
                             {
+                                if (scriptName != "")
+                                {
+                                    pDoc.DocCatalog.DeleteJavaScript(scriptName);
+                                }
                                 pDoc.DocCatalog.InsertJavaScript(pName, dlg.ScriptCode);
                             }
 
