@@ -149,6 +149,9 @@ namespace Mirilix.Windows.Dialogs.AcroForms
                     _formOptions.SubmitPDF = false;
                     _formOptions.ExportFormat = false;
                     RaisePropertyChanged("ExportFDF");
+                    RaisePropertyChanged("ExportPDF");
+                    RaisePropertyChanged("ExportHTML");
+                    RaisePropertyChanged("ExportXFDF");
                 }
             }
         }
