@@ -67,11 +67,12 @@ namespace Mirilix.Admin.Library.Plugin
 
     public override bool Init()
     {
+      RegistryKey acadInstallDirKey = null;
       try
       {
         AdminManager.log.Begin( "AutoCAD17Plugin.Init" );
 
-        RegistryKey acadInstallDirKey = Registry.LocalMachine.OpenSubKey( m_sRegKeyPathLM );
+        acadInstallDirKey = Registry.LocalMachine.OpenSubKey( m_sRegKeyPathLM );
         if ( acadInstallDirKey != null )
         {
           m_sAppFolder = (string)acadInstallDirKey.GetValue( "AcadLocation" );
@@ -152,7 +153,6 @@ namespace Mirilix.Admin.Library.Plugin
 
             m_bIsInitialized = true;
           }
-          acadInstallDirKey.Close();
         }
       }
       catch (Exception ex)
@@ -161,6 +161,8 @@ namespace Mirilix.Admin.Library.Plugin
       }
       finally
       {
+        if ( acadInstallDirKey != null )
+          acadInstallDirKey.Close();
         AdminManager.log.End( m_bIsInitialized.ToString() );
       }
       return m_bIsInitialized;
@@ -192,6 +194,7 @@ namespace Mirilix.Admin.Library.Plugin
     public override bool AddMenus()
     {
       bool bRetVal;
+      RegistryKey arxLoaderKey = null;
       try
       {
         AdminManager.log.Begin( "AutoCAD17Plugin.AddMenus" );
@@ -209,13 +212,13 @@ namespace Mirilix.Admin.Library.Plugin
             originalKeysList.Add(acadKey);
           }
         }
-        // The user key is only a presence check and is closed at once; the body returns on the
+        // The user keys are only a presence check and are closed at once; the body returns on the
         // first pass, so only the first user key drives the work.
         foreach (RegistryKey originalKey in originalKeysList)
         {
-          originalKey.Close();
+          originalKeysList.ForEach(userKey => userKey.Close());
 
-          RegistryKey arxLoaderKey = OpenBBLoaderPath();
+          arxLoaderKey = OpenBBLoaderPath();
           // Source path is always the 64-bit style key, even when OpenBBLoaderPath chose the
           // Wow6432Node branch.
           CopyFilesToAutocadPluginFolder( @"SOFTWARE\Mirilix Software\Pushbutton PDF\AutoCAD\ARX17" );
@@ -248,7 +251,6 @@ namespace Mirilix.Admin.Library.Plugin
               autocadKey.Close();
             }
           }
-          arxLoaderKey.Close();
 
           string sPbPDFInstallFolder = System.IO.Path.Combine( Win32Util.ProgramDataProductFolder, @"Pushbutton PDF\AutoCAD" );
           string sAutocadFolder = GetAcadAppDataPath();
@@ -370,6 +372,8 @@ namespace Mirilix.Admin.Library.Plugin
       }
       finally
       {
+        if (arxLoaderKey != null)
+          arxLoaderKey.Close();
         AdminManager.log.End( null );
       }
       // Reached only when no user key was found; reports success though nothing was installed.
