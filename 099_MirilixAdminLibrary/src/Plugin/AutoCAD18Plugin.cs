@@ -19,11 +19,12 @@ namespace Mirilix.Admin.Library.Plugin
 
     public override bool Init()
     {
+      RegistryKey acadInstallDirKey = null;
       try
       {
         AdminManager.log.Begin( "AutoCAD18Plugin.Init" );
 
-        RegistryKey acadInstallDirKey = Registry.LocalMachine.OpenSubKey( m_sRegKeyPathLM );
+        acadInstallDirKey = Registry.LocalMachine.OpenSubKey( m_sRegKeyPathLM );
         if ( acadInstallDirKey != null )
         {
           m_sAppFolder = (string)acadInstallDirKey.GetValue( "AcadLocation" );
@@ -97,7 +98,6 @@ namespace Mirilix.Admin.Library.Plugin
 
             m_bIsInitialized = true;
           }
-          acadInstallDirKey.Close();
         }
       }
       catch (Exception ex)
@@ -106,6 +106,8 @@ namespace Mirilix.Admin.Library.Plugin
       }
       finally
       {
+        if ( acadInstallDirKey != null )
+          acadInstallDirKey.Close();
         AdminManager.log.End( m_bIsInitialized.ToString() );
       }
       return m_bIsInitialized;
