@@ -111,7 +111,7 @@ namespace Mirilix.Admin.Library.Plugin
                     AdminManager.log.Err("EnableShim", null, e);
                 }
             }
-            else
+            else if (enable)
             {
                 AddAttachmentExecuteRegistryKey(Registry.CurrentUser);
             }
