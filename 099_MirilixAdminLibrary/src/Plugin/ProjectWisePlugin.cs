@@ -221,9 +221,9 @@ namespace Mirilix.Admin.Library.Plugin
                 {
                     pattern.Close();
 
-                    // DeleteSubKey without false throws if the module key is gone, so the library
-                    // is then not deleted either.
-                    Registry.LocalMachine.DeleteSubKey(regKey + @"\Mirilix");
+                    // DeleteSubKey with false does not throw if the module key is gone, so the
+                    // library is still deleted.
+                    Registry.LocalMachine.DeleteSubKey(regKey + @"\Mirilix", false);
 
                     File.Delete(Path.Combine(m_sAppFolder, PROJECTWISE_PLUGIN_DLL));
                 }
