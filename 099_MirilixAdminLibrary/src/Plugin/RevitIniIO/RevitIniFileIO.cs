@@ -149,8 +149,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
         {
             // Writes the cached count, so callers must set or refresh m_iExternalAppCount before
             // calling this.
-            WritePrivateProfileString("ExternalApplications", "EACount", Convert.ToString(m_iExternalAppCount), m_sRevitIniFile);
-            return true;
+            return WritePrivateProfileString("ExternalApplications", "EACount", Convert.ToString(m_iExternalAppCount), m_sRevitIniFile) != 0;
         }
 
         public bool WriteExternalApplication(string eaClassName, string eaAssembly)
@@ -177,16 +176,17 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
 
             m_iExternalAppCount++;
 
-            WriteExternalApplicationCount();
+            if (!WriteExternalApplicationCount())
+            {
+                return false;
+            }
 
             if (m_iNextAvailableNodeID == m_iLastNodeID)
             {
                 m_iLastNodeID++;
             }
 
-            WriteExternalApplicationNode(eaClassName, eaAssembly, m_iNextAvailableNodeID);
-
-            return true;
+            return WriteExternalApplicationNode(eaClassName, eaAssembly, m_iNextAvailableNodeID);
         }
 
         public bool ExternalApplicationExists(string eaClassName, string eaAssembly)
@@ -258,7 +258,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             // 1.
             ReadExternalApplicationCount();
             m_iExternalAppCount -= 1;
-            WriteExternalApplicationCount();
+            success = WriteExternalApplicationCount();
 
             return success;
         }
@@ -288,7 +288,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
                 // Each match is removed through the pair overload, which rescans the file and
                 // decrements EACount once per node. A class registered under several assemblies
                 // therefore loses all of its entries.
-                UnregisterExternalApplication(eaNode.EAClassName, eaNode.EAAssembly);
+                success = UnregisterExternalApplication(eaNode.EAClassName, eaNode.EAAssembly) && success;
             }
 
             return success;
@@ -527,9 +527,9 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
 
         private bool WriteExternalApplicationNode(string eaClassName, string eaAssembly, int nodeNumber)
         {
-            WritePrivateProfileString("ExternalApplications", "EAClassName" + nodeNumber.ToString(), eaClassName, m_sRevitIniFile);
-            WritePrivateProfileString("ExternalApplications", "EAAssembly" + nodeNumber.ToString(), eaAssembly, m_sRevitIniFile);
-            return true;
+            bool ok = WritePrivateProfileString("ExternalApplications", "EAClassName" + nodeNumber.ToString(), eaClassName, m_sRevitIniFile) != 0;
+            ok = WritePrivateProfileString("ExternalApplications", "EAAssembly" + nodeNumber.ToString(), eaAssembly, m_sRevitIniFile) != 0 && ok;
+            return ok;
         }
 
         private bool WriteExternalApplicationNode(ExternalApplicationNode eaNode)
