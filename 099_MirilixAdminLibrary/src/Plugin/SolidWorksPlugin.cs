@@ -236,6 +236,7 @@ namespace Mirilix.Admin.Library.Plugin
                 if (regKeySwApp != null)
                 {
                     string sKeyVal = (string)regKeySwApp.GetValue("CLSID");
+                    regKeySwApp.Close();
                     RegistryKey regKeySwStartup;
                     if (EnvironmentUtil.IsUserSYSTEM)
                     {
@@ -286,7 +287,6 @@ namespace Mirilix.Admin.Library.Plugin
                                                if (keyValue != sKeyVal)
                                                    RemoveDuplicateStartupKeys(keyValue);
                                            });
-                    regKeySwApp.Close();
                 }
             }
             catch (Exception ex)
