@@ -14,8 +14,8 @@
     {
         /// <summary>
         /// Uploads one document stream to the storage location handed out by GetS3Location, then
-        /// calls ConfirmAction on success or CancelAction on cancel or failure. The operation takes
-        /// over the input stream and disposes it.
+        /// calls ConfirmAction on success or CancelAction on cancel or failure. The input stream
+        /// stays open; the caller disposes it.
         /// </summary>
         public class AmazonS3SessionFileUploadOperation : ISessionDocumentUploadOperation
         {
@@ -129,6 +129,7 @@
 
 
                     long streamLength = inputStream.Length;
+                    long startPosition = inputStream.CanSeek ? inputStream.Position : 0;
 
                     // Part size is one tenth of the stream, capped at 1 MiB and raised to at least
                     // the SDK buffer size. It is then clamped to the stream length plus one so a
@@ -180,8 +181,8 @@
                                         }
                                     };
                                     // Cancelling the token during the put reaches the general
-                                    // catch below as an exception and is rethrown as
-                                    // OperationCanceledException.
+                                    // catch below as an OperationCanceledException and is
+                                    // rethrown.
                                     await s3Client.PutObjectAsync(request, CancelToken);
                                     //make sure and update progress if we didn't update it earlier
                                     if (!transferEventFired && UploadProgressEvent != null)
@@ -207,6 +208,10 @@
                                 {
                                     // wait and retry
                                     Task.Delay(TimeSpan.FromSeconds(1), CancelToken).ConfigureAwait(false).GetAwaiter().GetResult();
+                                    if (inputStream.CanSeek)
+                                    {
+                                        inputStream.Position = startPosition;
+                                    }
                                     // Access errors are treated as temporary, for example
                                     // credentials that are not active yet. The loop retries once a
                                     // second until the overall Timeout expires.
@@ -228,7 +233,7 @@
                             catch (Exception ex)
                             {
                                 Logger.Error("Exception: " + ex.Message);
-                                throw new OperationCanceledException("Canceled by User", ex);
+                                throw;
                             }
                         }
                     } // end using connection
