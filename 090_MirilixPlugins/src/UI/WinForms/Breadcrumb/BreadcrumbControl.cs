@@ -828,14 +828,19 @@ namespace Mirilix.Plugins.UI.WinForms.Breadcrumb
 					return;
 				}
 
+				bool bRepaint = this.m_bHighlightChevron;
+				this.m_bHighlightChevron = false;
 				for ( int i = this.m_iPivotIndex; i < m_oCrumbs.Count; i++ )
 				{
-					if ( m_oCrumbs[i].ProcessOnMouseMove( e ) )
+					bool bWasHighlighted = m_oCrumbs[i].Highlight;
+					if ( m_oCrumbs[i].ProcessOnMouseMove( e ) != bWasHighlighted )
 					{
-						this.m_bHighlightChevron = false;
-						this.Invalidate();
-						break;
+						bRepaint = true;
 					}
+				}
+				if ( bRepaint )
+				{
+					this.Invalidate();
 				}
 			}
 			finally
