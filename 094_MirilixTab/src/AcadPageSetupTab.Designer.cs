@@ -405,7 +405,7 @@ namespace Mirilix.Tab
         
         private void ProcessOrientation(bool bLandscape)
         {
-            var oMedia = (SDK.Media)this.comboBoxPaperSize.Items[this.comboBoxPaperSize.SelectedIndex];
+            var oMedia = (SDK.Media)this.comboBoxPaperSize.SelectedItem;
             if (HasOppositeMedia(oMedia))
             {
                 if ((bLandscape && oMedia.Height > oMedia.Width) ||
@@ -1558,7 +1558,7 @@ namespace Mirilix.Tab
 			    {
 				    m_bDisableCombBoxSelectEvent = true;
 
-				    string selectedSetupName = comboBoxPageSetupSelect.SelectedItem.ToString();
+				    string selectedSetupName = comboBoxPageSetupSelect.SelectedItem != null ? comboBoxPageSetupSelect.SelectedItem.ToString() : null;
 				    string defaultSetupName = PageSetup.DefaultPageSetup;
 
 				    LoadPageSetups();
