@@ -647,11 +647,6 @@ namespace Mirilix.Admin.Library.Plugin
 		{
 			try
 			{
-				if(CheckCUIFile(path, filename))
-				{
-					return true;
-				}
-				
 				string sCUIFile = GetMenuFile(path, filename);
 					
 				// The backup is written only when none exists, so the first backup made is the one
@@ -670,6 +665,11 @@ namespace Mirilix.Admin.Library.Plugin
 				StreamReader sr = new StreamReader(sCUIFile, Encoding.UTF8);
 				string sCUIFileData = sr.ReadToEnd();
 				sr.Close();
+
+				if(sCUIFileData.IndexOf(bbCuiFile) > -1)
+				{
+					return true;
+				}
 
 				ProcessAddCUIFile(ref sCUIFileData, bbCuiFile);
 

@@ -90,10 +90,10 @@ namespace Mirilix.Admin.Library.Plugin
         {
             try
             {
-                // The security object starts empty and the Users SID is created but never added to
-                // it; only the descriptor that results is applied.
-                var security = new System.Security.AccessControl.RegistrySecurity();
+                // The Users SID is given the right to delete the key, added to the key's own security.
+                var security = pKey.GetAccessControl();
                 var sid = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
+                security.AddAccessRule(new System.Security.AccessControl.RegistryAccessRule(sid, System.Security.AccessControl.RegistryRights.Delete, System.Security.AccessControl.AccessControlType.Allow));
                 pKey.SetAccessControl(security);
             }
             catch(Exception e)
@@ -151,6 +151,8 @@ namespace Mirilix.Admin.Library.Plugin
                 subkey.SetValue("Description", "Mirilix PDF Office Add-In");
                 subkey.SetValue("FriendlyName", "MirilixOfficeAddIn");
                 subkey.SetValue("LoadBehavior", 3);
+                subkey.Close();
+                subkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegKeyPathLM, Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.ReadPermissions | System.Security.AccessControl.RegistryRights.ChangePermissions);
                 SetRegKeyDeletionRights(subkey);
                 subkey.Close();
             }

@@ -221,7 +221,7 @@ namespace Mirilix.Admin.Library.Plugin
                     subkey.Close();
 
                     //delete the Mirilix menu from pw
-                    _registry.LocalMachine.DeleteSubKey(pName + "\\Mirilix");
+                    _registry.LocalMachine.DeleteSubKey(pName + "\\Mirilix", false);
 
                     //Remove the Dll
                     File.Delete(Path.Combine(m_sAppFolder, PROJECTWISE_PLUGIN_DLL));

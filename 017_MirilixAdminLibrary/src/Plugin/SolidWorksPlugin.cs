@@ -368,6 +368,7 @@ namespace Mirilix.Admin.Library.Plugin
                 if (regKeySwApp != null)
                 {
                     string clsId = (string)regKeySwApp.GetValue("CLSID");
+                    regKeySwApp.Close();
 
                     IBBRegistryKey subKey = null;
                     if (EnvironmentUtil.IsUserSYSTEM)
@@ -422,8 +423,6 @@ namespace Mirilix.Admin.Library.Plugin
                         if (keyValue != clsId)
                             RemoveDuplicateStartupKeys(keyValue);
                     });
-
-                    regKeySwApp.Close();
                 }
             }
             catch (Exception exc)

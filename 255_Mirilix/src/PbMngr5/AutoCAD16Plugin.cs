@@ -34,10 +34,11 @@ namespace Mirilix.PbMngr5
         }
         public override bool Init()
         {
+            RegistryKey oKey = null;
             try
             {
 				FormPbMngr.log.Begin("AutoCAD16Plugin.Init");
-                RegistryKey oKey = Registry.LocalMachine.OpenSubKey(m_sRegKeyPath);
+                oKey = Registry.LocalMachine.OpenSubKey(m_sRegKeyPath);
                 if (null != oKey)
                 {
                     this.m_sAppFolder = (String)oKey.GetValue("AcadLocation");                    
@@ -78,6 +79,8 @@ namespace Mirilix.PbMngr5
             catch (Exception e)
             {
                 FormPbMngr.log.Err((string)null, (string)null, e);
+                if (oKey != null)
+                    oKey.Close();
             }
 			finally
 			{

@@ -20,10 +20,10 @@ namespace Mirilix.PbMngr5
 
 		public override bool Init()
 		{
+			RegistryKey key = null;
 			try
 			{
 				FormPbMngr.log.Begin("AutoCAD16_2LtPlugin.Init");
-				RegistryKey key;
 				key = Registry.LocalMachine.OpenSubKey(this.m_sRegKeyPath);
 				if (key != null)
 				{
@@ -49,6 +49,8 @@ namespace Mirilix.PbMngr5
 			catch (Exception ex)
 			{
 				FormPbMngr.log.Err(ex);
+				if (key != null)
+					key.Close();
 			}
 			finally
 			{

@@ -430,9 +430,6 @@ namespace Mirilix.PbMngr5
     {
       try
       {
-        // Returning early keeps the entry from being inserted twice.
-        if (CheckCUIFile(path, filename)) return true;
-
         string sFile = GetMenuFile(path, filename);
         string sbak = sFile + "_BB.bak";
         if (!File.Exists(sFile)) return false;
@@ -443,6 +440,8 @@ namespace Mirilix.PbMngr5
         StreamReader oSr = new StreamReader(sFile, Encoding.UTF8);
         string sText = oSr.ReadToEnd();
         oSr.Close();
+        // Returning early keeps the entry from being inserted twice.
+        if (sText.IndexOf(bbCuiFile) > -1) return true;
 
         // Find the </CommonItems> tag - we will insert before it
         int iOff = sText.IndexOf("</CommonItems>");

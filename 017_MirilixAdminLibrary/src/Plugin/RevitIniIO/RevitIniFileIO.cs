@@ -189,8 +189,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
         /// <returns></returns>
         public bool WriteExternalApplicationCount()
         {
-            WritePrivateProfileString("ExternalApplications", "EACount", Convert.ToString(m_iExternalAppCount), m_sRevitIniFile);
-            return true;
+            return WritePrivateProfileString("ExternalApplications", "EACount", Convert.ToString(m_iExternalAppCount), m_sRevitIniFile) != 0;
         }
 
         public bool WriteExternalApplication(string eaClassName, string eaAssembly)
@@ -212,7 +211,10 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
 
             // Increment only if it does not exist
             m_iExternalAppCount++;
-            WriteExternalApplicationCount();
+            if (!WriteExternalApplicationCount())
+            {
+                return false;
+            }
 
             // manage where the next available node is if it exists
             // skip the next available node if last available node+1 > next available node
@@ -222,9 +224,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             }
 
             // The entry goes into the first free slot, not necessarily after the highest ID.
-            WriteExternalApplicationNode(eaClassName, eaAssembly, m_iNextAvailableNodeID);
-
-            return true;
+            return WriteExternalApplicationNode(eaClassName, eaAssembly, m_iNextAvailableNodeID);
         }
 
         public bool ExternalApplicationExists(string eaClassName, string eaAssembly)
@@ -273,8 +273,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
 
         public bool UnregisterExternalApplication(string eaClassName, string eaAssembly)
         {
-            // WriteExternalApplicationNode always returns true, so the only failure here is an
-            // entry that cannot be found.
+            // Fails when the entry cannot be found or the INI file cannot be written.
             bool success = true; //Current implementation requires a write to the ini for all nodes
 
             ExternalApplicationNode toRemove = FindExternalApplicationNode(eaClassName, eaAssembly);
@@ -293,7 +292,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
             // The count is read fresh from the file and then decremented. No check stops it from
             // going below zero.
             m_iExternalAppCount--;
-            WriteExternalApplicationCount();
+            success = WriteExternalApplicationCount();
             return success;
         }
 
@@ -317,7 +316,7 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
                 }
 
                 // Each call here rescans the whole file.
-                UnregisterExternalApplication(node.EAClassName, node.EAAssembly);
+                success = UnregisterExternalApplication(node.EAClassName, node.EAAssembly) && success;
             }
 
             return success;
@@ -568,9 +567,9 @@ namespace Mirilix.Admin.Library.Plugin.RevitIniIO
         /// <returns></returns>
         private bool WriteExternalApplicationNode(string eaClassName, string eaAssembly, int nodeNumber)
         {
-            WritePrivateProfileString("ExternalApplications", "EAClassName" + nodeNumber.ToString(), eaClassName, m_sRevitIniFile);
-            WritePrivateProfileString("ExternalApplications", "EAAssembly" + nodeNumber.ToString(), eaAssembly, m_sRevitIniFile);
-            return true;
+            bool ok = WritePrivateProfileString("ExternalApplications", "EAClassName" + nodeNumber.ToString(), eaClassName, m_sRevitIniFile) != 0;
+            ok = WritePrivateProfileString("ExternalApplications", "EAAssembly" + nodeNumber.ToString(), eaAssembly, m_sRevitIniFile) != 0 && ok;
+            return ok;
         }
 
         private bool WriteExternalApplicationNode(ExternalApplicationNode eaNode)
