@@ -46,6 +46,7 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 		private readonly SemaphoreSlim connectionSync = new SemaphoreSlim(1);
 		private readonly SemaphoreSlim _TestConnectionLock = new SemaphoreSlim(1);
 		private bool lostConnection;
+		private bool logHandlersAdded;
 		/// <summary>
 		/// doubles as connection flag for TestConnection
 		/// </summary>
@@ -122,8 +123,8 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 				m_oHubConnection.Credentials = CredentialCache.DefaultCredentials;
 			}
 
-			// Runs on every rebuild, so the logging and TestConnection handlers below are added to
-			// the event lists again each time.
+			// Runs on every rebuild; the logging and TestConnection handlers below are added to the
+			// event lists only once.
 			RegisterErrorHandlers();
 
 			//Microsoft recommends registering the error handlers, setting timeouts, and setting credentials on the HubConnection object, 
@@ -181,6 +182,12 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 			{
 				m_oHubConnection.Reconnected += reconnectedHandler;
 			}
+
+			if (logHandlersAdded)
+			{
+				return;
+			}
+			logHandlersAdded = true;
 
 			Error += e =>
 			{
@@ -452,19 +459,20 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 			RegisterCommand(pResponseCommand, responseHandler);
 		}
 		/// <summary>
-		/// Registering the same command again replaces the stored handle without disposing the old
-		/// one.
+		/// Registering the same command again disposes the old handle and replaces it.
 		/// </summary>
 		public void RegisterCommand(string pResponseCommand, Action<Dictionary<string, string>> pResponseHandler)
 		{
+			if (m_oOutstandingCommands.TryGetValue(pResponseCommand, out IDisposable previous))
+			{
+				previous?.Dispose();
+			}
 			m_oOutstandingCommands[pResponseCommand] = m_oProxy.On(pResponseCommand, LogLatestActivity(pResponseHandler));
 		}
 
 		public void UnregisterCommand(string pResponseCommand)
 		{
-			m_oOutstandingCommands[pResponseCommand].Dispose();
-			// Leaves the key with a null value, so a second unregister of the same command throws
-			// on Dispose.
+			m_oOutstandingCommands[pResponseCommand]?.Dispose();
 			m_oOutstandingCommands[pResponseCommand] = null;
 		}
 
