@@ -1257,6 +1257,10 @@ namespace Mirilix.Framework.DMS
                                     lNewDoc.TransactionEnd();
                                 }
                             }
+                            catch (Exception lEx)
+                            {
+                                PDFUtil.Report.Err(lEx);
+                            }
                             finally
                             {
                                 lDocs.CloseAll(false, false);

@@ -601,9 +601,6 @@ namespace Mirilix.Framework.Dependencies
                         if (convFileExt == ".pdf")
                         {
                             Redline.Core.Documents.Open(doc.LocalFileName, false, ref docStatus, false, doc);
-                            // Only the converted PDF case returns early. The other conversion
-                            // outcomes fall through, and the DMS path is opened a second time
-                            // below.
                             return true;
                         }
                         else if (System.IO.Path.HasExtension(doc.LocalFileName))
@@ -618,14 +615,15 @@ namespace Mirilix.Framework.Dependencies
                                 Redline.Core.Documents.Open(convertedFiles[x].LocalFileName, false, ref ignore, false, convertedFiles[x]);
                             }
                         }
+                        return true;
                     }
                 }
                 string fileExt = Path.GetExtension(pDMSPath).ToLower();
-                // A comma in the extension, as in "file.pdf,2", is trailing data; the suffix after
-                // the last dot is cut off and the extension is read again.
+                // A comma in the extension, as in "file.pdf,2", is trailing data; the text from
+                // the comma on is cut off and the extension is read again.
                 if (fileExt.IndexOf(',') >= 0)
                 {
-                    pDMSPath = pDMSPath.Substring(0, pDMSPath.Length - fileExt.Length);
+                    pDMSPath = pDMSPath.Substring(0, pDMSPath.Length - fileExt.Length + fileExt.IndexOf(','));
                     fileExt = Path.GetExtension(pDMSPath).ToLower();
                 }
                 if (fileExt == ".pdf")

@@ -111,7 +111,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
         /// <summary>
         /// Field order and types must match the native layout exactly, because instances are passed
-        /// by value to the native calls.
+        /// to the native calls.
         /// </summary>
         public struct AADMSPROJITEM
         {
@@ -134,11 +134,6 @@ namespace Mirilix.Framework.DMS.ProjectWise
             [MarshalAs(UnmanagedType.U4)] public UInt32 projFlags;
         }
 
-        /// <summary>
-        /// This is passed by value to the native create call. Values the native side writes into it
-        /// are not returned to the caller, which is why the document id is looked up again after
-        /// creating.
-        /// </summary>
         public struct AADOCCREATE_PARAM
         {
             [MarshalAs(UnmanagedType.U4)] public UInt32 ulMask;
@@ -1093,7 +1088,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             return -1;
         }
 
-        private static bool aaApi_CreateDocument2(AADOCCREATE_PARAM lpParam)
+        private static bool aaApi_CreateDocument2(ref AADOCCREATE_PARAM lpParam)
         {
             try
             {
@@ -1104,7 +1099,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         IntPtr pFunction = Kernel32.GetProcAddress(hUTLIB, DM_CREATEDOCUMENT2_EXPORT);
                         AaApiCreateDocument2HandlerInstance = (AAApi_CreateDocument2Handler)Marshal.GetDelegateForFunctionPointer(pFunction, typeof(AAApi_CreateDocument2Handler));
                     }
-                    return AaApiCreateDocument2HandlerInstance(lpParam);
+                    return AaApiCreateDocument2HandlerInstance(ref lpParam);
                 }
             }
             catch (Exception ex)
@@ -1699,7 +1694,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         /// <param name="pProjectId"></param>
         /// <param name="lpCriteria"></param>
         /// <returns></returns>
-        private static int aaApi_SelectProjectsByStruct(int pProjectId, AADMSPROJITEM lpCriteria)
+        private static int aaApi_SelectProjectsByStruct(int pProjectId, ref AADMSPROJITEM lpCriteria)
         {
             try
             {
@@ -1710,7 +1705,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         IntPtr pFunction = Kernel32.GetProcAddress(hUTLIB, DM_SELECTPROJECTSBYSTRUCT_EXPORT);
                         AaApiSelectProjectsByStructHandlerInstance = (AAApi_SelectProjectsByStructHandler)Marshal.GetDelegateForFunctionPointer(pFunction, typeof(AAApi_SelectProjectsByStructHandler));
                     }
-                    return AaApiSelectProjectsByStructHandlerInstance(pProjectId, lpCriteria);
+                    return AaApiSelectProjectsByStructHandlerInstance(pProjectId, ref lpCriteria);
                 }
             }
             catch (Exception ex)
@@ -2709,7 +2704,13 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 if (PWUniqueSessions.Count > 0)
                 {
                     PDFUtil.Report.MsgSilent("ProjectWise: Logging out of Second Connection!");
-                    foreach (IntPtr session in PWUniqueSessions)
+                    IntPtr[] sessions;
+                    lock (PWUniqueSessions)
+                    {
+                        sessions = PWUniqueSessions.ToArray();
+                        PWUniqueSessions.Clear();
+                    }
+                    foreach (IntPtr session in sessions)
                         aaApi_LogoutByHandle(session);
                     this.DMSState = DMSState.loggedOut;
                 }
@@ -2773,8 +2774,9 @@ namespace Mirilix.Framework.DMS.ProjectWise
                             // that session as well.
                             if (previousSession != IntPtr.Zero && activeSession != IntPtr.Zero && previousSession != activeSession)
                             {
-                                if (!PWUniqueSessions.Contains(activeSession))
-                                    PWUniqueSessions.Add(activeSession);
+                                lock (PWUniqueSessions)
+                                    if (!PWUniqueSessions.Contains(activeSession))
+                                        PWUniqueSessions.Add(activeSession);
                             }
                             else if (string.IsNullOrEmpty(m_sPWDataSource))
                             {
@@ -3201,7 +3203,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             criteria.ulFlags = 132;
             criteria.lParentId = pParentId;
             criteria.lptstrName = pName;
-            if (aaApi_SelectProjectsByStruct(pParentId, criteria) > 0)
+            if (aaApi_SelectProjectsByStruct(pParentId, ref criteria) > 0)
             {
                 pProjectId = aaApi_GetProjectId(0);
                 if (pProjectId == 0)
@@ -3762,10 +3764,9 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 createParam.guidDocument = IntPtr.Zero;
                 createParam.guidProject = IntPtr.Zero;
                 createParam.handledRelations = 0;
-                if (aaApi_CreateDocument2(createParam))
+                if (aaApi_CreateDocument2(ref createParam))
                 {
-                    // The new id is found by name again, because the create parameters are passed
-                    // by value and return nothing.
+                    // The new id is found by name again.
                     if (FindDocumentInProject(folder.ProjectID, fileName, out documentId))
                         return new DMSProjectWiseDocument(this, ADMSCheckoutState.None, createParam.lProjectId, documentId, pDMSFolder.Path);
                 }
@@ -3854,7 +3855,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             criteria.lComponentInstanceId = 0;
             criteria.projFlagMask = 0;
             criteria.projFlags = 0;
-            if ((count = aaApi_SelectProjectsByStruct(projectId, criteria)) > 0)
+            if ((count = aaApi_SelectProjectsByStruct(projectId, ref criteria)) > 0)
             {
                 List<ADMSFolder> folders = new List<ADMSFolder>();
                 for (int i = 0; i < count; i++)
@@ -4380,7 +4381,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         private delegate bool AAApi_ChklSetGetDocGuidFromFileNameHandler(string pFileName, out IntPtr pDocGuid);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate bool AAApi_CreateDocument2Handler(AADOCCREATE_PARAM lpParam);
+        private delegate bool AAApi_CreateDocument2Handler(ref AADOCCREATE_PARAM lpParam);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         private delegate bool AAApi_CreateProject2Handler(AADMSPROJITEM lpProject, int lAccFromProject);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
@@ -4471,7 +4472,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         private delegate int AAApi_SelectProjectDlg2Handler(IntPtr pWndParent, string pStrTitle, string pStrRootText, uint pFlags, IntPtr pIcon, ref int pProjectID);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate int AAApi_SelectProjectsByStructHandler(int pProjectId, AADMSPROJITEM lpCriteria);
+        private delegate int AAApi_SelectProjectsByStructHandler(int pProjectId, ref AADMSPROJITEM lpCriteria);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
         private delegate int AAApi_SelectStoragesForProjectHandler(int plProjectId);
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]

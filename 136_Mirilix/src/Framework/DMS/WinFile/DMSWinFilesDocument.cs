@@ -12,12 +12,8 @@ namespace Mirilix.Framework.DMS.WinFile
             : base(pDMS, pCheckedOutState, pFilePath, pNewDocument)
         { } 
 
-        /// <summary>
-        /// This overload ignores pFilePath and passes null for the local path. The path is then
-        /// filled in when SetDocument attaches a document.
-        /// </summary>
         public DMSWinFilesDocument(DMSWinFiles pDMS, ADMSCheckoutState pCheckedOutState, string pFilePath)
-            : base(pDMS, pCheckedOutState, null, false)
+            : base(pDMS, pCheckedOutState, pFilePath, false)
         { }
 
         public override void RefreshCheckOutState()
