@@ -188,6 +188,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 {
                     entry = new PageCacheEntry(page);
                     _pageCacheEntries.Add(page, entry);
+                    page.Unloaded -= PageOnUnloaded;
                     page.Unloaded += PageOnUnloaded;
                 }
 
@@ -231,7 +232,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
                     // Only a load that has completed and actually drew is passed to release
                     // subscribers. Unfinished or undrawn loads go straight to release.
-                    PageLoadEntry drawnContent = entry.ContentLoadTasks.Values.FirstOrDefault(t => t.LoadTask.IsCompleted && (t.LoadTask.Result?.DidDraw ?? false));
+                    PageLoadEntry drawnContent = entry.ContentLoadTasks.Values.FirstOrDefault(t => t.LoadTask.Status == TaskStatus.RanToCompletion && (t.LoadTask.Result?.DidDraw ?? false));
                     if (drawnContent != null)
                     {
                         // Subscribers are notified first and then cleared, so each subscription
@@ -280,7 +281,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
             {
                 foreach (PageLoadEntry content in ContentLoadTasks.Values)
                 {
-                    content.LoadTask.Result?.Dispose();
+                    content.LoadTask.ContinueWith(t => t.Status == TaskStatus.RanToCompletion ? t.Result : null).Result?.Dispose();
                 }
 
                 // Resetting the running total lets large images load again after a reload.
@@ -334,22 +335,29 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         class BitmapCache : IImageCache
         {
             class BitmapLookup : Dictionary<string, Task<IRenderableBitmap>>
-            { }
+            {
+                public PDFStream Stream;
+            }
 
             class PDFXRefPtrLookup : Dictionary<PDFXRefPtr, BitmapLookup>
             { }
 
             readonly PDFXRefPtrLookup _xRefLookup = new PDFXRefPtrLookup();
             readonly Dictionary<PDFXRefPtr, HashSet<Page>> _sharedResources = new Dictionary<PDFXRefPtr, HashSet<Page>>();
+            readonly object _lookupSync = new object();
 
             public IRenderableBitmap GetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory)
             {
-                if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                Task<IRenderableBitmap> bitmapTask;
+                lock (_lookupSync)
                 {
-                    return null;
-                }
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                    {
+                        return null;
+                    }
 
-                bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out Task<IRenderableBitmap> bitmapTask);
+                    bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out bitmapTask);
+                }
 
                 return bitmapTask?.Result;
             }
@@ -369,35 +377,39 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     return QueueBitmapBuild(buildMethod);
                 }
 
-                // The DataModified subscription is made once, when the XRef first gets a lookup.
-                // StreamOnDataModified removes it again.
-                if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                Task<IRenderableBitmap> bitmapTask;
+                lock (_lookupSync)
                 {
-                    if (pdfStream != null)
+                    // The DataModified subscription is made once, when the XRef first gets a lookup.
+                    // StreamOnDataModified or Release removes it again.
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
                     {
-                        pdfStream.DataModified += StreamOnDataModified;
+                        if (pdfStream != null)
+                        {
+                            pdfStream.DataModified += StreamOnDataModified;
+                        }
+
+                        _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup { Stream = pdfStream });
                     }
 
-                    _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup());
-                }
-
-                if (page != null)
-                {
-                    if (!_sharedResources.TryGetValue(xrefPtr, out HashSet<Page> pages))
+                    if (page != null)
                     {
-                        _sharedResources[xrefPtr] = new HashSet<Page> { page };
+                        if (!_sharedResources.TryGetValue(xrefPtr, out HashSet<Page> pages))
+                        {
+                            _sharedResources[xrefPtr] = new HashSet<Page> { page };
+                        }
+                        else
+                        {
+                            pages.Add(page);
+                        }
                     }
-                    else
-                    {
-                        pages.Add(page);
-                    }
-                }
 
-                // Requests for the same XRef and factory key share one build task.
-                if (!bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out Task<IRenderableBitmap> bitmapTask))
-                {
-                    bitmapTask = QueueBitmapBuild(buildMethod);
-                    bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), bitmapTask);
+                    // Requests for the same XRef and factory key share one build task.
+                    if (!bitmapLookup.TryGetValue(pdfGraphicsFactory.GetStringKey(), out bitmapTask))
+                    {
+                        bitmapTask = QueueBitmapBuild(buildMethod);
+                        bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), bitmapTask);
+                    }
                 }
 
                 // A build that returns null drops this page's reference, so the failure is not
@@ -424,28 +436,35 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
             public bool ContainsKey(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory)
             {
-                if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                lock (_lookupSync)
                 {
-                    return false;
-                }
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                    {
+                        return false;
+                    }
 
-                return bitmapLookup.ContainsKey(pdfGraphicsFactory.GetStringKey());
+                    return bitmapLookup.ContainsKey(pdfGraphicsFactory.GetStringKey());
+                }
             }
 
             public void SetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory, IRenderableBitmap pdfBitmap)
             {
-                if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
+                lock (_lookupSync)
                 {
-                    if (doc.GetXRefItem(xrefPtr) is PDFStream pdfStream)
+                    if (!_xRefLookup.TryGetValue(xrefPtr, out BitmapLookup bitmapLookup))
                     {
-                        pdfStream.DataModified += StreamOnDataModified;
+                        PDFStream pdfStream = doc.GetXRefItem(xrefPtr) as PDFStream;
+                        if (pdfStream != null)
+                        {
+                            pdfStream.DataModified += StreamOnDataModified;
+                        }
+
+                        _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup { Stream = pdfStream });
                     }
 
-                    _xRefLookup.Add(xrefPtr, bitmapLookup = new BitmapLookup());
+                    // Add throws if this factory key already has a bitmap for the XRef.
+                    bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), Task.FromResult(pdfBitmap));
                 }
-
-                // Add throws if this factory key already has a bitmap for the XRef.
-                bitmapLookup.Add(pdfGraphicsFactory.GetStringKey(), Task.FromResult(pdfBitmap));
             }
 
             /// <summary>
@@ -459,25 +478,28 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     return;
                 }
 
-                if (!_xRefLookup.TryGetValue(stream.PDFXRefPtr, out BitmapLookup bitmapLookup))
+                lock (_lookupSync)
                 {
-                    return;
-                }
-
-                foreach (Task<IRenderableBitmap> bitmapTask in bitmapLookup.Values)
-                {
-                    // Disposal waits for each build to finish, so builds still running are
-                    // disposed once they complete.
-                    bitmapTask.ContinueWith(t =>
+                    if (!_xRefLookup.TryGetValue(stream.PDFXRefPtr, out BitmapLookup bitmapLookup))
                     {
-                        t.Result?.Dispose();
-                    });
+                        return;
+                    }
+
+                    foreach (Task<IRenderableBitmap> bitmapTask in bitmapLookup.Values)
+                    {
+                        // Disposal waits for each build to finish, so builds still running are
+                        // disposed once they complete.
+                        bitmapTask.ContinueWith(t =>
+                        {
+                            t.Result?.Dispose();
+                        });
+                    }
+
+                    _sharedResources.Remove(stream.PDFXRefPtr);
+                    _xRefLookup.Remove(stream.PDFXRefPtr);
+
+                    stream.DataModified -= StreamOnDataModified;
                 }
-
-                _sharedResources.Remove(stream.PDFXRefPtr);
-                _xRefLookup.Remove(stream.PDFXRefPtr);
-
-                stream.DataModified -= StreamOnDataModified;
             }
 
             /// <summary>
@@ -491,34 +513,43 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     return;
                 }
 
-                if (!_xRefLookup.TryGetValue(xRefPtr, out BitmapLookup bitmapLookup))
+                lock (_lookupSync)
                 {
-                    return;
-                }
-
-                if (_sharedResources.TryGetValue(xRefPtr, out HashSet<Page> pages))
-                {
-                    pages.Remove(page);
-                }
-
-                if (pages?.Count == 0)
-                {
-                    foreach (Task<IRenderableBitmap> bitmapTask in bitmapLookup.Values)
+                    if (!_xRefLookup.TryGetValue(xRefPtr, out BitmapLookup bitmapLookup))
                     {
-                        bitmapTask.ContinueWith(t =>
-                        {
-                            t.Result?.Dispose();
-                        });
+                        return;
                     }
 
-                    _xRefLookup.Remove(xRefPtr);
-                }
+                    if (_sharedResources.TryGetValue(xRefPtr, out HashSet<Page> pages))
+                    {
+                        pages.Remove(page);
+                    }
 
+                    if (pages?.Count == 0)
+                    {
+                        foreach (Task<IRenderableBitmap> bitmapTask in bitmapLookup.Values)
+                        {
+                            bitmapTask.ContinueWith(t =>
+                            {
+                                t.Result?.Dispose();
+                            });
+                        }
+
+                        _xRefLookup.Remove(xRefPtr);
+                        if (bitmapLookup.Stream != null)
+                        {
+                            bitmapLookup.Stream.DataModified -= StreamOnDataModified;
+                        }
+                    }
+                }
             }
 
             public bool IsEmpty()
             {
-                return _xRefLookup.Count == 0;
+                lock (_lookupSync)
+                {
+                    return _xRefLookup.Count == 0;
+                }
             }
         }
 
@@ -556,7 +587,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
         public bool HasPageContentEntry(Page page)
         {
-            lock (_annotationContentLoadTasksSyncRoot)
+            lock (_contentLoadTasksSyncRoot)
             {
                 return _pageCacheEntries.ContainsKey(page);
             }
@@ -676,11 +707,11 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         /// </summary>
         public ILargeImageTracker GetImageTracker(Page page)
         {
-            //NOTE: We're only handeling this for the page's thread for now
-            //If we do more, we must lock
-            _pageCacheEntries.TryGetValue(page, out PageCacheEntry entry);
-
-            return entry;
+            lock (_contentLoadTasksSyncRoot)
+            {
+                _pageCacheEntries.TryGetValue(page, out PageCacheEntry entry);
+                return entry;
+            }
         }
 
         /// <summary>

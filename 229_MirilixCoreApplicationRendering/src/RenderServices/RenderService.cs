@@ -536,7 +536,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                         curLoadTime += pageLoadTime;
                         // Read after the wait, so it reports whether this page's content had not
                         // yet drawn before this request.
-                        isFirstDraw = currectContent.Content?.DidDraw == false;
+                        isFirstDraw = currectContent?.Content?.DidDraw == false;
                     }
                     else
                     {
@@ -732,21 +732,20 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         private void ProcessQueue()
         {
             // dequeue first item to save a take
-            TaskRequest requested; lock (this._syncRoot) { requested = this.GetNextTask(); }
+            TaskRequest requested;
+            lock (this._syncRoot)
+            {
+                requested = this.GetNextTask();
+                if (requested.RenderTask == null)
+                {
+                    // here because it becomes null if the queue empties
+                    this._processTask = null;
+                    return;
+                }
+            }
 
             while (true)
             {
-                if (requested.RenderTask == null)
-                {
-                    lock (this._syncRoot)
-                    {
-                        // here because it becomes null if the queue empties
-                        this._processTask = null;
-                    }
-
-                    return;
-                }
-
                 // something else has stepped in and taken this task out of the queue and is processing it now
                 if (this.TaskHasStarted(requested.RenderTask))
                 {
