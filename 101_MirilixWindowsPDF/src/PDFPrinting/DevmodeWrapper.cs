@@ -1181,10 +1181,8 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				DevModePaperSize.N11X17, (double)2794, (double)4318});
 			lListKnownPaperSizes.Add(new object[] {
 				DevModePaperSize.NOTE, (double)2159, (double)2794});
-			// This row mixes a boxed int width with a double height, so both type checks are
-			// needed for a single entry.
 			lListKnownPaperSizes.Add(new object[] {
-				DevModePaperSize.ENV_9, 387500, (double)887.5});
+				DevModePaperSize.ENV_9, (double)984.25, (double)2254.25});
 			lListKnownPaperSizes.Add(new object[] {
 				DevModePaperSize.ENV_10, (double)1047.75, (double)2413});
 			lListKnownPaperSizes.Add(new object[] {
@@ -1293,7 +1291,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 			{
 				// In the wide layout every field sits 32 bytes further on, because the device name
 				// takes 64 bytes instead of 32; every property adds this offset to its narrow
-				// offset.
+				// offset, and those after the form name, which doubles too, add it twice.
 				iBufferOffset = 32;
 			}
 
@@ -1838,12 +1836,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_LOGPIXELS flag not set");
 				}
-				return Marshal.ReadInt16(this.lpDevMode, 102 + iBufferOffset);
+				return Marshal.ReadInt16(this.lpDevMode, 102 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_LOGPIXELS;
-				Marshal.WriteInt16(this.lpDevMode, 102 + iBufferOffset, value);
+				Marshal.WriteInt16(this.lpDevMode, 102 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1859,12 +1857,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_BITSPERPEL flag not set");
 				}
-				return Marshal.ReadInt32(this.lpDevMode, 104 + iBufferOffset);
+				return Marshal.ReadInt32(this.lpDevMode, 104 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_BITSPERPEL;
-				Marshal.WriteInt32(this.lpDevMode, 104 + iBufferOffset, value);
+				Marshal.WriteInt32(this.lpDevMode, 104 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1879,12 +1877,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_PELSWIDTH flag not set");
 				}
-				return Marshal.ReadInt32(this.lpDevMode, 108 + iBufferOffset);
+				return Marshal.ReadInt32(this.lpDevMode, 108 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_PELSWIDTH;
-				Marshal.WriteInt32(this.lpDevMode, 108 + iBufferOffset, value);
+				Marshal.WriteInt32(this.lpDevMode, 108 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1899,12 +1897,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_PELSHEIGHT flag not set");
 				}
-				return Marshal.ReadInt32(this.lpDevMode, 112 + iBufferOffset);
+				return Marshal.ReadInt32(this.lpDevMode, 112 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_PELSHEIGHT;
-				Marshal.WriteInt32(this.lpDevMode, 112 + iBufferOffset, value);
+				Marshal.WriteInt32(this.lpDevMode, 112 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1919,12 +1917,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_ICMMETHOD flag not set");
 				}
-				return Marshal.ReadInt32(this.lpDevMode, 124 + iBufferOffset);
+				return Marshal.ReadInt32(this.lpDevMode, 124 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_ICMMETHOD;
-				Marshal.WriteInt32(this.lpDevMode, 124 + iBufferOffset, value);
+				Marshal.WriteInt32(this.lpDevMode, 124 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1939,12 +1937,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_ICMINTENT flag not set");
 				}
-				return Marshal.ReadInt32(this.lpDevMode, 128 + iBufferOffset);
+				return Marshal.ReadInt32(this.lpDevMode, 128 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_ICMINTENT;
-				Marshal.WriteInt32(this.lpDevMode, 128 + iBufferOffset, value);
+				Marshal.WriteInt32(this.lpDevMode, 128 + 2 * iBufferOffset, value);
 			}
 		}
 
@@ -1960,12 +1958,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_MEDIATYPE flag not set");
 				}
-				return (DevModeMediaType)Marshal.ReadInt32(this.lpDevMode, 132 + iBufferOffset);
+				return (DevModeMediaType)Marshal.ReadInt32(this.lpDevMode, 132 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_MEDIATYPE;
-				Marshal.WriteInt32(this.lpDevMode, 132 + iBufferOffset, (int)value);
+				Marshal.WriteInt32(this.lpDevMode, 132 + 2 * iBufferOffset, (int)value);
 			}
 		}
 
@@ -1980,12 +1978,12 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 				{
 					throw new InvalidOperationException("DM_DITHERTYPE flag not set");
 				}
-				return (DevModeDitherType)Marshal.ReadInt32(this.lpDevMode, 136 + iBufferOffset);
+				return (DevModeDitherType)Marshal.ReadInt32(this.lpDevMode, 136 + 2 * iBufferOffset);
 			}
 			set
 			{
 				this.iFields |= DevModeFields.DM_DITHERTYPE;
-				Marshal.WriteInt32(this.lpDevMode, 136 + iBufferOffset, (int)value);
+				Marshal.WriteInt32(this.lpDevMode, 136 + 2 * iBufferOffset, (int)value);
 			}
 		}
 		#endregion
@@ -2047,11 +2045,11 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 					}
 				}
 				// Also in Form name Field some times garbage in unused area
-				else if (i >= 70 + iBufferOffset && i < 102+iBufferOffset)
+				else if (i >= 70 + iBufferOffset && i < 102+2*iBufferOffset)
 				{
 					if (pb1[i] == 0 && pb2[i] == 0)
 					{
-						i = 102+iBufferOffset;
+						i = 102+2*iBufferOffset;
 					}
 				}
 				if (pb1[i] != pb2[i])
@@ -2179,7 +2177,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 					}
 					else
 					{
-						this.iPaperWidth = (short)(int)objItem[1];
+						this.iPaperWidth = (short)((int)objItem[1] / 10);
 					}
 
 					if (objItem[2].GetType() == typeof(double))
@@ -2188,7 +2186,7 @@ namespace Mirilix.Windows.PDF.PDFPrinting
 					}
 					else
 					{
-						this.iPaperLength = (short)(int)objItem[2];
+						this.iPaperLength = (short)((int)objItem[2] / 10);
 					}
 				}
 			}

@@ -552,9 +552,9 @@ namespace Mirilix.Windows.PDF.Search
 					// Offsets 0, 1 and 2 are the blue, green and red bytes of a Format32bppArgb
 					// row in memory. The weights are applied to those bytes in the order written
 					// here.
-					byte bw = (byte)(0.11f * *(byte*)(srcRow + lBitmapOffset + 2) +
+					byte bw = (byte)(0.3f * *(byte*)(srcRow + lBitmapOffset + 2) +
 									 0.59f * *(byte*)(srcRow + lBitmapOffset + 1) +
-									 0.3f * *(byte*)(srcRow + lBitmapOffset + 0));
+									 0.11f * *(byte*)(srcRow + lBitmapOffset + 0));
 					if (bw < 254)
 					{
 						bw = 0;
@@ -1081,7 +1081,8 @@ namespace Mirilix.Windows.PDF.Search
 						}
 					}
 				}
-				else if (lCellY <= pMatchRangeHeight)
+
+				if (lCellY <= pMatchRangeHeight)
 				{
 					if (lRow > 0)
 					{

@@ -1480,8 +1480,8 @@ namespace Mirilix.Windows.PDF.Search
     }
 
     /// <summary>
-    /// Crops to dark pixels plus a one-pixel margin. When nothing is dark, lTrimTop stays -1 and
-    /// the check against lHeight never fires.
+    /// Crops to dark pixels plus a one-pixel margin. When nothing is dark, the image is returned
+    /// as it is.
     /// </summary>
     private byte[,] TrimImage(byte[,] pImage)
     {
@@ -1500,7 +1500,7 @@ namespace Mirilix.Windows.PDF.Search
           }
         }
       }
-      if (lTrimTop == lHeight)
+      if (lTrimTop == -1)
       {
         return pImage;
       }
@@ -1558,8 +1558,7 @@ namespace Mirilix.Windows.PDF.Search
 
     /// <summary>
     /// Thresholds to two levels: values inside [pBlackHold, pWhiteHold] become 0, others become
-    /// 254. The weights used here put 0.30 on the byte at offset 0, which is blue in
-    /// Format32bppArgb.
+    /// 254. The weights put 0.30 on the byte at offset 2, which is red in Format32bppArgb.
     /// </summary>
     private byte[,] Image2ByteArrayGrey(Bitmap pBitmap, int pBlackHold = 0, int pWhiteHold = 253)
     {
@@ -1592,7 +1591,7 @@ namespace Mirilix.Windows.PDF.Search
           for (int k = 0; k < L; k++)
           {
             // Stride is used per row because GDI+ rows can be padded beyond 4 * width.
-            var val = (byte)(row[j + 2] * 0.11f + row[j + 1] * 0.59f + row[j] * 0.30f);
+            var val = (byte)(row[j + 2] * 0.30f + row[j + 1] * 0.59f + row[j] * 0.11f);
             imageGrey[k, i] = lLookUpTable[val];
             j += 4;
           }
@@ -1619,7 +1618,7 @@ namespace Mirilix.Windows.PDF.Search
           byte* row = (byte*)bmd.Scan0 + (i * bmd.Stride);
           for (int k = 0; k < L; k++)
           {
-            var val = (byte)(row[j + 2] * 0.11f + row[j + 1] * 0.59f + row[j] * 0.30f);
+            var val = (byte)(row[j + 2] * 0.30f + row[j + 1] * 0.59f + row[j] * 0.11f);
             imageGrey[k, i] = val;
             j += 4;
           }
@@ -2152,7 +2151,8 @@ namespace Mirilix.Windows.PDF.Search
             }
           }
         }
-        else if (exOffsetY <= pMatchRangeHeight)
+
+        if (exOffsetY <= pMatchRangeHeight)
         {
           if (exIndexY > 0)
           {

@@ -175,6 +175,7 @@ namespace Mirilix.Windows.PDF.Search
       lClone.Scale = this.Scale;
       lClone.FilterLargeObjects = this.FilterLargeObjects;
       lClone.FilterColors = this.FilterColors;
+      lClone.FineTune = this.FineTune;
       lClone.SearchMarkups = this.SearchMarkups;
       lClone.SearchRotatedSymbols = this.SearchRotatedSymbols;
       lClone.HistogramLeft = this.HistogramLeft;

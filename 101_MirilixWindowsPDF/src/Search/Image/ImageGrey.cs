@@ -176,9 +176,14 @@ namespace Mirilix.Windows.PDF.Search.Image
         public void SaveImage(string fileName)
         {
             System.Drawing.Bitmap bmp = Image2Bitmap();
-            bmp.Save(fileName);
-            // The bitmap is released right after saving; if Save throws it is not disposed here.
-            bmp.Dispose();
+            try
+            {
+                bmp.Save(fileName);
+            }
+            finally
+            {
+                bmp.Dispose();
+            }
 
         }
         /// <summary>
@@ -465,8 +470,8 @@ namespace Mirilix.Windows.PDF.Search.Image
                         pSourceRow++;
                     }
                 }
-                // The top and bottom rows only spread sideways here. Their vertical spread comes
-                // from rows 1 and end_y - 1 in the loop above.
+                // The top and bottom rows only spread sideways here. Their vertical spread
+                // follows after the corners.
                 int xW = W - 1;
                 byte* pDestRow = pDest + 1;
                 byte* pDestRow0 = (pDest + newImage.RowsIndexes[end_y]) + 1;
@@ -487,8 +492,8 @@ namespace Mirilix.Windows.PDF.Search.Image
                     pSourceRowO++;
                     pSourceRow0++;
                 }
-                // The left and right columns spread up and down only; their sideways spread into
-                // column 1 is not done here.
+                // The left and right columns spread up and down only; their sideways spread
+                // follows after the corners.
                 for (int y = 1; y < end_y; y++)
                 {
 
@@ -508,7 +513,7 @@ namespace Mirilix.Windows.PDF.Search.Image
                     *pDestPixel = Math.Min(*pDestPixel, *(pSourcePixel));
                     *(pDestPixel + xW) = Math.Min(*(pDestPixel + xW), *(pSourcePixel + xW));
                 }
-                // The four corner pixels only copy their own value through the minimum.
+                // The four corner pixels take the minimum with themselves here.
                 pSourcePixel = pSource;
                 pDestPixel = pDest;
 
@@ -521,6 +526,29 @@ namespace Mirilix.Windows.PDF.Search.Image
 
                 *pDestPixel = Math.Min(*pDestPixel, *pSourcePixel);
                 *(pDestPixel + xW) = Math.Min(*(pDestPixel + xW), *(pSourcePixel + xW));
+
+                // Edge pixels also spread into their inner neighbours.
+                if (W > 1)
+                {
+                    for (int y = 0; y < height; y++)
+                    {
+                        pSourcePixel = pSource + RowsIndexes[y];
+                        pDestPixel = pDest + newImage.RowsIndexes[y];
+                        *(pDestPixel + 1) = Math.Min(*(pDestPixel + 1), *pSourcePixel);
+                        *(pDestPixel + xW - 1) = Math.Min(*(pDestPixel + xW - 1), *(pSourcePixel + xW));
+                    }
+                }
+                if (height > 1)
+                {
+                    byte* pSecondDest = pDest + newImage.RowsIndexes[1];
+                    byte* pBeforeLastDest = pDest + newImage.RowsIndexes[end_y - 1];
+                    byte* pLastSource = pSource + RowsIndexes[end_y];
+                    for (int x = 0; x < W; x++)
+                    {
+                        pSecondDest[x] = Math.Min(pSecondDest[x], pSource[x]);
+                        pBeforeLastDest[x] = Math.Min(pBeforeLastDest[x], pLastSource[x]);
+                    }
+                }
             }
             return newImage;
         }
@@ -748,7 +776,7 @@ namespace Mirilix.Windows.PDF.Search.Image
                     BuildScaleShearTables(sourceWidth, sourceHeight, sourceScaleTableP, shearScaleTableP, shearFactorNegative, ref start_x, ref end_x);
                 }
                 // An empty or reversed span means nothing would be drawn, so no image is created.
-                if (start_x >= end_x)
+                if (start_x > end_x)
                     return null;
                 // Both ends are inclusive pixel positions, hence the plus one.
                 int destWidth = end_x - start_x + 1;
@@ -861,12 +889,11 @@ namespace Mirilix.Windows.PDF.Search.Image
 
             for (int i = 0; i < height; i++)
             {
-                // The rightmost index is width - 1, so the far edge of the last column is not
-                // included.
-                int leftmost = 0, rightmost = width - 1;
+                int leftmost = 0;
                 int shearScaleFactor = shearScaleTable[i];
                 int leftTableEnd = (sourceScaleTable[leftmost] + shearScaleFactor) >> 8;
-                int rightTableEnd = (sourceScaleTable[rightmost] + shearScaleFactor) >> 8;
+                // The edge at width is used, so the final column's extent is included.
+                int rightTableEnd = (shearScaleFactor >> 8) + (sourceScaleTable[width] >> 8) + (shearFactorNegative ? 1 : -1);
 
                 if (shearFactorNegative)
                 {
