@@ -95,27 +95,35 @@ namespace Mirilix.Core.Utilities
             // TurnOffMutex are not added to the set being enumerated.
             EnabledWaitOne = false;
 
-            foreach (var MutexKey in MutexUsedCounts)
+            List<string> keys;
+            lock (MutexUsedCounts)
+            {
+                keys = new List<string>(MutexUsedCounts);
+            }
+
+            foreach (var MutexKey in keys)
             {
                 TurnOffMutex(MutexKey);
             }
 
-            // Release stays enabled until every mutex has been acquired and released once.
+            // Release stays enabled until every mutex has been tried once.
             EnabledRelease = false;
         }
 
         private static void TurnOffMutex(string MutexKey)
         {
             var bbm = new BBMutex(MutexKey);
+            var mutexState = MutexState.Disabled;
             try
             {
-                // Acquires, blocking without limit, then releases, so shutdown waits for any
-                // current holder to let go.
-                bbm.InternalRecursiveWait();
+                // Tries without waiting, so shutdown is not blocked while another holder owns
+                // the mutex.
+                mutexState = bbm.InternalRecursiveWait(0);
             }
             finally
             {
-                bbm.m_oMutex.ReleaseMutex();
+                if (mutexState == MutexState.Locked)
+                    bbm.m_oMutex.ReleaseMutex();
             }
         }
 
@@ -125,7 +133,10 @@ namespace Mirilix.Core.Utilities
 
             if (EnabledWaitOne && bStoreForCleanup)
             {
-                MutexUsedCounts.Add(MutexKey);
+                lock (MutexUsedCounts)
+                {
+                    MutexUsedCounts.Add(MutexKey);
+                }
             }
         }
 

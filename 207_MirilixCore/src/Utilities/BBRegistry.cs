@@ -41,11 +41,10 @@ namespace Mirilix.Core.Utilities
             // redirection.
             using (RegistryKey baseKey = RegistryKey.OpenBaseKey((RegistryHive)hive, RegistryView.Registry64))
             {
-                // CreateSubKey creates the key if absent, so a read can add an empty key; because
-                // it is opened read-only, creating it may need write access to the parent.
-                using (RegistryKey subKey = baseKey.CreateSubKey(subKeyName,false))
+                // OpenSubKey returns null if the key is absent, so a read adds no key.
+                using (RegistryKey subKey = baseKey.OpenSubKey(subKeyName,false))
                 {
-                    return subKey.GetValue(valueName, defaultValue);
+                    return subKey == null ? defaultValue : subKey.GetValue(valueName, defaultValue);
                 }
             }
         }

@@ -869,15 +869,20 @@ namespace Mirilix.Windows.UI.WinForms.Breadcrumb
                     return;
                 }
                 
+                var bRepaint = m_bHighlightChevron;
+                m_bHighlightChevron = false;
                 for (var i = m_iPivotIndex; i < m_oCrumbs.Count; i++)
                 {
-                    // Repaint only when a crumb reports a change, and stop at the first one.
-                    if (m_oCrumbs[i].ProcessOnMouseMove(e))
+                    // Repaint only when a crumb's highlight changes.
+                    var bWasHighlighted = m_oCrumbs[i].Highlight;
+                    if (m_oCrumbs[i].ProcessOnMouseMove(e) != bWasHighlighted)
                     {
-                        m_bHighlightChevron = false;
-                        Invalidate();
-                        return;
+                        bRepaint = true;
                     }
+                }
+                if (bRepaint)
+                {
+                    Invalidate();
                 }
             }
             finally

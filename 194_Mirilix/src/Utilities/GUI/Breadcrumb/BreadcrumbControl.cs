@@ -254,20 +254,22 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
                 }
                 else
                 {
-                    bool ate = false;
+                    bool repaint = downArrowState;
+                    downArrowState = false;
 
                     foreach (BreadcrumbItem breadcrumb in this.breadcrumbs)
                     {
-                        ate = breadcrumb.ProcessOnMouseMove(e);
+                        bool wasActive = breadcrumb.IsActive;
 
-                        if (ate)
+                        if (breadcrumb.ProcessOnMouseMove(e) != wasActive)
                         {
-                            downArrowState = false;
-
-                            this.Invalidate();
-
-                            break;
+                            repaint = true;
                         }
+                    }
+
+                    if (repaint)
+                    {
+                        this.Invalidate();
                     }
                 }
             }

@@ -601,11 +601,10 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 int height = rectangle.Height;
                 foreach (TLNode childNode in m_oChildren)
                 {
-                    // Adds only children that are neither hidden nor collapsed, so a collapsed
-                    // child and its own row are both left out of the height.
-                    if (!childNode.Hidden && !childNode.Collapsed)
+                    // A hidden child adds nothing and a collapsed child adds only its own row.
+                    if (!childNode.Hidden)
                     {
-                        height += childNode.RectangleWithChildern.Height;
+                        height += childNode.Collapsed ? childNode.Rectangle.Height : childNode.RectangleWithChildern.Height;
                     }
                 }
                 rectangle.Height = height;
@@ -878,9 +877,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
             // text, and it is always one text line high.
             m_oTreeClickerBox = new Rectangle(treeOffset - m_oTLView.StandardTreeOffset, pY, m_oTLView.StandardTreeOffset, m_oTLView.StandardTextHeight);
             bool firstVisible = true;
-            // This indexes TLColumns by sub-item position, so there must be at least as many
-            // columns as sub-items.
-            for (int i = 0; i < m_oItems.Count; i++)
+            // This indexes TLColumns by sub-item position; sub-items beyond the columns are skipped.
+            for (int i = 0; i < m_oItems.Count && i < m_oTLView.TLColumns.Count; i++)
             {
                 TLColumn column = m_oTLView.TLColumns[i];
                 if (column.Visible)
@@ -1034,8 +1032,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
             {
                 Point imageLocation = ImageLocation;
                 // The image is drawn only when it starts left of the first visible column's right
-                // edge. The unscaled image width is used in this test.
-                if (imageLocation.X + m_oImage.Width < firstColumn.Width)
+                // edge. The drawn (scaled) image width is used in this test.
+                if (imageLocation.X + m_imageSize.Width < firstColumn.Width)
                 {
                     g.DrawImage(image, imageLocation.X, imageLocation.Y, m_imageSize.Width, m_imageSize.Height);
                 }
@@ -1064,6 +1062,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                                 g.IntersectClip(subItemRectangle);
                                 subItem.Paint(g, active);
                                 g.Clip = subItemRegion;
+                                subItemRegion.Dispose();
                             }
                             else
                             {

@@ -232,6 +232,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
 		public override ATLSubItem Clone()
 		{
 			var copy = new TLSubItemColor(m_Color);
+			copy.m_Shape = m_Shape;
 			copy.m_oTLView = m_oTLView;
 			copy.m_oParent = null;
 			copy.m_oLocation = m_oLocation;

@@ -90,8 +90,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
                         return;
                     }
                 }
-                // No match clears the item and text, but the previous index is kept, so a
-                // supplemental string for the old index can still be drawn.
+                // No match clears the index, item and text, so no supplemental string is drawn.
+                m_iSelectedIndex = -1;
                 m_oSelectedItem = null;
                 m_sText = string.Empty;
             }

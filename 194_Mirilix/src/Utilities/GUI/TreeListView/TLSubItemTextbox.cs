@@ -120,8 +120,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         private string[] GetTextLines(bool pWrap, int iWidth)
         {
-            // The cache is not reset when Text changes, so it can hand back lines from earlier
-            // text at the same width and wrap mode.
+            // Setting Text clears the cache, so it holds lines of the current text only.
             if ((m_sLast != null) && (pWrap == m_bLastWrap) && (iWidth == m_iLastWidth))
             {
                 return m_sLast;
@@ -145,7 +144,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
         public virtual string Text
         {
             get { return m_sText; }
-            set { m_sText = value; }
+            set { m_sText = value; m_sLast = null; }
         }
 
         /// <summary>
