@@ -151,6 +151,7 @@ namespace Mirilix.Studio.Client
                 // uploading.
                 var timeout = (int)TimeSpan.FromSeconds(_retryTimeOutInSeconds).TotalMilliseconds;
                 var elapsed = 0;
+                long startPosition = pFileStream.CanSeek ? pFileStream.Position : 0;
 
                 while (elapsed < timeout && !canceled)
                 {
@@ -189,6 +190,8 @@ namespace Mirilix.Studio.Client
                                 // are retried after a delay until the window runs out.
                                 Thread.Sleep(_delayBetweenUploadAttempts);
                                 elapsed += _delayBetweenUploadAttempts;
+                                if (pFileStream.CanSeek)
+                                    pFileStream.Position = startPosition;
                                 break;
                             default:
                                 throw;
@@ -200,12 +203,6 @@ namespace Mirilix.Studio.Client
                             throw new OperationCanceledException("Canceled by User", ex);
 
                         throw;
-                    }
-                    catch (Exception ex)
-                    {
-                        // Every error that is not an S3 or web error is reported as a
-                        // cancellation, which aborts the document and rethrows.
-                        throw new OperationCanceledException("Canceled by User", ex);
                     }
                 }
 

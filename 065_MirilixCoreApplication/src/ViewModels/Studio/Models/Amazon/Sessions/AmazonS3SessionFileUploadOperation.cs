@@ -81,6 +81,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 				};
 
 				long streamLength = inputStream.Length;
+				long startPosition = inputStream.CanSeek ? inputStream.Position : 0;
 
 				// the target performance adjustment is to use a buffer size of 10% the file size, up to 1 mb
 				config.BufferSize = Math.Min((int)inputStream.Length + 1, Math.Max(config.BufferSize, Math.Min(1048576, (int)Math.Ceiling((double)inputStream.Length / 10))));
@@ -141,6 +142,8 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 							// Fresh temporary keys may not be accepted yet, so access errors wait
 							// one second and retry with the same credentials.
 							Task.Delay(TimeSpan.FromSeconds(1), CancelToken).ConfigureAwait(false).GetAwaiter().GetResult();
+							if (inputStream.CanSeek)
+								inputStream.Position = startPosition;
 							continue;
 						}
 						else
@@ -157,9 +160,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Sessions
 					catch (Exception e)
 					{
 						Logger.Error("Exception: " + e.Message);
-						// Any other failure is reported as a cancellation, which the outer handler
-						// also treats by calling CancelAction.
-						throw new OperationCanceledException("Canceled by User", e);
+						throw;
 					}
 				}
 				}
