@@ -44,7 +44,7 @@ namespace DradeZa.PDFPrinting
             new object[] { DevModePaperSize.N10X14, 2540d, 3556d },
             new object[] { DevModePaperSize.N11X17, 2794d, 4318d },
             new object[] { DevModePaperSize.NOTE, 2159d, 2794d },
-            new object[] { DevModePaperSize.ENV_9, 387500, 887.5 },
+            new object[] { DevModePaperSize.ENV_9, 984.25, 2254.25 },
             new object[] { DevModePaperSize.ENV_10, 1047.75, 2413d },
             new object[] { DevModePaperSize.ENV_11, 1143d, 2635.25 },
             new object[] { DevModePaperSize.ENV_14, 1270d, 2921d },
@@ -1956,7 +1956,7 @@ namespace DradeZa.PDFPrinting
         /// </summary>
         /// <remarks>
         /// No exceptions are thrown here, if a size is unknown it just does not set.
-        /// Paper size should be set before length and width to avoid units getting confused. If the Paper size is INT instead of Double it throws it off.
+        /// Paper size should be set before length and width to avoid units getting confused.
         /// </remarks>
         [SuppressMessage("Microsoft.Design", "CA1031", Justification = "No issue with catching all exceptions.")]
         public void SetWidthAndHeightFromPaperSize()
@@ -1985,7 +1985,7 @@ namespace DradeZa.PDFPrinting
                     }
                     else
                     {
-                        iPaperWidth = (short)(int)size[1];
+                        iPaperWidth = (short)((int)size[1] / 10);
                     }
 
                     if (size[2].GetType() == typeof(double))
@@ -1994,7 +1994,7 @@ namespace DradeZa.PDFPrinting
                     }
                     else
                     {
-                        iPaperLength = (short)(int)size[2];
+                        iPaperLength = (short)((int)size[2] / 10);
                     }
                 }
             }

@@ -522,9 +522,9 @@ namespace DradeZa.PDFGraphics.Search
                 byte* row = ((byte*)bitmapdata.Scan0.ToPointer()) + (y * bitmapdata.Stride);
                 for (int x = 0; x < width; x++)
                 {
-                    // Weights are 0.11 on byte 2, 0.59 on byte 1 and 0.3 on byte 0. They sum to 1,
+                    // Weights are 0.3 on byte 2 (red), 0.59 on byte 1 and 0.11 on byte 0. They sum to 1,
                     // so pure white gives about 255.
-                    byte gray = (byte)(((row[index + 2] * 0.11f) + (row[index + 1] * 0.59f)) + (row[index] * 0.3f));
+                    byte gray = (byte)(((row[index + 2] * 0.3f) + (row[index + 1] * 0.59f)) + (row[index] * 0.11f));
                     // The image is thresholded: anything not essentially white becomes 0. Results
                     // are therefore 0 or 254–255.
                     if (gray < 0xfe)
@@ -1023,7 +1023,8 @@ namespace DradeZa.PDFGraphics.Search
                             }
                         }
                     }
-                    else if (cellY <= pMatchRangeHeight)
+
+                    if (cellY <= pMatchRangeHeight)
                     {
                         if (row > 0)
                         {

@@ -1740,7 +1740,7 @@ namespace DradeZa.PDFGraphics.Search
                 }
             }
 
-            if (top == lenY)
+            if (top == -1)
                 return pImage;
 
             int bottom1 = -1;
@@ -1837,7 +1837,7 @@ namespace DradeZa.PDFGraphics.Search
                 {
                     // The weighted sum of the B, G and R bytes of a 32bpp pixel stays within
                     // 0..255.
-                    byte num2 = (byte)((bitmapData[padding + 2] * 0.11f) + (bitmapData[padding + 1] * 0.59f) + (bitmapData[padding + 0] * 0.3f));
+                    byte num2 = (byte)((bitmapData[padding + 2] * 0.3f) + (bitmapData[padding + 1] * 0.59f) + (bitmapData[padding + 0] * 0.11f));
                     data[i, j] = palette[num2];
 
                     padding += 4;
@@ -1868,7 +1868,7 @@ namespace DradeZa.PDFGraphics.Search
                 byte* bitmapData = (byte*)bmData.Scan0 + scanLine;
                 for (int i = 0; i < width; i++)
                 {
-                    byte num2 = (byte)((bitmapData[padding + 2] * 0.11f) + (bitmapData[padding + 1] * 0.59f) + (bitmapData[padding + 0] * 0.3f));
+                    byte num2 = (byte)((bitmapData[padding + 2] * 0.3f) + (bitmapData[padding + 1] * 0.59f) + (bitmapData[padding + 0] * 0.11f));
                     data[i, j] = num2;
 
                     padding += 4;
@@ -2662,7 +2662,8 @@ namespace DradeZa.PDFGraphics.Search
                         }
                     }
                 }
-                else if (offsetY <= pMatchRangeHeight)
+
+                if (offsetY <= pMatchRangeHeight)
                 {
                     if (row > 0)
                     {

@@ -171,8 +171,14 @@ namespace DradeZa.PDFGraphics.Search.Image
 		public void SaveImage(string fileName)
 		{
 			System.Drawing.Bitmap bitmap = this.Image2Bitmap();
-			bitmap.Save(fileName);
-			bitmap.Dispose();
+			try
+			{
+				bitmap.Save(fileName);
+			}
+			finally
+			{
+				bitmap.Dispose();
+			}
 		}
 
 		public unsafe ImageGrey Rotate180()
@@ -429,7 +435,8 @@ namespace DradeZa.PDFGraphics.Search.Image
 						ptr7++;
 					}
 				}
-				// Top and bottom rows spread only horizontally, since there is no row beyond them.
+				// Top and bottom rows spread horizontally here; their spread into the neighbouring
+				// rows follows after the corners.
 				int num4 = height - 1;
 				byte* ptr8 = ptr + 1;
 				byte* ptr9 = ptr + imageGrey.RowsIndexes[num4] + 1;
@@ -448,7 +455,8 @@ namespace DradeZa.PDFGraphics.Search.Image
 					ptr10++;
 					ptr11++;
 				}
-				// First and last columns spread only vertically into the rows above and below.
+				// First and last columns spread vertically into the rows above and below here;
+				// their inward spread follows after the corners.
 				int num3 = width - 1;
 				for (int i = 1; i < height - 1; i++)
 				{
@@ -463,8 +471,7 @@ namespace DradeZa.PDFGraphics.Search.Image
 					*ptr3 = Math.Min(*ptr3, *ptr2);
 					ptr3[num3] = Math.Min(ptr3[num3], ptr2[num3]);
 				}
-				// The four corner pixels are folded in last, each taking only its own source
-				// value.
+				// The four corner pixels take the minimum with their own source value here.
 				ptr2 = data;
 				ptr3 = ptr;
 				*ptr3 = Math.Min(*ptr3, *ptr2);
@@ -473,6 +480,29 @@ namespace DradeZa.PDFGraphics.Search.Image
 				ptr2 = data + this.RowsIndexes[num4];
 				*ptr3 = Math.Min(*ptr3, *ptr2);
 				ptr3[num3] = Math.Min(ptr3[num3], ptr2[num3]);
+
+				// Edge pixels also spread into their inner neighbours.
+				if (width > 1)
+				{
+					for (int i = 0; i < height; i++)
+					{
+						ptr2 = data + this.RowsIndexes[i];
+						ptr3 = ptr + imageGrey.RowsIndexes[i];
+						ptr3[1] = Math.Min(ptr3[1], *ptr2);
+						ptr3[num3 - 1] = Math.Min(ptr3[num3 - 1], ptr2[num3]);
+					}
+				}
+				if (height > 1)
+				{
+					byte* ptr12 = ptr + imageGrey.RowsIndexes[1];
+					byte* ptr13 = ptr + imageGrey.RowsIndexes[num4 - 1];
+					byte* ptr14 = data + this.RowsIndexes[num4];
+					for (int j = 0; j < width; j++)
+					{
+						ptr12[j] = Math.Min(ptr12[j], data[j]);
+						ptr13[j] = Math.Min(ptr13[j], ptr14[j]);
+					}
+				}
 			}
 			return imageGrey;
 		}
@@ -655,8 +685,8 @@ namespace DradeZa.PDFGraphics.Search.Image
 					this.ScaleTable(ptr, (long)height, 0L, dShearFactor);
 					this.ComputeShearBounds(width, height, pTable, ptr, flag, ref num, ref num2);
 				}
-				// Returns null when the computed output would be one pixel wide or narrower.
-				if (num >= num2)
+				// Returns null when the computed output would be empty.
+				if (num > num2)
 				{
 					return null;
 				}
@@ -757,10 +787,10 @@ namespace DradeZa.PDFGraphics.Search.Image
 			for (int i = 0; i < height; i++)
 			{
 				int num = 0;
-				int num2 = width - 1;
 				int num3 = shearTable[i];
 				int num4 = scaleTable[num] + num3 >> 8;
-				int num5 = scaleTable[num2] + num3 >> 8;
+				// Uses the edge at width, so the final column's extent is included.
+				int num5 = (num3 >> 8) + (scaleTable[width] >> 8) + (reversed ? 1 : -1);
 				if (reversed)
 				{
 					if (minPos > num5)
