@@ -32,7 +32,7 @@ namespace Mirilix.AcadAECObjectHandler {
 									result.Add(entityFromReference);
 								}
 							} else {
-								result.Add(entity);
+								result.Add((Entity)entity.Clone());
 							}
 						}
 					}
@@ -57,6 +57,7 @@ namespace Mirilix.AcadAECObjectHandler {
 			for (int j = 0, J = outputDBObjectCollection.Count; j < J; j++) {
 				if (outputDBObjectCollection[j] is BlockReference) {
 					result.AddRange(AddEntitiesFromReference(outputDBObjectCollection[j]));
+					outputDBObjectCollection[j].Dispose();
 				} else {
 					result.Add(outputDBObjectCollection[j] as Entity);
 				}
