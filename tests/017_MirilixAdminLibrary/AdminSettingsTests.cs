@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Win32;
 using Mirilix.Admin.Library;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
@@ -31,6 +32,12 @@ namespace Mirilix.Tests.AdminLibrary
                 key?.DeleteValue("AutoCheckOut", false);
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(PrinterKey(), true))
                 key?.DeleteValue("DefaultPageSize", false);
+            Registry.LocalMachine.DeleteSubKeyTree(MipKey(), false);
+        }
+
+        private static string MipKey()
+        {
+            return string.Format(AdminConst.REG_KEY_MIRILIX_BASE_MIP, UtilitiesFactory.Worker.GetBrand().ProductYear);
         }
 
         private static string PrinterKey()
@@ -78,6 +85,26 @@ namespace Mirilix.Tests.AdminLibrary
 
             Assert.True(printer.Load()); // no Printer Driver key under the machine's hive
             Assert.Equal("A3", printer.DefaultPage);
+        }
+
+        [Fact]
+        public void MipSettingsAreSavedWhenTheKeyLacksTheAppName()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(MipKey()))
+            {
+                key.SetValue("ClientId", "client-1");
+                key.SetValue("TenantId", "tenant-1");
+            }
+            ManageMipConfig mip = new AdminManager(null) { Silent = true }.ManageMipConfig;
+            mip.Load();
+            mip.TenantId = "tenant-2"; // the preferences panel's tenant box changed, the app name left as the key had it
+
+            mip.Save();
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(MipKey()))
+            {
+                Assert.Equal("tenant-2", key.GetValue("TenantId"));
+                Assert.Equal("client-1", key.GetValue("ClientId"));
+            }
         }
     }
 }

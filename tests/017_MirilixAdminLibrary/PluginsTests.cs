@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Microsoft.Win32;
 using Mirilix.Admin.Library;
 using Mirilix.Admin.Library.Plugin;
@@ -84,6 +85,37 @@ namespace Mirilix.Tests.AdminLibrary
             Assert.Equal("0", Installed());
             Listed(out office);
             Assert.False(office.Selected);
+        }
+
+        [Fact]
+        public void ProjectWisePlugInIsRemovedWhenItsModuleKeyIsAlreadyGone()
+        {
+            string root = IntPtr.Size == 8 ? ProjectWisePlugin.REG_KEY_PW_PATH_SYSWOW : ProjectWisePlugin.REG_KEY_PW_PATH;
+            bool rootWasThere = Exists(root);
+            string dir = Path.Combine(Path.GetTempPath(), "pw-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "bin"));
+            string library = Path.Combine(dir, "bin", "MirilixPWPlugin.dll");
+            File.WriteAllText(library, "");
+            try
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(root + @"\ProjectWise Explorer"))
+                {
+                    key.SetValue("PathName", dir);
+                    key.SetValue("Name", "ProjectWise Explorer");
+                    key.SetValue("Version", "23.00.01");
+                }
+                Registry.LocalMachine.CreateSubKey(root + @"\CustomModules").Close(); // no Mirilix module under it
+
+                ProjectWisePlugin plugin = new ProjectWisePlugin(root + @"\ProjectWise Explorer", "2021");
+                Assert.True(plugin.DeleteMenus());
+                Assert.False(File.Exists(library));
+            }
+            finally
+            {
+                if (!rootWasThere)
+                    Registry.LocalMachine.DeleteSubKeyTree(root, false);
+                Directory.Delete(dir, true);
+            }
         }
     }
 }

@@ -143,5 +143,31 @@ namespace Mirilix.Tests.CoreUtilities
             Assert.True(items.ContainsKey("c"));
             Assert.Equal(NotifyCollectionChangedAction.Reset, actions.First());
         }
+
+        // The PDF filters keep decoded data in a BBMemoryStream, filled from an array or written over several
+        // segments, and read it back: every byte comes back once, in order, and nothing past the data.
+        [Fact]
+        public void BBMemoryStreamGivesBackExactlyTheBytesItHolds()
+        {
+            var data = new byte[] { 10, 20, 30, 40, 50 };
+            var fromArray = new Mirilix.Core.Utilities.IO.BBMemoryStream(data);
+            var read = new byte[16];
+            Assert.Equal(5, fromArray.Length);
+            Assert.Equal(5, fromArray.Read(read, 0, read.Length));
+            Assert.Equal(data, read.Take(5).ToArray());
+
+            var written = new byte[300000];
+            for (int i = 0; i < written.Length; i++) written[i] = (byte)(i % 251);
+            var stream = Mirilix.Core.Utilities.IO.BBMemoryStream.ToBBMemoryStream(new System.IO.MemoryStream(written));
+            var back = new byte[written.Length + 100];
+            Assert.Equal(written.Length, stream.Length);
+            Assert.Equal(written.Length, stream.Read(back, 0, back.Length));
+            Assert.Equal(written, back.Take(written.Length).ToArray());
+
+            stream.Position = 0;
+            var bytes = new List<byte>();
+            for (int b = stream.ReadByte(); b != -1 && bytes.Count <= written.Length; b = stream.ReadByte()) bytes.Add((byte)b);
+            Assert.Equal(written, bytes.ToArray());
+        }
     }
 }

@@ -333,6 +333,27 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
+        public void A_joined_session_without_any_history_reports_no_older_entries_to_load()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            using (var server = new StudioServer(r => r.Path.StartsWith("/api/sessions/444-555-666/history") ? new List<ChatDto>() : Api(r)))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+
+                    Assert.Empty(session.History.ToList());
+                    Assert.False(session.History.MoreHistoryItemsAvailable);
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
+        [Fact]
         public void A_markup_edited_on_an_opened_document_is_queued_and_uploaded_with_its_chat_by_the_sessions_uploader()
         {
             var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
@@ -434,6 +455,94 @@ namespace Mirilix.Tests.StudioClientSDK
                     Assert.Contains("\"ChatMessage\":\"cloud moved\"", batch);
                     Assert.Contains("\"CRC\":\"9f9f\"", batch);
                     rejoined.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
+        // A markup batch whose markup list carries no resource contents (null) is still queued and uploaded.
+        [Fact]
+        public void A_markup_batch_without_resource_contents_is_queued_and_uploaded()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            using (var server = new StudioServer(r =>
+            {
+                if (r.Method == "GET" && r.Path == "/api/documents/7/markups")
+                    return Json("[{\"MarkupID\":31,\"PageNumber\":3,\"Type\":\"Cloud\",\"CRC\":\"1a2b\",\"Size\":3,\"SortKey\":1.0,\"UserID\":4,\"MarkupResources\":[]}]");
+                return Api(r);
+            }))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+                    Assert.True(Eventually(() => session.Documents.Any()));
+                    var documentId = session.Documents.Single().Id;
+                    var markupId = new SessionMarkupId(documentId, 31);
+                    var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
+                    {
+                        MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,
+                        Blob = Convert.ToBase64String(new byte[] { 7, 8, 9 }),
+                        MarkupResources = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto>()
+                    };
+                    var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupsData
+                    {
+                        id = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItemId { Guid = Guid.NewGuid(), SessionId = session.Id },
+                        ChatMessage = "cloud moved", SessionDocumentId = documentId,
+                        Markups = new Dictionary<SessionMarkupId, Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto> { { markupId, edited } }
+                    });
+
+                    Assert.True(session.Data.Uploader.EnqueueForUpload(item).Wait(TimeSpan.FromSeconds(10)));
+
+                    Assert.True(Eventually(() => !session.Data.Uploader.UploadQueue.Any()));
+                    string batch;
+                    lock (server.Seen) batch = server.Seen.Single(r => r.Method == "PUT" && r.Path == "/api/documents/7/markups").Body;
+                    Assert.Contains("\"CRC\":\"9f9f\"", batch);
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
+        // A batch deletion of an uploaded markup and one made here that never reached the server deletes only the uploaded one there.
+        [Fact]
+        public void A_batch_deletion_deletes_on_the_server_only_the_markups_the_server_has()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            using (var server = new StudioServer(r =>
+            {
+                if (r.Method == "GET" && r.Path == "/api/documents/7/markups")
+                    return Json("[{\"MarkupID\":31,\"PageNumber\":3,\"Type\":\"Cloud\",\"CRC\":\"1a2b\",\"Size\":3,\"SortKey\":1.0,\"UserID\":4,\"MarkupResources\":[]}]");
+                return Api(r);
+            }))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+                    Assert.True(Eventually(() => session.Documents.Any()));
+                    var documentId = session.Documents.Single().Id;
+                    Assert.True(session.Documents.GetDynamicContentState(documentId).Refresh().Wait(TimeSpan.FromSeconds(10)));
+                    var local = new SessionMarkupId(documentId, -1);
+                    local.SetPending(Guid.NewGuid());
+                    var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupBatchDeletionData
+                    {
+                        id = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItemId { Guid = Guid.NewGuid(), SessionId = session.Id },
+                        Chat = new ChatCreateDto { ChatMessage = "two clouds removed" },
+                        sessionMarkupIds = new List<SessionMarkupId> { new SessionMarkupId(documentId, 31), local }
+                    });
+
+                    Assert.True(session.Data.Uploader.EnqueueForUpload(item).Wait(TimeSpan.FromSeconds(10)));
+
+                    Assert.True(Eventually(() => !session.Data.Uploader.UploadQueue.Any()));
+                    List<string> deleted;
+                    lock (server.Seen) deleted = server.Seen.Where(r => r.Method == "DELETE").Select(r => r.Path).ToList();
+                    Assert.Equal(new[] { "/api/documents/7/markups/31" }, deleted);
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
                 }
                 finally
                 {

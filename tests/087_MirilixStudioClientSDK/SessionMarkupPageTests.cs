@@ -77,5 +77,50 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.True(complete);
             }
         }
+
+        [Fact]
+        public void A_page_of_markups_the_client_fails_to_save_leaves_the_download_incomplete()
+        {
+            var session = new Session { SessionID = 3, PublicID = "444-555-666", UserID = 1, Type = (int)UserAccessControlMode.OpenAccess };
+            var document = new Document { DocumentID = 7, Session = session };
+            Func<int, Markup> markup = id => new Markup { MarkupID = id, DocumentID = 7, Document = document, Session = session, SessionID = 3, UserID = 1, Status = MarkupStatus.Active, Blob = new byte[] { (byte)id }, CRC = "c" + id, Type = "Square" };
+            var context = new PageContext
+            {
+                users = new StudioData.ListSet<User>(new User { UserID = 1, Email = "ann@x" }),
+                documents = new StudioData.ListSet<Document>(document),
+                markups = new StudioData.ListSet<Markup>(markup(11), markup(12))
+            };
+
+            using (var server = new StudioServer(r => r.Method == "GET" && r.Path.StartsWith("/api/documents/7/markups?") ? ServersMarkupPage(context, r) : null))
+            {
+                var connection = server.Connect();
+                var documentId = new StudioSessionDocumentId(new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666"), 7, "A-101.pdf");
+                var listed = new[] { 11, 12 }.Select(id => new SessionMarkupInfo(new SessionMarkupId(documentId, id), new SessionMarkupDto { MarkupID = id })).ToList();
+
+                var operation = connection.GetSessionMarkupsDownloadOperation(documentId, listed).Result;
+                var complete = operation.Download(m => System.Threading.Tasks.Task.FromResult(true),
+                    page => System.Threading.Tasks.Task.FromResult(false)).Result;
+
+                Assert.False(complete);
+            }
+        }
+
+        [Fact]
+        public void A_batch_of_markup_resources_the_client_fails_to_save_leaves_the_download_incomplete()
+        {
+            using (var server = new StudioServer(r => r.Method == "POST" && r.Path == "/api/documents/7/markupresources" ? Json("[{\"MarkupResourceID\":41,\"Blob\":\"AQI=\"}]") : null))
+            {
+                var connection = server.Connect();
+                var documentId = new StudioSessionDocumentId(new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666"), 7, "A-101.pdf");
+                var resource = new SessionMarkupResourceInfo(new SessionMarkupResourceId(new SessionMarkupId(documentId, 11), 41, "stamp.png"),
+                    new Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto { MarkupID = 11, MarkupResourceID = 41, Name = "stamp.png" });
+
+                var operation = connection.GetSessionMarkupResourcesDownloadOperation(new[] { resource }).Result;
+                var complete = operation.Download(required => System.Threading.Tasks.Task.FromResult(required),
+                    contents => System.Threading.Tasks.Task.FromResult(false)).Result;
+
+                Assert.False(complete);
+            }
+        }
     }
 }

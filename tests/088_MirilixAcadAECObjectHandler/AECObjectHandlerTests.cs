@@ -116,5 +116,34 @@ namespace Mirilix.Tests.AcadAECObjectHandler
 
             Assert.Null(CreateHandler(242).Process(mass));
         }
+
+        // A multi-view block reference as AutoCAD Architecture gives it: its placement, its scale factors and the
+        // blocks of its views. Its scale transform only scales: the block's geometry is not shifted.
+        public class ScaleFactors
+        {
+            public Matrix3d Matrix { get; set; }
+            public Matrix3d GetMatrix() { return Matrix; }
+        }
+        public class MultiViewBlock : DBObject
+        {
+            public Matrix3d GeoEcs { get; set; }
+            public ScaleFactors Scale { get; set; }
+            public object[] ViewInstances { get; set; } = new object[0];
+        }
+
+        [Fact]
+        public void AMultiViewBlocksScaleTransformScalesWithoutMovingTheGeometry()
+        {
+            var block = new MultiViewBlock
+            {
+                GeoEcs = Matrix3d.Identity,
+                Scale = new ScaleFactors { Matrix = new Matrix3d(new double[] { 2, 0, 0, 0, 0, 3, 0, 0, 0, 0, 4, 0, 0, 0, 0, 1 }) },
+            };
+
+            var attributes = new Mirilix.AcadAECObjectHandler.AECObjectHandler().ProcessMultiViewBlockreferences(block);
+
+            Assert.Equal(new Point3d(0, 0, 0), Point3d.Origin.TransformBy(attributes.BlockScaleTransform));
+            Assert.Equal(new Point3d(2, 6, 12), new Point3d(1, 2, 3).TransformBy(attributes.BlockScaleTransform));
+        }
     }
 }

@@ -71,5 +71,40 @@ namespace Mirilix.Tests.Rendering
                 PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
             Assert.False(cache.HasPendingRenders());
         }
+
+        [Fact]
+        public void APageTurnedAfterItsRenderIsRenderedAgainInItsNewOrientation()
+        {
+            // A square page, 100 x 100 points, a red rectangle from (10, 10) to (60, 40).
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "turn.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 100 100] /Contents 4 0 R >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+            });
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu opened);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, opened);
+            Page page = doc.Pages[0];
+            var cache = new CanvasPageCache(new RenderService());
+            var screen = new BBRectangle(0, 0, 100, 100);
+
+            cache.RequestPagesHaveValidCaches(new List<PageView> { new PageView(page, BBPointF.Empty, 1f, 0, true) }, screen, null,
+                PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
+            cache.WaitForPagesToHaveValidCaches(new[] { page });
+            Bitmap before = null;
+            cache.ProcessActionWithCachedRender(page, r => before = (Bitmap)((PDFBitmapGDI)r.Render).Bitmap.Clone());
+            // Unturned, the rectangle covers x 10..60, y 60..90 of the render.
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), before.GetPixel(35, 75).ToArgb());
+
+            page.RotateBy(90);
+            cache.RequestPagesHaveValidCaches(new List<PageView> { new PageView(page, BBPointF.Empty, 1f, 0, true) }, screen, null,
+                PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
+            cache.WaitForPagesToHaveValidCaches(new[] { page });
+            Bitmap after = null;
+            cache.ProcessActionWithCachedRender(page, r => after = (Bitmap)((PDFBitmapGDI)r.Render).Bitmap.Clone());
+            // Turned a quarter, the rectangle stands upright elsewhere on the render.
+            Assert.NotEqual(Color.FromArgb(255, 255, 0, 0).ToArgb(), after.GetPixel(35, 75).ToArgb());
+        }
     }
 }

@@ -40,10 +40,10 @@ namespace Mirilix.Tests.Rendering
             Directory.Delete(m_sDir, true);
         }
 
-        private Tuple<DrawResult, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderableBitmap> Draw(BBRectangleF pFrame, float pScale)
+        private Tuple<DrawResult, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderableBitmap> Draw(BBRectangleF pFrame, float pScale, int pDocRotation = 0)
         {
             var handler = new RenderRequestHandler(PDFFactory.Worker.GetActiveGraphicsFactory());
-            var request = new PageRequest(m_oPage, pFrame, pScale, 1f, 0, false, -1, new DrawParams { DrawAnnotations = false });
+            var request = new PageRequest(m_oPage, pFrame, pScale, 1f, 0, false, -1, new DrawParams { DrawAnnotations = false, DocRotation = pDocRotation });
             return handler.TryDraw(request, new CancellationTokenSource());
         }
 
@@ -57,6 +57,15 @@ namespace Mirilix.Tests.Rendering
             Assert.Equal(new Size(200, 100), bitmap.Size);
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(70, 50).ToArgb());
             Assert.NotEqual(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(150, 50).ToArgb());
+        }
+
+        [Fact]
+        public void A_page_turned_a_quarter_by_the_view_is_drawn_into_a_bitmap_on_its_side()
+        {
+            var drawn = Draw(BBRectangleF.Empty, 1f, 90);
+            Assert.Equal(DrawResult.Success, drawn.Item1);
+            Bitmap bitmap = ((DrawImageTiny)drawn.Item2).GetNativeBitmap().Bitmap;
+            Assert.Equal(new Size(100, 200), bitmap.Size);
         }
 
         [Fact]

@@ -92,5 +92,49 @@ namespace Mirilix.Tests.Part098
                     using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) k.SetValue("InstallFolder", installFolder);
             }
         }
+
+        // The same uninstalled plug-in, its menu file still listed as a partial menu of AutoCAD's main menu file: the
+        // start takes it out of the main file, so it does not come back when AutoCAD loads its menus next time.
+        [Fact]
+        public void ALeftoverPartialMenuIsTakenOutOfTheMainMenuFileWhenThePlugInIsNotInstalled()
+        {
+            string roaming = Path.Combine(Path.GetTempPath(), "acad18-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string support = roaming + "support";
+            Directory.CreateDirectory(support);
+            string partial = Path.Combine(support, "PbPDF.cuix");
+            File.WriteAllText(partial, "");
+            string mainMenu = Path.Combine(roaming, "acad");
+            File.WriteAllText(mainMenu + ".cuix", "<CustomizationSection><PartialCuiFile FileName=\"" + partial + "\" /></CustomizationSection>");
+            object installFolder;
+            using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) { installFolder = k.GetValue("InstallFolder"); k.DeleteValue("InstallFolder", false); }
+            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey)) k.SetValue("CurVer", "R22.0");
+            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey + "\\R22.0")) k.SetValue("CurVer", "ACAD-1001:409");
+            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey + "\\R22.0\\ACAD-1001:409")) k.SetValue("RoamableRootFolder", roaming);
+            using (var k = Registry.CurrentUser.CreateSubKey(PluginKey)) k.SetValue("LOADCTRLS", 2);
+            try
+            {
+                var host = new HostApplication();
+                host.MenuGroups.Groups.Add(new HostMenuGroup { Name = "MIRILIX", MenuFileName = partial });
+                Application.AcadApplication = host;
+                Application.Version = new Version(22, 0);
+                Application.SetSystemVariable("MENUNAME", mainMenu);
+                Application.DocumentManager.Add(new Database { Filename = "plans.dwg" }, "plans.dwg");
+                var addin = new Mirilix.Acad18Addin.ACadAddin();
+
+                addin.Initialize();
+                addin.Terminate();
+
+                Assert.DoesNotContain("PbPDF.cuix", File.ReadAllText(mainMenu + ".cuix"));
+            }
+            finally
+            {
+                Application.Version = new Version(21, 0);
+                Application.SetSystemVariable("MENUNAME", "acad");
+                Registry.CurrentUser.DeleteSubKeyTree(AcadKey, false);
+                Directory.Delete(roaming, true);
+                if (installFolder != null)
+                    using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) k.SetValue("InstallFolder", installFolder);
+            }
+        }
     }
 }

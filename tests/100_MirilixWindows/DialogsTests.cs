@@ -1,4 +1,7 @@
 extern alias revu100;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading;
 using Mirilix.Core.Utilities.GUI;
 using revu100::Mirilix.Windows.Dialogs;
@@ -48,6 +51,30 @@ namespace Mirilix.Tests.Part100
             Assert.True(cancelSeen);
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, workThread);
             Assert.False(progress.IsInProgress);
+        }
+
+        /// <summary>
+        /// The submit-form options' format choice: choosing FDF while PDF was chosen clears PDF, and
+        /// the bound PDF choice is told so it no longer shows as chosen.
+        /// </summary>
+        [Fact]
+        public void ChoosingFdfTellsTheOtherFormatsTheyAreCleared()
+        {
+            var model = new SubmitFormOptionsViewModel
+            {
+                SubmitFormOptions = new SubmitFormOptions { AllFields = new List<string>(), SubmitPDF = true }
+            };
+            var changes = new List<string>();
+            PropertyChangedEventHandler handler = (s, e) => changes.Add(e.PropertyName);
+            model.PropertyChanged += handler;
+
+            model.ExportFDF = true;
+
+            Assert.False(model.ExportPDF);
+            Assert.Contains(nameof(SubmitFormOptionsViewModel.ExportPDF), changes);
+            Assert.Contains(nameof(SubmitFormOptionsViewModel.ExportHTML), changes);
+            Assert.Contains(nameof(SubmitFormOptionsViewModel.ExportXFDF), changes);
+            GC.KeepAlive(handler);
         }
     }
 }
