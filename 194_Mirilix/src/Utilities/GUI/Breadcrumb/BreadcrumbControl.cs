@@ -208,8 +208,9 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
                 {
                     bool ate = false;
 
-                    foreach (BreadcrumbItem breadcrumb in this.breadcrumbs)
+                    for (int i = this.startDrawingFromBreadcrumb; i < this.breadcrumbs.Count; i++)
                     {
+                        BreadcrumbItem breadcrumb = this.breadcrumbs[i];
                         MouseClickState result = breadcrumb.ProcessOnMouseClick(e);
 
                         if (result == MouseClickState.Arrow)
@@ -459,6 +460,10 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
                 // because it reads the segment at depth + 1.
                 arrowDraw = this.BrowseDirectories ? di.GetDirectories().Length > 0 : this.firstLoadedSplitPath.Count - 1 != treeDepth;
             }
+            catch (UnauthorizedAccessException)
+            {
+                // The folder cannot be listed, so its crumb is shown without an arrow.
+            }
             catch (IOException)
             {
                 validRoute = false;
@@ -516,14 +521,17 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
             shape.AddLine(new Point(x + 2, y - 3), new Point(x - 3, y));
             shape.AddLine(x - 2, y, x + 2, y + 3);
 
-            g.DrawPath(new Pen(new SolidBrush(Color.Black)), shape);
+            g.DrawPath(Pens.Black, shape);
 
-            Matrix translationMatrix = new Matrix();
-            translationMatrix.Translate(5, 0);
+            using (Matrix translationMatrix = new Matrix())
+            {
+                translationMatrix.Translate(5, 0);
 
-            shape.Transform(translationMatrix);
+                shape.Transform(translationMatrix);
+            }
 
-            g.DrawPath(new Pen(new SolidBrush(Color.Black)), shape);
+            g.DrawPath(Pens.Black, shape);
+            shape.Dispose();
 
             this.downArrowHotSpot = new Rectangle(new Point(0, 0), new Size(30, this.Height));
 
@@ -801,6 +809,11 @@ namespace Mirilix.Utilities.GUI.Breadcrumb
                 else
                 {
                     int currentIndex = breadcrumb.OwnTreeDepth;
+
+                    if (currentIndex + 1 >= this.firstLoadedSplitPath.Count)
+                    {
+                        return;
+                    }
 
                     string newPath = UiHelper.CombinePath(breadcrumb.BreadcrumbPath, this.firstLoadedSplitPath[currentIndex + 1]);
 

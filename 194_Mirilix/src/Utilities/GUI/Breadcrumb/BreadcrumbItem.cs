@@ -68,13 +68,13 @@ namespace Mirilix.Utilities.GUI.Breadcrumb {
             if (this.Arrow == ArrowState.Right && this.ArrowBounds != Rectangle.Empty) {
                 // Centred on the arrow area's height measured from y = 0, not from ArrowBounds.Y.
                 // The right arrow is 10 px tall, hence -5; for a height of 30 it spans y 10 to 20.
-                DrawRightArrow(g, new Point(this.ArrowBounds.X + 10, this.ArrowBounds.Height / 2 - 5));
+                DrawRightArrow(g, new Point(this.ArrowBounds.X + 10, this.ArrowBounds.Height / 2 - 5)).Dispose();
                 return;
             }
             else if (this.Arrow == ArrowState.Down && this.ArrowBounds != Rectangle.Empty) {
                 // The down arrow is only 5 px tall, so -2 roughly centres it; for a height of 30
                 // it spans y 13 to 18.
-                DrawDownArrow(g, new Point(this.ArrowBounds.X + 10, this.ArrowBounds.Height / 2 - 2));
+                DrawDownArrow(g, new Point(this.ArrowBounds.X + 10, this.ArrowBounds.Height / 2 - 2)).Dispose();
             }
         }
 
@@ -89,7 +89,7 @@ namespace Mirilix.Utilities.GUI.Breadcrumb {
             path.AddLine(new Point(location.X, location.Y), new Point(location.X, location.Y + 10));
             path.AddLine(new Point(location.X, location.Y), new Point(location.X + 5, location.Y + 5));
             path.AddLine(new Point(location.X + 5, location.Y + 5), new Point(location.X, location.Y + 10));
-            g.FillPath(new SolidBrush(Color.Black), path);
+            g.FillPath(Brushes.Black, path);
             return path;
         }
 
@@ -104,7 +104,7 @@ namespace Mirilix.Utilities.GUI.Breadcrumb {
             path.AddLine(new Point(location.X, location.Y), new Point(location.X + 10, location.Y));
             path.AddLine(new Point(location.X + 10, location.Y), new Point(location.X + 5, location.Y + 5));
             path.AddLine(new Point(location.X + 5, location.Y + 5), new Point(location.X, location.Y));
-            g.FillPath(new SolidBrush(Color.Black), path);
+            g.FillPath(Brushes.Black, path);
             return path;
         }
 
