@@ -140,6 +140,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                 var allowedMillis = (int)TimeSpan.FromSeconds(mRetryTimeOutInSeconds).TotalMilliseconds;
                 var millis = 0;
                 bool canceled = false;
+                long startPosition = pFileStream.CanSeek ? pFileStream.Position : 0;
 
                 while (millis < allowedMillis && !canceled)
                 {
@@ -151,13 +152,12 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                             {
                                 BucketName = folderPath.BucketName,
                                 Key = folderPath.ObjectKey,
-                                Timeout = (int)TimeSpan.FromSeconds(mDownloadTimeOutInSeconds).TotalMilliseconds
+                                Timeout = (int)TimeSpan.FromSeconds(mDownloadTimeOutInSeconds).TotalMilliseconds,
+                                AutoCloseStream = false
                             };
 
-                            // The caller's stream is disposed after the first attempt, so a
-                            // credential retry reuses a disposed stream and ends up reported as a
-                            // cancel.
-                            using (putRequest.InputStream = pFileStream)
+                            // The caller disposes its stream, so a credential retry can send it again.
+                            putRequest.InputStream = pFileStream;
                             {
                                 handler =
                                     (sender, args) =>
@@ -190,6 +190,8 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                             // budget with a 2000 ms delay allows five credential retries.
                             Thread.Sleep(mDelayBetweenUploadAttempts);
                             millis += mDelayBetweenUploadAttempts;
+                            if (pFileStream.CanSeek)
+                                pFileStream.Position = startPosition;
 
                             // If we get here, our credentials need to be refreshed. We should fall into the retry loop
                         }
@@ -208,7 +210,7 @@ namespace Mirilix.Windows.Tabs.Studio.Transfers
                         }
                         throw;
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (canceled)
                     {
                         throw new OperationCanceledException("Canceled by User", ex);
                     }
