@@ -196,15 +196,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 						// count of 3, indexes 0 to 2 download.
 						if (!e.key.IsPending && e.index < this.Session.user.Behaviors.NumberOfDocumentsToDownload)
 						{
-							try
-							{
-								_ = ObserveDownload(Downloader.StartDownloading(new List<SessionDocumentInfo> { newDocumentInfo }));
-							}
-							catch (TaskCanceledException ex)
-							{
-								Logger.WarnException(@"Session document download cancelled", ex);
-								// DON'T REROUTE THIS... It was cancelled, who cancelled it? Was it on purpose?
-							}
+							_ = ObserveDownload(Downloader.StartDownloading(new List<SessionDocumentInfo> { newDocumentInfo }));
 						}
 						if (e.key.IsPending)
 						{
@@ -258,6 +250,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 			catch (TaskCanceledException ex)
 			{
 				Logger.WarnException(@"Session document download cancelled", ex);
+				// DON'T REROUTE THIS... It was cancelled, who cancelled it? Was it on purpose?
 			}
 			catch (Exception ex)
 			{
