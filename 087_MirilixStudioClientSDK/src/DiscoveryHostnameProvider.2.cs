@@ -260,7 +260,7 @@ namespace Mirilix.Studio.Client.SDK
                 // AUTH_SERVICE, IDENTITY_SERVER and the cloud feature keys are added with a null
                 // default, so an unconfigured service is stored as null. The whitespace check
                 // treats null, empty and blank values alike as absent.
-                return m_oApis.ContainsKey(IDENTITY_SERVER) && !String.IsNullOrWhiteSpace(m_oApis[IDENTITY_SERVER]);
+                return Lookup(IDENTITY_SERVER) != null;
             }
         }
 
@@ -269,7 +269,7 @@ namespace Mirilix.Studio.Client.SDK
             get
             {
                 Initialized.WaitOne();
-                return (m_oApis.ContainsKey(IDENTITY_SERVER) && !String.IsNullOrWhiteSpace(m_oApis[IDENTITY_SERVER]) ? m_oApis[IDENTITY_SERVER] : null);
+                return Lookup(IDENTITY_SERVER);
             }
         }
 

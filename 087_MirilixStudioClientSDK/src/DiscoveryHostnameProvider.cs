@@ -319,7 +319,7 @@ namespace Mirilix.Studio.Client.SDK
             {
 
                 Initialized.WaitOne();
-                return m_oApis.ContainsKey(IDENTITY_SERVER) && !string.IsNullOrWhiteSpace(m_oApis[IDENTITY_SERVER]);
+                return Lookup(IDENTITY_SERVER) != null;
             }
         }
 
@@ -328,11 +328,7 @@ namespace Mirilix.Studio.Client.SDK
             get
             {
                 Initialized.WaitOne();
-                if (m_oApis.ContainsKey(IDENTITY_SERVER) && !string.IsNullOrWhiteSpace(m_oApis[IDENTITY_SERVER]))
-                {
-                    return m_oApis[IDENTITY_SERVER];
-                }
-                return null;
+                return Lookup(IDENTITY_SERVER);
             }
         }
 
