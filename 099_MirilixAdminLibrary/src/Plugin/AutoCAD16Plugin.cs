@@ -114,7 +114,6 @@ namespace Mirilix.Admin.Library.Plugin
                         m_bNewSelected = m_bInitSelected;
                         m_bIsInitialized = true;
                     }
-                    acadRegKeyLM.Close();
                 }
             }
             catch (Exception err)

@@ -59,7 +59,6 @@ namespace Mirilix.Admin.Library.Plugin
                         m_bNewSelected = m_bInitSelected;
                         m_bIsInitialized = true;
                     }
-                    acadRegKeyLM.Close();
                 }
             }
             catch (Exception err)

@@ -212,11 +212,11 @@ namespace Mirilix.Admin.Library.Plugin
             originalKeysList.Add(acadKey);
           }
         }
-        // The user keys are only a presence check and are closed at once; the body returns on the
-        // first pass, so only the first user key drives the work.
-        foreach (RegistryKey originalKey in originalKeysList)
+        // The user keys are only a presence check and are closed at once; the work runs once when
+        // at least one user key was found.
+        originalKeysList.ForEach(userKey => userKey.Close());
+        if (originalKeysList.Count > 0)
         {
-          originalKeysList.ForEach(userKey => userKey.Close());
 
           arxLoaderKey = OpenBBLoaderPath();
           // Source path is always the 64-bit style key, even when OpenBBLoaderPath chose the
