@@ -220,14 +220,7 @@ namespace DradeZa.Util
       }
       catch (Exception e)
       {
-        if (m_oBitmap != null)
-        {
-          m_oBitmap.Dispose();
-        }
-        if (m_oBitmapStream != null)
-        {
-          m_oBitmapStream.Close();
-        }
+        CloseImage();
         PDFUtil.Report.Err(e);
       }
       return false;
@@ -251,8 +244,14 @@ namespace DradeZa.Util
     private void CloseImage()
     {
       // The bitmap is released before the stream it reads from.
-      m_oBitmap.Dispose();
-      m_oBitmapStream.Close();
+      if (m_oBitmap != null)
+      {
+        m_oBitmap.Dispose();
+      }
+      if (m_oBitmapStream != null)
+      {
+        m_oBitmapStream.Close();
+      }
     }
 
     private PDFBitmap GetImage(int pFrameIndex, bool pAllowDownsampling, bool pTrueColorAsJpeg, out DradeZa.PDFTypes.ImageTypeEnum pImageType, out float pHorzDPI, out float pVertDPI)

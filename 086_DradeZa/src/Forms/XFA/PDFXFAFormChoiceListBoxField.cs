@@ -333,8 +333,6 @@ namespace DradeZa.Forms.XFA
                             }
                             return false;
                         }
-
-                        return true;
                     }
                 }
                 return true;

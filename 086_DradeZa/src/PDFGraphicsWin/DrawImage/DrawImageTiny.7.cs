@@ -422,14 +422,10 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			}
 			else
 			{
-				this.m_oData = oSourceBitmap.m_oData;
+				this.m_oData = oSourceBitmap.LockBitsByteArr();
 			}
 			
 
-			if ( pFullCopy == false )
-			{
-				this.m_oData = oSourceBitmap.LockBitsByteArr();
-			}
 			this.m_eTransparencyFlags = pMaskType;
 			this.m_ePDFPixelFormat = oSourceBitmap.PDFPixelFormat;		
 			this.m_iHeight = oSourceBitmap.m_iHeight;

@@ -386,11 +386,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
          }
          else 
          {
-            m_oData = oDrawImageTiny.m_oData;
-         }
-
-         if (!pFullCopy)
             m_oData = oDrawImageTiny.LockBitsByteArr();
+         }
 
          m_eTransparencyFlags = pMaskType;
          m_ePDFPixelFormat = oDrawImageTiny.PDFPixelFormat;

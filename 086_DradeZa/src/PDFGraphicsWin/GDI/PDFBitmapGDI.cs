@@ -258,56 +258,15 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
 	}
 
 	/// <summary>
-	/// Each format opens the file with exclusive write access for the save; unknown formats fall
-	/// back to BMP.
+	/// Opens the file with exclusive write access for the save; unknown formats fall back to
+	/// BMP.
 	/// </summary>
 	public void Save(IFileSource pFileSource, PDFImageFormat pImageFormat)
 	{
-		switch (pImageFormat)
+		using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
 		{
-
-		case PDFImageFormat.Bmp:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-        		m_oBitmap.Save(fileStream, ImageFormat.Bmp);
-            }
-			break;
-		case PDFImageFormat.Gif:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-        		m_oBitmap.Save(fileStream, ImageFormat.Gif);
-            }
-			break;
-		case PDFImageFormat.Jpeg:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-    			m_oBitmap.Save(fileStream, ImageFormat.Jpeg);
-            }
-			break;
-		case PDFImageFormat.Png:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-			    m_oBitmap.Save(fileStream, ImageFormat.Png);
-            }
-			break;
-		case PDFImageFormat.Tiff:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-				m_oBitmap.Save(fileStream, ImageFormat.Tiff);
-            }
-			break;
-		default:
-            using (var fileStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.None))
-            {
-                fileStream.SetLength(0);
-            	m_oBitmap.Save(fileStream, ImageFormat.Bmp);
-            }
-			break;
+			fileStream.SetLength(0);
+			Save(fileStream, pImageFormat);
 		}
 	}
 

@@ -12,12 +12,12 @@ namespace DradeZa.PDFGraphicsWin.GDI
 {
     /// <summary>
     /// Wraps a GDI+ Pen that is owned and disposed here. Shared stock pens are copied rather than
-    /// used directly. m_bBrushDisposable records ownership.
+    /// used directly.
     /// </summary>
     public class PDFPenGDI : IPDFPen, IDisposable
     {
         /// <summary>
-        /// These pens are cloned if modified; account for it with m_bBrushDisposable
+        /// These pens are cloned if modified
         /// </summary>
         private static readonly Pen _bluePen = new Pen(WinGraphicUtil.BLUE_COLOR);
         /// <summary>
@@ -35,13 +35,11 @@ namespace DradeZa.PDFGraphicsWin.GDI
             {
                 LineJoin = LineJoin.MiterClipped,
             };
-            m_bBrushDisposable = true;
         }
 
-        private bool m_bBrushDisposable;
         public PDFPenGDI(PDFColors pColor)
         {
-            m_bBrushDisposable = false;
+            bool bCloned = false;
 
             // Stock and system pens are shared, read-only objects. They are copied after the
             // switch, so only copies are modified and disposed.
@@ -107,7 +105,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 case PDFColors.LinkBorder:
                     Pen = (Pen)_bluePen.Clone();
                     Pen.LineJoin = LineJoin.MiterClipped;
-                    m_bBrushDisposable = true;
+                    bCloned = true;
                     break;
                 case PDFColors.BB_SELECT:
                     Pen = Pens.Black;
@@ -119,13 +117,13 @@ namespace DradeZa.PDFGraphicsWin.GDI
                 case PDFColors.BB_TableForeColor:
                     Pen = (Pen)_forePen.Clone();
                     Pen.LineJoin = LineJoin.MiterClipped;
-                    m_bBrushDisposable = true;
+                    bCloned = true;
                     break;
 
                 case PDFColors.BB_TableControlDarkDark:
                     Pen = (Pen)_darkPen.Clone();
                     Pen.LineJoin = LineJoin.MiterClipped;
-                    m_bBrushDisposable = true;
+                    bCloned = true;
                     break;
 
                 default:
@@ -133,19 +131,14 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     break;
             }
 
-            if (!m_bBrushDisposable)
-            {
+            if (!bCloned)
                 Pen = (Pen)Pen.Clone();
-                m_bBrushDisposable = true;
-            }
         }
 
         public void Dispose()
         {
-            // Only an owned pen is disposed. Pen becomes null either way, so a second call does
-            // nothing.
-            if (m_bBrushDisposable && Pen != null)
-                Pen.Dispose();
+            // Pen becomes null, so a second call does nothing.
+            Pen?.Dispose();
             Pen = null;
         }
         public BBColor Color

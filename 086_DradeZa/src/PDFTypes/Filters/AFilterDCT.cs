@@ -170,15 +170,7 @@ namespace DradeZa.PDFTypes.Filters
                 }
                 catch
                 {
-                    if (m_iContext != IntPtr.Zero)
-                    {
-                        EndDecodeJpeg(m_iContext);
-                        m_iContext = IntPtr.Zero;
-                    }
-                    Marshal.FreeHGlobal(m_iData);
-                    m_iData = IntPtr.Zero;
-                    m_bSynchronized = false;
-                    Monitor.Exit(SYNC_ROOT);
+                    End();
                     throw;
                 }
             }

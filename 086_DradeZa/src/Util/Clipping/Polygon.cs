@@ -971,14 +971,9 @@ namespace DradeZa.Util.Clipping
             // pOther lies inside.
             if (!FindAllIntersections(pOther, out lPerturbed))
             {
-                bool lInside;
-                bool lFirstInside;
-
                 // FindAllIntersections found no crossings, so no intersection vertices were
                 // inserted and nothing needs resetting on this path.
-                lInside = CheckInsideAllFigures(pOther.m_oVertexList.First, out lFirstInside);
-
-                return lInside;
+                return CheckInsideAllFigures(pOther.m_oVertexList.First, out _);
             }
 
             // After crossings were found, both polygons are reset to remove the inserted
