@@ -132,16 +132,15 @@ namespace DradeZa
             pTextIntersectsLine = pTextContainsLine = false;
             pTextGap = 0;
             pMidPoint = BBPointF.Empty;
+            pPcb.Push();
             if (!pAnnotationPolyBase.TryGetSnappedCaptionData(pPpi1, pPpi2, out float angle, out BBPointF center))
             {
-                pPcb.Push();
                 return BBRectangleF.Empty;
             }
 
             float y = center.Y - pTextSize.Height / 2f + pDescentAdjustment;
             BBRectangleF textBox = new BBRectangleF(center.X - pTextSize.Width/2f, y, pTextSize.Width, pTextSize.Height);
 
-            pPcb.Push();
             BBPointF centerPoint = GraphicUtil.FindCenter(textBox); // this may not be the true center but it's an approx at least
             BBMatrix mat = BBMatrix.Identity;
             mat.Translate(pCaptionOffset.X, pCaptionOffset.Y);

@@ -87,7 +87,7 @@ namespace DradeZa
             if ( i > -1 )
             {
               // offset already holds the start of this block, so adding i gives the absolute
-              // header position, e.g. 16384 + 10 = 16394.
+              // header position, e.g. 16380 + 10 = 16390 in the second block.
               offset += i;
               return new PDFFileStreamWrapper( pStream, offset );
             }

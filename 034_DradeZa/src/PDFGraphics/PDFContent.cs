@@ -1440,15 +1440,15 @@ namespace DradeZa.PDFGraphics
                     case GCommandEnum.PageContentDraw:
                     {
                       PDFContent pdfContTopDraw = lastgCommand.CommandData[0] as PDFContent;
+                      //If we're hiding hf's, check to see if this draw command is for one. Otherwise draw.
+                      if (pDrawParams.HideHeaderFooter && pdfContTopDraw.IsHeaderFooter)
+                        break;
                       // Child content gets a copy of the parameters that always initialises its
                       // graphics and is never a first draw. It also gets no progress sink, so
                       // nested forms do not reset the parent's progress.
                       var drawParamsChild = pDrawParams.Clone();
                       drawParamsChild.Initialize = true;
                       drawParamsChild.FirstDraw = false;
-                      //If we're hiding hf's, check to see if this draw command is for one. Otherwise draw.
-                      if (pDrawParams.HideHeaderFooter && pdfContTopDraw.IsHeaderFooter)
-                        break;
                       if (pdfContTopDraw.FormGroupTransparency)
                       {
                         // A transparency group is drawn into its own layer and then flattened when

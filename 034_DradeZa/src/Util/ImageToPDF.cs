@@ -294,9 +294,6 @@ namespace DradeZa.Util
                 }
                 width = (Int32)Math.Round(width * fScale);
                 height = (Int32)Math.Round(height * fScale);
-                // Scaling dpi by the same factor keeps width/dpi, and so the page size, unchanged.
-                pHorzDPI = pHorzDPI * fScale;
-                pVertDPI = pVertDPI * fScale;
 
                 //Downsample the image
                 PDFBitmap newBitmap = null;
@@ -327,6 +324,9 @@ namespace DradeZa.Util
                             break;
                     }
                     drawingImage = newBitmap;
+                    // Scaling dpi by the same factor keeps width/dpi, and so the page size, unchanged.
+                    pHorzDPI = pHorzDPI * fScale;
+                    pVertDPI = pVertDPI * fScale;
                 }
                 catch (Exception eErr)
                 {
@@ -334,8 +334,6 @@ namespace DradeZa.Util
                     {
                         newBitmap.Dispose();
                     }
-                    pVertDPI = m_oBitmap.VerticalResolution;
-                    pHorzDPI = m_oBitmap.HorizontalResolution;
                     try
                     {
                         // Falls back to the unconverted image when resampling fails; if that also

@@ -94,7 +94,6 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                         iStride < PDFBitmap.StrideSize(iWidth, ePDFPixelFormat) ||
                         (long)iHeight * iStride > int.MaxValue)
                     {
-                        dfStream.Close();
                         throw new InvalidDataException("Invalid image header.");
                     }
 
@@ -358,11 +357,9 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             }
             else
             {
-                m_oData = oSource.m_oData;
+                m_oData = oSource.LockBitsByteArr();
             }
 
-            if (!pFullCopy)
-                m_oData = oSource.LockBitsByteArr();
             m_eTransparencyFlags = pMaskType;
             m_ePDFPixelFormat = oSource.PDFPixelFormat;
             m_iHeight = oSource.m_iHeight;

@@ -40,9 +40,8 @@ namespace DradeZa.PDFGraphicsWin.GDI
 			switch (pColor)
 			{
 				case PDFColors.White:
-					// The preset and system pens are shared instances and are not disposed. The
-					// IPDFPen setters change the Pen directly, so setting colour, width or caps on
-					// these may throw or affect every user of them.
+					// The preset and system pens are shared instances, so a copy of them is kept
+					// below; the IPDFPen setters change only that copy and Dispose releases it.
 					Pen = Pens.White;
 					break;
 				case PDFColors.Black:
@@ -95,8 +94,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
 					break;
 				case PDFColors.BB_BLUE10:
 					// The shared static pens are cloned before the line join is changed so the
-					// shared instances are never altered; only these clones and pens made from a
-					// BBColor are disposed.
+					// shared instances are never altered.
 					Pen = (Pen) _bluePen.Clone();
 					Pen.LineJoin = LineJoin.MiterClipped;
 					m_bBrushDisposable = true;

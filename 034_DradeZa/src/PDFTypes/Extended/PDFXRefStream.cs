@@ -452,9 +452,6 @@ namespace DradeZa.PDFTypes.Extended
 									paW[2] = MaxWidth(oXRef.Generation, paW[2]);
 									break;
 								case 2:
-									paW[1] = MaxWidth(pa2[1], paW[1]);
-									paW[2] = MaxWidth(pa2[2], paW[2]);
-									break;
 								case 0:
 									paW[1] = MaxWidth(pa2[1], paW[1]);
 									paW[2] = MaxWidth(pa2[2], paW[2]);

@@ -143,13 +143,10 @@ namespace DradeZa.PDFTypes.Filters.JBig2
                 // Write is passed as an instance delegate that is not stored anywhere, so it is
                 // referenced only for the duration of this call.
                 oRetVal = JBig2EncoderAPI.JB2_Document_Export_Document(oDocument, Write, IntPtr.Zero, JBig2EncoderAPI.JB2_Export_Format.Stream_For_PDF);
-                if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
-                {
-                    JBig2EncoderAPI.JB2_Document_End(oDocument);
-                    throw new Exception("JB2 Error (Export Document): " + oRetVal);
-                }
-
                 JBig2EncoderAPI.JB2_Document_End(oDocument);
+                if (oRetVal != JBig2EncoderAPI.JB2_Error.OK)
+                    throw new Exception("JB2 Error (Export Document): " + oRetVal);
+
                 oDocument.Close();
             }
 

@@ -126,8 +126,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDI
 					break;
 			}
 
-			if (this.APen != null)
-				this.APen = (Pen)this.APen.Clone();
+			this.APen = (Pen)this.APen.Clone();
 			this.ADisposePen = true;
 		}
 
