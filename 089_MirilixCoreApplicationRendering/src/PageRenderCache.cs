@@ -182,7 +182,7 @@ namespace Mirilix.Core.Application.Rendering
       }
     }
 
-    private void PageRotated(Page page)
+    private void RemovePageEntries(Page page)
     {
       lock (_thumbnailCache)
       {
@@ -193,15 +193,15 @@ namespace Mirilix.Core.Application.Rendering
           if (kvp.Value.Request.Page == page)
           {
             _thumbnailCache.Remove(kvp.Key);
-            RenderResponse val = kvp.Value;
-            if (val == null)
-            {
-              continue;
-            }
-            val.Dispose();
+            kvp.Value.Dispose();
           }
         }
       }
+    }
+
+    private void PageRotated(Page page)
+    {
+      RemovePageEntries(page);
     }
 
     private void PageUnloaded(Page page, bool unloadThumbnail)
@@ -210,22 +210,7 @@ namespace Mirilix.Core.Application.Rendering
       {
         return;
       }
-      lock (_thumbnailCache)
-      {
-        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache.ToList())
-        {
-          if (kvp.Value.Request.Page == page)
-          {
-            _thumbnailCache.Remove(kvp.Key);
-            RenderResponse val = kvp.Value;
-            if (val == null)
-            {
-              continue;
-            }
-            val.Dispose();
-          }
-        }
-      }
+      RemovePageEntries(page);
     }
 
     private void OptionalContentChanged(Document doc, OCChangedModeEnum mode)
@@ -250,22 +235,7 @@ namespace Mirilix.Core.Application.Rendering
 
     private void AnnotationUpdated(Annotation pAnnot)
     {
-      lock (_thumbnailCache)
-      {
-        foreach (KeyValuePair<ulong, RenderResponse> kvp in _thumbnailCache.ToList())
-        {
-          if (kvp.Value.Request.Page == pAnnot.Page)
-          {
-            _thumbnailCache.Remove(kvp.Key);
-            RenderResponse val = kvp.Value;
-            if (val == null)
-            {
-              continue;
-            }
-            val.Dispose();
-          }
-        }
-      }
+      RemovePageEntries(pAnnot.Page);
     }
 
     private void ThinCache()

@@ -771,10 +771,10 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 						i = 32 + m_devModeOffset;
 					}
 				}
-				else if (i >= 70 + m_devModeOffset && i < 102 + 2 * m_devModeOffset)
+				else if (i >= 70 + m_devModeOffset && i < 134 + m_devModeOffset)
 				{
 					if (z1[i] == 0 && z2[i] == 0)
-						i = 102 + 2 * m_devModeOffset;
+						i = 134 + m_devModeOffset;
 				}
 				if (z1[i] != z2[i])
 				{

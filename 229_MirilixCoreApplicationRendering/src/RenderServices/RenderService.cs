@@ -731,21 +731,21 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         /// </summary>
         private void ProcessQueue()
         {
-            // dequeue first item to save a take
-            TaskRequest requested;
-            lock (this._syncRoot)
-            {
-                requested = this.GetNextTask();
-                if (requested.RenderTask == null)
-                {
-                    // here because it becomes null if the queue empties
-                    this._processTask = null;
-                    return;
-                }
-            }
-
             while (true)
             {
+                // Pop off the list to check for a task to work on
+                TaskRequest requested;
+                lock (this._syncRoot)
+                {
+                    requested = this.GetNextTask();
+                    if (requested.RenderTask == null)
+                    {
+                        // here because it becomes null if the queue empties
+                        this._processTask = null;
+                        return;
+                    }
+                }
+
                 // something else has stepped in and taken this task out of the queue and is processing it now
                 if (this.TaskHasStarted(requested.RenderTask))
                 {
@@ -763,18 +763,6 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 }
                 // Runs even when the task threw, so the request is always completed.
                 requested.Request.CompleteRequest();
-
-                //Pop off the list to check for another task to continue working on
-                lock (this._syncRoot)
-                {
-                    requested = this.GetNextTask();
-                    if (requested.RenderTask == null)
-                    {
-                        // here because it becomes null if the queue empties
-                        this._processTask = null;
-                        break;
-                    }
-                }
             }
         }
 

@@ -291,22 +291,14 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     CanvasCacheBuiltDelegate handler = CanvasCacheBuilt;
                     handler?.Invoke(page, surface, response.LoadWaitTime, response.DrawWaitTime, response.IsFirstDraw);
                 }
-                else
-                {
-                    // Partial or cancelled draws are discarded and the old entry is kept.
-                    surface.Dispose();
-                }
             }
-            catch
+            finally
             {
+                // Partial, cancelled or failed draws are discarded and the old entry is kept.
                 if (!surfaceStored)
                 {
                     surface?.Dispose();
                 }
-                throw;
-            }
-            finally
-            {
                 page.Unloaded -= RequestPageOnUnloaded;
             }
         }

@@ -71,14 +71,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
                 _documents.OnPageRotate -= DocumentsOnOnPageRotate;
             }
 
-            lock (_pageCacheEntriesSyncRoot) {
-                foreach (var entry in _pageCacheEntries) {
-                    entry.Value.Page.Unloaded -= PageOnUnloaded;
-                    entry.Value.Dispose();
-                }
-
-                _pageCacheEntries.Clear();
-            }
+            ClearEntries();
         }
 
         private void OnDocClosed(Document pDocument, bool pExiting)
@@ -468,16 +461,21 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
                 // Taken first, as in ProcessThumbnailBuildQueue, so this waits for a running build
                 // and cannot deadlock with it.
                 lock (_activeTaskSyncRoot) {
-                    lock (_pageCacheEntriesSyncRoot) {
-                        foreach (var entry in _pageCacheEntries) {
-                            entry.Value.Page.Unloaded -= PageOnUnloaded;
-                            entry.Value.Dispose();
-                        }
-
-                        _pageCacheEntries.Clear();
-                    }
+                    ClearEntries();
                 }
             });
+        }
+
+        private void ClearEntries()
+        {
+            lock (_pageCacheEntriesSyncRoot) {
+                foreach (var entry in _pageCacheEntries) {
+                    entry.Value.Page.Unloaded -= PageOnUnloaded;
+                    entry.Value.Dispose();
+                }
+
+                _pageCacheEntries.Clear();
+            }
         }
     }
 }

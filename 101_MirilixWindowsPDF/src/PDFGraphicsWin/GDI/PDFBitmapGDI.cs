@@ -88,7 +88,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    }
   }
   public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Clone() {
-   return new PDFBitmapGDI(this.m_Bitmap.Clone(new System.Drawing.Rectangle(0, 0, this.m_Bitmap.Width, this.m_Bitmap.Height), this.m_Bitmap.PixelFormat), this.m_fRenderScale);
+   return this.Clone(true);
   }
   /// <summary>
   /// With pFullClone false, the result wraps the same GDI bitmap object. Disposing either wrapper

@@ -16,8 +16,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 	/// </summary>
 	public class PDFPenGDI : IPDFPen, IDisposable
 	{
-		private bool ownsPen;
-
 		private Pen pen;
 
 		public Pen Pen
@@ -38,7 +36,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 			// PDF miter joins are drawn as MiterClipped throughout this class, and the
 			// StrokeLineJoin setter does the same.
 			this.Pen.LineJoin = LineJoin.MiterClipped;
-			this.ownsPen = true;
 		}
 
 		/// <summary>
@@ -162,7 +159,6 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 				}
 			}
 			this.Pen = (Pen)this.Pen.Clone();
-			this.ownsPen = true;
 		}
 
 		/// <summary>
@@ -170,7 +166,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 		/// </summary>
 		public void Dispose()
 		{
-			if (this.ownsPen && this.Pen != null)
+			if (this.Pen != null)
 			{
 				this.Pen.Dispose();
 			}
