@@ -219,6 +219,12 @@ namespace Mirilix.Tests.Engine
         public void ADashPatternIsDrawnInPointsWhicheverWidthIsSetFirst(string pContent)
         {
             // A 260-point line from x 20 to 280 at y 20: 17 dashes 10 long, then one of 5.
+            Assert.Equal(17, TenPointDashes(pContent));
+        }
+
+        // Draws pContent on a 300x40 page at scale 1 and counts the dark runs 9 to 11 pixels long on row 20.
+        private int TenPointDashes(string pContent)
+        {
             Page page = OpenPage("300 40", pContent);
 
             Bitmap bitmap = DrawOnSurface(300, 40, g => page.Draw(g, -1, 1f, 1f, true, false));
@@ -235,7 +241,7 @@ namespace Mirilix.Tests.Engine
                     run = 0;
                 }
             }
-            Assert.Equal(17, dashes);
+            return dashes;
         }
 
         // Draws a 300x300 page that fills a blue square at (20, 20) under the soft mask pMask (its /S, with /G 6 0 R),
@@ -261,23 +267,7 @@ namespace Mirilix.Tests.Engine
         {
             // [10 5 5] runs as [10 5 5 10 5 5], 40 points a period: a 260-point line from x 20 to
             // 280 at y 20 gives 7 dashes 10 long, the others being 5 long.
-            Page page = OpenPage("300 40", "3 w [10 5 5] 0 d 20 20 m 280 20 l S");
-
-            Bitmap bitmap = DrawOnSurface(300, 40, g => page.Draw(g, -1, 1f, 1f, true, false));
-
-            int dashes = 0, run = 0;
-            for (int x = 0; x <= 300; x++)
-            {
-                if (x < 300 && bitmap.GetPixel(x, 20).GetBrightness() < 0.5f)
-                    run++;
-                else
-                {
-                    if (run >= 9 && run <= 11)
-                        dashes++;
-                    run = 0;
-                }
-            }
-            Assert.Equal(7, dashes);
+            Assert.Equal(7, TenPointDashes("3 w [10 5 5] 0 d 20 20 m 280 20 l S"));
         }
 
         [Fact]

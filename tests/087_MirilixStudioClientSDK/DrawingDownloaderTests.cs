@@ -18,8 +18,8 @@ namespace Mirilix.Tests.StudioClientSDK
     {
         private static readonly byte[] Sheet = { 0x25, 0x50, 0x44, 0x46, 0x2d, 0x31, 0x2e, 0x37 };
 
-        /// <summary>Answers /sheet with the sheet's bytes and everything else with 404.</summary>
-        private static HttpListener Serve(out string url)
+        /// <summary>Answers /expired with 404 and everything else with the sheet's bytes, handing onRequest each request's path first.</summary>
+        private static HttpListener Serve(out string url, Action<string> onRequest = null)
         {
             url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
             var listener = new HttpListener();
@@ -31,8 +31,9 @@ namespace Mirilix.Tests.StudioClientSDK
                 {
                     HttpListenerContext ctx;
                     try { ctx = listener.GetContext(); } catch { return; }
-                    if (ctx.Request.Url.AbsolutePath == "/sheet") ctx.Response.OutputStream.Write(Sheet, 0, Sheet.Length);
-                    else ctx.Response.StatusCode = 404;
+                    onRequest?.Invoke(ctx.Request.Url.AbsolutePath);
+                    if (ctx.Request.Url.AbsolutePath == "/expired") ctx.Response.StatusCode = 404;
+                    else ctx.Response.OutputStream.Write(Sheet, 0, Sheet.Length);
                     ctx.Response.Close();
                 }
             }) { IsBackground = true }.Start();
@@ -86,23 +87,11 @@ namespace Mirilix.Tests.StudioClientSDK
             string dir = Path.Combine(Path.GetTempPath(), "g10-drawings-" + Guid.NewGuid().ToString("N"));
             var release = new ManualResetEventSlim();
             int fetched = 0;
-            string url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            new Thread(() =>
+            using (Serve(out string url, path =>
             {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = listener.GetContext(); } catch { return; }
-                    if (ctx.Request.Url.AbsolutePath == "/held") release.Wait();
-                    if (ctx.Request.Url.AbsolutePath == "/sheet") Interlocked.Increment(ref fetched);
-                    ctx.Response.OutputStream.Write(Sheet, 0, Sheet.Length);
-                    ctx.Response.Close();
-                }
-            }) { IsBackground = true }.Start();
-            using (listener)
+                if (path == "/held") release.Wait();
+                if (path == "/sheet") Interlocked.Increment(ref fetched);
+            }))
             {
                 var downloader = new DrawingDownloader(null, () => new HttpClient(), 1);
                 var files = UtilitiesFactory.Worker.CreateFileSourceFactory();

@@ -356,6 +356,23 @@ namespace Mirilix.Tests.StudioClientSDK
         [Fact]
         public void A_markup_edited_on_an_opened_document_is_queued_and_uploaded_with_its_chat_by_the_sessions_uploader()
         {
+            UploadAnEditedCloud(new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent>(), true, (batch, content, markupId) =>
+            {
+                Assert.Contains("\"ChatMessage\":\"cloud moved\"", batch);
+                Assert.Contains("\"CRC\":\"9f9f\"", batch);
+                Assert.Equal("9f9f", content.Markups[markupId].CRC);
+            });
+        }
+
+        /// <summary>
+        /// Joins the session whose document 7 holds cloud 31, queues an edit of the cloud (CRC 9f9f, its resource contents
+        /// resourcesWithContent) with the chat "cloud moved" and, once the uploader has sent it, hands check the batch the
+        /// server got, the document's markup state and the cloud's id. With readFirst the markup state is read before the
+        /// edit is queued; else it is null and queuing the batch makes it.
+        /// </summary>
+        private static void UploadAnEditedCloud(List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent> resourcesWithContent,
+            bool readFirst, Action<string, DocumentState.DynamicContent, SessionMarkupId> check)
+        {
             var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
             using (var server = new StudioServer(r =>
             {
@@ -369,8 +386,12 @@ namespace Mirilix.Tests.StudioClientSDK
                     var session = Join(server, cacheDir);
                     Assert.True(Eventually(() => session.Documents.Any()));
                     var documentId = session.Documents.Single().Id;
-                    var content = session.Documents.GetDynamicContentState(documentId);
-                    Assert.True(content.Refresh().Wait(TimeSpan.FromSeconds(10)));
+                    DocumentState.DynamicContent content = null;
+                    if (readFirst)
+                    {
+                        content = session.Documents.GetDynamicContentState(documentId);
+                        Assert.True(content.Refresh().Wait(TimeSpan.FromSeconds(10)));
+                    }
 
                     var markupId = new SessionMarkupId(documentId, 31);
                     var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
@@ -378,7 +399,7 @@ namespace Mirilix.Tests.StudioClientSDK
                         MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,
                         Blob = Convert.ToBase64String(new byte[] { 7, 8, 9 }),
                         MarkupResources = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto>(),
-                        MarkupResourcesWithContent = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent>()
+                        MarkupResourcesWithContent = resourcesWithContent
                     };
                     var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupsData
                     {
@@ -392,9 +413,7 @@ namespace Mirilix.Tests.StudioClientSDK
                     Assert.True(Eventually(() => !session.Data.Uploader.UploadQueue.Any()));
                     string batch;
                     lock (server.Seen) batch = server.Seen.Single(r => r.Method == "PUT" && r.Path == "/api/documents/7/markups").Body;
-                    Assert.Contains("\"ChatMessage\":\"cloud moved\"", batch);
-                    Assert.Contains("\"CRC\":\"9f9f\"", batch);
-                    Assert.Equal("9f9f", content.Markups[markupId].CRC);
+                    check(batch, content, markupId);
                     session.Leave().Wait(TimeSpan.FromSeconds(10));
                 }
                 finally
@@ -467,46 +486,7 @@ namespace Mirilix.Tests.StudioClientSDK
         [Fact]
         public void A_markup_batch_without_resource_contents_is_queued_and_uploaded()
         {
-            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
-            using (var server = new StudioServer(r =>
-            {
-                if (r.Method == "GET" && r.Path == "/api/documents/7/markups")
-                    return Json("[{\"MarkupID\":31,\"PageNumber\":3,\"Type\":\"Cloud\",\"CRC\":\"1a2b\",\"Size\":3,\"SortKey\":1.0,\"UserID\":4,\"MarkupResources\":[]}]");
-                return Api(r);
-            }))
-            {
-                try
-                {
-                    var session = Join(server, cacheDir);
-                    Assert.True(Eventually(() => session.Documents.Any()));
-                    var documentId = session.Documents.Single().Id;
-                    var markupId = new SessionMarkupId(documentId, 31);
-                    var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
-                    {
-                        MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,
-                        Blob = Convert.ToBase64String(new byte[] { 7, 8, 9 }),
-                        MarkupResources = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto>()
-                    };
-                    var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupsData
-                    {
-                        id = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItemId { Guid = Guid.NewGuid(), SessionId = session.Id },
-                        ChatMessage = "cloud moved", SessionDocumentId = documentId,
-                        Markups = new Dictionary<SessionMarkupId, Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto> { { markupId, edited } }
-                    });
-
-                    Assert.True(session.Data.Uploader.EnqueueForUpload(item).Wait(TimeSpan.FromSeconds(10)));
-
-                    Assert.True(Eventually(() => !session.Data.Uploader.UploadQueue.Any()));
-                    string batch;
-                    lock (server.Seen) batch = server.Seen.Single(r => r.Method == "PUT" && r.Path == "/api/documents/7/markups").Body;
-                    Assert.Contains("\"CRC\":\"9f9f\"", batch);
-                    session.Leave().Wait(TimeSpan.FromSeconds(10));
-                }
-                finally
-                {
-                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
-                }
-            }
+            UploadAnEditedCloud(null, false, (batch, content, markupId) => Assert.Contains("\"CRC\":\"9f9f\"", batch));
         }
 
         // A batch deletion of an uploaded markup and one made here that never reached the server deletes only the uploaded one there.

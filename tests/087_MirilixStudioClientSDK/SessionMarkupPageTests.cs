@@ -49,8 +49,12 @@ namespace Mirilix.Tests.StudioClientSDK
             return page.Markups.Select(m => converter.Convert<Mirilix.Studio.API.Model.SessionMarkupDto>(m)).ToList();
         }
 
-        [Fact]
-        public void A_page_of_markups_the_client_lacks_is_downloaded_from_the_servers_page_with_its_first_markup()
+        /// <summary>
+        /// Downloads the markups ids of document 7, listed to the client, from the server's page over a session's markups
+        /// with those ids, asking required which to download and handing save each page; the download's result.
+        /// </summary>
+        private static bool DownloadFromServersPage(int[] ids, Func<SessionMarkupInfo, System.Threading.Tasks.Task<bool>> required,
+            Func<List<SessionMarkupDto>, System.Threading.Tasks.Task<bool>> save)
         {
             var session = new Session { SessionID = 3, PublicID = "444-555-666", UserID = 1, Type = (int)UserAccessControlMode.OpenAccess };
             var document = new Document { DocumentID = 7, Session = session };
@@ -59,50 +63,39 @@ namespace Mirilix.Tests.StudioClientSDK
             {
                 users = new StudioData.ListSet<User>(new User { UserID = 1, Email = "ann@x" }),
                 documents = new StudioData.ListSet<Document>(document),
-                markups = new StudioData.ListSet<Markup>(markup(11), markup(12), markup(13), markup(14))
+                markups = new StudioData.ListSet<Markup>(ids.Select(markup).ToArray())
             };
 
             using (var server = new StudioServer(r => r.Method == "GET" && r.Path.StartsWith("/api/documents/7/markups?") ? ServersMarkupPage(context, r) : null))
             {
                 var connection = server.Connect();
                 var documentId = new StudioSessionDocumentId(new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666"), 7, "A-101.pdf");
-                var listed = new[] { 11, 12, 13, 14 }.Select(id => new SessionMarkupInfo(new SessionMarkupId(documentId, id), new SessionMarkupDto { MarkupID = id })).ToList();
-                var saved = new List<long>();
+                var listed = ids.Select(id => new SessionMarkupInfo(new SessionMarkupId(documentId, id), new SessionMarkupDto { MarkupID = id })).ToList();
 
                 var operation = connection.GetSessionMarkupsDownloadOperation(documentId, listed).Result;
-                var complete = operation.Download(m => System.Threading.Tasks.Task.FromResult(m.id.value == 12 || m.id.value == 13),
-                    page => { saved.AddRange(page.Select(m => m.MarkupID)); return System.Threading.Tasks.Task.FromResult(true); }).Result;
-
-                Assert.Equal(new long[] { 12, 13 }, saved.OrderBy(id => id));
-                Assert.True(complete);
+                return operation.Download(required, save).Result;
             }
+        }
+
+        [Fact]
+        public void A_page_of_markups_the_client_lacks_is_downloaded_from_the_servers_page_with_its_first_markup()
+        {
+            var saved = new List<long>();
+
+            var complete = DownloadFromServersPage(new[] { 11, 12, 13, 14 }, m => System.Threading.Tasks.Task.FromResult(m.id.value == 12 || m.id.value == 13),
+                page => { saved.AddRange(page.Select(m => m.MarkupID)); return System.Threading.Tasks.Task.FromResult(true); });
+
+            Assert.Equal(new long[] { 12, 13 }, saved.OrderBy(id => id));
+            Assert.True(complete);
         }
 
         [Fact]
         public void A_page_of_markups_the_client_fails_to_save_leaves_the_download_incomplete()
         {
-            var session = new Session { SessionID = 3, PublicID = "444-555-666", UserID = 1, Type = (int)UserAccessControlMode.OpenAccess };
-            var document = new Document { DocumentID = 7, Session = session };
-            Func<int, Markup> markup = id => new Markup { MarkupID = id, DocumentID = 7, Document = document, Session = session, SessionID = 3, UserID = 1, Status = MarkupStatus.Active, Blob = new byte[] { (byte)id }, CRC = "c" + id, Type = "Square" };
-            var context = new PageContext
-            {
-                users = new StudioData.ListSet<User>(new User { UserID = 1, Email = "ann@x" }),
-                documents = new StudioData.ListSet<Document>(document),
-                markups = new StudioData.ListSet<Markup>(markup(11), markup(12))
-            };
+            var complete = DownloadFromServersPage(new[] { 11, 12 }, m => System.Threading.Tasks.Task.FromResult(true),
+                page => System.Threading.Tasks.Task.FromResult(false));
 
-            using (var server = new StudioServer(r => r.Method == "GET" && r.Path.StartsWith("/api/documents/7/markups?") ? ServersMarkupPage(context, r) : null))
-            {
-                var connection = server.Connect();
-                var documentId = new StudioSessionDocumentId(new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666"), 7, "A-101.pdf");
-                var listed = new[] { 11, 12 }.Select(id => new SessionMarkupInfo(new SessionMarkupId(documentId, id), new SessionMarkupDto { MarkupID = id })).ToList();
-
-                var operation = connection.GetSessionMarkupsDownloadOperation(documentId, listed).Result;
-                var complete = operation.Download(m => System.Threading.Tasks.Task.FromResult(true),
-                    page => System.Threading.Tasks.Task.FromResult(false)).Result;
-
-                Assert.False(complete);
-            }
+            Assert.False(complete);
         }
 
         [Fact]

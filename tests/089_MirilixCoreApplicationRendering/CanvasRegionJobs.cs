@@ -88,21 +88,22 @@ namespace Mirilix.Tests.Rendering
             Page page = doc.Pages[0];
             var cache = new CanvasPageCache(new RenderService());
             var screen = new BBRectangle(0, 0, 100, 100);
+            Bitmap Rendered()
+            {
+                cache.RequestPagesHaveValidCaches(new List<PageView> { new PageView(page, BBPointF.Empty, 1f, 0, true) }, screen, null,
+                    PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
+                cache.WaitForPagesToHaveValidCaches(new[] { page });
+                Bitmap render = null;
+                cache.ProcessActionWithCachedRender(page, r => render = (Bitmap)((PDFBitmapGDI)r.Render).Bitmap.Clone());
+                return render;
+            }
 
-            cache.RequestPagesHaveValidCaches(new List<PageView> { new PageView(page, BBPointF.Empty, 1f, 0, true) }, screen, null,
-                PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
-            cache.WaitForPagesToHaveValidCaches(new[] { page });
-            Bitmap before = null;
-            cache.ProcessActionWithCachedRender(page, r => before = (Bitmap)((PDFBitmapGDI)r.Render).Bitmap.Clone());
+            Bitmap before = Rendered();
             // Unturned, the rectangle covers x 10..60, y 60..90 of the render.
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), before.GetPixel(35, 75).ToArgb());
 
             page.RotateBy(90);
-            cache.RequestPagesHaveValidCaches(new List<PageView> { new PageView(page, BBPointF.Empty, 1f, 0, true) }, screen, null,
-                PDFFactory.Worker.GetActiveGraphicsFactory(), CancellationToken.None);
-            cache.WaitForPagesToHaveValidCaches(new[] { page });
-            Bitmap after = null;
-            cache.ProcessActionWithCachedRender(page, r => after = (Bitmap)((PDFBitmapGDI)r.Render).Bitmap.Clone());
+            Bitmap after = Rendered();
             // Turned a quarter, the rectangle stands upright elsewhere on the render.
             Assert.NotEqual(Color.FromArgb(255, 255, 0, 0).ToArgb(), after.GetPixel(35, 75).ToArgb());
         }

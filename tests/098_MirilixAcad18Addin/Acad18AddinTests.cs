@@ -42,11 +42,9 @@ namespace Mirilix.Tests.Part098
         private const string InstallKey = "Software\\Mirilix Software";
         private const string PluginKey = AcadKey + "\\R22.0\\ACAD-1001:409\\Applications\\PushbuttonPDF";
 
-        // The PDF plug-in was uninstalled but its menu group is still loaded in AutoCAD and its AutoCAD
-        // registration is left: the start unloads the menu group, deletes the menu file from the profile's
-        // support folder and removes the registration.
-        [Fact]
-        public void ALeftoverMenuAndRegistrationAreRemovedWhenThePlugInIsNotInstalled()
+        // Runs pTest (the profile's roaming folder, its support folder) with the PDF plug-in uninstalled: its menu file
+        // PbPDF.cuix left in the support folder and its AutoCAD registration left under the current profile.
+        private static void AsUninstalled(Action<string, string> pTest)
         {
             string roaming = Path.Combine(Path.GetTempPath(), "acad18-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             string support = roaming + "support";
@@ -59,6 +57,27 @@ namespace Mirilix.Tests.Part098
             using (var k = Registry.CurrentUser.CreateSubKey(AcadKey + "\\R22.0\\ACAD-1001:409")) k.SetValue("RoamableRootFolder", roaming);
             using (var k = Registry.CurrentUser.CreateSubKey(PluginKey)) k.SetValue("LOADCTRLS", 2);
             try
+            {
+                pTest(roaming, support);
+            }
+            finally
+            {
+                Application.Version = new Version(21, 0);
+                Application.SetSystemVariable("MENUNAME", "acad");
+                Registry.CurrentUser.DeleteSubKeyTree(AcadKey, false);
+                Directory.Delete(roaming, true);
+                if (installFolder != null)
+                    using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) k.SetValue("InstallFolder", installFolder);
+            }
+        }
+
+        // The PDF plug-in was uninstalled but its menu group is still loaded in AutoCAD and its AutoCAD
+        // registration is left: the start unloads the menu group, deletes the menu file from the profile's
+        // support folder and removes the registration.
+        [Fact]
+        public void ALeftoverMenuAndRegistrationAreRemovedWhenThePlugInIsNotInstalled()
+        {
+            AsUninstalled((roaming, support) =>
             {
                 var host = new HostApplication();
                 var group = new HostMenuGroup { Name = "MIRILIX", MenuFileName = Path.Combine(support, "PbPDF.cuix") };
@@ -82,15 +101,7 @@ namespace Mirilix.Tests.Part098
                 addin.Terminate();
                 Application.UserConfigurationManager.ResetCurrentProfile("Other");
                 Assert.Equal(2, group.Unloaded);
-            }
-            finally
-            {
-                Application.Version = new Version(21, 0);
-                Registry.CurrentUser.DeleteSubKeyTree(AcadKey, false);
-                Directory.Delete(roaming, true);
-                if (installFolder != null)
-                    using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) k.SetValue("InstallFolder", installFolder);
-            }
+            });
         }
 
         // The same uninstalled plug-in, its menu file still listed as a partial menu of AutoCAD's main menu file: the
@@ -98,21 +109,11 @@ namespace Mirilix.Tests.Part098
         [Fact]
         public void ALeftoverPartialMenuIsTakenOutOfTheMainMenuFileWhenThePlugInIsNotInstalled()
         {
-            string roaming = Path.Combine(Path.GetTempPath(), "acad18-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            string support = roaming + "support";
-            Directory.CreateDirectory(support);
-            string partial = Path.Combine(support, "PbPDF.cuix");
-            File.WriteAllText(partial, "");
-            string mainMenu = Path.Combine(roaming, "acad");
-            File.WriteAllText(mainMenu + ".cuix", "<CustomizationSection><PartialCuiFile FileName=\"" + partial + "\" /></CustomizationSection>");
-            object installFolder;
-            using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) { installFolder = k.GetValue("InstallFolder"); k.DeleteValue("InstallFolder", false); }
-            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey)) k.SetValue("CurVer", "R22.0");
-            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey + "\\R22.0")) k.SetValue("CurVer", "ACAD-1001:409");
-            using (var k = Registry.CurrentUser.CreateSubKey(AcadKey + "\\R22.0\\ACAD-1001:409")) k.SetValue("RoamableRootFolder", roaming);
-            using (var k = Registry.CurrentUser.CreateSubKey(PluginKey)) k.SetValue("LOADCTRLS", 2);
-            try
+            AsUninstalled((roaming, support) =>
             {
+                string partial = Path.Combine(support, "PbPDF.cuix");
+                string mainMenu = Path.Combine(roaming, "acad");
+                File.WriteAllText(mainMenu + ".cuix", "<CustomizationSection><PartialCuiFile FileName=\"" + partial + "\" /></CustomizationSection>");
                 var host = new HostApplication();
                 host.MenuGroups.Groups.Add(new HostMenuGroup { Name = "MIRILIX", MenuFileName = partial });
                 Application.AcadApplication = host;
@@ -125,16 +126,7 @@ namespace Mirilix.Tests.Part098
                 addin.Terminate();
 
                 Assert.DoesNotContain("PbPDF.cuix", File.ReadAllText(mainMenu + ".cuix"));
-            }
-            finally
-            {
-                Application.Version = new Version(21, 0);
-                Application.SetSystemVariable("MENUNAME", "acad");
-                Registry.CurrentUser.DeleteSubKeyTree(AcadKey, false);
-                Directory.Delete(roaming, true);
-                if (installFolder != null)
-                    using (var k = Registry.LocalMachine.CreateSubKey(InstallKey)) k.SetValue("InstallFolder", installFolder);
-            }
+            });
         }
     }
 }
