@@ -262,7 +262,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 			if (menuManager.MenuStrip.RectangleToScreen(menuManager.MenuStrip.Bounds).Contains(Cursor.Position))
 				return;
 
-			if (m_oFormMenuItem.DropDownItems.Count == 0)
+			if (m_oFormMenuItem.DropDownItems.Count <= 1) //menusep is the first item
 				BuildMenu();
 		}
 
@@ -348,10 +348,12 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 					// Each page's additions form their own transaction, and they are applied
 					// through the invoker, which keeps document changes off the worker thread.
 					doc.TransactionStart(CoreLoc.Translated.StrTransactionDetectFormFields);
-					invoker.Invoke(() => detector.AddSuggestedFormFieldsToPage(
-						page, suggestedFields, progress, ct));
-					
-					doc.TransactionEnd();
+					try {
+						invoker.Invoke(() => detector.AddSuggestedFormFieldsToPage(
+							page, suggestedFields, progress, ct));
+					} finally {
+						doc.TransactionEnd();
+					}
 				}
 			}
 			catch (Exception e) {
