@@ -311,14 +311,14 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme
 
         /// <summary>
         /// This builds the menu when it is activated while the cursor is outside the menu strip,
-        /// and only if the dropdown has been emptied.
+        /// and only if the dropdown holds no more than the placeholder separator.
         /// </summary>
         private void MenuStrip_MenuActivate(object sender, EventArgs e)
         {
             MenuManager menuManager = Revu.Application.MenuManager;
             if (!menuManager.MenuStrip.RectangleToScreen(menuManager.MenuStrip.Bounds).Contains(Cursor.Position))
             {
-                if (m_oFormMenuItem.DropDownItems.Count == 0)
+                if (m_oFormMenuItem.DropDownItems.Count <= 1)
                 {
                     BuildMenu();
                 }
@@ -422,8 +422,14 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme
                     iTotalNewFields += pageSuggestions.Count;
 
                     doc.TransactionStart(CoreLoc.Translated.StrTransactionDetectFormFields);
-                    iMainThreadInvoker.Invoke(() => formDetector.AddSuggestedFormFieldsToPage(page, pageSuggestions, progress1, ct));
-                    doc.TransactionEnd();
+                    try
+                    {
+                        iMainThreadInvoker.Invoke(() => formDetector.AddSuggestedFormFieldsToPage(page, pageSuggestions, progress1, ct));
+                    }
+                    finally
+                    {
+                        doc.TransactionEnd();
+                    }
                 }
             }
             catch (Exception ex)
