@@ -265,7 +265,7 @@ namespace Mirilix.Windows.Dialogs.Actions
                 // For a DMS document the stored path is compared with its DMS URI; the plain file
                 // name comparison is the fallback. Both comparisons are case-sensitive.
                 if ((doc.DMSDocument != null && DMSManager.GetURI(doc.FileName).Equals(m_sFileName))
-                    || doc.FileName.Equals(m_sFileName))
+                    || string.Equals(doc.FileName, m_sFileName))
                 {
                     var act = AAction.CreateAction(doc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 
