@@ -3358,7 +3358,7 @@ namespace Mirilix.Windows.Dialogs.Actions
 
 								// Without a loaded remote document there is no page, so an XYZ
 								// destination cannot be matched and a FitR loads as a snapshot.
-								if (_docRemote != null)
+								if (_docRemote != null && _destPageIndex >= 0 && _destPageIndex < _docRemote.DocCatalog.Pages.Count)
 								{
 									page = _docRemote.DocCatalog.Pages[_destPageIndex];
 								}
@@ -3608,7 +3608,11 @@ namespace Mirilix.Windows.Dialogs.Actions
 						// Try to load the remote so we can read information about destination, send actual document path.
 						if (TryLoadRemoteDocument())
 						{
-							page = _docRemote.DocCatalog.Pages[_destPageIndex];
+							if (_destPageIndex >= 0 && _destPageIndex < _docRemote.DocCatalog.Pages.Count)
+							{
+								page = _docRemote.DocCatalog.Pages[_destPageIndex];
+							}
+
 							LoadDocumentChoices(_docRemote);
 						}
 
