@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 using DradeZa;
 using DradeZa.Util;
 using static DradeZa.APreferences;
@@ -544,10 +545,12 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
 					xSub = xLinkOptions.Element(KEY_LINEWIDTH);
 					if (xSub != null)
 					{
-						// This uses the current culture, matching the culture-sensitive ToString
-						// used on save; a file written under a comma-decimal culture can fail to
-						// parse under a dot-decimal one, and then the catch below applies.
-						LineWidth = decimal.Parse(xSub.Value);
+						// The value is saved with the current culture; a value saved under a culture
+						// whose decimal separator is the other of comma and dot is read as well.
+						decimal dLineWidth;
+						LineWidth = decimal.TryParse(xSub.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out dLineWidth)
+							? dLineWidth
+							: decimal.Parse(xSub.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
 					}
 
 					xSub = xLinkOptions.Element(KEY_BORDERSTYLE);
