@@ -94,10 +94,6 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 			_dialogProgress.OnProgressProcess += ProcessExtraction;
 			_dialogProgress.OnProgressCancel += m_oDialogProgress_OnProgressCancel;
 
-			// Subscribed here and removed in CleanUpProgress; that runs only after a full OK pass,
-			// so an early return leaves this handler attached.
-			Redline.Core.Documents.OnProgressDoc += Documents_OnProgressDoc;
-
 			this.SeparateFiles = APreferences.Keg.ExtractPagesAsSeparateFiles;
 			this.OpenFiles = APreferences.Keg.ExtractPagesOpenFiles;
             this.UpdateHyperLinksRelativePath = false;
@@ -239,6 +235,10 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 			try
 			{
 				_userCancel = false;
+				_success = false;
+				_extractionDocItems.Clear();
+				_outFilesLists.Clear();
+				_splitItemsLists.Clear();
 				// Keyed by full file name, with page index mapped to display label; used later
 				// when naming files by page label.
 				Dictionary<string, Dictionary<int, string>> pageLabels = new Dictionary<string, Dictionary<int, string>>();
@@ -332,7 +332,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				{
 					splitPages = new List<SplitItem>();
 					outFiles = new List<string>();
-					processedFiles = new List<string>();
+					processedFiles = processedFiles ?? new List<string>();
 					sb = new StringBuilder();
 					string docName = Path.GetFileNameWithoutExtension(doc.Document.LocalFileName);
 					string outFileBaseName = _DMSFolder != null ? _DMSFolder.Combine(directory, docName) : Path.Combine(directory, docName);
@@ -369,6 +369,14 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 								sb.Append(").pdf");
 
 								outFile = _DMSFolder != null ? _DMSFolder.Combine(directory, sb.ToString()) : Path.Combine(directory, sb.ToString());
+								int dupCtr = 1;
+								string dupBase = Path.GetFileNameWithoutExtension(sb.ToString());
+								while (processedFiles.Contains(outFile))
+								{
+									string dupName = dupBase + "_" + dupCtr++ + ".pdf";
+									outFile = _DMSFolder != null ? _DMSFolder.Combine(directory, dupName) : Path.Combine(directory, dupName);
+								}
+								processedFiles.Add(outFile);
 							}
 							else
 							{
@@ -477,17 +485,18 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 					}
 				}
 
-                _success = false;
 				// Each document gets an equal share of progress, for example 0.25 each with four
 				// documents.
 				_factor = 1.0f / _extractionDocItems.Count;
-				// Starts at -1, so after a first document of 3 pages the counter reads 2 and
-				// progress is 2 × factor.
-				_counter = (-1);
+				// Counts finished documents, so after the first document progress is one factor.
+				_counter = 0;
+				// Subscribed only for the extraction run and removed again in the finally block.
+				Redline.Core.Documents.OnProgressDoc += Documents_OnProgressDoc;
 				_dialogProgress.RunProgressTask(false);
 
-				// Cleanup runs only on this path; the early returns above skip it.
-				CleanUpProgress(_dialogProgress);
+				// After a cancel the dialog stays open, so the progress handlers are kept for another run.
+				if (!_userCancel)
+					CleanUpProgress(_dialogProgress);
 
 				if (pageLabelWasNotSupported)
 				{
@@ -511,6 +520,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 			}
 			finally
 			{
+				Redline.Core.Documents.OnProgressDoc -= Documents_OnProgressDoc;
 				// A cancel leaves the dialog open; file opening is still attempted, but
 				// DoOpenFiles does nothing after a cancel.
 				if (!_userCancel)
@@ -603,7 +613,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				if (_userCancel)
 					return;
 
-				_counter += doc.Pages.Count;
+				_counter++;
 				pDialogProgress.Progress = _counter * _factor;
 				if (success)
 					_success = true;
