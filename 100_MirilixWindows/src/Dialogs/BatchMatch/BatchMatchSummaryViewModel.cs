@@ -326,9 +326,9 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
                 this._batchMatchManager.ReportTitle = validName.Trim();
                 this._batchMatchManager.ReportType = this.ReportOptionsVM.SelectedReportFormat.Value;
-                // A DMS folder picked in BrowseFolder is kept; only a typed or saved path is
-                // turned into one here.
-                if (this._batchMatchManager.ReportSaveDMSFolder == null)
+                // A DMS folder picked in BrowseFolder is kept while the path still names it; a
+                // typed or saved path is turned into one here.
+                if (this._batchMatchManager.ReportSaveDMSFolder == null || !string.Equals(this._batchMatchManager.ReportSaveDMSFolder.Path, this.ReportOptionsVM.OutputFolder, StringComparison.Ordinal))
                 {
                     this._batchMatchManager.ReportSaveDMSFolder = this._dmsManager.CreateDMSFolder(this.ReportOptionsVM.OutputFolder, false);
                     // A null folder means a local path unless the path is a DMS location that
@@ -362,9 +362,10 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
         /// <inheritdoc />
         protected override bool OnOkCanExecute(object arg)
         {
-            // When a report is wanted, OK needs a non-empty folder and title. Whitespace-only
-            // titles get past this check and are stopped by the alert in OnOkExecute.
-            return !this.WillCreateReport || (!string.IsNullOrEmpty(this.ReportOptionsVM.OutputFolder) && !string.IsNullOrEmpty(this.ReportOptionsVM.ReportTitle));
+            // When a report is wanted and the options are shown, OK needs a non-empty folder and
+            // title. Whitespace-only titles get past this check and are stopped by the alert in
+            // OnOkExecute.
+            return !(this.WillCreateReport && this.ShowReportingOptions) || (!string.IsNullOrEmpty(this.ReportOptionsVM.OutputFolder) && !string.IsNullOrEmpty(this.ReportOptionsVM.ReportTitle));
         }
 
         private void ChangeReportSettings(object obj)
