@@ -170,7 +170,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                 this._batchMatchManager.OutputFolder = this.OutputFolderText;
 
                 // If the folder has not been selected through the folder prompt, check if it is DMS file
-                if (this._DMSFolder == null)
+                if (this._DMSFolder == null || !string.Equals(this._DMSFolder.Path, this.OutputFolderText, StringComparison.Ordinal))
                 {
                     this._DMSFolder = this._dmsManager.CreateDMSFolder(this.OutputFolderText, false);
                     if (this._DMSFolder == null && this._dmsManager.IsADMS(this._batchMatchManager.OutputFolder))
