@@ -176,7 +176,17 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
         public void ReplaceDoc(Document pDoc)
         {
+            if (_doc != null)
+            {
+                _doc.OnDocSaved -= UpdateTotalPageCount;
+            }
+
             _doc = pDoc;
+
+            if (_doc != null)
+            {
+                _doc.OnDocSaved += UpdateTotalPageCount;
+            }
         }
 
         public void SetExtractedPath(string pPath)
