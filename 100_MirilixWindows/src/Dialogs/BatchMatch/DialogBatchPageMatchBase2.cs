@@ -99,6 +99,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                 // modally, so None is returned and no operation runs.
                 if (Redline.Core == null || !Redline.Core.ParentWindowHasValidHandle)
                 {
+                    matchProcessDialog.Dispose();
                     return DialogResult.None;
                 }
 
@@ -106,6 +107,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
             } while (oDR == DialogResult.Ignore);
 
+            matchProcessDialog.Dispose();
             return oDR;
         }
 
@@ -274,10 +276,10 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                 m_oBatchMatchManager.OutputFolder = textBoxOutputFolder.Text;
 
                 // m_oDMSFolder is set when a folder was picked in the DMS selector. When it is
-                // still null, resolve it from the typed path. A path that the DMS manager
-                // recognises but cannot open is reported as an error. The folder picker is then
-                // reopened, and the user has to press OK again.
-                if (m_oDMSFolder == null)
+                // still null or the path no longer names it, resolve it from the typed path. A
+                // path that the DMS manager recognises but cannot open is reported as an error.
+                // The folder picker is then reopened, and the user has to press OK again.
+                if (m_oDMSFolder == null || !string.Equals(m_oDMSFolder.Path, textBoxOutputFolder.Text, StringComparison.Ordinal))
                 {
                     m_oDMSFolder = Redline.Core.DMSManager.CreateDMSFolder(textBoxOutputFolder.Text, false);
 
@@ -685,7 +687,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
             // whole half keeps its own background.
             if (e.ColumnIndex > 2)
             {
-                if (e.ItemState == ListViewItemStates.Selected)
+                if ((e.ItemState & ListViewItemStates.Selected) != 0)
                 {
                     if (listViewMatchedPages.Focused)
                     {
@@ -702,7 +704,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                     itemBackColor = listViewMatchedPages.m_oAlternateDefaultBackColor;
                 }
             }
-            else if (e.ItemState == ListViewItemStates.Selected)
+            else if ((e.ItemState & ListViewItemStates.Selected) != 0)
             {
                 if (listViewMatchedPages.Focused)
                 {
