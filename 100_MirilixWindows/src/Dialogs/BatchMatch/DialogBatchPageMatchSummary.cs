@@ -109,11 +109,12 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
             }
 
             // The tree is filled before the report controls are set from the manager. Setting
-            // Checked here raises CheckedChanged, which enables or disables the report controls to
-            // match.
+            // Checked here raises CheckedChanged only when the value changes, so the handler is also
+            // called directly to enable or disable the report controls to match.
             this.BuildSummaryTree(topNodeFormat);
             {
                 checkBoxCreateReport.Checked = batchMatchManager.createReport;
+                this.checkBoxCreateReport_CheckedChanged(this.checkBoxCreateReport, System.EventArgs.Empty);
                 // The report type enum is cast to a combo index. This needs the enum values to
                 // line up with the order of the two combo items, and the cast in buttonOK_Click
                 // relies on the same order.
@@ -277,11 +278,12 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                     }
                     batchMatchManager.reportTitle = title.Trim();
                     batchMatchManager.reportType = (BatchMatchReportTypeEnu)comboBoxReportType.SelectedIndex;
-                    if (batchMatchManager.outputDMSFolder == null)
+                    if (batchMatchManager.outputDMSFolder == null || !string.Equals(batchMatchManager.outputDMSFolder.Path, textBoxReportOutputFolder.Text, System.StringComparison.Ordinal))
                     {
                         // The report folder is resolved lazily. It is only looked up here when the
-                        // browse button did not already set it. If the lookup returns null and the
-                        // path is not a DMS location, the run goes on and no error is shown.
+                        // browse button did not already set it to this path. If the lookup returns
+                        // null and the path is not a DMS location, the run goes on and no error is
+                        // shown.
                         batchMatchManager.outputDMSFolder = Mirilix.Framework.Redline.Core.DMSManager.CreateDMSFolder(textBoxReportOutputFolder.Text, false);
                         if (batchMatchManager.outputDMSFolder == null)
                         {
