@@ -226,6 +226,9 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 					return;
 				}
 
+				pageRangeDocItems.Clear();
+				outputFilenames.Clear();
+				splitItems.Clear();
 				foreach (BatchSinglePageItem pageItem in selectedItems)
 				{
 					// Pages are grouped per source file by full name: the first page of a file
@@ -315,7 +318,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				DialogQuestion dialogQuestion = new DialogQuestion();
 				List<SplitItem> splitItemList = null;
 				List<string> outputFilenameList = null;
-				List<string> usedFilenameList = null;
+				List<string> usedFilenameList = new List<string>();
 				string targetFileName = null;
 				bool hasInvalidCharacters = false;
 				StringBuilder stringBuilder = null;
@@ -326,7 +329,6 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 					// Remember to add each collection.
 					splitItemList = new List<SplitItem>();
 					outputFilenameList = new List<string>();
-					usedFilenameList = new List<string>();
 					stringBuilder = new StringBuilder();
 					string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(docItem.Document.LocalFileName);
 					// For a document-management target, paths are joined by the folder, not by
@@ -364,7 +366,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 								targetFileName = Path.Combine(directory, targetFileName);
 							}
 
-							// A name already used for this document gets the 1-based page number
+							// A name already used for any document gets the 1-based page number
 							// appended, e.g. "A.pdf" for page index 4 becomes "A (Page 5).pdf".
 							// That new name is not recorded in the used list.
 							if (usedFilenameList.Contains(targetFileName))
@@ -447,10 +449,10 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
 				// Check for the output file locations
 				bool canWrite = true;
-				// Only the list built for the last document in the loop is checked here.
+				// Every document's output list is checked here.
 				if (dmsFolder == null)
 				{
-					foreach (string fileName in outputFilenameList)
+					foreach (string fileName in outputFilenames.Values.SelectMany(list => list))
 					{
 						// Every file is checked, not just the first failure, so each problem gets
 						// its own message.
@@ -459,7 +461,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 				}
 				else
 				{
-					foreach (string fileName in outputFilenameList)
+					foreach (string fileName in outputFilenames.Values.SelectMany(list => list))
 					{
 						// An existing document-management file must be openable and not locked, or
 						// the extraction stops before any page is written.
@@ -639,6 +641,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 
 		private void DialogBatchPageMatchSummaryExtract_FormClosed(object sender, FormClosedEventArgs e)
 		{
+			Core.Documents.OnProgressDoc -= new HandlerDocumentProgress(Documents_ProgressDoc);
 			// Comment this operation can avoid the invisible abnormal unresponsive issue.
 			Application.DoEvents();
 			Documents.DocumentOpenResultEnu documentOpenResultEnu = default(Documents.DocumentOpenResultEnu);
