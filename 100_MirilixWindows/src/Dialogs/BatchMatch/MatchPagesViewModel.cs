@@ -320,16 +320,16 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
             int numPairs = Math.Min(currCount, newCount);
 
             //unload the Current documents of any pages that were just thrown into the unmatched pages
-            if (_batchMatchManager.UnmatchedCurrentRevisionPages.Count > 0)
+            if (_batchMatchManager.UnmatchedCurrentRevisionPages.Count > 0 || currCount > numPairs)
             {
                 // Distinct keeps a document that owns several unmatched pages from being unloaded
                 // and un-checked-out more than once.
-                var unmatchedDMSDocuments = CurrentSinglePageItems.Select(page => page.Doc.DMSDocument).Distinct();
+                var unmatchedDMSDocuments = CurrentSinglePageItems.Concat(CurrentMatchedPageItems.Skip(numPairs)).Select(page => page.Doc.DMSDocument).Distinct();
 
-                // A document is unloaded and its checkout undone only when none of its pages is
-                // still in the current matched column. A document with one page left unmatched and
-                // another page still matched stays loaded.
-                foreach(var unmatchedDMSDocument in unmatchedDMSDocuments.Where(unmatchedDMSDocument => !CurrentMatchedPageItems.Any(x => x.Doc.DMSDocument == unmatchedDMSDocument)))
+                // A DMS document is unloaded and its checkout undone only when none of its pages
+                // is still paired in the current matched column. A document with one page left
+                // unmatched and another page still paired stays loaded.
+                foreach(var unmatchedDMSDocument in unmatchedDMSDocuments.Where(unmatchedDMSDocument => unmatchedDMSDocument != null && !CurrentMatchedPageItems.Take(numPairs).Any(x => x.Doc.DMSDocument == unmatchedDMSDocument)))
                 {
                     unmatchedDMSDocument.Document.Unload();
                     unmatchedDMSDocument.UndoCheckOut();
