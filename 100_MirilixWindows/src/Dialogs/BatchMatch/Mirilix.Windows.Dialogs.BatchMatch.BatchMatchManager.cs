@@ -617,7 +617,6 @@ public partial class BatchMatchManager
                         if (outputDoc.GetCheckoutState() == ADMSCheckoutState.Rogue)
                         {
                             PDFUtil.Report.Err(string.Format(CoreLoc.Translated.ErrStrFileModifiedByBatchCouldNotBeUploaded, pDoc.FileName, pDoc.FileName));
-                            zReturn = true;
                         }
                         else if (!outputDoc.AutomatedCheckin(-1, ""))
                         {
@@ -625,6 +624,11 @@ public partial class BatchMatchManager
                             zReturn = false;
                         }
                     }
+                }
+                else if (!errorOccurred)
+                {
+                    PDFUtil.Report.Err(string.Format(pErrorFormatStr, pDoc.FileName));
+                    zReturn = false;
                 }
             }
             else if (!pDoc.Save(APreferences.Keg.DocumentSaveMode))
