@@ -460,14 +460,7 @@ public partial class BatchMatchManager
                 else
                 {
                     zTempFilename = dmsFilename1 = Path.Combine(this.ReportSaveFolder, reportName);
-                    if (this.ReportOverwrite)
-                    {
-                        if (File.Exists(zTempFilename))
-                        {
-                            File.Delete(zTempFilename);
-                        }
-                    }
-                    else
+                    if (!this.ReportOverwrite)
                     {
                         int iCounter = 1;
                         while (File.Exists(zTempFilename))
@@ -509,6 +502,10 @@ public partial class BatchMatchManager
                         break; //success
                     }
                 }
+            }
+            if (this.ReportSaveDMSFolder == null && this.ReportOverwrite && File.Exists(zTempFilename))
+            {
+                File.Delete(zTempFilename);
             }
             //Step 1: Create Report Page and settings
             m_oReportDoc = TempDocuments.CreateNewDocument(zTempFilename, !ReportOverwrite);
@@ -596,6 +593,7 @@ public partial class BatchMatchManager
             {
                 this.UpdateCharSet(zIndexedSetSecondary, this.m_oMatchListSucceeded.Count.ToString());
             }
+            this.UpdateCharSet(zIndexedSetRequired, totalMatchProcesses.ToString());
 
             if (this.m_oMatchListUncompleted.Count > 0)
             {
