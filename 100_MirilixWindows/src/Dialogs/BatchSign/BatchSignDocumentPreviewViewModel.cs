@@ -146,6 +146,10 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
                     _previewBitmap = newImage;
                 }
+                else
+                {
+                    newImage.Dispose();
+                }
 
                 pDialogProgress.Progress = 1;
             }
@@ -260,6 +264,10 @@ namespace Mirilix.Windows.Dialogs.BatchSign
                             g.DrawImage(otherControlsBmp, -pControlToDraw.Left, -pControlToDraw.Top, pControlToDraw.Parent.Width, pControlToDraw.Parent.Height);
                         }
                         g.DrawImage(bmp, 0, 0);
+                    }
+                    else
+                    {
+                        newImage.Dispose();
                     }
                 }
 
