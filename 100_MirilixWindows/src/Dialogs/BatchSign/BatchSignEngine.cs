@@ -172,9 +172,9 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 		private void UpdateProgress(DialogProgressViewModel pDialogProgress)
 		{
 			// Clamped because per-page signature progress can exceed the page total. For example,
-			// 3 of 10 items gives Progress 0.3.
+			// 3 of 10 items gives Progress 30.
 			_itemsProcessed = Math.Min(_itemsProcessed, _totalItems);
-			pDialogProgress.Progress = Math.Min(100, (double)_itemsProcessed / _totalItems);
+			pDialogProgress.Progress = _totalItems == 0 ? 0 : Math.Min(100, 100.0 * _itemsProcessed / _totalItems);
 			pDialogProgress.Message = string.Format(CoreLoc.Translated.StrProcessingItem, _itemsProcessed, _totalItems);
 
 			// Invoking an empty action at Background priority lets the dispatcher finish
@@ -189,6 +189,10 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 			if (pPageResult.SealApplied)
 			{
 				pDocumentResult.SealApplied = true;
+			}
+			if (pPageResult.SealChangesPermitted)
+			{
+				pDocumentResult.SealChangesPermitted = true;
 			}
 			if (pPageResult.SignatureApplied != DigitalSignatureType.Invalid)
 			{
@@ -597,6 +601,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 					var certified = pPage.Document.DocCatalog.PermsDocMDP != null && pPage.Document.DocCatalog.PermsDocMDP.IsCertification;
 					if (certified && pPage.Document.DocCatalog.PermsDocMDP.DigitalSignatureType != DradeZa.Forms.Signature.DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
 					{
+						doc.TransactionCancel(true);
 						return BatchSignErrorCode.CertifiedSealSigError;
 					}
 
@@ -652,6 +657,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 						{
 							if (certified)
 							{
+								doc.TransactionCancel(true);
 								return BatchSignErrorCode.CertifiedSealSigError;
 							}
 
