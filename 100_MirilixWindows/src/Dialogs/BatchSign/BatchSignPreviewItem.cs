@@ -21,8 +21,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         public BBPoint DatePos { get; set; }
 
         /// <summary>
-        /// Equals allows this float slack, while GetHashCode hashes the exact sizes and the list
-        /// reference.
+        /// Equals allows this float slack, so GetHashCode hashes only the page contents.
         /// </summary>
         private const float TOLERANCE = 0.001f;
 
@@ -62,7 +61,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         }
         public override int GetHashCode()
         {
-            return (PageHeight, PageWidth, Pages).GetHashCode();
+            return Pages.Aggregate(17, (hash, page) => unchecked(hash * 31 + (page?.GetHashCode() ?? 0)));
         }
 
     }
