@@ -250,9 +250,8 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
                     _batchSummaryManager.Configuration.Columns.Add(config);
                 }
 
-                // A column with a null filter, meaning "All", leaves any earlier saved filter in
-                // place.
-                if (config != null && filterItem.MarkupFilter != null)
+                // A column with a null filter, meaning "All", clears any earlier saved filter.
+                if (config != null)
                 {
                     config.Filter = filterItem.MarkupFilter;
                 }
