@@ -1071,9 +1071,9 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
             else
             {
                 List<int> removeIndices = new List<int>();
-                // The loop stops before index 0, so the first column item is never removed.
+                // Every column item is checked, including the first one.
                 // Indices are collected from highest to lowest.
-                for (int i = BatchSummaryColumnsVM.ColumnItems.Count - 1; i > 0; i--)
+                for (int i = BatchSummaryColumnsVM.ColumnItems.Count - 1; i >= 0; i--)
                 {
                     if (_batchSummaryManager.EmptyColumns.Contains(BatchSummaryColumnsVM.ColumnItems[i].ColumnDescription))
                     {
