@@ -582,6 +582,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 DiscardChanges();
             }
 
+            SettingsManager.PropertyChanged -= SettingsManagerOnPropertyChanged;
             base.OnWindowClosing(e);
         }
 
@@ -590,6 +591,9 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             // The flag is reset and a snapshot taken on every open. This way a window reused after
             // an earlier OK starts clean, and DiscardChanges has something to restore.
             _changesAccepted = false;
+            SettingsManager.PropertyChanged -= SettingsManagerOnPropertyChanged;
+            SettingsManager.PropertyChanged += SettingsManagerOnPropertyChanged;
+            UpdateAllValuesFromTemp();
             CopyCurrentSettings();
             base.OnWindowOpened();
         }
