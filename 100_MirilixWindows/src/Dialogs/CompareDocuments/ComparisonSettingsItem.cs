@@ -560,9 +560,9 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments {
             CompareOffsetX = APreferences.Keg.CompareOffsetX_Default;
             CompareOffsetY = APreferences.Keg.CompareOffsetY_Default;
             Dpi = APreferences.Keg.CompareRenderDPI_Default;
-            // Takes the current preference value here, while the other lines take the _Default
+            // Takes the built-in default value here, while the other lines take the _Default
             // values.
-            IncludeFlattenedMarkups = APreferences.Keg.CompareIncludeFlattenedMarkups;
+            IncludeFlattenedMarkups = DEFAULT_COMPARE_INCLUDE_FLATTENED_MARKUPS;
             RenderMarkups = APreferences.Keg.CompareRenderMarkups_Default;
             MarkupColorInt = APreferences.Keg.CompareMarkupColor_Default;
             MarkupFillColorInt = APreferences.Keg.CompareMarkupFillColor_Default;
