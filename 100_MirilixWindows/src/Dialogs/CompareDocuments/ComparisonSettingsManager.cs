@@ -72,7 +72,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 // the + 1. If it points past the dictionary size, presetIndex falls back to 0,
                 // which no seeded preset uses.
                 var presetIndex = Keg.ComparePresetIndex + 1;
-                if (_savedConfigsDict.Count < presetIndex + 1)
+                if (_savedConfigsDict.Count < presetIndex)
                 {
                     presetIndex = 0;
                 }
@@ -238,8 +238,8 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
         {
             get
             {
-                // Presets is built once from the dictionary and never refreshed, unlike
-                // PresetItems, which UpdateSavedPresets replaces on every change.
+                // Presets is built from the dictionary on first access and rebuilt after
+                // UpdateSavedPresets clears it on every change.
                 if (_presets == null)
                 {
                     _presets = new ObservableCollection<IComparisonSettingsModel>(_savedConfigsDict.Values);
@@ -253,6 +253,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             // A new collection is assigned each time so the reference check in the PresetItems
             // setter always raises a change notification.
             PresetItems = new ObservableCollection<IComparisonSettingsModel>(_savedConfigsDict.Values);
+            _presets = null;
         }
 
 
@@ -629,6 +630,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
             Keg.CompareMarkupLock = workingCopy.MarkupLock;
             Keg.CompareMarkupSubject = workingCopy.MarkupSubject;
             Keg.CompareUseCustomSavePath = workingCopy.UseCustomSavePath;
+            Keg.CompareCustomSavePath = workingCopy.CustomSavePath;
         }
 
         public void ResetWorkingCopy(IComparisonSettingsModel pNewSettings)
