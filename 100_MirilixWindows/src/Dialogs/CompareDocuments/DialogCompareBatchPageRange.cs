@@ -277,6 +277,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
 
         foreach (CompareDocsItem cdi in selList)
         {
+          this.m_bFilesChanged = true;
           this.listViewInsertFiles.Items.Remove(cdi);
 
           if ((cdi.SubDocItemA != null) && (this.DocumentTagged(cdi.SubDocItemA.Document)))
@@ -580,7 +581,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
       // Unselected A cells use colorBackA.
       if (e.ColumnIndex > 2)
       {
-        if (e.ItemState == ListViewItemStates.Selected)
+        if ((e.ItemState & ListViewItemStates.Selected) != 0)
         {
           if (this.listViewInsertFiles.Focused)
           {
@@ -599,7 +600,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
       }
       else
       {
-        if (e.ItemState == ListViewItemStates.Selected)
+        if ((e.ItemState & ListViewItemStates.Selected) != 0)
         {
           if (this.listViewInsertFiles.Focused)
           {
@@ -1332,6 +1333,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
       catch (Exception ex)
       {
         PDFUtil.Report.Err(ex);
+        Redline.Core.DoErrorMessage(ex.Message);
         return false;
       }
     }
