@@ -64,6 +64,16 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
 			}
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && splitBrush != null)
+			{
+				splitBrush.Dispose();
+				splitBrush = null;
+			}
+			base.Dispose(disposing);
+		}
+
 		internal void UpdateSplitWidth()
 		{
 			try
