@@ -472,6 +472,7 @@ namespace Mirilix.Windows.Dialogs
 
                 RaisePropertyChanged();
                 RaisePropertyChanged(nameof(CanEnablePrintResoDropDown));
+                SettingsChanged();
             }
         }
 
@@ -506,6 +507,7 @@ namespace Mirilix.Windows.Dialogs
                     _selectedAllowPrintingItem = value;
                     currentSecurityPolicy.AllowPrinting = _selectedAllowPrintingItem.Value;
                     RaisePropertyChanged();
+                    SettingsChanged();
                 }
             }
         }
@@ -533,6 +535,7 @@ namespace Mirilix.Windows.Dialogs
                 }
                 RaisePropertyChanged();
                 RaisePropertyChanged(nameof(CanEnableAllowChangeDropDown));
+                SettingsChanged();
             }
         }
 
@@ -579,6 +582,7 @@ namespace Mirilix.Windows.Dialogs
                     _selectedAllowChangeItem = value;
                     currentSecurityPolicy.AllowChanges = _selectedAllowChangeItem.Value;
                     RaisePropertyChanged();
+                    SettingsChanged();
                 }
             }
         }
