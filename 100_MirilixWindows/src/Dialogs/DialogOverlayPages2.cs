@@ -2403,6 +2403,8 @@ namespace Mirilix.Windows.Dialogs
                     // running maximum of the page counts seen so far.
                     if (iDestinationPageCount < oDestDocument.DocCatalog.Pages.Count)
                         iDestinationPageCount = oDestDocument.DocCatalog.Pages.Count;
+                    if (iDestinationPageCount < oLayerSourceDocument.DocCatalog.Pages.Count)
+                        iDestinationPageCount = oLayerSourceDocument.DocCatalog.Pages.Count;
 
                     int lineColor = docLayerItem.LayerColor.ToArgb();
                     foreach (Page oSourcePage in oLayerSourceDocument.DocCatalog.Pages)
@@ -2481,7 +2483,8 @@ namespace Mirilix.Windows.Dialogs
                 // target document is closed, not shown.
                 if (m_bSuccess == false)
                 {
-                    Redline.Core.Documents.Close(oTargetDocument);
+                    if (this.m_oDocumentLayerItem == null)
+                        Redline.Core.Documents.Close(oTargetDocument);
                     return;
                 }
 
@@ -2616,6 +2619,8 @@ namespace Mirilix.Windows.Dialogs
             {
                 components.Dispose();
             }
+            if (disposing && Redline.Core != null && Redline.Core.Documents != null)
+                Redline.Core.Documents.OnProgressDoc -= Documents_OnProgressDoc;
             base.Dispose(disposing);
         }
 
