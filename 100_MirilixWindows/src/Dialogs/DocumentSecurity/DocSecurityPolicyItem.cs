@@ -137,6 +137,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
 
             return true;
@@ -189,6 +190,7 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
 
             return true;
