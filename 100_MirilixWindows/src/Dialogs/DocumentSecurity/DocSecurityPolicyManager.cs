@@ -37,6 +37,8 @@ namespace Mirilix.Windows.Dialogs.DocumentSecurity
         public void LoadUserSettings(XElement pXel)
         {
             m_oSavedItemsDict.Clear();
+            m_oCurrentItem = new DocSecurityPolicyItem(_messageManager);
+            m_oSavedItemsDict[""] = m_oCurrentItem;
 
             var items = pXel.Elements(KEY_SECURITY_POLICY_ITEM);
             if (items != null)
