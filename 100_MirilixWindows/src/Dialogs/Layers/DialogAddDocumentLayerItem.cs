@@ -106,6 +106,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     comboBoxBlend.Enabled = false;
 
                     // No opacity on base layer
+                    m_oDocumentLayerItem.Opacity = 1f;
                     numericUpDownOpacity.Enabled = false;
                     // m_bRefreshing is still true here, so numericUpDownOpacity_ValueChanged
                     // ignores this assignment.
@@ -336,7 +337,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     labelOffsetYUnits.Text = comboBoxOffsetUnits.Text;
                     comboBoxOffsetXFrom.SelectedIndex = (byte)m_oDocumentLayerItem.OffsetHorizontalStart;
 
-                    numericUpDownOffsetY.Value = (decimal)m_oDocumentLayerItem.OffsetYFormatted(m_oOverlayPages.ActivePageWidth);
+                    numericUpDownOffsetY.Value = (decimal)m_oDocumentLayerItem.OffsetYFormatted(m_oOverlayPages.ActivePageHeight);
                     comboBoxOffsetYFrom.SelectedIndex = (byte)m_oDocumentLayerItem.OffsetVerticalStart;
 
                     // A base layer shows its position values but cannot edit them.
@@ -548,7 +549,7 @@ namespace Mirilix.Windows.Dialogs.Layers
             if (m_bRefreshing)
                 return;
 
-            m_oDocumentLayerItem.SetOffsetYFormatted(m_oOverlayPages.ActivePageWidth, (float)numericUpDownOffsetY.Value);
+            m_oDocumentLayerItem.SetOffsetYFormatted(m_oOverlayPages.ActivePageHeight, (float)numericUpDownOffsetY.Value);
             RefreshDisplay();
         }
 
