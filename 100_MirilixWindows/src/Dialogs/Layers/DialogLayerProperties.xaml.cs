@@ -529,8 +529,8 @@ namespace Mirilix.Windows.Dialogs.Layers
 					float zoomMax = float.MaxValue;
 
 					// Spinner values are percentages and the usage stores factors, so 150 becomes
-					// 1.5; the max spinner reads 0 for an open upper end, which gives a zoomMax of
-					// 0 here.
+					// 1.5; the max spinner reads 0 for an open upper end, which is stored as a
+					// zoomMax of float.MaxValue below.
 					zoomMin = (float)(float)numericUpDownZoomRangeMin.Value / 100f;
 					zoomMax = (float)(float)numericUpDownZoomRangeMax.Value / 100f;
 
@@ -543,6 +543,11 @@ namespace Mirilix.Windows.Dialogs.Layers
 					if (zoomMax > 64.00f)
 					{
 						zoomMax = 64.00f;
+					}
+
+					if (zoomMax == 0)
+					{
+						zoomMax = float.MaxValue;
 					}
 
 					group.CreateUsage().SetZoom(zoomMin, zoomMax);
