@@ -435,6 +435,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     // display value then matches exactly, so the recursion stops after one more
                     // step.
                     PageRange = lFlag.DisplayValue;
+                    return;
                 }
             }
             // it may be lame or it may be great, it's whatever but this hack makes the drop down reselect to custom when the page range is nonsense or 'blank'
@@ -443,8 +444,8 @@ namespace Mirilix.Windows.Dialogs.Layers
                 SelectedPageRangeOption = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.Custom);
             }
 
-            // Runs on every branch, so the stored range text is always the normalised result of
-            // UpdateSelection rather than the raw input.
+            // Runs on every branch that did not re-enter above, so the stored range text is always
+            // the normalised result of UpdateSelection rather than the raw input.
             _layerModel.PageRange = _layerModel.UpdateSelection(pPageRange, false);
 
         }
@@ -481,6 +482,10 @@ namespace Mirilix.Windows.Dialogs.Layers
                                 _layerModel.LayerName = String.Empty;
                             }
                         }
+                    }
+                    else if (_layerModel.LayerType == LayerTypeEnum.CreateNewLayer)
+                    {
+                        _layerModel.LayerName = _layerName;
                     }
                     RaisePropertyChanged();
                     RaisePropertyChanged("LayerName");
@@ -714,12 +719,17 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// For a scale relative to the target, the stored absolute scale is divided by the smaller
         /// of the width and height ratios between the target page and this document's page. For
         /// example, with a 612x792 target and a 1224x792 page, the ratios are 0.5 and 1, so a
-        /// stored 0.5 shows as 1. This path does not guard against a zero page size.
+        /// stored 0.5 shows as 1. When the target size is unknown (zero or less), the stored scale
+        /// is shown unchanged.
         /// </summary>
         public float GetScaleFormatted()
         {
             Single lTargetWidth = _layerModel.Parent.ActivePageWidth;
             Single lTargetHeight = _layerModel.Parent.ActivePageHeight;
+            if (lTargetWidth <= 0 || lTargetHeight <= 0)
+            {
+                return _layerModel.Scale;
+            }
 
             switch (_layerModel.ScaleType)
             {
@@ -1130,6 +1140,8 @@ namespace Mirilix.Windows.Dialogs.Layers
             base.ResetResult(BBDialogResult.Cancel);
             base.OnWindowOpened();
             this._layerModel.Parent.PickPointsInteraction = LayersAddViewModel.PickPointsInteractionEnum.None;
+            _layerModel.PropertyChanged -= _layerModel_PropertyChanged;
+            _layerModel.PropertyChanged += _layerModel_PropertyChanged;
         }
 
         /// <summary>
@@ -1141,6 +1153,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         public override void OnWindowClosed()
         {
             base.OnWindowClosed();
+            _layerModel.PropertyChanged -= _layerModel_PropertyChanged;
             if (_canceled && Result != BBDialogResult.Help)
             {
                 _layerModel.InvalidPages = _invalidPages;
