@@ -780,9 +780,9 @@ namespace Mirilix.Windows.Dialogs.Layers
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Picas:
                     {
-                        // Picas multiplies here and divides in the setter, so the round trip is
-                        // consistent: 12 points shows as 72, and 72 is stored back as 12.
-                        return this.XOffset * 6F;
+                        // Picas divides here and multiplies in the setter, so the round trip is
+                        // consistent: 12 points shows as 1, and 1 is stored back as 12.
+                        return this.XOffset / 12F;
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Percent:
                     {
@@ -826,7 +826,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Picas:
                     {
-                        this._xOffset = pValue / 6F;
+                        this._xOffset = pValue * 12F;
                         break;
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Percent:
@@ -898,7 +898,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Picas:
                     {
-                        return this.YOffset * 6F;
+                        return this.YOffset / 12F;
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Percent:
                     {
@@ -935,7 +935,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Picas:
                     {
-                        this._yOffset = pValue / 6F;
+                        this._yOffset = pValue * 12F;
                         break;
                     }
                 case DocumentLayerItem.OffsetUnitsEnum.Percent:
