@@ -534,6 +534,7 @@ namespace Mirilix.Windows.Dialogs.Layers
             {
                 case LayerTypeEnum.AddLayer:
                 case LayerTypeEnum.WaterMark:
+                case LayerTypeEnum.ImportLayer:
                     if (targetLayer == null)
                     {
                         warningMessage = Mirilix.Core.Localization.CoreLoc.Translated.StrNoTargetDocument;
@@ -1666,9 +1667,10 @@ namespace Mirilix.Windows.Dialogs.Layers
             if (!CheckAddLayersIntegrity())
                 return false;
             ReportAnalytics();
-            // Replaces the private collection with a new one before processing; documents opened
-            // earlier into the old collection are not closed here.
-            InitializeDocuments();
+            // Reuses the private collection for processing, creating it only when none exists;
+            // its documents are closed when the dialog ends.
+            if (documents == null)
+                InitializeDocuments();
             // A copy of Layers is passed so later collection changes cannot alter the list being
             // processed.
             var process = new ProcessAddLayers(documents, LayerType, targetLayer, new List<LayerModel>(Layers), addToBackground, messageManager);
