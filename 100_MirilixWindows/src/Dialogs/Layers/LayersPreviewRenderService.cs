@@ -326,7 +326,8 @@ namespace Mirilix.Windows.Dialogs.Layers
 		/// <summary>
 		/// Renders the target page plus every further layer page into one bitmap sized to fit the
 		/// requested preview area while keeping the target page's aspect ratio. Returns null when
-		/// cancelled before drawing starts or when there is no target page.
+		/// cancelled before drawing starts, when there is no target page, or when the preview is
+		/// under one pixel wide or high.
 		/// </summary>
 		private Bitmap RenderBasic(CancellationToken pCancelToken)
         {
@@ -354,8 +355,10 @@ namespace Mirilix.Windows.Dialogs.Layers
 	        }
 	        var previewBounds = new BBRectangleF(0f, 0f, targetPage.Width * scale, targetPage.Height * scale);
 
-            // The size is truncated to whole pixels, so a scaled width below one pixel yields a
-            // zero-sized bitmap.
+            // The size is truncated to whole pixels, so a scaled width or height below one pixel
+            // leaves nothing to draw and no bitmap is made.
+            if ((int)previewBounds.Width < 1 || (int)previewBounds.Height < 1)
+	            return null;
             var sBlankImage = new Bitmap((int)previewBounds.Width, (int)previewBounds.Height, PixelFormat.Format32bppArgb);
             sBlankImage.AsPDFGraphics(aFactory,  (g =>
             {             
