@@ -237,7 +237,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
 				// Today is formatted and parsed again through the same pattern, so only the parts
 				// the pattern keeps survive. With "MM/yyyy", for example, the day of the month
 				// becomes 1.
-				string s = DateTime.Now.Date.ToString(this.SelectedDateFormatOption.Value);
+				string s = DateTime.Now.Date.ToString(this.SelectedDateFormatOption.Value, (IFormatProvider)CultureInfo.InvariantCulture);
 				DateTime dateTime = DateTime.ParseExact(s, this.SelectedDateFormatOption.Value, (IFormatProvider)CultureInfo.InvariantCulture);
 				this.CustomDate = dateTime;
 				// The display text is set directly because the CustomDate setter returns early
