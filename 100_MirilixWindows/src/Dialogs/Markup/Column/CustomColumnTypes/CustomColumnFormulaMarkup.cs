@@ -127,8 +127,9 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
                 if (_selectedFormulaFormatOption.Value == BSIColumnItemNumberFormat.Currency)
                 {
                     // The currency itself is read from the separate "Currency" entry below. This
-                    // branch only sets the enabled flag.
+                    // branch sets the enabled flag and a Dollar default for when that entry gives no match.
                     _currencyFormulaEnabled = true;
+                    _selectedFormulaCurrencyOption = _currencyOptions.FirstOrDefault(x => x.Value.Currency == BSIColumnItemNumberCurrency.Dollar);
                 }
             }
 
@@ -140,7 +141,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
                 // Relies on _currencyOptions already being filled by the constructor. Excluded
                 // currencies find no match here.
                 _selectedFormulaCurrencyOption =
-                    _currencyOptions.FirstOrDefault(x => x.Value.Currency == currencySymbol.Currency);
+                    _currencyOptions.FirstOrDefault(x => x.Value.Currency == currencySymbol.Currency) ?? _selectedFormulaCurrencyOption;
             }
 
             if (pData.TryGetValue("Precision", out var decimalPlaces) &&
@@ -472,7 +473,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column.CustomColumnTypes
                     // Group headers are matched by their translated text. Picking one clears the
                     // selection instead of inserting it, and so does any child whose text equals a
                     // header title.
-                    if (_selectedNode?.Display == Variables || _selectedNode?.Display == Functions ||_selectedNode?.Display == Constants)
+                    if (_selectedNode == null || _selectedNode.Display == Variables || _selectedNode.Display == Functions || _selectedNode.Display == Constants)
                     {
                         _selectedNode = null;
                     }
