@@ -617,6 +617,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                         // Reloads the list from the document. Pending deletions and edits made in
                         // the dialog are discarded.
                         RebuildUserDefinedList();
+                        RefreshDisplay();
                     }
                 }
             }
@@ -652,7 +653,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
                 // Reload so list items reflect the just-saved column set.
                 RebuildUserDefinedList();
                 BSIColumns bsiColumns = _doc.DocCatalog.BSIColumns;
-                XmlTextWriter xmlTextWriter = new XmlTextWriter(new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8)
+                using XmlTextWriter xmlTextWriter = new XmlTextWriter(new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8)
                 {
                     Formatting = Formatting.Indented,
                     Indentation = 2
@@ -669,6 +670,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
         catch (Exception ex)
         {
             PDFUtil.Report.Err(ex);
+            _messageManager.DoErrorMessage(ex.Message);
         }
     }
 
