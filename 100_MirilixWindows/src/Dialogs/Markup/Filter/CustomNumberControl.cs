@@ -80,9 +80,9 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
             }
 
             // If a paste is invalid, replace the text with the last valid value
-            if (!string.IsNullOrEmpty(_textBeforePaste))
+            if (_textBeforePaste != null)
             {
-                _ignoreTextChanged = true;
+                _ignoreTextChanged = target.Text != _textBeforePaste;
                 target.Text = _textBeforePaste;
                 target.CaretIndex = e.Changes?.First()?.Offset ?? 0;
                 _textBeforePaste = null;
