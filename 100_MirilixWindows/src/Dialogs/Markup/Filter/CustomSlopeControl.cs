@@ -133,9 +133,9 @@ namespace Mirilix.Windows.Dialogs.Markup.Filter
             }
 
             // If a paste is invalid, replace the text with the last valid value
-            if (!string.IsNullOrEmpty(pText))
+            if (pText != null)
             {
-                pIgnore = true;
+                pIgnore = pTextBox.Text != pText;
                 pTextBox.Text = pText;
                 pTextBox.CaretIndex = pEvent.Changes?.First()?.Offset ?? 0;
                 pText = null;
