@@ -251,7 +251,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
                     }
                     return false;
                 }
-                if (customFilterRule.Type == CustomFilterControl.Measurement || customFilterRule.Type == CustomFilterControl.Number)
+                if (customFilterRule.Type == CustomFilterControl.Measurement || customFilterRule.Type == CustomFilterControl.Number || customFilterRule.Type == CustomFilterControl.Target)
                 {
                     switch (customFilterRule.Filter)
                     {
