@@ -21,15 +21,16 @@ namespace Mirilix.Windows.Dialogs.MarkupColumns
 
         private void CustomColumnFormulaView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // The old context is assumed to be this view model type; any other non-null type makes
-            // the cast yield null.
-            if (e.OldValue != null)
-                (e.OldValue as CreateCustomColumnFormulaViewModel).PropertyChanged -=
+            // The old context may be of any type; only this view model type has a dropdown to detach from.
+            var oldDropdown = (e.OldValue as CreateCustomColumnFormulaViewModel)?.ExpressionDropdownVM as INotifyPropertyChanged;
+            if (oldDropdown != null)
+                oldDropdown.PropertyChanged -=
                     FormulaViewModelPropertyChanged;
 
             _formulaViewModel = e.NewValue as CreateCustomColumnFormulaViewModel;
-            if (_formulaViewModel != null)
-                _formulaViewModel.PropertyChanged +=
+            var newDropdown = _formulaViewModel?.ExpressionDropdownVM as INotifyPropertyChanged;
+            if (newDropdown != null)
+                newDropdown.PropertyChanged +=
                     FormulaViewModelPropertyChanged;
         }
 
