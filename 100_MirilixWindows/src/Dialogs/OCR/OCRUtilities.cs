@@ -228,14 +228,17 @@ namespace Mirilix.Windows.Dialogs.OCR
                         _dialogProgress.RunProgressTask(false);
                         CleanUpProgressOcrToPdf(_dialogProgress);
                         processCanceled = _ocrToPDFProgressData.ProcessCanceled;
-                        reportItems = _ocrToPDFProgressData.ReportItems;
+                        if (_ocrToPDFProgressData.ReportItems != null)
+                            reportItems.AddRange(_ocrToPDFProgressData.ReportItems);
                         Tuple<Document, string> ret = _ocrToPDFProgressData.PDF;
                         pTheOCRPDF = ret?.Item1;
                         pSourceOCRFilePath = ret?.Item2;
                     }
                     else
                     {
-                        Tuple<Document, string> ret = OcrToPdf(document.FileName, images, maxDPI, false, out processCanceled, out reportItems);
+                        Tuple<Document, string> ret = OcrToPdf(document.FileName, images, maxDPI, false, out processCanceled, out List<OCRReportItem> chunkReportItems);
+                        if (chunkReportItems != null)
+                            reportItems.AddRange(chunkReportItems);
                         pTheOCRPDF = ret?.Item1;
                         pSourceOCRFilePath = ret?.Item2;
                     }
@@ -254,7 +257,11 @@ namespace Mirilix.Windows.Dialogs.OCR
                         DeleteFile(xmlPath);
                     }
                     if (pTheOCRPDF == null || processCanceled)
+                    {
+                        if (pTheOCRPDF != null)
+                            Redline.Core.Documents.Close(pTheOCRPDF, false, false, false);
                         return false;
+                    }
 
                     bool transactionFailed = false;
                     // Page rotation, annotation moves, text-layer merge and box updates for a
@@ -282,7 +289,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                         // Markup updates run off the UI thread while a modal progress dialog is
                         // shown. The finally block closes the dialog, which is what lets ShowModal
                         // below return.
-                        Task.Run(() =>
+                        Task rotateTask = Task.Run(() =>
                         {
                             try
                             {
@@ -312,6 +319,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                             }
                         });
                         progress.MainThreadInvoker.Invoke(() => progress.DialogService.ShowModal(progress, null));
+                        rotateTask.GetAwaiter().GetResult();
 
                         // This must come after the rotation loop, because the text layer is
                         // inserted with the skew inverted against pages that are already
@@ -490,13 +498,13 @@ namespace Mirilix.Windows.Dialogs.OCR
             pDialogProgress.Message = message.Length > PROGRESS_MESSAGE_TRUNC_LEN ? (message.Substring(0, PROGRESS_MESSAGE_TRUNC_LEN) + "...") : message;
             pDialogProgress.Progress = (double)CurrentDocumentIndex / (double)DocumentCount;
             _ocrToPDFProgressData.PDF = OcrToPdf(_ocrToPDFProgressData.FileName, _ocrToPDFProgressData.ImagePaths.ToArray(), _ocrToPDFProgressData.MaxDPI, false, out bool processCanceled, out List<OCRReportItem> reportItems);
-            _ocrToPDFProgressData.ProcessCanceled = processCanceled;
+            _ocrToPDFProgressData.ProcessCanceled = _ocrToPDFProgressData.ProcessCanceled || processCanceled;
             _ocrToPDFProgressData.ReportItems = reportItems;
         }
 
         /// <summary>
-        /// Only records the cancel request. The flag is read after RunProgressTask returns, and a
-        /// later write by DoOcrToPdf can overwrite it.
+        /// Only records the cancel request. The flag is read after RunProgressTask returns, and
+        /// DoOcrToPdf keeps it set when it stores the engine result.
         /// </summary>
         private void OnOcrToPdfProgressCancel(DialogProgressViewModel pDialogProgress)
         {
@@ -613,6 +621,7 @@ namespace Mirilix.Windows.Dialogs.OCR
                 catch
                 {
                     pSrcDoc.TransactionCancel(true);
+                    throw;
                 }
                 // prepare the dest doc
                 pDestDoc.TransactionStart("ApplyReplacePages2", DocTransRebuildEnum.ClearRender);
