@@ -88,7 +88,7 @@ namespace Mirilix.Windows.Dialogs.OverlayPages
 
 		protected override void EditDefaults()
 		{
-            var dialog = new DialogLayerAddDefaults();
+            using var dialog = new DialogLayerAddDefaults();
             dialog.InitDialog();
 
             // Short-circuit: the defaults dialog is shown only if InitDialogOverlayPages returns
@@ -96,8 +96,10 @@ namespace Mirilix.Windows.Dialogs.OverlayPages
             if ((dialog.InitDialogOverlayPages(true)) 
 				&& (dialog.ShowDialog() == DialogResult.OK))
             {
-                buttonColorCurrent.BackColor = WinExtentions.ToGDIColor(BBColor.FromArgb(APreferences.Keg.OverlayPagesColor1));
-                buttonColorNew.BackColor = WinExtentions.ToGDIColor(BBColor.FromArgb(APreferences.Keg.OverlayPagesColor2));
+                colorOverlayTo = WinExtentions.ToGDIColor(BBColor.FromArgb(APreferences.Keg.OverlayPagesColor1));
+                colorOverlayFrom = WinExtentions.ToGDIColor(BBColor.FromArgb(APreferences.Keg.OverlayPagesColor2));
+                buttonColorCurrent.BackColor = colorOverlayTo;
+                buttonColorNew.BackColor = colorOverlayFrom;
             }
 		}
 
