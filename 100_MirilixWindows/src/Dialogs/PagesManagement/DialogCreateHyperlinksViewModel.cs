@@ -175,6 +175,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             }
             catch (Exception ex)
             {
+                Redline.Core.PageManager.ProtectTextPage(null);
                 DradeZa.Util.PDFUtil.Report.Err(ex);
                 _messageManager.DoErrorMessage(ex.Message);
                 return false;
