@@ -118,8 +118,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     PagesErrorHelpers.ShowDeletePagesError(pagesWithError);
                 }
 
-                CurrentPageRangeViewModel.CleanUp(PageRangeViewModel.DlgResult.OK);
-                base.OnOkExecute(arg);
+                MainThreadInvoker.BeginInvoke(() =>
+                {
+                    CurrentPageRangeViewModel.CleanUp(PageRangeViewModel.DlgResult.OK);
+                    base.OnOkExecute(arg);
+                });
             });
         }
 
