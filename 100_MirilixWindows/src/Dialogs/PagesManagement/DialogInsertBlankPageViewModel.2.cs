@@ -430,8 +430,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         context.SetPage(loc, true);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                PDFUtil.Report.Err(e);
+                _messageManager.DoErrorMessage(e.Message);
+                return;
             }
 
             // save insert relative settings
@@ -719,8 +722,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         }
 
         /// <summary>
-        /// Returns false only when validation fails. Sizes are in inches and must be at least 1. A
-        /// failed insert is logged but still returns true.
+        /// Returns false when validation fails or the insert throws. Sizes are in inches and must be
+        /// at least 1. A failed insert is logged.
         /// </summary>
         public static bool ApplyInsertBlankPages(Document pDoc, int pLocation, float pWidth, float pHeight, 
             int pPageCount, Page.PageStyleEnum pPageStyle)
@@ -742,6 +745,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
 
             return true;
@@ -749,8 +753,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         /// <summary>
         /// Template pages are repeated cyclically up to the page count. For example, with 3
-        /// template pages and a count of 7 the indices are 0,1,2 | 0,1,2 | 0, in three insert calls
-        /// at the same location.
+        /// template pages and a count of 7 the indices are 0,1,2 | 0,1,2 | 0, in three insert calls.
+        /// The full cycles go at the same location and the final partial cycle goes after them.
         /// </summary>
         public static bool ApplyInsertTemplatePages(Document pDoc, int pLocation, Document pSourceDoc, int pPageCount)
         {
@@ -766,7 +770,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 for (int i = 0; i < pPageCount; i++)
                 {
                     // A template with zero pages makes this modulo throw. The exception is logged,
-                    // and the method still returns true.
+                    // and the method returns false.
                     pages.Add(i % templatePages);
                     if ((i % templatePages) == (templatePages - 1))
                     {
@@ -788,7 +792,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 // template's page count.
                 if (pages.Count > 0)
                 {
-                    pDoc.DocCatalog.Pages.Insert(pLocation,
+                    pDoc.DocCatalog.Pages.Insert(pLocation + pPageCount - pages.Count,
                                              pSourceDoc,
                                              pages,
                                              false, // Rotate Automatically
@@ -803,6 +807,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
 
             return true;
