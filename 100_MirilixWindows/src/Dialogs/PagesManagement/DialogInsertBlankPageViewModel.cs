@@ -539,11 +539,14 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     pDocumentContext?.SetPage(page);
                 }
             }
-            catch 
+            catch (Exception e)
             {
+                PDFUtil.Report.Err(e);
+                _messageManager.DoErrorMessage(e.Message);
+                return;
             }
 
-            // This is reached whether or not the insertion above succeeded.
+            // This is reached only when the insertion above did not throw.
             if (!_newDocument)
             {
                 // Placement is saved as an index into InsertLocations and read back with ElementAt
@@ -909,6 +912,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
             return true;
         }
@@ -932,10 +936,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     sourcePages.Add(i % sourceCount);
                     // A batch is inserted each time a full pass over the source pages completes.
                     // In the example above, [0,1,2] is inserted twice and the leftover [0] goes in
-                    // at the later check. Every batch goes to the same pLocation.
+                    // at the later check. Each batch goes after the previous one.
                     if (i % sourceCount == (sourceCount - 1))
                     {
                         pDoc.DocCatalog.Pages.Insert(pLocation, pSourceDoc, sourcePages, false);
+                        pLocation += sourcePages.Count;
                         sourcePages.Clear();
                     }
                 }
@@ -947,6 +952,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                return false;
             }
             return true;
         }
