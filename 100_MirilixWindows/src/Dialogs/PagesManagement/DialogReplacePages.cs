@@ -55,6 +55,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     Close();
                 }
+                else
+                {
+                    // Setting DialogResult to false has already closed the window.
+                    CleanUp();
+                    dialogReplacePagesViewModel.CleanUp();
+                }
             });
 
             dialogReplacePagesViewModel.CancelCommand = new RelayCommand<object>(e =>
@@ -175,6 +181,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void CleanUp()
         {
+            CleanUpProgress(m_oDialogProgress);
         }
         #endregion
 
@@ -320,6 +327,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     m_oDocuments.OnPromptPassword -= Revu.Application.DocumentsOnPromptPassword;
                     PDFUtil.Report.Err(oPDFFileFormatException);
                     messageManager.DoErrorMessage(oPDFFileFormatException.Message);
+                    CleanUp();
                     return (false);
                 }
             }
