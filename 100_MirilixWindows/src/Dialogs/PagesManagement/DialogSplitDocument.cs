@@ -83,9 +83,6 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 this._progress.OnProgressClose += new DialogProgress.ProgressProcess(this.OnCloseProgress);
                 this._progress.Abortable = false;
                 this._progress.Text = Resources.StrSplitDocument;
-                // Subscribed here and removed in OnCloseProgress, so the handler stays attached
-                // while the dialog is open even if no split is run.
-                Core.Documents.OnProgressDoc += new HandlerDocumentProgress(this.OnProgress);
                 this._unit = APreferences.Keg.SplitDocSplitBy;
                 this._pageCount = APreferences.Keg.SplitDocPageCount;
                 this._sizeMb = APreferences.Keg.SplitDocFileSizeMB;
@@ -181,11 +178,13 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     this._unit = 0;
                     this.labelMaximumLimit.Text = Resources.StrPageCount;
                     this.labelMaximumLimit.Visible = true;
+                    int savedPageCount = this._pageCount;
                     this.numericUpDownMaximumLimit.Minimum = 1m;
                     // The page-count limit ranges from 1 to the document's page count. The stored
                     // value is clamped into that range, because assigning an out-of-range Value to
                     // a NumericUpDown throws.
                     this.numericUpDownMaximumLimit.Maximum = base.CurrentDocItem.Document.DocCatalog.Pages.Count;
+                    this._pageCount = savedPageCount;
                     if ((decimal)this._pageCount < this.numericUpDownMaximumLimit.Minimum)
                     {
                         this.numericUpDownMaximumLimit.Value = this.numericUpDownMaximumLimit.Minimum;
@@ -222,8 +221,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                         FileInfo fileInfo = new FileInfo(base.CurrentDocItem.FileName);
                         num = (int)(fileInfo.Length / 1048576L) + 1;
                     }
+                    int savedSizeMb = this._sizeMb;
                     this.numericUpDownMaximumLimit.Minimum = 1m;
                     this.numericUpDownMaximumLimit.Maximum = num;
+                    this._sizeMb = savedSizeMb;
                     if ((decimal)this._sizeMb < this.numericUpDownMaximumLimit.Minimum)
                     {
                         this.numericUpDownMaximumLimit.Value = this.numericUpDownMaximumLimit.Minimum;
@@ -378,6 +379,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             bool flag = Win32Util.RemoveInvalidFilenameCharacters(ref pStrLabel);
             this._updateHyperLinks = this.checkBoxUpdateHyperLinksRelativePath.Checked;
             this._updateUnchangedLayers = this.checkBoxExcludeLayersWithoutMarkup.Checked;
+            this._splitList.Clear();
             string text = null;
             if (this._adfNcCurrentFolder != null)
             {
@@ -387,6 +389,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             {
                 // GetFullPath resolves the local folder text to an absolute path before file names
                 // are combined onto it.
+                if (this.textBoxFolderPath.Text.Trim().Length == 0)
+                {
+                    Core.DoErrorMessage(Resources.StrSelectFolderToExtractFilesTo);
+                    base.DialogResult = DialogResult.None;
+                    return;
+                }
                 text = System.IO.Path.GetFullPath(this.textBoxFolderPath.Text);
             }
             string pStrTempFolder = text;
@@ -452,7 +460,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 }
 
                 currentDocIndex = 0;
-                List<int> list = current.Pages;
+                List<int> list = new List<int>(current.Pages);
                 // Bookmark splitting needs pages in ascending order with no duplicates, so that
                 // consecutive pages sharing a bookmark form one file. The list is sorted and
                 // repeated entries are removed in place; k-- rechecks the shifted index.
@@ -611,6 +619,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 }
             }
 
+            this._fileNameType = this.comboBoxFileName.SelectedIndex;
             APreferences.Keg.SplitDocCreateSubfolder = this.checkBoxCreateSubfolder.Checked;
             switch (this.comboBoxSplitType.SelectedIndex)
             {
@@ -641,7 +650,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             if (this._splitList.Count > 0)
             {
                 this._cancelSplit = false;
+                Core.Documents.OnProgressDoc += new HandlerDocumentProgress(this.OnProgress);
                 this._progress.ShowDialog(this);
+                Core.Documents.OnProgressDoc -= new HandlerDocumentProgress(this.OnProgress);
                 if (flag)
                 {
                     Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OKCancel, DialogMessage.DialogMessageEnum.Information, Resources.StrSplitDocumentComplete, Resources.StrWarningBookmarkInvalidCharactersSubstituted, "SplitDocInvalidCharsMsg");
@@ -754,6 +765,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         private string CreatePrefixOrSuffix(int currentDoc)
         {
             string text = this.textBoxLabel.Text;
+            Win32Util.RemoveInvalidFilenameCharacters(ref text);
             // The last '#' in the label marks where the number goes: "Vol#-x" with index 3 gives
             // "Vol3-x". Without '#', the number is appended.
             int num = text.LastIndexOf('#');
