@@ -486,15 +486,15 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 		// the minimum of 1.
 		this.FileSizeMax = currMax == int.MaxValue ? this.FileSizeMin : currMax;
 
-		// The saved preference (_fileSizeMb) is only kept when it equals the new maximum. A
-		// smaller saved value resets to 1 and a larger one is clamped to the maximum.
-		if (this._fileSizeMb < currMax)
+		// The saved preference (_fileSizeMb) is kept when it lies within the range. A value
+		// below the minimum resets to 1 and a larger one is clamped to the maximum.
+		if (this._fileSizeMb < this.FileSizeMin)
 		{
 			this.FileSizeValue = this.FileSizeMin;
 		}
-		else if (this._fileSizeMb > currMax)
+		else if (this._fileSizeMb > this.FileSizeMax)
 		{
-			this.FileSizeValue = currMax;
+			this.FileSizeValue = this.FileSizeMax;
 		}
 		else
 		{
@@ -512,7 +512,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 			{
 				int diff = this.FilesViewModel.DocItems.Count - this._prevDocItemCount;
 				List<IPageRangeDocItem> itemsToBeEvaluated = this.FilesViewModel.DocItems.Skip(this._prevDocItemCount).Take(diff).ToList();
-				this.SetMaxFileSizeToSplitBy(itemsToBeEvaluated, this.FileSizeMax);
+				this.SetMaxFileSizeToSplitBy(itemsToBeEvaluated, this._prevDocItemCount == 0 ? int.MaxValue : this.FileSizeMax);
 				// When the list was empty, PageCountMax holds the placeholder of 1. Starting from
 				// int.MaxValue keeps that placeholder from capping the first real items.
 				this.SetMaxPageCountToSplitBy(itemsToBeEvaluated, this._prevDocItemCount == 0 ? int.MaxValue : this.PageCountMax);
@@ -1225,7 +1225,7 @@ public class DialogSplitDocumentsViewModel : WindowViewModel
 				APreferences.Keg.SplitDocAppendLabel = pLabelText;
 			}
 
-			APreferences.Keg.SplitDocFileSizeMB = this._fileSizeMb;
+			APreferences.Keg.SplitDocFileSizeMB = this.FileSizeValue;
 
 			this._dialogProgress!.SecondaryMessage = CoreLoc.Translated.StrSplitDocumentByFileSize;
 		}
