@@ -113,7 +113,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 				return !SelectedFromOption.Code.Equals(SelectedToOption.Code);
 			}
-			return true;
+			return SelectedToOption != null;
 		}
 
 		protected override void OnOkExecute(object arg)
@@ -150,7 +150,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 		private void LoadLanguageOptions()
 		{
 			if (!Translator.LoadManifest(_messageManager))
+			{
+				FromOptions = new List<TranslationLanguageItem>();
+				ToOptions = new List<TranslationLanguageItem>();
 				return;
+			}
 
 			List<TranslationLanguageItem> from = new List<TranslationLanguageItem>();
 			List<TranslationLanguageItem> to = new List<TranslationLanguageItem>();
@@ -227,7 +231,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 		private void RunProcess()
 		{
-			int nTotalPages = 0;
+			int nTotalPages = CurrentPageRangeViewModel.DocItemList.Sum(prdi => prdi.Pages.Count);
 			m_bSuccess = false;
 			m_fFactor = 1f / nTotalPages;
 			m_iCounter = 0;
