@@ -571,7 +571,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         public void AddOpenSet()
         {
             var docs = this._model.SelectOpenSet(_baseFileValidator, _editFiles, _checkedOutForThis);
-            this.AddHelper(docs);
+            this.AddSetHelper(docs);
         }
 
         private static string[] GetPaths(List<ADMSDocument> pDMSDocs)
@@ -642,7 +642,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         }
 
         /// <summary>
-        /// Adds one item per page set entry, each limited to that entry's page.
+        /// Adds one item per page set entry whose document is among the valid files, each limited
+        /// to that entry's page.
         /// </summary>
         private void AddSetHelper(SelectedFiles docs)
         {
@@ -697,7 +698,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                     }
 
                     var pageSetDoc = setItem.GetDocument(true);
-                    if (pageSetDoc != null)
+                    if (pageSetDoc != null && docs.ValidFiles.Contains(pageSetDoc))
                     {
                         var pageRange = new PageRangeDocItemWPF(pageSetDoc, _allowedPageRanges, new List<int> { setItem.PageIndex });
                         pageRange.PropertyChanged += this.FileSelectorViewModel_PropertyChanged;
