@@ -725,7 +725,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // Everything shown in the dialog is persisted here, and Init reads the same keys back
             // on the next open.
             APreferences.Keg.SetFlattenOptions(this._flattenMarkupOptions);
-            APreferences.Keg.FlattenPropertyIncludeLayerOption = this.AssignLayer;
+            APreferences.Keg.FlattenPropertyIncludeLayerOption = this._includePopupLayerOption;
             APreferences.Keg.SetFlattenPopupProperties(this._popupProperties);
             APreferences.Keg.FlattenShowPropertiesInPopup = this.ShowPropertiesInPopup;
         }
