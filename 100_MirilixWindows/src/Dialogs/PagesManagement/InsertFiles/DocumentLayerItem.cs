@@ -128,6 +128,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
         {
             this.m_sLayerName = pOther.m_sLayerName;
             this.m_sDefaultLayerName = pOther.m_sDefaultLayerName;
+            this.m_bForceLayerImport = pOther.m_bForceLayerImport;
             this.m_eLayerType = pOther.m_eLayerType;
             this.m_eDLIType = pOther.m_eDLIType;
             this.m_oLayerColor = pOther.m_oLayerColor;
@@ -529,12 +530,12 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
             switch (this.OffsetHorizontalStart)
             {
                 case OffsetHorizontalStartEnum.Center:
-                    // Centering uses the raw m_fScale, not the Scale property. For Target and
-                    // OverlayBase that field is reset to 1.0 anyway. Example: base 612, page 612
-                    // at scale 0.5 gives (612 - 306) / 2 = 153 plus the offset.
-                    return (pBasePageWidth - pPageWidth * this.m_fScale) / 2 + OffsetX;
+                    // Centering uses the Scale property, which is 1.0 for Target and OverlayBase.
+                    // Example: base 612, page 612 at scale 0.5 gives (612 - 306) / 2 = 153 plus
+                    // the offset.
+                    return (pBasePageWidth - pPageWidth * this.Scale) / 2 + OffsetX;
                 case OffsetHorizontalStartEnum.Right:
-                    return pBasePageWidth - pPageWidth * this.m_fScale + OffsetX;
+                    return pBasePageWidth - pPageWidth * this.Scale + OffsetX;
                 default:
                     return OffsetX;
             }
@@ -555,7 +556,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                 case OffsetUnitsEnum.Inches:
                     return this.OffsetX / 72;
                 case OffsetUnitsEnum.Picas:
-                    return this.OffsetX * 6;
+                    return this.OffsetX / 12;
                 case OffsetUnitsEnum.Percent:
                     return this.OffsetX / pPageWidth * 100;
                 case OffsetUnitsEnum.Points:
@@ -582,7 +583,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                     this.m_fOffsetX = pValue * 72;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    this.m_fOffsetX = pValue / 6;
+                    this.m_fOffsetX = pValue * 12;
                     break;
                 case OffsetUnitsEnum.Percent:
                     this.m_fOffsetX = pValue * pPageWidth / 100;
@@ -601,9 +602,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                 case OffsetVerticalStartEnum.Top:
                     // PDF y grows upward, so a Top start puts the scaled page's bottom at the base
                     // height minus its scaled height.
-                    return pBasePageHeight - pPageHeight * this.m_fScale + OffsetY;
+                    return pBasePageHeight - pPageHeight * this.Scale + OffsetY;
                 case OffsetVerticalStartEnum.Center:
-                    return (pBasePageHeight - pPageHeight * this.m_fScale) / 2 + OffsetY;
+                    return (pBasePageHeight - pPageHeight * this.Scale) / 2 + OffsetY;
                 default:
                     return OffsetY;
             }
@@ -620,7 +621,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                 case OffsetUnitsEnum.Inches:
                     return this.OffsetY / 72;
                 case OffsetUnitsEnum.Picas:
-                    return this.OffsetY * 6;
+                    return this.OffsetY / 12;
                 case OffsetUnitsEnum.Percent:
                     return this.OffsetY / pPageWidth * 100;
                 case OffsetUnitsEnum.Points:
@@ -643,7 +644,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                     this.m_fOffsetY = pValue * 72;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    this.m_fOffsetY = pValue / 6;
+                    this.m_fOffsetY = pValue * 12;
                     break;
                 case OffsetUnitsEnum.Percent:
                     this.m_fOffsetY = pValue * pPageWidth / 100;
@@ -963,7 +964,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
                 matrix.Translate(translationX, translationY);
             }
             // Scale follows translation, so the offsets computed by GetOffsetX/GetOffsetY, which
-            // already use m_fScale, place the scaled page.
+            // already use the scale, place the scaled page.
             matrix.Scale(scale, scale);
             // User rotation is skipped at 0. The Rotation getter returns 0 for Target and
             // OverlayBase, so those items are never rotated here.
