@@ -253,6 +253,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private PageRangeDocItemCommon(PageRangeDocItemCommon pCopy)
         {
+            _ignoreInvalidPages = pCopy._ignoreInvalidPages;
             Apply(pCopy);
         }
 
