@@ -224,6 +224,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 {
                     _inMultiselection = value;
                     ResetPageRangeChoices();
+                    RaisePropertyChanged(nameof(PageRangeChoices));
                 }
             }
         }
@@ -267,9 +268,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
             if (pSetToCurrentView)
             {
-                // This returns null when CurrentView is not among the choices, and the next line
-                // then dereferences SelectedPageRangeOption.
-                SelectedPageRangeOption = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.CurrentView);
+                // When CurrentView is not among the choices, this falls back to the cached option.
+                SelectedPageRangeOption = PageRangeChoices.FirstOrDefault(e => e.Value == PageRangeFlags.CurrentView)
+                    ?? PageRangeChoices.First(e => e.Value == cachedSelectedValue);
 
                 if (SelectedPageRangeOption.Value == PageRangeFlags.CurrentView)
                     PageRange = SelectedPageRangeOption.DisplayValue;
@@ -286,16 +287,21 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         private PageRangeDocItemWPF() { }
 
         /// <summary>
-        /// The clone gets its own copy of the inner item. HandleSelectedFlagsChanged is not
-        /// subscribed on it, and its first RefreshDisplay reads the file size.
+        /// The clone gets its own copy of the inner item and the same filtering, multiselection
+        /// and parsing settings. HandleSelectedFlagsChanged is subscribed on it, and its first
+        /// RefreshDisplay reads the file size.
         /// </summary>
         public object Clone()
         {
             var newPageRangeDocItem = new PageRangeDocItemWPF()
             {
-                _docItem = _docItem.Clone() as PageRangeDocItemCommon
+                _docItem = _docItem.Clone() as PageRangeDocItemCommon,
+                _overridePageRangeFlgFiltering = _overridePageRangeFlgFiltering,
+                _inMultiselection = _inMultiselection,
+                _useCustomParsing = _useCustomParsing
             };
 
+            newPageRangeDocItem._docItem.SelectedFlagsChanged += newPageRangeDocItem.HandleSelectedFlagsChanged;
             newPageRangeDocItem.RefreshDisplay();
             return newPageRangeDocItem;
         }
@@ -304,7 +310,10 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         protected void Apply(PageRangeDocItemWPF pOther)
         {
+            if (pOther._docItem != null)
+                pOther._docItem.SelectedFlagsChanged -= pOther.HandleSelectedFlagsChanged;
             pOther._docItem = _docItem.Clone() as PageRangeDocItemCommon;
+            pOther._docItem.SelectedFlagsChanged += pOther.HandleSelectedFlagsChanged;
             pOther.RefreshDisplay();
         }
 
@@ -340,7 +349,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// <summary>
         /// Matches the text to an exact option label. Text starting with the All Pages or Current
         /// View label is snapped to AllPages, and anything else is treated as Custom. The inner
-        /// selection is then updated with the text as given.
+        /// selection is then updated with the text as given, or with the AllPages text when
+        /// snapped.
         /// </summary>
         protected void UpdateDropDownChoiceAndSelectedFlags(String pPageRange)
         {
@@ -356,6 +366,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 if (selectedOption != null)
                 {
                     PageRange = selectedOption.DisplayValue; //this needs to be set here to correctly show user the updated, adjusted selection
+                    return;
                 }
             }
             else
