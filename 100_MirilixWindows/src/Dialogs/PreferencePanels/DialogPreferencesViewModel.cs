@@ -349,13 +349,17 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
 		private void ChangeServers(String pNewServerUrl, bool pLogin)
 		{
+			_ = ChangeServersAsync(pNewServerUrl, pLogin);
+		}
+
+		private async Task ChangeServersAsync(String pNewServerUrl, bool pLogin)
+		{
 			try
 			{
 				if (pLogin)
 				{
-					// The returned task is not awaited. LoadSettings below can run before the
-					// switch completes, and errors from the task bypass this catch.
-					_studioViewModel.SwitchServerCommand.ExecuteAsync(pNewServerUrl);
+					// The switch completes before LoadSettings below runs.
+					await _studioViewModel.SwitchServerCommand.ExecuteAsync(pNewServerUrl);
 				}
 				else if (!_studioViewModel.IsLoggedIn)
 				{
@@ -428,7 +432,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			// if the user was signed out.
 			if (CanSwitchServer())
 			{
-				ApplyServerSwitch(true);
+				await ChangeServersAsync(Server, true);
 			}
             if (!isLoggedIn)
             {
@@ -450,7 +454,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // If the URL changed, "Logout" performs a switch with login instead of signing out.
             if (CanSwitchServer())
 			{
-				ApplyServerSwitch(true);
+				await ChangeServersAsync(Server, true);
 			}
             else
             {
