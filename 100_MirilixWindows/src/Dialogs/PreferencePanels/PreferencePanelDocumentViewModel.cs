@@ -75,7 +75,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         /// <summary>
         /// Analytics is fetched before LoadSettings; it stays null when no worker is registered,
-        /// and UpdateSettings then calls EventTrack on it without a check.
+        /// and UpdateSettings then skips the EventTrack calls.
         /// </summary>
         public PreferencePanelDocumentViewModel()
         {
@@ -98,7 +98,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // when the user actually toggles the option.
             if(RedirectLinksAndBookmarksFromSlipsheetInsert != Keg.BatchMatchSlipSheetInsertRedirectDestinations)
             {
-                _analytics.EventTrack(AnalyticsCategory.Document, RedirectLinksAndBookmarksFromSlipsheetInsert ? "EnabledSlipsheetInsertLinkRedirects" : "DisabledSlipsheetInsertLinkRedirects");
+                _analytics?.EventTrack(AnalyticsCategory.Document, RedirectLinksAndBookmarksFromSlipsheetInsert ? "EnabledSlipsheetInsertLinkRedirects" : "DisabledSlipsheetInsertLinkRedirects");
             }
             Keg.BatchMatchSlipSheetInsertRedirectDestinations  = RedirectLinksAndBookmarksFromSlipsheetInsert;
             Keg.DocumentAutoReorderBookmarks             = AutomaticallyReorderBookmarks;
@@ -117,7 +117,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // same mode or leaving it sends nothing.
             if (Keg.DocumentSaveMode == SaveTypeEnum.IncrimentalUpdate && oldSaveType != Keg.DocumentSaveMode)
             {
-                _analytics.EventTrack(AnalyticsCategory.PreferencesChanged, "MaintainRevisions");
+                _analytics?.EventTrack(AnalyticsCategory.PreferencesChanged, "MaintainRevisions");
             }
         }
 
