@@ -73,7 +73,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       this.DMSLoginCommand = new Mirilix.Core.Utilities.Eventing.RelayCommand<object>((Action<object>) (a => this.LoginDMS()), (Predicate<object>) (s => this.CanLoginDMS()));
       this.DMSLogoutCommand = new Mirilix.Core.Utilities.Eventing.RelayCommandAsync<object>(async a => await this.LogoutDMS(), s => this.CanLogoutDMS());
       // _analytics may be null when no utilities worker is registered; the EventTrack calls below
-      // do not check for that.
+      // are skipped in that case.
       this._analytics = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker?.GetAnalytics();
       this.LoadSettings();
       // The handler is attached last, after the connection list is filled by LoadSettings.
@@ -165,9 +165,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
     private void TrackAnalyticsEventToolbarIntegration()
     {
       if (this.DMSToolbarIntegrationOnly)
-        this._analytics.EventTrack((Enum) AnalyticsCategory.Workflow, "ToolbarIntegrationOnlyChecked");
+        this._analytics?.EventTrack((Enum) AnalyticsCategory.Workflow, "ToolbarIntegrationOnlyChecked");
       else
-        this._analytics.EventTrack((Enum) AnalyticsCategory.Workflow, "ToolbarIntegrationOnlyUnchecked");
+        this._analytics?.EventTrack((Enum) AnalyticsCategory.Workflow, "ToolbarIntegrationOnlyUnchecked");
     }
 
     private void OpenSharePointOptions()
@@ -221,8 +221,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       // Analytics are recorded only for SharePoint connections.
       if (!(editDmsViewModel.DMSItem is DMSSharePointConfig))
         return;
-      this._analytics.EventTrack((Enum) AnalyticsCategory.Workflow, "AddSharePointSite");
-      this._analytics.EventTrack<string>((Enum) AnalyticsCategory.MyProjects, "CreateConnection", "Preferences");
+      this._analytics?.EventTrack((Enum) AnalyticsCategory.Workflow, "AddSharePointSite");
+      this._analytics?.EventTrack<string>((Enum) AnalyticsCategory.MyProjects, "CreateConnection", "Preferences");
     }
 
     private void EditDMS()
@@ -244,10 +244,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
       dialogQuestion.SetupQuestion(CoreLoc.Translated.StrDeleteDMS, message, DialogQuestion.DialogQuestionEnum.Yes_No);
       if (dialogQuestion.ShowDialog(Redline.Core.ParentWindow) != DialogResult.Yes)
         return;
-      // The manager deletes first and the list entry is removed afterward; SelectedDMS is read
-      // again after the await, so it should not change while deletion runs.
-      await this._dmsManager.Delete(this.SelectedDMS);
-      this.DMSConfigs.Remove(this.SelectedDMS);
+      // The manager deletes first and the list entry is removed afterward; the selection is
+      // captured before the await, so a later change of selection does not affect the removal.
+      ADMSConfig dmsItem = this.SelectedDMS;
+      await this._dmsManager.Delete(dmsItem);
+      this.DMSConfigs.Remove(dmsItem);
     }
 
     private void LoginDMS()
@@ -476,12 +477,14 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
     private void ADMS_OnADMSStateUpdate(ADMS pDMS)
     {
-      if (!Revu.Application.GetInvoker().InvokeRequired)
-        return;
       // When called off the UI thread, the handler re-posts itself through the invoker and
-      // returns; the re-posted call then finds InvokeRequired false and returns at once, so
-      // nothing on this panel is refreshed by a state update.
-      Revu.Application.GetInvoker().BeginInvoke((Delegate) new HandlerADMS(this.ADMS_OnADMSStateUpdate), (object) pDMS);
+      // returns; the re-posted call then finds InvokeRequired false and refreshes the button states.
+      if (Revu.Application.GetInvoker().InvokeRequired)
+      {
+        Revu.Application.GetInvoker().BeginInvoke((Delegate) new HandlerADMS(this.ADMS_OnADMSStateUpdate), (object) pDMS);
+        return;
+      }
+      this.SelectedDMSChanged();
     }
   }
 }
