@@ -224,7 +224,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             InputBoxViewModel vm = new InputBoxViewModel(CoreLoc.Translated.StrAddTrustedHost, "", CoreLoc.Translated.StrHostNameColon, true);
             if (vm.DialogService.ShowModal(vm) == Core.Utilities.GUI.BBDialogResult.OK && !string.IsNullOrWhiteSpace(vm.Value))
             {
-                ListViewHosts.Add(vm.Value);
+                if (!ListViewHosts.Contains(vm.Value))
+                    ListViewHosts.Add(vm.Value);
 
                 //If we're here, then we manually added the host which means it cannot be blocked
                 ListViewBlockedHosts.Remove(vm.Value);
