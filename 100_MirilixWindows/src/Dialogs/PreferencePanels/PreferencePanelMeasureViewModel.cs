@@ -196,7 +196,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
          }
 
          _rexSettings.HideMarkups = MomentarilyHideMarkups;
-         _rexSettings.DPI = SelectedDynamicFillInput.Value;
+         _rexSettings.DPI = SelectedDynamicFillInput?.Value ?? _rexSettings.DPI;
          APreferences.Keg.SplitCountBySpace = AutomaticallySplitCountMeasurementsBySpace;
 
          // This is also compared against the stored value before line 409 overwrites it. Both
