@@ -24,8 +24,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private bool _showVerticalScrollbarOnLeft;
         private bool _showVerticalScrollbarOnLeftEnabled;
         /// <summary>
-        /// Can be null when UtilitiesFactory.Worker is null, and UpdateSettings calls it without a
-        /// check whenever a tracked value changes.
+        /// Can be null when UtilitiesFactory.Worker is null, so UpdateSettings calls it only when it
+        /// is set, whenever a tracked value changes.
         /// </summary>
         protected IAnalytics _analytics;
 
@@ -65,8 +65,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 ShowVerticalScrollbarOnLeftEnabled = true;
             }
 
-            // This setter also sets ShowVerticalScrollbarOnLeftEnabled, which replaces the
-            // full-screen choice made above; if it ends up false, the left-side option is cleared
+            // This setter also sets ShowVerticalScrollbarOnLeftEnabled, keeping the full-screen
+            // choice made above; if it ends up false, the left-side option is cleared
             // as well.
             EnableVerticalScrollBar = APreferences.Keg.VerticalScrollbar;
             Enable3DMouse = APreferences.Keg.Mouse3D;
@@ -112,22 +112,22 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             if (oldHorizontalMouseWheel != newHorizontalMouseWheel)
             {
                 // Event names take the form Name_ON or Name_OFF.
-                _analytics.EventTrack(AnalyticsCategory.Settings, $"HorizontalMouseWheel_{(newHorizontalMouseWheel ? "ON" : "OFF")}");
+                _analytics?.EventTrack(AnalyticsCategory.Settings, $"HorizontalMouseWheel_{(newHorizontalMouseWheel ? "ON" : "OFF")}");
             }
             
             if (oldHorizontalScrollbar != newHorizontalScrollbar)
             {
-                _analytics.EventTrack(AnalyticsCategory.Settings, $"HorizontalScrollbar_{(newHorizontalScrollbar ? "ON" : "OFF")}");
+                _analytics?.EventTrack(AnalyticsCategory.Settings, $"HorizontalScrollbar_{(newHorizontalScrollbar ? "ON" : "OFF")}");
             }
 
             if (oldVerticalScrollbar != newVerticalScrollbar)
             {
-                _analytics.EventTrack(AnalyticsCategory.Settings, $"VerticalScrollbar_{(newVerticalScrollbar ? "ON" : "OFF")}");
+                _analytics?.EventTrack(AnalyticsCategory.Settings, $"VerticalScrollbar_{(newVerticalScrollbar ? "ON" : "OFF")}");
             }
 
             if (oldShowVerticalScrollbarOnLeft != newShowVerticalScrollbarOnLeft)
             {
-                _analytics.EventTrack(AnalyticsCategory.Settings, $"ShowVerticalScrollbarOnLeft_{(newShowVerticalScrollbarOnLeft ? "ON" : "OFF")}");
+                _analytics?.EventTrack(AnalyticsCategory.Settings, $"ShowVerticalScrollbarOnLeft_{(newShowVerticalScrollbarOnLeft ? "ON" : "OFF")}");
             }
         }
 
@@ -202,7 +202,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 // value is the same.
                 _enableVerticalScrollbar = value;
 
-                ShowVerticalScrollbarOnLeftEnabled = value;
+                ShowVerticalScrollbarOnLeftEnabled = value && !Redline.FullScreen;
             }
         }
 
