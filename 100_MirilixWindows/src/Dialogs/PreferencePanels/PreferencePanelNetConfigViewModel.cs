@@ -121,11 +121,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void netTextStampLocation()
         {
-            // Whatever the outcome of the prompt, the shown path is reread from the network
-            // configuration. A cancelled or failed change therefore shows the stored value, and an
-            // equal value does not mark the stamp location updated.
-            NetSetFolder(7, "Text Stamp", "*.brx", "*.pdf");
-            TextStampLocationPath = _manageNetConfig.NetTextStampLocation;
+            // The shown path is reread from the network configuration only after a successful
+            // change. A cancelled or failed change keeps the current path and does not mark the
+            // stamp location updated.
+            if (NetSetFolder(7, "Text Stamp", "*.brx", "*.pdf"))
+                TextStampLocationPath = _manageNetConfig.NetTextStampLocation;
         }
 
         private void netEmailTemplates()
