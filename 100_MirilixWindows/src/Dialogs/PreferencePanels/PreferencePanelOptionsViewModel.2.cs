@@ -249,6 +249,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 				string dialogFilter = dialog.Filter;
 				try
 				{
+					dialog.Filter = CoreLoc.Translated.StrPDFFiles + "|*" + CoreLoc.Regional.StrPDFSuffix;
 					dialog.FilterIndex = 1;
 
 					// A remembered DMS location cannot serve as a local initial directory, so it
@@ -279,8 +280,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 		
 		/// <summary>
 		/// The entitlement service falls back to a null implementation when no factory is
-		/// available. Analytics can be null in that case, and UpdateSettings calls it without a
-		/// check.
+		/// available. Analytics can be null in that case, and UpdateSettings skips its calls
+		/// then.
 		/// </summary>
 		public PreferencePanelOptionsViewModel(IWinDMSManager dmsManager)
 		{
@@ -309,7 +310,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 					{
 						Revu.Application.Theme = BBTheme.DarkTheme;
                         WinPreferences.Keg.UIBrightness = DarkThemeValue;
-						_analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Wpf, "ThemeDark");
+						_analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Wpf, "ThemeDark");
                     }
                     break;
 				case AvailableThemesEnum.LightTheme:
@@ -317,7 +318,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 					{
 						Revu.Application.Theme = BBTheme.LightTheme;
 						WinPreferences.Keg.UIBrightness = LightThemeValue;
-						_analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Wpf, "ThemeLight");
+						_analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Wpf, "ThemeLight");
 					}
 					break;
 			}
@@ -328,7 +329,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			// the stored value before it is overwritten two lines later.
 			if (!APreferences.Keg.MouseCrosshairs && ShowFullScreenCrosshair)
 			{
-				_analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.RevuUI, "ShowFullscreenCrosshairs");
+				_analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.RevuUI, "ShowFullscreenCrosshairs");
 			}
 
 			APreferences.Keg.MouseCrosshairs = ShowFullScreenCrosshair;
@@ -341,11 +342,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			if (_previousAnalyticsEnabled != AnalyticsEnabled)
 			{
 				_analyticsRegHelper.AnalyticsEnabled = AnalyticsEnabled;
-				_analytics.TrackPreference(AnalyticsEnabled);
+				_analytics?.TrackPreference(AnalyticsEnabled);
 				// Tracking runs before Stop, so turning analytics off still records the opt-out.
 				if (_previousAnalyticsEnabled)
 				{
-					_analytics.Stop();
+					_analytics?.Stop();
 				}
 			}
 			// The language is written to the registry, and the user is warned because it takes
