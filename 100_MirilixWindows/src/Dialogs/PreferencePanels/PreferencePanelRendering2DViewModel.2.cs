@@ -175,8 +175,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         #endregion // Resolution
 
         /// <summary>
-        /// The analytics instance may be null when no worker exists; UpdateSettings calls it
-        /// without a check once an engine, panning or mode change is detected.
+        /// The analytics instance may be null when no worker exists; UpdateSettings then skips
+        /// the analytics events.
         /// </summary>
         public PreferencePanelRendering2DViewModel()
         {
@@ -272,11 +272,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     _ => "RenderSkiaGpu",
                 };
 
-                _analytics.EventTrack(AnalyticsCategory.Preferences, action);
+                _analytics?.EventTrack(AnalyticsCategory.Preferences, action);
             }
             if(oldEnablePanning != APreferences.Keg.EnableRenderPreviewWhenPanning)
             {
-                _analytics.EventTrack(AnalyticsCategory.Preferences,
+                _analytics?.EventTrack(AnalyticsCategory.Preferences,
                     $"RenderPreviewWhilePanning_{(EnableRenderPreviewWhenPanning ? "ON" : "OFF")}");
             }
             if(oldRenderingMode != APreferences.Keg.RenderStyle)
@@ -289,7 +289,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     _ => "WaitForCompletion",
                 };
 
-                _analytics.EventTrack(AnalyticsCategory.Preferences, action);
+                _analytics?.EventTrack(AnalyticsCategory.Preferences, action);
             }
         }
     }
