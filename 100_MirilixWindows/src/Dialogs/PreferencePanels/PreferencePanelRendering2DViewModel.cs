@@ -263,20 +263,20 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 						renderingEngine = "RenderSkiaGpu";
 						break;
 				}
-				_analytics.EventTrack(AnalyticsCategory.Preferences, renderingEngine);
+				_analytics?.EventTrack(AnalyticsCategory.Preferences, renderingEngine);
 			}
 			if(oldEnableRenderPreviewWhenPanning != APreferences.Keg.EnableRenderPreviewWhenPanning)
 			{
-				_analytics.EventTrack(AnalyticsCategory.Preferences, $"RenderPreviewWhilePanning_{(EnableRenderPreviewWhenPanning ? "ON" : "OFF")}");
+				_analytics?.EventTrack(AnalyticsCategory.Preferences, $"RenderPreviewWhilePanning_{(EnableRenderPreviewWhenPanning ? "ON" : "OFF")}");
 			}
 			if(oldRenderMod != APreferences.Keg.RenderStyle)
 			{
 				var renderingMode = SelectedRenderingMode.Value == RenderingModeEnum.IterativeDrawDefault ? "IterativeDraw" : "WaitForCompletion";
-				_analytics.EventTrack(AnalyticsCategory.Preferences, renderingMode);
+				_analytics?.EventTrack(AnalyticsCategory.Preferences, renderingMode);
 			}
 			if(oldInvertColor != APreferences.Keg.InvertColors)
 			{
-				_analytics.EventTrack(AnalyticsCategory.Preferences, $"InvertColors_{(InvertColors ? "ON" : "OFF")}");
+				_analytics?.EventTrack(AnalyticsCategory.Preferences, $"InvertColors_{(InvertColors ? "ON" : "OFF")}");
 			}
 		}
 	}
