@@ -353,6 +353,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 					// The slot is replaced with a new object, so the selection is pointed at the
 					// replacement by reference.
 					SelectedCategory = Categories.Single(cat => cat == newCategory);
+					EnableDisableSaveButton();
 				}
 			}
 
