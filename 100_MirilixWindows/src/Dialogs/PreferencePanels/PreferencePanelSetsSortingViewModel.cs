@@ -344,13 +344,15 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
     /// <summary>
     /// Tag sorting fixes stacking to SheetNumberRevisionNumber and locks the selector. Turning tag
-    /// sorting off only unlocks it and leaves the current field selected.
+    /// sorting off hands the field and the lock back to the current sort mode.
     /// </summary>
     private void UpdateAfterSortByTagChanged()
     {
       StackRevisionsEnabled = !SortByTag;
       if (SortByTag)
         SelectedStackRevisionsBy = StackRevisionsBy.Single(re => re.Value == AddendumFieldType.SheetNumberRevisionNumber);
+      else
+        UpdateAfterSortByChanged();
     }
 
     /// <summary>
@@ -389,7 +391,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
     }
 
     /// <summary>
-    /// Each sort mode decides the stack field. Only FileNamePageLabel leaves it user-selectable,
+    /// Each sort mode decides the stack field unless tag sorting is on, which takes precedence.
+    /// Only FileNamePageLabel leaves it user-selectable,
     /// and it keeps whatever is currently selected.
     /// </summary>
     public void UpdateAfterSortByChanged()
@@ -410,6 +413,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
           StackRevisionsEnabled = false;
           break;
       }
+      if (SortByTag)
+        UpdateAfterSortByTagChanged();
     }
 
 	  /// <summary>
