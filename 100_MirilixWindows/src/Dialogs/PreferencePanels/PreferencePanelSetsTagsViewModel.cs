@@ -332,7 +332,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         }
 
         public TagFieldModel(string name, TagType type, List<TagRegion> rgns = null, bool automark = true, bool dirty = true)
-            : base(name, type, null, true, true)
+            : base(name, type, rgns, automark, dirty)
         {
             IsAutomarkingEnabled = true; // Default this to true for the Page Set Editor
         }
