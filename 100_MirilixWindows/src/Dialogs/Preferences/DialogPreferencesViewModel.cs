@@ -795,7 +795,9 @@ namespace Mirilix.Windows.Dialogs.Preferences
             FormsViewModel = new PreferencePanelFormsViewModel();
             StudioOptionsViewModel = new PreferencePanelStudioOptionsViewModel(_dmsManager);
             // The dialog passes itself again, as in the constructor.
+            PreferencePanelStudioServersViewModel previousStudioServersViewModel = StudioServersViewModel;
             StudioServersViewModel = new PreferencePanelStudioServersViewModel(this, _dmsManager);
+            previousStudioServersViewModel.Dispose();
             TabletViewModel = new PreferencePanelTabletViewModel();
             PresentationViewModel = new PreferencePanelPresentationViewModel();
             WebTabViewModel = new PreferencePanelWebTabViewModel();
