@@ -550,6 +550,15 @@ namespace Mirilix.Windows.Dialogs.Preferences
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				IServersProvider serversProvider = ((IStudioContainerInternal)StudioContainer.Instance).ResolveServerProvider();
+				serversProvider.ServersChangedEvent = (EventHandler)Delegate.Remove(serversProvider.ServersChangedEvent, new EventHandler(this.OnServersChanged));
+				this.StudioClient.SignedInEvent -= new EventHandler<SignedInEventArgs>(this.OnSignedIn);
+				this.StudioClient.SignOutEvent -= new EventHandler<EventArgs>(this.OnSignOut);
+				this.StudioClient.StartAutoLoginEvent -= new EventHandler<EventArgs>(this.OnStartAutoLogin);
+				this.StudioClient.StopAutoLoginEvent -= new EventHandler<EventArgs>(this.OnStopAutoLogin);
+			}
 			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
