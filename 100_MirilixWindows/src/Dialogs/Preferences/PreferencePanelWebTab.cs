@@ -100,8 +100,8 @@ namespace Mirilix.Windows.Dialogs.Preferences
 		}
 
 		/// <summary>
-		/// Only unchecking shows the warning; the dialog result is ignored, so the box stays
-		/// unchecked whether OK or Cancel is chosen.
+		/// Only unchecking shows the warning; choosing Cancel checks the box again, while OK
+		/// leaves it unchecked.
 		/// </summary>
 		private void checkBoxShowScriptErrors_CheckedChanged(object sender, EventArgs e)
 		{
@@ -111,7 +111,10 @@ namespace Mirilix.Windows.Dialogs.Preferences
 				// line breaks.
 				string text = Resources.WarnStrWebTabDebuggingMessages.Replace("\\n", "\r\n");
 				DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.WarningOkCancel, text);
-				dialogMessage.ShowDialog(this);
+				if (dialogMessage.ShowDialog(this) == DialogResult.Cancel)
+				{
+					this.checkBoxShowScriptErrors.Checked = true;
+				}
 			}
 		}
 
