@@ -72,9 +72,9 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
             if (m_oParameters.Count >= 1)
                 Ext = m_oParameters[0];
             SaveAsType SaveType;
-            // The extension is lowercased with the current culture before matching, so "TIFF" and
+            // The extension is lowercased with the invariant culture before matching, so "TIFF" and
             // "tiff" select the same type.
-            switch (Ext.ToLower())
+            switch (Ext.ToLowerInvariant())
             {
                 case "pdf":
                     SaveType = SaveAsType.PDF;
