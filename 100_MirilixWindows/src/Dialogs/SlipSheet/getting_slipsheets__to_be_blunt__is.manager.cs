@@ -278,7 +278,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 							// The Page objects are captured before replacement because afterwards
 							// the same indices refer to the new pages. The old objects are needed
 							// to redirect bookmarks from old to new.
-							List<Page> sourcePageObjects = (from pageIndex in sourcePages
+							List<Page> sourcePageObjects = (from pageIndex in targetPages
 							select doc.DocCatalog.Pages[pageIndex]).ToList<Page>();
 							bool targetHas3D;
 							if (this.SlipSheetPage(sourceDoc, doc, sourcePages, targetPages, out targetHas3D)) {
@@ -377,6 +377,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 			// The temporary extracted document is always addressed from its first page, index 0.
 			extractedPages.Add(0);
 			Document originalSourceDoc = pSourceDoc;
+			List<int> originalSourcePages = pSourcePages;
 			FlattenMarkupOptions flattenMarkupOptions = null;
 			if (this.m_bUnflattenBeforeCopy || this.m_bFlattenAfterCopy) {
 				flattenMarkupOptions = APreferences.Keg.GetFlattenOptions(Redline.Core.Documents);
@@ -429,7 +430,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				foreach (Annotation annotation in pSourceDoc.Pages[pSourcePages[0]].Annotations) {
 					if (annotation.ActionClick is ActionGoTo) {
 						savedActions.Add(annotation.UniqueID, annotation.ActionClick);
-					} else if (UpdateHyperlinks.AnnotHasMarkupAction(annotation)) {
+					} else if (UpdateHyperlinks.AnnotHasMarkupAction(annotation) && (annotation as AnnotationMarkup).Action.AAction is ActionGoTo) {
 						savedActions.Add(annotation.UniqueID, (annotation as AnnotationMarkup).Action.AAction);
 					}
 				}
@@ -510,7 +511,7 @@ namespace Mirilix.Windows.Dialogs.SlipSheet {
 				if (this.m_bSetsSlipsheetMode) {
 					UpdateHyperlinkPageMap updateHyperlinkPageMap = new UpdateHyperlinkPageMap();
 					for (int j = 0; j < pTargetPages.Count; j++) {
-						updateHyperlinkPageMap.AddPageMapEntry(originalSourceDoc.DocCatalog.Pages[pSourcePages[j]], pTargetDoc.DocCatalog.Pages[pTargetPages[j]]);
+						updateHyperlinkPageMap.AddPageMapEntry(originalSourceDoc.DocCatalog.Pages[originalSourcePages[j]], pTargetDoc.DocCatalog.Pages[pTargetPages[j]]);
 					}
 					Dictionary<string, string> markupIDMap = null;
 					if (pageActionTracker != null) {
