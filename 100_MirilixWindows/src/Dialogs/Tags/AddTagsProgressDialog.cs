@@ -48,6 +48,7 @@ namespace Mirilix.Windows.Dialogs.Tags
 		private void Init(TagField tf, int index, DialogAddTag.SkipTypeEnum skip, bool forceAutomark)
 		{
 			_field = tf;
+			_progressResult = ProgressResult.NotDone;
 			_indexCurrent = index;
 			_skip = skip;
 			_forceAutomark = forceAutomark;
@@ -260,7 +261,9 @@ namespace Mirilix.Windows.Dialogs.Tags
                     tagList = CurrentIndex < NumItems ? _tagLists[_indexCurrent] : null;
                     break;
                 case DialogAddTag.SkipTypeEnum.SkipTag:
-                    return null;
+                    ++_indexCurrent;
+                    tagList = CurrentIndex < NumItems ? _tagLists[_indexCurrent] : null;
+                    break;
                 case DialogAddTag.SkipTypeEnum.None:
                 default:
                     //do nothing
@@ -293,14 +296,13 @@ namespace Mirilix.Windows.Dialogs.Tags
 
 		private void DoPageTagging(DialogProgressViewModel dlg)
 		{
-			while(CurrentIndex < NumItems)
+			while(CurrentIndex < NumItems && _progressResult != ProgressResult.Canceled)
 			{
 				UpdateProgressBar();
 
 				TagEdits tagList = this.CurrentItem;
-                // SkipTag yields null without moving the index. Because the skip was reset, the
-                // next pass returns this same item. Once a page or document skip runs past the
-                // end, the loop condition stops the loop.
+                // A skip that runs past the end yields null, and the loop condition then stops
+                // the loop.
                 if (tagList == null)
                     continue;
                 PageSetItem pageSetItem = tagList.PageSetItem;
@@ -356,7 +358,8 @@ namespace Mirilix.Windows.Dialogs.Tags
 				GoToNextItem();
 			}
 
-			_progressResult = ProgressResult.Complete;
+			if (_progressResult != ProgressResult.Canceled)
+				_progressResult = ProgressResult.Complete;
 		}
 
         private void StageTag(TagEdits tagList, Tag tag, bool addDirty = true)
