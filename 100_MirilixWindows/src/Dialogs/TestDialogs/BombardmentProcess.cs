@@ -852,13 +852,10 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
             catch
             {
                 // Any failure cancels the open batch so the document is not left inside a
-                // half-finished batch. The caller then gets null.
+                // half-finished batch. The exception then goes on to the caller.
                 Redline.Core.BatchAnnotationManager.Cancel(pPage.Document);
+                throw;
             }
-
-            // Reached only after a failure. The caller passes the null on to ActiveAnnotation and
-            // UpdateAnnotation.
-            return null;
         }
 
         /// <summary>
@@ -929,8 +926,9 @@ namespace Mirilix.Windows.Dialogs.TestDialogs
                 }
                 catch
                 {
-                    // A failed edit is cancelled, and the exception does not reach the caller.
+                    // A failed edit is cancelled, and the exception goes on to the caller.
                     Redline.Core.BatchAnnotationManager.Cancel(pAnnotation.Document);
+                    throw;
                 }
             }
         }
