@@ -360,6 +360,8 @@ namespace Mirilix.Windows.Dialogs.ToolSet
 		{
 			if (pDisposing && _mComponents != null)
                 _mComponents.Dispose();
+			if (pDisposing && _handle != null)
+				_handle.Close();
 			base.Dispose(pDisposing);
 		}
 
