@@ -75,6 +75,8 @@ namespace Mirilix.Windows.Dialogs.ToolSet
                             e.Cancel = true;
                             return;
                         }
+                        base.OnClosing(e);
+                        _toolsetView.Closed();
                     }
                     break;
                 default:
