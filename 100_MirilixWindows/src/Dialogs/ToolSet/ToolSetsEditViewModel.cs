@@ -191,7 +191,15 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             {
                 if (_selectedItems != value)
                 {
+                    if (_selectedItems != null)
+                    {
+                        _selectedItems.CollectionChanged -= SelectedItems_CollectionChanged;
+                    }
                     _selectedItems = value;
+                    if (_selectedItems != null)
+                    {
+                        _selectedItems.CollectionChanged += SelectedItems_CollectionChanged;
+                    }
                     RaisePropertyChanged(nameof(SelectedItems));
                     _previewBitmap = null;
                     RaisePropertyChanged(nameof(AnnotImageDetail));
@@ -412,8 +420,9 @@ namespace Mirilix.Windows.Dialogs.ToolSet
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    PDFUtil.Report.Err(ex);
                 }
             }
             // The import may have changed the item count, which both commands depend on.
