@@ -245,7 +245,9 @@ namespace Mirilix.Windows.Dialogs.ToolSet
             {
                 if (_selectedItems != value)
                 {
+                    if (_selectedItems != null) _selectedItems.CollectionChanged -= _selectedItems_CollectionChanged;
                     _selectedItems = value as ObservableCollection<object>;
+                    if (_selectedItems != null) _selectedItems.CollectionChanged += _selectedItems_CollectionChanged;
                     NotifySelectionChanged();
                 }
             }
