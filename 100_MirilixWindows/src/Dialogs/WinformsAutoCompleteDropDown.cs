@@ -78,12 +78,8 @@ namespace Mirilix.Windows.Dialogs
 
             UpdateToCurrentTheme();
 
-            // The lambda cannot be unsubscribed, so the theme event keeps this drop-down alive for
-            // as long as BBTheme holds it.
-            BBTheme.ThemeChanged += (object sender, EventArgs args) =>
-            {
-                UpdateToCurrentTheme();
-            };
+            // Unsubscribed in Dispose so the theme event does not keep this drop-down alive.
+            BBTheme.ThemeChanged += BBThemeOnThemeChanged;
 
             pTextBox.LostFocus += TextBoxOnLostFocus;
         }
@@ -378,6 +374,21 @@ namespace Mirilix.Windows.Dialogs
         private void UpdateToCurrentTheme()
         {
             Theme = BBTheme.Theme;
+        }
+
+        private void BBThemeOnThemeChanged(object sender, EventArgs args)
+        {
+            UpdateToCurrentTheme();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                BBTheme.ThemeChanged -= BBThemeOnThemeChanged;
+            }
+
+            base.Dispose(disposing);
         }
 
         [Browsable(false)]
