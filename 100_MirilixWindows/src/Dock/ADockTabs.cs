@@ -269,7 +269,7 @@ namespace Mirilix.Windows.Dock
         /// </summary>
         public bool WillHideOtherTab(string pKeyTabToShow, string pKeyOtherTab, out DockTab pOtherTab)
         {
-            pOtherTab = this[pKeyOtherTab];
+            pOtherTab = IsLoaded(pKeyOtherTab) ? this[pKeyOtherTab] : null;
             DockTab tabToShow = null;
             if (IsLoaded(pKeyTabToShow))
             {
