@@ -188,7 +188,7 @@ namespace Mirilix.Windows.Dock.eXtreme
         private void BuildBookMarksDropDown()
         {
             _hideStructure = new NorraReltripMenuItem(CoreLoc.Translated.StrHideStructure);
-            _hideStructure.Enabled = false;
+            _hideStructure.Enabled = _collapsePanelTemplates != null && _collapsePanelTemplates.Visible;
             _hideStructure.Click += (a, b) =>
             {
                 _collapsePanelTemplates.Hide();
@@ -260,7 +260,7 @@ namespace Mirilix.Windows.Dock.eXtreme
         {
             Point screen = _tlViewTemplate.PointToScreen(e.Location);
             Point client = PointToClient(screen);
-            bool inBounds = Bounds.Contains(client);
+            bool inBounds = ClientRectangle.Contains(client);
             if (!inBounds)
             {
                 _inputManager.MouseWheel(_tlViewTemplate, e);
@@ -524,7 +524,7 @@ namespace Mirilix.Windows.Dock.eXtreme
                                 int siblingIndex = foundNode.ChildIndex;
 
                                 foundNode = CreateNode(newSibling);
-                                this.TLView.InsertManualNode(siblingIndex, foundNode);
+                                this.TLView.Nodes[0].InsertChild(siblingIndex, foundNode);
                             }
                             else
                             {
@@ -681,6 +681,7 @@ namespace Mirilix.Windows.Dock.eXtreme
                             if (((OutlineItem)pNodes[v].Tag).Title == pData.GetText(nextChild))
                             {
                                 found = true;
+                                startFrom = v;
                                 break;
                             }
                         }
