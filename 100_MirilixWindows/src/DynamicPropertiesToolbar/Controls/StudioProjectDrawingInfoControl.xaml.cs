@@ -31,7 +31,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
         /// </summary>
         public DateTimeOffset DateIssued
         {
-            get { return (DateTimeOffset)GetValue(DateIssuedProperty); }
+            get { return (DateTimeOffset?)GetValue(DateIssuedProperty) ?? default(DateTimeOffset); }
             // Storing through SetValue rather than a field lets bindings, styles and animations on
             // DateIssuedProperty read and change the value.
             set { SetValue(DateIssuedProperty, value); }
@@ -47,7 +47,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
         /// </summary>
         public DateTimeOffset LastModified
         {
-            get { return (DateTimeOffset)GetValue(LastModifiedProperty); }
+            get { return (DateTimeOffset?)GetValue(LastModifiedProperty) ?? default(DateTimeOffset); }
             // As with DateIssued, SetValue keeps the value in the dependency property so bindings
             // on LastModifiedProperty are notified.
             set { SetValue(LastModifiedProperty, value); }
