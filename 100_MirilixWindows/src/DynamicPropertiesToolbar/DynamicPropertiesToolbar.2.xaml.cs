@@ -23,6 +23,8 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
         private readonly IDynamicPropertiesToolbarControlFactory _controlFactory;
         private bool _isScrollingLeft;
         private bool _isScrollingRight;
+        private bool _isScrollLeftLoopRunning;
+        private bool _isScrollRightLoopRunning;
 
         public DynamicPropertiesToolbar(
             IDynamicPropertiesToolbarControlFactory controlFactory,
@@ -205,7 +207,19 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
         private async void ScrollLeftButton_OnMouseEnter(object sender, MouseEventArgs e)
         {
             _isScrollingLeft = true;
-            await ScrollLeft();
+            if (_isScrollLeftLoopRunning)
+            {
+                return;
+            }
+            _isScrollLeftLoopRunning = true;
+            try
+            {
+                await ScrollLeft();
+            }
+            finally
+            {
+                _isScrollLeftLoopRunning = false;
+            }
         }
 
         /// <summary>
@@ -224,7 +238,19 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
         private async void ScrollRightButton_OnMouseEnter(object sender, MouseEventArgs e)
         {
             _isScrollingRight = true;
-            await ScrollRight();
+            if (_isScrollRightLoopRunning)
+            {
+                return;
+            }
+            _isScrollRightLoopRunning = true;
+            try
+            {
+                await ScrollRight();
+            }
+            finally
+            {
+                _isScrollRightLoopRunning = false;
+            }
         }
 
         private async Task ScrollRight()
