@@ -43,6 +43,8 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
 		private readonly IDynamicPropertiesToolbarControlFactory _controlFactory;
 		private bool _isScrollingLeft;
 		private bool _isScrollingRight;
+		private Task _scrollLeftTask;
+		private Task _scrollRightTask;
 
 		#endregion
 
@@ -206,7 +208,11 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
 		private async void ScrollLeftButton_OnMouseEnter(object sender, MouseEventArgs e)
 		{
 			_isScrollingLeft = true;
-			await ScrollLeft();
+			if (_scrollLeftTask is null || _scrollLeftTask.IsCompleted)
+			{
+				_scrollLeftTask = ScrollLeft();
+				await _scrollLeftTask;
+			}
 		}
 
 		/// <summary>
@@ -226,7 +232,11 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
 		private async void ScrollRightButton_OnMouseEnter(object sender, MouseEventArgs e)
 		{
 			_isScrollingRight = true;
-			await ScrollRight();
+			if (_scrollRightTask is null || _scrollRightTask.IsCompleted)
+			{
+				_scrollRightTask = ScrollRight();
+				await _scrollRightTask;
+			}
 		}
 
 		private async Task ScrollRight()
