@@ -27,7 +27,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
             // passes that same value to SetPenEraseMode.
             var control = new EraserToolbarControl
             {
-                SmallEraserCommand = new RelayCommand<object>(_ => (_inputManager.CurrentInteraction as EraseInk)?.SetPenEraseMode(WinPreferencesBase.PenEraseModeEnu.StrokeBased)),
+                SmallEraserCommand = new RelayCommand<object>(_ => (_inputManager.CurrentInteraction as EraseInk)?.SetPenEraseMode(WinPreferencesBase.Keg.TabletEraseMode = WinPreferencesBase.PenEraseModeEnu.StrokeBased)),
                 MediumEraserCommand = new RelayCommand<object>(_ => (_inputManager.CurrentInteraction as EraseInk)?.SetPenEraseMode(WinPreferencesBase.Keg.TabletEraseMode = WinPreferencesBase.PenEraseModeEnu.Small)),
                 LargeEraserCommand = new RelayCommand<object>(_ => (_inputManager.CurrentInteraction as EraseInk)?.SetPenEraseMode(WinPreferencesBase.Keg.TabletEraseMode = WinPreferencesBase.PenEraseModeEnu.Medium)),
                 SpecialEraserCommand = new RelayCommand<object>(_ => (_inputManager.CurrentInteraction as EraseInk)?.SetPenEraseMode(WinPreferencesBase.Keg.TabletEraseMode = WinPreferencesBase.PenEraseModeEnu.Large)),
