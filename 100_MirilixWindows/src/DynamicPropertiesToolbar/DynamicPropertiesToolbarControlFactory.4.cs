@@ -64,6 +64,7 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
                     {
                         Source = component.CanSelectLayer,
                     });
+                    sfc.SetBinding(SubjectSourcePagesLayerControl.CanSelectLayerProperty, multiBinding);
                     // Each popup gets its own AddToToolchestDataSource instance, so its items are
                     // not shared with other popups.
                     sfc.ToolChestItemsSource = new AddToToolchestDataSource().Items;
