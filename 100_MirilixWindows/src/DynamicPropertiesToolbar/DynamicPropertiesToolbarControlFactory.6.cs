@@ -178,12 +178,12 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
         private BBNumericUpDown BuildOpacityControl(OpacityDynamicPropertiesToolbarComponent component)
         {
             // The stored opacity is a fraction while the spinner shows whole percent: a maximum of
-            // 1.0 and an increment of 0.05 become 100 and 5. The minimum is not scaled, so it is
-            // used as given.
+            // 1.0 and an increment of 0.05 become 100 and 5. The minimum is scaled in the same
+            // way.
             var numControl = new BBNumericUpDown
             {
                 VerticalAlignment = VerticalAlignment.Center,
-                MinValue = (decimal)component.MinimumValue,
+                MinValue = (decimal)(component.MinimumValue * 100),
                 MaxValue = (decimal)(component.MaximumValue * 100),
                 Precision = 0,
                 Interval = (decimal)component.Increment * 100,
