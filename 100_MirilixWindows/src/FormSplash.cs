@@ -108,6 +108,7 @@ namespace Mirilix.Windows
                     GDI32.DeleteObject(hBitmap);
                 }
                 GDI32.DeleteDC(memdc);
+                hiResImage.Dispose();
             }
         }
 
