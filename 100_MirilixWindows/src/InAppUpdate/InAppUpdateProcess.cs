@@ -364,8 +364,14 @@ namespace Mirilix.Windows.InAppUpdate
                 // The flag is held for the whole resume. A concurrent CheckForUpdatesAsync only
                 // reopens progress during that time.
                 _downloadInProgress = true;
-                downloadedAndVerified = await _bitsDownloader.ResumeJobAsync(info.ProductName, _progress);
-                _downloadInProgress = false;
+                try
+                {
+                    downloadedAndVerified = await _bitsDownloader.ResumeJobAsync(info.ProductName, _progress);
+                }
+                finally
+                {
+                    _downloadInProgress = false;
+                }
             }
             else if (File.Exists(info.InstallerFilePath) && !string.IsNullOrEmpty(GenericRegistryValues.InAppUpdtResumingFileOffsets))
             {
@@ -577,9 +583,9 @@ namespace Mirilix.Windows.InAppUpdate
 
         private async Task<bool> DownloadUpdatesUsingCustomAsync(DownloadInfo info)
         {
-            // The custom downloader is created once per instance, on first use, with the current
-            // info and progress.
-            _customDownloader ??= new ResumableStreamingDownloader(_logger, info, _progress);
+            // The custom downloader is created for each download, with the current info and
+            // progress.
+            _customDownloader = new ResumableStreamingDownloader(_logger, info, _progress);
 
             _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadCustom");
             var downloadStart = DateTime.UtcNow;
@@ -603,13 +609,20 @@ namespace Mirilix.Windows.InAppUpdate
             _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadBITS");
             var downloadStart = DateTime.UtcNow;
             _downloadInProgress = true;
-            var downloadedAndVerified = 
-                await _bitsDownloader.DownloadFileAsync(info.Url, info.InstallerFilePath, info.ProductName, _progress);
+            bool downloadedAndVerified;
+            try
+            {
+                downloadedAndVerified = 
+                    await _bitsDownloader.DownloadFileAsync(info.Url, info.InstallerFilePath, info.ProductName, _progress);
+            }
+            finally
+            {
+                _downloadInProgress = false;
+            }
             if (downloadedAndVerified)
                 _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadTimeBITS",
                     (int)DateTime.UtcNow.Subtract(downloadStart).TotalSeconds); 
 
-            _downloadInProgress = false;
             return downloadedAndVerified;
         }
 
