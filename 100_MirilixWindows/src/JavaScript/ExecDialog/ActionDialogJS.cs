@@ -453,6 +453,19 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
 			}
 
 			/// <summary>
+			/// Text typed by the user replaces any custom text, so the typed value is kept.
+			/// </summary>
+			protected override void OnTextBoxTextChanged(object source, EventArgs e)
+			{
+				if (!ChangingText && !m_bUpdating)
+				{
+					m_bIsCustom = false;
+					m_sCustomText = null;
+				}
+				base.OnTextBoxTextChanged(source, e);
+			}
+
+			/// <summary>
 			/// While the custom text is being written, any nested call returns at once so it cannot
 			/// overwrite that text.
 			/// </summary>
@@ -1068,11 +1081,12 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
 
 			// It must be an object
 			ScriptObject oObj = pVal as ScriptObject;
+			if (oObj == null) { oControl.EndUpdate(); return false; }
 			foreach (string sProp in oObj.PropertyNames)
 			{
 				object oPropVal = oObj[sProp];
 				if (!(oPropVal is int))
-					return false;
+				{ oControl.EndUpdate(); return false; }
 
 				// Construct a valid item with positive value
 				int iVal = (int)oPropVal;
@@ -1203,11 +1217,12 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
 
 			// It must be an object
 			ScriptObject oObj = pVal as ScriptObject;
+			if (oObj == null) { oControl.EndUpdate(); return false; }
 			foreach (string sProp in oObj.PropertyNames)
 			{
 				object oPropVal = oObj[sProp];
 				if (!(oPropVal is int))
-					return false;
+				{ oControl.EndUpdate(); return false; }
 
 				// Construct a valid item with positive value
 				int iVal = (int)oPropVal;
