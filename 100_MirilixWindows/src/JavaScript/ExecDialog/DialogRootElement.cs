@@ -188,9 +188,9 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
             bool hasFunc;
             object oVal;
             bool bRes = TryExecuteFunction("validate", out hasFunc, out oVal);
-            if (bRes && hasFunc)
+            if (hasFunc)
             {
-                if (oVal is bool)
+                if (bRes && oVal is bool)
                 {
                     bool b = (bool)oVal;
                     return b;
