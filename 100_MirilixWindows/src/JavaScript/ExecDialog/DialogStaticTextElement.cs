@@ -62,9 +62,9 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
             lbl.AutoSize = false;
 
             Size preferredSize = lbl.PreferredSize;
-            // Width never drops below the text's preferred width; e.g. asking for 40 with a
-            // preferred 65 gives 65.
-            if (preferredSize.Width > pWidth)
+            // Single-line width never drops below the text's preferred width; e.g. asking for 40
+            // with a preferred 65 gives 65.
+            if (!m_bMultiline && preferredSize.Width > pWidth)
             {
                 pWidth = preferredSize.Width;
             }
