@@ -313,17 +313,19 @@ namespace Mirilix.Windows.JavaScript
         /// </summary>
         public override string PopUpMenu( object[] args )
         {
-            ContextMenu menu = new ContextMenu();
-            Dictionary<int, MenuItem> menuCache = new Dictionary<int, MenuItem>();
-            ProcessPopUpMenu( menuCache, menu.Handle, menu.MenuItems, args );
-            // The 0x100 flag makes TrackPopupMenu return the chosen item's ID instead of posting a
-            // command, so the ID can be looked up in menuCache.
-            int selection = User32.TrackPopupMenu( menu.Handle, 0x100, Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, System.IntPtr.Zero );
-            if ( selection > 0 )
+            using ( ContextMenu menu = new ContextMenu() )
             {
-                return menuCache[ selection ].Text;
+                Dictionary<int, MenuItem> menuCache = new Dictionary<int, MenuItem>();
+                ProcessPopUpMenu( menuCache, menu.Handle, menu.MenuItems, args );
+                // The 0x100 flag makes TrackPopupMenu return the chosen item's ID instead of
+                // posting a command, so the ID can be looked up in menuCache.
+                int selection = User32.TrackPopupMenu( menu.Handle, 0x100, Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, System.IntPtr.Zero );
+                if ( selection > 0 )
+                {
+                    return menuCache[ selection ].Text;
+                }
+                return null;
             }
-            return null;
         }
 
         private void ProcessPopUpMenu( Dictionary<int, MenuItem> pMenuCache, System.IntPtr pHandle, Menu.MenuItemCollection pCollection, object[] args )
@@ -392,20 +394,22 @@ namespace Mirilix.Windows.JavaScript
                 throw new JSError( JSErrorEnum.Argument );
             }
 
-            ContextMenu menu = new ContextMenu();
-            Dictionary<int, MenuItem> menuCache = new Dictionary<int, MenuItem>();
-            if ( !ProcessPopUpMenuEx( menuCache, menu.Handle, menu.MenuItems, args ) )
+            using ( ContextMenu menu = new ContextMenu() )
             {
-                throw new JSError( JSErrorEnum.IO );
-            }
+                Dictionary<int, MenuItem> menuCache = new Dictionary<int, MenuItem>();
+                if ( !ProcessPopUpMenuEx( menuCache, menu.Handle, menu.MenuItems, args ) )
+                {
+                    throw new JSError( JSErrorEnum.IO );
+                }
 
-            int selection = User32.TrackPopupMenu( menu.Handle, 0x100, Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, System.IntPtr.Zero );
-            if ( selection > 0 )
-            {
-                return ( menuCache[ selection ] as BBMenuItem ).RetVal;
-            }
+                int selection = User32.TrackPopupMenu( menu.Handle, 0x100, Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, System.IntPtr.Zero );
+                if ( selection > 0 )
+                {
+                    return ( menuCache[ selection ] as BBMenuItem ).RetVal;
+                }
 
-            return null;
+                return null;
+            }
         }
 
         private bool ProcessPopUpMenuEx( Dictionary<int, MenuItem> pMenuCache, System.IntPtr pHandle, Menu.MenuItemCollection pCollection, object[] args )
@@ -528,7 +532,7 @@ namespace Mirilix.Windows.JavaScript
 
             // The file and javascript schemes are always blocked, even after the user allows the
             // launch.
-            if ( pURL.ToLower().StartsWith( "file" ) || pURL.ToLower().StartsWith( "javascript" ) )
+            if ( pURL.ToLowerInvariant().StartsWith( "file" ) || pURL.ToLowerInvariant().StartsWith( "javascript" ) )
             {
                 throw new JSError( JSErrorEnum.Security );
             }
