@@ -1464,7 +1464,7 @@ namespace Mirilix.Windows.Menu
 
 					foreach (int deleteValue in deleteIndices)
 					{
-						if (deleteValue <= index)
+						if (deleteValue < index)
 						{
 							index--;
 						}
@@ -1505,26 +1505,26 @@ namespace Mirilix.Windows.Menu
 				mPendingButtonItems.Remove(pGroup.Key);
 			}
 
-			string foundKey = null;
+			List<string> foundKeys = new List<string>();
 			foreach (string key in mPendingDropDownItems.Keys)
 			{
 				// Keys have the form "Group:DropDown", as built by InsertMenuItemsInDropDownAt.
-				// The check index > 0 skips keys with an empty group part. The loop stops at the
-				// first key that matches this group.
+				// The check index > 0 skips keys with an empty group part. Every key that matches
+				// this group is collected.
 				int index = key.IndexOf(':');
 				if (index > 0)
 				{
 					string group = key.Substring(0, index);
 					if (group == pGroup.Key)
 					{
-						foundKey = key.Substring(index + 1);
-						break;
+						foundKeys.Add(key.Substring(index + 1));
 					}
 				}
 			}
 
-			if (!String.IsNullOrEmpty(foundKey))
+			foreach (string foundKey in foundKeys)
 			{
+				if (String.IsNullOrEmpty(foundKey)) continue;
 				ButtonDropDown lFoundDropDown = null;
 				foreach (AButtonItem button in pGroup)
 				{
@@ -1560,35 +1560,42 @@ namespace Mirilix.Windows.Menu
 					{
 						// Parent menus are resolved before any insert or delete, so the leading
 						// indices of every queued entry refer to the menu as built. Only the last
-						// index is shifted by earlier queued edits. With indices [3, 1], item 3 of
-						// the drop-down is the parent and the new items go in at position 1 of its
-						// submenu.
-						Dictionary<APendingDropDownItem, ToolStripMenuItem> lPendingParents = new Dictionary<APendingDropDownItem, ToolStripMenuItem>();
+						// index is shifted by earlier queued edits made in the same menu. With
+						// indices [3, 1], item 3 of the drop-down is the parent and the new items go
+						// in at position 1 of its submenu. A single index addresses the top level.
+						Dictionary<APendingDropDownItem, ToolStripItemCollection> lPendingParents = new Dictionary<APendingDropDownItem, ToolStripItemCollection>();
+						List<KeyValuePair<ToolStripItemCollection, int>> lInsertedInParents = new List<KeyValuePair<ToolStripItemCollection, int>>();
+						List<KeyValuePair<ToolStripItemCollection, int>> lDeletedInParents = new List<KeyValuePair<ToolStripItemCollection, int>>();
 						foreach (APendingDropDownItem pendingItem in pendingDropDownItems)
 						{
-							ToolStripMenuItem lParent = lFoundDropDown.DropDown.Items[pendingItem.Indices[0]] as ToolStripMenuItem;
-							for (int i = 1; i < pendingItem.Indices.Length - 1; i++)
+							ToolStripItemCollection lParentItems = lFoundDropDown.DropDown.Items;
+							if (pendingItem.Indices.Length > 1)
 							{
-								lParent = lParent.DropDownItems[pendingItem.Indices[i]] as ToolStripMenuItem;
+								ToolStripMenuItem lParent = lFoundDropDown.DropDown.Items[pendingItem.Indices[0]] as ToolStripMenuItem;
+								for (int i = 1; i < pendingItem.Indices.Length - 1; i++)
+								{
+									lParent = lParent.DropDownItems[pendingItem.Indices[i]] as ToolStripMenuItem;
+								}
+								lParentItems = lParent.DropDownItems;
 							}
-							lPendingParents[pendingItem] = lParent;
+							lPendingParents[pendingItem] = lParentItems;
 						}
 
 						foreach (APendingDropDownItem pendingItem in pendingDropDownItems)
 						{
-							ToolStripMenuItem lParent = lPendingParents[pendingItem];
+							ToolStripItemCollection lParentItems = lPendingParents[pendingItem];
 							int index = pendingItem.Indices[pendingItem.Indices.Length - 1];
-							foreach (int insertValue in insertedValues)
+							foreach (KeyValuePair<ToolStripItemCollection, int> insertValue in lInsertedInParents)
 							{
-								if (insertValue <= index)
+								if (insertValue.Key == lParentItems && insertValue.Value <= index)
 								{
 									index++;
 								}
 							}
 
-							foreach (int deleteValue in deletedValues)
+							foreach (KeyValuePair<ToolStripItemCollection, int> deleteValue in lDeletedInParents)
 							{
-								if (deleteValue <= index)
+								if (deleteValue.Key == lParentItems && deleteValue.Value <= index)
 								{
 									index--;
 								}
@@ -1602,14 +1609,14 @@ namespace Mirilix.Windows.Menu
 									// Consecutive items go into consecutive slots, so they keep
 									// their array order.
 									int useIndex = index++;
-									lParent.DropDownItems.Insert(useIndex, insertItem);
-									insertedValues.Add(useIndex);
+									lParentItems.Insert(useIndex, insertItem);
+									lInsertedInParents.Add(new KeyValuePair<ToolStripItemCollection, int>(lParentItems, useIndex));
 								}
 							}
 							else if (pendingItem is PendingDeleteDropDownItem)
 							{
-								lParent.DropDownItems.RemoveAt(index);
-								deletedValues.Add(index);
+								lParentItems.RemoveAt(index);
+								lDeletedInParents.Add(new KeyValuePair<ToolStripItemCollection, int>(lParentItems, index));
 							}
 						}
 					}
