@@ -56,7 +56,11 @@ namespace Mirilix.Windows.Menu
 
             // CreateSubKey opens the key, creating it if missing. An absent value reads as an
             // empty string, which means no folder has been chosen yet.
-            string folderLocation = Convert.ToString(Registry.CurrentUser.CreateSubKey(REG_EMAIL).GetValue(KEY_TEMPLATE_FOLDER, string.Empty));
+            string folderLocation;
+            using (RegistryKey emailKey = Registry.CurrentUser.CreateSubKey(REG_EMAIL))
+            {
+                folderLocation = Convert.ToString(emailKey.GetValue(KEY_TEMPLATE_FOLDER, string.Empty));
+            }
 
             _emailTemplateViewModel = new EmailTemplateViewModel(folderLocation, this, Redline.Core.RevuContextModel);
             // Weak listeners let the view model raise events without keeping this builder alive
