@@ -945,6 +945,7 @@ namespace Mirilix.Windows.Menu {
                 foreach (ToolStripMenuItem item in _menuStrip.Items) {
                     item.Text = item.Text.Replace("&", String.Empty);
                 }
+                _featureManager.ClearAccessibilityKeys();
                 return;
             }
 
@@ -961,6 +962,7 @@ namespace Mirilix.Windows.Menu {
 
             //Temporary cache of known key output to guarantee uniqueness
             for (int i = 0; i < _menuStrip.Items.Count; i++) {
+                _menuStrip.Items[i].Text = _menuStrip.Items[i].Text.Replace("&", String.Empty);
                 redundantItemIndex.Add(i);
             }
 
