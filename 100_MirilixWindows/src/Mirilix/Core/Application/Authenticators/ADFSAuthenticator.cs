@@ -65,7 +65,7 @@ namespace Mirilix.Core.Application.Authenticators
             try
             {
                 var authenticationContext = new AuthenticationContext(GetAuthority(hostnameProvider), false);
-                var platformParameters = new PlatformParameters(PromptBehavior.Auto);
+                var platformParameters = new PlatformParameters(noPrompt ? PromptBehavior.Never : PromptBehavior.Auto);
                 // Values under HKLM take precedence over the built-in resource and client id, so a
                 // machine-wide setting can point the client at another registration.
                 String resource = ReadResourceFromRegistry() ?? Resource;
@@ -99,14 +99,14 @@ namespace Mirilix.Core.Application.Authenticators
         private string ReadResourceFromRegistry()
         {
             // Returns null when the key or value is absent, which selects the built-in default.
-            var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio");
-            return key?.GetValue("ADFSResource")?.ToString();
+            using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio"))
+                return key?.GetValue("ADFSResource")?.ToString();
         }
 
         private String ReadClientIdFromRegistry()
         {
-            var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio");
-            return key?.GetValue("ADFSClientId")?.ToString();
+            using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio"))
+                return key?.GetValue("ADFSClientId")?.ToString();
         }
 
         /// <summary>
