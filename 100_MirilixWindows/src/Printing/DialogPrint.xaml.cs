@@ -100,7 +100,9 @@ namespace Mirilix.Windows.Printing
 							IntPtr w = new System.Windows.Interop.WindowInteropHelper(dialogPrint).Handle;
 							// Uses the working area of the monitor holding the dialog, so it
 							// follows the dialog onto a second screen.
-							_availableScreenHeightWPF_cached = System.Windows.Forms.Screen.FromHandle(w).WorkingArea.Height;
+							PresentationSource source = PresentationSource.FromVisual(dialogPrint);
+							double scaleY = (source != null && source.CompositionTarget != null) ? source.CompositionTarget.TransformToDevice.M22 : 1.0;
+							_availableScreenHeightWPF_cached = (int)(System.Windows.Forms.Screen.FromHandle(w).WorkingArea.Height / scaleY);
 						}
 						else
 						{
