@@ -511,6 +511,7 @@ namespace Mirilix.Windows.Printing
                             oEncoderParams.Param[iNextParam] = new EncoderParameter(oEncoder, (long)EncoderValue.FrameDimensionPage);
 
                             outputBitmap.SaveAdd(tempBitmap, oEncoderParams);
+                            tempBitmap.Dispose();
 
                             oCurrPage.Dispose();
                             oCurrPage = null;
@@ -692,6 +693,7 @@ namespace Mirilix.Windows.Printing
                     if (eSaveAsType == SaveAsType.JPEG)
                     {
                         //jpgs can't be bitonal
+                        iColorDepth = 24;
                         oEncoderParams = new EncoderParameters(1);
                         oEncoderParams.Param[0] = new EncoderParameter(Encoder.ColorDepth, iColorDepth);
                     }
