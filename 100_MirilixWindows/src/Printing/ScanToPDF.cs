@@ -86,7 +86,10 @@ namespace Mirilix.Windows.Printing
             {
                 s_oScanToPDF = new ScanToPDF(messageManager);
             }
-            s_oScanToPDF.ReturnImage = true;
+            if (s_oScanToPDF.m_oScanThread == null)
+            {
+                s_oScanToPDF.ReturnImage = true;
+            }
             s_oScanToPDF.ScanStart(pActivateDocument: false);
             // The out values are read after GetImage, which only returns once the scan thread has
             // finished writing them.
@@ -186,11 +189,17 @@ namespace Mirilix.Windows.Printing
         {
             if (pObject is StreamReader streamReader)
             {
-                string text = string.Empty;
-                while (text != null && text.CompareTo("end") != 0)
+                try
                 {
-                    text = streamReader.ReadLine();
-                    m_bResponding = true;
+                    string text = string.Empty;
+                    while (text != null && text.CompareTo("end") != 0)
+                    {
+                        text = streamReader.ReadLine();
+                        m_bResponding = true;
+                    }
+                }
+                catch
+                {
                 }
             }
         }
@@ -226,7 +235,7 @@ namespace Mirilix.Windows.Printing
                 // Each pass waits up to 10 seconds. The counter counts consecutive passes in which
                 // the helper wrote no output. It goes back to 0 when a line arrives or the process
                 // exits, so a slow scan that keeps reporting is never treated as hung.
-                while (!m_oScanProcess.HasExited && num < 10000)
+                while (!m_oScanProcess.HasExited && num < 30)
                 {
                     m_bResponding = false;
                     m_oScanProcess.WaitForExit(10000);
@@ -345,7 +354,9 @@ namespace Mirilix.Windows.Printing
                 // Clearing m_oScanThread releases GetImage and GetDocument, and lets ScanStart
                 // accept the next scan. Both are cleared on every exit path, including the kill
                 // and exception paths.
+                Process process = m_oScanProcess;
                 m_oScanProcess = null;
+                process?.Dispose();
                 m_oScanThread = null;
             }
         }
@@ -446,15 +457,21 @@ namespace Mirilix.Windows.Printing
             m_bIsJpeg = ((string.Compare(extension, ".jpg", ignoreCase: true) == 0 || string.Compare(extension, ".jpeg", ignoreCase: true) == 0) ? true : false);
             PDFBitmap result = null;
             FileStream fileStream = new FileStream(text, FileMode.Open, FileAccess.Read, FileShare.Read);
-            // The stream stays open for the whole life of the Bitmap, because GDI+ reads from it
-            // lazily. It is closed only after the bitmap has been disposed.
-            using (System.Drawing.Bitmap bitmap = System.Drawing.Image.FromStream(fileStream, useEmbeddedColorManagement: false, validateImageData: false) as System.Drawing.Bitmap)
+            try
             {
-                // Only the horizontal resolution is reported as the DPI.
-                m_fDPI = bitmap.HorizontalResolution;
-                result = WinGraphicUtil.MoveToPDFBitmap(bitmap);
+                // The stream stays open for the whole life of the Bitmap, because GDI+ reads from it
+                // lazily. It is closed only after the bitmap has been disposed.
+                using (System.Drawing.Bitmap bitmap = System.Drawing.Image.FromStream(fileStream, useEmbeddedColorManagement: false, validateImageData: false) as System.Drawing.Bitmap)
+                {
+                    // Only the horizontal resolution is reported as the DPI.
+                    m_fDPI = bitmap.HorizontalResolution;
+                    result = WinGraphicUtil.MoveToPDFBitmap(bitmap);
+                }
             }
-            fileStream.Close();
+            finally
+            {
+                fileStream.Close();
+            }
             return result;
         }
 
