@@ -602,6 +602,10 @@ namespace Mirilix.Windows.Profiles
                 if (m_sProfilePath != null && m_sProfilePath.Length > 0)
                 {
                     String dest = Path.Combine(m_sProfilePath, Path.GetFileName(pPath));
+                    if (Path.GetExtension(pPath).Equals(".zip"))
+                    {
+                        dest = Path.ChangeExtension(dest, ".bpx");
+                    }
 
                     if (File.Exists(dest))
                     {
@@ -640,7 +644,10 @@ namespace Mirilix.Windows.Profiles
                         }
                     }
 
-                    this.ImportInternal(pPath, dest, pSilent);
+                    if (!this.ImportInternal(pPath, dest, pSilent))
+                    {
+                        return false;
+                    }
                     this.LoadProfileList();
 
                     String sName = Path.GetFileNameWithoutExtension(dest);
@@ -1418,7 +1425,7 @@ namespace Mirilix.Windows.Profiles
                     // recovery if the restored file also fails.
                     if (File.Exists(sBackupProfile) && IsValidXmlFile(sBackupProfile))
                     {
-                        File.Copy(sBackupProfile, sFileName);
+                        File.Move(sBackupProfile, sFileName);
                         Load();
                     }
                     else
