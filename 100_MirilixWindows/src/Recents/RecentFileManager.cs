@@ -285,7 +285,7 @@ namespace Mirilix.Windows.Recents
                {
                   // Each entry is added with no local temp path, is not added to the OS recents,
                   // counts as a save rather than an open, and leaves the menu untouched.
-                  AddRecentFileItem(sPath, null, false, true, false);
+                  AddRecentFileItem(sPath, null, false, false, false);
                }
             }
          }
@@ -1305,7 +1305,10 @@ namespace Mirilix.Windows.Recents
 			sDialog.Image = Dialog.DialogBoxImageEnu.Error;
 			RecentFilesDb sRFDB = Revu.Application.RecentFilesDb;
 
-			if (sDialog.ShowDialog(Revu.Application.ParentWindow) == DialogResult.Yes)
+			DialogResult sResult = sDialog.ShowDialog(Revu.Application.ParentWindow);
+			sDialog.Dispose();
+
+			if (sResult == DialogResult.Yes)
 			{
 				if (pRecentItem is RecentItemFile)
 				{
