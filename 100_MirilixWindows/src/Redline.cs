@@ -1281,7 +1281,7 @@ namespace Mirilix.Windows
 							}
 							// With MarkupsOnly the Text entry is not appended, so every entry
 							// after PDF/A moves up one place. For example, TIFF 4 becomes 3.
-							if (this._saveFileDialog.FilterIndex > 1 && (pSettings.MarkupsOnly || !pDocument.DocSecurityFlags.CanCopy))
+							if (this._saveFileDialog.FilterIndex > 2 && (pSettings.MarkupsOnly || !pDocument.DocSecurityFlags.CanCopy))
 							{
 								this._saveFileDialog.FilterIndex--;
 							}
@@ -1931,6 +1931,13 @@ namespace Mirilix.Windows
 			{
 				PDFUtil.Report.Err(ex);
 				this.DoErrorMessage(CoreLoc.Translated.StrTheFileCouldNotBeSaved + " " + ex.Message);
+				try
+				{
+					File.Delete(tmpFile);
+				}
+				catch
+				{
+				}
 				return false;
 			}
 			// Command line: the leading fixed token, the main window handle as a decimal number,
@@ -2005,8 +2012,12 @@ namespace Mirilix.Windows
 				process.WaitForExit(100);
 				System.Windows.Forms.Application.DoEvents();
 			}
+			int exitCode = process.ExitCode;
+			// Waiting once more lets the Exited handler run before the handles are released.
+			process.WaitForExit();
+			process.Dispose();
 			// Only exit code 1 counts as success; any other code, including 0, returns false.
-			return process.ExitCode == 1;
+			return exitCode == 1;
 		}
 
 		public bool QuickImage(DradeZa.Document pDocument, List<int> pSelectedPages, bool pRenderPages, string pFileName, bool pOpenInViewer = true, bool modalProgress = true, int DPI = -1)
