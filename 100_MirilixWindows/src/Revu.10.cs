@@ -879,8 +879,11 @@ namespace Mirilix.Windows
 
         private void m_oDocuments_OnDocSaved(DradeZa.Document pDocument)
         {
-            // Saving changes the revisions, so the revert menu is rebuilt.
-            RebuildRevertList(pDocument);
+            // Saving changes the revisions, so the revert menu is rebuilt when the saved document is the active one.
+            if (pDocument == ActiveDocument)
+            {
+                RebuildRevertList(pDocument);
+            }
             RefreshDisplay();
         }
 
