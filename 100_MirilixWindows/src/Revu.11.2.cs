@@ -178,14 +178,18 @@ namespace Mirilix.Windows
 
 		private void m_oDocuments_OnDocMessage(Document pDocument, string pMsg)
 		{
-			var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg);
-			oDialog.ShowDialog(this.ParentWindow);
+			using (var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg))
+			{
+				oDialog.ShowDialog(this.ParentWindow);
+			}
 		}
 
 		private void m_oDocuments_OnDocWarning(Document pDocument, string pMsg)
 		{
-			var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg);
-			oDialog.ShowDialog(this.ParentWindow);
+			using (var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg))
+			{
+				oDialog.ShowDialog(this.ParentWindow);
+			}
 		}
 
 		private void m_oDocuments_OnWarningDoNotShowAgain(string pKey, string pMsg)
@@ -223,8 +227,10 @@ namespace Mirilix.Windows
 			}
 			else
 			{
-				var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Err, pMsg);
-				oDialog.ShowDialog(this.ParentWindow);
+				using (var oDialog = new DialogMessage(DialogMessage.DialogMessageEnum.Err, pMsg))
+				{
+					oDialog.ShowDialog(this.ParentWindow);
+				}
 			}
 		}
 
