@@ -186,12 +186,18 @@ namespace Mirilix.Windows
 					// The response is imported from a file path, so it is written to a temp file
 					// first. The host is passed along as the FDF import's source.
 					string pTempFDF = Path.GetTempFileName();
-					File.WriteAllText(pTempFDF, pResponse);
-					new DradeZa.FDF.FDFDocument(pDocument, pTempFDF)
+					try
 					{
-						SourceHostName = uri.Host
-					}.Import();
-					File.Delete(pTempFDF);
+						File.WriteAllText(pTempFDF, pResponse);
+						new DradeZa.FDF.FDFDocument(pDocument, pTempFDF)
+						{
+							SourceHostName = uri.Host
+						}.Import();
+					}
+					finally
+					{
+						File.Delete(pTempFDF);
+					}
 					break;
 				}
 				case DialogResult.No:
@@ -459,14 +465,18 @@ namespace Mirilix.Windows
 
 		private void m_oDocuments_OnDocMessage(Document pDocument, string pMsg)
 		{
-			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg);
-			dialogMessage.ShowDialog(ParentWindow);
+			using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Msg, pMsg))
+			{
+				dialogMessage.ShowDialog(ParentWindow);
+			}
 		}
 
 		private void m_oDocuments_OnDocWarning(Document pDocument, string pMsg)
 		{
-			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg);
-			dialogMessage.ShowDialog(ParentWindow);
+			using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, pMsg))
+			{
+				dialogMessage.ShowDialog(ParentWindow);
+			}
 		}
 
 		private void m_oDocuments_OnWarningDoNotShowAgain(string pKey, string pMsg)
@@ -499,8 +509,10 @@ namespace Mirilix.Windows
 				invoker.BeginInvoke(new HandlerDocumentString(m_oDocuments_OnDocError), pDocument, pMsg);
 				return;
 			}
-			DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Err, pMsg);
-			dialogMessage.ShowDialog(ParentWindow);
+			using (DialogMessage dialogMessage = new DialogMessage(DialogMessage.DialogMessageEnum.Err, pMsg))
+			{
+				dialogMessage.ShowDialog(ParentWindow);
+			}
 		}
 
 		private BBDialogResult m_oDocuments_OnDocErrorRetry(Document pDocument, string pMsg, bool pCloseButton)
