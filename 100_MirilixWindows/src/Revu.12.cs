@@ -743,10 +743,9 @@ namespace Mirilix.Windows
         /// <param name="pSilent">true for no dialogs</param>
         public void ActivateProfile(string pName, bool pSilent)
         {
-            // sName is computed but the full pName is what is passed on. pSilent has no effect
-            // here.
+            // The name is passed on without its extension. pSilent has no effect here.
             string sName = Path.GetFileNameWithoutExtension(pName);
-            this.ProfileManager.ActivateProfile(pName);
+            this.ProfileManager.ActivateProfile(sName);
         }
 
         /// <summary>
@@ -823,8 +822,8 @@ namespace Mirilix.Windows
                 }
 
                 // The file must have a Studio root containing a Session element. If either is
-                // missing this throws a null reference, which the empty catch below swallows, so
-                // nothing happens.
+                // missing this throws a null reference, which the catch below logs and reports
+                // to the user.
                 XmlNode root = studioFile.SelectSingleNode(@"Studio").SelectSingleNode(@"Session");
 
                 XmlNode xmlName = root.SelectSingleNode(@"Name");
@@ -840,8 +839,8 @@ namespace Mirilix.Windows
 
 
                 // Each missing element falls back to its user preference. Present elements must
-                // parse as "True" or "False" ignoring case. Any other text throws and silently
-                // aborts session creation.
+                // parse as "True" or "False" ignoring case. Any other text throws and aborts
+                // session creation with an error message.
                 string sessionName = (xmlName == null) ? CoreLoc.Translated.StrSession : xmlName.InnerText;
                 bool bLogin = (xmlRestrictAttendees == null) ? APreferences.Keg.SessionAttendeeLoginPasswordRequired : 
                     Boolean.Parse(xmlRestrictAttendees.InnerText);
@@ -873,7 +872,11 @@ namespace Mirilix.Windows
 
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex, ex.Message);
+                this.DoErrorMessage(ex.Message);
+            }
         }
 
         //Studio
