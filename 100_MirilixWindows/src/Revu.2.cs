@@ -446,7 +446,7 @@ namespace Mirilix.Windows
         {
             // When pbNoSave is true, the save prompt is skipped and the document is closed without
             // saving.
-            if (pbNoSave || this.CheckClosingFiles(false))
+            if (pbNoSave || this.CheckClosingFiles(false, new List<DradeZa.Document> { pDocument }))
             {
                 // Either the user does not wish to save at this time or they want the changes saved and the close is proceeding. Either way we need to analyze the pages before closing.
                 PageAnalyticsHelper.Instance.AnalyzeContentOnRelease(pDocument);
