@@ -500,6 +500,8 @@ namespace Mirilix.Windows
                     dialogProgress.OnProgressProcess += progressProcessing;
                     dialogProgress.RunProgressTask();
                 }
+                if (isCanceled)
+                    return;
                 pOnSuccess?.Invoke();
                 // Attachments are tracked only after the batch has finished.
                 foreach (var i in processedImageList)
@@ -593,6 +595,9 @@ namespace Mirilix.Windows
                         {
                             case PixelFormat.Undefined:
                             case PixelFormat.Indexed:
+                            case PixelFormat.Format1bppIndexed:
+                            case PixelFormat.Format4bppIndexed:
+                            case PixelFormat.Format8bppIndexed:
                             case PixelFormat.Format16bppArgb1555:
                             case PixelFormat.Format16bppGrayScale:
                                 return oProcessedImage;
@@ -617,14 +622,11 @@ namespace Mirilix.Windows
                                 if (imageWidth <= maxWidth)
                                     return oProcessedImage;
 
-                                // Create throw-away temp spot if needed
-                                string tempImagePath = Path.Combine(Path.GetTempPath(), Path.GetFileName(pFileName));
-                                // The temp name is the source file name alone, so an earlier temp
-                                // copy with the same name is replaced.
-                                if (System.IO.File.Exists(tempImagePath))
-                                {
-                                    System.IO.File.Delete(tempImagePath);
-                                }
+                                // The copy keeps the source file name, in its own new folder
+                                // under the temp folder.
+                                string tempImageDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                                System.IO.Directory.CreateDirectory(tempImageDir);
+                                string tempImagePath = Path.Combine(tempImageDir, Path.GetFileName(pFileName));
 
                                 // Create resized copy in temp folder
                                 float sizingRatio = (float)maxWidth / (float)imageWidth;
