@@ -273,7 +273,7 @@ public partial class Revu : Redline
 
 	public void CloseDocument(PDF.Document pDocument, bool pbNoSave)
 	{
-		if (pbNoSave || CheckClosingFiles(false))
+		if (pbNoSave || CheckClosingFiles(false, new List<PDF.Document> { pDocument }))
 		{
 			PageAnalyticsHelper.Instance.AnalyzeContentOnRelease(pDocument);
 			Documents.Close(pDocument, false, false, false);
