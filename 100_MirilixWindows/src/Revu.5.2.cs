@@ -124,14 +124,15 @@ namespace Mirilix.Windows
                   {
                         pMarkup.AddAttachment(result.ImagePath);
                   }
-                  // The temporary copy made during processing is deleted after it has been
-                  // attached. A failed delete is ignored so that it cannot undo an attachment that
-                  // already succeeded.
+                  // The temporary copy made during processing, and its folder, are deleted after
+                  // it has been attached. A failed delete is ignored so that it cannot undo an
+                  // attachment that already succeeded.
                   try
                   {
                         if (result.IsTemporary)
                         {
                               File.Delete(result.ImagePath);
+                              Directory.Delete(Path.GetDirectoryName(result.ImagePath));
                         }
                         return result;
                   }
@@ -471,14 +472,16 @@ namespace Mirilix.Windows
                               Arguments = "start ms-settings:optionalfeatures",
                               CreateNoWindow = true
                         };
-                        Process process = new Process
+                        using (Process process = new Process
                         {
                               StartInfo = startInfo
-                        };
-                        process.Start();
-                        // The call waits at most one second, so it does not block the UI on the
-                        // launched process. It does not kill the process.
-                        process.WaitForExit(1000);
+                        })
+                        {
+                              process.Start();
+                              // The call waits at most one second, so it does not block the UI on the
+                              // launched process. It does not kill the process.
+                              process.WaitForExit(1000);
+                        }
                   }
                   catch (Exception pException)
                   {
@@ -612,7 +615,7 @@ namespace Mirilix.Windows
                         saveFileDialog.FileName = Path.GetFileNameWithoutExtension(activeDocumentContext.Document.LocalFileName);
                         saveFileDialog.RestoreDirectory = true;
                         saveFileDialog.SupportMultiDottedExtensions = true;
-                        switch (DMSManager.SaveAsDialog(activeDocumentContext.Document, Path.ChangeExtension(saveFileDialog.FileName, ".bax"), true, false, false, DMSFileFilterType.Custom, out var pFile))
+                        switch (DMSManager.SaveAsDialog(activeDocumentContext.Document, saveFileDialog.FileName + ".bax", true, false, false, DMSFileFilterType.Custom, out var pFile))
                         {
                         case DialogResult.Retry:
                               if (saveFileDialog.ShowDialog(ParentWindow) == DialogResult.OK)
