@@ -86,7 +86,11 @@ namespace Mirilix.Windows
 						rDeleteFlag = true;
 					}
 					else
+					{
+						theInvoker.Invoke(new System.Action<DradeZa.Document, Boolean, Boolean, Boolean>(theDocs.Close), new Object[] { theExtractDoc, true, false, false });
+						theInvoker.Invoke(new DradeZa.HandlerBoolBool(theDocs.CloseAll), new Object[] { false, true });
 						return false;
+					}
 				}
 
 				if (rDeleteFlag)
@@ -150,22 +154,24 @@ namespace Mirilix.Windows
 			{
 				rProcessStartInfo.UseShellExecute = false;
 			};
-			var rSnifferProcess = new System.Diagnostics.Process();
-			rSnifferProcess.StartInfo = rProcessStartInfo;
-			rSnifferProcess.EnableRaisingEvents = true;
+			using (var rSnifferProcess = new System.Diagnostics.Process())
+			{
+				rSnifferProcess.StartInfo = rProcessStartInfo;
+				rSnifferProcess.EnableRaisingEvents = true;
 
-			rSnifferProcess.Start();
-			// Waits in 100 ms slices and pumps Windows messages between them, so the UI keeps
-			// running and can re-enter this form during the conversion.
-			while (!rSnifferProcess.HasExited)
-			{
-				rSnifferProcess.WaitForExit(100);
-				System.Windows.Forms.Application.DoEvents();
-			}
-			if (rSnifferProcess.ExitCode != 1)
-			{
-				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Conversion, $"ConvertIFCToU3D", "Failure");
-				return false;
+				rSnifferProcess.Start();
+				// Waits in 100 ms slices and pumps Windows messages between them, so the UI keeps
+				// running and can re-enter this form during the conversion.
+				while (!rSnifferProcess.HasExited)
+				{
+					rSnifferProcess.WaitForExit(100);
+					System.Windows.Forms.Application.DoEvents();
+				}
+				if (rSnifferProcess.ExitCode != 1)
+				{
+					Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Conversion, $"ConvertIFCToU3D", "Failure");
+					return false;
+				}
 			}
 
 			Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Conversion, $"ConvertIFCToU3D", "Success");
@@ -598,7 +604,7 @@ namespace Mirilix.Windows
 								// The jump uses the scale of the source document's context.
 								this.DoDestination(rGoToRAction.RemoteDestination, rDocContext.Scale);
 							}
-							else
+							else if (rOpenDocContext != null)
 								rOpenDocContext.PendingAction = rGoToRAction;
 						}
 					}
