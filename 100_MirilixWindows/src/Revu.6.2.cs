@@ -428,12 +428,15 @@ namespace Mirilix.Windows
                     progress.OnProgressProcess += processBatch;
                     progress.RunProgressTask(false);
                 }
-                // The success callback runs even after a cancel. Attachments are tracked only
-                // after it returns.
-                pOnSuccess?.Invoke();
-                foreach (var processedImage in processedImageList)
+                // The success callback runs only when the batch was not cancelled. Attachments are
+                // tracked only after it returns.
+                if (!isCanceled)
                 {
-                    TrackImageAttachment(processedImage);
+                    pOnSuccess?.Invoke();
+                    foreach (var processedImage in processedImageList)
+                    {
+                        TrackImageAttachment(processedImage);
+                    }
                 }
             }
             finally
@@ -558,9 +561,11 @@ namespace Mirilix.Windows
                                     if (originalWidth <= newWidth)
                                         return result;
 
-                                    // The copy is named after the source file in the temp folder.
-                                    // Any file already there with that name is replaced.
-                                    string outputPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(pFileName));
+                                    // The copy is named after the source file, in its own new
+                                    // folder under the temp folder.
+                                    string outputDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                                    System.IO.Directory.CreateDirectory(outputDir);
+                                    string outputPath = System.IO.Path.Combine(outputDir, System.IO.Path.GetFileName(pFileName));
                                     if (System.IO.File.Exists(outputPath))
                                     {
                                         System.IO.File.Delete(outputPath);
