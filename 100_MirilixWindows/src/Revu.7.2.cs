@@ -501,7 +501,7 @@ namespace Mirilix.Windows
                                 if (fexists)
                                 {
                                     ActionGoToR aaa = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
-                                    aaa.EditRaw(ExtractPages_UpdateHyperlinksForDeletedPages(index, pOriginalPages, pDeletePages), filePath, updatedToRelative, dest.DesintationType, dest.Params);
+                                    aaa.EditRaw(index, filePath, updatedToRelative, dest.DesintationType, dest.Params);
                                     // Children of the old link are deleted before the new action
                                     // is assigned, so no part of the previous action remains.
                                     newLinks[row].DeleteAllChildren();
@@ -603,6 +603,8 @@ namespace Mirilix.Windows
 
                         if (!lSplitDoc.DocCatalog.Pages.Insert(0, pDoc, lPage, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
                         {
+                            invoker.Invoke(new Action<Document, bool, bool, bool>(ds.Close), lSplitDoc, true, false, false);
+                            invoker.Invoke(new HandlerBoolBool(ds.CloseAll), false, true);
                             return false;
                         }
                         try
@@ -642,9 +644,9 @@ namespace Mirilix.Windows
                             invoker.Invoke(new DradeZa.Remote.ARemoteDocument.HandlerCommitMarkups(pDoc.RemoteDocument.CommitMarkups), lSplitDoc, lPage);
                         }
 
-                        // In this branch the save result is ignored, and lSuccess stays true. A
-                        // failed save is not detected here, unlike the single-file branch.
-                        invoker.Invoke(new HandlerSave(lSplitDoc.Save), APreferences.Keg.DocumentSaveMode, -1);
+                        // In this branch a failed save clears lSuccess, as in the single-file
+                        // branch, while the remaining files are still written.
+                        lSuccess &= (bool)invoker.Invoke(new HandlerSave(lSplitDoc.Save), APreferences.Keg.DocumentSaveMode, -1);
                         invoker.Invoke(new Action<Document, bool, bool, bool>(ds.Close), lSplitDoc, true, false, false);
 
                         if (pDMSFolder != null)
@@ -654,8 +656,9 @@ namespace Mirilix.Windows
                             {
                                 // A failed upload blanks that filename in the caller's list, which
                                 // tells the caller which outputs are missing. The loop still
-                                // continues with the next page.
+                                // continues with the next page, and no source pages are deleted.
                                 filenames[i] = string.Empty;
+                                lSuccess &= !pDeletePages;
                             }
                         }
 
@@ -663,6 +666,7 @@ namespace Mirilix.Windows
                         // never leaves a half-written output.
                         if (pCancel)
                         {
+                            invoker.Invoke(new HandlerBoolBool(ds.CloseAll), false, true);
                             return false;
                         }
                     }
@@ -686,6 +690,8 @@ namespace Mirilix.Windows
                     lSplitDoc.CopyDocDataForExtract( pDoc, pExcludeLayersWithoutMarkup );
                     if (!lSplitDoc.DocCatalog.Pages.Insert(0, pDoc, pages, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
                     {
+                        invoker.Invoke(new Action<Document, bool, bool, bool>(ds.Close), lSplitDoc, true, false, false);
+                        invoker.Invoke(new HandlerBoolBool(ds.CloseAll), false, true);
                         return false;
                     }
 
@@ -849,7 +855,7 @@ namespace Mirilix.Windows
                     }
 
                     // If none of the requested layers exist in the new document, the method
-                    // returns false before saving or closing it.
+                    // closes it without saving and returns false.
                     if (lSplitDocOCGroups.Count > 0)
                     {
                         HashSet<OCGroup> deleteGroups = new HashSet<OCGroup>();
@@ -880,6 +886,8 @@ namespace Mirilix.Windows
                     }
                     else //no layers preserved, return false
                     {
+                        invoker.Invoke(new Action<Document, bool, bool, bool>(ds.Close), lSplitDoc, true, false, false);
+                        invoker.Invoke(new HandlerBoolBool(ds.CloseAll), false, true);
                         return false;
                     }
                 }
@@ -956,10 +964,12 @@ namespace Mirilix.Windows
                 appProcess.WaitForExit(100);
                 System.Windows.Forms.Application.DoEvents();
             }
+            int lExitCode = appProcess.ExitCode;
+            appProcess.Dispose();
 
             // The converter reports success with exit code 1. Zero or any other code counts as
             // failure.
-            if (appProcess.ExitCode != 1)
+            if (lExitCode != 1)
             {
                 Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.P3DConverter, "ConvertIFCToU3D", "Failure");
                 return false;
