@@ -303,6 +303,8 @@ namespace Mirilix.Windows
                 // discovery calls.
                 Task.Run(async () =>
                 {
+                    try
+                    {
                     // Cloud toolsets are needed only when the classic tool chest tab exists, and
                     // only when discovery is supplied.
                     if (DockTabs["Tool Chest Classic"] is DockTabToolChest && discovery != null)
@@ -343,6 +345,11 @@ namespace Mirilix.Windows
                         }
 
 
+                    }
+                    }
+                    catch (Exception e)
+                    {
+                        PDFUtil.Report.Err(e);
                     }
 
                 });
@@ -422,6 +429,7 @@ namespace Mirilix.Windows
         /// <param name="pClearFullScreenMode">if we should clear full screen mode when switching to view mode</param>
         internal void SetInViewMode(bool pViewMode, bool pClearFullScreenMode)
         {
+            var suspended = false;
             try
             {
                 // Returning early when the mode already matches avoids a redundant
@@ -435,6 +443,7 @@ namespace Mirilix.Windows
 
                 User32.SuspendDrawing(MainWindow);
                 MainWindow?.SuspendLayout();
+                suspended = true;
                 // The nav bar height is captured before any SetViewMode call because those calls
                 // can change it. -1 marks a missing container, and only a positive value is
                 // restored below.
@@ -460,6 +469,7 @@ namespace Mirilix.Windows
                 RefreshDisplay();
                 MainWindow?.ResumeLayout();
                 User32.ResumeDrawing(MainWindow);
+                suspended = false;
 
                 // The event fires only after drawing has resumed, and is skipped on an early
                 // return or an exception.
@@ -471,6 +481,11 @@ namespace Mirilix.Windows
                 // runs from entitlement callbacks and login refresh.
                 PDFUtil.Report?.Err(ex);
                 UtilitiesFactory.Worker?.GetAnalytics()?.HandledException(ex, "Catching Exception that was crashing Revu.");
+                if (suspended)
+                {
+                    MainWindow?.ResumeLayout();
+                    User32.ResumeDrawing(MainWindow);
+                }
             }
         }
 
