@@ -587,7 +587,7 @@ namespace Mirilix.Windows
                                 ActivateDocument(tDocument);
                                 DoDestination(tActionGoToR.RemoteDestination, tContext.Scale);
                             }
-                            else
+                            else if (tContextRemote != null)
                             {
                                 tContextRemote.PendingAction = tActionGoToR;
                             }
