@@ -174,6 +174,7 @@ namespace Mirilix.Windows
             {
                 var dialog = new DialogSpellCheck(_messageManager);
                 dialog.ShowDialog(ParentWindow);
+                dialog.Dispose();
             }
         }
 
@@ -388,6 +389,8 @@ namespace Mirilix.Windows
                     dialog.ShowDialog(ParentWindow);
                 }
             }
+
+            dialog.Dispose();
         }
 
         public void DocumentCreateHyperlinksFromURLs(Page pActivePage, List<int> pSelectedPages)
