@@ -81,6 +81,7 @@ namespace Mirilix.Windows
 				return;
 			}
 			List<string> list = new List<string>();
+			List<int> list2 = new List<int>();
 			StringBuilder stringBuilder = new StringBuilder();
 			bool flag = false;
 			// Command-line arguments can split an unquoted path at its spaces. Consecutive
@@ -101,12 +102,18 @@ namespace Mirilix.Windows
 						stringBuilder.Append(" ");
 					}
 					stringBuilder.Append(pPath);
+					list2.Add(list.Count - 1);
 					pPath = stringBuilder.ToString();
 					if (!File.Exists(pPath))
 					{
 						continue;
 					}
 					stringBuilder.Clear();
+					for (int k = list2.Count - 1; k >= 0; k--)
+					{
+						list.RemoveAt(list2[k]);
+					}
+					list2.Clear();
 					list.Add(pPath);
 				}
 				DocumentAnalyticsHelper.EventTrackOpen(pPath);
@@ -114,7 +121,7 @@ namespace Mirilix.Windows
 				string text2 = text;
 				if (text2 != null)
 				{
-					if (text2 == ".pdf" || text2 == ".fdf" || text2 == ".bfx" || text2 == ".ifc" || text2 == ".bax" || text2 == ".bex" || text2 == ".btx" || text2 == ".bpx" || text2 == ".jpg" || text2 == ".jpe" || text2 == ".bhx" || text2 == ".blx" || text2 == ".pln" || text2 == ".bmp" || text2 == ".dib" || text2 == ".gif" || text2 == ".tif" || text2 == ".png" || text2 == ".u3d" || text2 == ".jpeg" || text2 == ".jfif" || text2 == ".tiff" || text2 == ".studio")
+					if (text2 == ".pdf" || text2 == ".fdf" || text2 == ".bfx" || text2 == ".ifc" || text2 == ".bax" || text2 == ".bex" || text2 == ".btx" || text2 == ".bpx" || text2 == ".jpg" || text2 == ".jpe" || text2 == ".bhx" || text2 == ".blx" || text2 == ".pln" || text2 == ".bmp" || text2 == ".dib" || text2 == ".gif" || text2 == ".tif" || text2 == ".png" || text2 == ".u3d" || text2 == ".prc" || text2 == ".jpeg" || text2 == ".jfif" || text2 == ".tiff" || text2 == ".studio")
 					{
 						continue;
 					}
@@ -141,6 +148,7 @@ namespace Mirilix.Windows
 						string tempFile = AFileSource.GetTempFile(pPath, ".pdf");
 						File.Copy(pPath, tempFile);
 						pFiles[i] = tempFile;
+						list[list.Count - 1] = tempFile;
 					}
 					else
 					{
