@@ -215,8 +215,8 @@ namespace Mirilix.Windows
             if (mark360 || proc.Is360 == false)
                 pMarkup.AddAttachment(proc.ImagePath);
 
-            // Try to delete the temp image we may have created
-            try { if (proc.IsTemporary) File.Delete(proc.ImagePath); } catch { }
+            // Try to delete the temp image we may have created, and its folder
+            try { if (proc.IsTemporary) { File.Delete(proc.ImagePath); Directory.Delete(Path.GetDirectoryName(proc.ImagePath)); } } catch { }
             return proc;
         }
 
@@ -560,11 +560,13 @@ namespace Mirilix.Windows
                                                      CreateNoWindow = true
                                                  };
 
-                Process process = new Process { StartInfo = startInfo };
-                process.Start(); 
-                // Waits at most one second. A slow PowerShell start does not block the caller any
-                // longer than that.
-                process.WaitForExit(1000);
+                using (Process process = new Process { StartInfo = startInfo })
+                {
+                    process.Start(); 
+                    // Waits at most one second. A slow PowerShell start does not block the caller any
+                    // longer than that.
+                    process.WaitForExit(1000);
+                }
             }
             catch (Exception ex)
             {
@@ -709,7 +711,7 @@ namespace Mirilix.Windows
                 ADMSDocument adms;
                 // For example, a local file "Level 1.pdf" gives the dialog name "Level 1", which
                 // is proposed here as "Level 1.bax".
-                DialogResult result = DMSManager.SaveAsDialog(dc.Document, Path.ChangeExtension(dlg.FileName, ".bax"),
+                DialogResult result = DMSManager.SaveAsDialog(dc.Document, dlg.FileName + ".bax",
                                                                 true, false, false, DMSFileFilterType.Custom,
                                                                 out adms);
 
