@@ -625,7 +625,7 @@ namespace Mirilix.Windows
             string oProf = Path.GetFileNameWithoutExtension(pName);
 
             // Activate the profile
-            this.ProfileManager.ActivateProfile(pName);
+            this.ProfileManager.ActivateProfile(oProf);
         }
 
         /// <summary>
@@ -716,7 +716,7 @@ namespace Mirilix.Windows
                 }
 
                 // A file without a Studio/Session element throws here, and the surrounding catch
-                // ends the call without creating a session.
+                // reports the error without creating a session.
                 XmlNode xSessionNode = oDoc.SelectSingleNode("Studio").SelectSingleNode("Session");
                 XmlNode xName = xSessionNode.SelectSingleNode("Name");
                 XmlNode xRestrictAttendees = xSessionNode.SelectSingleNode("RestrictAttendees");
@@ -769,9 +769,10 @@ namespace Mirilix.Windows
                         files);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // do nothing.
+                PDFUtil.Report.Err(ex, ex.Message);
+                DoErrorMessage(ex.Message);
             }
         }
 
