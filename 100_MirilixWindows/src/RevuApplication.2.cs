@@ -513,6 +513,7 @@ namespace Mirilix.Windows
         {
             var args = Environment.GetCommandLineArgs();
             int tries = 3;
+            bool channelRegistered = false;
             // There are up to three attempts. A failed attempt sleeps 100 to 900 ms in 100 ms
             // steps. The random seed mixes the argument text with the current millisecond so that
             // instances started together retry at different times. If all attempts fail, the
@@ -523,7 +524,11 @@ namespace Mirilix.Windows
                 {
                     // The channel name includes the user name, so each user's instances talk only
                     // to that user's server.
-                    ChannelServices.RegisterChannel(new IpcChannel("RevuArgumentsClient_" + Environment.UserName), false);
+                    if (!channelRegistered)
+                    {
+                        ChannelServices.RegisterChannel(new IpcChannel("RevuArgumentsClient_" + Environment.UserName), false);
+                        channelRegistered = true;
+                    }
                     var url = $"ipc://RevuArgumentServer_{Environment.UserName}/RevuRemoteArguments";
                     RemoteArguments remoteArguments = (RemoteArguments)Activator.GetObject(typeof(RemoteArguments), url);
                     remoteArguments.PassArguments(args);
