@@ -104,6 +104,7 @@ namespace Mirilix.Windows
                     GDI32.DeleteObject(hBitmap);
                 }
                 GDI32.DeleteDC(memDc);
+                bitmap.Dispose();
             }
         }
 
@@ -705,11 +706,12 @@ namespace Mirilix.Windows
             int sendAttempts = 3;
             for (int ii = 0; ii < sendAttempts; ii++)
             {
+                System.Runtime.Remoting.Channels.Ipc.IpcChannel clientChannel = null;
                 try
                 {
                     // The channel and server names include the Windows user name, so launches
                     // reach only the same user's running instance.
-                    System.Runtime.Remoting.Channels.Ipc.IpcChannel clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel("RevuArgumentsClient_" + Environment.UserName);
+                    clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcChannel("RevuArgumentsClient_" + Environment.UserName);
                     System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(clientChannel, false);
 
                     string url = "ipc://RevuArgumentServer_" + Environment.UserName + "/RevuRemoteArguments";
@@ -730,6 +732,12 @@ namespace Mirilix.Windows
                 }
                 catch
                 {
+                    if (clientChannel != null)
+                    {
+                        try { System.Runtime.Remoting.Channels.ChannelServices.UnregisterChannel(clientChannel); }
+                        catch { }
+                    }
+
                     StringBuilder builder = new StringBuilder();
                     foreach (var item in args)
                     {
