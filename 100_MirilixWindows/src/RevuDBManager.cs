@@ -214,6 +214,11 @@ namespace Mirilix.Windows
                     {
                         PDFUtil.Report.Err(ex);
 
+                        if (l_db != null)
+                        {
+                            l_db.Dispose();
+                        }
+
                         // The first failure marks the version "unknown" and calls this getter once
                         // more, so the upgrade is retried. A second failure disables recent files
                         // and returns null, which ends the recursion.
