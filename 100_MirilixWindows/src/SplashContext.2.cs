@@ -118,13 +118,15 @@ namespace Mirilix.Windows
                 string strPath = System.IO.Path.Combine(UtilitiesFactory.Worker.LogFolder, "RevuFatalExceptionDump.log");
                 if (System.IO.File.Exists(strPath))
                     System.IO.File.Delete(strPath);
-                var oFile = System.IO.File.CreateText(strPath);
-                oFile.WriteLine("Fatal Exception Occured At: " + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
-                oFile.WriteLine("Exception: " + pException.Message);
-                oFile.WriteLine("Method: " + pException.TargetSite?.ToString());
-                oFile.WriteLine("StackTrace: " + pException.StackTrace);
-                oFile.Flush();
-                oFile.Close();
+                using (var oFile = System.IO.File.CreateText(strPath))
+                {
+                    oFile.WriteLine("Fatal Exception Occured At: " + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
+                    oFile.WriteLine("Exception: " + pException.Message);
+                    oFile.WriteLine("Method: " + pException.TargetSite?.ToString());
+                    oFile.WriteLine("StackTrace: " + pException.StackTrace);
+                    oFile.Flush();
+                    oFile.Close();
+                }
             }
             catch { }
         }
