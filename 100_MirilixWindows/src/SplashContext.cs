@@ -151,17 +151,18 @@ namespace Mirilix.Windows
                     File.Delete(fileName);
                 }
 
-                StreamWriter oWriter = File.CreateText(fileName);
+                using (StreamWriter oWriter = File.CreateText(fileName))
+                {
+                    oWriter.WriteLine("Fatal Exception Occured At: " + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
+                    oWriter.WriteLine("Exception: " + pException.Message);
 
-                oWriter.WriteLine("Fatal Exception Occured At: " + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString());
-                oWriter.WriteLine("Exception: " + pException.Message);
+                    oWriter.WriteLine("Method: " + pException.TargetSite?.ToString());
 
-                oWriter.WriteLine("Method: " + pException.TargetSite?.ToString());
+                    oWriter.WriteLine("StackTrace: " + pException.StackTrace);
 
-                oWriter.WriteLine("StackTrace: " + pException.StackTrace);
-
-                oWriter.Flush();
-                oWriter.Close();
+                    oWriter.Flush();
+                    oWriter.Close();
+                }
 
                 
 
