@@ -1678,9 +1678,10 @@ namespace Mirilix.Windows.Support.Annotations
                                 AnnotationFreeText pFreeText = oMarkup as AnnotationFreeText;
                                 bool bOpacityIsTheSame = BBMath.Equals(pFreeText.Opacity, pOpacityDynamic);
                                 bool bOpacityFillIsTheSame = BBMath.Equals(pFreeText.OpacityFill, pOpacityDynamic);
-                                // For free text the gate tests only the fill opacity, so a change
-                                // to the markup opacity alone does not trigger an edit here.
-                                if (pFreeText.OpacityFill != pOpacityDynamic)
+                                // Same gate as for shapes: an edit happens when either chosen
+                                // opacity really changes.
+                                if ((blnChangeOpacity == true && bOpacityIsTheSame == false) ||
+                                    (blnChangeOpacityFill == true && bOpacityFillIsTheSame == false))
                                 {
                                     if (pEditAndRebuild)
                                     {
@@ -2521,7 +2522,7 @@ namespace Mirilix.Windows.Support.Annotations
                 oOldCounts.AddRange(pAnnotations);
 
                 // if the primary annotation is grouped with anything, ungroup all
-                if ((pPrimary as AnnotationMarkup).IsGrouped)
+                if (pPrimary is AnnotationMarkup && (pPrimary as AnnotationMarkup).IsGrouped)
                 {
                     (pPrimary as AnnotationMarkup).UngroupAnnotations();
                 }
@@ -3221,9 +3222,12 @@ namespace Mirilix.Windows.Support.Annotations
 
                 // Need to clamp this value -> Min 10%, Max 1000% so we don't run into precision issues
                 float val;
-                float.TryParse(newText.ToString(), out val);
-                if (val < 10f) val = 10f;
-                if (val > 1000f) val = 1000f;
+                if (float.TryParse(newText.ToString(), out val))
+                {
+                    if (val < 10f) val = 10f;
+                    if (val > 1000f) val = 1000f;
+                    SetLineEndScale(comboBox, val / 100F);
+                }
 
                 if (s_oLineEndComboEventCache.TryGetValue(comboBox as System.Windows.Forms.ComboBox, out callback))
                 {
