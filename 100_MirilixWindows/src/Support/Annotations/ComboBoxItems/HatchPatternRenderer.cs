@@ -55,7 +55,9 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			pen.Dispose();
 			g.Dispose();
 
-			return new TextureBrush(bmp);
+			var textureBrush = new TextureBrush(bmp);
+			bmp.Dispose();
+			return textureBrush;
 		}
 
 		public void DrawItem(DrawItemEventArgs e, Font pFont, Font pFontItalic, bool pDrawBackground, bool isEnabled)
