@@ -92,9 +92,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                 Theme.UIBackgroundColor.B));
 
             // A selected item replaces the opaque background brush with the tint colour at
-            // Theme.SelectedOpacity alpha; the first brush is then never disposed.
+            // Theme.SelectedOpacity alpha; the first brush is disposed before it is replaced.
             if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
             {
+                oBrush.Dispose();
                 oBrush = new SolidBrush(Color.FromArgb(
                     (int)(Theme.SelectedOpacity * 255),
                     Theme.ItemTintColor.R,
@@ -139,7 +140,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
             // Clipping to the item bounds keeps the decoration, which can extend past the line
             // end, from painting into neighbouring items.
-            e.Graphics.Clip = new Region(e.Bounds);
+            using (Region oClip = new Region(e.Bounds))
+            {
+                e.Graphics.Clip = oClip;
+            }
 
             // The decoration radius scales with the display factor; at a factor of 2 it is 5
             // pixels.
@@ -166,8 +170,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             // This mirrors about the horizontal centre line of the item: y maps to 2*centre - y,
             // so the centre row stays in place while up and down swap. The path is presumably
             // built with y pointing up.
-            e.Graphics.MultiplyTransform(
-                new Matrix(1f, 0, 0, -1, 0, (e.Bounds.Y + e.Bounds.Height / 2) * 2));
+            using (Matrix oMirror = new Matrix(1f, 0, 0, -1, 0, (e.Bounds.Y + e.Bounds.Height / 2) * 2))
+            {
+                e.Graphics.MultiplyTransform(oMirror);
+            }
 
             // Only closed shapes are filled; open, butt and slash ends are stroked only.
             switch (m_eLineEndEnu)
@@ -197,6 +203,8 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
             oPen.Dispose();
             oFillbrush.Dispose();
+            oMatrixOriginal.Dispose();
+            oPath.Dispose();
         }
 
         #endregion Internal Methods
@@ -216,7 +224,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_eLineEndEnu.GetHashCode();
         }
 
         #endregion Override Methods
