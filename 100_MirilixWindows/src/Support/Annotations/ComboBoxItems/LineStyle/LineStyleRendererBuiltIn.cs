@@ -66,7 +66,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
                     // Set anti-aliasing explicitly since clipping is a set smoothing mode
                     SmoothingMode smoothMode = pGraphics.SmoothingMode;
                     pGraphics.SmoothingMode = SmoothingMode.HighQuality;
-                    pGraphics.Clip = new Region(new Rectangle(pRectangle.X + 3, pRectangle.Y + 2, pRectangle.Width - 6, pRectangle.Height - 4));
+                    pGraphics.SetClip(new Rectangle(pRectangle.X + 3, pRectangle.Y + 2, pRectangle.Width - 6, pRectangle.Height - 4));
 
                     for (int i = 0; i < worms; i++)
                     {
@@ -111,6 +111,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
 
                         // Revert pGraphics clipping
                         pGraphics.Clip = region;
+
+                        pathReg.Dispose();
+                        gp.Dispose();
+                        region.Dispose();
                     }
                     pGraphics.SmoothingMode = smoothMode;
                     pGraphics.ResetClip();
