@@ -187,7 +187,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                     // All arcs are clipped to r inset by 3 pixels horizontally and 2 pixels
                     // vertically.
-                    g.Clip = new Region(new Rectangle(r.X + 3, r.Y + 2, r.Width - 6, r.Height - 4));
+                    using (Region insetClip = new Region(new Rectangle(r.X + 3, r.Y + 2, r.Width - 6, r.Height - 4))) g.Clip = insetClip;
                     for (int a = 0; a < poolRows; a++)
                     {
                         Rectangle innerCloudRect = new Rectangle(r.X + 3 + a * (unitWidth - 4), r.Y + 2, unitWidth, unitWidth);
@@ -208,6 +208,9 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                         g.Clip = newClipRegion;
                         g.DrawEllipse(pen, innerCloudRect);
                         g.Clip = oldClip;
+                        oldClip.Dispose();
+                        newClipRegion.Dispose();
+                        newClip.Dispose();
                     }
                     // The Graphics object belongs to the list item drawing, so its clip must not
                     // leak to later drawing.
@@ -226,6 +229,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			
                 b.Dispose();
             }
+            pen.Dispose();
         }
 
 		/// <summary>
@@ -256,7 +260,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			System.Drawing.Drawing2D.Matrix oldMatrix = rg.Transform;
 			// This mirrors vertically about the horizontal line through sp.Y, so points on the
 			// line stay in place while the marker shape is flipped.
-			rg.MultiplyTransform(new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, sp.Y * 2));
+			using (System.Drawing.Drawing2D.Matrix mirror = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, sp.Y * 2)) rg.MultiplyTransform(mirror);
 			// Only closed shapes are filled. Every shape also gets an outline from the pen below.
 			switch (pLineStyle)
 			{
@@ -271,6 +275,8 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			rg.DrawPath(p, endPath);
 			// The saved transform is restored so the mirroring applies only to this marker.
 			rg.Transform = oldMatrix;
+			oldMatrix.Dispose();
+			endPath.Dispose();
 			return;            
 		}
     }
