@@ -128,6 +128,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             if (e.Index > -1)
             {
                 var oFont = e.Font;
+                bool bEnabled = IsEnabled && pIsEnabled;
                 ILineStyle oStyle = m_oLineStyleObj as ILineStyle;
                 if (oStyle != null)
                 {
@@ -135,10 +136,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                     {
                         ITALIC_FONT = new Font(oFont, FontStyle.Italic);
                     }
-                    // The renderer is passed IsEnabled, not pIsEnabled, so the parameter has no
-                    // effect on this branch. CreateRenderer throws for style types other than
+                    // The renderer is passed the item's enabled state combined with pIsEnabled.
+                    // CreateRenderer throws for style types other than
                     // built-in and custom.
-                    ALineStyleRenderer.CreateRenderer(oStyle).DrawItem(e, oFont, ITALIC_FONT, pDrawBackground, IsEnabled);
+                    ALineStyleRenderer.CreateRenderer(oStyle).DrawItem(e, oFont, ITALIC_FONT, pDrawBackground, bEnabled);
                 }
                 else if (m_oLineStyleObj is LineSetMissingItem)
                 {
@@ -172,12 +173,12 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
                             bool bSelected = ((e.State & DrawItemState.Selected) == DrawItemState.Selected);
 
-                            Color oBackColor = IsEnabled ? e.BackColor : Theme.UIBackgroundColor;
+                            Color oBackColor = bEnabled ? e.BackColor : Theme.UIBackgroundColor;
 
-                            Color oTextColor = IsEnabled ? e.ForeColor : Theme.DisabledColor;
+                            Color oTextColor = bEnabled ? e.ForeColor : Theme.DisabledColor;
                             // The hint keeps the fore colour only while the item is selected and
                             // enabled; otherwise it uses the disabled colour.
-                            Color oMessageColor = bSelected && IsEnabled ? e.ForeColor : Theme.DisabledColor;
+                            Color oMessageColor = bSelected && bEnabled ? e.ForeColor : Theme.DisabledColor;
 
                             Rectangle oFirstLineRec;
 
