@@ -99,7 +99,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             int nCheckeredControlAreasX = 10;
             int nCheckeredControlAreasY = 2;
 
-            e.Graphics.Clip = new Region(oBounds);
+            e.Graphics.SetClip(oBounds);
 
             // Integer division truncates the cell size: a width of 95 gives cells 9 wide. The
             // loops run one cell past the count in each direction, and the clip cuts off the
