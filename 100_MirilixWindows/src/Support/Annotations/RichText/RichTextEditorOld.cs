@@ -562,8 +562,8 @@ namespace Mirilix.Windows.Support.Annotations.RichText
         /// <summary>Cuts the text from the text field</summary>
         public void Cut()
         {
-            Copy();
-            DeleteSelection();
+            if (Copy() || !m_oContainer.SupportCopy)
+                DeleteSelection();
         }
 
         /// <summary>Copies the text from the text field, replicating it to the clipboard</summary>
@@ -594,7 +594,14 @@ namespace Mirilix.Windows.Support.Annotations.RichText
                     data.SetText(text);
 
                 // Passing true keeps the data on the clipboard after the application exits.
-                Clipboard.SetDataObject(data, true);
+                try
+                {
+                    Clipboard.SetDataObject(data, true);
+                }
+                catch (System.Runtime.InteropServices.ExternalException)
+                {
+                    return false;
+                }
 
                 m_oContainer.RefreshDisplay();
 
@@ -1569,8 +1576,8 @@ namespace Mirilix.Windows.Support.Annotations.RichText
 
                     if (m_oStyleQueue.Count > 0)
                     {
-                        ProcessStyleQueue(oldCursorPos, text[newCursorPos - 1], false);
-                        text = text.Remove(newCursorPos - 1, 1);
+                        ProcessStyleQueue(oldCursorPos, text[0], false);
+                        text = text.Remove(0, 1);
                         oldCursorPos++;
                     }
 
@@ -2792,7 +2799,7 @@ namespace Mirilix.Windows.Support.Annotations.RichText
                     // With a selection, the collapse point itself is compared against the wrap
                     // boundary. Otherwise the position one step back is compared, so stepping left
                     // onto a soft wrap puts the caret at the start of the following line.
-                    int testVal = hasSelection ? consumedChars : consumedChars - 1;
+                    int testVal = hasSelection ? consumedChars : consumedChars + 1;
                     int temp = hasSelection ? cp : cp - 1;
 
                     if (cp == testVal && prevLine[prevLine.Count - 1].Char != '\r')
