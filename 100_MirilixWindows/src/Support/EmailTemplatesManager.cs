@@ -123,10 +123,9 @@ namespace Mirilix.Windows.Support
                         m_to = new List<string>();
                         foreach (XmlNode node in nodes)
                         {
-                            // An empty to element has no FirstChild, so reading its Value throws;
-                            // Save never writes such an element because it encodes each entry as
-                            // text.
-                            val = WebUtil.BBUrlDecode(node.FirstChild.Value, true);
+                            // An empty to element has no FirstChild; Save writes one for an empty
+                            // entry, so it reads back as an empty string.
+                            val = node.FirstChild == null ? string.Empty : WebUtil.BBUrlDecode(node.FirstChild.Value, true);
                             m_to.Add(val);
                         }
                     }
@@ -137,7 +136,7 @@ namespace Mirilix.Windows.Support
                         m_cc = new List<string>();
                         foreach (XmlNode node in nodes)
                         {
-                            val = WebUtil.BBUrlDecode(node.FirstChild.Value, true);
+                            val = node.FirstChild == null ? string.Empty : WebUtil.BBUrlDecode(node.FirstChild.Value, true);
                             m_cc.Add(val);
                         }
                     }
@@ -148,7 +147,7 @@ namespace Mirilix.Windows.Support
                         m_bcc = new List<string>();
                         foreach (XmlNode node in nodes)
                         {
-                            val = WebUtil.BBUrlDecode(node.FirstChild.Value, true);
+                            val = node.FirstChild == null ? string.Empty : WebUtil.BBUrlDecode(node.FirstChild.Value, true);
                             m_bcc.Add(val);
                         }
                     }
@@ -168,7 +167,7 @@ namespace Mirilix.Windows.Support
                 // FileMode.Create truncates an existing file, so saving replaces the whole
                 // template.
                 FileStream fs = new FileStream(pPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                XmlTextWriter doc = new XmlTextWriter(fs, Encoding.UTF8);
+                using XmlTextWriter doc = new XmlTextWriter(fs, Encoding.UTF8);
                 doc.Formatting = Formatting.Indented;
                 doc.Indentation = 2;
                 doc.WriteStartDocument();
@@ -247,6 +246,7 @@ namespace Mirilix.Windows.Support
 
             //fetch the template folder
             m_templateFolder = (string)emailRegKey.GetValue("TemplateFolder", string.Empty);
+            emailRegKey.Close();
             // An empty stored value means no folder has been chosen yet, and the default under the
             // user's Documents folder is used; it is not written back until TemplateFolder is set.
             if (string.IsNullOrEmpty(m_templateFolder))
