@@ -348,12 +348,12 @@ namespace Mirilix.Windows.Acroforms
             MenuManager menuManager = Revu.Application.MenuManager;
             // A menu activation with the cursor over the menu strip is left to the drop-down
             // handler. Otherwise, as with keyboard activation, the menu is built now if it is
-            // still empty, so its shortcuts are available.
+            // still only the placeholder separator, so its shortcuts are available.
             if (menuManager.MenuStrip.RectangleToScreen(menuManager.MenuStrip.Bounds).Contains(Cursor.Position))
             {
                 return;
             }
-            if (m_oFormMenuItem.DropDownItems.Count == 0)
+            if (m_oFormMenuItem.DropDownItems.Count <= 1)
             {
                 BuildMenu();
             }
@@ -641,9 +641,15 @@ namespace Mirilix.Windows.Acroforms
                     // undoable step per page. If the operation is cancelled partway, pages already
                     // processed keep their added fields.
                     doc.TransactionStart(Resources.StrTransactionDetectFormFields);
-                    //Must be done on the main thread
-                    invoker.Invoke(() => { detector.AddSuggestedFormFieldsToPage(page, suggestedFields, progress, ct); });
-                    doc.TransactionEnd();
+                    try
+                    {
+                        //Must be done on the main thread
+                        invoker.Invoke(() => { detector.AddSuggestedFormFieldsToPage(page, suggestedFields, progress, ct); });
+                    }
+                    finally
+                    {
+                        doc.TransactionEnd();
+                    }
                 }
             }
             catch (Exception exc)
