@@ -18,6 +18,7 @@ using Mirilix.Windows.View.Input.Get;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -663,8 +664,13 @@ namespace Mirilix.Windows.BatchHyperlink
                         this.HighlightColor = System.Drawing.Color.FromArgb(int.Parse(oSettingsElement.Value));
 
                     oSettingsElement = oLinkOptions.Element(KEY_LINEWIDTH);
+                    // Saved with the current culture; a value saved under a culture whose decimal
+                    // separator is the other of comma and dot is read as well.
+                    decimal dLineWidth;
                     if (oSettingsElement != null)
-                        this.LineWidth = decimal.Parse(oSettingsElement.Value);
+                        this.LineWidth = decimal.TryParse(oSettingsElement.Value, NumberStyles.Float, CultureInfo.CurrentCulture, out dLineWidth)
+                            ? dLineWidth
+                            : decimal.Parse(oSettingsElement.Value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
 
                     oSettingsElement = oLinkOptions.Element(KEY_BORDERSTYLE);
                     if (oSettingsElement != null)
