@@ -175,7 +175,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             // switches to HighlightText only while the list has focus.
             if (e.ColumnIndex > 2)
             {
-                if (e.ItemState == ListViewItemStates.Selected)
+                if ((e.ItemState & ListViewItemStates.Selected) != 0)
                 {
                     if (m_lvBatchList.Focused)
                     {
@@ -194,7 +194,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
             else
             {
-                if (e.ItemState == ListViewItemStates.Selected)
+                if ((e.ItemState & ListViewItemStates.Selected) != 0)
                 {
                     if (m_lvBatchList.Focused)
                     {
