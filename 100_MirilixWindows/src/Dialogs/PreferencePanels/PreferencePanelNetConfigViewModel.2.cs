@@ -98,10 +98,10 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private void netTextStampLocation()
         {
-            NetSetFolder(TEXT_STAMP_FOLDER_ITEM, @"Text Stamp", @"*.brx", "*.pdf");
-            // Reads the value back from the config, so a cancelled or failed folder change leaves
-            // the path as it was.
-            TextStampLocationPath = _manageNetConfig.NetTextStampLocation;
+            // Reads the value back from the config only after a successful change, so a cancelled
+            // or failed folder change leaves the path as it was.
+            if (NetSetFolder(TEXT_STAMP_FOLDER_ITEM, @"Text Stamp", @"*.brx", "*.pdf"))
+                TextStampLocationPath = _manageNetConfig.NetTextStampLocation;
         }
 
         private void netEmailTemplates()
