@@ -224,6 +224,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     string saveFilter = dlg.Filter;
                     try
                     {
+                        dlg.Filter = CoreLoc.Translated.StrPDFFiles + "|*" + CoreLoc.Regional.StrPDFSuffix;
                         dlg.FilterIndex = 1;
                         // The initial directory is set only when the remembered folder is not a
                         // document-management path.
@@ -386,7 +387,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     {
                         Revu.Application.Theme = BBTheme.DarkTheme;
                         WinPreferences.Keg.UIBrightness = DarkThemeValue;
-                        _analytics.EventTrack(AnalyticsCategory.Application, "ThemeDark");
+                        _analytics?.EventTrack(AnalyticsCategory.Application, "ThemeDark");
                     }
                     break;
                 case AvailableThemesEnum.LightTheme:
@@ -394,7 +395,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                     {
                         Revu.Application.Theme = BBTheme.LightTheme;
                         WinPreferences.Keg.UIBrightness = LightThemeValue;
-                        _analytics.EventTrack(AnalyticsCategory.Application, "ThemeLight");
+                        _analytics?.EventTrack(AnalyticsCategory.Application, "ThemeLight");
                     }
                     break;
                 default:
@@ -408,7 +409,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // here, before it is overwritten below.
             if (!APreferences.Keg.MouseCrosshairs && ShowFullScreenCrosshair)
             {
-                _analytics.EventTrack(AnalyticsCategory.Input, "ShowFullscreenCrosshairs");
+                _analytics?.EventTrack(AnalyticsCategory.Input, "ShowFullscreenCrosshairs");
             }
             APreferences.Keg.MouseCrosshairs = ShowFullScreenCrosshair;
 
@@ -438,11 +439,11 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             if (_previousAnalyticsEnabled != AnalyticsEnabled)
             {
                 _analyticsRegHelper.AnalyticsEnabled = this.AnalyticsEnabled;
-                this._analytics.TrackPreference(AnalyticsEnabled);
+                this._analytics?.TrackPreference(AnalyticsEnabled);
 
                 if (_previousAnalyticsEnabled)
                 {
-                    _analytics.Stop();
+                    _analytics?.Stop();
                 }
             }
 
