@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Script.Commands
             // is used.
             SaveAsType type = SaveAsType.PDF;
             // Matching is case-insensitive, so "TIFF" and "tiff" select the same type.
-            switch (ext.ToLower())
+            switch (ext.ToLowerInvariant())
             {
                 case "pdf":
                     type = SaveAsType.PDF;

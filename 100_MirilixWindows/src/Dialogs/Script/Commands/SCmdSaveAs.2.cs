@@ -67,9 +67,9 @@ namespace Mirilix.Windows.Dialogs.Script.Commands
             }
              
             SaveAsType typeSaveAs;
-            // ToLower makes the match case-insensitive, so "TIFF" and "tiff" select the same
-            // format.
-            switch (ext.ToLower())
+            // ToLowerInvariant makes the match case-insensitive in any culture, so "TIFF" and
+            // "tiff" select the same format.
+            switch (ext.ToLowerInvariant())
             {
                 case "pdf":
                     typeSaveAs = SaveAsType.PDF;
