@@ -675,6 +675,7 @@ namespace Mirilix.Framework.Printing
                     encPrms = null;
                     if (saveType == SaveAsType.JPEG)
                     {
+                        chosenColorDepth = 24;
                         encPrms = new EncoderParameters(1);
                         encPrms.Param[0] = new EncoderParameter(Encoder.ColorDepth, (Int64)chosenColorDepth);
                     }
