@@ -69,7 +69,10 @@ namespace Mirilix.Framework.Printing
 			{
 				sScanToPDF = new ScanToPDF();
 			}
-			sScanToPDF.ReadImage = true;
+			if (sScanToPDF.mScanThread == null)
+			{
+				sScanToPDF.ReadImage = true;
+			}
 			sScanToPDF.scan(false);
 			ADrawImage img = sScanToPDF.getImage();
 			pDPI = sScanToPDF.mResolutionDPI;
@@ -88,7 +91,10 @@ namespace Mirilix.Framework.Printing
 			{
 				sScanToPDF = new ScanToPDF();
 			}
-			sScanToPDF.ReadImage = true;
+			if (sScanToPDF.mScanThread == null)
+			{
+				sScanToPDF.ReadImage = true;
+			}
 			sScanToPDF.mReadBitmap = true;
 			sScanToPDF.mMessageManager = pMessageManager;
 			try
@@ -203,13 +209,19 @@ namespace Mirilix.Framework.Printing
 			StreamReader sr = obj as StreamReader;
 			if (sr != null)
 			{
-				string str = string.Empty;
-				// Any output line counts as a sign of life. Reading stops at "end" or at end of
-				// stream (null).
-				while ((str != null) && (str.CompareTo("end") != 0))
+				try
 				{
-					str = sr.ReadLine();
-					this.mDeviceResponding = true;
+					string str = string.Empty;
+					// Any output line counts as a sign of life. Reading stops at "end" or at end of
+					// stream (null).
+					while ((str != null) && (str.CompareTo("end") != 0))
+					{
+						str = sr.ReadLine();
+						this.mDeviceResponding = true;
+					}
+				}
+				catch
+				{
 				}
 			}
 		}
@@ -243,7 +255,7 @@ namespace Mirilix.Framework.Printing
 				int numChecks = 0;
 				// Each pass waits up to 10 s. The counter grows only when the helper is alive and
 				// wrote nothing in that interval. Any output or exit resets it.
-				while (!this.mScannerProcess.HasExited && (numChecks < 10000))
+				while (!this.mScannerProcess.HasExited && (numChecks < 30))
 				{
 					this.mDeviceResponding = false;
 					this.mScannerProcess.WaitForExit(10000);
@@ -366,7 +378,9 @@ namespace Mirilix.Framework.Printing
 			{
 				// Clearing the thread reference ends the wait loops in getDocument and getImage
 				// and allows the next scan.
+				Process process = this.mScannerProcess;
 				this.mScannerProcess = null;
+				process?.Dispose();
 				this.mScanThread = null;
 			}
 		}
