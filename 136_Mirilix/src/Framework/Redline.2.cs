@@ -226,7 +226,7 @@ namespace Mirilix.Framework
                                 // left out, every later entry moves up one, so TIFF at 4 becomes
                                 // 3. Keep this condition in step with the one that appends
                                 // StrFilterText below.
-                                if (_dlgSave.FilterIndex > 1)
+                                if (_dlgSave.FilterIndex > 2)
                                 {
                                     if (pMarkupsOnly || !pDocument.DocSecurityFlags.CanCopy)
                                     {

@@ -106,6 +106,14 @@ namespace Mirilix.Framework {
                 {
                     PDFUtil.Report.Err(ex);
                     DoErrorMessage(Resources.StrTheFileCouldNotBeSaved + " " + ex.Message);
+                    try
+                    {
+                        File.Delete(tempPath);
+                    }
+                    catch
+                    {
+                        //nothing
+                    }
                     return false;
                 }
 
@@ -217,6 +225,9 @@ namespace Mirilix.Framework {
                 }
 
                 var exitCode = myProcess.ExitCode;
+                // Waiting once more lets the Exited handler run before the handles are released.
+                myProcess.WaitForExit();
+                myProcess.Dispose();
 
                 // The converter's exit code is the only result read back. Only 1 counts as
                 // success, so any other code, including 0, makes this method return false.
