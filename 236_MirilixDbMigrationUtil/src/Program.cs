@@ -50,6 +50,10 @@ namespace Mirilix.DbMigrationUtil
             catch (Exception e)
             {
                 Console.WriteLine("ERROR: [ createDbEntities() ] " + e.Message);
+                if (dbe != null)
+                {
+                    dbe.Dispose();
+                }
                 // A context may already exist when the query or ALTER fails; null tells
                 // GetConnection to upgrade and retry.
                 dbe = null;
