@@ -514,8 +514,10 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
         public void Cut()
         {
-            Copy();
-            DeleteSelection();
+            if (Copy() || !myContainer.SupportCopy)
+            {
+                DeleteSelection();
+            }
         }
 
         public bool Copy()
@@ -544,7 +546,14 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     dataObj.SetText(copyPlainText);
                 }
                 // Passing true keeps the data on the clipboard after this process exits.
-                Clipboard.SetDataObject(dataObj, true);
+                try
+                {
+                    Clipboard.SetDataObject(dataObj, true);
+                }
+                catch (System.Runtime.InteropServices.ExternalException)
+                {
+                    return false;
+                }
                 Redline.Core.RefreshDisplay();
                 return true;
             }
@@ -1392,8 +1401,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     int x = selection;
                     if (myStyleQueue.Count > 0)
                     {
-                        ProcessStyleQueueChanges(selection, text[length - 1], false);
-                        text = text.Remove(length - 1, 1);
+                        ProcessStyleQueueChanges(selection, text[0], false);
+                        text = text.Remove(0, 1);
                         // The queued-style character already sits at the old position, so the rest
                         // of the text is inserted after it.
                         ++selection;
@@ -2465,7 +2474,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     RTLine prevLine = wordWrapList[j - 1];
                     // Going back over a soft wrap puts the caret at the start of the next line and
                     // not after the wrapped character.
-                    int prevX = selecting ? x : (x - 1);
+                    int prevX = selecting ? x : (x + 1);
                     int cursor = selecting ? usePos : usePos - 1;
                     if (usePos == prevX && prevLine[prevLine.Count - 1].Char != '\r')
                     {
