@@ -231,7 +231,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
 
             // This mirrors about the horizontal line through p1, which is the line centre as long
             // as p1 and p2 share y.
-            pGraphics.MultiplyTransform(new Matrix(1f, 0, 0, -1, 0, p1.Y * 2));
+            using (Matrix oMirror = new Matrix(1f, 0, 0, -1, 0, p1.Y * 2))
+            {
+                pGraphics.MultiplyTransform(oMirror);
+            }
 
             switch (pLineEnd)
             {
@@ -250,6 +253,8 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
             // The transform is restored, so a second decoration on the same Graphics is not
             // flipped twice.
             pGraphics.Transform = oMatrixOriginal;
+            oMatrixOriginal.Dispose();
+            oPath.Dispose();
         }
 
         #endregion Public Methods
