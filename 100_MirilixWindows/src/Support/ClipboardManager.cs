@@ -368,6 +368,7 @@ namespace Mirilix.Windows.Support
                     bool pCopiedAsInk = pIsOnlyInks && !pSimpleInkCopy && TabletUtil.SupportsTabletSDK && TabletUtil.SupportsInkCopy && WinPreferencesBase.Keg.CopyInkForCompatibility;
                     if (pCopiedAsInk)
                     {
+                        Ink pInk = null;
                         try
                         {
                             // determine if pressure is supported and how much
@@ -390,7 +391,7 @@ namespace Mirilix.Windows.Support
                                 }
                             }
 
-                            Ink pInk = new Ink();
+                            pInk = new Ink();
 
                             TabletPropertyDescriptionCollection pInkProps = null;
 
@@ -537,6 +538,10 @@ namespace Mirilix.Windows.Support
                             // fall through to regular add
                             pCopiedAsInk = false;
                             PDFUtil.Report.Err(ee);
+                        }
+                        finally
+                        {
+                            pInk?.Dispose();
                         }
                     }
                     if (!pCopiedAsInk)
@@ -753,7 +758,7 @@ namespace Mirilix.Windows.Support
                     //Set a paste point 1/4 the way into the screen
                     m_iStaggerCount++;
 
-                    BBPointF pScreenPastePoint = new BBPointF(pDocCanvas.Width / 4 + 10 * ((m_iStaggerCount % 10) + (10 * m_iStaggerCount / 10)), pDocCanvas.Height / 4 + 10 * (m_iStaggerCount % 10));
+                    BBPointF pScreenPastePoint = new BBPointF(pDocCanvas.Width / 4 + 10 * ((m_iStaggerCount % 10) + (m_iStaggerCount / 10)), pDocCanvas.Height / 4 + 10 * (m_iStaggerCount % 10));
                     pPastePoint = pDocCanvas.ScreenToPDF(pScreenPastePoint);
                 }
                 else
@@ -1009,6 +1014,7 @@ namespace Mirilix.Windows.Support
                                 {
                                     // copied from a Revu print
                                     pInkData = new System.IO.MemoryStream((byte[])pInk.ExtendedProperties[EXTENDED_INK_GUID].Data);
+                                    pInk.Dispose();
                                     BinaryFormatter bf = new BinaryFormatter();
                                     pInkData.Position = 0;
                                     BBCopyItem pBBCopyItem = bf.Deserialize(pInkData) as BBCopyItem;
@@ -1084,6 +1090,7 @@ namespace Mirilix.Windows.Support
                                         {
                                             Redline.Core.BatchAnnotationManager.Cancel(pPage.Document);
                                         }
+                                        pInk.Dispose();
                                     }
 
                                     return pAnnotationInk != null;
@@ -1140,14 +1147,17 @@ namespace Mirilix.Windows.Support
                                                     if (pBlockSize == 0)
                                                     {
                                                         // the original preferred value of 0 actually means the entire data block is the bitmap data
-                                                        pBlockSize = (uint)(pHeader.bV5Width * pHeader.bV5Height * pBytesPerPixel);
+                                                        pBlockSize = (uint)(((pHeader.bV5Width * pBytesPerPixel + 3) / 4) * 4 * pHeader.bV5Height);
                                                     }
 
                                                     // we just need to get pointers to data which is guaranteed to be stored in GlobalLock in contigous block memory
                                                     pDataBitmap = new Bitmap(pHeader.bV5Width, pHeader.bV5Height, -(int)((long)pBlockSize / pHeader.bV5Height), pPixelFormat,
                                                         new IntPtr(pData.ToInt64() + pHeader.bV5Size + ((pHeader.bV5Height - 1) * (int)((long)pBlockSize / pHeader.bV5Height))));
 
-                                                    return ProcessPasteBitmap(pDocumentCanvasContext, pDataBitmap, pPoint);
+                                                    using (pDataBitmap)
+                                                    {
+                                                        return ProcessPasteBitmap(pDocumentCanvasContext, pDataBitmap, pPoint);
+                                                    }
                                                 }
                                             }
                                         }
@@ -1173,7 +1183,10 @@ namespace Mirilix.Windows.Support
                             // unknown transparency settings usually end up being implied, meaning we have no idea how to process the transparency
                             // we'll just draw it as-is (usually by GDI)
                             pDataBitmap = Clipboard.GetImage() as Bitmap;
-                            return ProcessPasteBitmap(pDocumentCanvasContext, pDataBitmap, pPoint);
+                            using (pDataBitmap)
+                            {
+                                return ProcessPasteBitmap(pDocumentCanvasContext, pDataBitmap, pPoint);
+                            }
                         }
                         else
                         {
@@ -1296,7 +1309,10 @@ namespace Mirilix.Windows.Support
                                         graphics.Dispose();
                                         pMeta.Dispose();
 
-                                        return ProcessPasteBitmap(pDocumentCanvasContext, pBitmap, pPoint);
+                                        using (pBitmap)
+                                        {
+                                            return ProcessPasteBitmap(pDocumentCanvasContext, pBitmap, pPoint);
+                                        }
                                     }
                                 }
                                 catch (Exception ee)
@@ -1308,7 +1324,7 @@ namespace Mirilix.Windows.Support
                                     User32.CloseClipboard();
                                 };
                             }
-                            return true;
+                            return !pAdd;
                         }
                     };
                 }
