@@ -266,7 +266,7 @@ namespace Mirilix.Windows.Bookmarks
             DockTabBookmarks pTab = this.DockTabBookmarks;
             Point pPoint = m_oTLViewTemplate.PointToScreen(e.Location);
             pPoint = pTab.PointToClient(pPoint);
-            if (pTab.Bounds.Contains(pPoint))
+            if (pTab.ClientRectangle.Contains(pPoint))
                 return true;
             Core.InputManager.MouseWheel(m_oTLViewTemplate, e);
             return false;
@@ -767,6 +767,7 @@ namespace Mirilix.Windows.Bookmarks
                             if (pOutLineItem.Title == pData.GetText(pChild))
                             {
                                 bNumberingMatch = true;
+                                iIndexStart = iIndex;
                                 break;
                             }
                         }

@@ -345,7 +345,7 @@ namespace Mirilix.Windows.Bookmarks
     {
 
       _hideStructure = new NorraReltripMenuItem(Resources.StrHideStructure);
-      _hideStructure.Enabled = false;
+      _hideStructure.Enabled = _collapsePanelTemplates != null && _collapsePanelTemplates.Visible;
       _hideStructure.Click += ( sender, e ) =>
       {
         _collapsePanelTemplates.Hide();
@@ -418,7 +418,7 @@ namespace Mirilix.Windows.Bookmarks
       oPoint = PointToClient(oPoint);
       // Returns true to let the tree scroll itself when the pointer is inside this tab. Otherwise
       // the wheel is forwarded to the input manager and the tree does not handle it.
-      if ( Bounds.Contains(oPoint) )
+      if ( ClientRectangle.Contains(oPoint) )
       {
         return true;
       }
@@ -722,7 +722,7 @@ namespace Mirilix.Windows.Bookmarks
 
                 int index = aFoundNode.ChildIndex;
                 aCurrentNode = CreateNode(aItem);
-                TLView.InsertManualNode(index, aCurrentNode);
+                TLView.Nodes[0].InsertChild(index, aCurrentNode);
               }
               else
               {
@@ -881,9 +881,8 @@ namespace Mirilix.Windows.Bookmarks
         if ( !aNumberMatch )
         {
           // This loop walks every template sibling, including the item itself and the ones before
-          // it, and only records that some sibling title exists at or after the start index. It
-          // leaves the start index unchanged, so the new item is inserted before the first
-          // existing node.
+          // it, and moves the start index to the first sibling title found at or after it, so the
+          // new item is inserted before that node.
           Int32 iPostCount = aTemplateParent.Count;
           for ( int i = 0; i < iPostCount; i++ )
           {
@@ -895,6 +894,7 @@ namespace Mirilix.Windows.Bookmarks
               if ( aOutline.Title == pData.GetText(aPostSibling) )
               {
                 aNumberMatch = true;
+                aStartIndex = j;
                 break;
               }
             }
