@@ -334,7 +334,7 @@ namespace Mirilix.Framework.Dock
         /// </summary>
         public bool WillHideOtherTab(string pKeyTabToShow, string pKeyOtherTab, out DockTab pOtherTab)
         {
-            pOtherTab = this[pKeyOtherTab];
+            pOtherTab = IsLoaded(pKeyOtherTab) ? this[pKeyOtherTab] : null;
             DockTab tabToShow = null;
             if (IsLoaded(pKeyTabToShow))
             {
