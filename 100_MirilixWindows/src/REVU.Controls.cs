@@ -919,8 +919,11 @@ namespace Mirilix.Windows
 		}
 		private void m_oDocuments_OnDocSaved(Document pDocument)
 		{
-			// A save can add a revision, so the revert menu is rebuilt.
-			this.RebuildRevertList(pDocument);
+			// A save can add a revision, so the revert menu is rebuilt when the saved document is the active one.
+			if (pDocument == this.ActiveDocument)
+			{
+				this.RebuildRevertList(pDocument);
+			}
 			this.RefreshDisplay();
 		}
 
