@@ -88,13 +88,14 @@ namespace Mirilix.Windows
             // so a path split at its spaces can be rebuilt. For example "C:\My" then "Plans.pdf"
             // gives "C:\My Plans.pdf".
             StringBuilder built = new StringBuilder();
+            List<int> fragments = new List<int>();
             bool forceTemp = false;
             // Check files to see if we are going to have to create a temp for each one.
             for (int i = 0; i < pFiles.Length; i++)
             {
                 string file = pFiles[i];
                 // Every argument is kept in newPaths, whether or not it exists; a path rebuilt
-                // from fragments is added as well.
+                // from fragments takes the place of its fragments.
                 newPaths.Add(file);
                 // Check if the file exist. If not, the path may have gone wrong because of
                 // spaces. So try building a new filename then check again.
@@ -105,12 +106,16 @@ namespace Mirilix.Windows
                     if (built.Length > 0)
                         built.Append(" ");
                     built.Append(file);
+                    fragments.Add(newPaths.Count - 1);
                     string newFile = built.ToString();
                     if (File.Exists(newFile))
                     {
                         // The buffer is cleared once a rebuilt path exists, so the next fragment
                         // starts a new candidate instead of extending a finished path.
                         built.Clear();
+                        for (int k = fragments.Count - 1; k >= 0; k--)
+                            newPaths.RemoveAt(fragments[k]);
+                        fragments.Clear();
                         newPaths.Add(newFile);
                         file = newFile;
                     }
@@ -144,6 +149,7 @@ namespace Mirilix.Windows
                     case ".tif":                                        // Image
                     case ".png":                                        // Image
                     case U3D:                                           // 3D View
+                    case PRC:                                           // 3D View
                     case ".jpeg":                                       // Image
                     case ".jfif":                                       // Image
                     case ".tiff":                                        // Image
@@ -170,12 +176,11 @@ namespace Mirilix.Windows
                             if (isPDF)
                             {
                                 // A PDF with another extension is copied to a temp file with the
-                                // default extension. Only pFiles gets the temp path, and pFiles is
-                                // read only by the staple call below; newPaths keeps the original
-                                // name.
+                                // default extension, which takes its place in pFiles and newPaths.
                                 string newTemp = AFileSource.GetTempFile(file, Documents.DefaultExtension);
                                 File.Copy(file, newTemp);
                                 pFiles[i] = newTemp;
+                                newPaths[newPaths.Count - 1] = newTemp;
                             }
                             else
                             {
