@@ -93,6 +93,7 @@ namespace Mirilix.Windows
 			{
 				DialogSpellCheck oSpellDialog = new DialogSpellCheck(_messageManager);
 				oSpellDialog.ShowDialog(ParentWindow);
+				oSpellDialog.Dispose();
 			}
 		}
 		
@@ -293,6 +294,7 @@ namespace Mirilix.Windows
 					obj.ShowDialog(ParentWindow);
 				}
 			}
+			obj.Dispose();
 		}
 
 		public void DocumentCreateHyperlinksFromURLs(Page pActivePage, List<int> pSelectedPages)
