@@ -633,7 +633,7 @@ namespace Mirilix.Windows
 							if (flag2)
 							{
 								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
-								actionGoToR.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(i2, pOriginalPages, pDeletePages), text, flag, destination.DesintationType, destination.Params, false);
+								actionGoToR.EditRaw(i2, text, flag, destination.DesintationType, destination.Params, false);
 								list2[i].DeleteAllChildren();
 								list2[i].ActionClick = actionGoToR;
 							}
@@ -687,8 +687,8 @@ namespace Mirilix.Windows
 		/// <summary>
 		/// Copies pages into new PDF files. With several file names there is one file per page, in
 		/// the same order, and with one name all pages go into that file. Returns false on bad
-		/// arguments, a failed insert or save, a failed DMS upload in single-file mode,
-		/// cancellation, or a failed deletion.
+		/// arguments, a failed insert or save, a failed DMS upload in single-file mode or when
+		/// pages are to be deleted, cancellation, or a failed deletion.
 		/// </summary>
 		public bool ExtractPages(Document pDoc, List<int> pages, ADMSFolder pDMSFolder, List<string> filenames, bool pDeletePages, int pProgressID, ref bool pCancel, List<SplitItem> pSplitItems, bool pUpdateToRelativePaths, bool pUpdateExistingRelativePaths, bool pOverwriteExistingFiles, bool pExcludeLayersWithoutMarkup = false, bool bCheckDigSig = true, bool bCopyFileAttach = false)
 		{
@@ -730,6 +730,8 @@ namespace Mirilix.Windows
 								document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
 								if (!document.DocCatalog.Pages.Insert(0, pDoc, list, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 								{
+									invoker.Invoke(new Action<Document, bool, bool, bool>(documents.Close), document, true, false, false);
+									invoker.Invoke(new HandlerBoolBool(documents.CloseAll), false, true);
 									return false;
 								}
 								try
@@ -768,8 +770,10 @@ namespace Mirilix.Windows
 										list
 									});
 								}
-								// Save and close run through the invoker on the main thread.
-								invoker.Invoke(new HandlerSave(document.Save), new object[]
+								// Save and close run through the invoker on the main thread. A
+								// failed save clears flag, while the remaining files are still
+								// written.
+								flag &= (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
 								{
 									APreferences.Keg.DocumentSaveMode,
 									-1
@@ -784,12 +788,15 @@ namespace Mirilix.Windows
 								if (pDMSFolder != null && pDMSFolder.CreateNewDocument(text, pOverwriteExistingFiles, true, false) == null)
 								{
 									// A failed upload blanks this entry instead of stopping, so
-									// the caller can tell which files are missing.
+									// the caller can tell which files are missing, and no source
+									// pages are deleted.
 									filenames[i] = string.Empty;
+									flag &= !pDeletePages;
 								}
 								// Checked after each file. Files already written stay on disk.
 								if (pCancel)
 								{
+									invoker.Invoke(new HandlerBoolBool(documents.CloseAll), false, true);
 									return false;
 								}
 							}
@@ -817,7 +824,9 @@ namespace Mirilix.Windows
 						document.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
 						if (!document.DocCatalog.Pages.Insert(0, pDoc, pages, false, bCopyFileAttach, false, true, false, pProgressID, bCheckDigSig))
 						{
-							result = false;
+							invoker.Invoke(new Action<Document, bool, bool, bool>(documents2.Close), document, true, false, false);
+							invoker.Invoke(new HandlerBoolBool(documents2.CloseAll), false, true);
+							return false;
 						}
 						else
 						{
@@ -853,7 +862,7 @@ namespace Mirilix.Windows
 									pages
 								});
 							}
-							// Only the single-file branch records the save result in flag.
+							// The save result is recorded in flag, as in the multi-file branch.
 							flag = (bool)invoker.Invoke(new HandlerSave(document.Save), new object[]
 							{
 								APreferences.Keg.DocumentSaveMode,
