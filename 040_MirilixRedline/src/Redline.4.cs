@@ -375,9 +375,9 @@ namespace Mirilix.Redline
             // straight through the document manager, with no prompt.
             if (pDocumentTab is PDFDocumentTab)
             {
-                // CheckClosingFiles(false) may prompt the user; a false result cancels the close.
+                // The check of this tab's document may prompt the user; a false result cancels the close.
                 // With pbNoSave set, the check is skipped and changes are dropped.
-                if (pbNoSave || CheckClosingFiles(false))
+                if (pbNoSave || CheckClosingFiles(false, new List<Document> { (pDocumentTab as PDFDocumentTab).ᐁ().Document }))
                 {
                     Documents.Close((pDocumentTab as PDFDocumentTab).ᐁ().Document, false);
                     ᐴ();

@@ -1689,7 +1689,7 @@ namespace Mirilix.Redline.View
                     return;
                 }
             }
-            if (mRedline.CheckClosingFiles(false))
+            if (mRedline.CheckClosingFiles(false, new List<global::DradeZa.Document> { pDocument }))
             {
                 mDocuments.Close(pDocument, false);
             }

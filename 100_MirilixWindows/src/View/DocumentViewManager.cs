@@ -1794,7 +1794,7 @@ namespace Mirilix.Windows.View {
             }
 
             // The document is closed only if the user confirms closing of unsaved files.
-            if (Revu.Application.CheckClosingFiles(false)) {
+            if (Revu.Application.CheckClosingFiles(false, new List<Document> { pDocument })) {
                 cDocuments.Close(pDocument, false);
             }
         }
