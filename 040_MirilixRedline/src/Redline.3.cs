@@ -359,8 +359,7 @@ namespace Mirilix.Redline
 
         public void ActivateProfile(string pName, bool pSilent)
         {
-            Path.GetFileNameWithoutExtension(pName);
-            this.bni.ProfileManager.ActivateProfile(pName);
+            this.bni.ProfileManager.ActivateProfile(Path.GetFileNameWithoutExtension(pName));
         }
 
         /// <summary>
