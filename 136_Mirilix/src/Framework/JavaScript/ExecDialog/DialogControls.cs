@@ -202,6 +202,19 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                     }
                 }
             }
+
+            /// <summary>
+            /// Text typed by the user replaces any override text, so the typed value is kept.
+            /// </summary>
+            protected override void OnTextBoxTextChanged(object source, EventArgs e)
+            {
+                if (!ChangingText && !m_bUpdating)
+                {
+                    m_bOverride = false;
+                    m_sOverrideValue = null;
+                }
+                base.OnTextBoxTextChanged(source, e);
+            }
         }
 
         private void OnSpinChanged(object sender, EventArgs e)
@@ -766,6 +779,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         // the list.
                         if (!JavaScriptEngine.JSVAL_IS_INT(pValItem))
                         {
+                            vCtrl.EndUpdate();
                             return false;
                         }
                         int vIndex = JavaScriptEngine.JSVAL_TO_INT(pValItem);
@@ -926,6 +940,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                         JavaScriptEngine.JS_LookupUCProperty(m_iCx, pValue, sIndex, ref pValItem);
                         if (!JavaScriptEngine.JSVAL_IS_INT(pValItem))
                         {
+                            vCtrl.EndUpdate();
                             return false;
                         }
                         int vIndex = JavaScriptEngine.JSVAL_TO_INT(pValItem);
