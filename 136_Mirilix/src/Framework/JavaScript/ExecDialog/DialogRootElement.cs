@@ -154,7 +154,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         }
 
         /// <summary>
-        /// Blocks only when validate ran and explicitly returned false; a missing or failing
+        /// Blocks when validate fails while running or explicitly returns false; a missing
         /// validate callback, or a non-boolean return, lets the dialog close.
         /// </summary>
         internal bool _HandleOKRequest()
@@ -162,7 +162,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
             bool result;
             IJSValue vp;
             if (!TryExecuteFunction("validate", out result, out vp))
-                return true;
+                return !result;
 
             if (result && vp.IsBoolean && !vp.ToBoolean)
                 return false;
