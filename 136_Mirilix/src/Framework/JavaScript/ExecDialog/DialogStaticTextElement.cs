@@ -54,15 +54,15 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         }
 
         /// <summary>
-        /// Never narrows the label below the width it needs for its text; the larger of the two
-        /// becomes the width.
+        /// Never narrows a single-line label below the width it needs for its text; the larger of
+        /// the two becomes the width.
         /// </summary>
         protected override void SetWidth( int pWidth )
         {
             Label lbl = m_oControl as Label;
             lbl.AutoSize = false;
             System.Drawing.Size constraint = lbl.PreferredSize;
-            if( constraint.Width > pWidth )
+            if( !_multiline && constraint.Width > pWidth )
                 pWidth = constraint.Width;
 
             lbl.Width = pWidth;
