@@ -381,20 +381,21 @@ namespace Mirilix.Framework.JavaScript
         /// </summary>
         public override string PopUpMenu(object[] args)
         {
-            ContextMenu ctx_menu = new ContextMenu();
-
-            Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
-            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, args);
-
-            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
-                Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
-
-            if (cmd_id > 0)
+            using (ContextMenu ctx_menu = new ContextMenu())
             {
-                var menu_item = dict[cmd_id];
-                return menu_item.Text;
+                Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
+                BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, args);
+
+                int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
+                    Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
+
+                if (cmd_id > 0)
+                {
+                    var menu_item = dict[cmd_id];
+                    return menu_item.Text;
+                }
+                return null;
             }
-            return null;
         }
 
         /// <summary>
@@ -448,24 +449,25 @@ namespace Mirilix.Framework.JavaScript
                 throw new JSError(JSErrorEnum.MissingArgError);
             }
 
-            ContextMenu ctx_menu = new ContextMenu();
-
-            Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
-
-            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, argv))
+            using (ContextMenu ctx_menu = new ContextMenu())
             {
-                throw new JSError(JSErrorEnum.GeneralError);
-            }
+                Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
 
-            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
-                Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
+                if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, argv))
+                {
+                    throw new JSError(JSErrorEnum.GeneralError);
+                }
 
-            if (cmd_id > 0)
-            {
-                var menu_item = dict[cmd_id] as BBMenuItem;
-                return menu_item.RetVal;
+                int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
+                    Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
+
+                if (cmd_id > 0)
+                {
+                    var menu_item = dict[cmd_id] as BBMenuItem;
+                    return menu_item.RetVal;
+                }
+                return null;
             }
-            return null;
         }
 
         /// <summary>
@@ -631,7 +633,7 @@ namespace Mirilix.Framework.JavaScript
                 }
             }
 
-            var ux_url = pURL.ToLower();
+            var ux_url = pURL.ToLowerInvariant();
             if (ux_url.StartsWith("file") || ux_url.StartsWith("javascript"))
             {
                 throw new JSError(JSErrorEnum.NotAllowedError);
