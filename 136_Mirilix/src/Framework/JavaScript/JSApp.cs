@@ -904,7 +904,7 @@ namespace Mirilix.Framework.JavaScript
         /// </summary>
         public Boolean PopUpMenu(IntPtr cx, IntPtr obj, UInt32 argc, IntPtr[] argv, ref IntPtr rval)
         {
-            ContextMenu cm = new ContextMenu();
+            using ContextMenu cm = new ContextMenu();
             Dictionary<Int32, MenuItem> maps = new Dictionary<Int32, MenuItem>();
             SetupPopupMenu(maps, cm.Handle, cm.MenuItems, cx, argc, argv);
             Int32 result = User32.TrackPopupMenu(cm.Handle, User32.TPM_RETURNCMD, Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
@@ -977,7 +977,7 @@ namespace Mirilix.Framework.JavaScript
             if (argc == 0)
                 return ThrowError(cx, JSErrorEnum.js_WrongArgumentCountError);
 
-            ContextMenu cm = new ContextMenu();
+            using ContextMenu cm = new ContextMenu();
             Dictionary<Int32, MenuItem> maps = new Dictionary<Int32, MenuItem>();
 
             if (!SetupPopupMenuEx(maps, cm.Handle, cm.MenuItems, cx, argc, argv))
@@ -1323,7 +1323,7 @@ namespace Mirilix.Framework.JavaScript
                     return ThrowError(cx, JSErrorEnum.js_CancelledByUserError);
             }
 
-            String urlCheck = cUrl.ToLower();
+            String urlCheck = cUrl.ToLowerInvariant();
 
             if (urlCheck.StartsWith("file") ||
                 urlCheck.StartsWith("javascript:"))

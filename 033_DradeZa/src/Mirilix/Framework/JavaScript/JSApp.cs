@@ -783,7 +783,7 @@ namespace Mirilix.Framework.JavaScript
         ///</summary>
         public bool PopUpMenu(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
         {
-            ContextMenu ctxMenu = new ContextMenu();
+            using ContextMenu ctxMenu = new ContextMenu();
             Dictionary<int, MenuItem> clickedItems = new Dictionary<int, MenuItem>();
             AddPopUpMenuItems(clickedItems, ctxMenu.Handle, ctxMenu.MenuItems, cx, argc, argv);
             int cmdID = User32.TrackPopupMenu(ctxMenu.Handle, PInvoke.TPM_LEFTALIGN_OR_TPM_RETURNCMD,
@@ -864,7 +864,7 @@ namespace Mirilix.Framework.JavaScript
             if (argc == 0)
                 return JSObject.ThrowError(cx, JSErrorEnum.MissingArgError);
 
-            ContextMenu ctxMenu = new ContextMenu();
+            using ContextMenu ctxMenu = new ContextMenu();
             Dictionary<int, MenuItem> clickedItems = new Dictionary<int, MenuItem>();
 
             if (!AddPopUpMenuItemsEx(clickedItems, ctxMenu.Handle, ctxMenu.MenuItems, cx, argc, argv))
@@ -1171,7 +1171,7 @@ namespace Mirilix.Framework.JavaScript
                     return JSObject.ThrowError(cx, JSErrorEnum.NotAllowedError);
             }
 
-            string urlLower = cURL.ToLower();
+            string urlLower = cURL.ToLowerInvariant();
             if (urlLower.StartsWith("file") || urlLower.StartsWith("javascript"))
                 return JSObject.ThrowError(cx, JSErrorEnum.NotAllowedError);
 
