@@ -271,6 +271,16 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					}
 				}
 			}
+			// Text typed by the user replaces any custom text, so the typed value is kept.
+			protected override void OnTextBoxTextChanged(object source, EventArgs e)
+			{
+				if (!ChangingText && !m_bInHandleSpin)
+				{
+					m_bCustomTextShown = false;
+					m_CustomText = null;
+				}
+				base.OnTextBoxTextChanged(source, e);
+			}
 		}
 	}
 	internal class DialogGapElement : DialogControlElement
@@ -717,6 +727,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 					JavaScriptEngine.JS_LookupUCProperty(m_iCx, obj, key, ref pVal2);
 					if (!JavaScriptEngine.JSVAL_IS_INT(pVal2))
 					{
+						lb.EndUpdate();
 						return false;
 					}
 					int index = JavaScriptEngine.JSVAL_TO_INT(pVal2);
@@ -864,6 +875,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 
 					JavaScriptEngine.JS_LookupUCProperty(m_iCx, obj, key, ref pVal2); if (!JavaScriptEngine.JSVAL_IS_INT(pVal2))
 					{
+						cb.EndUpdate();
 						return false;
 					}
 
