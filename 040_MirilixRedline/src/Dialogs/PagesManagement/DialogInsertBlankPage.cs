@@ -698,6 +698,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDF.Util.PDFUtil.Report.Err(e);
+                return false;
             }
 
             return true;
@@ -712,7 +713,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 }
 
                 // The template's pages are cycled until pPageCount pages are collected. Each
-                // complete cycle is inserted as one batch at pLocation. With 3 template pages and
+                // complete cycle is inserted as one batch after the previous one. With 3 template pages and
                 // a count of 7, the batches are [0,1,2], [0,1,2] and a leftover [0]. An empty
                 // template makes the modulo throw, which the catch below reports.
                 int sourceCount = pSourceDoc.DocCatalog.Pages.Count;
@@ -726,6 +727,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                     if ((i % sourceCount) == sourceCount-1)
                     {
                         pDoc.DocCatalog.PageInsert(pLocation, pSourceDoc, pageList, false, false, false, -1);
+                        pLocation += pageList.Count;
                         pageList.Clear();
                     }
                 }
@@ -737,6 +739,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch (Exception e)
             {
                 PDF.Util.PDFUtil.Report.Err(e);
+                return false;
             }
             return true;
         }
