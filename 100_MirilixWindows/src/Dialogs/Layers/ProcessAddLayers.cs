@@ -108,6 +108,7 @@ namespace Mirilix.Windows.Dialogs.Layers
 
       // Run progress task (cannot be terminated).
       _dialogProgress.RunProgressTask(false);
+      Redline.Core.Documents.OnProgressDoc -= Documents_OnProgressDoc;
     }
 
     public bool Status { get { return _success; } }
