@@ -827,7 +827,7 @@ namespace Mirilix.Windows.Dialogs
                     else
                     {
                         this.numericUpDownOffsetX.Value = (decimal)oDocumentLayerItem.OffsetXFormatted(this.ActivePageWidth);
-                        this.numericUpDownOffsetY.Value = (decimal)oDocumentLayerItem.OffsetYFormatted(this.ActivePageWidth);
+                        this.numericUpDownOffsetY.Value = (decimal)oDocumentLayerItem.OffsetYFormatted(this.ActivePageHeight);
                         this.numericUpDownScale.Value = (decimal)oDocumentLayerItem.ScaleFormated(this.ActivePageWidth, ActivePageHeight);
                         this.numericUpDownRotation.Value = (decimal)oDocumentLayerItem.Rotation;
                         this.panelAlignment.Enabled = true;
@@ -1672,7 +1672,7 @@ namespace Mirilix.Windows.Dialogs
 
             if (this.listViewLayers.SelectedItems.Count == 1)
             {
-                (this.listViewLayers.SelectedItems[0] as DocumentLayerItem).SetOffsetYFormatted(this.ActivePageWidth,(float)this.numericUpDownOffsetY.Value);
+                (this.listViewLayers.SelectedItems[0] as DocumentLayerItem).SetOffsetYFormatted(this.ActivePageHeight,(float)this.numericUpDownOffsetY.Value);
                 RefreshDisplay();
             }
         }
