@@ -125,6 +125,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
             // their elements affects both items.
             m_sLayerName = pOther.m_sLayerName;
             m_sOriginalLayerName = pOther.m_sOriginalLayerName;
+            m_bForceImport = pOther.m_bForceImport;
             m_eLayerType = pOther.m_eLayerType;
             m_eDLIType = pOther.m_eDLIType;
             m_clrLayerColor = pOther.m_clrLayerColor;
@@ -591,9 +592,9 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                     // Centring takes half the space left after the page is scaled. For example,
                     // base width 612, page width 306 and scale 1 give (612 - 306) / 2 = 153, plus
                     // the user offset.
-                    return ((pBasePageWidth - pPageWidth * m_fScale) / 2) + m_fExOffsetX;
+                    return ((pBasePageWidth - pPageWidth * Scale) / 2) + m_fExOffsetX;
                 case OffsetHorizontalStartEnum.Right:
-                    return (pBasePageWidth - pPageWidth * m_fScale) + m_fExOffsetX;
+                    return (pBasePageWidth - pPageWidth * Scale) + m_fExOffsetX;
             }
         }
 
@@ -611,7 +612,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                 case OffsetUnitsEnum.Inches:
                     return m_fExOffsetX / 72f;
                 case OffsetUnitsEnum.Picas:
-                    return m_fExOffsetX * 6f;
+                    return m_fExOffsetX / 12f;
                 case OffsetUnitsEnum.Percent:
                     // Percent is measured against the page size passed in. For example, an offset
                     // of 61.2 points on a 612 point wide page shows as 10.
@@ -636,7 +637,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                     m_fOffsetX = pValue * 72f;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    m_fOffsetX = pValue / 6f;
+                    m_fOffsetX = pValue * 12f;
                     break;
                 case OffsetUnitsEnum.Percent:
                     // The stored value stays in points, so the page size passed here must be the
@@ -660,9 +661,9 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                 case OffsetVeritcalStartEnum.Center:
                     // The vertical origin is the bottom, as in PDF space: Bottom uses the raw
                     // offset, and Top pushes the page up by the free height.
-                    return ((pBasePageHeight - pPageHeight * m_fScale) / 2) + m_fExOffsetY;
+                    return ((pBasePageHeight - pPageHeight * Scale) / 2) + m_fExOffsetY;
                 case OffsetVeritcalStartEnum.Top:
-                    return (pBasePageHeight - pPageHeight * m_fScale) + m_fExOffsetY;
+                    return (pBasePageHeight - pPageHeight * Scale) + m_fExOffsetY;
             }
         }
 
@@ -677,7 +678,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                 case OffsetUnitsEnum.Inches:
                     return m_fExOffsetY / 72f;
                 case OffsetUnitsEnum.Picas:
-                    return m_fExOffsetY * 6f;
+                    return m_fExOffsetY / 12f;
                 case OffsetUnitsEnum.Percent:
                     return m_fExOffsetY / pPageWidth * 100f;
                 default:
@@ -700,7 +701,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                     m_fOffsetY = pValue * 72f;
                     break;
                 case OffsetUnitsEnum.Picas:
-                    m_fOffsetY = pValue / 6f;
+                    m_fOffsetY = pValue * 12f;
                     break;
                 case OffsetUnitsEnum.Percent:
                     m_fOffsetY = pValue * pPageWidth / 100f;
