@@ -236,6 +236,7 @@ namespace Mirilix.Redline.Dialogs.DocumentSecurity {
 			}
 			catch (Exception e) {
 				PDFUtil.Report.Err(e);
+				return false;
 			}
 			return true;
 		}
