@@ -85,9 +85,9 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.CompareDocuments
             else
             {
                 // Preferences hold the type 0-based, hence + 1. E.g. stored 1 gives 2; with only
-                // two presets, 2 < 3, so it falls back to 0.
+                // one preset, 1 < 2, so it falls back to 0.
                 this.CurrentlySelectedType = (PreferenceKeg.CompareType + 1);
-                if (this._comparisonSettingsItems.Count < (this.CurrentlySelectedType + 1)) { this.CurrentlySelectedType = 0; }
+                if (this._comparisonSettingsItems.Count < this.CurrentlySelectedType) { this.CurrentlySelectedType = 0; }
 
                 this._comparisonSettingsItem = new ComparisonSettingsItem(this.CurrentlySelectedType);
 
