@@ -419,6 +419,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
                 {
                     // The row is removed before the CanAddOpenDoc checks, so its own files no
                     // longer count as in use.
+                    m_bBatchListChanged = true;
                     m_lvBatchList.Items.Remove(item);
                     if (item.SubDocItemA != null)
                         if (CanAddOpenDoc(item.SubDocItemA.Document))
@@ -1223,6 +1224,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             catch (Exception ee)
             {
                 PDFUtil.Report.Err(ee);
+                m_oRedline.DoErrorMessage(ee.Message);
                 return false;
             }
         }
