@@ -65,6 +65,16 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
             }
         }
 
+        protected override void Dispose( bool disposing )
+        {
+            if( disposing && bottomBackgroundBrush != null )
+            {
+                bottomBackgroundBrush.Dispose();
+                bottomBackgroundBrush = null;
+            }
+            base.Dispose( disposing );
+        }
+
         internal void Initialize()
         {
             // Set the width of the background.
