@@ -464,7 +464,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 					this.InitializeUserDefinedColumns();
 					BSIColumns bSIColumns = this.pdfDoc.DocCatalog.BSIColumns;
 					FileStream w = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-					XmlTextWriter xmlTextWriter = new XmlTextWriter(w, Encoding.UTF8);
+					using XmlTextWriter xmlTextWriter = new XmlTextWriter(w, Encoding.UTF8);
 					xmlTextWriter.Formatting = Formatting.Indented;
 					xmlTextWriter.Indentation = 2;
 					xmlTextWriter.WriteStartDocument();
@@ -478,6 +478,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 			catch (Exception ex)
 			{
 				PDFUtil.Report.Err(ex);
+				Redline.Core.DoErrorMessage(ex.Message);
 			}
 		}
 

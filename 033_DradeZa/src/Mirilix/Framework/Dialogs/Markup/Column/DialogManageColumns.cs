@@ -887,7 +887,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
                     BSIColumns bsiColumns = TheDoc.DocCatalog.BSIColumns;
                     // FileMode.Create truncates an existing file.
                     FileStream stream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                    XmlTextWriter writer = new XmlTextWriter(stream, System.Text.Encoding.UTF8);
+                    using XmlTextWriter writer = new XmlTextWriter(stream, System.Text.Encoding.UTF8);
                     writer.Formatting = Formatting.Indented;
                     writer.Indentation = 2;
 
@@ -903,6 +903,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
             catch (Exception ex)
             {
                 PDF.Util.PDFUtil.Report.Err(ex);
+                Redline.Core.DoErrorMessage(ex.Message);
             }
         }
 
