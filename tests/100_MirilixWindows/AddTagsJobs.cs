@@ -87,5 +87,36 @@ namespace Mirilix.Tests.Part100
             Assert.Equal("A", edits[0].Tags.Single(t => t.ID == TagId.Discipline).ToString());
             Assert.True(edits[0].IsTagDirty(field.Key));
         }
+
+        /// <summary>
+        /// A run resumed with the skip-tag choice on the first of two items passes over it: the
+        /// forced automark of the second item finds no region for the field, so the run stops
+        /// there, at index 1.
+        /// </summary>
+        [Fact]
+        public void TagPagesWithSkipTagPassesOverTheCurrentItem()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "sheet.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] >>",
+            });
+            WinPreferences.CategoriesEnum categories = WinPreferences.Keg.PageSetCategoriesDefaultMode;
+            WinPreferences.Keg.PageSetCategoriesDefaultMode = WinPreferences.CategoriesEnum.Off;
+            var set = new PageSetBEXFile(null);
+            WinPreferences.Keg.PageSetCategoriesDefaultMode = categories;
+            var documents = (List<PageSetDocument>)typeof(PageSetBEXFile).GetField("mPageSetDocuments", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(set);
+            documents.Add(new PageSetDocument(set, m_oHost.Load(path).Document, path));
+            Internals.Call(set, "UpdateThumbnailLayout", false);
+            PageSetItem item = set.PageSetItemList.Single();
+            var edits = new List<TagEdits> { new TagEdits(item), new TagEdits(item) };
+            var run = new AddTagsProgressDialog(set, edits, new TagRegionCollection(), null, new AutomarkUtil.RegionManager(p => { }));
+
+            Tuple<AddTagsProgressDialog.ProgressResult, int> result = run.TagPages(new TagField(TagId.SheetNumber), 0, DialogAddTag.SkipTypeEnum.SkipTag, true);
+
+            Assert.Equal(AddTagsProgressDialog.ProgressResult.NotDone, result.Item1);
+            Assert.Equal(1, result.Item2);
+        }
     }
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DradeZa;
+using DradeZa.Actions;
 using DradeZa.Annotations;
 using Mirilix.Tests.Framework;
 using Mirilix.Types.Core.Enums;
@@ -114,6 +115,68 @@ namespace Mirilix.Tests.Part100
             saved.Pages[1].Annotations.Load(false, true);
             Annotation markup = Assert.Single(saved.Pages[1].Annotations.Cast<Annotation>());
             Assert.Equal("check the door", markup.Contents);
+        }
+
+        /// <summary>
+        /// A current set whose bookmarks A1 and A2 go to its pages A1 and A2: the revised sheet A2
+        /// (the revised file's first page) replaces page A2, and the saved set's bookmark A1 still
+        /// goes to page A1 while A2 goes to the new page A2.
+        /// </summary>
+        [Fact]
+        public void ReplacingAPageRedirectsOnlyTheBookmarksOfThatPage()
+        {
+            string font = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
+            string current = SamplePdf.Write(Path.Combine(m_sDir, "set.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Outlines 8 0 R /PageLabels << /Nums [0 << /P (A1) >> 1 << /P (A2) >>] >> >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 6 0 R >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 5 0 R >> >> /Contents 7 0 R >>",
+                font,
+                Text("SHEET ONE"),
+                Text("OLD TWO"),
+                "<< /Type /Outlines /First 9 0 R /Last 10 0 R /Count 2 >>",
+                "<< /Title (A1) /Parent 8 0 R /Next 10 0 R /A << /S /GoTo /D [3 0 R /Fit] >> >>",
+                "<< /Title (A2) /Parent 8 0 R /Prev 9 0 R /A << /S /GoTo /D [4 0 R /Fit] >> >>",
+            });
+            string revised = SamplePdf.Write(Path.Combine(m_sDir, "rev.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /PageLabels << /Nums [0 << /P (A2) >>] >> >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+                font,
+                Text("NEW TWO"),
+            });
+
+            var files = new Documents((DradeZa.Util.GlobalPDFRes)null);
+            Document set = files.Open(current, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Document rev = files.Open(revised, true, out result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            var manager = new BatchMatchManager(BatchOperationEnu.SlipSheet, null, null, null, false);
+            manager.InitBatchMatchManager(new List<IPageRangeDocItem> { new PageRangeDocItemWPF(set, RangeGroups.Default) },
+                new List<IPageRangeDocItem> { new PageRangeDocItemWPF(rev, RangeGroups.Default) }, BatchMatchTypeEnu.PageLabel);
+            Assert.True((bool)Internals.Call(manager, "ManageProgress"));
+            Assert.Equal(1, Assert.Single(manager.PageMatchList).CurrentRevPageItem.PageIndex);
+
+            var stepTwo = new BatchSlipSheetStepTwoViewModel(manager, BatchMatchTypeEnu.PageLabel, false, null)
+            {
+                SlipSheetMode = BatchSlipSheetModeEnu.ReplaceCurrentRevisions,
+                CopyMarkups = true,
+                UnflattenBeforeCopy = false,
+                FlattenAfterCopy = false,
+            };
+            Assert.True((bool)Internals.Call(stepTwo, "DerivedPrepareDMSDocs"));
+            Assert.True((bool)Internals.Call(stepTwo, "DoBatchOperation"));
+
+            Assert.True(manager.PageMatchList[0].ProcessSucceeded, manager.PageMatchList[0].ProcessFailErrorString);
+            Document saved = new Documents().Open(current, true, out result);
+            Assert.Equal("A1", saved.DocCatalog.Outline.First.Title);
+            Assert.Equal(0, Assert.IsType<ActionGoTo>(saved.DocCatalog.Outline.First.Action).Destination.Page.Index);
+            Assert.Equal("A2", saved.DocCatalog.Outline.Last.Title);
+            Assert.Equal(1, Assert.IsType<ActionGoTo>(saved.DocCatalog.Outline.Last.Action).Destination.Page.Index);
         }
     }
 }

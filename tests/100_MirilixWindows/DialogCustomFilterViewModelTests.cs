@@ -49,5 +49,20 @@ namespace Mirilix.Tests.Part100
             row.InputValue = "12";
             Assert.True(dialog.OkCommand.CanExecute(null));
         }
+
+        [Fact]
+        public void A_comparison_of_lengths_is_confirmed_only_with_a_number()
+        {
+            var column = new MarkupListColumnDefinition("Length", MarkupListColumnType.Measure, "Length");
+            var dialog = new DialogCustomFilterViewModel(null, new RangeObservableCollection<FilterViewModel>(), column);
+            CustomFilterCondition row = Assert.Single(dialog.Items);
+
+            row.SelectedFilterRule = dialog.FilterRules.OfType<CustomFilterRule>().First(r => r.Filter == MarkupFilterTestEnum.LessThan);
+            row.InputValue = "";
+            Assert.False(dialog.OkCommand.CanExecute(null));
+
+            row.InputValue = "12";
+            Assert.True(dialog.OkCommand.CanExecute(null));
+        }
     }
 }

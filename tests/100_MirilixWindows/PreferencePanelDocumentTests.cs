@@ -63,5 +63,50 @@ namespace Mirilix.Tests.Part100
                 keg.DocumentRecovery = recoveryBefore;
             }
         }
+
+        /// <summary>
+        /// Without analytics (no utilities worker registered), OK still stores a toggled slipsheet
+        /// redirect and a switch to "maintain revisions", and the preferences after them.
+        /// </summary>
+        [Fact]
+        public void OKWithoutAnalyticsStoresTheTrackedChoices()
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            var keg = APreferences.Keg;
+            bool redirectBefore = keg.BatchMatchSlipSheetInsertRedirectDestinations;
+            var saveBefore = keg.DocumentSaveMode;
+            bool recoveryBefore = keg.DocumentRecovery;
+            try
+            {
+                keg.BatchMatchSlipSheetInsertRedirectDestinations = false;
+                keg.DocumentSaveMode = Document.SaveTypeEnum.Publish;
+                keg.DocumentRecovery = true;
+
+                var panel = new PanelWithoutAnalytics();
+                panel.RedirectLinksAndBookmarksFromSlipsheetInsert = true;
+                panel.SelectedSaveMode = panel.SaveMode.First(i => i.Value == Document.SaveTypeEnum.IncrimentalUpdate);
+                panel.EnableDocumentRecovery = false;
+                panel.UpdateSettings();
+
+                Assert.True(keg.BatchMatchSlipSheetInsertRedirectDestinations);
+                Assert.Equal(Document.SaveTypeEnum.IncrimentalUpdate, keg.DocumentSaveMode);
+                Assert.False(keg.DocumentRecovery);
+            }
+            finally
+            {
+                keg.BatchMatchSlipSheetInsertRedirectDestinations = redirectBefore;
+                keg.DocumentSaveMode = saveBefore;
+                keg.DocumentRecovery = recoveryBefore;
+            }
+        }
+
+        private class PanelWithoutAnalytics : PreferencePanelDocumentViewModel
+        {
+            public PanelWithoutAnalytics()
+            {
+                _analytics = null;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 extern alias revu100;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
@@ -101,6 +102,16 @@ namespace Mirilix.Tests.Part100
                 Assert.True(Near(disabled.GetPixel(50, 2), BBTheme.Theme.UIBackgroundColor));
                 Assert.True(Near(selected.GetPixel(50, 12), BBTheme.Theme.IconColor));
             }
+        }
+
+        /// <summary>
+        /// Line end rows with the same end are equal, and a hash set keeps only one of them.
+        /// </summary>
+        [Fact]
+        public void EqualLineEndRowsCountOnceInAHashSet()
+        {
+            var items = new HashSet<LineEndItem> { new LineEndItem(LineEndEnum.Circle, true), new LineEndItem(LineEndEnum.Circle, false) };
+            Assert.Single(items);
         }
 
         /// <summary>

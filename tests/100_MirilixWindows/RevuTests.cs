@@ -1,0 +1,111 @@
+extern alias revu100;
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using DradeZa.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Part100
+{
+    using Prefs = DradeZa.APreferences;
+    using Revu = revu100::Mirilix.Windows.Revu;
+
+    public class RevuTests : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "t100-revu-" + Guid.NewGuid().ToString("N"));
+
+        public RevuTests()
+        {
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        /// <summary>
+        /// A wide 8-bit palette image attached to a capture markup, with a resolution setting
+        /// that downsizes wide images, is attached as it is (a resized copy would need drawing on
+        /// an indexed bitmap): its own path comes back, with no error.
+        /// </summary>
+        [Fact]
+        public void AWidePaletteImageIsAttachedAsItIsWithoutAnError()
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string path = Path.Combine(m_sDir, "plan.gif");
+            using (var bitmap = new Bitmap(800, 200, PixelFormat.Format8bppIndexed))
+            {
+                bitmap.Save(path, ImageFormat.Gif);
+            }
+            var keg = Prefs.Keg;
+            var resolutionBefore = keg.CaptureImageResolution;
+            object result;
+            try
+            {
+                keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
+                var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
+                result = typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { path });
+            }
+            finally
+            {
+                keg.CaptureImageResolution = resolutionBefore;
+            }
+
+            Type type = result.GetType();
+            Assert.Null(type.GetField("Exception").GetValue(result));
+            Assert.Equal(path, type.GetField("ImagePath").GetValue(result));
+            Assert.False((bool)type.GetField("IsTemporary").GetValue(result));
+        }
+
+        /// <summary>
+        /// A wide photo attached to a capture markup, with a resolution setting that downsizes
+        /// wide images, is resized into a copy of its own: a file of the same name that already
+        /// stands in the temp folder is left as it is.
+        /// </summary>
+        [Fact]
+        public void AResizedPhotoLeavesAFileOfTheSameNameInTheTempFolderAlone()
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            string name = "site-" + Guid.NewGuid().ToString("N") + ".png";
+            string path = Path.Combine(m_sDir, name);
+            using (var bitmap = new Bitmap(800, 200, PixelFormat.Format24bppRgb))
+            {
+                bitmap.Save(path, ImageFormat.Png);
+            }
+            string other = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllText(other, "kept");
+            var keg = Prefs.Keg;
+            var resolutionBefore = keg.CaptureImageResolution;
+            object result;
+            try
+            {
+                keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
+                var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
+                result = typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { path });
+                Assert.Equal("kept", File.ReadAllText(other));
+            }
+            finally
+            {
+                keg.CaptureImageResolution = resolutionBefore;
+                File.Delete(other);
+            }
+
+            Type type = result.GetType();
+            string copy = (string)type.GetField("ImagePath").GetValue(result);
+            Assert.True((bool)type.GetField("IsTemporary").GetValue(result));
+            Assert.Equal(name, Path.GetFileName(copy));
+            using (var resized = Image.FromFile(copy))
+            {
+                Assert.Equal(320, resized.Width);
+            }
+            File.Delete(copy);
+            Directory.Delete(Path.GetDirectoryName(copy));
+        }
+    }
+}
