@@ -214,8 +214,6 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
 		{
 			pDialogProgress.OnProgressProcess -= ProcessExtraction;
 			pDialogProgress.OnProgressCancel -= m_oDialogProgress_OnProgressCancel;
-
-			Redline.Core.Documents.OnProgressDoc -= Documents_OnProgressDoc;
 		}
 
 		private void Documents_OnProgressDoc(Document pDoc, float pProgress, int pProgressID)
