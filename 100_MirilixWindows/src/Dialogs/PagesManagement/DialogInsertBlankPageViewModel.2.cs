@@ -753,8 +753,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         /// <summary>
         /// Template pages are repeated cyclically up to the page count. For example, with 3
-        /// template pages and a count of 7 the indices are 0,1,2 | 0,1,2 | 0, in three insert calls.
-        /// The full cycles go at the same location and the final partial cycle goes after them.
+        /// template pages and a count of 7 the indices are 0,1,2 | 0,1,2 | 0, in three insert calls,
+        /// each after the previous one.
         /// </summary>
         public static bool ApplyInsertTemplatePages(Document pDoc, int pLocation, Document pSourceDoc, int pPageCount)
         {
@@ -784,6 +784,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                              false,
                                              -1,
                                              true);
+                        pLocation += pages.Count;
                         pages.Clear();
                     }
 
@@ -792,7 +793,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 // template's page count.
                 if (pages.Count > 0)
                 {
-                    pDoc.DocCatalog.Pages.Insert(pLocation + pPageCount - pages.Count,
+                    pDoc.DocCatalog.Pages.Insert(pLocation,
                                              pSourceDoc,
                                              pages,
                                              false, // Rotate Automatically
