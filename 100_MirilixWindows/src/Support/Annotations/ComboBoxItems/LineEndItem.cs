@@ -140,10 +140,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
             // Clipping to the item bounds keeps the decoration, which can extend past the line
             // end, from painting into neighbouring items.
-            using (Region oClip = new Region(e.Bounds))
-            {
-                e.Graphics.Clip = oClip;
-            }
+            e.Graphics.SetClip(e.Bounds);
 
             // The decoration radius scales with the display factor; at a factor of 2 it is 5
             // pixels.

@@ -187,7 +187,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                     // All arcs are clipped to r inset by 3 pixels horizontally and 2 pixels
                     // vertically.
-                    using (Region insetClip = new Region(new Rectangle(r.X + 3, r.Y + 2, r.Width - 6, r.Height - 4))) g.Clip = insetClip;
+                    g.SetClip(new Rectangle(r.X + 3, r.Y + 2, r.Width - 6, r.Height - 4));
                     for (int a = 0; a < poolRows; a++)
                     {
                         Rectangle innerCloudRect = new Rectangle(r.X + 3 + a * (unitWidth - 4), r.Y + 2, unitWidth, unitWidth);
