@@ -35,26 +35,13 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void AWidePaletteImageIsAttachedAsItIsWithoutAnError()
         {
-            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
-            WinPDFFactoryBase.Create(true);
             string path = Path.Combine(m_sDir, "plan.gif");
             using (var bitmap = new Bitmap(800, 200, PixelFormat.Format8bppIndexed))
             {
                 bitmap.Save(path, ImageFormat.Gif);
             }
-            var keg = Prefs.Keg;
-            var resolutionBefore = keg.CaptureImageResolution;
-            object result;
-            try
-            {
-                keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
-                var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
-                result = typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { path });
-            }
-            finally
-            {
-                keg.CaptureImageResolution = resolutionBefore;
-            }
+
+            object result = ProcessAtLowResolution(path);
 
             Type type = result.GetType();
             Assert.Null(type.GetField("Exception").GetValue(result));
@@ -70,8 +57,6 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void AResizedPhotoLeavesAFileOfTheSameNameInTheTempFolderAlone()
         {
-            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
-            WinPDFFactoryBase.Create(true);
             string name = "site-" + Guid.NewGuid().ToString("N") + ".png";
             string path = Path.Combine(m_sDir, name);
             using (var bitmap = new Bitmap(800, 200, PixelFormat.Format24bppRgb))
@@ -80,19 +65,14 @@ namespace Mirilix.Tests.Part100
             }
             string other = Path.Combine(Path.GetTempPath(), name);
             File.WriteAllText(other, "kept");
-            var keg = Prefs.Keg;
-            var resolutionBefore = keg.CaptureImageResolution;
             object result;
             try
             {
-                keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
-                var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
-                result = typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { path });
+                result = ProcessAtLowResolution(path);
                 Assert.Equal("kept", File.ReadAllText(other));
             }
             finally
             {
-                keg.CaptureImageResolution = resolutionBefore;
                 File.Delete(other);
             }
 
@@ -106,6 +86,28 @@ namespace Mirilix.Tests.Part100
             }
             File.Delete(copy);
             Directory.Delete(Path.GetDirectoryName(copy));
+        }
+
+        /// <summary>
+        /// Prepares an image for a capture markup's attachment under the resolution setting that
+        /// downsizes wide images, and gives back the processing result.
+        /// </summary>
+        private static object ProcessAtLowResolution(string pPath)
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            var keg = Prefs.Keg;
+            var resolutionBefore = keg.CaptureImageResolution;
+            try
+            {
+                keg.CaptureImageResolution = Prefs.CameraToolResolutionEnu.Low;
+                var revu = (Revu)FormatterServices.GetUninitializedObject(typeof(Revu));
+                return typeof(Revu).GetMethod("ProcessImageForAttachment", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(revu, new object[] { pPath });
+            }
+            finally
+            {
+                keg.CaptureImageResolution = resolutionBefore;
+            }
         }
     }
 }
