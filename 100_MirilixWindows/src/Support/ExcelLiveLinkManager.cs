@@ -112,6 +112,9 @@ namespace Mirilix.Windows.Support
                 _redline.OnAnnotationsRebuild -= Core_OnAnnotationsRebuild;
                 _redline.OnRedlineClosing -= Core_OnRedlineClosing;
             }
+
+            this._xmlRefreshTimer.Stop();
+            this._xmlRefreshTimer.Tick -= this._xmlRefreshTimer_Tick;
         }
 
         void BatchAnnotationManager_OnEndBatch(List<AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading)
@@ -189,7 +192,7 @@ namespace Mirilix.Windows.Support
                 this._xmlRefreshTimer.Stop();
             }
 
-            if (ExcelUtil.WasMainLinksXmlModified())
+            if (ExcelUtil.WasMainLinksXmlModified() || this._refreshRequestCounter > 0)
             {
                 this.LaunchRefreshThread();
             }
@@ -297,9 +300,8 @@ namespace Mirilix.Windows.Support
                     {
                         foreach (Document doc in docsToUse)
                         {
-                            // string.Compare is case-sensitive, so the fileset path must match
-                            // FullFileName exactly, including case.
-                            if (string.Compare(path, doc.FullFileName) == 0)
+                            // Both paths are compared in UNC form, ignoring case.
+                            if (string.Equals(WebUtilInfo.GetUNCPath(path), WebUtilInfo.GetUNCPath(doc.FullFileName), StringComparison.OrdinalIgnoreCase))
                             {
                                 Dictionary<string, List<string>> mdFilterData = SetMarkupFilterData(this.DocToPageRangeDocList(doc, filesetDict[path]));
                                 ExcelUtil.UpdateMarkupFilters(doc.FullFileName, mdFilterData);
@@ -540,8 +542,9 @@ namespace Mirilix.Windows.Support
 
                 return distinctUniqueMarkupData;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                PDFUtil.Report.Err(ex);
                 return null;
             }
             finally
