@@ -95,12 +95,15 @@ namespace Mirilix.Windows.Support
                 }
             }
 
+            bool driveFailed = false;
+
             // Also sets boolPath and checkDrive; when the root is skipped above, checkDrive stays
             // false, so only the cache is tried.
             if (tryOnline && !BBFileAccessChecker.IsLikelyAvailable(pPath, TIMEOUT, out boolPath, out checkDrive))
 
             {
                 tryOnline = false;
+                driveFailed = true;
             }
 
             if (tryOnline)
@@ -141,9 +144,20 @@ namespace Mirilix.Windows.Support
 
                     return true;
                 }
-                catch
+                catch (Exception ex)
 
-                { }
+                {
+                    if (pFileStream != null)
+                    {
+                        pFileStream.Dispose();
+                        pFileStream = null;
+                    }
+
+                    if (!(ex is FileNotFoundException))
+                    {
+                        driveFailed = true;
+                    }
+                }
             }
 
             if (!checkDrive)
@@ -151,7 +165,10 @@ namespace Mirilix.Windows.Support
             {
                 // Records the failure time so calls within the next minute skip the online attempt
                 // for this root.
-                s_oUnavailableCache[driveLetter] = now;
+                if (driveFailed)
+                {
+                    s_oUnavailableCache[driveLetter] = now;
+                }
 
                 try
 
@@ -211,10 +228,13 @@ namespace Mirilix.Windows.Support
                 }
             }
 
+            bool driveFailed = false;
+
             if (tryOnline && !BBFileAccessChecker.IsLikelyAvailable(pPath, TIMEOUT, out boolPath, out checkDrive))
 
             {
                 tryOnline = false;
+                driveFailed = true;
             }
 
             if (tryOnline)
@@ -272,13 +292,18 @@ namespace Mirilix.Windows.Support
                 }
                 catch
 
-                { }
+                {
+                    driveFailed = true;
+                }
             }
 
             if (!checkDrive)
 
             {
-                s_oUnavailableCache[driveLetter] = now;
+                if (driveFailed)
+                {
+                    s_oUnavailableCache[driveLetter] = now;
+                }
 
                 try
 
@@ -328,9 +353,12 @@ namespace Mirilix.Windows.Support
                 }
             }
 
+            bool driveFailed = false;
+
             if (tryOnline && !BBFileAccessChecker.IsLikelyAvailable(pPath, TIMEOUT, out boolPath, out checkDrive))
             {
                 tryOnline = false;
+                driveFailed = true;
             }
 
             if (tryOnline)
@@ -338,17 +366,29 @@ namespace Mirilix.Windows.Support
                 try
                 {
                     // Reads pPath directly rather than boolPath.
-                    pTicks = File.GetLastWriteTimeUtc(pPath).Ticks;
-                    pStatus = FileResourceStatusEnum.Online;
-                    return true;
+                    DateTime writeTime = File.GetLastWriteTimeUtc(pPath);
+                    if (writeTime != DateTime.FromFileTimeUtc(0))
+                    {
+                        pTicks = writeTime.Ticks;
+                        pStatus = FileResourceStatusEnum.Online;
+                        return true;
+                    }
+
+                    // A missing file on a reachable drive is a failure, not a drive outage.
+                    return false;
                 }
                 catch
-                { }
+                {
+                    driveFailed = true;
+                }
             }
 
             if (!checkDrive)
             {
-                s_oUnavailableCache[driveLetter] = now;
+                if (driveFailed)
+                {
+                    s_oUnavailableCache[driveLetter] = now;
+                }
 
                 try
                 {
