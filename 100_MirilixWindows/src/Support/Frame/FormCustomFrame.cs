@@ -90,9 +90,10 @@ namespace Mirilix.Windows.Support.Frame
             Theme = BBTheme.Theme;
             BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
-			// Static, so each new frame resets the icon width for every instance, including one
-			// that UpdateFrame may have shrunk.
-			ICON_WIDTH = FormsUtil.ScaleUIHiRes(30);
+			// Static, so only the first frame sets the icon width; UpdateFrame may later shrink it
+			// for every instance.
+			if (ICON_WIDTH == 0)
+				ICON_WIDTH = FormsUtil.ScaleUIHiRes(30);
 
 			m_oPanelMenuStrip = new PanelCaption();
 			m_oPanelMenuStrip.Size = Size.Empty;
@@ -159,6 +160,9 @@ namespace Mirilix.Windows.Support.Frame
 
             BackColor = Theme.RecessedUIColor;
 
+            _brushFrameBackground?.Dispose();
+            _brushControlLight?.Dispose();
+            _brushBorder?.Dispose();
             _brushFrameBackground = new SolidBrush(Theme.RecessedUIColor);
             _brushControlLight = new SolidBrush(_theme.UIBackgroundColor);
             _brushBorder = new SolidBrush(_theme.RecessedUIColor);
@@ -454,7 +458,7 @@ namespace Mirilix.Windows.Support.Frame
 							}
 						}
 					}
-					if (this.OnFullScreenChanged != null)
+					if (this.OnFullScreenChanged != null && m_bFullScreen == value)
 					{
 						this.OnFullScreenChanged(value);
 					}
@@ -726,7 +730,7 @@ namespace Mirilix.Windows.Support.Frame
 						return;
 
 					case User32.WM_NCHITTEST:
-						int iLongCoords = m.LParam.ToInt32();
+						int iLongCoords = unchecked((int)m.LParam.ToInt64());
 						// Coordinates are cast through short so screen positions left of or above
 						// the primary monitor stay negative instead of wrapping to large positive
 						// values.
@@ -759,7 +763,7 @@ namespace Mirilix.Windows.Support.Frame
 						    StatusStrip oStatusStrip = m_oStatusStrip;
 						    if (oStatusStrip != null)
 						    {
-							    Rectangle rcWinRectScreen = oStatusStrip.RectangleToScreen(oStatusStrip.Bounds);
+							    Rectangle rcWinRectScreen = oStatusStrip.RectangleToScreen(oStatusStrip.ClientRectangle);
 							    // The grip is a 16 by 16 pixel square at the bottom-right corner
 							    // of the status strip in screen coordinates, and it reports the
 							    // bottom-right resize corner.
