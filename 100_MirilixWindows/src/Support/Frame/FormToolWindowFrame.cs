@@ -129,7 +129,7 @@ namespace Mirilix.Windows.Support.Frame
                     frameSize = 0;
                 }
 
-                var captionHeight = this.GetCaptionHeight(frameSize);
+                var captionHeight = this.GetCaptionHeight(frameSize + MARGIN) - MARGIN;
 
                 this.Size = new Size((frameSize * 2) + (MARGIN * 2) + value.Width, value.Height + frameSize + captionHeight + (MARGIN * 2));
             }
@@ -392,6 +392,8 @@ namespace Mirilix.Windows.Support.Frame
         /// <param name="e">The source event.</param>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
+
             if (!this._isLoaded)
             {
                 return;
@@ -504,7 +506,7 @@ namespace Mirilix.Windows.Support.Frame
                     // The screen coordinates are packed into lParam as two signed 16-bit values;
                     // casting each half to short keeps negative positions on monitors left of or
                     // above the primary one.
-                    var xypos = m.LParam.ToInt32();
+                    var xypos = unchecked((int)m.LParam.ToInt64());
                     var xpos = unchecked((short)(xypos & 0xFFFF));
                     var ypos = unchecked((short)((xypos >> 16) & 0xFFFF));
                     var hitTest = (int)User32.HT.CLIENT;
