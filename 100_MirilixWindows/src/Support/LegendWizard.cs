@@ -1598,7 +1598,7 @@ namespace Mirilix.Windows.Support
       var allUnchecked = true;
 
       var legendsTrackingPage = GetDistinctLegendsThatTrackPage(Redline.Core.ActivePage);
-      if (legendsTrackingPage.ToList() is { } legends && legends.Any())
+      if (legendsTrackingPage?.ToList() is { } legends && legends.Any())
       {
         foreach (var legend in legends)
         {
