@@ -304,6 +304,12 @@ namespace Mirilix.Windows.Support
                         _authConnection = null;
                     }
 
+                    // A sign-in that calls back here before taking the new user keeps its
+                    // Processing status.
+                    if (SignInStatus != NamedUserSignInStatus.Processing)
+                    {
+                        SignInStatus = NamedUserSignInStatus.SignedOut;
+                    }
                     OnLogOut?.Invoke();
                     _entitlementService.RaiseEntitlementChanged();
                 }
@@ -539,7 +545,7 @@ namespace Mirilix.Windows.Support
                     }
                 }
 
-                _regionConfigList = new List<IRegionConfig>();
+                var newRegionConfigList = new List<IRegionConfig>();
                 // Recreates the authenticator whenever the list is first built, replacing any
                 // instance created earlier.
                 _authenticator = CreateAuthenticator();
@@ -553,8 +559,10 @@ namespace Mirilix.Windows.Support
                     }
                     var regionConfig = new RegionConfig(cloudRegionKv.Value, GetHostNameProviderAsync);
                     regionConfig.DefaultRegion = string.Equals(regionConfig.TokenRegion, lastUserRegion);
-                    _regionConfigList.Add(regionConfig);
+                    newRegionConfigList.Add(regionConfig);
                 }
+
+                _regionConfigList = newRegionConfigList;
             }
 
             return _regionConfigList;
@@ -904,25 +912,28 @@ namespace Mirilix.Windows.Support
 
         private static MirilixOpenIdAuthenticator.Settings ReadOpenIDSettings()
         {
-            string clientId = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false)?.GetValue("OpenIDClientId")?.ToString();
-            // Both registry values must be present; if either is missing, the method returns null
-            // rather than partial settings.
-            if (clientId == null)
+            using (var studioKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false))
             {
-                return null;
-            }
+                string clientId = studioKey?.GetValue("OpenIDClientId")?.ToString();
+                // Both registry values must be present; if either is missing, the method returns null
+                // rather than partial settings.
+                if (clientId == null)
+                {
+                    return null;
+                }
 
-            string secret = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Mirilix Software\Revu\Studio", false)?.GetValue("OpenIDSecret")?.ToString();
-            if (secret == null)
-            {
-                return null;
-            }
+                string secret = studioKey?.GetValue("OpenIDSecret")?.ToString();
+                if (secret == null)
+                {
+                    return null;
+                }
 
-            return new MirilixOpenIdAuthenticator.Settings
-            {
-                ClientId = clientId,
-                Secret = secret
-            };
+                return new MirilixOpenIdAuthenticator.Settings
+                {
+                    ClientId = clientId,
+                    Secret = secret
+                };
+            }
         }
 
         private string GetBrowserDialogTitle()
