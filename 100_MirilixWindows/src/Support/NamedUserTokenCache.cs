@@ -743,7 +743,7 @@ namespace Mirilix.Windows.Support
 						defaultTokenRegion = cloudRegionInfo.TokenRegion;
 					}
 				}
-				_regionConfigList = new List<IRegionConfig>();
+				var regionConfigList = new List<IRegionConfig>();
 
 				if (_authenticator == null)
 				{
@@ -757,9 +757,10 @@ namespace Mirilix.Windows.Support
 					// contained, so an unreachable region yields null.
 					var regionConfig = new RegionConfig(cloudRegionKv.Value, () => { return GetHostNameProvider(cloudRegionKv.Value.DiscoveryAddress, true); });
 					regionConfig.DefaultRegion = string.Equals(regionConfig.TokenRegion, defaultTokenRegion);
-					_regionConfigList.Add(regionConfig);
+					regionConfigList.Add(regionConfig);
 					
 				}
+				_regionConfigList = regionConfigList;
 			}
 			return _regionConfigList;
 		}
@@ -1226,25 +1227,27 @@ namespace Mirilix.Windows.Support
 		private static AAuthenticator.Settings ReadOpenIDSettings()
 		{
 			var localMachineKey = Registry.LocalMachine;
-			var mirilixKey = localMachineKey.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio", false);
-			var clientIdentifier = mirilixKey?.GetValue("OpenIDClientId")?.ToString();
-			// Returns null unless both registry values exist under the read-only local machine
-			// key.
-			if (clientIdentifier == null)
+			using (var mirilixKey = localMachineKey.OpenSubKey("SOFTWARE\\Mirilix Software\\Revu\\Studio", false))
 			{
-				return null;
-			}
-			var clientSecret = mirilixKey?.GetValue("OpenIDSecret")?.ToString();
-			if (clientSecret == null)
-			{
-				return null;
-			}
+				var clientIdentifier = mirilixKey?.GetValue("OpenIDClientId")?.ToString();
+				// Returns null unless both registry values exist under the read-only local machine
+				// key.
+				if (clientIdentifier == null)
+				{
+					return null;
+				}
+				var clientSecret = mirilixKey?.GetValue("OpenIDSecret")?.ToString();
+				if (clientSecret == null)
+				{
+					return null;
+				}
 
-			return new AAuthenticator.Settings
-			{
-				ClientId = clientIdentifier,
-				Secret = clientSecret
-			};
+				return new AAuthenticator.Settings
+				{
+					ClientId = clientIdentifier,
+					Secret = clientSecret
+				};
+			}
 		}
 
 		private string GetBrowserDialogTitle()
