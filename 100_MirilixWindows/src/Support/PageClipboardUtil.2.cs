@@ -29,12 +29,13 @@ namespace Mirilix.Windows.Support
             {
                 Control parent = Redline.Core.ParentWindow as Control;
                 Cursor oldCursor = parent.Cursor;
+                Document tempDoc = null;
                 try
                 {
                     parent.Cursor = Cursors.WaitCursor;
 
                     /// Import the selected pages into a new temporary PDF. 
-                    Document tempDoc = Redline.Core.Documents.CreateTempDocument("CopyBuffer.pdf");
+                    tempDoc = Redline.Core.Documents.CreateTempDocument("CopyBuffer.pdf");
                     // Pages are inserted after the temp document's own first page, which is then
                     // removed.
                     tempDoc.DocCatalog.Pages.Insert(1, pActiveDocument, pSelectedPages, false, false, false, true, false);
@@ -67,10 +68,15 @@ namespace Mirilix.Windows.Support
 
                     /// Close the temporary document so we don't lock the file.
                     Redline.Core.Documents.Close(tempDoc, false, false, false);
+                    tempDoc = null;
                     return copyBufferStringBuilder.ToString();
                 }
                 finally
                 {
+                    if (tempDoc != null)
+                    {
+                        Redline.Core.Documents.Close(tempDoc, false, false, false);
+                    }
                     parent.Cursor = oldCursor;
                 }
             }
