@@ -58,11 +58,12 @@ namespace Mirilix.Windows.Support
             {
                 var control = Redline.Core.ParentWindow as Control;
                 var cursor = control.Cursor;
+                Document clone = null;
                 try
                 {
                     control.Cursor = Cursors.WaitCursor;
 
-                    Document clone = Redline.Core.Documents.CreateTempDocument("CopyBuffer.pdf");
+                    clone = Redline.Core.Documents.CreateTempDocument("CopyBuffer.pdf");
                     clone.DocCatalog.Pages.Insert(1, pActiveDocument, pSelectedPages);            //Place a copy of the selected pages in the beginning
                     // Index 0 is deleted after the insert, so only the inserted pages remain in
                     // the buffer document.
@@ -94,13 +95,13 @@ namespace Mirilix.Windows.Support
                         dataSb.Append(index);
                     }
 
-                    // The temporary clone is closed once saved; pasting reopens the file on disk.
-                    Redline.Core.Documents.Close(clone, false, false);
-
                     return dataSb.ToString();
                 }
                 finally
                 {
+                    // The temporary clone is closed once saved; pasting reopens the file on disk.
+                    if (clone != null)
+                        Redline.Core.Documents.Close(clone, false, false);
                     // The cursor is restored even when the save throws.
                     control.Cursor = cursor;
                 }
@@ -307,6 +308,7 @@ namespace Mirilix.Windows.Support
                     {
                             PDFUtil.Report.Err(e);
                             pActiveDocument.TransactionCancel(true);
+                            return false;
                     }
                     finally
                     {
