@@ -211,9 +211,14 @@ namespace Mirilix.Windows.Support.PageMan
                             if (!protectedPages.Contains(pageItem.Page))
                             {
                                 // Keyed by TimeStamp, so the first entry is always the least
-                                // recently used. Two pages with the same timestamp share a key,
-                                // and only the last one written is kept.
-                                unloadedPages[pageItem.TimeStamp] = pageItem.Page;
+                                // recently used. A page whose timestamp is already taken is
+                                // keyed one tick later, so every candidate is kept.
+                                DateTime key = pageItem.TimeStamp;
+                                while (unloadedPages.ContainsKey(key))
+                                {
+                                    key = key.AddTicks(1);
+                                }
+                                unloadedPages[key] = pageItem.Page;
                             }
                         }
                     }
@@ -228,19 +233,19 @@ namespace Mirilix.Windows.Support.PageMan
                     //Since we're close to maxing out memory, we unload the oldest unprotected page
                     Page page = unloadedPages.First().Value;
                     var pageItem = _pageManDict[page];
-                    // If the page's write lock can't be taken, the page is not removed from
-                    // unloadedPages, so the loop tries the same oldest page again.
+                    // The page leaves unloadedPages whether or not it can be locked and unloaded,
+                    // so the loop moves on to the next oldest page.
+                    unloadedPages.RemoveAt(0);
                     if (pageItem.Page.TryEnterWriteLock())
                     {
                         try
                         {
                             if (UnloadPage(page, false, false))
                             {
-                                unloadedPages.RemoveAt(0);
                                 loaded.Remove(page);
-                                // This reads unloadedPages after RemoveAt, so when loadingPage is
-                                // null and the list is now empty, Last() throws.
-                                int lastPageIndex = loadingPage == null ? unloadedPages.Last().Value.Index : loadingPage.Index;
+                                // This reads unloadedPages after RemoveAt; when loadingPage is
+                                // null and the list is now empty, the unloaded page's index is used.
+                                int lastPageIndex = loadingPage != null ? loadingPage.Index : unloadedPages.Count > 0 ? unloadedPages.Last().Value.Index : page.Index;
                                 // Also cancels any prefetch that is running. Prefetched pages far
                                 // from the reference index are unloaded along with this one.
                                 RemovePrefetched(page, lastPageIndex);
@@ -252,6 +257,7 @@ namespace Mirilix.Windows.Support.PageMan
                             pageItem.Page.ExitWriteLock();
                         }
                     }
+                    curProcess.Refresh();
                 }
             }
             Redline.Core.Documents.DoDebug("PMC TotalPages", _pageManDict.Keys.Count.ToString());
@@ -370,17 +376,17 @@ namespace Mirilix.Windows.Support.PageMan
             Page page = pDocumentContext.ActivePage;
 
             // Only one prefetch runs at a time. A running one is cancelled and awaited first. A
-            // new token source is made only when the old task ended as cancelled.
+            // new token source is made only when the old source was cancelled.
             if (_prefetchTask != null)
             {
                 // another prefetch task is in process, ask it to stop
-                if (!_prefetchTask.IsCompleted)
+                while (!_prefetchTask.IsCompleted)
                 {
                     _prefetchCancel.Cancel();
                     await _prefetchTask;
                 }
 
-                if (_prefetchTask.IsCanceled)
+                if (_prefetchCancel.IsCancellationRequested)
                 {
                     _prefetchCancel = new CancellationTokenSource();
                 }
@@ -522,7 +528,10 @@ namespace Mirilix.Windows.Support.PageMan
         {
             // A drawn page is no longer just prefetched, so it now goes through the normal timeout
             // tracking.
-            _prefetched.Remove(pPage);
+            lock (_syncRoot)
+            {
+                _prefetched.Remove(pPage);
+            }
             RefreshPagesDictionary(pPage, new TimeSpan());
         }
 
@@ -638,7 +647,12 @@ namespace Mirilix.Windows.Support.PageMan
 
         public void UnloadAll()
         {
-            foreach (Page page in _pageManDict.Keys)
+            List<Page> pages;
+            lock (_syncRoot)
+            {
+                pages = _pageManDict.Keys.ToList();
+            }
+            foreach (Page page in pages)
             {
                 if (page != null && page.Document != null)
                 {
