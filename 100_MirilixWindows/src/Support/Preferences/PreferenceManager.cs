@@ -425,7 +425,7 @@ namespace Mirilix.Windows.Support.Preferences
 
                 // Writing goes to a temp file and replaces the real file only after the writer
                 // closes. An exception mid-write leaves the backup as the last good copy.
-                XmlTextWriter xmlTextWriter = new XmlTextWriter(new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP,
+                using XmlTextWriter xmlTextWriter = new XmlTextWriter(new FileStream(PreferenceCan.PREFERENCE_LOCATION_TEMP,
                     FileMode.Create, FileAccess.ReadWrite, FileShare.Read), Encoding.UTF8)
                 {
                     Formatting = Formatting.Indented,
@@ -468,6 +468,9 @@ namespace Mirilix.Windows.Support.Preferences
                 // promoted later.
                 if (File.Exists(PreferenceCan.PREFERENCE_LOCATION_TEMP))
                     File.Delete(PreferenceCan.PREFERENCE_LOCATION_TEMP);
+
+                if (!File.Exists(PreferenceCan.PREFERENCE_LOCATION) && File.Exists(PreferenceCan.PREFERENCE_LOCATION_BACKUP))
+                    File.Copy(PreferenceCan.PREFERENCE_LOCATION_BACKUP, PreferenceCan.PREFERENCE_LOCATION, false);
             }
             catch { }
         }
