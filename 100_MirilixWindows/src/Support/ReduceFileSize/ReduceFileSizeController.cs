@@ -135,7 +135,8 @@ namespace Mirilix.Windows.Support.ReduceFileSize
                     // set a document.
                     m_oDialogProgress.Message = string.Format(CoreLoc.Translated.StrReducingFileSize, Path.GetFileName(m_oDocument.FileName));
                     m_fPageFactor = 1;
-                    m_fBatchFactor = 1;
+                    // The single document still gets two slots, analyse and reduce.
+                    m_fBatchFactor = 0.5f;
                     m_fBatchCounter = 0;
                     break;
                 case ProgressType.BatchAnalyzing:
@@ -170,8 +171,9 @@ namespace Mirilix.Windows.Support.ReduceFileSize
 
         private void Documents_OnDocError(Document pDocument, string pString)
         {
-            // Dictionary.Add throws if the same document reports a second error.
-            m_oDocErrorDict.Add(pDocument, pString);
+            // Only the first error reported for a document is kept.
+            if (!m_oDocErrorDict.ContainsKey(pDocument))
+                m_oDocErrorDict.Add(pDocument, pString);
         }
 
         private void Documents_OnProgressDoc(Document pDoc, float pProgress, int pProgressID)
@@ -344,7 +346,7 @@ namespace Mirilix.Windows.Support.ReduceFileSize
                                         string fileName = rfsData.FileName;
                                         // A check-in only happens for an online DMS document that
                                         // is saved under a name other than its local file.
-                                        bool checkin = !this.SaveLocalOnly && doc.DMSDocument != null && !(doc.DMSDocument as ADMSDocument).DMS.WorkingOffline && !string.Equals(doc.LocalFileName, fileName, System.StringComparison.OrdinalIgnoreCase);
+                                        bool checkin = !this.SaveLocalOnly && doc.DMSDocument is ADMSDocument && !(doc.DMSDocument as ADMSDocument).DMS.WorkingOffline && !string.Equals(doc.LocalFileName, fileName, System.StringComparison.OrdinalIgnoreCase);
                                         ADMSFolder dmsFolder = null;
                                         if (checkin)
                                         {
