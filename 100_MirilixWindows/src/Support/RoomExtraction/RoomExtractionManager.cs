@@ -630,6 +630,11 @@ namespace Mirilix.Windows.Support.RoomExtraction
                     Clear();
                 }
             }
+            catch (Exception ex)
+            {
+                HandleRexError(ex);
+                output = null;
+            }
             finally
             {
                 if (doc.IsClosed)
@@ -688,30 +693,36 @@ namespace Mirilix.Windows.Support.RoomExtraction
             fixed (byte* ptr = image.GetBytes())
             {
                 var surface = image.GetRenderSurface(PDFFactory.Worker.GetActiveGraphicsFactory(), (IntPtr)ptr);
-                var graphics = APDFGraphics.FromImage(surface);
-
-                graphics.IsPresentation = true;
-                // PDF user space is 72 units per inch, so scaling by dpi/72 maps the page onto the
-                // bitmap allocated at that DPI.
-                graphics.ScaleTransform(dpi / 72f, dpi / 72f);
-                // Text and annotations are left out so that only page geometry reaches wall
-                // detection. Smoothing is turned off to keep hard, anti-alias-free edges.
-                var drawParams = new DrawParams
+                APDFGraphics graphics = null;
+                try
                 {
-                    DrawText = false,
-                    DrawAnnotations = false,
-                    NoSmoothing = true
-                };
+                    graphics = APDFGraphics.FromImage(surface);
 
-                var request = new RenderServiceRequest(page) { Graphics = graphics, DrawParams = drawParams };
-                Revu.Application.RenderService.ProcessRenderRequest(request);
+                    graphics.IsPresentation = true;
+                    // PDF user space is 72 units per inch, so scaling by dpi/72 maps the page onto the
+                    // bitmap allocated at that DPI.
+                    graphics.ScaleTransform(dpi / 72f, dpi / 72f);
+                    // Text and annotations are left out so that only page geometry reaches wall
+                    // detection. Smoothing is turned off to keep hard, anti-alias-free edges.
+                    var drawParams = new DrawParams
+                    {
+                        DrawText = false,
+                        DrawAnnotations = false,
+                        NoSmoothing = true
+                    };
 
-                // We need to use explicit row stride so images that are not multiple of 4 will still work
-                ok = _rex.SetImageData(image.Width, image.Height, image.Stride, GetNumChannels(image.PDFPixelFormat),
-                    (IntPtr)ptr);
+                    var request = new RenderServiceRequest(page) { Graphics = graphics, DrawParams = drawParams };
+                    Revu.Application.RenderService.ProcessRenderRequest(request);
 
-                graphics.Dispose();
-                surface.Dispose();
+                    // We need to use explicit row stride so images that are not multiple of 4 will still work
+                    ok = _rex.SetImageData(image.Width, image.Height, image.Stride, GetNumChannels(image.PDFPixelFormat),
+                        (IntPtr)ptr);
+                }
+                finally
+                {
+                    graphics?.Dispose();
+                    surface.Dispose();
+                }
             }
 
             return ok;
@@ -906,6 +917,8 @@ namespace Mirilix.Windows.Support.RoomExtraction
                 {
                     g.FillPath(brush, CreatePolygonPathFromRexPoints(pts, g, _rexImageInfo, _redline.ActiveDocumentContext, isClosed: true));
                 }
+
+                brush.Dispose();
             }
         }
 
