@@ -76,6 +76,7 @@ namespace Mirilix.Windows.Support.Search
 			 foreach (BatchSearchLocation location in this.SearchLocations)
 				bsOther.SearchLocations.Add(location.Clone());
  			 bsOther.SearchActions = new SortableBindingList<BatchSearchAction>();
+			 bsOther.SearchActions.ListChanged += bsOther.SearchActions_ListChanged;
 			 foreach (BatchSearchAction action in this.SearchActions)
 				bsOther.SearchActions.Add(action.Clone());
 			bsOther.UseRelativePaths = this.UseRelativePaths;
@@ -858,6 +859,7 @@ namespace Mirilix.Windows.Support.Search
 					csvReader = new CsvReader(pFileToDelete);
 				}
 
+				using (csvReader)
 		 		foreach(object row in csvReader.RowEnumerator)
 				{
 					string[] columns = (string[])row;
