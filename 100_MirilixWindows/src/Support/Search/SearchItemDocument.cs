@@ -131,7 +131,10 @@ namespace Mirilix.Windows.Support.Search
 						{
 							if (m_oDocument.Documents == pTempDocuments)
 							{
-								m_oDocument.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
+								if (!m_bWasCheckedOutToMe)
+								{
+									m_oDocument.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
+								}
 								pTempDocuments.Close(m_oDocument, false, false, false);
 							}
 
@@ -164,10 +167,10 @@ namespace Mirilix.Windows.Support.Search
 
 					// If we didn't change any containers or sets
 					// then do a DMS check-in
-					if (!m_bIsInSet && !m_bWasCheckedOutToMe)
+					if (!m_bIsInSet)
 					{
 						// Unlike the path-based item, CanCheckIn is not checked first.
-						if(m_oDocument.DMSDocument != null && pCheckInToken != null)
+						if(!m_bWasCheckedOutToMe && m_oDocument.DMSDocument != null && pCheckInToken != null)
 						{
 							switch (pCheckInToken.CheckInMode)
 							{
