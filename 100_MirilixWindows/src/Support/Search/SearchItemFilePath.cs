@@ -120,6 +120,11 @@ namespace Mirilix.Windows.Support.Search
 					}
 					else if (!m_oDocument.DMSDocument.CanEdit(false))
 					{
+						if (m_oDocument.Documents == pTempDocuments)
+						{
+							pTempDocuments.Close(m_oDocument, false, false, false);
+						}
+
 						if (pSummary != null)
 						{
 							pSummary.Restricted.Add(m_sFilename);
