@@ -206,8 +206,15 @@ namespace Mirilix.Windows.Support.Security
 
 				if (m_oOrphanedAppearances.Count == 0)
 				{
-					XDocument doc = XDocument.Load(Keg.SignatureDigitalIDsPath);
-					doc.Descendants(PREFERENCE_ORPHANED_APPEARANCES).FirstOrDefault().Remove();
+					if (System.IO.File.Exists(Keg.SignatureDigitalIDsPath))
+					{
+						XDocument doc = XDocument.Load(Keg.SignatureDigitalIDsPath);
+						XElement orphansElement = doc.Descendants(PREFERENCE_ORPHANED_APPEARANCES).FirstOrDefault();
+						if (orphansElement != null)
+						{
+							orphansElement.Remove();
+						}
+					}
 					m_oOrphanedAppearances = null;
 				}
 			}
@@ -335,15 +342,22 @@ namespace Mirilix.Windows.Support.Security
 
 						case DialogNewDigitalID.NewDigitalIDTypeEnu.WindowsCertStore:
 							{
+								HashSet<string> existingThumbprints = new HashSet<string>(
+									m_oWindowsStore.Certificates.Cast<X509Certificate2>().Select(c => c.Thumbprint));
+
 								if (CertUtil.CreateWindowsStore(
 									BuildDistinguishedName(dialogNewDigitalID).Name,
 									dialogNewDigitalID.KeyLength,
 									dialogNewDigitalID.Usage) == ErrorCode.Success)
 								{
-									// Takes the last certificate in the opened store as the one
-									// CertUtil just created.
-									X509Certificate2 cert = m_oWindowsStore.Certificates[m_oWindowsStore.Certificates.Count - 1];
-									pDigitalID = new DigitalIDWindowsStore(this, cert);
+									// Takes the certificate that was not in the opened store before
+									// CertUtil created it.
+									X509Certificate2 cert = m_oWindowsStore.Certificates.Cast<X509Certificate2>()
+										.FirstOrDefault(c => !existingThumbprints.Contains(c.Thumbprint));
+									if (cert != null)
+									{
+										pDigitalID = new DigitalIDWindowsStore(this, cert);
+									}
 								}
 							}
 							break;
