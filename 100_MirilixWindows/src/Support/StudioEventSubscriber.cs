@@ -151,9 +151,9 @@ namespace Mirilix.Windows.Support
 		private void FollowingUpdated()
 		{
 			DockTabStudio studioTab = Core.DockTabs["Studio"] as DockTabStudio;
-			// Only the tab is checked for null; the panel and session view are expected to exist
+			// The tab and session view are checked for null; the panel is expected to exist
 			// once the tab does.
-			if (studioTab != null)
+			if (studioTab != null && studioTab.StudioPanel.SessionView != null)
 				studioTab.StudioPanel.SessionView.UpdateButtons();
 		}
 
