@@ -168,7 +168,7 @@ namespace Mirilix.Windows.Support.TSF.MSAA
 		/// </summary>
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void GetString(
-			out uint uIndex,
+			[In] uint uIndex,
 			[MarshalAs(UnmanagedType.BStr)] out string pbstr);
 	}
 
