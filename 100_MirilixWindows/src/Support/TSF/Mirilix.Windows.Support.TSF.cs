@@ -172,7 +172,7 @@ namespace Mirilix.Windows.Support.TSF
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void IsEnabledLanguageProfile([In] ref Guid rclsid, [In] LanguageID langid, [In] ref Guid guidProfile, [MarshalAs(UnmanagedType.Bool)] out bool pfEnable);
         [MethodImpl(MethodImplOptions.InternalCall)]
-        new void EnableLanguageProfileByDefault([In] ref Guid rclsid, [In] LanguageID langid, [In] ref Guid guidProfile, [MarshalAs(UnmanagedType.Bool)] out bool fEnable);
+        new void EnableLanguageProfileByDefault([In] ref Guid rclsid, [In] LanguageID langid, [In] ref Guid guidProfile, [In, MarshalAs(UnmanagedType.Bool)] bool fEnable);
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void SubstituteKeyboardLayout([In] ref Guid rclsid, [In] LanguageID langid, [In] ref Guid guidProfile, [In, ComAliasName("TSF.HKL")] uint HKL);
         /// <summary>
