@@ -1005,8 +1005,8 @@ namespace Mirilix.Windows.Support.TSF
         TS_E_NOSELECTION = unchecked((int)0x80040205),
         TS_E_NOSERVICE = unchecked((int)0x80040203),
         TS_E_READONLY = unchecked((int)0x80040209),
-        TS_E_SYNCHRONOUS = 0x40208,
-        TS_S_ASYNC = 1,
+        TS_E_SYNCHRONOUS = unchecked((int)0x80040208),
+        TS_S_ASYNC = 0x40300,
     }
 
     [Guid("1690BE9B-D3E9-49F6-8D8B-51B905AF4C43")]
