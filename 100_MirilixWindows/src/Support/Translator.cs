@@ -108,7 +108,15 @@ namespace Mirilix.Windows.Support
                     return false;
                 }
 
-                string webData = new StreamReader(oResponse.Content, Encoding.UTF8).ReadToEnd();
+                string webData;
+                try
+                {
+                    webData = new StreamReader(oResponse.Content, Encoding.UTF8).ReadToEnd();
+                }
+                finally
+                {
+                    oResponse?.Dispose();
+                }
                 var manifest = System.Text.Json.JsonSerializer.Deserialize<TranslateManifest>(webData);
                 // A null manifest (JSON "null") leaves every field null here and below, yet the
                 // method still returns true.
