@@ -242,8 +242,6 @@ namespace Mirilix.Windows.Support.Undo.Recovery
             // full, even if only the index was asked for.
             if (m_oRecoverDocStreamPos == -1)
             {
-                RECOVER_DOC_STREAM.Seek(0, SeekOrigin.End);
-                m_oRecoverDocStreamPos = RECOVER_DOC_STREAM.Position;
                 pUndoIndexOnly = false;
             }
 			else
@@ -254,8 +252,7 @@ namespace Mirilix.Windows.Support.Undo.Recovery
             // Write PDDoc
             Document oDoc = m_oUndoDocument.Document;
 
-            // If there is no document, nothing is written, and a newly chosen slot stays
-            // unwritten.
+            // If there is no document, nothing is written, and no new slot is chosen.
             if (oDoc == null)
             {
                 return;
@@ -270,11 +267,18 @@ namespace Mirilix.Windows.Support.Undo.Recovery
                 remoteFile = ((IDMSDocumentPaths)oDoc.DMSDocument).RemoteFilePath;
             }
 
-            // Paths longer than MAX_PATH do not fit the fixed fields, so the record is not written
-            // at all.
-            if (remoteFile.Length > UnicodeNameHelper.MAX_PATH || localFile.Length > UnicodeNameHelper.MAX_PATH)
+            // Paths (with the tag, for new documents) longer than MAX_PATH do not fit the fixed
+            // fields, so the record is not written at all.
+            if (remoteFile.Length > UnicodeNameHelper.MAX_PATH || localFile.Length > UnicodeNameHelper.MAX_PATH ||
+                (oDoc.IsNew && TAG_NEW_FILE.Length + oDoc.FullFileName.Length > UnicodeNameHelper.MAX_PATH))
             {
                 return;
+            }
+
+            if (m_oRecoverDocStreamPos == -1)
+            {
+                RECOVER_DOC_STREAM.Seek(0, SeekOrigin.End);
+                m_oRecoverDocStreamPos = RECOVER_DOC_STREAM.Position;
             }
 
             BinaryWriter outRecDoc = new BinaryWriter(RECOVER_DOC_STREAM, System.Text.Encoding.Unicode);
@@ -293,7 +297,7 @@ namespace Mirilix.Windows.Support.Undo.Recovery
                     outRecDoc.Write((long)0);
                     StringBuilder sb = new StringBuilder();
                     sb.Append(TAG_NEW_FILE);
-                    sb.AppendFormat(oDoc.FullFileName);
+                    sb.Append(oDoc.FullFileName);
                     outRecDoc.Write(sb.ToString().ToCharArray());
                     // Padding makes tag plus name plus NULs exactly MAX_PATH chars. For example,
                     // with a 5-char tag and a 20-char name, 235 NULs follow.
