@@ -61,7 +61,7 @@ namespace Mirilix.Windows.Support.Undo.Recovery
                 // if there are files in the Common folder then dont move file back to common app data folder
                 if (files.Length == 0)
                 {
-                    string[] sDirs = Directory.GetDirectories(sRecoverySaveFolder, "Recovery*");
+                    string[] sDirs = Directory.GetDirectories(Path.GetDirectoryName(sRecoverySaveFolder), "Recovery*");
 
                     foreach (string s in sDirs)
                     {
@@ -207,6 +207,8 @@ namespace Mirilix.Windows.Support.Undo.Recovery
                     catch (System.Exception loadException)
                     {
                         PDF.Util.PDFUtil.Report.Err(loadException);
+                        // Documents after the failing one were not restored, so keep their data.
+                        m_bDeleteOnShutdown = false;
                     }
 
                     // Read only after all documents are open, so items can be matched to the
