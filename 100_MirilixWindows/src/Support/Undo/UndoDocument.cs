@@ -134,8 +134,8 @@ namespace Mirilix.Windows.Support.Undo
         
 
         /// <summary>
-        /// Removes the "show more" entry first so the remaining item count equals the number of
-        /// entries already shown, which becomes the next start offset.
+        /// Removes the "show more" entry first, then starts the next batch just below the last
+        /// entry already shown.
         /// </summary>
         private void LoadMoreUndo(Object sender, EventArgs e)
         {
@@ -149,10 +149,12 @@ namespace Mirilix.Windows.Support.Undo
                 {
                     oDropDown.DropDownItems.Remove(oStripItem);
 
-                    // The item count includes only visible entries, so when hidden transactions
-                    // were skipped the next batch starts at a different offset than the list
-                    // position.
-                    this.BuildUndoMenuItems(oDropDown, oDropDown.DropDownItems.Count, MAX_UNDO_ITEMS_FOR_EACH_LOAD);
+                    // The item count includes only visible entries, so the offset is taken from
+                    // the list position of the last entry shown when it can be found.
+                    int nShown = oDropDown.DropDownItems.Count;
+                    UndoItem oLastShown = nShown > 0 ? oDropDown.DropDownItems[nShown - 1].Tag as UndoItem : null;
+                    int nLastIndex = oLastShown != null ? m_oUndoList.IndexOf(oLastShown) : -1;
+                    this.BuildUndoMenuItems(oDropDown, nLastIndex >= 0 ? m_oUndoList.Count - nLastIndex : nShown, MAX_UNDO_ITEMS_FOR_EACH_LOAD);
                 }
             }
         }
@@ -521,8 +523,8 @@ namespace Mirilix.Windows.Support.Undo
                     UndoItem oLastItem = m_oUndoList[nIndex];
 
                     m_oUndoList.RemoveAt(nIndex);
-                    nRebuildFlag |= oLastItem.Undo();
                     m_oRedoList.Add(oLastItem);
+                    nRebuildFlag |= oLastItem.Undo();
                     if (m_oRecoverDocument != null)
                     {
                         m_oRecoverDocument.Undo();
@@ -629,9 +631,9 @@ namespace Mirilix.Windows.Support.Undo
 
                     m_oRedoList.RemoveAt(m_oRedoList.Count - 1);
                     
-                    nRebuildFlag |= oLastItem.Redo();
-                    
                     m_oUndoList.Add(oLastItem);
+                    
+                    nRebuildFlag |= oLastItem.Redo();
 
                     if (m_oRecoverDocument != null)
                     {
