@@ -34,7 +34,7 @@ namespace Mirilix.Windows.Support
                     }
                     // A missing value defaults to 1, meaning show. The cast throws if the stored
                     // value is not a DWORD, and the catch below turns that into false.
-                    return (int)Registry.GetValue("HKEY_CURRENT_USER\\" + AdminConst.REG_KEY_MIRILIX_BASE, "ShowUserInformationDialog", (object)1) == 1;
+                    return (int)(Registry.GetValue("HKEY_CURRENT_USER\\" + AdminConst.REG_KEY_MIRILIX_BASE, "ShowUserInformationDialog", (object)1) ?? 1) == 1;
                 }
                 catch (Exception e)
                 {
