@@ -304,8 +304,8 @@ namespace Mirilix.Windows.Tabs
         /// <summary>
         /// Returns how many outline entries under oTLNode count as visible for the outline Count,
         /// and writes each item's Count as it goes. A leaf counts as 1. A collapsed parent stores
-        /// the negated total of its visible descendants and returns 0, so it adds nothing to its
-        /// own parent. An expanded parent stores and returns that total plus one for itself. For
+        /// the negated total of its visible descendants and returns 1, so only the node itself
+        /// adds to its own parent. An expanded parent stores and returns that total plus one for itself. For
         /// example, a parent with two leaf children stores 3 when expanded, or -2 when collapsed.
         /// </summary>
         private int SaveNodesExpansion(TLNode oTLNode)
@@ -327,7 +327,7 @@ namespace Mirilix.Windows.Tabs
                 // The minus sign marks a collapsed node while keeping the count of its visible
                 // descendants.
                 outlineItem.Count = -nChildCount; // Negative indicitates a collapsed node (but preserves count).
-                return 0;
+                return 1;
             }
             else
             {
@@ -1004,7 +1004,7 @@ namespace Mirilix.Windows.Tabs
                     m_oTextBoxPhantom.Focus();
                 }
             }
-            else if (oEventArgs.KeyCode == Keys.Delete)
+            else if (oEventArgs.KeyCode == Keys.Delete && Core.ActiveDocument != null && Core.ActiveDocument.DocSecurityFlags.CanAssembleDocument)
             {
                 RemoveSelectedBookmarks();
             }
@@ -1488,6 +1488,7 @@ namespace Mirilix.Windows.Tabs
                 dtb.ClearMouseDown();
                 _oDragNode = null;
                 dtb.TLView.PostPaint = false;
+                _oScrollTimer.Enabled = false;
             }
         }
 
