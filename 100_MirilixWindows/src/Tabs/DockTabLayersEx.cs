@@ -532,11 +532,10 @@ namespace Mirilix.Windows.Tabs
                             {
                                 List<TLNode> siblings = tlOrderAfter.Parent.Children;
                                 int posAfter = siblings.IndexOf(tlOrderAfter);
-                                // The same "already next" check as a drop. The loop breaks instead
-                                // of continuing, so it stops at the first such order and any later
-                                // orders in the list are not placed.
+                                // The same "already next" check as a drop. Such an order is
+                                // skipped, and the later orders in the list are still placed.
                                 if (posAfter < siblings.Count - 1 && tlNewOrder == siblings[posAfter + 1])
-                                    break;
+                                    continue;
                             }
                             // The configuration is updated first, then the tree node is detached
                             // and re-inserted, so both hold the same ordering. Each new order goes
@@ -857,12 +856,14 @@ namespace Mirilix.Windows.Tabs
                                 
                 if (ordersToDelete != null && ordersToDelete.Count > 0)
                 {
-                    DialogDeleteLayer dDL = new DialogDeleteLayer();
-                    if (dDL.SetParameters(ordersToDelete))
+                    using (DialogDeleteLayer dDL = new DialogDeleteLayer())
                     {
-                        if (dDL.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+                        if (dDL.SetParameters(ordersToDelete))
                         {
-                            Redline.Core.RefreshDocument();
+                            if (dDL.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+                            {
+                                Redline.Core.RefreshDocument();
+                            }
                         }
                     }
                 }
@@ -1065,6 +1066,7 @@ namespace Mirilix.Windows.Tabs
                 // This runs on every drop, including drops handled by the dock parent, so a
                 // finished drag never leaves the flag, target or post-paint overlay behind.
                 m_IsDraggingLayers = false;
+                m_ScrollTimer.Enabled = false;
                 dockTabLayers.ClearMouseDown();
                 m_LayerDragTarget = null;
 
@@ -1100,6 +1102,7 @@ namespace Mirilix.Windows.Tabs
         /// <param name="e">The empty <see cref="EventArgs"/>.</param>
         private void OnDockTabLayersTLView_DragLeave(object sender, EventArgs e)
         {
+            m_ScrollTimer.Enabled = false;
             if (m_LayerDragTarget != null)
             {
                 ITLSubItemLayer siTarget = m_LayerDragTarget.GetSubItem(0) as ITLSubItemLayer;
