@@ -93,6 +93,7 @@ namespace Mirilix.Windows.Tabs
 
                     ((IRefreshView)Redline.Core).DoViewRefresh(document, GraphicsUtil.RefreshFlags.Redraw);
                 }
+                dialogColorChanger.Dispose();
             }
         }
 
@@ -267,8 +268,8 @@ namespace Mirilix.Windows.Tabs
 
                         foreach (TLNode node in selectedNodes)
                         {
-                            // This uses Tag, while the single-selection branch checks GroupTag.
-                            AnnotationMarkup annotation = node.Tag as AnnotationMarkup;
+                            // As in the single-selection branch, a grouped parent's markup is on GroupTag.
+                            AnnotationMarkup annotation = (node.GroupTag as AnnotationMarkup) ?? (node.Tag as AnnotationMarkup);
                             AnnotationText text = annotation.AddReplyTo() as AnnotationText;
                             text.Edit();
                             // Every selected markup gets the same reply text from the dialog.
@@ -465,7 +466,7 @@ namespace Mirilix.Windows.Tabs
 
         private void NumericUpDownToValue(float pCurrentValue, AnnotationMarkup pAnnMarkup, TLSubItemNumber pSubItemNumber, string pStrTransaction)
         {
-            if (_phantomNumericUpDown.Value.Equals(pCurrentValue)) return;
+            if (Math.Round(_phantomNumericUpDown.Value, _phantomNumericUpDown.DecimalPlaces) == Math.Round((decimal)pCurrentValue, _phantomNumericUpDown.DecimalPlaces)) return;
 
             try
             {
@@ -475,7 +476,7 @@ namespace Mirilix.Windows.Tabs
 
                 foreach (AnnotationMarkup markup in pAnnMarkup.GetGroupMarkups())
                 {
-                    clAnnotation.Edit();
+                    markup.Edit();
 
                     // The kind of edit is told apart by the transaction text. Only slope edits set
                     // a value here; every pass still reformats and rebuilds.
@@ -502,7 +503,7 @@ namespace Mirilix.Windows.Tabs
 
                     //RTC-17252 - we need to  rebuild under an edit to make sure that undo is correct
                     //  this was added the the fix for taking a rebuild out from all the refreshes
-                    clAnnotation.Rebuild();
+                    markup.Rebuild();
                 }
             }
             finally
