@@ -56,20 +56,19 @@ namespace Mirilix.Windows.Tabs
                 !((Annotation) node.Tag).Locked &&
                 !((Annotation) node.Tag).ReadOnly)
             {
+                // The editable combo box may still hold uncommitted input. It is ended first,
+                // while _editNode still names its cell, because every End call clears _editNode.
+                if (_phantomComboBox.Visible)
+                    EndComboEdit(false);
+
                 // Only one phantom editor is open at a time. Every other editor is ended with
                 // pForced false, so pending text, numeric or date edits are written to their
                 // annotation before _editNode and _editColumn are taken over for this cell.
                 EndTextEdit(false);
                 EndNumericUpDownEdit(false);
                 EndDateTimeEdit(false);
-
-                // Custom-text cells use the editable combo box, so the combo edit is the one that
-                // may still hold uncommitted input. Otherwise the drop-down is the editor about to
-                // be reused. The one about to open is ended, not the other.
-                if (pSubItemComboBox.AllowCustomText)
-                    EndDropDownEdit(false);
-                else
-                    EndComboEdit(false);
+                EndComboEdit(false);
+                EndDropDownEdit(false);
 
                 try
                 {
@@ -78,9 +77,9 @@ namespace Mirilix.Windows.Tabs
                     _editNode = node;
                     _editColumn = pSubItemComboBox.Index;
 
-                    // RetrieveItems may return null, and then values is null. The FirstOrDefault
-                    // below needs a non-null sequence whenever ItemValue is set.
-                    object[] values = pSubItemComboBox.RetrieveItems()?.ToArray();
+                    // RetrieveItems may return null, and then values is an empty array. The
+                    // FirstOrDefault below needs a non-null sequence whenever ItemValue is set.
+                    object[] values = pSubItemComboBox.RetrieveItems()?.ToArray() ?? new object[0];
                     object currentObject = null;
 
                     // The selection is matched with Equals against the freshly retrieved items, so
@@ -633,14 +632,13 @@ namespace Mirilix.Windows.Tabs
                             }
                             else if (column == ColumnComments)
                             {
-                                // Comments can be edited on any annotation. The batch is keyed by
-                                // markup.Document, though, so this path needs the annotation to be
-                                // an AnnotationMarkup.
+                                // Comments can be edited on any annotation, so the batch is keyed
+                                // by annotation.Document.
                                 if (!CompareText(annotation.Contents, text))
                                 {
                                     try
                                     {
-                                        Redline.Core.BatchAnnotationManager.Begin(markup.Document,
+                                        Redline.Core.BatchAnnotationManager.Begin(annotation.Document,
                                             CoreLoc.Translated.StrEditComments);
                                         annotation.Edit();
                                         annotation.Contents = text;
@@ -648,7 +646,7 @@ namespace Mirilix.Windows.Tabs
                                     }
                                     finally
                                     {
-                                        Redline.Core.BatchAnnotationManager.End(markup.Document);
+                                        Redline.Core.BatchAnnotationManager.End(annotation.Document);
                                     }
                                 }
                             }
