@@ -92,7 +92,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     // Exact float comparison: an unchanged value skips the assignment, the
                     // analytics event and the label check, so reformatRebuild stays false.
-                    if (scaleVal != annMarkup.RiseDrop)
+                    if (scaleVal / annMarkup.Measure.DistanceFormat[0].Conversion != annMarkup.RiseDrop)
                     {
                         Analytics.EventTrack(Dependencies.AnalyticsCategory.AnnotationAttributes, @"RiseDropValueApplied");
                         // RiseDrop is stored unscaled: the scaled entry is divided by the first
