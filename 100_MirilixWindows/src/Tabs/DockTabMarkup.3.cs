@@ -267,22 +267,27 @@ namespace Mirilix.Windows.Tabs
         {
             if (Redline.Core.BatchAnnotationManager.AnyQueing)
                 return;
+            bool pending;
             lock (processAnnotationAddQueue)
             {
-                if (processAnnotationAddQueue.Count > 0)
-                {
-                    // Runs the pending drain on the main thread and blocks until it finishes, so
-                    // callers see every queued add in the tree. Wait is called inside Invoke, so
-                    // this must not be reached from the main thread while the drain needs it.
-                    Redline.Core.GetInvoker().Invoke(new Handler(() => { ProcessAnnotationAddEvent().Wait(); }));
-                }
+                pending = processAnnotationAddQueue.Count > 0;
+            }
+            if (pending)
+            {
+                // Runs the pending drain on the main thread and blocks until it finishes, so
+                // callers see every queued add in the tree. Wait is called inside Invoke, so
+                // this must not be reached from the main thread while the drain needs it.
+                Redline.Core.GetInvoker().Invoke(new Handler(() => { ProcessAnnotationAddEvent().Wait(); }));
             }
         }
 
         private async Task ProcessAnnotationAddEvent()
         {
             if (_documentContext == null)
+            {
+                lock (processAnnotationAddQueue) { processingQueue = false; }
                 return;
+            }
 
             bool rebuildRequired = false;
 
@@ -294,6 +299,7 @@ namespace Mirilix.Windows.Tabs
             await _rebuildMarkupListLock.WaitAsync();
             if (_documentContext != cachedContextMarkupRebuild)
             {
+                lock (processAnnotationAddQueue) { processingQueue = false; }
                 _rebuildMarkupListLock.Release();
                 return;
             }
