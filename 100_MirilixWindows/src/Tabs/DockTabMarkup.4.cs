@@ -585,18 +585,18 @@ namespace Mirilix.Windows.Tabs
 
                 if (aNewFilter != null)
                 {
-                    aInfo.ColumnsFiltered[_cachedFilterDropDownColumn] = true;
+                    aInfo.ColumnsFiltered[aColumn] = true;
 
-                    aInfo.SetFilter3(_cachedFilterDropDownColumn, aNewFilter);
+                    aInfo.SetFilter3(aColumn, aNewFilter);
                     _filterManager.Refresh();
 
-                    if (_cachedFilterDropDownColumn is TLColumnUserDefined)
+                    if (aColumn is TLColumnUserDefined)
                     {
                         Analytics.EventTrack(AnalyticsCategory.Markup, "FilterAppliedColumn", "UserDefinedColumn");
                     }
                     else
                     {
-                        Analytics.EventTrack(AnalyticsCategory.Markup, "FilterAppliedColumn", _cachedFilterDropDownColumn.SerializationKey);
+                        Analytics.EventTrack(AnalyticsCategory.Markup, "FilterAppliedColumn", aColumn.SerializationKey);
                     }
                 }
                 else
