@@ -123,6 +123,8 @@ namespace Mirilix.Windows.Tabs
                         false
                     );
                 }
+
+                return new ApplySavedFilterResult(ApplySavedFilterStatus.Success, "");
             }
             return new ApplySavedFilterResult(ApplySavedFilterStatus.Error, null);
         }
