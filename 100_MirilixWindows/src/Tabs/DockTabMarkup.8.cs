@@ -561,6 +561,11 @@ namespace Mirilix.Windows.Tabs
               // Count measurements get a single top node here instead of a full group header.
               if (!(markup is DradeZa.Annotations.AnnotationMeasureCount))
               {
+                if (markup.GroupNesting == null)
+                {
+                  markup.BuildNestedGroupStructure();
+                }
+
                 groupNode = new Mirilix.Windows.UI.WinForms.Controls.TreeListView.TLNode(true, false)
                 {
                   SquareCollase = false,
