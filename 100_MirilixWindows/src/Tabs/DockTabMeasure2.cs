@@ -1050,13 +1050,13 @@ namespace Mirilix.Windows.Tabs
 
 		internal void ResetCurrentValues()
 		{
-			currentLength = (currentArea = (currentPerimeter = (currentDiameter = (currentAngle = (currentVolume = 0f)))));
+			currentLength = (currentArea = (currentPerimeter = (currentDiameter = (currentAngle = (currentRadius = (currentVolume = 0f))))));
 			currentCount = 0;
 		}
 
 		internal void ResetTotalValues()
 		{
-			totalLength = (totalArea = (totalPerimeter = (totalDiameter = (totalAngle = (totalVolume = 0f)))));
+			totalLength = (totalArea = (totalPerimeter = (totalDiameter = (totalAngle = (totalRadius = (totalVolume = 0f))))));
 			totalCount = 0;
 		}
 
@@ -2914,10 +2914,9 @@ namespace Mirilix.Windows.Tabs
 					volumeUnit = comboBoxViewportVolumeUnit.SelectedItem as MeasureUnit;
 				}
 
-				// The rotation test runs even when no separate vertical scale is set. On a 90 or
-				// 270 degree page, definitionY is then null and is passed as the first definition.
-				// The other apply paths also check the separate-vertical checkbox here.
-				if (viewPort.Page.Rotate == 0 || viewPort.Page.Rotate == 180)
+				// The X/Y swap on a 90 or 270 degree page happens only when a separate vertical
+				// scale is set, as in the other apply paths.
+				if (!checkBoxViewportSeparateVerticalScale.Checked || viewPort.Page.Rotate == 0 || viewPort.Page.Rotate == 180)
 				{
 					measureUnitManager.PopulateMeasure(viewPort.Measure, definitionX, definitionY, areaUnit, volumeUnit);
 				}
@@ -4697,7 +4696,8 @@ namespace Mirilix.Windows.Tabs
 					document.TransactionStart(Mirilix.Windows.Properties.Resources.StrClearAllViewports);
 					List<ViewPort> viewPorts = activePage.ViewPorts;
 					// Walks backwards so deleting entries does not shift the indices still to
-					// visit. The list index is assumed to match the page's viewport index.
+					// visit. Entries are removed from the list by item, since the list shows only
+					// some of the page's viewports.
 					// Read-only viewports are kept.
 					for (int index = viewPorts.Count - 1; index >= 0; index--)
 					{
@@ -4705,7 +4705,7 @@ namespace Mirilix.Windows.Tabs
 						if (!viewPort.Readonly)
 						{
 							activePage.DeleteViewport(viewPort);
-							listBoxViewports.Items.RemoveAt(index);
+							listBoxViewports.Items.Remove(viewPort);
 						}
 					}
 				}
