@@ -210,6 +210,7 @@ namespace Mirilix.Windows.Tabs
                 // Runs on every drop, including early returns, so the next mouse down starts a
                 // fresh drag.
                 _isDragging = false;
+                _scrollTimer.Enabled = false;
                 dockpage.ClearMouseDown();
                 _overNode = null;
                 dockpage.TLViewManageViews.PostPaint = false;
@@ -480,6 +481,7 @@ namespace Mirilix.Windows.Tabs
                                 // DoDragDrop blocks until the drop or cancel, and DragOver and
                                 // DragDrop run inside it.
                                 dockpage.TLViewManageViews.DoDragDrop(nodes, DragDropEffects.Move);
+                                _scrollTimer.Enabled = false;
                             }
                         }
                     }
