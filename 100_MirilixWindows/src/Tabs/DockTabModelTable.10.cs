@@ -116,9 +116,11 @@ namespace Mirilix.Windows.Tabs
                     ((IRefreshView)Redline.Core).DoViewRefresh(annot.Document, GraphicsUtil.RefreshFlags.ViewOnly);
                 }
             }
-            _phantomTextBox.Visible = false;
+            // The edit state is cleared before the box is hidden, so the Leave that hiding
+            // raises finds no edit to commit.
             _editNode = null;
             _editColumn = -1;
+            _phantomTextBox.Visible = false;
         }
 
         private void TextBoxPhantomLeave(object sender, EventArgs e)
@@ -142,9 +144,8 @@ namespace Mirilix.Windows.Tabs
             }
             else if (e.KeyCode == Keys.Escape)
             {
-                // Escape commits like Enter and focus loss do, because EndTextEdit is called with
-                // false.
-                EndTextEdit(false);
+                // Escape discards the typed text, because EndTextEdit is called with true.
+                EndTextEdit(true);
                 return;
             }
             else if (e.Control && e.KeyCode == Keys.A)
