@@ -229,7 +229,7 @@ namespace Mirilix.Windows.Tabs
 						case TLSubItemCaptureBox _:
 
 						var markup = pSender.Parent.Tag as AnnotationMarkup;
-						if (markup.Attachments.Count > 0 && _documentContext != null)
+						if (markup != null && markup.Attachments.Count > 0 && _documentContext != null)
 						{
 							var cc = new CameraCapture(markup);
 							cc.OnImageCaptured                                                 += (image) => { CameraCapture.AttachImage(image, markup, _documentContext); };
