@@ -442,9 +442,9 @@ namespace Mirilix.Windows.Tabs
 						MarkupFilter f = pfi.GetFilter3(_columnColor);
 						TLSubItemColor colorSIBB = pGroupNode.GetSubItem(GetColumnIndex(_columnColor)) as TLSubItemColor;
 
-						// A node with no color sub-item counts as filtered out whenever a color
-						// filter is active.
-						if (colorSIBB == null || f.Filter(WinExtentions.ToBBColor(colorSIBB.Color)))
+						// A node with no color sub-item is checked against the filter with an
+						// empty color value.
+						if (f.Filter(colorSIBB != null ? WinExtentions.ToBBColor(colorSIBB.Color) : (Color?)null))
 							return true;
 					}
 				}
