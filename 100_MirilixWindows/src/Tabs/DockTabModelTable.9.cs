@@ -124,7 +124,7 @@ namespace Mirilix.Windows.Tabs
       this.TLView.AutoNodes.Apply((Action<TLNode>) (node => this.SummaryProcessNode(csv, node)));
       try
       {
-        FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+        using FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
         // A UTF-8 byte order mark is written first so spreadsheet programs detect the encoding.
         byte[] preamble = Encoding.UTF8.GetPreamble();
         byte[] bytes = Encoding.UTF8.GetBytes(csv.Content.ToString());
@@ -378,8 +378,8 @@ namespace Mirilix.Windows.Tabs
         this._phantomDateTimePicker.Width = subItem.Width;
         this._phantomDateTimePicker.Height = subItem.Height;
         Point location = subItem.Location;
-        // The offset uses the combo box height, not the date picker height.
-        int y = Math.Max(location.Y + this.ToolStrip.Height, location.Y + this.ToolStrip.Height + subItem.Height - this._phantomComboBox.Height);
+        // The offset uses the date picker height.
+        int y = Math.Max(location.Y + this.ToolStrip.Height, location.Y + this.ToolStrip.Height + subItem.Height - this._phantomDateTimePicker.Height);
         this._phantomDateTimePicker.Location = new Point(subItem.Location.X, y);
       }
     }
@@ -569,9 +569,10 @@ namespace Mirilix.Windows.Tabs
       if (docContext == null)
         return false;
       DocSecurityFlags docSecurityFlags = docContext.Document.DocSecurityFlags;
-      // The parent's tag is cast to SceneNode without a type check, so a text cell under any other
-      // tag fails here.
-      Annotation3D annotation = (Annotation3D) (((ATLSubItem) pTextBox).Parent.Tag as SceneNode).Annotation;
+      // Only text cells under a scene node with an annotation can be edited here.
+      if (!(((ATLSubItem) pTextBox).Parent.Tag is SceneNode sceneNode) || sceneNode.Annotation == null)
+        return false;
+      Annotation3D annotation = (Annotation3D) sceneNode.Annotation;
       if (pTextBox.ReadOnly)
         return false;
       if (!docSecurityFlags.CanComment || ((DradeZa.Annotations.Annotation) annotation).Locked || ((DradeZa.Annotations.Annotation) annotation).ReadOnly)
