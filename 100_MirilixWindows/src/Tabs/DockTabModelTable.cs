@@ -472,6 +472,34 @@ namespace Mirilix.Windows.Tabs
             // Otherwise the static event would keep this tab alive and call RefreshDisplay on a
             // disposed control.
             Mirilix.Core.Application.Rendering.BB3D.GlobalSceneContext.Annotation3DPreferenceChanged -= RefreshDisplay;
+            DradeZa.APreferences.Keg.OnUnitsChanged -= UnitsManagerOnUnitsChanged;
+            DradeZa.APreferences.Keg.OnPreferencesUpdated -= PreferenceKegOnPreferencesUpdated;
+
+            var redline = Redline.Core;
+            if (null != redline)
+            {
+                redline.OnDocumentContextSwitch -= RedlineOnDocumentContextSwitch;
+                redline.OnDocumentContextOpened -= RedlineOnDocumentContextOpened;
+                redline.OnBeforeDocumentContextClose -= RedlineOnDocumentContextClose;
+                redline.OnAnnotationsLoaded -= RedlineOnAnnotationsLoaded;
+                redline.OnAnnotation3DSwitch -= RedlineOnAnnotation3DSwitch;
+
+                var documents = redline.Documents;
+                if (null != documents)
+                {
+                    documents.OnAnnotation3DModelBuilt -= DocumentsOnOnAnnotation3DModelBuilt;
+                    documents.OnAnnotation3DUpdateView -= DocumentsOnOnAnnotation3DUpdateView;
+                    documents.OnDocClosed -= DocumentsOnDocClosed;
+                    documents.OnDocSaved -= DocumentsOnDocSaved;
+                }
+
+                redline.OnRedlineLoadComplete -= RedlineOnRedlineLoadComplete;
+                redline.OnSuspendRefresh -= RedlineOnSuspendRefresh;
+                redline.OnResumeRefresh -= RedlineOnResumeRefresh;
+                redline.OnAnnotationsSwitch -= this.CoreOnAnnotationsSwitch;
+                redline.OnDocumentContextSwitch -= this.CoreOnDocumentContextSwitch;
+                redline.OnBeforeCheckClosingDocuments -= CoreOnBeforeCheckClosingDocuments;
+            }
 
             if (disposing)
                 components?.Dispose();
