@@ -52,7 +52,7 @@ namespace Mirilix.Windows.Tabs
       Point ptScreen = tlView.PointToScreen(e.Location);
       Point ptClient = PointToClient(ptScreen);
 
-      if (Bounds.Contains(ptClient))
+      if (ClientRectangle.Contains(ptClient))
         return true;
 
       _inputManager.MouseWheel(tlView, e);
@@ -245,9 +245,11 @@ namespace Mirilix.Windows.Tabs
           bool bNeedsRefresh = (m_oSearchInItems.Count != nNumEntries);
           if (!bNeedsRefresh)
           {
-            if (bHasSelectedPages && !comboBoxSearchIn.Items.Contains(SELECTED_PAGES_ITEM))
+            if (bHasSelectedPages != comboBoxSearchIn.Items.Contains(SELECTED_PAGES_ITEM))
               bNeedsRefresh = true;
-            else if (bIsBEXInUse && !comboBoxSearchIn.Items.Contains(CURRENT_SET_ITEM))
+            else if (bIsBEXInUse != comboBoxSearchIn.Items.Contains(CURRENT_SET_ITEM))
+              bNeedsRefresh = true;
+            else if (projectLocalFolderExists != comboBoxSearchIn.Items.Contains(STUDIO_PROJECT_ITEM))
               bNeedsRefresh = true;
           }
 
