@@ -137,6 +137,7 @@ namespace Mirilix.Windows.Tabs
                 tlResultNode.DrawsHierarchy = true;
             }
             // Must check after items are added in order to get the correct checked state.
+            tlView.OnSubItemCheckBoxCheckChanged -= tlView_OnSubItemCheckBoxCheckChanged;
             tlView.OnSubItemCheckBoxCheckChanged += tlView_OnSubItemCheckBoxCheckChanged;
 
             // The doc node is attached only after its result children are added.
