@@ -377,10 +377,10 @@ namespace Mirilix.Windows.Tabs {
          else {
             if ( bnbY > 225 ) {
                // Two middle-brightness colours are ordered by a blend weighted mostly on hue.
-               return -1;
+               return 1;
             }
             else if ( bnbY < 50 ) {
-               return -1;
+               return 1;
             }
             else {
                double bnv1 = x.GetHue() * 0.85 + x.GetSaturation() * 0.10 + x.GetBrightness() * 0.05;
@@ -642,8 +642,8 @@ namespace Mirilix.Windows.Tabs {
             childNode.DrawsHierarchy = true;
          }
 
-         // This subscribes the handler again on every batch, so the handler runs once per batch
-         // delivered so far.
+         // The handler is removed before subscribing, so it stays subscribed exactly once.
+         tlView.OnSubItemCheckBoxCheckChanged -= tlView_OnSubItemCheckBoxCheckChanged;
          tlView.OnSubItemCheckBoxCheckChanged += tlView_OnSubItemCheckBoxCheckChanged;
 
          // A new document node is attached after its children are added.
