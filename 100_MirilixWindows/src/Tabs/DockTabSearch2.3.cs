@@ -522,7 +522,7 @@ namespace Mirilix.Windows.Tabs
 
 	                // The relative-path choice captured with the cached action is applied against
 	                // the target document.
-	                file = ProcessRelative(doc, m_bCachedIsRelative, file, _messageManager);
+	                file = ProcessRelative(doc, m_bCachedIsRelative, oldPath, _messageManager);
                     if (newLaunchaction != null)
                     {
                         newLaunchaction.Edit(file);
