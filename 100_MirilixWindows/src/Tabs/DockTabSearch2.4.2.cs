@@ -442,6 +442,7 @@ namespace Mirilix.Windows.Tabs
 
                     #region Process Each Node
 
+                    bool lCancelled = false;
                     try
                     {
                         lDoc.TransactionStart(CoreLoc.Translated.StrEditText, DocTransRebuildEnum.Grid);
@@ -492,7 +493,8 @@ namespace Mirilix.Windows.Tabs
                     }
                     finally
                     {
-                        if (m_bUserCancel)
+                        lCancelled = m_bUserCancel;
+                        if (lCancelled)
                             lDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                         else
                             lDoc.TransactionEnd();
@@ -501,7 +503,8 @@ namespace Mirilix.Windows.Tabs
                     #endregion
 
                     //Remove Results
-                    tlView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodes), lProcessingNodes); //can't edit form the backgroud thread
+                    if (!lCancelled)
+                        tlView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodes), lProcessingNodes); //can't edit form the backgroud thread
 
                     lDocsProcessed++;
 
@@ -522,11 +525,11 @@ namespace Mirilix.Windows.Tabs
             
             string lNoChangeMessage = BuildMessage(lNoChangeFileName, CoreLoc.Translated.ErrStrFollowingCouldNotBeProcessedDueToPDFSecurity);
             if (lNoChangeMessage != null)
-                _messageManager.DoErrorMessage(lNoChangeMessage);
+                lInvoker.Invoke(new HandlerString(_messageManager.DoErrorMessage), lNoChangeMessage);
             
             string lFallbackFontMessage = BuildMessage(lFallbackFontFileName, CoreLoc.Translated.WarnStrFollowingCouldNotProcessedDueToFontLicensing);
             if (lFallbackFontMessage != null)
-                _messageManager.DoWarningMessage(lFallbackFontMessage);
+                lInvoker.Invoke(new HandlerString(_messageManager.DoWarningMessage), lFallbackFontMessage);
             #endregion
         }
 
