@@ -463,6 +463,7 @@ namespace Mirilix.Windows.Tabs
 				// Added before the transaction so the document is refreshed at the end, even if it
 				// is cancelled or throws.
 				pProcessedDocs.Add(pDoc);
+				bool bDocCancelled = false;
 
 				try
 				{
@@ -532,7 +533,8 @@ namespace Mirilix.Windows.Tabs
 					#region EndMessingWithDocWrap
 					// A cancel rolls back this document's whole transaction, and otherwise the
 					// transaction is committed.
-					if (m_bUserCancel)
+					bDocCancelled = m_bUserCancel;
+					if (bDocCancelled)
 						pDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
 					else pDoc.TransactionEnd();
 					#endregion EndMessingWithDocWrap
@@ -540,7 +542,8 @@ namespace Mirilix.Windows.Tabs
 
 				#region InvokeDocOps
 				// Tree nodes are changed on the control's thread through Invoke.
-				this.tlView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodes), pNodesToProcess);
+				if (!bDocCancelled)
+					this.tlView.Invoke(new RemoveProcssedNodesHandler(RemoveProcessedNodes), pNodesToProcess);
 				//don't do inside security loop because the user may cancel their operation.
 				iDocProgress++;
 				pDialogProgress.Progress = fDocProgressSlice * iDocProgress;
