@@ -166,7 +166,7 @@ namespace Mirilix.Windows.Tabs
         {
             // Assigned before InitializeComponent because the search manager and the
             // document-release subscription below both depend on it.
-            _dmsManager = Redline.Core.DMSManager;
+            _dmsManager = Redline.Core != null ? Redline.Core.DMSManager : null;
             InitializeComponent();
 
             buttonAdvanced.Text = CoreLoc.Translated.StrAdvancedEllipses;
@@ -200,15 +200,16 @@ namespace Mirilix.Windows.Tabs
             toolStripDropDownButtonCheckOptions.Text = CoreLoc.Translated.StrCheckOptions;
             VisualSearchSelections = new List<VisualSearchSelection>();
             UpdateThemeColors();
-            BBTheme.ThemeChanged += (o, e) => UpdateThemeColors();
+            BBTheme.ThemeChanged += BBTheme_ThemeChanged;
 
             _entitlementService = UtilitiesFactory.Worker.GetEntitlementService();
             // Entitlements can change while the panel is open, so the visual search flag is read
             // again here and the display rebuilt to show or hide the visual controls.
-            _entitlementService.EntitlementChanged += (sender, args) => 
+            _entitlementService.EntitlementChanged += EntitlementService_EntitlementChanged;
+            Disposed += (sender, args) =>
             {
-                _isVisualSearchFeatureEnabled = _entitlementService.IsFeatureEnabled("Navigation.VisualSearch");
-                RefreshDisplay();
+                BBTheme.ThemeChanged -= BBTheme_ThemeChanged;
+                _entitlementService.EntitlementChanged -= EntitlementService_EntitlementChanged;
             };
 
             m_eDefaultMode = SearchManager.SearchModeItem.SearchModeEnum.CurrentFile;
@@ -345,9 +346,12 @@ namespace Mirilix.Windows.Tabs
 
             // The manager's visual settings are copied from the check boxes so the first search
             // uses what the controls show.
-            this.m_oSearchManager.VisualSearchConfiguration.SearchRotatedSymbols = this.checkBoxSearchRotated.Checked;
-            this.m_oSearchManager.VisualSearchConfiguration.FilterLargeObjects = this.checkBoxFilterLargeObjects.Checked;
-            this.m_oSearchManager.VisualSearchConfiguration.FilterColors = this.checkBoxFilterColors.Checked;
+            if (this.m_oSearchManager != null)
+            {
+                this.m_oSearchManager.VisualSearchConfiguration.SearchRotatedSymbols = this.checkBoxSearchRotated.Checked;
+                this.m_oSearchManager.VisualSearchConfiguration.FilterLargeObjects = this.checkBoxFilterLargeObjects.Checked;
+                this.m_oSearchManager.VisualSearchConfiguration.FilterColors = this.checkBoxFilterColors.Checked;
+            }
 
             StudioManager.Instance.SignOutEvent += Instance_SignOutEvent;
 
@@ -453,6 +457,17 @@ namespace Mirilix.Windows.Tabs
             collapsePanelOptions.BackColor = BBTheme.Theme.UIBackgroundColor;
             collapsePanelOptionsVisualSearch.BackColor = BBTheme.Theme.UIBackgroundColor;
             trackBarSensitivity.TrackOnColor = BBTheme.Theme.ControlFillColor;
+        }
+
+        private void BBTheme_ThemeChanged(object sender, EventArgs e)
+        {
+            UpdateThemeColors();
+        }
+
+        private void EntitlementService_EntitlementChanged(object sender, EventArgs args)
+        {
+            _isVisualSearchFeatureEnabled = _entitlementService.IsFeatureEnabled("Navigation.VisualSearch");
+            RefreshDisplay();
         }
 
         /// <summary>
