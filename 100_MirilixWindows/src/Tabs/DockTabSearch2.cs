@@ -439,11 +439,11 @@ namespace Mirilix.Windows.Tabs
             }
             if (yB > 225)
             {
-                return -1;
+                return 1;
             }
             if (yB < 50)
             {
-                return -1;
+                return 1;
             }
             // Mid-brightness colors get a weighted key so hue dominates, with saturation and
             // brightness only nudging the order.
@@ -592,7 +592,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     VisualSearchDocument = m_oVisualSearchDocument,
                     VisualSearchPage = m_oVisualSearchPage,
-                    VisualSearchPreview = m_oVisualSearchPreview,
+                    VisualSearchPreview = new Bitmap(m_oVisualSearchPreview),
                     VisualSearchRect = m_rVisualSearchRect
                 };
                 // Each successful pick is appended, so the list grows with every selection.
@@ -637,7 +637,7 @@ namespace Mirilix.Windows.Tabs
                 Rectangle rectangle = new Rectangle(x, y, m_oVisualSearchPreview.Width, m_oVisualSearchPreview.Height);
                 // Width minus 1 keeps the right edge of the frame inside the panel, since
                 // DrawRectangle covers width plus one pixel.
-                Rectangle panel = new Rectangle(0, 0, panelVisualPreview.Width - 1, panelVisualPreview.Height);
+                Rectangle panel = new Rectangle(0, 0, panelVisualPreview.Width - 1, panelVisualPreview.Height - 1);
                 rectangle.Intersect(panel);
                 using (var pen = new Pen(BBTheme.Theme.UIForegroundColor))
                 {
