@@ -271,6 +271,8 @@ namespace Mirilix.Windows.Tabs
 
 		private void DoLoad(object obj)
 		{
+			Document transactionDocument = null;
+			bool batchOpen = false;
 			try
 			{
 				_analytics.EventTrack(AnalyticsCategory.StitchingClick, "Import Start");
@@ -284,6 +286,7 @@ namespace Mirilix.Windows.Tabs
 					StitchingState stitchingState = JsonConvert.DeserializeObject<StitchingState>(File.ReadAllText(openFileDialog.FileName));
 					Document activeDocument = Redline.Core.ActiveDocument;
 					activeDocument.TransactionStart(CoreLoc.Translated.StrImportMatchlines, DocTransRebuildEnum.AnnotsDirty, null);
+					transactionDocument = activeDocument;
 					Dictionary<int, Space> spaces = new Dictionary<int, Space>();
 					// Every region is restored on the active document's page with the stored
 					// index, whatever its docId. A region matching an existing space point by
@@ -316,12 +319,19 @@ namespace Mirilix.Windows.Tabs
 					}
 					List<StitchingState.Matchline> matchlines = stitchingState.Matchlines;
 					Redline.Core.BatchAnnotationManager.Begin(activeDocument, CoreLoc.Translated.StrImportMatchlines);
+					batchOpen = true;
 					foreach (StitchingState.Matchline matchline in matchlines)
 					{
-						Page matchlinePage = spaces[matchline.regionId].Page;
+						if (!spaces.TryGetValue(matchline.regionId, out Space matchlineSpace))
+						{
+							continue;
+						}
+						Page matchlinePage = matchlineSpace.Page;
 						LoadMatchlineAnnotation(matchlinePage, matchline.name, matchline.Start, matchline.End);
 					}
+					batchOpen = false;
 					Redline.Core.BatchAnnotationManager.End(activeDocument, CoreLoc.Translated.StrImportMatchlines);
+					transactionDocument = null;
 					activeDocument.TransactionEnd();
 					Redline.Core.RefreshDocument(activeDocument);
 					RefreshCanSaveLoadClear();
@@ -330,6 +340,11 @@ namespace Mirilix.Windows.Tabs
 			}
 			catch (Exception ex)
 			{
+				if (batchOpen)
+				{
+					Redline.Core.BatchAnnotationManager.End(transactionDocument, CoreLoc.Translated.StrImportMatchlines);
+				}
+				transactionDocument?.TransactionEnd();
 				PDFUtil.Report.Err(ex);
 				Redline.Core.DoErrorMessage(ex.Message);
 				_analytics.EventTrack(AnalyticsCategory.StitchingClick, "Import Failure");
@@ -367,9 +382,10 @@ namespace Mirilix.Windows.Tabs
 			Space space2 = ((space != null) ? space.AddSpace() : page.AddSpace());
 			space2.Title = name;
 			space2.Path = room;
-			if (list.FirstOrDefault((Space sibling) => HaveIntersectingPerimeters(space2, sibling)) == null && space != null)
+			if (list.FirstOrDefault((Space sibling) => HaveIntersectingPerimeters(space2, sibling)) != null || (space != null && HaveIntersectingPerimeters(space2, space)))
 			{
-				HaveIntersectingPerimeters(space2, space);
+				page.DeleteSpace(space2);
+				return null;
 			}
 			space2.Rebuild();
 			// Existing siblings that now lie inside the new space are moved under it, and the new
@@ -441,13 +457,14 @@ namespace Mirilix.Windows.Tabs
 			}
 			BBPointF p = gpoints.Single();
 			Document document = gpage.Document;
+			var firstPageIndex = gpage.Index;
 			TopText = CoreLoc.Translated.StrAddMatchlineMsg2;
 			if (!Revu.Application.GetPoints(1, false, out gpage, null, 0, false, out gpoints))
 			{
 				TopText = topText;
 				return;
 			}
-			if (gpage.Document != document)
+			if (gpage.Document != document || gpage.Index != firstPageIndex)
 			{
 				throw new Exception("Matchline points must be on the same page");
 			}
@@ -815,7 +832,7 @@ namespace Mirilix.Windows.Tabs
 								{
 									break;
 								}
-								if (current2.Space == null || visitedSpaces.Contains(current2.Space))
+								if (current2.Space == null || visitedSpaces.Contains(current2.Space) || spaceToSnapshot.ContainsKey(current2.Space))
 								{
 									continue;
 								}
@@ -1006,6 +1023,11 @@ namespace Mirilix.Windows.Tabs
 					if (previous != null)
 					{
 						string key = stamp.Matchlines.Keys.Intersect(previous.Matchlines.Keys).FirstOrDefault();
+						if (key == null)
+						{
+							previous = stamp;
+							continue;
+						}
 						PDFLineSegment matchline = stamp.Matchlines[key];
 						PDFLineSegment matchline2 = previous.Matchlines[key];
 						BBPointF p = new BBPointF((matchline.X1 + matchline.X2) / 2f, (matchline.Y1 + matchline.Y2) / 2f);
@@ -1024,6 +1046,11 @@ namespace Mirilix.Windows.Tabs
 					if (previous != null)
 					{
 						string key = stamp.Matchlines.Keys.Intersect(previous.Matchlines.Keys).FirstOrDefault();
+						if (key == null)
+						{
+							previous = stamp;
+							continue;
+						}
 						PDFLineSegment matchline = stamp.Matchlines[key];
 						PDFLineSegment matchline2 = previous.Matchlines[key];
 						BBPointF p = new BBPointF((matchline.X1 + matchline.X2) / 2f, (matchline.Y1 + matchline.Y2) / 2f);
