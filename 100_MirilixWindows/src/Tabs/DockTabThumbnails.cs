@@ -181,6 +181,7 @@ namespace Mirilix.Windows.Tabs
 			{
 				SuspendLayout();
 				Controls.Remove(m_oToolStrip);
+				m_oToolStrip?.Dispose();
 				m_oToolStrip = BuildToolStrip();
 			}
 			finally
@@ -226,7 +227,25 @@ namespace Mirilix.Windows.Tabs
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
+			{
+				UtilitiesFactory.Worker.GetEntitlementService().EntitlementChanged -= EntitlementService_EntitlementChanged;
+
+				if (Redline.Core != null)
+				{
+					Redline.Core.OnDocumentContextSwitch -= OnDocumentContextSwitch;
+					Redline.Core.OnDocumentContextPageSwitch -= OnDocumentContextPageSwitch;
+					Redline.Core.OnBeforeDocumentContextClose -= OnDocumentContextClose;
+
+					Redline.Core.Documents.OnDocSaved -= Documents_OnDocSaved;
+					Redline.Core.Documents.OnDocOpen -= Documents_OnDocOpen;
+					Redline.Core.Documents.OnDocClose -= Documents_OnDocClose;
+
+					Redline.Core.OnDrawIdleStop -= m_oRedline_OnDrawIdleStop;
+					Redline.Core.OnDrawIdleStart -= m_oRedline_OnDrawIdleStart;
+				}
+
 				_components?.Dispose();
+			}
 
 			base.Dispose(disposing);
 		}
@@ -877,7 +896,8 @@ namespace Mirilix.Windows.Tabs
 				{
 					oData.ReloadPages(oContext.Document.Pages, oContext.ActivePageIndex,
 						FormsUtil.ScaleUIHiRes(_boxSize),_showPage.BuildVisibilityDictionary());
-					_thumbnailTableView.SetPage(oContext.ActivePageIndex);
+					if (oContext == Redline.Core.ActiveDocumentContext)
+						_thumbnailTableView.SetPage(oContext.ActivePageIndex);
 				}
 			}
 		}
@@ -924,7 +944,7 @@ namespace Mirilix.Windows.Tabs
 			try
 			{
 				Document oDocument = Redline.Core.ActiveDocument;
-				if (!oDocument.DocSecurityFlags.CanAssembleDocument)
+				if (oDocument != null && !oDocument.DocSecurityFlags.CanAssembleDocument)
 					return;
 
 				if (DockParent.DragDropData(sender, e, oDocument == null))
