@@ -97,10 +97,13 @@ namespace Mirilix.Windows.Tabs
 			Dictionary<string, string> dict = new Dictionary<string, string>();
 			// Backslashes are doubled before the clip data goes over the pipe. The RDPR response
 			// carries pageData as a string value, and single backslashes would not survive the
-			// transfer. This line runs even when there is no active document, in which case
-			// pageData is still null here.
-			pageData = pageData.Replace("\\", "\\\\");  // NOTICE: required to properly sent the clip data 
-			dict["PD"] = pageData;
+			// transfer. When there is no active document, pageData is still null here, and the
+			// reply is sent without the "PD" key.
+			if (pageData != null)
+			{
+				pageData = pageData.Replace("\\", "\\\\");  // NOTICE: required to properly sent the clip data 
+				dict["PD"] = pageData;
+			}
 			Revu.MultiRevuManager.Send(sender, "RDPR", dict);  // return responce
 
 			this.DockTabThumbnails.ThumbnailView.SelectLocationEnd();
