@@ -150,16 +150,19 @@ namespace Mirilix.Windows.Tabs
                     {
                         var dlg = new DialogQuestion();
                         dlg.SetupQuestion(CoreLoc.Translated.StrOverwriteToolSet, CoreLoc.Translated.StrToolSetAlreadyExistsWouldYouLikeToOverwrite, DialogQuestion.DialogQuestionEnum.Yes_No);
-                        // On Yes, the loaded set with the same name is removed first and its
-                        // preference copy is deleted, so that File.Copy below can write the new
-                        // file.
+                        // On Yes, the loaded set with the same name is removed first and the
+                        // file in the configuration folder is deleted, unless it is the source
+                        // itself, so that File.Copy below can write the new file.
                         if (dlg.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
                         {
                             if (existing != null)
                             {
                                 RemoveToolChestViewToolSet(existing);
                             }
-                            File.Delete(prefPath);
+                            if (!Win32Util.ComparePaths(toolSetPath, pPath))
+                            {
+                                File.Delete(toolSetPath);
+                            }
                         }
                         else
                         {
@@ -351,6 +354,7 @@ namespace Mirilix.Windows.Tabs
         {
             DETAIL_FONT = Theme.FontFactory.CreateBodyFont();
             Font = DETAIL_FONT;
+            TITLE_FONT?.Dispose();
             TITLE_FONT = new Font(DETAIL_FONT.FontFamily, TITLE_FONT_SIZE);
             DETAIL_HEADER_FONT = DETAIL_FONT;
             // The title row height is the title font height plus 3 units scaled for the display.
@@ -359,6 +363,7 @@ namespace Mirilix.Windows.Tabs
             ROW_TITLE_HEIGHT = TITLE_FONT.GetHeight() + FormsUtil.ScaleUIHiRes(3);
             ROW_TITLE_WIDTH = (int)(FormsUtil.ScaleFactorHiRes * 90F);
             // Alpha 153 of 255 gives about 60% opacity over the theme's black colour.
+            TITLE_BOX_BRUSH?.Dispose();
             TITLE_BOX_BRUSH = new SolidBrush(System.Drawing.Color.FromArgb(153, Theme.BlackColor));
             base.OnColorUpdate();
         }
