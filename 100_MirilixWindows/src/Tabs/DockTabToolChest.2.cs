@@ -387,6 +387,7 @@ namespace Mirilix.Windows.Tabs
             Justification = "Legacy: Refactoring Prism part1")]
         private BBCopyItem FlattenToolChestItem()
         {
+            Document tempDocFlattened = null;
             try
             {
                 int page = -1;
@@ -399,7 +400,7 @@ namespace Mirilix.Windows.Tabs
                 ToolChestItem tci = SelectedItem;
                 // The tool is pasted onto the first page of a throwaway document so the flatten
                 // below touches nothing the user has open.
-                Document tempDocFlattened = Redline.Core.Documents.CreateTempDocument("temp.pdf");
+                tempDocFlattened = Redline.Core.Documents.CreateTempDocument("temp.pdf");
                 Page p = tempDocFlattened.DocCatalog.Pages[0];
                 tci.CopyItem.PasteItem(p, null, BBPointF.Empty, false, false, out List<Annotation> a);
 
@@ -436,6 +437,10 @@ namespace Mirilix.Windows.Tabs
             catch (Exception e)
             {
                 PDFUtil.Report.Err(e);
+                if (tempDocFlattened != null)
+                {
+                    Redline.Core.Documents.Close(tempDocFlattened, true, false, false);
+                }
             }
             return null;
         }
@@ -786,7 +791,9 @@ namespace Mirilix.Windows.Tabs
 
             d.SetupQuestion(CoreLoc.Translated.StrClearRecents, CoreLoc.Translated.StrAreYouSureYouWantToClearYourRecentTools,
                             DialogQuestion.DialogQuestionEnum.Yes_No);
-            if (d.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
+            DialogResult result = d.ShowDialog(Redline.Core.ParentWindow);
+            d.Dispose();
+            if (result == DialogResult.Yes)
             {
                 // A selected recent tool is deselected before the recent items are deleted.
                 if (m_oViewRecentTools.SelectedItem != null)
@@ -818,6 +825,7 @@ namespace Mirilix.Windows.Tabs
 
             DialogManageToolSets d = new DialogManageToolSets(_messageManager);
             d.ShowDialog(Redline.Core.ParentWindow);
+            d.Dispose();
         }
 
         internal void RegisterItems(ToolChestViewToolSet pToolChestViewToolSet)
@@ -899,10 +907,10 @@ namespace Mirilix.Windows.Tabs
 
             Point ptFirstTryHack = PointToClient(Cursor.Position); // We need to double-check because the OnMouse Move might not happen in CmdManage's Form otherwise.
 
-            if (this.Bounds.Contains(ptFirstTryHack))
+            if (this.ClientRectangle.Contains(ptFirstTryHack))
             {
                 // A synthetic move with no buttons is forwarded only when the cursor point lies
-                // inside Bounds.
+                // inside the client area.
                 this.OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, ptFirstTryHack.X, ptFirstTryHack.Y, 0));
             }
         }
