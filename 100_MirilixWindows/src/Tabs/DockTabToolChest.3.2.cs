@@ -721,7 +721,13 @@ namespace Mirilix.Windows.Tabs
                         // An untracked, allowed markup on a real document is added to recents.
                         // SyncToolChestItemWithAnnotation still runs afterwards, outside the
                         // guarded part.
-                        if (!_lookupTbl.TryGetValue(pAnnotation.NameID, out var _) &&
+                        bool tracked;
+                        lock (m_oLookupSyncRoot)
+                        {
+                            tracked = _lookupTbl.TryGetValue(pAnnotation.NameID, out var _);
+                        }
+
+                        if (!tracked &&
                             !pAnnotation.Document.IsTemp && AnnotationIsAllowedInRecents(pAnnotation))
                         {
                             if (InvokeRequired)
@@ -788,12 +794,10 @@ namespace Mirilix.Windows.Tabs
                         continue;
                     }
 
-                    // One text markup ends processing for the whole batch. Items already collected
-                    // in groupHash are then not refreshed, but SetSizes is skipped too and the
-                    // finally block still clears m_bUpdating.
+                    // A text markup is skipped. The rest of the batch is still processed.
                     if (currItem.IsTextMarkup)
                     {
-                        return;
+                        continue;
                     }
 
                     bool allowedInRecents = AnnotationIsAllowedInRecents(currItem);
