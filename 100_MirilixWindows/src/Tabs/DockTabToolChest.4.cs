@@ -96,10 +96,13 @@ namespace Mirilix.Windows.Tabs
             else
                 SelectPrevTcv();
 
-            // Unlike SelectNextItem, this line does not check SelectedItem for null. It relies on
-            // one of the branches above having left an item selected.
-            _lastRadialNum = SelectedItem.ItemNumber;
-            _lastRadialView = SelectedItem.ToolChestView;
+            // As in SelectNextItem, the last selection is recorded only if navigation actually
+            // landed on an item.
+            if (SelectedItem != null)
+            {
+                _lastRadialNum = SelectedItem.ItemNumber;
+                _lastRadialView = SelectedItem.ToolChestView;
+            }
 
             // Only switch to interactive if the active document allows commenting.
             var activeDocument__ = Redline.Core.ActiveDocument;
@@ -602,8 +605,7 @@ namespace Mirilix.Windows.Tabs
                 }
 
                 // A null annotation list also counts as a fixed-size stamp, so colour changing is
-                // disabled. The loop below still iterates pTci.Annotations and expects it to be
-                // non-null.
+                // disabled. The loop below skips a null annotation list.
                 bool isFixedSizeStamp = pTci.Annotations == null ||
                             ((pTci.Annotations.Count == 1) &&
                             (pTci.Annotations[0] is AnnotationBRXStamp) &&
@@ -616,6 +618,7 @@ namespace Mirilix.Windows.Tabs
                                                           pTci.IsSupportedVersion && pTci.IsEntitled;
 
                 bool containsTextAnnots = false;
+                if (pTci.Annotations != null)
                 foreach (Annotation annot in pTci.Annotations)
                 {
                     if (annot is AnnotationFreeText)
