@@ -125,7 +125,7 @@ namespace Mirilix.Windows.Tabs
 					bMouseLeft = e.Y < -10;
 					break;
 				case DockSideEnu.Left:
-					bMouseLeft = e.X > Width + TOOLCHEST_REFRESH_INTERVAL;
+					bMouseLeft = e.X > Width + 10;
 					break;
 				case DockSideEnu.None:
 					bMouseLeft = !Bounds.Contains(e.Location);
@@ -626,7 +626,7 @@ namespace Mirilix.Windows.Tabs
                         return;
                     }
 
-                    var oDialog = new DialogMultiAnnotationColorChanger(liMarkups, oToolChestItem.CopyItem);
+                    using var oDialog = new DialogMultiAnnotationColorChanger(liMarkups, oToolChestItem.CopyItem);
                     if (oDialog.ShowDialog(Revu.Application.ParentWindow) == DialogResult.OK)
                     {
                         // The view is marked dirty only when the dialog is confirmed.
