@@ -30,6 +30,7 @@ namespace Mirilix.Windows.Tabs
             var viewModel = _TreeView?.DataContext as DockTabToolChestViewModel;
             if (viewModel is not null)
             {
+                viewModel.OnSelectionChanged -= ToolchestVM_OnSelectionChanged;
                 viewModel.OnSelectionChanged += ToolchestVM_OnSelectionChanged;
             }
 
@@ -151,10 +152,10 @@ namespace Mirilix.Windows.Tabs
                         }
                     }
 
-                    base.OnPreviewKeyUp(e);
+                    base.OnPreviewKeyDown(e);
                     break;
                 default:
-                    base.OnPreviewKeyUp(e);
+                    base.OnPreviewKeyDown(e);
                     break;
             }
         }
