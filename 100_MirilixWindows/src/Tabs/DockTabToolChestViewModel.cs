@@ -1751,7 +1751,7 @@ namespace Mirilix.Windows.Tabs
 
                         if (currAnnotation.IsTextMarkup)
                         {
-                            return;
+                            continue;
                         }
                         var allowedInRecents = AnnotationIsAllowedInRecents(currAnnotation);
 
@@ -2951,10 +2951,7 @@ namespace Mirilix.Windows.Tabs
                             }
 
                             //Blank out the group to re-sync the FreeText W&H
-                            if (!String.IsNullOrEmpty(pk.layer))
-                            {
-                                cloudAnnot.Rebuild();
-                            }
+                            cloudAnnot.Rebuild();
 
                             if (!String.IsNullOrEmpty(pk.layer))
                             {
