@@ -175,8 +175,8 @@ namespace Mirilix.Windows.Tabs.FileManager
         internal bool Contians(Point pLocation)
         {
             // Only Y is tested, so any X within the row's height band matches; the top edge is
-            // excluded and the bottom edge included.
-            return pLocation.Y > m_rBounds.Y && pLocation.Y <= m_rBounds.Bottom;
+            // included and the bottom edge excluded.
+            return pLocation.Y >= m_rBounds.Y && pLocation.Y < m_rBounds.Bottom;
         }
     }
 }
