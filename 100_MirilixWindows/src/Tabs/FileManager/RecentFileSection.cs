@@ -103,16 +103,16 @@ namespace Mirilix.Windows.Tabs.FileManager
         }
         internal void SaveUserSettings(XmlWriter pXmlTextWriter)
         {
-            // History is never persisted; it is saved as byDate, and the field itself is changed
-            // too. After any save, the live section is on byDate even though the button still
-            // shows History until it is rebuilt.
-            if (m_eRecentFileSort == RecentFileSortType.History)
+            // History is never persisted; it is saved as byDate. The live section keeps its
+            // current sort.
+            RecentFileSortType sortToSave = m_eRecentFileSort;
+            if (sortToSave == RecentFileSortType.History)
             {
-                m_eRecentFileSort = RecentFileSortType.byDate;
+                sortToSave = RecentFileSortType.byDate;
             }
             
             pXmlTextWriter.WriteElementString(KEY_SECTION_OPEN, m_bOpen ? "1" : "0");
-            pXmlTextWriter.WriteElementString(KEY_SECTION_SORT, ((int)m_eRecentFileSort).ToString(PDFUtil.NFI));
+            pXmlTextWriter.WriteElementString(KEY_SECTION_SORT, ((int)sortToSave).ToString(PDFUtil.NFI));
         }
 
         /// <summary>
@@ -317,9 +317,8 @@ namespace Mirilix.Windows.Tabs.FileManager
 
                     // Draw section title
                     int titleLeft = rtDrawBounds.X + rtDrawBounds.Width + ExtendedGraphics.BUTTON_SPACER;
-                    // titleTop is relative to the draw rectangle, while the caret and buttons use
-                    // panel offsets directly.
-                    int titleTop = m_rTitleBounds.Y - pDrawRect.Y;
+                    // titleTop uses panel offsets directly, like the caret and buttons.
+                    int titleTop = m_rTitleBounds.Y;
                     int titleWidth = m_rTitleBounds.Width - titleLeft - FormsUtil.ScaleUIHiRes(24);
                     int titleHeight = m_rTitleBounds.Height;
 
@@ -410,6 +409,12 @@ namespace Mirilix.Windows.Tabs.FileManager
             // The close time is recorded for the click-debounce check in ShowContextMenuSort.
             m_oContextMenuClosed = DateTime.Now;
             m_oContextMenu = null;
+            ToolStripDropDown closedMenu = sender as ToolStripDropDown;
+            if (closedMenu != null)
+            {
+                closedMenu.Closed -= new ToolStripDropDownClosedEventHandler(this.ContextMenu_Closed);
+                m_oParentPanel.BeginInvoke(new Action(closedMenu.Dispose));
+            }
             m_oButtons.ForEach(button => button.Checked = false);
             m_oParentPanel.Refresh();
         }
