@@ -353,19 +353,19 @@ namespace Mirilix.Windows.Tabs.FileManager
 								nCompInDaysThisMonth = 0;
 
 								// Walks back one month at a time, adding each month's length to
-								// the total. A date belongs to month i once nDateDiff is under the
+								// the total. A date belongs to month i once nDateDiff is not over the
 								// number of days back to that month's first day. Example: today
-								// Dec 7 and November has 30 days, so the limit is 7 + 30 - 1 = 36.
-								// Any nDateDiff below 36 falls in November.
+								// Dec 7 and November has 30 days, so the limit is 7 + 30 = 37.
+								// Any nDateDiff below 37 falls in November.
 								for (int i = -1; i >= -12; i--)
 								{
 									//first day of the month compare is in
-									DateTime dLastMonth1ST_MCompare = dNowDate.AddMonths(i).AddDays(-dNowDate.Day + 1);
+									DateTime dLastMonth1ST_MCompare = dNowDate.AddDays(-dNowDate.Day + 1).AddMonths(i);
 
 									// get the number of days in of the month we are evaluating
 									nCompInDaysThisMonth += DateTime.DaysInMonth(dLastMonth1ST_MCompare.Year, dLastMonth1ST_MCompare.Month);
 
-									if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth - 1)
+									if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth)
 									{
 										// The first day of the matched month. The offset is the
 										// same day total used in the test above.
@@ -386,7 +386,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 							nCompInDaysThisMonth = DateTime.DaysInMonth(dLastMonth1ST.Year, dLastMonth1ST.Month);
 
 							// if it is last month, set the prefix to the month name + year appended 
-							if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth - 1)
+							if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth)
 							{
 								m_dPeriodDate = dNowDate.AddDays(-dNowDate.Day - nCompInDaysThisMonth + 1);
 								m_sPeriodName = CoreLoc.Translated.StrLastMonth;
@@ -405,7 +405,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 									// get the number of days in of the month we are evaluating
 									nCompInDaysThisMonth += DateTime.DaysInMonth(dLastMonth1ST_MCompare.Year, dLastMonth1ST_MCompare.Month);
 
-									if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth - 1)
+									if (nDateDiff < dNowDate.Day + nCompInDaysThisMonth)
 									{
 										m_dPeriodDate = dNowDate.AddDays(-dNowDate.Day - nCompInDaysThisMonth + 1);
 										m_sPeriodName = dLastMonth1ST_MCompare.ToString("MMMM - yy");
@@ -425,11 +425,11 @@ namespace Mirilix.Windows.Tabs.FileManager
 					{
 						//Determine how many weeks back or ahead and define the period DateTime
 						nDateDiff = nCompInDaysLastMonth;		
-						if (nDateDiff >= 14)
+						if (nDateDiff > 14)
 						{
 							// Period dates are Sundays: 21, 14 or 7 days before this week's
-							// Sunday. The names follow those weeks, but the thresholds below are
-							// "> 7" and ">= 14", so the ranges are not exactly seven days wide.
+							// Sunday. The names follow those weeks, and the thresholds below are
+							// "> 7" and "> 14", so each range ends on its period's Sunday.
 							m_dPeriodDate = dNowDate.AddDays(-(int)dNowDate.DayOfWeek - 21);
 							m_sPeriodName = CoreLoc.Translated.StrThreeWeeksAgo;
 						}
