@@ -64,7 +64,7 @@ namespace Mirilix.Windows.Tabs.Layers
         /// <param name="pHasCheckMark">Whether or not the checkmark should be shown.</param>
         /// <param name="pReadOnly">Indicates whether or not the user should be editing this folder.</param>
         public TLSubItemLayer(OCOrder pOCOrder, Boolean pHasCheckMark, Boolean pReadOnly, Int32 pRowHeight)
-            : base(pOCOrder != null ? pOCOrder.OCGroup.On : false)
+            : base(pOCOrder?.OCGroup != null ? pOCOrder.OCGroup.On : false)
         {
             m_oOCOrder = pOCOrder;
             m_oAnnotation = null;
