@@ -290,6 +290,7 @@ namespace Mirilix.Windows.Tabs.Markup
             {
                 PDFUtil.Report.Msg("Error Serializing Saved Filters");
                 PDFUtil.Report.Msg(e.StackTrace);
+                throw;
             }
         }
 
@@ -428,10 +429,10 @@ namespace Mirilix.Windows.Tabs.Markup
                 var filterInfo = this.GetMarkupFilterInfo();
                 if (this._selectedFilter.FilterSet.UnsavedState != null)
                 {
-                    // Once an unsaved state exists, it is compared against what is applied. If the
-                    // applied filters return to it, the unsaved state is dropped. Otherwise it is
-                    // replaced with a snapshot of the current filters.
-                    if (DoesFilterSetMatchApplied(this._selectedFilter.FilterSet.UnsavedState, filterInfo))
+                    // Once an unsaved state exists, the saved columns are compared against what is
+                    // applied. If the applied filters return to them, the unsaved state is dropped.
+                    // Otherwise it is replaced with a snapshot of the current filters.
+                    if (DoesFilterSetMatchApplied(this._selectedFilter.FilterSet.ColumnFilters, filterInfo))
                     {
                         this._selectedFilter.SetUnsavedState(null);
                     }
