@@ -110,11 +110,17 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
             // Reads model.Items[0], so the model must hold at least one item. Header i is matched
             // by position to sub-item i of that first item.
             List<AMarkupDataItem> lDataItems = GetSubItems(model, model.Items[0]);
+            int lHeaderIndex = 0;
             for (int i = 0; i < lDataItems.Count; i++)
             {
                 if (model.Columns.IndexOf(lDataItems[i].Column) == -1)
                 {
-                    pColumnHeaders[i] = string.Empty;
+                    pColumnHeaders[lHeaderIndex] = string.Empty;
+                }
+                lHeaderIndex++;
+                if (m_bIncludeUnits && (lDataItems[i].Column.ColumnType == MarkupListColumnType.Measure || lDataItems[i].Column.Key == "Depth"))
+                {
+                    lHeaderIndex++;
                 }
             }
         }
@@ -125,7 +131,7 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
             string lGroupHeaderStr = GetGroupHeaderStr(lHeaderItem, pNode);
             List<string> lValues = new List<string>();
 
-            if (m_bIncludeIDColumns)
+            if (m_bIncludeIDColumns && _mIncludeTotalsStyle != IncludeTotals.Totals)
             {
                 lValues.Add(string.Empty);
                 lValues.Add(string.Empty);
@@ -259,6 +265,12 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
                     else
                     {
                         lValues.Add("");
+                        if (m_bIncludeUnits &&
+                            (lDataItem.Column.ColumnType == MarkupListColumnType.Measure ||
+                            lDataItem.Column.Key == "Depth"))
+                        {
+                            lValues.Add("");
+                        }
                     }
                 }
 
@@ -300,14 +312,16 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
             {
                 // FileMode.Create overwrites an existing file, and FileShare.Read lets other
                 // programs read it while it is open.
-                FileStream lOutput = new FileStream(m_sFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-                // The UTF-8 preamble is written first so spreadsheet programs read non-ASCII text
-                // correctly instead of guessing a code page.
-                byte[] lBom = Encoding.UTF8.GetPreamble();
-                byte[] lBytes = Encoding.UTF8.GetBytes(m_oCsv.Content.ToString());
-                lOutput.Write(lBom, 0, lBom.Length);
-                lOutput.Write(lBytes, 0, lBytes.Length);
-                lOutput.Close();
+                using (FileStream lOutput = new FileStream(m_sFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.Read))
+                {
+                    // The UTF-8 preamble is written first so spreadsheet programs read non-ASCII text
+                    // correctly instead of guessing a code page.
+                    byte[] lBom = Encoding.UTF8.GetPreamble();
+                    byte[] lBytes = Encoding.UTF8.GetBytes(m_oCsv.Content.ToString());
+                    lOutput.Write(lBom, 0, lBom.Length);
+                    lOutput.Write(lBytes, 0, lBytes.Length);
+                    lOutput.Close();
+                }
                 return true;
             }
             catch (Exception e)
