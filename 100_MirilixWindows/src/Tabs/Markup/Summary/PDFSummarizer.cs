@@ -1146,14 +1146,13 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 				if (m_bPageBreakValueSet || m_bNoSpace)
 					AddPage();
 				InsertSpaceTitle(space.FullTitle);
-				// The available width subtracts the top margin where the right margin might be
-				// expected; both are used as written.
-				float availableWidth = m_fWidth - (m_fMarginLeft + m_fMarginTop);
+				// The available width subtracts the left and right margins.
+				float availableWidth = m_fWidth - (m_fMarginLeft + m_fMarginRight);
 				float availableHeight = m_fCurrentYOffset - (m_fMarginTop + m_fMarginBottom);
 
-				if (APreferences.Keg.SnapshotTakeVector)
+				var stream = APreferences.Keg.SnapshotTakeVector ? CreateSnapshotFromSpace(space, clipSpacePath, spacePoints) : null;
+				if (stream != null)
 				{
-					var stream = CreateSnapshotFromSpace(space, clipSpacePath, spacePoints);
 					float imageWidth = stream.BBox.Width;
 					float imageHeight = stream.BBox.Height;
 					// The image is scaled down, never up, and the aspect ratio is kept. The width
@@ -1196,6 +1195,7 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 						imageWidth, imageHeight), 96);
 				}
 			}
+			bmp.Dispose();
 			// The gap after a snapshot is 72 / 8 = 9 points.
 			m_fCurrentYOffset -= spaceGap + PREVIEW_WIDTH/8;
 		}
@@ -1209,10 +1209,11 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 		private CopyItem CreateSnapshotFromSpace(Space space, BBRectangleF pClipRectangle, List<BBPointF> pClipPath, bool includeSpace = false)
 		{
 			CopyItem copyItem = null;
+			Document tempDoc = null;
 			try
 			{
 				Document oldDoc = space.Document;
-				Document tempDoc = Documents.CreateTempDocument("spaceTemp.pdf");
+				tempDoc = Documents.CreateTempDocument("spaceTemp.pdf");
 				List<int> pages = new List<int>();
 				pages.Add(space.Page.Index);
 				tempDoc.DocCatalog.Pages.Insert(0, oldDoc, pages);
@@ -1353,13 +1354,16 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 					copyItem.StoreGlobalResources();
 				}
 
-				// The temp document is closed in the try block. If an earlier step throws, this
-				// call is skipped.
-				Documents.Close(tempDoc, false);
 			}
 			catch (Exception e)
 			{
 				PDFUtil.Report.Err(e);
+			}
+			finally
+			{
+				// The temp document is closed even if an earlier step throws.
+				if (tempDoc != null)
+					Documents.Close(tempDoc, false);
 			}
 
 			return copyItem;
@@ -1489,7 +1493,6 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 
 				startIndex = endIndex + 1;
 			}
-			ops.EndText();
 		}
 
 		/// <summary>
@@ -1689,12 +1692,17 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 
 			bool hasPhotos = pNode.AttachmentCount > 0;
 
-			// Unlike ProcessNode, every column is listed here whether visible or not, and a status
-			// list split by '|' is not marked for word wrapping.
+			// As in ProcessNode, hidden columns are skipped, but a status list split by '|' is not
+			// marked for word wrapping.
 			for (int i = 0; i < subItems.Count; i++)
 			{
 				AMarkupDataItem dataItem = subItems[i];
 				MarkupListColumnDefinition column = dataItem.Column;
+
+				if (!column.Visible)
+				{
+					continue;
+				}
 
 				AddColumnWidth(column.SerializationKey, (int)column.Width);
 
@@ -2208,7 +2216,11 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
 				return;
 			}
 
-			if (Canceled) return;
+			if (Canceled)
+			{
+				TempPage.Annotations.Delete(templateTextAnoation);
+				return;
+			}
 
 			bool forceAddPage = false;
 
