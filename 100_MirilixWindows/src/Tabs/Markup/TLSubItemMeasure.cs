@@ -147,7 +147,7 @@ namespace Mirilix.Windows.Tabs.Markup
 
             // The degree sign goes straight after the number with no space; fractional units carry
             // their unit inside the formatted text.
-            if (m_sTargetUnit == '\u00B0'.ToString())
+            if (m_sTargetUnit == '\u00B0'.ToString() && !String.IsNullOrWhiteSpace(summary))
                 return String.Format("{0}{1}", summary, m_sTargetUnit);
             else
                 return IsFractional(m_sTargetUnit, m_NumberFormat) || String.IsNullOrWhiteSpace(summary)
