@@ -255,6 +255,9 @@ namespace Mirilix.Windows.Tabs.Markup
 
         public override int GetHashCode()
         {
+            if (string.IsNullOrEmpty(m_sFormattedValue) || m_sFormattedValue == "0")
+                return 0;
+
             return ToString().GetHashCode();
         }
 
@@ -290,10 +293,10 @@ namespace Mirilix.Windows.Tabs.Markup
 
         public override ATLSubItem Clone()
         {
-            // The string constructor is used, so the value, column item and secondary sorts are
-            // copied over afterwards. The secondary sort list is copied, so the clone can change
+            // The limits and precision are passed to the constructor; the value, column item and
+            // secondary sorts are copied over afterwards. The secondary sort list is copied, so the clone can change
             // it without touching this one.
-            return new TLSubItemNumber(m_sFormattedValue)
+            return new TLSubItemNumber(m_dValue ?? decimal.Zero, m_sFormattedValue, m_dMin, m_dMax, _precision)
             {
                 m_oSecondarySorts = m_oSecondarySorts?.ToList(),
                 m_oColumnNumericItem = m_oColumnNumericItem,
