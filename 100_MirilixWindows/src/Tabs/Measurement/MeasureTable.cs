@@ -79,6 +79,7 @@ namespace Mirilix.Windows.Tabs.Measurement
             // Initialize context menu.
             // Having a context menu is for touch screen users to be able to copy the value.
             mMenu = FormsUtil.BuildContextMenu();
+            components.Add(mMenu);
 
             // Copy
             mCopyMenuItem = new ToolStripMenuItem(Windows.Properties.Resources.StrCopy, Resources.copy);
