@@ -210,7 +210,7 @@ namespace Mirilix.Windows.Tabs.Measurement
                 case MeasureUnitItemKnownEnu.SquareKilometer:
                     m_strDisplayUnit = string.Format(Mirilix.Windows.Properties.Resources.StrMeasureAreaFormatDefault,
                         DradeZa.Measurement.Measure.StrKm);
-                    m_strCultureInvariantUnit = "sq m";
+                    m_strCultureInvariantUnit = "sq km";
                     m_strUnit = m_strDisplayUnit;
                     m_strUnitAlternate = m_strDisplayUnit;
                     m_fConversion = 3.5277776e-07f;
