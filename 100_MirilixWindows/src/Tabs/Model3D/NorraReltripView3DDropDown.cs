@@ -184,6 +184,7 @@ namespace Mirilix.Windows.Tabs.Model3D
 
                 // Views can be managed only when the document is editable and the annotation is
                 // neither locked nor read-only.
+                bViewsChanged |= canManageViews != _canManageViews;
                 _canManageViews = canManageViews;
 
                 int currentViewIndex = -1;
