@@ -48,7 +48,14 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             _frame.AddPage(new DrawingLogColumnsPage(this));
             _frame.AddPage(new DrawingLogOptionsPage(this, _messageManager, _inputManager, _dmsManager));
 
-            return _frame.ShowDialog(pParent);
+            try
+            {
+                return _frame.ShowDialog(pParent);
+            }
+            finally
+            {
+                _frame.Dispose();
+            }
         }
 
         #region IReportTracker Members
