@@ -73,7 +73,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                             // doubles the inner quotes, so spreadsheet tools read the formula back
                             // intact.
                             if (!String.IsNullOrEmpty(value) && _options.HyperlinkLogToSheets && hyperlinkColumnKeys.Contains(c.Key))
-                                value = "=HYPERLINK(\"" + GetFilePath(pageSetItem.DocumentFileName) + "\",\"" + value + "\")";
+                                value = "=HYPERLINK(\"" + GetFilePath(pageSetItem.DocumentFileName) + "\",\"" + value.Replace("\"", "\"\"") + "\")";
 
                             value = FormatForCSV(value);
                             row.Append(value);
