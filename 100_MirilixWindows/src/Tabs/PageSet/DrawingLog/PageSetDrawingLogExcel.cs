@@ -228,7 +228,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
             };
             stylesManager.Stylesheet.Fills.InsertAt<Fill>(new Fill { PatternFill = lightGreyFill }, LIGHT_GRAY_FILL_INDEX);
             // Count is set by hand and must be kept in step with the fills actually added.
-            stylesManager.Stylesheet.Fills.Count = 5;
+            stylesManager.Stylesheet.Fills.Count = 4;
 
             // Borders
             stylesManager.Stylesheet.Borders = new Borders();
