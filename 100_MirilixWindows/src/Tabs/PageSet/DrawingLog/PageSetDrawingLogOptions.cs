@@ -102,9 +102,10 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
         /// </summary>
         public void DoInitializeColumns(DialogProgressViewModel pDialogProgress)
         {
-            // New columns get indexes that continue after the existing count. With 5 columns
-            // already present, the first added one gets index 5.
-            int numberOfColumns = _columnNames.Count;
+            // New columns get indexes that continue after the existing count or the highest
+            // existing index, whichever is larger. With 5 columns indexed 0 to 4, the first added
+            // one gets index 5.
+            int numberOfColumns = _columnNames.Count == 0 ? 0 : Math.Max(_columnNames.Count, _columnNames.Max((ColumnInfo c) => c.Index) + 1);
             if (_pageSetDocument.PageSetItemList != null)
             {
                 List<string> docInfoTags = new List<string>();
