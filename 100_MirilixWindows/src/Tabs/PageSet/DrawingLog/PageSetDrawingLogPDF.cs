@@ -160,7 +160,7 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 
                         // The log is added only if no set entry already points at the saved path,
                         // so regenerating never adds a duplicate.
-                        if (bSuccess && _options.AddToSet && _options.OverwriteExisting && !IsInSet(_options.PageSetDocument.PageSetItemList, sSavePath))
+                        if (bSuccess && _options.AddToSet && !IsInSet(_options.PageSetDocument.PageSetItemList, sSavePath))
                         {
                             if (_options.IsDMSLocation)
                             {
@@ -177,6 +177,12 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                 }
                 catch (Exception)
                 {
+                    CloseTemplate();
+                    if (dDoc != null)
+                    {
+                        Redline.Core.Documents.Close(dDoc);
+                        dDoc = null;
+                    }
                     MessageBox.Show(CoreLoc.Translated.ErrorSavingDrawingLog);
                 }
             }
@@ -441,6 +447,10 @@ namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
                     pReportBuilder.NewPage(_pageWidth, _pageHeight);
                 }
             }// end while loop
+
+            cellFont.Dispose();
+            headerFont.Dispose();
+            docTitleFont.Dispose();
         }
 
         /// <summary>
