@@ -1342,6 +1342,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                             e.Graphics.DrawLine(tBluePen, tRectangle.Left + ARROW_SIZE, tRectangle.Top + tRectangle.Height / 2, tRectangle.Right - ARROW_SIZE, tRectangle.Top + tRectangle.Height / 2);
                         }
                     }
+                    tBluePen.Dispose();
                 }
             }
             return tIsVisible;
@@ -1468,7 +1469,8 @@ namespace Mirilix.Windows.Tabs.PageSet
                         PageSetItem tPageSetItem = (m_iPageSetStackIndex >= 0) ? m_oPageSetStack[m_iPageSetStackIndex] : this;
                         if (tPageSetItem.m_oSelectionBox.Contains(pMouseLocation)) {
                             // A toggle click flips only the clicked page. A plain click selects it
-                            // and clears every other page in the stack, including this item.
+                            // and clears every other page in the stack, including this item when
+                            // it is not the clicked page.
                             if (pToggleSelect) {
                                 tPageSetItem.m_bSelected = !tPageSetItem.m_bSelected;
                             } else {
@@ -1480,7 +1482,9 @@ namespace Mirilix.Windows.Tabs.PageSet
                                         tPsi.Selected = false;
                                     }
                                 }
-                                m_bSelected = false;
+                                if (tPageSetItem != this) {
+                                    m_bSelected = false;
+                                }
                             }
                             return tPageSetItem;
                         }
