@@ -372,10 +372,10 @@ namespace Mirilix.Windows.Tabs.PageSet
             {
                 if (!psi.IsCategoryItem())
                 {
-                    // A page removed because its document is gone is still in the list here, so it
-                    // counts itself. Its category item is dropped only if no page item at all uses
-                    // that category.
-                    bool bRemoveCategoryItem = !m_oPageSetList.Any(x => !x.IsCategoryItem() && x.Category == psi.Category);
+                    // A page removed because its document is gone is still in the list here, so
+                    // queued pages are not counted. Its category item is dropped only if no other
+                    // page item uses that category.
+                    bool bRemoveCategoryItem = !m_oPageSetList.Any(x => !x.IsCategoryItem() && x.Category == psi.Category && !categoryItemsToRemove.Contains(x));
                     if (bRemoveCategoryItem)
                     {
                         CategoryItem catItem = FindCategoryItem(psi.Category, m_oCategoryItems);
@@ -735,7 +735,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                 m_oPageSetDocumentList.Remove(docRemove);
             }
 
-            if (m_oLastRebuildPageSetListTime == DateTime.MinValue || previousListCount != 0)
+            if (m_oLastRebuildPageSetListTime != DateTime.MinValue || previousListCount != 0)
                 m_oLastRebuildPageSetListTime = DateTime.UtcNow;
         }
 
