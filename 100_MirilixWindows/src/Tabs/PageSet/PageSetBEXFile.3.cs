@@ -179,8 +179,8 @@ namespace Mirilix.Windows.Tabs.PageSet
                                 { }
                                 else
                                 {
-                                    CategoryItem oldCategoryItem = FindCategoryItem(psi.Category, m_oCategoryItems);
-                                    if (categoryItem != null && !oldCategoryItem.m_bCollapsed)
+                                    CategoryItem oldCategoryItem = FindCategoryItem(sCurrentCategory, m_oCategoryItems);
+                                    if (oldCategoryItem != null && !oldCategoryItem.m_bCollapsed)
                                     { iNextTop += 2 * PageSetItem.BORDER_WIDTH; }
                                 }
                             }
@@ -243,8 +243,8 @@ namespace Mirilix.Windows.Tabs.PageSet
                                     {
                                         if (m_oPageSetList[k].SheetNumberTag == m_oPageSetList[j].SheetNumberTag)
                                         {
-                                            psiStackItems.Add(m_oPageSetList[j]);
-                                            m_oPageSetList[j].IsInMultiPageDocStack = true;
+                                            psiStackItems.Add(m_oPageSetList[k]);
+                                            m_oPageSetList[k].IsInMultiPageDocStack = true;
                                         }
                                     }
                                 }
@@ -602,6 +602,7 @@ namespace Mirilix.Windows.Tabs.PageSet
             try
             {
                 int iListCount = 0;
+                bool bWasDirty = m_bIsDirty;
                 var setOfOldDirectories = new HashSet<string>();
 
                 m_oProgressDialog.Message = CoreLoc.Translated.StrRequestionInformationFromServer;
@@ -646,10 +647,10 @@ namespace Mirilix.Windows.Tabs.PageSet
                     iListCount++;
                 }
                 // On cancel, every document opened so far is closed and discarded, and the dirty
-                // flag is cleared.
+                // flag is restored to its value before opening.
                 if (m_bAddCancelled == true)
                 {
-                    m_bIsDirty = false;
+                    m_bIsDirty = bWasDirty;
                     foreach (var psd in m_oTempPageSetDocuments)
                     { psd.CloseIfNotActivated(true); }
                     m_oTempPageSetDocuments.Clear();
