@@ -973,9 +973,9 @@ namespace Mirilix.Windows.Tabs.PageSet
                 return bOpened;
             }
 
-            if (m_oDMSDocument != null && m_oDMSDocument.CanCheckIn(false))
+            if (pDMSDocument != null && pDMSDocument.CanCheckIn(false))
             {
-                m_oDMSDocument.AutomatedReleaseCheckoutNotModified(-1);
+                pDMSDocument.AutomatedReleaseCheckoutNotModified(-1);
             }
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat(CoreLoc.Translated.StrErrorNotABEXFile, Path.GetFileName(pFileName));
