@@ -430,7 +430,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                         // each element is re-keyed under the resolved path. This assumes opened
                         // has the same length and order as dmsList, and opened[i] throws if it is
                         // shorter.
-                        if (dmsList[i] != opened[i])
+                        if (dmsList[i] != opened[i] && files.ContainsKey(dmsList[i]))
                         {
                             // Copying before removing matters: if the order were swapped, the
                             // lookup of dmsList[i] would fail because the key would already be
@@ -610,7 +610,7 @@ namespace Mirilix.Windows.Tabs.PageSet
 
                 // Note: ToDouble() uses the current culture as the default, when saving it is done so in
                 // the default Invariant culture.
-                if (xe != null && xeWidth != null && xeHeight != null)
+                if (xe != null && xeWidth != null && xeHeight != null && xeIndex != null)
                 {
                     int nCategoryIndex = PageSetUtilities.GetCategoryIndex(pCategory, this);
                     // The dimensions are parsed with the invariant culture to match how they were
