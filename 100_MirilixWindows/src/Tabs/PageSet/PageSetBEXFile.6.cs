@@ -316,6 +316,13 @@ namespace Mirilix.Windows.Tabs.PageSet
       if ( m_bRebuildPageSetListCancelled )
         return false;
 
+      string tmp = null;
+      bool bFileMoved = false;
+      // Save old settings.
+      // These are restored if the save fails before the file is moved, or if the check in of the .bex file fails.
+      String sOldFileName = m_sFileName;
+      ADMSDocument doOld = m_oDMSDocument;
+
         FileStream tempFileStream = null;        
         try
       {
@@ -338,14 +345,10 @@ namespace Mirilix.Windows.Tabs.PageSet
         // The set is written to a temp file first and only moved over the target after the
         // read-only and check-out tests pass, so a failed or cancelled save leaves the existing
         // set file untouched.
-        string tmp = Path.GetTempFileName();
+        tmp = Path.GetTempFileName();
         tempFileStream = new FileStream(tmp, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
         XmlTextWriter xmlTextWriter = new XmlTextWriter(tempFileStream, System.Text.Encoding.UTF8);
 
-        // Save old settings.
-        // These are to be old in case the check in of the .bex file fails.
-        String sOldFileName = m_sFileName;
-        ADMSDocument doOld = m_oDMSDocument;
         bool bSettingChanged = false;
 
         if (m_sFileName.Equals(pFileName, StringComparison.OrdinalIgnoreCase) == false)
@@ -453,7 +456,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                 if (DoCheckForUpdateDMS() == false)
                     return false;
 
-                ADMSCheckoutState pageSetCheckOutState = m_oDMSDocument.GetCheckoutState(true);
+                ADMSCheckoutState pageSetCheckOutState = m_oDMSDocument != null ? m_oDMSDocument.GetCheckoutState(true) : default(ADMSCheckoutState);
 
                 // Only a check-out to this user or a rogue check-out allows overwriting a DMS
                 // project file; any other state reports the set as read-only.
@@ -473,6 +476,7 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         // Move the temp file to the actual location
         File.Move(tmp, saveFilePath);
+        bFileMoved = true;
 
         if( m_oDMSDocument != null && pCheckInAction != null )
         {
@@ -509,6 +513,8 @@ namespace Mirilix.Windows.Tabs.PageSet
       finally
       {
         if (tempFileStream != null) { tempFileStream.Close(); };
+        if (!bFileMoved) { m_sFileName = sOldFileName; m_oDMSDocument = doOld; }
+        if (tmp != null && File.Exists(tmp)) { try { File.Delete(tmp); } catch { } }
         // The CRC is taken from m_sFileName in every outcome, including errors, so it reflects
         // whichever name the object ended up with.
         m_oFileCRCInfo = new FileCRCInfo( m_sFileName, false );
@@ -909,7 +915,8 @@ namespace Mirilix.Windows.Tabs.PageSet
                     // close all newly added documents
                     foreach (PageSetDocument psd in m_oPageSetDocumentList)
                     {
-                        psd.CloseIfNotActivated(true);
+                        if (oldDocuments.Contains(psd) == false)
+                            psd.CloseIfNotActivated(true);
                     }
 
                     // restore old file, dirty flags
