@@ -193,6 +193,11 @@ namespace Mirilix.Windows.Tabs.PageSet
                         PDFUtil.Report.Err(pDFFileFormateException);
                         this._messageManager.DoErrorMessage(pDFFileFormateException.Message);
                     }
+                    catch (System.Exception exception1)
+                    {
+                        this.m_bAddCancelled = true;
+                        PDFUtil.Report.Err(exception1);
+                    }
                 }
                 if (this.m_bAddCancelled)
                 {
@@ -1183,6 +1188,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                     PDFUtil.Report.Err(exception);
                 }
             }
+            this.m_oTempFilesThread = null;
         }
         #endregion
 
