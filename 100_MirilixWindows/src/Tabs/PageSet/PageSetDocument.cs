@@ -634,7 +634,7 @@ namespace Mirilix.Windows.Tabs.PageSet
         {
             try
             {
-                if (m_oDocument != null && !m_sFileName.Equals(m_sTempFileName, StringComparison.OrdinalIgnoreCase))
+                if (m_oDocument != null && !m_sFileName.Equals(m_sTempFileName, StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(m_oDocument.FullFileName) && m_oDocument.FullFileName.Equals(m_sTempFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     BuildTempFile();
                 }
