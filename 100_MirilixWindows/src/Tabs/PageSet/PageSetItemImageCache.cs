@@ -255,7 +255,19 @@ namespace Mirilix.Windows.Tabs.PageSet
 
 							if (generate)
 							{
+								Bitmap old_bmp = m_oPageContentBmp;
 								m_oPageContentBmp = new_bmp;
+								if (old_bmp != null)
+								{
+									if (old_bmp == m_oPageWithAnnotsBmp)
+									{
+										m_oPageWithAnnotsBmp = null;
+									}
+									lock (old_bmp)
+									{
+										old_bmp.Dispose();
+									}
+								}
 								m_dDrawTimeStamp = DateTime.Now;
 								m_fPageImageScale = now_scale;
 								var drawTime = DateTime.Now - nowTime;
@@ -265,6 +277,10 @@ namespace Mirilix.Windows.Tabs.PageSet
 								{
 									this.CompressContentsBmp(false);
 								}
+							}
+							else
+							{
+								new_bmp.Dispose();
 							}
 						}
 						if (generate)
@@ -293,8 +309,20 @@ namespace Mirilix.Windows.Tabs.PageSet
 
 							if (generate)
 							{
+								Bitmap old_annots = m_oPageWithAnnotsBmp;
 								m_oPageWithAnnotsBmp = new_bmp;
+								if (old_annots != null && old_annots != m_oPageContentBmp)
+								{
+									lock (old_annots)
+									{
+										old_annots.Dispose();
+									}
+								}
 								m_dDrawTimeStamp = DateTime.Now;
+							}
+							else
+							{
+								new_bmp.Dispose();
 							}
 						}
 					}
@@ -338,6 +366,10 @@ namespace Mirilix.Windows.Tabs.PageSet
 							m_oPageWithAnnotsBmp = new_bmp;
 							m_dDrawTimeStamp = DateTime.Now;
 						}
+						else
+						{
+							new_bmp.Dispose();
+						}
 					}
 					finally
 					{
@@ -358,7 +390,7 @@ namespace Mirilix.Windows.Tabs.PageSet
 
 		/// <summary>
 		/// File layout: 4 bytes of float scale, then the PNG, with every byte XORed with 0xaa.
-		/// Writing a file that already exists only frees memory instead of rewriting it.
+		/// When releasing from memory, a file that already exists is kept and only memory is freed.
 		/// </summary>
 		internal void CompressContentsBmp(bool pReleaseFromMemory)
 		{
@@ -366,7 +398,8 @@ namespace Mirilix.Windows.Tabs.PageSet
 			{
 				if (m_oPageContentBmp != null)
 				{
-					if (!string.IsNullOrEmpty(m_sPageContentCompressedFileName) &&
+					if (pReleaseFromMemory &&
+						!string.IsNullOrEmpty(m_sPageContentCompressedFileName) &&
 						File.Exists(m_sPageContentCompressedFileName))
 					{
 						this.ClearContents(false);
@@ -496,9 +529,9 @@ namespace Mirilix.Windows.Tabs.PageSet
 							if (m_fPageContentCompressedScale == m_fPageImageScaleUpdate)
 							{
 								this.m_fPageImageScale = m_fPageContentCompressedScale;
-								// Position 4 skips the start of the payload while decoding the
-								// image.
-								comp_ms.Position = 4;
+								// The scale header was read separately, so decoding starts at
+								// the beginning of the payload.
+								comp_ms.Position = 0;
 								this.m_oPageContentBmp = Image.FromStream(comp_ms) as Bitmap;
 								this.m_fPageContentCompressedScale = -1.0f;
 								return true;
