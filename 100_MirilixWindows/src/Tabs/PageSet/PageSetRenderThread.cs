@@ -297,14 +297,14 @@ namespace Mirilix.Windows.Tabs.PageSet
         /// </summary>
         private async void PageRender(Object pParam)
         {
+            List<PageSetItem> oHeldPSIList = null;
             try
             {
                 #region Standard Thread Startup
                 // This only reports the problem; it does not prevent a second loop from running.
-                if (THREAD_COUNT >= MAX_RENDER_THREADS)
+                if (Interlocked.Increment(ref THREAD_COUNT) > MAX_RENDER_THREADS)
                     PDFUtil.Report.Err("PageSets:", "Too many threads running simultaneously!");
-                // The counter is static and updated without a lock, so it is shared by all views.
-                THREAD_COUNT++;
+                // The counter is static and updated atomically, so it is shared by all views.
                 bool bAllBuilt = false;
                 #endregion
                 while (true)
@@ -340,6 +340,9 @@ namespace Mirilix.Windows.Tabs.PageSet
                     {
                         if (oVisiblePSIList.Count > 0)
                         {
+                            // Items held by an earlier pass that are no longer visible can close again.
+                            if (oHeldPSIList != null)
+                                UpdatePageSetItemsCanClose(true, oHeldPSIList.FindAll(oPSI => !oVisiblePSIList.Contains(oPSI)));
                             // Conversion of ClearAllCanClose from PageSetThumbnail
                             UpdatePageSetItemsCanClose(false, oVisiblePSIList);
                             // Conversion of BuildAllCachedPage and CheckAllBuilt from PageSetThumbnail
@@ -362,8 +365,9 @@ namespace Mirilix.Windows.Tabs.PageSet
                                 }
                             }
                             // CanClose is false while the images build and is set back to true
-                            // once the pass is done.
-                            UpdatePageSetItemsCanClose(true, oVisiblePSIList);
+                            // once every visible image is cached.
+                            UpdatePageSetItemsCanClose(bAllBuilt, oVisiblePSIList);
+                            oHeldPSIList = bAllBuilt ? null : oVisiblePSIList;
                         }
                     }
                     //false out the canClose flag for Pageset Items seen here
@@ -386,7 +390,17 @@ namespace Mirilix.Windows.Tabs.PageSet
             finally
             {
                 // This runs on every exit path, including the returns made from inside the lock.
-                THREAD_COUNT--;
+                // Documents still held for uncached images can close once rendering stops.
+                try
+                {
+                    if (oHeldPSIList != null)
+                        UpdatePageSetItemsCanClose(true, oHeldPSIList);
+                }
+                catch (Exception e)
+                {
+                    PDFUtil.Report.Err(e);
+                }
+                Interlocked.Decrement(ref THREAD_COUNT);
             }
         }
 
