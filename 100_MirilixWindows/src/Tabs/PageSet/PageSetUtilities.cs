@@ -109,10 +109,17 @@ namespace Mirilix.Windows.Tabs.PageSet
 
         public static DataSet XmlFileToDataSet(string pFileName)
         {
-            // The reader is not closed if ReadXml throws.
+            // The reader is closed even if ReadXml throws.
             XmlReader oReader = XmlReader.Create(pFileName, new XmlReaderSettings());
             DataSet oDataSet = new DataSet();
-            oDataSet.ReadXml(oReader);
+            try
+            {
+                oDataSet.ReadXml(oReader);
+            }
+            finally
+            {
+                oReader.Close();
+            }
             // A file with no tables is given the blank two-column layout, so callers can always
             // use Tables[0].
             if (oDataSet.Tables.Count == 0)
@@ -147,8 +154,8 @@ namespace Mirilix.Windows.Tabs.PageSet
                 // Column 0 is the category name and column 1 holds filters separated by ';'. Both
                 // are compared in upper case as plain substrings.
                 string category = (string)pDataSet.Tables[0].Rows[i].ItemArray[0];
-                // An empty filter part, for example from a trailing ';', matches at position 0.
-                string[] sFilterList = ((string)pDataSet.Tables[0].Rows[i].ItemArray[1]).ToUpper().Split(';');
+                // An empty filter part, for example from a trailing ';', is skipped.
+                string[] sFilterList = ((string)pDataSet.Tables[0].Rows[i].ItemArray[1]).ToUpper().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string sFilter in sFilterList)
                 {
                     // Check if each filter string is found in pFileName
@@ -385,7 +392,7 @@ namespace Mirilix.Windows.Tabs.PageSet
                     else
                         break;
                 }
-                string[] sLine2Arr = pLine2.Split(';');
+                string[] sLine2Arr = pLine2.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string pFilter in sLine2Arr)
                 {
                     string pFil = pFilter.ToUpper();
