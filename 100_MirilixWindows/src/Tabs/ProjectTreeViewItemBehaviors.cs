@@ -35,11 +35,11 @@ namespace Mirilix.Windows.Tabs
                 return;
             }
             // unhook first just in case we're hooked
-            treeView.MouseDown -= OnProjectClickCommandChanged_MouseDown;
+            treeView.RemoveHandler(UIElement.MouseDownEvent, new MouseButtonEventHandler(OnProjectClickCommandChanged_MouseDown));
             // hook if applicable
             if (e.NewValue is ICommand)
             {
-                treeView.MouseDown += OnProjectClickCommandChanged_MouseDown;
+                treeView.AddHandler(UIElement.MouseDownEvent, new MouseButtonEventHandler(OnProjectClickCommandChanged_MouseDown), true);
             }
         }
 
