@@ -51,6 +51,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             {
                 // Check for auto-sized FreeText
                 bool allAutoSize = true;
+                bool anyAutoSize = false;
 
                 // Only markups that support both FontSize and AutoSizeText are looked at. A single
                 // FreeText markup that is not auto-sized is enough to keep the size box usable.
@@ -68,13 +69,17 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                                 allAutoSize = false;
                                 break;
                             }
+                            else if (annotFreeText != null)
+                            {
+                                anyAutoSize = true;
+                            }
                         }
                     }
                 }
 
                 // When every relevant markup sizes its text automatically, a typed size would have
                 // no effect, so the box is disabled and blanked.
-                if (allAutoSize)
+                if (allAutoSize && anyAutoSize)
                 {
                     contains = false;
                 }
