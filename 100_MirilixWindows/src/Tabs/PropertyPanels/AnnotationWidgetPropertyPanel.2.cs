@@ -588,7 +588,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             try
             {
                 // An empty choice is refused. The text box is then refilled from the option list
-                // by parsing the export value as an index, which becomes 0 when parsing fails, or
+                // by parsing the ON state name as an index, which becomes 0 when parsing fails, or
                 // from the export value itself.
                 if (String.IsNullOrEmpty(this.textBoxRadioButtonChoice.Text))
                 {
@@ -599,7 +599,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                     if ((formField.Options != null) && (formField.Options.Count > 0))
                     {
                         int optionToSet = 0;
-                        int.TryParse(formField.Widget.ExportValue, out optionToSet);
+                        int.TryParse(formField.Widget.GetASONValue(), out optionToSet);
                         this.textBoxRadioButtonChoice.Text = formField.Options[optionToSet];
                     }
                     else
@@ -734,9 +734,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                                                       docCtx.GetPagePosition());
             try
             {
-                // When the radio has a parent, the unison flag is stored on the parent and applies
+                // When the radio has a check box parent, the unison flag is stored on the parent and applies
                 // to every radio in the group.
-                if (formField.Parent != null)
+                if (formField.Parent is AcroFormFieldButtonCheckBox)
                 {
                     (formField.Parent as AcroFormFieldButtonCheckBox).RadiosInUnison = this.checkBoxRadioButtonInUnison.Checked;
                 }
