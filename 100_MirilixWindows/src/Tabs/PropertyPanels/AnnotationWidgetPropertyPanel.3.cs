@@ -355,7 +355,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 int oldTriggerIndex = TriggerIndex;
                 int triggerID = ((TreeNodeTrigger)tn.Parent).ID;
                 // TriggerIndex is switched to this trigger while the dialog runs. It is restored
-                // only when the dialog returns an action.
+                // once the dialog returns.
                 TriggerIndex = triggerID;
                 DeleteActionFromPDF(((TreeNodeAction)tn).Action, triggerID, true, out position);
 
@@ -368,6 +368,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                 else
                 {
                     InsertAction(((TreeNodeAction)tn).Action, triggerID, position);
+                    TriggerIndex = oldTriggerIndex;
                 }
             }
             
