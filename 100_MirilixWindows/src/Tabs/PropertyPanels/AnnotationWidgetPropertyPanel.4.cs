@@ -608,7 +608,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             bool bEnable = (checkBoxTextFieldPassword.Checked == false
                             && checkBoxTextFieldMultiline.Checked == false
                             && checkBoxTextFieldAllowRTF.Checked == false
-                            && checkBoxTextFieldPassword.Checked == false
+                            && checkBoxTextFieldScrollLongText.Checked == false
                             && checkBoxTextFieldLimitOf.Checked == false
                             && checkBoxtextFieldComb.Checked == false
                             && checkBoxTextFieldCheckSpelling.Checked == false);
