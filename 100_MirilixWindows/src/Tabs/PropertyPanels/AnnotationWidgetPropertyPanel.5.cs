@@ -860,7 +860,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                         }
                         else
                         {
-                            if (javaScript == null)
+                            if (formField.ActionFieldCalculate == null)
                             {
                                 formField.NewCalculationAction();
                             }
@@ -964,8 +964,16 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
             }
             else
             {
-                // Text with no separator character at all is returned as entered.
-                newJavaScript = javaScript;
+                // Text with no separator character at all is a single constant or field name.
+                double val;
+                if (string.IsNullOrEmpty(javaScript) || double.TryParse(javaScript, out val))
+                {
+                    newJavaScript = javaScript;
+                }
+                else
+                {
+                    newJavaScript = $"AFMakeNumber(getField(\"{javaScript}\").value)";
+                }
             }
 
             return newJavaScript;
