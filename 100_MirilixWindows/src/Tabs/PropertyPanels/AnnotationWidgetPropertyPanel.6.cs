@@ -3,6 +3,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     using AnnotationPropertyPanel = Mirilix.Redline.DockTabs.PropertyPanels.AnnotationPropertyPanel;
     using System;
     using System.Collections.Generic;
+    using System.Text.RegularExpressions;
 
     using Mirilix.Core.Logger;
     using Mirilix.Core.Localization;
@@ -26,9 +27,9 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
         {
             var acroform = Redline.Core.ActiveDocument.DocCatalog.AcroForm;
 
-            // When the field has a parent, the parent is what gets removed from the calculation
-            // list and what is tested for the combo box reset below.
-            if (formField.Parent != null)
+            // When the field has a parent and is not itself in the calculation list, the parent is
+            // what gets removed from the calculation list and what is tested for the combo box reset below.
+            if (formField.Parent != null && (acroform.CalculationFields == null || !new List<AcroFormField>(acroform.CalculationFields).Contains(formField)))
             {
                 // if the current field does not contain a calculation action, we want to remove the parent that contains one instead
                 formField = formField.Parent;
@@ -36,7 +37,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
 
             acroform.RemoveCalculationField(formField);
 
-            // This test runs after the parent substitution, so for a child field it checks the
+            // This test runs after the parent substitution, so for a substituted child field it checks the
             // parent's type. The custom text is cleared with CK_None through the
             // AcroFormFieldChoice base.
             if (formField is PDF.Forms.AcroFormFieldChoiceComboBox)
@@ -65,10 +66,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
                         string csScript = current.ActionFieldCalculate.Code.Script;
                         if (csScript.Contains(pField.NameFull))
                         {
-                            // Plain, case-sensitive substring replacement replaces every
-                            // occurrence of the full name, including one inside a longer name or a
-                            // string literal.
-                            csScript = csScript.Replace(pField.NameFull, pNewName);
+                            // Case-sensitive replacement of every whole occurrence of the full
+                            // name, including one inside a string literal, but not one inside a
+                            // longer name.
+                            csScript = Regex.Replace(csScript, @"(?<![\w.])" + Regex.Escape(pField.NameFull) + @"(?!\w)", m => pNewName);
                             (current.ActionFieldCalculate).EditJavaScriptCode(csScript, true);
                         }
                     }
