@@ -373,29 +373,35 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 			// FileMode.Create truncates any existing file, so a failure partway through can leave
 			// the file incomplete.
 			XmlTextWriter xmlWriter = new XmlTextWriter(new FileStream(sFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.Read), System.Text.Encoding.UTF8);
-			xmlWriter.Formatting = Formatting.Indented;
-			xmlWriter.Indentation = 2;
-
-			xmlWriter.WriteStartDocument();
-
-			xmlWriter.WriteStartElement(KEY_HATCHSETHEADER);
-
-			// version
-			xmlWriter.WriteAttributeString(HATCHSET_VERSION, HATCHSET_VERSION_VALUE.ToString(PDFUtil.NFI));
-
-			// title
-			xmlWriter.WriteElementString(KEY_TITLE, PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle)));
-
-			foreach (HatchPattern oPattern in m_oPatterns)
+			try
 			{
-				xmlWriter.WriteStartElement(KEY_HATCH);
-				oPattern.Save(xmlWriter);
-				xmlWriter.WriteEndElement();
-			}
+				xmlWriter.Formatting = Formatting.Indented;
+				xmlWriter.Indentation = 2;
 
-			xmlWriter.WriteEndElement();
-			xmlWriter.WriteEndDocument();
-			xmlWriter.Close();
+				xmlWriter.WriteStartDocument();
+
+				xmlWriter.WriteStartElement(KEY_HATCHSETHEADER);
+
+				// version
+				xmlWriter.WriteAttributeString(HATCHSET_VERSION, HATCHSET_VERSION_VALUE.ToString(PDFUtil.NFI));
+
+				// title
+				xmlWriter.WriteElementString(KEY_TITLE, PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle)));
+
+				foreach (HatchPattern oPattern in m_oPatterns)
+				{
+					xmlWriter.WriteStartElement(KEY_HATCH);
+					oPattern.Save(xmlWriter);
+					xmlWriter.WriteEndElement();
+				}
+
+				xmlWriter.WriteEndElement();
+				xmlWriter.WriteEndDocument();
+			}
+			finally
+			{
+				xmlWriter.Close();
+			}
 
 			// Dirty is cleared only after the writer closes without an exception.
 			m_bDirty = false;
@@ -421,8 +427,15 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 			// this must be set before the set is used.
 			m_bIsCached = eStatus == FileResourceManager.FileResourceStatusEnum.Cached;
 
-			XDocument oXdoc = XDocument.Load(oStream);
-			oStream.Close();
+			XDocument oXdoc;
+			try
+			{
+				oXdoc = XDocument.Load(oStream);
+			}
+			finally
+			{
+				oStream.Close();
+			}
 
 			XElement oHatchSet = oXdoc.Element(KEY_HATCHSETHEADER);
 			if (oHatchSet == null)
