@@ -312,6 +312,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
             // Imports always land in the configuration folder under the same file name. A
             // same-named file from another folder therefore clashes.
             string target = Path.Combine(Revu.Application.ConfigurationPath, Path.GetFileName(pPath));
+            bool sameFile = Win32Util.ComparePaths(Path.GetFullPath(pPath), Path.GetFullPath(target));
             if (FindHatchSetByPath(target) != null)
             {
                 if (!pSilent)
@@ -326,7 +327,10 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                     dq.SetupQuestion(CoreLoc.Translated.StrOverwriteHatchSet,
                         CoreLoc.Translated.StrHatchSetAlreadyExistsWouldYouLikeToOverwrite, DialogQuestion.DialogQuestionEnum.Yes_No);
                     if (dq.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes)
-                        File.Delete(target);
+                    {
+                        if (!sameFile)
+                            File.Delete(target);
+                    }
                     else
                         return false;
                 }
@@ -339,7 +343,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                 }
             }
             
-            File.Copy(pPath, target);
+            if (!sameFile)
+                File.Copy(pPath, target);
             try // check if we should make the file writable
             {
                 string tempPath = Path.GetTempPath().ToLower();
