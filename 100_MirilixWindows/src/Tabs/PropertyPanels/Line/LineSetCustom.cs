@@ -360,29 +360,46 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
             // FileMode.Create truncates an existing file. FileShare.Read lets other readers open
             // it while this method writes.
             FileStream fs = new FileStream(sPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
-            XmlTextWriter writer = new XmlTextWriter(fs, Encoding.UTF8);
-            writer.Formatting = Formatting.Indented;
-            writer.Indentation = 2;
-            writer.WriteStartDocument();
-
-            writer.WriteStartElement(KEY_LINESTYELSETHEADER);
-            // The version is formatted with PDFUtil.NFI, the same format provider Load parses it
-            // with.
-            writer.WriteAttributeString(LINESTYELSET_VERSION, LINESTYELSET_VERSION_VALUE.ToString(PDFUtil.NFI));
-            // The title is zipped and hex-encoded, not written as plain text, and Load decodes it
-            // the same way.
-            writer.WriteElementString(KEY_TITLE, PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle)));
-
-            foreach (LineStyleCustom oStyle in m_oStyles)
+            XmlTextWriter writer = null;
+            try
             {
-                writer.WriteStartElement(KEY_LINESTYLE);
-                oStyle.Save(writer);
-                writer.WriteEndElement();
-            }
+                writer = new XmlTextWriter(fs, Encoding.UTF8);
+                writer.Formatting = Formatting.Indented;
+                writer.Indentation = 2;
+                writer.WriteStartDocument();
 
-            writer.WriteEndElement();
-            writer.WriteEndDocument();
-            writer.Close();
+                writer.WriteStartElement(KEY_LINESTYELSETHEADER);
+                // The version is formatted with PDFUtil.NFI, the same format provider Load parses it
+                // with.
+                writer.WriteAttributeString(LINESTYELSET_VERSION, LINESTYELSET_VERSION_VALUE.ToString(PDFUtil.NFI));
+                // The title is zipped and hex-encoded, not written as plain text, and Load decodes it
+                // the same way.
+                writer.WriteElementString(KEY_TITLE, PDFUtil.ByteArrayToZippedHexString(Encoding.UTF8.GetBytes(m_sTitle)));
+
+                foreach (LineStyleCustom oStyle in m_oStyles)
+                {
+                    writer.WriteStartElement(KEY_LINESTYLE);
+                    oStyle.Save(writer);
+                    writer.WriteEndElement();
+                }
+
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+            }
+            finally
+            {
+                try
+                {
+                    if (writer != null)
+                    {
+                        writer.Close();
+                    }
+                }
+                finally
+                {
+                    fs.Close();
+                }
+            }
 
             // Dirty is cleared only after the writer closes, so an exception partway through
             // leaves the set dirty.
@@ -391,7 +408,13 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
 
         public override Boolean Load()
         {
-            return Load(out m_sTitle);
+            String sTitle;
+            if (!Load(out sTitle))
+            {
+                return false;
+            }
+            m_sTitle = sTitle;
+            return true;
         }
 
         /// <summary>
@@ -416,10 +439,17 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Line
             // offline label.
             m_bIsCached = eStatus == FileResourceManager.FileResourceStatusEnum.Cached;
 
-            // The whole document is read before the stream is closed, so the file is released
-            // before any parsing error can throw.
-            XDocument doc = XDocument.Load(fs);
-            fs.Close();
+            // The whole document is read before the stream is closed, and the file is released
+            // even when parsing fails.
+            XDocument doc;
+            try
+            {
+                doc = XDocument.Load(fs);
+            }
+            finally
+            {
+                fs.Close();
+            }
 
             XElement lineStyleSet = doc.Element(KEY_LINESTYELSETHEADER);
             if (lineStyleSet == null)
