@@ -82,14 +82,27 @@ namespace Mirilix.Windows.Tabs.PropertyPanels
     }
 
     /// <summary>
+    /// Releases the color-update subscription made by the constructor.
+    /// </summary>
+    /// <param name="disposing">True when called from Dispose.</param>
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing && Redline.Core != null)
+      {
+        Redline.Core.OnColorUpdate -= FormerControl_OnColorUpdate;
+      }
+      base.Dispose(disposing);
+    }
+
+    /// <summary>
     /// Handles mouse wheel events only when the mouse location lies within the panel bounds.
     /// </summary>
     /// <param name="e">The mouse event which triggered the mouse wheel event.</param>
     protected override void OnMouseWheel(MouseEventArgs e)
     {
-      // Bounds is in parent coordinates while e.Location is usually client-relative, so the wheel
-      // is only passed on when the point falls inside that rectangle as given.
-      if (Bounds.Contains(e.Location))
+      // ClientRectangle and e.Location are both client-relative, so the wheel is only passed on
+      // when the point falls inside the panel.
+      if (ClientRectangle.Contains(e.Location))
       {
         base.OnMouseWheel(e);
       }
