@@ -60,6 +60,15 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Revu.Application != null)
+            {
+                Revu.Application.AnnotationPropertyManager.FontDisplayList.CollectionChanged -= FontDisplayList_CollectionChanged;
+            }
+            base.Dispose(disposing);
+        }
+
         private void FontDisplayList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             try
