@@ -63,7 +63,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
         /// </summary>
         public void UpdateAnnotationData(DradeZa.Annotations.AnnotationFreeText pAnn)
         {
-            if (WinExtentions.ToBBColor(BackColor) != pAnn.LineEndColor)
+            if (pAnn != null && WinExtentions.ToBBColor(BackColor) != pAnn.LineEndColor)
             {
                 if (pAnn != null && pAnn.HasSessionStateHistoryColor)
                 {
