@@ -153,8 +153,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 
                     if (item.IsEnabled)
                     {
-                        DialogManageLineSets dlg = new DialogManageLineSets(Revu.Application.LineSetManager, Redline.Core);
-                        dlg.ShowDialog(Redline.Core.ParentWindow);
+                        using (DialogManageLineSets dlg = new DialogManageLineSets(Revu.Application.LineSetManager, Redline.Core))
+                            dlg.ShowDialog(Redline.Core.ParentWindow);
                     }
                     //Refresh the combo-box
                     Revu.Application.LineSetManager.RefreshDisplay();
