@@ -73,7 +73,12 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                 Redline.Core.AutoCompleteManager.UnregisterTextBox(oTextBox.TextBox);
             }
 
+            Control[] oOldControls = m_oTableLayout.Controls.Cast<Control>().ToArray();
             m_oTableLayout.Controls.Clear();
+            foreach (Control oOldControl in oOldControls)
+            {
+                oOldControl.Dispose();
+            }
             m_oTableLayout.RowCount = 1;
             m_oTableLayout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             m_oIndexControlMap = new Dictionary<int, Control>();
@@ -1039,7 +1044,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
                         }
                         else
                         {
-                            oNumericUpDown.Value = oNumericUpDown.Maximum;
+                            oNumericUpDown.Value = (dValue < oNumericUpDown.Minimum) ? oNumericUpDown.Minimum : oNumericUpDown.Maximum;
                         }
 
                         if (bClearTextAfterwards)
