@@ -383,9 +383,9 @@ namespace Mirilix.Windows.Tabs.Search
                         pDoc.SilentlyUpdateFileName(oDoc.FileName);
 
                         oDoc.Document = pDoc;
-                        // The entry is added again while still present, so the same
-                        // SearchResultDoc appears twice. Iterating a copy (ToList) keeps the loop
-                        // valid.
+                        // The entry is removed and added again, so the same SearchResultDoc
+                        // appears once. Iterating a copy (ToList) keeps the loop valid.
+                        m_oResults.Remove(oDoc);
                         m_oResults.Add(oDoc); // Add it back in with the correct name so we can activate
                     }
                 }
@@ -590,7 +590,7 @@ namespace Mirilix.Windows.Tabs.Search
 
         /// <summary>
         /// Visual search reuses the text-search fields with text options off, searching only page
-        /// content. It does not reset m_bAllowClose, so a previous set or batch search leaves
+        /// content. It resets m_bAllowClose, so a previous set or batch search does not leave
         /// closing disabled.
         /// </summary>
         public void Search(SearchModeItem pMode, Page pPage, BBRectangleF pRectangle, int pVisualSensitivity, int pVisualResolution)
@@ -603,6 +603,7 @@ namespace Mirilix.Windows.Tabs.Search
             ResetResults();
 
             m_oMode = pMode;
+            m_bAllowClose = true;
             m_sTerms = null;
             m_bSearchPages = true;
 
@@ -625,6 +626,7 @@ namespace Mirilix.Windows.Tabs.Search
             UtilitiesFactory.Worker.GetAnalytics()
                 .EventTrack(AnalyticsCategory.Search, "VisualSearchPerformed");
 
+            m_bSearching = true;
             new Thread(SearchThread)
             {
                 IsBackground = true,
@@ -662,6 +664,7 @@ namespace Mirilix.Windows.Tabs.Search
             UtilitiesFactory.Worker.GetAnalytics()
                 .EventTrack(AnalyticsCategory.Search, "TextSearchPerformed");
 
+            m_bSearching = true;
             if (pMode.Mode == SearchModeItem.SearchModeEnum.StudioProject)
             {
                 new Thread(StudioSearchThread)
@@ -712,6 +715,7 @@ namespace Mirilix.Windows.Tabs.Search
 
             m_bCancelSearch = false;
 
+            m_bSearching = true;
             if (pMode.Mode == SearchModeItem.SearchModeEnum.StudioProject)
             {
                 return pFactory.StartNew(StudioSearchThread);
@@ -926,7 +930,7 @@ namespace Mirilix.Windows.Tabs.Search
                                         oResultDoc.Results.Add(oResult);
                                         oResultDoc.Document = oDoc;
 
-                                        DoSearchResults(oResultDoc, oResultDoc.Results, 0, 1, true);
+                                        DoSearchResults(oResultDoc, oResultDoc.Results, 0, 1, bFirstResult);
                                         bFirstResult = false;
                                         iResultStartPos = 1;
                                     }
@@ -1539,6 +1543,18 @@ namespace Mirilix.Windows.Tabs.Search
                                 catch (Exception e)
                                 {
                                     PDFUtil.Report.Err(e);
+                                    if (m_bAllowClose && oResultDoc.Document == null && !Redline.Core.Documents.Contains(oDoc))
+                                    {
+                                        try
+                                        {
+                                            IgnoreDocClose = true;
+                                            Redline.Core.Documents.Close(oDoc, false, false, true);
+                                        }
+                                        finally
+                                        {
+                                            IgnoreDocClose = false;
+                                        }
+                                    }
                                 }
                             }
                         }
