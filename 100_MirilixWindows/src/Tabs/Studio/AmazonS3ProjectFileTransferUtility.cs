@@ -412,12 +412,12 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     catch (Exception e)
                     {
-                        // A non-storage error without a cancel is swallowed and the loop tries
-                        // again without sleeping or adding time.
+                        // A non-storage error without a cancel is passed on to the outer handler.
                         if (canceled)
                         {
                             throw new OperationCanceledException("Canceled by User",e);
                         }
+                        throw;
                     }
                 }
                 // Reached only when the retry window ran out.
