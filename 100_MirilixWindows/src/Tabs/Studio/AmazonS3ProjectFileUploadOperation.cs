@@ -184,9 +184,13 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                     catch (Exception e)
                     {
-                        // Any non-S3 failure is reported as a user cancel, whatever the real
-                        // cause.
-                        throw new OperationCanceledException("Canceled by User", e);
+                        // A non-S3 failure is reported as a user cancel only when the user
+                        // canceled; any other failure is rethrown as it is.
+                        if (canceled)
+                        {
+                            throw new OperationCanceledException("Canceled by User", e);
+                        }
+                        throw;
                     }
                 }
 
