@@ -395,7 +395,7 @@ namespace Mirilix.Windows.Tabs.Studio
                                     // Copies in 4 KB blocks. A 10,000-byte file goes as 4096, 4096
                                     // and 1808.
                                     int actuallyread = (int)Math.Min(length - totalwritten, 1024 * 4);
-                                    readStream.Read(buffer, 0, actuallyread);
+                                    actuallyread = readStream.Read(buffer, 0, actuallyread);
                                     writeStream.Write(buffer, 0, actuallyread);
                                     totalwritten = totalwritten + actuallyread;
                                 }
