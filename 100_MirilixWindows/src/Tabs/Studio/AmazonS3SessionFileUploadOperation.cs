@@ -181,7 +181,10 @@ namespace Mirilix.Windows.Tabs.Studio
                     }
                 }
                 // Reaching this point inside the budget means the loop ended through break or
-                // cancel; the server is told to confirm the document in both cases.
+                // cancel; a cancel is treated as a user cancel, otherwise the server is told to
+                // confirm the document.
+                if (canceled)
+                    throw new OperationCanceledException("Canceled by User");
                 if (currentRetryMiliseconds < maxRetryMiliseconds)
                 {
                     this.studioWebService.ConfirmS3AddSessionDocument(this.publicSessionID, this.DocumentID);
