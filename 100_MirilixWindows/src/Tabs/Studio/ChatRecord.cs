@@ -443,6 +443,10 @@ namespace Mirilix.Windows.Tabs.Studio
 				{
 					pView3D = oMarkup.View3D;
 					pAnnotation3D = oMarkup.Annotation3D;
+					if (pView3D == null)
+					{
+						return false;
+					}
 				}
 				else if (pView3D != oMarkup.View3D)
 				{
