@@ -48,10 +48,13 @@ namespace Mirilix.Windows.Tabs.Studio.ContextMenus.Abstractions
         /// </remarks>
         protected ToolStripItem AddToCurrentGroup(ToolStripItem item)
         {
-            // After GetContextMenu has drained the queue, the current group is put back so that
+            // After GetContextMenu has drained the queue, a fresh current group is queued so that
             // later items still show up.
             if (!this.groupedMenuItems.Any())
+            {
+                this.currentGroup = new List<ToolStripItem>();
                 this.groupedMenuItems.Enqueue(this.currentGroup);
+            }
 
             this.currentGroup.Add(item);
             return item;
