@@ -192,6 +192,9 @@ namespace Mirilix.Windows.Tabs.Studio
 						return result;
 					}
                 }
+            } catch (OperationCanceledException) {
+				pDMSDocument = null;
+				return DialogResult.Cancel;
             } catch (Exception ex) {
 				Core.DoErrorMessage (ex.Message);
 				PDFUtil.Report.Err (ex);
@@ -425,6 +428,7 @@ namespace Mirilix.Windows.Tabs.Studio
 		{
 			if (StudioManager.Client != null) {
 				StudioManager.Client.SignInEvent -= StudioClient_SignedIn;
+				StudioManager.Client.SignOutEvent -= StudioClient_SignedOut;
 				StudioManager.Client.LoadedActiveProjectEvent -= StudioClient_LoadedProject;
 				StudioManager.Client.UnloadingActiveProjectEvent -= StudioClient_UnloadingProject;
 			}
