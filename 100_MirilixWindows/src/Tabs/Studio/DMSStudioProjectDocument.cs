@@ -285,11 +285,10 @@ namespace Mirilix.Windows.Tabs.Studio
 
             try
             {
-                // While the client is logged in, logging in or offline, the project file is not
-                // closed and false is returned; only other modes reach Close.
+                // While the client is logging in or offline, the project file is not closed and
+                // false is returned; every other mode reaches Close.
                 switch (StudioManager.Client.Mode)
                 {
-                    case StudioClientMode.LoggedInMode:
                     case StudioClientMode.LoggingInMode:
                     case StudioClientMode.OfflineMode:
                         return false;
